@@ -1157,7 +1157,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
 
             // A servo OB is used directly. For any other motion OB, the servo OB is searched for
             // in the enclosing program blocks folder and its subfolders.
-            if (OBSubtypes.EqualsServo(obCoreObject.GetCoreSubtype()))
+            if (OBSubtypes.EqualsServo(CoreExtensions2.GetCoreSubtype(obCoreObject)))
             {
                 mcServo = obCoreObject;
             }
@@ -1182,14 +1182,14 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
             // entry or one in a nested program blocks folder.
             foreach (ICoreObject entry in entries)
             {
-                if (OBSubtypes.EqualsServo(entry.GetCoreSubtype()))
+                if (OBSubtypes.EqualsServo(CoreExtensions2.GetCoreSubtype(entry)))
                 {
                     obServo = entry;
                     found = true;
                     break;
                 }
 
-                if (entry.GetCoreSubtype().StartsWith("ProgramBlocksFolder") &&
+                if (CoreExtensions2.GetCoreSubtype(entry).StartsWith("ProgramBlocksFolder") &&
                     TryGetMcServoFromFolder(entry, out obServo))
                 {
                     found = true;
@@ -1205,7 +1205,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
 
         private bool IsMotionOb(ICoreObject obCoreObject)
         {
-            string csType = obCoreObject.GetCoreSubtype();
+            string csType = CoreExtensions2.GetCoreSubtype(obCoreObject);
             return OBSubtypes.EqualsServo(csType) || OBSubtypes.EqualsIpo(csType) ||
                 OBSubtypes.EqualsPreServo(csType) || OBSubtypes.EqualsPostServo(csType) ||
                 OBSubtypes.EqualsPreInterpolator(csType);
