@@ -47,6 +47,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             public System.Windows.Forms.IDataObject GetClipboardData() => System.Windows.Forms.Clipboard.GetDataObject();
 
             public object GetWritableFormatter(Type formatterType) => (ClipboardData ?? (ClipboardData = new Formatters())).GetWritableFormatter(formatterType);
+
+            /// <summary>The start's clipboard has no target of its own for drops and pastes no other target takes.</summary>
+            public IClipboardTarget DefaultClipboardTarget { get; }
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>

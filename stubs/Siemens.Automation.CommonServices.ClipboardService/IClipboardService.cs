@@ -17,5 +17,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         /// <summary>The clipboard's formatter of the type to write into (the clipboard's data made on first use).</summary>
         object GetWritableFormatter(System.Type formatterType);
+
+        /// <summary>The target that takes drag, drop and paste where no other target does.</summary>
+        IClipboardTarget DefaultClipboardTarget { get; }
     }
 }
