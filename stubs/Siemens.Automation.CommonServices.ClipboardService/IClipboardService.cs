@@ -7,5 +7,18 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         IFormatterCache ClipboardData { get; }
 
         void SetClipboardData(IFormatterCache data);
+
+        /// <summary>The formatter of that type that the data object carries (the program's clipboard data when it
+        /// carries none); null when there is none.</summary>
+        object GetReadOnlyFormatter(System.Type formatterType, System.Windows.Forms.IDataObject dataObject);
+
+        /// <summary>The data on the clipboard, to be asked for by its type.</summary>
+        System.Windows.Forms.IDataObject GetClipboardData();
+
+        /// <summary>The clipboard's formatter of the type to write into (the clipboard's data made on first use).</summary>
+        object GetWritableFormatter(System.Type formatterType);
+
+        /// <summary>The target that takes drag, drop and paste where no other target does.</summary>
+        IClipboardTarget DefaultClipboardTarget { get; }
     }
 }

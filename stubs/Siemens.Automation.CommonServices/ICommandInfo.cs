@@ -4,5 +4,10 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ICommandInfo
     {
+        /// <summary>Where the command's target is loaded from.</summary>
+        ICommandRoutingInfo RoutingInfo { get; }
+
+        /// <summary>Whether the command acts on objects (and can't run without them).</summary>
+        bool RequiresCommandObjects { get; }
     }
 }

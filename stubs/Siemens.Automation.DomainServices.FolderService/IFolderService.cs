@@ -8,8 +8,20 @@ namespace Siemens.Automation.DomainServices.FolderService
 
         Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, bool create);
 
+        /// <summary>A new folder below the given one.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
         /// <summary>Whether the meta of the project defines the folder type.</summary>
         bool IsDefinedInMeta(string folderTypeName);
+
+        /// <summary>Whether a folder can be made below the parent.</summary>
+        bool CanCreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
+        /// <summary>Makes a folder below the parent (named afterwards by the caller).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
+        /// <summary>Deletes the folders with what they hold.</summary>
+        void DeleteFolders(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> folders);
 
         Siemens.Automation.Basics.Browsing.IBrowsable[] GetVirtualFolders(Siemens.Automation.Basics.Browsing.IBrowsable parent, string relationName);
     }

@@ -43,6 +43,9 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsDeleting { get; }
 
+        /// <summary>Whether the object may still be used (it was not deleted).</summary>
+        bool IsValid { get; }
+
         /// <summary>The object this object was created under, or null.</summary>
         ICoreObject GetParent();
 
@@ -88,5 +91,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The service of the type the object offers (e.g. its working context provider), or null.</summary>
         object GetCoreService(Type serviceType);
+
+        /// <summary>The service of the type the object offers, as GetCoreService finds it.</summary>
+        object GetService(Type serviceType);
     }
 }

@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
     /// <summary>
     /// Helper class.
@@ -694,7 +695,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     sb.Append(' ');
                     sb.Append(key[key.Length - 1]);
                     sb.Append(" := ");
-                    sb.Append(StringUtils.EscapeStringAccordingToWelratorRules(uda.Value));
+                    sb.Append(StringUtils.EscapeStringAccordingToSimaticRules(uda.Value));
                     sb.Append(";");
                 }
             }

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.OPC
             // even for an item that would be skipped.
             OPCCommandTarget.AbortExportIfRequested();
 
-            AbstractOpcXmlExporterBase opcXmlExporter = null;
+            IOpcXmlExporter opcXmlExporter = null;
 
             if (item == null)
             {

@@ -3,7 +3,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 	using BSignature.Interface;
 	using Factory;
 
-	using Simatic.Safety.Interface.Trees.Coded;
+	using Siemens.Welrator.Safety.Interface.Trees.Coded;
+	using ICodedProtectionBlockExtension = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.ICodedProtectionBlockExtension;
+	using IPropagationExpectationSignature = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.IPropagationExpectationSignature;
 
 	internal class GlobalPropagationInfo : IGlobalPropagationInfo
 	{
