@@ -19,7 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		{
 			using (ICoreObjectCollection folders = folderParentCoreObject.GetLinkedObjects(FolderParentData.Folders, GetLinkedObjectsFlags.GetDestObjects))
 			{
-				return folders.FirstOrDefault(folder => folder.GetSubtype() == "ProgramUnitsFolder");
+				return folders.FirstOrDefault(folder => folder.GetCoreSubtype() == "ProgramUnitsFolder");
 			}
 		}
 	}
