@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices.Library;
@@ -17,6 +18,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
     {
         /// <summary>The core object of the version.</summary>
         public ICoreObject CoreObject { get; set; }
+
+        /// <summary>The library type the version belongs to (the logic object of the type it stands below).</summary>
+        public ITypeObject GetTypeObject()
+        {
+            return ServiceProviderHelper.AccessService<ITypeObject>(CoreObject?.GetParent());
+        }
+
+        /// <summary>The versions the version depends on (those it links as depending on).</summary>
+        public IEnumerable<IVersionObject> GetDependencies()
+        {
+            using (ICoreObjectCollection dependencies = CoreObject.GetLinkedObjects(CoreLibraryType.DependsOn, GetLinkedObjectsFlags.CheckObjectSpecific))
+            {
+                return dependencies.Cast<ICoreObject>().Select(ServiceProviderHelper.AccessService<IVersionObject>).Where(version => version != null).ToList();
+            }
+        }
+
+        /// <summary>The names under which the version's parts refer to its dependencies (filled by PopulateDependencyIdentifiers).</summary>
+        public DependencyIdentifierCollection DependencyIdentifiers { get; } = new DependencyIdentifierCollection();
 
         /// <summary>
         /// Gives a part of the version's content the proposed improbable name when the version is created, so it
