@@ -18,6 +18,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
         /// <summary>The core object of the version.</summary>
         public ICoreObject CoreObject { get; set; }
 
+        /// <summary>The names under which the version's parts refer to its dependencies, as PopulateDependencyIdentifiers adds them.</summary>
+        public DependencyIdentifierCollection DependencyIdentifiers { get; } = new DependencyIdentifierCollection();
+
+        /// <summary>The library type the version stands below.</summary>
+        public ITypeObject GetTypeObject() => CoreObject?.GetParent()?.GetLogicObject<ITypeObject>();
+
+        /// <summary>The versions the version's core object depends on.</summary>
+        public IEnumerable<IVersionObject> GetDependencies()
+        {
+            foreach (ICoreObject dependency in CoreObject.GetLinkedObjects(CoreLibraryType.DependsOn))
+            {
+                IVersionObject version = dependency.GetLogicObject<IVersionObject>();
+                if (version != null)
+                    yield return version;
+            }
+        }
+
         /// <summary>
         /// Gives a part of the version's content the proposed improbable name when the version is created, so it
         /// collides with no name of the project.
