@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class ClientSession, as the PLC languages name it.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class ClientSession : System.IDisposable
+    public class ClientSession : IClientSession, System.IDisposable
     {
         /// <summary>The callback of a subscription: the result, the subscribed object and how many of its elements changed.</summary>
         public delegate void NoticeCBHandler(ServiceCBData callbackData, Object subscriptionObject, int changedElements);

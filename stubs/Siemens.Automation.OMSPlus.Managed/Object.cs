@@ -71,6 +71,22 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The object's id (as the loader names it).</summary>
         public Rid RID => Rid;
 
+        /// <summary>The object of the id (as GetObjectFromID finds it, e.g. below a proxy root), held by the guard.</summary>
+        public Error GetObjectFromID(uint rid, ref GuardedObject guardedObject)
+        {
+            Object found = null;
+            Error error = GetObjectFromID(rid, ref found);
+            if (!error.Failed)
+            {
+                if (guardedObject == null)
+                {
+                    guardedObject = new GuardedObject();
+                }
+                guardedObject.SetGuardedObject(found);
+            }
+            return error;
+        }
+
         private Class m_ClassObject;
 
         /// <summary>The class of the object (the class object is an object too).</summary>

@@ -22,22 +22,6 @@ namespace Siemens.Automation.OMSPlus.Managed
             return Error.NoSuchObject(rid);
         }
 
-        /// <summary>The object of the id created below the root, held by the guard (code -12 where there is none).</summary>
-        public Error GetObjectFromID(uint rid, ref GuardedObject guardedObject)
-        {
-            Object found = null;
-            Error error = GetObjectFromID(rid, ref found);
-            if (!error.Failed)
-            {
-                if (guardedObject == null)
-                {
-                    guardedObject = new GuardedObject();
-                }
-                guardedObject.SetGuardedObject(found);
-            }
-            return error;
-        }
-
         /// <summary>Sets the range the ids of new objects come from.</summary>
         public void SetRIDRange(uint firstRid, uint lastRid)
         {

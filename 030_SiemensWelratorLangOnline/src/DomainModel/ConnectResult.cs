@@ -35,6 +35,9 @@ namespace Siemens.Welrator.Lang.Online.DomainModel
         /// <summary>The error state of the connect.</summary>
         public OnlineErrorState ErrorState { get; }
 
+        /// <summary>The result as its error state.</summary>
+        public static explicit operator OnlineErrorState(ConnectResult result) => result.ErrorState;
+
         /// <summary>The message that tells of a failure (null where there is none).</summary>
         public IMessageCell MessageCell { get; }
 

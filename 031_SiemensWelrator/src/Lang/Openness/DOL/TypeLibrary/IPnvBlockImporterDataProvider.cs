@@ -1,3 +1,10 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.Basics.Extensions;
+using Siemens.Automation.CommonServices;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
 {
     /// <summary>
@@ -5,5 +12,8 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
     /// </summary>
     public interface IPnvBlockImporterDataProvider
     {
+        IWorkingContext ProvideWorkingContext(IBrowsable targetEnvironment);
+
+        ICommand CreateCommand(IWorkingContext persistenceWorkingContext, IBrowsable targetEnvironment, NameObjectCollection nameObjectCollection);
     }
 }

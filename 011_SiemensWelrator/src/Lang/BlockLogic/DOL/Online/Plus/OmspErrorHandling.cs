@@ -203,6 +203,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
         }
 
         /// <summary>
+        /// shows the oms/rpc error with the object of its response extensions, as the last error of its response
+        /// </summary>
+        public CommonServices.IMessageCell ShowError(Error error, Object responseExtensionObject)
+        {
+            return ShowError(error, responseExtensionObject, true);
+        }
+
+        /// <summary>
         /// throws the error report as feedback service output
         /// </summary>
         /// <param name="responseExtensionObject"> </param>

@@ -1,3 +1,5 @@
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportParsers;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
 {
     /// <summary>
@@ -5,5 +7,8 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
     /// </summary>
     public interface ICreateFromDocumentsValidatorProvider
     {
+        ITargetEnvironmentValidator GetTargetEnvironmentValidator(string fileExtension);
+
+        IInstanceNameValidator GetInstanceNameValidator(string importFileFullName, string fileExtension);
     }
 }

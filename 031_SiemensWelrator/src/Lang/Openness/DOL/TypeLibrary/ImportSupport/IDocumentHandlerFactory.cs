@@ -7,5 +7,19 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
     {
         /// <summary>Null when no importer handles the document extension.</summary>
         IDocumentImporter CreateDocumentImporter(string documentExtension);
+
+        ILibraryInformationProvider CreateLibraryInformationProvider();
+
+        global::Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ILibToBlockAldeDorConverter CreateLibToBlockAldeDorConverter();
+
+        global::Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.IPnvBlockImporter CreatePnvBlockImporter();
+
+        global::Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ITypeObjectCreator CreateTypeObjectCreator(global::Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryTypeInfo libraryTypeInfo, global::Siemens.Automation.ObjectFrame.ICoreObject coreObject);
+
+        global::Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportDocumentValidator.IImportDocumentValidator CreateImportDocumentValidator();
+
+        ICreateFromDocumentsValidatorProvider CreateTypeFromDocumentsValidatorProvider();
+
+        ICreateFromDocumentsValidatorProvider CreateVersionFromDocumentsValidatorProvider();
     }
 }

@@ -1,3 +1,6 @@
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport;
+using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport.ImportParsers;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
 {
     /// <summary>
@@ -5,5 +8,6 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
     /// </summary>
     public interface IInstanceNameValidator
     {
+        bool IsInstanceNameAllowed(IBrowsable targetEnvironment);
     }
 }

@@ -1,3 +1,10 @@
+using Siemens.Automation.Basics.Xml;
+using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport;
+using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using BasicsMultilingualText = Siemens.Automation.Basics.MultilingualText;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
 {
     /// <summary>
@@ -5,5 +12,8 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
     /// </summary>
     public interface ILibraryInformationProvider
     {
+        LibraryTypeInfo GetLibInformation(XmlNode outerXmlNode);
+
+        bool IsBlockXmlFile(string inputFile, out XmlNode xmlNode);
     }
 }

@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics.Browsing;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
 {
     /// <summary>
@@ -5,5 +6,6 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
     /// </summary>
     public interface ITargetEnvironmentValidator
     {
+        bool IsTargetEnvironmentCompatible(IBrowsable targetEnvironment);
     }
 }

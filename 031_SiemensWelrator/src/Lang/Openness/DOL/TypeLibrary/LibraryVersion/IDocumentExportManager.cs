@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
 {
     /// <summary>
@@ -5,5 +6,6 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
     /// </summary>
     public interface IDocumentExportManager
     {
+        ILibraryVersionExportStrategy GetLibraryVersionExportStrategy(string exportFormat);
     }
 }

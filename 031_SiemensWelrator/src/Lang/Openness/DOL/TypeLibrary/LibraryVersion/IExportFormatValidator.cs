@@ -1,3 +1,5 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport;
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
     /// </summary>
     public interface IExportFormatValidator
     {
+        bool IsValidExportFormat(ICoreObject visiblePart, string exportFormat);
     }
 }
