@@ -11,6 +11,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>Whether the type is the one of the model class of that name.</summary>
         bool IsTypeOf(string modelClassName);
 
+        /// <summary>Whether the type is the one given.</summary>
+        bool IsTypeOf(IObjectTypeInfo typeInfo);
+
         /// <summary>The full name of the type's model class; null for a type no model class is known of.</summary>
         string FullName { get; }
 

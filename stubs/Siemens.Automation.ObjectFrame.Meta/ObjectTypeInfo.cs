@@ -21,6 +21,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return type != null && (type.FullName == modelClassName || type.Name == modelClassName);
         }
 
+        public bool IsTypeOf(IObjectTypeInfo typeInfo)
+        {
+            return typeInfo != null && typeInfo.Id == Id;
+        }
+
         public string FullName => MetaInfo.FindModelType(Id)?.FullName;
 
         public string Name => MetaInfo.FindModelType(Id)?.Name;

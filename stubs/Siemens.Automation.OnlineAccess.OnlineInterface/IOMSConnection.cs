@@ -11,5 +11,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>The operating state of the device.</summary>
         IOamNodeControl NodeControl { get; }
+
+        /// <summary>The callbacks of the connection's state changes.</summary>
+        IOamInfoCallbacks StateChanges { get; }
     }
 }

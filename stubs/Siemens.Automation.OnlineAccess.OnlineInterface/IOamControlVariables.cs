@@ -4,5 +4,14 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
     public interface IOamControlVariables
     {
+        /// <summary>The notifications of the item (values polled or changed).</summary>
+        IOamClientInfo ClientInfo { get; }
+
+        /// <summary>Whether the item reads or writes its variables.</summary>
+        OamControlVariablesJobItemCommand JobItemCommand { get; set; }
+
+        IOamVariablesRequest ReadRequestData { get; }
+
+        IOamVariablesRequest WriteRequestData { get; }
     }
 }

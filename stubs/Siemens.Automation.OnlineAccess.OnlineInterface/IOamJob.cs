@@ -9,6 +9,9 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
     {
         int Start();
 
+        /// <summary>The items the job runs.</summary>
+        IOamJobItems Items { get; }
+
         int Stop();
     }
 }

@@ -14,5 +14,14 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>The operating state of the device.</summary>
         IOamNodeControl NodeControl { get; }
+
+        /// <summary>The callbacks of the connection's state changes.</summary>
+        IOamInfoCallbacks StateChanges { get; }
+
+        /// <summary>The control-and-monitor access of the connection.</summary>
+        IOamControlAndMonitor ControlAndMonitor { get; }
+
+        /// <summary>The job control of the connection.</summary>
+        IOamJobControl JobControl { get; }
     }
 }
