@@ -7,6 +7,12 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public static class CoreObjectExtensions
     {
+        /// <summary>The library logic object (type, version, instance) of the core object, or null when it is none.</summary>
+        public static T GetLogicObject<T>(this Siemens.Automation.ObjectFrame.ICoreObject coreObject) where T : class
+        {
+            return Siemens.Automation.Basics.ServiceProviderHelper.AccessService<T>(coreObject);
+        }
+
         /// <summary>The property adapter of the full name among the object's properties; null where it has none.</summary>
         public static IPropertyAdapter GetAdapter(this ICoreObject coreObject, string name)
         {

@@ -18,6 +18,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         ICoreObject FindBlockByName(ICoreObject parent, BlockClass type, string name);
 
+        ICoreObject[] FindBlockByAddress(ICoreObject parent, BlockClass type, int number);
+
         /// <summary>A name for a new block under the parent, the proposed one or, where that is taken, one made unique from it.</summary>
         string GetUniqueName(ICoreObject parent, string proposedName);
 
@@ -30,7 +32,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, DatablockTypeStructure datablockType, ProgrammingLanguage language, NameObjectCollection initialValues);
 
-        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour);
+        // Without a behaviour the check is the one the new technology object dialog makes for its data blocks.
+        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour = TRefBehaviour.NamespaceProtected);
+
+        string GetUniqueName(ICoreObject parent, string proposedName);
 
         int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 
