@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
     /// version of a library type whose instances are copies. The steps of creating, instantiating, releasing and
     /// relinking a version are the derived logic's.
     /// </summary>
-    public abstract class ByCopyVersionLogicObject : IByCopyVersionObject
+    public abstract class ByCopyVersionLogicObject
     {
         /// <summary>The core object of the version.</summary>
         public ICoreObject CoreObject { get; set; }
