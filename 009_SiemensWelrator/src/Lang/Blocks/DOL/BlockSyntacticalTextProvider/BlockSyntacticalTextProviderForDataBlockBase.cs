@@ -28,6 +28,7 @@ using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 using Siemens.Welrator.Lang.LanguagePackages.Siemens.LAD.Model.OnlineBlocks;
 using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.Opns.Utilities;
+using BlockAttribute = Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute;
 
 namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 {
