@@ -62,6 +62,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         private static readonly IEnumerable<HostedPropertyDescriptor> s_DeviceConfigurationSignalPropertyDescriptors;
 
         /// <summary>
+        /// The ident of the signal's address; null where the signal has none.
+        /// </summary>
+        public Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent Ident => m_SignalIdent?.Ident;
+
+        /// <summary>
         /// Gets and sets the read-only state of the signal container.
         /// </summary>
         public bool ReadOnly

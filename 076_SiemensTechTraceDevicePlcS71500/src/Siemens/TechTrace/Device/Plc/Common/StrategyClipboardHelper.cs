@@ -9,6 +9,7 @@ using Siemens.Automation.Basics.Collections;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices.ClipboardService;
+using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
