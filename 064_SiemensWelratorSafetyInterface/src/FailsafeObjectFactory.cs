@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Safety.Interface
     using Siemens.Automation.Basics.Extensions;
     using Siemens.Welrator.Safety.Interface.Utilities;
     using IFObject = FOM.IFObject;
+    using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
     class FailsafeObjectFactory : AbstractFactory, IFailsafeObjectFactory, IFailsafeCoreObjectFactory, IFailsafeBrowsableFactory, IFomPackageInitialization, IFomPackageRegistry
     {

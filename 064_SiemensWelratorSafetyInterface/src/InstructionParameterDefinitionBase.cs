@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Safety.Interface.DataContracts;
 using IInstructionParameter = global::Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionParameter;
+using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Interface
 {

@@ -6,6 +6,7 @@ using IInterfaceValue = global::Siemens.Welrator.Safety.Interface.Trees.Coded.II
 using ILabelValue = global::Siemens.Welrator.Safety.Interface.Trees.Coded.ILabelValue;
 using InterfaceSection = global::Siemens.Welrator.Safety.Interface.Trees.Coded.InterfaceSection;
 using InterfaceType = global::Siemens.Welrator.Safety.Interface.Trees.Coded.InterfaceType;
+using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Interface
 {

@@ -6,6 +6,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.SafetyGlobalSettings;
+using CommonObjectIdService = global::Siemens.Automation.CommonServices.CommonObjectIdService;
 
 
 namespace Siemens.Welrator.Safety.Openness

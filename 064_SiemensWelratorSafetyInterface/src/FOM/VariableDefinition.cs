@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using DOLExternal = global::Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 
 namespace Siemens.Welrator.Safety.Interface.FOM
 {

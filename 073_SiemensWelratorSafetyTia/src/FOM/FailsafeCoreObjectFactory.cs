@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Interface.WrappedExceptions;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.FOM /* NEVER USE SUBNAMESPACING! */
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
+using NotNull = global::JetBrains.Annotations.NotNullAttribute;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -1,6 +1,8 @@
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
+using NotNull = global::JetBrains.Annotations.NotNullAttribute;
+using CanBeNull = global::JetBrains.Annotations.CanBeNullAttribute;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

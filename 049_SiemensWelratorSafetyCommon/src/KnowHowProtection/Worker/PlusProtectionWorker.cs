@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Safety.Common.KnowHowProtection.Worker
 {
     using System.Diagnostics.CodeAnalysis;
     using Siemens.Automation.ObjectFrame;
+    using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
     /// <summary>
     /// Worker for plus blocks. Protection is delegated to the block's language service and the

@@ -6,6 +6,7 @@ using System.Linq;
 
 using Siemens.Welrator.Lang.Types.DOLExternal;
 using Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Interfaces;
+using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 {

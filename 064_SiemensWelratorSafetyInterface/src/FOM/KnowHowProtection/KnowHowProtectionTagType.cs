@@ -2,6 +2,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection
 {
     public enum KnowHowProtectionTagType
     {
-        ReadProtection
+        ReadProtection,
+        Confidential
     }
 }

@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders;
 using Siemens.Welrator.Safety.Tia.LoadService.Upload;
+using ServiceContainer = global::Siemens.Welrator.Safety.Interface.ServiceContainer;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
 {

@@ -2,6 +2,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Tia.OnlineService.Blocks;
 using Siemens.Welrator.Safety.Tia.OnlineService.Blocks.Attributes;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer;
+using ServiceContainer = global::Siemens.Welrator.Safety.Interface.ServiceContainer;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
 {

@@ -1,6 +1,7 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
+using ServiceContainer = global::Siemens.Welrator.Safety.Interface.ServiceContainer;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
 {

@@ -9,6 +9,7 @@ using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.Funct
 using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
 using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
 using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
+using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     /// <summary>

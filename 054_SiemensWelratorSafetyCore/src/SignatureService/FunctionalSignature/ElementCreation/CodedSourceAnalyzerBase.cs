@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using IBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IBlockFunctionalElement;
     using ICodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ICodeBlockFunctionalElement;
     using IFProgramFETree = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFProgramFETree;
+    using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components;
 
     internal abstract class CodedSourceAnalyzerBase : SourceAnalyzerBase, ISourceAnalyzer
     {

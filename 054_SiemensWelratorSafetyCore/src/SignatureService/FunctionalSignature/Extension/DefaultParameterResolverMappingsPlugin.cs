@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Exte
   using System.Linq;
   using IIdentifierContext = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierContext;
   using ParameterType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterType;
+  using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;
 
   /// <summary>
   /// Provides the core function to parameter resolution from xml meta file.

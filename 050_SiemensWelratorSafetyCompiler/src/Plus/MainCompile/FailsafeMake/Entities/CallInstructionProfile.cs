@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
+using DOLExternal = global::Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.PlcLanguages.FailSafe;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Rallalia.FClassifier;
+using Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties;
 
 namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
 {

@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Siemens.Welrator.PlcLanguages.FailSafe;
 using Siemens.Welrator.Safety.Interfaces;
+using Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties;
 
 namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
 {

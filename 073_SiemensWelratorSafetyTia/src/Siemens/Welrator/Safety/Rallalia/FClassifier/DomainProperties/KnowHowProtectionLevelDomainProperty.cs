@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Rallalia.FClassifier.InternalClassifier;
 using IInternalClassifier = global::Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier.IInternalClassifier;
+using Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties;
 
 namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
 {

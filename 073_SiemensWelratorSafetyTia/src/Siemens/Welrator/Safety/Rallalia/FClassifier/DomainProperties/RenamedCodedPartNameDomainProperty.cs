@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interfaces;
+using Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties;
 
 namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
 {

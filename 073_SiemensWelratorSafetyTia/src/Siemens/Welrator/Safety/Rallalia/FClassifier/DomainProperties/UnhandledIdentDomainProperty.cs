@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.FailSafe;
 using Siemens.Welrator.Safety.Interfaces;
+using Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties;
 
 namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
 {

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER
-{
-    public class ReferenceValidRangeAttribute : System.Attribute
-    {
-    }
-}
