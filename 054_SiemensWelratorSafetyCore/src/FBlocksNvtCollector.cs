@@ -265,7 +265,7 @@ namespace Siemens.Welrator.Safety.Core
         /// </summary>
         /// <param name="member">The array type member that shall get evaluated.</param>
         /// <returns> True if Failsafe NamedValueType in combination with a code block context has been detected; False otherwise.</returns>
-        private bool IsArrayUsage(PlcLanguages.BlockInterface.IMember member)
+        private bool IsArrayUsage(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member)
         {
             if (member.TypeData.IsArray)
             {

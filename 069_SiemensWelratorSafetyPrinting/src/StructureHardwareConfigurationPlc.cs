@@ -5,7 +5,7 @@ using System.Xml;
 using Siemens.Automation.CommonServices.Printing.Content;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing;
 using Siemens.Welrator.Safety.Printing.Resources;
-using M = Siemens.Automation.CommonServices.Printing.Content.BasicPrintContent;
+using M = Siemens.Welrator.Safety.Printing.BasicPrintContent;
 
 namespace Siemens.Welrator.Safety.Printing
 {

@@ -4542,7 +4542,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// Temporary and interface locals are searched only in the current block. Globals are
         /// searched across every block of every runtime group, including the current one.
         /// </summary>
-        private bool IsIdentAccessedWriteable(Siemens.Welrator.Safety.Interface.IFailsafeParam param)
+        private bool IsIdentAccessedWriteable(Siemens.Welrator.Safety.Compiler.Classic.IFailsafeParam param)
         {
             if (IsLocalAccess(param))
             {

@@ -174,7 +174,7 @@ internal class F_Block
         }
     }
 
-    internal virtual IMember ReadItem(PLInterface.ISyntaxCheck checker, IMember parent, int index,
+    internal virtual IMember ReadItem(Siemens.Welrator.PlcLanguages.PLInterface.ISyntaxCheck checker, IMember parent, int index,
         out int value, out string comment)
     {
         // The 64-bit value is cut to int; values outside the int range wrap around.
@@ -194,7 +194,7 @@ internal class F_Block
     /// <param name="value">the value</param>
     /// <param name="comment">the comment</param>
     /// <returns></returns>
-    private protected IMember ReadItemL(PLInterface.ISyntaxCheck checker, IMember parent, int index,
+    private protected IMember ReadItemL(Siemens.Welrator.PlcLanguages.PLInterface.ISyntaxCheck checker, IMember parent, int index,
         out long value, out string comment)
     {
         value = 0;
@@ -222,7 +222,7 @@ internal class F_Block
         return item;
     }
 
-    internal virtual long GetItemValue(PLInterface.ISyntaxCheck checker, TypeClass expectedType, string valStr)
+    internal virtual long GetItemValue(Siemens.Welrator.PlcLanguages.PLInterface.ISyntaxCheck checker, TypeClass expectedType, string valStr)
     {
         long value = 0;
         if (valStr != null)

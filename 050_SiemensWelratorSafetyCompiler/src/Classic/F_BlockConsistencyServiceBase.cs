@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
       m_ChangedFModules = new List<Siemens.Welrator.Safety.Interface.FOM.IFModule>();
     }
 
-    protected void Init(int id, Siemens.Automation.DomainServices.IDomainServiceProcessState progressbar, Siemens.Automation.CommonServices.ICommand command, Siemens.Automation.DomainServices.ICompileData compileData, Siemens.Automation.DomainServices.ICompileCommonData compileCommonData)
+    protected void Init(int id, Siemens.Automation.DomainServices.IDomainServiceProcessState progressbar, Siemens.Automation.CommonServices.ICommand command, Siemens.Welrator.Lang.Build.DOLExternal.ICompileData compileData, Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData compileCommonData)
     {
       ProgressBar = progressbar;
       CompileCommand = command;
@@ -1147,9 +1147,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
     private readonly Dictionary<Int32, IFailsafeProgram> m_FailsafeProg;
 
-    private Siemens.Automation.DomainServices.ICompileCommonData m_CompileCommonData;
+    private Siemens.Welrator.Lang.Build.DOLExternal.ICompileCommonData m_CompileCommonData;
 
-    private Siemens.Automation.DomainServices.ICompileData m_CompileData;
+    private Siemens.Welrator.Lang.Build.DOLExternal.ICompileData m_CompileData;
 
   }
 }

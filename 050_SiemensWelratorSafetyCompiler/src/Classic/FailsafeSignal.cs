@@ -4,20 +4,20 @@ using Siemens.Automation.ObjectFrame;
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {
     // F-Compiler specific class
-    internal class FailsafeSignal : Siemens.Welrator.Safety.Interface.IFailsafeSignal
+    internal class FailsafeSignal : Siemens.Welrator.Safety.Compiler.Classic.IFailsafeSignal
     {
         /// <summary>
         /// Maps each runtime group that uses this signal to an int; only the keys are read here,
         /// and the value is always 0.
         /// </summary>
-        private readonly Dictionary<Siemens.Welrator.Safety.Interface.IFailsafeRuntimegroup, int> m_UsedInRtg;
+        private readonly Dictionary<Siemens.Welrator.Safety.Compiler.Classic.IFailsafeRuntimegroup, int> m_UsedInRtg;
 
         public FailsafeSignal()
         {
             m_UsedInRtg = new Dictionary<Siemens.Welrator.Safety.Interface.IFailsafeRuntimegroup, int>();
         }
 
-        public void AddGroup(Siemens.Welrator.Safety.Interface.IFailsafeRuntimegroup group)
+        public void AddGroup(Siemens.Welrator.Safety.Compiler.Classic.IFailsafeRuntimegroup group)
         {
             // Adding the same group twice keeps one entry, since Add would throw on a duplicate
             // key.

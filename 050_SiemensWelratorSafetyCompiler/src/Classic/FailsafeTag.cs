@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// Returns false when the parameter has no standard identifier or has no interface item in
         /// the group's program; the item is registered only on success.
         /// </summary>
-        public bool Init(IFailsafeParam param, Siemens.Welrator.Safety.Interface.IFailsafeRuntimegroup alg)
+        public bool Init(IFailsafeParam param, Siemens.Welrator.Safety.Compiler.Classic.IFailsafeRuntimegroup alg)
         {
             var retVal = false;
             // Stored before the null check, so a failed call still overwrites any earlier

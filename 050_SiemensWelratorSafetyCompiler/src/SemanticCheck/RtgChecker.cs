@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 
 		/// <inheritdoc/>
 		[SuppressMessage("Minor Code Smell", "S1481:Unused local variables should be removed", Justification = "To evtalin sub node, the object must be requested.")]
-		protected override void PreCheck(Interfaces.SemanticCheck.ISemanticContext context)
+		protected override void PreCheck(Siemens.Welrator.Safety.Compiler.SemanticCheck.ISemanticContext context)
 		{
 			// Marks the context as a runtime group section before the group's rules run.
 			context.SemanticContextSectionType = Interfaces.SemanticCheck.SemanticContextSectionType.Runtimegroup;
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 		}
 
 		/// <inheritdoc/>
-		protected override void PostCheck(Interfaces.SemanticCheck.ISemanticContext context)
+		protected override void PostCheck(Siemens.Welrator.Safety.Compiler.SemanticCheck.ISemanticContext context)
 		{
 			// Child blocks are checked only after the group's own rules, so their findings follow
 			// the group findings in the result.
@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 			SumResult.AddRange(feedbackCheckResult);
 		}
 
-		private IEnumerable<IFeedbackEntry> CheckChildren(Interfaces.SemanticCheck.ISemanticContext context)
+		private IEnumerable<IFeedbackEntry> CheckChildren(Siemens.Welrator.Safety.Compiler.SemanticCheck.ISemanticContext context)
 		{
 			// Every child check reads from this runtime group, so a missing group is rejected
 			// before any block is visited.

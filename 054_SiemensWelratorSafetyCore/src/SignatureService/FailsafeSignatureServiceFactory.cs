@@ -14,7 +14,7 @@ using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.CRC;
 using ICpuBase = Siemens.Welrator.Safety.Interface.FOM.ICpuBase;
-using IFailsafeSignatureService = Siemens.Welrator.Safety.Interface.IFailsafeSignatureService;
+using IFailsafeSignatureService = Siemens.Welrator.Safety.Interface.SignatureService.IFailsafeSignatureService;
 using IUnspecificOnlineCpu = Siemens.Welrator.Safety.Interface.FOM.IUnspecificOnlineCpu;
 using IFBlock = Siemens.Welrator.Safety.Interface.FOM.IFBlock;
 using IOverallSignatureCalculatorManager = Siemens.Welrator.Safety.Core.SignatureService.OverallSignature.IOverallSignatureCalculatorManager;

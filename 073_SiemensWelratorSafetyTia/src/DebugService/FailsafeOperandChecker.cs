@@ -14,7 +14,7 @@ using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Interface.Utilities.ContentIdentifiers;
 using Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties;
 using Siemens.Welrator.Safety.Tia.KnowHow;
-using OperandType = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.OperandType;
+using OperandType = Siemens.Welrator.Lang.Model.Idents.OperandType;
 
 namespace Siemens.Welrator.Safety.Tia.DebugService
 {

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     /// Class constructor.
     /// </summary>
     /// <param name="fCpu">Object instance of fail-safe control unit</param>
-    public FCpuFeatureSet(FOM.IFCpu fCpu)
+    public FCpuFeatureSet(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu)
     {
       // CpuContext is set before the features are collected. Both steps run once, in the
       // constructor, and the private setters keep them fixed afterwards.
@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
       private set;
     }
 
-    private void DetermineCpuContext(FOM.IFCpu fCpu)
+    private void DetermineCpuContext(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu)
     {
       if (fCpu.TypeInformation.IsClassic)
       {
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
       }
     }
 
-    private void AddFeatures(FOM.IFCpu fCpu)
+    private void AddFeatures(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu)
     {
       // This starts a new list on every construction. It stays empty for a CPU that matches none
       // of the checks below, for example a classic non-H, non-virtual CPU.

@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     /// </summary>
     /// <param name="fCpu">Object instance of fail-safe control unit.</param>
     /// <returns>Status of detection. Modifcations possible</returns>
-    public static bool HasFactor1WorkMemory(FOM.IFCpu fCpu)
+    public static bool HasFactor1WorkMemory(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu)
     {
       // criterion: 1200 can't have FactorImprovements 
       //            no type Plus is relevant
@@ -188,7 +188,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     /// </summary>
     /// <param name="fCpu">Object instance of fail-safe control unit.</param>
     /// <returns>Status of detection.</returns>
-    public static bool HasConsistentFDownloadRun_Full(FOM.IFCpu fCpu)
+    public static bool HasConsistentFDownloadRun_Full(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu)
     {
       // criterion: 1200 can't have FactorImprovements 
       //           no type Plus is relevant
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     /// </summary>
     /// <param name="fCpu">Object instance of fail-safe control unit.</param>
     /// <returns>Status of detection.</returns>
-    public static bool HasConsistentFDownloadRun_Partial(FOM.IFCpu fCpu)
+    public static bool HasConsistentFDownloadRun_Partial(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu)
     {
       // criterion: 1200 can't have FactorImprovements 
       //            no type Plus is relevant
@@ -279,7 +279,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     /// <param name="fCpu">Object instance of fail-safe control unit.</param>
     /// <param name="orderNumber"> string OrderNumber</param>
     /// <returns></returns>
-    private static bool IsLegacyHardwareControllerByFirmwareContextFactor1(FOM.IFCpu fCpu, string orderNumber)
+    private static bool IsLegacyHardwareControllerByFirmwareContextFactor1(Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu, string orderNumber)
     {
       // FW 2.x of a listed CPU gives true and excludes it. From 3.0 on, the same order number
       // counts as capable. A null FirmwareVersion compares as below 3.0.

@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     /// <summary>
     /// Implements <see cref="IFailsafeKnowHowFactory.GetAddressModuleKnowHow(FOM.IFCpu)"/>.
     /// </summary>
-    public IAddressModuleKnowHow GetAddressModuleKnowHow(FOM.IFCpu cpu)
+    public IAddressModuleKnowHow GetAddressModuleKnowHow(Siemens.Welrator.Safety.Interface.FOM.IFCpu cpu)
     {
       if (cpu == null)
         throw new ArgumentNullException("cpu");

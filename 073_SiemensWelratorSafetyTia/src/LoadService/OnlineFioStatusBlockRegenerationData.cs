@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// </summary>
         public static bool IsPotentialGlobalFioStatusBlock(
             Lang.BlockHandling.DOLExternal.ProgrammingLanguage programmingLanguage,
-            Lang.Types.DOLExternal.TypeSystem.BlockClass blockClass)
+            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockClass)
         {
             if (programmingLanguage !=
                 GlobalFioStatusBlockCreationData.ProgrammingLanguage)

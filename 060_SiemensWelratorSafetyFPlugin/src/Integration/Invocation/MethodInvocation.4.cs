@@ -85,7 +85,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using MemberView = Siemens.Welrator.Lang.BlockInterface.Internal.MemberView;
+using MemberView = Siemens.Welrator.Lang.BlockInterface.MemberAccess.MemberView;
 using Option = Siemens.Welrator.Safety.UI.FSettings.ProtectionLevel.Option;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation

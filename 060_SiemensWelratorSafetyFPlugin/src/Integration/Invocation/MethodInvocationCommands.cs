@@ -65,7 +65,7 @@ using Siemens.Welrator.Safety.Runtime;
 using Siemens.Welrator.Safety.Runtime.Aspects.AddressChecker;
 using Siemens.Welrator.Safety.Utilities.Common;
 using Siemens.Welrator.Safety.Utilities.IxsaLor;
-using FailsafeObjectFactory = Siemens.Welrator.Safety.Compiler.Plus.FailsafeObjectFactory;
+using FailsafeObjectFactory = Siemens.Welrator.Safety.Interface.FailsafeObjectFactory;
 using IFLADObjectFactory = Siemens.Welrator.PlcLanguages.BlockLogic.IFLADObjectFactory;
 using IGateType = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.IGateType;
 using GateType = Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType;
@@ -78,7 +78,7 @@ using DocumentFlags = Siemens.Welrator.PlcLanguages.BlockLogic.DocumentFlags;
 using DirectiveInformationMergerEx = Siemens.Welrator.Safety.Compiler.Plus.DirectiveInformationMergerEx;
 using static Siemens.Welrator.Safety.FPlugin.Integration.ChangeBridge.ChangeBridgeContainer;
 using Siemens.Welrator.Safety.Interface.Logging;
-using static Siemens.Welrator.Safety.FPlugin.Integration.Invocation.CommandProcessorExtensions;
+using static Siemens.Welrator.PlcLanguages.Utilities.CommandProcessorExtensions;
 using ITransformationCommand = Siemens.Welrator.Safety.Interface.OpennessRun.ITransformationCommand;
 
 #endregion

@@ -38,7 +38,7 @@ using Block = Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake
 using DslFunc = Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.DslFunc;
 using IWiringSupply = Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.IWiringSupply;
 using WireFunc = Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.WireFunc;
-using WiringStateElementContainer = Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.WiringStateElementContainer;
+using WiringStateElementContainer = Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.WiringStateElementContainer;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base.Compile
 {

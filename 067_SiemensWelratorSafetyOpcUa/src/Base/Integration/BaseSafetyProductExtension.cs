@@ -15,8 +15,8 @@ using Siemens.Welrator.Safety.OpcUa.Client.Integration;
 using Siemens.Welrator.Safety.OpcUa.Server.Compile;
 using Siemens.Welrator.Safety.OpcUa.Server.Integration;
 using Siemens.Welrator.Safety.Tia.LoadService;
-using IClientExtension = Siemens.Welrator.Safety.OpcUa.Client.Integration.IClientExtension;
-using IServerExtension = Siemens.Welrator.Safety.OpcUa.Server.Integration.IServerExtension;
+using IClientExtension = Siemens.Welrator.Safety.OpcUa.Base.Integration.IClientExtension;
+using IServerExtension = Siemens.Welrator.Safety.OpcUa.Base.Integration.IServerExtension;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base.Integration
 {

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
         /// Builds a definition from a block class and an online block number, for blocks that may
         /// exist only online.
         /// </summary>
-        DownloadBlockDefinition CreateDownloadBlockDefinition(Lang.Types.DOLExternal.TypeSystem.BlockClass blockType, int onlineBlockNumber);
+        DownloadBlockDefinition CreateDownloadBlockDefinition(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockType, int onlineBlockNumber);
 
         IOverwriteCategory CreateOverwriteCategory(ILoadServiceData loadServiceData, ILoadMessageGenerator loadMessageGenerator);
 

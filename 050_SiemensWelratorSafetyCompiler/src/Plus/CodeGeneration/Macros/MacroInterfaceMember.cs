@@ -490,7 +490,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
             /// <value>
             /// The reference to.
             /// </value>
-            public Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RefToKind RefTo { get; }
+            public Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind RefTo { get; }
 
             /// <summary>
             /// Gets a value indicating whether this instance is an array.

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
    {
       public int BSignature { get; }
 
-      public CalculatedFixedGenericXPArrayElementSigDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, FailsafeFixedBSignatureType fixedType, IArrayQualifier arrayQualifier, Interface.FailsafeBSignatureRangeType creationRangeType, int bSignature)
+      public CalculatedFixedGenericXPArrayElementSigDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, FailsafeFixedBSignatureType fixedType, IArrayQualifier arrayQualifier, Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType, int bSignature)
          : base(blockName, identifierName, failsafeBSignatureType, fixedType, arrayQualifier, creationRangeType)
       {
          BSignature = bSignature;

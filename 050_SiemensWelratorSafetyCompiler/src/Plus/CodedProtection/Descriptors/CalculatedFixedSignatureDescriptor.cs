@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
    {
       public FailsafeFixedBSignatureType FixedType { get; }
 
-      public CalculatedFixedSignatureDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, FailsafeFixedBSignatureType fixedType, IArrayQualifier arrayQualifier, Interface.FailsafeBSignatureRangeType creationRangeType)
+      public CalculatedFixedSignatureDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, FailsafeFixedBSignatureType fixedType, IArrayQualifier arrayQualifier, Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType)
          : base(blockName, identifierName, failsafeBSignatureType, tempIndex: 0, callNumber: 0, arrayQualifier: arrayQualifier, creationRangeType: creationRangeType)
       {
          FixedType = fixedType;

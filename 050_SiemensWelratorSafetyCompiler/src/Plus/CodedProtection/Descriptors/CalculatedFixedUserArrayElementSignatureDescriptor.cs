@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
    {
       private readonly int m_ArrayElementIndex;
 
-      public CalculatedFixedUserArrayElementSignatureDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, FailsafeFixedBSignatureType fixedType, IArrayQualifier arrayQualifier, Interface.FailsafeBSignatureRangeType creationRangeType, int arrayElementIndex)
+      public CalculatedFixedUserArrayElementSignatureDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, FailsafeFixedBSignatureType fixedType, IArrayQualifier arrayQualifier, Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType, int arrayElementIndex)
          : base(blockName, identifierName, failsafeBSignatureType, fixedType, arrayQualifier, creationRangeType)
       {
          m_ArrayElementIndex = arrayElementIndex;

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
          return 0;
       }
 
-      protected CalculatedSignatureDescriptorBase(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, int tempIndex, int callNumber, IArrayQualifier arrayQualifier, Interface.FailsafeBSignatureRangeType creationRangeType)
+      protected CalculatedSignatureDescriptorBase(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, int tempIndex, int callNumber, IArrayQualifier arrayQualifier, Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType)
          : base(identifierName, failsafeBSignatureType, tempIndex, callNumber, arrayQualifier, creationRangeType)
       {
          BlockName = blockName;

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
    /// </summary>
    internal class CalculatedStandardSignatureDescriptor : CalculatedSignatureDescriptorBase
    {
-      public CalculatedStandardSignatureDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, int tempIndex, int callNumber, IArrayQualifier arrayQualifier, Interface.FailsafeBSignatureRangeType creationRangeType)
+      public CalculatedStandardSignatureDescriptor(string blockName, string identifierName, FailsafeBSignatureType failsafeBSignatureType, int tempIndex, int callNumber, IArrayQualifier arrayQualifier, Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType)
          : base(blockName, identifierName, failsafeBSignatureType, tempIndex, callNumber, arrayQualifier, creationRangeType)
       { }
 

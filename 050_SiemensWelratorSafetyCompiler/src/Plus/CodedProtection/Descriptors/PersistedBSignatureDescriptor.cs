@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
          FailsafeBSignatureType failsafeBSignatureType,
          int tempIndex,
          IArrayQualifier arrayQualifier,
-         Interface.FailsafeBSignatureRangeType creationRangeType,
+         Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType,
          LocalConstantDefinition localConstantDefinition)
          : base(descriptorDeterminer, identifierName, failsafeBSignatureType, tempIndex, arrayQualifier, creationRangeType, localConstantDefinition)
       { }

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
          FailsafeFixedBSignatureType fixedType,
          LocalConstantDefinition localConstantDefinition,
          IArrayQualifier arrayQualifier,
-         Interface.FailsafeBSignatureRangeType rangeType = Interface.FailsafeBSignatureRangeType.DefinitionScope)
+         Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType rangeType = Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType.DefinitionScope)
          : base(descriptorDeterminer, identifierName, failsafeBSignatureType, tempIndex: 0, arrayQualifier: arrayQualifier, creationRangeType: rangeType, localConstantDefinition: localConstantDefinition)
       {
          FixedType = fixedType;

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
 
       protected PersistedSignatureDescriptorBase(IPersistedSignatureDescriptorDeterminer descriptorDeterminer, string identifierName,
          FailsafeBSignatureType failsafeBSignatureType, int tempIndex, IArrayQualifier arrayQualifier,
-         Interface.FailsafeBSignatureRangeType creationRangeType, LocalConstantDefinition localConstantDefinition)
+         Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType creationRangeType, LocalConstantDefinition localConstantDefinition)
          : base(identifierName, failsafeBSignatureType: failsafeBSignatureType, tempIndex: tempIndex, callNumber: 0, arrayQualifier: arrayQualifier, creationRangeType: creationRangeType)
       {
          if (descriptorDeterminer == null)

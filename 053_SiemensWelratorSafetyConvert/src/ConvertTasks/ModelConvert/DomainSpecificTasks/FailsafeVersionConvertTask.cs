@@ -41,7 +41,7 @@ internal class FailsafeVersionConvertTask : ModelRelocatorBusinessLogicBaseTask
     /// An ID of 0 means unset, so Value is used instead. For example, ID 0 with Value 7 gives 7,
     /// and ID 3 gives 3.
     /// </summary>
-    internal static int GetVersionId(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeVersion failsafeVersion)
+    internal static int GetVersionId(Siemens.Welrator.Safety.Model.IFailsafeVersion failsafeVersion)
     {
         return failsafeVersion.ID == 0 ? failsafeVersion.Value : failsafeVersion.ID;
     }

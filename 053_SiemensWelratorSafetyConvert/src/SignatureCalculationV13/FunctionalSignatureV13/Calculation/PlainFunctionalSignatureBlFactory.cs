@@ -18,6 +18,7 @@ using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+using IFSignatureFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IFSignatureFactory;
 using FunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.FunctionalSignatureBlFactory;
 using IPlainFunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IPlainFunctionalSignatureBlFactory;
 

@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         #region ICodedSourceAnalyzer
 
         /// <inheritdoc cref="ElementCreation.CodedSourceAnalyzerBase.AnalyzeAndTransformSource" />
-        public override Entities.IFProgramFETree AnalyzeAndTransformSource()
+        public override Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFProgramFETree AnalyzeAndTransformSource()
         {
             TreeCreator.InitializeFProgram(m_FCpu.FailsafeProgram);
 
@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         protected override void AddCodeBlock(IFBlockExtension sourceBlock,
             IInstructionBlock instructionBlock,
             IFRuntimegroup fRuntimegroup,
-            out Entities.ICodeBlockFunctionalElement addedFunctionalElement)
+            out Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ICodeBlockFunctionalElement addedFunctionalElement)
         {
             addedFunctionalElement =
                 TreeCreator.AddCodeBlock(sourceBlock, m_InstructionListBuilder.BuildInstructions(instructionBlock));
@@ -226,7 +226,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         /// <param name="block">The block.</param>
         /// <param name="blockFunctionalElement">The block functional element.</param>
         /// <exception cref="InvalidOperationException">block type must be IFCodeBlock</exception>
-        private void StorePlainFSReference(IFCodeBlock block, Entities.ICodeBlockFunctionalElement blockFunctionalElement)
+        private void StorePlainFSReference(IFCodeBlock block, Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ICodeBlockFunctionalElement blockFunctionalElement)
         {
             if (block == null)
             {

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         private readonly IFCommunicationDataAccessor m_CommunicationDataAccessor;
 
         public FCommunicationFunctionalElement(IContainerFunctionalElement parent,
-            Factories.IFSignatureFactory fSignatureFactory, IFCommunicationDataAccessor communicationDataAccessor)
+            Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory fSignatureFactory, IFCommunicationDataAccessor communicationDataAccessor)
             : base(parent, fSignatureFactory)
         {
             if (communicationDataAccessor == null)

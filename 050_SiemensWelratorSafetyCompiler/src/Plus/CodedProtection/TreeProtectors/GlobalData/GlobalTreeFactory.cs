@@ -97,13 +97,13 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
 		public Interface.Trees.Coded.IGlobalContextGroup CreateCutPointContextGroup(
 			global::Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupType globalContextGroupType,
-			params Interface.Trees.Coded.GlobalContextGroupIdentifier[] identifiers)
+			params Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier[] identifiers)
 		{
 			return new CutPointContextGroup(this, globalContextGroupType, identifiers);
 		}
 
 		public Interface.Trees.Coded.IJumpGlobalContextGroup CreateJumpGlobalContextGroup(
-			global::Siemens.Welrator.Safety.Interface.DataContracts.JumpLabelDirection direction, params Interface.Trees.Coded.GlobalContextGroupIdentifier[] identifiers)
+			global::Siemens.Welrator.Safety.Interface.DataContracts.JumpLabelDirection direction, params Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier[] identifiers)
 		{
 			// Jump groups are always created with the JumpIf group type. This is the type that the
 			// JumpIf transition filter in GetGlobalContextGroupTransitions selects on.
@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			uint jumpLabelNumber,
 			Interface.Trees.Coded.IGlobalContextLocalAccessSubRecord callRecord,
 			Interface.Trees.Coded.IJumpGlobalContextGroup belongingJump,
-			params Interface.Trees.Coded.GlobalContextGroupIdentifier[] identifiers)
+			params Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier[] identifiers)
 		{
 			// Full variant: it keeps the label name and wraps the correction section in details.
 			// The light overload below has neither.
@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			uint jumpLabelNumber,
 			Interface.Trees.Coded.IGlobalContextLocalAccessSubRecord callRecord,
 			Interface.Trees.Coded.IJumpGlobalContextGroup belongingJump,
-			params Interface.Trees.Coded.GlobalContextGroupIdentifier[] identifiers)
+			params Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier[] identifiers)
 		{
 			return new CorrectionBlockContextGroupLight(this, identifiers, globalContextGroupType, containsBlockCalls, jumpLabelNumber, callRecord, belongingJump);
 		}
@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 					block));
 		}
 
-		public Interface.Trees.Coded.GlobalContextGroupIdentifier CreateGlobalContextGroupIdentifier(global::Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifierType plainRelatedLabelName, string label)
+		public Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier CreateGlobalContextGroupIdentifier(global::Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifierType plainRelatedLabelName, string label)
 		{
 			return new global::Siemens.Welrator.Safety.Interface.Trees.Coded.GlobalContextGroupIdentifier(plainRelatedLabelName, label);
 		}

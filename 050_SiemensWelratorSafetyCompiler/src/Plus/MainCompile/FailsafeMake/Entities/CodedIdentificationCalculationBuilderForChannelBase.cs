@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
     /// Called last in OnBuild, after both members are resolved and the module driver member has
     /// been narrowed to the one child for this channel.
     /// </summary>
-    protected abstract Trees.Coded.ICodedIdentificationCalculationInput
+    protected abstract Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedIdentificationCalculationInput
       Create(CodedIdentificationBuild build, ICompileInterfaceMember relevantChannelDriverMember, ICompileInterfaceMember relevantModuleDriverMember, Direction direction);
 
     protected CodedIdentificationCalculationBuilderForChannelBase(CodedIdentificationType identificationTypeToBuild,
@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
       m_CodedIdentificationInfoProvider = codedIdentificationInfoProvider;
     }
 
-    protected sealed override Trees.Coded.ICodedIdentificationCalculationInput
+    protected sealed override Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedIdentificationCalculationInput
       OnBuild(CodedIdentificationBuild build)
     {
       // Resolving the channel criteria first also enforces the multi-instance precondition before
@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
     /// The criteria come from the driver instance when a data block exists, and otherwise from the
     /// schema of the multi-instance block. Both paths query it for the same multi-instance.
     /// </summary>
-    private ICoverChannelCriteria GetCoverChannelCriteria(Trees.Coded.IBlockEvtalinble blockEvtalinble)
+    private ICoverChannelCriteria GetCoverChannelCriteria(Siemens.Welrator.Safety.Interface.Trees.Coded.IBlockEvtalinble blockEvtalinble)
     {
       if (!blockEvtalinble.HasMultiInstance)
       {
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
     /// <summary>
     /// Returns the wiring of the instance if the given <paramref name="build"/> has an data block. Otherwise the wiring is resolved from the block interface of the instance block.
     /// </summary>
-    private Trees.Coded.IBlockEvtalinble GetModuleDriverBlockEvtalinble(CodedIdentificationBuild build,
+    private Siemens.Welrator.Safety.Interface.Trees.Coded.IBlockEvtalinble GetModuleDriverBlockEvtalinble(CodedIdentificationBuild build,
                                                                         Direction direction)
     {
       if (!build.BlockEvtalinble.HasMultiInstance)
@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
     /// selects RelevantMember and Signature selects RelevantPduMember. Any other member type throws
     /// NotImplementedException.
     /// </summary>
-    private string GetMemberNameFrom(Trees.Coded.IBlockEvtalinble evtalinble,
+    private string GetMemberNameFrom(Siemens.Welrator.Safety.Interface.Trees.Coded.IBlockEvtalinble evtalinble,
                                      CodedIdentificationModuleDriverMemberType relevantModuleDriverMember)
     {
       var codedIdentificationInput = m_CodedIdentificationInfoProvider.GetKbCodedIdentificationInput(evtalinble);

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
     {
     }
 
-    protected override Trees.Coded.ICodedIdentificationCalculationInput Create(CodedIdentificationBuild build,
+    protected override Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedIdentificationCalculationInput Create(CodedIdentificationBuild build,
                                                                                ICompileInterfaceMember relevantChannelDriverMember,
                                                                                ICompileInterfaceMember relevantModuleDriverMember,
                                                                                Direction direction)

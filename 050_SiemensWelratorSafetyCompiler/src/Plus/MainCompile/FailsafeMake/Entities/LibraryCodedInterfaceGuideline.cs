@@ -11,7 +11,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
-using ICodedInterfaceGuideline = Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Entities.ICodedInterfaceGuideline;
+using ICodedInterfaceGuideline = Siemens.Welrator.Safety.Interface.Trees.Coded.ICodedInterfaceGuideline;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using Interface;
     using Interface.SignatureService;
     using SignatureService.Factories;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// The interface signature is computed by the block interface calculator, and child value

@@ -5,6 +5,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using Factories;
     using Interface.SignatureService;
     using SignatureService.Factories;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// Hashes the section name and position of a callee parameter. Both also go into the identifier

@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using Entities;
     using Interface.SignatureService;
     using SignatureService.Factories;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     internal class FSignaturePartDataType : FSignaturePartSubPartCreator
     {

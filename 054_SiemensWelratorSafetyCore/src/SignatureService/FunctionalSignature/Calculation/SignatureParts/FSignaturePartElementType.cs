@@ -5,6 +5,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using Factories;
     using Interface.SignatureService;
     using SignatureService.Factories;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     internal class FSignaturePartElementType : FSignaturePartSubPartCreator
     {

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     using Interface.SignatureService;
     using SignatureService.Factories;
     using Visualization;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// One node of the tree of compiler expectation data. The identifier is the sibling number

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
     using Entities.Factories;
     using Factories;
     using Calculation.SignatureParts.Factories;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// Each step forwards only elements carrying TSource attributes to a hook. The hooks do nothing

@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
     using Interface.FOM;
     using Interface.CompileInterface;
     using Interface.FOM.FBlockExtensions;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// <see cref="AttributedCallDependencyResolver{TSource, TConn}"/> is responsible for resolving functional signature dependencies of attributed source elements supporting interface parameters.

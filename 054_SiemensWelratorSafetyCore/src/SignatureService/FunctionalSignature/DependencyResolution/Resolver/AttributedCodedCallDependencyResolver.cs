@@ -7,6 +7,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
     using Calculation.SignatureParts.Factories;
     using Interface.CompileInterface;
     using Interface.FOM;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// <see cref="AttributedCodedCallDependencyResolver{TSource, TConn}"/> is responsible for resolving functional signature dependencies of attributed coded source element supporting interface parameters.

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
     using Calculation.SignatureParts.Factories;
     using System;
     using System.Collections.Generic;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// <see cref="AttributedCommBlockCallDependencyResolver<TSource, TConn>"/> is responsible for resolving functional signature dependencies of attributed communication configuration block source element supporting interface parameters.

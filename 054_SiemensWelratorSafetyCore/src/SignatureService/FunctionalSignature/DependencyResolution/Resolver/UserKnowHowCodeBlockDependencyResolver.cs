@@ -9,6 +9,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
     using Factories;
     using Calculation.SignatureParts;
     using Calculation.SignatureParts.Factories;
+    using IFSignatureFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories.IFSignatureFactory;
 
     /// <summary>
     /// <see cref="UserKnowHowCodeBlockDependencyResolver"/> is responsible for resolving functional signature dependencies of <see cref="IUserKnowHowProtectedBlockFunctionalElement"/>.

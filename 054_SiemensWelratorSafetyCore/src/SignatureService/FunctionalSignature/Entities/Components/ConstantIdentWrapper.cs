@@ -270,7 +270,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// Gets the constant value.
         /// </summary>
         /// <value>The constant value.</value>
-        public PLInterface.IInitInfo ConstantValue
+        public Siemens.Welrator.PlcLanguages.PLInterface.IInitInfo ConstantValue
             => null;
 
         public bool HasBLTag

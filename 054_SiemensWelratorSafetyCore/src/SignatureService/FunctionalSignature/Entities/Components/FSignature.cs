@@ -12,7 +12,7 @@ using FSignatureTypeGroup = Siemens.Welrator.Safety.Core.SignatureService.Functi
 using IFSignatureVisualizable = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Visualization.IFSignatureVisualizable;
 using FSignatureType = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.FSignatureType;
 using FReferenceType = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.FReferenceType;
-using IFunctionalElement = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.IFunctionalElement;
+using IFunctionalElement = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFunctionalElement;
 using IFSignatureCrc = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.IFSignatureCrc;
 using FSignatureOrderAlgorithm = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.FSignatureOrderAlgorithm;
 

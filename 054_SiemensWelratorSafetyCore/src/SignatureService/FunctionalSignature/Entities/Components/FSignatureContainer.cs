@@ -7,7 +7,7 @@ using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factorie
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Visualization;
 
 using IFSignatureCombinator = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.IFSignatureCombinator;
-using IFSignatureContainer = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.IFSignatureContainer;
+using IFSignatureContainer = Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IFSignatureContainer;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
