@@ -5,7 +5,13 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     {
         System.Collections.Generic.IEnumerable<IClipboardObject> GetClipboardObjects();
 
+        /// <summary>The clipboard types of the objects the formatter holds.</summary>
+        System.Collections.Generic.ICollection<IClipboardTypeDescriptor> ClipboardTypeDescriptors { get; }
+
         /// <summary>The object goes on the clipboard in the role.</summary>
         void Add(object clipboardObject, ClipboardObjectRoles role);
+
+        /// <summary>Where the copied objects come from (the scope a paste resolves their references in).</summary>
+        ScopePath SourceScopePath { get; set; }
     }
 }

@@ -99,6 +99,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public event EventHandler HorizontallyRebuiltEvent;
 
+        public event EventHandler<ColumnHeaderGridOperationEventArgs> StartColumnHeaderGridOperation;
+
         public Control BaseControl => this;
 
         public IViewData GridData
@@ -261,6 +263,13 @@ namespace Siemens.Automation.UI.Controls.Grid
         public void ExpandAllRows()
         {
             (GridData as ViewData)?.ExpandAllRows();
+            Invalidate();
+        }
+
+        /// <summary>Collapses the rows of the grid's data (its view data collapses all its rows).</summary>
+        public void CollapseAllRows()
+        {
+            (GridData as ViewData)?.CollapseAllRows();
             Invalidate();
         }
 

@@ -30,6 +30,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>Raised after the columns were built anew.</summary>
         event EventHandler HorizontallyRebuiltEvent;
+
+        /// <summary>Raised when the column header starts an operation on columns (which a handler may refuse).</summary>
+        event EventHandler<ColumnHeaderGridOperationEventArgs> StartColumnHeaderGridOperation;
         void EditCell(object columnIdentifier, object rowIdentifier, EditModes editMode, char key = '\0');
 
         /// <summary>The control that shows this grid or part.</summary>
@@ -56,6 +59,10 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>The cell at a point of the base control, null outside the cells.</summary>
         Cell HitTest(Point point);
+
+        void ExpandAllRows();
+
+        void CollapseAllRows();
 
         Column AddColumn(string columnHeading, Column template = null);
 

@@ -18,13 +18,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         ICoreObject FindBlockByName(ICoreObject parent, BlockClass type, string name);
 
+        ICoreObject[] FindBlockByAddress(ICoreObject parent, BlockClass type, int number);
+
+        /// <summary>A name for a new block under the parent, the proposed one or, where that is taken, one made unique from it.</summary>
+        string GetUniqueName(ICoreObject parent, string proposedName);
+
+        /// <summary>A name for a new block of the kind under the parent, the proposed one or one made unique from it.</summary>
+        string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
+
         int GetNextFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);
 
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, DatablockTypeStructure datablockType, ProgrammingLanguage language, NameObjectCollection initialValues);
 
-        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour);
+        // Without a behaviour the check is the one the new technology object dialog makes for its data blocks.
+        bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour = TRefBehaviour.NamespaceProtected);
+
+        string GetUniqueName(ICoreObject parent, string proposedName);
 
         int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.OMSPlus.Managed;
+using IMember = Siemens.Automation.OMSPlus.Managed.IMember;
 
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Online;
@@ -10,6 +11,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 using Object = Siemens.Automation.OMSPlus.Managed.Object;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer;
