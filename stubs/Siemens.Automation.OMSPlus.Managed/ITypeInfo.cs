@@ -6,5 +6,11 @@ namespace Siemens.Automation.OMSPlus.Managed
     public interface ITypeInfo
     {
         IEnumerable<T> GetMembers<T>();
+
+        /// <summary>The resource id of the type information.</summary>
+        Rid RID { get; }
+
+        /// <summary>The classic, retain and volatile sizes of the type information.</summary>
+        Error GetTypeInfoLength(ref uint sizeClassic, ref uint sizeRetain, ref uint sizeVolatile);
     }
 }
