@@ -3,6 +3,10 @@ namespace Siemens.Automation.CommonServices
 {
     public class CommandResult
     {
+        public CommandResult()
+        {
+        }
+
         public CommandResult(CommandReturnCodes returnCode)
         {
             ReturnCode = returnCode;
@@ -14,6 +18,12 @@ namespace Siemens.Automation.CommonServices
             ReturnValue = returnValue;
         }
 
+        public CommandResult(CommandReturnCodes returnCode, object returnValue, System.Exception exception)
+            : this(returnCode, returnValue)
+        {
+            Exception = exception;
+        }
+
         public CommandReturnCodes ReturnCode { get; set; }
 
         /// <summary>What the command gave (e.g. the object it created), or null.</summary>
@@ -21,5 +31,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>The exception the command ended with (null where it ended without one).</summary>
         public System.Exception Exception { get; set; }
+
+        /// <summary>The feedback (messages) the command gave back, or null.</summary>
+        public object ReturnFeedback { get; set; }
     }
 }
