@@ -4,7 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 {
     /// <summary>
     /// Bit tests on flag enums, in the extension form the PLC-languages parts call them (whether any bit is set:
-    /// <see cref="FlagEnumExtensions"/> and <see cref="EnumFlagsExtensions"/>).
+    /// <see cref="EnumFlagsExtensions"/>).
     /// </summary>
     public static class EnumFlagExtensions
     {
