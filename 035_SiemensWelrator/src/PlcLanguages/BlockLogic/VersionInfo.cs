@@ -35,6 +35,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// The same as <see cref="IsIECPLDisabledForTarget"/>, asked of the controller target.
+        /// </summary>
+        public static bool IsIECPLDisabled(this ICoreObject controllerTarget)
+        {
+            return IsIECPLDisabledForTarget(controllerTarget);
+        }
+
+        /// <summary>
         /// Determines if IECPL is not available for the system version.
         /// </summary>
         /// <param name="controllerTarget">A controller target container which defines the version of the system.</param>

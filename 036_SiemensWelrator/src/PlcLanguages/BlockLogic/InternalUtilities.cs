@@ -761,7 +761,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="coreObject">CoreObject to set the mode for.</param>
         /// <param name="mode">The mode to set.</param>
         /// <param name="password">The (possible) password to set.</param>
-        public static void SetProtection(ICoreObject coreObject, Automation.ObjectFrame.ProtectionMode mode, string password = null)
+        public static void SetProtection(this ICoreObject coreObject, Automation.ObjectFrame.ProtectionMode mode, string password = null)
         {
             var coreAttributes = coreObject.GetCoreAttributes();
             // Any nonzero mode counts as know-how protection.
