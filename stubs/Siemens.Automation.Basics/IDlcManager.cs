@@ -13,11 +13,11 @@ namespace Siemens.Automation.Basics
         /// <summary>As Load(serviceId, throwOnError), of the version given.</summary>
         IDlc Load(string serviceId, string dlcVersion, bool throwOnError);
 
+        /// <summary>The DLCs that offer one of the filter's interfaces, loaded (an empty array when none does).</summary>
+        IDlc[] Load(DlcLoadFilter filter, bool loadOnlyMetaData = false);
+
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
         System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
-
-        /// <summary>The DLCs that offer one of the filter's interfaces, loaded.</summary>
-        IDlc[] Load(DlcLoadFilter filter);
 
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);

@@ -19,14 +19,20 @@ namespace Siemens.Automation.Basics
         public DictionaryEntry this[int index] => m_Values.Cast<DictionaryEntry>().ElementAt(index);
         public string[] AllKeys => m_Values.Keys.Cast<string>().ToArray();
 
+        /// <summary>The values, in the order added.</summary>
+        public object[] AllValues => m_Values.Values.Cast<object>().ToArray();
+
+        /// <summary>Whether a value of the name is held.</summary>
+        public bool Contains(string name) => m_Values.Contains(name);
+
+        /// <summary>Whether any value is held.</summary>
+        public bool HasKeys => m_Values.Count > 0;
+
         public void Add(string name, object value) => m_Values.Add(name, value);
 
         public int Count => m_Values.Count;
 
-        /// <summary>Whether the collection holds any named value.</summary>
-        public bool HasKeys => m_Values.Count > 0;
-
-        public KeysCollection Keys => new KeysCollection(m_Values.Keys);
+        public KeyCollection Keys => new KeyCollection(this);
 
         public void Remove(string name) => m_Values.Remove(name);
 
@@ -34,20 +40,26 @@ namespace Siemens.Automation.Basics
 
         public IEnumerator GetEnumerator() => m_Values.GetEnumerator();
 
-        /// <summary>The names of the collection, in the order added.</summary>
-        public class KeysCollection : ICollection
+        /// <summary>The names of a collection, in the order added.</summary>
+        public sealed class KeyCollection : ICollection, System.Collections.Generic.IEnumerable<string>
         {
-            readonly ICollection m_Keys;
+            readonly NameObjectCollection m_Owner;
 
-            internal KeysCollection(ICollection keys) { m_Keys = keys; }
+            internal KeyCollection(NameObjectCollection owner) => m_Owner = owner;
 
-            public bool Contains(string name) => m_Keys.Cast<string>().Contains(name);
+            public int Count => m_Owner.Count;
 
-            public int Count => m_Keys.Count;
-            public object SyncRoot => m_Keys.SyncRoot;
-            public bool IsSynchronized => m_Keys.IsSynchronized;
-            public void CopyTo(System.Array array, int index) => m_Keys.CopyTo(array, index);
-            public IEnumerator GetEnumerator() => m_Keys.GetEnumerator();
+            public bool IsSynchronized => false;
+
+            public object SyncRoot => m_Owner;
+
+            public bool Contains(string name) => m_Owner.Contains(name);
+
+            public void CopyTo(System.Array array, int index) => m_Owner.m_Values.Keys.CopyTo(array, index);
+
+            public System.Collections.Generic.IEnumerator<string> GetEnumerator() => m_Owner.m_Values.Keys.Cast<string>().GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         }
     }
 }

@@ -40,6 +40,16 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             public IFormatterCache ClipboardData { get; private set; }
 
             public void SetClipboardData(IFormatterCache data) => ClipboardData = data;
+
+            public object GetReadOnlyFormatter(Type formatterType, System.Windows.Forms.IDataObject dataObject) =>
+                (dataObject?.GetData(typeof(IFormatterCache)) as IFormatterCache ?? ClipboardData)?.GetReadOnlyFormatter(formatterType);
+
+            public System.Windows.Forms.IDataObject GetClipboardData() => System.Windows.Forms.Clipboard.GetDataObject();
+
+            public object GetWritableFormatter(Type formatterType) => (ClipboardData ?? (ClipboardData = new Formatters())).GetWritableFormatter(formatterType);
+
+            /// <summary>The start's clipboard has no target of its own for drops and pastes no other target takes.</summary>
+            public IClipboardTarget DefaultClipboardTarget { get; }
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>

@@ -3,7 +3,8 @@ using Siemens.Automation.CommonServices.TextEditor.Compare;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
-    public interface IPLINode
+    /// <summary>A node of a PL tree; as a change node it stands for the position at its start.</summary>
+    public interface IPLINode : IChangeNode
     {
         int UId { get; }
 
@@ -14,6 +15,12 @@ namespace Siemens.Automation.CommonServices.TextEditor
         bool IsRoot { get; }
 
         bool IsBlank { get; }
+
+        /// <summary>Whether the node's text is white space only (spaces, tabs, line ends).</summary>
+        bool IsWhitespace { get; }
+
+        /// <summary>Whether the node stands in for text still to be written (e.g. an operand not given yet).</summary>
+        bool IsPlaceHolder { get; }
 
         /// <summary>Whether the node is the end of the text.</summary>
         bool IsEoT { get; }

@@ -3,7 +3,9 @@ namespace Siemens.Automation.DomainModel
 {
     public class FunctionalObjectData
     {
-        /// <summary>The objects (e.g. blocks) generated from the functional object.</summary>
-        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId GeneratedByThis = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7743019);
+        public const string FullName = "Siemens.Automation.DomainModel.FunctionalObjectData";
+
+        /// <summary>The relation to the objects made from this one, with the number the generated types that derive from it give it.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId GeneratedByThis = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(139336);
     }
 }

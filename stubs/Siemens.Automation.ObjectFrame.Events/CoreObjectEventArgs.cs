@@ -15,7 +15,7 @@ namespace Siemens.Automation.ObjectFrame.Events
         /// <summary>The object the event is about.</summary>
         public ICoreObject CoreObject { get; }
 
-        /// <summary>The same object, under the name some listeners read it by.</summary>
+        /// <summary>The object, as the older callers name it.</summary>
         public ICoreObject Object => CoreObject;
     }
 }
