@@ -33,12 +33,5 @@ namespace Siemens.Automation.Basics.Extensions
             service = propertyAdapter?.GetService(typeof(T)) as T;
             return service != null;
         }
-
-        /// <summary>The service of type <typeparamref name="T"/> any service provider offers; false (and null) if none.</summary>
-        public static bool TryGetService<T>(this System.IServiceProvider serviceProvider, out T service) where T : class
-        {
-            service = serviceProvider?.GetService(typeof(T)) as T;
-            return service != null;
-        }
     }
 }

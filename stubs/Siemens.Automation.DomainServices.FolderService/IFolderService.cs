@@ -17,9 +17,6 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>Whether a folder can be made below the parent.</summary>
         bool CanCreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
 
-        /// <summary>Makes a folder below the parent (named afterwards by the caller).</summary>
-        Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
-
         /// <summary>Deletes the folders with what they hold.</summary>
         void DeleteFolders(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> folders);
 
