@@ -33,13 +33,6 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Name") as string;
         }
 
-        /// <summary>The object's subtype (e.g. of a system folder): its expando attribute "Subtype" (the PLC languages read it
-        /// through their own GetCoreSubtype).</summary>
-        public static string GetSubtype(this ICoreObject coreObject)
-        {
-            return (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.GetAttribute("Subtype") as string;
-        }
-
         /// <summary>The object's subtype (e.g. of a system folder): its expando attribute "Subtype".</summary>
         /// <remarks>Generic, so that where the program's own GetCoreSubtype of an ICoreObject is in scope too, that one is taken.</remarks>
         public static string GetCoreSubtype<TCoreObject>(this TCoreObject coreObject) where TCoreObject : ICoreObject

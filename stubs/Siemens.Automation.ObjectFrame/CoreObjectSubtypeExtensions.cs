@@ -1,5 +1,5 @@
-// Stand-in for the host framework's object frame: the subtype of an object, as the callers that import the object
-// frame alone ask it.
+// Stand-in for the host framework's object frame: the subtype of an object (e.g. of a system folder), as its callers
+// ask it (all of them import the object frame; one copy, so that those that import its extensions too find no second one).
 using Siemens.Automation.ObjectFrame.Extensions;
 
 namespace Siemens.Automation.ObjectFrame
