@@ -35,8 +35,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Without a behaviour the check is the one the new technology object dialog makes for its data blocks.
         bool IsNameUnique(ICoreObject scopeObject, string proposedName, ExtendedBlockType trefType, TRefBehaviour trefBehaviour = TRefBehaviour.NamespaceProtected);
 
-        string GetUniqueName(ICoreObject parent, string proposedName);
-
         int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber);
 
         IList GetBlocksByTypeAndLanguage(ISwUnit scope, BlockClass type, ProgrammingLanguage language);

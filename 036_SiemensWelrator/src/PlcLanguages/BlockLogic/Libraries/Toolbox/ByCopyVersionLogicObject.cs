@@ -18,6 +18,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
         /// <summary>The core object of the version.</summary>
         public ICoreObject CoreObject { get; set; }
 
+        /// <summary>The library type the version is a version of.</summary>
+        public ITypeObject TypeObject { get; set; }
+
+        public ITypeObject GetTypeObject() => TypeObject;
+
+        /// <summary>The versions (of other types) this version depends on.</summary>
+        public IList<IVersionObject> Dependencies { get; } = new List<IVersionObject>();
+
+        public IEnumerable<IVersionObject> GetDependencies() => Dependencies;
+
+        /// <summary>The names under which the version's parts refer to the versions it depends on.</summary>
+        public DependencyIdentifierCollection DependencyIdentifiers { get; } = new DependencyIdentifierCollection();
+
         /// <summary>
         /// Gives a part of the version's content the proposed improbable name when the version is created, so it
         /// collides with no name of the project.
