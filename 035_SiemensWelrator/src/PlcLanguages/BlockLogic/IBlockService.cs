@@ -20,6 +20,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         ICoreObject[] FindBlockByAddress(ICoreObject parent, BlockClass type, int number);
 
+        /// <summary>A name for a new block under the parent (unique among all kinds), the proposed one or one made unique from it.</summary>
+        string GetUniqueName(ICoreObject parent, string proposedName);
+
         /// <summary>A name for a new block of the kind under the parent, the proposed one or one made unique from it.</summary>
         string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
 
