@@ -327,7 +327,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 
 		public Func<bool> ShouldBeSelectedMethod { get; set; }
 
-		Rectangle[] IPaletteHeaderRenderer.ItemRectangle => m_ItemRectangles;
+		public Rectangle[] ItemRectangle => m_ItemRectangles;
 
 		bool IPaletteHeaderRenderer.MouseInArrow => m_MouseInArrow;
 

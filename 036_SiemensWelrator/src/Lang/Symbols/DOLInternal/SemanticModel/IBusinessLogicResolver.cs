@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel
     /// </summary>
     public interface IBusinessLogicResolver
     {
+        /// <summary>The business logic object (e.g. the block) a declaration stands for; null where it is none of that type.</summary>
+        T GetBusinessLogic<T>(Declaration.IDeclaration declaration) where T : class;
     }
 }

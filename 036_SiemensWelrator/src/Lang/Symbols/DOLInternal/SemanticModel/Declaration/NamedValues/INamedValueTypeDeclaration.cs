@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.Na
     {
         /// <summary>The type's name with its namespace.</summary>
         string FullyQualifiedName { get; }
+
+        /// <summary>Whether the type is one of the system's (not declared by the user).</summary>
+        bool IsSystemType { get; }
     }
 }
