@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 namespace Siemens.Automation.CommonServices
 {
     [Serializable]
-    public class UserException : Exception
+    public class UserException : UserExceptionBase
     {
         public UserException()
         {

@@ -14,6 +14,12 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>Whether the meta of the project defines the folder type.</summary>
         bool IsDefinedInMeta(string folderTypeName);
 
+        /// <summary>Whether a folder can be made below the parent.</summary>
+        bool CanCreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
+
+        /// <summary>Deletes the folders with what they hold.</summary>
+        void DeleteFolders(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> folders);
+
         Siemens.Automation.Basics.Browsing.IBrowsable[] GetVirtualFolders(Siemens.Automation.Basics.Browsing.IBrowsable parent, string relationName);
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the host framework's Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider class AcpMappingProviderFactory, as the PLC languages name it:
-// a mapping provider that hands each command on to the given function.
+// makes a mapping provider of the method that maps a command to its operations.
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.CommonServices;
@@ -8,19 +8,13 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlPr
 {
     public class AcpMappingProviderFactory
     {
-        public static IAcpMappingProvider Create(Func<ICommand, IEnumerable<AcpOperationInfo>> getAcpOperationInfo)
-        {
-            return new FunctionMappingProvider(getAcpOperationInfo);
-        }
+        public static IAcpMappingProvider Create(Func<ICommand, IEnumerable<AcpOperationInfo>> getAcpOperationInfo) => new MappingProvider(getAcpOperationInfo);
 
-        private sealed class FunctionMappingProvider : IAcpMappingProvider
+        sealed class MappingProvider : IAcpMappingProvider
         {
-            private readonly Func<ICommand, IEnumerable<AcpOperationInfo>> m_GetAcpOperationInfo;
+            readonly Func<ICommand, IEnumerable<AcpOperationInfo>> m_GetAcpOperationInfo;
 
-            public FunctionMappingProvider(Func<ICommand, IEnumerable<AcpOperationInfo>> getAcpOperationInfo)
-            {
-                m_GetAcpOperationInfo = getAcpOperationInfo ?? throw new ArgumentNullException(nameof(getAcpOperationInfo));
-            }
+            public MappingProvider(Func<ICommand, IEnumerable<AcpOperationInfo>> getAcpOperationInfo) => m_GetAcpOperationInfo = getAcpOperationInfo;
 
             public IEnumerable<AcpOperationInfo> GetAcpOperationInfo(ICommand command) => m_GetAcpOperationInfo(command);
         }

@@ -7,7 +7,7 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlPr
 {
     public interface IAcpMappingProvider
     {
-        /// <summary>The access-control operations the command needs.</summary>
+        /// <summary>The operations the command needs; null when the provider doesn't map it.</summary>
         IEnumerable<AcpOperationInfo> GetAcpOperationInfo(ICommand command);
     }
 }

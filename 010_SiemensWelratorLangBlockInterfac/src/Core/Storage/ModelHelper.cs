@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.DomainServices.FolderService;
@@ -85,7 +86,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
         }
 
-        public static InterfacePartVersion GetProjectVersion(IIECPLObject block)
+        public static InterfacePartVersion GetProjectVersion(this IIECPLObject block)
         {
             // While the system library is being created, the oldest part version is always used,
             // whatever the PLC's compatibility version.

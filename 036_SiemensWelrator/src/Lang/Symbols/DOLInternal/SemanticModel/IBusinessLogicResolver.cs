@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel
     /// </summary>
     public interface IBusinessLogicResolver
     {
-        /// <summary>The business logic object (e.g. the block) a declaration stands for; null where it is none of that type.</summary>
+        /// <summary>The business logic object of type T behind the declaration; null when it has none of that type.</summary>
         T GetBusinessLogic<T>(Declaration.IDeclaration declaration) where T : class;
     }
 }

@@ -1,13 +1,14 @@
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolLinking
 {
     /// <summary>
-    /// The outcome of looking up a symbol by its namespace parts: the declaration the leading parts
-    /// name (null where none matches) and the parts that follow it (a structure path in it).
+    /// The outcome of looking up a symbol by its namespace parts.
     /// </summary>
     public interface ISymbolResolution
     {
-        Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration Declaration { get; }
+        /// <summary>The declaration the symbol was linked to; null where none matched.</summary>
+        SemanticModel.Declaration.IDeclaration Declaration { get; }
 
-        System.Collections.Generic.IEnumerable<string> StructureParts { get; }
+        /// <summary>The names of the path below the declaration (a structure's members); empty where the symbol names the whole declaration.</summary>
+        System.Collections.Generic.IList<string> StructureParts { get; }
     }
 }
