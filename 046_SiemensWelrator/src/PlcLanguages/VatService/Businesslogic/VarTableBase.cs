@@ -140,6 +140,19 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     // A table keeps no force values of its own: the force table of the device holds them
     // (VarTableForceStatus), and the tables that force through it override these members.
 
+    /// <summary>
+    /// The handlers added to ForceJobResultEvent; the kinds of table add and remove them there.
+    /// </summary>
+    public JobResultHandler ForceJobResultEventProperty { get; set; }
+
+    /// <summary>
+    /// Hands a force job result on to the handlers of ForceJobResultEvent.
+    /// </summary>
+    public void FireClientNotification(object resultObject, JobResultArgs resultArgs)
+    {
+      ForceJobResultEventProperty?.Invoke(resultObject, resultArgs);
+    }
+
     public virtual ICommentLineSupport CommentLineSupport
     {
       get { return null; }
