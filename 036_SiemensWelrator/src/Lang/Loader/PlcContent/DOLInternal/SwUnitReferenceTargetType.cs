@@ -20,6 +20,10 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
         /// <summary>A global data block.</summary>
         GlobalDb = 1 << 2,
         /// <summary>All of the above.</summary>
-        Default = ProgUnit | TechnologyObject | GlobalDb
+        Default = ProgUnit | TechnologyObject | GlobalDb,
+        /// <summary>A counter (value as in the ProgUnit.DOLExternal enum).</summary>
+        Counter = 128,
+        /// <summary>A timer (value as in the ProgUnit.DOLExternal enum).</summary>
+        Timer = 4096
     }
 }
