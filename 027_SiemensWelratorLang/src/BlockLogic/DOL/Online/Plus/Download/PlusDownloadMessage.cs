@@ -47,6 +47,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     internal const string s_PreviewPasswordMessageId = "PasswordCheckMessage";
     internal const string s_PreviewPasswordTooltipId = "DynamicBindingTooltip";
 
+    // The category line of the checks before download that need no input (the id the rules use
+    // literally), and the message of an internal error shown there.
+    internal const string CATEGORY_LINE_LOAD_CONDITION_B4_DOWNLOAD_NO_INPUT = "CheckBeforeDownloadWithoutInput";
+    internal const string MSG_INTERNAL_ERROR = "InternalError";
+
     private const string s_AssemblyName = "Siemens.Welrator.Lang.BlockLogic";
     private const string s_ResourceName = "Siemens.Welrator.PlcLanguages.BlockLogic.FeedbackBlocklogic";
 
