@@ -162,7 +162,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		VIRTUAL = 75,
 		LOCAL = Local,
 		REFERENCE_STAT = 76,
-		FromOperandScope = 77,
 		TLGlobal = 78,
 		DBPointer = 79,
 		Global_Memory = 80,

@@ -82,7 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.MC7plus
     /// of the enumeration type Scope.
     /// </summary>
     /// <returns>The corresponding enumeration value.</returns>
-    public static Scope FromOperandScope(IdentScope scope)
+    public static Scope FromOperandScope(this IdentScope scope)
     {
       // Each case reverses one case of ToOperandScope, so both methods must list the same twelve
       // pairs.
