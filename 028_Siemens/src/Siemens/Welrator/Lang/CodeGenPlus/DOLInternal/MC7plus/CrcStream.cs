@@ -8,5 +8,13 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
     public abstract class CrcStream : Stream
     {
         public abstract uint Crc { get; }
+
+        /// <summary>
+        /// The CRC of what has been written so far, as the recode support reads it.
+        /// </summary>
+        public uint GetCurrentCrc()
+        {
+            return Crc;
+        }
     }
 }

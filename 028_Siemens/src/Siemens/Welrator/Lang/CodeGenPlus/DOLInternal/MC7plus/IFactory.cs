@@ -13,7 +13,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
         ICsiVerifier CreateCsiVerifier();
         IMC7plusBinaryWriter CreateMC7plusBinaryWriter(Stream codeOutput, IImmediateLongTable immLongOutput);
         IMC7plusDataAddressEncoder CreateDataAddressEncoder();
-        CrcStream CreateCrcStream(Stream dataOutput, uint startValue);
+        // One argument starts the CRC at 1, as the compilers' own CreateCrcStream(Stream) does.
+        CrcStream CreateCrcStream(Stream dataOutput, uint startValue = 1);
         IMC7plusUsedLanguageLevelDetector CreateMc7PlusUsedLanguageLevelDetector();
         IImmediateLongTable CreateImmediateLongTable();
         IMacCalculator CreateMacCalculator();
