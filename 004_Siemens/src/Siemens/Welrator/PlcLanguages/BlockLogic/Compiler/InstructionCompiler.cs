@@ -879,7 +879,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                     // Output conversion goes from formal type to actual type. Here only a temp of
                     // the formal type is substituted; the actual convert statement is emitted
                     // after the instruction in the post-compile step.
-                    if (formalTypeOpType != TypeClass.Empty && NeedsOutputConversion(formalTypeOpType, actualValue.Operand.Type.TypeClass))
+                    if (formalTypeOpType != TypeClass.Empty && NeedsOutputConversion(formalTypeOpType, actualValue.Operand.AsIOperand().Type.TypeClass))
                     {
                         IReference tempRef = CompilerTempIdentProvider.GetTempRef(
                             actualValue.UId, GetSplType(0, formalTypeOpType, formalTypeOpType.ToString()), false);
@@ -1002,7 +1002,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                     // The output check does not test for an Empty formal type the way the
                     // pre-compile step does. It relies on compileValues holding the temp only
                     // where a conversion was set up there.
-                    if (NeedsOutputConversion(formalTypeOpType, actualValue.Operand.Type.TypeClass))
+                    if (NeedsOutputConversion(formalTypeOpType, actualValue.Operand.AsIOperand().Type.TypeClass))
                     {
                         IReference srcRef = actualValue;
                         if (libParam.Section == Section.InOut)

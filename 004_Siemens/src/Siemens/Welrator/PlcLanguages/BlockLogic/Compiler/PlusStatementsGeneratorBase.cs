@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo;
 using Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler;
 using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
@@ -339,7 +340,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                 }
             }
 
-            ISplSwType referenceType = reference.Operand.Type;
+            ISplSwType referenceType = reference.Operand.AsIOperand().Type;
             // A null result means the reader has no way to read this operand type, and nothing is
             // inserted.
             ReadDebugOperand<IDebugValue> debugOperand = m_DebugOperandReader.ReadOperand( reference.Operand, referenceType.TypeClass );

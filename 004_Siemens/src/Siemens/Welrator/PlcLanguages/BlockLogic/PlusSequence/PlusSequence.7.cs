@@ -371,7 +371,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 IPlusStatement lwlStmt = NewPlusStatement(Statement);
                 // Types[0] follows the operand's basic type; Types[1] is fixed at DWord for the
                 // accumulator slot.
-                lwlStmt.Types[0] = PlusExpandUtilities.GetBasicType(Statement.Operands[0].Operand.Type.TypeClass);
+                lwlStmt.Types[0] = PlusExpandUtilities.GetBasicType(Statement.Operands[0].Operand.AsIOperand().Type.TypeClass);
                 lwlStmt.Types[1] = TypeClass.DWord;
 
                 IIdent srcIdent;
@@ -391,7 +391,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 INativeIdent rightOperandSlot4 = DIRECT_GLOBAL_SLOT32_ACCU(1, lwlStmt, 1);
                 bool isSlot4Added = rightOperandSlot4 != null;
 
-                TypeClass tcv = Statement.Operands[0].Operand.Type.TypeClass;
+                TypeClass tcv = Statement.Operands[0].Operand.AsIOperand().Type.TypeClass;
                 TypeClass basicTCV = PlusExpandUtilities.GetBasicType(tcv);
                 Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue opDebugVal = DebugInfo.Read(srcIdent, basicTCV);
                 // The value is read as the basic type but displayed as the hardware base type of
@@ -438,7 +438,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 IGlobalAccess globalAccess = Statement.Operands[0].Operand as IGlobalAccess;
 
                 IPlusStatement stmt = NewPlusStatement(Statement, PlusOperator.L_MEM);
-                stmt.Types[0] = PlusExpandUtilities.GetBasicType(Statement.Operands[0].Operand.Type.TypeClass);
+                stmt.Types[0] = PlusExpandUtilities.GetBasicType(Statement.Operands[0].Operand.AsIOperand().Type.TypeClass);
                 IIdent srcIdent;
 
                 if (globalAccess != null)     // direct global access
@@ -454,7 +454,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 INativeIdent rightOperandSlot4 = DIRECT_GLOBAL_SLOT32_ACCU(1, stmt, 1);
                 bool isSlot4Added = rightOperandSlot4 != null;
 
-                TypeClass tcv = Statement.Operands[0].Operand.Type.TypeClass;
+                TypeClass tcv = Statement.Operands[0].Operand.AsIOperand().Type.TypeClass;
                 TypeClass basicTCV = PlusExpandUtilities.GetBasicType(tcv);
                 Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue opDebugVal = DebugInfo.Read(srcIdent, basicTCV);
                 DisplayValue(Statement, OPERAND_INFO, opDebugVal, HWOperandTypeMapping.HWTypeToBaseType(tcv));
@@ -527,7 +527,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 IGlobalAccess globalAccess = Statement.Operands[0].Operand as IGlobalAccess;
                 IPlusStatement stateTCS = null;
 
-                TypeClass tcv = Statement.Operands[0].Operand.Type.TypeClass;
+                TypeClass tcv = Statement.Operands[0].Operand.AsIOperand().Type.TypeClass;
                 TypeClass basicTCV = PlusExpandUtilities.GetBasicType(tcv);
 
                 if (m_EnableTCS)

@@ -333,7 +333,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent indexIdent = ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent)simAccess).IdentManager.Get(structAccessObject.RefIdIndices[indexNr]);
                             int indexIdentIntVal = 0;
                             Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent indexAccessIdent = null;
-                            TypeClass indexType = indexIdent.Type.TypeClass;
+                            TypeClass indexType = indexIdent.AsIOperand().Type.TypeClass;
                             if (indexIdent is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant)
                             {
                                 // Immediate index

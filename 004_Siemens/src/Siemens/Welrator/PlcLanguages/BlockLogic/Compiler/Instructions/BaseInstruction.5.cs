@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         {
             // A null operand type does not return early here; it falls through and the operand's
             // own RefId is used as the native indirect base.
-            var operandType = variantOrPointerOrReference.Operand.Type;
+            var operandType = variantOrPointerOrReference.Operand.AsIOperand().Type;
             if (operandType != null
                 && operandType.TypeClass != TypeClass.VARIANT
                 && operandType.TypeClass != TypeClass.POINTER
@@ -52,8 +52,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // through a temp native pointer bound to the member's slot; plain POINTER operands
             // (and null types) use their RefId directly.
             INativeIndirect nativeIndirect;
-            if (variantOrPointerOrReference.Operand.Type != null && 
-                (variantOrPointerOrReference.Operand.Type.TypeClass == TypeClass.VARIANT || variantOrPointerOrReference.Operand.Type.TypeClass == TypeClass.HW_POINTER)
+            if (variantOrPointerOrReference.Operand.AsIOperand().Type != null && 
+                (variantOrPointerOrReference.Operand.AsIOperand().Type.TypeClass == TypeClass.VARIANT || variantOrPointerOrReference.Operand.AsIOperand().Type.TypeClass == TypeClass.HW_POINTER)
                 )
             {
                 ISimaticStorage welratorStorage = variantOrPointerOrReference.Operand as ISimaticStorage;
@@ -483,7 +483,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             if (setType)
             {
                 // must be set if we are using NADDR_GRANT without typeref
-                IConstant type_ref = CompilerTempIdentProvider.CreateTempConstant(varOrArray.Operand.Type.Rid, TypeClass.UDINT);
+                IConstant type_ref = CompilerTempIdentProvider.CreateTempConstant(varOrArray.Operand.AsIOperand().Type.Rid, TypeClass.UDINT);
                 IReference type_refReference = new InstructionCompilerReference(varOrArray.UId, type_ref);
                 GenerateSET_TYPE(instructionCompilerStatementList, pointer, type_refReference);
             }

@@ -273,7 +273,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 var preConvertedValue = PreConvertActualValues[i];
                 if ((preConvertedValue != null)
-                    && ImplicitConvertHelper.NeedsOutputConversion(valueType, preConvertedValue.Operand.Type.TypeClass))
+                    && ImplicitConvertHelper.NeedsOutputConversion(valueType, preConvertedValue.Operand.AsIOperand().Type.TypeClass))
                 {
                     var actualValue = ActualValues[i];
                     Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface.IConvertInfo convertInfo;

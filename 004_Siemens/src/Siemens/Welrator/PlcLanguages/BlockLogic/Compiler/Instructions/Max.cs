@@ -128,7 +128,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             switch (libPara.Section)
             {
               case Section.Input:
-                if (actualValue.Operand.Type.TypeClass != TypeClass.DateTime)
+                if (actualValue.Operand.AsIOperand().Type.TypeClass != TypeClass.DateTime)
                 {
                   // The temporary takes the operand's UId, so the later conversion statements
                   // still point at the user's operand.
@@ -271,7 +271,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
               {
                 // Only temporaries created above have a type other than eSrcType, so already
                 // matching outputs are not written back.
-                if (processValue.Operand.Type.TypeClass != eSrcType)
+                if (processValue.Operand.AsIOperand().Type.TypeClass != eSrcType)
                 {
                   ImplicitConvertHelper.GenerateImplicitOutputConvert(instructionCompilerStatementList,
                     GenerateEn,

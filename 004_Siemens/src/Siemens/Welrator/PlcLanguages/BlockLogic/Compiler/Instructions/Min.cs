@@ -123,7 +123,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             switch (libPara.Section)
             {
               case Section.Input:
-                if (actualValue.Operand.Type.TypeClass != TypeClass.DateTime)
+                if (actualValue.Operand.AsIOperand().Type.TypeClass != TypeClass.DateTime)
                 {
                   // The temporary takes the operand's UId, so the conversion statements still
                   // point at the user's operand.
@@ -257,7 +257,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
               {
                 // Only temporaries created above differ from eSrcType, so only they are written
                 // back.
-                if (processValue.Operand.Type.TypeClass != eSrcType)
+                if (processValue.Operand.AsIOperand().Type.TypeClass != eSrcType)
                 {
                   ImplicitConvertHelper.GenerateImplicitOutputConvert(instructionCompilerStatementList,
                     GenerateEn,

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
@@ -211,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions {
 		protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList) {
 			// The second statement type comes from the actual operand type of value 1 rather than
 			// from a fixed class.
-			var type = ActualValues[1].Operand.Type.TypeClass;
+			var type = ActualValues[1].Operand.AsIOperand().Type.TypeClass;
 			// Time is passed on as Dint, so a Time operand produces the same statement types as a
 			// Dint operand.
 			if (type == TypeClass.Time) {
@@ -235,7 +236,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions {
 		}
 
 		protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList) {
-			var type = ActualValues[1].Operand.Type.TypeClass;
+			var type = ActualValues[1].Operand.AsIOperand().Type.TypeClass;
 			if (type == TypeClass.Time) {
 				type = TypeClass.Dint;
 			}
