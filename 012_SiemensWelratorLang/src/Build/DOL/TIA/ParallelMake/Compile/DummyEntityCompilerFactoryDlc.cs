@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.Build.DOLInternal.Compile;
 using Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
+using Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler;
 using Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner;
 using Siemens.Welrator.Lang.Infrastructure.DI.BuildSystem;
 using Siemens.Welrator.Lang.IPI;
@@ -20,7 +21,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Compile
     /// </summary>
     internal class DummyEntityCompilerFactoryDlc : DlcBase, ICompilerPlugIn
     {
-        public IEntityCompiler CreateCompiler(ICompileEntity compileEntity, ICompileSession compileSession)
+        public IEntityCompiler CreateCodeCompiler(ICompileEntity compileEntity, ICompileSession compileSession)
         {
             // Casts without checks: the entity must be a block entity whose object also implements
             // ITargetInfoProvider, or an InvalidCastException follows.
@@ -54,6 +55,32 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Compile
             }
 
             return new DummyCompileResultSynchronizer(logger, readerPayload);
+        }
+
+        // Only the code compile is simulated: the other phases of the workflow do nothing.
+        public IEntityCompileWorkflow GetEntityCompileWorkflow(ICompileEntity compileEntity)
+        {
+            return EntityCompileWorkflow.BackgroundCompileOnly;
+        }
+
+        public IEntityInterfaceCompiler CreateInterfaceCompiler(ICompileEntity compileEntity)
+        {
+            return NoOpCompiler.CreateInterfaceCompiler();
+        }
+
+        public IEntityEnvironmentRestorer CreateEnvironmentRestorer(ICompileEntity compileEntity)
+        {
+            return NoOpCompiler.CreateEntityEnvironmentRestorer();
+        }
+
+        public IEntityBodyPreparer CreateBodyPreparer(ICompileEntity compileEntity)
+        {
+            return NoOpCompiler.CreateEntityBodyPreparer();
+        }
+
+        public IEntityForegroundCompiler CreateForegroundCompiler(ICompileEntity compileEntity)
+        {
+            return NoOpCompiler.CreateEntityForegroundCompiler();
         }
 
         /// <summary>

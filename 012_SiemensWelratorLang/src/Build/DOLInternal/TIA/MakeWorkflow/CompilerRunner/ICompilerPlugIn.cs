@@ -1,3 +1,8 @@
+using Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler;
+using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner;
+using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
+using Siemens.Welrator.Lang.Build.DOLInternal.TIA.EntityCompiler;
+
 namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunner
 {
     /// <summary>
@@ -5,5 +10,18 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunne
     /// </summary>
     public interface ICompilerPlugIn
     {
+        IEntityCompiler CreateCodeCompiler(ICompileEntity compileEntity, ICompileSession compileSession);
+
+        IEntityInterfaceCompiler CreateInterfaceCompiler(ICompileEntity compileEntity);
+
+        ICompileResultSynchronizer CreateResultSynchronizer(ICompileLogger logger, ICompileEntity compileEntity, CompileResult compileResult);
+
+        IEntityCompileWorkflow GetEntityCompileWorkflow(ICompileEntity compileEntity);
+
+        IEntityEnvironmentRestorer CreateEnvironmentRestorer(ICompileEntity compileEntity);
+
+        IEntityBodyPreparer CreateBodyPreparer(ICompileEntity compileEntity);
+
+        IEntityForegroundCompiler CreateForegroundCompiler(ICompileEntity compileEntity);
     }
 }
