@@ -16,5 +16,11 @@ namespace Siemens.Automation.CommonServices.Library
 
         /// <summary>Sets the highest version that is not in work; false (version unchanged) when there is none.</summary>
         bool TryGetMaxVersionNotInWork(ref IVersionObject version);
+
+        /// <summary>The identity of the type.</summary>
+        System.Guid Guid { get; }
+
+        /// <summary>The namespace the type's name stands in (empty when none).</summary>
+        string Namespace { get; }
     }
 }

@@ -15,5 +15,11 @@ namespace Siemens.Automation.CommonServices.Library
 
         /// <summary>The names under which the version's parts refer to its dependencies.</summary>
         DependencyIdentifierCollection DependencyIdentifiers { get; }
+
+        /// <summary>The identity of the version.</summary>
+        System.Guid Guid { get; }
+
+        /// <summary>Whether the version is the one its type instantiates by default.</summary>
+        bool IsDefaultVersion();
     }
 }

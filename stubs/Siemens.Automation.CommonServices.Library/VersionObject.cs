@@ -27,5 +27,9 @@ namespace Siemens.Automation.CommonServices.Library
         public System.Collections.Generic.IEnumerable<IVersionObject> GetDependencies() => Dependencies;
 
         public DependencyIdentifierCollection DependencyIdentifiers { get; } = new DependencyIdentifierCollection();
+
+        public System.Guid Guid { get; set; }
+
+        public bool IsDefaultVersion() => TypeObject != null && TypeObject.TryGetDefaultVersion(out IVersionObject defaultVersion) && ReferenceEquals(defaultVersion, this);
     }
 }
