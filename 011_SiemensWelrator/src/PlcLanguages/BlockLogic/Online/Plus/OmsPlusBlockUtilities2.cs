@@ -793,7 +793,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
     /// 0. A failed element read stops the sum early and returns the partial total, for example 8
     /// when the second of two 8-byte elements fails.
     /// </summary>
-    public static long SparseArrayGetSize(OMSPlus.Managed.Value refData)
+    public static long SparseArrayGetSize(this OMSPlus.Managed.Value refData)
     {
       long mediumSize = 0;
 
