@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface
         /// <param name="errorFeedback">The error feedback to which this error should be logged.</param>
         /// <param name="errorKind">The kind of error this was.</param>
         /// <param name="extendedErrorInfo">Extended information data, which also belongs to that error. Can be null.</param>
-        public static void LogPartError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo)
+        public static void LogPartError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo = null)
         {
             // This check runs before the element type is chosen, so a missing feedback throws at
             // once instead of a null reference failing later.
@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface
         /// <param name="errorFeedback">The error feedback to which this error should be logged.</param>
         /// <param name="errorKind">The kind of error this was.</param>
         /// <param name="extendedErrorInfo">Extended information data, which also belongs to that error. Can be null.</param>
-        public static void LogWireError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo)
+        public static void LogWireError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo = null)
         {
             if (errorFeedback == null)
             {
@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface
         /// <param name="errorFeedback">The error feedback to which this error should be logged.</param>
         /// <param name="errorKind">The kind of error this was.</param>
         /// <param name="extendedErrorInfo">Extended information data, which also belongs to that error. Can be null.</param>
-        public static void LogReferenceError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo)
+        public static void LogReferenceError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo = null)
         {
             if (errorFeedback == null)
             {
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface
         /// <param name="errorFeedback">The error feedback to which this error should be logged.</param>
         /// <param name="errorKind">The kind of error this was.</param>
         /// <param name="extendedErrorInfo">Extended information data, which also belongs to that error. Can be null.</param>
-        public static void LogNetError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo)
+        public static void LogNetError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo = null)
         {
             if (errorFeedback == null)
             {
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface
         /// <param name="errorFeedback">The error feedback to which this error should be logged.</param>
         /// <param name="errorKind">The kind of error this was.</param>
         /// <param name="extendedErrorInfo">Extended information data, which also belongs to that error. Can be null.</param>
-        public static void LogConnectionError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo)
+        public static void LogConnectionError(this IErrorFeedback errorFeedback, ErrorKind errorKind, IExtendedErrorInfo extendedErrorInfo = null)
         {
             if (errorFeedback == null)
             {
