@@ -16,7 +16,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFAndLREFUpdate
 		OnlyOneContact,
 		OnlyOneNegatedContact,
 		More,
-		Powerline
+		Powerline,
+		ContactNormalAndShortWire,
+		ContactNegatedAndShortWire,
+		CoilNormalAndShortWire,
+		CoilNegatedAndShortWire
 	}
 
 	/// <summary>

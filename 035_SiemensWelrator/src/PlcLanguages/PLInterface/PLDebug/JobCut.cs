@@ -77,6 +77,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		OnlineValidated = 41,
 		Positive = 42,
 		None = 43,
+		Busy = 44,
+		Idle = 45,
 	}
 
 	/// <summary>
