@@ -41,5 +41,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		IsNotArray = 0x100000,
 		TypedConstant = 1 << 21,
 		IECType = 1 << 22,
+		// Flags 020's pin type checks test on a constant's value.
+		StringParseErrorsDefaulted = 1 << 23,
+		Literal = 1 << 24,
 	}
 }
