@@ -59,5 +59,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     QI = 1073741825,
     Constant = 1073741826,
     UByte = 1073741827,
+    // 020's global ident factory and net check: plain absolute access (no modifier), hex display, no access.
+    Absolute = None,
+    Hex = 1073741828,
+    NoAccess = 1073741829,
   }
 }
