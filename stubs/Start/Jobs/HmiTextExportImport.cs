@@ -175,17 +175,10 @@ namespace Start.Jobs
                                 }
                                 // The command's work has run once no window but the main one is shown (a dialog worked in this
                                 // tick returns to its caller only after it). Inside a closed dialog's loop, not yet left, the main
-                                // window stays open: each later tick closes it again; one disposed there leaves the loop on its own.
-                                if (!acted && queued && Application.OpenForms.Cast<Form>().All(f => f == frame || !f.Visible || earlier.Contains(f)))
+                                // window stays open: each later tick closes it again.
+                                if (!acted && queued && !frame.IsDisposed && Application.OpenForms.Cast<Form>().All(f => f == frame || !f.Visible || earlier.Contains(f)))
                                 {
-                                    if (frame.IsDisposed)
-                                    {
-                                        Application.ExitThread();
-                                    }
-                                    else
-                                    {
-                                        frame.Close();
-                                    }
+                                    frame.Close();
                                 }
                             };
                             frame.Shown += (sender, e) => frame.BeginInvoke((System.Action)(() =>
