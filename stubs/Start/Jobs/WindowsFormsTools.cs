@@ -281,14 +281,34 @@ namespace Start.Jobs
                 failure = failure ?? e.Exception;
                 form.Close();
             };
+            // The loop ends when the form closes: the toolkit asks it to through the main form's window. Where the form
+            // closed inside another loop (a dialog's), that loop took the request, and the window is gone once this one is
+            // idle again: a hidden window of this thread takes the form's place to ask again.
+            var context = new ApplicationContext(form);
+            bool closed = false;
+            form.FormClosed += (s, e) => closed = true;
+            Form anchor = null;
+            EventHandler idle = (s, e) =>
+            {
+                if (closed && anchor == null)
+                {
+                    anchor = new Form { ShowInTaskbar = false };
+                    IntPtr window = anchor.Handle;
+                    context.MainForm = anchor;
+                    context.ExitThread();
+                }
+            };
             Application.ThreadException += failed;
+            Application.Idle += idle;
             try
             {
-                Application.Run(form);
+                Application.Run(context);
             }
             finally
             {
+                Application.Idle -= idle;
                 Application.ThreadException -= failed;
+                anchor?.Dispose();
             }
             return failure;
         }
