@@ -17,7 +17,6 @@ namespace Siemens.Automation.ReleaseManagement.ReleaseCheckInfos { }
 namespace Siemens.Automation.UserManagement.BL { }
 namespace Siemens.Automation.UserProjectManagement.DataAbstraction { }
 // The program's own:
-namespace Siemens.Welrator.AlarmServices.DataBinding.TypeConverters { }
 namespace Siemens.Welrator.AlarmServices.Helper { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.Alarm { }
 namespace Siemens.Welrator.AlarmServices.Interfaces.AlarmMessages { }

@@ -17,5 +17,7 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         YesToAll = 8,
         /// <summary>The name the make gives <see cref="Ok"/>.</summary>
         Okay = Ok,
+        /// <summary>The name the RSE logic gives <see cref="Cancel"/>.</summary>
+        Cancelled = Cancel,
     }
 }

@@ -1,5 +1,8 @@
 // Stands in for the host framework's object frame: an attribute of a set as the objects in memory know
 // it, by its slot and name.
+using System.Collections;
+using System.Collections.Generic;
+
 namespace Siemens.Automation.ObjectFrame.Meta
 {
     internal sealed class AttributeInfo : IAttributeInfo
@@ -25,6 +28,20 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public bool IsWritable => true;
 
         public IDataTypeInfo DataType => ValueDataType.Instance;
+
+        /// <summary>The sets in memory declare no constraint on their attributes.</summary>
+        public IConstraintInfoCollection Constraints { get; } = new ConstraintInfoCollection();
+
+        private sealed class ConstraintInfoCollection : IConstraintInfoCollection
+        {
+            private readonly Dictionary<string, IConstraintInfo> m_ByName = new Dictionary<string, IConstraintInfo>();
+
+            public IConstraintInfo this[string name] => m_ByName.TryGetValue(name, out IConstraintInfo constraint) ? constraint : null;
+
+            public IEnumerator<IConstraintInfo> GetEnumerator() => m_ByName.Values.GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
 
         /// <summary>The data type of an attribute that holds a value (not an object of the model).</summary>
         private sealed class ValueDataType : IDataTypeInfo

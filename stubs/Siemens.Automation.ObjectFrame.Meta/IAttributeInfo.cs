@@ -19,5 +19,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
         bool IsWritable { get; }
 
         IDataTypeInfo DataType { get; }
+
+        IConstraintInfoCollection Constraints { get; }
     }
 }

@@ -10,6 +10,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The id of no type (0).</summary>
         public static readonly TypeId InvalidId = default(TypeId);
 
+        // The program's block types in the framework's list of well-known ids: the PLC-languages model's code block
+        // (CodeBlockData) and data block (DataBlockData) types, as the RSE logic subscribes to their changes.
+        public static readonly TypeId WELRATOR_S7_Fanout = new TypeId(2232321);
+        public static readonly TypeId WELRATOR_S7_Datablock = new TypeId(2232322);
+
         readonly uint m_Id;
 
         internal TypeId(uint id)

@@ -3,6 +3,7 @@ using System.Globalization;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Services;
+using FeedbackConfirmation = Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult;
 
 namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 {

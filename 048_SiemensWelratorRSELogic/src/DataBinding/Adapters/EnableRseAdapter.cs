@@ -11,6 +11,8 @@ using Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic;
 using Siemens.Welrator.Rse.Interfaces.Logic.Services;
 using Siemens.Welrator.Rse.Logic.DataBinding.TypeConverters;
 using Siemens.Welrator.Rse.Logic.Services;
+using MessageResult = Siemens.Automation.CommonServices.IMessageCell;
+using UserReaction = Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult;
 
 namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
 {
