@@ -9,8 +9,10 @@ namespace Siemens.Automation.DomainModel
     {
         public const string FullName = "Siemens.Automation.DomainModel.BaseDeviceItemData";
 
-        public static readonly RelationId Container = DeviceItemData.Container;
-        public static readonly RelationId Parent = DeviceItemData.Container;
+        // The id of DeviceItemData's container, not read from it: DeviceItemData reads this class, and a class that reads
+        // the one whose initialisation is running sees its fields unset.
+        public static readonly RelationId Container = GeneratedCodeHelper.CreateRelationId(221186);
+        public static readonly RelationId Parent = Container;
         public static readonly RelationId LogicalContainer = GeneratedCodeHelper.CreateRelationId(221249);
         public static readonly RelationId DeviceItems = GeneratedCodeHelper.CreateRelationId(221188);
         public static readonly RelationId Elements = GeneratedCodeHelper.CreateRelationId(221190);
