@@ -9,8 +9,13 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The var address internal of the PLC languages (named by IsFitForJobHandling, MonitorValueAttributeHandling, UpdateAddressBase).
     /// </summary>
-    internal interface IVarAddressInternal : IVarAddress
+    internal interface IVarAddressInternal : IVarAddress, Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob.IIsFitForJobHandling
     {
+        void UpdateFitForJobStatus();
+        bool IsProcessImageInputOnAs400 { get; }
+        bool IsProcessImageOutputOnAs400 { get; }
+        bool IsMemoryOperandOnAs400 { get; }
+        System.Collections.Generic.IList<OperandRange> ForceTisOperandRanges { get; }
         IDebugDataAddress DebugDataAddress { get; set; }
         ISimaticStorage Operand { get; }
         IIdent Ident { get; }

@@ -13,6 +13,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     using Siemens.Welrator.PlcLanguages.VatService.Exceptions;
     using Siemens.Welrator.Lang.Model.Debugging;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+    using Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob;
+    using System.Collections.Generic;
 
     /// <summary>
     /// The address part of a watch or force table line (see <see cref="IVarAddress"/>): the operand the line
@@ -21,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// and the operand's force and modify marks in the controller. The printing counterpart is
     /// VarAddressPrinting.
     /// </summary>
-    internal class VarAddress : IVarAddress, IVarAddressInternal, IVarAddressDataBlockOrUdtProvider, IDisposable
+    internal class VarAddress : IVarAddress, IVarAddressInternal, IVarAddressDataBlockOrUdtProvider, IFitForForceOnlineInformation, IDisposable
     {
         #region Private member variables
 
@@ -38,6 +40,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         private bool m_HasDataBlockReference;
         private IVatCollisionHandlerInternal m_ModifyCheckedCollisions;
         private IVatCollisionHandlerInternal m_ForceCheckedCollisions;
+        private IIsFitForJobHandling m_FitForJobHandler;
+
+        /// <summary>
+        /// The jobs the address is asked about: monitor, modify and force, the device job of the
+        /// monitor attributes and the modify through debug info of the check box.
+        /// </summary>
+        private static readonly VatJob[] s_FitForJobTypes =
+            { VatJob.Monitor, VatJob.Modify, VatJob.Force, VatJob.DeviceJob, VatJob.ModifyTagViaDebuginfo };
 
         #endregion
 
@@ -360,8 +370,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         {
             m_Ident = ident;
             m_Tag = null;
+            if (m_Line != null)
+            {
+                // The stored line keeps the operand by its reference.
+                m_Line.RefId = ident == null ? 0 : ident.RefId;
+            }
             CreateDebugDataAddress();
             IsValid = OperandValidation();
+            UpdateFitForJobStatus();
         }
 
         /// <summary>
@@ -619,6 +635,203 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         public bool IsModified
         {
             get { return MaxModifyMark != Marks.None; }
+        }
+
+        #endregion
+
+        #region Fit for job
+
+        /// <summary>
+        /// Tells why a job can't run on the address, worked out from the operand and its debug data
+        /// address when the handler is made; made on first use and again by UpdateFitForJobStatus.
+        /// </summary>
+        internal IIsFitForJobHandling FitForJobHandler
+        {
+            get { return m_FitForJobHandler ?? (m_FitForJobHandler = new IsFitForJobHandling(s_FitForJobTypes, this, Table, this)); }
+        }
+
+        public void UpdateFitForJobStatus()
+        {
+            m_FitForJobHandler = new IsFitForJobHandling(s_FitForJobTypes, this, Table, this);
+        }
+
+        public CounterArgument IsFitFor(VatJob job)
+        {
+            return FitForJobHandler.IsFitFor(job);
+        }
+
+        public bool CanMonitor()
+        {
+            return FitForJobHandler.CanMonitor();
+        }
+
+        public bool CanModify()
+        {
+            return FitForJobHandler.CanModify();
+        }
+
+        public bool CanForce()
+        {
+            return FitForJobHandler.CanForce();
+        }
+
+        /// <summary>
+        /// Makes the debug data address again (the online/offline compare state changed) and the
+        /// fit-for-job reasons with it.
+        /// </summary>
+        public void RecreateDebugDataAddress()
+        {
+            CreateDebugDataAddress();
+            UpdateFitForJobStatus();
+        }
+
+        private bool IsOnAs400
+        {
+            get
+            {
+                IVatDevice device = GetDevice();
+                if (device == null || device.ControllerTarget == null)
+                {
+                    return false;
+                }
+                var plcInfo = IecplUtilities.GetTargetInfo(device.ControllerTarget) as VELVOTROInfo;
+                return plcInfo != null && plcInfo.PlcScope == PlcScope.S7400;
+            }
+        }
+
+        /// <summary>
+        /// An S7-400 forces inputs and outputs through the periphery only: the process image
+        /// access and the memory of such a controller can't be forced.
+        /// </summary>
+        public bool IsProcessImageInputOnAs400
+        {
+            get { return Range == OperandRange.Input && !IsPeripheryAccess && IsOnAs400; }
+        }
+
+        public bool IsProcessImageOutputOnAs400
+        {
+            get { return Range == OperandRange.Output && !IsPeripheryAccess && IsOnAs400; }
+        }
+
+        public bool IsMemoryOperandOnAs400
+        {
+            get { return IsMemoryOperand && IsOnAs400; }
+        }
+
+        /// <summary>
+        /// Whether the operand is a failsafe one, as the device's failsafe debug service tells.
+        /// </summary>
+        public bool IsFailsafeOperand
+        {
+            get
+            {
+                IDebugFailsafeService failsafeService = VatDevice == null ? null : VatDevice.FailsafeService;
+                var operand = Operand as Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IOperand;
+                return failsafeService != null && operand != null && failsafeService.IsF(operand);
+            }
+        }
+
+        /// <summary>
+        /// The operand ranges of the force table's lines whose addresses the controller reports as
+        /// forcing this operand; null while the operand is not forced or the device has no force table.
+        /// </summary>
+        public IList<OperandRange> ForceTisOperandRanges
+        {
+            get
+            {
+                IVarTable forceTable = VatDevice == null ? null : VatDevice.VarTableForce;
+                if (!IsForced || forceTable == null || forceTable.VarLineCollection == null)
+                {
+                    return null;
+                }
+                IList forcingAddresses = ForcingAddresses;
+                var ranges = new List<OperandRange>();
+                foreach (object item in forceTable.VarLineCollection)
+                {
+                    var line = item as VarLine;
+                    if (line != null && line.Address != null && forcingAddresses.Contains(line.Address.Address)
+                        && !ranges.Contains(line.Address.Range))
+                    {
+                        ranges.Add(line.Address.Range);
+                    }
+                }
+                return ranges;
+            }
+        }
+
+        /// <summary>
+        /// Whether another line whose force value is checked for a job forces the same operand.
+        /// </summary>
+        public bool HasForceCollisionAndIsCheckedForJob
+        {
+            get
+            {
+                foreach (IVarLineInternal line in ForceCheckedCollisions.CollisionsDictionary.Keys)
+                {
+                    var forceValue = line.ForceValue as VarValue;
+                    if (forceValue != null && forceValue.CheckedForJob)
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        bool IFitForForceOnlineInformation.OfflineOnlineMismatch
+        {
+            get { return VatDevice != null && VatDevice.OfflineOnlineMismatch; }
+        }
+
+        bool IFitForForceOnlineInformation.IsInForceJob
+        {
+            get { return VatDevice != null && VatDevice.IsForceJobRunning; }
+        }
+
+        /// <summary>
+        /// The offline S7-300 expects its PDU size (240), the online S7-400 answers with its own (480).
+        /// </summary>
+        bool IFitForForceOnlineInformation.IsOfflinePlc300ConnectedToPlc400Online
+        {
+            get { return VatDevice != null && VatDevice.IsConnected() && VatDevice.ExpectedPduSize == 240 && VatDevice.PduSize == 480; }
+        }
+
+        #endregion
+
+        #region Updates from the stored line
+
+        /// <summary>
+        /// The stored line's operand reference changed (undo, redo, load): the address takes the
+        /// operand of the stored reference.
+        /// </summary>
+        public void UpdateBLRefId()
+        {
+            int refId = m_Line == null ? 0 : m_Line.RefId;
+            IIdent ident = refId == 0 || Table == null ? null : Table.IdentAccess.Get(refId);
+            if (ident == m_Ident)
+            {
+                return;
+            }
+            ClearContent();
+            m_Ident = ident;
+            CreateDebugDataAddress();
+            IsValid = OperandValidation();
+            AddDataBlockReference();
+            UpdateFitForJobStatus();
+        }
+
+        /// <summary>
+        /// The stored address or tag string changed; the operand is held by its reference, which
+        /// is read again.
+        /// </summary>
+        public void UpdateBLAddressString()
+        {
+            UpdateBLRefId();
+        }
+
+        public void UpdateBLTagString()
+        {
+            UpdateBLRefId();
         }
 
         #endregion
