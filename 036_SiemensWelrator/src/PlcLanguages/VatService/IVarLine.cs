@@ -123,6 +123,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     IVarValue ForceValue { get; }
 
     /// <summary>
+    /// Whether the line says what the line of the force status table it refers to says.
+    /// </summary>
+    bool LinesEqualsItsReferencedLine();
+
+    /// <summary>
     /// Gets a value indicating whether this instance is deleted or disposed.
     /// </summary>
     bool IsDeletedOrDisposed { get; }

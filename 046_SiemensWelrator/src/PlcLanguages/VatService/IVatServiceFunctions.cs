@@ -22,5 +22,13 @@ namespace Siemens.Welrator.PlcLanguages.VatService
         ICoreObject GetForceTableCoreObject(ICoreObject coreObject);
 
         void GetTablesWithRunningModifyOrEnablePeripheryOutputJobs(IList<IVarTableInternal> varTables, out IList<IVarTable> tablesWithCbmJob, out IList<IVarTable> tablesWithEnablePeripheryOutputsJob, out IList<IVarTable> tablesWithPxJob);
+
+        bool IsOpnsImportmode { get; }
+
+        bool IsOpnsExportmode { get; }
+
+        Siemens.Welrator.Lang.VatService.ApplicationServices.IUndoState UndoState { get; }
+
+        Siemens.Welrator.PlcLanguages.VatService.Navigator.VatServiceNavigator GetOrCreateNavigator();
     }
 }

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
   /// keeps one device per controller target, through which the tables of that target run their
   /// jobs, hands out the device's force table, and keeps the tables it opened.
   /// </summary>
-  internal class VatService : DlcBase, IVatService
+  internal class VatService : DlcBase, IVatService, IVatServiceFunctions
   {
     private readonly List<IVatDevice> m_VatDevices = new List<IVatDevice>();
     private readonly IDictionary<ICoreObject, IVarTable> m_OpenedVarTables = new Dictionary<ICoreObject, IVarTable>();
@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// <summary>
     /// The mnemonic and the user interface language, from the application's settings.
     /// </summary>
-    private SettingsProvider Settings
+    internal SettingsProvider Settings
     {
       get { return m_SettingsProvider ?? (m_SettingsProvider = new SettingsProvider(GetCommonService<ISettingsService>())); }
     }
@@ -334,6 +334,169 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// The string of the given id from the resources of the named assembly (the service's own
     /// assembly where none of that name is loaded).
     /// </summary>
+    #region Functions of the service's commands and views
+
+    /// <summary>
+    /// The type of the tags that carry their own ident (EAMTZ tags), which the autofill leaves out.
+    /// </summary>
+    public IObjectTypeInfo EAMTZTypeInfo
+    {
+      get { return GetObjectTypeInfo(Context, "Siemens.Automation.DomainModel.EAMTZTagData"); }
+    }
+
+    /// <summary>
+    /// Opens the watch table in its editor, through the framework's edit command.
+    /// </summary>
+    public void SendCommandOpenWatchtable(ICoreObject watchTable, ICommand command)
+    {
+      ICommand openCommand = CommandProcessor.CreateCommand("Application.EditObject", new[] { watchTable });
+      if (openCommand != null)
+      {
+        CommandProcessor.Execute(openCommand);
+      }
+    }
+
+    /// <summary>
+    /// Appends the table's new last empty line through the service's create-line command, so it can be undone.
+    /// </summary>
+    public void CreateNewLastEmptyLineWithCommand(IVarTable table)
+    {
+      ICommand createCommand = CommandProcessor.CreateCommand(VatStringDefs.CommandIds.CommandCreateNewVarLineId, new object[] { table });
+      if (createCommand != null)
+      {
+        CommandProcessor.Execute(createCommand);
+      }
+    }
+
+    /// <summary>
+    /// The command that merges the forced operands and values of the device into the force table.
+    /// </summary>
+    public ICommand CreateShowForceValuesCommand(VarTable table)
+    {
+      return CommandProcessor.CreateCommand(VatStringDefs.CommandIds.CommandMergeForcedOperandsAndValuesId, new object[] { table });
+    }
+
+    /// <summary>
+    /// Closes the table opened on the object (before the object is deleted): it leaves the opened
+    /// tables and is disposed.
+    /// </summary>
+    public void CloseTable(ICoreObject table)
+    {
+      IVarTable openedTable = GetOpenedVarTable(table);
+      if (openedTable != null)
+      {
+        m_OpenedVarTables.Remove(table);
+        (openedTable as IDisposable)?.Dispose();
+      }
+    }
+
+    /// <summary>
+    /// A table that closes itself leaves the opened tables.
+    /// </summary>
+    public void CloseTable(IVarTable table)
+    {
+      foreach (KeyValuePair<ICoreObject, IVarTable> entry in new List<KeyValuePair<ICoreObject, IVarTable>>(m_OpenedVarTables))
+      {
+        if (entry.Value == table)
+        {
+          m_OpenedVarTables.Remove(entry.Key);
+        }
+      }
+    }
+
+    /// <summary>
+    /// The force status table of a controller target or of its force table object: the one opened on
+    /// the force table object, else one made and opened there for the device of its target; null
+    /// without a force table object or device.
+    /// </summary>
+    public IVarTable GetForceStatusTable(ICoreObject coreObject)
+    {
+      if (coreObject == null)
+      {
+        return null;
+      }
+      ICoreObject forceTableObject = coreObject.IsTypeOf(Siemens.Welrator.Lang.Model.Debugging.VarTableForceData.FullName)
+        ? coreObject : GetForceTableCoreObject(coreObject);
+      if (forceTableObject == null)
+      {
+        return null;
+      }
+      IVarTable table = GetOpenedVarTable(forceTableObject);
+      if (table != null)
+      {
+        return table;
+      }
+      var storage = new VarTableStorage(forceTableObject, null);
+      var device = GetVatDevice(storage.ControllerTarget) as Siemens.Welrator.Lang.VatService.Businesslogic.Device.IVatDeviceInternal;
+      if (device == null)
+      {
+        return null;
+      }
+      table = new VarTableForceStatus(this, storage, device);
+      m_OpenedVarTables[forceTableObject] = table;
+      return table;
+    }
+
+    /// <summary>
+    /// Sorts the given tables by the jobs that would end with them: running modify jobs, enabled
+    /// periphery outputs the table's device answers for, and running modify jobs on failsafe operands.
+    /// </summary>
+    public void GetTablesWithRunningModifyOrEnablePeripheryOutputJobs(IList<IVarTableInternal> varTables, out IList<IVarTable> tablesWithCbmJob, out IList<IVarTable> tablesWithEnablePeripheryOutputsJob, out IList<IVarTable> tablesWithPxJob)
+    {
+      tablesWithCbmJob = new List<IVarTable>();
+      tablesWithEnablePeripheryOutputsJob = new List<IVarTable>();
+      tablesWithPxJob = new List<IVarTable>();
+      foreach (IVarTableInternal varTable in varTables)
+      {
+        if (varTable.Device == null)
+        {
+          continue;
+        }
+        if (varTable.Device.IsResponsibleForEnabledPeripheralOutput(varTable) && !varTable.DisablesPeripheryOutputs)
+        {
+          tablesWithEnablePeripheryOutputsJob.Add(varTable);
+        }
+        if (varTable.IsModifying && !varTable.IsStoppingModifyJobs && varTable.VarJobCollection != null)
+        {
+          var modifyJobs = varTable.VarJobCollection.FindJobs(Siemens.Welrator.Lang.Model.Debugging.VatJob.Modify, true);
+          if (modifyJobs != null && modifyJobs.Count > 0)
+          {
+            if (varTable.RunningModifyJobsContainFailsafeOperands)
+            {
+              tablesWithPxJob.Add(varTable);
+            }
+            else
+            {
+              tablesWithCbmJob.Add(varTable);
+            }
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Whether the project runs an Openness import or export now.
+    /// </summary>
+    public bool IsOpnsImportmode
+    {
+      get { return Siemens.Welrator.PlcLanguages.BlockLogic.OpnsStaticHelper.GetEngineeringState(WorkingContext).ImportMode; }
+    }
+
+    public bool IsOpnsExportmode
+    {
+      get { return Siemens.Welrator.PlcLanguages.BlockLogic.OpnsStaticHelper.GetEngineeringState(WorkingContext).ExportMode; }
+    }
+
+    /// <summary>
+    /// The service's navigator over its tables, made on first use.
+    /// </summary>
+    public VatServiceNavigator GetOrCreateNavigator()
+    {
+      return Navigator;
+    }
+
+    #endregion
+
     internal static MultiLanguageString GetMultiLanguageString(string stringId, string assemblyName, string resourceName)
     {
       System.Reflection.Assembly assembly = null;

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         string Symbol { get; }
         string Address { get; }
         bool CanUseInOnlineJobs { get; }
-        IVatDevice GetDevice();
+        new Siemens.Welrator.Lang.VatService.Businesslogic.Device.IVatDeviceInternal GetDevice();
         bool IsForced { get; }
         Marks MaxForceMark { get; }
         string DataBlockName { get; }

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The var line internal of the PLC languages (implemented by VarLine).
     /// </summary>
-    internal interface IVarLineInternal : IVarLine
+    internal interface IVarLineInternal : IVarLine, Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagComments.IOperandOwner
     {
         VarLine.OldVarLineData OldData { get; set; }
 

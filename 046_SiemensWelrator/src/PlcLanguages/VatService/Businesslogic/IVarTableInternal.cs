@@ -17,8 +17,13 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// Internal table contract that joins the public table, its layout, flushing and the
     /// expert-mode provider behind one type.
     /// </summary>
-    internal interface IVarTableInternal : IVarTable, IVarTableLayout, IFlushable, IExpertModeProvider
+    internal interface IVarTableInternal : IVarTable, IVarTableLayout, IFlushable, IExpertModeProvider, IVatParent, IDisposable
 	{
+        /// <summary>
+        /// The table's core object.
+        /// </summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
+
         /// <summary>
         /// Tells whether the table's state is consistent, so callers can check before they act on
         /// it.

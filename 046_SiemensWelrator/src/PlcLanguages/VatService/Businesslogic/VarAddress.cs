@@ -177,9 +177,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             get { return Table == null ? null : Table.Device as VatDevice; }
         }
 
-        public IVatDevice GetDevice()
+        public Siemens.Welrator.Lang.VatService.Businesslogic.Device.IVatDeviceInternal GetDevice()
         {
-            return Table == null ? null : Table.Device;
+            return Table == null ? null : Table.Device as Siemens.Welrator.Lang.VatService.Businesslogic.Device.IVatDeviceInternal;
+        }
+
+        IVatDevice IVarAddress.GetDevice()
+        {
+            return GetDevice();
         }
 
         public string Device
@@ -797,6 +802,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         }
 
         #endregion
+
+        /// <summary>
+        /// Whether a data block can be monitored in the state its offline/online comparer found.
+        /// </summary>
+        internal static bool IsStatusPossible(Siemens.Welrator.PlcLanguages.Online.IOfflineOnlineStatus comparer)
+        {
+            return comparer != null && comparer.StatusDetails != null && comparer.StatusDetails.IsStatusPossible;
+        }
 
         #region Updates from the stored line
 

@@ -435,6 +435,29 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         }
 
         /// <summary>
+        /// Set when a monitor job brought the line a new value, kept until the line is shown again.
+        /// </summary>
+        internal bool MonitorValueChanged { get; set; }
+
+        /// <summary>
+        /// Whether the line says what the force status table's line it refers to says: the same
+        /// operand, forced to the same value; false without a referenced line.
+        /// </summary>
+        public bool LinesEqualsItsReferencedLine()
+        {
+            VarLine referencedLine = ReferencedLine as VarLine;
+            if (referencedLine == null)
+            {
+                return false;
+            }
+            string forceValue = ForceValue == null ? null : ForceValue.UserValue;
+            string referencedForceValue = referencedLine.ForceValue == null ? null : referencedLine.ForceValue.UserValue;
+            return string.Equals(DisplayAddressString, referencedLine.DisplayAddressString, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(DisplayTagString, referencedLine.DisplayTagString, StringComparison.Ordinal)
+                && string.Equals(forceValue, referencedForceValue, StringComparison.Ordinal);
+        }
+
+        /// <summary>
         /// Access the  VarLine object referenced by this VarLine
         /// </summary>
         internal IVarLine ReferencedLine

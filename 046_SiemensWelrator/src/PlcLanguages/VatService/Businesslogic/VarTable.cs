@@ -90,23 +90,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <param name="storage">The storage this var table keeps monitored and modfied values. Can't be null.</param>
     protected VarTable(VatService service, IVarTableStorage storage) : base(service, storage) { }
 
-    /// <summary>
-    /// Called before every operation that may regenerate the lines: running monitor jobs are stopped, to be restarted
-    /// once the operation is confirmed finished.
-    /// </summary>
-    public void InitiateRestartOfMonitorJobsBeforeBusinessLogicOperationStarts()
-    {
-      VarMonitorJobExecutionManager?.InitiateRestartOfRunningMonitorJobs();
-    }
-
-    /// <summary>
-    /// Called after every operation that may regenerate the lines: the stopped monitor jobs may be restarted.
-    /// </summary>
-    public void ConfirmRestartOfMonitorJobsAfterBusinessLogicOperationFinished()
-    {
-      VarMonitorJobExecutionManager?.ConfirmRestartOfMonitorJobs();
-    }
-
     internal void ApplyChangeOfClientArea()
     {
       // A closed or partly opened table keeps its client area unchanged.
@@ -325,6 +308,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       {
         case JobResult.Respond:
           OnDeviceConditionChanged(resultDevice);
+          FireDeviceConditionChangedEvent(resultObject, debugJobResultArgs);
           break;
         default:
           break;

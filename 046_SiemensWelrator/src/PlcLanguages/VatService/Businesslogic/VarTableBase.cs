@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Siemens.Automation.CommonServices.Undo;
 using Siemens.Automation.ObjectFrame;
@@ -7,6 +9,12 @@ using Siemens.Welrator.Lang.VatService.Businesslogic.Device;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.VatService.Jobs;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.Model.Debugging;
+using Siemens.Welrator.Lang.VatService.Businesslogic;
+using Siemens.Welrator.Lang.VatService.OnlineServices.AccessProtection;
+using Siemens.Welrator.PlcLanguages.PLInterface;
+using Siemens.Automation.CommonServices.SettingsService;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {
@@ -15,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
   /// opening and disposing of a table, the undo notifications and the force-value interface that
   /// the force table fills in.
   /// </summary>
-  internal abstract class VarTableBase : VarTableInterfaceImplementation
+  internal abstract class VarTableBase : VarTableInterfaceImplementation, IVarTableInternal, IDisposable
   {
     protected VarTableBase(VatService service, IVarTableStorage storage) : base(service, storage)
     {
@@ -40,11 +48,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
     public bool IsInitializedCompletely { get; set; }
 
-    internal VarJobCollection VarJobCollection { get; set; }
+    public VarJobCollection VarJobCollection { get; set; }
 
-    internal JobLimitationExceeded JobLimitationExceededHandlerProperty { get; set; }
+    public JobLimitationExceeded JobLimitationExceededHandlerProperty { get; set; }
 
-    internal DeleteForceJobLimitationExceededLine DeleteForceJobLimitationExceededLineHandlerProperty { get; set; }
 
     /// <summary>
     /// The controller target the table belongs to.
@@ -76,6 +83,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       IsDisposing = true;
       if (cleanManagedResources)
       {
+        m_VarTableToDataBlockRelations?.Dispose();
+        m_VarTableToDataBlockRelations = null;
         (VarLineCollection as System.IDisposable)?.Dispose();
         VarMonitorJobExecutionManager?.Dispose();
         VarMonitorJobExecutionManager = null;
@@ -213,8 +222,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     {
     }
 
+    /// <summary>
+    /// Passes the device's mark changes on to the table's listeners; the force table reads them itself.
+    /// </summary>
     public virtual void OnDebugMarkJobChange(object sender, JobResultArgs resultArgs)
     {
+      MarkJobResultEvent?.Invoke(sender, resultArgs);
     }
 
     /// <summary>
@@ -427,6 +440,312 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     public virtual bool OfflineForceJobContainsOnlyValidOperands
     {
       get { return true; }
+    }
+
+    #endregion
+
+    #region Internal table (IVarTableInternal)
+
+    private readonly SwitchStateNotifcation m_MonitorNow = new SwitchStateNotifcation();
+    private readonly IApplyCheckedStateDelayed m_ApplyCheckedStateDelayedUndoRedo = new ApplyCheckedStateDelayed();
+    private readonly IApplyCheckedStateDelayed m_ApplyCheckedStateDelayedCollision = new ApplyCheckedStateDelayed();
+    private VarLineCollectionLoader m_VarLineCollectionLoader;
+    private VarTableToDataBlockRelations m_VarTableToDataBlockRelations;
+    private ILegitimateVarTableOnlineAccess m_LegitimateOnlineAccess;
+
+    /// <summary>
+    /// The table's core object, as its storage holds it.
+    /// </summary>
+    public ICoreObject CoreObject
+    {
+      get { return Storage.CoreObject; }
+    }
+
+    /// <summary>
+    /// A table is consistent while none of its operands has a naming, type or version error or is
+    /// not found (the error states the table info counts too).
+    /// </summary>
+    public bool IsConsistent
+    {
+      get
+      {
+        IList<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentCheckResult> results = IdentAccess == null ? null : IdentAccess.CheckIdents();
+        const IdentStates inconsistencyError = IdentStates.MultipleCreatedVersions | IdentStates.NamingError
+          | IdentStates.NotFound | IdentStates.TypeError;
+        return results == null || !results.Any(result => (result.IdentState & inconsistencyError) != 0);
+      }
+    }
+
+    /// <summary>
+    /// Called before every operation that may regenerate the lines: running monitor jobs are stopped, to be restarted
+    /// once the operation is confirmed finished.
+    /// </summary>
+    public override void InitiateRestartOfMonitorJobsBeforeBusinessLogicOperationStarts()
+    {
+      VarMonitorJobExecutionManager?.InitiateRestartOfRunningMonitorJobs();
+    }
+
+    /// <summary>
+    /// Called after every operation that may regenerate the lines: the stopped monitor jobs may be restarted.
+    /// </summary>
+    public override void ConfirmRestartOfMonitorJobsAfterBusinessLogicOperationFinished()
+    {
+      VarMonitorJobExecutionManager?.ConfirmRestartOfMonitorJobs();
+    }
+
+    public void InitRestartOfMonitorJobsAfterMonOptLevelChange()
+    {
+      VarMonitorJobExecutionManager?.InitRestartOfMonitorJobsAfterMonOptLevelChange();
+    }
+
+    public void ConfirmRestartOfMonitorJobsOnMonOptLevelChange()
+    {
+      VarMonitorJobExecutionManager?.ConfirmRestartOfMonitorJobsOnMonOptLevelChange();
+    }
+
+    public bool IsMonOptLevelChangeInProgress
+    {
+      get { return VarMonitorJobExecutionManager != null && VarMonitorJobExecutionManager.IsChangingMonOptLevel; }
+    }
+
+    public void InvokeGridActionSetCursorToColumnAndRow(IVarLine line)
+    {
+      VarTableView?.InvokeGridActionSetCursorToColumnAndRow(line);
+    }
+
+    /// <summary>
+    /// Kept by the table while it updates its lines on an ident change.
+    /// </summary>
+    public bool IsUpdatedOnIdentChange { get; set; }
+
+    /// <summary>
+    /// The data blocks the table's lines refer to, made on first use.
+    /// </summary>
+    public VarTableToDataBlockRelations VarTableToDataBlockRelations
+    {
+      get { return m_VarTableToDataBlockRelations ?? (m_VarTableToDataBlockRelations = new VarTableToDataBlockRelations(this, OnDataBlockCompareStateChanged)); }
+    }
+
+    public void OnDataBlockCompareStateChanged()
+    {
+      VarTableView?.OnDataBlockCompareStateChanged();
+    }
+
+    public int LastMonitorStartTopRow { get; set; }
+
+    public int LastMonitorStartBottomRow { get; set; }
+
+    public bool HasClientAreaChangedSinceLastMonitorStart
+    {
+      get { return LastMonitorStartTopRow != CurrentTopRow || LastMonitorStartBottomRow != CurrentBottomRow; }
+    }
+
+    private IEnumerable<VarLine> Lines
+    {
+      get { return VarLineCollection == null ? Enumerable.Empty<VarLine>() : VarLineCollection.OfType<VarLine>(); }
+    }
+
+    /// <summary>
+    /// Lines that are not muted and name an operand are monitored.
+    /// </summary>
+    public bool ContainsLinesToMonitor
+    {
+      get { return Lines.Any(line => !line.Mute && line.Address != null && line.Address.Operand != null); }
+    }
+
+    /// <summary>
+    /// The visible lines with a valid operand all have their debug data address.
+    /// </summary>
+    public bool AllVisibleOperandsReadyForTIS()
+    {
+      IVarLineCollection lines = VarLineCollection;
+      if (lines == null)
+      {
+        return true;
+      }
+      for (int i = Math.Max(CurrentTopRow, 0); i < Math.Min(CurrentBottomRow, lines.Count); i++)
+      {
+        VarLine line = lines[i] as VarLine;
+        if (line != null && line.Address != null && line.Address.Operand != null && line.Address.IsValid
+          && line.Address.DebugDataAddress == null)
+        {
+          return false;
+        }
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// The marks of the lines' operands are read again from the device.
+    /// </summary>
+    internal void UpdateOperandMarks()
+    {
+      foreach (VarLine line in Lines)
+      {
+        line.Address?.OperandMark?.Update();
+      }
+    }
+
+    public bool IsPeripheralOutputsEnabledExternal
+    {
+      get
+      {
+        VatDevice device = Device as VatDevice;
+        return device != null && device.IsPeripheralOutputsEnabledExternal;
+      }
+    }
+
+    /// <summary>
+    /// Modify and force go online as monitoring does, after the view's choice.
+    /// </summary>
+    public bool GoOnlineIfModifyStarts
+    {
+      get { return Views.VarTableView.GoOnlineIfMonitorStarts; }
+    }
+
+    public bool GoOnlineIfForceStarts
+    {
+      get { return Views.VarTableView.GoOnlineIfMonitorStarts; }
+    }
+
+    public DateTime LastChanged
+    {
+      get { return Storage.LastChanged; }
+    }
+
+    public bool IsOpenedInReferenceProject()
+    {
+      return Storage.CoreObject != null && ProjectStateHelper.IsFromReferenceProject(Storage.CoreObject);
+    }
+
+    public bool AutofillPreventsFlushing { get; set; }
+
+    public void Flush()
+    {
+      Storage.Flush();
+    }
+
+    public bool IsExpertModeActive
+    {
+      get { return ExpertMode; }
+    }
+
+    public IApplyCheckedStateDelayed ApplyCheckedStateDelayedUndoRedo
+    {
+      get { return m_ApplyCheckedStateDelayedUndoRedo; }
+    }
+
+    public IApplyCheckedStateDelayed ApplyCheckedStateDelayedCollision
+    {
+      get { return m_ApplyCheckedStateDelayedCollision; }
+    }
+
+    /// <summary>
+    /// Loads the table's lines, completely or after check-and-adapt changed some of them.
+    /// </summary>
+    internal VarLineCollectionLoader VarLineCollectionLoader
+    {
+      get { return m_VarLineCollectionLoader ?? (m_VarLineCollectionLoader = new VarLineCollectionLoader(this)); }
+    }
+
+    /// <summary>
+    /// Whether the load of the lines that runs now was told check-and-adapt changed the line of this id.
+    /// </summary>
+    public bool WasChangedByCheckAndAdapt(int uId)
+    {
+      return m_VarLineCollectionLoader != null && m_VarLineCollectionLoader.LineWithUIdWasChangedByCheckAndAdapt(uId);
+    }
+
+    public ILegitimateVarTableOnlineAccess LegitimateOnlineAccess
+    {
+      get { return m_LegitimateOnlineAccess ?? (m_LegitimateOnlineAccess = new LegitimateVarTableOnlineAccess(this)); }
+    }
+
+    public ISwitchStateNotifcation MonitorNow
+    {
+      get { return m_MonitorNow; }
+    }
+
+    #endregion
+
+    #region Job limitation and device events
+
+    /// <summary>
+    /// Whether the table's jobs report a job limitation (see Enable and Disable).
+    /// </summary>
+    public bool IsJobLimitationExceededEnabled { get; set; }
+
+    public event JobLimitationExceeded JobLimitationExceeded;
+
+    public event DeleteForceJobLimitationExceededLine DeleteForceJobLimitationExceededLine;
+
+    public event JobResultHandler DeviceConditionChangedEvent;
+
+    public event JobResultHandler MarkJobResultEvent;
+
+    public event EventHandler<SettingChangedEventArgs> MnemonicChangedEvent;
+
+    public void EnableJobLimitationExceededEvent()
+    {
+      IsJobLimitationExceededEnabled = true;
+      ApplyJobLimitationExceededEvent();
+    }
+
+    public void DisableJobLimitationExceededEvent()
+    {
+      IsJobLimitationExceededEnabled = false;
+      ApplyJobLimitationExceededEvent();
+    }
+
+    /// <summary>
+    /// The table's jobs take whether they report a job limitation.
+    /// </summary>
+    public void ApplyJobLimitationExceededEvent()
+    {
+      if (VarJobCollection == null)
+      {
+        return;
+      }
+      foreach (VatJob jobType in new[] { VatJob.Monitor, VatJob.Modify, VatJob.Force })
+      {
+        foreach (VarJob job in VarJobCollection.GetJobs(jobType, ExecutionModeFilter.CyclicOnceSingleShot))
+        {
+          job.FireJobLimitation = IsJobLimitationExceededEnabled;
+        }
+      }
+    }
+
+    /// <summary>
+    /// A job of the table reports its limitation: passed on to the table's listeners.
+    /// </summary>
+    public void OnJobLimitationExceeded(object sender, JobLimitationResultArgs resultArgs)
+    {
+      JobLimitationExceeded?.Invoke(sender, resultArgs);
+    }
+
+    internal void OnDeleteForceJobLimitationExceededLine()
+    {
+      DeleteForceJobLimitationExceededLine?.Invoke();
+    }
+
+    internal void FireDeviceConditionChangedEvent(object resultObject, JobResultArgs resultArgs)
+    {
+      DeviceConditionChangedEvent?.Invoke(resultObject, resultArgs);
+    }
+
+    public void FireMnemonicChangedEvent(object sender, SettingChangedEventArgs e)
+    {
+      MnemonicChangedEvent?.Invoke(sender, e);
+    }
+
+    public void FireUndoExecutingEvent(object sender, UndoEventArgs e)
+    {
+      UndoExecutingEvent?.Invoke(sender, e);
+    }
+
+    public void FireUndoExecutedEvent(object sender, UndoEventArgs e)
+    {
+      UndoExecutedEvent?.Invoke(sender, e);
     }
 
     #endregion

@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// Tells the table's monitoring switch when the monitor job is enabled or disabled.
     /// </summary>
-    internal ISwitchStateNotifcation Monitor
+    public ISwitchStateNotifcation Monitor
     {
       get { return m_Monitor; }
     }
@@ -45,12 +45,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// Whether the table is monitored cyclically, as the monitoring that set the indicator tells; false before one is set.
     /// </summary>
-    internal bool MonitorCyclicIsActiv
+    public bool MonitorCyclicIsActiv
     {
       get { return m_MonitorCyclicIsActivIndicator != null && m_MonitorCyclicIsActivIndicator(); }
     }
 
-    internal void SetMonitorCyclicIsActivIndicator(Func<bool> indicator)
+    public void SetMonitorCyclicIsActivIndicator(Func<bool> indicator)
     {
       m_MonitorCyclicIsActivIndicator = indicator;
     }
@@ -73,7 +73,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
     #region Storage
 
-    public IVatService Service
+    public VatService Service
+    {
+      get { return m_Service; }
+    }
+
+    IVatService IVarTable.Service
     {
       get { return m_Service; }
     }
@@ -137,6 +142,24 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       }
     }
 #pragma warning restore 618
+
+    /// <summary>
+    /// Called before and after every operation that may regenerate the lines; the table's monitor jobs
+    /// are stopped and restarted around it.
+    /// </summary>
+    public abstract void InitiateRestartOfMonitorJobsBeforeBusinessLogicOperationStarts();
+
+    public abstract void ConfirmRestartOfMonitorJobsAfterBusinessLogicOperationFinished();
+
+    public DeleteForceJobLimitationExceededLine DeleteForceJobLimitationExceededLineHandlerProperty { get; set; }
+
+    /// <summary>
+    /// The lines are made again from the storage.
+    /// </summary>
+    public void CreateVarLineCollection()
+    {
+      m_VarLineCollection = m_Storage.CreateVarLineCollection(this);
+    }
 
     public IVarLineCollection VarLineCollection
     {

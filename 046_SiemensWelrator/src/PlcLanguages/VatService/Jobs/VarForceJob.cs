@@ -752,7 +752,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                     }
                     OldAttributes changedAttributes = new OldAttributes();
                     VarLine referencedLine = (VarLine)line.ReferencedLine;
-                    VarValue valueToChangeOnJob = referencedLine.ForceValue;
+                    VarValue valueToChangeOnJob = (VarValue)referencedLine.ForceValue;
 
                     changedAttributes.ForceCheckedStatus = valueToChangeOnJob.Checked;
                     changedAttributes.ForceValue = valueToChangeOnJob.Constant;
@@ -816,7 +816,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             }
             OldAttributes changedAttributes = new OldAttributes();
             VarLine referencedLine = (VarLine)((VarLine) line).ReferencedLine;
-            VarValue valueToChangeOnJob = referencedLine.ForceValue;
+            VarValue valueToChangeOnJob = (VarValue)referencedLine.ForceValue;
 
             changedAttributes.ForceCheckedStatus = valueToChangeOnJob.Checked;
             changedAttributes.ForceValue = valueToChangeOnJob.Constant;

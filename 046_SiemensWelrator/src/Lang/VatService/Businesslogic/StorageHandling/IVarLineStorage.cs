@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         bool Dirty { get; }
         bool IsEmpty { get; }
         bool IsCommentLine { get; set; }
-        Siemens.Welrator.Lang.Model.Idents.Format Format { get; set; }
+        Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format Format { get; set; }
         bool Mute { get; set; }
         IVarValueStorage MonitorValueStorage { get; }
         IVarValueStorage UserValueStorage { get; }

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         
         private string m_Address;
         private string m_Name;
-        private Siemens.Welrator.Lang.Model.Idents.Format m_Format;
+        private Format m_Format;
         private int m_RefId;
         public bool m_Mute;
         public bool m_IsCommentLine;
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
             }
         }
         
-        public Siemens.Welrator.Lang.Model.Idents.Format Format 
+        public Format Format 
         { 
             get
             {

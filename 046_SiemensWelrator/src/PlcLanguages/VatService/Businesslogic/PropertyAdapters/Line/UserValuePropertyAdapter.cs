@@ -16,6 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
   using Siemens.Welrator.Lang.Model.Debugging.DisplayFormats;
   using Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob;
   using Siemens.Welrator.PlcLanguages.VatService.Resource;
+  using VatService = Siemens.Welrator.PlcLanguages.VatService.VatService;
 
   /// <summary>
   /// Implements the property adapter for the Value attribute of the line. It validates

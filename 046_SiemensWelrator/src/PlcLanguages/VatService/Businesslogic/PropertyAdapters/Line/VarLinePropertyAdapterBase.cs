@@ -14,6 +14,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
   using Siemens.Automation.CommonServices;
   using Siemens.Automation.DomainServices;
   using Siemens.Welrator.PlcLanguages.VatService.Resource;
+  using VatService = Siemens.Welrator.PlcLanguages.VatService.VatService;
   using Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob;
 
   /// <summary>
