@@ -96,6 +96,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		OPWIDTH_BYTE = Byte,
 		Long = 39,
 		BIT = Bit,
+		BOOL = Bit,
 		LBIT = 40,
 		KB = 41,
 		Dword = DWord,

@@ -1104,7 +1104,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 {
                                     var generalDataBlockData = currBlockCallTreeItem.CoreIecplObject.GetAttributeSet<IGeneralDataBlockSourceData>(false);
 
-                                    if (generalDataBlockData != null && generalDataBlockData.Type == DatablockType.ArrayDB)
+                                    if (generalDataBlockData != null && (DatablockType)generalDataBlockData.Type == DatablockType.ArrayDB)
                                     {
                                         currBlockCallTreeItem.XRefBlockType = PSConstants.XRefCallBlockType.ArrayDB;
                                     }
@@ -1902,7 +1902,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// <param name="callItem"></param>
         private static void AnalyzeXRefBlockTypeAccordingToDbType(IGeneralDataBlockSourceData generalDataBlockData, CallTreeItem callItem)
         {
-            DatablockType dbType = generalDataBlockData.Type;
+            DatablockType dbType = (DatablockType)generalDataBlockData.Type;
 
             switch (dbType)
             {

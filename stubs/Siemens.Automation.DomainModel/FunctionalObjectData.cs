@@ -7,5 +7,11 @@ namespace Siemens.Automation.DomainModel
 
         /// <summary>The relation to the objects made from this one, with the number the generated types that derive from it give it.</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId GeneratedByThis = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(139336);
+
+        /// <summary>The relation to the object's sources, with the number the block types that derive from it give it.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Sources = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(139341);
+
+        /// <summary>The functional object this one was generated from, as CanBeGeneratedFromFunctionalObjectData names it.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsGeneratedFrom = CanBeGeneratedFromFunctionalObjectData.IsGeneratedFrom;
     }
 }

@@ -1,9 +1,12 @@
 // Stands in for the host framework's object frame queries: the objects a query found, one after another.
 namespace Siemens.Automation.ObjectFrame.Filter
 {
-    public interface IQueryEnumerator : System.IDisposable
+    public interface IQueryEnumerator : System.IDisposable, System.Collections.Generic.IEnumerable<ICoreObject>
     {
         ICoreObject Current { get; }
+
+        /// <summary>How many objects the query found.</summary>
+        int Count { get; }
 
         bool MoveNext();
     }

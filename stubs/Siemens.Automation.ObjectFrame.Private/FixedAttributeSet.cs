@@ -22,6 +22,9 @@ namespace Siemens.Automation.ObjectFrame.Private
         /// <summary>The set's id in the meta model.</summary>
         internal AttributeSetId AttributeSetId => m_AttributeSetId;
 
+        /// <summary>The object the set's attributes belong to.</summary>
+        public ICoreObject CoreObject => m_CoreObject;
+
         /// <summary>Objects in memory have no state to enter; the null result is a valid using target.</summary>
         protected IDisposable StateEnterForRead()
         {

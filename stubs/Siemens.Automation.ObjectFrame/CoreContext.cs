@@ -261,7 +261,7 @@ namespace Siemens.Automation.ObjectFrame
 
         public Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects)
         {
-            return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).GetEnumerator());
+            return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).ToList());
         }
 
         /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>

@@ -3,5 +3,9 @@ namespace Siemens.Automation.Openness.State
 {
     public interface IEngineeringMode
     {
+        bool ImportMode { get; }
+        bool ExportMode { get; }
+        bool MigrationMode { get; }
+        bool ExternalApplicationMode { get; }
     }
 }

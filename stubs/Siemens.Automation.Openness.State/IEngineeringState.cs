@@ -3,7 +3,7 @@ using System;
 
 namespace Siemens.Automation.Openness.State
 {
-    public interface IEngineeringState
+    public interface IEngineeringState : IEngineeringMode
     {
         bool ImportMode { get; }
         bool ExportMode { get; }

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="block">the current block</param>
         /// <returns>true: block is coded fail-safe; false: block is not coded fail-safe</returns>
-        public static bool IsCodedFailsafeBlock(IBlock block)
+        public static bool IsCodedFailsafeBlock(this IBlock block)
         {
             return GetFSystemProperty(block, "CodedFBlock");
         }

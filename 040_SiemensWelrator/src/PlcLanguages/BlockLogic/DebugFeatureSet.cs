@@ -2,6 +2,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
   using Siemens.Automation.Basics;
   using Siemens.Automation.DomainModel.DOLInternal.Mnemonics;
+  using Mnemonic = Siemens.Automation.DomainModel.Mnemonic;
   using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
   using Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
   using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;

@@ -370,7 +370,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return OOPFeatureLevel.Disabled;
             }
 
-            IFeatureSet currentFS = Siemens.Automation.Features.FeatureSet.Current;
+            Siemens.Automation.Features.IFeatureSet currentFS = Siemens.Automation.Features.FeatureSet.Current;
             try
             {
                 if (!currentFS.IsEnabled("Welrator-Lang-OOP"))
@@ -436,7 +436,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             // Class types or their bases are excluded from bumpless download.
-            if (iecplObject.DlcLocater().GetCommonService<IClassifier>().IsInDomain(((IBusinessLogicObject)block).CoreObject) == ClassifierResult.ClassOrItsbase)
+            if (Siemens.Welrator.PlcLanguages.Utilities.Toolbox.IEPCLExtensions.DlcLocater(iecplObject).GetCommonService<IClassifier>().IsInDomain(((IBusinessLogicObject)block).CoreObject) == ClassifierResult.ClassOrItsbase)
             {
                 return false;
             }

@@ -253,9 +253,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         public IBlockFactory Factory => new BlockCreator(this);
 
-        public IBlockLookup Lookup => new BlockLookup(this);
+        public IBlockLookup Lookup => new Siemens.Welrator.Lang.Blocks.DOL.BlockLookup(this);
 
-        public ICommonServices Services => new CommonServices(DlcLocater);
+        public ICommonServices Services => new Siemens.Welrator.Lang.Blocks.DOL.CommonServices(DlcLocater);
 
         public void AddService<T>(T service) where T : class
         {

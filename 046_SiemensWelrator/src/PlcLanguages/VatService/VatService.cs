@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
   /// keeps one device per controller target, through which the tables of that target run their
   /// jobs, hands out the device's force table, and keeps the tables it opened.
   /// </summary>
-  internal class VatService : DlcBase, IVatService, IVatServiceFunctions
+  internal class VatService : DlcBase, IVatService, IVatServiceFunctions, ICommandTarget
   {
     private readonly List<IVatDevice> m_VatDevices = new List<IVatDevice>();
     private readonly IDictionary<ICoreObject, IVarTable> m_OpenedVarTables = new Dictionary<ICoreObject, IVarTable>();
@@ -334,6 +334,80 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// The string of the given id from the resources of the named assembly (the service's own
     /// assembly where none of that name is loaded).
     /// </summary>
+    #region Command target
+
+    private Commands.ICommandHandlerFactory m_CommandHandlerFactory;
+
+    /// <summary>
+    /// The handlers of the service's commands, one per command id, made on first use.
+    /// </summary>
+    internal Commands.ICommandHandlerFactory CommandHandlerFactory
+    {
+      get
+      {
+        return m_CommandHandlerFactory ?? (m_CommandHandlerFactory =
+          new Siemens.Welrator.Lang.VAT.DAC.Commands.CachingCommandHandlerFactory(new Commands.CommandHandlerFactory(this)));
+      }
+    }
+
+    /// <summary>
+    /// The handler of the command's id; null for a command the service does not handle.
+    /// </summary>
+    private ICommandTarget GetCommandHandler(ICommand command)
+    {
+      if (command == null || !CommandHandlerFactory.IsCommandSupported(command.CommandID))
+      {
+        return null;
+      }
+      return CommandHandlerFactory.CreateCommandHandler(command.CommandID);
+    }
+
+    // As the target of its commands, the service hands each one on to the handler of its id.
+    CommandResult ICommandTarget.Execute(ICommand command)
+    {
+      ICommandTarget handler = GetCommandHandler(command);
+      return handler == null ? new CommandResult(CommandReturnCodes.Failed) : handler.Execute(command);
+    }
+
+    bool ICommandTarget.IsResponsible(ICommand command)
+    {
+      ICommandTarget handler = GetCommandHandler(command);
+      return handler != null && handler.IsResponsible(command);
+    }
+
+    bool ICommandTarget.UpdateCommandUI(ICommand command, ICommandUIUpdate updateUI)
+    {
+      ICommandTarget handler = GetCommandHandler(command);
+      return handler != null && handler.UpdateCommandUI(command, updateUI);
+    }
+
+    TargetUndoBehavior ICommandTarget.GetUndoBehavior(ICommand command)
+    {
+      ICommandTarget handler = GetCommandHandler(command);
+      return handler == null ? default(TargetUndoBehavior) : handler.GetUndoBehavior(command);
+    }
+
+    string ICommandTarget.CreateMacro(ICommand command)
+    {
+      ICommandTarget handler = GetCommandHandler(command);
+      return handler == null ? null : handler.CreateMacro(command);
+    }
+
+    void ICommandTarget.GetDescription(ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+    {
+      ICommandTarget handler = GetCommandHandler(command);
+      if (handler == null)
+      {
+        simpleDescription = null;
+        detailedDescription = null;
+        tooltipText = null;
+        return;
+      }
+      handler.GetDescription(command, out simpleDescription, out detailedDescription, out tooltipText);
+    }
+
+    #endregion
+
     #region Functions of the service's commands and views
 
     /// <summary>

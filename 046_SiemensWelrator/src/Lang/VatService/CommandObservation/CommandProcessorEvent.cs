@@ -23,24 +23,24 @@ namespace Siemens.Welrator.Lang.VatService.CommandObservation
             {
                 if (ObservationEvent == ObservationEvent.CommandStarted)
                 {
-                    CommandProcessor.Executing += value;
+                    CommandProcessor.Executing += value.Invoke;
                 }
 
                 if (ObservationEvent == ObservationEvent.CommandExecuted)
                 {
-                    CommandProcessor.Executed += value;
+                    CommandProcessor.Executed += value.Invoke;
                 }
             }
             remove
             {
                 if (ObservationEvent == ObservationEvent.CommandStarted)
                 {
-                    CommandProcessor.Executing -= value;
+                    CommandProcessor.Executing -= value.Invoke;
                 }
 
                 if (ObservationEvent == ObservationEvent.CommandExecuted)
                 {
-                    CommandProcessor.Executed -= value;
+                    CommandProcessor.Executed -= value.Invoke;
                 }
             }
         }

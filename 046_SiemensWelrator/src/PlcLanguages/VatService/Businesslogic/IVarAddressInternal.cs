@@ -50,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         IVarTableInternal Table { get; }
         VatDevice VatDevice { get; }
         DebugValueJobFlags MaxForceDebugValueFlags { get; }
-        IList ForcingAddresses { get; }
+        string ForcingAddresses { get; }
         string ForcingValue { get; }
         IVatCollisionHandlerInternal ModifyCheckedCollisions { get; }
         IVatCollisionHandlerInternal ForceCheckedCollisions { get; }

@@ -417,7 +417,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         /// </summary>
         bool CanForceLineInRunningForceJob(IVarLine varLine);
         bool CanRemoveLineFromRunningForceJob(IVarLine varLine);
-        bool ForceLineInRunningForceJob(IVarLine varLine, JobResultHandler jobResultAsync);
+        bool ForceLineInRunningForceJob(IVarLine varLine, JobResultHandler jobResultAsync = null);
 
             
         /// <summary>

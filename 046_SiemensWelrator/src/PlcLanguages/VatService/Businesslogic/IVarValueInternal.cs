@@ -61,7 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         /// Flags pick job value and single shot; ignoreCheckedProperty detaches even if the value
         /// is unchecked.
         /// </summary>
-        bool DetachVarJob(bool jobValue, bool singleShot, bool ignoreCheckedProperty);
+        bool DetachVarJob(bool jobValue = false, bool singleShot = false, bool ignoreCheckedProperty = false);
         /// <summary>
         /// Sets the checked flag and updates the list together, so the two never drift apart.
         /// </summary>

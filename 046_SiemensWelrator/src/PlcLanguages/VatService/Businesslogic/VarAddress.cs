@@ -568,18 +568,19 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         }
 
         /// <summary>
-        /// The addresses the controller forces for the operand.
+        /// The addresses the controller forces for the operand, as the force column's tip shows them
+        /// (separated by commas).
         /// </summary>
-        public IList ForcingAddresses
+        public string ForcingAddresses
         {
             get
             {
-                var addresses = new ArrayList();
+                var addresses = new System.Collections.Generic.List<string>();
                 foreach (IDebugMarkValue value in ForceMarkValues)
                 {
                     addresses.Add(value.AddressString);
                 }
-                return addresses;
+                return string.Join(", ", addresses);
             }
         }
 
@@ -749,7 +750,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 {
                     return null;
                 }
-                IList forcingAddresses = ForcingAddresses;
+                var forcingAddresses = new List<string>();
+                foreach (IDebugMarkValue value in ForceMarkValues)
+                {
+                    forcingAddresses.Add(value.AddressString);
+                }
                 var ranges = new List<OperandRange>();
                 foreach (object item in forceTable.VarLineCollection)
                 {

@@ -2759,6 +2759,24 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         private IVarLineInternal m_VarLine;
 
         /// <summary>
+        /// The line's format, comment and monitor trigger, as the view's columns of those names show them.
+        /// </summary>
+        internal Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format Format
+        {
+            get { return Line.DefaultFormat; }
+        }
+
+        internal string Comment
+        {
+            get { return Line.Comment; }
+        }
+
+        internal IVarTrigger MonitorTrigger
+        {
+            get { return Line.MonitorValue == null ? null : Line.MonitorValue.GetTrigger(); }
+        }
+
+        /// <summary>
         /// Cast to the concrete VarLine. Every line passed to the constructor must be a VarLine, or
         /// this property throws.
         /// </summary>

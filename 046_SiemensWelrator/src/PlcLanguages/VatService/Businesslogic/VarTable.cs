@@ -1030,7 +1030,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         return;
       }
 
-      string errorMessage = resultArgs.ErrorMessage;
+      var errorMessage = resultArgs.ErrorMessage;
       // Only Connected, StateGoOffline and NotConnected trigger work. Connecting, StateGoOnline
       // and MemoryReset are ignored, and any other state throws VatServiceException.
       switch (resultArgs.ConnectionState)

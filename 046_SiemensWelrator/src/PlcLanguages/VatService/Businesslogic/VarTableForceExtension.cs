@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 return;
             }
 
-            string message = resultArgs.ErrorMessage;
+            var message = resultArgs.ErrorMessage;
             // The base handler runs before the switch, so an unlisted state throws only after the
             // base has processed it.
             base.OnConnectionStateChange(resultObject, resultArgs);

@@ -758,7 +758,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             if (IsDisposed || IsDisposing)
                 return;
 
-            string rpcErrorMessage = resultArgs.ErrorMessage;
+            var rpcErrorMessage = resultArgs.ErrorMessage;
 
             // react to the base class stuff 
             base.OnConnectionStateChange(resultObject, resultArgs); // handles the ConnectionState.OnlineCpuStop case

@@ -967,7 +967,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         /// <summary>
         /// <para>Detaches the job depending on the job type of this value.</para>
         /// </summary>
-        public bool DetachVarJob(bool jobValue, bool singleShot, bool ignoreCheckedProperty)
+        public bool DetachVarJob(bool jobValue = false, bool singleShot = false, bool ignoreCheckedProperty = false)
         {
             bool ok = true;
             if (m_VarJob != null)

@@ -416,7 +416,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
         public override TargetUndoBehavior GetUndoBehavior(ICommand command)
         {
             // Undo is always reported as supported once the command passes the checks.
-            this.CheckCommand(command);
+            CheckCommand(command);
 
             return TargetUndoBehavior.TargetUndoSupported;
         }
@@ -499,7 +499,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
                 throw new ArgumentNullException("updateUi");
             }
 
-            this.CheckCommand(command);
+            CheckCommand(command);
 
             int insPos;
             // The same target lookup as ExecuteChanges, so the enabled state and execution refer

@@ -18,5 +18,10 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         Dictionary<int, ICoreTextDataAccess> GetLineComments();
         void Insert(int index, IVarLineStorage varLineStorage);
         int IndexOf(IVarLineStorage varLineStorage);
+
+        /// <summary>
+        /// The position of the line of the UId; -1 for a UId no line has.
+        /// </summary>
+        int IndexOf(int uid);
     }
 }

@@ -445,6 +445,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
     public interface ICompileUnitData : Siemens.Automation.ObjectFrame.IAttributeSet {
         
+        // The object the set belongs to, as the PLC languages read it of an attribute set (the core attributes give it too).
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject {
+            get;
+        }
+        
         Siemens.Automation.ObjectFrame.CoreXmlBlob AdditionalData {
             get;
             set;
