@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 {
     using System;
+    using VersionCheckResult = Siemens.Welrator.PlcLanguages.BlockLogic.LVSDefines.VersionCheckResult;
     using System.Collections.Generic;
     using System.Linq;
     using System.Xml;

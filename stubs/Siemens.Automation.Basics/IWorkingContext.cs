@@ -1,8 +1,8 @@
 // Stands in for the host framework's working context: the scope (e.g. an open project) whose DLC
-// manager loads the DLCs, whose resolver finds its services, and its state.
+// manager loads the DLCs, whose resolver finds its services, and its state; services can be added to it.
 namespace Siemens.Automation.Basics
 {
-    public interface IWorkingContext
+    public interface IWorkingContext : System.ComponentModel.Design.IServiceContainer
     {
         IDlcManager DlcManager { get; }
 

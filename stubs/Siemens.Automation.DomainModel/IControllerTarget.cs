@@ -7,5 +7,7 @@ namespace Siemens.Automation.DomainModel
         int LocalIdentifierCrcVersion { get; }
         /// <summary>The scope the controller's addresses are given in.</summary>
         string AddressScope { get; }
+        /// <summary>The target (address space) the controller's addresses are given in.</summary>
+        string AddressTarget { get; }
     }
 }

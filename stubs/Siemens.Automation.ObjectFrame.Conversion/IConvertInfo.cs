@@ -9,6 +9,12 @@ namespace Siemens.Automation.ObjectFrame.Conversion
         /// <summary>The version the object type had in the project before the conversion.</summary>
         System.Version GetOldVersion(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType);
 
+        /// <summary>The version the object type has in the project after the conversion.</summary>
+        System.Version GetNewVersion(Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType);
+
+        /// <summary>The states of the conversion steps of the upgrade.</summary>
+        IConvertStates GetConvertStates();
+
         /// <summary>How many cycles of conversion hooks the object has passed so far.</summary>
         int GetAlreadyPassedHookCycle(Siemens.Automation.ObjectFrame.ICoreObject coreObject);
     }

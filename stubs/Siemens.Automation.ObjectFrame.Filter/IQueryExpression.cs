@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Filter
 {
     public interface IQueryExpression
     {
+        /// <summary>The query's parameters, whose values it runs with.</summary>
+        QueryParameterCollection Parameters { get; }
     }
 }

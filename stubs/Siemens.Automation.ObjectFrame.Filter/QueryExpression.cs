@@ -15,8 +15,11 @@ namespace Siemens.Automation.ObjectFrame.Filter
             m_Filter = filter;
         }
 
+        public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
+
         internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters = null)
         {
+            parameters = parameters ?? Parameters.Values();
             return m_Select.Iterator.Evaluate(context, startObjects).Distinct()
                 .Where(o => !o.IsDeleted && (m_Filter == null || Equals(m_Filter.Expression.Evaluate(o, parameters), true))).ToList();
         }

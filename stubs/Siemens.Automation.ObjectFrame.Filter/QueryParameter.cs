@@ -9,5 +9,8 @@ namespace Siemens.Automation.ObjectFrame.Filter
         }
 
         public string Name { get; }
+
+        /// <summary>The value the query runs with.</summary>
+        public object Value { get; set; }
     }
 }

@@ -32,6 +32,15 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The package the type comes from (its texts' assembly).</summary>
         IPackageInfo Package { get; }
 
+        /// <summary>Whether the type is abstract (only types derived from it have objects).</summary>
+        bool IsAbstract { get; }
+
+        /// <summary>The version of the type's model (its package's).</summary>
+        System.Version Version { get; }
+
+        /// <summary>The relations objects of the type have, as <see cref="Relations"/>.</summary>
+        IRelationInfoCollection GetRelations();
+
         /// <summary>Whether objects of this type may link to objects of the type given.</summary>
         bool CanLinkTo(IObjectTypeInfo targetType);
     }

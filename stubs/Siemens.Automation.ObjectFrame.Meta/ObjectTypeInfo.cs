@@ -42,6 +42,13 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The objects in memory link to objects of any known type.</summary>
         public bool CanLinkTo(IObjectTypeInfo targetType) => targetType != null;
 
+        /// <summary>A model class that is abstract (a static one, as the generated ones are, is not).</summary>
+        public bool IsAbstract => MetaInfo.FindModelType(Id) is System.Type type && type.IsAbstract && !type.IsSealed;
+
+        public System.Version Version => MetaInfo.FindModelType(Id)?.Assembly.GetName().Version;
+
+        public IRelationInfoCollection GetRelations() => Relations;
+
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }
 }

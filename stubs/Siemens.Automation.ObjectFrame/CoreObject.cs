@@ -29,6 +29,10 @@ namespace Siemens.Automation.ObjectFrame
         // The type object of a typed object.
         public static readonly RelationId IsTypeOf = GeneratedCodeHelper.CreateRelationId(7700524);
 
+        // The objects that name the object by text (references not resolved yet among them); the number the generated
+        // types give it.
+        public static readonly RelationId TextualReferences = GeneratedCodeHelper.CreateRelationId(73745);
+
         public static class InRelations
         {
             public static readonly RelationId InverseTarget = GeneratedCodeHelper.CreateRelationId(7700508);

@@ -13,8 +13,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Whether a name already taken under the parent is made unique.</summary>
         public bool MakeUnique { get; set; }
 
-        /// <summary>The attribute values the object is created with, by attribute set (full name) and attribute.</summary>
-        public System.Collections.Generic.IDictionary<string, System.Collections.Generic.IDictionary<string, object>> Initializer { get; set; }
+        /// <summary>The attribute values the object is created with, by attribute set and attribute: the callers key the
+        /// sets by their type or by its full name, in a dictionary of either kind, so the value is taken as given.</summary>
+        public dynamic Initializer { get; set; }
 
         /// <summary>The data the created object's business logic initializes itself from, as its creator hands it.</summary>
         public object CustomInitializer { get; set; }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public class RootObjectCollection
+    public class RootObjectCollection : IRootObjectCollection
     {
         readonly Dictionary<string, ICoreObject> m_Objects = new Dictionary<string, ICoreObject>();
 
@@ -27,5 +27,11 @@ namespace Siemens.Automation.ObjectFrame
             }
             return null;
         }
+
+        public ICoreObject this[string name] => GetObject(name, false);
+
+        public IEnumerator<ICoreObject> GetEnumerator() => m_Objects.Values.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -6,6 +6,7 @@ namespace Siemens.Welrator.OPC
     using Siemens.Automation.Basics;
     using Siemens.Automation.CommonServices;
     using Siemens.Automation.CommonServices.ProgressService;
+    using Siemens.Automation.DomainServices.StructureProvider;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Automation.ObjectFrame.Extensions;
     using Common.Toolbox;

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.OPC
         /// <param name="dimensions">null leaves the array dimensions out.</param>
         public OpcUAVariableNode(IOpcUANodeIdAttribute nodeIdAttribute, string dataTypeNodeId, string parentNodeIdLocal,
             OpcConstants.VariableAccessLevel accessLevel = OpcConstants.VariableAccessLevel.ReadOnly, IOpcUADescriptionProvider descriptionProvider = null,
-            int valueRank = OpcConstants.DefaultValueRank, int[] dimensions = null, bool isStandardNode = false)
+            int valueRank = OpcConstants.DefaultValueRank, uint[] dimensions = null, bool isStandardNode = false)
             : base(OpcConstants.OpcUANodeTypes.UAVariable, nodeIdAttribute, parentNodeIdLocal, descriptionProvider, isStandardNode)
         {
             m_DataTypeNode = OpcUAKnownNodes.GetKnownNode(dataTypeNodeId) as AbstractOpcUATypeNode;

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.OPC
         private readonly AbstractOpcUATypeNode m_DataTypeNode;
         private readonly IList<AbstractOpcUAVariableValueElement> m_Values = new List<AbstractOpcUAVariableValueElement>();
 
-        internal OpcUAVariableValue(AbstractOpcUATypeNode dataType, int valueRank, int[] dimensions)
+        internal OpcUAVariableValue(AbstractOpcUATypeNode dataType, int valueRank, uint[] dimensions)
             : base(OpcConstants.OpcUANodeTypes.Value, false, true)
         {
             m_DataTypeNode = dataType;
@@ -30,7 +30,7 @@ namespace Siemens.Welrator.OPC
         /// <summary>
         /// null: no dimensions (the attribute is left out).
         /// </summary>
-        internal int[] ArrayDimensions { get; set; }
+        internal uint[] ArrayDimensions { get; set; }
 
         /// <summary>
         /// Written only once marked for export, with a data type and at least one value.

@@ -12,12 +12,12 @@ namespace Siemens.Welrator.OPC
     {
         private readonly string m_DataTypeNodeId;
         private readonly int m_ValueRank;
-        private readonly int[] m_ArrayDimensions;
+        private readonly uint[] m_ArrayDimensions;
         private readonly string m_Description;
 
         /// <param name="name">The argument's name; it is the element's value.</param>
         /// <param name="dataTypeNodeId">The full node id of the argument's data type.</param>
-        internal OpcUaVariableValueArgumentElement(string name, string dataTypeNodeId, int valueRank, int[] arrayDimensions, string description)
+        internal OpcUaVariableValueArgumentElement(string name, string dataTypeNodeId, int valueRank, uint[] arrayDimensions, string description)
             : base(OpcConstants.UAStandard.Nodes.DefaultXmlOfArgumentType.ToString(), name)
         {
             m_DataTypeNodeId = dataTypeNodeId;
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.OPC
             xmlWriter.WriteStartElement(ValueSubElementTypePrefix, "ArrayDimensions", ValueSubElementTypeUri);
             if (m_ArrayDimensions != null)
             {
-                foreach (int dimension in m_ArrayDimensions)
+                foreach (uint dimension in m_ArrayDimensions)
                 {
                     xmlWriter.WriteElementString(ValueSubElementTypePrefix, "UInt32", ValueSubElementTypeUri, dimension.ToString(CultureInfo.InvariantCulture));
                 }

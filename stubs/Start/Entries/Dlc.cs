@@ -263,6 +263,50 @@ namespace Start.Entries
                 dlc = Get<T>();
                 return dlc != null;
             }
+
+            /// <summary>A service added to the context under its type, else one the start handed in or a DLC loaded
+            /// that is of that type.</summary>
+            public object GetService(Type serviceType)
+            {
+                lock (s_Lock)
+                {
+                    if (m_AddedServices.TryGetValue(serviceType, out object service))
+                    {
+                        if (service is System.ComponentModel.Design.ServiceCreatorCallback create)
+                        {
+                            m_AddedServices[serviceType] = service = create(this, serviceType);
+                        }
+                        return service;
+                    }
+                    return s_Services.FirstOrDefault(serviceType.IsInstanceOfType) ?? s_Loaded.Values.FirstOrDefault(serviceType.IsInstanceOfType);
+                }
+            }
+
+            readonly Dictionary<Type, object> m_AddedServices = new Dictionary<Type, object>();
+
+            public void AddService(Type serviceType, object serviceInstance)
+            {
+                lock (s_Lock)
+                {
+                    m_AddedServices.Add(serviceType, serviceInstance);
+                }
+            }
+
+            public void AddService(Type serviceType, object serviceInstance, bool promote) => AddService(serviceType, serviceInstance);
+
+            public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback) => AddService(serviceType, (object)callback);
+
+            public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback, bool promote) => AddService(serviceType, (object)callback);
+
+            public void RemoveService(Type serviceType)
+            {
+                lock (s_Lock)
+                {
+                    m_AddedServices.Remove(serviceType);
+                }
+            }
+
+            public void RemoveService(Type serviceType, bool promote) => RemoveService(serviceType);
         }
 
         sealed class MetaInfo : IDlcMetaInfo

@@ -130,12 +130,12 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
             {
                 IOpcUaDataTypeIdentityService opcDataTypeIdentityService = OpcUAKnownNodes.m_IdentityService;
                 int  num = item.GetValueRank();
-                int[] arrayDimensions = item.GetArrayDimensions();
+                uint[] arrayDimensions = item.GetArrayDimensions();
                 uint opcVersion;
                 if ( opcDataTypeIdentityService.IsDynamicArray(argumentVariable, out opcVersion) )
                 {
                     int num2 = item.Children[1].GetValueRank();
-                    int[] arrayDimensions2 = item.Children[1].GetArrayDimensions();
+                    uint[] arrayDimensions2 = item.Children[1].GetArrayDimensions();
                 }
 
                 OpcUaVariableValueArgumentElement element = new OpcUaVariableValueArgumentElement(item.Name, GetDataType(item), item.GetValueRank(), item.GetArrayDimensions(), item.GetDescription());

@@ -839,7 +839,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="visiblePart">visible part for which the corresponding version is returned</param>
         /// <returns>wanted version</returns>
-        public static ICoreObject GetVersionCoreObjectOfVisiblePart(ICoreObject visiblePart)
+        public static ICoreObject GetVersionCoreObjectOfVisiblePart(this ICoreObject visiblePart)
         {
             // precondition
             if (visiblePart == null)

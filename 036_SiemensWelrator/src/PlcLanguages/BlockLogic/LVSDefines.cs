@@ -24,6 +24,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             Ok = 8,
             SameTypeOldVersion = 9,
             VersionFitting = 10,
+            // The names the library service's own version check gives the same results.
+            Success = Ok,
+            UnknownVersionGuid = MISMATCH_ITSELF,
+            IncompatibleVersion = MISMATCH_DEPENDANCE,
+            Compatible = MISMATCH_COMPATIBLE,
         }
     }
 }

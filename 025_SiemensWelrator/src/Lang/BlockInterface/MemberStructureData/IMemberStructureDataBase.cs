@@ -46,6 +46,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         bool IsDisposed { get; }
 
         /// <summary>
+        /// The size in bits (of a member, or of the view's block), as both kinds give it.
+        /// </summary>
+        int BitSize { get; }
+
+        /// <summary>
         /// Gets the member view (not present if this is its view).
         /// </summary>
         IMemberStructureDataView UnifiedMemberView { get; }

@@ -75,6 +75,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
         IMemberStructureDataView View { get; }
 
         /// <summary>
+        /// The root's member data: its member view.
+        /// </summary>
+        new IMemberStructureDataView BlockInterfaceItem { get; }
+
+        /// <summary>
         /// Name of the block that the root's members come from, which can differ from the root's
         /// own block, for example for an instance DB.
         /// </summary>

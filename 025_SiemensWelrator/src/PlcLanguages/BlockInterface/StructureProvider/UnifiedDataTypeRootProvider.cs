@@ -95,7 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 
 		public String Scope => m_StructureItem.Scope;
 
-		public String Target => m_StructureItem.Target;
+		public String Target => ((IUnifiedStructureItemBase)m_StructureItem).Target;
 
 		String ICtsDataType.Name
 		{

@@ -34,6 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 			get;
 		}
 		IMemberStructureDataView IUnifiedStructureRootInternal.View => m_View;
+		IMemberStructureDataView IUnifiedStructureRootInternal.BlockInterfaceItem => m_View;
 
 		/// <summary>
 		/// Matches a bracketed list of signed integers with no spaces inside, such as "[3]" or
@@ -234,7 +235,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
 			else if (serviceType == typeof(IStructureRootTypeInfo))
 			{
 				IStructureRootTypeInfoFactory factory;
-				if (m_View.TryGetService(out factory))
+				if (ServiceProviderExtensions.TryGetService(m_View, out factory))
 				{
 					return factory.CreateStructureRootTypeInfo(this, base.CrcProvider);
 				}

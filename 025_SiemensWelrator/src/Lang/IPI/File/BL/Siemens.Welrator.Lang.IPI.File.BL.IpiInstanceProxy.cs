@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.IPI.File.BL
     /// <summary>
     /// Implementation of a browsable IPI instance proxy.
     /// </summary>
-    public class IpiInstanceProxy : IIpiInstanceProxy, IBrowsableExtender, IModelAccess
+    public class IpiInstanceProxy : IIpiInstanceProxy, IBrowsableExtender, IModelAccess, IIpiBusinessLogicObject
     {
         #region Fields
 

@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.IPI.File.BL;
 using Siemens.Welrator.Lang.IPI.File.Model;
 using Siemens.Welrator.Lang.IPI.Utilities.Toggles;
 using Siemens.Automation.DomainModel;
+using IpiTypeProxy = Siemens.Welrator.Lang.IPI.File.BL.IpiTypeProxy;
 
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {

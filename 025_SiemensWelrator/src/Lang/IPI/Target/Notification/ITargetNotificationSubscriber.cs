@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Lang.IPI.Target.Notification
     /// <summary>
     /// The target notification subscriber, as its users call it.
     /// </summary>
-    public interface ITargetNotificationSubscriber
+    public interface ITargetNotificationSubscriber : ITargetNotificationCallbackTarget
     {
         IMetaSubscription MetaSubscription { get; set; }
         IEnumerable<IpiTargetAttributes> NotifyAttributes { get; }

@@ -1,6 +1,7 @@
 using System;
 using JetBrains.Annotations;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.CommonServices.IPI.BL;
 using Siemens.Automation.CommonServices.IPI.Model;
 using Siemens.Automation.ObjectFrame;
