@@ -11,5 +11,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232406);
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.Blocks.DiagnosticErrorEventData";
+
+        public static class InRelations
+        {
+            // the controller target's link to its diagnostic error event data (the target aggregates it); the number is a free one.
+            public static readonly RelationId ControllerTargetData2DiagnosticErrorEventData = GeneratedCodeHelper.CreateRelationId(2242101);
+        }
     }
 }

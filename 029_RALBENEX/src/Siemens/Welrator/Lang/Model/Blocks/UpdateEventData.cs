@@ -11,5 +11,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232402);
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.Blocks.UpdateEventData";
+
+        public static class InRelations
+        {
+            // The code block's link to the event data, as the code block data names it.
+            public static readonly RelationId UpdateEvents = GeneratedCodeHelper.CreateRelationId(2236504);
+        }
     }
 }
