@@ -3,5 +3,10 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IProductVersionService
     {
+        /// <summary>The versions of the products installed.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions();
+
+        /// <summary>The versions of the products installed, as the product overview lists them.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetOverviewProductVersions();
     }
 }

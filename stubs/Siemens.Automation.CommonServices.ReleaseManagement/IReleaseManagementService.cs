@@ -15,5 +15,8 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 
         /// <summary>The same, as a message of the class given.</summary>
         void ShowMissingProductFeedback(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets, Siemens.Automation.CommonServices.IFeedbackContext feedbackContext, Siemens.Automation.CommonServices.MessageClass messageClass);
+
+        /// <summary>The names of the products the targets need and are not installed; null where none is missing.</summary>
+        Siemens.Automation.Basics.MultiLanguageString GetMissingProductsAsString(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> targets);
     }
 }

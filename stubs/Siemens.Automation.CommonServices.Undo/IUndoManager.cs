@@ -9,6 +9,9 @@ namespace Siemens.Automation.CommonServices.Undo
         /// <summary>Raised when an undo or redo changed the data, before the commands are told.</summary>
         event UndoEventHandler DataChangesExecuted;
 
+        /// <summary>Raised before an undo or redo runs.</summary>
+        event UndoEventHandler Executing;
+
         /// <summary>Raised when an undo or redo ran.</summary>
         event UndoEventHandler Executed;
     }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.Undo
 {
     public interface IUndoUISupport
     {
+        /// <summary>Raised when the undo or redo stack changed.</summary>
+        event System.EventHandler StackChangedEvent;
     }
 }

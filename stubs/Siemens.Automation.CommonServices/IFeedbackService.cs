@@ -16,5 +16,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>Whether the message is not to be shown again.</summary>
         bool GetDoNotShowAgainState(FeedbackId id);
+
+        /// <summary>What shows the service's message boxes; null while none is to be shown.</summary>
+        object MessageBoxObject { get; set; }
     }
 }

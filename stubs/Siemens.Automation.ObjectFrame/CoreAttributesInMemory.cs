@@ -20,11 +20,15 @@ namespace Siemens.Automation.ObjectFrame
         public ProtectionMode Protection { get => m_Values.GetAttribute(nameof(Protection)) is ProtectionMode mode ? mode : default(ProtectionMode); set => m_Values.SetAttribute(nameof(Protection), value); }
         public string Password { get => (string)m_Values.GetAttribute(nameof(Password)); set => m_Values.SetAttribute(nameof(Password), value); }
         public System.DateTime ModifiedTime { get => m_Values.GetAttribute(nameof(ModifiedTime)) is System.DateTime time ? time : default(System.DateTime); set => m_Values.SetAttribute(nameof(ModifiedTime), value); }
-        public string Comment { get => (string)m_Values.GetAttribute(nameof(Comment)); set => m_Values.SetAttribute(nameof(Comment), value); }
+        public CoreTextAttribute Comment { get => m_Values.GetAttribute(nameof(Comment)) as CoreTextAttribute; set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
         public System.DateTime CreationTime { get => m_Values.GetAttribute(nameof(CreationTime)) as System.DateTime? ?? System.DateTime.MinValue; set => m_Values.SetAttribute(nameof(CreationTime), value); }
         public ICoreObject DerivedFrom => m_Values.GetAttribute(nameof(DerivedFrom)) as ICoreObject;
         public bool IsConstant { get => m_Values.GetAttribute(nameof(IsConstant)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsConstant), value); }
+        public bool IsInternal { get => m_Values.GetAttribute(nameof(IsInternal)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsInternal), value); }
+        public bool IsUndeletable { get => m_Values.GetAttribute(nameof(IsUndeletable)) as bool? ?? false; set => m_Values.SetAttribute(nameof(IsUndeletable), value); }
+        public bool IsDeleted => m_CoreObject.IsDeleted;
+        public bool IsDeleting => m_CoreObject.IsDeleting;
         public string Version { get => (string)m_Values.GetAttribute(nameof(Version)); set => m_Values.SetAttribute(nameof(Version), value); }
         public ICoreObject Parent => m_CoreObject.Parent;
         public ICoreObject CoreObject => m_CoreObject;

@@ -136,6 +136,58 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        /// <summary>Copies the objects, with the objects below them, under the target, each hung by its relation; links among
+        /// the objects copied lead to the copies. The copies, in the order of the objects.</summary>
+        public ICoreObject[] CopyObjects(ICopyParams copyParams)
+        {
+            return Operation(() =>
+            {
+                var copies = new Dictionary<ICoreObject, ICoreObject>();
+                ICoreObject[] roots = copyParams.CopyObjectList.Select(source => (ICoreObject)Copy((CoreObjectInMemory)source, copyParams.Target, copyParams.GetRelation(source), copies)).ToArray();
+                foreach (CoreObjectInMemory copy in copies.Values)
+                {
+                    copy.Relink(copies);
+                }
+                return roots;
+            });
+        }
+
+        public ICoreObject[] CopyObjects(IEnumerable<ICoreObject> sources, ICoreObject target) => CopyObjects(sources, target, CoreObject.Children);
+
+        public ICoreObject[] CopyObjects(IEnumerable<ICoreObject> sources, ICoreObject target, RelationId relation)
+        {
+            var copyParams = new CopyParams(target);
+            copyParams.Add(sources, relation);
+            return CopyObjects(copyParams);
+        }
+
+        CoreObjectInMemory Copy(CoreObjectInMemory source, ICoreObject parent, RelationId? relation, IDictionary<ICoreObject, ICoreObject> copies)
+        {
+            CoreObjectInMemory copy = Link(Add(source.CreateCopy(this)), parent, new CreateParams { ChildRelationId = relation });
+            copies[source] = copy;
+            foreach (CoreObjectInMemory child in ((source.Context as CoreContext)?.Objects ?? Enumerable.Empty<CoreObjectInMemory>()).Where(o => o.Parent == source).ToArray())
+            {
+                Copy(child, copy, null, copies);
+            }
+            return copy;
+        }
+
+        /// <summary>Moves the objects under the target (hung by the relation where one is given).</summary>
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target) => MoveObjects(objects, target, null);
+
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target, RelationId? relation)
+        {
+            Operation(() =>
+            {
+                foreach (CoreObjectInMemory coreObject in objects.Cast<CoreObjectInMemory>().ToArray())
+                {
+                    (coreObject.Parent as CoreObjectInMemory)?.Unlink(coreObject);
+                    Link(coreObject, target, new CreateParams { ChildRelationId = relation });
+                }
+                return true;
+            });
+        }
+
         public void StartSchedulingEvents() => StartTransaction();
 
         public void StopSchedulingEvents() => Commit();

@@ -81,9 +81,54 @@ namespace Siemens.Automation.ObjectFrame
             return m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked.FirstOrDefault() : null;
         }
 
+        /// <summary>The objects linked by the relation; for the children relation also the objects created below this one.</summary>
         public ICoreObjectCollection GetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags)
         {
-            return new CoreObjectCollection(m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked : Enumerable.Empty<ICoreObject>());
+            IEnumerable<ICoreObject> linked = m_Links.TryGetValue(relation, out List<ICoreObject> links) ? links : Enumerable.Empty<ICoreObject>();
+            if (relation == CoreObject.Children && Context is CoreContext context)
+            {
+                linked = linked.Concat(context.Objects.Where(o => o.Parent == this)).Distinct();
+            }
+            return new CoreObjectCollection(linked);
+        }
+
+        /// <summary>A new object of this one's type in the context, with this one's attribute values and links.</summary>
+        internal CoreObjectInMemory CreateCopy(ICoreContext context)
+        {
+            var copy = new CoreObjectInMemory(context, m_TypeId, IsTransient);
+            foreach (KeyValuePair<object, object> value in m_Values)
+            {
+                copy.m_Values[value.Key] = value.Value;
+            }
+            foreach (KeyValuePair<RelationId, List<ICoreObject>> links in m_Links)
+            {
+                copy.m_Links[links.Key] = new List<ICoreObject>(links.Value);
+            }
+            return copy;
+        }
+
+        /// <summary>Points the links at objects copied along at their copies.</summary>
+        internal void Relink(IDictionary<ICoreObject, ICoreObject> copies)
+        {
+            foreach (List<ICoreObject> links in m_Links.Values)
+            {
+                for (int i = 0; i < links.Count; i++)
+                {
+                    if (copies.TryGetValue(links[i], out ICoreObject copy))
+                    {
+                        links[i] = copy;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Drops the links to the object (it moves elsewhere).</summary>
+        internal void Unlink(ICoreObject target)
+        {
+            foreach (List<ICoreObject> links in m_Links.Values)
+            {
+                links.Remove(target);
+            }
         }
 
         internal void AddLink(RelationId relation, ICoreObject target)

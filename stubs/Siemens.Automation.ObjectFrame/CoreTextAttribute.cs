@@ -23,6 +23,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsInternal { get; set; }
 
+        /// <summary>Whether the text may not be changed.</summary>
+        public bool IsConstant { get; set; }
+
         /// <summary>Whether the attribute holds no text, neither a default one nor one of a culture.</summary>
         public bool IsNull => DefaultText == null && !m_Texts.Values.Any(text => text != null);
 

@@ -5,7 +5,8 @@ namespace Siemens.Automation.ObjectFrame
     {
         string Name { get; set; }
         string Author { get; set; }
-        string Comment { get; set; }
+        /// <summary>The comment in its languages; null where the object has none.</summary>
+        CoreTextAttribute Comment { get; set; }
         /// <summary>Whether the object can't be changed.</summary>
         bool IsReadOnly { get; }
         /// <summary>How the object is protected.</summary>
@@ -22,6 +23,13 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The object this one was derived from (a library master's copy); null where there is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject DerivedFrom { get; }
         bool IsConstant { get; set; }
+        /// <summary>Whether the object is internal (not shown to the user).</summary>
+        bool IsInternal { get; set; }
+        /// <summary>Whether the object may not be deleted.</summary>
+        bool IsUndeletable { get; set; }
+        /// <summary>Whether the object is deleted, or being deleted.</summary>
+        bool IsDeleted { get; }
+        bool IsDeleting { get; }
         string Version { get; set; }
         /// <summary>The object the attributes belong to.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }

@@ -60,6 +60,18 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>A new textual reference under the parent: an object of the type that stands, by its name and subtype, for one not yet resolved.</summary>
         ICoreObject CreateTextualReference(string name, ICoreObject parent, IObjectTypeInfo objectType, string subType = null);
 
+        /// <summary>Copies the objects (with the objects below them) under the copy's target; the copies of the objects.</summary>
+        ICoreObject[] CopyObjects(ICopyParams copyParams);
+
+        ICoreObject[] CopyObjects(System.Collections.Generic.IEnumerable<ICoreObject> sources, ICoreObject target);
+
+        ICoreObject[] CopyObjects(System.Collections.Generic.IEnumerable<ICoreObject> sources, ICoreObject target, RelationId relation);
+
+        /// <summary>Moves the objects under the target.</summary>
+        void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target);
+
+        void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target, RelationId? relation);
+
         /// <summary>Holds back the context's notifications until <see cref="StopSchedulingEvents"/>.</summary>
         void StartSchedulingEvents();
 

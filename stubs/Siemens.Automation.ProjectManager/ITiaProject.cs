@@ -22,5 +22,15 @@ namespace Siemens.Automation.ProjectManager
 
         /// <summary>Whether the project is a library (opened as a project).</summary>
         bool IsLibrary { get; }
+
+        /// <summary>Whether the project is open.</summary>
+        TiaProjectState State { get; }
+
+        /// <summary>Whether the project has changes not saved yet.</summary>
+        bool IsModified { get; }
+
+        void Save(SaveProjectParams saveParams);
+
+        void Close(CloseProjectParams closeParams);
     }
 }

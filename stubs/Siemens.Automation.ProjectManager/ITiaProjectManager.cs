@@ -6,5 +6,8 @@ namespace Siemens.Automation.ProjectManager
         System.Collections.Generic.IEnumerable<ITiaProject> OpenedProjects { get; }
 
         event System.EventHandler<TiaProjectEventArgs> Opened;
+
+        /// <summary>Opens the project of the path given.</summary>
+        ITiaProject OpenProject(OpenProjectParams openParams);
     }
 }

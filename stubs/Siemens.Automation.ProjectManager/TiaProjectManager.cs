@@ -1,5 +1,5 @@
 // Stands in for the host framework's project manager: the projects opened, each with its name and
-// folder, and its event on each one opened.
+// folder, and its event on each one opened; a project stays open until closed, and is modified until saved.
 using System.Collections.Generic;
 
 namespace Siemens.Automation.ProjectManager
@@ -14,10 +14,16 @@ namespace Siemens.Automation.ProjectManager
 
         public ITiaProject Open(string name, string directoryPath)
         {
-            var project = new TiaProject(name, directoryPath);
+            var project = new TiaProject(name, directoryPath) { Manager = this };
             m_Opened.Add(project);
             Opened?.Invoke(this, new TiaProjectEventArgs(project));
             return project;
+        }
+
+        /// <summary>Opens the project of the path (its folder and file name).</summary>
+        public ITiaProject OpenProject(OpenProjectParams openParams)
+        {
+            return Open(System.IO.Path.GetFileNameWithoutExtension(openParams.ProjectPath), System.IO.Path.GetDirectoryName(openParams.ProjectPath));
         }
 
         sealed class TiaProject : ITiaProject
@@ -26,6 +32,21 @@ namespace Siemens.Automation.ProjectManager
             {
                 Name = name;
                 DirectoryPath = directoryPath;
+            }
+
+            internal TiaProjectManager Manager { get; set; }
+
+            public TiaProjectState State { get; private set; } = TiaProjectState.Open;
+
+            public bool IsModified { get; set; }
+
+            public void Save(SaveProjectParams saveParams) => IsModified = false;
+
+            public void Close(CloseProjectParams closeParams)
+            {
+                Closing?.Invoke(this, System.EventArgs.Empty);
+                State = TiaProjectState.Closed;
+                Manager?.m_Opened.Remove(this);
             }
 
             public string Name { get; }

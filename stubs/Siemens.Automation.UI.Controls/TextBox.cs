@@ -6,6 +6,25 @@ namespace Siemens.Automation.UI.Controls
 {
     public class TextBox : System.Windows.Forms.TextBox, IControlToolTipSupport
     {
+        /// <summary>Raised before the box's auto-completion list opens, and before it closes.</summary>
+        public event System.EventHandler AutoCompletionControlOpening;
+
+        public event System.EventHandler AutoCompletionControlClosing;
+
+        private AutoCompletionSessionInfo m_AutoCompletionSessionInfo;
+
+        /// <summary>Takes the state of an earlier auto-completion session for the list that opens.</summary>
+        public void LoadSessionInfo(object autoCompletionControl, ref AutoCompletionSessionInfo sessionInfo)
+        {
+            m_AutoCompletionSessionInfo = sessionInfo;
+        }
+
+        /// <summary>Gives the state of the auto-completion session of the list that closes (the one taken, if no list kept another).</summary>
+        public void RetreiveSessionInfo(object autoCompletionControl, ref AutoCompletionSessionInfo sessionInfo)
+        {
+            sessionInfo = m_AutoCompletionSessionInfo ?? sessionInfo;
+        }
+
         /// <summary>The tool tip support the control has of its own (none until one is set).</summary>
         public ControlToolTipSupport ControlToolTipSupport { get; set; }
 

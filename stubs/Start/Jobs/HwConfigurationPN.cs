@@ -465,6 +465,9 @@ namespace Start.Jobs
 
             public IFeedbackContext CreateFeedbackContext(string name) => new FeedbackLog { Name = name };
 
+            /// <summary>The start shows no message boxes; what a caller sets is kept.</summary>
+            public object MessageBoxObject { get; set; }
+
             public void AddDoNotShowAgainEntry(FeedbackId id) => m_DoNotShowAgain.Add(id.ServiceId + "/" + id.MessageId);
 
             public bool GetDoNotShowAgainState(FeedbackId id) => m_DoNotShowAgain.Contains(id.ServiceId + "/" + id.MessageId);
