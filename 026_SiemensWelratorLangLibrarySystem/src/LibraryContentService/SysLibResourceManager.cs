@@ -10,6 +10,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.ObjectFrame.Filter;
 using Siemens.Automation.ObjectFrame.Meta;
+using IPackageInfo = Siemens.Automation.ObjectFrame.IPackageInfo;
 using Siemens.Automation.ProjectManager;
 using Siemens.Automation.UserProjectManagement.BL.PrimaryProject;
 using Siemens.Welrator.Lang.Common.Toolbox;

@@ -16,6 +16,7 @@ using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.DomainObject.SystemConstantFromPlc;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using IPackageInfo = Siemens.Automation.ObjectFrame.IPackageInfo;
 using Action = System.Action;
 using Siemens.Automation.ProjectManager;
 using Siemens.Welrator.PlcLanguages.Utilities;

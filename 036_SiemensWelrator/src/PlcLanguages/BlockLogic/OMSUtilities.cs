@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.BlockInterface.InterfaceInternal;

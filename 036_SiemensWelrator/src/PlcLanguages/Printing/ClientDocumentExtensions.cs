@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.Printing {
     public static SimpleText RenderText (this string linesSeparatedWithLF) {
       var result = new SimpleText();
       // The whole text becomes a single line, even if it contains line feeds.
-      result.SimpleTextLines = new[] { (linesSeparatedWithLF ?? string.Empty).EncodeInvalid() };
+      result.SimpleTextLines = new[] { V1_0.EncodeInvalid(linesSeparatedWithLF ?? string.Empty) };
       return result;
     }
 
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.Printing {
       var result = new SimpleText();
       // Carriage returns are removed so both CRLF and LF endings give the same lines, for example
       // "a\r\nb" becomes "a" and "b"; a trailing line feed gives an empty last line.
-      result.SimpleTextLines = linesSeparatedWithLF.EncodeInvalid().Replace("\r", string.Empty).Split('\n');
+      result.SimpleTextLines = V1_0.EncodeInvalid(linesSeparatedWithLF).Replace("\r", string.Empty).Split('\n');
       return result;
     }
 

@@ -39,5 +39,33 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
                 }
             }
         }
+
+        /// <summary>
+        /// The items of the two sequences paired by position, as long as both have items.
+        /// </summary>
+        public static IEnumerable<System.Tuple<T1, T2>> PairWith<T1, T2>(this IEnumerable<T1> first, IEnumerable<T2> second)
+        {
+            using (IEnumerator<T1> firstItems = first.GetEnumerator())
+            using (IEnumerator<T2> secondItems = second.GetEnumerator())
+            {
+                while (firstItems.MoveNext() && secondItems.MoveNext())
+                {
+                    yield return System.Tuple.Create(firstItems.Current, secondItems.Current);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The position of an item the list holds, counted from 0.
+        /// </summary>
+        public static int IndexOfExistingItem<T>(this IReadOnlyList<T> items, T item)
+        {
+            int index = items.IndexOf(item);
+            if (index < 0)
+            {
+                throw new System.ArgumentException("The item is not in the list.", nameof(item));
+            }
+            return index;
+        }
     }
 }

@@ -45,6 +45,8 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
     using IECPLInstructionProxyData = Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData;
     using LibraryTypeData = Siemens.Automation.DomainModel.LibraryTypeData;
     using Toolbox = Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    // The toolbox's GetService, where the stand-ins' one of the same form is visible too.
+    using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DlcExtensions;
 
 
     /// <summary>

@@ -23,6 +23,9 @@ using ChangedFlags = Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberP
 
 namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 {
+    // The members' ForEach, where the stand-ins' one of the same form is visible too.
+    using static Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberUtilities;
+
     /// <summary>
     /// DLC interface implementation.
     /// </summary>

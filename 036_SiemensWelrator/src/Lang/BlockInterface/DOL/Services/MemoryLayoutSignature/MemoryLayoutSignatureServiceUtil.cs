@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Common.BlockInterface;
 using Siemens.Welrator.Lang.Model.Blocks;
