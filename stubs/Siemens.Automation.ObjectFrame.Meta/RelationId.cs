@@ -10,6 +10,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The id of no relation (0).</summary>
         public static readonly RelationId InvalidId = default(RelationId);
 
+        /// <summary>No relation, as <see cref="InvalidId"/>.</summary>
+        public static readonly RelationId Undefined = default(RelationId);
+
         readonly uint m_Id;
 
         internal RelationId(uint id)

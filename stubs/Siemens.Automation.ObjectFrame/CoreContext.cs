@@ -188,6 +188,10 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public ICoreObject[] CopyObjects(IEnumerable<ICoreObject> sources, ICoreObject target, IRelationInfo relation) => CopyObjects(sources, target, relation.Id);
+
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target, IRelationInfo relation) => MoveObjects(objects, target, relation?.Id);
+
         public void StartSchedulingEvents() => StartTransaction();
 
         public void StopSchedulingEvents() => Commit();

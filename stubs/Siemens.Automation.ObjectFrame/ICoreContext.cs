@@ -72,6 +72,10 @@ namespace Siemens.Automation.ObjectFrame
 
         void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target, RelationId? relation);
 
+        ICoreObject[] CopyObjects(System.Collections.Generic.IEnumerable<ICoreObject> sources, ICoreObject target, IRelationInfo relation);
+
+        void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target, IRelationInfo relation);
+
         /// <summary>Holds back the context's notifications until <see cref="StopSchedulingEvents"/>.</summary>
         void StartSchedulingEvents();
 

@@ -55,5 +55,13 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         bool IsWelratorMemoryCardContext(ICoreObject contextObject);
         bool IsScopeOffline(ICoreObject scopeObject);
+
+        bool IsMicroMemoryCardContext(ICoreObject contextObject);
+
+        bool IsMemoryCardContext(ICoreObject contextObject);
+
+        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
+
+        bool IsFailsafeBlock(IBlock block);
     }
 }

@@ -14,6 +14,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     public static class EnumerableExtensions
     {
         /// <summary>
+        /// The item as a sequence of one.
+        /// </summary>
+        public static IEnumerable<T> ToEnumerable<T>(this T item)
+        {
+            yield return item;
+        }
+
+        /// <summary>
         /// Tells whether the untyped enumerable holds the item (by Equals); a null enumerable holds nothing.
         /// </summary>
         public static bool Contains(System.Collections.IEnumerable items, object item)
