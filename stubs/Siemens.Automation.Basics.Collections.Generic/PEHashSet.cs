@@ -17,5 +17,13 @@ namespace Siemens.Automation.Basics.Collections.Generic
         public PEHashSet(IEqualityComparer<T> comparer) : base(comparer)
         {
         }
+
+        /// <summary>The items, in an array.</summary>
+        public T[] ToArray()
+        {
+            var items = new T[Count];
+            CopyTo(items);
+            return items;
+        }
     }
 }

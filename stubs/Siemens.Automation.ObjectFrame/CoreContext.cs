@@ -173,7 +173,7 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         /// <summary>Moves the objects under the target (hung by the relation where one is given).</summary>
-        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target) => MoveObjects(objects, target, null);
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target) => MoveObjects(objects, target, (RelationId?)null);
 
         public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target, RelationId? relation)
         {

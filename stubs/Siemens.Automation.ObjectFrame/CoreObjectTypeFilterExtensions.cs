@@ -21,5 +21,11 @@ namespace Siemens.Automation.ObjectFrame
             return new CoreObjectCollection(linked.Cast<ICoreObject>().Where(linkedObject =>
                 objectTypes.Any(type => type != null && type.FullName != null && linkedObject.IsTypeOf(type.FullName))).ToList());
         }
+
+        /// <summary>As <see cref="GetLinkedObjects(ICoreObject, RelationId, IObjectTypeInfo, GetLinkedObjectsFlags)"/>: an object in memory has all its links at hand.</summary>
+        public static ICoreObjectCollection TryGetLinkedObjects(this ICoreObject coreObject, RelationId relation, IObjectTypeInfo objectType, GetLinkedObjectsFlags flags)
+        {
+            return GetLinkedObjects(coreObject, relation, objectType, flags);
+        }
     }
 }

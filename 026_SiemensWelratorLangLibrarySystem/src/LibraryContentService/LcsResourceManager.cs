@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService 
 				// We have to use the scope string directly, because else we have a sourcedependency
 				IsLibraryScope = value.Scope == "Library";
 				m_WorkingEnvironment = value.WorkingContextEnvironment;
-				m_WorkingApplicationId = value.ApplicationId;
+				m_WorkingApplicationId = (string)value.ApplicationId;
 			}
 		}
 
@@ -506,10 +506,10 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService 
 				m_VersionGuidCommonLibInfoInternalElementNodeHt = new PEDictionary<Guid, InternalElementNode>();
 				m_VersionGuidDerivesToVersionTypeGuidHt = new PEDictionary<PlcLibElementVersionId, List<InternalElementNode>>();
 				m_PLangNameHtVersionGuidHt = new PEDictionary<string, IDictionary<string, Guid>>();
-				m_TypeGuidPlcHtTypeInfoHt = new PEDictionary<Guid, IDictionary<string, LibraryContentService.LcsResourceManager.TypeInfoContainer>>();
+				m_TypeGuidPlcHtTypeInfoHt = new PEDictionary<Guid, IDictionary<string, LcsResourceManager.TypeInfoContainer>>();
 				m_LibGuidLatestDisplayVersionHt = new PEDictionary<Guid, string>();
-				m_LibGuidHtMajorVersionMinorVersionHt = new PEDictionary<Guid, IDictionary<int, List<LibraryContentService.LcsResourceManager.LibVersionInfoContainer>>>();
-				m_LibGuidPlcHtLanguageLevelLatestDisplayVersionHt = new PEDictionary<Guid, IDictionary<string, IDictionary<long, LibraryContentService.LcsResourceManager.LibMajorMinorVersion>>>();
+				m_LibGuidHtMajorVersionMinorVersionHt = new PEDictionary<Guid, IDictionary<int, List<LcsResourceManager.LibVersionInfoContainer>>>();
+				m_LibGuidPlcHtLanguageLevelLatestDisplayVersionHt = new PEDictionary<Guid, IDictionary<string, IDictionary<long, LcsResourceManager.LibMajorMinorVersion>>>();
 				m_LibGuidSwitchMinorHt = new PEDictionary<Guid, bool>();
 
 				m_ProjectPathToConsistingLibraryGuidsDictionary = new PEDictionary<Guid, string>();

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// Interface for storing and getting Identmanager cache 
     /// in memory.
     /// </summary>
-    public interface IIdentManagerCacheContext : IMakeCompileContextBase
+    public interface IIdentManagerCacheContext : IMakeCompileContextBase, System.IDisposable
     {
         /// <summary>
         /// Returns the Identmanager for the given <paramref name="coreObject"/> and

@@ -19,5 +19,9 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
         public DataCorruptedException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        protected DataCorruptedException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+        }
     }
 }

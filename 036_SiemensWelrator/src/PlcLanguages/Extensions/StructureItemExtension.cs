@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.Basics;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;

@@ -295,7 +295,7 @@ namespace Siemens.Welrator.Lang.IPI.BL.MemberStructureData
         public IStructureTarget Target
         {
             // This can be null when the caller has no rights to manage the block interface.
-            get { return m_View.TargetRoot.GetService<IStructureTarget>(); }
+            get { return Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetService<IStructureTarget>(m_View.TargetRoot); }
         }
 
         /// <summary>
