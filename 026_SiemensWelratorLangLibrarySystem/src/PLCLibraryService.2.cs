@@ -365,7 +365,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 // other owner is copied as a whole object by the line above.
                 if (libraryTypeInstruction.IsTypeOf(IECPLInstructionData.FullName))
                 {
-                    this.SetDependsOnLink(projectLibraryTargetProxy, instructionInProject);
+                    SetDependsOnLink(projectLibraryTargetProxy, instructionInProject);
                     ICoreObject libraryCallee = this.GetPartFromIECPLInstruction(libraryTypeInstruction, referencedCalleeName, controllerTarget, true);
                     bool changed;
                     ICoreObject changedCallee = CopyLibraryPartToProject(libraryCallee, instructionInProject, controllerTarget, undertakeVersion, out changed, patchedBlocksFxFromNumHt);

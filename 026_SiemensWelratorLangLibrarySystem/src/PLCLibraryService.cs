@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
         }
         public void ReloadLibraryContent()
         {
-            m_LibraryContentService.ReloadLibraryContent((Guid?)null);
+            m_LibraryContentService.ReloadLibraryContent((string)null);
             // The operand software type cache is cleared together with the content reload so that
             // no entries from the old library content remain.
             m_KeyReferenceListOperandSoftwareTypeHt.Clear();

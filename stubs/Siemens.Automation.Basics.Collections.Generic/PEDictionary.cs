@@ -9,5 +9,6 @@ namespace Siemens.Automation.Basics.Collections.Generic
         public PEDictionary(int capacity) : base(capacity) { }
         public PEDictionary(IDictionary<TKey, TValue> items) : base(items) { }
         public PEDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
+        public PEDictionary(IDictionary<TKey, TValue> items, IEqualityComparer<TKey> comparer) : base(items, comparer) { }
     }
 }

@@ -3,5 +3,11 @@ namespace Siemens.Automation.Basics
 {
     public interface IBulkService
     {
+        /// <summary>Whether a bulk operation (many changes reported as one) is going on.</summary>
+        bool BulkOperationStarted { get; }
+
+        void StartBulkOperation();
+
+        void StopBulkOperation();
     }
 }

@@ -11,5 +11,8 @@ namespace Siemens.Automation.Basics
 
         /// <summary>The keywords the DLC is registered with.</summary>
         System.Collections.Generic.IEnumerable<string> KeywordsEnumerable { get; }
+
+        /// <summary>How the DLC is instantiated.</summary>
+        DlcMode Mode { get; }
     }
 }

@@ -322,6 +322,9 @@ namespace Start.Entries
 
             /// <summary>The start reads no registrations, so it knows no keywords.</summary>
             public IEnumerable<string> KeywordsEnumerable => Enumerable.Empty<string>();
+
+            /// <summary>The start keeps one instance per service id.</summary>
+            public DlcMode Mode => DlcMode.Singleton;
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins (those that implement a

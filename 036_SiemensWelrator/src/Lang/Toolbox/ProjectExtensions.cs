@@ -749,7 +749,7 @@ namespace Siemens.Welrator.Lang.Toolbox
                                         {
                                             coreLibAttributes.LibraryType = origType;
 
-                                            ITiaProject tia = libraryDataObj.GetWorkingContext().DlcResolver.Get<ITiaProject>();
+                                            ITiaProject tia = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetWorkingContext(libraryDataObj).DlcResolver.Get<ITiaProject>();
                                             if (tia.IsModified)
                                             {
                                                 tia.Save(new SaveProjectParams { Silent = true });

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 

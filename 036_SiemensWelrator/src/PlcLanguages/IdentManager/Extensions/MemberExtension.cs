@@ -29,7 +29,7 @@ namespace Siemens.Welrator.PlcLanguages.IdentManager.Extensions
 
             // The null check covers only the manager; a null member or location is passed on to
             // the factory unchanged.
-            return identManager.IdentFactory.CreateWelratorStorage(location, member);
+            return identManager.IdentFactory.CreateSimaticStorage(location, member);
         }
     }
 }

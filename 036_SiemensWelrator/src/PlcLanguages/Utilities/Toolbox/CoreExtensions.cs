@@ -41,6 +41,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             }
             return null;
         }
+        /// <summary>Whether the object lives in a scope that is not offline (online, a memory card ...), as the facade tells.</summary>
+        public static bool IsScopeNotOffline(this ICoreObject scopeObject)
+        {
+            return IecplUtilitiesFacade.Instance.IsScopeNotOffline(scopeObject);
+        }
+
         public static IWorkingContext GetWorkingContext(this ICoreObject contextBoundObject)
         {
             return Siemens.Welrator.Common.Toolbox.CoreObjectExtensions.GetWorkingContext(contextBoundObject);
