@@ -2796,7 +2796,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockProperties { }
 namespace Siemens.Welrator.PlcLanguages.BlockProxy { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.Common.IO.ReadOnlyBlock { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.Common.StatementOperatorInfo { }
-namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Graphs { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Instructions.Extension { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Registers.Utility { }

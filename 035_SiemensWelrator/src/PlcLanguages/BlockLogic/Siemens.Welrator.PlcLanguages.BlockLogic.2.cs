@@ -1345,6 +1345,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         INSTRUCTION_WRONG_OPERAND_AREA = 6319,
         WRONG_ANY_OPERAND_LENGTH = 6320,
         ANY_LEN_WITH_S = 6321,
-        UNEXPECTED_RB_OPERAND_VALUE = 6322
+        UNEXPECTED_RB_OPERAND_VALUE = 6322,
+        // Names the STL source parser reports by (ErrorType.ERR_ + the name after BL_).
+        BL_DEFAULTVALUE_NOT_SUPPORTED = 6323,
+        BL_NON_INSTANTIABLE_BLOCK = 6324,
+        BL_MAX_COMMENT_LENGTH_EXCEEDED = 6325,
+        BL_INVALID_VALUE = 6326,
+        BL_OPTIMIZED_BLOCK_NOT_SPECIFIED = 6327,
+        BL_INVALID_CLASSIC_OB = 6328,
+        BL_DB_ACCESS_CANNOT_BE_RESOLVED = 6329
     }
 }

@@ -158,5 +158,21 @@ namespace Siemens.Welrator.PlcLanguages.MC7plus
          }
          throw new ArgumentException( "Can't convert Area." + dbArea.ToString() + " to a value of ParameterArea" );
       }
+
+      /// <summary>
+      ///   The code of an area in an encoded pointer or area operand (the regular encoding): the area's number
+      /// </summary>
+      public static int EncodeRegular( this Area area )
+      {
+         return (int)area;
+      }
+
+      /// <summary>
+      ///   The area a regular area code (see EncodeRegular) stands for
+      /// </summary>
+      public static Area AsRegularArea( this byte code )
+      {
+         return (Area)code;
+      }
    }
 }

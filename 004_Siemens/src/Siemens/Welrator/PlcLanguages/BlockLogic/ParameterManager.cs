@@ -30,6 +30,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private TypeClass m_CalleeType = TypeClass.Invalid;
 
+        /// <summary>
+        /// The own-instance pointers an STL call hands its address registers through: AR1 (the
+        /// callee instance) in the classic one, AR2 in the retain one, AR2's offset in the
+        /// non-retain one (the three areas the instance pointers are kept for).
+        /// </summary>
+        public StlRegisterParameterAreas STLParameterArea { get; } = new StlRegisterParameterAreas();
+
+        public sealed class StlRegisterParameterAreas
+        {
+            public ParameterArea STLAR1q => ParameterArea.Classic;
+            public ParameterArea STLAR2q => ParameterArea.Retain;
+            public ParameterArea STLAR2offsetq => ParameterArea.NonRetain;
+        }
+
         public ParameterManager()
         {
         }

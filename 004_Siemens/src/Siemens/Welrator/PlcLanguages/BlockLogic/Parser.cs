@@ -328,7 +328,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// The constant type is narrowed to the expected type before MakeIt reads it.
 					sinfo.ConstantDataType = ParserUtilities.CastToExpectedHWType(sinfo.ConstantDataType, sinfo.ConstantFormatFlags, expectedType);
 
-					ok = sinfo.MakeIt(IdentManager, CompileUnit, UIdProvider, IntegrateBlockLevelComments: false, expectedType: expectedType, mnemonic: yy_inp.ParserContext.Mnemonic);
+					ok = sinfo.MakeIt(IdentManager, CompileUnit, UIdProvider, doTypeCheck: false, expectedType: expectedType, mnemonic: yy_inp.ParserContext.Mnemonic);
 					// MakeIt is expected to leave at least one entry in Operands. Element 0 may
 					// still be null, and ident then stays null.
 					if (sinfo.Operands[0] != null)
@@ -418,7 +418,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// UIdProvider must be set when a statement is found. It is dereferenced here
 					// without a check.
 					sinfo.UId = UIdProvider.GetUId();
-					ok = sinfo.MakeIt(IdentManager, CompileUnit, UIdProvider, IntegrateBlockLevelComments: true, expectedType: TypeClass.UNKNOWN, mnemonic: yy_inp.ParserContext.Mnemonic);
+					ok = sinfo.MakeIt(IdentManager, CompileUnit, UIdProvider, doTypeCheck: true, expectedType: TypeClass.UNKNOWN, mnemonic: yy_inp.ParserContext.Mnemonic);
 					if (!ok)
 					{
 						status = -1;
@@ -498,7 +498,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					sinfo.ErrorObject = ErrorObject;
 					sinfo.UId = UIdProvider.GetUId();
-					ok = sinfo.MakeIt(IdentManager, CompileUnit, UIdProvider, IntegrateBlockLevelComments: true, expectedType: TypeClass.UNKNOWN, mnemonic: yy_inp.ParserContext.Mnemonic);
+					ok = sinfo.MakeIt(IdentManager, CompileUnit, UIdProvider, doTypeCheck: true, expectedType: TypeClass.UNKNOWN, mnemonic: yy_inp.ParserContext.Mnemonic);
 					if (!ok)
 					{
 						status = -1;

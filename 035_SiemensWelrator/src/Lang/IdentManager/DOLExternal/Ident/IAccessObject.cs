@@ -22,10 +22,5 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// <param name="simStorIdent">Ident of the optional member access</param>
         /// <returns>IAccessObject.</returns>
         IAccessObject CreateAccessObject(string name, int[] refIdIndices, ISplSwType type, ISplSwType arrayType, uint offset, int bitSize, ISimaticStorage simStorIdent);
-
-        /// <summary>
-        /// Gets the (relative) bit offset of access
-        /// </summary>
-        uint RelBitOffset { get; }
     }
 }

@@ -45,6 +45,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         int ElementBitSize { get; }
 
         /// <summary>
+        /// Gets the (relative) bit offset of access
+        /// </summary>
+        uint RelBitOffset { get; }
+
+        /// <summary>
         /// Gets the block interface member.
         /// </summary>
         /// <returns></returns>

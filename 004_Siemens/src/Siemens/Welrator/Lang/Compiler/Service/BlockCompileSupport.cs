@@ -201,7 +201,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			// change.
 			bool isInterfaceChanged = block.Kind != 0 && block.Kind != (BlockKind)2;
 			IUpdateCompileInformation languageService = block.GetLanguageService<IUpdateCompileInformation>();
-			languageService.UpdateAttributesAfterCompile(isSuccessful: true, isInterfaceChanged);
+			languageService.UpdateAttributesAfterCompile(markDependentBlocks: true, isInterfaceChanged);
 			return true;
 		}
 
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				block.FeedbackContext?.LogDirect(messageCell.FeedbackMessageClass, messageCell.ServiceNumber, messageCell.MessageNumber, messageCell.Text, messageCell.DetailText, isPGMsg: false, messageCell.LocationNavigator, messageCell.HelpId, messageCell.HelpFile, isInspectorMessage: false, null, null, 0, 0, null);
 			}
-			block.CoreObject.SetMakeLevel(MakeLevel.LogicNotSupported, overallControllerModified: true);
+			block.CoreObject.SetMakeLevel(MakeLevel.LogicNotSupported, set: true);
 			return false;
 		}
 
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			VelvoTroLibTargetAccessInternal velvoTroLibTargetAccessInternal = (VelvoTroLibTargetAccessInternal)plc.PlcLibrary;
 			// A write lock on the library element cache is held while notifications resume.
-			using (velvoTroLibTargetAccessInternal.LockLibElementCache(acquireWriteLock: true))
+			using (velvoTroLibTargetAccessInternal.LockLibElementCache(disallowCopyToPlc: true))
 			{
 				IecplEventBroker.ResumeNotificationsFor(plc.ControllerTarget, sendNotifications);
 			}
@@ -789,7 +789,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 					continue;
 				}
 				IBLBlockInterfaceInternal iBLBlockInterfaceInternal = (IBLBlockInterfaceInternal)(object)blockBL.BlockInterface;
-				if (iBLBlockInterfaceInternal.NeedCompile(recursive: false, block: true))
+				if (iBLBlockInterfaceInternal.NeedCompile(checkOnly: false, checkLibIDBSource: true))
 				{
 					bool flag = IdentInfo.HasXRefLocationWithAccessKind(item, CrossRefAccessKind.UserDatablockReference);
 					if (flag)
@@ -1042,7 +1042,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			m_LibraryCacheLock?.Dispose();
 			// Any earlier lock is released before a new read lock is taken, so at most one lock is
 			// held at a time.
-			m_LibraryCacheLock = velvoTroLibTargetAccessInternal.LockLibElementCache(acquireWriteLock: false);
+			m_LibraryCacheLock = velvoTroLibTargetAccessInternal.LockLibElementCache(disallowCopyToPlc: false);
 		}
 
 		[ExcludeFromCodeCoverage]
@@ -1106,7 +1106,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// The flag is cleared before the calls are updated, so a failure partway through does
 			// not cause a retry on the next make.
-			ProgramInformation.SetNeedsInstanceUpdate(context.Selection.PLC.ControllerTarget, value: false);
+			ProgramInformation.SetNeedsInstanceUpdate(context.Selection.PLC.ControllerTarget, newValue: false);
 			IEnumerable<ICodeBlock> enumerable = pLC.QueryBlocks<ICodeBlock>(false);
 			foreach (ICodeBlock item in enumerable)
 			{

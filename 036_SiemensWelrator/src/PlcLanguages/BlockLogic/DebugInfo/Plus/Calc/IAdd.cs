@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     /// <summary>
     /// Calculates the debug result and status of an addition (ADD).
     /// </summary>
-    public interface IAdd : IBinaryInstruction
+    public interface IAdd : IBinaryInstruction, IBinaryStw
     {
     }
 }

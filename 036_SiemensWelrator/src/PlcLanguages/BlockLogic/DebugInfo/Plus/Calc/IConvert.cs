@@ -9,5 +9,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     public interface IConvert
     {
         void CalculateDestAndRlo(TypeClass srcType, IDebugValue src, TypeClass destType, out IDebugValue dest, out IDebugValue rlo);
+
+        /// <summary>The status word after converting the source value from the source type to the destination type (ITB, BTI ...).</summary>
+        IDebugValue CalculateStw(TypeClass srcType, IDebugValue src, TypeClass destType);
     }
 }

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     /// <summary>
     /// Calculates the debug result and status of a division (DIV).
     /// </summary>
-    public interface IDiv : IBinaryInstruction
+    public interface IDiv : IBinaryInstruction, IBinaryStw
     {
     }
 }

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     /// <summary>
     /// Calculates the debug result and status of a division remainder (MOD).
     /// </summary>
-    public interface IMod : IBinaryInstruction
+    public interface IMod : IBinaryInstruction, IBinaryStw
     {
     }
 }

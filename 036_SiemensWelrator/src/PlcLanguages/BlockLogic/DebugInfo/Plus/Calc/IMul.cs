@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     /// <summary>
     /// Calculates the debug result and status of a multiplication (MUL).
     /// </summary>
-    public interface IMul : IBinaryInstruction
+    public interface IMul : IBinaryInstruction, IBinaryStw
     {
     }
 }

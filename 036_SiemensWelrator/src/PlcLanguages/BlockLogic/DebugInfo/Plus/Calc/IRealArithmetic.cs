@@ -9,5 +9,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     public interface IRealArithmetic
     {
         IDebugValue CheckRealValue(TypeClass type, IDebugValue value, RealCheckOptions options);
+
+        /// <summary>The status word after a real math instruction that gave the value.</summary>
+        IDebugValue CalculateStw(IDebugValue value);
     }
 }

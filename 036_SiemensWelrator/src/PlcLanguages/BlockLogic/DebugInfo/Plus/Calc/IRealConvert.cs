@@ -9,5 +9,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     public interface IRealConvert
     {
         IDebugValue CalculateRlo(PlusOperator operation, TypeClass srcType, IDebugValue src, TypeClass destType, IDebugValue dest);
+
+        /// <summary>The status word after converting the real value given.</summary>
+        IDebugValue CalculateStw(IDebugValue src);
     }
 }

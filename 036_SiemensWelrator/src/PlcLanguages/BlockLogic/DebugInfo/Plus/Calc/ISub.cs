@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     /// <summary>
     /// Calculates the debug result and status of a subtraction (SUB).
     /// </summary>
-    public interface ISub : IBinaryInstruction
+    public interface ISub : IBinaryInstruction, IBinaryStw
     {
     }
 }

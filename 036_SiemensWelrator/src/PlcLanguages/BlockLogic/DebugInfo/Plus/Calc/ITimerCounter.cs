@@ -11,5 +11,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
         IDebugValue CalculateTimerState(IDebugValue timer);
 
         IDebugValue CalculateCounterState(IDebugValue counter);
+
+        /// <summary>The status word after setting a timer or counter to a value (SI, SV, SS, SA, S).</summary>
+        IDebugValue CalculateStwForSetTimerCounter(IDebugValue timerCounter, IDebugValue value);
     }
 }

@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // The parser validates the constant text and uses the ident manager to resolve names
             // in initial values.
-            m_Parser = new PlcLanguages.BlockLogic.Parser( Siemens.Automation.DomainModel.Mnemonic.DOL, validate: true );
+            m_Parser = new PlcLanguages.BlockLogic.Parser( Siemens.Automation.DomainModel.Mnemonic.DOL, stringInput: true );
             m_Parser.IdentManager = identManager as IIdentManager;
 
             m_PBP = new PlcLanguages.BlockLogic.Compiler.PenaltyBytes.Provider( identManager );

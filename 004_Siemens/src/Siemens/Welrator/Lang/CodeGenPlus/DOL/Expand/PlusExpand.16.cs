@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			IInterfaceAccess newAnyLocalIdent = NewTempLocal(actualParameter.ParameterArea, actualParameter.Type);
 			// Actual infos are rebuilt for the new temp with DTI enrichment so the delegated
 			// sequence sees it as a regular actual operand.
-			ActualAccessInfo ai = ParamManager.GetActualInfos(newAnyLocalIdent, isEnrichDTI: true);
+			ActualAccessInfo ai = ParamManager.GetActualInfos(newAnyLocalIdent, useCache: true);
 			ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(actualParameter.Type, newAnyLocalIdent, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
 			// The actual is first copied into a local of its own type and then handed to
 			// ExpSequence14 as if it were the actual, so that routine works on the copy rather
@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			INativeIdent parameterPointer = NewCallPointer(formalParameter.NativeLocation);
 			// The block index alone is enough to compute the actual's address, so the offset
 			// passed is 0.
-			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, newAnyLocalIdent, NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, blockIndexOffset: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
+			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, newAnyLocalIdent, NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, granted: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
 			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, parameterPointer, newAnyLocalIdent));
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(parameterPointer, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
         }//End of ExpSequence84
@@ -464,7 +464,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			INativeIdent formalParameterNativeLocation = NewCallPointer(formalParameter.NativeLocation);
 			// The actual ANY is copied by reference into the formal's slot in the call instance,
 			// addressed via its block index with offset 0.
-			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, blockIndexOffset: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
+			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, granted: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
 			ExpandedLinkList.AddPStmntCopyIn(CreateADDOFF(formalParameterNativeLocation, NewCallPtrOwnInst(formalParameter.ParameterArea), formalParameter.Offset));
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(formalParameterNativeLocation, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
         }//End of ExpSequence81

@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 {
                     // Only LOCAL DB_Any are of interest here
                     var localDBAny = plusStatement.Operands[i];
-                    var actualInfo = ParamManager.GetActualInfos(localDBAny.Operand, local: true);
+                    var actualInfo = ParamManager.GetActualInfos(localDBAny.Operand, useCache: true);
                     var destBase = NewLocalSlot(TypeClass.DWord);
                     destBaseIdents.Add(destBase);
                     plusStatement.Operands[i].Operand = destBase;

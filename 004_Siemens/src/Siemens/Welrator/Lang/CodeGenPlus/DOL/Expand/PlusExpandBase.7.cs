@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// <param name="offset">The absolute offset</param>
         /// <param name="typeSafe">Indicates wheter created ident should be typesafe</param>
         /// <returns>A new created ident ("#Cxxx" or "#Axxx")</returns>
-        protected IIdent NewTempLocalOffset(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass type, int offset, bool typeSafe)
+        protected IInterfaceAccess NewTempLocalOffset(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass type, int offset, bool typeSafe)
         {
 
             // A typesafe ident is placed in the non-retain area and any other ident in the classic

@@ -16,6 +16,6 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
         public IIdent CallerOffset;
 
         /// <summary>The temporary local holding the own symbols; null until expanded.</summary>
-        public IIdent OwnSymbols;
+        public IInterfaceAccess OwnSymbols;
     }
 }

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
 
         private IIdentManager m_identManager;
 
-        public Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent SymbolInfoLink;
+        public Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess SymbolInfoLink;
 
         public SymbolInfoLinkData SymbolInfoLinkData;
 

@@ -328,7 +328,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 type_ref = new InstructionCompilerReference(CompilerTempIdentProvider.GetTempRef(srcOperandReference.UId, TypeClass.DWORD), false);
                 InstructionCompilerReference btoca = new InstructionCompilerReference(CompilerTempIdentProvider.GetTempRef(srcOperandReference.UId, TypeClass.UDINT), false);
-                IReference src = VariantOrPointerToNativeIndirect(destOperandReference, 0, autoDeref: true);
+                IReference src = VariantOrPointerToNativeIndirect(destOperandReference, 0, isTypeSafe: true);
                 GenerateConvert(instructionCompilerStatementList, TypeClass.UDINT, splType == TypeClass.STRING ? TypeClass.USINT : TypeClass.UINT, btoca, src);
                 InstructionCompilerReference flags = new InstructionCompilerReference(srcOperandReference.UId, CreateTempConstantForNumber(splType == TypeClass.STRING ? 0x20A0000 : 0x20B0000, TypeClass.DWORD));
                 GenerateOR(instructionCompilerStatementList, TypeClass.DWORD, type_ref, flags, btoca);

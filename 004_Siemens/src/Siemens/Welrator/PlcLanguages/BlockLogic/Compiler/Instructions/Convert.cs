@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             TypeClass type2 = InstructionTemplates.OperandTypeDict["dest_type"];
             // The argument order is destination first, so the value moves from ActualValues[0],
             // typed as src_type, to ActualValues[1], typed as dest_type.
-            GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[1], ActualValues[0], type2, type, generateAsCompare: false, needPointerType: false);
+            GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[1], ActualValues[0], type2, type, destPointerTypeSafe: false, srcPointerTypeSafe: false);
         }
     }
 }

@@ -44,11 +44,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             IReference refLen = new InstructionCompilerReference(
                 CompilerTempIdentProvider.GetNativeRef(ActualValues[0].UId, TypeClass.UINT),
-                isWrite: false);
+                copyDebugRequest: false);
 
             IReference refENO_FALSE_Temp = new InstructionCompilerReference(
                 CompilerTempIdentProvider.GetNativeRef(GetEnoUid(), TypeClass.BOOL),
-                isWrite: false);
+                copyDebugRequest: false);
 
             var stringAddress = ((INativeIdentFactoryInternal)(plusCodeBlockParent.IdentManager as IIdentManager).IdentFactory).CreateNativeAreaAccess(
                 targetArea,
@@ -59,8 +59,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 ActualValues[0].UId,
                 stringAddress);
 
-            IReference refLen2 = new InstructionCompilerReference(ActualValues[1], isWrite: false);
-            IReference refLen3 = new InstructionCompilerReference(ActualValues[0], isWrite: false);
+            IReference refLen2 = new InstructionCompilerReference(ActualValues[1], copyDebugRequest: false);
+            IReference refLen3 = new InstructionCompilerReference(ActualValues[0], copyDebugRequest: false);
             IReference refLen4 = refLen2;
 
             IReference refConstZeroInt = new InstructionCompilerReference(refLen3.UId, CreateTempConstantForNumber(0, TypeClass.INT));

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       }
       // The destination is ActualValues[1] and the source is ActualValues[0]. The argument order
       // is destination first, so the types are passed as dest_type, src_type to match.
-      GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[1], ActualValues[0], dest_type, src_type, reverseIo: false, fieldIo: false);
+      GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[1], ActualValues[0], dest_type, src_type, destPointerTypeSafe: false, srcPointerTypeSafe: false);
     }
   }
 }

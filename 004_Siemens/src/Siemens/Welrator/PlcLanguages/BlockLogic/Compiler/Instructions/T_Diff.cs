@@ -96,11 +96,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 {
                     // The day count is the LDateAndTime difference divided by the constant below.
                     IReference nativeRef6 = CompilerTempIdentProvider.GetNativeRef(reference.UId, TypeClass.LDateAndTime);
-                    instructionCompilerStatement = GenerateMacroConvert(instructionCompilerStatementList, TypeClass.LDateAndTime, TypeClass.UClass, nativeRef6, reference, sameRType: true);
+                    instructionCompilerStatement = GenerateMacroConvert(instructionCompilerStatementList, TypeClass.LDateAndTime, TypeClass.UClass, nativeRef6, reference, ignoreEnEno: true);
                     instructionCompilerStatement.Cond = GenerateEn;
                     reference = nativeRef6;
                     IReference nativeRef7 = CompilerTempIdentProvider.GetNativeRef(inRef2.UId, TypeClass.LDateAndTime);
-                    instructionCompilerStatement = GenerateMacroConvert(instructionCompilerStatementList, TypeClass.LDateAndTime, TypeClass.UClass, nativeRef7, inRef2, sameRType: true);
+                    instructionCompilerStatement = GenerateMacroConvert(instructionCompilerStatementList, TypeClass.LDateAndTime, TypeClass.UClass, nativeRef7, inRef2, ignoreEnEno: true);
                     instructionCompilerStatement.Cond = GenerateEn;
                     inRef2 = nativeRef7;
                     IReference nativeRef8 = CompilerTempIdentProvider.GetNativeRef(outRef.UId, TypeClass.LDateAndTime);

@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
             else
             {
-                InstructionCompilerReference valueRef = new InstructionCompilerReference(inRef, addIWParamValue: false);
+                InstructionCompilerReference valueRef = new InstructionCompilerReference(inRef, copyDebugRequest: false);
                 INativeIdent numberIdent = CompilerTempIdentProvider.GetNativeIdent(TypeClass.WORD);
                 reference7 = new InstructionCompilerReference(inRef.UId, numberIdent);
                 // For an indirect operand the block number is copied into a WORD temporary at
@@ -329,8 +329,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 instructionCompilerStatement.Types = new TypeClass[1] { TypeClass.UDINT };
                 // These types are compared on their raw values as unsigned integers, and the
                 // converts serve only to set the status for ENO.
-                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[0], addIWParamValue: false));
-                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[1], addIWParamValue: false));
+                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[0], copyDebugRequest: false));
+                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[1], copyDebugRequest: false));
                 instructionCompilerStatementList.Add(instructionCompilerStatement);
                 break;
             }
@@ -351,8 +351,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(plusOperator);
                 instructionCompilerStatement.Condition = cond;
                 instructionCompilerStatement.Types = new TypeClass[1] { TypeClass.ULINT };
-                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[0], addIWParamValue: false));
-                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[1], addIWParamValue: false));
+                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[0], copyDebugRequest: false));
+                instructionCompilerStatement.AddReference(new InstructionCompilerReference(ActualValues[1], copyDebugRequest: false));
                 instructionCompilerStatementList.Add(instructionCompilerStatement);
                 break;
             }

@@ -316,7 +316,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 			IEnumerable<CrossRefLocation> locations = ((IIdentXRefInfo)m_LabelOp.Operand).Locations;
 			if (SyntaxCheck != null)
 			{
-				result = CheckIsIdentValidSTL(m_LabelOp.UId, m_LabelOp.Operand, identIsDb: false, null, errorObject, out var _, out var validState);
+				result = CheckIsIdentValidSTL(m_LabelOp.UId, m_LabelOp.Operand, isAccessInstanceDB: false, null, errorObject, out var _, out var validState);
 				if (validState != TokenProperty.IsValid)
 				{
 					Valid = validState;
@@ -341,7 +341,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 			IInstructionUsage instructionUsageForLocation = instruction.GetInstructionUsageForLocation(CallInfo.CompileUnit.RefID, CallInfo.UId);
 			if (instructionUsageForLocation != null)
 			{
-				return instructionUsageForLocation.InstructionImplementation.GetCodeBlock(CallInfo.TemplateCompiler, doUpdateSignal: false);
+				return instructionUsageForLocation.InstructionImplementation.GetCodeBlock(CallInfo.TemplateCompiler, copyBlockToPnv: false);
 			}
 			return null;
 		}
@@ -363,7 +363,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 				IReference reference = Operands[1];
 				if (SyntaxCheck != null)
 				{
-					if (!CheckIsIdentValidSTL(reference.UId, reference.Operand, identIsDb: true, null, errorLogger, out var _, out m_IDBProperty))
+					if (!CheckIsIdentValidSTL(reference.UId, reference.Operand, isAccessInstanceDB: true, null, errorLogger, out var _, out m_IDBProperty))
 					{
 						Valid = m_IDBProperty;
 						return false;

@@ -293,7 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions
     /// multi-instance layout. Any other access returns the relative bit offset of its first
     /// element.
     /// </summary>
-    internal static uint GetBaseOffset(ISimaticStorageExtended storage, MemoryArea area = MemoryArea.Undef)
+    internal static uint GetBaseOffset(this ISimaticStorageExtended storage, MemoryArea area = MemoryArea.Undef)
     {
       if (storage.AccessObjects == null)
         return 0u;
