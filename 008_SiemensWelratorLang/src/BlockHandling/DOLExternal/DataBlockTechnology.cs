@@ -51,5 +51,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Technological = 36,
         TechnologyDb = 37,
         Undefined = 38,
+        // The data block of a process control object (named by the plus expansion).
+        PCo = 39,
     }
 }

@@ -21,5 +21,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         byte[] MC7 { get; set; }
 
         void ClearMC7();
+
+        /// <summary>The statement at the index of the list.</summary>
+        IBaseStatement GetStatement(int index);
+
+        /// <summary>The last statement of the list.</summary>
+        IBaseStatement GetLastStatement();
+
+        /// <summary>Removes every statement of the list.</summary>
+        void ClearStatements();
     }
 }

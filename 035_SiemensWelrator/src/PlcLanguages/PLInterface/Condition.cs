@@ -219,5 +219,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         ComparisonLessOrEqualThen = LE,
         RisingEdgeBit1 = 146,
         FallingEdgeBit1 = 147,
+        // No condition of either kind (the compiler statement's initial condition).
+        NEITHER = UNDEF,
     }
 }

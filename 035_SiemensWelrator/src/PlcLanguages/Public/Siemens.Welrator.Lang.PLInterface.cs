@@ -124,6 +124,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             FbDi = 87,
             EnumDecl = 88,
             StructDecl = 89,
+            // Names the STL compiler's instructions give: an elementary type is a native one.
+            Native = Elementary,
+            Reference = 90,
         }
     }
 }

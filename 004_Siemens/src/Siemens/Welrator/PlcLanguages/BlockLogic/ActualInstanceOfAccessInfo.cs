@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         var multInstAccess = operand as IMultInstAccess;
                         if (multInstAccess != null)
                         {
-                            m_OffsetCl = multInstAccess.ClassicAbsOffset;
+                            m_OffsetCl = (int)multInstAccess.ClassicAbsOffset;
                         }
                         else
                         {
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         var multInstAccess = operand as IMultInstAccess;
                         if (multInstAccess != null)
                         {
-                            m_OffsetTsR = multInstAccess.RetainAbsOffset;
+                            m_OffsetTsR = (int)multInstAccess.RetainAbsOffset;
                         }
                         else
                         {
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         var multInstAccess = operand as IMultInstAccess;
                         if (multInstAccess != null)
                         {
-                            m_OffsetTsV = multInstAccess.VolatileAbsOffset;
+                            m_OffsetTsV = (int)multInstAccess.VolatileAbsOffset;
                         }
                         else
                         {

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // area given.
                 if (!IsInNative)
                 {
-                    m_BaseOffset = (Operand as ISimaticStorageExtended).GetBaseOffset(MemoryArea.Undef);
+                    m_BaseOffset = (int)(Operand as ISimaticStorageExtended).GetBaseOffset(MemoryArea.Undef);
                 }
                 else
                 {

@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="lexContext">Lexing context</param>
         /// <param name="incremental">incremental parsing</param>
-        public void Init(ParserLexingContext lexContext, bool incremental)
+        public void Init(ParserLexingContext lexContext, bool incremental = false)
         {
             Init();
             m_LexingContext = lexContext;

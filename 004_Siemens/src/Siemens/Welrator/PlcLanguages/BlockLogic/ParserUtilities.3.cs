@@ -737,7 +737,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     // S5 times are converted from milliseconds into the S5 encoding, so the return
                     // value is not milliseconds in that case. Negative S5 times are not allowed.
-                    tmpTotalMS = MilleSec2S5Time((UInt32)tmpTotalMS, out success2);
+                    tmpTotalMS = (UInt64)MilleSec2S5Time((UInt32)tmpTotalMS, out success2);
                 }
                 else
                 {

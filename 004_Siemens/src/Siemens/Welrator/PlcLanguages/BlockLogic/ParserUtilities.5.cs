@@ -348,8 +348,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // Each call fetches the operator list for one mnemonic. These lists are then edited in
             // place below.
-            germanLanguageOperator = AwlTables.GetInstance(Mnemonic.German).OperatorString();
-            internLanguageOperator = AwlTables.GetInstance(Mnemonic.International).OperatorString();
+            germanLanguageOperator = new PEList<String>(AwlTables.GetInstance(Mnemonic.German).OperatorString());
+            internLanguageOperator = new PEList<String>(AwlTables.GetInstance(Mnemonic.International).OperatorString());
             // special handling for accu specifier
             germanLanguageOperator.Remove("D");
             // "D" and "I" are removed because here they act as accu specifiers, not as operators.

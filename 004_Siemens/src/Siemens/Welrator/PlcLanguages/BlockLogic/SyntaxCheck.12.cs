@@ -636,7 +636,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <param name="findText"> </param>
     /// <param name="highlightList"> </param>
     /// <returns> </returns>
-    public CharacterRange CountOfAnyHighlight(string inputText, string findText, List<CharacterRange> highlightList)
+    public CharacterRange CountOfAnyHighlight(string inputText, string findText, List<CharacterRange> highlightList = null)
     {
       CharacterRange returnResult = default(CharacterRange);
       returnResult.First = 0;

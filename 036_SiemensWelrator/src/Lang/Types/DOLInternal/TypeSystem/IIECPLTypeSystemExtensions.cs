@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
     /// <param name="ot">The Type</param>
     /// <returns>Correct Location</returns>
     /// <exception cref="ArgumentException">Thrown when mapping can not be done</exception>
-    public static Location MapOperandTypeToLocation( TypeClass ot )
+    public static Location MapOperandTypeToLocation( this TypeClass ot )
     {
       // Hardware operand types are first reduced to their base type, so only base type classes
       // need a case here. Any type without a case, such as BBOOL or BLOCK_OB, throws instead of

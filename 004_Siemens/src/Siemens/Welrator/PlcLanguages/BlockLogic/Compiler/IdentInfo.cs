@@ -369,7 +369,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         /// <param name="iid">Instance of IIdent.</param>
         /// <returns>Type of the ident.</returns>
         [Pa_Internal, Pa_Pure]
-        public static TypeClass TypeFromIdentForSyntaxCheck(IIdent iid, bool isPlusTarget, GateCheckExceptionRule gateException)
+        public static TypeClass TypeFromIdentForSyntaxCheck(IIdent iid, bool isPlusTarget, GateCheckExceptionRule gateException = GateCheckExceptionRule.None)
         {
             TypeClass type = TypeFromIdent(iid);
             if (iid != null)
@@ -470,7 +470,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         /// <param name="iid">Instance of IIdent.</param>
         /// <returns>Type name of the ident.</returns>
         [Pa_Internal, Pa_Pure]
-        public static string GetTypeNameFromIdentForSyntaxCheck(IIdent iid, IMemberContainer member)
+        public static string GetTypeNameFromIdentForSyntaxCheck(IIdent iid, IMemberContainer member = null)
         {
             var typeName = string.Empty;
 

@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         private void RefToRefInOutFb2AndCRefToLocalIRef(INativeIdent destIdent
             , INativeIdent refInOut
             , InsertPos insertPos
-            , bool isInOut)
+            , bool isInOut = false)
         {
             IIdent temp_cond =
                 NewLocalSlot(Lang.Types.DOLExternal.TypeSystem.TypeClass.BOOL);

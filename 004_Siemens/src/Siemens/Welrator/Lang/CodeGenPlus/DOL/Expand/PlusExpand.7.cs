@@ -329,7 +329,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         #endregion SymbolInformation
 
         private IIdent ExpandGlobal(bool isWrite, bool checksGrantSize, bool isGrantToParent, bool isTcs,
-            ActualAccessInfo actualParameter, InsertPos insertPos, bool usePtrCopyInOut, bool doTransformIndirectAccess, bool dereference = true)
+            ActualAccessInfo actualParameter, InsertPos insertPos, bool usePtrCopyInOut, bool doTransformIndirectAccess = false, bool dereference = true)
         {
             IIdent operand = null;
             IIdent opOperand;

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// an indirect access through a pointer. doTransformIndirectAccess asks for a granted
         /// pointer to be returned instead of an indirect access, so it forces dereference off.
         /// </summary>
-        private IIdent ExpandParameter(ActualAccessInfo accessInfo, bool isGrantToParent, bool isWrite, bool isTcs, InsertPos insertPos, bool usePtrCopyInOut, bool checksGrantSize, bool createPointerForTCS, bool doTransformIndirectAccess, bool dereference = true)
+        private IIdent ExpandParameter(ActualAccessInfo accessInfo, bool isGrantToParent, bool isWrite, bool isTcs, InsertPos insertPos, bool usePtrCopyInOut, bool checksGrantSize, bool createPointerForTCS, bool doTransformIndirectAccess = false, bool dereference = true)
         {
             IIdent operand = accessInfo.Operand;
             ActualAccessInfo actualParentAccessInfo = null;
@@ -425,7 +425,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// RETURN parameters are supported, and anything else throws. A RETURN is expanded as a
         /// write, with a grant-size check, as a pointer with no dereference.
         /// </summary>
-        private IIdent ExpandRef(ActualAccessInfo accessInfo, InsertPos insertPos, bool usePtrCopyInOut, bool isTcs, bool createPointerForTCS)
+        private IIdent ExpandRef(ActualAccessInfo accessInfo, InsertPos insertPos, bool usePtrCopyInOut, bool isTcs, bool createPointerForTCS = false)
         {
             IIdent rtVal = null;
             IIdent parent = accessInfo.Operand;

@@ -1,7 +1,9 @@
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {
@@ -22,5 +24,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         internal static uint GetParentOffset(this ISimaticStorageExtended storage, IIdentManager identManager) => PlusExpandUtilities.GetParentOffset(storage, identManager);
 
         internal static MemoryArea ParamAreaToMemoryArea(this ParameterArea parameterArea) => PlusExpandUtilities.ParamAreaToMemoryArea(parameterArea);
+
+        internal static Location NativeRangeForTypeFC(this TypeClass type) => PlusExpandUtilities.NativeRangeForTypeFC(type);
     }
 }

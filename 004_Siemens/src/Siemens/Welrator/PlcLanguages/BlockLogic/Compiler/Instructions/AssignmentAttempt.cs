@@ -207,7 +207,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                area = Area.InstanceDB;
             }
          }
-         IConstant areaConst = CreateTempConstantForNumber(Convert.ToInt16(area), TypeClass.Byte);
+         IConstant areaConst = CreateTempConstantForNumber(System.Convert.ToInt16(area), TypeClass.Byte);
          IReference areaRef = new InstructionCompilerReference(src.UId, areaConst);
          return areaRef;
       }

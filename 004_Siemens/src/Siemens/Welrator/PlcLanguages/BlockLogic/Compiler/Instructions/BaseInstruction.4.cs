@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// a non-real type. The Cond flag is set when cond is true even if ignoreEnEno is true, but
         /// Eno is always cleared when ignoreEnEno is true.
         /// </summary>
-        protected IInstructionCompilerStatement GenerateConvert(IList<IInstructionCompilerStatement> instructionCompilerStatementList, TypeClass destType, TypeClass srcType, IReference destOperandReference, IReference srcOperandReference, bool ignoreEnEno, bool cond=false)
+        protected IInstructionCompilerStatement GenerateConvert(IList<IInstructionCompilerStatement> instructionCompilerStatementList, TypeClass destType, TypeClass srcType, IReference destOperandReference, IReference srcOperandReference, bool ignoreEnEno = false, bool cond=false)
         {
             var operationCode = PlusOperator.CONVERT;
             if (IdentInfo.IsAnyReal(srcType) && !IdentInfo.IsAnyReal(destType))

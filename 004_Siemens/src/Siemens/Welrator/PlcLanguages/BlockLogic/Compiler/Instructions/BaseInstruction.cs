@@ -381,7 +381,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			}
 		}
 
-		protected void GenerateMoveDTL(IList<IInstructionCompilerStatement> instructionCompilerStatementList, TypeClass valueType, IReference srcOperandReference, IReference destOperandReference, bool condFlag, bool enoFlag)
+		protected void GenerateMoveDTL(IList<IInstructionCompilerStatement> instructionCompilerStatementList, TypeClass valueType, IReference srcOperandReference, IReference destOperandReference, bool condFlag, bool enoFlag = false)
 		{
 			// Only DTL is accepted; the parameter exists to make that check explicit.
 			if(valueType != TypeClass.DTL)

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			statement.AddReference(ActualValues[1]);
 			statement.AddReference(bufferSize);
 			instructionCompilerStatementList.Add(statement);
-			IReference endLabel = new InstructionCompilerReference(0u, (IIdent)CompilerTempIdentProvider.CreateTempLabel());
+			IReference endLabel = new InstructionCompilerReference(0, (IIdent)CompilerTempIdentProvider.CreateTempLabel());
 			statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JMP);
 			statement.Negated = true;
 			statement.Cond = true;
@@ -153,7 +153,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				if (languageLevel >= 6u)
 				{
 					IConstant versionConstant = CompilerTempIdentProvider.CreateTempConstant(1uL, TypeClass.BYTE);
-					IReference versionReference = new InstructionCompilerReference(0u, (IIdent)versionConstant);
+					IReference versionReference = new InstructionCompilerReference(0, (IIdent)versionConstant);
 					statement.AddReference(versionReference);
 				}
 				statement.AddReference(remainingSize);

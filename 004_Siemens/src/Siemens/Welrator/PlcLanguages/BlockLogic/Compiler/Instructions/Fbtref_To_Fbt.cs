@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			IReference classicOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)classicOffsetMember);
 			IReference volatileOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)volatileOffsetMember);
 			IReference retainOffsetReference = new InstructionCompilerReference(ActualValues[0].UId, (IIdent)retainOffsetMember);
-			IReference endLabel = new InstructionCompilerReference(0u, (IIdent)CompilerTempIdentProvider.CreateTempLabel());
+			IReference endLabel = new InstructionCompilerReference(0, (IIdent)CompilerTempIdentProvider.CreateTempLabel());
 			IReference ridValue = CompilerTempIdentProvider.GetNativeRef(ActualValues[1].UId, TypeClass.DWORD);
 			IInstructionCompilerStatement statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.GET_RID);
 			statement.AddReference(ridValue);

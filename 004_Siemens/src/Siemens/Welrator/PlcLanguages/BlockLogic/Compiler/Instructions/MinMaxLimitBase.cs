@@ -149,7 +149,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// to lab_2, which takes src2. When a member is equal, the next member is compared.
         /// </summary>
         protected void GenerateMinMaxMacro(IList<IInstructionCompilerStatement> instructionCompilerStatementList, Condition fct,
-            IReference src1, IReference src2, IReference dest, bool doNotCopySrc1)
+            IReference src1, IReference src2, IReference dest, bool doNotCopySrc1 = false)
         {
             ILabel lab_1 = CompilerTempIdentProvider.CreateTempLabel();
             ILabel lab_2 = CompilerTempIdentProvider.CreateTempLabel();

@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ErrorDescription;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using static Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions

@@ -527,7 +527,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         /// <param name="instructionCompilerStatementList"></param>
         /// <param name="indexes"></param>
         /// <returns>False if one of the Operands is a NULL constant</returns>
-        protected bool CheckParameters(IList<IInstructionCompilerStatement> instructionCompilerStatementList, int[] indexes)
+        protected bool CheckParameters(IList<IInstructionCompilerStatement> instructionCompilerStatementList, params int[] indexes)
         {
             // The check stops at the first NULL constant, so later indexes are not examined. An
             // empty index array returns true.

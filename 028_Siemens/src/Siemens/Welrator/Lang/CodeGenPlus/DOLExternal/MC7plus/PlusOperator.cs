@@ -1586,5 +1586,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     tz = 1577,
     undef = 1578,
     we = 1579,
+    // Operations the STL compiler's instructions name (values after the highest).
+    ARR_MOVE_NAT = 1580,
+    ARR_MOV = 1581,
+    MOVE_BLK_VARIANT = 1582,
+    XASSIGN_BOOL = 1583,
+    COPY_S_SM = 1584,
+    NADDR_GRANT_DB = 1585,
     }
 }

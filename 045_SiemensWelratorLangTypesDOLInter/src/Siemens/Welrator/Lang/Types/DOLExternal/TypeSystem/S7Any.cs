@@ -10,5 +10,17 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         public byte datatyp;
         public ushort count;
         public S7Pointer pointer_val;
+
+        /// <summary>The ANY pointer as the PLC holds it (ten bytes): syntax id, data type, repetition count (a word), then the pointer, most significant byte first.</summary>
+        public byte[] GetBytesBigEndian()
+        {
+            var bytes = new byte[10];
+            bytes[0] = syntax_id;
+            bytes[1] = datatyp;
+            bytes[2] = (byte)(count >> 8);
+            bytes[3] = (byte)count;
+            pointer_val.GetBytesBigEndian().CopyTo(bytes, 4);
+            return bytes;
+        }
     }
 }

@@ -13,5 +13,11 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         public byte seconds;
         public byte msecs;
         public byte ms_wd;
+
+        /// <summary>The DATE_AND_TIME as the PLC holds it (eight BCD bytes, the weekday in the last half byte).</summary>
+        public byte[] GetBytes()
+        {
+            return new[] { year, month, day, hours, minutes, seconds, msecs, ms_wd };
+        }
     }
 }

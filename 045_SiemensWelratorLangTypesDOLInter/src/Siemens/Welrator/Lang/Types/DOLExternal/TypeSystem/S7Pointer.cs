@@ -7,5 +7,11 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     {
         public ushort DbNumber;
         public uint Ptr;
+
+        /// <summary>The pointer as the PLC holds it: the DB number (a word), then the area pointer (a double word), most significant byte first.</summary>
+        public byte[] GetBytesBigEndian()
+        {
+            return new[] { (byte)(DbNumber >> 8), (byte)DbNumber, (byte)(Ptr >> 24), (byte)(Ptr >> 16), (byte)(Ptr >> 8), (byte)Ptr };
+        }
     }
 }

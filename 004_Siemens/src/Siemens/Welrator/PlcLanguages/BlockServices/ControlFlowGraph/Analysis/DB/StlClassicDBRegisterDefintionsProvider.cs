@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
             return Enumerable.Repeat(definition, 1);
         }
 
-        private static ClassicDBRegisterDefinition GetFullQualifiedDefinitionFromStatement(IAnalyzerStatement analyzerStatement, IAwlStatement statement)
+        private static ClassicDBRegisterDefinition GetFullQualifiedDefinitionFromStatement(IAnalyzerStatement analyzerStatement, VelvoTroMigrationStlStatement statement)
         {
             // Precondition: Operands has at least one slot. The slot may be null, for example when
             // the statement has no operand.
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         /// that is a global access. When inputOnly is true, only Input and InOut parameters are
         /// considered. Returns null if no parameter matches.
         /// </summary>
-        public static ClassicDBRegisterDefinition GetFullQualifiedDefinitionFromCallInfoParameters(IAnalyzerStatement analyzerStatement, IAwlStatement statement, bool inputOnly = false)
+        public static ClassicDBRegisterDefinition GetFullQualifiedDefinitionFromCallInfoParameters(IAnalyzerStatement analyzerStatement, VelvoTroMigrationStlStatement statement, bool inputOnly = false)
         {
             ICallInfo callInfo = statement.CallInfo;
 
@@ -220,17 +220,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         /// Every callee that is not an FB is treated as an FC, so the two checks below are
         /// complementary.
         /// </summary>
-        private static bool IsCalleeFcBlock(IAwlStatement statement)
+        private static bool IsCalleeFcBlock(VelvoTroMigrationStlStatement statement)
         {
             return !((ICallInfoInternal)statement.CallInfo).IsFB;
         }
 
-        private static bool IsCalleeSingleInstanceFb(IAwlStatement statement)
+        private static bool IsCalleeSingleInstanceFb(VelvoTroMigrationStlStatement statement)
         {
             return ((ICallInfoInternal)statement.CallInfo).IsFB;
         }
 
-        private static bool IsMultiInstanceCall(IAwlStatement statement)
+        private static bool IsMultiInstanceCall(VelvoTroMigrationStlStatement statement)
         {
             // A multi-instance call is recognized by an interface-access first operand, not by the
             // callee type.
