@@ -177,6 +177,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>No modifier (the names its users give undef).</summary>
 		None = undef,
 		NONE = undef,
+		ACCESS_MODIFIER_ILLEGAL = undef,
 		NoSlice = undef,
 		Default = undef,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).

@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using AccessModifiers = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

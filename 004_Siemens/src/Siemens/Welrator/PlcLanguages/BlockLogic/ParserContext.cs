@@ -469,6 +469,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// The PLC's own block or type of the name (quotes around it left out), or null.
+        /// </summary>
+        private IIECPLObject LookupBlockService(string typeName)
+        {
+            return PLC.Lookup.FindBlockByName(null, typeName.Trim('"'), BlockClass.Unknown);
+        }
+
+        /// <summary>
         /// Copies the named instruction from the PLC library into the PLC and returns the copy, or
         /// null. On plus PLCs the names TON/TOF/TP/TONR and CTU/CTD/CTUD fall back to the generic
         /// IEC timer and counter types.

@@ -52,12 +52,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         {
             get { return m_Para; }
         }
+
+        /// <summary>The actual parameters of the call, by parameter number less one.</summary>
+        public Parameter[] GetParameterArray()
+        {
+            return m_Para;
+        }
         private IBlock m_Block;
 
-        // The ident manager of the calling block, as the pieces look up, create and delete idents through it.
-        private IIdentManager IdentManager
+        private IIdentManager m_IdentManager;
+
+        // The ident manager of the calling block, as the pieces look up, create and delete idents through it; one
+        // set from outside (a call info the compiler builds without a block) is taken first.
+        public IIdentManager IdentManager
         {
-            get { return (m_Block as IIECPLObject)?.IdentManager as IIdentManager; }
+            get { return m_IdentManager ?? (m_Block as IIECPLObject)?.IdentManager as IIdentManager; }
+            set { m_IdentManager = value; }
         }
 
         private IIdent m_Callee;

@@ -20,6 +20,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
         int IDB_UId { get; set; }
 
+        Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager IdentManager { get; set; }
+
+        Parameter[] GetParameterArray();
+
         IList<IIdent> LifetimeStarts { get; }
 
         bool CheckParameterSpecialCallInfo(int num);

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
+namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGraph
+{
+    internal partial class BlockMigrationInfo
+    {
+        /// <summary>
+        /// The optional passes of the line infos' second phase, as bits of its fill mode.
+        /// </summary>
+        [Flags]
+        internal enum SequenceType : byte
+        {
+            Open_DBs = 0x01,
+            Partial_db_access = 0x02,
+            Usercall = 0x04,
+        }
+
+        /// <summary>
+        /// The index of each compile unit of the block, by the unit's RefID.
+        /// </summary>
+        private static void CompileUnitsRefId2Number(IBlock block, out Dictionary<int, int> refId2CompileUnitNr)
+        {
+            refId2CompileUnitNr = new Dictionary<int, int>();
+            ICompileUnitCollection compileUnits = block.CompileUnits;
+            for (int i = 0; i < compileUnits.Count; i++)
+            {
+                refId2CompileUnitNr[compileUnits[i].RefID] = i;
+            }
+        }
+    }
+}
