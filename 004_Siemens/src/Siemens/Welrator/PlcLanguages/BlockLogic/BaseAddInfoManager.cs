@@ -293,7 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Gets or sets the length of the local type safe.
         /// </summary>
-        public ulong LocalTypeSafeLength
+        public uint LocalTypeSafeLength
         {
             get
             {
@@ -311,7 +311,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Gets or sets the length of the local classic.
         /// </summary>
-        public ulong LocalClassicLength
+        public uint LocalClassicLength
         {
             get
             {

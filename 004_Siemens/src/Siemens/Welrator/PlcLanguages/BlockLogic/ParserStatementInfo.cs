@@ -573,7 +573,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             switch (this.m_LastOperandNonTerminal)
             {
                case 504:
-                  if (m_OperandAccess == AwlAccess.ABS || this.ParserIdentInfo == null)
+                  if (this.OperandAccess == AwlAccess.ABS || this.ParserIdentInfo == null)
                   {
                      ret = this.MakeSimpleAccessIdentForAbsolute(identManager, compileUnit, expectedType, mnemonic);
                      if (!ret || !doTypeCheck)
@@ -595,7 +595,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                case 499:
                case 500:
                case 503:
-                  if (m_OperandAccess == AwlAccess.ABS || this.ParserIdentInfo == null)
+                  if (this.OperandAccess == AwlAccess.ABS || this.ParserIdentInfo == null)
                   {
                      ret = this.MakeSimpleAccessIdentForAbsolute(identManager, compileUnit, expectedType, mnemonic);
                      if (!ret || !doTypeCheck)

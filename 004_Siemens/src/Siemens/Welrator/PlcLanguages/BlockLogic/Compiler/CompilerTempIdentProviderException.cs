@@ -11,5 +11,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         public CompilerTempIdentProviderException(string message) : base(message)
         {
         }
+
+        public CompilerTempIdentProviderException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
     }
 }

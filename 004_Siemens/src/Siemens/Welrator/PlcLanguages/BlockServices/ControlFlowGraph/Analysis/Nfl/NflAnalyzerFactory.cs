@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         /// <param name="analyzedGraph">graph which has been analyzed and provides the analysis results</param>
         /// <param name="analyzeTarget">analyzer output language</param>
         /// <returns>the created analysis iterator</returns>
-        public static AnalysisIterator<DefinitionState> CreateIterator(IAnalyzedBlockControlFlowGraph<StatementBasedSectionSolution<DefinitionState>> analyzedGraph,
+        public static AnalysisIterator<DefinitionState> CreateIterator(this IAnalyzedBlockControlFlowGraph<StatementBasedSectionSolution<DefinitionState>> analyzedGraph,
             AnalyzeTarget analyzeTarget)
         {
             // Undef is rejected before any work is done. Any other target value is accepted, but

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
 		}
 
 		public static Framework.AnalysisIterator<RLODefinitionState> CreateIterator(
-			Framework.IAnalyzedBlockControlFlowGraph<Framework.StatementBasedSectionSolution<RLODefinitionState>> analyzedGraph,
+			this Framework.IAnalyzedBlockControlFlowGraph<Framework.StatementBasedSectionSolution<RLODefinitionState>> analyzedGraph,
 			Base.AnalyzeTarget analyzeTarget )
 		{
 			// The same Undef check as CreateAnalyzer, so the iterator and the analyzer accept the

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
       /// that produced the analyzed graph or the replayed states will not match the section
       /// solutions.
       /// </summary>
-      public static AnalysisIterator<RegisterDefinitionState> CreateIterator(IAnalyzedBlockControlFlowGraph<StatementBasedSectionSolution<RegisterDefinitionState>> analyzedGraph, AnalyzeTarget analyzeTarget)
+      public static AnalysisIterator<RegisterDefinitionState> CreateIterator(this IAnalyzedBlockControlFlowGraph<StatementBasedSectionSolution<RegisterDefinitionState>> analyzedGraph, AnalyzeTarget analyzeTarget)
       {
          return AnalysisIterator<RegisterDefinitionState>.FromGraph(analyzedGraph, CreateIteratorConfig(analyzeTarget));
       }

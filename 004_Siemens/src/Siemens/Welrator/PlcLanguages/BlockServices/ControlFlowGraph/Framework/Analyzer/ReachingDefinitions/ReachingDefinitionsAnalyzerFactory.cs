@@ -32,7 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework
 		/// <typeparam name="TDefinition">Type of definitions.</typeparam>
 		/// <param name="analyzedGraph">Analysis result of reaching definitions analysis.</param>
 		/// <param name="dbRegisterDefinitions">Additional defintions that should be incooperated to the analyssis result.</param>
-		public static AnalysisIterator<HashSet<TDefinition>> CreateIterator<TDefinition>(IAnalyzedBlockControlFlowGraph<ReachingDefinitionsSolution<TDefinition>> analyzedGraph, IEnumerable<TDefinition> dbRegisterDefinitions)
+		public static AnalysisIterator<HashSet<TDefinition>> CreateIterator<TDefinition>(this IAnalyzedBlockControlFlowGraph<ReachingDefinitionsSolution<TDefinition>> analyzedGraph, IEnumerable<TDefinition> dbRegisterDefinitions)
 			where TDefinition : IDefinition
 		{
 			// The iterator walks statement by statement inside each section, using per-statement
