@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         {
             get
             {
-                IDlc folderSercice = m_WorkingContext.DlcManager.Load("Siemens.Automation.DomainServices.FolderService");
+                IDlc folderSercice = m_WorkingContext.DlcManager.Load("Siemens.Automation.DomainServices.FolderService") as IDlc;
                 return folderSercice as IFolderService;      
             }
         }

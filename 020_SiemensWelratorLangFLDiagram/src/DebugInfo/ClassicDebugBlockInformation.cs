@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     serviceId = debugDescriptionService.GetDebugBlockSupplier(m_CodeBlock);
                     if (!string.IsNullOrEmpty(serviceId))
                     {
-                        IDlc debugBlockSupplierDlc = wc.DlcManager.Load(serviceId);
+                        IDlc debugBlockSupplierDlc = wc.DlcManager.Load(serviceId) as IDlc;
                         var debugBlockSupplierServiceProvider = debugBlockSupplierDlc as IServiceProvider;
                         if (debugBlockSupplierServiceProvider != null)
                         {

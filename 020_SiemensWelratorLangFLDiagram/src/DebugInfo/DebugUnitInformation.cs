@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     }
 
                     // get the debug unit supplier from the DLC
-                    Automation.Basics.IDlc dlc = workingContext.DlcManager.Load(unitDlcName);
+                    Automation.Basics.IDlc dlc = workingContext.DlcManager.Load(unitDlcName) as Automation.Basics.IDlc;
                     // check if we need to use IServiceProvider
                     if (dlc is IServiceProvider) {
                         // Some DLCs expose the supplier as a service rather than implementing it

@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Lang.Online.Adapters
 
         private IDlc LoadOnlineFeedbackContext(IWorkingContext workingContext)
         {
-            return workingContext.DlcManager.Load("PlcLanguages.BlockLogic.Online.OnlineFeedbackContextService");
+            return workingContext.DlcManager.Load("PlcLanguages.BlockLogic.Online.OnlineFeedbackContextService") as IDlc;
         }
 
         public IBrowsableConverter GetBrowsableConverter()

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
       // One DLC is loaded and cast to two interfaces. If it does not implement
       // ITargetInfoProvider, the working-context check will fail with a NullReferenceException on
       // the first call.
-      IDlc obj = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName);
+      IDlc obj = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
       this.m_requiredServiceProvider = obj as IRequiredServiceProvider;
       this.m_targetInfoProvider = obj as ITargetInfoProvider;
       this.m_onlineTargetLogicProvider = this.WorkingContext.DlcManager.Load(typeof (IOnlineTargetLogicProvider).FullName) as IOnlineTargetLogicProvider;
@@ -208,7 +208,7 @@ namespace Siemens.Welrator.Lang.Online.OfferedServices
     {
       base.Attach();
       // Only the target info part of the required-service DLC is used here.
-      IDlc obj = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName);
+      IDlc obj = this.WorkingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
       this.m_targetInfoProvider = obj as ITargetInfoProvider;
       this.m_onlineTargetLogicProvider = this.WorkingContext.DlcManager.Load(typeof (IOnlineTargetLogicProvider).FullName) as IOnlineTargetLogicProvider;
     }
@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Lang.Online.ObjectProviders
       // The required-service DLC is loaded here rather than in Attach. The target info provider
       // must be set before the decorator is built, because the decorator constructor throws on a
       // null provider.
-      IDlc dlc = this.m_workingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName);
+      IDlc dlc = this.m_workingContext.DlcManager.Load(typeof (IRequiredServiceProvider).FullName) as IDlc;
       this.m_targetInfoProvider = dlc as ITargetInfoProvider;
       this.m_objectProvider = this.CreateOnlineObjectProvider(this.m_targetInfoProvider);
     }

@@ -496,7 +496,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             foreach (var plDlc in allMatchingDlcs)
             {
-                IDlc oneDlcObject = m_WorkingContext.DlcManager.Load(plDlc.ServiceId);
+                IDlc oneDlcObject = m_WorkingContext.DlcManager.Load(plDlc.ServiceId) as IDlc;
                 (oneDlcObject as IIecplWholePlcBlockCopyHook)?.OnCopy(sourceObject, targetObject, copyContext);
                 if (plDlc.Mode == DlcMode.SingletonNever)
                 {

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
          m_onlineObjectProvider = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider") as IOnlineObjectProvider;
          m_connectionService = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService") as IConnectionService;
          m_synchronizationContext = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.RequiredServices.ThreadSynchronizerContext") as ISynchronizeContext;
-         IDlc requiredProvider = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.RequiredServices.IRequiredServiceProvider");
+         IDlc requiredProvider = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.RequiredServices.IRequiredServiceProvider") as IDlc;
          m_requiredServiceProvider = requiredProvider as IRequiredServiceProvider;
          // One loaded object serves as both the required service provider and the target info
          // provider.

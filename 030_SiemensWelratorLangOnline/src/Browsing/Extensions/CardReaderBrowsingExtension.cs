@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.Online.Browsing.Extensions
 
          // The loaded service object is used both as the required service provider and as the
          // target info provider, so it must implement both interfaces or the casts throw.
-         IDlc requiredServiceProvider = WorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.RequiredServices.IRequiredServiceProvider");
+         IDlc requiredServiceProvider = WorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.RequiredServices.IRequiredServiceProvider") as IDlc;
 
          IRequiredServiceProvider serviceProvider = (IRequiredServiceProvider)requiredServiceProvider;
          m_targetInfoProvider = (ITargetInfoProvider)requiredServiceProvider;

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.Online.Browsing.Extensions
          base.Attach();
 
          // The same loaded object is cast to both service interfaces, so it must implement both.
-         IDlc requiredServiceProvider = WorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.RequiredServices.IRequiredServiceProvider");
+         IDlc requiredServiceProvider = WorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.RequiredServices.IRequiredServiceProvider") as IDlc;
 
          var serviceProvider = (IRequiredServiceProvider)requiredServiceProvider;
          m_targetInfoProvider = (ITargetInfoProvider)requiredServiceProvider;

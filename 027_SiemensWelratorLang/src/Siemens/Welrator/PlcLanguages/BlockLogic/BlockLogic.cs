@@ -566,7 +566,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       {
         // workingContext cannot be null here, because compilerDescription is only set when it is
         // present.
-        Automation.Basics.IDlc dlc = workingContext.DlcManager.Load(dho);
+        Automation.Basics.IDlc dlc = workingContext.DlcManager.Load(dho) as Automation.Basics.IDlc;
         if (dlc != null)
         {
           // A loaded DLC that does not implement IIECPLOnlineExtensionHook throws

@@ -106,7 +106,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
             Automation.Basics.IDlcManager dlcManager = wc.DlcManager;
             foreach (Automation.Basics.IDlcMetaInfo dlcMetaInfo in FindDlcs<T>(wc))
             {
-                Automation.Basics.IDlc dlc = dlcManager.Load(dlcMetaInfo.ServiceId);
+                Automation.Basics.IDlc dlc = dlcManager.Load(dlcMetaInfo.ServiceId) as Automation.Basics.IDlc;
                 if (dlc != null)
                 {
                     // A DLC found by FindDlcs that neither is nor provides T is a configuration

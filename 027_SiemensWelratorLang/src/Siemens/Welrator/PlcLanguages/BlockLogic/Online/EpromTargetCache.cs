@@ -41,7 +41,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     public EpromTargetCache(ISwControllerClassicTarget onlineTarget, IWorkingContext workingContext, IConnectionService connectionService) : base(onlineTarget, workingContext)
     {
       m_connectionService = connectionService;
-      IDlc dlc = IWorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.Notifications.INotificationService");
+      IDlc dlc = IWorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.Notifications.INotificationService") as IDlc;
       m_notificationRegistryService = dlc as IOnlineNotificationRegistryService;
       m_notificationRegistryService.Subscribe<OnlineContentChangeNotification>(OnlineTarget, this);
     }

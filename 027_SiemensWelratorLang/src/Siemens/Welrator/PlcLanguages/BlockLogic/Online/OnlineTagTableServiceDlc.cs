@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             IServiceProvider splOnlineService = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.Adapters.OfferedServices.SplOnlineServiceProvider") as IServiceProvider;
             m_SplOnlineService = splOnlineService?.GetService(typeof(ISplOnlineService)) as ISplOnlineService;
 
-            m_NotificationBrokerDlc = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.Notifications.INotificationService");
+            m_NotificationBrokerDlc = WorkingContext.DlcManager.Load("Siemens.Welrator.Lang.Online.Notifications.INotificationService") as IDlc;
             m_SwControllerTargetFactory = new SwControllerTargetFactory();
         }
 
