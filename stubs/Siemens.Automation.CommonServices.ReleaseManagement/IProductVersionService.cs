@@ -3,5 +3,10 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IProductVersionService
     {
+        /// <summary>The installed products.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions();
+
+        /// <summary>The installed products of that type.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions(ProductType productType);
     }
 }

@@ -31,12 +31,16 @@ namespace Siemens.Automation.DomainServices
         bool IsOnlineTarget(Siemens.Automation.ObjectFrame.ICoreObject instance);
         /// <summary>The online partner of the offline object; created where it is missing and the caller asks for it.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject GetOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject offlineObject, bool createIfNotExist = false);
-        /// <summary>Raised when a target goes online or offline.</summary>
+        /// <summary>As GetOnlineObject(offlineObject, createIfNotExist), the partner created as the mode allows.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject GetOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject offlineObject, bool initializeState, OnlineCreateMode mode);
         /// <summary>The notification hears of the online changes from now on.</summary>
         void RegisterForOnline(IOnlineNotification notificationTarget);
         /// <summary>As RegisterForOnline, heard in the order of the priority.</summary>
         void RegisterForOnline(IOnlineNotification notificationTarget, int priority);
         void UnregisterForOnline(IOnlineNotification notificationTarget);
+        /// <summary>Raised when a target goes online or offline.</summary>
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
+        /// <summary>Raised when the compare state of an object changes.</summary>
+        event System.EventHandler<CompareStateChangedEventArgs> CompareStateChanged;
     }
 }

@@ -20,14 +20,14 @@ namespace Siemens.Automation.DomainServices
         {
         }
 
-        public OnlineException(int errorCode, int subErrorCode, string message)
+        public OnlineException(long errorCode, int subErrorCode, string message)
             : base(message)
         {
             ErrorCode = errorCode;
             SubErrorCode = subErrorCode;
         }
 
-        public int ErrorCode { get; }
+        public long ErrorCode { get; }
 
         public int SubErrorCode { get; }
     }

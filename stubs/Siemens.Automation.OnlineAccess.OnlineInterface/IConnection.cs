@@ -6,6 +6,9 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         /// <summary>The state of the connection.</summary>
         OamConnectionState State { get; }
 
+        /// <summary>The protocol of the connection.</summary>
+        OamConnectionType Type { get; }
+
         /// <summary>The blocks on the device.</summary>
         IOamBlockDirectory Blocks { get; }
 

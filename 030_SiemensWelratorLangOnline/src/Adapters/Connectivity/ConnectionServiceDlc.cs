@@ -12,7 +12,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using ITargetInfoProvider = Siemens.Welrator.Lang.Online.RequiredServices.ITargetInfoProvider;
-using ICardReaderService = Siemens.Welrator.Lang.Online.RequiredServices.ICardReaderService;
+using ICardReaderService = Siemens.Automation.DomainServices.ICardReaderService;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity
 {

@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using ITargetInfoProvider = Siemens.Welrator.Lang.Online.RequiredServices.ITargetInfoProvider;
-using IOnlineObjectProvider = Siemens.Automation.DomainServices.IOnlineObjectProvider;
+using IOnlineObjectProvider = Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider;
 
 namespace Siemens.Welrator.Lang.Online.Browsing.Browsers
 {

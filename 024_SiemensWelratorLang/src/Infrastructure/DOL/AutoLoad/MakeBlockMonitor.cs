@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.DependencyStructures;
 using Siemens.Welrator.Lang.Infrastructure.DOL.Utilities;
 using Siemens.Welrator.Lang.Make;

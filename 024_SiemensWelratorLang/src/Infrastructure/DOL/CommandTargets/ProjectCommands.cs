@@ -106,6 +106,25 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.CommandTargets
             }
         }
 
+
+        /// <summary>
+        /// Prepares each target among the command's objects as a copy into the project does: repair and cache update.
+        /// </summary>
+        private CommandResult PrepareTarget(ICommand command)
+        {
+            if (command.CommandObjects != null)
+            {
+                foreach (object commandObject in command.CommandObjects)
+                {
+                    if (commandObject is ICoreObject targetObject)
+                    {
+                        HandleCopy_LibraryMasterCopy_ToProject(targetObject, true);
+                    }
+                }
+            }
+            return new CommandResult(CommandReturnCodes.Ok);
+        }
+
         #endregion
 
         #region private members

@@ -4,7 +4,7 @@ using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.Online.DomainModel;
 using Siemens.Welrator.Lang.Online.RequiredServices;
-using ICardReaderService = Siemens.Welrator.Lang.Online.RequiredServices.ICardReaderService;
+using ICardReaderService = Siemens.Automation.DomainServices.ICardReaderService;
 
 namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity.CardReaders
 {
@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity.CardReaders
     /// Wraps a connection service so a connection is handed out only after write protection and
     /// password authorization succeed for card reader connections.
     /// </summary>
-    internal class CardReaderLegitimationDecorator : IConnectionLegitimationDecorator
+    internal class CardReaderLegitimationDecorator : IConnectionLegitimationDecorator, IConnectionServiceInternal
     {
         private readonly IConnectionServiceInternal m_connectionService;
         private readonly ILegitimationService m_realLegitimationService;

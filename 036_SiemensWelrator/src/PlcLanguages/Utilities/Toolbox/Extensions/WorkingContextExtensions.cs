@@ -31,6 +31,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
             return WorkingContextExtensionFacade.Instance.TryLoadDlc<T>(workingContext, dlcServiceId);
         }
 
+        /// <summary>The engineering state of the context (import, export, silent mode).</summary>
+        public static Automation.Openness.State.IEngineeringState GetEngineeringState(this IWorkingContext workingContext)
+        {
+            return BlockLogic.OpnsStaticHelper.GetEngineeringState(workingContext);
+        }
+
         /// <summary>Whether the context runs under a test application.</summary>
         public static bool IsUnderTest(this IWorkingContext workingContext)
         {
