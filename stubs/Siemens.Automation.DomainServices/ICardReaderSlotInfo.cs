@@ -4,5 +4,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface ICardReaderSlotInfo
     {
+        /// <summary>Whether the card in the slot is write protected.</summary>
+        bool IsReadOnly { get; }
     }
 }

@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.AutoLoad
         /// </summary>
         /// <param name="applicationId">Application ID to be checked.</param>
         /// <returns>True if application is supported. Otherwise false is returned.</returns>
-        private static bool IsSupportedApplication(ApplicationId applicationId)
+        private static bool IsSupportedApplication(object applicationId)
         {
             // Only these two application ids are excluded. Any other id, including unknown ones,
             // is treated as supported.
