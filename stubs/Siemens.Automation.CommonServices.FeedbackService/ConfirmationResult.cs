@@ -17,5 +17,8 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         YesToAll = 8,
         /// <summary>The name the make gives <see cref="Ok"/>.</summary>
         Okay = Ok,
+        OK = Ok,
+        /// <summary>The user skipped the step the feedback asked about.</summary>
+        User_Skipped = 9,
     }
 }

@@ -281,7 +281,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="writeToEnd">if set to <c>true</c> [write to end].</param>
         /// <returns></returns>
         public static IList<CommentGOpns> Fill(IDictionary<int, ICommentItemEOM> commentItems, ref int currentTokenNumber,
-            bool writeToEnd)
+            bool writeToEnd = false)
         {
             // Unlike the dictionary overload above, this returns null rather than an empty list
             // when there are no items.

@@ -244,7 +244,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             bool uIdExists = false;
             int uId = 0;
 
-            GeneralAttributesOpns.Import(xmlReader, parentUid, out uIdExists, out uId);
+            GeneralAttributesOpns.Import(xmlReader, parentUid, ref uIdExists, ref uId);
             if (uIdExists)
             {
                 TypeAttributes.IsUIdDefined = true;

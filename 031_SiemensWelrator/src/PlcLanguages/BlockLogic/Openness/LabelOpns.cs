@@ -445,7 +445,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
       // Comments are looked up by token number. Fill advances currentTokenNumber past the entries
       // it consumes.
-      IList<CommentGOpns> comments = CommentGOpns.Fill (commentItems, ref currentTokenNumber, isAfterLine: false);
+      IList<CommentGOpns> comments = CommentGOpns.Fill (commentItems, ref currentTokenNumber, false);
       if (comments != null && comments.Count > 0)
       {
         labelDeclaration.CommentListBeforeColon = comments;
@@ -460,7 +460,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       // Step over the colon, matching the colon increment in Create.
       currentTokenNumber++;
 
-      comments = CommentGOpns.Fill(commentItems, ref currentTokenNumber, isAfterLine: false);
+      comments = CommentGOpns.Fill(commentItems, ref currentTokenNumber, false);
       if (comments != null && comments.Count > 0)
       {
         // If there were no comments before the colon, the colon token is still needed to separate

@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             // Reads the optional UId attribute; the parent id passed here is only used for error
             // text.
-            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, parentUId, out isUIdDefined, out UId);
+            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, parentUId, ref isUIdDefined, ref UId);
 
             IsUIdDefined = isUIdDefined;
             this.UId = UId;

@@ -33,12 +33,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             OpenConAttributesOpns attributes = new OpenConAttributesOpns();
 
-            bool uidDefined;
-            int uid;
+            bool uidDefined = false;
+            int uid = 0;
 
             // An empty parent id is passed; the missing-UId error below uses the caller's parent
             // id.
-            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, string.Empty, out uidDefined, out uid);
+            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, string.Empty, ref uidDefined, ref uid);
 
             if (!uidDefined)
             {

@@ -23,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus.Download;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.Safety.Interfaces;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 {

@@ -7,6 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     using Siemens.Automation.ObjectFrame;
     using System.Collections.Generic;
     using Siemens.Welrator.Lang.Model.Blocks;
+    using DisplayStrategy = Siemens.Automation.CommonServices.DisplayStrategy;
 
     /// <summary>
     /// This class delete block online in theClassic Epromcontroller.

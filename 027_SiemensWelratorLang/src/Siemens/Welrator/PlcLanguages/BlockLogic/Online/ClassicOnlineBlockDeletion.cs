@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 {

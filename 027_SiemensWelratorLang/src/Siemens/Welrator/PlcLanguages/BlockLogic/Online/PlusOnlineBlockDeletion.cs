@@ -21,6 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
     using System.Collections.Generic;
     using System;
+    using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
     /// <summary>
     /// Represents the service class for deleting blocks online in TIA.
