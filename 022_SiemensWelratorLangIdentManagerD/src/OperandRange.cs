@@ -542,5 +542,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		CallSfb = SFB,
 		InternalTTerminal = 376,
 		HARD_SERVICE_MEMORY_AREA = 377,
+		// The names Openness gives the peripheral areas.
+		Periphery = Peripherie,
+		PeripheryInput = PInput,
+		PeripheryOutput = POutput,
 	}
 }

@@ -1203,7 +1203,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="language">ProgrammingLanguage</param>
         /// <param name="parentUId">string</param>
         /// <param name="extraParams">object</param>
-        public AccessOpns(ICalculateInterface logic, XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams)
+        public AccessOpns(ICalculateInterface logic, XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams = null)
             : this()
         {
             Language = language;

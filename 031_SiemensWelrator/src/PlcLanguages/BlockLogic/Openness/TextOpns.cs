@@ -88,7 +88,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Constructor based on xmlReader
         /// </summary>
-        public TextOpns(XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams)
+        public TextOpns(XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams = null)
         {
             Import(xmlReader, language, parentUId, extraParams);
         }

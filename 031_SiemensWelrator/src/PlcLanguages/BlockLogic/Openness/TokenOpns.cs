@@ -95,7 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <summary>
         /// Constructor based on xmlReader
         /// </summary>
-        public TokenOpns(XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams)
+        public TokenOpns(XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams = null)
         {
             Import(xmlReader, language, parentUId, extraParams);
         }

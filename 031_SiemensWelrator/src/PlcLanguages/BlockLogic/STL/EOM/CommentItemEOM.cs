@@ -13,7 +13,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM
         /// <summary>
         /// Comment can contain multiple lines.
         /// </summary>
-        BlockComment
+        BlockComment,
+
+        /// <summary>The name the exchange model gives <see cref="LineComment"/>.</summary>
+        SingleLine = LineComment,
+
+        /// <summary>The name the exchange model gives <see cref="BlockComment"/>.</summary>
+        MultiLine = BlockComment
     }
 
 

@@ -27,31 +27,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.Interf
         bool IsComplete(CompletionState state);
 
         // The statement's members the EOM generator and validators read and set (AwlStatement has them public).
-        IReference Label { get; }
+        IReference Label { get; set; }
 
         IReference[] Operands { get; }
 
         IReference IndirectIdent { get; }
 
-        AwlOperator Operation { get; }
+        AwlOperator Operation { get; set; }
 
-        Condition StatementCondition { get; }
+        Condition StatementCondition { get; set; }
 
-        OperandWidth Width { get; }
+        OperandWidth Width { get; set; }
 
-        OperandRange Range { get; }
+        OperandRange Range { get; set; }
 
         AwlAccess Access { get; }
 
         AwlAccess OperandAccess { get; set; }
 
-        ICallInfo CallInfo { get; }
+        ICallInfo CallInfo { get; set; }
 
-        ICommentItem[] Comments { get; }
+        ICommentItem[] Comments { get; set; }
 
         string AbsOperandString { get; }
 
-        int UId { get; }
+        int UId { get; set; }
 
         int CurrentTokenNumber { get; }
 
