@@ -2,7 +2,7 @@
 // which DLCs to load, by the interfaces they offer.
 namespace Siemens.Automation.Basics
 {
-    public class DlcLoadFilter
+    public class DlcLoadFilter : IInterfaceFilter
     {
         /// <summary>The full names of the interfaces a DLC offers to pass the filter.</summary>
         public System.Collections.Generic.IEnumerable<string> InterfaceIds { get; set; }

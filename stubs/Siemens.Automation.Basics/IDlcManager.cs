@@ -14,10 +14,10 @@ namespace Siemens.Automation.Basics
         IDlc Load(string serviceId, string dlcVersion, bool throwOnError);
 
         /// <summary>The DLCs that offer one of the filter's interfaces, loaded (an empty array when none does).</summary>
-        IDlc[] Load(DlcLoadFilter filter, bool loadOnlyMetaData = false);
+        IDlc[] Load(IInterfaceFilter filter, bool loadOnlyMetaData = false);
 
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
-        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
+        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
 
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);

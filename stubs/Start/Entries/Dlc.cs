@@ -232,7 +232,7 @@ namespace Start.Entries
 
             IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
 
-            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(DlcLoadFilter filter)
+            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
             {
                 Host.Load();
                 var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
@@ -241,7 +241,7 @@ namespace Start.Entries
             }
 
             /// <summary>The start loads each DLC whole, also where only its meta data is asked for.</summary>
-            IDlc[] IDlcManager.Load(DlcLoadFilter filter, bool loadOnlyMetaData)
+            IDlc[] IDlcManager.Load(IInterfaceFilter filter, bool loadOnlyMetaData)
             {
                 return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).OfType<IDlc>().ToArray();
             }
