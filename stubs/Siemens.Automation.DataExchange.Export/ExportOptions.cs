@@ -1,7 +1,12 @@
-// Stands in for the host framework's Siemens.Automation.DataExchange.Export class ExportOptions, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.DataExchange.Export enum ExportOptions, as the PLC languages name it:
+// what an export writes besides the set values (defaults, read-only values).
 namespace Siemens.Automation.DataExchange.Export
 {
-    public class ExportOptions
+    [System.Flags]
+    public enum ExportOptions
     {
+        None = 0,
+        WithDefaults = 1,
+        WithReadOnly = 2,
     }
 }

@@ -8,7 +8,6 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

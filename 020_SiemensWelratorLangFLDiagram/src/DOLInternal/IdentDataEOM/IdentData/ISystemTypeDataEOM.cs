@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData
     /// </summary>
     public interface ISystemTypeDataEOM
     {
+        string Name { get; }
+
+        int? BlockNumber { get; }
+
+        Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass? BlockType { get; }
     }
 }

@@ -1,3 +1,8 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices;
+using Siemens.Automation.DataExchange.Import;
+
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
 {
     /// <summary>
@@ -5,5 +10,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
     /// </summary>
     public interface IPnvBlockImporter
     {
+        /// <summary>Imports the generated document into the target environment as a block of that kind.</summary>
+        CommandResult ExecuteImportCommand(string generatedXmlFilePath, IBrowsable targetEnvironment, NameObjectCollection additionalParameters, LibBlockType libBlockType, ImportOptions importOption = ImportOptions.None);
     }
 }

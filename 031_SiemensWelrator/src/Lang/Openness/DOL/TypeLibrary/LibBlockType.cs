@@ -1,9 +1,11 @@
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
 {
     /// <summary>
-    /// The lib block type, as its users build and read it.
+    /// The kind of block a library type document holds (its name is the composition the import goes to).
     /// </summary>
-    public class LibBlockType
+    public enum LibBlockType
     {
+        UDT,
+        FBOrFC,
     }
 }

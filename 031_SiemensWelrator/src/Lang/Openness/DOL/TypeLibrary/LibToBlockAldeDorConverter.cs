@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
             {
                 // A stylesheet compile failure is reported as an invalid XML feedback message,
                 // with the XSLT message as its argument.
-                throw new DocumentHandlerException(ex.InnerException, "FeedbackOpenness", "Openness_FeedBack_InvalidXMLWithInfo", new MultilingualText[] { ex.Message });
+                throw new DocumentHandlerException(ex.InnerException, "FeedbackOpenness", "Openness_FeedBack_InvalidXMLWithInfo", new Siemens.Automation.Basics.MultilingualText[] { ex.Message });
             }
 
             return compiledTransform;
@@ -94,11 +94,11 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary
             {
                 // Both XSLT errors and malformed input XML become the same feedback. The file
                 // created above is left behind when either happens.
-                throw new DocumentHandlerException(ex.InnerException, "FeedbackOpenness", "Openness_FeedBack_InvalidXMLWithInfo", new MultilingualText[] { ex.Message });
+                throw new DocumentHandlerException(ex.InnerException, "FeedbackOpenness", "Openness_FeedBack_InvalidXMLWithInfo", new Siemens.Automation.Basics.MultilingualText[] { ex.Message });
             }
             catch (System.Xml.XmlException ex)
             {
-                throw new DocumentHandlerException(ex.InnerException, "FeedbackOpenness", "Openness_FeedBack_InvalidXMLWithInfo", new MultilingualText[] { ex.Message });
+                throw new DocumentHandlerException(ex.InnerException, "FeedbackOpenness", "Openness_FeedBack_InvalidXMLWithInfo", new Siemens.Automation.Basics.MultilingualText[] { ex.Message });
             }
             return outputFilePath;
         }
