@@ -1,3 +1,5 @@
+using Siemens.Automation.ObjectFrame;
+
 namespace Siemens.Welrator.Lang.Openness.ProDiag
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Siemens.Welrator.Lang.Openness.ProDiag
     /// </summary>
     public interface IOpnsProDiagInstSupervisionImporter
     {
+        /// <summary>Keeps the recreation info of the data block or tag table until its instance supervisions are recreated.</summary>
+        void StoreRecreationInfoForBlockOrTagTable(ICoreObject blockOrTagTableCoreObject, IInstSupervisionContainerRecreationInfo recreationInfo);
+
+        /// <summary>Recreates the instance supervisions of the data block or tag table with the info kept for it.</summary>
+        void RecreateInstSupervisionsWithStoredInfo(ICoreObject blockOrTagTableCoreObject, IInstSupervisionRecreationErrorHandler instSupervisionRecreationErrorHandler);
     }
 }

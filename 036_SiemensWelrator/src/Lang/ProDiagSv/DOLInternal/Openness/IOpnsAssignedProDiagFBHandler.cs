@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Openness
     /// </summary>
     public interface IOpnsAssignedProDiagFBHandler
     {
+        /// <summary>The name of the supervision FB assigned to the member.</summary>
+        string GetAssignedProDiagFB(global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member);
+
+        /// <summary>Assigns the supervision FB (none where null) to the member.</summary>
+        void SetAssignedProDiagFB(global::Siemens.Welrator.PlcLanguages.BlockLogic.ICodeBlock supervisionFb, global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember member);
     }
 }

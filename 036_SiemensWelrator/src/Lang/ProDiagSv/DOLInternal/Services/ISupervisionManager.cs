@@ -11,5 +11,9 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Services
     {
         IEnumerable<IBlockTypeSupervision> GetBlockTypeSupervisionsForBlock(ICoreObject block);
         IBlockTypeSupervision CreateEmptyBlockTypeSupervision(ICoreObject block, bool notify);
+        IEnumerable<IUdtTypeSupervision> GetUdtTypeSupervisionsForUdt(ICoreObject udt);
+        IUdtTypeSupervision CreateEmptyUdtTypeSupervision(ICoreObject udt, SupervisionType supervisionType, string startMemberFullPath, bool notify);
+        void CreateAllInstSupervisionsOfDataBlock(Siemens.Welrator.PlcLanguages.BlockLogic.IDataBlock dataBlock, Siemens.Welrator.Lang.Openness.ProDiag.IInstSupervisionContainerRecreationInfo recreationInfo, Siemens.Welrator.Lang.Openness.ProDiag.IInstSupervisionRecreationErrorHandler errorHandler);
+        void CreateAllUdtInstSupervisionsForAllContainedUdtInstances(ICoreObject blockOrTagTable, Siemens.Welrator.Lang.Openness.ProDiag.IInstSupervisionContainerRecreationInfo recreationInfo, Siemens.Welrator.Lang.Openness.ProDiag.IInstSupervisionRecreationErrorHandler errorHandler);
     }
 }

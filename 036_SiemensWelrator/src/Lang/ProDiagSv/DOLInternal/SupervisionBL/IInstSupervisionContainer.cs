@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     /// </summary>
     public interface IInstSupervisionContainer
     {
+        /// <summary>Whether the container was copied and its instance supervisions are not recreated yet.</summary>
+        bool HasCopyFlag { get; }
+
+        /// <summary>The groups of instance supervisions the container holds.</summary>
+        System.Collections.Generic.IEnumerable<IInstSupervisionGroup> AggregatedInstSupervisionGroups { get; }
     }
 }

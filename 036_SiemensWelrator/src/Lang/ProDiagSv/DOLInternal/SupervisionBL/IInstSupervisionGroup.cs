@@ -7,5 +7,8 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     {
         /// <summary>The access to the instance the supervisions belong to.</summary>
         IOperandContainer InstanceAccess { get; }
+
+        /// <summary>The instance supervisions of the group.</summary>
+        System.Collections.Generic.IEnumerable<IInstSupervision> AssignedInstSupervisions { get; }
     }
 }

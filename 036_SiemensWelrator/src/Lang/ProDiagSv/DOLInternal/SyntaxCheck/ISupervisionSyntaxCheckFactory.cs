@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SyntaxCheck
     /// </summary>
     public interface ISupervisionSyntaxCheckFactory
     {
+        /// <summary>The supervision syntax check of the working context.</summary>
+        ISupervisionSyntaxCheck GetSuperVisionSyntaxCheck(Siemens.Automation.Basics.IWorkingContext workingContext);
     }
 }

@@ -1,0 +1,34 @@
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Services;
+using Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+
+namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal
+{
+    /// <summary>
+    /// The supervision containers of a data block or tag table, handed out by the supervision manager of the object's
+    /// working context (null where the object has none).
+    /// </summary>
+    public static class SupervisionContainerExtensions
+    {
+        public static IInstSupervisionContainer GetInstSupervisionContainer(this IDataBlock dataBlock)
+        {
+            return ContainerProvider(dataBlock?.CoreObject)?.GetInstSupervisionContainer(dataBlock);
+        }
+
+        public static IUdtInstSupervisionContainer GetUdtInstSupervisionContainer(this ICoreObject blockOrTagTable)
+        {
+            return ContainerProvider(blockOrTagTable)?.GetUdtInstSupervisionContainer(blockOrTagTable);
+        }
+
+        private static ISupervisionContainerProvider ContainerProvider(ICoreObject coreObject)
+        {
+            if (coreObject == null)
+            {
+                return null;
+            }
+            return (CoreExtensions.GetWorkingContext(coreObject)?.DlcResolver.Get<ISupervisionManager>() as IProDiagServiceProvider)?.SupervisionContainerProvider;
+        }
+    }
+}
