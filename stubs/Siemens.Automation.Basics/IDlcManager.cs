@@ -7,8 +7,8 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="dlcId"/>, attached on first load; null when no DLC has the id.</summary>
         object Load(string dlcId);
 
-        /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or with <paramref name="throwOnError"/> an exception.</summary>
-        IDlc Load(string serviceId, bool throwOnError);
+        /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or for a required service (<paramref name="isRequiredService"/>) an exception.</summary>
+        IDlc Load(string serviceId, bool isRequiredService);
 
         /// <summary>As Load(serviceId, throwOnError), of the version given.</summary>
         IDlc Load(string serviceId, string dlcVersion, bool throwOnError);

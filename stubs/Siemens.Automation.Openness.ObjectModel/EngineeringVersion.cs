@@ -19,6 +19,12 @@ namespace Siemens.Automation.Openness.ObjectModel
             return new EngineeringVersion(typeof(EngineeringVersion).Assembly.GetName().Version);
         }
 
+        /// <summary>The version of the engineering system a working context runs in (the one running here).</summary>
+        public static EngineeringVersion GetCurrentVersion(Siemens.Automation.Basics.IWorkingContext workingContext)
+        {
+            return GetCurrentVersion();
+        }
+
         public int CompareTo(Version other)
         {
             return Version.CompareTo(other);

@@ -263,6 +263,12 @@ namespace Start.Entries
                 dlc = Get<T>();
                 return dlc != null;
             }
+
+            public bool TryGet<T>(string serviceId, out T dlc) where T : class
+            {
+                dlc = Get<T>(serviceId);
+                return dlc != null;
+            }
         }
 
         sealed class MetaInfo : IDlcMetaInfo

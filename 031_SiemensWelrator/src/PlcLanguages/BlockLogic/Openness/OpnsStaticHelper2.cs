@@ -270,7 +270,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             return ((flags & CompileUnitExportFlags.TreatOutputSpecAsInputOutput) == CompileUnitExportFlags.TreatOutputSpecAsInputOutput);
         }
 
-        public static Boolean IsKopFup(ProgrammingLanguage language)
+        public static Boolean IsKopFup(this ProgrammingLanguage language)
         {
             return language == ProgrammingLanguage.KOP
                         || language == ProgrammingLanguage.FUP
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         }
 
-        public static NetworkLanguageType GetNetworkLanguageType(ProgrammingLanguage programmingLanguage)
+        public static NetworkLanguageType GetNetworkLanguageType(this ProgrammingLanguage programmingLanguage)
         {
             NetworkLanguageType networkLanguageType = NetworkLanguageType.Undefined;
             switch (programmingLanguage)
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="obj1"></param>
         /// <param name="obj2"></param>
         /// <returns></returns>
-        internal static bool AreObjectsEquals<T>(T obj1, T obj2)
+        internal static bool AreObjectsEquals<T>(this T obj1, T obj2)
         {
             if (obj1 == null)
             {
