@@ -299,27 +299,27 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
             #region IPlusDownloadItem Members
 
-            OnlineID IPlusDownloadItem.Id
+            public OnlineID Id
             {
                 get { return this.m_Id; }
             }
 
-            PlusDownloadCompareState IPlusDownloadItem.CompareState
+            public PlusDownloadCompareState CompareState
             {
                 get { return this.m_CompareState; }
             }
 
-            PlusDownloadCompareDescription IPlusDownloadItem.CompareDescription
+            public PlusDownloadCompareDescription CompareDescription
             {
                 get { return this.m_CompareDescription; }
             }
 
-            PlusDownloadSyncDescription IPlusDownloadItem.SyncDescription
+            public PlusDownloadSyncDescription SyncDescription
             {
                 get { return this.m_SyncDescription; }
             }
 
-            PlusDownloadAction IPlusDownloadItem.Action
+            public PlusDownloadAction Action
             {
                 get
                 {
@@ -446,7 +446,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
         #region IPlusDownloadDescription Members
 
-        PlusDownloadCommand IPlusDownloadDescription.Command
+        public PlusDownloadCommand Command
         {
             get { return this.m_DownloadCommand; }
             set { this.m_DownloadCommand = value; }

@@ -1,9 +1,11 @@
+using Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator;
+
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.LoadableCreation.Transformers
 {
     /// <summary>
-    /// The loadable transformator context, as its users call it.
+    /// The load context the loadable transformers work in (without OMS+), disposed with the transformator.
     /// </summary>
-    public interface ILoadableTransformatorContext
+    internal interface ILoadableTransformatorContext : ILoadContextWithoutOms, System.IDisposable
     {
     }
 }
