@@ -151,6 +151,59 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Deletes the device's object of the id within the sequence, reporting to the callback; the stand-in reaches no device and fails.</summary>
+        public Error DeleteObjectRemoteCB(Rid rid, byte sequenceNumber, DeleteObjectRemoteCBHandler callback, bool withChildren)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Loads the object into the device within the sequence, reporting to the callback; the stand-in reaches no device and fails.</summary>
+        public Error DownloadObjectCB<TCallback>(Object objectToLoad, bool withChildren, byte sequenceNumber, bool overwrite, Rid parentRid, Aid compositionAid,
+            PlacementHint placement, Rid compositionRid, bool options, TCallback callback)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Ends (or aborts) the open sequence, reporting to the callback; the stand-in reaches no device and fails.</summary>
+        public Error EndSequenceCB<TCallback>(bool abort, TCallback callback)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Ends (commits or rolls back) the transaction, reporting to the callback; the stand-in reaches no device and fails.</summary>
+        public Error EndTransactionCB(bool commit, EndTransactionCBHandler callback)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Ends (or aborts) the open sequence; the stand-in reaches no device and fails.</summary>
+        public Error EndSequence(bool abort, ref int odkError, ref Object errorResponse)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Aborts the session's pending requests through another session; the stand-in reaches no device and fails.</summary>
+        public Error AbortPendingRequests(ClientSession abortSession)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>The time-outs set on the session, by type.</summary>
+        public System.Collections.Generic.IDictionary<ServiceTimeoutType, int> TimeOuts { get; } = new System.Collections.Generic.Dictionary<ServiceTimeoutType, int>();
+
+        public void SetTimeOut(int timeOut, ServiceTimeoutType type)
+        {
+            TimeOuts[type] = timeOut;
+        }
+
+        private uint m_LastTemporaryRid = 0x80000000u;
+
+        /// <summary>A new temporary id for an object created in the session (counting up from the temporary range).</summary>
+        public Rid GetNextTemporyRID()
+        {
+            return new Rid(++m_LastTemporaryRid);
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };
