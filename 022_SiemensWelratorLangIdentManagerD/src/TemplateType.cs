@@ -109,5 +109,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		SWITCH_BOX = Operation,
 		ELAType = Operation,
 		ConstantStringMulti = Operation,
+		Instruction = 36,
 	}
 }

@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
         /// <param name="identData">The data holder specifying the ident to create.</param>
         /// <param name="location">The data location or error location (if known).</param>
         /// <returns>The return type.</returns>
-        IIdentFactoryResult TryCreateIdent(IIdentDataEOM identData, CrossRefLocation? location);
+        IIdentFactoryResult TryCreateIdent(IIdentDataEOM identData, CrossRefLocation? location = null);
 
         /// <summary>
         /// Creates an ident.

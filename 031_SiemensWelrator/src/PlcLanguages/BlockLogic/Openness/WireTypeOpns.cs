@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.EOM.Interfaces.ExchangeInterface.Excha
 using Siemens.Welrator.Lang.BlockHandling;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using DOLExternal = Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 {

@@ -15,5 +15,14 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal
       IProDiagFeatureSet featureSet = plc?.GetFeatureSet<IProDiagFeatureSet>();
       return featureSet != null && featureSet.IsProDiagAvailableOnTarget();
     }
+
+    /// <summary>
+    /// Whether ProDiag can be used on the PLC of the block or target (its target information).
+    /// </summary>
+    public static bool IsProDiagAvailableOnTarget(Siemens.Automation.ObjectFrame.ICoreObject blockOrTarget)
+    {
+      return blockOrTarget != null
+        && IsProDiagAvailableOnTarget(Siemens.Welrator.PlcLanguages.Utilities.IecplUtilitiesFacade.Instance.GetTargetInfo(blockOrTarget) as VELVOTROInfo);
+    }
   }
 }
