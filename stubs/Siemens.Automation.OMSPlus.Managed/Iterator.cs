@@ -24,6 +24,18 @@ namespace Siemens.Automation.OMSPlus.Managed
             return InitForEachChildIterator(parent as Object);
         }
 
+        /// <inheritdoc cref="InitForEachChildIterator(Object)"/>
+        public Error InitForEachChildIteratorGuarded(GuardedObject parent)
+        {
+            return InitForEachChildIterator(parent?.ObjectGuarded);
+        }
+
+        /// <summary>Ends the iteration; the iterator stands on no child.</summary>
+        public void CleanupIterator()
+        {
+            CurrentObject = null;
+        }
+
         public void Next()
         {
             CurrentObject = null;

@@ -613,7 +613,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       return null;
     }
 
-    public static PlcScope GetPlcScope(ICoreObject coreObject)
+    public static PlcScope GetPlcScope(this ICoreObject coreObject)
     {
       ITargetInfoContainer plc = IecplUtilities.GetTargetInfo(coreObject);
       if (plc == null)
