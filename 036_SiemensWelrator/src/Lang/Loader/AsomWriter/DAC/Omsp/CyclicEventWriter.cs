@@ -14,5 +14,13 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 
         /// <summary>The AS object written.</summary>
         public IAsDataMapper AsObject { get; }
+
+        /// <summary>The cycle time, in seconds.</summary>
+        public DACPrivate.IDataAccessResult SetCycleTimeConfig(double cycleTime) => Write("CycleTimeConfig", cycleTime);
+
+        /// <summary>The phase shift, in seconds.</summary>
+        public DACPrivate.IDataAccessResult SetPhaseShiftConfig(double phaseShift) => Write("PhaseShiftConfig", phaseShift);
+
+        public DACPrivate.IDataAccessResult SetThreshold(byte threshold) => Write("Threshold", threshold);
     }
 }
