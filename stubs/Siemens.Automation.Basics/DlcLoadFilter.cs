@@ -6,5 +6,8 @@ namespace Siemens.Automation.Basics
     {
         /// <summary>The full names of the interfaces a DLC offers to pass the filter.</summary>
         public System.Collections.Generic.IEnumerable<string> InterfaceIds { get; set; }
+
+        /// <summary>The keywords a DLC is registered under (e.g. the object type it serves) to pass the filter.</summary>
+        public System.Collections.Generic.IEnumerable<string> Keywords { get; set; }
     }
 }

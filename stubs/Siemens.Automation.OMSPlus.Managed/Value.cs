@@ -6,6 +6,16 @@ namespace Siemens.Automation.OMSPlus.Managed
         // The value read from the device; the stand-in is connected to none, so it holds nothing.
         private object m_Value;
 
+        public Value()
+        {
+        }
+
+        /// <summary>A value holding the one given (a scalar, an id, a flag ...).</summary>
+        public Value(object value)
+        {
+            m_Value = value;
+        }
+
         /// <summary>The number of entries of an array value (0 for any other).</summary>
         public uint ElementCount => m_Value is System.Array array ? (uint)array.Length : 0;
 

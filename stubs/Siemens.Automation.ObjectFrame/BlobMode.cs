@@ -36,6 +36,8 @@ namespace Siemens.Automation.ObjectFrame
         public static readonly BlobMode WriteOnly = new BlobMode();
         /// <summary>The blob opened for reading.</summary>
         public static readonly BlobMode OpenForRead = Read;
+        /// <summary>The name the loader reads a blob under; the same as <see cref="Read"/>.</summary>
+        public static readonly BlobMode ReadMode = Read;
         /// <summary>The blob's bytes as one plain block.</summary>
         public static readonly BlobMode Plain = Simple;
     }

@@ -6,5 +6,7 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
     {
         None = 0,
         FlagImmediate = 1,
+        /// <summary>The callback hears of the state changes of all the OMS connections.</summary>
+        AllOmses = 2,
     }
 }

@@ -5,6 +5,7 @@ using System;
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 {
     using PlusBinaryType = Siemens.Welrator.PlcLanguages.BlockLogic.PlusBinaryType;
+    using System.Linq;
 
     public class MultiBinaryUploadHandling : IMultiBinaryTransformHandling
     {
