@@ -16,6 +16,40 @@ namespace Siemens.Automation.OMSPlus.Managed
             m_Value = value;
         }
 
+        /// <summary>
+        /// The code of the value's type, as the PLC languages read it (1 bool, 2 Int8, 3 to 5 unsigned 16 to 64 bits, 7 to 9
+        /// signed 16 to 64 bits, 11 to 13 bit sets, 14 float, 16 time stamp, 17 time span, 18 object id, 19 attribute id,
+        /// 20 bytes, 21 text); -1 for none of these.
+        /// </summary>
+        public int VT
+        {
+            get
+            {
+                switch (m_Value)
+                {
+                    case bool _: return 1;
+                    case Int8 _: return 2;
+                    case ushort _: return 3;
+                    case uint _: return 4;
+                    case ulong _: return 5;
+                    case short _: return 7;
+                    case int _: return 8;
+                    case long _: return 9;
+                    case Bitset16 _: return 11;
+                    case Bitset32 _: return 12;
+                    case Bitset64 _: return 13;
+                    case float _: return 14;
+                    case Timestamp _: return 16;
+                    case Timespan _: return 17;
+                    case Rid _: return 18;
+                    case Aid _: return 19;
+                    case byte[] _: return 20;
+                    case string _: return 21;
+                    default: return -1;
+                }
+            }
+        }
+
         /// <summary>The number of entries of an array value (0 for any other).</summary>
         public uint ElementCount => m_Value is System.Array array ? (uint)array.Length : 0;
 

@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.SwTarget.DOLInternal;
 using Siemens.Welrator.Lang.SwTarget.DOLInternal.SwTarget;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics.Extensions;
 
 namespace Siemens.Welrator.Lang.Load.DOL.GroupStructure
 {

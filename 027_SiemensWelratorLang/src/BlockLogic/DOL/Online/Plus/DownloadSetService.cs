@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using System.Xml.Linq;
+using Siemens.Automation.Basics.Extensions;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 {

@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
 
             // The event links are resolved through the OB model in Parent, so Parent must be set
             // before this runs.
-            var eventLinksResult = Parent.GetEventLinks( esObject, transformator );
+            (IDataAccessResult res, IEnumerable<OnlineRid> events) eventLinksResult = Parent.GetEventLinks( esObject, transformator );
             IDataAccessResult res = eventLinksResult.res;
             IEnumerable<OnlineRid> normalGlobalInputEventConfigLinks = eventLinksResult.events;
 

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
 
             // Links come from the OB model in Parent; a failed result is returned before any link
             // is written.
-            var eventLinksResult = Parent.GetEventLinks( esObject, transformator );
+            (IDataAccessResult res, IEnumerable<OnlineRid> events) eventLinksResult = Parent.GetEventLinks( esObject, transformator );
             IDataAccessResult res = eventLinksResult.res;
             IEnumerable<OnlineRid> cpuRedundancyErrorEventLinks = eventLinksResult.events;
 
