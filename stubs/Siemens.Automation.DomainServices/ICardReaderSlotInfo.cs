@@ -6,5 +6,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>Whether the card in the slot is write protected.</summary>
         bool IsReadOnly { get; }
+
+        /// <summary>The serial number of the memory card in the slot (empty where it has none).</summary>
+        string SerialNumber { get; }
     }
 }
