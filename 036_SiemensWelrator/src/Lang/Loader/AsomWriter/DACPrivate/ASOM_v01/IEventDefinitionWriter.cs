@@ -10,5 +10,9 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
         IDataAccessResult SetPriority(byte priority);
 
         IDataAccessResult SetThreshold(byte threshold);
+
+        IDataAccessResult SetEventNumber(ushort eventNumber);
+
+        IDataAccessResult SetLastUserModified(System.DateTime lastUserModified);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
     /// </summary>
     public interface IUpdateEventOBWriter : IASObjectSimpleWriter
     {
+        IDataAccessResult SetUpdateEvent(uint eventRid);
     }
 }

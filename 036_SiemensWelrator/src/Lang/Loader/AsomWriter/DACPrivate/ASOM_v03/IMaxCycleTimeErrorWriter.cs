@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
     /// </summary>
     public interface IMaxCycleTimeErrorWriter : IEventDefinitionWriter
     {
+        IDataAccessResult AddLink(ASOM_v01.IASObjectSimpleWriter linkedObject);
     }
 }

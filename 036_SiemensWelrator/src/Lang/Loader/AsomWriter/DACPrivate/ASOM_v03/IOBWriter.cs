@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
     /// </summary>
     public interface IOBWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetPIP(ushort processImagePartition);
+
+        IDataAccessResult SetStartInfoType(int startInfoType);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
     /// </summary>
     public interface IPeripheralAccessErrorWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetAccessErrorMode(int accessErrorMode);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
     /// </summary>
     public interface IS7CountersWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetRemanence(ushort retainMemorySize);
     }
 }

@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v03
         IDataAccessResult SetAllowedPips(byte[] pips);
 
         IDataAccessResult SetCacf(ushort cacf);
+
+        IDataAccessResult SetSynchronousCycleEvent(uint eventRid);
     }
 }

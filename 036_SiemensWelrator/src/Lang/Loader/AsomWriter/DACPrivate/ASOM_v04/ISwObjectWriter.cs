@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v04
     /// </summary>
     public interface ISwObjectWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetLastUserModified(System.DateTime lastUserModified);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v05
     /// </summary>
     public interface IContainerChangesWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetObjectsSignature(System.Collections.Generic.IDictionary<uint, byte[]> objectsSignature);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v06
     /// </summary>
     public interface ITransformationEventWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetParameterDBnumber(ushort parameterDBNumber);
     }
 }

@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v06
     /// </summary>
     public interface ITransformationOBWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetTransformationEvent(uint eventRid);
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v07
     /// </summary>
     public interface ILookAheadEventWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetCalculationLoad(ushort calculationLoad);
+
+        IDataAccessResult SetCpuNumber(ushort cpuNumber);
     }
 }

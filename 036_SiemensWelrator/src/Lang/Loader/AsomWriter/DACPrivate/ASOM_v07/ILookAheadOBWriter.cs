@@ -5,5 +5,8 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v07
     /// </summary>
     public interface ILookAheadOBWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetLookAheadEvent(uint eventRid);
+
+        IDataAccessResult SetStartInfoType(int startInfoType);
     }
 }

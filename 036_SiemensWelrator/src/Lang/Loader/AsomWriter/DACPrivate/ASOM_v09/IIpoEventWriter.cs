@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v09
     /// </summary>
     public interface IIpoEventWriter : ASOM_v01.IASObjectSimpleWriter
     {
+        IDataAccessResult SetCamCpuNumber(ushort cpuNumber);
     }
 }
