@@ -19,11 +19,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     private const uint OperatingStateAid = 3486u;
     private const uint PlcInterfaceRid = 52u;
     private const uint ExecStateAid = 2237u;
-    private const uint CultureAid = 4271u;
+    internal const uint CultureAid = 4271u;
     private const uint TechObjectsId = 56u;
     private const uint CulturePlLibAid = 8249u;
-    private const uint EsConsistentAid = 3635u;
-    private const uint PdConfigurationRid = 3u;
+    internal const uint EsConsistentAid = 3635u;
+    internal const uint PdConfigurationRid = 3u;
     private const uint SdCardVolumeRid = 51u;
     private const uint FlashMemoryCardRid = 49u;
     private const uint VolumeIdentificationAid = 3753u;
