@@ -19,5 +19,8 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         Okay = Ok,
         /// <summary>The name the RSE logic gives <see cref="Cancel"/>.</summary>
         Cancelled = Cancel,
+        OK = Ok,
+        /// <summary>The user skipped the step the feedback asked about.</summary>
+        User_Skipped = 9,
     }
 }

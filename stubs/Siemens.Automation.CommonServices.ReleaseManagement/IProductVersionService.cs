@@ -8,5 +8,8 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 
         /// <summary>The versions of the products installed, as the product overview lists them.</summary>
         System.Collections.Generic.IEnumerable<IProductVersion> GetOverviewProductVersions();
+
+        /// <summary>The installed products of that type.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions(ProductType productType);
     }
 }
