@@ -390,9 +390,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
           }
           else if (FLDRef.Ident != null)
           {
-            if ((FLDRef.Ident.IdentState & (long)OperandState.IdentErrorFlag) == (long)OperandState.IdentErrorFlag)
+            if (((long)FLDRef.Ident.IdentState & (long)OperandState.IdentErrorFlag) == (long)OperandState.IdentErrorFlag)
             {
-              if ((FLDRef.Ident.IdentState & (long)OperandState.UnknownNameError) == (long)OperandState.UnknownNameError)
+              if (((long)FLDRef.Ident.IdentState & (long)OperandState.UnknownNameError) == (long)OperandState.UnknownNameError)
               {
                 awlSt.Valid = TokenProperty.Undefined;
               }

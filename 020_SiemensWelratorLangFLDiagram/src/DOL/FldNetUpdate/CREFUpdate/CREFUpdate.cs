@@ -32,6 +32,7 @@ using Siemens.Welrator.PlcLanguages.CallUpdate.Instance;
 using Siemens.Welrator.PlcLanguages.MC7plus.External.Internal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate

@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
     using DOLInterface = BlockInterface.DOLExternal;
     using TypeSystem = Types.DOLExternal.TypeSystem;
     using IdentManager.DOLExternal.Ident;
+    using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
     internal class LREFUpdate : CREFAndLREFUpdateBase, IFLDPartUpdater
     {

@@ -33,6 +33,7 @@ using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem.Interfaces;
 using Siemens.Welrator.Lang.Utilities;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using ProcessIdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
 {

@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 // ReSharper disable once CheckNamespace
 

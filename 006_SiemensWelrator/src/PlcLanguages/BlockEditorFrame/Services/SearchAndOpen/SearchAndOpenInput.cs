@@ -12,7 +12,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
         internal SearchAndOpenInput(SearchAndOpenPrefix prefix, string input) : base(input)
         {
             this.Prefix = prefix;
+            this.Block = SearchAndOpenBlock.Parse(input);
         }
+
+        /// <summary>
+        /// The input read as a block address.
+        /// </summary>
+        internal SearchAndOpenBlock Block { get; }
 
         /// <summary>
         /// Strips double quotes only at the ends, so "\"Main\"" becomes "Main" while quotes inside

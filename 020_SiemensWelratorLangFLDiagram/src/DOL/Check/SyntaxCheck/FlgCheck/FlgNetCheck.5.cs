@@ -525,7 +525,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
                 // Constant parsing is tried when nothing was parsed, when the result is already a
                 // constant, or when the result is an invalid stub.
-                if (ident == null || ident is IConstant || (!ident.IsValid() && (ident.IdentState & (long)IdentStates.Stub) != 0))
+                if (ident == null || ident is IConstant || (!ident.IsValid() && ((long)ident.IdentState & (long)IdentStates.Stub) != 0))
                 {
                     //additional syntax check on constants
                     IConstant constant = null;

@@ -24,6 +24,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
         protected abstract IBrowsingFilter ToBrowsingFilterInternal();
 
+        /// <summary>Whether the object passes the filter (a constant filter passes all or none).</summary>
+        public bool Matches(IBrowsable browsable)
+        {
+            IBrowsingFilter filter = ToBrowsingFilter();
+            return filter == null ? Type == AutoCompletionFilterType.True : filter.MatchesFilter(browsable);
+        }
+
         public abstract void ToXml(XmlWriter writer);
 
         public virtual bool Equals(AutoCompletionFilter other)
@@ -43,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
         #region combining
 
-        public static explicit operator AutoCompletionFilter(bool value)
+        public static implicit operator AutoCompletionFilter(bool value)
         {
             return new BooleanValueFilter(value);
         }
@@ -138,6 +145,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             {
                 return new AttributeFilter(AttributeId, "Is", value, CaseSensitivity.Sensitive);
             }
+
+            /// <summary>The objects whose attribute, as text, starts with the value's text (a number 1 matches 1, 10, 123).</summary>
+            public AutoCompletionFilter StartsWith(T value, CaseSensitivity caseSensitivity)
+            {
+                return new AttributeFilter(AttributeId, "StartsWith", Convert.ToString(value, CultureInfo.InvariantCulture), caseSensitivity);
+            }
         }
 
         /// <summary>A text attribute, compared as a whole, at its start or anywhere.</summary>
@@ -214,13 +227,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                     return false;
                 }
                 // The object's property is named by the attribute id, or by the attribute name after its set's name.
-                var adapter = browsable[m_AttributeId] ?? browsable[m_AttributeId.Substring(m_AttributeId.LastIndexOf('.') + 1)];
+                var container = browsable as Siemens.Automation.Basics.DataBinding.IPropertyContainer;
+                var adapter = container?[m_AttributeId] ?? container?[m_AttributeId.Substring(m_AttributeId.LastIndexOf('.') + 1)];
                 object actual = adapter?.PropertyValue;
                 if (m_Operation == "Is" && !(m_Value is string))
                 {
                     return Equals(actual, m_Value);
                 }
-                string text = actual as string;
+                string text = actual == null ? null : Convert.ToString(actual, CultureInfo.InvariantCulture);
                 string value = m_Value as string;
                 if (text == null || value == null)
                 {
