@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // Import data carries no format, format flags, codepage, bit offset or storage scope,
             // so these are passed as null.
-            return factoryForIdentDataEOM.TryCreateConstantData(kind, format: null, formatFlags: null, value, type, codepage: null, symbol, bitOffset: null, welratorStorageScope: null, out constant);
+            return factoryForIdentDataEOM.TryCreateConstantData(kind, constantFormat: null, constantFormatFlags: null, value, type, simaticStorageName: null, symbol, bitOffset: null, simaticStorage: null, out constant);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // Same as the symbol overload, but for an address given by bit offset. The symbol is
             // null, so the constant is located by offset only.
-            return factoryForIdentDataEOM.TryCreateConstantData(kind, format: null, formatFlags: null, value, type, codepage: null, symbol: null, bitOffset, welratorStorageScope: null, out constant);
+            return factoryForIdentDataEOM.TryCreateConstantData(kind, constantFormat: null, constantFormatFlags: null, value, type, simaticStorageName: null, symbol: null, bitOffset, simaticStorage: null, out constant);
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // Used for DB constants. The storage scope names the owning block and is passed on
             // unchanged, and may be null.
-            return factoryForIdentDataEOM.TryCreateConstantData(kind, format: null, formatFlags: null, value, type, codepage: null, symbol, bitOffset: null, welratorStorageScope, out constant);
+            return factoryForIdentDataEOM.TryCreateConstantData(kind, constantFormat: null, constantFormatFlags: null, value, type, simaticStorageName: null, symbol, bitOffset: null, simaticStorage: welratorStorageScope, out constant);
         }
         #endregion
 
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // The only overload here that is not a Try method. How a failure is reported depends
             // entirely on CreateInstructionData.
-            return factoryForIdentDataEOM.CreateInstructionData(name, version, enoIsDeactivateable, symbol: null, welratorStorageScope: null);
+            return factoryForIdentDataEOM.CreateInstructionData(name, version, enoIsDeactivateable, templateVariables: null, genericInterface: null);
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // Like CreateInstructionDataForImport, but failure comes back as false with identData
             // as the out value.
-            return factoryForIdentDataEOM.TryCreateInstructionData(name, version, enoIsDeactivateable, symbol: null, welratorStorageScope: null, out identData);
+            return factoryForIdentDataEOM.TryCreateInstructionData(name, version, enoIsDeactivateable, templateVariables: null, genericInterface: null, out identData);
         }
         #endregion
 
@@ -154,7 +154,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // Import has no block time stamp, so it is passed as null. blockNumber may be null
             // when the call is given by name only.
-            return factoryForIdentDataEOM.TryCreateCallData(blockType, name, blockTimeStamp: null, blockNumber, welratorStorageScope: null, out callData);
+            return factoryForIdentDataEOM.TryCreateCallData(blockType, name, parameterModified: null, blockNumber, parameters: null, out callData);
         }
         #endregion
 
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // Only the access modifier is given. Symbol, offset, type and storage scope stay null.
-            return factoryForIdentDataEOM.TryCreateLocalData(symbol: null, bitOffset: null, accessModifier, type: null, welratorStorageScope: null, out localAccess);
+            return factoryForIdentDataEOM.TryCreateLocalData(symbolPath: null, bitOffset: null, accessModifier, type: null, name: null, out localAccess);
         }
 
         /// <summary>
@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // Used to build a locator from a local offset and type. The access modifier is left
             // null.
-            return factoryForIdentDataEOM.TryCreateLocalData(symbol: null, bitOffset, accessModifier: null, type, welratorStorageScope: null, out localAccess);
+            return factoryForIdentDataEOM.TryCreateLocalData(symbolPath: null, bitOffset, accessModifier: null, type, name: null, out localAccess);
         }
         #endregion
 
@@ -219,7 +219,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // An absolute global access given by range and bit offset, with no block number.
-            return factoryForIdentDataEOM.TryCreateGlobalData(symbol: null, range, bitOffset, blockNumber: null, kind: null, simpleAccessModifier, accessModifier: null, type, width: null, welratorStorageScope: null, out globalAccess);
+            return factoryForIdentDataEOM.TryCreateGlobalData(symbolPath: null, range, bitOffset, blockNumber: null, kind: null, simpleAccessModifier, accessModifier: null, type, width: null, name: null, out globalAccess);
         }
 
         /// <summary>
@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // Only the two modifiers are set. Range, offset and type all stay null.
-            return factoryForIdentDataEOM.TryCreateGlobalData(symbol: null, range: null, bitOffset: null, blockNumber: null, kind: null, simpleAccessModifier, accessModifier, type: null, width: null, welratorStorageScope: null, out globalAccess);
+            return factoryForIdentDataEOM.TryCreateGlobalData(symbolPath: null, range: null, bitOffset: null, blockNumber: null, kind: null, simpleAccessModifier, accessModifier, type: null, width: null, name: null, out globalAccess);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
 
             // This overload passes name where the other overloads pass welratorStorageScope, so
             // what name means depends on that parameter of TryCreateGlobalData.
-            return factoryForIdentDataEOM.TryCreateGlobalData(symbol: null, range: null, bitOffset: null, blockNumber: null, kind: null, simpleAccessModifier, accessModifier, type: null, width: null, name, out globalAccess);
+            return factoryForIdentDataEOM.TryCreateGlobalData(symbolPath: null, range: null, bitOffset: null, blockNumber: null, kind: null, simpleAccessModifier, accessModifier, type: null, width: null, name, out globalAccess);
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // A locator by range and block number, with no bit offset.
-            return factoryForIdentDataEOM.TryCreateGlobalData(symbol: null, range, bitOffset: null, blockNumber, kind: null, simpleAccessModifier: null, accessModifier: null, type, width: null, welratorStorageScope: null, out globalAccess);
+            return factoryForIdentDataEOM.TryCreateGlobalData(symbolPath: null, range, bitOffset: null, blockNumber, kind: null, simpleAccessModifier: null, accessModifier: null, type, width: null, name: null, out globalAccess);
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // A locator given by range, bit offset and block number together.
-            return factoryForIdentDataEOM.TryCreateGlobalData(symbol: null, range, bitOffset, blockNumber, kind: null, simpleAccessModifier: null, accessModifier: null, type, width: null, welratorStorageScope: null, out globalAccess);
+            return factoryForIdentDataEOM.TryCreateGlobalData(symbolPath: null, range, bitOffset, blockNumber, kind: null, simpleAccessModifier: null, accessModifier: null, type, width: null, name: null, out globalAccess);
         }
         #endregion
 
@@ -323,7 +323,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // User types are created by name only, with no block number or block type.
-            return factoryForIdentDataEOM.TryCreateUserTypeDataEOM(name, blockNumber: null, typeOfBlock: null, out userType);
+            return factoryForIdentDataEOM.TryCreateUserTypeDataEOM(name, blockNumber: null, blockType: null, out userType);
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.Factory
                 throw new ArgumentNullException(nameof(factoryForIdentDataEOM));
 
             // System types are created by name only, like user types.
-            return factoryForIdentDataEOM.TryCreateSystemTypeDataEOM(name, blockNumber: null, typeOfBlock: null, out systemType);
+            return factoryForIdentDataEOM.TryCreateSystemTypeDataEOM(name, blockNumber: null, blockType: null, out systemType);
         }
         #endregion
     }
