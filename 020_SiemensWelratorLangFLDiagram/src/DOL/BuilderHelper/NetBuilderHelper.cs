@@ -857,7 +857,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
 
             part.Layer = GetDefaultLayerObject();
 
-            return part;
+            return (Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDInstructionPart)part;
         }
         #endregion
         #endregion

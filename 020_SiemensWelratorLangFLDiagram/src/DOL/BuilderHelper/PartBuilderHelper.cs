@@ -302,7 +302,7 @@ internal class PartBuilderHelper : SE.IFLDNetUpdatePartBuilderHelper, IFLDPartBu
 
     SE.IFLDNetUpdatePart SE.IFLDNetUpdatePartBuilderHelper.ChangeUIdOfPart(int newUId)
     {
-        return UpdateElementHelper.ChangeUIdOfPart(Part, newUId);
+        return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdatePart)UpdateElementHelper.ChangeUIdOfPart(Part, newUId);
     }
 
     bool SE.IFLDNetUpdatePartBuilderHelper.UpdateReferenceInformation()

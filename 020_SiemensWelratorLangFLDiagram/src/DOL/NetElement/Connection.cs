@@ -283,8 +283,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 			NegatedReference = con.NegatedReference;
 			
 			// cleanup int. structure - new Connection Element
-			ClientData.Commutative = con.ClientData.Commutative;
-			ClientData.Split = con.ClientData.Split;
+			((IPlusGeneratorConnectionData)ClientData).Commutative = ((IPlusGeneratorConnectionData)con.ClientData).Commutative;
+			((IPlusGeneratorConnectionData)ClientData).Split = ((IPlusGeneratorConnectionData)con.ClientData).Split;
 		}
 		// --- constructor will be called when Gate is created (But the other constructor is used when Graph is created)
 		// uses alread set model properties: Part, Pin
@@ -318,7 +318,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 	
 			// The flags are reset through the generator-data view of the lazily created client
 			// data. Reading ClientData here creates it if it does not exist yet.
-			IPlusGeneratorConnectionData partConnectionClientData = ClientData;
+			IPlusGeneratorConnectionData partConnectionClientData = (Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.IPlusGeneratorConnectionData)ClientData;
 			partConnectionClientData.Commutative = false;
 			partConnectionClientData.Split = false;
 		}
@@ -428,14 +428,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         {
 	        get 
 	        {
-	            return Part;
+	            return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationPart)Part;
 	        }
         }
         VELVOTROMigrationWire VELVOTROMigrationWireConnection.Wire
         {
             get
             {
-                return Wire;
+                return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationWire)Wire;
             }
         }		
 		// get section for parameter
@@ -484,14 +484,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         {
             get
             {
-                return Wire;
+                return (Siemens.Welrator.Lang.FLDiagram.DOL.Graph.IWireForGraph)Wire;
             }
         }
         IFLDNetUpdatePart IFLDNetUpdatePartConnection.Part
         {
             get 
             {
-                return Part;
+                return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdatePart)Part;
 
             }
         }
@@ -510,7 +510,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         {
             get
             {
-                return ConnectionBuilder;
+                return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdatePartConnectionBuilderHelper)ConnectionBuilder;
             }
         }
 
@@ -558,18 +558,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 		
 		IFLDNetUpdateWireConnection IFLDNetUpdatePartConnection.GetEndOfWire()
 		{
-		    return UpdateElementHelper.GetEndOfWire(this);
+		    return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdateWireConnection)UpdateElementHelper.GetEndOfWire(this);
 		}
 
         IFLDNetUpdateWire IFLDNetUpdateWireConnection.Wire
 		{
             get
             {
-                return Wire;
+                return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdateWire)Wire;
             }
             set
             {
-                Wire = value;
+                Wire = (Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDWire)value;
             }
         }				
  		#endregion ---------------- Interface - VELVOTROMigrationPartConnection ----------------

@@ -339,8 +339,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         {
             // Resets per-compilation state: reference, short flag, delays, depth, visit mark and
             // code fragments. The connection list itself is kept.
-            ClientData.Reference = null;
-            ClientData.Short = false;
+            ((PlusGenerator.IPlusGeneratorWireData)ClientData).Reference = null;
+            ((PlusGenerator.IPlusGeneratorWireData)ClientData).Short = false;
             Delays.Clear();
             Depth = 0;
             Visited = false;
@@ -373,7 +373,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         {
             // A wire that carries an operand, or that is a powerline, never depends on another
             // generator.
-            if (ClientData.HasOperand || Powerline)
+            if (((PlusGenerator.IPlusGeneratorWireData)ClientData).HasOperand || Powerline)
             {
                 return false;
             }
@@ -615,7 +615,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 
         VELVOTROMigrationLayer VELVOTROMigrationWire.Layer
         {
-            get { return this.Layer; }
+            get { return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationLayer)this.Layer; }
         }
         #endregion
 
@@ -629,7 +629,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
                 // sequence reflects the wire's state when it is enumerated.
                 foreach (IFLDWireConnection connection in AccessHelper.GetConnections())
                 {
-                    yield return connection;
+                    yield return (Siemens.Welrator.Lang.FLDiagram.DOL.Graph.IWireConnectionForGraph)connection;
                 }
             }
         }
@@ -638,7 +638,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         {
             foreach (IFLDReference reference in AccessHelper.GetReferences())
             {
-                yield return reference;
+                yield return (Siemens.Welrator.Lang.FLDiagram.DOL.Graph.IReferenceForGraph)reference;
             }
         }
 
@@ -648,14 +648,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 
         IFLDNetUpdateWireAccessHelper IFLDNetUpdateWire.AccessHelper
         {
-            get { return this.AccessHelper; }
+            get { return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdateWireAccessHelper)this.AccessHelper; }
         }
 
         IFLDNetUpdateWireBuilderHelper IFLDNetUpdateWire.WireBuilder
         {
             get
             {
-                return WireBuilder;
+                return (Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.NetWrapper.Interface.IFLDNetUpdateWireBuilderHelper)WireBuilder;
             }
         }
 

@@ -59,10 +59,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PLCMigration
 		/// These enumerations do not check for Init, so before it they fail with a null reference
 		/// when enumerated.
 		/// </summary>
-		public IEnumerable<VELVOTROMigrationPart>		Parts			{ get { foreach (IFLDPart elem in m_Net.Parts.Values) yield return elem; } }
-		public IEnumerable<VELVOTROMigrationLabel>		Labels			{ get { foreach (IFLDReference elem in m_Net.Labels.Values) yield return elem; } }
-		public IEnumerable<VELVOTROMigrationReference>	References		{ get { foreach (IFLDReference elem in m_Net.References.Values) yield return elem; } }
-		public IEnumerable<VELVOTROMigrationWire>		Wires			{ get { foreach (IFLDWire elem in m_Net.Wires.Values) yield return elem; } }
+		public IEnumerable<VELVOTROMigrationPart>		Parts			{ get { foreach (IFLDPart elem in m_Net.Parts.Values) yield return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationPart)elem; } }
+		public IEnumerable<VELVOTROMigrationLabel>		Labels			{ get { foreach (IFLDReference elem in m_Net.Labels.Values) yield return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationLabel)elem; } }
+		public IEnumerable<VELVOTROMigrationReference>	References		{ get { foreach (IFLDReference elem in m_Net.References.Values) yield return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationReference)elem; } }
+		public IEnumerable<VELVOTROMigrationWire>		Wires			{ get { foreach (IFLDWire elem in m_Net.Wires.Values) yield return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationWire)elem; } }
 
 		public bool Init()
 		{
@@ -157,13 +157,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PLCMigration
 		public VELVOTROMigrationReference GetReference(int uId)
 		{
 			m_Net.References.TryGetValue(uId, out IFLDReference retVal);
-			return retVal;
+			return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationReference)retVal;
 		}
 
 		public VELVOTROMigrationPart GetPart(int uId)
 		{
 			m_Net.Parts.TryGetValue(uId, out var retVal);
-			return retVal;
+			return (Siemens.Welrator.Lang.FLDiagram.DOLInternal.PLCMigration.VELVOTROMigrationPart)retVal;
 		}
 
 		public void UpdateCalls(params int[] uids)
