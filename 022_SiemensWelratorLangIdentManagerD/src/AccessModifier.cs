@@ -283,5 +283,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Unmodified = 1048,
 		Fixed = 1049,
 		WRITE_ACCESS = 1050,
+		// As the FLD diagrams (020) name them (aliases of no modifier, else values after the highest).
+		NoAccess = undef,
+		DEFAULT = undef,
+		Internal = 1051,
+		Absolute = 1052,
+		Local = 1053,
 	}
 }

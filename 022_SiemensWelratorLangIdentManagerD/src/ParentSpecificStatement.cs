@@ -44,5 +44,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		DB_Slot = 15,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Unknown = 16,
+		// As the FLD diagrams (020) name them (values follow the last one).
+		NEVER = 17,
+		Load = 18,
+		ConInit = 19,
+		Incopy = 20,
+		EntryFBINomsa = 21,
 	}
 }

@@ -754,7 +754,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Instruction = 4147,
 		INVALID = 4148,
 		OPERAND = 4149,
-		Operand = OPERAND
+		Operand = OPERAND,
+		// As the FLD diagrams' operand checks (020) name them (aliases where a token kind stands under another name).
+		ABS_CLADDR = ABSADR,
+		NAME = Identifier,
+		INDIRECT = 4151,
+		INT_NUMBER = 4152,
+		DOUBLEINT_NUMBER = 4153,
+		DOT = 4154
 	}
 
 	/// <summary>

@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 {

@@ -49,5 +49,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         DataBlock = GlobalDb,
         DataTypeOrParameterType = 1 << 16,
         HwConfiguration = 1 << 17,
+        // As the auto-completion's unit access checks name them.
+        Unit = ProgUnit,
+        TargetObject = 1 << 18,
+        Bracket = 1 << 19,
+        CodeElement = 1 << 20,
     }
 }

@@ -6,6 +6,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo
         /// InValue is zero and is therefore the default.
         /// </summary>
         InValue,
-        OutValue
+        OutValue,
+        // As the monitoring structures name them.
+        Input = InValue,
+        Output = OutValue
     }
 }

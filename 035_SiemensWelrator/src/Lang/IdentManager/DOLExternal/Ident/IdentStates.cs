@@ -681,7 +681,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         Static = 35184372089440,
         Temporary = 35184372089441,
         // As the FLD diagrams (020) name them (aliases where a member stands under another name, else values after the highest of this run).
-        None = Undefined,
         NotExists = NotExisting,
         Protected = PROTECTED,
         FOLLOW_ERROR = 35184372089442,
