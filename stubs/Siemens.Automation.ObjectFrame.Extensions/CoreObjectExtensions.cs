@@ -16,6 +16,15 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (T)coreObject.GetAttributeSet(typeof(T), create);
         }
 
+        /// <summary>The attribute set of the type; with includeInherited, where the object has none, the one of the
+        /// object it is derived from.</summary>
+        public static T GetAttributeSet<T>(this ICoreObject coreObject, bool create = false, bool includeInherited = false) where T : IAttributeSet
+        {
+            var own = coreObject.GetAttributeSet(typeof(T), false);
+            ICoreObject baseObject = own == null && includeInherited ? coreObject.GetLinkedObject(CoreObject.IsDerivedFrom) : null;
+            return baseObject != null ? baseObject.GetAttributeSet<T>(create, true) : (T)(own ?? coreObject.GetAttributeSet(typeof(T), create));
+        }
+
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, RelationId relation)
         {
             return coreObject.GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);

@@ -38,5 +38,9 @@ namespace Siemens.Automation.ObjectFrame
         public static readonly BlobMode OpenForRead = Read;
         /// <summary>The blob's bytes as one plain block.</summary>
         public static readonly BlobMode Plain = Simple;
+        /// <summary>The blob opened to replace its whole data (020's debug information), as <see cref="Write"/>.</summary>
+        public static readonly BlobMode CompleteReplacement = Write;
+        /// <summary>The blob's whole data read (020's debug information), as <see cref="Read"/>.</summary>
+        public static readonly BlobMode LoadAll = Read;
     }
 }

@@ -296,7 +296,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 
             Case = MatchCase,
 
-            FindInHiddenText = FindInHiddenTexts
+            FindInHiddenText = FindInHiddenTexts,
+            // The search direction, as the text editor's find and replace (006) names it.
+            UpDown = 0x200
         }
         #endregion
     }

@@ -328,5 +328,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         StaticOrTempGroup = StaticSection | TempSection,
         Surface = AllStructuralElements,
         ManagedMemberView = Members,
+        // Names 006 and 020 give views (values after the highest of the run above).
+        LazyLoadingViewElements = 9223372036854775821,
+        View5 = 9223372036854775822,
     }
 }

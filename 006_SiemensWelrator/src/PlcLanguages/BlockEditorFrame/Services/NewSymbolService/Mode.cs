@@ -7,6 +7,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
     {
         Define,
         Rename,
-        Rewire
+        Rewire,
+        // The driver mode the ident filter names.
+        Driver
     }
 }

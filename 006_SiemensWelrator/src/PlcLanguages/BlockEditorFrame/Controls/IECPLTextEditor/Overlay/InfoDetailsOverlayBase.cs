@@ -327,14 +327,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             return InfoOverlay.OnLostFocusHandled(e);
         }
 
-        internal enum OverlayIcons
-        {
-            IconForceFully,
-            IconForcePartly,
-            IconForceSelf,
-            IconForceFailed
-        }
-
         internal Icon OverlayIcon(OverlayIcons overlayIcon)
         {
             // 16 by 16 logical pixels are scaled to the device DPI so icons match the display.

@@ -18,6 +18,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         Forced = IconForceFully,
         P1Forced = IconForcePartly,
         P0Forced = IconForceSelf,
-        Error = IconForceFailed
+        Error = IconForceFailed,
+        NONE = IconNone
     }
 }

@@ -313,6 +313,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         GlobalDB4Udt = 326,
         // The array data block of instances, as the cross-reference names it.
         ArrayOfInstance = ArrayDB,
+        // A data block of a source block (OfType, OfNumber), as the block editor's open-block handling names it.
+        Source = DBOfType
     }
     
     /// <summary>

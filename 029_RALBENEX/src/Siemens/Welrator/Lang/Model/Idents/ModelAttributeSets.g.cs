@@ -261,6 +261,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
         Under = 8,
         Exp = 16,
         TypeQualifier = 32,
+        // As the FLD diagrams' text import (020) names no flag.
+        None = No_flag
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -419,6 +419,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
         PAO = 18,
         SectionReturn = 19,
         Stat = 20,
+        // The temporary section, as the text import of the FLD diagrams (020) names it.
+        Temp = Dynamic
     }
 
 

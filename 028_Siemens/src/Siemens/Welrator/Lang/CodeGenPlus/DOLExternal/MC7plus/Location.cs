@@ -154,5 +154,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     B = GS8,
     W = GS16,
     D = GS32,
+    // As the FLD diagrams' gates and debug information (020) name them (the accumulator as ACCU, else values after the highest).
+    Accumulator = ACCU,
+    PrimaryAccumulator = 137,
+    REGISTER = 138,
+    Memory = 139,
     }
 }

@@ -44,5 +44,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		// Flags 020's pin type checks test on a constant's value.
 		StringParseErrorsDefaulted = 1 << 23,
 		Literal = 1 << 24,
+		// The flag 020's net tree sets on a copied constant it cleans up.
+		deprecatedCleanup = 1 << 25,
 	}
 }
