@@ -20,7 +20,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// <summary>
         /// True when the object belongs to a project that is open read-only.
         /// </summary>
-        public static bool IsFromReadonlyProject(ICoreObject coreObject)
+        public static bool IsFromReadonlyProject(this ICoreObject coreObject)
         {
             return IsFromReferenceProject(coreObject);
         }

@@ -350,7 +350,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
             }
 
             // Check if TypeOperand has invalid ident state
-            if ((long)IdentState.NotExists == updateCallForCREFData.TypeOperand.IdentState)
+            if ((long)IdentState.NotExists == (long)updateCallForCREFData.TypeOperand.IdentState)
             {
                 return null;
             }

@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
         /// </summary>
         /// <param name="coreObject">The given core object.</param>
         /// <returns>True, if the object belongs to a non-default unit, else false.</returns>
-        public static bool IsBelongingToUnit(ICoreObject coreObject)
+        public static bool IsBelongingToUnit(this ICoreObject coreObject)
         {
             bool belongs = false;
             // Only code elements are checked; a unit object itself gives false here.

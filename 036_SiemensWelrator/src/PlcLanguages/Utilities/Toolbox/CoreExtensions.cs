@@ -30,6 +30,11 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             if (coreObject.IsDeleted || coreObject.IsDeleting) return false;
             return true;
         }
+        /// <summary>The unit service of the object (its unit manager, unit or code element), as the core extension facade gives it.</summary>
+        public static T GetUnitService<T>(this ICoreObject coreObject) where T : class, Siemens.Welrator.Lang.ProgUnit.DOLExternal.ISwUnitBase
+        {
+            return ((ICoreExtensionServiceFacade)CoreExtensionFacade.Instance).GetUnitService<T>(coreObject);
+        }
         public static T GetService<T>(this ICoreObject coreObject) where T : class
         {
             // Null objects and TRefs yield null instead of asking for the service.

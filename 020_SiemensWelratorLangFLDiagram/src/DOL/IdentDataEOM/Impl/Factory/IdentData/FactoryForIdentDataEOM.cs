@@ -400,7 +400,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
             {
                 this.FactoryForExpressionDataEOM.TryCreateExpressionData((IExpression)ident, out identData);
             }
-            else if (ident != null && ((int)(IdentState.IDENT_LIB) == ((int)ident.IdentState & (int)(IdentState.IDENT_LIB))))
+            else if (ident != null && ((long)(IdentState.IDENT_LIB) == ((long)ident.IdentState & (long)(IdentState.IDENT_LIB))))
             {
                 this.FactoryForGlobalDataEOM.TryCreateGlobalData(ident, out identData);
             }
