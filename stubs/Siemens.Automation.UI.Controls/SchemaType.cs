@@ -8,7 +8,7 @@ namespace Siemens.Automation.UI.Controls
         // Members the S7-1500 trace (076) names.
         Automatic,
         LabelSchemaTypeSubSubheading,
-    },
         // The member the block editor's waiting indicator (006) names.
         AllText,
+    }
 }

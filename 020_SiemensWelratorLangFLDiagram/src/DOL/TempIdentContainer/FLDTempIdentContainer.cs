@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.Platform.DOLInternal.Appendix;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using LocalStackStorageType = Siemens.Welrator.PlcLanguages.PLInternal.LocalStackStorageType;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TempIdentContainer
 {

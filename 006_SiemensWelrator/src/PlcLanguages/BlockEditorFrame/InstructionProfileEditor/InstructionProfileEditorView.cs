@@ -17,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using SessionMemoryHelper = Siemens.Automation.UI.Controls.Grid.SessionMemoryHelper;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEditor
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ELookAt = Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.StatusTarget;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
 {

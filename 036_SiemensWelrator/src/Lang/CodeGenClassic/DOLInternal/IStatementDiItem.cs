@@ -67,5 +67,10 @@ namespace Siemens.Welrator.Lang.CodeGenClassic.DOLInternal
         SAC = 536870916,
         SingleStepIntoBreakPoint = 536870917,
         SingleStepOverBreakPoint = 536870918,
+        // The kinds of jump the STL debug information (020) tells apart, on bits still free.
+        UnconditionalJump = 0x00000020,
+        ConditionalJump = 0x00000040,
+        AbsoluteJump = 0x00000080,
+        RelativeJump = 0x00010000,
     }
 }

@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using static Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters;
 using Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
+using XmlCharacters = Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

@@ -25,6 +25,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace;
 
 using Siemens.Welrator.PlcLanguages.Utilities;
 using TextBox = System.Windows.Forms.TextBox;
+using FindReplaceStringHelper = Siemens.Welrator.PlcLanguages.FwData.FindReplaceStringHelper;
 
 
 

@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using CallPathLexer = Siemens.Welrator.PlcLanguages.BlockEditorFrame.BlockDebugger.Breakpoints.CallPathLexer;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
 {

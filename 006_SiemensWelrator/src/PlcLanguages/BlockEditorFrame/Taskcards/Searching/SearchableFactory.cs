@@ -3,6 +3,7 @@ using System;
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
+using SearchableComponentFactory = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.SearchableComponentFactory;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Searching
 {

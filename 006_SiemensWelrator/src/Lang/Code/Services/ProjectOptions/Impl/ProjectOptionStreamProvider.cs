@@ -3,6 +3,7 @@ using System.IO;
 
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
+using ProjectFolderArchitecture = Siemens.Automation.ProjectManager.ProjectFolderArchitecture;
 
 namespace Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl
 {

@@ -6,6 +6,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices.TextEditor;
 using Siemens.Automation.CommonServices.TextEditor.ViewLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider;
+using CompareStatus = Siemens.Automation.CommonServices.TextEditor.Compare.CompareStatus;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Compare
 {

@@ -1586,5 +1586,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     tz = 1577,
     undef = 1578,
     we = 1579,
+    // As the FLD diagrams' move generation (020) names them (values after the highest).
+    BLKMOVE_STFL = 1580,
+    BLK = 1581,
+    MOVE_WCHAR = 1582,
     }
 }
