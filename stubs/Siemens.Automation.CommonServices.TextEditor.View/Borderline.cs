@@ -30,5 +30,8 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
         public Color Color { get; }
 
         public int Width { get; }
+
+        /// <summary>The line's width in pixels (as <see cref="Width"/>).</summary>
+        public int LineWidthPX => Width;
     }
 }

@@ -53,6 +53,15 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
 
         public Color BackColor { get; set; }
 
+        /// <summary>Whether the overlay holds the mouse (a splitter or the overlay is being dragged).</summary>
+        public bool IsMouseInUse { get; set; }
+
+        /// <summary>Where the mouse button went down, in the view's pixels.</summary>
+        public int MouseDown_XPX { get; set; }
+
+        /// <summary>Whether the overlay's bounds changed since it was last laid out.</summary>
+        public bool BoundsHasChanged { get; set; }
+
         /// <summary>Draws the overlay's fills, frames, icons and text.</summary>
         protected OverlayRenderer Renderer { get; } = new OverlayRenderer();
 

@@ -10,5 +10,8 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
         }
 
         public bool MouseIsPressed { get; }
+
+        /// <summary>The overlay whose bounds change.</summary>
+        public OverlayBase ChangedOverlay { get; set; }
     }
 }

@@ -16,6 +16,11 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
         /// <summary>Whether a drag and drop is being painted over the view.</summary>
         public bool DragDropPaint { get; set; }
 
+        /// <summary>Raised around a change of an overlay's bounds after drawing (the overlays beside it follow).</summary>
+        public event System.EventHandler<OverlayEventArgs> PostDrawOverlayBoundsChanging;
+
+        public event System.EventHandler<OverlayEventArgs> PostDrawOverlayBoundsChanged;
+
         /// <summary>Adds an overlay that is drawn after the view's text.</summary>
         public void AddPostDraws(OverlayBase overlay)
         {

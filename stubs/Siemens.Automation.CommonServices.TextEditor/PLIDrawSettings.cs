@@ -11,5 +11,12 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         /// <summary>The background of the details overlay's indicator area.</summary>
         public virtual Color DetailsOverlayIndicatorBackColor => SystemColors.Control;
+
+        /// <summary>The view's background and the font its text is drawn in (family name, size in points).</summary>
+        public virtual Color BackColor { get; set; } = SystemColors.Window;
+
+        public virtual string FontFamily { get; set; } = SystemFonts.DefaultFont.FontFamily.Name;
+
+        public virtual float FontSize { get; set; } = SystemFonts.DefaultFont.Size;
     }
 }
