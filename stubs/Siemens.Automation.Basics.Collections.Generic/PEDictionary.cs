@@ -6,7 +6,7 @@ namespace Siemens.Automation.Basics.Collections.Generic
     public class PEDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
         public PEDictionary() { }
-        public PEDictionary(int capacity) : base(capacity) { }
+        public PEDictionary(int initCap) : base(initCap) { }
         public PEDictionary(IDictionary<TKey, TValue> items) : base(items) { }
         public PEDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
     }

@@ -11,7 +11,6 @@ using Panel = Siemens.Automation.UI.Controls.Panel;
 using Label = Siemens.Automation.UI.Controls.Label;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using Button = Siemens.Automation.UI.Controls.Button;
-using AutoCompletionSupportFactory = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.AutoCompletionSupportFactory;
 using static Siemens.Automation.UI.Dpi.DpiAwarenessHelper;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame

@@ -33,5 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SymbolicBytesRestOfBitAddressed = 15,
 		TypeSafe = 16,
 		Unknown = 17,
+		// A bit of the L-stack, as the FLD diagrams' temporary idents (020) name it.
+		Bit = 18,
 	}
 }

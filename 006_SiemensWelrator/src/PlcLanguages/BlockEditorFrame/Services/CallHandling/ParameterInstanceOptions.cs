@@ -5,7 +5,6 @@ using Siemens.Automation.UI.Theming;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Services.AutoCompletion;
-using AutoCompletionSupportFactory = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.AutoCompletionSupportFactory;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling

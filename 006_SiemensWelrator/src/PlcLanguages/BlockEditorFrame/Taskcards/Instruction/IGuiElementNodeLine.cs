@@ -3,7 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
     /// <summary>
     /// The gui element node line of the PLC languages (implemented by GuiElementNodeLine).
     /// </summary>
-    public interface IGuiElementNodeLine
+    public interface IGuiElementNodeLine : Siemens.Welrator.PlcLanguages.BlockLogic.IGuiElementNode
     {
     }
 }

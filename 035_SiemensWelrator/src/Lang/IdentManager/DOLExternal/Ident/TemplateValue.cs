@@ -21,10 +21,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>
 		/// Values are stored as given and never change afterwards.
 		/// </summary>
-		public TemplateValue(TemplateType type, string name, string value)
+		public TemplateValue(TemplateType templateType, string nameInBlock, string value)
 		{
-			m_Type = type;
-			m_Name = name;
+			m_Type = templateType;
+			m_Name = nameInBlock;
 			m_Value = value;
 		}
 

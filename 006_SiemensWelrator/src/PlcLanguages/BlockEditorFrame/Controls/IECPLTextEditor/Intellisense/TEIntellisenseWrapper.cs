@@ -6,7 +6,6 @@ using Siemens.Automation.UI.Controls;
 using System.Drawing;
 using Siemens.Automation.UI.Controls.Win32;
 using Siemens.Welrator.PlcLanguages.Services.AutoCompletion;
-using AutoCompletionSupportFactory = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.AutoCompletionSupportFactory;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Intellisense
 {
