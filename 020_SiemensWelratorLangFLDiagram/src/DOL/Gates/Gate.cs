@@ -28,6 +28,7 @@ using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
+using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 {

@@ -298,6 +298,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Block = OrganizationBlocks,
 		Signals = Tags | BlockInterfaceItems | Datablocks,
 		SearchAll = All,
+		// As the auto-completion's constant namespaces (006) name it, on a bit no member above takes.
+		SortedAndFlattenedUsage = 1 << 20,
 	}
 
 	/// <summary>

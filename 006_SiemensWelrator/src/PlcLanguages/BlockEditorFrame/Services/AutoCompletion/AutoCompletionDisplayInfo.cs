@@ -3,6 +3,7 @@ using Siemens.Automation.Basics.DataBinding;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 {

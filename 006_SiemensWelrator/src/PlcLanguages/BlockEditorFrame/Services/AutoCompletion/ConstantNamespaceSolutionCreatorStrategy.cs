@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using System;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
+using SearchKind = Siemens.Welrator.PlcLanguages.PLInterface.SearchKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 {

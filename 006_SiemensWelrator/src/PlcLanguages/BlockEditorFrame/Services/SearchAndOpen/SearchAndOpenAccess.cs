@@ -8,6 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.Utilities;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+    using ServiceProviderExtensions = Siemens.Automation.Basics.ServiceProviderExtensions;
 
     /// <summary>
     /// Access item for Search and Open

@@ -1,6 +1,7 @@
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework
 {

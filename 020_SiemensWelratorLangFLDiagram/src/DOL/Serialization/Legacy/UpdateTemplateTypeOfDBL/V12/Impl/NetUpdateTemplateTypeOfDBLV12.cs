@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using System;
+using IdentManagerRegisterMode = Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateTemplateTypeOfDBL.V12.Impl
 {

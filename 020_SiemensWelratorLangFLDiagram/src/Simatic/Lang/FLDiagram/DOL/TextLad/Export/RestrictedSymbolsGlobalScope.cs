@@ -2,7 +2,7 @@ using Siemens.Welrator.Lang.Platform.DOLInternal.LanguageSupport;
 using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
 
-namespace Simatic.Lang.FLDiagram.DOL.TextLad.Export
+namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export
 {
     /// <summary>
     /// Global scope with no context object, no target and unspecified check mode for restricted
