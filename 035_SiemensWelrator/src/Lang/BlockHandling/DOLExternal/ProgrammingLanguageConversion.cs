@@ -1,0 +1,44 @@
+using System;
+using ModelLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+
+namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
+{
+    /// <summary>
+    /// The model's attribute sets keep a block's language as the model's <see cref="ModelLanguage"/>; the block
+    /// handling hands it on as its own <see cref="ProgrammingLanguage"/>. Where one meets the other the code
+    /// converts here, a language to the one of the same name; one the other side lacks is undefined there.
+    /// </summary>
+    public static class ProgrammingLanguageConversion
+    {
+        public static ProgrammingLanguage ToBlockHandlingLanguage(this ModelLanguage language)
+        {
+            switch (language)
+            {
+                case ModelLanguage.NotSet: return ProgrammingLanguage.Undefined;
+                case ModelLanguage.NotSpecified: return ProgrammingLanguage.Unspecified;
+            }
+            ProgrammingLanguage result;
+            return Enum.TryParse(language.ToString(), out result) ? result : ProgrammingLanguage.Undefined;
+        }
+
+        public static ModelLanguage ToModelLanguage(this ProgrammingLanguage language)
+        {
+            switch (language)
+            {
+                case ProgrammingLanguage.Unspecified: return ModelLanguage.NotSpecified;
+            }
+            ModelLanguage result;
+            return Enum.TryParse(language.ToString(), out result) ? result : ModelLanguage.NotSet;
+        }
+
+        public static ProgrammingLanguage? ToBlockHandlingLanguage(this ModelLanguage? language)
+        {
+            return language.HasValue ? language.Value.ToBlockHandlingLanguage() : (ProgrammingLanguage?)null;
+        }
+
+        public static ModelLanguage? ToModelLanguage(this ProgrammingLanguage? language)
+        {
+            return language.HasValue ? language.Value.ToModelLanguage() : (ModelLanguage?)null;
+        }
+    }
+}
