@@ -454,7 +454,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                return GeneralBlockSourceData.BlockLanguage;
+                return GeneralBlockSourceData.BlockLanguage.ToBlockHandlingLanguage();
             }
             set
             {
@@ -463,7 +463,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     PropertyChanging("BlockLanguage");
                 }
 
-                GeneralBlockSourceData.BlockLanguage = value;
+                GeneralBlockSourceData.BlockLanguage = value.ToModelLanguage();
             }
         }
 

@@ -335,7 +335,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                  if (EngineeringState.ExternalApplicationMode && !EngineeringState.MigrationMode && language == ProgrammingLanguage.SAFETY_DB && !plc.IsSafetyPlc ||
                      language != ProgrammingLanguage.DB && 
                      language != ProgrammingLanguage.SAFETY_DB) {
-                     throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedProgrammingLanguage", (MultilingualText)OpnsStaticHelper.GetOpnsLanguageName(language));
+                     throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedProgrammingLanguage", (MultilingualText)OpnsStaticHelper.GetOpnsLanguageName(language.ToBlockHandlingLanguage()));
                  }
 
                  // Array data blocks repeat the global block check on system library attributes
@@ -411,7 +411,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                      // The failsafe type postfix is added only when nothing else has created
                      // internal data parameters, so it never appears together with InternalData or
                      // Autonumber.
-                     if (internalDataParams == null && OpnsUtilities.IsFailSafeLanguage(language)  && EngineeringState.ExternalApplicationMode && !EngineeringState.MigrationMode) {
+                     if (internalDataParams == null && OpnsUtilities.IsFailSafeLanguage(language.ToBlockHandlingLanguage())  && EngineeringState.ExternalApplicationMode && !EngineeringState.MigrationMode) {
                          internalDataParams = new NameObjectCollection();
                          internalDataParams.Add("TypePostfix", s_FailsafeBlockTypePostfix);
                      }
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                  (optimization == Optimization.ON);
                          }
                      }
-                     block = CreateDatablock(programblocksFolder, name, number, ofBlock, language, internalDataParams);
+                     block = CreateDatablock(programblocksFolder, name, number, ofBlock, language.ToBlockHandlingLanguage(), internalDataParams);
                  }
 
                  if (block == null) {

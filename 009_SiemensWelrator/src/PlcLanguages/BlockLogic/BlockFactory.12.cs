@@ -173,25 +173,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
           if (this.EngineeringState.ImportMode)
           {
-            if (!OpnsUtilities.IsSupportedImportLanguage(progLangFromInitData, blockType, plcInfo))
+            if (!OpnsUtilities.IsSupportedImportLanguage(progLangFromInitData.ToBlockHandlingLanguage(), blockType, plcInfo))
             {
-              if (OpnsUtilities.IsFailSafeLanguage(progLangFromInitData) && !OpnsUtilities.IsFailSafeInstalled(plcInfo))
+              if (OpnsUtilities.IsFailSafeLanguage(progLangFromInitData.ToBlockHandlingLanguage()) && !OpnsUtilities.IsFailSafeInstalled(plcInfo))
                 throw new UserException("FeedbackOpenness", "Openness_Fbk_SafetyNotInstalled");
               throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedProgrammingLanguage", new MultilingualText[1]
               {
-                (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(progLangFromInitData)
+                (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(progLangFromInitData.ToBlockHandlingLanguage())
               });
             }
           }
-          else if (!OpnsUtilities.IsSupportedCreateLanguage(progLangFromInitData, blockType))
+          else if (!OpnsUtilities.IsSupportedCreateLanguage(progLangFromInitData.ToBlockHandlingLanguage(), blockType))
             throw new UserException("FeedbackOpenness", "Opns_Fbk_CreateActionNotSupportedLanguage", new MultilingualText[1]
             {
               (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.PLCDataType)
             });
-          else if (!OpnsUtilities.IsSupportedControllerTargetLanguage(progLangFromInitData, plcInfo))
+          else if (!OpnsUtilities.IsSupportedControllerTargetLanguage(progLangFromInitData.ToBlockHandlingLanguage(), plcInfo))
             throw new UserException("FeedbackOpenness", "Openness_FeedBack_WrongLanguage", new MultilingualText[1]
             {
-              (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(progLangFromInitData)
+              (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(progLangFromInitData.ToBlockHandlingLanguage())
             });
         }
         // Without a number in the init data the block is auto-numbered. A string that does not
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             uniqueName = this.GetEntityNameAndNamespace(uniqueName).name;
           // Fail-safe blocks created by external applications get the fail-safe type postfix, and
           // the fail-safe create hook runs after the properties are set.
-          if (OpnsUtilities.IsFailSafeLanguage(progLangFromInitData) && !this.EngineeringState.MigrationMode && this.EngineeringState.ExternalApplicationMode)
+          if (OpnsUtilities.IsFailSafeLanguage(progLangFromInitData.ToBlockHandlingLanguage()) && !this.EngineeringState.MigrationMode && this.EngineeringState.ExternalApplicationMode)
           {
             nameObjectCollection.Add("TypePostfix", (object) s_FailsafeBlockTypePostfix);
             flag3 = true;
@@ -277,7 +277,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (((IBusinessLogicObject) codeBlock1).CoreObject.IsInsideUnit() && (progLangFromInitData == ProgrammingLanguage.STL || progLangFromInitData == ProgrammingLanguage.BRIVOBEX))
               throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedProgrammingLanguageSTL", new MultilingualText[1]
               {
-                (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(progLangFromInitData)
+                (MultilingualText) OpnsStaticHelper.GetOpnsLanguageName(progLangFromInitData.ToBlockHandlingLanguage())
               });
             // A changed name means the requested name was taken. The block is excluded from make
             // and a feedback entry records the requested and actual names, so callers can see the

@@ -109,9 +109,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             var targetObject = targetBlockSourceData.CoreObject;
             var thisBlockClass = targetBlockSourceData.BlockType;
-            if (thisBlockClass == BlockClass.LogicBlock
-                || thisBlockClass == BlockClass.Function
-                || thisBlockClass == BlockClass.DataBlock)
+            if (thisBlockClass == BlockClass.LogicBlock.ToBlockType()
+                || thisBlockClass == BlockClass.Function.ToBlockType()
+                || thisBlockClass == BlockClass.DataBlock.ToBlockType())
             {
                 var loadTypeAttribute = targetObject.GetAttributeSet<ILoadObject>();
 
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                 }
             }
-            else if (thisBlockClass == BlockClass.OrganizationBlocks)
+            else if (thisBlockClass == BlockClass.OrganizationBlocks.ToBlockType())
             {
                 if (targetPLC.IsClassicPLC)
                 {

@@ -297,7 +297,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					value.Type = DatablockType.MultiInstanceBlock;
 				}
-				value.OfType = new BlockId(attributeSet2.BlockType, attributeSet2.Number, coreAttributes.Name);
+				value.OfType = new BlockId(attributeSet2.BlockType.ToBlockClass(), attributeSet2.Number, coreAttributes.Name);
 			}
 			else
 			{

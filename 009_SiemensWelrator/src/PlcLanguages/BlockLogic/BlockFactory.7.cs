@@ -421,7 +421,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					else
 					{
 						IGeneralBlockSourceData attributeSet4 = typeObject.GetAttributeSet<IGeneralBlockSourceData>();
-						BlockClass blockType = attributeSet4.BlockType;
+						BlockClass blockType = attributeSet4.BlockType.ToBlockClass();
 						if (blockType != BlockClass.DB4P)
 						{
 							if (blockType == BlockClass.TDB)

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     using System;
@@ -77,7 +78,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     int unitIndex = -1;                                                                  // index for new unit
 
                     // default language !IMPORTANT FB Access from Step7 !
-                    ProgrammingLanguage languageType = codeBlock.Language;
+                    ProgrammingLanguage languageType = codeBlock.Language.ToModelLanguage();
 
                     // migration language, if needed during migration
                     ProgrammingLanguage migrationLanguage = default(ProgrammingLanguage);
@@ -135,11 +136,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // However, this check cannot be implemented by the serializable dictionary,
                     // because the supported languages also depend on the blocks dependent on the programming language (DB compatibility)
                     // => Therefore this check stays in the block factory
-                    if (!OpnsUtilities.IsCompileUnitLanguageSupported(codeBlock.Language, languageType))
+                    if (!OpnsUtilities.IsCompileUnitLanguageSupported(codeBlock.Language, languageType.ToBlockHandlingLanguage()))
                     {
                         throw new UserException(
                             "FeedbackOpenness", "Openness_FeedBack_WrongNetWorkLanguage",
-                            OpnsStaticHelper.GetOpnsLanguageName(languageType),
+                            OpnsStaticHelper.GetOpnsLanguageName(languageType.ToBlockHandlingLanguage()),
                             OpnsStaticHelper.GetOpnsLanguageName(codeBlock.Language));
                     }
 
@@ -209,7 +210,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                         // Registration with the ident manager is held open across creation and all
                         // property writes, and is released when the using block ends.
-                        newUnit = codeBlock.CompileUnits.InsertNewCompileUnitAt(unitIndex, languageType);
+                        newUnit = codeBlock.CompileUnits.InsertNewCompileUnitAt(unitIndex, languageType.ToBlockHandlingLanguage());
 
                         // set all additional parameter as defined in init data object
                         IPropertyContainer container = ((IServiceProvider)newUnit)?.GetService(typeof(IPropertyContainer)) as IPropertyContainer;  // need additional variable because of pifsharp..
@@ -331,7 +332,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 // The position passed is one-based: IndexOf of the new unit plus one, so a unit
                 // inserted at index 0 is recorded as position 1.
-                m_LanguageConvertForMigration.AddExpectedLanguage(newUnit, lang, blBlock.CompileUnits.IndexOf(newUnit) + 1);
+                m_LanguageConvertForMigration.AddExpectedLanguage(newUnit, lang.ToBlockHandlingLanguage(), blBlock.CompileUnits.IndexOf(newUnit) + 1);
 
                 // This is not according to guidlines, as we do not use a spezific openness attribute
                 if (initData.ContainsKey("LastCompileUnit"))

@@ -422,7 +422,7 @@ internal partial class BlockFactory :
         language = ProgrammingLanguage.StructuredTextNewGen;
       using (ISplTransaction transaction = this.WorkingContext.DlcManager.LoadByDlcId<ISplTransactionManager>(DlcIds.Iecpl.SplTransactionManager).OpenTransaction())
       {
-        using (BlockBuilder<ICodeBlockInternal> builder = new BlockBuilder<ICodeBlockInternal>(targetInfo, name, type, number, initialValues, language))
+        using (BlockBuilder<ICodeBlockInternal> builder = new BlockBuilder<ICodeBlockInternal>(targetInfo, name, type, number, initialValues, language.ToModelLanguage()))
         {
           builder.AddInitializer<ICodeBlockData>(this.CreateCodeBlockDataValues());
           object interfaceView;

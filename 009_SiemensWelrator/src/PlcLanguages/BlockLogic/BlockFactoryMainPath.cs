@@ -283,7 +283,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 					{
 						ICompileUnitCollection cuc = codeblock .CompileUnits;
 						// Appends at Count, so the new unit always becomes the last one.
-						cuc.InsertNewCompileUnitAt(cuc.Count, language);
+						cuc.InsertNewCompileUnitAt(cuc.Count, language.ToBlockHandlingLanguage());
 					}
 				}
 			}

@@ -475,7 +475,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          if (generalBlockSourceData == null)
             return false;
 
-         switch (generalBlockSourceData.BlockType)
+         switch (generalBlockSourceData.BlockType.ToBlockClass())
          {
             case BlockClass.DataType:
                IGeneralDataBlockSourceData dataBlockData = block.GetAttributeSet<IGeneralDataBlockSourceData>(false);

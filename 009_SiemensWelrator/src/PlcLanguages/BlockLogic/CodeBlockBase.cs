@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -1115,7 +1116,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
                         var blockType = implementationDetails.Implementation.ToBlockType();
                         var calleeBlockNumber = implementationDetails.BlockNumber;
 
-                        if (PLCLibraryUtilities.IsReferencedCallee(blockType, calleeBlockNumber))
+                        if (PLCLibraryUtilities.IsReferencedCallee(blockType.ToBlockClass(), calleeBlockNumber))
                         {
                             var referencedLibProxy = instruction.GetLinkedLibraryProxy();
                             var calleeRef = PLCLibraryService.GetPartFromPnvInstructionProxy(referencedLibProxy,
@@ -2064,7 +2065,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             GeneralBlockSourceData.BlockLanguage = language;
 
             // set information to compilate diagnostic blocks
-            MakeUtilities.SetMakeResponsibleOfPDiagBlocks(this, language);
+            MakeUtilities.SetMakeResponsibleOfPDiagBlocks(this, language.ToBlockHandlingLanguage());
         }
         else
         {

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     using System;
@@ -1822,11 +1823,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             IGeneralBlockSourceData blockAttribute = blockData.GetAttributeSet<IGeneralBlockSourceData>();
             string subtype = blockData.GetCoreAttributes().Subtype;
-            string currentPostfix = GetPostfix(blockAttribute.BlockType, subtype);
+            string currentPostfix = GetPostfix(blockAttribute.BlockType.ToBlockClass(), subtype);
             var targetDescription = GetTargetDescription((VELVOTROInfo)IecplUtilities.GetTargetInfo(blockData));
             if (targetDescription == null)
             {
-                return blockAttribute.BlockLanguage;
+                return blockAttribute.BlockLanguage.ToBlockHandlingLanguage();
             }
 
             ProgrammingLanguage selectedLanguage =
@@ -1834,11 +1835,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     newProgrammingLanguage,
                     null,
                     true,
-                    blockAttribute.BlockType,
+                    blockAttribute.BlockType.ToBlockClass(),
                     currentPostfix);
 
             var iecplObjectDefinition = targetDescription.GetIecplObjectDefinition(
-                blockAttribute.BlockType, currentPostfix, blockAttribute.BlockLanguage);
+                blockAttribute.BlockType.ToBlockClass(), currentPostfix, blockAttribute.BlockLanguage.ToBlockHandlingLanguage());
             // The switch is only allowed when the current definition lists the new language in
             // SwitchTo; otherwise the block keeps its language.
             if (iecplObjectDefinition != null &&
@@ -1847,7 +1848,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return selectedLanguage;
             }
 
-            return blockAttribute.BlockLanguage;
+            return blockAttribute.BlockLanguage.ToBlockHandlingLanguage();
         }
 
         /// <summary>
@@ -2030,18 +2031,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             var blockAttributes = blockData.GetAttributeSet<IGeneralBlockSourceData>();
             var subtype = blockData.GetCoreAttributes().Subtype;
-            string currentPostfix = GetPostfix(blockAttributes.BlockType, subtype);
+            string currentPostfix = GetPostfix(blockAttributes.BlockType.ToBlockClass(), subtype);
 
             var returnLanguages = new List<ProgrammingLanguage>();
             var langNameList = new List<MultiLanguageString>();
             var iecplObjectDefinition = targetDescription.GetIecplObjectDefinition(
-                blockAttributes.BlockType, currentPostfix, blockAttributes.BlockLanguage);
+                blockAttributes.BlockType.ToBlockClass(), currentPostfix, blockAttributes.BlockLanguage.ToBlockHandlingLanguage());
             if (iecplObjectDefinition != null)
             {
                 foreach (var currentLanguage in iecplObjectDefinition.SwitchTo)
                 {
                     var langName = targetDescription.GetProgrammingLanguageName(
-                        currentLanguage, null, onlyCreateableUI, blockAttributes.BlockType, currentPostfix);
+                        currentLanguage, null, onlyCreateableUI, blockAttributes.BlockType.ToBlockClass(), currentPostfix);
                     // Languages without a name under these filters and repeated names are skipped,
                     // so each display name appears once.
                     if (langName == null || langNameList.Contains(langName))
@@ -2058,7 +2059,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (returnLanguages.Count == 0)
             {
                 // Current language is not switchable
-                var langName = this.GetProgrammingLanguageString(blockAttributes.BlockLanguage, subtype);
+                var langName = this.GetProgrammingLanguageString(blockAttributes.BlockLanguage.ToBlockHandlingLanguage(), subtype);
                 langNameList.Add(langName);
             }
             else if (onlyCreateableUI && returnLanguages.Count > 1)
@@ -2236,7 +2237,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                                               target, 
                                                               blockType, 
                                                               blockTypePostfix, 
-                                                              blockAttributes.BlockLanguage);
+                                                              blockAttributes.BlockLanguage.ToBlockHandlingLanguage());
             if (iecplObjectDefinition == null)
             {
                 return string.Empty;
@@ -2441,7 +2442,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 ((VELVOTROInfo)IecplUtilities.GetTargetInfo(coreObject))?.ControllerTarget,
                 blockType,
                 blockTypePostfix,
-                blockAttributes.BlockLanguage);
+                blockAttributes.BlockLanguage.ToBlockHandlingLanguage());
             if (iecplObjectDefinition == null)
             {
                 return string.Empty;
@@ -2793,7 +2794,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 block, blockLanguage))
             {
                 ICompileUnitData compileUnitData = compileUnit.GetAttributeSet<ICompileUnitData>();
-                CompileUnitDefinition compileUnitDefinition = targetDescription.GetCompileUnitDefinition(compileUnitData.ProgrammingLanguage);
+                CompileUnitDefinition compileUnitDefinition = targetDescription.GetCompileUnitDefinition(compileUnitData.ProgrammingLanguage.ToBlockHandlingLanguage());
                 if (compileUnitDefinition != null)
                 {
                     string programmingContextKey = string.Empty;
@@ -2873,7 +2874,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             IGeneralBlockSourceData blockAttributes = coreObject.GetAttributeSet<IGeneralBlockSourceData>();
-            return this.GetProgrammingLanguageString(blockAttributes.BlockLanguage, coreObject.GetCoreAttributes().Subtype);
+            return this.GetProgrammingLanguageString(blockAttributes.BlockLanguage.ToBlockHandlingLanguage(), coreObject.GetCoreAttributes().Subtype);
         }
 
         /// <summary>

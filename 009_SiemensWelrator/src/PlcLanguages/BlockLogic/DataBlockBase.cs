@@ -111,7 +111,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // "OfNumber".
                 if (instanceDbName != m_DatablockTypeStructure.OfType?.Name)
                 {
-                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, instanceDbName);
+                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, instanceDbName);
                 }
 
                 return m_DatablockTypeStructure;
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 GeneralDatablockSourceData.Type = value.Type;
 
-                GeneralDatablockSourceData.OfType = value.OfType.BlockClass;
+                GeneralDatablockSourceData.OfType = value.OfType.BlockClass.ToBlockType();
                 GeneralDatablockSourceData.OfNumber = value.OfType.Number;
 
                 // Update link to source type if DB is IDB or create link if DB is AVL based on "missing" type to keep RELATION
@@ -532,7 +532,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // m_DatablockTypeStructure.OfType.Name is the old value and NOT the current one and a BlockId can not
                     // be updated!
                     string name = m_DatablockTypeStructure.OfType.Name;
-                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, name);
+                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, name);
                     break;
 
                 // A retain change and an offset-relevant change both make the cached retentive
@@ -1278,7 +1278,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 if (sourceObject == null)
                 {
-                    ICoreObject[] sourceObjects = BlockFactory.FindBlockByAddress(CoreObject, GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber);
+                    ICoreObject[] sourceObjects = BlockFactory.FindBlockByAddress(CoreObject, GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber);
 
                     if (sourceObjects == null || sourceObjects.Length == 0)
                     {

@@ -1426,7 +1426,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		protected void SetBlockType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockType)
 		{
 			m_BlockType = blockType;
-			GeneralBlockSourceData.BlockType = blockType;
+			GeneralBlockSourceData.BlockType = blockType.ToBlockType();
 		}
 
 		/// <summary>
@@ -1440,7 +1440,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// kept.
 				if (m_BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Unknown)
 				{
-					m_BlockType = GeneralBlockSourceData.BlockType;
+					m_BlockType = GeneralBlockSourceData.BlockType.ToBlockClass();
 				}
 
 				return m_BlockType;
@@ -1852,7 +1852,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					}
 					// Graph-family languages need a block-level make. All other languages only
 					// need the body remade.
-					if (MakeUtilities.IsGraphLanguageFamily(GeneralBlockSourceData.BlockLanguage))
+					if (MakeUtilities.IsGraphLanguageFamily(GeneralBlockSourceData.BlockLanguage.ToBlockHandlingLanguage()))
 					{
 						SetMakeBlock();
 					}

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         int IndexOf(ICompileUnit unit);
 
-        ICompileUnit InsertNewCompileUnitAt(int index, ProgrammingLanguage language);
+        ICompileUnit InsertNewCompileUnitAt(int index, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage language);
 
         ICompileUnit TryGetCompileUnit(int netID);
 

@@ -509,12 +509,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
         {
             get
             {
-                return m_CompileUnitData.ProgrammingLanguage;
+                return m_CompileUnitData.ProgrammingLanguage.ToBlockHandlingLanguage();
             }
 
             set
             {
-                m_CompileUnitData.ProgrammingLanguage = value;
+                m_CompileUnitData.ProgrammingLanguage = value.ToModelLanguage();
             }
         }
 

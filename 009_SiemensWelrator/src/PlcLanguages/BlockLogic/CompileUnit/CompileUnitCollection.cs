@@ -28,7 +28,7 @@ using Siemens.Welrator.PlcLanguages.ProgammingStyle.TIAInterop;
 using Siemens.Welrator.PlcLanguages.BRIVOBEX;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using ProgrammingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using CompileUnitChangeTypes = Siemens.Welrator.PlcLanguages.BlockLogic.Notifications.CompileUnitChangeTypes;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Regenerate
                 return false;
 
             m_Block.CompileUnits.DeleteAll();
-            var compileUnit = m_Block.CompileUnits.InsertNewCompileUnitAt(0, ProgrammingLanguage.STL) as IOnlineCompileUnit;
+            var compileUnit = m_Block.CompileUnits.InsertNewCompileUnitAt(0, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.STL) as IOnlineCompileUnit;
             if (compileUnit == null)
                 return false;
 

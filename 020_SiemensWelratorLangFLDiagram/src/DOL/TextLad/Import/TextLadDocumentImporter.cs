@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
 {
     using Siemens.Automation.CommonServices;
@@ -275,7 +276,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
             {
                 throw new TextLadException("Network language is not defined");
             }
-            compileUnits.InsertNewCompileUnitAt(index, networkLanguage);
+            compileUnits.InsertNewCompileUnitAt(index, networkLanguage.ToBlockHandlingLanguage());
 
         }
 

@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.DeclarationDataProvider {
 			var blockClass = (BlockClass) 0;
 			var sourceData = block.GetAttributeSet<IGeneralBlockSourceData>();
 			if (sourceData != null) {
-				blockClass = sourceData.BlockType;
+				blockClass = sourceData.BlockType.ToBlockClass();
 			}
 			// The id is taken as text so both paths deliver it in the same form.
 			var coreObjectId = block.Id.ToString();

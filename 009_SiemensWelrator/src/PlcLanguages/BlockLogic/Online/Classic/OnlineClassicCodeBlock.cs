@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 using System;
 using System.Diagnostics.CodeAnalysis;
 
@@ -147,12 +148,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
                         return false;
 
                     this.GeneralBlockSourceData.AutoNumber = false;
-                    this.GeneralBlockSourceData.BlockLanguage = header.Language;
+                    this.GeneralBlockSourceData.BlockLanguage = header.Language.ToModelLanguage();
                     // The compile time and all code timestamps come from the header's
                     // LastModified, so a later regeneration compares them against
                     // LastRegenerationTS.
                     m_LoadableBinary.CompileTime = header.LastModified;
-                    this.GeneralBlockSourceData.BlockType = header.Type;
+                    this.GeneralBlockSourceData.BlockType = header.Type.ToBlockType();
                     this.GeneralBlockSourceData.Number = header.Number;
                     this.GeneralBlockSourceData.TargetGroup = Model.Blocks.TargetGroup.SE71;
 

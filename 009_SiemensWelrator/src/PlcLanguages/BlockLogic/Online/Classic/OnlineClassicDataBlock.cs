@@ -173,8 +173,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 
 					// Update Block specific data.
 					GeneralBlockSourceData.AutoNumber = false;
-					GeneralBlockSourceData.BlockLanguage = blockHeader.Language;
-					GeneralBlockSourceData.BlockType = blockHeader.Type;
+					GeneralBlockSourceData.BlockLanguage = blockHeader.Language.ToModelLanguage();
+					GeneralBlockSourceData.BlockType = blockHeader.Type.ToBlockType();
 					GeneralBlockSourceData.Number = blockHeader.Number;
 					m_LoadableBinary.CompileTime = blockHeader.LastModified;
 
@@ -225,7 +225,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 								// Little-endian 16-bit number, e.g. ASSSB[1] = 0x05 and ASSSB[2] =
 								// 0x01 give 0x0105 = 261.
 								GeneralDatablockSourceData.OfNumber |= m_LoadableBinary.ASSSB[2] << 8;
-								UpdateLibraryInformation(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber);
+								UpdateLibraryInformation(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber);
 								break;
 
 							case DatablockKind.Dbwrite:
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 				if (m_DatablockTypeStructure.Type == DatablockKind.Invalid && CurrentChangeState == ChangeState.None)
 				{
 					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
-					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, string.Empty);
+					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty);
 					
 					ICoreObject existingType = CoreObject.GetLinkedObject(DataBlockData.IsGeneratedFrom);
 					if (m_DatablockTypeStructure.Type == DatablockKind.Dbwrite || m_DatablockTypeStructure.Type == DatablockKind.Dbread)
@@ -795,7 +795,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 							GeneralDatablockSourceData.OfType = BlockType.UDT;
 							GeneralDatablockSourceData.OfNumber = m_LoadableBinary.ASSSB[1];
 							GeneralDatablockSourceData.OfNumber |= m_LoadableBinary.ASSSB[2] << 8;
-							UpdateLibraryInformation(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber);
+							UpdateLibraryInformation(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber);
 							break;
 
 						case DatablockKind.Dbwrite:

@@ -736,7 +736,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                             Number = omsBlock.Number;
                             BlockClass blockType = omsBlock.Type;
                             CoreAttributes.Subtype = blockType.ToString();
-                            GeneralBlockSourceData.BlockType = blockType;
+                            GeneralBlockSourceData.BlockType = blockType.ToBlockType();
                             OnlineUtilities.LogInvalidVersionWarning(feedbackContext, Name, parentMessage);
                             return result;
                         }
@@ -1373,7 +1373,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                         Number = omsBlock.Number;
                         BlockClass blockType = omsBlock.Type;
                         CoreAttributes.Subtype = blockType.ToString();
-                        GeneralBlockSourceData.BlockType = blockType;
+                        GeneralBlockSourceData.BlockType = blockType.ToBlockType();
                         OnlineUtilities.LogInvalidVersionWarning(GetDefaultFeedbackContext(), Name, null);
                     }
                 }
@@ -1530,8 +1530,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 coreAttributes.Subtype = blocktype.ToString();
             }
 
-            GeneralBlockSourceData.BlockLanguage = omspBlockWrapper.Language;
-            GeneralBlockSourceData.BlockType = blocktype;
+            GeneralBlockSourceData.BlockLanguage = omspBlockWrapper.Language.ToModelLanguage();
+            GeneralBlockSourceData.BlockType = blocktype.ToBlockType();
             GeneralBlockSourceData.Number = omspBlockWrapper.Number;
             GeneralBlockSourceData.TargetGroup = TargetGroup.PlcLanguage;
 

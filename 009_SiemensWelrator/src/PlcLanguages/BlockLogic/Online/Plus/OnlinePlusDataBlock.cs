@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -230,7 +231,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				if (m_DatablockTypeStructure.Type == BlockHandling.DOLExternal.DatablockType.DBNONE)
 				{
 					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
-					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, string.Empty);
+					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty);
 
 
 					if (m_DatablockTypeStructure.Type == BlockHandling.DOLExternal.DatablockType.DBINSTANCE
@@ -408,7 +409,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 							Name = omsBlock.Name;
 							Number = omsBlock.Number;
 							var blockType = omsBlock.Type;
-							GeneralBlockSourceData.BlockType = blockType;
+							GeneralBlockSourceData.BlockType = blockType.ToBlockType();
 
 							if (CoreObject.IsTypeOf(Model.Blocks.OnlineTechnologicalDataBlockData.FullName))
 							{
@@ -1394,7 +1395,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 						coreAttributes.Name = onlineObject.Name;
 						GeneralBlockSourceData.Number = onlineObject.Number;
 						var type = onlineObject.Type;
-						GeneralBlockSourceData.BlockType = type;
+						GeneralBlockSourceData.BlockType = type.ToBlockType();
 						coreAttributes.Subtype = type.ToString();
 						if (CoreObject.IsTypeOf(Model.Blocks.OnlineTechnologicalDataBlockData.FullName))
 						{
@@ -1507,7 +1508,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			m_DatablockTypeStructure = new DatablockTypeStructure()
 			{
 				Type = GeneralDatablockSourceData.Type,
-				OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, string.Empty),
+				OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty),
 			};
 
 			var sourceBlockRelationType = m_DatablockTypeStructure.Type.GetSourceRelationId(false);
@@ -1599,7 +1600,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			var programmingLanguage = omspBlockWrapper.Language;
 			if (programmingLanguage != BlockHandling.DOLExternal.ProgrammingLanguage.NONE)
 			{
-				GeneralBlockSourceData.BlockLanguage = programmingLanguage;
+				GeneralBlockSourceData.BlockLanguage = programmingLanguage.ToModelLanguage();
 			}
 
 			if (GeneralBlockSourceData.BlockLanguage == Model.Blocks.ProgrammingLanguage.DontCare)
@@ -1607,7 +1608,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				GeneralBlockSourceData.BlockLanguage = Model.Blocks.ProgrammingLanguage.DATA_BLOCK;
 			}
 
-			GeneralBlockSourceData.BlockType = blockType;
+			GeneralBlockSourceData.BlockType = blockType.ToBlockType();
 			GeneralBlockSourceData.Number = omspBlockWrapper.Number;
 			GeneralBlockSourceData.TargetGroup = Model.Blocks.TargetGroup.S7;
 

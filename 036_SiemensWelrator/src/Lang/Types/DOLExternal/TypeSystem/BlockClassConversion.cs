@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
             switch (blockClass)
             {
                 case BlockClass.FB: case BlockClass.FunctionBlock: case BlockClass.Fb: case BlockClass.FUNCTION_BLOCK:
-                case BlockClass.BlockFB: case BlockClass.BtFb: case BlockClass.IEC_FB: case BlockClass.T_FB:
+                case BlockClass.BlockFB: case BlockClass.BtFb: case BlockClass.IEC_FB: case BlockClass.T_FB: case BlockClass.LogicBlock:
                     return BlockType.FB;
                 case BlockClass.FC: case BlockClass.Function: case BlockClass.Fc: case BlockClass.FUNCTION:
                 case BlockClass.Func: case BlockClass.BlockFC: case BlockClass.BtFc: case BlockClass.T_FC:
@@ -52,6 +52,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
                     return BlockType.DB;
                 case BlockClass.OB: case BlockClass.Organization: case BlockClass.OrganizationBlock: case BlockClass.Ob:
                 case BlockClass.OrgBlock: case BlockClass.OrganisationBlock: case BlockClass.BtOb: case BlockClass.ORG_BLOCK:
+                case BlockClass.OrganizationBlocks:
                     return BlockType.OB;
                 case BlockClass.UDT: case BlockClass.Udt: case BlockClass.DataType: case BlockClass.Datatype:
                 case BlockClass.UserDataType: case BlockClass.UserDefinedDataType: case BlockClass.BtUdt: case BlockClass.TYPE_UDT:
