@@ -91,5 +91,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         cHasNotBeenChanged = 192,
         OkExceptBodyButInterfaceChanged = 1024,
         Latest = 513,
+        // Nothing changed since the last compile (DataBlockBase): no bit set.
+        Clean = None,
     }
 }

@@ -222,6 +222,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         WizardInstanceDB = 65717,
         dbUnknown = 65718,
         udt = 65719,
+        // Named by the block logic: the instance root kind, and an optimized data block.
+        Idb = IDBofFB,
+        OptimizedDatablock = 65720,
         // Names the block editor frame and the LAD/FBD checks give (aliases of the same members, or values after the highest).
     }
 }

@@ -1,3 +1,4 @@
+using BlockProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using System;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.ObjectFrame.BusinessLogic;

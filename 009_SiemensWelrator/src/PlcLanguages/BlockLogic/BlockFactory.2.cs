@@ -1,3 +1,4 @@
+using BlockAttribute = Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute;
 using System;
 using System.Collections;
 using System.Collections.Generic;

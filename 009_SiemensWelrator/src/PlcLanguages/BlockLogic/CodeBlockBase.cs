@@ -1,3 +1,7 @@
+using UpdateAllCallsFacade = Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls.UpdateAllCallsFacade;
+using EAMTZTagTableData = Siemens.Automation.DomainModel.EAMTZTagTableData;
+using SWObjectData = Siemens.Automation.DomainModel.SWObjectData;
+using IECPLDataBagAccess = Siemens.Welrator.PlcLanguages.DataBag.IECPLDataBagAccess;
 using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using ChangeState = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 using System;
 using System.Collections.Generic;
 using System.Linq;

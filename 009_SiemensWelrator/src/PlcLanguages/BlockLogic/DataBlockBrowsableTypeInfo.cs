@@ -1,3 +1,4 @@
+using DataBlockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;

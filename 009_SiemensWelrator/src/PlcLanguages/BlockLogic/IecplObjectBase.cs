@@ -1,3 +1,4 @@
+using DataBlockRootType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,3 +1,5 @@
+using BlockLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.CommonServices;

@@ -1,3 +1,4 @@
+using BlockLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     using System;
     using System.Diagnostics;

@@ -1,3 +1,4 @@
+using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     using System;

@@ -184,5 +184,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         PBKRelevant = 165,
         bo_BL_PLUS = 166,
         bo_BL_OPT = 167,
+        // Named by the block factory and the OB attributes (values after the highest).
+        HideInterfaceImported = 168,
+        ReportEvents = 169,
     };
 }

@@ -328,5 +328,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         UNDECLARED = 313,
         IEC_LAD = 314,
         IEC_FBD = 315,
+        // The language of a data block of the ECPLC technology (the data block properties name it).
+        ECPLC = 316,
     }
 }

@@ -129,5 +129,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         Instance_Datablock = 89,
         DynamicDataBlock = 90,
         TanmodScheme = 91,
+        // A source block without a name of its own (the data block attributes name it).
+        BK_Uname = 92,
     }
 }

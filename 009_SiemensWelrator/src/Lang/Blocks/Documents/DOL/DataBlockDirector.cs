@@ -1,3 +1,4 @@
+using DataBlockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using DatablockTypeEnum = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
