@@ -40,6 +40,12 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return new AttributeSetId(unchecked((uint)id));
         }
 
+        /// <summary>The id as the signed number its callers key tables with.</summary>
+        public static explicit operator int(AttributeSetId id)
+        {
+            return id.Id;
+        }
+
         public static bool operator ==(AttributeSetId left, AttributeSetId right)
         {
             return left.Equals(right);

@@ -41,6 +41,9 @@ namespace Siemens.Welrator.Lang.Online.DomainModel
         /// <summary>The message that tells of a failure (null where there is none).</summary>
         public IMessageCell MessageCell { get; }
 
+        /// <summary>The message that tells of a failure, as the block logic names it.</summary>
+        public IMessageCell Message => MessageCell;
+
         /// <summary>Whether the connect succeeded.</summary>
         public bool IsSuccess => IsSuccessState(ErrorState);
 

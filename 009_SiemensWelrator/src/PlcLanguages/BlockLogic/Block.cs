@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using Siemens.Automation.ArchServer.FPCalc;
 using Siemens.Automation.ArchServer.FPCalc.ConcreteFingerprints.IdentManager;
 using Siemens.Automation.Basics;
@@ -1159,7 +1160,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             if (originalCompileStatus == ChangeState.Runnable)
             {
-                GeneralBlockSourceData.CompileArtifacts = originalCompileStatus;
+                GeneralBlockSourceData.CompileArtifacts = originalCompileStatus.ToCompileNeededFor();
                 MakeUtilities.SetMakeBlock( CoreObject, false );
             }
 
@@ -1295,7 +1296,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 originalCompileState = ChangeState.SourceModified;
             }
 
-            GeneralBlockSourceData.CompileArtifacts = originalCompileState;
+            GeneralBlockSourceData.CompileArtifacts = originalCompileState.ToCompileNeededFor();
 
             // After unprotecting there is no session, so access is reset to NoAccess.
             CurrentProtectionState.SetAccessRight( AccessRight.NoAccess, BlockCryptSession.NoCryptSession );
@@ -1947,7 +1948,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IGeneralDataBlockSourceData dbInfo = CoreObject.TryGetAttributeSet<IGeneralDataBlockSourceData>();
             if (dbInfo != null)
             {
-                switch (dbInfo.Type)
+                switch (dbInfo.Type.ToBlockHandlingDatablockType())
                 {
                     case DatablockType.UserDefined: // Global db 
                     case DatablockType.FunctionBlock: // FB

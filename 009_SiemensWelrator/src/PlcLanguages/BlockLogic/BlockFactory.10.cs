@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     using System;
     using System.Collections.Generic;
@@ -309,7 +310,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 
                  bool changeAfterCreate = false;
 
-                 DatablockTypeStructure foundDBType = new DatablockTypeStructure (ofTypeId, datablockType);
+                 DatablockTypeStructure foundDBType = new DatablockTypeStructure (ofTypeId, datablockType.ToBlockHandlingDatablockType());
                  // Every data block type except global and array needs a base block; without one
                  // the failure is logged to feedback when a feedback service exists, migration
                  // then gets an erroneous placeholder object, and otherwise a user exception stops
@@ -479,7 +480,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                  SetAttribute(initKeys, block, attributes, attribute);
                              }
                          }
-                         CheckAndSetDynamicEvtaLinttributesOpns(attributes, initKeys, datablockType, block);
+                         CheckAndSetDynamicEvtaLinttributesOpns(attributes, initKeys, datablockType.ToBlockHandlingDatablockType(), block);
                      }
                      if (changeAfterCreate == true) {
                          // A changed failsafe language re-runs the create hook in import context

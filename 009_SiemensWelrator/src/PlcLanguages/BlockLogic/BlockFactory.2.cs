@@ -74,7 +74,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			// A new code block gets one empty compile unit appended at the end unless the caller
 			// passes AddEmptyUnit = false. The default is true.
-			if (initialValues.GetValueOrDefault("AddEmptyUnit", defaultValue: true))
+			if (initialValues.GetValueOrDefault("AddEmptyUnit", @default: true))
 			{
 				ICompileUnitCollection compileUnits = ((IBlock)codeBlock).CompileUnits;
 				compileUnits.InsertNewCompileUnitAt(compileUnits.Count, language);
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					// The flag tells the Graph init whether the creation comes from the domain
 					// model. It defaults to false.
-					bool valueOrDefault = initialValues.GetValueOrDefault("DomainModelCreate", defaultValue: false);
+					bool valueOrDefault = initialValues.GetValueOrDefault("DomainModelCreate", @default: false);
 					if (!codeBlock.GetGraphInitService().InitGraphBlock(valueOrDefault))
 					{
 						if (FeedbackService?.DefaultContext != null)
@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// A retain memory reserve is allowed only for a Function on a controller that isn't
 			// classic. If the property adapter is missing, the error is internal. If the block
 			// type or controller doesn't fit, the caller gets a user-facing error.
-			if (initialValues.GetValueOrDefault("IsRetainMemResEnabled", defaultValue: false))
+			if (initialValues.GetValueOrDefault("IsRetainMemResEnabled", @default: false))
 			{
 				IPropertyAdapter iPropertyAdapter = ((IIECPLObject)codeBlock).TryGetPropertyAdapter("PlcLanguages.BlockLogic.Block.RetainEnabled");
 				if (iPropertyAdapter == null)
@@ -408,7 +408,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				initialValues.Remove("TypePostfix");
 				num = initialValues.GetValueOrDefault("Number", -1);
 				initialValues.Remove("AutoNumber");
-				flag2 = initialValues.GetValueOrDefault("OnlySymbolicAccess", defaultValue: false);
+				flag2 = initialValues.GetValueOrDefault("OnlySymbolicAccess", @default: false);
 				programmingLanguage = (initialValues.Contains("BlockLanguage") ? ((Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage)initialValues["BlockLanguage"]) : Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.ST);
 			}
 			// The whole creation, including the fail-safe hook, runs inside one transaction that

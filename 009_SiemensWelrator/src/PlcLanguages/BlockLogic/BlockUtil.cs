@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;
@@ -334,7 +335,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
          // The first state is kept so that a write and a make-flag are only done when adaptation
          // changed it.
-         ChangeState corrigendumCopyAndURLib = whoHasBeenNotified.CompileArtifacts;
+         ChangeState corrigendumCopyAndURLib = whoHasBeenNotified.CompileArtifacts.ToChangeState();
          ChangeState changeState = corrigendumCopyAndURLib;
 
          var iecplExpandoData = blockForAdaptation.GetIECPLExpandoData();
@@ -426,7 +427,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          // and global or instance data blocks.
          if (changeState != corrigendumCopyAndURLib)
          {
-            whoHasBeenNotified.CompileArtifacts = changeState;
+            whoHasBeenNotified.CompileArtifacts = changeState.ToCompileNeededFor();
             blockForAdaptation.SetMakeBlock(true);
             if ((changeState == ChangeState.Corrigendum) && !IsLibraryBlockOrIDB(blockForAdaptation))
             {

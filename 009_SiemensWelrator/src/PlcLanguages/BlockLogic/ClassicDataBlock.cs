@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -433,7 +434,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       CoreObject.InvalidateFingerprint(FingerprintId.General);
 
-      GeneralBlockSourceData.CompileArtifacts = activate;
+      GeneralBlockSourceData.CompileArtifacts = activate.ToCompileNeededFor();
       SetMakeBlock(false);
     }
 

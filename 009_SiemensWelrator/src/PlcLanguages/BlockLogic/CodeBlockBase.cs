@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using UpdateAllCallsFacade = Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls.UpdateAllCallsFacade;
 using EAMTZTagTableData = Siemens.Automation.DomainModel.EAMTZTagTableData;
 using SWObjectData = Siemens.Automation.DomainModel.SWObjectData;
@@ -356,7 +357,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
 
         UpdateNumberDependentData(newNumber);
 
-        GeneralBlockSourceData.CompileArtifacts = oldCompileArtifacts;
+        GeneralBlockSourceData.CompileArtifacts = oldCompileArtifacts.ToCompileNeededFor();
 
         lockout?.Dispose();
     }

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using ChangeState = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState;
 using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 using System;
@@ -93,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Undef.
                 if (m_DatablockTypeStructure.Type == ExternalDatablockType.Undef)
                 {
-                    m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
+                    m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType();
                 }
 
                 // sharedDB with existing instanceDB relation
@@ -156,7 +157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // persisted data agree.
                 m_DatablockTypeStructure = value;
 
-                GeneralDatablockSourceData.Type = value.Type;
+                GeneralDatablockSourceData.Type = value.Type.ToModelDatablockType();
 
                 GeneralDatablockSourceData.OfType = value.OfType.BlockClass.ToBlockType();
                 GeneralDatablockSourceData.OfNumber = value.OfType.Number;
@@ -282,11 +283,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                return GeneralDatablockSourceData.Technology;
+                return GeneralDatablockSourceData.Technology.ToBlockHandlingTechnology();
             }
             set
             {
-                GeneralDatablockSourceData.Technology = value;
+                GeneralDatablockSourceData.Technology = value.ToModelTechnology();
             }
         }
 

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using DataBlockRootType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
 using System.Collections.Generic;
@@ -1829,7 +1830,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			get
 			{
-				return GeneralBlockSourceData.CompileArtifacts;
+				return GeneralBlockSourceData.CompileArtifacts.ToChangeState();
 			}
 			set
 			{
@@ -1894,7 +1895,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			set
 			{
-				CurrentChangeState = value.AsCompileNeededFor();
+				CurrentChangeState = value.AsCompileNeededFor().ToChangeState();
 			}
 		}
 

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1797,7 +1798,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					}
 					else if(oldState == ChangeState.Linked)
 					{
-						GeneralBlockSourceData.CompileArtifacts = oldState;
+						GeneralBlockSourceData.CompileArtifacts = oldState.ToCompileNeededFor();
 					}
 
 					// Force save
@@ -1814,7 +1815,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// artifacts.
 					if(oldState == ChangeState.Linked)
 					{
-						GeneralBlockSourceData.CompileArtifacts = oldState;
+						GeneralBlockSourceData.CompileArtifacts = oldState.ToCompileNeededFor();
 					}
 
 					// Force save

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -289,7 +290,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
         if (block.Blocktype != BlockClass.DB)
           return false;
-        DatablockType type = this.IECPLObject.CoreObject.GetAttributeSet<IGeneralDataBlockSourceData>().Type;
+        DatablockType type = this.IECPLObject.CoreObject.GetAttributeSet<IGeneralDataBlockSourceData>().Type.ToBlockHandlingDatablockType();
         if (type == DatablockType.DuplicateOfATypedDatablock)
           return true;
         if (type == DatablockType.SourceLibraryBlockProperties || type == DatablockType.TypedDatablockByInstanceProperties || type == DatablockType.S7BRIVOBEXTypedDatablockByInstanceProperties)

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -1223,7 +1224,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     Number = number;
                     // Hier muss selbst nachgestuert werden, weil der direkte Zugriff ohne Command theoretisch 
                     // den Changestate überschreiben kann, was ein ziemlich bescheuertes Verhalten wäre.
-                    GeneralBlockSourceData.CompileArtifacts = oldChangeState;
+                    GeneralBlockSourceData.CompileArtifacts = oldChangeState.ToCompileNeededFor();
 
                     if (deltaDisposable != null)
                     {

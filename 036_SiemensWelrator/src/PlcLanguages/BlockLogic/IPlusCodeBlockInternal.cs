@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Internal operations on code blocks that adjust bindings, lengths, debug info and vtables.
     /// </summary>
-    public interface IPlusCodeBlockInternal : IPlusCodeBlock
+    public interface IPlusCodeBlockInternal : IPlusCodeBlock, ICodeBlockInternal
     {
         /// <summary>
         /// Name of the additional block tied to the library type; returned by the block itself.

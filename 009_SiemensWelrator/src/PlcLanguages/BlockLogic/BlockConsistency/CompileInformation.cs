@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.Openness.State;
@@ -230,7 +231,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockConsistency
          get
          {
             // This is read from the block source data, not from the expando attributes.
-            return m_CoreObject.GetAttributeSet<IGeneralBlockSourceData>().CompileArtifacts;
+            return m_CoreObject.GetAttributeSet<IGeneralBlockSourceData>().CompileArtifacts.ToChangeState();
          }
       }
 

@@ -1,5 +1,6 @@
 #region Usings
 
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -215,9 +216,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 					// Update datablock type data.
 					if (m_LoadableBinary.ASSSB != null && m_LoadableBinary.ASSSB.Length > 3)
 					{
-						GeneralDatablockSourceData.Type = (DatablockKind)m_LoadableBinary.ASSSB[0];
+						GeneralDatablockSourceData.Type = ((DatablockKind)m_LoadableBinary.ASSSB[0]).ToModelDatablockType();
 						// Kinds not listed in the switch keep OfType and OfNumber unchanged.
-						switch (GeneralDatablockSourceData.Type)
+						switch (GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType())
 						{
 							case DatablockKind.Dbread:
 								GeneralDatablockSourceData.OfType = BlockType.UDT;
@@ -243,7 +244,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 					}
 					else if (Language == ProgrammingLanguage.DB)
 					{
-						GeneralDatablockSourceData.Type = DatablockKind.Global;
+						GeneralDatablockSourceData.Type = DatablockKind.Global.ToModelDatablockType();
 						CoreObject.ForceMakeLevel(MakeLevel.ErrorAddInfo);
 					}
 					
@@ -274,7 +275,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 				// that the cached value is returned.
 				if (m_DatablockTypeStructure.Type == DatablockKind.Invalid && CurrentChangeState == ChangeState.None)
 				{
-					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
+					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType();
 					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty);
 					
 					ICoreObject existingType = CoreObject.GetLinkedObject(DataBlockData.IsGeneratedFrom);
@@ -788,8 +789,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 			{
 				if (m_LoadableBinary.ASSSB != null && m_LoadableBinary.ASSSB.Length > 3)
 				{
-					GeneralDatablockSourceData.Type = (DatablockKind)m_LoadableBinary.ASSSB[0];
-					switch (GeneralDatablockSourceData.Type)
+					GeneralDatablockSourceData.Type = ((DatablockKind)m_LoadableBinary.ASSSB[0]).ToModelDatablockType();
+					switch (GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType())
 					{
 						case DatablockKind.Dbread:
 							GeneralDatablockSourceData.OfType = BlockType.UDT;
@@ -813,7 +814,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 				}
 				else if (Language == ProgrammingLanguage.DB)
 				{
-					GeneralDatablockSourceData.Type = DatablockKind.Global;
+					GeneralDatablockSourceData.Type = DatablockKind.Global.ToModelDatablockType();
 					CoreObject.ForceMakeLevel(MakeLevel.ErrorAddInfo);
 				}
 

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 using System;
 using System.Collections.Generic;
@@ -230,7 +231,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				// worked out once, on first access.
 				if (m_DatablockTypeStructure.Type == BlockHandling.DOLExternal.DatablockType.DBNONE)
 				{
-					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
+					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType();
 					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty);
 
 
@@ -1494,7 +1495,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				if (omspBlockWrapper.GetBrowsableType(compilerDescriptionService, out browsableType, out technologyFromTypeInfo))
 				{
 					CoreAttributes.Subtype = browsableType;
-					GeneralDatablockSourceData.Technology = technologyFromTypeInfo;
+					GeneralDatablockSourceData.Technology = technologyFromTypeInfo.ToModelTechnology();
 				}
 			}
 
@@ -1507,7 +1508,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			// Type specific initialization.
 			m_DatablockTypeStructure = new DatablockTypeStructure()
 			{
-				Type = GeneralDatablockSourceData.Type,
+				Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType(),
 				OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty),
 			};
 
@@ -1565,7 +1566,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 					// UI is provided the browsable type - somewhere date is the alarm types are differ from the browsable types used by online access
 					if (blockType == Lang.Types.DOLExternal.TypeSystem.BlockClass.SDB)
 					{
-						GeneralDatablockSourceData.Technology = technologyFromTypeInfo;
+						GeneralDatablockSourceData.Technology = technologyFromTypeInfo.ToModelTechnology();
 					}
 					coreAttributes.Subtype = browsableType;
 				}
