@@ -1,3 +1,9 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
+using UpdateAllCallsFacade = Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls.UpdateAllCallsFacade;
+using EAMTZTagTableData = Siemens.Automation.DomainModel.EAMTZTagTableData;
+using SWObjectData = Siemens.Automation.DomainModel.SWObjectData;
+using IECPLDataBagAccess = Siemens.Welrator.PlcLanguages.DataBag.IECPLDataBagAccess;
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -351,7 +357,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
 
         UpdateNumberDependentData(newNumber);
 
-        GeneralBlockSourceData.CompileArtifacts = oldCompileArtifacts;
+        GeneralBlockSourceData.CompileArtifacts = oldCompileArtifacts.ToCompileNeededFor();
 
         lockout?.Dispose();
     }
@@ -1115,7 +1121,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
                         var blockType = implementationDetails.Implementation.ToBlockType();
                         var calleeBlockNumber = implementationDetails.BlockNumber;
 
-                        if (PLCLibraryUtilities.IsReferencedCallee(blockType, calleeBlockNumber))
+                        if (PLCLibraryUtilities.IsReferencedCallee(blockType.ToBlockClass(), calleeBlockNumber))
                         {
                             var referencedLibProxy = instruction.GetLinkedLibraryProxy();
                             var calleeRef = PLCLibraryService.GetPartFromPnvInstructionProxy(referencedLibProxy,
@@ -2064,7 +2070,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             GeneralBlockSourceData.BlockLanguage = language;
 
             // set information to compilate diagnostic blocks
-            MakeUtilities.SetMakeResponsibleOfPDiagBlocks(this, language);
+            MakeUtilities.SetMakeResponsibleOfPDiagBlocks(this, language.ToBlockHandlingLanguage());
         }
         else
         {
