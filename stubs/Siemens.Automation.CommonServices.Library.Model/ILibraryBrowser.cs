@@ -3,5 +3,10 @@ namespace Siemens.Automation.CommonServices.Library.Model
 {
     public interface ILibraryBrowser
     {
+        /// <summary>The library's type of the guid; false when the library holds none.</summary>
+        bool TryGetTypeByGuid(System.Guid typeGuid, out ITypeObject typeObject);
+
+        /// <summary>The library's version of the guid; false when the library holds none.</summary>
+        bool TryGetVersionByGuid(System.Guid versionGuid, out IVersionObject versionObject);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public interface IByCopyInstanceObject : IInstanceObject
     {
+        /// <summary>The provider of the instances the instance depends on.</summary>
+        IInstanceDependencyProvider GetDependencyProvider();
     }
 }

@@ -21,5 +21,17 @@ namespace Siemens.Automation.CommonServices.Library
 
         /// <summary>Whether the version is the one its type instantiates by default.</summary>
         bool IsDefaultVersion();
+
+        /// <summary>Whether the version can be instantiated at the target.</summary>
+        bool CanInstantiate(Siemens.Automation.Basics.Browsing.IBrowsable target);
+
+        /// <summary>Makes an instance of the version at the target.</summary>
+        IInstanceObject Instantiate(Siemens.Automation.Basics.Browsing.IBrowsable target);
+
+        /// <summary>Releases the version (in work to released).</summary>
+        void Release();
+
+        /// <summary>Drops the version (one in work).</summary>
+        void Discard();
     }
 }

@@ -83,6 +83,14 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObjectCollection GetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags)
         {
+            if ((flags & GetLinkedObjectsFlags.GetReferencingObjects) != 0)
+            {
+                // The other way round: the objects of the context that link to this one through the relation
+                // (through Parent: the objects created under it).
+                IEnumerable<CoreObjectInMemory> objects = (Context as CoreContext)?.Objects ?? Enumerable.Empty<CoreObjectInMemory>();
+                return new CoreObjectCollection(objects.Where(o => relation == CoreObject.Parent ? o.Parent == this
+                    : o.m_Links.TryGetValue(relation, out List<ICoreObject> targets) && targets.Contains(this)).ToList<ICoreObject>());
+            }
             return new CoreObjectCollection(m_Links.TryGetValue(relation, out List<ICoreObject> linked) ? linked : Enumerable.Empty<ICoreObject>());
         }
 
