@@ -29,6 +29,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return m_DependencyProvider ?? (m_DependencyProvider = CreateInstanceDependencyProvider());
         }
 
+        /// <summary>The instances that depend on this one, as the derived logic finds them.</summary>
+        public IEnumerable<IInstanceObject> GetDependents()
+        {
+            return PerformGetDependents();
+        }
+
+        /// <summary>The instances this one depends on, from its dependency provider.</summary>
+        public IEnumerable<IInstanceObject> GetDependencies()
+        {
+            return GetDependencyProvider().GetDependencies();
+        }
+
         /// <summary>An instance can be deleted while its core object can be changed.</summary>
         public virtual bool GetCanDelete()
         {

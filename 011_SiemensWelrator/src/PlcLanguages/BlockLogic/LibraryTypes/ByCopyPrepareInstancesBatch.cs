@@ -110,7 +110,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 				// loop never advances. The loop stops on cancellation or on the first failure.
 				while(!progress.IsCancelRequested && result && ((instance = ProcessingQueue.FirstOrDefault()) != null))
 				{
-               if (instance.PrepareInstance(ConsistencyCheckMode))
+               if (((IConsistencyCheckable)instance).PrepareInstance(ConsistencyCheckMode))
 					{
 						MarkInstanceAsPrepared(instance);
 					}
@@ -124,7 +124,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 					// Compile all instances which are uses of the instances in processing queue
 					foreach(var unusedInstance in instancesNotInProcessingQueue)
 					{
-                  if (!unusedInstance.PrepareInstance(ConsistencyCheckMode))
+                  if (!((IConsistencyCheckable)unusedInstance).PrepareInstance(ConsistencyCheckMode))
 						{
 							result = false;
 							break;

@@ -4,6 +4,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
@@ -11,9 +12,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
     /// <summary>
     /// The by copy version logic object of the PLC languages (named by ByCopyIECPLVersionLogicObject): the logic of one
     /// version of a library type whose instances are copies. The steps of creating, instantiating, releasing and
-    /// relinking a version are the derived logic's.
+    /// relinking a version are the derived logic's; the version's state, guid and links are its core object's.
     /// </summary>
-    public abstract class ByCopyVersionLogicObject
+    public abstract class ByCopyVersionLogicObject : IByCopyVersionObject
     {
         /// <summary>The core object of the version.</summary>
         public ICoreObject CoreObject { get; set; }
@@ -34,6 +35,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
                     yield return version;
             }
         }
+
+        /// <summary>The identity of the version, from its version attributes.</summary>
+        public Guid Guid => CoreObject.GetAttributeSet<Siemens.Automation.CommonServices.Library.Model.IVersionInfo>().VersionGuid;
+
+        /// <summary>Whether the version is the one its type instantiates by default.</summary>
+        public bool IsDefaultVersion()
+        {
+            ITypeObject typeObject = GetTypeObject();
+            return typeObject != null && typeObject.TryGetDefaultVersion(out IVersionObject defaultVersion) && ReferenceEquals(defaultVersion, this);
+        }
+
+        public bool CanInstantiate(IBrowsable target) => CanCreateInstance(target);
+
+        /// <summary>Makes an instance at the target; a target the version can't be instantiated at is an error.</summary>
+        public IInstanceObject Instantiate(IBrowsable target)
+        {
+            if (!CanCreateInstance(target))
+                throw new InstantiationException("The version can't be instantiated at the target.");
+            return DoCreateInstance(target);
+        }
+
+        public void Release() => PerformRelease();
+
+        /// <summary>Drops the version: deletes its core object.</summary>
+        public void Discard() => CoreObject.Delete();
 
         /// <summary>
         /// Gives a part of the version's content the proposed improbable name when the version is created, so it
@@ -66,9 +92,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
         protected abstract IBatch<IInstanceObject> CreateUpdateBatch(IVersionObject target, IEnumerable<IInstanceObject> usagesToUpdate,
             MultilingualText description);
 
-        protected abstract void PerformRelease();
+        /// <summary>Marks the version released; the derived logic adds its own steps.</summary>
+        protected virtual void PerformRelease()
+        {
+            CoreObject.GetAttributeSet<ICoreLibObjectAttributes>().State = CoreLibObjectState.Released;
+        }
 
-        protected abstract void PerformChangeGuid(Guid newGuid);
+        /// <summary>Gives the version the new guid in its version attributes.</summary>
+        protected virtual void PerformChangeGuid(Guid newGuid)
+        {
+            (CoreObject.GetAttributeSet(typeof(Siemens.Automation.CommonServices.Library.Model.IVersionInfo)) as IGenericAttributeSet)?.SetAttribute("VersionGuid", newGuid);
+        }
 
         protected abstract IEnumerable<IVersionObject> GetAdditionalDependentsToBringInTest();
 
