@@ -4,5 +4,7 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public interface IBatchLogger
     {
+        /// <summary>Writes the message to the batch's log.</summary>
+        void AddMessage(BatchLogMessage message);
     }
 }

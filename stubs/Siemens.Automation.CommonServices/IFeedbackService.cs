@@ -16,5 +16,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>Whether the message is not to be shown again.</summary>
         bool GetDoNotShowAgainState(FeedbackId id);
+
+        /// <summary>The box confirmations are shown in; null shows none.</summary>
+        IMessageBoxObject MessageBoxObject { get; set; }
     }
 }

@@ -8,6 +8,14 @@ namespace Siemens.Automation.DomainServices.FolderService
 
         Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, bool create);
 
+        Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, string typeName, bool create);
+
+        /// <summary>The folder of the named type within the scope object (its device or library); null where there is none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject FindAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject scope, string typeName);
+
+        /// <summary>The subfolder of the given identifier below the folder, made where it is missing; null where none can be.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateSubFolder(Siemens.Automation.ObjectFrame.ICoreObject folder, string identifier);
+
         /// <summary>A new folder below the given one.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
 

@@ -5,5 +5,11 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The operating mode the module reports.</summary>
         Siemens.Automation.DomainModel.OnlineOperatingMode GetOperatingMode();
+
+        /// <summary>Puts the module into STOP.</summary>
+        void StopTarget();
+
+        /// <summary>Starts the module in the mode.</summary>
+        void StartTarget(OnlineStartMode startMode);
     }
 }

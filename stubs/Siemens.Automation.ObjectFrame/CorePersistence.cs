@@ -22,6 +22,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreContext ProjectContext => m_ProjectContext;
 
+        public System.Guid Id => m_ProjectContext.Id;
+
         public bool TryGetService<T>(out T service) where T : class
         {
             service = m_ProjectContext.NotificationService as T;

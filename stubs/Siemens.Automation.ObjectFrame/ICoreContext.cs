@@ -52,7 +52,7 @@ namespace Siemens.Automation.ObjectFrame
         void PrepareQuery(Filter.IQueryExpression query);
 
         /// <summary>The id of the context.</summary>
-        System.Guid Id { get; }
+        new System.Guid Id { get; }
 
         /// <summary>A new object of the type under the parent.</summary>
         ICoreObject CreateInstance(IObjectTypeInfo objectType, ICoreObject parent, ICreateParams createParams = null);

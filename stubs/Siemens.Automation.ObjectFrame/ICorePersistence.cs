@@ -6,6 +6,9 @@ namespace Siemens.Automation.ObjectFrame
     {
         ICoreContext ProjectContext { get; }
 
+        /// <summary>The id of the persistence (its project context's).</summary>
+        System.Guid Id { get; }
+
         /// <summary>The service of type <typeparamref name="T"/> the persistence offers; false (and null) if none.</summary>
         bool TryGetService<T>(out T service) where T : class;
 

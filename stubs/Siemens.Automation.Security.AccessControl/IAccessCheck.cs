@@ -3,5 +3,7 @@ namespace Siemens.Automation.Security.AccessControl
 {
     public interface IAccessCheck
     {
+        /// <summary>Whether the signed-in user holds the function right.</summary>
+        bool CheckFunctionRight(FunctionRight functionRight);
     }
 }

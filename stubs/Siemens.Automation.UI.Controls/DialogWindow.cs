@@ -5,6 +5,19 @@ namespace Siemens.Automation.UI.Controls
     {
         private System.Windows.Forms.FlowLayoutPanel m_AcknowledgeArea;
 
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The dialog's title in all languages; setting it shows the title.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
+
         /// <summary>The button that accepts the dialog, in the acknowledge area.</summary>
         public Button OkButton => AcknowledgeArea.Controls[0] as Button;
 

@@ -468,6 +468,9 @@ namespace Start.Jobs
             public void AddDoNotShowAgainEntry(FeedbackId id) => m_DoNotShowAgain.Add(id.ServiceId + "/" + id.MessageId);
 
             public bool GetDoNotShowAgainState(FeedbackId id) => m_DoNotShowAgain.Contains(id.ServiceId + "/" + id.MessageId);
+
+            /// <summary>The start shows no message box.</summary>
+            public IMessageBoxObject MessageBoxObject { get; set; }
         }
     }
 }
