@@ -205,5 +205,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		One = 112,
 		Eight = 113,
 		Invalid = 114,
+		// The widths in bits the debug value masks with.
+		Width8 = Byte,
+		Width16 = Word,
+		Width32 = DWord,
 	}
 }

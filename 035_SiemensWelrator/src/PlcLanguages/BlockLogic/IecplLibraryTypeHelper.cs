@@ -128,7 +128,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="instanceCoreObject">The instance core object, from which the logic object shall be returned</param>
         /// <returns>The IByCopyInstanceObject logic object is returned for an instance core object</returns>
-        public static IByCopyInstanceObject GetByCopyInstanceObjectFromInstanceCoreObject(ICoreObject instanceCoreObject)
+        public static IByCopyInstanceObject GetByCopyInstanceObjectFromInstanceCoreObject(this ICoreObject instanceCoreObject)
         {
             if (instanceCoreObject == null)
             {
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="typeCoreObject">The type core object from which the logic object ByCopyTypeObject shall be determined</param>
         /// <returns>The logic object TypeObject determined from the type core object</returns>
-        public static ITypeObject GetTypeObjectFromTypeCoreObject(ICoreObject typeCoreObject)
+        public static ITypeObject GetTypeObjectFromTypeCoreObject(this ICoreObject typeCoreObject)
         {
             if (typeCoreObject == null)
             {
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="versionCoreObject">The version core object from which the logic object ByCopyVersionObject shall be determined</param>
         /// <returns>The logic object ByCopyVersionObject determined from the version core object</returns>
-        public static IByCopyVersionObject GetByCopyVersionObjectFromVersionCoreObject(ICoreObject versionCoreObject)
+        public static IByCopyVersionObject GetByCopyVersionObjectFromVersionCoreObject(this ICoreObject versionCoreObject)
         {
             if (versionCoreObject == null)
             {
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="versionObject">version object</param>
         /// <returns>The version object determined from the type object, null if not determinable</returns>
-        public static ICoreObject GetVisiblePartFromVersionObject(ILogicObject versionObject)
+        public static ICoreObject GetVisiblePartFromVersionObject(this ILogicObject versionObject)
         {
             // precondition
             if (versionObject == null)
@@ -350,7 +350,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="versionObject">version object</param>
         /// <returns>main visible parts of the version object</returns>
-        public static ICoreObject GetMainVisiblePartOfVersionObject(ILogicObject versionObject)
+        public static ICoreObject GetMainVisiblePartOfVersionObject(this ILogicObject versionObject)
         {
             // precondition
             if (versionObject == null)
@@ -366,7 +366,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="versionCoreObject">version object core to from which main visible part is returned</param>
         /// <returns>main visible parts of the version object</returns>
-        public static ICoreObject GetMainVisiblePartOfVersionCoreObject(ICoreObject versionCoreObject)
+        public static ICoreObject GetMainVisiblePartOfVersionCoreObject(this ICoreObject versionCoreObject)
         {
             // precondition
             if (versionCoreObject == null)
@@ -418,7 +418,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="clientId">guid which identifies the client context</param>
         /// <param name="clientRole">role of the client within the visible parts list</param>
         /// <returns>client specific visible parts of the version object</returns>
-        public static ICoreObject GetClientSpecificVisiblePartOfVersionObject(ILogicObject versionObject,
+        public static ICoreObject GetClientSpecificVisiblePartOfVersionObject(this ILogicObject versionObject,
                                                                                      Guid clientId,
                                                                                      string clientRole)
         {
@@ -438,7 +438,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="clientId">guid which identifies the client context</param>
         /// <param name="clientRole">role of the client within the visible parts list</param>
         /// <returns>client specific visible parts of the version object</returns>
-        public static ICoreObject GetClientSpecificVisiblePartOfVersionCoreObject(ICoreObject versionCoreObject,
+        public static ICoreObject GetClientSpecificVisiblePartOfVersionCoreObject(this ICoreObject versionCoreObject,
                                                                                          Guid clientId,
                                                                                          string clientRole)
         {

@@ -161,7 +161,7 @@ namespace Siemens.Welrator.PlcLanguages.LibraryTypes
             return dependencyCoreObject;
         }
 
-        public static bool IsReleasedLibraryTypeInstance(ICoreObject coreObject)
+        public static bool IsReleasedLibraryTypeInstance(this ICoreObject coreObject)
         {
             if (coreObject == null)
             {
@@ -192,7 +192,7 @@ namespace Siemens.Welrator.PlcLanguages.LibraryTypes
         /// <param name="coreObject"></param>
         /// <param name="instance"></param>
         /// <returns></returns>
-        public static bool IsReleasedLibraryTypeInstance(ICoreObject coreObject, out IByCopyInstanceObject instance)
+        public static bool IsReleasedLibraryTypeInstance(this ICoreObject coreObject, out IByCopyInstanceObject instance)
         {
             if (coreObject == null)
             {

@@ -17,6 +17,8 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
 
         int GetNumberOfCATriggerJobs();
 
+        int GetNumberOfForceValues();
+
         ITisValueList GetMarks(ITisDataAddress dataAddress, out Marks marks);
 
         bool GetBreakJob(ITisCodeAddress codeAddress, out TriggerMode triggerMode, out TriggerEvent triggerEvent, out bool conditions);

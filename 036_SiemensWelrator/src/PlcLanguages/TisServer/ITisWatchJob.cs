@@ -17,5 +17,17 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
         /// Writes the value to the data address at the trigger event.
         /// </summary>
         TisResult AppendEmbeddedModify(ITisDataAddress dataAddress, TriggerEvent location, ITisValue value);
+
+        /// <summary>
+        /// Whether a cycle synchronous job observes every cycle (rather than marking the data of a skipped cycle corrupt).
+        /// </summary>
+        bool MultipleRecording { get; }
+
+        TisResult SetMultipleRecording(bool multipleRecording);
+
+        /// <summary>
+        /// Watches the registers of the mask at the code address; the watch point receives what is recorded there.
+        /// </summary>
+        TisResult AppendWatchPoint(ITisCodeAddress codeAddress, RegisterMask mask, out ITisWatchPoint watchPoint);
     }
 }

@@ -132,6 +132,9 @@ public enum TriggerMode
     Undefined = 0,
     Backup = 26,
     Write = 27,
+    // The mode of a valid breakpoint's trigger and a new trigger's mode.
+    PI = 28,
+    DisabledTimeout = 29,
 }
 
 /// <summary>

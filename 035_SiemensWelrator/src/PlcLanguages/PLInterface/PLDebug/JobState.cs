@@ -52,4 +52,8 @@ public enum JobState
     Stopped = 1 << 30,
     // The name the debug mark job gives an installed job.
     HasBeenInstalled = Installed,
+    // The names the debug jobs give a new job, a started one and a trace that measures (the last free bit).
+    Unallocated = New,
+    Activated = Started,
+    Measuring = 1 << 31,
 }

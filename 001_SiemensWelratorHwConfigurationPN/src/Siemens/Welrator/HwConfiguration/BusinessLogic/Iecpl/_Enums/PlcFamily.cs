@@ -13,5 +13,12 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums
         // Members the PLC languages name that this copy lacked (values follow the last one).
         S7400 = 7,
         S7_1500 = 8,
+        // The names the library type helper switches on.
+        PlcUnknown = Undefined,
+        PlcS7300 = S73xx,
+        PlcS7400 = S74xx,
+        PlcS71200 = S71200,
+        PlcS71500 = S7_1500,
+        PlcU300CPU = 9,
     }
 }
