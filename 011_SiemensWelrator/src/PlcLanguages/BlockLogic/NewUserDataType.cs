@@ -24,6 +24,7 @@ using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
 using Siemens.Welrator.Lang.ProgUnit.DOLInternal;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice;

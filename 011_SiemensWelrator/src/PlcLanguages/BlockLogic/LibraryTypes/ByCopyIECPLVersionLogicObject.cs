@@ -733,7 +733,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             ICoreObject instantiatedPart = (targetFolder.Context.CopyObjects(instantiationParams))[0];
 
             // link to the version object
-            instantiatedPart.AddLink(CoreObject.IsInstanceOf, this.CoreObject);
+            instantiatedPart.AddLink(Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf, this.CoreObject);
 
             // Document instance objects have no block interface or IECPL texts, so for them the
             // type binding and the access-right update are skipped.

@@ -293,7 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         {
             // The instance-of link is removed around the copy and restored afterwards, so the link
             // itself is not copied into the version content.
-            CoreObject.RemoveLink(CoreObject.IsInstanceOf, versionObject.CoreObject);
+            CoreObject.RemoveLink(Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf, versionObject.CoreObject);
 
 			ICopyParams copyMoveSet = new CopyParams(versionObject.CoreObject) { ParentHierarchy = true, InvokeCanHooks = true };
 			copyMoveSet.Add(this.CoreObject, CoreLibraryObject.VisibleParts);
@@ -320,7 +320,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
 			var newObjects = versionObject.CoreObject.Context.CopyObjects(copyMoveSet);
 
-			CoreObject.AddLink(CoreObject.IsInstanceOf, versionObject.CoreObject);
+			CoreObject.AddLink(Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf, versionObject.CoreObject);
 
 			// Assumes the first copied object is the copy of this instance, because it was added
 			// to the set before any client objects.
@@ -570,7 +570,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 					DisplayStrategy.WarningAndCheckbox, new MessageCellParameters(null, blockName)) : FeedbackService.DefaultContext.Log("FeedbackBlocklogic", checkWarningMessageId, DisplayStrategy.WarningAndCheckbox, new MessageCellParameters(null, blockName));
 				// Only a "No" answer fails the check; with the dialog suppressed, feedback stays
 				// null and the check passes.
-				if (feedback.ConfirmationResult == FeedbackService.ConfirmationResult.No)
+				if (feedback.ConfirmationResult == Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.No)
 				{
 					isConsistent = false;
 				}

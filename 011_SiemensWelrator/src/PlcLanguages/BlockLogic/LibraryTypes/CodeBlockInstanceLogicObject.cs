@@ -179,7 +179,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
                             // Only an explicit No fails the check. Any other result passes. No
                             // ErrorMessageId is set here.
-                            if (mc.ConfirmationResult == FeedbackService.ConfirmationResult.No)
+                            if (mc.ConfirmationResult == Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.No)
                             {
                                 bIsConsistencyCheckOk = false;
                             }
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
                             // Only an explicit No fails; declining the warning leaves
                             // ErrorMessageId unset.
-                            if (mc.ConfirmationResult == FeedbackService.ConfirmationResult.No)
+                            if (mc.ConfirmationResult == Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.No)
                             {
                                 bIsConsistencyCheckOk = false;
                             }

@@ -928,5 +928,117 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             // Any object with an IsDerivedFrom link is reported as derived.
             return coreObject.GetLinkedObject(CoreObject.IsDerivedFrom.Id) != null;
         }
+
+        /// <summary>
+        /// Name of the expando attribute that keeps a user library element's type information (written on export).
+        /// </summary>
+        private const string s_InfoAboutIsUserLibraryElementAttributeName = "InfoAboutIsUserLibraryElement";
+
+        /// <summary>
+        /// The CoreXmlBlob of the InfoAboutIsUserLibraryElement expando attribute; null for no, an invalid or an unmarked object.
+        /// </summary>
+        public static CoreXmlBlob GetIsUserLibraryElementExpandoAttribute(ICoreObject coreObject)
+        {
+            if (coreObject == null || !coreObject.IsValid)
+                return null;
+            return coreObject.GetExpandoAttribute<CoreXmlBlob>(s_InfoAboutIsUserLibraryElementAttributeName, null);
+        }
+
+        /// <summary>
+        /// Sets the CoreXmlBlob of the InfoAboutIsUserLibraryElement expando attribute; false for no or an invalid object.
+        /// </summary>
+        public static bool SetIsUserLibraryElementExpandoAttribute(ICoreObject coreObject, CoreXmlBlob coreXmlBlob)
+        {
+            if (coreObject == null || !coreObject.IsValid)
+                return false;
+            coreObject.SetExpandoAttribute(s_InfoAboutIsUserLibraryElementAttributeName, coreXmlBlob);
+            return true;
+        }
+
+        /// <summary>
+        /// Removes the InfoAboutIsUserLibraryElement expando attribute; false for no or an invalid object.
+        /// </summary>
+        public static bool RemoveIsUserLibraryElementExpandoAttribute(ICoreObject coreObject)
+        {
+            return SetIsUserLibraryElementExpandoAttribute(coreObject, null);
+        }
+
+        /// <summary>
+        /// The version (major.minor.build) of the library type version the object is an instance of; empty when it is linked to none.
+        /// </summary>
+        public static string GetDisplayVersionOfLinkedLibraryType(ICoreObject coreObject)
+        {
+            IVersionObject version = GetLinkedVersion(coreObject);
+            return version == null ? string.Empty : version.GetVersionNumber().ToString();
+        }
+
+        /// <summary>
+        /// The display version kept in the object's user library element expando attribute; empty when it has none.
+        /// </summary>
+        public static string GetDisplayVersionOfLinkedLibraryTypeFromExpando(ICoreObject coreObject)
+        {
+            return ProcessIsUserLibraryElementExpandoAttribute(coreObject, out LibraryTypeInformationContainer information) ? information.DisplayVersion : string.Empty;
+        }
+
+        /// <summary>
+        /// The state of the library type version the object is an instance of; NotLinked when it is linked to none.
+        /// </summary>
+        public static CoreLibObjectState GetStateOfLinkedLibraryType(ICoreObject coreObject)
+        {
+            IVersionObject version = GetLinkedVersion(coreObject);
+            return version == null ? CoreLibObjectState.NotLinked : version.CoreObject.GetAttributeSet<ICoreLibObjectAttributes>().State;
+        }
+
+        /// <summary>
+        /// The version state kept in the object's user library element expando attribute; NotLinked when it has none.
+        /// </summary>
+        public static CoreLibObjectState GetStateOfLinkedLibraryTypeFromExpando(ICoreObject coreObject)
+        {
+            return ProcessIsUserLibraryElementExpandoAttribute(coreObject, out LibraryTypeInformationContainer information) ? information.VersionState : CoreLibObjectState.NotLinked;
+        }
+
+        /// <summary>
+        /// The name of an instance with its type and version, e.g. "Motor [Drive V 1.0.2]"; the instance's name alone when it is linked to no version.
+        /// </summary>
+        public static string GetDisplayNameFromInstance(ILogicObject instanceObject)
+        {
+            string instanceName = instanceObject.CoreObject.GetName();
+            IVersionObject version = GetLinkedVersion(instanceObject.CoreObject);
+            if (version == null)
+                return instanceName;
+            return ConstructInstanceDisplayNameFromLibraryTypeInformation(instanceName, version.GetTypeObject().CoreObject.GetName(),
+                version.GetVersionNumber().ToString(), version.CoreObject.GetAttributeSet<ICoreLibObjectAttributes>().State);
+        }
+
+        /// <summary>
+        /// The name of a version's type with the version, e.g. "Drive V 1.0.2".
+        /// </summary>
+        public static string GetDisplayNameFromVersion(IVersionObject versionObject)
+        {
+            return versionObject.GetTypeObject().CoreObject.GetName() + " V " + versionObject.GetVersionNumber();
+        }
+
+        /// <summary>
+        /// The setting that keeps the instances of types no longer used in the project; false where no settings service answers.
+        /// </summary>
+        public static bool GetDisableDeletionOfUnusedTypeInstancesSettingValue(ICoreObject coreObject)
+        {
+            var settingsService = coreObject.GetWorkingContext()?.GetCommonService<Siemens.Automation.CommonServices.SettingsService.ISettingsService>();
+            return settingsService != null && settingsService.GetValue<bool>(s_DisableDeletionOfUnusedTypeInstancesSettingId);
+        }
+
+        /// <summary>
+        /// Unused type instances are deleted unless the setting disables it.
+        /// </summary>
+        public static bool DetermineIfUnusedTypeInstancesShouldBeDeleted(ICoreObject coreObject)
+        {
+            return !GetDisableDeletionOfUnusedTypeInstancesSettingValue(coreObject);
+        }
+
+        private static IVersionObject GetLinkedVersion(ICoreObject coreObject)
+        {
+            IInstanceObject instance = coreObject?.GetLogicObject<IInstanceObject>();
+            return instance != null && instance.TryGetVersion(out IVersionObject version) ? version : null;
+        }
     }
 }

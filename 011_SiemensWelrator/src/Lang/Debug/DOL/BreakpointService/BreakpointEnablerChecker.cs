@@ -15,5 +15,13 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 			// Only None can be enabled; every other state, including invalidated ones, is refused.
 			return (state == BreakPointState.None);
 		}
+
+		/// <summary>
+		/// Returns true if the given state is an installed one (installed or active), so the breakpoint can be disabled.
+		/// </summary>
+		public static bool CanBeDisabled(BreakPointState state)
+		{
+			return (state == BreakPointState.Installed || state == BreakPointState.Active);
+		}
 	}
 }

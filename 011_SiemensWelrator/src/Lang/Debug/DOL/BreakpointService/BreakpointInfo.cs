@@ -446,7 +446,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
             }
         }
 
-        IBreakPointAddress IBreakPoint.BreakPointAddress
+        public IBreakPointAddress BreakPointAddress
         {
             get
             {

@@ -33,6 +33,9 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
         /// <summary>
         /// Run breakpoint.
         /// </summary>
-        Run
+        Run,
+
+        // The name the breakpoint info compares with.
+        NORMAL = Normal
     }
 }
