@@ -17,5 +17,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		Consistency = 7,
 		Prepare = 8,
 		PrepareFailure = 9,
+		// The modes the prepare batch tells apart (interactive shows the message views first).
+		StopCheckInteractive = 10,
+		StopCheckSilent = 11,
+		CompileSilent = 12,
 	}
 }

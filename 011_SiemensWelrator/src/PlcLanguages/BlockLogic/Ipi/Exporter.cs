@@ -30,7 +30,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             /// <summary>
             /// Handling of IEC/PLCbyCopy UDT type.
             /// </summary>
-            UDT
+            UDT,
+
+            // The name the target item exporter compares with.
+            NONE = None
         }
 
         /// <summary>

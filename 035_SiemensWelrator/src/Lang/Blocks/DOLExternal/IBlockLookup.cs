@@ -34,6 +34,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// <returns> A Liste of the Block(s)with the corresponding number. <see cref="IIECPLObject"/></returns>
         List<IIECPLObject> FindBlocksByAddress(BlockClass blockType, int number);
 
+        /// <summary>
+        /// Find the blocks of a type, whatever their numbers
+        /// </summary>
+        List<IIECPLObject> FindBlocksByAddress(BlockClass blockType);
+
 
         /// <summary>
         /// Find block(s) in unit by their programming language.

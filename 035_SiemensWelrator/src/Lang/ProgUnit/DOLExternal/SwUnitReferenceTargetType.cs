@@ -49,5 +49,7 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         DataBlock = GlobalDb,
         DataTypeOrParameterType = 1 << 16,
         HwConfiguration = 1 << 17,
+        // A reference to a unit's published interface (the data block details look its elements up through it).
+        Interface = 1 << 18,
     }
 }

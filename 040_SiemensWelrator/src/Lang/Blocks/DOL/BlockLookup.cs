@@ -85,6 +85,12 @@ namespace Siemens.Welrator.Lang.Blocks.DOL
     }
 
     /// <inheritdoc />
+    List<IIECPLObject> IBlockLookup.FindBlocksByAddress(BlockClass blockType)
+    {
+      return EnumerateBlocks<IIECPLObject>().Where(block => block.Blocktype == blockType).ToList();
+    }
+
+    /// <inheritdoc />
     public IBLTag FindGlobalConstantByName(string name)
     {
       //Replacing any occurances of quotes since there can be any kinds of quotes present in the symbolname.

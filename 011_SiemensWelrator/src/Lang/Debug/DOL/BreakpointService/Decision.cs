@@ -22,8 +22,8 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
       IFeedbackService feedbackService,
       string messageId,
       string titleId,
-      object[] titleParameters,
-      MessageCellParameters messageCellParameters)
+      object[] titleParameters = null,
+      MessageCellParameters messageCellParameters = null)
       : base(feedbackService, messageId, titleId, titleParameters, messageCellParameters)
     {
     }

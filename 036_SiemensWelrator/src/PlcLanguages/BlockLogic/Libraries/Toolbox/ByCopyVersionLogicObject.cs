@@ -16,6 +16,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
     /// </summary>
     public abstract class ByCopyVersionLogicObject : IByCopyVersionObject
     {
+        protected ByCopyVersionLogicObject(ICoreObject coreObject)
+        {
+            CoreObject = coreObject;
+        }
+
         /// <summary>The core object of the version.</summary>
         public ICoreObject CoreObject { get; set; }
 
