@@ -84,6 +84,14 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The objects linked by the relation; for the children relation also the objects created below this one.</summary>
         public ICoreObjectCollection GetLinkedObjects(RelationId relation, GetLinkedObjectsFlags flags)
         {
+            if ((flags & GetLinkedObjectsFlags.GetReferencingObjects) != 0)
+            {
+                // The other way round: the objects of the context that link to this one through the relation
+                // (through Parent: the objects created under it).
+                IEnumerable<CoreObjectInMemory> objects = (Context as CoreContext)?.Objects ?? Enumerable.Empty<CoreObjectInMemory>();
+                return new CoreObjectCollection(objects.Where(o => relation == CoreObject.Parent ? o.Parent == this
+                    : o.m_Links.TryGetValue(relation, out List<ICoreObject> targets) && targets.Contains(this)).ToList<ICoreObject>());
+            }
             IEnumerable<ICoreObject> linked = m_Links.TryGetValue(relation, out List<ICoreObject> links) ? links : Enumerable.Empty<ICoreObject>();
             if (relation == CoreObject.Children && Context is CoreContext context)
             {

@@ -54,5 +54,7 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         TargetObject = 1 << 18,
         Bracket = 1 << 19,
         CodeElement = 1 << 20,
+        // A reference to a unit's published interface (the data block details look its elements up through it).
+        Interface = 1 << 21,
     }
 }
