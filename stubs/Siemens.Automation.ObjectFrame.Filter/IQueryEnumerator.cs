@@ -1,7 +1,8 @@
-// Stands in for the host framework's object frame queries: the objects a query found, one after another.
+// Stands in for the host framework's object frame queries: the objects a query found, one after another
+// (also enumerable by foreach, from where the enumerator stands).
 namespace Siemens.Automation.ObjectFrame.Filter
 {
-    public interface IQueryEnumerator : System.IDisposable
+    public interface IQueryEnumerator : System.IDisposable, System.Collections.IEnumerable
     {
         ICoreObject Current { get; }
 

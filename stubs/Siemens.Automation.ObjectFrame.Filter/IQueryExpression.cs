@@ -3,5 +3,7 @@ namespace Siemens.Automation.ObjectFrame.Filter
 {
     public interface IQueryExpression
     {
+        /// <summary>The query's named parameters ($name in its text), set before it runs.</summary>
+        QueryParameterCollection Parameters { get; }
     }
 }

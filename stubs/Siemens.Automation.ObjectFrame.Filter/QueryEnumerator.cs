@@ -15,5 +15,13 @@ namespace Siemens.Automation.ObjectFrame.Filter
         public ICoreObject Current => m_Objects.Current;
         public bool MoveNext() => m_Objects.MoveNext();
         public void Dispose() => m_Objects.Dispose();
+
+        public System.Collections.IEnumerator GetEnumerator()
+        {
+            while (MoveNext())
+            {
+                yield return Current;
+            }
+        }
     }
 }

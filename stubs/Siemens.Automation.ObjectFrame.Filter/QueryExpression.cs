@@ -15,7 +15,18 @@ namespace Siemens.Automation.ObjectFrame.Filter
             m_Filter = filter;
         }
 
-        internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters = null)
+        public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
+
+        /// <summary>The values a value query selects of each object (its SELECT list), e.g. "block.ID".</summary>
+        internal string[] Columns { get; set; } = new string[0];
+
+        /// <summary>The objects, with the values set for the query's parameters.</summary>
+        internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects)
+        {
+            return Evaluate(context, startObjects, Parameters.Values);
+        }
+
+        internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters)
         {
             return m_Select.Iterator.Evaluate(context, startObjects).Distinct()
                 .Where(o => !o.IsDeleted && (m_Filter == null || Equals(m_Filter.Expression.Evaluate(o, parameters), true))).ToList();

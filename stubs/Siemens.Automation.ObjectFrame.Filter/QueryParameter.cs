@@ -9,5 +9,8 @@ namespace Siemens.Automation.ObjectFrame.Filter
         }
 
         public string Name { get; }
+
+        /// <summary>The value the parameter has when the query runs.</summary>
+        public object Value { get; set; }
     }
 }

@@ -264,6 +264,15 @@ namespace Siemens.Automation.ObjectFrame
             return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).GetEnumerator());
         }
 
+        public Filter.IQueryExpression CreateQuery(string queryText) => CoreContextQueryExtensions.CreateQuery((ICorePersistence)this, queryText);
+
+        public Filter.IResultReader ExecuteValueQuery(Filter.IQueryExpression query, IEnumerable<ICoreObject> startObjects,
+            GenericAccessMode accessMode = GenericAccessMode.Default, ReaderBehavior behavior = ReaderBehavior.Default)
+        {
+            var expression = (Filter.QueryExpression)query;
+            return new Filter.ValueResultReader(expression.Evaluate(this, startObjects.ToArray()), expression.Columns);
+        }
+
         /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>
         public static int BusinessLogicCookie(string serviceId) => serviceId.Aggregate(17, (h, c) => unchecked(h * 31 + c));
 

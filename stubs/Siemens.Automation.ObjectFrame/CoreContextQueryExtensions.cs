@@ -1,6 +1,8 @@
 // Stand-in for the host framework's object frame: queries given as text ("USING <namespace> SELECT OBJECTS FROM
 // DERIVED(<type>)"), and their objects. The stand-in reads the type of the FROM clause: CoreObject, the base of all,
-// selects every object of the context; another type the objects of that type.
+// selects every object of the context; another type the objects of that type. The SELECT list gives the values
+// of a value query's rows.
+using System.Linq;
 using System.Text.RegularExpressions;
 using Siemens.Automation.ObjectFrame.Filter;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -27,7 +29,11 @@ namespace Siemens.Automation.ObjectFrame
             IObjectTypeInfo type = typeName == null || typeName == nameof(CoreObject) || typeName == typeof(CoreObject).FullName
                 ? null
                 : meta.GetObjectType(typeName);
-            return new QueryExpression(new ObjectReferenceExpression(new TypeIterator(type, true, false)), null);
+            Match select = Regex.Match(queryText ?? string.Empty, @"SELECT\s+(.*?)\s+FROM\s", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            return new QueryExpression(new ObjectReferenceExpression(new TypeIterator(type, true, false)), null)
+            {
+                Columns = select.Success ? select.Groups[1].Value.Split(',').Select(c => c.Trim()).ToArray() : new string[0]
+            };
         }
 
         /// <summary>The objects the query selects from the start objects, as the context fills a collection by default.</summary>

@@ -47,6 +47,13 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache);
 
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
+
+        /// <summary>The query of the text (see <see cref="CoreContextQueryExtensions"/>).</summary>
+        Filter.IQueryExpression CreateQuery(string queryText);
+
+        /// <summary>Runs a value query: a row for each object it selects, with the values its SELECT list names.</summary>
+        Filter.IResultReader ExecuteValueQuery(Filter.IQueryExpression query, System.Collections.Generic.IEnumerable<ICoreObject> startObjects,
+            GenericAccessMode accessMode = GenericAccessMode.Default, ReaderBehavior behavior = ReaderBehavior.Default);
     
         /// <summary>Readies a query for running; queries over the objects in memory need nothing readied.</summary>
         void PrepareQuery(Filter.IQueryExpression query);
