@@ -224,6 +224,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public IAttributeSet TryGetAttributeSet(Type attributeSetType) => GetAttributeSet(attributeSetType, false);
 
+        /// <summary>The context holds all its objects in memory: there is no cluster to load.</summary>
+        public ICoreCluster LoadCluster(ILoadParams loadParams) => null;
+
         public string GetName() => new CoreAttributesInMemory(this).Name;
 
         public Guid Guid { get; } = Guid.NewGuid();

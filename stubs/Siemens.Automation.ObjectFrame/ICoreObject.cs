@@ -77,6 +77,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The attribute set the object already offers, or null.</summary>
         IAttributeSet TryGetAttributeSet(Type attributeSetType);
 
+        /// <summary>Loads the object's cluster from the store, as the parameters say.</summary>
+        ICoreCluster LoadCluster(ILoadParams loadParams);
+
         /// <summary>The object's name (its core attribute Name).</summary>
         string GetName();
 

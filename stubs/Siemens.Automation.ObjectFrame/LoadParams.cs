@@ -4,5 +4,14 @@ namespace Siemens.Automation.ObjectFrame
     public class LoadParams : ILoadParams
     {
         public bool ReturnDeletedObjects { get; set; }
+
+        /// <summary>Whether the objects linked by <see cref="Relations"/> are loaded too.</summary>
+        public bool ExtendedLoad { get; set; }
+
+        /// <summary>The relations followed when a cluster is loaded.</summary>
+        public System.Collections.Generic.IList<Meta.RelationId> Relations { get; } = new System.Collections.Generic.List<Meta.RelationId>();
+
+        /// <summary>How many levels of clusters below the object are loaded.</summary>
+        public int ClusterDepth { get; set; }
     }
 }
