@@ -2,7 +2,7 @@
 // the type information of the interface of a function block.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class FunctionBlockInterface : TypeInfo
+    public class FunctionBlockInterface : FirstLevelTypeInfo
     {
     }
 }

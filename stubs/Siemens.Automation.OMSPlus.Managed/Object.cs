@@ -62,6 +62,12 @@ namespace Siemens.Automation.OMSPlus.Managed
         }
 
         /// <inheritdoc cref="LoadFromFile(string, out Object, StorageReadFlags)"/>
+        public Error LoadFromStream(System.IO.Stream stream, out Object loadedObject)
+        {
+            return LoadFromStream(stream, out loadedObject, default(StorageReadFlags));
+        }
+
+        /// <inheritdoc cref="LoadFromFile(string, out Object, StorageReadFlags)"/>
         public Error LoadFromStream(System.IO.Stream stream, out Object loadedObject, StorageReadFlags flags)
         {
             loadedObject = null;

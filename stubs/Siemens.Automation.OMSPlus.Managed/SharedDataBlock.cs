@@ -2,7 +2,7 @@
 // the type information of a global (shared) data block.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class SharedDataBlock : TypeInfo
+    public class SharedDataBlock : FirstLevelTypeInfo
     {
     }
 }

@@ -9,6 +9,48 @@ namespace Siemens.Automation.OMSPlus.Managed
     {
         public ulong ModificationTime { get; set; }
 
+        readonly List<object> m_Members = new List<object>();
+        bool m_MembersEnded;
+
+        /// <summary>Sets the modification time (the callers store the structure's signature in it).</summary>
+        public Error SetModificationTime(ulong modificationTime)
+        {
+            ModificationTime = modificationTime;
+            return new Error();
+        }
+
+        /// <summary>The additional information flags, as last set.</summary>
+        public Bitset16 AdditionalInfo { get; private set; }
+
+        public Error SetAdditionalInfo(Bitset16 additionalInfo)
+        {
+            AdditionalInfo = additionalInfo;
+            return new Error();
+        }
+
+        /// <summary>Places the type information below the object (a container that does not own it).</summary>
+        public void SetPassiveParent(Object parent)
+        {
+            Parent = parent;
+        }
+
+        /// <summary>Adds a member in order; it fails once the members are ended.</summary>
+        protected Error AddTypeInfoMember(object member)
+        {
+            if (member == null || m_MembersEnded)
+            {
+                return new Error { CodeNumber = 1, DebugInfo = member == null ? "No member to add." : "The members of the type information are ended." };
+            }
+            m_Members.Add(member);
+            return new Error();
+        }
+
+        /// <summary>Ends the adding of members.</summary>
+        public void AddMemberEnd()
+        {
+            m_MembersEnded = true;
+        }
+
         public ulong ReserveDataModified { get; set; }
 
         public uint TComSize { get; set; }

@@ -197,7 +197,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
             // Existing children are removed first, so Init always starts from an empty container.
             Clear();
 
-            Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.TypeInfoContainer typeInfoContainer = new Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.TypeInfoContainer();
+            Automation.OMSPlus.Managed.TypeInfoContainer typeInfoContainer = new Automation.OMSPlus.Managed.TypeInfoContainer();
             Error error = typeInfoContainer.SetObject(m_TypeInfoContainer);
             if (error.Failed)
             {
