@@ -13,6 +13,8 @@ namespace Siemens.Automation.ObjectFrame.Private
         readonly CoreObjectInMemory m_CoreObject;
         readonly AttributeSetId m_AttributeSetId;
 
+        public ICoreObject CoreObject => m_CoreObject;
+
         protected FixedAttributeSet(ICoreObject coreObject, AttributeSetId attributeSetId)
         {
             m_CoreObject = (CoreObjectInMemory)coreObject;

@@ -11,6 +11,8 @@ namespace Siemens.Automation.ObjectFrame
         readonly CoreObjectInMemory m_CoreObject;
         readonly Type m_AttributeSetType;
 
+        public ICoreObject CoreObject => m_CoreObject;
+
         internal GenericAttributeSetInMemory(CoreObjectInMemory coreObject, Type attributeSetType)
         {
             m_CoreObject = coreObject;

@@ -4,5 +4,7 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface IAttributeSet
     {
+        /// <summary>The object the set belongs to.</summary>
+        ICoreObject CoreObject { get; }
     }
 }

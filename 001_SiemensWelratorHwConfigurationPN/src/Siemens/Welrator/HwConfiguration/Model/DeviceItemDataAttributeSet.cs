@@ -14,7 +14,10 @@ namespace Siemens.Welrator.HwConfiguration.Model
         internal DeviceItemDataAttributeSet(ICoreObject coreObject)
         {
             m_Attributes = (IGenericAttributeSet)coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes), false);
+            CoreObject = coreObject;
         }
+
+        public ICoreObject CoreObject { get; }
 
         public string InvariantTypeName => Get<string>(nameof(InvariantTypeName), null);
 
