@@ -16,6 +16,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The attribute values the object is created with, by attribute set (full name) and attribute.</summary>
         public System.Collections.Generic.IDictionary<string, System.Collections.Generic.IDictionary<string, object>> Initializer { get; set; }
 
+        /// <summary>The initial values by attribute set type or name, as callers through the interface hand them.</summary>
+        System.Collections.IDictionary ICreateParams.Initializer { get; set; } = new System.Collections.Hashtable();
+
         /// <summary>The data the created object's business logic initializes itself from, as its creator hands it.</summary>
         public object CustomInitializer { get; set; }
 

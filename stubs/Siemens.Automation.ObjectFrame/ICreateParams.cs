@@ -3,5 +3,16 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICreateParams
     {
+        /// <summary>The attribute values the object is created with, by attribute set (type or name): name and value of each.</summary>
+        System.Collections.IDictionary Initializer { get; set; }
+
+        /// <summary>Whether the name is made unique among the parent's objects.</summary>
+        bool MakeUnique { get; set; }
+
+        /// <summary>Whether the object is transient (not stored).</summary>
+        bool Transient { get; set; }
+
+        /// <summary>The data handed to the object's business logic when it is created.</summary>
+        object CustomInitializer { get; set; }
     }
 }
