@@ -160,6 +160,23 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObjectCollection GetLinkedObjects(RelationId relation) => GetLinkedObjects(relation, GetLinkedObjectsFlags.GetDestObjects);
 
+        /// <summary>The object is itself, never a link to another.</summary>
+        public bool IsLink => false;
+
+        public bool SupportsMultiRelationQuery => true;
+
+        /// <summary>The stand-in's types give no browsing information (names, icons).</summary>
+        public Siemens.Automation.Basics.Browsing.IBrowsableTypeInfo GetBrowsableType() => null;
+
+        /// <summary>The objects linked through the relations of the names, in the order of the names.</summary>
+        public Siemens.Automation.Basics.Browsing.IBrowsableCollection GetRelatedObjects(string[] relationNames, Siemens.Automation.Basics.Browsing.IBrowsingFilter filter,
+            Siemens.Automation.Basics.Browsing.IBrowsingSorter sorter, string[] preloadAttributes = null,
+            Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior collectionBehavior = Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior.None)
+        {
+            var related = relationNames.SelectMany(name => CoreObjectRelationNameExtensions.GetLinkedObjects(this, name).Cast<ICoreObject>()).ToList();
+            return new Siemens.Automation.Basics.Browsing.BrowsableCollection(related, sorter, filter, collectionBehavior);
+        }
+
         /// <summary>Whether the object counts as a device (target) for GetTarget.</summary>
         internal bool IsTarget { get; set; }
 

@@ -14,6 +14,19 @@ namespace Siemens.Automation.ObjectFrame
             return relation == null ? new CoreObjectCollection() : coreObject.GetLinkedObjects(relation.Id, flags);
         }
 
+        public static ICoreObjectCollection GetLinkedObjects(this ICoreObject coreObject, string relationName)
+        {
+            return GetLinkedObjects(coreObject, relationName, GetLinkedObjectsFlags.None);
+        }
+
+        /// <summary>Links the target through the relation of the name; a name no relation has can't be linked through.</summary>
+        public static void AddLink(this ICoreObject coreObject, string relationName, ICoreObject target)
+        {
+            IRelationInfo relation = RelationOf(coreObject, relationName)
+                ?? throw new System.ArgumentException("No relation is named " + relationName + ".", nameof(relationName));
+            coreObject.AddLink(relation.Id, target);
+        }
+
         /// <summary>The object linked through the relation of the name; null where there is none.</summary>
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, string relationName)
         {

@@ -1,11 +1,12 @@
 // Stands in for the host framework's object frame: an object of the model. Its attributes are reached
-// through the attribute sets its type offers; its relations link it to other objects.
+// through the attribute sets its type offers; its relations link it to other objects. It is browsable (its related
+// objects by relation name).
 using System;
 using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreObject
+    public interface ICoreObject : Siemens.Automation.Basics.Browsing.IBrowsable
     {
         ICoreContext Context { get; }
 

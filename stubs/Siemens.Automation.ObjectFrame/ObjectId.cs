@@ -60,6 +60,16 @@ namespace Siemens.Automation.ObjectFrame
             return new ObjectId(ulong.Parse(text, NumberStyles.None, CultureInfo.InvariantCulture));
         }
 
+        /// <summary>The id of the bytes <see cref="ToByteArray"/> gives; other bytes are no id and throw.</summary>
+        public static ObjectId Parse(byte[] bytes)
+        {
+            if (!TryParse(bytes, out ObjectId id))
+            {
+                throw new FormatException("The bytes are no object id.");
+            }
+            return id;
+        }
+
         public static bool TryParse(string text, out ObjectId id)
         {
             bool parsed = ulong.TryParse(text, NumberStyles.None, CultureInfo.InvariantCulture, out ulong value);
