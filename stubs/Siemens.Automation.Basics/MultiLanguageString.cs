@@ -39,6 +39,14 @@ namespace Siemens.Automation.Basics
 
         public object[] Substitutions { get; } = new object[0];
 
+        private string m_Appended = string.Empty;
+
+        /// <summary>Adds the text at the end of the string (in every language).</summary>
+        public void Append(string text)
+        {
+            m_Appended += text;
+        }
+
         public string ResourceId { get; }
 
         /// <summary>What identifies the text: the resource type's full name and the resource id, or the text given as is.</summary>
@@ -53,7 +61,7 @@ namespace Siemens.Automation.Basics
 
         public string ToString(CultureInfo culture)
         {
-            string text = m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty;
+            string text = (m_Text ?? Lookup(culture) ?? ResourceId ?? string.Empty) + m_Appended;
             if (Substitutions.Length == 0)
                 return text;
             object[] values = Array.ConvertAll(Substitutions, s => s is MultiLanguageString inner ? inner.ToString(culture) : s);

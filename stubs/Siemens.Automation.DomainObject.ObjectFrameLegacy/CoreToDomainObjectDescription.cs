@@ -8,7 +8,7 @@ namespace Siemens.Automation.DomainObject.ObjectFrameLegacy
 {
     public class CoreToDomainObjectDescription : ICoreToDomainObjectDescription
     {
-        public CoreToDomainObjectDescription(TypeId coreTypeId, Type[] roles)
+        public CoreToDomainObjectDescription(TypeId coreTypeId, IEnumerable<Type> roles)
         {
             CoreTypeId = coreTypeId;
             Roles = roles ?? new Type[0];

@@ -6,6 +6,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The text that tells what the process does now.</summary>
         string ActionInfo { get; set; }
 
+        /// <summary>The state the process is in (e.g. the user asked to cancel it).</summary>
+        ProcessState ActualProcessState { get; }
+
         /// <summary>Moves the sender's progress on by the step; the sender's progress so far.</summary>
         long IncreaseProgressValue(object sender, long step);
     }
