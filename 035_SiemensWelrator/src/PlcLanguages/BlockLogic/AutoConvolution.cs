@@ -1766,6 +1766,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         UnlinkedChanged = 32812,
         RTSAlive = 32813,
         Program = 32814,
+        CodeModified = CodeModification,
+        LoadRelevantModified = LoadRelevantModification,
     }
 
     /// <summary>

@@ -64,6 +64,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
             }
         }
 
+        /// <summary>Whether the time is the default (unset) time, <c>default(DateTime)</c>.</summary>
+        public static bool IsDefault(this DateTime time)
+        {
+            return time == default(DateTime);
+        }
+
         /// <summary>Converts a PLC time (nanoseconds since 1970-01-01 UTC) to a UTC engineering time.</summary>
         public static DateTime ConvertPLCToESTime(this ulong plcTime)
         {

@@ -6,6 +6,6 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
     public interface ICompileCommonData
     {
         /// <summary>Values the compile steps hand each other by name.</summary>
-        System.Collections.Generic.IDictionary<string, object> Arguments { get; }
+        Siemens.Automation.Basics.NameObjectCollection Arguments { get; }
     }
 }

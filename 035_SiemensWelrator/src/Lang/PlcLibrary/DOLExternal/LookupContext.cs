@@ -23,6 +23,9 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         // Contexts callers name: searching the PLC first and loading the concrete part are what no option changes.
         public const LookupOption SearchPlc = LookupOption.None;
         public const LookupOption LoadConcreteInfo = LookupOption.None;
+        public const LookupOption Import = LookupOption.Import;
+        public const LookupOption IdeMakeBlock = LookupOption.IdeMakeBlock;
+        public const LookupOption DontReuseExistingBlocks = LookupOption.DontReuseExistingBlocks;
 
         // Properties
         public IIECPLObject Block { get; private set; }        

@@ -73,5 +73,10 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         AddToObjectFrame = 1024,
         OnlyInUserLibrary = 2048,
         NoLoadPart = 4096,
+        // The purposes a copy to the PLC is made for (an import, the make of a block in the editor, one that makes new blocks
+        // rather than reusing those there), as the make names them.
+        Import = 0x2000,
+        IdeMakeBlock = 0x4000,
+        DontReuseExistingBlocks = 0x8000,
     }
 }
