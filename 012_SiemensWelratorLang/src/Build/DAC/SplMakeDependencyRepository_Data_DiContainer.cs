@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.Build.DAC
 
         #region SplMakeDependencyDataAccessMapper.IServices
 
-        private ICoreObjectMapper CoreObjectMapper => m_CoreObjectMapper ?? (m_CoreObjectMapper = new CoreObjectMapper(this));
+        internal ICoreObjectMapper CoreObjectMapper => m_CoreObjectMapper ?? (m_CoreObjectMapper = new CoreObjectMapper(this));
 
         ICoreObjectMapper SplMakeDependencyDataAccessMapper.IServices.CoreObjectMapper => CoreObjectMapper;
 

@@ -41,6 +41,9 @@ namespace Siemens.Welrator.Lang.Build.DAC
         ICoreObjectMapper SplMakeStateDataAccessMapper.IServices.CoreObjectMapper
                                                 => m_CoreObjectMapper ?? ( m_CoreObjectMapper = new CoreObjectMapper( this ) );
 
+        /// <summary>The mapper the repository's data access uses (the DLC hands it on).</summary>
+        internal ICoreObjectMapper CoreObjectMapper => ((SplMakeStateDataAccessMapper.IServices)this).CoreObjectMapper;
+
         #endregion SplMakeStateDataAccessMapper.IServices
 
 

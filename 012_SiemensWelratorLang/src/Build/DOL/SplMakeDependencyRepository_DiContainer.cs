@@ -52,6 +52,9 @@ namespace Siemens.Welrator.Lang.Build.DOL
 			}
 		}
 
+		/// <summary>The repository, as the DLC takes it from the container.</summary>
+		internal Lang.Build.DOLInternal.ISplMakeDependencyRepository SplMakeDependencyRepository => ((ISplMakeDependencyRepository_DiContainer)this).SplMakeDependencyRepository;
+
 		ISplMakeDependencyDataAccessMapper SplMakeDependencyRepository.IServices.SplMakeDependencyDataAccessMapper
 		{
 			get

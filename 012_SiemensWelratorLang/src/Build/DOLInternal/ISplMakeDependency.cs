@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal
     /// <summary>
     /// Node in the make dependency graph, with edges in both directions to other dependencies.
     /// </summary>
-    public interface ISplMakeDependency
+    public interface ISplMakeDependency : IDomainObject
     {
         /// <summary>
         /// The id is read-only so callers cannot change the bytes through this property.

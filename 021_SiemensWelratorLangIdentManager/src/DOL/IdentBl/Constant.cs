@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
     internal void ReloadInitInfo()
     {
       // The dirty mark is set on a fresh attribute set that is not kept by this constant.
-      IdentAttributes attributes = new IdentAttributes(null);
+      IdentAttributes attributes = new IdentAttributes();
       attributes.SetDirty(ConstantAttributes.InitInfo);
     }
 

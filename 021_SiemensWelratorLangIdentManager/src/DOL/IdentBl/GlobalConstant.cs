@@ -226,7 +226,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 			}
 			base.CheckInternal(checkDeep);
 
-			var attributes = new IdentAttributes(null);
+			var attributes = new IdentAttributes();
 			attributes.SetDirty(GeneralIdentAttributes.CStyle);
 
 			var tagRef = TagRef;
@@ -489,7 +489,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 			// makes the value block below reparse even when the text is unchanged.
 			if (IdentState == IdentStates.TransparencyInvalid)
 			{
-				var attributes = new IdentAttributes(null);
+				var attributes = new IdentAttributes();
 				attributes.SetDirty(GeneralIdentAttributes.CStyle);
 				IdentState = IdentStates.Valid;
 				forceReCheck = true;

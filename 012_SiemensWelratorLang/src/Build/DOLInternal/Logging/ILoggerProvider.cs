@@ -15,6 +15,6 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.Logging
     /// </summary>
     public interface ILoggerProvider
     {
-        T GetLogger<T>();
+        T GetLogger<T>() where T : class;
     }
 }

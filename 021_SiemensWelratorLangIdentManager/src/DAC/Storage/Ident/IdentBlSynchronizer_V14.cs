@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
         /// </summary>
         public virtual IdentAttributes DetermineIdentChanges(IIdent newIdent, IIdent oldIdent)
         {
-            IdentAttributes identDirty = new IdentAttributes(null);
+            IdentAttributes identDirty = new IdentAttributes();
             // Order matters in the comparison: the same locations in another order count as a
             // change.
             if (!oldIdent.Locations.SequenceEqual(newIdent.Locations))
