@@ -22,6 +22,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Welrator.Lang.BlockInterface.Core.Structural;
 using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
+using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
 {

@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair;
 
 internal class CheckRepairStructDepth

@@ -228,5 +228,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DB_NoSection = NoSection,
         BlockInterfaceInOut = InOut,
         Elementary = 201,
+        // Sections the interface's checks tell apart (statics of a standard block, the range check sections, the sections of
+        // named values).
+        StaticVariables = 202,
+        ArgumentRangeCheck = 203,
+        StaticRangeCheckOut = 204,
+        PublicVN = 205,
+        Vn = 206,
     }
 }

@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.SubParts
 {

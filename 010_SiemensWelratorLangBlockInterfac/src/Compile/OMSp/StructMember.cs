@@ -4,7 +4,7 @@ using Siemens.Automation.OMSPlus.Managed;
 using IMember = Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
-using MemoryLayout = Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout.MemoryLayout;
+using MemoryLayout = Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
 {

@@ -1875,7 +1875,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
          return state;
       }
 
-      public void ReadMessages( bool initial = false )
+      public void ReadMessages( bool force = false )
       {
          var errorStore = m_StorageManager.ErrorStore;
          var realRoot = m_StorageManager.RealRootObject;
@@ -1896,9 +1896,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
          }
 
          int undoVersion = xmlReader.ParseIntAttribute("UndoVersion");
-         // Outside the initial read, an unchanged undo version means the stored messages are
+         // Unless forced (the initial read), an unchanged undo version means the stored messages are
          // already loaded.
-         if (!initial && errorStore.UndoVersion == undoVersion)
+         if (!force && errorStore.UndoVersion == undoVersion)
             return; // have no changes!
 
          errorStore.PrepareReload();
@@ -1914,7 +1914,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                // When undo brings back a missing type dependency in a declaration that is not an
                // instance DB, lines that no longer refer to a named value type have their block
                // link cleared.
-               if (!initial && BlockInterfaceContext.IsUndoActive && msg.FeedbackMessageId == "MsgTypeDependencyNoLongerExists" && 
+               if (!force && BlockInterfaceContext.IsUndoActive && msg.FeedbackMessageId == "MsgTypeDependencyNoLongerExists" && 
                   !m_StorageManager.Declaration.IsInstanceDB)
                {
                   // Undo changed a type to NamedValueType :-( revert to non NamedValue :O  --> reset to output of version element will never match with

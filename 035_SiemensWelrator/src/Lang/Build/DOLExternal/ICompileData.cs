@@ -7,5 +7,11 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
     {
         /// <summary>The object the compile was started on (a device, a controller ...).</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CompileBase { get; }
+
+        /// <summary>The objects the user selected to compile.</summary>
+        System.Collections.Generic.IList<Siemens.Automation.ObjectFrame.ICoreObject> SelectedObjectsToCompile { get; }
+
+        /// <summary>The kind of compile asked for (e.g. software only, or all), as the command names it.</summary>
+        string CompileType { get; }
     }
 }

@@ -57,5 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout
         StandardAccess = 40,
         TypeSafe = 41,
         Integrated = 42,
+        // The non-optimized (standard) layout, as the type information's offsets name it.
+        NonOptimized = Nena,
     }
 }

@@ -31,6 +31,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
             return WorkingContextExtensionFacade.Instance.TryLoadDlc<T>(workingContext, dlcServiceId);
         }
 
+        /// <summary>The DLCs of the context that offer a T.</summary>
+        public static System.Collections.Generic.IEnumerable<T> LoadDlcs<T>(this IWorkingContext workingContext) where T : class
+        {
+            return WorkingContextExtensionFacade.Instance.LoadDlcs<T>(workingContext);
+        }
+
         /// <summary>Whether the context runs under a test application.</summary>
         public static bool IsUnderTest(this IWorkingContext workingContext)
         {

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.TIA.MakeWorkflow.CompilerRunne
     /// </summary>
     public interface IEntityCompiler
     {
+        /// <summary>Compiles the entity (in the background) and gives the result to be synchronized.</summary>
+        Siemens.Welrator.Lang.Build.DOLInternal.EntityCompiler.CompileResult Compile();
     }
 }
