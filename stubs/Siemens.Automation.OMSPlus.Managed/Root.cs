@@ -14,9 +14,10 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The client sessions of the root.</summary>
         public ClientSessionContainer ClientSessionContainer { get; } = new ClientSessionContainer();
 
-        public void StartClient()
+        public Error StartClient()
         {
             IsClientStarted = true;
+            return new Error();
         }
 
         public void StopClient()
