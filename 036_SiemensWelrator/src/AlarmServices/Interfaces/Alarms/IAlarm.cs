@@ -15,7 +15,7 @@ namespace Siemens.Welrator.AlarmServices.Interfaces.Alarms
         string Name { get; }
 
         /// <summary>The member path the alarm belongs to, outermost multi-instance first.</summary>
-        IList<string> NameParts { get; }
+        string[] NameParts { get; }
 
         T GetService<T>() where T : class;
 
