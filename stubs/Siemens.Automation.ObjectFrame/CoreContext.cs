@@ -91,6 +91,7 @@ namespace Siemens.Automation.ObjectFrame
         {
             if (!coreObject.IsTransient && (m_Objects.ContainsKey(coreObject.Id) || changes.IsDeleted))
             {
+                coreObject.IsModified = true;
                 Operation(() =>
                 {
                     m_NotificationService.Raise(coreObject, changes);

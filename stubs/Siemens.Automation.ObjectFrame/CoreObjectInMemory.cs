@@ -235,6 +235,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsDeleted { get; internal set; }
 
+        /// <summary>Objects in memory are saved nowhere: one created or changed in its context stays modified.</summary>
+        public bool IsModified { get; internal set; }
+
         public bool IsDeleting => false;
 
         public bool IsValid => !IsDeleted;

@@ -23,6 +23,6 @@ namespace Siemens.Automation.ObjectFrame
             set => m_Texts[culture] = value;
         }
 
-        public System.Collections.Generic.IEnumerable<System.Globalization.CultureInfo> GetAllCultures() => new System.Collections.Generic.List<System.Globalization.CultureInfo>(m_Texts.Keys);
+        public System.Globalization.CultureInfo[] GetAllCultures() => new System.Collections.Generic.List<System.Globalization.CultureInfo>(m_Texts.Keys).ToArray();
     }
 }

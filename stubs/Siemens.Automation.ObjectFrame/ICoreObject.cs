@@ -42,6 +42,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Whether the object was deleted, or is being deleted.</summary>
         bool IsDeleted { get; }
 
+        /// <summary>Whether the object was created or changed since the project was last saved.</summary>
+        bool IsModified { get; }
+
         bool IsDeleting { get; }
 
         /// <summary>Whether the object may still be used (it was not deleted).</summary>

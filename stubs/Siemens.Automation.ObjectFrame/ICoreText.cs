@@ -14,6 +14,6 @@ namespace Siemens.Automation.ObjectFrame
         string this[System.Globalization.CultureInfo culture] { get; set; }
 
         /// <summary>The languages the text has a text in.</summary>
-        System.Collections.Generic.IEnumerable<System.Globalization.CultureInfo> GetAllCultures();
+        System.Globalization.CultureInfo[] GetAllCultures();
     }
 }

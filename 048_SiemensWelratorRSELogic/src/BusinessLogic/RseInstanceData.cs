@@ -445,7 +445,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                 if (m_SettingsProxy.RseCpuSettingsCoreObject == null)
                     return null;
 
-                return (ICoreObject)m_SettingsProxy.RseCpuSettingsCoreObject.TheObject;
+                return (ICoreObject)((IRSECoreObject)m_SettingsProxy.RseCpuSettingsCoreObject).TheObject;
             }
             set
             {

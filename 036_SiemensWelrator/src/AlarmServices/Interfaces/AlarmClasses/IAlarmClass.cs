@@ -5,7 +5,7 @@ namespace Siemens.Welrator.AlarmServices.Interfaces.AlarmClasses
     {
         string Name { get; }
 
-        bool Acknowledgement { get; }
+        bool Acknowledgement { get; set; }
 
         /// <summary>The number that tells the class apart in the project.</summary>
         int GlobalId { get; }
