@@ -21,5 +21,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Sets a new reference with the given uid and ident for the given operand number.
         /// </summary>
         bool SetOperand(int operandNumber, int uid, IIdent ident);
+
+        /// <summary>Writes the statement as XML.</summary>
+        bool GetXml(System.Xml.XmlWriter writer);
     }
 }

@@ -30,5 +30,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>Removes every statement of the list.</summary>
         void ClearStatements();
+
+        /// <summary>The local stack the compiled statements need at most.</summary>
+        uint MaxLStack { get; }
     }
 }

@@ -1353,5 +1353,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         NO_OP = 1411,
         O_CALL = 1412,
         O_CC = 1413,
+        // The bracket openings under the names the plus sequences give them.
+        AND_BRACKET_OPEN = A_BRACKET,
+        OR_BRACKET_OPEN = O_BRACKET,
+        EXCLUSIVE_OR_BRACKET_OPEN = X_BRACKET,
+        EXCLUSIVE_OR_NOT_BRACKET_OPEN = XN_BRACKET,
+        AND_NOT_BRACKET_OPEN = AN_BRACKET,
+        OR_NOT_BRACKET_OPEN = ON_BRACKET,
     }
 }

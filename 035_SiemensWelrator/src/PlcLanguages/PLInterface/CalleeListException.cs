@@ -19,5 +19,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         public CalleeListException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        protected CalleeListException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+        }
     }
 }

@@ -33,5 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SymbolicBytesRestOfBitAddressed = 15,
 		TypeSafe = 16,
 		Unknown = 17,
+		// The local stack of the statements' temporary slots (TSL), as the virtual-to-TSL pass places them.
+		TSL = 18,
 	}
 }

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory;
+using LocalStackStorageType = Siemens.Welrator.PlcLanguages.PLInternal.LocalStackStorageType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

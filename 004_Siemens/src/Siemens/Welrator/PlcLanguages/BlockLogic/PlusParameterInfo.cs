@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.MC7plus.Internal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using TypeClass_e = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 #endregion
 

@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLInternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using TypeClass_e = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

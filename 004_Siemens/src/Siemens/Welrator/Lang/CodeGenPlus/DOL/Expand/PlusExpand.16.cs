@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			INativeIdent parameterPointer = NewCallPointer(formalParameter.NativeLocation);
 			// The block index alone is enough to compute the actual's address, so the offset
 			// passed is 0.
-			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, newAnyLocalIdent, NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, granted: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
+			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, newAnyLocalIdent, NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0, granted: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
 			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 10, parameterPointer, newAnyLocalIdent));
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(parameterPointer, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
         }//End of ExpSequence84
@@ -464,7 +464,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			INativeIdent formalParameterNativeLocation = NewCallPointer(formalParameter.NativeLocation);
 			// The actual ANY is copied by reference into the formal's slot in the call instance,
 			// addressed via its block index with offset 0.
-			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0L, granted: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
+			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Any, NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewBlockPtrIndirectConstOffset(actualParameter.NativeLocation, 0, granted: true, PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea), actualParameter.IsByteBool)));
 			ExpandedLinkList.AddPStmntCopyIn(CreateADDOFF(formalParameterNativeLocation, NewCallPtrOwnInst(formalParameter.ParameterArea), formalParameter.Offset));
 			ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(formalParameterNativeLocation, PlusExpandUtilities.SimpleTypeToRid(TypeClass.Any), actualParameter.GetPenaltyBytes()));
         }//End of ExpSequence81
