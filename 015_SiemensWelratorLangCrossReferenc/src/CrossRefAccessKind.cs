@@ -232,5 +232,8 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         CR_REF = 218,
         DeclarationOnly = 219,
         NoneDefault = 220,
+        // Kinds the STL compiler and syntax check name (values after the highest).
+        UserDatablockReference = 221,
+        Dereference = 222,
     }
 }

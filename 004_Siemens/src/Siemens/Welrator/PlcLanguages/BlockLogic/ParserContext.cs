@@ -56,6 +56,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.NamedValueTypes.TIA;
 using Siemens.Welrator.Lang.Toolbox.Tia.Blocks.Naming;
 using BlockId = Siemens.Welrator.Lang.Blocks.BlockId;

@@ -27,6 +27,7 @@ using Siemens.Welrator.Lang.Compiler.Plus.CalleeList;
 using Siemens.Welrator.Lang.CpuSpecialties;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal.Core;
 using Siemens.Welrator.Lang.CrossReference.DOLInternal;
+using CrossRefAccessKind = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.Lang.GeneratedCode.IL;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
@@ -960,7 +961,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			IXRefDataBaseSynchronization iXRefDataBaseSynchronization = dlcLocater.LoadDlc<IXRefDataBaseSynchronization>(DlcIds.Iecpl.CrossRef.XRefDataBaseSynchronization);
 			makeContext.Add(iXRefDataBaseSynchronization.EnableXRefSynchronisationOnIdentAdaption());
 			ISplSwUnitServiceFactory commonService2 = dlcLocater.GetCommonService<ISplSwUnitServiceFactory>();
-			ISplSwUnitAccessibilityCheck splSwUnitService = commonService2.GetSplSwUnitService<ISplSwUnitAccessibilityCheck>(pLC.ControllerTarget);
+			ISplSwUnitAccessibilityCheck splSwUnitService = commonService2.GetSplUnitService<ISplSwUnitAccessibilityCheck>(pLC.ControllerTarget);
 			ISplSwUnitAccessibilityCheckCache splSwUnitAccessibilityCheckCache = splSwUnitService?.GetService<ISplSwUnitAccessibilityCheckCache>();
 			if (splSwUnitAccessibilityCheckCache != null)
 			{

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
         public uint OffsetOwnSymbols;
 
         /// <summary>The temporary local holding the caller offset; null until expanded.</summary>
-        public IIdent CallerOffset;
+        public IInterfaceAccess CallerOffset;
 
         /// <summary>The temporary local holding the own symbols; null until expanded.</summary>
         public IInterfaceAccess OwnSymbols;
