@@ -6,8 +6,9 @@ namespace Siemens.Automation.Basics.Collections.Generic
     public class PEDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
         public PEDictionary() { }
-        public PEDictionary(int capacity) : base(capacity) { }
+        public PEDictionary(int initCap) : base(initCap) { }
         public PEDictionary(IDictionary<TKey, TValue> items) : base(items) { }
         public PEDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
+        public PEDictionary(IDictionary<TKey, TValue> items, IEqualityComparer<TKey> comparer) : base(items, comparer) { }
     }
 }

@@ -1,3 +1,5 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
+using DataBlockRootType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -1426,7 +1428,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		protected void SetBlockType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockType)
 		{
 			m_BlockType = blockType;
-			GeneralBlockSourceData.BlockType = blockType;
+			GeneralBlockSourceData.BlockType = blockType.ToBlockType();
 		}
 
 		/// <summary>
@@ -1440,7 +1442,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// kept.
 				if (m_BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Unknown)
 				{
-					m_BlockType = GeneralBlockSourceData.BlockType;
+					m_BlockType = GeneralBlockSourceData.BlockType.ToBlockClass();
 				}
 
 				return m_BlockType;
@@ -1828,7 +1830,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			get
 			{
-				return GeneralBlockSourceData.CompileArtifacts;
+				return GeneralBlockSourceData.CompileArtifacts.ToChangeState();
 			}
 			set
 			{
@@ -1852,7 +1854,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					}
 					// Graph-family languages need a block-level make. All other languages only
 					// need the body remade.
-					if (MakeUtilities.IsGraphLanguageFamily(GeneralBlockSourceData.BlockLanguage))
+					if (MakeUtilities.IsGraphLanguageFamily(GeneralBlockSourceData.BlockLanguage.ToBlockHandlingLanguage()))
 					{
 						SetMakeBlock();
 					}
@@ -1893,7 +1895,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			set
 			{
-				CurrentChangeState = value.AsCompileNeededFor();
+				CurrentChangeState = value.AsCompileNeededFor().ToChangeState();
 			}
 		}
 

@@ -33,7 +33,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SymbolicBytesRestOfBitAddressed = 15,
 		TypeSafe = 16,
 		Unknown = 17,
+		// A bit of the L-stack, as the FLD diagrams' temporary idents (020) name it.
+		Bit = 18,
 		// The local stack of the statements' temporary slots (TSL), as the virtual-to-TSL pass places them.
-		TSL = 18,
+		TSL = 19,
 	}
 }

@@ -1593,5 +1593,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     XASSIGN_BOOL = 1583,
     COPY_S_SM = 1584,
     NADDR_GRANT_DB = 1585,
+    // As the FLD diagrams' move generation (020) names them.
+    BLKMOVE_STFL = 1586,
+    BLK = 1587,
+    MOVE_WCHAR = 1588,
     }
 }
