@@ -64,14 +64,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             }
             return new DlcLocater(GetWorkingContext(contextBoundObject));
         }
-        /// <summary>
-        /// The unit service of the type for the object, as <see cref="Extensions.CoreExtensionFacade.GetUnitService{T}"/> gives it
-        /// (null for null, deleted and TRef objects).
-        /// </summary>
-        public static T GetUnitService<T>(this ICoreObject coreObject) where T : class, Siemens.Welrator.Lang.ProgUnit.DOLExternal.ISwUnitBase
-        {
-            return ((Extensions.ICoreExtensionServiceFacade)Extensions.CoreExtensionFacade.Instance).GetUnitService<T>(coreObject);
-        }
         public static T LoadDlc<T>(this ICoreObject coreObject, string dlcServiceId) where T : class
         {
             // LoadDlc and GetCommonService go through a locator bound to the object's working
