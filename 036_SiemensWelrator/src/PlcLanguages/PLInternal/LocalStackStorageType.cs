@@ -35,5 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		Unknown = 17,
 		// A bit of the L-stack, as the FLD diagrams' temporary idents (020) name it.
 		Bit = 18,
+		// The local stack of the statements' temporary slots (TSL), as the virtual-to-TSL pass places them.
+		TSL = 19,
 	}
 }
