@@ -7,17 +7,17 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="dlcId"/>, attached on first load; null when no DLC has the id.</summary>
         object Load(string dlcId);
 
-        /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or with <paramref name="throwOnError"/> an exception.</summary>
-        IDlc Load(string serviceId, bool throwOnError);
+        /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or for a required service (<paramref name="isRequiredService"/>) an exception.</summary>
+        IDlc Load(string serviceId, bool isRequiredService);
 
         /// <summary>As Load(serviceId, throwOnError), of the version given.</summary>
         IDlc Load(string serviceId, string dlcVersion, bool throwOnError);
 
         /// <summary>The DLCs that offer one of the filter's interfaces, loaded (an empty array when none does).</summary>
-        IDlc[] Load(DlcLoadFilter filter, bool loadOnlyMetaData = false);
+        IDlc[] Load(IInterfaceFilter filter, bool loadOnlyMetaData = false);
 
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
-        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(DlcLoadFilter filter);
+        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
 
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);

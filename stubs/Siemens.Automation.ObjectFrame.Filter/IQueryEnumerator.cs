@@ -2,9 +2,12 @@
 // (also enumerable by foreach, from where the enumerator stands).
 namespace Siemens.Automation.ObjectFrame.Filter
 {
-    public interface IQueryEnumerator : System.IDisposable, System.Collections.IEnumerable
+    public interface IQueryEnumerator : System.IDisposable, System.Collections.Generic.IEnumerable<ICoreObject>
     {
         ICoreObject Current { get; }
+
+        /// <summary>How many objects the query found.</summary>
+        int Count { get; }
 
         bool MoveNext();
     }

@@ -10,7 +10,7 @@ namespace Siemens.Automation.ObjectFrame.Filter
 
         public string Name { get; }
 
-        /// <summary>The value the parameter has when the query runs.</summary>
+        /// <summary>The value the query runs with.</summary>
         public object Value { get; set; }
     }
 }

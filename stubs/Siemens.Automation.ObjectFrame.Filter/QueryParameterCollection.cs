@@ -1,7 +1,6 @@
-// Stands in for the host framework's object frame queries: the named parameters of a query and the values set for
-// them before it runs (a parameter is made when it is first named).
+// Stands in for the host framework's object frame queries: the parameters of a query by name, whose values
+// are set before it runs.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Siemens.Automation.ObjectFrame.Filter
 {
@@ -9,6 +8,7 @@ namespace Siemens.Automation.ObjectFrame.Filter
     {
         readonly Dictionary<string, QueryParameter> m_Parameters = new Dictionary<string, QueryParameter>();
 
+        /// <summary>The parameter of that name; a new one with no value on first use.</summary>
         public QueryParameter this[string name]
         {
             get
@@ -21,6 +21,14 @@ namespace Siemens.Automation.ObjectFrame.Filter
             }
         }
 
-        internal IDictionary<string, object> Values => m_Parameters.Values.ToDictionary(p => p.Name, p => p.Value);
+        internal IDictionary<string, object> Values()
+        {
+            var values = new Dictionary<string, object>();
+            foreach (QueryParameter parameter in m_Parameters.Values)
+            {
+                values[parameter.Name] = parameter.Value;
+            }
+            return values;
+        }
     }
 }

@@ -232,7 +232,7 @@ namespace Start.Entries
 
             IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
 
-            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(DlcLoadFilter filter)
+            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
             {
                 Host.Load();
                 var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
@@ -241,7 +241,7 @@ namespace Start.Entries
             }
 
             /// <summary>The start loads each DLC whole, also where only its meta data is asked for.</summary>
-            IDlc[] IDlcManager.Load(DlcLoadFilter filter, bool loadOnlyMetaData)
+            IDlc[] IDlcManager.Load(IInterfaceFilter filter, bool loadOnlyMetaData)
             {
                 return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).OfType<IDlc>().ToArray();
             }
@@ -263,6 +263,56 @@ namespace Start.Entries
                 dlc = Get<T>();
                 return dlc != null;
             }
+
+            /// <summary>A service added to the context under its type, else one the start handed in or a DLC loaded
+            /// that is of that type.</summary>
+            public object GetService(Type serviceType)
+            {
+                lock (s_Lock)
+                {
+                    if (m_AddedServices.TryGetValue(serviceType, out object service))
+                    {
+                        if (service is System.ComponentModel.Design.ServiceCreatorCallback create)
+                        {
+                            m_AddedServices[serviceType] = service = create(this, serviceType);
+                        }
+                        return service;
+                    }
+                    return s_Services.FirstOrDefault(serviceType.IsInstanceOfType) ?? s_Loaded.Values.FirstOrDefault(serviceType.IsInstanceOfType);
+                }
+            }
+
+            readonly Dictionary<Type, object> m_AddedServices = new Dictionary<Type, object>();
+
+            public void AddService(Type serviceType, object serviceInstance)
+            {
+                lock (s_Lock)
+                {
+                    m_AddedServices.Add(serviceType, serviceInstance);
+                }
+            }
+
+            public void AddService(Type serviceType, object serviceInstance, bool promote) => AddService(serviceType, serviceInstance);
+
+            public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback) => AddService(serviceType, (object)callback);
+
+            public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback, bool promote) => AddService(serviceType, (object)callback);
+
+            public void RemoveService(Type serviceType)
+            {
+                lock (s_Lock)
+                {
+                    m_AddedServices.Remove(serviceType);
+                }
+            }
+
+            public void RemoveService(Type serviceType, bool promote) => RemoveService(serviceType);
+
+            public bool TryGet<T>(string serviceId, out T dlc) where T : class
+            {
+                dlc = Get<T>(serviceId);
+                return dlc != null;
+            }
         }
 
         sealed class MetaInfo : IDlcMetaInfo
@@ -278,6 +328,9 @@ namespace Start.Entries
 
             /// <summary>The start reads no registrations, so it knows no keywords.</summary>
             public IEnumerable<string> KeywordsEnumerable => Enumerable.Empty<string>();
+
+            /// <summary>The start keeps one instance per service id.</summary>
+            public DlcMode Mode => DlcMode.Singleton;
         }
 
         /// <summary>The classes that can be loaded: those of the parts and of the framework stand-ins (those that implement a

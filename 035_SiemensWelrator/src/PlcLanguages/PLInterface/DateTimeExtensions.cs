@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
             }
         }
 
-        /// <summary>Whether the time is the default (unset) time, <c>default(DateTime)</c>.</summary>
+        /// <summary>Whether the time is the default value of a time (none was set).</summary>
         public static bool IsDefault(this DateTime time)
         {
             return time == default(DateTime);
