@@ -84,6 +84,7 @@ using ParentSpecificStatement = Siemens.Welrator.Lang.IdentManager.DOLExternal.I
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using XmlConvert = Siemens.Welrator.PlcLanguages.XmlUtilities.XmlConvert;
+using static Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IdentManagerStaticHelper;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
 {

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Service.Eventing
     /// </summary>
     public interface IChangeInfoNamedValue : IChangeInfoBase
     {
+        /// <summary>The named value that changed.</summary>
+        DomainObjects.INamedValue NamedValue { get; }
     }
 }

@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         public ushort count;
         public S7Pointer pointer_val;
 
+        /// <summary>The empty ANY pointer (all its fields zero).</summary>
+        public static readonly S7Any Null = default(S7Any);
+
         /// <summary>The ANY pointer as the PLC holds it (ten bytes): syntax id, data type, repetition count (a word), then the pointer, most significant byte first.</summary>
         public byte[] GetBytesBigEndian()
         {
