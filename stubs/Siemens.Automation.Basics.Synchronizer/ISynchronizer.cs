@@ -10,5 +10,8 @@ namespace Siemens.Automation.Basics.Synchronizer
 
         /// <summary>A barrier that keeps other jobs out while the job runs; released by disposing it.</summary>
         IJobBarrier CreateJobBarrierExclusion(int jobId);
+
+        /// <summary>Calls the callback (with the state) once the handle is signalled or the timeout (ms, -1 none) passes.</summary>
+        System.Threading.RegisteredWaitHandle RegisterWaitForSingleObject(System.Threading.WaitHandle waitObject, System.Threading.WaitOrTimerCallback callback, object state, int millisecondsTimeout, bool executeOnlyOnce);
     }
 }

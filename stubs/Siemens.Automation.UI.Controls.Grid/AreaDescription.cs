@@ -45,5 +45,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         public static readonly object[] AllColumns = { new object() };
 
         public static readonly object TopRow = new object();
+
+        /// <summary>Stands for the grid's default row (where rows are added when no other row is given).</summary>
+        public static readonly object DefaultRow = new object();
     }
 }

@@ -47,6 +47,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Adds a column after the others.</summary>
         public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash) => AddColumn(columnIdent, memberName, comboHash, ColumnType.Value);
 
+        /// <summary>Adds a value column after the others, with no combo box items.</summary>
+        public void AddColumn(string columnIdent, string memberName) => AddColumn(columnIdent, memberName, null, ColumnType.Value);
+
         /// <summary>Adds a column after the others: a value column, or the column the rows are anchored to (the row header's).</summary>
         public void AddColumn(string columnIdent, string memberName, ItemHashtable comboHash, ColumnKind columnKind) =>
             AddColumn(columnIdent, memberName, comboHash, columnKind == ColumnKind.RowAnchor ? ColumnType.RowHeaderAreaColumType : ColumnType.Value);
