@@ -15,6 +15,12 @@ namespace Siemens.Automation.CommonServices.Library
             m_Values.Add(identifierName, value);
         }
 
+        /// <summary>Gives the name a new dependency value.</summary>
+        public void Update(string identifierName, DependencyIdentifierValue value)
+        {
+            m_Values[identifierName] = value;
+        }
+
         public bool TryFind(string identifierName, out DependencyIdentifierValue value)
         {
             return m_Values.TryGetValue(identifierName, out value);

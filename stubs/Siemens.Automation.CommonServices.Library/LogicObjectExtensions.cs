@@ -51,7 +51,13 @@ namespace Siemens.Automation.CommonServices.Library
         /// <summary>The instances of the version that stand below the container (a device, a folder).</summary>
         public static IEnumerable<IInstanceObject> GetInstancesInside(this IVersionObject version, IBrowsable container)
         {
-            return version.GetInstancesInProject().Where(instance => IsBelow(instance.CoreObject, container as ICoreObject)).ToList();
+            return version.GetInstancesInside(container as ICoreObject);
+        }
+
+        /// <summary>The instances of the version that stand below the container's core object.</summary>
+        public static IEnumerable<IInstanceObject> GetInstancesInside(this IVersionObject version, ICoreObject container)
+        {
+            return version.GetInstancesInProject().Where(instance => IsBelow(instance.CoreObject, container)).ToList();
         }
 
         /// <summary>The versions that depend on the version.</summary>

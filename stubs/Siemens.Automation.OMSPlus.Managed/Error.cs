@@ -22,7 +22,8 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         public string DebugInfo { get; set; }
 
-        public string ErrorSource { get; set; }
+        /// <summary>The number of the part of the device that reported the error (its callers compare it with their source numbers).</summary>
+        public byte ErrorSource { get; set; }
 
         public GenericErrorCode GenericCode { get; set; }
 
