@@ -27,6 +27,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>   Name of the customer type part. </summary>
         private const string s_CustomerTypePartName = "CustomerTypePartName";
 
+        /// <summary>   The roles a dependency can have; None names a dependency on the main visible part. </summary>
+        public enum DependencyRoleDefinition
+        {
+            None,
+        }
+
         #region ILibraryDependencyHelper
 
         /// <summary>

@@ -930,6 +930,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         }
 
         /// <summary>
+        /// Check whether the given core object type was originally a System type, and give the system object it derives from.
+        /// </summary>
+        public static bool IsDerivedFromSystem(ICoreObject coreObject, out ICoreObject systemObject)
+        {
+            if (coreObject == null)
+                throw new ArgumentNullException(nameof(coreObject));
+
+            systemObject = coreObject.GetLinkedObject(CoreObject.IsDerivedFrom.Id);
+            return systemObject != null;
+        }
+
+        /// <summary>
         /// Name of the expando attribute that keeps a user library element's type information (written on export).
         /// </summary>
         private const string s_InfoAboutIsUserLibraryElementAttributeName = "InfoAboutIsUserLibraryElement";

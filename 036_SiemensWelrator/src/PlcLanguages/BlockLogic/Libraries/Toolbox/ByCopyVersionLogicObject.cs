@@ -41,6 +41,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
             }
         }
 
+        /// <summary>The versions the version's core object links to as its dependencies, whatever their state.</summary>
+        protected IEnumerable<IVersionObject> GetDependenciesFromObjectFrame() => GetDependencies();
+
+        /// <summary>The versions whose core objects link to this one as a dependency.</summary>
+        protected IEnumerable<IVersionObject> GetDependentsFromObjectFrame() => this.GetDependents();
+
+        /// <summary>Links the version to one more version it depends on.</summary>
+        protected void AddDependencyVersion(IVersionObject dependencyVersion)
+        {
+            CoreObject.AddLink(CoreLibraryType.DependsOn, dependencyVersion.CoreObject);
+        }
+
+        /// <summary>The instance of the version already standing in the device; false when there is none.</summary>
+        protected bool TryGetExistingInstanceInsideDevice(ICoreObject device, out IInstanceObject instance)
+        {
+            instance = System.Linq.Enumerable.FirstOrDefault(this.GetInstancesInside(device));
+            return instance != null;
+        }
+
         /// <summary>The identity of the version, from its version attributes.</summary>
         public Guid Guid => CoreObject.GetAttributeSet<Siemens.Automation.CommonServices.Library.Model.IVersionInfo>().VersionGuid;
 

@@ -407,7 +407,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
             {
                 ResponseExtensionContainer container = new ResponseExtensionContainer();
                 container.SetObject(responseExtensionObject);
-                container.GetResopnseExtensions(ref extensions);
+                container.GetResponseExtensions(ref extensions);
                 if (extensions != null && extensions.Length > 0)
                 {
                     errorExtension = extensions[0];
