@@ -6,5 +6,7 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel
 	/// </summary>
 	public interface ISymbol
 	{
+		/// <summary>The declaration the symbol stands in.</summary>
+		Declaration.IDeclaration ParentDeclaration { get; }
 	}
 }

@@ -20,5 +20,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 
 		/// <summary>Where the declaration stands: the formatted object id of the object that holds it.</summary>
 		string Location { get; }
+
+		/// <summary>The symbols that refer to the declaration.</summary>
+		System.Collections.Generic.IEnumerable<ISymbol> ReferencedBy { get; }
 	}
 }
