@@ -631,7 +631,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                                 LoadAdditionalObjects(versionInstanceData);
                             }
 
-                            identManagerCallerBlock.TryRelinkIdentFromSourceToTarget(
+                            ((IIdentManagerTypeLibrary)identManagerCallerBlock).TryRelinkIdentFromSourceToTarget(
                                 typeOperand,
                                 versionInstanceData.SourceInstance.CoreObject,
                                 versionInstanceData.TargetInstance.CoreObject);
@@ -679,7 +679,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
                                     if (isLibraryTypeIdentRelevant)
                                     {
-                                        identManagerCallerBlock.TryRelinkIdentFromSourceToTarget(typeOperand, copyOfSourceAdditionalObject, copyOfTargetAdditionalObject);
+                                        ((IIdentManagerTypeLibrary)identManagerCallerBlock).TryRelinkIdentFromSourceToTarget(typeOperand, copyOfSourceAdditionalObject, copyOfTargetAdditionalObject);
                                     }
                                 }
                             }

@@ -407,7 +407,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         private Boolean CanNavigateToCallInInterfaceOfUserObject(ICoreObject calleeCoreObject, PEDictionary<ICoreObject, Boolean> canNavigateToCallerUserObjectHt)
         {
             Boolean returnValue = false;
-            var usagesInInterface = IecplUtilities.GetIECPLObject(calleeCoreObject).BlockInterface.EnumerateBlocksWhereInterfaceIsUsedInProject();
+            var usagesInInterface = ((Siemens.Welrator.Lang.BlockInterface.DOLInternal.Services.IBlockInterfaceXRefSupport)IecplUtilities.GetIECPLObject(calleeCoreObject).BlockInterface).EnumerateBlocksWhereInterfaceIsUsedInProject();
             var calleeInstance = IecplLibraryTypeHelper.GetByCopyInstanceObjectFromInstanceCoreObject(calleeCoreObject);
             var usagesCloneDependents = calleeInstance.GetDependents().Select(x => IecplUtilities.GetIECPLObject(x.CoreObject));
             var usages = usagesInInterface.Union(usagesCloneDependents);
@@ -574,7 +574,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             if (!m_DefaultMaxInstances.ContainsKey(defaultInstanceTypeGuid))
                 SetDefaultOrMaxInstanceObject(unusedInstanceCoreObject);
 
-            var bodyUsers = IecplUtilities.GetIECPLObject(unusedInstanceCoreObject).BlockInterface.EnumerateBlocksWhereInterfaceIsUsedInProject();
+            var bodyUsers = ((Siemens.Welrator.Lang.BlockInterface.DOLInternal.Services.IBlockInterfaceXRefSupport)IecplUtilities.GetIECPLObject(unusedInstanceCoreObject).BlockInterface).EnumerateBlocksWhereInterfaceIsUsedInProject();
             IList<ICoreObject> coreObjectUsers = new List<ICoreObject>();
             foreach (IIECPLObject bodyUser in bodyUsers)
             {

@@ -536,7 +536,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         if (identTag.IdentManager.Get(globalAccess.DBRefID) is ITypeOperand baseVariable)
                         {
                             ITisPlusCodeAddress address = m_DebugDevice.DebugService.TisPlusServer.CreateCodeAddress() as ITisPlusCodeAddress;
-                            address.Block = Block.DataBlock;
+                            address.Block = TisServer.Block.DataBlock;
                             address.Number = globalAccess.DBNumber;
                             address.Signature = SignatureFacade.Instance.GetStructureSignature((IBusinessLogicObject)baseVariable.GetBlockBL());
                             m_MC7PlusCodeCondition.Signatures = new ITisPlusCodeAddress[] { address };
@@ -910,7 +910,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     }
 
                     ITisPlusCodeAddress address = m_DebugDevice.DebugService.TisPlusServer.CreateCodeAddress() as ITisPlusCodeAddress;
-                    address.Block = Block.DataBlock;
+                    address.Block = TisServer.Block.DataBlock;
                     address.Number = m_InstanceDB;
                     address.Signature = SignatureFacade.Instance.GetStructureSignature((IBusinessLogicObject)idb);
                     callpathSignatures.Add(address);

@@ -45,5 +45,8 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints.Invalidation
         IMetaInfo MetaInfo { get; }
         INotificationService NotificationService { get; }
         ICoreContext CoreContext { get; }
+
+        /// <summary>Whether the infrastructure can serve the invalidators (its project is open).</summary>
+        bool IsWorking { get; }
     }
 }

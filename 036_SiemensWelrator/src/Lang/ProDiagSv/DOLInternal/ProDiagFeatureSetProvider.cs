@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal
     /// <summary>
     /// Whether ProDiag can be used on the PLC: false without a PLC or where the PLC has no ProDiag feature set.
     /// </summary>
-    public static bool IsProDiagAvailableOnTarget(VELVOTROInfo plc)
+    public static bool IsProDiagAvailableOnTarget(this VELVOTROInfo plc)
     {
       IProDiagFeatureSet featureSet = plc?.GetFeatureSet<IProDiagFeatureSet>();
       return featureSet != null && featureSet.IsProDiagAvailableOnTarget();

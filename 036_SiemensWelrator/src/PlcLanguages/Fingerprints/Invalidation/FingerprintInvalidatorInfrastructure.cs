@@ -61,5 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints.Invalidation
         }
 
         ICoreContext IFingerprintInvalidatorInfrastructure.CoreContext => m_CoreContext;
+
+        bool IFingerprintInvalidatorInfrastructure.IsWorking => m_CoreContext.Persistence != null && m_CoreContext.Persistence.IsOpen;
     }
 }

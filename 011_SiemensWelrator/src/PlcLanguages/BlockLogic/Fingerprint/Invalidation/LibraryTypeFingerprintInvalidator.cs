@@ -433,7 +433,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
         {
             foreach (var coreObject in instanceCoreObjects)
             {
-                this.InvalidateFingerprintOfObject(coreObject, fingerprint);
+                InvalidateFingerprintOfObject(coreObject, fingerprint);
                 this.LibraryTypeHelperFacade.TriggerLoadRelevantTimeStampOnCoreObject(coreObject);
             }
         }
