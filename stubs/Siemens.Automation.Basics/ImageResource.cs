@@ -86,6 +86,13 @@ namespace Siemens.Automation.Basics
             m_IconIdOrFilename = iconIdOrFilename;
         }
 
+        /// <summary>The image of that name in the resource set of the assembly.</summary>
+        public ImageResource(System.Reflection.Assembly assembly, string resourceName, string iconIdOrFilename)
+        {
+            m_ResourceManager = () => assembly == null ? null : new ResourceManager(resourceName, assembly);
+            m_IconIdOrFilename = iconIdOrFilename;
+        }
+
         public bool IsValid => Image != null;
 
         /// <summary>The image; null when the resources have none of that name.</summary>
