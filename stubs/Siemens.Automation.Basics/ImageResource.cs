@@ -89,7 +89,7 @@ namespace Siemens.Automation.Basics
         /// <summary>The image of that name in the resource set of the assembly.</summary>
         public ImageResource(System.Reflection.Assembly assembly, string resourceName, string iconIdOrFilename)
         {
-            m_ResourceManager = () => assembly == null ? null : new ResourceManager(resourceName, assembly);
+            m_ResourceManager = () => new ResourceManager(resourceName, assembly);
             m_IconIdOrFilename = iconIdOrFilename;
         }
 

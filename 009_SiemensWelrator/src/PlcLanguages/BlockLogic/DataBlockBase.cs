@@ -1,3 +1,6 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
+using ChangeState = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState;
+using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -91,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Undef.
                 if (m_DatablockTypeStructure.Type == ExternalDatablockType.Undef)
                 {
-                    m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
+                    m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType();
                 }
 
                 // sharedDB with existing instanceDB relation
@@ -111,7 +114,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // "OfNumber".
                 if (instanceDbName != m_DatablockTypeStructure.OfType?.Name)
                 {
-                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, instanceDbName);
+                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, instanceDbName);
                 }
 
                 return m_DatablockTypeStructure;
@@ -154,9 +157,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // persisted data agree.
                 m_DatablockTypeStructure = value;
 
-                GeneralDatablockSourceData.Type = value.Type;
+                GeneralDatablockSourceData.Type = value.Type.ToModelDatablockType();
 
-                GeneralDatablockSourceData.OfType = value.OfType.BlockClass;
+                GeneralDatablockSourceData.OfType = value.OfType.BlockClass.ToBlockType();
                 GeneralDatablockSourceData.OfNumber = value.OfType.Number;
 
                 // Update link to source type if DB is IDB or create link if DB is AVL based on "missing" type to keep RELATION
@@ -280,11 +283,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                return GeneralDatablockSourceData.Technology;
+                return GeneralDatablockSourceData.Technology.ToBlockHandlingTechnology();
             }
             set
             {
-                GeneralDatablockSourceData.Technology = value;
+                GeneralDatablockSourceData.Technology = value.ToModelTechnology();
             }
         }
 
@@ -532,7 +535,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // m_DatablockTypeStructure.OfType.Name is the old value and NOT the current one and a BlockId can not
                     // be updated!
                     string name = m_DatablockTypeStructure.OfType.Name;
-                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, name);
+                    m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, name);
                     break;
 
                 // A retain change and an offset-relevant change both make the cached retentive
@@ -1278,7 +1281,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 if (sourceObject == null)
                 {
-                    ICoreObject[] sourceObjects = BlockFactory.FindBlockByAddress(CoreObject, GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber);
+                    ICoreObject[] sourceObjects = BlockFactory.FindBlockByAddress(CoreObject, GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber);
 
                     if (sourceObjects == null || sourceObjects.Length == 0)
                     {

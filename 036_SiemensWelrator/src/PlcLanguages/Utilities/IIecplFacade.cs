@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// The PLC languages' facade for names, target information and scopes of their objects
     /// (implemented by IecplUtilitiesFacade).
     /// </summary>
-    public interface IIecplFacade : IIecplBusinessLogicFacade
+    public interface IIecplFacade : IIecplBusinessLogicFacade, IIecplTargetFacade
     {
         IIECPLObject GetIECPLObject(ICoreObject block);
 
@@ -23,6 +23,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         ICoreObject GetControllerTarget(IBrowsable browsableObject, Func<IDomainContext, ICoreObject> func);
 
         ICoreObject GetControllerTarget(ICoreObject coreObject);
+
+        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
 
         ITargetInfoContainer GetTargetInfo(ICoreObject blockOrTarget);
 
@@ -58,5 +60,11 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         bool IsWelratorMemoryCardContext(ICoreObject contextObject);
         bool IsScopeOffline(ICoreObject scopeObject);
+
+        bool IsMicroMemoryCardContext(ICoreObject contextObject);
+
+        bool IsMemoryCardContext(ICoreObject contextObject);
+
+        bool IsFailsafeBlock(IBlock block);
     }
 }

@@ -1,3 +1,5 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
+using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -229,8 +231,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				// worked out once, on first access.
 				if (m_DatablockTypeStructure.Type == BlockHandling.DOLExternal.DatablockType.DBNONE)
 				{
-					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
-					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, string.Empty);
+					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType();
+					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty);
 
 
 					if (m_DatablockTypeStructure.Type == BlockHandling.DOLExternal.DatablockType.DBINSTANCE
@@ -408,7 +410,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 							Name = omsBlock.Name;
 							Number = omsBlock.Number;
 							var blockType = omsBlock.Type;
-							GeneralBlockSourceData.BlockType = blockType;
+							GeneralBlockSourceData.BlockType = blockType.ToBlockType();
 
 							if (CoreObject.IsTypeOf(Model.Blocks.OnlineTechnologicalDataBlockData.FullName))
 							{
@@ -1394,7 +1396,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 						coreAttributes.Name = onlineObject.Name;
 						GeneralBlockSourceData.Number = onlineObject.Number;
 						var type = onlineObject.Type;
-						GeneralBlockSourceData.BlockType = type;
+						GeneralBlockSourceData.BlockType = type.ToBlockType();
 						coreAttributes.Subtype = type.ToString();
 						if (CoreObject.IsTypeOf(Model.Blocks.OnlineTechnologicalDataBlockData.FullName))
 						{
@@ -1493,7 +1495,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				if (omspBlockWrapper.GetBrowsableType(compilerDescriptionService, out browsableType, out technologyFromTypeInfo))
 				{
 					CoreAttributes.Subtype = browsableType;
-					GeneralDatablockSourceData.Technology = technologyFromTypeInfo;
+					GeneralDatablockSourceData.Technology = technologyFromTypeInfo.ToModelTechnology();
 				}
 			}
 
@@ -1506,8 +1508,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			// Type specific initialization.
 			m_DatablockTypeStructure = new DatablockTypeStructure()
 			{
-				Type = GeneralDatablockSourceData.Type,
-				OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, string.Empty),
+				Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType(),
+				OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty),
 			};
 
 			var sourceBlockRelationType = m_DatablockTypeStructure.Type.GetSourceRelationId(false);
@@ -1564,7 +1566,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 					// UI is provided the browsable type - somewhere date is the alarm types are differ from the browsable types used by online access
 					if (blockType == Lang.Types.DOLExternal.TypeSystem.BlockClass.SDB)
 					{
-						GeneralDatablockSourceData.Technology = technologyFromTypeInfo;
+						GeneralDatablockSourceData.Technology = technologyFromTypeInfo.ToModelTechnology();
 					}
 					coreAttributes.Subtype = browsableType;
 				}
@@ -1599,7 +1601,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			var programmingLanguage = omspBlockWrapper.Language;
 			if (programmingLanguage != BlockHandling.DOLExternal.ProgrammingLanguage.NONE)
 			{
-				GeneralBlockSourceData.BlockLanguage = programmingLanguage;
+				GeneralBlockSourceData.BlockLanguage = programmingLanguage.ToModelLanguage();
 			}
 
 			if (GeneralBlockSourceData.BlockLanguage == Model.Blocks.ProgrammingLanguage.DontCare)
@@ -1607,7 +1609,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				GeneralBlockSourceData.BlockLanguage = Model.Blocks.ProgrammingLanguage.DATA_BLOCK;
 			}
 
-			GeneralBlockSourceData.BlockType = blockType;
+			GeneralBlockSourceData.BlockType = blockType.ToBlockType();
 			GeneralBlockSourceData.Number = omspBlockWrapper.Number;
 			GeneralBlockSourceData.TargetGroup = Model.Blocks.TargetGroup.S7;
 
