@@ -15,9 +15,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     {
         IIECPLObject GetIECPLObject(ICoreObject block);
 
-        /// <summary>Whether the block is a safety (failsafe) block.</summary>
-        bool IsFailsafeBlock(IBlock block);
-
         ICoreObject GetControllerTarget(IBrowsable browsableObject);
 
         ICoreObject GetControllerTarget(IBrowsable browsableObject, Func<IDomainContext, ICoreObject> func);
