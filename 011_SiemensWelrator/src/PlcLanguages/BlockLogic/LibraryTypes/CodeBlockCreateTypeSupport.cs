@@ -4,6 +4,7 @@ using JetBrains.Annotations;
 using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.CommonServices.Library.Support.Type;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
