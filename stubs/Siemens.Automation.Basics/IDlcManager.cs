@@ -17,7 +17,7 @@ namespace Siemens.Automation.Basics
         IDlc[] Load(IInterfaceFilter filter, bool loadOnlyMetaData = false);
 
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
-        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
+        System.Collections.Generic.ICollection<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
 
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);

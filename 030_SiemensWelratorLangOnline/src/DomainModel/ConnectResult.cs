@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.Online.DomainModel
         public OnlineErrorState ErrorState { get; }
 
         /// <summary>The result as its error state.</summary>
-        public static explicit operator OnlineErrorState(ConnectResult result) => result.ErrorState;
+        public static implicit operator OnlineErrorState(ConnectResult result) => result.ErrorState;
 
         /// <summary>The message that tells of a failure (null where there is none).</summary>
         public IMessageCell MessageCell { get; }

@@ -232,7 +232,7 @@ namespace Start.Entries
 
             IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
 
-            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
+            ICollection<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
             {
                 Host.Load();
                 var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
