@@ -7,6 +7,9 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="dlcId"/>, attached on first load; null when no DLC has the id.</summary>
         object Load(string dlcId);
 
+        /// <summary>As Load(dlcId), the DLC created with the arguments given where it is not loaded yet.</summary>
+        object Load(string dlcId, object[] arguments);
+
         /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or for a required service (<paramref name="isRequiredService"/>) an exception.</summary>
         IDlc Load(string serviceId, bool isRequiredService);
 

@@ -1,8 +1,8 @@
-// Stand-in for the host framework: an extension of an OMS+ response (further information a
+// Stand-in for the host framework: an extension of an OMS+ response, an object of its own (further information a
 // device returns with an answer).
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class ResponseExtension
+    public class ResponseExtension : Object
     {
         public object ErrorAdditionalValue { get; set; }
 

@@ -225,6 +225,9 @@ namespace Start.Entries
 
             object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
 
+            /// <summary>The start serves a DLC's constructor itself; the callers pass no arguments.</summary>
+            object IDlcManager.Load(string dlcId, object[] arguments) => Dlc.Load(dlcId);
+
             IDlc IDlcManager.Load(string serviceId, bool throwOnError)
             {
                 return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
