@@ -1,9 +1,13 @@
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+
 namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
 {
     /// <summary>
-    /// The generate source from blocks handling exporter, as its users call it.
+    /// Generates a source from blocks, as the command asks, in the working context.
     /// </summary>
     public interface IGenerateSourceFromBlocksHandlingExporter
     {
+        CommandResult Export(IWorkingContext workingContext, ICommand command);
     }
 }
