@@ -21,6 +21,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         ICoreObject GetControllerTarget(ICoreObject coreObject);
 
+        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
+
         ITargetInfoContainer GetTargetInfo(ICoreObject blockOrTarget);
 
         IFeatureSetProvider GetPlcFeatureSetProvider(ICoreObject blockOrTarget);
@@ -55,5 +57,13 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         bool IsWelratorMemoryCardContext(ICoreObject contextObject);
         bool IsScopeOffline(ICoreObject scopeObject);
+
+        bool IsMicroMemoryCardContext(ICoreObject contextObject);
+
+        bool IsMemoryCardContext(ICoreObject contextObject);
+
+        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
+
+        bool IsFailsafeBlock(IBlock block);
     }
 }

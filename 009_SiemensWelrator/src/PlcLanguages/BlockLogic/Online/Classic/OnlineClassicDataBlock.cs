@@ -1,5 +1,6 @@
 #region Usings
 
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -173,8 +174,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 
 					// Update Block specific data.
 					GeneralBlockSourceData.AutoNumber = false;
-					GeneralBlockSourceData.BlockLanguage = blockHeader.Language;
-					GeneralBlockSourceData.BlockType = blockHeader.Type;
+					GeneralBlockSourceData.BlockLanguage = blockHeader.Language.ToModelLanguage();
+					GeneralBlockSourceData.BlockType = blockHeader.Type.ToBlockType();
 					GeneralBlockSourceData.Number = blockHeader.Number;
 					m_LoadableBinary.CompileTime = blockHeader.LastModified;
 
@@ -215,9 +216,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 					// Update datablock type data.
 					if (m_LoadableBinary.ASSSB != null && m_LoadableBinary.ASSSB.Length > 3)
 					{
-						GeneralDatablockSourceData.Type = (DatablockKind)m_LoadableBinary.ASSSB[0];
+						GeneralDatablockSourceData.Type = ((DatablockKind)m_LoadableBinary.ASSSB[0]).ToModelDatablockType();
 						// Kinds not listed in the switch keep OfType and OfNumber unchanged.
-						switch (GeneralDatablockSourceData.Type)
+						switch (GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType())
 						{
 							case DatablockKind.Dbread:
 								GeneralDatablockSourceData.OfType = BlockType.UDT;
@@ -225,7 +226,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 								// Little-endian 16-bit number, e.g. ASSSB[1] = 0x05 and ASSSB[2] =
 								// 0x01 give 0x0105 = 261.
 								GeneralDatablockSourceData.OfNumber |= m_LoadableBinary.ASSSB[2] << 8;
-								UpdateLibraryInformation(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber);
+								UpdateLibraryInformation(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber);
 								break;
 
 							case DatablockKind.Dbwrite:
@@ -243,7 +244,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 					}
 					else if (Language == ProgrammingLanguage.DB)
 					{
-						GeneralDatablockSourceData.Type = DatablockKind.Global;
+						GeneralDatablockSourceData.Type = DatablockKind.Global.ToModelDatablockType();
 						CoreObject.ForceMakeLevel(MakeLevel.ErrorAddInfo);
 					}
 					
@@ -274,8 +275,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 				// that the cached value is returned.
 				if (m_DatablockTypeStructure.Type == DatablockKind.Invalid && CurrentChangeState == ChangeState.None)
 				{
-					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type;
-					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber, string.Empty);
+					m_DatablockTypeStructure.Type = GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType();
+					m_DatablockTypeStructure.OfType = new BlockId(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber, string.Empty);
 					
 					ICoreObject existingType = CoreObject.GetLinkedObject(DataBlockData.IsGeneratedFrom);
 					if (m_DatablockTypeStructure.Type == DatablockKind.Dbwrite || m_DatablockTypeStructure.Type == DatablockKind.Dbread)
@@ -788,14 +789,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 			{
 				if (m_LoadableBinary.ASSSB != null && m_LoadableBinary.ASSSB.Length > 3)
 				{
-					GeneralDatablockSourceData.Type = (DatablockKind)m_LoadableBinary.ASSSB[0];
-					switch (GeneralDatablockSourceData.Type)
+					GeneralDatablockSourceData.Type = ((DatablockKind)m_LoadableBinary.ASSSB[0]).ToModelDatablockType();
+					switch (GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType())
 					{
 						case DatablockKind.Dbread:
 							GeneralDatablockSourceData.OfType = BlockType.UDT;
 							GeneralDatablockSourceData.OfNumber = m_LoadableBinary.ASSSB[1];
 							GeneralDatablockSourceData.OfNumber |= m_LoadableBinary.ASSSB[2] << 8;
-							UpdateLibraryInformation(GeneralDatablockSourceData.OfType, GeneralDatablockSourceData.OfNumber);
+							UpdateLibraryInformation(GeneralDatablockSourceData.OfType.ToBlockClass(), GeneralDatablockSourceData.OfNumber);
 							break;
 
 						case DatablockKind.Dbwrite:
@@ -813,7 +814,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 				}
 				else if (Language == ProgrammingLanguage.DB)
 				{
-					GeneralDatablockSourceData.Type = DatablockKind.Global;
+					GeneralDatablockSourceData.Type = DatablockKind.Global.ToModelDatablockType();
 					CoreObject.ForceMakeLevel(MakeLevel.ErrorAddInfo);
 				}
 
