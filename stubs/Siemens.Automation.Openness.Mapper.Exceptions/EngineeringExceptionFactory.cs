@@ -18,5 +18,11 @@ namespace Siemens.Automation.Openness.Mapper.Exceptions
             }
             return new NotSupportedException(message);
         }
+
+        /// <summary>The engineering interface needs an online connection to the device and has none.</summary>
+        public static RecoverableException OfflineException()
+        {
+            return new RecoverableException("The device is offline: the request needs an online connection.");
+        }
     }
 }
