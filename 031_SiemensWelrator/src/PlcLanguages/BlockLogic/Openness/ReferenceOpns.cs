@@ -88,7 +88,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			ICalculateInterface impl = new OtherLanguageAccessLogicV15();
 			// Version 1 schema files are read with the older access logic; all other files use the
 			// newer one.
-			if (xmlReader.IsSchemaVersionV1())
+			if (GeneralAttributesOpns.IsSchemaVersionV1(xmlReader))
 				impl = new OtherLanguageAccessLogicV14SP1();
 
 			// When the reference carries its own UId, that UId becomes the parent id used by the
