@@ -141,7 +141,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         /// </summary>
         /// <param name="workingContext"></param>
         /// <returns> whether we are in the commissioning mode.</returns>
-        public static bool IsMultiuserCommissioningMode(IWorkingContext workingContext)
+        public static bool IsMultiuserCommissioningMode(this IWorkingContext workingContext)
         {
             return EditorUtilitiesFactory.IsDownloadInMultiuserCommissioning(workingContext);
         }
