@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     /// <summary>
     /// The whole download context: services, connection and per-download data.
     /// </summary>
-    internal interface IPlusLoadContext : IPlusLoadContextServices, ILoadContextRevisor, IPlusLoadContextFacades
+    internal interface IPlusLoadContext : IPlusLoadContextServices, ILoadContextRevisor, IPlusLoadContextFacades, System.IDisposable
     {
         IDlc LoadProvider { get; }
         ICommand Command { get; }
