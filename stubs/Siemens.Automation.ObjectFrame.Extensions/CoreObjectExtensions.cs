@@ -16,6 +16,12 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return (T)coreObject.GetAttributeSet(typeof(T), create);
         }
 
+        /// <summary>Whether the object is of the model class T (or one derived from it).</summary>
+        public static bool IsTypeOf<T>(this ICoreObject coreObject)
+        {
+            return coreObject.IsTypeOf(typeof(T));
+        }
+
         public static ICoreObject GetLinkedObject(this ICoreObject coreObject, RelationId relation)
         {
             return coreObject.GetLinkedObject(relation, GetLinkedObjectsFlags.GetDestObjects);

@@ -225,6 +225,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // Named by the block logic: the instance root kind, and an optimized data block.
         Idb = IDBofFB,
         OptimizedDatablock = 65720,
+        // The model's code of a program system block.
+        ProgramSystemBlock = 304,
         // Names the block editor frame and the LAD/FBD checks give (aliases of the same members, or values after the highest).
     }
 }

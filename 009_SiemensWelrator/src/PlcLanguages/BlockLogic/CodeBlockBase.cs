@@ -1,3 +1,4 @@
+using static Siemens.Welrator.PlcLanguages.Extensions.TypeOfInstructionImplementationExtension;
 using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using UpdateAllCallsFacade = Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls.UpdateAllCallsFacade;
 using EAMTZTagTableData = Siemens.Automation.DomainModel.EAMTZTagTableData;
@@ -183,7 +184,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             return false;
         }
 
-        return Language == ProgrammingLanguage.STL
+        return Language.ToModelLanguage() == ProgrammingLanguage.STL
                && !OnlySymbolicAccess
                && !((IBLBlockInterface)BlockInterface).CreateStructuralView(ViewElements.Default).HasCallParameters();
     }
@@ -835,7 +836,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             }
             else if (value is ProgrammingLanguage || value is int)
             {
-                if (cu.ProgrammingLanguage != (ProgrammingLanguage)value)
+                if (cu.ProgrammingLanguage.ToModelLanguage() != (ProgrammingLanguage)value)
                 {
                     return false;
                 }
@@ -1121,7 +1122,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
                         var blockType = implementationDetails.Implementation.ToBlockType();
                         var calleeBlockNumber = implementationDetails.BlockNumber;
 
-                        if (PLCLibraryUtilities.IsReferencedCallee(blockType.ToBlockClass(), calleeBlockNumber))
+                        if (PLCLibraryUtilities.IsReferencedCallee(blockType, calleeBlockNumber))
                         {
                             var referencedLibProxy = instruction.GetLinkedLibraryProxy();
                             var calleeRef = PLCLibraryService.GetPartFromPnvInstructionProxy(referencedLibProxy,
@@ -2206,7 +2207,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
                     throw new InvalidDataException("Value " + reader.Value + " isn't valid for attribute " + BlockAttribute.NotMultiinstance);
                 }
 
-                if (Language == ProgrammingLanguage.ENO || Language == ProgrammingLanguage.GRAPH500)
+                if (Language.ToModelLanguage() == ProgrammingLanguage.ENO || Language.ToModelLanguage() == ProgrammingLanguage.GRAPH500)
                 {
                     SetBlockAttribute(BlockAttribute.NotMultiinstance, true);
                 }

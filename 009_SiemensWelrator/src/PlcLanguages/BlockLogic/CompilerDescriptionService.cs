@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -2374,7 +2375,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             IGeneralBlockSourceData attr = iecplObject.CoreObject.GetAttributeSet<IGeneralBlockSourceData>();
             var checkProgLang = attr.BlockLanguage;
-            if (checkProgLang != languageId)
+            if (checkProgLang.ToBlockHandlingLanguage() != languageId)
             {
                 throw new BlockLogicException($"{iecplObject.Name}: languageId differs to BlockLanguage: lang={checkProgLang}  id={languageId}");
             }
@@ -3297,7 +3298,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 foreach (var child in sourceDataChildren)
                 {
-                    if (child.GetAttributeSet<ICompileUnitData>().ProgrammingLanguage != blockLanguage)
+                    if (child.GetAttributeSet<ICompileUnitData>().ProgrammingLanguage.ToBlockHandlingLanguage() != blockLanguage)
                     {
                         yield return child;
                     }

@@ -1,3 +1,5 @@
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using ChangeState = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState;
 using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
@@ -635,7 +637,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         // Both Graph and Lit sources count as the Graph feature. A non-code
                         // source, or no source at all, gives false.
-                        return sourceObject.Language == ProgrammingLanguage.Graph || sourceObject.Language == ProgrammingLanguage.Lit;
+                        return sourceObject.Language.ToModelLanguage() == ProgrammingLanguage.Graph || sourceObject.Language.ToModelLanguage() == ProgrammingLanguage.Lit;
                     }
                     break;
 
@@ -816,7 +818,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     writer.WriteAttributeString("VersionGuid", typeAttributes.VersionId.ToString());
                 }
             }
-            else if (GeneralDatablockSourceData.Type.IsArrayDB())
+            else if (GeneralDatablockSourceData.Type.ToBlockHandlingDatablockType().IsArrayDB())
             {
                 // An ArrayDB keeps its element type and bounds on the "THIS" member. Only the
                 // first dimension's upper bound is exported, formatted invariantly.
@@ -1257,7 +1259,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // ==============================
             // instance blocks
             // ==============================
-            if (type.IsInstance())
+            if (type.ToBlockHandlingDatablockType().IsInstance())
             {
                 ICoreObject sourceObject = null;
 
@@ -1437,11 +1439,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // complaint attribute set (only here after type is initialized)
                 SetBlockAttribute(BlockAttribute.SystemBlock, IecplUtilities.GetIECPLObject(sourceObject).IsSystem);
             }
-            else if (type.IsSharedDB())
+            else if (type.ToBlockHandlingDatablockType().IsSharedDB())
             {
                 BlockInterface.Initialize(null, null);
             }
-            else if (type.IsArrayDB())
+            else if (type.ToBlockHandlingDatablockType().IsArrayDB())
             {
                 // ArrayDBs need optimised access and PLC support. Both are checked before the
                 // bound and type name are read.

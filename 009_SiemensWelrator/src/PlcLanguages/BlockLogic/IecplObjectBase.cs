@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using DataBlockRootType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using System;
@@ -1539,7 +1540,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 								m_BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.FailSafeBlock;
 							}
 						}
-						else if (GeneralBlockSourceData.BlockLanguage == ProgrammingLanguage.IL)
+						else if (GeneralBlockSourceData.BlockLanguage.ToBlockHandlingLanguage() == ProgrammingLanguage.IL)
 						{
 							m_BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind.InstructionList;
 						}
@@ -1891,7 +1892,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			get
 			{
-				return CurrentChangeState.AsCompileArtefacts();
+				return CurrentChangeState.ToCompileNeededFor().AsCompileArtefacts();
 			}
 			set
 			{

@@ -1,3 +1,4 @@
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.DataBinding;

@@ -1,3 +1,4 @@
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;

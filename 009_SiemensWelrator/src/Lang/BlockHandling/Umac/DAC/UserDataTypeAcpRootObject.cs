@@ -1,3 +1,4 @@
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlProvider;

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.Blocks.Documents.DAC;
 using Siemens.Welrator.Lang.Blocks.Documents.DOL; 
@@ -279,11 +280,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 
             foreach (ICompileUnit compileUnit in contents)
             {
-                if (compileUnit.ProgrammingLanguage == ProgrammingLanguage.STL ||
-                    compileUnit.ProgrammingLanguage == ProgrammingLanguage.BRIVOBEX)
+                if (compileUnit.ProgrammingLanguage.ToModelLanguage() == ProgrammingLanguage.STL ||
+                    compileUnit.ProgrammingLanguage.ToModelLanguage() == ProgrammingLanguage.BRIVOBEX)
                 {
                     var parseableCode = FixLineEnd(compileUnit.GetUnitCompiler().SyntacticalText);
-                    if (compileUnit.ProgrammingLanguage == ProgrammingLanguage.STL)
+                    if (compileUnit.ProgrammingLanguage.ToModelLanguage() == ProgrammingLanguage.STL)
                     {
                         // STL is not into the standard
                         int lengthOfKeyWord = parseableCode.IndexOf("NETWORK");
@@ -336,7 +337,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             base.GetUserDefinedAttributes(ref udaString);
             var programmingLanguage = CodeBlock.Language;
             // No language attribute is written when the language is NotSet.
-            if (programmingLanguage != ProgrammingLanguage.NotSet)
+            if (programmingLanguage.ToModelLanguage() != ProgrammingLanguage.NotSet)
             {
                 string languageText = programmingLanguage.ToString();
                 if (programmingLanguage.IsAnyLAD())

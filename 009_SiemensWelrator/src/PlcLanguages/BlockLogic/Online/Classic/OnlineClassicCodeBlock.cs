@@ -1,3 +1,4 @@
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion;
 using System;
 using System.Diagnostics.CodeAnalysis;
@@ -582,7 +583,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
             if (blockService == null)
                 return -1;
 
-            var oamBlock = blockService.ReadBlock(this.ControllerTarget, this.GeneralBlockSourceData.BlockType, this.GeneralBlockSourceData.Number, oamReadFlags) as OnlineInterface.IOamBlock;
+            var oamBlock = blockService.ReadBlock(this.ControllerTarget, this.GeneralBlockSourceData.BlockType.ToOamBlockType(), this.GeneralBlockSourceData.Number, oamReadFlags) as OnlineInterface.IOamBlock;
 
             if (oamBlock == null)
                 return -1;

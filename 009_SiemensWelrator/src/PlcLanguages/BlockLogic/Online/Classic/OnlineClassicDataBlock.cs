@@ -487,7 +487,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 			IOnlineBlockService olsBlockService = GetLanguageService(typeof(IOnlineBlockService)) as IOnlineBlockService;
 			if (olsBlockService != null)
 			{
-				oamBlock = (IOamBlock)olsBlockService.ReadBlock(ControllerTarget, GeneralBlockSourceData.BlockType, GeneralBlockSourceData.Number, oamReadFlags);
+				oamBlock = (IOamBlock)olsBlockService.ReadBlock(ControllerTarget, GeneralBlockSourceData.BlockType.ToOamBlockType(), GeneralBlockSourceData.Number, oamReadFlags);
 			}
 			if (oamBlock != null)
 			{
@@ -679,7 +679,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 			}
 
 			// The block is read fully (no flags) so UpdateInstance() gets the complete binary.
-			IOamBlock oamBlock = (IOamBlock)olsBlockService.ReadBlock(ControllerTarget, Blocktype, Number, OamBlockReadFlags.None);
+			IOamBlock oamBlock = (IOamBlock)olsBlockService.ReadBlock(ControllerTarget, Blocktype.ToOamBlockType(), Number, OamBlockReadFlags.None);
 			
 			if (oamBlock == null)
 			{

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -784,7 +785,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             }
 
             onlineBlockService.Connect(ControllerTarget);
-            var omsBlock = (OmspBlock) onlineBlockService.ReadBlock(ControllerTarget, GeneralBlockSourceData.BlockType, GeneralBlockSourceData.Number, oamReadFlags);
+            var omsBlock = (OmspBlock) onlineBlockService.ReadBlock(ControllerTarget, GeneralBlockSourceData.BlockType.ToOamBlockType(), GeneralBlockSourceData.Number, oamReadFlags);
             // A null read still disconnects before returning -1.
             if (omsBlock == null)
             {
@@ -852,7 +853,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 return errorMessage;
             }
 
-            var onlineObject = (OmspBlock) onlineBlockService.ReadBlock(ControllerTarget, Blocktype, Number, OamBlockReadFlags.None);
+            var onlineObject = (OmspBlock) onlineBlockService.ReadBlock(ControllerTarget, Blocktype.ToOamBlockType(), Number, OamBlockReadFlags.None);
             // A block missing from the proxy, or one without IdentES data, cannot be opened. The
             // method still falls through to the Disconnect below.
             if (onlineObject == null || !onlineObject.ExistsInProxy || 
@@ -880,7 +881,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 }               
                  
                 // The offline language must match the online language
-                if (GeneralBlockSourceData.BlockLanguage != onlineObject.Language)
+                if (GeneralBlockSourceData.BlockLanguage.ToBlockHandlingLanguage() != onlineObject.Language)
                 {
                     onlineBlockService.Disconnect(ControllerTarget);
                     var parameters = new MessageCellParameters(null, new object[] { Name });
@@ -1154,7 +1155,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 return;
             }
             
-            var onlineObject = (OmspBlock) service.ReadBlock(ControllerTarget, Blocktype, Number, OamBlockReadFlags.None);
+            var onlineObject = (OmspBlock) service.ReadBlock(ControllerTarget, Blocktype.ToOamBlockType(), Number, OamBlockReadFlags.None);
             if (onlineObject != null)
             {
                 var switcher = (IOnlineCommandInvoke)BlockWorkingContext.DlcManager.Load("Siemens.Automation.DomainServices.OnlineService.OnlineCommandInvoke");

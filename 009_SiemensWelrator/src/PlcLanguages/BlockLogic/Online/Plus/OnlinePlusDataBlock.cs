@@ -460,7 +460,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			if (hardwareService != null)
 			{
 				onlineObject = (OmspBlock)hardwareService.ReadBlock(ControllerTarget,
-																		GeneralBlockSourceData.BlockType,
+																		GeneralBlockSourceData.BlockType.ToOamBlockType(),
 																		GeneralBlockSourceData.Number,
 																		oamReadFlags);
 			}
@@ -587,7 +587,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			}
 
 			var onlineObject = (OmspBlock)hardwareService.ReadBlock(ControllerTarget,
-																		Blocktype,
+																		Blocktype.ToOamBlockType(),
 																		Number,
 																		OamBlockReadFlags.None);
 			if (onlineObject != null)
@@ -1280,7 +1280,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				return errorMessage;
 			}
 
-			var onlineObject = (OmspBlock)onlineService.ReadBlock(ControllerTarget, Blocktype, Number, OamBlockReadFlags.None);
+			var onlineObject = (OmspBlock)onlineService.ReadBlock(ControllerTarget, Blocktype.ToOamBlockType(), Number, OamBlockReadFlags.None);
 			if (onlineObject == null)
 			{
 				errorMessage = feedbackContext.Log("FeedbackBlocklogic", "BL_BLOCK_MISSING", DisplayStrategy.DefaultOutput, null);

@@ -1,5 +1,6 @@
 using System;
 using BlockType = Siemens.Welrator.Lang.Model.Idents.BlockType;
+using OamBlockType = Siemens.Automation.OnlineAccess.OnlineInterface.OamBlockType;
 
 namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
@@ -8,7 +9,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// block logic hands it on as <see cref="BlockClass"/>. Where one meets the other the code converts here:
     /// a code goes to the block class of the same name; a block class goes to its code, its other names
     /// (FunctionBlock, Fb, InstanceDb ...) folded onto that code. Compare in the model's terms
-    /// (<c>type == BlockClass.Function.ToBlockType()</c>), as the other names have no way back.
+    /// (<c>type == BlockClass.Function.ToBlockType()</c>), as the other names have no way back. The online
+    /// interface reads blocks by the same codes.
     /// </summary>
     public static class BlockClassConversion
     {
@@ -75,6 +77,18 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
             }
             BlockType blockType;
             return Enum.TryParse(blockClass.ToString(), out blockType) ? blockType : BlockType.Undef;
+        }
+
+        /// <summary>The online interface's block type of a model block type (the S7 code names): DB, FB, FC, OB, SFB, SFC.</summary>
+        public static OamBlockType ToOamBlockType(this BlockType blockType)
+        {
+            OamBlockType oamBlockType;
+            return Enum.TryParse(blockType.ToString(), out oamBlockType) ? oamBlockType : OamBlockType.NONE;
+        }
+
+        public static OamBlockType ToOamBlockType(this BlockClass blockClass)
+        {
+            return blockClass.ToBlockType().ToOamBlockType();
         }
     }
 }
