@@ -185,5 +185,6 @@ namespace Siemens.Automation.CommonServices
         ResultParentTitle = 176,
         Message_FullText = 177,
         TargetSpecific_AlarmServices = 178,
+        RichText = 179,
     }
 }

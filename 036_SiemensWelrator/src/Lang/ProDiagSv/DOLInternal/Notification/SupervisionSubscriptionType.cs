@@ -1,9 +1,15 @@
 namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Notification
 {
     /// <summary>
-    /// The supervision subscription type, as its users build and read it.
+    /// What a supervision subscription is told of: supervisions added, removed, or both (the property
+    /// adapters subscribe to each and to both at once).
     /// </summary>
-    public class SupervisionSubscriptionType
+    [System.Flags]
+    public enum SupervisionSubscriptionType
     {
+        None = 0,
+        SupervisionAdded = 1,
+        SupervisionRemoved = 2,
+        SubscribeOnAddRemoveSupervisions = SupervisionAdded | SupervisionRemoved,
     }
 }
