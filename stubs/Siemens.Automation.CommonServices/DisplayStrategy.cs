@@ -185,6 +185,7 @@ namespace Siemens.Automation.CommonServices
         ResultParentTitle = 176,
         Message_FullText = 177,
         TargetSpecific_AlarmServices = 178,
-        RichText = 179,
+        LogOnly = 179,
+        RichText = 180,
     }
 }

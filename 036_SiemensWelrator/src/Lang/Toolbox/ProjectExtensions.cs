@@ -16,6 +16,7 @@ using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.DomainObject.SystemConstantFromPlc;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using IPackageInfo = Siemens.Automation.ObjectFrame.IPackageInfo;
 using Action = System.Action;
 using Siemens.Automation.ProjectManager;
 using Siemens.Welrator.PlcLanguages.Utilities;
@@ -748,7 +749,7 @@ namespace Siemens.Welrator.Lang.Toolbox
                                         {
                                             coreLibAttributes.LibraryType = origType;
 
-                                            ITiaProject tia = libraryDataObj.GetWorkingContext().DlcResolver.Get<ITiaProject>();
+                                            ITiaProject tia = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetWorkingContext(libraryDataObj).DlcResolver.Get<ITiaProject>();
                                             if (tia.IsModified)
                                             {
                                                 tia.Save(new SaveProjectParams { Silent = true });

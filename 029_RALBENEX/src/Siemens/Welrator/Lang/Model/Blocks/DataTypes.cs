@@ -313,6 +313,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         GlobalDB4Udt = 326,
         // The array data block of instances, as the cross-reference names it.
         ArrayOfInstance = ArrayDB,
+        // A data block of a source block (OfType, OfNumber), as the block editor's open-block handling names it.
+        Source = DBOfType
     }
     
     /// <summary>
@@ -444,6 +446,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
     /// </summary>
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
     public interface ICompileUnitData : Siemens.Automation.ObjectFrame.IAttributeSet {
+        
+        // The object the set belongs to, as the PLC languages read it of an attribute set (the core attributes give it too).
+        Siemens.Automation.ObjectFrame.ICoreObject CoreObject {
+            get;
+        }
         
         Siemens.Automation.ObjectFrame.CoreXmlBlob AdditionalData {
             get;
