@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -123,7 +124,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					BlockId blockId;
 					string text2;
 					string text3;
-					this.GetDataBlockType(dictionary, toBlocksFolder, ref coreObject, out datablockType, out blockId, out text3, out text2, true);
+					Siemens.Welrator.Lang.Model.Blocks.DatablockType modelDatablockType;
+					this.GetDataBlockType(dictionary, toBlocksFolder, ref coreObject, out modelDatablockType, out blockId, out text3, out text2, true);
+					datablockType = modelDatablockType.ToBlockHandlingDatablockType();
 					if (datablockType == DatablockType.TDB)
 					{
 						// A TDB is never copied from the library here. Clearing both names skips
@@ -377,6 +380,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 			}
 			return iDataBlock != null ? ((IBusinessLogicObject)iDataBlock).CoreObject : null;
+		}
+
+		/// <summary>As the overload below, for the model's data block type code, which the data block import reads.</summary>
+		private static bool AdaptDatablockInfosFromLibraryElement(ICoreObject typeObject, ref Siemens.Welrator.Lang.Model.Blocks.DatablockType datablockType, ref BlockId blockId)
+		{
+			DatablockType type = datablockType.ToBlockHandlingDatablockType();
+			bool adapted = AdaptDatablockInfosFromLibraryElement(typeObject, ref type, ref blockId);
+			datablockType = type.ToModelDatablockType();
+			return adapted;
 		}
 
 		/// <summary>
