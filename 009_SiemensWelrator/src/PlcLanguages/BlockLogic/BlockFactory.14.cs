@@ -1,3 +1,4 @@
+using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.WorkingContextExtensions;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Models;
 using Siemens.Automation.ObjectFrame.Meta;

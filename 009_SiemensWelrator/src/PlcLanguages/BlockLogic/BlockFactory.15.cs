@@ -1,3 +1,4 @@
+using static Siemens.Automation.CommonServices.Library.LogicObjectExtensions;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     using Siemens.Automation.Basics;

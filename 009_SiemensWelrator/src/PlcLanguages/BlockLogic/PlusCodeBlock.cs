@@ -1,3 +1,4 @@
+using static Siemens.Automation.Basics.Extensions.EnumerableExtensions;
 using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 using System;

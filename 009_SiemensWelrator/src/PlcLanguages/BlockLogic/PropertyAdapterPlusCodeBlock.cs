@@ -1,3 +1,6 @@
+using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CommandProcessorExtension;
+using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.IEPCLExtensions;
+using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
