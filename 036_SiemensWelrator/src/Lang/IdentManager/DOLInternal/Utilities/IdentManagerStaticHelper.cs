@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// Returns false for null. Temporary means a negative RefId together with no locations;
         /// either alone is not enough.
         /// </summary>
-        public static bool IsTemporaryIdent(IIdent ident)
+        public static bool IsTemporaryIdent(this IIdent ident)
         {
             if (ident == null)
                 return false;
