@@ -177,6 +177,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		/// <summary>No modifier (the names its users give undef).</summary>
 		None = undef,
 		NONE = undef,
+		ACCESS_MODIFIER_ILLEGAL = undef,
 		NoSlice = undef,
 		Default = undef,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
@@ -283,5 +284,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Unmodified = 1048,
 		Fixed = 1049,
 		WRITE_ACCESS = 1050,
+		// As the FLD diagrams (020) name them (aliases of no modifier, else values after the highest).
+		NoAccess = undef,
+		DEFAULT = undef,
+		Internal = 1051,
+		Absolute = 1052,
+		Local = 1053,
 	}
 }

@@ -1,8 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library class LibraryVersion, as the PLC languages name it:
-// the number of a library type's version (major, minor, subminor), read from a text like "V1.2.3" or "1.2".
+// the number of a library type's version (major, minor, subminor), read from a text like "V1.2.3" or "1.2", compared part by part.
 namespace Siemens.Automation.CommonServices.Library
 {
-    public class LibraryVersion
+    public class LibraryVersion : System.IComparable<LibraryVersion>
     {
         public LibraryVersion()
         {
@@ -41,5 +41,21 @@ namespace Siemens.Automation.CommonServices.Library
             version = new LibraryVersion(numbers[0], numbers[1], numbers[2]);
             return true;
         }
+
+        public int CompareTo(LibraryVersion other)
+        {
+            if (other == null)
+                return 1;
+            int result = Major.CompareTo(other.Major);
+            if (result == 0)
+                result = Minor.CompareTo(other.Minor);
+            return result != 0 ? result : Subminor.CompareTo(other.Subminor);
+        }
+
+        public override bool Equals(object obj) => obj is LibraryVersion other && CompareTo(other) == 0;
+
+        public override int GetHashCode() => (Major * 397 ^ Minor) * 397 ^ Subminor;
+
+        public override string ToString() => Major + "." + Minor + "." + Subminor;
     }
 }

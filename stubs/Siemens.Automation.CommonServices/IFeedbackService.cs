@@ -17,7 +17,7 @@ namespace Siemens.Automation.CommonServices
         /// <summary>Whether the message is not to be shown again.</summary>
         bool GetDoNotShowAgainState(FeedbackId id);
 
-        /// <summary>What shows the service's message boxes; null while none is to be shown.</summary>
-        object MessageBoxObject { get; set; }
+        /// <summary>The box confirmations are shown in; null shows none.</summary>
+        IMessageBoxObject MessageBoxObject { get; set; }
     }
 }

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     using System;
     using System.Collections.Generic;
@@ -309,7 +310,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 
                  bool changeAfterCreate = false;
 
-                 DatablockTypeStructure foundDBType = new DatablockTypeStructure (ofTypeId, datablockType);
+                 DatablockTypeStructure foundDBType = new DatablockTypeStructure (ofTypeId, datablockType.ToBlockHandlingDatablockType());
                  // Every data block type except global and array needs a base block; without one
                  // the failure is logged to feedback when a feedback service exists, migration
                  // then gets an erroneous placeholder object, and otherwise a user exception stops
@@ -335,7 +336,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                  if (EngineeringState.ExternalApplicationMode && !EngineeringState.MigrationMode && language == ProgrammingLanguage.SAFETY_DB && !plc.IsSafetyPlc ||
                      language != ProgrammingLanguage.DB && 
                      language != ProgrammingLanguage.SAFETY_DB) {
-                     throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedProgrammingLanguage", (MultilingualText)OpnsStaticHelper.GetOpnsLanguageName(language));
+                     throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedProgrammingLanguage", (MultilingualText)OpnsStaticHelper.GetOpnsLanguageName(language.ToBlockHandlingLanguage()));
                  }
 
                  // Array data blocks repeat the global block check on system library attributes
@@ -411,7 +412,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                      // The failsafe type postfix is added only when nothing else has created
                      // internal data parameters, so it never appears together with InternalData or
                      // Autonumber.
-                     if (internalDataParams == null && OpnsUtilities.IsFailSafeLanguage(language)  && EngineeringState.ExternalApplicationMode && !EngineeringState.MigrationMode) {
+                     if (internalDataParams == null && OpnsUtilities.IsFailSafeLanguage(language.ToBlockHandlingLanguage())  && EngineeringState.ExternalApplicationMode && !EngineeringState.MigrationMode) {
                          internalDataParams = new NameObjectCollection();
                          internalDataParams.Add("TypePostfix", s_FailsafeBlockTypePostfix);
                      }
@@ -428,7 +429,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                  (optimization == Optimization.ON);
                          }
                      }
-                     block = CreateDatablock(programblocksFolder, name, number, ofBlock, language, internalDataParams);
+                     block = CreateDatablock(programblocksFolder, name, number, ofBlock, language.ToBlockHandlingLanguage(), internalDataParams);
                  }
 
                  if (block == null) {
@@ -479,7 +480,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                  SetAttribute(initKeys, block, attributes, attribute);
                              }
                          }
-                         CheckAndSetDynamicEvtaLinttributesOpns(attributes, initKeys, datablockType, block);
+                         CheckAndSetDynamicEvtaLinttributesOpns(attributes, initKeys, datablockType.ToBlockHandlingDatablockType(), block);
                      }
                      if (changeAfterCreate == true) {
                          // A changed failsafe language re-runs the create hook in import context
