@@ -62,8 +62,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         bool IsMemoryCardContext(ICoreObject contextObject);
 
-        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
-
         bool IsFailsafeBlock(IBlock block);
     }
 }
