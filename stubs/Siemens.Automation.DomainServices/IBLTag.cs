@@ -16,10 +16,10 @@ namespace Siemens.Automation.DomainServices
         IBLDataType DataType { get; }
         IAddressDescriptor LogicalAddressDescriptor { get; }
         /// <summary>The address as text (e.g. "%I0.0"); null for a tag without address.</summary>
-        string LogicalAddress { get; }
+        string LogicalAddress { get; set; }
         string Comment { get; }
         /// <summary>Whether the system created the tag (system and clock memory, hardware identifiers ...).</summary>
-        bool IsSystemDefined { get; }
+        bool IsSystemDefined { get; set; }
         /// <summary>The name as shown (quoted where needed).</summary>
         string DisplayName { get; }
         /// <summary>The local ids from the tag table down to the tag.</summary>

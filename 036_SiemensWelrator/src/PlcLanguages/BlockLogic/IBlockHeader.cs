@@ -10,9 +10,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         string Comment { get; set; }
 
-        System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> TitleDictionary { get; }
+        System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> TitleDictionary { get; set; }
 
-        System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> CommentDictionary { get; }
+        System.Collections.Generic.IDictionary<System.Globalization.CultureInfo, string> CommentDictionary { get; set; }
 
         string Author { get; }
 
