@@ -27,5 +27,10 @@ namespace Siemens.Automation.ObjectFrame
         {
             return GetLinkedObjects(coreObject, relation, objectType, flags);
         }
+
+        public static ICoreObjectCollection TryGetLinkedObjects(this ICoreObject coreObject, RelationId relation, IObjectTypeInfo[] objectTypes, GetLinkedObjectsFlags flags)
+        {
+            return GetLinkedObjects(coreObject, relation, objectTypes, flags);
+        }
     }
 }
