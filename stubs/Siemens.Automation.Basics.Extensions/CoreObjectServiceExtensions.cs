@@ -12,6 +12,13 @@ namespace Siemens.Automation.Basics.Extensions
             return service != null;
         }
 
+        /// <summary>The service of type <typeparamref name="T"/> the service provider offers; false (and null) if none.</summary>
+        public static bool TryGetService<T>(this System.IServiceProvider serviceProvider, out T service) where T : class
+        {
+            service = serviceProvider?.GetService(typeof(T)) as T;
+            return service != null;
+        }
+
         /// <summary>The service of type <typeparamref name="T"/> the browsable offers (as a service provider, else the browsable
         /// itself where it is one); false (and null) if none.</summary>
         public static bool TryGetService<T>(this Siemens.Automation.Basics.Browsing.IBrowsable browsable, out T service) where T : class
