@@ -12,10 +12,11 @@ namespace Siemens.Automation.Basics.Extensions
             return service != null;
         }
 
-        /// <summary>The service of type <typeparamref name="T"/> the service provider offers; false (and null) if none.</summary>
-        public static bool TryGetService<T>(this System.IServiceProvider serviceProvider, out T service) where T : class
+        /// <summary>The service of type <typeparamref name="T"/> the object offers as a service provider; false (and null) if none
+        /// (a service provider seen through a namespace that also imports Siemens.Automation.Basics takes its lookup there).</summary>
+        public static bool TryGetService<T>(this object serviceProvider, out T service) where T : class
         {
-            service = serviceProvider?.GetService(typeof(T)) as T;
+            service = (serviceProvider as System.IServiceProvider)?.GetService(typeof(T)) as T;
             return service != null;
         }
 
