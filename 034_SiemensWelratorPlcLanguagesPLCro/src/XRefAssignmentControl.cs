@@ -1639,11 +1639,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
                             ComboUpdateUi = updateUi;
                             ComboCommand = command;
-                            this.PropertyContainer.ObjectChanged += this.PropertyContainer_ObjectChanged;
+                            this.PropertyContainer.ObjectChanged += PropertyContainer_ObjectChanged;
                         }
                         else
                         {
-                            this.PropertyContainer.ObjectChanged -= this.PropertyContainer_ObjectChanged;
+                            this.PropertyContainer.ObjectChanged -= PropertyContainer_ObjectChanged;
                         }
                         return true;
                     case "IECPL.OpenEditor":

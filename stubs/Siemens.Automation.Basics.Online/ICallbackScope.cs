@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.Online
 {
     public interface ICallbackScope
     {
+        /// <summary>Runs the action, synchronized as asked, while the scope is alive; does nothing once it is gone.</summary>
+        void ExecuteIfAlive(CallbackSynchronization synchronization, System.Action action);
     }
 }

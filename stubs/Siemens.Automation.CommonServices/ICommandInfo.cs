@@ -9,5 +9,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>Whether the command acts on objects (and can't run without them).</summary>
         bool RequiresCommandObjects { get; }
+
+        /// <summary>The type names of the objects the command acts on.</summary>
+        string[] GetCommandObjectTypes();
     }
 }

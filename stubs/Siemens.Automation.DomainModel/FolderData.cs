@@ -9,5 +9,20 @@ namespace Siemens.Automation.DomainModel
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700001);
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId AggregatedElements = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7700002);
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId AggregatingFolder = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(7700003);
+
+        /// <summary>The folder's child objects (the aggregated elements).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Children = AggregatedElements;
+
+        /// <summary>The browsable type of the watch table folder of a controller.</summary>
+        public static class WatchtablesFolder
+        {
+            public const string FullName = "Siemens.Automation.DomainModel.FolderData.WatchtablesFolder";
+        }
+
+        /// <summary>The browsable type of a subfolder of the watch table folder.</summary>
+        public static class WatchtablesFolderSubfolder
+        {
+            public const string FullName = "Siemens.Automation.DomainModel.FolderData.WatchtablesFolderSubfolder";
+        }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainObject
 {
     public interface IDomainMessageBroker
     {
+        /// <summary>Publishes the message about the domain entity to the message's subscribers.</summary>
+        void Publish<TMessage>(TMessage message, DomainEntityId domainEntityId);
     }
 }

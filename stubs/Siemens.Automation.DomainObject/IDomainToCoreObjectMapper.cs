@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainObject
 {
     public interface IDomainToCoreObjectMapper
     {
+        /// <summary>The core object behind the domain object; null where it has none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject TryGetCoreObject<TDomainObject>(TDomainObject domainObject);
     }
 }

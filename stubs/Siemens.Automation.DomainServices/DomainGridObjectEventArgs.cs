@@ -21,7 +21,16 @@ namespace Siemens.Automation.DomainServices
             Attributes = attributes;
         }
 
+        /// <summary>With refreshAll, the grid shows the whole row again rather than the named attributes.</summary>
+        public DomainGridObjectEventArgs(object domainGridObject, StringCollection attributes, bool refreshAll)
+            : this(domainGridObject, attributes)
+        {
+            RefreshAll = refreshAll;
+        }
+
         public object DomainGridObject { get; }
+
+        public bool RefreshAll { get; }
 
         public StringCollection Attributes { get; }
     }

@@ -8,5 +8,17 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The descriptor of an address given as text, for an object type in an address scope.</summary>
         IAddressDescriptor GetAddressDescriptor(string addressScope, string objectTypeName, string address);
+
+        /// <summary>The mnemonic (German or international) addresses are shown in.</summary>
+        Siemens.Automation.DomainModel.Mnemonic CurrentMnemonic { get; }
+
+        /// <summary>An empty descriptor for an address in the scope, for an object type.</summary>
+        IAddressDescriptor CreateAddressDescriptor(string addressScope, string objectTypeName);
+
+        /// <summary>The address the given number of elements of the data type after the address.</summary>
+        IAddressDescriptor IncrementAddressByAddress(IAddressDescriptor address, IBLDataType dataType, int count, IBLDataType nextDataType);
+
+        /// <summary>The address one element of the data type before the address.</summary>
+        IAddressDescriptor DecrementAddress(IAddressDescriptor address, IBLDataType dataType, IBLDataType previousDataType);
     }
 }

@@ -35,6 +35,8 @@ namespace Siemens.Automation.DomainServices
         void SuspendCollectionEvents();
         void ResumeCollectionEvents();
         int GetRetainMemorySize(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange);
+        /// <summary>The retain memory size of the address range, named as the current program names it.</summary>
+        int GetRetainMemorySize(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, WelratorAddressRange addressRange);
         void SetRetainMemorySize(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange, int value);
         System.DateTime GetLoadRelevantModifiedTime(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange);
         void SetLoadRelevantModifiedTime(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, SimaticAddressRange addressRange, System.DateTime value);

@@ -5,5 +5,8 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICoreTextCategory : IAttributeSet
     {
         bool IsMultiLine { get; set; }
+
+        /// <summary>Whether the texts of the category are formatted text.</summary>
+        bool IsFormatted { get; set; }
     }
 }

@@ -8,5 +8,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the operation was started by the command that updates the user interface's objects.</summary>
         bool IsCalledFromUpdateUICommand();
+
+        /// <summary>What the operation does to the object (a delete, or a move or cut that restores it).</summary>
+        Siemens.Automation.ObjectFrame.Meta.Action Action { get; }
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Security.AccessControl
 {
     public interface IAccessCheck
     {
+        /// <summary>Whether the user has the function right.</summary>
+        bool CheckFunctionRight(FunctionRight functionRight);
     }
 }

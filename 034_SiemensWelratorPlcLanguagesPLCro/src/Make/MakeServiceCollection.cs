@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Siemens.Automation.Basics.Extensions;
 
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.DomainModel;

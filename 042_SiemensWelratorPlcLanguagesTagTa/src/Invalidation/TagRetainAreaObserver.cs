@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.Invalidation {
 			}
 		}
 		private bool IsChangeForFingerprintInvalidation(IAttributeChange change) {
-			int attributeSetID = m_ObservedAttributeInfo.AttributeSetID;
+			var attributeSetID = m_ObservedAttributeInfo.AttributeSetID;
 			// The attribute set is compared before the index, because attribute indexes are only
 			// unique within one attribute set.
 			if (change.AttributeSetInfo.Id == attributeSetID) {

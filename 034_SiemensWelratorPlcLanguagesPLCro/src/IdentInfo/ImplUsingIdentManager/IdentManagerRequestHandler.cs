@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.Linq;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.Diagnostics.Contract;
 using Siemens.Automation.Basics.Services;

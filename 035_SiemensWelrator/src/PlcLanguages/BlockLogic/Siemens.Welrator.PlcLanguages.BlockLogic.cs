@@ -411,7 +411,7 @@ public static class IecplUtilities
 		return targetInfoContainer.FeatureSetProvider;
 	}
 
-	public static ICoreObject GetControllerTarget(ICoreObject coreObject)
+	public static ICoreObject GetControllerTarget(this ICoreObject coreObject)
 	{
 		if (coreObject == null)
 		{

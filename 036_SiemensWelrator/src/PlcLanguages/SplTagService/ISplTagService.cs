@@ -87,6 +87,7 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService {
         /// and address range. Constants have their own time, which takes no range.
         /// </summary>
         int GetRetainMemorySize(ICoreObject controllerTarget, SimaticAddressRange addressRange);
+        int GetRetainMemorySize(ICoreObject controllerTarget, WelratorAddressRange addressRange);
         void SetRetainMemorySize(ICoreObject controllerTarget, SimaticAddressRange addressRange, int value);
         DateTime GetLoadRelevantModifiedTime(ICoreObject controllerTarget, SimaticAddressRange addressRange);
         void SetLoadRelevantModifiedTime(ICoreObject controllerTarget, SimaticAddressRange addressRange, DateTime value);

@@ -1331,6 +1331,14 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
         }
 
         /// <summary>
+        /// The retain memory size of the address range under its current name.
+        /// </summary>
+        public int GetRetainMemorySize(ICoreObject controllerTarget, WelratorAddressRange addressRange)
+        {
+            return m_TagService.GetRetainMemorySize(controllerTarget, addressRange);
+        }
+
+        /// <summary>
         /// Sets the retain memory size.</summary>
         /// <param name="controllerTarget">The controller target.</param>
         /// <param name="addressRange">The address range.</param>

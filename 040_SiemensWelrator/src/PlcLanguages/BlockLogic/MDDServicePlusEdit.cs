@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Meta;
 using Siemens.Welrator.Lang.SharedServices;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 #endregion
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

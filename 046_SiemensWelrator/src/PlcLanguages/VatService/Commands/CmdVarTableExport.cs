@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using static Siemens.Automation.DomainModel.FolderData;
+using FolderData = Siemens.Automation.DomainModel.FolderData;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.PlcLanguages.VatService.DataExchange;

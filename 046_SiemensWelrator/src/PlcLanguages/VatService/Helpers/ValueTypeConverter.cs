@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Helpers
 		/// Blank or whitespace text gives defaultValue. Names are matched ignoring case, so "on"
 		/// and "ON" parse alike. An unknown name throws ArgumentException.
 		/// </summary>
-		public static T ToEnum<T>(string value, T defaultValue) where T : struct, IConvertible
+		public static T ToEnum<T>(this string value, T defaultValue) where T : struct, IConvertible
 		{
 			if (string.IsNullOrWhiteSpace(value))
 			{
@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Helpers
 		/// <summary>
 		/// The result is converted to UTC and its Kind is Utc.
 		/// </summary>
-		public static DateTime ToDateTimeFromXml(string value)
+		public static DateTime ToDateTimeFromXml(this string value)
 		{
 			return XmlConvert.ToDateTime(value, XmlDateTimeSerializationMode.Utc);
 		}
@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Helpers
 		/// Parses with the invariant culture, so "1.5" reads as 1.5 whatever the machine locale is.
 		/// Blank text gives defaultValue, and malformed text throws.
 		/// </summary>
-		public static T ToType<T>(string value, T defaultValue = default(T)) where T : struct, IConvertible
+		public static T ToType<T>(this string value, T defaultValue = default(T)) where T : struct, IConvertible
 		{
 			if (string.IsNullOrWhiteSpace(value))
 			{
