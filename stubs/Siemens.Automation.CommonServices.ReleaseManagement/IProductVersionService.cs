@@ -3,5 +3,13 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 {
     public interface IProductVersionService
     {
+        /// <summary>The versions of the products installed.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions();
+
+        /// <summary>The versions of the products installed, as the product overview lists them.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetOverviewProductVersions();
+
+        /// <summary>The installed products of that type.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions(ProductType productType);
     }
 }

@@ -1,4 +1,5 @@
-// Stands in for the host framework's object frame queries: the objects a query found, one after another.
+// Stands in for the host framework's object frame queries: the objects a query found, one after another
+// (also enumerable by foreach, from where the enumerator stands).
 namespace Siemens.Automation.ObjectFrame.Filter
 {
     public interface IQueryEnumerator : System.IDisposable, System.Collections.Generic.IEnumerable<ICoreObject>

@@ -15,8 +15,14 @@ namespace Siemens.Automation.ObjectFrame.Filter
             m_Filter = filter;
         }
 
+        public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
+
+        /// <summary>The values a value query selects of each object (its SELECT list), e.g. "block.ID".</summary>
+        internal string[] Columns { get; set; } = new string[0];
+
         internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters = null)
         {
+            parameters = parameters ?? Parameters.Values();
             return m_Select.Iterator.Evaluate(context, startObjects).Distinct()
                 .Where(o => !o.IsDeleted && (m_Filter == null || Equals(m_Filter.Expression.Evaluate(o, parameters), true))).ToList();
         }

@@ -136,6 +136,62 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        /// <summary>Copies the objects, with the objects below them, under the target, each hung by its relation; links among
+        /// the objects copied lead to the copies. The copies, in the order of the objects.</summary>
+        public ICoreObject[] CopyObjects(ICopyParams copyParams)
+        {
+            return Operation(() =>
+            {
+                var copies = new Dictionary<ICoreObject, ICoreObject>();
+                ICoreObject[] roots = copyParams.CopyObjectList.Select(source => (ICoreObject)Copy((CoreObjectInMemory)source, copyParams.Target, copyParams.GetRelation(source), copies)).ToArray();
+                foreach (CoreObjectInMemory copy in copies.Values)
+                {
+                    copy.Relink(copies);
+                }
+                return roots;
+            });
+        }
+
+        public ICoreObject[] CopyObjects(IEnumerable<ICoreObject> sources, ICoreObject target) => CopyObjects(sources, target, CoreObject.Children);
+
+        public ICoreObject[] CopyObjects(IEnumerable<ICoreObject> sources, ICoreObject target, RelationId relation)
+        {
+            var copyParams = new CopyParams(target);
+            copyParams.Add(sources, relation);
+            return CopyObjects(copyParams);
+        }
+
+        CoreObjectInMemory Copy(CoreObjectInMemory source, ICoreObject parent, RelationId? relation, IDictionary<ICoreObject, ICoreObject> copies)
+        {
+            CoreObjectInMemory copy = Link(Add(source.CreateCopy(this)), parent, new CreateParams { ChildRelationId = relation });
+            copies[source] = copy;
+            foreach (CoreObjectInMemory child in ((source.Context as CoreContext)?.Objects ?? Enumerable.Empty<CoreObjectInMemory>()).Where(o => o.Parent == source).ToArray())
+            {
+                Copy(child, copy, null, copies);
+            }
+            return copy;
+        }
+
+        /// <summary>Moves the objects under the target (hung by the relation where one is given).</summary>
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target) => MoveObjects(objects, target, (RelationId?)null);
+
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target, RelationId? relation)
+        {
+            Operation(() =>
+            {
+                foreach (CoreObjectInMemory coreObject in objects.Cast<CoreObjectInMemory>().ToArray())
+                {
+                    (coreObject.Parent as CoreObjectInMemory)?.Unlink(coreObject);
+                    Link(coreObject, target, new CreateParams { ChildRelationId = relation });
+                }
+                return true;
+            });
+        }
+
+        public ICoreObject[] CopyObjects(IEnumerable<ICoreObject> sources, ICoreObject target, IRelationInfo relation) => CopyObjects(sources, target, relation.Id);
+
+        public void MoveObjects(IEnumerable<ICoreObject> objects, ICoreObject target, IRelationInfo relation) => MoveObjects(objects, target, relation?.Id);
+
         public void StartSchedulingEvents() => StartTransaction();
 
         public void StopSchedulingEvents() => Commit();
@@ -262,6 +318,15 @@ namespace Siemens.Automation.ObjectFrame
         public Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects)
         {
             return new Filter.QueryEnumerator(((Filter.QueryExpression)query).Evaluate(this, startObjects).ToList());
+        }
+
+        public Filter.IQueryExpression CreateQuery(string queryText) => CoreContextQueryExtensions.CreateQuery((ICorePersistence)this, queryText);
+
+        public Filter.IResultReader ExecuteValueQuery(Filter.IQueryExpression query, IEnumerable<ICoreObject> startObjects,
+            GenericAccessMode accessMode = GenericAccessMode.Default, ReaderBehavior behavior = ReaderBehavior.Default)
+        {
+            var expression = (Filter.QueryExpression)query;
+            return new Filter.ValueResultReader(expression.Evaluate(this, startObjects.ToArray()), expression.Columns);
         }
 
         /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>

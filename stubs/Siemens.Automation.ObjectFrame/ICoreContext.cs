@@ -47,18 +47,41 @@ namespace Siemens.Automation.ObjectFrame
         ICoreObjectCollection GetCoreObjectCollection(Filter.IQueryExpression query, ICoreObject[] startObjects, CollectionFlag flags, bool useCache);
 
         Filter.IQueryEnumerator GetQueryEnumerator(Filter.IQueryExpression query, params ICoreObject[] startObjects);
+
+        /// <summary>The query of the text (see <see cref="CoreContextQueryExtensions"/>).</summary>
+        Filter.IQueryExpression CreateQuery(string queryText);
+
+        /// <summary>Runs a value query: a row for each object it selects, with the values its SELECT list names.</summary>
+        Filter.IResultReader ExecuteValueQuery(Filter.IQueryExpression query, System.Collections.Generic.IEnumerable<ICoreObject> startObjects,
+            GenericAccessMode accessMode = GenericAccessMode.Default, ReaderBehavior behavior = ReaderBehavior.Default);
     
         /// <summary>Readies a query for running; queries over the objects in memory need nothing readied.</summary>
         void PrepareQuery(Filter.IQueryExpression query);
 
         /// <summary>The id of the context.</summary>
-        System.Guid Id { get; }
+        new System.Guid Id { get; }
 
         /// <summary>A new object of the type under the parent.</summary>
         ICoreObject CreateInstance(IObjectTypeInfo objectType, ICoreObject parent, ICreateParams createParams = null);
 
         /// <summary>A new textual reference under the parent: an object of the type that stands, by its name and subtype, for one not yet resolved.</summary>
         ICoreObject CreateTextualReference(string name, ICoreObject parent, IObjectTypeInfo objectType, string subType = null);
+
+        /// <summary>Copies the objects (with the objects below them) under the copy's target; the copies of the objects.</summary>
+        ICoreObject[] CopyObjects(ICopyParams copyParams);
+
+        ICoreObject[] CopyObjects(System.Collections.Generic.IEnumerable<ICoreObject> sources, ICoreObject target);
+
+        ICoreObject[] CopyObjects(System.Collections.Generic.IEnumerable<ICoreObject> sources, ICoreObject target, RelationId relation);
+
+        /// <summary>Moves the objects under the target.</summary>
+        void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target);
+
+        void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target, RelationId? relation);
+
+        ICoreObject[] CopyObjects(System.Collections.Generic.IEnumerable<ICoreObject> sources, ICoreObject target, IRelationInfo relation);
+
+        void MoveObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects, ICoreObject target, IRelationInfo relation);
 
         /// <summary>Holds back the context's notifications until <see cref="StopSchedulingEvents"/>.</summary>
         void StartSchedulingEvents();

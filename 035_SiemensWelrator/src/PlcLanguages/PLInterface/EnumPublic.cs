@@ -298,6 +298,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Block = OrganizationBlocks,
 		Signals = Tags | BlockInterfaceItems | Datablocks,
 		SearchAll = All,
+		// As the auto-completion's constant namespaces (006) name it, on a bit no member above takes.
+		SortedAndFlattenedUsage = 1 << 20,
 	}
 
 	/// <summary>
@@ -754,7 +756,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		Instruction = 4147,
 		INVALID = 4148,
 		OPERAND = 4149,
-		Operand = OPERAND
+		Operand = OPERAND,
+		// As the FLD diagrams' operand checks (020) name them (aliases where a token kind stands under another name).
+		ABS_CLADDR = ABSADR,
+		NAME = Identifier,
+		INDIRECT = 4151,
+		INT_NUMBER = 4152,
+		DOUBLEINT_NUMBER = 4153,
+		DOT = 4154
 	}
 
 	/// <summary>

@@ -32,6 +32,7 @@ using Siemens.Welrator.PlcLanguages.CallUpdate.Instance;
 using Siemens.Welrator.PlcLanguages.MC7plus.External.Internal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
@@ -349,7 +350,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
             }
 
             // Check if TypeOperand has invalid ident state
-            if ((long)IdentState.NotExists == updateCallForCREFData.TypeOperand.IdentState)
+            if ((long)IdentState.NotExists == (long)updateCallForCREFData.TypeOperand.IdentState)
             {
                 return null;
             }
