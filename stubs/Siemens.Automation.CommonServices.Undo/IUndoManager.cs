@@ -14,8 +14,5 @@ namespace Siemens.Automation.CommonServices.Undo
 
         /// <summary>Raised when an undo or redo ran.</summary>
         event UndoEventHandler Executed;
-
-        /// <summary>Raised before an undo or redo runs.</summary>
-        event UndoEventHandler Executing;
     }
 }
