@@ -45,7 +45,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// Firecell changed event.
         /// </summary>
         /// <param name="attribute">attribute value is to be set.</param>
-        void IIQMObject.FireCellChangedEvent(string attribute)
+        public void FireCellChangedEvent(string attribute)
         {
             // A null attribute name raises no event, and neither does a call made while nobody is
             // subscribed.
@@ -578,7 +578,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             int attributeState = -1;
             // Every id that starts with the bit prefix is handled by CheckBit before the switch,
             // so this covers the Bit0 to Bit7 ids.
-            if (attributeId.StartsWith(AssignmentConstants.Bit))
+            if (attributeId.StartsWith(AssignmentConstants.IQMBit))
             {
                 long value = CheckBit(attributeId);
                 return value;
@@ -1216,7 +1216,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// <returns>Icon State</returns>
         private long CheckBit(string attributeId)
         {
-            if (!string.IsNullOrEmpty(attributeId) && attributeId.StartsWith(AssignmentConstants.Bit))
+            if (!string.IsNullOrEmpty(attributeId) && attributeId.StartsWith(AssignmentConstants.IQMBit))
             {
                 var iBit = -1;
                 // The text after BIT_CUTTER has to parse as a bit number from 0 to 7. That number

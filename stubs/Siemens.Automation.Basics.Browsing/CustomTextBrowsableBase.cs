@@ -44,6 +44,12 @@ namespace Siemens.Automation.Basics.Browsing
             return serviceType.IsInstanceOfType(this) ? this : null;
         }
 
+        /// <summary>A service of the base browsable (where it is a service provider); null where it offers none.</summary>
+        protected T GetServiceFromBaseTextBrowsable<T>() where T : class
+        {
+            return (BaseBrowsable as System.IServiceProvider)?.GetService(typeof(T)) as T;
+        }
+
         protected virtual IBrowsableCollection GetRelatedObjects(string[] relationNames, IBrowsingFilter filter,
             IBrowsingSorter sorter, string[] preloadAttributes, BrowsableCollectionBehavior collectionBehavior)
         {

@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The domain grid that shows the collection (a DomainGrid.IDomainGrid); null while none does.</summary>
         object AssociatedDomainGrid { get; }
+
+        /// <summary>The collection the context belongs to.</summary>
+        IDomainGridObjectCollection ParentCollection { get; }
     }
 }

@@ -9,5 +9,7 @@ namespace Siemens.Automation.UI.Controls
         BelowRight,
         TopRight,
         UnderCursor,
+        Right,
+        BelowRectangle,
     }
 }

@@ -35,6 +35,13 @@ namespace Siemens.Automation.UI.Controls
             CascadedTipInfo = cascadedTipInfo;
         }
 
+        /// <summary>A tooltip of the standard text, the cascaded tip and the width.</summary>
+        public ToolTipInfo(MultiLanguageString toolTipStandardText, TipInfo cascadedTipInfo, int toolTipWidth)
+            : this(toolTipStandardText, cascadedTipInfo)
+        {
+            ToolTipWidth = toolTipWidth;
+        }
+
         public MultiLanguageString ToolTipStandardText { get; set; }
 
         public TipInfo CascadedTipInfo { get; set; }

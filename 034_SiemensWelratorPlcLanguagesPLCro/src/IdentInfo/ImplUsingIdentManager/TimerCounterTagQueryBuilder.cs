@@ -16,7 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo.ImplUsingIdentManag
 		/// <param name="scopeTypeName">The scope type.</param>
         /// <param name="addressRange">The address range.</param>
 		/// <returns>The query.</returns>
-		internal static string CreateQuery(IList<string> addressFilter, string scopeTypeName, Siemens.Automation.DomainServices.SimaticAddressRange addressRange)
+		internal static string CreateQuery(IList<string> addressFilter, string scopeTypeName, Siemens.Automation.DomainServices.WelratorAddressRange addressRange)
 		{
 			StringBuilder queryBuilder = new StringBuilder();
 			queryBuilder.Append("USING Siemens.Automation.ObjectFrame ")

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
   /// overwritten by the cyclic calculation. StartJobs and SingleShot take their wait time in
   /// seconds. Results arrive through the per-job events.
   /// </summary>
-  public interface IVarTable : IVarTableLayout
+  public interface IVarTable : IVarTableLayout, System.IDisposable
   {
     /// <summary>
     /// Gets the service.
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     /// </summary>
     /// <param name="iJob">The type of job to start.</param>
     /// <param name="iWaitTime">waittime in seconds for start waiting.</param>
-    void StartJobs(VatJob iJob, int iWaitTime);
+    void StartJobs(VatJob iJob, int iWaitTime = 0);
 
     /// <summary>
     /// Stops the job with corresponding number

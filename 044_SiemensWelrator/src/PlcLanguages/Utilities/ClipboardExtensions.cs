@@ -112,6 +112,63 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             // tested against both type and roles.
             return independentFormatter.GetClipboardObjects(new ClipboardTypeDescriptorFilter(type, roles).Match);
         }
+
+        /// <summary>
+        /// The formatter's clipboard objects that the filter matches, in their order.
+        /// </summary>
+        public static ITargetClipboardObjectList GetClipboardObjects(this IIndependentFormatter independentFormatter, System.Func<IClipboardObject, bool> match)
+        {
+            if (independentFormatter == null) { throw new System.ArgumentNullException(nameof(independentFormatter)); }
+            if (match == null) { throw new System.ArgumentNullException(nameof(match)); }
+
+            var matching = new System.Collections.Generic.List<IClipboardObject>();
+            foreach (IClipboardObject clipboardObject in independentFormatter.GetClipboardObjects())
+            {
+                if (match(clipboardObject))
+                {
+                    matching.Add(clipboardObject);
+                }
+            }
+            return new TargetClipboardObjectList(matching);
+        }
+
+        /// <summary>
+        /// A list of the clipboard objects a filter kept, each given as the object it was read back into.
+        /// </summary>
+        private sealed class TargetClipboardObjectList : ITargetClipboardObjectList
+        {
+            private readonly System.Collections.Generic.IList<IClipboardObject> m_Objects;
+
+            internal TargetClipboardObjectList(System.Collections.Generic.IList<IClipboardObject> objects)
+            {
+                m_Objects = objects;
+            }
+
+            public int Count
+            {
+                get { return m_Objects.Count; }
+            }
+
+            public ITargetClipboardObject this[int index]
+            {
+                get { return new TargetClipboardObject(m_Objects[index]); }
+            }
+        }
+
+        private sealed class TargetClipboardObject : ITargetClipboardObject
+        {
+            private readonly IClipboardObject m_ClipboardObject;
+
+            internal TargetClipboardObject(IClipboardObject clipboardObject)
+            {
+                m_ClipboardObject = clipboardObject;
+            }
+
+            public object RealObject
+            {
+                get { return m_ClipboardObject.RealObject; }
+            }
+        }
         #endregion
     }
 

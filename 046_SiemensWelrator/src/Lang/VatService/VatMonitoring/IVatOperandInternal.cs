@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Lang.VatService.VatMonitoring
     /// <summary>
     /// The vat operand internal, as its users call it.
     /// </summary>
-    public interface IVatOperandInternal
+    public interface IVatOperandInternal : IVatOperand
     {
         IIdent Ident { get; }
     }

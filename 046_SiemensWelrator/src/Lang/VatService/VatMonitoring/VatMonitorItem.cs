@@ -1,5 +1,6 @@
 using System;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.DisplayAttributes;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.Lang.VatService.VatMonitoring

@@ -214,7 +214,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 return null;
             }
-            VarTableView varTableView = VarLineCollection.Table.VarTableView;
+            VarTableView varTableView = VarLineCollection.Table.VarTableView as VarTableView;
             if (varTableView != null && varTableView.Detaching)
             {
                 return null;

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       IsDisposing = false;
     }
 
-    public void Dispose()
+    public override void Dispose()
     {
       Dispose(true);
     }

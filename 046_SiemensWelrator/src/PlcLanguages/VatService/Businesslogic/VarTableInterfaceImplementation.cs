@@ -151,6 +151,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
     public abstract void ConfirmRestartOfMonitorJobsAfterBusinessLogicOperationFinished();
 
+    /// <summary>
+    /// Ends the table: the kinds of table release their lines and jobs.
+    /// </summary>
+    public abstract void Dispose();
+
     public DeleteForceJobLimitationExceededLine DeleteForceJobLimitationExceededLineHandlerProperty { get; set; }
 
     /// <summary>

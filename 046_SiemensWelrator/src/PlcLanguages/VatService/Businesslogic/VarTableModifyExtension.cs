@@ -958,7 +958,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 return false;
             }
 
-            List<IVarJob> jobs = VarJobCollection.FindJobs(VatJob.Modify, runningJobsOnly: true);
+            List<IVarJob> jobs = VarJobCollection.FindJobs(VatJob.Modify, isJobRunning: true);
             if (jobs != null)
             {
                 // Every running modify job must be a VarModifyJob for this cast to succeed.

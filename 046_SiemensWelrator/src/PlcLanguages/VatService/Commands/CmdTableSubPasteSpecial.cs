@@ -8,6 +8,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.ClipboardService;
+using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Automation.CommonServices.Printing;
 using static Siemens.Automation.DomainModel.FolderData;
 using Siemens.Automation.ObjectFrame;

@@ -2,6 +2,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.VatService.Consistency.Repairer;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
+using RepairContext = Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling.RepairContext;
 using Siemens.Welrator.PlcLanguages.VatService.DataExchange.Export;
 using Siemens.Welrator.PlcLanguages.VatService.DataExchange.Export.Delimited;
 using Siemens.Welrator.PlcLanguages.VatService.DataExchange.Export.Xml;

@@ -197,7 +197,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Paste
       for (int i = 0; i < sourceObjects.Count; i++)
       {
         var lineView = (IVarLineView)sourceObjects[i];
-        result[i] = lineView.Line;
+        result[i] = (IVarLineClipboardSource)lineView.Line;
       }
       return result;
     }
