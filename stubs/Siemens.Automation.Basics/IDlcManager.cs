@@ -7,6 +7,9 @@ namespace Siemens.Automation.Basics
         /// <summary>The DLC loaded under <paramref name="dlcId"/>, attached on first load; null when no DLC has the id.</summary>
         object Load(string dlcId);
 
+        /// <summary>As Load(dlcId), the DLC created with the arguments given where it is not loaded yet.</summary>
+        object Load(string dlcId, object[] arguments);
+
         /// <summary>The DLC loaded under <paramref name="serviceId"/>; when none is, null, or for a required service (<paramref name="isRequiredService"/>) an exception.</summary>
         IDlc Load(string serviceId, bool isRequiredService);
 
@@ -17,7 +20,7 @@ namespace Siemens.Automation.Basics
         IDlc[] Load(IInterfaceFilter filter, bool loadOnlyMetaData = false);
 
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
-        System.Collections.Generic.IEnumerable<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
+        System.Collections.Generic.ICollection<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
 
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);

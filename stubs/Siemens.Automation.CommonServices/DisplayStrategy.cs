@@ -186,5 +186,6 @@ namespace Siemens.Automation.CommonServices
         Message_FullText = 177,
         TargetSpecific_AlarmServices = 178,
         LogOnly = 179,
+        RichText = 180,
     }
 }

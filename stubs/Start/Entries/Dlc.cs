@@ -225,6 +225,9 @@ namespace Start.Entries
 
             object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
 
+            /// <summary>The start serves a DLC's constructor itself; the callers pass no arguments.</summary>
+            object IDlcManager.Load(string dlcId, object[] arguments) => Dlc.Load(dlcId);
+
             IDlc IDlcManager.Load(string serviceId, bool throwOnError)
             {
                 return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
@@ -232,7 +235,7 @@ namespace Start.Entries
 
             IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
 
-            IEnumerable<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
+            ICollection<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
             {
                 Host.Load();
                 var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
