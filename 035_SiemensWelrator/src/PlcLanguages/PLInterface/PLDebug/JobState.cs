@@ -52,4 +52,7 @@ public enum JobState
     Stopped = 1 << 30,
     // The name the debug mark job gives an installed job.
     HasBeenInstalled = Installed,
+    // As the block debugger's observed jobs (006) name an installed and a started job.
+    SUCCESS = Installed,
+    ACTIVE = Started,
 }

@@ -44,6 +44,13 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         }
 
         /// <summary>The members of the enumeration.</summary>
+        /// <summary>The value after the given one in the enum's order of values; after the last, the first.</summary>
+        public static T GetNextEnumValue<T>(T current) where T : struct, Enum
+        {
+            var values = (T[])Enum.GetValues(typeof(T));
+            return values[(Array.IndexOf(values, current) + 1) % values.Length];
+        }
+
         public static System.Collections.Generic.IEnumerable<T> GetValues<T>() where T : struct, Enum
         {
             foreach (T value in Enum.GetValues(typeof(T)))

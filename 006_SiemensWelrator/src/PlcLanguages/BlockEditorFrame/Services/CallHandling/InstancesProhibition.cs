@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics.Extensions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 {

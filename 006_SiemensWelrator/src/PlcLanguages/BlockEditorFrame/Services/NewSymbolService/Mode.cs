@@ -9,6 +9,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
         Rename,
         Rewire,
         // The driver mode the ident filter names.
-        Driver
+        Driver,
+        // The modes the new-symbol service's filter names besides.
+        CreateOperand,
+        SubstituteOperand
     }
 }

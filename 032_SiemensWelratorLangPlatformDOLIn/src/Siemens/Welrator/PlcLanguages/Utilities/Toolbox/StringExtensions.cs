@@ -11,6 +11,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 			return string.IsNullOrEmpty(value);
 		}
 
+		/// <summary>Reads the value as a member of the enum (by name or number); false where it names none.</summary>
+		public static bool TryParseEnum<T>(this string value, out T result) where T : struct, System.Enum
+		{
+			return System.Enum.TryParse(value, out result);
+		}
+
 		/// <summary>The value without the double quotes around it; null or blank values as they are.</summary>
 		public static string RemoveDoubleQuotes(this string value)
 		{

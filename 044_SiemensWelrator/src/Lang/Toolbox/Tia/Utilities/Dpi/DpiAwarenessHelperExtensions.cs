@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.Toolbox.Tia.Utilities.Dpi
     /// (e.g. if run between multiple monitors which have different resolutions)
     /// </summary>
     /// <returns>desired unscaled value</returns>
-    public static int GetUnscaledValue(int pixelValue)
+    public static int GetUnscaledValue(this int pixelValue)
     {
       // application is not dpi relevant => return value
       if (!DpiAwarenessHelper.IsDpiAwarenessEnabled)
