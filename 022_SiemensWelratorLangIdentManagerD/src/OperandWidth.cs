@@ -96,6 +96,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		OPWIDTH_BYTE = Byte,
 		Long = 39,
 		BIT = Bit,
+		BOOL = Bit,
 		LBIT = 40,
 		KB = 41,
 		Dword = DWord,
@@ -205,5 +206,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		One = 112,
 		Eight = 113,
 		Invalid = 114,
+		// The widths in bits the debug value masks with.
+		Width8 = Byte,
+		Width16 = Word,
+		Width32 = DWord,
 	}
 }

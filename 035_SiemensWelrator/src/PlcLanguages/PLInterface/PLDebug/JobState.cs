@@ -52,6 +52,10 @@ public enum JobState
     Stopped = 1 << 30,
     // The name the debug mark job gives an installed job.
     HasBeenInstalled = Installed,
+    // The names the debug jobs give a new job, a started one and a trace that measures (the last free bit).
+    Unallocated = New,
+    Activated = Started,
+    Measuring = 1 << 31,
     // As the block debugger's observed jobs (006) name an installed and a started job.
     SUCCESS = Installed,
     ACTIVE = Started,

@@ -9,8 +9,13 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     /// <summary>
     /// The var address internal of the PLC languages (named by IsFitForJobHandling, MonitorValueAttributeHandling, UpdateAddressBase).
     /// </summary>
-    internal interface IVarAddressInternal : IVarAddress
+    internal interface IVarAddressInternal : IVarAddress, Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob.IIsFitForJobHandling
     {
+        void UpdateFitForJobStatus();
+        bool IsProcessImageInputOnAs400 { get; }
+        bool IsProcessImageOutputOnAs400 { get; }
+        bool IsMemoryOperandOnAs400 { get; }
+        System.Collections.Generic.IList<OperandRange> ForceTisOperandRanges { get; }
         IDebugDataAddress DebugDataAddress { get; set; }
         ISimaticStorage Operand { get; }
         IIdent Ident { get; }
@@ -31,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         string Symbol { get; }
         string Address { get; }
         bool CanUseInOnlineJobs { get; }
-        IVatDevice GetDevice();
+        new Siemens.Welrator.Lang.VatService.Businesslogic.Device.IVatDeviceInternal GetDevice();
         bool IsForced { get; }
         Marks MaxForceMark { get; }
         string DataBlockName { get; }
@@ -45,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         IVarTableInternal Table { get; }
         VatDevice VatDevice { get; }
         DebugValueJobFlags MaxForceDebugValueFlags { get; }
-        IList ForcingAddresses { get; }
+        string ForcingAddresses { get; }
         string ForcingValue { get; }
         IVatCollisionHandlerInternal ModifyCheckedCollisions { get; }
         IVatCollisionHandlerInternal ForceCheckedCollisions { get; }
