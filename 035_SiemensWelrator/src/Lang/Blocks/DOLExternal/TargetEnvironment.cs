@@ -108,5 +108,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         Project = 60,
         LocalB = 61,
         RemoteB = 62,
+        // The engineering environments the FLD diagrams' text export (020) allows (values after the highest).
+        TIA = 63,
+        CROSSTOOLS = 64,
     }
 }

@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.UserInputHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using static Siemens.Welrator.PlcLanguages.Utilities.Toolbox.StringExtensions;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {
