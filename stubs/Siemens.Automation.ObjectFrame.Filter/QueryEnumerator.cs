@@ -20,11 +20,20 @@ namespace Siemens.Automation.ObjectFrame.Filter
         }
 
         public int Count => m_Found.Count;
-        public IEnumerator<ICoreObject> GetEnumerator() => m_Found.GetEnumerator();
+        /// <summary>The objects found; over an enumerator only, those from where it stands.</summary>
+        public IEnumerator<ICoreObject> GetEnumerator() => m_Found != null ? m_Found.GetEnumerator() : Remaining();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public ICoreObject Current => m_Objects.Current;
         public bool MoveNext() => m_Objects.MoveNext();
         public void Dispose() => m_Objects.Dispose();
+
+        IEnumerator<ICoreObject> Remaining()
+        {
+            while (MoveNext())
+            {
+                yield return Current;
+            }
+        }
     }
 }

@@ -17,6 +17,9 @@ namespace Siemens.Automation.ObjectFrame.Filter
 
         public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
 
+        /// <summary>The values a value query selects of each object (its SELECT list), e.g. "block.ID".</summary>
+        internal string[] Columns { get; set; } = new string[0];
+
         internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters = null)
         {
             parameters = parameters ?? Parameters.Values();

@@ -1768,6 +1768,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Program = 32814,
         // As the FLD language conversion (020) names it (values after the highest).
         TextLad = 32815,
+        CodeModified = CodeModification,
+        LoadRelevantModified = LoadRelevantModification,
     }
 
     /// <summary>
