@@ -21,8 +21,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         ICoreObject GetControllerTarget(ICoreObject coreObject);
 
-        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
-
         ITargetInfoContainer GetTargetInfo(ICoreObject blockOrTarget);
 
         IFeatureSetProvider GetPlcFeatureSetProvider(ICoreObject blockOrTarget);
