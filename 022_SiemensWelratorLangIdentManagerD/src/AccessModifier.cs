@@ -290,5 +290,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Internal = 1051,
 		Absolute = 1052,
 		Local = 1053,
+		// The first and the last bit access, as the FLD diagrams' instruction compiler (020) names them.
+		Bit = x0,
+		Bit63 = x63,
 	}
 }

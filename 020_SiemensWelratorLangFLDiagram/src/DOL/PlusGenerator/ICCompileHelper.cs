@@ -24,6 +24,7 @@ using Siemens.Welrator.PlcLanguages.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using SimaticStorageAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 {
