@@ -60,8 +60,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         bool IsMemoryCardContext(ICoreObject contextObject);
 
-        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
-
         bool IsFailsafeBlock(IBlock block);
     }
 }
