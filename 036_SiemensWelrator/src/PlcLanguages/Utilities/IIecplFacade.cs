@@ -21,6 +21,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         ICoreObject GetControllerTarget(ICoreObject coreObject);
 
+        ICoreObject GetCoreObjectFromBrowsable(IBrowsable browserElement, bool tryDomainContext);
+
         ITargetInfoContainer GetTargetInfo(ICoreObject blockOrTarget);
 
         IFeatureSetProvider GetPlcFeatureSetProvider(ICoreObject blockOrTarget);
