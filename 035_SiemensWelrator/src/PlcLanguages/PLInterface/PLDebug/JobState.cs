@@ -56,4 +56,7 @@ public enum JobState
     Unallocated = New,
     Activated = Started,
     Measuring = 1 << 31,
+    // As the block debugger's observed jobs (006) name an installed and a started job.
+    SUCCESS = Installed,
+    ACTIVE = Started,
 }
