@@ -3,6 +3,9 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
 {
     public interface IBusinessLogicConnector
     {
+        /// <summary>The object's business logic (the first one set, where it has several); null if none.</summary>
+        IBusinessLogicObject GetBusinessLogic();
+
         IBusinessLogicObject GetBusinessLogic(string serviceId);
         void SetBusinessLogic(int serviceId, IBusinessLogicObject businessLogic);
     }

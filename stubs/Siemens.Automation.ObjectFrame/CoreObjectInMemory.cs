@@ -320,6 +320,8 @@ namespace Siemens.Automation.ObjectFrame
         readonly Dictionary<int, BusinessLogic.IBusinessLogicObject> m_BusinessLogic = new Dictionary<int, BusinessLogic.IBusinessLogicObject>();
 
         /// <summary>The business logic of the service (found by the service's cookie, CoreContext.BusinessLogicCookie).</summary>
+        public BusinessLogic.IBusinessLogicObject GetBusinessLogic() => m_BusinessLogic.Values.FirstOrDefault();
+
         public BusinessLogic.IBusinessLogicObject GetBusinessLogic(string serviceId) => m_BusinessLogic.TryGetValue(CoreContext.BusinessLogicCookie(serviceId), out var logic) ? logic : null;
 
         public void SetBusinessLogic(int serviceCookie, BusinessLogic.IBusinessLogicObject businessLogic) => m_BusinessLogic[serviceCookie] = businessLogic;

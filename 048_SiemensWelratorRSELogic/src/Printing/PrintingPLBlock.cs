@@ -55,7 +55,7 @@ namespace Siemens.Welrator.RSE.Logic.Printing
                 }
                 // The DLC manager loads the base DLC by its class name; each call goes through the
                 // manager again.
-                return m_WorkingContext.DlcManager.Load(m_BaseDLCName);
+                return m_WorkingContext.DlcManager.Load(m_BaseDLCName) as IDlc;
             }
         }
 

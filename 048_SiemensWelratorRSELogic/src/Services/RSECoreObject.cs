@@ -1536,7 +1536,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			return m_IecplOBNumbers;
 		}
 
-		private IList<int> GetIecplOBNumbersIntern(IConfigObject configObjectCpu)
+		private IList<int> GetIecplOBNumbersIntern(IConfigBase configObjectCpu)
 		{
 			AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 			string attributeName = "IecplOBNumbers";
@@ -1600,7 +1600,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// This assigns the field directly as well as returning the list. The caller then
 		/// overwrites the field with its own result.
 		/// </summary>
-		private IList<int> GetIecplSFCListIntern(IConfigObject configObjectCpu)
+		private IList<int> GetIecplSFCListIntern(IConfigBase configObjectCpu)
 		{
 			AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
 			string attributeName = "IecplSFCList";
