@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
 		{
 			// Passing false keeps a check from creating an empty values part as a side effect; a
 			// missing part simply adds no UIDs.
-			ValuesExtensionPart valuesPart = valuePartManager.GetPart( createIfMissing: false );
+			ValuesExtensionPart valuesPart = valuePartManager.GetPart( createIfNotExists: false );
 			if( valuesPart == null )
 			{
 				return;

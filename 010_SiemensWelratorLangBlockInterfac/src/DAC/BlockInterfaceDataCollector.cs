@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DAC
             // add DataBlock (inst) to provider
             BlockData blockData = GetBlockData(declaration, sourceBlockName);
             // Read access only: collecting must not open the value part for writing.
-            byte[] valueData = GetValueData(declaration.ValueAccess.GetPart(writeAccess: false));
+            byte[] valueData = GetValueData(declaration.ValueAccess.GetPart(createIfNotExists: false));
             IList<AlarmData> alarmData = CollectAlarmData(declaration);
 
             // Instance entities carry block, value and alarm data only; part, sub-part and

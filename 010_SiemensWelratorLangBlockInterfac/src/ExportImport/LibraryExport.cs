@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                                   XmlExportInfo info)
         {
             // Extension memory are not exported
-            ExtensionMemoryManager extMgr = decl.StorageManager.GetExtensionMemoryManager(createIfNone:true);
+            ExtensionMemoryManager extMgr = decl.StorageManager.GetExtensionMemoryManager(create:true);
             // Deactivating the extension memory manager keeps extension members out of the
             // exported interface. The deactivation stays in place after the export returns.
             if ( extMgr != null ) extMgr.IsActivated = false;

@@ -648,7 +648,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 			IActualValuesLoader avLoader = InterfaceModelHelper.GetBlockInterfaceInternal(block).GetService<IActualValuesLoader>();
 			// Any error code other than Ok returns NotHandled; with UI enabled the details are
 			// expected to reach the user through dialogs.
-			if (avLoader.LoadAllSnapshotValuesToActualValues(withUI: true).ErrorCode == ActualValuesLoadErrors.Ok)
+			if (avLoader.LoadAllSnapshotValuesToActualValues(askForConfirmation: true).ErrorCode == ActualValuesLoadErrors.Ok)
 			{
 				return Handled;
 			}
@@ -663,7 +663,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 		{
 			ICoreObject block = StandardCommandTarget.GetContextCoreObject(command.ContextObject);
 			IActualValuesLoader avLoader = InterfaceModelHelper.GetBlockInterfaceInternal(block).GetService<IActualValuesLoader>();
-			ActualValuesLoadDetails details = avLoader.LoadAllSnapshotValuesToActualValues(withUI: false);
+			ActualValuesLoadDetails details = avLoader.LoadAllSnapshotValuesToActualValues(askForConfirmation: false);
 
 			// The Opns variant always reports Handled and passes the load details out for the
 			// caller to inspect.
@@ -754,7 +754,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 		{
 			ICoreObject block = StandardCommandTarget.GetContextCoreObject(command.ContextObject);
 			IActualValuesLoader avLoader = InterfaceModelHelper.GetBlockInterfaceInternal(block).GetService<IActualValuesLoader>();
-			if (avLoader.LoadAllStartValuesToActualValues(withUI: true).ErrorCode == ActualValuesLoadErrors.Ok)
+			if (avLoader.LoadAllStartValuesToActualValues(askForConfirmation: true).ErrorCode == ActualValuesLoadErrors.Ok)
 			{
 				return Handled;
 			}
@@ -768,7 +768,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 		{
 			ICoreObject block = StandardCommandTarget.GetContextCoreObject(command.ContextObject);
 			IActualValuesLoader avLoader = InterfaceModelHelper.GetBlockInterfaceInternal(block).GetService<IActualValuesLoader>();
-			ActualValuesLoadDetails details = avLoader.LoadAllStartValuesToActualValues(withUI: false);
+			ActualValuesLoadDetails details = avLoader.LoadAllStartValuesToActualValues(askForConfirmation: false);
 
 			return CommandResults.Handled(details);
 		}

@@ -951,7 +951,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         {
             bool isSymbolic = decl.SymbolicAccessOnly;
             ExtensionMemoryManager emManager
-                = decl.StorageManager.GetExtensionMemoryManager(createIfNeeded: true);
+                = decl.StorageManager.GetExtensionMemoryManager(create: true);
             // When no manager exists, a symbolic block initializes its extension memory from the
             // root part instead; a classic block needs nothing.
             if(emManager != null)

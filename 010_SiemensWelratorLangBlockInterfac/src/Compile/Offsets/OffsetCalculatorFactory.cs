@@ -465,7 +465,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 
             this.PublishOffset(decl);
 
-            if (decl.StorageManager.GetExtensionMemoryManager(createIfNonExisting: true) is { } emsm)
+            if (decl.StorageManager.GetExtensionMemoryManager(create: true) is { } emsm)
             {
                 emsm.RefreshUsedSizes();
             }

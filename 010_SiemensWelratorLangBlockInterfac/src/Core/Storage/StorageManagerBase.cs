@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				{
 					if (m_ValuePartManager != null)
 					{
-						return m_ValuePartManager.GetPart(create: false).PartCoreObject;
+						return m_ValuePartManager.GetPart(createIfNotExists: false).PartCoreObject;
 					}
 					return InterfaceModelHelper.GetRootPart(Block);
 				}
@@ -1002,7 +1002,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			{
 				// Values are adapted first, and for an instance DB this is the only step. The
 				// result for an instance DB is always false, even when values changed.
-				ValuePartManager.GetPart(create: false)?.AdaptIdents(changeData);
+				ValuePartManager.GetPart(createIfNotExists: false)?.AdaptIdents(changeData);
 
 				if (this.Declaration.IsInstanceDB)
 				{

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 
         private static bool CollectUIdsUsedByValueConstants( IValuePartManager valuePartManager, HashSet<int> usedUIds )
         {
-            ValuesExtensionPart valuesPart = valuePartManager.GetPart( createIfNotExist: false );
+            ValuesExtensionPart valuesPart = valuePartManager.GetPart( createIfNotExists: false );
             if( valuesPart == null )
             {
                 return false;
@@ -199,7 +199,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
         private static void AssignNewUIdsToConstantValues( IDeclaration declaration,
             IIdentManagerWrapper identManager, IDictionary<IIdent, IList<int>> locationsToRemove )
         {
-            ValuesExtensionPart valuesPart = declaration.StorageManager.ValuePartManager.GetPart( createIfNotExist: false );
+            ValuesExtensionPart valuesPart = declaration.StorageManager.ValuePartManager.GetPart( createIfNotExists: false );
             if( valuesPart == null )
             {
                 return;
