@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
             // rules for data blocks and F image blocks.
             bool classicOrOldPlcScope = plc.IsClassicPLC || (plc.PlcScope == PlcScope.Isa88 && plc.VersionInfo.CheckVersion(4, -1) < 0);
             Lang.Model.Blocks.IGeneralBlockSourceData generalBlockSourceData = coreObject.GetAttributeSet<Lang.Model.Blocks.IGeneralBlockSourceData>();
-            switch (generalBlockSourceData.BlockType)
+            switch (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion.ToBlockClass(generalBlockSourceData.BlockType))
             {
                 case Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DataBlock: // always renumber DB on compile
                     return true;

@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
         {
             public ICoreObject Block { get; } = block;
 
-            public BlockClass BlockType { get; } = ((IGeneralBlockSourceData)block.GetAttributeSet<IGeneralBlockSourceData>()).BlockType;
+            public BlockClass BlockType { get; } = ((IGeneralBlockSourceData)block.GetAttributeSet<IGeneralBlockSourceData>()).BlockType.ToBlockClass();
 
             public ushort Number { get; } = (ushort)((IGeneralBlockSourceData)block.GetAttributeSet<IGeneralBlockSourceData>()).Number;
 

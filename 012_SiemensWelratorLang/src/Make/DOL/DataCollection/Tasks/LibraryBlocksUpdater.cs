@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
     {
       string name = libElement.GetName();
       Models.Blocks.IGeneralBlockSourceData generalBlockSourceData = libElement.GetAttributeSet<Models.Blocks.IGeneralBlockSourceData>();
-      BlockClass bt = generalBlockSourceData.BlockType;
+      BlockClass bt = generalBlockSourceData.BlockType.ToBlockClass();
       int number = generalBlockSourceData.Number;
       // The IsDerivedFrom link is read before any delete. The non-fail-safe path deletes
       // libElement and nulls it, and this link is still needed afterwards for the symbol check.

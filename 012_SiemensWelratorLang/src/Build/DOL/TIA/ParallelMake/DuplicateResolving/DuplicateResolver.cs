@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DuplicateResolving
             {
                 Block = block;
                 IGeneralBlockSourceData codeBlockData = block.GetAttributeSet<IGeneralBlockSourceData>();
-                BlockType = codeBlockData.BlockType;
+                BlockType = codeBlockData.BlockType.ToBlockClass();
                 // The number is cast to ushort, so only its low 16 bits take part in sorting and
                 // equality.
                 Number = (ushort) codeBlockData.Number;

@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
             // Name, type, number and derivation link are captured before the element may be
             // deleted below.
             var attrSet = libElement.GetAttributeSet<IGeneralBlockSourceData>();
-            BlockClass blockType = attrSet.BlockType;
+            BlockClass blockType = attrSet.BlockType.ToBlockClass();
             int blockNumber = attrSet.Number;
             var linkedCoreObject = libElement.GetLinkedObject(CoreObject.IsDerivedFrom);
             ICoreObject[] channelInfos = null;

@@ -197,7 +197,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
             // deleted before the copy is made.
             string libElementName = libElement.GetName();
             IGeneralBlockSourceData blockSourceData = libElement.GetAttributeSet<IGeneralBlockSourceData>();
-            BlockClass blockType = blockSourceData.BlockType;
+            BlockClass blockType = blockSourceData.BlockType.ToBlockClass();
             int number = blockSourceData.Number;
 
             ICoreObject proxy = libElement.GetLinkedObject(CoreObject.IsDerivedFrom);
