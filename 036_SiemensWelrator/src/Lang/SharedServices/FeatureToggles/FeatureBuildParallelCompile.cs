@@ -19,6 +19,7 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
         private static IForegroundCompileFeature s_ForegroundCompileFeature = null;
         private static ICheckMakeLevelResetFeature s_CheckMakeLevelResetFeature = null;
         private static ICheckMakeConstraintsFeature s_CheckMakeConstraintsFeature = null;
+        private static ISimulationFeature s_SimulationFeature = null;
 
         /// <summary>
         /// Test override; null means the real feature set is read.
@@ -394,6 +395,68 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
             }
         }
 
+        /// <summary>
+        /// Compiler simulation of the parallel make: a manual configurable mode, and per PLC an automated legacy based
+        /// mode that replays the compile times stored per PLC and entity.
+        /// </summary>
+        public static ISimulationFeature Simulation
+        {
+            get
+            {
+                if (s_SimulationFeature == null)
+                {
+                    s_SimulationFeature = new SimulationFeature();
+                }
+                return s_SimulationFeature;
+            }
+        }
+
+        internal class SimulationFeature : ISimulationFeature
+        {
+            private bool m_ManualConfigurable;
+            private readonly ConcurrentDictionary<string, bool> m_AutomatedPlcs = new ConcurrentDictionary<string, bool>();
+            private readonly ConcurrentDictionary<string, ConcurrentDictionary<string, TimeSpan>> m_SimulationTimes =
+                new ConcurrentDictionary<string, ConcurrentDictionary<string, TimeSpan>>();
+
+            public bool IsManualConfigurableCompilerSimulationEnabled()
+            {
+                return m_ManualConfigurable;
+            }
+
+            public void ToggleManualConfigurableCompilerSimulation()
+            {
+                m_ManualConfigurable = !m_ManualConfigurable;
+            }
+
+            public bool IsAutomatedLegacyBasedCompilerSimulationEnabled(string plcName)
+            {
+                return m_AutomatedPlcs.ContainsKey(plcName);
+            }
+
+            public TimeSpan GetSimulationTime(string plcName, string name)
+            {
+                // An entity with no stored time compiles without delay.
+                return m_SimulationTimes.TryGetValue(plcName, out var times) && times.TryGetValue(name, out var time) ? time : TimeSpan.Zero;
+            }
+
+            public void ToggleAutomatedLegacyBasedCompilerSimulation(string plcName)
+            {
+                if (!m_AutomatedPlcs.TryRemove(plcName, out _))
+                {
+                    m_AutomatedPlcs[plcName] = true;
+                }
+            }
+
+            public void ClearSimulationTimeMapping(string plcName)
+            {
+                m_SimulationTimes.TryRemove(plcName, out _);
+            }
+
+            public void AddSimulationTime(string plcName, string entityName, TimeSpan time)
+            {
+                m_SimulationTimes.GetOrAdd(plcName, _ => new ConcurrentDictionary<string, TimeSpan>())[entityName] = time;
+            }
+        }
 
         public static string GetFeatureInformation(string scope, string buildParameter)
         {

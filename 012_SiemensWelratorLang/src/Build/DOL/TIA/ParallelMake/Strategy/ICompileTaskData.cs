@@ -23,5 +23,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Strategy
 
         BodyCompileInputData Data { get; }
         ICompileEntity CompileEntity { get; }
+        /// <summary>
+        /// The block compiled, as the input data holds it.
+        /// </summary>
+        Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject IecplObject { get; }
     }
 }

@@ -244,6 +244,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Strategy
             /// <inheritdoc />
             public ICompileEntity CompileEntity { get; }
 
+            /// <summary>The block of the input data.</summary>
+            public Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject IecplObject => Data.IecplObject;
+
             public CompileTaskData(BodyCompileInputData data, ICompileEntity compileEntity)
             {
                 Data = data ?? throw new ArgumentNullException(nameof(data));
