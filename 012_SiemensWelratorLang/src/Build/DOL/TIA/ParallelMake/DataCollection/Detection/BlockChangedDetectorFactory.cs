@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.SharedServices;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
+using static Siemens.Automation.Basics.Extensions.EnumerableExtensions;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Detection
 {
