@@ -182,6 +182,12 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// </summary>
         void ResetOffsetState();
 
+        /// <summary>
+        /// Invalidates the offsets of the block (and flags the extension memory to be recalculated), as the block
+        /// interface's own reset does.
+        /// </summary>
+        void ResetOffsets();
+
 
         /// <summary>
         /// Resolves this declaration from the given parts. If a security key is required then

@@ -2479,6 +2479,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             EventBroker.RaiseOffsetsChangedEvent(EventCause.OnExternalModification);
         }
 
+        void IDeclaration.ResetOffsets()
+        {
+            ((IBLBlockInterfaceInternal)this).ResetOffsets();
+        }
+
         /// <summary>
         /// ownInterface -> is invalidated (DB-timestamps modified).<para/>
         /// externInterface -> is Freezed/DeleteProtected.

@@ -26,7 +26,7 @@ internal class BlockComparer : ComparerBase, IDisposable
 
 	public bool Compare()
 	{
-		uint rID = m_Declaration.BlockRid().RID;
+		uint rID = ConfiguredTypes.BlockRid(m_Declaration).RID;
 		TypeInfo onlineTypeInfo = GetOnlineTypeInfo(rID);
 		if (onlineTypeInfo == null)
 		{
@@ -170,7 +170,7 @@ internal class BlockComparer : ComparerBase, IDisposable
 			{
 				return false;
 			}
-			m_Session.StoreMultiInstExtensionSegments(m_Declaration.BlockRid().RID, ridOfNestedTypeInfo, multiInstance.Offset);
+			m_Session.StoreMultiInstExtensionSegments(ConfiguredTypes.BlockRid(m_Declaration).RID, ridOfNestedTypeInfo, multiInstance.Offset);
 		}
 		return true;
 	}

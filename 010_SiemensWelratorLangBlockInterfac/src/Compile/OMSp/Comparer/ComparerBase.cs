@@ -252,7 +252,7 @@ internal class ComparerBase
 					externalDeclaration = ExternalsManagerUtilities.GetExternalDeclaration(externalType3, storageManager);
 				}
 			}
-			if (externalDeclaration != null && extTypeRid == externalDeclaration.BlockRid().RID)
+			if (externalDeclaration != null && extTypeRid == ConfiguredTypes.BlockRid(externalDeclaration).RID)
 			{
 				return externalDeclaration;
 			}
