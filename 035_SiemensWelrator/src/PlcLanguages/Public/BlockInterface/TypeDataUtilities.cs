@@ -93,6 +93,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             return typeData.Kind == TypeDataKind.Elementary;
         }
 
+        /// <summary>A member of one of the alarm and notify types of message blocks, by its operand type.</summary>
+        public static bool IsAlarm(this ITypeData typeData)
+        {
+            return OperandTypeUtilites.IsAlarm(typeData.OperandType);
+        }
+
         /// <summary>An anonymous STRUCT, not a data type.</summary>
         public static bool IsPlainStruct(this ITypeData typeData)
         {
