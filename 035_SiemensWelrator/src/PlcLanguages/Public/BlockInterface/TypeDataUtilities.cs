@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         }
 
         /// <summary>The number of elements of an array: the product of its dimensions' element counts.</summary>
-        public static uint ElementCount(IEnumerable<IDimension> dimensions, bool dynamicAsOne)
+        public static uint ElementCount(this IEnumerable<IDimension> dimensions, bool dynamicAsOne)
         {
             return dimensions.Aggregate(1u, (count, dimension) => count * ElementCount(dimension, dynamicAsOne));
         }
@@ -163,6 +163,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         public static bool ContainsDynamicDimensions(this ITypeData typeData)
         {
             return typeData.IsArray && typeData.ArrayDimensions != null && typeData.ArrayDimensions.Any(dimension => dimension.IsDynamic);
+        }
+
+        /// <summary>Whether one of the dimensions is dynamic (no dimensions: none is).</summary>
+        public static bool ContainsDynamicDimensions(this IEnumerable<IDimension> dimensions)
+        {
+            return dimensions != null && dimensions.Any(dimension => dimension.IsDynamic);
         }
 
         /// <summary>Whether each index stands at the lower bound of its dimension.</summary>
