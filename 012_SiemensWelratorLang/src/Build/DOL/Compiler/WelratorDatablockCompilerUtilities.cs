@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
             // Runs after the version check on purpose, so the type information, know-how
             // protection and folder placement follow the type the DB is linked to after any
             // relink.
-            InstanceDBUtil.UpdateDatablockTypeInformations(dataBlockBl,sourceObject:null);
+            InstanceDBUtil.UpdateDatablockTypeInformations(dataBlockBl,typeBL:null);
             InstanceDBUtil.CopyKnowHowProtection(dataBlockBl, typeObjectCore, dataBlockBl.DatablockType.Type);
 
             // Only failsafe DBs are moved, and the move is made relative to the current type

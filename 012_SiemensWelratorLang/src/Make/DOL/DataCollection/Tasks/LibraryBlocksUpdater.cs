@@ -647,7 +647,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
         if (blockCoreObject.IsInsideUnit())
         {
           ICoreObject unitData = blockCoreObject.GetBaseUnitData();
-          ICoreObject programBlocksFolder = unitData?.GetProgramBlocksFolder(throwIfNotAvailable: false);
+          ICoreObject programBlocksFolder = unitData?.GetProgramBlocksFolder(throwOnError: false);
           ICoreObject systemBlocksFolderGroup = programBlocksFolder?.FindBySubType(DomainModel.FolderData.AggregatedElements,
             "SystemBlocksFolder");
           ICoreObject systemBlocksFolder = systemBlocksFolderGroup?.FindBySubType(DomainModel.FolderData.AggregatedElements,
