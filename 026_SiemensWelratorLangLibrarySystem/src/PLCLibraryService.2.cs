@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     if (instructionPart.IsTypeOf(CodeBlockData.FullName))
                     {
                         var codeBlockData = instructionPart.GetAttributeSet<IGeneralBlockSourceData>();
-                        if (codeBlockData.BlockType == type && number == codeBlockData.Number)
+                        if (codeBlockData.BlockType == type.ToBlockType() && number == codeBlockData.Number)
                         {
                             string blockName = codeBlockData.CoreObject.GetName();
                             Guid sfxTypeGuid = this.m_LibraryContentService.LibraryVersionService.LCSResourceManager.GetTypeGuidByS7CodeBlockNameForTypes(blockName, plc);

@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     int number = -1;
                     bool createRandomStartNumber = false;
                     var libraryTypeSrc = src_codeBlock.GetAttributeSet<IGeneralBlockSourceData>();
-                    BlockClass blockType = libraryTypeSrc.BlockType;
+                    BlockClass blockType = libraryTypeSrc.BlockType.ToBlockClass();
 
                     var sysFolderService = (Siemens.Welrator.PlcLanguages.BlockLogic.IECPLSystemfolderService)WorkingContext.DlcManager.Load("PlcLanguages.Blocklogic.SystemfolderService");
                     ICoreObject udtFolder = sysFolderService.GetSystemfolder(target, "SystemDataTypeFolder");

@@ -333,11 +333,11 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             // number and the new number for this version.
             StoreLibraryPartNode(controllerTarget, versionId.ToString(),
                 PLCLibraryUtilities.GetLibraryPartName(libraryPart),
-                gsd.BlockType, gsd.Number, newNum);
+                gsd.BlockType.ToBlockClass(), gsd.Number, newNum);
             // Int32.MaxValue marks that no postponed call number exists. In that case calls are
             // patched from the part's stored number; otherwise they are patched from the number
             // seen in the binary.
-            RenumerationPatchOfAlreadyCopiedParts(libraryPart.GetParent(), gsd.BlockType,
+            RenumerationPatchOfAlreadyCopiedParts(libraryPart.GetParent(), gsd.BlockType.ToBlockClass(),
                 numInBinary == Int32.MaxValue ? gsd.Number : numInBinary,
                 newNum, controllerTarget, false, patchedBlocksFxFromNumHt);
         }
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                         new Dictionary<ICoreObject, IDictionary<TypeClass, List<UInt16>>>();
                     RenumerationPatchOfAlreadyCopiedParts(
                         projectLibraryCodeBlock.GetParent(),
-                        bsd.BlockType,
+                        bsd.BlockType.ToBlockClass(),
                         actualNum,
                         newNum,
                         controllerTarget, false, patchedBlocksFxFromNumHt);
@@ -451,7 +451,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     var postponedCallUpdates = RenumerationPatchOfAlreadyCopiedParts(
                         projectLibraryCodeBlock.GetParent(),
                         projectLibraryCodeBlock.GetAttributeSet<IGeneralBlockSourceData>()
-                            .BlockType,
+                            .BlockType.ToBlockClass(),
                         actualNum, originalNum, controllerTarget, true, patchedBlocksFxFromNumHt);
                     if (postponedCallUpdates.Count > 1)
                     {
@@ -477,7 +477,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     return true;
                 }
 
-                var ebaType = ebaBsd.BlockType;
+                var ebaType = ebaBsd.BlockType.ToBlockClass();
                 // SFC and SFB parts keep fixed numbers and cannot be renumbered, so an attempt to
                 // change one throws.
                 if (ebaType == BlockClass.SFC || ebaType == BlockClass.SFB)

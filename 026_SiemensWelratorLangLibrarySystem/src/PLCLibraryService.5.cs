@@ -348,7 +348,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 
                             // The number is determined and the library part pre-renumbered before
                             // the copy, so the copied object already carries the new number.
-                            newNumber = DetermineNewNumber(libraryPart, controllerTarget, out customerRenumeration, libPartData.BlockType, libPartData.Number, blockParent);
+                            newNumber = DetermineNewNumber(libraryPart, controllerTarget, out customerRenumeration, libPartData.BlockType.ToBlockClass(), libPartData.Number, blockParent);
 
                             if (-1 < newNumber)
                             {
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 
                     // Runs for both offline and online copies; newNumber is still minus one for
                     // online copies and for non-classic elements, so those are only renamed.
-                    RenumberAndRenameCopiedPart(part, libraryPart, newNumber, customerRenumeration, libPartData.BlockType);
+                    RenumberAndRenameCopiedPart(part, libraryPart, newNumber, customerRenumeration, libPartData.BlockType.ToBlockClass());
                 }
                 IEnumerable<ICoreObject> newMfbUdtInOnlineScope = CopyMfbUdtAndSetLink(part, libraryPart, controllerTarget, undertakeVersion, patchedBlocksFxFromNumHt);
 

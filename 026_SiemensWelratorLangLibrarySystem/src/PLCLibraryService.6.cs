@@ -319,7 +319,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 return true;
             }
 
-            BlockClass type = attr.BlockType;
+            BlockClass type = attr.BlockType.ToBlockClass();
             if (type == BlockClass.CodeBlockData || type == BlockClass.CodeBlockFunction)
             {
                 var mdd = ((VELVOTROInfo)IecplUtilities.GetTargetInfo(controllerTarget)).MDD;

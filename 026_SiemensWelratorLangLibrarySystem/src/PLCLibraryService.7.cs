@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     continue;
                 }
                 IGeneralBlockSourceData blockInfo = referencedObject.GetAttributeSet<IGeneralBlockSourceData>();
-                BlockClass partType = blockInfo.BlockType;
+                BlockClass partType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion.ToBlockClass(blockInfo.BlockType);
                 // Only parts whose block class is Udt or Ft are reported. Other code blocks are
                 // skipped.
                 if (partType != BlockClass.Udt && partType != BlockClass.Ft)

@@ -862,7 +862,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                             else
                             {
                                 IGeneralBlockSourceData genData = part.GetAttributeSet<IGeneralBlockSourceData>();
-                                if ((realBlockType == genData.BlockType) && (blockIndex == genData.Number))
+                                if ((realBlockType.ToBlockType() == genData.BlockType) && (blockIndex == genData.Number))
                                 {
                                     ret = part;
                                     break;
@@ -1383,7 +1383,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                                 {
                                     IGeneralBlockSourceData genData = part.GetAttributeSet<IGeneralBlockSourceData>();
 
-                                    BlockClass partBlockType = genData.BlockType;
+                                    BlockClass partBlockType = genData.BlockType.ToBlockClass();
 
                                     if ((partBlockType == BlockClass.SFB) && (blockType == BlockClass.SFB))
                                     {

@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.Make
       IGeneralBlockSourceData generalBlockSourceData = block.TryGetAttributeSet<IGeneralBlockSourceData>();
       // Graph-family blocks (CFC, SFC_INTERN) track code changes under
       // GraphicalCodeUsedForGeneration instead of Code. IsMakeBlockSet must use the same split.
-      if (generalBlockSourceData != null && generalBlockSourceData.BlockLanguage.IsGraphLanguageFamily())
+      if (generalBlockSourceData != null && generalBlockSourceData.BlockLanguage.ToBlockHandlingLanguage().IsGraphLanguageFamily())
       {
         return block.SetMakeLevel(MakeLevel.GraphicalCodeUsedForGeneration, set: set);
       }
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.Make
     public static bool IsMakeBlockSet(this ICoreObject block)
     {
       IGeneralBlockSourceData generalBlockSourceData = block.TryGetAttributeSet<IGeneralBlockSourceData>();
-      if (generalBlockSourceData != null && generalBlockSourceData.BlockLanguage.IsGraphLanguageFamily())
+      if (generalBlockSourceData != null && generalBlockSourceData.BlockLanguage.ToBlockHandlingLanguage().IsGraphLanguageFamily())
       {
         return block.HasMakeLevel(MakeLevel.GraphicalCodeUsedForGeneration);
       }

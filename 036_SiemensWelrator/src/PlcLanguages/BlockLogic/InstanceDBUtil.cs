@@ -266,7 +266,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             const ProgrammingLanguage noLanguage = default(ProgrammingLanguage);
             if (dbLanguage != noLanguage)
             {
-                coreObject.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage = dbLanguage;
+                coreObject.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage = dbLanguage.ToModelLanguage();
             }
             string dbSubtype = PLCLibraryUtilities.GetDBSubtype(sourceCoreObject);
             if (dbSubtype.IsNotEmpty())
@@ -487,7 +487,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // listentry in sac is null
             IGeneralDataBlockSourceData data = dataBlockBase.CoreObject.GetAttributeSet<IGeneralDataBlockSourceData>(false);
 
-            return data != null && data.Type == DatablockType.InstanceOfTypeInFBT;
+            return data != null && data.Type.ToBlockHandlingDatablockType() == DatablockType.InstanceOfTypeInFBT;
         }
 
         /// <summary>

@@ -353,7 +353,7 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
             }
             else if (block != null)
             {
-                blockType = block.BlockType;
+                blockType = block.BlockType.ToBlockClass();
                 blockNumber = block.Number;
             }
 

@@ -387,7 +387,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
 			}
 
 
-			BlockClass? blockType = block.TryGetAttributeSet<Lang.Model.Blocks.IGeneralBlockSourceData>()?.BlockType;
+			BlockClass? blockType = block.TryGetAttributeSet<Lang.Model.Blocks.IGeneralBlockSourceData>()?.BlockType.ToBlockClass();
 
 			if (blockType != null)
 			{

@@ -209,7 +209,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 
             blockNumber = blockSourceData.Number;
             origPartName = blockSourceData.OriginalPartName;
-            DolTypesystem.BlockClass blocktype = blockSourceData.BlockType;
+            DolTypesystem.BlockClass blocktype = DolTypesystem.BlockClassConversion.ToBlockClass(blockSourceData.BlockType);
             switch (blocktype)
             {
               case DolTypesystem.BlockClass.OB:

@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 					return InterfaceContext.None;
 				}
 			}
-			switch (data.BlockType)
+			switch (data.BlockType.ToBlockClass())
 			{
 			case BlockClass.PlcFunctionBlock:
 				return InterfaceContext.FB;

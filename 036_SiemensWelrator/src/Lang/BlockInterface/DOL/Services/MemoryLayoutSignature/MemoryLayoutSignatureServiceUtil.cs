@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Platform.DOLExternal.Extensions;
 using Siemens.Welrator.Lang.Platform.Internal;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Types.DOLExternal;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.ESM;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
@@ -48,7 +49,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignatur
 				return false;
 			}
 
-			switch (generalBlockSourceData.BlockType)
+			switch (generalBlockSourceData.BlockType.ToBlockClass())
 			{
 				case BlockClass.Function:
 				case BlockClass.Type:
@@ -166,7 +167,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignatur
 
 			// A data block of neither ArrayDB nor InstanceDB type is counted as an instance DB
 			// here.
-			if (generalBlockSourceData.OfType != BlockClass.ArrayDB && generalBlockSourceData.OfType != BlockClass.InstanceDB)
+			if (generalBlockSourceData.OfType.ToBlockClass() != BlockClass.ArrayDB && generalBlockSourceData.OfType.ToBlockClass() != BlockClass.InstanceDB)
 			{
 				return true;
 			}
