@@ -36,6 +36,15 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
         }
 
         /// <summary>
+        /// The project library type of a library type, handed on to PLCLibraryUtilities (the
+        /// library service's files name both classes PlcLibUtils).
+        /// </summary>
+        public static ICoreObject GetProjectLibraryType(ICoreContext context, ICoreObject libraryType) => PLCLibraryUtilities.GetProjectLibraryType(context, libraryType);
+
+        /// <summary>The system block folder name of a library part, handed on to PLCLibraryUtilities.</summary>
+        public static string GetSystemBlockFolderName(ICoreObject libraryPart) => PLCLibraryUtilities.GetSystemBlockFolderName(libraryPart);
+
+        /// <summary>
         /// Returns the block already in the scope that stems from the given library type, or null
         /// when none is found. Online scopes are searched by version query, offline ones through
         /// the type's DerivesTo back links.
@@ -243,7 +252,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 {
                     // The FB's number is used to find its source element, whose TypeObjectId
                     // identifies the dependency to pick below.
-                    VELVOTROLibraryElement srcPlcLibraryElement = libraryService.FindPlcLibraryElement(partAttributes.BlockType, partAttributes.Number, controllerTarget);
+                    VELVOTROLibraryElement srcPlcLibraryElement = libraryService.FindPlcLibraryElement(partAttributes.BlockType.ToBlockClass(), partAttributes.Number, controllerTarget);
 
                     if (srcPlcLibraryElement == null)
                     {

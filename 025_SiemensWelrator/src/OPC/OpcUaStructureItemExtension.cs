@@ -821,6 +821,26 @@ namespace Siemens.Welrator.OPC
         }
 
         /// <summary>
+        /// Gets the address range of a tag as the exporter names it: the same AddressRange property,
+        /// read as a SimaticAddressRange; Undefined where the tag has no such property.
+        /// </summary>
+        public static SimaticAddressRange GetSimaticAddressRange(this IStructureItem si)
+        {
+            if (si == null)
+            {
+                throw new ArgumentNullException("si");
+            }
+
+            Siemens.Automation.Basics.DataBinding.IPropertyContainer dataBindingService = si.GetService(typeof(Siemens.Automation.Basics.DataBinding.IPropertyContainer)) as Siemens.Automation.Basics.DataBinding.IPropertyContainer;
+            if (dataBindingService == null)
+            {
+                throw new OpcException(Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED);
+            }
+
+            return dataBindingService["AddressRange"] != null ? (SimaticAddressRange)dataBindingService["AddressRange"].PropertyValue : SimaticAddressRange.Undefined;
+        }
+
+        /// <summary>
         /// Checks children condition.
         /// </summary>
         /// <param name="item">The item.</param>

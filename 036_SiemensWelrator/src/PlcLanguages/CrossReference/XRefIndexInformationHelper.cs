@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
               {
                   // Reference signs are computed against the same indices found above, so index
                   // lookup must come first.
-                  referenceInformation = IecplXRefSupportUtil.GetReferenceInfo(ident.BaseAccessObjects, (uint)ident.IdPath, startIndex, indices);
+                  referenceInformation = IecplXRefSupportUtil.GetReferenceInfo(ident.BaseAccessObjects, ident.IdPath, startIndex, indices);
               }
           }
 

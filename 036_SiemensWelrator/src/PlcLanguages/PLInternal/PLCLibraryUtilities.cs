@@ -805,7 +805,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// <param name="libraryPart">the lib part</param>
         /// <returns>the name</returns>
         /// <exception cref="ArgumentNullException">null param</exception>
-        public static string GetLibraryPartName(ICoreObject libraryPart)
+        public static string GetLibraryPartName(this ICoreObject libraryPart)
         {
             if (null == libraryPart)
             {

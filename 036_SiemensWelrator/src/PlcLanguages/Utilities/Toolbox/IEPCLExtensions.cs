@@ -34,6 +34,17 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 
    public static class IEPCLExtensions
    {
+      /// <summary>
+      /// Whether the object stands in a project library: the library root of its context says
+      /// Project (as the entity names read it); no root, or no library attributes, is false.
+      /// </summary>
+      public static bool IsInProjectLibrary(this ICoreObject coreObject)
+      {
+         var libraryRootObject = coreObject?.Context?.RootObjects["Library"];
+         var libAttributes = (ICoreLibAttributes)libraryRootObject?.GetAttributeSet(typeof(ICoreLibAttributes), false);
+         return libAttributes?.LibraryType == CoreLibraryRootType.Project;
+      }
+
       public static int GetBlockNumber(this ICoreObject block)
       {
          if (block == null)
@@ -45,7 +56,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
       {
          if (block == null)
             throw new System.ArgumentNullException(nameof(block));
-         return block.GetAttributeSet<IGeneralBlockSourceData>().BlockType;
+         return block.GetAttributeSet<IGeneralBlockSourceData>().BlockType.ToBlockClass();
       }
 
       public static ProgrammingLanguage GetBlockLanguage(this ICoreObject block)
