@@ -199,7 +199,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          // Global FB-style data blocks follow IsGeneratedFrom. Instance-style ones follow
          // GeneratedFromMaster, and the expected source class differs per type. Any other type,
          // including plain global and array DBs, gives null.
-         switch (idbData.Type)
+         switch (idbData.Type.ToBlockHandlingDatablockType())
          {
             case DatablockType.GlobalFb:
                return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, BlockClass.FunctionBlock);
