@@ -34,6 +34,20 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             return new LibraryVersion(int.Parse(parts[0]), int.Parse(parts[1]), int.Parse(parts[2]));
         }
 
+        /// <summary>As <see cref="Parse"/>; false for null or a text that is no three-part version.</summary>
+        public static bool TryParse(string text, out LibraryVersion version)
+        {
+            version = null;
+            string[] parts = text?.Split('.');
+            if (parts == null || parts.Length != 3
+                || !int.TryParse(parts[0], out int major) || !int.TryParse(parts[1], out int minor) || !int.TryParse(parts[2], out int patch))
+            {
+                return false;
+            }
+            version = new LibraryVersion(major, minor, patch);
+            return true;
+        }
+
         public bool Equals(LibraryVersion other)
         {
             return other != null && other.Major == Major && other.Minor == Minor && other.Patch == Patch;
