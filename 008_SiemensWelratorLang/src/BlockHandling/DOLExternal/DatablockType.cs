@@ -59,6 +59,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Array = 65569,
         Shared = SharedDB,
         GlobalDB = SharedDB,
+        Globalbig = SharedDB,
         Instance = IDBofFB,
         InstanceOfFB = IDBofFB,
         InstanceOfUDT = IDBofSDT,

@@ -22,6 +22,7 @@ using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using PlcXmlConvert = Siemens.Welrator.PlcLanguages.XmlUtilities.XmlConvert;
 using BlockAccess = Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.BlockAccess;
+using AccessModifiers = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 {

@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using AccessModifiers = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {

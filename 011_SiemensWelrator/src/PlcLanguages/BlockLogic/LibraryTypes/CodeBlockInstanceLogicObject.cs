@@ -5,6 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
     using Siemens.Automation.CommonServices;
     using Siemens.Automation.CommonServices.Library;
     using Siemens.Automation.CommonServices.Library.Support.Instance;
+    using Siemens.Automation.ObjectFrame;
     using Siemens.Automation.ObjectFrame.Extensions;
     using Siemens.Welrator.Lang.Toolbox;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
