@@ -1,9 +1,9 @@
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 {
     /// <summary>
-    /// The literal constant, as its users call it.
+    /// The literal constant, as its users call it; like the global and local constants, a constant.
     /// </summary>
-    public interface ILiteralConstant
+    public interface ILiteralConstant : IConstantInternal
     {
     }
 }

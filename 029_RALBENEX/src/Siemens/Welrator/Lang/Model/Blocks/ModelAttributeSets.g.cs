@@ -115,6 +115,10 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         string HeaderFamily { get; set; }
         string HeaderName { get; set; }
         string HeaderVersion { get; set; }
+        // Members the PLC languages name that this copy lacked (the block's time stamps).
+        System.DateTime CodeModified { get; set; }
+        System.DateTime InterfaceModified { get; set; }
+        System.DateTime LoadRelevantModified { get; set; }
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -68,5 +68,48 @@ namespace RALBENEX.Siemens.Welrator.Lang.Model.Blocks
 				this.ProtectedSetAttributeWithStateHandling(3, value, true, true, true);
 			}
 		}
+		// The time stamps the PLC languages name (attributes after the header's four).
+		public System.DateTime CodeModified
+		{
+			get
+			{
+				using (this.StateEnterForRead())
+				{
+					return this.ProtectedGetAttributeDateTime(4);
+				}
+			}
+			set
+			{
+				this.ProtectedSetAttributeWithStateHandling(4, value, true, true, true);
+			}
+		}
+		public System.DateTime InterfaceModified
+		{
+			get
+			{
+				using (this.StateEnterForRead())
+				{
+					return this.ProtectedGetAttributeDateTime(5);
+				}
+			}
+			set
+			{
+				this.ProtectedSetAttributeWithStateHandling(5, value, true, true, true);
+			}
+		}
+		public System.DateTime LoadRelevantModified
+		{
+			get
+			{
+				using (this.StateEnterForRead())
+				{
+					return this.ProtectedGetAttributeDateTime(6);
+				}
+			}
+			set
+			{
+				this.ProtectedSetAttributeWithStateHandling(6, value, true, true, true);
+			}
+		}
 	}
 }
