@@ -1,6 +1,7 @@
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices.Printing.Client;
+using Siemens.Automation.CommonServices.Printing.Content;
 
 namespace Siemens.Welrator.RSE.Logic.Printing
 {

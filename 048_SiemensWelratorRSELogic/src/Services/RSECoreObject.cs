@@ -1133,7 +1133,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			IGeneralBlockSourceData generalBlockSourceData = null;
 			string text = null;
 			int num2 = 0;
-			IList<ICoreObject> blocksUsedBy = xrefInfo.GetBlocksUsedBy(m_CpuCoreObject, BlockClass.DB, allow33AndMoreCharactersOBAndBlockNames: false);
+			IList<ICoreObject> blocksUsedBy = xrefInfo.GetBlocksUsedBy(m_CpuCoreObject, BlockClass.DB, false);
 			while (num < blocksUsedBy.Count)
 			{
 				coreObject = blocksUsedBy[num++];
@@ -1840,7 +1840,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
 		public IList<ICoreObject> GetFBBlocksUsedBy(IXRefInformation xrefInfo)
 		{
-			return xrefInfo.GetBlocksUsedBy(m_CpuCoreObject, BlockClass.FB, allow33AndMoreCharactersOBAndBlockNames: false);
+			return xrefInfo.GetBlocksUsedBy(m_CpuCoreObject, BlockClass.FB, false);
 		}
 
 		public static BlockId GetNewDBBlockId(int dbNumber, string dbName)

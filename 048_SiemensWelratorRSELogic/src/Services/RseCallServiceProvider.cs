@@ -471,7 +471,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
                             {
                                 if (feedbackLog != null)
                                 {
-                                    string sMemberContext = feedbackLog.Context;
+                                    string sMemberContext = feedbackLog.Context?.Name;
                                 }
 
                                 bRSECallInserted = GenerateSCLOB(rseIecplFacade,

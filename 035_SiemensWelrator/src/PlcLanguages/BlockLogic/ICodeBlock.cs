@@ -20,5 +20,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         IDebugBlockInformation DebugBlockInformation { get; }
 
         bool IsCompiling { get; }
+
+        /// <summary>Reads the block's interface description (IFR) through its block compiler.</summary>
+        bool GetIFR(out string xml);
+
+        /// <summary>Writes the block's interface description (IFR) through its block compiler.</summary>
+        bool SetIFR(string xml);
+
+        /// <summary>Updates the calls of all networks to the callees' new versions; gives the networks changed.</summary>
+        bool UpdateAllCalls(out IList<int> modifiedCompileUnit);
     }
 }

@@ -111,6 +111,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void WriteExternalXml(XmlWriter writer);
 
+        string GetExternalXml();
+
+        bool SetExternalXml(string xml);
+
         void ExportXml(XmlWriter writer, CompileUnitExportFlags exportFlags);
     }
 }

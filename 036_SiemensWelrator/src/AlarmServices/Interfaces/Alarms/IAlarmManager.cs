@@ -11,6 +11,9 @@ namespace Siemens.Welrator.AlarmServices.Interfaces.Alarms
     {
         IList<IAlarm> GetAlarmsByParent(ICoreObject parent, AlarmGroup group, string name);
 
+        /// <summary>The core objects of the parent's alarms of the group (of the name, where one is given), collected as the flags say.</summary>
+        ICoreObjectCollection GetAlarmsByParent(ICoreObject parent, AlarmGroup group, string name, CollectionFlag flags);
+
         void ImportIxtaRoML(ICoreObject parent, string memberName, XmlReader reader);
 
         void ExportIxtaRoml(ICoreObject parent, string memberName, XmlWriter writer);
