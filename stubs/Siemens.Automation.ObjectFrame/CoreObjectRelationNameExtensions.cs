@@ -19,6 +19,13 @@ namespace Siemens.Automation.ObjectFrame
             return GetLinkedObjects(coreObject, relationName, GetLinkedObjectsFlags.None);
         }
 
+        /// <summary>The objects linked through the relation of the name, as TryGetLinkedObjects by id; none where no relation has it.</summary>
+        public static ICoreObjectCollection TryGetLinkedObjects(this ICoreObject coreObject, string relationName, GetLinkedObjectsFlags flags)
+        {
+            IRelationInfo relation = RelationOf(coreObject, relationName);
+            return relation == null ? new CoreObjectCollection() : coreObject.TryGetLinkedObjects(relation.Id, flags);
+        }
+
         /// <summary>Links the target through the relation of the name; a name no relation has can't be linked through.</summary>
         public static void AddLink(this ICoreObject coreObject, string relationName, ICoreObject target)
         {

@@ -11,7 +11,7 @@ namespace Siemens.Automation.ObjectFrame
             Category = category;
         }
 
-        public ICoreObject Category { get; }
+        public ICoreObject Category { get; set; }
 
         public string Text { get; set; }
 

@@ -5,7 +5,7 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICoreText : ICoreObject
     {
         /// <summary>The object that tells what kind of text this is, or null when it was created without one.</summary>
-        ICoreObject Category { get; }
+        ICoreObject Category { get; set; }
 
         /// <summary>The text (in the current language).</summary>
         string Text { get; set; }

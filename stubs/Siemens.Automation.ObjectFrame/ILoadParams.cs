@@ -4,6 +4,6 @@ namespace Siemens.Automation.ObjectFrame
     public interface ILoadParams
     {
         /// <summary>Whether an object that was deleted is still given.</summary>
-        bool ReturnDeletedObjects { get; }
+        bool ReturnDeletedObjects { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.Model
 {
     /// <summary>The attribute set every configuration object has: the name of its configuration type ("Folder\Type_Version").</summary>
-    public interface IConfigBaseData
+    public interface IConfigBaseData : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         string ConfigObjectTypeName { get; }
 

@@ -13,6 +13,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver
         /// <summary>Marks the configuration as changed.</summary>
         void SetDirty();
 
+        /// <summary>Marks the device the object belongs to as changed.</summary>
+        void SetDirty(ICoreObject coreObject);
+
         /// <summary>Has the clean checker (a service named by its id) asked whether the observed object of the device is unchanged.</summary>
         void Register(ICoreObject device, string cleanCheckerServiceId, ICoreObject observedObject);
     }
