@@ -3,6 +3,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.Utilities.Tools;
 using Siemens.Welrator.Lang.Blocks.DOLInternal;
+using Siemens.Welrator.Lang.Blocks.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.FLDiagram.DOLInternal.LangConvertBlock;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 				if ((checks & ChecksFlags.BoolWire) != 0)
 				{
-					CheckBoolConnection(isConnection: true);
+					CheckBoolConnection(canShortWireNonBool: true);
 				}
 				if ((checks & ChecksFlags.DesignedWire) != 0)
 				{
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 				if ((checks & ChecksFlags.BoolWire) != 0)
 				{
-					CheckBoolConnection(isConnection: true);
+					CheckBoolConnection(canShortWireNonBool: true);
 				}
 				if ((checks & ChecksFlags.DesignedWire) != 0)
 				{
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 				if ((checks & ChecksFlags.BoolWire) != 0)
 				{
-					CheckBoolConnection(isConnection: true);
+					CheckBoolConnection(canShortWireNonBool: true);
 				}
 				if ((checks & ChecksFlags.DesignedWire) != 0)
 				{
@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 				if ((checks & ChecksFlags.BoolWire) != 0)
 				{
-					CheckBoolConnection(isConnection: true);
+					CheckBoolConnection(canShortWireNonBool: true);
 				}
 				if ((checks & ChecksFlags.DesignedWire) != 0)
 				{

@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.Utilities
 		/// Library and IEC variants of LAD and FBD count as convertible, but BRIVOBEX, GRAPH and DB
 		/// languages do not.
 		/// </summary>
-		public static bool IsLanguageSupportedForLanguageConvert(ProgrammingLanguage language)
+		public static bool IsLanguageSupportedForLanguageConvert(this ProgrammingLanguage language)
 		{
 			switch (language)
 			{

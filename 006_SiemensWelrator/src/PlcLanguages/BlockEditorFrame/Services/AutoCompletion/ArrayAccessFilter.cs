@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             // offered first, built by dropping the last index from the match.
             if (string.IsNullOrEmpty(last.ArrayAccess.Last))
             {
-                IEnumerable<string> indices = IndexHelper.ReplaceLastIndices(match.Indices, null);
+                string[][] indices = IndexHelper.ReplaceLastIndices(match.Indices, null);
                 InterfaceMember accessToStructuralMember = match.Clone(indices);
                 ISolution structuralMemberReference = GetStructuralMemberReference(accessToStructuralMember, true);
                 if (structuralMemberReference != null)
@@ -283,6 +283,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             // True only one position past the array dimensions, or at position 1 for a plain
             // string.
             return (inputDimension - arrayDimensions) == 1;
+        }
+
+        /// <summary>
+        /// An entry for the access with its last index list resized to <paramref name="length"/>
+        /// and ending in <paramref name="values"/>.
+        /// </summary>
+        private ISolution CreateSolution(InterfaceMember access, FinishingBehaviour behaviour, int length, params string[] values)
+        {
+            return CreateSolution(access.Clone(CloneIndices(access.Indices, length, values)), behaviour);
         }
 
         /// <summary>

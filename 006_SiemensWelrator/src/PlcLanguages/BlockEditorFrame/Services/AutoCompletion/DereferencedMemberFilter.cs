@@ -32,6 +32,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             }
         }
 
+        /// <summary>
+        /// The dereferenced reference itself, where its target can be adopted as a whole.
+        /// </summary>
+        private ISolution GetSolutionForReference(InterfaceMember match)
+        {
+            if (match == null || !GetMemberBehaviour(match.Member.TypeData).HasFlag(FinishingBehaviour.DerefAndAdopt))
+            {
+                return null;
+            }
+            return CreateSolution(match, FinishingBehaviour.DerefAndAdopt);
+        }
+
         private IEnumerable<ISolution> GetSolutionsForDereferencedInterfaceMember(InterfaceMember match, string identifier)
         {
             if (match == null)

@@ -108,15 +108,45 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
 		protected IEnumerable<ISolution> GetSolutionsForInterfaceMember(InterfaceMember interfaceMember, string identifier, Func<InterfaceMember, FinishingBehaviour> getBehaviourFunc)
 		{
-			if (IsNameMatch(interfaceMember, identifier) && IsSectionMatch(interfaceMember))
+			if (IsNameMatch(interfaceMember.Member, identifier) && IsSectionMatch(interfaceMember.Member))
 			{
 				FinishingBehaviour behaviour = getBehaviourFunc(interfaceMember);
 
 				if (behaviour != FinishingBehaviour.None)
 				{
-					yield return new MemberSolution(interfaceMember.MemberBase.Name, behaviour);
+					yield return new MemberSolution(interfaceMember.Member.Name, behaviour);
 				}
 			}
+		}
+
+		/// <summary>
+		/// The entry for the structure or array itself, offered only where the accessed object
+		/// can be adopted as a whole. With an index typed, the member's element is what is accessed
+		/// unless the last index was dropped for this entry (<paramref name="isArrayItself"/>).
+		/// </summary>
+		protected ISolution GetStructuralMemberReference(InterfaceMember member, bool isArrayItself)
+		{
+			if (member == null)
+			{
+				return null;
+			}
+
+			ITypeData type = member.Member.TypeData;
+			if (!isArrayItself && member.Indices.Length > 0 && member.IsArrayAcccess && type.IsArray)
+			{
+				type = type.ElementType;
+			}
+
+			if (!GetMemberBehaviour(type).HasFlag(FinishingBehaviour.Adopt))
+			{
+				return null;
+			}
+			return CreateSolution(member, FinishingBehaviour.Adopt);
+		}
+
+		protected ISolution CreateSolution(InterfaceMember member, FinishingBehaviour behaviour)
+		{
+			return new InterfaceMemberSolution(new MemberAccess(member, this.Context.GetIcon), behaviour);
 		}
 
 		#region Helper methods

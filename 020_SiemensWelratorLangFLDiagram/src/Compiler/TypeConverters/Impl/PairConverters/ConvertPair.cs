@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 
             // A real source with a non-real destination needs the real-to-integer operator instead
             // of the generic convert.
-            if (PlusGenerator.PlusGenerator.IsAnyReal(SrcType) && !PlusGenerator.PlusGenerator.IsAnyReal(DestType))
+            if (DOL.PlusGenerator.PlusGenerator.IsAnyReal(SrcType) && !DOL.PlusGenerator.PlusGenerator.IsAnyReal(DestType))
             {
                 // convert real to int/Word/...
                 m_Operator = PlusOperator.CONVERT_R4_I;
@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
             TraceConvertPair(this.CanFail() ? "ConvertCanFailPair" : "ConvertCannotFailPair");			// Debugging output
             // Real-to-integer conversions keep their types as given; all other non-assign
             // conversions map unordered types to unsigned ones.
-            if (PlusGenerator.PlusGenerator.IsAnyReal(SrcType) == false || PlusGenerator.PlusGenerator.IsAnyReal(DestType))
+            if (DOL.PlusGenerator.PlusGenerator.IsAnyReal(SrcType) == false || DOL.PlusGenerator.PlusGenerator.IsAnyReal(DestType))
             {
                 if (PlusOperator.ASSIGN != m_Operator)
                 {
