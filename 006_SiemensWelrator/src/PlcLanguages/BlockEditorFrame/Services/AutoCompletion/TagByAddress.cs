@@ -61,5 +61,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 			base.Solutions = SolutionCollection.FromDataCollection(collection, CreateSolution);
 			return true;
 		}
+
+		/// <summary>
+		/// A tag entry shown by its address, with the tag's icon.
+		/// </summary>
+		private ISolution CreateSolution(IBLTag tag)
+		{
+			return new TagByAddressSolution(new TagAccess(tag, Context.GetIcon));
+		}
 	}
 }

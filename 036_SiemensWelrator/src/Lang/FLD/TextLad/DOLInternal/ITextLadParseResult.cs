@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal
     /// </summary>
     public interface ITextLadParseResult
     {
+        /// <summary>The parser's messages; the networks are imported only where there is none.</summary>
+        System.Collections.Generic.IEnumerable<Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Feedback.ITextLadMessage> Messages { get; }
+
+        System.Collections.Generic.IEnumerable<Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects.ITextLadNetwork> TextLadNetworks { get; }
     }
 }
