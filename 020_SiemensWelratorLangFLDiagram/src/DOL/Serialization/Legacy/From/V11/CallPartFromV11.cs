@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
             }
             if (PartData.Layer != null)
             {
-                success &= m_ExchangeCallPart.AddLayer((int)PartData.Layer);
+                success &= m_ExchangeCallPart.AddLayer((Siemens.Welrator.PlcLanguages.FLGraphicEditor.ElementLayer)PartData.Layer);
             }
             // Connections are written before template operations and template card/type, and this
             // order matches the instruction part's flush.

@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
             // the equation.
             if (PartData.Layer != null)
             {
-                success &= m_ExchangeInstructionPart.AddLayer((int)PartData.Layer);
+                success &= m_ExchangeInstructionPart.AddLayer((Siemens.Welrator.PlcLanguages.FLGraphicEditor.ElementLayer)PartData.Layer);
             }
             if (PartData.ViewInfo != null)
             {

@@ -147,7 +147,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V12.Impl
 
             if (PartData.Layer != null)
             {
-                result &= m_ExchangeInstructionPart.AddLayer((int)PartData.Layer);
+                result &= m_ExchangeInstructionPart.AddLayer((Siemens.Welrator.PlcLanguages.FLGraphicEditor.ElementLayer)PartData.Layer);
             }
 
             if (PartData.DisableENO != null)

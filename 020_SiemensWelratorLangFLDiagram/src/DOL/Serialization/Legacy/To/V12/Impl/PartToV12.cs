@@ -345,7 +345,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V12.Impl
 
             if (PartData.Layer != null)
             {
-                result &= m_ExchangePart.AddLayer((int)PartData.Layer);
+                result &= m_ExchangePart.AddLayer((Siemens.Welrator.PlcLanguages.FLGraphicEditor.ElementLayer)PartData.Layer);
             }
 
             if (PartData.DisableENO != null)
