@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
     /// </summary>
     public interface IMC7plusSACProvider
     {
+        /// <summary>The code address of the instruction being written.</summary>
+        uint GetCurrentSAC();
     }
 }

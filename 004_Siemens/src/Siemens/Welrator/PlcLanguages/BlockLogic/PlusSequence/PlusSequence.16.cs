@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             Ident.INativeIdent ptr = GetLocalPtr();
             // The area address is loaded into a fresh local pointer because the indirect access
             // below needs a base held in a native ident, not the area ident itself.
-            Ident.IIdent slot_area_addr = WELRATOR_AREA(Statement);
+            Ident.IIdent slot_area_addr = SIMATIC_AREA(Statement);
 
             // => #slot := #const + #operand;
             IPlusStatement stmt1;
@@ -93,7 +93,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // => ptr := #slot_area_addr;
             Ident.INativeIdent ptr = GetLocalPtr();
-            Ident.IIdent slot_area_addr = WELRATOR_AREA(Statement);
+            Ident.IIdent slot_area_addr = SIMATIC_AREA(Statement);
 
             // => #slot := #const + #operand;
             IPlusStatement stmt1;
@@ -144,7 +144,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // => ptr := #slot_area_addr;
             Ident.INativeIdent ptr = GetLocalPtr();
-            Ident.IIdent slot_area_addr = WELRATOR_AREA(Statement);
+            Ident.IIdent slot_area_addr = SIMATIC_AREA(Statement);
 
             // => #slot := #r1;
             IPlusStatement stmt1;

@@ -156,7 +156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             IPlusStatement PlusStatement39 = null;
             INativeIdent LocalPtr6 = GetLocalPtr();
-            IIdent ConstantAddress = WELRATOR_AREA(Statement, 0);
+            IIdent ConstantAddress = SIMATIC_AREA(Statement, 0);
             IPlusStatement PlusStatement40 = null;
             INativeIdent NativeIdentBoolean0 = GetLocalSlot(Location.Slot_0_ARL);
             // The AND keeps only the low 24 bits of the operand before it is used as an offset.
@@ -216,7 +216,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             IPlusStatement PlusStatement42 = null;
             INativeIdent LocalPtr7 = GetLocalPtr();
-            IIdent ConstantAddress = WELRATOR_AREA(Statement, 0);
+            IIdent ConstantAddress = SIMATIC_AREA(Statement, 0);
             IPlusStatement PlusStatement43 = null;
             INativeIdent NativeIdentBoolean1 = GetLocalSlot(Location.Slot_0_ARL);
             IConstant Constant18 = GetConstant(Types.TypeClass.DINT, 0x00FFFFFF);
@@ -263,7 +263,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             IPlusStatement PlusStatement45 = null;
             INativeIdent LocalPtr8 = GetLocalPtr();
-            IIdent ConstantAddress = WELRATOR_AREA(Statement, 0);
+            IIdent ConstantAddress = SIMATIC_AREA(Statement, 0);
             IPlusStatement PlusStatement46 = null;
             INativeIdent NativeIdentBoolean2 = GetLocalSlot(Location.Slot_0_ARL);
             INativeIdent NativeIdentValueOffset12 = LOCAL_SLOT32_AR_OFFSET(Statement);

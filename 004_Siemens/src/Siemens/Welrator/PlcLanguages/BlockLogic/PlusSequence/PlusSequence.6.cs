@@ -284,7 +284,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence/*Dir0*/
 				plusStatement.SetOperand(operandNumber, 0, constant);
 			}
 		}
-		/* FUNCTION */ private IIdent SIMATIC_AREA(IAwlStatement Statement, uint offset)
+		/* FUNCTION */ private IIdent SIMATIC_AREA(IAwlStatement Statement, uint offset = 0)
 		{
 			IIdent result;
 			// Parameter accesses go through the block interface; every other range becomes a plain

@@ -407,7 +407,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 callsSlot = GetFormalAcccess(formalParameter);
             }
 
-            var actParaIdent = actualParameter.Operand;
+            IIdent actParaIdent = actualParameter.Operand;
             if (formalParameter.DoCopyIn)
             {
                 CreateConvert(formalParameter.BlockParameterInfo, actualParameter, formalParameter.Type, ref callsSlot, actualParameter.Type, ref actParaIdent, InsertPos.CopyIn, impliciter);
@@ -428,8 +428,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         private void DoCharInStringCopyOutCopies(FormalAccessInfo formalParameter,
             ActualAccessInfo oldActualParameter, ActualAccessInfo actualParameter, ICallExpandImplicitConvertHelper impliciter)
         {
-            var actParaIdent = oldActualParameter.Operand;
-            var callsSlot = actualParameter.Operand;
+            IIdent actParaIdent = oldActualParameter.Operand;
+            IIdent callsSlot = actualParameter.Operand;
             CreateConvert(formalParameter.BlockParameterInfo, oldActualParameter, oldActualParameter.Type, ref actParaIdent, actualParameter.Type, ref callsSlot, InsertPos.CopyOut, impliciter);
         }
 

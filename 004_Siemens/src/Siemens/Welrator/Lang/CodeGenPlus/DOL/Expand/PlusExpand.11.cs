@@ -223,7 +223,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         accessedTempIdent =
                         ExpandAccess(oldActualParameter, InsertPos.CopyOut, false, true);
                     }
-                    var dest = actualParameter.Operand;
+                    IIdent dest = actualParameter.Operand;
 
                     // Source and destination types are swapped here compared with copy-in: the
                     // value flows from the converted temporary's type back to the caller's actual

@@ -359,7 +359,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
     private void ExpSequence12GlobalIn(FormalAccessInfo formalParameter, ActualAccessInfo actualParameter, ICallExpandImplicitConvertHelper impliciter)
     {
-      var actualOperand = actualParameter.Operand;
+      IIdent actualOperand = actualParameter.Operand;
       var sizeInBytesActual = -1;
       // A simple operand on a data block is rebuilt as a temp global holding the block number,
       // area and offset. Here the operand must be an IDBBlock, or the dereference of the null cast
@@ -492,7 +492,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
     private void ExpSequence12GlobalOut(FormalAccessInfo formalParameter, ActualAccessInfo actualParameter, ICallExpandImplicitConvertHelper impliciter)
     {
-      var actualOperand = actualParameter.Operand;
+      IIdent actualOperand = actualParameter.Operand;
       var sizeInBytesActual = -1;
       if (actualParameter.ActualMatrixType == ActualParameterType.SimpleOperand)
       {

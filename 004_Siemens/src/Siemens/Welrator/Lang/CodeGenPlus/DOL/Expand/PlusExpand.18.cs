@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         private void ExpSequence93Global(FormalAccessInfo/*!*/ formalParameter, ActualAccessInfo/*!*/ actualParameter)
         {
-            var parameter = actualParameter.Operand;
+            IIdent parameter = actualParameter.Operand;
             var plusPointer = this.NewCallPointer(formalParameter.NativeLocation);
             if (PlusExpandUtilities.NeedsArrayAccessOrReferenceSequence(parameter)) {
                 var plusBlockPointer = ExpandAccess(actualParameter,

@@ -1597,5 +1597,18 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     BLKMOVE_STFL = 1586,
     BLK = 1587,
     MOVE_WCHAR = 1588,
+    // As the STL plus sequence (004) names them: bracket combinations by code, the implicit load.
+    UINT_00 = 1600,
+    UINT_04 = 1601,
+    UINT_05 = 1602,
+    UINT_06 = 1603,
+    UINT_07 = 1604,
+    UINT_08 = 1605,
+    UINT_09 = 1606,
+    UINT_24 = 1607,
+    UINT_44 = 1608,
+    UINT_94 = 1609,
+    UINT_95 = 1610,
+    LOAD_IMPLICIT = 1611,
     }
 }
