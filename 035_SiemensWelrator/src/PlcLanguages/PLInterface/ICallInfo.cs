@@ -43,6 +43,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 
         IIdent IDB { get; set; }
 
+        int IDB_UId { get; set; }
+
 
         /// <summary>
         /// Holds the reference used instead of a fixed Callee for an indirect call.

@@ -1939,7 +1939,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       private void CheckCallParameters(Mnemonic mnemonic)
       {
-         ICallInfoInternal callInfoInternal = this.CallInfo; // Explicit convert to interface
+         ICallInfoInternal callInfoInternal = (ICallInfoInternal)this.CallInfo; // Explicit convert to interface
          // A call with no parameters needs no parameter check.
          if (callInfoInternal.ParaNum == 0)
             return;

@@ -34,6 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
             HasInstance = callInfo.HasInstance;
             Callee = callInfo.Callee;
             IDB = callInfo.IDB;
+            IDB_UId = callInfo.IDB_UId;
             IndirectCallIdent = callInfo.IndirectCallIdent;
             ParaNum = callInfo.ParaNum;
             BlockInterfaceInfo = callInfo.BlockInterfaceInfo;
@@ -62,6 +63,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         public bool HasInstance { get; }
         public IIdent Callee { get; set; }
         public IIdent IDB { get; set; }
+        public int IDB_UId { get; set; }
         public IReference IndirectCallIdent { get; set; }
         public int ParaNum { get; set; }
         public string Xml { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
