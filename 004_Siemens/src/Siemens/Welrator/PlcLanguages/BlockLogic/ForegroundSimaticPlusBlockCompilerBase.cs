@@ -1570,7 +1570,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             InstructionDetector arrayLengthRelevantStatementDetector = null;
             if (this.TargetNeedsArrayLengthInfo())
             {
-                arrayLengthRelevantStatementDetector = this.GetArrayLengthRelevantStatementDetector(output, compileContext, sacProvider);
+                arrayLengthRelevantStatementDetector = GetArrayLengthRelevantStatementDetector(output, compileContext, sacProvider);
                 output = arrayLengthRelevantStatementDetector;
             }
             return arrayLengthRelevantStatementDetector;

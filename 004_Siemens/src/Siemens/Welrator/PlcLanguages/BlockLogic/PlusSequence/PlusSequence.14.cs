@@ -551,7 +551,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             psAccuAssign = this.NewPlusStatement(Statement, PlusOperator.pidtAccuAssign);
             // The source type follows the statement width, while ACCU1 is always typed as unsigned
             // 32 bit, so narrower operands are widened on load.
-            psAccuAssign.Types[0] = this.GetOperandTypeFromWidth(Statement.Width);
+            psAccuAssign.Types[0] = GetOperandTypeFromWidth(Statement.Width);
             psAccuAssign.Types[1] = TypeClass.Unsigned32Bit;
             psAccuAssign.SetOperand(0, this.GetNextDebugInfoUid(Statement.UId), rhsOperand);
             psAccuAssign.SetOperand(1, 0, lhsAccu);

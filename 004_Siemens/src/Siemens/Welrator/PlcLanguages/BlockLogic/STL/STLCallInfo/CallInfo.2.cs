@@ -656,7 +656,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
 
             CrossRefLocation xrefLocation = OperandGenerator.GetOperandXRefLocation(AwlOperator.NOP_0,ParserUtilities.GetParameterAccessKind(GetFormalSection(num)),CompileUnit.RefID, UidProvider.GetUId());
-            IIdent alarmIdent = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.IdentFactory.CreateAlarmIdent(xrefLocation, IDB as IDBBlock, GetFormalParaSymbol(num));
+            IIdent alarmIdent = this.IdentManager.IdentFactory.CreateAlarmIdent(xrefLocation, IDB as IDBBlock, GetFormalParaSymbol(num));
 
             if (alarmIdent != null)
             {
@@ -699,7 +699,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             {
                 //neither the callee nor a symbol, last try, its a fb ident (copied by user)
 
-                iFoundIdent = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.IdentFactory.CreateIdent(xref, typeName, OperandScope.Global, AccessModifier.Public);
+                iFoundIdent = this.IdentManager.IdentFactory.CreateIdent(xref, typeName, OperandScope.Global, AccessModifier.Public);
 
                 // A created ident that is not an FB block cannot serve as the multi-instance type;
                 // its location is deleted and the call is marked as not available.

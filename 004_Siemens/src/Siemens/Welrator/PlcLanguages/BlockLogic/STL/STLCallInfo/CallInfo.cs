@@ -337,7 +337,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             UId = uID;
             if (op[0].Operand is ICodeBlockOperand)
             { //e.g. FC is global defined and named FC
-                callinterface = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.IdentFactory.CreateBlockInterfaceInfo(crossRef, (op[0].Operand as IIdent).RefId);
+                callinterface = this.IdentManager.IdentFactory.CreateBlockInterfaceInfo(crossRef, (op[0].Operand as IIdent).RefId);
             }
             else if (GenericInterface == null)
             {
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                         CreateMultiFBIdent(op); //update references
 						if (callFBIdent.DataTypeReference != null)
 						{
-							callinterface = Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.IdentFactory.CreateBlockInterfaceInfo(crossRef, callFBIdent.DataTypeReference.RefId);
+							callinterface = this.IdentManager.IdentFactory.CreateBlockInterfaceInfo(crossRef, callFBIdent.DataTypeReference.RefId);
 						}
 						else
 						{

@@ -112,7 +112,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             }
             // A number-type operand reached through a DB number greater than zero only logs
             // OPERAND_IGNORED here; result is left unchanged.
-            if (((ident is IGlobalAccess) && ((ident as IGlobalAccess).DBNumber > 0)) && this.IsNumberType(typeClass))
+            if (((ident is IGlobalAccess) && ((ident as IGlobalAccess).DBNumber > 0)) && IsNumberType(typeClass))
             {
                 LogError(Operands[0].UId, BlockLogicError.OPERAND_IGNORED, errorObject, new object[] { typeClass.ToString().ToUpperInvariant() });
             }
