@@ -108,6 +108,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             m_ProgrammingLanguage = compileUnit?.ProgrammingLanguage ?? default(ProgrammingLanguage);
         }
 
+        /// <summary>
+        /// The call info of a statement's call of the callee, compiled or only checked. The call info
+        /// reads the names from the callee itself, so the statement's names are not kept.
+        /// </summary>
+        public CallInfo(ICompileUnit compileUnit, string calleeName, string functionName, IIdent callee, bool isCompile)
+            : this(compileUnit)
+        {
+            m_Callee = callee;
+            m_IsCompile = isCompile;
+        }
+
         /// <summary>The call info of a call in a block of the language, before it belongs to a compile unit.</summary>
         public CallInfo(ProgrammingLanguage programmingLanguage)
         {
