@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             INativeIndirect indirectSlotOffset = m_IdentManager.IdentFactory.CreateNativeIndirect(directPtr.RefId,
                                                                                                   slotOffset.Location,
                                                                                                   slotOffset.Scope,
-                                                                                                  slotOffset.Number,
+                                                                                                  (int)slotOffset.Number,
                                                                                                   false,
                                                                                                   false,
                                                                                                   ParentSpecificStatement.DB_Slot);

@@ -87,7 +87,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     ptrReference.Operand.RefId,
                     ((INativeIdent)tempNativeW.Operand).Location,
                     ((INativeIdent)tempNativeW.Operand).Scope,
-                    ((INativeIdent)tempNativeW.Operand).Number,
+                    (int)((INativeIdent)tempNativeW.Operand).Number,
                     true,
                     true);
             // The indirect ident is registered so that the temp provider frees it, which keeps it

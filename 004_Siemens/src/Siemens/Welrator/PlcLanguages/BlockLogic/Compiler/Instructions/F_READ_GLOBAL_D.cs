@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                                             tempPtrRef.Operand.RefId,
                                             ((INativeIdent)tempNativeW.Operand).Location,
                                             ((INativeIdent)tempNativeW.Operand).Scope,
-                                            ((INativeIdent)tempNativeW.Operand).Number,
+                                            (int)((INativeIdent)tempNativeW.Operand).Number,
                                             nativeArgument,
                                             true);
             // The indirect ident is handed to the provider, which frees it later.

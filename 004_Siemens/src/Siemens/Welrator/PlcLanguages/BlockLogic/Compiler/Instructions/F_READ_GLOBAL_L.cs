@@ -67,7 +67,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 tempPtrRef.Operand.RefId,
                 ((INativeIdent)tempNative.Operand).Location,
                 ((INativeIdent)tempNative.Operand).Scope,
-                ((INativeIdent)tempNative.Operand).Number,
+                (int)((INativeIdent)tempNative.Operand).Number,
                 nativeArgument,
                 true);
             // The indirect ident is handed to the provider, which frees it later.
