@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       }
       if (flag)
       {
-        uint languageLevel = WelratorPlusBlockCompilerBase.GetLanguageLevel(this.CompileUnit.Parent as IPlusCodeBlock);
+        uint languageLevel = SimaticPlusBlockCompilerBase.GetLanguageLevel(this.CompileUnit.Parent as IPlusCodeBlock);
         // Language level 6 or higher uses AND with an extra WORD constant 4 as the first operand;
         // lower levels use O without it.
         PlusOperator plusOperator = languageLevel >= 6U ? PlusOperator.AND : PlusOperator.O;
