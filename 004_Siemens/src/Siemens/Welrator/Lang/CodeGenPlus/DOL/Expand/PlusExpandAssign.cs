@@ -476,7 +476,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_NIL(true, localMemoryVolatile));
 
             // Clear the Areaindex
-            ExpandedLinkList.AddPStmntCopyIn(CreateLD_COMP(Condition.Eq,
+            ExpandedLinkList.AddPStmntCopyIn(CreateLD_COMP(PlcLanguages.PLInterface.Condition.Eq,
                                                            TypeClass.Ptr48,
                                                            NewBlockPtrOwnInstIndirectConstOffset(ParameterArea.Temps,
                                                                                                  actualInfo.GetOffset(),
