@@ -124,6 +124,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.MC7plus.Fluent
             return this;
         }
 
+        /// <summary>The next type of the statement, as _(type).</summary>
+        public TypeOperand TYP(TypeClass type)
+        {
+            return _(type);
+        }
+
+        /// <summary>The next operand of the statement, as _(ident, uid).</summary>
+        public TypeOperand OPT(IIdent ident, int uid = 0)
+        {
+            return _(ident, uid);
+        }
+
         public IConstantCreator _Const { get; private set; }
         /// <summary>
         /// Exposes one delegate per data type; each call builds an unnamed constant holding the
