@@ -159,5 +159,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     PrimaryAccumulator = 137,
     REGISTER = 138,
     Memory = 139,
+    // As the STL plus sequence (004) names it: the local bit slot that keeps the OR state.
+    PlusBit = 200,
     }
 }

@@ -1610,5 +1610,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     UINT_94 = 1609,
     UINT_95 = 1610,
     LOAD_IMPLICIT = 1611,
+    NOP10ST = 1612,
+    NOP10OB = 1613,
     }
 }
