@@ -5,16 +5,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
     internal partial class PlusSequence
     {
-        // Starts a statement of the operation for the fluent builders, with the block's ident
-        // factory; the statement is not added to the block's code.
-        private RelFlagTypeOperand @_(PlusOperator operation)
-        {
-            return new RelFlagTypeOperand(this.m_IdentManager.IdentFactory, new PlusStatement(operation));
-        }
-
+        // Starts a statement of the operation for the fluent builders, as _(operation) does.
         private RelFlagTypeOperand Fluent(PlusOperator operation)
         {
-            return @_(operation);
+            return _(operation);
         }
     }
 }
