@@ -1482,7 +1482,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public override void OnInitialize(ICoreObject obj, IInitializeParams initParams)
         {
             // Avoid any initialize operation from domain level when core is being imported from online code block: As a part of this operation the block's compile unit will be replaced with temporary compile unit.
-            if (GlobalContext.CurrentContext == GlobalContext.ContextValue.BlockImportRuntime)
+            if (GlobalContext.CurrentContext == OperationContext.BlockImportRuntime)
             {
                 return;
             }

@@ -336,7 +336,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             }
 
             //If the library part is already used by other blocks we inform this blocks about this number change
-            if (GlobalContext.CurrentContext != GlobalContext.SemanticContext.ImportExport)
+            if (GlobalContext.CurrentContext != OperationContext.ImportExport)
             {
                 var libraryProxyDefinition = CoreObject.GetLinkedObject(CoreObject.IsDerivedFrom);
                 if (libraryProxyDefinition != null)

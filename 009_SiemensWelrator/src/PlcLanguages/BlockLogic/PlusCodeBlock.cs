@@ -3161,7 +3161,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public override void OnInitialize(ICoreObject obj, IInitializeParams initParams)
 		{
 			// Initialisation is skipped entirely during language transformation.
-			if(Siemens.Welrator.PlcLanguages.PLInternal.GlobalContext.CurrentContext == Siemens.Welrator.PlcLanguages.PLInternal.GlobalContext.Context.Transformation)
+			if(Siemens.Welrator.PlcLanguages.PLInternal.GlobalContext.CurrentContext == Siemens.Welrator.PlcLanguages.PLInternal.OperationContext.Transformation)
 			{
 				return;
 			}

@@ -1376,7 +1376,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public override void OnInitialize(ICoreObject obj, IInitializeParams initParams)
 		{
 			// In an unknown creation context no initialization is done at all.
-			if (GlobalContext.CurrentContext == GlobalContext.CreationMode.Unknown)
+			if (GlobalContext.CurrentContext == OperationContext.Unknown)
 			{
 				return;
 			}

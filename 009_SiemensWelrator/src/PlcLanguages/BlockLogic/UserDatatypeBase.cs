@@ -1416,7 +1416,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // Initialization is skipped while the PCT is removed on activation; OnModelChanged
             // does the same.
-            if (GlobalContext.CurrentContext == GlobalContext.RemovePctOnActivation)
+            if (GlobalContext.CurrentContext == OperationContext.RemovePctOnActivation)
             {
                 return;
             }
@@ -1665,7 +1665,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void IBusinessLogicNotification.OnModelChanged(NotificationType notificationType, ModelChangeTypes modelChangeTypes, IModelChanges modelChanges)
         {
-            if (GlobalContext.CurrentContext == GlobalContext.RemovePctOnActivation)
+            if (GlobalContext.CurrentContext == OperationContext.RemovePctOnActivation)
             {
                 return;
             }

@@ -67,5 +67,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		KnowHowProtected = 279,
 		ConvertingWorkingContext = 280,
 		ImportFromProject = 281,
+		// Contexts the block logic's initialization and notification handlers check (BlockSave is tested as a flag).
+		BlockImportRuntime = 282,
+		Transformation = 283,
+		Unknown = 284,
+		RemovePctOnActivation = 285,
+		BlockSave = 0x200,
 	}
 }
