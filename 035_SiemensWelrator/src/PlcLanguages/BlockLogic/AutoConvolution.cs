@@ -187,6 +187,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         InstructionPart = 39,
         Extended = 40,
         GlobalLibrary = 41,
+        // Not yet classified (the code block asks the classifier on first read).
+        Undefined = 42,
     }
 
     /// <summary>
@@ -1513,6 +1515,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         WRITE_PROTECTION = 21,
         WriteProtection = 22,
         WriteProtectionWithPassword = 23,
+        // Levels a user data type's protection is set to.
+        ReadLock = 24,
+        WriteProtectedWithTOPSPasswordAllowed = 25,
+        WriteProtectedWithCustomPasswordAllowed = 26,
     }
 
     internal enum Role
