@@ -864,7 +864,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="workingContext">WorkingContext property of CoreObject.</param>
         /// <returns>The defaultFeedbackContext.</returns>
         [Obsolete("Please try to use direct access to IFeedbackService.DefaultContext (e.g. VELVOTROInfo.Services.Feedback.DefaultContext). The FeedBack service is a singleton in PE")]
-        public static Automation.CommonServices.IFeedbackContext GetDefaultFeedbackContext(Automation.Basics.IWorkingContext workingContext)
+        public static Automation.CommonServices.IFeedbackContext GetDefaultFeedbackContext(this Automation.Basics.IWorkingContext workingContext)
         {
             if (workingContext == null)
                 throw new ArgumentNullException(nameof(workingContext));

@@ -125,7 +125,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="controllerTarget">The controller target object</param>
         /// <param name="newValue">if set to <c>true</c> an instance update is required.</param>
-        public static void SetNeedsInstanceUpdate(ICoreObject controllerTarget, bool newValue = true)
+        public static void SetNeedsInstanceUpdate(this ICoreObject controllerTarget, bool newValue = true)
         {
             SetFlag(controllerTarget, "NeedsInstanceUpdate", newValue);
         }
