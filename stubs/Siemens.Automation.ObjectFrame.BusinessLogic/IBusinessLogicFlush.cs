@@ -5,5 +5,6 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
     {
         bool IsFlushFlagSet(int serviceCookie);
         void SetFlushFlag(int serviceCookie);
+        void Flush();
     }
 }

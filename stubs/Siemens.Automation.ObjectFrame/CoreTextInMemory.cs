@@ -15,6 +15,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public string Text { get; set; }
 
+        public string DefaultText { get; set; }
+
         readonly System.Collections.Generic.Dictionary<System.Globalization.CultureInfo, string> m_Texts = new System.Collections.Generic.Dictionary<System.Globalization.CultureInfo, string>();
 
         public string this[System.Globalization.CultureInfo culture]

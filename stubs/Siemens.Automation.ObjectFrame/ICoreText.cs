@@ -10,6 +10,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The text (in the current language).</summary>
         string Text { get; set; }
 
+        /// <summary>The text kept for no particular language.</summary>
+        string DefaultText { get; set; }
+
         /// <summary>The text in the language; empty where the text has none in it.</summary>
         string this[System.Globalization.CultureInfo culture] { get; set; }
 
