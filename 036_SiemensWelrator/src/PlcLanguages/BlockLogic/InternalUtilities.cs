@@ -756,6 +756,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// Flags the block so that the make renumbers it, rather than another block, where its number is taken
+        /// (the make reads and clears the flag).
+        /// </summary>
+        public static void SetPreferablyRenumbered(this ICoreObject block)
+        {
+            block.SetIECPLExpandoData("PreferablyRenumbered", true);
+        }
+
+        /// <summary>
         /// Sets the protection mode and (possibly) password for the specified object (and its children).
         /// </summary>
         /// <param name="coreObject">CoreObject to set the mode for.</param>
