@@ -73,8 +73,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="attributeName">Attribute name.</param>
         /// <param name="type">Value type.</param>
         /// <param name="readOnly">True if value is read only.</param>
-        public PropertyAdapterCodeBlock(ICoreObject coreObject, Type attributeSetType, string attributeName, Type type, bool readOnly)
-            : base(coreObject, attributeName, readOnly)
+        public PropertyAdapterCodeBlock(ICoreObject coreObject, Type attributeSetType, string attributeName, Type type, bool isReadOnly)
+            : base(coreObject, attributeName, isReadOnly)
         {
             m_Type = type;
             m_AttributeSetType = attributeSetType;
