@@ -427,7 +427,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Do not show library errors, even if they are not root objects
                 return (!s_DisableSupportStateCheck &&
                          !(GlobalContext.CurrentContext == OperationContext.KnowHowProtected || GlobalContext.CurrentContext == OperationContext.ConvertingWorkingContext ||
-                           GlobalContext.CurrentContext.HasAnyFlag(OperationContext.ImportFromProject) || ImportContext.IsAnyImportActive ||
+                           GlobalContext.CurrentContext.HasAnyFlag(OperationContext.ImportFromProject) || Siemens.Welrator.Lang.Toolbox.ImportContext.IsAnyImportActive ||
 						   Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.EnumerationType || Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.StructureType) &&
                          !((IObjectState)this).IsSupported);
 			}

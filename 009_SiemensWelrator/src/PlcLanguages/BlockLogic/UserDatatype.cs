@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         case "CodeModified":
           if (CurrentChangeState == ChangeState.Compare)
           {
-            if ((GlobalContext.CurrentContext & OperationContext.BlockSave) == OperationContext.BlockSave || ImportContext.IsAnyImportActive || ApplicationContext<PlcLibraryGeneration>.IsRunning)
+            if ((GlobalContext.CurrentContext & OperationContext.BlockSave) == OperationContext.BlockSave || Siemens.Welrator.Lang.Toolbox.ImportContext.IsAnyImportActive || ApplicationContext<PlcLibraryGeneration>.IsRunning)
               return;
             // Reaching here means a modified flag was written while the change state still says
             // Compare. That is accepted only during block save, an import, or library generation;
