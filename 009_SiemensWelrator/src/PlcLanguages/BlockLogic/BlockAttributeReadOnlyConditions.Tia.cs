@@ -18,7 +18,7 @@ using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockT
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     // PropertyAdapterDictionaryDataBlock
-    internal sealed class PropertyAdapterDictionaryDataBlock : PropertyAdapterDictionaryBase
+    internal sealed class PropertyAdapterDictionaryDataBlock : PropertyAdapterDictionaryBase, IPropertyAdapterDictionary
     {
         /// <summary>
         /// Creates data block property adapters on demand and caches them per attribute string.
@@ -242,7 +242,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     }
 
     // PropertyAdapterDictionaryPlusDataBlock
-    internal sealed class PropertyAdapterDictionaryPlusDataBlock : PropertyAdapterDictionaryBase
+    internal sealed class PropertyAdapterDictionaryPlusDataBlock : PropertyAdapterDictionaryBase, IPropertyAdapterDictionary
     {
         /// <summary>
         /// Extended data block variant. Besides the common attributes it handles array bounds and

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// It contains an extra list of PropertyAdapterExtends to handle the firing of events in both directions with the PropertyAdapter, the DRE and the Controls.
     /// External calls of the Editors shall only be processed in exception cases! (Errorhandling and State checking) 
     /// </summary>
-    internal sealed class PropertyAdapterDictionaryClassBlock : PropertyAdapterDictionaryBase
+    internal sealed class PropertyAdapterDictionaryClassBlock : PropertyAdapterDictionaryBase, IPropertyAdapterDictionary
     {
         /// <summary>
         /// Delegates access to BL object model.
