@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
