@@ -14,6 +14,25 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     /// </summary>
     public static class XmlExtensions
     {
+        /// <summary>
+        /// Reads the hexadecimal content of the current element (a MAC, a binary's bytes) into a list of bytes, the
+        /// reader then standing after the content.
+        /// </summary>
+        public static List<byte> ReadContentAsBinHex(this XmlReader reader)
+        {
+            var bytes = new List<byte>();
+            var buffer = new byte[1024];
+            int count;
+            while ((count = reader.ReadContentAsBinHex(buffer, 0, buffer.Length)) > 0)
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    bytes.Add(buffer[i]);
+                }
+            }
+            return bytes;
+        }
+
         public static bool ParseBoolAttribute(this XmlReader reader, string name, bool defaultValue = false, bool throwIfAttributeDoesNotExist = false)
         {
             string text = GetAttribute(reader, name, throwIfAttributeDoesNotExist);
