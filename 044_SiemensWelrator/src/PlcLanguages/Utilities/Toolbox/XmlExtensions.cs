@@ -15,15 +15,16 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
     public static class XmlExtensions
     {
         /// <summary>
-        /// Reads the hexadecimal content of the current element (a MAC, a binary's bytes) into a list of bytes, the
-        /// reader then standing after the content.
+        /// Reads the hexadecimal content of the current element (a MAC, a binary's bytes) into a list of bytes.
         /// </summary>
         public static List<byte> ReadContentAsBinHex(this XmlReader reader)
         {
             var bytes = new List<byte>();
             var buffer = new byte[1024];
+            // On an element (the callers' case) its content is read and the reader ends after the end tag.
+            bool onElement = reader.NodeType == XmlNodeType.Element;
             int count;
-            while ((count = reader.ReadContentAsBinHex(buffer, 0, buffer.Length)) > 0)
+            while ((count = onElement ? reader.ReadElementContentAsBinHex(buffer, 0, buffer.Length) : reader.ReadContentAsBinHex(buffer, 0, buffer.Length)) > 0)
             {
                 for (int i = 0; i < count; i++)
                 {
