@@ -72,6 +72,14 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             m_ResourceDocumentContent = resourceDocumentContent;
             m_DocumentFactory = documentFactory;
         }
+        /// <summary>
+        /// A document whose content is already made (the text a block's exporter gives).
+        /// </summary>
+        internal Document(string fileExtension, string content)
+        {
+            FileExtension = fileExtension;
+            m_Content = content;
+        }
         internal Document(string fileExtension, IDocumentFactory udtDocumentFactory, IIECPLObject businessLogicObject)
         {
             FileExtension = fileExtension;
