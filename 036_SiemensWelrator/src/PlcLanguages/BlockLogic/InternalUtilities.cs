@@ -756,6 +756,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// Flags the block so that the make renumbers it, rather than another block, where its number is taken
+        /// (the make reads and clears the flag).
+        /// </summary>
+        public static void SetPreferablyRenumbered(this ICoreObject block)
+        {
+            block.SetIECPLExpandoData("PreferablyRenumbered", true);
+        }
+
+        /// <summary>
         /// Sets the protection mode and (possibly) password for the specified object (and its children).
         /// </summary>
         /// <param name="coreObject">CoreObject to set the mode for.</param>
@@ -864,7 +873,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="workingContext">WorkingContext property of CoreObject.</param>
         /// <returns>The defaultFeedbackContext.</returns>
         [Obsolete("Please try to use direct access to IFeedbackService.DefaultContext (e.g. VELVOTROInfo.Services.Feedback.DefaultContext). The FeedBack service is a singleton in PE")]
-        public static Automation.CommonServices.IFeedbackContext GetDefaultFeedbackContext(Automation.Basics.IWorkingContext workingContext)
+        public static Automation.CommonServices.IFeedbackContext GetDefaultFeedbackContext(this Automation.Basics.IWorkingContext workingContext)
         {
             if (workingContext == null)
                 throw new ArgumentNullException(nameof(workingContext));
