@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.Openness
       protected override IBrowsableCollection OnGetChildren(IBrowsable parent, string relationName, BrowsableCollectionBehavior collectionBehavior)
       {
          ICoreObject coreObject =  parent.AccessService<ICoreObject>();
-         IWorkingContext workingContext =coreObject.GetCoreService<IWorkingContextProvider>().WorkingContext;
+         IWorkingContext workingContext =((IWorkingContextProvider)coreObject.GetCoreService(typeof(IWorkingContextProvider))).WorkingContext;
 
          // Facade and checksum service are loaded by id; a failed "as" cast yields null and the
          // calls below throw.

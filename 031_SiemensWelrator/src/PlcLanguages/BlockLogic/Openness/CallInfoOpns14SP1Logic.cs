@@ -67,7 +67,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             xmlWriter.WriteStartElement("CallInfo");
 
-            CallInfoAttributesOpns.Export(xmlWriter, callInfo.Attributes);
+            CallInfoAttributesOpns.Export(xmlWriter, (CallInfoAttributesOpns)callInfo.Attributes);
 
             // BlockNumber
             if (callInfo.IsBlockNumberIntegerAttributeDefined && OpnsStaticHelper2.WithReadOnly(flags))

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       /// <returns>The compile unit's ident manager.</returns>
       public static IIdentManager GetIdentManager(ICompileUnit compileUnit)
       {
-         return compileUnit?.Parent?.IdentManager;
+         return (IIdentManager)compileUnit?.Parent?.IdentManager;
       }
 
       /// <summary>

@@ -169,7 +169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             {
                 foreach (TransitionOpns transition in sequence.Transitions)
                 {
-                    Int32 transitionNumber = transition.Attributes.Number;
+                    Int32 transitionNumber = ((TransitionAttributesOpns)transition.Attributes).Number;
 
                     // List.Contains makes this quadratic in the number of transitions. The first
                     // repeated number raises the error, and later duplicates are not reported.

@@ -417,7 +417,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // marked informative, and an address without that attribute is rejected.
             if (symbolTInstanceT.IsAddressDefined)
             {
-                AddressAttributesOpns addressAttributes = symbolTInstanceT.Address.Attributes;
+                AddressAttributesOpns addressAttributes = (AddressAttributesOpns)symbolTInstanceT.Address.Attributes;
                 if (addressAttributes.IsInformativeDefined == false || addressAttributes.IsInformative == false)
                     throw new UserException("FeedbackOpenness", "Openness_FeedBack_NotSupportedNode", "Address", parentUId);
             }
@@ -511,15 +511,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             {
                 symbol.Address = address;
                 symbol.IsAddressDefined = true;
-                symbol.Address.Attributes.IsInformative = true;
-                symbol.Address.Attributes.IsInformativeDefined = true;
+                ((AddressAttributesOpns)symbol.Address.Attributes).IsInformative = true;
+                ((AddressAttributesOpns)symbol.Address.Attributes).IsInformativeDefined = true;
 
                 // The address takes the symbol's type when it has none, except for PG. Both values
                 // are strings, and an empty symbol type is never copied.
-                if (language != ProgrammingLanguage.PG && String.IsNullOrEmpty(symbol.Address.Attributes.Type) && string.IsNullOrEmpty(symbol.Attributes.Type) == false)
+                if (language != ProgrammingLanguage.PG && String.IsNullOrEmpty(((AddressAttributesOpns)symbol.Address.Attributes).Type) && string.IsNullOrEmpty(symbol.Attributes.Type) == false)
                 {
                     //The address takes over the type of the symbol when it has none of its own
-                    symbol.Address.Attributes.Type = symbol.Attributes.Type;
+                    ((AddressAttributesOpns)symbol.Address.Attributes).Type = symbol.Attributes.Type;
                 }
             }
         }

@@ -2558,14 +2558,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
                     {
                         if (!string.IsNullOrEmpty(onlineName))
                         {
-                            blockObject = FindCurrentUploadedBlockObject(onlineSpecificData.OfType, onlineSpecificData.OfNumber);
+                            blockObject = FindCurrentUploadedBlockObject(onlineSpecificData.OfType.ToBlockClass(), onlineSpecificData.OfNumber);
                             if (blockObject != null)
                             {
                                 onlineSpecificData.OfName = blockObject.GetName();
                             }
                             else
                             {
-                                blockObject = blockService.FindBlockByName(OfflineTarget, onlineSpecificData.OfType, onlineSpecificData.OfName);
+                                blockObject = blockService.FindBlockByName(OfflineTarget, onlineSpecificData.OfType.ToBlockClass(), onlineSpecificData.OfName);
                             }
                             if (blockObject == null)
                             {

@@ -880,7 +880,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
                 ICoreObject onlineUnitData = onlineUnitInfo.CoreObject;
                 ICoreObject offlineUnitData = OnlineService.FindOfflineObject(onlineUnitData);
                 // A unit without an offline partner is compared against null.
-                AssignOnlineCompareState(onlineUnitData, IecplCompareManager.Compare(onlineUnitData, offlineUnitData, null).OnlineCompareState);
+                AssignOnlineCompareState(onlineUnitData, IecplCompareManager.Compare(onlineUnitData, offlineUnitData, plcContentRelevantPlcComparer: null).OnlineCompareState);
             }
         }
 
@@ -1010,7 +1010,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
                             AssignOnlineCompareState(existingOnlineUnit.CoreObject,
                                                      IecplCompareManager.Compare(existingOnlineUnit.CoreObject,
                                                                                  e.CoreObject,
-                                                                                 null).OnlineCompareState);
+                                                                                 plcContentRelevantPlcComparer: null).OnlineCompareState);
                         }
                     }
                 }
@@ -1030,14 +1030,14 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
                             AssignOnlineCompareState(existingOnlineUnit.CoreObject,
                                                      IecplCompareManager.Compare(existingOnlineUnit.CoreObject,
                                                                                  null,
-                                                                                 null).OnlineCompareState);
+                                                                                 plcContentRelevantPlcComparer: null).OnlineCompareState);
                         }
                         else
                         {
                             AssignOnlineCompareState(existingOnlineUnit.CoreObject,
                                                      IecplCompareManager.Compare(existingOnlineUnit.CoreObject,
                                                                                  e.CoreObject,
-                                                                                 null).OnlineCompareState);
+                                                                                 plcContentRelevantPlcComparer: null).OnlineCompareState);
                         }
                     }
                 }

@@ -597,12 +597,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 // Blocks whose header cannot be read are skipped, so they are never offered for
                 // deletion.
-                if (!m_OnlineBlockAccess.AccessHeader(block.Type, block.Number))
+                if (!m_OnlineBlockAccess.AccessHeader(block.Type.ToBlockClass(), block.Number))
                 {
                     continue;
                 }
 
-                IOamBlock onlineBlock = GetOnlineBlock(m_BlockDirectory, block.Type, block.Number);
+                IOamBlock onlineBlock = GetOnlineBlock(m_BlockDirectory, block.Type.ToBlockClass(), block.Number);
                 if (onlineBlock != null)
                 {
                     // Sequence FBs are left alone on the controller.
@@ -728,7 +728,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // In a complete download, a block that cannot be found online is created fresh.
                 // With no connection, IsBlockInMasterBlocksList returns 0, so everything becomes
                 // DeleteAndLoad.
-                if (IsBlockInMasterBlocksList(connection, sourceData.BlockType, sourceData.Number) <= 0)
+                if (IsBlockInMasterBlocksList(connection, sourceData.BlockType.ToOamBlockType(), sourceData.Number) <= 0)
                 {
                     loadInstruction.LoadBehavior = S7DownloadInstructionLoadBehaviorType.DeleteAndLoad;
                 }
@@ -737,14 +737,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // A result of -1 (filter could not be built) is treated like "not on the
                 // controller".
-                if (IsBlockInMasterBlocksList(connection, sourceData.BlockType, sourceData.Number) <= 0)
+                if (IsBlockInMasterBlocksList(connection, sourceData.BlockType.ToOamBlockType(), sourceData.Number) <= 0)
                 {
                     loadInstruction.LoadBehavior = S7DownloadInstructionLoadBehaviorType.DeleteAndLoad;
                 }
                 else
                 {
-                    m_OnlineBlockAccess.AccessHeader(sourceData.BlockType, sourceData.Number);
-                    IOamBlock onlineBlock = GetOnlineBlock(m_BlockDirectory, sourceData.BlockType, sourceData.Number);
+                    m_OnlineBlockAccess.AccessHeader(sourceData.BlockType.ToBlockClass(), sourceData.Number);
+                    IOamBlock onlineBlock = GetOnlineBlock(m_BlockDirectory, sourceData.BlockType.ToBlockClass(), sourceData.Number);
                     if (onlineBlock != null && onlineBlock.Header != null)
                     {
                         ITimestampData offlineTimestamps = oneSwLoadObject.GetAttributeSet(typeof(ITimestampData)) as ITimestampData;
@@ -777,7 +777,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             else if (!memoryCardWillBeFormatted)
             {
                 IOnlineBlockService onlineBlockService = GetOnlineBlockService(ILoadConnection.CardReaderSlot);
-                ICoreObject cardBlock = onlineBlockService.GetBlockObject(ILoadConnection.CardReaderSlot, sourceData.BlockType, sourceData.Number);
+                ICoreObject cardBlock = onlineBlockService.GetBlockObject(ILoadConnection.CardReaderSlot, sourceData.BlockType.ToBlockClass(), sourceData.Number);
                 if (cardBlock == null)
                 {
                     loadInstruction.LoadBehavior = S7DownloadInstructionLoadBehaviorType.DeleteAndLoad;
@@ -1002,8 +1002,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             else
             {
-                m_OnlineBlockAccess.AccessHeader(sourceData.BlockType, sourceData.Number);
-                IOamBlock onlineBlock = GetOnlineBlock(m_BlockDirectory, sourceData.BlockType, sourceData.Number);
+                m_OnlineBlockAccess.AccessHeader(sourceData.BlockType.ToBlockClass(), sourceData.Number);
+                IOamBlock onlineBlock = GetOnlineBlock(m_BlockDirectory, sourceData.BlockType.ToBlockClass(), sourceData.Number);
                 ICoreAttributes coreAttributes = oneSwLoadObject.GetAttributeSet<ICoreAttributes>();
 
                 // A standard DB would replace a CPU DB of the same number online. In a partial
@@ -1495,7 +1495,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return null;
             }
 
-            IBlockFilter filter = filterCollection.CreateFilter(type, blockNumber, blockNumber);
+            IBlockFilter filter = filterCollection.CreateFilter(type.ToOamBlockType(), blockNumber, blockNumber);
             if (filter == null)
             {
                 return null;
@@ -2257,7 +2257,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     var headerInformation = (VelvoTroHeaderData) onlineStateObj.GetAttributeSet(typeof (VelvoTroHeaderData));
 
                     var plibi = new PlcLibraryPartInformation(blockSource.InterfaceModifiedId, headerInformation.HeaderFamily,
-                                                              headerInformation.HeaderName, headerInformation.HeaderAuthor, headerInformation.HeaderVersion, blockSource.BlockType, blockSource.Number);
+                                                              headerInformation.HeaderName, headerInformation.HeaderAuthor, headerInformation.HeaderVersion, blockSource.BlockType.ToBlockClass(), blockSource.Number);
 
                     libToSearch.Add(plibi);
 
@@ -2362,7 +2362,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Get the information from the HITTempObject
             IBlockFilterCollection filterCollection = blockList.CreateBlockFilterCollection();
 
-            IBlockFilter filter = filterCollection.CreateFilter(iecplObject.Blocktype,
+            IBlockFilter filter = filterCollection.CreateFilter(iecplObject.Blocktype.ToOamBlockType(),
                                           iecplObject.Number,
                                           iecplObject.Number);
             filterCollection.Add(filter);

@@ -90,5 +90,12 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         {
             return blockClass.ToBlockType().ToOamBlockType();
         }
+
+        /// <summary>The block class of an online block type read from the device (its code name, in any case).</summary>
+        public static BlockClass ToBlockClass(this OamBlockType oamBlockType)
+        {
+            BlockType blockType;
+            return Enum.TryParse(oamBlockType.ToString(), true, out blockType) ? blockType.ToBlockClass() : BlockClass.Undef;
+        }
     }
 }

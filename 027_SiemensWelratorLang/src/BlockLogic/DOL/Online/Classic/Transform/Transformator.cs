@@ -91,7 +91,7 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 			IBlockService commonService = parent.GetCommonService<IBlockService>();
 			// A unique name is reserved under the parent folder before creation, so uploaded
 			// blocks do not collide with existing names.
-			name = commonService.GetUniqueName(parent, name, new ExtendedBlockType(blockType));
+			name = commonService.GetUniqueName(parent, name, new ExtendedBlockType(blockType.ToBlockClass()));
 			initData.SetAttributeValue(typeof(ICoreAttributes), "Name", name);
 			ICreateParams createParams = initData.GetCreateParams();
 			// The new block inherits the target's transient state.
@@ -224,7 +224,7 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 				}
 				// For SFB instance data blocks, the library version and type identifiers are
 				// filled in from the matching library element.
-				UpdateLibraryInformation(coreObject, dataBlockData.OfType, dataBlockData.OfNumber);
+				UpdateLibraryInformation(coreObject, dataBlockData.OfType.ToBlockClass(), dataBlockData.OfNumber);
 				break;
 			}
 			case DatablockType.ExternDb:
@@ -233,7 +233,7 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 				dataBlockData.OfNumber = (classicLoadableBinary.ASSSB[1] | (classicLoadableBinary.ASSSB[2] << 8));
 				dataBlockData.OfName = "FB" + dataBlockData.OfNumber;
 				IBlockService commonService = coreObject.GetParent().GetCommonService<IBlockService>();
-				ICoreObject[] foundBlocks = commonService.FindBlockByAddress(coreObject.GetParent(), dataBlockData.OfType, dataBlockData.OfNumber);
+				ICoreObject[] foundBlocks = commonService.FindBlockByAddress(coreObject.GetParent(), dataBlockData.OfType.ToBlockClass(), dataBlockData.OfNumber);
 				// Only a single unambiguous match in the project is linked. Zero or several
 				// matches fall back to a library lookup, and then to a textual reference.
 				if (foundBlocks != null && foundBlocks.Length == 1)

@@ -327,7 +327,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
               PlusDownloadMessage.s_FeedbackBlocklogic,
               msgIdColum,
               new[] { GetBlockColumnLine(block) },
-              this.OnMessageAction);
+              PlusDownloadMessage.OnMessageAction);
 
       return loadMessage;
     }
@@ -369,7 +369,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
            PlusDownloadMessage.s_FeedbackBlocklogic,
            msgIdColum,
            new[] { tagTable.Name },
-           this.OnMessageAction);
+           PlusDownloadMessage.OnMessageAction);
         hasMessages = true;
       }
 
@@ -396,7 +396,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
               PlusDownloadMessage.s_FeedbackBlocklogic,
               msgIdColum,
               new[] { document.DocumentName },
-              this.OnMessageAction);
+              PlusDownloadMessage.OnMessageAction);
           hasMessages = true;
         }
       }
@@ -466,7 +466,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             PlusDownloadMessage.s_FeedbackBlocklogic,
             "BL_TAGS",
             null,
-            this.OnMessageAction);
+            PlusDownloadMessage.OnMessageAction);
 
         return true;
       }

@@ -16,8 +16,10 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download
             return this.GetDocumentContainerEsSourceInfoRid(0);
         }
 
-        internal bool IsDocumentContainerEsSourceInfoRid(OnlineRid rid)
+        internal bool IsDocumentContainerEsSourceInfoRid(OnlineID id)
         {
+            // Ids that are no RIDs are no container RIDs either.
+            var rid = id as OnlineRid;
             if (rid == null)
             {
                 return false;

@@ -7,6 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     using Siemens.Automation.ObjectFrame;
     using System.Collections.Generic;
     using Siemens.Welrator.Lang.Model.Blocks;
+    using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using DisplayStrategy = Siemens.Automation.CommonServices.DisplayStrategy;
 
     /// <summary>
@@ -54,7 +55,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 {
                     // Blocks are addressed by type and number and removed from the RAM location of
                     // the drive.
-                    int result = this.eromS7BlockDrive.Blocks.Delete(generalBlockSourceData.BlockType, generalBlockSourceData.Number, OamBlockLocation.OamBLS7RAM);
+                    int result = this.eromS7BlockDrive.Blocks.Delete(generalBlockSourceData.BlockType.ToOamBlockType(), generalBlockSourceData.Number, OamBlockLocation.OamBLS7RAM);
                     // The first failing code is kept as the overall result while the remaining
                     // blocks are still attempted.
                     if (result != OperationResultClassic.NRC_NONE && retValue == OperationResultClassic.NRC_NONE)

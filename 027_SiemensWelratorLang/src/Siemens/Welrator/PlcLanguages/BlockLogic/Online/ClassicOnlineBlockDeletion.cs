@@ -5,6 +5,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
@@ -182,7 +183,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 {
                     // Only blocks that carry IGeneralBlockSourceData are sent to the controller;
                     // other objects in the list are skipped without any error.
-                    int ecmCode = OnlineServiceHelper.Connection.Blocks.Delete(blockInfo.BlockType, blockInfo.Number,
+                    int ecmCode = OnlineServiceHelper.Connection.Blocks.Delete(blockInfo.BlockType.ToOamBlockType(), blockInfo.Number,
                          OamBlockLocation.Ex);
                     // Only the first nonzero code is kept, so later failures do not overwrite it,
                     // and the loop goes on deleting the remaining blocks after a failure.

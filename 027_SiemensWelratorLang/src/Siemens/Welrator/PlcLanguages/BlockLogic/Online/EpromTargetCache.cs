@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       // A block object is created and cached only if the header access succeeds and the block is
       // found on the card; otherwise null is returned.
       bool success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type, number);
-      IOamBlock oamBlock = GetOnlineBlock(EpromS7BlockDrive.Blocks, type, number);
+      IOamBlock oamBlock = GetOnlineBlock(EpromS7BlockDrive.Blocks, type.ToOamBlockType(), number);
       if (success && oamBlock != null)
       {
         // The cache key puts the block class in the upper 16 bits and the low 16 bits of the
@@ -158,11 +158,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       // returns null.
       if (readFlags == OamBlockReadFlags.GT_RETAIN_PROGRAM)
       {
-        success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type, number);
+        success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type.ToBlockClass(), number);
       }
       if (readFlags == OamBlockReadFlags.None)
       {
-        success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessBlock(type, number);
+        success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessBlock(type.ToBlockClass(), number);
       }
       if (success)
       {

@@ -247,7 +247,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         if (coreObject.GetObjectType().IsTypeOf(OnlineUserTypeData.FullName))
           blockClass = BlockClass.BtUdt;
         else if (coreObject.GetAttributeSet<IGeneralBlockSourceData>() is IGeneralBlockSourceData attributeSet)
-          blockClass = attributeSet.BlockType;
+          blockClass = attributeSet.BlockType.ToBlockClass();
         if (type == BlockClass.BtUndefined || type == blockClass)
           foundBlocks.Add(coreObject);
       }
@@ -291,7 +291,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       OnlineErrorState connectResult = (OnlineErrorState) (readFlags == OamBlockReadFlags.Autosave ? this.Connect() : this.Connect(NeededProtectionLevel.Level_1, false));
       if (connectResult != OnlineErrorState.Success)
         return (object) omspBlock1;
-      this.OMSPlusFactory.ReadBlock(this.GetBlockRid(type, number), ref omspBlock1, readFlags);
+      this.OMSPlusFactory.ReadBlock(this.GetBlockRid(type.ToBlockClass(), number), ref omspBlock1, readFlags);
       this.Disconnect();
       return (object) omspBlock1;
     }
@@ -1107,7 +1107,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         return;
       IGeneralBlockSourceData attributeSet = onlineCoreBlock.GetAttributeSet<IGeneralBlockSourceData>();
       OmspBlock newOmspBlock = (OmspBlock) null;
-      if (this.OMSPlusFactory.ReadBlock(this.GetBlockRid(attributeSet.BlockType, attributeSet.Number), ref newOmspBlock))
+      if (this.OMSPlusFactory.ReadBlock(this.GetBlockRid(attributeSet.BlockType.ToBlockClass(), attributeSet.Number), ref newOmspBlock))
       {
         IOnlinePlusBlockInternal plusBlockInternal = IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(onlineCoreBlock) as IOnlinePlusBlockInternal;
         if (!onlineCoreBlock.IsDeleting && !onlineCoreBlock.IsDeleted)

@@ -135,7 +135,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 				// version, type and number. Two postponed elements with equal keys collapse into
 				// one, and the later one wins.
 				blocks[new PlcLibraryPartInformation(TimestampConverter.DateTimeToTimeId(dateTime), headerFamily,
-				                                     headerName, headerAuthor, headerVersion, blockType, blockNumber)] = postponedLibElement;
+				                                     headerName, headerAuthor, headerVersion, blockType.ToBlockClass(), blockNumber)] = postponedLibElement;
 			}
 
 			var libElementParts = LibraryService.FindLibraryElementParts(blocks.Keys.ToList(), ControllerTarget,
@@ -344,7 +344,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type, number);
 
 			var blocks = SPS7Connection.Blocks;
-			IOamBlock onlineBlock = GetOnlineBlock(blocks, type, number);
+			IOamBlock onlineBlock = GetOnlineBlock(blocks, type.ToOamBlockType(), number);
 
 			// get blocks and create it
 			if (null != onlineBlock)
@@ -398,11 +398,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			bool accessingBlockSucceeded = false;
 			if (readFlags == OamBlockReadFlags.BRF_HEADERONLY)
 			{
-				accessingBlockSucceeded = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type, number);
+				accessingBlockSucceeded = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type.ToBlockClass(), number);
 			}
 			if (readFlags == OamBlockReadFlags.BRF_UPLOAD)
 			{
-				accessingBlockSucceeded = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessBlock(type, number);
+				accessingBlockSucceeded = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessBlock(type.ToBlockClass(), number);
 			}
 
 			if (accessingBlockSucceeded)
@@ -669,9 +669,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
 			var blockData = onlineCoreBlock.GetAttributeSet<IGeneralBlockSourceData>();
 
-			var accessingBlockSucceeded = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(blockData.BlockType, blockData.Number);
+			var accessingBlockSucceeded = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(blockData.BlockType.ToBlockClass(), blockData.Number);
 
-			var block = GetOnlineBlock(SPS7Connection.Blocks, blockData.BlockType, blockData.Number);
+			var block = GetOnlineBlock(SPS7Connection.Blocks, blockData.BlockType.ToOamBlockType(), blockData.Number);
 
 			//  if header has been read
 			if (accessingBlockSucceeded && null != block)
@@ -713,7 +713,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 		protected override IEnumerator GetEnumeratorWithPriority(ICollection onlineBlocks, IList<KeyValuePair<BlockClass, int>> priorityObjects, IEnumerable<BlockClass> ignoreTypeFilter)
 		{
 			var readHeaderCollection = onlineBlocks.Cast<IOamBlock>()
-			                                       .Where(b => ignoreTypeFilter == null || !ignoreTypeFilter.Contains(b.Type));
+			                                       .Where(b => ignoreTypeFilter == null || !ignoreTypeFilter.Contains(b.Type.ToBlockClass()));
 
 			if (null == priorityObjects || priorityObjects.Count == 0)
 			{
@@ -885,7 +885,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			// that many first, in high-priority batches, before it switches to normal batches.
 			foreach (IOamBlock oamBlock in tempOamBlockCollection)
 			{
-				if (priorityObjects.Contains(new KeyValuePair<BlockClass, int>(oamBlock.Type, oamBlock.Number)))
+				if (priorityObjects.Contains(new KeyValuePair<BlockClass, int>(oamBlock.Type.ToBlockClass(), oamBlock.Number)))
 				{
 					++filteredPriorityObjectsCount;
 				}
@@ -983,7 +983,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 						return false;
 					}
 
-					if (onlineBlockAcessor.AccessHeader(oamBlock.Type, oamBlock.Number))
+					if (onlineBlockAcessor.AccessHeader(oamBlock.Type.ToBlockClass(), oamBlock.Number))
 					{
 						// if headers can be read, merge with cache
 						mergeQueue.Enqueue(GetOnlineBlock(blockDirectory, oamBlock.Type, oamBlock.Number));
@@ -1070,7 +1070,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 					var libraryParts = CopyPostponedLibraryElements(postponedLibElements);
 					foreach (var libraryPart in libraryParts)
 					{
-						var compositeBlockId = new BlockID(libraryPart.GetBlockType(), libraryPart.GetBlockNumber());
+						var compositeBlockId = new BlockID(libraryPart.GetBlockType().ToBlockType(), libraryPart.GetBlockNumber());
 						// Library parts are stored under their BlockID converted to an int. This
 						// overwrites any entry the postponed block's key already had.
 						Dictionary[(int)(uint) compositeBlockId] = libraryPart;
@@ -1142,7 +1142,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			foundLibPart = null;
 
 			string blockType;
-			BlockClass typeClass = oamBlock.Type;
+			BlockClass typeClass = oamBlock.Type.ToBlockClass();
 			subType = typeClass.AsString();
 
 			switch (oamBlock.Type)
@@ -1163,7 +1163,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			var iSubInfo = IWorkingContext.DlcManager.Load("PlcLanguages.BlockLogic.CompilerDescriptionService") as ISubtypeIdentifier;
 			if (null != iSubInfo)
 			{
-				subType = iSubInfo.GetSubtypeString(ProgramBlockFolder.GetTarget(), oamBlock.Type, oamBlock.Language);
+				subType = iSubInfo.GetSubtypeString(ProgramBlockFolder.GetTarget(), oamBlock.Type.ToBlockClass(), oamBlock.Language);
 			}
 			VELVOTROLibraryServiceInternal internalPlcLibrary =
 				(VELVOTROLibraryServiceInternal)((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<VELVOTROLibraryServiceInternal>(IWorkingContext);
@@ -1262,7 +1262,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
 		private static bool IsOamBlockInList(IOamBlock oamBlockToCheck, IList<KeyValuePair<BlockClass, int>> priorityObjects)
 		{
-			return priorityObjects.Contains(new KeyValuePair<BlockClass, int>(oamBlockToCheck.Type, oamBlockToCheck.Number));
+			return priorityObjects.Contains(new KeyValuePair<BlockClass, int>(oamBlockToCheck.Type.ToBlockClass(), oamBlockToCheck.Number));
 		}
 	}
 }

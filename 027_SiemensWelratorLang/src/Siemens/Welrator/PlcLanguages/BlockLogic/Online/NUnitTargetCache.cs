@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             if (offlineBlockObject.IsTypeOf(CodeBlockData.FullName) || offlineBlockObject.IsTypeOf(DataBlockData.FullName))
             {
                 var genData = (IGeneralBlockSourceData)offlineBlockObject.GetAttributeSet(GeneralBlockSourceDataAccessor.Type);
-                return GetBlockObject(genData.BlockType, genData.Number);
+                return GetBlockObject(genData.BlockType.ToBlockClass(), genData.Number);
             }
             return null;
         }
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 if (nextObject.IsTypeOf(CodeBlockData.FullName) || nextObject.IsTypeOf(DataBlockData.FullName))
                 {
                     var genData = (IGeneralBlockSourceData)nextObject.GetAttributeSet(GeneralBlockSourceDataAccessor.Type);
-                    if (genData.BlockType == type && genData.Number == number)
+                    if (genData.BlockType == type.ToBlockType() && genData.Number == number)
                     {
                         targetObject = nextObject;
                         // Stops at the first match, so if two blocks share a type and number, only
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 if (nextObject.IsTypeOf(CodeBlockData.FullName) || nextObject.IsTypeOf(DataBlockData.FullName))
                 {
                     var genData = (IGeneralBlockSourceData)nextObject.GetAttributeSet(GeneralBlockSourceDataAccessor.Type);
-                    if (genData.BlockType == type)
+                    if (genData.BlockType == type.ToBlockType())
                     {
                         foundBlocks.Add(nextObject);
                     }

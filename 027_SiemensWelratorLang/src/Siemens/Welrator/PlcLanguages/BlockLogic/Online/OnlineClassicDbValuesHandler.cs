@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader;
 using Siemens.Welrator.Lang.Online;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System;
 using System.Collections.Generic;
 
@@ -154,7 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
                 // Lower and upper number bounds are the same, so the filter matches exactly one
                 // block number.
-                IBlockFilter filter = filterCollection.CreateFilter(iecplObject.Blocktype, iecplObject.Number, iecplObject.Number);
+                IBlockFilter filter = filterCollection.CreateFilter(iecplObject.Blocktype.ToOamBlockType(), iecplObject.Number, iecplObject.Number);
                 if (filter == null)
                 {
                     this.OnlineServiceHelper.ShowFeedBackMessage(OnlineErrorState.LocalFeedbackMatching);

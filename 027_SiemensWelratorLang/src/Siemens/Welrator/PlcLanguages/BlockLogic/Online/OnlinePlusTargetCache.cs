@@ -1005,7 +1005,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
 			// A null offline object is passed through to the compare manager.
 			if (onlineData != null)
-				onlineData.OwnCompareState = IECPLCompareManager.Compare(onlineCoreObject, offlineObject, null).OnlineCompareState;
+				onlineData.OwnCompareState = IECPLCompareManager.Compare(onlineCoreObject, offlineObject, plcContentRelevantPlcComparer: null).OnlineCompareState;
 		}
 
 

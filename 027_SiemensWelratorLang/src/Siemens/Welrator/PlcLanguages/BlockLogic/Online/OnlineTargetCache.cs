@@ -242,7 +242,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 // succeed before the block is used. Disconnect runs on every path that got past
                 // Connect.
                 bool success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(type, number);
-                IOamBlock iOamBlock = GetOnlineBlock(SPS7Connection.Blocks, type, number);
+                IOamBlock iOamBlock = GetOnlineBlock(SPS7Connection.Blocks, type.ToOamBlockType(), number);
 
                 if (success && (iOamBlock != null))
                 {
@@ -304,8 +304,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                     return;
                 }
 
-                bool success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(genBlockSourceData.BlockType, genBlockSourceData.Number);
-                IOamBlock iOamBlock = GetOnlineBlock(SPS7Connection.Blocks, genBlockSourceData.BlockType,
+                bool success = ((IOnlineClassicBlockAccess)m_OnlineBlockAccess).AccessHeader(genBlockSourceData.BlockType.ToBlockClass(), genBlockSourceData.Number);
+                IOamBlock iOamBlock = GetOnlineBlock(SPS7Connection.Blocks, genBlockSourceData.BlockType.ToOamBlockType(),
                     genBlockSourceData.Number);
 
                 if (success && (iOamBlock != null))
@@ -665,7 +665,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
             var onlineObjectData = onlineCoreBlock.GetAttributeSet<IOnlineObjectData>();
             // The online core block updated, it is possible that the state has changed, so apply it
-            onlineObjectData.OwnCompareState = this.IECPLCompareManager.Compare(onlineCoreBlock, null, null).OnlineCompareState;
+            onlineObjectData.OwnCompareState = this.IECPLCompareManager.Compare(onlineCoreBlock, null, plcContentRelevantPlcComparer: null).OnlineCompareState;
         }
         #endregion // Private methods
 

@@ -216,7 +216,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 throw new BlockLogicException("m_RidService is null. Please call Connect() method first.");
             }
 
-            var blockRid = GetBlockRid(type, number);
+            var blockRid = GetBlockRid(type.ToBlockClass(), number);
 
             // The connection is released right after the wrapper is created, so the wrapper can
             // only use what it can reach without this connection being open.

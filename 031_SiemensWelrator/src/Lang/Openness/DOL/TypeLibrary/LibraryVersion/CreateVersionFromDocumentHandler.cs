@@ -112,8 +112,8 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
                 return false;
             }
 
-            ProgrammingLanguage newInstanceBlockLanguage = newInstanceType.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage;
-            ProgrammingLanguage existingInstanceBlockLanguage = existingInstanceType.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage;
+            ProgrammingLanguage newInstanceBlockLanguage = newInstanceType.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage.ToBlockHandlingLanguage();
+            ProgrammingLanguage existingInstanceBlockLanguage = existingInstanceType.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage.ToBlockHandlingLanguage();
             var isBlockLanguageCompatible = CheckIfBlockLanguageCompatible(newInstanceBlockLanguage, existingInstanceBlockLanguage);
 
             if (!isBlockLanguageCompatible)

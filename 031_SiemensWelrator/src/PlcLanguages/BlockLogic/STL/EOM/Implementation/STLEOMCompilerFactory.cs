@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
 
         private static IIdentManager GetIdentManager(ICompileUnit compileUnit)
         {
-            return compileUnit?.Parent?.IdentManager;
+            return (IIdentManager)compileUnit?.Parent?.IdentManager;
         }
 
         /// <summary>

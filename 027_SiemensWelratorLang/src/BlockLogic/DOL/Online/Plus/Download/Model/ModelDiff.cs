@@ -608,7 +608,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 
          // The pseudo constant rids are always forced to OFFLINE_ONLY / DOWNLOAD, even if an
          // earlier step had already created an item for them.
-         foreach (var constRid in pseudoConstRids)
+         foreach (OnlineRid constRid in pseudoConstRids)
          {
             if (m_ContextData.DownloadItems.ContainsKey(constRid))
             {

@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.Constants;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using S7Topo = Siemens.Welrator.Lang.Types.DOLExternal;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
@@ -68,7 +69,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model
 
             IGeneralBlockSourceData generalBlockSourceData = block.GetAttributeSet<IGeneralBlockSourceData>();
 
-            m_Type = generalBlockSourceData.BlockType;
+            m_Type = generalBlockSourceData.BlockType.ToBlockClass();
             // The source number is cast to uint without a range check, so a negative number would
             // wrap to a large value.
             m_Number = (uint) generalBlockSourceData.Number;

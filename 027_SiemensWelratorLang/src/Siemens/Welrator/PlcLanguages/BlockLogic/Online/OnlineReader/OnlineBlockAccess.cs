@@ -114,7 +114,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 							  int number)
 		{
 			NetAutomation.OnlineAccess.OnlineInterface.IOamBlock block = null;
-			return blockList.Read(type,
+			return blockList.Read(type.ToOamBlockType(),
 								  number,
 								  NetAutomation.OnlineAccess.OnlineInterface.OamBlockLocation.All,
 								  NetAutomation.OnlineAccess.OnlineInterface.OamBlockReadFlags.HeaderOnly,
@@ -127,7 +127,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 							 int number)
 		{
 			NetAutomation.OnlineAccess.OnlineInterface.IOamBlock block = null;
-			return blockList.Read(type,
+			return blockList.Read(type.ToOamBlockType(),
 								  number,
 								  NetAutomation.OnlineAccess.OnlineInterface.OamBlockLocation.All,
 								  NetAutomation.OnlineAccess.OnlineInterface.OamBlockReadFlags.NoHeader,

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
 
             // The download time is recorded as the last user modification only when the project is
             // synchronized before download.
-            if (!transformator.MddService.DownloadAttributes.SyncBeforeDownload)
+            if (!((Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceDownload)transformator.MddService.DownloadAttributes).SyncBeforeDownload)
             {
                 return result;
             }

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
 
             // If synchronization is off, the base result is returned as it stands; otherwise the
             // result of SetLastUserModified replaces it.
-            if (transformator.MddService.DownloadAttributes.SyncBeforeDownload)
+            if (((Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceDownload)transformator.MddService.DownloadAttributes).SyncBeforeDownload)
             {
                 result = swObjectWriter.SetLastUserModified(transformator.GetDownloadTimestamp());
             }

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
 
             // When synchronization is on, the result of SetLastUserModified is returned. Otherwise
             // the result is a fresh success, which is not the base result object.
-            if (transformator.MddService.DownloadAttributes.SyncBeforeDownload)
+            if (((Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceDownload)transformator.MddService.DownloadAttributes).SyncBeforeDownload)
             {
                 // The timestamp is read from the DownloadTimestamp property here, while some
                 // sibling contexts call GetDownloadTimestamp().

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
             }
 
             // When synchronization is off, a fresh success is returned instead of the base result.
-            if (transformator.MddService.DownloadAttributes.SyncBeforeDownload)
+            if (((Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceDownload)transformator.MddService.DownloadAttributes).SyncBeforeDownload)
             {
                 return esSourceInfoWriter.SetLastUserModified(transformator.GetDownloadTimestamp());
             }

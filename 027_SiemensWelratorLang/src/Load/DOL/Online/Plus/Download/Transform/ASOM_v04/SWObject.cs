@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
 
             // Subclasses whose overrides call down through this chain can each set the stamp, so
             // with synchronization on it may be written more than once with the same timestamp.
-            if (transformator.MddService.DownloadAttributes.SyncBeforeDownload)
+            if (((Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceDownload)transformator.MddService.DownloadAttributes).SyncBeforeDownload)
             {
                 return swObjectWriter.SetLastUserModified(transformator.DownloadTimestamp);
             }

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v04
 			}
 			// The download time is read only when the load context asks for a sync before
 			// download.
-			if (((PlusUploadAbstractTransformator)transformator).LoadContextData.MddService.DownloadAttributes.SyncBeforeDownload)
+			if (((Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceDownload)((PlusUploadAbstractTransformator)transformator).LoadContextData.MddService.DownloadAttributes).SyncBeforeDownload)
 			{
 				var output = splAsObject.TryGetData<Timestamp>(8067u);
 				var dataAccessResult = output.Item1;

@@ -8,6 +8,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transformator
 {
@@ -823,7 +824,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
             if (!esObject.IsTypeOf(Siemens.Welrator.Lang.Model.Blocks.DataBlockData.FullName))
                 return;
             Siemens.Welrator.Lang.Model.Blocks.IGeneralDataBlockSourceData attributeSet = esObject.GetAttributeSet<Siemens.Welrator.Lang.Model.Blocks.IGeneralDataBlockSourceData>();
-            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass ofType = attributeSet.OfType;
+            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass ofType = attributeSet.OfType.ToBlockClass();
             if (ofType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.GlobalDB || ofType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Undefined)
                 return;
             Siemens.Automation.ObjectFrame.ICoreObject uploadedBlock = findCurrentUploadedBlock(ofType, attributeSet.OfNumber);
