@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     // The converter comes from the caller's support object and depends on the full
                     // type name of the property.
                     dynamicPropertyAdapter.SetTypeConverter(support.GetTypeConverter(
-                        dynamicPropertyAdapter.PropertyType.FullName));
+                        ((IPropertyAdapter)dynamicPropertyAdapter).PropertyType.FullName));
 
                     sortedIds.Add(dynamicPropertyAdapter.Name,
                         dynamicPropertyAdapter);
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                       dynamicPropertyAdapter.IsDynamicAttribute(IdForOpenness))
                     {
                         dynamicPropertyAdapter.SetTypeConverter(
-                            support.GetTypeConverter(dynamicPropertyAdapter.PropertyType.FullName));
+                            support.GetTypeConverter(((IPropertyAdapter)dynamicPropertyAdapter).PropertyType.FullName));
 
                         return dynamicPropertyAdapter;
                     }

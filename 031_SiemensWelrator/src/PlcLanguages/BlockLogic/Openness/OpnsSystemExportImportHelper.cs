@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // The target context is "Classic" for classic PLCs and "Plus" for all others.
             writer.WriteAttributeString("TargetContext", iecplObject.PLC.IsClassicPLC ? "Classic" : "Plus");
             writer.WriteStartElement("ObjectPath");
-            writer.WriteString(iecplObject.GetBlockPath());
+            writer.WriteString(OpnsStaticHelper2.GetBlockPath(iecplObject));
             writer.WriteEndElement();
             writer.WriteEndElement();
         }

@@ -334,7 +334,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             outMessageParams[4] = (MultilingualText)"-";
             outMessageParams[5] = (MultilingualText)"-";
 
-            return transition.FlgNet.IsLanguageValid(((TransitionAttributesOpns)transition.Attributes).ProgrammingLanguage, languageInNetwork, out outMessageId, outMessageParams);
+            return OpnsStaticHelper2.IsLanguageValid(transition.FlgNet, ((TransitionAttributesOpns)transition.Attributes).ProgrammingLanguage, languageInNetwork, out outMessageId, outMessageParams);
         }
 
 		/// <summary>

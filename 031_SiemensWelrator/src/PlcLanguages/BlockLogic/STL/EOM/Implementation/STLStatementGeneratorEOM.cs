@@ -64,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
       }
 
       var mappedUids = MapUIds(statementDataList);
-      m_ErrorLogger = new ErrorLogger(mappedUids, statementDataList.Statements);
+      m_ErrorLogger = new ErrorHandling.ErrorLogger(mappedUids, statementDataList.Statements);
 
       // The duplicate check runs before validation, and either failure returns before any
       // statement is built. The logger is created first, so both checks can record errors with the
@@ -189,7 +189,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
         if (statementData.FirstOperand != null)
         {
           //only add a special ident is the access is active
-          if (statementData.Access != OperandAccess.Undefined)
+          if (statementData.Access != STLAccessEOM.undef)
           {
             // One uid is drawn and discarded when access is set, so the uid sequence keeps a slot
             // free for the indirect ident created later; SetUidForIndirectIdent assigns it the
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
       {
         m_ErrorLogger.LogError(ElementTypeEOM.CallInfo, ErrorKindEOM.IdentCreationError,
           new ExtendedErrorInfo { IdentFactoryResult = factoryResult, StatementUId = statementData.UId, CallInfoUId = callInfoData.UId },
-          abort: true);
+          abortAfterError: true);
       }
 
       CheckIdentState(ident, callInfoData);
