@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.Load.DOL
         /// <summary>
         /// Add a message to the current banner line at message category Block Logic.
         /// </summary>
-        public ILoadMessage AddMessage(ICoreObject affectedObject, string headlineId, string messageId, string[] arguments = null)
+        public ILoadMessage AddMessage(ICoreObject affectedObject, string headlineId, string messageId, params string[] arguments)
         {
             ILoadMessage newLoadMessage;
 

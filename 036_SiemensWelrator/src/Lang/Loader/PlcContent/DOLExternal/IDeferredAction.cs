@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
     /// </summary>
     public interface IDeferredAction
     {
+        /// <summary>Runs the action (after the write that collected it).</summary>
+        void Execute();
     }
 }

@@ -212,14 +212,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
 								// For data blocks the reference goes into the type value. For
 								// other blocks it goes into the init value.
-								if (onlineBlock.BlockType == BlockClass.Db)
+								if (onlineBlock.Type == BlockClass.Db)
 									importableTag.TypeValue = baseString;
 								else
 									importableTag.InitValue = baseString;
 
 								// For blocks that are not DB, FB or FC, the type value of constant
 								// tags is cleared.
-								if (onlineBlock.BlockType != BlockClass.Db && onlineBlock.BlockType != BlockClass.Fb && onlineBlock.BlockType != BlockClass.Fc)
+								if (onlineBlock.Type != BlockClass.Db && onlineBlock.Type != BlockClass.Fb && onlineBlock.Type != BlockClass.Fc)
 								{
 									if (importableTag.TagKind == ImportedTagKind.Constant) // This is no DB and no DB layer
 										importableTag.TypeValue = null;

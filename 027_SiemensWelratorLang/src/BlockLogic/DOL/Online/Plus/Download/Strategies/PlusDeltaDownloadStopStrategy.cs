@@ -573,7 +573,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 				if (lastError.Failed)
 				{
 					LoadContext.OmsErrorHandling.ShowErrorReport(loggingObject, LoadContext.WorkingContext, LoadContext.LoadConnection.OfflineTarget);
-					LoadContext.OmsErrorHandling.ShowError(lastError, null, printObjectName: true, loggObject.Name);
+					LoadContext.OmsErrorHandling.ShowError(lastError, null, lastError: true, loggObject.Name);
 					plusPendingRequestSequence.Abort();
 					PendingRequestManager.AbortPendingRequests();
 					return false;
@@ -663,7 +663,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 			if (error.Failed)
 			{
 				LoadContext.OmsErrorHandling.ShowErrorReport(lastError, LoadContext.WorkingContext, LoadContext.LoadConnection.OfflineTarget);
-				LoadContext.OmsErrorHandling.ShowError(error, null, printObjectName: true, modified.Name);
+				LoadContext.OmsErrorHandling.ShowError(error, null, lastError: true, modified.Name);
 				plusPendingRequestSequence.Abort();
 				PendingRequestManager.AbortPendingRequests();
 				return false;
@@ -747,7 +747,7 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 			if (error.Failed)
 			{
 				LoadContext.OmsErrorHandling.ShowErrorReport(lastError, LoadContext.WorkingContext, LoadContext.LoadConnection.OfflineTarget);
-				LoadContext.OmsErrorHandling.ShowError(error, null, printObjectName: true, modified.Name);
+				LoadContext.OmsErrorHandling.ShowError(error, null, lastError: true, modified.Name);
 				plusPendingRequestSequence.Abort();
 				PendingRequestManager.AbortPendingRequests();
 				return false;
