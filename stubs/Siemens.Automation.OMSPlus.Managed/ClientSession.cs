@@ -58,7 +58,7 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         /// <summary>Reads the device's objects below the id that pass the filters, with the attributes listed, also into one root object; the stand-in reaches no device and fails.</summary>
         public Error Explore(Rid rid, Aid aid, bool recursive, Filter[] filters, uint[] attributes, ref Object[] foundObjects, ref int count,
-            bool withLinks, bool withAttributes, bool asynchronous, ref Object rootObject, bool keepSession)
+            bool withLinks, bool withAttributes, bool asynchronous, ref Object rootObject, bool keepSession = false)
         {
             return NotConnected();
         }

@@ -9,5 +9,8 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         /// <summary>The version text of the device's system.</summary>
         public string SystemVersionString { get; set; } = string.Empty;
+
+        /// <summary>The version text of the project's model on the device.</summary>
+        public string ProjectVersionString { get; set; } = string.Empty;
     }
 }

@@ -14,6 +14,15 @@ namespace Siemens.Automation.ObjectFrame
         {
         }
 
+        ICorePersistence m_CorePersistence;
+
+        /// <summary>The persistence that made the list, else that of its first object.</summary>
+        public ICorePersistence CorePersistence
+        {
+            get { return m_CorePersistence ?? (Count > 0 ? this[0].Persistence : null); }
+            internal set { m_CorePersistence = value; }
+        }
+
         public void Add(ICoreObjectCollection collection)
         {
             AddRange(collection);

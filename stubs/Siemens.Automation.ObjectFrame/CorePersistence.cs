@@ -37,7 +37,7 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The project is open as long as its context is.</summary>
         public bool IsOpen => true;
 
-        public ICoreObjectCollection CreateCoreObjectCollection() => new CoreObjectCollection();
+        public ICoreObjectCollection CreateCoreObjectCollection() => new CoreObjectCollection { CorePersistence = this };
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
             => m_ProjectContext.CreateObjectQuery(select, iterators, filter, sort);

@@ -10,5 +10,8 @@ namespace Siemens.Automation.ObjectFrame
         new int Count { get; }
 
         new ICoreObject this[int index] { get; set; }
+
+        /// <summary>The persistence the collection and its objects belong to.</summary>
+        ICorePersistence CorePersistence { get; }
     }
 }

@@ -5,5 +5,8 @@ namespace Siemens.Automation.Openness.ObjectModel
     public interface IAttributeProviderSupport
     {
         IEnumerable<IClass> AllClasses { get; }
+
+        /// <summary>The converter the object model shows values of the type (by its full name) with.</summary>
+        System.ComponentModel.TypeConverter GetTypeConverter(string typeFullName);
     }
 }

@@ -849,6 +849,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             {
             }
 
+            /// <summary>The persistence the listed objects belong to (that of the first; null while empty).</summary>
+            public ICorePersistence CorePersistence => Count > 0 ? this[0].Persistence : null;
+
             public void Dispose()
             {
             }

@@ -34,6 +34,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesF
             {
             }
 
+            /// <summary>The persistence the listed objects belong to (that of the first; null while empty).</summary>
+            public ICorePersistence CorePersistence => Count > 0 ? this[0].Persistence : null;
+
             public void Dispose()
             {
             }
