@@ -1,5 +1,6 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.Library class CoreObjectExtensions, as the PLC
 // languages name it: the library's extensions of core objects (beside the object frame's own CoreObjectExtensions).
+using System.Linq;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 
@@ -11,6 +12,12 @@ namespace Siemens.Automation.CommonServices.Library
         public static T GetLogicObject<T>(this Siemens.Automation.ObjectFrame.ICoreObject coreObject) where T : class
         {
             return Siemens.Automation.Basics.ServiceProviderHelper.AccessService<T>(coreObject);
+        }
+
+        /// <summary>The library logic objects of type T among the objects the core object links to by the relation.</summary>
+        public static System.Collections.Generic.IList<T> GetLinkedLogicObjects<T>(this ICoreObject coreObject, Siemens.Automation.ObjectFrame.Meta.RelationId relation) where T : class
+        {
+            return coreObject.GetLinkedObjects(relation).Select(linked => linked.GetLogicObject<T>()).Where(logicObject => logicObject != null).ToList();
         }
 
         /// <summary>The property adapter of the full name among the object's properties; null where it has none.</summary>

@@ -18,6 +18,9 @@ namespace Siemens.Automation.CommonServices.Library
             return logicObject.CoreObject.GetAttributeSet<ICoreLibObjectAttributes>()?.State == CoreLibObjectState.InWork;
         }
 
+        /// <summary>The browsable of the logic object: its core object.</summary>
+        public static IBrowsable GetBrowsable(this ILogicObject logicObject) => logicObject?.CoreObject;
+
         /// <summary>Whether the object stands in a global library (not in a project or its library).</summary>
         public static bool IsInGlobalLibrary(this ILogicObject logicObject)
         {

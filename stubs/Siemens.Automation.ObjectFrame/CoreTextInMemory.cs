@@ -26,5 +26,7 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         public System.Globalization.CultureInfo[] GetAllCultures() => new System.Collections.Generic.List<System.Globalization.CultureInfo>(m_Texts.Keys).ToArray();
+
+        public string GetFormattedText(System.Globalization.CultureInfo culture) => m_Texts.TryGetValue(culture, out string text) ? text : DefaultText;
     }
 }

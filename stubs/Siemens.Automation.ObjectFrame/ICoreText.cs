@@ -18,5 +18,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The languages the text has a text in.</summary>
         System.Globalization.CultureInfo[] GetAllCultures();
+
+        /// <summary>The text in the language; where it has none, the text kept for no particular language.</summary>
+        string GetFormattedText(System.Globalization.CultureInfo culture);
     }
 }

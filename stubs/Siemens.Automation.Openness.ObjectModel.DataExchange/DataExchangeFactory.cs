@@ -42,6 +42,7 @@ namespace Siemens.Automation.Openness.ObjectModel.DataExchange
 
         private sealed class ImportState : IImportState
         {
+            public System.Collections.Generic.IList<Siemens.Automation.Basics.Browsing.IBrowsable> RootObjects { get; } = new System.Collections.Generic.List<Siemens.Automation.Basics.Browsing.IBrowsable>();
         }
     }
 }

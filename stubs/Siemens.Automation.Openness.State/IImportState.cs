@@ -3,5 +3,7 @@ namespace Siemens.Automation.Openness.State
 {
     public interface IImportState
     {
+        /// <summary>The objects an import created at its top level, in the order it created them.</summary>
+        System.Collections.Generic.IList<Siemens.Automation.Basics.Browsing.IBrowsable> RootObjects { get; }
     }
 }
