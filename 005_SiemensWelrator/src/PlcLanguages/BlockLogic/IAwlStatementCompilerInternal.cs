@@ -10,6 +10,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         void PatchCallInfoForRegeneration(IStatement callStatement);
 
+        /// <summary>
+        /// Adds an empty statement at the end of the statement list and returns it.
+        /// </summary>
+        IAwlStatement AppendNewStatement();
+
         string DebugOnlySyntacticalTextAbsolute { get; }
 
         /// <summary>

@@ -264,7 +264,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private ICodeBlock GetSupervisionFb(string supervisionFbName)
 		{
-			IIECPLObject iecplObject = IecplUtilities.GetTargetInfo(m_Member.MemberView.Block);
+			ITargetInfoContainer iecplObject = IecplUtilities.GetTargetInfo(m_Member.MemberView.Block);
 			// The lookup uses block class DB, and the result is kept only if it is also a code
 			// block; otherwise it is null and reported as not found.
 			var supervisionFb = iecplObject?.Lookup.FindBlockByName(null, supervisionFbName, BlockClass.DB) as ICodeBlock;

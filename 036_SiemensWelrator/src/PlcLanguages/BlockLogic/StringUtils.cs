@@ -21,6 +21,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
        }
 
        /// <summary>
+       /// Return true if the input string has characters that XML 1.0 does not allow (control
+       /// characters other than tab and line breaks, unpaired surrogates).
+       /// </summary>
+       public static bool HasInvalidCharacters(this string input)
+       {
+          return Siemens.Welrator.PlcLanguages.XmlUtilities.XmlCharacters.V1_0.RemoveInvalid(input) != input;
+       }
+
+       /// <summary>
        /// Quote the input string if has special characters.
        /// </summary>
        /// <param name="input"></param>

@@ -57,6 +57,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData
         Symbolic = 16,
         TypeReference = 17,
         Typed = 18,
+        /// <summary>The kind Openness export starts from before a constant's scope is mapped: none yet.</summary>
+        Normal = Undef,
     }
 
     /// <summary>

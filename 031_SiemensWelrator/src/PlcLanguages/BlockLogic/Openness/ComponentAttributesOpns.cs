@@ -323,6 +323,62 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         }
 
         /// <summary>
+        /// Reads the attributes of a Component element: its UId, its Name (required and checked) and
+        /// the optional SliceAccessModifier, SimpleAccessModifier and AccessModifier, each with the
+        /// flag telling whether it was given. Errors after the UId name the component's own UId.
+        /// </summary>
+        internal static void Import(XmlReader xmlReader, string parentUId, ref bool outIsUIdDefined, ref int outUId, ref string outName,
+            ref bool outIsAccessModifierDefined, ref DereferenceKindOPNS outAccessModifier,
+            ref bool outIsSliceAccessModifierDefined, ref AccessModifier outSliceAccessModifier,
+            ref bool outIsSimpleAccessModifierDefined, ref SimpleAccessModifier outSimpleAccessModifier)
+        {
+            if (xmlReader == null)
+            {
+                throw new ArgumentNullException("xmlReader");
+            }
+            GeneralAttributesOpns.Import(xmlReader, parentUId, ref outIsUIdDefined, ref outUId);
+            if (outIsUIdDefined)
+            {
+                parentUId = outUId.ToString();
+            }
+
+            outName = xmlReader.GetAttribute("Name");
+            if (String.IsNullOrEmpty(outName))
+            {
+                throw new UserException("FeedbackOpenness", "Openness_FeedBack_MissingName", "Component", parentUId);
+            }
+            OpnsStaticHelper.CheckForName(outName, "Name", "Component", parentUId);
+
+            string sliceAccessModifier = xmlReader.GetAttribute("SliceAccessModifier");
+            if (!String.IsNullOrEmpty(sliceAccessModifier))
+            {
+                if (Enum.TryParse(sliceAccessModifier, out AccessModifier slice))
+                {
+                    outSliceAccessModifier = slice;
+                    outIsSliceAccessModifierDefined = true;
+                }
+                else
+                {
+                    OpnsStaticHelper2.ThrowWrongTypeException("SliceAccessModifier", typeof(AccessModifier).ToString(), sliceAccessModifier, parentUId);
+                }
+            }
+
+            string simpleAccessModifier = xmlReader.GetAttribute("SimpleAccessModifier");
+            if (!String.IsNullOrEmpty(simpleAccessModifier))
+            {
+                outSimpleAccessModifier = SimpleAccessMapper(simpleAccessModifier, parentUId);
+                outIsSimpleAccessModifierDefined = true;
+            }
+
+            string accessModifier = xmlReader.GetAttribute("AccessModifier");
+            if (!String.IsNullOrEmpty(accessModifier))
+            {
+                outAccessModifier = ToComponentAccessModifier(accessModifier, parentUId);
+                outIsAccessModifierDefined = true;
+            }
+        }
+
+        /// <summary>
         /// Fills the attribute with ident data.
         /// </summary>
         /// <param name="identData">The ident data as input.</param>

@@ -526,8 +526,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     statement.FirstOperand.UId, 
                     statement.FirstOperand.OperandData, 
                     ref numberTokens, 
-                    commentDict: commentDict, 
-                    STLInstruction: false);
+                    commentItems: commentDict);
                 indrectOpns.Access.NumBLsIntegerAttribute = OpnsStaticHelper2.FillNumBLIntegerAttribute(NumBlCrIndex.Operand);
                 indrectOpns.Access.IsNumBLsIntegerAttributeDefined = (indrectOpns.Access.NumBLsIntegerAttribute != null);
 

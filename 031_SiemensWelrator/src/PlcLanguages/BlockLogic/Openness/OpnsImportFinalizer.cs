@@ -20,6 +20,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
     using System;
+    using System.Linq;
+    using Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
     using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
     internal partial class OpnsImportFinalizer: DlcBase, IImportFinalize {
@@ -274,6 +276,40 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
             }
 
             return m_EngineeringState.ExternalApplicationMode;
+        }
+
+        /// <summary>
+        /// Gives the imported block's comment its multilingual text id, as a language convert does,
+        /// where the comment has text in some culture.
+        /// </summary>
+        private void SetMLCIdForBlockComment(ICoreObject coreObject) {
+            ICoreText comment = (coreObject.TryGetAttributeSet(typeof(IGeneralBlockSourceData)) as IGeneralBlockSourceData)?.Comment;
+            if (comment != null && comment.GetAllCultures().Any(culture => !string.IsNullOrWhiteSpace(comment[culture]))) {
+                GetMlcMapper(coreObject)?.Create("S7_BlockComment", MlcContextType.Block);
+            }
+        }
+
+        /// <summary>
+        /// Gives each network comment of the imported block that has text in some culture its
+        /// multilingual text id, by the network's compile unit.
+        /// </summary>
+        private void SetMLCIdForNetworkComment(ICodeBlock codeBlock) {
+            IMlcMapper mlcMapper = GetMlcMapper(codeBlock.CoreObject);
+            if (mlcMapper == null) {
+                return;
+            }
+            foreach (ICompileUnit unit in codeBlock.CompileUnits) {
+                if (unit.CommentDictionary != null && unit.CommentDictionary.Values.Any(text => !string.IsNullOrWhiteSpace(text))) {
+                    mlcMapper.Create("S7_NetworkComment", unit.RefID, MlcContextType.CompileUnit);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Null when the working context has no mlc environment.
+        /// </summary>
+        private IMlcMapper GetMlcMapper(ICoreObject coreObject) {
+            return WorkingContext.DlcResolver.Get<IMlcEnvironmentFactory>()?.GetMlcMapper(WorkingContext, coreObject);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       writer.WriteStartElement("Access");
       // Stays Normal unless a constant is defined and its scope maps to a constant kind; the value
       // is not read again in this method.
-      IdentData.ConstantKindEOM kind = IdentData.ConstantKindEOM.Normal;
+      ConstantKindEOM kind = ConstantKindEOM.Normal;
       if (accessOpns.IsConstantDefined)
         OpnsOperandScopeMapper.TryGetConstantKindEOM(((EvtaLinttributesOpns) accessOpns.Attributes).Scope, out kind);
       // For FUP the UId attribute is suppressed by clearing the flag on the object itself, so the

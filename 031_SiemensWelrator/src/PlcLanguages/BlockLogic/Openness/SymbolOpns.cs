@@ -216,7 +216,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                                 ISCLOpennessAddress oo = oNode as ISCLOpennessAddress;
                                 // Typed absolute addresses get their own fill; otherwise the
                                 // address comes from the operand data and receives a fresh UId.
-                                if (oo.Type != AddressType.Undef)
+                                if (oo.Type != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Undef)
                                 {
                                     Symbol.StructuredItems.Add(AddressOpns.FillAbsoluteAddress(oNode, uidprovider));
                                 }

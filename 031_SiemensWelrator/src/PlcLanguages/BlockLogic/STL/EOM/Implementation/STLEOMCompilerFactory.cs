@@ -215,7 +215,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
 
         private static void SetCallInfoIdentData(IEOMSTLStatement statement, IFactoryForIdentDataEOM identDataFacotry, IStatementDataEOM statementData)
         {
-            if (!identDataFacotry.TryCreateIdentData(statement.CallInfo.GenericInterface ?? statement.CallInfo.BlockInterfaceInfo, out var identDataEOM))
+            if (!identDataFacotry.TryCreateIdentData((IIdent)statement.CallInfo.GenericInterface ?? statement.CallInfo.BlockInterfaceInfo, out var identDataEOM))
             {
                 throw new InvalidDataException();
             }

@@ -698,7 +698,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
 
     private static ICommentItem NewCommentItem(ICommentItemEOM commentItemEom)
     {
-      var tokenType = commentItemEom.CommentType == XmlCommentType.eBlockPragma ? TokenType.eCommentBlock : TokenType.eCommentLine;
+      var tokenType = commentItemEom.CommentType == CommentType.BlockComment ? TokenType.eCommentBlock : TokenType.eCommentLine;
       return new CommentItem(0, commentItemEom.CommentString, commentItemEom.CommentPosition,
         commentItemEom.BlanksBeforeComment, 0, tokenType, commentItemEom.Uid);
     }
@@ -722,13 +722,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
     {
       // The network is generated twice. A successful first run is cleared and rebuilt with all XML
       // flags off, and the result is true only if both runs succeed.
-      var parsingResult = statementListCompiler.GetXmlToCompileUnit(splitStatementsToSeveralNetworks: false);
+      var parsingResult = statementListCompiler.GetXmlToCompileUnit();
       if (parsingResult)
       {
         // after the first try to generate this network, the statementListCompiler needs to be cleaned for the second run
         statementListCompiler.ClearStatements();
         statementListCompiler.SetXml(false, false, false, false, false);
-        parsingResult &= statementListCompiler.GetXmlToCompileUnit(splitStatementsToSeveralNetworks: false);
+        parsingResult &= statementListCompiler.GetXmlToCompileUnit();
       }
       if (!parsingResult)
       {
