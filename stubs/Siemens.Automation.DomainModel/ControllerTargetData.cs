@@ -10,5 +10,8 @@ namespace Siemens.Automation.DomainModel
 
         /// <inheritdoc cref="BaseTargetData.SWObjectsBelongingToMe"/>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = BaseTargetData.SWObjectsBelongingToMe;
+
+        /// <summary>The textual references of an object (the object frame's relation, see CoreObject).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId TextualReferences = Siemens.Automation.ObjectFrame.CoreObject.TextualReferences;
     }
 }

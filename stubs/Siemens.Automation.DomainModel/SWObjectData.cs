@@ -12,5 +12,11 @@ namespace Siemens.Automation.DomainModel
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsInstanceOf = Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf;
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsDerivedFrom = Siemens.Automation.ObjectFrame.CoreObject.IsDerivedFrom;
 
+        /// <summary>The relations that lead to a software object: its target's software objects.</summary>
+        public static class InRelations
+        {
+            public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = TargetData.SWObjectsBelongingToMe;
+        }
+
     }
 }

@@ -44,5 +44,12 @@ namespace Siemens.Automation.DomainServices
     Marker = 37,
         Undefined = 38,
         Temporary = 39,
+        // The tag areas by their memory names (the download's model diff reads the areas 80–84 under these names, the
+        // online tag list under the short ones).
+        RetentiveMemory = PCT,
+        CoutingMemory = PCQ,
+        TimerMemory = PZ,
+        S7TimerMemory = S7T,
+        S7CounterMemory = S7C,
     }
 }

@@ -29,6 +29,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>This type and the types derived from it.</summary>
         IObjectTypeInfoCollection AllDerivedTypes { get; }
 
+        /// <summary>The meta model the type belongs to.</summary>
+        IMetaInfo MetaInfo { get; }
+
         /// <summary>The package the type comes from (its texts' assembly).</summary>
         IPackageInfo Package { get; }
 

@@ -34,6 +34,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public IAttributeSetInfoCollection AttributeSets => AttributeSetInfoCollection.Instance;
 
+        IMetaInfo IObjectTypeInfo.MetaInfo => MetaInfo.Instance;
+
         public IPackageInfo Package => new PackageInfo(MetaInfo.FindModelType(Id)?.Assembly.GetName().Name);
 
         /// <summary>The loaded model types of this type and of the types derived from it.</summary>
