@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="throwOnError">Flag if an end will be thrown when an error occurs.</param>
         /// <returns>The system folder ID or if an error is occured and not handled by 
         /// an exception then id is defaulted to ProgramBlocksFolder.</returns>
-        byte GetFolderId(ICoreObject folderInstance, bool throwOnError );
+        byte GetFolderId(ICoreObject folderInstance, bool throwOnError = false);
 
         /// <summary>
         /// Given a target and the id of a system folder this method returns its instance.
@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="throwOnError">Flag if an end will be thrown when an error occurs.</param>
         /// <returns>The system folder instance or in an error occurs and is not handled by an exception then
         /// null is returned.</returns>
-        ICoreObject GetFolderFromId(ICoreObject controllerTarget, SystemfolderId folderId, bool throwOnError );
+        ICoreObject GetFolderFromId(ICoreObject controllerTarget, SystemfolderId folderId, bool throwOnError = false);
 
     }
 }

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.Load.DOL
         /// Overloads differ in how the headline is given and whether a recheck callback is
         /// attached.
         /// </summary>
-        ILoadMessage AddMessage(ICoreObject affectedObject, string headlineId, string messageId, string[] arguments);
+        ILoadMessage AddMessage(ICoreObject affectedObject, string headlineId, string messageId, params string[] arguments);
         ILoadMessage AddMessage(ICoreObject affectedObject, string headlineId, string messageId, string[] arguments, CheckAgain recheckCallback);
 
         /// <summary>

@@ -78,6 +78,11 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         {
             return DlcLocater(coreObject).GetCommonService<T>();
         }
+        /// <summary>The common service of the context's working context.</summary>
+        public static T GetCommonService<T>(this ICoreContext context) where T : class
+        {
+            return new DlcLocater(context.WorkingContext).GetCommonService<T>();
+        }
         public static IPropertyAdapter TryGetPropertyAdapter(this ICoreObject coreObject, string name)
         {
             if (coreObject == null)

@@ -220,7 +220,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          }
       }
 
-      public static ICoreObject GetSourceBlockFromGlobalDb(IIdent ident)
+      public static ICoreObject GetSourceBlockFromGlobalDb(this IIdent ident)
       {
          var globalAccess = ident as IGlobalAccess;
          var referenceOperand = ident as IReferenceOperand;

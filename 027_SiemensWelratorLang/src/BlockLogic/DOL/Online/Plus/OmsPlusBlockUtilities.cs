@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
   /// </summary>
   internal static class OmsPlusBlockUtilities
   {
+    /// <summary>The PLC's runtime program object, which holds the program change counters.</summary>
+    private const uint RuntimeProgramRid = 56u;
+
     /// <summary>
     /// The time stamp attribute of the object in engineering time; the attribute must hold a time stamp.
     /// </summary>
@@ -51,6 +54,32 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
       {
         return plcProgramContainer.ObjectGuarded.SetVariable(new Aid(OmsPlusBlockUtilitiesLoad.CultureAid), value);
       }
+    }
+
+    /// <summary>
+    /// Reads one change counter of the PLC's runtime program object (the counters the download writes there, see
+    /// PlusDownloadPLCStrategy.SetChangeCounterInPlcProgramChangeObject) from the PLC. 0 where the session is gone or
+    /// the read fails.
+    /// </summary>
+    public static ulong GetChangeCounterRemote(ClientSession clientSession, uint changeCounterAid)
+    {
+      if ((clientSession == null)
+          || (clientSession.ObjectState == ObjectStateType.Removed)
+          || (clientSession.ProxyObjectRoot == null))
+      {
+        return 0uL;
+      }
+
+      int cacheHint = -1;
+      Value pValue = new Value();
+      ulong changeCounter = 0uL;
+      Error error = clientSession.GetVariableRemote(new Rid(RuntimeProgramRid), new Aid(changeCounterAid), ref pValue, ref cacheHint);
+      if (error.Succeeded && pValue.GetValue(ref changeCounter).Failed)
+      {
+        changeCounter = 0uL;
+      }
+      pValue.Dispose();
+      return changeCounter;
     }
 
     /// <summary>

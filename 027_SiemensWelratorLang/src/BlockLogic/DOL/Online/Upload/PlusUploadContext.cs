@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.Online.RidService;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.Basics;

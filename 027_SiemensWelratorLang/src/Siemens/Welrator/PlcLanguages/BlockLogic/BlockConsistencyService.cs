@@ -43,6 +43,7 @@ using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using PlcLibraryPartInformation = Siemens.Welrator.PlcLanguages.PLInternal.PlcLibraryPartInformation;
+using VELVOTROLibraryServiceInternal = Siemens.Welrator.PlcLanguages.PLInternal.VELVOTROLibraryServiceInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OfflineOnlineStatusObserver;
 using Siemens.Welrator.Lang.Platform.Implementation.SoftwareTarget;
 using Siemens.Welrator.Lang.Symbols;

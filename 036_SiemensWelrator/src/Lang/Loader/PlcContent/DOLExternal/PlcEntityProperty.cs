@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
     /// <summary>
     /// A named property of an entity of the PLC content with a value of type <typeparamref name="T"/> (its default until set).
     /// </summary>
-    public class PlcEntityProperty<T> : IPlcEntityProperty
+    public class PlcEntityProperty<T> : IPlcEntityProperty, Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.VelvoTroEntityProperty<T>
     {
         public PlcEntityProperty(string name)
         {

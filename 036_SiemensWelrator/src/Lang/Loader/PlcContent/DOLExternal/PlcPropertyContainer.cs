@@ -17,9 +17,9 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
         public IEnumerable<IPlcEntityProperty> Properties => m_Properties.AsReadOnly();
 
         /// <summary>
-        /// Adds the property; one of the same name is replaced.
+        /// Adds the property; one of the same name is replaced. True once added.
         /// </summary>
-        public void AddProperty(IPlcEntityProperty property)
+        public bool AddProperty(IPlcEntityProperty property)
         {
             if (property == null)
             {
@@ -27,17 +27,15 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
             }
             m_Properties.RemoveAll(existing => existing.Name == property.Name);
             m_Properties.Add(property);
+            return true;
         }
 
         /// <summary>
-        /// Removes the property; null or an unknown property changes nothing.
+        /// Removes the property; null or an unknown property changes nothing (false).
         /// </summary>
-        public void RemoveProperty(IPlcEntityProperty property)
+        public bool RemoveProperty(IPlcEntityProperty property)
         {
-            if (property != null)
-            {
-                m_Properties.Remove(property);
-            }
+            return property != null && m_Properties.Remove(property);
         }
 
         /// <summary>
@@ -64,8 +62,9 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
 
         /// <summary>
         /// Sets the value of the property of the name; where there is none of type <typeparamref name="T"/>, it is added.
+        /// True once set.
         /// </summary>
-        public void SetPropertyValue<T>(string propertyId, T value)
+        public bool SetPropertyValue<T>(string propertyId, T value)
         {
             PlcEntityProperty<T> property = GetProperty<T>(propertyId);
             if (property == null)
@@ -74,6 +73,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
                 AddProperty(property);
             }
             property.Value = value;
+            return true;
         }
     }
 }

@@ -578,7 +578,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
     private IEnumerable<IPlusDownloadItem> FilterToDownloadItems(IEnumerable<IPlusDownloadItem> standardDownloadItems)
     {
       var itemsToDownload = standardDownloadItems.Where(
-          item => this.IsFeedbackRelevantItem(item) &&
+          item => IsFeedbackRelevantItem(item) &&
                   (item.Action == PlusDownloadAction.Download || (item.Action == PlusDownloadAction.OverwriteCompatible && !this.ShowBlockToReplaceAsOverwrite(item))));
 
       return itemsToDownload;

@@ -1,9 +1,12 @@
+using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
+
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 {
     /// <summary>
-    /// The velvo tro entity property of value type <typeparamref name="T"/>, as its users build and read it.
+    /// A named property of a PLC content entity with a value of type <typeparamref name="T"/>, as the entity
+    /// providers add, read and remove it (<see cref="PlcEntityProperty{T}"/> is one).
     /// </summary>
-    public class VelvoTroEntityProperty<T>
+    public interface VelvoTroEntityProperty<T> : IPlcEntityProperty
     {
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.SharedServices;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Model;

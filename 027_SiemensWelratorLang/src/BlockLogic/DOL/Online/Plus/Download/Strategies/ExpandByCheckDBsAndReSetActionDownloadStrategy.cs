@@ -4,7 +4,6 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Online;
 using Siemens.Welrator.PlcLanguages.PLInterface;
-using OMSp_core_managed = Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
@@ -51,7 +50,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                         var attrSet = offlineObj.GetAttributeSet(typeof(IGeneralBlockSourceData), false) as IGeneralBlockSourceData;
                         if (attrSet != null && attrSet.BlockType == Welrator.Lang.Model.Idents.BlockType.DB)
                         {
-                            OMSp_core_managed.Object onlineObj;
+                            Siemens.Automation.OMSPlus.Managed.Object onlineObj;
                             if (datablockCheck.IsInstanceDBofProDiagFB(offlineObj))
                             {
                                 // An instance data block of a ProDiag FB always fails, and no
