@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckTemplateVariabl
 
         private void LogPartErrorForTemplateVariableName(string userDefinedTemplateName, Feedback.Interface.ErrorKind errorKind, TemplateType templateType)
         {
-            m_ErrorFeedback.LogPartError(errorKind, Feedback.Interface.ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUid: m_PartUId, instanceName: userDefinedTemplateName, templateType: templateType));
+            m_ErrorFeedback.LogPartError(errorKind, Feedback.Interface.ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: m_PartUId, templateName: userDefinedTemplateName, templateType: templateType));
         }
 
         /// <summary>

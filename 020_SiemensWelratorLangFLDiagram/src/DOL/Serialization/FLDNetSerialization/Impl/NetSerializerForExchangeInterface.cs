@@ -305,7 +305,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
             catch (XmlSchemaValidationException e)
             {
                 errorFeedback.LogNetError(ErrorKind.DataInXmlInExchangeFormatNotValid,
-                errorFeedback.GetNewExtendedErrorInfo(lineNumber: e.LineNumber, columnNumber: e.LinePosition, message: e.Message));
+                ErrorFeedbackExtension.GetNewExtendedErrorInfo(lineNumber: e.LineNumber, linePosition: e.LinePosition));
             }
 
             return GetSerialisationResult(errorFeedback);

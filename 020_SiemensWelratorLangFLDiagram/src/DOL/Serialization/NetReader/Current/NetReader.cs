@@ -524,8 +524,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetReader.Current
 					result = false;
 					m_Dependency.ErrorFeedback.LogWireError(ErrorKind.NotExpectedXMLNode,
 						ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-						    elementId: (int?) wire.UId,
-						    xmlNodeName: "ViewInfo"));
+						    wireUId: (int?) wire.UId,
+						    xMLNode: "ViewInfo"));
 				}
 				else
 				{

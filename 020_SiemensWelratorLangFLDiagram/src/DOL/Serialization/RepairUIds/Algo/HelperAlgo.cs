@@ -51,9 +51,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.Algo
                         errorFeedback.LogNetError(
                             Feedback.Interface.ErrorKind.UIdsShallBeContinuous,
                             Feedback.Interface.ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                                uIdWire: (uidElement as WireBaseCurrent) != null ? (int?)uid : null,
-                                uIdPart: (uidElement as PartBaseCurrent) != null ? (int?)uid : null,
-                                uIdRef: (uidElement as ReferenceBaseCurrent) != null ? (int?)uid : null));
+                                wireUId: (uidElement as WireBaseCurrent) != null ? (int?)uid : null,
+                                partUId: (uidElement as PartBaseCurrent) != null ? (int?)uid : null,
+                                referenceUId: (uidElement as ReferenceBaseCurrent) != null ? (int?)uid : null));
                     }
                     else
                     {
@@ -123,9 +123,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.Algo
                         errorFeedback.LogNetError(
                             Feedback.Interface.ErrorKind.UIdsShallBeContinuous,
                             Feedback.Interface.ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                                uIdWire: uIdWire,
-                                uIdPart: uIdPart,
-                                uIdRef: uIdRef));
+                                wireUId: uIdWire,
+                                partUId: uIdPart,
+                                referenceUId: uIdRef));
                     }
                     else
                     {

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
                 if (ident == null || identFactoryResult == null || identFactoryResult.Error)
                 {
                     this.m_ErrorFeedback.LogPartError(ErrorKind.NotConvertableReference
-                                        , ErrorFeedbackExtension.GetNewExtendedErrorInfo(subUid: (int)(reference.UId ?? 0), subex: identFactoryResult));
+                                        , ErrorFeedbackExtension.GetNewExtendedErrorInfo(referenceUId: (int)(reference.UId ?? 0), identFactoryResult: identFactoryResult));
                     compileSuccessfully = false;
                 }
                 if (ident != null)
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
                 else
                 {
                     this.m_ErrorFeedback.LogPartError(ErrorKind.NotConvertableLocalReference
-                                                    , ErrorFeedbackExtension.GetNewExtendedErrorInfo(relevantPartUid: instructionPart.UId, subex: instructionIdentFactoryResult));
+                                                    , ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: instructionPart.UId, identFactoryResult: instructionIdentFactoryResult));
                     compileSuccessfully = false;
                 }
             }
@@ -206,7 +206,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
                     else
                     {
                         this.m_ErrorFeedback.LogPartError(ErrorKind.NotConvertableReference
-                                                        , ErrorFeedbackExtension.GetNewExtendedErrorInfo(relevantPartUid: callPart.UId, subex: creatCallResult));
+                                                        , ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: callPart.UId, identFactoryResult: creatCallResult));
                         compileSuccessfully = false;
                     }
                 }
@@ -267,7 +267,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
                 IIdent identInstructionDataPart = this.m_IdentManager.Get((int)instructionPart.InstructionIdentRefId);
                 if (!this.m_IdentDataFactory.TryCreateIdentData(identInstructionDataPart, out Siemens.Welrator.Lang.FLDiagram.DOLInternal.IdentDataEOM.IdentData.IIdentDataEOM identDataInstructionDataPart))
                 {
-                    this.m_ErrorFeedback.LogPartError(ErrorKind.NotConvertableOperand, ErrorFeedbackExtension.GetNewExtendedErrorInfo(relevantPartUid: (int)(instructionPart.UId ?? 0)));
+                    this.m_ErrorFeedback.LogPartError(ErrorKind.NotConvertableOperand, ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: (int)(instructionPart.UId ?? 0)));
                     compileSuccessfully = false;
                 }
                 instructionPart.InstructionData = identDataInstructionDataPart;
@@ -292,14 +292,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
             else if (instructionPart.InstanceReference != null)
             {
                 this.m_ErrorFeedback.LogPartError(ErrorKind.InstanceReferenceForPart,
-                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(relevantPartUid: (int)(instructionPart.UId ?? 0), subUid: (int)(instructionPart.InstanceReference.UId ?? 0)));
+                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: (int)(instructionPart.UId ?? 0), referenceUId: (int)(instructionPart.InstanceReference.UId ?? 0)));
                 compileSuccessfully = false;
             }
             // A versioned instruction cannot become a plain part.
             if (!string.IsNullOrWhiteSpace(instructionPart.InstructionData?.Instruction?.Version))
             {
                 this.m_ErrorFeedback.LogPartError(ErrorKind.NotConvertableLocalReference,
-                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(relevantPartUid: (int)(instructionPart.UId ?? 0)));
+                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: (int)(instructionPart.UId ?? 0)));
                 compileSuccessfully = false;
             }
 

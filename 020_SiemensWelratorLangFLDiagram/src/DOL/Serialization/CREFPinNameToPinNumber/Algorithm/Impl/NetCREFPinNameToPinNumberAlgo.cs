@@ -146,9 +146,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNameToPinNumb
                     success = false;
                     m_ErrorFeedback.LogPartError(ErrorKind.WrongIdentType
                                                , ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                                                 partId: cref.UId.GetValueOrDefault()
-                                               , blockInterfaceInfoIdentRefId: blockInterfaceInfoIdentRefId.GetValueOrDefault()
-                                               , propertyName: "BlockInterfaceInfoIdentRefId"
+                                                 partUId: cref.UId.GetValueOrDefault()
+                                               , refId: blockInterfaceInfoIdentRefId.GetValueOrDefault()
+                                               , xMLAttribute: "BlockInterfaceInfoIdentRefId"
                                                  )
                                                 );
                 }

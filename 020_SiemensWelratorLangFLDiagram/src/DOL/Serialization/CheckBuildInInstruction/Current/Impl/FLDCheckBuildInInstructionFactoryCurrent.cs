@@ -115,8 +115,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckBuildInInstruct
     {
       ErrorFeedback.LogPartError(
           errorKind,
-          ErrorFeedback.GetNewExtendedErrorInfo(partUId: PartData.UId,
-          instructionIdentRefId: InstructionData.InstructionIdentRefId));
+          ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: PartData.UId,
+          refId: InstructionData.InstructionIdentRefId));
     }
   }
 }

@@ -237,7 +237,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckForDuplicatedUI
 
                 this.ErrorFeedback.LogNetError(
                     ErrorKind.UidInNetIsDuplicated,
-                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(uid: duplicatedUIds[0]));
+                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: duplicatedUIds[0]));
             }
 
             return result;

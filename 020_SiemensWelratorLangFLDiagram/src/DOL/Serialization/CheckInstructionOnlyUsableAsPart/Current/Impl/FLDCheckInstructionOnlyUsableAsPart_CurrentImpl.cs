@@ -205,8 +205,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckInstructionOnly
             this.ErrorFeedback.LogPartError(
                 errorKind,
                 ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                    uid: this.PartData.UId,
-                    referenceIdent: this.InstructionData.InstructionIdentRefId));
+                    partUId: this.PartData.UId,
+                    refId: this.InstructionData.InstructionIdentRefId));
         }
     }
 

@@ -196,7 +196,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V11
                         result = false;
                         // An unknown connection kind makes the result false, is logged as an
                         // internal error, and the loop moves on to the next connection.
-                        this.Dependency.ErrorFeedback.LogPartError(ErrorKind.InternalColError, ErrorFeedbackExtension.GetNewExtendedErrorInfo(includingAttribute: "ConnectionType"));
+                        this.Dependency.ErrorFeedback.LogPartError(ErrorKind.InternalColError, ErrorFeedbackExtension.GetNewExtendedErrorInfo(xMLAttribute: "ConnectionType"));
                     }
                 }
             }

@@ -128,9 +128,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.Current.I
                         errorFeedback.LogReferenceError(
                             Feedback.Interface.ErrorKind.IdentNoXRefLocation,
                             ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                                uIdNet: oldUId,
-                                identRefId: identRefId,
-                                msg: string.Format("The ident (RefId: '{0}') does not have a xRef for UId '{1}'.", identRefId, oldUId)));
+                                referenceUId: oldUId,
+                                refId: identRefId));
                     }
                 }
                 else
@@ -139,9 +138,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.Current.I
                     errorFeedback.LogReferenceError(
                         Feedback.Interface.ErrorKind.IdentRefNotFound,
                         ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                            uIdNet: oldUId,
-                            identRefId: identRefId,
-                            msg: string.Format("No ident exists with RefId '{0}'.", identRefId)));
+                            referenceUId: oldUId,
+                            refId: identRefId));
                 }
             }
 

@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.UpdateEnEnoVisibleFl
 
     private void LogInstructionPartError(ErrorKind errorKind)
     {
-      ErrorFeedback.LogPartError(errorKind, ErrorFeedback.GetNewExtendedErrorInfo(partUId: PartData.UId, instructionRefId : InstructionData.InstructionIdentRefId));
+      ErrorFeedback.LogPartError(errorKind, ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: PartData.UId, refId : InstructionData.InstructionIdentRefId));
     }
   }
 }

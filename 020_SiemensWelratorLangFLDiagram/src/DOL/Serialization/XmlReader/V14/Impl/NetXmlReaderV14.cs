@@ -365,7 +365,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
 
         private void LogNetError(ErrorKind netErrorKind, String xMLNode, String xMLAttribute)
         {
-            Dependency.ErrorFeedback.LogNetError(netErrorKind, ErrorFeedbackExtension.GetNewExtendedErrorInfo(attribute:xMLAttribute, node:xMLNode, lineNumber:XmlReader.GetLineNumber(), linePosition:XmlReader.GetLinePosition()));
+            Dependency.ErrorFeedback.LogNetError(netErrorKind, ErrorFeedbackExtension.GetNewExtendedErrorInfo(xMLAttribute:xMLAttribute, xMLNode:xMLNode, lineNumber:XmlReader.GetLineNumber(), linePosition:XmlReader.GetLinePosition()));
         }
 
         /// <summary>

@@ -412,13 +412,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
         {
             // logging a task 'not expected' or 'unhandled'
             Dependency.ErrorFeedback.LogPartError(errorKind: commonErrorKind,
-                                                 errorInfo: Dependency.ErrorFeedback.GetNewExtendedErrorInfo(
+                                                 extendedErrorInfo: ErrorFeedbackExtension.GetNewExtendedErrorInfo(
                                                                 null,
                                                                 PartData.UId,
-                                                                xmlNode: xMLNode,
-                                                                xmlAttribute: xMLAttribute,
-                                                                xmlLineNumber: XmlReader.GetLineNumber(),
-                                                                xmlLinePosition: XmlReader.GetLinePosition()));
+                                                                xMLNode: xMLNode,
+                                                                xMLAttribute: xMLAttribute,
+                                                                lineNumber: XmlReader.GetLineNumber(),
+                                                                linePosition: XmlReader.GetLinePosition()));
         }
 
         /// <summary>

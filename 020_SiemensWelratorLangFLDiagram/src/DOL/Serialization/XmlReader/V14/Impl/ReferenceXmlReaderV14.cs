@@ -129,14 +129,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
         {
             Dependency.ErrorFeedback.LogReferenceError(
                 errorKind: errorKind,
-                errorInfo: Dependency.ErrorFeedback.GetNewExtendedErrorInfo(
+                extendedErrorInfo: ErrorFeedbackExtension.GetNewExtendedErrorInfo(
                                             null,
                                             null,
                                             m_ReferenceData.UId,
-                                            xmlNode: xMLNode,
-                                            xmlAttribute: xMLAttribute,
-                                            xmlLineNumber: XmlReader.GetLineNumber(),
-                                            xmlLinePosition: XmlReader.GetLinePosition()));
+                                            xMLNode: xMLNode,
+                                            xMLAttribute: xMLAttribute,
+                                            lineNumber: XmlReader.GetLineNumber(),
+                                            linePosition: XmlReader.GetLinePosition()));
         }
 
         /// <summary>

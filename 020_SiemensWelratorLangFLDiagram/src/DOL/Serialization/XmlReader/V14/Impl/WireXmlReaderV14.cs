@@ -119,12 +119,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
         {
             Dependency.ErrorFeedback.LogWireError(
                 errorKind: errorKind,
-                errorInfo: Dependency.ErrorFeedback.GetNewExtendedErrorInfo(
-                                            uId: m_WireData.UId,
-                                            xmlNode: xMLNode,
-                                            xmlAttribute: xMLAttribute,
-                                            xmlLineNumber: XmlReader.GetLineNumber(),
-                                            xmlLinePosition: XmlReader.GetLinePosition()));
+                extendedErrorInfo: ErrorFeedbackExtension.GetNewExtendedErrorInfo(
+                                            wireUId: m_WireData.UId,
+                                            xMLNode: xMLNode,
+                                            xMLAttribute: xMLAttribute,
+                                            lineNumber: XmlReader.GetLineNumber(),
+                                            linePosition: XmlReader.GetLinePosition()));
 
         }
 

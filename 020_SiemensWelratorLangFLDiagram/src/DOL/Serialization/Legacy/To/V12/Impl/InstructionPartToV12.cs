@@ -52,8 +52,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V12.Impl
                 Dependency.ErrorFeedback.LogPartError(ErrorKind.InstructionIdentRefIdNotFound,
                                                       ErrorFeedbackExtension.GetNewExtendedErrorInfo(
                                                           partUId: PartData.UId,
-                                                          ident: instructionIdentRefId,
-                                                          propertyname:
+                                                          refId: instructionIdentRefId,
+                                                          xMLAttribute:
                                                           nameof(m_InstructionPartData.InstructionIdentRefId)));
             }
             else

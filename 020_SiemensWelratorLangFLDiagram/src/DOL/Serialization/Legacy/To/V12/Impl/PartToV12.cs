@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V12.Impl
                 result = false;
                 Dependency.ErrorFeedback.LogPartError(
                     ErrorKind.GateNameNotFound,
-                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: PartData.UId, propertyname: "GateName"));
+                    ErrorFeedbackExtension.GetNewExtendedErrorInfo(partUId: PartData.UId, xMLAttribute: "GateName"));
             }
             else
             {

@@ -75,8 +75,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
             m_Services.ErrorLogger.FLDErrorFeedback.LogNetError(
                ErrorKind.UnknownValue,
                ErrorFeedbackExtension.GetNewExtendedErrorInfo(
-                  propertyName: "Language",
-                  propertyValue: language.ToString()));
+                  xMLAttribute: "Language"));
          }
 
          return success;

@@ -57,8 +57,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
 			else
 			{
 				m_Services.ErrorLogger.FLDErrorFeedback.LogNetError(ErrorKind.ExpectedLadOrFbdLanguage,
-					ErrorFeedbackExtension.GetNewExtendedErrorInfo(parameterName: "Language",
-						parameterValue: language.ToString()));
+					ErrorFeedbackExtension.GetNewExtendedErrorInfo(xMLAttribute: "Language"));
 			}
 
 			return result;
