@@ -809,21 +809,21 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 				IFLDPart[] array = Parts.Values.ToArray();
 				foreach (IFLDPart iFLDPart in array)
 				{
-					iFLDPart.PartBuilder.Delete(removeFromGraphicList: true, removeXRef: true, updateStack: true);
+					iFLDPart.PartBuilder.Delete(deleteIdentXRef: true);
 				}
 				IFLDWire[] array2 = Wires.Values.ToArray();
 				foreach (IFLDWire iFLDWire in array2)
 				{
-					iFLDWire.WireBuilder.Delete(removeFromGraphicList: true, removeXRef: true);
+					iFLDWire.WireBuilder.Delete();
 				}
 				foreach (IFLDReference item in References.Values.ToList())
 				{
-					item.ReferenceBuilder.Delete(removeFromGraphicList: true, removeXRef: true);
+					item.ReferenceBuilder.Delete(deleteIdentXRef: true);
 				}
 				IFLDLabel[] array3 = Labels.Values.ToArray();
 				foreach (IFLDLabel iFLDLabel in array3)
 				{
-					iFLDLabel.ReferenceBuilder.Delete(removeFromGraphicList: true, removeXRef: true);
+					iFLDLabel.ReferenceBuilder.Delete(deleteIdentXRef: true);
 				}
 			}
 		}

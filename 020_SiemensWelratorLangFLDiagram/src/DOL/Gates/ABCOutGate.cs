@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 
       IImplicitConvertHelper cHelper = con.GetNewImplicitConvertHelper(frag, destType);
       cHelper.SetUpStorage(part, outCon.Wire.PlusGeneratorWireData().Reference.Operand, out outIdent, BlockLogicError.InternalError, true);
-      IPlusStatement stc = cHelper.ConvertIfNeeded(inCon, inIdent, AType(part), BlockLogicError.InternalError, out inIdent, reuseTempSlots: true, inValue.AfterConvertCallback);
+      IPlusStatement stc = cHelper.ConvertIfNeeded(inCon, inIdent, AType(part), BlockLogicError.InternalError, out inIdent, reuseExisting: true, inValue.AfterConvertCallback);
       // A needs no conversion exactly when ConvertIfNeeded returns null; only then may later
       // conversions reuse temporary slots.
       bool ownsA = (stc == null);
@@ -212,13 +212,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
     protected virtual IPlusStatement ConvertBIfNeeded(IFLDPartConnection bCon, TypeClass bTyp, 
       ref IIdent bIdent, bool reuseTempSlots, IImplicitConvertHelper cvtr, AfterConvertCallback afterConvertCallback)
     {
-      return cvtr.ConvertIfNeeded(bCon, bIdent, bTyp, BlockLogicError.InternalError, out bIdent, reuseTempSlots: reuseTempSlots, afterConvertCallback);
+      return cvtr.ConvertIfNeeded(bCon, bIdent, bTyp, BlockLogicError.InternalError, out bIdent, reuseExisting: reuseTempSlots, afterConvertCallback);
     }
 
     protected virtual IPlusStatement ConvertCIfNeeded(IFLDPartConnection cCon, TypeClass cTyp, ref IIdent cIdent,
       bool reuseTempSlots, IImplicitConvertHelper cvtr, AfterConvertCallback afterConvertCallback)
     {
-      return cvtr.ConvertIfNeeded(cCon, cIdent, cTyp, BlockLogicError.InternalError, out cIdent, reuseTempSlots: reuseTempSlots, afterConvertCallback);
+      return cvtr.ConvertIfNeeded(cCon, cIdent, cTyp, BlockLogicError.InternalError, out cIdent, reuseExisting: reuseTempSlots, afterConvertCallback);
     }
 
     /// <summary>

@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 			IFLDPartConnection con2 = part.AccessHelper.GetConnection(PinNames.OUT);
 			compilerConvertHelper = con.GetNewImplicitConvertHelper(frag, srcTyp1);
 			compilerConvertHelper.SetUpStorage(part, con2.Wire.PlusGeneratorWireData().Reference.Operand, out var helperDummyOut, BlockLogicError.ImplicitConversionNotPossible, true);
-			var iPlusStatement = compilerConvertHelper.ConvertIfNeeded(input1Con, in1, BlockLogicError.ImplicitConversionNotPossible, out in1, enableCrossEdgeConversion: true, in1ConvertOperand.AfterConvertCallback, true);
+			var iPlusStatement = compilerConvertHelper.ConvertIfNeeded(input1Con, in1, BlockLogicError.ImplicitConversionNotPossible, out in1, reuseExisting: true, in1ConvertOperand.AfterConvertCallback, true);
 			// Cross-edge conversion for IN2 is enabled only when IN1 needed no conversion
 			// statement.
 			compilerConvertHelper.ConvertIfNeeded(input2Con, in2, BlockLogicError.ImplicitConversionNotPossible, out in2, iPlusStatement == null, in2ConvertOperand.AfterConvertCallback, true);

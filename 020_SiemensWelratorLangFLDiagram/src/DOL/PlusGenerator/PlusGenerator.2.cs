@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             if( gate.Type == GateTypeInternal.EQ_TypeOfDB ||
                 gate.Type == GateTypeInternal.NE_TypeOfDB)
             {
-                CompileWithInstructionCompiler(plusFragment, part, part.Connections.Values, negateIfNecessaryAtGateRelation: null, addNotRlo: false);
+                CompileWithInstructionCompiler(plusFragment, part, part.Connections.Values, null, false);
                 StoreNegated(con.Part.AccessHelper.GetConnection(PinNames.Out_1), plusFragment);
                 return;
             }
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 case TypeClass.Family_Hardware_ID:
                 case TypeClass.Family_Event_ID:
                 case TypeClass.Family_Block_Number:
-                    CompileWithInstructionCompiler(plusFragment, part, part.Connections.Values, negateIfNecessaryAtGateRelation: true, addNotRlo: true);
+                    CompileWithInstructionCompiler(plusFragment, part, part.Connections.Values, true, true);
                     if(con.Negated)
                     {
                         plusFragment.Generate(PlusOperator.AND_VKE_NEG, con.Part.UId);

@@ -178,7 +178,7 @@ internal static partial class PlusGenerator
         var convertHelper = kCon.GetNewImplicitConvertHelper(frag, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT);
         // The selector is converted to INT before the statement is built, because the statement
         // and the label-count constant are typed INT.
-        convertHelper.ConvertIfNeeded(kCon, oper, BlockLogicError.DataTypeError, out oper, doNotForceVirtCopy: true, inVal.AfterConvertCallback, true);
+        convertHelper.ConvertIfNeeded(kCon, oper, BlockLogicError.DataTypeError, out oper, reuseExisting: true, inVal.AfterConvertCallback, true);
 
         var labelCount = frag.CreateConstantRef(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, kCon.Net.Dependency.IdentManager, labelNumber);
         IPlusStatement statement = frag.GeneratesWithType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, op, kCon, oper.ToReference(kCon.GetLanguageElementId()), labelCount.ToReference(kCon.GetLanguageElementId()));
@@ -350,7 +350,7 @@ internal static partial class PlusGenerator
         // Storage for the output is set up before converting the input so the conversion can
         // target the output operand.
         convertHelper.SetUpStorage(part, outCon.Wire.PlusGeneratorWireData().Reference.Operand, out convertDestination, BlockLogicError.DataTypeError, true);
-        convertHelper.ConvertIfNeeded(inCon, inIdent, actType, BlockLogicError.DataTypeError, out inIdent, doNotForceVirtCopy: false, readInOperand.AfterConvertCallback, true);
+        convertHelper.ConvertIfNeeded(inCon, inIdent, actType, BlockLogicError.DataTypeError, out inIdent, reuseExisting: false, readInOperand.AfterConvertCallback, true);
         readInOperand.FinalizeConvertAndAttachRlo();
 
         var tempIdentProvider = inCon.Net.TempIdentContainer.GetNewCompilerTempIdentProvider(UseVirtualNatives.Enabled);

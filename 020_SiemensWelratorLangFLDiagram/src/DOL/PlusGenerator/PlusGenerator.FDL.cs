@@ -205,7 +205,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             // ident is replaced by the converted ident when a conversion is needed; the callback
             // lets the debug operand record the conversion.
-            valueHelper.ConvertIfNeeded(con, ident, dataType, out ident, afterConvert: convertibleOperand.AfterConvertCallback);
+            valueHelper.ConvertIfNeeded(con, ident, dataType, Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError.DataTypeError, out ident, false, convertibleOperand.AfterConvertCallback);
 
             var assignStatement = frag.Generates(
                 PlusOperator.PlusCounterClassAssignPVtoPreset,
@@ -317,7 +317,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             IFLDPart part = con.Part;
             // All connections of the part are passed, so the whole instruction is compiled in one
             // call; unlinked parameters are skipped.
-            CompileWithInstructionCompiler(frag, part, part.Connections.Values, true, ignoreNotLinkedParameters: true);
+            CompileWithInstructionCompiler(frag, part, part.Connections.Values, true);
         }
 
         #endregion
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             IFLDPart part = con.Part;
             // Negation is stored only after the instruction compiler has produced the part's code.
-            CompileWithInstructionCompiler(frag, part, part.Connections.Values, ignoreNotLinkedParameters: true);
+            CompileWithInstructionCompiler(frag, part, part.Connections.Values);
 
             //Store negation.
             StoreNegated(con, frag);
@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             IFLDPlusFragment frag = (IFLDPlusFragment)fragment;
             IFLDPart part = con.Part;
-            CompileWithInstructionCompiler(frag, part, part.Connections.Values, ignoreNotLinkedParameters: true);
+            CompileWithInstructionCompiler(frag, part, part.Connections.Values);
         }
 
         /// <summary>
@@ -371,7 +371,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             var frag = (IFLDPlusFragment)fragment;
             IFLDPart part = con.Part;
-            CompileWithInstructionCompiler(frag, part, part.Connections.Values, true, ignoreNotLinkedParameters: true);
+            CompileWithInstructionCompiler(frag, part, part.Connections.Values, true);
         }
 
         public static void VariantPutSrc(IFLDPartConnection con, IFLDCodeFragment fragment)
@@ -381,7 +381,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             var frag = (IFLDPlusFragment)fragment;
             IFLDPart part = con.Part;
-            CompileWithInstructionCompiler(frag, part, part.Connections.Values, true, ignoreNotLinkedParameters: true);
+            CompileWithInstructionCompiler(frag, part, part.Connections.Values, true);
         }
 
         #endregion

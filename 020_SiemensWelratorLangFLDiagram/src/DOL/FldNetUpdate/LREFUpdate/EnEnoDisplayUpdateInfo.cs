@@ -574,7 +574,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
 
                     // Only the line IN/OUT parameters can be registered. EN and ENO are pins with
                     // no library parameter, so passing them throws instead of being ignored.
-                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(libraryParameterInfo: libraryParameterInfo, removeNextCoilSingle: true);
+                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(null, null, libraryParameterInfo, removeSingleCoil: true);
                 }
                 else
                 {
@@ -600,7 +600,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                         this.LibraryParameterInfoLineIn :
                         this.LibraryParameterInfoLineOut;
 
-                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(libraryParameterInfo: libraryParameterInfo, insertNextContactSingle: true);
+                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(null, null, libraryParameterInfo, insertSingleContact: true);
                 }
                 else
                 {
@@ -626,7 +626,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                         this.LibraryParameterInfoLineIn :
                         this.LibraryParameterInfoLineOut;
 
-                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(libraryParameterInfo: libraryParameterInfo, powerlineIndex: powerlineIndex);
+                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(null, null, libraryParameterInfo, powerlineIndex: powerlineIndex);
                 }
                 else
                 {
@@ -652,7 +652,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                         this.LibraryParameterInfoLineIn :
                         this.LibraryParameterInfoLineOut;
 
-                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(libraryParameterInfo: libraryParameterInfo, insertNextCoilSingle: true);
+                    this.UpdateLREFVersionData.AddConnectionParameterToUpdate(null, null, libraryParameterInfo, insertSingleCoil: true);
                 }
                 else
                 {

@@ -183,9 +183,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
             else
             {
                 throw new TextLadDocumentException(
-                        exceptionDescription:
+                        message:
                         "CultureInfoNotFoundForTheProvidedLangMessage",
-                        exceptionInfo: new List<string>() { System.Globalization.CultureInfo.CurrentCulture.Name });
+                        messageParameters: new List<string>() { System.Globalization.CultureInfo.CurrentCulture.Name });
             }
 
             // Blank or whitespace comments are not stored, leaving the part on comment id 0 and

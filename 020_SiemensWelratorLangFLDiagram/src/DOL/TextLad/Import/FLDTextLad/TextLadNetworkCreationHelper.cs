@@ -170,9 +170,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
                             else
                             {
                                 throw new TextLadDocumentException(
-                                    exceptionDescription:
+                                    message:
                                     "CultureInfoNotFoundForTheProvidedLangMessage",
-                                    exceptionInfo: new List<string>() { lang });
+                                    messageParameters: new List<string>() { lang });
                             }
                         }
 
@@ -183,9 +183,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
                 if (!isMlcValid)
                 {
                     throw new TextLadDocumentException(
-                        exceptionDescription:
+                        message:
                         "MlcIdNotFoundInResourceFileMessage",
-                        exceptionInfo: new List<string>() { commentId });
+                        messageParameters: new List<string>() { commentId });
                 }
             }
 

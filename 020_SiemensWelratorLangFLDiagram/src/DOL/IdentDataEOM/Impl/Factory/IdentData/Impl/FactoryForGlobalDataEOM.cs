@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
         public bool TryCreateGlobalData(IEnumerable<ISymbolPathData> symbolPath, OperandRange? range, uint? bitOffset, int? blockNumber, GlobalDataKindEOM? kind, SimpleAccessModifier? simpleAccessModifier, AccessModifier? accessModifier, String type, OperandWidth? width, String name, [Out]out IIdentDataEOM globalAccess)
         {
             IGlobalDataEOM globalData = new GlobalDataEOM(this.FactoryForIdentDataEOM) { SymbolPath = symbolPath, Range = range, BitOffset = bitOffset, BlockNumber = blockNumber, Kind = kind, SimpleAccessModifier = simpleAccessModifier, AccessModifier = accessModifier, Type = type, Width = width, Name = name };
-            globalAccess = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(this.FactoryForIdentDataEOM, globalInstructionData: null, globalCallData: null, globalLabelData: null, globalConstantData: null, globalLocalData: null, globalGlobalData: globalData, globalIndirectAccessData: null, globalReferenceData: null, globalUserTypeData: null, globalSystemTypeData: null, globalExpressionData: null);
+            globalAccess = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(this.FactoryForIdentDataEOM, instruction: null, call: null, label: null, constant: null, localVariable: null, globalVariable: globalData, indirectAccess: null, reference: null, userType: null, systemType: null, expression: null);
             return globalAccess != null;
         }
 

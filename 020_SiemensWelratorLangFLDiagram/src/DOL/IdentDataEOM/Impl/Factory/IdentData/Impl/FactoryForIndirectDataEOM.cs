@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
         public bool TryCreateIndirectAccessData(uint? bitOffset, IIdentDataEOM accessedSymbol, String type, [Out]out IIdentDataEOM indirectAccess)
         {
             IIndirectAccessDataEOM indirectAccessData = new IndirectAccessDataEOM { BitOffset = bitOffset, AccessedSymbol = accessedSymbol, Type = type };
-            indirectAccess = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(this.FactoryForIdentDataEOM, globalInstructionData: null, globalCallData: null, globalLabelData: null, globalConstantData: null, globalLocalData: null, globalGlobalData: null, globalIndirectAccessData: indirectAccessData, globalReferenceData: null, globalUserTypeData: null, globalSystemTypeData: null, globalExpressionData: null);
+            indirectAccess = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(this.FactoryForIdentDataEOM, instruction: null, call: null, label: null, constant: null, localVariable: null, globalVariable: null, indirectAccess: indirectAccessData, reference: null, userType: null, systemType: null, expression: null);
             return indirectAccess != null;
         }
 

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
         public bool TryCreateLabelData(string Name, [Out]out IIdentDataEOM label)
         {
             ILabelDataEOM labelEOM = new LabelDataEOM { Name = Name };
-            label = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(this.FactoryForIdentDataEOM, globalInstructionData: null, globalCallData: null, globalLabelData: labelEOM, globalConstantData: null, globalLocalData: null, globalGlobalData: null, globalIndirectAccessData: null, globalReferenceData: null, globalUserTypeData: null, globalSystemTypeData: null, globalExpressionData: null);
+            label = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(this.FactoryForIdentDataEOM, instruction: null, call: null, label: labelEOM, constant: null, localVariable: null, globalVariable: null, indirectAccess: null, reference: null, userType: null, systemType: null, expression: null);
             return label != null;
         }
 

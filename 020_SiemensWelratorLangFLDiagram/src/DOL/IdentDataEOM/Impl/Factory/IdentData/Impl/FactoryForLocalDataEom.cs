@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
             LocalDataEOM localData = new LocalDataEOM(FactoryForIdentDataEOM) { SymbolPath = symbolPath, BitOffset = bitOffset, AccessModifier = accessModifier, Type = type, Name = name };
             // The local data goes in the sixth argument, after the factory and four nulls. Keep
             // that position if the IdentDataEOM constructor changes.
-            localAccess = new IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, localData);
+            localAccess = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, localData);
             return localAccess != null;
         }
 

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
             ReferenceDataEOM address = new ReferenceDataEOM { ReferencedIdent = accessedSymbol };
             // The reference data goes in the ninth argument, with every argument after the factory
             // except that one left null.
-            referenceData = new IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, null, null, null, address);
+            referenceData = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, null, null, null, address);
             return referenceData != null;
         }
 

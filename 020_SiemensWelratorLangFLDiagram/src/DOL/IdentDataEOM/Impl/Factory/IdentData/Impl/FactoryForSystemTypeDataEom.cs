@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
             SystemTypeDataEOM systemTypeType = new SystemTypeDataEOM { Name = name, BlockNumber = blockNumber, BlockType = blockType};
             // System type data goes in the eleventh argument, one slot after the user type data.
             // Swapping the two would create the other kind of ident.
-            userType = new IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, null, null, null, null, null, systemTypeType);
+            userType = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, null, null, null, null, null, systemTypeType);
             return userType != null;
         }
 

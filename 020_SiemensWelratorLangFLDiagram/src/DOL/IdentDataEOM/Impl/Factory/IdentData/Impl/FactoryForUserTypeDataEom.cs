@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.IdentDat
             UserTypeDataEOM udtType = new UserTypeDataEOM { Name = name, BlockNumber = blockNumber, BlockType = blockType};
             // User type data goes in the tenth argument, with every argument after the factory
             // except that one left null. System type data uses the next slot.
-            userType = new IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, null, null, null, null, udtType);
+            userType = new DOL.IdentDataEOM.Impl.IdentData.IdentDataEOM(FactoryForIdentDataEOM, null, null, null, null, null, null, null, null, udtType);
             return userType != null;
         }
 
