@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
             if (IsSupportedLanguage())
             {
                 var treeHelper = m_Net.AccessHelper.GetNewFldToTree();
-                if (treeHelper.ToTree(checkOnly: m_CheckOnlyTree, convertTree: m_ConvertTree, plusTarget: m_PlusTarget))
+                if (treeHelper.ToTree(checkOnly: m_CheckOnlyTree, convertTree: m_ConvertTree, plusTargetForSanityCheck: m_PlusTarget))
                 {
                     tree = treeHelper;
                 }

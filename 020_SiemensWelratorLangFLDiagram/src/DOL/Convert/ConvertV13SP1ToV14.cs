@@ -278,9 +278,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Convert
 
                 // The ZI order can only be checked on a tree built with coordinates; if the tree
                 // cannot be built, the count stays 0.
-                if(fldToTree.ToTree(forceZIOrder: true
-                                    , calculateCoordinates: true
-                                    , isPlusPLC: m_CompileUnit.Parent.PLC.IsPlusPLC))
+                if(fldToTree.ToTree(true
+                                    , true
+                                    , m_CompileUnit.Parent.PLC.IsPlusPLC))
                 {
 
                     IZICheckResult zIResult = ZIOrderCheck.RunZIOrderCheck(new ZIOrderDependency(m_Net, fldToTree)
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Convert
             netWasModified = false; // Default is that the net was not modified.
 
             // Check them.
-            ICheckConnectionKindResult checkConnectionKindResult = CheckConnectionKind.RunCheck(m_Net, doUpdate: true);
+            ICheckConnectionKindResult checkConnectionKindResult = CheckConnectionKind.RunCheck(m_Net, fixIfPossible: true);
 
             if(checkConnectionKindResult != null)
             {
@@ -371,7 +371,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Convert
             bool result = true;
 
             // Run the check.
-            FLDDictIdCheck fldDictIdCheck = new FLDDictIdCheck(m_Net, m_CompileUnit, doUpdate: true);
+            FLDDictIdCheck fldDictIdCheck = new FLDDictIdCheck(m_Net, m_CompileUnit, repair: true);
 
             // Floating ids still returned after a run with doUpdate set are the ones the repair
             // could not fix.

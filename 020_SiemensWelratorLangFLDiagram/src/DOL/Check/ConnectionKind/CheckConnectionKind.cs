@@ -443,7 +443,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.ConnectionKind
                 return false;
 
             // The iterator path is ignored, so locations that differ only in it count as equal.
-            return XRefLocationCompareHelper.HaveSameContent(expectedXRef.Value, existingXRef.Value, checkIteratorPath: false);
+            return XRefLocationCompareHelper.HaveSameContent(expectedXRef.Value, existingXRef.Value);
         }
 
         CrossReference.DOLExternal.CrossRefLocation? GetXRefLocationFromIdent(IFLDReference reference)

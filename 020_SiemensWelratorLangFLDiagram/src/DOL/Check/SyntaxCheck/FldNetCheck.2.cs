@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 				if ((checks & ChecksFlags.NoGateNotOnPowerLine) != 0)
 				{
-					CheckNoGateExists(GateTypeInternal.Not, isPowerline: true, BlockLogicError.NoNotOnPowerLine, m_LanguageString);
+					CheckNoGateExists(GateTypeInternal.Not, gateNotOnPowerline: true, BlockLogicError.NoNotOnPowerLine, m_LanguageString);
 				}
 				if ((checks & ChecksFlags.NoGateAnd) != 0)
 				{
@@ -223,7 +223,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				}
 				if ((checks & ChecksFlags.NoGateNotOnPowerLine) != 0)
 				{
-					CheckNoGateExists(GateTypeInternal.Not, isPowerline: true, BlockLogicError.NoNotOnPowerLine, m_LanguageString);
+					CheckNoGateExists(GateTypeInternal.Not, gateNotOnPowerline: true, BlockLogicError.NoNotOnPowerLine, m_LanguageString);
 				}
 				if ((checks & ChecksFlags.NoGateAnd) != 0)
 				{
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				if (fldToTree == null)
 				{
 					fldToTree = Net.AccessHelper.GetNewFldToTree();
-					if (!fldToTree.ToTree(bCheckZIOrder: true, bCheckLadderForTAG: true, bSetMinmumError: true))
+					if (!fldToTree.ToTree(true, true, IsPlusTarget))
 					{
 						fldToTree = null;
 					}

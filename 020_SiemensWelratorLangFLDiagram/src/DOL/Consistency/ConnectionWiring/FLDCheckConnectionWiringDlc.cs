@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.ConnectionWiring
             // Blocks this check does not apply to return true, so they are not reported as
             // failing.
             bool checkLanguageAffected = CheckLanguageAffected.CanDoHighLevel(splObject, service, false,
-                isAccessibilityChecked: true, isCharacteristicCheckedForSpeedUp: true);
+                true, true);
             if (!checkLanguageAffected)
             {
                 return true;

@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
                 {
                     return ((IOperand)Constant).Type;
                 }
-                return TypeSystemUtilities.ToOperandSoftwareType(TypeClass.Unknown, nameAsPdt: false);
+                return TypeSystemUtilities.ToOperandSoftwareType(TypeClass.Unknown);
             }
         }
 

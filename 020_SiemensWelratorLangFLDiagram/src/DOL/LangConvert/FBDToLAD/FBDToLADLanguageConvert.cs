@@ -1711,7 +1711,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                         || part.GateFacade.GateType == GateTypeInternal.Sr)
                     {
                         Net.AccessHelper.GetNewFldToTree()
-                            .ToTree(checkLoops: true, onylSymboltablePeripheries: false, onlyDynamicParameters: false);
+                            .ToTree(true, true, false);
                         break;
                     }
                 }

@@ -98,6 +98,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Pins
         /// Built from the stored type class with forOperand set to false, the form used for a pin
         /// rather than an operand.
         /// </summary>
-        public override ISplSwType FixedType { get { return m_Type.ToOperandSoftwareType(forOperand: false); } }
+        public override ISplSwType FixedType { get { return m_Type.ToOperandSoftwareType(); } }
     }
 }

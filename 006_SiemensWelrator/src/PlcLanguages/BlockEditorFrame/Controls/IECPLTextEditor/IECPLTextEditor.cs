@@ -1305,7 +1305,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             }
             // This runs after all widths are known, so that the resize layout uses the loaded
             // values.
-            HandleResizeMode(bScrollWhileResizing: true);
+            HandleResizeMode(true);
         }
 
         /// <summary>

@@ -577,7 +577,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 
 		public void ResetIgnorePossibleCycleTimeViolation()
 		{
-			m_CycleTimeViolationIgnorer.ResetAllIgnoreCycleTimeViolations(resetProjectTargetSettings: false);
+			m_CycleTimeViolationIgnorer.ResetAllIgnoreCycleTimeViolations(forWholeProjectSession: false);
 		}
 
 		/// <summary>
@@ -1247,7 +1247,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 				GoOnline();
 				return false;
 			}
-			bool isKnowHowProtected = ((IIECPLObject)codeBlock).IsKnowHowProtectionActive(ignorePasswordSettings: false);
+			bool isKnowHowProtected = ((IIECPLObject)codeBlock).IsKnowHowProtectionActive();
 			if (isKnowHowProtected)
 			{
 				return false;
