@@ -230,7 +230,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
 
         TypeClass UnorderedTypeFromWidth(DOLExternalIdent.OperandWidth ow);
 
-        int SimpleTypeToLowWordRid(TypeClass opType, bool isArray);
+        int SimpleTypeToLowWordRid(TypeClass opType, bool isArray = false);
 
         ISplSwType[] GetPlusTimerTypes(IIECPLObject iecplObject, bool isOperand);
 

@@ -204,14 +204,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
             m_SelectedDeviceFamilyPropertyAdapter = new InstructionProfileEditorDelegatePropertyAdapter<string>(
                 null,
                 "SelectedDeviceFamily",
-                getter: () => PropertyDeviceFamily,
-                setter: (value) => PropertyDeviceFamily = value,
-                initialPropertyValue: true,
-                requiresPersistency: true,
-                allowMultiEdit: false,
-                propertyTypeConverter: m_SelectedDeviceFamilyPropertyTypeConverter,
-                propertyEditFactory: null,
-                propertyValidator: new SelectedDeviceFamilyValidator());
+                () => PropertyDeviceFamily,
+                (value) => PropertyDeviceFamily = value,
+                true,
+                true,
+                false,
+                m_SelectedDeviceFamilyPropertyTypeConverter,
+                null,
+                new SelectedDeviceFamilyValidator());
             m_SelectedDeviceFamilyPropertyAdapter.PropertyChanged += SelectedDeviceFamilyPropertyAdapter_PropertyChanged;
 
             m_SelectedProgrammingLanguagePropertyTypeConverter = new SelectedProgrammingLanguagePropertyTypeConverter();
@@ -226,14 +226,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
             m_SelectedProgrammingLanguagePropertyAdapter = new InstructionProfileEditorDelegatePropertyAdapter<string>(
                 null,
                 "SelectedProgrammingLanguage",
-                getter: () => PropertyProgrammingLanguage,
-                setter: (value) => PropertyProgrammingLanguage = value,
-                initialPropertyValue: true,
-                requiresPersistency: true,
-                allowMultiEdit: false,
-                propertyTypeConverter: m_SelectedProgrammingLanguagePropertyTypeConverter,
-                propertyEditFactory: null,
-                propertyValidator: new SelectedProgrammingLanguageValidator());
+                () => PropertyProgrammingLanguage,
+                (value) => PropertyProgrammingLanguage = value,
+                true,
+                true,
+                false,
+                m_SelectedProgrammingLanguagePropertyTypeConverter,
+                null,
+                new SelectedProgrammingLanguageValidator());
             m_SelectedProgrammingLanguagePropertyAdapter.PropertyChanged += SelectedProgrammingLanguagePropertyAdapter_PropertyChanged;
 
             SettingsService.AddSettingChangedEventHandler(s_CURRENT_GUI_LANGUAGE_Setting_Id, UILanguageChanged);

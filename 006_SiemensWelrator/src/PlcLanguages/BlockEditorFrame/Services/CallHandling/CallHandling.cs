@@ -159,7 +159,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 		{
 			DlcLoadFilter dlcLoadFilter = new DlcLoadFilter();
 			dlcLoadFilter.InterfaceIds = new string[1] { typeof(ICallHandlingExtension).FullName };
-			IDlc[] source = dlcManager.Load(dlcLoadFilter, throwException: false);
+			IDlc[] source = dlcManager.Load(dlcLoadFilter);
 			// Loading does not throw, and only the first matching extension is used.
 			return source.OfType<ICallHandlingExtension>().FirstOrDefault();
 		}

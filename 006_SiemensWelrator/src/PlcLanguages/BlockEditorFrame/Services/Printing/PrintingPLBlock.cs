@@ -634,7 +634,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 
 		public IDlc LoadDlc(string serviceId)
 		{
-			return base.WorkingContext.DlcManager.Load(serviceId, logErrors: true);
+			return base.WorkingContext.DlcManager.Load(serviceId) as IDlc;
 		}
 
 		protected virtual bool PrintHierarchicalComments => false;

@@ -673,10 +673,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             var ischeck = checkPin.Operand.Pin.Specifier == PinSpecifiers.ei
                                                       && result.GateException != GateCheckExceptionRule.MethodReference;
 
-            var operandInfo = new OperandInfo(result: result,
+            var operandInfo = new OperandInfo(possiblePinTypesResult: result,
                                             ident: ident,
-                                            mustEnableEI: ischeck,
-                                            pidInstance: IsInstanceDBAccessForFLGSyntaxCheck(xrefLocation.AccessKind),
+                                            isLineInPin: ischeck,
+                                            isOperandInstanceDB: IsInstanceDBAccessForFLGSyntaxCheck(xrefLocation.AccessKind),
                                             identInfo: IdentInfo)
             {
                 PinName = checkPin.Operand.Pin.FormalName,

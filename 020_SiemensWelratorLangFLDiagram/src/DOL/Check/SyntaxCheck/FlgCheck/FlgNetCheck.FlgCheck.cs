@@ -367,8 +367,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             {
                 libElementSpecificSyntaxCheckFlg = GetNewLibElementSpecificSyntaxCheckFlgInstance(
                     checkOperand,
-                    GetIdentStandard(checkOperand),
-                    isGateCheck: true);
+                    GetIdentStandard(checkOperand));
             }
 
             return libElementSpecificSyntaxCheckFlg;

@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
     internal class FLGPossiblePinTypes : PossiblePinTypesBase
     {
         public FLGPossiblePinTypes(ISyntaxCheckForFLGPossiblePinTypes syntaxCheckForPossiblePinTypes) :
-            base(syntaxCheckForPossiblePinTypes, checkErrorPossibleRuntime: true)
+            base(syntaxCheckForPossiblePinTypes, isFLG: true)
         {
             // The base constructor has already received the argument by the time this check runs.
             if (syntaxCheckForPossiblePinTypes == null)

@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Services.Notifications
             var notificationArranger = context.DlcResolver.Get<ISplEditorNotificationArranger>();
             var id = notificationArranger.SubscribeForIdentNotification(identManager: identManager,
                                                                         notificationType: NotificationType.Delayed,
-                                                                        changeType: IdentChangeTypes.AllExtended,
+                                                                        identChangeType: IdentChangeTypes.AllExtended,
                                                                         notificationHandler: subscription.NotificationHandler);
 
             OnSubscription(subscription: subscription, id: id, unscubscribeCallback: new WeakAction<IIdentManagerCookie>((identManagerId) =>
@@ -254,7 +254,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Services.Notifications
 
             subscription.UnsubscribeCallback = (innerSubscription) =>
             {
-                unscubscribeCallback.Invoke(obj: innerSubscription.Id);
+                unscubscribeCallback.Invoke(innerSubscription.Id);
 
                 if (m_Subscriptions.Contains(item: innerSubscription))
                 {
