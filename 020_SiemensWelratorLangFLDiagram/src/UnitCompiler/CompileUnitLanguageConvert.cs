@@ -240,7 +240,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
             CompileUnit.ProgrammingLanguage = ProgrammingLanguage.STL;
             // Idents are not connected here; the cross-references were already moved by the caller
             // before writing.
-            stlStatementListCompiler.GetXmlToCompileUnit(connectIdents: false);
+            stlStatementListCompiler.GetXmlToCompileUnit();
         }
 
         /// <summary>
@@ -908,7 +908,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                 IdentManager.Purge();
             }
 
-            IDebugUnitInformation debugUnitInformation = CompileUnit.GetDebugUnitInformation(alwaysCreate: false);
+            IDebugUnitInformation debugUnitInformation = CompileUnit.GetDebugUnitInformation(create: false);
             if (debugUnitInformation != null)
             {
                 debugUnitInformation.ReleaseDebugUnitSupplier();

@@ -382,7 +382,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
       if (performXRefCheck)
       {
         // Location details are not compared, and struct handles are not supported in this check.
-        var checkResult = net.CheckXRefForFLDNet(new BaseXRefCheckConfiguration(hasStructHandleSupport: false) { CheckLocationDetails = false });
+        var checkResult = net.CheckXRefForFLDNet(new BaseXRefCheckConfiguration() { CheckLocationDetails = false });
         if (checkResult == null || !checkResult.Success)
         {
           // The XRef check fails the compile at once, before any code is generated and without the
@@ -505,7 +505,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
       bool performXRefCheck = CheckForIIdentXRefLocationsConsistence;
       if (performXRefCheck)
       {
-        var checkResult = net.CheckXRefForFLDNet(new BaseXRefCheckConfiguration(hasStructHandleSupport: false) { CheckLocationDetails = false });
+        var checkResult = net.CheckXRefForFLDNet(new BaseXRefCheckConfiguration() { CheckLocationDetails = false });
         if (checkResult == null || !checkResult.Success)
         {
           LogInconsistentXRefErrorMessage(compileUnit, compileUnit.Parent.FeedbackContext, DisplayStrategy.DlgDelayed);
@@ -763,7 +763,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
         net.DebugUnitInformationCreator = (Siemens.Welrator.Lang.FLDiagram.DebugInfo.IDebugUnitInformationCreator)fldDebugInfoServices.LangConvertDebugInfo;
         if (net.Language != ProgrammingLanguage.PSTL)
         {
-          convertOk = net.Convert(ProgrammingLanguage.PSTL, convertStatementList: true);
+          convertOk = net.Convert(ProgrammingLanguage.PSTL);
           if (!convertOk)
           {
             // When the conversion to PSTL fails, the net may already be partly converted, so it is

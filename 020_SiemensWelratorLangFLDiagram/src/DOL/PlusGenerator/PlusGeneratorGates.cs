@@ -305,7 +305,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 helper = new JumpHelper(
                     con.Net.Dependency.IdentManager, pFragment,
                     con.GetLanguageElementId());
-                helper.GenerateJump(negated: true, withPop: true, AsJumpNodeLabelInNetwork: true);
+                helper.GenerateJump(true, true, true);
             }
 
             PlusOperator js = (PlusOperator)(con.Command(pFragment.Type));

@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.AllTemplateValuesDefin
 				bool needsToBeCompiled = false;
 				// When the service, its make information or the lookup is missing, or the lookup
 				// fails, the block is treated as not needing compilation.
-				if (!service?.MakeInformation?.TryGetNeedsToBeCompiled(objectToCheck: codeBlock, needsToBeCompiled: out needsToBeCompiled) ?? false)
+				if (!service?.MakeInformation?.TryGetNeedsToBeCompiled(codeBlock, out needsToBeCompiled) ?? false)
 				{
 					needsToBeCompiled = false;
 				}

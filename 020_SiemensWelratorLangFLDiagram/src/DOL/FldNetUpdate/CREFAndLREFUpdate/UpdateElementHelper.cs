@@ -102,9 +102,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFAndLREFUpdate
                     compileUnitRefId,
                     uidToAdd,
                     templateValues,
-                    privateCompilerSelector,
-                    fromCompiler: true,
-                    tryResetImplementationToSimpleInstructionIfPossible: false);
+                    privateCompilerSelector);
 
                 // note: it is not necessary to update privateCompileroptions, when the part is first created the system recognized it as sclcallfunction and corrects its kind
             }

@@ -65,8 +65,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
 
                 resultIdent = this.Net.ParseIdent(
                     parseString,
-                    currentXRefLocation: currentXRefLocation,
-                    currentWalkingContext: pinType);
+                    currentXRefLocation,
+                    pinType);
             }
             else
             {
@@ -804,12 +804,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
         {
             return new CrossRefLocation(
                 CrossRefAccessKind.Undefined,
-                line: 0,
-                colAnchor: null,
-                netId: this.Net.Dependency.CompileUnit.RefID,
-                uIdExt: 0,
-                uId: paramUID,
-                isNonSymbolicAccess: false);
+                0,
+                null,
+                this.Net.Dependency.CompileUnit.RefID,
+                0,
+                paramUID,
+                false);
         }
     }
 }

@@ -1462,7 +1462,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                         IFLDWire newWire = NetBuilder.CreateWire();
                         // The reference is moved off the output wire onto a new wire at the coil's
                         // operand pin, and the coil takes its place.
-                        coilWire.WireBuilder.Remove(index: 1);
+                        coilWire.WireBuilder.Remove(connectionIndex: 1);
                         coilWire.WireBuilder.AddConnection(coil.AccessHelper.GetLineInConnection());
                         newWire.WireBuilder
                             .AddConnection(referenceConnection);

@@ -101,15 +101,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
             ISplSwType operandSwType, uint bitSize,
             MC7Location location, uint number)
         {
-            // Every resource is deposited with bit offset 0, the block interface segment and no
-            // memory container. Only type, location, bit size and number come from the caller.
+            // Every resource is deposited with widest member bit size 0, the block interface area and
+            // no member container. Only type, location, bit size and number come from the caller.
             return this.IdentDepository.DepositVirtualResource(
                 operandSwType,
                 location,
                 bitSize,
-                associatedTemporaryMemoryBitOffset: 0,
-                associatedTemporaryMemorySegmentScope: Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.BlockInterface,
-                viaMemoryContainer: null,
+                0,
+                Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.BlockInterface,
+                null,
                 number: number);
         }
 

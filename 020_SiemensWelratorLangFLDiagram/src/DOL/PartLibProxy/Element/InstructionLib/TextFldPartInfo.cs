@@ -668,8 +668,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
                 return null;
             }
 
-            // Parts are always created as idents for programming language 1.
-            return lFactory.CreateIdent(partName, programmingLanguage: 1, operandScope);
+            // Parts are always created as idents with UId 1.
+            return lFactory.CreateIdent(partName, uId: 1, operandScope);
         }
 
         /// <summary>
@@ -827,9 +827,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
         /// <returns>True or false</returns>
         private bool IsValidInstruction(string instructionName)
         {
-            // A null programming language is passed here, so the library element is looked up
-            // regardless of language.
-            return GetTextFldIdentFactory()?.GetPLCLibraryElement(instructionName, programmingLanguage: null) != null;
+            // No element version is passed here, so the library element is looked up regardless of
+            // version.
+            return GetTextFldIdentFactory()?.GetPLCLibraryElement(instructionName) != null;
         }
 
         /// <summary>
@@ -856,7 +856,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
                 return null;
             }
 
-            return textFldIdentFactory.CreateInstruction(partName, programmingLanguage: 1);
+            return textFldIdentFactory.CreateInstruction(partName, uId: 1);
         }
 
         /// <summary>

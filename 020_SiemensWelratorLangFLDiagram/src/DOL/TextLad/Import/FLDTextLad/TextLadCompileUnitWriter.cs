@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
         {
             bool isTargetHigher = m_FLDNet.PlusTarget;
             // The callback discards every message, so logErrors has no effect on the outcome.
-            var treeCheck = new CheckTreeCreation(m_FLDNet, repair: true, isTargetHigher, (uid, messageId) =>
+            var treeCheck = new CheckTreeCreation(m_FLDNet, convertTree: true, isTargetHigher, (uid, messageId) =>
             {
             });
             return treeCheck.Check(out tree);
@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
         {
             bool success = true;
             // Location details are checked as well; a null result counts as failure.
-            var configuration = new BaseXRefCheckConfiguration(checkFeedback: false)
+            var configuration = new BaseXRefCheckConfiguration()
             {
                 CheckLocationDetails = true, LogFeedbackMessageInDebugMode = false
             };

@@ -109,13 +109,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.FromEOM.Implementation
                   // A missing location is logged and reported as a failure, but the ident is left
                   // as it was.
                   hasSucceeded = false;
-                  errorFeedback.LogReferenceError(ErrorKind.REFERENCE_IDENT_UID_NOT_FOUND, oldUId: oldUId, message: string.Format("The ident (RefId: '{0}') does not have a xRef for UId '{1}'.", identRefId, oldUId));
+                  errorFeedback.LogReferenceError(ErrorKind.REFERENCE_IDENT_UID_NOT_FOUND, ErrorFeedbackExtension.GetNewExtendedErrorInfo(referenceUId: oldUId, refId: identRefId));
                }
             }
             else
             {
                hasSucceeded = false;
-               errorFeedback.LogReferenceError(ErrorKind.IDENT_NOT_EXIST, oldUId: oldUId, operandRefId: identRefId, message: string.Format("No ident exists with RefId '{0}'.", identRefId));
+               errorFeedback.LogReferenceError(ErrorKind.IDENT_NOT_EXIST, ErrorFeedbackExtension.GetNewExtendedErrorInfo(referenceUId: oldUId, refId: identRefId));
             }
          }
          return hasSucceeded;

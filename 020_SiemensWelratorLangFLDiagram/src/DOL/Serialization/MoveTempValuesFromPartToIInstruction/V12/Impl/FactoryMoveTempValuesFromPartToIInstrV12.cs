@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.MoveTempValuesFromPa
         {
             return new Legacy.Decorator.Base.V12.Impl.ReferenceBaseV12(
                 netBase: netBase,
-                referenceExchangeToDecorate: referenceExchangeToDecorate);
+                createReferenceExchangeToDecorate: referenceExchangeToDecorate);
         }
 
         public  override PartBaseV12 GetNewPartBase(NetBaseV12 netBase, Func<IExchangePartV12> createPartExchangeToDecorate)

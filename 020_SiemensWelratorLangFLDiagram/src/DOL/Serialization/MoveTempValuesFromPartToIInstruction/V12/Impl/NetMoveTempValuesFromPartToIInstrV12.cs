@@ -74,8 +74,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.MoveTempValuesFromPa
                         success &= alg.Move(
                            templateValues: iInstrConfigPart.GetTemplateValues(),
                            instructionRefId: iInstrConfigPart.InstructionRefId,
-                           partUId: iInstrConfigPart.UId, 
-                           userComponentToModify: "Siemens.Simatic.IECPL");
+                           instructionPartUId: iInstrConfigPart.UId, 
+                           typeOfCompiler: "Siemens.Simatic.IECPL");
                         // Purge runs even after a failed move, so a failed move leaves the values
                         // in neither place on the part.
                         iInstrConfigPart.PurgeTemplateValues();

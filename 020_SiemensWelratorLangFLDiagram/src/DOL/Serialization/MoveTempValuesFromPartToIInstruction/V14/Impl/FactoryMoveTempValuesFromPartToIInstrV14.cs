@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.MoveTempValuesFromPa
         {
             return new Decorator.Base.V14.Impl.CallPartBaseV14(
                 netBase: netBase,
-                createCallPartExchangeToDecorate: createCallPartExchangeToDecorate);
+                createPartExchangeToDecorate: createCallPartExchangeToDecorate);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.MoveTempValuesFromPa
         {
             return new Decorator.Base.V14.Impl.WireBaseV14(
                 netBase: netBase,
-                crateWireExchangeToDecorate: crateWireExchangeToDecorate);
+                createWireExchangeToDecorate: crateWireExchangeToDecorate);
         }
     }
 }

@@ -74,8 +74,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.MoveTempValuesFromPa
                         success &= alg.Move(
                            templateValues: iInstrConfigPart.GetTemplateValues(),
                            instructionRefId: iInstrConfigPart.InstructionRefId,
-                           partUId: iInstrConfigPart.UId, 
-                           userComponentToModify: "Siemens.Simatic.IECPL");
+                           instructionPartUId: iInstrConfigPart.UId, 
+                           typeOfCompiler: "Siemens.Simatic.IECPL");
                         // Clearing happens whether or not the move succeeded, so after this loop
                         // the parts carry no template values even if the move reported failure.
                         iInstrConfigPart.PurgeTemplateValues();

@@ -59,8 +59,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
             IList<ICallPartData> callPartDatas) =>
             new Converter.Impl.TextLadModelToRungConverter(
                 networkLabelData: networkLabelData,
-                wireDatas: wireDatas,
-                callPartDatas: callPartDatas,
+                wireData: wireDatas,
+                callPartData: callPartDatas,
                 services: new TextLadModelToTextLadConverterServices(
                     textLadErrorLogger: this.m_TextLadErrorLogger,
                     language: this.m_Language));
