@@ -158,7 +158,7 @@ internal static partial class PlusGenerator
         // The label count is the cardinality of the numbered LBL pins; it sizes both the constant
         // operand and the loop that fills label operands below.
         int labelNumber = kCon.Part.AccessHelper.GetConnection(PinNames.LBL, 0).Cardinality;
-        var oper = kCon.Wire.PlusGeneratorWireData().Reference.Operand;
+        var oper = kCon.Wire.PlusGeneratorWireData().Reference.Ident;
         var inVal = frag.DebugInfo.ReadInConvertibleOperand(kCon.Wire);
         inVal.SrcOperand.Attach(kCon.Wire);
 
@@ -180,7 +180,7 @@ internal static partial class PlusGenerator
         // and the label-count constant are typed INT.
         convertHelper.ConvertIfNeeded(kCon, oper, BlockLogicError.DataTypeError, out oper, reuseExisting: true, inVal.AfterConvertCallback, true);
 
-        var labelCount = frag.CreateConstantRef(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, kCon.Net.Dependency.IdentManager, labelNumber);
+        var labelCount = frag.CreateConstantRef(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, kCon.Net.Dependency.IdentManager, labelNumber, "LabelCount");
         IPlusStatement statement = frag.GeneratesWithType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, op, kCon, oper.ToReference(kCon.GetLanguageElementId()), labelCount.ToReference(kCon.GetLanguageElementId()));
         statement.AddEndLifetime(labelCount);
 
