@@ -26,10 +26,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
         return;
       }
 
-      var ident = IdentManager.IdentFactory.CreateIdent(location: location,
+      var ident = IdentManager.IdentFactory.CreateIdent(xrefLocation: location,
                                                         name: result.IdentDataSource.Label.Name,
                                                         scope:OperandScope.ScopeLabel,
-                                                        access: AccessModifier.Normal);
+                                                        slice: AccessModifier.Normal);
       // A null ident from the factory is also reported as a missing name.
       if (ident == null)
       {
