@@ -36,10 +36,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
         /// <summary>
         /// NetID falls back to 0 when no compile unit RefID is available.
         /// </summary>
-        protected IIdentXRefLocation GetLocation(int uId)
+        protected Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation GetLocation(int uId)
         {
             int networkId = this.m_CompileUnit?.RefID ?? 0;
-            return new IIdentXRefLocation() { NetID = networkId, UID = uId };
+            return new Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation() { NetId = networkId, UId = uId };
         }
 
         protected ICompileUnit CompileUnit => this.m_CompileUnit;
