@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class Grid : System.Windows.Forms.ContainerControl, IGrid, IGridTreeListView, IGridStockLayout, IGridElementAccess
+    public class Grid : System.Windows.Forms.ContainerControl, IGrid, IGridTreeListView, IGridStockLayout, IGridElementAccess, Siemens.Automation.DomainServices.DomainGrid.IGridScrolling
     {
         private readonly Grid m_Owner;
         private readonly ColumnCollection m_Columns;
@@ -259,6 +259,56 @@ namespace Siemens.Automation.UI.Controls.Grid
             HierarchyColumn = columnIdentifier;
         }
 
+        /// <summary>The selected areas.</summary>
+        public Selection Selection => SelectionManager.Selection;
+
+        public bool LeaveGridOnLastCellTabKey { get; set; }
+
+        public bool AllowRowHeaderResize { get; set; } = true;
+
+        /// <summary>The height of a row, in pixels.</summary>
+        public int RowHeight => GridLayout.RowHeight;
+
+        /// <summary>The column headers of the grid (none before it is created).</summary>
+        public IGridColumnHeader[] ColumnHeaders => m_ColumnHeader is IGridColumnHeader header ? new[] { header } : new IGridColumnHeader[0];
+
+        public event EventHandler<EditorEventArgs> ButtonClicked;
+
+        /// <summary>Shows the row's child rows (its view data expands the row).</summary>
+        public void ExpandRow(object rowIdentifier)
+        {
+            GridData?.ExpandRow(rowIdentifier);
+            Invalidate();
+        }
+
+        /// <summary>Hides the row's child rows (its view data collapses the row).</summary>
+        public void CollapseRow(object rowIdentifier)
+        {
+            (GridData as ViewData)?.CollapseRow(rowIdentifier);
+            Invalidate();
+        }
+
+        /// <summary>The grid scrolls itself.</summary>
+        public Siemens.Automation.DomainServices.DomainGrid.IGridScrolling ScrollManager => this;
+
+        public event EventHandler HorizontalScrollbarActiveChanged;
+
+        public bool HorizontalScrollbarActive => HorizontalScroll.Visible;
+
+        public int ScrollBarThickness => SystemInformation.HorizontalScrollBarHeight;
+
+        /// <summary>Brings the column into view (the grid draws all its columns).</summary>
+        public void ScrollHorizontal(string columnIdentifier)
+        {
+            Invalidate();
+        }
+
+        /// <summary>Brings the cell's row into view as the top row.</summary>
+        public void ScrollCellInView(object rowIdentifier, string columnIdentifier, bool alignTop)
+        {
+            SetMostTopVisibleRow(rowIdentifier);
+        }
+
         /// <summary>Expands the rows of the grid's data (its view data expands all its rows).</summary>
         public void ExpandAllRows()
         {
@@ -499,6 +549,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             private readonly List<Column> m_List = new List<Column>();
 
             public Column this[string identifier] => identifier == null ? null : m_List.FirstOrDefault(c => Equals(c.Identifier?.ToString(), identifier));
+
+            public Column this[int index] => m_List[index];
 
             public int Count => m_List.Count;
 

@@ -2,8 +2,14 @@
 // several columns above the columns' own captions.
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class GridColumnHeader : Grid
+    public class GridColumnHeader : Grid, IGridColumnHeader
     {
+        public bool ColumnHeaderVisible
+        {
+            get { return Visible; }
+            set { Visible = value; }
+        }
+
         private int m_LineCount = 1;
 
         internal GridColumnHeader(Grid owner)

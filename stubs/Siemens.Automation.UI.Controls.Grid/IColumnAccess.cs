@@ -6,6 +6,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>The column of the identifier, null when the grid has none.</summary>
         Column this[string identifier] { get; }
 
+        /// <summary>The column at the place given.</summary>
+        Column this[int index] { get; }
+
         int Count { get; }
 
         /// <summary>The position of the column of the identifier; -1 when the grid has none.</summary>

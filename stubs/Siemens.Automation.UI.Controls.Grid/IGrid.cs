@@ -76,6 +76,27 @@ namespace Siemens.Automation.UI.Controls.Grid
         void OptimizeColumns(object[] columnIdentifiers);
         void SetMostTopVisibleRow(object rowIdentifier);
 
+        /// <summary>The column that shows the rows' tree.</summary>
+        void SetDisplayHierarchy(string columnIdentifier);
+
+        /// <summary>Whether Tab on the last cell moves the focus out of the grid.</summary>
+        bool LeaveGridOnLastCellTabKey { get; set; }
+
+        /// <summary>Whether the row header lets the user resize rows.</summary>
+        bool AllowRowHeaderResize { get; set; }
+
+        /// <summary>What scrolls the body.</summary>
+        Siemens.Automation.DomainServices.DomainGrid.IGridScrolling ScrollManager { get; }
+
+        /// <summary>Shows the row's child rows.</summary>
+        void ExpandRow(object rowIdentifier);
+
+        /// <summary>Hides the row's child rows.</summary>
+        void CollapseRow(object rowIdentifier);
+
+        /// <summary>Raised when the button of a cell was clicked.</summary>
+        event EventHandler<EditorEventArgs> ButtonClicked;
+
         event MouseEventHandler GridMouseDoubleClick;
         event EventHandler<ContextMenuEventArgs> ContextMenuItemsEdit;
         event EventHandler<SelectEventArgs> DeleteRequested;

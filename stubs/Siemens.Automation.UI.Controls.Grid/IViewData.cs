@@ -5,5 +5,22 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         /// <summary>The place of the row in the rows' order; -1 if it is none of them.</summary>
         int IndexFromRow(object rowIdent);
+
+        int GetRowCount();
+
+        /// <summary>The row at the place given; null outside the rows.</summary>
+        object RowFromIndex(int index);
+
+        /// <summary>The row the row lies under in the tree; null for a row at the top.</summary>
+        object GetParent(object rowIdent);
+
+        bool HasChildRow(object rowIdent);
+
+        bool IsRowExpanded(object rowIdent);
+
+        bool IsRowCollapsed(object rowIdent);
+
+        /// <summary>Shows the row's child rows; the number of rows shown anew.</summary>
+        int ExpandRow(object rowIdent);
     }
 }

@@ -18,6 +18,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public int Count => Areas.Count;
 
+        /// <summary>Whether one area is selected.</summary>
+        public bool IsSingleSelectionArea => Areas.Count == 1;
+
         /// <summary>Whether the columns selected are all the columns of the grid (whole rows).</summary>
         public bool CheckRowSelected(IList<object> columnIdentifiers, IColumnAccess columns) => columns.All(c => columnIdentifiers.Contains(c.Identifier));
 

@@ -7,7 +7,7 @@ namespace Siemens.Automation.UI.Controls.Grid
     public static class SessionMemoryHelper
     {
         /// <summary>The widths of the grid's columns, by their identifiers.</summary>
-        public static object CreateLayoutSessionState(Grid grid)
+        public static object CreateLayoutSessionState(IGrid grid)
         {
             var widths = new Dictionary<object, int>();
             foreach (Column column in grid.Columns)
@@ -19,7 +19,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         /// <summary>Gives the grid's columns the widths a session state holds; other columns keep theirs.</summary>
-        public static void ApplyLayoutSessionState(object sessionState, Grid grid)
+        public static void ApplyLayoutSessionState(object sessionState, IGrid grid)
         {
             if (grid == null || !(sessionState is Dictionary<object, int> widths))
                 return;

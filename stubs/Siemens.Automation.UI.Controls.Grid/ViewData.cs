@@ -135,6 +135,9 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public virtual bool IsRowCollapsed(object rowIdent) => false;
 
+        /// <summary>Whether the row has child rows and shows them.</summary>
+        public virtual bool IsRowExpanded(object rowIdent) => HasChildRow(rowIdent) && !IsRowCollapsed(rowIdent);
+
         public virtual void ExpandAllRows()
         {
         }
