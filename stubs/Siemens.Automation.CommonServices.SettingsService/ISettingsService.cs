@@ -14,5 +14,20 @@ namespace Siemens.Automation.CommonServices.SettingsService
         void SetValue<T>(string settingPath, T value);
         void AddSettingChangedEventHandler(string settingPath, EventHandler<SettingChangedEventArgs> handler);
         void RemoveSettingChangedEventHandler(string settingPath, EventHandler<SettingChangedEventArgs> handler);
+
+        /// <summary>Gives the setting its default value back.</summary>
+        void ResetSettings(string settingPath);
+
+        /// <summary>The settings below the node.</summary>
+        System.Collections.Generic.ICollection<ISettingInfo> GetAvailableSettings(string nodePath);
+
+        /// <summary>The value the setting has before one is set.</summary>
+        T GetDefaultValue<T>(string settingPath);
+
+        /// <summary>Whether a template of the name describes settings.</summary>
+        bool TemplateExists(string templateName);
+
+        /// <summary>The template of the name.</summary>
+        ISettingTemplateInfo GetTemplateInfo(string templateName);
     }
 }

@@ -89,6 +89,59 @@ namespace Siemens.Automation.CommonServices.SettingsService
             }
         }
 
+        /// <summary>Gives the setting its default value back (none: the templates are not here) and tells the handlers of the path.</summary>
+        public void ResetSettings(string settingPath)
+        {
+            EventHandler<SettingChangedEventArgs> handler;
+            lock (m_Values)
+            {
+                if (!m_Values.ContainsKey(settingPath))
+                {
+                    return;
+                }
+                m_Values[settingPath] = null;
+                m_Handlers.TryGetValue(settingPath, out handler);
+            }
+            handler?.Invoke(this, new SettingChangedEventArgs { NewState = new SettingState(null) });
+        }
+
+        /// <summary>The settings whose paths lie below the node.</summary>
+        public ICollection<ISettingInfo> GetAvailableSettings(string nodePath)
+        {
+            string prefix = nodePath.TrimEnd('/') + "/";
+            lock (m_Values)
+            {
+                return m_Values.Keys.Where(path => path.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
+                    .Select(path => (ISettingInfo)new SettingInfo(path)).ToList();
+            }
+        }
+
+        /// <summary>The default of the type: the templates that give settings their defaults are not here.</summary>
+        public T GetDefaultValue<T>(string settingPath) => default(T);
+
+        /// <summary>No template is here.</summary>
+        public bool TemplateExists(string templateName) => false;
+
+        /// <summary>No template is here: refused.</summary>
+        public ISettingTemplateInfo GetTemplateInfo(string templateName)
+        {
+            throw new SettingsServiceException();
+        }
+
+        private sealed class SettingInfo : ISettingInfo
+        {
+            public SettingInfo(string id)
+            {
+                Id = id;
+            }
+
+            public string Id { get; }
+
+            public string Name => Id.Substring(Id.LastIndexOf('/') + 1);
+
+            public SettingType Type => SettingType.String;
+        }
+
         public IWorkingContext WorkingContext { get; private set; }
 
         public string ClassName => GetType().FullName;
