@@ -330,5 +330,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         IEC_FBD = 315,
         // The language of a data block of the ECPLC technology (the data block properties name it).
         ECPLC = 316,
+        // The languages of the quality-coded (Hongkong) blocks, standard and fail-safe, on which the call handling
+        // prohibits instances.
+        eHongkong = 317,
+        eHongkongF = 318,
     }
 }
