@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 			// parent string, with the character selected by the position operand.
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realSrcIdent = (realSrcIdent as ISimaticStorage).GetTempParentIdent();
+				realSrcIdent = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions.IdentFactoryExtensions.GetTempParentIdent(identManager.IdentFactory, (realSrcIdent as ISimaticStorage));
 			}
 			return helper.Generates(m_Operator, dstIdent, realSrcIdent, posOperand);
 		}

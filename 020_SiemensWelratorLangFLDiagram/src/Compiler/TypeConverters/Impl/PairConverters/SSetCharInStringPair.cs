@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 			// writes at the position operand.
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realDstIdent = (dstIdent as ISimaticStorage).GetTempParentIdent();
+				realDstIdent = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions.IdentFactoryExtensions.GetTempParentIdent(identManager.IdentFactory, (dstIdent as ISimaticStorage));
 			}
 			return helper.Generates(m_Operator, realDstIdent, srcIdent, posOperand);
 		}

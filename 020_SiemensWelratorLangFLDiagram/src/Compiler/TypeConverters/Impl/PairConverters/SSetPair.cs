@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 			ISimaticStorage welratorStorage = realDestIdent as ISimaticStorage;
 			if (null != welratorStorage && welratorStorage.IsStringChar)
 			{
-				realDestIdent = (dstIdent as ISimaticStorage).GetTempParentIdent();
+				realDestIdent = Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Util.Extensions.IdentFactoryExtensions.GetTempParentIdent(identManager.IdentFactory, (dstIdent as ISimaticStorage));
 			}
 			return helper.Generates(m_Operator, realDestIdent, srcIdent, posOperand);
 		}
