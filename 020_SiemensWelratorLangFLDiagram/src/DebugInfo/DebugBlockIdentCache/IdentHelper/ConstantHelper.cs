@@ -14,7 +14,7 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Globalization;
-using IStringUtilities = Siemens.Welrator.PlcLanguages.BlockLogic.IStringUtilities;
+using IStringUtilities = Siemens.Welrator.PlcLanguages.BlockLogic._Utilties.IStringUtilities;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHelper
 {
