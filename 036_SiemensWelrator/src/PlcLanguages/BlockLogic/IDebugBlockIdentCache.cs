@@ -14,5 +14,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         string IdentXml { get; set; }
 
         void Reset();
+
+        /// <summary>Starts a use of the cache; the cookie ends it.</summary>
+        IDebugBlockIdentCacheCookie Register();
     }
 }
