@@ -90,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
             bool hasChildRow = grid.GridData.HasChildRow(selectedRowId);
             // Left and Right act only when the reference cell is in the first column, so other
             // cells keep the grid's default arrow handling.
-            string columnIdentifier = grid.Columns[0].Identifier;
+            string columnIdentifier = (string)grid.Columns[0].Identifier;
             bool isFocused = false;
             if (grid.ReferenceCell != null)
             {

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         }
 
         /// <summary>The element's command aimed at the logic of the editor.</summary>
-        public static ICommand CreateInsertCommand(this IGuiElementNode node, BlockEditorControlBase controlBase)
+        public static ICommand CreateInsertCommand(this IGuiElementNode node, IBlockEditorControlBase controlBase)
         {
             if (controlBase == null)
             {
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         }
 
         /// <summary>Inserts the element into the editor's block, through the editor's command processor.</summary>
-        public static void SendInsertItemCommand(this IGuiElementNode node, BlockEditorControlBase controlBase)
+        public static void SendInsertItemCommand(this IGuiElementNode node, IBlockEditorControlBase controlBase)
         {
             ICommand command = node.CreateInsertCommand(controlBase);
             controlBase.CommandProcessor.Execute(command);
