@@ -19,6 +19,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Impl;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CrossRefLocation = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
 {
@@ -80,7 +81,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return CreateCallPartIdent(calleeName, blockParameterInfos, blockInterfaceLocation, typeOpreandLocation);
         }
         #endregion
-        private ICallPartIdentInfo CreateCallPartIdent(string calleeName, IList<IBlockParameterInfo> blockParameterInfos, IIdentXRefLocation typeOpreandLocation, IIdentXRefLocation blockInterfaceLocation)
+        private ICallPartIdentInfo CreateCallPartIdent(string calleeName, IList<IBlockParameterInfo> blockParameterInfos, CrossRefLocation typeOpreandLocation, CrossRefLocation blockInterfaceLocation)
         {
             ICodeBlock foundBlock = FindCodeBlockBLByName(calleeName);
             // no existing code block found
@@ -94,7 +95,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return CreateIdentsForExistingCodeBlock(typeOpreandLocation, blockInterfaceLocation, foundBlock, blockParameterInfos);
         }
 
-        private ICallPartIdentInfo CreateCallPartIdent(string calleeName, IEnumerable<ICallParameterInfo> callParameterInfos, IIdentXRefLocation typeOpreandLocation, IIdentXRefLocation blockInterfaceLocation)
+        private ICallPartIdentInfo CreateCallPartIdent(string calleeName, IEnumerable<ICallParameterInfo> callParameterInfos, CrossRefLocation typeOpreandLocation, CrossRefLocation blockInterfaceLocation)
         {
             var foundBlock = FindCodeBlockBLByName(calleeName);
            
@@ -113,7 +114,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return CreateIdentsForNonExistingBlock(typeOpreandLocation, blockInterfaceLocation, calleeName, blockParameterInfos);
         }
 
-        private ICallPartIdentInfo CreateIdentsForExistingCodeBlock(IIdentXRefLocation typeOpreandLocation, IIdentXRefLocation blockInterfaceLocation, ICodeBlock foundBlock, IEnumerable<ICallParameterInfo> callParameterInfos)
+        private ICallPartIdentInfo CreateIdentsForExistingCodeBlock(CrossRefLocation typeOpreandLocation, CrossRefLocation blockInterfaceLocation, ICodeBlock foundBlock, IEnumerable<ICallParameterInfo> callParameterInfos)
         {
             // A null type operand ends this path with null, so the caller switches to the
             // placeholder path.
@@ -136,7 +137,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return new CallPartIdentInfo(typeOperand, blockInterfaceIdent);
         }
 
-        private ICallPartIdentInfo CreateIdentsForNonExistingBlock(IIdentXRefLocation typeOpreandLocation, IIdentXRefLocation blockInterfaceLocation, string calleeName, IEnumerable<IBlockParameterInfo>blockParameterInfos)
+        private ICallPartIdentInfo CreateIdentsForNonExistingBlock(CrossRefLocation typeOpreandLocation, CrossRefLocation blockInterfaceLocation, string calleeName, IEnumerable<IBlockParameterInfo>blockParameterInfos)
         {
             //Note: in FLD only FC can be called
             var trefOfNotfoundCodeBlock = GetTRefForNotExistingCodeBlock(calleeName, BlockClass.NONFLASH_INTERFACE);
@@ -156,7 +157,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return new CallPartIdentInfo(typeOperand, blockInterfaceIdent);
         }
 
-        private ICallPartIdentInfo CreateIdentsForExistingCodeBlock(IIdentXRefLocation typeOpreandLocation, IIdentXRefLocation blockInterfaceLocation, ICodeBlock foundBlock, IList<IBlockParameterInfo>blockParameterInfos)
+        private ICallPartIdentInfo CreateIdentsForExistingCodeBlock(CrossRefLocation typeOpreandLocation, CrossRefLocation blockInterfaceLocation, ICodeBlock foundBlock, IList<IBlockParameterInfo>blockParameterInfos)
         {
             var typeOperand = CreateTypeOperand(typeOpreandLocation, foundBlock);
             if (typeOperand == null)
@@ -184,17 +185,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return blockTemplate;
         }
 
-        private ITypeOperand CreateTypeOperand(IIdentXRefLocation typeOpreandLocation, ICodeBlock existingBlock)
+        private ITypeOperand CreateTypeOperand(CrossRefLocation typeOpreandLocation, ICodeBlock existingBlock)
         {
             return m_IdentManager.IdentFactory.CreateTypeOperand(typeOpreandLocation, existingBlock.CoreObject);
         }
 
-        private IBlockInterfaceInfo CreateBlockInterfaceInfoIdent(IIdentXRefLocation blockInterfaceLocation, ITypeOperand typeOperand)
+        private IBlockInterfaceInfo CreateBlockInterfaceInfoIdent(CrossRefLocation blockInterfaceLocation, ITypeOperand typeOperand)
         {
             return m_IdentManager.IdentFactory.CreateBlockInterfaceInfo(blockInterfaceLocation, typeOperand.RefId);
         }
 
-        private IBlockInterfaceInfo CreateBlockInterfaceInfoIdent(IIdentXRefLocation blockInterfaceLocation, BlockClass blockType, IEnumerable<IBlockParameterInfo> blockParameterInfos, ICodeBlockOperand codeBlockOperand)
+        private IBlockInterfaceInfo CreateBlockInterfaceInfoIdent(CrossRefLocation blockInterfaceLocation, BlockClass blockType, IEnumerable<IBlockParameterInfo> blockParameterInfos, ICodeBlockOperand codeBlockOperand)
         {
             var blockInterfaceCreator = GetBlockInterfaceCreator();
             // The trailing 0 is passed through unchanged. A null creation result gives a null
@@ -238,7 +239,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return CodeBlockTRefsOfTarget.GetAllTextualReferencesForCodeBlocksOnTarget(block.ControllerTarget);
         }
 
-        private ICodeBlockOperand CreateCodeBlockOperand(IIdentXRefLocation crossReference, Automation.ObjectFrame.ICoreObject codeBlock)
+        private ICodeBlockOperand CreateCodeBlockOperand(CrossRefLocation crossReference, Automation.ObjectFrame.ICoreObject codeBlock)
         {
             var blockInterfaceCreator = GetBlockInterfaceCreator();
             var codeBlockOperand = blockInterfaceCreator.CreateCodeBlockOperand(crossReference, codeBlock);
@@ -335,7 +336,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             }
         }
 
-        private ICallPartIdentInfo CreateIdentsUsingTypeOperand(ITypeOperand typeOperand, IIdentXRefLocation blockInterfaceLocation, IEnumerable<IBlockParameterInfo> blockParameterInfos)
+        private ICallPartIdentInfo CreateIdentsUsingTypeOperand(ITypeOperand typeOperand, CrossRefLocation blockInterfaceLocation, IEnumerable<IBlockParameterInfo> blockParameterInfos)
         {
             // The as-cast yields null when the type operand is not a code block operand, and that
             // null is passed on to the interface creator.
