@@ -74,6 +74,34 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
                 && version.EndsWith(c_ExtraVersionSuffix, StringComparison.Ordinal);
         }
 
+        /// <summary>Orders display versions ("V1.0") by their numbers; a version marked as not installed sorts by its number too.</summary>
+        public static int CompareVersions(string version1, string version2)
+        {
+            return Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager.CompareDisplayVersions(
+                StripExtraVersion(version1), StripExtraVersion(version2));
+        }
+
+        private static string StripExtraVersion(string version)
+        {
+            return IsExtraVersion(version) ? version.Substring(c_ExtraVersionPrefix.Length, version.Length - c_ExtraVersionPrefix.Length - c_ExtraVersionSuffix.Length) : version;
+        }
+
+        /// <summary>
+        /// The keys of the lines from the top down to this line (an element's identifier, a folder's name resource id),
+        /// by which the browser finds the line again.
+        /// </summary>
+        public string[] NavigationPath
+        {
+            get
+            {
+                string[] parentPath = Parent != null ? Parent.NavigationPath : new string[0];
+                string[] path = new string[parentPath.Length + 1];
+                parentPath.CopyTo(path, 0);
+                path[parentPath.Length] = Node is IGuiElementNode element ? element.GetIdentifier() : NameResId;
+                return path;
+            }
+        }
+
         /// <summary>Adds a version to the offered ones; a version already offered is not added again.</summary>
         public void AddVersion(string version)
         {
