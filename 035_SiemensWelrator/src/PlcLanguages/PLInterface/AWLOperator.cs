@@ -1360,5 +1360,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         EXCLUSIVE_OR_NOT_BRACKET_OPEN = XN_BRACKET,
         AND_NOT_BRACKET_OPEN = AN_BRACKET,
         OR_NOT_BRACKET_OPEN = ON_BRACKET,
+        // The call of a system block that the STL debug information looks at like CALL (the FLD debug info names it).
+        CALLSP = 1414,
     }
 }

@@ -184,9 +184,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.TreeWrapperV12_0
                             DebugInformationSTLClassicV12_0.LookAtPoint look = diStl.GetLookAtPointStatus();
                             if (look == null)
                             {
-                                if (AwlStatement != null && (AwlStatement.Operation == AwlOperation.CALL ||
-                                                              AwlStatement.Operation == AwlOperation.CALLSP ||
-                                                              AwlStatement.Operation == AwlOperation.CLR))
+                                if (AwlStatement != null && (AwlStatement.Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.CALL ||
+                                                              AwlStatement.Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.CALLSP ||
+                                                              AwlStatement.Operation == Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.CLR))
                                 {
                                     look = diStl.GetLookAtPointJump();
                                     if (look == null)
