@@ -205,17 +205,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
 
 
             // get reference
-            FldNetUpdate.CREFAndLREFUpdate.ConnectionState conState = parameterCon.GetConnectionState();
+            CREFAndLREFUpdate.ConnectionState conState = parameterCon.GetConnectionState();
 
             // Only two wirings are accepted once the operand is placed: a short wire to a
             // reference, where the wire's first reference is used, or a contact or coil whose
             // operand sits on the wire leaving its ENO pin. Any other state throws.
-            if (FldNetUpdate.CREFAndLREFUpdate.ConnectionStateHelper.IsConnectedToShortWireAndReference(conState))
+            if (CREFAndLREFUpdate.ConnectionStateHelper.IsConnectedToShortWireAndReference(conState))
             {
                 reference = parameterCon.Wire.AccessHelper.GetReferences().First<NetWrapper.Interface.IFLDNetUpdateReference>();
             }
-            else if (FldNetUpdate.CREFAndLREFUpdate.ConnectionStateHelper.IsConnectedToShortWireAndContactAndOperandOnly(conState) ||
-                (conState == FldNetUpdate.CREFAndLREFUpdate.ConnectionState.OnlyOneCoil))
+            else if (CREFAndLREFUpdate.ConnectionStateHelper.IsConnectedToShortWireAndContactAndOperandOnly(conState) ||
+                (conState == CREFAndLREFUpdate.ConnectionState.OnlyOneCoil))
             {
                 // For a contact or single coil, the operand reference hangs on the ENO connection
                 // of the part at the far end of the wire, not on the parameter's own wire.
