@@ -17,6 +17,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         System.DateTime CompileTime { get; set; }
 
+        /// <summary>The length of the block's compiled code (MC7) as the binary's header gives it.</summary>
+        int MC7Length { get; }
+
         /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
         bool SetBinaryData(byte[] loadableBinary);
     }
