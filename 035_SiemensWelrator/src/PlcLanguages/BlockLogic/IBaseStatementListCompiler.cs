@@ -10,6 +10,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         int StatementCount { get; }
 
+        /// <summary>The UId for a next statement of the list.</summary>
+        int GetNextStatementUID();
+
         bool GetXml(XmlWriter writer);
 
         string GetXml();
