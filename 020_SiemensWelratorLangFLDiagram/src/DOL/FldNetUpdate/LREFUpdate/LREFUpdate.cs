@@ -616,6 +616,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
         /// the beginning. This keeps non-parameter pins on the same side of the parameter block. It
         /// always returns true.
         /// </summary>
+        private PinNames[] GetKnownNoneParameterPinNames()
+        {
+            // EN and ENO are the pins of a library box that no library parameter stands for.
+            return new[] { PinNames.EN, PinNames.ENO };
+        }
+
         private bool CheckNonParameterConnectionForUpdate(UpdateLREFVersionData updateLREFVersionData, IFLDNetUpdatePartConnection oldConnection)
         {
             bool result = true;
