@@ -611,17 +611,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             return result;
         }
 
-        /// <summary>
-        /// The last connection of the old part goes to the end of the new part and all others to
-        /// the beginning. This keeps non-parameter pins on the same side of the parameter block. It
-        /// always returns true.
-        /// </summary>
         private PinNames[] GetKnownNoneParameterPinNames()
         {
             // EN and ENO are the pins of a library box that no library parameter stands for.
             return new[] { PinNames.EN, PinNames.ENO };
         }
 
+        /// <summary>
+        /// The last connection of the old part goes to the end of the new part and all others to
+        /// the beginning. This keeps non-parameter pins on the same side of the parameter block. It
+        /// always returns true.
+        /// </summary>
         private bool CheckNonParameterConnectionForUpdate(UpdateLREFVersionData updateLREFVersionData, IFLDNetUpdatePartConnection oldConnection)
         {
             bool result = true;
