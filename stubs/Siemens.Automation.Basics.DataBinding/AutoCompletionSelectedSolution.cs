@@ -19,6 +19,9 @@ namespace Siemens.Automation.Basics.DataBinding
 
         public ISelectedSolutionListener SolutionListener { get; }
 
+        /// <summary>Raised after a chosen solution was written into the box.</summary>
+        public event System.EventHandler SolutionSelected;
+
         public virtual void SetSolution(object value)
         {
             if (m_Control == null)
@@ -30,6 +33,7 @@ namespace Siemens.Automation.Basics.DataBinding
                 : value?.ToString();
             m_Control.Text = text ?? string.Empty;
             m_Control.SelectionStart = m_Control.Text.Length;
+            SolutionSelected?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }

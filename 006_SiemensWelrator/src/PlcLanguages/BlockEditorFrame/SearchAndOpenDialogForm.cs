@@ -51,7 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 
 			m_AutoCompletionSolutionProvider = solutionProvider;
 
-			m_SelectedSolution = new Services.SearchAndOpen.SearchAndOpenSelectedSolution(m_TxtInput, new Services.AutoCompletion.SolutionTypeConverter());
+			m_SelectedSolution = new Services.SearchAndOpen.SearchAndOpenSelectedSolution(m_TxtInput, new Services.AutoCompletion.SolutionTypeConverter(), null);
 			m_SelectedSolution.SolutionSelected += SelectedSolution_SolutionSelected;
 
 			AutoCompletionSupportFactory.CreateForControl(m_TxtInput, m_AutoCompletionSolutionProvider, m_SelectedSolution);
