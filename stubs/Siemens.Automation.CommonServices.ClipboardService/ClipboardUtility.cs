@@ -75,12 +75,16 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
             public object GetReadOnlyFormatter(Type formatterType) => m_Formatters.TryGetValue(formatterType, out object formatter) ? formatter : null;
 
+            public System.Windows.Forms.IDataObject SharedDataObject { get; private set; } = new System.Windows.Forms.DataObject();
+
             public IFormatterCache Detach()
             {
                 var detached = new Formatters();
                 foreach (var pair in m_Formatters)
                     detached.m_Formatters.Add(pair.Key, pair.Value);
                 m_Formatters.Clear();
+                detached.SharedDataObject = SharedDataObject;
+                SharedDataObject = new System.Windows.Forms.DataObject();
                 return detached;
             }
         }

@@ -8,5 +8,7 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         object GetWritableFormatter(System.Type formatterType);
         /// <summary>Gives the formatters and leaves this cache empty.</summary>
         IFormatterCache Detach();
+        /// <summary>The data object that goes with the formatters of the copy (more data by type may be put on it).</summary>
+        System.Windows.Forms.IDataObject SharedDataObject { get; }
     }
 }

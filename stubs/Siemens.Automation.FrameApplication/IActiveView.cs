@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IActiveView
     {
+        /// <summary>Raised when another view became the active one.</summary>
+        event ActiveViewChangedEventHandler ActiveViewChanged;
     }
 }
