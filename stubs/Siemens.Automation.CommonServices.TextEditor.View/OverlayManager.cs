@@ -35,9 +35,23 @@ namespace Siemens.Automation.CommonServices.TextEditor.View
             m_Overlays.Remove(overlay);
         }
 
-        public IList<OverlayBase> GetAllOverlays()
+        /// <summary>The overlays, in the order added (a copy).</summary>
+        public List<OverlayBase> GetAllOverlays()
         {
-            return m_Overlays.AsReadOnly();
+            return new List<OverlayBase>(m_Overlays);
+        }
+
+        /// <summary>The area of the first overlay of the type named (e.g. "CommentOverlay"); empty when there is none.</summary>
+        public System.Drawing.Rectangle GetOverlayRectByName(string overlayTypeName)
+        {
+            foreach (OverlayBase overlay in m_Overlays)
+            {
+                if (overlay.GetType().Name == overlayTypeName)
+                {
+                    return new System.Drawing.Rectangle(overlay.LeftPX, overlay.TopPX, overlay.WidthPX, overlay.HeightPX);
+                }
+            }
+            return System.Drawing.Rectangle.Empty;
         }
 
         /// <summary>The width the overlays need: the right edge of the farthest visible one.</summary>
