@@ -408,7 +408,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
 
             // Function blocks, functions and source global DBs open directly; other global DBs
             // open their source block with the DB as instance context.
-            switch (blockSet.BlockType)
+            switch (blockSet.BlockType.ToBlockClass())
             {
                 case BlockClass.SourceGlobalDB:
                 case BlockClass.FunctionBlock:
