@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                 (this.m_DatablockType == DatablockType.Unknown || AttributeSetFilters.GeneralDataBlockSourceData.Type.Is(this.m_DatablockType));
 
             var ofTypeRule =
-                (this.m_OfType == BlockClass.Unknown || AttributeSetFilters.GeneralDataBlockSourceData.OfType.Is(this.m_OfType));
+                (this.m_OfType == BlockClass.Unknown || AttributeSetFilters.GeneralDataBlockSourceData.OfType.Is(this.m_OfType.ToBlockType()));
 
             // Names are compared case-sensitively, unlike the name and address filters, which
             // ignore case.
