@@ -67,7 +67,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
         public IFilterBehaviour Build(FinishingBehaviour behaviour = FinishingBehaviour.Adopt)
         {
             var typeRule =
-                (this.m_DatablockType == DatablockType.Unknown || AttributeSetFilters.GeneralDataBlockSourceData.Type.Is(this.m_DatablockType));
+                (this.m_DatablockType == DatablockType.Unknown || AttributeSetFilters.GeneralDataBlockSourceData.Type.Is(this.m_DatablockType.ToModelDatablockType()));
 
             var ofTypeRule =
                 (this.m_OfType == BlockClass.Unknown || AttributeSetFilters.GeneralDataBlockSourceData.OfType.Is(this.m_OfType.ToBlockType()));
