@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities
 {

@@ -1,4 +1,5 @@
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
 {

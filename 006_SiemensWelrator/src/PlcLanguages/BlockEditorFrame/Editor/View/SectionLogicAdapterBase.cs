@@ -13,6 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.PlcLanguages.Utilities;
+    using Siemens.Automation.Basics;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

@@ -4,6 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.MonitoringStru
 	using System.Linq;
 	using Siemens.Automation.FrameApplication;
 	using Siemens.Welrator.PlcLanguages.Utilities;
+	using Siemens.Automation.Basics;
 
 	/// <summary>
 	/// Wraps the first open tool window with a given id and exposes services from its view; derived

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching
 {

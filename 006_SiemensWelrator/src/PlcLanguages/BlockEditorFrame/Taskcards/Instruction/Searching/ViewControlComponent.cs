@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Searching;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching
 {

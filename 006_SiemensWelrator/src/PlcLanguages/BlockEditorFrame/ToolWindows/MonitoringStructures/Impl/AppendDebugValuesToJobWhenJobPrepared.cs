@@ -3,6 +3,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.Online;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 using System;
 

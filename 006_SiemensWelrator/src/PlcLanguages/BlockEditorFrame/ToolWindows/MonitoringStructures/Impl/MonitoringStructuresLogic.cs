@@ -4,6 +4,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.MonitoringStructur
 using Siemens.Welrator.PlcLanguages.LanguageStructures;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl
 {

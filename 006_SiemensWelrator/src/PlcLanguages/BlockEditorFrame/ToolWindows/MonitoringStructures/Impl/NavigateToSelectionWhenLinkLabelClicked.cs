@@ -2,6 +2,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringS
 
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 
 using System;
 
