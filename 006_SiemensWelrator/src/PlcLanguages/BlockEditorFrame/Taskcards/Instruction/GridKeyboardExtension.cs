@@ -4,6 +4,7 @@ using Siemens.Automation.DomainServices.DomainGrid;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.Basics;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
