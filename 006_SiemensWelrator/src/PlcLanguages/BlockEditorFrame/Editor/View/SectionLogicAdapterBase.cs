@@ -450,7 +450,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
             // Direct writes are delivered immediately and are treated as normal edits by the
             // handler.
-            ISubscription<int> subscription = notifier.SubscribeForCompileUnit<int>(
+            ISubscription<int> subscription = notifier.SubscribeForCompileUnit(
                 NotificationType.Write,
                 CompileUnitChangeTypes.Code | CompileUnitChangeTypes.Properties | CompileUnitChangeTypes.AnnotationProperties,
                 m_CompileUnit.RefID,
@@ -460,7 +460,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
             // UpdateBL notifications are delivered delayed, and the handler passes them on as
             // undo/redo changes.
-            subscription = notifier.SubscribeForCompileUnit<int>(
+            subscription = notifier.SubscribeForCompileUnit(
                 NotificationType.UpdateBL,
                 CompileUnitChangeTypes.Code | CompileUnitChangeTypes.Properties | CompileUnitChangeTypes.AnnotationProperties,
                 m_CompileUnit.RefID,
