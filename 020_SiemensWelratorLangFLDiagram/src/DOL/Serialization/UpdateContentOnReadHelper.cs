@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization
         {
             if(m_Szenario!= FLDNetSerialization.Interface.SerializationSzenario.Openness)
             {
-                CheckUnconnectedConnections check = new CheckUnconnectedConnections(Net, true);
+                var check = new DOL.Check.CheckUnconnectedConnections(Net, true);
                 CheckUnconnectedConnectionsResult result = check.Check();
                 return result.ErrorExists();
             }

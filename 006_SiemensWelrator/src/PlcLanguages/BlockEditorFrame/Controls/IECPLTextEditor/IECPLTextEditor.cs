@@ -486,7 +486,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         IEnumerable<DebugInfoAccessMode> debugInfoAccessModes = GetDebugInfoAccessModes(iPLINode.UId);
                         foreach (DebugInfoAccessMode item in debugInfoAccessModes)
                         {
-                            list.Add(new DebugInfo(item));
+                            list.Add(new DebugSupport.DebugInfo(item));
                         }
                         ITEDebugElement value = new DebugElement(iTEAbsolutInfoNode.Ident, new DebugItem(iPLINode, iTEAbsolutInfoNode.Ident.RefId, iPLINode.UId, list), null);
                         dictionary.Add(iPLINode.VisibleLineNumber, value);
@@ -526,7 +526,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         IEnumerable<DebugInfoAccessMode> debugInfoAccessModes = GetDebugInfoAccessModes(iPLINode.UId);
                         foreach (DebugInfoAccessMode item in debugInfoAccessModes)
                         {
-                            list2.Add(new DebugInfo(item));
+                            list2.Add(new DebugSupport.DebugInfo(item));
                         }
                         ITEDebugElement item2 = new DebugElement(iTEAbsolutInfoNode.Ident, new DebugItem(iPLINode, iTEAbsolutInfoNode.Ident.RefId, iPLINode.UId, list2), null);
                         list.Add(item2);

@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateMapper
             m_InstanceNameToClassFactory.Add("LowerUpperBoundGate", (family, gateType) => { return new LowerUpperBoundGate(family, gateType); });
             // The key "Gate" lets callers ask for the generic element by name, the same class used
             // as the fallback when a factory returns null.
-            m_InstanceNameToClassFactory.Add("Gate", (family, gateType) => { return new Gate(family, gateType); });
+            m_InstanceNameToClassFactory.Add("Gate", (family, gateType) => { return new DOL.Gates.Gate(family, gateType); });
         }
 
         /// <summary>

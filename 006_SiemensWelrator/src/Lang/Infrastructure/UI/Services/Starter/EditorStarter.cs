@@ -861,7 +861,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.UI.Services.Starter
 			IEditorAdaptionSession editorAdaptionSession = new EditorAdaptionSession();
 			editorServices.AddLanguageService(editorAdaptionSession);
 
-			Editor editor = new Editor(
+			var editor = new Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic.Editor(
 				coreObject,
 				coreObjectOrigin,
 				workingContext,
