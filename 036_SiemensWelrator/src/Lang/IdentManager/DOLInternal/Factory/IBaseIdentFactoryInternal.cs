@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory {
             ParameterArea dbArea,
             Types.DOLExternal.TypeSystem.TypeClass accessedType,
             AccessModifier modifier,
-            bool isByteBoolAccess);
+            bool isByteBoolAccess = false);
 
         /// <summary>
         /// Factory method to create trigger ident for global bytes
