@@ -18,7 +18,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <param name="operandType"></param>
 		/// <param name="operandRange"></param>
 		/// <returns></returns>
-		Format GetDefaultFormat(TypeClass operandType, OperandRange operandRange);
+		Format GetDefaultFormat(TypeClass operandType, OperandRange operandRange = default(OperandRange));
 
 		/// <summary>
 		/// Get possible formats for a specific operand type and range (e.g. variable or address).
@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <param name="operandType"></param>
 		/// <param name="operandRange"></param>
 		/// <returns></returns>
-		System.Collections.Generic.IList<Format> GetPossibleFormatList(TypeClass operandType, OperandRange operandRange);
+		System.Collections.Generic.IList<Format> GetPossibleFormatList(TypeClass operandType, OperandRange operandRange = default(OperandRange));
 
 		/// <summary>
 		/// Get the the default format's parameter for the content style formatting selected by an operand type and range.
