@@ -64,13 +64,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
             case ICallPart call:
               if (networkElementUIds.TryGetValue(call, out var callUId))
               {
-                newWire.AddConnectionToCallPartParameter(partConnection.PinName, callUId);
+                newWire.AddConnectionToCallPartParameter(partConnection.PinName, callUId, 0);
               }
               break;
             default:
               if (networkElementUIds.TryGetValue(partConnection.Part, out var partUId))
               {
-                newWire.AddConnectionToPart(partConnection.PinName, partUId);
+                newWire.AddConnectionToPart(partConnection.PinName, partUId, 0);
               }
               break;
           }
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
           break;
         case IOpenBranchWireConnection _:
           // Open branches are not in the UId map; they use the fixed "Openbranch" pin with UId 0.
-          newWire.AddConnectionToPart("Openbranch", 0);
+          newWire.AddConnectionToPart("Openbranch", 0, 0);
           break;
       }
     }
