@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
         TypeClass TypeFromIdentForSyntaxCheck(
             DOLExternalIdent.IIdent iid,
             bool isPlusTarget,
-            PLInterface.GateCheckExceptionRule gateException);
+            PLInterface.GateCheckExceptionRule gateException = PLInterface.GateCheckExceptionRule.None);
 
         bool IsFBParaStatAccess(DOLExternalIdent.IInterfaceAccess interfaceAccess);
 
