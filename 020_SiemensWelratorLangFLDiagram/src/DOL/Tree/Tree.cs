@@ -417,7 +417,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
             }
             // Only the first label of the net is used. It gets a new statement UID and is attached
             // to the first statement.
-            uint statementWithLabelId = fragment.Compiler.GetNextStatementUID();
+            int statementWithLabelId = fragment.Compiler.GetNextStatementUID();
             IIdent networkLabelIdent = Net.Labels.Values.First<IFLDLabel>().Ident;
             statementWithLabel.Label = Net.Dependency.BlockLogicExtractionInterface.CreateAwlReference(statementWithLabelId, networkLabelIdent);
             if (Net != null && Net.DebugUnitInformationCreator is IDebugInformationCreatorFLDClassicCompiler)
