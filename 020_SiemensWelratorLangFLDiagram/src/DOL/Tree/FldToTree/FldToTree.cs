@@ -729,13 +729,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.FldToTree
                 if (numSons == 1)
                 {
                     // first son is a possible SETBOX node or a leaf
-                    if (!compareNode.IsSetBoxNodeOrLeaf)
+                    if (!compareNode.IsSetBoxNodeOrLeaf())
                     {
                         return false;
                     }
                 }
-                else if (compareNode.IsSetNode
-                    || compareNode.IsSetLeaf
+                else if (compareNode.IsSetNode()
+                    || compareNode.IsSetLeaf()
                     || compareNode.FamilyType == FamilyType.Compare
                     || compareNode.FamilyType == FamilyType.TriggerBox
                     || compareNode.FamilyType == FamilyType.TriggerContact)
@@ -998,7 +998,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.FldToTree
 
         private void InsertAndForWire(IFLDNode wireNode, IFLDNode sonNode)
         {
-            IFLDNode replacementNode = GetInsertedAnd(sonNode, sonNode.IsSetBox);
+            IFLDNode replacementNode = GetInsertedAnd(sonNode, sonNode.IsSetBox());
             if (replacementNode.Wire != null)
             {
                 replacementNode.AddFldPart(replacementNode.Wire, true);
