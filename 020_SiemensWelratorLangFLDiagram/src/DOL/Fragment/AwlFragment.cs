@@ -412,7 +412,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
             }
             else if (!c.Wire.Powerline)
             {
-                if (c.Part.GateFacade.FamilyFacade.FamilyType == GateTypeInternal.CALLCOND)
+                if (c.Part.GateFacade.GateType == GateTypeInternal.CALLCOND)
                 {
                     // Conditional calls take their own operator, derived from the connection's
                     // negation, instead of AND/AND_NOT.
