@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
 
             var resolvedGlobalDataBlock = this.BlockLookup.FindBlockByAddress(
                     context.ControllerTarget,
-                    globalDataBlockSetDscending.OfType,
+                    globalDataBlockSetDscending.OfType.ToBlockClass(),
                     globalDataBlockSetDscending.OfNumber);
 
             // The stack ends with the innermost UDT type on top; that becomes the block and the
@@ -422,7 +422,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
                     {
                         var resolvedGlobaDataBlock = this.BlockLookup.FindBlockByAddress(
                             context.ControllerTarget,
-                            globalDataBlock.OfType,
+                            globalDataBlock.OfType.ToBlockClass(),
                             globalDataBlock.OfNumber);
 
                         if (resolvedGlobaDataBlock is not null)
