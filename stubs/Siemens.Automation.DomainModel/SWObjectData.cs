@@ -12,5 +12,8 @@ namespace Siemens.Automation.DomainModel
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsInstanceOf = Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf;
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId IsDerivedFrom = Siemens.Automation.ObjectFrame.CoreObject.IsDerivedFrom;
 
+        /// <summary>From a software object to the unit its unit element attributes name.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectData_IUnitElementAttributes_BaseUnitData = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(159788);
+
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainObject
 {
     public interface IDomainObjectRepository
     {
+        /// <summary>The domain object of the id given, as a T; null where there is none or it is no T.</summary>
+        T TryGet<T>(DomainEntityId entityId) where T : class;
     }
 }

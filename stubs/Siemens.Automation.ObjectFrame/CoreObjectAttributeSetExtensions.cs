@@ -37,6 +37,12 @@ namespace Siemens.Automation.ObjectFrame
             }
         }
 
+        /// <summary>The object's attribute set of the type given; created only where <paramref name="create"/> says so, else null where the object has none.</summary>
+        public static IAttributeSet TryGetAttributeSet(this ICoreObject coreObject, Type attributeSetType, bool create)
+        {
+            return coreObject.GetAttributeSet(attributeSetType, create);
+        }
+
         static Type FindSetType(string setName)
         {
             return setName == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(setName)).FirstOrDefault(t => t != null);

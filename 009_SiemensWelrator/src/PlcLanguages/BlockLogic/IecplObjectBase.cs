@@ -1888,6 +1888,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			get { return Siemens.Welrator.PlcLanguages.BlockLogic.PlcLibraryInfo.Create(CoreObject); }
 		}
 
+		public CompileNeededFor CompileState
+		{
+			get { return GeneralBlockSourceData.CompileArtifacts; }
+			set { CurrentChangeState = value.ToChangeState(); }
+		}
+
 		CompileArtefacts IBuildInfo.CompileState
 		{
 			get

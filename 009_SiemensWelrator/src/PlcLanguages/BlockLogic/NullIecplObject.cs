@@ -72,6 +72,8 @@ internal sealed class NullIecplObject : IIECPLObject, IBusinessLogicObject, ITar
 	/// </summary>
 	public IObjectState ObjectState => throw new NotImplementedException();
 
+	public Siemens.Welrator.Lang.Model.Blocks.CompileNeededFor CompileState { get => throw new InvalidOperationException("Object is deleted or invalid."); set => throw new InvalidOperationException("Object is deleted or invalid."); }
+
 	public bool IsKnowHowProtected => throw new InvalidOperationException("Object is deleted or invalid.");
 
 	public bool IsWriteProtected => throw new InvalidOperationException("Object is deleted or invalid.");

@@ -205,7 +205,7 @@ namespace Siemens.Welrator.Lang.Build.DAC
 		private ICollection<ISplMakeDependency> GetParentDependencies(ICoreObject coreObject)
 		{
 			List<ISplMakeDependency> dependencyInfos = new List<ISplMakeDependency>();
-			foreach (ICoreObject item in InterfaceModelHelper.EnumerateBlocksWhereInterfaceIsUsed(coreObject, includeLibBlocks: false, includeReferencedBlocks: true, includeUnknown: false, includeUnwritten: false))
+			foreach (ICoreObject item in InterfaceModelHelper.EnumerateBlocksWhereInterfaceIsUsed(coreObject, false, true, false, false))
 			{
 				UpdateDependencyInfo(item, dependencyInfos, SplMakeDependencyType.Structural);
 			}

@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
             m_IgnoreIdentsWithKnownState = new PEHashSet<int>();
 
-            m_OopPatcher = new Siemens.Welrator.Lang.Make.DOL.BlockPatcher.OopPatcher(this, IecplUtilitiesFacade.Instance, this);
+            m_OopPatcher = new Siemens.Welrator.Lang.Make.Support.BlockPatcher.OopPatcher(this, IecplUtilitiesFacade.Instance, this);
         }
 
         #region private properties

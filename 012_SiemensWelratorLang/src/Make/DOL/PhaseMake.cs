@@ -1177,7 +1177,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
       VelvoTroVersionInfo version = block.PLC.VersionInfo;
       // Already recoded for this target seed, so no VPLC binary is needed.
-      if (block.IsRecoded(version.TargetSeed))
+      if (RecodeUtility.IsRecoded(block, version.TargetSeed))
       {
         return false;
       }

@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
             Block.RemoveExpandoBlockAttribute("KHP_OutOfDate");
 
             IUpdateCompileInformation compileInformation = Block.GetLanguageService<IUpdateCompileInformation>();
-            compileInformation?.UpdateAttributesAfterCompile(doResetCompileInformation: false, recalcPublicProperties: true);
+            compileInformation?.UpdateAttributesAfterCompile(false, true);
 
             return CompileReturnValue.CompileCompletedOk;
         }
@@ -227,7 +227,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
         protected void LogMessage(string messageId, MessageCellParameters parameters = null, bool attachLocationNavigator = false)
         {
-            var message = FeedbackContext.Log("FeedbackBlocklogic", messageId, MakeContext.Log.DisplayStrategy, parameters, parentMessageCell: ParentMessageCell);
+            var message = FeedbackContext.Log("FeedbackBlocklogic", messageId, MakeContext.Log.DisplayStrategy, parameters, parentCell: ParentMessageCell);
             if (attachLocationNavigator)
                 message.LocationNavigator = new BlockLocationNavigator(Block);
         }

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
                     }
 
                     // Assure that immediatly after compile of the block the interface versions are valid for the LB
-                    Block.CacheLoadMemorySize(force: true);
+                    Block.CacheLoadMemorySize(true);
                 }
             }
 

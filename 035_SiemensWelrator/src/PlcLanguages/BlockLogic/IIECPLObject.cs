@@ -80,6 +80,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Siemens.Welrator.Lang.Blocks.DOLExternal.IBuildInfo BuildInfo { get; }
 
         /// <summary>
+        /// Gets or sets what of the block needs compiling (its compile artifacts).
+        /// </summary>
+        Siemens.Welrator.Lang.Model.Blocks.CompileNeededFor CompileState { get; set; }
+
+        /// <summary>
         /// Gets or sets the code page.
         /// </summary>
         string CodePage { get; set; }

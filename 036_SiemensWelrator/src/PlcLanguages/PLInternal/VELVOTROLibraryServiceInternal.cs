@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// Returns true and sets the out values for the first conflicting dependency found.
         /// </summary>
         bool GetFirstVersionConflictOfDependantElements(
-            ICoreObject controllerTarget, Guid typeGuid, Guid versionGuid, out string conflictingLdtName, out string neededDisplayVersion, string partName);
+            ICoreObject controllerTarget, Guid typeGuid, Guid versionGuid, out string conflictingLdtName, out string neededDisplayVersion, string partName = null);
 
         /// <summary>
         /// Returns the TypeOfCompiler names the code block is available for.

@@ -43,6 +43,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         IBusinessLogicObject GetBusinessLogicBlock(ICoreObject block);
 
+        T TryGetBlockBL<T>(ICoreObject block) where T : class, IBlockBase;
+
         string GetExtendedName(IIECPLObject iecplObject);
 
         bool IsClassicPLC(ICoreObject block);

@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
                 // becomes the new type.
                 LookupOption lookupOption = LookupOption.ForceProposalUsage | LookupOption.SuppressLeadingZeroCheck;
 
-                PLCLibraryElement plcLibraryElement = dataBlockBl.PLC.PlcLibrary.CopyToPlc(libraryElementVersionId, lookupOption);
+                VelvoTroLibElement plcLibraryElement = dataBlockBl.PLC.PlcLibrary.CopyToPlc(libraryElementVersionId, lookupOption);
                 
                 IIECPLObject libraryTypeBl = plcLibraryElement?.ConcretePart;
                 
@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
                 ICoreObject fbcObject = typeObject.GetLinkedObject(CodeBlockData.IsDerivedFrom);
                 // Text is built as "<author> V<version>", and the first message argument is left
                 // empty.
-                string version = PLCLibraryUtilities.GetVersionNo(fbcObject, withDeliveryVersion: false, withDecimalPlaces:false);
+                string version = PLCLibraryUtilities.GetVersionNo(fbcObject, false, false);
                 string author = fbcObject.GetCoreAttributes().Author;
                 
                 object[] message = { "", author + " V" + version };

@@ -317,7 +317,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection
 		{
 			IGeneralBlockSourceData attrGeneral = block.GetAttributeSet<IGeneralBlockSourceData>();
 			IMakeData attrMake = block.GetAttributeSet<IMakeData>();
-			ChangeState compileArtifacts = attrGeneral.CompileArtifacts;
+			ChangeState compileArtifacts = attrGeneral.CompileArtifacts.ToChangeState();
 			MakeLevel makeLevel = attrMake.Level;
 			InterfaceState interfaceState = attrMake.InterfaceState;
 			// A new or changed artifact with cleanup or pre-compile level and an unchanged

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.Basics.Collections.Generic;
+using Siemens.Automation.Basics.Extensions;
 
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.ProgUnit.Interfaces;

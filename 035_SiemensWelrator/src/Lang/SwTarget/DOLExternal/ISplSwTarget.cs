@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal
     /// Contains all informations to identify a current SwTarget.
     /// </summary>
     [PublicUse]
-    public interface ISplSwTarget : IDomainObject
+    public interface ISplSwTarget : IDomainObject, Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget.ISwTarget
     {
         /// <summary>
         /// Gets the name of the SwTarget.

@@ -195,6 +195,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         IBuildInfo IIECPLObject.BuildInfo { get { throw new NotSupportedException(); } }
         string IIECPLObject.CodePage { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
         IObjectState IIECPLObject.ObjectState { get { throw new NotSupportedException(); } }
+        Siemens.Welrator.Lang.Model.Blocks.CompileNeededFor IIECPLObject.CompileState { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
         bool IIECPLObject.IsKnowHowProtected { get { throw new NotSupportedException(); } }
         bool IIECPLObject.IsWriteProtected { get { throw new NotSupportedException(); } }
         bool IIECPLObject.IsReadOnly { get { throw new NotSupportedException(); } }

@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.SwTarget.DOLInternal.TargetService;
 using Siemens.Welrator.Lang.SwTarget.DOLInternal.TargetService.Notification;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Welrator.Lang.Build.DOL.TIA.DocumentBased;
 using Siemens.Welrator.Lang.Build.DOL.TIA.DocumentBased.LivePropagation;
 using Siemens.Welrator.PlcLanguages.Utilities;

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake
       if (iecplObject?.CoreObject == null)
         throw new ArgumentNullException(nameof(iecplObject));
 
-      var makeData = iecplObject.CoreObject.TryGetAttributeSet<IMakeData>();
+      var makeData = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.TryGetAttributeSet<IMakeData>(iecplObject.CoreObject);
 
       // An object with no make data has never been compiled, so it reports NotCompiled rather than
       // failing.

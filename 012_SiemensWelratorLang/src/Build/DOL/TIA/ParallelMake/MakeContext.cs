@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake
     void IMakeContextInternal.OnStartingCompile(VELVOTROInfo plcInfo)
     {
       var cpu = plcInfo.ControllerTarget;
-      var dlcLocater = new DlcLocater(cpu.GetWorkingContext());
+      var dlcLocater = new DlcLocater(Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetWorkingContext(cpu));
       var xrefDataBaseSynchronization = dlcLocater.LoadDlc<IXRefDataBaseSynchronization>(DlcIds.Iecpl.CrossRef.XRefDataBaseSynchronization);
       // The cross-reference synchronization handle is kept so that Dispose can turn it off again
       // at the end of the build.
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake
       var swUnitAccessibilityCheckService = swUnitAccessibilityCheckFactory.GetSplUnitService<ISplSwUnitAccessibilityCheck>(cpu);
       // The accessibility check service or its cache can be missing; in that case no cache is
       // started and nothing is registered for disposal.
-      var swUnitAccessibilityCheckCache = swUnitAccessibilityCheckService?.GetService<ISplSwUnitAccessibilityCheckCache>();
+      var swUnitAccessibilityCheckCache = DlcExtensions.GetService<ISplSwUnitAccessibilityCheckCache>(swUnitAccessibilityCheckService);
       if (swUnitAccessibilityCheckCache != null)
       {
         swUnitAccessibilityCheckCache.Start();

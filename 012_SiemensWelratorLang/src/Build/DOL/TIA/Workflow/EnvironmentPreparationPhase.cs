@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
 
                 // Each block runs every object based task in priority order before the next block
                 // is visited.
-                foreach (BlockInfo blockInfo in blockContainer.BlocksRelevantForMake)
+                foreach (BlockInfo blockInfo in blockContainer.GetBlocksRelevantForMake())
                 {
                     foreach (var iecplObjectBasedMakeTask in m_IIecplObjectBasedMakeTasks)
                     {

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
 
         private static IEnumerable<ICompileMessage> CompileInterface(BlockInfo blockInfo)
         {
-            return ((IBlockInterfaceParallelCompileSupport) blockInfo.IECPLObject.BlockInterface).CompileInterface();
+            return ((IBlockInterfaceParallelCompileSupport) blockInfo.IECPLObject.BlockInterface).CompileInterface(false, false);
         }
 
         private static void PrepareBlocksForInterfaceAndBodyCompile(
@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
             objectsForBodyCompile = objectsForBodyCompileBuilder;
             // The sequencer decides the order, so blocks added here may come back reordered
             // according to their dependencies.
-            objectsForInterfaceCompile = sequencer.GetBlocksInSeq().ToList();
+            objectsForInterfaceCompile = sequencer.GetBlocksInSeq(false).Cast<BlockInfo>().ToList();
         }
 
         private bool LogBlockInterfaceMessages(string blockName, IEnumerable<ICompileMessage> compileMessages, IParallelMakeLogger parallelMakeLogger)

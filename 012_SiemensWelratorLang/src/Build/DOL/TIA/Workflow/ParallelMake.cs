@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
 
     private INotifyOnMake GetNotifyOnMake()
     {
-      IReadOnlyList<INotifyOnCompile> all = this.m_Target.GetWorkingContext().DlcResolver.GetAll<INotifyOnCompile>();
+      IReadOnlyList<INotifyOnCompile> all = this.m_Target.GetWorkingContext().DlcResolver.GetAll<INotifyOnCompile>().ToList();
       return (INotifyOnMake) new Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.NotifyOnMake(all, this.m_PlcInfo, this.m_Selection, this.m_ParallelMakeLogger);
     }
 

@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
             // still included but flagged as not compilable.
             var inputData = blockContainer.GetBlocksRelevantForBodyCompilePhase()
             .OrderBy(b => b.CompileEntity.GeneratorOrder)
-            .Select(block => new ParallelMake.Strategy.BodyCompileInputData(block, !blocksWithFailedInterfaceCompile.Contains(block))).ToList();
+            .Select(block => new TIA.ParallelMake.Strategy.BodyCompileInputData(block, !blocksWithFailedInterfaceCompile.Contains(block))).ToList();
             return bodyCompilePhase.Execute(inputData);
          }
       }
@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          // These blocks are added after body compile on purpose, so they take part in post compile
          // only.
          foreach (var additionalBlock in additionalBlocksForPostCompile) {
-            blockContainer.AddBlock(additionalBlock); // add the blocks to the container that should be post compiled although they aren't relevant for make
+            blockContainer.AddBlock(additionalBlock, false); // add the blocks to the container that should be post compiled although they aren't relevant for make
          }
 
          var postCompilePhase = m_ParallelMakePhaseFactory

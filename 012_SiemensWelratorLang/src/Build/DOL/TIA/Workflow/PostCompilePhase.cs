@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
                 // The check only logs warnings and never changes the returned success.
                 if (FeatureBuildParallelCompile.CheckMakeLevelReset.IsEnabled())
                 {
-                    LogWarningForBlocksWithMakeLevelDifferentToNone(blockContainer.BlocksRelevantForMake, m_MakeContext.Logger);
+                    LogWarningForBlocksWithMakeLevelDifferentToNone(blockContainer.GetBlocksRelevantForMake().Cast<BlockInfo>().ToList(), m_MakeContext.Logger);
                 }
 
                 return success;

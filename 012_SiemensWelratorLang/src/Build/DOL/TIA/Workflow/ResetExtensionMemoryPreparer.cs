@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
       /// propagates that level through its make dependencies so those blocks are rebuilt.
       /// </summary>
       public void SetMakeLevelInterfaceAndStartMakeLevelPropagation(IEnumerable<IIECPLObject> objectsInScope) {
-         var coreObjectAccess = ParallelMake.CoreObjectAccess.Instance;
+         var coreObjectAccess = TIA.ParallelMake.CoreObjectAccess.Instance;
          // Only blocks whose interface is at least Loaded are considered, because the cast reads
          // IsExtensionMemoryUsed from the block interface.
          var blocksWithExtMemory = objectsInScope.Where(iecplObject => iecplObject is IBlock && 

@@ -249,7 +249,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
             {
                 if (coreObject.IsCodeBlockData())
                 {
-                    var lang = coreObject.GetBlockLanguage();
+                    var lang = coreObject.GetBlockLanguage().ToBlockHandlingLanguage();
                     // ProDiag and ProDiagScan blocks are the generated ones themselves and are
                     // already placed, so they are not treated as users.
                     if (lang == ProgrammingLanguage.ProDiag || lang == ProgrammingLanguage.ProDiagScan) { continue; }

@@ -302,7 +302,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
           if (!InterfaceModelHelper.EnumerateBlocksWhereInterfaceIsUsed(libElement, false, true, false, false).Any())
           {
             MakeUtilities.MarkCallersForMake(libElement,
-              MakeLevel.SignatureChanged, MakeLevel.BincodeNotChanged, markSeqIndex: false);
+              MakeLevel.SignatureChanged, MakeLevel.BincodeNotChanged);
             return true;
           }
         }

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// <param name="flags">Settings for the import process.</param>
         [ReaderMode_CallAllowed]
         [UseCase(UseCaseName = "CreateXmlforSingleProgramObjectReference_WithXRefLocation", UseCaseDescription = "As a client I want to create xml for a single reference of a program object with specified xref location.", Requirement = "XmlExportImportFunctinality_ForProgramObjectReferences", RequirementDescription = "Provide a set of functinality to handle xml export and import references of program objects.")]
-        void GetXmlForIdent(XmlWriter writer, int refId, int compileUnitId, int uId, ImportExportFlags flags);
+        void GetXmlForIdent(XmlWriter writer, int refId, int compileUnitId, int uId = -1, ImportExportFlags flags = ImportExportFlags.None);
 
         /// <summary>
         /// Gets the xml fragment of a list of idents.

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Consistency
         {
             m_Target = target ?? throw new ArgumentNullException(nameof(target));
             m_Context = target.Context;
-            m_OfEventBroker = m_Context.Persistence.GetService<INotificationService>();
+            m_OfEventBroker = DlcExtensions.GetService<INotificationService>(m_Context.Persistence);
         }
 
         [MustUseReturnValue]

@@ -50,6 +50,14 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection
             m_CoreObjectAccess = coreObjectAccess ?? throw new ArgumentNullException("coreObjectAccess");
         }
 
+        /// <summary>
+        /// A block info with the compile entity made for the block and the shared object access.
+        /// </summary>
+        internal BlockInfo(IIECPLObject iecplObject)
+            : this(iecplObject, new MakeModel.CompileEntityFactory(CoreObjectAccess.Instance).CreateCompileEntity(iecplObject), CoreObjectAccess.Instance)
+        {
+        }
+
         public bool IsDeleted()
         {
             return m_CoreObjectAccess.IsDeleted(IECPLObject);

@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection
                 foreach (IIECPLObject iecplObject in iecplObjects)
                 {
                     IBlockInfo blockInfo = m_BlockInfoFactory.CreateBlockInfo(iecplObject);
-                    result.AddBlock(blockInfo, collectDependencies: m_CollectDependencies);
+                    result.AddBlock(blockInfo, m_CollectDependencies);
                 }
             }
 

@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Strategy
             // The block interface must be in the session environment before the compiler is
             // created.
             PrepareCompileData(compileSession, compileEntity);
-            return compileSession.EntityCompilerFactory.CreateEntityCompiler(compileEntity, compileSession);
+            return compileSession.CompilationServiceFactory.CreateEntityCompiler(compileEntity, compileSession);
         }
 
         private void PrepareCompileData(ITiaCompileSession compileSession, ICompileEntity compileEntity)

@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         Structure = 148,
         Type = 149,
         UnspecifiedForBlock = 150,
-        Up2Date = 151,
+        Up2Date = UpToDate,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         KeepAlive = 256,
         Logic = 512,

@@ -2419,6 +2419,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Code = 15,
         AbsoluteAccessReferences = 17,
         Recompile = 18,
+        MakeLevelCompileDependent = CompileDependents,
     }
 
 }

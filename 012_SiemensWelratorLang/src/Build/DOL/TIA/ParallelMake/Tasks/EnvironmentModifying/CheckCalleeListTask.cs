@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
             {
                 // Protected blocks already marked out of date are skipped unless they are absolute
                 // blocks.
-                if (codeBlock.IsS7ObjectProtectedOutOfDate() && codeBlock.Kind != BlockKind.Absolute)
+                if (MakeUtilities.IsS7ObjectProtectedOutOfDate(codeBlock) && codeBlock.Kind != BlockKind.Absolute)
                 {
                     continue;
                 }

@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
                 {
                     // Column order follows the SELECT: 0 is the object id, 1 the version guid.
                     var version = new PlcLibElementVersionId((Guid)reader[1]);
-                    var validationResult = LibAccess.IsValid(version);
+                    var validationResult = LibAccess.IsValid(version, null);
                     if (validationResult != ValidationResult.Valid)
                     {
                         ObjectId objId = (ObjectId)reader[0];
@@ -109,7 +109,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
                             callingCoreObject.SetMakeBlock();
 
                             var blockInfo = new BlockInfo(IecplUtilities.GetIECPLObject(callingCoreObject));
-                            blockContainer.AddBlockRelevantForMake(blockInfo);
+                            blockContainer.AddBlock(blockInfo, false, true);
                         }
                     }
                 }
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
                         // Callers get only symbolic recompile, not a full body compile.
                         callingCoreObject.SetMakeLevel(Model.Structures.MakeLevel.SymbolicInformation);
                         var blockInfo = new BlockInfo(IecplUtilities.GetIECPLObject(callingCoreObject));
-                        blockContainer.AddBlockRelevantForMake(blockInfo);
+                        blockContainer.AddBlock(blockInfo, false, true);
                     }
                 }
             }

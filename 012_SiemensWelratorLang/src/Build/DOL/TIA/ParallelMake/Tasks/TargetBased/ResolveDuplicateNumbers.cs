@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
         {
             // Only runs for scopes of Plc or wider; narrower scopes leave the resolver null so
             // Execute reports nothing.
-            if (context.Selection.Scope >= Make.MakeUtilities.MakeScope.Plc)
+            if (context.Selection.Scope >= MakeScope.ParallelMakeScope.Plc)
             {
                 m_Resolver = m_CreateDuplicateResolver.Invoke(context.Target, context.Logger);
                 var duplicateResolvingResult = m_Resolver.DeterminateAndResolveDuplicates();

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
                         ObjectId id = (ObjectId)reader[0];
                         ICoreObject ioProxy = ControllerTarget.Context.LookupInstance(id);
 
-                        IList<ICoreObject> usageUsers = ImXRef.DetermineUsagesOfInstructionProxy(ioProxy);
+                        IList<ICoreObject> usageUsers = ImXRef.DetermineUsagesOfInstructionProxy(ioProxy).ToList();
                         foreach (ICoreObject usageUser in usageUsers)
                         {
                             // The block is flagged for make and also added to the result, so it is
