@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       private bool WriteValues()
       {
          IValuePartManager valueAccess = Declaration.ValueAccess;
-         IDictionary<string, Value> allValues = valueAccess.GetAllValues(addBaseMappings: true);
+         IDictionary<string, Value> allValues = valueAccess.GetAllValues(true);
          if (allValues == null || allValues.Count == 0)
          {
             return true;

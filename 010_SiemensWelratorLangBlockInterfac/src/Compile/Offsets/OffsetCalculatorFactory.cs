@@ -570,7 +570,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                 foreach (ILine line in root.LineCollection)
                 {
                     // load first to ensure dirty state is correct
-                    line.ChildrenPart.Load(loadDirty: false);
+                    line.ChildrenPart.Load();
                 }
             }
 
@@ -584,7 +584,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                 // Subparts without members are skipped and are neither loaded nor reset.
                 if (subpart.TotalMemberCount != 0)
                 {
-                    subpart.Load(loadDirty: false);
+                    subpart.Load();
                     subpart.ResetOffsets(false);
                 }
             }

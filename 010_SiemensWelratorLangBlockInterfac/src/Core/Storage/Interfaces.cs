@@ -619,7 +619,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		bool CopyValuesFromSnapshot(out string messageId);
 		bool CopySetPointsFromSnapshot(out string messageId);
 		bool CopyRetainsFromSnapshot(out string messageId);
-		IDictionary<string, Value> GetAllValues(bool includeDefaultValues);
+		IDictionary<string, Value> GetAllValues(bool includeDefaultValues = true);
 		IDictionary<string, Value> GetValuesByMatchingIdPath(MemberID mid, bool includeChildren = true);
 		bool HasStartValue(string path);
 		string SetValue(IMember member, string value);

@@ -38,6 +38,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             IdentBl = IdentBusinessLogics.AufDBBlock;
         }
 
+        /// <summary>The reference id of the data type the block is an instance of (0 where none).</summary>
+        internal int DataTypeReferenceId => ((IOperandPrivate)this).DataTypeReferenceId;
+
         internal override void CheckInternal(bool checkDeep = false)
         {
             base.CheckInternal(checkDeep);

@@ -1165,7 +1165,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         /// <param name="searchForTemp">Switch to decide whether to search in the temporary idents.</param>
         /// <param name="simpleAccessModifier">The simple access modifier.</param>
         /// <returns>Returns SymbolIdent or a simple access which represents the per name addressed symbol.</returns>
-        public IIdent FindIdentByStructurePath(PathElement[] structurePath, OperandScope scope, AccessModifier modifier, bool searchForTemp, SimpleAccessModifier simpleAccessModifier = SimpleAccessModifier.None)
+        public IIdent FindIdentByStructurePath(PathElement[] structurePath, OperandScope scope, AccessModifier modifier, bool searchForTemp = false, SimpleAccessModifier simpleAccessModifier = SimpleAccessModifier.None)
         {
             return FindIdentByStructurePathPrivate(structurePath, scope, modifier, searchForTemp, simpleAccessModifier);
         }

@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
             }
 
             var valuePartManager = storageManager.ValuePartManager;
-            var values = valuePartManager.GetAllValues(excludeDefaults: false);
+            var values = valuePartManager.GetAllValues(true);
             foreach (var keyValue in values)
             {
                 // Only named-value constants are indexed; other stored values are ignored.
@@ -170,7 +170,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
             }
 
             var valuePartManager = storageManager.ValuePartManager;
-            var values = valuePartManager.GetAllValues(excludeDefaults: false);
+            var values = valuePartManager.GetAllValues(true);
             foreach (var keyValue in values)
             {
                 if (!(keyValue.Value is ConstantValue constantValue)) continue;
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
 
             var valuePartManager = blockInterface.StorageManager.ValuePartManager;
 
-            var values = valuePartManager.GetAllValues(excludeDefaults: false);
+            var values = valuePartManager.GetAllValues(true);
             foreach (var usageKeyValue in namedValueTypeInstance.Usages)
             {
                 var arrayElementEnumerator = new ArrayElementEnumerator(blockInterface, usageKeyValue.Key.IdPathNoClone);

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces {
         /// the same entry.
         /// </summary>
         IIdent GetFromSymbolicDictionary( IIdentPrivate ident, IdentSearchMode searchMode );
-        IIdent GetFromSymbolicDictionary( ISymbolicDictionaryKey key, IdentSearchMode searchMode );
+        IIdent GetFromSymbolicDictionary( ISymbolicDictionaryKey key, IdentSearchMode searchMode = IdentSearchMode.AllIdents );
 
         /// <summary>
         /// Returns the idents

@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces {
                                               IdentSearchMode searchMode );
         IEnumerable<IIdent> GetIdentsByType( Type identType, Boolean deep, IdentSearchMode searchMode );
         IEnumerable<T> GetIdentsByType<T>( Boolean deep, IdentSearchMode searchMode ) where T : IIdent;
-        DepDBBlock LookForDepDbByName( string blockName, bool searchForTemp );
+        DepDBBlock LookForDepDbByName( string blockName, bool searchForTemp = false );
         /// <summary>
         /// The version GUID tells apart data type blocks that share a name.
         /// </summary>
