@@ -138,9 +138,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
             }
             this.Add<Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility>(MemberProperty.Accessibility, new System.Func<Siemens.Welrator.Lang.BlockInterface.MemberAccess.Member, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility>((
                                 m) 
-                                => m.Accessibility), new System.Action<Siemens.Welrator.Lang.BlockInterface.MemberAccess.Member, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility>((
+                                => DOLExternal.AccessibilityConversion.ToBlockInterfaceAccessibility(m.Accessibility)), new System.Action<Siemens.Welrator.Lang.BlockInterface.MemberAccess.Member, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility>((
                                 m, v) => {
-                        m.Accessibility = v;
+                        m.Accessibility = DOLExternal.AccessibilityConversion.ToPublicAccessibility(v);
                     }));
             this.Add(new HmiAccessibleProperty(this));
             this.Add(new HmiWritableProperty(this));

@@ -203,6 +203,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
                 accessObjects, isSymbolicOnly, isReadOnly, accessibility, tempStorageData);
         }
 
+        public static TempSimaticStorageData CreateTempSimaticStorageData(uint absOffset, uint[] idPath, Section section, ParameterArea accessedArea,
+                AccessModifier accessModifier, IAccessObject[] accessObjects, bool isSymbolicOnly, bool isReadOnly, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility accessibility, TempStorageData tempStorageData)
+        {
+            return new TempSimaticStorageData(absOffset, idPath, section, accessedArea, accessModifier,
+                accessObjects, isSymbolicOnly, isReadOnly, accessibility, tempStorageData);
+        }
+
         public static TempSimpleAccessData CreateTempSimpleAccessData(
             OperandRange range, 
             DateTime modificationTime, 

@@ -66,6 +66,20 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       AccessObjects = accessObjects;
       Accessibility = accessibility;
     }
+
+    /// <summary>
+    /// The same, with the members' public accessibility (kept as the block interface's).
+    /// </summary>
+    internal TempSimaticStorageData(
+      uint absOffset, uint[] idPath, Section section,
+      Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea accessedArea,
+      AccessModifier accessModifier, IAccessObject[] accessObjects,
+      bool isSymbolicOnly, bool isReadOnly, Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility accessibility,
+      TempStorageData tempStorageData)
+      : this(absOffset, idPath, section, accessedArea, accessModifier, accessObjects, isSymbolicOnly, isReadOnly,
+        accessibility.ToBlockInterfaceAccessibility(), tempStorageData)
+    {
+    }
     #endregion
   }
 }

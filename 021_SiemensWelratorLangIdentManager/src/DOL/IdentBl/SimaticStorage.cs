@@ -907,16 +907,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             get
             {
-                return Data.Accessibility;
+                return Data.Accessibility.ToPublicAccessibility();
             }
             internal set
             {
-                if (Data.Accessibility == value)
+                if (Data.Accessibility.ToPublicAccessibility() == value)
                 {
                     return;
                 }
 
-                Data.Accessibility = value;
+                Data.Accessibility = value.ToBlockInterfaceAccessibility();
                 DirtyAttributes.SetDirty(SimaticStorageAttributes.ACCESSIBILITY);
                 ExtendedChangeTypes |= ExtendedIdentChangeTypes.ACCESSIBILITY;
             }

@@ -14,7 +14,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using Accessibility = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility;
 using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;

@@ -13,7 +13,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
-using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using Accessibility = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Accessibility;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
 {

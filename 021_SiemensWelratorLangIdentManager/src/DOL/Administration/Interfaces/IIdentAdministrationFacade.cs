@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration.Interfaces {
         IList<ISimaticStorage> GetPersistentSimaticStorages(string key, IdentTreeAccessMode mode);
 
         IEnumerable<IIdent> GetEnumeratorForPersistentIdents();
-        IEnumerable<IIdent> GetEnumeratorForPersistentIdents(Type identType, bool deep);
+        IEnumerable<IIdent> GetEnumeratorForPersistentIdents(Type identType, bool deep = true);
         /// <summary>
         /// With deep set, subtypes of the given type are included.
         /// </summary>

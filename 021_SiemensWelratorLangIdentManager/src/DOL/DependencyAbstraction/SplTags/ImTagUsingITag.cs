@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags
         {
             get
             {
-                return TagConversionSupport.GetAccessibility(m_Tag);
+                return TagConversionSupport.GetAccessibility(m_Tag).ToPublicAccessibility();
             }
         }
 

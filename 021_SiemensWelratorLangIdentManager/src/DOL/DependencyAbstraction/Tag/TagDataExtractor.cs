@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                 emptySa.BaseAttributes.BitSize = 0;
                 emptySa.BaseAttributes.CoreObject = null;
                 emptySa.BaseAttributes.AbsOffset = 0;
-                emptySa.BaseAttributes.Accessibility = Accessibility.VISIBILITY_UNKNOWN;
+                emptySa.BaseAttributes.Accessibility = Accessibility.VISIBILITY_UNKNOWN.ToPublicAccessibility();
                 emptySa.BaseAttributes.IdentState = IdentStates.IS_FAULT_UNSPECIFIED;
                 emptySa.ModifiedTime = DateTime.MinValue;
                 emptySa.IsReadOnly = false;

@@ -316,6 +316,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             writer.WriteAttributeString(name, value.ToString());
         }
 
+        /// <summary>Any other value (an id, a reference) by its text; nothing where it is null.</summary>
+        public static void WriteAttribute(this XmlWriter writer, string name, object value)
+        {
+            WriteAttribute(writer, name, value?.ToString());
+        }
+
         /// <summary>Writes the attribute unless its value is null.</summary>
         public static void WriteNotNullAttribute(this XmlWriter writer, string name, string value)
         {

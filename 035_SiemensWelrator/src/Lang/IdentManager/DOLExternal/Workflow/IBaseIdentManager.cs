@@ -43,6 +43,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         [Obsolete("V14: Drop candidate. Please use ExternalContext.ContextObject instead.")]
         [ReaderMode_ReadAllowed]
         ICoreObject ParentBlock { get; }
+
+        /// <summary>
+        /// The controller target the idents belong to.
+        /// </summary>
+        ICoreObject Target { get; }
         /// <summary>
         /// Gets the count of the idents inside the IdentManager.
         /// </summary>
