@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
 
         #region Constructors
 
-        public SupportedType(TypeClass op, string name, ICoreObject externalObject)
+        public SupportedType(TypeClass op, string name, ICoreObject externalObject = null)
         {
             OperandType = op;
             TypeName = name;

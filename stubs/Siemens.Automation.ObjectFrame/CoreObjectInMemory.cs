@@ -270,7 +270,11 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
 
-        void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
+        int ICoreObject.AddLink(RelationId relation, ICoreObject target)
+        {
+            AddLink(relation, target);
+            return m_Links[relation].Count - 1;
+        }
 
         public void RemoveLink(RelationId relation, ICoreObject target)
         {

@@ -65,7 +65,8 @@ namespace Siemens.Automation.ObjectFrame
         bool IsTypeOf(string modelClassName);
 
         /// <summary>Links the object to another through the relation.</summary>
-        void AddLink(RelationId relation, ICoreObject target);
+        /// <returns>The position of the new link among the relation's links.</returns>
+        int AddLink(RelationId relation, ICoreObject target);
 
         /// <summary>Removes the object's link to <paramref name="target"/> through the relation.</summary>
         void RemoveLink(RelationId relation, ICoreObject target);

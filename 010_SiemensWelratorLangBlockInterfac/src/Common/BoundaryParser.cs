@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			var result = (preBracket + ((_TypeDataImpl.ConstantBoundary)stringLength).GetDisplay(hideLocal, hideGlobal) + "]");
 			return result;
 		}
-		public static BoundaryParser Parse(string input, ILine line, bool createUsages, IDictionary<string, string> pastedConstants)
+		public static BoundaryParser Parse(string input, ILine line, bool createUsages = false, IDictionary<string, string> pastedConstants = null)
 		{
 			// Types without '[' have neither bounds nor a string length, so parsing is skipped.
 			if (string.IsNullOrEmpty(input) || !input.Contains('[')) { return null; }

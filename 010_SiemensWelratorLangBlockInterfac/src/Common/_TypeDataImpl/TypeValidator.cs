@@ -1161,7 +1161,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
             if (subPart == null) return false;
 
             IInterfaceLibraryData libData = subPart.PartCoreObject.GetAttributeSet<IInterfaceLibraryData>();
-            if (ModelHelper.CheckElementVersion(libData, Declaration.PLC) != ValidationResult.Ok) return true;
+            if (ModelHelper.CheckElementVersion(libData, Declaration.PLC) != PlcLibrary.DOLExternal.ValidationResult.OK) return true;
 
             return !Declaration.StorageManager.GetLibraryTypeResolver().IsLibraryVersionValidOnCurrentTarget(
                     new PlcLibElementVersionId(libData.VersionId));

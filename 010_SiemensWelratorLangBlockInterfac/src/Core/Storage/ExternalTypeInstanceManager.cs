@@ -676,13 +676,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       var plcInfo = Declaration.PLC;
       var lib = et.SubPart.PartCoreObject.GetAttributeSet<IInterfaceLibraryData>();
       var validationResult = ModelHelper.CheckElementVersion(lib, plcInfo);
-      if (validationResult == ValidationResult.Latest)
+      if (validationResult == PlcLibrary.DOLExternal.ValidationResult.Latest)
       {
         ResetError(et);
         return null;
       }
 
-      if (validationResult == ValidationResult.Compatible)
+      if (validationResult == PlcLibrary.DOLExternal.ValidationResult.Compatible)
       {
         // When updateCompatible is true, a compatible version is left as it is; otherwise it is
         // copied into the project and the subpart is swapped for the copy.

@@ -568,7 +568,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 var rootPart = source.GetLibraryRootPart();
                 var data     = rootPart.GetAttributeSet<IInterfaceLibraryData>();
                 var check    = CheckElementVersion(data, block.GetTargetInfo());
-                needCompile  = check != ValidationResult.SUCCESS;
+                needCompile  = check != PlcLibrary.DOLExternal.ValidationResult.SUCCESS;
             }
             return needCompile;
         }
@@ -695,7 +695,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 return block == null || block.GetRootPart() != externalRoot;
             }
             var libData = externalRoot.GetAttributeSet<IInterfaceLibraryData>();
-            ValidationResult check;
+            PlcLibrary.DOLExternal.ValidationResult check;
             if (block == null)
             {
                 if (checkOnly)
@@ -706,7 +706,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 return rootData != externalRoot;
             }
             check = CheckElementVersion(libData, plc);
-            return check != ValidationResult.SUCCESS;
+            return check != PlcLibrary.DOLExternal.ValidationResult.SUCCESS;
         }
 
         /// <summary>
@@ -782,7 +782,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             return nameSpace != null && !string.IsNullOrEmpty(nameSpace.Namespace);
         }
 
-        public static ValidationResult CheckElementVersion(IInterfaceLibraryData libData, VELVOTROInfo plc)
+        public static PlcLibrary.DOLExternal.ValidationResult CheckElementVersion(IInterfaceLibraryData libData, VELVOTROInfo plc)
         {
             if (libData == null)
                 throw new ArgumentNullException(nameof(libData));

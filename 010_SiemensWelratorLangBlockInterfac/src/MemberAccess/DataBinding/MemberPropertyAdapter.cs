@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 
         #region Construction
 
-        public MemberPropertyAdapter ( UiObjectMember container, MemberProperty propertyName, Func<Member, TData> getter, Action<Member, TData> setter = null)
+        public MemberPropertyAdapter ( UiObjectMember container, MemberProperty propertyName, Func<Member, TData> getter = null, Action<Member, TData> setter = null)
         :       base (container, container.Owner as Member, propertyName, getter, setter)
         {
             // The error is looked up lazily on first request, because no error info exists yet at

@@ -24,11 +24,13 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         /// Requires updated target.
         /// </summary>
         UnsupportedDependance,
-        // Members the callers name that this copy lacked.
-        IsValid = 4,
+        // Names the callers give the valid result.
+        IsValid = Valid,
+        SUCCESS = Valid,
+        Latest = Valid,
         // Members the callers name that this copy lacked.
         DisabledVersion = 5,
-        OK = 6,
+        OK = Valid,
         OutOfDate = 7,
         // Members the callers name that this copy lacked.
         BlockNotFound = 8,
