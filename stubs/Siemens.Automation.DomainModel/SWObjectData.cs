@@ -18,5 +18,8 @@ namespace Siemens.Automation.DomainModel
             public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = TargetData.SWObjectsBelongingToMe;
         }
 
+        /// <summary>From a software object to the unit its unit element attributes name.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectData_IUnitElementAttributes_BaseUnitData = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(159788);
+
     }
 }
