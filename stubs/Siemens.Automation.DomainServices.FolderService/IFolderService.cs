@@ -25,6 +25,12 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>Whether a folder can be made below the parent.</summary>
         bool CanCreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
 
+        /// <summary>Whether a folder of the core folder type can be made below the parent.</summary>
+        bool CanCreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo folderType);
+
+        /// <summary>What the meta says about the folders: which folder types hold which element types.</summary>
+        IFolderServiceMeta FolderServiceMeta { get; }
+
         /// <summary>Deletes the folders with what they hold.</summary>
         void DeleteFolders(System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.ICoreObject> folders);
 

@@ -23,6 +23,8 @@ namespace Siemens.Automation.DomainServices
         System.Collections.IList FindRootTagsByName(string tagName, Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo tagType, string relation, bool dynamic, bool ignoreCase);
         IBLTag FindRootTagByName(string tagName, Siemens.Automation.ObjectFrame.ICoreObject parent, string relation, bool ignoreCase);
         IBLTag FindRootTagByName(string tagName, Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo tagType, string relation, bool ignoreCase);
+        /// <summary>The root tag of that name and type under the parent, by the relation given by its id.</summary>
+        IBLTag FindRootTagByName(string tagName, Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo tagType, Siemens.Automation.ObjectFrame.Meta.RelationId relation, bool ignoreCase);
         IBLTag CreateRootTag(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo tagType);
         IBLTag CreateRootTag(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo tagType, System.Collections.Generic.IDictionary<string, object> initializer);
         /// <summary>A textual reference to a tag of that name under the parent.</summary>

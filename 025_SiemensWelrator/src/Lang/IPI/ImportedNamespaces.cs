@@ -20,6 +20,5 @@ namespace Siemens.Welrator.Lang.IPI.Step7 { }
 namespace Siemens.Welrator.Lang.IPI.Target.OL.IPI { }
 namespace Siemens.Welrator.Lang.IPI.Types { }
 namespace Siemens.Welrator.Lang.IPI.UserType { }
-namespace Siemens.Welrator.Lang.IPI.Utilities { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.IpiModelView { }
 namespace Siemens.Welrator.Lang.IPI.Utilities.Multiplex { }

@@ -99,7 +99,6 @@ namespace Siemens.Welrator.Lang.Model.FunctionBlockPublic { }
 namespace Siemens.Welrator.Lang.Model.FunctionInternal { }
 namespace Siemens.Welrator.Lang.Model.FunctionPublic { }
 namespace Siemens.Welrator.Lang.Model.GRAPHPublic { }
-namespace Siemens.Welrator.Lang.Model.Global { }
 namespace Siemens.Welrator.Lang.Model.Graphics { }
 namespace Siemens.Welrator.Lang.Model.Hardware { }
 namespace Siemens.Welrator.Lang.Model.Helpers { }

@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Internal container, which holds the information about a hardware project version strings.
     /// </summary>
-    public interface ITargetInfoContainerInternal : ITargetInfoContainer, VELVOTROInfo
+    public interface ITargetInfoContainerInternal : ITargetInfoContainer, VELVOTROInfo, ITargetVersionPackageUpdater
     {
         /// <summary>
         /// Internal method, which updates the data from the specified data provider.

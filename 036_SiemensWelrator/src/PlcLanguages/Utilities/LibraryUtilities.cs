@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 		/// </summary>
 		/// <param name="coreObject">The object to be examined.</param>
 		/// <returns>True, if the given <paramref name="coreObject"/> is a library unit/data element shell; otherwise, false.</returns>
-		public static bool IsLibraryShellObject(ICoreObject coreObject)
+		public static bool IsLibraryShellObject(this ICoreObject coreObject)
 		{
 			// Outside a library environment nothing can be a shell, so the upward search is
 			// skipped.
@@ -69,7 +69,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 		/// </summary>
 		/// <param name="controllerTarget">The plc object to be examined.</param>
 		/// <returns>True, if the given <paramref name="controllerTarget"/> is a shell of a unit master copy; otherwise, false.</returns>
-		public static bool IsShellTargetOfUnitMasterCopy(ICoreObject controllerTarget)
+		public static bool IsShellTargetOfUnitMasterCopy(this ICoreObject controllerTarget)
 		{
 			if (!IsLibraryShellObject(controllerTarget))
 			{

@@ -5,7 +5,9 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.FileService;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.PLInternal;
 
 namespace Siemens.Welrator.PlcLanguages.TechnologicalService
 {
@@ -70,6 +72,25 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             {
                 return resourceId;
             }
+        }
+
+        /// <summary>
+        /// The version (major.minor) of the system library element the technological object is an
+        /// instance of; empty where it derives from none.
+        /// </summary>
+        internal static string GetTOVersionFromLibrary(this ICoreObject technologicalObject)
+        {
+            return PLCLibraryUtilities.GetVersionNo(technologicalObject, withSubMinor: false);
+        }
+
+        /// <summary>
+        /// The name of the system library element the technological object is an instance of (the
+        /// element behind a proxy); null where it derives from none.
+        /// </summary>
+        internal static string GetTypename(this ICoreObject technologicalObject)
+        {
+            PLCLibraryUtilities.GetLibraryTypeGuidInformations(technologicalObject, out _, out _, out ICoreObject libraryElement);
+            return libraryElement?.GetName();
         }
     }
 }

@@ -525,7 +525,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // A plain string compare, so "V2.1" is below "V3" and is raised to "V3.0".
         if ( visuLibCurrentVersion.CompareTo( visualizationLibHwConfigFwRevisionValid ) < 0 )
         {
-          dlc.StoreLibDisplayVersionForLibGuid( controllerTarget, visualizationLibGuid, visualizationLibHwConfigFwRevisionValid + ".0", triggeredByUser: true );
+          dlc.StoreLibDisplayVersionForLibGuid( controllerTarget, visualizationLibGuid, visualizationLibHwConfigFwRevisionValid + ".0", true );
         }
       }
     }

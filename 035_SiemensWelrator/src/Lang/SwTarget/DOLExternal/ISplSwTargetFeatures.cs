@@ -1,9 +1,11 @@
+using Siemens.Automation.DomainObject;
+
 namespace Siemens.Welrator.Lang.SwTarget.DOLExternal
 {
     /// <summary>
-    /// The spl sw target features, as its users call it.
+    /// The spl sw target features, as its users call it: a domain object of the software target.
     /// </summary>
-    public interface ISplSwTargetFeatures
+    public interface ISplSwTargetFeatures : IDomainObject
     {
     }
 }

@@ -22,5 +22,7 @@ namespace Siemens.Welrator.Lang.IPI.File.BL
     {
         IEnumerable<IIpiInstanceProxy> GetIpiInstances();
         IEnumerable<IIpiTypeProxy> GetMuxableIpiTypes();
+        IIpiInstanceProxy GetInstanceById(Guid ipiInstanceId);
+        IIpiTypeProxy GetTypeById(Guid ipiTypeId);
     }
 }

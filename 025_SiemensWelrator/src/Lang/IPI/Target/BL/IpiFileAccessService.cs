@@ -16,6 +16,7 @@ using IpiTypeProxy = Siemens.Welrator.Lang.IPI.File.BL.IpiTypeProxy;
 
 namespace Siemens.Welrator.Lang.IPI.Target.BL
 {
+    [DlcServiceId("Siemens.Welrator.Lang.IPI.Target.BL.IpiFileAccessService")]
     internal sealed class IpiFileAccessService : AbstractDlc, IIpiFileAccessService
     {
         private ICoreObject m_FileTarget;
