@@ -16,4 +16,10 @@ internal class CsiKeyId
         this.flags = 0;
         this.flags_internal = 0;
     }
+
+    /// <summary>The identifier of the key kept under the number, its flag words zero.</summary>
+    public CsiKeyId(ulong id) : this()
+    {
+        this.id = id;
+    }
 }

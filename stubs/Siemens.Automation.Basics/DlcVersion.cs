@@ -23,5 +23,8 @@ namespace Siemens.Automation.Basics
         public int Revision { get; }
 
         public override string ToString() => $"{Major}.{Minor}.{Build}.{Revision}";
+
+        /// <summary>The version of a System.Version; the parts it leaves open (-1) stay open.</summary>
+        public static implicit operator DlcVersion(System.Version version) => version == null ? null : new DlcVersion(version.Major, version.Minor, version.Build, version.Revision);
     }
 }

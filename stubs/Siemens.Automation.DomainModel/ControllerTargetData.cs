@@ -10,5 +10,8 @@ namespace Siemens.Automation.DomainModel
 
         /// <inheritdoc cref="BaseTargetData.SWObjectsBelongingToMe"/>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = BaseTargetData.SWObjectsBelongingToMe;
+
+        /// <summary>The root the target was created under (its project), as every object has it.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Environment = Siemens.Automation.ObjectFrame.CoreObject.Environment;
     }
 }

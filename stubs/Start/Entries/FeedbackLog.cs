@@ -172,6 +172,9 @@ namespace Start.Entries
 
             public MultiLanguageString Text => new MultiLanguageString(ToString());
 
+            /// <summary>The title the message was created with (null for none).</summary>
+            public MultiLanguageString Title { get; internal set; }
+
             public ILocationNavigator LocationNavigator { get; set; }
 
             public IList<IMessageCell> ChildrenMessage { get; } = new List<IMessageCell>();

@@ -451,6 +451,28 @@ namespace Start.Jobs
             public XmlNode GetDialog(string dialogName) => null;
 
             public IGenericInfo GetGenericData(string category, string name) => null;
+
+            public ITypeAttributeFilter CreateTypeAttributeFilter() => new TypeAttributeFilter();
+
+            /// <summary>The types a job gave attributes to whose attributes meet the filter's conditions.</summary>
+            public IReadOnlyList<IConfigObjectTypeInfo> FindConfigObjectTypes(ITypeAttributeFilter filter) =>
+                TypeAttributes.Where(type => ((TypeAttributeFilter)filter).Matches(type.Value)).Select(type => GetConfigObjectTypeInfo(type.Key)).ToList();
+
+            /// <summary>Conditions on the string attributes of a type, all of which a type must meet.</summary>
+            sealed class TypeAttributeFilter : ITypeAttributeFilter
+            {
+                readonly List<Func<IDictionary<string, object>, bool>> m_Conditions = new List<Func<IDictionary<string, object>, bool>>();
+
+                public bool AddStringFilter(string attributeName, string value, bool matchWholeValue, bool ignoreCase)
+                {
+                    StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+                    m_Conditions.Add(attributes => attributes.TryGetValue(attributeName, out object raw) && raw != null
+                        && (matchWholeValue ? string.Equals(Convert.ToString(raw), value, comparison) : Convert.ToString(raw).IndexOf(value, comparison) >= 0));
+                    return true;
+                }
+
+                internal bool Matches(IDictionary<string, object> attributes) => attributes != null && m_Conditions.All(condition => condition(attributes));
+            }
         }
 
         /// <summary>The framework's feedback service: the start shows no message list, its default context keeps the messages logged.</summary>
@@ -461,7 +483,7 @@ namespace Start.Jobs
             readonly HashSet<string> m_DoNotShowAgain = new HashSet<string>();
 
             public IMessageCell CreateMessageCell(string feedbackServiceId, string messageId, MultiLanguageString title = null, MessageCellParameters parameters = null) =>
-                new FeedbackLog.Message(new FeedbackId(feedbackServiceId, messageId), parameters?.Arguments ?? new object[0]);
+                new FeedbackLog.Message(new FeedbackId(feedbackServiceId, messageId), parameters?.Arguments ?? new object[0]) { Title = title };
 
             public IFeedbackContext CreateFeedbackContext(string name) => new FeedbackLog { Name = name };
 

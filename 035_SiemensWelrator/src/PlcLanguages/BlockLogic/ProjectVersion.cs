@@ -237,7 +237,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="rms">The release management service (may not be null).</param>
         /// <returns>The current version.</returns>
         /// <exception cref="ArgumentNullException"><paramref name="rms"/> is null.</exception>
-        public static ProjectVersion GetProjectVersion(IReleaseManagementService rms)
+        public static ProjectVersion GetProjectVersion(this IReleaseManagementService rms)
         {
             if (rms == null)
             {

@@ -503,6 +503,42 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       return controllerTarget.GetAttributeSet<ICoreAttributes>().Subtype ?? string.Empty;
     }
 
+    /// <summary>
+    /// The subtype without its ".UNSPECIFIC" extension (an extension like FW2 stays), and the scope of the PLC's
+    /// library family; a family without the IEC PL integration has the scope Undefined.
+    /// </summary>
+    private static void DeterminatePlcIdentifiers(string rawSubType, PlcFamily plcFamily, out string subType, out PlcScope plcScope)
+    {
+      const string unspecific = ".UNSPECIFIC";
+      subType = rawSubType != null && rawSubType.EndsWith(unspecific, StringComparison.OrdinalIgnoreCase)
+        ? rawSubType.Substring(0, rawSubType.Length - unspecific.Length)
+        : rawSubType;
+      switch (plcFamily)
+      {
+        case PlcFamily.S73xx:
+          plcScope = PlcScope.S73xx;
+          break;
+        case PlcFamily.S74xx:
+        case PlcFamily.S7400:
+          plcScope = PlcScope.S74xx;
+          break;
+        case PlcFamily.S71200:
+          plcScope = PlcScope.S71200;
+          break;
+        case PlcFamily.S71200G2:
+          plcScope = PlcScope.S71200G2;
+          break;
+        case PlcFamily.S71500_WarfrontierPLC:
+        case PlcFamily.S7_1500:
+        case PlcFamily.S7_1500R_H:
+          plcScope = PlcScope.S71500;
+          break;
+        default:
+          plcScope = PlcScope.Undefined;
+          break;
+      }
+    }
+
     private static PlcFamily GetLibraryPlcFamily(ICoreObject controllerCoreObject)
     {
       if (controllerCoreObject == null)

@@ -156,6 +156,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             }
 
             public string Value => m_Value == null ? null : Convert.ToString(m_Value, System.Globalization.CultureInfo.InvariantCulture);
+
+            public TypeCode Type => Convert.GetTypeCode(m_Value);
+
+            public bool IsCultureDependent => m_Value is Siemens.Automation.Basics.MultiLanguageString;
         }
     }
 }

@@ -13,5 +13,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 
         /// <summary>The generic data of the name in the category (e.g. "UserControls"), or null.</summary>
         IGenericInfo GetGenericData(string category, string name);
+
+        /// <summary>A new filter over the types' attributes, with no condition yet.</summary>
+        ITypeAttributeFilter CreateTypeAttributeFilter();
+
+        /// <summary>The types whose attributes meet every condition of the filter.</summary>
+        System.Collections.Generic.IReadOnlyList<IConfigObjectTypeInfo> FindConfigObjectTypes(ITypeAttributeFilter filter);
     }
 }

@@ -16,5 +16,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Meta
 
         /// <summary>The value as text (null where the attribute has none).</summary>
         string Value { get; }
+
+        /// <summary>The kind of the value (Empty where the attribute has none).</summary>
+        System.TypeCode Type { get; }
+
+        /// <summary>Whether the value depends on the culture (a text in several languages).</summary>
+        bool IsCultureDependent { get; }
     }
 }
