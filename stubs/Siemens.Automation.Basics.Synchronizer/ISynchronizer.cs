@@ -11,6 +11,9 @@ namespace Siemens.Automation.Basics.Synchronizer
         /// <summary>A barrier that keeps other jobs out while the job runs; released by disposing it.</summary>
         IJobBarrier CreateJobBarrierExclusion(int jobId);
 
+        /// <summary>A barrier that keeps other jobs out while the jobs of the ids run; released by disposing it.</summary>
+        IJobBarrier CreateJobBarrierExclusion(int[] jobIds);
+
         /// <summary>Calls the callback (with the state) once the handle is signalled or the timeout (ms, -1 none) passes.</summary>
         System.Threading.RegisteredWaitHandle RegisterWaitForSingleObject(System.Threading.WaitHandle waitObject, System.Threading.WaitOrTimerCallback callback, object state, int millisecondsTimeout, bool executeOnlyOnce);
     }

@@ -50,6 +50,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
             /// <summary>The start's clipboard has no target of its own for drops and pastes no other target takes.</summary>
             public IClipboardTarget DefaultClipboardTarget { get; }
+
+            public bool IsRemoteDataObject(System.Windows.Forms.IDataObject dataObject) => dataObject != null && !ReferenceEquals(dataObject, ClipboardData?.SharedDataObject);
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>
@@ -61,6 +63,10 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             public bool NoSnapshotMode { get; private set; }
 
             public void SetNoSnapshotMode() => NoSnapshotMode = true;
+
+            public IClipboardService ClipboardService => s_Clipboard;
+
+            public System.Windows.Forms.IDataObject SharedDataObject { get; private set; } = new System.Windows.Forms.DataObject();
 
             public object GetWritableFormatter(Type formatterType)
             {
@@ -81,6 +87,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
                 foreach (var pair in m_Formatters)
                     detached.m_Formatters.Add(pair.Key, pair.Value);
                 m_Formatters.Clear();
+                detached.SharedDataObject = SharedDataObject;
+                SharedDataObject = new System.Windows.Forms.DataObject();
                 return detached;
             }
         }

@@ -20,5 +20,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         /// <summary>The target that takes drag, drop and paste where no other target does.</summary>
         IClipboardTarget DefaultClipboardTarget { get; }
+
+        /// <summary>Whether the data object came from elsewhere than this program's clipboard data (its objects can't be resolved).</summary>
+        bool IsRemoteDataObject(System.Windows.Forms.IDataObject dataObject);
     }
 }

@@ -8,5 +8,11 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         object GetWritableFormatter(System.Type formatterType);
         /// <summary>Gives the formatters and leaves this cache empty.</summary>
         IFormatterCache Detach();
+
+        /// <summary>The clipboard the cache belongs to.</summary>
+        IClipboardService ClipboardService { get; }
+
+        /// <summary>The data object of the copy, which carries its data by type besides the formatters.</summary>
+        System.Windows.Forms.IDataObject SharedDataObject { get; }
     }
 }

@@ -13,6 +13,8 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The tag's object in the project; null for a tag that is none.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
         string DataTypeName { get; }
+        /// <summary>Whether the tag has the attribute of the id (e.g. "NamePath").</summary>
+        bool IsAttributeSupported(string attributeId);
         IBLDataType DataType { get; }
         IAddressDescriptor LogicalAddressDescriptor { get; }
         /// <summary>The address as text (e.g. "%I0.0"); null for a tag without address.</summary>

@@ -17,5 +17,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
         public IAttributeInfo AttributeInfo { get; }
 
         public string AttributeName { get; }
+
+        /// <summary>The value before the write, set by the object as it writes.</summary>
+        internal object OldValue { get; set; }
+
+        public object GetOldValue() => OldValue;
     }
 }

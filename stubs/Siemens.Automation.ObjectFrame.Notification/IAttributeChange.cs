@@ -11,5 +11,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         IAttributeInfo AttributeInfo { get; }
 
         string AttributeName { get; }
+
+        /// <summary>The value the attribute had before it was written (null where it had none).</summary>
+        object GetOldValue();
     }
 }

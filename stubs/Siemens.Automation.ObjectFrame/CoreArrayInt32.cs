@@ -12,6 +12,12 @@ namespace Siemens.Automation.ObjectFrame
         {
         }
 
+        /// <summary>An empty array with room for the count of numbers (it still grows as they are added).</summary>
+        public CoreArrayInt32(int capacity)
+            : base(null)
+        {
+        }
+
         public CoreArrayInt32(int[] initialData)
             : base(initialData)
         {

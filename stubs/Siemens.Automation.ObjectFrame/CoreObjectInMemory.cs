@@ -205,6 +205,10 @@ namespace Siemens.Automation.ObjectFrame
             {
                 m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
             }
+            if (change is AttributeChange attributeChange)
+            {
+                attributeChange.OldValue = old;
+            }
             if (!Equals(old, value))
             {
                 (Context as CoreContext)?.Changed(this, ObjectChanges.Attribute(change));

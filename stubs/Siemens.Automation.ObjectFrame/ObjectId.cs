@@ -48,6 +48,12 @@ namespace Siemens.Automation.ObjectFrame
             return m_Id.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The number of the object within its system (0: the local system's own).</summary>
+        public ulong GetInstanceId()
+        {
+            return m_Id;
+        }
+
         /// <summary>The id's eight bytes (little-endian, as BitConverter gives them).</summary>
         public byte[] ToByteArray()
         {

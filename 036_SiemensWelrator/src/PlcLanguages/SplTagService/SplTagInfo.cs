@@ -39,6 +39,12 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
 
         public string DataTypeName { get; set; }
 
+        /// <summary>Whether the tag holds the attribute of the id as one of its properties (it has no other).</summary>
+        public bool IsAttributeSupported(string attributeId)
+        {
+            return attributeId != null && GetType().GetProperty(attributeId) != null;
+        }
+
         public IBLDataType DataType { get; set; }
 
         public bool IsStructured { get; set; }
