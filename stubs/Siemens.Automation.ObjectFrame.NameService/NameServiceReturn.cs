@@ -4,6 +4,8 @@ namespace Siemens.Automation.ObjectFrame.NameService
     public enum NameServiceReturn
     {
         Unchanged, ReplacedByUniqueVersion,
-        Succeeded
+        Succeeded,
+        /// <summary>A free value was found (and kept reserved until it is released).</summary>
+        NameFound
     }
 }

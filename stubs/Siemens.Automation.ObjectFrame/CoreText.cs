@@ -12,7 +12,7 @@ namespace Siemens.Automation.ObjectFrame
         public const string FullName = "Siemens.Automation.ObjectFrame.CoreText";
 
         /// <summary>A new text object under the parent.</summary>
-        public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
-            => Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
+        public static ICoreText CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
+            => (ICoreText)Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
     }
 }

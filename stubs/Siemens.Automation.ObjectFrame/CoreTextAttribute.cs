@@ -12,6 +12,14 @@ namespace Siemens.Automation.ObjectFrame
 
         public static CoreTextAttribute CreateInstance() => new CoreTextAttribute();
 
+        /// <summary>A new text that uses the category (text list object).</summary>
+        public static CoreTextAttribute CreateInstance(ICoreObject category)
+        {
+            var text = new CoreTextAttribute();
+            text.UseCategory(category);
+            return text;
+        }
+
         public string this[CultureInfo culture]
         {
             get => m_Texts.TryGetValue(culture, out string text) ? text : null;

@@ -24,5 +24,11 @@ namespace Siemens.Automation.Openness.Mapper.Exceptions
         {
             return new RecoverableException("The device is offline: the request needs an online connection.");
         }
+
+        /// <summary>The engineering interface needs a licence of the edition and none was found.</summary>
+        public static RecoverableException LicenseNotFoundException(string editionName)
+        {
+            return new RecoverableException("No valid licence was found for " + editionName + ".");
+        }
     }
 }

@@ -135,6 +135,8 @@ public enum TriggerMode
     // The mode of a valid breakpoint's trigger and a new trigger's mode.
     PI = 28,
     DisabledTimeout = 29,
+    Enabled = 30,
+    OneShot = 31,
 }
 
 /// <summary>
@@ -323,4 +325,6 @@ public enum TriggerEvent
     Cyclic = 56,
     PlcStartup = 57,
     Free = 58,
+    Run = 59,
+    StopOrHaltmode = 60,
 };

@@ -35,6 +35,9 @@ public enum MarkJobChanges
     DeviceConditionsChanged = 0x00100000,
     FailsafeModeChanged = 0x00200000,
     OutputsEnabledChanged = 0x00400000,
+    ConversionInformationAdded = 0x00800000,
+    ConversionInformationRemoved = 0x01000000,
+    IdentMarkChanges = 0x02000000,
 }
 
 /// <summary>

@@ -145,6 +145,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		StandardizedForceButForceSettingDisabled = 78,
 		StandardizedForceButProcessImageInputNotSupported = 79,
 		StandardizedForceButProcessImageOutputNotSupported = 80,
+		// No result to append (a value detached from its job).
+		No = 81,
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 	/// </summary>
 	public abstract class DlcBase : IDlc
 	{
-		protected IWorkingContext WorkingContext { [DebuggerStepThrough] get; private set; }
+		public IWorkingContext WorkingContext { [DebuggerStepThrough] get; private set; }
 
 		/// <summary>
 		/// Provides the units DlcManager.

@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.VatService.Businesslogic.Device;
 using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.Lang.Unification.Settings;
 using Siemens.Welrator.Lang.VatService.Internal;
+using DebugMarkJobChanges = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobChanges;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {

@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.NameService;
+using NameServiceReturnValue = Siemens.Automation.ObjectFrame.NameService.NameServiceReturn;
 using Siemens.Welrator.Lang.Model.Debugging;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic;

@@ -10,6 +10,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
   using System.Linq;
   using Debug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
   using JobState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
+  using TriggerMode = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerMode;
+  using TriggerEvent = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerEvent;
+  using AppendJobResult = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.AppendJobResult;
   using Veh = Siemens.Welrator.PlcLanguages.PLInterface.VariableHandling;
 
 

@@ -7,5 +7,6 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
     {
         bool Check(out string message);
         bool Repair();
+        bool Repair(out string message);
     }
 }

@@ -11,6 +11,9 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		/// <summary>The value as written.</summary>
 		string RawString { get; }
 
+		/// <summary>The value as text in the form it is shown in.</summary>
+		string ValueString { get; }
+
 		/// <summary>The data type of the value.</summary>
 		TypeClass DataType { get; }
 	}
