@@ -12,5 +12,10 @@ namespace Siemens.Automation.DomainModel
 
         /// <summary>The software objects (blocks, tags, tag tables ...) that belong to the target.</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = TargetData.SWObjectsBelongingToMe;
+
+        public static class InRelations
+        {
+            public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId InverseTarget = Siemens.Automation.ObjectFrame.CoreObject.InRelations.InverseTarget;
+        }
     }
 }

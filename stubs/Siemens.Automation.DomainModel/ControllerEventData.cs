@@ -7,6 +7,8 @@ namespace Siemens.Automation.DomainModel
 {
     public class ControllerEventData
     {
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(7700533);
+
         /// <summary>The blocks (organization blocks) that handle the event.</summary>
         public static readonly RelationId Handler = GeneratedCodeHelper.CreateRelationId(7700707);
     }

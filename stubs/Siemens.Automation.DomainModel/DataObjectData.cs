@@ -5,5 +5,11 @@ namespace Siemens.Automation.DomainModel
     {
         /// <summary>The relation from the object to its data type (the one a tag's data names).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId DataTypeRef = EAMTZTagData.DataTypeRef;
+
+        public static class InRelations
+        {
+            /// <summary>From a data type back to the objects that use it.</summary>
+            public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId DataTypeRefInverse = BasicDataTypeData.DataTypeRefInverse;
+        }
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.SWObjectData";
 
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700532);
+
         // The relations a software object has as a core object (the object frame's, see CoreObject).
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Parent = Siemens.Automation.ObjectFrame.CoreObject.Parent;
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Target = Siemens.Automation.ObjectFrame.CoreObject.Target;

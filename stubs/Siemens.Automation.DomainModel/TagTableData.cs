@@ -7,6 +7,8 @@ namespace Siemens.Automation.DomainModel
 {
     public class TagTableData
     {
+        public static readonly TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700531);
+
         /// <summary>The relation from a tag table to its tags (the object frame's children).</summary>
         public static readonly RelationId Children = Siemens.Automation.ObjectFrame.CoreObject.Children;
 

@@ -8,6 +8,9 @@ namespace Siemens.Automation.ObjectFrame
 {
     public class CoreObject
     {
+        /// <summary>The type every object of the model derives from.</summary>
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(7700530);
+
         public static readonly RelationId Parent = GeneratedCodeHelper.CreateRelationId(7700505);
 
         public static readonly RelationId Environment = GeneratedCodeHelper.CreateRelationId(7700506);
@@ -25,6 +28,9 @@ namespace Siemens.Automation.ObjectFrame
 
         // The object an object derives from (a copy to its original, a version to the one before).
         public static readonly RelationId IsDerivedFrom = GeneratedCodeHelper.CreateRelationId(7700523);
+
+        // The objects derived from the object (InRelations.DerivesTo).
+        public static readonly RelationId DerivesTo = InRelations.DerivesTo;
 
         // The type object of a typed object.
         public static readonly RelationId IsTypeOf = GeneratedCodeHelper.CreateRelationId(7700524);

@@ -14,5 +14,19 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>A new text object under the parent.</summary>
         public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
             => Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
+
+        /// <summary>A new text object with no parent and no category.</summary>
+        public static ICoreText CreateInstance(ICoreContext context)
+            => Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstanceCoreText(context, TypeId, null, null, null);
+
+        /// <summary>A new text object with no parent, of the category named.</summary>
+        public static ICoreText CreateInstance(ICoreContext context, string category)
+            => Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstanceCoreTextWithCategoryString(context, TypeId, null, category, null);
+
+        public static class InRelations
+        {
+            /// <summary>From a comment text to the object it comments (the number the generated types give it).</summary>
+            public static readonly RelationId InverseComment = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateRelationId(73744);
+        }
     }
 }

@@ -7,7 +7,7 @@ using Siemens.Automation.ObjectFrame.Private;
 namespace Siemens.Welrator.Lang.Model.Blocks
 {
     [GeneratedCode("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
-    public static class CodeBlockData
+    public sealed class CodeBlockData
     {
         private const string ObsoleteRelationMessage = "The relation is marked as 'obsolete' in the meta model and is about to be removed later on, its use should be avoided";
 

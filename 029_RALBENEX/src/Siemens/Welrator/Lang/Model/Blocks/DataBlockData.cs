@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.Lang.Model.Blocks
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
-    public static class DataBlockData
+    public sealed class DataBlockData
     {
         public static global::Siemens.Automation.ObjectFrame.ICoreObject CreateInstance(global::Siemens.Automation.ObjectFrame.ICoreContext context)
         {

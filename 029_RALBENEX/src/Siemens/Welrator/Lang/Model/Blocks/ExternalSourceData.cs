@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     /// <summary>
     /// The type of an external source file of a PLC (a text source in the external source folder). The meta model's number of the type is not in this tree; this one is free in it.
     /// </summary>
-    public static class ExternalSourceData
+    public sealed class ExternalSourceData
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2233405);
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.Blocks.ExternalSourceData";

@@ -14,6 +14,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232460);
         public static readonly RelationId DerivesTo = GeneratedCodeHelper.CreateRelationId(73739);
+        /// <summary>From a library type version to the objects typed by it (the object frame's, see CoreObject).</summary>
+        public static readonly RelationId IsTypeOf = Siemens.Automation.ObjectFrame.CoreObject.IsTypeOf;
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.Blocks.IECPLLibraryTargetData";
     }
 }

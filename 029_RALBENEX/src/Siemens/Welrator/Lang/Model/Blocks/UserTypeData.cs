@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     using System.CodeDom.Compiler;
     
     [GeneratedCode("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
-    public static class UserTypeData
+    public sealed class UserTypeData
     {
         
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232323);

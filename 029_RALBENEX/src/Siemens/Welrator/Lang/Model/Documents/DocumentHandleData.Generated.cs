@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.Model.Documents {
     /// Type class for the object type 'DocumentHandleData' (2235905).
     /// </summary>
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
-    public static class DocumentHandleData {
+    public sealed class DocumentHandleData {
         #region Public Fields
         
         /// <summary>
