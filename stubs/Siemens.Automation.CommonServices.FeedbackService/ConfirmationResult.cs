@@ -22,5 +22,7 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         OK = Ok,
         /// <summary>The user skipped the step the feedback asked about.</summary>
         User_Skipped = 9,
+        /// <summary>The "no" option of a message cell that offers options.</summary>
+        OptionNo = No,
     }
 }

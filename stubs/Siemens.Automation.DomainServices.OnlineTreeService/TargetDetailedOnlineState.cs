@@ -6,5 +6,7 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
         Offline, OnlineUpDevice, OnlingDown,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         OnlineConnected = 3,
+        /// <summary>The name the PLC languages give <see cref="Offline"/>.</summary>
+        NotOnline = Offline,
     }
 }

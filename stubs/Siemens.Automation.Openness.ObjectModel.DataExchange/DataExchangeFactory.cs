@@ -42,6 +42,7 @@ namespace Siemens.Automation.Openness.ObjectModel.DataExchange
 
         private sealed class ImportState : IImportState
         {
+            public Siemens.Automation.DataExchange.Import.ImportOptions Options { get; set; }
         }
     }
 }

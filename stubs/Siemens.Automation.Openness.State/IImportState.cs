@@ -3,5 +3,7 @@ namespace Siemens.Automation.Openness.State
 {
     public interface IImportState
     {
+        /// <summary>The options the import runs with.</summary>
+        Siemens.Automation.DataExchange.Import.ImportOptions Options { get; set; }
     }
 }

@@ -27,6 +27,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Serializer;
 using Siemens.Automation.Openness.ObjectModel.DataExchange;
 using Siemens.Automation.Openness.State;
+using ImportOptions = Siemens.Automation.DataExchange.Import.ImportOptions;
 using Siemens.Automation.Utilities;
 using Siemens.Welrator.Hwcn;
 using Siemens.Welrator.Hwcn.Interfaces;

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Toolbox.ApplicationContext;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+using OnlineStates = Siemens.Automation.DomainServices.OnlineTreeService.TargetDetailedOnlineState;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -16,6 +16,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic._Resource;
 using Siemens.Welrator.PlcLanguages.ProgramCode.Acessors.IECPL.OpennessInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using DlcLocater = Siemens.Welrator.Lang.Toolbox.DlcLocater;
+using MessageConfirmationResult = Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

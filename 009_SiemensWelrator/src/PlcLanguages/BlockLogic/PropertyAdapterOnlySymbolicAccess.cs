@@ -35,6 +35,7 @@ using DlcLocater = Siemens.Welrator.Lang.Toolbox.DlcLocater;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using MessageConfirmationResult = Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

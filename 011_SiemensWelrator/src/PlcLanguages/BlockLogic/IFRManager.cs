@@ -45,6 +45,7 @@ using Siemens.Welrator.PlcLanguages.SplBlockLogic.UI.PlusBinary;
 using Siemens.Welrator.PlcLanguages.SplTagService;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using PLCFamilyProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using static Siemens.Welrator.PlcLanguages.Xml;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;

@@ -51,6 +51,7 @@ using Form = Siemens.Automation.UI.Controls.Form;
 using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using UserControl = Siemens.Automation.UI.Controls.UserControl;
+using InternalOOPLevel = Siemens.Welrator.PlcLanguages.BlockLogic.OOPFeatureLevel;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic

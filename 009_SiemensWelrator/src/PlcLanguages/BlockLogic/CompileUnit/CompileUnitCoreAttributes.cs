@@ -6,6 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Toolbox.SPL;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using GeneralProtection = Siemens.Automation.ObjectFrame.ProtectionMode;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 {

@@ -1,5 +1,6 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.FeedbackService;
 using System.Windows.Forms;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource

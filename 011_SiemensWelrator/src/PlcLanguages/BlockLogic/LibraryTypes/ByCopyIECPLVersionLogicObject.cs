@@ -34,6 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
     using Siemens.Welrator.PlcLanguages.Utilities.LanguageService;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+    using CompileLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
     /// <summary>
     /// Abstract base class for IECPlc based and BylCopy versioned library type objects.

@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IIECPLObject = Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject;
+using ObjectProtection = Siemens.Automation.ObjectFrame.ProtectionMode;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {

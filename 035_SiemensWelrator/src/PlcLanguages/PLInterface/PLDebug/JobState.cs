@@ -59,4 +59,6 @@ public enum JobState
     // As the block debugger's observed jobs (006) name an installed and a started job.
     SUCCESS = Installed,
     ACTIVE = Started,
+    // As the breakpoint service names a deleted job.
+    Removed = Deleted,
 }

@@ -1,6 +1,7 @@
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using PLDebug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using JobStates = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
 
 namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 {
