@@ -6,7 +6,7 @@ using Siemens.Automation.ObjectFrame;
 
 namespace Siemens.Automation.CommonServices.Library.Support.Type
 {
-    public class ByCopyDuplicateTypeSupportBase
+    public class ByCopyDuplicateTypeSupportBase : IDuplicateTypeSupport
     {
         protected virtual void ResetVersionContentNameOnDuplicate(ICoreObject part, string proposedImprobableName)
         {

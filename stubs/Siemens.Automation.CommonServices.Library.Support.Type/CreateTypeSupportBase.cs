@@ -5,7 +5,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 
 namespace Siemens.Automation.CommonServices.Library.Support.Type
 {
-    public class CreateTypeSupportBase
+    public class CreateTypeSupportBase : ICreateTypeSupport
     {
         public CreateTypeSupportBase(IInstanceObject instanceObject)
         {

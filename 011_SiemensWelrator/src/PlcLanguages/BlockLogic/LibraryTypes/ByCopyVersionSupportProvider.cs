@@ -3,7 +3,7 @@ using Siemens.Automation.CommonServices.Library.Support.Version;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {
-    public class ByCopyVersionSupportProvider : ByCopyVersionSupportProviderBase
+    public class ByCopyVersionSupportProvider : ByCopyVersionSupportProviderBase, IVersionSupportProvider
     {
         public ByCopyVersionSupportProvider(IVersionObject versionObject, ILibraryTypeHelperFacade libraryTypeHelperFacade) : base(versionObject)
         {

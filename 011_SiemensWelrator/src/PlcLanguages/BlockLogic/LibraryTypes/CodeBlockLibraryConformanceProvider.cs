@@ -17,7 +17,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 	/// <summary>
 	/// Works out library conformance flags for a code block and keeps them in its loadable binary.
 	/// </summary>
-	public sealed class CodeBlockLibraryConformanceProvider : LibraryConformanceProviderBase
+	public sealed class CodeBlockLibraryConformanceProvider : LibraryConformanceProviderBase, ILibraryConformanceProvider
 	{
 		/// <summary>
 		/// This is the name of the fail-safe system property read by CheckIsFailSafeClassified.

@@ -6,7 +6,7 @@ using Siemens.Welrator.Common.Toolbox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {
-    public class CodeBlockTypeSupportProvider : ByCopyTypeSupportProviderBase
+    public class CodeBlockTypeSupportProvider : ByCopyTypeSupportProviderBase, ITypeSupportProvider
     {
         public CodeBlockTypeSupportProvider(ITypeObject typeObject) : base(typeObject)
         {

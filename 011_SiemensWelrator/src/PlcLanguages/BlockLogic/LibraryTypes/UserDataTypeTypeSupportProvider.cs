@@ -12,7 +12,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
    /// Provides by-copy support for user data type library types; the document import and export
    /// handlers come from the working context rather than from this class.
    /// </summary>
-   public class UserDataTypeTypeSupportProvider : ByCopyTypeSupportProviderBase
+   public class UserDataTypeTypeSupportProvider : ByCopyTypeSupportProviderBase, ITypeSupportProvider
    {
       /// <summary>
       /// Initializes a new instance of the <see cref="UserDataTypeTypeSupportProvider"/> class.

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
     /// <summary>
     /// Support class for the referenced version!
     /// </summary>
-    public class UserDataTypeV13Sp1TypeConvertSupport : V13Sp1TypeConvertSupportBase
+    public class UserDataTypeV13Sp1TypeConvertSupport : V13Sp1TypeConvertSupportBase, IV13Sp1TypeConvertSupport
     {
       /// <summary>
       /// Retrieves the type creator for converting the current type.
