@@ -4,6 +4,8 @@ namespace Siemens.Automation.ObjectFrame.NameService
     public interface INameService
     {
         NameServiceResult GetUniqueValue(Siemens.Automation.ObjectFrame.ICoreContext context, object scope, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, object attributeInfo, string value, object reserved1, object reserved2);
+        /// <summary>A value for the attribute of objects of the type in the scope: the value where it is free, else one made unique (how textual references count as the behaviour says).</summary>
+        NameServiceResult GetUniqueValue(Siemens.Automation.ObjectFrame.ICoreContext context, object scope, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, object attributeInfo, string value, object reserved1, object reserved2, TRefBehaviour trefBehaviour);
         /// <summary>Whether the value is free for the attribute of the object among its siblings (or in its whole scope).</summary>
         NameServiceResult IsUniqueValue(Siemens.Automation.ObjectFrame.ICoreObject coreObject, object attributeInfo, object value, bool siblingsOnly = true, TRefBehaviour trefBehaviour = default(TRefBehaviour));
         /// <summary>Whether the value is free for the attribute of objects of the type in the scope.</summary>

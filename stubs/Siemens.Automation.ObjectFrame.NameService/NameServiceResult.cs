@@ -4,7 +4,7 @@ namespace Siemens.Automation.ObjectFrame.NameService
     public struct NameServiceResult
     {
         public NameServiceResult(NameServiceReturn result, object value) { Return = result; Value = value; }
-        public NameServiceReturn Return { get; }
+        public NameServiceReturnCode Return { get; }
         public object Value { get; }
     }
 }

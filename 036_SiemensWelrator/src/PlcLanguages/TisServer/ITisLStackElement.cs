@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public interface ITisLStackElement
     {
-        int BlockType { get; }
+        Block BlockType { get; }
 
         int BlockNumber { get; }
 

@@ -2,29 +2,31 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
 {
     /// <summary>
     /// The tis job type values of the PLC languages, as DebugFeedbackService, ITisClassicDevice, ITisClassicWatchJob name them.
+    /// The debug jobs hand their <see cref="PLInterface.PLDebug.JobType"/> to the TiS server and back, so a member that
+    /// names a job type there has its code; the others follow the highest of those.
     /// </summary>
     public enum TisJobType
     {
-        BREAKPOINT_CONTINUE,
+        Undef = 0,
+        NONE = Undef,
+        MONITOR = 2,
+        Modify = 8,
+        Force = 9,
+        FORCE = Force,
+        List = 16,
+        Read = 17,
+        ModifyPeripheral = 259,
+        SwitchEnableOutputs = 284,
+        OptimizedStatus = 318,
+        BREAKPOINT_CONTINUE = 322,
         BREAKPOINT_INSTALL,
-        FORCE,
         FORCE_INSTALL,
-        Force,
         GetMeasurements,
-        List,
-        MONITOR,
-        Modify,
-        ModifyPeripheral,
-        NONE,
-        OptimizedStatus,
-        Read,
-        SwitchEnableOutputs,
         SwitchEnableOutputsWithCallback,
         TRACE_START,
         TriggerCA,
         TriggerCANewQualifier,
         TriggerCAToPLCFunction,
-        Undef,
         WATCH_JOB
     }
 }

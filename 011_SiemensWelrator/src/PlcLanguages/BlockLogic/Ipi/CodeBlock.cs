@@ -28,7 +28,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 
         public override BlockClass BlockClass
         {
-            get { return As<IGeneralBlockSourceData>().BlockType; }
+            get { return As<IGeneralBlockSourceData>().BlockType.ToBlockClass(); }
         }
 
         public override string BlockTypeString

@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
       DebugCodeAddress codeAddress = new DebugCodeAddress(m_DebugDevice);
       ITisCodeAddress iCodeAddress = null;
       // Any result other than TisOk yields null, and the prepared code address is dropped.
-      TisResult result = m_TisBreakData.GetCodeAddress(iCodeAddressNumber, out iCodeAddress);
+      TisResult result = m_TisBreakData.GetCodeAddress((CodeAddressNumber)iCodeAddressNumber, out iCodeAddress);
       if(result != TisResult.TisOk)
       {
         return null;

@@ -1,4 +1,5 @@
 using Siemens.Welrator.PlcLanguages.DebugShared;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {
 	using System;
@@ -72,11 +73,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 		{
 			get
 			{
-				return this.m_TisCodeAddress.Block;
+				return ((Siemens.Welrator.Lang.Model.Idents.BlockType)(int)this.m_TisCodeAddress.Block).ToBlockClass();
 			}
 			set
 			{
-				this.m_TisCodeAddress.Block = value;
+				this.m_TisCodeAddress.Block = (TisServer.Block)(int)value.ToBlockType();
 			}
 		}
 

@@ -291,7 +291,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
          }
          else if ((m_ConnectionState == ConnectionState.Connected) && (m_TisDevice is ITisClassicDevice ))
          {
-            return ((ITisClassicDevice)m_TisDevice).CanJob(jobType);
+            return ((ITisClassicDevice)m_TisDevice).CanJob((TisJobType)jobType);
          }
          else
          {
@@ -346,7 +346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
       {
          if (m_TisDevice != null)
          {
-            return m_TisDevice.GetCondition();
+            return (Condition)m_TisDevice.GetCondition();
          }
          return Condition.Unknown;
       }
@@ -362,12 +362,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
          if (m_TisDevice is ITisClassicDevice classicDevice)
          {
-            result = classicDevice.Run(enableOutput);
+            result = classicDevice.Run((TisServer.EnableOutput)enableOutput);
          }
          else
          {
             ITisContinueJob job = CreateContinueJob(callback);
-            job.EnableOutputs = enableOutput;
+            job.EnableOutputs = (TisServer.EnableOutput)enableOutput;
             result = job.Install();
          }
 

@@ -326,7 +326,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     }
                     else
                     {
-                        m_TisJob = m_Device.TisDevice.CreateJob(this.m_Type, OnJobResultAsync);
+                        m_TisJob = m_Device.TisDevice.CreateJob((TisJobType)this.m_Type, OnJobResultAsync);
                     }
                 }
                 if (m_TisJob != null)
@@ -529,7 +529,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 }
                 else
                 {
-                    m_TisJob = m_Device.TisDevice.CreateJob(type, OnJobResultAsync);
+                    m_TisJob = m_Device.TisDevice.CreateJob((TisJobType)type, OnJobResultAsync);
                 }
             }
 
@@ -792,7 +792,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             // A code of 0 means the caller had none, so the classic OAM error or the Plus OMS
             // error code of the TIS job is used instead; it stays 0 for any other job kind.
             tisErrorCode = (tisErrorCode != 0) ? tisErrorCode : GetTisJobErrorCode();
-            IMessageCell errorMessage = m_FeedbackService.LogTisResult(tisResult, tisErrorCode, JobType, parameters);
+            IMessageCell errorMessage = m_FeedbackService.LogTisResult(tisResult, tisErrorCode, (TisJobType)JobType, parameters);
             SendErrorMessage(errorMessage);
 
         }

@@ -133,7 +133,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
                     if ((tisValue != null) && (tisValue.Job != null))
                     {
-                        if ((tisValue.Job.JobType == TisJobType.FORCE) || (tisValue.Job.JobType == TisJobType.MONITOR))
+                        if (((TisJobType)tisValue.Job.JobType == TisJobType.FORCE) || ((TisJobType)tisValue.Job.JobType == TisJobType.MONITOR))
                         {
                             DebugValue debugMarkValue = new DebugValue();
                             debugMarkValue.InitMarkValue(tisValue, (DebugDevice)Device);
@@ -163,7 +163,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         // From the counterpart only monitor values are kept, while the own address
                         // keeps force and monitor values; a force on the counterpart does not show
                         // up as a value here.
-                        if ((tisValue != null) && (tisValue.Job != null) && (tisValue.Job.JobType == TisJobType.MONITOR))
+                        if ((tisValue != null) && (tisValue.Job != null) && ((TisJobType)tisValue.Job.JobType == TisJobType.MONITOR))
                         {
                             DebugValue debugMarkValue = new DebugValue();
                             debugMarkValue.InitMarkValue(tisValue, (DebugDevice)Device);

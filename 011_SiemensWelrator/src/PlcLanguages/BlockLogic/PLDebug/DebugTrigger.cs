@@ -673,7 +673,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         return TisResult.TisErrorInvalidCallPath;
                     }
 
-                    result = tisClassicTrigger.CreateCallPath(m_CallPathQuality);
+                    result = tisClassicTrigger.CreateCallPath((TisServer.CallPathQuality)m_CallPathQuality);
                     if (result != TisResult.TisOk)
                         return result;
 
@@ -692,7 +692,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 }
                 else
                 {
-                    result = tisClassicTrigger.CreateCallPath(m_CallPathQuality);
+                    result = tisClassicTrigger.CreateCallPath((TisServer.CallPathQuality)m_CallPathQuality);
                     if (result != TisResult.TisOk)
                         return result;
                 }
@@ -800,7 +800,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
                 // FirstCallPathEntry returns the quality and starts the iteration;
                 // NextCallPathEntry then yields entries until null.
-                m_CallPathQuality = tisClassicTrigger.FirstCallPathEntry();
+                m_CallPathQuality = (CallPathQuality)tisClassicTrigger.FirstCallPathEntry();
 
                 ITisCodeAddress nextCallPath = tisClassicTrigger.NextCallPathEntry();
                 // With no entries the call path stays as it was before, which is null for a fresh

@@ -381,7 +381,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 if (watch == null)
                     return JobType.WatchPoint;
 
-                return watch.Protokoll;
+                return (JobType)watch.Protokoll;
             }
         }
 

@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
             }
 
             // Check if the download history is supported for the current block type.
-            if (!IsDownloadHistorySupportedForType(type))
+            if (!IsDownloadHistorySupportedForType(type.ToBlockClass()))
             {
                 return;
             }
