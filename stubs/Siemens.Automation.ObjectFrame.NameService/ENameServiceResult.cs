@@ -4,6 +4,6 @@ namespace Siemens.Automation.ObjectFrame.NameService
 {
     public enum ENameServiceResult
     {
-        Unique = NameServiceReturn.Succeeded,
+        Unique = (int)NameServiceReturn.Succeeded,
     }
 }
