@@ -135,6 +135,8 @@ public enum TriggerMode
     // The mode of a valid breakpoint's trigger and a new trigger's mode.
     PI = 28,
     DisabledTimeout = 29,
+    // The start trigger of a trace that is saved to the memory card (076).
+    PersistentTrace = 30,
 }
 
 /// <summary>
@@ -200,6 +202,13 @@ public enum TriggerConditionType
     Rising = 22,
     RisingWaitFor = 23,
     ValueChanged = 24,
+    // As the trace jobs (076) name the conditions.
+    Always = NoCondition,
+    Eq = TagEqualsValue,
+    NEq = TagNotEqualsValue,
+    OutRange = TagOutOfRange,
+    Pattern = TagMatchesPattern,
+    NPattern = TagNotMatchesPattern,
 }
 
 /// <summary>
@@ -257,6 +266,9 @@ public enum TraceTimestamps
     Both = 8,
     Qualified = 9,
     Sampling = 10,
+    // As the trace jobs (076) name them: isochronous (PROFINET IRT) and distributed-clock time stamps.
+    IRT = PROFINETCycleBegin,
+    DC = Realtime,
 }
 
 /// <summary>
@@ -323,4 +335,8 @@ public enum TriggerEvent
     Cyclic = 56,
     PlcStartup = 57,
     Free = 58,
+    // As the trace jobs (076) name them: at once, on an OB's event, on entering a task.
+    Immediately = Now,
+    OB = 59,
+    TaskEnter = 60,
 };

@@ -59,4 +59,19 @@ public enum JobState
     // As the block debugger's observed jobs (006) name an installed and a started job.
     SUCCESS = Installed,
     ACTIVE = Started,
+    // As the trace jobs (076) name their states: one bit each, so that their combinations stay apart.
+    Installable = Created,
+    UnInstallable = Deletable,
+    Paused = Suspended,
+    Completed = TisJob_DoneFlag,
+    EndOfJobData = STOPPED_WITH_VALID_RESULTS,
+    JobReadOnlyReproself = Occupied,
+    ErrorItemPresent = InError,
+    Removed = Deleted,
+    Invalid = Unknown,
+    Active = Started,
+    Deactivated = Stopped,
+    TraceActive = Measuring,
+    TraceOffline = Disabled,
+    Persisting = ProcessingNewData,
 }

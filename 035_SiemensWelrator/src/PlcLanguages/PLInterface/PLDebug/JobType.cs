@@ -187,4 +187,15 @@ public enum JobType
     BREAK_POINT_MODE = 319,
     TREND = 320,
     WatchArea = 321,
+    // As the trace jobs (076) name their job types.
+    TraceJob = Trace,
+    IDebugTraceJob = Trace,
+    Debug_TraceJob = Trace,
+    Debug_CondJob = Condition,
+    ListJob = List,
+    GetJobList = List,
+    MarkJob = Mark,
+    ToJob = TODiagnostics,
+    TraceMeasurementJob = ListTraceMeasurements,
+    OnlineCompletionJob = LongTermTrace,
 };
