@@ -27,5 +27,7 @@ namespace Siemens.Automation.Basics.Browsing
         Eager = 16384,
         // Members the RSE (parts 047, 048) names (values after the highest):
         Synchronous = 16385,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        IsBrowsable = 32768,
     }
 }

@@ -60,5 +60,6 @@ namespace Siemens.Automation.Basics.DataBinding
         eError = 53,
         // Members the S7-1500 trace (076) names (values after the highest):
         EditorError = 54,
+        Okay = NoError,
     }
 }

@@ -3,6 +3,8 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public enum InputType
     {
-        Generic, Decimal, Plc, IECStandardInput, UILanguageInput, Float, NonNegative, Unsigned
+        Generic, Decimal, Plc, IECStandardInput, UILanguageInput, Float, NonNegative, Unsigned,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        UnsignedDecimalNumber,
     }
 }

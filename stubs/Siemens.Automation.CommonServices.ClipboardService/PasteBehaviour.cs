@@ -4,6 +4,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     public enum PasteBehaviour
     {
         Copy,
-        Move
+        Move,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        RootObjects,
     }
 }

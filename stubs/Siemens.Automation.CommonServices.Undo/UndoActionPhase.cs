@@ -10,5 +10,7 @@ namespace Siemens.Automation.CommonServices.Undo
         Undo = 4,
         ExecutingUndo = 5,
         ExecutingRedo = 6,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        Default = Idle,
     }
 }

@@ -103,5 +103,8 @@ namespace Siemens.Automation.CommonServices
         UnHandled = 95,
         // As the S7-1500 trace (076) names the plain success.
         CommonOk = Ok,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        NoActivity = 96,
+        Exception = 97,
     }
 }

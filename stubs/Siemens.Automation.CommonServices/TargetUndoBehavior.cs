@@ -93,5 +93,7 @@ namespace Siemens.Automation.CommonServices
         VetoUndo = 85,
         FromSnapshot = 86,
         UseCustomDescription = 87,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        WillUndo = 88,
     }
 }

@@ -50,5 +50,7 @@ namespace Siemens.Automation.DomainModel
         // Members the RSE (parts 047, 048) names (values after the highest):
         SYMBOL = 41,
         AutomationSystemView = 42,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        iec = IEC,
     }
 }

@@ -42,5 +42,8 @@ namespace Siemens.Automation.DomainModel
         UnmodifiedS7Optimized = 33,
         OnlineUnmodified = 34,
         NotIdentical = 35,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        NotTested = 36,
+        CurrentlyTested = 37,
     }
 }

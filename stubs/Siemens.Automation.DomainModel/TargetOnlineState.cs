@@ -32,5 +32,8 @@ namespace Siemens.Automation.DomainModel
         Bailable = 27,
         OnlineButExternalDataChange = 28,
         OnlineButALLOverviewMaintenance = 29,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        Disconnected = 30,
+        DisconnectedTimedOut = 31,
     }
 }

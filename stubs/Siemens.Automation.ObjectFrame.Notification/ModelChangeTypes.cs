@@ -111,5 +111,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         StructureChanged = Structure,
         RecursiveChildChanged = ChildAdded | ChildRemoved,
         ModeChanged = 1 << 30,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        DataAttributes = AttributesChanged,
     }
 }

@@ -138,5 +138,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ChangeType = 113,
         ObjectCreated = 114,
         ObjectDeleted = 115,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        PostChange = Updates,
     }
 }

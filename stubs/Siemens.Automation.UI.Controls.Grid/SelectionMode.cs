@@ -11,6 +11,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         CellGroup,
         CellSelect,
         FullRow,
-        MultiRow
+        MultiRow,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        MultipleRange,
     }
 }

@@ -11,5 +11,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         GridView = 4,
         List = 5,
         Tree = 6,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        SingleView = 7,
     }
 }

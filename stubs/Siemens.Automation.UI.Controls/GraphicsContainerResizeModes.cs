@@ -6,5 +6,7 @@ namespace Siemens.Automation.UI.Controls
     {
         NoResize,
         ResizeControltoBitmap,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        ResizeModeFitImageHeightConstWidth,
     }
 }

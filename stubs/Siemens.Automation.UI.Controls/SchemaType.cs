@@ -10,5 +10,7 @@ namespace Siemens.Automation.UI.Controls
         LabelSchemaTypeSubSubheading,
         // The member the block editor's waiting indicator (006) names.
         AllText,
+        // Members the S7-1500 trace (076) names (values after the highest, or aliases):
+        LabelSchemaTypeDefault,
     }
 }

@@ -13,6 +13,9 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
         /// RefsOnly writes only references, for export formats without client data.
         /// </summary>
         None = 0,
-        RefsOnly = 1
+        RefsOnly = 1,
+        // As the configuration container names them: with ident persistency only the references are written.
+        SymbolPersistent = RefsOnly,
+        SymbolNonPersistent = None
     }
 }

@@ -13,6 +13,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
         /// </summary>
         Immediately,
         OnTag,
-        NoTrigger        
+        NoTrigger,
+        // The modes the comparers and the persistent-trace settings also name.
+        Unset,
+        Never,
+        OnSubConditions
     }
 }
