@@ -235,5 +235,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         // Kinds the STL compiler and syntax check name (values after the highest).
         UserDatablockReference = 221,
         Dereference = 222,
+        // As the S7-1500 trace (076) names them (aliases, or values after the highest).
+        User = 223,
     }
 }

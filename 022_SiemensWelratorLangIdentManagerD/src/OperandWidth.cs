@@ -210,5 +210,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Width8 = Byte,
 		Width16 = Word,
 		Width32 = DWord,
+		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
+		Width1 = Bit,
+		Width64 = LWord,
 	}
 }

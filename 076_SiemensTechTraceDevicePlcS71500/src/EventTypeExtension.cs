@@ -1,6 +1,7 @@
 namespace Siemens.TechTrace.Device.Plc.S71500
 {
     using Siemens.Welrator.Lang.Model.Idents;
+    using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using System.Collections.Generic;
 
     /// <summary>
@@ -45,32 +46,32 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         /// <summary>
         /// Each call returns a new array, so a caller may change it without touching other callers.
         /// </summary>
-        internal static ICollection<EventType> GetEventTypes(this OperandType operandType)
+        internal static ICollection<EventType> GetEventTypes(this TypeClass operandType)
         {
             switch (operandType)
             {
-                case OperandType.Bool_S7:
-                case OperandType.Bool_S5:
+                case TypeClass.Bool_S7:
+                case TypeClass.Bool_S5:
                     {
                         return new EventType[] { EventType.TagEqTrue, EventType.TagEqFalse, EventType.RisingEdge, EventType.FallingEdge, EventType.ValueChange };
                     }
 
-                case OperandType.Int_S5TimeConstant:
-                case OperandType.Int_80BitPattern:
-                case OperandType.Int_DT:
-                case OperandType.Int_EQ:
+                case TypeClass.Int_S5TimeConstant:
+                case TypeClass.Int_80BitPattern:
+                case TypeClass.Int_DT:
+                case TypeClass.Int_EQ:
                     {
                         return new EventType[] { EventType.Pattern, EventType.NeqPattern, EventType.Value, EventType.NeqValue, EventType.ValueChange };
                     }
 
-                case OperandType.Int_32BitPattern:
-                case OperandType.Int_64BitPattern:
-                case OperandType.Int_Array:
-                case OperandType.Int_Timer:
-                case OperandType.Int_DTL:
-                case OperandType.Int_String:
-                case OperandType.Int_Char:
-                case OperandType.Int_WChar:
+                case TypeClass.Int_32BitPattern:
+                case TypeClass.Int_64BitPattern:
+                case TypeClass.Int_Array:
+                case TypeClass.Int_Timer:
+                case TypeClass.Int_DTL:
+                case TypeClass.Int_String:
+                case TypeClass.Int_Char:
+                case TypeClass.Int_WChar:
                     {
                         return new EventType[]
                         {
@@ -79,8 +80,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500
                         };
                     }
 
-                case OperandType.Int_16BitPattern:
-                case OperandType.Int_UD:
+                case TypeClass.Int_16BitPattern:
+                case TypeClass.Int_UD:
                     {
                         return new EventType[]
                         {
@@ -88,12 +89,12 @@ namespace Siemens.TechTrace.Device.Plc.S71500
                         };
                     }
 
-                case OperandType.Int_8BitPattern:
-                case OperandType.Int_DB_S5:
-                case OperandType.Int_DI_S5:
-                case OperandType.Int_Byte:
-                case OperandType.Int_Word:
-                case OperandType.Int_DWord:
+                case TypeClass.Int_8BitPattern:
+                case TypeClass.Int_DB_S5:
+                case TypeClass.Int_DI_S5:
+                case TypeClass.Int_Byte:
+                case TypeClass.Int_Word:
+                case TypeClass.Int_DWord:
                     {
                         return new EventType[]
                         {

@@ -482,6 +482,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		RefIdValid = 46,
 		IdentAttributeChange = 47,
 		IdentMerge = 48,
+		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
+		DeclarationSolved = 49,
 	}
 
 	/// <summary>

@@ -73,5 +73,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		Unknown = 284,
 		RemovePctOnActivation = 285,
 		BlockSave = 0x200,
+		// As the S7-1500 trace (076) names it (tested as a flag).
+		VendorCopy = 0x400,
 	}
 }

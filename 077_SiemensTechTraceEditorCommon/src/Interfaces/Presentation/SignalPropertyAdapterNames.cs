@@ -5,5 +5,6 @@ namespace Siemens.TechTrace.Editor.Interfaces.Presentation
     {
         public const string MaxVisibleY = "MaxVisibleY";
         public const string MinVisibleY = "MinVisibleY";
+        public const string BitSize = "BitSize";
     }
 }

@@ -79,6 +79,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		None = 43,
 		Busy = 44,
 		Idle = 45,
+		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
+		Activated = Online,
 	}
 
 	/// <summary>

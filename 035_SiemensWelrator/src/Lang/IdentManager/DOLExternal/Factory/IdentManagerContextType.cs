@@ -41,5 +41,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         Default = 6,
         Undefined = 7,
         CommandOfDomainService = 8,
+        // As the S7-1500 trace (076) names them (aliases, or values after the highest).
+        IEC = 9,
     }
 }

@@ -464,6 +464,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         RegisterOnDemand = 155,
         AlwaysRegisterNewIdentManager = 156,
         Xref = 157,
+        // As the S7-1500 trace (076) names them (aliases, or values after the highest).
+        BlockLogic = 77,
+        Single = 78,
     }
 
     /// <summary>

@@ -15,7 +15,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             Lesser,
             Less = Lesser,
             Equal,
-            Greater
+            Greater,
+            // As the S7-1500 trace (076) names them (aliases, or values after the highest).
+            GreaterThan = Greater,
+            EqualTo = Equal,
         }
 
         private readonly int[] m_Parts;

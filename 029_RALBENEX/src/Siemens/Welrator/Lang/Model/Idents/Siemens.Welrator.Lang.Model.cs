@@ -313,6 +313,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
         NotChosen = 0x100,
         // Members the callers name that this copy lacked.
         Unknown = 257,
+        // As the S7-1500 trace (076) names them.
+        Dword = DWord,
+        TimeOfDay = Time_Of_Day,
+        LTimeOfDay = LTOD,
     }
 
     /// <summary>

@@ -206,5 +206,9 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		SevenPointUnsignedNumber = 161,
 		Variable = 162,
 		Variable4DigitBlockNumber = 163,
+		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
+		DBDefault = FMT_DEFAULT,
+		BitString = HEX,
+		CommonFormat = AUTO,
 	}
 }
