@@ -1453,11 +1453,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500
                         return new SimpleTypeConverter(this.CanConvertFrom, this.CanConvertTo, this.ConvertFrom, this.ConvertTo);
                     case "PreTriggerUnit":
                         EnumTypeConverter<PreTriggerUnit> converter = new EnumTypeConverter<PreTriggerUnit>("PreTriggerUnitEnum_", typeof(Resources));
-                        converter.SetStandardValues(GetPreTriggerUnits());
+                        converter.SetStandardValues((System.Collections.ICollection)GetPreTriggerUnits());
                         return converter;
                     case "EventType":
                         EnumTypeConverter<EventType> eventTypeConverter = new EnumTypeConverter<EventType>("EventTypeEnum_", typeof(Resources));
-                        eventTypeConverter.SetStandardValues(GetEventTypes());
+                        eventTypeConverter.SetStandardValues((System.Collections.ICollection)GetEventTypes());
                         return eventTypeConverter;
                 }
             }
@@ -1750,7 +1750,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
             // range the PreTrigger validator checks.
             return (int)m_Container.ConvertFrom(
                         value,
-                        PreTriggerUnit,
+                        PreTriggerUnit.ToTimeUnit(),
                         m_Container.DeviceConfigurationSampleEvent.Reduction,
                         0,
                         m_Container.DeviceConfigurationSampleEvent.Duration - 1);

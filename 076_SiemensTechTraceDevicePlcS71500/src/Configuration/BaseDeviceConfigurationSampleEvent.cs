@@ -842,8 +842,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
                         return new SimpleTypeConverter(
                             (context, sourceType) => sourceType == typeof(string),
                             (context, destinationType) => destinationType == typeof(string),
-                            (context, culture, value) => (int)ConvertFrom(value, this.ReductionUnit, 1, 1, int.MaxValue),
-                            (context, culture, value, destinationType) => ConvertTo(Convert.ToInt64(value), this.ReductionUnit, 1));
+                            (context, culture, value) => (int)ConvertFrom(value, this.ReductionUnit.ToTimeUnit(), 1, 1, int.MaxValue),
+                            (context, culture, value, destinationType) => ConvertTo(Convert.ToInt64(value), this.ReductionUnit.ToTimeUnit(), 1));
                     }
                     break;
 
@@ -851,7 +851,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
                     if (serviceType == typeof(TypeConverter))
                     {
                         EnumTypeConverter<ReductionUnit> enumTypeConverter = new EnumTypeConverter<ReductionUnit>("ReductionUnitEnum_", typeof(Resources));
-                        enumTypeConverter.SetStandardValues(GetReductionUnits());
+                        enumTypeConverter.SetStandardValues((System.Collections.ICollection)GetReductionUnits());
 
                         return enumTypeConverter;
                     }

@@ -12,6 +12,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
         /// Although marked [Flags], Sample is 0, so it cannot be tested as a flag bit.
         /// </summary>
         Sample,
-        Second
+        Second,
+        // The only unit offered while the cycle time is zero.
+        None
     }
 }

@@ -313,8 +313,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Standard
                         return new SimpleTypeConverter(
                             (ITypeDescriptorContext context, Type sourceType) => { return sourceType == typeof(string); },
                             (ITypeDescriptorContext context, Type destinationType) => { return destinationType == typeof(string); },
-                            (ITypeDescriptorContext context, CultureInfo culture, object value) => { return (uint)ConvertFrom(value, m_DurationUnit, Reduction, 2, DurationMaximum); },
-                            (ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) => { return ConvertTo(Convert.ToInt64(value), m_DurationUnit, Reduction); });
+                            (ITypeDescriptorContext context, CultureInfo culture, object value) => { return (uint)ConvertFrom(value, m_DurationUnit.ToTimeUnit(), Reduction, 2, DurationMaximum); },
+                            (ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) => { return ConvertTo(Convert.ToInt64(value), m_DurationUnit.ToTimeUnit(), Reduction); });
                     }
                     break;
                 case nameof(DurationUnit):
