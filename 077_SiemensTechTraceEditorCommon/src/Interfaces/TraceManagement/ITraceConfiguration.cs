@@ -7,6 +7,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         new string ConfigurationName { get; set; }
         new string ConfigurationAuthor { get; set; }
         new string ConfigurationComment { get; set; }
+        new ulong CycleTimeInNs { get; set; }
         ITraceConfigurationSignal CreateSignal();
         void MoveSignal(ITraceConfigurationSignal signal, uint index);
         void RemoveSignal(ITraceConfigurationSignal signal);
