@@ -880,7 +880,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
 
                     foreach (DeviceConfigurationSignal deviceConfigurationSignal in Configuration.Signals)
                     {
-                        deviceConfigurationSignal.ReloadIdent(IdentResolver);
+                        ((IIdentAccess)deviceConfigurationSignal).ReloadIdent(IdentResolver);
                     }
                     Configuration.DeviceConfigurationSampleEvent.ReloadIdent(IdentResolver);
 

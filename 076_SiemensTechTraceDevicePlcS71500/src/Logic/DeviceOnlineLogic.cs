@@ -301,6 +301,25 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
         }
 
         /// <summary>
+        /// Creates the ident depository over the ident manager's xml of the signals' tags, registered at the device,
+        /// and resolves the idents through it; with no xml there is no depository.
+        /// </summary>
+        /// <param name="identManagerXml">The ident manager's xml.</param>
+        protected void CreateIdentDepository(string identManagerXml)
+        {
+            CheckDisposed();
+            DeleteIdentDepository();
+            if (string.IsNullOrEmpty(identManagerXml))
+            {
+                return;
+            }
+
+            m_IdentDepository = WorkingContext.DlcManager.LoadDlc<IIdentDepository>(CommonIds.IdentDepository, false);
+            m_IdentDepositoryCookie = m_IdentDepository.Register(TraceDeviceInformation.CoreObject);
+            IdentResolver = new IdentDepositoryResolver(m_IdentDepository, m_IdentDepository.XmlExportImport.GetIdentsForXml(identManagerXml));
+        }
+
+        /// <summary>
         /// Displays an titled feedback in a message box.
         /// </summary>
         /// <param name="messageId">Message id.</param>
