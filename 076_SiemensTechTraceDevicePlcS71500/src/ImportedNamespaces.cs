@@ -10,7 +10,6 @@ namespace Siemens.Automation.Basics.Diagnostics { }
 namespace Siemens.Automation.Basics.Lib.Threading { }
 namespace Siemens.Automation.Basics.License { }
 namespace Siemens.Automation.Basics.Services { }
-namespace Siemens.Automation.Basics.UI { }
 namespace Siemens.Automation.CommonServices.Multiuser { }
 namespace Siemens.Automation.DomainServices.Interfaces { }
 namespace Siemens.Automation.DomainServices.Interfaces.IdentManager { }
@@ -24,7 +23,6 @@ namespace Siemens.Automation.OnlineHelp.Definitions { }
 namespace Siemens.Automation.UI.Controls.MultiCellControl.Cells { }
 namespace Siemens.Automation.UI.Controls.Protocol { }
 namespace Siemens.Automation.UI.Controls.TypeEditors { }
-namespace Siemens.Automation.UI.Win32.FolderSelection { }
 // The PLC languages' (the group's, and assemblies of theirs that are not in this tree):
 namespace Siemens.Welrator.Hwcn.Basics.Utilities { }
 namespace Siemens.Welrator.Hwcn.IdentManager { }
