@@ -74,7 +74,7 @@ namespace Siemens.TechTrace.Editor.Common
             return attributeValue;
         }
 
-        public static T GetAttributeValue<T>(this XmlReader reader, string attributeName, T defaultValue)
+        public static T GetAttributeValue<T>(this XmlReader reader, string attributeName, T defaultValue = default(T))
         {
             ExceptionHelper.ThrowIfNull(reader, "reader");
             ExceptionHelper.ThrowIfNull(attributeName, "attributeName");
