@@ -13,6 +13,19 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
             ViewDataStructure = viewDataStructure;
         }
 
+        /// <summary>A grid whose root rows are the given collection, their children given by the provider.</summary>
+        public StandardBrowsingSupport(IBrowsableCollection rootObjects, ViewData.IBrowsableProvider browsableProvider, ViewDataStructure viewDataStructure)
+        {
+            RootObjects = rootObjects;
+            RootBrowsableProvider = browsableProvider;
+            ViewDataStructure = viewDataStructure;
+        }
+
+        /// <summary>The grid's root rows, where it was given them as a collection.</summary>
+        public IBrowsableCollection RootObjects { get; }
+
+        public ViewData.IBrowsableProvider RootBrowsableProvider { get; }
+
         /// <summary>The parent of the grid's root rows.</summary>
         public IBrowsable RootObjectsParent { get; }
 

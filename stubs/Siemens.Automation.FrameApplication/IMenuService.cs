@@ -8,5 +8,8 @@ namespace Siemens.Automation.FrameApplication
 
         /// <summary>The context menu of the view for the objects, with the items the view defines and the default ones.</summary>
         Siemens.Automation.FrameApplication.BrowsableGridSupport.IContextMenu CreateContextMenu(string viewId, System.Collections.IList objects);
+
+        /// <summary>The context menu of the view for the objects, its items given the named parameters (the S7-1500 trace).</summary>
+        Siemens.Automation.FrameApplication.BrowsableGridSupport.IContextMenu CreateContextMenu(string viewId, System.Collections.IList objects, Siemens.Automation.Basics.NameObjectCollection parameters);
     }
 }

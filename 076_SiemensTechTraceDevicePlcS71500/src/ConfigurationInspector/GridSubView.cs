@@ -19,7 +19,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
     /// <summary>
     /// Contains Methods and Data Members regarding the "Meta" GridView
     /// </summary>
-    internal sealed class GridSubView : ISubView
+    internal sealed class GridSubView : ISubView, IServiceProvider
     {
         internal IWorkingContext WorkingContext { get; }
 

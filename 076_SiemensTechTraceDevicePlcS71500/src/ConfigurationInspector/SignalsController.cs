@@ -6,6 +6,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
   using Siemens.Automation.UI.Controls.Grid;
   using Siemens.Automation.UI.Dpi;
   using Siemens.TechTrace.Device.Plc.S71500.Configuration;
+  using Siemens.TechTrace.Editor.Common;
   using System;
   using System.Windows.Forms;
 
