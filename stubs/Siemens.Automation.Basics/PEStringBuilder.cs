@@ -11,6 +11,8 @@ namespace Siemens.Automation.Basics
 
         public PEStringBuilder Append(string value) { m_Builder.Append(value); return this; }
 
+        public int Length => m_Builder.Length;
+
         public override string ToString() => m_Builder.ToString();
     }
 }

@@ -7,7 +7,7 @@ using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.CommonServices.ClipboardService
 {
-    public sealed class ClipboardUtility : IClipboardUtility, IDisposable
+    public sealed class ClipboardUtility : IClipboardUtility, IDisposable, IServiceProvider
     {
         static readonly Clipboard s_Clipboard = new Clipboard();
 
@@ -31,8 +31,45 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         public static ClipboardUtility CreateDestinationSiteUtility(IWorkingContext workingContext) => new ClipboardUtility(workingContext, s_Clipboard.ClipboardData ?? new Formatters());
 
+        /// <summary>The source site of the operation (copy, cut or move): an empty cache to fill.</summary>
+        public static ClipboardUtility CreateSourceSiteUtility(IWorkingContext workingContext, Operation operation) => CreateSourceSiteUtility(workingContext);
+
+        /// <summary>The destination site of a drop: the cache the dropped data object carries, else the clipboard's.</summary>
+        public static ClipboardUtility CreateDestinationSiteUtility(IWorkingContext workingContext, System.Windows.Forms.IDataObject dataObject) =>
+            new ClipboardUtility(workingContext, dataObject?.GetData(typeof(IFormatterCache)) as IFormatterCache ?? s_Clipboard.ClipboardData ?? new Formatters());
+
+        /// <summary>The common copy of a command's objects (ICommonCopy); null for other services.</summary>
+        public object GetService(Type serviceType) => serviceType == typeof(ICommonCopy) ? new CommonCopy(FormatterCache) : null;
+
         public void Dispose()
         {
+        }
+
+        sealed class CommonCopy : ICommonCopy
+        {
+            readonly IFormatterCache m_FormatterCache;
+            readonly List<object> m_Objects = new List<object>();
+
+            public CommonCopy(IFormatterCache formatterCache)
+            {
+                m_FormatterCache = formatterCache;
+            }
+
+            public bool CanCopy(ICommand command) => command?.CommandObjects != null && command.CommandObjects.Count > 0;
+
+            public bool AddObjects(ICommand command)
+            {
+                foreach (object commandObject in command.CommandObjects)
+                    m_Objects.Add(commandObject);
+                return m_Objects.Count > 0;
+            }
+
+            /// <summary>Puts the cache on the program's clipboard.</summary>
+            public bool CopyToClipboard()
+            {
+                s_Clipboard.SetClipboardData(m_FormatterCache);
+                return true;
+            }
         }
 
         sealed class Clipboard : IClipboardService
@@ -50,6 +87,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
             /// <summary>The start's clipboard has no target of its own for drops and pastes no other target takes.</summary>
             public IClipboardTarget DefaultClipboardTarget { get; }
+
+            public bool IsRemoteDataObject(System.Windows.Forms.IDataObject dataObject) =>
+                dataObject != null && !(dataObject.GetData(typeof(IFormatterCache)) is IFormatterCache);
         }
 
         /// <summary>The formatters of one copy, by the type they are asked for.</summary>
@@ -74,6 +114,12 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             }
 
             public object GetReadOnlyFormatter(Type formatterType) => m_Formatters.TryGetValue(formatterType, out object formatter) ? formatter : null;
+
+            public IClipboardService ClipboardService => s_Clipboard;
+
+            public System.Windows.Forms.IDataObject SharedDataObject => m_SharedDataObject ?? (m_SharedDataObject = new System.Windows.Forms.DataObject(typeof(IFormatterCache).FullName, this));
+
+            System.Windows.Forms.IDataObject m_SharedDataObject;
 
             public IFormatterCache Detach()
             {

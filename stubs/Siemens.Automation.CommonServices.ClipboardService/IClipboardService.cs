@@ -20,5 +20,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         /// <summary>The target that takes drag, drop and paste where no other target does.</summary>
         IClipboardTarget DefaultClipboardTarget { get; }
+
+        /// <summary>Whether the data object comes from another program (it carries no formatter cache of this one).</summary>
+        bool IsRemoteDataObject(System.Windows.Forms.IDataObject dataObject);
     }
 }

@@ -8,5 +8,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         object GetWritableFormatter(System.Type formatterType);
         /// <summary>Gives the formatters and leaves this cache empty.</summary>
         IFormatterCache Detach();
+        /// <summary>The clipboard the cache belongs to.</summary>
+        IClipboardService ClipboardService { get; }
+        /// <summary>The data object that carries the cache (and what is set on it) to where it is dropped or pasted.</summary>
+        System.Windows.Forms.IDataObject SharedDataObject { get; }
     }
 }

@@ -13,5 +13,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         /// <summary>Where the copied objects come from (the scope a paste resolves their references in).</summary>
         ScopePath SourceScopePath { get; set; }
+
+        /// <summary>Read access to the objects the formatter holds, whichever version wrote them.</summary>
+        IIndependentFormatterReadAccess GetVersionIndependentReadAccess();
     }
 }

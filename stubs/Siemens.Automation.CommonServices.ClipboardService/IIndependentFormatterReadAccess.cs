@@ -4,5 +4,10 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 {
     public interface IIndependentFormatterReadAccess
     {
+        /// <summary>The objects the formatter holds (the S7-1500 trace reads them through this access).</summary>
+        System.Collections.Generic.IEnumerable<IClipboardObject> GetClipboardObjects();
+
+        /// <summary>The clipboard types of the objects the formatter holds.</summary>
+        System.Collections.Generic.ICollection<IClipboardTypeDescriptor> ClipboardTypeDescriptors { get; }
     }
 }

@@ -133,6 +133,25 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
 
         /// <summary>
+        /// The clipboard objects of a formatter's read access that the filter matches, in their order (the S7-1500 trace).
+        /// </summary>
+        public static ITargetClipboardObjectList GetClipboardObjects(this IIndependentFormatterReadAccess readAccess, System.Func<IClipboardObject, bool> match)
+        {
+            if (readAccess == null) { throw new System.ArgumentNullException(nameof(readAccess)); }
+            if (match == null) { throw new System.ArgumentNullException(nameof(match)); }
+
+            var matching = new System.Collections.Generic.List<IClipboardObject>();
+            foreach (IClipboardObject clipboardObject in readAccess.GetClipboardObjects())
+            {
+                if (match(clipboardObject))
+                {
+                    matching.Add(clipboardObject);
+                }
+            }
+            return new TargetClipboardObjectList(matching);
+        }
+
+        /// <summary>
         /// A list of the clipboard objects a filter kept, each given as the object it was read back into.
         /// </summary>
         private sealed class TargetClipboardObjectList : ITargetClipboardObjectList

@@ -14,6 +14,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.TechTrace.Device.Plc.S71500;
 using Siemens.TechTrace.Device.Plc.S71500.Configuration;
 using Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector;
@@ -162,7 +163,7 @@ namespace Siemens.TechTrace.Device.Plc.Common
                 }
 
                 ITypeDescriptorContext context =
-                    new PETypeDescriptorContext((IPropertyContainer)null, propertyAdapter);
+                    new PETypeDescriptorContext(null, propertyAdapter);
                 if (propertyAdapter.ReadOnly || !propertyAdapter.TypeConverter.CanConvertTo(context, propertyAdapter.PropertyType))
                 {
                     return false;
