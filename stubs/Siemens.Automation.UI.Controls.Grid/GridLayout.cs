@@ -24,5 +24,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         public bool IconGap { get; set; }
 
         public int IconGapSize { get; set; }
+
+        /// <summary>Whether lines separate the groups of columns.</summary>
+        public bool ShowColumnGroupSeparators { get; set; }
     }
 }

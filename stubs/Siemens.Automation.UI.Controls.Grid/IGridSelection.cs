@@ -4,6 +4,6 @@ namespace Siemens.Automation.UI.Controls.Grid
     public interface IGridSelection
     {
         SelectionMode SelectionMode { get; set; }
-        void CreateSelection(string[] columnIdentifiers, object[] rowIdentifiers, bool clear);
+        void CreateSelection(string[] columnIdentifiers, object[] rowIdentifiers, bool clear = true);
     }
 }

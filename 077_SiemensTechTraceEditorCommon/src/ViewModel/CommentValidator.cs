@@ -14,7 +14,7 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel
         /// </summary>
         /// <param name="maximalLength">The maximal length of comment.</param>
         /// <param name="secondLevelValidator">The second level validator.</param>
-        public CommentValidator(int maximalLength, IPropertyValidateValue secondLevelValidator)
+        public CommentValidator(int maximalLength, IPropertyValidateValue secondLevelValidator = null)
             : base(maximalLength, secondLevelValidator)
         {
         }
