@@ -34,5 +34,14 @@ namespace Siemens.Automation.OnlineHelp
         void Unregister(System.Windows.Forms.Control control);
         /// <inheritdoc cref="Register(Siemens.Automation.UI.Controls.IToolTipNotifications{Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs})"/>
         void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications);
+
+        /// <summary>From now on links clicked in the error provider's tips are shown in the help viewer (the S7-1500 trace).</summary>
+        void Register(Siemens.Automation.UI.Controls.ErrorProvider errorProvider);
+
+        /// <summary>Ends what <see cref="Register(Siemens.Automation.UI.Controls.ErrorProvider)"/> started.</summary>
+        void Unregister(Siemens.Automation.UI.Controls.ErrorProvider errorProvider);
+
+        /// <summary>Ends the showing of links clicked in the notifier's tips.</summary>
+        void Unregister(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications);
     }
 }

@@ -63,10 +63,44 @@ namespace Siemens.Automation.OnlineHelp
             }
         }
 
+        private readonly Dictionary<object, System.Delegate> m_Notifiers = new Dictionary<object, System.Delegate>();
+
         public void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications)
         {
-            if (notifications != null)
-                notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+            if (notifications != null && !m_Notifiers.ContainsKey(notifications))
+            {
+                System.EventHandler<Siemens.Automation.UI.Controls.LinkClickedEventArgs> handler = (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+                notifications.LinkClicked += handler;
+                m_Notifiers.Add(notifications, handler);
+            }
+        }
+
+        public void Unregister(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications)
+        {
+            if (notifications != null && m_Notifiers.TryGetValue(notifications, out var handler))
+            {
+                notifications.LinkClicked -= (System.EventHandler<Siemens.Automation.UI.Controls.LinkClickedEventArgs>)handler;
+                m_Notifiers.Remove(notifications);
+            }
+        }
+
+        public void Register(Siemens.Automation.UI.Controls.ErrorProvider errorProvider)
+        {
+            if (errorProvider != null && !m_Notifiers.ContainsKey(errorProvider))
+            {
+                System.EventHandler<Siemens.Automation.UI.Controls.LinkClickedEventArgs> handler = (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+                errorProvider.LinkClicked += handler;
+                m_Notifiers.Add(errorProvider, handler);
+            }
+        }
+
+        public void Unregister(Siemens.Automation.UI.Controls.ErrorProvider errorProvider)
+        {
+            if (errorProvider != null && m_Notifiers.TryGetValue(errorProvider, out var handler))
+            {
+                errorProvider.LinkClicked -= (System.EventHandler<Siemens.Automation.UI.Controls.LinkClickedEventArgs>)handler;
+                m_Notifiers.Remove(errorProvider);
+            }
         }
 
         public void Dispose()

@@ -32,11 +32,11 @@ namespace Siemens.Automation.UI.Dpi
         public static void ApplyAutoScaleMode(this System.Windows.Forms.ContainerControl control) => control.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 
         /// <summary>The control's designed dimensions; with scaling on, the display's own (96 dpi baseline) in their place.</summary>
-        public static void ApplyAutoScaleDimension(System.Windows.Forms.ContainerControl control, SizeF designDimensions) =>
+        public static void ApplyAutoScaleDimension(this System.Windows.Forms.ContainerControl control, SizeF designDimensions) =>
             control.AutoScaleDimensions = IsDpiAwarenessEnabled ? new SizeF(96F, 96F) : designDimensions;
 
         /// <summary>The control's designed scale mode; with scaling on, by DPI in its place.</summary>
-        public static void ApplyAutoScaleMode(System.Windows.Forms.ContainerControl control, System.Windows.Forms.AutoScaleMode designMode) =>
+        public static void ApplyAutoScaleMode(this System.Windows.Forms.ContainerControl control, System.Windows.Forms.AutoScaleMode designMode) =>
             control.AutoScaleMode = IsDpiAwarenessEnabled ? System.Windows.Forms.AutoScaleMode.Dpi : designMode;
 
         /// <summary>The display's resolution (dots per inch).</summary>
