@@ -5,7 +5,7 @@ using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.CommonServices
 {
-    public interface IFeedbackContext
+    public interface IFeedbackContext : IDisposable
     {
         IMessageList ActiveMessageList { get; set; }
         IMessageCell LastMessage { get; }

@@ -17,6 +17,11 @@ namespace Start.Entries
 
         public IMessageList ActiveMessageList { get; set; }
 
+        /// <summary>Nothing: the log is the program's default context and outlives the blocks that use it.</summary>
+        public void Dispose()
+        {
+        }
+
         public IMessageCell LastMessage => m_Messages.Count == 0 ? null : m_Messages[m_Messages.Count - 1];
 
         public string Name { get; set; }
