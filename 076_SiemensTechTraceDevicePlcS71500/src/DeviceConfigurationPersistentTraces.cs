@@ -415,7 +415,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500 {
             // The null check keeps a second subscription to the sample event duration from being
             // attached.
             if(m_SampleEventDurationPa == null) {
-                IPropertyContainer pc = m_ConfigurationContainer.DeviceConfigurationSampleEvent;
+                IPropertyContainer pc = (IPropertyContainer)m_ConfigurationContainer.DeviceConfigurationSampleEvent;
                 m_PropertyHelper.AttachPropertyChangedEvent(pc, nameof(SCCCR.DeviceConfigurationSampleEvent.Duration), OnSampleEventDurationChanged, out m_SampleEventDurationPa);
             }
         }

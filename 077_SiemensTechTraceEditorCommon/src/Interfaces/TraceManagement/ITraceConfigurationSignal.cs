@@ -6,7 +6,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         System.Drawing.Color DisplayColor { get; set; }
         int SignalId { get; }
         string Name { get; set; }
-        string Comment { get; }
+        string Comment { get; set; }
         string DataType { get; }
         TraceConfigurationSignalTypeCode DataTypeCode { get; }
         string Address { get; }
