@@ -25,5 +25,12 @@ namespace Siemens.TechTrace.Editor.Interfaces.Sampling
         public ValueUnion(ulong value) : this() { UInt64 = value; }
         public ValueUnion(double value) : this() { Double = value; }
         public ValueUnion(bool value) : this() { Bool = value; }
+
+        /// <summary>Whether a reader that says so found a value (false: e.g. NaN for a type it does not know).</summary>
+        [FieldOffset(8)] public bool IsValid;
+
+        public ValueUnion(long value, bool isValid) : this(value) { IsValid = isValid; }
+        public ValueUnion(ulong value, bool isValid) : this(value) { IsValid = isValid; }
+        public ValueUnion(double value, bool isValid) : this(value) { IsValid = isValid; }
     }
 }
