@@ -12,6 +12,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The mnemonic (German or international) addresses are shown in.</summary>
         Siemens.Automation.DomainModel.Mnemonic CurrentMnemonic { get; }
 
+        /// <summary>Raised when the mnemonic addresses are shown in changes.</summary>
+        event System.EventHandler MnemonicChangedEvent;
+
         /// <summary>An empty descriptor for an address in the scope, for an object type.</summary>
         IAddressDescriptor CreateAddressDescriptor(string addressScope, string objectTypeName);
 

@@ -742,9 +742,9 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
          {
             // Changes to the configuration's sample event, cycle time and reduction are relayed as
             // hosted property changes of this logic.
-            PropertyHelper.AttachPropertyChangedEvent(PropertyAdapters, propertyContainer, nameof(ITimeDeviceConfiguration.SampleEvent), OnSampleEventChanged);
-            PropertyHelper.AttachPropertyChangedEvent(PropertyAdapters, propertyContainer, nameof(ITimeDeviceConfiguration.SampleEventCycleTime), OnCycleTimeChanged);
-            PropertyHelper.AttachPropertyChangedEvent(PropertyAdapters, propertyContainer, nameof(ITimeDeviceConfiguration.Reduction), OnCycleReductionChanged);
+            PropertyHelper.AttachPropertyChangedEvent(PropertyAdapters, propertyContainer, nameof(S71500.Configuration.IBaseDeviceConfigurationSampleEvent.SampleEvent), OnSampleEventChanged);
+            PropertyHelper.AttachPropertyChangedEvent(PropertyAdapters, propertyContainer, nameof(S71500.Configuration.IBaseDeviceConfigurationSampleEvent.SampleEventCycleTime), OnCycleTimeChanged);
+            PropertyHelper.AttachPropertyChangedEvent(PropertyAdapters, propertyContainer, nameof(S71500.Configuration.IBaseDeviceConfigurationSampleEvent.Reduction), OnCycleReductionChanged);
 
             // hook providing functionality in child classes to derived properties
             OnAttachPropertyAdapters();
