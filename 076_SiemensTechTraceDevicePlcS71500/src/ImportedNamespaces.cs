@@ -55,7 +55,6 @@ namespace Siemens.TechTrace.Device.Plc.Interfaces.SizeCalculation { }
 namespace Siemens.TechTrace.Device.Plc.Interfaces.Symbols { }
 namespace Siemens.TechTrace.Device.Plc.Model { }
 namespace Siemens.TechTrace.Device.Plc.Model.PropertiesExtension { }
-namespace Siemens.TechTrace.Device.Plc.Model.V14 { }
 namespace Siemens.TechTrace.Device.Plc.S71500.Base.Services { }
 namespace Siemens.TechTrace.Device.Plc.S71500.BusinessLogic { }
 namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Persistence { }

@@ -6,6 +6,7 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.VatService;
 using Siemens.TechTrace.Device.Plc.Model;
+using Siemens.TechTrace.Device.Plc.Model.V14;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Common.DataBinding;
 using Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy;
