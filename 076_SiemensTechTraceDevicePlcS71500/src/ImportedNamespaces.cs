@@ -17,7 +17,6 @@ namespace Siemens.Automation.ObjectFrame.DataModel.DataObject { }
 namespace Siemens.Automation.ObjectFrame.DataModel.NetObject { }
 namespace Siemens.Automation.ObjectFrame.DataModel.ProjectObjectModel { }
 namespace Siemens.Automation.ObjectFrame.ExternalAccess { }
-namespace Siemens.Automation.ObjectFrame.InternalTrace { }
 namespace Siemens.Automation.ObjectFrame.Persistence { }
 namespace Siemens.Automation.OnlineHelp.Definitions { }
 namespace Siemens.Automation.UI.Controls.MultiCellControl.Cells { }
@@ -46,7 +45,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.SwTarget { }
 namespace Siemens.Welrator.PlcLanguages.UIUtilities.Platform.ModelBind { }
 namespace Siemens.Welrator.Tech.SMC.Helpers { }
-namespace Siemens.Welrator.Tech.SMC.UI.SmcUiBasic.OrganizationBlock.Servo { }
 // The trace editor's and the trace device's:
 namespace Siemens.TechTrace.Device.Plc.Helper { }
 namespace Siemens.TechTrace.Device.Plc.Interface { }
