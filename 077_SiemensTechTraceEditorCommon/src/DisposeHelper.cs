@@ -10,7 +10,7 @@ namespace Siemens.TechTrace.Editor.Common
     /// </summary>
     internal static class DisposeHelper
     {
-        public static bool CallDispose(object obj)
+        public static bool CallDispose(this object obj)
         {
             return CallDispose(obj, false);
         }

@@ -158,7 +158,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
             // OnDispose runs twice or from two threads.
             if (Interlocked.CompareExchange(ref m_Disposed, 1, 0) == 0)
             {
-                m_DebugDevice.Dispose();
+                ((IDisposable)m_DebugDevice).Dispose();
                 m_DebugDevice = null;
             }
             // The base part runs on every call; it checks for null, so repeating it does no harm.
