@@ -1432,7 +1432,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Standard
 
         private void TraceJobStateOnTimeStampChanged(object sender, EventArgs eventArgs)
         {
-            TraceOnlineRecord.TimeStamp = Presentation.TraceTime.ConvertTraceTime(TraceJobStateMachine.TimeStamp);
+            TraceOnlineRecord.TimeStamp = Editor.Interfaces.Presentation.TraceTime.ConvertTraceTime(TraceJobStateMachine.TimeStamp);
             OnObjectChanged();
         }
 
