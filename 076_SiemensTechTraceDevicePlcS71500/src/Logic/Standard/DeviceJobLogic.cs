@@ -940,13 +940,13 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Standard
                     // LastSample minus FirstSample, and the loop below runs inclusively, so a
                     // buffer with FirstSample 10 and LastSample 14 yields five samples
                     // (jobSampleIndex 0 to 4).
-                    long firstSampleIndex = traceResultBuffer.FirstSample;
+                    long firstSampleIndex = (long)traceResultBuffer.FirstSample;
                     //
                     // HINT: calculate number of samples in old
                     //       wrong way because traceResultBuffer.SampleCount
                     //       and .LastSample don't fit together
                     //
-                    long sampleCount = traceResultBuffer.LastSample - firstSampleIndex;
+                    long sampleCount = (long)traceResultBuffer.LastSample - firstSampleIndex;
                     uint measurementCount = traceResultBuffer.MeasurementCount;
 
                     // A change in the measurement count means the controller began a new

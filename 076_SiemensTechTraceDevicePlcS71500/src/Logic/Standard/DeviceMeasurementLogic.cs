@@ -327,7 +327,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Standard
       {
         if (m_TraceMeasurementClientDataPending)
         {
-          this["DebugTraceMeasurement"].PropertyValue = measurement;
+          ((Siemens.Automation.Basics.DataBinding.IPropertyContainer)this)["DebugTraceMeasurement"].PropertyValue = measurement;
         }
       }
       else
@@ -372,10 +372,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Standard
         sampleProvider.SampleLimit = Configuration.DeviceConfigurationSampleEvent.Duration;
 
         bool firstSampleHandled = false;
-        long firstSampleValue = debugTraceResultBuffer.FirstSample;
+        long firstSampleValue = (long)debugTraceResultBuffer.FirstSample;
         // This is the highest zero-based offset, so the loop also runs once when first and last
         // sample are equal.
-        long lastSampleValue = debugTraceResultBuffer.LastSample - firstSampleValue;
+        long lastSampleValue = (long)debugTraceResultBuffer.LastSample - firstSampleValue;
 
         #region first loop over all samples that should be handled
 
