@@ -81,7 +81,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Ltt
             // The container follows the working context's read-only state, unlike the online
             // record and job views, which are always read-only.
             bool isReadOnly = BusinessLogicHelper.IsCoreContexReadOnly(WorkingContext);
-            return new LttConfigurationContainer(this, TraceDeviceInformation, isReadOnly: isReadOnly, isOffline: true, addLttConfigurationObserver: true);
+            return new LttConfigurationContainer(this, TraceDeviceInformation, readOnly: isReadOnly, shareRecordProperties: true, useIdents: true);
         }
 
         protected override IReadOnlyDictionary<string, object> GetObjectTable()

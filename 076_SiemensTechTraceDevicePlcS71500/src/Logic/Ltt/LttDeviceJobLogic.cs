@@ -154,7 +154,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Ltt
 
         protected override IBaseConfigurationContainer CreateConfigurationContainer()
         {
-            return new LttConfigurationContainer(this, m_DeviceInformation, isReadOnly: true, isOffline: false, addLttConfigurationObserver: true);
+            return new LttConfigurationContainer(this, m_DeviceInformation, readOnly: true, shareRecordProperties: false, useIdents: true);
         }
 
         protected override IReadOnlyDictionary<string, object> GetObjectTable()

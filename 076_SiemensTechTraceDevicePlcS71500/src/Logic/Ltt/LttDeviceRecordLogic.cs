@@ -42,7 +42,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Ltt
 
         protected override IBaseConfigurationContainer CreateConfigurationContainer()
         {
-            return new LttConfigurationContainer(this, TraceDeviceInformation, isReadOnly: true, isOffline: false, addLttConfigurationObserver: true);
+            return new LttConfigurationContainer(this, TraceDeviceInformation, readOnly: true, shareRecordProperties: false, useIdents: true);
         }
 
         /// <summary>

@@ -71,8 +71,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Standard
                 this,
                 this.TraceDeviceInformation,
                 readOnly: true,
-                modifiable: false,
-                modifyReferences: false,
+                shareRecordProperties: false,
+                useIdents: false,
                 this.GetClientDataLength);
         }
 
