@@ -49,7 +49,7 @@ namespace Siemens.TechTrace.Device.Plc.Common
             }
 
             // Create the ident manager model
-            var identManagerFactory = createdObject.WorkingContext.DlcManager.Load("PlcLanguages.BlockLogic.IdentManager") as IIdentManagerFactory;
+            var identManagerFactory = createdObject.GetWorkingContext().DlcManager.Load("PlcLanguages.BlockLogic.IdentManager") as IIdentManagerFactory;
             if (identManagerFactory == null)
             {
                 // A missing factory is treated as fatal, because the object would be left without
