@@ -8,6 +8,7 @@ using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Interfaces.Presentation;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
 using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
+using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 
 namespace Siemens.TechTrace.Device.Plc.S71500 {
 
@@ -139,7 +140,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500 {
                 var totalByteCount = (globalAccess.AbsOffset + recordSignal.BitSize) / 8 - 1;
                 foreach (var bitSignal in recordSignal.ExpandedRecordSignals) {
                     // The bit operand is created in the same DB number as the parent access.
-                    var expandedIdent = syntaxCheck.IdentManager.IdentFactory.CreateGlobalAccess(globalAccess.DBNumber, CalculateOffsetAddress(totalByteCount, bitSignal), OperandWidth.Width1, ParameterArea.None);
+                    var expandedIdent = syntaxCheck.IdentManager.IdentFactory.CreateGlobalAccess(default(CrossRefLocation), globalAccess.DBNumber, CalculateOffsetAddress(totalByteCount, bitSignal), OperandWidth.Width1);
                     if (expandedIdent != null) {
                         bitSignal.SetAddressInformation(expandedIdent.AbsDispString, bitSignal.DataType, bitSignal.DataTypeCode, bitSignal.BitOffset, bitSignal.DisplayFormatPreset, iconType);
                         // When an absolute address exists, the name is cleared so that the address

@@ -6,7 +6,7 @@ namespace Siemens.TechTrace.Editor.Interfaces.TraceManagement
         string Unit { get; set; }
         bool IsExpandable { get; }
         bool IsExpanded { get; }
-        System.Collections.Generic.IEnumerable<ITraceConfigurationSignal> ExpandedRecordSignals { get; }
+        System.Collections.Generic.IEnumerable<ITraceRecordSignal> ExpandedRecordSignals { get; }
         bool ExpandRecordSignals(TraceConfigurationSignalTypeCode dataTypeCode, string nameFormat, string dataType, TraceDisplayFormatPreset displayFormatPreset);
         void ClearExpandedRecordSignals();
     }
