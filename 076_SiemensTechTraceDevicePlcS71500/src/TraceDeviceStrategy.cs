@@ -36,6 +36,7 @@ using Siemens.TechTrace.Editor.Interfaces.Strategy;
 using Siemens.TechTrace.Editor.Interfaces.Strategy._Enums;
 using Siemens.TechTrace.Editor.Interfaces.TraceManagement;
 using ExceptionCode = Siemens.TechTrace.Device.Plc.S71500.Exceptions.ExceptionCode;
+using JobInfoFlags = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobChanges;
 
 namespace Siemens.TechTrace.Device.Plc.S71500
 {

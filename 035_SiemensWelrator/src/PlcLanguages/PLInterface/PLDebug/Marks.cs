@@ -35,6 +35,8 @@ public enum MarkJobChanges
     DeviceConditionsChanged = 0x00100000,
     FailsafeModeChanged = 0x00200000,
     OutputsEnabledChanged = 0x00400000,
+    // As the trace strategy (076) names a change of the device's trace jobs (a new job).
+    New = NumberOfTraceChanged,
 }
 
 /// <summary>
