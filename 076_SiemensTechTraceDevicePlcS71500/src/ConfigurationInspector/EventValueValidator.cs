@@ -7,7 +7,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
   using System;
 
   /// <summary>Validate the event value to be a valid event match value for the corresponding trigger tag.</summary>
-  internal class EventValueValidator
+  internal class EventValueValidator : IEventValueValidator
   {
     private readonly IServiceProvider m_Services;
     private readonly TypeClass m_TriggerTagOperandType;
