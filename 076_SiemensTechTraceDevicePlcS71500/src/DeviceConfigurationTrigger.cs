@@ -1691,7 +1691,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         private ICollection<EventType> GetEventTypes()
         {
             ICollection<EventType> collection = this.TriggerTagDataType.GetEventTypes();
-            if (!base.ReadOnly)
+            if (!m_ReadOnly)
             {
                 IDlcManager dlcManager = WorkingContext.DlcManager;
                 IReleaseManagementService rm = BusinessLogicHelper.LoadDlc<IReleaseManagementService>(dlcManager, DlcServiceId.ReleaseManagementService);

@@ -144,7 +144,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500 {
         /// <returns>The specific unit provider</returns>
         private IUnitProvider LoadUnitProvider(string unitProviderServiceId) {
             IUnitProvider unitProvider = null;
-            var unitProviderDlc = this.m_DlcManager.Load(unitProviderServiceId);
+            var unitProviderDlc = this.m_DlcManager.Load(unitProviderServiceId) as IDlc;
             if (unitProviderDlc != null) {
                 // The DLC is recorded as soon as it loads, before the service query, so it is
                 // unloaded on Dispose even when it exposes no IUnitProvider.
