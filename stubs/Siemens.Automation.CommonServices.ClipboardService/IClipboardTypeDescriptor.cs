@@ -5,5 +5,8 @@ namespace Siemens.Automation.CommonServices.ClipboardService
     {
         /// <summary>The name of the clipboard type, e.g. "CF_TAGS".</summary>
         string Type { get; }
+
+        /// <summary>How many objects of the type the clipboard holds in the role (the S7-1500 trace counts tags).</summary>
+        int GetInstanceCount(ClipboardObjectRoles role);
     }
 }

@@ -46,7 +46,7 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         /// <summary>
         /// Overload of ParseValue that also takes the expected type class.
         /// </summary>
-        bool ParseValue(string input, Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format format, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass expectedType, out Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant constant, System.Nullable<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> xrefLoc);
+        bool ParseValue(string input, Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format format, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass expectedType, out Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant constant, System.Nullable<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> xrefLoc = null);
         void ClearErrorMessages();
         string GetSymbolStringForIdent(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident);
         bool IsObservableOperand(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident);

@@ -152,6 +152,17 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
 
         /// <summary>
+        /// The objects of the list in their order, so that it can be walked with foreach (the S7-1500 trace does).
+        /// </summary>
+        public static System.Collections.Generic.IEnumerator<ITargetClipboardObject> GetEnumerator(this ITargetClipboardObjectList list)
+        {
+            for (int i = 0; i < list.Count; i++)
+            {
+                yield return list[i];
+            }
+        }
+
+        /// <summary>
         /// A list of the clipboard objects a filter kept, each given as the object it was read back into.
         /// </summary>
         private sealed class TargetClipboardObjectList : ITargetClipboardObjectList
