@@ -546,5 +546,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Periphery = Peripherie,
 		PeripheryInput = PInput,
 		PeripheryOutput = POutput,
+		// The range of a bit number, which the S7-1500 trace does not split into bits (value after the highest).
+		BitNumber = 378,
 	}
 }

@@ -1732,7 +1732,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         /// </returns>
         private object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            return m_Container.ConvertTo((Int64)Siemens.Automation.Basics.Globalization.Convert.ToInt64(value), PreTriggerUnit, m_Container.DeviceConfigurationSampleEvent.Reduction) ;
+            return m_Container.ConvertTo((Int64)Siemens.Automation.Basics.Globalization.Convert.ToInt64(value), PreTriggerUnit.ToTimeUnit(), m_Container.DeviceConfigurationSampleEvent.Reduction) ;
         }
 
         /// <summary>
