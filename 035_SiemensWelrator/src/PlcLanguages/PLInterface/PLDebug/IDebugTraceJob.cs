@@ -137,6 +137,8 @@ public enum TriggerMode
     DisabledTimeout = 29,
     Enabled = 30,
     OneShot = 31,
+    // The start trigger of a trace that is saved to the memory card (076).
+    PersistentTrace = 32,
 }
 
 /// <summary>
@@ -202,6 +204,13 @@ public enum TriggerConditionType
     Rising = 22,
     RisingWaitFor = 23,
     ValueChanged = 24,
+    // As the trace jobs (076) name the conditions.
+    Always = NoCondition,
+    Eq = TagEqualsValue,
+    NEq = TagNotEqualsValue,
+    OutRange = TagOutOfRange,
+    Pattern = TagMatchesPattern,
+    NPattern = TagNotMatchesPattern,
 }
 
 /// <summary>
@@ -259,6 +268,9 @@ public enum TraceTimestamps
     Both = 8,
     Qualified = 9,
     Sampling = 10,
+    // As the trace jobs (076) name them: isochronous (PROFINET IRT) and distributed-clock time stamps.
+    IRT = PROFINETCycleBegin,
+    DC = Realtime,
 }
 
 /// <summary>
@@ -327,4 +339,8 @@ public enum TriggerEvent
     Free = 58,
     Run = 59,
     StopOrHaltmode = 60,
+    // As the trace jobs (076) name them: at once, on an OB's event, on entering a task.
+    Immediately = Now,
+    OB = 61,
+    TaskEnter = 62,
 };
