@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Core.ResourceResolver
-{
-    public class ResourceIdentifier
-    {
-    }
-}
