@@ -4,27 +4,7 @@ namespace Siemens.Welrator.Safety.Printing.VisualArtifacts
     using System.Collections.Generic;
     using System.Linq;
 
-    /// <summary>
-    /// Interface of a print table
-    /// </summary>
-    interface IPrintTable : IPrintArtifact
-    {
-        /// <summary>
-        /// Accessor for the optional title (no title if string.Empty)
-        /// </summary>
-        string Title { get; }
-
-        /// <summary>
-        /// Accessor for the columns
-        /// </summary>
-        IEnumerable<PrintTableColumnDefinition> Columns { get; }
-
-        /// <summary>
-        /// Accessor for the rows to appear in the output: each row is defined by an array of strings whose
-        /// length is equal to the number of columns and which is directly used for the cell content
-        /// </summary>
-        IEnumerable<string[]> Rows { get; }
-    }
+    // IPrintTable is built from IPrintTable.cs (the fuller copy, with all members of this one).
 
     /// <summary>
     /// Definition of a column property in a print table

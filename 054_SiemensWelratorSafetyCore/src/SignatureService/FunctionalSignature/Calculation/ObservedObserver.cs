@@ -7,14 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation
 {
-    /// <summary>
-    /// Tracks whether all dependencies of an element have reported back.
-    /// </summary>
-    internal interface IResolvable
-    {
-        bool IsResolved{ get;}
-        bool IsChecked { get; set; }
-    }
+    // IResolvable is built from IResolvable.cs (the fuller copy, with all members of this one).
 
     /// <summary>
     /// A node that observes its dependencies, which are kept by key in insertion order, and is

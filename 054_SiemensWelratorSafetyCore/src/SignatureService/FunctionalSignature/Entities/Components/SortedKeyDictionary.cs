@@ -4,44 +4,7 @@ using System.Diagnostics;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
-    /// <summary>
-    /// This interface is needed to have objects from different specialized calculation
-    /// in a collection for querying purposes. It doesn´t know much about the contents so it is only a dictionary.
-    /// </summary>
-    /// <typeparam name="TKey"> Key Value Type. Needs to be specified depending on the elements in the collection.</typeparam>
-    /// <typeparam name="T">Type of the contained collections.</typeparam>
-    internal interface IHybridDictionary<TKey, T> : IEnumerable<T>
-    {
-        /// <summary>
-        /// Add an Object to the container.
-        /// If the contained object was added before the method will return false and the object won't be added.
-        /// </summary>
-        /// <param name="key">an identifier</param>
-        /// <param name="value">the value an identifier is mapped onto</param>
-        /// <returns>Object was added or it was added before.</returns>
-        [DebuggerStepThrough]
-        bool Add(TKey key, T value);
-
-        /// <summary>
-        /// Number of Elements in the collection
-        /// </summary>
-        int Count { get; }
-
-        /// <summary>
-        /// Checks if a given key already exists in the collection.
-        /// </summary>
-        /// <param name="key">An identifier that specifies an piece of functional signature information.</param>
-        /// <returns>Tests if the key is already in use.</returns>
-        [DebuggerStepThrough]
-        bool ContainsKey(TKey key);
-
-        /// <summary>
-        /// Accessor for an Element in the Dictionary by a given key.
-        /// </summary>
-        /// <param name="key">An identifier that specifies an piece of functional signature information.</param>
-        /// <returns>The surpassed identifier is bound to.</returns>
-        T this[TKey key] { get; }
-    }
+    // IHybridDictionary<TKey, TElem> is built from IHybridDictionary.cs (the fuller copy, with all members of this one).
 
     /// <summary>
     /// Ordered Key Dictionary class. This class is used
