@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
     /// <summary>
     /// Defines all needed functions of one failsafe block list element
     /// </summary>
-    public abstract class FailsafeBlockListElement : FailsafeListElementBase, IFailsafeBlockListElementInternal
+    public abstract class FailsafeBlockListElement : FailsafeListElementBase, IFailsafeBlockListElementInternal, IFailsafeBlockListNode, IFailsafeBlockListElementEvents
     {
         #region Private members
 

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
     /// Failsafe UDT list folder.
     /// </summary>
     /// <seealso cref="Siemens.Simatic.Safety.Interface.IFailsafeUdtList" />
-    internal class FailsafeUdtList : NodeListBase, IFailsafeUdtList
+    internal class FailsafeUdtList : NodeListBase, IFailsafeUdtList, IFailsafeUdtListElementEvents
     {
         #region Private members
 

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
     /// <summary>Failsafe UDT list element.</summary>
     /// <seealso cref="Siemens.Simatic.Safety.Common.FailsafeBlockTable.FailsafeListElementBase" />
     /// <seealso cref="Siemens.Simatic.Safety.Interface.IFailsafeUdtListElement" />
-    internal class FailsafeUdtListElement : FailsafeListElementBase, IFailsafeUdtListElement
+    internal class FailsafeUdtListElement : FailsafeListElementBase, IFailsafeUdtListElement, IFailsafeBlockListNode, IFailsafeUdtListElementEvents
     {
         #region Private members
 

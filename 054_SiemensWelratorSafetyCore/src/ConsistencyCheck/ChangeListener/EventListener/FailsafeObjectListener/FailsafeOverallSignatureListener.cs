@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
     /// it is suspended and can be switched via ResumeNotifications/SuspendNotifications to observe particular
     /// CPU, normal objects as well as variables
     /// </summary>
-    internal class FailsafeOverallSignatureListener : IFailsafeOverallSignatureListener
+    internal class FailsafeOverallSignatureListener : IFailsafeOverallSignatureListener, IFailsafeOverallSignatureChangedObjectsCpuProvider
     {
         public event EventHandler<FailsafeObjectChangedEventArgs> FailsafeObjectsChanged;
         public event EventHandler<IFailsafeSignatureEventArgs> OverallSignatureChanged;
