@@ -193,6 +193,57 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.F_AL
                    && ModuleStatus.AssignmentOk == module.AddressAssignmentState;
         }
 
+        public bool IdentifyModuleByFAL(IFailsafeNoDilModuleInternal module)
+        {
+            IModule falModule;
+            if (module == null || !FAlModules.TryGetValue(module.SlotNumber, out falModule))
+            {
+                return false;  //Action was not executed on FAL -> no success -> false
+            }
+
+            // The module flashes until the timer is started or the operation is cancelled.
+            UpdateSerialNumberFromOnlineHeadModule(module);
+            return CallFalComponent(falModule.Blink, module);
+        }
+
+        public bool StartTimerOnFAL(IFailsafeNoDilModuleInternal module)
+        {
+            IModule falModule;
+            if (module == null || !FAlModules.TryGetValue(module.SlotNumber, out falModule))
+            {
+                return false;  //Action was not executed on FAL -> no success -> false
+            }
+
+            return CallFalComponent(falModule.StartTimer, module);
+        }
+
+        public bool ConfirmAddressAssignmentByFAL(IFailsafeNoDilModule module)
+        {
+            IModule falModule;
+            if (module == null || !FAlModules.TryGetValue(module.SlotNumber, out falModule))
+            {
+                return false;  //Action was not executed on FAL -> no success -> false
+            }
+
+            return CallFalComponent(falModule.AssignFAddress, module);
+        }
+
+        public bool CancelAddressAssigmentByFAL(IFailsafeNoDilModuleInternal module, bool update = true)
+        {
+            IModule falModule;
+            if (module == null || !FAlModules.TryGetValue(module.SlotNumber, out falModule))
+            {
+                return false;  //Action was not executed on FAL -> no success -> false
+            }
+
+            bool result = CallFalComponent(falModule.Cancel, module);
+            if (update)
+            {
+                UpdateModuleAssigmentState(module, falModule);
+            }
+            return result;
+        }
+
         public virtual void CancelAllOperations()
         {
             // Only slots that the head module reports as running an F_AL operation are cancelled;
