@@ -3,5 +3,6 @@ namespace Siemens.Automation.Basics.Resources
 {
     public interface IResourceResolver
     {
+        bool TryResolve(ResourceIdentifier oldResourceIdentifier, out ResourceIdentifier newResourceIdentifier);
     }
 }

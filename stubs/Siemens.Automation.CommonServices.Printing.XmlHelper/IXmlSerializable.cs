@@ -3,5 +3,8 @@ namespace Siemens.Automation.CommonServices.Printing.XmlHelper
 {
     public interface IXmlSerializable
     {
+        void WriteXml(System.Xml.XmlWriter writer);
+
+        System.Xml.Schema.XmlSchemaSet GetSchema();
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.SearchReplace.BL
 {
     public interface ISearchDataProvider
     {
+        System.Version GetDocumentModelVersion();
+
+        string NavigationAreaId { get; }
     }
 }

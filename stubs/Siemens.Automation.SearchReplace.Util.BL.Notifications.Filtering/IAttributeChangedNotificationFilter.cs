@@ -3,5 +3,6 @@ namespace Siemens.Automation.SearchReplace.Util.BL.Notifications.Filtering
 {
     public interface IAttributeChangedNotificationFilter
     {
+        bool MatchesFilter(Siemens.Automation.ObjectFrame.ICoreObject coreObject, System.Collections.Generic.IEnumerable<Siemens.Automation.ObjectFrame.Notification.IAttributeChange> changedAttributes);
     }
 }
