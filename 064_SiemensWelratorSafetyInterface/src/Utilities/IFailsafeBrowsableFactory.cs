@@ -1,6 +1,12 @@
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Welrator.Safety.Interface.FOM.Internal;
+
 namespace Siemens.Welrator.Safety.Interface.Utilities
 {
-    public interface IFailsafeBrowsableFactory
+    /// <summary>
+    /// Factory for failsafe objects from browsables.
+    /// </summary>
+    public interface IFailsafeBrowsableFactory : IAbstractFailsafeObjectFactory<IBrowsable>
     {
     }
 }

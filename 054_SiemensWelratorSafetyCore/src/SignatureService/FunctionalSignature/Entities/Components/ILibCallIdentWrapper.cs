@@ -1,6 +1,11 @@
+using Siemens.Welrator.Safety.Interface.Common.Idents;
+
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
-    public interface ILibCallIdentWrapper
+    /// <summary>
+    /// The ident wrapper of a call of a library block.
+    /// </summary>
+    public interface ILibCallIdentWrapper : ILibBlockCallWrapper
     {
     }
 }

@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER
 {
-    public interface IModuleDriverSchema
+    /// <summary>
+    /// A cover driver schema whose instances are bound to whole cover modules.
+    /// </summary>
+    public interface IModuleDriverSchema : IDriverConceptSchema<ICoverModule>
     {
     }
 }
