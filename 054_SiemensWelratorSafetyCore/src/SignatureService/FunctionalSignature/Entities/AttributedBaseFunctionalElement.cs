@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// Base class of functional elements with a connection to a source element. IDataAccess
     /// can be resolved via the connected source element.
     /// </summary>
-    abstract class AttributedBaseFunctionalElement<TSource> : BaseFunctionalElement, IAttributedFunctionalElement<TSource>
+    abstract class AttributedBaseFunctionalElement<TSource> : BaseFunctionalElement, IAttributedFunctionalElement<TSource>, IIdentOwner
         where TSource : class, ISourceElement  
     {
         /// <summary>

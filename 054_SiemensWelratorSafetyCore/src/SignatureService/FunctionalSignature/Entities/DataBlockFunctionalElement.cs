@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 	/// <summary>
 	/// This class represents a data block functional element of the item tree
 	/// </summary>
-	internal sealed class DataBlockFunctionalElement : BaseFunctionalElement, IDataBlockFunctionalElement
+	internal sealed class DataBlockFunctionalElement : BaseFunctionalElement, IDataBlockFunctionalElement, IBlockFSignatureCalculationDataProvider
 	{
 		#region Properties
 

@@ -14,7 +14,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// <summary>
     /// Root of the tree: it has no parent and holds runtime groups in insertion order.
     /// </summary>
-    internal class FProgramFunctionalElement : BaseContainerFunctionalElement<OrderedKeyDictionary<string, IRuntimegroupFETree>, string, IRuntimegroupFETree>, IFProgramFETree
+    internal class FProgramFunctionalElement : BaseContainerFunctionalElement<OrderedKeyDictionary<string, IRuntimegroupFETree>, string, IRuntimegroupFETree>, IFProgramFETree,
+        IContainerVisualizable, IDebugDataProvider, IFProgramFSignatureCalculationDataProvider, IFSignatureCalculatableElement,
+        IModuleDriverHwDataProvider, IShsDataProvider, ISystemBlocksOwner
     {
         private ICalculatedSignatures m_CalculatedSignatures;
         private readonly ISystemHardwareSignatureAccessor m_SystemHardwareSignatureAccessor;

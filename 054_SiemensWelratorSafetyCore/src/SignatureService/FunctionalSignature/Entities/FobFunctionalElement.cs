@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// One organisation block inside a runtime group; its child blocks are sorted by name.
     /// </summary>
     internal sealed class FobFunctionalElement : BaseContainerFunctionalElement<SortedKeyDictionary<string, IBlockFunctionalElement>, string, IBlockFunctionalElement>,
-        IFobFunctionalElement
+        IFobFunctionalElement, IContainerVisualizable, IFSignatureCalculatableElement, IFobFSignatureCalculationDataProvider
     {
         /// <summary>
         /// Gets the f signature fob

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// <summary>
     /// Represents a DB whose functional elements are framework model elements.
     /// </summary>
-    class SystemDataBlockFunctionalElement : BaseFunctionalElement, IDataBlockFunctionalElement
+    class SystemDataBlockFunctionalElement : BaseFunctionalElement, IDataBlockFunctionalElement, IBlockFSignatureCalculationDataProvider
     {
         public IFDataBlock DataBlock
         {

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// </summary>
     internal class UserKnowHowProtectedBlockFunctionalElement 
         : BaseContainerFunctionalElement<OrderedKeyDictionary<object, IFunctionalElement>, object, IFunctionalElement>, IUserKnowHowProtectedBlockFunctionalElement,
-        IIOModuleUsage, ICommunicationUsage
+        IIOModuleUsage, ICommunicationUsage, IBlockFSignatureCalculationDataProvider
     {
         #region Fields
 

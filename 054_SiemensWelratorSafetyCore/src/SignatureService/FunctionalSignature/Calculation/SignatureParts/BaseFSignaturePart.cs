@@ -18,7 +18,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         IFSignaturePartCalculatable,
         IComparable<BaseFSignaturePart>,
         IVisualizable,
-        IFSignaturePartVisualizable
+        IFSignaturePartVisualizable,
+        IEnumerable<IFSignaturePart>
     {
         /// <summary>
         /// The name goes to the base class. A null fElement yields an empty name there, but the

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// <summary>
     /// Container for functional Signatures <see cref="IFSignature"/>
     /// </summary>
-    internal class FSignatureContainer : IFSignatureContainer
+    internal class FSignatureContainer : IFSignatureContainer, IVisualizable
     {
         private readonly IDictionary<FSignatureType, IFSignature> m_Signatures;
 

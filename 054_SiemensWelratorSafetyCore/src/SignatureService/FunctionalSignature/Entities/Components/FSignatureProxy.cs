@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// <summary>
     /// Proxying class for Functional Signature which also provides referencing functionalities for <see cref="IFSignatureVisualizable"/>
     /// </summary>
-    internal class FSignatureProxy : IFSignatureProvider, IFSignatureVisualizable
+    internal class FSignatureProxy : IFSignatureProvider, IFSignatureVisualizable, IVisualizable
     {
         private readonly IFSignature m_Signature;
 
