@@ -54,6 +54,34 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
         }
 
         /// <summary>
+        /// Adds the periphery: the module model is created before the driver data.
+        /// </summary>
+        /// <exception cref="AlreadyRegisteredException">If the periphery is already registered.</exception>
+        public void HandlePeripheryAdded(ICoreObject cpu, ICoreObject periphery)
+        {
+            ValidateNotAlreadyRegistered(cpu, periphery);
+            ExecuteData executeData = GetNewExecuteData(cpu, periphery);
+            executeData.LifeCycleAction = (moduleModelLifecycle, core) => moduleModelLifecycle.CreateModuleModel(core);
+            executeData.DriverServiceMethod = m_FDriverService.AddPeriphery;
+            executeData.FirstCallDriverService = false;
+            Execute(executeData);
+        }
+
+        /// <summary>
+        /// Removes the periphery: the driver data is removed before the module model is deleted.
+        /// </summary>
+        /// <exception cref="NotRegisteredException">If the periphery is not registered to the f-cpu.</exception>
+        public void HandlePeripheryRemoved(ICoreObject cpu, ICoreObject periphery)
+        {
+            ValidateAlreadyRegistered(cpu, periphery);
+            ExecuteData executeData = GetNewExecuteData(cpu, periphery);
+            executeData.LifeCycleAction = (moduleModelLifecycle, core) => moduleModelLifecycle.DeleteModuleModel(core);
+            executeData.DriverServiceMethod = m_FDriverService.RemovePeriphery;
+            executeData.FirstCallDriverService = true;
+            Execute(executeData);
+        }
+
+        /// <summary>
         /// Exchanges the periphery.
         /// </summary>
         /// <param name="cpu">The f-cpu.</param>
