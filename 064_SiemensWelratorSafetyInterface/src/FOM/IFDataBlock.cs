@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
-    public interface IFDataBlock
+    /// <summary>
+    /// A failsafe data block.
+    /// </summary>
+    public interface IFDataBlock : IFBlock
     {
     }
 }

@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER
 {
-    public interface IFChannelCore
+    /// <summary>
+    /// The failsafe object of a channel of an F-module.
+    /// </summary>
+    public interface IFChannelCore : IFObject, IFChannel
     {
     }
 }
