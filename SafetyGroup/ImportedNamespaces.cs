@@ -2,6 +2,8 @@
 // declared empty so that the imports resolve (an empty namespace does not reach a referencing assembly, so
 // also those of other parts and of the framework stand here). A type written into one of them makes its line
 // here unneeded.
+namespace DRAPI { }
+namespace FB { }
 namespace OpcUa.Itf.Extensions { }
 namespace OpcUa.Itf.Interfaces.Base.Administration { }
 namespace OpcUa.Itf.Interfaces.ListTypes { }
@@ -14,6 +16,7 @@ namespace OpcUa.Itf.Interfaces.ProductExtension.Client.Download { }
 namespace OpcUa.Itf.Interfaces.ProductExtension.OpcProject { }
 namespace OpcUa.Itf.Interfaces.ProductExtension.OpcProject.SemanticCheck { }
 namespace OpcUa.Itf.Interfaces.ProductExtension.Server.CompileExtension.CompileJob { }
+namespace SMC { }
 namespace Siemens.Automation.AdvancedReleaseManagement.FacadeInterface { }
 namespace Siemens.Automation.ApplicationFramework { }
 namespace Siemens.Automation.BaseControlLibrary.Highlighting { }
@@ -57,10 +60,12 @@ namespace Siemens.Automation.CommonServices.GenericBrowser.Operators { }
 namespace Siemens.Automation.CommonServices.Io.Serialization { }
 namespace Siemens.Automation.CommonServices.Library.Interfaces.Protocol.ErrorTable { }
 namespace Siemens.Automation.CommonServices.Library.Interfaces.TelemetryService { }
+namespace Siemens.Automation.CommonServices.Localization { }
 namespace Siemens.Automation.CommonServices.Persistence { }
 namespace Siemens.Automation.CommonServices.Printing.Shared { }
 namespace Siemens.Automation.CommonServices.Resource { }
 namespace Siemens.Automation.CommonServices.Service { }
+namespace Siemens.Automation.CommonServices.Services { }
 namespace Siemens.Automation.CommonServices.TestFramework.FaultInsertion { }
 namespace Siemens.Automation.CommonServices.TestFramework.FaultInsertion.Contracts { }
 namespace Siemens.Automation.CommonServices.Validation { }

@@ -12,7 +12,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Classifier;
 using Siemens.Welrator.Safety.Interface.ValueValidator;
-using OnlineCreateMode = global::Siemens.Welrator.PlcLanguages.Online.OnlineCreateMode;
+using OnlineCreateMode = global::Siemens.Automation.DomainServices.OnlineCreateMode;
 
 namespace Siemens.Welrator.Safety.Interface
 {

@@ -28,7 +28,6 @@ using Siemens.Welrator.Safety.Interface.SyntaxCheck;
 using Siemens.Welrator.Safety.Model.Common.PrincipleObjects;
 using Siemens.Welrator.Safety.Model.FOM.Enums;
 
-using Type = Siemens.Welrator.Lang.Types.DOLToolsExternal.TypeSystem.Type;
 using IServiceContainer = global::Siemens.Welrator.Safety.Interface.ServiceContainer.IServiceContainer;
 
 namespace Siemens.Welrator.Safety.Interface.Common

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
     /// Marks a member of the object model as part of the digital signature, in the versions (and on the platform)
     /// it names and under the know-how protection it names.
     /// </summary>
-    [AttributeUsage(AttributeTargets.All)]
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class DigitalSignValidRangeAttribute : Attribute
     {
         public int PlatformVersion { get; set; }

@@ -4,7 +4,6 @@ using Siemens.Welrator.Safety.Interface.ConsistencyCheckService;
 using Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
-using Protection = global::Siemens.Welrator.Safety.UI.Protection;
 
 namespace Siemens.Welrator.Safety.Interface.FOM
 {

@@ -6,7 +6,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using System;
 using System.Collections.Generic;
-using Protection = global::Siemens.Welrator.Safety.UI.Protection;
+using TypeDataKind = Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind;
 
 namespace Siemens.Welrator.Safety.Interface.FOM
 {

@@ -18,7 +18,6 @@ using Siemens.Welrator.Safety.Interface.Security;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.Utilities;
-using Protection = global::Siemens.Welrator.Safety.UI.Protection;
 
 namespace Siemens.Welrator.Safety.Interface.FOM
 {

@@ -12,7 +12,6 @@ using Siemens.Welrator.Safety.Interface.Trees.Plain;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Interface.Utilities.Supplements;
-using VersionEntity = Siemens.Welrator.Safety.Model.Version.Entities.FOM.Version;
 using Siemens.Welrator.Safety.Interface.Utilities.FFunctionDataSettings;
 using Siemens.Welrator.Safety.Interface.SafetyDiversity;
 

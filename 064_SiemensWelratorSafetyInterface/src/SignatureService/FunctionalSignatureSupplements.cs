@@ -7,7 +7,6 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.Utilities;
-using VersionEntity = Siemens.Welrator.Safety.Model.Version.Entities.FOM.Version;
 using Siemens.Welrator.Safety.Interface.Utilities.Supplements;
 using Siemens.Welrator.Safety.Interface.Utilities.FFunctionDataSettings;
 
