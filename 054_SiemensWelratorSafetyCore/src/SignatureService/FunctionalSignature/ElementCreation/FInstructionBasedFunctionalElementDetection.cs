@@ -4,7 +4,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using Entities.Components;
     using Entities;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
-    using ISourceElement = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.ISourceElement;
+    using ISourceElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ISourceElement;
 
     /// <summary>
     /// Base functional element detection based on instruction information

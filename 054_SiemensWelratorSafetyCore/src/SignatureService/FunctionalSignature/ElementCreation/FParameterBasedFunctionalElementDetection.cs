@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using Entities.Components;
     using Entities;
     using Siemens.Welrator.Safety.Interface.Common.Idents;
-    using ISourceElement = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.ISourceElement;
+    using ISourceElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ISourceElement;
 
     /// <summary>
     /// Base functional element detection based on further parameter information

@@ -1,14 +1,14 @@
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation
 {
     using System;
-    using Constants;
+    using static Constants;
     using Entities;
     using Entities.Components;
     using Entities.Factories;
     using Factories;
     using Interface.TreeBuilder.Nodes;
-    using IFNodeInfo = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IFNodeInfo;
-    using IFNodeInfoFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IFNodeInfoFactory;
+    using IFNodeInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IFNodeInfo;
+    using IFNodeInfoFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IFNodeInfoFactory;
     using IFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFunctionalElement;
     using IFunctionalElementFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Factories.IFunctionalElementFactory;
 

@@ -4,7 +4,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
   using System.Linq;
   using Entities.Components;
   using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
-  using IFNodeInfo = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components.IFNodeInfo;
+  using IFNodeInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IFNodeInfo;
 
   internal class PlainOperandContext : OperandContext<IFNode>, IPlainOperandContext
   {
