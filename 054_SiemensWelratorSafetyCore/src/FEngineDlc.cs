@@ -9,6 +9,7 @@ using Siemens.Automation.DomainServices.UI.CompileService;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;

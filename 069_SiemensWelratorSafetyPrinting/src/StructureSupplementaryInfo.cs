@@ -2,7 +2,7 @@ using System;
 using Siemens.Automation.CommonServices.Printing.Content;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing;
 using Siemens.Welrator.Safety.Interface;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Printing.Resources;
 
 namespace Siemens.Welrator.Safety.Printing

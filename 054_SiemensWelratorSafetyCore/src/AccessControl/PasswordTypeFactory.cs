@@ -2,7 +2,7 @@ namespace Siemens.Welrator.Safety.Core.AccessControl
 {
     using System;
     using Siemens.Welrator.Safety.Interface;
-    using Siemens.Welrator.Safety.Interface.Dlcs;
+    using static Siemens.Welrator.Safety.Interface.Dlcs;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.Security;
     using Siemens.Welrator.Safety.Interface.ServiceContainer;

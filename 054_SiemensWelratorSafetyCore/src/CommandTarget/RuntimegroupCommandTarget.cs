@@ -9,7 +9,7 @@ using Siemens.Welrator.Safety.CommonLib.Interface;
 using Siemens.Welrator.Safety.Core.CommandTarget.Base;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Compiler;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Model;
 using ICoreObject = Siemens.Automation.ObjectFrame.ICoreObject;

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget.Factories
     using Siemens.Welrator.Safety.Core.CommandTarget.Settings;
     using Siemens.Welrator.Safety.Core.ValueValidator;
     using Siemens.Welrator.Safety.Interface;
-    using Siemens.Welrator.Safety.Interface.Dlcs;
+    using static Siemens.Welrator.Safety.Interface.Dlcs;
     using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.KnowHow;

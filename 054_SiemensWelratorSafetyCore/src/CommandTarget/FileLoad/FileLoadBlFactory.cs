@@ -2,7 +2,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget.FileLoad
 {
     using Siemens.Welrator.Safety.Interface;
     using Siemens.Welrator.Safety.Interface.ConsistencyCheckService;
-    using Siemens.Welrator.Safety.Interface.Dlcs;
+    using static Siemens.Welrator.Safety.Interface.Dlcs;
     using Siemens.Welrator.Safety.Interface.ServiceContainer;
     using Siemens.Welrator.Safety.Interface.SignatureService;
 

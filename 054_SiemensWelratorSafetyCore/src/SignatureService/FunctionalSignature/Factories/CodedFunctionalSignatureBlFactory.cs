@@ -18,7 +18,7 @@ using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Visualiz
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.BlockInterface;
 using Siemens.Welrator.Safety.Interface.Common;
-using Siemens.Welrator.Safety.Interface.DevelopmentSettings;
+using static Siemens.Welrator.Safety.Interface.DevelopmentSettings;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
