@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Siemens.Welrator.Safety.Common.Security;
 using Siemens.Welrator.Safety.Facade.Security;

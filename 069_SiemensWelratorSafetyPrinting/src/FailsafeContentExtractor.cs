@@ -15,6 +15,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing;
 using Siemens.Welrator.Safety.Compiler.PrintData;
 using Siemens.Automation.ObjectFrame.Meta;
+using Action = System.Action;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Printing;
 using Siemens.Welrator.Safety.Printing.Core;

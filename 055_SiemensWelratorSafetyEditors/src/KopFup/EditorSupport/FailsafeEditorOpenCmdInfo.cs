@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Tia;
+using Resource = Siemens.Welrator.Safety.Tia.FailsafeUserFeedback;
 
 namespace Siemens.Welrator.Safety.Editors.KopFup.EditorSupport
 {
