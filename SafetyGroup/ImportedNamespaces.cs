@@ -3,7 +3,6 @@
 // also those of other parts and of the framework stand here). A type written into one of them makes its line
 // here unneeded.
 namespace DRAPI { }
-namespace FB { }
 namespace OpcUa.Itf.Extensions { }
 namespace OpcUa.Itf.Interfaces.Base.Administration { }
 namespace OpcUa.Itf.Interfaces.ListTypes { }

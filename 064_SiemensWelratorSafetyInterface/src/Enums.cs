@@ -38,7 +38,13 @@ namespace Siemens.Welrator.Safety.Interface
         FActivation = 4,
         Upgrade = 5,
         Upload = 6,
-        SerialNumberChange = 7
+        SerialNumberChange = 7,
+        // The names the core's log handlers use for the same categories (by the formatter each one gets).
+        Undefined = None,
+        SettingsChange = Settings,
+        SettingsState = FActivation,
+        TiaUpgradeConversionInfo = Upgrade,
+        SerialNumber = SerialNumberChange
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
+using F_COVER = Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 
 namespace Siemens.Welrator.Safety.Interface
 {

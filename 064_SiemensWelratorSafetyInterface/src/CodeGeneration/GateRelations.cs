@@ -1,4 +1,3 @@
-using FB;
 using Siemens.Welrator.BlockElementStructures;
 using Siemens.Welrator.BlockLogic;
 using Siemens.Welrator.Lang.Types.Interfaces;

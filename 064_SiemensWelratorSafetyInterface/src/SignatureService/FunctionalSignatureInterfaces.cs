@@ -45,7 +45,12 @@ namespace Siemens.Welrator.Safety.Interface.SignatureService
     V2 = 2,
     V3 = 3,
     V4 = 4,
-    Latest = V4
+    Latest = V4,
+    // The names the core's signature calculation uses for the same versions.
+    Version1 = V1,
+    Version2 = V2,
+    Version3 = V3,
+    Current = Latest
   }
 
   /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.Utilities;
+using Siemens.Welrator.Safety.OpcUa.Base;
 
 namespace Siemens.Welrator.Safety.Interface.SignatureService
 {

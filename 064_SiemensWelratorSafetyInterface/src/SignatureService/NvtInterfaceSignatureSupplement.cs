@@ -3,6 +3,7 @@ using System.Linq;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
+using Siemens.Welrator.Safety.OpcUa.Base;
 
 namespace Siemens.Welrator.Safety.Interface.SignatureService
 {

@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
 {
-    public interface IFCodedRtgComDB
+    /// <summary>
+    /// The coded view of the communication data block of a runtime group.
+    /// </summary>
+    public interface IFCodedRtgComDB : IFCodedSystemDb, IFCodedBlock<IFPlainRtgComDB>
     {
     }
 }
