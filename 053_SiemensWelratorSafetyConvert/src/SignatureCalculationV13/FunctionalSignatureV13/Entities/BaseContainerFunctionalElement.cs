@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     /// An element that owns keyed children. Each child's AccessKey must be a TKey and each child
     /// must be a TElem, or the casts throw.
     /// </summary>
-    internal abstract class BaseContainerFunctionalElement<TCont, TKey, TElem> : BaseFunctionalElement, IContainerFunctionalElement,
+    internal abstract class BaseContainerFunctionalElement<TCont, TKey, TElem> : BaseFunctionalElement, IContainerFunctionalElement, IContainerVisualizable,
         IEnumerable<TElem> where TElem : IFunctionalElement
                            where TKey : class
                            where TCont : class, IHybridDictionary<TKey, TElem>, new()

@@ -13,7 +13,13 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     /// <summary>
     /// Base class for the element hierarchy to keep references to its parent node in the calculation tree
     /// </summary>
-    internal abstract class BaseFunctionalElement : IFunctionalElement
+    internal abstract class BaseFunctionalElement :
+        IFunctionalElement,
+        IFEFSignatureCalculationDataProvider,
+        IFSignatureCalculationDataProvider,
+        IFSignatureCalculationPartProvider,
+        IFSignatureCalculatableElement,
+        IFSignatureContentDefinable
     {
         #region fields
 

@@ -6,7 +6,6 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Visualization;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
-using IDedicatedReferenceHandler = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IDedicatedReferenceHandler;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities
 {
@@ -16,6 +15,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     /// </summary>
     internal class CodeBlockFunctionalElement : BaseContainerFunctionalElement<OrderedKeyDictionary<object, IFunctionalElement>, object, IFunctionalElement>,
         ICodeBlockFunctionalElement,
+        ICodeBlockFSignatureCalculationDataProvider,
+        IBlockFSignatureCalculationDataProvider,
         IInterfaceRefsVisualizable,
         IIOModuleUsage
     {

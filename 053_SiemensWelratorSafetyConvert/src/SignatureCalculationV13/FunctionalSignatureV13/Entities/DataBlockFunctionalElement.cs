@@ -15,7 +15,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 	/// </summary>
 	internal sealed class DataBlockFunctionalElement :
 		BaseFunctionalElement,
-		IDataBlockFunctionalElement
+		IDataBlockFunctionalElement,
+		IBlockFSignatureCalculationDataProvider
 	{
 		public Siemens.Welrator.Safety.Interface.FOM.IFDataBlock DataBlock { get; private set; }
 

@@ -1,4 +1,3 @@
-using IDedicatedReferenceHandler = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IDedicatedReferenceHandler;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities
 {
     /// <summary>

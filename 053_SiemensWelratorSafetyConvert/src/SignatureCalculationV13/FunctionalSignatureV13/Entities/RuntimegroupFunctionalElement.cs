@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 	/// <seealso cref="IRuntimegroupFETree" />
 	/// <seealso cref="IContainerVisualizable" />
 	internal class RuntimegroupFunctionalElement : BaseContainerFunctionalElement<SortedKeyDictionary<string, IFobFunctionalElement>, string, IFobFunctionalElement>,
-		IRuntimegroupFSignatureCalculationDataProvider, IRuntimegroupFETree
+		IRuntimegroupFSignatureCalculationDataProvider, IRuntimegroupFETree, ISystemBlocksOwner, IFSignatureCalculatableElement, IContainerVisualizable
 	{
 		/// <summary>
 		/// All three handlers are checked for null in the constructor, so these properties are

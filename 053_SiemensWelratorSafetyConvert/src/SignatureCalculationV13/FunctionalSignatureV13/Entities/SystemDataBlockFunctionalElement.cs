@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 	/// <seealso cref="BaseFunctionalElement" />
 	/// <seealso cref="IDataBlockFunctionalElement" />
 	/// <seealso cref="IBlockFSignatureCalculationDataProvider" />
-	internal class SystemDataBlockFunctionalElement : BaseFunctionalElement, IDataBlockFunctionalElement
+	internal class SystemDataBlockFunctionalElement : BaseFunctionalElement, IDataBlockFunctionalElement, IBlockFSignatureCalculationDataProvider
 	{
 		private readonly IBlockInterfaceSignatureCalculator m_BlockInterfaceSignatureCalculator;
 

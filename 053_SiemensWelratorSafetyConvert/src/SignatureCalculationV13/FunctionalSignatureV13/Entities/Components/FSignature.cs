@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     /// Signature of one element for one signature type. It is itself a signature part, so it can be
     /// fed straight into a CRC chain, and it is its own provider.
     /// </summary>
-    internal class FSignature : BaseFSignaturePart, IFSignature, IFSignatureProvider
+    internal class FSignature : BaseFSignaturePart, IFSignature, IFSignatureProvider, IVisualizable, IFSignatureVisualizable, IFSignaturePartVisualizable
     {
         public IFunctionalElement FElement { get; }
         public FSignatureType SignatureType { get; }

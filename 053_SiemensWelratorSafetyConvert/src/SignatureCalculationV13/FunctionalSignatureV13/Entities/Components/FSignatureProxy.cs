@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
   /// Wraps an existing signature together with a reference type. Value and identity come from the
   /// wrapped signature, so the proxy adds nothing to the calculation.
   /// </summary>
-  internal class FSignatureProxy: IFSignatureProvider, IFSignatureVisualizable
+  internal class FSignatureProxy: IFSignatureProvider, IFSignatureVisualizable, IVisualizable
   {
     private readonly IFSignature m_Signature;
 
