@@ -69,6 +69,7 @@ namespace Siemens.Welrator.Safety.UI
         void IDlc.PostAttach()
         {
             IDlc.PostAttach();
+            OnPostAttach();
         }
 
         ///<summary>
@@ -243,7 +244,7 @@ namespace Siemens.Welrator.Safety.UI
         /// <summary>
         /// Dialog frame window.
         /// </summary>
-        private IViewFrame ViewFrame { get; set; }
+        protected IViewFrame ViewFrame { get; private set; }
 
 
         /// <summary>
@@ -252,6 +253,34 @@ namespace Siemens.Welrator.Safety.UI
         protected virtual bool OnAttach()
         {
             return true;
+        }
+
+        /// <summary>
+        /// Called after the Attach, once the services are registered.
+        /// </summary>
+        protected virtual void OnPostAttach()
+        {
+        }
+
+        /// <summary>
+        /// Called when the view is closed.
+        /// </summary>
+        protected virtual void OnClose()
+        {
+        }
+
+        /// <summary>
+        /// Called when the view gets its domain logic.
+        /// </summary>
+        protected virtual void OnSetDomainLogic(IViewDomainLogic domainLogic)
+        {
+        }
+
+        /// <summary>
+        /// Called when the frame hosting the view is set.
+        /// </summary>
+        protected virtual void OnSetViewFrame()
+        {
         }
 
 
@@ -275,6 +304,7 @@ namespace Siemens.Welrator.Safety.UI
         /// </summary>
         void IView.Close()
         {
+            OnClose();
         }
 
         /// <summary>
@@ -292,6 +322,7 @@ namespace Siemens.Welrator.Safety.UI
         /// <param name="domainLogic">The domain logic to be handled by the view.</param>
         void IView.SetDomainLogic(IViewDomainLogic domainLogic)
         {
+            OnSetDomainLogic(domainLogic);
         }
 
         /// <summary>
@@ -310,7 +341,11 @@ namespace Siemens.Welrator.Safety.UI
         IViewFrame IView.ViewFrame
         {
             get { return ViewFrame; }
-            set { ViewFrame = value; }
+            set
+            {
+                ViewFrame = value;
+                OnSetViewFrame();
+            }
         }
 
 
@@ -337,7 +372,7 @@ namespace Siemens.Welrator.Safety.UI
         /// </summary>
         /// <param name="serviceType">Type of the service.</param>
         /// <returns>Service</returns>
-        private object GetShortcutService(Type serviceType)
+        protected object GetShortcutService(Type serviceType)
         {
             if (m_Dlc != null)
             {
@@ -351,7 +386,7 @@ namespace Siemens.Welrator.Safety.UI
         /// </summary>
         /// <param name="serviceType">Type of the service.</param>
         /// <returns></returns>
-        private object OnGetService(Type serviceType)
+        protected virtual object OnGetService(Type serviceType)
         {
             return GetShortcutService(serviceType);
         }

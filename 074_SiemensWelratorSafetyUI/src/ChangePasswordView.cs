@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.UI
     /// Class implements the change ePLC password view.
     /// </summary>
     [ExcludeFromCodeCoverage]
-    internal class ChangePasswordView : AbstractViewDlc, IChangePasswordView
+    internal class ChangePasswordView : ViewService, IChangePasswordView
     {
         #region Private Members
 

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.UI
     /// Class implements the define ePLC password view.
     /// </summary>
     [ExcludeFromCodeCoverage]
-    internal class DefinePasswordView : AbstractViewDlc, IDefinePasswordView
+    internal class DefinePasswordView : ViewService, IDefinePasswordView
     {
         #region Private Members
 

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.UI
 	/// <summary>
 	/// Login password view.
 	/// </summary>
-	internal class LoginPasswordView : AbstractViewDlc, ILoginPasswordView
+	internal class LoginPasswordView : ViewService, ILoginPasswordView
 	{
 		#region Fields
 

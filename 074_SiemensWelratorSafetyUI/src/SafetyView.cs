@@ -57,7 +57,7 @@ using IApplicationAXMLParameters =
 
 namespace Siemens.Welrator.Safety.UI
 {
-    internal class SafetyView : AbstractViewDlc, IViewSessionState, ISafetyView
+    internal class SafetyView : ViewService, IViewSessionState, ISafetyView
     {
 		private IFailsafeContainerControl m_FailsafeContainerControl;
 		private FindReplaceDataContainerDefault m_FindReplaceDataContainer;
