@@ -3,9 +3,5 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ILocalSelectionProvider : IDomainSelectionProvider, ISelectionProvider
     {
-        event System.EventHandler SelectionChanged;
-
-        /// <summary>The primary selection of both the domain's and the local view of the selection.</summary>
-        new object PrimarySelection { get; set; }
     }
 }

@@ -6,6 +6,12 @@ namespace Siemens.Automation.CommonServices
 {
     public interface ISelectionProvider : IDomainSelectionProvider
     {
+        new bool GetComponentSelected(object component);
+
+        new ICollection GetSelectedComponents();
+
+        new int SelectionCount { get; }
+
         void SetSelectedComponents(ICollection components);
 
         void SetSelectedComponents(ICollection components, SelectionTypes selectionType);

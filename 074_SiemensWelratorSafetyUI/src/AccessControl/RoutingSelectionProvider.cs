@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.UI.AccessControl
     ///  
     ///  When the parent provider is replaced, this instance will raise the corresponding events.
     /// </summary>
-    internal class RoutingSelectionProvider : ILocalSelectionProvider
+    internal class RoutingSelectionProvider : ILocalSelectionProvider, ISelectionService, IReadOnlySelectionSupport, IServiceProvider
     {
         /// <summary>
         /// Read on every IsReadOnly call, so the result follows the current access-control state.
