@@ -373,7 +373,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.siemens.com/Automation/2010/S7FP/Library/KnowledgeBase")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.siemens.com/Automation/2010/S7FP/Library/KnowledgeBase", IsNullable = true)]
-    public class TargetType : EntityBase<TargetType>
+    public partial class TargetType : EntityBase<TargetType>
     {
         private SafetySystem m_SafetySystemField;
         private FEngineInfoType m_FEngineInfoField;

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.KnowHow;
+using PropagationExpectationType = Siemens.Welrator.Safety.Interface.KnowHow.PropagationExpectationType;
 
 namespace Siemens.Welrator.Safety.Tia.KnowHow
 {

@@ -2,6 +2,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 {
     using Siemens.Welrator.Safety.Interface;
     using Siemens.Welrator.Safety.Interface.KnowHow;
+    using RelatedGateTypeEnum = Siemens.Welrator.Safety.Interface.KnowHow.RelatedGateTypeEnum;
 
     public class RelatedGate : IRelatedGate
     {

@@ -4,6 +4,9 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 {
     using Siemens.Welrator.Safety.Interface;
     using Siemens.Welrator.Safety.Interface.KnowHow;
+    using SelectorTypeEnum = Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum;
+    using SelectorNameEnum = Siemens.Welrator.Safety.Interface.KnowHow.SelectorNameEnum;
+    using SelectorBuildInTypeEnum = Siemens.Welrator.Safety.Interface.KnowHow.SelectorBuildInTypeEnum;
 
     public class Selector : ISelector {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
 	/// Each subclass pairs a selection rule with CreateHandler, which delegates to the shared load
 	/// service factory.
 	/// </summary>
-	internal abstract class DownloadBuilderBase : BuilderBase
+	internal abstract partial class DownloadBuilderBase : BuilderBase
 	{
 		public abstract IFailsafeDownloadBase CreateHandler(ILoadServiceData loadServiceData);
 
