@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
 {
     using Siemens.Automation.Basics;
     using System.Drawing;
-    using OpcUa.Itf.Interfaces.ListTypes;
+    using global::OpcUa.Itf.Interfaces.ListTypes;
     using Access = System.Linq.Expressions.Expression<System.Func<string>>;
 
     /// <summary>
