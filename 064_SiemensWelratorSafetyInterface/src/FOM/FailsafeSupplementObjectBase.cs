@@ -1,61 +1,27 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.Text;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
-using Siemens.Welrator.Safety.Interface.Extensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
     /// <summary>
-    /// Base of the supplements of an F-object: the F-object members are those of <see cref="FObject"/>,
-    /// the supplement adds its own and is disposed on its own.
+    /// Base of the supplement objects: a supplement adds a facet to an F-object and wraps the same core
+    /// object, so the F-object members are handed on to the F-object it supplements.
     /// </summary>
-    [DebuggerDisplay(DebugDisplayExtension.DebugDisplay)]
-    public class FailsafeSupplementObjectBase<T> : IFSupplementObject<T>, IDisposable, ICheckDisposed
+    [System.Diagnostics.DebuggerDisplay("{DebugString(),nq}")]
+    public abstract class FailsafeSupplementObjectBase<T> : IFSupplementObject<T>, IDisposable, ICheckDisposed
         where T : class, IFObject
     {
         private bool m_IsDisposed;
 
-        public FailsafeSupplementObjectBase(T fObject)
+        protected FailsafeSupplementObjectBase(T fObject)
         {
             FObject = fObject ?? throw new ArgumentNullException(nameof(fObject));
         }
-
-        public T FObject { get; }
-
-        IFObject IFSupplementObject.FObject => FObject;
-
-        public ObjectId Id => FObject.Id;
-
-        public TypeId TypeId => FObject.TypeId;
-
-        public long InstanceId => FObject.InstanceId;
-
-        public string Name
-        {
-            get { return FObject.Name; }
-            set { FObject.Name = value; }
-        }
-
-        public bool IsValid => !m_IsDisposed && FObject.IsValid;
-
-        public bool IsRegisterAllowed => FObject.IsRegisterAllowed;
-
-        public bool IsDeleting => FObject.IsDeleting;
-
-        public bool IsDeleted => FObject.IsDeleted;
-
-        public bool IsReadOnly => FObject.IsReadOnly;
-
-        public void Delete() => FObject.Delete();
-
-        public bool IsInLibraryPersistence => FObject.IsInLibraryPersistence;
-
-        public bool IsInReadOnlyPersistence => FObject.IsInReadOnlyPersistence;
 
         public event EventHandler ObjectDisposed;
 
@@ -71,70 +37,135 @@ namespace Siemens.Welrator.Safety.Interface.FOM
             remove { FObject.PropertyChanged -= value; }
         }
 
-        public ICoreObject ExtractEncapsulatedCoreObject() => FObject.ExtractEncapsulatedCoreObject();
+        /// <summary>
+        /// Gets the F-object this supplement belongs to.
+        /// </summary>
+        public T FObject { get; }
+
+        IFObject IFSupplementObject.FObject => FObject;
+
+        /// <summary>
+        /// Gets the core object of the supplemented F-object.
+        /// </summary>
+        protected ICoreObject CoreObject => FObject.ExtractEncapsulatedCoreObject();
+
+        bool ICheckDisposed.IsDisposed => m_IsDisposed;
+
+        public ObjectId Id => FObject.Id;
+
+        public TypeId TypeId => FObject.TypeId;
+
+        public long InstanceId => FObject.InstanceId;
+
+        public string Name
+        {
+            get { return FObject.Name; }
+            set { CheckForDisposed(); FObject.Name = value; }
+        }
+
+        public bool IsValid => !m_IsDisposed && FObject.IsValid;
+
+        public bool IsRegisterAllowed => FObject.IsRegisterAllowed;
+
+        public bool IsDeleting => FObject.IsDeleting;
+
+        public bool IsDeleted => FObject.IsDeleted;
+
+        public bool IsReadOnly => FObject.IsReadOnly;
+
+        public bool IsInLibraryPersistence => FObject.IsInLibraryPersistence;
+
+        public bool IsInReadOnlyPersistence => FObject.IsInReadOnlyPersistence;
 
         public IFailsafeObjectFactory FailsafeObjectFactory => FObject.FailsafeObjectFactory;
 
         public bool IsFailsafe
         {
             get { return FObject.IsFailsafe; }
-            set { FObject.IsFailsafe = value; }
+            set { CheckForDisposed(); FObject.IsFailsafe = value; }
         }
 
         public bool HasFailsafeIntent
         {
             get { return FObject.HasFailsafeIntent; }
-            set { FObject.HasFailsafeIntent = value; }
+            set { CheckForDisposed(); FObject.HasFailsafeIntent = value; }
         }
 
         public bool IsFailsafeCompliant
         {
             get { return FObject.IsFailsafeCompliant; }
-            set { FObject.IsFailsafeCompliant = value; }
+            set { CheckForDisposed(); FObject.IsFailsafeCompliant = value; }
         }
 
         public bool IsNotUserCompareRelevant
         {
             get { return FObject.IsNotUserCompareRelevant; }
-            set { FObject.IsNotUserCompareRelevant = value; }
+            set { CheckForDisposed(); FObject.IsNotUserCompareRelevant = value; }
         }
 
         public string SubType
         {
             get { return FObject.SubType; }
-            set { FObject.SubType = value; }
+            set { CheckForDisposed(); FObject.SubType = value; }
+        }
+
+        public void Delete()
+        {
+            CheckForDisposed();
+            FObject.Delete();
+        }
+
+        public ICoreObject ExtractEncapsulatedCoreObject()
+        {
+            return CoreObject;
         }
 
         public TSupplement GetSupplement<TSupplement>() where TSupplement : class, IFSupplementObject
-            => FObject.GetSupplement<TSupplement>();
+        {
+            return FObject.GetSupplement<TSupplement>();
+        }
 
         public IEnumerable<TF> GetAggregatedElements<TF>(bool deep = false) where TF : class, IFObject
-            => FObject.GetAggregatedElements<TF>(deep);
+        {
+            return FObject.GetAggregatedElements<TF>(deep);
+        }
 
-        public TF GetAggregatingElement<TF>() where TF : class, IFObject => FObject.GetAggregatingElement<TF>();
+        public TF GetAggregatingElement<TF>() where TF : class, IFObject
+        {
+            return FObject.GetAggregatingElement<TF>();
+        }
 
-        public IEnumerable<TF> GetChildren<TF>() where TF : class, IFObject => FObject.GetChildren<TF>();
+        public IEnumerable<TF> GetChildren<TF>() where TF : class, IFObject
+        {
+            return FObject.GetChildren<TF>();
+        }
 
-        public TF GetParent<TF>() where TF : class, IFObject => FObject.GetParent<TF>();
+        public TF GetParent<TF>() where TF : class, IFObject
+        {
+            return FObject.GetParent<TF>();
+        }
 
         /// <summary>
         /// Two supplements are equal when they are of one type and supplement equal F-objects.
         /// </summary>
         public bool Equals(IFObject other)
         {
-            return ReferenceEquals(this, other) ||
-                   (other != null && other.GetType() == GetType() &&
-                    FObject.Equals(((FailsafeSupplementObjectBase<T>)other).FObject));
+            var supplement = other as FailsafeSupplementObjectBase<T>;
+            return supplement != null && GetType() == supplement.GetType() && FObject.Equals(supplement.FObject);
         }
 
-        public override bool Equals(object obj) => Equals(obj as IFObject);
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as IFObject);
+        }
 
-        public override int GetHashCode() => FObject.GetHashCode() ^ GetType().GetHashCode();
-
-        bool ICheckDisposed.IsDisposed => m_IsDisposed;
+        public override int GetHashCode()
+        {
+            return GetType().GetHashCode() ^ FObject.GetHashCode();
+        }
 
         /// <summary>
-        /// Releases the supplement once; the F-object stays.
+        /// Only the first call releases the supplement and raises ObjectDisposed.
         /// </summary>
         public void Dispose()
         {
@@ -148,6 +179,9 @@ namespace Siemens.Welrator.Safety.Interface.FOM
             m_IsDisposed = true;
         }
 
+        /// <summary>
+        /// Releases what the derived supplement holds.
+        /// </summary>
         protected virtual void OnDispose()
         {
         }
@@ -165,16 +199,16 @@ namespace Siemens.Welrator.Safety.Interface.FOM
             CheckForDisposed();
             if (!IsValid)
             {
-                throw new InvalidOperationException("The supplemented object " + Name + " is not valid.");
+                throw new InvalidOperationException("The encapsulated core object " + Name + " is not valid.");
             }
         }
 
         protected virtual string DebugString()
         {
             var sb = new StringBuilder();
-            sb.Append(GetType().GetCompactName());
-            sb.Append(" of " + FObject.GetType().GetCompactName());
+            sb.Append(GetType().Name);
             sb.Append(" Name=" + Name);
+            sb.Append(string.Format(" OID={0}", Id));
             sb.Append(string.Format(" Valid={0}", IsValid));
             return sb.ToString();
         }
