@@ -515,6 +515,7 @@ namespace Siemens.Welrator.Safety.Common.Resources { }
 namespace Siemens.Welrator.Safety.Common.Services { }
 namespace Siemens.Welrator.Safety.Common.ShellExternal { }
 namespace Siemens.Welrator.Safety.Common.Substitutions.Pou { }
+namespace Siemens.Welrator.Safety.Common.TestFramework.TiaProject { }
 namespace Siemens.Welrator.Safety.Common.Utilities { }
 namespace Siemens.Welrator.Safety.CommonLib.Interface { }
 namespace Siemens.Welrator.Safety.Compilation.Interfaces { }

@@ -5,7 +5,6 @@ using PlcLanguages = Siemens.Welrator.PlcLanguages.Public;
 using BlockInterface = Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using DOLSharedData = Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
 using IdentManager = Siemens.Welrator.Lang.IdentManager;
-using DomainObject = Siemens.Welrator.Lang.IdentManager.DOLExternal.DomainObject;
 using DOLIdent = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using ModelIdent = Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Safety.Interface;

@@ -18,7 +18,7 @@ using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Printing.Resources;
 using Siemens.Welrator.Safety.Printing.VisualArtifacts;
-using Converter = Siemens.Welrator.Safety.Interface.SignatureService.Converter;
+using Converter = Siemens.Welrator.Safety.Printing.Converter;
 
 #pragma warning disable 436
 

@@ -16,7 +16,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using System.Collections.Generic;
 using System.Linq;
-using FailsafePlcMigrationFeedback = Siemens.Welrator.Safety.Core.Resources.FailsafePlcMigrationFeedback;
+using FailsafePlcMigrationFeedback = Siemens.Welrator.Safety.Core.PlcMigration.FailsafePlcMigrationFeedback;
 using NotificationType = Siemens.Automation.CommonServices.FeedbackService.NotificationType;
 
 namespace Siemens.Welrator.Safety.Core.PlcMigration

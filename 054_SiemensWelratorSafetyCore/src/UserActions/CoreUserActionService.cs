@@ -17,7 +17,6 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.UserAction;
 using Siemens.Welrator.Safety.Interface.UserAction.UserFunctions;
 using Siemens.Welrator.Safety.Interfaces;
-using FBlock = Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FBlock;
 
 namespace Siemens.Welrator.Safety.Core.UserActions
 {

@@ -25,6 +25,7 @@ using Siemens.Welrator.HwConfiguration.FHwcn.Utilities;
 using Siemens.Welrator.HwConfiguration.FHwcn.Utilities.AddressSupplements;
 using Siemens.Welrator.OMSPlusAccess;
 using Siemens.Welrator.Safety.F_AL.BL;
+using Siemens.Welrator.Safety.F_AL.BL.Interfaces;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Controllers;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter;

@@ -10,7 +10,6 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
-using IServiceProvider = Siemens.Automation.ObjectFrame.IServiceProvider;
 
 namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 {

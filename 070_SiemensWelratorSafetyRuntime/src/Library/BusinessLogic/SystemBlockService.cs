@@ -19,6 +19,11 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
       return FailsafeLibraryBlFactory.BlocksProvider.GetBlock(systemBlockInformation);
     }
 
+    public IFBlock GetCpuCommunicationBlock(CpuCommunicationBlockInformation communicationBlockInformation)
+    {
+      return FailsafeLibraryBlFactory.BlocksProvider.GetBlock(communicationBlockInformation) as IFBlock;
+    }
+
     public bool IsCommunicationBlock(Guid versionGuid)
     {
       // When the factory has no identity provider, no version counts as a communication block.

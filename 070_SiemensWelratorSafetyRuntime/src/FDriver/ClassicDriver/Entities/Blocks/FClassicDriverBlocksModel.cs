@@ -1,7 +1,6 @@
 namespace Siemens.Welrator.Safety.Runtime.FDriver.ClassicDriver.Entities.Blocks
 {
     using Siemens.Welrator.Safety.Runtime.FDriver.Common.Entities.Blocks;
-    using IFClassicDriverBlocksModel = global::Siemens.Welrator.HwConfiguration.FHwcn.Safety.IFClassicDriverBlocksModel;
 
     /// <summary>
     /// Classic driver blocks model; adds nothing to the base model.
