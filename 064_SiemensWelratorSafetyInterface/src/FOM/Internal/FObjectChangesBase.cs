@@ -1,6 +1,43 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Safety.Editors.FObjectChanges;
+using Siemens.Welrator.Safety.Interfaces;
+
 namespace Siemens.Welrator.Safety.Interface.FOM.Internal
 {
-    public class FObjectChangesBase
+    /// <summary>
+    /// Base of the watchers of F-object changes: holds the classifier and the core context they watch in,
+    /// names the notifications they set up, and releases them once.
+    /// </summary>
+    internal abstract class FObjectChangesBase : IFObjectChanges
     {
+        private bool m_IsDisposed;
+
+        protected FObjectChangesBase(IClassifier fClassifier, ICoreContext coreContext)
+        {
+            FClassifier = fClassifier ?? throw new ArgumentNullException(nameof(fClassifier));
+            CoreContext = coreContext ?? throw new ArgumentNullException(nameof(coreContext));
+        }
+
+        protected IClassifier FClassifier { get; }
+
+        protected ICoreContext CoreContext { get; }
+
+        public abstract IEnumerable<IFObjectChangesSetup> NotificationSetups { get; }
+
+        public void Dispose()
+        {
+            if (m_IsDisposed)
+            {
+                return;
+            }
+            OnDispose();
+            m_IsDisposed = true;
+        }
+
+        protected virtual void OnDispose()
+        {
+        }
     }
 }
