@@ -3,5 +3,11 @@ namespace Siemens.Automation.Openness.AddIn.Feature.Workflow
 {
     public class FeatureIdentifier
     {
+        public FeatureIdentifier(string identifier)
+        {
+            Identifier = identifier;
+        }
+
+        public string Identifier { get; }
     }
 }

@@ -3,5 +3,8 @@ namespace Siemens.Automation.Openness.AddIn.Feature.Workflow
 {
     public interface IFeatureInstanceData
     {
+        string AddInIdentifier { get; }
+
+        string AddInDisplayName { get; }
     }
 }

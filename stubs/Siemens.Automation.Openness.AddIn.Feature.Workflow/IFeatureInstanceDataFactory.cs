@@ -3,5 +3,6 @@ namespace Siemens.Automation.Openness.AddIn.Feature.Workflow
 {
     public interface IFeatureInstanceDataFactory
     {
+        IFeatureInstanceData CreateInstance(IDocument document, byte[] packageHash);
     }
 }

@@ -14,7 +14,6 @@ using Siemens.Welrator.Safety.CompileWorkflowAddIn.Services.Helper;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.InternalQuality.Annotations;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.CompileWorkflowAddIn.Impl.AddInInvoke;
 
