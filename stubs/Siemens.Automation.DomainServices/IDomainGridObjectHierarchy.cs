@@ -4,5 +4,6 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IDomainGridObjectHierarchy
     {
+        bool IsExpanded { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
     /// There is no chance to fetch the data (name/icon) from the wrapped 
     /// node in a central manner because of the different interfaces in the hierarchical structure
     /// </summary>
-    abstract class DomainGridObjectBase<T> : IDomainGridObject,  IDomainGridObjectHierarchy, IChildCollectionDisposed
+    abstract class DomainGridObjectBase<T> : IDomainGridObject,  IDomainGridObjectHierarchy, IChildCollectionDisposed, IServiceProvider, IDisposable
     {
         #region Privates
 

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
     /// <summary>
     /// Represents a generic domain grid object collection.
     /// </summary>
-    class DomainGridObjectCollectionBase<T> : IDomainGridObjectCollection where T : class
+    class DomainGridObjectCollectionBase<T> : IDomainGridObjectCollection, IDisposable where T : class
     {
         #region private members
         /// <summary>
