@@ -60,5 +60,8 @@ namespace Siemens.Automation.Basics.DataBinding
         eError = 53,
         // Members the S7-1500 trace (076) names (values after the highest):
         EditorError = 54,
+        // Members the safety editor's adapters name (values after the highest):
+        ErrorIndication = 55,
+        HardErrorEditing = 56,
     }
 }
