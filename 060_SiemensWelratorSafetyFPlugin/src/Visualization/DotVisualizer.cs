@@ -211,6 +211,16 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             WriteElementStruct(visObject, FEGroupType.ReferenceObject, false);
         }
 
+        public void Visualize(DedicatedReferences visObject)
+        {
+            // No visualization needed.
+        }
+
+        public void Visualize(Core.SignatureService.FunctionalSignature.Entities.IGlobalReferenceHandler visObject, int level)
+        {
+            // No visualization needed.
+        }
+
         public void Visualize(BaseFunctionalElement visObject, int level)
         {
             WriteElementStruct(visObject, FEGroupType.ReferenceObject, false);

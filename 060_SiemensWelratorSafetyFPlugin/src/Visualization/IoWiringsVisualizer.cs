@@ -149,6 +149,11 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         {
         }
 
+        public void Visualize(BaseFunctionalElement visObject, int level)
+        {
+            // No visualization needed.
+        }
+
         public void Visualize(DedicatedReferences visObject)
         {
         }

@@ -209,6 +209,11 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
 
         }
 
+        public void Visualize(Core.SignatureService.FunctionalSignature.Entities.IGlobalReferenceHandler visObject, int level)
+        {
+            // No visualization needed.
+        }
+
         public void Visualize(BaseFunctionalElement visObject, int level)
         {
 

@@ -285,6 +285,11 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         }
 
         /// <inheritdoc />
+        public void Visualize(Core.SignatureService.FunctionalSignature.Entities.IGlobalReferenceHandler visObject, int level)
+        {
+            // No visualization needed.
+        }
+
         public void Visualize(BaseFunctionalElement visObject, int level)
         {
             if (visObject == null)

@@ -205,6 +205,16 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             m_FEStack.Pop();
         }
 
+        public void Visualize(DedicatedReferences visObject)
+        {
+            // No visualization needed.
+        }
+
+        public void Visualize(IGlobalReferenceHandler visObject, int level)
+        {
+            // No visualization needed.
+        }
+
         public void Visualize(BaseFunctionalElement visObject, int level)
         {
             m_FEStack.Push(visObject);

@@ -142,6 +142,11 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
       {
          // No visualization needed.
       }
+      public void Visualize(BaseFunctionalElement visObject, int level)
+      {
+          // No visualization needed.
+      }
+
       public void Visualize(DedicatedReferences visObject)
       {
          // No visualization needed.

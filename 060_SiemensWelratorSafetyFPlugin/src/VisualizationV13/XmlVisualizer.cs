@@ -195,6 +195,11 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             m_Writer.WriteEndElement();
         }
 
+        public void Visualize(IGlobalReferenceHandler visObject, int level)
+        {
+            // No visualization needed.
+        }
+
         public void Visualize(BaseFunctionalElement visObject, int level)
         {
             if (visObject == null) throw new ArgumentNullException("visObject");
