@@ -6,7 +6,7 @@ using System.Text;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainServices.CommonTypeSystem;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
+using static Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
@@ -26,10 +26,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
     /// Developer and test entry points for the fail-safe plugin, called by name through the command
     /// framework, which is why each carries UsedImplicitly.
     /// </summary>
-    internal class MethodInvocation : AbstractDlc, IFailsafeFaultInsertionTest
+    internal partial class MethodInvocation : AbstractDlc, IFailsafeFaultInsertionTest
     {
-        private ICoreContext CoreContext { get; }
-
         #region Methods used by PLC inspector for host testing
         //This methods are just used for testing purposes. They are interfaces between the inspector and the plugin methods
         //So it is possible to only have to test the plugin but not, how it is called
