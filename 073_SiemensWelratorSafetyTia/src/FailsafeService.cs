@@ -1,7 +1,7 @@
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Safety.Interface;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.Security;
 using Siemens.Welrator.Safety.Tia.Security;
 using System;

@@ -19,7 +19,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.Compiler.Classic;
 using Siemens.Welrator.Safety.Interface.Consistency;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Model;

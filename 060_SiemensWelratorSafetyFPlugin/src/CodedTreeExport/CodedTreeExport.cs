@@ -3,7 +3,7 @@ using System.IO;
 
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Compiler;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.FPlugin.CodedTreeExport.ContextTreeExport;

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic
     using Siemens.Welrator.Safety.Interface.Common;
     using Siemens.Welrator.Safety.Interface.Common.Implementation;
     using Siemens.Welrator.Safety.Interface.Common.SystemFolderRepair;
-    using Siemens.Welrator.Safety.Interface.Dlcs;
+    using static Siemens.Welrator.Safety.Interface.Dlcs;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.ServiceContainer;
     using Siemens.Welrator.Safety.Tia.BlockLogic.FBlockIdentityStorage;

@@ -8,7 +8,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Classifier;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Interfaces.Authorization;
 using Siemens.Welrator.Safety.Interfaces.IsInDomainConcept;

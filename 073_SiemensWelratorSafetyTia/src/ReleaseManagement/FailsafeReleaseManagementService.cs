@@ -8,7 +8,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.ObjectFrame.Conversion;
 using Siemens.Welrator.Safety.Interface;
-using Siemens.Welrator.Safety.Interface.F_Strings;
+using static Siemens.Welrator.Safety.Interface.F_Strings;
 using Siemens.Welrator.Safety.Interface.FConvert;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;

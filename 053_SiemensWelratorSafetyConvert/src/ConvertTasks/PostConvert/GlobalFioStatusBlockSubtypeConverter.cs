@@ -1,7 +1,7 @@
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface;
-using Siemens.Welrator.Safety.Interface.F_Strings;
+using static Siemens.Welrator.Safety.Interface.F_Strings;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Lang.Upgrade.Interface;

@@ -1,6 +1,6 @@
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
-using Siemens.Welrator.Safety.Interface.CodeGeneration.GateRelations;
+using static Siemens.Welrator.Safety.Interface.CodeGeneration.GateRelations;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 

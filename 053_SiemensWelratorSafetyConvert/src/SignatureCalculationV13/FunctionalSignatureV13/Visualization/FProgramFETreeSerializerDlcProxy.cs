@@ -1,6 +1,6 @@
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities;
 using Siemens.Welrator.Safety.Interface;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Visualization
 {

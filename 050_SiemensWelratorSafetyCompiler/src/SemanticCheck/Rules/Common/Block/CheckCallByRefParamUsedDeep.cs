@@ -8,7 +8,7 @@ using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
-using Siemens.Welrator.Safety.Interface.FeedbackMessage;
+using static Siemens.Welrator.Safety.Interface.FeedbackMessage;
 using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block

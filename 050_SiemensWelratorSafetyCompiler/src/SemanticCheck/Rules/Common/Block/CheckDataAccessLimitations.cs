@@ -8,7 +8,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.Feedback;
-using Siemens.Welrator.Safety.Interface.FeedbackMessage;
+using static Siemens.Welrator.Safety.Interface.FeedbackMessage;
 using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block

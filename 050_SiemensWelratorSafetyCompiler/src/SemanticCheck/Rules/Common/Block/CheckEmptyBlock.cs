@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Feedback;
-using Siemens.Welrator.Safety.Interface.FeedbackMessage;
+using static Siemens.Welrator.Safety.Interface.FeedbackMessage;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Compiler.BlockSupply;
 using Siemens.Welrator.Safety.Common.BlockGeneration;

@@ -12,7 +12,7 @@ using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.Compiler;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
-using Siemens.Welrator.Safety.Interface.Dlcs;
+using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.KnowHow;
