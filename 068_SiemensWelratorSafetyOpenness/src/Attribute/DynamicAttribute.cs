@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Openness.Attribute
     /// Attribute description that maps a public attribute name to a property adapter name with a
     /// single simple type.
     /// </summary>
-    internal class DynamicAttribute : IAttributeSimple
+    internal class DynamicAttribute : IAttributeSimple, IAttribute, IAttributeReadAccess, IAttributeWriteAccess, ISimpleTypes, IAttributePropertyAdapter
     {
         private readonly Type m_Type;
         private readonly string m_AttributeName;
