@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_RCOM;
 using Siemens.Welrator.Safety.Tia.CompilerSettings;
 using Siemens.Welrator.Safety.Tia.FOM.CodeGeneration.ACG.Compiler.Generator;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals;
+using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.SafetyTables.DataTypes.ManicplDB;
 using BlockData = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.BlockData;
 
