@@ -91,6 +91,7 @@ namespace Siemens.Automation.Enumerables { }
 namespace Siemens.Automation.FrameApplication.Context { }
 namespace Siemens.Automation.FrameApplication.Interface { }
 namespace Siemens.Automation.FrameApplication.Library { }
+namespace Siemens.Automation.FrameApplication.Model { }
 namespace Siemens.Automation.FrameApplication.ObjectContext { }
 namespace Siemens.Automation.FrameApplication.WaitCursorService { }
 namespace Siemens.Automation.HCP { }
@@ -541,6 +542,7 @@ namespace Siemens.Welrator.Safety.Compiler.Data.Verify { }
 namespace Siemens.Welrator.Safety.Compiler.ErrorReporting { }
 namespace Siemens.Welrator.Safety.Compiler.FCpu.ConsistencyCheckService { }
 namespace Siemens.Welrator.Safety.Compiler.Factories.TreeBuilder.KopFup.Entities { }
+namespace Siemens.Welrator.Safety.Compiler.Interfaces.Common { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Entities { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.ErrorHandling { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Exception { }
