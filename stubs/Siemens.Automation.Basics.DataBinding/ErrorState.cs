@@ -61,5 +61,8 @@ namespace Siemens.Automation.Basics.DataBinding
         // Members the S7-1500 trace (076) names (values after the highest):
         EditorError = 54,
         Okay = NoError,
+        // Members the safety editor's adapters name (values after the highest):
+        ErrorIndication = 55,
+        HardErrorEditing = 56,
     }
 }
