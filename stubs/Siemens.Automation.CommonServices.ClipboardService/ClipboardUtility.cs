@@ -118,8 +118,6 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
             public object GetReadOnlyFormatter(Type formatterType) => m_Formatters.TryGetValue(formatterType, out object formatter) ? formatter : null;
 
-            public System.Windows.Forms.IDataObject SharedDataObject { get; private set; } = new System.Windows.Forms.DataObject();
-
             public IFormatterCache Detach()
             {
                 var detached = new Formatters();

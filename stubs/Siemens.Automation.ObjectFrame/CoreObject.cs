@@ -39,9 +39,6 @@ namespace Siemens.Automation.ObjectFrame
         // types give it.
         public static readonly RelationId TextualReferences = GeneratedCodeHelper.CreateRelationId(73745);
 
-        // The objects derived from the object (the inverse of IsDerivedFrom), as callers name it on the class itself.
-        public static readonly RelationId DerivesTo = InRelations.DerivesTo;
-
         public static class InRelations
         {
             public static readonly RelationId InverseTarget = GeneratedCodeHelper.CreateRelationId(7700508);
