@@ -278,14 +278,14 @@ namespace Start.Jobs
 
             static TypeId TypeOf(string name)
             {
-                return (TypeId)Find(name, t => t.IsAbstract && t.IsSealed && t.GetField("TypeId") != null).GetField("TypeId").GetValue(null);
+                return (TypeId)Find(name, t => t.IsSealed && t.GetField("TypeId") != null).GetField("TypeId").GetValue(null);
             }
 
             /// <summary>A relation named CLASS.RELATION, a field of a type class of the model.</summary>
             RelationId Relation(string name)
             {
                 int dot = name.LastIndexOf('.');
-                FieldInfo field = dot > 0 ? Find(name.Substring(0, dot), t => t.IsAbstract && t.IsSealed).GetField(name.Substring(dot + 1)) : null;
+                FieldInfo field = dot > 0 ? Find(name.Substring(0, dot), t => t.IsSealed).GetField(name.Substring(dot + 1)) : null;
                 if (field?.FieldType != typeof(RelationId))
                 {
                     throw new ArgumentException($"no relation '{name}'");

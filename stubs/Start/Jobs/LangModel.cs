@@ -21,7 +21,7 @@ namespace Start.Jobs
         [Job("lang-model", "TYPE SET NAME=VALUE... - creates an object of the model type TYPE (e.g. CodeBlockData), writes attributes of its attribute set SET (e.g. ICodeBlockData) and prints them read back through a new set")]
         static string Model(string[] args)
         {
-            Type type = Find(args[0], t => t.IsAbstract && t.IsSealed && CreateInstance(t) != null);
+            Type type = Find(args[0], t => t.IsSealed && CreateInstance(t) != null);
             Type set = Find(args[1], t => t.IsInterface && typeof(IAttributeSet).IsAssignableFrom(t));
             // The type's shortest CreateInstance, without parent and parameters.
             MethodInfo create = CreateInstance(type);
