@@ -48,6 +48,9 @@ namespace Siemens.Automation.Basics.DataBinding
             m_EditorService?.CloseDropDown();
         }
 
+        /// <summary>Whether the editor can be opened.</summary>
+        public virtual bool Enabled { get; set; } = true;
+
         /// <summary>Whether the drop-down shows an area to acknowledge the edit (OK/Cancel).</summary>
         protected virtual bool HasAcknowledgeArea => false;
 

@@ -37,6 +37,11 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
             return OnCreateCustomViewDataSupport();
         }
 
+        public ISortingSupport CreateSortingSupport()
+        {
+            return OnCreateSortingSupport();
+        }
+
         protected virtual IColumnSupport OnCreateColumnSupport()
         {
             return null;
@@ -68,6 +73,11 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         }
 
         protected virtual ICustomViewDataSupport OnCreateCustomViewDataSupport()
+        {
+            return null;
+        }
+
+        protected virtual ISortingSupport OnCreateSortingSupport()
         {
             return null;
         }

@@ -3,6 +3,17 @@ namespace Siemens.Automation.UI.Controls
 {
     public class Label : System.Windows.Forms.Label
     {
+        /// <summary>Draws the label; a label that draws itself overrides this.</summary>
+        protected virtual void OnDrawControl(System.Windows.Forms.PaintEventArgs e)
+        {
+            base.OnPaint(e);
+        }
+
+        protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
+        {
+            OnDrawControl(e);
+        }
+
         /// <summary>How many lines the label's text takes.</summary>
         public LabelLine LabelLines { get; set; }
 
