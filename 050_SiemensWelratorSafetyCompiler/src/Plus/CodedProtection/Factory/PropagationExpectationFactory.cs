@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using static System.Linq.Enumerable;
+using PropagationExpectationType = Siemens.Welrator.Safety.Interface.KnowHow.PropagationExpectationType;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory
 {

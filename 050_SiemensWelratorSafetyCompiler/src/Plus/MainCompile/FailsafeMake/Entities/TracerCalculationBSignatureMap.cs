@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.KnowHow.Objects;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using SelectorTypeEnum = Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {
