@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Tia.BlockLogic.InstructionProfile;
+using IInstructionProfileService = Siemens.Welrator.Safety.Tia.BlockLogic.InstructionProfile.IInstructionProfileService;
 using Siemens.Welrator.Safety.Tia.CustomerSpecificSettings;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache.FactoryNotification;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Common;
