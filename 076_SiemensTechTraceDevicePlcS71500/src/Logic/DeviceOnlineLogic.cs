@@ -158,7 +158,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
             // OnDispose runs twice or from two threads.
             if (Interlocked.CompareExchange(ref m_Disposed, 1, 0) == 0)
             {
-                m_DebugDevice.Dispose();
+                ((IDisposable)m_DebugDevice).Dispose();
                 m_DebugDevice = null;
             }
             // The base part runs on every call; it checks for null, so repeating it does no harm.
@@ -298,6 +298,25 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
                 WorkingContext.DlcManager.Unload((IDlc)m_IdentDepository);
                 m_IdentDepository = null;
             }
+        }
+
+        /// <summary>
+        /// Creates the ident depository over the ident manager's xml of the signals' tags, registered at the device,
+        /// and resolves the idents through it; with no xml there is no depository.
+        /// </summary>
+        /// <param name="identManagerXml">The ident manager's xml.</param>
+        protected void CreateIdentDepository(string identManagerXml)
+        {
+            CheckDisposed();
+            DeleteIdentDepository();
+            if (string.IsNullOrEmpty(identManagerXml))
+            {
+                return;
+            }
+
+            m_IdentDepository = WorkingContext.DlcManager.LoadDlc<IIdentDepository>(CommonIds.IdentDepository, false);
+            m_IdentDepositoryCookie = m_IdentDepository.Register(TraceDeviceInformation.CoreObject);
+            IdentResolver = new IdentDepositoryResolver(m_IdentDepository, m_IdentDepository.XmlExportImport.GetIdentsForXml(identManagerXml));
         }
 
         /// <summary>

@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
 
             var resolvedGlobalDataBlock = this.BlockLookup.FindBlockByAddress(
                     context.ControllerTarget,
-                    globalDataBlockSetDscending.OfType,
+                    globalDataBlockSetDscending.OfType.ToBlockClass(),
                     globalDataBlockSetDscending.OfNumber);
 
             // The stack ends with the innermost UDT type on top; that becomes the block and the
@@ -408,7 +408,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
 
             // Function blocks, functions and source global DBs open directly; other global DBs
             // open their source block with the DB as instance context.
-            switch (blockSet.BlockType)
+            switch (blockSet.BlockType.ToBlockClass())
             {
                 case BlockClass.SourceGlobalDB:
                 case BlockClass.FunctionBlock:
@@ -422,7 +422,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
                     {
                         var resolvedGlobaDataBlock = this.BlockLookup.FindBlockByAddress(
                             context.ControllerTarget,
-                            globalDataBlock.OfType,
+                            globalDataBlock.OfType.ToBlockClass(),
                             globalDataBlock.OfNumber);
 
                         if (resolvedGlobaDataBlock is not null)
