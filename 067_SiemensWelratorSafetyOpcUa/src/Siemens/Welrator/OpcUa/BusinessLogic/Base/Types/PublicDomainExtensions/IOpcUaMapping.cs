@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions
-{
-    public interface IOpcUaMapping
-    {
-    }
-}
