@@ -17,7 +17,7 @@ using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExt
 
 namespace Siemens.Welrator.Safety.Tia.FOM /* NEVER USE SUBNAMESPACING! */
 {
-    internal class FailsafeCoreObjectFactory : AbstractDlc, IFailsafeCoreObjectFactory
+    internal class FailsafeCoreObjectFactory : AbstractDlc, IFailsafeCoreObjectFactory, IAbstractFailsafeObjectFactory<IBrowsable>
     {
         private IAbstractFailsafeObjectFactory<ICoreObject> m_FomCoreObjectsBl;
 

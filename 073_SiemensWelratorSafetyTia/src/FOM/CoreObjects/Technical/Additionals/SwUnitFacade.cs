@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     using Interface.FOM;
     using Primitives;
     using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
+    using Lang = global::Siemens.Welrator.Lang;
     using Supplements.Functional.Cores;
     using Plc = Siemens.Welrator.PlcLanguages.BlockLogic;
     using ISwUnit = Siemens.Welrator.Safety.Interface.SwUnit.ISwUnit;

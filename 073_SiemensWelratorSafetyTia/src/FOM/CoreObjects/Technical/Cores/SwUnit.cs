@@ -6,7 +6,7 @@ using ISwUnitFacade = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Techni
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {
-    internal class SwUnit : FailsafeObjectBase, ISwUnit
+    internal class SwUnit : FailsafeObjectBase, ISwUnit, IProvideFBlocksSnapshot
     {
         #region ctor
         /// <summary>

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
     /// <summary>
     /// The extension of a CPU
     /// </summary>
-    class CpuSwUnit : FailsafeSupplementObjectBase<ICpuBase>, ICpuSwUnit
+    class CpuSwUnit : FailsafeSupplementObjectBase<ICpuBase>, ICpuSwUnit, IProvideFBlocksSnapshot
     {
         /// <summary>
         /// Source of all unit-environment answers. This object only forwards to it.
