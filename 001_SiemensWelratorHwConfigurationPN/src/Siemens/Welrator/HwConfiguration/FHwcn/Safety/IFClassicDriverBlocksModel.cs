@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
-{
-    public interface IFClassicDriverBlocksModel
-    {
-    }
-}
