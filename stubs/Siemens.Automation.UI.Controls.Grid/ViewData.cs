@@ -135,6 +135,10 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public virtual bool IsRowCollapsed(object rowIdent) => false;
 
+        public virtual bool IsRowExpanded(object rowIdent) => false;
+
+        public virtual IList GetAllChildren(object rowIdent) => new ArrayList();
+
         public virtual void ExpandAllRows()
         {
         }
