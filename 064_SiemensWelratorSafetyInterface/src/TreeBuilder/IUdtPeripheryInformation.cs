@@ -14,6 +14,6 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder
         /// One entry per used channel: absolute offset, cover channel, and whether it lies in the
         /// qualifier range.
         /// </summary>
-        IEnumerable<(uint absOffset, FOM.Supplements.DriverConcepts.F_COVER.ICoverChannel cChannel, bool isFChannelInQualifierRange)> UsedFChannels { get; }
+        IEnumerable<(uint byteOffset, FOM.Supplements.DriverConcepts.F_COVER.ICoverChannel channel, bool isAnaInChannel)> UsedFChannels { get; }
     }
 }

@@ -29,6 +29,6 @@ namespace Siemens.Welrator.Safety.Utilities.Common
         /// <param name="settings">Setting to change e.g. "MyBooleanSetting", true or "PDevGroupName", "TestGroup"</param>
         /// <returns>This <see cref="IProgramSettingsSwitch"/> object to allow call concatination</returns>\
         /// <remarks>Same as <see cref="FactorySFSetting.FLogicResource"/> but with tha capability to dynamically chang to the new setting.</remarks>
-        IProgramSettingsSwitch ChangeSettings(params (string setting, object value)[] settings);
+        IProgramSettingsSwitch ChangeSettings(params (string key, object data)[] settings);
     }
 }
