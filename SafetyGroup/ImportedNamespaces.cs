@@ -684,7 +684,6 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.NamedValueTypes { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.Operations.Relations { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.SignatureParts.FBlockExtensions { }
-namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.SignatureParts.FOM { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.StorageCalculation.IConnectionDb { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Components { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.CrossReferenceResolver { }

@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
-    public interface IFModuleInitDataFunctionalElement
+    /// <summary>
+    /// The functional element of the init data of an I/O module.
+    /// </summary>
+    internal interface IFModuleInitDataFunctionalElement : IFunctionalElement
     {
     }
 }
