@@ -6,6 +6,7 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.VatService;
 using Siemens.TechTrace.Device.Plc.Model;
+using Siemens.TechTrace.Device.Plc.Model.V14;
 using Siemens.TechTrace.Editor.Common;
 using Siemens.TechTrace.Editor.Common.DataBinding;
 using Siemens.TechTrace.Editor.DistributedTrace.Interfaces.Strategy;
@@ -80,7 +81,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Ltt
             // The container follows the working context's read-only state, unlike the online
             // record and job views, which are always read-only.
             bool isReadOnly = BusinessLogicHelper.IsCoreContexReadOnly(WorkingContext);
-            return new LttConfigurationContainer(this, TraceDeviceInformation, isReadOnly: isReadOnly, isOffline: true, addLttConfigurationObserver: true);
+            return new LttConfigurationContainer(this, TraceDeviceInformation, readOnly: isReadOnly, shareRecordProperties: true, useIdents: true);
         }
 
         protected override IReadOnlyDictionary<string, object> GetObjectTable()

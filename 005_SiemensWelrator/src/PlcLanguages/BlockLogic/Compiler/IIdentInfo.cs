@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
         TypeClass TypeFromIdentForSyntaxCheck(
             DOLExternalIdent.IIdent iid,
             bool isPlusTarget,
-            PLInterface.GateCheckExceptionRule gateException);
+            PLInterface.GateCheckExceptionRule gateException = PLInterface.GateCheckExceptionRule.None);
 
         bool IsFBParaStatAccess(DOLExternalIdent.IInterfaceAccess interfaceAccess);
 
@@ -230,7 +230,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler {
 
         TypeClass UnorderedTypeFromWidth(DOLExternalIdent.OperandWidth ow);
 
-        int SimpleTypeToLowWordRid(TypeClass opType, bool isArray);
+        int SimpleTypeToLowWordRid(TypeClass opType, bool isArray = false);
 
         ISplSwType[] GetPlusTimerTypes(IIECPLObject iecplObject, bool isOperand);
 

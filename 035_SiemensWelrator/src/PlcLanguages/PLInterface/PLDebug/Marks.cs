@@ -35,6 +35,11 @@ public enum MarkJobChanges
     DeviceConditionsChanged = 0x00100000,
     FailsafeModeChanged = 0x00200000,
     OutputsEnabledChanged = 0x00400000,
+    ConversionInformationAdded = 0x00800000,
+    ConversionInformationRemoved = 0x01000000,
+    IdentMarkChanges = 0x02000000,
+    // As the trace strategy (076) names a change of the device's trace jobs (a new job).
+    New = NumberOfTraceChanged,
 }
 
 /// <summary>
