@@ -542,6 +542,43 @@ namespace Siemens.Welrator.Safety.Facade.Workarounds
 			return this.m_CoreObject.LoadCluster(loadParams);
 		}
 
+		public ICoreObject GetEnvironment()
+		{
+			return this.m_CoreObject.GetEnvironment();
+		}
+
+		public string GetName()
+		{
+			return this.m_CoreObject.GetName();
+		}
+
+		public object GetService(Type serviceType)
+		{
+			return this.m_CoreObject.GetService(serviceType);
+		}
+
+		public ICoreObjectCollection TryGetLinkedObjects(RelationId relationId)
+		{
+			return this.m_CoreObject.TryGetLinkedObjects(relationId);
+		}
+
+		public bool IsLink => this.m_CoreObject.IsLink;
+
+		public bool SupportsMultiRelationQuery => this.m_CoreObject.SupportsMultiRelationQuery;
+
+		public Siemens.Automation.Basics.Browsing.IBrowsableTypeInfo GetBrowsableType()
+		{
+			return this.m_CoreObject.GetBrowsableType();
+		}
+
+		public Siemens.Automation.Basics.Browsing.IBrowsableCollection GetRelatedObjects(string[] relationNames,
+			Siemens.Automation.Basics.Browsing.IBrowsingFilter filter, Siemens.Automation.Basics.Browsing.IBrowsingSorter sorter,
+			string[] preloadAttributes = null,
+			Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior collectionBehavior = Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior.None)
+		{
+			return this.m_CoreObject.GetRelatedObjects(relationNames, filter, sorter, preloadAttributes, collectionBehavior);
+		}
+
 		public ICoreCluster LoadExtendedCluster(ILoadParams loadParams, IObjectTypeInfo[] extendedObjectTypes)
 		{
 			return this.m_CoreObject.LoadExtendedCluster(loadParams, extendedObjectTypes);
