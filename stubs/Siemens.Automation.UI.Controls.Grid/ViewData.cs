@@ -138,6 +138,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the row has child rows and shows them.</summary>
         public virtual bool IsRowExpanded(object rowIdent) => HasChildRow(rowIdent) && !IsRowCollapsed(rowIdent);
 
+        public virtual IList GetAllChildren(object rowIdent) => new ArrayList();
+
         public virtual void ExpandAllRows()
         {
         }
