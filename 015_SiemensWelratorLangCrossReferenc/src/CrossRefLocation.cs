@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal {
         /// 16384 characters throws here.
         /// </summary>
         public CrossRefLocation(CrossRefAccessKind paramAccessKind, int paramLineNo, string paramName,
-            int paramNetId, int paramOperationId, int paramUid, bool paramXRefHidden) : this() {
+            int paramNetId, int paramOperationId, int paramUid, bool paramXRefHidden = false) : this() {
 
             AccessKind = paramAccessKind;
             LineNo = paramLineNo;

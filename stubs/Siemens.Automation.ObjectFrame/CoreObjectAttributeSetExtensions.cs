@@ -20,6 +20,17 @@ namespace Siemens.Automation.ObjectFrame
             return GetAttributeSet(coreObject, attributeSet, interfaceMode, accessMode);
         }
 
+        /// <summary>The object's attribute set the description names, as read (not created); null where the object has none.</summary>
+        public static IGenericAttributeSet GetAttributeSet(this ICoreObject coreObject, IAttributeSetInfo attributeSet)
+        {
+            return GetAttributeSet(coreObject, attributeSet, GenericInterfaceMode.Read, GenericAccessMode.Read) as IGenericAttributeSet;
+        }
+
+        public static IGenericAttributeSet GetAttributeSet(this ICoreObject coreObject, IAttributeSetInfo attributeSet, GenericInterfaceMode interfaceMode)
+        {
+            return GetAttributeSet(coreObject, attributeSet, interfaceMode, GenericAccessMode.Read) as IGenericAttributeSet;
+        }
+
         /// <summary>Writes each value to its attribute (in the set each names; the set is created where the object has none yet).</summary>
         public static void SetAttributes(this ICoreObject coreObject, params AttributeValueInfo[] values)
         {

@@ -336,7 +336,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
         // Parsable?
         Value mvalue = pair.Value;
         Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass oper = member.TypeData.OperandType;
-        syntaxCheck.ParseValue(mvalue.GetStringValue(), Format.Default, oper, out var debugValue, out var message);
+        syntaxCheck.ParseValue(mvalue.GetStringValue(), Format.Default, oper, out IDebugValue debugValue, out var message);
         // A value that cannot be parsed cancels the whole job, so nothing is written partially.
         if (debugValue == null)
         {

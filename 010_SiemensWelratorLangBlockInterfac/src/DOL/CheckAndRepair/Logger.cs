@@ -402,7 +402,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 		/// size 2 and realm "R" give "Offset - 4 | Size 2 | Realm - R". A null realm drops the last
 		/// section.
 		/// </summary>
-		public void LogAmbiguousOffsets(string memberName, int offset, int size, string realm)
+		public void LogAmbiguousOffsets(string memberName, int offset, int size, string realm = null)
 		{
 			Log(515, MessageContext.Check, memberName, $"Offset - {offset} | Size {size}" + ((realm != null) ? (" | Realm - " + realm) : string.Empty));
 		}

@@ -37,6 +37,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
   using Siemens.Welrator.Lang.Model.ProDiag;
   using Siemens.Welrator.Lang.Model.Structures;
   using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+  using Siemens.Welrator.Lang.ProDiagSv.DOLInternal;
   using Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Compiler;
   using Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL;
   using Siemens.Welrator.Lang.Symbols;

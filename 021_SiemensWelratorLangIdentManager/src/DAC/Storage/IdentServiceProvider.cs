@@ -289,7 +289,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
         {
             // An unsupported version fails before any table lookup, so a version that has a table
             // but is not in this provider's set is still refused.
-            if (!m_SupportedVersionsForRead.Contains(item: version))
+            if (!m_SupportedVersionsForRead.Contains(version))
             {
                 throw new InvalidOperationException(
                     string.Format("IdentServiceProvider({0}): the requested version=[{1} for service ILoadIdentBLFromXml is not supported",
@@ -398,7 +398,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
         {
             // The write set of every provider holds exactly one version, its own target. Only that
             // version gets past this check.
-            if (!m_SupportedVersionsForWrite.Contains(item: version))
+            if (!m_SupportedVersionsForWrite.Contains(version))
             {
                 throw new InvalidOperationException(
                     string.Format("IdentServiceProvider({0}): the requested version=[{1}] for service IStoreIdentBLToXmlPart is not supported",
@@ -440,7 +440,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
         {
             // Sync sets differ from write sets. The V15, V18 and V19 providers sync every version
             // they can read, while the upgrade provider syncs only V19.
-            if (!m_SupportedVersionsForSync.Contains(item: version))
+            if (!m_SupportedVersionsForSync.Contains(version))
             {
                 throw new InvalidOperationException(
                     string.Format("IdentServiceProvider({0}): the requested version=[{1}] for service ISynchronizeIdents is not supported",

@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         /// <summary>
         /// This overload has no storage identifier, so it always passes a null one.
         /// </summary>
-        public static TempIdentData CreateTempIdentData(string name, OperandScope scope, int refId, bool failsafe, IList<int> identDependencies, IdentStates identState, IEnumerable<CrossRefLocation> xRefLocations)
+        public static TempIdentData CreateTempIdentData(string name, OperandScope scope, int refId, bool failsafe, IList<int> identDependencies, IdentStates identState, IEnumerable<CrossRefLocation> xRefLocations = null)
         {
             return new TempIdentData(name, scope, refId, failsafe, identDependencies, identState, xRefLocations, (StorageIdentifier)null);
         }

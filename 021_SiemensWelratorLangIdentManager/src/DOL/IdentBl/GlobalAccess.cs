@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
         absString = String.Empty;
       }
       else {
-        OperandWidth width = Type.TypeClass.TypeToWidth();
+        OperandWidth width = IIECPLTypeSystemExtensions.TypeToWidth(Type.TypeClass);
         bool explicitBitAccess = true;
         // For Bit and StringChar widths the address is formatted as Byte with no explicit bit
         // length, and is later given a "P#" prefix to mark it as a pointer.

@@ -738,7 +738,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// <summary>
         /// Same as CheckAccessObjs, with the area taken from the member's remanence.
         /// </summary>
-        internal virtual bool CheckAccessObjects(IMember member, TypeOperand typeOperand)
+        internal virtual bool CheckAccessObjects(IMember member, TypeOperand typeOperand = null)
         {
             if (member == null)
             {

@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
         /// a library element. forceCreation decides whether a name that resolves to none of these
         /// still gets an (unresolved) ident or gives null.
         /// </summary>
-        public IIdent CreateIdentInternal(CrossRefLocation? xrefLocation, string name, OperandScope scope, AccessModifier modifier, bool forceCreation)
+        public IIdent CreateIdentInternal(CrossRefLocation? xrefLocation, string name, OperandScope scope, AccessModifier modifier = AccessModifier.None, bool forceCreation = false)
         {
             if (string.IsNullOrEmpty(name))
             {

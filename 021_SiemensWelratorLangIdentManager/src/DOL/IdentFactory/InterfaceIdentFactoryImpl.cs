@@ -2131,7 +2131,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                         throw new IdentManagerException("dataBlock = null");
                     }
 
-                    OperandWidth opWidth = accessedType.TypeToWidth();
+                    OperandWidth opWidth = IIECPLTypeSystemExtensions.TypeToWidth(accessedType);
                     AbsoluteAccess accessDefinition = AbsoluteAccess.GeneralAccess(swType.TypeClass, (int)absOffset).HavingSize(opWidth, bitSize).Into(dbArea);
 
                     AccessResult accessResult = ((IBLBlockInterfaceInternal)blockBl.BlockInterface).PerformAbsoluteLookup( accessDefinition );

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory.Interfaces
         /// Unlike the public overloads, forceCreation has no default here, so every caller must
         /// state whether a new identifier is created when none exists.
         /// </summary>
-        IIdent CreateIdentInternal(CrossRefLocation? xrefLocation, string name, OperandScope scope, AccessModifier modifier, bool forceCreation);
+        IIdent CreateIdentInternal(CrossRefLocation? xrefLocation, string name, OperandScope scope, AccessModifier modifier = AccessModifier.None, bool forceCreation = false);
 
         /// <summary>
         /// Overload without a cross-reference location, for expressions that have no source

@@ -22,6 +22,21 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal
             return ContainerProvider(blockOrTagTable)?.GetUdtInstSupervisionContainer(blockOrTagTable);
         }
 
+        public static IBlockInstSupervisionContainer GetBlockInstSupervisionContainer(this ICoreObject instanceDb)
+        {
+            return ContainerProvider(instanceDb)?.GetBlockInstSupervisionContainer(instanceDb);
+        }
+
+        public static IBlockTypeSupervisionContainer GetBlockTypeSupervisionContainer(this ICoreObject functionBlock)
+        {
+            return ContainerProvider(functionBlock)?.GetBlockTypeSupervisionContainer(functionBlock);
+        }
+
+        public static IUdtTypeSupervisionContainer GetUdtTypeSupervisionContainer(this ICoreObject udt)
+        {
+            return ContainerProvider(udt)?.GetUdtTypeSupervisionContainer(udt);
+        }
+
         private static ISupervisionContainerProvider ContainerProvider(ICoreObject coreObject)
         {
             if (coreObject == null)

@@ -39,6 +39,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
         /// e.g. "ActualProject\IgnoreMultipleMachines\Standardsteuerung (SA)@SubNet1@Main [OB1]@TempAutogen_IN5"
         /// instead of "ActualProject\IgnoreMultipleMachines\Standardsteuerung (SA)@SubNet1@Main [OB1]@TempAutogen_IN5\A"
         /// </returns>
-        string GetFullyQualifiedName(bool withScopeIdentifier);
+        string GetFullyQualifiedName(bool withScopeIdentifier = false);
     }
 }

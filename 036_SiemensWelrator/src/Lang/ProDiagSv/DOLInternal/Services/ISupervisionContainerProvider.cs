@@ -12,5 +12,11 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Services
         IInstSupervisionContainer GetInstSupervisionContainer(IDataBlock dataBlock);
 
         IUdtInstSupervisionContainer GetUdtInstSupervisionContainer(ICoreObject blockOrTagTable);
+
+        IBlockInstSupervisionContainer GetBlockInstSupervisionContainer(ICoreObject instanceDb);
+
+        IBlockTypeSupervisionContainer GetBlockTypeSupervisionContainer(ICoreObject functionBlock);
+
+        IUdtTypeSupervisionContainer GetUdtTypeSupervisionContainer(ICoreObject udt);
     }
 }

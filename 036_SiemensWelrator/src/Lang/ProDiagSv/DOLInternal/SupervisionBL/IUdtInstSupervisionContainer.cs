@@ -8,5 +8,8 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     public interface IUdtInstSupervisionContainer : IInstSupervisionContainer
     {
         IEnumerable<IUdtInstSupervisionGroup> AggregatedUdtInstSupervisionGroups { get; }
+
+        /// <summary>Adapts the container's idents to the changed interface of the data types.</summary>
+        void CheckAndAdaptIdents();
     }
 }

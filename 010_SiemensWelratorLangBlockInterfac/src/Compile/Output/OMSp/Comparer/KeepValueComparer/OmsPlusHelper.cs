@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using TypeInfoContainer = Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.TypeInfoContainer;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.KeepValueComparer
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeModel;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModifying;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.CompilerRunner;
 using Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging;
+using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.BlockInfoBasedEnvironmentModifying
