@@ -80,6 +80,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
         accessibility.ToBlockInterfaceAccessibility(), tempStorageData)
     {
     }
+
+    /// <summary>
+    /// The same, with the id path given as the member id's text (as the storage writes it; null or
+    /// empty for none).
+    /// </summary>
+    internal TempSimaticStorageData(
+      uint absOffset, string idPath, Section section,
+      Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea accessedArea,
+      AccessModifier accessModifier, IAccessObject[] accessObjects,
+      bool isSymbolicOnly, bool isReadOnly, Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility accessibility,
+      TempStorageData tempStorageData)
+      : this(absOffset, string.IsNullOrEmpty(idPath) ? null : new Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberID(idPath).IdPathArray,
+        section, accessedArea, accessModifier, accessObjects, isSymbolicOnly, isReadOnly, accessibility, tempStorageData)
+    {
+    }
     #endregion
   }
 }

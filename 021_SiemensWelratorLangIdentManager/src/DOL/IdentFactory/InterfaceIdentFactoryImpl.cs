@@ -809,7 +809,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             var tempIdentData = new TempIdentData(string.Empty, OperandScope.Global, newRefId, false, 0);
             var opData = new TempOperandData(imSwType, 0, bitSize, tempIdentData);
             var stgData = new TempStorageData(ParentSpecificStatement.None, false, opData);
-            var simaticStgData = new TempSimaticStorageData(absOffset, null, Section.Undef, ParameterArea.Unknown, AccessModifier.Default, null, false, false, Accessibility.Internal, stgData);
+            var simaticStgData = new TempSimaticStorageData(absOffset, (uint[])null, Section.Undef, ParameterArea.Unknown, AccessModifier.Default, null, false, false, Accessibility.Internal, stgData);
             var tempIndirectDBAccessData = new TempIndirectDBAccessData(interfaceAccess.RefId, simaticStgData);
             if (xrefLocation == null)
             {

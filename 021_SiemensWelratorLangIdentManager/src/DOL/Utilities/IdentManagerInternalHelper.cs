@@ -1140,7 +1140,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             ICoreObjectCollection coreObjects = null;
             if (alarmServices?.AlarmManager != null)
             {
-                coreObjects = alarmServices.AlarmManager.GetAlarmsByParent(dbCoreObject, Siemens.Welrator.AlarmServices.Interfaces.Alarms.AlarmGroup.Discrete, null);
+                coreObjects = alarmServices.AlarmManager.GetAlarmsByParent(dbCoreObject, Siemens.Welrator.AlarmServices.Interfaces.Alarms.AlarmGroup.Discrete, null, CollectionFlag.None);
             }
             if (coreObjects != null)
             {

@@ -25,6 +25,20 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             CompilerSwitch = string.IsNullOrEmpty(compilerSwitch) ? null : compilerSwitch;
         }
 
+        /// <summary>A reference that also names its version ('Major.Minor.SubMinor').</summary>
+        public LibBlockRef(PlcLibElementVersionId versionGuid, string partName, string version, string compilerSwitch)
+            : this(versionGuid, partName, compilerSwitch)
+        {
+            Version = version ?? string.Empty;
+        }
+
+        /// <summary>The same reference, naming the type id of the instruction it refers to.</summary>
+        public LibBlockRef(LibBlockRef reference, PlcLibElementTypeId instrTypeGuid)
+            : this(reference.VersionGuid, reference.PartName, reference.Version, reference.CompilerSwitch)
+        {
+            InstrTypeGuid = instrTypeGuid;
+        }
+
         public PlcLibElementVersionId VersionGuid { get; }
 
         public string PartName { get; }
@@ -73,6 +87,13 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
                 return null;
             }
             return new LibBlockRef(versionId, parts[1], parts.Length == 3 ? parts[2] : null);
+        }
+
+        /// <summary>Reads the text form of a reference to an instruction of the type id given; null when the text is no reference.</summary>
+        public static LibBlockRef ParseReference(string reference, PlcLibElementTypeId instrTypeGuid)
+        {
+            LibBlockRef parsed = ParseReference(reference);
+            return parsed == null ? null : new LibBlockRef(parsed, instrTypeGuid);
         }
 
         /// <summary>The reference held by a library block's library data; null when it has none.</summary>
