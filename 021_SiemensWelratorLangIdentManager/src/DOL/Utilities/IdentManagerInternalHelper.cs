@@ -492,7 +492,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             IWorkingContext workingContext, string display, IInitInfo value,
             out IImType type, out uint bitSize, out OperandWidth width)
         {
-            IParserUtilities parserUtilities = workingContext.GetCommonService<IParserUtilities>();
+            IParserUtilities parserUtilities = Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.WorkingContextExtensions.GetCommonService<IParserUtilities>(workingContext);
             GetConstantAttributes(parserUtilities, display, value, out type, out bitSize, out width);
         }
 

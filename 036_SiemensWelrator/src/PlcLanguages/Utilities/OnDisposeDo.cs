@@ -27,6 +27,28 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
             return this;
         }
 
+        /// <summary>Runs <paramref name="next"/> after this one's action; returns the chain.</summary>
+        public OnDisposeDo AndThenInvoke(Action next)
+        {
+            Action first = m_Action;
+            m_Action = () =>
+            {
+                first?.Invoke();
+                next?.Invoke();
+            };
+            return this;
+        }
+
+        /// <summary>Names the client the scope was opened for (kept for diagnosis); returns the chain.</summary>
+        public OnDisposeDo WithClientInfo(object clientInfo)
+        {
+            ClientInfo = clientInfo;
+            return this;
+        }
+
+        /// <summary>The client the scope was opened for, as named by <see cref="WithClientInfo"/>.</summary>
+        public object ClientInfo { get; private set; }
+
         public void Dispose()
         {
             Action action = m_Action;
