@@ -5,5 +5,11 @@ namespace Siemens.Automation.ObjectFrame
     public interface ICoreLibObjectAttributes : IAttributeSet
     {
         CoreLibObjectState State { get; set; }
+
+        /// <summary>The library the object was taken from (its id, then its name, separated by ':').</summary>
+        string OriginalLibrary { get; set; }
+
+        /// <summary>The name of the object in the library it was taken from.</summary>
+        string OriginalName { get; set; }
     }
 }
