@@ -6,6 +6,12 @@ namespace Siemens.Automation.ObjectFrame
 {
     public static class CoreObjectTypeFilterExtensions
     {
+        /// <summary>Whether the object is of the type or of one derived from it.</summary>
+        public static bool IsTypeOf(this ICoreObject coreObject, IObjectTypeInfo objectType)
+        {
+            return coreObject.GetObjectType().IsTypeOf(objectType);
+        }
+
         /// <summary>The objects linked through the relation that are of the type (all for no type).</summary>
         public static ICoreObjectCollection GetLinkedObjects(this ICoreObject coreObject, RelationId relation, IObjectTypeInfo objectType, GetLinkedObjectsFlags flags)
         {

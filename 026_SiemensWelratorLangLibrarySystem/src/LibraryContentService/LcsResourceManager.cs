@@ -26,6 +26,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService 
 	using Siemens.Welrator.PlcLanguages.BlockLogic.Interfaces;
 	using Siemens.Welrator.PlcLanguages.PLInternal;
 	using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
+	using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 
 
 

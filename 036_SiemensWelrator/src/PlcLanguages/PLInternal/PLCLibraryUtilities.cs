@@ -30,6 +30,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.CommonServices.Library.Model;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 
 namespace Siemens.Welrator.PlcLanguages.PLInternal
 {

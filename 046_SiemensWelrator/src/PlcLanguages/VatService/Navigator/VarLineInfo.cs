@@ -18,6 +18,8 @@ using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling;
+// The framework's typed service lookup on a service provider (the member's structure item).
+using static Siemens.Automation.Basics.ServiceProviderExtensions;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
 {
