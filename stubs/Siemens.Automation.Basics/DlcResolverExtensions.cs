@@ -6,12 +6,14 @@ namespace Siemens.Automation.Basics
 {
     public static class DlcResolverExtensions
     {
-        public static IEnumerable<T> GetAll<T>(this IDlcResolver resolver) where T : class
+        public static IReadOnlyList<T> GetAll<T>(this IDlcResolver resolver) where T : class
         {
+            var all = new List<T>();
             if (resolver != null && resolver.TryGet(out T dlc) && dlc != null)
             {
-                yield return dlc;
+                all.Add(dlc);
             }
+            return all;
         }
     }
 }

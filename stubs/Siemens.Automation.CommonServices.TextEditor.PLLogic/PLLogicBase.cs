@@ -7,6 +7,9 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 {
     public class PLLogicBase : IDisposable
     {
+        /// <summary>The working context of the editor the logic belongs to.</summary>
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
+
         /// <summary>The parsed text the logic works on.</summary>
         public IPLITree Tree { get; set; }
 

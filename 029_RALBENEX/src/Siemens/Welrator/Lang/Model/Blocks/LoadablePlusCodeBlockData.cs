@@ -13,6 +13,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     public static class LoadablePlusCodeBlockData
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232391);
+        public const string FullName = "Siemens.Welrator.Lang.Model.Blocks.LoadablePlusCodeBlockData";
         public static readonly RelationId ToPLC = GeneratedCodeHelper.CreateRelationId(139391);
         public static readonly RelationId ToSimulation = GeneratedCodeHelper.CreateRelationId(139392);
         public static readonly RelationId ToVPlc = GeneratedCodeHelper.CreateRelationId(139393);
