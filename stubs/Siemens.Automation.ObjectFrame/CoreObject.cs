@@ -8,6 +8,9 @@ namespace Siemens.Automation.ObjectFrame
 {
     public class CoreObject
     {
+        /// <summary>The type every object of the model derives from.</summary>
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(7700530);
+
         public static readonly RelationId Parent = GeneratedCodeHelper.CreateRelationId(7700505);
 
         public static readonly RelationId Environment = GeneratedCodeHelper.CreateRelationId(7700506);
@@ -26,15 +29,15 @@ namespace Siemens.Automation.ObjectFrame
         // The object an object derives from (a copy to its original, a version to the one before).
         public static readonly RelationId IsDerivedFrom = GeneratedCodeHelper.CreateRelationId(7700523);
 
+        // The objects derived from the object (InRelations.DerivesTo).
+        public static readonly RelationId DerivesTo = InRelations.DerivesTo;
+
         // The type object of a typed object.
         public static readonly RelationId IsTypeOf = GeneratedCodeHelper.CreateRelationId(7700524);
 
         // The objects that name the object by text (references not resolved yet among them); the number the generated
         // types give it.
         public static readonly RelationId TextualReferences = GeneratedCodeHelper.CreateRelationId(73745);
-
-        // The objects derived from the object (the inverse of IsDerivedFrom), as callers name it on the class itself.
-        public static readonly RelationId DerivesTo = InRelations.DerivesTo;
 
         public static class InRelations
         {

@@ -38,6 +38,8 @@ public enum MarkJobChanges
     ConversionInformationAdded = 0x00800000,
     ConversionInformationRemoved = 0x01000000,
     IdentMarkChanges = 0x02000000,
+    // As the trace strategy (076) names a change of the device's trace jobs (a new job).
+    New = NumberOfTraceChanged,
 }
 
 /// <summary>
