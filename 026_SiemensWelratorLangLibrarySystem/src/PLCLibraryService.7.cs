@@ -435,7 +435,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
             return new PlcLibTargetAccessor(targetAccessorProvider);
         }
 
-        public VersionCheckResult CheckElementVersion(ICoreObject controllerTarget, Guid typeGuid, Guid versionGuid, String partname)
+        public VersionCheckResult CheckElementVersion(ICoreObject controllerTarget, Guid typeGuid, Guid versionGuid, String partname = null)
         {
             // An empty needed version GUID always passes, before any storage or cache lookup takes
             // place.

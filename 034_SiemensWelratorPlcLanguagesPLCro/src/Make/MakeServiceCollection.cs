@@ -458,7 +458,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
                 IGeneralBlockSourceData genBlockSourceData = block.GetAttributeSet<IGeneralBlockSourceData>(false);
                 if (genBlockSourceData != null)
                 {
-                    UpdateMakeServiceCounter(block, genBlockSourceData.BlockType);
+                    UpdateMakeServiceCounter(block, genBlockSourceData.BlockType.ToBlockClass());
                 }
             }
         }

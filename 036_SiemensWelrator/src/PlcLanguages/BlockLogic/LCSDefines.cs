@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public const string TypeOfCompilerBRIVOBEX = "Siemens.Simatic.Lang.BRIVOBEX";
         public const string TypeOfCompilerIECPLSysInternal = "Siemens.Simatic.IECPL_SysInternal";
 
-        public static string GetLibraryPLCFamily(ICoreObject controllerTarget)
+        public static string GetLibraryPLCFamily(this ICoreObject controllerTarget)
         {
             // A null target, missing target info or missing version info gives the fallback
             // "LCSUnknown".

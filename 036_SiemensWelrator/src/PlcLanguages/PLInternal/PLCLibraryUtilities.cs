@@ -553,7 +553,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// <param name="libraryType">the library type</param>
         /// <returns>True if the type is builtin otherwise false</returns>
         /// <exception cref="ArgumentNullException">null param</exception>
-        public static bool IsBuiltIn(ICoreObject libraryType)
+        public static bool IsBuiltIn(this ICoreObject libraryType)
         {
             if (null == libraryType)
             {

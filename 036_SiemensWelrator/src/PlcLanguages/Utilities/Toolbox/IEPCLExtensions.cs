@@ -63,7 +63,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
       {
          if (block == null)
             throw new System.ArgumentNullException(nameof(block));
-         return ((IGeneralBlockSourceData)block.TryGetAttributeSet(typeof(IGeneralBlockSourceData))).BlockLanguage;
+         return ((IGeneralBlockSourceData)block.TryGetAttributeSet(typeof(IGeneralBlockSourceData))).BlockLanguage.ToBlockHandlingLanguage();
       }
 
       public static Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2 GetRid(this ICoreObject block)
