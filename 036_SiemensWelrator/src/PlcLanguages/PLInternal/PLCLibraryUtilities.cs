@@ -30,6 +30,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.CommonServices.Library.Model;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 
 namespace Siemens.Welrator.PlcLanguages.PLInternal
 {
@@ -552,7 +553,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// <param name="libraryType">the library type</param>
         /// <returns>True if the type is builtin otherwise false</returns>
         /// <exception cref="ArgumentNullException">null param</exception>
-        public static bool IsBuiltIn(ICoreObject libraryType)
+        public static bool IsBuiltIn(this ICoreObject libraryType)
         {
             if (null == libraryType)
             {
