@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.DataBinding
 {
     public interface IPropertyDefaultValue
     {
+        /// <summary>Whether the property holds its default value.</summary>
+        bool IsDefaultValue { get; }
     }
 }

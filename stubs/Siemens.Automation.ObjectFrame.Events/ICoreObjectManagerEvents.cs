@@ -3,5 +3,10 @@ namespace Siemens.Automation.ObjectFrame.Events
 {
     public interface ICoreObjectManagerEvents
     {
+        /// <summary>Raised when an object of the type was created.</summary>
+        event CoreObjectEventHandler ObjectCreatedEvent;
+
+        /// <summary>Raised when an object of the type was deleted.</summary>
+        event CoreObjectEventHandler ObjectDeletedEvent;
     }
 }

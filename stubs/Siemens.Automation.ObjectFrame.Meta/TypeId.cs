@@ -22,6 +22,15 @@ namespace Siemens.Automation.ObjectFrame.Meta
             m_Id = id;
         }
 
+        /// <summary>The number of the type id.</summary>
+        public uint Id => m_Id;
+
+        /// <summary>The number of the type id, as the PLC languages write it.</summary>
+        public static explicit operator int(TypeId typeId)
+        {
+            return (int)typeId.m_Id;
+        }
+
         /// <summary>The type id of the number (as the generated model code's ids are).</summary>
         public static explicit operator TypeId(uint id)
         {

@@ -32,12 +32,51 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
-            return Operation(() => Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams));
+            return Created(Operation(() => Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams)));
         }
 
         internal ICoreText CreateText(TypeId typeId, ICoreObject parent, ICreateParams createParams, ICoreObject category = null)
         {
-            return Operation(() => Link(Add(new CoreTextInMemory(this, typeId, category)), parent, createParams));
+            return Created(Operation(() => Link(Add(new CoreTextInMemory(this, typeId, category)), parent, createParams)));
+        }
+
+        readonly List<ObjectManagerEvents> m_ManagerEvents = new List<ObjectManagerEvents>();
+
+        public Events.ICoreObjectManagerEvents GetObjectManagerEvents(IObjectTypeInfo objectType)
+        {
+            ObjectManagerEvents events = m_ManagerEvents.FirstOrDefault(e => e.ObjectType == objectType);
+            if (events == null)
+            {
+                m_ManagerEvents.Add(events = new ObjectManagerEvents(objectType));
+            }
+            return events;
+        }
+
+        T Created<T>(T coreObject) where T : ICoreObject
+        {
+            foreach (ObjectManagerEvents events in m_ManagerEvents.Where(e => coreObject.GetObjectType().IsTypeOf(e.ObjectType)).ToArray())
+            {
+                events.Raise(events.Created, coreObject);
+            }
+            return coreObject;
+        }
+
+        /// <summary>The events of the objects of one type.</summary>
+        sealed class ObjectManagerEvents : Events.ICoreObjectManagerEvents
+        {
+            internal ObjectManagerEvents(IObjectTypeInfo objectType) { ObjectType = objectType; }
+
+            internal IObjectTypeInfo ObjectType { get; }
+
+            internal Events.CoreObjectEventHandler Created;
+
+            internal Events.CoreObjectEventHandler Deleted;
+
+            public event Events.CoreObjectEventHandler ObjectCreatedEvent { add => Created += value; remove => Created -= value; }
+
+            public event Events.CoreObjectEventHandler ObjectDeletedEvent { add => Deleted += value; remove => Deleted -= value; }
+
+            internal void Raise(Events.CoreObjectEventHandler handler, ICoreObject coreObject) => handler?.Invoke(this, new Events.CoreObjectEventArgs(coreObject));
         }
 
         public ICoreObject LookupInstance(ObjectId id)
@@ -66,6 +105,10 @@ namespace Siemens.Automation.ObjectFrame
                     linking.RemoveLinks(coreObject);
                 }
                 Changed(coreObject, ObjectChanges.Deleted());
+                foreach (ObjectManagerEvents events in m_ManagerEvents.Where(e => coreObject.GetObjectType().IsTypeOf(e.ObjectType)).ToArray())
+                {
+                    events.Raise(events.Deleted, coreObject);
+                }
                 return coreObject;
             });
         }

@@ -8,6 +8,9 @@ namespace Siemens.Automation.ObjectFrame
     {
         ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams);
 
+        /// <summary>The events of the objects of the type (or one derived from it) this context creates and deletes.</summary>
+        Events.ICoreObjectManagerEvents GetObjectManagerEvents(IObjectTypeInfo objectType);
+
         Meta.IMetaInfo Meta { get; }
 
         /// <summary>The store behind the context; it offers the context's services (e.g. notifications).</summary>

@@ -37,7 +37,7 @@ using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.Prog
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     internal sealed class PropertyAdapterBase : PropertyAdapterCommon,
-        IPropertyAdapterExtend, IAccessControlWhiteListProperty
+        IPropertyAdapterExtend, IAccessControlWhiteListProperty, IPropertyValidateValue, IPropertyDefaultValue
     {
         private readonly Type m_Type;
         private readonly Type m_AttributeSetType;

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// PropertyAdapter for object property LibraryConformance.
     /// </summary>
     [DebuggerDisplay("{ToString()}", Name = "{m_PropertyName,nq}")]
-    internal sealed class PropertyAdapterLibraryConformance : PropertyAdapterCommonBase, IPropertyAdapterExtend, IDynamicAttribute, IAttributeDataExchangeService, IDataExchangeTypeConverter
+    internal sealed class PropertyAdapterLibraryConformance : PropertyAdapterCommonBase, IPropertyAdapterExtend, IDynamicAttribute, IAttributeDataExchangeService, IDataExchangeTypeConverter, IPropertyValidateValue, IPropertyDefaultValue
     {
         #region private constants
         private const string s_LibraryConformance_None = "LibraryConformance_None";
