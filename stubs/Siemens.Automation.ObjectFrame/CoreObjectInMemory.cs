@@ -205,6 +205,10 @@ namespace Siemens.Automation.ObjectFrame
             {
                 m_Values[key] = value is ICoreArrayInternal array ? array.Buffer.Clone() : value is ICloneable copyable ? copyable.Clone() : value;
             }
+            if (change is AttributeChange attributeChange)
+            {
+                attributeChange.OldValue = old;
+            }
             if (!Equals(old, value))
             {
                 (Context as CoreContext)?.Changed(this, ObjectChanges.Attribute(change));
@@ -270,7 +274,11 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsTypeOf(string modelClassName) => GetObjectType().IsTypeOf(modelClassName);
 
-        void ICoreObject.AddLink(RelationId relation, ICoreObject target) => AddLink(relation, target);
+        int ICoreObject.AddLink(RelationId relation, ICoreObject target)
+        {
+            AddLink(relation, target);
+            return m_Links[relation].Count - 1;
+        }
 
         public void RemoveLink(RelationId relation, ICoreObject target)
         {

@@ -12,8 +12,8 @@ namespace Siemens.Automation.ObjectFrame
         public const string FullName = "Siemens.Automation.ObjectFrame.CoreText";
 
         /// <summary>A new text object under the parent.</summary>
-        public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
-            => Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
+        public static ICoreText CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
+            => (ICoreText)Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
 
         /// <summary>A new text object with no parent and no category.</summary>
         public static ICoreText CreateInstance(ICoreContext context)

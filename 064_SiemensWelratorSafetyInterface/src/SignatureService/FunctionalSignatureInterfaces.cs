@@ -12,7 +12,6 @@ using Siemens.Welrator.Safety.Interface.Trees.Plain;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Interface.Utilities.Supplements;
-using VersionEntity = Siemens.Welrator.Safety.Model.Version.Entities.FOM.Version;
 using Siemens.Welrator.Safety.Interface.Utilities.FFunctionDataSettings;
 using Siemens.Welrator.Safety.Interface.SafetyDiversity;
 
@@ -46,7 +45,12 @@ namespace Siemens.Welrator.Safety.Interface.SignatureService
     V2 = 2,
     V3 = 3,
     V4 = 4,
-    Latest = V4
+    Latest = V4,
+    // The names the core's signature calculation uses for the same versions.
+    Version1 = V1,
+    Version2 = V2,
+    Version3 = V3,
+    Current = Latest
   }
 
   /// <summary>

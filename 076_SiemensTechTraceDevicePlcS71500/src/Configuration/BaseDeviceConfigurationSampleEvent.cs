@@ -9,6 +9,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
@@ -842,8 +843,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
                         return new SimpleTypeConverter(
                             (context, sourceType) => sourceType == typeof(string),
                             (context, destinationType) => destinationType == typeof(string),
-                            (context, culture, value) => (int)ConvertFrom(value, this.ReductionUnit, 1, 1, int.MaxValue),
-                            (context, culture, value, destinationType) => ConvertTo(Convert.ToInt64(value), this.ReductionUnit, 1));
+                            (context, culture, value) => (int)ConvertFrom(value, this.ReductionUnit.ToTimeUnit(), 1, 1, int.MaxValue),
+                            (context, culture, value, destinationType) => ConvertTo(Convert.ToInt64(value), this.ReductionUnit.ToTimeUnit(), 1));
                     }
                     break;
 
@@ -851,7 +852,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
                     if (serviceType == typeof(TypeConverter))
                     {
                         EnumTypeConverter<ReductionUnit> enumTypeConverter = new EnumTypeConverter<ReductionUnit>("ReductionUnitEnum_", typeof(Resources));
-                        enumTypeConverter.SetStandardValues(GetReductionUnits());
+                        enumTypeConverter.SetStandardValues((System.Collections.ICollection)GetReductionUnits());
 
                         return enumTypeConverter;
                     }

@@ -2689,5 +2689,31 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         cPointer = 2678,
         @string = 2679,
         DT_UNINIT = 2680,
+        // As the S7-1500 trace (076) names them (aliases, or values after the highest).
+        LTIME32 = 2681,
+        // The tag classes the S7-1500 trace (076) offers trigger events for (values of their own: the type classes are
+        // listed by value elsewhere, so they take no alias).
+        Bool_S7 = 2682,
+        Bool_S5 = 2683,
+        Int_8BitPattern = 2684,
+        Int_16BitPattern = 2685,
+        Int_32BitPattern = 2686,
+        Int_64BitPattern = 2687,
+        Int_Byte = 2688,
+        Int_Word = 2689,
+        Int_DWord = 2690,
+        Int_UD = 2691,
+        Int_S5TimeConstant = 2692,
+        Int_Timer = 2693,
+        Int_DT = 2694,
+        Int_DTL = 2695,
+        Int_Array = 2696,
+        Int_String = 2697,
+        Int_Char = 2698,
+        Int_WChar = 2699,
+        Int_80BitPattern = 2700,
+        Int_EQ = 2701,
+        Int_DB_S5 = 2702,
+        Int_DI_S5 = 2703,
     }
 }
