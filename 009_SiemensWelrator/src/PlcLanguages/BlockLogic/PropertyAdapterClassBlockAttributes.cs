@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Automation.Basics;
 using System.Drawing.Design;
 

@@ -9,6 +9,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.CommandHelper;   
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.Resources.Impl;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

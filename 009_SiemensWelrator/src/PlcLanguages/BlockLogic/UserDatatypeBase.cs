@@ -80,6 +80,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Automation.OMSPlus;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;

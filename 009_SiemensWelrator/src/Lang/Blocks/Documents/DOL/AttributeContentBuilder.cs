@@ -8,6 +8,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
 using Siemens.Welrator.Lang.SharedServices;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.ProgUnit.DOLExternal;
 

@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
     using Siemens.Welrator.Lang.PLInternal.BlockInterface;
     using Siemens.Welrator.Lang.ResourceHandling.DOLInternal;
     using Siemens.Welrator.Lang.SharedServices;
+    using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
     using Siemens.Welrator.Lang.Types.DOLExternal;
     using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;

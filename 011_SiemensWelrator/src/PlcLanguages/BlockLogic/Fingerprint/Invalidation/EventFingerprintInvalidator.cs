@@ -9,6 +9,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.ObjectFrame.Utilities;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.SharedServices;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Fingerprints.Invalidation;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
