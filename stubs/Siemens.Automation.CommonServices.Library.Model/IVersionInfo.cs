@@ -7,8 +7,11 @@ namespace Siemens.Automation.CommonServices.Library.Model
 {
     public interface IVersionInfo : IAttributeSet
     {
-        Guid VersionGuid { get; }
+        Guid VersionGuid { get; set; }
 
         VersionData Version { get; }
+
+        /// <summary>When the version was finalized.</summary>
+        DateTime FinalizationTime { get; set; }
     }
 }

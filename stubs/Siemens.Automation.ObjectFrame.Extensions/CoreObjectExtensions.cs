@@ -25,6 +25,12 @@ namespace Siemens.Automation.ObjectFrame.Extensions
             return baseObject != null ? baseObject.GetAttributeSet<T>(create, true) : (T)(own ?? coreObject.GetAttributeSet(typeof(T), create));
         }
 
+        /// <summary>The short form of <see cref="GetAttributeSet{T}(ICoreObject)"/>.</summary>
+        public static T GetAttr<T>(this ICoreObject coreObject) where T : IAttributeSet
+        {
+            return coreObject.GetAttributeSet<T>();
+        }
+
         /// <summary>Whether the object is of the model class T (or one derived from it).</summary>
         public static bool IsTypeOf<T>(this ICoreObject coreObject)
         {

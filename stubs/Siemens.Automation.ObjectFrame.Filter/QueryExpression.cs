@@ -17,6 +17,13 @@ namespace Siemens.Automation.ObjectFrame.Filter
 
         public QueryParameterCollection Parameters { get; } = new QueryParameterCollection();
 
+        public ICoreObject[] StartObjects { get; set; }
+
+        /// <summary>A query in memory holds nothing to release.</summary>
+        public void Dispose()
+        {
+        }
+
         /// <summary>The values a value query selects of each object (its SELECT list), e.g. "block.ID".</summary>
         internal string[] Columns { get; set; } = new string[0];
 

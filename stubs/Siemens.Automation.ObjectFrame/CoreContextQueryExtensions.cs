@@ -42,22 +42,22 @@ namespace Siemens.Automation.ObjectFrame
             return context.GetCoreObjectCollection(query, startObjects, CollectionFlag.Default);
         }
 
-        /// <summary>The objects the query selects in the whole context, as the context fills a collection by default.</summary>
+        /// <summary>The objects the query selects from its start objects (none: the whole context), as the context fills a collection by default.</summary>
         public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query)
         {
-            return context.GetCoreObjectCollection(query, new ICoreObject[0], CollectionFlag.Default);
+            return context.GetCoreObjectCollection(query, query.StartObjects ?? new ICoreObject[0], CollectionFlag.Default);
         }
 
-        /// <summary>The objects the query selects in the whole context.</summary>
+        /// <summary>The objects the query selects from its start objects (none: the whole context).</summary>
         public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query, CollectionFlag flags)
         {
-            return context.GetCoreObjectCollection(query, new ICoreObject[0], flags);
+            return context.GetCoreObjectCollection(query, query.StartObjects ?? new ICoreObject[0], flags);
         }
 
-        /// <summary>The objects the query selects in the whole context, from the context's cache where useCache is set.</summary>
+        /// <summary>The objects the query selects from its start objects (none: the whole context), from the context's cache where useCache is set.</summary>
         public static ICoreObjectCollection GetCoreObjectCollection(this ICoreContext context, IQueryExpression query, CollectionFlag flags, bool useCache)
         {
-            return context.GetCoreObjectCollection(query, new ICoreObject[0], flags, useCache);
+            return context.GetCoreObjectCollection(query, query.StartObjects ?? new ICoreObject[0], flags, useCache);
         }
     }
 }
