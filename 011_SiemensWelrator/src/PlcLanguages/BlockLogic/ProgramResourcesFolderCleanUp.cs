@@ -4,6 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using System.Collections.Generic;
     using System.Linq;
     using Siemens.Automation.Basics;
+    using Siemens.Automation.CommonServices.Library;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Automation.ObjectFrame.Extensions;
     using Siemens.Automation.ObjectFrame.Filter;

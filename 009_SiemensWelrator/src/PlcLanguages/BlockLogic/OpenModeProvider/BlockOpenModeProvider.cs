@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Library;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Toolbox.CoreServices.CommonServices;
 using Siemens.Welrator.Lang.Toolbox.CoreServices.ServiceProvider;
