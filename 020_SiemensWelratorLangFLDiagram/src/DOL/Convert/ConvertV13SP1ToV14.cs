@@ -419,7 +419,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Convert
                         }
                     }
 
-                    if(checkForTab.RunCheck(m_Net.Tree) == CheckForTabBetweenPowerlineAndOr.State.CheckOkNothingFound)
+                    if(checkForTab.RunCheck(m_Net.Tree) == TabBetweenPowerlineAndOrResult.Passed)
                     {
                         // The passing check object is kept, so that
                         // RepairTABBetweenPowerlineAndLogicO repairs the same tree it checked.
