@@ -33,7 +33,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.MonitoringStru
 			m_ToolWindowId = toolWindowId;
 		}
 
-		protected T GetService<T>()
+		protected T GetService<T>() where T : class
 		{
 			// Returns default(T) when no open tool window with this id offers a service provider.
 			return ServiceProvider != null ? ServiceProvider.GetService<T>() : default(T);
