@@ -503,7 +503,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             IFLDPlusFragment tfrag = (IFLDPlusFragment)fragment;
         }
 
-        public static void CheckEnEno(IFLDPartConnection con, IPlusStatement st, IFLDPlusFragment frag)
+        public static void CheckEnEno(this IFLDPartConnection con, IPlusStatement st, IFLDPlusFragment frag)
         {
             if (con == null)
             {
