@@ -12,6 +12,9 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>How the label looks (e.g. as a link to the online help).</summary>
         public LabelStyle Style { get; set; }
 
+        /// <summary>The theme the label is drawn in.</summary>
+        public Siemens.Automation.UI.Theming.Theme Theme { get; set; }
+
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
         /// <summary>The text in all languages; setting it shows it as the control's text.</summary>
