@@ -13,6 +13,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     {
         string AccessibleName { get; set; }
 
+        UIElement Parent { get; }
+
         void Activate();
 
         Color BorderColor { get; set; }
