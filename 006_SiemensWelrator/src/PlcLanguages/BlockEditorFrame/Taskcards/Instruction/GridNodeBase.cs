@@ -16,6 +16,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
             VersionService = versionService;
         }
 
+        /// <summary>Raised when a value the node shows changed (e.g. the version of an element).</summary>
+        public event EventHandler<DomainGridObjectEventArgs> ObjectChanged;
+
+        protected void OnObjectChanged(DomainGridObjectEventArgs e)
+        {
+            ObjectChanged?.Invoke(this, e);
+        }
+
         /// <summary>The node this one is shown below; null for a root.</summary>
         public IDomainGridObject Parent { get; }
 
