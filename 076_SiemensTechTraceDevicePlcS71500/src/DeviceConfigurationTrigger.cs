@@ -1453,11 +1453,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500
                         return new SimpleTypeConverter(this.CanConvertFrom, this.CanConvertTo, this.ConvertFrom, this.ConvertTo);
                     case "PreTriggerUnit":
                         EnumTypeConverter<PreTriggerUnit> converter = new EnumTypeConverter<PreTriggerUnit>("PreTriggerUnitEnum_", typeof(Resources));
-                        converter.SetStandardValues(GetPreTriggerUnits());
+                        converter.SetStandardValues((System.Collections.ICollection)GetPreTriggerUnits());
                         return converter;
                     case "EventType":
                         EnumTypeConverter<EventType> eventTypeConverter = new EnumTypeConverter<EventType>("EventTypeEnum_", typeof(Resources));
-                        eventTypeConverter.SetStandardValues(GetEventTypes());
+                        eventTypeConverter.SetStandardValues((System.Collections.ICollection)GetEventTypes());
                         return eventTypeConverter;
                 }
             }
@@ -1691,7 +1691,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         private ICollection<EventType> GetEventTypes()
         {
             ICollection<EventType> collection = this.TriggerTagDataType.GetEventTypes();
-            if (!base.ReadOnly)
+            if (!m_ReadOnly)
             {
                 IDlcManager dlcManager = WorkingContext.DlcManager;
                 IReleaseManagementService rm = BusinessLogicHelper.LoadDlc<IReleaseManagementService>(dlcManager, DlcServiceId.ReleaseManagementService);
@@ -1732,7 +1732,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
         /// </returns>
         private object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            return m_Container.ConvertTo((Int64)Siemens.Automation.Basics.Globalization.Convert.ToInt64(value), PreTriggerUnit, m_Container.DeviceConfigurationSampleEvent.Reduction) ;
+            return m_Container.ConvertTo((Int64)Siemens.Automation.Basics.Globalization.Convert.ToInt64(value), PreTriggerUnit.ToTimeUnit(), m_Container.DeviceConfigurationSampleEvent.Reduction) ;
         }
 
         /// <summary>
@@ -1750,7 +1750,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
             // range the PreTrigger validator checks.
             return (int)m_Container.ConvertFrom(
                         value,
-                        PreTriggerUnit,
+                        PreTriggerUnit.ToTimeUnit(),
                         m_Container.DeviceConfigurationSampleEvent.Reduction,
                         0,
                         m_Container.DeviceConfigurationSampleEvent.Duration - 1);

@@ -8,7 +8,11 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         object GetWritableFormatter(System.Type formatterType);
         /// <summary>Gives the formatters and leaves this cache empty.</summary>
         IFormatterCache Detach();
-        /// <summary>The data object that goes with the formatters of the copy (more data by type may be put on it).</summary>
+
+        /// <summary>The clipboard the cache belongs to.</summary>
+        IClipboardService ClipboardService { get; }
+
+        /// <summary>The data object of the copy, which carries its data by type besides the formatters.</summary>
         System.Windows.Forms.IDataObject SharedDataObject { get; }
     }
 }

@@ -10,5 +10,11 @@ namespace Siemens.Automation.DomainModel
 
         /// <inheritdoc cref="BaseTargetData.SWObjectsBelongingToMe"/>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = BaseTargetData.SWObjectsBelongingToMe;
+
+        /// <summary>The textual references of an object (the object frame's relation, see CoreObject).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId TextualReferences = Siemens.Automation.ObjectFrame.CoreObject.TextualReferences;
+
+        /// <summary>The root the target was created under (its project), as every object has it.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Environment = Siemens.Automation.ObjectFrame.CoreObject.Environment;
     }
 }
