@@ -598,7 +598,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
         /// A reference with neither an ident nor a display name gets the "no address" error. One
         /// with only a display name has its text parsed as an operand.
         /// </summary>
-        private void GenerateErrorNullIdent(IFLDReference r, int uid)
+        private void GenerateErrorNullIdent(IFLDBaseReference r, int uid)
         {
             if ((r != null) && (r.Ident == null) && (r.DisplayName == null))
             {

@@ -457,7 +457,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             return false;
         }
 
-        private bool CheckIdentLabel(IFLDReference r)
+        private bool CheckIdentLabel(IFLDBaseReference r)
         {
             // A missing ident and one that displays as empty are reported the same way, as a null
             // ident.
