@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
                                         Hidden = false
                                     };
 
-                                var val = this.Net.ParseIdent(predefinedValue, xrefLocation);
+                                var val = this.Net.ParseIdent(predefinedValue, xrefLocation, null);
 
                                 if (val != null)
                                 {
