@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
             m_ToolTipInfo.LinkClicked += ToolTipInfo_LinkClicked;
 
             m_TipInfoProvider = new TipInfoProvider();
-            m_TipInfoProvider.Register(this);
+            m_TipInfoProvider.Register((IToolTipNotifications<ToolTipInfoEventArgs>)this);
             m_CellTipInfo = CellTipHelper.Instance;
 
             // The timer stays off until hovering arms it. The interval is the tooltip delay in
@@ -432,7 +432,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
                     m_ToolTipInfo.ToolTipInfoRequest -= ToolTipInfo_ToolTipInfoRequest;
                     m_ToolTipInfo.LinkClicked -= ToolTipInfo_LinkClicked;
                     m_ToolTipInfo = null;
-                    m_TipInfoProvider.Unregister(this);
+                    m_TipInfoProvider.Unregister((IToolTipNotifications<ToolTipInfoEventArgs>)this);
                     ((IDisposable)m_TipInfoProvider).Dispose();
 
                     m_CellTipInfo = null;
