@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
     /// <summary>
     /// The tag comment logic of the PLC languages (implemented by TagCommentLogic).
     /// </summary>
-    public interface ITagCommentLogic
+    public interface ITagCommentLogic : System.Collections.Generic.IEnumerable<ITagInfo>, IDisposable
     {
         event EventHandler TagsChanged;
 
