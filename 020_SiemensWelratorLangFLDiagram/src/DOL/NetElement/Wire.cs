@@ -413,7 +413,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
 
             // Pins that are null are skipped. Only output pins count as sources, so a wire driven
             // by one output and read by any number of inputs is not a short.
-            List<IFLDPartConnection> partConnections = AccessHelper.GetPartConnections();
+            List<IFLDPartConnection> partConnections = new List<IFLDPartConnection>(AccessHelper.GetPartConnections());
             foreach (IFLDPartConnection pc in partConnections)
             {
                 if (pc.Pin != null && pc.Pin.Dir == PinDirection.Output)

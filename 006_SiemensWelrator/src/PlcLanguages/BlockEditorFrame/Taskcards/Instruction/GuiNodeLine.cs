@@ -45,7 +45,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         public string LibGuid { get; protected set; }
 
         /// <summary>The versions the line offers, in the order they were added.</summary>
-        public IList<string> Versions
+        public List<string> Versions
         {
             get { return m_Versions; }
         }

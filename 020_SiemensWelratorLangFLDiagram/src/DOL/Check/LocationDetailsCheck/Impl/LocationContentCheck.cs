@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl
         {
             List<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> xRefLocations = new List<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation>();
 
-            IList<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> identXRefLocations = ident.Locations;
+            IList<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> identXRefLocations = ident.Locations.ToList();
 
             foreach (Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation identXRefLocation in identXRefLocations)
             {
