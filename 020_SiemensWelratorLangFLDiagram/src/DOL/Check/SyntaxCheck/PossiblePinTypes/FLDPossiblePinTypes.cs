@@ -999,7 +999,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                         {
                             if (member.TypeData.IsAnyString)
                             {
-                                result.PinStringLen = member.TypeData.MaxStringLength;
+                                result.PinStringLen = (uint)member.TypeData.MaxStringLength;
                             }
                         }
                     }
@@ -1013,7 +1013,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                     {
                         if (member != null && member.TypeData.IsAnyString)
                         {
-                            result.PinStringLen = member.TypeData.MaxStringLength;
+                            result.PinStringLen = (uint)member.TypeData.MaxStringLength;
                             result.PinTypeName = member.TypeName;
                         }
                     }
@@ -1037,7 +1037,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                             {
                                 if (parameterInstance.TypeData.IsAnyString)
                                 {
-                                    result.PinStringLen = parameterInstance.TypeData.MaxStringLength;
+                                    result.PinStringLen = (uint)parameterInstance.TypeData.MaxStringLength;
                                 }
                                 result.PinTypeName = parameterInstance.TypeName;
                             }
