@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CoilGates
                     // The language element pairs the net UId with the coil's own reference UId so
                     // the stored value maps back to this coil.
                     LanguageElement debugInfo = new LanguageElement(current.TreeReference.Net.UId, current.GetFLDRef().UId);
-                    IList<IBaseStatement> istatements = storageGenerator.GenerateIdentStorage(ident, debugInfo);
+                    IList<IBaseStatement> istatements = new List<IBaseStatement>(storageGenerator.GenerateIdentStorage(ident, debugInfo));
                     foreach (IBaseStatement istatement in istatements)
                         frag.Compiler.StatementArray.Add(istatement);
                 }

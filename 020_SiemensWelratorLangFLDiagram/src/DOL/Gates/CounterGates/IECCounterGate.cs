@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 
             // The RLO storage code is appended after the retained load so the stored value is the
             // loaded boolean.
-            IList<IBaseStatement> iRLOstatements = storageGenerator.GenerateRLOStorage(new LanguageElement(current.Part.Net.UId, current.Part.UId));
+            IList<IBaseStatement> iRLOstatements = new List<IBaseStatement>(storageGenerator.GenerateRLOStorage(new LanguageElement(current.Part.Net.UId, current.Part.UId)));
             foreach (IBaseStatement iRLOstatement in iRLOstatements)
                 frag.Compiler.StatementArray.Add(iRLOstatement);
         }

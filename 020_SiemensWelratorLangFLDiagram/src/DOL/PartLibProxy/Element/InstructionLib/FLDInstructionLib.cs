@@ -225,7 +225,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
         private void EnsureAllInstructionsExist()
         {
             // Append all remaining instructions.
-            IFLDInternalGate[] internalGates = m_InternalGateLib.GetGates();
+            IFLDInternalGate[] internalGates = System.Linq.Enumerable.ToArray(m_InternalGateLib.GetGates());
             // Instructions already cached, including ones added from import, are kept, and only
             // missing gates are built. Hidden gates yield null and are not added.
             foreach (IFLDInternalGate internalGate in internalGates)
