@@ -700,7 +700,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="coreObject">Project, library or library master copy object.</param>
         /// <returns>The compatibility version of the object.</returns>
-        public static Version GetCompatibilityVersion(ICoreObject coreObject)
+        public static Version GetCompatibilityVersion(this ICoreObject coreObject)
         {
             if (coreObject == null)
                 throw new ArgumentNullException(nameof(coreObject));
@@ -885,7 +885,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="block">Block, which is inserted.</param>
         /// <param name="hookingContext">The context of hooking.</param>
-        public static bool ExecuteCreateHook(IBlockBase block, HookingContext hookingContext)
+        public static bool ExecuteCreateHook(this IBlockBase block, HookingContext hookingContext)
         {
             if (block == null)
                 throw new ArgumentNullException(nameof(block));

@@ -108,7 +108,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="eventObject">eventObject for which the download time is requested.</param>
         /// <returns>Download Time (for the first call, initial creation time of the event object will be returned)</returns>
-        public static DateTime GetEventDownloadTime(ICoreObject eventObject)
+        public static DateTime GetEventDownloadTime(this ICoreObject eventObject)
         {
             // There is no null check here, unlike in the setter.
             return eventObject.GetExpandoAttribute<DateTime>("DownloadTime");
@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="eventObject">event object to set time for.</param>
         /// <param name="downloadTime">Time of download.</param>
-        public static void SetEventDownloadTime(ICoreObject eventObject, DateTime downloadTime)
+        public static void SetEventDownloadTime(this ICoreObject eventObject, DateTime downloadTime)
         {
             // A null event object is ignored silently; no exception is thrown.
             if (eventObject != null)

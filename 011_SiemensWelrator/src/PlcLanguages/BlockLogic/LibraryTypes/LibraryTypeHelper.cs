@@ -797,7 +797,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         /// <summary>
         /// A project object counts as a user library type when it has an IsInstanceOf link.
         /// </summary>
-        public static bool IsUserLibraryType(ICoreObject coreObject)
+        public static bool IsUserLibraryType(this ICoreObject coreObject)
         {
             bool isLibraryType = false;
 

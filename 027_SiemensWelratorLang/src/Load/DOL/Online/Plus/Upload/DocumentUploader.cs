@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.Basics.Extensions;
+using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download;

@@ -42,9 +42,9 @@ internal class OB : Transformer<FunctionalObjectWithDB>
             // The online event list is fetched once and reused for every linked event; a failure
             // aborts before any link is collected.
             var onlineEventsResult = transformator.GetAllOnlineEvents();
-            if (onlineEventsResult.Result.Failed)
+            if (onlineEventsResult.result.Failed)
             {
-                return (onlineEventsResult.Result, Array.Empty<OnlineRid>());
+                return (onlineEventsResult.result, Array.Empty<OnlineRid>());
             }
 
             foreach (ICoreObject hwEvent in linkedObjects)
@@ -53,7 +53,7 @@ internal class OB : Transformer<FunctionalObjectWithDB>
 
                 // Matching is by exact name; the break keeps only the first match, and an event
                 // with no online counterpart is silently skipped.
-                foreach (var onlineEventDesc in onlineEventsResult.ResultValue.Where(onlineEventDesc => onlineEventDesc.Name == eventName))
+                foreach (var onlineEventDesc in onlineEventsResult.objectDescriptions.Where(onlineEventDesc => onlineEventDesc.Name == eventName))
                 {
                     links.Add((OnlineRid)onlineEventDesc.Id);
                     break;
