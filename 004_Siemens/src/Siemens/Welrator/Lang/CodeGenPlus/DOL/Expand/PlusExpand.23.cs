@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
         actAccessInfo.Operand,
         dest,
         0,
-        insertPos, usePtrCopyInOut, false, Ident.MemoryArea.Default,
+        insertPos, usePtrCopyInOut, false, MemoryArea.Default,
         actAccessInfo.RelSliceBitOffset, out idxOffset);
 
       // KEEP_GRANTED is emitted only when the block is not compiled with the Debug switch.
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
         actAccessInfo.Operand,
         AccessPointer,
         0,
-        insertPos, usePtrCopyInOut, false, Ident.MemoryArea.Default,
+        insertPos, usePtrCopyInOut, false, MemoryArea.Default,
         actAccessInfo.RelSliceBitOffset, out idxOffset);
 
       if (dereference) {
