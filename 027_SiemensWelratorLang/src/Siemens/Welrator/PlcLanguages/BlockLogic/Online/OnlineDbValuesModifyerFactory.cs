@@ -5,6 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     using Siemens.Welrator.Lang.BlockInterface.DOL.Services.MemoryLayoutSignature;
     using Siemens.Welrator.Lang.Online;
     using Siemens.Welrator.PlcLanguages.Utilities;
+    using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
     using System;
 
     /// <summary>
