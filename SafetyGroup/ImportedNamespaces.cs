@@ -2,6 +2,7 @@
 // declared empty so that the imports resolve (an empty namespace does not reach a referencing assembly, so
 // also those of other parts and of the framework stand here). A type written into one of them makes its line
 // here unneeded.
+namespace DRAPI { }
 namespace OpcUa.Itf.Extensions { }
 namespace OpcUa.Itf.Interfaces.Base.Administration { }
 namespace OpcUa.Itf.Interfaces.ListTypes { }
@@ -14,6 +15,7 @@ namespace OpcUa.Itf.Interfaces.ProductExtension.Client.Download { }
 namespace OpcUa.Itf.Interfaces.ProductExtension.OpcProject { }
 namespace OpcUa.Itf.Interfaces.ProductExtension.OpcProject.SemanticCheck { }
 namespace OpcUa.Itf.Interfaces.ProductExtension.Server.CompileExtension.CompileJob { }
+namespace SMC { }
 namespace Siemens.Automation.AdvancedReleaseManagement.FacadeInterface { }
 namespace Siemens.Automation.ApplicationFramework { }
 namespace Siemens.Automation.BaseControlLibrary.Highlighting { }
@@ -57,10 +59,12 @@ namespace Siemens.Automation.CommonServices.GenericBrowser.Operators { }
 namespace Siemens.Automation.CommonServices.Io.Serialization { }
 namespace Siemens.Automation.CommonServices.Library.Interfaces.Protocol.ErrorTable { }
 namespace Siemens.Automation.CommonServices.Library.Interfaces.TelemetryService { }
+namespace Siemens.Automation.CommonServices.Localization { }
 namespace Siemens.Automation.CommonServices.Persistence { }
 namespace Siemens.Automation.CommonServices.Printing.Shared { }
 namespace Siemens.Automation.CommonServices.Resource { }
 namespace Siemens.Automation.CommonServices.Service { }
+namespace Siemens.Automation.CommonServices.Services { }
 namespace Siemens.Automation.CommonServices.TestFramework.FaultInsertion { }
 namespace Siemens.Automation.CommonServices.TestFramework.FaultInsertion.Contracts { }
 namespace Siemens.Automation.CommonServices.Validation { }
@@ -87,6 +91,7 @@ namespace Siemens.Automation.Enumerables { }
 namespace Siemens.Automation.FrameApplication.Context { }
 namespace Siemens.Automation.FrameApplication.Interface { }
 namespace Siemens.Automation.FrameApplication.Library { }
+namespace Siemens.Automation.FrameApplication.Model { }
 namespace Siemens.Automation.FrameApplication.ObjectContext { }
 namespace Siemens.Automation.FrameApplication.WaitCursorService { }
 namespace Siemens.Automation.HCP { }
@@ -511,6 +516,7 @@ namespace Siemens.Welrator.Safety.Common.Resources { }
 namespace Siemens.Welrator.Safety.Common.Services { }
 namespace Siemens.Welrator.Safety.Common.ShellExternal { }
 namespace Siemens.Welrator.Safety.Common.Substitutions.Pou { }
+namespace Siemens.Welrator.Safety.Common.TestFramework.TiaProject { }
 namespace Siemens.Welrator.Safety.Common.Utilities { }
 namespace Siemens.Welrator.Safety.CommonLib.Interface { }
 namespace Siemens.Welrator.Safety.Compilation.Interfaces { }
@@ -537,6 +543,7 @@ namespace Siemens.Welrator.Safety.Compiler.Data.Verify { }
 namespace Siemens.Welrator.Safety.Compiler.ErrorReporting { }
 namespace Siemens.Welrator.Safety.Compiler.FCpu.ConsistencyCheckService { }
 namespace Siemens.Welrator.Safety.Compiler.Factories.TreeBuilder.KopFup.Entities { }
+namespace Siemens.Welrator.Safety.Compiler.Interfaces.Common { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Entities { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.ErrorHandling { }
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.Exception { }

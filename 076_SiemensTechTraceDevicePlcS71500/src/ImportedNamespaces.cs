@@ -10,7 +10,6 @@ namespace Siemens.Automation.Basics.Diagnostics { }
 namespace Siemens.Automation.Basics.Lib.Threading { }
 namespace Siemens.Automation.Basics.License { }
 namespace Siemens.Automation.Basics.Services { }
-namespace Siemens.Automation.Basics.UI { }
 namespace Siemens.Automation.CommonServices.Multiuser { }
 namespace Siemens.Automation.DomainServices.Interfaces { }
 namespace Siemens.Automation.DomainServices.Interfaces.IdentManager { }
@@ -18,13 +17,11 @@ namespace Siemens.Automation.ObjectFrame.DataModel.DataObject { }
 namespace Siemens.Automation.ObjectFrame.DataModel.NetObject { }
 namespace Siemens.Automation.ObjectFrame.DataModel.ProjectObjectModel { }
 namespace Siemens.Automation.ObjectFrame.ExternalAccess { }
-namespace Siemens.Automation.ObjectFrame.InternalTrace { }
 namespace Siemens.Automation.ObjectFrame.Persistence { }
 namespace Siemens.Automation.OnlineHelp.Definitions { }
 namespace Siemens.Automation.UI.Controls.MultiCellControl.Cells { }
 namespace Siemens.Automation.UI.Controls.Protocol { }
 namespace Siemens.Automation.UI.Controls.TypeEditors { }
-namespace Siemens.Automation.UI.Win32.FolderSelection { }
 // The PLC languages' (the group's, and assemblies of theirs that are not in this tree):
 namespace Siemens.Welrator.Hwcn.Basics.Utilities { }
 namespace Siemens.Welrator.Hwcn.IdentManager { }
@@ -48,7 +45,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.Interfaces { }
 namespace Siemens.Welrator.PlcLanguages.SwTarget { }
 namespace Siemens.Welrator.PlcLanguages.UIUtilities.Platform.ModelBind { }
 namespace Siemens.Welrator.Tech.SMC.Helpers { }
-namespace Siemens.Welrator.Tech.SMC.UI.SmcUiBasic.OrganizationBlock.Servo { }
 // The trace editor's and the trace device's:
 namespace Siemens.TechTrace.Device.Plc.Helper { }
 namespace Siemens.TechTrace.Device.Plc.Interface { }
@@ -57,7 +53,6 @@ namespace Siemens.TechTrace.Device.Plc.Interfaces.SizeCalculation { }
 namespace Siemens.TechTrace.Device.Plc.Interfaces.Symbols { }
 namespace Siemens.TechTrace.Device.Plc.Model { }
 namespace Siemens.TechTrace.Device.Plc.Model.PropertiesExtension { }
-namespace Siemens.TechTrace.Device.Plc.Model.V14 { }
 namespace Siemens.TechTrace.Device.Plc.S71500.Base.Services { }
 namespace Siemens.TechTrace.Device.Plc.S71500.BusinessLogic { }
 namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Persistence { }

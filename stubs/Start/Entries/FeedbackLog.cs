@@ -17,6 +17,11 @@ namespace Start.Entries
 
         public IMessageList ActiveMessageList { get; set; }
 
+        /// <summary>Nothing: the log is the program's default context and outlives the blocks that use it.</summary>
+        public void Dispose()
+        {
+        }
+
         public IMessageCell LastMessage => m_Messages.Count == 0 ? null : m_Messages[m_Messages.Count - 1];
 
         public string Name { get; set; }
@@ -171,6 +176,9 @@ namespace Start.Entries
             public MessageClass FeedbackMessageClass { get; set; }
 
             public MultiLanguageString Text => new MultiLanguageString(ToString());
+
+            /// <summary>The title the message was created with (null for none).</summary>
+            public MultiLanguageString Title { get; internal set; }
 
             public ILocationNavigator LocationNavigator { get; set; }
 
