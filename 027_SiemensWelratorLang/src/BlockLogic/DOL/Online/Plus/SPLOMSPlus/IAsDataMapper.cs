@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus
         ObjectStateType ObjectState { get; }
 
         /// <summary>Whether the object is of the class of the id.</summary>
-        bool IsClass(uint classRid);
+        bool IsClass(uint item_ObjectId);
 
         /// <summary>Reads the attribute; the result is failed, or carries code 10 where the attribute is not set.</summary>
         (IDataAccessResult, T) TryGetData<T>(uint aid);
