@@ -6,7 +6,7 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>The folder below the object where objects of the named type belong; null where there is none (with create, it is made).</summary>
         Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, string typeName, bool create, bool checkAccess);
 
-        Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, bool createFolderIfNotExist);
+        Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType, bool createIfNotExits);
 
         Siemens.Automation.ObjectFrame.ICoreObject GetAppropriateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent, string typeName, bool create);
 
