@@ -15,8 +15,8 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection.
 
         public FLGCoreObjectPropertyPageSelection(ICoreObject coreObject,
                                  IProvideProjectTexts projectTextsProvider,
-                                 int? uid, 
-                                 int? commentId, 
+                                 int? uid = null, 
+                                 int? commentId = null, 
                                  bool collapsed = false) : base(coreObject, projectTextsProvider)
         {
             m_UId = uid;

@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadCont
 using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.ErrorLogger;
 using Siemens.Welrator.Lang.SharedServices;
+using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.Convert.Impl
