@@ -1367,7 +1367,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
         //multiple parts e.g. two coils in a single FLD wire - they needs also
         //to be converted into ornets each with a single node representing
         //a single FLD part.  See method n0.converttoornet
-        public static bool AddFldPart(this IFLDNode node, INetDebugInformationProvider fldPart, bool addPartToOrigFldContentToo)
+        public static bool AddFldPart(this IFLDNode node, INetDebugInformationProvider fldPart, bool addPartToOrigFldContentToo = false)
         {
             if (node == null)
             {
