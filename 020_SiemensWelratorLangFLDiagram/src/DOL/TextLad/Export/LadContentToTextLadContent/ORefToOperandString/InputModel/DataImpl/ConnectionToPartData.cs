@@ -10,6 +10,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
     /// </summary>
     internal class ConnectionToPartData : ConnectionBaseData, IPartConnectionData
     {
+        public ConnectionToPartData(ConnectionToPartDataCurrent partDataCurrent)
+            : base(partDataCurrent.PartUId.GetValueOrDefault())
+        {
+            PartDataCurrent = partDataCurrent;
+        }
+
         private ConnectionToPartDataCurrent PartDataCurrent { get; }
 
         public string PinName => PartDataCurrent.ConnectionName;
