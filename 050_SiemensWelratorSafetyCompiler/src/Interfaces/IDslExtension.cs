@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.Compiler.Interfaces
         /// Maps a selection target name to a function that picks the value selector for a member
         /// supply.
         /// </summary>
-        IDictionary<string, Func<ValueDbMemberSupply, Common.WiringValuesPackages.ValueSelectorBase>> GetValueSelectionTargetSelectors();
+        IDictionary<string, Func<ValueDbMemberSupply, global::Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages.ValueSelectorBase>> GetValueSelectionTargetSelectors();
 
         /// <summary>
         /// Maps an array container constraint to a function that computes an element index from an

@@ -14,5 +14,29 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile
         {
             //nothing to do with classic 
         }
+
+        protected override void OnResetUsedInFProgram(IFCpu fCpu)
+        {
+            foreach (IOfflineBlockBase block in fCpu.ProgamBlockFolder.BlocksDeep)
+            {
+                block.UsedInFProgram = false;
+            }
+        }
+
+        protected override bool OnRegisterSetUsedInFProgram(IOfflineBlockBase fBlock)
+        {
+            return RegisteredBlocksToSetUsedInFProgram.Add(fBlock);
+        }
+
+        /// <summary>
+        /// Registered blocks are flagged as used; the others keep the flag the reset left them.
+        /// </summary>
+        protected override void OnExecuteRegisteredSetUsedInFProgram(IFCpu fCpu)
+        {
+            foreach (IOfflineBlockBase block in RegisteredBlocksToSetUsedInFProgram)
+            {
+                SetUsedInFProgram(block, true);
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 using Siemens.Automation.CommonServices.AccessControl;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer;
+using UserStoreConfiguration = Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
 using System;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Safety.Telemetry;

@@ -25,8 +25,27 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.ProtectionElemen
             return m_Children.OfType<T>();
         }
 
-        public abstract void Init();
-        public abstract void Protect();
+        /// <summary>
+        /// A leaf has nothing of its own to prepare; its children are initialized in insertion order.
+        /// </summary>
+        public virtual void Init()
+        {
+            foreach (IProtectionElement child in m_Children)
+            {
+                child.Init();
+            }
+        }
+
+        /// <summary>
+        /// Protects the children in insertion order; an element that codes values itself overrides this.
+        /// </summary>
+        public virtual void Protect()
+        {
+            foreach (IProtectionElement child in m_Children)
+            {
+                child.Protect();
+            }
+        }
 
         private readonly List<IProtectionElement> m_Children = new List<IProtectionElement>();
     }
