@@ -1,6 +1,5 @@
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
-using GlobalDriverAccessModeCalculatorBase = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.GlobalDriverAccessModeCalculatorBase;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess
 {

@@ -225,6 +225,39 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             CurrentWiringState.CurrentModuleDriverEvtalinble = null;
         }
 
+        /// <summary>
+        /// The frame's instruction tree holds no macro wiring, data member loops or placed macros.
+        /// </summary>
+        public override void Visit(MacroWireInForeachScope macroWireInForeachScope)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Visit(MacroWireToBlock macroWireToBlock)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Visit(MacroContainerBasedIndexArrayWireToBlock macroWireToBlock)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Visit(DslDataMemberForeach dslForeach)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Visit(DslPackedDataMemberForeach dslForeach)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void Visit(PlaceMacro placeMacro)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion
     }
 }
