@@ -101,8 +101,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
         // A block that is deleted or already adapted makes the access BlockDeleted. The change
         // type then comes from the ident-without-member path and not from a member recheck.
-        if ((((int) typeOperand.IdentState & (int) DOLExternal.Ident.IdentStates.BlockDeleted) == (int) DOLExternal.Ident.IdentStates.BlockDeleted) ||
-            (((int) typeOperand.IdentState & (int) DOLExternal.Ident.IdentStates.TypeOperandAdapted) == (int) DOLExternal.Ident.IdentStates.TypeOperandAdapted))
+        if ((((long) typeOperand.IdentState & (long) DOLExternal.Ident.IdentStates.BlockDeleted) == (long) DOLExternal.Ident.IdentStates.BlockDeleted) ||
+            (((long) typeOperand.IdentState & (long) DOLExternal.Ident.IdentStates.TypeOperandAdapted) == (long) DOLExternal.Ident.IdentStates.TypeOperandAdapted))
         {
           this.StorageIdent.TempIdentState = DOLExternal.Ident.IdentStates.BlockDeleted;
           return this.CurrentIdent.GetIdentChangeTypeForIdentWithoutMemberDuringEventing(pureChangeTypes);
@@ -118,8 +118,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
               ((changeTypes & DOLExternal.Notification.IdentChangeTypes.IdPath) == DOLExternal.Notification.IdentChangeTypes.IdPath) ||
               ((changeTypes & DOLExternal.Notification.IdentChangeTypes.LinkedToOtherVersionMask) == DOLExternal.Notification.IdentChangeTypes.LinkedToOtherVersionMask) ||
               ((changeTypes & DOLExternal.Notification.IdentChangeTypes.MemberMask) == DOLExternal.Notification.IdentChangeTypes.MemberMask) ||
-              (((int) this.StorageIdent.TempIdentState & (int) DOLExternal.Ident.IdentStates.LinkedToOtherVersion) ==
-               (int) DOLExternal.Ident.IdentStates.LinkedToOtherVersion) ||
+              (((long) this.StorageIdent.TempIdentState & (long) DOLExternal.Ident.IdentStates.LinkedToOtherVersion) ==
+               (long) DOLExternal.Ident.IdentStates.LinkedToOtherVersion) ||
               (changeTypes == (DOLExternal.Notification.IdentChangeTypes.SymbolicOnly | DOLExternal.Notification.IdentChangeTypes.SettingsChanged)))
           {
             DOLExternal.Ident.IdentStates depDBRelevantState = DOLExternal.Ident.IdentStates.NoIdentState;

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
     /// by offset and size alone.
     /// </summary>
     [DebuggerDisplay("[InterfaceAccess] {Name}  refId={RefId}  state={IdentState}")]
-    internal class InterfaceAccess : SimaticStorage, IInterfaceAccessPrivate
+    internal class InterfaceAccess : SimaticStorage, IInterfaceAccessPrivate, IInterfaceAccess
     {
         /// <summary>
         /// Result of the last absolute lookup made in CheckInternal. AdaptInternal reuses it when
@@ -589,7 +589,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 var elements = IdentManagerStaticHelper.AccessObjects2PathElements(AccessObjects);
                 // A non-empty access modifier is appended as one more path element, so the new
                 // ident keeps the same slice access.
-                if (AccessModifier != SimpleAccessModifier.NONE)
+                if (AccessModifier != AccessModifierConstants.None)
                 {
                     Array.Resize(ref elements, elements.Length + 1);
                     elements[elements.Length - 1] = new PathElement(AccessModifier.ToString(),
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     Ident newIdent;
                     // Paths with several elements, with indices or with a modifier need a
                     // structure-path storage. A single plain name can become a simple ident.
-                    if (elements.Length > 1 || (elements[0].Indices != null && elements[0].Indices.Length > 0) || AccessModifier != SimpleAccessModifier.NONE)
+                    if (elements.Length > 1 || (elements[0].Indices != null && elements[0].Indices.Length > 0) || AccessModifier != AccessModifierConstants.None)
                     {
                         newIdent = ((Workflow.IdentManager)BaseIdentManagerPrivate).MyIdentFactory.Impl.CreateStorageFromStructurePath(location,
                                                                                                               elements,
@@ -952,7 +952,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 }
 
                 // Classic controllers do not support access modifiers.
-                if ((AccessModifier != SimpleAccessModifier.NONE) && BaseIdentManagerPrivate.IsClassicPLC)
+                if ((AccessModifier != AccessModifierConstants.None) && BaseIdentManagerPrivate.IsClassicPLC)
                 {
                     // Access to Bool,Byte is not allowed on S7-300/400/M7
                     IdentState |= Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.AccessModifierIsNotSupported;
@@ -1057,7 +1057,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     {
                         IsByteBool = byteBool;
 
-                        if (AccessModifier == SimpleAccessModifier.NONE)
+                        if (AccessModifier == AccessModifierConstants.None)
                         {
                             // Bitsize changed because of AccessedArea changed -> Update BitSize
                             BitSize = IdentManagerInternalHelper.GetBitSizeFromMember(member, AccessedArea);
@@ -1252,7 +1252,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     BaseIdentManagerPrivate.IdentDictionaryFacade.Remove(this);
 
                     var elements = IdentManagerStaticHelper.AccessObjects2PathElements(AccessObjects);
-                    if (AccessModifier != SimpleAccessModifier.NONE)
+                    if (AccessModifier != AccessModifierConstants.None)
                     {
                         Array.Resize(ref elements, elements.Length + 1);
                         elements[elements.Length - 1] = new PathElement(AccessModifier.ToString(),
@@ -1416,7 +1416,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 }
             }
             var remanence = member.GetRemanenceForCompiler();
-            if ((AccessModifier == SimpleAccessModifier.NONE) && (BitSize != IdentManagerInternalHelper.GetBitSizeFromMember(member, remanence)))
+            if ((AccessModifier == AccessModifierConstants.None) && (BitSize != IdentManagerInternalHelper.GetBitSizeFromMember(member, remanence)))
             {
                 IdentModifiedState |= IdentModified.BitSizeChanged;
             }
@@ -1466,7 +1466,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             {
                 ParaNum = (uint)memLayout.Member.SlotNumberV13;
 
-                if (AccessModifier == SimpleAccessModifier.NONE)
+                if (AccessModifier == AccessModifierConstants.None)
                 {
                     BitSize = IdentManagerInternalHelper.GetBitSizeFromMember(member, member.GetRemanenceForCompiler());
                 }

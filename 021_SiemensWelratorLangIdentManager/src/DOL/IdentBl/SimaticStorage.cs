@@ -45,7 +45,7 @@ using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Access
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {
     [DebuggerDisplay("[SimaticStorage] {Name}  refId={RefId}  state={IdentState}")]
-    internal class SimaticStorage : Storage, IWelratorStoragePrivate, IWelratorStorageInternal
+    internal class SimaticStorage : Storage, IWelratorStoragePrivate, IWelratorStorageInternal, ISimaticStorageExtended
     {
         /// <summary>
         /// Cached copy of the access objects held by the data record; the AccessObjects getter

@@ -1094,7 +1094,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 // the RefId index.
                 foreach (Ident currIdent in createdIdents)
                 {
-                    currIdent.AddToSymbolicDictionary(IdentDictionaryFacade);
+                    currIdent.AddToSymbolicDictionary(IdentDictionaryFacade as IIdentDictionaryFacadeIdent);
                 }
             }
 
@@ -1108,7 +1108,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             using (TemporarySuspendChecksOnFacade())
             {
                 OnIdentCreated_Core(notificationType, (Ident)createdIdent, eventDispatcher);
-                ((Ident)createdIdent).AddToSymbolicDictionary(IdentDictionaryFacade);
+                ((Ident)createdIdent).AddToSymbolicDictionary(IdentDictionaryFacade as IIdentDictionaryFacadeIdent);
             }
 
             return eventDispatcher;
@@ -1122,7 +1122,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             // events, but a persistent ident is still buffered for storage.
             if (IdentDictionaryFacade.Get(identObject.RefId) == null)
             {
-                identObject.AddToRefIdDictionary(IdentDictionaryFacade);
+                identObject.AddToRefIdDictionary(IdentDictionaryFacade as IIdentDictionaryFacadeIdent);
 
                 eventDispatcher.AddChangedIdent(identObject, notificationType, IdentChangeTypes.Creation);
                 eventDispatcher.AddChangedIdent(identObject, notificationType, ExtendedIdentChangeTypes.Creation);
@@ -1921,7 +1921,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                     ident.IdentState = ident.IdentState & ~(IdentStates.Invalid_InterfaceOffset);
                     ident.UpdateOffsets(ident.GetMember());
 
-                    if ( (int)ident.TempIdentState > (int)IdentStates.OK )
+                    if ( (long)ident.TempIdentState > (long)IdentStates.OK )
                     {
                         // set InterfaceAccess invalid for InvalidOffset
                         ident.IdentState |= ident.TempIdentState;
@@ -2175,11 +2175,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 // symbolic registration may resolve other idents by RefId.
                 foreach (var ident in StorageManager.GetStoredIdents())
                 {
-                    ((Ident)ident).AddToRefIdDictionary(IdentDictionaryFacade);
+                    ((Ident)ident).AddToRefIdDictionary(IdentDictionaryFacade as IIdentDictionaryFacadeIdent);
                 }
                 foreach (IIdent ident in IdentDictionaryFacade.GetEnumeratorForPersistentIdents())
                 {
-                    ((Ident)ident).AddToSymbolicDictionary(IdentDictionaryFacade);
+                    ((Ident)ident).AddToSymbolicDictionary(IdentDictionaryFacade as IIdentDictionaryFacadeIdent);
                 }
             }
             foreach ( IIdent currIdent in IdentDictionaryFacade.GetEnumeratorForPersistentIdents() )

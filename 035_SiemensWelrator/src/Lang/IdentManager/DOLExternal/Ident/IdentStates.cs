@@ -375,7 +375,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         NotVisibleInTargetSystem = 35184372089138,
         Nothing = 35184372089139,
         NumberOutOfRange = 35184372089140,
-        OK = 35184372089141,
+        OK = Valid,
         ObjReference = 35184372089142,
         Obsolete = 35184372089143,
         OffsetInvalid = 35184372089144,
