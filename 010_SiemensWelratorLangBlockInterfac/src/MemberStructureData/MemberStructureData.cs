@@ -108,7 +108,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 			// general check.
 			if (TypeData.OperandType != TypeClass.Struct && TypeData.OperandType != TypeClass.DTL && TypeData.OperandType != TypeClass.UDT && TypeData.OperandType != TypeClass.SDT)
 			{
-				return Utilities.IsStructured(TypeData);
+				return Siemens.Welrator.Lang.BlockInterface.Utilities.IsStructured(TypeData);
 			}
 			return true;
 		}
@@ -160,7 +160,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 		{
 			// An external type never counts as any-struct, even when the general check says it is
 			// one.
-			if (Utilities.IsAnyStruct(TypeData))
+			if (Siemens.Welrator.Lang.BlockInterface.Utilities.IsAnyStruct(TypeData))
 			{
 				return !TypeData.IsExternalType;
 			}

@@ -440,7 +440,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
           return null;
         }
 
-        return Utilities.GetUDAValues (member);
+        return Siemens.Welrator.Lang.BlockInterface.Utilities.GetUDAValues (member);
       }
     }
 
@@ -908,7 +908,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         EnsureValidMemberStructureDataUsingIMember();
 
         // Throws if the declaration provides no alarm synchronizer.
-        IAlarmSynchronizer alarmSynchronizer = Utilities.GetDeclaration (this.UnifiedMemberView.CoreObjectOfBlock).GetService<IAlarmSynchronizer>();
+        IAlarmSynchronizer alarmSynchronizer = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration (this.UnifiedMemberView.CoreObjectOfBlock).GetService<IAlarmSynchronizer>();
         string alarmData = alarmSynchronizer.CopyAlarmData (m_Member);
 
         return alarmData;

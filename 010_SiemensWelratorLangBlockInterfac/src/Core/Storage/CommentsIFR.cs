@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
 
             var blockLogicObject = m_CommentPartManager.Declaration.BlockLogicObject;
-            var textualEditorEnabled = Utilities.IsTextualView(blockLogicObject);
+            var textualEditorEnabled = Siemens.Welrator.Lang.PLInternal.BlockInterface.Utilities.IsTextualView(blockLogicObject);
 
             foreach (var nodeName in reader.EnumerateSubElements())
             {

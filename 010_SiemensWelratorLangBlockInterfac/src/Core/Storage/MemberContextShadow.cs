@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             if (InterfaceModelHelper.Has(m_Context, InterfaceContext.CheckBitOffsetCompatibility) &&
                 !InterfaceModelHelper.Has(m_Context, InterfaceContext.HasUserAdministration) &&
                 !InterfaceModelHelper.Has(m_State, InterfaceState.HasBitOffset64Bool) &&
-                Utilities.Has(root.TypeFlags, Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.HasIntegerInSafetyMemberType | Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.ISafetyBool32) &&
+                Siemens.Welrator.Lang.BlockInterface.Utilities.Has(root.TypeFlags, Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.HasIntegerInSafetyMemberType | Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.ISafetyBool32) &&
                 root.PartCoreObject.GetLinkedObject(InterfaceVersionRootData.UsedByBlock) != null &&
                 decl.PLC.Environment != TargetEnvironment.Development &&
                 ActionContext<CheckAndRepairContext>.IsActive == false)

@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
             if (masterRoot == null)
             {
-                IDeclaration decl = Utilities.GetSourceDeclaration(Declaration);
+                IDeclaration decl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetSourceDeclaration(Declaration);
                 masterRoot = decl.RootPart.PartCoreObject;
 
                 if (offline)
@@ -565,7 +565,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         private bool SourceBlockHasValueErrors(IDeclaration idbDeclaration, ICoreObject sourceBlock)
         {
             var srcDecl = Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(sourceBlock);
-            bool hasValueError = Utilities.CheckHasValueErrors(srcDecl);
+            bool hasValueError = Siemens.Welrator.Lang.BlockInterface.Utilities.CheckHasValueErrors(srcDecl);
             if (!hasValueError)
             {
                 return false;
@@ -596,7 +596,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
 
             var iRefresh = masterBlock.GetAttributeSet<ITimestampData>();
-            bool newOffsetsValid = Utilities.OffsetsValid(masterBlock);
+            bool newOffsetsValid = Siemens.Welrator.Lang.BlockInterface.Utilities.OffsetsValid(masterBlock);
             // Timestamps need refreshing when either the offset-relevant modification time or the
             // validity of the offsets differs from the master.
             bool refreshTimestamps = (BlockTimestamps.OffsetRelevantModified != iRefresh.OffsetRelevantModified || BlockTimestamps.OffsetsValid != newOffsetsValid);
@@ -753,10 +753,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         hasSymbolicAccessChanged = masterDecl.SymbolicAccessOnly;
                         // When the master switches to non-symbolic access and every line is
                         // already retained, the DB-wide retain flag is set.
-                        if (!hasSymbolicAccessChanged.Value && Utilities.AllLinesRetained(decl))
+                        if (!hasSymbolicAccessChanged.Value && Siemens.Welrator.Lang.BlockInterface.Utilities.AllLinesRetained(decl))
                         {
                             //All lines are retained free now, set the db retain flag
-                            Utilities.SetDbRetainFlag(decl, true);
+                            Siemens.Welrator.Lang.BlockInterface.Utilities.SetDbRetainFlag(decl, true);
                         }
                     }
                 }

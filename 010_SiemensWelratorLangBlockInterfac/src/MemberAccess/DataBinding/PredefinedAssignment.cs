@@ -159,7 +159,7 @@ using Siemens.Welrator.Lang.BlockInterface.DebugService;
                     declaration.IsReadOnly ||
                     declaration.IsKnowHowProtected ||
                     !Member.IsChangeable(MemberProperty.PredefinedAssignment) ||
-                    Utilities.IsOpenModeReadOnly(declaration))
+                    Siemens.Welrator.Lang.BlockInterface.Utilities.IsOpenModeReadOnly(declaration))
                 {
                     return true;
                 }

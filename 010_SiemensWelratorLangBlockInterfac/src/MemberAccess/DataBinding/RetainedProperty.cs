@@ -29,11 +29,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
             {
                 // With global remanence the value comes from the shared adapter, so every member
                 // shows the same setting.
-                return (Utilities.UseGlobalRemanence(Member)) ? GlobalRemanenceAdapter.PropertyValue : base.PropertyValue;
+                return (Siemens.Welrator.Lang.BlockInterface.Utilities.UseGlobalRemanence(Member)) ? GlobalRemanenceAdapter.PropertyValue : base.PropertyValue;
             }
             set
             {
-                if (Utilities.UseGlobalRemanence(Member))
+                if (Siemens.Welrator.Lang.BlockInterface.Utilities.UseGlobalRemanence(Member))
                 {
                     // Writes to the global adapter bypass the undoable command path.
                     GlobalRemanenceAdapter.SetValueWithoutCommand(value);
