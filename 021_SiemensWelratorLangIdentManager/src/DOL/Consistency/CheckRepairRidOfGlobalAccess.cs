@@ -2,6 +2,7 @@ using Siemens.Welrator.Lang.IdentManager.DAC.Storage;
 using Siemens.Welrator.Lang.IdentManager.DOL.Consistency.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using IEC_Modifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 

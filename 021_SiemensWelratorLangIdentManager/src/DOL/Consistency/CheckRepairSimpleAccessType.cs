@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.Utilities.Extensions;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using IEC_Modifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 

@@ -551,14 +551,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification.Read
             IList<ICoreObject> createdParts = OFNotificationServiceUtilities.GetLinkAddDeleteObjects(m_ObjectFrameSubscriptions[ReadSubscriptionKeys.OnReadIdentOrPartCreatedDeleted],
                                                                        ModelChangeTypes.RelationTargetAdded,
                                                                        modelChanges,
-                                                                       IdentPartData.FullName,
+                                                                       Idents.IdentPartData.FullName,
                                                                        Idents.IdentContainerData.IdentParts.Id);
             // -------------------------------
             // Deleted parts
             IList<ICoreObject> deletedParts = OFNotificationServiceUtilities.GetLinkAddDeleteObjects(m_ObjectFrameSubscriptions[ReadSubscriptionKeys.OnReadIdentOrPartCreatedDeleted],
                                                                        ModelChangeTypes.RelationTargetRemoved,
                                                                        modelChanges,
-                                                                       IdentPartData.FullName,
+                                                                       Idents.IdentPartData.FullName,
                                                                        Idents.IdentContainerData.IdentParts.Id);
 
             return new ReadChangesParts(createdParts, deletedParts, changedParts);
