@@ -246,7 +246,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// Empty and null arrays are treated as equal. Elements are compared through ToString, so
         /// values with the same text match and a null element throws.
         /// </summary>
-        public static bool CompareArrayMembers<TA>(TA[] array1, TA[] array2)
+        public static bool CompareArrayMembers<TA>(this TA[] array1, TA[] array2)
         {
             if ((array1 != null) && (array1.Length == 0))
                 array1 = null;

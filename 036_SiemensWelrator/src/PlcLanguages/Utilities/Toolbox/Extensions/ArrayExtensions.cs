@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
 {
@@ -8,27 +8,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions
     public static class ArrayExtensions
     {
         /// <summary>
-        /// True where both arrays are null, or hold equal elements in the same order.
+        /// True where both arrays hold equal elements in the same order (null and empty alike),
+        /// as the ident manager compares its id paths.
         /// </summary>
         public static bool AreEqual<T>(T[] first, T[] second)
         {
-            if (ReferenceEquals(first, second))
-            {
-                return true;
-            }
-            if (first == null || second == null || first.Length != second.Length)
-            {
-                return false;
-            }
-            EqualityComparer<T> comparer = EqualityComparer<T>.Default;
-            for (int i = 0; i < first.Length; i++)
-            {
-                if (!comparer.Equals(first[i], second[i]))
-                {
-                    return false;
-                }
-            }
-            return true;
+            return IdentManagerStaticHelper.CompareArrayMembers(first, second);
         }
     }
 }
