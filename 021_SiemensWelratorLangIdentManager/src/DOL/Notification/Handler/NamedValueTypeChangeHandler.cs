@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IdentDOL = Siemens.Welrator.Lang.IdentManager.DOL;
 using Utilities = Siemens.Welrator.Lang.IdentManager.DOL.Utilities;
+using ExternalAccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 {
