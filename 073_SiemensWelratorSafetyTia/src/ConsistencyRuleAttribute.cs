@@ -17,9 +17,32 @@ namespace Siemens.Welrator.Safety.Tia {
         }
 
         [UsedImplicitly]
-        public ConsistencyRuleAttribute(int consistencyRule, int section)
-            : this(consistencyRule) {
-            Section = section;
+        public ConsistencyRuleAttribute(int classRuleId, int sequenceNumber)
+            : this(classRuleId) {
+            Section = sequenceNumber;
+        }
+
+        [UsedImplicitly] public EddContext Context { get; private set; }
+        [UsedImplicitly] public SimaticEnvironments Environments { get; private set; }
+        [UsedImplicitly] public CheckLevel Level { get; private set; }
+        [UsedImplicitly] public PrecompileLevel Precompile { get; private set; }
+
+        [UsedImplicitly]
+        public ConsistencyRuleAttribute(EddContext context, SimaticEnvironments environments) {
+            Context = context;
+            Environments = environments;
+        }
+
+        [UsedImplicitly]
+        public ConsistencyRuleAttribute(ConsistencyRuleId ruleId, CheckLevel level)
+            : this((int)ruleId) {
+            Level = level;
+        }
+
+        [UsedImplicitly]
+        public ConsistencyRuleAttribute(int referenceId, PrecompileLevel level)
+            : this(referenceId) {
+            Precompile = level;
         }
     }
 }

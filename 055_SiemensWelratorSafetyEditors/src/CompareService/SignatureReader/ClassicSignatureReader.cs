@@ -10,6 +10,11 @@ namespace Siemens.Welrator.Safety.Editors.CompareService.SignatureReader
         private readonly IOfflineBlockBase m_Block;
 
         /// <summary>
+        /// Read the Signature of the block's interface
+        /// </summary>
+        public string Signature => "0x" + $@"{m_Block.BlockInterface.Signature:X08}";
+
+        /// <summary>
         /// Keeps the block for signature reading; no null check is made here.
         /// </summary>
         public ClassicSignatureReader(IOfflineBlockBase block)
