@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 									IOBEventManager languageService = codeBlock.GetLanguageService<IOBEventManager>();
 									if (languageService != null)
 									{
-										languageService.CheckAndAdaptOBInstance(codeBlock as IPlusCodeBlock, firePropertyChangedEvent: true);
+										languageService.CheckAndAdaptOBInstance(codeBlock as IPlusCodeBlock, true);
 									}
 								}
 							}
@@ -950,7 +950,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			IBlockInterfaceCompileSupport commonService = dlcLocater.GetCommonService<IBlockInterfaceCompileSupport>();
 			// Each disposable handed to makeContext.Add ends the matching cache or synchronization
 			// when the make context is disposed.
-			makeContext.Add(commonService.EnableStorageLifeTimeCache(returnValueIfNotEnabled: true));
+			makeContext.Add(commonService.EnableStorageLifeTimeCache(true));
 			UpdateNeededCalls(makeContext);
 			// The count of unsupported blocks is repaired only in the first phase and only for
 			// scope 3 or higher.

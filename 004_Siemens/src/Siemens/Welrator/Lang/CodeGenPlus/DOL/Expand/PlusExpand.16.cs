@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				// out; in the non-type-safe path below the flag is always false, so ExpandAccess
 				// then only yields an address.
 				bool needsCopy = PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea) && formalParameter.DoCopyOut;
-				parameterPointer = ExpandAccess(actualParameter, InsertPos.CopyIn, modeIn: needsCopy, modeOut: needsCopy, false, false, false) as INativeIdent;
+				parameterPointer = ExpandAccess(actualParameter, InsertPos.CopyIn, needsCopy, needsCopy, false, false, false) as INativeIdent;
 			}
 
 			if (!PlusExpandUtilities.IsTypeSafe(actualParameter.ParameterArea))

@@ -203,8 +203,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     , out regionOffset
                     , out sourceModuleRegionIndex);
 
-                GenerateMc7ToMoveBounds(areaPtr: temp_block, srcArea:
-                    NewAreaAccess(destArea, srcOffset, regionOffset), dims: srcMember.TypeData.ArrayDimensions.Length, insertPos: insertPos);
+                GenerateMc7ToMoveBounds(temp_block,
+                    NewAreaAccess(destArea, srcOffset, regionOffset), srcMember.TypeData.ArrayDimensions.Length, insertPos);
             }
 
             // The block-move count is 16 for a BUBY destination or a PARAMETER source, and 20
@@ -295,8 +295,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             GenerateMc7ToMoveBounds(temp_block,
                 srcPointer,
-                dims: srcTypeData.ArrayDimensions.Length,
-                insertPos: insertPos);
+                srcTypeData.ArrayDimensions.Length,
+                insertPos);
 
             INativeIdent destPointer = NewPtrIndirectAccess(destIdent, true);
             INativeIdent srcValuePointer = NewPtrIndirectAccess(srcIdent, true);
@@ -361,7 +361,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // First step: Dereference absolute storage of base value (type REF_TO) -----------------------
             INativeIdent derefState0 = ExpandAccess(actualAccessInfo, insertPos
-                    , isCopyInOut, isDestination:false, deref0:false, md2:true, isAnimationRelevant:false)
+                    , isCopyInOut, false, dereference: false)
                 as INativeIdent;
             // ExpandAccess may return an ident that is not native, and the pointer steps below
             // need a native one.

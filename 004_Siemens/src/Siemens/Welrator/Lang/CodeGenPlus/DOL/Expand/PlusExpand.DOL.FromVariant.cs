@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // The destination access is expanded at the end of the block, not at insertPos, with
             // protection enabled and no bound checks or copy.
             var actualAccessInfo = new ActualAccessInfo() { Operand = destIdent as IOperand };
-            var destPointer = (INativeIdent)ExpandAccess(actualAccessInfo, InsertPos.End, needsRClibraryBoundCheck: false, needCyclicalBoundCheck: false, needsUdtCopy: false, needDbProtection: true);
+            var destPointer = (INativeIdent)ExpandAccess(actualAccessInfo, InsertPos.End, false, true);
             var srcMember = (srcIdent as IInterfaceAccess)?.GetMember();
             // The source may be an interface access or a storage; a source that is neither leaves
             // srcMember null and the next line throws.
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // checks.
             var endLabel = this.NewLabel();
 
-            var destPointerForSrc = ExpandAccess(new ActualAccessInfo { Operand = srcIdent as IOperand }, InsertPos.End, needsRClibraryBoundCheck: false, needCyclicalBoundCheck: false, needsUdtCopy: false, needDbProtection: true) as INativeIdent;
+            var destPointerForSrc = ExpandAccess(new ActualAccessInfo { Operand = srcIdent as IOperand }, InsertPos.End, false, false) as INativeIdent;
 
             // The result is stored first and loaded back at the end label, so each early exit
             // yields the result that was current when it jumped.
