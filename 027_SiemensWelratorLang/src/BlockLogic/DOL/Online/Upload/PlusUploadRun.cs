@@ -1614,7 +1614,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
             return
                 LoadFeedbackContext.Log(
                                         s_LoadServiceServiceId, messageId, DisplayStrategy.PresentMessageOnly,
-                                        new MessageCellParameters(gotoObject != null? ConsistencyLocationNavigator.GetLocationNavigator(gotoObject): null, objectName),
+                                        new MessageCellParameters(gotoObject != null? ConsistencyLocationNavigator.GetLocationNavigator(gotoObject, NavigationKind.SelectInPnv): null, objectName),
                                         null, parentCell);
         }
 

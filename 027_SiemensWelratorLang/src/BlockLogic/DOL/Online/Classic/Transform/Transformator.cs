@@ -570,13 +570,13 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 		IFolderService commonService = WorkingContext.GetCommonService<IFolderService>();
 		if (typeInfo.IsTypeOf(TechnologicalFeatureData.FullName))
 		{
-			return commonService.GetAppropriateFolder(Target, Target.Context.Meta.GetObjectType(typeof(TechnologicalFeatureData).FullName), createFolderIfNotExist: true);
+			return commonService.GetAppropriateFolder(Target, Target.Context.Meta.GetObjectType(typeof(TechnologicalFeatureData).FullName), true);
 		}
 		// Code blocks and data blocks both go to the folder chosen for online code blocks; it is
 		// created if missing. Other types get no parent.
 		if (typeInfo.IsTypeOf(CodeBlockData.FullName) || typeInfo.IsTypeOf(DataBlockData.FullName))
 		{
-			return commonService.GetAppropriateFolder(Target, Target.Context.Meta.GetObjectType(typeof(OnlineCodeBlockData).FullName), createFolderIfNotExist: true);
+			return commonService.GetAppropriateFolder(Target, Target.Context.Meta.GetObjectType(typeof(OnlineCodeBlockData).FullName), true);
 		}
 		return null;
 	}

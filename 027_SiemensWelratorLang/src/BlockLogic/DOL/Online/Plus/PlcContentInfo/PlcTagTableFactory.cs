@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 
       plcTagTable.Name = tagTable.GetAttributeSet<ICoreAttributes>().Name;
 
-      plcTagTable.LastLoadRelevantModified = splTagService.GetLoadRelevantModifiedTime(tagTable);
+      plcTagTable.LastLoadRelevantModified = splTagService.GetLoadRelevantModifiedTime(tagTable, SimaticAddressRange.None);
 
       // Only tags with a data type are kept below; the others are dropped without error.
       var blTags = splTagService.GetTags(tagTable, true, true, false);

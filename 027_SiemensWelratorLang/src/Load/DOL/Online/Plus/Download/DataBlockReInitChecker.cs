@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download
                     continue;
                 }
 
-                IGeneralBlockSourceData generalBlockSourceData = offlineObj.GetAttributeSet(typeof(IGeneralBlockSourceData), bInherited: false) as IGeneralBlockSourceData;
+                IGeneralBlockSourceData generalBlockSourceData = offlineObj.GetAttributeSet(typeof(IGeneralBlockSourceData)) as IGeneralBlockSourceData;
 
                 if (generalBlockSourceData == null || generalBlockSourceData.BlockType != BlockType.DataBlock)
                 {

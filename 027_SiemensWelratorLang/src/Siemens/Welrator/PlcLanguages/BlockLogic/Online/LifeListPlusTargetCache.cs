@@ -272,7 +272,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       if (this.Connect(NeededProtectionLevel.Level_1, false) != ConnectResult.Success)
         return (ICoreObject) null;
       OmspBlock newOmspBlock = (OmspBlock) null;
-      if (this.OMSPlusFactory.ReadBlock(this.GetBlockRid(type, number), ref newOmspBlock))
+      if (this.OMSPlusFactory.ReadBlock(this.GetBlockRid(type, number), ref newOmspBlock, OamBlockReadFlags.None))
       {
         bool coreInstanceCreated;
         coreObject1 = this.UpdateDictionary(key, newOmspBlock, out coreInstanceCreated);
@@ -1107,7 +1107,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         return;
       IGeneralBlockSourceData attributeSet = onlineCoreBlock.GetAttributeSet<IGeneralBlockSourceData>();
       OmspBlock newOmspBlock = (OmspBlock) null;
-      if (this.OMSPlusFactory.ReadBlock(this.GetBlockRid(attributeSet.BlockType.ToBlockClass(), attributeSet.Number), ref newOmspBlock))
+      if (this.OMSPlusFactory.ReadBlock(this.GetBlockRid(attributeSet.BlockType.ToBlockClass(), attributeSet.Number), ref newOmspBlock, OamBlockReadFlags.None))
       {
         IOnlinePlusBlockInternal plusBlockInternal = IecplUtilitiesFacade.Instance.GetBusinessLogicBlock(onlineCoreBlock) as IOnlinePlusBlockInternal;
         if (!onlineCoreBlock.IsDeleting && !onlineCoreBlock.IsDeleted)

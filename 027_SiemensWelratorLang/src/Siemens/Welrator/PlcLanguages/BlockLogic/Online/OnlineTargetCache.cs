@@ -423,7 +423,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
                 // mayCreate lets the service create the online object on demand; LazyInvalidation
                 // defers its invalidation, which is why the Unknown state is checked next.
-                var onlineCoreBlock = SplOnlineService.GetOnlineObject(offlineCoreBlock, mayCreate: true,
+                var onlineCoreBlock = SplOnlineService.GetOnlineObject(offlineCoreBlock, true,
                     mode: OnlineCreateMode.LazyInvalidation);
 
                 if (onlineCoreBlock != null)

@@ -517,7 +517,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
         private ConnectResult ConnectCriticalPath(NeededProtectionLevel protectionLevel, bool showDialog)
         {
-            var targetInfoCache = (BlockLogic.ITargetInfoCache)IWorkingContext.DlcManager.Load("Siemens.Simatic.PlcLanguages.BlockLogic.TargetInfoCache", throwIfPlugInNotFound: false);
+            var targetInfoCache = (BlockLogic.ITargetInfoCache)IWorkingContext.DlcManager.Load("Siemens.Simatic.PlcLanguages.BlockLogic.TargetInfoCache", false);
             if (targetInfoCache == null)
             {
                 throw new BlockLogicException("Couldn't load target info cache instance");

@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
                 FeedBackMessage(downloadBlocks, "S7BlockSuccessfulLoaded");
                 AuditLogger loggerMdd = new AuditLogger(m_WorkingContext);
-                loggerMdd.LogDownloadObjects(this.LoadContext, downloadBlocks);
+                loggerMdd.LogDownloadObjects(this.LoadContext, downloadBlocks, null);
             }
             finally
             {

@@ -590,7 +590,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
 	    protected override void AddAdditionalDownloadItems()
 	    {
 	        var description = LoadContextData;
-            var rid = RidService.GetEsInfoRid();
+            var rid = RidService.GetEsInfoRid(Siemens.Welrator.PlcLanguages.Online.RidService.EsSourceInfoShape.Default);
             // The source-info item is forced to Overwrite with an error compare state so it is
             // written on every download; it is only added when no item for that RID exists yet.
             if (!description.ChangeItem(rid, PlusDownloadAction.Overwrite, PlusDownloadCompareState.Error,

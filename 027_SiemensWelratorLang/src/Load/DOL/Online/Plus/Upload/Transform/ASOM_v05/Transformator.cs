@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v05
             // Keys are tried in enumeration order, and the first class or exact id match wins.
             foreach (uint item in m_TransformationObjects.Keys)
             {
-                if (!splAsObject.IsClass(item_ObjectId: item))
+                if (!splAsObject.IsClass(item))
                 {
                     if (splAsObject.RID.RID != item)
                         continue;

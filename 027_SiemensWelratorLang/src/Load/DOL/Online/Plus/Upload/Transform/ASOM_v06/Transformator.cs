@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v06
             foreach (uint item in m_TransformationObjects.Keys)
             {
                 // A match can come from class membership or from an exact id match.
-                if (!splAsObject.IsClass(item_ObjectId: item))
+                if (!splAsObject.IsClass(item))
                 {
                     if (splAsObject.RID.RID != item)
                         continue;

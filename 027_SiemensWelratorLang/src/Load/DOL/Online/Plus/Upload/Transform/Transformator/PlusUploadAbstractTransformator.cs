@@ -374,9 +374,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                 global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInstructionImplementationDetails implementationDetails = instructionIdent.GetInstructionUsageForLocation(location.NetId, location.UId)?.InstructionImplementation.GetImplementationDetails();
                 if (implementationDetails != null && implementationDetails.Implementation == global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TypeOfInstructionImplementation.OriginSystemLibrarian || implementationDetails != null && implementationDetails.Implementation == global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TypeOfInstructionImplementation.LinkedExternalLibrary)
                 {
-                    Siemens.Welrator.PlcLanguages.BlockLogic.VELVOTROLibraryElement ple = libraryService.FindPlcLibraryElement("VGUID:" + instructionIdent.VersionId.ToString(), target);
+                    Siemens.Welrator.PlcLanguages.BlockLogic.VELVOTROLibraryElement ple = libraryService.FindPlcLibraryElement("VGUID:" + instructionIdent.VersionId.ToString(), target, LibraryElementNamespace.System);
                     if (ple != null)
-                        libraryService.CopyPlcLibraryObjectToProject(ple, target);
+                        libraryService.CopyPlcLibraryObjectToProject(ple, target, false);
                 }
             }
         }
@@ -859,7 +859,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                 // The library is only searched when a type object id exists, but the lookup itself
                 // uses the version id.
                 if (!string.IsNullOrEmpty(typeObjectId))
-                    uploadedBlock = velvoTroLibraryService.FindAndCopyLibraryType("VGUID:" + versionId, esObject.GetTarget(), version: undertakeVersion);
+                    uploadedBlock = velvoTroLibraryService.FindAndCopyLibraryType("VGUID:" + versionId, esObject.GetTarget(), LibraryElementNamespace.Types, undertakeVersion);
                 if (uploadedBlock != null)
                 {
                     Siemens.Automation.ObjectFrame.ICoreObject proxyObject = (Siemens.Automation.ObjectFrame.ICoreObject)null;
@@ -890,7 +890,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                             {
                                 if (linkedObject != null && ((Siemens.Welrator.PlcLanguages.PLInternal.VELVOTROLibraryServiceInternal)velvoTroLibraryService).MatchesImportInformation(linkedObject, (int)attributeSet.Type, attributeSet.OfNumber, "PlusCode", esObject.GetTarget()))
                                 {
-                                    uploadedBlock = velvoTroLibraryService.CopyLibraryPartToProject(linkedObject, proxyObject, esObject.GetTarget());
+                                    uploadedBlock = velvoTroLibraryService.CopyLibraryPartToProject(linkedObject, proxyObject, esObject.GetTarget(), undertakeVersion);
                                     break;
                                 }
                             }
