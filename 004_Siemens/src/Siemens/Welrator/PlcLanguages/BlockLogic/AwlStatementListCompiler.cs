@@ -82,7 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             catch (PlusSequenceException)
             {
-                CompileUnit.LogMessage("FeedbackBlocklogic", "BL_COMPILE_FAILED");
+                CompileUnit.LogMessage("FeedbackBlocklogic", "BL_COMPILE_FAILED", default(DisplayStrategy), 0);
                 return false;
             }
         }
@@ -99,7 +99,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (!compileSt)
             {
-                ((ICompileUnit)CompileUnit).LogMessage("FeedbackBlocklogic", "BL_COMPILE_FAILED");
+                ((ICompileUnit)CompileUnit).LogMessage("FeedbackBlocklogic", "BL_COMPILE_FAILED", default(DisplayStrategy), 0);
             }
 
             return compileSt;

@@ -223,7 +223,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // reported failure.
       PlusStatement[] blockEndCode = GetBlockExitCode(codeblockStatements);
 
-      FireCommand("IECPL.BlockLogic.CodeBlock.SourceCompiled", codeblockStatements);
+      FireCommand("IECPL.BlockLogic.CodeBlock.SourceCompiled", codeblockStatements, true, false, true, true);
 
       var expander = new Lang.CodeGenPlus.DOL.Expand.PlusExpand(CodeBlock, IdentManager, null, AddNumberChangeBlockingIdent);
       bool expandIsOk = expander.ExpandStatements(codeblockStatements);

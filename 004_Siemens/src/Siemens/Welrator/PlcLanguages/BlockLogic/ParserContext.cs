@@ -463,7 +463,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (typeName?.StartsWith("_.") == true)
                 return LookupBlockService(typeName.Substring(2));
-            if (typeName.IsQuoted(true))
+            if (typeName.IsQuoted())
                 return LookupBlockService(typeNameToSearch) ?? LookupLibService(typeNameToSearch, typeName);
 
             return LookupLibService(typeNameToSearch, typeName) ?? LookupBlockService(typeNameToSearch);
@@ -930,7 +930,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // An element name that stays quoted after its outer quotes are removed was
                 // double-quoted; one quote level is dropped.
                 var unquoted = elementType.RemoveQuotes(true);
-                if (unquoted.IsQuoted(true))
+                if (unquoted.IsQuoted())
                     elementType = unquoted;
 
                 builder.Append(elementType);

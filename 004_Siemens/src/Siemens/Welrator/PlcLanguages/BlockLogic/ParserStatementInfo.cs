@@ -1971,7 +1971,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             foreach (var key in keys)
             {
                templateTypes[key] = SplTypes.GetCompatibilityWrapperFactory()
-                  .CreateType(TypeClass.S7_UNDEFINED);
+                  .CreateType(TypeClass.S7_UNDEFINED, 0u, string.Empty);
             }
 
             this.CallInfo.TemplateType = templateTypes;

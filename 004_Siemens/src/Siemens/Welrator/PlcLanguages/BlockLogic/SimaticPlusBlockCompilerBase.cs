@@ -1468,7 +1468,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // A nonzero ident id means GetBlockName is used, which is the case that needs the name
             // in the table.
-            return CodeBlock.IdentManager.FindIdentByName("GetBlockName", OperandScope.LibraryGlobals) != 0;
+            return CodeBlock.IdentManager.FindIdentByName("GetBlockName", OperandScope.LibraryGlobals, IdentSearchMode.None) != 0;
         }
 
         protected uint GetLanguageLevel()

@@ -58,7 +58,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 			// A missing type becomes an OTUndefined type, so Type never returns null.
 			if (m_Type == null)
 			{
-				m_Type = Siemens.Welrator.Lang.API.TypeSystem.SplTypes.GetCompatibilityWrapperFactory().CreateType(Types.TypeClass.OTUndefined);
+				m_Type = Siemens.Welrator.Lang.API.TypeSystem.SplTypes.GetCompatibilityWrapperFactory().CreateType(Types.TypeClass.OTUndefined, 0u, string.Empty);
 			}
 		}
 

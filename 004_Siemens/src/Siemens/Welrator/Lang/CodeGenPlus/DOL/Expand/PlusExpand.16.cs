@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 				// The assumed-type pointer is placed 32 past the temp ANY's absolute offset, so it
 				// lands inside the 10-byte ANY after its 4-byte header word; the header MOVE at
 				// the ANY's start and this pointer must not overlap.
-				IIdent assumedTypePointer = NewTempLocalOffset(TypeClass.Pointer, (int) ((ISimaticStorageExtended) ((IIdent) formalPointer)).AbsOffset + 32);
+				IIdent assumedTypePointer = NewTempLocalOffset(TypeClass.Pointer, (int) ((ISimaticStorageExtended) ((IIdent) formalPointer)).AbsOffset + 32, false);
 				// When no array/reference expansion produced a pointer, one is built from the
 				// block pointer plus the actual's offset.
 				if (parameterPointer == null)

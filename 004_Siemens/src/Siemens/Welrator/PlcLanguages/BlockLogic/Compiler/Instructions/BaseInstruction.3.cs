@@ -239,7 +239,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         protected IReference GenerateNADDR_DIRECT_GRANT(IList<IInstructionCompilerStatement> instructionCompilerStatementList, int length, IReference pointsToIdent = null)
         {
             var referenceWithInteger = ActualValues[0];
-            var Ptr = GetTempNativePointerRef(referenceWithInteger.UId);
+            var Ptr = GetTempNativePointerRef(referenceWithInteger.UId, OperandScope.Temporary, -1);
 
             if (pointsToIdent == null)
             {

@@ -406,7 +406,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                     // A failed accessibility check logs its error and clears result. A passing
                     // check that still returns a help id logs that as a message and leaves result
                     // true.
-                    if (this.SyntaxCheck != null && this.SyntaxCheck.CheckAccessibility(operand, operandCrossRefAccessKind, operandRef.UId, null, GetSplType(0, TypeClass.Unknown), GateCheckExceptionRule.None, "", methodeOwnerType, member, out errorInfo) == false)
+                    if (this.SyntaxCheck != null && this.SyntaxCheck.CheckAccessibility(operand, operandCrossRefAccessKind, operandRef.UId, null, GetSplType(0, TypeClass.Unknown, ""), GateCheckExceptionRule.None, "", methodeOwnerType, member, out errorInfo) == false)
                     {
                         this.LogError(errorInfo, errorObject);
                         result = false;
