@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				return (MakeState)1;
 			}
-			bool flag = udt.BuildInfo.ValidateOnCompile(new IecplFeedbackContext(makeContext.Log), throwException: false);
+			bool flag = udt.BuildInfo.ValidateOnCompile(new IecplFeedbackContext(makeContext.Log));
 			if (!flag)
 			{
 				return (MakeState)15;

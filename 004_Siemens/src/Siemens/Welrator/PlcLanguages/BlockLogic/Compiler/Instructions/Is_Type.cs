@@ -77,7 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 // The true flag marks the type as the instruction's second input, matching the
                 // IS_TYPE parameter layout.
-                GenerateCheckTypeIndexForUDT(instructionCompilerStatementList, calleeListIndexRetriever, variantIdent, rid, inPara2OfInstruction: true, typeIdent.UId);
+                GenerateCheckTypeIndexForUDT(instructionCompilerStatementList, calleeListIndexRetriever, variantIdent, rid, true, typeIdent.UId);
             }
             else
             {     //- RIDs of type are relocatable if type itself or a type it references is relocatable.

@@ -77,7 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 // The false flag marks the type as not being the instruction's second input,
                 // unlike IS_TYPE.
-                GenerateCheckTypeIndexForUDT(instructionCompilerStatementList, calleeListIndexRetriever, variantIdent, rid, inPara2OfInstruction: false, typeIdent.UId);
+                GenerateCheckTypeIndexForUDT(instructionCompilerStatementList, calleeListIndexRetriever, variantIdent, rid, false, typeIdent.UId);
             }
             else
             {    //- RIDs of type are relocatable if type itself or a type it references is relocatable.

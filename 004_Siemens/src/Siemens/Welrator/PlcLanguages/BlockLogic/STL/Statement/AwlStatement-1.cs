@@ -291,7 +291,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 				return true;
 			}
 			Section sectionFromIdent = IdentInfo.GetSectionFromIdent(interfaceAccess, IsPlusPlc(), new ISplSwType[0], false);
-			if (!SyntaxCheck.CheckAccessSectionAndParamTypeIsAllowed(UId, TypeClass.Instruction, CheckTypeExceptionRule.NO_EXCEPTION, GateCheckExceptionRule.NO_EXCEPTION, IsPlusPlc(), isConstant: false, interfaceAccess, sectionFromIdent, interfaceAccess.Type.TypeClass, interfaceAccess.Type.TypeClass == TypeClass.Alarm_Base_Type, PinDirection, PinDirection.ToString(), m_Operation.ToString(), new List<DataTypeConditions>(), out var errorInfo))
+			if (!SyntaxCheck.CheckAccessSectionAndParamTypeIsAllowed(UId, TypeClass.Instruction, CheckTypeExceptionRule.NO_EXCEPTION, GateCheckExceptionRule.NO_EXCEPTION, IsPlusPlc(), false, interfaceAccess, sectionFromIdent, interfaceAccess.Type.TypeClass, interfaceAccess.Type.TypeClass == TypeClass.Alarm_Base_Type, PinDirection, PinDirection.ToString(), m_Operation.ToString(), new List<DataTypeConditions>(), out var errorInfo))
 			{
 				LogError(errorInfo, errorObject);
 				return false;
