@@ -479,7 +479,7 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 			}
 			else
 			{
-				ofTypeElement = ((VELVOTROLibraryService)serv).FindPlcLibraryElement(dataBlockData.OfType, dataBlockData.OfNumber, uploadedCoreDataBlock.GetTarget());
+				ofTypeElement = ((VELVOTROLibraryService)serv).FindPlcLibraryElement(dataBlockData.OfType.ToBlockClass(), dataBlockData.OfNumber, uploadedCoreDataBlock.GetTarget());
 				if (ofTypeElement == null)
 				{
 					return null;

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
 
       var plcTagTable = new PlcTagTable { TagTablesContainer = parentContainer };
 
-      var splTagService = (ISplTagService)tagTable.GetWorkingContext().DlcManager.Load<ISplTagService>();
+      var splTagService = (ISplTagService)tagTable.GetWorkingContext().DlcManager.Load("Siemens.Simatic.PlcLanguages.SplTagService");
 
       plcTagTable.IsDefault = splTagService.IsDefaultTagTable(tagTable);
 
