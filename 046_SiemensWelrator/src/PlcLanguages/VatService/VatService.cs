@@ -279,6 +279,16 @@ namespace Siemens.Welrator.PlcLanguages.VatService
       get { return m_UndoState ?? (m_UndoState = new UndoState(GetCommonService<IUndoManager>())); }
     }
 
+    private Businesslogic.VarTableLoader m_VarTableLoader;
+
+    /// <summary>
+    /// Loads tables from their storage.
+    /// </summary>
+    public Businesslogic.VarTableLoader VarTableLoader
+    {
+      get { return m_VarTableLoader ?? (m_VarTableLoader = new Businesslogic.VarTableLoader(this)); }
+    }
+
     public IValueFormatProviderAccess FormatProviderAccess
     {
       get { return m_FormatProviderAccess ?? (m_FormatProviderAccess = ValueFormatProviderAccess.Create(DlcManager)); }

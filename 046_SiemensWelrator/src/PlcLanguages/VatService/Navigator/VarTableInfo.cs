@@ -51,8 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
     {
       get
       {
-        // A new array is built on each access. The cast to IVarLineInfo relies on the factory
-        // returning VarLineInfo objects.
+        // A new array is built on each access.
         var result = Lines.ToArray();
         return result;
       }

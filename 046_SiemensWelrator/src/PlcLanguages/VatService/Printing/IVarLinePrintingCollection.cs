@@ -6,5 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
     public interface IVarLinePrintingCollection
     {
         int Count { get; }
+
+        int IndexOf(object value);
     }
 }

@@ -4,7 +4,7 @@ using Siemens.Automation.DomainObject;
 namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Acf.Devices.Vat
 {
     /// <summary>A watch or force table of a controller as a domain object.</summary>
-    public interface IVarTableInfo
+    public interface IVarTableInfo : IDomainObject
     {
         DomainEntityId EntityId { get; }
 
