@@ -29,5 +29,11 @@ namespace Siemens.Automation.CommonServices.SettingsService
 
         /// <summary>The template of the name.</summary>
         ISettingTemplateInfo GetTemplateInfo(string templateName);
+
+        /// <summary>Removes the setting of the path, or the node of the path with all below it.</summary>
+        void DeleteSettings(string path);
+
+        /// <summary>The node of the path with the nodes below it.</summary>
+        ISettingNode GetAvailableSettingNodes(string nodePath);
     }
 }

@@ -128,6 +128,50 @@ namespace Siemens.Automation.CommonServices.SettingsService
             throw new SettingsServiceException();
         }
 
+        /// <summary>Removes the setting of the path and every setting below it.</summary>
+        public void DeleteSettings(string path)
+        {
+            string prefix = path.TrimEnd('/') + "/";
+            lock (m_Values)
+            {
+                foreach (string key in m_Values.Keys.Where(key => string.Equals(key, path, StringComparison.OrdinalIgnoreCase) || key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)).ToList())
+                {
+                    m_Values.Remove(key);
+                }
+            }
+        }
+
+        /// <summary>The node of the path; its children are the next parts of the paths of the settings below it.</summary>
+        public ISettingNode GetAvailableSettingNodes(string nodePath)
+        {
+            string path = nodePath.TrimEnd('/');
+            List<string> below;
+            lock (m_Values)
+            {
+                below = m_Values.Keys.Where(key => key.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase)).Select(key => key.Substring(path.Length + 1)).ToList();
+            }
+            return new SettingNode(path.Substring(path.LastIndexOf('/') + 1), below);
+        }
+
+        private sealed class SettingNode : ISettingNode
+        {
+            private readonly List<string> m_RelativePaths;
+
+            public SettingNode(string name, List<string> relativePaths)
+            {
+                Name = name;
+                m_RelativePaths = relativePaths;
+            }
+
+            public string Name { get; }
+
+            public IEnumerable<ISettingNode> ChildSettingNodes =>
+                m_RelativePaths.Where(path => path.Contains("/"))
+                    .GroupBy(path => path.Substring(0, path.IndexOf('/')), StringComparer.OrdinalIgnoreCase)
+                    .Select(group => (ISettingNode)new SettingNode(group.Key, group.Select(path => path.Substring(group.Key.Length + 1)).ToList()))
+                    .ToList();
+        }
+
         private sealed class SettingInfo : ISettingInfo
         {
             public SettingInfo(string id)

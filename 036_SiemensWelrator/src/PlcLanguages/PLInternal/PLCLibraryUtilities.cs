@@ -251,7 +251,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// </summary>
         /// <param name="instruction">the instruction</param>
         /// <returns>True if instruction is customer forbidden or a built-in instruction otherwise false</returns>
-        public static bool IsCustomerForbiddenInstruction(ICoreObject instruction)
+        public static bool IsCustomerForbiddenInstruction(this ICoreObject instruction)
         {
             // Only a real IECPLInstructionData object is accepted; null, a TRef or any other type
             // throws ArgumentException.
