@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling;
 
 namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 {
