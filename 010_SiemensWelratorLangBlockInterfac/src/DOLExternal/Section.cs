@@ -235,5 +235,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         StaticRangeCheckOut = 204,
         PublicVN = 205,
         Vn = 206,
+        // The names 009's interface text gives the input, output and return sections.
+        PAI = Input,
+        PAO = Output,
+        SectionReturn = Return,
     }
 }

@@ -176,9 +176,9 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL.Block
          // only for fail-safe blocks.
          switch (member.Section)
          {
-            case Siemens.Welrator.Lang.Model.Idents.Section.PAI:
-            case Siemens.Welrator.Lang.Model.Idents.Section.PAO:
-            case Siemens.Welrator.Lang.Model.Idents.Section.InOut:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAI:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAO:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut:
                return true;
             default:
                return false;
@@ -199,22 +199,22 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL.Block
 
          switch (member.Section)
          {
-            case Siemens.Welrator.Lang.Model.Idents.Section.PAI:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAI:
                displayName = SECTION_BEGIN_IN;
                break;
-            case Siemens.Welrator.Lang.Model.Idents.Section.InOut:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut:
                displayName = SECTION_BEGIN_INOUT;
                break;
-            case Siemens.Welrator.Lang.Model.Idents.Section.PAO:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAO:
                displayName = SECTION_BEGIN_OUT;
                break;
-            case Siemens.Welrator.Lang.Model.Idents.Section.Stat:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Stat:
                displayName = SECTION_BEGIN_STATIC;
                break;
-            case Siemens.Welrator.Lang.Model.Idents.Section.Temp:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Temp:
                displayName = SECTION_BEGIN_TEMP;
                break;
-            case Siemens.Welrator.Lang.Model.Idents.Section.Constant:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Constant:
                displayName = SECTION_BEGIN_CONSTANT;
                break;
          }
