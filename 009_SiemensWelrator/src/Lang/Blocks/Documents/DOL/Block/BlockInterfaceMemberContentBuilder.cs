@@ -225,9 +225,9 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL.Block
       {
          switch (member.Remanence)
          {
-            case Siemens.Welrator.Lang.Model.Idents.ParameterArea.DB_Specific:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.DB_Specific:
                return LEGACY_RETAIN;
-            case Siemens.Welrator.Lang.Model.Idents.ParameterArea.Retain:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.Retain:
                return RETAIN;
          }
 
