@@ -166,5 +166,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ClassicRealm = 154,
         RetainRealm = 155,
         VolatileRealm = 156,
+        // The retain setting kept in the data block (009's interface text writes it as the legacy retain).
+        DB_Specific = Classic,
     }
 }
