@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
-{
-    public class StandardToolTipSupport
-    {
-    }
-}
