@@ -1,4 +1,5 @@
 using Siemens.Automation.DomainModel;
+using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
 
 namespace Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects
@@ -8,5 +9,8 @@ namespace Siemens.Welrator.Lang.NamedValueTypes.DOLInternal.DomainObjects
     {
         /// <summary>Who may use the type outside its unit.</summary>
         UnitElementAccess AccessQualifier { get; }
+
+        /// <summary>The document the type is declared in; null for a type that has none.</summary>
+        SplDocument Document { get; }
     }
 }
