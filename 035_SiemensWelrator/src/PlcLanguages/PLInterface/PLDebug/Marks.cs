@@ -76,6 +76,8 @@ public enum Marks
     OnlineInput = 0x00400000,
     OnlineOutput = 0x00800000,
     PlcOutput = 0x01000000,
+    // As the force table tests an address marked by a start-up that no longer holds (AddressColorMark.ObsoleteStartUp).
+    ObsoleteStartUp = 0x02000000,
     NONE = None,
     NoMark = None,
 }

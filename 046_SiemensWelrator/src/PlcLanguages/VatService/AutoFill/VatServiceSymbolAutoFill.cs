@@ -218,7 +218,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
             // The old ident is removed before the new global access is created and set without
             // parsing.
             targetLine.Address.DeleteIdent();
-            IGlobalAccess operand = ((Businesslogic.IVarTableInternal)targetLine.Table).IdentAccess.CreateGlobalAccess(dataBlockCoreObjectFrom, nextItem, targetLine.Address.XRefLocation);
+            IGlobalAccess operand = ((Businesslogic.IVarTableInternal)targetLine.Table).IdentAccess.CreateGlobalAccess(dataBlockCoreObjectFrom, (IMember)nextItem, targetLine.Address.XRefLocation);
             targetLine.Address.SetIdentWithoutParsing(operand);
 
             return operand;
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AutoFill
             nextItem = VatService.UseStructuredOperands ? GetPreviousItemV2(multiplicator, nextItem) : GetPreviousItemV1(nextItem);
 
             targetLine.Address.DeleteIdent();
-            IGlobalAccess operand = ((Businesslogic.IVarTableInternal)targetLine.Table).IdentAccess.CreateGlobalAccess(dataBlockCoreObjectFrom, nextItem, targetLine.Address.XRefLocation);
+            IGlobalAccess operand = ((Businesslogic.IVarTableInternal)targetLine.Table).IdentAccess.CreateGlobalAccess(dataBlockCoreObjectFrom, (IMember)nextItem, targetLine.Address.XRefLocation);
             targetLine.Address.SetIdentWithoutParsing(operand);
 
             return operand;

@@ -462,6 +462,23 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
     }
 
     /// <summary>
+    /// The table's services (its property container among them) are those of its core object.
+    /// </summary>
+    public object GetService(Type serviceType)
+    {
+      return (CoreObject as IServiceProvider)?.GetService(serviceType);
+    }
+
+    /// <summary>
+    /// Cutting moves the table away from its place, so the delete command's rule holds: a watch
+    /// table may be cut, a force table may not.
+    /// </summary>
+    internal static bool IsCutAllowedOnCoreObject(ICoreObject coreObject)
+    {
+      return Commands.CmdCommonDeleteTable.IsDeleteCommandAllowedOnCoreObject(coreObject);
+    }
+
+    /// <summary>
     /// A table is consistent while none of its operands has a naming, type or version error or is
     /// not found (the error states the table info counts too).
     /// </summary>

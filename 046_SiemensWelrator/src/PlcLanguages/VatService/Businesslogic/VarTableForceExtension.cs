@@ -713,7 +713,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
             // if an address is obsolete you then can set the value in vat
             // VT-SMRD53831
-            if (!addr.IsForced || (addr.MaxForceMark & Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.AddressColorMark.ObsoleteStartUp) > 0
+            if (!addr.IsForced || (addr.MaxForceMark & Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks.ObsoleteStartUp) > 0
                 || ((null != va.ForceValue) && va.ForceValue.IsInJob)) {
                 return true;
             }
@@ -781,7 +781,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
             // VT-SMRD53831
             // VT-SMRD53381 in marked operands I want to have a possible remove command
-            if (addr.IsForced && (addr.MaxForceMark & Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.AddressColorMark.ObsoleteStartUp) > 0
+            if (addr.IsForced && (addr.MaxForceMark & Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.Marks.ObsoleteStartUp) > 0
                 || ((null != va.ForceValue) && va.ForceValue.IsInJob)) {
                 return true;
             }

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.ViewFrameDetour
 {
   using Siemens.Automation.FrameApplication;
+  using ViewManager = Siemens.Automation.FrameApplication.ViewManager;
 
   using System;
 

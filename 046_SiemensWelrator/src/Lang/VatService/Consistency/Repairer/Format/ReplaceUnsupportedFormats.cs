@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer.Format
         private bool PerformCheck(bool andRepair, out string message)
         {
             var result = true;
-            using (var identAccess = ObjectToRepair.CreateIdentAccess(readOnlyMode: false))
+            using (var identAccess = ObjectToRepair.CreateIdentAccess(withEventing: false))
             {
                 var allVarLines = ObjectToRepair.GetVarLineCollectionStorage().GetAllLineStorages();
                 foreach (var line in allVarLines)

@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer.XRef
             // Ident access is opened writable even for a plain check, because the same pass may
             // call UpdateLocation or DeleteLocation when andRepair is set; it is disposed before
             // the storage is flushed.
-            using (var identAccess = ObjectToRepair.CreateIdentAccess(readOnlyMode: false))
+            using (var identAccess = ObjectToRepair.CreateIdentAccess(withEventing: false))
             {
                 var allVarLines = ObjectToRepair.GetVarLineCollectionStorage().GetAllLineStorages();
                 foreach (var line in allVarLines)

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer.XRef
            
             // The message is taken from the root info node with its own text, so it holds the
             // header and the whole hierarchy of findings, not just the last entry.
-            messageToBeLogged = logger.RootInfoObject.GetCompleteMessageHierarchy(includeRootInfoObjectMessage: true);
+            messageToBeLogged = logger.RootInfoObject.GetCompleteMessageHierarchy(onlyPathsWithMessageCodes: false);
 
             if (andRepair)
             {

@@ -101,7 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.Import.Xml
 
 		void ImportIdents(string identData, IVarTableStorage tableStorage)
 		{
-			using (IIdentAccess identAccess = tableStorage.CreateIdentAccess(ignoreAutoDeclarationOption:false))
+			using (IIdentAccess identAccess = tableStorage.CreateIdentAccess(withEventing:false))
 			{
 				// Any returned update info counts as failure, so the whole import aborts instead
 				// of keeping a table with unresolved operands.
