@@ -19,7 +19,7 @@ namespace Siemens.Automation.FrameApplication
         IEnumerable<T> GetFrames<T>();
 
         /// <summary>Opens the view in a frame of the group and returns its view frame.</summary>
-        object Show(string viewId, object payload);
+        IFrame Show(string viewId, object payload);
 
         object Show(string viewId, object payload, IWorkingContext workingContext);
 

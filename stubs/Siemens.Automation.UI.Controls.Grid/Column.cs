@@ -6,7 +6,7 @@ namespace Siemens.Automation.UI.Controls.Grid
     {
         private int m_Width = 100;
 
-        public object Identifier { get; set; }
+        public string Identifier { get; set; }
 
         public ColumnSortOrder SortOrder { get; set; } = ColumnSortOrder.None;
         public bool AutoSize { get; set; }

@@ -25,6 +25,12 @@ namespace Siemens.Automation.UI.Controls
             return Show(text, detailText, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
         }
 
+        /// <summary>The text alone, with an OK button.</summary>
+        public static MessageBoxResult Show(string text)
+        {
+            return Show(text, null, null);
+        }
+
         private static System.Windows.Forms.MessageBoxButtons ToForms(MessageBoxButtons buttons)
         {
             switch (buttons)

@@ -144,7 +144,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
             // checked for null here.
             IIdentManagerContext identManagerContext =
                 new IdentManagerContext("5A17885B-96B9-4BED-89AA-0F1C3A209109", identManagerHost,
-                    IdentManagerContextType.CommandOfDomainService, initializeModelImmediately: true);
+                    IdentManagerContextType.CommandOfDomainService);
             
             return identManagerContext;
         }

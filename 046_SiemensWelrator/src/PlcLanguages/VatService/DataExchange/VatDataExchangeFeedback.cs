@@ -90,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange
 				MultiLanguageString multiLanguageInfoMessage = message;
 				IMessageCell messageCell = m_feedbackContext.LogDirect(
 					messageClass, 4711, 101,
-					multiLanguageInfoMessage);
+					multiLanguageInfoMessage, null, false, null);
 
 				// When LogDirect returns no cell, nothing is flushed and the message is not shown.
 				if (messageCell != null)

@@ -1537,7 +1537,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             if (((VarLine)line).OldData != null)
             {
                 debugAddress = ((VarLine)line).OldData.DebugDataAddress;
-                range = VatValidator.GetOperandRange(((VarLine)line).OldData.DebugDataAddress.Operand);
+                range = VatValidator.GetOperandRange((ISimaticStorage)((VarLine)line).OldData.DebugDataAddress.Operand);
             }
             else
             {

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
     }
         
     /// <summary>
-    /// Resolves the table's core object in the project context from the ObjectId string stored in
+    /// Resolves the table's core object in the project context from the ObjectId bytes stored in
     /// EntityId. ObjectId.Parse and the casts assume that this object exists and serves
     /// IPropertyContainer.
     /// </summary>
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
       ICorePersistence corePersistence = WorkingContextExtensionFacade.Instance.LoadDlc<ICorePersistence>(workingContext, "Siemens.Automation.ObjectFrame.CorePersistence");
       ICoreContext projectCoreContext = corePersistence.ProjectContext;
 
-      string coIdString = varTableInfo.EntityId.GetData();
+      byte[] coIdString = varTableInfo.EntityId.GetData();
       ObjectId projectId = ObjectId.Parse(coIdString);
       
       ICoreObject varTableCo = projectCoreContext.LookupInstance(projectId);

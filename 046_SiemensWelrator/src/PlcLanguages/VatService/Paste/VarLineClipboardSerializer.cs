@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Paste
 
                 //retrieving the comments
                 IDictionary<int, ICoreTextDataAccess> uidCommentMap = VarItemXmlProcessing.ReadXmlComments(
-                    xmlReader, () => VatCommentFactory.CreateCommentAttribute(targetTableStorage.CoreObject.Context, standaloneComment: false));
+                    xmlReader, () => VatCommentFactory.CreateCommentAttribute(targetTableStorage.CoreObject.Context, multiLine: false));
 
                 //assigning the comments to the var line storages
                 foreach (IVarLineStorage varLineStorage in varLineStorages)

@@ -101,7 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
             var command = CreateShowForceValuesCommand();
             // The command runs while the detour for the table's view frame is active. The detour
             // is disposed before the result is read.
-            using (var vfd = new ActiveViewFrameDetourFactory(((IVarTableInternal)m_Table).GetViewFrameFrom()).Create())
+            using (var vfd = new ActiveViewFrameDetourFactory(VatUtilities.GetViewFrameFrom((IVarTableInternal)m_Table)).Create())
             {
                 ((VatService)m_Table.Service).CommandProcessor.Execute(command);
             }

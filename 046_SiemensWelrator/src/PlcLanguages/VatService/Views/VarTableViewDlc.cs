@@ -32,7 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
         private ICommandRouter m_CommandRouter = null;
 
         // command cancel event handler
-        private CommandCancelEventHandler m_CommandProcessorExecuted;
+        private EventHandler<CommandCancelEventArgs> m_CommandProcessorExecuted;
 
         // goonline command
         private ICommand m_GoOnlineCommand;

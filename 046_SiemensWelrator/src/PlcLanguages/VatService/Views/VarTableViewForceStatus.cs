@@ -139,7 +139,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 			}
 			GridActionHandler.InvokeGridAction("UpdateToolbar");
 			IsCurrentlyInitialized = false;
-			return Table.VarLineCollection;
+			// The grid gets the table's lines through a collection view, as the other table views give them.
+			return ((VarLineCollection)Table.VarLineCollection).CreateVarLineCollectionView();
 		}
 
 		public override void InitView(ICoreObject context, string policy, IDomainGridObjectCollectionContext collContext)

@@ -209,7 +209,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.Import
                         {
                             // The view is assumed to be a VarTableViewDomainGridObjectFactory; any
                             // other view type throws an invalid cast.
-                            IFrame viewFrame = ((VarTableViewDomainGridObjectFactory)varTableView).DomainGrid.ViewFrame;
+                            IFrame viewFrame = (IFrame)((VarTableViewDomainGridObjectFactory)varTableView).DomainGrid.ViewFrame;
                             viewFrame.Close();
                         }
                     }

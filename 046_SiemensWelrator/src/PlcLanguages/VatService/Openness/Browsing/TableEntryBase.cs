@@ -97,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Browsing
 			// The id joins the table's core object id and the line's UId with an underscore, e.g.
 			// table id 42 and line UId 7 give "42_7", so it is unique across tables and stable
 			// while rows move.
-			string id = Line.Table.Cast<IBusinessLogicObject>().CoreObject.Id.ToString() +  "_" + Line.UId.ToString();
+			string id = ((IBusinessLogicObject)Line.Table).CoreObject.Id.ToString() +  "_" + Line.UId.ToString();
 
 			writer.WriteString(id);
 			// The parent is returned so the writer can continue with the owning table.
@@ -277,7 +277,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Browsing
 			}
 			if (serviceType == typeof(Automation.Basics.IWorkingContextProvider))
 			{
-				return Line.Table.Cast<IBusinessLogicObject>().CoreObject.GetCoreService(serviceType);
+				return ((IBusinessLogicObject)Line.Table).CoreObject.GetCoreService(serviceType);
 			}
 			if (serviceType == typeof(IPropertyContainer))
             {
