@@ -591,7 +591,7 @@ internal class DependencyCollection : PSCollectionBase
 		// Conflict-only mode applies to blocks whose protection value is at or below KnowHow;
 		// these return inside this branch and never reach the xref loop below.
 		if (DependencyFilter != null && DependencyFilter.ShowOnlyConflicts &&
-			(int)blockForNewItem.GetCoreAttributes().Protection <= (int)PSBlockProtection.KnowHow &&
+			(int)blockForNewItem.GetCoreAttributes().Protection <= (int)ProtectionMode.KnowHow &&
 			!newGridObject.TobeCompiled)
 		{
 			// block is lower or equal to know how protected
@@ -1119,7 +1119,7 @@ internal class DependencyCollection : PSCollectionBase
 					return;
 				}
 				// The explicit cast throws when the block has no general source data.
-				bool isBrivobexBlock = ((IGeneralBlockSourceData)usage.ReferencedBlock.GetAttributeSet<IGeneralBlockSourceData>()).BlockLanguage == BlockLanguageKind.plcBRIVOBEX;
+				bool isBrivobexBlock = ((IGeneralBlockSourceData)usage.ReferencedBlock.GetAttributeSet<IGeneralBlockSourceData>()).BlockLanguage == Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.BRIVOBEX;
 				bool hidden = usage.IsHiddenMember;
 				if (isBrivobexBlock)
 				{ // for BRIVOBEX block set access kind always to none to avoid hidden access kind classification
@@ -1590,7 +1590,7 @@ internal class DependencyCollection : PSCollectionBase
 						else
 						{
 							IGeneralDataBlockSourceData? dataBlockData = treeBlock.CoreIecplObject.GetAttributeSet<IGeneralDataBlockSourceData>(false);
-							if (dataBlockData != null && dataBlockData.Type == DataBlockType.PSE_ARRAY_DB)
+							if (dataBlockData != null && dataBlockData.Type == Siemens.Welrator.Lang.Model.Blocks.DatablockType.ArrayDB)
 							{
 								treeBlock.XRefBlockType = PSConstants.XRefDependencyBlockType.ArrayDB;
 							}

@@ -1204,8 +1204,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 }
             }
 
-            // This is no nested ident ->FirstLevel
-            if (this.Ident == null && this.IsFirstLevel && iecplObj.Blocktype != PLCProgramManager.BC_DAT)
+            // This is no nested ident ->FirstLevel (a user data type has no number, so it gets no address)
+            if (this.Ident == null && this.IsFirstLevel && iecplObj.Blocktype != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.UDT)
             {
                 address = string.Format("{0}{1}", iecplObj.Blocktype, iecplObj.Number);
             }

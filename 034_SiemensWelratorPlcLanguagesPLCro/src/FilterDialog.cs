@@ -173,11 +173,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
                 // Tooltips 
                 MultiLanguageString toolTipNewFilter = new MultiLanguageString("ToolTip.NewFilter", typeof(FrameResource));
-                ToolTipInfo toolTipInfoNewFilter = new ToolTipInfo(toolTipNewFilter, null);
+                ToolTipInfo toolTipInfoNewFilter = new ToolTipInfo(toolTipNewFilter, (string)null);
                 toolTipInfoNewFilter.SetToolTip(this.m_NewFilterButton);
 
                 MultiLanguageString toolTipDeleteFilter = new MultiLanguageString("ToolTip.DeleteFilter", typeof(FrameResource));
-                ToolTipInfo toolTipInfoDeleteFilter = new ToolTipInfo(toolTipDeleteFilter, null);
+                ToolTipInfo toolTipInfoDeleteFilter = new ToolTipInfo(toolTipDeleteFilter, (string)null);
                 toolTipInfoDeleteFilter.SetToolTip(this.m_DeleteFilterButton);
                 #endregion
 

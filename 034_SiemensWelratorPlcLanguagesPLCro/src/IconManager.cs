@@ -506,11 +506,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                      {
                         switch (operandData.SwType.Type)
                         {
-                           case Lang.Types.DOLExternal.TypeSystem.TypeClass.Fb_Type:
+                           case Lang.Model.Idents.OperandType.Multi_FB:
                               iconAttributeId = ProgramStructureView.CellTypes.FB;
                               break;
 
-                           case Lang.Types.DOLExternal.TypeSystem.TypeClass.Fc_Type:
+                           case Lang.Model.Idents.OperandType.Block_FC:
                               iconAttributeId = ProgramStructureView.CellTypes.FC;
                               break;
                         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.FrameApplication;
+using FindReplace = Siemens.Automation.FrameApplication.FindReplace;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Automation.UI.Controls.Grid;
@@ -219,7 +220,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     var operandWidth = (OperandWidth)addressAttributes.Part6;
                     // A tag whose address width reads as Bit but whose type is LWORD is handled as
                     // an eight-byte long-word access, so it spans eight grid rows.
-                    if (operandWidth == OperandWidth.Bit && itemCoreObject.IsLWordType())
+                    if (operandWidth == OperandWidth.Bit && XRefUtilities.IsLWordType(itemCoreObject))
                         operandWidth = OperandWidth.LWord;
 
                     // Slot 0 of the width mask records the start byte and width of this access.

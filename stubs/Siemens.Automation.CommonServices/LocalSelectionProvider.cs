@@ -13,6 +13,19 @@ namespace Siemens.Automation.CommonServices
 
         private object m_WorkedOnObject;
 
+        public LocalSelectionProvider()
+        {
+        }
+
+        /// <summary>A provider whose selection tells by the support which selected objects are read-only.</summary>
+        public LocalSelectionProvider(IReadOnlySelectionSupport readOnlySelectionSupport)
+        {
+            ReadOnlySelectionSupport = readOnlySelectionSupport;
+        }
+
+        /// <summary>Tells which selected objects are read-only; null where the provider was made without one.</summary>
+        public IReadOnlySelectionSupport ReadOnlySelectionSupport { get; }
+
         public event EventHandler SelectionChanging;
 
         public event EventHandler SelectionChanged;

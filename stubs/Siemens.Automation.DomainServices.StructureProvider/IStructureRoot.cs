@@ -7,5 +7,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         bool TryResolveRelativeNamePath(IEnumerable<string> namePath, out IStructureItem item);
         /// <summary>Whether the root's descendants have valid generic addresses.</summary>
         IDescendantsAddressState DescendantsAddressState { get; }
+        /// <summary>The item at the name path below the root; null where none is there.</summary>
+        IStructureItem TryFindStructureItem(string namePathToRoot);
     }
 }

@@ -11,5 +11,35 @@ namespace Siemens.Automation.UI.Controls.PropertyViewControl
         {
             Pages.Add(System.Tuple.Create(description, targets));
         }
+
+        /// <summary>The property container the pages added by <see cref="AddXml(System.Xml.XmlNode)"/> show.</summary>
+        public object PropertyContainer { get; private set; }
+
+        public void InitializePropertyContainer(object propertyContainer)
+        {
+            PropertyContainer = propertyContainer;
+        }
+
+        /// <summary>Adds a page described by the XML over the initialized property container.</summary>
+        public void AddXml(System.Xml.XmlNode description)
+        {
+            AddXml(description, null);
+        }
+
+        public bool AllowTreeViewRunTimeDatabinding { get; set; }
+
+        public bool PropertyViewOutLine { get; set; }
+
+        public object ScrollBarCustomizer { get; set; }
+
+        public bool ShowTree { get; set; }
+
+        public object SplitterMaximumPositionLabel { get; set; }
+
+        public object SplitterMinimumPositionLabel { get; set; }
+
+        public bool ToolTipRequired { get; set; }
+
+        public object TreeSelectedNode { get; set; }
     }
 }

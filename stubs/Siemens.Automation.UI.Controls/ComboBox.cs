@@ -16,6 +16,9 @@ namespace Siemens.Automation.UI.Controls
 
         public bool DisplayContextMenu { get; set; }
 
+        /// <summary>Whether the combo box reacts to the mouse resting over it (the designer sets it off).</summary>
+        public new bool MouseHover { get; set; }
+
         public ImageList ImageList { get; set; }
 
 

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.BasicImplementation {
     /// Base for the cross-reference grid views: it wires find, printing, selection, session restore
     /// and closing on deletion of the target program.
     /// </summary>
-    internal abstract class CrossRefView : DlcBase, IView, IPrintableEditor, IViewSessionState {
+    internal abstract class CrossRefView : DlcBase, IView, IServiceProvider, IPrintableEditor, IViewSessionState {
         /// <summary>
         /// Defines the structure to hold the session information
         /// </summary>

@@ -19,6 +19,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
 using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef.HardwareInfo
 {

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo
 
     private Siemens.Welrator.Lang.Tags.DOLExternal.ITagService GetTagService()
     {
-      Siemens.Automation.Basics.IWorkingContext workingContext = m_Scope.WorkingContext;
+      Siemens.Automation.Basics.IWorkingContext workingContext = ((Siemens.Automation.Basics.IWorkingContextProvider)m_Scope).WorkingContext;
       Siemens.Welrator.Lang.Tags.DOLExternal.ITagServiceFactory tagServiceFactory = workingContext.DlcResolver.Get<Siemens.Welrator.Lang.Tags.DOLExternal.ITagServiceFactory>();
       return tagServiceFactory.CreateTagService(Siemens.Welrator.Lang.Tags.LegacySupport.TargetScope.CreateCoreObjectBasedScope(m_Scope));
     }

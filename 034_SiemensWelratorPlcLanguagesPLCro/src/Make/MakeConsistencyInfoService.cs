@@ -253,9 +253,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
                   if (ReferenceEquals(blockFromList.Block, makeServiceItemBlock.Block))
                   {
                     // The block itself is only reported when its build reason includes something
-                    // besides Time; for example Time alone passes, Time combined with another flag
+                    // besides its time stamps; for example TimeStamps alone passes, TimeStamps combined with another flag
                     // yields Consistency.
-                    if ((blockFromList.BuildReason & ~MakeReason.Time) != MakeReason.None)
+                    if ((blockFromList.BuildReason & ~ConsistencyCheckResult.TimeStamps) != ConsistencyCheckResult.None)
                     {
                       return new MakeConsistencyInfoItem(coreIecplObject, MakeAction.Consistent, MakeReason.Consistency);
                     }

@@ -197,7 +197,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
 
             // The gathering code only ORs flags, so flags from earlier runs stay on the items
             // until they are reset to None here.
-            foreach (var item in m_TargetBlocks)
+            foreach (MakeServiceItem item in m_TargetBlocks)
             {
                 item.Action = MakeAction.None;
             }

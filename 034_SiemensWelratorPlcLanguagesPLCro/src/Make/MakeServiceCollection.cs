@@ -343,7 +343,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
         protected List<MakeServiceItem> GetBlockInterfaceReferences(MakeServiceItem item, IList<MakeServiceItem> parentPath, bool excludeSourceBlocksOfIDB = true)
         {
             List<MakeServiceItem> usedObjects = new List<MakeServiceItem>();
-            var interfaceUsedObjects = InterfaceModelHelper.EnumerateBlocksUsedInBlockInterface(item.Block, expandTemplateBlocks: true, excludeSourceBlocksOfIDB: excludeSourceBlocksOfIDB, excludeDeleted: true);
+            var interfaceUsedObjects = InterfaceModelHelper.EnumerateBlocksUsedInBlockInterface(item.Block, excludeSourceBlocksOfIDB: excludeSourceBlocksOfIDB);
 
             foreach (var blockInterfaceObject in interfaceUsedObjects)
             {

@@ -62,12 +62,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
       IGeneralBlockSourceData generalBlockSourceData = null;
       if (usedObject.Block.IsTypeOf(CodeBlockData.FullName))
       {
-        generalBlockSourceData = (IGeneralBlockSourceData)usedObject.Block.GetAttributeSet(typeof(IGeneralBlockSourceData), throwIfNotAvailable: false);
+        generalBlockSourceData = (IGeneralBlockSourceData)usedObject.Block.GetAttributeSet(typeof(IGeneralBlockSourceData), create: false);
       }
 
       // Code blocks with no language set still get their dependencies walked and linked, but they
       // are pinned at int.MinValue so they sort before every real level.
-      if (generalBlockSourceData != null && generalBlockSourceData.BlockLanguage == BlockLanguage.Notset)
+      if (generalBlockSourceData != null && generalBlockSourceData.BlockLanguage == Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.NotSet)
       {
         if (NeedToProcessDependencies(usedObject))
         {

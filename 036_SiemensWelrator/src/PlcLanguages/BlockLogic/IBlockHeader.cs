@@ -37,5 +37,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         string GetHeaderAuthor(out IMessageCell message);
 
         string Version { get; }
+
+        /// <summary>Validates the header on compile; false where a header attribute is invalid (reported to the feedback).</summary>
+        bool ValidateOnCompile(IFeedbackContext feedback);
     }
 }

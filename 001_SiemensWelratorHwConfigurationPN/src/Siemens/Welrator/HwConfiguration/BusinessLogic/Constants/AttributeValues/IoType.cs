@@ -68,5 +68,7 @@ namespace Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValu
         Invalid = 4194304,
         // Members the PLC languages name that this copy lacked (the next free bits).
         Io = 8388608,
+        // As the cross-reference reads every hardware address of a controller (inputs and outputs).
+        All = InputOutput,
     }
 }

@@ -88,6 +88,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		Int16 = 67,
 		Sym832 = 68,
 		Symbol = 69,
+		// As the cross-reference names the pointer format (P#...).
+		POINTER = P,
 		Auto = 70,
 		HexAndBin = 71,
 		Decimal2 = 72,
