@@ -1428,6 +1428,37 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         /// <summary>
+        /// A callee with no block to follow (missing, a reference to another project, or deleted) is shown by its
+        /// ident: one item without children, with the ident's locations in the calling block; it is marked as a
+        /// reference to another project where its block is one.
+        /// </summary>
+        private bool AddTextualReference(IIdent calleeIdent, ICoreObject programBlock)
+        {
+            List<XRefLocationInfoContainer> calls = GetAllBlockLocations(calleeIdent, ParentTreeItem.CoreIecplObject);
+            if (calls.Count == 0)
+            {
+                return false;
+            }
+
+            bool isTRef = programBlock != null && programBlock.IsTRef;
+            CallTreeItem newItem = new CallTreeItem(CallFactory, WorkingContext, m_CallFilter)
+            {
+                XRefBlockType = isTRef ? PSConstants.XRefCallBlockType.TRef : PSConstants.XRefCallBlockType.Undef,
+                HierarchyLevel = CurrentHierarchyLevel,
+                Key = ObjectId.Null,
+                HasChildren = false,
+                Parent = ParentTreeItem,
+                CoreIecplObject = isTRef ? programBlock : null,
+                Ident = calleeIdent,
+                XRefLocations = calls,
+                XRefLocationInfo = calls[0]
+            };
+            newItem.Details = calls[0].Location;
+
+            return TryAddCallTreeItem(newItem);
+        }
+
+        /// <summary>
         /// Builds "Type, #member" items for accesses to a multi-instance whose type class is MFBT.
         /// Accesses in a fault state, or whose type block cannot be resolved, are ignored.
         /// </summary>

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
     /// interfaces of the assignment view
     /// </summary>
 // ReSharper disable once InconsistentNaming
-    public interface IXRefAssignmentView : IDlc, IView
+    public interface IXRefAssignmentView : IDlc, IView, System.IServiceProvider
     {
         /// <summary>
         /// Provides access to the frame information
@@ -26,7 +26,5 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// Handles the button clicks of the find and replace data container
         /// </summary>
         void On_FindReplaceDataContainer_ButtonClicked(object sender, ButtonClickedEventArgs e);
-
-        object GetService(System.Type serviceType);
     }
 }

@@ -11,6 +11,7 @@ using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo;
 using Grid = Siemens.Automation.UI.Controls.Grid.Grid;
+using CellStyles = Siemens.Automation.UI.Controls.Grid.GridCellStyles;
 using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.PlcLanguages.PLCrossRef
@@ -620,10 +621,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     // Input and output rows go through the I/Q factory, and memory rows through
                     // the memory factory. Any other range has no states applied.
                     if (m_IQMObj.IQMStructure.TargetRange == (int)IQMInterface.Constants.OperandRange.PInput || m_IQMObj.IQMStructure.TargetRange == (int)IQMInterface.Constants.OperandRange.POutput)
-                        IQFactory.SetOperandStates(m_IQMObj, states, (long)IQMInterface.Constants.RealbitState.OpByte);
+                        IQFactory.SetOperandStates(m_IQMObj, states, (int)IQMInterface.Constants.RealbitState.OpByte);
 
                     if (m_IQMObj.IQMStructure.TargetRange == (int)IQMInterface.Constants.OperandRange.PMemory)
-                        MemoryFactory.SetOperandStates(m_IQMObj, states, (long)IQMInterface.Constants.RealbitState.OpByte);
+                        MemoryFactory.SetOperandStates(m_IQMObj, states, (int)IQMInterface.Constants.RealbitState.OpByte);
 
                     break;
                 default:

@@ -26,5 +26,14 @@ namespace Siemens.Automation.Basics.Extensions
                 action(item);
             }
         }
+
+        /// <summary>The same, for a sequence of no declared type (e.g. a hashtable's entries), each item taken as T.</summary>
+        public static void ForEach<T>(this System.Collections.IEnumerable items, Action<T> action)
+        {
+            foreach (T item in items)
+            {
+                action(item);
+            }
+        }
     }
 }

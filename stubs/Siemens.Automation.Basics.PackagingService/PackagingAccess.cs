@@ -15,6 +15,48 @@ namespace Siemens.Automation.Basics.PackagingService
             return new ZipPackage(new ZipArchive(stream, ZipArchiveMode.Read, true));
         }
 
+        /// <summary>
+        /// Opens the package at the path (a relative one is taken under the platform's root, '\\' as the separator): a
+        /// package file, or a folder whose files are the package's; a path that holds neither gives an empty package.
+        /// </summary>
+        public static IPackagingService Open(string path)
+        {
+            string fullPath = path.Replace('\\', Path.DirectorySeparatorChar).TrimEnd(Path.DirectorySeparatorChar);
+            if (!Path.IsPathRooted(fullPath))
+            {
+                fullPath = Path.Combine(PlatformEnvironment.RootDirectory, fullPath);
+            }
+            if (File.Exists(fullPath))
+            {
+                return new ZipPackage(new ZipArchive(File.OpenRead(fullPath), ZipArchiveMode.Read, false));
+            }
+            return new FolderPackage(fullPath);
+        }
+
+        sealed class FolderPackage : IPackagingService
+        {
+            readonly string m_Folder;
+
+            public FolderPackage(string folder)
+            {
+                m_Folder = folder;
+            }
+
+            public string[] GetFiles()
+            {
+                return Directory.Exists(m_Folder) ? Directory.GetFiles(m_Folder).Select(Path.GetFileName).ToArray() : new string[0];
+            }
+
+            public PlatformStream OpenStream(string file)
+            {
+                return new PlatformStream(File.OpenRead(Path.Combine(m_Folder, file)));
+            }
+
+            public void Dispose()
+            {
+            }
+        }
+
         sealed class ZipPackage : IPackagingService
         {
             readonly ZipArchive m_Archive;

@@ -28,7 +28,8 @@ namespace Siemens.Automation.FrameApplication
 
         void RegisterUndoSupport(RegisterUndoSupportParams parameters);
 
+        /// <summary>Registers the undo stack of the id, with the arguments (by name) its undo commands carry.</summary>
         void RegisterUndoSupport(string undoStackId, MultiLanguageString undoContextName, string commandId, System.Collections.IList commandObjects,
-            NameObjectCollection arguments);
+            IDictionary<string, string> arguments);
     }
 }

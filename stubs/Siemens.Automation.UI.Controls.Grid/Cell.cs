@@ -8,5 +8,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         public CellPainter Painter { get; set; }
         public CellEditor Editor { get; set; }
         public GridCellStyles CellStyle { get; set; }
+        /// <summary>How the cell is painted as part of a selection.</summary>
+        public CellSelectionPaintings SelectionPainting { get; set; }
     }
 }

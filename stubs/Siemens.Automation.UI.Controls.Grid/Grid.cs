@@ -95,6 +95,15 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>The rows shown, each with its cells.</summary>
         public Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess Rows => new RowAccess(this);
 
+        /// <summary>Raised once, when the grid's control is created (before it first shows).</summary>
+        public event EventHandler Load;
+
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            Load?.Invoke(this, EventArgs.Empty);
+        }
+
         public event EventHandler VerticallyRebuiltEvent;
 
         public event EventHandler HorizontallyRebuiltEvent;

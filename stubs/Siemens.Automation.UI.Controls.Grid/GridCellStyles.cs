@@ -8,6 +8,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         Combo = 1,
         Editable = 2,
         DropDownList = 4,
-        ShowCellsFocusRectangles = 8
+        ShowCellsFocusRectangles = 8,
+        /// <summary>The plain look of a cell (no special style).</summary>
+        Normal = None
     }
 }

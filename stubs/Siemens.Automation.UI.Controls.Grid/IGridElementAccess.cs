@@ -5,5 +5,8 @@ namespace Siemens.Automation.UI.Controls.Grid
     public interface IGridElementAccess
     {
         IColumnAccess Columns { get; }
+
+        /// <summary>The body's cells, by column identifier and row.</summary>
+        ICellTable Cells { get; }
     }
 }

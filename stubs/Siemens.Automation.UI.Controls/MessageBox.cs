@@ -25,6 +25,12 @@ namespace Siemens.Automation.UI.Controls
             return Show(text, detailText, caption, MessageBoxButtons.OK, MessageBoxIcon.None);
         }
 
+        /// <summary>The text and its detail, with an OK button.</summary>
+        public static MessageBoxResult Show(string text, string detailText)
+        {
+            return Show(text, detailText, null);
+        }
+
         /// <summary>The text alone, with an OK button.</summary>
         public static MessageBoxResult Show(string text)
         {
