@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.FrameApplication.IEditorFrame.
 namespace Siemens.Automation.FrameApplication
 {
-    public interface IEditorFrame
+    public interface IEditorFrame : IFrame
     {
         IViewFrame ActiveViewFrame { get; }
         System.Windows.Forms.Control FrameControl { get; }

@@ -23,6 +23,9 @@ namespace Siemens.Automation.ObjectFrame
             internal set { m_CorePersistence = value; }
         }
 
+        /// <summary>How many objects are loaded at once; the list holds them all, so it only keeps the value.</summary>
+        public int PageSize { get; set; }
+
         public void Add(ICoreObjectCollection collection)
         {
             AddRange(collection);

@@ -13,5 +13,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The persistence the collection and its objects belong to.</summary>
         ICorePersistence CorePersistence { get; }
+
+        /// <summary>How many objects the collection loads at once.</summary>
+        int PageSize { get; set; }
     }
 }

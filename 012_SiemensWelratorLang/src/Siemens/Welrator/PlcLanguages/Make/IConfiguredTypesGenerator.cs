@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.Make
     /// <summary>
     /// Builds binaries for configured types of a program, a data type or a protected type.
     /// </summary>
-    internal interface IConfiguredTypesGenerator
+    public interface IConfiguredTypesGenerator
     {
         /// <summary>
         /// Return true if Configured types can be build otherwise false.

@@ -37,6 +37,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesF
             /// <summary>The persistence the listed objects belong to (that of the first; null while empty).</summary>
             public ICorePersistence CorePersistence => Count > 0 ? this[0].Persistence : null;
 
+            /// <summary>How many objects are loaded at once; the list holds them all, so it only keeps the value.</summary>
+            public int PageSize { get; set; }
+
             public void Dispose()
             {
             }
