@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.Generator
         {
             // Only SPL blocks of a plus PLC are handled. The interface is regenerated only when
             // the build info is out of date or the Interface make level is set.
-            if (m_MakeContext.CurrentMakeItem is IPlusCodeBlock plusCodeBlock && plusCodeBlock.Language == LanguageAttribute.SPL)
+            if (m_MakeContext.CurrentMakeItem is IPlusCodeBlock plusCodeBlock && plusCodeBlock.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.SPL)
             {
                 if (!plusCodeBlock.BuildInfo.IsUpToDate || plusCodeBlock.CoreObject.HasMakeLevel(MakeLevel.Interface))
                 {

@@ -7,5 +7,8 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget
 	public interface ISwTarget
 	{
 		string Name { get; }
+
+		/// <summary>The target's id (the key of its make model and of its changes).</summary>
+		ISwTargetId Id { get; }
 	}
 }
