@@ -503,7 +503,6 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeObjectCompar
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.Handlers { }
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.TypeConverter { }
 namespace Siemens.Welrator.Safety.Common.IO.Tasks { }
-namespace Siemens.Welrator.Safety.Common.Identifier { }
 namespace Siemens.Welrator.Safety.Common.ImportExport { }
 namespace Siemens.Welrator.Safety.Common.Interfaces.IOCapabilities { }
 namespace Siemens.Welrator.Safety.Common.Log { }

@@ -20,4 +20,27 @@ public enum GlobalContextDirectionType
     /// Signals, that this access is done under the init signal
     /// </summary>
     StaticInitOnlyState,
+
+    /// <summary>
+    /// The directions the coded compiler's global-data trees name (callers give no values: implicit ones).
+    /// </summary>
+    None,
+    CallIcorr,
+    CallOcorr,
+    CallOcorrWrite,
+    DisplayCcorr,
+    DisplayCcorrWrite,
+    GLOBAL,
+    Input,
+    InstanceInit,
+    LogicalSum,
+    MultipleInStateOut,
+    Out,
+    Read,
+    ReadWrite,
+    ReadWriteInitObserve,
+    State,
+    Unknown,
+    Variable,
+    Write,
 }

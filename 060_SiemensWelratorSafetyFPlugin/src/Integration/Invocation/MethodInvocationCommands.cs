@@ -36,7 +36,7 @@ using Siemens.Welrator.Safety.Compiler;
 using Siemens.Welrator.Safety.Compiler.Plus;
 using Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration;
 using Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros;
-using Siemens.Welrator.Safety.Compiler.Plus.Common;
+using Siemens.Welrator.Safety.Compiler.Common;
 using Siemens.Welrator.Safety.Compiler.Plus.CrossReference;
 using Siemens.Welrator.Safety.Compiler.Plus.FailSafeBlockManipulation;
 using Siemens.Welrator.Safety.Compiler.Plus.Formatting;

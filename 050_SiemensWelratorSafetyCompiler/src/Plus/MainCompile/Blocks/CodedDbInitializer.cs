@@ -4,7 +4,7 @@ using System.Linq;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Compiler.Common;
-using Siemens.Welrator.Safety.Compiler.Interface.Trees.Coded;
+using Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;

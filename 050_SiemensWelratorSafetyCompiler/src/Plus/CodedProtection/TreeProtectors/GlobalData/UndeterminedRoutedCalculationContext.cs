@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         /// Before it is determined, this returns direction 0, no parent, no contexts, and Value and
         /// Sum of 0. Sums computed too early therefore leave it out silently.
         /// </summary>
-        public Interface.DataContracts.GlobalContextDirectionType DirectionType => IsDetermined ? m_DeterminedCalculationContext.DirectionType : 0;
+        public global::Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextDirectionType DirectionType => IsDetermined ? m_DeterminedCalculationContext.DirectionType : 0;
         public ICalculationContext Parent => IsDetermined ? m_DeterminedCalculationContext.Parent : null;
         public bool HasParent => IsDetermined && m_DeterminedCalculationContext.HasParent;
         public IEnumerable<ICalculationContext> Contexts => IsDetermined ? m_DeterminedCalculationContext.Contexts : Enumerable.Empty<ICalculationContext>();

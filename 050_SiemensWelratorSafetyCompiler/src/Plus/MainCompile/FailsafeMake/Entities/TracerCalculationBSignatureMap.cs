@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.KnowHow.Objects;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using SelectorTypeEnum = Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum;
+using FOM = Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

@@ -3,7 +3,7 @@ using Siemens.Welrator.Safety.Compiler.Interfaces;
 using Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additionals;
 using Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Factories;
 using Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages;
-using Siemens.Welrator.Safety.Compiler.Plus.Common;
+using Siemens.Welrator.Safety.Compiler.Common;
 using Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.Compiler.BlockSupply;

@@ -229,4 +229,11 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
         SubValue,
         SubValueCoded
     }
+
+    /// <summary>
+    /// The frame's data blocks; 050's wiring algorithm factory names the type (by a using alias) and no member yet.
+    /// </summary>
+    public enum DataBlock
+    {
+    }
 }
