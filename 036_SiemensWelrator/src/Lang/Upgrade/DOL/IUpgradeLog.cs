@@ -2,5 +2,6 @@ namespace Siemens.Welrator.Lang.Upgrade.DOL
 {
     public interface IUpgradeLog
     {
+        void LogMessage(Severity severity, Siemens.Automation.Basics.MultilingualText message);
     }
 }
