@@ -2,7 +2,9 @@
 // declared empty so that the imports resolve (an empty namespace does not reach a referencing assembly, so
 // also those of other parts and of the framework stand here). A type written into one of them makes its line
 // here unneeded.
+namespace Common.Classic { }
 namespace DRAPI { }
+namespace FlxModule { }
 namespace OpcUa.Itf.Extensions { }
 namespace OpcUa.Itf.Interfaces.Base.Administration { }
 namespace OpcUa.Itf.Interfaces.ListTypes { }
@@ -604,6 +606,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Instructions { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Misc { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.Supplier { }
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Trees.Coded { }
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Trees.Coded.CommunicationElements { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Messages { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.PLLanguages.CompileInterface { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile.PlainCode { }
@@ -801,6 +805,7 @@ namespace Siemens.Welrator.Safety.Interface.CmReport.HierarchyTree { }
 namespace Siemens.Welrator.Safety.Interface.CoTabExchange { }
 namespace Siemens.Welrator.Safety.Interface.CodeGeneration.Checker { }
 namespace Siemens.Welrator.Safety.Interface.Codegen { }
+namespace Siemens.Welrator.Safety.Interface.Commands { }
 namespace Siemens.Welrator.Safety.Interface.Common.Enums { }
 namespace Siemens.Welrator.Safety.Interface.Common.Extension { }
 namespace Siemens.Welrator.Safety.Interface.Common.Extensions { }
@@ -817,6 +822,8 @@ namespace Siemens.Welrator.Safety.Interface.Compiler.Classic.ReleaseCompanion { 
 namespace Siemens.Welrator.Safety.Interface.Compiler.Code { }
 namespace Siemens.Welrator.Safety.Interface.Compiler.CodeElements { }
 namespace Siemens.Welrator.Safety.Interface.Compiler.CodedLogic { }
+namespace Siemens.Welrator.Safety.Interface.Compiler.Common { }
+namespace Siemens.Welrator.Safety.Interface.Compiler.Common.dto { }
 namespace Siemens.Welrator.Safety.Interface.Compiler.Plus.CompileSignature.CompileResult.InstructionTree { }
 namespace Siemens.Welrator.Safety.Interface.CompilerPipe { }
 namespace Siemens.Welrator.Safety.Interface.CompilerUtil { }

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
-using FlxModule = global::Siemens.Welrator.Safety.Compiler.Properties.FlxModule;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

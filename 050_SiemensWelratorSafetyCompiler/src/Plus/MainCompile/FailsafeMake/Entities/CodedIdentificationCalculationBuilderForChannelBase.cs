@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
       return build.BlockEvtalinble
                   .CodeBlock
                   .CodedTree
-                  .GetEvtalinbleFor<Trees.Coded.IBlockEvtalinble>(GetModuleDriverDataMember(build, direction));
+                  .GetEvtalinbleFor<global::Siemens.Welrator.Safety.Interface.Trees.Coded.IBlockEvtalinble>(GetModuleDriverDataMember(build, direction));
     }
 
     /// <summary>

@@ -4,7 +4,6 @@ using Siemens.Welrator.Safety.Compiler.Common;
 using Siemens.Welrator.Safety.Compiler.Interfaces.Common;
 using Siemens.Welrator.Safety.Compiler.Interfaces.GSD;
 using Siemens.Welrator.Safety.Compiler.Interfaces.Entities;
-using Siemens.Welrator.Safety.Compiler.Interfaces.System;
 using Siemens.Welrator.Safety.Compiler.Interfaces;
 using Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Interface;

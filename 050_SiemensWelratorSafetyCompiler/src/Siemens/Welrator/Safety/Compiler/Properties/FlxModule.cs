@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Compiler.Properties
-{
-    public class FlxModule
-    {
-    }
-}
