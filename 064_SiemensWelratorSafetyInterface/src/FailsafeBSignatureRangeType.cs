@@ -16,6 +16,20 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// 14 bit range
         /// </summary>
-        _14BITA = 2
+        _14BITA = 2,
+        /// <summary>
+        /// The ranges the coded compiler's signature descriptors name (callers give no values: implicit ones).
+        /// </summary>
+        Coded,
+        Default,
+        DefinitionScope,
+        EntireBlock,
+        Interval,
+        Normal,
+        Recall,
+        Reduced,
+        SignatureRange,
+        StructuralProof,
+        Undefined
     }
 }

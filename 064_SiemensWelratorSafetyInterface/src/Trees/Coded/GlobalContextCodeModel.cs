@@ -18,10 +18,8 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
 {
   #region InstructionBlock
 
-  internal partial interface IBlockContextGroup : IGlobalContextGroup
-  {
-    IGlobalContextLocalAccessSubRecordBase LastItem { get; }
-  }
+  // IBlockContextGroup is built from IBlockContextGroup.cs, the version its implementer and callers use (a group of
+  // context groups); another version stood here (a context group of elements with a LastItem that nothing reads).
 
   /// <summary>
   /// Besides the call itself, macros can be queued for the section before the call; Lock is meant
@@ -194,7 +192,9 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
   {
     None,
     Ascending,
-    Descending
+    Descending,
+    // Named by the global data transitions' restriction check (implicit value).
+    MustBeGloballyConnected
   }
 
   /// <summary>

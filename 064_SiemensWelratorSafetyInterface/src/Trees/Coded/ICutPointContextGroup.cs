@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Interface.Trees.Coded
 {
-    public interface ICutPointContextGroup
+    /// <summary>
+    /// A global context group at a cut point of the tree (a label or a jump); the cut point transitions handle it.
+    /// </summary>
+    internal interface ICutPointContextGroup : IGlobalContextGroup
     {
     }
 }

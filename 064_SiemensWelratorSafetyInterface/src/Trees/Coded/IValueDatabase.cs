@@ -12,7 +12,10 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Plain,
         CodedLibConstant,
         PreCoded,
-        Coded
+        Coded,
+        // The names the data member init elements use: pre-coded target system code, coded library constant.
+        Targetsystemcode = PreCoded,
+        Codedlibconstant = CodedLibConstant
     }
 
     internal interface IValueDatabase

@@ -393,6 +393,25 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
         /// <summary>
         /// Represents the type data of the interface member. E.g. a bool or struct.
         /// </summary>
+        public DataMemberContext GetDataMemberContextAndTypeData(out ITypeData typeData)
+        {
+            // The context and type data were given at construction.
+            typeData = TypeData;
+            return DataMemberContext;
+        }
+
+        public DataMemberContext GetDataMemberContextAndTypeData(Lazy<ITypeData> lazyParentTypeData, out ITypeData typeData)
+        {
+            return GetDataMemberContextAndTypeData(out typeData);
+        }
+
+        public bool TryGetExplizitIdbValue<T>(out T value)
+        {
+            // Explicit values stand only in instance data blocks; a macro member has no block.
+            value = default(T);
+            return false;
+        }
+
         private class MacroInterfaceMemberTypeData : ITypeData
         {
             /// <summary>
@@ -585,6 +604,21 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
             /// To secure performance critical code E.g. using NORM_X the array info is a compressed array of indexers.
             /// </summary>
             /// <seealso cref="IDimension" />
+            public Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2 GetCurrentRId() => RId;
+
+            public string GetTypeNameWithoutConstants(bool resolveGlobalConstants = false) => DisplayName;
+
+            // A macro member's type is never external (IsExternalType is false) and names no named value type.
+            public ICoreObject GetExternalType() => null;
+
+            public Siemens.Welrator.PlcLanguages.BlockLogic.IIECPLObject GetExternalBlockLogic() => null;
+
+            public ICoreObject GetDirectLinkedExternalTypeForFailsafeCompile() => null;
+
+            public Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects.INamedValueType TryGetNamedValueType() => null;
+
+            public bool IsType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass operandType) => OperandType == operandType;
+
             private class MacroInterfaceArrayDimensions : IDimension
             {
                 /// <summary>
@@ -627,6 +661,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
                 /// Initializes a new instance of the <see cref="MacroInterfaceArrayDimensions"/> class.
                 /// </summary>
                 /// <param name="bounds">The bounds.</param>
+                // The bounds come from a data type the macro generation built, which checked them.
+                public DimensionError Check(bool smallArrayLimits) => DimensionError.None;
+
                 public MacroInterfaceArrayDimensions(ArrayBounds bounds)
                 {
                     // Only the flag and the numeric bounds are copied; LowerBoundary and

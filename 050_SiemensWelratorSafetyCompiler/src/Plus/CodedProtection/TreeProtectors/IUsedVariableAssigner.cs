@@ -29,4 +29,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
         /// <param name="genericInstruction">The generic instruction to examine.</param>
         void AssignUsedVariables(TData blockDetectorData, IGenericInstruction genericInstruction);
     }
+
+    /// <summary>
+    /// The assigner of the basic block detection, over its block detector data.
+    /// </summary>
+    internal interface IUsedVariableAssigner : IUsedVariableAssigner<IBlockDetectorData>
+    {
+    }
 }

@@ -111,6 +111,13 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.FOM.SignatureDes
             return CreateFixedArrayBSignatureDescriptor(fixedType, identifier, arrayQualifier, rangeType, LocalConstantDefinition.CreateDefinition(localConstantName));
         }
 
+        public ISignatureDescriptorBase GetFixedGenericXPArrayElementSigDescriptor(IInterfaceMember dataMember, FailsafeFixedBSignatureType fixedBSignatureType, IArrayQualifier arrayQualifier, string arrayName)
+        {
+            // The XP cover blocks take their array signatures from the driver repository through the user block
+            // determiner; a library block is none of them, and that determiner refuses such members the same way.
+            throw new InvalidOperationException("DataMember is no XP-CoverBlock");
+        }
+
         public ISignatureDescriptorBase GetPropagationDescriptor(string localConstantName)
         {
             // This overload always passes a functional signature of 0, and the callee ignores that

@@ -59,6 +59,18 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
 		public uint DbOffSetOfBSignatureArrayIndex => ArrayReferenceContextGroup.DbOffSetOfBSignatureArrayRecord.CalculateFbOffset();
 
+		public uint ArrayElementCount => (uint)GetArrayLength();
+
+		/// <summary>
+		/// The array is referenced in the called block's context: the call, its evaluable and the array's
+		/// context are that one.
+		/// </summary>
+		public IGlobalFProgramCallContext CalledCallContext => m_CalledBlockContext;
+
+		public IGlobalFProgramCallContext ArrayContext => m_CalledBlockContext;
+
+		public IBlockEvtalinble CallEvtalinble => m_CalledBlockContext.CallEvtalinble;
+
 		public ICalculationContext ArrayBSignature
 		{
 			get

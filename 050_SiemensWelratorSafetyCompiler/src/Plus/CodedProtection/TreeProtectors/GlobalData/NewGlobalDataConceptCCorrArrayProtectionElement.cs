@@ -69,6 +69,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         instance.SetValue(child.DataMember, protectionValueConverter.ConvertValue(child.GetValue(this.m_BlockEvtalinble, (ValueDatabaseType) 3, 0L)), (ValueDatabaseType) 4);
     }
 
+    public long GetValue(IBlockEvtalinble evtalinble, ValueDatabaseType type, long value)
+    {
+      // The array holds no value of its own (SetValueActive is false): Protect sets its children's values.
+      throw new InvalidOperationException("The array's values are set through its children.");
+    }
+
     public bool IsAssociatedWith(ICompileInterfaceMember dataMember)
     {
       return object.Equals((object) this.DataMember, (object) dataMember);

@@ -69,11 +69,23 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 			throw new InvalidOperationException(String.Format("Type {0} not supported.", type));
 		}
 
-		protected abstract long GetCodedForCodedLibConstant(long value);
+		protected virtual long GetCodedForCodedLibConstant(long value)
+		{
+			// An element that holds no value of this kind refuses it like GetValue refuses an unknown type.
+			throw new InvalidOperationException(String.Format("Type {0} not supported.", ValueDatabaseType.Codedlibconstant));
+		}
 
-		protected abstract long GetCodedForPreCodedValue(IBlockEvtalinble evtalinble, long value);
+		protected virtual long GetCodedForPreCodedValue(IBlockEvtalinble evtalinble, long value)
+		{
+			// An element that holds no value of this kind refuses it like GetValue refuses an unknown type.
+			throw new InvalidOperationException(String.Format("Type {0} not supported.", ValueDatabaseType.Targetsystemcode));
+		}
 
-		protected abstract long GetCodedForPlainValue(long value);
+		protected virtual long GetCodedForPlainValue(long value)
+		{
+			// An element that holds no value of this kind refuses it like GetValue refuses an unknown type.
+			throw new InvalidOperationException(String.Format("Type {0} not supported.", ValueDatabaseType.Plain));
+		}
 
 		/// <summary>
 		/// Compares with Equals on the stored member, so the answer follows that member type's
