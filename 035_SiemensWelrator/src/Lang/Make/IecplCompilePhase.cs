@@ -38,5 +38,9 @@ namespace Siemens.Welrator.Lang.Make
         MakeAll = 6,
         MCode = 7,
         Both = 8,
+        // The safety compile filters' phases: plain sources, coded blocks, compile disabled (values follow).
+        Plain,
+        Coded,
+        Disabled,
     }
 }
