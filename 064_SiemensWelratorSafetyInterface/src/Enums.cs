@@ -83,7 +83,9 @@ namespace Siemens.Welrator.Safety.Interface
     {
         None = 0,
         NotPROFIsafe2XP = 1,
-        NotPROFIsafe2LP = 2
+        NotPROFIsafe2LP = 2,
+        // The condition the know-how member infos give when none is read (implicit value).
+        Undefined
     }
 
     /// <summary>

@@ -846,7 +846,28 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
         CON,
         Conditional,
         DCorr,
-        Normal
+        Normal,
+        // Selectors the coded compiler's instruction makers and signature elements name (implicit values).
+        Addition,
+        And,
+        Backward,
+        BrivobexAssign,
+        DCorrect,
+        DL,
+        Default,
+        DestAndSourceWired,
+        E,
+        Forward,
+        InitAnd,
+        InitCListImpl,
+        LeftServedOrEnoWired,
+        NoSelector,
+        NoSelectorNeeded,
+        None,
+        NotInSafeObjectsNotAssigned,
+        NotSpecified,
+        PlainAdd,
+        SourceWired
     }
 
     public enum PlcType

@@ -27,5 +27,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// Global accesses
         /// </summary>
         GlobalAccesses = 0x0008,
+
+        // Reference kinds the plain tree builder names; flags, so each takes the next free bit.
+        Nodes = 0x0010,
+
+        UsedOriginalWithSafetyFix = 0x0020,
     }
 }

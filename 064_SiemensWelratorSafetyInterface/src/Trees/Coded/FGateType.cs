@@ -8,6 +8,8 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     public enum FGateType
     {
         Undef,
+        // The name the protection instruction factory gives the undefined gate type.
+        Undefined = Undef,
         DefinedOverIepl,
         Label,
         ClusterPropagation,

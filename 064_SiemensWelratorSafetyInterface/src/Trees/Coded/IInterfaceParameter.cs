@@ -16,7 +16,9 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Uncoded,
         UncodedToStore,
         CallTemplate,
-        Label
+        Label,
+        // The kind the uncoded interface parameter templates take by default (implicit value).
+        Normal
     }
 
     /// <summary>

@@ -19,6 +19,8 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Label,
         Call,
         Standard,
-        CodedIdentification
+        CodedIdentification,
+        // The value of an evaluable data block, as the interface value factory names it (implicit value).
+        EvtalinbleDataBlock
     }
 }

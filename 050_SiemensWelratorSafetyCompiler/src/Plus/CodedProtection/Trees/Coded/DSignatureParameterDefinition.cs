@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded;
+using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Trees.Coded

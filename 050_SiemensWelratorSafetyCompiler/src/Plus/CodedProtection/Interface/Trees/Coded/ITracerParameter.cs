@@ -1,6 +1,11 @@
+using Siemens.Welrator.Safety.Interface.Trees.Coded;
+
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded
 {
-    public interface ITracerParameter
+    /// <summary>
+    /// An instruction parameter of a tracer (its constant or its expectation).
+    /// </summary>
+    internal interface ITracerParameter : IInstructionParameter
     {
     }
 }
