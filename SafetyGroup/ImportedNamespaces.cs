@@ -248,6 +248,7 @@ namespace Siemens.Welrator.HwConfiguration.Safety { }
 namespace Siemens.Welrator.HwSystemDiagnosis { }
 namespace Siemens.Welrator.Hwcn.BasicTypes { }
 namespace Siemens.Welrator.Hwcn.Basics.Utility.Basics.Extensions { }
+namespace Siemens.Welrator.Hwcn.BusinessLogic { }
 namespace Siemens.Welrator.Hwcn.Cfg.Interface.Model { }
 namespace Siemens.Welrator.Hwcn.DataModel { }
 namespace Siemens.Welrator.Hwcn.DataModel.Contracts { }
@@ -614,6 +615,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile.PlainCode { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Utility { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Utils { }
 namespace Siemens.Welrator.Safety.Compiler.Processes { }
+namespace Siemens.Welrator.Safety.Compiler.Properties { }
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Analyzers { }
 namespace Siemens.Welrator.Safety.Compiler.SourceConversion { }
 namespace Siemens.Welrator.Safety.Compiler.SourceConversion.SourcePostProcessing { }

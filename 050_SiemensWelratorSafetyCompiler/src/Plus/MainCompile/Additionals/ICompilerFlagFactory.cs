@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Additionals
         /// <summary>
         /// Returns the internal flag service for the given CPU, which also exposes Reset.
         /// </summary>
-        ICompilerFlagServiceInternal GetCompilerFlagService(ICpuBase cpu);
+        global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.ICompilerFlagServiceInternal GetCompilerFlagService(ICpuBase cpu);
     }
 
     internal interface ICompilerFlagServiceInternal : ICompilerFlagService

@@ -14,6 +14,27 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
         private List<IFeedbackEntry> m_Result;
         private ISemanticContext m_Context;
 
+        public List<IFeedbackEntry> Check(ISemanticContext context)
+        {
+            if (context.CurrentNode == null) throw new System.ArgumentException("context.CurrentNode must not be null!");
+
+            m_Result = new List<IFeedbackEntry>();
+            m_Context = context;
+
+            // An operand passed by reference to a call twice (the only message of this kind the feedback names).
+            IFNode node = context.CurrentNode;
+            if (node.HasIdent && CheckCallByRefDuplicate(node))
+            {
+                m_Result.Add(FeedbackEntryFactory.CreateFeedbackEntry(
+                    m_Context.Section,
+                    Automation.CommonServices.MessageClass.Error,
+                    FeedbackMessage.ErrUdtParamCallByRefDuplicate,
+                    m_Context.CurrentFBlock,
+                    FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(node)));
+            }
+            return m_Result;
+        }
+
         /// <summary>
         /// Returns true when the node shares its ident with another in/out of the same call, or for
         /// FB calls with another input or output. The first wiring whose call has no call info ends

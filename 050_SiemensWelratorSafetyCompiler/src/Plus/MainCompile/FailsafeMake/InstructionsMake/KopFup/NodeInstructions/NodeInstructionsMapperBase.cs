@@ -92,6 +92,14 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
 			}
 		}
 
+		/// <summary>
+		/// The node's main instruction; MapNode asks for it only where GeneratesMainInstruction holds, and each
+		/// mapper that generates one gives it.
+		/// </summary>
+		protected virtual IMacroInstruction CreateInstructionForNode() {
+			throw new InvalidOperationException(GetType().Name + " generates no main instruction.");
+		}
+
 		protected virtual bool GeneratesMainInstruction {
 			get { return true; }
 		}
