@@ -1,6 +1,12 @@
 namespace Siemens.Welrator.Safety.Interface.Common.Idents
 {
+    /// <summary>
+    /// An ident that accesses a member of a block interface (or of a multi-instance): the block and the member.
+    /// </summary>
     public interface IInterfaceAccessWrapper
     {
+        string DbName { get; }
+
+        string MemberName { get; }
     }
 }

@@ -7,6 +7,8 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Interface;
 using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
 using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
+using Operand = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operand;
+using Operation = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operation;
 using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
 using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
 using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;

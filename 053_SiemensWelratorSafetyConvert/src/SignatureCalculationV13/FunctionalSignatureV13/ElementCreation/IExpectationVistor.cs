@@ -1,5 +1,7 @@
 using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
 using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
+using Operand = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operand;
+using Operation = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operation;
 using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

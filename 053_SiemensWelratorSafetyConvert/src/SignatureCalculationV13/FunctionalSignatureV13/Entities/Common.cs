@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
   {
     readonly IFunctionalSignatureBlFactory m_FunctionalSignatureBlFactory;
     
-    CreationHandler<IIdentWrapper, IIdentDataAccess> m_CreationHandler;
+    Components.CreationHandler<IIdentWrapper, IIdentDataAccess> m_CreationHandler;
 
     /// <summary>
     /// Constructs a new instance
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     void InitDecisionLogic()
     {
       // createLogic MUST be in correct order.
-      m_CreationHandler = new CreationHandler<IIdentWrapper, IIdentDataAccess>(10);
+      m_CreationHandler = new Components.CreationHandler<IIdentWrapper, IIdentDataAccess>(10);
 
       // lib block call
       m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ILibBlockCallWrapper, identWrapper => new LibCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ILibBlockCallWrapper)identWrapper, IsPlain));
@@ -287,7 +287,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
       get { return IdentStates.IS_COUNTING; }
     }
 
-    public IList<IIdentXRefLocation> XRefLocations 
+    public IList<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> XRefLocations 
     {
       get { return null; }
     }
@@ -422,9 +422,21 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
       get { throw new InvalidOperationException("Not supported for base idents."); }
     }
 
-    public IList<IIdentXRefLocation> XRefLocations
+    public IList<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> XRefLocations
     {
       get { return null; }
+    }
+
+    // A library block wrapper names no UDT (HasUdt is false).
+    public bool TryGetUdt(out IUdt udt)
+    {
+      udt = null;
+      return false;
+    }
+
+    public string BlockName
+    {
+      get { return m_Block.BlockName; }
     }
 
     public bool HasSliceAccess 

@@ -1,6 +1,12 @@
 namespace Siemens.Welrator.Safety
 {
+    /// <summary>
+    /// An ident that accesses a member of a global data block: the block and the member.
+    /// </summary>
     public interface IGlobalAccessWrapper
     {
+        string DbName { get; }
+
+        string MemberName { get; }
     }
 }

@@ -2,7 +2,6 @@ using System.Linq;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.Calculators.Factories;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.SignatureParts;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories;
-using BaseFSignaturePartCalculator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.Calculators.BaseFSignaturePartCalculator;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.Calculators
 {

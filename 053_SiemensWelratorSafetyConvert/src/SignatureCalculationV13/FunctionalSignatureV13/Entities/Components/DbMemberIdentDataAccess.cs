@@ -82,6 +82,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             return IdentWrapper.DataBlockBase.Name;
         }
 
+        public override string GetMemberName()
+        {
+            return ((IGlobalAccessWrapper)IdentWrapper).MemberName;
+        }
+
         /// <summary>
         /// Cached after the first call; later changes to the wrapper are not reflected.
         /// </summary>
@@ -316,6 +321,21 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         public InterfaceMemberIdentDataAccess(IFunctionalSignatureBlFactory functionalSignatureBlFactory, IIdentWrapper identWrapper, bool isPlain)
             : base(functionalSignatureBlFactory, identWrapper, isPlain)
         {
+        }
+
+        public override string GetDbName()
+        {
+            // A multi-instance access is named after its instance; any other after the block of the interface.
+            if (IsMultiInstAccess)
+            {
+                return MultiInstanceName;
+            }
+            return ((IInterfaceAccessWrapper)IdentWrapper).DbName;
+        }
+
+        public override string GetMemberName()
+        {
+            return ((IInterfaceAccessWrapper)IdentWrapper).MemberName;
         }
 
         public override IFSignatureValue GetInterfacePosition()
