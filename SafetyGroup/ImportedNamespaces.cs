@@ -51,7 +51,6 @@ namespace Siemens.Automation.CommonServices.CommandProcessor { }
 namespace Siemens.Automation.CommonServices.CommonUtilities { }
 namespace Siemens.Automation.CommonServices.Compare { }
 namespace Siemens.Automation.CommonServices.Compare.CompareServices.Entities { }
-namespace Siemens.Automation.CommonServices.Compare.Core { }
 namespace Siemens.Automation.CommonServices.CoreBrowserControl.Runtimeadapters.GenericBrowser.CoreDataAdapters { }
 namespace Siemens.Automation.CommonServices.Dependency { }
 namespace Siemens.Automation.CommonServices.Diagnostic { }

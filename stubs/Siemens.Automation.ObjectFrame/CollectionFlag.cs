@@ -14,5 +14,8 @@ namespace Siemens.Automation.ObjectFrame
         EnableNotification = 10,
         ObjectBasedQuery = 11,
         Normal = 16,
+        // Named by the safety block queries (flags: the next free bits).
+        Clone = 32,
+        OneTimeCollection = 64,
     }
 }

@@ -37,7 +37,6 @@ using Siemens.Welrator.Lang.SwTarget.DOLExternal;
 using Siemens.Welrator.Safety.Interface.FOM.Deletion;
 using Siemens.Welrator.Lang.Toolbox.SPL.Legacy.DomainModel;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
-using CompareResults = Siemens.Welrator.HwConfiguration.Basics.Utilities.CompareResults;
 
 namespace Siemens.Welrator.Safety.Tia.Compare
 {
