@@ -28,7 +28,14 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties
         /// <summary>
         /// By calling this method a meaningful result will be returned, it's only guaranteed if the result of the method HasProperty is true.
         /// </summary>
-        protected abstract object GetValueCore([ValidatedNotNull]T subject);
+        /// <summary>
+        /// The value of a subject in the domain; a property that defines only its domain (the subject has it or
+        /// not) gives true.
+        /// </summary>
+        protected virtual object GetValueCore([ValidatedNotNull]T subject)
+        {
+            return true;
+        }
 
         /// <summary>
         /// Default constructor, normally null objects are not acceptable

@@ -66,6 +66,13 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
       return value.BlockName == "F_CTRL_D";
     }
 
+    protected override bool TrySetControlRt(IFFunctionBlock value)
+    {
+      if (value == null)
+        throw new ArgumentNullException(nameof (value));
+      return value.BlockName == "F_CTRL_RT";
+    }
+
     protected override bool TrySetSystemInfoDb(Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFSystemInfoDb value)
     {
       if (value == null)

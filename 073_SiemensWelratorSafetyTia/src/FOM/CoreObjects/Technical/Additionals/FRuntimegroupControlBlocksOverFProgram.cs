@@ -60,6 +60,17 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// <summary>
     /// More than one instance DB with the number makes SingleOrDefault throw.
     /// </summary>
+    // The runtime group's RT control instance is linked only through its runtime group extension (see
+    // FRuntimegroupControlBlocksOverRtgExtension); over the program there is none to find or to set.
+    protected override IFInstanceDataBlock TryGetControlRt() => null;
+
+    protected override bool TrySetControlRt(IFInstanceDataBlock value)
+    {
+      if (value == null)
+        throw new ArgumentNullException(nameof (value));
+      return false;
+    }
+
     private IFInstanceDataBlock TryGetControlBlockByNumber(int blockNumber) => this.m_FProgram.GetAllFBlocks().SingleOrDefault<IFBlock>((Func<IFBlock, bool>) (t => t is IFInstanceDataBlock && t.BlockNumber == blockNumber)) as IFInstanceDataBlock;
 
     /// <summary>
