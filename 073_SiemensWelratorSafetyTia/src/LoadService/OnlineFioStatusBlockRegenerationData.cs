@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// the values used to create global fail-safe I/O status blocks.
         /// </summary>
         public static bool IsPotentialGlobalFioStatusBlock(
-            Lang.BlockHandling.DOLExternal.ProgrammingLanguage programmingLanguage,
+            global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage programmingLanguage,
             Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockClass)
         {
             if (programmingLanguage !=

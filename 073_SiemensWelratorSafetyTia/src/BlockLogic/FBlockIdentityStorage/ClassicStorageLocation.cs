@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.FBlockIdentityStorage
     using Interface.FOM.FBlockExtensions;
     using Interface.KnowHow;
     using Interface.Utilities;
-    using Lang.BlockHandling.DOLExternal;
+    using global::Siemens.Welrator.Lang.BlockHandling.DOLExternal;
     using Model;
     using PlcLanguages.BlockLogic;
 

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     using System.Collections.Generic;
     using System.Linq;
 
-    using DOLExternalSection = Lang.BlockInterface.DOLExternal.Section;
+    using DOLExternalSection = global::Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
     using DOLExternal = global::Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 
     internal abstract class InterfaceBase : IInterface, IBlockRootMemberProvider
