@@ -21,6 +21,15 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         public abstract int Cycletime { get; set; }
 
         /// <summary>
+        /// The priority the event's common data hold; -1 for an event without them (as the cycle values give -1).
+        /// </summary>
+        public int Priority
+        {
+            get { return (EventBase as Siemens.Welrator.Lang.Blocks.DOLExternal.IOBEventCommon)?.Priority ?? -1; }
+            set { ((Siemens.Welrator.Lang.Blocks.DOLExternal.IOBEventCommon)EventBase).Priority = (byte)value; }
+        }
+
+        /// <summary>
         /// Set once in the constructor; it may be null, because the constructor does not check it.
         /// </summary>
         protected IOBEventBase EventBase { get; }
