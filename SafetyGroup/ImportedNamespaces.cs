@@ -1241,6 +1241,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Workarounds { }
 namespace Siemens.Welrator.Safety.Tia.FOM.DataHandler.Static { }
 namespace Siemens.Welrator.Safety.Tia.FOM.ExcludableFeatures { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Internal { }
+namespace Siemens.Welrator.Safety.Tia.FOM.Lang { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Q2R { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.SchemaBlocks { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Structural { }
@@ -1253,7 +1254,6 @@ namespace Siemens.Welrator.Safety.Tia.Flx.Forcing { }
 namespace Siemens.Welrator.Safety.Tia.FrameApplication.Dialogs { }
 namespace Siemens.Welrator.Safety.Tia.FrameApplication.Dialogs.General { }
 namespace Siemens.Welrator.Safety.Tia.Internal.Managed { }
-namespace Siemens.Welrator.Safety.Tia.Lang.Types.DOLExternal.TypeSystem { }
 namespace Siemens.Welrator.Safety.Tia.LanguagePlugin.ErrorHandling { }
 namespace Siemens.Welrator.Safety.Tia.LibraryRelease { }
 namespace Siemens.Welrator.Safety.Tia.LoadService.BL.DownloadData { }
@@ -1312,6 +1312,6 @@ namespace Siemens.Welrator.Safety.Versioning.Internal { }
 namespace Siemens.Welrator.Safety.Violations { }
 namespace Siemens.Welrator.SystemDiagnosis.Basics.Decode { }
 namespace Siemens.Welrator.SystemDiagnosis.Basics.OMS { }
+namespace Siemens.Welrator.SystemDiagnosis.Model { }
 namespace Siemens.Welrator.SystemDiagnosis.Sdal.SdalPE { }
-namespace System.ComponentModel.Composition { }
 namespace TIAPlcPortalInternalPrism.Main { }

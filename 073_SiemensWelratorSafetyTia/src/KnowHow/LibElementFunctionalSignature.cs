@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     using System;
     
     using Siemens.Welrator.Safety.Interface.KnowHow;
-    using Lang.Types.DOLExternal.TypeSystem;
+    using global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
     public class LibElementFunctionalSignature : ILibElementFunctionalSignature
     {

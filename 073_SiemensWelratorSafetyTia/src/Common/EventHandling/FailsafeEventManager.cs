@@ -7,7 +7,6 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
     using Siemens.Automation.Basics.Extensions;
     using Siemens.Welrator.Safety.Interface;
     using Siemens.Welrator.Safety.Tia.Common.EventHandling.EventArgs;
-    using ServiceChangedEventHandler = global::Siemens.Welrator.Hmi.Utah.Common.Base.ServiceChangedEventHandler;
 
     /// <summary>
     /// Represents the manager for all subscribed <see cref="IFailsafeEventHandlerPlugin">event handlers</see>

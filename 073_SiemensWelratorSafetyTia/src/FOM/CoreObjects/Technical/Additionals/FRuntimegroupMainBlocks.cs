@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
          {
             // For this block type the instance is taken from the coded block, which must have
             // exactly one instance data block or Single throws.
-            if ( MainSafetyBlock.BlockType == Lang.Types.DOLExternal.TypeSystem.BlockClass.SfbType )
+            if ( MainSafetyBlock.BlockType == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SfbType )
             {
                return MainSafetyBlock.GetFBlockExtension<IFPlainBlock>().CodedBlock.GetFBlock<IFFunctionBlock>().InstanceDataBlocks.Single();
             }

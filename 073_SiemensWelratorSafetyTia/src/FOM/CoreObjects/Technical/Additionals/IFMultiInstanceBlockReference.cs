@@ -1,6 +1,11 @@
+using Siemens.Welrator.Safety.Interface.FOM;
+
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
-    public interface IFMultiInstanceBlockReference
+    /// <summary>
+    /// A block reference through a multi-instance.
+    /// </summary>
+    public interface IFMultiInstanceBlockReference : IFBlockReference
     {
     }
 }
