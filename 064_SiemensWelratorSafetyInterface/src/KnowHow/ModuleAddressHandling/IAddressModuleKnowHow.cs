@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressHandling
         /// <summary>
         /// Finds all tags whose addresses fall within the given range of the module.
         /// </summary>
-        IEnumerable<ITag> FindAllTagsOnModuleRange(IFModule fModule, WelratorAddressRange forRange);
+        IEnumerable<ITag> FindAllTagsOnModuleRange(IFModule fModule, SimaticAddressRange forRange);
 
         /// <summary>
         /// Tells whether the channel at this address is activated in the module info.

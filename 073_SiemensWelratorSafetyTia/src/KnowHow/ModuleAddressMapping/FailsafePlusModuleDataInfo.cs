@@ -83,6 +83,17 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
     /// Pattern for the properties below: read from the attribute set when one is attached,
     /// otherwise from the field. Writes go to both so that the two stay equal.
     /// </summary>
+    // The classic compiler's module data checks (CRC7 over the classic module data, channel structure, the
+    // signature members of the classic driver instance) run on classic module data infos; a plus module's data
+    // have none of these, and the checks are refused, not passed.
+    public FailsafeCRC7State CheckCRC7() => throw new InvalidOperationException("No classic module data: " + nameof(CheckCRC7));
+
+    public uint ComputeCRC7(out bool success) => throw new InvalidOperationException("No classic module data: " + nameof(ComputeCRC7));
+
+    public bool CheckForValidChannelStructure() => throw new InvalidOperationException("No classic module data: " + nameof(CheckForValidChannelStructure));
+
+    public bool AddFSignature(string name) => throw new InvalidOperationException("No classic module data: " + nameof(AddFSignature));
+
     public bool AutomaticNumber
     {
       get

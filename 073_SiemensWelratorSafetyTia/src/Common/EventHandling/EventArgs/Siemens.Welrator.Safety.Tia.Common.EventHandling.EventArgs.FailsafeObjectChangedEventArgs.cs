@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventArgs
     /// Defines an implemetation of the IFailsafeObjectChangedEventArgs interface.
     /// </summary>
     [System.Diagnostics.DebuggerDisplay("{CausingObject.Description}")]
-    public class FailsafeObjectChangedEventArgs : FailsafeChangeEventArgs, IFailsafeObjectChangedEventArgs
+    public class FailsafeObjectChangedEventArgs : FailsafeChangeEventArgs, IFailsafeObjectChangedEventArgs, IFailsafeObjectChangedEventArgsTraceInfo
     {
         /// <summary>
         /// Trace info is kept per client and created on first use, so events never traced allocate
