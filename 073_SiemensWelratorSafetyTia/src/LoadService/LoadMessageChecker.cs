@@ -105,6 +105,22 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         }
 
         /// <summary>
+        /// Takes the F-program password the user entered in the load message and compares it with the one on the
+        /// device; the message is ready for load only when they match.
+        /// </summary>
+        public bool CheckPassword(ILoadMessage loadMessage)
+        {
+            if (!(loadMessage is ILoadMessagePassword passwordMessage) || passwordMessage.Password == null)
+            {
+                return false;
+            }
+            m_SecurePassword = passwordMessage.Password.Password;
+            bool isCorrect = IsPasswordCorrect(this.LoadServiceData.LoadConnection.OnlineTarget);
+            loadMessage.ReadyForLoad = isCorrect ? LoadMessageStatus.Ok : LoadMessageStatus.Error;
+            return isCorrect;
+        }
+
+        /// <summary>
         /// Checks the Messages in dependence of the selection, whether F-Blocks are selected etc.
         /// </summary>
         public bool CheckMessages(ILoadMessage loadMessage)

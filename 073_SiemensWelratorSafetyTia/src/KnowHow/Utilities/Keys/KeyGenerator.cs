@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Xml;
-using IKeyGenerator = global::Siemens.Welrator.Safety.Common.KnowHowProtection.IKeyGenerator;
 
 namespace Siemens.Welrator.Safety.Tia.KnowHow.Utilities.Keys
 {
