@@ -2,6 +2,7 @@
 // declared empty so that the imports resolve (an empty namespace does not reach a referencing assembly, so
 // also those of other parts and of the framework stand here). A type written into one of them makes its line
 // here unneeded.
+namespace Automation.BlockCompilation { }
 namespace Common.Classic { }
 namespace DRAPI { }
 namespace FlxModule { }
@@ -214,7 +215,7 @@ namespace Siemens.Welrator.Fplus.Utilities.SignatureCalculationV13 { }
 namespace Siemens.Welrator.HCP.Common { }
 namespace Siemens.Welrator.HUB { }
 namespace Siemens.Welrator.HW { }
-namespace Siemens.Welrator.HwCn.Basics.DownloadDialog { }
+namespace Siemens.Welrator.HwCn.Basics.DownloadDialog.Download { }
 namespace Siemens.Welrator.HwCn.Basics.Online { }
 namespace Siemens.Welrator.HwCn.Underlayer.Offline { }
 namespace Siemens.Welrator.HwConfiguration.Architecture.Itf.Model { }

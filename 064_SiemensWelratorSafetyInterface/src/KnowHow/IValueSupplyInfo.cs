@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Interface.KnowHow
 {
-    public interface IValueSupplyInfo
+    /// <summary>
+    /// How a propagated control target is supplied with values: its value supply sources.
+    /// </summary>
+    public interface IValueSupplyInfo : ISupplyInfoBase<IValueSupplySource, FailsafeLibraryPlusBlockParamType>
     {
     }
 }

@@ -6,7 +6,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
-  public interface ILoadMessageGenerator
+  internal interface ILoadMessageGenerator
   {
     IFailsafeObjectFactory FailsafeObjectFactory { get; }
 

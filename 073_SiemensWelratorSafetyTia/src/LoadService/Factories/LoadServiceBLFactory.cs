@@ -12,7 +12,6 @@ using Siemens.Welrator.Safety.Interface.DataContracts;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
-using Siemens.Welrator.Safety.Interface.Safety.Server;
 using Siemens.Welrator.Safety.Interface.Security;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.SignatureService;
