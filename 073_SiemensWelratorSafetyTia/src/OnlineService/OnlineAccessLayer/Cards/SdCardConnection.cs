@@ -128,6 +128,25 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Cards
             return ReadOnlineBlocks();
         }
 
+        /// <summary>
+        /// The card's blocks are its ES online tree (as GetBlocksFromEsOnlineTree reads them); a block is found by
+        /// its RID, null where the card holds none of it. The card holds no objects or UDTs besides its blocks.
+        /// </summary>
+        public override IFOnlineBlock GetBlockFromEsOnlineTree(uint rid)
+        {
+            return ReadOnlineBlocks().FirstOrDefault(block => block.Rid == rid);
+        }
+
+        public override IFOnlineObject GetObjectFromEsOnlineTree(uint rid)
+        {
+            throw GetNotSupportedException();
+        }
+
+        public override IFOnlineUdt GetUdtFromEsOnlineTree(uint rid)
+        {
+            throw GetNotSupportedException();
+        }
+
         public override IEnumerable<IFOnlineBlock> GetBlock(BlockClass blockType, int blockNumber, AttributesFilter attributesFilter)
         {
             return null;
