@@ -1268,6 +1268,7 @@ namespace Siemens.Welrator.Safety.Tia.OfflineApi { }
 namespace Siemens.Welrator.Safety.Tia.Online.DeviceStatus { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.BlockLogic { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Common { }
+namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineAccess { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands.FOperand { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms.Blocks { }
 namespace Siemens.Welrator.Safety.Tia.PLib { }
