@@ -1,6 +1,11 @@
+using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities;
+
 namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature.Entities
 {
-    public interface IOpcUaGeneralContainerFunctionalElement
+    /// <summary>
+    /// An OPC UA container of the functional signature (the consumers' or the providers'), held by the OPC UA root container.
+    /// </summary>
+    internal interface IOpcUaGeneralContainerFunctionalElement : IContainerFunctionalElement, IExtensionBasedFunctionalElement
     {
     }
 }

@@ -1,6 +1,11 @@
+using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities;
+
 namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature.Entities
 {
-    public interface IOpcUaProviderFunctionalElement
+    /// <summary>
+    /// The functional element of an OPC UA provider.
+    /// </summary>
+    internal interface IOpcUaProviderFunctionalElement : IFunctionalElement, IExtensionBasedFunctionalElement
     {
     }
 }
