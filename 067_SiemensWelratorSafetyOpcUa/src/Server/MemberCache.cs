@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.CPU.SPL.UserConfiguration;
-using Siemens.Welrator.DataType.SelectionBlocks.SymbolReferences;
 using Siemens.Welrator.Safety.Compiler;
 using Siemens.Welrator.Safety.Flx.ViewModels.CopySafetyBlocksBetweenFEs;
 using Siemens.Welrator.Safety.Interface.FOM;

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature
             LocalTemplateData = FunctionalSignatureBlFactory.GetBlockTemplateData(m_DriverTemplateAccess, LocalBlockType, LocalTargetBlock, m_SafetySystemVersion);
         } // constructor
 
-        public BlockTemplateDatas.IBlockTemplateData LocalTemplateData { get; }
+        public global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.BlockTemplateDatas.IBlockTemplateData LocalTemplateData { get; }
 
         /// <summary>
         /// Set from outside after construction; it stays null until then, and the response
