@@ -680,6 +680,7 @@ namespace Siemens.Welrator.Safety.Core.Models { }
 namespace Siemens.Welrator.Safety.Core.ModuleStates { }
 namespace Siemens.Welrator.Safety.Core.Parser.Structures { }
 namespace Siemens.Welrator.Safety.Core.Plus { }
+namespace Siemens.Welrator.Safety.Core.Resources { }
 namespace Siemens.Welrator.Safety.Core.Rpig { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.Exceptions { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.Factories { }

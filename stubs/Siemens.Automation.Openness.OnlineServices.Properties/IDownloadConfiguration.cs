@@ -3,5 +3,7 @@ namespace Siemens.Automation.Openness.OnlineServices.Properties
 {
     public interface IDownloadConfiguration
     {
+        /// <summary>Whether loading with this configuration is handicapped.</summary>
+        bool IsLoadHandicap { get; }
     }
 }

@@ -3,5 +3,13 @@ namespace Siemens.Automation.Openness.OnlineServices.Properties
 {
     public interface ILoadSetting
     {
+        /// <summary>The id of the load service the setting belongs to.</summary>
+        string ServiceId { get; }
+
+        /// <summary>The id of the load message the setting answers.</summary>
+        string MessageId { get; }
+
+        /// <summary>Whether the setting hinders the load.</summary>
+        bool IsLoadHandicap { get; }
     }
 }
