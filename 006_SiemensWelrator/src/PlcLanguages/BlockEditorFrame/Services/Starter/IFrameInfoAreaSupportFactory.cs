@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
     /// </summary>
     public interface IFrameInfoAreaSupportFactory
     {
+        /// <summary>The banner (frame info area) to show.</summary>
+        Siemens.Automation.FrameApplication.WindowManager.FrameInfoArea.FrameInfoAreaSupport Create();
     }
 }
