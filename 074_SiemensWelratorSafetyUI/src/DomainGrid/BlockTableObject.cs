@@ -169,6 +169,24 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
         /// Releases the property container, the delete subscription and the icon adapter, then
         /// clears the node's cache.
         /// </summary>
+        /// <summary>
+        /// The row is its own clipboard target and replace command object; its properties are the wrapped node's.
+        /// </summary>
+        protected override object OnGetService(Type serviceType)
+        {
+            if (serviceType == typeof(IPropertyContainer))
+            {
+                return WrappedNode as IPropertyContainer;
+            }
+
+            if (serviceType == typeof(IClipboardTarget) || serviceType == typeof(IReplaceCommandObject))
+            {
+                return this;
+            }
+
+            return null;
+        }
+
         protected override void OnDispose()
         {
             IPropertyContainer actualContainer = WrappedNode.PropertyContainer;

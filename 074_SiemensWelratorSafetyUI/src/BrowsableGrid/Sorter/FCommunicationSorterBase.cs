@@ -35,6 +35,14 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter
 			return OnCompare((IFCommunicationBrowsable)x, (IFCommunicationBrowsable)y);
 		}
 
+		/// <summary>
+		/// The browsing sorter's comparison: the same as the comparer's.
+		/// </summary>
+		public int Compare(IBrowsable x, IBrowsable y)
+		{
+			return Compare((object)x, (object)y);
+		}
+
 		public virtual SortOrder[] GetSortOrders()
 		{
 			return new SortOrder[0];
