@@ -6,7 +6,6 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.FrameApplication.ObjectPicker;
 using Siemens.Automation.UI.Dpi;
 using Siemens.Welrator.Safety.UI.Resources;
-using ObjectPickerControl = global::Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ObjectPickerControl;
 
 namespace Siemens.Welrator.Safety.UI
 {
