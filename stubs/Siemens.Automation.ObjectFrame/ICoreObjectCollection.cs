@@ -13,5 +13,14 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The persistence the collection and its objects belong to.</summary>
         ICorePersistence CorePersistence { get; }
+
+        /// <summary>The object of the given id; null where the collection holds none.</summary>
+        ICoreObject this[ObjectId id] { get; }
+
+        /// <summary>The object of the given key (an object id); null where the collection holds none.</summary>
+        ICoreObject this[object key] { get; }
+
+        /// <summary>Whether the collection refuses changes.</summary>
+        new bool IsReadOnly { get; set; }
     }
 }

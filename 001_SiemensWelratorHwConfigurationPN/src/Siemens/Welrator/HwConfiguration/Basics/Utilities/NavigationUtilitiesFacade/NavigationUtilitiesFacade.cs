@@ -37,6 +37,13 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesF
             /// <summary>The persistence the listed objects belong to (that of the first; null while empty).</summary>
             public ICorePersistence CorePersistence => Count > 0 ? this[0].Persistence : null;
 
+            public ICoreObject this[ObjectId id] => Find(o => o != null && o.Id.Equals(id));
+
+            public ICoreObject this[object key] => key is ObjectId id ? this[id] : null;
+
+            /// <summary>Whether the list is to be taken as read-only (kept as set; the list itself holds no lock).</summary>
+            public bool IsReadOnly { get; set; }
+
             public void Dispose()
             {
             }
