@@ -330,6 +330,16 @@ namespace Siemens.Welrator.Safety.Facade.Workarounds
             return new OverwrittenEnumerator(((IEnumerable)m_CoreObjectCollection).GetEnumerator());
         }
 
+        IEnumerator<ICoreObject> IEnumerable<ICoreObject>.GetEnumerator()
+        {
+            // The same wrapped objects the non-generic enumeration yields.
+            IEnumerator enumerator = GetEnumerator();
+            while (enumerator.MoveNext())
+            {
+                yield return (ICoreObject)enumerator.Current;
+            }
+        }
+
         public void CopyTo(Array array, int index)
         {
             m_CoreObjectCollection.CopyTo(array, index);
