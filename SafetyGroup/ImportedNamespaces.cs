@@ -6,6 +6,7 @@ namespace Automation.BlockCompilation { }
 namespace Common.Classic { }
 namespace DRAPI { }
 namespace FlxModule { }
+namespace OMS.Cpp.Com { }
 namespace OpcUa.Itf.Extensions { }
 namespace OpcUa.Itf.Interfaces.Base.Administration { }
 namespace OpcUa.Itf.Interfaces.ListTypes { }
@@ -130,6 +131,7 @@ namespace Siemens.Automation.ObjectFrame.FOModel { }
 namespace Siemens.Automation.ObjectFrame.Factory { }
 namespace Siemens.Automation.ObjectFrame.FrameObjects { }
 namespace Siemens.Automation.ObjectFrame.Hi { }
+namespace Siemens.Automation.ObjectFrame.Interface { }
 namespace Siemens.Automation.ObjectFrame.Link { }
 namespace Siemens.Automation.ObjectFrame.MemberPermissions { }
 namespace Siemens.Automation.ObjectFrame.Meta.Ast { }
@@ -1297,7 +1299,6 @@ namespace Siemens.Welrator.Safety.UI.Common.SoftBlockCollection { }
 namespace Siemens.Welrator.Safety.UI.Controls.Config.RouteView { }
 namespace Siemens.Welrator.Safety.UI.CopyPasteHandling { }
 namespace Siemens.Welrator.Safety.UI.FBlockEditor { }
-namespace Siemens.Welrator.Safety.UI.FSettings.ProtectionLevel { }
 namespace Siemens.Welrator.Safety.UI.Framework { }
 namespace Siemens.Welrator.Safety.UI.General { }
 namespace Siemens.Welrator.Safety.UI.Layout { }

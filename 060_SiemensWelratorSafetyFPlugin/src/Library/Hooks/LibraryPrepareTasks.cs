@@ -25,7 +25,6 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Utilities.BusinessLogic;
 using Siemens.Welrator.Safety.Utilities.Common;
-using Siemens.Welrator.Safety.Utilities.Common.DevelopmentSettings;
 using Siemens.Welrator.Safety.Utilities.Runtime;
 using CodedProtectionId = Siemens.Welrator.Safety.Flx.Compiler.Plus.CodedProtectionId;
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13;
@@ -12,7 +13,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13.PartDecorators
     /// <summary>
     /// Class decorating FSignaturePartBlockInterface to respect interface changes within tia platform.
     /// </summary>
-    internal class VisualizableFSignaturePartBlockInterface : IVisualizationFormatterConsumer, IFSignaturePart
+    internal class VisualizableFSignaturePartBlockInterface : IVisualizationFormatterConsumer, IFSignaturePart, IObservedObserver, IComparable<BaseFSignaturePart>, IFSignaturePartCalculatable, IEnumerable<IFSignaturePart>, IVisualizable, IFSignaturePartVisualizable, IResolvable
     {
         /// <summary>
         /// Held as object and cast per member, so each call throws InvalidCastException if the
