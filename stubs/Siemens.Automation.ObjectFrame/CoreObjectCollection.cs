@@ -23,6 +23,13 @@ namespace Siemens.Automation.ObjectFrame
             internal set { m_CorePersistence = value; }
         }
 
+        public ICoreObject this[ObjectId id] => Find(o => o != null && o.Id.Equals(id));
+
+        public ICoreObject this[object key] => key is ObjectId id ? this[id] : null;
+
+        /// <summary>Whether the list is to be taken as read-only (kept as set).</summary>
+        public bool IsReadOnly { get; set; }
+
         public void Add(ICoreObjectCollection collection)
         {
             AddRange(collection);
