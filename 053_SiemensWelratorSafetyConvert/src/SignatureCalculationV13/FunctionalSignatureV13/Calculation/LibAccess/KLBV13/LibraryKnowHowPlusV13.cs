@@ -240,5 +240,118 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         }
 
         public IBlockInterfaceMemberInformations BlockInterfaceMemberInformations { get; }
+
+        // The V13 knowledge base: its inputs and outputs answer the questions about library elements; the safety
+        // system versions and the local data come from the CPU's attributes, as in the current knowledge base.
+
+        public List<ILibElementInfo> GetAllLibElementInfos(IFCpu target) {
+            if (target == null) {
+                throw new ArgumentNullException("target");
+            }
+            var infos = new List<ILibElementInfo>();
+            foreach (ILibElementInput input in PlusLibraryDataSet.LkbInputs.Where(t => t.TargetFamilies.Contains(target.TargetFamily))) {
+                ILibElementInfo info;
+                if ((!input.DependsOnSystemVersion || IsSafetySystemVersionMatching(target.FProgramSettings.SafetySystemVersion, input))
+                    && PlusLibraryDataSet.LkbOutputs.TryGetValue(input.OutputId, out info)) {
+                    infos.Add(info);
+                }
+            }
+            return infos;
+        }
+
+        public IEnumerable<ILibElementInput> GetInputs(string inputId) {
+            return PlusLibraryDataSet.LkbInputs.Where(t => t.Id == inputId);
+        }
+
+        public IEnumerable<ILibElementInput> GetAllLibElementInputsForDisplayVersionRelevantElements() {
+            return PlusLibraryDataSet.LkbInputs.Where(t => t.DependsOnDisplayVersion);
+        }
+
+        public IEnumerable<ILibElementInfo> GetAllDefinedLibElementInfos() {
+            return PlusLibraryDataSet.LkbOutputs.Values.ToList();
+        }
+
+        public UInt32 GetFunctionalSignatureByExtName(string versionGuid, string extName) {
+            if (versionGuid == null) {
+                throw new ArgumentNullException("versionGuid");
+            }
+            foreach (ILibElementInfo info in PlusLibraryDataSet.LkbOutputs.Values.Where(t => versionGuid.Equals(t.VersionGuid, StringComparison.InvariantCultureIgnoreCase))) {
+                ILibElementFunctionalSignature functionalSignature;
+                if (TryGetFunctionalSignatureByFilter(info, signature => signature.ExtName == extName, out functionalSignature)) {
+                    return functionalSignature.FunctionalSignatureValue;
+                }
+            }
+            return 0;
+        }
+
+        public bool IsTypeGuidSpecifyingFailsafeLibraryElement(IFCpu fCpu, string typeGuid) {
+            return GetAllLibElementInfos(fCpu).Any(t => t.TypeGuid == typeGuid);
+        }
+
+        /// <summary>
+        /// The V13 knowledge base holds no block identity assignments.
+        /// </summary>
+        public IDictionary<string, IEnumerable<IFBlockIdentityAssignment>> GetVersionGuidIdentitiesMap() {
+            return new Dictionary<string, IEnumerable<IFBlockIdentityAssignment>>();
+        }
+
+        public string DetermineCompilerSelector(IFBlockExtension blockExtension) {
+            if (blockExtension == null) {
+                throw new ArgumentNullException("blockExtension");
+            }
+            // As the current knowledge base decides: only the safety system library's coded blocks, its
+            // instructions outside the standard group and its library source go to the safety compiler.
+            if (blockExtension.Origin == BlockOrigin.SafetySystemLibrary
+                && (blockExtension.Role == BlockMainRole.Coded
+                    || (blockExtension.Role == BlockMainRole.Instruction && blockExtension.Group != BlockGroup.Standard)
+                    || (blockExtension.Role == BlockMainRole.PlainSource && blockExtension.BlockName == BlockName.LibrarySource))) {
+                return "Siemens.Simatic.FPlus.FEngine";
+            }
+            return "Siemens.Simatic.IECPL";
+        }
+
+        public int GetLocalDataMinimum(IFCpu fCpu) {
+            if (fCpu == null) {
+                throw new ArgumentNullException("fCpu");
+            }
+            return Siemens.Welrator.Safety.Tia.KnowHow.SafetySystemAttributesAccess.GetLocalDataForTargetFamily(fCpu.TargetFamily);
+        }
+
+        /// <summary>
+        /// The versions both the CPU's attributes and the V13 knowledge base (for the CPU's family) list.
+        /// </summary>
+        public List<string> GetApplicableSafetySystemVersions(IFCpu fCpu) {
+            if (fCpu == null) {
+                throw new ArgumentNullException("fCpu");
+            }
+            var knowledgeBaseVersions = PlusLibraryDataSet.LkbInputs
+                .Where(t => t.DependsOnSystemVersion && t.TargetFamilies.Contains(fCpu.TargetFamily))
+                .Select(t => t.SafetySystemVersion);
+            return Siemens.Welrator.Safety.Tia.KnowHow.SafetySystemAttributesAccess.GetAvailableSafetySystemVersions(fCpu).Intersect(knowledgeBaseVersions).ToList();
+        }
+
+        public string GetHighestAvailableSafetySystemVersion(IFCpu cpu) {
+            string highestVersionString = string.Empty;
+            Version highestVersion = new Version(0, 0);
+            foreach (string versionString in GetApplicableSafetySystemVersions(cpu)) {
+                Version version = Siemens.Welrator.Safety.Interface.Utilities.CommonUtilities.ToVersion(versionString);
+                if (version.CompareTo(highestVersion) > 0) {
+                    highestVersion = version;
+                    highestVersionString = versionString;
+                }
+            }
+            return highestVersionString;
+        }
+
+        /// <summary>
+        /// A V13 program's safety system version stands in its F-program settings (the V13 knowledge base knows
+        /// no library of the standard library service).
+        /// </summary>
+        public string GetCurrentSafetySystemVersionFromStandardLibService(IFCpu fCpu) {
+            if (fCpu == null) {
+                throw new ArgumentNullException("fCpu");
+            }
+            return fCpu.FProgramSettings.SafetySystemVersion;
+        }
     }
 }
