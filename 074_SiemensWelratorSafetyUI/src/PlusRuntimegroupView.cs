@@ -9,7 +9,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Tia;
 using Siemens.Welrator.Safety.UI.Controls;
-using Constant = Siemens.Welrator.Safety.UI.UICommon.Constant;
+using Constant = Siemens.Welrator.Safety.UI.Constant;
 using S7Resources = Siemens.Welrator.Safety.UI.Resources.Global;
 
 // ReSharper disable once CheckNamespace
