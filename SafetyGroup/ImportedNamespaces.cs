@@ -221,6 +221,7 @@ namespace Siemens.Welrator.HwCn.Basics.DownloadDialog.Download { }
 namespace Siemens.Welrator.HwCn.Basics.Online { }
 namespace Siemens.Welrator.HwCn.Underlayer.Offline { }
 namespace Siemens.Welrator.HwConfiguration.Architecture.Itf.Model { }
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Modification { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Topography { }
 namespace Siemens.Welrator.HwConfiguration.Basics.DataObject.Attributes { }
 namespace Siemens.Welrator.HwConfiguration.Basics.OnlineMapping { }
@@ -1143,6 +1144,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Generic { }
 namespace Siemens.Welrator.Safety.OpcUa.Hmi.IdBlock { }
 namespace Siemens.Welrator.Safety.OpcUa.Provider { }
 namespace Siemens.Welrator.Safety.OpcUa.Provider.DataAreaProvider { }
+namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.BlockSupply { }
 namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.Prepare.ClearCache { }
 namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.ValueSelector { }
 namespace Siemens.Welrator.Safety.OpcUa.Server.Feedback { }

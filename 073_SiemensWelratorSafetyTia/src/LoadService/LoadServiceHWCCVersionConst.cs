@@ -5,8 +5,8 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     /// </summary>
     internal static class LoadServiceHWCCVersionConst
     {
-        public const uint NoHWCCSupported = 0;
+        public const int NoHWCCSupported = 0;
 
-        public const uint HWCCVersion1 = 1;
+        public const int HWCCVersion1 = 1;
     }
 }

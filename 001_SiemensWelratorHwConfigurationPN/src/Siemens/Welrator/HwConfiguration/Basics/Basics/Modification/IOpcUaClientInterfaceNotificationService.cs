@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Modification
-{
-    public interface IOpcUaClientInterfaceNotificationService
-    {
-    }
-}
