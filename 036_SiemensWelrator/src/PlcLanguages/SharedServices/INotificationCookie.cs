@@ -4,7 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.SharedServices
     /// Identifies one subscription of a notification service: a value unique at its owner, and the owner
     /// that handed it out (see CheckConsequenceNotificationService).
     /// </summary>
-    public interface INotificationCookie
+    public interface INotificationCookie : System.IDisposable
     {
         uint CookieValue { get; }
 

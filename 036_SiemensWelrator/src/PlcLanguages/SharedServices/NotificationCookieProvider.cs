@@ -37,6 +37,11 @@ namespace Siemens.Welrator.PlcLanguages.SharedServices
             public uint CookieValue { get; }
 
             public INotificationCookieOwner CookieOwner { get; }
+
+            /// <summary>The cookie holds only its value and owner: nothing to release.</summary>
+            public void Dispose()
+            {
+            }
         }
     }
 }

@@ -22,6 +22,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         FeedbackBuilder SetArguments(params object[] arguments);
 
+        FeedbackBuilder SetMessage(IMessageCell message);
+
         /// <summary>The feedback of the message set, or of the service id and message id set.</summary>
         IFeedback Build();
     }

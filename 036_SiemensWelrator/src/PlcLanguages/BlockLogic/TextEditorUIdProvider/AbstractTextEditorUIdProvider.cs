@@ -35,6 +35,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.TextEditorUIdProvider
             get { return m_CommonUIdProvider ?? (m_CommonUIdProvider = CreateCommonUIdProvider()); }
         }
 
+        /// <summary>The provider of new ids, made by the concrete text editor's provider.</summary>
+        protected abstract ICommonUIdProvider CreateCommonUIdProvider();
+
         protected bool UIdsNeeded { get; set; }
 
         public bool KeepUIds { get; set; }

@@ -182,7 +182,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription
         /// </summary>
         public static XrefObjectDescription Create(ICoreObject coreObject)
         {
-            XRefObjectType supportedXRefObjectType = IecplXRefSupportUtil.GetSupportedXRefObjectType(coreObject);
+            XRefObjectType supportedXRefObjectType = (XRefObjectType)IecplXRefSupportUtil.GetSupportedXRefObjectType(coreObject);
             if (supportedXRefObjectType == XRefObjectType.Unspecified)
             {
                 return null;

@@ -125,7 +125,8 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager
         private XRefLocation(CrossRefLocation location)
             : this()
         {
-            this.AccessKind = location.AccessKind;
+            // The location keeps the access kind's stored number.
+            this.AccessKind = (XRefAccessKind)location.AccessKind;
             this.LineNo = location.LineNo;
             this.Name = location.Name;
             this.NetID = location.NetId;
@@ -228,7 +229,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLInternal.XRefLocationManager
             // The name goes to CrossRefLocation unchanged. There is no extra normalization on this
             // path.
             return new CrossRefLocation(
-                    location.AccessKind,
+                    (CrossRefAccessKind)location.AccessKind,
                     location.LineNo,
                     location.Name,
                     location.NetID,

@@ -19,6 +19,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using OperandRange = Siemens.Welrator.Lang.Model.Idents.OperandRange;
 using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
+using IdentOperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
 {
@@ -301,14 +302,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
         /// Throws on null. Only the range is returned; the byte, bit and width from the conversion
         /// are discarded.
         /// </summary>
-        public static OperandRange GetRangeFromBLTag(IBLTag blTag)
+        public static IdentOperandRange GetRangeFromBLTag(IBLTag blTag)
         {
             if (blTag == null)
                 throw new ArgumentNullException(nameof(blTag), "The passed tag must not be null!");
 
             // convert tag address string (business logic representation) to byte and bit address (int), operand range and operand width
             OmsPlusStaticUtilities.TagAddrToIECPLAddr(
-                blTag.LogicalAddressDescriptor, out int byteAddress, out int bitAddress, out OperandRange range, out OperandWidth width);
+                blTag.LogicalAddressDescriptor, out int byteAddress, out int bitAddress, out IdentOperandRange range, out OperandWidth width);
 
             return range;
         }
