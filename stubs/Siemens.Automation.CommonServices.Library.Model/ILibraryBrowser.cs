@@ -8,5 +8,8 @@ namespace Siemens.Automation.CommonServices.Library.Model
 
         /// <summary>The library's version of the guid; false when the library holds none.</summary>
         bool TryGetVersionByGuid(System.Guid versionGuid, out IVersionObject versionObject);
+
+        /// <summary>The project library's type matching a system library type, copied into the project library when it holds none.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject FindOrCopyMatchingLegacyType(Siemens.Automation.ObjectFrame.ICoreObject libraryType);
     }
 }

@@ -9,5 +9,7 @@ namespace Siemens.Automation.DomainModel
         string AddressScope { get; }
         /// <summary>The target (address space) the controller's addresses are given in.</summary>
         string AddressTarget { get; }
+        /// <summary>The highest local id used so far, by address range (uint values).</summary>
+        System.Collections.IDictionary MaxUsedLidForRange { get; }
     }
 }

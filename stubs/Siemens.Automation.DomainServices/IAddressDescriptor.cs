@@ -11,6 +11,9 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The parts of the address by category, with their values.</summary>
         System.Collections.IDictionary CategoriesAndValues { get; }
+
+        /// <summary>The address's attributes by name ("Part4" the range of an area pointer ...), with their values.</summary>
+        System.Collections.IDictionary AttributesAndValues { get; }
         /// <summary>A descriptor of the same address that can be changed apart from this one.</summary>
         object Clone();
         void SetValueByCategory(string category, object value);

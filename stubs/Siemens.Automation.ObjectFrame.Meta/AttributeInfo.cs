@@ -27,6 +27,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public bool IsWritable => true;
 
+        /// <summary>None is constant, and none is backed by relations.</summary>
+        public bool IsConstant => false;
+
+        public IRelationInfoCollection Relations { get; } = new RelationInfoCollection(new IRelationInfo[0]);
+
         public IDataTypeInfo DataType => ValueDataType.Instance;
 
         /// <summary>The sets in memory declare no constraint on their attributes.</summary>

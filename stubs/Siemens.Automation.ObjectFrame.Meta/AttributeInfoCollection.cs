@@ -29,6 +29,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public bool ContainsKey(string key) => m_ByName.ContainsKey(key);
 
+        /// <summary>The slot of the attribute of that name; -1 for a name the set doesn't have.</summary>
+        public int GetIndex(string name) => name != null && m_ByName.TryGetValue(name, out IAttributeInfo info) ? info.Index : -1;
+
         public bool TryGetValue(string key, out IAttributeInfo value) => m_ByName.TryGetValue(key, out value);
 
         public IEnumerator<KeyValuePair<string, IAttributeInfo>> GetEnumerator() => m_Attributes.Select(a => new KeyValuePair<string, IAttributeInfo>(a.Name, a)).GetEnumerator();

@@ -18,6 +18,12 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         bool IsWritable { get; }
 
+        /// <summary>Whether the attribute keeps the value the type gives it (not to be copied).</summary>
+        bool IsConstant { get; }
+
+        /// <summary>The relations that hold the attribute's value (an attribute backed by links).</summary>
+        IRelationInfoCollection Relations { get; }
+
         IDataTypeInfo DataType { get; }
 
         IConstraintInfoCollection Constraints { get; }

@@ -44,6 +44,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The relations objects of the type have, as <see cref="Relations"/>.</summary>
         IRelationInfoCollection GetRelations();
 
+        /// <summary>The relations by which objects of the type may link to objects of the target type.</summary>
+        IRelationInfoCollection GetRelations(IObjectTypeInfo targetType);
+
         /// <summary>Whether objects of this type may link to objects of the type given.</summary>
         bool CanLinkTo(IObjectTypeInfo targetType);
     }

@@ -18,5 +18,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>Whether the relation is private to the object frame.</summary>
         bool IsPrivate { get; }
+
+        /// <summary>Whether the relation owns the objects it leads to (a copy of the object copies them too).</summary>
+        bool IsDeep { get; }
     }
 }

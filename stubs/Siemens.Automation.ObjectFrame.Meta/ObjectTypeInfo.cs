@@ -51,6 +51,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public IRelationInfoCollection GetRelations() => Relations;
 
+        public IRelationInfoCollection GetRelations(IObjectTypeInfo targetType) => CanLinkTo(targetType) ? Relations : new RelationInfoCollection(new IRelationInfo[0]);
+
         public IRelationInfoCollection Relations => new RelationInfoCollection(MetaInfo.RelationsOf(MetaInfo.FindModelType(Id)));
     }
 }

@@ -24,5 +24,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>The model classes name public relations only.</summary>
         public bool IsPrivate => false;
+
+        /// <summary>Every relation but the one to the parent leads to objects the object holds.</summary>
+        public bool IsDeep => !IsParent;
     }
 }

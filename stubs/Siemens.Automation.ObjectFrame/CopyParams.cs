@@ -30,6 +30,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool CopyTransientObjects { get; set; }
 
+        public CopyMoveConflictResolver ConflictResolver { get; set; }
+
         public CoreCopyLookupContainer CopyLookupContainer { get; private set; }
 
         public void Add(ICoreObject source)

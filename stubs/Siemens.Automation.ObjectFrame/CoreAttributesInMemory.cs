@@ -41,6 +41,7 @@ namespace Siemens.Automation.ObjectFrame
         public void SetAttribute(string name, object value) => m_Values.SetAttribute(name, value);
         public int AttributeCount => m_Values.AttributeCount;
         public System.Collections.Generic.ICollection<string> Names => m_Values.Names;
+        public System.Collections.Generic.ICollection<object> Values => m_Values.Values;
         public IGenericAttributeSetEnumerator GetEnumerator() => m_Values.GetEnumerator();
         public void SetAttribute(int index, object value) => m_Values.SetAttribute(index, value);
     }

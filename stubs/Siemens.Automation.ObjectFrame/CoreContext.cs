@@ -315,6 +315,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsReadOnly { get; set; }
 
+        public string ProjectPath { get; set; }
+
         public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Project;
 
         /// <summary>The working context the context's objects belong to (the one it is attached to).</summary>

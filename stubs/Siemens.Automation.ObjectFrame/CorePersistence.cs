@@ -34,6 +34,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsReadOnly => m_ProjectContext.IsReadOnly;
 
+        public string ProjectPath => m_ProjectContext.ProjectPath;
+
         /// <summary>The project is open as long as its context is.</summary>
         public bool IsOpen => true;
 

@@ -33,6 +33,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public System.Collections.Generic.ICollection<string> Names => m_CoreObject.NamesOf(m_AttributeSetType).AsReadOnly();
 
+        public System.Collections.Generic.ICollection<object> Values => m_CoreObject.NamesOf(m_AttributeSetType).ConvertAll(GetAttribute).AsReadOnly();
+
         public IGenericAttributeSetEnumerator GetEnumerator() => new Enumerator(this, m_CoreObject.NamesOf(m_AttributeSetType));
 
         public void SetAttribute(int index, object value)
@@ -54,6 +56,8 @@ namespace Siemens.Automation.ObjectFrame
             }
 
             public bool MoveNext() => ++m_Index < m_Names.Count;
+
+            public void Reset() => m_Index = -1;
 
             public string Name => m_Names[m_Index];
 

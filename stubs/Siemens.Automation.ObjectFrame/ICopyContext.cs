@@ -9,6 +9,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The object the copies go below.</summary>
         ICoreObject TargetParent { get; }
 
+        /// <summary>How far the operation reaches.</summary>
+        Scope OperationScope { get; }
+
         /// <summary>The copy made of the object in this operation, or null.</summary>
         ICoreObject GetCopy(ICoreObject original);
 

@@ -26,6 +26,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Whether transient objects are copied too.</summary>
         bool CopyTransientObjects { get; set; }
 
+        /// <summary>How the copy resolves name conflicts in the target; null where the copy gives none.</summary>
+        CopyMoveConflictResolver ConflictResolver { get; set; }
+
         void Add(ICoreObject source);
 
         void Add(IEnumerable<ICoreObject> sources);

@@ -16,6 +16,9 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsReadOnly { get; }
 
+        /// <summary>The path of the project's file.</summary>
+        string ProjectPath { get; }
+
         /// <summary>Whether the project is open.</summary>
         bool IsOpen { get; }
 

@@ -16,6 +16,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The names of the set's attributes.</summary>
         System.Collections.Generic.ICollection<string> Names { get; }
 
+        /// <summary>The values of the set's attributes, in the order of <see cref="Names"/>.</summary>
+        System.Collections.Generic.ICollection<object> Values { get; }
+
         /// <summary>Walks the attributes the set holds (name, slot and value).</summary>
         IGenericAttributeSetEnumerator GetEnumerator();
 

@@ -6,6 +6,9 @@ namespace Siemens.Automation.ObjectFrame
     {
         bool MoveNext();
 
+        /// <summary>Goes back to before the first attribute.</summary>
+        void Reset();
+
         string Name { get; }
 
         int Index { get; }

@@ -55,6 +55,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>The cell edited or marked last (e.g. the one an error is shown on).</summary>
         public Cell ReferenceCell { get; set; }
 
+        public object ReferenceCellRowIdentifier => ReferenceCell?.AssociatedRow?.Identifier;
+
+        public string ReferenceCellColumnIdentifier => ReferenceCell?.AssociatedColumn?.Identifier?.ToString();
+
         public bool DisplayIndentations { get; set; } = true;
 
         public ViewMode GridViewMode { get; set; }

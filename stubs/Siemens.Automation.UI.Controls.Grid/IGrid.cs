@@ -13,6 +13,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         SelectionManager SelectionManager { get; }
         Cell ReferenceCell { get; set; }
 
+        /// <summary>The row and column of the reference cell; null while there is none.</summary>
+        object ReferenceCellRowIdentifier { get; }
+        string ReferenceCellColumnIdentifier { get; }
+
         /// <summary>Whether the body indents the rows by their hierarchy level.</summary>
         bool DisplayIndentations { get; set; }
 

@@ -21,6 +21,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether one area is selected.</summary>
         public bool IsSingleSelectionArea => Areas.Count == 1;
 
+        /// <summary>Whether one area of one cell (one column of one row) is selected.</summary>
+        public bool IsSingleCellSelectionArea => Areas.Count == 1 && !Areas[0].IsAllColumns && Areas[0].ColumnIdentifiers.Length == 1 && !Areas[0].IsAllRows && Areas[0].NumOfRows == 1;
+
         /// <summary>Whether the columns selected are all the columns of the grid (whole rows).</summary>
         public bool CheckRowSelected(IList<object> columnIdentifiers, IColumnAccess columns) => columns.All(c => columnIdentifiers.Contains(c.Identifier));
 

@@ -16,6 +16,9 @@ namespace Siemens.Automation.XRef.Data
 
         Binary GetSubObject();
 
+        /// <summary>The run of data after the sub-object (what the reference is bound to).</summary>
+        Binary GetBindingObject();
+
         Binary GetFilterData();
 
         Binary GetLocation();

@@ -47,6 +47,8 @@ namespace Siemens.Automation.XRef.Data
 
         public Binary GetSubObject() => PrimaryData;
 
+        public Binary GetBindingObject() => SecondaryData;
+
         public Binary GetFilterData() => FilterData;
 
         public Binary GetLocation() => LocationData;

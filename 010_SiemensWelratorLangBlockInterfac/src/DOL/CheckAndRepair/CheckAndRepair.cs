@@ -18,6 +18,7 @@ using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl;
 using Siemens.Welrator.Lang.BlockInterface.Core;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
+using Scope = Siemens.Welrator.Lang.BlockInterface.Core.Storage.Scope;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage.Extensions;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage.Make;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage.StructuralConstants;

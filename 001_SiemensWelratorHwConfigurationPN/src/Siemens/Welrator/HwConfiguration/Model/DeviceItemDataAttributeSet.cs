@@ -41,6 +41,8 @@ namespace Siemens.Welrator.HwConfiguration.Model
 
         public System.Collections.Generic.ICollection<string> Names => m_Attributes.Names;
 
+        public System.Collections.Generic.ICollection<object> Values => m_Attributes.Values;
+
         public void SetAttribute(string name, object value) => m_Attributes.SetAttribute(name, value);
 
         public int AttributeCount => m_Attributes.AttributeCount;
