@@ -4,7 +4,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IScopeManagement
     {
-        /// <summary>Creates the scope of the name in the project (nothing where it is there already).</summary>
-        void CreateScopeInProject(string scopeName);
+        /// <summary>Creates the scope of the name in the project (nothing where it is there already); false when it could not.</summary>
+        bool CreateScopeInProject(string scopeName);
     }
 }

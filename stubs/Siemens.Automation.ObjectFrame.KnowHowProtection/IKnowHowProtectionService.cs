@@ -11,5 +11,11 @@ namespace Siemens.Automation.ObjectFrame.KnowHowProtection
 
         /// <summary>The text encrypted with the key.</summary>
         string EncryptString(string text, ICoreKey key);
+
+        /// <summary>The text encrypted with the service's own key (e.g. clipboard data).</summary>
+        string EncryptString(string text);
+
+        /// <summary>The text <see cref="EncryptString(string)"/> encrypted, decrypted again.</summary>
+        string DecryptString(string encryptedText);
     }
 }

@@ -1,7 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.WindowlessFramework.UIElement: an element
 // without a window of its own, placed in its parent's coordinates, drawn and reached through the HostElement at
 // the root of its tree. It keeps its bounds, colours, font, text, focus and visibility, and raises the events of a
-// control (the PLC languages' elements override their On… methods like a WinForms control's).
+// control (the PLC languages' elements override their On… methods like a WinForms control's). It is a component
+// (its site and Disposed event are the component's).
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -9,7 +10,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.WindowlessFramework
 {
-    public class UIElement : IComponent, IDisposable
+    public class UIElement : Component
     {
         private static readonly Font s_DefaultFont = SystemFonts.DefaultFont;
         private Rectangle m_Bounds;
@@ -35,7 +36,6 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public event EventHandler SizeChanged;
         public event EventHandler LocationChanged;
         public event EventHandler TextChanged;
-        public event EventHandler Disposed;
         public event DragEventHandler DragOver;
         public event CancelEventHandler Validating;
         public event KeyEventHandler KeyDown;
@@ -48,8 +48,6 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public event DragEventHandler DragDrop;
         public event EventHandler DragLeave;
         public event EventHandler Validated;
-
-        public ISite Site { get; set; }
 
         public string Name { get; set; }
 
@@ -446,20 +444,16 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 
         #endregion
 
-        public void Dispose()
+        protected override void Dispose(bool disposing)
         {
-            if (IsDisposed) return;
-            Dispose(true);
-            IsDisposed = true;
-            Disposed?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-            if (!disposing) return;
-            foreach (UIElement child in ChildUIElements.ToArray())
-                child.Dispose();
-            Parent?.ChildUIElements.Remove(this);
+            if (disposing && !IsDisposed)
+            {
+                foreach (UIElement child in ChildUIElements.ToArray())
+                    child.Dispose();
+                Parent?.ChildUIElements.Remove(this);
+                IsDisposed = true;
+            }
+            base.Dispose(disposing);
         }
     }
 }

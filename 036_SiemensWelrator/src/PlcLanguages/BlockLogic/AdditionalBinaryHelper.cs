@@ -1,4 +1,5 @@
 using System;
+using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;

@@ -450,7 +450,7 @@ public static partial class InterfaceModelHelper
 
 
 
-    public static ICoreObject GetReleasedCopyVersionElement(ICoreObject typeLibInstance)
+    public static ICoreObject GetReleasedCopyVersionElement(this ICoreObject typeLibInstance)
     {
         ICoreObject copyVersionElement = GetCopyVersionElement(typeLibInstance, true);
         if (copyVersionElement == null || !IsCopyVersionElementInReleasedState(copyVersionElement))

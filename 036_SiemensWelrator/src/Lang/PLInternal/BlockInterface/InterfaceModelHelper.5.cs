@@ -592,7 +592,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
             /// </summary>
             public bool CanReleaseTypeLibraryElement()
             {
-                if (InterfaceModelHelper.IsReleasedTypeLibElement(this.m_Block))
+                if (IsReleasedTypeLibElement(this.m_Block))
                 {
                     return true;
                 }
@@ -624,7 +624,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
                                 // cases throw instead of being reported as a change.
                                 throw new NotSupportedException("missing link to block on local root " + coreObject.GetName());
                             }
-                            if (!InterfaceModelHelper.IsReleasedTypeLibElement(linkedObject))
+                            if (!IsReleasedTypeLibElement(linkedObject))
                             {
                                 this.m_VisitedRoots.Add(coreObject, false);
                             }

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		{
 			IMessageCell LogFeedbackMessage(string messageId, DisplayStrategy displayStrategy, MessageCellParameters messageCellParameters, IMessageCell parentMessageCell = null)
 			{
-				return m_FeedbackService.DefaultContext.Log("FeedbackBlocklogic", messageId, displayStrategy, messageCellParameters, parentMessageCell: parentMessageCell);
+				return m_FeedbackService.DefaultContext.Log("FeedbackBlocklogic", messageId, displayStrategy, messageCellParameters, parentCell: parentMessageCell);
 			}
 
 			bool DetermineChangedDependencies(ICoreObject targetRoot, ICoreObject libRoot)

@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BatchInfrastructure
 
         public static IBatchContext RetrieveContext(ICoreObject contextObject)
         {
-            BatchContextCapsule contextCapsule = s_Store.RetrieveContext(contextObject);
+            BatchContextCapsule contextCapsule = s_Store.RetrieveContext<ICoreObject, BatchContextCapsule>(contextObject);
 
             // A missing context gives null, not an exception.
             return ReferenceEquals(contextCapsule, null)
