@@ -20,6 +20,11 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
     public interface ISyntaxCheckInternal : ISyntaxCheck, IDisposable
     {
         /// <summary>
+        /// The working context the syntax check is attached to; null before it is attached.
+        /// </summary>
+        Siemens.Automation.Basics.IWorkingContext WorkingContext { get; }
+
+        /// <summary>
         /// CheckParameterType - Checks if ident parameter has data type which is allowed by the parameter section (IN, OUT, INOUT) and the data type itself .
         /// </summary>
         /// <param name="uid">Object Id</param>

@@ -65,6 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         Ne = NE,
         Equal = 45,
         Eq = EQ,
+        EqualOp = EQ,
         Lt = LT,
         Gt = GT,
         Ge = GE,

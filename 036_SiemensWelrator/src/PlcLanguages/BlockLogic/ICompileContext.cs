@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Storage of properties needed during compilation
     /// </summary>
-    public interface ICompileContext : IActionContext
+    public interface ICompileContext : IActionContext, System.IDisposable
     {
         /// <summary>
         /// The code block being compiled.

@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Lang.BlockLogic
                 {
                     // A unit with no adapted idents gets an empty list as the fallback, so it is
                     // still updated.
-                    var identUpdateInfos = adaptedIdents.GetValueOrDefault(compileUnit.RefID, new List<OperandUpdateInfo>());
+                    var identUpdateInfos = adaptedIdents.TryGetValue(compileUnit.RefID, out var adapted) ? adapted : new List<OperandUpdateInfo>();
                     // Using |= keeps an earlier true result, and it does not short-circuit, so
                     // every unit is still updated.
                     anythingChanged |= compileUnit.UpdateForEdit(identUpdateInfos.ToArray(), token);

@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Lang.Make
 
             // Without virtual controller support only core and simulator outputs are produced.
             // Both branches must write the same CRCs, MAC, length, family keys and target id.
-            if (!AdditionalBinaryHelper.IsVPlcBinarySupported(plusCodeBlock.CoreObject.TargetInfo()))
+            if (!AdditionalBinaryHelper.IsVPlcBinarySupported((VELVOTROInfo)plusCodeBlock.CoreObject.GetTargetInfo()))
             {
                 SetDataWithoutVPlcBinary(plusCodeBlock, vi, mc7PlusStream, ((IPlusLoadableCodeBlockBinary)plusCodeBlock.LoadableBinary));
             }

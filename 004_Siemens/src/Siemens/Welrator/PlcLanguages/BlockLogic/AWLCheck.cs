@@ -2464,7 +2464,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                         // A DB_ANY actual is accepted for a formal that is declared as a
                         // non-reference block in the callee interface.
-                        AccessResult accessResult = (memberView as IMemberContainer).Lookup(new AccessPath { { CallInfo.GetFormalParaSymbol(ParaPos) } });
+                        AccessResult accessResult = memberView.Lookup(new AccessPath { { CallInfo.GetFormalParaSymbol(ParaPos) } });
                         if (accessResult.State == AccessLookupResult.Found
                             && accessResult.Member.TypeData.Kind == Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind.Block
                             && !accessResult.Member.TypeData.IsReference)
@@ -3173,7 +3173,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return null;
             }
 
-            AccessResult accessResult = (memberView as IMemberContainer).Lookup(new AccessPath { { CallInfo.GetFormalParaSymbol(parameterPos) } });
+            AccessResult accessResult = memberView.Lookup(new AccessPath { { CallInfo.GetFormalParaSymbol(parameterPos) } });
             if (accessResult.State == AccessLookupResult.Found)
             {
                 return accessResult.Member;
@@ -3289,7 +3289,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return (int)BlockLogicError.DP_TEMP_ONLY;
             }
 
-            AccessResult accessResult = (memberView as IMemberContainer).Lookup(new AccessPath { { paraName } });
+            AccessResult accessResult = memberView.Lookup(new AccessPath { { paraName } });
             if (accessResult.State == AccessLookupResult.Found)
             {
                 memberNavigator = accessResult.Member;

@@ -848,7 +848,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     else
                     {
                         DOLExternal.Ident.IFBBlock db = null;
-                        DOLInternal.Ident.IAufDBBlock rch = null;
+                        Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IAufDBBlock rch = null;
 
                         if (node.ParentNode != null)
                         {
@@ -869,7 +869,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             {
                                 // try to get actual parameter data block from second opd access node.
                                 int rChUId = int.Parse(opdAccesNodes[1].Attributes[m_XmlRefId].Value);
-                                rch = m_IdentManager.Get(rChUId) as DOLInternal.Ident.IAufDBBlock;
+                                rch = m_IdentManager.Get(rChUId) as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IAufDBBlock;
                             }
                         }
 

@@ -104,7 +104,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         public bool ParseFile(string file, out int lines, out int errors, out int warnings)
         {
-            return ParseFile(file, out lines, out errors, out warnings, out _);
+            return ParseFile(file, out lines, out errors, out warnings, out ICoreObject[] _);
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 content.Seek(0, SeekOrigin.Begin);
                 using (StreamReader sr = new StreamReader(content, encoding))
                 {
-                    s = sr.ReadCharsToEnd();
+                    s = sr.ReadToEnd();
                 }
             }
             catch (IOException)

@@ -74,7 +74,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				toUnit = unitCodeElement.Name;
 				if (unitCodeElement.CoreObject.IsTypeOf(TechnologicalDataBlockData.FullName))
-					toUnit = IecplUtilities.GetIECPLObject(InternalUtilities.GetTopLevelTechnologicalObject(unitCodeElement.CoreObject))
+					toUnit = IecplUtilities.GetIECPLObject(Siemens.Welrator.PlcLanguages.BlockLogic.InternalUtilities.GetTopLevelTechnologicalObject(unitCodeElement.CoreObject))
 						.UnitCodeElement.Name;
 			}
 			else

@@ -10,5 +10,8 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
 
         /// <summary>The groups of instance supervisions the container holds.</summary>
         System.Collections.Generic.IEnumerable<IInstSupervisionGroup> AggregatedInstSupervisionGroups { get; }
+
+        /// <summary>Adapts the container's idents to the instance's changed interface.</summary>
+        void CheckAndAdaptIdents();
     }
 }

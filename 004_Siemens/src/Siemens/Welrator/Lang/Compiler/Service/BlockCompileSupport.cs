@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 							}
 							// The controller-target-changed flag is cleared whenever the compiler
 							// succeeds, even if a later length check then fails.
-							codeBlock.SetControllerTargetChanged(changed: false);
+							InternalUtilities.SetControllerTargetChanged(codeBlock, modified: false);
 						}
 						return PostCompile(codeBlock, isSuccessful, compileTime);
 					}
@@ -950,7 +950,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			IBlockInterfaceCompileSupport commonService = dlcLocater.GetCommonService<IBlockInterfaceCompileSupport>();
 			// Each disposable handed to makeContext.Add ends the matching cache or synchronization
 			// when the make context is disposed.
-			makeContext.Add(commonService.EnableStorageLifeTimeCache(true));
+			makeContext.AddService(commonService.EnableStorageLifeTimeCache(true));
 			UpdateNeededCalls(makeContext);
 			// The count of unsupported blocks is repaired only in the first phase and only for
 			// scope 3 or higher.
@@ -959,14 +959,14 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				RepairUnsupportedBlockCount(pLC);
 			}
 			IXRefDataBaseSynchronization iXRefDataBaseSynchronization = dlcLocater.LoadDlc<IXRefDataBaseSynchronization>(DlcIds.Iecpl.CrossRef.XRefDataBaseSynchronization);
-			makeContext.Add(iXRefDataBaseSynchronization.EnableXRefSynchronisationOnIdentAdaption());
+			makeContext.AddService(iXRefDataBaseSynchronization.EnableXRefSynchronisationOnIdentAdaption());
 			ISplSwUnitServiceFactory commonService2 = dlcLocater.GetCommonService<ISplSwUnitServiceFactory>();
 			ISplSwUnitAccessibilityCheck splSwUnitService = commonService2.GetSplUnitService<ISplSwUnitAccessibilityCheck>(pLC.ControllerTarget);
 			ISplSwUnitAccessibilityCheckCache splSwUnitAccessibilityCheckCache = splSwUnitService?.GetService<ISplSwUnitAccessibilityCheckCache>();
 			if (splSwUnitAccessibilityCheckCache != null)
 			{
 				splSwUnitAccessibilityCheckCache.Start();
-				makeContext.Add(OnDispose.Invoke(splSwUnitAccessibilityCheckCache.Stop));
+				makeContext.AddService(OnDispose.Invoke(splSwUnitAccessibilityCheckCache.Stop));
 			}
 			m_GlobalSearchCompileNotifier = dlcLocater.TryLoadDlc<IGlobalSearchCompileNotifier>("Siemens.Simatic.PlcLanguages.GlobalSearch.SPLSearchDataProvider");
 		}

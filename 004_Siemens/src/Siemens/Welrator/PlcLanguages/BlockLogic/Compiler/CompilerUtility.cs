@@ -339,7 +339,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 			DOLExternal.TypeClass operandType = DOLExternal.TypeClass.OTUDInt;
 
 			var table = ImplicitConvertTable.GetTable();
-			IIdentInfo identInfo = new IdentInfo();
+			IIdentInfo identInfo = new Siemens.Welrator.PlcLanguages.BlockServices.Common.Util.IdentInfoAdapter();
 			IIdentFactoryExtensions identFactoryExtensions = new Siemens.Welrator.PlcLanguages.BlockServices.Common.Util.IdentFactoryExtensionsAdapter(identFactory);
 			bool converterFound = false;
 			// The loop ends because NextSmallerUnsignedType reaches OTVoid after USInt.

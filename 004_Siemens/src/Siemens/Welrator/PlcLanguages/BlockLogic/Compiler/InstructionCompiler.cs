@@ -834,7 +834,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                     TypeClass formalTypedOpType = GetFormalTypeForParam(templates, libParam);
                     // A parameter whose formal type cannot be resolved (Empty) is never converted
                     // and is passed as is.
-                    if (formalTypedOpType != TypeClass.Empty && NeedsInputConversion(actualValue.Operand, formalTypedOpType))
+                    if (formalTypedOpType != TypeClass.Empty && NeedsInputConversion((IOperand)actualValue.Operand, formalTypedOpType))
                     {
                         // The converted value goes to a temp of the formal type, and the
                         // instruction is compiled against that temp. The temp keeps the actual

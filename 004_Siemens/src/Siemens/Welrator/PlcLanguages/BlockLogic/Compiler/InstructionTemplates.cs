@@ -360,7 +360,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 			{
 				// The parameter lists are copied with ToList, while the operation lists are handed
 				// over as the live instances.
-				bii = m_Instruction.IdentManager.IdentFactory.CreateBlockInterfaceInfo(m_Instruction, TemplateParameterNames.ToList(), TemplateParameterOperandSoftwareTypes.ToList(), TemplateOperationNames, TemplateOperationTypes, typeOfCompiler);
+				bii = ((Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager)m_Instruction.IdentManager).IdentFactory.CreateBlockInterfaceInfo(m_Instruction, TemplateParameterNames.ToList(), TemplateParameterOperandSoftwareTypes.ToList(), TemplateOperationNames, TemplateOperationTypes, typeOfCompiler);
 			}
 
 			return bii;

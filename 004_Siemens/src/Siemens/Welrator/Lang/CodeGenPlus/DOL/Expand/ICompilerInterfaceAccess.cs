@@ -26,5 +26,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// Relative offset within Section (also to be understood as byte-part of bit address - uint.MaxValue indicates undefined value!).
         /// </summary>
         uint RelOffset { get; }
+
+        int RefId { get; }
     }
 }

@@ -53,14 +53,14 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     constStringVar = IdentManager.IdentFactory.CreateInterfaceAccess(
                         null,
                         offset,
-                        elementType.TypeToWidth(),
+                        IIECPLTypeSystemExtensions.TypeToWidth(elementType),
                         region == OperandRange.M ? ParameterArea.Input : ParameterArea.Temp);
                 } else {
                     constStringVar = IdentManager.IdentFactory.CreateSimpleAccess(
                         null,
                         region,
                         offset,
-                        elementType.TypeToWidth(),
+                        IIECPLTypeSystemExtensions.TypeToWidth(elementType),
                         SimpleAccessModifier.None);
                 }
             } else {

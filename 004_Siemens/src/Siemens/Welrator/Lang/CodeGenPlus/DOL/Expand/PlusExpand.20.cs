@@ -131,8 +131,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 ICalleeListIndexRetriever calleeListIndexRetriever = new CalleeListIndexRetriever();
                 var recordDBNumberPSource = this.NewLocalSlot(TypeClass.DB_NUMBER);
                 var fbCalleeListIndex = calleeListIndexRetriever.GetCalleeListIndexOfFB(
-                    recordDBNumberPSource.IdentManager,
-                    this.Caller,
+                    (Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager)recordDBNumberPSource.IdentManager,
+                    (Siemens.Welrator.PlcLanguages.BlockLogic.IPlusCodeBlock)this.Caller,
                     nativeTypeIdOfCaller);
 
                 // A negative index means the lookup found no entry for the caller; stopping here

@@ -332,7 +332,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // An explicit grant length is emitted only for constant-bounds arrays, and
                     // only when the debug switch is on.
                     if ((isArrayStructWithConstantBoundsSimpleType) &&
-                        (Caller.DebugSwitch != DebugSwitch.Off))
+                        (((IPlusCodeBlock)Caller).DebugSwitch != DebugSwitch.Off))
                     {
                         AddPStmnt(CreateNADDR_GRANT_LEN(isWrite, grantLength, accessPtrBlock), insertPos);
                     }

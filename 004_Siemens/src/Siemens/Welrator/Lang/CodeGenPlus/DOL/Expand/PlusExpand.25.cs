@@ -349,7 +349,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
       AddPStmnt(CreateMOVE_SIGNATURE(false, false, tempS7Long, formatIdent), insertPos);
       // On a matching signature the pointer is kept. Otherwise it falls through and is set to nil,
       // so callers always receive either a checked pointer or nil.
-      AddPStmnt(CreateJMP_COMP(Condition.Equals, TypeClass.LWord, tempS7Long, tempCopyPersVariable, l_end), insertPos);
+      AddPStmnt(CreateJMP_COMP(Condition.Equal, TypeClass.LWord, tempS7Long, tempCopyPersVariable, l_end), insertPos);
       AddPStmnt(CreateNADDR_NIL(false, persPointer), insertPos);
       AddPStmnt(NewPlusStatement(PlusOperator.labelJump, null, l_end), insertPos);
 

@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         {
             ICalleeListIndexRetriever calleeListIndexRetriever = new CalleeListIndexRetriever();
            
-            int calleeListIndex = calleeListIndexRetriever.GetCalleeListIndexOfUDT(srcIdent.IdentManager, Caller, rid);
+            int calleeListIndex = calleeListIndexRetriever.GetCalleeListIndexOfUDT((Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IIdentManager)srcIdent.IdentManager, (IPlusCodeBlock)Caller, rid);
             // A negative index means the retriever found no entry.
             if (calleeListIndex < 0)
             {

@@ -309,7 +309,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // The calling block is preferred. Without one, the block of the ident manager context
             // is used so that the initializer always has a block.
-            IBlock block = Caller ?? ((IBaseIdentManager)this.IdentManager).ExternalContext.ContextBL
+            IBlock block = Caller ?? ((IBaseIdentManager)this.IdentManager).ExternalContext.ContextBL as IBlock
                ;
 
             StringInitializer stringInit = new StringInitializer(block);
@@ -401,7 +401,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
             // use init code at entry
-            IBlock block = Caller ?? ((IBaseIdentManager)this.IdentManager).ExternalContext.ContextBL;
+            IBlock block = Caller ?? ((IBaseIdentManager)this.IdentManager).ExternalContext.ContextBL as IBlock;
 
             IInterfaceAccess ifAccess = tempAccess as IInterfaceAccess;
             StringInitializer stringInit = new StringInitializer(block);
@@ -478,7 +478,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
 
 
-            IBlock block = Caller ?? ((IBaseIdentManager)this.IdentManager).ExternalContext.ContextBL;
+            IBlock block = Caller ?? ((IBaseIdentManager)this.IdentManager).ExternalContext.ContextBL as IBlock;
 
             IInterfaceAccess ifAccess = tempAccess as IInterfaceAccess;
             StringInitializer stringInit = new StringInitializer(block);

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 throw new PlusExpandException("Relative Offset can not be negative.");
             }
 
-            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(LocalPtrCalleeInstRtTypeSafe.RefId, (uint)relOffset);
+            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(LocalPtrCalleeInstRtTypeSafe.RefId, (uint)relOffset, true, PlusExpandUtilities.IsTypeSafe(ParameterArea.RtTypeSafeBlockInterface));
 
             if (null == result)
             {
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 throw new PlusExpandException("Relative Offset can not be negative.");
             }
 
-            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(LocalPtrCalleeInstNRtTypeSafe.RefId, (uint)relOffset);
+            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(LocalPtrCalleeInstNRtTypeSafe.RefId, (uint)relOffset, true, PlusExpandUtilities.IsTypeSafe(ParameterArea.NRtTypeSafeBlockInterface));
 
             if (null == result)
             {
@@ -187,7 +187,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 throw new PlusExpandException("Relative Offset can not be negative.");
             }
 
-            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(OperandScope.Local, PlusExpandUtilities.GetInstancePointerNumber(ParameterArea.RtTypeSafeBlockInterface), Location.Local, (uint)relOffset);
+            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(OperandScope.Local, PlusExpandUtilities.GetInstancePointerNumber(ParameterArea.RtTypeSafeBlockInterface), Location.Local, (uint)relOffset, true, PlusExpandUtilities.IsTypeSafe(ParameterArea.RtTypeSafeBlockInterface));
 
             if (null == result)
             {
@@ -205,7 +205,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 throw new PlusExpandException("Relative Offset can not be negative.");
             }
 
-            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(OperandScope.Local, PlusExpandUtilities.GetInstancePointerNumber(ParameterArea.NRtTypeSafeBlockInterface), Location.Local, (uint)relOffset);
+            INativeIndirect result = this.IdentManager.IdentFactory.CreateNativeIndirect(OperandScope.Local, PlusExpandUtilities.GetInstancePointerNumber(ParameterArea.NRtTypeSafeBlockInterface), Location.Local, (uint)relOffset, true, PlusExpandUtilities.IsTypeSafe(ParameterArea.NRtTypeSafeBlockInterface));
 
             if (null == result)
             {

@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.Compiler.Plus.CalleeList
       foreach (CalleeListEntry calleeListEntry in calleeListEntries)
       {
         // Entries whose operand type maps to NotAllowed or BRIVOBEX are skipped without a check.
-        BlockClass blockType = calleeListEntry.BlockType.OperandTypeToBlockType();
+        BlockClass blockType = BlockUtilities.OperandTypeToBlockType(calleeListEntry.BlockType);
 
         switch (blockType)
         {

@@ -98,7 +98,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 					proxyOutReference = new InstructionCompilerReference(proxyOutReference, false);
 				}
 				IInstructionCompilerStatement instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Compare);
-				instructionCompilerStatement.Condition = Condition.EqualOp;
+				instructionCompilerStatement.Condition = PLInterface.Condition.EqualOp;
 				instructionCompilerStatement.Types = new TypeClass[]
 				{
 					selectorType

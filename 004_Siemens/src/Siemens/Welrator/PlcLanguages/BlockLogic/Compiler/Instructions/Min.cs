@@ -150,7 +150,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
               case Section.Output:
               {
                 // Outputs get a DateTime temporary now and are written back after the MIN.
-                if (ImplicitConvertHelper.NeedsInputConversion(actualValue.Operand, TypeClass.DateTime))
+                if (ImplicitConvertHelper.NeedsInputConversion((IOperand)actualValue.Operand, TypeClass.DateTime))
                 {
                   var reference = CompilerTempIdentProvider.GetTempRef(actualValue.UId, GetSplType(0, TypeClass.DateTime, "LDT"), false);
                   reference.UId = actualValue.UId;
