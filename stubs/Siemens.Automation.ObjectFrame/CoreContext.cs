@@ -258,6 +258,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsProjectConversionActive => CorePersistence.IsProjectConversionActive;
 
+        string ICorePersistence.ProjectPath => CorePersistence.ProjectPath;
+
         /// <summary>Opens a transaction: the updates of the operations in it are reported when it is committed.</summary>
         public void StartTransaction()
         {

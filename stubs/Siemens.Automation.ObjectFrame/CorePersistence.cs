@@ -52,6 +52,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Whether the project is being converted (set by who converts it).</summary>
         public bool IsProjectConversionActive { get; set; }
 
+        /// <summary>The path of the open project (set by who opens it).</summary>
+        public string ProjectPath { get; set; }
+
         public object GetService(System.Type serviceType) => m_ProjectContext.GetService(serviceType);
 
         CommonServices.Transactions.Transaction m_ActiveTransaction;

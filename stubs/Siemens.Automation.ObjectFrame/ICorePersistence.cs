@@ -40,5 +40,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted from an older version.</summary>
         bool IsProjectConversionActive { get; }
+
+        /// <summary>The path of the open project.</summary>
+        string ProjectPath { get; }
     }
 }
