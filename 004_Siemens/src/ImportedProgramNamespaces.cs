@@ -2802,7 +2802,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.Transferfunction { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGraph.Bindings { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Common { }
-namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Common.Util.Extensions { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Docking { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.ApiModel { }
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Extensions { }

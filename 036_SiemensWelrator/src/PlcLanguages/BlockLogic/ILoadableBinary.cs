@@ -20,6 +20,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The length of the block's compiled code (MC7) as the binary's header gives it.</summary>
         int MC7Length { get; }
 
+        /// <summary>The block's compiled code (MC7).</summary>
+        byte[] MC7 { get; }
+
         /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
         bool SetBinaryData(byte[] loadableBinary);
     }

@@ -5,5 +5,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.SplTypeInfo
     /// </summary>
     public interface ISymbolicTypeInfo
     {
+        /// <summary>The fully qualified name of the value of the given key.</summary>
+        string ToFullQualifiedName(long key);
+
+        /// <summary>The name of the value of the given key.</summary>
+        string ToValueName(long key);
     }
 }

@@ -15,6 +15,5 @@ namespace Siemens.Welrator.Lang.BlockLogic.SplTypeInfo
         void InitializeTranslation(INamedValueType newNamedValueType = null);
 
         void DisableTranslation();
-        string ToFullQualifiedName(long key);
     }
 }

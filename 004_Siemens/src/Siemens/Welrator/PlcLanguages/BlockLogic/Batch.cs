@@ -240,7 +240,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 content.Seek(0, SeekOrigin.Begin);
                 using (StreamReader sr = new StreamReader(content, encoding))
                 {
-                    s = sr.ReadToEnd();
+                    s = sr.ReadToEnd().ToCharArray();
                 }
             }
             catch (IOException)

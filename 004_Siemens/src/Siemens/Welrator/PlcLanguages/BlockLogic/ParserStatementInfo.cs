@@ -1568,8 +1568,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                   functionName,
                   this.Operands[0].Operand,
                   this.IsCompile);
-               this.CallInfo.ErrorObject = (IErrorLogger) this.ErrorObject;
-               this.CallInfo.UidProvider = this.UIdProvider;
+               ((ICallInfoInternal)this.CallInfo).ErrorObject = (IErrorLogger) this.ErrorObject;
+               ((ICallInfoInternal)this.CallInfo).UidProvider = this.UIdProvider;
 
                // The instance DB is the second operand when there is one. Otherwise the called
                // operand itself serves as the IDB.
@@ -1616,10 +1616,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         if (this.Operation == AwlOperator.CALL)
                         {
                            int uid = this.UIdProvider.GetUId();
-                           this.CallInfo.SetGenericInterface(this.Operands, uid);
+                           ((ICallInfoInternal)this.CallInfo).SetGenericInterface(this.Operands, uid);
                            this.SetTemplateParameters();
                            this.CallInfo.UpdateLibraryParameterExpanded();
-                           this.CallInfo.SetBlockInterfaceInfo(this.Operands, uid, false, null);
+                           ((ICallInfoInternal)this.CallInfo).SetBlockInterfaceInfo(this.Operands, uid, false, null);
                            // When the instance DB was named but no ident could be created for it,
                            // its name is kept as an error token and the statement is marked
                            // incomplete.
@@ -1838,7 +1838,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
          }
 
-         this.CallInfo.SetDefaultTemplateParameters ();
+         ((ICallInfoInternal)this.CallInfo).SetDefaultTemplateParameters ();
 
          // Without a symbol name, an absolute block name such as "FB 12" is built from Range and
          // ByteNum.

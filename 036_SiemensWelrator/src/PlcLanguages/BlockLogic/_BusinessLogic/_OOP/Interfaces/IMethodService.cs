@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic._BusinessLogic._OOP.Interface
     /// </summary>
     public interface IMethodService
     {
+        /// <summary>The index of the method block of the given number in its class block's method list.</summary>
+        int GetIndexFromMethodList(Siemens.Automation.ObjectFrame.ICoreObject methodCoreObject, ushort blockNumber);
     }
 }

@@ -2,7 +2,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
 {
     using System;
 
-    using Common.Util.Extensions;
+    using Siemens.Welrator.PlcLanguages.BlockServices.Common.Util.Extensions;
 
     using Framework;
 
