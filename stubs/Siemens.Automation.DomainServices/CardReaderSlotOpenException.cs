@@ -14,5 +14,13 @@ namespace Siemens.Automation.DomainServices
         public CardReaderSlotOpenException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        public CardReaderSlotOpenException(string message, int errorCode) : base(message)
+        {
+            ErrorCode = errorCode;
+        }
+
+        /// <summary>The error code the card reader gave for the slot.</summary>
+        public int ErrorCode { get; }
     }
 }

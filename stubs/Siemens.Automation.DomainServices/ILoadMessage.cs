@@ -37,6 +37,12 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The index of the combo box item chosen.</summary>
         int SelectedComboBoxItem { get; }
 
+        /// <summary>The text of the combo box item chosen.</summary>
+        Siemens.Automation.Basics.MultiLanguageString SelectedComboboxItemText { get; }
+
+        /// <summary>Whether the line shows its messages.</summary>
+        bool Expanded { get; set; }
+
         bool ReadOnly { get; set; }
 
         bool Enabled { get; set; }

@@ -5,9 +5,6 @@ namespace Siemens.Automation.DomainServices
 {
     public interface ILoadMessageCategoryLine : ILoadMessage
     {
-        /// <summary>Whether the line shows its messages.</summary>
-        bool Expanded { get; set; }
-
         /// <summary>Adds a message about the object below the line.</summary>
         ILoadMessage AddMessage(ICoreObject affectedObject, string feedbackServiceId, string messageId, params string[] parameters);
 

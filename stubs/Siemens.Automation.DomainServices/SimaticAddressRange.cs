@@ -3,17 +3,20 @@ namespace Siemens.Automation.DomainServices
 {
     public enum SimaticAddressRange
     {
-        IAddressRange,
-        QAddressRange,
-        AMAddressRange,
-        TAddressRange,
-        CAddressRange,
-        PCT,
-        PCQ,
-        PZ,
-        S7T,
-        S7C,
-        None,
+        // The areas of inputs, outputs, bit memory, timers and counters are 1 to 5 (the online tag list and the IQM array
+        // upload take them by these numbers, as the online areas 80, 81, 82, 84, 83); the download's rules and the online
+        // tag list name them under two names each.
+        IAddressRange = 1,
+        QAddressRange = 2,
+        AMAddressRange = 3,
+        TAddressRange = 4,
+        CAddressRange = 5,
+        PCT = IAddressRange,
+        PCQ = QAddressRange,
+        PZ = AMAddressRange,
+        S7T = TAddressRange,
+        S7C = CAddressRange,
+        None = 10,
         M,
         I,
         Q,
@@ -51,5 +54,15 @@ namespace Siemens.Automation.DomainServices
         TimerMemory = PZ,
         S7TimerMemory = S7T,
         S7CounterMemory = S7C,
+        // The five areas as the tag table upload gathers them (in the same order).
+        INPUT = PCT,
+        OUTPUT = PCQ,
+        BITMEMORY = PZ,
+        DATA = S7T,
+        IECTIMER = S7C,
+        // The retain memory areas the upload sets sizes for (no other copy gives their numbers: values after the highest).
+        Bit = 40,
+        Word = 41,
+        Double = 42,
     }
 }

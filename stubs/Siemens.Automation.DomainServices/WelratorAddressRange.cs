@@ -25,5 +25,7 @@ namespace Siemens.Automation.DomainServices
         InputPeriphery = 18,
         Output = 19,
         OutputPeriphery = 20,
+        // The area of the open items' tags (no other copy gives its number: a value after the highest).
+        OI2 = 21,
     }
 }

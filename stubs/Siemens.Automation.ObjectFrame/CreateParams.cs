@@ -25,5 +25,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The subtype the object is created with.</summary>
         public string Subtype { get; set; }
+
+        /// <summary>The GUID the object is created with.</summary>
+        public System.Guid Guid { get; set; }
     }
 }

@@ -14,5 +14,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The data handed to the object's business logic when it is created.</summary>
         object CustomInitializer { get; set; }
+
+        /// <summary>The GUID the object is created with (an upload keeps the one the device holds).</summary>
+        System.Guid Guid { get; set; }
     }
 }

@@ -1,8 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface extended header of an IOamBlock, as
-// the PLC languages read it (the texts are zero-terminated).
+// the PLC languages read it (the texts are zero-terminated); the CFC filter takes it as the extended online block header.
 namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
-    public interface IOamBlockExtHeader
+    public interface IOamBlockExtHeader : IExtOnlineBlockHeader
     {
         string Name { get; }
 

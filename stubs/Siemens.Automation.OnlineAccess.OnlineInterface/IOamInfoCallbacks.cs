@@ -4,8 +4,10 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
     public interface IOamInfoCallbacks
     {
-        void RegisterCallback(OamInfoCallback callback, OamClientInfoFlags flags, object clientSource);
+        /// <summary>Registers the callback; 0 where that succeeds.</summary>
+        int RegisterCallback(OamInfoCallback callback, OamClientInfoFlags flags, object clientSource);
 
-        void UnregisterCallback(OamInfoCallback callback);
+        /// <summary>Unregisters the callback; 0 where that succeeds.</summary>
+        int UnregisterCallback(OamInfoCallback callback);
     }
 }

@@ -38,6 +38,9 @@ namespace Siemens.Welrator.Lang.Online.DomainModel
         /// <summary>The result as its error state.</summary>
         public static implicit operator OnlineErrorState(ConnectResult result) => result.ErrorState;
 
+        /// <summary>The result of the error state (the online caches take their read states as connect results).</summary>
+        public static implicit operator ConnectResult(OnlineErrorState errorState) => new ConnectResult(errorState);
+
         /// <summary>The message that tells of a failure (null where there is none).</summary>
         public IMessageCell MessageCell { get; }
 

@@ -30,5 +30,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     return Unknown;
             }
         }
+
+        /// <summary>The name of the task group of that number (as the device stores it); null for a number that is no task group's.</summary>
+        public static string GetName(uint taskGroupNumber)
+        {
+            switch (taskGroupNumber)
+            {
+                case 0:
+                    return Default;
+                case 1:
+                    return UserCore1;
+                case 2:
+                    return UserCore2;
+                default:
+                    return null;
+            }
+        }
     }
 }

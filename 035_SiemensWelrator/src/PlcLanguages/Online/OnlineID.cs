@@ -65,6 +65,12 @@ namespace Siemens.Welrator.PlcLanguages.Online
     {
       return null;
     }
+
+    /// <summary>The number of a rid (the ids the loader takes as numbers are rids; null gives 0).</summary>
+    public static explicit operator uint(OnlineID id)
+    {
+      return (OnlineRid)id;
+    }
   }
 
   /// <summary>

@@ -5,5 +5,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBlockIFRManager
     {
+        /// <summary>The block's debug information (its IFR) as XML.</summary>
+        bool GetIFR(out string blockDebugInfoXml);
+
+        /// <summary>Sets the block's debug information (its IFR) from XML.</summary>
+        bool SetIFR(string blockDebugInfoXml);
     }
 }

@@ -75,5 +75,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		BlockSave = 0x200,
 		// As the S7-1500 trace (076) names it (tested as a flag).
 		VendorCopy = 0x400,
+		// The upload's reading of the blocks (a bit of its own, so no flag test takes it for another context).
+		ReadBlockInformation = 0x800,
 	}
 }

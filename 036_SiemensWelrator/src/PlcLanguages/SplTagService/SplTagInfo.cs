@@ -102,5 +102,18 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
         public IBLTag Parent { get; set; }
 
         public IBLTag Root => Parent == null ? this : Parent.Root;
+
+        public DateTime ModifiedTime { get; set; }
+
+        /// <summary>0 for every attribute: the tag is read from a device, and only objects of the project carry attribute states.</summary>
+        public long GetAttributeState(string attributeName)
+        {
+            return 0L;
+        }
+
+        /// <summary>Nothing to delete: the tag is no object of the project (it has no core object).</summary>
+        public void Delete()
+        {
+        }
     }
 }

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
   using Siemens.Welrator.PlcLanguages.SplTagService;
   using Siemens.Welrator.Lang.SplTagService.DOLInternal;
   using DOLExternal = Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
+  // The tags' areas: the framework's address range under its older name.
+  using SimaticAddressRange = Siemens.Automation.DomainServices.WelratorAddressRange;
 
   // Quite some unnecessary complexity. We don't expect ambiguous areas for open items. (Open items tags are not backuped and not considered in PlcContent.)
   // Similar database tags are possible and not ambiguous, though but we don't expect SPL blocks accessing DB tags.

@@ -2535,7 +2535,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
                                     {
                                         if (part != null &&
                                             ((VELVOTROLibraryServiceInternal)VELVOTROLibraryService).MatchesImportInformation(
-                                                                                        part, onlineSpecificData.Type,
+                                                                                        part, onlineSpecificData.Type.ToBlockHandlingDatablockType(),
                                                                                         onlineSpecificData.OfNumber,
                                                                                         "PlusCode",
                                                                                         onlineTarget))

@@ -160,27 +160,27 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 		{
 			var onlinetagTableLoadContext = new OmspTypeInfos(loadContext, loadContext.WorkingContext);
 			List<SplTagInfo> allOnlineTags = new List<SplTagInfo>();
-			List<SplTagInfo> list = onlinetagTableLoadContext.GetOnlineTagList(WelratorAddressRange.INPUT);
+			List<SplTagInfo> list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.INPUT);
 			if (list != null)
 			{
 				allOnlineTags.AddRange(list);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(WelratorAddressRange.OUTPUT);
+			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.OUTPUT);
 			if (list != null)
 			{
 				allOnlineTags.AddRange(list);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(WelratorAddressRange.BITMEMORY);
+			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.BITMEMORY);
 			if (list != null)
 			{
 				allOnlineTags.AddRange(list);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(WelratorAddressRange.DATA);
+			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.DATA);
 			if (list != null)
 			{
 				allOnlineTags.AddRange(list);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(WelratorAddressRange.IECTIMER);
+			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.IECTIMER);
 			if (list != null)
 			{
 				allOnlineTags.AddRange(list);

@@ -43,6 +43,8 @@ using Siemens.Welrator.Lang.PLInterface;
 using Siemens.Welrator.Lang.PLInternal;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using PlcLibraryPartInformation = Siemens.Welrator.PlcLanguages.PLInternal.PlcLibraryPartInformation;
+using GlobalContext = Siemens.Welrator.PlcLanguages.PLInternal.GlobalContext;
+using OperationContext = Siemens.Welrator.PlcLanguages.PLInternal.OperationContext;
 using VELVOTROLibraryServiceInternal = Siemens.Welrator.PlcLanguages.PLInternal.VELVOTROLibraryServiceInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.OfflineOnlineStatusObserver;
 using Siemens.Welrator.Lang.Platform.Implementation.SoftwareTarget;
@@ -3091,7 +3093,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             var device = ILoadConnection.OnlineTarget ?? ILoadConnection.CardReaderSlot;
             var commandInvoke = BlockConsistencyServiceCommon.GetOnlineCommandInvoke(device);
-            commandInvoke((CommandCallback) (() => ok = DoIUploadUpload()));
+            commandInvoke.Invoke(() => ok = DoIUploadUpload());
 
             if (ILoadConnection?.OnlineTarget != null)
             {

@@ -15,6 +15,9 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
         /// <summary>The area of the tag.</summary>
         public WelratorAddressRange Area { get; set; }
 
+        /// <summary>The local identifier of the tag's address.</summary>
+        public uint Lid { get; set; }
+
         /// <summary>The name of the tag's user data type (null for any other type).</summary>
         public string UserDefinedTypeName { get; set; }
     }

@@ -1185,8 +1185,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                                 // still be replaced.
                                 if (sourceData.ResourceHandling.HasFlag(Siemens.Welrator.Lang.Model.Blocks.ResourceType.LowLatency) != isLowLateny)
                                 {
-                                    ((PlusLoadContextData.PlusDownloadItem)loadContext.LoadContextData.DownloadItems[onlineObject.RID]).m_CompareDescription = PlusDownloadCompareDescription.DifferentLowLatencyAttribute;
-                                    loadContext.LoadContextData.DownloadItems[onlineObject.RID].Action = PlusDownloadAction.ReplaceLowLatencyInPlc;
+                                    ((PlusLoadContextData.PlusDownloadItem)loadContext.LoadContextData.DownloadItems[(OnlineRid)onlineObject.RID]).m_CompareDescription = PlusDownloadCompareDescription.DifferentLowLatencyAttribute;
+                                    loadContext.LoadContextData.DownloadItems[(OnlineRid)onlineObject.RID].Action = PlusDownloadAction.ReplaceLowLatencyInPlc;
                                 }
                             }
                         }

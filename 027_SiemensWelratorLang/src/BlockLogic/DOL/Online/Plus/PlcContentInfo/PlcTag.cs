@@ -7,7 +7,5 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
     /// </summary>
     public class PlcTag : VelvoTroTag
     {
-        /// <summary>The local identifier of the tag's address.</summary>
-        public uint Lid { get; set; }
     }
 }

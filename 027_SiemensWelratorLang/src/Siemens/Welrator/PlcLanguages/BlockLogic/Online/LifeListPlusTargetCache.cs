@@ -529,7 +529,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         {
           if (SplOnlineService.GetOnlineState(this.ControllerTarget, true) != TargetOnlineState.Online)
             return;
-          BlockFactory blockFactory = new BlockFactory();
+          var blockFactory = new Siemens.Welrator.Lang.Online.Adapters.BlockFactory();
           matchContext.MatchHighPrioObjects((IReadOnlyCollection<ISoftwareBlock>) allMergedBlocks.Select<ICoreObject, ISoftwareBlock>((Func<ICoreObject, ISoftwareBlock>) (blockCoreObject => blockFactory.CreateOnlineBlock(blockCoreObject))).ToList<ISoftwareBlock>());
         }));
       return num;

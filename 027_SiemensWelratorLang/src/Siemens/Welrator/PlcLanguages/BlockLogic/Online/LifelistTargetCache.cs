@@ -1092,7 +1092,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 						// online.
 						if(SplOnlineService.GetOnlineState(ControllerTarget, true) == TargetOnlineState.Online)
 						{
-							var blockFactory = new BlockFactory();
+							var blockFactory = new Siemens.Welrator.Lang.Online.Adapters.BlockFactory();
 							// All merged blocks so far are matched, not only the blocks in this
 							// batch.
 							var swBlocks = allMergedBlocks

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			var offlineOnlineMatchService = requiredServiceProvider.LoadOfflineOnlineMatchService(IWorkingContext);
 			var compareManager = requiredServiceProvider.LoadIECPLCompareManager<ISoftwareBlock, ISoftwareBlock>(IWorkingContext, toCoreObject, toCoreObject);
 			var blockService = requiredServiceProvider.LoadBlockService(m_WorkingContextOffline);
-			var onlineBlockService = IWorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.OfferedServices.IOnlineBlockService") as IOnlineBlockService;
+			var onlineBlockService = IWorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.OfferedServices.IOnlineBlockService") as Siemens.Welrator.Lang.Online.OfferedServices.IOnlineBlockService;
 
 			var offlineBlockSet = new OfflineTargetBlockSet(blockService, m_offlineTarget);
 			var onlineBlockSet = new OnlineTargetBlockSet(onlineBlockService, OnlineTarget);

@@ -100,7 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             var compareManager = requiredServiceProvider.LoadIECPLCompareManager<ISoftwareBlock, ISoftwareBlock>(IWorkingContext, obj => ((ICoreObjectConvertible)obj).ToCoreObject(), obj => ((ICoreObjectConvertible)obj).ToCoreObject());
             var blockService = requiredServiceProvider.LoadBlockService(m_WorkingContextOffline);
             var blockInfoProvider = requiredServiceProvider.GetBlockInfoProvider(m_WorkingContextOffline);
-            var onlineBlockService = IWorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.OfferedServices.IOnlineBlockService") as IOnlineBlockService;
+            var onlineBlockService = IWorkingContext.DlcManager.Load("Siemens.Simatic.Lang.Online.OfferedServices.IOnlineBlockService") as Siemens.Welrator.Lang.Online.OfferedServices.IOnlineBlockService;
             // Offline blocks come from the offline project and online blocks from the device; the
             // match service pairs them.
             IMatchingObjectSet<ISoftwareBlock> offlineBlockSet = new OfflineTargetBlockSet(blockService, m_offlineTarget);

@@ -1036,7 +1036,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         protected object m_RequestQueueLock = new object();
 
         // auxiliary fields
-        private readonly IBlockFactory m_blockFactory = new BlockFactory();
+        private readonly IBlockFactory m_blockFactory = new Siemens.Welrator.Lang.Online.Adapters.BlockFactory();
 
 
         protected bool m_PLCEventsSuspended;

@@ -139,6 +139,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
         // As the cross-reference's system blocks folder names them: system functions, and program resources (after the highest).
         SystemSubroutine = SFC,
         ProgramResource = 282,
+        // A data type (the download's check before download leaves them out).
+        DataType = UDT,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

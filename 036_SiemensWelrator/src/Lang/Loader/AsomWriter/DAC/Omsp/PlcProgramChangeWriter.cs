@@ -14,5 +14,11 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
 
         /// <summary>The AS object written.</summary>
         public IAsDataMapper AsObject { get; }
+
+        public DACPrivate.IDataAccessResult SetCultureList(ushort[] cultureList) => Write("CultureList", cultureList);
+
+        public DACPrivate.IDataAccessResult SetDownloadGUID(byte[] downloadGuid) => Write("DownloadGUID", downloadGuid);
+
+        public DACPrivate.IDataAccessResult SetStationGUID(byte[] stationGuid) => Write("StationGUID", stationGuid);
     }
 }

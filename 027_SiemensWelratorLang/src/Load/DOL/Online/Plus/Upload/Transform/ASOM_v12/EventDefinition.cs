@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v12
 
 			// The controller stores the task group as a numeric id, but the project attribute
 			// needs its name.
-			string tgName = TaskGroupMapper.GetName(groupId);
+			string tgName = Siemens.Welrator.PlcLanguages.BlockLogic.TaskGroupMapper.GetName(groupId);
 			esInitializer.SetAttributeValue(typeof(IOrganizationBlockEventDataAttributes), "TaskGroupName", tgName);
 
 			return error;

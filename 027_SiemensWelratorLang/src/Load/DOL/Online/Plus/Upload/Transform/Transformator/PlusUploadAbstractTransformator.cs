@@ -293,7 +293,10 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
             // stays Normal, which keeps them out of the technology-object branch in
             // CreateEsObject.
             if (blockType == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.GlobalDB)
-                esInitializer.GetAttributeValue<Siemens.Welrator.Lang.Model.Blocks.DataBlockTechnology>(typeof(Siemens.Welrator.Lang.Model.Blocks.IGeneralDataBlockSourceData), "Technology", out technology);
+            {
+                esInitializer.GetAttributeValue<Siemens.Welrator.Lang.Model.Blocks.DataBlockTechnology>(typeof(Siemens.Welrator.Lang.Model.Blocks.IGeneralDataBlockSourceData), "Technology", out var modelTechnology);
+                technology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion.ToBlockHandlingTechnology(modelTechnology);
+            }
             string result;
             esInitializer.GetAttributeValue<string>(typeof(Siemens.Automation.ObjectFrame.ICoreAttributes), "Name", out result);
             Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService blocksFactoryLegacy = CoreExtensions.GetCommonService<Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService>(appropriateFolder);
@@ -888,7 +891,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                                 throw new InvalidOperationException("Import data block: Couldn't find type block " + attributeSet.OfName);
                             foreach (Siemens.Automation.ObjectFrame.ICoreObject linkedObject in (IEnumerable)linkedObjects)
                             {
-                                if (linkedObject != null && ((Siemens.Welrator.PlcLanguages.PLInternal.VELVOTROLibraryServiceInternal)velvoTroLibraryService).MatchesImportInformation(linkedObject, (int)attributeSet.Type, attributeSet.OfNumber, "PlusCode", esObject.GetTarget()))
+                                if (linkedObject != null && ((Siemens.Welrator.PlcLanguages.PLInternal.VELVOTROLibraryServiceInternal)velvoTroLibraryService).MatchesImportInformation(linkedObject, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion.ToBlockHandlingDatablockType(attributeSet.Type), attributeSet.OfNumber, "PlusCode", esObject.GetTarget()))
                                 {
                                     uploadedBlock = velvoTroLibraryService.CopyLibraryPartToProject(linkedObject, proxyObject, esObject.GetTarget(), undertakeVersion);
                                     break;
@@ -1132,7 +1135,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                             Siemens.Automation.ObjectFrame.CoreXmlBlob coreXmlBlob = new Siemens.Automation.ObjectFrame.CoreXmlBlob();
                             System.IO.Stream stream = coreXmlBlob.GetStream(Siemens.Automation.ObjectFrame.BlobMode.Write);
                             stream.Write(source, 0, source.Length);
-                            Siemens.Welrator.Lang.ModelAccess.Blocks.CodeBlockDataAccess.FromCodeBlock(iecplObject.CoreObject).ModelAccess.CompilerSettings = (Siemens.Automation.ObjectFrame.ICoreBlob)coreXmlBlob;
+                            Siemens.Welrator.Lang.ModelAccess.Blocks.CodeBlockDataAccess.FromCodeBlock(iecplObject.CoreObject).ModelAccess.CompilerSettings = coreXmlBlob;
                         }
                         // The ident manager stays registered in upload mode while cross-reference
                         // idents and compile units are rebuilt. The cookie is disposed only when
@@ -1182,7 +1185,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                             Siemens.Automation.ObjectFrame.CoreXmlBlob coreXmlBlob = new Siemens.Automation.ObjectFrame.CoreXmlBlob();
                             System.IO.Stream stream = coreXmlBlob.GetStream(Siemens.Automation.ObjectFrame.BlobMode.Write);
                             stream.Write(buffer, 0, buffer.Length);
-                            bBinary.BlockDebugInformation = (Siemens.Automation.ObjectFrame.ICoreBlob)coreXmlBlob;
+                            bBinary.BlockDebugInformation = coreXmlBlob;
                             if (!isExternal)
                             {
                                 System.Xml.XmlReader xmlReader = coreXmlBlob.GetXmlReader();
@@ -1229,7 +1232,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.Transforma
                             foreach (SetIfrOfCompileUnit setIfrOfCompileUnit in (IEnumerable<SetIfrOfCompileUnit>)siamplusIfrVatList)
                             {
                                 Siemens.Welrator.PlcLanguages.BlockLogic.IIFRManager unitCompiler = (Siemens.Welrator.PlcLanguages.BlockLogic.IIFRManager)setIfrOfCompileUnit.CompileUnit.GetUnitCompiler();
-                                if (!unitCompiler.SetIFR(setIfrOfCompileUnit.NetworkXml, setIfrOfCompileUnit.NetworkDebugInfo, (IEnumerable<Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.OperandUpdateInfo>)mergedIdents))
+                                if (!unitCompiler.SetIFR(setIfrOfCompileUnit.NetworkXml, setIfrOfCompileUnit.NetworkDebugInfo, mergedIdents))
                                 {
                                     error.CompleteCode = -21L;
                                     return error;
