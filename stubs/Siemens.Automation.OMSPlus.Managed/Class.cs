@@ -23,5 +23,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             newObject = new Object();
             return new Error();
         }
+
+        /// <summary>A new object of the class below the parent, not yet in the device.</summary>
+        public Error CreateObject(ref Object newObject, Object parent, ObjectCreationFlag flags)
+        {
+            newObject = new Object { Parent = parent };
+            return new Error();
+        }
     }
 }

@@ -204,6 +204,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Rid(++m_LastTemporaryRid);
         }
 
+        /// <summary>The name of the one that holds the session's engineering token (empty: nobody); the stand-in reaches no device and fails.</summary>
+        public Error GetInfoAboutTokenHolder(ref string tokenHolderName)
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };

@@ -14,6 +14,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             CodeNumber = code?.Number ?? 0;
         }
 
+        /// <summary>An error with the code of that number.</summary>
+        public Error(long code)
+            : this((ErrorCode)code)
+        {
+        }
+
         public ErrorCode Code { get; set; }
 
         public long CodeNumber { get; set; }

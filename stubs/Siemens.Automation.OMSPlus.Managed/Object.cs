@@ -6,9 +6,10 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The object's id in the device's object model (none until it is set).</summary>
         public Rid Rid { get; private set; }
 
-        public void SetRID(Rid rid)
+        public Error SetRID(Rid rid)
         {
             Rid = rid;
+            return new Error();
         }
 
         /// <summary>
@@ -159,6 +160,24 @@ namespace Siemens.Automation.OMSPlus.Managed
         public object GetAttributeValue(Aid aid)
         {
             return null;
+        }
+
+        /// <summary>The value of the attribute of that number, as <see cref="GetAttributeValue(Aid)"/>.</summary>
+        public object GetAttributeValue(uint aid)
+        {
+            return GetAttributeValue(new Aid(aid));
+        }
+
+        /// <summary>Writes the attribute and waits for the device to take it; the stand-in is connected to no device.</summary>
+        public Error SetSyncVariable(Aid aid, Value value)
+        {
+            return NotConnected(aid);
+        }
+
+        /// <summary>The class of the device's object model with the id; the stand-in reaches no device and fails.</summary>
+        public Error GetClassFromID(uint classId, ref Class objectClass)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "Class " + classId + ": the object is connected to no device." };
         }
 
         /// <summary>Makes this object stand for the other one (its id, name, class and state).</summary>

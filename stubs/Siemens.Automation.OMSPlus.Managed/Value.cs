@@ -92,6 +92,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error { CodeNumber = 1, DebugInfo = "The value has no entry " + index + "." };
         }
 
+        /// <summary>The member of a structure value at the path of attribute ids; the stand-in's values hold no structures, so it fails.</summary>
+        public Error GetValue(uint[] aids, ref Value member)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "The value has no member " + string.Join(".", aids ?? new uint[0]) + "." };
+        }
+
         /// <summary>Sets the entry of an array value at the index (the array grows to hold it).</summary>
         public Error SetValue(long index, Value element)
         {

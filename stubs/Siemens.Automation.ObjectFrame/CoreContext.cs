@@ -113,6 +113,11 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public void DeleteObjects(params ICoreObject[] objects)
+        {
+            DeleteObjects((IEnumerable<ICoreObject>)objects);
+        }
+
         public void DeleteObjects(IEnumerable<ICoreObject> objects)
         {
             Operation(() =>

@@ -35,6 +35,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Deletes the objects (in one operation: their deletions are reported together).</summary>
         void DeleteObjects(System.Collections.Generic.IEnumerable<ICoreObject> objects);
 
+        /// <summary>Deletes the objects given, as <see cref="DeleteObjects(System.Collections.Generic.IEnumerable{ICoreObject})"/>.</summary>
+        void DeleteObjects(params ICoreObject[] objects);
+
         ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams);
 
         Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort);

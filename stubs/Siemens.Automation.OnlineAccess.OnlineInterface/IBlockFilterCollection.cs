@@ -7,5 +7,7 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         IBlockFilter CreateFilter(OamBlockType blockType);
         IBlockFilter CreateFilter(OamBlockType blockType, int firstNumber, int lastNumber);
         void Add(IBlockFilter filter);
+        /// <summary>The number of filters added.</summary>
+        int Count { get; }
     }
 }

@@ -1,7 +1,8 @@
-// Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface interface IOMSConnection, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface interface IOMSConnection, as the PLC languages name it
+// (a connection: the connection service closes it, the target info providers take it).
 namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
-    public interface IOMSConnection
+    public interface IOMSConnection : IConnection
     {
         /// <summary>The name of the connection.</summary>
         string Name { get; }

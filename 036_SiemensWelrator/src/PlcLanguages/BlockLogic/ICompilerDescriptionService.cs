@@ -136,5 +136,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="targetFamily">The name of the targets family</param>
         /// <returns>true, if the block can be compiled at the universe or families, false otherwise.</returns>
         bool IsBlockLanguageSupportedByPlc(ICoreObject block, string targetFamily = null);
+
+        /// <summary>
+        /// Converts the postfix id into the subtype string (as the subtype identifier does).
+        /// </summary>
+        string GetSubtypeString(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass type, int postfixId);
+
+        /// <summary>
+        /// Gets the block type postfix id of the subtype (as the subtype identifier does).
+        /// </summary>
+        int GetBlockTypePostfixId(string subType);
     }
 }

@@ -7,5 +7,7 @@ namespace Siemens.Welrator.Lang.SwTarget.DOLExternal
     /// </summary>
     public interface ISplSwTargetFeatures : IDomainObject
     {
+        /// <summary>Whether the target keeps its tag tables online.</summary>
+        bool IsOnlineTagTableSupported { get; }
     }
 }

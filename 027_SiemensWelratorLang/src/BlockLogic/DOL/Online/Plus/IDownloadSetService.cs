@@ -6,7 +6,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     /// <summary>
     /// This interface allows to get/set and check status of a downloadTimeStamp which is stored per module instance.
     /// </summary>
-    public interface IDownloadSetService
+    // The same service as the online part's IDownloadSetService, which the tag table upload takes.
+    public interface IDownloadSetService : Siemens.Welrator.Lang.Online.IDownloadSetService
     {
         /// <summary>
         /// Add an idList with the given timestamp into the pair connected to the current download-module. 

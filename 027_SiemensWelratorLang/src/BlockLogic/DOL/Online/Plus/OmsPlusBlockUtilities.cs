@@ -14,6 +14,15 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     /// <summary>The PLC's runtime program object, which holds the program change counters.</summary>
     private const uint RuntimeProgramRid = 56u;
 
+    /// <summary>The engineering object of the PLC, which holds the engineering version (as the card reader download writes it).</summary>
+    private const uint EsObjectRid = 1u;
+
+    /// <summary>The engineering version: four bytes, major, minor, build and revision.</summary>
+    private const uint EsVersionAid = 2459u;
+
+    /// <summary>The range of numbers of data blocks the PLC creates itself: two 16-bit numbers, minimum and maximum (as the download's transformator writes it).</summary>
+    private const uint DynSubrangesAid = 4543u;
+
     /// <summary>
     /// The time stamp attribute of the object in engineering time; the attribute must hold a time stamp.
     /// </summary>
@@ -80,6 +89,88 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
       }
       pValue.Dispose();
       return changeCounter;
+    }
+
+    /// <summary>
+    /// Reads the engineering version from the PLC connected by the client session into the bytes of the version (as
+    /// many as both hold).
+    /// </summary>
+    public static Error GetESVersion(ClientSession clientSession, ref byte[] version)
+    {
+      int cacheHint = -1;
+      Value pValue = new Value();
+      try
+      {
+        Error error = clientSession.GetVariableRemote(new Rid(EsObjectRid), new Aid(EsVersionAid), ref pValue, ref cacheHint);
+        return error.Failed ? error : CopyVersionBytes(pValue, version);
+      }
+      finally
+      {
+        pValue.Dispose();
+      }
+    }
+
+    /// <summary>
+    /// Reads the engineering version from the engineering object (of a memory card) into the bytes of the version (as
+    /// many as both hold).
+    /// </summary>
+    public static Error GetESVersion(GuardedObject esObject, ref byte[] version)
+    {
+      using (Value value = new Value())
+      {
+        Error error = esObject.ObjectGuarded.GetVariable(new Aid(EsVersionAid), value);
+        return error.Failed ? error : CopyVersionBytes(value, version);
+      }
+    }
+
+    private static Error CopyVersionBytes(Value versionValue, byte[] version)
+    {
+      for (uint i = 0; i < version.Length && i < versionValue.ElementCount; i++)
+      {
+        Value element = null;
+        byte part = 0;
+        Error error = versionValue.GetValue(i, ref element);
+        if (error.Succeeded)
+        {
+          error = element.GetValue(ref part);
+        }
+        if (error.Failed)
+        {
+          return error;
+        }
+        version[i] = part;
+      }
+      return new Error();
+    }
+
+    /// <summary>
+    /// Writes the range of numbers of the data blocks the PLC creates itself (the device's DBnumberDynRange) to the PLC
+    /// program folder.
+    /// </summary>
+    public static Error SetDBnumberDynRange(ref GuardedObject plcProgramFolder, ClientSession clientSession, Siemens.Welrator.PlcLanguages.BlockLogic.IMDDPlusServiceEdit mddServiceEdit)
+    {
+      using (Value subranges = new Value())
+      using (Value bound = new Value())
+      {
+        Error error = subranges.SetEmptyArrayValue(new Siemens.Automation.OMSPlus.Managed.ValueType(ScalarValueType.VE_UINT16, ArrayValueType.Array), 2u);
+        if (error.Succeeded)
+        {
+          error = bound.SetValue((ushort)mddServiceEdit.DBnumberDynRange.MinValue);
+        }
+        if (error.Succeeded)
+        {
+          error = subranges.SetValue(0, bound);
+        }
+        if (error.Succeeded)
+        {
+          error = bound.SetValue((ushort)mddServiceEdit.DBnumberDynRange.MaxValue);
+        }
+        if (error.Succeeded)
+        {
+          error = subranges.SetValue(1, bound);
+        }
+        return error.Failed ? error : plcProgramFolder.ObjectGuarded.SetVariable(new Aid(DynSubrangesAid), subranges);
+      }
     }
 
     /// <summary>

@@ -2658,7 +2658,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
                             {
                                 // found block - complete the import
                                 bool complete = UploadAction == PlusBlockConsistencyService.UploadActionEnum.SwComplete;
-                                var guid = instruction.IdentState == IdentState.Deleted ? new Guid(((IInstructionInternal)instruction).GetLinkedLibraryProxy().GetName()) : (Guid)instruction.VersionId;
+                                var guid = instruction.IdentState == IdentStates.Deleted ? new Guid(((IInstructionInternal)instruction).GetLinkedLibraryProxy().GetName()) : (Guid)instruction.VersionId;
                                 var onlineInstructionProxy = VELVOTROLibraryService.FindAndCopyLibraryType("VGUID:" + guid.ToString(), OfflineTarget, LibraryElementNamespace.Derived, complete);
 
                                 if (onlineInstructionProxy != null && onlineInstructionProxy.IsTypeOf(IECPLInstructionProxyData.FullName))

@@ -7,5 +7,8 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal
     {
         /// <summary>The value stored under the id, or the default of <typeparamref name="T"/>.</summary>
         T GetPropertyValue<T>(string propertyId);
+
+        /// <summary>Stores the value under the id; true once stored.</summary>
+        bool SetPropertyValue<T>(string propertyId, T value);
     }
 }

@@ -25,6 +25,9 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
         /// <summary>The container of the tag tables of the table's unit.</summary>
         public VelvoTroTagTablesContainer TagTablesContainer { get; set; }
 
+        /// <summary>The fingerprints of the table.</summary>
+        public IFingerprintInfoContainer Fingerprints { get; set; }
+
         /// <summary>The tags by area number and name.</summary>
         public IReadOnlyDictionary<int, IDictionary<string, VelvoTroTag>> Tags { get; set; }
 

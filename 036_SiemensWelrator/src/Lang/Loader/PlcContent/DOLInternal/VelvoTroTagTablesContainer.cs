@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
@@ -12,6 +13,24 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
 
         /// <summary>The tag tables by name.</summary>
         public Dictionary<string, VelvoTroTagTable> TagTables { get; set; } = new Dictionary<string, VelvoTroTagTable>();
+
+        /// <summary>
+        /// The latest change of a tag of the area over the container's tag tables; false, the time left as it is, where
+        /// no table holds a change of the area.
+        /// </summary>
+        public bool TryGetLastModifiedOfArea(int area, ref DateTime lastModified)
+        {
+            bool found = false;
+            foreach (VelvoTroTagTable tagTable in (TagTables ?? new Dictionary<string, VelvoTroTagTable>()).Values)
+            {
+                if (tagTable != null && tagTable.LastModifiedByArea.TryGetValue(area, out DateTime modified) && (!found || modified > lastModified))
+                {
+                    lastModified = modified;
+                    found = true;
+                }
+            }
+            return found;
+        }
 
         /// <summary>A copy of the container with its own table dictionary (the tables are shared).</summary>
         public VelvoTroTagTablesContainer Clone()

@@ -9,5 +9,8 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
     {
         /// <summary>The target's tag table containers by unit name.</summary>
         IReadOnlyDictionary<string, VelvoTroTagTablesContainer> TagTablesContainers { get; set; }
+
+        /// <summary>The target's retain memory sizes by address range.</summary>
+        IReadOnlyDictionary<Siemens.Automation.DomainServices.SimaticAddressRange, int> RetainMemorySettings { get; set; }
     }
 }

@@ -193,7 +193,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			var transformator = TransformatorFactory.GetTransformator(SPS7Connection, ControllerTarget);
 
 			var initInfo = new InitializationData();
-			transformator.AStoES(onlineBlock, initInfo);
+			((Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic.Transform.ITransform)transformator).AStoES(onlineBlock, initInfo);
 
 			// this happens only for strange upload errors, if no type name is installed
 			if (initInfo.ObjectType == null)

@@ -6,5 +6,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     /// </summary>
     public interface IExpandoInformationData : Siemens.Automation.ObjectFrame.IGenericAttributeSet
     {
+        /// <summary>Whether the initial values of the data block were changed on the device (the upload sets it by this name).</summary>
+        bool InitialValuesChanged { get; set; }
     }
 }

@@ -18,6 +18,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
         /// <summary>The initial values of the block, by memory area, with the structure they are laid out by.</summary>
         IDataAccessResult SetValueInitial(uint structureRid, uint blockRid, ulong substituteId, byte[] initialClassic, byte[] initialRetain, byte[] initialVolatile);
 
-        IDataAccessResult SetValueInitialDelta(byte[] delta);
+        IDataAccessResult SetValueInitialDelta(System.Collections.Generic.IReadOnlyList<byte> delta);
     }
 }

@@ -15,7 +15,8 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
 
         IDataAccessResult SetInterfaceSignature(byte[] interfaceSignature);
 
-        IDataAccessResult SetLocalErrorHandling(bool localErrorHandling);
+        /// <summary>Whether the block handles its errors itself: 1 or 0.</summary>
+        IDataAccessResult SetLocalErrorHandling(int localErrorHandling);
 
         IDataAccessResult SetLongConstants(byte[] longConstants);
 

@@ -49,7 +49,7 @@ internal class OB : Transformer<FunctionalObjectWithDB>
 
             foreach (ICoreObject hwEvent in linkedObjects)
             {
-                string eventName = Transformator.EventNameService.GetEventName(hwEvent);
+                string eventName = Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transformator.EventNameService.GetEventName(hwEvent);
 
                 // Matching is by exact name; the break keeps only the first match, and an event
                 // with no online counterpart is silently skipped.

@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
 
             // The setters run in a fixed order and stop at the first failure, so anything after a
             // failed field is left unwritten.
-            var result = eventDefinitionWriter.SetEnableInitial(eventData.EnableInitial);
+            var result = eventDefinitionWriter.SetEnableInitial((byte)eventData.EnableInitial);
             if (result.Failed)
             {
                 return result;
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
                 return result;
             }
 
-            return eventDefinitionWriter.SetReactionWithoutOB(eventData.ReactionWithoutOb);
+            return eventDefinitionWriter.SetReactionWithoutOB((Reaction)eventData.ReactionWithoutOb);
         }
     }
 }
