@@ -117,6 +117,8 @@ namespace Siemens.Automation.FrameApplication.ViewManager
             return serviceType.IsInstanceOfType(this) ? this : null;
         }
 
+        object IServiceProvider.GetService(Type serviceType) => GetService(serviceType);
+
         /// <summary>A view keeps no session state of its own.</summary>
         protected virtual object OnGetSessionState(SessionReason sessionReason)
         {

@@ -1,20 +1,16 @@
 // Stands in for the host framework's Siemens.Automation.FrameApplication.IEditorFrame.
 namespace Siemens.Automation.FrameApplication
 {
-    public interface IEditorFrame
+    public interface IEditorFrame : IHierarchyFrame
     {
         IViewFrame ActiveViewFrame { get; }
         System.Windows.Forms.Control FrameControl { get; }
         bool Visible { get; }
-        System.Collections.Generic.IEnumerable<T> GetChildFramesRecursive<T>();
         /// <summary>The frame's unique name.</summary>
         string InstanceName { get; }
         bool IsClosed { get; }
         void Close();
-        event System.EventHandler Closed;
-        System.Collections.Generic.IEnumerable<T> GetChildFrames<T>();
         string Id { get; }
-        Siemens.Automation.Basics.MultiLanguageString Caption { get; set; }
         Siemens.Automation.Basics.MultiLanguageString ShortCaption { get; set; }
         System.Drawing.Icon Icon { get; set; }
         EditorState EditorState { get; set; }

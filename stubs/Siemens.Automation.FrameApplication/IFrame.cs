@@ -1,8 +1,11 @@
 // Stands in for the host framework's Siemens.Automation.FrameApplication interface IFrame, as the PLC languages name it.
 namespace Siemens.Automation.FrameApplication
 {
-    public interface IFrame
+    public interface IFrame : System.IServiceProvider
     {
+        /// <summary>The caption the frame shows.</summary>
+        Siemens.Automation.Basics.MultiLanguageString Caption { get; set; }
+
         /// <summary>The frame that holds this one; null for a frame at the top.</summary>
         IFrame ParentFrame { get; }
 

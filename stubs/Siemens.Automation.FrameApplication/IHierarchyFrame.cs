@@ -7,5 +7,8 @@ namespace Siemens.Automation.FrameApplication
     public interface IHierarchyFrame : IFrame
     {
         IEnumerable<T> GetChildFramesRecursive<T>();
+
+        /// <summary>The frames of the type held directly by this one.</summary>
+        IEnumerable<T> GetChildFrames<T>();
     }
 }

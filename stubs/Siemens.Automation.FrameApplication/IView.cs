@@ -2,7 +2,7 @@
 using System.Windows.Forms;
 namespace Siemens.Automation.FrameApplication
 {
-    public interface IView
+    public interface IView : System.IServiceProvider
     {
         bool CanClose();
         void Close();

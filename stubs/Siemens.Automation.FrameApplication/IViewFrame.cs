@@ -6,19 +6,18 @@ using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.FrameApplication
 {
-    public interface IViewFrame : IServiceProvider
+    public interface IViewFrame : IFrame, IServiceProvider
     {
         event EventHandler Activated;
         event EventHandler VisibleChanged;
         event CancelEventHandler Closing;
-        event EventHandler Closed;
         string ViewId { get; }
         /// <summary>The view shown in the frame.</summary>
-        object View { get; }
+        IView View { get; }
         /// <summary>The control the frame is drawn as.</summary>
         Control FrameControl { get; }
         /// <summary>The frame this one is docked in, or null.</summary>
-        IViewFrame ParentFrame { get; }
+        new IViewFrame ParentFrame { get; }
         IWorkingContext WorkingContext { get; }
         bool Visible { get; }
         bool IsClosed { get; }

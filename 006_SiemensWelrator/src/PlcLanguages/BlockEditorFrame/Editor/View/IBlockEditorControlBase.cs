@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     /// <summary>
     /// The block editor control base of the PLC languages (implemented by BlockEditorControlBase).
     /// </summary>
-    public interface IBlockEditorControlBase
+    public interface IBlockEditorControlBase : Siemens.Automation.FrameApplication.IView, System.ComponentModel.ISynchronizeInvoke
     {
         bool Disposing { get; }
 

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         /// <summary>
         /// Initializes a new instance of the <see cref="MarkJobHandling" /> class.
         /// </summary>
-        public MarkJobHandling(OnlineManagerBase onlineManager, IIdentManager identManager)
+        public MarkJobHandling(OnlineManagerBase onlineManager, IIdentManagerExternal identManager)
         {
             // Creates the continuous mark handling job for the device and installs it if it is not
             // yet installed.
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             m_MarkJob.Dispose();
         }
 
-        private readonly IIdentManager m_IdentManager;
+        private readonly IIdentManagerExternal m_IdentManager;
         private readonly IDebugMarkJob m_MarkJob;
 
         private bool m_Disposed;

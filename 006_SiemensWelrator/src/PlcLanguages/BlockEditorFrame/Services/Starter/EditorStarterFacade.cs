@@ -97,8 +97,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
                 coreObject.IsTypeOf(ClassData.FullName) || coreObject.IsTypeOf(MethodData.FullName))
             {
                 var blockSource = (IGeneralBlockSourceData)coreObject.GetAttributeSet(typeof(IGeneralBlockSourceData));
-                blockType = blockSource.BlockType;
-                blockLanguage = blockSource.BlockLanguage;
+                blockType = blockSource.BlockType.ToBlockClass();
+                blockLanguage = Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(blockSource.BlockLanguage);
                 return;
             }
 

@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
 
             // Checked only for an explicitly named containing block, not for blocks found by usage
             // lookup.
-            if (!this.SupportedBlockLanguageFamilies.Contains(context.Block.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage.GetFamily()))
+            if (!this.SupportedBlockLanguageFamilies.Contains(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(context.Block.GetAttributeSet<IGeneralBlockSourceData>().BlockLanguage).GetFamily()))
             {
                 error = OpenBlockError.ContainingBlockHasUnsupportedLanguage;
                 return false;

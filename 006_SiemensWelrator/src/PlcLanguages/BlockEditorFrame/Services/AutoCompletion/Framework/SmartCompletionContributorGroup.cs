@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                 return false;
             }
             var blockLike = context["ReferenceBlock"] as Welrator.PlcLanguages.BlockLogic.ICodeBlock;
-            Welrator.Lang.Model.Blocks.ProgrammingLanguage? language = blockLike?.Language;
+            Welrator.Lang.Model.Blocks.ProgrammingLanguage? language = Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToModelLanguage(blockLike?.Language);
             switch (language)
             {
                 case Welrator.Lang.Model.Blocks.ProgrammingLanguage.LAD:

@@ -193,7 +193,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
          foreach (IBrowsable browsable in collection)
          {
-            var tag = browsable.GetService<IBLTag>();
+            var tag = DlcExtensions.GetService<IBLTag>(browsable);
             //Get unit service from core object for correct unit scoping
             var accessibleElement = CoreExtension.GetUnitService<ISplSwUnitAccessibleElement>(tag.TagTable);
             var tagUnit = accessibleElement?.Unit;
