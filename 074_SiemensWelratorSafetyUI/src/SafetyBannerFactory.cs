@@ -6,7 +6,6 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.FrameApplication.WindowManager.FrameInfoArea;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.UI.Resources;
-using IFrameInfoAreaSupportFactory = global::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter.IFrameInfoAreaSupportFactory;
 
 namespace Siemens.Welrator.Safety.UI
 {

@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication.TaskCards
 {
     public interface ITaskCardManager
     {
+        /// <summary>The service of the task card area shared by all editors.</summary>
+        IGlobalTaskCardService GetGlobalTaskCardService();
     }
 }

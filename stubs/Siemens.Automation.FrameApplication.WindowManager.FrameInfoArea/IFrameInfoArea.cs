@@ -3,5 +3,10 @@ namespace Siemens.Automation.FrameApplication.WindowManager.FrameInfoArea
 {
     public interface IFrameInfoArea
     {
+        /// <summary>Shows the banner the factory makes under the category, in place of one shown there before.</summary>
+        void SetInfo(string category, IFrameInfoAreaSupportFactory factory);
+
+        /// <summary>Removes the banner shown under the category.</summary>
+        void RemoveInfo(string category);
     }
 }

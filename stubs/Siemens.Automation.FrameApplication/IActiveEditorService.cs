@@ -10,6 +10,9 @@ namespace Siemens.Automation.FrameApplication
 
         IView ActiveView { get; }
 
+        /// <summary>The page frame of the active editor.</summary>
+        IEditorPageFrame ActiveEditorPage { get; }
+
         event ActiveViewChangedEventHandler ActiveViewChanged;
     }
 }

@@ -3,6 +3,9 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IActiveView
     {
+        /// <summary>The view that is active.</summary>
+        IView ActiveView { get; }
+
         /// <summary>Raised when another view became the active one.</summary>
         event ActiveViewChangedEventHandler ActiveViewChanged;
     }

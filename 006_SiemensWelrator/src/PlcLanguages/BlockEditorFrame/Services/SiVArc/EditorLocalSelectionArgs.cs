@@ -1,7 +1,7 @@
 using System;
 
 using Siemens.Automation.CommonServices;
-using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
+using Siemens.Automation.FrameApplication;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SiVArc
 {

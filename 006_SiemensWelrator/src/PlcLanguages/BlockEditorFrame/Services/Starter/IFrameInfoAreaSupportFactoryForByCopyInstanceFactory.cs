@@ -1,4 +1,5 @@
 using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.FrameApplication.WindowManager.FrameInfoArea;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
 {

@@ -1,9 +1,0 @@
-namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
-{
-    /// <summary>
-    /// The frame info area support factory of the PLC languages (implemented by OpenModeFrameInfoAreaSupportFactoryCreator, TipInfoBasedFrameInfoAreaSupportFactory).
-    /// </summary>
-    public interface IFrameInfoAreaSupportFactory
-    {
-    }
-}
