@@ -5,8 +5,32 @@ using Siemens.Automation.CommonServices.TextEditor;
 
 namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 {
-    public class PLLogicBase : IDisposable
+    public class PLLogicBase : IDisposable, ICommandTarget
     {
+        /// <summary>A command sent to the logic goes to the handler registered in <see cref="CommandDictionary"/> under its id.</summary>
+        public virtual CommandResult Execute(ICommand command) => CommandHandler(command)?.Execute(command);
+
+        public virtual bool IsResponsible(ICommand command) => CommandHandler(command) != null;
+
+        public virtual bool UpdateCommandUI(ICommand command, ICommandUIUpdate updateUI) => CommandHandler(command)?.UpdateCommandUI(command, updateUI) ?? false;
+
+        public virtual TargetUndoBehavior GetUndoBehavior(ICommand command) => CommandHandler(command)?.GetUndoBehavior(command) ?? TargetUndoBehavior.None;
+
+        public virtual string CreateMacro(ICommand command) => CommandHandler(command)?.CreateMacro(command);
+
+        public virtual void GetDescription(ICommand command, out Siemens.Automation.Basics.MultiLanguageString simpleDescription,
+            out Siemens.Automation.Basics.MultiLanguageString detailedDescription, out Siemens.Automation.Basics.MultiLanguageString tooltipText)
+        {
+            simpleDescription = detailedDescription = tooltipText = null;
+            CommandHandler(command)?.GetDescription(command, out simpleDescription, out detailedDescription, out tooltipText);
+        }
+
+        private ICommandTarget CommandHandler(ICommand command)
+        {
+            ICommandTarget handler;
+            return command?.CommandID != null && CommandDictionary.TryGetValue(command.CommandID, out handler) ? handler : null;
+        }
+
         /// <summary>The working context of the editor the logic belongs to.</summary>
         public Siemens.Automation.Basics.IWorkingContext WorkingContext { get; set; }
 

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace Siemens.Automation.UI.Win32
 {
-    public class GDIStringSupport
+    public class GDIStringSupport : Siemens.Automation.UI.Controls.IStringSupport
     {
         /// <summary>The size of the text on one line.</summary>
         public virtual SizeF Measure(Graphics grfx, string text, Font font)

@@ -6,6 +6,9 @@ namespace Siemens.Automation.Umac.BL.AccessControl.Authorization.AccessControlPr
     {
         public static IAcpRootObjectProvider Create(AcpRootObject acpRootObject) => new RootObjectProvider(acpRootObject);
 
+        /// <summary>A provider of the root object of the id (e.g. a pattern over the code blocks' ids).</summary>
+        public static IAcpRootObjectProvider Create(string acpRootId) => Create(new AcpRootObject(acpRootId));
+
         sealed class RootObjectProvider : IAcpRootObjectProvider
         {
             readonly AcpRootObject m_AcpRootObject;

@@ -27,6 +27,22 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
 
         /// <summary>
+        /// The items that are not equal to <paramref name="excluded"/> (default equality), in their order; with null, the
+        /// items that are not null.
+        /// </summary>
+        public static IEnumerable<T> Exclude<T>(this IEnumerable<T> items, T excluded)
+        {
+            EqualityComparer<T> comparer = EqualityComparer<T>.Default;
+            foreach (T item in items)
+            {
+                if (!comparer.Equals(item, excluded))
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>
         /// The items that are not null, in their order.
         /// </summary>
         public static IEnumerable<T> ExcludeNull<T>(this IEnumerable<T> items)

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
     /// <summary>
     /// The logic side of a block editor (implemented by BlockEditorLogicBase).
     /// </summary>
-    public interface IBlockEditorLogic
+    public interface IBlockEditorLogic : Siemens.Automation.CommonServices.ICommandTarget
     {
         ICodeBlock CodeBlock { get; }
 

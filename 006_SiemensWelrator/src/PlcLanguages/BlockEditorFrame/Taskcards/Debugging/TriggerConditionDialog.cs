@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices.DomainGrid;

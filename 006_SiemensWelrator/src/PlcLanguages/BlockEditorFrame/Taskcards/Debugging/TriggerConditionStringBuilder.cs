@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources;
