@@ -9,7 +9,8 @@ namespace Siemens.Automation.CommonServices
         ICommand CreateCommand(string commandId, object commandObjects, Siemens.Automation.Basics.NameObjectCollection arguments, ICommandTarget commandTarget);
         ICommandExecutionResult Execute(ICommand command);
         ICommandProcessorResult Execute(ICommand command, CommandProcessingStrategy strategy);
-        void UpdateUI(ICommandUIUpdate updateUi, ICommand command);
+        /// <summary>Asks the command's targets for its UI state; gives the command as they updated it.</summary>
+        ICommand UpdateUI(ICommandUIUpdate updateUi, ICommand command);
         bool IsCommandBeingExecuted { get; }
 
         /// <summary>What is known of the command's id (its routing to its targets); empty for an unknown one.</summary>

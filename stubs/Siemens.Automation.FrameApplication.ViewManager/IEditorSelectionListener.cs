@@ -4,5 +4,8 @@ namespace Siemens.Automation.FrameApplication.ViewManager
     public interface IEditorSelectionListener
     {
         Siemens.Automation.CommonServices.ISelectionProvider SelectionProvider { get; }
+
+        /// <summary>Raised when the selection inside an editor changed.</summary>
+        event System.EventHandler<EditorLocalSelectionArgs> SelectionChanged;
     }
 }

@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using System;
 using System.Collections.Generic;
 using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
+using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Commands
 {

@@ -31,6 +31,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic
 
         ILanguageServiceContainer LanguageServiceContainer { get; }
 
+        /// <summary>Find and replace over the editor's views.</summary>
+        IEditorFindReplaceSupport FindReplaceSupport { get; }
+
         string Id { get; }
     }
 }

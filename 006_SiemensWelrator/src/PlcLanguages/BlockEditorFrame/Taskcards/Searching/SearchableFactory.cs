@@ -1,5 +1,6 @@
 using System;
 
+using Siemens.Automation.Basics;
 using Siemens.Automation.FrameApplication;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;

@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics;
 using Siemens.Automation.FrameApplication;
 using Siemens.Automation.ObjectFrame.UI;
 using Siemens.Automation.UI.Controls;

@@ -1,14 +1,11 @@
+// Stands in for the host framework's Siemens.Automation.FrameApplication.ViewManager event data EditorLocalSelectionArgs, as
+// the PLC languages name it: the selection inside an editor changed; the editor's local selection and the page frame of
+// the editor it belongs to.
 using System;
-
 using Siemens.Automation.CommonServices;
-using Siemens.Automation.FrameApplication;
 
-namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SiVArc
+namespace Siemens.Automation.FrameApplication.ViewManager
 {
-    /// <summary>
-    /// The selection inside an editor changed: the editor's local selection and the page frame of
-    /// the editor it belongs to (raised by SiVArcSelectionListener).
-    /// </summary>
     public class EditorLocalSelectionArgs : EventArgs
     {
         public EditorLocalSelectionArgs(ISelectionProvider selectionProvider, IEditorPageFrame editorPageFrame)
