@@ -1,5 +1,5 @@
 // Stands in for the host framework's packaging access. Here a package (.mpk) is a zip archive: its
-// files are the archive's entries, named by their path inside it.
+// files are the archive's entries, named by their path inside it; a package opened by path may also be a folder.
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -13,6 +13,45 @@ namespace Siemens.Automation.Basics.PackagingService
         public static IPackagingService Open(Stream stream)
         {
             return new ZipPackage(new ZipArchive(stream, ZipArchiveMode.Read, true));
+        }
+
+        /// <summary>
+        /// Opens the package at <paramref name="path"/>: a folder (its files, named by their path inside it) or an
+        /// archive file; null where there is neither.
+        /// </summary>
+        public static IPackagingService Open(string path)
+        {
+            if (Directory.Exists(path))
+            {
+                return new FolderPackage(path);
+            }
+            return File.Exists(path) ? new ZipPackage(new ZipArchive(File.OpenRead(path), ZipArchiveMode.Read, false)) : null;
+        }
+
+        sealed class FolderPackage : IPackagingService
+        {
+            readonly string m_Folder;
+
+            public FolderPackage(string folder)
+            {
+                m_Folder = Path.GetFullPath(folder);
+            }
+
+            public string[] GetFiles()
+            {
+                return Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories)
+                    .Select(f => f.Substring(m_Folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
+                    .ToArray();
+            }
+
+            public PlatformStream OpenStream(string file)
+            {
+                return new PlatformStream(File.OpenRead(Path.Combine(m_Folder, file)));
+            }
+
+            public void Dispose()
+            {
+            }
         }
 
         sealed class ZipPackage : IPackagingService

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.GenericBrowser.Extensions
 {
     public interface IRowAccess : System.Collections.IEnumerable
     {
+        /// <summary>The number of rows.</summary>
+        int Count { get; }
     }
 }

@@ -15,6 +15,13 @@ namespace Siemens.Automation.CommonServices.TextEditor
             NodeOffset = node?.NodeOffset ?? 0;
         }
 
+        /// <summary>The position at the offset in the node.</summary>
+        public ChangeNode(IPLINode node, int nodeOffset, ChangeNodeOrientation orientation, ChangeNodeGranularity granularity)
+        {
+            Node = node;
+            NodeOffset = nodeOffset;
+        }
+
         public IPLINode Node { get; set; }
 
         public int NodeOffset { get; set; }

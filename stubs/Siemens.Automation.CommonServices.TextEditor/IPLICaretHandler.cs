@@ -13,7 +13,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
         Point CaretPositionRC { get; set; }
 
         /// <summary>The node and offset the caret stands at.</summary>
-        IChangeNode CaretRangeNode { get; }
+        ChangeNode CaretRangeNode { get; }
 
         /// <summary>The pixel position of a column and visible line.</summary>
         Point VirtualRCToPX(Point positionRC);

@@ -16,6 +16,9 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         IPLINode LastVisibleNodeOfLine(int visibleLineNo);
 
+        /// <summary>The column (from 0) of the position at the offset in the node, on the node's line.</summary>
+        int LinePosOfElement(IPLINode node, int offset);
+
         /// <summary>The first node of the text.</summary>
         IPLINode Root { get; }
 

@@ -14,7 +14,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
         public PLINode PrevSib { get; set; }
 
         /// <summary>The logic of the tree the node belongs to.</summary>
-        public object PLLogic { get; set; }
+        public PLLogic.PLLogicBase PLLogic { get; set; }
 
         public int UId { get; set; }
 
@@ -44,9 +44,22 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// <summary>Whether the node's text was changed since the tree was last formatted.</summary>
         public bool IsDisturbed { get; set; }
 
-        public bool LineStart { get; set; }
+        /// <summary>The first node of this node's line.</summary>
+        public PLINode LineStart
+        {
+            get
+            {
+                PLINode first = this;
+                for (PLINode previous = PrevEditNode() as PLINode; previous != null && previous.LineNumber == LineNumber; previous = previous.PrevEditNode() as PLINode)
+                {
+                    first = previous;
+                }
+                return first;
+            }
+        }
 
-        public bool LineEnd { get; set; }
+        /// <summary>The last node of this node's line.</summary>
+        public PLINode LineEnd => LastLineNode() as PLINode;
 
         public int LineNumber { get; set; }
 

@@ -76,6 +76,20 @@ namespace Siemens.Automation.DomainServices.DomainGrid
         {
         }
 
+        /// <summary>Releases the grid (as DisposeGrid).</summary>
+        public void Dispose()
+        {
+            DisposeGrid();
+        }
+
+        /// <summary>The name the grid gives to accessibility clients.</summary>
+        public string AccessibilityName { get; private set; }
+
+        public void SetAccessibilityName(string accessibilityName)
+        {
+            AccessibilityName = accessibilityName;
+        }
+
         public void DoOperation()
         {
         }

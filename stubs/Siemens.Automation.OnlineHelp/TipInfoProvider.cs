@@ -26,6 +26,12 @@ namespace Siemens.Automation.OnlineHelp
         {
         }
 
+        /// <summary>Shows the help of a context's link (as ShowLinkInHelpViewer).</summary>
+        public void ShowContextHelp(string helpLink) => ShowLinkInHelpViewer(helpLink);
+
+        /// <summary>Shows the help topic of the link ("oh-hlp:file/id") in the help viewer.</summary>
+        public void ShowLinkFromHelpTopic(string helpLink) => ShowLinkInHelpViewer(helpLink);
+
         public bool ResolveHelpReference(Siemens.Automation.Basics.HelpTopicReference helpTopic, CultureInfo culture, out string text, out Dictionary<string, Stream> images)
             => Resolve(helpTopic == null ? null : "oh-hlp:" + helpTopic.HelpFileName + "/" + helpTopic.ContextId, culture, out text, out images);
 

@@ -474,6 +474,8 @@ namespace Siemens.Automation.UI.Controls.Grid
                 m_Grid = grid;
             }
 
+            public int Count => m_Grid.GetRows().Count;
+
             public IEnumerator GetEnumerator()
             {
                 string firstColumn = m_Grid.m_Columns.FirstOrDefault()?.Identifier?.ToString();
@@ -521,6 +523,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             }
 
             public Cell this[string columnIdentifier, object rowIdentifier] => m_Grid.GetCell(columnIdentifier, rowIdentifier);
+
+            public Cell this[int column, int row] => m_Grid.GetCell(m_Grid.m_Columns[column].Identifier?.ToString(), m_Grid.GetRows()[row]);
         }
 
         private sealed class CaptionTable : ICaptionTable

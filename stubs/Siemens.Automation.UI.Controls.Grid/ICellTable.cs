@@ -4,5 +4,8 @@ namespace Siemens.Automation.UI.Controls.Grid
     public interface ICellTable
     {
         Cell this[string columnIdentifier, object rowIdentifier] { get; }
+
+        /// <summary>The cell of the column and the row, by their positions.</summary>
+        Cell this[int column, int row] { get; }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class ListBox : System.Windows.Forms.ListBox
+    public class ListBox : System.Windows.Forms.ListBox, ISupportListBoxAccessibleObject
     {
         /// <summary>Whether the items show an icon before their text.</summary>
         public bool DisplayIcons { get; set; }

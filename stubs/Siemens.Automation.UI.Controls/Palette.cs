@@ -14,7 +14,7 @@ namespace Siemens.Automation.UI.Controls
 
         public Siemens.Automation.Basics.MultiLanguageString MultiLanguageStatusText { get; set; }
 
-        public System.Drawing.Image StatusIcon { get; set; }
+        public System.Drawing.Icon StatusIcon { get; set; }
 
         /// <summary>The control shown below the header; the palette's content.</summary>
         public System.Windows.Forms.Control ChildContainer { get; set; }

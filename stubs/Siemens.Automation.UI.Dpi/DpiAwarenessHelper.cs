@@ -55,6 +55,11 @@ namespace Siemens.Automation.UI.Dpi
 
         public static int GetScaledValue(this int value) => IsDpiAwarenessEnabled ? (int)Math.Round(value * DeviceDpi / 96f) : value;
 
+        public static float GetScaledValue(this float value) => IsDpiAwarenessEnabled ? value * DeviceDpi / 96f : value;
+
+        public static Rectangle GetScaledRectangle(Rectangle rectangle) =>
+            new Rectangle(GetScaledValue(rectangle.X), GetScaledValue(rectangle.Y), GetScaledValue(rectangle.Width), GetScaledValue(rectangle.Height));
+
         public static Point GetScaledPoint(Point point) => new Point(GetScaledValue(point.X), GetScaledValue(point.Y));
 
         /// <summary>The size on the display of a logical size (FromLogic), or the logical size of a size on the display (ToLogic).</summary>

@@ -18,5 +18,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
                 collection.Add(item);
             }
         }
+
+        /// <summary>
+        /// The value of the key; <paramref name="defaultValue"/> where the dictionary holds no such key.
+        /// </summary>
+        public static TValue GetValueOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue)
+        {
+            TValue value;
+            return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+        }
     }
 }
