@@ -17,6 +17,9 @@ namespace Siemens.Automation.CommonServices
         /// <summary>Whether the message is not to be shown again.</summary>
         bool GetDoNotShowAgainState(FeedbackId id);
 
+        /// <summary>The message is to be shown again.</summary>
+        void RemoveDoNotShowAgain(FeedbackId id);
+
         /// <summary>The box confirmations are shown in; null shows none.</summary>
         IMessageBoxObject MessageBoxObject { get; set; }
     }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IViewPathService
     {
+        /// <summary>The objects from the top of the project view down to the object, the object last.</summary>
+        Siemens.Automation.Basics.Browsing.IBrowsable[] GetPath(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
     }
 }

@@ -9,6 +9,19 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The descriptor of an address given as text, for an object type in an address scope.</summary>
         IAddressDescriptor GetAddressDescriptor(string addressScope, string objectTypeName, string address);
 
+        /// <summary>The descriptor of an address given as text for a tag of the data type.</summary>
+        IAddressDescriptor GetAddressDescriptor(string addressScope, string objectTypeName, string address, IBLDataType dataType);
+
+        /// <summary>The next addresses of the controller target not used yet from the start on, one for each data type, in their order.</summary>
+        IAddressDescriptor[] GetNextUnusedAddresses(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, IAddressDescriptor start, IBLDataType[] dataTypes);
+
+        /// <summary>Keeps the address for a tag of the data type from being handed out as unused; false where it can't be.</summary>
+        bool ReserveAddress(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, IAddressDescriptor addressDescriptor, IBLDataType dataType);
+
+        /// <summary>Hands the reserved addresses back; false where one of them was not reserved.</summary>
+        bool ReleaseReservedAddresses(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, System.Collections.Generic.ICollection<IAddressDescriptor> addressDescriptors,
+            System.Collections.Generic.ICollection<IBLDataType> dataTypes);
+
         /// <summary>The mnemonic (German or international) addresses are shown in.</summary>
         Siemens.Automation.DomainModel.Mnemonic CurrentMnemonic { get; }
 

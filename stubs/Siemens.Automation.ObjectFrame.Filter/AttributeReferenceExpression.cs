@@ -15,11 +15,22 @@ namespace Siemens.Automation.ObjectFrame.Filter
             m_Attribute = attribute;
         }
 
+        readonly Type m_AttributeSetType;
+        readonly string m_AttributeName;
+
+        /// <summary>The attribute of the name in the attribute set of the type.</summary>
+        public AttributeReferenceExpression(ICoreContext context, Type attributeSetType, string attributeName, Iterator from)
+        {
+            m_AttributeSetType = attributeSetType;
+            m_AttributeName = attributeName;
+        }
+
         internal override object Evaluate(ICoreObject coreObject, IDictionary<string, object> parameters)
         {
-            Type setType = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(m_Attribute.AttributeSetName)).FirstOrDefault(t => t != null);
+            Type setType = m_AttributeSetType ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(m_Attribute.AttributeSetName)).FirstOrDefault(t => t != null);
+            string name = m_Attribute?.Name ?? m_AttributeName;
             var set = setType == null ? null : coreObject.GetAttributeSet(setType);
-            return set is IGenericAttributeSet generic ? generic.GetAttribute(m_Attribute.Name) : set?.GetType().GetProperty(m_Attribute.Name)?.GetValue(set);
+            return set is IGenericAttributeSet generic ? generic.GetAttribute(name) : set?.GetType().GetProperty(name)?.GetValue(set);
         }
     }
 }

@@ -330,12 +330,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
-            return new Filter.QueryExpression(select, filter);
+            return new Filter.QueryExpression(select, filter, sort);
         }
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
-            return new Filter.QueryExpression(select, filter);
+            return new Filter.QueryExpression(select, filter, sort);
         }
 
         public ICoreObjectCollectionContainer GetCoreObjectCollectionContainer()

@@ -491,6 +491,8 @@ namespace Start.Jobs
 
             public bool GetDoNotShowAgainState(FeedbackId id) => m_DoNotShowAgain.Contains(id.ServiceId + "/" + id.MessageId);
 
+            public void RemoveDoNotShowAgain(FeedbackId id) => m_DoNotShowAgain.Remove(id.ServiceId + "/" + id.MessageId);
+
             /// <summary>The start shows no message box.</summary>
             public IMessageBoxObject MessageBoxObject { get; set; }
         }
