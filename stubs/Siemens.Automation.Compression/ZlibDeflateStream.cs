@@ -26,6 +26,9 @@ namespace Siemens.Automation.Compression
         {
         }
 
+        /// <summary>The stream the compressed data is read from or written to.</summary>
+        public Stream BaseStream => m_Inner;
+
         /// <summary>A zlib stream without dictionary that leaves the underlying stream open where asked.</summary>
         public ZlibDeflateStream(Stream stream, CompressionMode mode, bool leaveOpen)
             : this(stream, mode, null, null, leaveOpen)

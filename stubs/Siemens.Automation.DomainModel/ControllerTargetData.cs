@@ -11,6 +11,9 @@ namespace Siemens.Automation.DomainModel
         /// <inheritdoc cref="BaseTargetData.SWObjectsBelongingToMe"/>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId SWObjectsBelongingToMe = BaseTargetData.SWObjectsBelongingToMe;
 
+        /// <summary>The objects a target holds (the object frame's children, see CoreObject).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Children = Siemens.Automation.ObjectFrame.CoreObject.Children;
+
         /// <summary>The textual references of an object (the object frame's relation, see CoreObject).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId TextualReferences = Siemens.Automation.ObjectFrame.CoreObject.TextualReferences;
 

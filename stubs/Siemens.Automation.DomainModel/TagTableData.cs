@@ -7,6 +7,9 @@ namespace Siemens.Automation.DomainModel
 {
     public class TagTableData
     {
+        /// <summary>The full name of the object type.</summary>
+        public const string FullName = "Siemens.Automation.DomainModel.TagTableData";
+
         public static readonly TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700531);
 
         /// <summary>The relation from a tag table to its tags (the object frame's children).</summary>

@@ -50,6 +50,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The tag's offset in the structure that holds it.</summary>
         int AddressOffset { get; set; }
         System.DateTime LoadRelevantModifiedTime { get; set; }
+
+        /// <summary>When the tag was last changed.</summary>
+        System.DateTime ModifiedTime { get; }
         Siemens.Automation.ObjectFrame.CoreTextAttribute CommentObject { get; }
         bool HmiVisible { get; set; }
         bool HmiStructureTypeRelevant { get; set; }

@@ -22,6 +22,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreContext ProjectContext => m_ProjectContext;
 
+        /// <summary>The folder the project is stored in; a project held in memory only has none (empty) until one is set.</summary>
+        public string ProjectPath { get; set; } = string.Empty;
+
         public System.Guid Id => m_ProjectContext.Id;
 
         public bool TryGetService<T>(out T service) where T : class

@@ -4,6 +4,9 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICorePersistence : System.IServiceProvider
     {
+        /// <summary>The folder the project is stored in.</summary>
+        string ProjectPath { get; }
+
         ICoreContext ProjectContext { get; }
 
         /// <summary>The id of the persistence (its project context's).</summary>

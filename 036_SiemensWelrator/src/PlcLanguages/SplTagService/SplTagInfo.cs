@@ -53,6 +53,8 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
 
         public DateTime LoadRelevantModifiedTime { get; set; }
 
+        public DateTime ModifiedTime { get; set; }
+
         public CoreTextAttribute CommentObject { get; set; }
 
         public IDictionary<CultureInfo, string> MultiLanguageComments { get; set; }
