@@ -15,5 +15,11 @@ namespace Siemens.Automation.CommonServices.GenericBrowser
         {
             BrowserName = browserName;
         }
+
+        /// <summary>The views of the definitions are not here, so no object stands below another in them.</summary>
+        public Siemens.Automation.Basics.Browsing.IBrowsable GetParent(Siemens.Automation.Basics.Browsing.IBrowsable browsable)
+        {
+            return null;
+        }
     }
 }

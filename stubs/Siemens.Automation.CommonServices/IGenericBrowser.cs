@@ -5,5 +5,8 @@ namespace Siemens.Automation.CommonServices
     {
         /// <summary>Loads the browser definition (its views and columns) of the given name.</summary>
         void InitBrowser(string browserName);
+
+        /// <summary>The object above the given one in the browser's view; null at the top.</summary>
+        Siemens.Automation.Basics.Browsing.IBrowsable GetParent(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
     }
 }

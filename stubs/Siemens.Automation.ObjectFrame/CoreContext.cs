@@ -242,6 +242,8 @@ namespace Siemens.Automation.ObjectFrame
 
         ICoreContext ICorePersistence.ProjectContext => CorePersistence.ProjectContext;
 
+        string ICorePersistence.ProjectPath => CorePersistence.ProjectPath;
+
         bool ICorePersistence.TryGetService<T>(out T service) => CorePersistence.TryGetService(out service);
 
         bool ICorePersistence.IsOpen => CorePersistence.IsOpen;

@@ -90,6 +90,14 @@ namespace Siemens.Welrator.Lang.Toolbox
     /// <summary>
     /// Creates a container for the given working context.
     /// </summary>
+    /// <summary>
+    /// A container of its own services (and of its parent's, where one is set) only, with no working context to load
+    /// standard services from.
+    /// </summary>
+    public ServiceContainer()
+    {
+    }
+
     public ServiceContainer(IWorkingContext workingContext)
     {
       if (workingContext == null)
@@ -190,7 +198,7 @@ namespace Siemens.Welrator.Lang.Toolbox
         // standard services are not consulted.
         if (ParentServiceProvider == null)
         {
-          ParentServiceProvider = GetStandardServices(WorkingContext);
+          ParentServiceProvider = m_Context == null ? new NullServiceProvider() : GetStandardServices(WorkingContext);
         }
         service = ParentServiceProvider.GetService(serviceType);
       }

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         public const string FeedbackOpennessName = "FeedbackOpenness";
 
-        public static bool IsOpennessModeActive(IWorkingContext workingContext)
+        public static bool IsOpennessModeActive(this IWorkingContext workingContext)
         {
             // Each helper builds a fresh engineering-state instance for the context and treats
             // null as a fault.

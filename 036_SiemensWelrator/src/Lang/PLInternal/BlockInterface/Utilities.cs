@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// <summary>
         /// Determines if the context of a given <see cref="ICoreObject"/> is in textual mode
         /// </summary>
-        public static bool IsTextualView(ICoreObject coreObject)
+        public static bool IsTextualView(this ICoreObject coreObject)
         {
             return coreObject != null &&
                    coreObject.GetIECPLExpandoData("IsCurrentInterfaceViewTextual", false);
