@@ -3,6 +3,9 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IFrame : System.IServiceProvider
     {
+        /// <summary>The caption the frame shows.</summary>
+        Siemens.Automation.Basics.MultiLanguageString Caption { get; set; }
+
         /// <summary>The frame that holds this one; null for a frame at the top.</summary>
         IFrame ParentFrame { get; }
 
