@@ -148,12 +148,14 @@ FLDiagram.DOL.PlusGenerator.DebugInfo
 					break;
 				case GateTypeInternal.Min:
 				case GateTypeInternal.Max:
+					{
 					var destOp = operands.Last ();
 					// Min and Max take the last operand as the destination and every other operand
 					// as an input. Inputs are filtered by reference against the last operand, so
 					// an input that is the same object as the destination is dropped too.
 					var inputOps = operands.Where (op => op != operands.Last ()).ToList ();
 					retVal = this.m_PartStatusCalculator.CalculateMinMax (part.GetTypeTemplateValue ("value_type").TypeClass, inputOps, destOp);
+					}
 					break;
 				case GateTypeInternal.Limit:
 					{

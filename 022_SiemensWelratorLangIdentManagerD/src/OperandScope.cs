@@ -253,6 +253,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		NATIVE_GLOBAL = NativeGlobal,
 		ProgramGlobal = Global,
 		ScopeLabel = Label,
+		LabelName = Label,
 		ScopeNone = None,
 		ConstantBlock = 151,
 		DataBlockDependent = 152,

@@ -9,6 +9,7 @@ namespace Siemens.Automation.Basics.Collections.Generic
         public PEDictionary(int initCap) : base(initCap) { }
         public PEDictionary(IDictionary<TKey, TValue> items) : base(items) { }
         public PEDictionary(IEqualityComparer<TKey> comparer) : base(comparer) { }
+        public PEDictionary(int initCap, IEqualityComparer<TKey> comparer) : base(initCap, comparer) { }
         public PEDictionary(IDictionary<TKey, TValue> items, IEqualityComparer<TKey> comparer) : base(items, comparer) { }
     }
 }

@@ -107,6 +107,21 @@ namespace Siemens.Automation.ObjectFrame
             return (byte[])m_Data.Clone();
         }
 
+        /// <summary>0 when both blobs hold the same bytes; else orders them by length, then by the first differing byte.</summary>
+        public int CompareTo(CoreBlob other)
+        {
+            if (other == null)
+                return 1;
+            if (m_Data.Length != other.m_Data.Length)
+                return m_Data.Length.CompareTo(other.m_Data.Length);
+            for (int i = 0; i < m_Data.Length; i++)
+            {
+                if (m_Data[i] != other.m_Data[i])
+                    return m_Data[i].CompareTo(other.m_Data[i]);
+            }
+            return 0;
+        }
+
         public object Clone()
         {
             var copy = (CoreBlob)MemberwiseClone();

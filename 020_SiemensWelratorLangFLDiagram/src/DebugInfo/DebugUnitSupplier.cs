@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
     /// Base supplier that attaches to one compile unit with a reference count. Its lookup methods
     /// return -1, meaning no mapping, until they are overridden.
     /// </summary>
-    public class DebugUnitSupplier : IDebugUnitSupplier
+    public class DebugUnitSupplier : IDebugUnitSupplier, IDlc
     {
         private int m_AttachCount;
         private ICompileUnit m_CompileUnit;

@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using System.Diagnostics.CodeAnalysis;
+using System.Linq;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 {

@@ -418,7 +418,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
         /// <param name="addIndex">the position in the collection if addMode == Insert</param>
         /// <returns>new reference object with the given uid</returns>
         /// <exception cref="System.ArgumentException">if there were already a reference object with the given uid</exception>
-        public IFLDLabel CreateLabel(int? uId, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1)
+        public IFLDReference CreateLabel(int? uId, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1)
         {
             // Labels get their own uid check against Labels only. A uid used by a part or a wire
             // is not rejected here.

@@ -1322,7 +1322,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler
 
             m_insertionPoint = NodeToInsert;
 
-            RootNode Root = (NodeToInsert as IntermediateResultNode).Root;
+            RootNode Root = (NodeToInsert as IntermediateResultNode).Root as RootNode;
 
             return NodeToInsert;
         }

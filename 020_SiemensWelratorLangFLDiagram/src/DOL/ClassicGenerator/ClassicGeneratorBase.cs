@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Debugging;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOL2Bytecode;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using GateFamilyTypeInternal = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
 {

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
     internal class FLDNetSyntaxCheckAndParserContainer : FLDInterface.IFLDNetSyntaxCheckAndParserContainer, INetParser
     {
         private readonly BaseCookieProvider m_BaseCookieProvider;
-        private PlcLanguages.PLInterface.ISyntaxCheck m_SyntaxCheck;
+        private PlcLanguages.PLInterface.ISyntaxCheckInternal m_SyntaxCheck;
 
         public FLDNetSyntaxCheckAndParserContainer(PlcLanguages.BlockLogic.ICompileUnit compileUnit, IdentDOLInternal.Workflow.IIdentManager identManager, PlcLanguages.BlockLogic.IErrorLogger errorLogger)
         {
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             {
                 if (m_SyntaxCheck == null)
                 {
-                    m_SyntaxCheck = (PlcLanguages.PLInterface.ISyntaxCheck)((PlcLanguages.PLInterface.ILanguageServiceProvider)CompileUnit.Parent).GetLanguageService(typeof(PlcLanguages.BlockLogic.IFLGCompileSyntaxCheck));
+                    m_SyntaxCheck = (PlcLanguages.PLInterface.ISyntaxCheckInternal)((PlcLanguages.PLInterface.ILanguageServiceProvider)CompileUnit.Parent).GetLanguageService(typeof(PlcLanguages.BlockLogic.IFLGCompileSyntaxCheck));
                     if (m_SyntaxCheck == null)
                     {
                         throw new NetException(string.Format("The language service {0}, was not provided from the Block.", typeof(PlcLanguages.BlockLogic.IFLGCompileSyntaxCheck).Name));
@@ -201,7 +201,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             return iecTypeCheck;
         }
 
-        public PlcLanguages.PLInterface.ISyntaxCheck SyntaxCheck
+        public PlcLanguages.PLInterface.ISyntaxCheckInternal SyntaxCheck
         {
             get
             {

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
     /// <summary>
     /// The part class that stands for calls and sequences (polymorphic)
     /// </summary>
-    internal class PolymorphicPart : CallPart, VELVOTROMigrationInstructionPart, IPolymorphicPartForGraph, INetDebugInformationProvider, IFLDNetUpdateInstructionPart
+    internal class PolymorphicPart : CallPart, IFLDInstructionPart, VELVOTROMigrationInstructionPart, IPolymorphicPartForGraph, INetDebugInformationProvider, IFLDNetUpdateInstructionPart
     {
         /// <inheritdoc />
         public int GenericInterfaceUId => this.LREFAttributes.GenericInterfaceUId;
@@ -1352,7 +1352,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             FLDXRefLocationCreator xrefCreator = new FLDXRefLocationCreator(this.Net.Dependency.CompileUnit.RefID, this.Net, this.Net.Dependency.CompileUnit);
             // If no new location can be created, the part's UId and the compile unit id are used
             // as the location.
-            return xrefCreator.TryGetNewLocation(this) ?? new CrossRefLocation() { UId = this.UId, NetId = this.Net.Dependency.CompileUnit.RefID };
+            return xrefCreator.TryGetNewLocation((IFLDInstructionPart)this) ?? new CrossRefLocation() { UId = this.UId, NetId = this.Net.Dependency.CompileUnit.RefID };
         }
 
         IInstruction IFLDNetUpdateInstructionPart.Instruction

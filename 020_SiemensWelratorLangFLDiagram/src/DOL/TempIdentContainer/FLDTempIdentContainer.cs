@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using LocalStackStorageType = Siemens.Welrator.PlcLanguages.PLInternal.LocalStackStorageType;
+using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TempIdentContainer
 {

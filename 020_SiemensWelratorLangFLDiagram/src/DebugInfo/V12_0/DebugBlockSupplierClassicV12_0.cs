@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
 			}
 			else
 			{
-				debugBlockSupplierClassic.ReadXml(null);
+				debugBlockSupplierClassic.ReadXml((string)null);
 			}
 
 			return debugBlockSupplierClassic;
@@ -607,7 +607,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
 				}
 				else
 				{
-					this.ReadXml(null);
+					this.ReadXml((string)null);
 				}
 		}
 

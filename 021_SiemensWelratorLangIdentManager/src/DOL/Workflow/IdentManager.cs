@@ -1486,9 +1486,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         /// </summary>
         /// <param name="netId">id of the network.</param>
         /// <returns>a collection of idents that is used in the network of the specified id.</returns>
-        public IList GetIdentsOfNetwork(int netId)
+        public List<IIdent> GetIdentsOfNetwork(int netId)
         {
-            IList idents = new List<IIdent>();
+            List<IIdent> idents = new List<IIdent>();
 
             foreach (IIdent ident in IdentDictionaryFacade.GetEnumeratorForPersistentIdents())
             {

@@ -165,5 +165,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Creates a reference of the statement to the ident
         /// </summary>
         IReference CreateReference(int uid, IIdent operand);
+
+        /// <summary>
+        /// Creates the call info of a call statement and keeps it as the statement's call info.
+        /// </summary>
+        PLInterface.ICallInfo AddCallInfo();
     }
 }

@@ -139,5 +139,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// An error has been found.
         /// </summary>
         event ErrReportIncremental Err;
+
+        /// <summary>
+        /// Creates the call info of a call statement and keeps it as the statement's call info.
+        /// </summary>
+        ICallInfo AddCallInfo();
     }
 }

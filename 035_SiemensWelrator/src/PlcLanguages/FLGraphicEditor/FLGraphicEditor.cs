@@ -297,7 +297,9 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
 
         IFLGElement[] GetElements();
 
-        ProgrammingLanguage ProgrammingLanguage { get; }
+        ProgrammingLanguage ProgrammingLanguage { get; set; }
+
+        Siemens.Automation.DomainModel.Mnemonic MnemonicMode { get; set; }
 
         void CreateElementSubSet(string host, string subType, string targetContext);
 

@@ -443,7 +443,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// <param name="operandString">The operand (string), e.g. I0.1</param>
 		/// <param name="xRefLocation">If not null the method is called for axref</param>
 		/// <returns></returns>
-		IIdent Operand(string operandString, CrossRefLocation? xRefLocation);
+		IIdent Operand(string operandString, CrossRefLocation? xRefLocation = null);
 
 		/// <summary>
 		/// Checks the ident

@@ -1,6 +1,7 @@
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using IEC = Siemens.Welrator.Lang.FLDiagram;
 
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.AccessHelper.ConnectionPossiblities

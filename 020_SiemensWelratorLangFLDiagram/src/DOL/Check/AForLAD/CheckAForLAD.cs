@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.AForLAD
         /// <param name="wiring">The kind of network container (Fbd, Lad, TDL_KOP_STL)</param>
         /// <param name="depth">recursion depth</param>
         /// <returns>true is it is an out of contact</returns>
-        public bool IsOutOfContact(IFLDWireConnection connection, IList<IFLDPart> ands, CheckTreeForKopWiring wiring, int depth)
+        public bool IsOutOfContact(IFLDWireConnection connection, IList<IFLDPart> ands, CheckTreeForKopWiring wiring, int depth = 0)
         {
             IFLDList<IFLDPart> innerAnds;
             switch (wiring)

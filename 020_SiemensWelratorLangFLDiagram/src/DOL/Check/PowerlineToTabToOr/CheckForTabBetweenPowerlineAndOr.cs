@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using GateFamilyTypeEnum = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.PowerlineToTabToOr
 {

@@ -17,5 +17,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.PowerlineToTabToOr
     /// Test of the corresponding connection failed and has been repaired.
     /// </summary>
     Repaired,
+    // The names the language converters compare with: a tab between powerline and OR leaves the net not convertible.
+    NotConvertible = Failed,
+    Error = Failed,
   };
 }

@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
         /// <param name="checkInstruction">checkInstruction</param>
         /// <param name="dataTypeConditionsList">checkDataTypeConditionsList</param>
         /// <returns>result of checking</returns>
-        private bool CheckIdent(int objectUId, IIdent ident, string displayName, bool isOperandInstanceDB,
+        private bool CheckIdent(int objectUId, IIdent ident, string displayName, bool isOperandInstanceDB = false,
             GateCheckExceptionRule gateException = GateCheckExceptionRule.none,
             bool checkInstruction = false,
             IList<DataTypeConditions> dataTypeConditionsList = null)

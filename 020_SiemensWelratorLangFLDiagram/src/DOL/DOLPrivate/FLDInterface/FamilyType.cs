@@ -104,5 +104,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 		TwoBitArithmetic = 90,
 		Undefined = 91,
 		VFCallBox = 92,
+		Link = 93,
+		Functional = 94,
+		LogicBox = Logic,
 	};
 } // namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface

@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
         IFLDReference CreateReference(int? uId, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1);
         IFLDWire CreateWire(int? uId, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1);
         IFLDInstructionPart CreatePartForInstructionPart(int? uId, IInstruction instruction, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1);
-        IFLDLabel CreateLabel(int? uId, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1);
+        IFLDReference CreateLabel(int? uId, ElementAddMode addMode = ElementAddMode.Append, int addIndex = -1);
 
         /// <summary>
         /// Delete and TryDelete differ only in failure handling: TryDelete reports failure as

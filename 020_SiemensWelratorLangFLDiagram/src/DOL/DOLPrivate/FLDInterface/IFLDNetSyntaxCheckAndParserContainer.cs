@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
         /// <summary>
         /// Syntax Check
         /// </summary>
-        ISyntaxCheck SyntaxCheck
+        ISyntaxCheckInternal SyntaxCheck
         {
             get;
         }

@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.Base
         /// pin becomes an open branch on the receiver instead of a connection. With negated set,
         /// each moved pin's negation is flipped.
         /// </summary>
-        protected void EmmitConnections(IFLDWire emitter, IFLDWire receiver, bool negated)
+        protected void EmmitConnections(IFLDWire emitter, IFLDWire receiver, bool negated = false)
         {
             if (emitter == null)
             {

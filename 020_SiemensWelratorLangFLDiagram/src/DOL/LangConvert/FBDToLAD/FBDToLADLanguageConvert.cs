@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists;
 using Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using DOLExternal = Siemens.Welrator.Lang.Types.DOLExternal;
+using BuildingStepResult = Siemens.Welrator.Lang.FLDiagram.DOL.Check.PowerlineToTabToOr.TabBetweenPowerlineAndOrResult;
 
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD

@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.Base;
 using Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADClassicToLADIec;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
+using CheckResult = Siemens.Welrator.Lang.FLDiagram.DOL.Check.PowerlineToTabToOr.TabBetweenPowerlineAndOrResult;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADIecToLADClassic
 {

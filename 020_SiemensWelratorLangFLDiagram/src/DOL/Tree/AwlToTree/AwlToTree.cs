@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using IdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
+using GateFamilyType = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.FamilyType;
 
 // ReSharper disable once CheckNamespace
 

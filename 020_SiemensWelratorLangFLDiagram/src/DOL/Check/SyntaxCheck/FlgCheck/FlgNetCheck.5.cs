@@ -369,7 +369,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             return typeArray;
         }
 
-        public static IFLGPin[] GetAllPinsFromOwner(IFLGElement owner)
+        public IFLGPin[] GetAllPinsFromOwner(IFLGElement owner)
         {
             List<IFLGPin> pins = new List<IFLGPin>();
             for (int idx = 0; idx < owner.Inputs.Length; idx++)
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
         /// <summary>
         /// refId stays -1 when the owner is not a dynamic box.
         /// </summary>
-        public static bool IsDynamicBox(IFLGElement owner, out int refId)
+        public bool IsDynamicBox(IFLGElement owner, out int refId)
         {
             refId = -1;
             IFLGDynamicBox polymorphicOwner = owner as IFLGDynamicBox;

@@ -50,6 +50,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck;
 using Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.FLD;
 using Siemens.Automation.Basics;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using XmlStrings = Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.Net
 {

@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         [ReaderMode_CallAllowed]
         [UseCase(UseCaseName = "GetProgramObjectReference_ForSpecificNetwork", UseCaseDescription = "As a client I want to get all program object references of a network.",
             Requirement = "GetProgramObjectReference", RequirementDescription = "Get program object reference.")]
-        IList GetIdentsOfNetwork(int networkRefId);
+        List<IIdent> GetIdentsOfNetwork(int networkRefId);
 
         /// <summary>
         /// Gets the idents by type.

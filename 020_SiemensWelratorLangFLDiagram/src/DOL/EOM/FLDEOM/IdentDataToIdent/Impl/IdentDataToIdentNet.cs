@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
             // means this part was handled before.
             if ((callPart.BlockInterfaceInfoRefId ?? 0) == 0)
             {
-                IIdentDataEOM callee = callInfo?.Call;
+                ICallDataEOM callee = callInfo?.Call;
                 if (callee != null)
                 {
                     CrossRefLocation? crossRefLocation = new CrossRefLocation()

@@ -6,7 +6,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.Eleme
 using Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.SemanticAwareNetReader;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetReader.Current;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.DataSource
 {

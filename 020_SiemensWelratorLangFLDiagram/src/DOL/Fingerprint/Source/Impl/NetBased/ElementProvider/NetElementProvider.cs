@@ -9,6 +9,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.NetBased.E
 {
     // The net reader's pin (the namespace Siemens.Welrator.Lang.FLDiagram holds a pin type of the same name).
     using IPin = Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.SemanticAwareNetReader.IPin;
+    // The open branch element (the namespace Siemens.Welrator.Lang holds a namespace of the same name).
+    using BuiltIn = Siemens.Welrator.Lang.FLDiagram.DOL.Fingerprint.Source.Impl.Common.ElementProvider.BuiltIn;
 
     internal class NetElementProvider : INetElementsProvider
     {

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Curre
         /// directly to tell "never added" apart from "empty".
         /// </summary>
         [NotNull]
-        protected IList<ReferenceBaseCurrent> Labels
+        protected internal IList<ReferenceBaseCurrent> Labels
         {
             get
             {
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Curre
         }
 
         [NotNull]
-        protected IList<ReferenceBaseCurrent> References
+        protected internal IList<ReferenceBaseCurrent> References
         {
             get
             {
@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Curre
         }
 
         [NotNull]
-        protected IList<PartBaseCurrent> Parts
+        protected internal IList<PartBaseCurrent> Parts
         {
             get
             {
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Curre
         }
 
         [NotNull]
-        protected IList<WireBaseCurrent> Wires
+        protected internal IList<WireBaseCurrent> Wires
         {
             get
             {
