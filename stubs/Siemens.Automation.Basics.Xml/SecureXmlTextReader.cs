@@ -6,6 +6,8 @@ namespace Siemens.Automation.Basics.Xml
         /// <summary>A text reader that resolves no DTDs or external entities.</summary>
         public static System.Xml.XmlTextReader Create(System.IO.TextReader reader) => new System.Xml.XmlTextReader(reader) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
 
+        public static System.Xml.XmlTextReader Create(System.IO.TextReader reader, System.Xml.XmlNameTable nameTable) => new System.Xml.XmlTextReader(reader, nameTable) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
+
         /// <summary>A reader of the XML file of that path (or URL), as the others without DTDs or resolved entities.</summary>
         public static System.Xml.XmlTextReader Create(string url) => new System.Xml.XmlTextReader(url) { DtdProcessing = System.Xml.DtdProcessing.Prohibit, XmlResolver = null };
 

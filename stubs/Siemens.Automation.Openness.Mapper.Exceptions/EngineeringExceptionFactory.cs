@@ -19,6 +19,12 @@ namespace Siemens.Automation.Openness.Mapper.Exceptions
             return new NotSupportedException(message);
         }
 
+        /// <summary>An argument handed to the engineering interface has a form it does not accept.</summary>
+        public static ArgumentException ArgumentFormatException(string argumentName, string message)
+        {
+            return new ArgumentException(message, argumentName);
+        }
+
         /// <summary>The engineering interface needs an online connection to the device and has none.</summary>
         public static RecoverableException OfflineException()
         {

@@ -223,7 +223,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompilerSettings
 		/// </summary>
 		/// <param name="net">The network to get the TargetType from</param>
 		/// <returns>The target type</returns>
-		public static TargetType GetTargetType(IFLDNet net)
+		public static TargetType GetTargetType(this IFLDNet net)
 		{
 			if (net == null)
 			{

@@ -555,7 +555,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             {
                 throw new ArgumentNullException("reference");
             }
-            WireBuilder.AddConnection(reference, ElementAddMode.Append, -1);
+            WireBuilder.AddConnection((IFLDWireConnection)reference, ElementAddMode.Append, -1);
             return true;
         }
 
@@ -565,7 +565,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
             {
                 throw new ArgumentNullException("partConnection");
             }
-            WireBuilder.AddConnection(partConnection, ElementAddMode.Append, -1);
+            WireBuilder.AddConnection((IFLDWireConnection)partConnection, ElementAddMode.Append, -1);
             return true;
         }
 
@@ -583,7 +583,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
                 throw new InvalidOperationException("index out of range");
             }
 
-            WireBuilder.AddConnection(partConnection, ElementAddMode.Insert, index);
+            WireBuilder.AddConnection((IFLDWireConnection)partConnection, ElementAddMode.Insert, index);
             return true;
         }
 
@@ -595,7 +595,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
                 throw new ArgumentNullException("connection");
             }
             // Removal goes through the builder, the same path that additions take.
-            WireBuilder.Remove(connection);
+            WireBuilder.Remove((IFLDWireConnection)connection);
         }
 
         void VELVOTROMigrationWire.MoveWireToIndexInWiresList(int index)

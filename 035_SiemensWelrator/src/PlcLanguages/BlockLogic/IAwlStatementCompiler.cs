@@ -20,5 +20,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         string SyntacticalText { get; }
 
         string SyntacticalTextAbsolute { get; }
+
+        /// <summary>
+        /// Adds an empty statement at the end of the statement list and returns it.
+        /// </summary>
+        IAwlStatement AppendNewStatement();
     }
 }

@@ -62,6 +62,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void SetTitle(CultureInfo culture, string title);
 
+        string GetTitle(CultureInfo culture);
+
         void SetComment(string comment);
 
         void SetComment(CultureInfo culture, string comment);

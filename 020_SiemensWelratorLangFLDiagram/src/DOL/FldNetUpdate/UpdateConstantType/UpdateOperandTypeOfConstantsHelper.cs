@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
     using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
     using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
     using Siemens.Welrator.Lang.Platform.DOLExternal;
+    using ConstantValueHandling = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
     using Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes;

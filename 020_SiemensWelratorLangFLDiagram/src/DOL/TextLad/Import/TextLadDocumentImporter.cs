@@ -378,7 +378,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
         private ProgrammingLanguage GetBlockLanguage(Siemens.Automation.ObjectFrame.ICoreObject coreObject)
         {
             var lang = coreObject.GetBlockLanguage();
-            return lang;
+            return lang.ToModelLanguage();
         }
 
         private bool IsLad(ProgrammingLanguage language)

@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLib
 {
     using System;
@@ -353,7 +354,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
 
         private IGetPartLibPinInstanceService GetPartLibPinInstanceService(string gateName)
         {
-            IServices adapter = new FldGateLibEvtaLindapterServices(Gates.GateLib.Instance, Model.Blocks.ProgrammingLanguage.FLD, this.m_CompileUnit.Parent.PLC);
+            IServices adapter = new FldGateLibEvtaLindapterServices(Gates.GateLib.Instance, Model.Blocks.ProgrammingLanguage.FLD.ToBlockHandlingLanguage(), this.m_CompileUnit.Parent.PLC);
             var getPartLibPinInstanceService = adapter?.GetPartLibPinInstanceService(gateName);
             return getPartLibPinInstanceService;
         }

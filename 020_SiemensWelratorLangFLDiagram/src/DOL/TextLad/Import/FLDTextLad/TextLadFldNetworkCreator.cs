@@ -1,3 +1,4 @@
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {
     using System.Collections.Generic;
@@ -58,7 +59,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
         {
             // The net is always created as FLD, whatever language the compile unit has; the
             // compile unit's own language is written to the exchange net later.
-            return new Net(compileUnit, ProgrammingLanguage.FLD, null, null);
+            return new Net(compileUnit, ProgrammingLanguage.FLD.ToBlockHandlingLanguage(), null, null);
         }
 
         private Dictionary<IPart, int> MapUIdsForParts(ITextLadNetwork ladNetwork, IFLDNet fldNet)

@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Exceptions;
 using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
+using static Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 {
@@ -59,7 +60,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
         /// </summary>
         public IInitInfo GetConstantInitInfo(ICompileUnit compileUnit, string value)
         {
-            var syntaxCheck = GetSyntaxCheck(compileUnit.Parent, compileUnit.ProgrammingLanguage);
+            var syntaxCheck = GetSyntaxCheck(compileUnit.Parent, compileUnit.ProgrammingLanguage.ToModelLanguage());
             if (syntaxCheck == null)
             {
                 return null;

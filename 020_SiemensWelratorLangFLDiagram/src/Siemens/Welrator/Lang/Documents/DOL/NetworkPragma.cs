@@ -3,7 +3,7 @@ using Siemens.Welrator.Lang.Documents.DOLInternal;
 
 namespace Siemens.Welrator.Lang.Documents.DOL
 {
-    internal class NetworkPragma : INetworkPragma
+    internal class NetworkPragma : INetworkPragma, DOLInternal.INetworkPragma
     {
         public DocumentPragma DocumentPragma { get; set; }
 

@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Feedback
         /// <summary>The parameters of a resource message; null or empty for a plain text.</summary>
         IList<string> GetMessageParameters();
 
+        void SetMessageParameters(IList<string> messageParameters);
+
         ErrorType ErrorType { get; }
 
         /// <summary>The line of the network text the message is about.</summary>

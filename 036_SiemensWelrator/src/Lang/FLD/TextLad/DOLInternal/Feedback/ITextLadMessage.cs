@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Feedback
     /// </summary>
     public interface ITextLadMessage
     {
+        void SetMessageParameters(System.Collections.Generic.IList<string> messageParameters);
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     /// <summary>
     /// The wire text lad builder, as its users call it.
     /// </summary>
-    public interface IWireTextLadBuilder
+    internal interface IWireTextLadBuilder : ExchangeInterface.IExchangeWireTextLadBuilder, IWireData
     {
     }
 }

@@ -46,5 +46,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		Literal = 1 << 24,
 		// The flag 020's net tree sets on a copied constant it cleans up.
 		deprecatedCleanup = 1 << 25,
+		// The name 020's constant type update sets on a constant it qualifies with its type.
+		TYPE_QUALIFIED = TypeQualified,
 	}
 }

@@ -1,9 +1,9 @@
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataInterface
 {
     /// <summary>
-    /// The output model part, as its users call it.
+    /// The output model part, as its users call it: a part of the net output, purged with the net.
     /// </summary>
-    public interface IOutputModelPart
+    internal interface IOutputModelPart : InputModel.ExchangeInterface.IPurgeData
     {
     }
 }
