@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PurgeContentFromCompileUnit {
         }
 
         private void PurgeAdditionalData() {
-            if (m_CompileUnit.GetAdditionalData("FLGAdditionalData", out var additionalData) && !string.IsNullOrWhiteSpace(additionalData)) {
+            if (m_CompileUnit.GetAdditionalData("FLGAdditionalData", out string additionalData) && !string.IsNullOrWhiteSpace(additionalData)) {
                 var xmlDocument = new SecureXmlDocument();
 
                 xmlDocument.LoadXml(additionalData);

@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
                         continue;
                     }
                     IInitInfo ii = constant.ConstantValue;
-                    uint bitsize = ii.DataType.TypeToBitsize();
+                    uint bitsize = IIECPLTypeSystemExtensions.TypeToBitsize(ii.DataType);
                     // Only 8-bit and 32-bit values are handled. A 16-bit constant, for example,
                     // stays as it is.
                     if (bitsize != 8 && bitsize != 32)

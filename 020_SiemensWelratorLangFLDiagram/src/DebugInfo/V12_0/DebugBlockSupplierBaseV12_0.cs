@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
     {
       // A single container is built before the loop and shared by all units. Building it triggers
       // lazy creation of the ident cache facade, which is null if the block is detached.
-      IdentDebugValueRecalculationContainer identDebugValueRecalculationContainer =
+      IIdentDebugValueRecalculationContainerInternal identDebugValueRecalculationContainer =
         IdentDebugValueRecalculationContainer.CreateIdentDebugValueRecalculationContainer(
         debugJob, IdentCacheFacade);
 

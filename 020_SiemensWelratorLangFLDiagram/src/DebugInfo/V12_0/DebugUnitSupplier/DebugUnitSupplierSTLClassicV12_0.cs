@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.Block.Compiler.Internal.CodeGen.CodeGenCommon.CPUSup
 using Siemens.Welrator.Lang.Block.Compiler.Internal.CodeGen.IDSupport.BlockTypes;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.STLClassicDIMap;
+using Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 {

@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
 
         private IExchangeFLDContentV14 GetNewFromV14ExchangeInterfaceAdapter(IErrorFeedback errorFeedback, IExchangeFLDContentCurrent netWriter)
         {
-            FLDFromV14 netVisitor = FLDFromV14.Create(netWriter, new DependencyFromV14(errorFeedback));
+            IExchangeFLDContentV14 netVisitor = FLDFromV14.Create(netWriter, new DependencyFromV14(errorFeedback));
             return netVisitor;
         }
 

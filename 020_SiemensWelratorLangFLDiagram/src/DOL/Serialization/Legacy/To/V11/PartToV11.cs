@@ -12,6 +12,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V11.Dependency
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
+using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V11
 {
