@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
         /// Code blocks must also agree on FC/FB kind and target group, and must resolve to an
         /// instance-DB part. Blocks without source data never match.
         /// </summary>
-        public static bool MatchesImportInformation(ICoreObject libraryBlock, DatablockType datablockType, int number, string targetContext, ICoreObject controllerTarget, VELVOTROLibraryService libraryService)
+        public static bool MatchesImportInformation(this ICoreObject libraryBlock, DatablockType datablockType, int number, string targetContext, ICoreObject controllerTarget, VELVOTROLibraryService libraryService)
         {
             IGeneralBlockSourceData generalBlockSourceData = libraryBlock.TryGetAttributeSet<IGeneralBlockSourceData>();
             if (generalBlockSourceData == null || generalBlockSourceData.Number != number)

@@ -253,6 +253,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         IIecplObjectWriteProtection IBlockInternal.CurrentWriteProtectionState => CurrentWriteProtectionState;
 
+        IProtectionState IBlock.CurrentProtectionState => CurrentProtectionState;
+
+        IIecplObjectWriteProtection IBlock.CurrentWriteProtectionState => CurrentWriteProtectionState;
+
         /// <summary>
         /// The protection state is created lazily with its session handler attached. Dispose
         /// detaches the handler.

@@ -338,7 +338,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             //If the library part is already used by other blocks we inform this blocks about this number change
             if (GlobalContext.CurrentContext != OperationContext.ImportExport)
             {
-                var libraryProxyDefinition = CoreObject.GetLinkedObject(CoreObject.IsDerivedFrom);
+                var libraryProxyDefinition = CoreObject.GetLinkedObject(Siemens.Automation.ObjectFrame.CoreObject.IsDerivedFrom);
                 if (libraryProxyDefinition != null)
                 {
                     var identManager = this.GetCommonService<IIdentManagerProgramXRef>(BlockWorkingContext);
@@ -934,7 +934,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
         var tagFolder = ControllerTarget.GetIepclFolder("ControllerTagsFolder", true);
 
         xw.WriteStartElement("TagTables");
-        using (var tagTables = tagFolder.GetLinkedObjects(CoreObject.Children, GetLinkedObjectsFlags.WorkingVersion))
+        using (var tagTables = tagFolder.GetLinkedObjects(Siemens.Automation.ObjectFrame.CoreObject.Children, GetLinkedObjectsFlags.WorkingVersion))
         {
             foreach (ICoreObject coObject in tagTables)
             {

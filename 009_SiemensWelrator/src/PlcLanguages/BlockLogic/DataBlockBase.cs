@@ -1371,7 +1371,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 continue;
                             }
 
-                            if (!possibleType.MatchesImportInformation(GeneralDatablockSourceData.Type, originalPartNumber, TargetContext, ControllerTarget, libService))
+                            if (!possibleType.MatchesImportInformation(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion.ToBlockHandlingDatablockType(GeneralDatablockSourceData.Type), originalPartNumber, TargetContext, ControllerTarget, libService))
                             {
                                 continue;
                             }
@@ -1399,7 +1399,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 }
                             }
 
-                            if (typeObject != null && typeObject.MatchesImportInformation(GeneralDatablockSourceData.Type, originalPartNumber, TargetContext, ControllerTarget, libService))
+                            if (typeObject != null && typeObject.MatchesImportInformation(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ModelCodeConversion.ToBlockHandlingDatablockType(GeneralDatablockSourceData.Type), originalPartNumber, TargetContext, ControllerTarget, libService))
                             {
                                 sourceObject = libService.CopyLibraryPartToProject(typeObject, solveReferenceSourceObject, ControllerTarget, true);
 

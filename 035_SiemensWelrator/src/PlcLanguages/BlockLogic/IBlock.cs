@@ -26,5 +26,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         void SetAbsoluteName(string absoluteName);
 
         void SetFlushFlag(TimestampRelevance timestampRelevance);
+
+        /// <summary>The know-how protection state of the block.</summary>
+        Siemens.Welrator.PlcLanguages.KnowHowProtection.IProtectionState CurrentProtectionState { get; }
+
+        /// <summary>The write protection state of the block.</summary>
+        IIecplObjectWriteProtection CurrentWriteProtectionState { get; }
     }
 }

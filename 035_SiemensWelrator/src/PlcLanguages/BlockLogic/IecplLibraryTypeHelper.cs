@@ -810,7 +810,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         /// <param name="visiblePart">visible part for which the corresponding type is returned</param>
         /// <returns>wanted type</returns>
-        public static ICoreObject GetTypeCoreObjectOfVisiblePart(ICoreObject visiblePart)
+        public static ICoreObject GetTypeCoreObjectOfVisiblePart(this ICoreObject visiblePart)
         {
             // precondition
             if (visiblePart == null)

@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Lang.Toolbox
         /// <summary>
         /// Creates a categorized CoreText
         /// </summary>
-        public static ICoreText CreateCategorizedCoreText(ICoreObject parent, bool multiLine, RelationId childRelationId = default, string? categoryFullTypeName = null)
+        public static ICoreText CreateCategorizedCoreText(this ICoreObject parent, bool multiLine, RelationId childRelationId = default, string? categoryFullTypeName = null)
         {
             if (parent == null)
             {

@@ -541,7 +541,7 @@ namespace Siemens.Welrator.PlcLanguages.LibraryTypes
         /// where both are valid, then the tracking GUIDs. Document handles compare program code
         /// without comments instead.
         /// </summary>
-        public static bool CompareFingerprint(ICoreObject currentObject, ICoreObject previousObject)
+        public static bool CompareFingerprint(this ICoreObject currentObject, ICoreObject previousObject)
         {
             IFingerprint fingerprints = previousObject.GetService<IFingerprintContainer>().TryGetFingerprint(FingerprintId.UserLibraryInterface);
             IFingerprint fingerprint2 = currentObject.GetService<IFingerprintContainer>().TryGetFingerprint(FingerprintId.UserLibraryInterface);

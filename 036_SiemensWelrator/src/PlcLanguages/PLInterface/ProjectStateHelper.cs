@@ -12,7 +12,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         /// <summary>
         /// True when the object belongs to a reference project, i.e. its context is read-only.
         /// </summary>
-        public static bool IsFromReferenceProject(ICoreObject coreObject)
+        public static bool IsFromReferenceProject(this ICoreObject coreObject)
         {
             return coreObject?.Context != null && coreObject.Context.IsReadOnly;
         }

@@ -1030,7 +1030,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         /// </summary>
         /// <param name="coreObject">An core object.</param>
         /// <returns>Culture manager from library data object.</returns>
-        public static ICultureManager GetCultureManager(ICoreObject coreObject)
+        public static ICultureManager GetCultureManager(this ICoreObject coreObject)
         {
             if (coreObject == null)
             {

@@ -81,7 +81,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             }
 
             // All blocks which are derived from another block (No-Master-Copy-on-Save-Feature).
-            if (GetLinkedObject(CoreObject.IsDerivedFrom) != null)
+            if (GetLinkedObject(Siemens.Automation.ObjectFrame.CoreObject.IsDerivedFrom) != null)
                 return TypeCategoryEnum.System;
 
             // All other FBs and FCs are standard blocks types from FolderGroup "Programblocks".

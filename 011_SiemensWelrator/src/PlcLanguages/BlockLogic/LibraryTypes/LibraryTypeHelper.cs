@@ -1047,6 +1047,83 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return !GetDisableDeletionOfUnusedTypeInstancesSettingValue(coreObject);
         }
 
+        /// <summary>
+        /// Whether the products the controller target needs are installed (the release management's check).
+        /// </summary>
+        public static bool IsControllerTargetSupported(ICoreObject controllerTarget)
+        {
+            return ReleaseManagementUtils.IsControllerTargetSupported(controllerTarget);
+        }
+
+        /// <summary>
+        /// Whether the object is a code block written in ProDiag.
+        /// </summary>
+        public static bool IsProdiagCodeBlock(ICoreObject coreObject)
+        {
+            return IecplUtilities.GetIECPLObject(coreObject) is ICodeBlock codeBlock && codeBlock.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.ProDiag;
+        }
+
+        /// <summary>
+        /// The version of the same guid in the library browser of the controller target's working context.
+        /// </summary>
+        public static bool TryGetCorrespondingVersionInTargetPersistence(IVersionObject versionObject, ICoreObject controllerTarget, out IVersionObject versionInTarget)
+        {
+            return Siemens.Welrator.Lang.Library.SystemLibrary.DOL.PlcLibUtils.TryGetCorrespondingVersionInTargetPersistence(versionObject, controllerTarget, out versionInTarget);
+        }
+
+        /// <summary>
+        /// The dependency information of a version, read from its instance and its dependencies' instances on the
+        /// controller target: one entry per ident that links the two.
+        /// </summary>
+        public static IDictionary<string, IDependencyInformationContainer> CollectDependencyInformationOnVersionObject(ICoreObject controllerTarget, IByCopyVersionObject versionObject)
+        {
+            if (controllerTarget == null)
+                throw new ArgumentNullException(nameof(controllerTarget));
+            if (versionObject == null)
+                throw new ArgumentNullException(nameof(versionObject));
+
+            IDictionary<string, IDependencyInformationContainer> dependencyInformation = new PEDictionary<string, IDependencyInformationContainer>();
+            var instancesOnTarget = new Dictionary<IVersionObject, IInstanceObject>();
+            IInstanceObject caller = GetInstanceOfVersionOnTarget(versionObject, controllerTarget, instancesOnTarget);
+            if (caller == null)
+                return dependencyInformation;
+            foreach (IVersionObject dependency in versionObject.GetDependencies())
+            {
+                IInstanceObject callee = GetInstanceOfVersionOnTarget(dependency, controllerTarget, instancesOnTarget);
+                if (callee != null)
+                {
+                    AddDependencyInformation(dependencyInformation, caller.CoreObject, callee.CoreObject, dependency.Guid.ToString(), GetCrypticNameOfMainVisiblePart(dependency));
+                }
+            }
+            return dependencyInformation;
+        }
+
+        /// <summary>
+        /// The dependency information of an instance: one entry per ident that links it to an instance it depends on,
+        /// with the version of that instance.
+        /// </summary>
+        public static IDictionary<string, IDependencyInformationContainer> RetrieveDependencyInformationFromInstance(IInstanceObject instanceObject, IVersionObject versionObject)
+        {
+            if (instanceObject == null)
+                throw new ArgumentNullException(nameof(instanceObject));
+
+            IDictionary<string, IDependencyInformationContainer> dependencyInformation = new PEDictionary<string, IDependencyInformationContainer>();
+            foreach (IInstanceObject dependencyInstance in instanceObject.GetDependencies())
+            {
+                if (dependencyInstance.TryGetVersion(out IVersionObject dependencyVersion))
+                {
+                    AddDependencyInformation(dependencyInformation, instanceObject.CoreObject, dependencyInstance.CoreObject, dependencyVersion.Guid.ToString(), GetCrypticNameOfMainVisiblePart(dependencyVersion));
+                }
+            }
+            return dependencyInformation;
+        }
+
+        private static string GetCrypticNameOfMainVisiblePart(IVersionObject versionObject)
+        {
+            LibraryDependencyHelper.TryGetCrypticName(versionObject.GetMainVisiblePartOfVersionObject().GetName(), out string crypticName);
+            return crypticName;
+        }
+
         private static IVersionObject GetLinkedVersion(ICoreObject coreObject)
         {
             IInstanceObject instance = coreObject?.GetLogicObject<IInstanceObject>();

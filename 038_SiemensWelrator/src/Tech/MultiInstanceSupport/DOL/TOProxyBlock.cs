@@ -62,6 +62,8 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         /// </summary>
         ICompileUnitCollection IBlock.CompileUnits { get { throw new NotSupportedException();} }
         bool IBlock.HasCompileUnits { get {throw new NotSupportedException();}}
+        PlcLanguages.KnowHowProtection.IProtectionState IBlock.CurrentProtectionState { get { throw new NotSupportedException(); } }
+        IIecplObjectWriteProtection IBlock.CurrentWriteProtectionState { get { throw new NotSupportedException(); } }
 
         #endregion
 
