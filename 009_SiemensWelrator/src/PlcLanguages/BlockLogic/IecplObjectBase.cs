@@ -1687,6 +1687,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		}
 
 		/// <summary>
+		/// Whether the object is write protected (as <see cref="IIECPLObject.IsWriteProtected"/>), for the block's own parts.
+		/// </summary>
+		internal bool IsWriteProtected => ((IIECPLObject)this).IsWriteProtected;
+
+		/// <summary>
+		/// Whether the object is currently not writable (as <see cref="IIECPLObject.IsReadOnly"/>), for the block's own parts.
+		/// </summary>
+		internal bool IsReadOnly => IsReadonlyCore;
+
+		/// <summary>
 		/// Collection of instance DBs where the instance is an instance of this function block.
 		/// </summary>
 		public IEnumerable<IDataBlock> InstanceDBs

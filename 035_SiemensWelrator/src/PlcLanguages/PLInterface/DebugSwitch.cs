@@ -30,5 +30,6 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         OnEx = 14,
         WithDebug = 15,
         WithDebugLimitedWithInterpreter = 16,
+        OptimizedForDebugging = 17,
     }
 }

@@ -30,6 +30,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Global;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Global.Elements;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Global.Predefined;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Internal.SimpleExpression;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.CommonServices.Library.Model;
 using Siemens.Automation.ObjectFrame;
