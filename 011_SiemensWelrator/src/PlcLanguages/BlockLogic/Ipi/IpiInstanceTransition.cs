@@ -159,7 +159,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             public static Factory Create(IIpiExportContext exportContext, IBrowsable exportObject)
             {
                 // With no core object service, dataBlock stays null.
-                ICoreObject coreObject = exportObject.GetService<Automation.ObjectFrame.ICoreObject>();
+                ICoreObject coreObject = Siemens.Automation.Basics.Extensions.BasicsExtensions.GetService<Automation.ObjectFrame.ICoreObject>(exportObject);
 
                 IDataBlockAccess dataBlock = null;
 

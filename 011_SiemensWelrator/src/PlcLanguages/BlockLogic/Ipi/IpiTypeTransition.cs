@@ -98,7 +98,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             {
                 IFileCoreObjectFactory ipiCoreObjectFactory = exportContext.IpiTarget.LoadDlc<IFileCoreObjectFactory>(
                     s_IpiFactoryServiceId);
-                ICoreObject blockCoreObject = exportObject.GetService<ICoreObject>();
+                ICoreObject blockCoreObject = Siemens.Automation.Basics.Extensions.BasicsExtensions.GetService<ICoreObject>(exportObject);
                 IBlockAccess instance = Block.Factory.Create(blockCoreObject);
                 return new Factory(
                     ipiCoreObjectFactory, exportContext, topLevelDbName, exportObject, instance, isDbType);

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Notification
     /// </summary>
     public interface ISupervision
     {
+        /// <summary>The supervision container that holds the supervision (a type, instance or global container).</summary>
+        object ParentSupervisionContainer { get; }
     }
 }

@@ -18,5 +18,9 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.Services
         IBlockTypeSupervisionContainer GetBlockTypeSupervisionContainer(ICoreObject functionBlock);
 
         IUdtTypeSupervisionContainer GetUdtTypeSupervisionContainer(ICoreObject udt);
+
+        IGlobalSupervisionContainer GetGlobalSupervisionContainer(ICodeBlock codeBlock);
+
+        ISupervisionFbInfos GetSupervisionFbInfos(ICodeBlock supervisionFb);
     }
 }

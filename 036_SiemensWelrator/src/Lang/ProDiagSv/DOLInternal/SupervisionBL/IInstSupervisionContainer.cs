@@ -10,5 +10,8 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
 
         /// <summary>The groups of instance supervisions the container holds.</summary>
         System.Collections.Generic.IEnumerable<IInstSupervisionGroup> AggregatedInstSupervisionGroups { get; }
+
+        /// <summary>The number of supervisions the container holds.</summary>
+        int SupervisionCount { get; }
     }
 }

@@ -9,6 +9,9 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
     {
         IEnumerable<IUdtInstSupervisionGroup> AggregatedUdtInstSupervisionGroups { get; }
 
+        /// <summary>The roots of the PLC data type instances the container supervises, each with its supervision FB.</summary>
+        IEnumerable<IUdtInstSupervisionRoot> AggregatedUdtInstSupervisionRoots { get; }
+
         /// <summary>Adapts the container's idents to the changed interface of the data types.</summary>
         void CheckAndAdaptIdents();
     }

@@ -48,5 +48,8 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SyntaxCheck
         ITextContainer SpecificText { get; }
 
         void SetSpecificText(string text, CultureInfo culture);
+
+        /// <summary>The syntax check of the supervision.</summary>
+        ISupervisionSyntaxCheckMediator SupervisionSyntaxCheckMediator { get; }
     }
 }
