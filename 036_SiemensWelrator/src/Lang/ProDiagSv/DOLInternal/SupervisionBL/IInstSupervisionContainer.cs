@@ -13,5 +13,8 @@ namespace Siemens.Welrator.Lang.ProDiagSv.DOLInternal.SupervisionBL
 
         /// <summary>Adapts the container's idents to the instance's changed interface.</summary>
         void CheckAndAdaptIdents();
+
+        /// <summary>The number of supervisions the container holds.</summary>
+        int SupervisionCount { get; }
     }
 }
