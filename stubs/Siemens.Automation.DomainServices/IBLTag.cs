@@ -62,8 +62,6 @@ namespace Siemens.Automation.DomainServices
         IBLTag Parent { get; }
         /// <summary>The outermost tag this one is a member of; the tag itself for a tag of a table.</summary>
         IBLTag Root { get; }
-        /// <summary>When the tag was last changed.</summary>
-        System.DateTime ModifiedTime { get; }
         /// <summary>The state of the tag's attribute of that name (0: the attribute holds a valid value).</summary>
         long GetAttributeState(string attributeName);
         /// <summary>Deletes the tag from its tag table.</summary>

@@ -265,8 +265,6 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsProjectConversionActive => CorePersistence.IsProjectConversionActive;
 
-        string ICorePersistence.ProjectPath => CorePersistence.ProjectPath;
-
         /// <summary>Opens a transaction: the updates of the operations in it are reported when it is committed.</summary>
         public void StartTransaction()
         {

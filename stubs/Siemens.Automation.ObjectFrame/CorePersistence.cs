@@ -22,9 +22,6 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreContext ProjectContext => m_ProjectContext;
 
-        /// <summary>The folder the project is stored in; a project held in memory only has none (empty) until one is set.</summary>
-        public string ProjectPath { get; set; } = string.Empty;
-
         public System.Guid Id => m_ProjectContext.Id;
 
         public bool TryGetService<T>(out T service) where T : class
@@ -56,9 +53,6 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted (set by who converts it).</summary>
         public bool IsProjectConversionActive { get; set; }
-
-        /// <summary>The path of the open project (set by who opens it).</summary>
-        public string ProjectPath { get; set; }
 
         public object GetService(System.Type serviceType) => m_ProjectContext.GetService(serviceType);
 

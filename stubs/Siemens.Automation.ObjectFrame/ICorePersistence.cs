@@ -19,9 +19,6 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsReadOnly { get; }
 
-        /// <summary>The path of the project's file.</summary>
-        string ProjectPath { get; }
-
         /// <summary>Whether the project is open.</summary>
         bool IsOpen { get; }
 
@@ -46,8 +43,5 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted from an older version.</summary>
         bool IsProjectConversionActive { get; }
-
-        /// <summary>The path of the open project.</summary>
-        string ProjectPath { get; }
     }
 }
