@@ -1,5 +1,5 @@
 // Stands in for the host framework's packaging access. Here a package (.mpk) is a zip archive: its
-// files are the archive's entries, named by their path inside it.
+// files are the archive's entries, named by their path inside it; a package opened by path may also be a folder.
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -44,7 +44,11 @@ namespace Siemens.Automation.Basics.PackagingService
 
             public string[] GetFiles()
             {
-                return Directory.Exists(m_Folder) ? Directory.GetFiles(m_Folder).Select(Path.GetFileName).ToArray() : new string[0];
+                return Directory.Exists(m_Folder)
+                    ? Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories)
+                        .Select(f => f.Substring(m_Folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
+                        .ToArray()
+                    : new string[0];
             }
 
             public PlatformStream OpenStream(string file)

@@ -26,6 +26,13 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>How many objects are loaded at once; the list holds them all, so it only keeps the value.</summary>
         public int PageSize { get; set; }
 
+        public ICoreObject this[ObjectId id] => Find(o => o != null && o.Id.Equals(id));
+
+        public ICoreObject this[object key] => key is ObjectId id ? this[id] : null;
+
+        /// <summary>Whether the list is to be taken as read-only (kept as set).</summary>
+        public bool IsReadOnly { get; set; }
+
         public void Add(ICoreObjectCollection collection)
         {
             AddRange(collection);
