@@ -46,6 +46,15 @@ namespace Siemens.Welrator.Lang.Online.DomainModel
             return !left.Equals(right);
         }
 
+        /// <summary>
+        /// The key of the block in the online caches: its block class in the upper 16 bits and the low 16 bits of its
+        /// number below (the layout of the caches' block lookup).
+        /// </summary>
+        public static explicit operator uint(BlockID blockId)
+        {
+            return ((uint)Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion.ToBlockClass(blockId.BlockType) << 16) | (uint)(blockId.Number & 0xFFFF);
+        }
+
         public override string ToString()
         {
             return BlockType + " " + Number;
