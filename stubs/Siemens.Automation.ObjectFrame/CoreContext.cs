@@ -247,6 +247,8 @@ namespace Siemens.Automation.ObjectFrame
 
         ICoreContext ICorePersistence.ProjectContext => CorePersistence.ProjectContext;
 
+        string ICorePersistence.ProjectPath => CorePersistence.ProjectPath;
+
         bool ICorePersistence.TryGetService<T>(out T service) => CorePersistence.TryGetService(out service);
 
         bool ICorePersistence.IsOpen => CorePersistence.IsOpen;
@@ -320,6 +322,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsReadOnly { get; set; }
 
+        public string ProjectPath { get; set; }
+
         public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Project;
 
         /// <summary>The working context the context's objects belong to (the one it is attached to).</summary>
@@ -335,12 +339,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
-            return new Filter.QueryExpression(select, filter);
+            return new Filter.QueryExpression(select, filter, sort);
         }
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
-            return new Filter.QueryExpression(select, filter);
+            return new Filter.QueryExpression(select, filter, sort);
         }
 
         public ICoreObjectCollectionContainer GetCoreObjectCollectionContainer()
