@@ -21,6 +21,26 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         }
 
         /// <summary>
+        /// As the current version calculates a plain block's interface signature: an instance DB of a function
+        /// block by its instance pass, any other block by its assigned members only; the CRC is closed after all
+        /// relevant members were fed.
+        /// </summary>
+        public override IFSignatureValue CalculateInterfaceSignature(IFSignatureCrc crcCalculator, IFBlock block, FSignatureTypeGroup fSignatureTypeGroup)
+        {
+            m_PlainBlock = block;
+            var relevancyChecker = this.BlockInterfaceSignatureCalculatorFactory.GetInterfaceMemberRelevancyChecker(m_PlainBlock, m_PlainBlock);
+            if (block is IFInstanceDataBlock idb && idb.HasFunctionBlock)
+            {
+                this.CheckForDataAndCalculateForIdb(block.Name, ref crcCalculator, relevancyChecker, fSignatureTypeGroup);
+            }
+            else
+            {
+                this.CheckForDataAndCalculateAssignedOnly(block.Name, ref crcCalculator, relevancyChecker, fSignatureTypeGroup);
+            }
+            return crcCalculator.CalcFuncSigCRC_End();
+        }
+
+        /// <summary>
         /// Gets the type name
         /// </summary>
         public override string GetTypeName(IInterfaceMember interfaceMember) => interfaceMember.TypeData.DisplayName;
