@@ -9,7 +9,6 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Interfaces;
-using Attribute = Siemens.Automation.ObjectFrame.Attribute;
 
 namespace Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties
 {
