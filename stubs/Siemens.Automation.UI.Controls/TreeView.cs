@@ -52,6 +52,26 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>Raised after another node is selected.</summary>
         public event System.EventHandler<System.EventArgs> SelectionChanged;
 
+        /// <summary>Before a node's label is edited (the framework's hook; a tree may cancel the edit).</summary>
+        protected virtual void OnBeforeEdit(NodeEditEventArgs e)
+        {
+        }
+
+        /// <summary>After a node's label was edited (the framework's hook).</summary>
+        protected virtual void OnAfterEdit(NodeEditEventArgs e)
+        {
+        }
+
+        /// <summary>When the tree asks for the property adapters of a node (the framework's hook).</summary>
+        protected virtual void OnRetrievePropertyAdapter(TreeViewDataBindingEventArgs e)
+        {
+        }
+
+        /// <summary>Before nodes are removed (the framework's hook; a tree may cancel the removal).</summary>
+        protected virtual void OnBeforeNodeRemove(TreeViewCancelEventArgs e)
+        {
+        }
+
         protected override void OnAfterSelect(System.Windows.Forms.TreeViewEventArgs e)
         {
             base.OnAfterSelect(e);
