@@ -4,7 +4,7 @@ namespace Siemens.Automation.DomainServices
     public interface ITagService
     {
         /// <summary>The tags of the controller target (PLC).</summary>
-        System.Collections.Generic.IEnumerable<IBLTag> FindControllerTargetTags(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
+        System.Collections.Generic.List<IBLTag> FindControllerTargetTags(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
 
         /// <summary>The tags of the controller of the object type (all where it is null).</summary>
         System.Collections.IList FindControllerTargetTags(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType);

@@ -135,6 +135,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         /// <summary>
         /// The clipboard objects of a formatter's read access that the filter matches, in their order (the S7-1500 trace).
         /// </summary>
+        /// <summary>The objects whose clipboard type matches.</summary>
+        public static ITargetClipboardObjectList GetClipboardObjects(this IIndependentFormatter independentFormatter, System.Func<IClipboardTypeDescriptor, bool> match)
+        {
+            if (match == null) { throw new System.ArgumentNullException(nameof(match)); }
+
+            return independentFormatter.GetClipboardObjects((IClipboardObject clipboardObject) => clipboardObject.TypeDescriptor != null && match(clipboardObject.TypeDescriptor));
+        }
+
         public static ITargetClipboardObjectList GetClipboardObjects(this IIndependentFormatterReadAccess readAccess, System.Func<IClipboardObject, bool> match)
         {
             if (readAccess == null) { throw new System.ArgumentNullException(nameof(readAccess)); }

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.SplTagService.DOLInternal
                     m_AllOfflineTagsByLid = new Dictionary<WelratorAddressRange, Dictionary<uint, IBLTag>>();
                     foreach (IBLTag tag in tags)
                     {
-                        var addressRange = tag.GetAddressRange();
+                        var addressRange = tag.GetAddressRange().ToWelratorAddressRange();
                         // Tags with no address range are left out, so they are never checked for a
                         // clash.
                         if (addressRange != WelratorAddressRange.None)
@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.SplTagService.DOLInternal
             {
                 // Online tags are handled one after another, so a LID freed by an earlier fix is
                 // already gone from the map when later tags are checked.
-                AdjustOfflineTagIfNecessary(onlineTag.Name, onlineTag.GetAddressRange(), onlineTag.LocalIdentifier);
+                AdjustOfflineTagIfNecessary(onlineTag.Name, onlineTag.GetAddressRange().ToWelratorAddressRange(), onlineTag.LocalIdentifier);
             }
         }
 

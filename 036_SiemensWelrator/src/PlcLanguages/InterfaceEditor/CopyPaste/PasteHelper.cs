@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.BlockInterface._MemberAccess;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.InterfaceEditor.InterfaceGrid;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.BlockInterface.MemberStructureData;
 using Siemens.Welrator.PlcLanguages.Utilities.Clipboard;
