@@ -47,7 +47,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// will return the resource id. The returned string can be used as parameter for the various "GetName"
         /// methods. If <c>null</c> is returned these methods will throw an exception.</param>
         /// <returns>a valid or invalid instance of type <see cref="MultiLanguageString"/>.</returns>
-        public static MultiLanguageString GetResourceText(string resId, string assemblyName, string resourceName, bool ignoreErrors = false)
+        public static MultiLanguageString GetResourceText(this string resId, string assemblyName, string resourceName, bool ignoreErrors = false)
         {
             // Quick exit. We need these parameters to fulfill the task.
             if (string.IsNullOrEmpty(assemblyName) || string.IsNullOrEmpty(resourceName) || string.IsNullOrEmpty(resId))

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// The PLC languages' facade for names, target information and scopes of their objects
     /// (implemented by IecplUtilitiesFacade).
     /// </summary>
-    public interface IIecplFacade : IIecplBusinessLogicFacade, IIecplTargetFacade, IIecplNavigationFacade
+    public interface IIecplFacade : IIecplBusinessLogicFacade, IIecplTargetFacade, IIecplNavigationFacade, IIecplWorkingContextScopeFacade
     {
         IIECPLObject GetIECPLObject(ICoreObject block);
 

@@ -138,7 +138,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// </summary>
     /// <param name="contextObject">The context object.</param>
     /// <returns><c>true</c> if the specified context object is a memory card context; otherwise, <c>false</c></returns>
-    bool IsSimaticMemoryCardContext(ICoreObject contextObject);
+    bool IsWelratorMemoryCardContext(ICoreObject contextObject);
 
     /// <summary>
     /// Gets the core scope.

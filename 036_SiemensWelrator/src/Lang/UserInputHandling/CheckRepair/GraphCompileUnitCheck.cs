@@ -3,6 +3,8 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
    using System;
    using System.Xml;
    using PlcLanguages.BlockLogic;
+   // The GRAPH language as the compile unit names its languages.
+   using IecProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
    internal partial class GraphCompileUnitCheck : ICompileUnitCheck
    {
