@@ -113,6 +113,11 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public void DeleteObjects(params ICoreObject[] objects)
+        {
+            DeleteObjects((IEnumerable<ICoreObject>)objects);
+        }
+
         public void DeleteObjects(IEnumerable<ICoreObject> objects)
         {
             Operation(() =>
@@ -242,6 +247,8 @@ namespace Siemens.Automation.ObjectFrame
 
         ICoreContext ICorePersistence.ProjectContext => CorePersistence.ProjectContext;
 
+        string ICorePersistence.ProjectPath => CorePersistence.ProjectPath;
+
         bool ICorePersistence.TryGetService<T>(out T service) => CorePersistence.TryGetService(out service);
 
         bool ICorePersistence.IsOpen => CorePersistence.IsOpen;
@@ -332,12 +339,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator iterator, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
-            return new Filter.QueryExpression(select, filter);
+            return new Filter.QueryExpression(select, filter, sort);
         }
 
         public Filter.IQueryExpression CreateObjectQuery(Filter.ObjectReferenceExpression select, Filter.Iterator[] iterators, Filter.FilterCondition filter, Filter.SortCondition sort)
         {
-            return new Filter.QueryExpression(select, filter);
+            return new Filter.QueryExpression(select, filter, sort);
         }
 
         public ICoreObjectCollectionContainer GetCoreObjectCollectionContainer()

@@ -4,6 +4,9 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICorePersistence : System.IServiceProvider
     {
+        /// <summary>The folder the project is stored in.</summary>
+        string ProjectPath { get; }
+
         ICoreContext ProjectContext { get; }
 
         /// <summary>The id of the persistence (its project context's).</summary>
@@ -15,9 +18,6 @@ namespace Siemens.Automation.ObjectFrame
         Meta.IMetaInfo Meta { get; }
 
         bool IsReadOnly { get; }
-
-        /// <summary>The path of the project's file.</summary>
-        string ProjectPath { get; }
 
         /// <summary>Whether the project is open.</summary>
         bool IsOpen { get; }
