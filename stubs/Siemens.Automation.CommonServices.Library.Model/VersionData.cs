@@ -2,7 +2,7 @@
 // the version of a library type's version (major.minor.build).
 namespace Siemens.Automation.CommonServices.Library.Model
 {
-    public struct VersionData
+    public struct VersionData : System.IComparable<VersionData>
     {
         public VersionData(int major, int minor, int build)
         {
@@ -16,6 +16,17 @@ namespace Siemens.Automation.CommonServices.Library.Model
         public int Minor { get; }
 
         public int Build { get; }
+
+        /// <summary>Orders by major, then minor, then build number.</summary>
+        public int CompareTo(VersionData other)
+        {
+            int result = Major.CompareTo(other.Major);
+            if (result == 0)
+            {
+                result = Minor.CompareTo(other.Minor);
+            }
+            return result != 0 ? result : Build.CompareTo(other.Build);
+        }
 
         public override string ToString()
         {

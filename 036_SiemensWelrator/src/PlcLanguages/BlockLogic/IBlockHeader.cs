@@ -24,6 +24,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         IMessageCell SetHeaderFamily(string family);
 
+        IMessageCell SetHeaderVersion(string version);
+
         string HeaderName { get; }
 
         IMessageCell SetHeaderName(string headerName);

@@ -362,7 +362,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			return iIECPLObject?.CoreObject;
 		}
 
-		public static IIECPLObject CopyLibElementToProject(IInterfaceLibraryData libData, VELVOTROInfo plc)
+		public static IIECPLObject CopyLibElementToProject(this IInterfaceLibraryData libData, VELVOTROInfo plc)
 		{
 			if (libData == null)
 			{

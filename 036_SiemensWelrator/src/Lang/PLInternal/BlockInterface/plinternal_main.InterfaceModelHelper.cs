@@ -557,7 +557,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// <param name="blockType">Filter on block type</param>
 		/// <returns>An existing or a new system library part container</returns>
 		/// <exception cref="ArgumentNullException">When context is null</exception>
-		public static ICoreObject GetLibraryPartContainer(ICoreContext context, InterfaceContext blockType)
+		public static ICoreObject GetLibraryPartContainer(this ICoreContext context, InterfaceContext blockType)
 		{
 			if (context == null)
 			{
