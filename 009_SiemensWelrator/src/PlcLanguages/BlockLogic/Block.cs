@@ -232,7 +232,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 if (coll == null)
                 {
-                    coll = new CompileUnitCollection( block: this, isInOpenMode: IsOpen, notificationBroker: NotificationBroker );
+                    coll = new CompileUnitCollection( this, IsOpen, NotificationBroker );
                     m_CompileUnits = new WeakReference<CompileUnitCollection>( coll );
 
                     if (IsOpen)
@@ -515,7 +515,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             BlockClass blockClass;
             ushort number;
-            bool result = BlockLookupUtil.TryParseBlockAddress( address: absoluteName.Trim(), blockType: out blockClass, number: out number );
+            bool result = BlockLookupUtil.TryParseBlockAddress( absoluteName.Trim(), out blockClass, out number );
 
             if (result == false)
             {
@@ -716,7 +716,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (serviceName == typeof( ICompileUnitNotificationService ).FullName)
             {
-                return Siemens.Welrator.Lang.BlockLogic.Notification.CompileUnitNotificationService.Create(compileUnits: InternalCompileUnits);
+                return Siemens.Welrator.Lang.BlockLogic.Notification.CompileUnitNotificationService.Create(InternalCompileUnits);
             }
 
             if (serviceName == typeof( IBlockProtectionService ).FullName)
@@ -847,7 +847,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             MakeUtilities.SetMakeInterface( CoreObject, true );
 
-            IPropertyContainerExtender pce = this;
+            IPropertyContainerExtender pce = (IPropertyContainerExtender)this;
 
             if (pce["Name"] is IPropertyAdapterExtend adapter)
             {

@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     /// <remarks>CAUTION! All methods requiring a FenroViaarget object will be called while this target is currently
     /// active and in "binding mode". Calling FenroViaarget.SetWorkingContext() inside these methods is prohibited</remarks>
-    abstract class BlockBase : IecplObjectBase, IBlockBaseInternal, IPvcContentDescriptionEx, IBusinessLogicObject, IBusinessLogicNotification, IInitializeHook, ICoreHook
+    abstract class BlockBase : IecplObjectBase, IBlockBaseInternal, ISupportState, IPvcContentDescriptionEx, IBusinessLogicObject, IBusinessLogicNotification, IInitializeHook, ICoreHook
     {
         private IFeedbackContext m_FeedbackContext = new IecplFeedbackContext();
         private LanguageServiceContainer m_LanguageServiceContainer;

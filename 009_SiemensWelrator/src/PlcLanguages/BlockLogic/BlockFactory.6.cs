@@ -455,7 +455,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 if (EngineeringState.MigrationMode == false)
                 {
-                    if (this.IsCoreObjectTypeRelevantForNameValidating((string)arguments["Type"]))
+                    if (IsCoreObjectTypeRelevantForNameValidating((string)arguments["Type"]))
                     {
                         var initData = arguments["Initializer"] as Dictionary<string, object>;
 

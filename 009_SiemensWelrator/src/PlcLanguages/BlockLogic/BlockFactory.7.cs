@@ -316,7 +316,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 								{
 									if (current == "LoadableBinary")
 									{
-										this.Scripting_CreateLoadableBinary(iDataBlock, (string)dictionary[current]);
+										Scripting_CreateLoadableBinary(iDataBlock, (string)dictionary[current]);
 									}
 									else
 									{

@@ -175,7 +175,7 @@ internal partial class BlockFactory :
         number = this.GetNextFreeBlockNumber(targetObject, BlockClass.Datablock, number);
         autonumbered = true;
       }
-      this.InheritBlockAttributes(ofBlock, localInitialValues);
+      InheritBlockAttributes(ofBlock, localInitialValues);
       using (ISplTransaction transaction = WorkingContext.DlcManager.LoadByDlcId<ISplTransactionManager>(DlcIds.Iecpl.SplTransactionManager).OpenTransaction())
       {
         using (NotificationSuspension suspension = BlockFactory.BlockCreationWorkaround(targetObject).Suspend())

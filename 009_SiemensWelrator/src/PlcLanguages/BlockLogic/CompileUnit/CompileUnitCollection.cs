@@ -2040,7 +2040,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
                 // not applicable here, no link changes subscribed
             }
 
-            public override void ProcessPropertyChange(CompileUnitChanges compileUnitChanges, ICoreObject changedObject, ISafeAttributeChange attributeChange)
+            public override void ProcessPropertyChange(CompileUnitChanges compileUnitChanges, ICoreObject changedObject, ISafeAttributeChange safeAttributeChange)
             {
                 // Using ChangedObject we can find the parent - that is the CUData
                 if (changedObject == null)

@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             bool isKeyword = m_RestrictedSymbolsDataProvider.IsRestrictedSymbol(inputName, RestrictedSymbolsGlobalScope.Instance);
             // Names with spaces, special characters or a keyword clash are block-quoted. Other
             // names are written as they are.
-            if (inputName.Contains(' ') || StringUtils.HasSpecialCharacter(inputName) || isKeyword)
+            if (inputName.Contains(" ") || StringUtils.HasSpecialCharacter(inputName) || isKeyword)
             {
                 inputName = TypeDataUtilities.QuoteBlockName(inputName);
             }
