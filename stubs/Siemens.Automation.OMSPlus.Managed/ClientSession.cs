@@ -204,6 +204,30 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Rid(++m_LastTemporaryRid);
         }
 
+        /// <summary>The kinds of session token a client asks the device for.</summary>
+        public enum TokenType
+        {
+            Download,
+        }
+
+        /// <summary>Asks the device for the session's token; the stand-in reaches no device and fails.</summary>
+        public Error AcquireToken()
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Asks the device for a token of the kind; the stand-in reaches no device and fails.</summary>
+        public Error AcquireToken(TokenType tokenType)
+        {
+            return NotConnected();
+        }
+
+        /// <summary>Gives the session's token back to the device; the stand-in reaches no device and fails.</summary>
+        public Error ReleaseToken()
+        {
+            return NotConnected();
+        }
+
         private static Error NotConnected()
         {
             return new Error { CodeNumber = 1, DebugInfo = "The session is connected to no device." };
