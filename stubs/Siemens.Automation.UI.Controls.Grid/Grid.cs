@@ -55,6 +55,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>The cell edited or marked last (e.g. the one an error is shown on).</summary>
         public Cell ReferenceCell { get; set; }
 
+        public object ReferenceCellRowIdentifier => ReferenceCell?.AssociatedRow?.Identifier;
+
+        public string ReferenceCellColumnIdentifier => ReferenceCell?.AssociatedColumn?.Identifier?.ToString();
+
         public bool DisplayIndentations { get; set; } = true;
 
         public ViewMode GridViewMode { get; set; }
@@ -94,6 +98,15 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>The rows shown, each with its cells.</summary>
         public Siemens.Automation.CommonServices.GenericBrowser.Extensions.IRowAccess Rows => new RowAccess(this);
+
+        /// <summary>Raised once, when the grid's control is created (before it first shows).</summary>
+        public event EventHandler Load;
+
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            Load?.Invoke(this, EventArgs.Empty);
+        }
 
         public event EventHandler VerticallyRebuiltEvent;
 
@@ -474,6 +487,8 @@ namespace Siemens.Automation.UI.Controls.Grid
                 m_Grid = grid;
             }
 
+            public int Count => m_Grid.GetRows().Count;
+
             public IEnumerator GetEnumerator()
             {
                 string firstColumn = m_Grid.m_Columns.FirstOrDefault()?.Identifier?.ToString();
@@ -521,6 +536,8 @@ namespace Siemens.Automation.UI.Controls.Grid
             }
 
             public Cell this[string columnIdentifier, object rowIdentifier] => m_Grid.GetCell(columnIdentifier, rowIdentifier);
+
+            public Cell this[int column, int row] => m_Grid.GetCell(m_Grid.m_Columns[column].Identifier?.ToString(), m_Grid.GetRows()[row]);
         }
 
         private sealed class CaptionTable : ICaptionTable

@@ -193,7 +193,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			var transformator = TransformatorFactory.GetTransformator(SPS7Connection, ControllerTarget);
 
 			var initInfo = new InitializationData();
-			transformator.AStoES(onlineBlock, initInfo);
+			((Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic.Transform.ITransform)transformator).AStoES(onlineBlock, initInfo);
 
 			// this happens only for strange upload errors, if no type name is installed
 			if (initInfo.ObjectType == null)
@@ -1092,7 +1092,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 						// online.
 						if(SplOnlineService.GetOnlineState(ControllerTarget, true) == TargetOnlineState.Online)
 						{
-							var blockFactory = new BlockFactory();
+							var blockFactory = new Siemens.Welrator.Lang.Online.Adapters.BlockFactory();
 							// All merged blocks so far are matched, not only the blocks in this
 							// batch.
 							var swBlocks = allMergedBlocks
