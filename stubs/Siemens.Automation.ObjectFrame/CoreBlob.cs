@@ -128,24 +128,5 @@ namespace Siemens.Automation.ObjectFrame
             copy.m_Data = ReadToArray();
             return copy;
         }
-
-        /// <summary>Compares the data byte by byte (a shorter blob that is a prefix of the other sorts first); 0 for
-        /// equal data, above 0 against null.</summary>
-        public int CompareTo(CoreBlob other)
-        {
-            if (other == null)
-            {
-                return 1;
-            }
-            int length = Math.Min(m_Data.Length, other.m_Data.Length);
-            for (int i = 0; i < length; i++)
-            {
-                if (m_Data[i] != other.m_Data[i])
-                {
-                    return m_Data[i].CompareTo(other.m_Data[i]);
-                }
-            }
-            return m_Data.Length.CompareTo(other.m_Data.Length);
-        }
     }
 }
