@@ -105,8 +105,6 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
 
         public IBLTag Root => Parent == null ? this : Parent.Root;
 
-        public DateTime ModifiedTime { get; set; }
-
         /// <summary>0 for every attribute: the tag is read from a device, and only objects of the project carry attribute states.</summary>
         public long GetAttributeState(string attributeName)
         {
