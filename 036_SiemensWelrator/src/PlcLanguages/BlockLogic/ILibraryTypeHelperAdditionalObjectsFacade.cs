@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="additionalObjectsRetrivalMode">The additional objects retrival mode.</param>
         /// <returns>System.Collections.Generic.IDictionary&lt;System.Guid, Siemens.Automation.ObjectFrame.ICoreObject&gt;.</returns>
         IDictionary<Guid, ICoreObject> RetrieveAdditionalObjectsWithGuidFromClients(
-            IList<IHandleClientSpecificObjects> clientDlcsAddingDependencies, ICoreObject coreObject, AdditionalObjectsRetrivalMode additionalObjectsRetrivalMode);
+            IList<IHandleClientSpecificObjects> clientDlcsAddingDependencies, ICoreObject coreObject, AdditionalObjectsRetrivalMode additionalObjectsRetrivalMode = AdditionalObjectsRetrivalMode.Normal);
 
         /// <summary>
         /// Retrieves the additional object from client.

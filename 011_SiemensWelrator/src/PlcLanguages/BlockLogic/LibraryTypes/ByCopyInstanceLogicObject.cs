@@ -198,7 +198,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 				{
 					// Instance DBs of this block are always dependents; other referencing blocks
 					// only when the link carries idents relevant to library type handling.
-					bool isThisInstanceDbInstance = xRefEntry.GetBlockBL()?.Language == ProgrammingLanguage.DB;
+					bool isThisInstanceDbInstance = xRefEntry.GetBlockBL()?.Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.DB;
 					if (isThisInstanceDbInstance && !dependentCoreObjects.Contains(xRefEntry))
 					{
 						dependentCoreObjects.Add(xRefEntry);

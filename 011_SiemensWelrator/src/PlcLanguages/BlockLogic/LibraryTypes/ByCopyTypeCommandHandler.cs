@@ -347,7 +347,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             var selectedInTestInstanceCoreObjects = new List<ICoreObject>();
 
             // Loop over all selected objects. For this command we expect Version objects.
-            foreach (var coreObject in command.CommandObjects)
+            foreach (ICoreObject coreObject in command.CommandObjects)
             {
                 // Objects that are not enabled version types are skipped without error.
                 if (LibraryTypeHelperFacade.EnabledVersionCoreObjectType(coreObject))

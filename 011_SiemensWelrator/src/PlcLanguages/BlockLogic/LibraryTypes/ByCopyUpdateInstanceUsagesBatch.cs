@@ -585,7 +585,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                         // UpdateCallersOfSourceInstanceIfNeeded, or just above.
                         InterfaceModelHelper.TryUpdateUserBlockToNewLibElement(usedBlockCoreObject, sourceBlockCoreObject, versionInstanceData.TargetInstance.CoreObject);
 
-                        if (!updatedUsages.Contains(usedBlock))
+                        if (!updatedUsages.Contains(usedBlockCoreObject))
                         {
                             updatedUsages.Add(usedBlockCoreObject);
                         }

@@ -249,7 +249,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 		}
 		private bool CheckIsFailSafeClassified()
 		{
-			bool flag = InternalUtilities.GetFSystemProperty(IECPLObject, s_FailSafePropertyName, true);
+			bool flag = InternalUtilities.GetFSystemProperty((IBlock)IECPLObject, s_FailSafePropertyName, true);
 			return flag;
 		}
 		private static bool CheckHasSingleInstanceCall(IIdentManager identManager)

@@ -774,7 +774,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         /// Defaults to the plain object name with an empty namespace. When a namespace entity
         /// exists, both values are taken from it instead.
         /// </summary>
-        public static ValueTuple<string, string> GetNameFromInstanceObject(ICoreObject instanceCoreObject)
+        public static (string EntityName, string NamespaceName) GetNameFromInstanceObject(ICoreObject instanceCoreObject)
         {
             string name = instanceCoreObject.GetName();
             string namesp = string.Empty;
@@ -789,7 +789,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return ValueTuple.Create(name, namesp);
         }
 
-        public static ValueTuple<string, string> GetNameFromInstanceObject(ILogicObject instanceObject)
+        public static (string EntityName, string NamespaceName) GetNameFromInstanceObject(ILogicObject instanceObject)
         {
             return GetNameFromInstanceObject(instanceObject.CoreObject);
         }

@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             get
             {
                 IInternalUserDataType iecplObject = (IInternalUserDataType)IecplUtilities.GetIECPLObject(CoreObject);
-                return iecplObject.LibraryConformanceProvider;
+                return (LibraryConformanceProviderBase)iecplObject.LibraryConformanceProvider;
             }
         }
 

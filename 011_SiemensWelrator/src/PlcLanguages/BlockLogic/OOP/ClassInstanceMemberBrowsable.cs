@@ -121,7 +121,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.OOP {
         }
 
         private IClipboardSource GetStandardClipboardSource() {
-            return ((IBusinessLogicObject) m_ClassBlock).CoreObject.GetService<IClipboardSource>();
+            return ((IBusinessLogicObject) m_ClassBlock).CoreObject.GetService(typeof(IClipboardSource)) as IClipboardSource;
         }
 
         /// <summary>
