@@ -235,7 +235,7 @@ namespace Siemens.Welrator.Lang.Toolbox
         /// <summary>
         /// Returns an existing comment category or creates a new one
         /// </summary>
-        public static ICoreObject GetOrCreateCategory(ICoreContext context, bool multiLine = false, string? categoryFullTypeName = null)
+        public static ICoreObject GetOrCreateCategory(this ICoreContext context, bool multiLine = false, string? categoryFullTypeName = null)
         {
             if (context == null)
             {

@@ -55,7 +55,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
             // then never invalidated by this class.
             if (notificationService != null)
             {
-                ISubscription prefetchBlocksSubscription = notificationService.SubscribeNotification(
+                var prefetchBlocksSubscription = notificationService.SubscribeNotification(
                     NotificationType.Model,
                     ModelChangeTypes.Attribute,
                     new TypeId[]
