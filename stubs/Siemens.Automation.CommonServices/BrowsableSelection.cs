@@ -11,5 +11,15 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>The object selected.</summary>
         public object SelectedObject { get; }
+
+        /// <summary>The object selected, shown within the context object (e.g. its parent).</summary>
+        public BrowsableSelection(object selectedObject, object context)
+            : this(selectedObject)
+        {
+            Context = context;
+        }
+
+        /// <summary>The object the selected one is shown within; null for none.</summary>
+        public object Context { get; }
     }
 }

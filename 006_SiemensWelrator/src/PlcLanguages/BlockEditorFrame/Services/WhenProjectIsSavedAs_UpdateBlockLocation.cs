@@ -11,11 +11,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services
     /// </summary>
     internal sealed class WhenProjectIsSavedAs_UpdateBlockLocation
     {
-        private readonly LanguageServiceContainer m_ServiceContainer;
+        private readonly ILanguageServiceContainer m_ServiceContainer;
         private readonly Func<IBlockLocation> m_CreateBlockLocation;
         private ITiaProject m_Project;
 
-        public WhenProjectIsSavedAs_UpdateBlockLocation(LanguageServiceContainer serviceContainer, Func<IBlockLocation> createBlockLocation)
+        public WhenProjectIsSavedAs_UpdateBlockLocation(ILanguageServiceContainer serviceContainer, Func<IBlockLocation> createBlockLocation)
         {
             m_ServiceContainer = serviceContainer ?? throw new ArgumentNullException(nameof(serviceContainer));
             m_CreateBlockLocation = createBlockLocation ?? throw new ArgumentNullException(nameof(createBlockLocation));

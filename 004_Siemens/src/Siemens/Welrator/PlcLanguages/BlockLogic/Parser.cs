@@ -372,7 +372,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <param name="errColumns">Array of columns (0-based) where parsing errors found in name |variable|.</param>
 		/// <param name="xrefLoc">Optional information necessary for generation of crossreference entry, if 'xrefLoc' is NULL no xref will be created.</param>
 		/// <returns>success</returns>
-		public bool Operand(string name, out IIdent ident, out int[] errColumns, CrossRefLocation? xrefLoc)
+		public bool Operand(string name, out IIdent ident, out int[] errColumns, CrossRefLocation? xrefLoc = null)
 		{
 			return Operand(name, out ident, out errColumns, xrefLoc, TypeClass.UNKNOWN);
 		}

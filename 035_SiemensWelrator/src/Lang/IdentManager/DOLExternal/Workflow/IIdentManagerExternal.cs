@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         [ReaderMode_CallAllowed]
         [UseCase(UseCaseName = "FindProgramObjectReferenceByNameAndScope", UseCaseDescription = "As a client I want to find a program object reference by name and scope.",
             Requirement = "FindProgramObjectReference", RequirementDescription = "Find a program object reference.")]
-        int FindIdentByName(string identName, OperandScope scope, IdentSearchMode searchMode);
+        int FindIdentByName(string identName, OperandScope scope, IdentSearchMode searchMode = IdentSearchMode.PersistentIdents);
 
         /// <summary>
         /// Finds a Tag reference with given address and range.

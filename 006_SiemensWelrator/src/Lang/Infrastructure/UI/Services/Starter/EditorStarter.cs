@@ -9,6 +9,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Resources;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Licensing;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.OpenModeProvider;
+using Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.MonitorLoop.Impl;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Registry;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
