@@ -24,7 +24,7 @@ using DeviceData = Siemens.Welrator.HwConfiguration.Model.DeviceData;
 
 namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames
 {
-    class DacMasterCopy : DacLibrary, IDacMasterCopy
+    class DacMasterCopy : DacLibrary, IDacMasterCopy, Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames.Eventing.IDacSubscriptionService
     {
         public DacMasterCopy(
             ICoreObject coreObject,

@@ -15,7 +15,7 @@ using System;
 
 namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames
 {
-    class DacVersionedType : DacLibrary, IDacVersionedType
+    class DacVersionedType : DacLibrary, IDacVersionedType, Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames.Eventing.IDacSubscriptionService
     {
         public DacVersionedType(
             ICoreObject coreObject,

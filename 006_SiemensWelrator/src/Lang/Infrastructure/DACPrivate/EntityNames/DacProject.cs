@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames
     /// Answers project-state questions for CoreObject and hands out bindable adapters for its
     /// version, block name and controller name.
     /// </summary>
-    internal class DacProject : DacEntityNameProvider, IDacProject
+    internal class DacProject : DacEntityNameProvider, IDacProject, Siemens.Welrator.Lang.Infrastructure.DACPrivate.EntityNames.Eventing.IDacSubscriptionService
     {
         #region Fields
 
