@@ -16,16 +16,21 @@ namespace Siemens.Automation.Basics.PackagingService
         }
 
         /// <summary>
-        /// Opens the package at <paramref name="path"/>: a folder (its files, named by their path inside it) or an
-        /// archive file; null where there is neither.
+        /// Opens the package at the path (a relative one is taken under the platform's root, '\\' as the separator): a
+        /// package file, or a folder whose files are the package's; a path that holds neither gives an empty package.
         /// </summary>
         public static IPackagingService Open(string path)
         {
-            if (Directory.Exists(path))
+            string fullPath = path.Replace('\\', Path.DirectorySeparatorChar).TrimEnd(Path.DirectorySeparatorChar);
+            if (!Path.IsPathRooted(fullPath))
             {
-                return new FolderPackage(path);
+                fullPath = Path.Combine(PlatformEnvironment.RootDirectory, fullPath);
             }
-            return File.Exists(path) ? new ZipPackage(new ZipArchive(File.OpenRead(path), ZipArchiveMode.Read, false)) : null;
+            if (File.Exists(fullPath))
+            {
+                return new ZipPackage(new ZipArchive(File.OpenRead(fullPath), ZipArchiveMode.Read, false));
+            }
+            return new FolderPackage(fullPath);
         }
 
         sealed class FolderPackage : IPackagingService
@@ -34,14 +39,16 @@ namespace Siemens.Automation.Basics.PackagingService
 
             public FolderPackage(string folder)
             {
-                m_Folder = Path.GetFullPath(folder);
+                m_Folder = folder;
             }
 
             public string[] GetFiles()
             {
-                return Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories)
-                    .Select(f => f.Substring(m_Folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
-                    .ToArray();
+                return Directory.Exists(m_Folder)
+                    ? Directory.GetFiles(m_Folder, "*", SearchOption.AllDirectories)
+                        .Select(f => f.Substring(m_Folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
+                        .ToArray()
+                    : new string[0];
             }
 
             public PlatformStream OpenStream(string file)

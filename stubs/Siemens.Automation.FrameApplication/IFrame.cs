@@ -9,6 +9,13 @@ namespace Siemens.Automation.FrameApplication
         /// <summary>The frame that holds this one; null for a frame at the top.</summary>
         IFrame ParentFrame { get; }
 
+        /// <summary>The frame's id (a view's frames are told apart by it).</summary>
+        string Id { get; }
+
+        void Activate(bool setFocus);
+
+        void Close();
+
         event System.EventHandler Closed;
     }
 }

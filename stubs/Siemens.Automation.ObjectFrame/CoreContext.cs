@@ -113,6 +113,11 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public void DeleteObjects(params ICoreObject[] objects)
+        {
+            DeleteObjects((IEnumerable<ICoreObject>)objects);
+        }
+
         public void DeleteObjects(IEnumerable<ICoreObject> objects)
         {
             Operation(() =>
@@ -316,6 +321,8 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreObject EnvironmentRootObject => Objects.FirstOrDefault(o => o.Parent == null);
 
         public bool IsReadOnly { get; set; }
+
+        public string ProjectPath { get; set; }
 
         public EnvironmentType EnvironmentType { get; set; } = EnvironmentType.Project;
 

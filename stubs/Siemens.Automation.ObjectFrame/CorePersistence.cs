@@ -22,9 +22,6 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreContext ProjectContext => m_ProjectContext;
 
-        /// <summary>The folder the project is stored in; a project held in memory only has none (empty) until one is set.</summary>
-        public string ProjectPath { get; set; } = string.Empty;
-
         public System.Guid Id => m_ProjectContext.Id;
 
         public bool TryGetService<T>(out T service) where T : class
@@ -36,6 +33,8 @@ namespace Siemens.Automation.ObjectFrame
         public Meta.IMetaInfo Meta => m_ProjectContext.Meta;
 
         public bool IsReadOnly => m_ProjectContext.IsReadOnly;
+
+        public string ProjectPath => m_ProjectContext.ProjectPath;
 
         /// <summary>The project is open as long as its context is.</summary>
         public bool IsOpen => true;
