@@ -4,6 +4,6 @@ namespace Siemens.Automation.DomainServices
     public interface IDataTypeService
     {
         /// <summary>The data type of the name on the controller target; null for a name it has none of.</summary>
-        IBLDataType FindDataType(Siemens.Automation.ObjectFrame.ICoreObject target, string dataTypeName);
+        IBLBuildInDataType FindDataType(Siemens.Automation.ObjectFrame.ICoreObject target, string dataTypeName);
     }
 }

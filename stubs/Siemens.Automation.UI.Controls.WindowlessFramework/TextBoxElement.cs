@@ -75,24 +75,13 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         /// <summary>The theme the box is drawn in.</summary>
         public Siemens.Automation.UI.Theming.Theme Theme => Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();
 
-        /// <summary>
-        /// Gives the focus to the next (or previous) sibling of the given element that can take it; false when there is
-        /// none.
-        /// </summary>
-        public bool SelectNextUIElement(UIElement uiElt, bool forward)
+        /// <summary>Whether the element is being edited: its text box is shown on the host.</summary>
+        public bool IsElementActivated => m_TextBox.Visible;
+
+        /// <summary>Starts editing: the element takes the focus, which shows its text box.</summary>
+        protected void ActivateUIElement()
         {
-            UIElement parent = uiElt?.Parent;
-            if (parent == null)
-                return false;
-            UIElementCollection siblings = parent.ChildUIElements;
-            int index = siblings.IndexOf(uiElt);
-            for (int i = index + (forward ? 1 : -1); i >= 0 && i < siblings.Count; i += forward ? 1 : -1)
-            {
-                UIElement sibling = siblings[i];
-                if (sibling.TabStop && sibling.CanFocus && sibling.Focus())
-                    return true;
-            }
-            return false;
+            Focus();
         }
 
         /// <summary>Called once, before the associated text box is first shown.</summary>

@@ -294,6 +294,26 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         }
 
         /// <summary>Gives the focus to this element, taking it from the element of the same tree that had it.</summary>
+        /// <summary>
+        /// Gives the focus to the next (or previous) sibling of the given element that can take it; false when there is
+        /// none.
+        /// </summary>
+        public bool SelectNextUIElement(UIElement uiElt, bool forward)
+        {
+            UIElement parent = uiElt?.Parent;
+            if (parent == null)
+                return false;
+            UIElementCollection siblings = parent.ChildUIElements;
+            int index = siblings.IndexOf(uiElt);
+            for (int i = index + (forward ? 1 : -1); i >= 0 && i < siblings.Count; i += forward ? 1 : -1)
+            {
+                UIElement sibling = siblings[i];
+                if (sibling.TabStop && sibling.CanFocus && sibling.Focus())
+                    return true;
+            }
+            return false;
+        }
+
         public bool Focus()
         {
             if (!CanFocus) return false;
@@ -348,6 +368,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
             Point location = LocationToHost;
             FindHostElement()?.Control.Invalidate(new Rectangle(location.X + rectangle.X, location.Y + rectangle.Y, rectangle.Width, rectangle.Height));
         }
+
+        /// <summary>Redraws the given part of the element (its children are drawn with it).</summary>
+        public void Invalidate(Rectangle rectangle, bool invalidateChildren) => Invalidate(rectangle);
 
         /// <summary>Graphics of the host's control, or of a one-pixel bitmap while the element is in no host.</summary>
         public Graphics CreateGraphics()
