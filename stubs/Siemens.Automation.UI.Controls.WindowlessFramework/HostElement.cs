@@ -19,6 +19,13 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         /// <summary>The control the tree is drawn on (its elements invalidate and measure on it).</summary>
         internal Control Control => m_Control;
 
+        /// <summary>Whether the host's control shows scroll bars when its elements don't fit.</summary>
+        public bool AutoScroll
+        {
+            get { return m_Control.AutoScroll; }
+            set { m_Control.AutoScroll = value; }
+        }
+
         public Point AutoScrollPosition
         {
             get { return m_Control.AutoScrollPosition; }

@@ -369,6 +369,13 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
             FindHostElement()?.Control.Invalidate(new Rectangle(location.X + rectangle.X, location.Y + rectangle.Y, rectangle.Width, rectangle.Height));
         }
 
+        /// <summary>Drags the data from the element (through its host's control); None while it is in no host.</summary>
+        public DragDropEffects DoDragDrop(object data, DragDropEffects allowedEffects)
+        {
+            Control control = FindHostElement()?.Control;
+            return control == null ? DragDropEffects.None : control.DoDragDrop(data, allowedEffects);
+        }
+
         /// <summary>Redraws the given part of the element (its children are drawn with it).</summary>
         public void Invalidate(Rectangle rectangle, bool invalidateChildren) => Invalidate(rectangle);
 

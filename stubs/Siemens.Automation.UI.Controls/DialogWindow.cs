@@ -7,6 +7,9 @@ namespace Siemens.Automation.UI.Controls
 
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
+        /// <summary>The theme the dialog draws with.</summary>
+        public Siemens.Automation.UI.Theming.Theme Theme => Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();
+
         /// <summary>The dialog's title in all languages; setting it shows the title.</summary>
         public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
         {
