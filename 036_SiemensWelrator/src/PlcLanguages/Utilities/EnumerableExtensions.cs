@@ -27,6 +27,21 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
         }
 
         /// <summary>
+        /// The first item of each key (default equality of the keys), in their order.
+        /// </summary>
+        public static IEnumerable<T> DistinctBy<T, TKey>(this IEnumerable<T> items, System.Func<T, TKey> keySelector)
+        {
+            var seenKeys = new HashSet<TKey>();
+            foreach (T item in items)
+            {
+                if (seenKeys.Add(keySelector(item)))
+                {
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>
         /// The items that are not equal to <paramref name="excluded"/> (default equality), in their order; with null, the
         /// items that are not null.
         /// </summary>
