@@ -27,5 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public static OperandWidth WidthFromType(this TypeClass type) => IdentInfo.WidthFromType(type);
 
         public static OperandWidth TypeToWidth(this TypeClass type) => PlusExpandUtilities.TypeToWidth(type);
+
+        public static bool IsSimpleType(this TypeClass type) => PlusExpandUtilities.IsSimpleType(type);
     }
 }

@@ -378,7 +378,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     var constant = (IConstant) ident;
                     if(null != constant.ConstantValue && !IsTypeOnCPUSupported(identType))
                     {
-                        if(0 != (constant.ConstantValue.ConstantFormatFlags & (int)Format.Format_UType))
+                        if(0 != ((int)constant.ConstantValue.ConstantFormatFlags & (int)Format.Format_UType))
                         {
                             errorInfoList.Add(new ErrorInfo(uid, BlockLogicError.E4411_INV_OPER_TYPE));
                             result = false;

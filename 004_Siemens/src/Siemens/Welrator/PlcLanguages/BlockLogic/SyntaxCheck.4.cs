@@ -160,7 +160,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					if (simaticStorage.TopType == TypeClass.ARRAY) {
 						flag = true;
 					} else {
-						using (IEnumerator<IBaseAccessObject> enumerator = simaticStorage.BaseAccessObjects.GetEnumerator()) {
+						using (IEnumerator<IBaseAccessObject> enumerator = ((IEnumerable<IBaseAccessObject>)simaticStorage.BaseAccessObjects).GetEnumerator()) {
 							while (enumerator.MoveNext()) {
 								if (enumerator.Current.Type.TypeClass == TypeClass.ARRAY) {
 									flag = true;

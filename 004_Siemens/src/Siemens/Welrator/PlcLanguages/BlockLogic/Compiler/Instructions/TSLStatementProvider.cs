@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			var localStackStorageType = operand.AccessedArea.ToLocalStackStorage();
 			// The temp has the operand's type and bit size and lives in the local-stack storage
 			// that matches the accessed area.
-			ISimaticStorageExtended resultIntParam = m_CompilerTempIdentProvider.GetTempLocal(operand.Type, operand.BitSize, localStackStorageType, true);
+			ISimaticStorageExtended resultIntParam = (ISimaticStorageExtended)m_CompilerTempIdentProvider.GetTempLocal(operand.Type, operand.BitSize, localStackStorageType, true);
 			var ret = new InstructionCompilerReference(elementId, resultIntParam);
 			return ret;
 		}

@@ -663,7 +663,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                     foreach (BlockMigrationInfo.OpenDBInfo dbinfo in m_OpenDBInfoInputs)
                     {
                         if (dbinfo.Block != correspondingBlock) {
-                            List<IBlock> blocks = dbinfo.DBPropagateInfo.GetBlocksToPropagate(correspondingBlock);
+                            IList<IBlock> blocks = dbinfo.DBPropagateInfo.GetBlocksToPropagate(correspondingBlock);
                             foreach (IBlock block in blocks) {
                                 if (!inputList.Contains(block)) {
                                     inputList.Add(block);

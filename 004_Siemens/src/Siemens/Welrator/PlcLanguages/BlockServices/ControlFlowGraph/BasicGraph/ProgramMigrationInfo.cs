@@ -283,7 +283,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
         {
             blockMigrationInfo.ProgramMigrationInfo = this;
 
-            BlockMigrationInfos.Add(blockMigrationInfo.Block, blockMigrationInfo);
+            BlockMigrationInfos.Add((ICodeBlock)blockMigrationInfo.Block, blockMigrationInfo);
         }
         /// <summary>
         /// Returns null for a null block or for a block with no info.

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions.Interfa
     /// </summary>
     public interface ITSLStatementProvider
     {
+        /// <summary>A temp-local reference on the local stack for the given interface operand.</summary>
+        InstructionCompilerReference CreateTSLForInterfaceAccessOperand(int elementId, Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess operand);
     }
 }
