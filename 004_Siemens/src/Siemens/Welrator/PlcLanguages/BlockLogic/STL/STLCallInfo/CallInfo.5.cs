@@ -182,6 +182,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 		}
 
 		/// <summary>
+		/// Whether the called instruction has a template parameter of kind cardinality.
+		/// </summary>
+		private bool NeedCardinality()
+		{
+			return GenericInterface.TemplateParameterInfo.Any(item => item.Type == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplateType.Cardinality);
+		}
+
+		/// <summary>
 		/// Recomputes cardinalities and re-expands the parameter list when they have changed.
 		/// Instructions still needing a call update are left alone, so the re-expansion runs only
 		/// against current library data.

@@ -145,6 +145,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         public IUIdProvider UidProvider { get; set; }
 
         /// <summary>
+        /// Checks the call's actual parameters against the formal ones (set by the recheck).
+        /// </summary>
+        public IAWLCheck ParameterCheck { get; set; }
+
+        /// <summary>
         /// The parser that reads the call's parameters.
         /// </summary>
         public Parser Parser { get; set; }

@@ -70,6 +70,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
         IUIdProvider UidProvider { get; set; }
 
+        IAWLCheck ParameterCheck { get; set; }
+
         Parser Parser { get; set; }
 
         int ParaNum { get; set; }
