@@ -2,7 +2,11 @@
 // declared empty so that the imports resolve (an empty namespace does not reach a referencing assembly, so
 // also those of other parts and of the framework stand here). A type written into one of them makes its line
 // here unneeded.
+namespace Automation.BlockCompilation { }
+namespace Common.Classic { }
 namespace DRAPI { }
+namespace FlxModule { }
+namespace OMS.Cpp.Com { }
 namespace OpcUa.Itf.Extensions { }
 namespace OpcUa.Itf.Interfaces.Base.Administration { }
 namespace OpcUa.Itf.Interfaces.ListTypes { }
@@ -49,7 +53,6 @@ namespace Siemens.Automation.CommonServices.CommandProcessor { }
 namespace Siemens.Automation.CommonServices.CommonUtilities { }
 namespace Siemens.Automation.CommonServices.Compare { }
 namespace Siemens.Automation.CommonServices.Compare.CompareServices.Entities { }
-namespace Siemens.Automation.CommonServices.Compare.Core { }
 namespace Siemens.Automation.CommonServices.CoreBrowserControl.Runtimeadapters.GenericBrowser.CoreDataAdapters { }
 namespace Siemens.Automation.CommonServices.Dependency { }
 namespace Siemens.Automation.CommonServices.Diagnostic { }
@@ -128,6 +131,7 @@ namespace Siemens.Automation.ObjectFrame.FOModel { }
 namespace Siemens.Automation.ObjectFrame.Factory { }
 namespace Siemens.Automation.ObjectFrame.FrameObjects { }
 namespace Siemens.Automation.ObjectFrame.Hi { }
+namespace Siemens.Automation.ObjectFrame.Interface { }
 namespace Siemens.Automation.ObjectFrame.Link { }
 namespace Siemens.Automation.ObjectFrame.MemberPermissions { }
 namespace Siemens.Automation.ObjectFrame.Meta.Ast { }
@@ -213,10 +217,11 @@ namespace Siemens.Welrator.Fplus.Utilities.SignatureCalculationV13 { }
 namespace Siemens.Welrator.HCP.Common { }
 namespace Siemens.Welrator.HUB { }
 namespace Siemens.Welrator.HW { }
-namespace Siemens.Welrator.HwCn.Basics.DownloadDialog { }
+namespace Siemens.Welrator.HwCn.Basics.DownloadDialog.Download { }
 namespace Siemens.Welrator.HwCn.Basics.Online { }
 namespace Siemens.Welrator.HwCn.Underlayer.Offline { }
 namespace Siemens.Welrator.HwConfiguration.Architecture.Itf.Model { }
+namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Modification { }
 namespace Siemens.Welrator.HwConfiguration.Basics.Basics.Topography { }
 namespace Siemens.Welrator.HwConfiguration.Basics.DataObject.Attributes { }
 namespace Siemens.Welrator.HwConfiguration.Basics.OnlineMapping { }
@@ -246,6 +251,7 @@ namespace Siemens.Welrator.HwConfiguration.Safety { }
 namespace Siemens.Welrator.HwSystemDiagnosis { }
 namespace Siemens.Welrator.Hwcn.BasicTypes { }
 namespace Siemens.Welrator.Hwcn.Basics.Utility.Basics.Extensions { }
+namespace Siemens.Welrator.Hwcn.BusinessLogic { }
 namespace Siemens.Welrator.Hwcn.Cfg.Interface.Model { }
 namespace Siemens.Welrator.Hwcn.DataModel { }
 namespace Siemens.Welrator.Hwcn.DataModel.Contracts { }
@@ -503,7 +509,6 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeObjectCompar
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.Handlers { }
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.TypeConverter { }
 namespace Siemens.Welrator.Safety.Common.IO.Tasks { }
-namespace Siemens.Welrator.Safety.Common.Identifier { }
 namespace Siemens.Welrator.Safety.Common.ImportExport { }
 namespace Siemens.Welrator.Safety.Common.Interfaces.IOCapabilities { }
 namespace Siemens.Welrator.Safety.Common.Log { }
@@ -605,12 +610,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Instructions { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Misc { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.Supplier { }
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Trees.Coded { }
+namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Trees.Coded.CommunicationElements { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Messages { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.PLLanguages.CompileInterface { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile.PlainCode { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Utility { }
 namespace Siemens.Welrator.Safety.Compiler.Plus.Utils { }
 namespace Siemens.Welrator.Safety.Compiler.Processes { }
+namespace Siemens.Welrator.Safety.Compiler.Properties { }
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Analyzers { }
 namespace Siemens.Welrator.Safety.Compiler.SourceConversion { }
 namespace Siemens.Welrator.Safety.Compiler.SourceConversion.SourcePostProcessing { }
@@ -675,6 +683,7 @@ namespace Siemens.Welrator.Safety.Core.Models { }
 namespace Siemens.Welrator.Safety.Core.ModuleStates { }
 namespace Siemens.Welrator.Safety.Core.Parser.Structures { }
 namespace Siemens.Welrator.Safety.Core.Plus { }
+namespace Siemens.Welrator.Safety.Core.Resources { }
 namespace Siemens.Welrator.Safety.Core.Rpig { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.Exceptions { }
 namespace Siemens.Welrator.Safety.Core.SignatureService.Factories { }
@@ -802,6 +811,7 @@ namespace Siemens.Welrator.Safety.Interface.CmReport.HierarchyTree { }
 namespace Siemens.Welrator.Safety.Interface.CoTabExchange { }
 namespace Siemens.Welrator.Safety.Interface.CodeGeneration.Checker { }
 namespace Siemens.Welrator.Safety.Interface.Codegen { }
+namespace Siemens.Welrator.Safety.Interface.Commands { }
 namespace Siemens.Welrator.Safety.Interface.Common.Enums { }
 namespace Siemens.Welrator.Safety.Interface.Common.Extension { }
 namespace Siemens.Welrator.Safety.Interface.Common.Extensions { }
@@ -818,6 +828,8 @@ namespace Siemens.Welrator.Safety.Interface.Compiler.Classic.ReleaseCompanion { 
 namespace Siemens.Welrator.Safety.Interface.Compiler.Code { }
 namespace Siemens.Welrator.Safety.Interface.Compiler.CodeElements { }
 namespace Siemens.Welrator.Safety.Interface.Compiler.CodedLogic { }
+namespace Siemens.Welrator.Safety.Interface.Compiler.Common { }
+namespace Siemens.Welrator.Safety.Interface.Compiler.Common.dto { }
 namespace Siemens.Welrator.Safety.Interface.Compiler.Plus.CompileSignature.CompileResult.InstructionTree { }
 namespace Siemens.Welrator.Safety.Interface.CompilerPipe { }
 namespace Siemens.Welrator.Safety.Interface.CompilerUtil { }
@@ -1132,6 +1144,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Generic { }
 namespace Siemens.Welrator.Safety.OpcUa.Hmi.IdBlock { }
 namespace Siemens.Welrator.Safety.OpcUa.Provider { }
 namespace Siemens.Welrator.Safety.OpcUa.Provider.DataAreaProvider { }
+namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.BlockSupply { }
 namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.Prepare.ClearCache { }
 namespace Siemens.Welrator.Safety.OpcUa.Server.Compile.ValueSelector { }
 namespace Siemens.Welrator.Safety.OpcUa.Server.Feedback { }
@@ -1234,6 +1247,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Workarounds { }
 namespace Siemens.Welrator.Safety.Tia.FOM.DataHandler.Static { }
 namespace Siemens.Welrator.Safety.Tia.FOM.ExcludableFeatures { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Internal { }
+namespace Siemens.Welrator.Safety.Tia.FOM.Lang { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Q2R { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.SchemaBlocks { }
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Structural { }
@@ -1246,7 +1260,6 @@ namespace Siemens.Welrator.Safety.Tia.Flx.Forcing { }
 namespace Siemens.Welrator.Safety.Tia.FrameApplication.Dialogs { }
 namespace Siemens.Welrator.Safety.Tia.FrameApplication.Dialogs.General { }
 namespace Siemens.Welrator.Safety.Tia.Internal.Managed { }
-namespace Siemens.Welrator.Safety.Tia.Lang.Types.DOLExternal.TypeSystem { }
 namespace Siemens.Welrator.Safety.Tia.LanguagePlugin.ErrorHandling { }
 namespace Siemens.Welrator.Safety.Tia.LibraryRelease { }
 namespace Siemens.Welrator.Safety.Tia.LoadService.BL.DownloadData { }
@@ -1260,6 +1273,7 @@ namespace Siemens.Welrator.Safety.Tia.OfflineApi { }
 namespace Siemens.Welrator.Safety.Tia.Online.DeviceStatus { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.BlockLogic { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Common { }
+namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineAccess { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands.FOperand { }
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms.Blocks { }
 namespace Siemens.Welrator.Safety.Tia.PLib { }
@@ -1287,7 +1301,6 @@ namespace Siemens.Welrator.Safety.UI.Common.SoftBlockCollection { }
 namespace Siemens.Welrator.Safety.UI.Controls.Config.RouteView { }
 namespace Siemens.Welrator.Safety.UI.CopyPasteHandling { }
 namespace Siemens.Welrator.Safety.UI.FBlockEditor { }
-namespace Siemens.Welrator.Safety.UI.FSettings.ProtectionLevel { }
 namespace Siemens.Welrator.Safety.UI.Framework { }
 namespace Siemens.Welrator.Safety.UI.General { }
 namespace Siemens.Welrator.Safety.UI.Layout { }
@@ -1305,6 +1318,6 @@ namespace Siemens.Welrator.Safety.Versioning.Internal { }
 namespace Siemens.Welrator.Safety.Violations { }
 namespace Siemens.Welrator.SystemDiagnosis.Basics.Decode { }
 namespace Siemens.Welrator.SystemDiagnosis.Basics.OMS { }
+namespace Siemens.Welrator.SystemDiagnosis.Model { }
 namespace Siemens.Welrator.SystemDiagnosis.Sdal.SdalPE { }
-namespace System.ComponentModel.Composition { }
 namespace TIAPlcPortalInternalPrism.Main { }

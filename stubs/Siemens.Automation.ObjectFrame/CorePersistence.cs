@@ -34,6 +34,8 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsReadOnly => m_ProjectContext.IsReadOnly;
 
+        public string ProjectPath => m_ProjectContext.ProjectPath;
+
         /// <summary>The project is open as long as its context is.</summary>
         public bool IsOpen => true;
 
@@ -51,9 +53,6 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted (set by who converts it).</summary>
         public bool IsProjectConversionActive { get; set; }
-
-        /// <summary>The path of the open project (set by who opens it).</summary>
-        public string ProjectPath { get; set; }
 
         public object GetService(System.Type serviceType) => m_ProjectContext.GetService(serviceType);
 

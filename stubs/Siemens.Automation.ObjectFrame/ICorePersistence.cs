@@ -4,6 +4,9 @@ namespace Siemens.Automation.ObjectFrame
 {
     public interface ICorePersistence : System.IServiceProvider
     {
+        /// <summary>The folder the project is stored in.</summary>
+        string ProjectPath { get; }
+
         ICoreContext ProjectContext { get; }
 
         /// <summary>The id of the persistence (its project context's).</summary>
@@ -40,8 +43,5 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted from an older version.</summary>
         bool IsProjectConversionActive { get; }
-
-        /// <summary>The path of the open project.</summary>
-        string ProjectPath { get; }
     }
 }
