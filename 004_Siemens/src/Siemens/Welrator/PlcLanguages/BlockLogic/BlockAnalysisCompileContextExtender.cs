@@ -17,7 +17,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		/// <param name="codeBlock">The codeblock that will be used for building the control flow graph in the BlockAnalysisCompileContextService.</param>
 		/// <param name="compileContext">The compile context to which we want to add this service.</param>
-		public static void AddBlockAnalysisToCompileContext(ICodeBlock codeBlock, ICompileContext compileContext)
+		public static void AddBlockAnalysisToCompileContext(this ICodeBlock codeBlock, ICompileContext compileContext)
 		{
 			// Arguments are checked before the early return below, so null input throws even when
 			// the service already exists.

@@ -176,7 +176,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // on it.
       m_HasStlNetworks = stlCompileUnits.Count != 0;
 
-      this.AddBlockAnalysisToCompileContext((ICodeBlock)this.CodeBlock, this.CompileContext);
+      BlockAnalysisCompileContextExtender.AddBlockAnalysisToCompileContext((ICodeBlock)this.CodeBlock, this.CompileContext);
 
       bool preCompileResult = base.PreCompile();
 

@@ -148,7 +148,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             if (virtualResourceIdent.MemberContainer != null)
             {
                 // There is a member in this virtual ident...
-                IMemoryLayout valueLayout = virtualResourceIdent.MemberContainer.MemoryLayout;
+                IMemoryLayout valueLayout = ((Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)virtualResourceIdent.MemberContainer).MemoryLayout;
                 // Resources in the output area are measured with the output parameter layout, all
                 // others with the static parameter layout, because padding can differ between the
                 // two.

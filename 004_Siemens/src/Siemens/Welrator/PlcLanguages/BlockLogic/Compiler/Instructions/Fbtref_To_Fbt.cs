@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			instructionCompilerStatementList.Add(statement);
 			// Each pointer's size comes from SIZEOF of its own reference. The sizes are all
 			// computed before any MAKE_PTR consumes them.
-			IReference fbIndexSize = CompilerTempIdentProvider.GetNativeRef(0u, TypeClass.DWORD);
+			IReference fbIndexSize = CompilerTempIdentProvider.GetNativeRef(0, TypeClass.DWORD);
 			statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.SIZEOF);
 			statement.AddReference(fbIndexSize);
 			statement.AddReference(fbIndexReference);

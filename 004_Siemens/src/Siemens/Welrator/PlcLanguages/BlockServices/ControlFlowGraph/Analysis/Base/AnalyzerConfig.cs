@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
             m_SectionSolutionInitializer = sectionSolutionInitializer;
             // The lookup resolves a section language to one of the three calculators passed in:
             // FLD, STL or BRIVOBEX.
-            m_TransferFunctionCalculatorLookUp = new SectionLanguageLookup<ITransferFunctionCalculator<TValueSet, TSolution>>(fldTfc, stlTfc, brivobexTfc);
+            m_TransferFunctionCalculatorLookUp = new SectionLanguageLookup<ITransferFunctionCalculator<TValueSet, TSolution>>(fldTfc, stlTfc, brivobexTfc, null);
 
             MeetOperator = meetOperator;
         }
