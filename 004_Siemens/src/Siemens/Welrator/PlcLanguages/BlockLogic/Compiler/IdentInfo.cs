@@ -172,7 +172,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             return Section.Empty;
         }
 
-        public static bool DataBlockNeedsUpdate(IInstruction instruction, IDBBlock instanceDB)
+        public static bool DataBlockNeedsUpdate(this IInstruction instruction, IDBBlock instanceDB)
         {
             // The ident state flag alone forces an update. The library version comparison below
             // runs only when that flag is not set.
@@ -195,7 +195,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
             return needsUpdate;
         }
 
-        public static bool DataBlockNeedsUpdate(IFBBlock callee, IBlockInterfaceInfo calleeBII, IDBBlock instanceDB)
+        public static bool DataBlockNeedsUpdate(this IFBBlock callee, IBlockInterfaceInfo calleeBII, IDBBlock instanceDB)
         {
             if (instanceDB == null)
             {
@@ -257,7 +257,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         }
 
         [Pa_Internal, Pa_Pure]
-        public static CrossRefLocation? GetXRefLocationFromIdent(IIdent ident, int netID, int uid)
+        public static CrossRefLocation? GetXRefLocationFromIdent(this IIdent ident, int netID, int uid)
         {
             // Unlike the Try overload's return value, a null ident throws here instead of giving
             // false.

@@ -320,7 +320,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// The list is rebuilt on every call, so only references with a debug request from the
 			// latest Append stay pending for AppendPendingDebugRequests.
 			PendingDebugReferences.Clear();
-			PendingDebugReferences.AddRange(ActualValues.Where(v => v != null && v.DebugRequest != DebugRequest.None));
+			PendingDebugReferences.AddRange(ActualValues.Where(v => v != null && v.DebugRequest != PlcLanguages.Compiler.DebugRequestFlags.None));
 
 			var generatedPlusStatements = GeneratePlusStatements(instructionCompilerStatements, PendingDebugReferences, elementId);
 

@@ -592,7 +592,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             TokenBase tmpToken = null;
             oGen.LogOnlyError = LogOnlyError;
             int paramCnt;
-            Para[num].Operand = oGen.GetOperand(ref tmpOpr, list, out tmpToken, out paramCnt, out errorLogged);
+            Para[num].Operand = oGen.GetOperand(ref tmpOpr, list, out tmpToken, out paramCnt, out errorLogged, AwlAccess.UNDEF);
             if ((paramCnt >= 0) && (Para[num].Operand != null) && (Para[num].Operand.Operand != null))
             {
                 // Removes the tokens the operand generator consumed after the current one, so a
