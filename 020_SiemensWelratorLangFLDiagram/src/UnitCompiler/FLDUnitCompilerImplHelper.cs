@@ -552,7 +552,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
       return retVal;
     }
 
-    internal static bool IsValidInstance(IFLDCallPart callPart)
+    internal static bool IsValidInstance(this IFLDCallPart callPart)
     {
       // Returns true only for a data block whose ident exists; a missing instance or a missing
       // ident gives false.
@@ -576,7 +576,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
       }
     }
 
-    internal static bool IsInvalidBlockInterfaceInfo(IFLDCallPart callPart)
+    internal static bool IsInvalidBlockInterfaceInfo(this IFLDCallPart callPart)
     {
       IBlockInterfaceInfo blockInterfaceInfo = callPart.BlockIF;
 
@@ -633,7 +633,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
       return retVal;
     }
 
-    internal static void DeleteCallPartIdentInfoXRefLocations(ICallPartIdentInfo callPartIdentInfo)
+    internal static void DeleteCallPartIdentInfoXRefLocations(this ICallPartIdentInfo callPartIdentInfo)
     {
       TextLadCompilerServices.Instance.RemoveIdentXRefLocations(callPartIdentInfo.BlockInterfaceInfo);
       TextLadCompilerServices.Instance.RemoveIdentXRefLocations(callPartIdentInfo.TypeOperand);
