@@ -50,6 +50,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The tag's offset in the structure that holds it.</summary>
         int AddressOffset { get; set; }
         System.DateTime LoadRelevantModifiedTime { get; set; }
+
+        /// <summary>When the tag was last changed.</summary>
+        System.DateTime ModifiedTime { get; }
         Siemens.Automation.ObjectFrame.CoreTextAttribute CommentObject { get; }
         bool HmiVisible { get; set; }
         bool HmiStructureTypeRelevant { get; set; }
@@ -59,5 +62,9 @@ namespace Siemens.Automation.DomainServices
         IBLTag Parent { get; }
         /// <summary>The outermost tag this one is a member of; the tag itself for a tag of a table.</summary>
         IBLTag Root { get; }
+        /// <summary>The state of the tag's attribute of that name (0: the attribute holds a valid value).</summary>
+        long GetAttributeState(string attributeName);
+        /// <summary>Deletes the tag from its tag table.</summary>
+        void Delete();
     }
 }

@@ -19,7 +19,7 @@ namespace Siemens.Automation.FrameApplication
         IEnumerable<T> GetFrames<T>();
 
         /// <summary>Opens the view in a frame of the group and returns its view frame.</summary>
-        object Show(string viewId, object payload);
+        IFrame Show(string viewId, object payload);
 
         object Show(string viewId, object payload, IWorkingContext workingContext);
 
@@ -28,7 +28,8 @@ namespace Siemens.Automation.FrameApplication
 
         void RegisterUndoSupport(RegisterUndoSupportParams parameters);
 
+        /// <summary>Registers the undo stack of the id, with the arguments (by name) its undo commands carry.</summary>
         void RegisterUndoSupport(string undoStackId, MultiLanguageString undoContextName, string commandId, System.Collections.IList commandObjects,
-            NameObjectCollection arguments);
+            IDictionary<string, string> arguments);
     }
 }
