@@ -33,6 +33,13 @@ namespace Siemens.Automation.Basics.PackagingService
             return new FolderPackage(fullPath);
         }
 
+        static string[] Matching(string[] files, string searchPattern)
+        {
+            var pattern = new System.Text.RegularExpressions.Regex("^" + System.Text.RegularExpressions.Regex.Escape(searchPattern).Replace(@"\*", ".*").Replace(@"\?", ".") + "$",
+                System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            return files.Where(f => pattern.IsMatch(Path.GetFileName(f))).ToArray();
+        }
+
         sealed class FolderPackage : IPackagingService
         {
             readonly string m_Folder;
@@ -49,6 +56,11 @@ namespace Siemens.Automation.Basics.PackagingService
                         .Select(f => f.Substring(m_Folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar))
                         .ToArray()
                     : new string[0];
+            }
+
+            public string[] GetFiles(string searchPattern)
+            {
+                return Matching(GetFiles(), searchPattern);
             }
 
             public PlatformStream OpenStream(string file)
@@ -73,6 +85,11 @@ namespace Siemens.Automation.Basics.PackagingService
             public string[] GetFiles()
             {
                 return m_Archive.Entries.Where(e => e.Name.Length > 0).Select(e => e.FullName).ToArray();
+            }
+
+            public string[] GetFiles(string searchPattern)
+            {
+                return Matching(GetFiles(), searchPattern);
             }
 
             public PlatformStream OpenStream(string file)
