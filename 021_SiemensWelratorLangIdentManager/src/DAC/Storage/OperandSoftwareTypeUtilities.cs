@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
             }
 
             // Int32.Parse throws if the rid part is not a number.
-            return new OperandSoftwareType(Int32.Parse(ridAsString), type, name);
+            return new OperandSoftwareType(Int32.Parse(ridAsString), type.ToOperandType(), name);
         }
 
         #endregion

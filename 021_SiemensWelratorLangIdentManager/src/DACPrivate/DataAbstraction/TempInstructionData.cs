@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       {
         TemplateParameter t = arrayOfTemplateParameter[i];
         tm[i] = new Siemens.Welrator.Lang.Model.Idents.TemplateParameter(t.Max, t.Min,
-                                                                          t.Name, t.Pos, t.Type, t.Visible);
+                                                                          t.Name, t.Pos.ToModelTemplatePos(), t.Type.ToModelTemplateType(), t.Visible);
       }
       return new ArrayOfTemplateParameter(tm);
     }

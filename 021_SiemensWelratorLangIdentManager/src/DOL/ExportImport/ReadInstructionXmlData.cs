@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
       {
         Name = XmlConvert.DecodeName(reader["Name"]),
         Section = (Section)System.Enum.Parse(typeof(Section), reader["Section"]),
-        Type = parameterType.TypeClass,
+        Type = parameterType.TypeClass.ToOperandType(),
         TypeName = parameterType.Name,
         TemplateReference = reader["TemplateReference"],
         Cardinality = reader["TemplateCardinality"],

@@ -947,10 +947,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       foreach (IBlockParameterInfoData blockParameterInfo in arrayOfBlockParameterInfoData)
         {
         result.Add(new BlockParameterInfo(blockParameterInfo.Name, 
-          blockParameterInfo.GenericName, blockParameterInfo.Section, 
+          blockParameterInfo.GenericName, blockParameterInfo.Section.ToInterfaceSection(), 
           ImTypeFactory.CreateImTypeFromOperandSoftwareType(blockParameterInfo.Type), 
-          blockParameterInfo.Area, blockParameterInfo.IsRequired, 
-          blockParameterInfo.Flags, blockParameterInfo.IdPath.GetUIntArray(), null));
+          blockParameterInfo.Area.ToInterfaceArea(), blockParameterInfo.IsRequired, 
+          blockParameterInfo.Flags.ToInterfaceFlags(), blockParameterInfo.IdPath.GetUIntArray(), null));
         }
       return result;
       }

@@ -41,15 +41,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         /// </summary>
         internal BlockParameterInfo(IBlockParameterInfoData paraInfo, IBlockInterfaceInfoPrivate blockInterfaceInfoIdent)
         {
-            Area = paraInfo.Area;
+            Area = paraInfo.Area.ToInterfaceArea();
             Name = paraInfo.Name;
-            Section = paraInfo.Section;
+            Section = paraInfo.Section.ToInterfaceSection();
             ImType = ImTypeFactory.CreateImTypeFromOperandSoftwareType(paraInfo.Type);
             IsRequired = paraInfo.IsRequired;
-            InterfaceFlags = paraInfo.Flags;
+            InterfaceFlags = paraInfo.Flags.ToInterfaceFlags();
             GenericName = paraInfo.GenericName;
             HasDefault = false;
-            m_IsVisibleInEditor = ((paraInfo.Flags & InterfaceFlags.VisibleInEditor) > 0);
+            m_IsVisibleInEditor = ((paraInfo.Flags.ToInterfaceFlags() & InterfaceFlags.VisibleInEditor) > 0);
             // Temp-section parameters cannot be connected, and every other section can.
             IsConnectable = !(Section == Section.Temp);
 

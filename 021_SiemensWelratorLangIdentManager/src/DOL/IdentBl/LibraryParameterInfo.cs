@@ -30,14 +30,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 		/// </summary>
 		internal LibraryParameterInfo(LibParameter libParaInfoDat, IInstructionPrivate instruction)
 		{
-			InterfaceFlags                 = libParaInfoDat.Flags;
+			InterfaceFlags                 = libParaInfoDat.Flags.ToInterfaceFlags();
 			Name                           = libParaInfoDat.Name;
-			Section                        = libParaInfoDat.Section;
+			Section                        = libParaInfoDat.Section.ToInterfaceSection();
 			TemplateReferenceCardinality   = libParaInfoDat.Cardinality;
 			TemplateReferenceType          = libParaInfoDat.TemplateReference;
 			// The stored type is rebuilt through the compatibility wrapper factory from its raw
 			// type, used RID and type name.
-			Type                           = SplTypes.GetCompatibilityWrapperFactory().CreateType(libParaInfoDat.Type,(uint) libParaInfoDat.UsedRID,libParaInfoDat.TypeName);
+			Type                           = SplTypes.GetCompatibilityWrapperFactory().CreateType(libParaInfoDat.Type.ToTypeClass(),(uint) libParaInfoDat.UsedRID,libParaInfoDat.TypeName);
 			UiCommentId                    = libParaInfoDat.UICommentId;
 			PayLoadBools                   = libParaInfoDat.UsedPayLoadBool;
 			PayLoadInts                    = libParaInfoDat.UsedPayLoadInt;

@@ -966,9 +966,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             }
 
             number = generalBlockSourceData.Number;
-            type = generalBlockSourceData.BlockType;
+            type = generalBlockSourceData.BlockType.ToBlockClass();
             // The state comes only from the number range check, and 0 becomes Valid.
-            identState = IdentManagerInternalHelper.CheckBlockNumberRange(generalBlockSourceData.Number, generalBlockSourceData.BlockType, MyBaseIdentManager.MddService);
+            identState = IdentManagerInternalHelper.CheckBlockNumberRange(generalBlockSourceData.Number, generalBlockSourceData.BlockType.ToBlockClass(), MyBaseIdentManager.MddService);
             // A zero state means no range violation.
             if (identState == 0)
             {
@@ -1239,7 +1239,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
             IGeneralBlockSourceData generalBlockSourceData = blockObject.TryGetAttributeSet<IGeneralBlockSourceData>();
             // Only global DBs yield a dependent DB. Any other block type gives null.
-            if (generalBlockSourceData == null || generalBlockSourceData.BlockType != BlockClass.GlobalDb)
+            if (generalBlockSourceData == null || generalBlockSourceData.BlockType != BlockClass.GlobalDb.ToBlockType())
             {
                 return null;
             }

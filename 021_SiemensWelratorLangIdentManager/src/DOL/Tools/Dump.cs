@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 					// A type object is built from the stored type, number and name so the
 					// parameter's type prints in the same OperandSoftwareType layout as everywhere
 					// else.
-					var type = SplTypes.GetCompatibilityWrapperFactory().CreateType(parameterInfo.Type.Type, (uint)parameterInfo.Type.Number, parameterInfo.Type.TypeName);
+					var type = SplTypes.GetCompatibilityWrapperFactory().CreateType(parameterInfo.Type.Type.ToTypeClass(), (uint)parameterInfo.Type.Number, parameterInfo.Type.TypeName);
 					dumpString += string.Format("\r\n\t\t[{0}]:\tArea = {1}, Flags = {2}, GenericName = {3}, IdPath = {4}, IsRequired = {5}, Name = {6}, Section = {7}, Type = {8}",
 						i++,
 						 parameterInfo.Area,

@@ -293,7 +293,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem
 
         internal static IImType CreateImTypeFromOperandSoftwareType(OperandSoftwareType ost)
         {
-            return CreateImTypeSpecific(ost.Type, ost.TypeName, (uint)ost.Number);
+            return CreateImTypeSpecific(ost.Type.ToTypeClass(), ost.TypeName, (uint)ost.Number);
         }
 
         internal static IImType CreateImTypeForMember(IMember member)

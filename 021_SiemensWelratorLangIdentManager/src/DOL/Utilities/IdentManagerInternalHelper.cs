@@ -1923,8 +1923,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                     tp.Max,
                     tp.Min,
                     tp.Name,
-                    tp.Pos,
-                    tp.Type,
+                    tp.Pos.ToIdentTemplatePos(),
+                    tp.Type.ToIdentTemplateType(),
                     tp.Visible);
             }
             return result;
@@ -2303,10 +2303,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                 }
 
                 var splType = SplTypes.GetCompatibilityWrapperFactory().CreateType(
-                    oldao.Type.Type, (uint)oldao.Type.Number, oldao.Type.TypeName);
+                    oldao.Type.Type.ToTypeClass(), (uint)oldao.Type.Number, oldao.Type.TypeName);
 
                 var splArrayType = SplTypes.GetCompatibilityWrapperFactory().CreateType(
-                    oldao.ArrayType.Type, (uint)oldao.ArrayType.Number, oldao.ArrayType.TypeName);
+                    oldao.ArrayType.Type.ToTypeClass(), (uint)oldao.ArrayType.Number, oldao.ArrayType.TypeName);
 
                 var identAccessObj = new AccessObject(
                     oldao.Name,

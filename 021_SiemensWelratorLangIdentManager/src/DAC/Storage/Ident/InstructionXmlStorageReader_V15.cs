@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
                     ArrayOfPayLoadBool boolArray = GetBoolArray(reader);
                     ArrayOfPayLoadInt intArray = GetIntArray(reader);
                     ArrayOfPayLoadString stringArray = GetStringArray(reader);
-                    LibParameter lib = new LibParameter(libCrd, flags, name, section, typeRef, type, typeName, uiCommentId, boolArray, intArray, stringArray, usedRId);
+                    LibParameter lib = new LibParameter(libCrd, flags, name, section, typeRef, type.ToOperandType(), typeName, uiCommentId, boolArray, intArray, stringArray, usedRId);
                     libInfo.Add(lib);
                     // Steps past the end of the current LP, so that ReadToNextSibling can then
                     // find the next LP.

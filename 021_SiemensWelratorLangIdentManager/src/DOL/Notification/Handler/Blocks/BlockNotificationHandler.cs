@@ -638,7 +638,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks {
                 return;
             }
 
-            BlockClass blockType = sourceData.BlockType;
+            BlockClass blockType = sourceData.BlockType.ToBlockClass();
             Type identType = this.GetIdentTypeForBlockClass(blockType);
 
             // UDT-relevant blocks are collected even when they have no ident type. The UDT handler
@@ -657,7 +657,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks {
 
             // The duplicate state is resolved before the deleted block's idents are marked, so
             // that an unnamed operand with the same number can attach to a remaining block.
-            this.ResolveTypeOperandDuplicateState(blockIdentsEnum, blockNumber, sourceData.BlockType, eventDispatcher);
+            this.ResolveTypeOperandDuplicateState(blockIdentsEnum, blockNumber, sourceData.BlockType.ToBlockClass(), eventDispatcher);
 
             IEnumerable<IIdent> allCodeBlockOperand = this.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(ICodeBlockOperand));
 
