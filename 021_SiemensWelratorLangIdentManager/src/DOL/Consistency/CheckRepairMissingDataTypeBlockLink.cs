@@ -248,7 +248,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
             IEnumerable<int> dependentIdentRefIds = dataTypeBlock.IdentRefIDs_ThatAreDependendOn_ThisIdent ?? new List<int>();
             // Ref ids that no longer resolve are dropped, and ToList fixes the set before
             // references are changed.
-            return dependentIdentRefIds.Select(dataTypeBlock.IdentManagerPrivate.Get).Where(i => i != null).ToList();
+            return dependentIdentRefIds.Select(refId => dataTypeBlock.IdentManagerPrivate.Get(refId)).Where(i => i != null).ToList();
         }
 
         #endregion -- Operations --

@@ -42,6 +42,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using OperandWidth = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using AccessModifier = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {

@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             get
             {
                 // A stored reference id of 0 means no data type reference and yields null.
-                return TempOperandDataHelper.GetDataTypeObjectReference(this.BaseIdentManagerPrivate.Get, this.Data.DataTypeReference);
+                return TempOperandDataHelper.GetDataTypeObjectReference(refId => this.BaseIdentManagerPrivate.Get(refId), this.Data.DataTypeReference);
             }
 
             set

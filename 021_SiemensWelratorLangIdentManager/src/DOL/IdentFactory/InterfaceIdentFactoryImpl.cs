@@ -1002,7 +1002,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 tempErrorData.IdentState = identState;
                 // The data-type reference is replaced by the RefId of the object it points to, or
                 // by 0 when that object cannot be found.
-                var result = TempOperandDataHelper.GetDataTypeObjectReference(this.MyBaseIdentManager.Get, tempErrorData.DataTypeReference);
+                var result = TempOperandDataHelper.GetDataTypeObjectReference(refId => this.MyBaseIdentManager.Get(refId), tempErrorData.DataTypeReference);
                 tempErrorData.DataTypeReference = 0;
                 if (result != null)
                 {

@@ -739,6 +739,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             return IdentDictionaryFacade.Get(refId);
         }
 
+        Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory.IIdentFactoryInternal IBaseIdentManagerPrivate.IdentFactory
+        {
+            get { return m_IdentFactory as Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory.IIdentFactoryInternal; }
+        }
+
         public IIdentPrivate Get(RefId refId)
         {
             return (IIdentPrivate)IdentDictionaryFacade.Get((int)refId);

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
       var dependentEventDispatcher = identManager.CreateNewDispatcher();
       // ToList takes a snapshot first, so adapting dependents cannot change the sequence while it
       // is being iterated.
-      foreach (IIdentPrivate dependentIdent in (ident.IdentRefIDs_ThatAreDependendOn_ThisIdent ?? new List<int>()).Select(identManager.Get).Where(i => i != null).ToList())
+      foreach (IIdentPrivate dependentIdent in (ident.IdentRefIDs_ThatAreDependendOn_ThisIdent ?? new List<int>()).Select(refId => identManager.Get(refId)).Where(i => i != null).ToList())
       {
         var tmpEventDispatcher = identManager.CreateNewDispatcher();
         dependentIdent.AdaptTriggeredByEventInternal(ident, eventDispatcher, tmpEventDispatcher);

@@ -180,6 +180,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces
         /// <returns>Access which was registered with this lookup.</returns>
         IIdentPrivate Get(RefId refId) ;
 
+        /// <summary>
+        /// The factory of this manager's idents, as the idents create further idents through it.
+        /// </summary>
+        Siemens.Welrator.Lang.IdentManager.DOLInternal.Factory.IIdentFactoryInternal IdentFactory { get; }
+
         #endregion
         #region IL-Stack handling
 
