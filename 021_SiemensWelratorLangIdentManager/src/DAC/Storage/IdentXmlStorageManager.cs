@@ -1573,7 +1573,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		/// </summary>
 		public IEnumerable<IIdent> IdentsByType(Type identType, bool includeSubTypes)
 		{
-			IdentBusinessLogics husk = IdentManagerInternalHelper.IdentType2IdentBL(identType, raiseException: false);
+			IdentBusinessLogics husk = IdentManagerInternalHelper.IdentType2IdentBL(identType, throwIfNotFound: false);
 			if (CurrentPartMapping.HasMappingFor(husk))
 			{
 				foreach (IIdent item in EnumerateIdentsOfPart_ThatStoresIdentsOfType(husk))
@@ -1587,7 +1587,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 			}
 			foreach (Type subtypesOf in IdentStorageManager.GetSubtypesOf(identType))
 			{
-				husk = IdentManagerInternalHelper.IdentType2IdentBL(subtypesOf, raiseException: false);
+				husk = IdentManagerInternalHelper.IdentType2IdentBL(subtypesOf, throwIfNotFound: false);
 				if (!CurrentPartMapping.HasMappingFor(husk))
 				{
 					continue;

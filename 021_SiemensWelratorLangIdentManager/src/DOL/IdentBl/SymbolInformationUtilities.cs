@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             ICoreObject target = ((DOLInternal.Workflow.IBaseIdentManagerInternal)m_IdentManager).Target;
             // Only instructions directly under this ident manager are counted, while interface
             // accesses further down are gathered recursively.
-            IEnumerable<Instruction> instructions = m_IdentManager.GetIdentsByType(typeof(IInstruction), recursive: false).Cast<Instruction>();
+            IEnumerable<Instruction> instructions = m_IdentManager.GetIdentsByType(typeof(IInstruction), deep: false).Cast<Instruction>();
             InstructionCounter instructionCounter = new InstructionCounter();
             foreach (Instruction item in instructions)
             {
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         private int CountSymbolInformationPathCrossReferences()
         {
             return m_IdentManager
-                .GetIdentsByType(typeof(IInterfaceAccess), recursive: true)
+                .GetIdentsByType(typeof(IInterfaceAccess), deep: true)
                 .SelectMany((IIdent interfaceAccess) => ((IIdentXRefInfo)interfaceAccess).Locations)
                 .Count(delegate(CrossRefLocation crossReference)
                 {

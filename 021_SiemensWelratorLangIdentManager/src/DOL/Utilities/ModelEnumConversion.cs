@@ -7,7 +7,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 namespace Siemens.Welrator.Lang.IdentManager
 {
     /// <summary>
-    /// The model's attribute sets keep operand types, sections, parameter areas and template kinds in the model's own
+    /// The model's attribute sets keep operand types, operand ranges, sections, parameter areas and template kinds in the model's own
     /// enums; the ident manager hands them on in the type system's, the block interface's and its own. Where one meets
     /// the other the code converts here, a member to the one of the same name (case aside, any alias of the value);
     /// one the other side lacks becomes its undefined member. The interface flags keep the same bits on both sides.
@@ -35,6 +35,11 @@ namespace Siemens.Welrator.Lang.IdentManager
         public static ModelIdents.OperandType ToOperandType(this TypeClass type)
         {
             return ByName(type, ModelIdents.OperandType.Undef);
+        }
+
+        public static ModelIdents.OperandRange ToModelOperandRange(this OperandRange range)
+        {
+            return ByName(range, ModelIdents.OperandRange.None);
         }
 
         public static Section ToInterfaceSection(this ModelIdents.Section section)

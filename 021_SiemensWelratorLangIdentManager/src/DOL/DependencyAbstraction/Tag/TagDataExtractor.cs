@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                         SwType = tagType,
                         BitSize = imTag.DataType != null ? imTag.DatatypeLengthInBit : iecplTagAddress.Width.WidthToBitsize(),
                         CoreObject = imTag.StorageObject,
-                        AbsOffset = IdentManagerStaticHelper.GetAddress(iecplTagAddress.Range, iecplTagAddress.ByteAddress, iecplTagAddress.BitAddress),
+                        AbsOffset = IdentManagerStaticHelper.GetAddress(iecplTagAddress.Range.ToModelOperandRange(), iecplTagAddress.ByteAddress, iecplTagAddress.BitAddress),
                         Accessibility = imTag.BlockinterfaceAccessibility,
                         IdentState = IdentStates.IS_NONE
                     },

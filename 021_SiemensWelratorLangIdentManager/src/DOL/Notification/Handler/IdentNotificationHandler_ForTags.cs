@@ -300,7 +300,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                                     width = OperandWidth.Ld;
                                 }
 
-                                var addressValue = IdentManagerStaticHelper.GetAddress(range, byteAddress, bitAddress);
+                                var addressValue = IdentManagerStaticHelper.GetAddress(range.ToModelOperandRange(), byteAddress, bitAddress);
 
                                 var idents2 = simpleAccesses.ToList();
                                 foreach (SimpleAccess ident in idents2)
