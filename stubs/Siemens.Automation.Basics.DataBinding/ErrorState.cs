@@ -64,5 +64,7 @@ namespace Siemens.Automation.Basics.DataBinding
         // Members the safety editor's adapters name (values after the highest):
         ErrorIndication = 55,
         HardErrorEditing = 56,
+        // Members the safety UI's tip provider names (values after the highest):
+        Hard = 57,
     }
 }

@@ -20,5 +20,8 @@ namespace Siemens.Automation.ObjectFrame.NameService
         TrefIndependent,
         UseSourceContextperetry,
         ViaParent,
+        // Members the safety UI's runtime group views name:
+        IgnoreDatabaseAssignments,
+        NoExceptionOnMissingDesig,
     }
 }

@@ -4,5 +4,18 @@ namespace Siemens.Automation.UI.Controls
     public class GroupBox : System.Windows.Forms.GroupBox
     {
         public GroupBoxStyles GroupBoxStyle { get; set; }
+
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
+        /// <summary>The heading in all languages; setting it shows its text.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
     }
 }

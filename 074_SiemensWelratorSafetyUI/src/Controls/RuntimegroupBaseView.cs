@@ -7,6 +7,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.NameService;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
@@ -328,6 +329,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
         protected virtual void InitializeGuiViews()
         {
             m_RtgNameTextBox.MaxLength = m_RtgValues.RtgNameMaximumLength;
+            m_DescriptionLabel.SetHelpLinkId(new MultiLanguageString(GetHelpLinkIdTextResourceId, GetType()).ToString());
             SetNumbersEnabledState();
             FillMainSafetyName();
             NumberMainSafety = CalculateFreeMainSafetyNumber();
