@@ -509,6 +509,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeObjectCompar
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.Handlers { }
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable.TypeConverter { }
 namespace Siemens.Welrator.Safety.Common.IO.Tasks { }
+namespace Siemens.Welrator.Safety.Common.Identifier { }
 namespace Siemens.Welrator.Safety.Common.ImportExport { }
 namespace Siemens.Welrator.Safety.Common.Interfaces.IOCapabilities { }
 namespace Siemens.Welrator.Safety.Common.Log { }
@@ -1301,6 +1302,7 @@ namespace Siemens.Welrator.Safety.UI.Common.SoftBlockCollection { }
 namespace Siemens.Welrator.Safety.UI.Controls.Config.RouteView { }
 namespace Siemens.Welrator.Safety.UI.CopyPasteHandling { }
 namespace Siemens.Welrator.Safety.UI.FBlockEditor { }
+namespace Siemens.Welrator.Safety.UI.FSettings.ProtectionLevel { }
 namespace Siemens.Welrator.Safety.UI.Framework { }
 namespace Siemens.Welrator.Safety.UI.General { }
 namespace Siemens.Welrator.Safety.UI.Layout { }

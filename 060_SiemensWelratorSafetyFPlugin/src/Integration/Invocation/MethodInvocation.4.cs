@@ -84,7 +84,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using MemberView = Siemens.Welrator.Lang.BlockInterface.MemberAccess.MemberView;
-using Option = Siemens.Welrator.Safety.UI.FSettings.ProtectionLevel.Option;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {

@@ -12,7 +12,6 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.OS;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
-using Constants = Siemens.Welrator.Safety.Common.Identifier.Constants;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks
 {

@@ -3,7 +3,6 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Safety.Interface.BlockInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
-using IFBlockInterfaceHelper = Siemens.Welrator.Safety.Interface.BlockInterfaceHelper;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
