@@ -47,6 +47,11 @@ namespace Siemens.Welrator.Lang.IdentManager
             return ByName(section, Section.Undef);
         }
 
+        public static ModelIdents.Section ToModelSection(this Section section)
+        {
+            return ByName(section, ModelIdents.Section.Undef);
+        }
+
         public static ParameterArea ToInterfaceArea(this ModelIdents.ParameterArea area)
         {
             return ByName(area, ParameterArea.Undefined);
