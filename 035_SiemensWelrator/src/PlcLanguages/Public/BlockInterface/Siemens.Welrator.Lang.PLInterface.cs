@@ -109,6 +109,15 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         }
 
         /// <summary>
+        /// Creates a memberID of one path component.
+        /// </summary>
+        /// <param name="id">The id of the member.</param>
+        public MemberID(uint id)
+            : this(new uint[] { id })
+        {
+        }
+
+        /// <summary>
         /// Creates a new expandable memberID.
         /// </summary>
         /// <param name="idPath">A sequence of ids needed to identify the requested memberID.</param>

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         /// <summary>The text shown for the value (for a constant, its name).</summary>
         public string DisplayText { get; }
 
-        public ushort ChangeCount { get; set; }
+        public uint ChangeCount { get; set; }
 
         public bool IsConstant => Kind == ValueKind.Constant;
 
