@@ -348,7 +348,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             }
             case TypeClass.ANY:
             {
-               byte[] value6 = reader.ReadAny();
+               S7Any value6 = reader.ReadAny();
                buffer.WriteAny(value6);
                break;
             }
@@ -360,13 +360,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             }
             case TypeClass.WSTRING:
             {
-               string value8 = reader.ReadWString();
+               byte[] value8 = reader.ReadWString();
                buffer.WriteWString(value8, (ushort)stringLength);
                break;
             }
             case TypeClass.STRING_BYTEARRAY:
             {
-               string value3 = reader.ReadString();
+               byte[] value3 = reader.ReadString();
                buffer.WriteString(value3, (ushort)stringLength);
                break;
             }

@@ -88,10 +88,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             m_Stream.Write(value, 0, value.Length);
         }
 
-        /// <summary>A STRING: its maximum and actual length in a byte each, then its characters.</summary>
-        public void WriteString(string value, int maxLength)
+        /// <summary>A STRING: its maximum and actual length in a byte each, then its characters (one byte each).</summary>
+        public void WriteString(byte[] value, int maxLength)
         {
-            byte[] chars = s_CharEncoding.GetBytes(value ?? string.Empty);
+            byte[] chars = value ?? new byte[0];
             int length = Math.Min(chars.Length, maxLength);
             WriteUInt8((byte)maxLength);
             WriteUInt8((byte)length);
@@ -99,16 +99,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             m_Stream.Write(chars, 0, length);
         }
 
-        /// <summary>A WSTRING: its maximum and actual length in a word each, then its characters.</summary>
-        public void WriteWString(string value, int maxLength)
+        /// <summary>A WSTRING: its maximum and actual length in a word each, then its characters (two bytes
+        /// each, high byte first, as the value reader returns them).</summary>
+        public void WriteWString(byte[] value, int maxLength)
         {
-            string text = value ?? string.Empty;
-            int length = Math.Min(text.Length, maxLength);
+            byte[] chars = value ?? new byte[0];
+            int length = Math.Min(chars.Length / 2, maxLength);
             WriteUInt16((ushort)maxLength);
             WriteUInt16((ushort)length);
             for (int i = 0; i < length; i++)
             {
-                WriteChar16(text[i]);
+                WriteUInt16((ushort)((chars[2 * i] << 8) | chars[2 * i + 1]));
             }
         }
 
@@ -130,7 +131,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             WriteUInt32(value.Ptr);
         }
 
-        public void WriteAny(byte[] value) { WriteByteArray(value); }
+        /// <summary>An ANY pointer (ten bytes): its syntax id, data type, count, then the pointer it holds.</summary>
+        public void WriteAny(S7Any value)
+        {
+            WriteUInt8(value.syntax_id);
+            WriteUInt8(value.datatyp);
+            WriteUInt16(value.count);
+            WritePointer(value.pointer_val);
+        }
 
         /// <summary>An ANY pointer to nothing: its syntax id, then zeros (ten bytes).</summary>
         public void WriteDefaultAnyCoding()

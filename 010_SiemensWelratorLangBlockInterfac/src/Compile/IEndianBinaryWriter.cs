@@ -25,12 +25,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
         void WriteChar8(char value);
         void WriteChar16(char value);
         void WriteByteArray(byte[] value);
-        void WriteString(string value, int maxLength);
-        void WriteWString(string value, int maxLength);
+        void WriteString(byte[] value, int maxLength);
+        void WriteWString(byte[] value, int maxLength);
         void WriteDateAndTime(S7DateTime value);
         void WriteDTL(S7DateLTime value);
         void WritePointer(S7Pointer value);
-        void WriteAny(byte[] value);
+        void WriteAny(S7Any value);
         void WriteDefaultAnyCoding();
     }
 }

@@ -165,6 +165,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
         DT_ULINT = ULINT,
         DT_USINT = USINT,
         DT_WCHAR = WCHAR,
+        DT_STRING = STRING,
         DT_WSTRING = WSTRING,
         DW_BOOL = 0x10002,
     }

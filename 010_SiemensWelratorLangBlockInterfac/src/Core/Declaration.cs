@@ -506,7 +506,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 return CoreObject;
             }
 
-            return WorkingContext.GetStandardService(serviceType);
+            return ServiceContainer.GetStandardService(WorkingContext, serviceType);
         }
 
         //---------------------------------------------------------------------

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.Block.Model;
+using Siemens.Welrator.Lang.IdentManager;
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
@@ -24,12 +25,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common
 
         public Section TryParseSection(string section)
         {
-            return MemberUtilities.TryParseSection(section);
+            return MemberUtilities.TryParseSection(section).ToModelSection();
         }
 
         public uint MapSectionID(Section section)
         {
-            return Core.Storage.ModelHelper.MapSectionID(section);
+            return Core.Storage.ModelHelper.MapSectionID(section.ToInterfaceSection());
         }
     }
 }
