@@ -38,6 +38,13 @@ namespace Siemens.Automation.Basics
 
         public void Clear() => m_Values.Clear();
 
+        /// <summary>Copies every name and value into the other collection (a value of the same name there is replaced).</summary>
+        public void MergeTo(NameObjectCollection target)
+        {
+            foreach (DictionaryEntry entry in m_Values)
+                target[(string)entry.Key] = entry.Value;
+        }
+
         public IEnumerator GetEnumerator() => m_Values.GetEnumerator();
 
         /// <summary>The names of a collection, in the order added.</summary>

@@ -10,5 +10,7 @@ namespace Siemens.Automation.CommonServices.CommonObjectIdService
         NoAuxiliary = 2,
         Weak = 4,
         ForceUnencoded = 8,
+        // As the block interface's clipboard names it: the binary id as a Base64 text behind a prefix.
+        BinaryBase64StringWithPrefix = 16,
     }
 }

@@ -6,7 +6,7 @@ using System.Globalization;
 namespace Siemens.Automation.ObjectFrame
 {
     [Serializable]
-    public struct ObjectId : IEquatable<ObjectId>
+    public struct ObjectId : IEquatable<ObjectId>, IComparable<ObjectId>
     {
         /// <summary>The id of no object (0).</summary>
         public static readonly ObjectId Null = default(ObjectId);
@@ -36,6 +36,12 @@ namespace Siemens.Automation.ObjectFrame
         public override bool Equals(object obj)
         {
             return obj is ObjectId other && Equals(other);
+        }
+
+        /// <summary>Orders ids by their number.</summary>
+        public int CompareTo(ObjectId other)
+        {
+            return m_Id.CompareTo(other.m_Id);
         }
 
         public override int GetHashCode()

@@ -44,5 +44,7 @@ namespace Siemens.Automation.XRef.Data
         // As the cross-reference of the PLC languages names them: a declaration, a structured control tag's type.
         Declaration,
         StructuredControlTag,
+        // As the block interface names it: an access to an array data block.
+        AccessToArrayDb,
     }
 }
