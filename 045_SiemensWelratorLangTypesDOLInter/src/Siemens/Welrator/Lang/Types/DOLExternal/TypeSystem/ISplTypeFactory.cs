@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplTypeFactory
     {
+        /// <summary>The type of a reference to the given type.</summary>
+        ISplType CreateReferenceType(ISplType referencedType);
     }
 }

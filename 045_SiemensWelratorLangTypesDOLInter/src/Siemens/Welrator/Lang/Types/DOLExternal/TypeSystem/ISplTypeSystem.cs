@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplTypeSystem
     {
+        /// <summary>The factory of the type system's types.</summary>
+        ISplTypeFactory GetTypeFactory();
     }
 }
