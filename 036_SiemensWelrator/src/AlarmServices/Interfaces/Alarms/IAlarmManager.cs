@@ -29,5 +29,14 @@ namespace Siemens.Welrator.AlarmServices.Interfaces.Alarms
 
         /// <summary>Creates a system diagnosis alarm of a controller of the newer kind.</summary>
         IControllerAlarmPlus CreateSystemDiagnosticsAlarm(ICoreObject controller, string name, AlarmType type, uint alarmNumber, int messageLength);
+
+        /// <summary>Brings the alarms of an instance data block in line with those of its function block (into the substitute container where one is given).</summary>
+        void UpdateInstanceControllerAlarms(ICoreObject sourceBlock, ICoreObject instance, int alarmNumber, ICoreObject substituteAlarmContainer);
+
+        /// <summary>Brings the alarms of the instances of a function block in line with its alarm members.</summary>
+        void UpdateTypeControllerAlarms(ICoreObject block, int alarmNumber);
+
+        /// <summary>The alarm types controllers of the subtype support.</summary>
+        ICollection<AlarmType> GetAlarmTypesForControllerTarget(string subType);
     }
 }

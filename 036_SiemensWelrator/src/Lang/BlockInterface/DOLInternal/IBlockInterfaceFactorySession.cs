@@ -5,5 +5,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal
     /// </summary>
     public interface IBlockInterfaceFactorySession
     {
+        IBlockInterfaceFactory BlockInterfaceFactory { get; }
+
+        /// <summary>Ends the session; its factory is not used after.</summary>
+        void Close();
     }
 }
