@@ -31,6 +31,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         // Members the callers name that this copy lacked.
         DisabledVersion = 5,
         OK = Valid,
+        UpToDate = Valid,
         OutOfDate = 7,
         // Members the callers name that this copy lacked.
         BlockNotFound = 8,

@@ -26,6 +26,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
         /// <summary>Supports the "transfer setpoint" operation.</summary>
         TransferSetPoint = 0x08,
+
+        // The names the block interface gives the declaration of constants.
+        Constants = ConstantsSupported,
+        SetConstants = ConstantsSupported,
     }
 
     /// <summary>Enables external operations on member values.</summary>

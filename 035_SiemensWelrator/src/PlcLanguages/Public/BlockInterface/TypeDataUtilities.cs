@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
     /// </summary>
     public static class TypeDataUtilities
     {
-        public static int RoundUp(int value, int alignment)
+        public static int RoundUp(this int value, int alignment)
         {
             return (value + alignment - 1) / alignment * alignment;
         }
