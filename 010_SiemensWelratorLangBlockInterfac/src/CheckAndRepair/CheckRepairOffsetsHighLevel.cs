@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
         /// Indicating migration check skipping for non block LogicObject
         /// Return true if the NextBuildLevel of the current program information is Level4 because the block is opened after migration for Project WorkflowEnhancement
         /// </summary>
-        private bool IgnoreOffsetsAfterMigration => (m_IgnoreOffsetsAfterMigration ??= Declaration.PLC is var plcInfo && plcInfo.ProgramInfo != null && ProgramInformation.GetNextBuildLevel(plcInfo) == NextBuildLevel.Level4).Value;
+        private bool IgnoreOffsetsAfterMigration => (m_IgnoreOffsetsAfterMigration ??= Declaration.PLC is var plcInfo && plcInfo.ProgramInfo != null && ProgramInformation.GetNextBuildLevel(plcInfo) == NextBuildLevel.Level4);
 
         /// <summary>
         /// Entry point for High-Level offset check and repair.

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
         /// Built lazily on first use and reset per CheckRepair call. When the view has no constant
         /// section this falls back to an empty list, so lookups find nothing instead of throwing.
         /// </summary>
-        private IEnumerable<IMember> ConstantMember => m_ConstantMember ?? (m_ConstantMember = MemberViewUtils.GetSection((IMemberContainer)Declaration.CreateStructuralView(ViewElements.OmsSWithDataOffset), Siemens.Welrator.Lang.Model.Idents.Section.Constant.ToInterfaceSection(), true)?.Children ?? new List<IMember>());
+        private IEnumerable<IMember> ConstantMember => m_ConstantMember ?? (m_ConstantMember = MemberViewUtils.GetSection((IMemberContainer)Declaration.CreateStructuralView(ViewElements.OmsSWithDataOffset), Siemens.Welrator.Lang.Model.Idents.Section.Constant.ToInterfaceSection(), true)?.Children ?? (IList<IMember>)new List<IMember>());
 
         #endregion
 

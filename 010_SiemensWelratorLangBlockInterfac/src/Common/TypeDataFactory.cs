@@ -893,6 +893,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
             return td != null;
         }
 
+        /// <summary>
+        /// The block or type of the PLC with the name (quoted or not) as an external type; null where the PLC holds none.
+        /// </summary>
+        private ITypeDataPrivate ResolveExternalType(MemberContext context, string typeName)
+        {
+            IIECPLObject foundBlock = context.Declaration.PLC.Lookup.FindBlockByName(null, typeName.RemoveDoubleQuotes(), BlockClass.Undefined);
+            if (foundBlock == null)
+            {
+                return null;
+            }
+
+            foundBlock.RegenerateDependency();
+            var dt = new ExternalType(foundBlock.CoreObject, TypeDataUtilities.QuoteBlockName(foundBlock.Name), null);
+            return CreateExternalTypeData(context, dt);
+        }
+
         private bool TryResolveBlockByAddress(MemberContext context, string typeName, out ITypeDataPrivate td)
         {
             td = null;

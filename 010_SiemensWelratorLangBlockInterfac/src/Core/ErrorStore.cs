@@ -185,6 +185,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
       return errorCollection;
     }
 
+    public ICollection<KeyValuePair<ErrorKey, ICompileMessage>> GetValueErrors()
+    {
+      return EnumerateErrors(MemberProperty.DefaultValue)
+        .Select(kvp => new KeyValuePair<ErrorKey, ICompileMessage>(kvp.Key, kvp.Value)).ToList();
+    }
+
     public bool HasError(MemberProperty propertyName)
     {
       return EnumerateErrors(propertyName).Any();

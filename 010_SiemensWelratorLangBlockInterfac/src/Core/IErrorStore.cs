@@ -12,6 +12,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
     /// </summary>
     internal interface IErrorStore : IEnumerable<ICompileMessage>
     {
+        /// <summary>The errors of the members' start values, by member.</summary>
+        ICollection<KeyValuePair<ErrorKey, ICompileMessage>> GetValueErrors();
+
         int Count { get; }
 
         /// <summary>
@@ -47,7 +50,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         /// <summary>
         /// Removes every message for this member and property.
         /// </summary>
-        void RemoveAll(MemberID id, MemberProperty propertyName);
+        void RemoveAll(MemberID id, MemberProperty propertyName = MemberProperty.None);
 
         /// <summary>
         /// Call this, before storing error object ... (or problems are neglected)

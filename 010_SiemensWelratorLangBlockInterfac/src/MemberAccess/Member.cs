@@ -496,7 +496,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         #region context IMemberPrivate
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        MemberContext IMemberPrivate.Context
+        public MemberContext Context
         {
             get { return GetLine().Context; }
         }

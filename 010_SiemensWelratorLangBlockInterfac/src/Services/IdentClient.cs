@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.IdentManagerIntegration;
@@ -7,6 +8,7 @@ using Siemens.Welrator.Lang.BlockInterface.LogicInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using ValueExtensionOperations = Siemens.Welrator.PlcLanguages.Public.BlockInterface.SupportedValueOperation;
 using Siemens.Welrator.PlcLanguages.Utilities;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Services

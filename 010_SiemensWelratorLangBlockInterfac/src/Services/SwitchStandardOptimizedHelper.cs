@@ -1,3 +1,4 @@
+using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.Common;
 using Siemens.Welrator.Lang.BlockInterface.Compile.Offsets;

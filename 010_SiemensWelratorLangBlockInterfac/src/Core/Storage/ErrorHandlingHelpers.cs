@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
             // Makes the id relative to the outer external member, for example 5.3 becomes 2.3 as
             // in the remarks.
-            PB.MemberIdUtilities.GetRelativeMemberIDTo(member.MemberID, outerExternalMember.MemberID, ref relativeMemberId);
+            PB.MemberIdUtilities.GetRelativeMemberIDTo(member.MemberID, outerExternalMember.MemberID, out relativeMemberId);
             var line = ((Siemens.Welrator.Lang.BlockInterface.MemberAccess.Member)outerExternalMember).GetLine();
             return line.ChildrenPart as IXmlPartRoot;
         }

@@ -1932,6 +1932,36 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
          errorStore.Reloaded( undoVersion );
       }
 
+      /// <summary>
+      /// The messages of the column that the root part's object keeps stored (read without its declaration, as for an
+      /// external type); null where it keeps none.
+      /// </summary>
+      public static IDictionary<ErrorKey, ICompileMessage> ReadMessages( IXmlPartRoot rootPart, MemberProperty column )
+      {
+         var blob = rootPart.PartCoreObject.GetRootData().ErrorStore;
+         XmlReader xmlReader = ModelHelper.GetExXmlReader( blob );
+         if (xmlReader == null || xmlReader.Name != "Messages")
+            return null;
+
+         var messages = new Dictionary<ErrorKey, ICompileMessage>();
+         foreach (var name in xmlReader.EnumerateSubElements())
+         {
+            if (name == "Msg")
+            {
+               var path = new MemberID(xmlReader["Path"]);
+               var msgColumn = xmlReader.ParseEnum<MemberProperty>( "Column" );
+               var msg = ReadMessage( xmlReader );
+               if (msgColumn == column)
+                  messages[new ErrorKey(column, path)] = msg;
+            }
+            else
+            {
+               xmlReader.Skip();
+            }
+         }
+         return messages;
+      }
+
       private static CompilerMessage ReadMessage( XmlReader reader )
       {
          CompilerMessage msg = new CompilerMessage(reader["ID"]);

@@ -29,6 +29,7 @@ using Siemens.Welrator.Lang.ValueFormatting;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Internal.Validation;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using ValueExtensionOperations = Siemens.Welrator.PlcLanguages.Public.BlockInterface.SupportedValueOperation;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;

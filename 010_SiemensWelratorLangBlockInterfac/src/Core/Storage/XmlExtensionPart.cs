@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
       }
 
-      protected XmlExtensionPart(IXmlPartRoot root, InterfacePartKind kind, bool storeAsExpando = true) : base(root.StorageManager, kind)
+      protected XmlExtensionPart(IXmlPartRoot root, InterfacePartKind kind, bool storeAsExpando = true) : base(root.StorageManager, kind, -1)
       {
          StorageRootPart = root;
          if (storeAsExpando)

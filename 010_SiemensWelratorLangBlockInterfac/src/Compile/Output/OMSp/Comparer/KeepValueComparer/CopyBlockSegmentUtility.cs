@@ -7,6 +7,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
     using Automation.OMSPlus.Managed;
     using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
     using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+    using IDataType = Siemens.Welrator.Lang.BlockInterface.Compile.IDataType;
 
     /// <summary>
     /// Extension methods for copy block from member.
