@@ -33,7 +33,7 @@ namespace Siemens.Automation.DomainServices
         /// <summary>How the tag's address is found (as the PLC's address model names it).</summary>
         string AddressStrategy { get; }
         /// <summary>Whether the tag can be addressed by a byte offset (a classic address).</summary>
-        bool SupportsAddressingByOffset { get; }
+        bool SupportsAddressingByOffset { get; set; }
         /// <summary>The value of the tag's attribute of that name; null where it has none.</summary>
         object GetAttribute(string attributeName);
         /// <summary>The service of the tag of that type (its property container ...); null where it has none.</summary>

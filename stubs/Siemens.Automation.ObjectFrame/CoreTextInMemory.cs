@@ -28,5 +28,16 @@ namespace Siemens.Automation.ObjectFrame
         public System.Globalization.CultureInfo[] GetAllCultures() => new System.Collections.Generic.List<System.Globalization.CultureInfo>(m_Texts.Keys).ToArray();
 
         public string GetFormattedText(System.Globalization.CultureInfo culture) => m_Texts.TryGetValue(culture, out string text) ? text : DefaultText;
+
+        public CoreTextAttribute ReadText()
+        {
+            CoreTextAttribute texts = CoreTextAttribute.CreateInstance(Category);
+            texts.DefaultText = DefaultText;
+            foreach (var text in m_Texts)
+            {
+                texts[text.Key] = text.Value;
+            }
+            return texts;
+        }
     }
 }

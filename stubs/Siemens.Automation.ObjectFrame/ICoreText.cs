@@ -21,5 +21,8 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The text in the language; where it has none, the text kept for no particular language.</summary>
         string GetFormattedText(System.Globalization.CultureInfo culture);
+
+        /// <summary>A copy of the texts (its category, the text for no particular language and those of each language).</summary>
+        CoreTextAttribute ReadText();
     }
 }
