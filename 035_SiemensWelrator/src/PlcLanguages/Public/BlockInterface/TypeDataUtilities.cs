@@ -153,6 +153,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             return privateTypeData != null && (privateTypeData.TypeFlags & Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.IsSDT) != 0;
         }
 
+        /// <summary>Whether the type is a system block's (its operand type is of the system kind).</summary>
+        public static bool IsSystemBlock(this ITypeData typeData)
+        {
+            return OperandTypeUtilites.IsSystemBlock(typeData.OperandType);
+        }
+
         /// <summary>An array of elementary elements, whose values are kept as a whole.</summary>
         public static bool SupportsBulkValues(this ITypeData typeData)
         {
