@@ -1174,7 +1174,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 CrossRefAccessKind refKind = usage.GetXRefAccessKind();
                 if (enumerateArrayElements)
                 {
-                    var arrayEnumerator = new BlockInterface.Common.ArrayElementEnumeratorID(this, usage.MemberID.IdPath);
+                    var arrayEnumerator = new BlockInterface.Common.ArrayElementEnumeratorID(this, usage.MemberID.IdPathArray);
                     foreach (MemberID arrayElementPath in arrayEnumerator.AllMemberIDs())
                     {
                         string name = usage.Name;

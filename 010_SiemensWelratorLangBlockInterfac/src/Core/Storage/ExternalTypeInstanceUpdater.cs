@@ -1713,7 +1713,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
 
             var blockData = libElement.GetAttributeSet<IGeneralBlockSourceData>();
-            var blockClass = blockData.BlockType;
+            var blockClass = blockData.BlockType.ToBlockClass();
             // Only BRIVOBEX blocks take back their previous number.
             if (blockNr == blockData.Number || blockClass != BlockClass.BRIVOBEX)
             {

@@ -779,7 +779,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       }
 
       IGeneralBlockSourceData data = libElement.GetAttributeSet<IGeneralBlockSourceData>();
-      BlockClass blockType = data.BlockType;
+      BlockClass blockType = data.BlockType.ToBlockClass();
       // calls to data lib blocks will be denied, data blocks contain the number -1 internally
       if (number != data.Number && blockType != BlockClass.Data)
       {

@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         private IEnumerable<IIdent> GetChangedValueIdents(IdentChangeTypes changeTypes)
         {
             // The ids are resolved lazily, one per step of the caller's loop.
-            int[] idents = m_IdentChanges.GetChangedIdents(changeTypes);
+            IEnumerable<int> idents = m_IdentChanges.GetChangedIdents(changeTypes);
 
             foreach (int identRefId in idents)
             {

@@ -944,7 +944,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout
                 || Declaration.BlockTypeFamily == BlockTypeFamily.UDT)
             {
                 var decl = context.Declaration;
-                if (!(decl.IsLibraryBlockOrIDB && decl.BlockType == BlockType.SDB
+                if (!(decl.IsLibraryBlockOrIDB && decl.BlockType == BlockClass.SDB
                     && decl.BlockLogicObject.Number == 513))
                 {
                     size = size.RoundUpWord();
