@@ -4,5 +4,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
 {
     public interface IFixedIndexLinkChange
     {
+        /// <summary>The relation of the link.</summary>
+        Meta.IRelationInfo Relation { get; }
     }
 }
