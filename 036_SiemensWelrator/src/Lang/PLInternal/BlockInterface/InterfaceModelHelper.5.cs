@@ -416,7 +416,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
             UpdateVersionGuid(copyVersionElement, firstImplementationPart, libraryRootPart, newGuid, false);
         }
 
-        public static void UpdateVersionGuid(ICoreObject copyVersionElement, ICoreObject block, ICoreObject root, string newGuid = null, bool updateOnlyOnceUsedParts = false)
+        public static void UpdateVersionGuid(this ICoreObject copyVersionElement, ICoreObject block, ICoreObject root, string newGuid = null, bool updateOnlyOnceUsedParts = false)
         {
             if (copyVersionElement == null)
             {
