@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
               var rid = RId2.Create(refType.BlockRid);
               if (rid.BlockNumber != external.GetBlockNumber())
               {
-                modifiedNumbers.Add(Misc.MakeTuple(external, rid.BlockNumber));
+                modifiedNumbers.Add(Misc.MakeTuple(external, (int)rid.BlockNumber));
               }
             }
           }

@@ -451,7 +451,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage {
 				return root.HasLinks(InterfaceVersionRootData.UsedByLibraryBlocks);
 			}
 
-			InterfaceVersionRootData versionData = InterfaceModelHelper.GetRootData(root);
+			IInterfaceVersionData versionData = InterfaceModelHelper.GetRootData(root);
 			ITimestampData timestamps = block.GetAttributeSet<ITimestampData>();
 
 			// Only the interface timestamp decides whether the root is up to date.

@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
         if (this.m_ConstantMember == null)
         {
           IMemberContainer section = this.Declaration.CreateStructuralView().GetSection(Section.Constant);
-          this.m_ConstantMember = section?.Children ?? new List<IMember>();
+          this.m_ConstantMember = section?.Children ?? (IList<IMember>)new List<IMember>();
         }
 
         return this.m_ConstantMember;

@@ -23,6 +23,7 @@ using Siemens.Welrator.PlcLanguages.Managed.Utilities.Types;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.BlockInterface.DebugService;
+using Utilities = Siemens.Welrator.Lang.BlockInterface.Utilities;
 
     /// <summary>
     /// Property adapter indicating the monitoring value of a member

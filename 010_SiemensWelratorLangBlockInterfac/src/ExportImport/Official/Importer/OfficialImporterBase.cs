@@ -1313,7 +1313,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         }
 
         protected virtual string GetTypeStringForVersion(CreationParameters cps, string version, IMemberContainer parent) {
-            var type = Utilities.GetTypeStringForVersion(cps.Type, version, View.BlockBL);
+            var type = Siemens.Welrator.Lang.PLInternal.BlockInterface.Utilities.GetTypeStringForVersion(cps.Type, version, View.BlockBL);
             if (type == null) {
                 throw new RecoverableOpennessXmlException("MsgOpennessImportFailed",
                            Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(parent), GetOpennessString("MsgInvalidDataType", cps.Name));
