@@ -37,6 +37,12 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return new TypeId(id);
         }
 
+        /// <summary>The type id of the number as the PLC languages write it (see the conversion to int).</summary>
+        public static explicit operator TypeId(int id)
+        {
+            return new TypeId((uint)id);
+        }
+
         public static bool operator ==(TypeId left, TypeId right)
         {
             return left.Equals(right);
