@@ -153,6 +153,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             return privateTypeData != null && (privateTypeData.TypeFlags & Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.IsSDT) != 0;
         }
 
+        /// <summary>The name of the type of an array's elements, as it is shown.</summary>
+        public static string ElementName(this ITypeData typeData)
+        {
+            return typeData.ElementType?.DisplayName;
+        }
+
         /// <summary>Whether the type is a system block's (its operand type is of the system kind).</summary>
         public static bool IsSystemBlock(this ITypeData typeData)
         {
