@@ -871,5 +871,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 }
             }
         }
+
+        /// <summary>
+        /// The number of the result's messages that clients set (on the ClientError member).
+        /// </summary>
+        protected static int CollectNumberOfClientErrors(CompileResult result)
+        {
+            int count = 0;
+            foreach (ICompileMessage message in (IEnumerable<ICompileMessage>)result.Messages)
+            {
+                if (message.MemberID == ErrorStore.ClientError)
+                    ++count;
+            }
+            return count;
+        }
     }
 }

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 			IStorageManager storageManager = m_Declaration.StorageManager;
 			// Passing false means the check never creates a root as a side effect, so an
 			// uninitialised block is rejected instead of being silently initialised.
-			if (storageManager.GetRoot(createIfNecessary: false) == null)
+			if (storageManager.GetRoot(upload: false) == null)
 			{
 				throw new ExportImportException("May not export into Block that is not initialized");
 			}

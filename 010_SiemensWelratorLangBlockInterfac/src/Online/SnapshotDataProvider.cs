@@ -353,7 +353,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
                 // timestamp at online precision. Any difference means the block on the device has
                 // another structure.
                 if (m_Declaration.IsClassicPLC == true 
-                    && InternalUtilities.CompareTimeStampsWithOnlinePrecision(new DateTime((Int64)(binaries.StructureModified)), blockTimestamps.InterfaceModified) == false)
+                    && InternalUtilities.CompareTimeStampsWithOnlinePrecision(new DateTime((Int64)(binaries.StructureModified)), blockTimestamps.InterfaceModified, false) == false)
                 {
                     modifiedOnPlc = true;
                     return false;

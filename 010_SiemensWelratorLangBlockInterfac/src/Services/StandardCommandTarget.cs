@@ -90,11 +90,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 							  Utilities.GetResString("UndoDescription_CopySetPoints"),
 							  TargetUndoBehavior.Virtual);
 			this.Commands.Add(StandardCommandTarget.CopySetPointSnapshotValueToStartValueMassOpCommandID, this.CopySetPointSnapshotValueToStartValueMassOp,
-							  this.CopySetPointSnapshotValueToStartValueMassOpUpdateUI,
+							  CopySetPointSnapshotValueToStartValueMassOpUpdateUI,
 							  Utilities.GetResString("UndoDescription_CopySetPointsMassOp"),
 							  TargetUndoBehavior.Virtual);
 			this.Commands.Add(StandardCommandTarget.CopyRetainSnapshotValueToStartValueMassOpCommandID, this.CopyRetainSnapshotValueToStartValueMassOp,
-							  this.CopyRetainSnapshotValueToStartValueMassOpUpdateUI,
+							  CopyRetainSnapshotValueToStartValueMassOpUpdateUI,
 							  Utilities.GetResString("UndoDescription_CopyRetainsMassOp"),
 							  TargetUndoBehavior.Virtual);
 			// write setpoints to plc

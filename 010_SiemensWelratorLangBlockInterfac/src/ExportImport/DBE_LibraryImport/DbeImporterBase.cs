@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       // without changes.
       if (decl.BlockTypeFamily != (BlockTypeFamily) 1)
         return;
-      IXmlPartRoot root = StorageManagerBaseExtensions.GetRoot(decl.StorageManager, true);
+      IXmlPartRoot root = decl.StorageManager.GetRoot(true);
       root.VersionData.Context |= (InterfaceContext) 262144;
       // The offset storage caches the context, so it must be refreshed after the flag is set.
       root.OffsetStorage.RefreshContext();

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Exporter.Pr
             // one WriteEndElement follows.
             foreach (IMember m in m_Member)
             {
-                WalkSection(m);
+                WalkSection(m, m.Name);
             }
 
             _XW.WriteEndElement();

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
   {
     private readonly GenericMigrationImporter _genericMigrationImporter;
 
-    public FunctionBlockMigrationImporter(IMemberStructuralView view, XmlReader reader) : base(view, reader)
+    public FunctionBlockMigrationImporter(IMemberStructuralView view, XmlReader reader) : base(view, reader, BlockInterfaceImportOptions.None)
     {
       _genericMigrationImporter = new GenericMigrationImporter(this);
     }
