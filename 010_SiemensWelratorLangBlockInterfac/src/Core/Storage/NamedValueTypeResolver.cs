@@ -12,6 +12,8 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {
+  using IDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration;
+
   //--------------------------------------------------------------------------------
   /// <summary>
   ///   Resolves a NamedValueType based on the <see cref="INamedValueTypeInstance"/>.

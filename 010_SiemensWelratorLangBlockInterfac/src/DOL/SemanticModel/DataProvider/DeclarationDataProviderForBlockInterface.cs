@@ -18,6 +18,8 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
 {
+    using IDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration;
+
     /// <summary>
     /// Caches the top-level interface members of blocks and data types per target and clears a
     /// block's entry when a relevant interface event arrives. None of the collections are locked,
