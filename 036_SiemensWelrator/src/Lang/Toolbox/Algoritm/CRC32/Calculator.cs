@@ -6,7 +6,17 @@ namespace Siemens.Welrator.Lang.Toolbox.Algoritm.CRC32
     /// </summary>
     public sealed class Calculator
     {
-        private readonly Compiler.DOLInternal.CRC32 m_Crc = new Compiler.DOLInternal.CRC32(0);
+        private readonly Compiler.DOLInternal.CRC32 m_Crc;
+
+        public Calculator() : this(0)
+        {
+        }
+
+        /// <summary>Goes on from a CRC computed before (the accumulator starts at it).</summary>
+        public Calculator(uint startValue)
+        {
+            m_Crc = new Compiler.DOLInternal.CRC32(startValue);
+        }
 
         public uint CRC => m_Crc.crc32;
 
