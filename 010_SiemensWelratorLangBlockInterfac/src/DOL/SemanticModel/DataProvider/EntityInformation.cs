@@ -4,6 +4,8 @@ using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider;
 
 namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
 {
+    using IDeclaration = Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration.IDeclaration;
+
     /// <summary>
     /// One cached block entry: the member data read once, plus the most recent declaration it was
     /// requested for.
