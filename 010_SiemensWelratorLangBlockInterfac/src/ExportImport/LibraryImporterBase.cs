@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
         {
           var externalTypeBlock = t.GetExternalBlockLogic().BlockInterface;
           // A nested block type adds its own annotated widest member rather than its total size.
-          memberSize = externalTypeBlock.BlockMemoryLayout.Datatype.WidestMemberBitSize;
+          memberSize = (uint)externalTypeBlock.BlockMemoryLayout.Datatype.WidestMemberBitSize;
         }
         else
         {

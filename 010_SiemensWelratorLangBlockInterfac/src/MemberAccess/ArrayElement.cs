@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
     private uint CumulateIndicesToIndex()
     {
       // Calculate global index. Indices start with 1.
-      IMember parent = ParentPrivate;
+      IMember parent = (IMember)ParentPrivate;
       var indices = MemberID.LastIndexNoClone;
       var dims = parent.TypeData.ArrayDimensions;
       int index = 0;

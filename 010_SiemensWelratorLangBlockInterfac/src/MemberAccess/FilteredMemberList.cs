@@ -508,7 +508,7 @@ using System;
               && lineContainer.BaseBlock != null )
           {
             // 49u is passed to the navigator for the base lookup.
-            return new MemberNav( m_ViewParent, lineContainer.BaseBlock, 49u );
+            return new MemberNav( m_ViewParent, (IXmlPartLine)lineContainer.BaseBlock, 49u );
           }
           if( ( m_ViewParent is IMemberView ) && memberName.Equals( Welrator.PlcLanguages.Public.BlockInterface.MemberUtilities.AsString( Section.Static ), StringComparison.OrdinalIgnoreCase )
               // Check if the merbers are stored in the declaration, which means that the view parent is indeed a FB-like block.

@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     // shows DbBase and a base block exists.
                     if ("Base".Equals(memberName, StringComparison.OrdinalIgnoreCase) && memberView.CanShow(ViewElements.DbBase) && lineContainer.BaseBlock != null)
                     {
-                        return new MemberNav(Parent, lineContainer.BaseBlock, 49);
+                        return new MemberNav(Parent, (IXmlPartLine)lineContainer.BaseBlock, 49);
                     }
                     
                     // The Static section of a data block is exposed by name only when the parent

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         /// <param name="parent">Parent interface object.</param>
         /// <param name="xmlDbPart">Xml part for the interface object.</param>
         public SectionMember(IMemberViewPrivate parent, IXmlStructuralPartBase xmlDbPart)
-            : base(parent, xmlDbPart.FindMemberById(5u))
+            : base(parent, (IXmlPartLine)xmlDbPart.FindMemberById(5u))
         {
         }
 

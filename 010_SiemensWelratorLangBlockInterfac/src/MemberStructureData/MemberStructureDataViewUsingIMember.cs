@@ -352,7 +352,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             // The type class and the struct count of 1 serve only to build the offset probe. The
             // match is decided by the offset and the optional bit size check below.
             AbsoluteAccess absoluteAccess = AbsoluteAccess.GeneralAccess(TypeClass.INT, (int)offsetToRoot)
-                                                          .WithStructCount((uint)1);
+                                                          .WithStructCount(1);
 
             IAccessLookupResult absoluteLookup = absoluteAccess.Lookup(Declaration.CoreObject);
 

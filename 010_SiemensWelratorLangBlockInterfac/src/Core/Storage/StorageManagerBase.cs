@@ -956,7 +956,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				var identManager = GetIdentManager();
 				m_IdentManagerReference = Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IdentManagerStaticHelper.LoadIdents(identManager);
 			}
-			return new IdentManagerWrapper(m_IdentManagerReference.IdentManager);
+			return new IdentManagerWrapper((IIdentManagerExternal)m_IdentManagerReference.IdentManager);
 		}
 
 		public void ReleaseIdentManagerReference()

@@ -821,9 +821,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					}
 					// The old type is set back on the line only for the event flush, then the new
 					// type is restored.
-					line.SetTypeData(oldTypeData, (string)null);
+					line.SetTypeData(oldTypeData, null);
 					declaration2.EventBroker.FireCollectedEventsBeforeIdChange(line.MemberID);
-					line.SetTypeData(typeData, (string)null);
+					line.SetTypeData(typeData, null);
 				}
 				CleanupOldType(line, oldTypeData, !num, isReference);
 				CompilerMessage typeError = typeData.TypeError;

@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
          udaPart?.RemoveAttributes(GetMemberPath(mid));
       }
 
-      public void RemoveInvalidAttributes(MemberID mid, List<string> validAttributes)
+      public void RemoveInvalidAttributes(MemberID mid, IList<string> validAttributes)
       {
          var udaPart = GetPart(false);
          udaPart?.RemoveInvalidAttributes(GetMemberPath(mid), validAttributes);

@@ -186,7 +186,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
         {
             var ebsu = new CheckRepairExternalBlockSizes(Declaration, ExternalBlockSizeAction);
 
-            this.ExternalBlockSizeState = ebsu.Check();
+            this.ExternalBlockSizeState = (ExternalBlockSizeState)ebsu.Check();
             if (ExternalBlockSizeState != ExternalBlockSizeState.Valid)
             {
                 // In repair mode an invalid external block size does not make the result false.

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
         Ok = 0x0,
         InvalidBlockSize = 0x1,
         InvalidTComSize = 0x2,
-        // Members the callers name that this copy lacked.
-        Valid = 4,
+        // The name the callers give the valid state (as in the check's own copy of the states).
+        Valid = Ok,
     }
 }

@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
             }
 
             m_BusinessLogicObject = block;
-            IDeclaration declaration = block.BlockInterface;
+            IDeclaration declaration = (IDeclaration)block.BlockInterface;
 
             // All additions run inside one interface transaction. The mapper is resolved inside it
             // because the member IDs it maps only exist there.

@@ -385,7 +385,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
         }
         
         protected override void DoRegisterEvents(bool register) {
-            Member member = Owner;
+            Member member = (Member)Owner;
             IMemberViewPrivate memberView = member.MemberViewPrivate;
             // Nothing is registered or removed when the view is missing or disposed, so a disposed
             // view keeps any earlier subscriptions.
@@ -409,7 +409,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
         }
         
         private void OnMemberChanged(object sender, Siemens.Welrator.PlcLanguages.Public.BlockInterface.ChangedEventArgs e) {
-            Member member = Owner;
+            Member member = (Member)Owner;
             if (member.IsDisposed) {
                 // Unsubscribes itself once the member is disposed, so later events no longer reach
                 // a dead adapter.

@@ -316,7 +316,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 		{
 			return true;
 		}
-		for (ILine parent = line.Parent; parent != null; parent = parent.Parent)
+		for (ILine parent = line.Parent as ILine; parent != null; parent = parent.Parent as ILine)
 		{
 			if (((ITypeData)parent.TypeData).IsArray)
 			{
