@@ -110,9 +110,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
 		{
 			foreach( INamedValueTypeInstance namedValueTypeInstance in namedValueTypeManager.NamedValueTypeInstances )
 			{
-				foreach( KeyValuePair<MemberID, IIdentXRefLocation> keyValuePair in namedValueTypeInstance.Usages )
+				foreach( KeyValuePair<MemberID, Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> keyValuePair in namedValueTypeInstance.Usages )
 				{
-					usedUids.Add( keyValuePair.Value.UID );
+					usedUids.Add( keyValuePair.Value.UId );
 				}
 			}
 		}

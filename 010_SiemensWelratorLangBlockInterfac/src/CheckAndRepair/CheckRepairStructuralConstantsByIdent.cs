@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.BlockInterface.Core;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
 using Siemens.Welrator.Lang.BlockInterface.Core.Storage.StructuralConstants;
 using Siemens.Welrator.Lang.BlockInterface.MemberAccess;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
@@ -250,14 +251,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
                 var location = ident.GetXRefLocation(usage.UId);
                 // A mismatched UID means the identifier has no cross-reference location for this
                 // usage.
-                if (location.UID != usage.UId)
+                if (location.UId != usage.UId)
                 {
                     m_Logger.LogMissingXRefLocation("structural constant", constant.RefId, usage.UId, usage.Path, true);
                     if (Repair)
                     {
                         // The placeholder location carries only the access kind and UID. Such
                         // usages skip the duplicate grouping below.
-                        var newLocation = new IIdentXRefLocation(GetAccessKind(usage), 0, string.Empty, 0, 0, usage.UId, false);
+                        var newLocation = new CrossRefLocation(GetAccessKind(usage), 0, string.Empty, 0, 0, usage.UId, false);
                         ident.AddLocation(newLocation);
                     }
                     continue;
@@ -299,14 +300,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
             }
         }
 
-        private void CheckRepairAccessKind(StructuralConstant.Usage usage, IIdent ident, IIdentXRefLocation location)
+        private void CheckRepairAccessKind(StructuralConstant.Usage usage, IIdent ident, CrossRefLocation location)
         {
             var accessKind = GetAccessKind(usage);
             if (accessKind == location.AccessKind)
             {
                 return;
             }
-            m_Logger.LogWrongXRefAccessKind("structural constant", ident.RefId, location.UID, usage.Path, Repair);
+            m_Logger.LogWrongXRefAccessKind("structural constant", ident.RefId, location.UId, usage.Path, Repair);
             if (Repair)
             {
                 location.AccessKind = accessKind;
@@ -343,7 +344,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
                 {
                     var usage = usagesToReplace[i];
                     constant.Usages.Remove(usage);
-                    var uid = Declaration.StorageManager.Root.AquireUId();
+                    var uid = Declaration.AcquireNextFreeUid();
                     // Getting back the UId being replaced would reintroduce the duplicate, so the
                     // repair throws instead.
                     if (uid == usage.UId)
