@@ -3320,7 +3320,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                 return false;
             }
 
-            decl.NotifySymbolicAccessChanged(); // no flag in root with context information
+            ((IBLBlockInterfaceInternal)decl).NotifySymbolicAccessChanged(); // no flag in root with context information
 
             MarkReferencingBlocksForCompile(decl);
             return true;
