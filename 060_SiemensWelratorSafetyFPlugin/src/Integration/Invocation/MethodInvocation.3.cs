@@ -1,6 +1,3 @@
-extern alias hdh;
-extern alias ntv;
-
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -62,7 +59,6 @@ using Siemens.Welrator.Safety.Utilities.UI.Controls;
 
 using CoreObject = Siemens.Automation.ObjectFrame.ICoreObject;
 using FailsafeInfoAttributeSet = Siemens.Welrator.Safety.Model.IFailsafeCompilationInfo;
-using IFMessageClassFolder = hdh::Siemens.Welrator.Safety.Interface.FOM.IFMessageClassFolder;
 using MessageBox = Siemens.Automation.UI.Controls.MessageBox;
 using MessageBoxIcon = Siemens.Automation.UI.Controls.MessageBoxIcon;
 using NVBinary = Siemens.Welrator.Lang.NamedValueTypes.Interfaces.IBinary;

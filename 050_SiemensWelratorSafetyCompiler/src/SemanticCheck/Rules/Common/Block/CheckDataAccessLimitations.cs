@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using static Siemens.Welrator.Safety.Interface.FeedbackMessage;
+using FM = Siemens.Welrator.Safety.Interface.FeedbackMessage;
 using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block

@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using static Siemens.Welrator.Safety.Interface.FeedbackMessage;
+using FM = Siemens.Welrator.Safety.Interface.FeedbackMessage;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 {

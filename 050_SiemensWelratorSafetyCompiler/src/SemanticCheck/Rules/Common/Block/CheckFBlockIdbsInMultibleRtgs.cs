@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using static Siemens.Welrator.Safety.Interface.FeedbackMessage;
+using FM = Siemens.Welrator.Safety.Interface.FeedbackMessage;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block

@@ -1,10 +1,9 @@
-extern alias CompatibilityV1;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Model;
-using CompatibilityV1::Siemens.Welrator.Safety.ReleaseCompanion;
+using Siemens.Welrator.Safety.ReleaseCompanion;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Common;
