@@ -244,6 +244,11 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsDeleting => false;
 
+        /// <summary>An object in memory is created completely when it is constructed.</summary>
+        public bool IsCreated => true;
+
+        public bool IsCreating => false;
+
         public bool IsValid => !IsDeleted;
 
         public ICoreObject GetParent() => Parent;

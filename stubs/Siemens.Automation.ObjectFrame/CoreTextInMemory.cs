@@ -25,6 +25,8 @@ namespace Siemens.Automation.ObjectFrame
             set => m_Texts[culture] = value;
         }
 
+        public bool IsEmpty(System.Globalization.CultureInfo culture) => string.IsNullOrEmpty(this[culture]);
+
         public System.Globalization.CultureInfo[] GetAllCultures() => new System.Collections.Generic.List<System.Globalization.CultureInfo>(m_Texts.Keys).ToArray();
 
         public string GetFormattedText(System.Globalization.CultureInfo culture) => m_Texts.TryGetValue(culture, out string text) ? text : DefaultText;

@@ -47,6 +47,12 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsDeleting { get; }
 
+        /// <summary>Whether the object was created completely (its creation is over).</summary>
+        bool IsCreated { get; }
+
+        /// <summary>Whether the object is still being created.</summary>
+        bool IsCreating { get; }
+
         /// <summary>Whether the object may still be used (it was not deleted).</summary>
         bool IsValid { get; }
 

@@ -19,6 +19,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The languages the text has a text in.</summary>
         System.Globalization.CultureInfo[] GetAllCultures();
 
+        /// <summary>Whether the text has no text in the language.</summary>
+        bool IsEmpty(System.Globalization.CultureInfo culture);
+
         /// <summary>The text in the language; where it has none, the text kept for no particular language.</summary>
         string GetFormattedText(System.Globalization.CultureInfo culture);
     }

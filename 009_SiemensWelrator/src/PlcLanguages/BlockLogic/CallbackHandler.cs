@@ -212,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             // trigger control binding
-            triggerControl.Adapter = propertyContainer["PlcLanguages.BlockLogic.Block.CoreObject"];
+            ((IControlFacade)triggerControl).Adapter = propertyContainer["PlcLanguages.BlockLogic.Block.CoreObject"];
             control.Controls.Add(triggerControl);
         }
         public void CreateScheduleControl(System.Windows.Forms.Control control)
@@ -223,7 +223,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // schedule control binding
             if (m_Block.CoreObject.GetCoreService(typeof(IPropertyContainer)) is IPropertyContainer propertyContainer)
             {
-                scheduleControl.Adapter = propertyContainer["PlcLanguages.BlockLogic.Block.CoreObject"];
+                ((IControlFacade)scheduleControl).Adapter = propertyContainer["PlcLanguages.BlockLogic.Block.CoreObject"];
                 // The host control is set to fill its parent only when the schedule control is
                 // actually added.
                 control.Dock = System.Windows.Forms.DockStyle.Fill;

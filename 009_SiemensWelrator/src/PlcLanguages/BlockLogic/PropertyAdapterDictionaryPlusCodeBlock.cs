@@ -322,7 +322,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                         bool isOnlineDictionary = this.IsOnlineDictionary;
                         if (BlockClass.Event == this.BlockBL.Blocktype && this.BlockBL.Subtype == "OB.TimeOfDay") {
                             propertyAdapter = new PropertyAdapterStringAttribute(this.BlockBL.CoreObject, null, "TimeOfDayMode",
-                                                "PlcLanguages.BlockLogic.PlusCodeBlock", isWriteable: true, initAsReadOnly: null, customAdapter: null);
+                                                "PlcLanguages.BlockLogic.PlusCodeBlock", readOnly: false, dynamicReadOnlyState: null, namespacePropertyAdapter: null);
                         }
                         break;
                     }

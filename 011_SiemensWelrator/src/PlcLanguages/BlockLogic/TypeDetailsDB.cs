@@ -370,7 +370,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // CheckedChanged handler refills the type and language lists for the
                         // restored group first.
                         checkBoxSecondGroup.Checked = groupName != m_StandardGroupName;
-                        comboBoxLanguage.SelectedItem = IProgrammingLanguages.GetProgrammingLanguageString(controllerTarget, l: language, groupName: groupName);
+                        comboBoxLanguage.SelectedItem = IProgrammingLanguages.GetProgrammingLanguageString(controllerTarget, language, groupName);
 
                         if (comboBoxLanguage.SelectedItem == null && comboBoxLanguage.Items.Count > 0)
                         {
@@ -468,7 +468,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (checkBoxSecondGroup.Checked)
                 group = m_SecondGroupName;
 
-            var language = (int)IProgrammingLanguages.GetProgrammingLanguage(ControllerTarget, multiText: langText, groupName: group);
+            var language = (int)IProgrammingLanguages.GetProgrammingLanguage(ControllerTarget, langText, group);
             ISettingsService.SetValue<int>("BlockLogic/Language/Simatic-PlcLanguages-LastDBLanguage", language);
             ISettingsService.SetValue<string>("BlockLogic/Language/Simatic-PlcLanguages-LastDBGroup", value: group);
         }
@@ -545,8 +545,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // The group decides which language enum the selected display text maps to. The same
             // text can stand for different languages in the standard and failsafe groups.
-            cmdNewBlock.Arguments.Add("Language", IProgrammingLanguages.GetProgrammingLanguage(ControllerTarget, multiText: multiText, groupName: group));
-            cmdNewBlock.Arguments.Add("TypePostfix", IProgrammingLanguages.GetBlockTypePostfix(ControllerTarget, blockClass: BlockClass.Datablock, languageName: multiText, groupName: group));
+            cmdNewBlock.Arguments.Add("Language", IProgrammingLanguages.GetProgrammingLanguage(ControllerTarget, multiText, group));
+            cmdNewBlock.Arguments.Add("TypePostfix", IProgrammingLanguages.GetBlockTypePostfix(ControllerTarget, BlockClass.Datablock, multiText, group));
 
             // Definition of the object picker group
             if (CallHandlingExtensionSession != null)

@@ -582,7 +582,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void ITypeDetailsControl.UpdateHeaderAttributes()
         {
-            this.m_ParentControl.RestoreHeaderAttributes(updateVersion: true);
+            this.m_ParentControl.RestoreHeaderAttributes(true);
         }
 
         bool ITypeDetailsControl.EnableOK

@@ -520,7 +520,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         void ITypeDetailsControl.UpdateHeaderAttributes()
         {
-            m_ParentControl.RestoreHeaderAttributes(modifyInterface: true);
+            m_ParentControl.RestoreHeaderAttributes(true);
         }
 
         bool ITypeDetailsControl.EnableOK

@@ -13,10 +13,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
     /// Keeps the per-language texts of element comments as a relation list on one compile unit
     /// object; a slot can hold null, so list positions stay stable when a text is deleted.
     /// </summary>
-    internal sealed class ElementComments : RelationAccess<ICoreText>
+    internal sealed class ElementComments : RelationAccess<ICoreText>, IDisposable
     {
         public ElementComments(ICoreObject coreObject)
             : base(coreObject, Siemens.Welrator.Lang.Model.Blocks.CompileUnitData.ElementComments)
+        {
+        }
+
+        /// <summary>The comments stay in the object's relation; nothing is held here to release.</summary>
+        public void Dispose()
         {
         }
 

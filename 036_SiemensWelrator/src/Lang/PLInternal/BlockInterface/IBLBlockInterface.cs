@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
     /// The default contract bundle of the BlockInterface component that is required by internal
     /// Welrator LANG components.
     /// </summary>
-    public interface IBLBlockInterfaceInternal : IBLBlockInterface, IServiceProvider, IBlockInterfaceOnline, IBlockInterfaceCompile
+    public interface IBLBlockInterfaceInternal : IBLBlockInterface, IServiceProvider, IBlockInterfaceOnline, IBlockInterfaceCompile, IDisposable
     {
         //Eventually needed by library framework.
         bool IsExtensionMemoryUsed { get; }

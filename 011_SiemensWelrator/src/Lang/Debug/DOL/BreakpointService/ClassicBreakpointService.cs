@@ -279,7 +279,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
                     {
                         IBreakpointResult result = new Decision(feedbackService, "BL_BREAKPOINT_CHECKBEFOREBLOCKSTATUS", "BL_BREAKPOINT_CHECKBEFOREBLOCKSTATUS_TITLE", null, new MessageCellParameters(null, GetStringResource(GetTemporaryActionName())));
                         feedbackService.DefaultContext.FlushDelayed(result.MessageCell, DisplayStrategy.SynchronousContextAndUserMessageService);
-                        if (((IBreakpointResultInternal)result).ProcessResult(viewWorkingContext) == DecisionResult.Yes) // they are both in the same window, no thread boundaries
+                        if (((IBreakpointResultInternal)result).ProcessResult(viewWorkingContext) == Result.True) // they are both in the same window, no thread boundaries
                         {
                             TemporaryBreakpoint = null;
                             return true;

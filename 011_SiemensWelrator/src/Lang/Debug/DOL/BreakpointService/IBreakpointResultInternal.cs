@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
     /// <summary>
     /// Breakpoint result interface
     /// </summary>
-    internal interface IBreakpointResultInternal : IBreakpointResult
+    internal interface IBreakpointResultInternal : IBreakpointResult, System.IDisposable
     {
         /// <summary>
         /// Processes the working context.
