@@ -1100,7 +1100,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
 
             var refStringList = new List<string>();
             IEnumerable<IInstructionInternal> allInstruction =
-                identManager.GetIdentsByType(typeof(IInstruction), false, IdentSearchMode.Local);
+                identManager.GetIdentsByType(typeof(IInstruction), false, IdentSearchMode.Local).Cast<IInstructionInternal>();
             //External local instructions are not exported as cross reference
             //So we don't need so care about external references               
 
@@ -1109,7 +1109,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
                 var callerReferences = instruction.Locations;
 
 
-                if (callerReferences.Length > 0)
+                if (callerReferences.Any())
                 {
                     foreach (var callerReference in callerReferences)
                     {

@@ -159,7 +159,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                         {
                             IMessageCell mc;
                             // Build modes log through the default context with the _WARNING id.
-                            // Other modes log through this.Context with the _CHECK_WARNING id.
+                            // Other modes log through the compile output view's context with the _CHECK_WARNING id.
                             // Both share the do-not-show-again key built from the _WARNING id.
                             if (mode == ConsistencyCheckMode.Build || mode == ConsistencyCheckMode.BuildWithForceRebuild)
                             {
@@ -171,7 +171,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                             }
                             else
                             {
-                                mc = this.Context.Log(
+                                mc = this.CompileOutputViewFeedbackContext.Log(
                                     "FeedbackBlocklogic",
                                     "BL_LIBRARY_UTC_GLOBALDBACCESS_CHECK_WARNING",
                                     DisplayStrategy.BuildPanel | DisplayStrategy.CallerForeground,
@@ -232,7 +232,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                         {
                             IMessageCell mc;
                             // As with the DB warning, build modes use the default context and
-                            // other modes use this.Context with the _CHECK_WARNING id.
+                            // other modes use the compile output view's context with the _CHECK_WARNING id.
                             if (mode == ConsistencyCheckMode.Build || mode == ConsistencyCheckMode.BuildWithForceRebuild)
                             {
                                 mc = this.FeedbackService.DefaultContext.Log(
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                             }
                             else
                             {
-                                mc = this.Context.Log(
+                                mc = this.CompileOutputViewFeedbackContext.Log(
                                     "FeedbackBlocklogic",
                                     "BL_LIBRARY_UTC_GLOBALDATAACCESS_CHECK_WARNING",
                                     DisplayStrategy.BuildPanel | DisplayStrategy.CallerForeground,
