@@ -5,6 +5,7 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
     {
         bool IsFlushFlagSet(int serviceCookie);
         void SetFlushFlag(int serviceCookie);
+        void ResetFlushFlag(int serviceCookie);
         void Flush();
     }
 }

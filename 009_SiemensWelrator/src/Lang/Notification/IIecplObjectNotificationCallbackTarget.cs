@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Notification
     /// </summary>
     public interface IIecplObjectNotificationCallbackTarget
     {
+        /// <summary>What is called with the changes the notification collected (null once unsubscribed).</summary>
+        System.Action<IIecplObjectChanges> Callback { get; }
     }
 }

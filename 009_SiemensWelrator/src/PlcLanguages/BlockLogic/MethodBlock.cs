@@ -3,7 +3,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
-    using IecplProperty = Siemens.Welrator.PlcLanguages.BlockLogic.IecplProperty;
     using Siemens.Automation.ObjectFrame;
     using Siemens.Automation.ObjectFrame.Notification;
     using Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider;

@@ -148,13 +148,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// <summary>
       /// Another IEC PLC extension block attribute.
       /// </summary>
-      Other
+      Other,
+
+      /// <summary>
+      /// The block's title, as changed through the attribute it is kept in.
+      /// </summary>
+      BlockTitle
     }
 
     /// <summary>
     /// The internal IEC PLC extension block attribute represented by the enum <see cref="IecplProperty.Is"/>
     /// </summary>
     readonly Is m_Property;
+
+    /// <summary>
+    /// The property as the enum <see cref="IecplProperty.Is"/>
+    /// </summary>
+    public Is Id
+    {
+      get { return m_Property; }
+    }
 
     /// <summary>
     /// The unique identifier of the enum <see cref="IecplProperty.Is"/>

@@ -121,6 +121,36 @@ namespace Siemens.Welrator.Lang.BlockLogic.Notification
         }
 
         /// <summary>
+        /// The names of the model attributes behind the changed <see cref="CompileUnitAttribute"/>s of a change,
+        /// as the descriptors above name them; attributes kept in no single attribute (element comments, any
+        /// attribute) give no name.
+        /// </summary>
+        internal static IEnumerable<string> GetAttributeNames(ICompileUnitNotificationDescription change)
+        {
+            foreach (CompileUnitAttribute attribute in change.Attributes)
+            {
+                switch (attribute)
+                {
+                    case CompileUnitAttribute.Title:
+                        yield return nameof(ICoreAttributes.Comment);
+                        break;
+                    case CompileUnitAttribute.Comment:
+                        yield return nameof(ICompileUnitCommentData.Comment);
+                        break;
+                    case CompileUnitAttribute.Data:
+                        yield return nameof(ICompileUnitData.Data);
+                        break;
+                    case CompileUnitAttribute.AdditionalData:
+                        yield return nameof(ICompileUnitData.AdditionalData);
+                        break;
+                    case CompileUnitAttribute.Language:
+                        yield return nameof(ICompileUnitData.ProgrammingLanguage);
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
         /// Create and delete can both be set after a merge only if the flags are combined
         /// elsewhere; here they come from one description.
         /// </summary>

@@ -7,5 +7,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.Notification
     /// </summary>
     public interface ICompileUnitNotificationDescription : INotificationDescription
     {
+        /// <summary>The compile unit attributes the change touched.</summary>
+        System.Collections.Generic.IEnumerable<CompileUnitAttribute> Attributes { get; }
     }
 }
