@@ -10,6 +10,9 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
 namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 {
+    // The program's namespace Siemens.Welrator.Lang.Resource would hide the documents' resource here.
+    using Resource = Siemens.Welrator.Lang.Blocks.Documents.DOL.Resource;
+
     /// <summary>
     /// Helper class to generate mlc file content.
     /// </summary>
@@ -69,7 +72,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                 BuildNetworkComments(unit, content);
                 BuildNetworkTitleComments(unit, content);
             }
-            var mlcContentBuilder = new MlcContentBuilder();
+            var mlcContentBuilder = new MlcContentBuilder(CodeBlock.CoreObject.GetWorkingContext().DlcManager.Load("Siemens.Welrator.Lang.Documents.DOL.YamlParser") as Siemens.Welrator.Lang.Documents.DOLInternal.IYamlParser);
             return mlcContentBuilder.PrepareContent(content);
         }
 

@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             {
                 return string.Empty;
             }
-            return m_DocumentFactory.GetMlcContentBuilder().PrepareContent(m_ResourceDocumentContent);
+            return m_DocumentFactory.GetMlcContentBuilder(m_BusinessLogicObject).PrepareContent(m_ResourceDocumentContent);
         }
     }
 }

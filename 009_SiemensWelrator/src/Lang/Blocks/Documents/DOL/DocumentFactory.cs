@@ -17,8 +17,19 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
     /// Picks directors and builders by block class: UDT and DB get their own builders, and every
     /// other class falls back to code-block builders.
     /// </summary>
-    internal class DocumentFactory : IDocumentFactory
+    internal class DocumentFactory : SplDocumentFactory, IDocumentFactory
     {
+        private readonly DACPrivate.ICoreObjectExtensionWrapper m_CoreObjectExtensionWrapper = new DAC.CoreObjectExtensionWrapper();
+
+        /// <inheritdoc/>
+        public DACPrivate.ICoreObjectExtensionWrapper CoreObjectExtensionWrapper => m_CoreObjectExtensionWrapper;
+
+        /// <inheritdoc/>
+        IContentBuilder IDocumentFactory.GetMemberContentBuilder(IIECPLObject businessLogicObject)
+        {
+            return new MemberContentBuilder(businessLogicObject, new PropertyHandler(), this);
+        }
+
         /// <inheritdoc/>
         public IDirector GetDirector(IIECPLObject businessLogicObject, IResourceDocumentContent resourceDocumentContent)
         {

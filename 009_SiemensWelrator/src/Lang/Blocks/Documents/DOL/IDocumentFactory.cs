@@ -20,5 +20,14 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// </summary>
         IDirector GetDirector(IIECPLObject businessLogicObject,
                                        IResourceDocumentContent resourceDocumentContent);
+
+        /// <summary>The builder of the block's interface members.</summary>
+        IContentBuilder GetMemberContentBuilder(IIECPLObject businessLogicObject);
+
+        /// <summary>Reaches the object frame for the documents' blocks (names, folders, interfaces).</summary>
+        DACPrivate.ICoreObjectExtensionWrapper CoreObjectExtensionWrapper { get; }
+
+        /// <summary>Writes attribute lists in ascending order of their keys.</summary>
+        IAttributeOrder AttributeOrder { get; }
     }
 }

@@ -9,5 +9,8 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// </summary>
         IMemberAttributeContentBuilder GetMemberAttributeBuilder(IIECPLObject businessLogicObject);
         ISplInterfaceMemberContentBuilder GetSplInterfaceMemberContentBuilder(IIECPLObject businessLogicObject);
+
+        /// <summary>Writes attribute lists in ascending order of their keys.</summary>
+        IAttributeOrder AttributeOrder { get; }
     }
 }

@@ -1,18 +1,24 @@
 using System.Globalization;
+using Siemens.Welrator.Lang.Blocks.Documents.DOLInternal;
 
 namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
 {
     /// <summary>
     /// Represents a resource with a text and a explicit mapped culture. 
     /// </summary>
-    internal class Resource
+    internal class Resource : IResource
     {
         /// <summary>
         /// Culture of the text.
         /// </summary>
-        internal CultureInfo Culture { get; }
+        public CultureInfo Culture { get; set; }
 
-        internal string Text { get; }
+        public string Text { get; set; }
+
+        /// <summary>A resource whose culture and text are set later.</summary>
+        internal Resource()
+        {
+        }
 
         internal Resource(CultureInfo culture, string text)
         {

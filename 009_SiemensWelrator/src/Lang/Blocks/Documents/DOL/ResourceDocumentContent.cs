@@ -13,14 +13,14 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// <summary>
         /// Parts are kept in insertion order; duplicates of the same id are not checked.
         /// </summary>
-        public ICollection<ResourceDocumentContentPart> ResourceDocumentParts { get; }
+        public ICollection<IResourceDocumentContentPart> ResourceDocumentParts { get; }
             
         internal ResourceDocumentContent()
         {
-            ResourceDocumentParts = new List<ResourceDocumentContentPart>();
+            ResourceDocumentParts = new List<IResourceDocumentContentPart>();
         }
 
-        public void AddResourceDocumentPart(ResourceDocumentContentPart resourceDocumentContentPart)
+        public void AddResourceDocumentPart(IResourceDocumentContentPart resourceDocumentContentPart)
         {
             ResourceDocumentParts.Add(resourceDocumentContentPart);
         }

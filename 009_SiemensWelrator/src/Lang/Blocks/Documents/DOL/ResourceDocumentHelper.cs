@@ -5,6 +5,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.Lang.Blocks.Documents.DOLInternal;
 
 namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
 {
@@ -46,6 +47,22 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             }
 
             return resourceDocumentContentPart;
+        }
+
+        /// <summary>
+        /// A part holding the texts of the dictionary, one resource per culture, for the factory's documents; its id is set
+        /// when it is added to a document's content (<see cref="UpdateResourceDocumentContent"/>).
+        /// </summary>
+        internal static IResourceDocumentContentPart CreateResourceDocumentContentPart(ISplDocumentFactory documentFactory, IDictionary<CultureInfo, string> textDictionary)
+        {
+            return CreateResourceDocumentContentPart((string)null, textDictionary);
+        }
+
+        /// <summary>Gives the part its id and adds it to the content.</summary>
+        internal static void UpdateResourceDocumentContent(IResourceDocumentContent resourceDocumentContent, IResourceDocumentContentPart resourceDocumentContentPart, string id)
+        {
+            resourceDocumentContentPart.Id = id;
+            resourceDocumentContent.AddResourceDocumentPart(resourceDocumentContentPart);
         }
     }
 }

@@ -9,6 +9,14 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
     internal class SplDocumentFactory :
         ISplDocumentFactory
     {
+        /// <summary>The property handler a derived factory hands to the builders it creates last.</summary>
+        protected PropertyHandler m_PropertyHandler;
+
+        private readonly IAttributeOrder m_AttributeOrder = new AscendingAttributeOrder();
+
+        /// <inheritdoc/>
+        public IAttributeOrder AttributeOrder => m_AttributeOrder;
+
         IMemberAttributeContentBuilder ISplDocumentFactory.GetMemberAttributeBuilder(IIECPLObject businessLogicObject)
         {
             // A null block is rejected here, before any builder is constructed.

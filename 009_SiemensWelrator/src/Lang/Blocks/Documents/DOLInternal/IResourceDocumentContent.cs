@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOLInternal
         /// <summary>
         /// The parts are collected into this collection and read from it.
         /// </summary>
-        ICollection<DOL.ResourceDocumentContentPart> ResourceDocumentParts { get; }
-        void AddResourceDocumentPart(DOL.ResourceDocumentContentPart resourceDocumentContentPart);
+        ICollection<IResourceDocumentContentPart> ResourceDocumentParts { get; }
+        void AddResourceDocumentPart(IResourceDocumentContentPart resourceDocumentContentPart);
     }
 }
