@@ -43,6 +43,12 @@ namespace Siemens.Automation.UI.Controls
 
         public bool AllowRunTimeDataValidation { get; set; }
 
+        /// <summary>The node at the point (client coordinates), or null.</summary>
+        public new TreeNode GetNodeAt(System.Drawing.Point pt)
+        {
+            return base.GetNodeAt(pt) as TreeNode;
+        }
+
         public new TreeNode SelectedNode
         {
             get { return base.SelectedNode as TreeNode; }

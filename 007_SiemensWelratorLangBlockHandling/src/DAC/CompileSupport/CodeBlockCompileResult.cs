@@ -15,6 +15,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         /// cleared, so HasErrors stays true once any message has been added.
         /// </summary>
         private readonly List<string> m_Errors = new List<string>();
+        private IConfiguredTypesGenerationResult m_ConfiguredTypesGenerationResult;
 
         /// <returns>Indicates if errors were logged via <see cref="LogErrorMessage"/>.</returns>
         public bool HasErrors => m_Errors.Any();
@@ -29,7 +30,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
             // call also show up in a payload that was already created.
             return new CodeBlockCompileResultPayload
             {
-                Errors = m_Errors
+                Errors = m_Errors,
+                ConfiguredTypesGenerationResult = m_ConfiguredTypesGenerationResult
             };
         }
 
@@ -49,5 +51,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
 
             m_Errors.Add(compileMessage);
         }
+
+        /// <inheritdoc/>
+        public void SetConfiguredTypesGenerationResult(IConfiguredTypesGenerationResult result) => m_ConfiguredTypesGenerationResult = result;
     }
 }

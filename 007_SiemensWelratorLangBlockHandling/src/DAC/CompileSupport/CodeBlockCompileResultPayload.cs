@@ -13,5 +13,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         /// Read-only access holds only for callers that go through ICodeBlockCompileResultReader.
         /// </summary>
         public IEnumerable<string> Errors { get; set; }
+        public IConfiguredTypesGenerationResult ConfiguredTypesGenerationResult { get; set; }
     }
 }

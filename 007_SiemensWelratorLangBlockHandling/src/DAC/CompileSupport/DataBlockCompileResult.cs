@@ -23,6 +23,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         private byte[] m_VolatileBlob = Array.Empty<byte>();
         private byte[] m_ClassicBlob = Array.Empty<byte>();
         private byte[] m_RetainBlob = Array.Empty<byte>();
+        private IConfiguredTypesGenerationResult m_ConfiguredTypesGenerationResult;
 
         /// <summary>
         /// Creates a payload that can be sent to S7 as a serialized object.
@@ -38,7 +39,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
                 OMSpBlobs = m_OMSpBlobs,
                 ClassicBlob = m_ClassicBlob,
                 RetainBlob = m_RetainBlob,
-                VolatileBlob = m_VolatileBlob
+                VolatileBlob = m_VolatileBlob,
+                ConfiguredTypesGenerationResult = m_ConfiguredTypesGenerationResult
             };
         }
 
@@ -69,5 +71,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         void IDataBlockCompileResult.SetRetainBlob(byte[] blob) => m_RetainBlob = blob;
 
         void IDataBlockCompileResult.SetVolatileBlob(byte[] blob) => m_VolatileBlob = blob;
+
+        void IDataBlockCompileResult.SetConfiguredTypesGenerationResult(IConfiguredTypesGenerationResult result) => m_ConfiguredTypesGenerationResult = result;
     }
 }

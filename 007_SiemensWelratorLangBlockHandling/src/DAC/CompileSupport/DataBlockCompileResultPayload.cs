@@ -21,5 +21,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         public IEnumerable<byte> ClassicBlob { get; set; } = null!;
         public IEnumerable<byte> RetainBlob { get; set; } = null!;
         public IEnumerable<byte> VolatileBlob { get; set; } = null!;
+        public IConfiguredTypesGenerationResult ConfiguredTypesGenerationResult { get; set; }
     }
 }

@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         /// carries a non-null, empty collection.
         /// </summary>
         private IList<byte[]> m_OMSpBlobs = new List<byte[]>();
+        private IConfiguredTypesGenerationResult m_ConfiguredTypesGenerationResult;
 
         /// <summary>
         /// Creates a payload that can be sent to S7 as a serialized object.
@@ -32,7 +33,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
             return new UserDataTypeCompileResultPayload
             {
                 Errors = m_Errors,
-                OMSpBlobs = m_OMSpBlobs
+                OMSpBlobs = m_OMSpBlobs,
+                ConfiguredTypesGenerationResult = m_ConfiguredTypesGenerationResult
             };
         }
 
@@ -60,6 +62,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         {
             m_OMSpBlobs = blobs;
         }
+
+        void IUserDataTypeCompileResult.SetConfiguredTypesGenerationResult(IConfiguredTypesGenerationResult result) => m_ConfiguredTypesGenerationResult = result;
     }
 
     internal class UserDataTypeCompileResultPayload : IUserDataTypeCompileResultReader
@@ -70,5 +74,6 @@ namespace Siemens.Welrator.Lang.BlockHandling.DAC.CompileSupport
         /// </summary>
         public IEnumerable<string> Errors { get; set; } = null!;
         public IList<byte[]> OMSpBlobs { get; set; } = null!;
+        public IConfiguredTypesGenerationResult ConfiguredTypesGenerationResult { get; set; }
     }
 }

@@ -20,5 +20,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
 
         /// <returns>Indicates if errors were logged via <see cref="LogErrorMessage"/>.</returns>
         bool HasErrors { get; }
+
+        /// <summary>
+        /// Sets what the generation of the block's configured (OMS+) types gave.
+        /// </summary>
+        /// <param name="result">The generation result.</param>
+        void SetConfiguredTypesGenerationResult(IConfiguredTypesGenerationResult result);
     }
 }

@@ -12,5 +12,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
         /// Returns a list of error messages.
         /// </summary>
         IEnumerable<string> Errors { get; }
+
+        /// <summary>What the generation of the block's configured (OMS+) types gave, as the compiler set it (null where it set none).</summary>
+        IConfiguredTypesGenerationResult ConfiguredTypesGenerationResult { get; }
     }
 }

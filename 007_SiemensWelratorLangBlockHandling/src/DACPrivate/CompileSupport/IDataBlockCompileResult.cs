@@ -46,5 +46,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
         /// </summary>
         /// <param name="blob">The start values.</param>
         void SetVolatileBlob(byte[] blob);
+
+        /// <summary>
+        /// Sets what the generation of the block's configured (OMS+) types gave.
+        /// </summary>
+        /// <param name="result">The generation result.</param>
+        void SetConfiguredTypesGenerationResult(IConfiguredTypesGenerationResult result);
     }
 }

@@ -31,5 +31,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
         /// The volatile start values (at least byte[0]).
         /// </summary>
         IEnumerable<byte> VolatileBlob { get; }
+
+        /// <summary>What the generation of the block's configured (OMS+) types gave, as the compiler set it (null where it set none).</summary>
+        IConfiguredTypesGenerationResult ConfiguredTypesGenerationResult { get; }
     }
 }

@@ -29,5 +29,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
         /// </summary>
         /// <param name="blobs">The blobs</param>
         void SetOMSpBlobs (IList<byte[]> blobs);
+
+        /// <summary>
+        /// Sets what the generation of the block's configured (OMS+) types gave.
+        /// </summary>
+        /// <param name="result">The generation result.</param>
+        void SetConfiguredTypesGenerationResult(IConfiguredTypesGenerationResult result);
     }
 }

@@ -16,5 +16,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DACPrivate.CompileSupport
         /// The OMSPBlobs (only for store points, otherwise empty list.)
         /// </summary>
         IList<byte[]> OMSpBlobs { get; }
+
+        /// <summary>What the generation of the block's configured (OMS+) types gave, as the compiler set it (null where it set none).</summary>
+        IConfiguredTypesGenerationResult ConfiguredTypesGenerationResult { get; }
     }
 }

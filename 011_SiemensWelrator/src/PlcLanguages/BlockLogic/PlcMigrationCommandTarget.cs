@@ -577,7 +577,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                         DisplayStrategy.SystemMessageBox,
                                         parameters);
       // Only an explicit Cancel stops the run; any other confirmation result continues it.
-      if (messageCell.ConfirmationResult == MenuCommand.Cancel)
+      if (messageCell.ConfirmationResult == Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.Cancel)
         continueMigration = false;
       
       feedbackContext.TitleMultiLanguageString = savedTitleMultiLanguageString;

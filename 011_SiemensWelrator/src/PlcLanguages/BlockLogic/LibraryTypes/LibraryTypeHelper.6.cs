@@ -596,6 +596,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             }
         }
 
+        /// <summary>
+        /// A unique value of the object's name as the name service suggests it; null where the service can't give one.
+        /// </summary>
+        internal static string GetUniqueName(ICoreObject coreObject, string suggestedName, bool reuseExistingValue, TRefBehaviour trefBehaviour)
+        {
+            return coreObject.TryGetUniqueName(suggestedName, reuseExistingValue, trefBehaviour, out string uniqueName) ? uniqueName : null;
+        }
+
         private static void SetLibraryTypeNamespace(ITypeObject typeObject, LibraryTypeInformationContainer instanceInformation)
         {
             IPropertyContainerExtender extender = typeObject.CoreObject.GetService<IPropertyContainerExtender>();

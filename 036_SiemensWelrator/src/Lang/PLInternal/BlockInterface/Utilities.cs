@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// </summary>
         /// <param name="block">The block for which this info shall be queried.</param>
         /// <returns>True if textual interface is supported otherwise False</returns>
-        public static bool IsTextualInterfaceSupported(IIECPLObject block)
+        public static bool IsTextualInterfaceSupported(this IIECPLObject block)
         {
             if (block == null)
                 throw new ArgumentNullException("block");

@@ -16,12 +16,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile;
 /// </summary>
 internal class CodeBlockCompileResultSynchronizer : ICompileResultSynchronizer
 {
-    private readonly ICodeBlockCompileResult m_CodeBlockCompileResult;
+    private readonly ICodeBlockCompileResultReader m_CodeBlockCompileResult;
     private readonly ICodeBlockCompileResultSynchronizer m_CompileResultDataSynchronizer;
     private readonly ICodeBlock m_CodeBlock;
 
     internal CodeBlockCompileResultSynchronizer(
-        ICodeBlockCompileResult codeBlockCompileResult,
+        ICodeBlockCompileResultReader codeBlockCompileResult,
         ICodeBlockCompileResultSynchronizer compileResultDataSynchronizer,
         ICodeBlock codeBlock)
     {

@@ -82,9 +82,9 @@ internal class CodeBlockCompilerFactory : ICompilerPlugIn
             throw new ArgumentNullException(nameof(compileResult));
         }
 
-        // Payload may not be an ICodeBlockCompileResult; then null is passed on and Synchronize
+        // Payload may not be an ICodeBlockCompileResultReader; then null is passed on and Synchronize
         // fails on its first access.
-        var codeBlockCompileResult = compileResult.Payload as ICodeBlockCompileResult;
+        var codeBlockCompileResult = compileResult.Payload as ICodeBlockCompileResultReader;
 
         var codeBlock = VerifyAndGetCodeBlock(compileEntity);
         // The logger is required even though it is not used further here.

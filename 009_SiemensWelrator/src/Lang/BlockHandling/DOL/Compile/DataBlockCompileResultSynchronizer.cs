@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.Blocks.DOLExternal;
 using Siemens.Welrator.Lang.Blocks.DOLInternal;
@@ -20,7 +21,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
     {
         #region Fields
 
-        private readonly IDataBlockCompileResult m_DataBlockCompileResult;
+        private readonly IDataBlockCompileResultReader m_DataBlockCompileResult;
         private readonly IDataBlockDataCompileResultSynchronizer m_CompileResultDataSynchronizer;
         private readonly IDataBlock m_DataBlock;
         private readonly IFingerprintContainer m_FingerprintContainer;
@@ -38,7 +39,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
         /// <summary>
         /// Creates a new instance of <see cref="DataBlockCompileResultSynchronizer"/>.
         /// </summary>
-        internal DataBlockCompileResultSynchronizer(IDataBlockCompileResult dataBlockCompileResult,
+        internal DataBlockCompileResultSynchronizer(IDataBlockCompileResultReader dataBlockCompileResult,
             IDataBlockDataCompileResultSynchronizer compileResultDataSynchronizer,
             IDataBlock dataBlock, IFingerprintContainer fingerprintContainer, IUpdateFingerprints fingerprintUpdate)
         {
@@ -64,14 +65,14 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
             // Binary data is written even when the compile had errors, so the store reflects the
             // latest result either way.
             var store = (IPlusLoadableDataBlockCompileResultStore)m_DataBlock.GetOrCreateLoadableBinary();
-            m_CompileResultDataSynchronizer.SynchronizeBinaryData(m_DataBlockCompileResult.ClassicBlob, m_DataBlockCompileResult.RetainBlob, m_DataBlockCompileResult.VolatileBlob, store);
+            m_CompileResultDataSynchronizer.SynchronizeBinaryData(m_DataBlockCompileResult.ClassicBlob.ToArray(), m_DataBlockCompileResult.RetainBlob.ToArray(), m_DataBlockCompileResult.VolatileBlob.ToArray(), store);
             // Configured type blobs and download keys are only synchronized for the two AnyCpu
             // data block types.
             if (m_DataBlock.DatablockType.Type == DatablockType.AnyCpu
                 || m_DataBlock.DatablockType.Type == DatablockType.AnyCpuOpenness)
             {
                 var omspResult = m_DataBlockCompileResult.ConfiguredTypesGenerationResult;
-                m_CompileResultDataSynchronizer.SynchronizeConfiguredTypes(omspResult.OmspBlobs, store);
+                m_CompileResultDataSynchronizer.SynchronizeConfiguredTypes((List<byte[]>)omspResult.OmspBlobs, store);
                 m_DataBlock.SetExpandoDataRaw("OMSpTypeInfoDownloadKeys", omspResult.OmspTypeInfoDownloadKeys);
                 if (omspResult.UpdateOmspTypeModified)
                 {

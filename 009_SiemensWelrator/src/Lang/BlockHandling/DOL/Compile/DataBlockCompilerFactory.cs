@@ -91,9 +91,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
             if (compileResult == null)
                 throw new ArgumentNullException(nameof(compileResult));
 
-            var dataBlockCompileResult = compileResult.Payload as IDataBlockCompileResult;
+            var dataBlockCompileResult = compileResult.Payload as IDataBlockCompileResultReader;
             if (dataBlockCompileResult == null)
-                throw new ArgumentException("Payload must be an IDataBlockCompileResult", nameof(compileResult));
+                throw new ArgumentException("Payload must be an IDataBlockCompileResultReader", nameof(compileResult));
 
             if (logger == null)
                 throw new ArgumentNullException(nameof(logger));

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 	/// </summary>
 	internal class UserDataTypeCompileResultSynchronizer : ICompileResultSynchronizer
 	{
-		private readonly IUserDataTypeCompileResult m_UserDataTypeCompileResult;
+		private readonly IUserDataTypeCompileResultReader m_UserDataTypeCompileResult;
 
 		private readonly IUserDataTypeCompileResultSynchronizer m_CompileResultDataSynchronizer;
 
@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
 		private readonly IUpdateFingerprints m_FingerprintUpdate;
 
-		internal UserDataTypeCompileResultSynchronizer(IUserDataTypeCompileResult userDataTypeCompileResult, IUserDataTypeCompileResultSynchronizer compileResultDataSynchronizer, IInternalUserDataType userDataType, IFingerprintContainer fingerprintContainer, IUpdateFingerprints fingerprintUpdate)
+		internal UserDataTypeCompileResultSynchronizer(IUserDataTypeCompileResultReader userDataTypeCompileResult, IUserDataTypeCompileResultSynchronizer compileResultDataSynchronizer, IInternalUserDataType userDataType, IFingerprintContainer fingerprintContainer, IUpdateFingerprints fingerprintUpdate)
 		{
 			// The result and data synchronizer are not null checked, but Synchronize dereferences
 			// both.

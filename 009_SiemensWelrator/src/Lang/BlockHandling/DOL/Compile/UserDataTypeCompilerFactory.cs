@@ -117,10 +117,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
             }
 
             // Cast payload to UserDataType-specific result
-            var userDataTypeResult = compileResult.Payload as IUserDataTypeCompileResult;
+            var userDataTypeResult = compileResult.Payload as IUserDataTypeCompileResultReader;
             if (userDataTypeResult == null)
             {
-                throw new ArgumentException("Payload must be an IUserDataTypeCompileResult", nameof(compileResult));
+                throw new ArgumentException("Payload must be an IUserDataTypeCompileResultReader", nameof(compileResult));
             }
 
             IInternalUserDataType iecplObject = VerifyAndGetUserDataType(compileEntity);

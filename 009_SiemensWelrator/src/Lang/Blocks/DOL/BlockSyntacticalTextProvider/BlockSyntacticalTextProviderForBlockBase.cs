@@ -207,8 +207,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
         {
             if (string.IsNullOrEmpty(value))
                 return;
-            if (value.HasSpecialCharacter() || value.IsKeywordInInterface())
-                value = StringUtils.EscapeStringAccordingToWelratorRules(value);
+            if (value.HasSpecialCharacter() || ParserUtilities.IsKeywordInInterface(value))
+                value = StringUtils.EscapeStringAccordingToSimaticRules(value);
             stringWriter.Append(label);
             stringWriter.AppendLine(value);
         }
