@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface ICompileLoadAttributes
     {
+        /// <summary>Marks that the controller needs a download of its hardware and software.</summary>
+        void SetHwSwDownloadRequired(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
     }
 }

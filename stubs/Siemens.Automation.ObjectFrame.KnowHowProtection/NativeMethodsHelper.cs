@@ -3,5 +3,15 @@ namespace Siemens.Automation.ObjectFrame.KnowHowProtection
 {
     public class NativeMethodsHelper
     {
+        /// <summary>As many cryptographically random bytes as asked for.</summary>
+        public static byte[] GenerateRandomData(int length)
+        {
+            var data = new byte[length];
+            using (var generator = System.Security.Cryptography.RandomNumberGenerator.Create())
+            {
+                generator.GetBytes(data);
+            }
+            return data;
+        }
     }
 }

@@ -22,6 +22,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public string Name { get; }
 
+        public string FullName => AttributeSetName + "." + Name;
+
         /// <summary>The attributes of the sets in memory are values the objects hold: none is intrinsic, each is writable.</summary>
         public bool IsIntrinsic => false;
 
@@ -54,6 +56,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
             internal static readonly ValueDataType Instance = new ValueDataType();
 
             public bool IsCoreObject => false;
+
+            /// <summary>The sets in memory hold values of any type.</summary>
+            public System.Type NativeType => typeof(object);
         }
     }
 }

@@ -34,7 +34,10 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public bool TryGetValue(string key, out IAttributeInfo value) => m_ByName.TryGetValue(key, out value);
 
-        public IEnumerator<KeyValuePair<string, IAttributeInfo>> GetEnumerator() => m_Attributes.Select(a => new KeyValuePair<string, IAttributeInfo>(a.Name, a)).GetEnumerator();
+        /// <summary>The attributes in the order of their slots (as a foreach over the collection gives them).</summary>
+        public IEnumerator<IAttributeInfo> GetEnumerator() => m_Attributes.GetEnumerator();
+
+        IEnumerator<KeyValuePair<string, IAttributeInfo>> IEnumerable<KeyValuePair<string, IAttributeInfo>>.GetEnumerator() => m_Attributes.Select(a => new KeyValuePair<string, IAttributeInfo>(a.Name, a)).GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -13,6 +13,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         string Name { get; }
 
+        /// <summary>The attribute's name behind the full name of its set ("Set.Attribute").</summary>
+        string FullName { get; }
+
         /// <summary>Whether the object frame keeps the attribute itself (not to be copied between objects).</summary>
         bool IsIntrinsic { get; }
 

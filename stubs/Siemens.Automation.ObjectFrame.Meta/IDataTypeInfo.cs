@@ -5,5 +5,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
     {
         /// <summary>Whether values of the type are objects of the model.</summary>
         bool IsCoreObject { get; }
+
+        /// <summary>The .NET type of the type's values.</summary>
+        System.Type NativeType { get; }
     }
 }

@@ -2551,7 +2551,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // converted to expando attributes are notified here.
                     if ((attributeChange.AttributeSetInfo.Name == "ITimestampData") ||
                         (attributeChange.AttributeSetInfo.Name == "VelvoTroHeaderData") ||
-                        (EnumConverter.TryParse(attributeChange.AttributeName, out BlockAttribute _)))
+                        (Siemens.Welrator.Lang.Toolbox.EnumConverter.TryParse(attributeChange.AttributeName, out BlockAttribute _)))
                     {
                         break;
                     }

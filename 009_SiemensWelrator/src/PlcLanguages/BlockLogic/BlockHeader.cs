@@ -180,7 +180,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                 if( string.IsNullOrEmpty( comment ) )
                     return;
 
-                GeneralBlockSourceData.Comment = CommentUtilities.CreateCategorizedCoreText(CoreObject);
+                GeneralBlockSourceData.Comment = CommentUtilities.CreateCategorizedCoreText(CoreObject, true);
             }
 
             GeneralBlockSourceData.Comment[cultureInfo ?? CurrentProjectLanguage] = comment;

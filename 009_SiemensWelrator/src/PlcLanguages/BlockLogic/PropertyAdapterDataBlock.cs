@@ -103,7 +103,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 // Any block whose interface has extension memory active is read-only for every
                 // remaining attribute.
-                if (IECPLObject.BlockInterface.IsExtensionMemoryActive)
+                if (((Siemens.Welrator.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal)IECPLObject.BlockInterface).IsExtensionMemoryActive)
                     return true;
 
                 // Linking and write protection stay fixed for system-library instance DBs and for

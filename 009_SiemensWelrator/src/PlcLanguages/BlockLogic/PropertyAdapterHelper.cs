@@ -75,7 +75,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="destinationType">Destination type - must be string</param>
         /// <param name="fallbackConvert">Fallback convert method</param>
         /// <returns></returns>
-        public static Object ConvertBoolYesNo(ITypeDescriptorContext context, CultureInfo culture, Object value, Type destinationType, Func<ITypeDescriptorContext, CultureInfo, Object, Type, Object> fallbackConvert)
+        public static Object ConvertBoolYesNo(this ITypeDescriptorContext context, CultureInfo culture, Object value, Type destinationType, Func<ITypeDescriptorContext, CultureInfo, Object, Type, Object> fallbackConvert)
         {
             // An invariant culture always skips the yes/no mapping, so persisted values keep the
             // fallback format. Any null result from the mapping is also passed to the fallback.

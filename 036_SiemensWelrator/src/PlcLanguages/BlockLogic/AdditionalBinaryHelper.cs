@@ -283,7 +283,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			return plcScope == PlcScope.S7Sim || plcScope == PlcScope.M7SW || plcScope == PlcScope.PybindingInteropInterface;
 		}
 
-		public static bool IsVPlcBinarySupported(VELVOTROInfo plcInfo)
+		public static bool IsVPlcBinarySupported(this VELVOTROInfo plcInfo)
 		{
 			if (plcInfo == null)
 			{

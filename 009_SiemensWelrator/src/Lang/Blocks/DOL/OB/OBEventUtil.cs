@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB
         /// Looks up the OB type in the PLC's type table by the subtype with its prefix removed;
         /// returns null when the PLC or the table is missing.
         /// </summary>
-        public static IOBTypeInternal GetOBType(IIECPLObject obInstance)
+        public static IOBTypeInternal GetOBType(this IIECPLObject obInstance)
         {
             if (obInstance == null)
                 throw new ArgumentNullException(nameof(obInstance));
