@@ -6,6 +6,9 @@ namespace Siemens.Automation.ObjectFrame.KnowHowProtection
         /// <summary>The hash of the password that protects an object, as stored with it.</summary>
         string HashPassword(string password);
 
+        /// <summary>Whether the password is the one the stored hash (as <see cref="HashPassword"/> made it) stands for.</summary>
+        bool PasswordEqual(string storedPassword, string password);
+
         /// <summary>The key of the kind for the object, made from the password.</summary>
         ICoreKey GenerateDefaultKey(ICoreObject coreObject, CoreKeyType keyType, string password);
 

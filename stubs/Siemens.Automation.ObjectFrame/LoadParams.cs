@@ -5,6 +5,10 @@ namespace Siemens.Automation.ObjectFrame
     {
         public bool ReturnDeletedObjects { get; set; }
 
+        public System.Collections.Generic.IList<System.Type> AttributeSets { get; } = new System.Collections.Generic.List<System.Type>();
+
+        public bool LoadCluster { get; set; }
+
         /// <summary>Whether the objects linked by <see cref="Relations"/> are loaded too.</summary>
         public bool ExtendedLoad { get; set; }
 

@@ -15,5 +15,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>The length of the block's local data.</summary>
         uint LocalDataLength { get; }
+
+        /// <summary>The length of the whole block (its loadable binary).</summary>
+        int TotalLength { get; }
     }
 }

@@ -27,10 +27,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>
         /// relationId is stored as ObservedRelation; all values are fixed after construction
-        /// because the setters are private.
+        /// because the setters are private. A relation to texts names no linked types and no flags.
         /// </summary>
         public RelationDescriptor(int relationId, bool isMulti, bool notifyLinkAdded, bool notifyLinkRemoved, bool isTref,
-            NotificationConverter converter, IObjectTypeInfo[] typeInfos, GetLinkedObjectsFlags linkedObjectsFlags)
+            NotificationConverter converter, IObjectTypeInfo[] typeInfos = null, GetLinkedObjectsFlags linkedObjectsFlags = 0)
         {
             ObservedRelation = relationId;
             IsMulti = isMulti;

@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// The loadable binary of the PLC languages (implemented by ClassicLoadableBinary).
     /// </summary>
-    public interface ILoadableBinary
+    public interface ILoadableBinary : IBaseLoadableBinary
     {
         void Dispose();
 

@@ -52,6 +52,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// Clears the error: the state becomes <see cref="ErrorState.NoError"/>.
+        /// </summary>
+        protected bool SetErrorInfo(IErrorInfo errorInfo)
+        {
+            return SetErrorInfo(errorInfo, ErrorState.NoError);
+        }
+
+        /// <summary>
         /// Sets the error info the the specified values
         /// </summary>
         /// <param name="errInfo">The Errorinfo that will be set</param>

@@ -1688,7 +1688,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             if (!m_ElementComments.TryGetElementCommentCoreText(dictionaryId - 1, out theCoreText))
                 return false;
 
-            string[] allCultures = theCoreText.GetAllCultures();
+            var allCultures = theCoreText.GetAllCultures();
 
             // One for invariant, one for main project culture form DB to import from
             return allCultures.Length >= 2;

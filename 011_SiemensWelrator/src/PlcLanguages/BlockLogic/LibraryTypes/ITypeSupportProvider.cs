@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
     /// </summary>
     public interface ITypeSupportProvider
     {
+        /// <summary>A creator of versions of the provider's library type.</summary>
+        Siemens.Automation.CommonServices.Library.IVersionCreator GetVersionCreator();
     }
 }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
     /// <summary>
     /// The plus type loadable binary, as its users call it.
     /// </summary>
-    public interface IPlusTypeLoadableBinary
+    public interface IPlusTypeLoadableBinary : Siemens.Welrator.PlcLanguages.BlockLogic.IBaseLoadableBinary
     {
         long WorkMemoryRequired { get; set; }
 

@@ -9,6 +9,11 @@ namespace Siemens.Welrator.Lang.Model.Libraries
     /// </summary>
     public static class CodeBlockDataByCopyVersionObject
     {
+        public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
+        {
+            return GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
+        }
+
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2233402);
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.Libraries.CodeBlockDataByCopyVersionObject";
         // The relations of the version object it is.
