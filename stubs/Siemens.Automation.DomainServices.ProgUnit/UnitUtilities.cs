@@ -13,6 +13,12 @@ namespace Siemens.Automation.DomainServices.ProgUnit
             return null;
         }
 
+        /// <summary>Whether the controller holds program units; the host holds none.</summary>
+        public static bool SupportsProgramUnits(ICoreObject controllerTarget)
+        {
+            return false;
+        }
+
         /// <summary>Adds to the creation parameters what an object created in the unit, with that access, needs.</summary>
         public static void AddProgramUnitRelatedParams(ICreateParams creationParams, ICoreObject unit, UnitElementAccess access)
         {

@@ -602,7 +602,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// <summary>
       /// Remaps timestamps in the respective fields of the argument in place, according to the 3.0 to 4.0 staging.
       /// </summary>
-      public static bool RemapTimestamps(PEDictionary<Type, PEDictionary<string, object>> initializer)
+      public static bool RemapTimestamps(this PEDictionary<Type, PEDictionary<string, object>> initializer)
       {
          PEDictionary<string, object> timestamps = initializer.TryGetValue<Type, PEDictionary<string, object>>(typeof(ITimestampData));
          if (timestamps == null)

@@ -1677,7 +1677,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
             }
 
-            ICompileUnit importData = CompileUnits.GetBuilderForXmlImport(section)
+            ICompileUnit importData = ((Siemens.Welrator.Lang.Blocks.DOLInternal.ICompileUnitCollectionInternal)CompileUnits).GetBuilderForXmlImport(section)
                 .SetTitle(titleString)
                 .SetComment(commentString)
                 .SetLanguage(language)

@@ -3112,7 +3112,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						{
 							compileUnits = new BrowsableCollection(collectionBehavior);
 							ICompileUnit compileUnit = CompileUnits[results[0]];
-							compileUnits.Add(compileUnit);
+							compileUnits.Add((Siemens.Automation.Basics.Browsing.IBrowsable)compileUnit);
 						}
 					}
 				}

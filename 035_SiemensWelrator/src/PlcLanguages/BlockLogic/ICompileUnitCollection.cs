@@ -13,6 +13,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         ICompileUnit this[int index] { get; set; }
 
+        /// <summary>The compile unit of the core object; null where the collection holds none for it.</summary>
+        ICompileUnit this[Siemens.Automation.ObjectFrame.ICoreObject coreObject] { get; }
+
         IBlock Parent { get; }
 
         int IndexOf(ICompileUnit unit);

@@ -94,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Sets the informations like ImmediateLongTable, OwnSignature, CalleeList and PenaltyBytes at function import
         /// </summary>
         /// <returns>false if at least one provided information is inconsistent (e.g. byte array with length 0). Nothing will be imported</returns>
-        bool SetCommonBinaryData(byte[] immediateLongTable, byte[] ownSignature, byte[] calleeList, int penaltyBytes);
+        bool SetCommonBinaryData(byte[] immediateLongTable, byte[] ownSignature = null, byte[] calleeList = null, int penaltyBytes = -1);
 
         /// <summary>
         /// Sets the informations like MC7Plus, ClosedImmediateLongTable, OptimizeInfo and FamilyKey

@@ -68,6 +68,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         }
 
         /// <summary>
+        /// Writes the attribute values of the map (by attribute set, then by attribute name) into the object, as
+        /// <see cref="ApplyInitializerData(ICoreObject)"/> does with the values it holds.
+        /// </summary>
+        public static void ApplyInitializerData(ICoreObject coreObject, Siemens.Automation.Basics.Collections.Generic.PEDictionary<Type, Siemens.Automation.Basics.Collections.Generic.PEDictionary<string, object>> initializer)
+        {
+            var initializationData = new InitializationData();
+            foreach (var set in initializer)
+            {
+                foreach (var attribute in set.Value)
+                {
+                    initializationData.SetAttributeValue(set.Key, attribute.Key, attribute.Value);
+                }
+            }
+            initializationData.ApplyInitializerData(coreObject);
+        }
+
+        /// <summary>
         /// Writes the attribute values into the object's attribute sets (by the sets' properties), then runs the custom
         /// initializers.
         /// </summary>

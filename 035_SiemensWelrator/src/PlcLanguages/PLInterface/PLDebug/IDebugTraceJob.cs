@@ -211,6 +211,8 @@ public enum TriggerConditionType
     OutRange = TagOutOfRange,
     Pattern = TagMatchesPattern,
     NPattern = TagNotMatchesPattern,
+    // As the debug trigger (011) names the tag-equals-value condition.
+    Equals = TagEqualsValue,
 }
 
 /// <summary>

@@ -40,6 +40,7 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 
 
 

@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.ExportImport
         /// <returns>A collection of ident reference ids.</returns>
         [ReaderMode_NoEvtaLinllowed]
         [UseCase(UseCaseName = "CreateProgramObjectReferencesFromXml_Online_WithUpdateInfo", UseCaseDescription = "As a client I want to create program object references from xml in online case with Information about updated references.", Requirement = "XmlExportImportFunctinality_ForProgramObjectReferences", RequirementDescription = "Provide a set of functinality to handle xml export and import references of program objects.")]
-        IList<int> GetIdentsForXmlOnline(string externalXml, out IList<OperandUpdateInfo> updateInfos, ImportExportFlags flags);
+        IList<int> GetIdentsForXmlOnline(string externalXml, out IList<OperandUpdateInfo> updateInfos, ImportExportFlags flags = ImportExportFlags.None);
 
         /// <summary>
         /// Gets the count of idents in an xml.
