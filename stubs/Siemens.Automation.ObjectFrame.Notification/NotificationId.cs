@@ -8,10 +8,19 @@ namespace Siemens.Automation.ObjectFrame.Notification
         public static readonly NotificationId InvalidId = default(NotificationId);
 
         readonly int m_Id;
+        readonly object m_Owner;
 
         internal NotificationId(int id)
         {
             m_Id = id;
+            m_Owner = null;
+        }
+
+        /// <summary>An id the owner numbers itself (the service's own ids have no owner).</summary>
+        public NotificationId(object owner, int id)
+        {
+            m_Id = id;
+            m_Owner = owner;
         }
 
         public static bool operator ==(NotificationId left, NotificationId right)
@@ -26,7 +35,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
 
         public bool Equals(NotificationId other)
         {
-            return m_Id == other.m_Id;
+            return m_Id == other.m_Id && object.Equals(m_Owner, other.m_Owner);
         }
 
         public override bool Equals(object obj)
@@ -36,7 +45,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
 
         public override int GetHashCode()
         {
-            return m_Id;
+            return m_Owner == null ? m_Id : m_Id ^ m_Owner.GetHashCode();
         }
     }
 }

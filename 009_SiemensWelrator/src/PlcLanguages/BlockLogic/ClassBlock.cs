@@ -132,7 +132,7 @@ internal class ClassBlock : BlockBase, IClassBlock, IBlockBase, IIECPLObject, IB
     public override string SyntacticalText => new BlockSyntacticalTextProviderForClassBlock(this).SyntacticalText;
 
     internal ClassBlock(ICoreObject coreObject, int serviceCookie)
-        : base(coreObject, BlockClass.ClassBlock, serviceCookie, supportsExpoServices: false)
+        : base(coreObject, BlockClass.ClassBlock, serviceCookie, isOnlineObject: false)
     {
     }
 

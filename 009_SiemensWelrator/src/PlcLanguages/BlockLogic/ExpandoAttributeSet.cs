@@ -49,7 +49,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          }
       }
 
-      public void AddAttribute(string attributeName, Type attributeType, object defaultValue)
+      public void AddAttribute(string attributeName, Type attributeType, object defaultValue = null)
       {
          // Registering the same name twice throws.
          m_AttributeTypeDictionary.Add(attributeName, attributeType);

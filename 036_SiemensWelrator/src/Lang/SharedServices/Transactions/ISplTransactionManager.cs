@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.SharedServices.Transactions
         /// </summary>
         /// <param name="handler">The handler, which will be called after the transaction is finished</param>
         /// <param name="data"> user argument, which will be given to the handler as a parameter. </param>
-        void NotifyAtEndOfTransaction(OnTransactionFinished handler, object data);
+        void NotifyAtEndOfTransaction(OnTransactionFinished handler, object data = null);
 
         /// <summary>
         /// Check whether currently a transaction is active in AP.

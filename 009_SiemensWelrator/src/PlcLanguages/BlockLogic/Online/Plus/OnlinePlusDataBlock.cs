@@ -144,7 +144,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
     /// <param name="coreObject">The core object.</param>
     /// <param name="serviceCookie">The service cookie.</param>
     public OnlinePlusDataBlock(ICoreObject coreObject, int serviceCookie)
-			: base(coreObject, serviceCookie, isOnline: true)
+			: base(coreObject, serviceCookie, isOnlineObject: true)
 		{
 			m_LoadRelevantTimestampCache = new OnlinePlusLoadRelevantTimestampCache(this);
 		}

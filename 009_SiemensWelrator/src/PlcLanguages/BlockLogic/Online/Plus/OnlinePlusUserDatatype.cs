@@ -131,7 +131,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 		}
 
 		public OnlinePlusUserDatatype(ICoreObject coreObject, int serviceCookie)
-			: base(coreObject, serviceCookie, attachEvents: true)
+			: base(coreObject, serviceCookie, isOnlineObject: true)
 		{
 			m_LoadRelevantTimestampCache = new OnlinePlusLoadRelevantTimestampCache(this);
 		}
