@@ -5,8 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>Whether the tag's data type has members (a structure, an array, a data block).</summary>
         bool IsStructured { get; }
-        string Name { get; }
-        string Value { get; }
+        string Name { get; set; }
+        string Value { get; set; }
         Siemens.Automation.ObjectFrame.ICoreObject TagTable { get; }
         /// <summary>The kind of CPU the tag belongs to (e.g. "S71500").</summary>
         string Scope { get; }

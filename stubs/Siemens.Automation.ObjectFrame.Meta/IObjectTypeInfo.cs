@@ -49,5 +49,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>Whether objects of this type may link to objects of the type given.</summary>
         bool CanLinkTo(IObjectTypeInfo targetType);
+
+        /// <summary>Whether objects of this type may link to objects of the target type through the relation.</summary>
+        bool CanLinkTo(IObjectTypeInfo targetType, IRelationInfo relation);
     }
 }

@@ -6,5 +6,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
     public interface IRelationInfoCollection : IEnumerable<IRelationInfo>
     {
         int Count { get; }
+
+        /// <summary>The relation of the name (or full name); null where the collection holds none.</summary>
+        IRelationInfo this[string name] { get; }
     }
 }

@@ -44,6 +44,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The objects in memory link to objects of any known type.</summary>
         public bool CanLinkTo(IObjectTypeInfo targetType) => targetType != null;
 
+        /// <summary>As <see cref="CanLinkTo(IObjectTypeInfo)"/>, through a relation the type has.</summary>
+        public bool CanLinkTo(IObjectTypeInfo targetType, IRelationInfo relation) => CanLinkTo(targetType) && relation != null && Relations.Any(r => r.Id == relation.Id);
+
         /// <summary>A model class that is abstract (a static one, as the generated ones are, is not).</summary>
         public bool IsAbstract => MetaInfo.FindModelType(Id) is System.Type type && type.IsAbstract && !type.IsSealed;
 

@@ -16,6 +16,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public int Count => m_Relations.Count;
 
+        public IRelationInfo this[string name] => m_Relations.FirstOrDefault(r => r.Name == name || r.FullName == name);
+
         public IEnumerator<IRelationInfo> GetEnumerator() => m_Relations.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -738,7 +738,7 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
             }
         }
 
-        var cu = ((Siemens.Welrator.Lang.Blocks.DOLInternal.ICompileUnitCollectionInternal)CompileUnits).GetBuilderForXmlImport(refID).SetTitle(title).SetComment(comment).SetLanguage(language)
+        var cu = ((Siemens.Welrator.Lang.Blocks.DOLInternal.ICompileUnitCollectionInternal)CompileUnits).GetBuilderForXmlImport(refID).SetTitle(title).SetComment(comment).SetLanguage(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(language))
             .SetProgrammingContext(programmingContext).SetExternalXmlData(XmlString).
             SetInheritLibVersion(true).Instance;
 

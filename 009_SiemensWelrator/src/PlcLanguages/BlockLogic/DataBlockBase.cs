@@ -1680,7 +1680,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             ICompileUnit importData = ((Siemens.Welrator.Lang.Blocks.DOLInternal.ICompileUnitCollectionInternal)CompileUnits).GetBuilderForXmlImport(section)
                 .SetTitle(titleString)
                 .SetComment(commentString)
-                .SetLanguage(language)
+                .SetLanguage(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(language))
                 .SetProgrammingContext(programmingContext)
                 .SetExternalXmlData(rawAdditionalXml)
                 .Instance;

@@ -6,12 +6,18 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     /// </summary>
     public class TisResultArgs : System.EventArgs
     {
+        /// <summary>A result without error; the job sets another one where it has to report one.</summary>
+        public TisResultArgs()
+            : this(TisResult.NoError)
+        {
+        }
+
         public TisResultArgs(TisResult result)
         {
             Result = result;
         }
 
-        public TisResult Result { get; }
+        public TisResult Result { get; set; }
 
         /// <summary>How many values changed with the request.</summary>
         public int ValuesChanged { get; set; }

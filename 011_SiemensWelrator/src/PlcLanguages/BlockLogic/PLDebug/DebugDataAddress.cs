@@ -152,15 +152,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 		}
 
 		/// <summary>
-		/// Takes the address the server handed back.
+		/// Takes the address the server handed back; true once it is taken.
 		/// </summary>
-		internal void Recreate(ITisDataAddress tisDataAddress)
+		internal bool Recreate(ITisDataAddress tisDataAddress)
 		{
 			if (tisDataAddress == null)
 			{
 				throw new ArgumentNullException("tisDataAddress");
 			}
 			this.m_TisDataAddress = tisDataAddress;
+			return true;
 		}
 
 		/// <summary>

@@ -19,5 +19,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         {
             return Enum.TryParse(accessibility.ToString(), true, out PublicAccessibility result) ? result : PublicAccessibility.Unknown;
         }
+
+        /// <summary>The accessibility of an object-oriented block (a method's), as the public one names it.</summary>
+        public static PublicAccessibility ToPublicAccessibility(this Siemens.Welrator.Lang.Model.OOP.Accessibility accessibility)
+        {
+            return Enum.TryParse(accessibility.ToString(), true, out PublicAccessibility result) ? result : PublicAccessibility.Unknown;
+        }
     }
 }

@@ -42,6 +42,14 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         }
 
         /// <summary>
+        /// A state with only the start trigger's flag given: no end trigger, nothing traced, counted or stamped yet.
+        /// </summary>
+        public TraceState(bool startTriggerFired)
+            : this(startTriggerFired, false, false, 0, 0, 0, 0, 0, 0, 0, 0)
+        {
+        }
+
+        /// <summary>
         /// Gets a value indicating whether the start trigger has fired.
         /// </summary>
         /// <value>

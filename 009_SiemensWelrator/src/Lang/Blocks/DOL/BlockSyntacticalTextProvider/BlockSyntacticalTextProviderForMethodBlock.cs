@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 
         ICompileUnitCollection CompileUnits => MethodBlock.CompileUnits;
 
-        Accessibility Accessibility => MethodBlock.Accessibility;
+        Accessibility Accessibility => MethodBlock.Accessibility.ToPublicAccessibility();
 
         public BlockSyntacticalTextProviderForMethodBlock(IMethodBlock methodBlock)
             : base(methodBlock)

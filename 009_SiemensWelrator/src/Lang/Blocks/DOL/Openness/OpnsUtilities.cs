@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Openness
         public static bool IsSupportedExportLanguage(ProgrammingLanguage language)
         {
             return language == ProgrammingLanguage.STL ||
-                   language.IsKopFup() ||
+                   Siemens.Welrator.PlcLanguages.BlockLogic.Openness.OpnsStaticHelper2.IsKopFup(language) ||
                    language.IsGraph() ||
                    language == ProgrammingLanguage.BRIVOBEX;
         }

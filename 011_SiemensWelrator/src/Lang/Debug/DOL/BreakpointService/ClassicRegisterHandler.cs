@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 
         // A copy is stored so the value survives the next SaveRegisters.
         // ClearCollectedRegisterValues disposes these copies.
-        IDebugValue clone = correspondingRegister.Clone() as IDebugValue;
+        IDebugValue clone = ((ICloneable)correspondingRegister).Clone() as IDebugValue;
         // Collecting again for the same uid replaces the earlier copy.
         if (this.m_CollectedRegisterValues.ContainsKey(registerToLookInto.Key))
         {
