@@ -22,6 +22,10 @@ namespace Siemens.Automation.Basics.Browsing
         /// <summary>A collection of the browsables given (a copy of their list).</summary>
         public BrowsableCollection(IEnumerable<IBrowsable> browsables) : this(browsables?.ToList(), null, null, BrowsableCollectionBehavior.None) { }
 
+        /// <summary>A copy of the collection: its browsables, sorter, filter and behavior.</summary>
+        public BrowsableCollection(IBrowsableCollection collection)
+            : this(collection, collection?.CloneSorter(), collection?.CloneFilter(), collection?.Behavior ?? BrowsableCollectionBehavior.None) { }
+
         public BrowsableCollection(ICollection collection, IBrowsingSorter sorter, IBrowsingFilter filter, BrowsableCollectionBehavior behavior)
         {
             Behavior = behavior;

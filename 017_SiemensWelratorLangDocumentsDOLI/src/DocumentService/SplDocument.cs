@@ -76,6 +76,29 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService
         [ExcludeFromCodeCoverage]
         private string DebuggerDisplay => "{SplDocument Name: " + this.Name + " Path: (" + string.Join(", ", this.Path) + ")}";
 
+        /// <summary>Whether the document has the name, compared as given.</summary>
+        public bool HasName(string name, StringComparison comparison)
+        {
+            return string.Equals(Name, name, comparison);
+        }
+
+        /// <summary>Whether the document has the name and the path (folder by folder), compared as given.</summary>
+        public bool HasNameAndPath(string name, IReadOnlyList<string> path, StringComparison comparison)
+        {
+            if (!HasName(name, comparison) || path == null || Path == null || path.Count != Path.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < path.Count; i++)
+            {
+                if (!string.Equals(Path[i], path[i], comparison))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         /// <inheritdoc/>
         [ExcludeFromCodeCoverage]
         public override string ToString()

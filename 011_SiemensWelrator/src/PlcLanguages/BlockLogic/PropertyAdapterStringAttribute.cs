@@ -1365,7 +1365,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 				INameService nameService = ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<INameService>(WorkingContext);
 				if (nameService.IsUniqueValue(m_CoreObject, attributeInfo, strBlockName,
-					   true, TRefBehaviour.TRefIgnor).Return == IsUnique.NotUnique)
+					   true, TRefBehaviour.TRefIgnor).Return == ReturnCode.NotUnique)
 				{
 					SetErrorInfo(errorInfo, "BL_OBJECT_ALREADY_EXIST");
 					return false;

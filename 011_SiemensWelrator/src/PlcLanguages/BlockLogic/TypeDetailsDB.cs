@@ -1484,7 +1484,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return;
 
             var generalBlockSourceData = coreObject.GetAttributeSet<IGeneralBlockSourceData>();
-            if (generalBlockSourceData.BlockLanguage == ProgrammingLanguage.BRIVOBEX)
+            if (generalBlockSourceData.BlockLanguage.ToBlockHandlingLanguage() == ProgrammingLanguage.BRIVOBEX)
             {
                 checkBoxPublished.Checked = false;
             }

@@ -565,7 +565,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          {
             var blockService = CoreParent.GetCommonService<IBlockService>();
 
-            IList<ICoreObject> obBlocks = blockService.GetBlocksByTypeAndLanguage(CoreParent, BlockClass.OB, ProgrammingLanguage.Unknown);
+            IList<ICoreObject> obBlocks = blockService.GetBlocksByTypeAndLanguage(CoreParent, BlockClass.OB, ProgrammingLanguage.Unknown).Cast<ICoreObject>().ToList();
             // GetNumberOfBlocksBySubtype removes every block it counts from the list it is given.
             // Blocks counted for one type are not counted again for a later type. A second list is
             // needed for the referenced types, because their blocks may already be gone from

@@ -22,9 +22,10 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint
 		INameConstraintValidationResult ValidateNamespace(string entityNamespaceToValidate, string entityName, IUniquenessValidator uniquenessValidator);
 
 		/// <summary>
-		/// Checks if a given entity name is valid in a certain namespace.
+		/// Checks if a given entity name is valid in a certain namespace; without a uniqueness validator the name's
+		/// uniqueness is not checked.
 		/// </summary>
-		INameConstraintValidationResult ValidateEntityNameInNamespace(string entityNameToValidate, string namespaceValue, IUniquenessValidator uniquenessValidator);
+		INameConstraintValidationResult ValidateEntityNameInNamespace(string entityNameToValidate, string namespaceValue, IUniquenessValidator uniquenessValidator = null);
 
 		/// <summary>
 		/// Checks if an entity with a certain namespace and name is ok and does not conflict with other entities

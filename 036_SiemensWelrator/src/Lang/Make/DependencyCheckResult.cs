@@ -22,6 +22,14 @@ namespace Siemens.Welrator.Lang.Make
         }
 
         /// <summary>
+        /// A result of the check type that names no blocks.
+        /// </summary>
+        public DependencyCheckResult(DependencyCheckType dependencyCheckType)
+            : this(dependencyCheckType, null)
+        {
+        }
+
+        /// <summary>
         /// Gets or sets dependency check type
         /// </summary>
         public DependencyCheckType DependencyCheckType 
