@@ -8,5 +8,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
     {
         /// <summary>Whether the initial values of the data block were changed on the device (the upload sets it by this name).</summary>
         bool InitialValuesChanged { get; set; }
+
+        /// <summary>The number of the IO system an organization block is assigned to (kept by this name; none: not set).</summary>
+        uint SelectedIOsystem { get; set; }
     }
 }
