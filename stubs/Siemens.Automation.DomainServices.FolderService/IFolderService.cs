@@ -19,6 +19,9 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>A new folder below the given one.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
 
+        /// <summary>Whether the object may be inserted below the target (a folder, a device).</summary>
+        bool IsInsertable(Siemens.Automation.Basics.Browsing.IBrowsable target, Siemens.Automation.ObjectFrame.ICoreObject objectToInsert);
+
         /// <summary>Whether the meta of the project defines the folder type.</summary>
         bool IsDefinedInMeta(string folderTypeName);
 

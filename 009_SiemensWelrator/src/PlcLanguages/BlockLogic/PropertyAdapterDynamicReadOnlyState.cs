@@ -36,7 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             // While library generation runs, or with no working context, a state that is never
             // read-only is returned and nothing is cached.
-            if (workingContext == null || ApplicationContext.ApplicationContext<PlcLibraryGeneration>.IsRunning)
+            if (workingContext == null || Siemens.Welrator.Lang.Toolbox.ApplicationContext.ApplicationContext<PlcLibraryGeneration>.IsRunning)
             {
                 return new PropertyAdapterDynamicReadOnlyStateNull();
             }

@@ -272,7 +272,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return;
             }
 
-            IEnumerator<ObjectId> enumerator = modelChanges.GetChangedObjects(m_NotificationId).GetEnumerator();
+            IEnumerator<ObjectId> enumerator = ((IEnumerable<ObjectId>)modelChanges.GetChangedObjects(m_NotificationId)).GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())
@@ -314,7 +314,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         private void OnLinkAdded(NotificationType notificationType, ModelChangeTypes modelChangeTypes, IModelChanges modelChanges)
         {
-            IEnumerator<ObjectId> enumerator = modelChanges.GetChangedObjects(m_NotificationIdLinkChanged).GetEnumerator();
+            IEnumerator<ObjectId> enumerator = ((IEnumerable<ObjectId>)modelChanges.GetChangedObjects(m_NotificationIdLinkChanged)).GetEnumerator();
             try
             {
                 while (enumerator.MoveNext())

@@ -626,7 +626,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // A multi-language error text from the base class wins over the plain
                     // description from validation.
                     var messageParams = new MessageCellParameters(locationNavigator, Caption, base.MultiLanguageErrorInfo ?? errorInfo.ErrorDescription);
-                    messageCell = feedbackContext.Log("FeedbackBlocklogic", "BL_VALIDATION_ERROR", messageParams);
+                    messageCell = feedbackContext.Log("FeedbackBlocklogic", "BL_VALIDATION_ERROR", default(DisplayStrategy), messageParams);
                 }
                 return false;
             }

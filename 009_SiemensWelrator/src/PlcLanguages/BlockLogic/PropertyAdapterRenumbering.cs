@@ -476,9 +476,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
           m_SubscriptionId_AttributeChanged_UpdateBL = notificationService.SubscribeForObject(
             notificationType: NotificationType.UpdateBL,
-            iecplObjectChangeTypes: IecplObjectChangeTypes.Attributes | IecplObjectChangeTypes.IdChanged,
+            changesOfInterest: IecplObjectChangeTypes.Attributes | IecplObjectChangeTypes.IdChanged,
             iecplObject: iecplObject,
-            handler: this.Handle_AttributeChanged_UpdateBL);
+            notificationHandler: this.Handle_AttributeChanged_UpdateBL);
         }
       }
     }
@@ -547,8 +547,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       }
       m_Subscription_CodeElementMoveAcrossUnits_Write = splSwUnitManager.NotificationProvider.Subscribe(
         notificationType: NotificationType.Write,
-        changeType: SplSwUnitChangeType.CodeElementMoveAcrossUnits,
-        onNotification: this.Handle_CodeElementMoveAcrossUnits_Write);
+        changesOfInterest: SplSwUnitChangeType.CodeElementMoveAcrossUnits,
+        notificationHandler: this.Handle_CodeElementMoveAcrossUnits_Write);
     }
 
     private void UnsubscribeFrom_CodeElementMoveAcrossUnits_Write()

@@ -422,7 +422,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
                 .SetNumber(m_Block.GetNumber())
                 .SetModified(timestampData.Modified)
                 .SetInterfaceModified(omsptypeModified > interfaceModified ? omsptypeModified : interfaceModified)
-                .SetTypeCategory(ToIpiTypeCategory(m_Block.GetTypeCategory()))
+                .SetTypeCategory(ToIpiTypeCategory((Model.Blocks.TypeCategoryEnum)m_Block.GetTypeCategory()))
                 .SetTypeId(m_Block.GetTypeId())
                 .SetVersionId(m_Block.GetVersionId())
                 .SetInterface(m_Block.GetInterfaceXml())

@@ -301,7 +301,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation {
          if (FingerprintInvalidationLockout.IsCommentChangeInvalidationLockoutActive(containerCoreObject)) {
             return;
          }
-         ProtectionInfo protectionInfo = ProtectionSupport.GetCodeBlockProtectionInfo(containerCoreObject);
+         var protectionInfo = ProtectionSupport.GetCodeBlockProtectionInfo(containerCoreObject);
          // A block that is protected but not unlocked keeps its fingerprint untouched, except for
          // UDTs, which are invalidated regardless of protection.
          if (!protectionInfo.IsUnlocked && IecplUtilities.GetIECPLObject(containerCoreObject).Blocktype != BlockClass.UDT)
