@@ -4,6 +4,6 @@ namespace Siemens.Automation.ObjectFrame.Models
     public interface ILoadableObject : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         /// <summary>The kind of load the object belongs to (e.g. a hardware configuration's load type).</summary>
-        string LoadType { get; }
+        string LoadType { get; set; }
     }
 }

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			// A fresh complete view is built here instead of the cached MemberView, so the type is
 			// read from the current block state.
-			IMemberStructuralView view = MemberViewUtils.CreateMemberDataView(IECPLObject.CoreObject, ViewElements.CompleteWithTempVar);
+			IMemberDataView view = MemberViewUtils.CreateMemberDataView(IECPLObject.CoreObject, ViewElements.CompleteWithTempVar);
 			IMember member = view.Children["THIS"];
 			string type = member.TypeName;
 			IIECPLObject blockOfUDT = member.TypeData.GetExternalBlockLogic();

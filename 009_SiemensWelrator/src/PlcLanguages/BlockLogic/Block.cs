@@ -2075,8 +2075,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 RoundTimeStampToMilliseconds( offlineTimestampData.LoadRelevantModified ) :
                 offlineTimestampData.LoadRelevantModified;
 
-            ILoadableBinary offlineLoadableBinary = LoadableBinaryAccess.FromLoadableBinaryObjectParent( offlineCoreObject );
-            ILoadableBinary onlineLoadableBinary = LoadableBinaryAccess.FromLoadableBinaryObjectParent( onlineCoreObject );
+            var offlineLoadableBinary = LoadableBinaryAccess.FromLoadableBinaryObjectParent( offlineCoreObject );
+            var onlineLoadableBinary = LoadableBinaryAccess.FromLoadableBinaryObjectParent( onlineCoreObject );
             onlineLoadableBinary.CompileTime = roundToOnlineTimestampAccuracy ?
                 RoundTimeStampToMilliseconds( offlineLoadableBinary.CompileTime ) :
                 offlineLoadableBinary.CompileTime;

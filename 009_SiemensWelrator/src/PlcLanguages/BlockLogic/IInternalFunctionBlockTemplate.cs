@@ -4,7 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// A function block template (the block that steps of a sequence are made from), as the block
     /// logic and the parser see it.
     /// </summary>
-    internal interface IInternalFunctionBlockTemplate
+    internal interface IInternalFunctionBlockTemplate : IExpandoAttributeAccess
     {
     }
 }

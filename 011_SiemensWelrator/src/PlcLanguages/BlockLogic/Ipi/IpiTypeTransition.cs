@@ -441,18 +441,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             }
         }
 
-        private static TypeCategoryEnum ToIpiTypeCategory(Model.Blocks.TypeCategoryEnum typeCategory)
+        private static Siemens.Welrator.Lang.IPI.File.Model.TypeCategoryEnum ToIpiTypeCategory(Model.Blocks.TypeCategoryEnum typeCategory)
         {
             switch(typeCategory)
             {
                 case Model.Blocks.TypeCategoryEnum.None:
-                    return TypeCategoryEnum.None;
+                    return Siemens.Welrator.Lang.IPI.File.Model.TypeCategoryEnum.None;
                 case Model.Blocks.TypeCategoryEnum.Standard:
-                    return TypeCategoryEnum.Standard;
+                    return Siemens.Welrator.Lang.IPI.File.Model.TypeCategoryEnum.Standard;
                 case Model.Blocks.TypeCategoryEnum.System:
-                    return TypeCategoryEnum.System;
+                    return Siemens.Welrator.Lang.IPI.File.Model.TypeCategoryEnum.System;
                 case Model.Blocks.TypeCategoryEnum.Custom:
-                    return TypeCategoryEnum.Custom;
+                    return Siemens.Welrator.Lang.IPI.File.Model.TypeCategoryEnum.Custom;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(typeCategory));
             }

@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 
                     // The target-changed flag is cleared even when the binary checks fail, but
                     // only when the compiler step itself succeeded.
-                    codeBlock.SetControllerTargetChanged(false);
+                    codeBlock.GetLanguageService<IUpdateCompileInformation>()?.SetControllerTargetChanged(false);
                 }
 
                 // PostCompile runs on both success and failure so the compile state is always

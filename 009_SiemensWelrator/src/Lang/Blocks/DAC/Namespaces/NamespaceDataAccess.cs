@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.Namespaces {
 				namespaceValue = c_CoreObjectDeletedString;
 			} else {
 				string fullyQualifiedName = m_EntityCoreObject.GetName();
-				INamespaceElementAttributes namespaceElementAttributes = m_EntityCoreObject.GetAttributeSet(typeof(INamespaceElementAttributes), readOnly: false) as INamespaceElementAttributes;
+				INamespaceElementAttributes namespaceElementAttributes = m_EntityCoreObject.GetAttributeSet(typeof(INamespaceElementAttributes)) as INamespaceElementAttributes;
 				// Without the flag the whole stored name is the entity name, even if it contains
 				// dots.
 				if (namespaceElementAttributes == null || !namespaceElementAttributes.HasNamespace) {
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.Blocks.DAC.Namespaces {
 		
 		void SetData(string fullyQualifiedName, bool hasNamespace) {
 			if (CanCoreObjectBeWritten()) {
-				INamespaceElementAttributes namespaceElementAttributes = m_EntityCoreObject.GetAttributeSet(typeof(INamespaceElementAttributes), readOnly: false) as INamespaceElementAttributes;
+				INamespaceElementAttributes namespaceElementAttributes = m_EntityCoreObject.GetAttributeSet(typeof(INamespaceElementAttributes)) as INamespaceElementAttributes;
 				// The flag is set before the name so both change together; objects without the
 				// attribute set only get the name.
 				if (namespaceElementAttributes != null) {

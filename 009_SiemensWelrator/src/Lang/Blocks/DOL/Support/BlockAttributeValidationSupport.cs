@@ -298,7 +298,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
             return null;
          }
 
-         IGeneralBindingData generalBindingData = plusCodeBlock.GeneralBindingData;
+         IGeneralBindingData generalBindingData = ((Siemens.Welrator.PlcLanguages.BlockLogic.ICodeBlockInternal)plusCodeBlock).GeneralBindingData;
          // A given value is cast to BindingMode, while the assignment check below always
          // reads the stored binding data.
          bool copyProtectionModeChecked = null != inputValue
