@@ -456,7 +456,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
             // resolve it to an ident.
             var crdrip = m_XmlPartStorage . PerformValidation_OnStoredRefIds_InsideFixedIndexHandling ( PresentFunc ) ;
             var crc    = m_XmlPartStorage . CheckConsistency ();
-            return CheckResult . Merge ( crdrip, crc );
+            return CheckResult . Merge ( new[] { crdrip, crc } );
         }
         #endregion
 

@@ -54,8 +54,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Context
       // block info is used.
       var blockInfo = content_ClientContext.ContextObject_IsABlock
                         ? new BlockInfo(content_ClientContext.ContextObject,
-                                        isOnlineOrTransientBlock: content_ClientContext.IsOnlineOrTransient,
-                                        isOnlineBlock: blockIsOnline)
+                                        onlineOrTransient: content_ClientContext.IsOnlineOrTransient,
+                                        hasLStack: blockIsOnline)
                         : BlockInfo.Null;
 
       // Targets are resolved from the context object, not from the passed core object, so both
@@ -65,10 +65,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Context
       var internalDebugInfo = GenerateInternalDebugInfo(coreObject, content_ClientContext);
 
       return new IdentManagerContextInternal(
-        externalContext: content_ClientContext,
+        context: content_ClientContext,
         identManagerRoot: coreObject,
-        target:  targetInfo,
-        blockInfo: blockInfo,
+        ti:  targetInfo,
+        bi: blockInfo,
         unitServiceProvider: unitServiceProvider,
         internalDebugInfo:  internalDebugInfo);
     }

@@ -498,7 +498,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			reader.Read();
 			while (reader.Name != "CrossRefInfo")
 			{
-				CrossRefLocation item = new CrossRefLocation(CrossRefAccessKind.NoAccess, 0, Normalized.IIdentXRefLocation_DefaultName, compileUnitRefId, 0, 0, xRefHidden: false);
+				CrossRefLocation item = new CrossRefLocation(CrossRefAccessKind.NoAccess, 0, Normalized.IIdentXRefLocation_DefaultName, compileUnitRefId, 0, 0, paramXRefHidden: false);
 				if (reader.Name == "XRefItem")
 				{
 					string attribute = reader["UId"];

@@ -1204,6 +1204,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             myEventDispatcher.AddChangedIdent(this, NotificationType.Changed, ExtendedChangeTypes);
         }
 
+        /// <summary>
+        /// Merges the old ident into this one and deletes it; the caller reports the merge.
+        /// </summary>
+        internal void MergeIdent(IIdent oldIdent)
+        {
+            MergeIdent(oldIdent, new List<IIdent>(), true);
+        }
+
         internal void CreateEventsForMergedIdents(IList<IIdent> mergedIdentList, IIdentEventDispatcher myEventDispatcher)
         {
             // The merge list holds pairs: the even index is the surviving base ident and the odd

@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
     private IFBTBlock CreateTempFbtBlock(TempFBTBlockData tempFbtBlockData, IdentStates identState)
     {
       IFBTBlock fbtBlock = new IdentBl.FBTBlock(tempFbtBlockData);
-      fbtBlock.IdentState = identState;
+      ((IIdentPrivate)fbtBlock).IdentState = identState;
       ((IIdentPrivate)fbtBlock).SetIdentManager(m_BaseIdentManager);
       m_BaseIdentManager.IdentDictionaryFacade.Add(fbtBlock);
       return fbtBlock;

@@ -389,9 +389,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                                                                            locations);
 
             var declaredTypeData = IdentModelDataProvider.CreateTempOperandData(constantValueType,
-                                                                                resolvedIdent: null,
-                                                                                storageSize: typeWidth,
-                                                                                parentIdentData: tempIdentData);
+                                                                                dataTypeReference: null,
+                                                                                bitSize: typeWidth,
+                                                                                tempIdentData: tempIdentData);
 
             var tempConstantData = IdentModelDataProvider.CreateTempConstantData(constantValue,
                                                                                  constantValue: namedValue?.Value.RawString ?? string.Empty,

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 			s_Type_To_DumpFunction = new PEDictionary<Type, Func<object, string>>();
 
 			s_Type_To_DumpFunction.Add(typeof(Siemens.Welrator.Lang.Model.Idents.ArrayOfInt),
-				delegate(object actualValue) { return ((ArrayOfInt)actualValue).Join(", ", "{", "}"); });
+				delegate(object actualValue) { return "{" + ((ArrayOfInt)actualValue).Join(", ") + "}"; });
 			s_Type_To_DumpFunction.Add(typeof(uint[]),
 				delegate(object actualValue) { return "[" + ((uint[])actualValue).Join(", ") + "]"; });
 			s_Type_To_DumpFunction.Add(typeof(ISplSwType),

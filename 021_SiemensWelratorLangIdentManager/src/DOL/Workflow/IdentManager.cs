@@ -741,7 +741,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         /// Merge two idents with same type, same dependency behavior (meaning: adding or updating dependant idents)
         /// and same dependency idents (to find in local idents). Adaptation of dependency (child) idents will be done in advance.
         /// </summary>
-        public void MergeIdents(IIdent superIdent, IIdent obsoleteIdent, bool deleteObsoleteIdent)
+        public void MergeIdents(IIdent superIdent, IIdent obsoleteIdent, bool deleteObsoleteIdent = true)
         {
             Ident obsoleteIdentTyped = obsoleteIdent as Ident;
 
@@ -1140,7 +1140,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         /// An symbol or identifier was deleted (e.g. when identifier was changed, the old ident is deleted and then the new one is created).
         /// </summary>
         /// <param name="objects">the deleted ident</param>
-		public IIdentEventDispatcher OnIdentDeleted(NotificationType notificationType, IList<IIdent> objects, bool causedByInternalMerge)
+		public IIdentEventDispatcher OnIdentDeleted(NotificationType notificationType, IList<IIdent> objects, bool causedByInternalMerge = false, bool raiseEvent = true)
         {
             IIdentEventDispatcher eventDispatcher = new IdentEventDispatcher(m_IdentManagerEvents);
 
@@ -1164,9 +1164,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                 }
             }
 
-            // When event sending is suspended, the events are still collected and returned to the
-            // caller but are not appended to the active dispatcher.
-            if ( this.SendIdentEvents ) {
+            // When event sending is suspended, or the caller raises the events itself, the events
+            // are still collected and returned to the caller but are not appended to the active
+            // dispatcher.
+            if ( raiseEvent && this.SendIdentEvents ) {
                 ActiveEventDispatcher.AppendEvents(eventDispatcher);
             }
             return eventDispatcher;

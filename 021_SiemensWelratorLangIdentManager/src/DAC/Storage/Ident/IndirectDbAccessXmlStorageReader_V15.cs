@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // so the order cannot change.
             TempOperandData tempOperandData = this.LoadTempOperandData(reader, tempIdentData: tempIdentData, imTypeStringSerializer: requirements.ImTypeStringSerializer);
             TempStorageData tempStorageData = this.LoadTempStorageData(reader, tempOperandData);
-            TempSimaticStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(reader, tempStorageData, imTypeStringSerializer: requirements.ImTypeStringSerializer);
+            TempSimaticStorageData tempWelratorStorageData = this.LoadTempWelratorStorageData(reader, tempStorageData, serializer: requirements.ImTypeStringSerializer);
 
             var result = new IndirectDBAccess(this.LoadTempIndirectDBAccessData(reader, tempWelratorStorageData));
 

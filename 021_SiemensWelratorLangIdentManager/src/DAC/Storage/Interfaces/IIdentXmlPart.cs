@@ -27,9 +27,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Interfaces
       void RegisterIdent(IIdentPrivate ident, IfAlreadyRegisteredThen iart = IfAlreadyRegisteredThen.Throw, Boolean insideUndo = false);
 
       /// <summary>
-      /// duringUndoOperation tells the part that the call comes from an undo or redo.
+      /// insideUndo tells the part that the call comes from an undo or redo.
       /// </summary>
-      void DeregisterIdent(IIdentPrivate ident, Boolean duringUndoOperation);
+      void DeregisterIdent(IIdentPrivate ident, Boolean insideUndo);
 
       /// <summary>
       /// inet decides what happens when no ident has the RefId.

@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces
         /// <param name="superIdent">The super ident (Result)</param>
         /// <param name="obsoleteIdent">The obsolete ident</param>
         /// <param name="deleteObsoleteIdent">if set to <c>true</c> [delete obsolete ident].</param>
-        void MergeIdents(IIdent superIdent, IIdent obsoleteIdent, bool deleteObsoleteIdent);
+        void MergeIdents(IIdent superIdent, IIdent obsoleteIdent, bool deleteObsoleteIdent = true);
 
         /// <summary>
         /// Merges two idents (equality in sub-classed symbol area required). The obsolete ident class itself
