@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The default data type of tags of the controller target.</summary>
         IBLDataType GetDefaultDataType(Siemens.Automation.ObjectFrame.ICoreObject target);
+
+        /// <summary>The default data type of tags in the address scope (a controller family).</summary>
+        IBLDataType GetDefaultDataType(string addressScope, string dataTypeNamespace);
     }
 }

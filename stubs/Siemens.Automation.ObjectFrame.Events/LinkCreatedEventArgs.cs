@@ -12,7 +12,16 @@ namespace Siemens.Automation.ObjectFrame.Events
             AddedObject = addedObject;
         }
 
+        public LinkCreatedEventArgs(ICoreObject addedObject, Meta.IRelationInfo relation)
+        {
+            AddedObject = addedObject;
+            Relation = relation;
+        }
+
         /// <summary>The object the new link leads to.</summary>
         public ICoreObject AddedObject { get; }
+
+        /// <summary>The relation of the new link.</summary>
+        public Meta.IRelationInfo Relation { get; }
     }
 }

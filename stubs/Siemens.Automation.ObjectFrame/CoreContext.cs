@@ -185,6 +185,16 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public ICoreObject CreateTextualReference(ICoreObject parent, IObjectTypeInfo objectType, ICreateParams createParams)
+        {
+            return Operation(() =>
+            {
+                CoreObjectInMemory reference = (CoreObjectInMemory)CreateObject(objectType.Id, parent, createParams);
+                reference.IsTRef = true;
+                return reference;
+            });
+        }
+
         /// <summary>Copies the objects, with the objects below them, under the target, each hung by its relation; links among
         /// the objects copied lead to the copies. The copies, in the order of the objects.</summary>
         public ICoreObject[] CopyObjects(ICopyParams copyParams)

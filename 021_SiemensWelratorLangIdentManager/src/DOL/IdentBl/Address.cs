@@ -404,7 +404,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
 
             // check if there is already an ident with the same storage
-            foreach (Address address in IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IAddress), true))
+            foreach (Address address in BaseIdentManagerPrivate.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IAddress), true))
             {
                 if (address != this && address.WelratorStorageRefID == WelratorStorageRefID)
                 {
@@ -481,7 +481,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // check for merge event
             if (refEventDispatcher.MergedIdents.ContainsKey(welratorStorage))
             {
-                foreach (Address address in IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IAddress), true))
+                foreach (Address address in BaseIdentManagerPrivate.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IAddress), true))
                 {
                     if (address != this && address.WelratorStorageRefID == WelratorStorageRefID)
                     {

@@ -359,7 +359,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         identFromSymbolicDictionary.Adapt(adaptedIdentList, mergedIdentList);
 
         //remove destination from structure before merge 
-        identFromSymbolicDictionary = (IIdentPrivate)((IIdent)identFromSymbolicDictionary).GetMergedIdent(mergedIdentList);
+        identFromSymbolicDictionary = (IIdentPrivate)((Ident)identFromSymbolicDictionary).GetMergedIdent(mergedIdentList);
 
         // The merge happens only if the adapted destination is still a Constant and still carries
         // the new name; otherwise this constant stays out of the dictionary here.

@@ -499,7 +499,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
             else if (concretePart.CoreObject != BlockObject)
             {
-                SetLinkedBlock(concretePart.CoreObject);
+                SetLinkedBlock(concretePart.CoreObject, false);
             }
             else if (newFbtElement.VersionGuid == VersionGUID)
             {

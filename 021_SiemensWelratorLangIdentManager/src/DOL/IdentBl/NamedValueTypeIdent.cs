@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 myEventDispatcher.AddMergedIdents(this, fromIdent, NotificationType.Total);
 
                 // remove current ident
-                m_IdentManager.DeleteIdent(this, true);
+                IdentManagerPrivate.DeleteIdent(this, true);
                 modifiedIdent = (IIdentPrivate)fromIdent;
             }
             else
@@ -405,7 +405,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
 
             // notify all relevant idents that this ident was updated
-            IIdentEventDispatcher subEventDispatcher = NotificationHelper.UpdateInternalReferences(modifiedIdent, myEventDispatcher, BaseIdentManager);
+            IIdentEventDispatcher subEventDispatcher = NotificationHelper.UpdateInternalReferences(modifiedIdent, myEventDispatcher, IdentManagerPrivate);
             myEventDispatcher.AppendEvents(subEventDispatcher);
         }
 
@@ -421,7 +421,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             // The merge target is created as a public record at the first location with the same
             // path and scope.
-            return base.BaseIdentManagerPrivate.MyIdentFactory.Impl.CreateIdent(Locations.First(), GetPathElements(), Scope, AccessModifier.Public, false);
+            return IdentManagerPrivate.MyIdentFactory.Impl.CreateIdent(Locations.First(), GetPathElements(), Scope, AccessModifier.Public, false);
         }
 
         #endregion //internal methods

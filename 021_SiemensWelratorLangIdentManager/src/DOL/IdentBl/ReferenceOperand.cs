@@ -255,7 +255,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             IdentDictionaryFacade.Remove(this);
             var symKey = BaseIdentManagerPrivate.SymbolKeyFactory.CreateFromIdent(this);
-            var duplicateIdent = IdentDictionaryFacade.GetFromSymbolicDictionary(symKey) as IIdentPrivate;
+            var duplicateIdent = BaseIdentManagerPrivate.IdentDictionaryFacade.GetFromSymbolicDictionary(symKey) as IIdentPrivate;
             if (duplicateIdent != null)
             {
                 // The duplicate is checked and adapted before the names are compared, and may

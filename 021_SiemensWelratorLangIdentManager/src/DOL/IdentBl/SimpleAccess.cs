@@ -1453,7 +1453,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 if (identFromSymbolicDictionary != null)
                 {
                     IdentDictionaryFacade.Remove(identFromSymbolicDictionary);
-                    this.MergeIdent(identFromSymbolicDictionary, mergedIdentList);
+                    this.MergeIdent(identFromSymbolicDictionary, mergedIdentList, false);
                 }
             }
 

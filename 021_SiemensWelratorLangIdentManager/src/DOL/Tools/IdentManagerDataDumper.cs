@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 
                 XmlWriter writer = XmlWriter.Create(sb, settings);
 
-                identManager.XmlExportImport.GetXmlForIdentsOnline(writer);
+                ((IIdentManager)identManager).XmlExportImport.GetXmlForIdentsOnline(writer);
                 writer.Flush();
             }
             catch (Exception ex)
@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
 
                 XmlWriter writer = XmlWriter.Create(sb, settings);
 
-                identManager.XmlExportImport.GetXmlForBisIdentsOnline(writer);
+                ((IIdentManager)identManager).XmlExportImport.GetXmlForBisIdentsOnline(writer);
                 writer.Flush();
             }
             catch (Exception ex)

@@ -37,9 +37,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
 
       var blocksToUse = new List<IBlockInfo>();
 
-      // Duplicate numbers are only checked when the scope is at least the changes-affected scope;
+      // Duplicate numbers are only checked for scopes of Plc or wider (as in the target-based task);
       // for narrower scopes the step succeeds with no blocks.
-      if (context.Selection.Scope >= MakeScopes.AffectedByChanges)
+      if (context.Selection.Scope >= MakeScope.ParallelMakeScope.Plc)
       {
         // A new resolver is created on each run so it logs through the current context's logger.
         m_Resolver = m_CreateDuplicateResolver.Invoke(context.Logger);

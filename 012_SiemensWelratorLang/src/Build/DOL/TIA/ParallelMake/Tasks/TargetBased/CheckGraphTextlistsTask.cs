@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
+using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
 {
@@ -35,7 +36,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.TargetBased
         .Where(b => b.BlockClass == BlockClass.FB)
         .Select(b => b.IECPLObject)
         .OfType<ICodeBlock>()
-        .Where(cb => cb.Language == GraphPrimaryKnxLanguages.SFC)
+        .Where(cb => cb.Language == ProgrammingLanguage.SFC)
         .ToList();
 
       // One block with invalid text list IDs is enough to report the message once for the whole
