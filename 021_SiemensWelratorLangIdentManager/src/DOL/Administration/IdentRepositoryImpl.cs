@@ -490,7 +490,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 				// the temporary ident would be left pointing at persistent index idents.
 				tempSimTagAcc.AccessObjects = TransformAccessObjectsOfTempIdentToPersIdent(oldPersAccObjs);
 				//crate lookup key for persistent symbol dictionary
-				key = tempSimTagAcc.GetSymbolicDictionaryKeyPrivate();
+				key = ((IIdentPrivate)tempSimTagAcc).GetSymbolicDictionaryKeyPrivate();
 				//restore modified (temporary) access objects
 				tempSimTagAcc.AccessObjects = oldPersAccObjs;
 			}

@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
       // The repository is created after the dictionary facade is set, because its services read
       // that facade.
-      IdentRepository = IdentRepository.Create(GetRequiredServices);
+      IdentRepository = Administration.IdentRepository.Create(GetRequiredServices);
 
       InitializeExternalXRefLocationManagerWithImData();
       FillInitialXRefLocations();
@@ -172,8 +172,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
     private IRequiredServicesForIdentAdministration GetRequiredServices()
     {
       return new IdentRepositoryContainer(
-        getIdentFromRefIdFunc: reference => Get (reference),
-        getIdentDictionaryFacadeFunc: ( () => IdentDictionaryFacade  ),
+        getIdentFunc: reference => Get (reference),
+        getDictionaryFacadeFunc: ( () => IdentDictionaryFacade  ),
         extractionInterface: ExtractionInterface,
         symbolKeyFactory: SymbolKeyFactory);
     }

@@ -401,7 +401,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 xrefLocation);
 
             var targetObjectDescription = new XrefObjectDescription(
-                SPLXRefObjectType.DB,
+                (Siemens.Automation.XRef.Data.XRefObjectType)SPLXRefObjectType.DB,
                 targetObject);
 
             var usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);

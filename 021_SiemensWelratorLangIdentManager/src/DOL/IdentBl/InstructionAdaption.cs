@@ -380,7 +380,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       {
         // Version and path counters are decided separately, so either one, both or neither may be
         // updated.
-        m_InstructionIdent.BaseIdentManagerPrivate.SetSymbolInformationCounter(counter);
+        m_InstructionIdent.IdentManagerPrivate.SetSymbolInformationCounter(counter);
       }
 
       BinaryCounter pathCounter;
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                                                                         IdentModified.LibPathGuid,
                                                                         out pathCounter))
       {
-        m_InstructionIdent.BaseIdentManagerPrivate.SetSymbolInformationPathCounter(pathCounter);
+        m_InstructionIdent.IdentManagerPrivate.SetSymbolInformationPathCounter(pathCounter);
       }
     }
 

@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
     internal void CheckInternal()
     {
       // Online instructions are never checked, and their temporary state is not reset.
-      if (m_InstructionIdent.IdentManager.HasOnlineParent)
+      if (m_InstructionIdent.BaseIdentManagerPrivate.HasOnlineParent)
       {
         return;
       }

@@ -1353,7 +1353,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             var blockDescription = ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject;
 
             XrefSourceObjectDescription sourceObjectDescription = new XrefSourceObjectDescription(
-                objectType: IecplXRefSupportUtil.GetSupportedXRefObjectType(blockDescription as IBrowsable, null), ownerObject: blockDescription, location: xrefLocation);
+                objType: IecplXRefSupportUtil.GetSupportedXRefObjectType(blockDescription as IBrowsable, null), coreObject: blockDescription, location: xrefLocation);
 
             var elementId = new ArrayOfUInt(IdPath);
 
@@ -1389,8 +1389,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         public override void DeleteLocationFromXrefDataBase(CrossRefLocation xrefLocation)
         {
             XrefSourceObjectDescription sourceObjectDescription = new XrefSourceObjectDescription(
-                objectType: IecplXRefSupportUtil.GetSupportedXRefObjectType(((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject as IBrowsable, null),
-                ownerObject: ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject,
+                objType: IecplXRefSupportUtil.GetSupportedXRefObjectType(((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject as IBrowsable, null),
+                coreObject: ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject,
                 location: xrefLocation);
 
             XRefDataSourceServiceCoordinator.DeleteSourceEntryWithLocation(sourceObjectDescription,

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
 
             // The label target is identified by the context object together with this label's
             // RefId; the source carries the xref object type of the same context object.
-            var target = new XrefObjectDescription(SPLXRefObjectType.Label, m_IdentManager.ExternalContext.ContextObject, RefId);
+            var target = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.Label, m_IdentManager.ExternalContext.ContextObject, RefId);
             var usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
 
             XRefDataSourceServiceCoordinator.DeleteLocation(source, target, XRefRelationType.Iecpl, usageKind);
@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident
                 xrefLocation);
 
             var walkingContetxObj = m_IdentManager.ExternalContext.ContextObject;
-            var target = new XrefObjectDescription(SPLXRefObjectType.Label, walkingContetxObj, RefId);
+            var target = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.Label, walkingContetxObj, RefId);
             var usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
 
             XRefDataSourceServiceCoordinator.AddLocation(source, target, XRefRelationType.Iecpl, usageKind);
