@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 uint byteOffset;
                 HasIndex hasIndex;
                 globalAccessIdent.BaseIdentManagerPrivate.CalculateOffsets(member,
-                    globalAccessIdent.AccessObjects.AccessObjects2PathElements(), true, globalAccessIdent.TempIdentState,
+                    IdentManagerStaticHelper.AccessObjects2PathElements(globalAccessIdent.AccessObjects), true, globalAccessIdent.TempIdentState,
                     out bitOffset, out byteOffset, out hasIndex);
                 // This offset combines the recomputed bit and byte offsets; a mismatch records the
                 // expected value so that it can be repaired.

@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                                 using (MyIdentManager.Transaction())
                                 {
                                     var accObjects = potentialSimStorage.AccessObjects;
-                                    var pathElements = accObjects.AccessObjects2PathElements();
+                                    var pathElements = IdentManagerStaticHelper.AccessObjects2PathElements(accObjects);
                                     var loc = potentialSimStorage.Locations.First();
 
                                     var merg = MyIdentManager.MyIdentFactory.Impl.CreateStorageFromStructurePathInternal(loc, pathElements, potentialSimStorage.Scope, potentialSimStorage.AccessModifier, SimpleAccessModifier.None) as SimpleAccess;
