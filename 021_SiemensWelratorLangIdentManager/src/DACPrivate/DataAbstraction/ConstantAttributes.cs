@@ -17,13 +17,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       Constant_Attributes = Constant_Format | Constant_Value | Constant_ComplexValue | Constant_FormatFlags | Constant_StringValue,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      FormatFlags = 32,
+      // Format, FormatFlags, StringValue and Value name the flags above.
+      Format = Constant_Format,
+      FormatFlags = Constant_FormatFlags,
       IdentInitInfo = 33,
       InitInfo = 34,
       OperandValue = 35,
       SourceRId = 36,
-      StringValue = 37,
-      Value = 38,
+      StringValue = Constant_StringValue,
+      Value = Constant_Value,
       ValueLong = 39,
    }
 }

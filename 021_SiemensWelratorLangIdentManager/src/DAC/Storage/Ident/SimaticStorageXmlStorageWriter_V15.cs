@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             writer.WriteStartElement("AOS");
             if (simaticStorageData.AccessObjects != null)
             {
-                foreach (var ao in simaticStorageData.AccessObjects)
+                foreach (AccessObject ao in simaticStorageData.AccessObjects)
                 {
                     WriteAccessObject(writer, ao, serializer);
                 }
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             writer.WriteAttributeString("BS", accObj.ElementBitSize.ToString());
             // DF is written only when a flag is set, as the unsigned number of the flags, so a
             // missing DF means None.
-            if (accObj.DerefFlagsValue != AccessObjectDeRefFlags.None)
+            if (accObj.DerefFlagsValue != DerefFlags.None)
             {
                 writer.WriteAttributeString("DF", ((uint)accObj.DerefFlagsValue).ToString());
             }

@@ -440,7 +440,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
 
             // The private view is used as the key, which matches only if it is the same object as
             // the external manager stored by GetSymbolData.
-            if (!targetCache.TryGetValue(identManagerPrivate, out var identManagerForEntity))
+            if (!targetCache.TryGetValue((IIdentManagerExternal)identManagerPrivate, out var identManagerForEntity))
         {
                 return;
             }
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
 
             // The new entry replaces the old one only after a real change, which keeps the
             // previous list valid for anyone still holding it.
-            targetCache[identManagerPrivate] = updatedSymbolInformationForEntity;
+            targetCache[(IIdentManagerExternal)identManagerPrivate] = updatedSymbolInformationForEntity;
 
             m_TargetToSubscriptions.TryGetValue(target,
                 out TargetSubscription targetSubscription);
