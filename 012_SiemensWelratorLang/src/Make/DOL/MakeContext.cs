@@ -299,6 +299,16 @@ namespace Siemens.Welrator.Lang.Make.DOL
             return isUpdated;
         }
 
+        /// <summary>
+        /// Compiles the block's body through the PLC's block compile support; dependencies are
+        /// updated as the selection says.
+        /// </summary>
+        public bool BuildBlockBody(ICoreObject iecplObject)
+        {
+            var block = iecplObject.GetIECPLObject() as IBlock;
+            return block != null && PLC.Services.Get<IBlockCompileSupport>().CompileBlock(block, Selection.UpdateDependencies);
+        }
+
         public void ForAllGenerators(Action<ICompilableGenerator> action)
         {
             foreach (ICompilableGenerator generator in Generators.Values)

@@ -278,7 +278,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             // Delete index flag and check if index is valid
             TempIdentState &= ~IdentStates.INDEX_ADMIN_OUT_OF_RANGE;
-            IdentStates indexState = IdentManagerInternalHelper.CheckIndexState(AccessObjects, BaseIdentManagerPrivate);
+            IdentStates indexState = IdentManagerInternalHelper.CheckIndexState(AccessObjects, BaseIdentManagerPrivate, false);
 
             if (indexState != IdentStates.NONE)
             {
