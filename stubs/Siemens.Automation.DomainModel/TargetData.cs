@@ -12,6 +12,8 @@ namespace Siemens.Automation.DomainModel
         public const string FullName = "Siemens.Automation.DomainModel.TargetData";
 
         public static readonly RelationId Target = Siemens.Automation.ObjectFrame.CoreObject.Target;
+        /// <summary>The objects whose target this is (the inverse of Target).</summary>
+        public static readonly RelationId InverseTarget = Siemens.Automation.ObjectFrame.CoreObject.InRelations.InverseTarget;
         public static readonly RelationId Container = DeviceItemData.Container;
         /// <summary>The loadable hardware configurations (system data) of the target.</summary>
         public static readonly RelationId LoadableHWConfiguration = GeneratedCodeHelper.CreateRelationId(7700601);
