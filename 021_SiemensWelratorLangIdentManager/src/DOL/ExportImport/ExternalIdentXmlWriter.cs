@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             m_TagSubsystemRepository = tagRepository ?? throw new ArgumentNullException(nameof(tagRepository));
             // A null factory is passed on as a null serializer rather than rejected; usage info
             // may also be null.
-            ImTypeStringSerializer = new ImTypeStringSerializer(serializer: typeSerializerFactory?.GetSerializer<ISplTypeStringSerializer>());
+            ImTypeStringSerializer = new ImTypeStringSerializer(typeFactory: null, splTypeStringSerializer: typeSerializerFactory?.GetSerializer<ISplTypeStringSerializer>());
         }
 
         internal static void WriteXml(IIdentPrivate i, XmlWriter writer, IEamtzTagRepository eamtzTagRepository, ISplTypeSerializerFactory typeSerializerFactory, IdentUsageInfo identUsageInfo = null)
@@ -586,7 +586,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         /// </summary>
         private static IIdentManagerExternal GetXmlExportIdentManager(Ident i)
         {
-            var provider = i.IdentManager;
+            var provider = ((IIdent)i).IdentManager;
             var identManager = provider as IIdentManagerExternal;
             if (identManager == null)
             {

@@ -8,6 +8,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.BlockModel;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Notifications;
 using Siemens.Welrator.PlcLanguages.IdentManager;
+using DataBlockData = Siemens.Welrator.Lang.Model.Blocks.DataBlockData;
 
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
