@@ -300,7 +300,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 			if (!string.IsNullOrEmpty(tagData.BaseAttributes.Name))
 				accessObjArray = m_RequiredServices.InterfaceIdentFactory.CreateAccessObjects(tagData, accessObjArray);
 
-			var tmpLocalAccessData = tagData.Range.CreateTempSimpleAccessData(tagData.ModifiedTime, simpleAccModifier, tagData.BaseAttributes.CoreObject,
+			var tmpLocalAccessData = IdentModelDataProvider.CreateTempSimpleAccessData(tagData.Range, tagData.ModifiedTime, simpleAccModifier, tagData.BaseAttributes.CoreObject,
 				tmpStructTagData.TmpSimaticStorageData);
 
 			var tmpStructuredTagAccessData = IdentModelDataProvider.CreateTempStructuredTagAccessData(
