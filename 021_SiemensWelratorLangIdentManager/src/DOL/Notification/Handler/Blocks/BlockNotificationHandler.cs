@@ -671,7 +671,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks {
             }
 
             foreach (Ident ident in unrelatedIdents) {
-                ident.BaseIdentManagerPrivate.StorageManager.SynchronizeExternalLinkOfIdent(ident);
+                ident.BaseIdentManagerPrivate.StorageManager.SynchronizeExternalLinkOfIdent(ident, false);
 
                 // A matched ident stays in the registry but is marked as no longer backed by an
                 // external source. Both the full and the extended change sets are reported.
