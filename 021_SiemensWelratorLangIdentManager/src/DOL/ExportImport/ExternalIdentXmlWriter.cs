@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                     if (item.InterfaceFlags != InterfaceFlags.DefaultValueModified)
                         m_Writer.WriteAttributeString("InterfaceFlags", item.InterfaceFlags.ToString());
 
-                    WriteImTypeToXml(item.ImType);
+                    WriteImTypeToXml(((IBlockParameterInfoPrivate)item).ImType);
 
                     m_Writer.WriteEndElement();
                 }
