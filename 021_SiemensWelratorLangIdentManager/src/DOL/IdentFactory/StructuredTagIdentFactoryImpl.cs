@@ -280,7 +280,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 				modifier, identState, accessResult, ParameterArea.STANDARD, false);
 			var tmpStructTagData = tempBlockAccessDataWithStates.Item1;
 			identState = identStateBackup | tempBlockAccessDataWithStates.Item2;
-			identState = m_RequiredServices.UnitService.ValidateUnitAccess(imTag?.BlTag, identState);
+			identState = m_RequiredServices.UnitService.ValidateUnitAccess(imTag?.BlTag as Siemens.Automation.DomainServices.IBLTag, identState);
 			// Unit access is checked against the member only when the tag itself showed no unit
 			// access violation, so a tag violation is not overwritten.
 			if (!m_RequiredServices.UnitService.ContainsUnitAccessViolation(identState))
