@@ -1704,7 +1704,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 
         private void BufferNamespaceOfContextObjectChange()
         {
-            if (CheckAdaptNamespace.DetermineNamespaceChangeOfContextObject() != ContextIdentHash.HashByteArrayCompareResult.Equal)
+            if (CheckAdaptNamespace.DetermineNamespaceChangeOfContextObject() != NamespaceChangeKind.Unchanged)
 	        {
                 StorageManager.BufferNamespaceOfContextObjectChange();
             }

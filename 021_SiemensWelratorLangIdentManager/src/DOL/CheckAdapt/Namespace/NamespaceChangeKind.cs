@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.CheckAdapt.Namespace {
         Set,
         Removed,
         Changed,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        None = 4,
+        // Members the PLC languages name that this copy lacked: None is no change.
+        None = Unchanged,
     }
 }
