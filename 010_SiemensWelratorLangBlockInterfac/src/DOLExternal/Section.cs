@@ -239,5 +239,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         PAI = Input,
         PAO = Output,
         SectionReturn = Return,
+        // The default section 020's part library writer leaves out.
+        Automatic = None,
     }
 }

@@ -534,6 +534,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// Incomplete code segment
 		/// </summary>
 		InComplete = (1 << 7),
+		// The name 020's unit compiler tests for a statement in an invalid power flow segment.
+		OpErrAW = AllWrong,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		ABSOLUTE_VAR = 129,
 		AwlForC = 130,

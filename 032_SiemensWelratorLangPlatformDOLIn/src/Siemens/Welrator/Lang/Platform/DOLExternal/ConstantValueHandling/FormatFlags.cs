@@ -48,5 +48,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		deprecatedCleanup = 1 << 25,
 		// The name 020's constant type update sets on a constant it qualifies with its type.
 		TYPE_QUALIFIED = TypeQualified,
+		// The name 020's type converters test for a constant written with a type prefix.
+		Prefixed = PrefixedType,
 	}
 }
