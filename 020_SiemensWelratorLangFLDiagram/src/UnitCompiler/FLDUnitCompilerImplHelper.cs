@@ -39,6 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
   using Siemens.Welrator.PlcLanguages.PLInternal;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
   using LanguageEventArgs = Siemens.Welrator.PlcLanguages.PLInterface.LanguageEventArgs;
+  using ValidType = Siemens.Welrator.PlcLanguages.PLInterface.TokenProperty;
 
   /// <summary>
   /// Static helper holding the compile steps shared by the FLD unit compiler; the static properties

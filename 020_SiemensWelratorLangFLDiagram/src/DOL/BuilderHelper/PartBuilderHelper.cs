@@ -16,6 +16,7 @@ using System.Linq;
 using PlcLanguages.PLInterface;
 
 using System;
+using SplPluInterfaceFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
 /// <summary>
 /// Builder-side helper for one part; every operation works on the part passed in, and the net and

@@ -33,6 +33,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompilerSettings
 		JumpRet = 1048576,
 		NegationWithinOrBranch = 2097152,
 
+		// What GetChecksFlags gives when the net's compiler settings hold no checks flags.
+		INVALID_FLAG = None,
+
 		/// <summary>
 		/// Bit 21 doubled minus one sets bits 0 to 21, so 4194303 with NoFeedBack (8) cleared gives
 		/// 4194295. A flag added above NegationWithinOrBranch is left out unless this expression is

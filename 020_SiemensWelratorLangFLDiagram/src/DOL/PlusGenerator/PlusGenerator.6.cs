@@ -17,6 +17,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.PlcLanguages.PLInterface.NotificationManager;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
+using SimaticLocations = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Location;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 {

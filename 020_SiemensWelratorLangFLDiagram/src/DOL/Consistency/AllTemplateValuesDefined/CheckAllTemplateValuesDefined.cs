@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.AllTemplateValuesDefin
     using System;
 
     using Siemens.Welrator.Lang.Toolbox;
+    using ChecksFlag = Siemens.Welrator.Lang.FLDiagram.DOL.CompilerSettings.ChecksFlags;
 
     #endregion
 

@@ -11,6 +11,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using LibraryParameterInfoFlags = Siemens.Welrator.Lang.BlockInterface.DOLExternal.InterfaceFlags;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement.Pins
 {

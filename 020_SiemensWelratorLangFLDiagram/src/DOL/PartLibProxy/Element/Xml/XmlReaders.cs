@@ -15,6 +15,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy;
 using Siemens.Welrator.PlcLanguages.DOL.Block.PartLib;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using MemoryArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Xml
 {

@@ -20,6 +20,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentToIdentData.Impl
             return new PartToEOM(netToEOM, createExchangePart);
         }
 
+        public CallPartToEOM GetNewCallPartToEOM(NetToEOM netToEOM, Func<IExchangeCallPartEOM> createExchangeCallPart)
+        {
+            return new CallPartToEOM(netToEOM, createExchangeCallPart);
+        }
+
         public InstructionPartToEOM GetNewInstructionPartToEOM(NetToEOM netToEOM, Func<IExchangeInstructionPartEOM> createExchangeInstructionPart)
         {
             return new InstructionPartToEOM(netToEOM, createExchangeInstructionPart);

@@ -6,6 +6,7 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.Base;
 using Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Interface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
+using FLDEdgeType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.Printer.Impl.ClassicNode
 {
