@@ -195,6 +195,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		B5 = b5,
 		B6 = b6,
 		B7 = b7,
+		// The first and the last byte modifier, as the FLD compiler's byte slice test names them.
+		Byte = b0,
+		Byte7 = b7,
 		CNone = 1032,
 		ConstantSymbolic = 1033,
 		D0 = d0,

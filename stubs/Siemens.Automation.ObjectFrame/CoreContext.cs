@@ -185,6 +185,11 @@ namespace Siemens.Automation.ObjectFrame
             });
         }
 
+        public ICoreObjectCollection SearchTextualReferences(ICoreObject folder, IObjectTypeInfo objectType)
+        {
+            return new CoreObjectCollection(m_Objects.Values.Where(o => o.IsTRef && o.Parent == folder && o.GetObjectType().IsTypeOf(objectType)).ToArray());
+        }
+
         /// <summary>Copies the objects, with the objects below them, under the target, each hung by its relation; links among
         /// the objects copied lead to the copies. The copies, in the order of the objects.</summary>
         public ICoreObject[] CopyObjects(ICopyParams copyParams)

@@ -73,6 +73,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>A new textual reference under the parent: an object of the type that stands, by its name and subtype, for one not yet resolved.</summary>
         ICoreObject CreateTextualReference(string name, ICoreObject parent, IObjectTypeInfo objectType, string subType = null);
 
+        /// <summary>The textual references of the type (or one derived from it) directly under the folder.</summary>
+        ICoreObjectCollection SearchTextualReferences(ICoreObject folder, IObjectTypeInfo objectType);
+
         /// <summary>Copies the objects (with the objects below them) under the copy's target; the copies of the objects.</summary>
         ICoreObject[] CopyObjects(ICopyParams copyParams);
 

@@ -17,6 +17,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         string GetXml();
 
+        /// <summary>Reads the statements from the XML of a network; false when they could not be read.</summary>
+        bool SetXml(string xmlNet);
+
         List<IBaseStatement> StatementArray { get; set; }
 
         bool Compile();

@@ -3,9 +3,10 @@ using Siemens.Welrator.Lang.Model.Blocks;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
     /// <summary>
-    /// The loadable binary of the PLC languages (implemented by ClassicLoadableBinary).
+    /// The loadable binary of the PLC languages (implemented by ClassicLoadableBinary); a base loadable
+    /// binary, with the block it was compiled from.
     /// </summary>
-    public interface ILoadableBinary
+    public interface ILoadableBinary : IBaseLoadableBinary
     {
         void Dispose();
 

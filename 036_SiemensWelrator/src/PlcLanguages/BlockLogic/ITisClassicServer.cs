@@ -2,7 +2,10 @@ using Siemens.Welrator.PlcLanguages.TisServer;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
-    public interface ITisClassicServer
+    /// <summary>
+    /// The classic TiS server (the one for S7 connections).
+    /// </summary>
+    public interface ITisClassicServer : ITisServer
     {
         /// <summary>
         /// Creates a buffer that orders the bytes of its values big endian when

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 	/// There is no code documentation yet.
 	/// </summary>
 	[PublicUse]
-	public interface IDebugDevice : IDisposable, IOnlineNotification
+	public interface IDebugDevice : IDisposable, IOnlineNotification, IServiceProvider
 	{
 		/// <summary>
 		/// There is no code documentation yet.

@@ -19,13 +19,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// Returns null when the template values are not set correctly, so callers must check the
         /// result before using the block. Unlike CopyAndGetCodeBlock, this also sets the
         /// implementation details. copyBlockToPnv decides whether the block's instantiation is
-        /// placed in the Pnv.
+        /// placed in the Pnv; a caller that only reads the block leaves it out.
         /// </summary>
         [UseCase(UseCaseName = "GetCodeBlock", UseCaseDescription = "As a client I will get the block of the Implementation for the given template values.",
            Requirement = "IInstructionImplementation_InstructionImplementation", RequirementDescription = "Get data concering  the Instruction implementation.")]
         [ValueVariance("return null", "if template values are not set correctly.")]
         [ReaderMode_NoEvtaLinllowed]
-        IBlock GetCodeBlock(string typeOfCompiler, bool copyBlockToPnv);
+        IBlock GetCodeBlock(string typeOfCompiler, bool copyBlockToPnv = false);
 
         /// <summary>
         /// Also returns null on bad template values. It differs from GetCodeBlock only in leaving

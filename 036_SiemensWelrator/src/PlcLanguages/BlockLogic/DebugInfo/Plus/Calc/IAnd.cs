@@ -8,5 +8,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc
     /// </summary>
     public interface IAnd : IBinaryInstruction
     {
+        /// <summary>
+        /// The AND of all the sources at once.
+        /// </summary>
+        void CalculateDestAndRlo(TypeClass type, out IDebugValue dest, out IDebugValue rlo, params IDebugValue[] sources);
     }
 }

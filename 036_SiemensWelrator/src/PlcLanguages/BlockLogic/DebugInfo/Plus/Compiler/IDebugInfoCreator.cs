@@ -24,5 +24,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler
         /// A new debug value of the given bit size.
         /// </summary>
         IDebugValue CreateDebugValue(uint bitSize);
+
+        /// <summary>
+        /// A new provider of the age of the values read for the debug status.
+        /// </summary>
+        IAgeProvider CreateAgeProvider();
     }
 }
