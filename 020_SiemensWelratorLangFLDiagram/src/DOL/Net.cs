@@ -895,7 +895,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 			{
 				return false;
 			}
-			return iFLDWire.Connections[0].IsOpenBranch;
+			return (iFLDWire.Connections[0] as IFLDPartConnection).IsOpenBranch;
 		}
 	}
 }

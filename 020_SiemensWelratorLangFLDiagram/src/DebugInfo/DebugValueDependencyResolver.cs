@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
 
 			if (this.DebugJob != null && this.DebugJob.Device != null)
 			{
-				dataAddress = this.DebugJob.Device.CreateDataAddress(null);
+				dataAddress = this.DebugJob.Device.CreateDataAddress((IOperand)null);
 			}
 
 			return dataAddress;

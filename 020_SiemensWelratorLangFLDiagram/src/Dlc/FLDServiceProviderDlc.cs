@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Dlc
     protected override IDlc Clone(IWorkingContext workingContext)
     {
       var created = new FLDServiceProviderDlc();
-      created.Attach(workingContext);
+      ((IDlc)created).Attach(workingContext);
       return created;
     }
 

@@ -557,7 +557,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
             ChangePolymorphicPartNodeAttributesToPolymorphicPartAttributes(net);
 
             stlStatementListCompiler.ClearStatements(false, false);
-            CompileUnit.RemoveEmptyElementCommentList();
+            ((ICompileUnitInternal)CompileUnit).RemoveEmptyElementCommentList();
 
             //remove stl errors, write new errors for fld conversion
             if (stlStatementListCompiler.ErrorLogger != null)

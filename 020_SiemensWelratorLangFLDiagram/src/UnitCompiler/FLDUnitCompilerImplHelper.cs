@@ -906,7 +906,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
 
     private static DebugSwitch GetPlusDebugLevel(Siemens.Welrator.PlcLanguages.BlockLogic.ICompileUnit compileUnit)
     {
-      ICodeBlock block = compileUnit.Parent;
+      ICodeBlock block = (ICodeBlock)compileUnit.Parent;
       // The cast throws when the parent block is not an IPlusCodeBlock.
       return ((IPlusCodeBlock)block).DebugSwitch;
     }

@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate
             IFLDNetUpdatePart partToUpdate;
             m_Net.AccessHelper.TryGetPart(uId, out partToUpdate);
             UpdateDatablockResult updateDataBlockResult;
-            return UpdateCall(partToUpdate, GetNewCallUpdateConfigurationContainer(forceUpdate, updateInstanceDB), out replacedCall, out updateDataBlockResult);
+            return (IFLDPart)UpdateCall(partToUpdate, GetNewCallUpdateConfigurationContainer(forceUpdate, updateInstanceDB), out replacedCall, out updateDataBlockResult);
         }
 
         public void CollectInstructionInstancesToUpdate(IUpdateAllCallsStructure updateAllCallsStructure)

@@ -650,9 +650,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
         return false;
       }
 
-      // Value is read without a check, so LibraryObjectId is expected to be set for instance-based
-      // instructions.
-      Guid libraryId = instructionIdent.LibraryObjectId.Value;
+      // An instruction without a library id gives the empty Guid, which the check below turns away.
+      Guid libraryId = instructionIdent.LibraryObjectId.Guid;
 
       if (object.Equals(libraryId, Guid.Empty))
       {
@@ -694,7 +693,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
           if (instanceIdent is IDBBlock)
           {
             // we have a const multi instance operand and need the type name of the instance DB
-            IBlock dbBlock = ((IDBBlock)instanceIdent).GetBlockBL();
+            IBlock dbBlock = ((IDBBlock)instanceIdent).GetBlockBL() as IBlock;
             if (dbBlock is IDataBlock)
             {
               var datablockType = ((IDataBlock)dbBlock).DatablockType;

@@ -538,7 +538,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                         throw new PlusGeneratorException("Operand can not be null");
                     }
 
-                    if (opTypeClass != TypeClass.None && NeedsInputConversion(iReference.Operand, opTypeClass))
+                    if (opTypeClass != TypeClass.None && NeedsInputConversion((IOperand)iReference.Operand, opTypeClass))
                     {
                         bool variableIsTempIdent = true;
                         // The input temporary is created as a temp ident, and gets the wired
@@ -567,7 +567,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                         throw new PlusGeneratorException("Operand can not be null");
                     }
 
-                    if (opTypeClass != TypeClass.None && NeedsOutputConversion(opTypeClass, iReference.Operand.Type.TypeClass))
+                    if (opTypeClass != TypeClass.None && NeedsOutputConversion(opTypeClass, ((IOperand)iReference.Operand).Type.TypeClass))
                     {
                         // Output pins are flagged before any statements exist, because the value
                         // is converted back only after the instruction runs, in
@@ -645,7 +645,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 {
                     // The type test must give the same answer as in pre-compile, or a temporary is
                     // left unwritten or a conversion reads an unset reference.
-                    if (NeedsOutputConversion(typeAsTypeClass, actualReference.Operand.Type.TypeClass))
+                    if (NeedsOutputConversion(typeAsTypeClass, ((IOperand)actualReference.Operand).Type.TypeClass))
                     {
                         m_implicitConverter.GenerateImplicitOutputConvert(statements, generateEn, enIdent, generateEno, enoIdent, compilerReference, actualReference, typeAsTypeClass, out var _, wire, afterConvertCallback);
                     }

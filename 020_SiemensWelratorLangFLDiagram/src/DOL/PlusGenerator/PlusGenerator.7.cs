@@ -387,7 +387,7 @@ internal static partial class PlusGenerator
 
         if (part.ShouldRloBeCalculated())
         {
-            partLogic = frag.PartStatusCalculator.CalculateByConverts(readInOperand, outReadOperand);
+            partLogic = frag.PartStatusCalculator.CalculateByConverts(new[] { readInOperand, outReadOperand });
         }
         // Operand types are converted before EN/ENO handling and status so both see the final
         // types.

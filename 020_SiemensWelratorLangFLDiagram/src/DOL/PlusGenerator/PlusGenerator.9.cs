@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             // When the instruction compiler is enabled and the part qualifies, it emits the whole
             // select and the manual path below is skipped.
-            if( TryIc && part.IsReadyForIC() )
+            if( TryIc && ICCompileHelper.IsReadyForIC( part ) )
             {
                 CompileWithInstructionCompiler( frag, part, part.Connections.Values, null, false );
                 return;

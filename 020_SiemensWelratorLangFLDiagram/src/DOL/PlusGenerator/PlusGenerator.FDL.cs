@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             assignStatement.Types[0] = TypeClass.DtWord;
             // AfterFunction runs only after the assign statement exists, so a conversion from the
             // temporary into the wire operand comes after the counter value is copied.
-            valueHelper.AfterFunction(con);
+            valueHelper.AfterFunction(con, null);
 
             // Debug info reads the temporary ident and links it to the assign statement so the pin
             // shows the value written by this statement.

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PurgeContentFromCompileUnit {
             // Write registration is held for the whole purge and released by the using block even
             // when a deletion throws.
             using (var session = m_IdentManager.Register(IdentManagerRegisterMode.Write)) {
-                var idents = session.IdentManager.GetIdentsOfNetwork(networkId);
+                var idents = ((IIdentManagerExternal)session.IdentManager).GetIdentsOfNetwork(networkId);
 
                 foreach (var ident in idents) {
                     IList<int> uIds = new List<int>();

@@ -270,7 +270,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
                     // pin turns back into an empty Nop.
                     if (nodeConnectedToCoilPin.TreeReference != null)
                     {
-                        IFLDNode outMark = new AwlNode((nodeConnectedToCoilPin as AwlNode).awlToTree);
+                        IFLDNode outMark = new AwlNode((nodeConnectedToCoilPin as AwlNode).awlToTree, (IFLDAwlNode)null);
                         outMark.GateType = GateTypeInternal.Coil;
                         nodeLREF.InsertParent(outMark);
                         outMark.TreeReference = nodeConnectedToCoilPin.TreeReference;
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
 
         private void LogClassicGeneratorParseError(ErrorMessage errorMessage)
         {
-            string errorMessageText = (string)errorMessage.ErrorText;
+            string errorMessageText = string.Join(" ", errorMessage.ErrorText);
             long errorNumber = errorMessage.ErrorNumber;
             // An error without an id is logged as BL_COMPILE_FAILED. In either case the statements
             // compiled so far are cleared, so no partial code remains.
@@ -349,7 +349,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
             // The label and constant fixes read the statements that Parse has just produced, so
             // they must run after it.
             UpdateFirstLabelOfNet(fragment);
-            AdaptConstants(fragment.Compiler);
+            AdaptConstants(fragment.Compiler as IAwlStatementCompiler);
             return true;
         }
 

@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
             {
                 return false;
             }
-            int lastStatementSac = ((ClassicDebugBlockInformation)(object)((IBlock)CodeBlock).DebugBlockInformation).GetSacOfLastStatement();
+            int lastStatementSac = ((ClassicDebugBlockInformation)(object)CodeBlock.DebugBlockInformation).GetSacOfLastStatement();
             if (sac > lastStatementSac)
             {
                 return false;

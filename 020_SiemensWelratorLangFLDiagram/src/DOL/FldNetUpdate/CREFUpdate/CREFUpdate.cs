@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
 
             foreach (var conn in missingConnections)
             {
-                UpdateElementHelper.CreateNewWireAndReferenceForUnconnectedParameterConnection(conn);
+                UpdateElementHelper.CreateNewWireAndReferenceForUnconnectedParameterConnection((IFLDPartConnection)conn);
             }
         }
 
@@ -90,13 +90,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
                 {
                     // there is no predefined value, but the data type changed
                     // we should add a predefined value
-                    connectionsWithPossiblePredefinedValues.Add(connection);
+                    connectionsWithPossiblePredefinedValues.Add((IFLDPartConnection)connection);
                 }
                 else if (relationOrNull == null)
                 {
                     //there is no matching old block parameter info, because of
                     // added blocklocal variable or because of a changed data type
-                    connectionsWithPossiblePredefinedValues.Add(connection);
+                    connectionsWithPossiblePredefinedValues.Add((IFLDPartConnection)connection);
                 }
             }
 

@@ -724,7 +724,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                             // For a single contact or coil, the decision is taken on the IN
                             // connection of the element at the end of the wire, since that is
                             // where the value comes from.
-                            IFLDNetUpdatePartConnection connection = oldConnection.GetEndOfWire().Part.AccessHelper.GetConnection(PinNames.IN);
+                            IFLDNetUpdatePartConnection connection = ((IFLDNetUpdatePartConnection)oldConnection.GetEndOfWire()).Part.AccessHelper.GetConnection(PinNames.IN);
                             DeletedParameterAction actionForDeletedParameter = this.GetActionForDeletedParameter(connection, updateLREFVersionData);
                             if (actionForDeletedParameter == DeletedParameterAction.Delete || actionForDeletedParameter == DeletedParameterAction.Open)
                             {

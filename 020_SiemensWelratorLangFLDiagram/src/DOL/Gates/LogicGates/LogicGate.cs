@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.LogicGates
                             // When the operand needs a saved intermediate bit and none is held
                             // yet, the first pin loads only the negation explicitly; a non-negated
                             // first operand already leaves its value as the result.
-                            if (sonNode.NeedsNF() && current.NF == null)
+                            if (NeedsNF(sonNode) && current.NF == null)
                             {
                                 if (num > 0)
                                 {                                    

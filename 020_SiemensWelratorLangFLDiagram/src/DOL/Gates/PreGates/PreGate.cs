@@ -86,7 +86,7 @@ internal abstract class PreGate : ContactGate, IFLDPreGate, IFLDContactGate, IFL
 		current.Part.AccessHelper.TryGetConnection(PlusCompilePin(), out var conn);
 		// The connection is shortened before its code is generated, so the emitted code sees the
 		// shortened form.
-		base.Gate.Shorten(conn);
+		Gate.Shorten(conn);
 		conn.GeneratePlus(frag);
 		// Debug info for the outgoing line is skipped when the parent is a set logic.
 		if (!current.Parent.IsSetLogic())

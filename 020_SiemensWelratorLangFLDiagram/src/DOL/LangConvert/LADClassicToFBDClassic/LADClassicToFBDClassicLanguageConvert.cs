@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADClassicToFBDClassic
          // now create 1-arm-"AND" for each of this wire 
          foreach (IFLDWire wire in onlyOperandWires)
          {
-            IFLDPart and = NetBuilder.CreatePartForBooleanLogic(null, GateTypeInternal.A);
+            IFLDPart and = NetBuilder.CreatePartForBooleanLogic(null, GateTypeInternal.A, 1);
 
             // connect the filling element to the left wire  
             UpdateConnection(wire, 0, and, cPidOut);

@@ -101,6 +101,23 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 			return ReadOperand(operand, type);
 		}
 
+		/// <summary>
+		/// An operand is read with its own type; any other ident with the type the ident info of its
+		/// ident manager gives it.
+		/// </summary>
+		public IDebugOperand ReadOperand(IdentManager.IIdent operand)
+		{
+			if (operand is IdentManager.IOperand typedOperand)
+			{
+				return ReadDebugOperand(typedOperand);
+			}
+			var identInfo = ((Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow.IBaseIdentManagerInternal)operand.IdentManager).
+				WorkingContext.DlcResolver.
+				Get<Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities.IBlockLogicExtractionInterface>().
+				CreateIdentInfo();
+			return ReadDebugOperand(operand, identInfo.TypeFromIdent(operand));
+		}
+
 		public IDebugOperand ReadOperand(IdentManager.IIdent operand, TypeClass type)
 		{
 			return ReadDebugOperand(operand, type);

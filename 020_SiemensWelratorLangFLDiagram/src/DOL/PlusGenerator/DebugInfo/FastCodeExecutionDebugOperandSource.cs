@@ -45,6 +45,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 			return m_DebugOperand;
 		}
 
+		public IDebugOperand ReadOperand(IdentManager.IIdent operand)
+		{
+			return m_DebugOperand;
+		}
+
 		public IDebugOperand ReadOperand(IdentManager.IIdent operand, Types.TypeClass type)
 		{
 			return m_DebugOperand;

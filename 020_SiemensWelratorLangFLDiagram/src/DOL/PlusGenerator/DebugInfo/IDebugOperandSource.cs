@@ -16,6 +16,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 
         IDebugOperand ReadBoolOperand(IFLDWire wire);
         IDebugOperand ReadOperand(IFLDWire wire);
+        IDebugOperand ReadOperand(IIdent operand);
         IDebugOperand ReadOperand(IIdent operand, TypeClass type);
         /// <summary>
         /// Same as the overload above, with an explicit bitSize.

@@ -11,7 +11,6 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Siemens.Welrator.PlcLanguages.VatService.Businesslogic;
 using RealCheckOptions = Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Calc.RealCheckOptions;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo

@@ -1299,7 +1299,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             bool success = false;
             
 
-            AwlNode currentNode = m_tree.CurrentNode;
+            AwlNode currentNode = (AwlNode)m_tree.CurrentNode;
 
             AwlTokenType type = m_tree.CurrentToken.Type;
             switch (type) {

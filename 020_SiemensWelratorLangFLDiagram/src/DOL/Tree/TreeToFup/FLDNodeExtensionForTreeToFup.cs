@@ -571,7 +571,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                 {
                     // NOTE: 2017-10-20: FixedIssue-FI-48195-XPLUS-Tree-to-Fup_-doppelter-Operand-auf-FMDLG-Bausteinaufruf 
                     // FBFCCALL
-                    System.Diagnostics.Debug.Assert(node.FldParts.SymbolList.Count <= 1);
+                    System.Diagnostics.Debug.Assert(node.FldParts.ReferenceList.Count <= 1);
                     ret = false;
                 }
             }

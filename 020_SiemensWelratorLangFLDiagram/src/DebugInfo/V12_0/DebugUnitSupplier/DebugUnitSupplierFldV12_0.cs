@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
           // though a net and a list were already stored for it above.
           AppendJobResult appendJobResult = AppendJob(job, recalculationNet, debugValueList, meaning, uid, position, out debugDebugValue);
 
-          statusValue = debugDebugValue;
+          statusValue = (IDebugValue)debugDebugValue;
           return appendJobResult;
 		}
 

@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
             if (!m_DebugValueDependencyResolver.TryGetValue(debugJob, out var result))
             {
                 result = new DebugValueDependencyResolver(debugJob,
-                    mnemonic ?? BlockLogicExtractionInterface.CurrentMNemonic, CodeBlock);
+                    mnemonic ?? BlockLogicExtractionInterface.CurrentMNemonic, CodeBlock, null);
 
                 m_DebugValueDependencyResolver.Add(debugJob, result);
             }

@@ -408,7 +408,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
             uint memoryAddress = ((uint)byteNr * 8) + bitNr;
 
             // Create operand, set individual properties
-            ISimpleAccess operand = ((IIdentFactory)IdentManager.IdentFactory).CreateSimpleAccess(null, range, memoryAddress, width);
+            ISimpleAccess operand = ((IIdentFactory)IdentManager.IdentFactory).CreateSimpleAccess(null, range, memoryAddress, width, SimpleAccessModifier.None);
 
             // The operand is created with a bit address, byte number times 8 plus bit number. For
             // example, byte 3, bit 5 gives 3 * 8 + 5 = 29. The bit number is not limited to 0-7,

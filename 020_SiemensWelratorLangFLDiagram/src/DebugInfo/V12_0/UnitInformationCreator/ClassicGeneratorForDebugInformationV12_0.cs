@@ -156,7 +156,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
             // A failed parse logs a compile failure and skips the AND post-processing.
             if (!success)
             {
-                net.Dependency.CompileUnit.LogMessage("FeedbackBlocklogic", "BL_COMPILE_FAILED");
+                net.Dependency.CompileUnit.LogMessage("FeedbackBlocklogic", "BL_COMPILE_FAILED", Siemens.Automation.CommonServices.DisplayStrategy.DlgDelayed);
                 return success;
             }
             // Create child DI's for logic And.

@@ -378,10 +378,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
       DebugBlockSupplierClassicV12_0 debugBlockClassic = new DebugBlockSupplierClassicV12_0();
       // The block debug information is read through this supplier. It must be detached once the
       // offset has been read.
-      debugBlockClassic.AttachCodeBlock(this.CompileUnit.Parent);
+      debugBlockClassic.AttachCodeBlock((ICodeBlock)this.CompileUnit.Parent);
 
       //load debug information of complete block (therefor the block name attribute is needed)
-      debugBlockClassic.ReadXml(this.CompileUnit.Parent.DebugBlockInformation.ReadFromXmlDocument());
+      debugBlockClassic.ReadXml(((ICodeBlock)this.CompileUnit.Parent).DebugBlockInformation.ReadFromXmlDocument());
 
       // This is the start address of this network inside the whole block's MC7. It must be read
       // while the code block is still attached.

@@ -1273,8 +1273,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Logger.Algorithm
       // Reference ids are written through the int? overload, so a missing id shows as 'null'
       // rather than 0.
       stream.WriteLine(preamble + "BlockInterfaceInfoIdentRefId = " + GetLogString(callPartData.BlockInterfaceInfoIdentRefId));
-      LogEmbeddedReference(stream, "CodeBlockReference", callPartData.CodeBlockReference, printingLevel);
-      LogEmbeddedReference(stream, "DataBlockReference", callPartData.DataBlockReference, printingLevel);
+      LogEmbeddedReference(stream, "CodeBlockReference", (ILogContentCurrent)callPartData.CodeBlockReference, printingLevel);
+      LogEmbeddedReference(stream, "DataBlockReference", (ILogContentCurrent)callPartData.DataBlockReference, printingLevel);
       stream.WriteLine(preamble + "DisplayName = " + GetLogString(callPartData.DisplayName));
 
       return true;
@@ -1295,7 +1295,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Logger.Algorithm
       string preamble = GetPreambleForLevel(printingLevel);
       // Embedded references are logged before the scalar fields; their nested lines come first in
       // this part's block.
-      LogEmbeddedReference(stream, "InstanceReference", instructionPartData.InstanceReference, printingLevel);
+      LogEmbeddedReference(stream, "InstanceReference", (ILogContentCurrent)instructionPartData.InstanceReference, printingLevel);
       stream.WriteLine(preamble + "InstructionIdentRefId = " + GetLogString(instructionPartData.InstructionIdentRefId));
       stream.WriteLine(preamble + "IsEnoPinDisplayed = " + GetLogString(instructionPartData.IsEnoPinDisplayed));
       stream.WriteLine(preamble + "IsEnPinDisplayed = " + GetLogString(instructionPartData.IsEnPinDisplayed));

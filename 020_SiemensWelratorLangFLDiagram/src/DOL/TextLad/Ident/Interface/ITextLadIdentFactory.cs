@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Interface
         /// <param name="uId">Uid of the ident within the compile unit, used to get an id model attribute string as *100#, *101#,..</param>
         /// <param name="initInfo">Init info already created from the display string datatype dependant init info e.g. BoolInitInfo, IntInitInfo </param>
         /// <returns>Created Constant</returns>
-        IConstant CreateConstant(string display, int uId, IInitInfo initInfo, FormatFlags formatFlags);
+        IConstant CreateConstant(string display, int uId, IInitInfo initInfo, Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags formatFlags);
 
         /// <summary>
         /// Creates an Ident from the given File Model path.

@@ -227,7 +227,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
                         {
                             if ((debugValueContainer.EditorDebugValues != null) && (debugValueContainer.EditorDebugValues.Length > 0))
                             {
-                                IDebugValue firstEditorDebugValue = debugValueContainer.EditorDebugValues[0];
+                                IDebugValue firstEditorDebugValue = (IDebugValue)debugValueContainer.EditorDebugValues[0];
                                 if (firstEditorDebugValue != null && firstEditorDebugValue.StatusValid)
                                 {
                                     debugValueContainer.IdentDebugValueRecalculationContainer.SetDebugValueForRLORegister(firstEditorDebugValue);

@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
 			bool containsInvalid = false;
 			if (debugValueContainer != null && debugValueContainer.EditorDebugValues != null && debugValueContainer.EditorDebugValues.Length != 0)
 			{
-				IDebugValue[] editorDebugValues = debugValueContainer.EditorDebugValues;
+				IDebugValueSTX[] editorDebugValues = debugValueContainer.EditorDebugValues;
 				foreach (IDebugValue debugValue in editorDebugValues)
 				{
 					// The cast throws InvalidCastException if an editor value does not implement

@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V12
 
             contentHasBeenChanged = () => { return updateDependency.ContentHasBeenChanged; };
 
-            return new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV11Content.V12.FLDUpdate(netWriter, updateDependency);
+            return new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV12Content.V12.FLDUpdate(netWriter, updateDependency);
         }
 
         /// <summary>

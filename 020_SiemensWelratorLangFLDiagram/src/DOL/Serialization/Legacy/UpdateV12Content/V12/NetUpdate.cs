@@ -4,7 +4,6 @@ using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.ExchangeInterface
 using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV12Content.V12.Dependency;
 using System;
 using System.Collections.Generic;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV11Content.V12;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV12Content.V12
 {

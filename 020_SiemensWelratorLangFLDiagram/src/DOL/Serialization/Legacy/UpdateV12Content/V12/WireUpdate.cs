@@ -7,7 +7,6 @@ using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV11Content.V12;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV12Content.V12
 {

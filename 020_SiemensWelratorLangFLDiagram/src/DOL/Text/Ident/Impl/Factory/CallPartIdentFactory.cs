@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Impl.Factory
         private IBlockInterfaceInfo CreateBlockInterfaceInfoIdent(CrossRefLocation blockInterfaceLocation, BlockClass blockType, IEnumerable<IBlockParameterInfo> blockParameterInfos, ICodeBlockOperand codeBlockOperand)
         {
             IBlockInterfaceInfoContainerCreation factory = this.GetBlockInterfaceCreator();
-            return factory.CreateBlockInterfaceInfo(blockInterfaceLocation, codeBlockOperand, blockParameterInfos, blockType)?.BlockInterfaceInfoIdent;
+            return factory.CreateBlockInterfaceInfo(blockInterfaceLocation, codeBlockOperand, blockParameterInfos, blockType, 0)?.BlockInterfaceInfoIdent;
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Impl.Factory
             {
                 if (string.Equals(blockName, textReference.GetName(), StringComparison.InvariantCultureIgnoreCase))
                 {
-                    if (blockType == textReference.GetBlockTypeFromTRef())
+                    if (blockType == InternalUtilities.GetBlockTypeFromTRef(textReference))
                     {
                         // reuse existing TRef since there is already one with this name/type combination
                         return textReference;

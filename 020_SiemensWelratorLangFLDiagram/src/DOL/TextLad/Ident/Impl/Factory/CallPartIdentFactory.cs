@@ -263,7 +263,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             {
                 var type = TextLadNetworkCreationHelper.Instance.GetStringToOperandSoftwareTypeConverter(call.Type, m_CompileUnit);
                 var section = TextLadNetworkCreationHelper.Instance.GetSection(call.Section);
-                var blockInterface = factory.CreateBlockParameterInfo(section, call.Name, type, false);
+                var blockInterface = factory.CreateBlockParameterInfo(Siemens.Welrator.Lang.IdentManager.ModelEnumConversion.ToInterfaceSection(section), call.Name, type, false);
                 blockParameterInfos.Add(blockInterface);
             }
             return blockParameterInfos;
@@ -332,7 +332,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             int numberOfOps = identCrossReferenceInfosCopy.Count();
             for (int i = 0; i < numberOfOps; i++)
             {
-                ident.DeleteLocation(identCrossReferenceInfosCopy[i].NetID, identCrossReferenceInfosCopy[i].UID);
+                ident.DeleteLocation(identCrossReferenceInfosCopy[i].NetId, identCrossReferenceInfosCopy[i].UId);
             }
         }
 

@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             return identManager.IdentFactory.CreateIdent(location, name, OperandScope.Label, AccessModifier.None) as ILabel;
         }
 
-        public IConstant CreateConstant(string display, int uId, IInitInfo initInfo, Model.Idents.FormatFlags formatFlags)
+        public IConstant CreateConstant(string display, int uId, IInitInfo initInfo, Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags formatFlags)
         {
             var identManager = this.GetIdentManager();
             var location = this.GetLocation(uId);
@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
             // type.
             constantInitInfo.DataType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Variant;
 
-            var constant = this.CreateConstant(constantValue, uid, constantInitInfo, Model.Idents.FormatFlags.None);
+            var constant = this.CreateConstant(constantValue, uid, constantInitInfo, Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags.None);
 
             return constant != null ? constant.RefId : 0;
         }
