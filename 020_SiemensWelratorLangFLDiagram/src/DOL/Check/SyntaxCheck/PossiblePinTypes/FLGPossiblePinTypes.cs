@@ -549,7 +549,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                 IMemberDataView se = result.TypeOperand.GetMemberDataView();
                 if (se != null && !se.IsDisposed)
                 {
-                    IMemberContainer member = se.Lookup(AccessPath.FromString(result.CheckPin.Operand.Pin.Name)).GetAccess().Member;
+                    IMemberContainer member = se.Lookup(result.CheckPin.Operand.Pin.Name).GetAccess().Member;
 
                     if (member != null)
                     {
@@ -2004,7 +2004,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                     IMemberDataView se = result.TypeOperand.GetMemberDataView();
                     if (se != null && !se.IsDisposed)
                     {
-                        IMemberContainer member = se.Lookup(AccessPath.FromString(result.CheckPin.Operand.Pin.Name))
+                        IMemberContainer member = se.Lookup(result.CheckPin.Operand.Pin.Name)
                             .GetAccess().Member;
                         if (member != null)
                         {
