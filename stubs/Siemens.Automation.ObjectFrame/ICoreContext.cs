@@ -76,6 +76,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>A textual reference under the parent, its attributes set from the create parameters.</summary>
         ICoreObject CreateTextualReference(ICoreObject parent, IObjectTypeInfo objectType, ICreateParams createParams);
 
+        /// <summary>The textual references of the type (or one derived from it) directly under the folder.</summary>
+        ICoreObjectCollection SearchTextualReferences(ICoreObject folder, IObjectTypeInfo objectType);
+
         /// <summary>Copies the objects (with the objects below them) under the copy's target; the copies of the objects.</summary>
         ICoreObject[] CopyObjects(ICopyParams copyParams);
 
