@@ -72,5 +72,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		PlcLanguageLevel_3 = 31,
 		V2_R1 = 32,
 		None = 33,
+		// The level the type instructions (Eq_Type, Variant_Put, Move_Index ...) require for the STEP 7 V16 features.
+		STEP7_V16 = Level6,
 	}
 }

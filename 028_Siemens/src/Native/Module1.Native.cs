@@ -278,6 +278,11 @@ internal partial class Module1
         Record(x, $"IndependentFragments.LongJump {codeAddress}");
     }
 
+    internal static unsafe void ArrayElementCount(UmArrayLengthExchanger* x, uint codeAddress, int arrayElements)
+    {
+        Record(x, $"ArrayLength.ArrayElementCount {codeAddress} {arrayElements}");
+    }
+
     internal static UmLifeTimes.Location alt(ManagedLifeTimes.Location location)
     {
         if (!Enum.IsDefined(typeof(UmLifeTimes.Location), (int)location))

@@ -1177,7 +1177,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             var customDebugInfoIntegrator = GetCustomBlockDebugInfoIntegrator(sacProvider);
 
             var debugInfoCompilerService = GetDebugInfoCompilerService();
-            var debugInfoIntegrator = debugInfoCompilerService.GetDebugInfoIntegrator(sacProvider.GetCurrentSAC);
+            var debugInfoIntegrator = debugInfoCompilerService.GetDebugInfoIntegrator(() => sacProvider.GetCurrentSAC());
 
             var chain = debugInfoIntegrator.Mc7PlusExchanger;
             if (customDebugInfoIntegrator != null)

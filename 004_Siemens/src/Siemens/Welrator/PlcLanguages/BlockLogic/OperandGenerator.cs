@@ -364,7 +364,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                         // Only a global name flagged absolute is tried as an address. Local and
                         // parameter names are kept as created.
-                        if ((((ulong)(res.IdentState) & (ulong)OperandState.Absolute) == (ulong)OperandState.Absolute) && (opScope == OperandScope.Global))
+                        if ((((ulong)(res.IdentState) & (ulong)IdentStates.Absolute) == (ulong)IdentStates.Absolute) && (opScope == OperandScope.Global))
                         {
                             OperandRange opRange;
                             OperandWidth opWidth;

@@ -5,6 +5,7 @@ using JetBrains.Annotations;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
@@ -176,7 +177,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     // The absolute check runs only for location-relevant idents with no explicit
                     // scope, so names marked with # or quotes are never read as addresses.
-                    var address = IdentManagerStaticHelper.GetAddress(ope, block, offset);
+                    var address = IdentManagerStaticHelper.GetAddress(ope.ToModelOperandRange(), block, offset);
 
                     IIdent iOpSimpleAccess;
                     if (ope == OperandRange.OtLocalData || ope == OperandRange.OtInstData)

@@ -1755,7 +1755,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                      xmlReader.MoveToContent();
                      tokenInfo.ParseXML(xmlReader, mnemonic);
 
-                     this.CallInfo.SetActualTokens(modeIndex + 1, tokenInfo.InnerElements);
+                     ((ICallInfoInternal)this.CallInfo).SetActualTokens(modeIndex + 1, tokenInfo.InnerElements);
                   }
                }
             }
@@ -1854,7 +1854,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
          }
 
-         this.CallInfo.SetTemplateParametersForCodeBlock(concreteSymbolicName);
+         ((ICallInfoInternal)this.CallInfo).SetTemplateParametersForCodeBlock(concreteSymbolicName);
          this.SetUndefTemplateParameters();
       }
 

@@ -1273,7 +1273,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         private IBlockDebugInfoIntegrator GetBlockDebugInfoIntegrator(IMC7plusSACProvider sacProvider)
         {
             IBlockDebugInfoIntegrator customDebugInfoIntegrator = GetCustomBlockDebugInfoIntegrator(sacProvider);
-            IDebugInfoIntegrator debugInfoIntegrator = this.GetDebugInfoCompilerService().GetDebugInfoIntegrator(sacProvider.GetCurrentSAC);
+            IDebugInfoIntegrator debugInfoIntegrator = this.GetDebugInfoCompilerService().GetDebugInfoIntegrator(() => sacProvider.GetCurrentSAC());
             IMC7plusExchange2 output = debugInfoIntegrator.Mc7PlusExchanger;
             if (customDebugInfoIntegrator != null)
             {

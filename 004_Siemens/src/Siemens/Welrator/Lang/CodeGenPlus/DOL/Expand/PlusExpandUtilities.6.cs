@@ -242,7 +242,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			// A field access is excluded even if its member is declared as a reference.
 			if (!IsFieldAccess(interfaceAccess) &&
 				member is not null &&
-				member.TypeData.RefTo != TypePossibleRefCategory.None)
+				member.TypeData.RefTo != RefToKind.None)
 			{
 				return true;
 			}

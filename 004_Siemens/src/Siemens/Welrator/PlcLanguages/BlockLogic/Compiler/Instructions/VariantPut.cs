@@ -56,7 +56,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// The MOVE_RID_OF macro is used only when the project language level, the PLC language
 			// level and a block UDT type all allow it; otherwise the type identifier is emitted as
 			// a constant.
-			if (LanguageLevel >= PlcLanguageLevel.STEP7_V16 &&
+			if (LanguageLevel >= (int)Siemens.Welrator.Lang.Platform.DOLInternal.PlcLanguageLevel.STEP7_V16 &&
 				ESLanguageLevelVersionOfPLC >= Siemens.Welrator.Lang.Model.LanguageLevelVersion.STEP7_V16 &&
 				typeIsBlockUDT)
 			{

@@ -79,7 +79,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			bool typeIsBlockUDT = calleeListIndexRetriever.IsBlockUDT(typeRid);
 			// The same three conditions as in VariantPut decide between the MOVE_RID_OF type index
 			// check and a constant RID compare.
-			if (LanguageLevel >= PlcLanguageLevel.STEP7_V16 &&
+			if (LanguageLevel >= (int)Siemens.Welrator.Lang.Platform.DOLInternal.PlcLanguageLevel.STEP7_V16 &&
 				ESLanguageLevelVersionOfPLC >= Siemens.Welrator.Lang.Model.LanguageLevelVersion.STEP7_V16 &&
 				typeIsBlockUDT)
 			{

@@ -101,5 +101,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         TokenProperty Valid { get; set; }
 
         string Xml { get; set; }
+
+        void SetParameters(TokenBase callInfoToken, IUIdProvider uidProvider, Parser parser);
+
+        bool CreateFromUserTokens(TokenList userTokens, Parser parser);
+
+        bool CheckParameters();
+
+        void SetTemplateParametersForCodeBlock(string codeBlockName);
+
+        void SetActualTokens(int num, TokenBase[] tokens);
+
+        bool GetXmlParas(System.Xml.XmlWriter writer);
+
+        void GetSyntacticalText(System.Text.StringBuilder statementBuilder);
+
+        bool AdaptInstructionVersion(IInstruction instruction, bool keepUsedParameters);
     }
 }

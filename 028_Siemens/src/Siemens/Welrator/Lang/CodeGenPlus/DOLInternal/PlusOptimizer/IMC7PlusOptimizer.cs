@@ -11,6 +11,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.PlusOptimizer
     {
         IMC7plusExchange2 GetInputExchanger();
         void Optimize(IMC7plusExchange2 output, IEnumerable<MC7PlusOptimization> optimizations);
+        /// <summary>As Optimize, outpath (when not null) the folder of the run's diagnostic output.</summary>
+        void Optimize(IMC7plusExchange2 output, IEnumerable<MC7PlusOptimization> optimizations, string outpath);
         void SetLifeTimesExchanger(MC7plus.LifeTimes.IExchanger litiOutput);
         void SetIndependetFragmentsExchanger(MC7plus.IndependentFragments.IExchanger indeOutput);
         bool SetProperty(string name, string value);

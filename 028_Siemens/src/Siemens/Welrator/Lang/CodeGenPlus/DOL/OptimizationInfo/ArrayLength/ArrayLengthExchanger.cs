@@ -14,5 +14,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.OptimizationInfo.ArrayLength
         {
             m_Impl = impl;
         }
+
+        public virtual unsafe void AddArrayElementCount(uint codeAddress, int arrayElements)
+        {
+            Module1.ArrayElementCount(m_Impl, codeAddress, arrayElements);
+            System.GC.KeepAlive(this);
+        }
     }
 }
