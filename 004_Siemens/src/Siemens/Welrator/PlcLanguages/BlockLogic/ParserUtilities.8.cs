@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
@@ -298,6 +299,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 hasInvalidChar = true;
                 return dollar.Replace(inner, EliminateDollars);
             }
+        }
+
+        /// <summary>
+        /// Whether a literal passed to a parameter is to be read again in the parameter's type: it is not qualified
+        /// with its own type (INT#5 keeps INT) and has another type than the parameter.
+        /// </summary>
+        public static bool IsConstTypeUpdateNeccessary(TypeClass paramType, IConstant constant)
+        {
+            return constant != null && constant.Type != null
+                && !constant.FormatFlags.HasFlag(Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags.TypeQualified)
+                && constant.Type.TypeClass != paramType;
         }
     }
 }

@@ -3696,7 +3696,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         private static bool IsDbOfFbt(ICoreObject dataBlock)
         {
             // The attribute set is read only after the type check has passed.
-            return dataBlock.IsTypeOf(DataBlockData.FullName) && dataBlock.GetAttributeSet<IGeneralDataBlockSourceData>().Type == BlockClass.BlockTypeUdtFc;
+            return dataBlock.IsTypeOf(DataBlockData.FullName) && dataBlock.GetAttributeSet<IGeneralDataBlockSourceData>().Type == Siemens.Welrator.Lang.Model.Blocks.DatablockType.IDBofFBT;
         }
 
         /// <summary>

@@ -343,7 +343,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 }
                 else
                 {
-                    if (arrayOperand is IDBBlockInternal && (arrayOperand as IDBBlockInternal).TypeOfDB == BlockTypeDB.GLOBAL_DB)
+                    if (arrayOperand is IDBBlockInternal && (arrayOperand as IDBBlockInternal).TypeOfDB == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.GlobalDB)
                     {
                         IMember arrayDBTHIS = (arrayOperand as IDBBlockInternal).GetMemberDataView().Children["THIS"];
                         // TComSize is in bits and is divided without rounding up.

@@ -324,7 +324,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
 
             var dbOperand = operand.Operand as IDBBlockInternal;
-            return (dbOperand != null) && dbOperand.TypeOfDB == DBTypes.ArrayDB;
+            return (dbOperand != null) && dbOperand.TypeOfDB == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.ArrayDB;
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
 	/// <summary>
 	/// Statement implementation that contains all information that is required for statement based static analysis.
 	/// </summary>
-	internal class StlStatementDataCache : VelvoTroMigrationStlStatement
+	internal class StlStatementDataCache : VelvoTroMigrationStlStatement, IAwlStatement
 	{
 		/// <summary>
 		/// Holds the result of GetLeftOfOperand taken once at construction; every later call
