@@ -18,5 +18,19 @@ namespace Siemens.Automation.Basics
             service = serviceProvider?.GetService(typeof(T)) as T;
             return service != null;
         }
+
+        /// <summary>The provider's service of the type of that full name (a type of a loaded assembly), or null.</summary>
+        public static object GetService(this IServiceProvider serviceProvider, string serviceTypeName)
+        {
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(serviceTypeName);
+                if (type != null)
+                {
+                    return serviceProvider.GetService(type);
+                }
+            }
+            return null;
+        }
     }
 }
