@@ -6,5 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     internal interface IInternalFunctionBlockTemplate
     {
+        /// <summary>The template's block number.</summary>
+        int Number { get; }
     }
 }

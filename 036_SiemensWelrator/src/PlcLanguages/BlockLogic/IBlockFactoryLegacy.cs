@@ -12,6 +12,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         IDataBlock CreateDatablock(ICoreObject parent, string name, int number, ICoreObject ofBlock, ProgrammingLanguage language, NameObjectCollection initialValues);
 
+        /// <summary>A data block of the given data block type (its kind and the block it is made from).</summary>
+        IDataBlock CreateDatablock(ICoreObject parent, string name, int number, DatablockTypeStructure datablockType, ProgrammingLanguage language, NameObjectCollection initialValues);
+
         ICodeBlock CreateCodeblock(ICoreObject parent, string name, BlockClass type, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
 
         string GetUniqueName(ICoreObject parent, string proposedName, ExtendedBlockType trefType);
