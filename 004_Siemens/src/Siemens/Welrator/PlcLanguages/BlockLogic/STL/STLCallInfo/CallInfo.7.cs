@@ -15,6 +15,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
     public partial class CallInfo
     {
         /// <summary>
+        /// The symbol information of the call as it was written (its parameters' original accesses), where one is
+        /// kept; the code generator's symbol information reads it.
+        /// </summary>
+        public Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.SymbolInformation.ISymbolFunctionInformation SymbolFunctionInformation { get; set; }
+
+        /// <summary>
         /// Fills the parameters from a stored call info token: each inner element is one parameter assignment. A
         /// special call info (jumps) takes its parameters as ident references and checks them at once.
         /// </summary>

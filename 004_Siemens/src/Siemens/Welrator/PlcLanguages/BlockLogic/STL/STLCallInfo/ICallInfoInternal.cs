@@ -117,5 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         void GetSyntacticalText(System.Text.StringBuilder statementBuilder);
 
         bool AdaptInstructionVersion(IInstruction instruction, bool keepUsedParameters);
+
+        Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.SymbolInformation.ISymbolFunctionInformation SymbolFunctionInformation { get; set; }
     }
 }
