@@ -122,10 +122,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// <param name="accessedType">Accessed type of the variable at 'absOffset'. </param>
         /// <param name="dbArea">Global or Instance DB.</param>
         /// <param name="bitSize">Size of the variable in bits.</param>
-        /// <param name="penaltyBytes">The penalty bytes.</param>
+        /// <param name="penaltyBytes">The penalty bytes (none where the caller gives none).</param>
         /// <returns>A deposited IAbsoluteGlobalAccess for a single word(s) access.</returns>
         IAbsoluteGlobalAccess DepositAbsoluteGlobalAccess(int dbNumber, uint absOffset,
-            ISplSwType accessedType, ParameterArea dbArea, uint bitSize, uint penaltyBytes);
+            ISplSwType accessedType, ParameterArea dbArea, uint bitSize, uint penaltyBytes = 0);
 
         /// <summary>
         /// Deposits an absolute global array access.
