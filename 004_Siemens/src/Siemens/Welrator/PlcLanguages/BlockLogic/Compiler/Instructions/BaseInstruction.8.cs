@@ -275,10 +275,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 paramArea = (operand as IInterfaceAccess).AccessedArea;
 
                 return CompileUnit.Parent.IdentManager.IdentFactory.CreateInterfaceAccess(
-                    location: null,
-                    initialOffset: initialOffset + offset,
-                    width: width,
-                    paramDir: paramArea);
+                    null,
+                    initialOffset + offset,
+                    width,
+                    paramArea);
             }
 
             // Local native idents are addressed indirectly through the member offset; typeSafe is

@@ -156,7 +156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         private bool IsSliceAccessForInterfaceAccess(IIdent access)
         {
             if (access is IInterfaceAccess interfaceAccess
-                && interfaceAccess.AccessModifier != Siemens.Welrator.Lang.IdentManager.DOL.Utilities.IdentManagerConstants.SliceAccessModifier.NONE)
+                && interfaceAccess.AccessModifier != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier.None)
             {
                 return true;
             }
