@@ -265,6 +265,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return this.GetUnitCodeElement(contextObject);
         }
 
+        private ISplSwUnitCodeElement GetUsedCodeElement(IIdent ident)
+        {
+            // The element the ident uses: the block of a block operand, the data block of a global access, the tag
+            // of a tag access.
+#pragma warning disable 618
+            ICoreObject usedObject = (ident as ITypeOperand)?.GetBlock() ?? (ident as IGlobalAccess)?.GetBlock() ?? (ident as ISimpleAccess)?.TagRef;
+#pragma warning restore 618
+            return this.GetUnitCodeElement(usedObject);
+        }
+
         private ISplSwUnitAccessibilityCheck GetUnitAccessChecker(IIdent ident)
         {
             IIECPLObject contextBL = ident.IdentManager.ExternalContext?.ContextBL;
