@@ -40,5 +40,19 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         {
             return language.HasValue ? language.Value.ToModelLanguage() : (ModelLanguage?)null;
         }
+
+        /// <summary>
+        /// A language read from the controller as the block handling's language of that name (the CPU's own data
+        /// blocks as <see cref="ProgrammingLanguage.CPU_DB"/>); one the block handling lacks is undefined.
+        /// </summary>
+        public static ProgrammingLanguage ToBlockHandlingLanguage(this Siemens.Automation.OnlineAccess.OnlineInterface.OamBlockLanguage language)
+        {
+            if (language == Siemens.Automation.OnlineAccess.OnlineInterface.OamBlockLanguage.OAM_LANG_37_CPU_DB)
+            {
+                return ProgrammingLanguage.CPU_DB;
+            }
+            ProgrammingLanguage result;
+            return Enum.TryParse(language.ToString(), out result) ? result : ProgrammingLanguage.Undefined;
+        }
     }
 }

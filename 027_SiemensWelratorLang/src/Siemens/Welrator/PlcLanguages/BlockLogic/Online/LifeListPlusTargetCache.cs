@@ -1161,7 +1161,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         {
           subType = BlockClass.BtUdt.ToString();
         }
-        else if (omspBlock.Type == BlockClass.BtDb && omspBlock.Language == OamBlockLanguage.Cpu)
+        else if (omspBlock.Type == BlockClass.BtDb && omspBlock.Language == OamBlockLanguage.Cpu.ToBlockHandlingLanguage())
         {
           subType = "DB.CPU";
         }

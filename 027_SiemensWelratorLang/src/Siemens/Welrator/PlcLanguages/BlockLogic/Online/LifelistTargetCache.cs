@@ -99,6 +99,38 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			return CopyPostponedLibraryElements(postponedLibElements).FirstOrDefault();
 		}
 
+		/// <summary>
+		/// Merges one online block into the cache: the cached object of its type and number, else one created
+		/// from the block (null where it is postponed as a library element). The object counts as merged.
+		/// </summary>
+		protected ICoreObject MergeWithCacheObject(object block, IList<IInitializationData> postponedLibElements, ISet<ICoreObject> allMergedObjects)
+		{
+			var onlineBlock = block as IOamBlock;
+			if (onlineBlock == null)
+			{
+				return null;
+			}
+
+			int objectKey = (int) onlineBlock.ExtHeader.PlcType << 16;
+			objectKey |= onlineBlock.Number & 0xFFFF;
+
+			ICoreObject cacheObject;
+			if (!Dictionary.TryGetValue(objectKey, out cacheObject))
+			{
+				cacheObject = Internal_CreateOnlineCoreBlock(onlineBlock, postponedLibElements);
+				if (cacheObject != null)
+				{
+					Dictionary.Add(objectKey, cacheObject);
+				}
+			}
+
+			if (cacheObject != null)
+			{
+				allMergedObjects.Add(cacheObject);
+			}
+			return cacheObject;
+		}
+
 		protected virtual ICoreObject Internal_CreateOnlineCoreBlock(IOamBlock onlineBlock)
 		{
 			IList<IInitializationData> postponedLibElements = new List<IInitializationData>();
@@ -1163,7 +1195,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 			var iSubInfo = IWorkingContext.DlcManager.Load("PlcLanguages.BlockLogic.CompilerDescriptionService") as ISubtypeIdentifier;
 			if (null != iSubInfo)
 			{
-				subType = iSubInfo.GetSubtypeString(ProgramBlockFolder.GetTarget(), oamBlock.Type.ToBlockClass(), oamBlock.Language);
+				subType = iSubInfo.GetSubtypeString(ProgramBlockFolder.GetTarget(), oamBlock.Type.ToBlockClass(), Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(oamBlock.Language));
 			}
 			VELVOTROLibraryServiceInternal internalPlcLibrary =
 				(VELVOTROLibraryServiceInternal)((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<VELVOTROLibraryServiceInternal>(IWorkingContext);
