@@ -116,6 +116,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 
         public byte[] AdditionalMAC { get; set; }
 
+        /// <summary>The hash of the block's IFR parts as the device keeps it (empty where it keeps none).</summary>
+        public byte[] IfrHash { get; set; } = new byte[0];
+
         public List<byte[]> BodyDescription { get; set; }
 
         public List<byte[]> XrefInfo { get; set; }

@@ -183,7 +183,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             ISplSwUnitCodeElement unitElement = coreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(tagTable);
             if (unitElement != null && unitElement.AccessQualifier != value.AccessQualifier)
             {
-                unitElement.AccessQualifier = value.AccessQualifier;
+                unitElement.AccessQualifier = value.AccessQualifier.GetValueOrDefault();
             }
         }
 
