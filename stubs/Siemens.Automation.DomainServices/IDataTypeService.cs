@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The data type of the name on the controller target; null for a name it has none of.</summary>
         IBLBuildInDataType FindDataType(Siemens.Automation.ObjectFrame.ICoreObject target, string dataTypeName);
+
+        /// <summary>The data type of the name in the address scope (a controller family); null for a name it has none of.</summary>
+        IBLDataType FindDataType(string addressScope, string dataTypeNamespace, string dataTypeName);
     }
 }
