@@ -1,0 +1,83 @@
+using System;
+using Siemens.Automation.DomainServices;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.Toolbox;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.Utilities;
+
+namespace Siemens.Welrator.PlcLanguages.BlockLogic
+{
+    /// <summary>
+    /// The OMS+ structures of controller tags: a tag's data type and address as the tag service keeps them (the
+    /// address categories with the codes <see cref="OmsPlusStaticUtilities.TagAddrToIECPLAddr"/> reads), and the time
+    /// stamp of an area's type info.
+    /// </summary>
+    public static class OmspStructUtilities
+    {
+        // The time stamp attribute of a configured type (the one the download compares).
+        private const uint TypeInfoTimestampAid = 529;
+
+        /// <summary>
+        /// The tag data type of the type class in the address scope, named as the ident manager names it (TOD as
+        /// "LTime_Of_Day"); null where the scope has none of the name.
+        /// </summary>
+        public static IBLDataType IECPLDataType2BLTagDataType(IDataTypeService dataTypeService, TypeClass type, string addressScope)
+        {
+            string blTagType = type == TypeClass.TYPE_TOD ? "LTime_Of_Day" : EnumConverter.ToString(type);
+            return dataTypeService.FindDataType(addressScope, string.Empty, blTagType);
+        }
+
+        /// <summary>
+        /// Writes the range, width and address to the tag address descriptor given and returns it; a range or width
+        /// without a code is written as 0 (read back as not set).
+        /// </summary>
+        public static IAddressDescriptor IECPLAddrToTagAddr(IAddressDescriptor addr, OperandRange range, OperandWidth width, int byteAddress, int bitAddress)
+        {
+            int rangeType;
+            switch (range)
+            {
+                case OperandRange.Input: rangeType = 1; break;
+                case OperandRange.Output: rangeType = 2; break;
+                case OperandRange.Marker:
+                case OperandRange.Memory: rangeType = 3; break;
+                case OperandRange.Timer: rangeType = 4; break;
+                case OperandRange.Counter: rangeType = 5; break;
+                case OperandRange.PeripheryByte: rangeType = 7; break;
+                case OperandRange.PeripheryWord: rangeType = 8; break;
+                default: rangeType = 0; break;
+            }
+
+            int operandType;
+            switch (width)
+            {
+                case OperandWidth.Bit: operandType = 1; break;
+                case OperandWidth.Byte: operandType = 2; break;
+                case OperandWidth.Word: operandType = 3; break;
+                case OperandWidth.Dword: operandType = 4; break;
+                default: operandType = 0; break;
+            }
+
+            addr.SetValueByCategory("OperandRange", rangeType);
+            addr.SetValueByCategory("OperandType", operandType);
+            addr.SetValueByCategory("Address", byteAddress);
+            addr.SetValueByCategory("BitAddress", bitAddress);
+            return addr;
+        }
+
+        /// <summary>The range, width and address of a tag address descriptor.</summary>
+        public static void TagAddrToIECPLAddr(IAddressDescriptor addr, out int bitAddress, out int byteAddress, out OperandRange range, out OperandWidth width)
+        {
+            OmsPlusStaticUtilities.TagAddrToIECPLAddr(addr, out bitAddress, out byteAddress, out range, out width);
+        }
+
+        /// <summary>Writes the time stamp (as file time) to the type info's time stamp attribute.</summary>
+        public static Siemens.Automation.OMSPlus.Managed.Error SetTimestampAttribute(Siemens.Automation.OMSPlus.Managed.Object typeInfo, DateTime timestamp)
+        {
+            using (var value = new Siemens.Automation.OMSPlus.Managed.Value())
+            {
+                value.SetValue((ulong)timestamp.ToFileTimeUtc());
+                return typeInfo.SetVariable(new Siemens.Automation.OMSPlus.Managed.Aid(TypeInfoTimestampAid), value);
+            }
+        }
+    }
+}
