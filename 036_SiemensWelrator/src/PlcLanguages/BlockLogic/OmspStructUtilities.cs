@@ -28,6 +28,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// The type class of a tag data type, read back from its name as <see cref="IECPLDataType2BLTagDataType"/> gives
+        /// it; undefined for no data type or a name of no type class.
+        /// </summary>
+        public static TypeClass GetDataType(IBLDataType dataType)
+        {
+            if (dataType == null)
+            {
+                return TypeClass.UNDEFINED;
+            }
+            if (dataType.Name == "LTime_Of_Day")
+            {
+                return TypeClass.TYPE_TOD;
+            }
+            TypeClass type;
+            return EnumConverter.TryParse(dataType.Name, out type) ? type : TypeClass.UNDEFINED;
+        }
+
+        /// <summary>
         /// Writes the range, width and address to the tag address descriptor given and returns it; a range or width
         /// without a code is written as 0 (read back as not set).
         /// </summary>
