@@ -24,6 +24,23 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     private const uint DynSubrangesAid = 4543u;
 
     /// <summary>
+    /// The block class of an OMS+ class rid (the rids <see cref="Siemens.Welrator.PlcLanguages.Utilities.OmsPlusStaticUtilities"/>
+    /// gives the block classes); unknown for a rid of no block class.
+    /// </summary>
+    public static Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass GetClassRIDBlockType(uint classRid)
+    {
+      foreach (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockClass in Enum.GetValues(typeof(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)))
+      {
+        if (classRid != 0 && (Siemens.Welrator.PlcLanguages.Utilities.OmsPlusStaticUtilities.GetClassRIDFromBlockType(blockClass) == classRid ||
+                              Siemens.Welrator.PlcLanguages.Utilities.OmsPlusStaticUtilities.GetBlockTypeObjectRID(blockClass) == classRid))
+        {
+          return blockClass;
+        }
+      }
+      return Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Unknown;
+    }
+
+    /// <summary>
     /// The time stamp attribute of the object in engineering time; the attribute must hold a time stamp.
     /// </summary>
     public static DateTime GetTimestampAttribute(Automation.OMSPlus.Managed.Object omsPlusObject, uint attributeId)
