@@ -24,6 +24,39 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
             PlcEntityInfo = plcEntityInfo;
         }
 
+        /// <summary>
+        /// A block as the PLC content of the factory's device describes it: the header its block entity holds (rid,
+        /// name and number, block type and language, time stamps, work memory, library origin); null for an entity
+        /// without a block header or rid.
+        /// </summary>
+        internal static OmspBlock CreateOmspBlock(OMSpFactory omspFactory, VelvoTroEntityInfo plcEntity)
+        {
+            var blockEntity = PlcContentInfo.PlcContentFactory.GetEntityProvider<PlcContentInfo.PlcEntityBlock>(plcEntity);
+            var rid = blockEntity?.Rid as EntityInstanceRid;
+            if (rid == null)
+            {
+                return null;
+            }
+
+            return new OmspBlock(omspFactory, new Rid((uint)rid), plcEntity)
+            {
+                Name = blockEntity.Name,
+                Number = blockEntity.Number,
+                Type = blockEntity.BlockType,
+                Language = blockEntity.ProgrammingLanguage,
+                HasNamespace = blockEntity.HasNamespace,
+                UnLinked = blockEntity.Unlinked,
+                DerivedFromSystemLibrary = blockEntity.OriginateFromSystemLibrary,
+                DerivedFromUserLibrary = blockEntity.IsUserLibraryType,
+                LastModified = blockEntity.LastModified,
+                LastUserModified = blockEntity.LastUserModified,
+                CodeModified = blockEntity.CodeModified,
+                InterfaceModified = blockEntity.InterfaceModified,
+                StructureModified = blockEntity.StructureModified,
+                WorkMemoryLength = blockEntity.WorkMemoryLength
+            };
+        }
+
         /// <summary>The factory (and its client session) that read the block.</summary>
         internal OMSpFactory OmspFactory { get; }
 
