@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
         /// </summary>
         internal static OmspBlock CreateOmspBlock(OMSpFactory omspFactory, VelvoTroEntityInfo plcEntity)
         {
-            var blockEntity = PlcContentInfo.PlcContentFactory.GetEntityProvider<PlcContentInfo.PlcEntityBlock>(plcEntity);
+            var blockEntity = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.PlcContentFactory.GetEntityProvider<Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo.PlcEntityBlock>(plcEntity);
             var rid = blockEntity?.Rid as EntityInstanceRid;
             if (rid == null)
             {
