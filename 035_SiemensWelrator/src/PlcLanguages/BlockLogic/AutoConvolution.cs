@@ -552,6 +552,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Plain = 21,
         Debug = 22,
         DoNotOpen = 23,
+        Edit = EditAccess,
     }
 
     /// <summary>

@@ -7,6 +7,7 @@ using Siemens.Automation.CommonServices.TextEditor;
 using Siemens.Automation.CommonServices.TextEditor.ViewLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider;
 using CompareStatus = Siemens.Automation.CommonServices.TextEditor.Compare.CompareStatus;
+using OpenMode = Siemens.Welrator.PlcLanguages.BlockLogic.OpenMode;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Compare
 {

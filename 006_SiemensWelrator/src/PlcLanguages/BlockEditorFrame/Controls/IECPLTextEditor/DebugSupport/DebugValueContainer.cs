@@ -13,7 +13,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         private readonly Dictionary<KeyValuePair<int, DebugInfoAccessMode>, ITEDebugValue> m_AppendedValues =
             new Dictionary<KeyValuePair<int, DebugInfoAccessMode>, ITEDebugValue>();
 
-        private readonly Dictionary<int, IDebugValue> m_CollectedValues = new Dictionary<int, IDebugValue>();
+        private readonly Dictionary<int, ITEDebugValue> m_CollectedValues = new Dictionary<int, ITEDebugValue>();
 
         /// <summary>Whether a value for the uid and access mode has been requested and is still held.</summary>
         public bool IsDebugValueActual(int uId, DebugInfoAccessMode accessMode)
@@ -39,9 +39,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 return debugValue;
             }
 
-            IDebugValue collectedValue;
+            ITEDebugValue collectedValue;
             m_CollectedValues.TryGetValue(uId, out collectedValue);
-            return collectedValue as ITEDebugValue;
+            return collectedValue;
         }
 
         /// <summary>Drops all values.</summary>
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             m_CollectedValues.Clear();
         }
 
-        public void AddDebugValue(int uId, IDebugValue debugValue)
+        public void AddDebugValue(int uId, ITEDebugValue debugValue)
         {
             m_CollectedValues[uId] = debugValue;
         }
@@ -68,13 +68,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 
         public void SetAllDebugValueAgeToOne()
         {
-            foreach (IDebugValue debugValue in m_CollectedValues.Values)
+            foreach (ITEDebugValue debugValue in m_CollectedValues.Values)
             {
-                ITEDebugValue editorValue = debugValue as ITEDebugValue;
-                if (editorValue != null)
-                {
-                    editorValue.Age = 1;
-                }
+                debugValue.Age = 1;
             }
         }
     }

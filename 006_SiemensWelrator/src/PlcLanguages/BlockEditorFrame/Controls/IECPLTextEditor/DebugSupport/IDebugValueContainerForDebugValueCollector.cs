@@ -5,7 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
     /// <summary>The debug value container as the debug value collector fills it: values by uid, each with an age.</summary>
     public interface IDebugValueContainerForDebugValueCollector
     {
-        void AddDebugValue(int uId, IDebugValue debugValue);
+        void AddDebugValue(int uId, ITEDebugValue debugValue);
 
         void DeleteDebugValue(int uId);
 
