@@ -10,14 +10,14 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
     {
         private readonly List<int> m_CollapsedList = new List<int>();
 
-        protected PLLFoldingManager(object plLogic)
+        protected PLLFoldingManager(IPLLogic plLogic)
         {
             PLLogic = plLogic;
         }
 
         public event EventHandler<PLIPersistedFoldingEventArgs> PersistedFoldingUpdated;
 
-        public object PLLogic { get; }
+        public IPLLogic PLLogic { get; }
 
         public IList<int> CollapsedList => m_CollapsedList;
 

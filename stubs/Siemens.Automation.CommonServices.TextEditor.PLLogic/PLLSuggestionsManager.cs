@@ -16,6 +16,8 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 
         public event EventHandler SuggestionsCreated;
 
+        public event EventHandler<BookmarkEventArgs> SuggestionsRemoved;
+
         public object PLLogic { get; }
 
         public IList<PLLBookmark> SuggestionList { get; }

@@ -5,7 +5,7 @@ using Siemens.Automation.CommonServices.TextEditor;
 
 namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 {
-    public class PLLogicBase : IDisposable, ICommandTarget
+    public class PLLogicBase : IDisposable, ICommandTarget, IPLLogic
     {
         /// <summary>A command sent to the logic goes to the handler registered in <see cref="CommandDictionary"/> under its id.</summary>
         public virtual CommandResult Execute(ICommand command) => CommandHandler(command)?.Execute(command);
@@ -36,6 +36,9 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 
         /// <summary>The parsed text the logic works on.</summary>
         public IPLITree Tree { get; set; }
+
+        /// <summary>Whether the logic's text is shown for a compare (nothing of the view's state is then saved).</summary>
+        public bool CompareMode { get; set; }
 
         /// <summary>Runs the commands of the editor (a language's logic sends its commands through it).</summary>
         public ICommandProcessor CommandProcessor { get; set; }

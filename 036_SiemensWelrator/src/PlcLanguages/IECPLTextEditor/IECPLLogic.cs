@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.IECPLTextEditor
     /// identifiers are all resolved through LanguageServiceProvider, so most members return null
     /// until a provider is set.
     /// </summary>
-    public class IECPLLogic : PLLogicBase, IIdentification, IAccessObjectProvider, IUseLanguageServices, Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.IPLLogic
+    public class IECPLLogic : PLLogicBase, IIdentification, IAccessObjectProvider, IUseLanguageServices
     {
         public const string CmdIDBrivobexPLLSetBookmarkExpando = "IECPL.SCLPLL.SetBookmarkExpando";
         public const string CmdIDBrivobexPLLSetFoldingExpando = "IECPL.SCLPLL.SetFoldingExpando";
