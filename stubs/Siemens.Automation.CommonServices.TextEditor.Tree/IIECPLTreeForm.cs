@@ -3,5 +3,7 @@ namespace Siemens.Automation.CommonServices.TextEditor.Tree
 {
     public interface IIECPLTreeForm
     {
+        /// <summary>Whether the tree display is rebuilt when the text's tree changed.</summary>
+        bool AutoRefresh { get; }
     }
 }

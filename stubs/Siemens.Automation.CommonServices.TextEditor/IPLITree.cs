@@ -22,6 +22,12 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// <summary>The first node of the text.</summary>
         IPLINode Root { get; }
 
+        /// <summary>Makes the positions in the tree for rows and columns of its text.</summary>
+        IChangeNodeFactory ChangeNodeFactory { get; }
+
+        /// <summary>The tree written as XML.</summary>
+        string XML { get; }
+
         /// <summary>The visible line nearest to the given one that shows content (gaps left out).</summary>
         int GetActiveVisibleLine(int visibleLineNo, bool upwards);
 

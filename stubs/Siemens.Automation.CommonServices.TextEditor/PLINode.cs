@@ -3,7 +3,7 @@ using Siemens.Automation.CommonServices.TextEditor.Compare;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
-    public class PLINode : IPLINode
+    public class PLINode : PLIObject, IPLINode
     {
         public PLINode Parent { get; set; }
 
