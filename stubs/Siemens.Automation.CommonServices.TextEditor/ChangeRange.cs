@@ -6,8 +6,8 @@ namespace Siemens.Automation.CommonServices.TextEditor
     {
         public ChangeRange(IChangeNode startNode, IChangeNode endNode, ChangeNodeGranularity granularity)
         {
-            StartNode = startNode;
-            EndNode = endNode;
+            Start = AsChangeNode(startNode, granularity);
+            End = AsChangeNode(endNode, granularity);
             Granularity = granularity;
         }
 
@@ -15,7 +15,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// A copy of the given range.
         /// </summary>
         public ChangeRange(ChangeRange range, bool copy)
-            : this(range.StartNode, range.EndNode, range.Granularity)
+            : this(range.Start, range.End, range.Granularity)
         {
         }
 
@@ -24,22 +24,27 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// </summary>
         public ChangeRange(ChangeRange range, bool copyBeginningNode, bool copyEndingNode,
             ChangeNodeOrientation beginningOrientation, ChangeNodeOrientation endingOrientation, ChangeNodeGranularity granularity)
-            : this(range.StartNode, range.EndNode, granularity)
+            : this(range.Start, range.End, granularity)
         {
         }
 
-        public IChangeNode StartNode { get; }
+        private static ChangeNode AsChangeNode(IChangeNode node, ChangeNodeGranularity granularity) =>
+            node == null ? null : node as ChangeNode ?? new ChangeNode(node, ChangeNodeOrientation.Before, granularity);
 
-        public IChangeNode EndNode { get; }
+        /// <summary>The positions where the range starts and ends.</summary>
+        public ChangeNode Start { get; }
+
+        public ChangeNode End { get; }
+
+        /// <summary>The nodes the range starts and ends in.</summary>
+        public IPLINode StartNode => Start?.Node;
+
+        public IPLINode EndNode => End?.Node;
 
         public ChangeNodeGranularity Granularity { get; }
 
-        public IChangeNode Start => StartNode;
-
-        public IChangeNode End => EndNode;
-
         /// <summary>The offset of the start in its node's text.</summary>
-        public int StartOffset => StartNode?.NodeOffset ?? 0;
+        public int StartOffset => Start?.NodeOffset ?? 0;
 
         /// <summary>Whether an edit changed the text the range covers since it was taken.</summary>
         public bool IsDisturbed { get; set; }
@@ -49,19 +54,19 @@ namespace Siemens.Automation.CommonServices.TextEditor
         {
             get
             {
-                if (StartNode?.Node == null || EndNode?.Node == null)
+                if (StartNode == null || EndNode == null)
                 {
                     return string.Empty;
                 }
                 var text = new System.Text.StringBuilder();
-                int offset = StartNode.NodeOffset;
-                for (IPLINode node = StartNode.Node; node != null; node = node.NextEditNode())
+                int offset = Start.NodeOffset;
+                for (IPLINode node = StartNode; node != null; node = node.NextEditNode())
                 {
                     string nodeText = node.Text ?? string.Empty;
                     int from = System.Math.Min(System.Math.Max(offset, 0), nodeText.Length);
-                    if (Equals(node, EndNode.Node))
+                    if (Equals(node, EndNode))
                     {
-                        int to = System.Math.Min(System.Math.Max(EndNode.NodeOffset, from), nodeText.Length);
+                        int to = System.Math.Min(System.Math.Max(End.NodeOffset, from), nodeText.Length);
                         text.Append(nodeText, from, to - from);
                         break;
                     }
@@ -80,7 +85,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// </summary>
         public bool HasRange
         {
-            get { return !Equals(StartNode, EndNode); }
+            get { return !Equals(Start, End); }
         }
     }
 }
