@@ -83,6 +83,22 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
             IntellisenseMode = false;
         }
 
+        /// <summary>
+        /// The part of the text auto-completion works on for the range: the text of the node the range starts in,
+        /// filtered up to the range's start, replacing the whole node; null where the range lies in no node.
+        /// </summary>
+        public virtual IntellisenseRange GetIntellisenseRange(ChangeRange selectedRange, bool startedByShortCut)
+        {
+            IPLINode node = selectedRange?.StartNode;
+            if (node == null)
+            {
+                return null;
+            }
+            var nodeRange = new ChangeRange(new ChangeNode(node, 0, ChangeNodeOrientation.Before, ChangeNodeGranularity.Character),
+                new ChangeNode(node, node.TextLength, ChangeNodeOrientation.After, ChangeNodeGranularity.Character), ChangeNodeGranularity.Character);
+            return new IntellisenseRange(nodeRange, node, 0, node.Text, selectedRange.StartOffset, startedByShortCut);
+        }
+
         /// <summary>Called once the logic is attached to its view and data.</summary>
         public virtual void PostAttach()
         {
