@@ -11,6 +11,14 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         /// <summary>The object goes on the clipboard in the role.</summary>
         void Add(object clipboardObject, ClipboardObjectRoles role);
 
+        /// <summary>The object goes on the clipboard in the role, with what else the role needs (null for nothing).</summary>
+        void Add(object clipboardObject, ClipboardObjectRoles role, object additionalData);
+
+        /// <summary>The formatter writes into the data object until it is detached.</summary>
+        void Attach(System.Windows.Forms.IDataObject dataObject);
+
+        void Detach();
+
         /// <summary>Where the copied objects come from (the scope a paste resolves their references in).</summary>
         ScopePath SourceScopePath { get; set; }
 

@@ -68,6 +68,12 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public ICommandTarget CommandTarget { get; set; }
 
+        /// <summary>The auto-completion of the view; null where it offers none.</summary>
+        public IPLIIntellisenseProvider IntellisenseProvider { get; set; }
+
+        /// <summary>The program's clipboard, which copies from the view go to.</summary>
+        public Siemens.Automation.CommonServices.ClipboardService.IClipboardService ClipboardService { get; set; }
+
         /// <summary>What dispatches the view's commands: the view itself, to its command target.</summary>
         public PLITextView CmdDispatcher => this;
 
