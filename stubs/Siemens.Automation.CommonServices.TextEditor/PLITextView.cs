@@ -1,11 +1,15 @@
 // Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLITextView, as the PLC languages name it: the control that shows a PL tree as text; the PLC languages' text editor derives from it.
+using System;
+using System.Collections;
+using System.ComponentModel.Design;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Siemens.Automation.CommonServices.TextEditor.View;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
-    public class PLITextView : Control, IPLITextView
+    public class PLITextView : Control, IPLITextView, ISelectionProvider
     {
         private object m_WorkedOnObject;
         private readonly PLIDrawSettings m_DrawSettings = new PLIDrawSettings();
@@ -67,6 +71,56 @@ namespace Siemens.Automation.CommonServices.TextEditor
         public ICommandProcessor CommandProcessor { get; set; }
 
         public ICommandTarget CommandTarget { get; set; }
+
+        #region Selection: the components selected in the view (the object worked on is the view's own)
+
+        private ICollection m_SelectedComponents = new object[0];
+        private object m_PrimarySelection;
+
+        public event System.EventHandler SelectionChanging;
+
+        public event System.EventHandler SelectionChanged;
+
+        public event System.EventHandler DelayedSelectionChanged;
+
+        public object PrimarySelection
+        {
+            get { return m_PrimarySelection; }
+            set { SetSelection(value, WorkedOnObject, value == null ? new object[0] : new[] { value }); }
+        }
+
+        public IDomainSelectionProvider DomainSelection => this;
+
+        public bool IsPrimaryBasedMultiSelection { get; private set; }
+
+        public int SelectionCount => m_SelectedComponents.Count;
+
+        public ICollection GetSelectedComponents() => m_SelectedComponents;
+
+        public bool GetComponentSelected(object component) => m_SelectedComponents.Cast<object>().Contains(component);
+
+        public bool IsTypeSelected(Type type) => m_SelectedComponents.Cast<object>().Any(type.IsInstanceOfType);
+
+        public void SetSelectedComponents(ICollection components) => SetSelectedComponents(components, SelectionTypes.Replace);
+
+        /// <summary>The components become the selection, the first of them the primary one.</summary>
+        public void SetSelectedComponents(ICollection components, SelectionTypes selectionType) =>
+            SetSelection(components?.Cast<object>().FirstOrDefault(), WorkedOnObject, components);
+
+        public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents) =>
+            SetSelection(primarySelection, workedOnObject, selectedComponents, false);
+
+        public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents, bool isPrimaryBasedMultiSelection)
+        {
+            SelectionChanging?.Invoke(this, System.EventArgs.Empty);
+            m_PrimarySelection = primarySelection;
+            m_SelectedComponents = selectedComponents ?? new object[0];
+            IsPrimaryBasedMultiSelection = isPrimaryBasedMultiSelection;
+            SelectionChanged?.Invoke(this, System.EventArgs.Empty);
+            DelayedSelectionChanged?.Invoke(this, System.EventArgs.Empty);
+        }
+
+        #endregion
 
         /// <summary>The auto-completion of the view; null where it offers none.</summary>
         public IPLIIntellisenseProvider IntellisenseProvider { get; set; }

@@ -6,6 +6,6 @@ namespace Siemens.Automation.CommonServices
 {
     public interface IPropertyPageMultiSelectionProvider
     {
-        IEnumerable<object> GetAllSelectedComponents();
+        ICollection<object> GetAllSelectedComponents();
     }
 }
