@@ -25,6 +25,29 @@ namespace Siemens.Automation.UI.Controls.Drawing
             return image;
         }
 
+        /// <summary>
+        /// Fills the header part of the area in the colour, raised: a light line along its top and a dark one along its
+        /// bottom.
+        /// </summary>
+        public static void Draw3DEffectHeader(Graphics graphics, Rectangle bounds, Rectangle headerRect, Color color)
+        {
+            Rectangle header = Rectangle.Intersect(bounds, headerRect);
+            if (graphics == null || header.Width <= 0 || header.Height <= 0)
+            {
+                return;
+            }
+            using (Brush brush = new SolidBrush(color))
+            {
+                graphics.FillRectangle(brush, header);
+            }
+            using (Pen light = new Pen(System.Windows.Forms.ControlPaint.Light(color)))
+            using (Pen dark = new Pen(System.Windows.Forms.ControlPaint.Dark(color)))
+            {
+                graphics.DrawLine(light, header.Left, header.Top, header.Right - 1, header.Top);
+                graphics.DrawLine(dark, header.Left, header.Bottom - 1, header.Right - 1, header.Bottom - 1);
+            }
+        }
+
         /// <summary>How many pixels a line of the font is taller than one of the default font (negative: smaller).</summary>
         public static int CalculateFontHeightDeviationToDefaultFont(Font font, Font defaultFont, Graphics graphics)
         {
