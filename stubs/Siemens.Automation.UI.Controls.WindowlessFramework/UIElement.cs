@@ -61,6 +61,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 
         public DockStyle Dock { get; set; }
 
+        /// <summary>The parts of the element (in its coordinates) over which its tooltips show; null for all of it.</summary>
+        public System.Collections.Generic.IList<Rectangle> ToolTipAreas { get; set; }
+
         /// <summary>The zoom of the host the element is shown in (1 without a host).</summary>
         public float ScaleFactor => FindHostElement()?.ScaleTransform ?? 1f;
 

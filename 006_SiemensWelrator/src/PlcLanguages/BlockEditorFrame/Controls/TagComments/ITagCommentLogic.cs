@@ -10,5 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
         event EventHandler TagsChanged;
 
         int Count { get; }
+
+        ITagInfo this[int index] { get; }
     }
 }
