@@ -7,7 +7,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     /// The host control of a block header comment (implemented by BlockHeaderCommentHost): its size changes
     /// and its screen coordinates.
     /// </summary>
-    public interface IBlockHeaderCommentHost
+    public interface IBlockHeaderCommentHost : IUIControl
     {
         event EventHandler SizeChanged;
 

@@ -38,5 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
         int SelectionStart { get; set; }
 
         int SelectionLength { get; set; }
+
+        event System.EventHandler<PageScrollEventArgs> PageScroll;
     }
 }
