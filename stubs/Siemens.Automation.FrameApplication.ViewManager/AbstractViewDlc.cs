@@ -80,8 +80,12 @@ namespace Siemens.Automation.FrameApplication.ViewManager
             return true;
         }
 
+        /// <summary>The domain logic the view was given.</summary>
+        protected IViewDomainLogic ViewDomainLogic { get; private set; }
+
         public virtual void SetDomainLogic(IViewDomainLogic domainLogic)
         {
+            ViewDomainLogic = domainLogic;
         }
 
         public virtual bool Attach(IWorkingContext workingContext)

@@ -22,6 +22,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the user may resize (and so move) the column.</summary>
         public bool AllowResize { get; set; } = true;
 
+        /// <summary>Whether the column stays in place (the grid scrolls the other columns past it).</summary>
+        public bool Lock { get; set; }
+
         public int Width
         {
             get => m_Width;
