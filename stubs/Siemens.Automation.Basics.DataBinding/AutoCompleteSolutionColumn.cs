@@ -18,5 +18,8 @@ namespace Siemens.Automation.Basics.DataBinding
 
         /// <summary>The width the column is shown in.</summary>
         public int ColumnWidth { get; set; }
+
+        /// <summary>The text of the column's header.</summary>
+        public string ColumnHeaderName { get; set; }
     }
 }

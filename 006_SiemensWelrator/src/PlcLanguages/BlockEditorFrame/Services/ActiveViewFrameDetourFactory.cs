@@ -1,6 +1,7 @@
 using System;
 
 using Siemens.Automation.FrameApplication;
+using ViewManager = Siemens.Automation.FrameApplication.ViewManager;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services
 {
