@@ -17,7 +17,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             Storage = storage ?? throw new ArgumentNullException(nameof(storage));
         }
 
-        protected NameObjectCollection Storage { get; }
+        internal NameObjectCollection Storage { get; }
 
         public AutoCompletionListMode ListMode
         {
