@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// <returns>
         /// returns the CodeBlock Object
         ///</returns>
-        ICoreObject GetCodeBlock(IList<string> paramName, IList<ISplSwType> paramType, IList<string> operationName, IList<string> operationType, string typeOfCompiler, bool copyBlockToPnv = false);
+        ICoreObject GetCodeBlock(IList<string> paramName, IList<ISplSwType> paramType, IList<string> operationName, IList<string> operationType, string typeOfCompiler = null, bool copyBlockToPnv = false);
 
         /// <summary>
         /// Copies the current code block to target. If a code block already exists in target, it is removed and a new one is placed.
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         /// <param name="typeOfCompiler">Name of the type of Compiler</param>
         /// <returns>DataTypeName of Block
         ///</returns>
-        string GetDataTypeName(IList<string> paramName, IList<ISplSwType> paramType, IList<string> operationName, IList<string> operationType, string typeOfCompiler);
+        string GetDataTypeName(IList<string> paramName, IList<ISplSwType> paramType, IList<string> operationName, IList<string> operationType, string typeOfCompiler = null);
 
         /// <summary>
         /// Gets the default name.
