@@ -10,6 +10,9 @@ namespace Siemens.Automation.CommonServices.AccessControl
 
         public AccessControlProviderResult CommandTargetAccessControlResult { get; set; }
 
+        /// <summary>The access the check gave: the command target's provider's answer; Denied where none answered.</summary>
+        public AccessRight Access => CommandTargetAccessControlResult?.Access ?? AccessRight.Denied;
+
         /// <summary>The answer a provider gave earlier in this check, by the provider's name.</summary>
         public bool TryGetProviderResult(string providerName, out AccessControlProviderResult providerResult)
         {
