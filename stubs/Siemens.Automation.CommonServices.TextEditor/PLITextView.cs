@@ -66,6 +66,9 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public PLIViewLogic ViewLogic => m_ViewLogic;
 
+        /// <summary>The working context of the view: its logic's; null while it has no logic.</summary>
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext => m_ViewLogic.PLLogic?.WorkingContext;
+
         public IPLIMergeSupport MergeSupport { get; set; }
 
         public ICommandProcessor CommandProcessor { get; set; }
