@@ -23,5 +23,7 @@ namespace Siemens.Automation.ObjectFrame.NameService
         // Members the safety UI's runtime group views name:
         IgnoreDatabaseAssignments,
         NoExceptionOnMissingDesig,
+        // Named by the PLC languages' call handling (a name is unique only against exactly that name):
+        Exact,
     }
 }

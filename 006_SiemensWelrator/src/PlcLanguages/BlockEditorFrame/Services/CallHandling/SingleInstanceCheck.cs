@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using global::Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
+using NameService = Siemens.Automation.ObjectFrame.NameService;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 {
