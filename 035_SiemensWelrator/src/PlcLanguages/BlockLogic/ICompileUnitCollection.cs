@@ -13,6 +13,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         ICompileUnit this[int index] { get; set; }
 
+        ICompileUnit this[Siemens.Automation.ObjectFrame.ICoreObject coreObject] { get; }
+
         IBlock Parent { get; }
 
         int IndexOf(ICompileUnit unit);
