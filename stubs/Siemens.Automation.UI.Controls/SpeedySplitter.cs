@@ -2,13 +2,7 @@
 // areas that jumps between its positions: fully to one side (minimum, maximum) and back to its normal position.
 namespace Siemens.Automation.UI.Controls
 {
-    public class SpeedySplitter : System.Windows.Forms.Splitter
+    public class SpeedySplitter : SplitterBase
     {
-        public int MinimumPosition { get; set; }
-
-        public int MaximumPosition { get; set; }
-
-        /// <summary>The position the splitter returns to from either side.</summary>
-        public int NormalPosition { get; set; }
     }
 }

@@ -1,11 +1,9 @@
-// Stands in for the host framework's Siemens.Automation.UI.Controls class SplitterBase, as the PLC languages name it.
+// Stands in for the host framework's Siemens.Automation.UI.Controls class SplitterBase, as the PLC languages name it:
+// a splitter (its SplitPosition the WinForms splitter's) with the least, usual and greatest place it may stand.
 namespace Siemens.Automation.UI.Controls
 {
-    public class SplitterBase
+    public class SplitterBase : System.Windows.Forms.Splitter
     {
-        /// <summary>Where the splitter stands, and the least, usual and greatest place it may stand.</summary>
-        public int SplitPosition { get; set; }
-
         public int MinimumPosition { get; set; }
 
         public int NormalPosition { get; set; }
