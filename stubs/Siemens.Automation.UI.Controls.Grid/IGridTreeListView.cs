@@ -9,5 +9,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>Shows every row with its children expanded.</summary>
         void ExpandAllRows();
+
+        /// <summary>Shows every row with its children collapsed.</summary>
+        void CollapseAllRows();
     }
 }
