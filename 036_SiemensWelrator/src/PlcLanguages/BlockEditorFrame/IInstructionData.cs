@@ -16,5 +16,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// Further arguments as a two-dimensional array.
         /// </summary>
         string[,] AdditionalArguments { get; set; }
+
+        /// <summary>
+        /// Ends the writing and hands out the data object that carries the data (e.g. for a drag).
+        /// </summary>
+        System.Windows.Forms.IDataObject Detach();
     }
 }
