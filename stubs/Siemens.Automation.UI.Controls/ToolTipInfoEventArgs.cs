@@ -13,6 +13,15 @@ namespace Siemens.Automation.UI.Controls
             Reason = reason;
         }
 
+        /// <summary>A request with the text the tooltip shows unless a handler changes it, and its help link.</summary>
+        public ToolTipInfoEventArgs(ToolTipReason reason, string toolTipText, string helpId)
+            : this(reason)
+        {
+            ToolTipText = toolTipText;
+            OriginalToolTipText = toolTipText;
+            HelpID = helpId;
+        }
+
         /// <summary>Why the tooltip is asked for.</summary>
         public ToolTipReason Reason { get; set; }
 
