@@ -9,6 +9,12 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>Whether the items show an icon before their text.</summary>
         public bool DisplayIcons { get; set; }
 
+        /// <summary>What draws the items (their icon and text).</summary>
+        public DefaultListBoxItemRenderer ItemRenderer { get; set; }
+
+        /// <summary>Whether a right click shows the list's context menu.</summary>
+        public bool DisplayContextMenu { get; set; }
+
         /// <summary>The theme the list draws with.</summary>
         public Siemens.Automation.UI.Theming.Theme Theme => Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();
 
