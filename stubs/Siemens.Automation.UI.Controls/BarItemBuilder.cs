@@ -18,6 +18,8 @@ namespace Siemens.Automation.UI.Controls
             }
 
             public IActionItem ActionItem { get; }
+
+            public System.Windows.Forms.Control WrappedControl => null;
         }
     }
 }

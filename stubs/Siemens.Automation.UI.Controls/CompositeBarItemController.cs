@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class CompositeBarItemController
+    public class CompositeBarItemController : IObjectController
     {
         /// <summary>Called when a key goes down in the control of the bar item.</summary>
         public void KeyDownOnControl(IBarItem barItem, Control control, KeyEventArgs keyEvent)

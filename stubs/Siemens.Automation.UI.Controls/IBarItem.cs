@@ -4,5 +4,8 @@ namespace Siemens.Automation.UI.Controls
     public interface IBarItem
     {
         IActionItem ActionItem { get; }
+
+        /// <summary>The control the entry holds (e.g. a search box); null for a plain entry.</summary>
+        System.Windows.Forms.Control WrappedControl { get; }
     }
 }

@@ -71,10 +71,21 @@ namespace Siemens.Automation.UI.Controls
                 return;
             }
 
+            UpdateValue(m_TextBox.Text);
+        }
+
+        /// <summary>Writes the text to the adapter now (Writing before, Written after); nothing without a writable adapter.</summary>
+        public void UpdateValue(string text)
+        {
+            if (m_Adapter == null || m_Adapter.ReadOnly)
+            {
+                return;
+            }
+
             Writing?.Invoke(this, EventArgs.Empty);
             try
             {
-                m_Adapter.PropertyValue = m_TextBox.Text;
+                m_Adapter.PropertyValue = text;
                 m_ErrorProvider?.SetError(m_TextBox, string.Empty);
             }
             catch (Exception exception) when (m_ErrorProvider != null && !(exception is OutOfMemoryException))
