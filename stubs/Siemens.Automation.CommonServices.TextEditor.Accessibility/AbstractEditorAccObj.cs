@@ -24,6 +24,15 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 
         protected object Logic { get; }
 
+        /// <summary>Refuses to answer for an editor that is gone (disposed).</summary>
+        protected void CheckForInvalidUIElement()
+        {
+            if (Owner == null || Owner.IsDisposed)
+            {
+                throw new System.ObjectDisposedException(nameof(PLITextView));
+            }
+        }
+
         public override AccessibleRole Role => AccessibleRole.Client;
 
         /// <summary>Offscreen where the object's bounds lie outside the editor control's visible part; none otherwise.</summary>
