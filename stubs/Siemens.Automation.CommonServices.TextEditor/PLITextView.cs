@@ -1,4 +1,4 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLITextView, as the PLC languages name it: the control that shows a PL tree as text; the PLC languages' text editor derives from it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLITextView, as the PLC languages name it: the windowless element that shows a PL tree as text; the PLC languages' text editor derives from it.
 using System;
 using System.Collections;
 using System.ComponentModel.Design;
@@ -9,7 +9,7 @@ using Siemens.Automation.CommonServices.TextEditor.View;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
-    public class PLITextView : Control, IPLITextView, ISelectionProvider
+    public class PLITextView : Siemens.Automation.UI.Controls.WindowlessFramework.UIElement, IPLITextView, ISelectionProvider
     {
         private object m_WorkedOnObject;
         private readonly PLIDrawSettings m_DrawSettings = new PLIDrawSettings();
@@ -26,8 +26,6 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// <summary>The size of one character of the view's (fixed-width) font, in pixels.</summary>
         public virtual Size CharSizePX => TextRenderer.MeasureText("W", Font, Size.Empty, TextFormatFlags.NoPadding);
 
-        public float ScaleFactor { get; set; } = 1f;
-
         /// <summary>The first shown column and visible line.</summary>
         public Point VisibleLocationRC { get; set; }
 
@@ -37,7 +35,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
             get
             {
                 Size charSize = CharSizePX;
-                return new Size(charSize.Width == 0 ? 0 : ClientSize.Width / charSize.Width, LineHeightTotalPX == 0 ? 0 : ClientSize.Height / LineHeightTotalPX);
+                return new Size(charSize.Width == 0 ? 0 : ClientRectangle.Width / charSize.Width, LineHeightTotalPX == 0 ? 0 : ClientRectangle.Height / LineHeightTotalPX);
             }
         }
 
@@ -183,7 +181,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         protected virtual Size CalculateWantedSize()
         {
-            return ClientSize;
+            return ClientRectangle.Size;
         }
 
         /// <summary>Adds formats of its own to the data a copy puts on the clipboard.</summary>

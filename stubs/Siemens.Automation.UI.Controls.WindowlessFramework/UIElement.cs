@@ -23,6 +23,7 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         private bool m_AllowDrop;
         private int m_LayoutSuspendCount;
         private AccessibleObject m_AccessibilityObject;
+        private Cursor m_Cursor;
 
         public UIElement()
         {
@@ -39,6 +40,8 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public event DragEventHandler DragOver;
         public event CancelEventHandler Validating;
         public event KeyEventHandler KeyDown;
+        public event KeyEventHandler KeyUp;
+        public event KeyPressEventHandler KeyPress;
         public event MouseEventHandler MouseDown;
         public event MouseEventHandler MouseUp;
         public event MouseEventHandler MouseMove;
@@ -220,6 +223,30 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
                 for (UIElement element = this; element != null && !(element is HostElement); element = element.Parent)
                     location.Offset(element.Location);
                 return location;
+            }
+        }
+
+        /// <summary>The control the element's host element is drawn on (the site of its tree); null while it is in no host.</summary>
+        public Control HostSite => FindHostElement()?.Control;
+
+        /// <summary>The element's offset from the host's origin (its location in the host's coordinates).</summary>
+        public Point LocationOffset => LocationToHost;
+
+        /// <summary>How far the host the element is shown in is scrolled (nothing while it is in no host).</summary>
+        public Point DetermineCombinedAutoScrollPositions() => FindHostElement()?.AutoScrollPosition ?? Point.Empty;
+
+        /// <summary>The mouse cursor over the element (its parent's where it sets none); set, it shows on the host's control.</summary>
+        public Cursor Cursor
+        {
+            get { return m_Cursor ?? Parent?.Cursor ?? Cursors.Default; }
+            set
+            {
+                m_Cursor = value;
+                Control control = FindHostElement()?.Control;
+                if (control != null)
+                {
+                    control.Cursor = value ?? Cursors.Default;
+                }
             }
         }
 
@@ -443,9 +470,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 
         protected virtual void OnKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
 
-        protected virtual void OnKeyUp(KeyEventArgs e)
-        {
-        }
+        protected virtual void OnKeyUp(KeyEventArgs e) => KeyUp?.Invoke(this, e);
+
+        protected virtual void OnKeyPress(KeyPressEventArgs e) => KeyPress?.Invoke(this, e);
 
         protected virtual bool IsInputKey(Keys keyData) => false;
 

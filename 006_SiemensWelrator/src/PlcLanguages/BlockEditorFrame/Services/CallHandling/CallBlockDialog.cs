@@ -796,6 +796,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
             targetOptionsControl.TransferInstanceNameAfterControlChangedByUser(sourceOptionsControl);
         }
 
+        /// <summary>
+        /// The auto-completion of an instance name box: the caller block's, offering the members of the given
+        /// section of its interface.
+        /// </summary>
+        private IAutoCompletionSupportInternal CreateAutoCompletionSupport(IBlock callerBlock, InterfaceSection localSection)
+        {
+            IAutoCompletionSupportInternal autoCompletionSupport = new AutoCompletion.AutoCompletionSupportFactory(m_WorkingContext).Create(callerBlock);
+            autoCompletionSupport.AdditionalOptions.LocalSection = localSection;
+            return autoCompletionSupport;
+        }
+
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CallBlockDialog));
