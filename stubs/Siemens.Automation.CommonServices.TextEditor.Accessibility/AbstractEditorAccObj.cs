@@ -36,7 +36,7 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
         public override AccessibleRole Role => AccessibleRole.Client;
 
         /// <summary>Offscreen where the object's bounds lie outside the editor control's visible part; none otherwise.</summary>
-        public static AccessibleStates GetOffscreenState(PLITextView textViewCtrl, AccessibleObject accessibleObject)
+        public static AccessibleStates GetOffscreenState(Siemens.Automation.UI.Controls.WindowlessFramework.UIElement textViewCtrl, AccessibleObject accessibleObject)
         {
             if (textViewCtrl == null || accessibleObject == null)
             {

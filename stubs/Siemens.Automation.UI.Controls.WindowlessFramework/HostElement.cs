@@ -1,18 +1,42 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.WindowlessFramework.HostElement: the root
-// of a tree of windowless elements, drawn on one scrollable WinForms control that it adds to a container.
+// of a tree of windowless elements, drawn on one scrollable WinForms control that it adds to a container. It hosts
+// the auto-completion controls its elements open, and keeps their size in a session info.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls.WindowlessFramework
 {
-    public class HostElement : UIElement, IDisposable
+    public class HostElement : UIElement, IDisposable, IAutoCompletionSessionInfoSupport
     {
         private readonly ScrollableControl m_Control = new ScrollableControl { Dock = DockStyle.Fill, AutoScroll = true };
         private readonly ToolTip m_CellTip = new ToolTip();
         private float m_ScaleTransform = 1f;
 
         public event EventHandler ZoomChanged;
+
+        public event EventHandler AutoCompletionControlOpening;
+
+        public event EventHandler AutoCompletionControlClosing;
+
+        /// <summary>Keeps the size of the auto-completion control (a WinForms control) in the session info.</summary>
+        public void RetreiveSessionInfo(object autoCompletionControl, ref AutoCompletionSessionInfo sessionInfo)
+        {
+            if (autoCompletionControl is Control control)
+            {
+                sessionInfo = sessionInfo ?? new AutoCompletionSessionInfo();
+                sessionInfo.AutoCompletionInfo = new Utils.SessionInfo(control.Name, control.Width, control.Height);
+            }
+        }
+
+        /// <summary>Gives the auto-completion control (a WinForms control) the size kept in the session info.</summary>
+        public void LoadSessionInfo(object autoCompletionControl, ref AutoCompletionSessionInfo sessionInfo)
+        {
+            if (autoCompletionControl is Control control && sessionInfo?.AutoCompletionInfo != null)
+            {
+                control.Size = new Size(sessionInfo.AutoCompletionInfo.Width, sessionInfo.AutoCompletionInfo.Height);
+            }
+        }
 
         public Control ParentContainer => m_Control.Parent;
 
