@@ -21,6 +21,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
   internal class DataBlockFilter : IIntellisenseFilter
   {
     /// <summary>
+    /// The key the filter is listed under among the intellisense filters of a data block.
+    /// </summary>
+    internal const string FilterName = "DataBlock";
+
+    /// <summary>
     /// Semantic tree factory used by the Intellisense filter.
     /// </summary>
     private readonly ISemanticTreeFactory m_SemanticTreeFactory;
