@@ -23,6 +23,15 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 
         protected PLITextView TextViewCtrl { get; }
 
+        /// <summary>Refuses to answer for a line of an editor that is gone (disposed).</summary>
+        protected void CheckForInvalidNode()
+        {
+            if (TextViewCtrl == null || TextViewCtrl.IsDisposed)
+            {
+                throw new System.ObjectDisposedException(nameof(PLITextView));
+            }
+        }
+
         /// <summary>The node that ends the line.</summary>
         public IPLINode LastNode { get; }
 
