@@ -388,7 +388,14 @@ namespace Siemens.Automation.UI.Controls.Grid
                 return new BarItemCollection();
             var args = new ContextMenuEventArgs(items);
             ContextMenuItemsEdit?.Invoke(this, args);
-            return args.ContextMenu;
+            var menu = args.ContextMenu as BarItemCollection;
+            if (menu == null)
+            {
+                menu = new BarItemCollection();
+                if (args.ContextMenu != null)
+                    menu.AddRange(args.ContextMenu);
+            }
+            return menu;
         }
 
         /// <summary>The delete key on the body: asks the handlers to delete the selected rows.</summary>

@@ -2,7 +2,7 @@
 // menu may show them in several columns.
 namespace Siemens.Automation.UI.Controls
 {
-    public class BarItemCollection : System.Collections.Generic.List<IBarItem>
+    public class BarItemCollection : System.Collections.Generic.List<IBarItem>, IContextMenu
     {
         public bool Multiline { get; set; } = true;
 

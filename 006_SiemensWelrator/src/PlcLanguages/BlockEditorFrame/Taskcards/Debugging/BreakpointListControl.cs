@@ -461,7 +461,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
             {
                 // The menu is built from the breakpoint menu id on each request, with empty
                 // argument and object collections.
-                Siemens.Automation.FrameApplication.BrowsableGridSupport.IContextMenu contextMenu = m_MenuService.CreateContextMenu("Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging.Breakpoints", new ArrayList(), new NameObjectCollection());
+                IContextMenu contextMenu = m_MenuService.CreateContextMenu("Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging.Breakpoints", new ArrayList(), new NameObjectCollection());
                 contextMenuEventArgs.ContextMenu = contextMenu;
             }
         }

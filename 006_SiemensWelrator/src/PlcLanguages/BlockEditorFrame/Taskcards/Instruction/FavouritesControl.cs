@@ -24,6 +24,7 @@ using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Implementation.Internal;
 using System.Linq;
 using LinkClickedEventArgs = Siemens.Automation.UI.Controls.LinkClickedEventArgs;
+using IContextMenu = Siemens.Automation.UI.Controls.IContextMenu;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 {
