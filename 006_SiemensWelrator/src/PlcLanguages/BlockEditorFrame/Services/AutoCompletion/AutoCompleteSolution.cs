@@ -22,6 +22,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             m_Data = data;
         }
 
+        /// <summary>The time of change of the block or tag the entry offers.</summary>
+        public override System.DateTime ModificationTime =>
+            DataObject is IBlockAccess block ? block.ModificationTime
+            : DataObject is ITagAccess tag ? tag.ModificationTime
+            : base.ModificationTime;
+
         /// <summary>
         /// Each adapter calls its getter only when the column is read, so overrides may be
         /// expensive or depend on the current Behaviour.

@@ -103,6 +103,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
       public virtual string Info => null;
 
+      /// <summary>An entry of an object that keeps no time of change counts as never changed.</summary>
+      public virtual DateTime ModificationTime => DateTime.MinValue;
+
       public virtual string Extra => null;
 
       public virtual string Comment => null;

@@ -16,5 +16,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
         /// </summary>
         SortPosition SortPosition { get; }
         bool Matches(string input);
+        /// <summary>
+        /// When the object the entry offers was last changed; MinValue where the entry keeps no time.
+        /// </summary>
+        System.DateTime ModificationTime { get; }
     }
 }
