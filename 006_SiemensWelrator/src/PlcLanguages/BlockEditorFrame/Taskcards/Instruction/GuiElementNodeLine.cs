@@ -208,6 +208,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
       }
     }
 
+    /// <summary>
+    /// The online-help link ("oh-hlp:" file "/" id) of the selected version's help; null without a help file or id.
+    /// </summary>
+    public string GetCascadedToolTipURI()
+    {
+      int helpId = HelpId;
+      return string.IsNullOrEmpty(HelpFile) || helpId == 0 ? null : "oh-hlp:" + HelpFile + "/" + helpId;
+    }
+
     public string[] LibraryVersions
     {
       get { return ElementNode?.LibraryVersions; }

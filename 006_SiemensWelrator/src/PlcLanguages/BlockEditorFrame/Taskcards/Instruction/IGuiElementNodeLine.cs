@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
     /// </summary>
     public interface IGuiElementNodeLine : Siemens.Welrator.PlcLanguages.BlockLogic.IGuiElementNode
     {
+        /// <summary>The online-help link of the element's cascaded tooltip; null where the element has no help.</summary>
+        string GetCascadedToolTipURI();
     }
 }
