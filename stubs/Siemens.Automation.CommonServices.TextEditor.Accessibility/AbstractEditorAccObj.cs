@@ -24,10 +24,19 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 
         protected object Logic { get; }
 
+        /// <summary>Refuses to answer for an editor that is gone (disposed).</summary>
+        protected void CheckForInvalidUIElement()
+        {
+            if (Owner == null || Owner.IsDisposed)
+            {
+                throw new System.ObjectDisposedException(nameof(PLITextView));
+            }
+        }
+
         public override AccessibleRole Role => AccessibleRole.Client;
 
         /// <summary>Offscreen where the object's bounds lie outside the editor control's visible part; none otherwise.</summary>
-        public static AccessibleStates GetOffscreenState(PLITextView textViewCtrl, AccessibleObject accessibleObject)
+        public static AccessibleStates GetOffscreenState(Siemens.Automation.UI.Controls.WindowlessFramework.UIElement textViewCtrl, AccessibleObject accessibleObject)
         {
             if (textViewCtrl == null || accessibleObject == null)
             {

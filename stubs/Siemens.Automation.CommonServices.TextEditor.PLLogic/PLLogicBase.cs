@@ -5,7 +5,7 @@ using Siemens.Automation.CommonServices.TextEditor;
 
 namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 {
-    public class PLLogicBase : IDisposable, ICommandTarget
+    public class PLLogicBase : IDisposable, ICommandTarget, IPLLogic
     {
         /// <summary>A command sent to the logic goes to the handler registered in <see cref="CommandDictionary"/> under its id.</summary>
         public virtual CommandResult Execute(ICommand command) => CommandHandler(command)?.Execute(command);
@@ -36,6 +36,9 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
 
         /// <summary>The parsed text the logic works on.</summary>
         public IPLITree Tree { get; set; }
+
+        /// <summary>Whether the logic's text is shown for a compare (nothing of the view's state is then saved).</summary>
+        public bool CompareMode { get; set; }
 
         /// <summary>Runs the commands of the editor (a language's logic sends its commands through it).</summary>
         public ICommandProcessor CommandProcessor { get; set; }
@@ -78,6 +81,22 @@ namespace Siemens.Automation.CommonServices.TextEditor.PLLogic
         public virtual void EndIntellisenseMode(string finishText, ChangeRange target)
         {
             IntellisenseMode = false;
+        }
+
+        /// <summary>
+        /// The part of the text auto-completion works on for the range: the text of the node the range starts in,
+        /// filtered up to the range's start, replacing the whole node; null where the range lies in no node.
+        /// </summary>
+        public virtual IntellisenseRange GetIntellisenseRange(ChangeRange selectedRange, bool startedByShortCut)
+        {
+            IPLINode node = selectedRange?.StartNode;
+            if (node == null)
+            {
+                return null;
+            }
+            var nodeRange = new ChangeRange(new ChangeNode(node, 0, ChangeNodeOrientation.Before, ChangeNodeGranularity.Character),
+                new ChangeNode(node, node.TextLength, ChangeNodeOrientation.After, ChangeNodeGranularity.Character), ChangeNodeGranularity.Character);
+            return new IntellisenseRange(nodeRange, node, 0, node.Text, selectedRange.StartOffset, startedByShortCut);
         }
 
         /// <summary>Called once the logic is attached to its view and data.</summary>

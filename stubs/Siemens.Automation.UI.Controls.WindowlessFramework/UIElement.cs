@@ -23,6 +23,7 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         private bool m_AllowDrop;
         private int m_LayoutSuspendCount;
         private AccessibleObject m_AccessibilityObject;
+        private Cursor m_Cursor;
 
         public UIElement()
         {
@@ -39,6 +40,8 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public event DragEventHandler DragOver;
         public event CancelEventHandler Validating;
         public event KeyEventHandler KeyDown;
+        public event KeyEventHandler KeyUp;
+        public event KeyPressEventHandler KeyPress;
         public event MouseEventHandler MouseDown;
         public event MouseEventHandler MouseUp;
         public event MouseEventHandler MouseMove;
@@ -60,6 +63,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
         public AccessibleRole AccessibleRole { get; set; } = AccessibleRole.Default;
 
         public DockStyle Dock { get; set; }
+
+        /// <summary>The parts of the element (in its coordinates) over which its tooltips show; null for all of it.</summary>
+        public System.Collections.Generic.IList<Rectangle> ToolTipAreas { get; set; }
 
         /// <summary>The zoom of the host the element is shown in (1 without a host).</summary>
         public float ScaleFactor => FindHostElement()?.ScaleTransform ?? 1f;
@@ -217,6 +223,30 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
                 for (UIElement element = this; element != null && !(element is HostElement); element = element.Parent)
                     location.Offset(element.Location);
                 return location;
+            }
+        }
+
+        /// <summary>The control the element's host element is drawn on (the site of its tree); null while it is in no host.</summary>
+        public Control HostSite => FindHostElement()?.Control;
+
+        /// <summary>The element's offset from the host's origin (its location in the host's coordinates).</summary>
+        public Point LocationOffset => LocationToHost;
+
+        /// <summary>How far the host the element is shown in is scrolled (nothing while it is in no host).</summary>
+        public Point DetermineCombinedAutoScrollPositions() => FindHostElement()?.AutoScrollPosition ?? Point.Empty;
+
+        /// <summary>The mouse cursor over the element (its parent's where it sets none); set, it shows on the host's control.</summary>
+        public Cursor Cursor
+        {
+            get { return m_Cursor ?? Parent?.Cursor ?? Cursors.Default; }
+            set
+            {
+                m_Cursor = value;
+                Control control = FindHostElement()?.Control;
+                if (control != null)
+                {
+                    control.Cursor = value ?? Cursors.Default;
+                }
             }
         }
 
@@ -440,9 +470,9 @@ namespace Siemens.Automation.UI.Controls.WindowlessFramework
 
         protected virtual void OnKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
 
-        protected virtual void OnKeyUp(KeyEventArgs e)
-        {
-        }
+        protected virtual void OnKeyUp(KeyEventArgs e) => KeyUp?.Invoke(this, e);
+
+        protected virtual void OnKeyPress(KeyPressEventArgs e) => KeyPress?.Invoke(this, e);
 
         protected virtual bool IsInputKey(Keys keyData) => false;
 
