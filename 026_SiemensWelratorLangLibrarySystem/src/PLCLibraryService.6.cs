@@ -36,6 +36,7 @@ using Siemens.Welrator.PlcLanguages.BlockHandling.Interfaces;
 using Siemens.Welrator.Hwcn.Itf;
 using Siemens.Welrator.Lang.Block.Compiler.Internal;
 using Siemens.Welrator.Safety.Interfaces;
+using PlcTypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 {

@@ -368,7 +368,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
     void Siemens.Automation.ObjectFrame.BusinessLogic.IDeletingHook.OnDeleting(Siemens.Automation.ObjectFrame.ICoreObject objectToDelete, Siemens.Automation.ObjectFrame.IDeleteContext deleteContext)
     {
       // Deletions during copy and paste are not recorded.
-      if (GlobalContext.CurrentContext == GlobalContext.Context.COPY_AND_PASTE)
+      if (GlobalContext.CurrentContext == OperationContext.Copy)
       {
         return;
       }

@@ -370,7 +370,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     // handler is used only on this path.
                     if (!IsScopeNotOffline(target) && !VersionInfo.IsIECPLDisabledForTarget(target))
                     {
-                        handler.OnProfileChanged(target.GetTargetInfo().PlcLibrary);
+                        handler.OnProfileChanged((VelvoTroLibTargetAccessInternal)target.GetTargetInfo().PlcLibrary);
                         if (doNotification)
                         {
                             var sharedmetainf = target.GetCommonService<IMDDServiceFactoryInternal>();

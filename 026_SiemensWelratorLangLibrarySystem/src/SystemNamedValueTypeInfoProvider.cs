@@ -89,7 +89,7 @@ public class SystemNamedValueTypeInfoProvider : DlcBase, ISystemNamedValueTypeUs
 		// it is held.
 		using (m_IdentManager.Register(IdentManagerRegisterMode.Write))
 		{
-			IEnumerable<IIdent> identsByType = m_IdentManager.GetIdentsByType(typeof(INamedValueTypeIdent), includeLegacy: false, IdentSearchMode.Off);
+			IEnumerable<IIdent> identsByType = m_IdentManager.GetIdentsByType(typeof(INamedValueTypeIdent), false, IdentSearchMode.Off);
 			foreach (INamedValueTypeIdent item in identsByType)
 			{
 				if (!item.Locations.All((CrossRefLocation x) => x.AccessKind == CrossRefAccessKind.UnitUsage || x.AccessKind == CrossRefAccessKind.LibraryUsageInUnit || x.AccessKind == CrossRefAccessKind.LibraryUsageInLibrary))

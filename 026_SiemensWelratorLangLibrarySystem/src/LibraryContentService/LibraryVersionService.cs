@@ -459,6 +459,90 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 
         #endregion
 
+        #region Versions of one search
+
+        // The search for the library element parts a program uses (PLCLibraryService.FindLibraryElementParts) decides
+        // the versions in documents of its own; these read those documents first and the target's storage after.
+
+        /// <summary>
+        /// The library version of the type's library: the one the library settings hold, else the one the target uses;
+        /// null for a type the libraries do not hold.
+        /// </summary>
+        public string GetLibVersionInternal(Guid typeGuid, ICoreObject controllerTarget, XmlDocument libSettings)
+        {
+            if (!TryGetTypeInfo(LCSDefines.GetLibraryPLCFamily(controllerTarget), typeGuid, out var typeInfo))
+            {
+                return null;
+            }
+            XmlElement libraryNode = libSettings == null ? null : GetLibraryNode(libSettings, typeInfo.LibGuid);
+            return libraryNode != null ? libraryNode.GetAttribute("DisplayVersion") : GetLibVersion(typeGuid, controllerTarget);
+        }
+
+        /// <summary>
+        /// The element version in the library version: the one the element settings hold, else the one the target uses.
+        /// </summary>
+        public string GetVisualizationElementVersionGuidByTypeGuidInternal(ICoreObject controllerTarget, Guid typeGuid, string libDisplayVersion, XmlDocument libSettings, XmlDocument elementSettings)
+        {
+            XmlElement versionNode = elementSettings == null ? null : GetStoredElementVersionNode(controllerTarget, FormatGuid(typeGuid), libDisplayVersion, elementSettings);
+            return versionNode != null ? versionNode.GetAttribute("VersionGuid") : GetVisualizationElementVersionGuidByTypeGuid(controllerTarget, typeGuid, libDisplayVersion);
+        }
+
+        /// <summary>
+        /// Of the versions of the type, the one with the highest display version; Guid.Empty where the family's
+        /// libraries hold none of them.
+        /// </summary>
+        public Guid GetLatestVersionGuid(string plcFamily, Guid typeGuid, IEnumerable<Guid> versionGuids)
+        {
+            if (!TryGetTypeInfo(plcFamily, typeGuid, out var typeInfo))
+            {
+                return Guid.Empty;
+            }
+            return versionGuids.Where(versionGuid => typeInfo.VersionGuidDisplayVersionHt.ContainsKey(versionGuid))
+                .OrderBy(versionGuid => typeInfo.VersionGuidDisplayVersionHt[versionGuid], new LibVersionComparer())
+                .LastOrDefault();
+        }
+
+        /// <summary>
+        /// The versions to store with the types' versions: each of them and, type by type, the versions they derive from.
+        /// </summary>
+        public PEDictionary<Guid, HashSet<Guid>> DetermineElementsForUndertakeStorage(string plcFamily, IDictionary<Guid, Guid> typeVersions)
+        {
+            var typeKeyedVersions = new PEDictionary<Guid, HashSet<Guid>>();
+            var types = new HashSet<Guid>();
+            foreach (KeyValuePair<Guid, Guid> typeVersion in typeVersions)
+            {
+                DetermineElementsForUndertakeStorageInternal(plcFamily, typeVersion.Key, typeVersion.Value, types, typeKeyedVersions);
+            }
+            return typeKeyedVersions;
+        }
+
+        /// <summary>
+        /// Adds the version under its type and goes on with the versions it derives from that the family's libraries
+        /// hold; a type already in the types is taken once, with the version it was reached with first.
+        /// </summary>
+        public void DetermineElementsForUndertakeStorageInternal(string plcFamily, Guid typeGuid, Guid versionGuid, HashSet<Guid> types, IDictionary<Guid, HashSet<Guid>> typeKeyedVersions)
+        {
+            if (!types.Add(typeGuid))
+            {
+                return;
+            }
+            typeKeyedVersions[typeGuid] = new HashSet<Guid> { versionGuid };
+            if (!LCSResourceManager.VersionGuidCommonLibInfoInternalElementNodeHt.TryGetValue(versionGuid, out InternalElementNode elementNode)
+                || elementNode.DerivedFromVersionTypeGuidHt == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<Guid, Guid> derivedFrom in elementNode.DerivedFromVersionTypeGuidHt)
+            {
+                if (TryGetTypeInfo(plcFamily, derivedFrom.Value, out _))
+                {
+                    DetermineElementsForUndertakeStorageInternal(plcFamily, derivedFrom.Value, derivedFrom.Key, types, typeKeyedVersions);
+                }
+            }
+        }
+
+        #endregion
+
         #region Conflicts
 
         /// <summary>

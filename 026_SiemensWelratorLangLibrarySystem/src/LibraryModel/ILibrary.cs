@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel
     /// </summary>
     public interface ILibrary
     {
+        /// <summary>The PLC family the library serves.</summary>
+        SystemLibraryPlcFamily PlcFamily { get; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
@@ -260,7 +261,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.ProgramInfoBL
                 IObjectChanges modelChangedArgs = modelChanges.GetObjectChanges(CoreObject.Id);
                 if (modelChangedArgs.IsAttributesChanged)
                 {
-                    IAttributeChange[] attributeChanges = modelChangedArgs.GetChangedAttributes();
+                    IAttributeChange[] attributeChanges = modelChangedArgs.GetChangedAttributes().ToArray();
                     foreach (var attributeChange in attributeChanges)
                     {
                         if (attributeChange.AttributeName == "LastTaskCardSettingsModification")

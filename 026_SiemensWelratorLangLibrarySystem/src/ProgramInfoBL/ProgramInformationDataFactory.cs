@@ -110,7 +110,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.ProgramInfoBL
         {
             // Online copies skip data type re-initialization, and this check runs before the null
             // check, so a null object is accepted in that context.
-            if (GlobalContext.CurrentContext == EnvironmentType.OnlineCopy)
+            if (GlobalContext.CurrentContext == OperationContext.OnlineCopy)
             {
                 return;
             }

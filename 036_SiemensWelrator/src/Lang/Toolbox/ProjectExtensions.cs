@@ -709,7 +709,7 @@ namespace Siemens.Welrator.Lang.Toolbox
         private static string CreateInfoStringFromLoadProjectReturnValue(CommandResult commandResult)
         {
             string result = commandResult.ReturnValue.GetType().ToString();
-            if (commandResult.ReturnValue.GetService<IMissingProductsInfoProvider>() is IMissingProductsInfoProvider missingInfoProvider)
+            if ((commandResult.ReturnValue as IServiceProvider)?.GetService<IMissingProductsInfoProvider>() is IMissingProductsInfoProvider missingInfoProvider)
             {
                 result += " - missingMandatoryProducts: ";
                 foreach (IProductVersion pv in missingInfoProvider.GetMandatoryProducts())

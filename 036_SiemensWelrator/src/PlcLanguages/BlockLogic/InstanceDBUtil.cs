@@ -42,7 +42,6 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.Lang.ProgUnit.BLInterface;
 using Siemens.Automation.CommonServices.Library.Core.Interfaces;
 using Siemens.Welrator.Safety.Interfaces;
-using Siemens.Automation.DomainServices.StructureProvider;
 using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;

@@ -77,5 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		VendorCopy = 0x400,
 		// The upload's reading of the blocks (a bit of its own, so no flag test takes it for another context).
 		ReadBlockInformation = 0x800,
+		// The copy of objects to or from an online device (a bit of its own; the data type initialization skips it).
+		OnlineCopy = 0x1000,
 	}
 }

@@ -23,6 +23,8 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         // Contexts callers name: searching the PLC first and loading the concrete part are what no option changes.
         public const LookupOption SearchPlc = LookupOption.None;
         public const LookupOption LoadConcreteInfo = LookupOption.None;
+        // Loading an element with its data typed concrete part (e.g. an FBT type and its base) is the default lookup too.
+        public const LookupOption DataTypedImplementation = LookupOption.None;
         public const LookupOption Import = LookupOption.Import;
         public const LookupOption IdeMakeBlock = LookupOption.IdeMakeBlock;
         public const LookupOption DontReuseExistingBlocks = LookupOption.DontReuseExistingBlocks;

@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
             [NotNull] IIECPLObject iecplObject)
         {
             CheckResult result = CheckResult.None;
-            var comments = member.GetComments(CommentSource.DesignTime, prefetchPending: false);
+            var comments = member.GetComments(CommentSource.DesignTime, false);
 
             if (comments != null)
             {

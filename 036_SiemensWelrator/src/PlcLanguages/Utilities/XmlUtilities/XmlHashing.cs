@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.XmlUtilities
         /// </summary>
         /// <param name="xmldata">stream containing the xml data</param>
         /// <returns>stream containing the xml data with the hash</returns>
-        public static Stream HashXmlStream(Stream xmldata)
+        public static Stream HashXmlStream(this Stream xmldata)
         {
             if (xmldata == null)
             {

@@ -1,3 +1,4 @@
+using Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
 
 namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
@@ -17,6 +18,13 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
             IsSystemComponent = isSystemComponent;
         }
 
+        /// <summary>The same, for an entity that stands in a document (e.g. a named value type of a library document).</summary>
+        public DeclarationData(string name, string @namespace, DeclarationKind kind, string location, SplDocumentId documentId, bool isSystemComponent)
+            : this(name, @namespace, kind, location, isSystemComponent)
+        {
+            DocumentId = documentId;
+        }
+
         public string Name { get; }
 
         public string Namespace { get; }
@@ -26,5 +34,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.DataProvider
         public string Location { get; }
 
         public bool IsSystemComponent { get; }
+
+        /// <summary>The document the entity stands in; the default id for one that stands in none.</summary>
+        public SplDocumentId DocumentId { get; }
     }
 }
