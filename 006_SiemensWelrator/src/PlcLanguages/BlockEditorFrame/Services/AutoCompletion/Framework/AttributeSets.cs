@@ -10,7 +10,6 @@ using Siemens.Welrator.Lang.Types.SystemTypes;
 using Siemens.Welrator.Lang.Model.Blocks;
 
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using Siemens.Automation.DomainServices.StructureProvider;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework
 {
