@@ -18,6 +18,12 @@ namespace Siemens.Automation.Basics.Extensions
             return items == null || !items.Cast<object>().Any();
         }
 
+        /// <summary>The items as an array of objects (e.g. the parameters of a message).</summary>
+        public static object[] ToObjectArray<T>(this IEnumerable<T> items)
+        {
+            return items.Cast<object>().ToArray();
+        }
+
         /// <summary>Runs the action on each item, in order.</summary>
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
