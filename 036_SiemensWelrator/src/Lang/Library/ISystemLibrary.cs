@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
+
 namespace Siemens.Welrator.Lang.Library
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.Lang.Library
     /// </summary>
     public interface ISystemLibrary
     {
+        /// <summary>The element of the library with the fully qualified name; null where the library holds none.</summary>
+        ISystemLibraryElement TryGetElement(LibraryIdentifier identifier);
     }
 }

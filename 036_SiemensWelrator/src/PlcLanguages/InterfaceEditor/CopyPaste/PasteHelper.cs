@@ -322,7 +322,7 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
             }
             else //no BlockInterfaceNavigatorClipboardObjects
             {
-                clipboardObjects = reader.GetClipboardObjects();
+                clipboardObjects = reader.GetClipboardObjects((IClipboardObject clipboardObject) => true);
                 foreach (ITargetClipboardObject t in clipboardObjects)
                 {
                     if (t.RealObject is Siemens.Automation.Basics.Browsing.IBrowsable browsableItem)
