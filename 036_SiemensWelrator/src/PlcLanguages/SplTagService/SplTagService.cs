@@ -24,7 +24,6 @@ using Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Fingerprints.Discovery;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
-using Siemens.Automation.DomainServices.StructureProvider;
 
 namespace Siemens.Welrator.PlcLanguages.SplTagService
 {
