@@ -18,6 +18,8 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal;
 using Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.DLCs;
+// The structure provider's service, not the common type system's attribute set of the same name.
+using IStructureRoot = Siemens.Automation.DomainServices.StructureProvider.IStructureRoot;
 using Ident = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using AttributeValues = Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 

@@ -32,7 +32,6 @@ using Siemens.Welrator.PlcLanguages.Utilities.Containers;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.ObjectFrame.RuleManager;
 using Siemens.Automation.ObjectFrame.RuleManager.Interfaces;
-using Siemens.Automation.DomainServices.StructureProvider;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
