@@ -244,6 +244,12 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool IsDeleting => false;
 
+        /// <summary>Objects in memory are all created in their context (none is loaded from a saved project).</summary>
+        public bool IsCreated => true;
+
+        /// <summary>An object in memory is complete once its constructor has run.</summary>
+        public bool IsCreating => false;
+
         public bool IsValid => !IsDeleted;
 
         public ICoreObject GetParent() => Parent;

@@ -47,6 +47,12 @@ namespace Siemens.Automation.ObjectFrame
 
         bool IsDeleting { get; }
 
+        /// <summary>Whether the object was created in its context since the project was last saved.</summary>
+        bool IsCreated { get; }
+
+        /// <summary>Whether the object is being created (its creation has not ended yet).</summary>
+        bool IsCreating { get; }
+
         /// <summary>Whether the object may still be used (it was not deleted).</summary>
         bool IsValid { get; }
 
