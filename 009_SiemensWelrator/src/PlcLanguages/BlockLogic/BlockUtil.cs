@@ -32,7 +32,6 @@ using Siemens.Welrator.PlcLanguages.Utilities.Containers;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 using Siemens.Automation.ObjectFrame.RuleManager;
 using Siemens.Automation.ObjectFrame.RuleManager.Interfaces;
-using Siemens.Automation.DomainServices.StructureProvider;
 using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
@@ -602,7 +601,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       /// <summary>
       /// Remaps timestamps in the respective fields of the argument in place, according to the 3.0 to 4.0 staging.
       /// </summary>
-      public static bool RemapTimestamps(PEDictionary<Type, PEDictionary<string, object>> initializer)
+      public static bool RemapTimestamps(this PEDictionary<Type, PEDictionary<string, object>> initializer)
       {
          PEDictionary<string, object> timestamps = initializer.TryGetValue<Type, PEDictionary<string, object>>(typeof(ITimestampData));
          if (timestamps == null)

@@ -275,10 +275,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 paramArea = (operand as IInterfaceAccess).AccessedArea;
 
                 return CompileUnit.Parent.IdentManager.IdentFactory.CreateInterfaceAccess(
-                    location: null,
-                    initialOffset: initialOffset + offset,
-                    width: width,
-                    paramDir: paramArea);
+                    null,
+                    initialOffset + offset,
+                    width,
+                    paramArea);
             }
 
             // Local native idents are addressed indirectly through the member offset; typeSafe is
@@ -324,7 +324,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
 
             var dbOperand = operand.Operand as IDBBlockInternal;
-            return (dbOperand != null) && dbOperand.TypeOfDB == DBTypes.ArrayDB;
+            return (dbOperand != null) && dbOperand.TypeOfDB == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.ArrayDB;
         }
 
         /// <summary>
