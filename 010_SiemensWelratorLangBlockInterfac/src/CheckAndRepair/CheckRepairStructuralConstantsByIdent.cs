@@ -319,7 +319,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
             }
         }
 
-        private XRefAccessKind GetAccessKind(StructuralConstant.Usage usage)
+        private CrossRefAccessKind GetAccessKind(StructuralConstant.Usage usage)
         {
             var bitOffset = -1;
             var memberPath = StructuralConstantManager.GetMemberPath(usage.Path);
@@ -327,9 +327,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
             {
                 int.TryParse(usage.Path.Substring(memberPath.Length + 1), out bitOffset);
             }
-            // Only a trailing offset of exactly 20 after the member path counts as indirect. A
-            // missing path or unparsable suffix leaves -1, which gives Direct.
-            return bitOffset != 20 ? XRefAccessKind.Direct : XRefAccessKind.Indirect;
+            // Only a trailing offset of exactly 20 after the member path counts as a use of the
+            // reference value. A missing path or unparsable suffix leaves -1, a plain value use.
+            return bitOffset != 20 ? CrossRefAccessKind.STRUCTURE_CONSTANT_VALUE_USE_LOC : CrossRefAccessKind.STRUCTURE_CONSTANT_REF_VALUE_USE_LOC;
         }
 
         /// <summary>
