@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DAC
             // below already exists in the receiver.
             Collect(blInterface);
 
-            return blInterface.FullyQualifiedName;
+            return ((IDeclaration)blInterface).FullyQualifiedName;
         }
 
         // ---------------------------  type handling area  ---------------------------

@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     };
                     member = view.AddChild(param);
 
-                    ((IMemberBase)member).GetLine().SetFlag(true, MemberFlags.IsThisSet);
+                    member.GetLine().SetFlag(true, MemberFlags.IsThisSet);
 
                     ICoreObject type = ((IMemberBase)member).TypeData.GetExternalType();
                     if (type != null)

@@ -993,7 +993,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         }
 
         private static void CheckAt(IMember member) {
-            if (!member.CanOverlayOtherMember()) {
+            if (!((Siemens.Welrator.Lang.BlockInterface.MemberAccess.Member)member).CanOverlayOtherMember()) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
                     Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", "At"));
             }
