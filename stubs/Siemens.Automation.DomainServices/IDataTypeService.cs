@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The data type of the name on the controller target; null for a name it has none of.</summary>
         IBLBuildInDataType FindDataType(Siemens.Automation.ObjectFrame.ICoreObject target, string dataTypeName);
+
+        /// <summary>The data type of the name in the data types of a PLC family (its scope, e.g. "S71500"), within the namespace given (empty: none); null for a name it has none of.</summary>
+        IBLBuildInDataType FindDataType(string plcScope, string dataTypeNamespace, string dataTypeName);
     }
 }

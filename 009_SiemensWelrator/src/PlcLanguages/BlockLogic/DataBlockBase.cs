@@ -277,7 +277,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                return PlcLibraryInfo.CreateForIDB(CoreObject);
+                return Siemens.Welrator.PlcLanguages.BlockLogic.PlcLibraryInfo.CreateForIDB(CoreObject);
             }
         }
 

@@ -251,6 +251,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			return other != null && Overlap(other) == AddressCollision.Equal;
 		}
 
+		/// <summary>
+		/// Whether the server's address covers the same bits of the same area as this one (as <see cref="Overlap"/> finds two equal).
+		/// </summary>
+		internal bool TisAddressEquals(ITisDataAddress tisDataAddress)
+		{
+			ITisDataAddress mine = m_TisDataAddress;
+			return mine != null && tisDataAddress != null && mine.Range == tisDataAddress.Range && mine.PartNumberRegister == tisDataAddress.PartNumberRegister
+				&& BitStart(mine) == BitStart(tisDataAddress) && BitLength(mine) == BitLength(tisDataAddress);
+		}
+
 		public IMessageCell IsFitForJob(JobType jobType)
 		{
 			return IsFitForJob(jobType, true);

@@ -1,7 +1,7 @@
 namespace Siemens.Welrator.HwConfiguration.Model
 {
     /// <summary>The attribute set of a hardware (process) event: the runtime id under which the controller knows it.</summary>
-    public interface IProcessEventAttributes
+    public interface IProcessEventAttributes : Siemens.Automation.ObjectFrame.IAttributeSet
     {
         uint RID { get; }
     }
