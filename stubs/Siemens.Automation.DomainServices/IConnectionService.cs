@@ -12,6 +12,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Starts to connect to the device; the callback ends it with <see cref="EndTryConnectToOnline"/>.</summary>
         System.IAsyncResult BeginTryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, System.AsyncCallback callback, object state);
 
+        /// <summary>As the other overload, for a session of the kind.</summary>
+        System.IAsyncResult BeginTryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType sessionType, System.AsyncCallback callback, object state);
+
         Siemens.Automation.OnlineAccess.OnlineInterface.IConnection EndTryConnectToOnline(System.IAsyncResult asyncResult);
 
         void CloseConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
   /// What the debugger of a controller supports (a feature set of its PLC info, DebugFeatureSet): the formats of
   /// operand values and whether breakpoints can be set.
   /// </summary>
-  internal interface IDebugFeatureSet
+  internal interface IDebugFeatureSet : IFeatureSet
   {
     Format GetDefaultFormat(TypeClass operandType, OperandRange operandRange);
 
