@@ -23,5 +23,8 @@ namespace Siemens.Welrator.Lang.TisServer
 		/// Builds the job again from an existing job ID.
 		/// </summary>
 		Siemens.Welrator.PlcLanguages.TisServer.TisResult Recreate(uint jobID);
+
+		/// <summary>Installs the job in the device, after it was associated with the trace job it reads.</summary>
+		Siemens.Welrator.PlcLanguages.TisServer.TisResult Install();
 	}
 }

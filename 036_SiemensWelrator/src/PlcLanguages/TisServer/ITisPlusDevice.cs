@@ -7,6 +7,9 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
     {
         ITisPlusCapabilities TisCapabilities { get; }
 
+        /// <summary>The service of the device's stored trace measurements (null where the device keeps none).</summary>
+        IMeasurementService MeasurementService { get; }
+
         /// <summary>
         /// Tells the device whether the PLCSIM adjustment (big-endian controller on a PLCSIM board) applies.
         /// </summary>

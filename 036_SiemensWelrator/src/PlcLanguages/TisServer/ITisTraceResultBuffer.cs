@@ -13,6 +13,9 @@ namespace Siemens.Welrator.PlcLanguages.TisServer
 
         uint MeasurementCount { get; }
 
+        /// <summary>The values the buffer holds samples of.</summary>
+        System.Collections.Generic.IEnumerable<ITisValue> Values { get; }
+
         bool GetTimestampAt(long index, out ulong timestamp);
 
         bool GetDoubleSampleAt(ITisValue value, long index, out double sample);
