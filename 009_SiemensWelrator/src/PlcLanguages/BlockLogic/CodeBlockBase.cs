@@ -565,9 +565,9 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
         if (serviceName == typeof(IFLGSyntaxCheck).FullName || serviceName == typeof(IFLGCompileSyntaxCheck).FullName)
         {
             var flgSyntaxCheck = new FLGSyntaxCheckDlc();
-            flgSyntaxCheck.Attach(BlockWorkingContext);
-            flgSyntaxCheck.IdentManager = IdentManager;
-            flgSyntaxCheck.FeedbackContext = FeedbackContext;
+            ((Siemens.Automation.Basics.IDlc)flgSyntaxCheck).Attach(BlockWorkingContext);
+            ((ISyntaxCheck)flgSyntaxCheck).IdentManager = IdentManager;
+            ((ISyntaxCheck)flgSyntaxCheck).FeedbackContext = FeedbackContext;
             return flgSyntaxCheck;
         }
 

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection
       protected override Automation.Basics.IDlc Clone(Automation.Basics.IWorkingContext workingContext)
       {
         var result = new Dlc();
-        result.Attach(WorkingContext);
+        ((Automation.Basics.IDlc)result).Attach(WorkingContext);
         return result;
       }
 
