@@ -924,7 +924,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return;
 			}
-			IBlockParameterInfo[] blockParameterInfos = ident.BlockParameterInfos;
+			var blockParameterInfos = ident.BlockParameterInfos;
 			foreach (IBlockParameterInfo blockParameterInfo in blockParameterInfos)
 			{
 				uint rid = blockParameterInfo.Type.Rid;
