@@ -713,7 +713,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             OBType block = new OBType(name2, number, iiecplObject);
 
                             // check if block type does not already exist in program unit
-                            IBlock foundBlock = iBlockLookup.FindBlockByName(
+                            var foundBlock = iBlockLookup.FindBlockByName(
                                 m_ParentControl.ContainingUnit, block.Name, BlockClass.Undefined);
 
                             if (foundBlock == null)

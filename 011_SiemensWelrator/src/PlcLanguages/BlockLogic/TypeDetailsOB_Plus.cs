@@ -620,7 +620,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          // language and number are filled even if SelectionChanged does not fire from code.
          if (treeViewOB.SelectedNode == null)
          {
-            treeViewOB.SelectedNode = treeViewOB.Nodes[0];
+            treeViewOB.SelectedNode = (TreeNode)treeViewOB.Nodes[0];
             treeViewOB_SelectionChanged(this, EventArgs.Empty);
          }
       }

@@ -880,7 +880,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                         var instanceobj = IecplLibraryTypeHelperInternal.GetInstancesIn(versionObject, (IBrowsable)businessLogic).FirstOrDefault();
                         if (instanceobj != null)
                         {
-                            maxInstance = instanceobj;
+                            maxInstance = (IByCopyInstanceObject)instanceobj;
                             time = finalizationTime;
                         }
                     }
