@@ -1,11 +1,15 @@
-// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLITextView, as the PLC languages name it: the control that shows a PL tree as text; the PLC languages' text editor derives from it.
+// Stands in for the host framework's Siemens.Automation.CommonServices.TextEditor class PLITextView, as the PLC languages name it: the windowless element that shows a PL tree as text; the PLC languages' text editor derives from it.
+using System;
+using System.Collections;
+using System.ComponentModel.Design;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Siemens.Automation.CommonServices.TextEditor.View;
 
 namespace Siemens.Automation.CommonServices.TextEditor
 {
-    public class PLITextView : Control, IPLITextView
+    public class PLITextView : Siemens.Automation.UI.Controls.WindowlessFramework.UIElement, IPLITextView, ISelectionProvider
     {
         private object m_WorkedOnObject;
         private readonly PLIDrawSettings m_DrawSettings = new PLIDrawSettings();
@@ -22,8 +26,6 @@ namespace Siemens.Automation.CommonServices.TextEditor
         /// <summary>The size of one character of the view's (fixed-width) font, in pixels.</summary>
         public virtual Size CharSizePX => TextRenderer.MeasureText("W", Font, Size.Empty, TextFormatFlags.NoPadding);
 
-        public float ScaleFactor { get; set; } = 1f;
-
         /// <summary>The first shown column and visible line.</summary>
         public Point VisibleLocationRC { get; set; }
 
@@ -33,7 +35,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
             get
             {
                 Size charSize = CharSizePX;
-                return new Size(charSize.Width == 0 ? 0 : ClientSize.Width / charSize.Width, LineHeightTotalPX == 0 ? 0 : ClientSize.Height / LineHeightTotalPX);
+                return new Size(charSize.Width == 0 ? 0 : ClientRectangle.Width / charSize.Width, LineHeightTotalPX == 0 ? 0 : ClientRectangle.Height / LineHeightTotalPX);
             }
         }
 
@@ -62,11 +64,70 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         public PLIViewLogic ViewLogic => m_ViewLogic;
 
+        /// <summary>The working context of the view: its logic's; null while it has no logic.</summary>
+        public Siemens.Automation.Basics.IWorkingContext WorkingContext => m_ViewLogic.PLLogic?.WorkingContext;
+
         public IPLIMergeSupport MergeSupport { get; set; }
 
         public ICommandProcessor CommandProcessor { get; set; }
 
         public ICommandTarget CommandTarget { get; set; }
+
+        #region Selection: the components selected in the view (the object worked on is the view's own)
+
+        private ICollection m_SelectedComponents = new object[0];
+        private object m_PrimarySelection;
+
+        public event System.EventHandler SelectionChanging;
+
+        public event System.EventHandler SelectionChanged;
+
+        public event System.EventHandler DelayedSelectionChanged;
+
+        public object PrimarySelection
+        {
+            get { return m_PrimarySelection; }
+            set { SetSelection(value, WorkedOnObject, value == null ? new object[0] : new[] { value }); }
+        }
+
+        public IDomainSelectionProvider DomainSelection => this;
+
+        public bool IsPrimaryBasedMultiSelection { get; private set; }
+
+        public int SelectionCount => m_SelectedComponents.Count;
+
+        public ICollection GetSelectedComponents() => m_SelectedComponents;
+
+        public bool GetComponentSelected(object component) => m_SelectedComponents.Cast<object>().Contains(component);
+
+        public bool IsTypeSelected(Type type) => m_SelectedComponents.Cast<object>().Any(type.IsInstanceOfType);
+
+        public void SetSelectedComponents(ICollection components) => SetSelectedComponents(components, SelectionTypes.Replace);
+
+        /// <summary>The components become the selection, the first of them the primary one.</summary>
+        public void SetSelectedComponents(ICollection components, SelectionTypes selectionType) =>
+            SetSelection(components?.Cast<object>().FirstOrDefault(), WorkedOnObject, components);
+
+        public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents) =>
+            SetSelection(primarySelection, workedOnObject, selectedComponents, false);
+
+        public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents, bool isPrimaryBasedMultiSelection)
+        {
+            SelectionChanging?.Invoke(this, System.EventArgs.Empty);
+            m_PrimarySelection = primarySelection;
+            m_SelectedComponents = selectedComponents ?? new object[0];
+            IsPrimaryBasedMultiSelection = isPrimaryBasedMultiSelection;
+            SelectionChanged?.Invoke(this, System.EventArgs.Empty);
+            DelayedSelectionChanged?.Invoke(this, System.EventArgs.Empty);
+        }
+
+        #endregion
+
+        /// <summary>The auto-completion of the view; null where it offers none.</summary>
+        public IPLIIntellisenseProvider IntellisenseProvider { get; set; }
+
+        /// <summary>The program's clipboard, which copies from the view go to.</summary>
+        public Siemens.Automation.CommonServices.ClipboardService.IClipboardService ClipboardService { get; set; }
 
         /// <summary>What dispatches the view's commands: the view itself, to its command target.</summary>
         public PLITextView CmdDispatcher => this;
@@ -120,7 +181,7 @@ namespace Siemens.Automation.CommonServices.TextEditor
 
         protected virtual Size CalculateWantedSize()
         {
-            return ClientSize;
+            return ClientRectangle.Size;
         }
 
         /// <summary>Adds formats of its own to the data a copy puts on the clipboard.</summary>

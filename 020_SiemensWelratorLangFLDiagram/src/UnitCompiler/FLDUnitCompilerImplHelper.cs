@@ -39,6 +39,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
   using Siemens.Welrator.PlcLanguages.PLInternal;
   using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
   using LanguageEventArgs = Siemens.Welrator.PlcLanguages.PLInterface.LanguageEventArgs;
+  using ValidType = Siemens.Welrator.PlcLanguages.PLInterface.TokenProperty;
 
   /// <summary>
   /// Static helper holding the compile steps shared by the FLD unit compiler; the static properties
@@ -905,7 +906,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
 
     private static DebugSwitch GetPlusDebugLevel(Siemens.Welrator.PlcLanguages.BlockLogic.ICompileUnit compileUnit)
     {
-      ICodeBlock block = compileUnit.Parent;
+      ICodeBlock block = (ICodeBlock)compileUnit.Parent;
       // The cast throws when the parent block is not an IPlusCodeBlock.
       return ((IPlusCodeBlock)block).DebugSwitch;
     }

@@ -401,7 +401,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 xrefLocation);
 
             var targetObjectDescription = new XrefObjectDescription(
-                SPLXRefObjectType.DB,
+                (Siemens.Automation.XRef.Data.XRefObjectType)SPLXRefObjectType.DB,
                 targetObject);
 
             var usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
@@ -499,7 +499,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
             else if (concretePart.CoreObject != BlockObject)
             {
-                SetLinkedBlock(concretePart.CoreObject);
+                SetLinkedBlock(concretePart.CoreObject, false);
             }
             else if (newFbtElement.VersionGuid == VersionGUID)
             {
