@@ -1,21 +1,19 @@
 // Stands in for the host framework's Siemens.Automation.ObjectFrame.Events event data ObjectChangedEventArgs, as the PLC languages name it.
 namespace Siemens.Automation.ObjectFrame.Events
 {
-    public class ObjectChangedEventArgs : System.EventArgs
+    public class ObjectChangedEventArgs : CoreObjectEventArgs
     {
         public ObjectChangedEventArgs()
         {
         }
 
         public ObjectChangedEventArgs(ICoreObject coreObject, object oldValue, string attribute, object newValue)
+            : base(coreObject)
         {
-            CoreObject = coreObject;
             OldValue = oldValue;
             Attribute = attribute;
             NewValue = newValue;
         }
-
-        public ICoreObject CoreObject { get; }
 
         /// <summary>The name of the attribute that changed.</summary>
         public string Attribute { get; }

@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Lang.Build.DOLInternal.MakeWorkflow.Logging
     /// <summary>
     /// Logs the compile messages of one block below the block's entry in the make's message list.
     /// </summary>
-    public interface ICompileLogger
+    public interface ICompileLogger : Siemens.Automation.CommonServices.IFeedbackContext
     {
         /// <summary>
         /// Logs the final result of the block's compile.
