@@ -7,6 +7,6 @@ namespace Siemens.Automation.DomainServices
         IBLBuildInDataType FindDataType(Siemens.Automation.ObjectFrame.ICoreObject target, string dataTypeName);
 
         /// <summary>The data type of the name in the address scope (a controller family); null for a name it has none of.</summary>
-        IBLDataType FindDataType(string addressScope, string dataTypeNamespace, string dataTypeName);
+        IBLBuildInDataType FindDataType(string addressScope, string dataTypeNamespace, string dataTypeName);
     }
 }
