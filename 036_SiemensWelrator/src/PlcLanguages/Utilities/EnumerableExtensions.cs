@@ -7,6 +7,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// </summary>
     public static class EnumerableExtensions
     {
+        /// <summary>Runs the action on each item of the array, in order.</summary>
+        public static void ForEach<T>(this T[] items, System.Action<T> action)
+        {
+            System.Array.ForEach(items, action);
+        }
+
         /// <summary>
         /// The position of the first item equal to <paramref name="item"/> (default equality), counted from 0; -1 when no
         /// item is equal to it.

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
     /// collection is valid while every symbol in it is valid; IsValidChanged is raised when a
     /// symbol's validity changes or symbols are added or removed. The grid creates no new rows.
     /// </summary>
-    public sealed class NewSymbolCollection : Collection<NewSymbolObject>, IDomainGridObjectCollection
+    public sealed class NewSymbolCollection : Collection<INewSymbolObject>, IDomainGridObjectCollection
     {
         public event EventHandler IsValidChanged;
 
@@ -25,14 +25,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
         IDomainGridObject IDomainGridObjectCollection.this[int index] => this[index];
 
-        protected override void InsertItem(int index, NewSymbolObject item)
+        protected override void InsertItem(int index, INewSymbolObject item)
         {
             base.InsertItem(index, item);
             item.IsValidChanged += HandleItemIsValidChanged;
             OnIsValidChanged();
         }
 
-        protected override void SetItem(int index, NewSymbolObject item)
+        protected override void SetItem(int index, INewSymbolObject item)
         {
             this[index].IsValidChanged -= HandleItemIsValidChanged;
             base.SetItem(index, item);
@@ -49,7 +49,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
         protected override void ClearItems()
         {
-            foreach (NewSymbolObject newSymbolObject in this)
+            foreach (INewSymbolObject newSymbolObject in this)
             {
                 newSymbolObject.IsValidChanged -= HandleItemIsValidChanged;
             }
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
         public bool Contains(IDomainGridObject value)
         {
-            return value is NewSymbolObject newSymbolObject && Contains(newSymbolObject);
+            return value is INewSymbolObject newSymbolObject && Contains(newSymbolObject);
         }
 
         public void CopyTo(IDomainGridObject[] array, int index)
@@ -70,12 +70,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
         public int IndexOf(IDomainGridObject value)
         {
-            return value is NewSymbolObject newSymbolObject ? IndexOf(newSymbolObject) : -1;
+            return value is INewSymbolObject newSymbolObject ? IndexOf(newSymbolObject) : -1;
         }
 
         public void Remove(IDomainGridObject value)
         {
-            if (value is NewSymbolObject newSymbolObject)
+            if (value is INewSymbolObject newSymbolObject)
             {
                 Remove(newSymbolObject);
             }
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
 
         public int FindDeep(object value)
         {
-            return value is NewSymbolObject newSymbolObject ? IndexOf(newSymbolObject) : -1;
+            return value is INewSymbolObject newSymbolObject ? IndexOf(newSymbolObject) : -1;
         }
 
         public IDomainGridObject Lookup(object id)
