@@ -1677,10 +1677,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
             }
 
-            ICompileUnit importData = CompileUnits.GetBuilderForXmlImport(section)
+            ICompileUnit importData = ((Siemens.Welrator.Lang.Blocks.DOLInternal.ICompileUnitCollectionInternal)CompileUnits).GetBuilderForXmlImport(section)
                 .SetTitle(titleString)
                 .SetComment(commentString)
-                .SetLanguage(language)
+                .SetLanguage(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(language))
                 .SetProgrammingContext(programmingContext)
                 .SetExternalXmlData(rawAdditionalXml)
                 .Instance;

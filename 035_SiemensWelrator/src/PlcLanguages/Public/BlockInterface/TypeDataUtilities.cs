@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
     /// </summary>
     public static class TypeDataUtilities
     {
-        public static int RoundUp(int value, int alignment)
+        public static int RoundUp(this int value, int alignment)
         {
             return (value + alignment - 1) / alignment * alignment;
         }
@@ -151,6 +151,18 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         {
             var privateTypeData = typeData as Siemens.Welrator.Lang.BlockInterface.Common.ITypeDataPrivate;
             return privateTypeData != null && (privateTypeData.TypeFlags & Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types.TypeFlags.IsSDT) != 0;
+        }
+
+        /// <summary>The name of the type of an array's elements, as it is shown.</summary>
+        public static string ElementName(this ITypeData typeData)
+        {
+            return typeData.ElementType?.DisplayName;
+        }
+
+        /// <summary>Whether the type is a system block's (its operand type is of the system kind).</summary>
+        public static bool IsSystemBlock(this ITypeData typeData)
+        {
+            return OperandTypeUtilites.IsSystemBlock(typeData.OperandType);
         }
 
         /// <summary>An array of elementary elements, whose values are kept as a whole.</summary>

@@ -40,6 +40,7 @@ using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
+using Siemens.Welrator.Lang.Loader.PlcContent.DOLExternal;
 
 
 
@@ -143,7 +144,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
     /// <param name="coreObject">The core object.</param>
     /// <param name="serviceCookie">The service cookie.</param>
     public OnlinePlusDataBlock(ICoreObject coreObject, int serviceCookie)
-			: base(coreObject, serviceCookie, isOnline: true)
+			: base(coreObject, serviceCookie, isOnlineObject: true)
 		{
 			m_LoadRelevantTimestampCache = new OnlinePlusLoadRelevantTimestampCache(this);
 		}
