@@ -5,7 +5,6 @@ using Siemens.Automation.Basics.DataBinding;
 using Siemens.Automation.UI.Controls;
 using System.Drawing;
 using Siemens.Automation.UI.Controls.Win32;
-using Siemens.Welrator.PlcLanguages.Services.AutoCompletion;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Intellisense
 {
