@@ -116,5 +116,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 			base.Solutions = SolutionCollection.FromDataCollection(collection, CreateMethodBlockSolution);
 			return true;
 		}
+
+		/// <summary>
+		/// A method block entry shown by its name, with the block's icon; taken over as it is.
+		/// </summary>
+		private ISolution CreateMethodBlockSolution(IBlock methodBlock)
+		{
+			return new MethodBlockSolution(new BlockAccess(methodBlock, Context.GetIcon), FinishingBehaviour.Adopt);
+		}
 	}
 }

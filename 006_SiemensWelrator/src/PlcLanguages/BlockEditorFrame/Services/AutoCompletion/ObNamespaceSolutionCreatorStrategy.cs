@@ -67,7 +67,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                 restrictedSymbolsProviderFactory.CreateInstance());
             var contextNamespace = context.NamespaceOfStartingScope() ?? string.Empty;
             return SolutionCollection.FromDeclarationCollection(allowedDeclarations,
-                declaration => new ObNamespaceAutoCompleteSolution(declaration, new NamespacesAutoCompleteSolutionStrategy(contextNamespace, displayStringProvider, declaration)));
+                declaration => new ObNamespaceAutoCompleteSolution(declaration, new NamespacesAutoCompleteSolutionStrategy(contextNamespace, displayStringProvider)));
         }
 
         private IList<IIntellisenseFilter> GetIntellisenseFilters(AutoCompletionOptions context,

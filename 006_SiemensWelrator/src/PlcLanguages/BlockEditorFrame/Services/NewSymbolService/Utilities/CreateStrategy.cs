@@ -82,7 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
         private static bool CreateInterfaceItem(INewSymbolObject newSymbolObject)
         {
             INewSymbolService service = newSymbolObject.Service;
-            var parentCodeBlock = service.CodeBlock;
+            IBlockBase parentCodeBlock = service.CodeBlock;
 
             if (newSymbolObject.Section.IsClassLocal())
             {
