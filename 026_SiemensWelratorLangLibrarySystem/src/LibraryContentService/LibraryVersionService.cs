@@ -439,6 +439,62 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             }
         }
 
+        /// <summary>
+        /// Stores the element version in the documents of one search instead of the target's: the library version the
+        /// target uses (where the library settings hold none yet), the element's version under it and the last used
+        /// version. wasInsert tells that a version node was added, hadVersionStorage that one stood already;
+        /// isStandardTypeHandling takes on isStandardType.
+        /// </summary>
+        public void StoreElement(ICoreObject controllerTarget, Guid typeGuid, Guid versionGuid, XmlDocument libSettings, XmlDocument lastUsedStorage,
+            XmlDocument elementSettings, ref bool wasInsert, ref bool isStandardTypeHandling, ref bool hadVersionStorage, bool isStandardType,
+            bool undertakeVersion, string plcFamily)
+        {
+            if (!TryGetTypeInfo(plcFamily, typeGuid, out var typeInfo))
+            {
+                return;
+            }
+            isStandardTypeHandling = isStandardType;
+            XmlElement libraryNode = GetLibraryNode(libSettings, typeInfo.LibGuid);
+            if (libraryNode == null)
+            {
+                libraryNode = libSettings.CreateElement("Library");
+                libraryNode.SetAttribute("LibGuid", FormatGuid(typeInfo.LibGuid));
+                libraryNode.SetAttribute("DisplayVersion", GetVisualizationLibDisplayVersionByLibGuid(controllerTarget, typeInfo.LibGuid).TrimEnd('*'));
+                libraryNode.SetAttribute("Undertaken", XmlConvert.ToString(undertakeVersion));
+                libSettings.DocumentElement.AppendChild(libraryNode);
+            }
+            string libVersion = libraryNode.GetAttribute("DisplayVersion");
+            XmlElement versionNode = GetStoredElementVersionNode(controllerTarget, FormatGuid(typeGuid), libVersion, elementSettings);
+            hadVersionStorage = versionNode != null;
+            if (versionNode == null)
+            {
+                var elementNode = elementSettings.SelectSingleNode("//ElementVersions/LibElement[@TypeGuid='" + FormatGuid(typeGuid) + "']") as XmlElement;
+                if (elementNode == null)
+                {
+                    elementNode = elementSettings.CreateElement("LibElement");
+                    elementNode.SetAttribute("LibGuid", FormatGuid(typeInfo.LibGuid));
+                    elementNode.SetAttribute("TypeGuid", FormatGuid(typeGuid));
+                    elementSettings.DocumentElement.AppendChild(elementNode);
+                }
+                versionNode = elementSettings.CreateElement("Version");
+                versionNode.SetAttribute("LibVersion", libVersion);
+                elementNode.AppendChild(versionNode);
+                wasInsert = true;
+            }
+            versionNode.SetAttribute("VersionGuid", FormatGuid(versionGuid));
+            typeInfo.VersionGuidDisplayVersionHt.TryGetValue(versionGuid, out string displayVersion);
+            versionNode.SetAttribute("DisplayVersion", displayVersion ?? string.Empty);
+            versionNode.SetAttribute("Undertaken", XmlConvert.ToString(undertakeVersion));
+            XmlElement lastUsedNode = GetStoredLibraryElementVersionNode(controllerTarget, FormatGuid(typeGuid), lastUsedStorage);
+            if (lastUsedNode == null)
+            {
+                lastUsedNode = lastUsedStorage.CreateElement("Element");
+                lastUsedNode.SetAttribute("TypeGuid", FormatGuid(typeGuid));
+                lastUsedStorage.DocumentElement.AppendChild(lastUsedNode);
+            }
+            lastUsedNode.SetAttribute("VersionGuid", FormatGuid(versionGuid));
+        }
+
         private void StoreLastUsedElementVersion(ICoreObject controllerTarget, Guid typeGuid, Guid versionGuid)
         {
             XmlDocument storage = GetLibraryElementVersionStorage(controllerTarget, out var programInformation);
