@@ -37,6 +37,9 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
 
         public int ID { get; }
 
+        /// <summary>The arguments the description key is followed by: the object's id.</summary>
+        protected string DescriptionDetails => ID.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
         protected virtual AbstractEditorContentAreaSegmentAccObj CreateContentAreaSegmentObject(AccessibleObject owner, PLITextView textViewCtrl, IPLINode node, int id)
         {
             return new AbstractEditorContentAreaSegmentAccObj(owner, textViewCtrl, node, id);

@@ -23,5 +23,8 @@ namespace Siemens.Automation.CommonServices.TextEditor.Accessibility
         public IPLINode LastNode { get; }
 
         public int ID { get; }
+
+        /// <summary>The arguments the description key is followed by: the object's id.</summary>
+        protected string DescriptionDetails => ID.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 }
