@@ -19,10 +19,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ValueConvert.Impl
             return m_Table[new TypesPair(srcType, destType)];
         }
 
+        /// <summary>
+        /// The source and target types of every entry, in no fixed order.
+        /// </summary>
+        public IEnumerable<KeyValuePair<TypeClass, TypeClass>> Keys
+        {
+            get
+            {
+                foreach (TypesPair pair in m_Table.Keys)
+                {
+                    yield return new KeyValuePair<TypeClass, TypeClass>(pair.SrcType, pair.DestType);
+                }
+            }
+        }
+
         private class TypesPair
         {
-            private TypeClass SrcType { get; set; }
-            private TypeClass DestType { get; set; }
+            public TypeClass SrcType { get; private set; }
+            public TypeClass DestType { get; private set; }
 
             public TypesPair(TypeClass srcType, TypeClass destType)
             {

@@ -128,6 +128,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.ValueConvert.Impl
             // information with an adapter over the generator's ident factory.
             IConvertiblePairDependency convPairDepency = new ConvertiblePairDependency(
                 IdentInfo, new IdentFactoryExtensionsAdapter(m_InstructionGenerator.IdentManager.IdentFactory));
+            return GetCastXlsImplicitConversionImplementationTable(convPairDepency);
+        }
+
+        /// <summary>
+        /// Builds the table with its pairs on the given dependency; 020's ImplicitConvertTable
+        /// makes its cells from here.
+        /// </summary>
+        internal static CastTable<ConvertiblePair> GetCastXlsImplicitConversionImplementationTable(IConvertiblePairDependency convPairDepency)
+        {
 
             // Rows are added through the fluent Add chain below, and the order of the Add calls
             // does not affect the lookups.
