@@ -260,6 +260,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl
             this.SetUpStorage(enCon, enoCon, outOperand, out tempOutIdent, failMessage, part, outConvertNeeded);
         }
 
+        public void SetUpStorage(IFLDPart part, IOperand outOperand, out IIdent tempOutIdent)
+        {
+            this.SetUpStorage(part, outOperand, out tempOutIdent, BlockLogicError.Implicit_Convert_Needed);
+        }
+
         /// <summary>
         /// Decides where the block writes its result. The result goes to the operand itself, or to
         /// shared output storage when it needs a conversion or a char-in-string store afterwards.

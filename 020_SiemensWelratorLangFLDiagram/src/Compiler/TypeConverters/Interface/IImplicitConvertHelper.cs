@@ -60,6 +60,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface
     void SetUpStorage(IFLDPart part, IOperand outOperand, out IIdent tempOutIdent, BlockLogicError failMessage, bool outConvertNeeded = true);
 
     /// <summary>
+    /// Variant without a fail message: a failed output conversion reports Implicit_Convert_Needed, as AfterFunction does.
+    /// </summary>
+    void SetUpStorage(IFLDPart part, IOperand outOperand, out IIdent tempOutIdent);
+
+    /// <summary>
     /// Variant that takes the EN part connection and ENO wire directly instead of reading them from
     /// the part; outConvertNeeded false skips the temporary output operand.
     /// </summary>
