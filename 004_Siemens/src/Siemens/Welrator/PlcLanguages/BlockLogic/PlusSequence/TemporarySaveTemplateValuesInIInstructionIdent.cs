@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInternal;
@@ -23,19 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         public TemporarySaveTemplateValuesInIInstructionIdent(IInstruction instruction, int netId, int uId, ICompileUnit compileUnit,
             IDictionary<string, ISplSwType> templateType, IDictionary<string, int> templateCardinality,
             IDictionary<string, string> templateOperation, string templateCompiler)
-        {
-            IInstructionUsage usage = instruction?.GetInstructionUsageForLocation(netId, uId);
-            if (usage == null)
-            {
-                return;
-            }
-            m_Instruction = instruction;
-            m_NetId = netId;
-            m_UId = uId;
-            m_SavedTemplateValues = usage.TemplateValueHandler.GetTemplateValues();
-            m_SavedCompiler = usage.PrivateCompilerSelector.GetPrivateCompilerSelector();
-
-            IList<TemplateValue> templateValues = instruction.BuildTemplateValueList((type, name) =>
+            : this(instruction, netId, uId, (type, name) =>
             {
                 switch (type)
                 {
@@ -48,7 +37,34 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                     default:
                         return null;
                 }
-            });
+            }, templateCompiler)
+        {
+        }
+
+        /// <summary>
+        /// A LAD/FBD part: each template value is the one its part attributes hold by kind and name.
+        /// </summary>
+        public TemporarySaveTemplateValuesInIInstructionIdent(IInstruction instruction, int netId, int uId, ICompileUnit compileUnit,
+            IFLDPartAttributes partAttributes, string templateCompiler)
+            : this(instruction, netId, uId, partAttributes.GetTemplateValue, templateCompiler)
+        {
+        }
+
+        private TemporarySaveTemplateValuesInIInstructionIdent(IInstruction instruction, int netId, int uId,
+            Func<TemplateType, string, string> getTemplateValue, string templateCompiler)
+        {
+            IInstructionUsage usage = instruction?.GetInstructionUsageForLocation(netId, uId);
+            if (usage == null)
+            {
+                return;
+            }
+            m_Instruction = instruction;
+            m_NetId = netId;
+            m_UId = uId;
+            m_SavedTemplateValues = usage.TemplateValueHandler.GetTemplateValues();
+            m_SavedCompiler = usage.PrivateCompilerSelector.GetPrivateCompilerSelector();
+
+            IList<TemplateValue> templateValues = instruction.BuildTemplateValueList(getTemplateValue);
             instruction.SetTemplateValueCompilerSelectorAndImplementation(netId, uId, templateValues, templateCompiler);
         }
 
