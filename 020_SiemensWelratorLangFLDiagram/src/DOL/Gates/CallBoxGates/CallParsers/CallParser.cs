@@ -408,7 +408,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates.CallParsers
                             current.Part.AccessHelper.TryGetWire(preconOutPinUid, out var conOutPinWire);
                             if (conOutPinWire == null)
                             {
-                                conOutPinWire = new Wire();
+                                conOutPinWire = current.Tree.Net.NetBuilder.CreateWire();
                                 fbpart.SetConnection(preconOutPinUid, conOutPinWire);
                             }
 
