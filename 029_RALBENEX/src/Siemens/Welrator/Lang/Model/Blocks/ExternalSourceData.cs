@@ -14,7 +14,12 @@ namespace Siemens.Welrator.Lang.Model.Blocks
 
         public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent)
         {
-            return GeneratedCodeHelper.CreateInstance(context, TypeId, parent, null);
+            return CreateInstance(context, parent, null);
+        }
+
+        public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent, ICreateParams createParams)
+        {
+            return GeneratedCodeHelper.CreateInstance(context, TypeId, parent, createParams);
         }
     }
 }
