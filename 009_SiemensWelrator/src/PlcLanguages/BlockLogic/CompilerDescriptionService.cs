@@ -2759,6 +2759,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         }
 
         /// <summary>
+        /// Whether the PLC's description has a unit compiler for each compile unit of the block that is in another
+        /// language than the block (same rule as GetIsSupportedLanguage); otherwise the language of the first unit
+        /// that has none is reported as not supported.
+        /// </summary>
+        private static bool CheckAlternativeCompileUnitLanguages(IBlockBase block, TargetDescription targetDescription, out string messageId, out MessageCellParameters parameters)
+        {
+            messageId = string.Empty;
+            parameters = null;
+            foreach (ICoreObject compileUnit in LookUpCompileUnitsWithOtherProgrammingLanguage(block.CoreObject, block.Language))
+            {
+                ICompileUnitData compileUnitData = compileUnit.GetAttributeSet<ICompileUnitData>();
+                ProgrammingLanguage language = compileUnitData.ProgrammingLanguage.ToBlockHandlingLanguage();
+                CompileUnitDefinition compileUnitDefinition = targetDescription.GetCompileUnitDefinition(language);
+                string programmingContextKey = compileUnitData.ProgrammingContext != "Plain" ? compileUnitData.ProgrammingContext : string.Empty;
+                if (compileUnitDefinition != null && compileUnitDefinition.HookInterfaces.ContainsKey(c_UnitCompiler + programmingContextKey))
+                {
+                    continue;
+                }
+
+                parameters = new MessageCellParameters(
+                    StandardLocationNavigator.SelectInPNV((IIECPLObject)block),
+                    new object[] {language.ToString()});
+                messageId = "BL_LANGUAGE_NOT_SUPPORTED_IN_PLC";
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
         /// <see cref="ICompilerDescriptionService.GetIsSupportedLanguage"/>
         /// </summary>
         public bool GetIsSupportedLanguage(ICoreObject controllerTarget, ICoreObject block, ProgrammingLanguage blockLanguage)

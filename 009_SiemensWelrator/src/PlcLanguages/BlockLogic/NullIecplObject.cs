@@ -173,7 +173,7 @@ internal sealed class NullIecplObject : IIECPLObject, IBusinessLogicObject, ITar
 	{
 		// The second argument passed as false is kept as given; the block access is built once and
 		// shared by all the members that still answer.
-		m_Block = Block.Factory.Create(coreObject, false);
+		m_Block = Ipi.Block.Factory.Create(coreObject, false);
 	}
 
 	public static NullIecplObject Create(ICoreObject coreObject)

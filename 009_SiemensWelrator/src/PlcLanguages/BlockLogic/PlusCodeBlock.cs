@@ -1023,9 +1023,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		public override bool ConvertTo(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage convertToLanguage)
 		{
-			using(var languageConvertFrame = (ILanguageConvertFrame)BlockWorkingContext.DlcResolver.Get<ILanguageConvertBlockDlc>().GetNewPlusCodeBlockLanguageConvertFrame(this, GetDefaultFeedbackContext()))
+			using(var languageConvertFrame = (IDisposable)BlockWorkingContext.DlcResolver.Get<ILanguageConvertBlockDlc>().GetNewPlusCodeBlockLanguageConvertFrame(this, GetDefaultFeedbackContext()))
 			{
-				return languageConvertFrame.ConvertTo(convertToLanguage);
+				return ((ILanguageConvertFrame)languageConvertFrame).ConvertTo(convertToLanguage);
 			}
 		}
 

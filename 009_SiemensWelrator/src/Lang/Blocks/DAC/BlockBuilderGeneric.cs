@@ -293,6 +293,33 @@ namespace Siemens.Welrator.Lang.Blocks.DAC
             return bt.AsString();
         }
 
+        /// <summary>
+        /// The initial attribute values of a new block: its name and subtype, its number, class, language, numbering
+        /// and access, the header values given, the time stamps (those backed up in given internal data kept) and
+        /// its make data.
+        /// </summary>
+        private PEDictionary<Type, PEDictionary<string, object>> SetupStandardInitializer(string name, BlockClass bt, int number, bool autonumber, bool onlySymbolicAccess, ProgrammingLanguage blockLanguage)
+        {
+            var initialAttributeSets = new PEDictionary<Type, PEDictionary<string, object>>
+            {
+                { typeof(ICoreAttributes), new PEDictionary<string, object> { { "Name", name }, { "Subtype", GetSubtype(bt, m_InitialValues) } } },
+                {
+                    typeof(IGeneralBlockSourceData), new PEDictionary<string, object>
+                    {
+                        { "Number", number },
+                        { "BlockType", (Siemens.Welrator.Lang.Model.Idents.BlockType)(int)bt },
+                        { "BlockLanguage", blockLanguage },
+                        { "AutoNumber", autonumber },
+                        { "OnlySymbolicAccess", onlySymbolicAccess }
+                    }
+                },
+                { typeof(Siemens.Welrator.Lang.Model.Structures.ITimestampData), SetupTimeStampData(Siemens.Welrator.PlcLanguages.PLInterface.DateTimeExtensions.EnhancedUtcNow, m_InitialValues["InternalData"] as InternalData) },
+                { typeof(Siemens.Welrator.Lang.Model.Structures.IMakeData), SetupMakeDataInitializer(blockLanguage, m_PLC.IsPlusPLC && typeof(IPlusCodeBlock).IsAssignableFrom(typeof(T))) }
+            };
+            SetupHeader(initialAttributeSets, m_InitialValues);
+            return initialAttributeSets;
+        }
+
         private ICreateParams SetupCreateParam(ICoreObject parent)
         {
             var cParams = new CreateParams
