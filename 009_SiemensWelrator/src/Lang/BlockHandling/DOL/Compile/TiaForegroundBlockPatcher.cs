@@ -325,6 +325,103 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			return true;
 		}
 
+		/// <summary>
+		/// Checks each changed ident of the block's environment by its kind, as the make's block patcher does
+		/// (this patcher takes know-how-protected blocks only): every ident that fails is evaluated and logged, and
+		/// on a classic PLC the first one that EvaluateIdentState rejects ends the check.
+		/// </summary>
+		private bool CheckIdents(IList<IdentCheckResult> identsToCheck)
+		{
+			bool success = true;
+			foreach (IdentCheckResult chkRes in identsToCheck)
+			{
+				IIdent ident = IdentManager.Get(chkRes.RefId);
+				if (ident == null)
+				{
+					continue;
+				}
+				IdentStates realstate = chkRes.IdentState & ~IdentStates.ValidateElementHelpProviderSignature & ~IdentStates.ValidateXRefInformation;
+				if (realstate == IdentStates.Checked && (chkRes.InternalState == IdentModified.None || (!chkRes.InternalStateModified && Plc.IsPlusPLC)))
+				{
+					continue;
+				}
+				bool passed;
+				if (ident is IInterfaceAccess interfaceAccess)
+				{
+					passed = CheckInterfaceAccessIdent(interfaceAccess, realstate);
+				}
+				else if (ident is IGlobalAccess globalAccess)
+				{
+					passed = CheckGlobalAccessIdent(globalAccess, realstate);
+				}
+				else if (ident is ISimpleAccess simpleAccess)
+				{
+					passed = CheckSimpleAccessIdent(simpleAccess, realstate, identsToCheck, chkRes);
+				}
+				else if (ident is IFCBlock)
+				{
+					passed = CheckFCBlockIdent((ITypeOperand)ident, realstate, chkRes.InternalStateModified ? chkRes.InternalState : 0);
+				}
+				else if (ident is IFBBlock)
+				{
+					passed = CheckCallFbBlockIdent((ITypeOperand)ident, realstate, chkRes.InternalStateModified ? chkRes.InternalState : 0);
+				}
+				else if (ident is IAufDBBlock aufDbBlock)
+				{
+					passed = CheckAufDbIdent(aufDbBlock, realstate);
+				}
+				else if (ident is IBlockInterfaceInfo interfaceInfo)
+				{
+					CheckInterfaceInfoIdent(interfaceInfo, realstate);
+					passed = true;
+				}
+				else if (ident is IDepDBBlock || ident is IDataTypeBlock)
+				{
+					if (CheckDbBlockIdent((ITypeOperand)ident, realstate))
+					{
+						continue;
+					}
+					// Data types have to be resolvable without a patch.
+					if (ident is IDataTypeBlock)
+					{
+						success = false;
+						continue;
+					}
+					passed = false;
+				}
+				else if (ident is IInstruction instruction)
+				{
+					if (!CheckInstructionIdent(instruction, chkRes))
+					{
+						success = false;
+					}
+					continue;
+				}
+				else if (ident is INamedValueTypeIdent namedValueType)
+				{
+					passed = CheckNameValueType(namedValueType, chkRes);
+				}
+				else if (ident is INamedValueIdent namedValue)
+				{
+					passed = CheckNameValue(namedValue, chkRes);
+				}
+				else
+				{
+					passed = ident is IConstant constant && CheckConstant(constant, realstate);
+				}
+
+				if (!passed && !EvaluateIdentState(ident, chkRes))
+				{
+					if (!Plc.IsPlusPLC)
+					{
+						return false;
+					}
+					success = false;
+				}
+			}
+			return success;
+		}
+
 		private bool CheckInterfaceAccessIdent(IInterfaceAccess ident, IdentStates state)
 		{
 			if (state.HasAny(IdentStates.StructPathorNameChanged))
