@@ -29,6 +29,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using TechnicalServices.Referencing;
 using TechnicalServices.Referencing.Reference;
 using System.Linq;
+using Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 {
@@ -602,6 +603,37 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         internal static string GetUniqueName(ICoreObject coreObject, string suggestedName, bool reuseExistingValue, TRefBehaviour trefBehaviour)
         {
             return coreObject.TryGetUniqueName(suggestedName, reuseExistingValue, trefBehaviour, out string uniqueName) ? uniqueName : null;
+        }
+
+        /// <summary>
+        /// Sets the instance's main object to a unique name (see SetCoreObjectUniqueName).
+        /// </summary>
+        internal static string SetInstanceUniqueName(IInstanceObject instance, string suggestedEntityName, string suggestedNamespaceName, TRefBehaviour trefBehaviour, IBatchLogger logger)
+        {
+            return SetCoreObjectUniqueName(instance.CoreObject, suggestedEntityName, suggestedNamespaceName, false, trefBehaviour, logger);
+        }
+
+        /// <summary>
+        /// Makes the suggested name unique through the name service and sets it; where the object has a namespace
+        /// entity, name and namespace are set together. Returns the name set, null where the service gave none.
+        /// </summary>
+        internal static string SetCoreObjectUniqueName(ICoreObject coreObject, string suggestedEntityName, string suggestedNamespaceName, bool reuseExistingValue, TRefBehaviour trefBehaviour, IBatchLogger logger)
+        {
+            string uniqueName = GetUniqueName(coreObject, suggestedEntityName, reuseExistingValue, trefBehaviour);
+            if (uniqueName == null)
+            {
+                return null;
+            }
+            INamespaceEntity namespaceEntity = coreObject.GetIECPLObject()?.GetService<INamespaceEntity>();
+            if (namespaceEntity != null)
+            {
+                namespaceEntity.SetFullyQualifiedName(uniqueName, suggestedNamespaceName ?? string.Empty);
+            }
+            else
+            {
+                coreObject.SetName(uniqueName);
+            }
+            return uniqueName;
         }
 
         private static void SetLibraryTypeNamespace(ITypeObject typeObject, LibraryTypeInformationContainer instanceInformation)
