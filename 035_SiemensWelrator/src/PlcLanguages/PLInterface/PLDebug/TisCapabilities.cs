@@ -25,6 +25,13 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         /// </summary>
         public int iForceSize { get; set; }
 
+        /// <summary>The PDU, path and force sizes under the names the debug device reads them by.</summary>
+        public int PduSize => iPduSize;
+
+        public int PathSize => iPathSize;
+
+        public int ForceSize => iForceSize;
+
         /// <summary>
         /// Gets or sets the trick trigger level.
         /// </summary>
