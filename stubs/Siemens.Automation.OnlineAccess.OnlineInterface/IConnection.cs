@@ -15,6 +15,9 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         /// <summary>The operating state of the device.</summary>
         IOamNodeControl NodeControl { get; }
 
+        /// <summary>The device node the connection leads to.</summary>
+        IOamNode Node { get; }
+
         /// <summary>Closes the connection.</summary>
         void Disconnect();
     }
