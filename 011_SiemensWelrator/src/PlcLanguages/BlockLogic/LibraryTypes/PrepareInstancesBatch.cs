@@ -25,11 +25,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         /// <summary>The instances not yet prepared.</summary>
         protected IEnumerable<IByCopyInstanceObject> ProcessingQueue => m_ProcessingQueue;
 
-        /// <summary>Runs the batch: <see cref="Prepare"/> first, then <see cref="PerformExecute"/>.</summary>
-        public void Execute(IBatchProgress progress, IBatchLogger logger)
+        /// <summary>
+        /// Runs the batch: <see cref="Prepare"/> first, then <see cref="PerformExecute"/>. True when every instance was
+        /// prepared (none is left in the processing queue).
+        /// </summary>
+        public bool Execute(IBatchProgress progress, IBatchLogger logger)
         {
             Prepare(progress, logger);
             PerformExecute(progress, logger);
+            return m_ProcessingQueue.Count == 0;
         }
 
         /// <summary>Takes a prepared instance out of the processing queue.</summary>
