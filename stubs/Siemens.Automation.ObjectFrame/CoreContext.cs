@@ -140,6 +140,7 @@ namespace Siemens.Automation.ObjectFrame
             if (!coreObject.IsTransient && (m_Objects.ContainsKey(coreObject.Id) || changes.IsDeleted))
             {
                 coreObject.IsModified = true;
+                LastChange = DateTime.UtcNow;
                 Operation(() =>
                 {
                     m_NotificationService.Raise(coreObject, changes);
@@ -279,6 +280,13 @@ namespace Siemens.Automation.ObjectFrame
         public ICoreContext LibraryContext => CorePersistence.LibraryContext;
 
         public bool IsProjectConversionActive => CorePersistence.IsProjectConversionActive;
+
+        /// <summary>When an object of this context last changed.</summary>
+        internal DateTime LastChange { get; private set; } = DateTime.UtcNow;
+
+        string ICorePersistence.Name => CorePersistence.Name;
+
+        DateTime ICorePersistence.GetTimestamp() => CorePersistence.GetTimestamp();
 
         /// <summary>Opens a transaction: the updates of the operations in it are reported when it is committed.</summary>
         public void StartTransaction()

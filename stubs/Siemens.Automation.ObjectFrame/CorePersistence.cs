@@ -54,6 +54,11 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Whether the project is being converted (set by who converts it).</summary>
         public bool IsProjectConversionActive { get; set; }
 
+        /// <summary>The project's name: its folder's, or the context's id while it has none.</summary>
+        public string Name => string.IsNullOrEmpty(ProjectPath) ? Id.ToString() : System.IO.Path.GetFileName(ProjectPath.TrimEnd('/', '\\'));
+
+        public System.DateTime GetTimestamp() => m_ProjectContext.LastChange;
+
         public object GetService(System.Type serviceType) => m_ProjectContext.GetService(serviceType);
 
         CommonServices.Transactions.Transaction m_ActiveTransaction;

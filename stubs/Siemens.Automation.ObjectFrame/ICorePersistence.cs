@@ -43,5 +43,11 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the project is being converted from an older version.</summary>
         bool IsProjectConversionActive { get; }
+
+        /// <summary>The name of the persistence (its project's).</summary>
+        string Name { get; }
+
+        /// <summary>The time of the last change made in the persistence: unchanged as long as nothing changes.</summary>
+        System.DateTime GetTimestamp();
     }
 }
