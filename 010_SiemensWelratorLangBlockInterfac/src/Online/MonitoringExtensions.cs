@@ -28,6 +28,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
 		const string s_GoOnlineCommandId = "Application.GoOnline";
 
 		/// <summary>
+		/// Appends the data address to the monitoring job; the debug value it gets back shows its
+		/// value in the value's default format.
+		/// </summary>
+		public static AppendJobResult AppendAndFormat(IDebugMonitorJob monitorJob, IDebugDataAddress dataAddress, out IDebugValue debugValue)
+		{
+			AppendJobResult result = monitorJob.Append(dataAddress, out debugValue);
+			if (result == AppendJobResult.Success && debugValue != null)
+			{
+				debugValue.OutputFormat = debugValue.DefaultFormat;
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// intervallTime is passed unchanged as the cyclic trigger interval.
 		/// </summary>
 		public static IDebugMonitorJob CreateMonitorJob(this IDebugDevice debugDevice, int intervallTime)

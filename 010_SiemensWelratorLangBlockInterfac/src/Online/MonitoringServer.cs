@@ -1493,6 +1493,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online {
             private EventHandler<EventArgs> m_ChangedEvent;
             private readonly bool m_IsNoLibIDB;
             private ISplDocumentOfflineOnlineStatus m_OfflineOnlineStatus;
+            private bool m_NamedValueTypeDiffers;
 
             #endregion
 
@@ -1674,6 +1675,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online {
             private void OfflineOnlineStatus_StatusChanged(object sender, SplDocumentOfflineOnlineStatusEventArgs e)
             {
                 UpdateNamedValueTypeState(e.CompareState == Automation.DomainModel.OnlineCompareState.DifferenceOrNotComparable);
+            }
+
+            /// <summary>
+            /// Keeps whether the named value type of the member differs between offline and online;
+            /// a change makes the editors read the value again.
+            /// </summary>
+            private void UpdateNamedValueTypeState(bool namedValueTypeDiffers)
+            {
+                if (m_NamedValueTypeDiffers != namedValueTypeDiffers)
+                {
+                    m_NamedValueTypeDiffers = namedValueTypeDiffers;
+                    TriggerUpdate(forceUpdate: true);
+                }
             }
 
             internal DebugValueJobFlags TriggerUpdate(bool forceUpdate = false)

@@ -1072,6 +1072,42 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             }
 
             /// <summary>
+            /// What no line uses after CollectExternals is reported: the sub-parts left in
+            /// m_UnreferencedPartIndexes and the external types left in m_UnreferencedExternals. On
+            /// repair the unused external types are dropped from their manager.
+            /// </summary>
+            public void RemoveUnreferencedExternals()
+            {
+                var subParts = StorageRootPart.SubParts.ToList();
+                foreach (int index in m_UnreferencedPartIndexes)
+                {
+                    // Indexes from s_ReferenceStart on stand for referenced blocks, not sub-parts.
+                    if (index < subParts.Count && subParts[index].PartCoreObject != null)
+                    {
+                        Logger.LogUnusedPartInContainer(subParts[index].PartCoreObject);
+                    }
+                }
+
+                foreach (IExternalType et in m_UnreferencedExternals)
+                {
+                    Logger.LogCheckErrorInvalidExternalTypeInstance(et);
+                    if (!Repair)
+                    {
+                        continue;
+                    }
+
+                    foreach (var manager in new IExternalTypeManager[] { StorageRootPart.ExternalTypeInstanceManager, StorageRootPart.ExternalTypeReferenceManager })
+                    {
+                        if (manager.ExternalTypes.Remove(et))
+                        {
+                            manager.SetDirty();
+                            Logger.LogRepairSuccessInvalidExternalTypeInstance(et);
+                        }
+                    }
+                }
+            }
+
+            /// <summary>
             /// Uses one instant for the block timestamps and the root version data so that they
             /// stay equal.
             /// </summary>
