@@ -55,6 +55,14 @@ namespace Siemens.Welrator.Lang.BlockInterface
                                                               0,  0,  0, 32,     // PartialByte, Reserved3, Reserved2, DWord
                                                               0,  0,  0,  0,     // Reserved1, Reserved0, Reserved, Reserved4
                                                               0,  0,  0, 64};    // Reserved5, Reserved6, Reserved7, QWord 
+        /// <summary>
+        /// Marks the interface of the declaration as modified now.
+        /// </summary>
+        public static void UpdateInterfaceTimestamps(this IDeclaration decl)
+        {
+            decl.UpdateTimeStamps(Timestamps.InterfaceModified);
+        }
+
         #region Operations on TypeFlags
 
         public static bool Has(this TypeFlags flags, TypeFlags mask)

@@ -31,6 +31,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
 
         public bool IsDynamic => Lower == null && Upper == null;
 
+        /// <summary>Whether a boundary is a symbolic constant.</summary>
+        public bool UsesConstants => (Lower?.UsesConstants ?? false) || (Upper?.UsesConstants ?? false);
+
+        /// <summary>Whether a boundary is a global constant or a named value.</summary>
+        public bool UsesGlobalConstants => (Lower?.UsesGlobalConstants ?? false) || (Upper?.UsesGlobalConstants ?? false);
+
         public int LowerBound => Lower?.IntValue ?? 0;
 
         public int UpperBound => Upper?.IntValue ?? 0;
@@ -55,6 +61,27 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
             if (error == DimensionError.None && UpperBound < LowerBound)
             {
                 error = DimensionError.UpperBoundLower;
+            }
+            return error;
+        }
+
+        /// <summary>
+        /// As <see cref="Check(bool)"/>; <paramref name="constName"/> is the name of the constant of the
+        /// boundary found wrong (null when that boundary is numeric or none is).
+        /// </summary>
+        public DimensionError Check(bool smallArrayLimits, out string constName)
+        {
+            constName = null;
+            DimensionError error = Check(smallArrayLimits);
+            if (error != DimensionError.None && error != DimensionError.UpperBoundLower)
+            {
+                int min = smallArrayLimits ? -c_SmallLimit - 1 : int.MinValue;
+                int max = smallArrayLimits ? c_SmallLimit : int.MaxValue;
+                Boundary wrong = Lower.Check(min, max) != BoundaryError.None ? Lower : Upper;
+                if (wrong.UsesConstants)
+                {
+                    constName = wrong.Display;
+                }
             }
             return error;
         }

@@ -589,6 +589,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         }
 
         /// <summary>
+        /// Whether this member ID is assigned and has at least one level.
+        /// </summary>
+        public bool IsValid => !IsEmpty() && m_IdPath.Length > 0;
+
+        /// <summary>
         /// Gets the number of depth.
         /// </summary>
         public int Depth
