@@ -74,7 +74,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Block = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
-using ApplicationContext = Siemens.Welrator.Lang.Toolbox.ApplicationContext.ApplicationContext;
+using ApplicationContext = Siemens.Welrator.Lang.Toolbox.ApplicationContext;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core
 {

@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
         /// </summary>
         /// <param name="dest">destination DB</param>
         /// <param name="sourceObject">source object which was copied. It may can null if the dest DB is newly created. </param>
-        public static void OnCopyOB(IDeclaration dest, ICoreObject sourceObject)
+        public static void OnCopyOB(IDeclaration dest, ICoreObject sourceObject = null)
         {
             // show log message if the version between source DB and destination DB are different. 
             AdaptModelVersionOfOB(dest);

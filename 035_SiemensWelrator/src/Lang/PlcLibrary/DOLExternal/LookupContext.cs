@@ -25,6 +25,8 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         public const LookupOption LoadConcreteInfo = LookupOption.None;
         // Loading an element with its data typed concrete part (e.g. an FBT type and its base) is the default lookup too.
         public const LookupOption DataTypedImplementation = LookupOption.None;
+        // Looking up the element of the version a library reference names: the reference's criteria carry the version, no option changes.
+        public const LookupOption VersionGuid = LookupOption.None;
         public const LookupOption Import = LookupOption.Import;
         public const LookupOption IdeMakeBlock = LookupOption.IdeMakeBlock;
         public const LookupOption DontReuseExistingBlocks = LookupOption.DontReuseExistingBlocks;

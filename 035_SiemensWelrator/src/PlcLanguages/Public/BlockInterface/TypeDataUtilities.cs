@@ -88,6 +88,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             return RoundUpByte(count * elementBitSize);
         }
 
+        /// <summary>The bit size of an array type with elements of the given size, its bits packed.</summary>
+        public static uint CalcArrayBitSize(ITypeData typeData, uint elementBitSize)
+        {
+            return CalcArrayBitSize(typeData.ArrayDimensions, elementBitSize, false);
+        }
+
         public static bool IsElementary(this ITypeData typeData)
         {
             return typeData.Kind == TypeDataKind.Elementary;
