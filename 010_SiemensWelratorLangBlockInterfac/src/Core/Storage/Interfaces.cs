@@ -869,7 +869,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		void Dispose();
 		MemberContext GetChildMemberContext(XmlStructuralPartBase childrenPart);
 		void Init(CreationParameters cps, ILineContainer parentLine, Member member);
-		void InvalidateType(CompilerMessage error, TypeErrorCategory errorCategory);
+		void InvalidateType(CompilerMessage error, TypeErrorCategory errorCategory = TypeErrorCategory.Major);
 		bool IsStructOrSection();
 		void MergeExternalType(int subPartIndex, ICoreObject externalType);
 		void OnStructuralConstantChange(IMemberPrivate member, bool createConstUsages = false);

@@ -2401,6 +2401,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       decl.EventBroker.RaiseDeletedEvent(args);
     }
 
+    /// <summary>
+    /// Raises the deleted event of a line an update of its part removed (no member instance).
+    /// </summary>
+    public void RaiseDeletedEvent()
+    {
+      RaiseDeletedEvent(null, EventCause.Update);
+    }
+
     private MemberID GetParentID()
     {
       // DB members report the static section as parent, and section members report the mapped
