@@ -16,5 +16,18 @@ namespace Siemens.Automation.CommonServices
         {
             return feedbackContext.Log(feedbackServiceId, messageId, displayStrategy, parameters, null, parent);
         }
+
+        /// <summary>Logs the text as a message of no particular origin.</summary>
+        public static IMessageCell LogDirect(this IFeedbackContext feedbackContext, MessageClass type, int serviceNumber, int feedbackNumber,
+            Siemens.Automation.Basics.MultiLanguageString coreText, Siemens.Automation.Basics.MultiLanguageString detailedText, bool detailedTextContainsCoreinfo)
+        {
+            return feedbackContext.LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, null);
+        }
+
+        /// <summary>Shows the message logged, the way the context decides.</summary>
+        public static void FlushDelayed(this IFeedbackContext feedbackContext, IMessageCell messageCell)
+        {
+            feedbackContext.FlushDelayed(messageCell, DisplayStrategy.Automatic);
+        }
     }
 }

@@ -90,6 +90,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
 		}
 
 		/// <summary>
+		/// The online partner of the offline object, with its state left as it is; created where it
+		/// is missing and the caller asks for it.
+		/// </summary>
+		public static ICoreObject GetOnlineObject(this ISplOnlineService onlineService, ICoreObject offlineObject, bool createIfNotExist = false)
+		{
+			return onlineService.GetOnlineObject(offlineObject, false, createIfNotExist ? Siemens.Automation.DomainServices.OnlineCreateMode.CreateIfNotOnline : Siemens.Automation.DomainServices.OnlineCreateMode.NormalOnlineMode);
+		}
+
+		/// <summary>
 		/// Executes the 'GoOnline' command.
 		/// </summary>
 		/// <param name="onlineService">Execute the command with this OnlineService</param>
