@@ -145,6 +145,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			sb.Append("] of ");
 			return sb.ToString();
 		}
+		/// <summary>As the array part of the dimensions of a type data (this part's dimensions behind the interface).</summary>
+		public static string BuildArrayPart(Siemens.Welrator.PlcLanguages.Public.BlockInterface.IDimension[] dims, bool hideLocal, bool hideGlobal, bool isReference)
+		{
+			return BuildArrayPart(dims == null ? null : (dims as _TypeDataImpl.Dimension[]) ?? dims.Cast<_TypeDataImpl.Dimension>().ToArray(), hideLocal, hideGlobal, isReference);
+		}
 		public static string UpdateStringLengthFromBoundary(string baseTypeName, _TypeDataImpl.Boundary stringLength, bool hideLocal, bool hideGlobal)
 		{
 			// Numeric lengths are already in the type name, so only constant lengths are
