@@ -2028,7 +2028,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             }
 
             var context = StorageRootPart.VersionData.Context;
-            bool isSet = context.HasAll(InterfaceContext.OffsetsV3);
+            bool isSet = context.Has(InterfaceContext.OffsetsV3);
 
             if (isSet != Declaration.Features.GenerateOffsets1200V3)
             {
