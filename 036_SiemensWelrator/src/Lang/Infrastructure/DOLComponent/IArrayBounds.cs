@@ -15,5 +15,8 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOLComponent
         int Dimension { get; }
 
         TypeConverter TypeConverter { get; }
+
+        /// <summary>Whether every dimension's upper bound is at least its lower one.</summary>
+        bool IsValid { get; }
     }
 }
