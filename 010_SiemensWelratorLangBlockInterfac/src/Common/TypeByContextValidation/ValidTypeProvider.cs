@@ -66,9 +66,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
         /// <summary>
         /// The element type of an array counts as nested in the array, like a member of a struct.
         /// </summary>
-        public bool CheckIsValid(TypeClass operandType, Section section, bool isInsideStruct, bool insideArray, bool isRefTo)
+        public bool CheckIsValid(TypeClass operandType, Section section, bool isInsideStruct, bool isArray, bool isRefTo)
         {
-            return !OperandTypeFilter.IsInvalid(operandType, section, m_Declaration, isInsideStruct || insideArray, isRefTo);
+            return !OperandTypeFilter.IsInvalid(operandType, section, m_Declaration, isInsideStruct || isArray, isRefTo);
         }
     }
 }
