@@ -28,6 +28,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
 		const string s_GoOnlineCommandId = "Application.GoOnline";
 
 		/// <summary>
+		/// Appends the data address to the monitoring job; the debug value it gets back shows its
+		/// value in the value's default format.
+		/// </summary>
+		public static AppendJobResult AppendAndFormat(IDebugMonitorJob monitorJob, IDebugDataAddress dataAddress, out IDebugValue debugValue)
+		{
+			AppendJobResult result = monitorJob.Append(dataAddress, out debugValue);
+			if (result == AppendJobResult.Success && debugValue != null)
+			{
+				debugValue.OutputFormat = debugValue.DefaultFormat;
+			}
+			return result;
+		}
+
+		/// <summary>
 		/// intervallTime is passed unchanged as the cyclic trigger interval.
 		/// </summary>
 		public static IDebugMonitorJob CreateMonitorJob(this IDebugDevice debugDevice, int intervallTime)
@@ -73,6 +87,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
 			// without waiting for a later flush.
 			IMessageCell cell = context.LogDirect(MessageClass.Error, 0, 0, text, null, true);
 			context.FlushDelayed(cell);
+		}
+
+		/// <summary>
+		/// The online partner of the offline object, with its state left as it is; created where it
+		/// is missing and the caller asks for it.
+		/// </summary>
+		public static ICoreObject GetOnlineObject(this ISplOnlineService onlineService, ICoreObject offlineObject, bool createIfNotExist = false)
+		{
+			return onlineService.GetOnlineObject(offlineObject, false, createIfNotExist ? Siemens.Automation.DomainServices.OnlineCreateMode.CreateIfNotOnline : Siemens.Automation.DomainServices.OnlineCreateMode.NormalOnlineMode);
 		}
 
 		/// <summary>
