@@ -16,7 +16,7 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Whether the tag has the attribute of the id (e.g. "NamePath").</summary>
         bool IsAttributeSupported(string attributeId);
         IBLDataType DataType { get; }
-        IAddressDescriptor LogicalAddressDescriptor { get; }
+        IAddressDescriptor LogicalAddressDescriptor { get; set; }
         /// <summary>The address as text (e.g. "%I0.0"); null for a tag without address.</summary>
         string LogicalAddress { get; set; }
         string Comment { get; }

@@ -19,11 +19,12 @@ using Siemens.Welrator.PlcLanguages.PLInterface;
 using System.Globalization;
 using Siemens.Welrator.Lang.Make.DOL.Support;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using IServiceContainer = Siemens.Welrator.Lang.Toolbox.IServiceContainer;
 
 namespace Siemens.Welrator.Lang.Make.DOL
 {
-    internal sealed class MakeContext : ActionContextOfInterface<MakeContext, IMakeContext>, IMakeContextInternal
+    internal sealed class MakeContext : ActionContextOfInterface<MakeContext, IMakeContext>, IMakeContextInternal, IMakeSupport
     {
         public delegate bool Check4NeedsCompile(IIECPLObject item, IIdentManager identManager);
 
@@ -297,6 +298,24 @@ namespace Siemens.Welrator.Lang.Make.DOL
             var blockInterface = InterfaceModelHelper.GetBlockInterfaceInternal(iecplObject);
             bool isUpdated = blockInterface.CompileInterface(Selection.MakeMode, false);
             return isUpdated;
+        }
+
+        /// <summary>
+        /// Checks the idents of the block's body against the objects they reference and adapts the
+        /// ones that changed, as the block's ident manager finds them.
+        /// </summary>
+        public void CheckAndAdaptBodyIdents(ICoreObject iecplObject)
+        {
+            IIECPLObject item = iecplObject.GetIECPLObject();
+            IIdentManager identManager = item?.IdentManager as IIdentManager;
+            if (identManager == null)
+            {
+                return;
+            }
+            using (identManager.Register(IdentManagerRegisterMode.IgnoreErrors))
+            {
+                identManager.AdaptIdents(identManager.CheckIdents());
+            }
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Toolbox;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem;
 
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage

@@ -797,7 +797,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
             return 0;
         }
 
-        public static IdentStates CalculateOffsets(IBaseIdentManager identManager,
+        public static IdentStates CalculateOffsets(this IBaseIdentManager identManager,
             [NotNull] IMember member,
             [NotNull] PathElement[] structurePath,
             bool cutAwayFirstElement,

@@ -84,6 +84,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
             }
         }
 
+        /// <summary>
+        /// The same range under the name the ident manager's tag code reads it by (the members
+        /// carry the same names).
+        /// </summary>
+        public WelratorAddressRange WelratorAddressRange
+        {
+            get { return (WelratorAddressRange)Enum.Parse(typeof(WelratorAddressRange), this.SimaticAddressRange.ToString()); }
+        }
+
         public OperandRange Range { get { return this.gw; } }
         public OperandWidth Width { get { return this.gx; } }
         public int ByteAddress { get { return this.gy; } }

@@ -818,6 +818,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                 return this.Implementation.CreateTag(name, type, iecplTagAddress);
             }
 
+            /// <summary>
+            /// The tag service names its ranges by the same names; one it has no member for is None.
+            /// </summary>
+            private static Siemens.Automation.DomainServices.SimaticAddressRange ToTagServiceRange(WelratorAddressRange range)
+            {
+                Siemens.Automation.DomainServices.SimaticAddressRange result;
+                return Enum.TryParse(range.ToString(), out result) ? result : Siemens.Automation.DomainServices.SimaticAddressRange.None;
+            }
+
             public DateTime GetLoadRelevantModifiedFor(WelratorAddressRange range)
             {
                 return this.Implementation.GetLoadRelevantModifiedFor(range);
@@ -891,9 +900,18 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                 return tag;
             }
 
+            /// <summary>
+            /// The tag service names its ranges by the same names; one it has no member for is None.
+            /// </summary>
+            private static Siemens.Automation.DomainServices.SimaticAddressRange ToTagServiceRange(WelratorAddressRange range)
+            {
+                Siemens.Automation.DomainServices.SimaticAddressRange result;
+                return Enum.TryParse(range.ToString(), out result) ? result : Siemens.Automation.DomainServices.SimaticAddressRange.None;
+            }
+
             public DateTime GetLoadRelevantModifiedFor(WelratorAddressRange range)
             {
-                return this.m_RequiredServices.TagService.GetLoadRelevantModifiedTime(this.m_RequiredServices.TargetInfo.TargetCoreObject, range);
+                return this.m_RequiredServices.TagService.GetLoadRelevantModifiedTime(this.m_RequiredServices.TargetInfo.TargetCoreObject, ToTagServiceRange(range));
             }
 
             public ITagService GetSplTagService()

@@ -211,6 +211,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces
         /// Namespace used by the check and adapt pass over idents.
         /// </summary>
         ICheckAdaptNamespace CheckAdaptNamespace { get; }
+
+        /// <summary>Opens a transaction of the manager; disposing it closes the transaction.</summary>
+        IDisposable OpenTransaction();
+
+        int FindIdentByName(string identName, OperandScope scope, IdentSearchMode searchMode);
+
+        List<IGlobalAccess> FindGlobalAccess(int dbNumber, uint absOffset, OperandWidth width, AccessModifier modifier, IdentSearchMode searchMode);
     }
 
 }

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public interface ISplCommonTypes
     {
+        /// <summary>The type that stands where no type is known.</summary>
+        ISplType Undef { get; }
     }
 }

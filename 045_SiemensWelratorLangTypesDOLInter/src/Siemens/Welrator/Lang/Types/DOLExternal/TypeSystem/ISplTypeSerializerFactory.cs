@@ -1,11 +1,10 @@
-namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
+namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
 {
     /// <summary>
-    /// The spl type serializer factory, as its users call it.
+    /// Hands out the type system's serializers by their interface.
     /// </summary>
     public interface ISplTypeSerializerFactory
     {
-        /// <summary>The serializer of the given kind (the type string serializer, as the ident XML reads and writes types).</summary>
         T GetSerializer<T>() where T : class;
     }
 }

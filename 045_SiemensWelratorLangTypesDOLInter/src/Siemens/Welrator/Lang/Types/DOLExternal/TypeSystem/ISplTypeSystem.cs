@@ -7,5 +7,11 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     {
         /// <summary>The factory of the type system's types.</summary>
         ISplTypeFactory GetTypeFactory();
+
+        /// <summary>The predefined types of the type system.</summary>
+        ISplCommonTypes GetCommonTypes();
+
+        /// <summary>The factory of the serializers that write the type system's types and read them back.</summary>
+        ISplTypeSerializerFactory GetSerializerFactory();
     }
 }
