@@ -7,6 +7,6 @@ namespace Siemens.Automation.DomainServices
         IBLDataType GetDefaultDataType(Siemens.Automation.ObjectFrame.ICoreObject target);
 
         /// <summary>The default data type of tags in the address scope (a controller family).</summary>
-        IBLDataType GetDefaultDataType(string addressScope, string dataTypeNamespace);
+        IBLBuildInDataType GetDefaultDataType(string addressScope, string dataTypeNamespace);
     }
 }

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification
 {
-    using Siemens.Automation.ObjectFrame;
+    using Siemens.Automation.Basics;
+    using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
     /// <summary>
     /// The undo notification manager the global notification manager creates: the shared undo
@@ -8,14 +9,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification
     /// </summary>
     internal class GlobalUndoNotificationManager : GlobalUndoNotificationManagerImpl, IGlobalUndoNotificationManager
     {
-        private GlobalUndoNotificationManager(ICoreContext context)
+        private GlobalUndoNotificationManager(IWorkingContext workingContext)
         {
-            m_Context = context;
+            m_Context = workingContext.GetProjectContext();
         }
 
-        internal static GlobalUndoNotificationManager CreateInstance(ICoreContext context)
+        internal static GlobalUndoNotificationManager CreateInstance(IWorkingContext workingContext)
         {
-            return new GlobalUndoNotificationManager(context);
+            return new GlobalUndoNotificationManager(workingContext);
         }
     }
 }
