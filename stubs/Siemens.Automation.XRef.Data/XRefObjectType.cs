@@ -5,5 +5,7 @@ namespace Siemens.Automation.XRef.Data
     public enum XRefObjectType
     {
         Unspecified = 0,
+        /// <summary>The symbol entries recorded for a source location.</summary>
+        Symbol = 1,
     }
 }

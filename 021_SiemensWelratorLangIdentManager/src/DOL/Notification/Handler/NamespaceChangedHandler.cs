@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
           string identNameGlobalCode;
           // The using block restores local check mode when it ends, even after an exception, so
           // only this one Display call sees global mode.
-          using (m_IdentManager.RestrictedSymbolsScopeInstance.DisableLocalCheckMode())
+          using (((IRestrictedSymbolsScopeModify)m_IdentManager.RestrictedSymbolsScopeInstance).DisableLocalCheckMode())
           {
             identNameGlobalCode = ident.Display();
           }
