@@ -31,8 +31,5 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         S7_BP_ISMANDATORY = 128,
         S7_BP_ISREADONLY = 256,
         S7_BP_ISVISIBLE = 512,
-        // The bits 020's library parameter pins test (an input parameter, an optional one).
-        In = 1024,
-        Optional = 2048,
     }
 }
