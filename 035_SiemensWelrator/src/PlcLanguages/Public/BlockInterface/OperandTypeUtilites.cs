@@ -104,8 +104,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ///<param name="s">String representation of an operand type.</param>
         ///<param name="op">The resulting operand type.</param>
         ///<param name="supportShortcuts">Shall shortcuts be supported, e.g. DT instead of DATE_AND_TIME</param>
+        ///<param name="throwIfNotSucceeded">Throw a <see cref="FormatException"/> where the parse fails, instead of returning false.</param>
         ///<returns><see langword="true"/> if success, otherwise <see langword="false" />.</returns>
-        public static bool TryParse(string s, out TypeClass op, bool supportShortcuts = true)
+        public static bool TryParse(string s, out TypeClass op, bool supportShortcuts = true, bool throwIfNotSucceeded = false)
         {
             // A null or empty string always fails, even when shortcuts are allowed.
             if (!string.IsNullOrEmpty(s))
@@ -138,6 +139,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             // On failure op is always TypeClass.lower, which callers can use as the "unknown"
             // marker.
             op = TypeClass.lower;
+            if (throwIfNotSucceeded)
+            {
+                throw new FormatException("Unknown operand type: " + s);
+            }
             return false;
         }
 
