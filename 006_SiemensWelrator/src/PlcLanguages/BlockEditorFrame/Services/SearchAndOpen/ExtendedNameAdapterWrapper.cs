@@ -4,6 +4,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
     using Siemens.Automation.Basics.DataBinding;
     using Siemens.Automation.CommonServices;
     using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
+    using IBrowsableExtender = Siemens.Automation.CommonServices.GenericBrowser.Extensions.IBrowsableExtender;
 
     /// <summary>
     /// Wrapper class for IBrowsableExtender.ExtendedNameAdapter to solve a dependency problem.
