@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 				return false;
 			}
 			// Input with no absolute token analysis result has nothing to match against addresses.
-			if (input.Absolute.Result == AbsoluteTokenAnalysisResult.None)
+			if (input.Absolute.Result == Framework.Parser.ParserResult.Invalid)
 			{
 				return false;
 			}

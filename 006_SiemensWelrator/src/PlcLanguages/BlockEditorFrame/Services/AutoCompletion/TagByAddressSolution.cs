@@ -32,7 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
         protected override bool Matches(AutoCompletionInput input)
         {
             // Input that is not an absolute address at all never matches.
-            if (input.Absolute.Result == AbsoluteAddress.ParseResult.Nothing)
+            if (input.Absolute.Result == Framework.Parser.ParserResult.Invalid)
                 return false;
 
             // The parsed address is rendered with two mnemonic sets, so input in either form
