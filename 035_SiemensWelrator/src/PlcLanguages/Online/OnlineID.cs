@@ -103,11 +103,12 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(2130706453u);
     public static readonly OnlineRid Timers = new OnlineRid(2130706454u);
     public static readonly OnlineRid TimersFirmware = new OnlineRid(2130706455u);
-    public static readonly OnlineRid UserDefBooleanTagsArea = new OnlineRid(2130706456u);
-    public static readonly OnlineRid UserDefByteTagsArea = new OnlineRid(2130706457u);
-    public static readonly OnlineRid UserDefDWordTagsArea = new OnlineRid(2130706458u);
-    public static readonly OnlineRid UserDefLWordTagsArea = new OnlineRid(2130706459u);
-    public static readonly OnlineRid UserDefWordTagsArea = new OnlineRid(2130706460u);
+    // The tag areas are constants: the loader switches on a rid's number over them.
+    public const uint UserDefBooleanTagsArea = 2130706456u;
+    public const uint UserDefByteTagsArea = 2130706457u;
+    public const uint UserDefDWordTagsArea = 2130706458u;
+    public const uint UserDefLWordTagsArea = 2130706459u;
+    public const uint UserDefWordTagsArea = 2130706460u;
     public static readonly OnlineRid getHashCode = new OnlineRid(2130706461u);
 
     private readonly uint m_Rid;
