@@ -14,6 +14,12 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
         /// <summary>The values written, by the name of the attribute.</summary>
         public IReadOnlyDictionary<string, object> Values => m_Values;
 
+        /// <summary>The AS object written (the writers of each class set it from their data mapper).</summary>
+        public Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.IAsDataMapper AsObject { get; protected set; }
+
+        /// <summary>The RID of the AS object written.</summary>
+        public uint GetRid() => AsObject.RID.RID;
+
         /// <summary>Keeps the value written to the attribute.</summary>
         protected IDataAccessResult Write(string attribute, object value)
         {

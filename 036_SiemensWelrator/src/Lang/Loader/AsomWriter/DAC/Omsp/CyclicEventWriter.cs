@@ -12,9 +12,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
             AsObject = asObject;
         }
 
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
-
         /// <summary>The cycle time, in seconds.</summary>
         public DACPrivate.IDataAccessResult SetCycleTimeConfig(double cycleTime) => Write("CycleTimeConfig", cycleTime);
 

@@ -14,9 +14,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
             TypeInfoModificationTimeAccess = typeInfoModificationTimeAccess;
         }
 
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
-
         public TypeInfoModificationTimeAccess TypeInfoModificationTimeAccess { get; }
     }
 }

@@ -14,9 +14,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
             AsObject = asObject;
         }
 
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
-
         public IDataAccessResult SetConstantsCount(uint constantsCount) => Write("ConstantsCount", constantsCount);
 
         public IDataAccessResult SetMainContainer(byte[] mainContainer) => Write("MainContainer", mainContainer);

@@ -12,9 +12,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
             AsObject = asObject;
         }
 
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
-
         public DACPrivate.IDataAccessResult SetCultureList(ushort[] cultureList) => Write("CultureList", cultureList);
 
         public DACPrivate.IDataAccessResult SetDownloadGUID(byte[] downloadGuid) => Write("DownloadGUID", downloadGuid);

@@ -11,8 +11,5 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
         {
             AsObject = asObject;
         }
-
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
     }
 }

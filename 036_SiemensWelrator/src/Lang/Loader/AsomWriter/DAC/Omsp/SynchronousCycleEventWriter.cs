@@ -13,9 +13,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
             AsObject = asObject;
         }
 
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
-
         public IDataAccessResult SetDataCycleFactor(ushort dataCycleFactor) => Write("DataCycleFactor", dataCycleFactor);
 
         public IDataAccessResult SetIOsystemNumber(uint ioSystemNumber) => Write("IOsystemNumber", ioSystemNumber);

@@ -13,9 +13,6 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DAC.Omsp
             AsObject = asObject;
         }
 
-        /// <summary>The AS object written.</summary>
-        public IAsDataMapper AsObject { get; }
-
         public IDataAccessResult SetTypeInfo(byte[] typeInfo) => Write("TypeInfo", typeInfo);
     }
 }

@@ -13,5 +13,8 @@ namespace Siemens.Welrator.Lang.Loader.AsomWriter.DACPrivate.ASOM_v01
 
         /// <summary>Sets or clears the flag (a bit of the object's flags).</summary>
         IDataAccessResult SetFlag(uint flag, bool value);
+
+        /// <summary>The RID of the object written.</summary>
+        uint GetRid();
     }
 }
