@@ -25,6 +25,15 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
         }
 
         /// <summary>
+        /// A block for the guarded object of the session: it keeps the object's RID, so the block stays valid after the
+        /// guard and the object are released.
+        /// </summary>
+        internal OmspBlock(OMSpFactory omspFactory, GuardedObject guardedBlock, VelvoTroEntityInfo plcEntityInfo)
+            : this(omspFactory, guardedBlock.ObjectGuarded.RID, plcEntityInfo)
+        {
+        }
+
+        /// <summary>
         /// A block as the PLC content of the factory's device describes it: the header its block entity holds (rid,
         /// name and number, block type and language, time stamps, work memory, library origin); null for an entity
         /// without a block header or rid.
