@@ -1620,7 +1620,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 
         private bool LoadMessageHeadlineWasReadyForLoading(ILoadMessageHeadline headline)
         {
-            if (headline.ReadyForLoad != LoadMessageStatus.UNREADY)
+            if (headline.ReadyForLoad != LoadReadyForLoadState.NotReadyForLoad)
             {
                 return true;
             }
@@ -1633,7 +1633,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
         {
             foreach (ILoadMessage msg in msgList)
             {
-                if (msg.ReadyForLoad == LoadMessageStatus.UNREADY)
+                if (msg.ReadyForLoad == LoadReadyForLoadState.NotReadyForLoad)
                 {
                     if (msg.LoadMessageList != null)
                     {
