@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// namespaces. In the short run this will cause duplicate timestamp updates, but we don't
         /// care about that so far.
         /// </remarks>
-        void UpdateTimeStamps(DeclarationChanges change, Section section, ILine? line = null, bool checkDirtyParts = true);
+        void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine? line = null, bool checkDirtyParts = true);
 
         /// <summary>
         /// Updates <see cref="Timestamps"/>.

@@ -758,6 +758,15 @@ namespace Siemens.Welrator.Lang.BlockInterface
             // not an IMember.
             return (IMember)container;
         }
+
+        /// <summary>
+        /// Looks the access path up in the data view of the member view (the view itself when it is one).
+        /// </summary>
+        public static AccessResult Lookup(this IMemberView view, AccessPath accessPath)
+        {
+            IMemberDataView dataView = view as IMemberDataView ?? view.CreateDataView();
+            return dataView.Lookup(accessPath);
+        }
         #endregion
 
         #region IBlock related

@@ -3347,7 +3347,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             SupportsByteBool = true; // Maybe old library element or created from the block interface compiler tool.
         }
 
-        bool IBlockInterfaceFeatures.SupportsExtensionMemory(bool checkSymbolicAccess)
+        bool IBlockInterfaceFeatures.SupportsExtensionMemory(bool checkSymbolicAccess, bool throwException)
         {
             // While context validation is disabled or a system library is being created, extension
             // memory is never reported, whatever the flag says.
@@ -3356,8 +3356,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             {
                 return false;
             }
-            return Has(Feature.SupportsExtensionMemory)
+            bool supported = Has(Feature.SupportsExtensionMemory)
                 && (!checkSymbolicAccess || SymbolicAccessOnly);
+            if (!supported && throwException)
+            {
+                throw new BlockInterfaceException(this + ": extension memory is not supported");
+            }
+            return supported;
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
@@ -3734,7 +3739,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             public bool SupportsExtensionMemoryGeneral => SupportsExtensionMemory(false);
             public bool AlignIDBofUdtForLReals => m_Declaration.Features.AlignIDBofUdtForLReals;
 
-            public bool SupportsExtensionMemory(bool checkSymbolicAccess = false) => false;
+            public bool SupportsExtensionMemory(bool checkSymbolicAccess = false, bool throwException = false) => false;
             public bool SupportsByteBool => m_Declaration.Features.SupportsByteBool;
             public bool SeparateStaticSection => m_Declaration.Features.SeparateStaticSection;
             public bool SimplifiedArrayRIdAllocation => m_Declaration.Features.SimplifiedArrayRIdAllocation;

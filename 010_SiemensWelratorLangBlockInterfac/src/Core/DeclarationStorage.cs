@@ -1729,7 +1729,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             return OnDispose.Invoke(() => sm.UnlockReadOnlyState = false);
         }
 
-        public void UpdateTimeStamps(DeclarationChanges change, Section section, ILine line = null, bool checkDirtyParts = true)
+        public void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine line = null, bool checkDirtyParts = true)
         {
             Timestamps timestampsToUpdate;
             // Attribute changes only touch comments and header, and clear the make-body flag.

@@ -26,8 +26,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         /// Extension memory is a memory area introduced in new pools of PLC 1200. It serves as Static Memory for additional
         /// classical FBs that are downloaded to Runtime Memory as DBs having only Extension memory.
         /// Instances of extended ifc-FBs store their data both in runtime memory and - if requestet - extension memory
+        /// With throwException set, a block without it throws instead of giving false.
         /// </summary>
-        bool SupportsExtensionMemory(bool checkSymbolicAccess = false);
+        bool SupportsExtensionMemory(bool checkSymbolicAccess = false, bool throwException = false);
 
         /// <summary>
         /// Controls whether instance DBs of UDTs are aligned for LReal.

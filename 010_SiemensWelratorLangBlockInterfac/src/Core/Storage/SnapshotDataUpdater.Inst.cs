@@ -32,13 +32,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             if (prevSourceRoot == null) { throw new ArgumentNullException("prevSourceRoot"); }
             if (newSourceRoot == null) { throw new ArgumentNullException("newSourceRoot"); }
 
-            const string snapshotLinkName = DataBlockData.SnapshotData;
+            var snapshotLinkName = DataBlockData.SnapshotData;
 
             ICoreObject snapshotHeader = decl.CoreObject;
             ICoreObject idbSnapshotData = snapshotHeader.GetLinkedObject(snapshotLinkName);
             if (idbSnapshotData == null) { return; }
 
-            const string linkName = SnapshotData.ProvidingOffsets;
+            var linkName = SnapshotData.ProvidingOffsets;
             ICoreObject providingOffsets = idbSnapshotData.GetLinkedObject(linkName);
             if (providingOffsets != prevSourceRoot) { return; }
 

@@ -140,13 +140,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
          }
 
          // Part is already the newest version (>= 2) => everything fine!
-         if (rootPart.VersionData.Version >= 2)
+         if ((int) rootPart.VersionData.Version >= 2)
          {
             return;
          }
 
          // Part version is older than 2, but the storage version is not => everything fine!
-         if (rootPart.StorageManager.Root.VersionData.Version >= 2)
+         if ((int) rootPart.StorageManager.Root.VersionData.Version >= 2)
          {
             return;
          }
