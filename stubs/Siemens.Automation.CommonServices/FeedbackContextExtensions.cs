@@ -1,5 +1,5 @@
-// Stand-in for the host framework: the short forms of IFeedbackContext.Log, for a message without parameters and for one
-// nested under a parent message.
+// Stand-in for the host framework: the short forms of IFeedbackContext.Log, for a message without parameters, for one
+// nested under a parent message and for one named by its resource and text token.
 namespace Siemens.Automation.CommonServices
 {
     public static class FeedbackContextExtensions
@@ -15,6 +15,13 @@ namespace Siemens.Automation.CommonServices
             MessageCellParameters parameters, IMessageCell parent)
         {
             return feedbackContext.Log(feedbackServiceId, messageId, displayStrategy, parameters, null, parent);
+        }
+
+        /// <summary>Logs the message of the text token in the named resource, the way the display strategy says.</summary>
+        public static IMessageCell Log(this IFeedbackContext feedbackContext, string resourceBaseName, string textTokenName, DisplayStrategy displayStrategy,
+            MessageCellParameters parameters)
+        {
+            return feedbackContext.Log(resourceBaseName, textTokenName, displayStrategy, parameters, null, null);
         }
 
         /// <summary>Logs the text as a message of no particular origin.</summary>
