@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
             }
 
             LoadData(onlineBinary);
-            uint signature = signatureFacade.GetStructureSignature(decl.CoreObject);
+            ulong signature = signatureFacade.GetStructureSignature(decl.CoreObject);
             // The binary must match the declaration's current structure signature, since offsets
             // are then taken from the current layout only.
             if (signature != onlineBinary.StructureModified)

@@ -415,7 +415,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
       // Functions take the base offset as an absolute slot address, which is first normalized by
       // OffsetStorage.
       this.m_Offset = OffsetStorage.NormalizeSlot(absoluteByteAddress);
-      IEnumerable<ILine> paramSectionLines = Utilities.EnumerateParamSectionLines(this.m_Declaration, false, (Area) null);
+      IEnumerable<ILine> paramSectionLines = Utilities.EnumerateParamSectionLines(this.m_Declaration, false, null);
       return this.FindByOffset(paramSectionLines);
     }
 
