@@ -8,5 +8,8 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The data type of the name in the address scope (a controller family); null for a name it has none of.</summary>
         IBLBuildInDataType FindDataType(string addressScope, string dataTypeNamespace, string dataTypeName);
+
+        /// <summary>The editor of array types for an input field; the state tells it, from the typed text, whether it is enabled.</summary>
+        object GetArrayInputTypeEditor(IArrayTypeEditorState state);
     }
 }
