@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary
 			ICheckAndRepairOfInvalidExternals checkAndRepairOfInvalidExternals = CheckAndRepairTypeLibraryServiceProvider.CreateCheckAndRepairOfInvalidExternals(logger, repair);
 			// The invalid externals pass always runs, also when the collected list is empty, and
 			// receives the repair flag through its factory.
-			checkAndRepairOfInvalidExternals.CheckAndRepair(declaration, invalidDependenciesOfLibraryInstance, copyVersionObjects, version, isTypeLibrary: isInTypeLibrary);
+			checkAndRepairOfInvalidExternals.CheckAndRepair(declaration, invalidDependenciesOfLibraryInstance, copyVersionObjects, version, insideTypeLibrary: isInTypeLibrary);
 		}
 		#endregion ICheckAndRepairOfTypeLibrary Members
 	}
