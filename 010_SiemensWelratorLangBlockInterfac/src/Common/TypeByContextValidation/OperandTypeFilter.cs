@@ -529,7 +529,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
                     {
                         // For other arrays or pointers, a type with a string length is not allowed
                         // as reference target.
-                        return !td.StringLength.HasValue;
+                        return td.StringLength == null;
                     }
                 default:
                     return !TypeDataUtilities.ContainsDynamicDimensions(td);
@@ -586,6 +586,26 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
             // In/out instances are allowed for every block family; input and output instances only
             // for function blocks.
             return decl.BlockTypeFamily == BlockTypeFamily.FunctionBlock && (section == Section.InputVars || section == Section.OutputVars);
+        }
+
+        /// <summary>
+        /// Removes from the MDD the operand types the controller family does not offer; a family
+        /// without a filter of its own keeps them all.
+        /// </summary>
+        internal static void Filter(PlcScope plcScope, MDDCache mdd)
+        {
+            switch (plcScope)
+            {
+                case PlcScope.S7300:
+                    Filter300(mdd);
+                    break;
+                case PlcScope.S7400:
+                    Filter400(mdd);
+                    break;
+                case PlcScope.S71200:
+                    Filter1200(mdd);
+                    break;
+            }
         }
 
         private static void Filter300(MDDCache mdd)
