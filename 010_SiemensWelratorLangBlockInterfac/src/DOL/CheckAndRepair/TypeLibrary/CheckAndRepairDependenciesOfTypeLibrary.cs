@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary
 			// The collector is chosen by location: the library collector inside the type library,
 			// the target collector outside it.
 			IInvalidDependencyCollector invalidDependencyCollector = CheckAndRepairTypeLibraryServiceProvider.CreateInvalidDependencyCollector(isInsideTypeLibrary);
-			IList<Tuple<IExternalType, IXmlPartRoot>> invalidDependenciesOfLibraryInstance = invalidDependencyCollector.GetInvalidDependencies(xrpRootStorage, copyVersionObjects);
+			List<Tuple<IExternalType, IXmlPartRoot>> invalidDependenciesOfLibraryInstance = invalidDependencyCollector.GetInvalidDependencies(xrpRootStorage, copyVersionObjects);
 
 			ICheckAndRepairOfInvalidExternals checkAndRepairOfInvalidExternals = CheckAndRepairTypeLibraryServiceProvider.CreateCheckAndRepairOfInvalidExternals(logger, repair);
 			// The invalid externals pass always runs, also when the collected list is empty, and
