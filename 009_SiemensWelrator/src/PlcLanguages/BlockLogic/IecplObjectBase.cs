@@ -1928,9 +1928,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 		}
 
-		public void SetMakeBlock(bool deepCheck = false)
+		public void SetMakeBlock(bool deepCheck = false, bool make = true)
 		{
-			CoreObject.SetMakeLevel(deepCheck ? (MakeLevel)0x10C : MakeLevel.MakeBlock, true);
+			CoreObject.SetMakeLevel(deepCheck ? (MakeLevel)0x10C : MakeLevel.MakeBlock, make);
 		}
 
 		public void SetMakeBody(bool deepCheck = false)

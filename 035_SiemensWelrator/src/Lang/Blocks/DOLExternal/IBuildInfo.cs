@@ -36,7 +36,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// Marks this instance, that it should build the interface and the body.
         /// </summary>
         /// <param name="deepCheck">if set to true a deep check is executed afterwards.</param>
-        void SetMakeBlock(bool deepCheck = false);
+        /// <param name="make">false clears the mark instead (the block is left out of make).</param>
+        void SetMakeBlock(bool deepCheck = false, bool make = true);
 
         /// <summary>
         /// Marks this instance that it should build the body.

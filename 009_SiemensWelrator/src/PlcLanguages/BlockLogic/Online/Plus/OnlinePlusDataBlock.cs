@@ -440,7 +440,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
 			// A non-CPU block whose timestamp cache was reset by ResetInstance is reported as
 			// deleted, so listeners drop their stale view.
-			if (omsBlock.Language != OamBlockLanguage.OAM_LANG_37_CPU_DB && !m_LoadRelevantTimestampCache.IsValid)
+			if (omsBlock.Language != OamBlockLanguage.OAM_LANG_37_CPU_DB.ToBlockHandlingLanguage() && !m_LoadRelevantTimestampCache.IsValid)
 			{
 				FireBlockDeletedEvent();
 			}
@@ -1582,7 +1582,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			SetExpandoBlockAttribute("CompatibilityVersion", compatibilityVersion);
 
 			// CPU data block
-			if (omspBlockWrapper.Language == OamBlockLanguage.OAM_LANG_37_CPU_DB)
+			if (omspBlockWrapper.Language == OamBlockLanguage.OAM_LANG_37_CPU_DB.ToBlockHandlingLanguage())
 			{
 				coreAttributes.Subtype = "DB.CPU";
 				SetExpandoBlockAttribute("InvalidOnlineVersion", false);
@@ -1663,7 +1663,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				timestamps.StructureModified = omspBlockWrapper.StructureModified;
 				// A CPU DB uses the code timestamp as its load-relevant time; all other blocks use
 				// the last-modified time.
-				timestamps.LoadRelevantModified = omspBlockWrapper.Language == OamBlockLanguage.OAM_LANG_37_CPU_DB ? omspBlockWrapper.CodeModified : omspBlockWrapper.LastModified;
+				timestamps.LoadRelevantModified = omspBlockWrapper.Language == OamBlockLanguage.OAM_LANG_37_CPU_DB.ToBlockHandlingLanguage() ? omspBlockWrapper.CodeModified : omspBlockWrapper.LastModified;
 				timestamps.ParameterModified = omspBlockWrapper.ParameterModified;
 				timestamps.Modified = omspBlockWrapper.LastModified;
 			}
