@@ -16,22 +16,22 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
         /// <summary>
         /// Creates the entity compile workflow.
         /// </summary>
-        /// <param name="shouldExecuteForegroundCompile">if set to <c>true</c> [should execute foreground compile].</param>
-        /// <param name="shouldExecuteBackgroundCompile">if set to <c>true</c> [should execute background compile].</param>
+        /// <param name="executeForegroundCompile">if set to <c>true</c> [should execute foreground compile].</param>
+        /// <param name="executeBackgroundCompile">if set to <c>true</c> [should execute background compile].</param>
         /// <returns></returns>
-        public static IEntityCompileWorkflow Create(bool shouldExecuteForegroundCompile, bool shouldExecuteBackgroundCompile)
+        public static IEntityCompileWorkflow Create(bool executeForegroundCompile, bool executeBackgroundCompile)
         {
             // Every flag pair maps to one of four shared instances, so callers get reference-equal
             // objects for equal flags.
-            if (shouldExecuteForegroundCompile && !shouldExecuteBackgroundCompile)
+            if (executeForegroundCompile && !executeBackgroundCompile)
             {
                 return ForegroundCompileOnly;
             }
-            if (!shouldExecuteForegroundCompile && shouldExecuteBackgroundCompile)
+            if (!executeForegroundCompile && executeBackgroundCompile)
             {
                 return BackgroundCompileOnly;
             }
-            if (shouldExecuteForegroundCompile && shouldExecuteBackgroundCompile)
+            if (executeForegroundCompile && executeBackgroundCompile)
             {
                 return ForegroundAndBackgroundCompile;
             }
