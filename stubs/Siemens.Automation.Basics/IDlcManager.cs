@@ -22,6 +22,9 @@ namespace Siemens.Automation.Basics
         /// <summary>What is known of the DLCs that offer one of the filter's interfaces, without loading them.</summary>
         System.Collections.Generic.ICollection<IDlcMetaInfo> FindDlcMetaInfos(IInterfaceFilter filter);
 
+        /// <summary>What is known of the DLC of <paramref name="serviceId"/>, without loading it; null when no DLC has the id.</summary>
+        IDlcMetaInfo GetMetaInfo(string serviceId);
+
         /// <summary>Unloads the DLC; false where it was not loaded.</summary>
         bool Unload(object dlc);
     }

@@ -14,5 +14,14 @@ namespace Siemens.Automation.Basics
 
         /// <summary>How the DLC is instantiated.</summary>
         DlcMode Mode { get; }
+
+        /// <summary>The full name of the class the DLC is made of.</summary>
+        string ClassName { get; }
+
+        /// <summary>The working context environments the DLC may run in.</summary>
+        DlcAllowedEnvironmentInfo AllowedEnvironmentInfo { get; }
+
+        /// <summary>Whether the DLC is loaded of itself in the scope of the context.</summary>
+        bool IsValidForAutoloadByScope(IWorkingContext context);
     }
 }

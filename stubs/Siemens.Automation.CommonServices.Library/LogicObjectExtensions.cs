@@ -88,6 +88,12 @@ namespace Siemens.Automation.CommonServices.Library
             return new LibraryVersion(number.Major, number.Minor, number.Build);
         }
 
+        /// <summary>Orders the version against another by their numbers: above zero where this one is the newer.</summary>
+        public static int Compare(this IVersionObject version, IVersionObject other)
+        {
+            return version.GetVersionNumber().CompareTo(other.GetVersionNumber());
+        }
+
         /// <summary>The version this one was made from; false when it is the first.</summary>
         public static bool TryGetPrevious(this IVersionObject version, out IVersionObject previous)
         {

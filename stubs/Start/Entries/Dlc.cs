@@ -240,13 +240,20 @@ namespace Start.Entries
                 Host.Load();
                 var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
                 return Classes().Where(t => t.GetInterfaces().Any(i => interfaceIds.Contains(i.FullName)))
-                    .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName)).ToArray();
+                    .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName, t.FullName)).ToArray();
             }
 
             /// <summary>The start loads each DLC whole, also where only its meta data is asked for.</summary>
             IDlc[] IDlcManager.Load(IInterfaceFilter filter, bool loadOnlyMetaData)
             {
                 return ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Dlc.Load(info.ServiceId)).OfType<IDlc>().ToArray();
+            }
+
+            IDlcMetaInfo IDlcManager.GetMetaInfo(string serviceId)
+            {
+                Host.Load();
+                Type type = serviceId == null ? null : Classes().FirstOrDefault(t => Ids(t).Contains(serviceId));
+                return type == null ? null : new MetaInfo(serviceId, type.FullName);
             }
 
             bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
@@ -320,12 +327,21 @@ namespace Start.Entries
 
         sealed class MetaInfo : IDlcMetaInfo
         {
-            public MetaInfo(string serviceId)
+            public MetaInfo(string serviceId, string className)
             {
                 ServiceId = serviceId;
+                ClassName = className;
             }
 
             public string ServiceId { get; }
+
+            public string ClassName { get; }
+
+            /// <summary>The start reads no registrations: a DLC may run in any environment.</summary>
+            public DlcAllowedEnvironmentInfo AllowedEnvironmentInfo { get; } = new DlcAllowedEnvironmentInfo(null);
+
+            /// <summary>The start has the project's scope alone.</summary>
+            public bool IsValidForAutoloadByScope(IWorkingContext context) => context != null;
 
             public string DlcVersion => null;
 
