@@ -230,6 +230,35 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             return Misc.MakePair<Type, PEDictionary<string, object>>(typeof(ICompileUnitCommentData), commentAttributeInitializer);
         }
 
+        /// <summary>
+        /// The values of a new unit's compile unit data: its language, net id, context and XML, with the versions
+        /// encoded as the data keeps them. The additional data comes as inner XML and is stored under its
+        /// AdditionalInformation root. The XML is stored as given: a unit not yet attached has no session to
+        /// encrypt it (as EncryptCoreXmlBlob passes it through then).
+        /// </summary>
+        internal static Tuple<Type, PEDictionary<string, object>> CreateCompileUnitDataInitializer(
+            ProgrammingLanguage language,
+            int refId,
+            string programmingContext,
+            string xml,
+            Version dataVersion,
+            string additionalData,
+            Version additionalDataVersion)
+        {
+            var compileUnitDataInitializer = new PEDictionary<string, object>
+            {
+                { "ProgrammingLanguage", language.ToModelLanguage() },
+                { "RefID", refId },
+                { "ProgrammingContext", programmingContext },
+                { "Data", string.IsNullOrEmpty(xml) ? new CoreXmlBlob() : new CoreXmlBlob(xml) },
+                { "DataVersion", Siemens.Welrator.Lang.Model.ModelAccess.VersionEncoding.EncodeVersion(dataVersion) },
+                { "AdditionalData", new CoreXmlBlob(string.IsNullOrEmpty(additionalData) ? XmlElementDefaultAdditionalInfo : "<AdditionalInformation>" + additionalData + "</AdditionalInformation>") },
+                { "AdditionalDataVersion", Siemens.Welrator.Lang.Model.ModelAccess.VersionEncoding.EncodeVersion(additionalDataVersion) }
+            };
+
+            return Tuple.Create(typeof(ICompileUnitData), compileUnitDataInitializer);
+        }
+
         internal static ICoreObject CreateCoreObject(
             ICoreContext coreContext,
             bool transient,
