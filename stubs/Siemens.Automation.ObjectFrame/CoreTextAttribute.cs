@@ -20,6 +20,9 @@ namespace Siemens.Automation.ObjectFrame
             return text;
         }
 
+        /// <summary>A new text of the context, of the category named (as the text objects, the category is not kept in memory).</summary>
+        public static CoreTextAttribute CreateInstance(ICoreContext context, string category) => new CoreTextAttribute();
+
         public string this[CultureInfo culture]
         {
             get => m_Texts.TryGetValue(culture, out string text) ? text : null;

@@ -41,11 +41,11 @@ namespace Siemens.Automation.UI.Controls
 
         public InputMode InputMode { get; set; } = InputMode.AllValid;
 
-        /// <summary>The value typed (the box's text).</summary>
-        public string Value
+        /// <summary>The number typed (the box's text read as one; 0 where it is none), as a numeric box gives it.</summary>
+        public decimal Value
         {
-            get { return Text; }
-            set { Text = value; }
+            get { return decimal.TryParse(Text, out decimal value) ? value : 0; }
+            set { Text = value.ToString(); }
         }
 
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
