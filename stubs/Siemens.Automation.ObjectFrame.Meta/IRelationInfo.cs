@@ -21,5 +21,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>Whether the relation owns the objects it leads to (a copy of the object copies them too).</summary>
         bool IsDeep { get; }
+
+        /// <summary>The type of the objects the relation leads from (the model class that declares it); null where that is not known.</summary>
+        IObjectTypeInfo SourceType { get; }
     }
 }

@@ -43,13 +43,13 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public IRelationInfo GetRelation(RelationId relationId)
         {
             var field = RelationFields().FirstOrDefault(f => relationId.Equals(f.GetValue(null)));
-            return new RelationInfo(relationId, field?.Name);
+            return new RelationInfo(relationId, field?.Name, SourceTypeOf(field));
         }
 
         public IRelationInfo GetRelation(string relationName)
         {
             var field = RelationFields().FirstOrDefault(f => f.Name == relationName || f.DeclaringType.FullName + "." + f.Name == relationName);
-            return field == null ? null : new RelationInfo((RelationId)field.GetValue(null), field.Name);
+            return field == null ? null : new RelationInfo((RelationId)field.GetValue(null), field.Name, SourceTypeOf(field));
         }
 
         public IAttributeSetInfo GetAttributeSet(string attributeSetName)
@@ -67,7 +67,14 @@ namespace Siemens.Automation.ObjectFrame.Meta
             if (modelClass == null)
                 yield break;
             foreach (var field in modelClass.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(RelationId)))
-                yield return new RelationInfo((RelationId)field.GetValue(null), field.Name);
+                yield return new RelationInfo((RelationId)field.GetValue(null), field.Name, SourceTypeOf(field));
+        }
+
+        /// <summary>The type of the model class that declares the relation field; null where that class has no type id.</summary>
+        static IObjectTypeInfo SourceTypeOf(FieldInfo field)
+        {
+            TypeId? id = field == null ? null : ModelTypeId(field.DeclaringType);
+            return id.HasValue ? new ObjectTypeInfo(id.Value) : null;
         }
 
         static IEnumerable<FieldInfo> RelationFields() => LoadedTypes.Where(t => t.IsAbstract && t.IsSealed)

@@ -4,10 +4,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
 {
     internal sealed class RelationInfo : IRelationInfo
     {
-        internal RelationInfo(RelationId id, string name = null)
+        internal RelationInfo(RelationId id, string name = null, IObjectTypeInfo sourceType = null)
         {
             Id = id;
             Name = name;
+            SourceType = sourceType;
         }
 
         public RelationId Id { get; }
@@ -27,5 +28,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>Every relation but the one to the parent leads to objects the object holds.</summary>
         public bool IsDeep => !IsParent;
+
+        public IObjectTypeInfo SourceType { get; }
     }
 }
