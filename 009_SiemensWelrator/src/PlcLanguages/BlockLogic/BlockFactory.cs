@@ -433,7 +433,7 @@ internal partial class BlockFactory :
           object newvalue = interfaceView;
           if (newvalue != null)
             builder.InitValue<IExpandoInformationData>("IsCurrentInterfaceViewTextual", newvalue);
-          ICodeBlockInternal codeBlock = builder.CreateInstance(CodeBlockData.TypeId, (object) parent, (object) null, (IEnumerable) null);
+          ICodeBlockInternal codeBlock = builder.CreateInstance(CodeBlockData.TypeId, parent);
           // Timestamps are locked during post-creation so that setup does not count as a user
           // change. A failed post-creation returns null.
           using (((IIECPLObject) codeBlock).TimeStamps.LockoutChanges())
