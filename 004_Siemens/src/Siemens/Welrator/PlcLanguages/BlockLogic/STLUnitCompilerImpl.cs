@@ -45,6 +45,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;
+using NotifyFlag = Siemens.Welrator.Lang.FLDiagram.DOL.NotifyFlag;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
