@@ -29,8 +29,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     return false;
                 }
 
+                // An empty closed table is not stored: a zero-length closed table would read as an obscured one.
+                byte[] closedImmLongTable = closedImmLong.Length == 0 ? null : closedImmLong.ToArray();
                 return loadableBinary.SetCommonBinaryData(immLong.ToArray())
-                    && loadableBinary.SetDependentBinaryData(binary.ToArray(), closedImmLong.ToArray(), optiInfo.ToArray(), null);
+                    && loadableBinary.SetDependentBinaryData(binary.ToArray(), closedImmLongTable, optiInfo.ToArray(), null);
             }
         }
     }
