@@ -1,3 +1,6 @@
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
+
 namespace Siemens.Welrator.Lang.Library
 {
     /// <summary>
@@ -5,5 +8,13 @@ namespace Siemens.Welrator.Lang.Library
     /// </summary>
     public interface IDocumentLibraryService
     {
+        /// <summary>Takes one library file into the library.</summary>
+        Result Import(ILibraryFile libraryFile);
+
+        /// <summary>Takes all files of the directory into the library when their hash matches the stored one.</summary>
+        Result ImportAndValidateConsistency(ILibraryDirectory directory, IHashValidator hashValidator);
+
+        /// <summary>Writes the library's files to the directory and stores their hash.</summary>
+        Result Export(ILibraryDirectory directory, IHashStore hashStore);
     }
 }
