@@ -146,6 +146,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 
         public byte[] IdentES { get; set; }
 
+        /// <summary>The block's PLC element types and their attribute instances (null where none were read).</summary>
+        public PlcElementTypeMap PlcElementTypeMap { get; set; }
+
         public byte[] TypeInfo { get; set; }
 
         public byte[] InterfaceDescription { get; set; }

@@ -97,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         }
 
         protected ITargetCacheBackgroundWorker AsyncRead { get; set; }
-        private readonly IWorkingContext m_WorkingContext;
+        protected readonly IWorkingContext m_WorkingContext;
         protected IWorkingContext IWorkingContext
         {
             get
