@@ -85,7 +85,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         }
 
         /// <summary>
-        /// Writes the attribute values into the object's attribute sets (by the sets' properties), then runs the custom
+        /// Writes the attribute values into the object's attribute sets (by the sets' properties, or by name in an expando
+        /// set), then runs the custom
         /// initializers.
         /// </summary>
         public void ApplyInitializerData(ICoreObject coreObject)
@@ -99,7 +100,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 IAttributeSet attributeSet = coreObject.GetAttributeSet(set.Key);
                 foreach (var attribute in set.Value)
                 {
-                    set.Key.GetProperty(attribute.Key)?.SetValue(attributeSet, attribute.Value);
+                    var property = set.Key.GetProperty(attribute.Key);
+                    if (property != null)
+                    {
+                        property.SetValue(attributeSet, attribute.Value);
+                    }
+                    else if (attributeSet is IGenericAttributeSet expandoAttributes)
+                    {
+                        // Expando attributes have no property of their own: they are set by name.
+                        expandoAttributes.SetAttribute(attribute.Key, attribute.Value);
+                    }
                 }
             }
             foreach (ICustomObjectInitializer initializer in m_CustomInitializers)

@@ -1,5 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+using Siemens.Automation.Basics.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Lang.Model.Structures;
+using Siemens.Welrator.Lang.ModelAccess.Blocks;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension.IFRProviders;
+using Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 
@@ -198,6 +209,291 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
       using (Value value = new Value(changeCounter))
       {
         return proxyObject.ObjectGuarded.SetVariable(changeCounterAid, value);
+      }
+    }
+
+    /// <summary>
+    /// Expando attributes that OmsPlusBlockUtilities2.GetIdentES writes as elements of their own name, with the type the
+    /// blocks keep them in (the rest are kept as the text written).
+    /// </summary>
+    private static readonly Dictionary<string, Func<string, object>> s_IdentESExpandoElements = new Dictionary<string, Func<string, object>>
+    {
+      { "ProtectionVersionId", v => int.Parse(v) },
+      { "ProtectionIV", v => v },
+      { "ProtectionSalt", v => v },
+      { "PasswordId", v => v },
+      { "VerificationTag", v => v },
+      { "WriteProtectionPassword", v => v },
+      { "WriteProtectionSalt", v => v },
+      { "WriteProtectionIV", v => v },
+      { "WriteProtection", v => bool.Parse(v) },
+      { "CompiledWithESVersion", v => v },
+      { "RenumberBlockingIdents", v => v },
+      { "RenameBlockingIdents", v => v },
+      { "SymbolInformationRequested", v => int.Parse(v) },
+      { "SymbolInformationPathRequested", v => int.Parse(v) },
+      { "SyncCycleObApplCycle", v => float.Parse(v) },
+      { "CodeVersion1", v => v },
+      { "PlcLanguages.BlockInterfaceService.ClientAttributes.S7_EnableVariableReadback", v => v },
+      { "PlcLanguages.BlockInterfaceService.ClientAttributes.S7_BlockAppearance", v => v },
+      { "ReleaseCount", v => int.Parse(v) },
+      { "KHP_BLOCK_MODEL_VERSION", v => v },
+      { "DownloadHistory", v => v },
+      { "BlockLanguageLevel", v => long.Parse(v) },
+      { "TargetFamily", v => v },
+      { "ESFunctionalityLevel", v => long.Parse(v) },
+      { "ESLanguageLevel", v => long.Parse(v) },
+      { "IsCurrentInterfaceViewTextual", v => bool.Parse(v) },
+      { "ExternalSignature", v => v },
+      { "Retentivity", v => v },
+      { "OpnsCustomer", v => v },
+      { "GraphBlockCreatedOrCompiledAfter_15_0", v => bool.Parse(v) },
+    };
+
+    /// <summary>
+    /// Reads the IdentES blob (as OmsPlusBlockUtilities2.GetIdentES writes it) into the initializer, by attribute set
+    /// and attribute name; what only the object itself can take (library type information, data bags, the IEC check
+    /// flag) comes back as custom initializers. The block name and path are the original part name and library path of
+    /// a system library element (null for other blocks).
+    /// </summary>
+    public static void GetIdentESFromBuffer(byte[] identES, PEDictionary<System.Type, PEDictionary<string, object>> initializer,
+      out string blockName, out string blockPath, out IEnumerable<ICustomObjectInitializer> customInitializers)
+    {
+      if (initializer == null)
+      {
+        throw new ArgumentNullException(nameof(initializer));
+      }
+      blockName = null;
+      blockPath = null;
+      var initializers = new List<ICustomObjectInitializer>();
+      customInitializers = initializers;
+      if (identES == null || identES.Length == 0)
+      {
+        return;
+      }
+
+      using (XmlReader reader = XmlReader.Create(new MemoryStream(identES), new XmlReaderSettings { IgnoreWhitespace = true }))
+      {
+        if (reader.MoveToContent() != XmlNodeType.Element || reader.Name != "IdentES" || reader.IsEmptyElement)
+        {
+          return;
+        }
+        reader.Read();
+        while (!reader.EOF && reader.Depth > 0)
+        {
+          if (reader.NodeType != XmlNodeType.Element)
+          {
+            reader.Read();
+            continue;
+          }
+          string name = reader.Name;
+          switch (name)
+          {
+            case "CoreAuthor":
+              SetInitializerValue(initializer, typeof(ICoreAttributes), "Author", reader.ReadElementContentAsString());
+              break;
+            case "CoreVersion":
+              SetInitializerValue(initializer, typeof(ICoreAttributes), "Version", reader.ReadElementContentAsString());
+              break;
+            case "AutoNumber":
+              SetInitializerValue(initializer, typeof(IGeneralBlockSourceData), "AutoNumber", bool.Parse(reader.ReadElementContentAsString()));
+              break;
+            case "OnlySymbolicAccess":
+              SetInitializerValue(initializer, typeof(IGeneralBlockSourceData), "OnlySymbolicAccess", bool.Parse(reader.ReadElementContentAsString()));
+              break;
+            case "CompileTime":
+              SetInitializerValue(initializer, typeof(IGeneralBlockResultData), "CompileTime", new DateTime(long.Parse(reader.ReadElementContentAsString()), DateTimeKind.Utc));
+              break;
+            case TimeStampDataIFRExtension.TimeStampDataIFRNodeName:
+              SetInitializerValues(initializer, typeof(ITimestampData), TimeStampDataIFRExtension.GetAttributesInitializer(reader));
+              reader.MoveToElement();
+              reader.Skip();
+              break;
+            case ObjectOriginInfoIFRUtilities.ObjectOriginInfoDataIFRNodeName:
+              SetInitializerValues(initializer, typeof(IObjectOriginInfoData), ObjectOriginInfoIFRUtilities.GetAttributesInitializer(reader));
+              reader.MoveToElement();
+              reader.Skip();
+              break;
+            case "DatablockType":
+              ReadDatablockType(reader, initializer, ref blockPath);
+              reader.Skip();
+              break;
+            case "IsSystemLibraryElement":
+              SetInitializerValue(initializer, typeof(ICoreTypeObjectAttributes), "TypeObjectId", new Guid(reader.GetAttribute("TypeGuid")));
+              SetInitializerValue(initializer, typeof(ICoreTypeObjectAttributes), "VersionId", new Guid(reader.GetAttribute("VersionGuid")));
+              blockName = reader.GetAttribute("OriginalPartName");
+              blockPath = reader.GetAttribute("libraryPath") ?? blockPath;
+              if (blockName != null)
+              {
+                SetInitializerValue(initializer, typeof(IGeneralBlockSourceData), "OriginalPartName", blockName);
+              }
+              reader.Skip();
+              break;
+            case LibraryTypeHelper.s_IsUserLibraryElementTagName:
+              {
+                string libraryTypeInformation = reader.ReadOuterXml();
+                initializers.Add(new IdentESObjectInitializer(coreObject =>
+                {
+                  using (XmlReader elementReader = XmlReader.Create(new StringReader(libraryTypeInformation)))
+                  {
+                    elementReader.MoveToContent();
+                    LibraryTypeHelperFacade.Instance.ImportLibraryTypeInformation(elementReader, coreObject);
+                  }
+                }));
+              }
+              break;
+            case "IsSystem":
+              SetInitializerValue(initializer, typeof(IExpandoInformationData), BlockAttribute.IsSystem.AsString(), bool.Parse(reader.ReadElementContentAsString()));
+              break;
+            case "IecCheck":
+              {
+                bool iecCheck = bool.Parse(reader.ReadElementContentAsString());
+                initializers.Add(new IdentESObjectInitializer(coreObject => CodeBlockDataAccess.FromCodeBlock(coreObject).ModelAccess.IecCheck = iecCheck));
+              }
+              break;
+            case "HeaderData":
+              foreach (string header in new[] { "Author", "Family", "Name", "Version" })
+              {
+                string value = reader.GetAttribute(header);
+                if (value != null)
+                {
+                  SetInitializerValue(initializer, typeof(VelvoTroHeaderData), "Header" + header, value);
+                }
+              }
+              reader.Skip();
+              break;
+            case "WriteProtectionData":
+            case "ExternalAdditionalMAC":
+              SetInitializerValue(initializer, typeof(IExpandoInformationData), name, new CoreBlob(ReadBinHex(reader)));
+              break;
+            case "AdditionalLoadableBinaryData":
+              {
+                string libraryConformance = reader.GetAttribute("LibraryConformance");
+                if (libraryConformance != null)
+                {
+                  SetInitializerValue(initializer, typeof(IGeneralBlockResultData), "LibraryConformance", int.Parse(libraryConformance));
+                }
+                string loadMemoryLength = reader.GetAttribute("LoadMemoryLength");
+                if (loadMemoryLength != null)
+                {
+                  SetInitializerValue(initializer, typeof(IGeneralBlockResultData), "LoadMemoryRequired", long.Parse(loadMemoryLength));
+                }
+                reader.Skip();
+              }
+              break;
+            case "ExtensionDataBags":
+              {
+                string dataBags = reader.ReadOuterXml();
+                using (XmlReader dataBagReader = XmlReader.Create(new StringReader(dataBags)))
+                {
+                  dataBagReader.MoveToContent();
+                  initializers.Add(DataBagHostDeserializer.CreateInitializer(dataBagReader));
+                }
+              }
+              break;
+            default:
+              if (s_IdentESExpandoElements.TryGetValue(name, out Func<string, object> parse))
+              {
+                SetInitializerValue(initializer, typeof(IExpandoInformationData), name, parse(reader.ReadElementContentAsString()));
+              }
+              else
+              {
+                reader.Skip();
+              }
+              break;
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// Reads the IdentES blob without the custom initializers (see the overload that returns them).
+    /// </summary>
+    public static void GetIdentESFromBuffer(byte[] identES, PEDictionary<System.Type, PEDictionary<string, object>> initializer,
+      out string blockName, out string blockPath)
+    {
+      GetIdentESFromBuffer(identES, initializer, out blockName, out blockPath, out IEnumerable<ICustomObjectInitializer> _);
+    }
+
+    /// <summary>
+    /// The data block's kind and the block it is an instance of (its class, number and name), as the DatablockType
+    /// element holds them; the library path of a system library type goes to the block path.
+    /// </summary>
+    private static void ReadDatablockType(XmlReader reader, PEDictionary<System.Type, PEDictionary<string, object>> initializer, ref string blockPath)
+    {
+      string type = reader.GetAttribute("type");
+      if (type != null)
+      {
+        SetInitializerValue(initializer, typeof(IGeneralDataBlockSourceData), "Type", System.Enum.Parse(typeof(Siemens.Welrator.Lang.Model.Blocks.DatablockType), type));
+      }
+      string ofType = reader.GetAttribute("oftype");
+      if (ofType != null)
+      {
+        SetInitializerValue(initializer, typeof(IGeneralDataBlockSourceData), "OfType", System.Enum.Parse(typeof(Siemens.Welrator.Lang.Model.Idents.BlockType), ofType));
+      }
+      string ofNumber = reader.GetAttribute("ofnumber");
+      if (ofNumber != null)
+      {
+        SetInitializerValue(initializer, typeof(IGeneralDataBlockSourceData), "OfNumber", int.Parse(ofNumber));
+      }
+      string ofName = reader.GetAttribute("ofname");
+      if (ofName != null)
+      {
+        SetInitializerValue(initializer, typeof(IGeneralDataBlockSourceData), "OfName", ofName);
+      }
+      blockPath = reader.GetAttribute("libraryPath") ?? blockPath;
+    }
+
+    private static byte[] ReadBinHex(XmlReader reader)
+    {
+      if (reader.IsEmptyElement)
+      {
+        reader.Read();
+        return new byte[0];
+      }
+      var bytes = new MemoryStream();
+      var buffer = new byte[256];
+      int count;
+      while ((count = reader.ReadElementContentAsBinHex(buffer, 0, buffer.Length)) > 0)
+      {
+        bytes.Write(buffer, 0, count);
+      }
+      return bytes.ToArray();
+    }
+
+    private static void SetInitializerValues(PEDictionary<System.Type, PEDictionary<string, object>> initializer, System.Type attributeSet, PEDictionary<string, object> values)
+    {
+      foreach (KeyValuePair<string, object> value in values)
+      {
+        SetInitializerValue(initializer, attributeSet, value.Key, value.Value);
+      }
+    }
+
+    private static void SetInitializerValue(PEDictionary<System.Type, PEDictionary<string, object>> initializer, System.Type attributeSet, string attributeName, object value)
+    {
+      if (!initializer.TryGetValue(attributeSet, out PEDictionary<string, object> attributes))
+      {
+        attributes = new PEDictionary<string, object>();
+        initializer.Add(attributeSet, attributes);
+      }
+      attributes[attributeName] = value;
+    }
+
+    /// <summary>
+    /// Hands the new object to what an IdentES element needs done on the object itself.
+    /// </summary>
+    private sealed class IdentESObjectInitializer : ICustomObjectInitializer
+    {
+      private readonly Action<ICoreObject> m_Initialize;
+
+      internal IdentESObjectInitializer(Action<ICoreObject> initialize)
+      {
+        m_Initialize = initialize;
+      }
+
+      public void Initialize(ICoreObject coreObject)
+      {
+        m_Initialize(coreObject);
       }
     }
   }
