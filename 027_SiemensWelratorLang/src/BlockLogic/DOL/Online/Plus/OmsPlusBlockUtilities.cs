@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     /// <summary>
     /// Reads the IdentES blob (as OmsPlusBlockUtilities2.GetIdentES writes it) into the initializer, by attribute set
     /// and attribute name; what only the object itself can take (library type information, data bags, the IEC check
-    /// flag) comes back as custom initializers. The block name and path are the original part name and library path of
+    /// flag, the OB's constant and interface type) comes back as custom initializers. The block name and path are the original part name and library path of
     /// a system library element (null for other blocks).
     /// </summary>
     public static void GetIdentESFromBuffer(byte[] identES, PEDictionary<System.Type, PEDictionary<string, object>> initializer,
@@ -340,6 +340,21 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                     LibraryTypeHelperFacade.Instance.ImportLibraryTypeInformation(elementReader, coreObject);
                   }
                 }));
+              }
+              break;
+            case "OB_Constant":
+              {
+                string constantName = reader.GetAttribute("Name");
+                initializers.Add(new IdentESObjectInitializer(coreObject =>
+                  InternalUtilities.GetLanguageService<IOBConstantManger>(IecplUtilities.GetIECPLObject(coreObject))?.CreateConstantTag(coreObject, constantName)));
+                reader.Skip();
+              }
+              break;
+            case "OBInterfaceType":
+              {
+                string obInterfaceType = reader.ReadElementContentAsString();
+                initializers.Add(new IdentESObjectInitializer(coreObject =>
+                  ((IPlusOBDataInternal)((IPlusCodeBlock)IecplUtilities.GetIECPLObject(coreObject)).OBData).SetOBInterfaceType(obInterfaceType)));
               }
               break;
             case "IsSystem":
