@@ -611,7 +611,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
           // Only automatically created DBs are considered. When several share the number, the
           // first one is used.
-          depDbs = IdentManager.FindDBInCache(typeOperandXml.BlockNumber, autoOnly: true, relevantOnly: false, relaxed: false);
+          depDbs = IdentManager.FindDBInCache(typeOperandXml.BlockNumber, bDepDBIdent: true, searchForTemp: false);
           return (depDbs.Count > 0) ? depDbs[0] : null;
         case IdentXmlTypes.DataTypeBlock:
           // Data types are matched by name and version, so a different version of the same UDT is
