@@ -506,7 +506,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
         /// <returns>The member object.</returns>
         private static IMember FindMember(IDeclaration decl, MemberID memId)
         {
-            IMemberDataView dataView = Utilities.CreateDataView(decl, Constants.defaultViewElements);
+            MemberAccess.MemberDataView dataView = Utilities.CreateDataView(decl, Constants.defaultViewElements);
             IMember member = dataView.FindPrivate(memId);
 
             // The data view is tried first. If it does not find the ID, the structural view of the
