@@ -138,11 +138,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         /// IO access error.
         /// </summary>
         IOAccessError = 122,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        OB55StatusInterrupt = 123,
-        OB57UpdateInterrupt = 124,
-        PlusOBSyncCycle = 125,
-        SyncCycleOb = 126,
+        // Names the PLC languages use for members above (the status to profile interrupts, OB 55 to 57).
+        OB55StatusInterrupt = Status,
+        OB57UpdateInterrupt = Profile,
+        PlusOBSyncCycle = SynchronousCycle,
+        SyncCycleOb = SynchronousCycle,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         MC_AxCycleTimeOB = 127,
         MC_IpoCycleTimeOB = 128,
