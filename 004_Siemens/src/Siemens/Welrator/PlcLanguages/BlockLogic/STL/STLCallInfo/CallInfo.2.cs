@@ -250,8 +250,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                         UId = int.Parse(reader["UId"]);
                     }
 
-                    // Check for template parameters
-                    do
+                    // An empty CallInfo element has neither template nor actual parameters.
+                    bool emptyCallInfo = reader.IsEmptyElement;
+
+                    // Check for template parameters: they come first (a linking word may stand
+                    // between them), the reader then stands on the first actual parameter.
+                    while (!emptyCallInfo)
                     {
                         reader.Read();
                         reader.MoveToContent();
@@ -274,8 +278,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                                 TemplateCompiler = reader["Value"];
                             }
                         }
+                        else if (reader.Name != "Token")
+                        {
+                            break;
+                        }
                     }
-                    while (!reader.IsEmptyElement);
 
                     IIdent ident = (m_Block as IIECPLObject).IdentManager.Get(refId);
                     BlockInterfaceInfo = ident as IBlockInterfaceInfo;
@@ -288,9 +295,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                         m_LRefId = refId;
                     }
 
-                    // Actual parameters are parsed only when the reader is not on an empty
-                    // element, so an empty CallInfo element leaves the parameters unchanged.
-                    if (!reader.IsEmptyElement)
+                    // An empty CallInfo element leaves the parameters unchanged.
+                    if (!emptyCallInfo)
                     {
                         ParseActualXml(reader);
                     }

@@ -1,7 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Linq;
 using System.Xml;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.Basics.Xml;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.ParameterMatching;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
+using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using Siemens.Welrator.PlcLanguages.CallUpdate;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.BlockLogic.STL;
@@ -200,22 +209,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             var dropped = new List<Parameter>();
             if (oldPara != null && oldExpanded != null && m_LibraryParameterExpanded != null)
             {
-                var para = new Parameter[m_LibraryParameterExpanded.Length];
-                for (int i = 0; i < para.Length; i++)
-                {
-                    // New slots start as the ParaNum setter starts them.
-                    para[i].ExpressionProperty = para[i].OperandProperty = TokenProperty.VALID;
-                    para[i].Num = i + 1;
-                }
-                for (int k = 0; k < oldExpanded.Length && k < oldPara.Length; k++)
-                {
-                    int index = Array.FindIndex(m_LibraryParameterExpanded, p => p.Name == oldExpanded[k].Name);
-                    if (index >= 0)
-                        para[index] = oldPara[k];
-                    else
-                        dropped.Add(oldPara[k]);
-                }
-                m_Para = para;
+                m_Para = MoveParameters(oldPara, m_LibraryParameterExpanded.Length,
+                    k => k < oldExpanded.Length ? Array.FindIndex(m_LibraryParameterExpanded, p => p.Name == oldExpanded[k].Name) : -1, dropped);
             }
             LibSpecificCallUpdate(oldInstruction, keepUsedParameters, out bool success);
             if (!success)
@@ -229,6 +224,129 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             {
                 DeleteParameter(parameter);
             }
+            return true;
+        }
+
+        /// <summary>
+        /// The actual parameters moved to a list of newCount parameters: old parameter k (0-based) goes to the
+        /// index newIndexOf gives it; those it gives none (-1) are added to dropped.
+        /// </summary>
+        private static Parameter[] MoveParameters(Parameter[] oldPara, int newCount, Func<int, int> newIndexOf, List<Parameter> dropped)
+        {
+            var para = new Parameter[newCount];
+            for (int i = 0; i < para.Length; i++)
+            {
+                // New slots start as the ParaNum setter starts them.
+                para[i].ExpressionProperty = para[i].OperandProperty = TokenProperty.VALID;
+                para[i].Num = i + 1;
+            }
+            for (int k = 0; k < oldPara.Length; k++)
+            {
+                int index = newIndexOf(k);
+                if (index >= 0 && index < para.Length)
+                {
+                    para[index] = oldPara[k];
+                    para[index].Num = index + 1;
+                }
+                else
+                {
+                    dropped.Add(oldPara[k]);
+                }
+            }
+            return para;
+        }
+
+        /// <summary>
+        /// Adapts a block call, given as its stored CallInfo element, to the changed interface of the called block,
+        /// as the FLD call update does for a call box. Only when the interface ident asks for an update: the call
+        /// gets the callee's current interface at its location, each actual parameter moves to the parameter it
+        /// matches there (by name, section or path; the statement names its parameters, so a new position needs
+        /// nothing), access kinds follow changed directions and new parameters take their predefined values.
+        /// An actual of a removed parameter goes only with keepOldAndForce or deleteActualParameterOnAdaption, and
+        /// one that no longer fits its parameter's type stays only with keepOldAndForce; else the call stays as it
+        /// was. True when the call now uses the new interface (Xml then gives the adapted call).
+        /// </summary>
+        public bool UpdateCallInfo(string xml, IUIdProvider uidProvider, bool keepOldAndForce, bool deleteActualParameterOnAdaption, Mnemonic mnemonic)
+        {
+            UidProvider = uidProvider;
+            if (Parser == null && CompileUnit?.Parent != null)
+            {
+                // Comments of the parameters are read, and predefined values parsed, in the given mnemonic.
+                Parser = (CompileUnit.Parent.GetLanguageService(typeof(ISTXCompileSyntaxCheck)) as ISyntaxCheckParserSupplier)?.GetParser(CompileUnit, mnemonic) as Parser;
+            }
+            // The Xml setter fills the parameters by their number, so the list first takes the stored ones.
+            var stored = new SecureXmlDocument();
+            stored.LoadXml(xml);
+            int storedCount = 0;
+            foreach (XmlNode paraExpression in stored.DocumentElement.SelectNodes("ParaExpression"))
+            {
+                storedCount = Math.Max(storedCount, int.Parse(paraExpression.Attributes["FPNum"].Value));
+            }
+            ParaNum = storedCount;
+            Xml = xml;
+
+            var oldBlockInterface = BlockInterfaceInfo as IBlockInterfaceInfoInternal;
+            if (oldBlockInterface == null || !IdentRequiresCallUpdate.BlockInterfaceInfoIdentNeedsUpdate(oldBlockInterface))
+            {
+                return false;
+            }
+            // A callee that is gone or stale (no link, wrong symbol) leaves the call as it is.
+            var typeOperand = IdentManager.Get(oldBlockInterface.TypeOperandRefId) as ITypeOperand;
+            if (typeOperand == null || (long)typeOperand.IdentState == (long)IdentStates.NotExists
+                || ((long)typeOperand.IdentState & (long)IdentStates.FOLLOW_ERROR) != 0)
+            {
+                return false;
+            }
+
+            CrossRefLocation location = IdentInfo.GetXRefLocationFromIdent(oldBlockInterface, CompileUnit.RefID, UId) ?? GetXRefLocation(UId, CompileUnit.RefID);
+            var newBlockInterface = IdentManager.IdentFactory.CreateBlockInterfaceInfo(location, oldBlockInterface.TypeOperandRefId) as IBlockInterfaceInfoInternal;
+            if (newBlockInterface == null || newBlockInterface.RefId == oldBlockInterface.RefId)
+            {
+                return false;
+            }
+            // A new interface that is invalid, of another block type or still in work is not taken.
+            if (!newBlockInterface.IsValid() || BlockInterface_ParameterChanged(oldBlockInterface, newBlockInterface))
+            {
+                newBlockInterface.DeleteLocation(location.NetId, location.UId);
+                return false;
+            }
+
+            IList<NewParaNumRelation> relations = GetOldParameterNumToNewParameterNumList(oldBlockInterface, newBlockInterface);
+            Parameter[] oldPara = m_Para ?? new Parameter[0];
+            var dropped = new List<Parameter>();
+            Parameter[] para = MoveParameters(oldPara, newBlockInterface.BlockParameterInfos?.Count ?? 0,
+                k => k < relations.Count ? relations[k].NewParaIndex : -1, dropped);
+            bool refused = !keepOldAndForce && !deleteActualParameterOnAdaption
+                && dropped.Any(parameter => parameter.Operand != null && parameter.Operand.Operand != null);
+
+            SaveParameterXRefs();
+            BlockInterfaceInfo = newBlockInterface;
+            m_Para = para;
+            if (ParameterCheck == null)
+            {
+                ParameterCheck = new AWLCheck();
+            }
+            for (int num = 1; num <= para.Length && !refused && !keepOldAndForce; num++)
+            {
+                refused = para[num - 1].Operand != null && para[num - 1].Operand.Operand != null && CheckParameterType(num, out var errors) != 0;
+            }
+            if (refused)
+            {
+                BlockInterfaceInfo = oldBlockInterface;
+                m_Para = oldPara;
+                RestoreParameterXRefs();
+                newBlockInterface.DeleteLocation(location.NetId, location.UId);
+                return false;
+            }
+
+            foreach (Parameter parameter in dropped)
+            {
+                DeleteParameter(parameter);
+            }
+            oldBlockInterface.DeleteLocation(location.NetId, location.UId);
+            HandleAccessKind();
+            HandlePredefinedAssignment(mnemonic);
+            ClearParameterTempXRefs();
             return true;
         }
     }

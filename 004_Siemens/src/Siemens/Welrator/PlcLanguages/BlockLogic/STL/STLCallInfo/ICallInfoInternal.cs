@@ -118,6 +118,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
         bool AdaptInstructionVersion(IInstruction instruction, bool keepUsedParameters);
 
+        bool UpdateCallInfo(string xml, IUIdProvider uidProvider, bool keepOldAndForce, bool deleteActualParameterOnAdaption, Mnemonic mnemonic);
+
         Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.SymbolInformation.ISymbolFunctionInformation SymbolFunctionInformation { get; set; }
     }
 }
