@@ -1,17 +1,650 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal;
+using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Feedback;
 using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser;
+using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects;
+using Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
 {
     /// <summary>
-    /// The parser of the text form of LAD networks, made by <see cref="ParserFactory"/>.
+    /// The parser of the text form of LAD networks, made by <see cref="ParserFactory"/>. It reads
+    /// what the rung writer (RungToTextLadConverter) and the block export write: a "{ S7_Language
+    /// := ...; ... }" header, NETWORK, an optional Label(x), RUNG ... END_RUNG blocks of call lines
+    /// and "wire#wN" lines, END_NETWORK. Each call's line in is wired to the line before it, its
+    /// line out to the line after; "wire#wN" joins the line to the wire of that number.
     /// </summary>
     internal class TextLadParser : ITextLadParser
     {
+        private const string c_WirePrefix = "wire#";
+        private const string c_Powerrail = "powerrail";
+
         public TextLadParser(ITextLadPartInfo textLadPartInfo)
         {
             TextLadPartInfo = textLadPartInfo;
         }
 
         public ITextLadPartInfo TextLadPartInfo { get; }
+
+        public ITextLadParseResult ParseTextLadContent(string content)
+        {
+            var result = new TextLadParseResult();
+            var lines = (content ?? string.Empty).Replace("\r\n", "\n").Split('\n');
+            var headerPragmas = new Dictionary<string, string>();
+            NetworkReader network = null;
+            for (int i = 0; i < lines.Length; i++)
+            {
+                var line = lines[i].Trim();
+                try
+                {
+                    if (line.Length == 0)
+                    {
+                        continue;
+                    }
+                    if (network == null)
+                    {
+                        if (line.StartsWith("{", StringComparison.Ordinal))
+                        {
+                            // The network header: pragmas up to the closing brace.
+                            var text = ReadBalanced(lines, ref i, '{', '}');
+                            ReadAssignments(Inner(text, '{', '}'), ';', headerPragmas);
+                        }
+                        else if (IsKeyword(line, "NETWORK"))
+                        {
+                            network = new NetworkReader(this, headerPragmas);
+                            headerPragmas = new Dictionary<string, string>();
+                        }
+                        else
+                        {
+                            throw new FormatException("NETWORK expected");
+                        }
+                        continue;
+                    }
+                    if (IsKeyword(line, "END_NETWORK"))
+                    {
+                        network.Close();
+                        result.TextLadNetworks.Add(network.Network);
+                        network = null;
+                    }
+                    else if (line.StartsWith("Label(", StringComparison.OrdinalIgnoreCase) && line.EndsWith(")"))
+                    {
+                        network.Network.Labels.Add(new TextLadLabel { Name = line.Substring(6, line.Length - 7).Trim() });
+                    }
+                    else if (IsKeyword(line, "END_RUNG"))
+                    {
+                        network.EndRung(line.Substring(8).Trim());
+                    }
+                    else if (IsKeyword(line, "RUNG"))
+                    {
+                        network.BeginRung(line.Substring(4).Trim());
+                    }
+                    else if (line.StartsWith(c_WirePrefix, StringComparison.OrdinalIgnoreCase))
+                    {
+                        network.JoinWire(line);
+                    }
+                    else
+                    {
+                        int first = i;
+                        var statement = ReadCallStatement(lines, ref i);
+                        network.AddCall(statement, first + 1);
+                    }
+                }
+                catch (FormatException exception)
+                {
+                    result.Messages.Add(new TextLadErrorMessage
+                    {
+                        ErrorType = ErrorType.TextError,
+                        Severity = "Error",
+                        Message = exception.Message + ": '" + line + "'",
+                        LineNumber = i + 1,
+                        Position = 1
+                    });
+                    return result;
+                }
+            }
+            if (network != null)
+            {
+                result.Messages.Add(new TextLadErrorMessage
+                {
+                    ErrorType = ErrorType.TextError,
+                    Severity = "Error",
+                    Message = "END_NETWORK expected",
+                    LineNumber = lines.Length,
+                    Position = 1
+                });
+            }
+            return result;
+        }
+
+        private static bool IsKeyword(string line, string keyword)
+        {
+            return line.StartsWith(keyword, StringComparison.OrdinalIgnoreCase)
+                   && (line.Length == keyword.Length || char.IsWhiteSpace(line[keyword.Length]));
+        }
+
+        /// <summary>
+        /// Joins lines from lines[i] until every open bracket is closed; i ends on the last line read.
+        /// </summary>
+        private static string ReadBalanced(string[] lines, ref int i, char open, char close)
+        {
+            var text = new StringBuilder(lines[i].Trim());
+            while (Depth(text.ToString(), open, close) > 0)
+            {
+                if (++i >= lines.Length)
+                {
+                    throw new FormatException("'" + close + "' expected");
+                }
+                text.Append(' ').Append(lines[i].Trim());
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// A call: optional templates in braces, then the call with its parameters in parentheses,
+        /// spread over as many lines as the writer put it on.
+        /// </summary>
+        private static string ReadCallStatement(string[] lines, ref int i)
+        {
+            var text = new StringBuilder(lines[i].Trim());
+            while (!HasClosedParameters(text.ToString()))
+            {
+                if (++i >= lines.Length)
+                {
+                    throw new FormatException("')' expected");
+                }
+                text.Append(' ').Append(lines[i].Trim());
+            }
+            return text.ToString();
+        }
+
+        private static bool HasClosedParameters(string text)
+        {
+            return Depth(text, '{', '}') == 0 && Depth(text, '(', ')') == 0 && OutsideQuotes(text).Contains('(');
+        }
+
+        private static int Depth(string text, char open, char close)
+        {
+            int depth = 0;
+            foreach (var c in OutsideQuotes(text))
+            {
+                depth += c == open ? 1 : c == close ? -1 : 0;
+            }
+            return depth;
+        }
+
+        /// <summary>The text with every quoted stretch blanked, so brackets in names don't count.</summary>
+        private static string OutsideQuotes(string text)
+        {
+            var chars = text.ToCharArray();
+            char quote = '\0';
+            for (int k = 0; k < chars.Length; k++)
+            {
+                var c = chars[k];
+                if (quote != '\0')
+                {
+                    chars[k] = ' ';
+                    quote = c == quote ? '\0' : quote;
+                }
+                else if (c == '"' || c == '\'')
+                {
+                    quote = c;
+                }
+            }
+            return new string(chars);
+        }
+
+        private static string Inner(string text, char open, char close)
+        {
+            var masked = OutsideQuotes(text);
+            int start = masked.IndexOf(open);
+            int end = masked.LastIndexOf(close);
+            return text.Substring(start + 1, end - start - 1);
+        }
+
+        /// <summary>Splits at separators outside quotes and brackets.</summary>
+        private static List<string> SplitTopLevel(string text, char separator)
+        {
+            var parts = new List<string>();
+            var masked = OutsideQuotes(text);
+            int depth = 0, start = 0;
+            for (int k = 0; k < masked.Length; k++)
+            {
+                var c = masked[k];
+                depth += c == '(' || c == '[' || c == '{' ? 1 : c == ')' || c == ']' || c == '}' ? -1 : 0;
+                if (c == separator && depth == 0)
+                {
+                    parts.Add(text.Substring(start, k - start).Trim());
+                    start = k + 1;
+                }
+            }
+            parts.Add(text.Substring(start).Trim());
+            parts.RemoveAll(p => p.Length == 0);
+            return parts;
+        }
+
+        /// <summary>"Name := value" entries; a name alone gets a null value; quotes around a value go.</summary>
+        private static void ReadAssignments(string text, char separator, IDictionary<string, string> target)
+        {
+            foreach (var entry in SplitTopLevel(text, separator))
+            {
+                int index = OutsideQuotes(entry).IndexOf(":=", StringComparison.Ordinal);
+                var name = (index < 0 ? entry : entry.Substring(0, index)).Trim();
+                target[name] = index < 0 ? null : Unquote(entry.Substring(index + 2).Trim());
+            }
+        }
+
+        private static string Unquote(string value)
+        {
+            return value.Length >= 2 && value[0] == '"' && value[value.Length - 1] == '"'
+                ? value.Substring(1, value.Length - 2)
+                : value;
+        }
+
+        /// <summary>
+        /// Reads an operand as written: "#" for a local, quotes or "%" for a global, a typed or
+        /// plain literal as constant, "^" for a dereference, "[...]" for an index and ".%X3" for a slice.
+        /// </summary>
+        internal static TextLadOperandReference ReadOperand(string text)
+        {
+            var reference = new TextLadOperandReference { Scope = OperandsScope.Global };
+            if (text.StartsWith("#", StringComparison.Ordinal))
+            {
+                reference.Scope = OperandsScope.Local;
+                text = text.Substring(1);
+            }
+            else if (IsConstant(text))
+            {
+                reference.Name = text;
+                reference.Scope = OperandsScope.Numeric;
+                reference.IsConstant = true;
+                return reference;
+            }
+            if (text.EndsWith("^", StringComparison.Ordinal))
+            {
+                reference.DerefFlag = DeRefFlag.DeRef;
+                text = text.Substring(0, text.Length - 1);
+            }
+            if (text.StartsWith("%", StringComparison.Ordinal))
+            {
+                reference.Name = text;
+                return reference;
+            }
+            var components = SplitTopLevel(text, '.');
+            TextLadOperandReference current = null;
+            foreach (var component in components)
+            {
+                if (component.StartsWith("%", StringComparison.Ordinal) && current != null)
+                {
+                    current.Slice = component;
+                    continue;
+                }
+                var next = current == null ? reference : new TextLadOperandReference { Scope = reference.Scope };
+                int bracket = OutsideQuotes(component).IndexOf('[');
+                next.Name = bracket < 0 ? component : component.Substring(0, bracket);
+                next.ArrayIndex = bracket < 0 ? null : Inner(component.Substring(bracket), '[', ']');
+                if (current != null)
+                {
+                    current.NextComponent = next;
+                }
+                current = next;
+            }
+            return reference;
+        }
+
+        private static bool IsConstant(string text)
+        {
+            if (text.Length == 0)
+            {
+                return false;
+            }
+            var first = text[0];
+            return char.IsDigit(first) || first == '-' || first == '+' || first == '\''
+                   || string.Equals(text, "TRUE", StringComparison.OrdinalIgnoreCase)
+                   || string.Equals(text, "FALSE", StringComparison.OrdinalIgnoreCase)
+                   || (first != '"' && text.IndexOf('#') > 0);
+        }
+
+        /// <summary>
+        /// Builds one network: the parts and references as read, and the wires from the rungs.
+        /// Wires are kept as groups of connections; a "wire#wN" merges the current group into N's.
+        /// </summary>
+        private class NetworkReader
+        {
+            private readonly TextLadParser m_Parser;
+            private readonly Dictionary<string, List<IConnection>> m_NamedWires = new Dictionary<string, List<IConnection>>(StringComparer.OrdinalIgnoreCase);
+            private readonly List<List<IConnection>> m_Wires = new List<List<IConnection>>();
+            private List<IConnection> m_Current;
+            private bool m_InRung;
+
+            public NetworkReader(TextLadParser parser, IDictionary<string, string> pragmas)
+            {
+                m_Parser = parser;
+                Network = new TextLadNetwork();
+                foreach (var pragma in pragmas)
+                {
+                    Network.Pragmas[pragma.Key] = pragma.Value;
+                }
+                string language;
+                Network.Language = pragmas.TryGetValue("S7_Language", out language) ? language : "LAD";
+            }
+
+            public TextLadNetwork Network { get; }
+
+            public void BeginRung(string start)
+            {
+                if (m_InRung)
+                {
+                    throw new FormatException("END_RUNG expected");
+                }
+                m_InRung = true;
+                m_Current = null;
+                if (start.Length == 0)
+                {
+                    return;
+                }
+                if (start.StartsWith(c_WirePrefix, StringComparison.OrdinalIgnoreCase))
+                {
+                    m_Current = GetNamedWire(start);
+                    return;
+                }
+                // The operand of the first call's line in, written on the RUNG line.
+                m_Current = NewWire();
+                m_Current.Add(new TextLadOperandConnection { Reference = AddReference(start) });
+            }
+
+            public void EndRung(string end)
+            {
+                CheckInRung();
+                if (end.Length > 0)
+                {
+                    JoinWire(end);
+                }
+                m_InRung = false;
+                m_Current = null;
+            }
+
+            public void JoinWire(string wire)
+            {
+                CheckInRung();
+                var named = GetNamedWire(wire);
+                if (m_Current != null && m_Current != named)
+                {
+                    Merge(m_Current, named);
+                }
+                m_Current = named;
+            }
+
+            public void AddCall(string statement, int lineNumber)
+            {
+                CheckInRung();
+                var masked = OutsideQuotes(statement);
+                var templates = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                int position = 0;
+                while (masked.IndexOf('{', position) == SkipSpaces(masked, position))
+                {
+                    int end = masked.IndexOf('}', position);
+                    ReadAssignments(statement.Substring(position + 1, end - position - 1), ';', templates);
+                    position = end + 1;
+                }
+                var rest = statement.Substring(position).Trim();
+                bool negatedIn = templates.ContainsKey("NegatedLineIn");
+                bool negatedOut = templates.ContainsKey("NegatedLineOut");
+                if (IsKeyword(rest, "NOT"))
+                {
+                    negatedIn = true;
+                    rest = rest.Substring(3).Trim();
+                }
+                var restMasked = OutsideQuotes(rest);
+                int open = restMasked.IndexOf('(');
+                int close = restMasked.LastIndexOf(')');
+                var trailing = rest.Substring(close + 1).Trim();
+                if (string.Equals(trailing, "NOT", StringComparison.OrdinalIgnoreCase))
+                {
+                    negatedOut = true;
+                }
+                else if (trailing.Length > 0)
+                {
+                    throw new FormatException("Unexpected text after the parameters");
+                }
+                var callName = rest.Substring(0, open).Trim();
+                if (callName.Length == 0)
+                {
+                    throw new FormatException("Call name expected");
+                }
+                var part = CreatePart(callName);
+                ReadTemplates(part.Attributes, templates);
+                Network.Parts.Add(part);
+
+                var lineIn = m_Parser.TextLadPartInfo.GetLineInPin(part);
+                if (m_Current != null && !string.IsNullOrEmpty(lineIn))
+                {
+                    m_Current.Add(new TextLadPartConnection { Part = part, PinName = lineIn });
+                }
+                if (negatedIn)
+                {
+                    part.Attributes.NegatedConnectionPinName = lineIn;
+                }
+                ReadParameters(part, rest.Substring(open + 1, close - open - 1));
+                var lineOut = m_Parser.TextLadPartInfo.GetLineOutPin(part);
+                m_Current = null;
+                if (!string.IsNullOrEmpty(lineOut))
+                {
+                    m_Current = NewWire();
+                    m_Current.Add(new TextLadPartConnection { Part = part, PinName = lineOut });
+                    if (negatedOut)
+                    {
+                        part.Attributes.NegatedConnectionPinName = lineOut;
+                    }
+                }
+            }
+
+            public void Close()
+            {
+                if (m_InRung)
+                {
+                    throw new FormatException("END_RUNG expected");
+                }
+                foreach (var connections in m_Wires)
+                {
+                    // A line out that goes nowhere is no wire.
+                    if (connections.Count > 1 || connections.Any(c => c is IPowerRail))
+                    {
+                        var wire = new TextLadWire();
+                        wire.Connections.AddRange(connections);
+                        Network.Wires.Add(wire);
+                    }
+                }
+            }
+
+            private static int SkipSpaces(string text, int position)
+            {
+                while (position < text.Length && char.IsWhiteSpace(text[position]))
+                {
+                    position++;
+                }
+                return position;
+            }
+
+            private void CheckInRung()
+            {
+                if (!m_InRung)
+                {
+                    throw new FormatException("RUNG expected");
+                }
+            }
+
+            /// <summary>
+            /// "instance.Instruction" or "Instruction" is an instruction; any other name is the
+            /// call of a block, by its instance or its own name.
+            /// </summary>
+            private TextLadPart CreatePart(string callName)
+            {
+                var names = SplitTopLevel(callName, '.');
+                var last = names[names.Count - 1];
+                if (m_Parser.TextLadPartInfo.IsInstructionCall(last))
+                {
+                    var instruction = new TextLadInstructionPart { Name = last };
+                    if (names.Count > 1)
+                    {
+                        var instance = callName.Substring(0, callName.Length - last.Length - 1);
+                        var instanceReference = ReadOperand(instance);
+                        instruction.InstanceNames = names.Take(names.Count - 1).Select(n => n.TrimStart('#')).ToArray();
+                        instruction.InstanceOperandScope = instanceReference.Scope;
+                    }
+                    return instruction;
+                }
+                var reference = ReadOperand(callName);
+                return new TextLadCallPart
+                {
+                    Name = callName.TrimStart('#'),
+                    InstanceName = callName.TrimStart('#'),
+                    OperandScope = reference.Scope
+                };
+            }
+
+            private static void ReadTemplates(TextLadAdditionalAttributes attributes, IDictionary<string, string> templates)
+            {
+                foreach (var template in templates)
+                {
+                    switch (template.Key)
+                    {
+                        case "NegatedLineIn":
+                        case "NegatedLineOut":
+                            break;
+                        case "S7_MLC":
+                        case "S7_GenerateENO":
+                            attributes.CurrentPartPragma[template.Key] = template.Value;
+                            break;
+                        case "DisableENO":
+                            attributes.DisableEno = string.Equals(template.Value, "TRUE", StringComparison.OrdinalIgnoreCase);
+                            break;
+                        case "Card":
+                            int cardinality;
+                            if (!int.TryParse(template.Value, out cardinality))
+                            {
+                                throw new FormatException("Card takes a number");
+                            }
+                            attributes.TemplateCardinalities.Add(new TextLadTemplateValue { Name = template.Key, Cardinality = cardinality });
+                            break;
+                        case "S7_Templates":
+                            // "T := Int" or "[a := 1, b := 2]": the data types of the part's templates.
+                            var types = new Dictionary<string, string>();
+                            var value = template.Value ?? string.Empty;
+                            ReadAssignments(value.StartsWith("[") ? value.Trim('[', ']') : value, ',', types);
+                            foreach (var type in types)
+                            {
+                                attributes.TemplateTypes.Add(new TextLadTemplateValue { Name = type.Key, Value = type.Value });
+                            }
+                            break;
+                        default:
+                            attributes.TemplateOperations.Add(new TextLadTemplateValue { Name = template.Key, Value = template.Value });
+                            break;
+                    }
+                }
+            }
+
+            /// <summary>
+            /// "name := x" (input), "name =&gt; x" (output), a lone operand (the operand pin);
+            /// "{ Negated }" or "NOT" negates; "wire#wN" joins the pin to that wire.
+            /// </summary>
+            private void ReadParameters(TextLadPart part, string parameters)
+            {
+                foreach (var parameter in SplitTopLevel(parameters, ','))
+                {
+                    var text = parameter;
+                    bool negated = false;
+                    if (text.StartsWith("{", StringComparison.Ordinal))
+                    {
+                        negated = Inner(text, '{', '}').Trim().Equals("Negated", StringComparison.OrdinalIgnoreCase);
+                        text = text.Substring(OutsideQuotes(text).IndexOf('}') + 1).Trim();
+                    }
+                    var masked = OutsideQuotes(text);
+                    int index = masked.IndexOf(":=", StringComparison.Ordinal);
+                    if (index < 0)
+                    {
+                        index = masked.IndexOf("=>", StringComparison.Ordinal);
+                    }
+                    var name = index < 0 ? "operand" : Unquote(text.Substring(0, index).Trim());
+                    var operand = index < 0 ? text : text.Substring(index + 2).Trim();
+                    if (IsKeyword(operand, "NOT"))
+                    {
+                        negated = true;
+                        operand = operand.Substring(3).Trim();
+                    }
+                    var pin = m_Parser.TextLadPartInfo.GetLineInPin(part, name);
+                    if (string.IsNullOrEmpty(pin) || pin == m_Parser.TextLadPartInfo.GetLineInPin(part))
+                    {
+                        pin = name;
+                    }
+                    if (negated)
+                    {
+                        part.Attributes.NegatedConnectionPinName = pin;
+                    }
+                    if (operand.Length == 0)
+                    {
+                        continue;
+                    }
+                    var connection = new TextLadPartConnection { Part = part, PinName = pin };
+                    if (operand.StartsWith(c_WirePrefix, StringComparison.OrdinalIgnoreCase))
+                    {
+                        GetNamedWire(operand).Add(connection);
+                        continue;
+                    }
+                    var wire = NewWire();
+                    wire.Add(connection);
+                    wire.Add(new TextLadOperandConnection { Reference = AddReference(operand) });
+                }
+            }
+
+            private TextLadOperandReference AddReference(string operand)
+            {
+                var reference = ReadOperand(operand);
+                Network.References.Add(reference);
+                return reference;
+            }
+
+            private List<IConnection> NewWire()
+            {
+                var wire = new List<IConnection>();
+                m_Wires.Add(wire);
+                return wire;
+            }
+
+            private List<IConnection> GetNamedWire(string text)
+            {
+                var name = text.Substring(c_WirePrefix.Length).Trim();
+                if (name.Length == 0)
+                {
+                    throw new FormatException("Wire name expected");
+                }
+                List<IConnection> wire;
+                if (!m_NamedWires.TryGetValue(name, out wire))
+                {
+                    wire = NewWire();
+                    if (string.Equals(name, c_Powerrail, StringComparison.OrdinalIgnoreCase))
+                    {
+                        wire.Add(new TextLadPowerRail());
+                    }
+                    m_NamedWires[name] = wire;
+                }
+                return wire;
+            }
+
+            /// <summary>Moves the connections of one group into the other; names of the first point at the second.</summary>
+            private void Merge(List<IConnection> from, List<IConnection> into)
+            {
+                into.AddRange(from);
+                from.Clear();
+                m_Wires.Remove(from);
+                foreach (var key in m_NamedWires.Where(w => w.Value == from).Select(w => w.Key).ToList())
+                {
+                    m_NamedWires[key] = into;
+                }
+            }
+        }
     }
 }

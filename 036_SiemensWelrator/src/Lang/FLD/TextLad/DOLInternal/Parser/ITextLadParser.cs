@@ -5,5 +5,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser
     /// </summary>
     public interface ITextLadParser
     {
+        /// <summary>Reads the networks of the text; a fault in the text gives a message, not a network.</summary>
+        ITextLadParseResult ParseTextLadContent(string content);
     }
 }

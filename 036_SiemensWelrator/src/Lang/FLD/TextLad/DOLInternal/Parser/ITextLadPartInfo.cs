@@ -1,3 +1,6 @@
+using Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser.DomainObjects;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser
 {
     /// <summary>
@@ -5,5 +8,13 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser
     /// </summary>
     public interface ITextLadPartInfo
     {
+        /// <summary>The pin a written parameter name (or, with none, the line in) stands for.</summary>
+        string GetLineInPin(IPart part, string pin = "");
+
+        string GetLineOutPin(IPart part);
+
+        OperandsScope GetInstanceOperandScope(string instanceName);
+
+        bool IsInstructionCall(string partName);
     }
 }
