@@ -12,17 +12,11 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
 {
     /// <summary>
-    /// The parser of the text form of LAD networks, made by <see cref="ParserFactory"/>. It reads
-    /// what the rung writer (RungToTextLadConverter) and the block export write: a "{ S7_Language
-    /// := ...; ... }" header, NETWORK, an optional Label(x), RUNG ... END_RUNG blocks of call lines
-    /// and "wire#wN" lines, END_NETWORK. Each call's line in is wired to the line before it, its
-    /// line out to the line after; "wire#wN" joins the line to the wire of that number.
+    /// The parser of the text form of LAD networks, made by <see cref="ParserFactory"/>; it reads
+    /// with <see cref="TextNetworkReader"/> and the pins the part info gives.
     /// </summary>
     internal class TextLadParser : ITextLadParser
     {
-        private const string c_WirePrefix = "wire#";
-        private const string c_Powerrail = "powerrail";
-
         public TextLadParser(ITextLadPartInfo textLadPartInfo)
         {
             TextLadPartInfo = textLadPartInfo;
@@ -32,7 +26,62 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
 
         public ITextLadParseResult ParseTextLadContent(string content)
         {
+            var reader = new TextNetworkReader(
+                (part, pin) => TextLadPartInfo.GetLineInPin(part, pin),
+                part => TextLadPartInfo.GetLineOutPin(part),
+                name => TextLadPartInfo.IsInstructionCall(name));
             var result = new TextLadParseResult();
+            if (reader.Read(content))
+            {
+                result.TextLadNetworks.AddRange(reader.Networks);
+            }
+            else
+            {
+                result.Messages.Add(new TextLadErrorMessage
+                {
+                    ErrorType = ErrorType.TextError,
+                    Severity = "Error",
+                    Message = reader.Message,
+                    LineNumber = reader.LineNumber,
+                    Position = 1
+                });
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// Reads the text form of LAD and FBD networks as the rung writer (RungToTextLadConverter) and
+    /// the block export write it: a "{ S7_Language := ...; ... }" header, NETWORK, an optional
+    /// Label(x), RUNG ... END_RUNG blocks of call lines and "wire#wN" lines, END_NETWORK. Each
+    /// call's line in is wired to the line before it, its line out to the line after; "wire#wN"
+    /// joins the line to the wire of that number. The first fault in the text stops the reading.
+    /// </summary>
+    internal class TextNetworkReader
+    {
+        private const string c_WirePrefix = "wire#";
+        private const string c_Powerrail = "powerrail";
+
+        private readonly Func<TextLadPart, string, string> m_GetLineInPin;
+        private readonly Func<TextLadPart, string> m_GetLineOutPin;
+        private readonly Func<string, bool> m_IsInstructionCall;
+
+        public TextNetworkReader(Func<TextLadPart, string, string> getLineInPin, Func<TextLadPart, string> getLineOutPin, Func<string, bool> isInstructionCall)
+        {
+            m_GetLineInPin = getLineInPin;
+            m_GetLineOutPin = getLineOutPin;
+            m_IsInstructionCall = isInstructionCall;
+        }
+
+        public List<TextLadNetwork> Networks { get; } = new List<TextLadNetwork>();
+
+        /// <summary>The fault that stopped the reading, and its line.</summary>
+        public string Message { get; private set; }
+
+        public int LineNumber { get; private set; }
+
+        public bool Read(string content)
+        {
             var lines = (content ?? string.Empty).Replace("\r\n", "\n").Split('\n');
             var headerPragmas = new Dictionary<string, string>();
             NetworkReader network = null;
@@ -67,7 +116,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                     if (IsKeyword(line, "END_NETWORK"))
                     {
                         network.Close();
-                        result.TextLadNetworks.Add(network.Network);
+                        Networks.Add(network.Network);
                         network = null;
                     }
                     else if (line.StartsWith("Label(", StringComparison.OrdinalIgnoreCase) && line.EndsWith(")"))
@@ -95,29 +144,18 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                 }
                 catch (FormatException exception)
                 {
-                    result.Messages.Add(new TextLadErrorMessage
-                    {
-                        ErrorType = ErrorType.TextError,
-                        Severity = "Error",
-                        Message = exception.Message + ": '" + line + "'",
-                        LineNumber = i + 1,
-                        Position = 1
-                    });
-                    return result;
+                    Message = exception.Message + ": '" + line + "'";
+                    LineNumber = i + 1;
+                    return false;
                 }
             }
             if (network != null)
             {
-                result.Messages.Add(new TextLadErrorMessage
-                {
-                    ErrorType = ErrorType.TextError,
-                    Severity = "Error",
-                    Message = "END_NETWORK expected",
-                    LineNumber = lines.Length,
-                    Position = 1
-                });
+                Message = "END_NETWORK expected";
+                LineNumber = lines.Length;
+                return false;
             }
-            return result;
+            return true;
         }
 
         private static bool IsKeyword(string line, string keyword)
@@ -271,6 +309,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
             if (text.StartsWith("%", StringComparison.Ordinal))
             {
                 reference.Name = text;
+                reference.IsAddressIdentifier = System.Text.RegularExpressions.Regex.IsMatch(text, "^%F[BC][0-9]+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 return reference;
             }
             var components = SplitTopLevel(text, '.');
@@ -314,13 +353,13 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
         /// </summary>
         private class NetworkReader
         {
-            private readonly TextLadParser m_Parser;
+            private readonly TextNetworkReader m_Parser;
             private readonly Dictionary<string, List<IConnection>> m_NamedWires = new Dictionary<string, List<IConnection>>(StringComparer.OrdinalIgnoreCase);
             private readonly List<List<IConnection>> m_Wires = new List<List<IConnection>>();
             private List<IConnection> m_Current;
             private bool m_InRung;
 
-            public NetworkReader(TextLadParser parser, IDictionary<string, string> pragmas)
+            public NetworkReader(TextNetworkReader parser, IDictionary<string, string> pragmas)
             {
                 m_Parser = parser;
                 Network = new TextLadNetwork();
@@ -419,17 +458,17 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                 ReadTemplates(part.Attributes, templates);
                 Network.Parts.Add(part);
 
-                var lineIn = m_Parser.TextLadPartInfo.GetLineInPin(part);
+                var lineIn = m_Parser.m_GetLineInPin(part, string.Empty);
                 if (m_Current != null && !string.IsNullOrEmpty(lineIn))
                 {
                     m_Current.Add(new TextLadPartConnection { Part = part, PinName = lineIn });
                 }
                 if (negatedIn)
                 {
-                    part.Attributes.NegatedConnectionPinName = lineIn;
+                    part.Attributes.NegatedConnectionPinNames.Add(lineIn);
                 }
                 ReadParameters(part, rest.Substring(open + 1, close - open - 1));
-                var lineOut = m_Parser.TextLadPartInfo.GetLineOutPin(part);
+                var lineOut = m_Parser.m_GetLineOutPin(part);
                 m_Current = null;
                 if (!string.IsNullOrEmpty(lineOut))
                 {
@@ -437,7 +476,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                     m_Current.Add(new TextLadPartConnection { Part = part, PinName = lineOut });
                     if (negatedOut)
                     {
-                        part.Attributes.NegatedConnectionPinName = lineOut;
+                        part.Attributes.NegatedConnectionPinNames.Add(lineOut);
                     }
                 }
             }
@@ -485,7 +524,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
             {
                 var names = SplitTopLevel(callName, '.');
                 var last = names[names.Count - 1];
-                if (m_Parser.TextLadPartInfo.IsInstructionCall(last))
+                if (m_Parser.m_IsInstructionCall(last))
                 {
                     var instruction = new TextLadInstructionPart { Name = last };
                     if (names.Count > 1)
@@ -528,7 +567,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                             {
                                 throw new FormatException("Card takes a number");
                             }
-                            attributes.TemplateCardinalities.Add(new TextLadTemplateValue { Name = template.Key, Cardinality = cardinality });
+                            attributes.Cardinalities.Add(new TextLadTemplateValue { Name = template.Key, Cardinality = cardinality });
                             break;
                         case "S7_Templates":
                             // "T := Int" or "[a := 1, b := 2]": the data types of the part's templates.
@@ -541,7 +580,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                             }
                             break;
                         default:
-                            attributes.TemplateOperations.Add(new TextLadTemplateValue { Name = template.Key, Value = template.Value });
+                            attributes.Operations.Add(new TextLadTemplateValue { Name = template.Key, Value = template.Value });
                             break;
                     }
                 }
@@ -575,14 +614,14 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                         negated = true;
                         operand = operand.Substring(3).Trim();
                     }
-                    var pin = m_Parser.TextLadPartInfo.GetLineInPin(part, name);
-                    if (string.IsNullOrEmpty(pin) || pin == m_Parser.TextLadPartInfo.GetLineInPin(part))
+                    var pin = m_Parser.m_GetLineInPin(part, name);
+                    if (string.IsNullOrEmpty(pin) || pin == m_Parser.m_GetLineInPin(part, string.Empty))
                     {
                         pin = name;
                     }
                     if (negated)
                     {
-                        part.Attributes.NegatedConnectionPinName = pin;
+                        part.Attributes.NegatedConnectionPinNames.Add(pin);
                     }
                     if (operand.Length == 0)
                     {

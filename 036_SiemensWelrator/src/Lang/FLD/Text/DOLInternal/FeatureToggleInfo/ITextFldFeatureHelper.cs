@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser;
+
 namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.FeatureToggleInfo
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.FeatureToggleInfo
     /// </summary>
     public interface ITextFldFeatureHelper
     {
+        /// <summary>The part info of the compile unit the parser reads for.</summary>
+        ITextFldPartInfo CreateTextFldPartInfo();
     }
 }
