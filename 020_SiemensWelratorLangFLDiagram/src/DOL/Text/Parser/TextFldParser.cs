@@ -36,7 +36,8 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOL.Parser
             var reader = new TextNetworkReader(
                 (part, pin) => partInfo.GetLineInPin(part, pin),
                 part => partInfo.GetLineOutPin(part),
-                name => partInfo.IsInstructionCall(name));
+                name => partInfo.IsInstructionCall(name),
+                name => partInfo.IsInstructionIdent(name));
             var result = new TextFldParseResult();
             if (reader.Read(content))
             {

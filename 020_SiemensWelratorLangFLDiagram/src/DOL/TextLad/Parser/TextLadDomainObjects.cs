@@ -31,7 +31,8 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
         public List<ILabel> Labels { get; } = new List<ILabel>();
         public List<IOperandReference> References { get; } = new List<IOperandReference>();
         public List<IWire> Wires { get; } = new List<IWire>();
-        IEnumerable<IPart> ITextLadNetwork.Parts => Parts;
+        /// <summary>The plain parts (gates); calls and instructions are made by their own creators.</summary>
+        IEnumerable<IPart> ITextLadNetwork.Parts => Parts.Where(p => !(p is ICallPart) && !(p is IInstructionPart));
         public IEnumerable<ICallPart> CallParts => Parts.FindAll(p => p is ICallPart).ConvertAll(p => (ICallPart)p);
         public IEnumerable<IInstructionPart> InstructionParts => Parts.FindAll(p => p is IInstructionPart).ConvertAll(p => (IInstructionPart)p);
         IEnumerable<ILabel> ITextLadNetwork.Labels => Labels;

@@ -29,7 +29,8 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
             var reader = new TextNetworkReader(
                 (part, pin) => TextLadPartInfo.GetLineInPin(part, pin),
                 part => TextLadPartInfo.GetLineOutPin(part),
-                name => TextLadPartInfo.IsInstructionCall(name));
+                name => TextLadPartInfo.IsInstructionCall(name),
+                name => TextLadPartInfo.IsInstructionIdent(name));
             var result = new TextLadParseResult();
             if (reader.Read(content))
             {
@@ -65,9 +66,15 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
         private readonly Func<TextLadPart, string, string> m_GetLineInPin;
         private readonly Func<TextLadPart, string> m_GetLineOutPin;
         private readonly Func<string, bool> m_IsInstructionCall;
+        private readonly Func<string, bool> m_IsInstructionIdent;
 
-        public TextNetworkReader(Func<TextLadPart, string, string> getLineInPin, Func<TextLadPart, string> getLineOutPin, Func<string, bool> isInstructionCall)
+        /// <summary>
+        /// Takes the part info's answers: the pins, whether a name is a part of the library (a
+        /// gate or an instruction) and whether it is an instruction.
+        /// </summary>
+        public TextNetworkReader(Func<TextLadPart, string, string> getLineInPin, Func<TextLadPart, string> getLineOutPin, Func<string, bool> isInstructionCall, Func<string, bool> isInstructionIdent)
         {
+            m_IsInstructionIdent = isInstructionIdent;
             m_GetLineInPin = getLineInPin;
             m_GetLineOutPin = getLineOutPin;
             m_IsInstructionCall = isInstructionCall;
@@ -283,48 +290,53 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
         }
 
         /// <summary>
-        /// Reads an operand as written: "#" for a local, quotes or "%" for a global, a typed or
-        /// plain literal as constant, "^" for a dereference, "[...]" for an index and ".%X3" for a slice.
+        /// Reads an operand; names stay as written (with "#" and quotes), as the references
+        /// creators take them. "#" makes a local, a literal or typed literal ("16#FF", "T#5s") a
+        /// constant, "Context#Value" a named value, "%FB12" a block by number; a path is split at
+        /// its dots, with "[...]" as index, "^" as dereference and a trailing "%X3" as slice.
         /// </summary>
         internal static TextLadOperandReference ReadOperand(string text)
         {
-            var reference = new TextLadOperandReference { Scope = OperandsScope.Global };
-            if (text.StartsWith("#", StringComparison.Ordinal))
+            var scope = text.StartsWith("#", StringComparison.Ordinal) ? OperandsScope.Local : OperandsScope.Global;
+            var reference = new TextLadOperandReference { Name = text, Scope = scope };
+            if (scope == OperandsScope.Global && !text.StartsWith("\"", StringComparison.Ordinal))
             {
-                reference.Scope = OperandsScope.Local;
-                text = text.Substring(1);
+                int hash = text.IndexOf('#');
+                if (IsConstant(text) || (hash > 0 && IsConstant(text.Substring(hash + 1))))
+                {
+                    reference.Scope = OperandsScope.Numeric;
+                    reference.IsConstant = true;
+                    return reference;
+                }
+                if (hash > 0)
+                {
+                    reference.IsNamedValue = true;
+                    return reference;
+                }
+                if (text.StartsWith("%", StringComparison.Ordinal))
+                {
+                    reference.IsAddressIdentifier = System.Text.RegularExpressions.Regex.IsMatch(text, "^%F[BC][0-9]+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                    return reference;
+                }
             }
-            else if (IsConstant(text))
-            {
-                reference.Name = text;
-                reference.Scope = OperandsScope.Numeric;
-                reference.IsConstant = true;
-                return reference;
-            }
-            if (text.EndsWith("^", StringComparison.Ordinal))
-            {
-                reference.DerefFlag = DeRefFlag.DeRef;
-                text = text.Substring(0, text.Length - 1);
-            }
-            if (text.StartsWith("%", StringComparison.Ordinal))
-            {
-                reference.Name = text;
-                reference.IsAddressIdentifier = System.Text.RegularExpressions.Regex.IsMatch(text, "^%F[BC][0-9]+$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                return reference;
-            }
-            var components = SplitTopLevel(text, '.');
             TextLadOperandReference current = null;
-            foreach (var component in components)
+            foreach (var component in SplitTopLevel(text, '.'))
             {
                 if (component.StartsWith("%", StringComparison.Ordinal) && current != null)
                 {
                     current.Slice = component;
                     continue;
                 }
-                var next = current == null ? reference : new TextLadOperandReference { Scope = reference.Scope };
-                int bracket = OutsideQuotes(component).IndexOf('[');
-                next.Name = bracket < 0 ? component : component.Substring(0, bracket);
-                next.ArrayIndex = bracket < 0 ? null : Inner(component.Substring(bracket), '[', ']');
+                var next = current == null ? reference : new TextLadOperandReference { Scope = scope };
+                var name = component;
+                if (name.EndsWith("^", StringComparison.Ordinal))
+                {
+                    next.DerefFlag = DeRefFlag.DeRef;
+                    name = name.Substring(0, name.Length - 1);
+                }
+                int bracket = OutsideQuotes(name).IndexOf('[');
+                next.Name = bracket < 0 ? name : name.Substring(0, bracket);
+                next.ArrayIndex = bracket < 0 ? null : Inner(name.Substring(bracket), '[', ']');
                 if (current != null)
                 {
                     current.NextComponent = next;
@@ -343,8 +355,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
             var first = text[0];
             return char.IsDigit(first) || first == '-' || first == '+' || first == '\''
                    || string.Equals(text, "TRUE", StringComparison.OrdinalIgnoreCase)
-                   || string.Equals(text, "FALSE", StringComparison.OrdinalIgnoreCase)
-                   || (first != '"' && text.IndexOf('#') > 0);
+                   || string.Equals(text, "FALSE", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
@@ -517,31 +528,35 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
             }
 
             /// <summary>
-            /// "instance.Instruction" or "Instruction" is an instruction; any other name is the
-            /// call of a block, by its instance or its own name.
+            /// "instance.Instruction" or "Instruction" is an instruction, another part of the
+            /// library a plain part (a gate); any other name is the call of a block, by its
+            /// instance or its own name.
             /// </summary>
             private TextLadPart CreatePart(string callName)
             {
                 var names = SplitTopLevel(callName, '.');
                 var last = names[names.Count - 1];
+                if (m_Parser.m_IsInstructionCall(last) && names.Count == 1 && !m_Parser.m_IsInstructionIdent(last))
+                {
+                    return new TextLadPart { Name = last };
+                }
                 if (m_Parser.m_IsInstructionCall(last))
                 {
                     var instruction = new TextLadInstructionPart { Name = last };
                     if (names.Count > 1)
                     {
-                        var instance = callName.Substring(0, callName.Length - last.Length - 1);
-                        var instanceReference = ReadOperand(instance);
-                        instruction.InstanceNames = names.Take(names.Count - 1).Select(n => n.TrimStart('#')).ToArray();
-                        instruction.InstanceOperandScope = instanceReference.Scope;
+                        instruction.InstanceNames = names.Take(names.Count - 1).Select(n => Unquote(n.TrimStart('#'))).ToArray();
+                        instruction.InstanceOperandScope = callName.StartsWith("#", StringComparison.Ordinal) ? OperandsScope.Local : OperandsScope.Global;
                     }
                     return instruction;
                 }
-                var reference = ReadOperand(callName);
+                // The text names a call by its instance (or, for a function, the block) only; the
+                // callee's name stays empty and the call parts creators take it from the instance.
                 return new TextLadCallPart
                 {
-                    Name = callName.TrimStart('#'),
-                    InstanceName = callName.TrimStart('#'),
-                    OperandScope = reference.Scope
+                    Name = string.Empty,
+                    InstanceName = Unquote(callName.TrimStart('#')),
+                    OperandScope = callName.StartsWith("#", StringComparison.Ordinal) ? OperandsScope.Local : OperandsScope.Global
                 };
             }
 

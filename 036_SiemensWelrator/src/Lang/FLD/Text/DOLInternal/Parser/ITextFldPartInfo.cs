@@ -12,6 +12,10 @@ namespace Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser
 
         string GetLineOutPin(IPart part);
 
+        /// <summary>Whether the name is a part of the library: a gate or an instruction.</summary>
         bool IsInstructionCall(string partName);
+
+        /// <summary>Whether the name is an instruction (not a gate).</summary>
+        bool IsInstructionIdent(string partName);
     }
 }

@@ -15,6 +15,10 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOLInternal.Parser
 
         OperandsScope GetInstanceOperandScope(string instanceName);
 
+        /// <summary>Whether the name is a part of the library: a gate or an instruction.</summary>
         bool IsInstructionCall(string partName);
+
+        /// <summary>Whether the name is an instruction (not a gate).</summary>
+        bool IsInstructionIdent(string partName);
     }
 }
