@@ -95,6 +95,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
             for (int i = 0; i < lines.Length; i++)
             {
                 var line = lines[i].Trim();
+                int first = i;
                 try
                 {
                     if (line.Length == 0)
@@ -144,15 +145,13 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                     }
                     else
                     {
-                        int first = i;
-                        var statement = ReadCallStatement(lines, ref i);
-                        network.AddCall(statement, first + 1);
+                        network.AddCall(ReadCallStatement(lines, ref i));
                     }
                 }
                 catch (FormatException exception)
                 {
                     Message = exception.Message + ": '" + line + "'";
-                    LineNumber = i + 1;
+                    LineNumber = first + 1;
                     return false;
                 }
             }
@@ -428,7 +427,7 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                 m_Current = named;
             }
 
-            public void AddCall(string statement, int lineNumber)
+            public void AddCall(string statement)
             {
                 CheckInRung();
                 var masked = OutsideQuotes(statement);
@@ -461,6 +460,13 @@ namespace Siemens.Welrator.Lang.FLD.TextLad.DOL.Parser
                     throw new FormatException("Unexpected text after the parameters");
                 }
                 var callName = rest.Substring(0, open).Trim();
+                // Without the text LAD layout the templates follow the name: "Name{ ... }(...)".
+                int brace = OutsideQuotes(callName).IndexOf('{');
+                if (brace > 0)
+                {
+                    ReadAssignments(Inner(callName.Substring(brace), '{', '}'), ';', templates);
+                    callName = callName.Substring(0, brace).Trim();
+                }
                 if (callName.Length == 0)
                 {
                     throw new FormatException("Call name expected");
