@@ -150,6 +150,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                                           bool reuseExistingValue, Siemens.Automation.ObjectFrame.NameService.TRefBehaviour trefBehaviour, IBatchLogger logger);
 
         /// <summary>
+        /// Sets the name of the instance unique, independent of textual references, with no logger.
+        /// </summary>
+        string SetInstanceUniqueName(IInstanceObject instance, string suggestedEntityName, string suggestedNamespaceName);
+
+        /// <summary>
+        /// Sets the name of the core object unique, independent of textual references, with no logger and no reuse of its value.
+        /// </summary>
+        string SetCoreObjectUniqueName(ICoreObject coreObject, string suggestedEntityName, string suggestedNamespaceName);
+
+        /// <summary>
         /// Gets the name of the unique.
         /// </summary>
         /// <param name="coreObject">The core object.</param>

@@ -237,6 +237,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return LibraryTypeHelper.SetCoreObjectUniqueName(coreObject, suggestedEntityName, suggestedNamespaceName, reuseExistingValue, trefBehaviour,
                                                              logger);
         }
+
+        /// <summary>
+        /// Sets the instance name unique as the device updater does: independent of textual references, with no logger.
+        /// </summary>
+        public string SetInstanceUniqueName(IInstanceObject instance, string suggestedEntityName, string suggestedNamespaceName)
+        {
+            return SetInstanceUniqueName(instance, suggestedEntityName, suggestedNamespaceName, TRefBehaviour.TrefIndependent, null);
+        }
+
+        /// <summary>
+        /// Sets the core object's name unique as the device updater does: independent of textual references, no reuse, no logger.
+        /// </summary>
+        public string SetCoreObjectUniqueName(ICoreObject coreObject, string suggestedEntityName, string suggestedNamespaceName)
+        {
+            return SetCoreObjectUniqueName(coreObject, suggestedEntityName, suggestedNamespaceName, false, TRefBehaviour.TrefIndependent, null);
+        }
         
         /// <summary>
         /// Tries to suggest a unique name for the provided core object.
