@@ -13,5 +13,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel
 
         /// <summary>The semantic tree of the software target, as its domain object gives it.</summary>
         ISemanticTree CreateSemanticTree(Siemens.Welrator.Lang.SwTarget.DOLExternal.ISplSwTarget swTarget, bool includeReferences = false);
+
+        /// <summary>The lookup over the given semantic tree.</summary>
+        ISemanticTreeLookup GetSemanticTreeLookup(ISemanticTree semanticTree);
     }
 }
