@@ -449,6 +449,55 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         }
 
         /// <summary>
+        /// Returns the by copy versions of the library's types (below its type system folder and its sub folders)
+        /// that have no instance on the controller target.
+        /// </summary>
+        /// <param name="libraryContext">The context of the library</param>
+        /// <param name="controllerTarget">The controller target to look for instances on</param>
+        /// <returns>The versions without an instance on the controller target</returns>
+        public static IList<IByCopyVersionObject> GetVersionsWithoutInstancesFromLibrary(ICoreContext libraryContext, ICoreObject controllerTarget)
+        {
+            if (libraryContext == null)
+            {
+                throw new ArgumentNullException("libraryContext");
+            }
+            if (controllerTarget == null)
+            {
+                throw new ArgumentNullException("controllerTarget");
+            }
+
+            List<IByCopyVersionObject> versions = new List<IByCopyVersionObject>();
+            ICoreObject libraryTypeSystemFolder = GetLibraryTypeSystemFolderFromLibrary(libraryContext.EnvironmentRootObject);
+            if (libraryTypeSystemFolder != null)
+            {
+                AddVersionsWithoutInstances(libraryTypeSystemFolder, controllerTarget, versions);
+            }
+            return versions;
+        }
+
+        private static void AddVersionsWithoutInstances(ICoreObject folder, ICoreObject controllerTarget, List<IByCopyVersionObject> versions)
+        {
+            using (ICoreObjectCollection elements = folder.GetLinkedObjects(FolderData.AggregatedElements.Id))
+            {
+                foreach (ICoreObject element in elements)
+                {
+                    if (element.IsTypeOf(FolderData.FullName))
+                    {
+                        AddVersionsWithoutInstances(element, controllerTarget, versions);
+                        continue;
+                    }
+
+                    ITypeObject typeObject = element.GetLogicObject<ITypeObject>();
+                    if (typeObject != null)
+                    {
+                        versions.AddRange(typeObject.GetVersions().OfType<IByCopyVersionObject>()
+                            .Where(version => !version.GetInstancesInside(controllerTarget).Any()));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Returns a folder that has the specified folder name from the specified controller target
         /// </summary>
         /// <param name="controllerTarget">The controller target</param>
