@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // TEC, gives no type reference, and DataTypeReference is then null.
             if (iECPLObject != null && (iECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB || iECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.SFB || iECPLObject.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.TEC) && dbSourceBlock.GetLinkedObject(SWObjectData.IsDerivedFrom) == null)
             {
-                return IdentManagerInternalHelper.FindBlockInCache(BaseIdentManagerPrivate, dbSourceBlock, isCallerBlock: false) as ITypeOperand;
+                return IdentManagerInternalHelper.FindBlockInCache(BaseIdentManagerPrivate, dbSourceBlock, false) as ITypeOperand;
             }
             return null;
         }

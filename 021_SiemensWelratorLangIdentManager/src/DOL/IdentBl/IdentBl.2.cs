@@ -24,6 +24,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         public IAccessObject[] AccessObjects;
         public ParentSpecificStatement ParentSpecificStatement;
         public ICoreObject CoreObject;
+        /// <summary>The symbol (tag) object the access refers to; the interface factory sets none.</summary>
+        public ICoreObject SymbolRef;
         public IdentStates IdentState;
         public HasIndex HasIndex;
         public bool IsByteBool;

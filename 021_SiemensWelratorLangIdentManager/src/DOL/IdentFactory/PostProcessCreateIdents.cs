@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem;
 using Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem.TypeLevel;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.SplTags;
@@ -24,9 +25,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory {
                 tag= ImTagFactory.GetImTag(id.TagRef, id.TagService);
             }
             // A null tag is still validated, so a simple access without a tag reference is judged
-            // by its strategy as well. On any result other than Ok, the ident falls back to its
-            // temporary state.
-            if (id.Strategy.ValidateTagLink(tag) != TagLinkResult.Ok) {
+            // by its strategy as well. On any reported change, the ident falls back to its
+            // temporary state, as the tag handler does.
+            if (id.Strategy.ValidateTagLink(tag) != IdentChangeTypes.None) {
                 id.IdentState = id.TempIdentState;
             }
         }

@@ -1088,7 +1088,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
         }
 
         internal static Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation StructuredTagCrossRefToDataTypeCrossRef(
-            Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation structuredTagCrossRef)
+            this Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation structuredTagCrossRef)
         {
             return new Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation(
                 structuredTagCrossRef.AccessKind, 

@@ -1221,7 +1221,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             IdentSearchMode searchMode = searchForTemp ? IdentSearchMode.All : IdentSearchMode.Persistent;
             // Keys are built without initial values. Indexing is included only when some path
             // element carries indices.
-            IdentStringConfiguration configuration = new IdentStringConfiguration(isShowInitial: false, hasIndexing: SimaticStorage.HasIndices(indicesList));
+            IdentStringConfiguration configuration = new IdentStringConfiguration(false, SimaticStorage.HasIndices(indicesList));
 
             ISymbolicDictionaryKey key;
             IMnemonicConstants mnemonicConstants = ExtractionInterface.MNemonicConstants;

@@ -2,12 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager;
 using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Interfaces;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.IdentManager.DOL.Administration.Enums;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
+using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow.Interfaces;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
@@ -422,6 +432,42 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
             IList<SymbolInfo> symbols = changedSymbols.ToList();
             m_NamedValueTypeHandler.OnSymbolDeletedCreated(symbols, notificationChangeTypes);
             m_NamedValueHandler.OnSymbolDeletedCreated(symbols, notificationChangeTypes);
+        }
+
+        #endregion
+
+        #region unspecified idents
+
+        /// <summary>
+        /// Closes the unspecified (basic) ident of the given name and scope, if there is one: an ident of
+        /// that name is created at its first location and the basic ident is merged into it, as a renamed
+        /// interface member does. The basic ident goes back into the dictionary if nothing can be created.
+        /// </summary>
+        /// <returns>The ident that took the basic ident's place, or <see langword="null"/>.</returns>
+        internal static IIdent TryToCloseUnspecifiedIdent(IIdentManagerPrivate identManager, string name, OperandScope scope, IIdentEventDispatcher eventDispatcher)
+        {
+            IIdent unspecifiedIdent = identManager.GetBasicIdentByName(name, scope);
+            if (unspecifiedIdent == null)
+                return null;
+
+            IIdent newIdent;
+            identManager.IdentDictionaryFacade.Remove(unspecifiedIdent);
+            using (identManager.Transaction())
+            {
+                CrossRefLocation originalXRefLocation = ((IIdentXRefInfo)unspecifiedIdent).Locations.First();
+                newIdent = identManager.MyIdentFactory.Impl.CreateIdentInternal(originalXRefLocation, unspecifiedIdent.Name, unspecifiedIdent.Scope, AccessModifier.Default, false);
+                if (newIdent != null)
+                {
+                    identManager.ExternalXRefLocationManager.AddLocation(newIdent, originalXRefLocation);
+                    ((IIdentPrivate)newIdent).MergeIdent(unspecifiedIdent, new List<IIdent>(), true, true);
+                    eventDispatcher.AddMergedIdents(unspecifiedIdent, newIdent, NotificationType.New);
+                }
+                else
+                {
+                    identManager.IdentDictionaryFacade.Add(unspecifiedIdent);
+                }
+            }
+            return newIdent;
         }
 
         #endregion
