@@ -280,7 +280,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
     {
       // The version is compared with the library instance of the same type object id; a different
       // version id means the block is outdated.
-      var libFbt = IdentManager.LibService.FindAndCopyLibraryType("GUID:" + libObjectData.TypeObjectId, IdentManager.Target, LibraryElementNamespace.LibraryInstance);
+      var libFbt = IdentManager.LibService.FindAndCopyLibraryType("GUID:" + libObjectData.TypeObjectId, IdentManager.Target, LibraryElementNamespace.LibraryInstance, false);
       return libFbt.GetAttributeSet<ICoreTypeObjectAttributes>().VersionId != libObjectData.VersionId;
     }
     #endregion
@@ -295,7 +295,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
 
       // FBT locations/operands in pnv Libraries must reference instance or master copies explicitly. again until support for versioned DBs and similar
       // is available
-      return IdentManager.LibService.FindAndCopyLibraryType("VGUID:" + libObjectData.VersionId, IdentManager.Target, LibraryElementNamespace.LibraryInstance);
+      return IdentManager.LibService.FindAndCopyLibraryType("VGUID:" + libObjectData.VersionId, IdentManager.Target, LibraryElementNamespace.LibraryInstance, false);
     }
     #endregion
 
