@@ -1219,8 +1219,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             IdentManagerInternalHelper.FractionizeStructurePath(structurePath, out nameList, out indicesList, out derefFlags);
 
             IdentSearchMode searchMode = searchForTemp ? IdentSearchMode.All : IdentSearchMode.Persistent;
-            // Keys are built without initial values. Indexing is included only when some path
-            // element carries indices.
+            // As in the ident repository, whether any path element carries indices decides how
+            // the key string is built.
             IdentStringConfiguration configuration = new IdentStringConfiguration(false, SimaticStorage.HasIndices(indicesList));
 
             ISymbolicDictionaryKey key;
