@@ -1219,9 +1219,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             IdentManagerInternalHelper.FractionizeStructurePath(structurePath, out nameList, out indicesList, out derefFlags);
 
             IdentSearchMode searchMode = searchForTemp ? IdentSearchMode.All : IdentSearchMode.Persistent;
-            // Keys are built without initial values. Indexing is included only when some path
-            // element carries indices.
-            IdentStringConfiguration configuration = new IdentStringConfiguration(isShowInitial: false, hasIndexing: SimaticStorage.HasIndices(indicesList));
+            // As in the ident repository, whether any path element carries indices decides how
+            // the key string is built.
+            IdentStringConfiguration configuration = new IdentStringConfiguration(false, SimaticStorage.HasIndices(indicesList));
 
             ISymbolicDictionaryKey key;
             IMnemonicConstants mnemonicConstants = ExtractionInterface.MNemonicConstants;
