@@ -725,5 +725,47 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
 
     #endregion
 
+    /// <summary>
+    /// The software event the event handler object links under the first of the relations that holds a link (its
+    /// first linked object, found below the session's proxy root). Where no relation links an object the proxy root
+    /// holds, the event stays null and the last error is returned (success for no relations); the caller then takes
+    /// the event's rids from the incomplete links.
+    /// </summary>
+    public static Error GetAsSwEvent(ClientSession session, Automation.OMSPlus.Managed.Object eventHandler, uint[] relationIds, ref Automation.OMSPlus.Managed.Object swEvent)
+    {
+      Error error = new Error();
+      foreach (uint relationId in relationIds)
+      {
+        using (Value linkValue = new Value())
+        {
+          error = eventHandler.GetLink(new Aid(relationId), linkValue);
+          if (error.Failed || linkValue.ElementCount == 0U)
+          {
+            continue;
+          }
+
+          Value elementValue = null;
+          error = linkValue.GetValue(0U, ref elementValue);
+          using (elementValue)
+          {
+            Rid rid = new Rid();
+            if (error.Succeeded)
+            {
+              error = elementValue.GetValue(ref rid);
+            }
+            if (error.Succeeded)
+            {
+              error = session.ProxyObjectRoot.GetObjectFromID(rid.RID, ref swEvent);
+            }
+          }
+          if (error.Succeeded)
+          {
+            return error;
+          }
+          swEvent = null;
+        }
+      }
+      return error;
+    }
   }
 }

@@ -444,7 +444,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 
 					uint[] queryRelationIDs = GetOnlineReaderRelevantEventRelationIDs((OnlineRid)((NetAutomation.OMSPlus.Managed.Object)objectsByType[0].ClassObject).RID);
 
-					exploreErr = OmsPlusBlockUtilities.GetAsSwEvent(session, objectsByType[0], new System.Collections.Generic.List<uint>(queryRelationIDs).ToArray(), ref swEventObj);
+					exploreErr = OmsPlusBlockUtilitiesLoad.GetAsSwEvent(session, objectsByType[0], new System.Collections.Generic.List<uint>(queryRelationIDs).ToArray(), ref swEventObj);
 
 					if (swEventObj != null)
 					{
