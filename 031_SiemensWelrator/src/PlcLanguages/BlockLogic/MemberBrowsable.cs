@@ -20,8 +20,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Browsable for a member object.
     /// </summary>
-    internal class MemberBrowsable : IBrowsable, IServiceProvider, IStrongCommonObjectIdSupport, IPropertyContainer, IWorkingContextProvider
+    internal class MemberBrowsable : IBrowsable, IServiceProvider, IStrongCommonObjectIdSupport, IPropertyContainer, IWorkingContextProvider,
+                                     Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.BrowsableGrid.IHierarchyProvider
     {
+        private readonly Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.IBrowsableFactory m_Factory;
+        private readonly Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.Online.IAdapterDebugSupportFactory m_DebugFactory;
+        private IBrowsableCollection m_Children;
         private readonly MemberBrowsableTypeInfo m_MemberBrowsableTypeInfo;
         private readonly string m_ExtendedName;
         private readonly IMember m_Member;
@@ -35,6 +39,35 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         internal MemberBrowsable()
         {
         }
+
+        /// <summary>
+        /// A row of the monitoring structures grid: its services (property container, prepare job) come from
+        /// <paramref name="serviceProvider"/>, its children are made by <paramref name="factory"/> when first asked for.
+        /// </summary>
+        internal MemberBrowsable(IMember member, IBrowsable parent, IServiceProvider serviceProvider,
+                                 Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.IBrowsableFactory factory,
+                                 Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.Online.IAdapterDebugSupportFactory debugFactory)
+        {
+            m_Member = member ?? throw new ArgumentNullException(nameof(member));
+            Parent = parent ?? throw new ArgumentNullException(nameof(parent));
+            ServiceProvider = serviceProvider ?? throw new ArgumentNullException(nameof(serviceProvider));
+            m_Factory = factory ?? throw new ArgumentNullException(nameof(factory));
+            m_DebugFactory = debugFactory ?? throw new ArgumentNullException(nameof(debugFactory));
+            m_MemberBrowsableTypeInfo = new MemberBrowsableTypeInfo();
+            m_ExtendedName = GetExtendedName();
+        }
+
+        /// <summary>
+        /// The services of a grid row; null for a browsable made from parent and member alone.
+        /// </summary>
+        internal IServiceProvider ServiceProvider { get; }
+
+        bool Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.BrowsableGrid.IHierarchyProvider.HasChildren => m_Member.ChildrenCount > 0;
+
+        IBrowsable Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.BrowsableGrid.IHierarchyProvider.Parent => Parent;
+
+        IBrowsableCollection Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl.BrowsableGrid.IHierarchyProvider.Children =>
+            m_Children ?? (m_Children = m_Factory?.CreateChildrenCollection(m_Member, this, m_DebugFactory));
 
         /// <summary>
         /// Constructor.
@@ -274,6 +307,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (serviceType == null)
             {
                 throw new ArgumentNullException("serviceType");
+            }
+
+            // A grid row answers from its own services first.
+            object rowService = ServiceProvider?.GetService(serviceType);
+            if (rowService != null)
+            {
+                return rowService;
             }
 
             // A core object request is answered from the parent, not from the member.
