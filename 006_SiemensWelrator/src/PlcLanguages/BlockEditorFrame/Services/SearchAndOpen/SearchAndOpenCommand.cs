@@ -528,7 +528,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
             // True only for a FolderData whose subtype is part of the text "ProgramUnitsFolder".
             // See IsFolderOfThatType.
             return coreObject.GetObjectType() == coreContext.Meta.GetObjectType(FolderData.TypeId) &&
-                   IsFolderOfThatType(coreObject, nameof(ProgramUnitsFolder));
+                   IsFolderOfThatType(coreObject, "ProgramUnitsFolder");
         }
 
         /// <summary>
