@@ -549,7 +549,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                 IMemberDataView se = result.TypeOperand.GetMemberDataView();
                 if (se != null && !se.IsDisposed)
                 {
-                    IMemberContainer member = se.Lookup(result.CheckPin.Operand.Pin.Name).GetAccess().Member;
+                    IMemberContainer member = se.Lookup(new AccessPath { { result.CheckPin.Operand.Pin.Name } }).Member;
 
                     if (member != null)
                     {
@@ -872,7 +872,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
             var view = implementation?.BlockInterface.CreateDataView((ViewElements) 1023);
 
             // Returns null when any step of the lookup fails.
-            return view?.Lookup(pinName).GetAccess().Member;
+            return view?.Lookup(new AccessPath { { pinName } }).Member;
         }
 
         private TypeClass GetSelectedTypeForIECCounterTimer(PossiblePinTypesResult result)
@@ -2004,8 +2004,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                     IMemberDataView se = result.TypeOperand.GetMemberDataView();
                     if (se != null && !se.IsDisposed)
                     {
-                        IMemberContainer member = se.Lookup(result.CheckPin.Operand.Pin.Name)
-                            .GetAccess().Member;
+                        IMemberContainer member = se.Lookup(new AccessPath { { result.CheckPin.Operand.Pin.Name } })
+                            .Member;
                         if (member != null)
                         {
                             if (result.Pin == null)
