@@ -610,7 +610,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
     private void AdaptSetPointCountForExternalTypeUsage(ILine line, bool setPointEnable, bool initialLineCreation = false)
     {
       // If the external type's children have no setpoint, the line never counts.
-      if (line.ChildrenPart.HasSetPoint == false)
+      if (((IXmlPartRoot)line.ChildrenPart).HasSetPoint == false)
         return; // This means set point is not possible
 
       if (setPointEnable)
