@@ -444,7 +444,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 SetDirty();
                 // Accessibility only changes errors on members, so the member version is all that
                 // gets stamped.
-                Declaration.BlockLogicObject.BuildInfo.SetMakeBody(needRebuild: false);
+                Declaration.BlockLogicObject.BuildInfo.SetMakeBody(false);
                 ((IDeclarationBuilder)Declaration).UpdateTimeStamps(Timestamps.MemberVersion);
             }
         }

@@ -331,8 +331,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.Extensions
                 return false;
             }
 
-            // Tells the value service whether every change only affects the blob, which it treats
-            // as a constant change.
+            // When every change affects the blob (the constant's value), the value service also
+            // marks the code as modified.
             bool onlyBlobRelevantChanges =
                 changes.Values.All(change => IdentChangeUtilities.Has(change, IdentChange.BlobRelevant));
 
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.Extensions
             {
                 var path = startValue.Key;
                 UpdateValueFromIdent(path);
-                ValueService.OnStartValueIdentChange(path, constantChanged: onlyBlobRelevantChanges);
+                ValueService.OnStartValueIdentChange(path, updateCodeModified: onlyBlobRelevantChanges);
             }
 
             // Moved idents can change unit accessibility, so named values of all value parts are
@@ -540,11 +540,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.Extensions
             {
                 foreach (var usedConstant in EnumerateConstantValues())
                 {
-                    // Alias resolution is off so the location is deleted on the ident that was
-                    // actually recorded; unknown refIds are skipped.
-                    var ident = identManager.Get(usedConstant.RefId, resolveAlias: false);
-                    if (ident != null)
-                        ident.DeleteLocation(0, usedConstant.UID);
+                    // The location is deleted on the ident recorded under the refId; unknown
+                    // refIds are skipped.
+                    usedConstant.RemoveXRefLocation(identManager);
                 }
             }
         }
