@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             // NamedEnums sollten auch Fully-Qualifies angezeigt werden
             // wenn noch anderer Enums benutzt werden, sollte die Ausgabe aber so wie sie bis jetzt war anliegen.
             string display = kind == ConstantKind.NamedValue
-                ? ((IIdentDisplay)ident).GetFullyQualifiedName(resolveConstant: true)
+                ? ((IIdentDisplay)ident).GetFullyQualifiedName(true)
                 : ident.GetDisplay();
 
             return display;

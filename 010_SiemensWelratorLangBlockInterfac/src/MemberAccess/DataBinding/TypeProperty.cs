@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                     // the fixed construct name. It becomes an overlay only if the member may
                     // overlay another; otherwise it is stored as an ordinary type name.
                     if ((newTypeName.Equals(AtConstructText.ToString(Thread.CurrentThread.CurrentUICulture), StringComparison.InvariantCultureIgnoreCase)
-                        || newTypeName == MemberUtils.ATConstructName)
+                        || newTypeName == Siemens.Welrator.Lang.BlockInterface.Common.TypeData.SimpleAtConstructName)
                         && Member.CanOverlayOtherMember())
                     {
                         // Setting of the typename to "AT" is done implicitly by making the occupied block overlapped.
@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                 }
 
                 //Set start/default value after finishing to set the new Type
-                var startValueAdapter = Container.GetAdapterByString(DatabindingDefines.StartValueString);
+                var startValueAdapter = Container.GetAdapterByString(Siemens.Welrator.PlcLanguages.Utilities.PropertyAdapterNames.StartValue);
                 if (startValueAdapter != null)
                     startValueAdapter.PromptText = Member.DefaultValue;
             }
