@@ -247,9 +247,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DAC
             IXmlPartRoot rootPart = declaration.RootPart;
             bool isFromLib = rootPart.IsFromLib;
             uint rid = GetBlockRid(declaration, isFromLib);
-            // 64 * 1024 = 65536 is passed to Has as it stands; the result is stored as OHC
-            // relevance.
-            bool oHCRelevant = rootPart.Has(64 * 1024);
+            // The context flag 64 * 1024 (StaticSectionAlign64) is stored as OHC relevance.
+            bool oHCRelevant = rootPart.Has(InterfaceContext.StaticSectionAlign64);
             // UDT families get their computed volatile coding size, all others -1.
             int volatileTypeCodingSize = ((declaration.BlockTypeFamily == BlockTypeFamily.UddtType || declaration.BlockTypeFamily == BlockTypeFamily.BrivobexUDT)
                 ? CalcUtils.GetVolatileTypeCodingSize(declaration)

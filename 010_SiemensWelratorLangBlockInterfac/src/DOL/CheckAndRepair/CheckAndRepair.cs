@@ -767,7 +767,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                 {
                     // An unknown operand type is still known locally, so no specific block type is
                     // required.
-                    if (td.OperandType == OperandType.Unknown)  // Wrong type, but still known as local type - no block of unknown type required.
+                    if (td.OperandType == TypeClass.Unknown)  // Wrong type, but still known as local type - no block of unknown type required.
                     {
                         return true;
                     }
@@ -806,7 +806,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             /// </summary>
             private void Add(XmlPartLine line)
             {
-                var refId = line.RefId;
+                int refId = line.RefId;
                 // RefId -1 is only allowed when there is no type error or a multi-instance array
                 // error. Any other error means the data is inconsistent, so this throws.
                 if (refId == -1)
