@@ -1078,7 +1078,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         throw new BlockInterfaceException(decl.Name + ": collection for referenced types was not resized");
                     }
 
-                    ICoreObject userVersion = (externalType.LibRef != null) ? manager.CopyLibElementToProject((IExternalTypeReference)externalType) : pivot.FindOrCreateLinkTarget(externalType.Name, externalType.BlockClass, external: false);
+                    ICoreObject userVersion = (externalType.LibRef != null) ? manager.CopyLibElementToProject((IExternalTypeReference)externalType) : pivot.FindOrCreateLinkTarget(externalType.Name, externalType.BlockClass, false);
                     refBlockContainer[(int)externalType.SubPartIndex] = userVersion;
                 }
             }

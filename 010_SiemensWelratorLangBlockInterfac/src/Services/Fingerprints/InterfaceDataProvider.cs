@@ -365,7 +365,7 @@ internal class InterfaceDataProvider : DataProviderBase, IComparer<KeyValuePair<
 
 	private IEnumerable<KeyValuePair<string, string>> GetValuesSorted(ILine line)
 	{
-		IDictionary<string, Value> valuesByMatchingIdPath = base.Declaration.ValueAccess.GetValuesByMatchingIdPath(line.MemberID, includeRemoteValues: true);
+		IDictionary<string, Value> valuesByMatchingIdPath = base.Declaration.ValueAccess.GetValuesByMatchingIdPath(line.MemberID, true);
 		KeyValuePair<string, string>[] array = new KeyValuePair<string, string>[valuesByMatchingIdPath.Count];
 		ChangeState currentChangeState = base.Declaration.BlockLogicObject.CurrentChangeState;
 		FastFindDataView fastFindDataView = new FastFindDataView(Declaration, ViewElements.MemberAndAttributesAndValue);
