@@ -7,7 +7,8 @@ namespace Siemens.Automation.CommonServices
 {
     public static class MessageCellListExtensions
     {
-        /// <summary>Shows the message of the list again with the given texts (the start keeps no message list view to redraw).</summary>
+        /// <summary>Nothing to redraw here: the start keeps no message list view, and its messages take their text
+        /// from their own parameters.</summary>
         public static void Update(this IList<IMessageCell> messages, IMessageCell message, NotificationUpdateParameters updateParameters)
         {
         }
