@@ -1,5 +1,9 @@
 using System;
+using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
+using Siemens.Welrator.Lang.SwTarget.DOLExternal;
+using Siemens.Welrator.Lang.SwTarget.DOLExternal.SwTarget;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
@@ -19,6 +23,21 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
         {
             m_DomainToCoreObjectSupport = domainToCoreObjectSupport ?? throw new ArgumentNullException(nameof(domainToCoreObjectSupport));
             m_TargetInfoCache = targetInfoCache ?? throw new ArgumentNullException(nameof(targetInfoCache));
+        }
+
+        /// <summary>
+        /// The libraries of a 1500 controller are those of the 1500 family; a target of another
+        /// scope, or without a controller or target info, is served by no library (null).
+        /// </summary>
+        internal LibraryPredicate CreateLibraryPredicate(ISwTarget target)
+        {
+            if (target == null)
+            {
+                throw new ArgumentNullException(nameof(target));
+            }
+            var coreObject = m_DomainToCoreObjectSupport.TryGetCoreObject(typeof(ISplSwTarget), (IDomainObject)(ISplSwTarget)target);
+            var targetInfo = coreObject == null ? null : m_TargetInfoCache.GetTargetInfoContainer(coreObject);
+            return targetInfo != null && targetInfo.PlcScope == PlcScope.Plc1500 ? new PlcFamilyAs1500LibraryPredicate() : null;
         }
     }
 }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
+
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel
 {
     /// <summary>
@@ -7,5 +10,11 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel
     {
         /// <summary>The PLC family the library serves.</summary>
         SystemLibraryPlcFamily PlcFamily { get; }
+
+        /// <summary>The name the library version handler knows the library by.</summary>
+        string Name { get; }
+
+        /// <summary>The elements of the library, each with all its versions.</summary>
+        IEnumerable<ISystemLibraryElement> Elements { get; }
     }
 }
