@@ -1,8 +1,9 @@
 // Stands in for the host framework's Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs: asks for
-// the tool tip of a grid cell; the handler fills in the text, the help id or a fixed formatted tip.
+// the tool tip of a grid cell; the handler fills in the text, the help id or a fixed formatted tip. It is a
+// tooltip request like any other (handlers taking ToolTipInfoEventArgs are attached to the grid's event).
 namespace Siemens.Automation.UI.Controls.Grid
 {
-    public class GridToolTipInfoEventArgs : System.EventArgs
+    public class GridToolTipInfoEventArgs : ToolTipInfoEventArgs
     {
         public GridToolTipInfoEventArgs(CellIdentifier cell, string originalToolTipText)
         {
@@ -12,10 +13,6 @@ namespace Siemens.Automation.UI.Controls.Grid
         }
 
         public CellIdentifier Cell { get; }
-        public string OriginalToolTipText { get; set; }
-        public string ToolTipText { get; set; }
-        public string HelpID { get; set; }
         public string LinkText { get; set; }
-        public object FixedFormattedTipInfo { get; set; }
     }
 }
