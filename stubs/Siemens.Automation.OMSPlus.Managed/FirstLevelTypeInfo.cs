@@ -1,7 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed class FirstLevelTypeInfo, as the PLC languages
 // name it: the type information of a block's first level (a function block's interface, a global data block), built
 // member by member; its members are plain members (scalars, strings, structure references and arrays of them) and
-// multi-instances. The soft data type of a member is the caller's enum of the device's type codes.
+// multi-instances. The soft data type of a member is the caller's enum of the device's type codes; so is the section of
+// an offset (the member's section, or PLMSection.IDB for a function block's base member).
 using System;
 
 namespace Siemens.Automation.OMSPlus.Managed
@@ -45,7 +46,7 @@ namespace Siemens.Automation.OMSPlus.Managed
             public struct OffsetInfo
             {
                 public PLMEvtalinbility Evtalinbility { get; set; }
-                public PLMSection Section { get; set; }
+                public Enum Section { get; set; }
                 public uint Offset { get; set; }
                 public uint TComOffset { get; set; }
                 public byte BitOffset { get; set; }
@@ -156,7 +157,7 @@ namespace Siemens.Automation.OMSPlus.Managed
             public struct OffsetInfo
             {
                 public PLMEvtalinbility Evtalinbility { get; set; }
-                public PLMSection Section { get; set; }
+                public Enum Section { get; set; }
                 public uint TComOffset { get; set; }
                 public uint OffsetClassic { get; set; }
                 public uint OffsetRetain { get; set; }
