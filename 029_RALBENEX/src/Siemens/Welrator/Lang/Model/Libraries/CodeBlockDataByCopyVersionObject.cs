@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Lang.Model.Libraries
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.Libraries.CodeBlockDataByCopyVersionObject";
         // The relations of the version object it is.
         public static readonly RelationId VisibleParts = Siemens.Automation.CommonServices.Library.Model.ByCopyVersionObject.VisibleParts;
+        public static readonly RelationId VisiblePartInverse = Siemens.Automation.CommonServices.Library.Model.ByCopyVersionObject.VisiblePartInverse;
         public static readonly RelationId Previous = Siemens.Automation.CommonServices.Library.Model.ByCopyVersionObject.Previous;
     }
 }
