@@ -356,7 +356,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 return;
             }
             var stream = blob.GetStream(BlobMode.ReadOnly);
-            var crc    = Algoritm.CRC32.ComputeChecksum(stream);
+            var crc    = Siemens.Welrator.Lang.Toolbox.Algoritm.CRC32.Calculator.ComputeChecksum(stream);
             // Identical content is detected by CRC32. When it matches, nothing is written, so the
             // object is not marked dirty and its version is not raised.
             if (data.PayloadCRC == crc)

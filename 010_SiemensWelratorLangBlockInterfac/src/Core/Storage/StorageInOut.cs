@@ -2022,7 +2022,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                   var stream = blob.GetStream(BlobMode.ReadBinary);
                   // This is because the CoreOjbect.CRC is the crc of an uncanonicalized xml with time delta, so the storage container crc would
                   // have different values for the same block in different versions.  Introduced for DB-projects but could also be used for PEC.
-                  var crc = CRC32.ComputeChecksum(stream);
+                  var crc = Siemens.Welrator.Lang.Toolbox.Algoritm.CRC32.Calculator.ComputeChecksum(stream);
                   rootAttrSet.SetAttribute(rootAttrName + "CRC", crc);
                }
             }

@@ -29,5 +29,13 @@ namespace Siemens.Welrator.Lang.Toolbox.Algoritm.CRC32
         {
             m_Crc.adds(text ?? string.Empty);
         }
+
+        /// <summary>The CRC of a stream's bytes from its current position to its end (start value 0).</summary>
+        public static uint ComputeChecksum(System.IO.Stream stream)
+        {
+            var crc = new Compiler.DOLInternal.CRC32(0);
+            crc.adds(stream);
+            return crc.crc32;
+        }
     }
 }
