@@ -256,8 +256,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 				int partUid;
 				int ziRefPartUid;
 				// A null tree means the conversion failed or threw, and this check is then
-				// skipped. The error is logged against partUid when RunCheck returns Ok.
-				if (checkTree != null && checkForTabBetweenPowerlineAndOr.RunCheck(checkTree, out partUid, out ziRefPartUid) == CheckResult.Ok)
+				// skipped. The error is logged against partUid when RunCheck finds a tab (Failed).
+				if (checkTree != null && checkForTabBetweenPowerlineAndOr.RunCheck(checkTree, out partUid, out ziRefPartUid) == TabBetweenPowerlineAndOrResult.Failed)
 				{
 					NetCheckErrorLogger.GenerateError(partUid, BlockLogicError.FldTabToOrInPowerline);
 				}
