@@ -89,6 +89,43 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
         }
 
         /// <summary>
+        /// Scans the specified block for partial DB and DI accesses (accesses through the currently
+        /// open DB or DI) and stores them in the BlockMigrationInfo, as the open DBs are stored above.
+        /// </summary>
+        /// <param name="block">the Block for which the partial access information should be gathered.</param>
+        public bool AddPartialDBAccessInfos2BlockMigrationInfoPhase1(IBlock block)
+        {
+            if (block == null) { throw new ArgumentNullException("block"); }
+
+            var identManager = block.IdentManager;
+            Dictionary<int, int> compileUnitRefIdToIndex; // key = CU RefId, value = compile unit index (0, 1, 2...)
+            using (var cookie = identManager.Register(IdentManagerRegisterMode.XRefCalculation))
+            {
+                IList<IIdent> simpleAccessIdents = identManager.GetIdentsByType(typeof(ISimpleAccess), false, IdentSearchMode.All).ToList();
+                CompileUnitsRefId2Number(block, out compileUnitRefIdToIndex);
+                foreach (var compileUnit in block.CompileUnits)
+                {
+                    var compileUnitIndex = compileUnitRefIdToIndex[compileUnit.RefID];
+                    if (compileUnit.ProgrammingLanguage == ProgrammingLanguage.STL || compileUnit.ProgrammingLanguage == ProgrammingLanguage.BRIVOBEX)
+                    {
+                        var stl = m_StatementProvider.AwlStatementProvider.GetStatementsForCompileUnit(compileUnit);
+                        AddSimpleAccessSTL(stl, compileUnit.RefID, compileUnitIndex);
+                    }
+                    else if (IsClassicFLD(compileUnit.ProgrammingLanguage) && block.Language != ProgrammingLanguage.AF && block.Language != ProgrammingLanguage.GRAPH)
+                    {
+                        var treeInfo = m_StatementProvider.FldStatementProvider.GetTreeInfoForCompileUnit(compileUnit);
+                        if (treeInfo.IsEmpty)
+                        {
+                            continue;
+                        }
+                        AddSimpleAccessFld(treeInfo, simpleAccessIdents, compileUnit.RefID, compileUnitIndex);
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Adds the open DBS that are marked as implizit 'structured access' to the block migration info.
         /// </summary>
         /// <param name="block">The block to be processed.</param>
@@ -717,6 +754,56 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
             foreach (var info in openDisPerCompileUnit)
             {
                 pos = GetPositionOfUid(info.UidOfStatement, uIdList);
+                if (pos > 0)
+                {
+                    info.Linenumber = compileUnitBaseLinenumber + pos;
+                    info.CompileUnitBaseLinenumber = compileUnitBaseLinenumber;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Second pass for the partial DB and DI accesses of an STL compile unit recorded in phase 1:
+        /// each gets the line of its statement, base plus statement index. A statement can hold
+        /// several partial accesses (operands and call parameters), so every match is set.
+        /// </summary>
+        private void FillPartialDBAccessInfoPhase2(IList<IAwlStatement> awlStatements, int compileUnitIndex, int compileUnitBaseLinenumber)
+        {
+            if (awlStatements == null)
+            {
+                throw new ArgumentNullException("awlStatements");
+            }
+
+            List<StatementInfo> partialAccesses = GetPartialDBAccess4CompileUnit(compileUnitIndex)
+                .Concat<StatementInfo>(GetPartialDIAccess4CompileUnit(compileUnitIndex)).ToList();
+            for (int i = 0; i < awlStatements.Count; i++)
+            {
+                foreach (var info in partialAccesses)
+                {
+                    if (awlStatements[i].UId == info.UidOfStatement)
+                    {
+                        info.Linenumber = compileUnitBaseLinenumber + i;
+                        info.CompileUnitBaseLinenumber = compileUnitBaseLinenumber;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Second pass for the partial DB and DI accesses of an FLD compile unit. As for the open
+        /// DBs, the line number is the base plus the UId's position in uIdList.
+        /// </summary>
+        private void FillPartialDBAccessInfoPhase2FLD(IList<int> uIdList, int compileUnitIndex, int compileUnitBaseLinenumber)
+        {
+            if (uIdList == null)
+            {
+                throw new ArgumentNullException("uIdList");
+            }
+
+            foreach (StatementInfo info in GetPartialDBAccess4CompileUnit(compileUnitIndex)
+                .Concat<StatementInfo>(GetPartialDIAccess4CompileUnit(compileUnitIndex)))
+            {
+                int pos = GetPositionOfUid(info.UidOfStatement, uIdList);
                 if (pos > 0)
                 {
                     info.Linenumber = compileUnitBaseLinenumber + pos;
