@@ -546,7 +546,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             ExtendedIdentChangeTypes extendedIdentChangeTypes = ExtendedIdentChangeTypes.None;
             // When the tag's type is missing or is not a composite type, a structured access
             // cannot resolve. The state becomes Unknown and the UDT link is dropped when adapting.
-            if (imTag.DataType == null || imTag.DataType.StorageObject == null || imTag.DataType.Type != UdtTypeEnum.CompositeType)
+            if (imTag.DataType == null || imTag.DataType.StorageObject == null || imTag.DataType.Type != TypeClass.Udt)
             {
                 if (adaptType)
                 {
@@ -993,7 +993,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return null;
             }
 
-            if (tagDataType.Type != UdtTypeEnum.CompositeType)
+            if (tagDataType.Type != TypeClass.Udt)
             {
                 return null;
             }

@@ -154,7 +154,7 @@ namespace Siemens.Welrator.Lang.Toolbox
                 createParams.Initializer = new PEDictionary<object, object> { { typeof(ICoreText), initializerText } };
                 // Protection at or above WriteProtection carries over to the new text, so the
                 // comment cannot be edited where its parent cannot.
-                if (parent.GetCoreAttributes().Protection >= ProtectionLevel.WriteProtection)
+                if (parent.GetCoreAttributes().Protection >= ProtectionMode.WriteProtection)
                 {
                     string? textAttributeName = null;
 

@@ -53,6 +53,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return !CoreObject.IsReadOnly;
         }
 
+        /// <summary>
+        /// The batch that prepares this instance before a type version is created from it; the batch finds the
+        /// instances it depends on itself.
+        /// </summary>
+        public IBatch<IByCopyInstanceObject> GetPreparationBatch()
+        {
+            return CreatePreparationBatch(new IByCopyInstanceObject[] { this });
+        }
+
         protected abstract IInstanceDependencyProvider CreateInstanceDependencyProvider();
 
         /// <summary>The support provider of the instance's kind (code block, user data type), made by the derived logic.</summary>
