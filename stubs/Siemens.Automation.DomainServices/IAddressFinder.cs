@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>The tags (and tag members) of the target at the address.</summary>
         System.Collections.Generic.IList<Siemens.Automation.Basics.Browsing.IBrowsable> FindTagsByAddressDeep(Siemens.Automation.ObjectFrame.ICoreObject target, IAddressDescriptor addressDescriptor);
+
+        /// <summary>The tags of the target in the address range from start to end, matched to it in the mode.</summary>
+        System.Collections.Generic.IList<Siemens.Automation.Basics.Browsing.IBrowsable> FindTagsByAddress(Siemens.Automation.ObjectFrame.ICoreObject target, IAddressDescriptor startDescriptor, IAddressDescriptor endDescriptor, AddressSearchMatchingMode matchingMode);
     }
 }
