@@ -3488,6 +3488,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.Exceptions { }
 namespace Siemens.Welrator.PlcLanguages.Public.FBBlock { }
 namespace Siemens.Welrator.PlcLanguages.Public.FoundationSwTarget { }
 namespace Siemens.Welrator.PlcLanguages.Public.FrameworkInterfaces { }
+namespace Siemens.Welrator.PlcLanguages.Public.HardwareSignal { }
 namespace Siemens.Welrator.PlcLanguages.Public.IdentManager { }
 namespace Siemens.Welrator.PlcLanguages.Public.Identifiers { }
 namespace Siemens.Welrator.PlcLanguages.Public.InstructionCompilerHelper { }

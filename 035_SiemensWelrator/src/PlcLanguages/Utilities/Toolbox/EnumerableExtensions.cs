@@ -22,6 +22,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         }
 
         /// <summary>
+        /// The items, or an empty sequence where there are none (null).
+        /// </summary>
+        public static IEnumerable<T> EmptyIfNull<T>(this IEnumerable<T> items)
+        {
+            return items ?? Enumerable.Empty<T>();
+        }
+
+        /// <summary>
         /// Tells whether the untyped enumerable holds the item (by Equals); a null enumerable holds nothing.
         /// </summary>
         public static bool Contains(System.Collections.IEnumerable items, object item)
