@@ -20,6 +20,8 @@ namespace Siemens.Automation.DomainServices
         ErrorAbort,
         CheckFailed,
         DYN_BINDING_REJECTED,
-        INVALID_PASSWORD
+        INVALID_PASSWORD,
+        // The name another version gives the state a line the user deselected has (as the download preview sets it).
+        NotReadyForLoad = UNREADY,
     }
 }

@@ -123,6 +123,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Begins a sequence of requests with a parameter on the device, without its response; the stand-in reaches no device and fails.</summary>
+        public Error BeginSequence<TType, TParameter, TId, TError>(TType sequenceType, TParameter parameter, ref TId sequenceId, ref TError error)
+        {
+            return NotConnected();
+        }
+
         /// <summary>Begins a sequence of requests with a parameter on the device; the stand-in reaches no device and fails.</summary>
         public Error BeginSequence<TType, TParameter, TId, TError, TResponse>(TType sequenceType, TParameter parameter, ref TId sequenceId, ref TError error, ref TResponse response)
         {
