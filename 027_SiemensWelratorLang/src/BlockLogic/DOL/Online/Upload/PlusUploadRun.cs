@@ -87,6 +87,7 @@ using DatablockType = Siemens.Welrator.Lang.Model.Blocks.DatablockType;
 using TimestampType = Siemens.Welrator.PlcLanguages.BlockLogic.TimestampType;
 using Action = System.Action;
 using IDownloadSetServiceFactory = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.IDownloadSetServiceFactory;
+using LoadReadyForLoadState = Siemens.Automation.DomainServices.LoadMessageStatus;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload

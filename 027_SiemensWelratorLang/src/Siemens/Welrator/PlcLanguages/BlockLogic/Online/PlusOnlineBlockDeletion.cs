@@ -22,6 +22,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     using System.Collections.Generic;
     using System;
     using FeedbackService = Siemens.Automation.CommonServices.FeedbackService;
+    using ServiceTransactionType = Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.ServiceTransactionType;
 
     /// <summary>
     /// Represents the service class for deleting blocks online in TIA.
