@@ -100,7 +100,8 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public static readonly OnlineRid ProcessImageoutputFirmware = new OnlineRid(2130706450u);
     public static readonly OnlineRid SPL_OBBLOCK = new OnlineRid(2130706451u);
     public static readonly OnlineRid SPL_PLC_CHANGESTAMP = new OnlineRid(2130706452u);
-    public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(2130706453u);
+    // The PLC content lies in the global constants of this id (as the upload and the content locator read it).
+    public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(4273u);
     public static readonly OnlineRid Timers = new OnlineRid(2130706454u);
     public static readonly OnlineRid TimersFirmware = new OnlineRid(2130706455u);
     // The tag areas are constants: the loader switches on a rid's number over them.
