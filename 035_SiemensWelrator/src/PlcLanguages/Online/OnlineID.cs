@@ -88,7 +88,8 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public static readonly OnlineRid IecplSystemLibraryConstants = new OnlineRid(2130706438u);
     public static readonly OnlineRid MemoryArea = new OnlineRid(2130706439u);
     public static readonly OnlineRid MemoryAreaFirmware = new OnlineRid(2130706440u);
-    public static readonly OnlineRid OB_PLC_CONTENT = new OnlineRid(2130706441u);
+    // The global constants holding the PLC content, as SPL_PLC_CONTENT (the online model reads its bytes the same way).
+    public static readonly OnlineRid OB_PLC_CONTENT = new OnlineRid(4273u);
     public static readonly OnlineRid OM_GLOBALCONSTANTS_NAMIDXKOMP = new OnlineRid(2130706442u);
     public static readonly OnlineRid PROXY_OF_DB = new OnlineRid(2130706443u);
     public static readonly OnlineRid PROXY_OF_OBBLOCK = new OnlineRid(2130706444u);
