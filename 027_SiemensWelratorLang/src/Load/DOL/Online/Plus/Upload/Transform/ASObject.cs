@@ -1,0 +1,32 @@
+namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform
+{
+    /// <summary>
+    /// The attributes of an AS object the upload transformers read, with the ids the rest of the loader reads them by:
+    /// the structure (2548; its time stamp is element 6, as the cyclic event's and the data block check's structure
+    /// modified) and the PLC content information (4275, as the content locator, the upload and the consistency check
+    /// read it).
+    /// </summary>
+    public static class ASObject
+    {
+        public enum eAttribute : uint
+        {
+            Structure = 2548u,
+            PlcContentInformation = 4275u,
+        }
+    }
+
+    /// <summary>The elements of an AS object's structure attribute the upload reads.</summary>
+    public enum ASO_StructureAttribute : uint
+    {
+        Timestamp = 6u,
+    }
+
+    /// <summary>
+    /// The attributes of the bit memory area's AS object the upload reads: its remanence, the retain memory size the
+    /// download writes there and the download's area check reads (2599).
+    /// </summary>
+    public enum ASO_M_Attribute : uint
+    {
+        Remanence = 2599u,
+    }
+}
