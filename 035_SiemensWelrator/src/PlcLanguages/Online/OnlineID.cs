@@ -88,7 +88,8 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public static readonly OnlineRid IecplSystemLibraryConstants = new OnlineRid(2130706438u);
     public static readonly OnlineRid MemoryArea = new OnlineRid(2130706439u);
     public static readonly OnlineRid MemoryAreaFirmware = new OnlineRid(2130706440u);
-    public static readonly OnlineRid OB_PLC_CONTENT = new OnlineRid(2130706441u);
+    // The global constants holding the PLC content, as SPL_PLC_CONTENT (the online model reads its bytes the same way).
+    public static readonly OnlineRid OB_PLC_CONTENT = new OnlineRid(4273u);
     public static readonly OnlineRid OM_GLOBALCONSTANTS_NAMIDXKOMP = new OnlineRid(2130706442u);
     public static readonly OnlineRid PROXY_OF_DB = new OnlineRid(2130706443u);
     public static readonly OnlineRid PROXY_OF_OBBLOCK = new OnlineRid(2130706444u);
@@ -100,7 +101,8 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public static readonly OnlineRid ProcessImageoutputFirmware = new OnlineRid(2130706450u);
     public static readonly OnlineRid SPL_OBBLOCK = new OnlineRid(2130706451u);
     public static readonly OnlineRid SPL_PLC_CHANGESTAMP = new OnlineRid(2130706452u);
-    public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(2130706453u);
+    // The PLC content lies in the global constants of this id (as the upload and the content locator read it).
+    public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(4273u);
     public static readonly OnlineRid Timers = new OnlineRid(2130706454u);
     public static readonly OnlineRid TimersFirmware = new OnlineRid(2130706455u);
     // The tag areas are constants: the loader switches on a rid's number over them.
