@@ -522,7 +522,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                      //Check that this block is available on the target's platform
                                     && this.PLCLibraryService.IsPartAvailableForPLC(sourceInstruction, visiblePart, controllerTarget))                                
                                 {
-                                    plcObject = this.PLCLibraryService.CopyLibraryPartToProject(visiblePart, plcObject, controllerTarget);
+                                    plcObject = this.PLCLibraryService.CopyLibraryPartToProject(visiblePart, plcObject, controllerTarget, true);
                                     // When the copy fails, the search of this library type stops
                                     // and the version search below runs.
                                     if (plcObject == null)
@@ -552,7 +552,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                                                  //Check that this block is available on the target's platform
                                                 && this.PLCLibraryService.IsPartAvailableForPLC(sourceInstruction, visiblePart, controllerTarget))
                                             {
-                                                plcObject = this.PLCLibraryService.CopyLibraryPartToProject(visiblePart, plcObject, controllerTarget);
+                                                plcObject = this.PLCLibraryService.CopyLibraryPartToProject(visiblePart, plcObject, controllerTarget, true);
                                                 if (plcObject == null)
                                                     break;
                                                 return new ICoreObject[] { plcObject };

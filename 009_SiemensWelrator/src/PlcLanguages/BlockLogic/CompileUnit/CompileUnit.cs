@@ -1381,7 +1381,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 
             // The parent timestamp is set and true is returned even when the stored data did not
             // change.
-            TimestampType tsType = timestamp;
+            TimestampType tsType = (TimestampType)timestamp;
             Parent.TimeStamps.Set(tsType);
             return true;
         }

@@ -10,6 +10,12 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
     /// </summary>
     internal static class BlockCompilerFactoryBootstrap
     {
+        public static ICompilerPlugIn CreateCodeBlockCompilerFactory()
+        {
+            var blockDataCollector = new BlockDataCollector();
+            return new CodeBlockCompilerFactory(blockDataCollector, blockDataCollector, new BlockCompileResultSynchronizer(), new TiaForegroundCodeBlockCompiler(), new CodeBlockBodyPreparer());
+        }
+
         public static ICompilerPlugIn CreateDataBlockCompilerFactory()
         {
             return new DataBlockCompilerFactory(new BlockDataCollector(), new BlockCompileResultSynchronizer(), new TiaForegroundDataBlockCompiler(), CoreExtensionFacade.Instance);

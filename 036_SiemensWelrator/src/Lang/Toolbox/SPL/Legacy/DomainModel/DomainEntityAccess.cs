@@ -13,6 +13,7 @@ namespace Siemens.Welrator.Lang.Toolbox.SPL.Legacy.DomainModel
     public sealed class DomainEntityAccess : IDomainEntityAccess
     {
         private const string s_CoreToSplDomainObjectSupportDlcId = "Siemens.Welrator.Lang.SwTarget.Legacy.CoreToSplDomainObjectSupport";
+        private const string s_SplSwTargetProviderDlcId = "Siemens.Welrator.Lang.SwTarget.SplSwTargetProvider";
 
         public static IDomainEntityAccess Instance { get; } = new DomainEntityAccess();
 
@@ -40,6 +41,20 @@ namespace Siemens.Welrator.Lang.Toolbox.SPL.Legacy.DomainModel
             }
             var coreToDomainObjectSupport = target.LoadDlc<ICoreToDomainObjectSupport>(s_CoreToSplDomainObjectSupportDlcId);
             return coreToDomainObjectSupport?.TryGetDomainObject(typeof(ISplSwTarget), target) as ISplSwTarget;
+        }
+
+        /// <summary>
+        /// The other way round, through the software target provider of the working context: null for a null target or
+        /// one the provider has no object for.
+        /// </summary>
+        public ICoreObject TryGetCoreObject(ISplSwTarget target, Siemens.Automation.Basics.IWorkingContext workingContext)
+        {
+            if (target == null || workingContext == null)
+            {
+                return null;
+            }
+            var domainToCoreObjectSupport = workingContext.DlcManager.Load(s_SplSwTargetProviderDlcId) as IDomainToCoreObjectSupport;
+            return domainToCoreObjectSupport?.TryGetCoreObject(typeof(ISplSwTarget), target);
         }
     }
 }

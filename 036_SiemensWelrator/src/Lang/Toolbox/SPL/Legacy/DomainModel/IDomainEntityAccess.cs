@@ -11,5 +11,8 @@ namespace Siemens.Welrator.Lang.Toolbox.SPL.Legacy.DomainModel
         ISplSwTarget GetSplSwTarget(ICoreObject target);
 
         ISplSwTarget TryGetSplSwTarget(ICoreObject target);
+
+        /// <summary>The object of the software target in the working context; null where it has none.</summary>
+        ICoreObject TryGetCoreObject(ISplSwTarget target, Siemens.Automation.Basics.IWorkingContext workingContext);
     }
 }
