@@ -17,6 +17,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>How many objects the collection loads at once.</summary>
         int PageSize { get; set; }
 
+        /// <summary>What the collection loads with its objects (attribute sets, clusters).</summary>
+        ILoadParams LoadParams { get; set; }
+
         /// <summary>The object of the given id; null where the collection holds none.</summary>
         ICoreObject this[ObjectId id] { get; }
 

@@ -40,6 +40,9 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities.NavigationUtilitiesF
             /// <summary>How many objects are loaded at once; the list holds them all, so it only keeps the value.</summary>
             public int PageSize { get; set; }
 
+            /// <summary>What is loaded with the objects; the list holds them loaded, so it only keeps the value.</summary>
+            public ILoadParams LoadParams { get; set; }
+
             public ICoreObject this[ObjectId id] => Find(o => o != null && o.Id.Equals(id));
 
             public ICoreObject this[object key] => key is ObjectId id ? this[id] : null;
