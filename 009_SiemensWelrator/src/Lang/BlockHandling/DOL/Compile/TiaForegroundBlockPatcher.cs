@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			m_CompileLogger = ((IIecplFeedbackContext)Block.FeedbackContext)?.AttachedFeedbackContext as ICompileLogger ?? throw new ArgumentNullException("m_CompileLogger");
 			m_IdentManager = (IIdentManager)(block.IdentManager);
 			m_BlockInterface = (IBLBlockInterfaceInternal)(Block.BlockInterface);
-			IsInterfaceUptodate = this.BlockInterface.VerifyInterface(allowComplexTypes: false, checkPLCDataType: true);
+			IsInterfaceUptodate = this.BlockInterface.VerifyInterface(false, true, false);
 			if (!Block.IsKnowHowProtectionActive(false))
 			{
 				throw new NotSupportedException("blocks without khp are not supported!");
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				return true;
 			}
-			IList<IdentCheckResult> list = IdentManager.CheckIdentsForMake(continueOnError: false);
+			IList<IdentCheckResult> list = IdentManager.CheckIdentsForMake(false);
 			if (list.Count == 0)
 			{
 				return true;
@@ -857,7 +857,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			{
 				DeclarationKind.Variable
 			};
-			ISymbolLinkerMatchCondition matchCondition = iSymbolFactory.CreateDeclarationKindMatchCondition(list, matchForView: true);
+			ISymbolLinkerMatchCondition matchCondition = iSymbolFactory.CreateDeclarationKindMatchCondition(list, true);
 			IDeclaration declaration = symbolLinker.LinkSymbol(name, matchCondition).Declaration;
 			if (declaration == null)
 			{
@@ -1261,8 +1261,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			}
 			UpdateOmSpTypeInfo();
 			ChangeTimestamps(flag);
-			Block.CacheLoadMemorySize(sizeCalculationIsPredictable: true);
-			MakeUtilities.SetMakeLevel(((IBusinessLogicObject)Block).CoreObject, (MakeLevel)96, applyToSubMembers: false);
+			Block.CacheLoadMemorySize(true);
+			MakeUtilities.SetMakeLevel(((IBusinessLogicObject)Block).CoreObject, (MakeLevel)96, false);
 			if (!IsInterfaceUptodate || m_IdentsChanged || flag)
 			{
 				m_CompileLogger.LogResult("BL_ADAPTED_KHP_BLOCK_TO_TARGET", null);

@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				{
 					((IIECPLObject)plusCodeBlock).GetLanguageService<IOBEventManager>()?.CheckAndAdaptOBInstance((IIECPLObject)plusCodeBlock, updateInterface: true);
 					((IIECPLObject)plusCodeBlock).BuildInfo.CompileState = CompileArtefacts.Success;
-					OMSUtilities.CacheLoadMemorySize((IIECPLObject)plusCodeBlock, force: true);
+					OMSUtilities.CacheLoadMemorySize((IIECPLObject)plusCodeBlock, true);
 					return true;
 				}
 				return CompileSystemKhpBlock(plusCodeBlock, rebuildAll);
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				((IExpandoAttributeAccess)codeBlock).RemoveExpandoBlockAttribute("KHP_OutOfDate");
 				// On success the out of date marker is removed; on failure it is set and the block
 				// is excluded from make.
-				codeBlock.GetLanguageService<IUpdateCompileInformation>()?.UpdateAttributesAfterCompile(conceptionChanged: false, changeMake: true);
+				codeBlock.GetLanguageService<IUpdateCompileInformation>()?.UpdateAttributesAfterCompile(markDependentBlocks: false, resetAllMakeLevel: true);
 			}
 			else
 			{

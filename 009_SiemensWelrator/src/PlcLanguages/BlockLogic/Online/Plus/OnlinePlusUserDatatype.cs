@@ -233,7 +233,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
 		int IOnlinePlusBlockInternal.Read(OamBlockReadFlags oamReadFlags)
 		{
-			if (!this.IsSupported(ignoreProtection: false))
+			if (!this.IsSupported(false))
 			{
 				return -1;
 			}
