@@ -2246,7 +2246,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                         if (this.CurrentProtectionState.IsConsistentWithBlock() == false)
                         {
-                            this.CurrentProtectionState.MakeConsistentWithBlock( controlLock: true );
+                            this.CurrentProtectionState.MakeConsistentWithBlock( true );
                         }
 
                         break;
