@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 				// their OB instance is adapted and the block is marked as compiled.
 				if ((object)((IIECPLObject)plusCodeBlock).LoadableBinary != null && ((IIECPLObject)plusCodeBlock).Subtype.StartsWith("OB.SMC", StringComparison.OrdinalIgnoreCase))
 				{
-					((IIECPLObject)plusCodeBlock).GetLanguageService<IOBEventManager>()?.CheckAndAdaptOBInstance((IIECPLObject)plusCodeBlock, updateInterface: true);
+					((IIECPLObject)plusCodeBlock).GetLanguageService<IOBEventManager>()?.CheckAndAdaptOBInstance(plusCodeBlock, true);
 					((IIECPLObject)plusCodeBlock).BuildInfo.CompileState = CompileArtefacts.Success;
 					OMSUtilities.CacheLoadMemorySize((IIECPLObject)plusCodeBlock, true);
 					return true;
