@@ -31,6 +31,18 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     /// <summary>The engineering version: four bytes, major, minor, build and revision.</summary>
     private const uint EsVersionAid = 2459u;
 
+    /// <summary>
+    /// The configured type structure of a data block: its configured type's rid is element 1 and its structure time
+    /// stamp element 6 (as the consistency check and the data block check read them from the PLC).
+    /// </summary>
+    private const uint DbConfiguredTypeAid = 2548u;
+
+    /// <summary>The configured type structure of a data block that is no variant (as the match rule reads it from the PLC).</summary>
+    private const uint DbConfiguredTypeNoVariantAid = 2550u;
+
+    /// <summary>Whether the data block is a variant; a block without it counts as one (as the match rule reads it).</summary>
+    private const uint DbIsVariantAid = 2527u;
+
     /// <summary>The range of numbers of data blocks the PLC creates itself: two 16-bit numbers, minimum and maximum (as the download's transformator writes it).</summary>
     private const uint DynSubrangesAid = 4543u;
 
@@ -57,6 +69,51 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     public static DateTime GetTimestampAttribute(Automation.OMSPlus.Managed.Object omsPlusObject, uint attributeId)
     {
       return DateTimeExtensions.ConvertPLCToESTime((ulong)((Timestamp)OmsPlusBlockUtilities2.GetAttributeValue(omsPlusObject, attributeId)).Int64Value);
+    }
+
+    /// <summary>
+    /// The rid of the data block's configured type, read from the object as the match rule reads it from the PLC (in
+    /// the structure of a variant or of a block that is none); rid 0 where it can't be read.
+    /// </summary>
+    public static Rid GetDBConfiguredTypeRid(Automation.OMSPlus.Managed.Object onlineBlock)
+    {
+      bool isVariant = true;
+      using (Value variantValue = new Value())
+      {
+        Error error = onlineBlock.GetVariable(new Aid(DbIsVariantAid), variantValue);
+        if (error.Succeeded && error.Code != ErrorCode.ATTRIBUTE_NOT_FOUND)
+        {
+          variantValue.GetValue(ref isVariant);
+        }
+      }
+
+      Rid configuredType = new Rid();
+      using (Value value = new Value())
+      {
+        uint[] path = { isVariant ? DbConfiguredTypeAid : DbConfiguredTypeNoVariantAid, 1u };
+        if (onlineBlock.GetVariableSubrange(path, value).Failed || value.GetValue(ref configuredType).Failed)
+        {
+          return new Rid();
+        }
+      }
+      return configuredType;
+    }
+
+    /// <summary>
+    /// The structure time stamp of the data block's configured type, read from the object as the data block check
+    /// reads it from the PLC; PLC time 0 where it can't be read.
+    /// </summary>
+    public static DateTime GetDBConfiguredTypeStructureModified(Automation.OMSPlus.Managed.Object onlineBlock)
+    {
+      ulong timestamp = 0;
+      using (Value value = new Value())
+      {
+        if (onlineBlock.GetVariableSubrange(new uint[] { DbConfiguredTypeAid, 6u }, value).Failed || value.GetValue(ref timestamp).Failed)
+        {
+          timestamp = 0;
+        }
+      }
+      return DateTimeExtensions.ConvertPLCToESTime(timestamp);
     }
 
     /// <summary>
