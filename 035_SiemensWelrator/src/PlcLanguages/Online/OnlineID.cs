@@ -79,32 +79,39 @@ namespace Siemens.Welrator.PlcLanguages.Online
   [PublicUse]
   public class OnlineRid : OnlineID
   {
-    // The object classes and areas of the device the loader names, each with a number of its own.
-    public static readonly OnlineRid Counter = new OnlineRid(2130706433u);
-    public static readonly OnlineRid CounterFirmware = new OnlineRid(2130706434u);
-    public static readonly OnlineRid DB = new OnlineRid(2130706435u);
+    // The object classes and areas of the device the loader names, each with a number of its own. The tag areas are
+    // the objects the PLC content's areas and the download's area items name (I 80, Q 81, M 82, counters 83, timers
+    // 84); the data block class is the one the upload tables and the consistency check test (2574).
+    public static readonly OnlineRid Counter = new OnlineRid(83u);
+    public static readonly OnlineRid CounterFirmware = new OnlineRid(83u);
+    public static readonly OnlineRid DB = new OnlineRid(2574u);
     public static readonly OnlineRid EventHandlerClass = new OnlineRid(2130706436u);
     public static readonly OnlineRid HMIEvR = new OnlineRid(2130706437u);
     public static readonly OnlineRid IecplSystemLibraryConstants = new OnlineRid(2130706438u);
-    public static readonly OnlineRid MemoryArea = new OnlineRid(2130706439u);
-    public static readonly OnlineRid MemoryAreaFirmware = new OnlineRid(2130706440u);
+    public static readonly OnlineRid MemoryArea = new OnlineRid(82u);
+    public static readonly OnlineRid MemoryAreaFirmware = new OnlineRid(82u);
     // The global constants holding the PLC content, as SPL_PLC_CONTENT (the online model reads its bytes the same way).
     public static readonly OnlineRid OB_PLC_CONTENT = new OnlineRid(4273u);
-    public static readonly OnlineRid OM_GLOBALCONSTANTS_NAMIDXKOMP = new OnlineRid(2130706442u);
+    // The tag table upload explores these global constants so as to read the content locator's object (4273) next.
+    public static readonly OnlineRid OM_GLOBALCONSTANTS_NAMIDXKOMP = new OnlineRid(4273u);
     public static readonly OnlineRid PROXY_OF_DB = new OnlineRid(2130706443u);
     public static readonly OnlineRid PROXY_OF_OBBLOCK = new OnlineRid(2130706444u);
-    public static readonly OnlineRid PROXY_OF_OBDB = new OnlineRid(2130706445u);
+    // The online data blocks: their header read takes the data block class alone.
+    public static readonly OnlineRid PROXY_OF_OBDB = DB;
     public static readonly OnlineRid PROXY_OF_STDB = new OnlineRid(2130706446u);
     public static readonly OnlineRid PROXY_OF_TOPOLOGYDB = new OnlineRid(2130706447u);
-    public static readonly OnlineRid PlcProgramFolder = new OnlineRid(2130706448u);
-    public static readonly OnlineRid ProcessImageInputAreaFirmware = new OnlineRid(2130706449u);
-    public static readonly OnlineRid ProcessImageoutputFirmware = new OnlineRid(2130706450u);
+    // The PLC program folder, as the download and the consistency check read it (3).
+    public static readonly OnlineRid PlcProgramFolder = new OnlineRid(3u);
+    public static readonly OnlineRid ProcessImageInputAreaFirmware = new OnlineRid(80u);
+    public static readonly OnlineRid ProcessImageoutputFirmware = new OnlineRid(81u);
     public static readonly OnlineRid SPL_OBBLOCK = new OnlineRid(2130706451u);
-    public static readonly OnlineRid SPL_PLC_CHANGESTAMP = new OnlineRid(2130706452u);
+    // The PLC program change object whose station and download ids and change counters are read (56, as the quick
+    // compare and the culture read find it).
+    public static readonly OnlineRid SPL_PLC_CHANGESTAMP = new OnlineRid(56u);
     // The PLC content lies in the global constants of this id (as the upload and the content locator read it).
     public static readonly OnlineRid SPL_PLC_CONTENT = new OnlineRid(4273u);
-    public static readonly OnlineRid Timers = new OnlineRid(2130706454u);
-    public static readonly OnlineRid TimersFirmware = new OnlineRid(2130706455u);
+    public static readonly OnlineRid Timers = new OnlineRid(84u);
+    public static readonly OnlineRid TimersFirmware = new OnlineRid(84u);
     // The tag areas are constants: the loader switches on a rid's number over them.
     public const uint UserDefBooleanTagsArea = 2130706456u;
     public const uint UserDefByteTagsArea = 2130706457u;
