@@ -85,7 +85,9 @@ namespace Siemens.Welrator.PlcLanguages.Online
     public static readonly OnlineRid Counter = new OnlineRid(83u);
     public static readonly OnlineRid CounterFirmware = new OnlineRid(83u);
     public static readonly OnlineRid DB = new OnlineRid(2574u);
-    public static readonly OnlineRid EventHandlerClass = new OnlineRid(2130706436u);
+    // The class of the objects that handle events, the OBs (2610): the upload links an OB to its software event with the
+    // same relation ids the online reader follows for it.
+    public static readonly OnlineRid EventHandlerClass = new OnlineRid(2610u);
     public static readonly OnlineRid HMIEvR = new OnlineRid(2130706437u);
     public static readonly OnlineRid IecplSystemLibraryConstants = new OnlineRid(2130706438u);
     public static readonly OnlineRid MemoryArea = new OnlineRid(82u);
