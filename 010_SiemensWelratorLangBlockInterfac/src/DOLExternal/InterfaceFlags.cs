@@ -28,8 +28,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DefaultValueModified = 32,
         // Members the callers name that this copy lacked.
         Content = 64,
-        S7_BP_ISMANDATORY = 128,
-        S7_BP_ISREADONLY = 256,
-        S7_BP_ISVISIBLE = 512,
+        S7_BP_ISMANDATORY = Required,
+        S7_BP_ISREADONLY = ReadOnly,
+        S7_BP_ISVISIBLE = VisibleInEditor,
     }
 }
