@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types
         LimitedString = 274877906968,
         MemberOffsetValid = 274877906969,
         NonByteAligned = 274877906970,
-        OddStringArray = 274877906971,
+        OddStringArray = DE_OddStringArray,
         OffsetUpdated = 274877906972,
         OffsetsApplied = 274877906973,
         OuterStructure = 274877906974,
