@@ -228,23 +228,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Support for code offsets of arrays (structured variables)
         /// </summary>
         CodeOffsetArray = 0x31,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        ArrayLengthCodingInOptimizationInfo = 50,
+        // Members the PLC languages name that this copy lacked: the DB access features under the names their
+        // callers give (the OPC UA one is 43, as the block compile support's copy of the OPC UA reset reads it);
+        // the others follow the last one.
+        ArrayLengthCodingInOptimizationInfo = SupportsArrayLengthCodingInOptimizationInfo,
         ArrayTypeCodingInOptimizationInfo = 51,
-        DBAccessibleFromWebServer = 52,
+        DBAccessibleFromWebServer = SupportsDBaccessibleForWebServer,
         InstanceDbAccessibilityFromWebserver = 53,
         InstanceDbOpcUaAvailable = 54,
         LDTStringConstants = 55,
         LibraryOrInstructionsArrayLength = 56,
-        OPCUA_ACCESSIBLE_DB = 57,
-        OpcUaAccess = 58,
-        Opcua = 59,
-        OpcuaViaDB = 60,
-        WebAccessForDBs = 61,
-        WebserverForDB = 62,
-        ProgUnit = 63,
+        OPCUA_ACCESSIBLE_DB = SupportsDisablingDBAccessForOPCUA,
+        OpcUaAccess = SupportsDisablingDBAccessForOPCUA,
+        Opcua = SupportsDisablingDBAccessForOPCUA,
+        OpcuaViaDB = SupportsDisablingDBAccessForOPCUA,
+        WebAccessForDBs = SupportsDBaccessibleForWebServer,
+        WebserverForDB = SupportsDBaccessibleForWebServer,
+        ProgUnit = SupportsProgrammingUnits,
         OnlineTagTable = 64,
         BumplessDownload = 65,
-        ArrayDb = 66,
+        ArrayDb = ArrayDB,
     }
 }
