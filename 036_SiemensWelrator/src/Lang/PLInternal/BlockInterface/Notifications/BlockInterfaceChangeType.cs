@@ -33,26 +33,28 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications
     ValueChange = 262144, // 0x00040000
     OtherAttributeChanged = 524288, // 0x00080000
     TypeUpdated = 1048576, // 0x00100000
-    // Members the PLC languages name that this copy lacked (values follow the last one).
+    // Members the PLC languages name that this copy lacked: the changes above under the names the ident manager's
+    // subscriptions and the block interface's notification server give them (offset state for the offsets, the
+    // comment for the description); the others follow the last one.
     AccessedArea = 1048577,
-    Accessibility = 1048578,
+    Accessibility = AccessibilityChanged,
     Added = 1048579,
     Address = 1048580,
     Changed = 1048581,
-    Created = 1048582,
+    Created = ObjectCreated,
     CreationDate = 1048583,
-    DataOffsetsInvalidated = 1048584,
-    DataType = 1048585,
-    Deleted = 1048586,
-    Description = 1048587,
+    DataOffsetsInvalidated = OffsetStateChange,
+    DataType = TypeChange,
+    Deleted = ObjectDeleted,
+    Description = CommentChange,
     Extended = 1048588,
     InstanceHasBeenDirectlyAccessed = 1048589,
     Interface = 1048590,
-    LocalConstantValue = 1048591,
+    LocalConstantValue = ValueChange,
     MemberVersion = 1048592,
-    Name = 1048593,
+    Name = NameChange,
     Normal = 1048594,
     ParameterChangeOther = 1048595,
-    Type = 1048596,
+    Type = TypeChange,
   }
 }
