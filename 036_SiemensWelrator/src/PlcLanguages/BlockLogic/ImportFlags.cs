@@ -35,10 +35,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Block is a part of library that was archived in TIA V13
         /// </summary>
         LibraryOffsetsV13 = 0x20,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked: a plain import (Default, Scratch) is None, as the data
+        // type, template and system data type imports check the same version rule against None; the others follow the last one.
         AllowForceImport = 33,
         ConvertFlag = 34,
-        Default = 35,
+        Default = None,
         ExecuteCheck = 36,
         FirstImport = 37,
         FromMlfb = 38,
@@ -56,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         PlcUserLibrary = 50,
         PrimaryLoadableBinary = 51,
         S7pImport = 52,
-        Scratch = 53,
+        Scratch = None,
         SkipTypeCreateHooks = 54,
         ToolData = 55,
         UpdateMemoryLayout = 56,
