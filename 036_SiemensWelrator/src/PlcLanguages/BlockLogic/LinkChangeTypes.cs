@@ -24,11 +24,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Link has been changed
         /// </summary>
         Changed = 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked: Undefined is no change (the notification converter
+        // compares masked kinds with it); the others follow the last one.
         All = 5,
         Attaching = 6,
         Detaching = 7,
         Other = 8,
-        Undefined = 9,
+        Undefined = None,
     }
 }
