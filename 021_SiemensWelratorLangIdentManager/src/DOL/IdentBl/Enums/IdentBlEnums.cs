@@ -45,6 +45,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Enums
         SymbolInformationRequested = 2,
         SymbolInformationPathRequested = 4,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        None = 5,
+        None = TypeIsNotSet,
     }
 }

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare.DetailedView
         /// -1 sets every bit, so All includes flags added later.
         /// </summary>
         All = -1,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        None = 513,
+        // Members the PLC languages name that this copy lacked: None is no feature (the helper compares masked features with it).
+        None = 0,
     }
 }
