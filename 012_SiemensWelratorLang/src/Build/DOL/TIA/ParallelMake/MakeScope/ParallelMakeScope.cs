@@ -12,9 +12,10 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.MakeScope
         Blocks = 1,
         Units = 2,
         Plc = 3,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Controller = 4,
-        None = 5,
-        Nothing = 6,
+        // Members the PLC languages name that this copy lacked: the controller scope is Plc (a selected controller gives it)
+        // and an empty selection's scope is Undef, as the selection determines them.
+        Controller = Plc,
+        None = Undef,
+        Nothing = Undef,
     }
 }
