@@ -11,14 +11,15 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         CFC = 3,
         Failsafe = 4,
         ProDiag = 5,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked: the make's user and ProDiag generators are the ones above;
+        // the others follow the last one.
         All = 6,
         ModelControllerGenerator = 7,
         None = 8,
-        ProDiagGenerator = 9,
+        ProDiagGenerator = ProDiag,
         SOURCEFILE_CFC = 10,
         UNKNOWN = 11,
         UnresolvedBlocks = 12,
-        User = 13,
+        User = UserBlock,
     }
 }
