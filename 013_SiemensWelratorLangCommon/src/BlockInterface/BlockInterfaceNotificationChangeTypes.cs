@@ -147,7 +147,7 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface
         ChangeStructureType = 262144,
         DeleteObject = 16777216,
         IsNewObject = 33554432,
-        NoChanges = 67108864,
+        NoChanges = None,
         RedefineDataBlockAttributes = 134217728,
         RedefineRootStructure = 268435456,
         RenameObject = 536870912,
