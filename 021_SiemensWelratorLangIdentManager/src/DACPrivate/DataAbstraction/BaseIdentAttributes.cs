@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       IdentDependencies = 134,
       IdentDeps = 135,
       IdentModificationDate = 136,
-      IdentName = 137,
+      IdentName = Ident_Name,
       IdentState = 138,
       Locations = 139,
       Name = 140,

@@ -13,6 +13,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       Label_Attributes = Label_Id,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      LabelId = 2,
+      LabelId = Label_Id,
    }
 }

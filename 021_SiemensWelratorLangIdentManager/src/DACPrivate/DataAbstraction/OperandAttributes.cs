@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       DataTypeReference = 17,
       ElementaryTypeValueReference = 18,
       ExternalOperandValue = 19,
-      OperandType = 20,
+      OperandType = Operand_Type,
       TrueStateLinkChanged = 21,
       TypeData = 22,
       TypeName = 23,

@@ -20,6 +20,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       OperandRange = 10,
       Range = 11,
       SimAccModifier = 12,
-      SimpleAccessModifier = 13,
+      SimpleAccessModifier = SimpleAccess_Modifier,
    }
 }

@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Lang.Notification
         MakeDataOffsetsValid,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         ExpandoInformationData = 18,
-        HasFailSafeIntent = 19,
+        HasFailSafeIntent = HasFailsafeIntent,
         Header = 20,
         ProtectionLevel = 21,
     }

@@ -15,8 +15,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         LibraryFolder = 3,
         Structured = 4,
         InstructionCategory = 5,
-        CATEGORY = 6,
-        FOLDER = 7,
+        CATEGORY = Category,
+        FOLDER = Folder,
         Categories = 8,
     }
 }

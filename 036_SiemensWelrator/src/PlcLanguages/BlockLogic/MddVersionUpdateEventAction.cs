@@ -34,8 +34,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         INIT_MDD_FROM_TARGET_DATA = 8,
         INIT_MDD_AND_UPDATE_HANDLES = 9,
         UPDATE_PLCSCOPE_AND_INIT_MDD_AND_UPDATE_HANDLES = 10,
-        PLCEXCHANGE = 11,
-        PLCEXCHANGE_UNDO_REDO = 12,
+        PLCEXCHANGE = PlcExchange,
+        PLCEXCHANGE_UNDO_REDO = PlcExchangeUndoRedo,
         PERSISTENCE_IMPORT_FINISHED = 13,
     }
 }

@@ -28,9 +28,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Second = 16,
         US = 17,
         Undefined = 18,
-        microSeconds = 19,
-        nanoSeconds = 20,
-        seconds = 21,
+        microSeconds = Microseconds,
+        nanoSeconds = Nanoseconds,
+        seconds = Seconds,
         undefined = 22,
     }
 }

@@ -41,8 +41,8 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
         Check = 0,
         Repair = 1,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        check = 2,
-        repair = 3,
+        check = Check,
+        repair = Repair,
     }
 
     /// <summary>

@@ -29,7 +29,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
         NO_TRIGGER = 0,
         FORCE_TRIGGER = 10,
         External = 11,
-        NOW = 12,
+        NOW = Now,
         MODIFY_TRIGGER = 13,
         OB_STARTUP = 14,
         LoopTime = 15,

@@ -12,7 +12,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.ExternalSource
         TooLong,
         NameNotUnique,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        Successful = 6,
-        Valid = 7,
+        Successful = IsValid,
+        Valid = IsValid,
     }
 }

@@ -9,6 +9,6 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
     GenericName,
     None,
     // Members the PLC languages name that this copy lacked (values follow the last one).
-    generic_name = 2,
+    generic_name = GenericName,
   }
 }

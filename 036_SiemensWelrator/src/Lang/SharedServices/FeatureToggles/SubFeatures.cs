@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
 		MlcDeployment = 7,
 		S7TemplateImport = 8,
 		SplMultiInstanceSupport = 9,
-		TextLad = 10,
+		TextLad = TextLAD,
 		ZI_Order_In_Branched_Wire = 11,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
 		Step2 = 12,

@@ -10,6 +10,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.TriggerConditionDialog
         InstanceDB,
         CallPath,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        InstanceDb = 3,
+        InstanceDb = InstanceDB,
     }
 }

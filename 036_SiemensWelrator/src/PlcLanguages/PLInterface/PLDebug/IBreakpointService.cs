@@ -357,7 +357,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
         Disabled = 17,
         Enabled = 18,
         Error = 19,
-        INVALID = 20,
+        INVALID = Invalid,
         InActive = 21,
         InstalledAndStarted = 22,
         InvalidatedQualifier = 23,
