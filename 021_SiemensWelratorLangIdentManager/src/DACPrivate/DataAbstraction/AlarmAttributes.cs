@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       Alarm_Attributes = Alarm_InstanceRefId | Alarm_IdPath,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      IdPath = 4,
+      IdPath = Alarm_IdPath,
       RefId = 5,
    }
 }

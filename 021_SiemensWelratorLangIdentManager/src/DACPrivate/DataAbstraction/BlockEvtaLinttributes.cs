@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       BlockAccess_Attributes = BlockAccess_BlockIdentRefID,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      BlockIdentRefId = 2,
+      BlockIdentRefId = BlockAccess_BlockIdentRefID,
       Pragma = 3,
       TypeOperandRefId = 4,
    }

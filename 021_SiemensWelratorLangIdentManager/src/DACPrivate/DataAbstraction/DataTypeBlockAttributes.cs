@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       DataTypeBlock_Attributes = DataTypeBlock_InterfaceModified,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      InterfaceModified = 2,
+      InterfaceModified = DataTypeBlock_InterfaceModified,
       InterfaceType = 3,
    }
 }

@@ -17,12 +17,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       DBBlock_Attributes = DBBlock_InterfaceModified | DBBlock_ReadOnly | DBBlock_UnLinked | DBBlock_NonRetain,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       DataKind = 16,
-      InterfaceModified = 17,
+      InterfaceModified = DBBlock_InterfaceModified,
       InterfaceTRef = 18,
-      NonRetain = 19,
+      NonRetain = DBBlock_NonRetain,
       OptimizedAccess = 20,
-      ReadOnly = 21,
+      ReadOnly = DBBlock_ReadOnly,
       SourceDbRefId = 22,
-      Unlinked = 23,
+      Unlinked = DBBlock_UnLinked,
    }
 }

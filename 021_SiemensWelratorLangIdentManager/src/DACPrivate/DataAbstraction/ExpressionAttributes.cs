@@ -15,6 +15,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       Expression_Attributes = Expression_SCLUID | Expression_ConstantValue,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       BRIVOBEX_UID = 4,
-      ConstantValue = 5,
+      ConstantValue = Expression_ConstantValue,
    }
 }

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       FBBlock_Attributes = FBBlock_InterfaceModified,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       InstanceReuse = 2,
-      InterfaceModified = 3,
+      InterfaceModified = FBBlock_InterfaceModified,
       InterfaceTimeStamp = 4,
    }
 }

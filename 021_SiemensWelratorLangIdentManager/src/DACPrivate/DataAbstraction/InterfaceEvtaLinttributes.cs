@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       InterfaceAccess_Attributes = InterfaceAccess_RelOffset | InterfaceAccess_ParaNum,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       InterfaceAccessEntry = 4,
-      ParaNum = 5,
-      RelOffset = 6,
+      ParaNum = InterfaceAccess_ParaNum,
+      RelOffset = InterfaceAccess_RelOffset,
    }
 }

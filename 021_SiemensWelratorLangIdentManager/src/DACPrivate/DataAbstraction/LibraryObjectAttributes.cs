@@ -14,9 +14,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       LibraryObject_Attributes = LibraryObject_TypeGuid | LibraryObject_VersionGuid,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      TypeGuid = 4,
-      TypeGuidChanged = 5,
-      VersionGuid = 6,
-      VersionGuidChanged = 7,
+      TypeGuid = LibraryObject_TypeGuid,
+      TypeGuidChanged = LibraryObject_TypeGuid,
+      VersionGuid = LibraryObject_VersionGuid,
+      VersionGuidChanged = LibraryObject_VersionGuid,
    }
 }

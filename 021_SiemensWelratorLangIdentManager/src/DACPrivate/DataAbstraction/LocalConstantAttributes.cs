@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       LocalConstant_Attributes = LocalConstant_IdPath,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      IdPath = 2,
+      IdPath = LocalConstant_IdPath,
       InitValue = 3,
    }
 }

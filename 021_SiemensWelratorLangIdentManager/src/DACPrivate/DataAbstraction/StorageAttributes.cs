@@ -14,11 +14,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       Storage_Attributes = Storage_IsByteBool | Storage_ParentSpecificStatement,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      ByteBool = 4,
-      IsByteBool = 5,
-      IsByteBoolChanged = 6,
-      ParentSpecificStatement = 7,
-      ParentSpecificStatementChanged = 8,
+      ByteBool = Storage_IsByteBool,
+      IsByteBool = Storage_IsByteBool,
+      IsByteBoolChanged = Storage_IsByteBool,
+      ParentSpecificStatement = Storage_ParentSpecificStatement,
+      ParentSpecificStatementChanged = Storage_ParentSpecificStatement,
       StorageOffset = 9,
       StorageType = 10,
    }

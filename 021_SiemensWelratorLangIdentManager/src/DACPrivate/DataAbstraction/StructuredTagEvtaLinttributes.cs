@@ -14,6 +14,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       StructuredTagAccess_Attributes = StructuredTagAccess_TypeIdentRefId,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       TypeIdentRef = 2,
-      TypeIdentRefIdChanged = 3,
+      TypeIdentRefIdChanged = StructuredTagAccess_TypeIdentRefId,
    }
 }
