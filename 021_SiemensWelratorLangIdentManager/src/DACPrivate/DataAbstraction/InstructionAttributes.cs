@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       HasStaticData = 11,
       HasXrefInformation = 12,
       InstructionNameModified = 13,
-      InstructionUsageModified = 14,
+      InstructionUsageModified = Usages,
       LibParameterModified = 15,
    }
 }

@@ -17,14 +17,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       Operand_Attributes = Operand_TypeName | Operand_Type | Operand_DataTypeReference | Operand_BitSize,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      BitSize = 16,
-      DataTypeReference = 17,
+      BitSize = Operand_BitSize,
+      DataTypeReference = Operand_DataTypeReference,
       ElementaryTypeValueReference = 18,
       ExternalOperandValue = 19,
       OperandType = Operand_Type,
       TrueStateLinkChanged = 21,
       TypeData = 22,
-      TypeName = 23,
+      TypeName = Operand_TypeName,
       TypeRId = 24,
    }
 }

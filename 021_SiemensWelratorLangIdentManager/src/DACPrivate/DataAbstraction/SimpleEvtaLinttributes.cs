@@ -16,10 +16,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       SimpleAccess_Attributes = SimpleAccess_Range | SimpleAccess_ModificationTime | SimpleAccess_Modifier,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       InterfaceAccessEntry = 8,
-      ModificationTime = 9,
-      OperandRange = 10,
-      Range = 11,
-      SimAccModifier = 12,
+      ModificationTime = SimpleAccess_ModificationTime,
+      OperandRange = SimpleAccess_Range,
+      Range = SimpleAccess_Range,
+      SimAccModifier = SimpleAccess_Modifier,
       SimpleAccessModifier = SimpleAccess_Modifier,
    }
 }
