@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       Address_Attributes = Address_SimaticStorageRefId,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      SSRID = 2,
-      WelratorStorageRefId = 3,
+      SSRID = Address_SimaticStorageRefId,
+      WelratorStorageRefId = Address_SimaticStorageRefId,
    }
 }

@@ -15,6 +15,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       Alarm_Attributes = Alarm_InstanceRefId | Alarm_IdPath,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       IdPath = Alarm_IdPath,
-      RefId = 5,
+      RefId = Alarm_InstanceRefId,
    }
 }

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       BlockInterfaceInfo_Attributes = TypeOperandRefId | ParameterModified | StructureModified | BlockParameterInfos | InterfaceModified | BlockType | CreationId,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      BlockParameterInfo = 128,
+      BlockParameterInfo = BlockParameterInfos,
       EnumName = 129,
       EnumValue = 130,
       InterfaceTRef = 131,

@@ -17,13 +17,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       CodeBlockOperand_Attributes = CodeBlockOperand_ImplicitRegisterPassing | CodeBlockOperand_SymbolInformationRequested |
                                      CodeBlockOperand_SymbolInformationPathRequested | CodeBlockOperand_ParameterModified,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      BlockFullQualification,
-      ImplictRegisterPassing,
-      IndirectBlockTrace,
-      LocalBlockReference,
-      NwInSrc,
-      ParameterModified,
-      SymbolInformationPathRequested,
-      SymbolInformationRequested,
+      BlockFullQualification = 16,
+      ImplictRegisterPassing = CodeBlockOperand_ImplicitRegisterPassing,
+      IndirectBlockTrace = 18,
+      LocalBlockReference = 19,
+      NwInSrc = 20,
+      ParameterModified = CodeBlockOperand_ParameterModified,
+      SymbolInformationPathRequested = CodeBlockOperand_SymbolInformationPathRequested,
+      SymbolInformationRequested = CodeBlockOperand_SymbolInformationRequested,
    }
 }

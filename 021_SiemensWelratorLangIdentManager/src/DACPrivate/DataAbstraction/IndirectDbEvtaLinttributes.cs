@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       IndirectDbAccess_Attributes = IndirectDbAccess_InterfaceAccessRefID,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       InForm = 2,
-      InterfaceAcesssRefId = 3,
+      InterfaceAcesssRefId = IndirectDbAccess_InterfaceAccessRefID,
       RawStorage = 4,
    }
 }

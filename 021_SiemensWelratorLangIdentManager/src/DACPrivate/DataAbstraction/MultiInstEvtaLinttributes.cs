@@ -20,12 +20,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       MultInstAccess_Attributes = MultInstAccess_MfbUDTRefId | MultInstAccess_ClassicAbsOffset | MultInstAccess_RetainAbsOffset |
                                   MultInstAccess_VolatileAbsOffset | MultInstAccess_ClassicBitSize | MultInstAccess_RetainBitSize | MultInstAccess_VolatileBitSize,
       // Members the PLC languages name that this copy lacked (values follow the last one).
-      ClassicAbsOffset,
-      ClassicBitSize,
-      MfbUDTRefId,
-      RetainAbsOffset,
-      RetainBitSize,
-      VolatileAbsOffset,
-      VolatileBitSize,
+      ClassicAbsOffset = MultInstAccess_ClassicAbsOffset,
+      ClassicBitSize = MultInstAccess_ClassicBitSize,
+      MfbUDTRefId = MultInstAccess_MfbUDTRefId,
+      RetainAbsOffset = MultInstAccess_RetainAbsOffset,
+      RetainBitSize = MultInstAccess_RetainBitSize,
+      VolatileAbsOffset = MultInstAccess_VolatileAbsOffset,
+      VolatileBitSize = MultInstAccess_VolatileBitSize,
    }
 }
