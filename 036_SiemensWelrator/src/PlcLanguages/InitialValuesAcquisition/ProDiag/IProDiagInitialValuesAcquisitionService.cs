@@ -82,9 +82,9 @@ namespace Siemens.Welrator.PlcLanguages.InitialValuesAcquisition.ProDiag
         NetworkContainsSingleOperandOnly,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         AccessToInstanceDataBlock = 14,
-        AccessToInterface = 15,
+        AccessToInterface = IllegalInterfaceAccess,
         BlockCallSubNetworkFound = 16,
-        ContainsJmpLikeElement = 17,
+        ContainsJmpLikeElement = JumpElementsNotAllowed,
         DoesNotSupportInitialValues = 18,
         ExceptionWhileReplacingIdents = 19,
         NetworkIsConnectedToOtherPowerRail = 20,
