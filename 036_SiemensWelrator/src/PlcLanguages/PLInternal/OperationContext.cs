@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		BackEnd = 257,
 		Browsing = 258,
-		CONVERTPROJECT = 259,
+		CONVERTPROJECT = ProjectConvert,
 		Copy = 260,
 		CoreObjectUsedWOBinding = 261,
 		CreateRefId = 262,
