@@ -30,16 +30,18 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		///     SW-Unit/Program are impossible to access.
 		/// </summary>
 		Impossible,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
+		// Members the PLC languages name that this copy lacked: a found relation (Ok, RelationExistAndValid) is Accessible,
+		// the no-error default the check interface names, and the missing unit reference is MissingReference; the others
+		// follow the last one.
 		MismatchingUnitAccessModifier = 5,
 		MismatchingUnitAccessQualifier = 6,
-		MissingUnitReference = 7,
+		MissingUnitReference = MissingReference,
 		NotAccessible = 8,
 		NotCallable = 9,
 		NotOverlappingAddressRange = 10,
 		NotWritable = 11,
-		Ok = 12,
-		RelationExistAndValid = 13,
+		Ok = Accessible,
+		RelationExistAndValid = Accessible,
 		Undefined = 14,
 		Unspecific = 15,
 	}
