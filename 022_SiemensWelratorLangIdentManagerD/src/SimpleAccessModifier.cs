@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
     Byte = 4,
     NotSet = 8,
-    Peripherie = 16,
+    Peripherie = Periphery,
     PeripheryAccess = 32,
     QualityInformation = 64,
     Unknown = 128,
