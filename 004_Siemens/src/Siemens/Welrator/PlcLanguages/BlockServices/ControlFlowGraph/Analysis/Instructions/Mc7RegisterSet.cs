@@ -24,15 +24,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         DB      = 0x0800,
         DI      = 0x1000,
         RLO     = 0x2000,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        BIE = 8193,
+        // Members the PLC languages name that this copy lacked: the binary result under its German
+        // name (BIE for BR, as the STL tables name it), the DB registers, no register and the overflow
+        // bit are the registers above; the rest follow the last one.
+        BIE = BR,
         CC0 = 8194,
         CC1 = 8195,
-        DB_NUM = 8196,
-        DI_NUM = 8197,
+        DB_NUM = DB,
+        DI_NUM = DI,
         NFL = 8198,
-        NONE = 8199,
-        OVERFLOW = 8200,
+        NONE = Empty,
+        OVERFLOW = OV,
         STATUS = 8201,
     }
 }
