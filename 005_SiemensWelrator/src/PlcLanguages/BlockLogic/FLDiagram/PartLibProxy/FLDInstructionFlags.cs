@@ -35,7 +35,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         // Members the PLC languages name that this copy lacked (values follow the last one).
         IsComact = 8193,
         IsHiddenGate = 8194,
-        NONE = 8195,
+        NONE = None,
     }
 
     /// <summary>
