@@ -20,6 +20,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck
         InfoBox = 2,
         Question = 4,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        Nothing = 5,
+        Nothing = None,
     }
 }
