@@ -552,12 +552,6 @@ namespace Siemens.Welrator.Safety.Facade.Workarounds
             set { m_CoreObjectCollection.PageSize = value; }
         }
 
-        public ILoadParams LoadParams
-        {
-            get { return m_CoreObjectCollection.LoadParams; }
-            set { m_CoreObjectCollection.LoadParams = value; }
-        }
-
         public IObjectTypeInfo Type
         {
             get { return m_CoreObjectCollection.Type; }
