@@ -18,19 +18,20 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
         // The start-up event's CACF attribute is named nowhere else; it takes the name the synchronous cycle OB's has.
         public const string StartupOB_CACF_String = "SyncCycleObCacf";
 
-        // OMS+ attribute ids of the synchronous cycle event and OB. The program names them nowhere else, so they take free
-        // numbers (9101 onwards), unused by the other OMS+ ids of the program.
-        public const uint SynchronousCycle_TSY = 9101u;
-        public const uint SynchronousCycle_IOS = 9102u;
-        public const uint SynchronousCycle_TCA_Start = 9103u;
-        public const uint SynchronousCycle_TCA_Valid = 9104u;
-        public const uint ASOM_THRESHOLD = 9105u;
-        public const uint SynchronousCycleOB_PIP = 9106u;
-        public const uint SynchronousCycleOB_CACF = 9107u;
+        // OMS+ attribute ids of the synchronous cycle event and OB, as the ASOM v03 upload reads the same attributes.
+        public const uint SynchronousCycle_TSY = 7568u;
+        public const uint SynchronousCycle_IOS = 7740u;
+        public const uint SynchronousCycle_TCA_Start = 7569u;
+        public const uint SynchronousCycle_TCA_Valid = 7570u;
+        public const uint ASOM_THRESHOLD = 2076u;
+        public const uint SynchronousCycleOB_PIP = 7739u;
+        public const uint SynchronousCycleOB_CACF = 7571u;
 
-        // OMS+ complete codes the upload sets or compares with; named nowhere else, so they take free numbers too.
+        // OMS+ complete codes the upload sets or compares with. The skip code and the unknown-class code are those the
+        // ASOM v03 upload uses; the null-handle code is named nowhere else (v02 tells it from -105 and -3), so it keeps
+        // a free number.
         public const int cc_InvalidNullHandle = 9201;
-        public const int cc_ACCES_NOT_REQUIRED_SPL = 9202;
-        public const int cc_UnkownClassInSystem = 9203;
+        public const int cc_ACCES_NOT_REQUIRED_SPL = 10;
+        public const int cc_UnkownClassInSystem = -14;
     }
 }
