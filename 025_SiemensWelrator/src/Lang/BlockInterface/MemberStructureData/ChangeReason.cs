@@ -17,11 +17,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         HmiReadonly = 1 << 4,
         Comment = 1 << 5,
         Everything = Name | Type | HmiAccessible | HmiVisible | HmiReadonly | Comment,
-        // Members the callers name that this copy lacked.
+        // Members the callers name that this copy lacked. The unified view's change translation starts from Unknown
+        // (no reason yet) and gives a type data change as TypeData (the member's type).
         HasChildren = 64,
         Offset = 128,
-        TypeData = 64,
-        Unknown = 65,
+        TypeData = Type,
+        Unknown = None,
         Value = 66,
     }
 }
