@@ -32,7 +32,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         RestartRequired = 1,
         NoRestartNecessary = 2,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        RestartNecessary = 3,
+        // The pending request transaction writes the checker's RestartRequired as RestartNecessary (flag 1).
+        RestartNecessary = RestartRequired,
         Unknown = 4,
     }
 
