@@ -6,7 +6,7 @@ namespace Siemens.Automation.OMSPlus.Managed
     {
         None = 0,
         StorageWriteNone = None,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        NONE = 1,
+        // The block interface's type information container writes with no flags under this name.
+        NONE = None,
     }
 }
