@@ -123,6 +123,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM
         CAR, CDB,
         COMMENT, EMPTY_LINE, PSEUDO, MOVE, MOVE_BLOCK, BEA,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        Undefined = 241,
+        // An undefined operator is the unset one, No_oprt.
+        Undefined = No_oprt,
     }
 }
