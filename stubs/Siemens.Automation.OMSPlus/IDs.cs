@@ -7,22 +7,27 @@ namespace Siemens.Automation.OMSPlus
     {
         public static class DB
         {
+            /// <summary>The data block's structure signature: the attribute the data block check reads it by after testing for it (7733).</summary>
             public enum Attribute_Ids : uint
             {
-                ATTRIBUTE_UC_STRUCTURE_SIGNATURE = 1
+                ATTRIBUTE_UC_STRUCTURE_SIGNATURE = 7733
             }
         }
 
         public static class NativeObjects
         {
-            /// <summary>The native objects of a CPU: its persistent process image areas and the S7 counters and timers.</summary>
+            /// <summary>
+            /// The native objects of a CPU: its persistent process image areas and the S7 counters and timers, with the
+            /// object ids the download lists the same areas by (80, 81, 82 always; 83 when the PLC has counters, 84 when it
+            /// has timers).
+            /// </summary>
             public enum Ids : uint
             {
-                omlPio_PersistentI = 1,
-                omlPio_PersistentQ,
-                omlPio_PersistentM,
-                omlPio_S7Counters,
-                omlPio_S7Timers
+                omlPio_PersistentI = 80,
+                omlPio_PersistentQ = 81,
+                omlPio_PersistentM = 82,
+                omlPio_S7Counters = 83,
+                omlPio_S7Timers = 84
             }
         }
 
