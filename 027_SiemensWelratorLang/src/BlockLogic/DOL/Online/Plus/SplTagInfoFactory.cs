@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
             // Stays MinValue when there is no tag, no tag table or container, or the area has no
             // recorded change.
             DateTime lastUnsavedModificationDate = DateTime.MinValue;
-            tag?.TagTable?.TagTablesContainer?.TryGetLastModifiedOfArea(TagTablesContainer.OMS_TTC_PlcTagAid, out lastUnsavedModificationDate);
+            tag?.TagTable?.TagTablesContainer?.TryGetLastModifiedOfArea((int)tag.Area, ref lastUnsavedModificationDate);
             tagInfo.LoadRelevantModifiedTime = lastUnsavedModificationDate;
         }
 

@@ -341,7 +341,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             var iDataBlock = offlineBlockSubstitute.GetIECPLObject() as IBlock;
 
             // if this DB is an instance DB of a PROD_O return true
-            if (iDataBlock == null || iDataBlock.Language != IBlock.EAS_language_list.FB_PRODIAG)
+            if (iDataBlock == null || iDataBlock.Language != Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.ProDiag)
             {
                 return false;
             }
