@@ -48,9 +48,11 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         TechnologyObject = 8,
         TimeResource = 9,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        Highspeed = 16,
-        LL = 32,
-        MemoryAllocationCategory0XML = 64,
+        // The three the loader tests are its low-latency flag (written as the block's low-latency attribute, counted
+        // as low-latency work memory, given as the PLC content's low-latency flag): nothing sets them apart from it.
+        Highspeed = LowLatency,
+        LL = LowLatency,
+        MemoryAllocationCategory0XML = LowLatency,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
