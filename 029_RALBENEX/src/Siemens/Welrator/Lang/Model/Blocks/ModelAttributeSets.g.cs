@@ -43,10 +43,12 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         NativeBlobs = 4,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Cpu = 5,
-        RunAsLowlatency = 6,
-        RunAsStandard = 7,
+        // Written as the block's LowLatency attribute: the low-latency flag.
+        RunAsLowlatency = LowLatency,
+        // Both write TOBlockSetNumber="1", which the import reads back as TimeResource.
+        RunAsStandard = TimeResource,
         TechnologyObject = 8,
-        TimeResource = 9,
+        TimeResource = 16,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         // The three the loader tests are its low-latency flag (written as the block's low-latency attribute, counted
         // as low-latency work memory, given as the PLC content's low-latency flag): nothing sets them apart from it.
