@@ -4,7 +4,7 @@ namespace Siemens.Automation.OMSPlus.Managed
 {
     public class ResponseExtension : Object
     {
-        public object ErrorAdditionalValue { get; set; }
+        public Value ErrorAdditionalValue { get; set; }
 
         public Aid ErrorAttributeID { get; set; }
 

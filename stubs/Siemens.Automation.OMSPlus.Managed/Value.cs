@@ -50,6 +50,18 @@ namespace Siemens.Automation.OMSPlus.Managed
             }
         }
 
+        /// <summary>The type of the value: its scalar type is the type code <see cref="VT"/> gives.</summary>
+        public ValueType ValType => new ValueType((ScalarValueType)VT);
+
+        /// <summary>The type of the value, under the name the error handling reads it by (as <see cref="ValType"/>).</summary>
+        public ValueType VariantType => ValType;
+
+        /// <summary>
+        /// The size in bytes of the value, as an entry of the sparse array it was read from under the key: the length of
+        /// a byte payload (the entries the block logic stores); 0 for any other.
+        /// </summary>
+        public uint GetElementSize(uint key) => m_Value is byte[] bytes ? (uint)bytes.Length : 0;
+
         /// <summary>The number of entries of an array value (0 for any other).</summary>
         public uint ElementCount => m_Value is System.Array array ? (uint)array.Length : 0;
 

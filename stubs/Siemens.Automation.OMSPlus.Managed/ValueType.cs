@@ -22,5 +22,8 @@ namespace Siemens.Automation.OMSPlus.Managed
         public ScalarValueType ScalarType { get; }
 
         public ArrayValueType ArrayType { get; }
+
+        /// <summary>The scalar type, under the name the PLC languages read it by.</summary>
+        public ScalarValueType ScalarVT => ScalarType;
     }
 }

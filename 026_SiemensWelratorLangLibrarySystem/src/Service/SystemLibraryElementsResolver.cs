@@ -1,5 +1,7 @@
 using System;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryInfo;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOLInternal;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.Service;
@@ -17,4 +19,30 @@ internal class SystemLibraryElementsResolver : ISystemLibraryElementsResolver
 	}
 
 	internal ISystemLibraryElementsResolverServices Services { get; }
+
+	/// <summary>
+	/// The system library element of the target whose business logic the element is (of any kind the
+	/// library elements' info gives); false where it is none of them.
+	/// </summary>
+	public bool TryResolveSystemLibraryElement<T>(T element, out ISystemLibraryElement systemLibraryElement)
+	{
+		systemLibraryElement = null;
+		var services = (SystemLibraryElementsResolverServices)Services;
+		if (element == null || services.DocumentLibraryElementsInfoProvider == null)
+		{
+			return false;
+		}
+		foreach (LibraryElementKind kind in Enum.GetValues(typeof(LibraryElementKind)))
+		{
+			foreach (ISystemLibraryElement candidate in services.DocumentLibraryElementsInfoProvider.GetSystemLibraryElements(services.SwTarget, kind))
+			{
+				if (ReferenceEquals(services.DocumentLibraryElementsInfoProvider.GetBusinessLogic<object>(candidate), element))
+				{
+					systemLibraryElement = candidate;
+					return true;
+				}
+			}
+		}
+		return false;
+	}
 }

@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         break;
 
                     case DynamicAttributesPlusDB.DBAccessibleFromOPCUA:
-                        if (!IECPLObject.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(Siemens.Automation.Opns.Mapper.LanguageFeature.InstanceDbOpcUaAvailable))
+                        if (!IECPLObject.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.InstanceDbOpcUaAvailable))
                         {
                             // When the PLC lacks the OPC UA feature for instance data blocks, the
                             // flag is locked only while it is true. If it is already false, it
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         break;
 
                     case DynamicAttributesPlusDB.DBAccessibleFromWebserver:
-                        if (!IECPLObject.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(Siemens.Automation.Opns.Mapper.LanguageFeature.InstanceDbAccessibilityFromWebserver))
+                        if (!IECPLObject.PLC.FeatureSetProvider.GetFeatureSet<IInternalFeatureSet>().IsLanguageFeatureSupported(LanguageFeature.InstanceDbAccessibilityFromWebserver))
                         {
                             // Same rule as the OPC UA flag, for the web server feature: the flag
                             // is locked while true and left editable once it is false.
