@@ -542,7 +542,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             else
             {
                 arrayInitialValues =
-                    ValueUtilities.IsInitialArrayValuesAvailable(item, reduceTooLargeArrays: false);
+                    ValueUtilities.IsInitialArrayValuesAvailable(item, constantHandling: false);
             }
 
             if ((arrayInitialValues == null) || (arrayInitialValues.Count == 0))

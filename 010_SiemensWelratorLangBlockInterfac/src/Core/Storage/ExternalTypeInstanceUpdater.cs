@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         case UpdateKind.NewVersion:
                             if (InterfaceModelHelper.IsRootFromSysLib(info.PrevRoot))
                             {
-                                var versionNumber = InterfaceModelHelper.GetRootData(info.PrevRoot).LibBlockRef?.DisplayVersion;
+                                var versionNumber = LibBlockRef.Retrieve(info.PrevRoot)?.DisplayVersion;
                                 logMessage(updater.CreateNav(info), "BL_LIBRARYVERSIONCONFLICT_EX", new[] { InterfaceModelHelper.GetRootData(info.PrevRoot)
                                     .BlockName, versionNumber });
                                 ok = false;
