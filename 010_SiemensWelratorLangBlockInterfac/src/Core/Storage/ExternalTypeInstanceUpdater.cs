@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     {
         private const int FailsafeDataBlockLanguage = 500;
         private const int StandardFailsafeDataBlockLanguage = 600;
-        private const int IfcLanguageId = 161;
+        internal const int IfcLanguageId = 161;
 
         private readonly IDeclaration m_Declaration;
         private ValidationResult m_Result;

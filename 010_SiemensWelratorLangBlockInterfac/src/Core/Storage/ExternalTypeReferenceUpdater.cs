@@ -583,9 +583,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       ICoreObject me = Declaration.CoreObject;
 
       IIECPLObject externalBlockLogic = IecplUtilities.GetIECPLObject(externalType);
-      // The identity check applies unless both this block and the external one are EPCL; a failed
-      // check makes it a NewVersion and the timestamp comparison is skipped.
-      if (me.GetBlockLanguage() != BlockLanguage.EPCL || externalType.GetBlockLanguage() != BlockLanguage.EPCL)
+      // The identity check applies unless both this block and the external one are EPCL (language
+      // 161, as the instance updater tells them); a failed check makes it a NewVersion and the
+      // timestamp comparison is skipped.
+      if ((int)me.GetBlockLanguage() != ExternalTypeInstanceUpdater.IfcLanguageId
+          || (int)externalType.GetBlockLanguage() != ExternalTypeInstanceUpdater.IfcLanguageId)
       {
         if (!externalBlockLogic.IsSameBlock(-1L, rt.Origin, rt.StructureModified, rt.TrackingGuid))
         {

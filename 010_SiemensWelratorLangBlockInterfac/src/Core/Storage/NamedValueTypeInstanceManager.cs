@@ -530,7 +530,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             line.ChangeTypeName(oldTypeName, ident.Name);
 
             line.ContainingPart.CleanupOldType(line, relevantTypeData, false);
-            line.RevalidateType(changeErrorStatus: true);
+            line.RevalidateType(updateStorage: true);
         }
 
         /// <summary>
