@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider {
             }
 
             // Rebuilds the entry from the current interface instead of removing it outright. A
-            // Kind of Invalid means no usage remains, and any other Kind keeps the symbol with its
+            // Kind of None means no usage remains, and any other Kind keeps the symbol with its
             // narrowed usage.
             SymbolDataEntry symbolDataEntry = SymbolDataFactory.RebuildNamedValueTypeSymbol(blockInterface, namedValueTypeInstance.Name, isNvtRename);
             OnSymbolsRemovedOrModified(splSwTarget!, symbolInformationForEntity!, symbolDataEntry);
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider {
         /// Applies removals or narrowed usages to the cached entries of one block and announces
         /// deleted and modified symbols together. The cache must already hold an entry for each
         /// name given, since the indexer throws KeyNotFoundException otherwise. An entry whose
-        /// rebuilt Kind is DataSymbolKind.Invalid is dropped from the cache; any other entry is
+        /// rebuilt Kind is InterfaceUsageKind.None (no usage left) is dropped from the cache; any other entry is
         /// replaced when its Kind differs.
         /// </summary>
         private void OnSymbolsRemovedOrModified(ISwTarget target, SymbolInformationForEntity symbolInformationForEntity, params SymbolDataEntry[] entriesToUpdate)
@@ -459,7 +459,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider {
             foreach (var symbolEntry in entriesToUpdate)
             {
                 var cachedEntry = allSymbolEntries[symbolEntry.FullyQualifiedName];
-                if (symbolEntry.Kind == DataSymbolKind.Invalid)
+                if (symbolEntry.Kind == InterfaceUsageKind.None)
                 {
                     allSymbolEntries.Remove(cachedEntry.FullyQualifiedName);
 
