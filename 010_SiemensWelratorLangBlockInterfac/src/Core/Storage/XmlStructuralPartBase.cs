@@ -858,7 +858,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				{
 					StorageManager.NamedValueTypeManager.AddUsage(line);
 				}
-				if (typeData.ReferenceKind > ExternalReferenceKind.Standard)
+				// Reference kinds past NonPersistent take a reference SDT through the instance manager
+				// (it refuses a non persistent reference).
+				if (typeData.ReferenceKind > ReferenceKind.NonPersistent)
 				{
 					StorageManager.ExternalTypeInstanceManager.UseExternalType(line);
 				}
