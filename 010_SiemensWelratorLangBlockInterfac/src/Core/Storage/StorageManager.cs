@@ -369,7 +369,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     XmlPartSetupManager.Instance.SetupIDB(this, sourceBlock);
 
                     var extMemManager = GetExtensionMemoryManager(create: false);
-                    extMemManager?.ReloadFromStorage(setContext: false);
+                    extMemManager?.ReloadFromStorage();
 
                     StructureServiceUtilities.SetBLTagAttributes(Declaration);
                 }
@@ -688,7 +688,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// </summary>
         public void RelinkIDBRootPart(ICoreObject masterRoot)
         {
-            VersionElementWorkflowHandler.Instance.LockVersionElement(masterRoot, null, forceSharedLock: false);
+            VersionElementWorkflowHandler.Instance.LockVersionElement(masterRoot, null);
             ICoreObject oldRoot = ModelHelper.SetPartAt(RealRootObject, 0, masterRoot, true);
 
             var snapshotElement = Declaration.CoreObject.GetLinkedObject(DataBlockData.SnapshotData);
@@ -1414,7 +1414,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 rootStorage = this;
             }
 
-            rootStorage.Block.CopyMissingLibElementsToProject(out _, overwrite: false);
+            rootStorage.Block.CopyMissingLibElementsToProject(out _);
             RefreshConsistencyChecker();
             rootStorage.FlushDirtyXmlParts();
         }

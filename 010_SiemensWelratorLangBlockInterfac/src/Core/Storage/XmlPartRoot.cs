@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 }
                 // Sub parts must be loaded before the cache is built. The dictionary is built once
                 // and afterwards kept current by AddPart and the creation methods.
-                LoadSubParts(silent: false);
+                LoadSubParts();
                 m_ExtensionParts = new PEDictionary<System.Type, XmlExtensionPart>();
                 foreach (XmlExtensionPart part in SubParts.OfType<XmlExtensionPart>())
                 {
