@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     {
         private const int FailsafeDataBlockLanguage = 500;
         private const int StandardFailsafeDataBlockLanguage = 600;
-        private const int IfcLanguageId = 161;
+        internal const int IfcLanguageId = 161;
 
         private readonly IDeclaration m_Declaration;
         private ValidationResult m_Result;
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         case UpdateKind.NewVersion:
                             if (InterfaceModelHelper.IsRootFromSysLib(info.PrevRoot))
                             {
-                                var versionNumber = InterfaceModelHelper.GetRootData(info.PrevRoot).LibBlockRef?.DisplayVersion;
+                                var versionNumber = LibBlockRef.Retrieve(info.PrevRoot)?.DisplayVersion;
                                 logMessage(updater.CreateNav(info), "BL_LIBRARYVERSIONCONFLICT_EX", new[] { InterfaceModelHelper.GetRootData(info.PrevRoot)
                                     .BlockName, versionNumber });
                                 ok = false;
