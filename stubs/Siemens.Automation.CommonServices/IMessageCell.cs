@@ -25,7 +25,7 @@ namespace Siemens.Automation.CommonServices
         ILocationNavigator LocationNavigator { get; set; }
 
         /// <summary>The messages logged below this one.</summary>
-        System.Collections.Generic.IList<IMessageCell> ChildrenMessage { get; }
+        IMessageList ChildrenMessage { get; }
 
         /// <summary>How many errors the message and those below it hold.</summary>
         int ErrorCount { get; }

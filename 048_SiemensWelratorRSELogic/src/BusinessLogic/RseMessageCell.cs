@@ -922,9 +922,6 @@ namespace Siemens.Welrator.RSE.Logic.BusinessLogic
         {
         }
 
-        /// <summary>The message list's messages as the framework's message cells hand them on.</summary>
-        System.Collections.Generic.IList<IMessageCell> IMessageCell.ChildrenMessage => this.childrenMessage == null ? null : System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<IMessageCell>(this.childrenMessage));
-
         void IMessageCell.FlushDelayed(IFeedbackContext context) => this.FlushDelayed(context, DisplayStrategy.Delayed);
 
         /// <summary>

@@ -156,7 +156,7 @@ namespace Start.Entries
             }
 
             /// <summary>The most severe class of the message and those below it.</summary>
-            public MessageClass CollectFeedbackMessageClass => ChildrenMessage.Select(child => child.CollectFeedbackMessageClass).Concat(new[] { FeedbackMessageClass }).Max();
+            public MessageClass CollectFeedbackMessageClass => ChildrenMessage.Cast<IMessageCell>().Select(child => child.CollectFeedbackMessageClass).Concat(new[] { FeedbackMessageClass }).Max();
 
             /// <summary>The start shows no message box, so no "don't show again" was ticked.</summary>
             public bool DisplayAgainCheckValue => false;
@@ -182,9 +182,9 @@ namespace Start.Entries
 
             public ILocationNavigator LocationNavigator { get; set; }
 
-            public IList<IMessageCell> ChildrenMessage { get; } = new List<IMessageCell>();
+            public IMessageList ChildrenMessage { get; } = new MessageList();
 
-            public int ErrorCount => (FeedbackMessageClass == MessageClass.Error ? 1 : 0) + ChildrenMessage.Sum(child => child.ErrorCount);
+            public int ErrorCount => (FeedbackMessageClass == MessageClass.Error ? 1 : 0) + ChildrenMessage.Cast<IMessageCell>().Sum(child => child.ErrorCount);
 
             public bool AlreadyDisplayed { get; set; }
 
@@ -205,7 +205,7 @@ namespace Start.Entries
 
             public int ServiceNumber => int.TryParse(Id.ServiceId, out int number) ? number : 0;
 
-            public int WarningCount => (FeedbackMessageClass == MessageClass.Warning ? 1 : 0) + ChildrenMessage.Sum(child => child.WarningCount);
+            public int WarningCount => (FeedbackMessageClass == MessageClass.Warning ? 1 : 0) + ChildrenMessage.Cast<IMessageCell>().Sum(child => child.WarningCount);
 
             public string MessageListViewText => ToString();
 

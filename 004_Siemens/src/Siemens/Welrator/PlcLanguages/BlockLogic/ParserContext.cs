@@ -3564,7 +3564,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             ResetForNextBlock();
         }
 
-        private static void CollectErrorCount(IEnumerable<IMessageCell> childrenMessage, out int errorCount, out int warningCount)
+        private static void CollectErrorCount(IMessageList childrenMessage, out int errorCount, out int warningCount)
         {
             errorCount = 0;
             warningCount = 0;
