@@ -54,22 +54,23 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		/// Value per Time Counter.
 		/// </summary>
 		TimeCountValue = 0x0080,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
-		AfterStatement = 129,
-		BeforeStatement = 130,
-		Constant = 131,
+		// Members the PLC languages name that this copy lacked (values follow the last one; those the
+		// compiler tests bit by bit have a bit of their own).
+		AfterStatement = 0x0100,
+		BeforeStatement = 0x0200,
+		Constant = 0x0400,
 		CopyIn = 132,
 		CopyOut = 133,
-		DebugType = 134,
+		DebugType = 0x0800,
 		DoReadBeforeWrite = 135,
 		DoWriteAfterRead = 136,
 		KnowledgeBase = 137,
-		OperationRead = 138,
-		OperationWrite = 139,
+		OperationRead = 0x1000,
+		OperationWrite = 0x2000,
 		Read = 140,
-		RightSide = 141,
+		RightSide = 0x4000,
 		WatchValue = 142,
 		Write = 143,
-		none = 144,
+		none = None,
 	}
 }

@@ -166,8 +166,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         libBlock = null;
 
                         // only FB/DB are handled as consisten copies with different checksums
-                        if (cbSrc.Blocktype != (BlockClass)Block.InstanceDB &&
-                          cbSrc.Blocktype != (BlockClass)Block.ExtDB)
+                        if (cbSrc.Blocktype != BlockClass.InstanceDB &&
+                          cbSrc.Blocktype != BlockClass.ExtDb)
                         {
                             isLibDetectionConsistent = false;
                         }

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             IReference box_nilFlag = new InstructionCompilerReference(srcOperandReference.UId, CompilerTempIdentProvider.GetNativeIdent(TypeClass.BOOL));
 
             int box_nilLabelId = srcOperandReference.UId;
-            var box_nilLabel = new InstructionCompilerReference(box_nilLabelId, ((IIECPLObject)CompileUnit.Parent).IdentManager.IdentFactory.CreateIdent(operandScope: OperandScope.LocalStack) as ILabel);
+            var box_nilLabel = new InstructionCompilerReference(box_nilLabelId, ((IIECPLObject)CompileUnit.Parent).IdentManager.IdentFactory.CreateIdent(null, null, OperandScope.LocalStack) as ILabel);
 
             // Dynamic to fixed: the destination is first set to NIL. Every failed check jumps to
             // the label past the move, so a nil source or a bounds mismatch leaves the destination

@@ -179,7 +179,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 return;
             }
 
-            ILabel label = CompileUnit.Parent.IdentManager.IdentFactory.CreateIdent() as ILabel;
+            ILabel label = CompileUnit.Parent.IdentManager.IdentFactory.CreateIdent(null, null, OperandScope.Label) as ILabel;
             IInstructionCompilerStatement jumpStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JUMP_COND);
             jumpStatement.Negated = true;
             jumpStatement.Cond = true;

@@ -303,7 +303,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         {
             // A fresh label is created for the error jump; the caller must place it where
             // execution resumes.
-            IReference irLabel = new InstructionCompilerReference(0, CompileUnit.Parent.IdentManager.IdentFactory.CreateIdent() as ILabel);
+            IReference irLabel = new InstructionCompilerReference(0, CompileUnit.Parent.IdentManager.IdentFactory.CreateIdent(null, null, OperandScope.Label) as ILabel);
 
             GenJumpToLabelOnRangeError(instructionCompilerStatementList, irLabel);
             return irLabel;

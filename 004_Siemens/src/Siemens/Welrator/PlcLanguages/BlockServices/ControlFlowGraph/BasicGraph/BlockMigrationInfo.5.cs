@@ -565,7 +565,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
 
                 // Only the root node of the network tree is checked, so one network holds at most
                 // one open coil or one close coil.
-                if (rootNode.GateType == (GateTypeInternal)IecGate.OPN)
+                if (rootNode.GateType == GateTypeInternal.OpenDB)
                 {
                     // A coil on a fixed DB stores its number. Otherwise the operand is tried as an
                     // interface access below, stored with DB number -1 and its RefId.
@@ -600,7 +600,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                         }
                     }
                 }
-                else if (rootNode.GateType == (GateTypeInternal)IecGate.CLOSE_IF)
+                else if (rootNode.GateType == GateTypeInternal.OpenDI)
                 {
                     blockOpenDb = ((IFLDBaseReference)rootNode.GetFLDRef()).Operand as IAufDBBlock;
                     if (blockOpenDb != null)

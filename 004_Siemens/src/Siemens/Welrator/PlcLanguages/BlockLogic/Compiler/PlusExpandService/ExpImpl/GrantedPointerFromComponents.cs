@@ -143,7 +143,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
                 default: // Access to undelying memory e.g. interface:I, Static:X, ...
                     OperandRange range;
                     if(selectedArea.TryToOperandRange(out range))
-                        content = m_IdentFactory.CreateSimpleAccess(null, range, selectedOffset);
+                        content = m_IdentFactory.CreateSimpleAccess(null, range, selectedOffset, OperandWidth.Byte, SimpleAccessModifier.None);
                     else
                         content = ((INativeIdentFactoryInternal)m_IdentFactory).CreateNativeAreaAccess(selectedArea, selectedOffset, 0);
                     break;
