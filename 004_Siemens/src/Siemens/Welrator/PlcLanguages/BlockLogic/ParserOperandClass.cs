@@ -45,6 +45,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Members the PLC languages name that this copy lacked (values follow the last one).
         ACCU = 16777217,
         AwlInvalidOperandset = 16777218,
-        Null = 16777219,
+        Null = NONE,
     }
 }

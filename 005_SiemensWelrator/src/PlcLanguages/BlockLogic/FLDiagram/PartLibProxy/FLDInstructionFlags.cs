@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         /// </summary>
         None                             = 0,
         /// <summary>
-        /// The bits up to 0x2000 are all used; a new flag needs the next free power of two so it
+        /// The bits up to 0x8000 are all used; a new flag needs the next free power of two so it
         /// cannot overlap an existing one.
         /// </summary>
         InternalGateOnly                 = 0x00000001,
@@ -33,8 +33,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         IsMath                           = 0x00001000,
         AlwaysGenerateEnoForCanFailImplicitConverts = 0x00002000, // if a can fail implicit convert is used generate ENO even if the gate does not support ENO generation
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        IsComact = 8193,
-        IsHiddenGate = 8194,
+        IsComact = 0x00004000,
+        IsHiddenGate = 0x00008000,
         NONE = None,
     }
 
@@ -73,6 +73,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         SupportsDeactivatedEnoGeneration = 0x00000001,
         SupportsAutoMode                 = 0x00000002,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        SupportsEnoDeactivation = 3,
+        SupportsEnoDeactivation = SupportsDeactivatedEnoGeneration,
     }
 }
