@@ -17,13 +17,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         OpennessFormatWithDefaults = 8,
         OpennessFormatWithReadOnly = 16,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        ContentOnly = 17,
+        ContentOnly = 1024,
         Expand = 18,
         ExportCommentsOfNetworkElements = 19,
         ExportIntermediateFile = 20,
-        ExportToBaseline = 21,
-        ExportToDiff = 22,
-        NodeOnly = 23,
+        ExportToBaseline = 2048,
+        ExportToDiff = 4096,
+        NodeOnly = 8192,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Attributes = 32,
         SpecificInfo = 64,
