@@ -540,17 +540,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// </summary>
         Library = 1 << 6,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        BitMerkers = 65,
+        BitMerkers = MemoryTag,
         Counter = 66,
         DataArea = 67,
         GlobalConstantLibrary = 68,
-        InOuts = 69,
+        InOuts = 1 << 7,
         Input = 70,
-        Inputs = 71,
+        Inputs = InputTag,
         Instruction = 72,
         Output = 73,
-        Outputs = 74,
+        Outputs = OutputTag,
         Timer = 75,
-        WordMerkers = 76,
+        WordMerkers = MemoryTag,
     }
 }
