@@ -1560,8 +1560,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         IgnoreUnitAttributes = 4,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        Flags_ImportIntoSourceGroupInsteadOfLibrary = 5,
-        WithoutInterface = 6,
+        Flags_ImportIntoSourceGroupInsteadOfLibrary = 16,
+        WithoutInterface = 32,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         CreateMissingCalls = 8,
     }

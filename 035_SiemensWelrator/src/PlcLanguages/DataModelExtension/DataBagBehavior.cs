@@ -36,8 +36,8 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
 		UnsupportedIfClientMissing = 0x8000000000000000,
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		MLC = 9223372036854775809,
-		NonSemanticObjectData = 9223372036854775810,
-		Reduced = 9223372036854775811,
+		NonSemanticObjectData = 0x0000000000000010,
+		Reduced = 0x0000000000000020,
 		MustBeIncluded = 8,
 	}
 }

@@ -56,10 +56,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         DataSegSizeRange = 36,
         InRange = 37,
         LoadMemRange = 38,
-        None = 39,
+        None = Clear,
         RentMemRange = 40,
         WorkMemRange = 41,
         Clear = 0,
-        OneMemoryOutOfRange = 42,
+        OneMemoryOutOfRange = 0x40,
     }
 }

@@ -17,8 +17,8 @@ public enum IgnoreCycleTimeViolation
     // Members the PLC languages name that this copy lacked (values follow the last one).
     DynamicLoadedTimeViolation = 3,
     IgnoreCycleTimeViolations = 4,
-    IgnoreRTErrors = 5,
-    IgnoreWarning = 6,
+    IgnoreRTErrors = 0x00000010,
+    IgnoreWarning = 0x00000020,
     MaxCycleTimeViolation = 7,
     Off = 8,
 };

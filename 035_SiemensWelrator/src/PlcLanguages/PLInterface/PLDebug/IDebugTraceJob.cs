@@ -156,9 +156,9 @@ public enum TrickyTriggerLevel
     Edges = 0x10,
     Signatures = 0x20,
     // Members the PLC languages name that this copy lacked (values follow the last one).
-    ComplexConditions = 33,
-    SignatureVerification = 34,
-    TriggerEvent = 35,
+    ComplexConditions = 0x40,
+    SignatureVerification = 0x80,
+    TriggerEvent = 0x100,
 }
 
 /// <summary>

@@ -76,9 +76,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       UserFlags = 448,
       // Members the PLC languages name that this copy lacked (values follow the last one).
       HMIFlags = 1024,
-      HmiVisibile = 1025,
-      InitialValues = 1026,
-      RemanentFlags = 1027,
-      Start = 1028,
+      HmiVisibile = HmiVisible,
+      InitialValues = 2048,
+      RemanentFlags = 4096,
+      Start = 8192,
    }
 }
