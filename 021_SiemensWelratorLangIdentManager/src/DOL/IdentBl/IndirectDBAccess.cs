@@ -10,6 +10,7 @@ using Siemens.Welrator.Lang.IdentManager.DOL.Utilities;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
@@ -229,7 +230,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // A deleted or delete-pending interface access yields the same three flags that
             // AdaptPerCheckAdapt sets for a full change set, so AdaptInternal later re-runs
             // CheckForMerge for this ident.
-            if (((interfaceAccess.TempIdentState & IdentStates.DeletedNotificationPending) == IdentStates.DeletedNotificationPending) || ((interfaceAccess.IdentModifiedState & IdentStates.Deleted) == IdentStates.Deleted))
+            if (((interfaceAccess.TempIdentState & IdentStates.DeletedNotificationPending) == IdentStates.DeletedNotificationPending) || ((interfaceAccess.IdentModifiedState & IdentModified.Deleted) == IdentModified.Deleted))
                 return IdentStates.DeletedNotificationPending | IdentStates.ValueTypeInvalid | IdentStates.WidthDiffers;
       
             if ((interfaceAccess.TempIdentState & IdentStates.Invalid) == IdentStates.Invalid) return IdentStates.Invalid;

@@ -48,10 +48,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
         /// Uses bit 2, which lies between ObjectDeleted and Name, so every flag stays a distinct
         /// bit.
         /// </summary>
-        UnitNameChanged = 1 << 2,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        FirstItemMoved = 2147483649,
-        ItemCollection = 2147483650,
-        ItemIdentifier = 2147483651,
+        UnitNameChanged = 1 << 2
     }
 }

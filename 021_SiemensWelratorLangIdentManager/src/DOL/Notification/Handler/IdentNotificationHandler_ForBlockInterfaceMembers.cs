@@ -297,7 +297,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         {
             // This is a flag test on the item's own Changes value, not on the changes list that is
             // passed in.
-            bool isNameChanged = (notificationProxyItem.Changes & NotificationChangeTypes.ItemIdentifier) == NotificationChangeTypes.ItemIdentifier;
+            bool isNameChanged = (notificationProxyItem.Changes & BlockInterfaceChangeType.ItemIdentifier) == BlockInterfaceChangeType.ItemIdentifier;
             string welratorStorageOldKey = SimaticStorageTree.GetSimaticStorageTreeKey(notificationProxyItem.OriginalNamePath, true);
             //determine welrator storage via identifiers (access objects)
 
@@ -556,7 +556,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
         /// <returns></returns>
         private bool DeterminChangedChildObjects(INotificationProxyItem notificationProxyItem, bool deep, string newPath, ref IList<IInterfaceAccess> interfaceAccesses)
         {
-            bool hasChildrenChanged = (notificationProxyItem.Changes & NotificationChangeTypes.ItemCollection) == NotificationChangeTypes.ItemCollection;
+            bool hasChildrenChanged = (notificationProxyItem.Changes & BlockInterfaceChangeType.ItemCollection) == BlockInterfaceChangeType.ItemCollection;
 
             bool hasChildObjectChanged = false;
 
@@ -570,7 +570,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
                     ...other objects remain unchanged       ...other objects remain unchanged
             */
             if (hasChildrenChanged
-                   && (notificationProxyItem.Changes & NotificationChangeTypes.FirstItemMoved) != NotificationChangeTypes.FirstItemMoved)
+                   && (notificationProxyItem.Changes & BlockInterfaceChangeType.FirstItemMoved) != BlockInterfaceChangeType.FirstItemMoved)
             {
                 int objectCount;
                 IList<IInterfaceAccess> possibleInterfaceAccess;

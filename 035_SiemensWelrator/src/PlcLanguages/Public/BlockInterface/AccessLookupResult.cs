@@ -74,5 +74,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Invalid = 34,
         Dereferenced = 35,
         FoundSymbolicAccess = 36,
+        // A member found by its name in the view (the lookup gives the normal match for it).
+        FoundMemberOnEditableLevel = Ok,
    }
 }

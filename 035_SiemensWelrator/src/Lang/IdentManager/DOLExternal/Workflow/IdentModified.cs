@@ -187,7 +187,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Content6 = 274877906962,
         DataType = 274877906963,
         DataTypeIdent = 274877906964,
-        Deleted = 274877906965,
         Display = 274877906966,
         DisplayOnly = 274877906967,
         Displayname = 274877906968,
@@ -279,7 +278,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         UserViewOnly = 274877907054,
         VALUE = 274877907055,
         Value = 274877907056,
-        WasDeleted = 274877907057,
         WorkaroundCreationIdOfCallInTempStateWasNull = 274877907058,
         XRefInformation = 274877907059,
         Yes = 274877907060,
@@ -290,5 +288,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Unsupported = 0x40000,
         IECPLPartSymbolTableInformationNecessary = 0x8000000,
         IECPLSymbolTableInformationPathNecessary = 0x8000000000,
+        // The ident's object was deleted (the ident manager tests it on interface accesses and named value types, a
+        // simple access sets it when its tag is deleted): a bit of its own above the others.
+        Deleted = 0x10000000000,
+        WasDeleted = Deleted,
     }
 }

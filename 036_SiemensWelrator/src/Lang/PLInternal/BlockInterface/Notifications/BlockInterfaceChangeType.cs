@@ -35,26 +35,31 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications
     TypeUpdated = 1048576, // 0x00100000
     // Members the PLC languages name that this copy lacked: the changes above under the names the ident manager's
     // subscriptions and the block interface's notification server give them (offset state for the offsets, the
-    // comment for the description); the others follow the last one.
-    AccessedArea = 1048577,
+    // comment for the description, created/deleted/changed for added, deleted and changed members, the name for the
+    // item identifier, the structure for the item collection); the others the notification server raises or the
+    // ident manager tests take a bit of their own above TypeUpdated, as subscribers match changes bit by bit.
+    AccessedArea = 1 << 21,
     Accessibility = AccessibilityChanged,
-    Added = 1048579,
-    Address = 1048580,
-    Changed = 1048581,
+    Added = ObjectCreated,
+    Address = 1 << 22,
+    Changed = AttributeChanged,
     Created = ObjectCreated,
-    CreationDate = 1048583,
+    CreationDate = 1 << 23,
     DataOffsetsInvalidated = OffsetStateChange,
     DataType = TypeChange,
     Deleted = ObjectDeleted,
     Description = CommentChange,
     Extended = 1048588,
-    InstanceHasBeenDirectlyAccessed = 1048589,
+    InstanceHasBeenDirectlyAccessed = 1 << 24,
     Interface = 1048590,
     LocalConstantValue = ValueChange,
-    MemberVersion = 1048592,
+    MemberVersion = 1 << 25,
     Name = NameChange,
     Normal = 1048594,
-    ParameterChangeOther = 1048595,
+    ParameterChangeOther = 1 << 26,
     Type = TypeChange,
+    ItemIdentifier = NameChange,
+    ItemCollection = StructureChange,
+    FirstItemMoved = 1 << 27,
   }
 }
