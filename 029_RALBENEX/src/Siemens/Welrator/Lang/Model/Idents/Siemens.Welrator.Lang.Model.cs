@@ -1755,19 +1755,20 @@ namespace Siemens.Welrator.Lang.Model.Structures
         UserHidden = 0x2,
 
         InstrGuid = 0x4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        CSideProtectedFuC = 5,
-        CtValue = 6,
-        DefaultLibraryBlock = 7,
-        HasTypeId = 8,
-        HasUnsafeInterface = 9,
-        IsFakeRoot = 10,
-        ParamLimited = 11,
-        SiemensFlag = 12,
-        SystemLibraryRoot = 13,
-        TemplateType = 14,
-        UseInstrGuid = 15,
-        UseInterface = 16,
+        // Members the PLC languages name that this copy lacked: those the code tests or sets as a
+        // whole value get a bit of their own; those only ever added in are None.
+        CSideProtectedFuC = None,
+        CtValue = 0x8,
+        DefaultLibraryBlock = 0x10,
+        HasTypeId = 0x40,
+        HasUnsafeInterface = None,
+        IsFakeRoot = 0x80,
+        ParamLimited = 0x100,
+        SiemensFlag = 0x200,
+        SystemLibraryRoot = 0x400,
+        TemplateType = 0x800,
+        UseInstrGuid = 0x1000,
+        UseInterface = 0x2000,
         LockConcreteVersion = 32,
     }
 
