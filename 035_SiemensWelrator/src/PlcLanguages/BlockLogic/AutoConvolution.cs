@@ -1355,18 +1355,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// All
         /// </summary>
         All = Download | Upload | Edit | UseInProgram,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; the two that the object
+        // state tests, CanEdit and CanUseInProgram, are the bits their tests name).
         BlockExportToXmlFilePossibleConstraint = 16,
         DisplayOnlyMode = 17,
         DownloadInModifiedStateAction = 18,
-        EditInProgrammingEditor = 19,
+        EditInProgrammingEditor = Edit,
         EditSupport = 20,
         InstanceReferenceConstraint = 21,
         OnlineSupport = 22,
         OpenMode = 23,
         PlaceholderSupport = 24,
         SaveAction = 25,
-        UseInUserProgram = 26,
+        UseInUserProgram = UseInProgram,
         StartProgNormal = 27,
         Backup = 28,
         GoOffline = 29,
@@ -1559,9 +1560,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Ignore user attributes which may not exist deut to different versions
         /// </summary>
         IgnoreUnitAttributes = 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Flags_ImportIntoSourceGroupInsteadOfLibrary = 5,
-        WithoutInterface = 6,
+        // Members the PLC languages name that this copy lacked (free bits of their own: the imports test them with HasFlag).
+        Flags_ImportIntoSourceGroupInsteadOfLibrary = 16,
+        WithoutInterface = 32,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         CreateMissingCalls = 8,
     }
