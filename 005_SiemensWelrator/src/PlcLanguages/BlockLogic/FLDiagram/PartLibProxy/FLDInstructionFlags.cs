@@ -32,9 +32,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         CanUseAsContact                  = 0x00000800,
         IsMath                           = 0x00001000,
         AlwaysGenerateEnoForCanFailImplicitConverts = 0x00002000, // if a can fail implicit convert is used generate ENO even if the gate does not support ENO generation
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        IsComact = 8193,
-        IsHiddenGate = 8194,
+        // Members the PLC languages name that this copy lacked (free bits of their own: the FLD instruction code tests them as bits).
+        IsComact = 0x00004000,
+        IsHiddenGate = 0x00008000,
         NONE = None,
     }
 
@@ -72,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PartLibProxy
         /// </summary>
         SupportsDeactivatedEnoGeneration = 0x00000001,
         SupportsAutoMode                 = 0x00000002,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        SupportsEnoDeactivation = 3,
+        // Members the PLC languages name that this copy lacked: the ENO deactivation the gate tests is the deactivated ENO generation.
+        SupportsEnoDeactivation = SupportsDeactivatedEnoGeneration,
     }
 }
