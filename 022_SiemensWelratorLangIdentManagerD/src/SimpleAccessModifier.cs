@@ -56,7 +56,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     eByVal = 1 << 28,
     Address = 1 << 29,
     AccessToFailSafeModuleGivenSymbolically = 1 << 30,
-    QI = 1073741825,
+    // The quality information the display string shows as ":QI" is the quality modifier.
+    QI = Quality,
     Constant = 1073741826,
     UByte = 1073741827,
     // 020's global ident factory and net check: plain absolute access (no modifier), hex display, no access.
