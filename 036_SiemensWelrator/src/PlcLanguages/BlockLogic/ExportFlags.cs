@@ -31,26 +31,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// Flag which signals that the graph block compile units will be exported
 		/// </summary>
 		GraphBlockCompileUnits = 0x00000010,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
+		// Members the PLC languages name that this copy lacked (values follow the last one; those the exports test as bits,
+		// SD7 and the ones with a hex value, are bits of their own).
 		BlockForInstance = 17,
-		CreateUnitTypeChild = 18,
+		CreateUnitTypeChild = 0x00000040,
 		Default = 19,
 		Export = 20,
 		ExportData = 21,
 		FolderExport = 22,
 		Full = 23,
 		GraphCompileUnit = 24,
-		LibraryXML = 25,
+		LibraryXML = 0x00000080,
 		MoveToTypedLibrary = 26,
 		MultiFile = 27,
 		NamingOnly_NoVersionInformation = 28,
-		PlcUserLibrary = 29,
+		PlcUserLibrary = 0x00000100,
 		PortableExport = 30,
 		Properties = 31,
 		SD7 = 32,
-		Source = 33,
-		TransportUnit = 34,
-		UnitType = 35,
-		XML = 36,
+		Source = 0x00000200,
+		TransportUnit = 0x00000400,
+		UnitType = 0x00000800,
+		XML = 0x00001000,
 	}
 }
