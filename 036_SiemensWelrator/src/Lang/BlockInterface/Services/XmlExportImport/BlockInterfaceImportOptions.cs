@@ -12,11 +12,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
         IgnoreStructuralChanges = 1,
         IgnoreMissingReferencedObjects = 2,
         IgnoreUnitAttributes = 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        AllowDivergentDatatype = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one; the three the importer tests
+        // with HasFlag have free bits of their own).
+        AllowDivergentDatatype = 16,
         AppendStructuralChangesInTref = 6,
-        ImportWithDLCBlockUpgradeSupport = 7,
+        ImportWithDLCBlockUpgradeSupport = 32,
         ReadBlockInterfaceSource = 8,
-        SkipUnnamedMember = 9,
+        SkipUnnamedMember = 64,
     }
 }
