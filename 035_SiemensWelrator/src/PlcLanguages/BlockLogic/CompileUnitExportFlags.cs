@@ -16,14 +16,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         InternalFormatWithStatementNode = 4,
         OpennessFormatWithDefaults = 8,
         OpennessFormatWithReadOnly = 16,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        ContentOnly = 17,
+        // Members the PLC languages name that this copy lacked (values follow the last one; those the statements test as
+        // bits have free bits of their own).
+        ContentOnly = 0x400,
         Expand = 18,
         ExportCommentsOfNetworkElements = 19,
         ExportIntermediateFile = 20,
-        ExportToBaseline = 21,
-        ExportToDiff = 22,
-        NodeOnly = 23,
+        ExportToBaseline = 0x800,
+        ExportToDiff = 0x1000,
+        NodeOnly = 0x2000,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Attributes = 32,
         SpecificInfo = 64,

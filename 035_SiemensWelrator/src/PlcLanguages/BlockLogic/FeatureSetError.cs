@@ -15,15 +15,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Library = 1,
         Convert = 2,
         WrongEdition = 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        InvalidVersion = 5,
+        // Members the PLC languages name that this copy lacked (values follow the last one; no error, Ok and NoError, is
+        // None, as the provider starts from it and ors the errors in; those the callers test as bits have free bits).
+        InvalidVersion = 0x10,
         OfflineUnsupportedTIA = 6,
-        Ok = 7,
+        Ok = None,
         UnsupportedFLGFeatures = 8,
-        WarningFlag = 9,
+        WarningFlag = 0x20,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        NoError = 16,
-        GlobalLibMaster = 10,
+        NoError = None,
+        GlobalLibMaster = 0x40,
         TargetVersion = 11,
         ProjectConversion = 12,
         TargetProtocolVersionOutdated = 13,

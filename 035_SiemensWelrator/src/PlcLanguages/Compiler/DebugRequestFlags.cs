@@ -54,10 +54,11 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		/// Value per Time Counter.
 		/// </summary>
 		TimeCountValue = 0x0080,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
-		AfterStatement = 129,
-		BeforeStatement = 130,
-		Constant = 131,
+		// Members the PLC languages name that this copy lacked (values follow the last one; those the statement generator
+		// tests as bits have free bits of their own, and none, which the implicit conversion sets, is None).
+		AfterStatement = 0x100,
+		BeforeStatement = 0x200,
+		Constant = 0x400,
 		CopyIn = 132,
 		CopyOut = 133,
 		DebugType = 134,
@@ -70,6 +71,6 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		RightSide = 141,
 		WatchValue = 142,
 		Write = 143,
-		none = 144,
+		none = None,
 	}
 }
