@@ -74,11 +74,13 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// All user flags are exported.
       /// </summary>
       UserFlags = 448,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one). Those the exporters test as
+      // bits: HmiVisibile is HmiVisible, the initial values they write are the set point, the start values the values;
+      // the remanent flags have a free bit.
       HMIFlags = 1024,
-      HmiVisibile = 1025,
-      InitialValues = 1026,
-      RemanentFlags = 1027,
-      Start = 1028,
+      HmiVisibile = HmiVisible,
+      InitialValues = SetPoint,
+      RemanentFlags = 0x800,
+      Start = Value,
    }
 }

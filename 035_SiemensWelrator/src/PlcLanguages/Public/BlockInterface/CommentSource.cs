@@ -25,15 +25,16 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// </summary>
       Inherited = 2,
       Document = 4,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; DataType and External, which
+      // the comments test as bits, have free bits of their own).
       All = 5,
       Comment = 6,
-      DataType = 7,
+      DataType = 0x40,
       Declaration = 8,
       Default = 9,
       Element = 10,
       Enhanced_Comment = 11,
-      External = 12,
+      External = 0x80,
       InterfaceMember = 13,
       LocalComment = 14,
       Member = 15,

@@ -433,14 +433,15 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// The corresponding member should be bound to a internal accessibility column.
         /// </summary>
         ContainsInternalAccessibility = 8,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; the untagged ones, which the
+        // syntax check tests as bits, have free bits of their own).
         HideInAggregatedBlock = 9,
         IsShareableOp = 10,
         MakeAssignableInAggregatedBlock = 11,
         MakeVisibleInAggregatedBlock = 12,
-        UntaggedInternal = 13,
-        UntaggedPrivate = 14,
-        UntaggedProtected = 15,
+        UntaggedInternal = 0x20,
+        UntaggedPrivate = 0x40,
+        UntaggedProtected = 0x80,
         UntaggedReadonly = 16,
     }
 
