@@ -14,11 +14,12 @@ public enum IgnoreCycleTimeViolation
     None = 0,
     MaxCycleTime = 0x00000001,
     DynamicBehavior = 0x00000002,
-    // Members the PLC languages name that this copy lacked (values follow the last one).
+    // Members the PLC languages name that this copy lacked (values follow the last one; the two the watch job tests
+    // with HasFlag have free bits of their own).
     DynamicLoadedTimeViolation = 3,
     IgnoreCycleTimeViolations = 4,
-    IgnoreRTErrors = 5,
-    IgnoreWarning = 6,
+    IgnoreRTErrors = 0x10,
+    IgnoreWarning = 0x20,
     MaxCycleTimeViolation = 7,
     Off = 8,
 };

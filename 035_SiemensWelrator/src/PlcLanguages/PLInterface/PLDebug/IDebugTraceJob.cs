@@ -155,10 +155,11 @@ public enum TrickyTriggerLevel
     Simple = 0x08,
     Edges = 0x10,
     Signatures = 0x20,
-    // Members the PLC languages name that this copy lacked (values follow the last one).
-    ComplexConditions = 33,
-    SignatureVerification = 34,
-    TriggerEvent = 35,
+    // Members the PLC languages name that this copy lacked (values follow the last one; the debug trigger and online
+    // manager test them with HasFlag, so they have free bits of their own).
+    ComplexConditions = 0x40,
+    SignatureVerification = 0x80,
+    TriggerEvent = 0x100,
 }
 
 /// <summary>
