@@ -104,25 +104,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 		/// Different entity types (sm or system sm) were used for versioning and type entity
 		/// </summary>
 		DifferentNamespaceForVersionAndType = 524288,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
-		AccessToGlobalDB = 524289,
-		AccessToGlobalTag = 524290,
-		CalleeRenumberingPossible = 524291,
+		// Members the PLC languages name that this copy lacked (values follow the last one; those the conformance providers
+		// test as bits are the states above that their properties name).
+		AccessToGlobalDB = GlobalDBAccess,
+		AccessToGlobalTag = GlobalTagAccess,
+		CalleeRenumberingPossible = CalleeRenumberingNotPossible,
 		Conformant = 524292,
 		DifferentLibraryVersionUsed = 524293,
-		FailSafeNotClassified = 524294,
-		HasAccessToGlobalConstant = 524295,
-		HasAccessToGlobalConstantInInterface = 524296,
+		FailSafeNotClassified = NotFaisafeClassified,
+		HasAccessToGlobalConstant = GlobalConstantAccess,
+		HasAccessToGlobalConstantInInterface = GlobalConstantAccessInInterface,
 		HasAccessToSafeAndUnsafeGlobalConstants = 524297,
-		HasDifferentNamespaceThanTheType = 524298,
+		HasDifferentNamespaceThanTheType = DifferentNamespaceForVersionAndType,
 		HasErroneousSupervision = 524299,
-		HasIndirectAccessToGlobalConstantInBody = 524300,
+		HasIndirectAccessToGlobalConstantInBody = GlobalConstantIndirectAccessInBody,
 		HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToElementsFromOtherNamespaces = 524301,
 		HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToTheInstanceDataBlockFromOtherNamespaces = 524302,
 		HasIndirectAccessToSafeAndUnsafeGlobalConstantViaInterface = 524303,
 		LibraryConformant = 524304,
 		NeitherAvailableNorMarkedAsLibraryElement = 524305,
-		NotEnabled = 524306,
+		NotEnabled = NotEnabledObjectType,
 		VersionHasDifferentNamespaceThanTheType = 524307,
 	}
 }
