@@ -34,10 +34,11 @@ namespace Siemens.Welrator.PlcLanguages.DataModelExtension
 		/// The data bag is unsupported if the client is missing.
 		/// </summary>
 		UnsupportedIfClientMissing = 0x8000000000000000,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
+		// Members the PLC languages name that this copy lacked (values follow the last one; the two the data bags test as
+		// bits have free bits of their own).
 		MLC = 9223372036854775809,
-		NonSemanticObjectData = 9223372036854775810,
-		Reduced = 9223372036854775811,
+		NonSemanticObjectData = 0x10,
+		Reduced = 0x20,
 		MustBeIncluded = 8,
 	}
 }

@@ -49,17 +49,19 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// Retentive memory is not in range.
         /// </summary>
         RetentiveMemory = 0x20,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        CodeMemory = 33,
-        CodeSizeRange = 34,
-        DataMemory = 35,
-        DataSegSizeRange = 36,
-        InRange = 37,
-        LoadMemRange = 38,
-        None = 39,
-        RentMemRange = 40,
-        WorkMemRange = 41,
+        // Members the PLC languages name that this copy lacked. The make and the make task warn for the same areas under
+        // both names (BL_LOAD_DIM, BL_WORK_DIM, BL_CODE_DIM, BL_DATA_DIM, BL_REM_DIM), and the resources set the code and
+        // data work memory flags: the names are those flags. The marker the resources start from has a free bit.
+        CodeMemory = CodeWorkMemory,
+        CodeSizeRange = CodeMemory,
+        DataMemory = DataWorkMemory,
+        DataSegSizeRange = DataMemory,
+        InRange = AllInRange,
+        LoadMemRange = LoadMemory,
+        None = Clear,
+        RentMemRange = RetentiveMemory,
+        WorkMemRange = WorkMemory,
         Clear = 0,
-        OneMemoryOutOfRange = 42,
+        OneMemoryOutOfRange = 0x40,
     }
 }
