@@ -54,19 +54,20 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		SplImportFromPlc = 272,
 		StructuralView = 273,
 		SymbolConversion = 274,
-		UpgradingObjects = 275,
+		UpgradingObjects = 0x2000,
 		User = 276,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
 		CoolingStore = 2,
 		Load = 4,
 		UfadLoad = 16,
 		DoBatchOnly = 64,
-		MigratingFile = 277,
-		// Contexts the block logic checks (values after the highest).
+		MigratingFile = 0x80,
+		// Contexts the block logic checks (values after the highest; ImportFromProject, MigratingFile and UpgradingObjects,
+		// which the contexts test as flags, have bits of their own).
 		CopyInProject = 278,
 		KnowHowProtected = 279,
 		ConvertingWorkingContext = 280,
-		ImportFromProject = 281,
+		ImportFromProject = 0x4000,
 		// Contexts the block logic's initialization and notification handlers check (BlockSave is tested as a flag).
 		BlockImportRuntime = 282,
 		Transformation = 283,
