@@ -60,13 +60,15 @@ namespace Siemens.Welrator.Lang.CodeGenClassic.DOLInternal
         SingleStepInto      = 0x00002000,
         SingleStepOver      = 0x00004000,
         StatementAfterCall  = 0x00008000,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; the single step break points
+        // that the debug information tests beside Jump, CallPathTrigger, BreakPoint and StatementAfterCall are the single
+        // step flags).
         OperandRefId = 536870913,
         OperandSpecial = 536870914,
         Register = 536870915,
         SAC = 536870916,
-        SingleStepIntoBreakPoint = 536870917,
-        SingleStepOverBreakPoint = 536870918,
+        SingleStepIntoBreakPoint = SingleStepInto,
+        SingleStepOverBreakPoint = SingleStepOver,
         // The kinds of jump the STL debug information (020) tells apart, on bits still free.
         UnconditionalJump = 0x00000020,
         ConditionalJump = 0x00000040,
