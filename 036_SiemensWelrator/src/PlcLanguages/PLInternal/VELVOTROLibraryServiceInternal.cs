@@ -78,11 +78,12 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
         None = 0x00,
         CallToUserBlockFound = 0x01,
         WrongDependency = 0x02,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        CheckNamespaceOfTargetArtifactBlock = 3,
+        // Members the PLC languages name that this copy lacked (values follow the last one; the three the make and library
+        // types test as bits have bits of their own).
+        CheckNamespaceOfTargetArtifactBlock = 0x8,
         CheckPackageAndProvider = 4,
-        InstanceMismatch = 5,
-        PlatformDisabled = 6,
+        InstanceMismatch = 0x10,
+        PlatformDisabled = 0x20,
         Undefined = 7,
     }
 
