@@ -88,17 +88,18 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         Editor = 1 << 2,
         StringChars = 1 << 3,
         UserHiddenMember = 1 << 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; the five the member structure
+        // data factory tests and excludes from one another as bits have the free bits of their own).
         ArrayElement = 17,
-        Conversion = 18,
+        Conversion = 0x400,
         CopyData = 19,
         Declaration = 20,
-        In_Out = 21,
+        In_Out = 0x800,
         Members = 22,
-        Out = 23,
-        Parameter = 24,
+        Out = 0x1000,
+        Parameter = 0x2000,
         Structure = 25,
-        StructureElement = 26,
+        StructureElement = 0x4000,
         UnifiedView = 27,
         // Members the callers name that this copy lacked.
         Block = 32,
