@@ -12,7 +12,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// Equals 0x01.
       /// </summary>
       General_Attributes = General_LinkedChanged,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; ParentLink, which the storage
+      // tests as a flag, has a bit of its own).
       BlockChanged = 2,
       CStyle = 3,
       CoreLinkDirty = 4,
@@ -20,7 +21,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       ExternalLink = 6,
       IdentVersionModified = 7,
       Overall = 8,
-      ParentLink = 9,
+      ParentLink = 0x10,
       Reference = 10,
       Remark = 11,
       TagRef = 12,

@@ -25,8 +25,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         Changed = 4,
         // Members the PLC languages name that this copy lacked: Undefined is no change (the notification converter
-        // compares masked kinds with it); the others follow the last one.
-        All = 5,
+        // compares masked kinds with it); All, which it tests beside Added and Removed as a flag of its own, has a free bit;
+        // the others follow the last one.
+        All = 0x10,
         Attaching = 6,
         Detaching = 7,
         Other = 8,

@@ -539,18 +539,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         /// Library objects referenced in this ident manager
         /// </summary>
         Library = 1 << 6,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        BitMerkers = 65,
+        // Members the PLC languages name that this copy lacked (values follow the last one; those the library conformance
+        // tests as global tag access are the input, output and memory tags, the in/outs a bit of their own).
+        BitMerkers = MemoryTag,
         Counter = 66,
         DataArea = 67,
         GlobalConstantLibrary = 68,
-        InOuts = 69,
+        InOuts = 0x80,
         Input = 70,
-        Inputs = 71,
+        Inputs = InputTag,
         Instruction = 72,
         Output = 73,
-        Outputs = 74,
+        Outputs = OutputTag,
         Timer = 75,
-        WordMerkers = 76,
+        WordMerkers = MemoryTag,
     }
 }

@@ -35,8 +35,9 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications
     TypeUpdated = 1048576, // 0x00100000
     // Members the PLC languages name that this copy lacked: the changes above under the names the ident manager's
     // subscriptions and the block interface's notification server give them (offset state for the offsets, the
-    // comment for the description); the others follow the last one.
-    AccessedArea = 1048577,
+    // comment for the description); the others follow the last one, but AccessedArea, which the member notifications
+    // test as a flag, has a free bit above the highest.
+    AccessedArea = 0x200000,
     Accessibility = AccessibilityChanged,
     Added = 1048579,
     Address = 1048580,
