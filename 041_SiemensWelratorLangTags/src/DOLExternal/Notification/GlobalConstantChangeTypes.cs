@@ -29,9 +29,10 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Notification
 
         TagTableName = 1 << 10,
         TagTable = 1 << 11,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Create = 2049,
-        Delete = 2050,
-        FailSafe = 2051,
+        // Members the PLC languages name that this copy lacked, which the global constant notifications test as flags:
+        // the creation and deletion above, and the fail-safe change on a bit of its own.
+        Create = Created,
+        Delete = Deleted,
+        FailSafe = 0x1000,
     }
 }

@@ -34,21 +34,23 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Tag
             AddressDuplicate | TypeAddressMismatch | UnitAccessImpossible |
             UnitsUnrelated | TypeUnpublished | TypeUnpublishedInstancePublished | TypeSizeInvalid | 
             TypeNotSupportedOnTarget | UdtOffsetsAreInvalid | AddressOutOfRange,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        AddressStoredInFileSystem,
-        BitInByteAddressOutOfRange,
-        BitInWordAddressInvalidForByte,
-        ByteAddressOutOfRange,
-        DataBlockNotFound,
-        DataType_NOT_LABEL_TYPE,
-        DoubleWordAddressInvalidForWord,
-        Duplicate,
-        LABELTYPE_IS_UDT,
-        LDF_EXISTS,
-        None,
-        SharedDBByteAddressOutOfRange,
-        Undefined,
-        UnknownTagType,
-        WordAddressInvalidForWord,
+        // Members the PLC languages name that this copy lacked (values follow the last one). Those the ident manager
+        // queries and tests as flags have bits of their own above All; Duplicate is the address duplicate, and None and
+        // Undefined, which it compares a queried mask with, are Valid.
+        AddressStoredInFileSystem = 0x4000,
+        BitInByteAddressOutOfRange = 1u << 15,
+        BitInWordAddressInvalidForByte = 1u << 16,
+        ByteAddressOutOfRange = 1u << 17,
+        DataBlockNotFound = 1u << 18,
+        DataType_NOT_LABEL_TYPE = 1u << 19,
+        DoubleWordAddressInvalidForWord = 0x4006,
+        Duplicate = AddressDuplicate,
+        LABELTYPE_IS_UDT = 1u << 20,
+        LDF_EXISTS = 1u << 21,
+        None = Valid,
+        SharedDBByteAddressOutOfRange = 1u << 22,
+        Undefined = Valid,
+        UnknownTagType = 1u << 23,
+        WordAddressInvalidForWord = 1u << 24,
     }
 }

@@ -41,12 +41,13 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         NotCounted = 1,
         LowLatency = 2,
         NativeBlobs = 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; those the code blocks test as
+        // flags: running as low latency is LowLatency, running as standard and the time resource have bits of their own).
         Cpu = 5,
-        RunAsLowlatency = 6,
-        RunAsStandard = 7,
+        RunAsLowlatency = LowLatency,
+        RunAsStandard = 128,
         TechnologyObject = 8,
-        TimeResource = 9,
+        TimeResource = 256,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Highspeed = 16,
         LL = 32,
