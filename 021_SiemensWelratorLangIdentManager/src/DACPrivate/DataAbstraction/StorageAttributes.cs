@@ -13,13 +13,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x02 | 0x01 = 0x03.
       /// </summary>
       Storage_Attributes = Storage_IsByteBool | Storage_ParentSpecificStatement,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; StorageOffset and StorageType,
+      // which the storage tests as flags, have free bits of their own).
       ByteBool = Storage_IsByteBool,
       IsByteBool = Storage_IsByteBool,
       IsByteBoolChanged = Storage_IsByteBool,
       ParentSpecificStatement = Storage_ParentSpecificStatement,
       ParentSpecificStatementChanged = Storage_ParentSpecificStatement,
-      StorageOffset = 9,
-      StorageType = 10,
+      StorageOffset = 0x4,
+      StorageType = 0x8,
    }
 }

@@ -25,9 +25,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <see cref="Alive"/> | <see cref="TRef"/>.
         /// </summary>
         AliveOrTRef = Alive | TRef,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; Main, which the target
+        // notifications test as a flag, has a bit of its own).
         InstanceOrInterface = 4,
-        Main = 5,
+        Main = 0x8,
         MainInstance = 6,
     }
 }

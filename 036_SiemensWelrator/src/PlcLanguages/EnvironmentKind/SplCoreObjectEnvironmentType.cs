@@ -48,9 +48,10 @@ namespace Siemens.Welrator.PlcLanguages.EnvironmentKind
         MasterCopy = 0x00020000,
 
         SystemLibraryType = 0x00040000,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; the hardware-software unit,
+        // which the namespace handler tests as a flag, has a bit of its own above the highest).
         All = 262145,
-        HardwareSoftwareUmac = 262146,
+        HardwareSoftwareUmac = 0x2000000,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         TypeGlobalLib = 524288,
         TypeUserLib = 1048576,

@@ -17,9 +17,10 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst
         /// All combines every failure bit, 15 in total. A new flag has to be added here as well.
         /// </summary>
         All = NameInvalid | TypeInvalid | ValueInvalid | TypeNotSupportedOnTarget,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; the two the ident manager
+        // tests as flags have bits of their own).
         Undefined = 16,
-        UnknownTypeIsUsed = 17,
-        ValueRangeError = 18,
+        UnknownTypeIsUsed = 0x20,
+        ValueRangeError = 0x40,
     }
 }

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Notification
 
         TagTableName = 1 << 10,
         TagTable = 1 << 11,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Unspecific = 2049,
+        // Members the PLC languages name that this copy lacked (a bit of its own: the tag notifications test it as a flag).
+        Unspecific = 1 << 12,
     }
 }

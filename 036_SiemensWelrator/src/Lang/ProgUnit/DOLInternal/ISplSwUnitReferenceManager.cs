@@ -55,9 +55,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		ReferenceNotSupported_BlockHasUdtMember     = 1 << 15,
 		ReferenceNotSupported_TONotAtTopLevel       = 1 << 16,
 		OnlineContext                               = 1 << 17,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
-		Allowed = 131073,
-		Exists = 131074,
+		// Members the PLC languages name that this copy lacked: the auto-completion tests a reference as allowed (valid)
+		// and existing.
+		Allowed = ValidReference,
+		Exists = ExistingReference,
 	}
 
 	public interface ISplSwUnitReferenceManager : ISwUnitReferenceManager, IBrowsable

@@ -42,9 +42,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         EXPANDED = 4194304,
         KL_AUF = 8388608,
         KL_ZU = 16777216,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; Null, which the parser compares
+        // masked classes with, is NONE).
         ACCU = 16777217,
         AwlInvalidOperandset = 16777218,
-        Null = 16777219,
+        Null = NONE,
     }
 }
