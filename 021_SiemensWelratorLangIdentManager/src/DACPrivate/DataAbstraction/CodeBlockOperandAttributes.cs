@@ -16,12 +16,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       CodeBlockOperand_Attributes = CodeBlockOperand_ImplicitRegisterPassing | CodeBlockOperand_SymbolInformationRequested |
                                      CodeBlockOperand_SymbolInformationPathRequested | CodeBlockOperand_ParameterModified,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
       BlockFullQualification = 16,
       ImplictRegisterPassing = CodeBlockOperand_ImplicitRegisterPassing,
-      IndirectBlockTrace = 18,
-      LocalBlockReference = 19,
-      NwInSrc = 20,
+      IndirectBlockTrace = 0x20,
+      LocalBlockReference = 0x40,
+      NwInSrc = 0x80,
       ParameterModified = CodeBlockOperand_ParameterModified,
       SymbolInformationPathRequested = CodeBlockOperand_SymbolInformationPathRequested,
       SymbolInformationRequested = CodeBlockOperand_SymbolInformationRequested,

@@ -16,14 +16,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 through 0x10 together give 0x1F.
       /// </summary>
       Constant_Attributes = Constant_Format | Constant_Value | Constant_ComplexValue | Constant_FormatFlags | Constant_StringValue,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
       // Format, FormatFlags, StringValue and Value name the flags above.
       Format = Constant_Format,
       FormatFlags = Constant_FormatFlags,
       IdentInitInfo = 33,
       InitInfo = 34,
-      OperandValue = 35,
-      SourceRId = 36,
+      OperandValue = 0x20,
+      SourceRId = 0x40,
       StringValue = Constant_StringValue,
       Value = Constant_Value,
       ValueLong = 39,

@@ -12,8 +12,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// Equals 0x01.
       /// </summary>
       DataTypeBlock_Attributes = DataTypeBlock_InterfaceModified,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
       InterfaceModified = DataTypeBlock_InterfaceModified,
-      InterfaceType = 3,
+      InterfaceType = 0x2,
    }
 }

@@ -14,9 +14,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 | 0x02 | 0x04 = 0x07.
       /// </summary>
       Instruction_Attributes = Usages | GenericInterface | SymbolInformation,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
       Address = 8,
-      ComponentName = 9,
+      ComponentName = 0x10,
       HasGenericInformation = 10,
       HasStaticData = 11,
       HasXrefInformation = 12,

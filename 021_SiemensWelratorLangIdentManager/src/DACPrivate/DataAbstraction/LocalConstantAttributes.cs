@@ -12,8 +12,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// Equals 0x01.
       /// </summary>
       LocalConstant_Attributes = LocalConstant_IdPath,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
       IdPath = LocalConstant_IdPath,
-      InitValue = 3,
+      InitValue = 0x2,
    }
 }

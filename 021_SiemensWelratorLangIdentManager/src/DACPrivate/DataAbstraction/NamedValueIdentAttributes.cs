@@ -11,8 +11,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       None = 0x00,
       NamedValueTypeName = 0x01,
       NamedValueTypeRefId = 0x02,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
-      AccessQualifier = 3,
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
+      AccessQualifier = 0x8,
       ParameterKind = 4,
    }
 }

@@ -16,15 +16,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 | 0x02 | 0x04 | 0x08 = 0x0F.
       /// </summary>
       Operand_Attributes = Operand_TypeName | Operand_Type | Operand_DataTypeReference | Operand_BitSize,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked (values follow the last one; those the ident storage tests
+      // as dirty flags have free bits of their own).
       BitSize = Operand_BitSize,
       DataTypeReference = Operand_DataTypeReference,
       ElementaryTypeValueReference = 18,
-      ExternalOperandValue = 19,
+      ExternalOperandValue = 0x10,
       OperandType = Operand_Type,
       TrueStateLinkChanged = 21,
       TypeData = 22,
       TypeName = Operand_TypeName,
-      TypeRId = 24,
+      TypeRId = 0x20,
    }
 }
