@@ -54,11 +54,11 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		/// Value per Time Counter.
 		/// </summary>
 		TimeCountValue = 0x0080,
-		// Members the PLC languages name that this copy lacked (values follow the last one; those the
-		// compiler tests bit by bit have a bit of their own).
-		AfterStatement = 0x0100,
-		BeforeStatement = 0x0200,
-		Constant = 0x0400,
+		// Members the PLC languages name that this copy lacked (values follow the last one; those the statement generator
+		// tests as bits have free bits of their own, and none, which the implicit conversion sets, is None).
+		AfterStatement = 0x100,
+		BeforeStatement = 0x200,
+		Constant = 0x400,
 		CopyIn = 132,
 		CopyOut = 133,
 		DebugType = 0x0800,

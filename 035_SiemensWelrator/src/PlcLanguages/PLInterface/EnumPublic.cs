@@ -264,29 +264,31 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		/// Search BlockInterfaceItems in static section which are read only
 		/// </summary>
 		ReadOnlyBlockInterfaceItemsInStaticSection = 4096,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
-		BlockEditorIntellisense,
-		Called,
-		CodeBlock,
-		Constant,
-		Constants,
-		CustomSolutions,
-		DataBlock,
-		DefinedBlocks,
-		Instruction,
-		Keyword,
-		Label,
-		Local,
-		MethodBlock,
-		NamesDB,
-		None,
-		OrganizationBlock,
-		PlcTagByName,
-		SigDef,
-		SlrcCallableFB,
-		SlrcConfigureFurnish,
-		Symbols,
-		Tag,
+		// Members the PLC languages name that this copy lacked (values follow the last one). Those the auto-completion
+		// contributors test as flags are the kinds above that they complete (the keyword contributor tests Keyword, the
+		// label contributor Label ...; the call target match Called), or bits of their own; None is Undef.
+		BlockEditorIntellisense = 4097,
+		Called = CallTargets,
+		CodeBlock = 1 << 13,
+		Constant = SymbolicConstants,
+		Constants = 4101,
+		CustomSolutions = Custom,
+		DataBlock = Datablocks,
+		DefinedBlocks = 4104,
+		Instruction = LibraryElements,
+		Keyword = Keywords,
+		Label = Labels,
+		Local = 1 << 14,
+		MethodBlock = 1 << 15,
+		NamesDB = 4110,
+		None = Undef,
+		OrganizationBlock = OrganizationBlocks,
+		PlcTagByName = 1 << 16,
+		SigDef = 1 << 17,
+		SlrcCallableFB = 1 << 18,
+		SlrcConfigureFurnish = 1 << 19,
+		Symbols = 4117,
+		Tag = Tags,
 		All = 8191,
 		// Members the trace editor's S7-1500 device side (076) names, as aliases of the kinds they search: the trigger
 		// tag in tags (Variable) and block interface items (Input, Output, InOut), the sample event in organization
@@ -536,7 +538,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		InComplete = (1 << 7),
 		// The name 020's unit compiler tests for a statement in an invalid power flow segment.
 		OpErrAW = AllWrong,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
+		// Members the PLC languages name that this copy lacked (values follow the last one). Those the statement lists test
+		// as bits: OK and Success are Valid, Inactive is Deactivated; Error and OP_SYMBOL have bits of their own.
 		ABSOLUTE_VAR = 129,
 		AwlForC = 130,
 		CONST = 131,

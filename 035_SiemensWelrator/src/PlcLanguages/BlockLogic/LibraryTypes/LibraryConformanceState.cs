@@ -104,7 +104,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 		/// Different entity types (sm or system sm) were used for versioning and type entity
 		/// </summary>
 		DifferentNamespaceForVersionAndType = 524288,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
+		// Members the PLC languages name that this copy lacked (values follow the last one; those the conformance providers
+		// test as bits are the states above that their properties name).
 		AccessToGlobalDB = GlobalDBAccess,
 		AccessToGlobalTag = GlobalTagAccess,
 		CalleeRenumberingPossible = CalleeRenumberingNotPossible,

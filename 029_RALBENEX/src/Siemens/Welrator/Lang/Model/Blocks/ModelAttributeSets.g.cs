@@ -41,7 +41,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         NotCounted = 1,
         LowLatency = 2,
         NativeBlobs = 4,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one; those the code blocks test as
+        // flags: running as low latency is LowLatency, running as standard and the time resource have bits of their own).
         Cpu = 5,
         // Written as the block's LowLatency attribute: the low-latency flag.
         RunAsLowlatency = LowLatency,
