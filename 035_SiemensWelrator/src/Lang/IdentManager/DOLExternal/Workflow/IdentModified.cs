@@ -169,8 +169,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         // Members the PLC languages name that this copy lacked. Each takes the value the tree shows for it, else it
         // is an alias of the member its name means, else a bit of its own; none overlaps another member's bits.
         Unsupported = Undefined,
-        IECPLPartSymbolTableInformationNecessary = 0x8000000,
-        IECPLSymbolTableInformationPathNecessary = 0x8000000000,
+        // The library symbol check raises these when a version's symbol information (path) requirement switches on
+        // or off: the symbol information (path) requested flag changed.
+        IECPLPartSymbolTableInformationNecessary = SymbolInformationRequestedChanged,
+        IECPLSymbolTableInformationPathNecessary = SymbolInformationPathRequestedChanged,
         // The ident's object was deleted (the ident manager tests it on interface accesses and named value types, a
         // simple access sets it when its tag is deleted): a bit of its own above the others.
         Deleted = 0x10000000000,
@@ -254,9 +256,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         NewTagNameOnAdapt = Tag,
         HasTagValidityChanges = TagTypeInvalid,
         IdentNotImportable = Name,
-        Title = Renamed,
         StructureModified = StructureTs,
         // Changes the ident manager and the make set or test that no member above means: a bit of their own each.
+        Title = 0x8000000000,
         TypeOperand = 0x40000000000,
         HorizontalType = 0x4000000000000,
         LinkedToVersion = 0x8000000000000,
