@@ -6,46 +6,53 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
     [System.Flags]
     public enum MemberFlags
     {
-        SetPointLeadingSelector = 1 << 0,
-        IsHmiAccessible = 1 << 1,
-        IsHmiVisible = 1 << 2,
-        IsUserVisible = 1 << 3,
+        // A new line gets IsHmiAccessible|IsHmiVisible|IsUserVisible|IsUserDeletable and a stored
+        // "MFlags" of 0x0F is left out, so these four are bits 0-3; a new root interface gets
+        // DuplicateName|InvalidDatablockName|InvalidLocalName|InvalidType under the same 0x0F.
+        // The set-point flag is the one IsSetPoint reads, the Ame/HmiRo raw flags are the ones the
+        // HMI getters read, the line that has an SW index is the IsLocalEM one that
+        // RemoveFlagRecursively clears, D_Visible is exported as UserVisible (imported into
+        // IsUserVisible), and HideChildren is what the library export reads back as D_Visible.
+        SetPointLeadingSelector = SetPoint,
+        IsHmiAccessible = 1 << 0,
+        IsHmiVisible = 1 << 1,
+        IsUserVisible = 1 << 2,
         IsLocalEM = 1 << 4,
         SetPoint = 1 << 5,
         ExtensionMemoryRequired = 1 << 6,
-        AmeAccessible = 1 << 7,
-        AmeVisible = 1 << 8,
-        HmiRoVariant = 1 << 9,
-        IsUserDeletable = 1 << 10,
+        AmeAccessible = IsHmiAccessible,
+        AmeVisible = IsHmiVisible,
+        HmiRoVariant = IsHmiReadOnly,
+        IsUserDeletable = 1 << 3,
         IsHmiReadOnly = 1 << 11,
         LogText = 1 << 12,
         Mandatory = 1 << 13,
-        D_Visible = 1 << 14,
-        HideChildren = 1 << 15,
+        D_Visible = IsUserVisible,
+        HideChildren = D_Visible,
         PseudoStruct = 1 << 16,
         Observable = 1 << 17,
-        ChildrenFlagsMask = 1 << 18,
+        ChildrenFlagsMask = HasHmiInternalMember | HasHmiProtectedMember | HasHmiPublicMember | HasMemberThatIsUserReadOnly | InsidePartWithFlag,
         ExternalMemory = 1 << 19,
-        HasSWIndex = 1 << 20,
+        HasSWIndex = IsLocalEM,
         IsUserReadOnly = 1 << 21,
         IsCommentUserReadOnly = 1 << 22,
         IsByteBool = 1 << 23,
         StructuralConstantRequired = 1 << 24,
-        IsBool = 1 << 25,
+        IsBool = IsByteBool,
         // Members the PLC languages name that this copy lacked. One a test reads (Has) has a bit of its
         // own or is the member the test plainly means (S7_Visible is written "false" when set, as
         // hideBase hides; S7_ReadOnly/ReadOnly/CodeReadOnly are what IsCodeReadOnly sets; Vis1-3 are
         // written as HmiAccessible/HmiVisible/HmiReadOnly); one that is only set, combined or masked
-        // is None or the member its caller's property names. Bits 26-31 are all taken.
+        // is None or the member its caller's property names.
         AutoReadAccessLT1 = isReadOnly,
-        BaseClass = 33554434,
+        BaseClass = 1 << 7,
         CompilerSetpoint = SetPoint,
-        ConstUpdatedWhileLocked = 33554436,
-        DB_NO_EXT_SUPPORT = 33554437,
+        ConstUpdatedWhileLocked = 1 << 8,
+        DB_NO_EXT_SUPPORT = 1 << 9,
         D_ReadOnly = IsUserReadOnly,
-        DisplayLibExtensionError = 33554439,
+        DisplayLibExtensionError = 1 << 10,
         EnclosedByNoComplexAccessBlock = 1 << 31,
-        FixedSafe = 33554441,
+        FixedSafe = 1 << 14,
         FlagKHPDeclared = None,
         FlagKHPImplSourceIsProtected = None,
         HandleWithExtensionMemory = None,
@@ -54,7 +61,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
         HasHmiPublicMember = None,
         HasMemberThatIsUserReadOnly = None,
         HmiAccessible = IsHmiAccessible,
-        HmiExtMemoryAvailable = 33554450,
+        HmiExtMemoryAvailable = 1 << 15,
         HmiReadonlyChildren = None,
         IllegalBlock = None,
         InsidePartWithFlag = None,
@@ -85,22 +92,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
         Visible = IsUserVisible,
         WriteAccess = None,
         hideBase = 1 << 26,
-        hideInAggregatedBlock = 33554481,
+        hideInAggregatedBlock = 1 << 20,
         isCodeReadOnly = isReadOnly,
         isHmiReadOnly = IsHmiReadOnly,
         isMandatory = Mandatory,
         isReadOnly = 1 << 28,
-        isShareable = 33554486,
-        makeAssignableInAggregatedBlock = 33554487,
-        makeVisibleInAggregatedBlock = 33554488,
+        isShareable = 1 << 18,
+        makeAssignableInAggregatedBlock = 1 << 25,
+        makeVisibleInAggregatedBlock = 1 << 27,
         noComplexAccess = 1 << 29,
-        // Members the callers name that this copy lacked (DuplicateName keeps a new interface's flags set).
+        // Members the callers name that this copy lacked (a root interface's error flags, see above).
         BaseParentValid = None,
-        DuplicateName = 0x8000000,
+        DuplicateName = 1 << 0,
         HasExtensionMemoryUpdateInfo = None,
-        InvalidDatablockName = None,
-        InvalidLocalName = None,
-        InvalidType = None,
+        InvalidDatablockName = 1 << 1,
+        InvalidLocalName = 1 << 2,
+        InvalidType = 1 << 3,
         IsSetPoint = SetPoint,
         IsUserData = None,
     }
