@@ -160,32 +160,33 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification
         /// so subscribing with ObjectChanged alone never reports creation, deletion or merging.
         /// </summary>
         ObjectChanged = 0xFFFF00,
-        // Kinds its users name, on the bits above ObjectChanged (0xFFFF00); IdentChanged is every ident change kind.
+        // Kinds its users name, on the bits above ObjectChanged (0xFFFF00); IdentChanged is every ident change kind but
+        // creation, deletion and merging (bits 0, 1 and 4), as in ExtendedIdentChangeTypes.
         IdentGlobalMetaInformationChange = 1 << 24,
         IdentLocalMetaInformationChange = 1 << 25,
         XrefChange = 1 << 26,
         Scope = 1 << 27,
         TagNameChange = 1 << 28,
         LocalIdentNameChange = 1 << 29,
-        IdentChanged = 0x3FFFFFFC,
+        IdentChanged = 0x3FFFFFEC,
         Global = 0x3FFFFFFF,
 #pragma warning restore 1591
         // Members the PLC languages name that this copy lacked: a bit of its own where code tests it or sets it alone,
         // else the member its name means, or None.
         ADMIN = IdentState,
-        ALL = Global,
+        ALL = IdentChanged,
         ALL_CHANGEABLE_PROPERTIES = ObjectChanged,
         ALL_PROPERTIES = ObjectChanged,
         AbsoluteAccessible = None,
         Add = ObjectCreated,
         Address = AddressChanged,
         AddressType = 1L << 52,
-        All = Global,
-        AllChanges = Global,
-        AllExtended = Global,
+        All = IdentChanged,
+        AllChanges = IdentChanged,
+        AllExtended = IdentChanged,
         AllIdentStatesChanged = IdentState,
         AllModifyingTypes = ObjectChanged,
-        AllPossibleChangeTypes = Global,
+        AllPossibleChangeTypes = IdentChanged,
         AllUnitAccessChange = UnitAccessibility,
         AttributesChanged = None,
         BLTimestampMismatch = TimeStamp,
