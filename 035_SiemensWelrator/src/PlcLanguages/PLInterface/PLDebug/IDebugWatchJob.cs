@@ -40,10 +40,11 @@ public enum RegisterMask
     AR2 = 16777224,
     Accu1l = 16777225,
     Accu2l = 16777226,
-    All = 16777227,
+    All = all,
     BN = 16777228,
-    CC0 = 16777229,
-    CC1 = 16777230,
+    // Condition code bits of the status word, the bits A0 and A1 stand for.
+    CC0 = A0,
+    CC1 = A1,
     DB = 16777231,
     DI = 16777232,
     DwordClearAccu1 = 16777233,
@@ -53,16 +54,18 @@ public enum RegisterMask
     DwordSetAccu2 = 16777237,
     DwordSetAddressRegister1 = 16777238,
     DwordSetAddressRegister2 = 16777239,
-    Extern_AndStatusAndAcc = 16777240,
+    Extern_AndStatusAndAcc = Stw | Accu1 | Accu2,
     F2 = 16777241,
-    FC = 16777242,
+    // The top of the status bit range the breakpoint register set reads (NER to FC).
+    FC = 0x2000000,
     LAR1 = 16777243,
     LAR2 = 16777244,
-    NER = 16777245,
-    NoRegister = 16777246,
+    // The lowest status bit (ER): each status bit is NER shifted by its place in the status word.
+    NER = ER,
+    NoRegister = None,
     QClient1 = 16777247,
     QWSClient1 = 16777248,
-    RegGrp_None = 16777249,
+    RegGrp_None = None,
     RegisterAll = 16777250,
     RegisterAllLR = 16777251,
     STATUS_D1 = 16777252,
@@ -77,8 +80,9 @@ public enum RegisterMask
     WordSetAddressRegister1L = 16777261,
     WordSetAddressRegister2H = 16777262,
     WordSetAddressRegister2L = 16777263,
-    all = 16777264,
-    none = 16777265,
+    // The register bits below 0x10000.
+    all = Stw | Accu1 | Accu2 | Ar1 | Ar2 | Db1 | Db2,
+    none = None,
 }
 
 /// <summary>
