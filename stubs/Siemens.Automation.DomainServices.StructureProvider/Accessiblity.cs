@@ -16,10 +16,11 @@ namespace Siemens.Automation.DomainServices.StructureProvider
         HmiAccessible = 1 << 7,
         UserHidden = 1 << 8,
         GetAddressBookValue = 1 << 9,
-    IsPlcAccessible = 1,
-    Monitoring = 2,
-    ReadWrite = 4,
-    Visible = 8,
-    Writeable = 16
+    // The names the OPC export (002) gives these bits, as its copy in 025 tests them.
+    IsPlcAccessible = PlcProgram,
+    Monitoring = HmiMonReadOnly,
+    ReadWrite = Visibility | Accessibility,
+    Visible = Visibility,
+    Writeable = Accessibility
     }
 }
