@@ -66,14 +66,15 @@ namespace Siemens.Automation.Basics.DataBinding
         MaskAllManipulationReasons = All,
         EnableState = EnabledChanged,
         // Members the callers name that this copy lacked.
-        AllPropertiesChanged = 3,
-        EditorSynchronize = 5,
-        ErrorStateChanged = 6,
+        AllPropertiesChanged = AllPropertyChanged,
+        // Tested as a flag of its own; the long has bits above those used.
+        EditorSynchronize = 1L << 34,
+        ErrorStateChanged = ErrorChanged,
         MultipleChanges = 7,
         Name = 9,
-        Values = 10,
+        Values = ValueChanged,
         // Members the callers name that this copy lacked.
-        ListContent = 11,
+        ListContent = CollectionChanged,
         ItemEnableChanged = 2147483648,
         SettingChanged = 4294967296,
         PropertyVisualizationChanged = 8589934592,
@@ -83,7 +84,7 @@ namespace Siemens.Automation.Basics.DataBinding
         ValidateValue = Validation,
         InvalidateAll = All,
         Property = ValueChanged,
-        AlarmMemberChanged = 8589934593,
-        Visualization = 8589934594,
+        AlarmMemberChanged = 1L << 35,
+        Visualization = PropertyVisualizationChanged,
     }
 }
