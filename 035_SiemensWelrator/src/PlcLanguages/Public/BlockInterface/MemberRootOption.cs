@@ -15,7 +15,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ImportContext = 1,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         AccessBlockPropertiesRegardless = 2,
-        AllowChangesOnProtectedBlock = 3,
-        Default = 4,
+        // Changes on a protected block are what the flag above unlocks; Default is no option (UseOption compares
+        // the masked mode with it).
+        AllowChangesOnProtectedBlock = AccessBlockPropertiesRegardless,
+        Default = None,
     }
 }
