@@ -45,7 +45,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         ProdDiag = 1L << 29,
         Standby = 1L << 30,
         // The modes the consistency checks of part 002 test: a simulated object, an object being upgraded.
-        SimulationMode = 1L << 31,
+        // Its own bit: the upgrade of a project (bit 31) is tested apart from it.
+        SimulationMode = 1L << 36,
         Upgrade = 1L << 32,
         // The modes the front panel display tests: an object of the device configuration editor of a CPU or of a
         // namespace, and a master of the field level (its slave is Slave above).
