@@ -52,20 +52,25 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Build = 17,
         CBlock = 18,
-        COMPILE = 19,
+        COMPILE = Compile,
         CheckTemporaryInterface = 20,
-        Compile = 21,
-        ForceRecalculateRelevantOffsets = 22,
+        // 009 sets Compile when it rebuilds all; its tests (COMPILE, Compile) mean that mode.
+        Compile = RebuildAll,
+        // The offset repair sets ForceRecalculateRelevantOffsets and the interface compile tests it as RecalculateOffsets.
+        ForceRecalculateRelevantOffsets = 0x40,
         LIBRARY = 23,
         Library = 24,
         MakeCRC = 25,
-        Normal = 26,
+        // The offset repair sets Normal back after the forced recalculation: no mode flag.
+        Normal = None,
         RepairMode = 27,
         // Members the callers name that this copy lacked.
         Consistency = 32,
-        ForcedRebuild = 64,
+        // The make selection sets ForcedRebuild in GeneralRebuild's place (between Rebuild and ResetExtensionMemory).
+        ForcedRebuild = GeneralRebuild,
         InterfaceOnly = 128,
-        RecalculateExtensionMemory = 28,
-        RecalculateOffsets = 29, 
+        // Tested to reset the extension memory (ExtensionMemoryReset), which the selection sets as ResetExtensionMemory.
+        RecalculateExtensionMemory = ResetExtensionMemory,
+        RecalculateOffsets = ForceRecalculateRelevantOffsets,
     }
 }
