@@ -1851,12 +1851,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         all = All,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         AnyValueModified,
-        BBCode,
-        BBCompile,
         BBIfc,
-        BBInterface,
-        BBOffsets,
-        BBRev,
         BLOCK_DATA_TIME_STAMP,
         BlockInterface,
         BlockLogic,
@@ -1878,7 +1873,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         DeclStructureVersion,
         Declaration,
         DefaultValueVersion,
-        EditMask,
         EliminatedStructArrayCCheck,
         Error,
         ExternalModified,
@@ -1956,7 +1950,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Values,
         idxTypeConsistency,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        OfStructureModified = 512,
+        OfStructureModified = StructureModified,
+
+        // The names the block interface's storage tests as bits when it sets time stamps: a comment
+        // change is a code change on a classic PLC and an interface change elsewhere (BBCode,
+        // BBInterface); the compile, offset, revision and edit-mask stamps take free bits.
+        BBCode = CodeModified,
+        BBInterface = InterfaceModified,
+        BBCompile = 0x800,
+        BBOffsets = 0x1000,
+        BBRev = 0x2000,
+        EditMask = 0x8000,
     }
 
     /// <summary>
