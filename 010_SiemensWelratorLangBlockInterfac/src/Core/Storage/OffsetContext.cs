@@ -81,7 +81,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         KindMask    = BlockMask | PartMask,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         AllAdjacent,
-        ClassicOnly,
         CpuVersion1300Alpha1Software,
         DependentAutonomicData,
         EMInstance,
@@ -124,6 +123,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         StandardContext,
         TorStruct,
         V14Layout,
+        // The library block calculator lays out a classic-only context as a ClassicPLC one.
+        ClassicOnly = ClassicPLC,
     }
 
 }
