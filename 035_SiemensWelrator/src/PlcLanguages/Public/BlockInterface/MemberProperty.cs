@@ -57,7 +57,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Address,
         AddressAccess,
         AddressChangeable,
-        All,
         Alterable,
         AssignOffsets,
         AssignedValues,
@@ -85,7 +84,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ExecutionPointer,
         FailsafeChangeable,
         ForceVariableToArray,
-        FullyChangeable,
         GlobalFavorite,
         GlobalRemanence,
         HasValueInvalid,
@@ -195,5 +193,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Delete = 0x800000,
         AllowPropertyAdapter = 0x1000000,
         Unlockable = 0x2000000,
+        // Every property: the event of a whole reload, the error query of all properties and the
+        // mask of a view where everything may change (so Delete, Unlockable and the adapter bit too).
+        All = 0xFFFFFFFF,
+        FullyChangeable = All,
     }
 }
