@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using Siemens.Welrator.Lang.BlockInterface.Compile.Offsets;
 using Siemens.Welrator.Lang.BlockInterface.Core.Offsets.MemoryLayout;
+using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Types;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.Lang.PLInternal.ResourceManager;

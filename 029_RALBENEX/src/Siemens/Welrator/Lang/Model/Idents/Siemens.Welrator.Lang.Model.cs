@@ -2230,6 +2230,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         FixedMemoryLayoutMask = FixedMemoryLayout,
         ExtensionMemory = ExtensionMemoryActive,
         ExtensionMemoryManager = ExtensionMemoryActive,
+        // The block interface's extension memory data mirrors its activation into this state (IsActivated),
+        // which IsExtensionMemoryActive reads back as ExtensionMemory: the same member.
+        LogicalStateCanceled = ExtensionMemoryActive,
         UpdateTrackingGuid = RequestNewTrackingGuid,
     }
 
