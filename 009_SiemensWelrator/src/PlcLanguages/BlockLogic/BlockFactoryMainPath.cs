@@ -486,7 +486,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
             ICoreObject[] blockCoreObject = FindBlockByAddress(programBlocksFolder, type, number);
             if (blockCoreObject.Length != 0)
                 return blockCoreObject;
-            ICoreObject controllerTarget = SwTargetHelper.GetSwTarget(programBlocksFolder, true).ControllerTarget;
+            ICoreObject controllerTarget = GetSwTarget(programBlocksFolder).ControllerTarget;
             if (controllerTarget == null)
                 return blockCoreObject;
             VELVOTROLibraryElement velvotroLibraryElement;
