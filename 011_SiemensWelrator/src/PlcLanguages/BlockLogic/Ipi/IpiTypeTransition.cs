@@ -503,20 +503,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
                 if (dbName == null)
                 {
                     description = MultilingualTextFactory.CreateResourceBased(
-                    nameof(FeedbackBlocklogic.BL_IpiExportErrorNotUpToDateDatatype), feedbackClass,
+                    "BL_IpiExportErrorNotUpToDateDatatype", feedbackClass,
                     exportObjectName);
                 }
                 else
                 {
                     description = MultilingualTextFactory.CreateResourceBased(
-                    nameof(FeedbackBlocklogic.BL_IpiExportErrorNotUpToDateDatatypeWithDbName), feedbackClass,
+                    "BL_IpiExportErrorNotUpToDateDatatypeWithDbName", feedbackClass,
                     dbName, exportObjectName);
                 }
             }
             else
             {
                 description = MultilingualTextFactory.CreateResourceBased(
-                    nameof(FeedbackBlocklogic.BL_IpiExportErrorNotUpToDateBlock), feedbackClass,
+                    "BL_IpiExportErrorNotUpToDateBlock", feedbackClass,
                     exportObjectName);
             }
             
