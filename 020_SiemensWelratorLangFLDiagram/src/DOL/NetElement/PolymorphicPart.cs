@@ -28,6 +28,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
     using Siemens.Welrator.PlcLanguages.BlockLogic.ConsistencyCheck;
     using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
     using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.Migration;
+    using BlockLogicError = Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError;
     using Siemens.Welrator.PlcLanguages.PLInterface;
     using Siemens.Welrator.PlcLanguages.PLInternal;
     using System;

@@ -827,6 +827,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         BL_NET_SRC_DEST_PIN_TYPE_CONFLICT = 5802,
         BL_NO_ERROR = 5803,
         BL_NO_INTERFACE_SPECIFIED = 5804,
+        // As the LAD/FBD call part names it when a call has no block interface (the MOVE check looks for this one).
+        BlockIFNotDefined = BL_NO_INTERFACE_SPECIFIED,
         BL_OPERAND_SYNTAXERROR = 5805,
         BL_OPERAND_SYNTAX_UNEXPECTED_END = 5806,
         BL_STL_READ_ONLY_VARIABLE = 5807,
