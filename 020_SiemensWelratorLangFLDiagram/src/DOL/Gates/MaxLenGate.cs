@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates {
             }
 
             var tempVari = CompilerTempIdentProvider.GetTempPtrRef(
-                ((con).GetLanguageElementId()));
+                ((con).GetLanguageElementId()), OperandScope.Temporary);
             ptr = tempVari.Operand;
 
             var tempConst = CompilerTempIdentProvider.CreateTempConstant(

@@ -366,11 +366,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			if (type != null)
 			{
 				ICoreTypeObjectAttributes attributeSet = type.GetAttributeSet<ICoreTypeObjectAttributes>();
-				type = pLCLibraryService.FindAndCopyLibraryType("VGUID:" + attributeSet.VersionId, coreObject);
+				type = pLCLibraryService.FindAndCopyLibraryType("VGUID:" + attributeSet.VersionId, coreObject, LibraryElementNamespace.Project, false);
 			}
 			else if (callee != null)
 			{
-				callee = pLCLibraryService.CopyLibraryPartProject(callee, instruction, coreObject);
+				callee = pLCLibraryService.CopyLibraryPartProject(callee, instruction, coreObject, false);
 			}
 			if (blockServiceInternal != null && unqualifiedInstanceName != null)
 			{
