@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Impl.Factory
                 if(id == 0)
                 {
                     string name = index;
-                    OperandScope operandScope = Structured;
+                    OperandScope operandScope = None;
                     // A leading "#" marks a local operand; it is stripped before building the
                     // path, e.g. "#i" becomes a local "i" and "j" stays structured.
                     if(name.StartsWith("#"))
