@@ -18,6 +18,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
         }
 
         /// <summary>
+        /// The fill modes of the line infos' second phase, as the program migration info names them.
+        /// </summary>
+        internal static class LineInfo
+        {
+            internal static class OtLabelPart
+            {
+                /// <summary>Every optional pass: open DBs, partial DB accesses and user calls.</summary>
+                internal const byte All = (byte)(SequenceType.Open_DBs | SequenceType.Partial_db_access | SequenceType.Usercall);
+            }
+        }
+
+        /// <summary>
         /// The index of each compile unit of the block, by the unit's RefID.
         /// </summary>
         private static void CompileUnitsRefId2Number(IBlock block, out Dictionary<int, int> refId2CompileUnitNr)
