@@ -77,7 +77,7 @@ namespace Start.Entries
                 helpFile, doNotShowAgainCheckBox, checkboxLabel, buttonCombination, buttonDefault, selectionIfInvisible, buttons);
         }
 
-        public IMessageList CreateMessageList() => throw new NotSupportedException("the start keeps no message lists");
+        public IMessageList CreateMessageList() => new MessageList();
 
         public IMessageList InitActiveMessageList() => ActiveMessageList;
 

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// Defines a feedback backup/restore process.
     /// </summary>
-    public class FeedbackBlocklogic
+    public partial class FeedbackBlocklogic
     {
         /// <summary>
         /// Gets the WorkingContext.

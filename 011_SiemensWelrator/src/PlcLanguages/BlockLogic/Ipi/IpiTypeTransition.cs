@@ -503,20 +503,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
                 if (dbName == null)
                 {
                     description = MultilingualTextFactory.CreateResourceBased(
-                    "BL_IpiExportErrorNotUpToDateDatatype", feedbackClass,
+                    nameof(FeedbackBlocklogic.BL_IpiExportErrorNotUpToDateDatatype), feedbackClass,
                     exportObjectName);
                 }
                 else
                 {
                     description = MultilingualTextFactory.CreateResourceBased(
-                    "BL_IpiExportErrorNotUpToDateDatatypeWithDbName", feedbackClass,
+                    nameof(FeedbackBlocklogic.BL_IpiExportErrorNotUpToDateDatatypeWithDbName), feedbackClass,
                     dbName, exportObjectName);
                 }
             }
             else
             {
                 description = MultilingualTextFactory.CreateResourceBased(
-                    "BL_IpiExportErrorNotUpToDateBlock", feedbackClass,
+                    nameof(FeedbackBlocklogic.BL_IpiExportErrorNotUpToDateBlock), feedbackClass,
                     exportObjectName);
             }
             

@@ -1001,7 +1001,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                 {
                     if (deletableInstanceCoreObject.IsDeleted)
                     {
-                        string message = MultilingualTextFactory.CreateResourceBased("BL_UPDATE_BLOCK_DELETE", typeof(FeedbackBlocklogic)).ToString();
+                        string message = FeedbackBlocklogic.BL_UPDATE_BLOCK_DELETE.ToString();
                         logger.AddMessage(new BatchLogMessage(MessageClass.Warning, string.Format(message, deletableInstanceDisplayNames[deletableInstanceCoreObject.Id.ToString()]), null));
                         // Document instances skip the cross-reference cleanup. Only block
                         // instances have their usages removed.
