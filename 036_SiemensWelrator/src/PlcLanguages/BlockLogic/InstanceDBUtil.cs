@@ -536,5 +536,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             return false;
         }
+
+        /// <summary>
+        /// A system block whose description gives it PBK capability (imported as
+        /// <see cref="BlockAttribute.WillBeStoredInPBK"/>) makes its instance DBs PBK relevant.
+        /// </summary>
+        private static bool IsSpecialSfbPbkAttributeHandlingRequired(IBlock sourceBlock)
+        {
+            return sourceBlock.GetBlockAttribute(BlockAttribute.WillBeStoredInPBK);
+        }
     }
 }
