@@ -232,8 +232,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             AccessibleObject naviTarget = null;
             switch (navdir)
             {
-                case AccessibleNavigation.Children:
-                    break;
                 case AccessibleNavigation.FirstChild:
                     break;
                 case AccessibleNavigation.LastChild:
