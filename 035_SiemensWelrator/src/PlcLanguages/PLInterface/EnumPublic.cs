@@ -302,6 +302,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		SearchAll = All,
 		// As the auto-completion's constant namespaces (006) name it, on a bit no member above takes.
 		SortedAndFlattenedUsage = 1 << 20,
+		// The controller's default unit, as the auto-completion's program unit context (006) names it: the search in the unit.
+		DefaultUnit = InUnit,
 	}
 
 	/// <summary>

@@ -23,6 +23,7 @@ using Siemens.Welrator.Safety.Interfaces;
 
 using ISplSwUnit = Siemens.Welrator.Lang.ProgUnit.DOLInternal.ISplSwUnit;
 using ISplSwUnitCodeElement = Siemens.Welrator.Lang.ProgUnit.DOLInternal.ISplSwUnitCodeElement;
+using AutoCompletionFilter = Siemens.Welrator.PlcLanguages.PLInterface.SearchKind;
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 {
