@@ -251,6 +251,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
       }
     }
 
+    internal IResourceIdHelperFactory ResourceIdHelperFactory
+    {
+      get
+      {
+        return GetAttributeValue(Attributes.ResourceIdHelperFactory);
+      }
+      set
+      {
+        SetAttributeValue(Attributes.ResourceIdHelperFactory, value);
+      }
+    }
+
     #endregion
 
     #region Factory methods
@@ -333,6 +345,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
       public static readonly NameObjectCollectionAttribute<bool> ShowAdditionalArrayEntry = new NameObjectCollectionAttribute<bool>("ShowAdditionalArrayEntry");
       public static readonly NameObjectCollectionAttribute<Siemens.Welrator.PlcLanguages.Services.AutoCompletion.InterfaceSection> LocalSection = new NameObjectCollectionAttribute<Siemens.Welrator.PlcLanguages.Services.AutoCompletion.InterfaceSection>("LocalSection");
       public static readonly NameObjectCollectionAttribute<INamespaceProvider> NamespaceProvider = new NameObjectCollectionAttribute<INamespaceProvider>("NamespaceProvider");
+      public static readonly NameObjectCollectionAttribute<IResourceIdHelperFactory> ResourceIdHelperFactory = new NameObjectCollectionAttribute<IResourceIdHelperFactory>("ResourceIdHelperFactory");
     }
   }
 }
