@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices
 {
     public interface IBLBuildInDataType : IBLDataType
     {
+        /// <summary>The kind flags of the built-in type.</summary>
+        DataTypeKindEnumT DataTypeKind { get; }
     }
 }
