@@ -392,12 +392,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
               int offset;
               if (this.m_IsClassicDevice)
               {
-                int native_offset;
-                BlockClass callee_bc;
-                int callee_blockno;
-                int status;
-                int ax_reg;
-                bstackElementList.GetNextBStackElement(out native_offset, out bc, out block, out offset, out callee_bc, out callee_blockno, out status, out ax_reg);
+                // Only block class, number and offset are read; the priority class and the open data blocks are not.
+                bstackElementList.GetNextBStackElement(out _, out bc, out block, out offset, out _, out _, out _, out _);
                 // Classic devices list the stack in reverse. Here every element except the first
                 // is a call node, and the list is turned round afterwards.
                 flag = index > 0;
