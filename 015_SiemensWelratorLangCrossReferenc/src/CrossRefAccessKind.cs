@@ -237,5 +237,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         Dereference = 222,
         // As the S7-1500 trace (076) names them (aliases, or values after the highest).
         User = 223,
+        // As the ladder text's label factory (020) names the kind its text-FBD sibling gives labels.
+        InstructionReadAccess = Dlp,
     }
 }

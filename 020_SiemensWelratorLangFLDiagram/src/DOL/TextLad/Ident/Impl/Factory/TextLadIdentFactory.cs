@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Ident.Impl.Factory
     using OperandScope = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope;
     using PathElement = Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.PathElement;
     using BlockKind = Siemens.Welrator.Lang.Blocks.DOLExternal.BlockKind;
+    using XRefAccessKind = Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind;
 
     /// <summary>
     /// Builds identifiers, labels, constants and library instructions for one compile unit, all
