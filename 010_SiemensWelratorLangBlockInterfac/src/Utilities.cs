@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             {
                 // HasOffsets is cleared so it does not appear in the enum text; its absence is
                 // reported by the " - NO offsets" suffix instead.
-                flags = (TypeFlags)((UInt16)flags & (UInt16)~DOLInternal.Types.TypeFlags.HasOffsets);
+                flags = (TypeFlags)((UInt16)flags & unchecked((UInt16)~DOLInternal.Types.TypeFlags.HasOffsets));
             }
             else
             {

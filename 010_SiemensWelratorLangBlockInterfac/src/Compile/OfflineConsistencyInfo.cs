@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                     m_UpdatingInterface = true;
                     using (Declaration.Transaction())
                     {
-                        m_StorageManager.ValidateDeclaration(rereadFromSourceCode: true);
+                        m_StorageManager.ValidateDeclaration(rebuild: true);
                     }
                 }
                 finally
