@@ -394,10 +394,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                                                                                 tempIdentData: tempIdentData);
 
             var tempConstantData = IdentModelDataProvider.CreateTempConstantData(constantValue,
-                                                                                 constantValue: namedValue?.Value.RawString ?? string.Empty,
-                                                                                 isConstant: true,
+                                                                                 stringValue: namedValue?.Value.RawString ?? string.Empty,
+                                                                                 isSymbolic: false,
                                                                                  formatFlags: FormatFlags.None,
-                                                                                 elementTypeData: declaredTypeData);
+                                                                                 tempOperandData: declaredTypeData);
 
             var tempNamedValueIdentData = IdentModelDataProvider.CreateTempNamedValueConstantData(namedValueTypeName,
                                                                                                   namedValueTypeRefID,

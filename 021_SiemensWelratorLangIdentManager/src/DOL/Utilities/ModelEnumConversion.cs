@@ -3,6 +3,7 @@ using ModelIdents = Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using ConstantValueHandling = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 
 namespace Siemens.Welrator.Lang.IdentManager
 {
@@ -80,6 +81,30 @@ namespace Siemens.Welrator.Lang.IdentManager
         public static ModelIdents.TemplateType ToModelTemplateType(this TemplateType type)
         {
             return ByName(type, ModelIdents.TemplateType.undef);
+        }
+
+        public static ConstantValueHandling.Format ToPlatformFormat(this ModelIdents.Format format)
+        {
+            // The model writes compound names with an underscore (Dec_signed), the platform without (DecSigned).
+            ConstantValueHandling.Format result;
+            return Enum.IsDefined(typeof(ModelIdents.Format), format) && Enum.TryParse(format.ToString().Replace("_", ""), true, out result)
+                ? result
+                : ConstantValueHandling.Format.Undefined;
+        }
+
+        public static ConstantValueHandling.FormatFlags ToPlatformFormatFlags(this ModelIdents.FormatFlags flags)
+        {
+            // Bit by bit: each model flag set becomes the platform flag of the same name, if it has one.
+            var result = ConstantValueHandling.FormatFlags.None;
+            foreach (ModelIdents.FormatFlags flag in Enum.GetValues(typeof(ModelIdents.FormatFlags)))
+            {
+                ConstantValueHandling.FormatFlags platformFlag;
+                if (flag != ModelIdents.FormatFlags.No_flag && (flags & flag) == flag && Enum.TryParse(flag.ToString(), true, out platformFlag))
+                {
+                    result |= platformFlag;
+                }
+            }
+            return result;
         }
     }
 }

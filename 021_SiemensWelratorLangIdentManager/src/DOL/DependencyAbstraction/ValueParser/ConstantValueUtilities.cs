@@ -34,8 +34,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.ValuePars
             var initInfo = parseConstants.CreateInitInfo();
             initInfo.DataType = type;
 
-            initInfo.ConstantFormat = constData.Format;
-            initInfo.ConstantFormatFlags = constData.FormatFlags;
+            initInfo.ConstantFormat = constData.Format.ToPlatformFormat();
+            initInfo.ConstantFormatFlags = constData.FormatFlags.ToPlatformFormatFlags();
 
             long value = 0;
             CoreBlob complexVal = new CoreBlob();
