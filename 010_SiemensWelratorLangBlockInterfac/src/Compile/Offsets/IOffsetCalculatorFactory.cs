@@ -45,8 +45,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 
         /// <summary>
         /// Also resets the offset timestamp unless told otherwise, which forces a later
-        /// recalculation.
+        /// recalculation. With resetModeOnly only the root's offsets mode is cleared.
         /// </summary>
-        void ResetBaseOffsets(IDeclaration decl, bool resetOffsetTimestamp = true);
+        void ResetBaseOffsets(IDeclaration decl, bool resetOffsetTimestamp = true, bool resetModeOnly = false);
     }
 }

@@ -662,7 +662,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
             }
         }
 
-        public void ResetBaseOffsets(IDeclaration decl, bool resetOffsetTimestamp = true)
+        public void ResetBaseOffsets(IDeclaration decl, bool resetOffsetTimestamp = true, bool resetModeOnly = false)
         {
             // Instance DBs are left untouched.
             if (decl.IsInstanceDB)
@@ -671,11 +671,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
             }
 
             IXmlPartRoot root = decl.RootPart;
-            ((IXmlStructuralPartBase)root).ResetOffsets(true);
+            ((IXmlStructuralPartBase)root).ResetOffsets(true, resetModeOnly);
 
             // Block parts also reset the children of each line and flush them, so the reset is
-            // written to storage.
-            if (root is XmlBlockPart)
+            // written to storage. A mode-only reset keeps the children's offsets.
+            if (root is XmlBlockPart && !resetModeOnly)
             {
                 foreach (ILine line in root.LineCollection)
                 {

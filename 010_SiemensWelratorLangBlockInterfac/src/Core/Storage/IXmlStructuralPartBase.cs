@@ -138,9 +138,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         void RefreshOffsetStorage();
 
         /// <summary>
-        /// With recursive left true the offsets of nested parts are reset as well.
+        /// With recursive left true the offsets of nested parts are reset as well. With resetModeOnly
+        /// only the root's offsets mode (PlusOffsets) is cleared and the stored offsets stay.
         /// </summary>
-        void ResetOffsets(bool recursive = true);
+        void ResetOffsets(bool recursive = true, bool resetModeOnly = false);
 
         /// <summary>
         /// Base offset of the static section for the given parameter area.

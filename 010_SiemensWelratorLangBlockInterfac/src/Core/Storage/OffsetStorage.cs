@@ -957,11 +957,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// <summary>
         /// Resets the offsets to an undefined state (saved with TypeFlags = 0) and the standard bit size to 0.
         /// The recursive flag indicates if the sub sections have to be reset too.
+        /// With resetModeOnly only the root's offsets mode is cleared, as for a section under active
+        /// extension memory below; the stored offsets stay.
         /// </summary>
         /// <param name="recursive"></param>
-        public void ResetOffsets(bool recursive)
+        public void ResetOffsets(bool recursive, bool resetModeOnly = false)
         {
             RefreshContext();
+            if (resetModeOnly)
+            {
+                OffsetStorage rootStorage = OffsetStorageUtil.GetRootStorage(m_Part);
+                rootStorage.TypeFlags &= ~TypeFlags.PlusOffsets;
+                Declaration.RefreshOffsetsFlag();
+                return;
+            }
             XmlStructurePart xmlPart = m_Part as XmlStructurePart;
             // Temp sections are only marked invalid and dirty instead of being reset field by
             // field.

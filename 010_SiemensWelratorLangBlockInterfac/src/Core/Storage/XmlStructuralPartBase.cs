@@ -1396,9 +1396,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			m_OffsetStorage?.RefreshContext();
 		}
 
-		public void ResetOffsets(bool recursive = true)
+		public void ResetOffsets(bool recursive = true, bool resetModeOnly = false)
 		{
-			OffsetStorage.ResetOffsets(recursive);
+			OffsetStorage.ResetOffsets(recursive, resetModeOnly);
 		}
 
 		/// <summary>
