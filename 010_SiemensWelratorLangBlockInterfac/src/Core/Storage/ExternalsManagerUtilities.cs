@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         ///<summary>
         ///Iterate the extension parts of this instance manager. 
         ///</summary> 
-        public static T IterateExtensionParts<T>(this IExternalTypeInstanceManager epm, ref string storagePath, Func<T, string, bool> predicate)
+        public static T IterateExtensionParts<T>(this IExternalTypeInstanceManager epm, ref string storagePath, Func<T, string, bool> predicate, bool checkLibBlocks = true)
             where T : XmlExtensionPart
         {
             string basePath = Utilities.GetPathStringWithoutIndices(storagePath);
@@ -83,8 +83,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                         if (storagePathPart.IsEmpty()) return null;
 
                         var subPart = eType.SubPart;
-                        T result = subPart == null ? null :
-                            subPart.IterateExtensionParts<T>(ref storagePathPart, predicate, true);
+                        // Without checkLibBlocks a sub part that comes from a library gives no result.
+                        T result = subPart == null || !checkLibBlocks && subPart.IsFromLib ? null :
+                            subPart.IterateExtensionParts<T>(ref storagePathPart, predicate, true, checkLibBlocks);
                         // storagePath is rewritten to the path relative to the sub part only on
                         // success, so on null the caller still holds the path it passed in.
                         if (result != null) storagePath = storagePathPart;

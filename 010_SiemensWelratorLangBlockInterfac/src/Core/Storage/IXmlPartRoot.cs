@@ -239,9 +239,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// <summary>
         /// Walks the extension parts of type T and returns the first one the predicate accepts.
         /// storagePath is passed by reference and can be rewritten during the walk.
-        /// includeLocalPart controls whether this root's own part is considered as well.
+        /// includeLocalPart controls whether this root's own part is considered as well, checkLibBlocks
+        /// whether the parts of external types that come from a library are.
         /// </summary>
-        T IterateExtensionParts<T>(ref string storagePath, Func<T, string, bool> predicate, bool includeLocalPart = true)
+        T IterateExtensionParts<T>(ref string storagePath, Func<T, string, bool> predicate, bool includeLocalPart = true, bool checkLibBlocks = true)
             where T : XmlExtensionPart;
 
 

@@ -854,9 +854,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         ///   (if a matching line is returned, the path is <see cref="string.Empty" />)</param>
         /// <param name="predicate">The predicate.</param>
         /// <param name="includeLocalPart">if set to <c>true</c> [include local part].</param>
+        /// <param name="checkLibBlocks">if set to <c>false</c>, external types from a library are passed over.</param>
         /// <returns>The first <typeparamref name="T" /> that matches the given conditions<br />
         ///   or <c>null</c> when none.</returns>
-        public T IterateExtensionParts<T>(ref string storagePath, Func<T, string, bool> predicate, bool includeLocalPart = true)
+        public T IterateExtensionParts<T>(ref string storagePath, Func<T, string, bool> predicate, bool includeLocalPart = true, bool checkLibBlocks = true)
             where T : XmlExtensionPart
         {
             T result = null;
@@ -875,7 +876,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             // whatever the local lookup gave even if the predicate rejected it.
             if (storagePath.Contains(':'))
             {
-                result = ExternalsManagerUtilities.IterateExtensionParts<T>(ExternalTypeInstanceManager, ref storagePath, predicate);
+                result = ExternalsManagerUtilities.IterateExtensionParts<T>(ExternalTypeInstanceManager, ref storagePath, predicate, checkLibBlocks);
             }
 
             return result;
