@@ -168,5 +168,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         VolatileRealm = 156,
         // The retain setting kept in the data block (009's interface text writes it as the legacy retain).
         DB_Specific = Classic,
+        // The area of an instance DB member whose retain setting is the DB's own (its block attribute
+        // InitialWarmRestart), as UseGlobalRemanence tests it for non-optimized blocks.
+        InitWarmRestart = Classic,
     }
 }
