@@ -33,6 +33,7 @@ using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.SideLoadableBlockCreationPipeline;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using BlockEditorContextKind = Siemens.Welrator.PlcLanguages.PLInternal.OperationContext;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic;
 

@@ -81,5 +81,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		ReadBlockInformation = 0x800,
 		// The copy of objects to or from an online device (a bit of its own; the data type initialization skips it).
 		OnlineCopy = 0x1000,
+		// The work inside a type library (the type library's namespace access allows a rename only there) and in a
+		// POU document (a class block is not initialized from its initializer there): numbers of their own.
+		IecPLibrary = 0x190000,
+		PouDocument = 0x1A0000,
 	}
 }

@@ -8,6 +8,7 @@ using Siemens.Welrator.Lang.Blocks.DACPrivate.Namespaces;
 using Siemens.Welrator.PlcLanguages.PLInternal;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using ExecutionContext = Siemens.Welrator.PlcLanguages.PLInternal.OperationContext;
 
 namespace Siemens.Welrator.Lang.Blocks.DAC.Namespaces {
 	

@@ -23,5 +23,8 @@ namespace Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration
 
 		/// <summary>The symbols that refer to the declaration.</summary>
 		System.Collections.Generic.IEnumerable<ISymbol> ReferencedBy { get; }
+
+		/// <summary>The scope the declaration stands in; null for the program's root declaration.</summary>
+		IScope ParentScope { get; }
 	}
 }
