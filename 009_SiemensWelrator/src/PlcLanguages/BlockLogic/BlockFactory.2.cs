@@ -430,7 +430,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					if (blockBuilder.PLC.IsClassicPLC)
 					{
-						MakeUtilities.SetMakeLevel(((IIECPLObject)instance).CoreObject, MakeLevel.FailSafeDataType, isNewObject: true);
+						MakeUtilities.SetMakeLevel(((IIECPLObject)instance).CoreObject, MakeLevel.FailSafeDataType);
 					}
 					ExecuteFailsafeCreateHook(instance);
 				}

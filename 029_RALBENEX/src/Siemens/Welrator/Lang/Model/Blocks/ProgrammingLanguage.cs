@@ -98,5 +98,7 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         UnifiedProgrammingLanguage = 44,
         // The RSE's name (048) of the block language that STL, LAD and FBD sources share.
         AWL_KOP_FUP = 45,
+        // The language the block factory's Openness creation names for safety programs (it needs the fail-safe option).
+        Siemens_Safety_Programming = 46,
     }
 }
