@@ -84,6 +84,7 @@ using Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Consistency;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 using DataBlockTechnology = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DataBlockTechnology;
+using CompileBindingCapability = Siemens.Welrator.PlcLanguages.Toolbox.Tia.Binding.BindingOptions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 {

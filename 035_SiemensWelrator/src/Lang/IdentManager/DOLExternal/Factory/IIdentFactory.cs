@@ -29,11 +29,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory
         /// </summary>
         /// <param name="xrefLocation">The cross reference location of the object.</param>
         /// <param name="name">The identifier.</param>
-        /// <param name="scope">The operand scope.</param>
+        /// <param name="scope">The operand scope (global when not given, as for a block or type name).</param>
         /// <param name="slice">The access modifier</param>
         /// <returns>The created ident.</returns>
         [UseCase(UseCaseName = "CreateProgramObjectReferenceByName", UseCaseDescription = "As a client I want to create a program object reference by name. ", Requirement = "CreateProgramObjectReference", RequirementDescription = "Create program object reference.")]
-        IIdent CreateIdent(CrossRefLocation? xrefLocation, string name, OperandScope scope, AccessModifier slice = AccessModifier.None);
+        IIdent CreateIdent(CrossRefLocation? xrefLocation, string name, OperandScope scope = OperandScope.Global, AccessModifier slice = AccessModifier.None);
 
         /// <summary>
         /// Creates a clone of a Tag, DB Access, Blockinterface Access, Expression or Constant.

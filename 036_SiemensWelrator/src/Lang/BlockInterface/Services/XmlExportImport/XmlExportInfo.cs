@@ -18,6 +18,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
         private readonly XmlExportImportMode m_Mode;
         private readonly bool m_WithDefaults;
         private readonly bool m_WithReadonly;
+        private readonly bool m_ExportTypeFingerprintVersion20;
 
         /// <summary>
         /// Creates the Export info
@@ -26,8 +27,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
         /// <param name="mode">Kind of Export</param>
         /// <param name="withDefaults">Defaults are exported if true</param>
         /// <param name="withReadonly">ReadOnly properties are exported if true</param>
+        /// <param name="exportTypeFingerprintVersion20">The type fingerprint is exported in its version 2.0 form if true</param>
         /// <exception cref="ArgumentNullException">Writer must not be null</exception>
-        public XmlExportInfo(XmlWriter writer, XmlExportImportMode mode, bool withDefaults = true, bool withReadonly = true)
+        public XmlExportInfo(XmlWriter writer, XmlExportImportMode mode, bool withDefaults = true, bool withReadonly = true, bool exportTypeFingerprintVersion20 = false)
         {
             // The writer is the only argument that is checked; mode and both flags are stored as
             // given.
@@ -42,6 +44,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
             m_Mode = mode;
             m_WithDefaults = withDefaults;
             m_WithReadonly = withReadonly;
+            m_ExportTypeFingerprintVersion20 = exportTypeFingerprintVersion20;
         }
 
         /// <summary>
@@ -76,6 +79,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
         public bool WithReadonly
         {
             get { return m_WithReadonly; }
+        }
+
+        /// <summary>
+        /// The type fingerprint is exported in its version 2.0 form if true
+        /// </summary>
+        public bool ExportTypeFingerprintVersion20
+        {
+            get { return m_ExportTypeFingerprintVersion20; }
         }
 
     }

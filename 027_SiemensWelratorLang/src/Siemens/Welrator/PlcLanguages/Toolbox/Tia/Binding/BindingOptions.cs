@@ -7,5 +7,8 @@ namespace Siemens.Welrator.PlcLanguages.Toolbox.Tia.Binding
     public static class BindingOptions
     {
         public const int Unsupported = 0;
+
+        /// <summary>The same level, as the online block's upload names it.</summary>
+        public const int NoBinding = Unsupported;
     }
 }
