@@ -217,7 +217,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// <summary>
 		/// There is no code documentation yet.
 		/// </summary>
-		Next
+		Next,
+
+		// The program counter of the break data, as the breakpoint service names the address it goes on at.
+		PC = Next
 	}
 
 	/// <summary>

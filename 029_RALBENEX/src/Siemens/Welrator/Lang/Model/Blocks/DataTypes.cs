@@ -311,6 +311,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         SupervisionContainer = 324,
         InstanceDBUdt = 325,
         GlobalDB4Udt = 326,
+        // The data block kind of an SPL code block (the copy protection adapters keep their property disabled for it).
+        SPLCodeBlock = 327,
         // The array data block of instances, as the cross-reference names it.
         ArrayOfInstance = ArrayDB,
         // A data block of a source block (OfType, OfNumber), as the block editor's open-block handling names it.
