@@ -5,12 +5,14 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform
     /// the structure (2548; its time stamp is element 6, as the cyclic event's and the data block check's structure
     /// modified) and the PLC content information (4275, as the content locator, the upload and the consistency check
     /// read it), and the last modified time stamp the download writes (the load-relevant time stamp of blocks and events,
-    /// 2453, as the download's diff rule and the v02 upload read it).
+    /// 2453, as the download's diff rule and the v02 upload read it), and the block's identity bytes (2449, as the upload's
+    /// OMS facade reads them from the block object; the download stores them compressed).
     /// </summary>
     public static class ASObject
     {
         public enum eAttribute : uint
         {
+            IdentES = 2449u,
             Modified = 2453u,
             Structure = 2548u,
             PlcContentInformation = 4275u,
