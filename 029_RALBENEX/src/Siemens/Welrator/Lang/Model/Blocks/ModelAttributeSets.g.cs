@@ -56,6 +56,10 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         Highspeed = LowLatency,
         LL = LowLatency,
         MemoryAllocationCategory0XML = LowLatency,
+        // The upload's resources of a block by whether it uses the low-latency work area: it is the low-latency flag
+        // (what the download writes back as the block's low-latency attribute), or no flag of it.
+        PerformanceProfile1 = LowLatency,
+        Low = None,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
