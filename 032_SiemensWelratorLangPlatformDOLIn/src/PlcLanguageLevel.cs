@@ -74,5 +74,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		None = 33,
 		// The level the type instructions (Eq_Type, Variant_Put, Move_Index ...) require for the STEP 7 V16 features.
 		STEP7_V16 = Level6,
+		// The level a block's protected (closed) immediate long table raises it to; the two compilers name it so (value after the highest).
+		ll1_2_0 = 34,
+		V12 = ll1_2_0,
 	}
 }

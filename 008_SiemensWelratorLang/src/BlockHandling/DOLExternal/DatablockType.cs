@@ -229,5 +229,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // The model's code of a program system block.
         ProgramSystemBlock = 304,
         // Names the block editor frame and the LAD/FBD checks give (aliases of the same members, or values after the highest).
+        // Named by the instruction compiler: a Simatic data block outside the program (value after the highest).
+        SimaticDBExternal = 65721,
     }
 }

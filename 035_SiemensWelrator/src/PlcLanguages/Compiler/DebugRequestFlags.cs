@@ -72,5 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		WatchValue = 142,
 		Write = 143,
 		none = None,
+		// Named by the call expansion (a LAD parameter read only but write enabled): a free bit of its own.
+		ReadOnlyWriteEnabled = 0x8000,
 	}
 }

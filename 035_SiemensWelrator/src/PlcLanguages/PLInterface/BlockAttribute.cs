@@ -187,5 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         // Named by the block factory and the OB attributes (values after the highest).
         HideInterfaceImported = 168,
         ReportEvents = 169,
+        // Named by the actual access info (a global structure reached through THIS).
+        This = 170,
     };
 }

@@ -20,6 +20,7 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using DatablockType = Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 using AccessModifiers = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier;
+using BlockAttribute = Siemens.Welrator.PlcLanguages.PLInterface.BlockAttribute;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

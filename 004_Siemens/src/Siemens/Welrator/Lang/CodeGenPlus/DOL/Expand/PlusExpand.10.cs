@@ -28,6 +28,7 @@ using Siemens.Welrator.PlcLanguages.Constants.Types.Range;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
 using Siemens.Welrator.PlcLanguages.MatrixType;
 using Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Interface;
+using DebugRequest = Siemens.Welrator.PlcLanguages.Compiler.DebugRequestFlags;
 using Siemens.Welrator.Lang.FLDiagram.DebugInfo;
 using Siemens.Welrator.PlcLanguages.Constants.Types;
 using static Siemens.Welrator.PlcLanguages.Utilities.Logger;

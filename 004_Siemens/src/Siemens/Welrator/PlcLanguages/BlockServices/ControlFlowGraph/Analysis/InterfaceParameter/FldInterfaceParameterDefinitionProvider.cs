@@ -9,6 +9,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.Hardware;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using System.Linq;
+using GateType = Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface.GateTypeInternal;
 
 namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.InterfaceParameter
 {
