@@ -811,5 +811,52 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                 }
             }
         }
+
+        /// <summary>
+        /// Second pass for the user calls of an STL compile unit: each call recorded for this unit
+        /// (by its RefId) gets the line of its statement, base plus statement index.
+        /// </summary>
+        private void FillUsercallInfoPhase2(IList<IAwlStatement> awlStatements, int compileUnitNetId, int compileUnitIndex, int compileUnitBaseLinenumber)
+        {
+            if (awlStatements == null)
+            {
+                throw new ArgumentNullException(nameof(awlStatements));
+            }
+
+            List<UsercallInfo> userCalls = m_UserCalls.FindAll(info => info.NetId == compileUnitNetId);
+            for (int i = 0; i < awlStatements.Count; i++)
+            {
+                foreach (var info in userCalls)
+                {
+                    if (awlStatements[i].UId == info.UidOfStatement)
+                    {
+                        info.Linenumber = compileUnitBaseLinenumber + i;
+                        info.CompileUnitBaseLinenumber = compileUnitBaseLinenumber;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Second pass for the user calls of an FLD compile unit. As for the open DBs, the line
+        /// number is the base plus the call's UId position in uIdList.
+        /// </summary>
+        private void FillUsercallInfoPhase2FLD(IFLDTree tree, IList<int> uIdList, int compileUnitNetId, int compileUnitIndex, int compileUnitBaseLinenumber)
+        {
+            if (uIdList == null)
+            {
+                throw new ArgumentNullException(nameof(uIdList));
+            }
+
+            foreach (var info in m_UserCalls.FindAll(call => call.NetId == compileUnitNetId))
+            {
+                int pos = GetPositionOfUid(info.UidOfStatement, uIdList);
+                if (pos > 0)
+                {
+                    info.Linenumber = compileUnitBaseLinenumber + pos;
+                    info.CompileUnitBaseLinenumber = compileUnitBaseLinenumber;
+                }
+            }
+        }
     }
 }
