@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Text;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using ConstantFormatFlags = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic.ParserInternals;
 using Siemens.Welrator.PlcLanguages.PLInterface;
+using ParserCompileFlags = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using RadixFlags = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {

@@ -50,5 +50,10 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		TYPE_QUALIFIED = TypeQualified,
 		// The name 020's type converters test for a constant written with a type prefix.
 		Prefixed = PrefixedType,
+		// Bits the block logic's parser and syntax check test (free bits of their own): a number written in a typed
+		// literal, an index literal to extend, a constant that keeps its radix.
+		NUMBER_IN_TYPED_LITERAL = 1 << 26,
+		ImfExtendLiteral = 1 << 27,
+		KeepRadix = 1 << 28,
 	}
 }
