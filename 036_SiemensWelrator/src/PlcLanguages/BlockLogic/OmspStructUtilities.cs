@@ -1,5 +1,9 @@
 using System;
+using System.IO;
 using Siemens.Automation.DomainServices;
+using Siemens.Automation.OMSPlus.Managed;
+using Siemens.Welrator.Lang.BlockInterface.Compile;
+using Siemens.Welrator.Lang.BlockInterface.Compile.OMSp;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Toolbox;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
@@ -86,6 +90,79 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public static void TagAddrToIECPLAddr(IAddressDescriptor addr, out int bitAddress, out int byteAddress, out OperandRange range, out OperandWidth width)
         {
             OmsPlusStaticUtilities.TagAddrToIECPLAddr(addr, out bitAddress, out byteAddress, out range, out width);
+        }
+
+        /// <summary>
+        /// Adds the controller tag to the area's type info as a first level scalar: its name, local id, the device's type
+        /// code of its data type (mapped as the block interface maps its members' types) and HMI flags, retain where the
+        /// tag is retained, at the byte of its address (and the bit, for a bit address) in the area. False where the type
+        /// info takes no members, the tag has no address or no elementary data type, or the type info refuses the member.
+        /// </summary>
+        public static bool AddTypeInfoMemberForControllerTags(Siemens.Automation.OMSPlus.Managed.TypeInfo typeInfo, IBLTag tag)
+        {
+            var firstLevelTypeInfo = typeInfo as FirstLevelTypeInfo;
+            if (firstLevelTypeInfo == null || tag == null || tag.LogicalAddressDescriptor == null || tag.IsStructured)
+            {
+                return false;
+            }
+
+            TypeClass type = GetDataType(tag.DataType);
+            if (type == TypeClass.UNDEFINED)
+            {
+                return false;
+            }
+
+            TagAddrToIECPLAddr(tag.LogicalAddressDescriptor, out int bitAddress, out int byteAddress, out OperandRange range, out OperandWidth width);
+            var offset = new FirstLevelTypeInfo.PlainMember.OffsetInfo
+            {
+                Evtalinbility = PLMEvtalinbility.PLM_READABLE_AND_WRITEABLE,
+                Offset = (uint)byteAddress,
+                TComOffset = (uint)byteAddress
+            };
+            if (width == OperandWidth.Bit)
+            {
+                offset.BitOffset = (byte)bitAddress;
+                offset.TComBitOffset = (byte)bitAddress;
+            }
+
+            var member = new FirstLevelTypeInfo.Scalar(tag.Name, tag.LocalIdentifier, GetSoftDataType(type), tag.HmiStructureTypeRelevant,
+                tag.HmiVisible, tag.HmiReadOnly, false, !tag.IsRetained, tag.IsRetained, offset);
+            return firstLevelTypeInfo.AddMember(member).Succeeded;
+        }
+
+        /// <summary>The device's type code of a type class, as the block interface's type info members give theirs.</summary>
+        private static SoftDataType GetSoftDataType(TypeClass type)
+        {
+            switch (type)
+            {
+                case TypeClass.UDATE:
+                case TypeClass.UTIME_OF_DAY:
+                case TypeClass.USTIME_OF_DAY:
+                case TypeClass.STIME_OF_DAY:
+                    return SoftDataType.UINT;
+            }
+            if (TypeClass.WSTRING <= type && type <= TypeClass.WCHAR)
+            {
+                return SoftDataType.UINT;
+            }
+            return (SoftDataType)type;
+        }
+
+        /// <summary>
+        /// The type info written in the device's storage format of the OMS version given, as the block interface writes
+        /// its configured types.
+        /// </summary>
+        public static byte[] GetByteArrayFromTypeInfo(Siemens.Automation.OMSPlus.Managed.TypeInfo typeInfo, OMSVersion omsVersion)
+        {
+            using (var stream = new MemoryStream())
+            {
+                Error error = typeInfo.SaveToStream(stream, StorageFormat.OMS, StorageWriteFlags.NONE, omsVersion);
+                if (error.Failed)
+                {
+                    throw new OMSPException("Failed to create binaries.");
+                }
+                return stream.ToArray();
+            }
         }
 
         /// <summary>Writes the time stamp (as file time) to the type info's time stamp attribute.</summary>

@@ -368,7 +368,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                 return error;
             }
 
-            var typeInfoByteArray = OmspStructUtilities.GetByteArrayFromTypeInfo(typeInfo);
+            var typeInfoByteArray = OmspStructUtilities.GetByteArrayFromTypeInfo(typeInfo, this.m_LoadContext.LoadConnection.ClientSession.ClientVersion);
             // Only successfully built areas are serialized. Add throws if the same area is built
             // twice on one instance.
             this.TypeInfosForControllerTags.Add(typeInfoName, typeInfoByteArray);
