@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v05
 
             // The resource attribute is only read when the target device treats low-latency memory
             // as relevant.
-            if (transformator.LoadContextData.MddService.EditAttributes.IecplLowLatencyWorkingMemory != MemoryRelevance.Ignore)
+            if (transformator.LoadContext.LoadContextData.MddServiceEdit.IecplLowLatencyWorkingMemory != 0)
             {
                 // Item1 holds the read status and Item2 holds the value, which counts only when
                 // the read succeeded.
