@@ -990,14 +990,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     }
 
     /// <summary>
-    /// Creates the core block of a block of the controller from the block's source data; the callback gets the new
-    /// block (or null) before it is returned. The online cache also maps the block's tag types.
+    /// Creates the core block of a block of the controller: of the online type and in the folder that the block's type
+    /// info (else its IdentES data) names, as the cache update finds them, with the block as the custom initializer the
+    /// online block reads its data from when it is created; null where no type or folder is found. The callback gets
+    /// the new block (or null) before it is returned.
     /// </summary>
     protected virtual ICoreObject Internal_CreateOnlineCoreBlock(OmspBlock onlineBlock, Action<ICoreObject> callbackForCreatedBlock)
     {
-      var coreBlockSourceData = this.IWorkingContext.SplService.Create<Online.Plus.IOnlineCoreBlockSourceData>();
-      CoreBlockSourceData.Deserialize(onlineBlock, coreBlockSourceData, null);
-      ICoreObject createdOnlineCoreObject = this.CreateCoreObject(coreBlockSourceData, true, null, null);
+      if (!this.GetBrowsableType(onlineBlock, out IObjectTypeInfo typeInfo, out ICoreObject parentFolder, out string subType, out DataBlockTechnology _))
+        this.ApplyIdentESData(onlineBlock, new PEDictionary<Type, PEDictionary<string, object>>(), out typeInfo, out parentFolder);
+      ICoreObject createdOnlineCoreObject = null;
+      if (typeInfo != null && parentFolder != null)
+        createdOnlineCoreObject = parentFolder.Context.CreateInstance(typeInfo, parentFolder, new Siemens.Automation.ObjectFrame.CreateParams { CustomInitializer = onlineBlock, Subtype = subType });
       callbackForCreatedBlock(createdOnlineCoreObject);
       return createdOnlineCoreObject;
     }
