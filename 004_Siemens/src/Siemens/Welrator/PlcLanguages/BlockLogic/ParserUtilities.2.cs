@@ -554,6 +554,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          return (srcType == destType);
       }
 
+      /// <summary>
+      /// Takes the parsed constant in initInfo as expectedType where CastToExpectedType allows it
+      /// and the constant keeps its signedness, as the declaration's initial values are fixed up;
+      /// otherwise initInfo stays as it is.
+      /// </summary>
+      public static void UpgradeToDestType(IInitInfo initInfo, TypeClass expectedType)
+      {
+         if (initInfo.DataType == expectedType)
+         {
+            return;
+         }
+         UInt64 value = initInfo.Value64;
+         TypeClass type = initInfo.DataType;
+         bool wasSigned = IsSignedType(type);
+         if (CastToExpectedType(ref value, ref type, expectedType) && wasSigned == IsSignedType(type))
+         {
+            initInfo.DataType = type;
+            initInfo.Value64 = value;
+         }
+      }
+
       #region IParserUtilitiesInternal Members
 
       /// <summary>
