@@ -40,6 +40,11 @@ namespace	Siemens.Welrator.Lang.IdentManager				.DOL				.Utilities
 			throw new NotSupportedException();
 		}
         
+		public bool Set (PlcLanguages.OMS.Timestamps whichTimeStamp, System.DateTime dateTime = default(DateTime))
+		{
+			throw new NotSupportedException();
+		}
+        
 		public bool Copy (ICoreObject source, Timestamps whichTimeStamps = Timestamps.all)
 		{
 			throw new NotSupportedException();

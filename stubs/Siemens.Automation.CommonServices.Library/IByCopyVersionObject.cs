@@ -4,5 +4,7 @@ namespace Siemens.Automation.CommonServices.Library
 {
     public interface IByCopyVersionObject : IVersionObject
     {
+        /// <summary>Makes the next version of the type, in work, from the test instance.</summary>
+        IByCopyVersionObject CreateInWorkCopy(IByCopyInstanceObject testInstance);
     }
 }

@@ -358,6 +358,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             return Set(timestampFlags, dateTime);
         }
 
+        public bool Set(PlcLanguages.OMS.Timestamps whichTimeStamp, DateTime dateTime = default)
+        {
+            // The head the block has online is its loadable binary: its compile time is the binary's.
+            return whichTimeStamp == PlcLanguages.OMS.Timestamps.CompileHead && Set(TimestampType.LoadableCompile, dateTime);
+        }
+
         public bool Copy(IIECPLObject sourceBlock, Timestamps whichTimeStamps = Timestamps.All)
         {
             if (sourceBlock is null)

@@ -86,6 +86,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool Set(TimestampType whichTimeStamps, DateTime dateTime = default(DateTime));
 
         /// <summary>
+        /// Sets the given time stamp of the block's online (OMS) representation.
+        /// </summary>
+        /// <param name="whichTimeStamp">The time stamp to set.</param>
+        /// <param name="dateTime">The time.</param>
+        /// <returns>True if set, false otherwise.</returns>
+        bool Set(PlcLanguages.OMS.Timestamps whichTimeStamp, DateTime dateTime = default(DateTime));
+
+        /// <summary>
         /// Copies the given time stamps from the source block.
         /// </summary>
         /// <param name="sourceBlock">The source block.</param>

@@ -5,5 +5,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     public interface IBatch<T>
     {
+        /// <summary>Runs the batch; true when it did its work on every object.</summary>
+        bool Execute(IBatchProgress progress, Siemens.Automation.CommonServices.Library.IBatchLogger logger);
     }
 }

@@ -91,6 +91,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         {
         }
 
+        /// <summary>Copies the instance's content into the version, which it then is an instance of.</summary>
+        internal void CreateVersionContent(IByCopyVersionObject versionObject) => PerformCreateVersionContent(versionObject);
+
         protected abstract void PerformCreateVersionContent(IByCopyVersionObject versionObject);
 
         protected abstract bool IsInstanceCompatible(IVersionObject previousVersionObject);

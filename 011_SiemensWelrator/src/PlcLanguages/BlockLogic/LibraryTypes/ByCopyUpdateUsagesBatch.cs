@@ -57,6 +57,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             return updatedInstances;
         }
 
+        /// <summary>
+        /// Runs the batch (<see cref="Run"/>); true when every usage was updated.
+        /// </summary>
+        public bool Execute(IBatchProgress progress, IBatchLogger logger)
+        {
+            return Run(logger).Count == ProcessingQueue.Count;
+        }
+
         protected abstract IInstanceObject UpdateUsage(IInstanceObject sourceInstance, IBatchLogger logger);
 
         protected abstract void CheckThatInstanceWasUpdated(IInstanceObject updatedInstance);

@@ -1,6 +1,7 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices.Library;
+using Siemens.Automation.ObjectFrame.Extensions;
 using System.Collections.Generic;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
@@ -39,6 +40,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
         /// <summary>The names proposed for the instances so far.</summary>
         public IReadOnlyDictionary<IInstanceObject, string> ProposedNames => m_ProposedNames;
+
+        /// <summary>
+        /// Runs the batch: with <see cref="SyncNames"/>, the name of its library type is proposed as the name of each
+        /// instance (<see cref="PerformHarmonizeName"/>). True when every instance has a version to take the name from.
+        /// </summary>
+        public bool Execute(IBatchProgress progress, IBatchLogger logger)
+        {
+            bool harmonized = true;
+            if (SyncNames)
+            {
+                foreach (IByCopyInstanceObject instance in InstancesToHarmonize)
+                {
+                    if (instance.TryGetVersion(out IVersionObject version) && version.GetTypeObject() is ITypeObject typeObject)
+                        PerformHarmonizeName(instance, typeObject.CoreObject.GetName(), logger);
+                    else
+                        harmonized = false;
+                }
+            }
+            return harmonized;
+        }
 
         /// <summary>The root folder the path of an instance is harmonized under.</summary>
         protected abstract IBrowsable GetRootFolder(IInstanceObject instanceObject);

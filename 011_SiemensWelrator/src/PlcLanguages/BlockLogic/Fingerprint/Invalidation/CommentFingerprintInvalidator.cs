@@ -282,9 +282,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation {
       }
 
       /// <summary>
-      /// Clears the compile head timestamp before any of the checks below, so even a lockout, a
+      /// Renews the compile head timestamp before any of the checks below, so even a lockout, a
       /// missing fingerprint container or a locked protected block still gets its compile timestamp
-      /// reset.
+      /// renewed.
       /// </summary>
       private static void InvalidateFingerprintForFingerprintContainerCoreObject(ICoreObject containerCoreObject) {
          var blockIecpl = IecplUtilities.GetIECPLObject(containerCoreObject);
@@ -297,7 +297,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation {
             return;
          }
          // An active comment-change lockout on the container suppresses both invalidation and
-         // recomputation, though the compile timestamp above has already been reset.
+         // recomputation, though the compile timestamp above has already been renewed.
          if (FingerprintInvalidationLockout.IsCommentChangeInvalidationLockoutActive(containerCoreObject)) {
             return;
          }

@@ -82,6 +82,27 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Libraries.Toolbox
 
         public void Release() => PerformRelease();
 
+        /// <summary>
+        /// Makes the next version of the type, in work, from the test instance: the type's version creator makes its
+        /// core object below the type with this version's number, after this version and with its dependencies; the
+        /// test instance's content is copied into it and the instance becomes an instance of it; then the derived
+        /// logic's steps (<see cref="AfterCreateInWorkCopy"/>).
+        /// </summary>
+        public IByCopyVersionObject CreateInWorkCopy(IByCopyInstanceObject testInstance)
+        {
+            ITypeObject typeObject = GetTypeObject();
+            var versionCreator = (ILibraryTypeVersionCreator)((IECPLByCopyTypeLogicObject)typeObject).GetIecplTypeSupportProvider().GetVersionCreator();
+            IByCopyVersionObject inWorkVersion = versionCreator.CreateVersionCoreObject(typeObject, this.GetVersionNumber()).CoreObject.GetByCopyVersionObjectFromVersionCoreObject();
+            inWorkVersion.CoreObject.GetAttributeSet<ICoreLibObjectAttributes>().State = CoreLibObjectState.InWork;
+            inWorkVersion.CoreObject.AddLink(Siemens.Automation.CommonServices.Library.Model.ByCopyVersionObject.Previous, CoreObject);
+            foreach (IVersionObject dependency in GetDependencies())
+                inWorkVersion.CoreObject.AddLink(CoreLibraryType.DependsOn, dependency.CoreObject);
+            testInstance.CoreObject.RemoveLink(Siemens.Automation.ObjectFrame.CoreObject.IsInstanceOf, CoreObject);
+            ((ByCopyInstance)testInstance).CreateVersionContent(inWorkVersion);
+            AfterCreateInWorkCopy(testInstance, this, inWorkVersion);
+            return inWorkVersion;
+        }
+
         /// <summary>Drops the version: deletes its core object.</summary>
         public void Discard() => CoreObject.Delete();
 
