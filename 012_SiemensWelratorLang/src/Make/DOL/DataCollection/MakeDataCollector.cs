@@ -41,6 +41,8 @@ using Siemens.Automation.DomainObject.ObjectFrameLegacy.OOP;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
 using IECLI = Siemens.Welrator.PlcLanguages.ELI;
 using ResHosting = Siemens.Welrator.PlcLanguages.ResourceHosting;
+// The scope of processing is the make's scope (MakeScope).
+using ScopeOfProcessing = Siemens.Welrator.Lang.Build.DOLExternal.MakeScope;
 
 namespace Siemens.Welrator.Lang.Make.DOL.DataCollection
 {

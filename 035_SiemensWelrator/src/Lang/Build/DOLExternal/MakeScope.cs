@@ -59,5 +59,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         Software = 22,
         TransmitCodeStage = 23,
         Unit = 24,
+        // The scope the make's data collection names "File": the narrowest one that compiles consistently (a
+        // selection's IsConsistentCompile: Folder and wider).
+        File = Folder,
     }
 }
