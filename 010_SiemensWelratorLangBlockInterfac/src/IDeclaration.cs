@@ -252,6 +252,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// <param name="section">The section to check for updating the timestamp of a child constraint</param>
         /// <param name="line">The line that might be a part of a child constraint</param>
         /// <param name="checkDirtyParts">if set to <c>true</c> then language parts xml is also dirty-checked</param>
+        /// <param name="includeMakeLevel">false leaves the block's make level (make body/interface) as it is</param>
         /// <remarks>
         /// This method fills in code specific timestamps. If new ATA compile times are required then
         /// they should be moved from the savers in to this method. Since timestamps are important
@@ -259,7 +260,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// namespaces. In the short run this will cause duplicate timestamp updates, but we don't
         /// care about that so far.
         /// </remarks>
-        void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine? line = null, bool checkDirtyParts = true);
+        void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine? line = null, bool checkDirtyParts = true, bool includeMakeLevel = true);
 
         /// <summary>
         /// Updates <see cref="Timestamps"/>.

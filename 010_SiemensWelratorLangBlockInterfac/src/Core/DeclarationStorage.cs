@@ -1729,7 +1729,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             return OnDispose.Invoke(() => sm.UnlockReadOnlyState = false);
         }
 
-        public void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine line = null, bool checkDirtyParts = true)
+        public void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine line = null, bool checkDirtyParts = true, bool includeMakeLevel = true)
         {
             Timestamps timestampsToUpdate;
             // Attribute changes only touch comments and header, and clear the make-body flag.
@@ -1737,7 +1737,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             {
                 // Expensive TD update impossible, because section is not fully available!
                 timestampsToUpdate = Timestamps.Comments | Timestamps.Header;
-                BlockLogicObject.BuildInfo.SetMakeBody(false);
+                if (includeMakeLevel)
+                    BlockLogicObject.BuildInfo.SetMakeBody(false);
                 StorageManager.MaySkipNewRootVersion();
             }
             else if (change >= FirstMemberChange)
@@ -1850,8 +1851,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                         }
 
                         timestampsToUpdate &= ~Timestamps.BodyStructure;
-                        if (BlockTypeFamily == BlockTypeFamily.Fb
-                        || BlockTypeFamily == BlockTypeFamily.SemCategories)
+                        if (includeMakeLevel && (BlockTypeFamily == BlockTypeFamily.Fb
+                        || BlockTypeFamily == BlockTypeFamily.SemCategories))
                         {
                             // Restarting an upload
 #pragma warning disable 612, 618
@@ -1880,7 +1881,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                         break;
                     case DeclarationChanges.HmiFlags:
                         timestampsToUpdate = Timestamps.Comments | Timestamps.Header | Timestamps.Body;
-                        this.Declaration.BlockLogicObject.BuildInfo.SetMakeInterface(false);
+                        if (includeMakeLevel)
+                            this.Declaration.BlockLogicObject.BuildInfo.SetMakeInterface(false);
                         if (IsDB)
                         {
                             break;
@@ -1890,7 +1892,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                     case DeclarationChanges.SetPoint:
                         timestampsToUpdate = Timestamps.Comments | Timestamps.Header;
 
-                        this.Declaration.BlockLogicObject.BuildInfo.SetMakeInterface(false);
+                        if (includeMakeLevel)
+                            this.Declaration.BlockLogicObject.BuildInfo.SetMakeInterface(false);
                         if (IsDB)
                         {
                             break;
