@@ -895,7 +895,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		/// <summary>
 		/// proposedLocalID defaults to 0, createConstUsages to true and creationParameters to null.
 		/// </summary>
-		void SetTypeName(string newType, IMemberPrivate member, uint proposedLocalID = 0, bool createConstUsages = true, CreationParameters creationParameters = null);
+		void SetTypeName(string newType, IMemberPrivate member, uint proposedLocalID = 0, bool createConstUsages = true, CreationParameters creationParameters = null, bool cleanupUnusedTypes = true);
 		void StoreReparsedType(IMemberPrivate member, ReparseTypeResult reparseResult, CompilerMessage error, bool validateOnly);
 		/// <summary>
 		/// Redeclaring ToString makes it part of the contract, although every object already has

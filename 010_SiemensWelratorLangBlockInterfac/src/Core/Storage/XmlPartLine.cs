@@ -1306,6 +1306,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     /// <param name="proposedLocalID">if > 0 then try to use this id instead of the next free LID</param>
     /// <param name="createConstUsages">true if constants usage has to be created</param>
     /// <param name="creationParameters"></param>
+    /// <param name="cleanupUnusedTypes">false keeps the usages and sub parts of the old type (no CleanupOldType)</param>
     /// <remarks>XRef crossReferences: If called originally from Member.SetTypeName(), XRef is created/updated by
     /// <see cref="MemberExtension"/>.SetTypeName() via <see cref="StorageManagerShadow"/>.MergeCrossRef().
     /// Since MemberExtensions are not involved in factory operations like paste etc., these dependend changes
@@ -1314,7 +1315,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     /// ==> calling <see cref="IXCrossReferenceHandler"/>.AddCrossReferences() and RemoveCrossReferences().
     /// Also handled here are updates of the UDT's LocalID on changed usage of synchronous structural constants
     /// (method <see cref="CreateLId"/>).</remarks>
-    public void SetTypeName(string newType, IMemberPrivate member, uint proposedLocalID = 0, bool createConstUsages = true, CreationParameters creationParameters = null)
+    public void SetTypeName(string newType, IMemberPrivate member, uint proposedLocalID = 0, bool createConstUsages = true, CreationParameters creationParameters = null, bool cleanupUnusedTypes = true)
     {
       if (member == null)
         throw new ArgumentNullException("member");
@@ -1384,7 +1385,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           // Structured old types leave sub parts behind. These are cleaned up only when the
           // external type actually changed, so a value type changing between the same UDT keeps
           // its parts.
-          if (!oldTypeData.IsReference &&
+          if (cleanupUnusedTypes && !oldTypeData.IsReference &&
             NeedsCleanupBeforeBuilding(oldTypeData.OperandType) &&
             !ReferenceEquals(oldExternalType, newTypeData.GetExternalType()))
           {
