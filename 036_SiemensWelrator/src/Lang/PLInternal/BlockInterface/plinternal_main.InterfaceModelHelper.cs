@@ -280,7 +280,8 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// <param name="refreshBl">if true, refresh the business logic object (the cached subparts list),
 		/// false can be used if it is for sure, that the bl is not created (only at the moment of source update)</param>
 		/// <param name="deleteRoot">True if the root should be deleted. If not, the root is still own by the VersionElement e.g. for UDT</param>
-		public static void ReplaceRootBy(this ICoreObject root, ICoreObject byRoot, bool refreshBl = true, bool deleteRoot = true)
+		/// <param name="all">The callers' form of another version; the replacement always covers all versions using the root.</param>
+		public static void ReplaceRootBy(this ICoreObject root, ICoreObject byRoot, bool refreshBl = true, bool deleteRoot = true, bool all = true)
 		{
 			if (root == null)
 			{
