@@ -192,8 +192,10 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// <summary>
         /// Resolves this declaration from the given parts. If a security key is required then
         /// it should have been filled in before. Root is always required.
+        /// forUpdate false (a new declaration, no earlier state) leaves the PLC flavour of library elements
+        /// unevaluated, as setupPlcForLibElements false does.
         /// </summary>
-        ICoreObject InitFromRootPart(ICoreObject root, bool setupPlcForLibElements = true);
+        ICoreObject InitFromRootPart(ICoreObject root, bool setupPlcForLibElements = true, bool forUpdate = true);
 
         /// <summary>
         /// Inits the declaration from the given declaration context.

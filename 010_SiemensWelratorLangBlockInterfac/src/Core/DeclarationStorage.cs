@@ -374,9 +374,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             return symbolicAccessOnly;
         }
 
-        public ICoreObject InitFromRootPart(ICoreObject root, bool setupPlcForLibElements = true)
+        public ICoreObject InitFromRootPart(ICoreObject root, bool setupPlcForLibElements = true, bool forUpdate = true)
         {
-            InitFromContext(InterfaceModelHelper.GetRootContext(root), setupPlcForLibElements);
+            InitFromContext(InterfaceModelHelper.GetRootContext(root), setupPlcForLibElements && forUpdate);
             return root;
         }
 
