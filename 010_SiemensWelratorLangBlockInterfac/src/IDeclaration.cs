@@ -192,8 +192,10 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// <summary>
         /// Resolves this declaration from the given parts. If a security key is required then
         /// it should have been filled in before. Root is always required.
+        /// forUpdate false (a new declaration, no earlier state) leaves the PLC flavour of library elements
+        /// unevaluated, as setupPlcForLibElements false does.
         /// </summary>
-        ICoreObject InitFromRootPart(ICoreObject root, bool setupPlcForLibElements = true);
+        ICoreObject InitFromRootPart(ICoreObject root, bool setupPlcForLibElements = true, bool forUpdate = true);
 
         /// <summary>
         /// Inits the declaration from the given declaration context.
@@ -252,6 +254,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// <param name="section">The section to check for updating the timestamp of a child constraint</param>
         /// <param name="line">The line that might be a part of a child constraint</param>
         /// <param name="checkDirtyParts">if set to <c>true</c> then language parts xml is also dirty-checked</param>
+        /// <param name="includeMakeLevel">false leaves the block's make level (make body/interface) as it is</param>
         /// <remarks>
         /// This method fills in code specific timestamps. If new ATA compile times are required then
         /// they should be moved from the savers in to this method. Since timestamps are important
@@ -259,7 +262,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
         /// namespaces. In the short run this will cause duplicate timestamp updates, but we don't
         /// care about that so far.
         /// </remarks>
-        void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine? line = null, bool checkDirtyParts = true);
+        void UpdateTimeStamps(DeclarationChanges change, Section section = Section.None, ILine? line = null, bool checkDirtyParts = true, bool includeMakeLevel = true);
 
         /// <summary>
         /// Updates <see cref="Timestamps"/>.
