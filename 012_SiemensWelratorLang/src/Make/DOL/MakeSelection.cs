@@ -273,8 +273,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
       switch( this.Scope )
       {
         case MakeScope.Block:
-        case MakeScope.Folder:
-        case MakeScope.Unit:
+        case MakeScope.Unit: // Folder has the value of Unit
         case MakeScope.Module:
           return this.m_MakeSelectionFilter.FilteredData.ToIECPLObject();
 

@@ -39,26 +39,28 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         /// Compile everything.
         /// </summary>
         WholePLC = 5,
-        System = 6,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        AdHoc = 7,
-        AllBlocks = 8,
-        Block = 9,
-        DefaultUnit = 10,
-        Entire = 11,
-        ExternalMemory = 12,
-        Folder = 13,
-        Module = 14,
-        PLC = 15,
-        Plc = 16,
-        Program = 17,
-        Project = 18,
-        SelectedObjects = 19,
-        Selection = 20,
-        SingleBlock = 21,
-        Software = 22,
-        TransmitCodeStage = 23,
-        Unit = 24,
+        // Members the PLC languages name that this copy lacked. The make compares scopes by their order (a rebuild is
+        // dropped up to Module, Folder and wider compile consistently, dependencies are updated above Block), so each
+        // takes the member above that it stands for; those with no counterpart keep a value of their own.
+        System = WholePLC, // the controller selected, or no selection given
+        AdHoc = 7, // no counterpart; no make selection creates it
+        AllBlocks = WholePLC,
+        Block = EditorCompile, // a single object compiled from its editor
+        DefaultUnit = BuildInUnit, // the default unit is the controller's built-in unit
+        Entire = 11, // no counterpart; no make selection creates it
+        ExternalMemory = WholePLC, // the parallel make refreshes the global software checksum after a whole-PLC make
+        Folder = Units, // the narrowest consistent scope: the block compile's consistency checks begin at Units
+        Module = Blocks, // a selection with no folder, unit or controller
+        PLC = WholePLC,
+        Plc = WholePLC,
+        Program = 17, // no counterpart; no make selection creates it
+        Project = WholePLC,
+        SelectedObjects = Blocks,
+        Selection = Blocks,
+        SingleBlock = EditorCompile,
+        Software = WholePLC,
+        TransmitCodeStage = 23, // no counterpart; no make selection creates it
+        Unit = Units,
         // The scope the make's data collection names "File": the narrowest one that compiles consistently (a
         // selection's IsConsistentCompile: Folder and wider).
         File = Folder,
