@@ -109,8 +109,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             TFB = 73,
             Time = 74,
             Type = 75,
-            UDT = 76,
-            Udt = 77,
+            // A UDT is a PLC data type (TypeClassUtilities gives DataType for the UDT type classes).
+            UDT = DataType,
+            Udt = DataType,
             Undefined = 78,
             Variant = 79,
             WString = 80,
