@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         CompileFailed = 268,
         CompileSuccessful = 269,
         ContextDisposing = 270,
-        Fail = 271,
+        Fail = Error, // the make ORs it into its results and tests ">= Fail" for an error, as Error is meant
         HasErrors = 272,
         IdbReferenceError = 273,
         MakeCanceled_WaitForTestSet = 274,
@@ -79,14 +79,14 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         None = 276,
         Nothing = 277,
         NumberOfBlocksRemovedDueToConflicts = 278,
-        Ok = 279,
-        Succeeded = 280,
-        Success = 281,
-        SuccessWithWarnings = 282,
-        Successful = 283,
+        Ok = OK,
+        Succeeded = OK, // the logger returns Error or Succeeded; success is "<= Succeeded"
+        Success = OK,
+        SuccessWithWarnings = Warning, // IsSuccess: every state up to the one with warnings
+        Successful = OK,
         Unused = 284,
         abortedForUsedVersions = 285,
-        ok = 286,
+        ok = OK,
         NewHigh = 512,
     }
 }
