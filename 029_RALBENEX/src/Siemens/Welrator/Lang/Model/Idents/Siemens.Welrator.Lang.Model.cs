@@ -1894,7 +1894,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Library = 54,
         LibraryTemplate = 55,
         Metadata = 56,
-        None = 57,
+        None = Undef, // no part kind: the check and repair expects it for block families it does not support
         NotSet = 58,
         OMSpType = 59,
         OT = 60,
