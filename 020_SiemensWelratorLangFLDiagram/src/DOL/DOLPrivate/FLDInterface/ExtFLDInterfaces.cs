@@ -1045,8 +1045,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.GateInterface
 		WordOr = 511,
 		WordXor = 512,
 		XOR = 513,
-		eq = 514,
-		gt = 515,
+		eq = Eq, // the compare contact names the compare gates in lower case
+		gt = Gt,
 		NfOperand1 = 516,
 		OverflowOperand1 = 517,
 		Terminal = 518,
