@@ -6,13 +6,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
     public enum Section
     {
         None,
-        InOut,
-        Static,
-        Temp,
+        // Input..Static in this order (1..4, as the model's Section): the callers' ranges and one-based section slots need it.
         Input,
         // The name the RSE gives the input section.
         Var_Input = Input,
         Output,
+        InOut,
+        Static,
+        Temp,
         Return,
         TEMP,
         Constant,
@@ -130,7 +131,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DbInOut,
         DOLSECTION_NIL,
         DOLSECTION_ARG_IN_OUT,
-        Begin,
         OutParameter,
         VARS,
         Ret,
@@ -218,6 +218,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Instance = 198,
         BlockInputParameter = 199,
         Cross = 200,
+        // The first section: the member list's one-based section slots start here.
+        Begin = Input,
         // Names the block editor frame's new-symbol service and the LAD/FBD diagrams give (aliases of the same members, or values after the highest).
         DB_Input = Input,
         DB_Output = Output,
