@@ -4,7 +4,6 @@ namespace DevExpress.XtraEditors.Controls
 {
     public enum ButtonPredefines
     {
-        Glyph,
         Ellipsis,
         Combo,
         Check,
@@ -22,6 +21,8 @@ namespace DevExpress.XtraEditors.Controls
         SpinUp,
         SpinDown,
         SpinLeft,
-        SpinRight
+        SpinRight,
+        // After the built-in symbol kinds: EditorButton treats the kinds from Glyph on as glyph/caption buttons.
+        Glyph
     }
 }

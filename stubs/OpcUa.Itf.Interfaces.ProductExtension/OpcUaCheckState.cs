@@ -3,11 +3,12 @@ namespace OpcUa.Itf.Interfaces.ProductExtension
 {
     public enum OpcUaCheckState
     {
-        Error,
-        Fault,
-        Info,
+        // By severity: the consistency checks keep what is at most Warning and report from Error (Fault above it) on.
         Ok,
-        WARNING,
-        Warning
+        Info,
+        Warning,
+        WARNING = Warning,
+        Error,
+        Fault
     }
 }

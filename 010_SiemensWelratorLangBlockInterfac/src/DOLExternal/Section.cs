@@ -6,7 +6,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
     public enum Section
     {
         None,
-        // Input..Static in this order (1..4, as the model's Section): the callers' ranges and one-based section slots need it.
+        // Input, Output, InOut, Static, Temp, Return at 1..6 and Constant at 9, as the model's Section: the callers' ranges,
+        // the one-based section slots and XmlPartUtility.GetKind (InterfacePartKind.InputSection + the offset from Input) need it.
         Input,
         // The name the RSE gives the input section.
         Var_Input = Input,
@@ -16,8 +17,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Temp,
         Return,
         TEMP,
-        Constant,
         IN,
+        Constant,
         OUT,
         Undef,
         IN_OUT,
