@@ -10,7 +10,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug;
 using Siemens.Welrator.PlcLanguages.KnowHowProtection;
 using Siemens.Welrator.PlcLanguages.PLInterface.OMS.UMAC;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
-using PLDebug = OMSp_core_managed.Constants.PLDebug;
+using PLDebug = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 
 namespace Siemens.Welrator.Lang.Debug.DOL
 {

@@ -74,4 +74,7 @@ public enum JobState
     TraceActive = Measuring,
     TraceOffline = Disabled,
     Persisting = ProcessingNewData,
+    // As the long-term trace job names a job whose results can be read and one that is done.
+    ResultAvailable = STOPPED_WITH_VALID_RESULTS,
+    Done = TisJob_DoneFlag,
 }
