@@ -399,7 +399,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
         {
             var objectSubscriptionToken = new ObjectSubscriptionToken(coreObject.Id);
             var relationSubscriptionToken = new RelationSubscriptionToken(coreObject.Id, targetToBlockRelationId);
-            var typeTarget = new TypeSubscriptionToken(S7ControllerTargetData.TypeId, isExact: true);
+            var typeTarget = new TypeSubscriptionToken(S7ControllerTargetData.TypeId, isCollection: true);
             if (m_SubscriptionNodes.TryGetValue(objectSubscriptionToken, out var objectNode))
             {
                 objectNode.Suspend(excludeDeclarationDataProvider);
@@ -424,7 +424,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
         {
             var objectSubscriptionToken = new ObjectSubscriptionToken(coreObject.Id);
             var relationSubscriptionToken = new RelationSubscriptionToken(coreObject.Id, relationIdOfTheCreatedObjects);
-            var typeTarget = new TypeSubscriptionToken(S7ControllerTargetData.TypeId, isExact: true);
+            var typeTarget = new TypeSubscriptionToken(S7ControllerTargetData.TypeId, isCollection: true);
 
             if (m_SubscriptionNodes.TryGetValue(relationSubscriptionToken, out var relationNode))
             {
