@@ -607,7 +607,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 // For BE-family gates the connection supplies the operator, which may be the
                 // negated form. Other gates load with SAVE when negated, or with a boolean NOP
                 // when not.
-                if (c.Part.GateFacade.FamilyFacade.FamilyType == GateType.BE)
+                if (c.Part.GateFacade.FamilyFacade.FamilyType == FamilyType.BE)
                 {
                     poePlus = (PlusOperator)c.CommandOrNegated(FragmentType.MC7Plus);
                 }

@@ -107,5 +107,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 		Link = 93,
 		Functional = 94,
 		LogicBox = Logic,
+		// The block end (BE) family: the return coils, whose command the connection chooses by its negation.
+		BE = Return,
 	};
 } // namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface

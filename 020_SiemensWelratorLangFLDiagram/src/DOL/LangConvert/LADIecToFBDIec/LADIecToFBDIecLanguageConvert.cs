@@ -18,6 +18,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADIecToFBDIec
     internal class LADIecToFBDIecLanguageConvert : LangConvertBase
     {
         private readonly CheckAForLAD m_CheckTreeForKop = new CheckAForLAD();
+        // The pin through which a contact-like part (compare, trigger contact, range ...) hangs in the
+        // series chain; the FBD to LAD conversion hooks such parts into the chain through the same pin.
+        private const PinNames cPidForce = PinNames.StdPx;
         #region LADIecToFBDIec
         public LADIecToFBDIecLanguageConvert(IFLDNet net) : base(net)
         {
