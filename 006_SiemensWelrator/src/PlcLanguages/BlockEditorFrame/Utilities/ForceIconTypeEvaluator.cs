@@ -1,6 +1,7 @@
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEditor.Overlay;
 using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using JobFlags = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.DebugValueJobFlags;
 
 
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Utilities

@@ -168,6 +168,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		CaCtClr = 17592186044416,
 		CaCtTri = 35184372088832,
 		CaCtForce = 70368744177664,
+		// The force job flag the block editors test on a debug mark value: the value's job forces it.
+		Forces = CaCtForce,
 	}
 
 	/// <summary>
