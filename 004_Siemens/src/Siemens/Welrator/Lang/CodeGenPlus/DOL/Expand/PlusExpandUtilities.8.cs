@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Specification;
+using PlusOperation = Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator;
 
 namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 {

@@ -1612,5 +1612,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     LOAD_IMPLICIT = 1611,
     NOP10ST = 1612,
     NOP10OB = 1613,
+    // As the STL compiler's resolved-symbol moves, the STL plus sequence and the reference lifetime scan (004)
+    // name them (values after the highest; like every code above 456 they have no MC7plus encoding).
+    ARR_MOV_BIN_BOOL = 1614,
+    ARR_MOV_BOOL_1 = 1615,
+    ARR_MOV_BOOL_2 = 1616,
+    NOPOS = 1617,
+    SPL_REFERENCE_END = 1618,
     }
 }
