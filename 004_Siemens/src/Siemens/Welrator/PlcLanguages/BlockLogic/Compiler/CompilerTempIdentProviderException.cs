@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.PlcLanguages.PLInterface;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 {
@@ -15,5 +16,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         public CompilerTempIdentProviderException(string message, Exception innerException) : base(message, innerException)
         {
         }
+
+        public CompilerTempIdentProviderException(ErrorInfo errorInfo) : base(errorInfo.BlockLogicError.ToString())
+        {
+            ErrorInfo = errorInfo;
+        }
+
+        /// <summary>The error to report for the block, when the exception was raised with one.</summary>
+        public ErrorInfo ErrorInfo { get; }
     }
 }
