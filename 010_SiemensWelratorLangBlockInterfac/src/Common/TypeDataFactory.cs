@@ -32,6 +32,7 @@ using RuntimeId = Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId;
 using RIdKind = Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RIdKind;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 using ImportContext = Siemens.Welrator.Lang.Toolbox.ImportContext;
+using GlobalContextFlag = Siemens.Welrator.PlcLanguages.PLInternal.OperationContext;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Common
 {

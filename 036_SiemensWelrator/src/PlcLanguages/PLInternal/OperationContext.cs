@@ -85,5 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
 		// POU document (a class block is not initialized from its initializer there): numbers of their own.
 		IecPLibrary = 0x190000,
 		PouDocument = 0x1A0000,
+		// The version compare's context, which the block interface's type lookup tests as a flag (a free bit of its own).
+		Vcom = 0x80,
 	}
 }
