@@ -75,6 +75,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Block = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block;
 using ApplicationContext = Siemens.Welrator.Lang.Toolbox.ApplicationContext;
+using BuildLevel = Siemens.Welrator.PlcLanguages.BlockLogic.NextBuildLevel;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core
 {

@@ -27,5 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         RebuildIfNotForceDeepCheck = 13,
         S7_1200_RuntimeFramework = 14,
         RecreateProxies = 15,
+        // The level from which on the declaration counts a build as a full rebuild (its NeedsRebuildAll): RebuildAll.
+        CrossUnit = RebuildAll,
     }
 }
