@@ -25,6 +25,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Accessibility = Siemens.Welrator.PlcLanguages.Public.BlockInterface.Accessibility;
+using MetaType = Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind;
 
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 {

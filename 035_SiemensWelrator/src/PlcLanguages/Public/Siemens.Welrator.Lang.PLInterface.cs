@@ -112,6 +112,8 @@ namespace Siemens.Welrator.PlcLanguages.Public
             // A UDT is a PLC data type (TypeClassUtilities gives DataType for the UDT type classes).
             UDT = DataType,
             Udt = DataType,
+            // The first kind whose type the interface storage writes by name (UDTs and the kinds after them).
+            UDT1 = DataType,
             Undefined = 78,
             Variant = 79,
             WString = 80,
