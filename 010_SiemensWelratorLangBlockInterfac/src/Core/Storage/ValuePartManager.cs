@@ -30,6 +30,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Internal.Validation;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using ValueExtensionOperations = Siemens.Welrator.PlcLanguages.Public.BlockInterface.SupportedValueOperation;
+using ConstantFormatFlags = Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.PlcLanguages.PLInternal;

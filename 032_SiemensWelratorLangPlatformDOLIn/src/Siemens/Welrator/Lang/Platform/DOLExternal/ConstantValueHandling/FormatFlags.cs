@@ -55,5 +55,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		NUMBER_IN_TYPED_LITERAL = 1 << 26,
 		ImfExtendLiteral = 1 << 27,
 		KeepRadix = 1 << 28,
+		// The bit the block interface's start values test before retyping a REAL literal of an ANY_REAL member (a free
+		// bit of its own).
+		AnyReal = 1 << 29,
 	}
 }
