@@ -20,6 +20,7 @@ using Siemens.Welrator.Lang.Toolbox.DotNet;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
+using DataFlags = Siemens.Welrator.Lang.Model.Structures.InterfaceLibraryFlag;
 
 // ReSharper disable once CheckNamespace
 namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage

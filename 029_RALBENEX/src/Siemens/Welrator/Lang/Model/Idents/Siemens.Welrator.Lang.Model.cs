@@ -1774,6 +1774,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         UseInstrGuid = InstrGuid,
         UseInterface = 0x2000,
         LockConcreteVersion = 32,
+        // The bit the block interface tests before copying a library element by its instruction type guid (a free bit
+        // of its own).
+        NotRetrieved = 0x1000,
     }
 
     /// <summary>
