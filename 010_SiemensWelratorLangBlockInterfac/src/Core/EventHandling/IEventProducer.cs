@@ -36,9 +36,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.EventHandling
         /// Used for Rename,Check,Comment etc.
         /// </summary>
         /// <param name="memberId">The MemberID of the member which has been changed</param>
-        /// <param name="property">The property name of the member which has been changed</param>
+        /// <param name="property">The property name of the member which has been changed (None: not one property)</param>
         /// <param name="cause">event cause</param>
-        void RaiseChangedEvent(MemberID memberId, MemberProperty property, EventCause cause = EventCause.Internal);
+        void RaiseChangedEvent(MemberID memberId, MemberProperty property = MemberProperty.None, EventCause cause = EventCause.Internal);
 
         #endregion
 
