@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
     using Siemens.Automation.Basics.Properties;
     using Siemens.Welrator.Lang.BlockInterface.DOLInternal.Source;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+    using Siemens.Welrator.PlcLanguages.BlockLogic;
     using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
     using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 
