@@ -16,6 +16,7 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
 using Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications;
 using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using ProxyChanges = Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications.BlockInterfaceChangeType;
 
 namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 {

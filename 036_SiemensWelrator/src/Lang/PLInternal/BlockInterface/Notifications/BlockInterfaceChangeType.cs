@@ -61,5 +61,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications
     ItemIdentifier = NameChange,
     ItemCollection = StructureChange,
     FirstItemMoved = 1 << 27,
+    // The change of a member's name path, which the ident manager's namespace handler takes as a rename.
+    PathDependentInformation = NameChange,
   }
 }
