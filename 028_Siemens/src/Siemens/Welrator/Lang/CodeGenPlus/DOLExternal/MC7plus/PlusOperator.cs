@@ -1389,8 +1389,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     TCSLoadDBDI = 1380,
     TEST = 1381,
     THROW = 1382,
-    TONROInstance = 1383,
-    TPInstance = 1384,
+    TONROInstance = 1384, // IsIECTImerOperation takes TPInstance..TONROInstance
+    TPInstance = 1383,
     TRANS = 1385,
     TRUE = 1386,
     TRUNC = 1387,
