@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     ADD_TIME = 18,
     ADI = 19,
     ADI_EN = 20,
-    ADInstance = 21,
+    ADInstance = 1620, // IsIECCounterOperation takes LPLUSInstance..ADInstance
     ADOffset = 22,
     AD_DB = 23,
     AG_LSEND = 24,
@@ -715,7 +715,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     LOWER_BOUND = 706,
     LOWER_BOUND_LD = 707,
     LOWER_WRITE = 708,
-    LPLUSInstance = 709,
+    LPLUSInstance = 1619,
     LPX = 710,
     LS_DI = 711,
     LS_Tar = 712,
