@@ -403,7 +403,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     Div = 394,
     Dup = 395,
     ED_ENABLE = 396,
-    ELSE_IF = 397,
+    ELSE_IF = 1621, // CopyFlagsAndCondition skips ELSE_IF..WHILE (and END_IF)
     ENDCALL = 398,
     END_IF = 399,
     ENO_INIT = 400,
@@ -1463,7 +1463,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     UpdateENO = 1454,
     UpdateNF = 1455,
     VarLen = 1456,
-    WHILE = 1457,
+    WHILE = 1622,
     WORD2ANY_DBNO = 1458,
     WOX = 1459,
     WRCS = 1460,
