@@ -32,8 +32,10 @@ namespace Siemens.Welrator.Lang.BlockInterface
         RefToTwoArray,
         RefToThree,
         RefToThreeArray,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Direct = 8,
-        STNested = 9,
+        // Members the PLC languages name that this copy lacked: ordered bounds of the kinds that keep
+        // their own children (no reference SDT); as in XmlStructuralPartBase, only kinds past
+        // NonPersistent take a reference SDT.
+        Direct = NonPersistent,
+        STNested = NonPersistent,
     }
 }
