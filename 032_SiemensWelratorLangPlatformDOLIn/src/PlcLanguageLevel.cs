@@ -44,8 +44,10 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		/// WELRATOR SAT-Level 
 		/// </summary>
 		Level7 = 0x07,
-		// Members the PLC languages name that this copy lacked (values follow the last one).
-		INVALID = 8,
+		// Members the PLC languages name that this copy lacked: the levels the callers compare them with (V4E1 as the
+		// level from which SimplifiedArrayRIdAllocation holds, like PlcLanguageLevel_3; None/INVALID/Unknown as no level),
+		// else values after the last one.
+		INVALID = None,
 		Ieclevel_1 = 9,
 		Ieclevel_11 = 10,
 		Ieclevel_111 = 11,
@@ -53,25 +55,25 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal
 		Ieclevel_11111 = 13,
 		Ieclevel_111111 = 14,
 		InlineST = 15,
-		LL1 = 16,
+		LL1 = Level1,
 		LNG_DB = 17,
 		LNG_FB = 18,
 		SetPlcr_v13 = 19,
-		Unknown = 20,
-		V1 = 21,
-		V11 = 22,
+		Unknown = Undef,
+		V1 = Level1,
+		V11 = ll3_0_0,
 		V17 = 23,
-		V4 = 24,
-		V4E1 = 25,
-		V6 = 26,
-		ll3_0_0 = 27,
+		V4 = Level2,
+		V4E1 = Level3,
+		V6 = Level6,
+		ll3_0_0 = Level3,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
 		CODE_LEVEL = 28,
 		SW_LEVEL = 29,
-		PlcLanguageLevel_0 = 30,
-		PlcLanguageLevel_3 = 31,
+		PlcLanguageLevel_0 = Undef,
+		PlcLanguageLevel_3 = Level3,
 		V2_R1 = 32,
-		None = 33,
+		None = Undef,
 		// The level the type instructions (Eq_Type, Variant_Put, Move_Index ...) require for the STEP 7 V16 features.
 		STEP7_V16 = Level6,
 		// The level a block's protected (closed) immediate long table raises it to; the two compilers name it so (value after the highest).
