@@ -16,16 +16,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         RebuildAfterPlcMigration = 4,
 
         RebuildAfterObfuscation = 5,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        BUILD = 6,
+        // Members the PLC languages name that this copy lacked. BUILD and RebuildIfNotForceDeepCheck are the level from which
+        // on the two makes force a full rebuild (RebuildAll, as CrossUnit below); Level4 and S7_1200_RuntimeFramework are the
+        // level the two copies of CheckRepairOffsetsHighLevel read as "opened after migration" (RebuildAfterPlcMigration, 4).
+        // The others follow the last one.
+        BUILD = RebuildAll,
         DOWNLOAD = 7,
         FirstCompile = 8,
         Forced = 9,
         GenerateInstanceDbAndRebuild = 10,
-        Level4 = 11,
+        Level4 = RebuildAfterPlcMigration,
         Offline = 12,
-        RebuildIfNotForceDeepCheck = 13,
-        S7_1200_RuntimeFramework = 14,
+        RebuildIfNotForceDeepCheck = RebuildAll,
+        S7_1200_RuntimeFramework = RebuildAfterPlcMigration,
         RecreateProxies = 15,
         // The level from which on the declaration counts a build as a full rebuild (its NeedsRebuildAll): RebuildAll.
         CrossUnit = RebuildAll,
