@@ -6,8 +6,10 @@ namespace Siemens.Automation.ObjectFrame
         Complete,
         KnowHowBlockCopyProtection,
         None,
-        Unprotected,
-        KnowHowProtected,
+        // The members that name no protection are one value, below every level the callers test with >= (a block
+        // unprotected under one name reads unprotected under the others).
+        Unprotected = None,
+        KnowHowProtected = 4,
         PasswordKnowHowProtected,
         WriteProtectedExceptInstancesOfTypes,
         WriteProtection,
@@ -34,10 +36,10 @@ namespace Siemens.Automation.ObjectFrame
         KnowHowProtectionContent = 27,
         KnowhowProtect = 28,
         MasterPasswordProtected = 29,
-        NONE = 30,
+        NONE = None,
         NoKnowHowProtection = 31,
-        NoProtection = 32,
-        NoProtectionActive = 33,
+        NoProtection = None,
+        NoProtectionActive = None,
         PCode = 34,
         PartialKnowHowProtection = 35,
         Password = 36,
@@ -63,7 +65,7 @@ namespace Siemens.Automation.ObjectFrame
         WriteLocked = 55,
         WriteProtect = 56,
         KHProtectedReadable = 57,
-        UnProtected = 58,
+        UnProtected = None,
         SystemKnowHowProtection = 59,
     }
 }
