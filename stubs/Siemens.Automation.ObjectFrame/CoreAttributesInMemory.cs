@@ -17,7 +17,7 @@ namespace Siemens.Automation.ObjectFrame
         public string Name { get => (string)m_Values.GetAttribute(nameof(Name)); set => m_Values.SetAttribute(nameof(Name), value); }
         public string Author { get => (string)m_Values.GetAttribute(nameof(Author)); set => m_Values.SetAttribute(nameof(Author), value); }
         public bool IsReadOnly { get => m_Values.GetAttribute(nameof(IsReadOnly)) is bool readOnly && readOnly; set => m_Values.SetAttribute(nameof(IsReadOnly), value); }
-        public ProtectionMode Protection { get => m_Values.GetAttribute(nameof(Protection)) is ProtectionMode mode ? mode : default(ProtectionMode); set => m_Values.SetAttribute(nameof(Protection), value); }
+        public ProtectionMode Protection { get => m_Values.GetAttribute(nameof(Protection)) is ProtectionMode mode ? mode : ProtectionMode.None; set => m_Values.SetAttribute(nameof(Protection), value); }
         public string Password { get => (string)m_Values.GetAttribute(nameof(Password)); set => m_Values.SetAttribute(nameof(Password), value); }
         public System.DateTime ModifiedTime { get => m_Values.GetAttribute(nameof(ModifiedTime)) is System.DateTime time ? time : default(System.DateTime); set => m_Values.SetAttribute(nameof(ModifiedTime), value); }
         public CoreTextAttribute Comment { get => m_Values.GetAttribute(nameof(Comment)) as CoreTextAttribute; set => m_Values.SetAttribute(nameof(Comment), value); }
