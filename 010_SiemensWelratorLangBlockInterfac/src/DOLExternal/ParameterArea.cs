@@ -6,10 +6,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
     public enum ParameterArea
     {
         Undefined,
-        Retain,
+        // Classic, Retain, Volatile at 1..3 as the model's ParameterArea: the snapshot's value readers and the block
+        // pointer table are indexed by them.
         Classic,
-        NonRetain,
+        Retain,
         Volatile,
+        NonRetain,
         Input,
         Static,
         Temp,
