@@ -22,8 +22,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Temporary,
         None,
         Temps,
-        Local,
-        NOT_ASSIGNED,
+        // The area of what is no data block of a type: 0, the area non-DBs pass to OutOfDateOffsetProvider.
+        Local = Undefined,
+        NOT_ASSIGNED = 16,
         TEMP,
         NONE,
         InOut,
