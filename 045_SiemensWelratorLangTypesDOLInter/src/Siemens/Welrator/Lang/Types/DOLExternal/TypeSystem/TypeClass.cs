@@ -7,9 +7,10 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public enum TypeClass
     {
+        // USINT, UINT, UDINT stand together (IdentInfo.IsUnsignedType takes USINT..UDINT), as do WSTRING, WCHAR (the type info's UINT range).
         DWORD,
         DINT,
-        UDINT,
+        BOOL,
         WORD,
         Word,
         DInt,
@@ -18,9 +19,9 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         INT,
         Byte,
         BYTE,
-        BOOL,
-        UINT,
         USINT,
+        UINT,
+        UDINT,
         Bool,
         LINT,
         Real,
@@ -52,8 +53,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         VARIANT,
         Any,
         WSTRING,
-        DTL,
         WCHAR,
+        DTL,
         WChar,
         LTIME,
         ARRAY,
