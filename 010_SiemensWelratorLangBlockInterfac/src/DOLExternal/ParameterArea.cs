@@ -6,10 +6,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
     public enum ParameterArea
     {
         Undefined,
-        Retain,
+        // Classic, Retain, Volatile at 1..3 as the model's ParameterArea: the snapshot's value readers and the block
+        // pointer table are indexed by them.
         Classic,
-        NonRetain,
+        Retain,
         Volatile,
+        NonRetain,
         Input,
         Static,
         Temp,
@@ -20,8 +22,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Temporary,
         None,
         Temps,
-        Local,
-        NOT_ASSIGNED,
+        // The area of what is no data block of a type: 0, the area non-DBs pass to OutOfDateOffsetProvider.
+        Local = Undefined,
+        NOT_ASSIGNED = 16,
         TEMP,
         NONE,
         InOut,
