@@ -112,7 +112,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Allowed = 3,
         Hidden = 4,
         InvisibleLine = 5,
-        None = 6,
+        // The unfiltered state: the editors offer, insert and copy only nodes whose state is zero (None), and the
+        // library content gives its usable nodes Enabled.
+        None = Show,
         RESULT_TRUE = 7,
         Visible = 8,
         FilterOut = 9,
@@ -120,7 +122,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Discard = 11,
         Accept = 12,
         Disabled = 13,
-        Enabled = 14,
+        Enabled = Show,
         Forbidden = 15,
         NotVisible = 16,
         GroupHidden = 17,
