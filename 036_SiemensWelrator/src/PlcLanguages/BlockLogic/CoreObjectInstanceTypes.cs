@@ -26,9 +26,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         AliveOrTRef = Alive | TRef,
         // Members the PLC languages name that this copy lacked (values follow the last one; Main, which the target
-        // notifications test as a flag, has a bit of its own).
+        // notifications test as a flag, has a bit of its own; MainInstance, the descriptors' default, is both kinds).
         InstanceOrInterface = 4,
         Main = 0x8,
-        MainInstance = 6,
+        MainInstance = Main | InstanceOrInterface,
     }
 }
