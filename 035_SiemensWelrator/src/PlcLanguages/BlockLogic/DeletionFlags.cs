@@ -12,7 +12,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
         None = 0,
         IsEmptyFolder = 1,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        OnlyIfEmpty = 2,
+        // Members the PLC languages name that this copy lacked: the deletion of a system folder only if it is empty.
+        OnlyIfEmpty = IsEmptyFolder,
     }
 }
