@@ -53,7 +53,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         ATS = 8,
         AllowedAfterAnalyze = 9,
         Base = 10,
-        Development = 11,
+        // The offline environments the target info container gives (it counts every value from OnlineProject on as
+        // online): a project's development is the offline project, a library type version's the type library, a
+        // library master copy's the master copy (the other copy of the instance DB time stamp repair names it Master).
+        Development = OfflineProject,
         DevicePLCSim = 12,
         Extended = 13,
         File = 14,
@@ -63,7 +66,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         LibraryType = 18,
         LibraryUserType = 19,
         MC7plus = 20,
-        Master = 21,
+        Master = MasterCopy,
         Neptune = 22,
         Online = 23,
         OnlineProxy = 24,
@@ -97,10 +100,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         DirectOnline = 50,
         IXSALOR = 51,
         MC = 52,
-        Offline = 53,
+        // The target initialization adds program information, OB 1 and load types to offline (project) targets only.
+        Offline = OfflineProject,
         NA = 54,
-        OfflineLibrary = 55,
-        LibraryMasterCopy = 56,
+        OfflineLibrary = TypeLibrary,
+        LibraryMasterCopy = MasterCopy,
         OnlineScratchPad = 57,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         GARNOVIO_ONLY = 58,
