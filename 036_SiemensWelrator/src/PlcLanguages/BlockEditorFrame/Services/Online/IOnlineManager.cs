@@ -21,8 +21,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
         UpdateWithChanges,
         UpdateWithoutChanges,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        ActiveStateChanged = 5,
-        CallStackChanged = 6,
+        // The call stack's own kinds come after all others: the call stack provider re-evaluates its state for every
+        // change ordered before ActiveStateChanged (the start, stop, restart and update changes the online manager raises).
+        ActiveStateChanged = 18,
+        CallStackChanged = 19,
         MainViewAttached = 7,
         Off = 8,
         On = 9,
