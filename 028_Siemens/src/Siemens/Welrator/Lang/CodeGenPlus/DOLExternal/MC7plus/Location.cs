@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
     public enum Location
     {
         // Members the callers name that this copy lacked.
-        AddressInvariant = 0,
+        AddressInvariant = 69,
         Any = 1,
         AnyPointer = 2,
         DB = 3,
@@ -78,11 +78,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus
 		Area = 66,
 		LOCALI = 67,
 		LOCALD = 68,
-		Undefined = 69,
+		// Not computed: the access infos' native range fields start at zero and are worked out while they still hold it.
+		Undefined = 0,
 		STATIC = 70,
 		Bit = 71,
 		SlotReal = 72,
-		Undef = 73,
+		Undef = Undefined,
 		IntDynamic = 74,
 		WordDynamic = 75,
 		DB_REGISTER = 76,
