@@ -15,7 +15,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Accessible = 4,
             AspOnly = 5,
             Default = 6,
-            Invisible = 7,
+            // The most restricted visibility: a member takes the most restricted one along its parents, the larger value,
+            // up to Invisible, and the completion orders them accessible by all, local only, semi visible, invisible.
+            Invisible = 17,
             NOT_SPECIFIED = 8,
             NOT_SUPPORTED = 9,
             PRIVATE = Private,
