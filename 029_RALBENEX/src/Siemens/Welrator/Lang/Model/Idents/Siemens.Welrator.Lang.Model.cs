@@ -1988,21 +1988,23 @@ namespace Siemens.Welrator.Lang.Model.Structures
         V09 = V17_00,
 
         /* NEW entries must be appended. no update of min version for deleted data structures */
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values follow the last one). The format versions Vnn are the
+        // members above of value nn: the block interface maps the project versions V14 to V21 onto V02 to V18 as these map;
+        // V13_8_4, from which on root versions are never reset, is the V13 one.
         Model2000 = 19,
-        V02 = 20,
-        V03 = 21,
-        V05 = 22,
-        V06 = 23,
-        V07 = 24,
-        V1 = 25,
-        V10 = 26,
-        V12 = 27,
+        V02 = V14_00,
+        V03 = V14_01,
+        V05 = V15_00,
+        V06 = V15_01,
+        V07 = V16_00,
+        V1 = V13_01,
+        V10 = V18_00,
+        V12 = V18_01,
         V13_8_3 = 28,
-        V13_8_4 = 29,
-        V14 = 30,
-        V16 = 31,
-        V18 = 32,
+        V13_8_4 = V13_01,
+        V14 = V19_00,
+        V16 = V20_00,
+        V18 = V21_00,
         Version2 = 33,
     }
 
