@@ -49,10 +49,11 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ChildCollection = 8201,
         CoreObjectAttributesChanged = 8202,
         Create = 8203,
-        CreatedObject = 8204,
+        // The data bags test these two as the flags of a created or deleted object.
+        CreatedObject = Created,
         Creation = 8205,
         Delete = 8206,
-        DeletedObject = 8207,
+        DeletedObject = Deleted,
         Deletion = 8208,
         HierarchyTreeChange = 8209,
         Link = 8210,
