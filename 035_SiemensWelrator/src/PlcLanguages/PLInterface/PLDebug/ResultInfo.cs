@@ -130,7 +130,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		#pragma warning restore CS1591
 		// Members the PLC languages name that this copy lacked (values follow the last one; those the debug values,
 		// monitoring and set points test as bits have free bits of their own, after the highest).
-		AccessResultConnectionError = (1 << 20) + 1,
+		// Tested as a bit beside AccessResultOk and AccessResultDenied, so a free bit of its own.
+		AccessResultConnectionError = 1L << 55,
 		AccessResultDenied = 1L << 47,
 		AccessResultOk = 1L << 48,
 		ContinueLogicFlow = (1 << 20) + 4,
