@@ -145,7 +145,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     // monitor error
     MonitorInvalidOperand = 30,
     // Members the PLC languages name that this copy lacked (values follow the last one).
-    IllegalOffsetSelectedByUIOp = 31,
+    // Below the force reasons up to SafetyForceNotInstalled: CanForce blocks the range from it to that one.
+    OperandIllegalOrNotFound = 31,
     IllegalOffset = 32,
     IsMemberWithoutMemoryInDB = 33,
     CannotWriteMemberWithoutMemoryInDB = 34,
@@ -175,7 +176,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService
     CannotMonitorOfflineOnlineMismatchPlc300Plc400 = 57,
     OperandNotFound = 58,
     IllegalOperand = 59,
-    OperandIllegalOrNotFound = 60,
+    IllegalOffsetSelectedByUIOp = 60,
     UDT = 61,
     UDTAlt = 62,
     DB = 63,
