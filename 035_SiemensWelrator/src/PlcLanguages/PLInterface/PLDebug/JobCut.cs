@@ -39,8 +39,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		/// </summary>
 		Reused = Used + 2,
 		// Members the callers name that this copy lacked.
-		Connected = 7,
-		Disconnected = 8,
+		// The names the watch table's view gives Online and Offline (its switch follows the order above).
+		Connected = Online,
+		Disconnected = Offline,
 		InConnection = 9,
 		StartUnknownState = 10,
 		StopUnknownState = 11,
@@ -76,7 +77,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		ONLINE_VALID = 40,
 		OnlineValidated = 41,
 		Positive = 42,
-		None = 43,
+		// The debug device's state without a connection, which its callers test as Disconnected.
+		None = Offline,
 		Busy = 44,
 		Idle = 45,
 		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
