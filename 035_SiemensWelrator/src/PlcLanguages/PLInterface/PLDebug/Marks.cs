@@ -67,7 +67,9 @@ public enum Marks
     Forced = 0x00002000,
     P0Forced = 0x00004000,
     P1Forced = 0x00008000,
-    TEMP = 0x00010000,
+    // The mark job keeps an ident with no real mark at TEMP and takes anything at or below it as no real mark:
+    // None, or Valid with none of the other bits.
+    TEMP = Valid,
     TaskFastForced = 0x00020000,
     TaskSlowForced = 0x00040000,
     TaskSystemForced = 0x00080000,
