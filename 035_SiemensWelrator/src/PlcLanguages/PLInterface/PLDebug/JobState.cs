@@ -10,7 +10,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 [PublicUse()]
 [SuppressMessage("Microsoft.Design", "CA1008:EnumsShouldHaveZeroValue")]
 [Flags]
-public enum JobState
+public enum JobState : long
 {
     New = 0,
     Created = 1 << 0,
@@ -52,10 +52,11 @@ public enum JobState
     Stopped = 1 << 30,
     // The name the debug mark job gives an installed job.
     HasBeenInstalled = Installed,
-    // The names the debug jobs give a new job, a started one and a trace that measures (the last free bit).
+    // The names the debug jobs give a new job, a started one and a trace that measures (the next free bit: the
+    // trace tests it with (state & TraceActive) > 0, which the sign bit of an int never passes).
     Unallocated = New,
     Activated = Started,
-    Measuring = 1 << 31,
+    Measuring = 1L << 32,
     // As the block debugger's observed jobs (006) name an installed and a started job.
     SUCCESS = Installed,
     ACTIVE = Started,
