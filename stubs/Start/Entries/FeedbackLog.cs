@@ -155,8 +155,8 @@ namespace Start.Entries
                 Parameters = parameters;
             }
 
-            /// <summary>The most severe class of the message and those below it.</summary>
-            public MessageClass CollectFeedbackMessageClass => ChildrenMessage.Cast<IMessageCell>().Select(child => child.CollectFeedbackMessageClass).Concat(new[] { FeedbackMessageClass }).Max();
+            /// <summary>The most severe class of the message and those below it (the lowest set one: errors sort below warnings).</summary>
+            public MessageClass CollectFeedbackMessageClass => ChildrenMessage.Cast<IMessageCell>().Select(child => child.CollectFeedbackMessageClass).Concat(new[] { FeedbackMessageClass }).Where(messageClass => messageClass != MessageClass.Undefined).DefaultIfEmpty(MessageClass.Undefined).Min();
 
             /// <summary>The start shows no message box, so no "don't show again" was ticked.</summary>
             public bool DisplayAgainCheckValue => false;
