@@ -27,7 +27,9 @@ public enum JobState : long
     Suspended = 1 << 11,
     Aborted = 1 << 12,
     // Members the PLC languages name that this copy lacked (the next free bits).
-    INSTALLED = 8192,
+    // The watch table's name for an installed job: it tests the debug mark job with it, which the mark job
+    // itself tests as HasBeenInstalled (Installed).
+    INSTALLED = Installed,
     ENABLED = 16384,
     Added = 32768,
     Running = 65536,
