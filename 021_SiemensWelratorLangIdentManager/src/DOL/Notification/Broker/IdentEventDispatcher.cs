@@ -108,11 +108,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
             if (accumulatedOverallChanges.NotificationType == default(NotificationType))
                 accumulatedOverallChanges.SetNotificationType(overallChangeTypeOfIdent.NotificationType);
 
-            // IdentChangeTypes is combined through int, so the bitwise AND works on the underlying
+            // IdentChangeTypes is combined through long (its width), so the bitwise AND works on the underlying
             // flag values.
             accumulatedOverallChanges.AddChangesOfInterest(
-                (IdentChangeTypes) ((int) subscription.ChangesOfInterest &
-                                    (int) overallChangeTypeOfIdent.ChangesOfInterest));
+                (IdentChangeTypes) ((long) subscription.ChangesOfInterest &
+                                    (long) overallChangeTypeOfIdent.ChangesOfInterest));
             accumulatedOverallChanges.AddChangesOfInterest(subscription.ExtendedChangesOfInterest &
                                                            overallChangeTypeOfIdent.ExtendedChangesOfInterest);
         }
@@ -134,8 +134,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
             if (accumulatedOverallChanges.NotificationType == default(NotificationType))
                 accumulatedOverallChanges.SetNotificationType(overallChangeTypeOfIdent.NotificationType);
 
-            accumulatedOverallChanges.AddChangesOfInterest((IdentChangeTypes) ((int) subscription.ChangesOfInterest &
-                                                                               (int) overallChangeTypeOfIdent
+            accumulatedOverallChanges.AddChangesOfInterest((IdentChangeTypes) ((long) subscription.ChangesOfInterest &
+                                                                               (long) overallChangeTypeOfIdent
                                                                                    .ChangesOfInterest));
             accumulatedOverallChanges.AddChangesOfInterest(subscription.ExtendedChangesOfInterest &
                                                            overallChangeTypeOfIdent.ExtendedChangesOfInterest);
@@ -510,8 +510,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
                 // overrides the stored one.
                 m_ChangedIdents[ident] = new OverallChangeType(
                     overallChangeType.NotificationType,
-                    (IdentChangeTypes) ((int) m_ChangedIdents[ident].ChangesOfInterest |
-                                        (int) overallChangeType.ChangesOfInterest),
+                    (IdentChangeTypes) ((long) m_ChangedIdents[ident].ChangesOfInterest |
+                                        (long) overallChangeType.ChangesOfInterest),
                     m_ChangedIdents[ident].ExtendedChangesOfInterest | overallChangeType.ExtendedChangesOfInterest);
             }
             else
@@ -548,7 +548,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
                 IIdent ident = kvp.Key;
                 // An ident is yielded if it has any of the requested flags, not only if it has all
                 // of them.
-                if (((int) kvp.Value.ChangesOfInterest & (int) changeType) > 0)
+                if (((long) kvp.Value.ChangesOfInterest & (long) changeType) > 0)
                     yield return ident.RefId;
             }
         }
@@ -572,7 +572,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
                 OverallChangeType overallChange = kvp.Value;
                 // An ident is skipped only when neither the basic flags nor the extended flags
                 // overlap with the subscription.
-                if (((int) overallChange.ChangesOfInterest & (int) subscription.ChangesOfInterest) <= 0
+                if (((long) overallChange.ChangesOfInterest & (long) subscription.ChangesOfInterest) <= 0
                     && (((overallChange.ExtendedChangesOfInterest &
                           subscription.ExtendedChangesOfInterest) <= 0)))
                     continue;
