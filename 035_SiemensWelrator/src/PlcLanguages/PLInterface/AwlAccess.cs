@@ -70,8 +70,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         LocalMemoryIndirect = 51,
         LocalMemoryIndirectSingle = 52,
         MemoryFrameIndirect = 53,
-        MemoryIndirect = 54,
-        MemoryIndirectLocalWithOffset = 55,
+        // The memory-indirect range the STL block logic tests (MemoryIndirect to MemoryIndirectLocalWithOffset) is
+        // the first-commit MI_MD to MI_LW, as the statement writer reads kinds 8 to 15.
+        MemoryIndirect = MI_MD,
+        MemoryIndirectLocalWithOffset = MI_LW,
         NONE = 56,
         NoAccess = 57,
         None = 58,
@@ -83,8 +85,10 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         R_Z = 64,
         Register = 65,
         RegisterFrameIndirect = 66,
-        RegisterIndirect = 67,
-        RegisterIndirectLocal = 68,
+        // The register-indirect range the STL block logic tests (RegisterIndirect to RegisterIndirectLocal) is the
+        // first-commit RI_E1 to RI_2, as the statement writer reads kinds 4 to 7.
+        RegisterIndirect = RI_E1,
+        RegisterIndirectLocal = RI_2,
         S_Z = 69,
         SlotAR1 = 70,
         SlotAR2 = 71,
@@ -95,9 +99,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         WholeAccess = 76,
         Z = 77,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        RegisterIndirect_RI_1 = 78,
+        RegisterIndirect_RI_1 = RI_1,
         RegisterIndirect_RI_1_RangeTimer = 79,
-        RegisterIndirect_RI_2 = 80,
+        RegisterIndirect_RI_2 = RI_2,
         RegisterIndirect_RI_2_RangeCounter = 81,
         undef = UNDEF,
     }
