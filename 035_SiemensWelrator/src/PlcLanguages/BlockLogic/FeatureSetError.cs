@@ -25,8 +25,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         NoError = None,
         GlobalLibMaster = 0x40,
-        TargetVersion = 11,
-        ProjectConversion = 12,
+        // The provider ors these in beside GlobalLibMaster: free bits of their own (as 11 and 12 they set Library,
+        // Convert and UnsupportedFLGFeatures, and together read as TargetProtocolVersionDeprecated).
+        TargetVersion = 0x80,
+        ProjectConversion = 0x100,
         TargetProtocolVersionOutdated = 13,
         PluginDestroyed = 14,
         TargetProtocolVersionDeprecated = 15,
