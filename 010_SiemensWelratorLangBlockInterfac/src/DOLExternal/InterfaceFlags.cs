@@ -26,8 +26,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         OneEdge = 16,
         ParamTrigger = 16,
         DefaultValueModified = 32,
-        // Members the callers name that this copy lacked.
-        Content = 64,
+        // Members the callers name that this copy lacked. Content is what the ident XML reader restores where the
+        // writer left out flags equal to DefaultValueModified.
+        Content = DefaultValueModified,
         S7_BP_ISMANDATORY = Required,
         S7_BP_ISREADONLY = ReadOnly,
         S7_BP_ISVISIBLE = VisibleInEditor,
