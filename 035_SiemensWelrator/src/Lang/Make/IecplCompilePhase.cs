@@ -36,11 +36,13 @@ namespace Siemens.Welrator.Lang.Make
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Make = 5,
         MakeAll = 6,
-        MCode = 7,
-        Both = 8,
+        // The single-phase compile controller's phases (MCode only, or IECPL and MCode): the single pass, as the
+        // compile controller accepts only First to CompileDone.
+        MCode = Single,
+        Both = Single,
         // The safety compile filters' phases: plain sources, coded blocks, compile disabled (values follow).
-        Plain,
-        Coded,
-        Disabled,
+        Plain = 9,
+        Coded = 10,
+        Disabled = 11,
     }
 }
