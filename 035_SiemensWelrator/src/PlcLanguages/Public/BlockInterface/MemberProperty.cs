@@ -91,9 +91,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Hmi,
         IECProgram,
         Init,
-        Initial,
-        InitialValue,
-        Instance,
+        // The start value, as the adapters refresh it and the error store marks initial data modified for it (as
+        // StartValue); the next member keeps the value it had.
+        Initial = Value,
+        InitialValue = Value,
+        Instance = 0x40029,
         InstanceValue,
         Interface,
         InternalOffset,
