@@ -5,18 +5,20 @@ namespace Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Service.Eventing
     /// </summary>
     public enum ChangedProperty
     {
-        Added,
-        Removed,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        Accessibility = 2,
-        Created = 3,
-        Deleted = 4,
-        DisplayName = 5,
-        Name = 6,
-        None = 7,
-        Type = 8,
-        Unit = 9,
-        Value = 10,
-        Values = 11,
+        // The callers test the content bit by bit (HasFlag), so each change has a bit of its own;
+        // Added/Removed are what the Created/Deleted tests mean.
+        Added = Created,
+        Removed = Deleted,
+        // Members the PLC languages name that this copy lacked.
+        Accessibility = 1 << 2,
+        Created = 1 << 0,
+        Deleted = 1 << 1,
+        DisplayName = 1 << 3,
+        Name = 1 << 4,
+        None = 0,
+        Type = 1 << 5,
+        Unit = 1 << 6,
+        Value = 1 << 7,
+        Values = 1 << 8,
     }
 }
