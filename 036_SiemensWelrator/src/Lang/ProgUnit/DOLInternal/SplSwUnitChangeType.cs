@@ -23,12 +23,13 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		UnitNamespaceChanged = 0x000800,
 		UnitDeleted = 0x001000,
 		// Members the PLC languages name that this copy lacked: the changes above under the names the ident manager's
-		// and the make's subscriptions give them (their handlers and keys name the change); the others follow the last one.
+		// and the make's subscriptions give them (their handlers and keys name the change); the others follow the last one; the two the
+		// consistency info subscribes to together as one mask have bits of their own.
 		AccessQualifier = CodeElementAccessQualifierChanged,
 		CodeAffected = ReferencesChanged,
 		ElementCreated = CodeElementCreated,
-		LocalAccessList = 4100,
-		LocalName = 4101,
+		LocalAccessList = 0x002000,
+		LocalName = 0x004000,
 		MasterCopyChanged = 4102,
 		Name = UnitNameChanged,
 		Namespace = UnitNamespaceChanged,
