@@ -13,9 +13,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.XmlExportImport
         IgnoreMissingReferencedObjects = 2,
         IgnoreUnitAttributes = 4,
         // Members the PLC languages name that this copy lacked (values follow the last one; the three the importer tests
-        // with HasFlag have free bits of their own).
+        // with HasFlag have free bits of their own, as has the one the interface adapter ors into the options).
         AllowDivergentDatatype = 16,
-        AppendStructuralChangesInTref = 6,
+        AppendStructuralChangesInTref = 128,
         ImportWithDLCBlockUpgradeSupport = 32,
         ReadBlockInterfaceSource = 8,
         SkipUnnamedMember = 64,
