@@ -65,7 +65,9 @@ namespace Siemens.Welrator.Lang.CodeGenClassic.DOLInternal
         // step flags).
         OperandRefId = 536870913,
         OperandSpecial = 536870914,
-        Register = 536870915,
+        // The marker bit the STL debug information clears to leave the register mask: a free bit above the register
+        // and status bits (its sequence value cleared the STW and ACCU1 bits of the mask).
+        Register = 0x04000000,
         SAC = 536870916,
         SingleStepIntoBreakPoint = SingleStepInto,
         SingleStepOverBreakPoint = SingleStepOver,
