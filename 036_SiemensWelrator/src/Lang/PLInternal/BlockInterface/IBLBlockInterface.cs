@@ -434,11 +434,11 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
         /// </summary>
         ContainsInternalAccessibility = 8,
         // Members the PLC languages name that this copy lacked (values follow the last one; the untagged ones, which the
-        // syntax check tests as bits, have free bits of their own).
-        HideInAggregatedBlock = 9,
-        IsShareableOp = 10,
-        MakeAssignableInAggregatedBlock = 11,
-        MakeVisibleInAggregatedBlock = 12,
+        // syntax check tests as bits, have free bits of their own, as have the four the parameter attributes or together).
+        HideInAggregatedBlock = 0x100,
+        IsShareableOp = 0x200,
+        MakeAssignableInAggregatedBlock = 0x400,
+        MakeVisibleInAggregatedBlock = 0x800,
         UntaggedInternal = 0x20,
         UntaggedPrivate = 0x40,
         UntaggedProtected = 0x80,
