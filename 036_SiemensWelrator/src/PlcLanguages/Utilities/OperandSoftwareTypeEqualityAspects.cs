@@ -25,9 +25,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
     /// The numbers have to be identical
     /// </summary>
     Number = 4,
-    // Members the PLC languages name that this copy lacked (values follow the last one).
-    ContainedElements = 5,
-    Name = 6,
-    TypeClass = 7,     
+    // Members the PLC languages name that this copy lacked: the comparer tests the aspects bit by bit, so Name is the
+    // type name and TypeClass the type (it compares the type class); ContainedElements has a free bit of its own.
+    ContainedElements = 8,
+    Name = TypeName,
+    TypeClass = Type,     
   }  
 }
