@@ -23,7 +23,9 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         REF_TO_FIXED_ARRAY,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Application = 16,
-        IsArrayType = 17,
+        // The type data factory ors this into Single and tests for Single | IsArrayType, so it takes a bit above
+        // every other value (17 left Single | IsArrayType equal to Single).
+        IsArrayType = 32,
         NameType = 18,
         Single = 19,
         Void = 20,
