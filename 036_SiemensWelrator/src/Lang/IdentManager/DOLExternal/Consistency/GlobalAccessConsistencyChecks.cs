@@ -13,9 +13,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Consistency
         Rid = 0x0002,
         AccessModifierBitSize = 0x0004,
         All = 0x0007,
-        // Members the PLC languages name that this copy lacked (values follow the last one; RidData, which gates the RID
-        // data check, is Rid).
-        MemberData = 8,
+        // Members the PLC languages name that this copy lacked (RidData, which gates the RID data check, is Rid;
+        // MemberData, which gates the byte bool data check, is ByteBool, so All runs it).
+        MemberData = ByteBool,
         RidData = Rid,
     }
 }
