@@ -20,7 +20,9 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
         Connection = 0x80,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Background = 129,
-        Default = 130,
+        // The default layer, which the net element layer tests bit by bit (IsLayerDefault): Code | Drawing, as
+        // Layer.Default (020) starts.
+        Default = Code | Drawing,
         Diagnostic = 131,
         Draw = 132,
         Erroneous = 133,
