@@ -12,11 +12,10 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		Block = 0x1,
 		UserDefinedType = 0x2,
 		TagTable = 0x4,
-		// Members the PLC languages name that this copy lacked. Callers hand them to GetUnitElementsByTypes as a
-		// mask of element types, so each has a free bit of its own (5-7 were Block/UserDefinedType/TagTable masks).
-		LOB = 1 << 7,
-		Rung = 1 << 8,
-		SourceElement = 1 << 9,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		LOB = 5,
+		Rung = 6,
+		SourceElement = 7,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
 		DataBlock = 8,
 		FunctionBlock = 16,
