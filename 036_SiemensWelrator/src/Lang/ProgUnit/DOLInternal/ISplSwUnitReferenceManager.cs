@@ -21,10 +21,9 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
 		Recreatables = 1 << 3,
 
 		Default = NoPlaceholders,
-		// Members the PLC languages name that this copy lacked. Callers hand them to GetReferences as filter flags, so
-		// each has a free bit of its own (9 and 10 held the NoPlaceholders/Placeholders and Recreatables bits).
-		Unilateral = 1 << 5,
-		WithCount = 1 << 6,
+		// Members the PLC languages name that this copy lacked (values follow the last one).
+		Unilateral = 9,
+		WithCount = 10,
 		// Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
 		ExceptActiveRevisions = 16,
 	}
