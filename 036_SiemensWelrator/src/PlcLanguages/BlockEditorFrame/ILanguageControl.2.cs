@@ -906,10 +906,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 
         HCenter = 0x10,
         VCenter = 0x20,
-        // Members the PLC languages name that this copy lacked: anchors are read bit by bit, so these are the combined
-        // anchors their names give (centred as ScrollToRequestArgs centres, HCenter | VCenter); 33/34 were VCenter|Top/Bottom.
-        Center = HCenter | VCenter,
-        TopLeft = Top | Left,
+        // Members the PLC languages name that this copy lacked (values follow the last one).
+        Center = 33,
+        TopLeft = 34,
     }
 
 
