@@ -26,17 +26,20 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         LogMessage = 0x04,   // Only report found run-time errors
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Keep = 5,
-        None = 6,
+        // The make resets its items to None before it ORs the actions in: no action.
+        None = NotChecked,
         MakeSingle = 7,
         Consistent = 8,
-        Build = 9,
-        Download = 10,
+        // The make ORs these in and compares the result (Objects, TechnologicalHierarchies alone), so each has a free
+        // bit of its own; their sequence values overlapped (Code | Objects was Objects).
+        Build = 0x20,
+        Download = 0x40,
         RecompileAll = 11,
         FullDownload = 12,
         NONE = 0,
-        TechnologicalHierarchies = 13,
-        Code = 14,
-        Objects = 15,
+        TechnologicalHierarchies = 0x80,
+        Code = 0x100,
+        Objects = 0x200,
         GenerateSimulationSupportBinary = 16,
     }
 }
