@@ -52,7 +52,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Backend = 12,
       BusinessLogic = 13,
       ConstantChange = 14,
-      Creation = 15,
+      // The member views test Creation with HasFlag: a free bit of its own (as 15 it matched NewAction and Set too).
+      Creation = 0x40,
       CreationCauseGui = 16,
       DataBound = 17,
       DeltaUpdate = 18,
