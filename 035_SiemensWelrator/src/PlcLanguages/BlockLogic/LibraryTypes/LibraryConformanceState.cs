@@ -109,21 +109,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 		AccessToGlobalDB = GlobalDBAccess,
 		AccessToGlobalTag = GlobalTagAccess,
 		CalleeRenumberingPossible = CalleeRenumberingNotPossible,
-		Conformant = 524292,
-		DifferentLibraryVersionUsed = 524293,
+		// The providers OR these in and their properties test the states above with HasFlag: each is the state its name
+		// and the check that sets it mean, else a free bit (as sequence values they set NotUpToDate, NotEnabledObjectType,
+		// DifferentNamespaceForVersionAndType and other bits). Conformant, stored when nothing was found, is OK.
+		Conformant = OK,
+		DifferentLibraryVersionUsed = DifferentNamespaceForVersionAndType, // set by the version namespace check
 		FailSafeNotClassified = NotFaisafeClassified,
 		HasAccessToGlobalConstant = GlobalConstantAccess,
 		HasAccessToGlobalConstantInInterface = GlobalConstantAccessInInterface,
-		HasAccessToSafeAndUnsafeGlobalConstants = 524297,
+		HasAccessToSafeAndUnsafeGlobalConstants = 0x100000,
 		HasDifferentNamespaceThanTheType = DifferentNamespaceForVersionAndType,
-		HasErroneousSupervision = 524299,
+		HasErroneousSupervision = ErroneousSupervision,
 		HasIndirectAccessToGlobalConstantInBody = GlobalConstantIndirectAccessInBody,
-		HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToElementsFromOtherNamespaces = 524301,
-		HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToTheInstanceDataBlockFromOtherNamespaces = 524302,
-		HasIndirectAccessToSafeAndUnsafeGlobalConstantViaInterface = 524303,
+		HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToElementsFromOtherNamespaces = 0x20000,
+		HasIndirectAccessToGlobalConstantInInterfaceOfDependenciesToTheInstanceDataBlockFromOtherNamespaces = 0x40000,
+		HasIndirectAccessToSafeAndUnsafeGlobalConstantViaInterface = 0x200000,
 		LibraryConformant = 524304,
-		NeitherAvailableNorMarkedAsLibraryElement = 524305,
+		NeitherAvailableNorMarkedAsLibraryElement = 0x400000,
 		NotEnabled = NotEnabledObjectType,
-		VersionHasDifferentNamespaceThanTheType = 524307,
+		VersionHasDifferentNamespaceThanTheType = DifferentNamespaceForVersionAndType,
 	}
 }
