@@ -267,27 +267,31 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		// Members the PLC languages name that this copy lacked (values follow the last one). Those the auto-completion
 		// contributors test as flags are the kinds above that they complete (the keyword contributor tests Keyword, the
 		// label contributor Label ...; the call target match Called), or bits of their own; None is Undef.
-		BlockEditorIntellisense = 4097,
+		// The text editor's intellisense and the predefined assignment set these as the scope the contributors test with
+		// HasFlag: the block editor's search is the default scope its solution provider starts with ((SearchKind)223), the
+		// symbols are the tags, the constants the symbolic constants, the DB names the data blocks; the defined blocks have
+		// a free bit (their sequence values set other kinds' bits).
+		BlockEditorIntellisense = Tags | BlockInterfaceItems | Datablocks | Labels | CallTargets | SymbolicConstants | LibraryElements,
 		Called = CallTargets,
 		CodeBlock = 1 << 13,
 		Constant = SymbolicConstants,
-		Constants = 4101,
+		Constants = SymbolicConstants,
 		CustomSolutions = Custom,
 		DataBlock = Datablocks,
-		DefinedBlocks = 4104,
+		DefinedBlocks = 1 << 21,
 		Instruction = LibraryElements,
 		Keyword = Keywords,
 		Label = Labels,
 		Local = 1 << 14,
 		MethodBlock = 1 << 15,
-		NamesDB = 4110,
+		NamesDB = Datablocks,
 		None = Undef,
 		OrganizationBlock = OrganizationBlocks,
 		PlcTagByName = 1 << 16,
 		SigDef = 1 << 17,
 		SlrcCallableFB = 1 << 18,
 		SlrcConfigureFurnish = 1 << 19,
-		Symbols = 4117,
+		Symbols = Tags,
 		Tag = Tags,
 		All = 8191,
 		// Members the trace editor's S7-1500 device side (076) names, as aliases of the kinds they search: the trigger
