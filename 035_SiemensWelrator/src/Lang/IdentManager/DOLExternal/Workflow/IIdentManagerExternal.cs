@@ -542,16 +542,19 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         // Members the PLC languages name that this copy lacked (values follow the last one; those the library conformance
         // tests as global tag access are the input, output and memory tags, the in/outs a bit of their own).
         BitMerkers = MemoryTag,
-        Counter = 66,
-        DataArea = 67,
-        GlobalConstantLibrary = 68,
+        // The ident manager ORs these in per operand range (and for global constants and instructions) and the library
+        // conformance tests the tag bits: each is the tag its range names, the global constants the library flag, the
+        // data area and instructions a free bit (their sequence values set the input and output tag bits).
+        Counter = CounterTag,
+        DataArea = 0x100,
+        GlobalConstantLibrary = Library,
         InOuts = 0x80,
-        Input = 70,
+        Input = InputTag,
         Inputs = InputTag,
-        Instruction = 72,
-        Output = 73,
+        Instruction = 0x200,
+        Output = OutputTag,
         Outputs = OutputTag,
-        Timer = 75,
+        Timer = TimerTag,
         WordMerkers = MemoryTag,
     }
 }
