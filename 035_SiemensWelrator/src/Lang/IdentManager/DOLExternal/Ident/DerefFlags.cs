@@ -30,7 +30,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         // which the code generator compares on its own, has a bit of its own.
         ARRAY = DerefArray,
         AccessedObjectIsReferencedByPointerOrReference = Deref,
-        ArrayElementDereferenceable = 5,
+        // The parser's ident info maps the symbol's Dereference and DereferenceArrayElement kinds to these two.
+        ArrayElementDereferenceable = DerefArray,
         AutoDeref = 6,
         DeArray = DerefArray,
         DePointer = Deref,
@@ -39,7 +40,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         DerefIndexed = DerefArray,
         DerefNone = None,
         DerefReference = Deref,
-        Dereferenceable = 14,
+        Dereferenceable = Deref,
         Direct = 128,
         IgnoreNextIndirection = 16,
         Index = DerefArray,
