@@ -67,10 +67,12 @@ namespace Siemens.Welrator.PlcLanguages.Compiler
 		KnowledgeBase = 137,
 		OperationRead = 0x1000,
 		OperationWrite = 0x2000,
-		Read = 140,
+		// The sequence ORs Read into the references of inputs and in/outs and Write into those of outputs, returns and
+		// in/outs; the generator reads the values back as the operation's reads (before the statement) and writes (after it).
+		Read = OperationRead,
 		RightSide = 0x4000,
 		WatchValue = 142,
-		Write = 143,
+		Write = OperationWrite,
 		none = None,
 		// Named by the call expansion (a LAD parameter read only but write enabled): a free bit of its own.
 		ReadOnlyWriteEnabled = 0x8000,
