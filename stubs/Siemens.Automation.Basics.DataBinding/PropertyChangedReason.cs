@@ -70,7 +70,8 @@ namespace Siemens.Automation.Basics.DataBinding
         // Tested as a flag of its own; the long has bits above those used.
         EditorSynchronize = 1L << 34,
         ErrorStateChanged = ErrorChanged,
-        MultipleChanges = 7,
+        // A refresh of several properties at once: a bit of its own, so the error-state test (ErrorChanged) does not take it.
+        MultipleChanges = 1L << 36,
         Name = 9,
         Values = ValueChanged,
         // Members the callers name that this copy lacked.
