@@ -40,15 +40,16 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
         UndoRedo = 0x80000000L,
         ColumnChooser = 0x100000000L,
         PropertyGrid = 0x200000000L,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        All = 8589934593,
-        Columns = 8589934594,
-        CurrentRelatedElement = 8589934595,
-        GridActions = 8589934596,
-        // Members the trace editor's signal grid names (values follow the last one).
-        MultiCellSupport = 8589934597,
-        ContextMenuSupport = 8589934598,
-        DeleteRowSupport = 8589934599,
-        InsertRowSupport = 8589934600,
+        // Members the PLC languages name that this copy lacked. Callers mask All (All & ~RowHeader) and combine
+        // the others, so All holds every bit (as All does in the other flag stand-ins) and each other a bit of its own.
+        All = -1,
+        Columns = 0x400000000L,
+        CurrentRelatedElement = 0x800000000L,
+        GridActions = 0x1000000000L,
+        // Members the trace editor's signal grid names (a bit each).
+        MultiCellSupport = 0x2000000000L,
+        ContextMenuSupport = 0x4000000000L,
+        DeleteRowSupport = 0x8000000000L,
+        InsertRowSupport = 0x10000000000L,
     }
 }
