@@ -7,11 +7,13 @@ namespace Siemens.Automation.UI.Controls.Grid
         None,
         NotSelectable,
         NotEditable,
-        ReadOnly,
-        Disabled,
-        Invalid,
-        DropDown,
-        EditFromDialog,
-        FixedSize
+        // The painters test ReadOnly and DropDown bit by bit (001): a bit of their own each, so they no longer
+        // take NotSelectable, NotEditable or Disabled cells; the others keep their values.
+        ReadOnly = 16,
+        Disabled = 4,
+        Invalid = 5,
+        DropDown = 32,
+        EditFromDialog = 7,
+        FixedSize = 8
     }
 }
