@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Tag
         ByteAddressOutOfRange = 1u << 17,
         DataBlockNotFound = 1u << 18,
         DataType_NOT_LABEL_TYPE = 1u << 19,
-        DoubleWordAddressInvalidForWord = 0x4006,
+        DoubleWordAddressInvalidForWord = 1u << 25,
         Duplicate = AddressDuplicate,
         LABELTYPE_IS_UDT = 1u << 20,
         LDF_EXISTS = 1u << 21,
