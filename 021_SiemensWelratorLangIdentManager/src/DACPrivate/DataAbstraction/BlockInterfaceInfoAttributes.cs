@@ -3,7 +3,7 @@ using System;
 namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
 {
    [Flags]
-   internal enum BlockInterfaceInfoAttributes : byte
+   internal enum BlockInterfaceInfoAttributes : ushort
    {
       None = 0x00,
       TypeOperandRefId = 0x01,
@@ -18,12 +18,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// 0x01 through 0x40 together give 0x7F; one bit of the byte is left.
       /// </summary>
       BlockInterfaceInfo_Attributes = TypeOperandRefId | ParameterModified | StructureModified | BlockParameterInfos | InterfaceModified | BlockType | CreationId,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked. Those the ident storage tests as dirty flags have free
+      // bits of their own.
       BlockParameterInfo = BlockParameterInfos,
-      EnumName = 129,
-      EnumValue = 130,
-      InterfaceTRef = 131,
-      InterfaceType = 132,
-      ParameterType = 133,
+      EnumName = 0x80,
+      EnumValue = 0x100,
+      InterfaceTRef = 0x200,
+      InterfaceType = 0x400,
+      ParameterType = 0x800,
    }
 }

@@ -3,7 +3,7 @@ using System;
 namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
 {
    [Flags]
-   internal enum TypeOperandAttributes : byte
+   internal enum TypeOperandAttributes : ushort
    {
       None = 0x00,
       TypeOperand_Number = 0x01,
@@ -17,20 +17,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       /// </summary>
       TypeOperand_Attributes = TypeOperand_Number | TypeOperand_StructureModified | TypeOperand_BlockType | TypeOperand_CreationId |
                                TypeOperand_TrackingGuid,
-      // Members the PLC languages name that this copy lacked (values follow the last one).
+      // Members the PLC languages name that this copy lacked. The ident storage sets and tests them as dirty flags:
+      // the two change flags are the attribute they follow, the others have free bits of their own.
       BlockType = TypeOperand_BlockType,
       BlockTypeChanged = TypeOperand_BlockType,
-      ComplexAccessType = 34,
+      ComplexAccessType = 0x20,
       CreationiId = TypeOperand_CreationId,
-      ElementaryAccessType = 36,
-      IndirectOperandTrace = 37,
+      ElementaryAccessType = 0x40,
+      IndirectOperandTrace = 0x80,
       Number = TypeOperand_Number,
       StructureModified = TypeOperand_StructureModified,
-      StructureModifiedRefChanged = 40,
+      StructureModifiedRefChanged = TypeOperand_StructureModified,
       TrackingGuid = TypeOperand_TrackingGuid,
       TrackingGuidChanged = TypeOperand_TrackingGuid,
       TypeCreationIdChanged = TypeOperand_CreationId,
-      TypeIndexReferenceChanged = 44,
-      TypeRId = 45,
+      TypeIndexReferenceChanged = TypeOperand_Number,
+      TypeRId = 0x100,
    }
 }
