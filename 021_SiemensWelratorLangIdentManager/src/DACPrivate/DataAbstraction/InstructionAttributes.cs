@@ -21,8 +21,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       HasGenericInformation = 10,
       HasStaticData = 11,
       HasXrefInformation = 12,
-      InstructionNameModified = 13,
+      InstructionNameModified = 0x40,
       InstructionUsageModified = Usages,
-      LibParameterModified = 15,
+      LibParameterModified = 0x20,
    }
 }

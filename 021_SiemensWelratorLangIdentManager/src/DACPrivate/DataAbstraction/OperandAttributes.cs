@@ -3,7 +3,7 @@ using System;
 namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
 {
    [Flags]
-   internal enum OperandAttributes : byte
+   internal enum OperandAttributes : ushort
    {
       None = 0x00,
       Operand_TypeName = 0x01,
@@ -20,11 +20,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstraction
       // as dirty flags have free bits of their own).
       BitSize = Operand_BitSize,
       DataTypeReference = Operand_DataTypeReference,
-      ElementaryTypeValueReference = 18,
+      ElementaryTypeValueReference = 0x40,
       ExternalOperandValue = 0x10,
       OperandType = Operand_Type,
-      TrueStateLinkChanged = 21,
-      TypeData = 22,
+      TrueStateLinkChanged = 0x80,
+      TypeData = 0x100,
       TypeName = Operand_TypeName,
       TypeRId = 0x20,
    }
