@@ -26,15 +26,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
         RLO     = 0x2000,
         // Members the PLC languages name that this copy lacked: the binary result under its German
         // name (BIE for BR, as the STL tables name it), the DB registers, no register and the overflow
-        // bit are the registers above; the rest follow the last one.
+        // bit are the registers above, as are the condition codes CC0 and CC1 (A0 and A1, which the STW load reads with
+        // BR, OV and OS); the first check and status bits, which the analyzers OR into register masks, have free bits.
         BIE = BR,
-        CC0 = 8194,
-        CC1 = 8195,
+        CC0 = A0,
+        CC1 = A1,
         DB_NUM = DB,
         DI_NUM = DI,
-        NFL = 8198,
+        NFL = 0x4000,
         NONE = Empty,
         OVERFLOW = OV,
-        STATUS = 8201,
+        STATUS = 0x8000,
     }
 }
