@@ -97,8 +97,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         IsInStatic,
         LibraryFromInterface,
         LibraryToReturn,
-        MemberAsSymbol,
-        MultiFBs,
+        // The SAO check after a switch compares it with the declaration's SymbolicAccessOnly.
+        MemberAsSymbol = SymbolicAccessOnly,
+        MultiFBs = 0xFE03,
         MultiFb,
         MultiInstance,
         NoStandardOffsets,
