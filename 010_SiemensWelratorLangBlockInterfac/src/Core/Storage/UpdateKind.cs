@@ -91,12 +91,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// This means explicitly, that there is absolutely no reason for recalculation
         /// </summary>
         None = 0x00000000,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (values followed the last one;
+        // those the updaters mask or combine take bits of their own above OtherFlags).
         Interface,
-        InternalIDModified,
-        Local,
-        OMSpType,
-        Unit,
-        VersionUnknown,
+        InternalIDModified = 1 << 19,
+        Local = 3,
+        OMSpType = 1 << 20,
+        Unit = 5,
+        VersionUnknown = 6,
     }
 }
