@@ -93,11 +93,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         None = 0x00000000,
         // Members the PLC languages name that this copy lacked (values followed the last one;
         // those the updaters mask or combine take bits of their own above OtherFlags).
-        Interface,
+        Interface = 1 << 18,
         InternalIDModified = 1 << 19,
         Local = 3,
         OMSpType = 1 << 20,
-        Unit = 5,
+        Unit = 1 << 21,
         VersionUnknown = 6,
     }
 }
