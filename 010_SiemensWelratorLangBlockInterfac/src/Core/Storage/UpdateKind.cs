@@ -92,12 +92,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// </summary>
         None = 0x00000000,
         // Members the PLC languages name that this copy lacked (values followed the last one;
-        // those the updaters mask or combine take bits of their own above OtherFlags).
+        // those the updaters mask or combine take bits of their own above OtherFlags; Local,
+        // only masked where its bits change nothing, keeps 3).
         Interface = 1 << 18,
         InternalIDModified = 1 << 19,
         Local = 3,
         OMSpType = 1 << 20,
         Unit = 1 << 21,
-        VersionUnknown = 6,
+        VersionUnknown = 1 << 22,
     }
 }
