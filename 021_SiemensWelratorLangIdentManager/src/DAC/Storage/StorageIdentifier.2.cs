@@ -164,11 +164,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
     Tags = 0x2,
     UserObjects = 0x4,
     LibraryBlocks = 0x8,
-    // Members the PLC languages name that this copy lacked (values follow the last one).
-    BlockFoldersAndBlock = 9,
-    LoadFolderAndIECPLInstructionProxies = 10,
-    TagConstantFolderAndTags = 11,
-    TagFolderAndTags = 12,
+    // Members the PLC languages name that this copy lacked: the consistency check's names for
+    // the four relations (same collections as Model2OF maps).
+    BlockFoldersAndBlock = UserObjects,
+    LoadFolderAndIECPLInstructionProxies = LibraryBlocks,
+    TagConstantFolderAndTags = UserConstants,
+    TagFolderAndTags = Tags,
   }
   #endregion // RelationIdentifier
   #region IdentManagerRootState
