@@ -22,8 +22,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// &amp; BlobRelevant) != 0.
         /// </summary>
         BlobRelevant    = TypeChanged | ValueChanged | ObjectCreated,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        GlobalScopeChanged = 225,
-        LocalScopeChanged = 226,
+        // Members the PLC languages name that this copy lacked (bits of their own, as they are
+        // ORed with the others).
+        GlobalScopeChanged = 0x100,
+        LocalScopeChanged = 0x200,
     }
 }
