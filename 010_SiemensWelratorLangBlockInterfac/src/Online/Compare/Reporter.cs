@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			Udas = 33554432,
 			// Members the callers name that this copy lacked.
 			NoConflict = 16384,
-			None = 0x4000000,
+			None = 0,
 		}
 	}
 }
