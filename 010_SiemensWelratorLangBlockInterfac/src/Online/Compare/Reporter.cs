@@ -273,7 +273,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			HmiReadonly = 16777216,
 			Udas = 33554432,
 			// Members the callers name that this copy lacked.
-			NoConflict = 16384,
+			NoConflict = None,
 			None = 0,
 		}
 	}
