@@ -273,8 +273,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 			HmiReadonly = 16777216,
 			Udas = 33554432,
 			// Members the callers name that this copy lacked.
-			NoConflict = 16384,
-			None = 0x4000000,
+			NoConflict = None,
+			None = 0,
 		}
 	}
 }
