@@ -25,19 +25,21 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// </summary>
       Inherited = 2,
       Document = 4,
-      // Members the PLC languages name that this copy lacked (values follow the last one; DataType and External, which
-      // the comments test as bits, have free bits of their own).
-      All = 5,
+      // Members the PLC languages name that this copy lacked (values follow the last one; DataType has a free bit of
+      // its own). The comment manager tests Declaration (the comment set in this declaration) and External (the one
+      // inherited from the external type or source block): they are Set and Inherited, and All is Any. Members the
+      // callers pass for a member's own comment are Set, for its inherited one Inherited, for both Any.
+      All = Any,
       Comment = 6,
       DataType = 0x40,
-      Declaration = 8,
+      Declaration = Set,
       Default = 9,
-      Element = 10,
-      Enhanced_Comment = 11,
-      External = 0x80,
+      Element = Set,
+      Enhanced_Comment = Any,
+      External = Inherited,
       InterfaceMember = 13,
-      LocalComment = 14,
-      Member = 15,
+      LocalComment = Set,
+      Member = Set,
       Operand = 16,
       Original = 17,
       Public = 18,
