@@ -24,7 +24,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// The comment is inherited.
       /// </summary>
       Inherited = 2,
-      Document = 4,
+      Document = Set,
       // Members the PLC languages name that this copy lacked (values follow the last one; DataType has a free bit of
       // its own). The comment manager tests Declaration (the comment set in this declaration) and External (the one
       // inherited from the external type or source block): they are Set and Inherited, and All is Any. Members the
