@@ -25,13 +25,13 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// </summary>
       Inherited = 2,
       Document = Set,
-      // Members the PLC languages name that this copy lacked (values follow the last one; DataType has a free bit of
-      // its own). The comment manager tests Declaration (the comment set in this declaration) and External (the one
+      // Members the PLC languages name that this copy lacked (values follow the last one). The comment manager
+      // tests Declaration (the comment set in this declaration) and External (the one
       // inherited from the external type or source block): they are Set and Inherited, and All is Any. Members the
       // callers pass for a member's own comment are Set, for its inherited one Inherited, for both Any.
       All = Any,
       Comment = 6,
-      DataType = 0x40,
+      DataType = Inherited,
       Declaration = Set,
       Default = 9,
       Element = Set,
