@@ -30,7 +30,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       // inherited from the external type or source block): they are Set and Inherited, and All is Any. Members the
       // callers pass for a member's own comment are Set, for its inherited one Inherited, for both Any.
       All = Any,
-      Comment = 6,
+      Comment = Set,
       DataType = Inherited,
       Declaration = Set,
       Default = 9,
