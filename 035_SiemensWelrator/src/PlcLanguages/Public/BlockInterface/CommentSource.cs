@@ -42,7 +42,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Member = Set,
       Operand = 16,
       Original = 17,
-      Public = 18,
+      Public = Set,
       Self = 19,
       Source = 20,
       DesignTime = 32,
