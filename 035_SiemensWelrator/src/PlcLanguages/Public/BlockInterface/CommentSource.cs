@@ -44,8 +44,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Original = 17,
       Public = Set,
       Self = Set,
-      Source = 20,
-      DesignTime = 32,
+      Source = Set,
+      DesignTime = Set,
       Projekt = 21,
    }
 }
