@@ -1943,8 +1943,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         TitleModified,
         UI,
         Undefined,
-        Unknown,
-        UnlinkedChanged,
+        // UpdateTimeStamps keeps Unknown as "nothing pending" (the bulk mode collection starts from it and returns on it).
+        Unknown = None,
+        UnlinkedChanged = 607,
         Unsafe,
         Update,
         Usage,
