@@ -1942,7 +1942,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         TimestampVersionInterface,
         TitleModified,
         UI,
-        Undefined,
+        Undefined = None,
         // UpdateTimeStamps keeps Unknown as "nothing pending" (the bulk mode collection starts from it and returns on it).
         Unknown = None,
         UnlinkedChanged = 607,
