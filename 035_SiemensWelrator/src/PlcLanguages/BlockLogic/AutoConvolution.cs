@@ -1853,8 +1853,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         all = All,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         AnyValueModified,
-        BBIfc,
-        BLOCK_DATA_TIME_STAMP,
+        // The storage tests BBIfc for an OMSp type change, which it pushes to the root part (OMSpTypeModified).
+        BBIfc = OMSpTypeModified,
+        BLOCK_DATA_TIME_STAMP = 514,
         BlockInterface,
         BlockLogic,
         BlockRidConsistent,
