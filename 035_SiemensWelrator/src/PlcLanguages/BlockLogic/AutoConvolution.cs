@@ -1892,8 +1892,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         InterfaceAndHeader,
         InterfaceHash,
         InterfaceHierarchyBuilt,
-        InterfaceTimestamp,
-        InterfaceUpdateDate,
+        InterfaceTimestamp = InterfaceModified,
+        InterfaceUpdateDate = 552,
         InterfaceVersion,
         Interface_OffsetTimeStamps,
         // The three the block's time stamps test as bits: the memory layout invalidation has a free bit of its own; the
