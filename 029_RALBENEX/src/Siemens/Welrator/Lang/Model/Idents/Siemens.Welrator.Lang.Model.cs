@@ -2146,8 +2146,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         GlobalSourceGUIDncns,
         HasBitOffset64Bool,
         HasConstAndSysAttrs,
-        HasErrorMessage,
-        HasErrors,
+        // Free bits of their own: StorageInOut masks them out of the compile state it replaces.
+        HasErrorMessage = 0x0040,
+        HasErrors = 0x1C26,
         HasLibraryElement,
         HasLibraryValues,
         HasMessages,
@@ -2171,8 +2172,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         MayHaveUndeclaredSymbolicMemberTypes,
         MemberErrors1,
         MemoryImplChanged,
-        MightBeExternalAccessibleBlockInterface,
-        MigrationFile,
+        MightBeExternalAccessibleBlockInterface = 0x0080, // (see HasErrorMessage)
+        MigrationFile = 0x02000011,
         ModifiedDataImportValues = HasValueWarningsOnly,
         ModifiedInitialData = NeedValueCheck,
         ModifiedInterface = 0x02000014,
