@@ -2218,8 +2218,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         UpdateErrorDirty = 0x0200003B,
         UsesConstants,
         ValueReferenceFound,
-        WrongTempSectionOffsets,
-        sameOnTarget,
+        WrongTempSectionOffsets = TempOffsetsInvalid,
+        sameOnTarget = 0x0200003F,
 
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Unavailable = 8,
