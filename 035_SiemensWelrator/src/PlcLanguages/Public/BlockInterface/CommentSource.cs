@@ -24,26 +24,28 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       /// The comment is inherited.
       /// </summary>
       Inherited = 2,
-      Document = 4,
-      // Members the PLC languages name that this copy lacked (values follow the last one; DataType and External, which
-      // the comments test as bits, have free bits of their own).
-      All = 5,
-      Comment = 6,
-      DataType = 0x40,
-      Declaration = 8,
+      Document = Set,
+      // Members the PLC languages name that this copy lacked (values follow the last one). The comment manager
+      // tests Declaration (the comment set in this declaration) and External (the one
+      // inherited from the external type or source block): they are Set and Inherited, and All is Any. Members the
+      // callers pass for a member's own comment are Set, for its inherited one Inherited, for both Any.
+      All = Any,
+      Comment = Set,
+      DataType = Inherited,
+      Declaration = Set,
       Default = 9,
-      Element = 10,
-      Enhanced_Comment = 11,
-      External = 0x80,
+      Element = Set,
+      Enhanced_Comment = Any,
+      External = Inherited,
       InterfaceMember = 13,
-      LocalComment = 14,
-      Member = 15,
-      Operand = 16,
+      LocalComment = Set,
+      Member = Set,
+      Operand = Set,
       Original = 17,
-      Public = 18,
-      Self = 19,
-      Source = 20,
-      DesignTime = 32,
+      Public = Set,
+      Self = Set,
+      Source = Set,
+      DesignTime = Set,
       Projekt = 21,
    }
 }
