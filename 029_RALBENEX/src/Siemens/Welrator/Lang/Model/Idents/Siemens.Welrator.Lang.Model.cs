@@ -1661,7 +1661,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         IsMasterCopy = 1048630,
         IsNumberOnlyModified = 1048631,
         IsOarReuse = 1048632,
-        IsSysLib = 1048633,
+        IsSysLib = InsideTypeLibrary,
         IsVersionElement = 1048634,
         Library = 1048635,
         LibraryComparisonIsRunning = 1048636,
