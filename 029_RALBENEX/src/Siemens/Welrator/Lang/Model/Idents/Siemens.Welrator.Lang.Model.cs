@@ -1670,7 +1670,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         MasterMultiInstanceFB = 1048639,
         MemberAsSymbol = 1048640,
         MultiFBT = 1048641,
-        NO_CONTEXT = 1048642,
+        NO_CONTEXT = Undef,
         None = 1048643,
         OBJECT = 1048644,
         ORGANIZATION_BLOCK = 1048645,
