@@ -1668,7 +1668,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         LibraryType = 1048637,
         LocalDataBlock = 1048638,
         MasterMultiInstanceFB = 1048639,
-        MemberAsSymbol = 1048640,
+        MemberAsSymbol = SymbolicAccessOnly,
         MultiFBT = 1048641,
         NO_CONTEXT = Undef,
         None = 1048643,
