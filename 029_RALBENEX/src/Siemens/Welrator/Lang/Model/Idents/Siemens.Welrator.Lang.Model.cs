@@ -1697,7 +1697,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Snapshot = 1048666,
         SourceFile = 1048667,
         StructRidAssigned = 1048668,
-        SymAccessEnabled = 1048669,
+        SymAccessEnabled = SymbolicAccessOnly,
         SystemDefined = 1048670,
         SystemLibType = 1048671,
         SystemLibrary = FromSystemLibrary,
