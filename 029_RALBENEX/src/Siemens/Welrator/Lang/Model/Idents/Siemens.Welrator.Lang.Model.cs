@@ -1625,7 +1625,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         CommonDataBlock = 1048594,
         CreatedForSystemLibrary = 1048595,
         DATA_TYPE = 1048596,
-        DBFailsafe = 1048597,
+        DBFailsafe = FailsafeBlock,
         DB_GLOBAL = 1048598,
         DB_INSTANCE = 1048599,
         DataBlock = 1048600,
