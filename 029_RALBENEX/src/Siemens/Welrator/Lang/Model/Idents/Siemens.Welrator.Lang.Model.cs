@@ -1704,7 +1704,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         SystemLibraryUsage = 1048673,
         TemporaryRoot = 1048674,
         TypeLib = InsideTypeLibrary,
-        TypeLibrary = 1048676,
+        TypeLibrary = InsideTypeLibrary,
         TypeLibraryElement = 1048677,
         TypeLibraryShared = 1048678,
         Udt = UDT,
