@@ -1705,7 +1705,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         TemporaryRoot = 1048674,
         TypeLib = InsideTypeLibrary,
         TypeLibrary = InsideTypeLibrary,
-        TypeLibraryElement = 1048677,
+        TypeLibraryElement = InsideTypeLibrary,
         TypeLibraryShared = 1048678,
         Udt = UDT,
         Undefined = 1048680,
