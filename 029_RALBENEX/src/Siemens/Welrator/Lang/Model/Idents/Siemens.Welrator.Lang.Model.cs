@@ -1681,7 +1681,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         OnlySymbolicAccess = SymbolicAccessOnly,
         PlcLanguage2 = 1048651,
         PlcLanguage3 = ClassicPLC,
-        PlcLanguage4 = 1048653,
+        PlcLanguage4 = Offsets1200V3,
         PlcLanguage5 = 1048654,
         Prepared = 1048655,
         ProgLanguageMask = 1048656,
