@@ -1609,7 +1609,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Array = ArrayDB,
         BL_OB = 1048579,
         Block = 1048580,
-        BlockFunctionBlock = 1048581,
+        BlockFunctionBlock = FB,
         BlockInProgram = 1048582,
         BlockInterfaceObtainNeededForSource = 1048583,
         BlockSDB = 1048584,
