@@ -1641,7 +1641,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Fc = FC,
         FromExtLibDB = 1048611,
         FromLibrary = 1048612,
-        Function = 1048613,
+        Function = FC,
         FunctionBlock = FB,
         FunctionCall = FC,
         GLOBAL_DATA_BLOCK = 1048616,
