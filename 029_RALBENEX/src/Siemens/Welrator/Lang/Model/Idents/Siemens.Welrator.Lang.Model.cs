@@ -1652,7 +1652,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         InterfaceRootContext = 1048621,
         InvalidSourceBlock = 1048622,
         IsConsistencyCompile = 1048623,
-        IsConstant = 1048624,
+        IsConstant = 0x2000,
         IsFailsafe = FailsafeBlock,
         IsKnowhowProtected = 1048626,
         IsLibElement = 1048627,
