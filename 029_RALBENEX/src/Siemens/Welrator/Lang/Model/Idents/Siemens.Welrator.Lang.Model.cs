@@ -1646,7 +1646,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         FunctionCall = FC,
         GLOBAL_DATA_BLOCK = 1048616,
         HasByteBool = 0x0400,
-        Idb = 1048618,
+        Idb = 0x200000,
         Instance = 1048619,
         InterfaceFreezed = 1048620,
         InterfaceRootContext = 1048621,
