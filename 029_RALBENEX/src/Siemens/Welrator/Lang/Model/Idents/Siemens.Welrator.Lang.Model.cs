@@ -1732,7 +1732,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         GlobalDb = 1 << 28,
         LibraryElement = 1 << 29,
         MS10xTarget = 1 << 30,
-        RequiredStepVersion = 1073741825,
+        RequiredStepVersion = unchecked((int)0x80000000),
         GlobalDB_Structured = 1073741826,
         GlobalDB_Structured_IEC = 1073741827,
         InstanceDB_Structured = 1073741828,
