@@ -1600,11 +1600,14 @@ namespace Siemens.Welrator.Lang.Model.Structures
         WITH_OLD_STRUCT = 0x80000,
 
         WITH_NEW_STRUCT = 0x100000,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked (where no use reads the value, it follows the last one).
         // Where the block interface reads one as a first-commit context (FromSystemLibrary =
         // Has(SystemLibrary), IsClassicPLC = Has(NonPartition), SetClassicPLC(Has(PlcLanguage3)),
         // GenerateOffsets1200V3 = Has(GenerateVersion12002), InsideLibraryType = Has(InLibrary),
         // m_IsTypeLibElement = Has(TypeLib)), it is that context.
+        // The block types the block interface switches on (OffsetStorage, GetBlockTypeFamily) are
+        // the first-commit block types; flags it tests that no first-commit context means take
+        // the free bits 0x0400, 0x2000, 0x200000 and 0x80000000.
         AllowFormalConstant = 1048577,
         Array = ArrayDB,
         BL_OB = 1048579,
