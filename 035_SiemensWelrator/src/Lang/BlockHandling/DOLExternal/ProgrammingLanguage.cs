@@ -10,7 +10,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
     public enum ProgrammingLanguage
     {
         Undefined,
-        Undef,
+        // Languages the tree gives no number follow the highest number it gives a language (600, 010's ExternalTypeInstanceUpdater), so none reads as a language numbered there (016, 020, 010, 006, 011).
+        Undef = 601,
         UNDEFINED,
         Unknown,
         Unspecified,
@@ -33,8 +34,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Awl,
         BASFBD,
         BID,
-        BRIVOBEX,
-        BRIVOBEXKnowHow,
+        // 2, 3 and 4: the numbers 016's TiaEntityCreator gives the languages it reads as "LAD", "FBD" and "BRIVOBEX".
+        BRIVOBEX = 4,
+        BRIVOBEXKnowHow = 624,
         BRIVOBEX_3E,
         BRIVOBEX_3O,
         BRIVOBEX_3R,
@@ -77,8 +79,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         DefaultBRIVOBEX,
         EDIF_257,
         EMPTY_BRIVOBEX,
-        FBD,
-        FBD51,
+        // See BRIVOBEX.
+        FBD = 3,
+        FBD51 = 667,
         FBDExtended,
         FBDGraph,
         FBDGraph_V1,
@@ -184,8 +187,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         KOP,
         KOPIECPL,
         KOP_AWL_STL,
-        LAD,
-        LAD4,
+        // See BRIVOBEX.
+        LAD = 2,
+        LAD4 = 773,
         LAD51,
         LADCFC,
         LADDER,
@@ -312,27 +316,27 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         ZenLAD,
         ZenLAD_2,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        ASCL = 302,
-        GRAPH_MULTILEVEL = 303,
-        GRAPH_SINGLELEVEL = 304,
+        ASCL = 899,
+        GRAPH_MULTILEVEL = 900,
+        GRAPH_SINGLELEVEL = 901,
         // Names the block logic gives.
-        UNI_ST_LANG = 305,
+        UNI_ST_LANG = 902,
         // Members the PLC languages name that this copy lacked (values follow the last one).
-        TiaControlStructuredText = 306,
-        BRIVOBEXDriver = 307,
-        ExternalSource = 308,
-        AWL_KOP_FUP = 309,
-        DontCare = 310,
-        RSE = 311,
-        SIMATIC_RSE_DATA = 312,
-        UNDECLARED = 313,
-        IEC_LAD = 314,
-        IEC_FBD = 315,
+        TiaControlStructuredText = 903,
+        BRIVOBEXDriver = 904,
+        ExternalSource = 905,
+        AWL_KOP_FUP = 906,
+        DontCare = 907,
+        RSE = 908,
+        SIMATIC_RSE_DATA = 909,
+        UNDECLARED = 910,
+        IEC_LAD = 911,
+        IEC_FBD = 912,
         // The language of a data block of the ECPLC technology (the data block properties name it).
-        ECPLC = 316,
+        ECPLC = 913,
         // The languages of the quality-coded (Hongkong) blocks, standard and fail-safe, on which the call handling
         // prohibits instances.
-        eHongkong = 317,
-        eHongkongF = 318,
+        eHongkong = 914,
+        eHongkongF = 915,
     }
 }
