@@ -161,8 +161,10 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         GRAPH_S71500,
         GRAPH_SEQUENCE,
         GRAPH_ST,
-        Graph,
-        H7,
+        // 6: the stored number 011's Ipi CodeBlock.IsGraphBlock takes as Graph (C59 Graph6); the model's language of the
+        // same number (009's BlockFactory and OOPFactory compare the two copies by number).
+        Graph = 6,
+        H7 = 748,
         HGCode,
         HiGraph,
         HierarchicalGraph,
