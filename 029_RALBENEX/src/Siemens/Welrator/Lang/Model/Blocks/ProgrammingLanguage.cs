@@ -5,100 +5,103 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
     /// The programming language of a block, a compile unit or a code block (an attribute value of the
     /// meta model, created by ProgrammingLanguageFactory from its number). The languages are named by
     /// the parts that tell them apart.
+    /// Each language has the number of the block handling's language of the same name (035): 009's BlockFactory and
+    /// OOPFactory compare the two by number. NotSet and NotSpecified are its Undefined and Unspecified; the languages
+    /// only this copy names follow its highest number.
     /// </summary>
     public enum ProgrammingLanguage {
         
-        NotSet,
+        NotSet = 0,
         
-        NotSpecified,
+        NotSpecified = 604,
         
-        DontCare,
+        DontCare = 907,
         
-        NONE,
+        NONE = 606,
         
-        UNDEFINED,
+        UNDEFINED = 602,
         
-        Awl,
+        Awl = 621,
         
-        BRIVOBEX,
+        BRIVOBEX = 4,
         
-        Brivobex,
+        Brivobex = 641,
         
-        CPU_DB,
+        CPU_DB = 649,
         
-        DATA_BLOCK,
+        DATA_BLOCK = 916,
         
-        DB,
+        DB = 657,
         
-        ENO,
+        ENO = 917,
         
-        FBD,
+        FBD = 3,
         
-        FBD_IEC,
+        FBD_IEC = 683,
         
-        FLD,
+        FLD = 705,
         
-        FUP,
+        FUP = 709,
         
-        F_FBD,
+        F_FBD = 711,
         
-        F_LAD,
+        F_LAD = 717,
         
-        GRAPH,
+        GRAPH = 738,
         
-        GRAPH500,
+        GRAPH500 = 918,
         
-        GRAPH_ADDINFOS,
+        GRAPH_ADDINFOS = 741,
         
-        Graph,
+        Graph = 6,
         
-        HiGraph,
+        HiGraph = 750,
         
-        LAD,
+        LAD = 2,
         
-        LADCFC,
+        LADCFC = 775,
         
-        LAD_IEC,
+        LAD_IEC = 785,
         
-        Ladder,
+        Ladder = 803,
         
-        Lit,
+        Lit = 919,
         
-        PLCDataType,
+        PLCDataType = 823,
         
-        PRODIAG_FB,
+        PRODIAG_FB = 920,
         
-        RESOURCE,
+        RESOURCE = 921,
         
-        RGRAPH_608,
+        RGRAPH_608 = 837,
         
-        SAFETY_DB,
+        SAFETY_DB = 845,
         
-        ST,
+        ST = 863,
         
-        STEP7Graphic,
+        STEP7Graphic = 922,
         
-        STL,
+        STL = 864,
         
-        Stl,
+        Stl = 882,
         
-        Uni,
+        Uni = 923,
         
         // The language of a user data type kept as a library type's data (named by the library type support of 011).
-        IecPlLibraryTypeData,
+        IecPlLibraryTypeData = 924,
         
         // The language the ident manager's supervision check names (a supervision FB written in it hosts no ident manager).
-        BRIVOBEX_U,
-        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        k_dbMotion = 40,
-        CPUDB = 41,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        BRIVOBEXDriver = 42,
-        ExternalSource = 43,
-        UnifiedProgrammingLanguage = 44,
+        BRIVOBEX_U = 925,
+        // Members the loader, online and Openness code names (numbered as the summary says).
+        k_dbMotion = 926,
+        CPUDB = 648,
+        // Members the PLC languages name that this copy lacked (numbered as the summary says).
+        BRIVOBEXDriver = 904,
+        ExternalSource = 905,
+        UnifiedProgrammingLanguage = 893,
         // The RSE's name (048) of the block language that STL, LAD and FBD sources share.
-        AWL_KOP_FUP = 45,
+        AWL_KOP_FUP = 906,
         // The language the block factory's Openness creation names for safety programs (it needs the fail-safe option).
-        Siemens_Safety_Programming = 46,
+        Siemens_Safety_Programming = 927,
     }
 }
