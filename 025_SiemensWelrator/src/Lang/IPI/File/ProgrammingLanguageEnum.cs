@@ -6,7 +6,9 @@ namespace Siemens.Welrator.Lang.IPI.File
     public enum ProgrammingLanguageEnum
     {
         None,
-        GRAPH,
+        // 011's IpiTypeTransition casts the model's language number to this enum: 6 is Graph there (011's Ipi
+        // CodeBlock.IsGraphBlock).
+        GRAPH = 6,
         GRAPH_PLUS
     }
 }
