@@ -2199,7 +2199,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         PurgeTemporaryInterface,
         Rebuild,
         RebuildInterfaceDone,
-        RecalculateExtensionMemory,
+        RecalculateExtensionMemory = 0x00040000,
         RecalculateOffsets = 0x00020000,
         RefreshFblockType = 0x0200002D,
         RefreshVersionRootAndTypeInfo,
