@@ -2217,7 +2217,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         Unknown = None,
         UpdateErrorDirty = 0x0200003B,
         UsesConstants = UsesValueConstants,
-        ValueReferenceFound = 0x0200003D,
+        ValueReferenceFound = 0x20000000,
         WrongTempSectionOffsets = TempOffsetsInvalid,
         sameOnTarget = 0x0200003F,
 
