@@ -2149,8 +2149,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         // Free bits of their own: StorageInOut masks them out of the compile state it replaces.
         HasErrorMessage = 0x0040,
         HasErrors = 0x1C26,
-        HasLibraryElement,
-        HasLibraryValues,
+        HasLibraryElement = UsesStructuralConstants,
+        HasLibraryValues = 0x1C28,
         HasMessages,
         HasNoOffsets,
         HasUnderlyingIdInOperand,
