@@ -2145,7 +2145,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         FvOrSvFound,
         GlobalSourceGUIDncns,
         HasBitOffset64Bool,
-        HasConstAndSysAttrs,
+        HasConstAndSysAttrs = UsesStructuralConstants,
         // Free bits of their own: StorageInOut masks them out of the compile state it replaces.
         HasErrorMessage = 0x0040,
         HasErrors = 0x1C26,
