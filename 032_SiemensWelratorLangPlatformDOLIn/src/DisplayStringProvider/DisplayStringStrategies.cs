@@ -21,7 +21,8 @@ namespace Siemens.Welrator.Lang.Platform.DOLInternal.DisplayStringProvider
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		AttachConversionSuffixToName = 7,
 		ContextSpecificName = 8,
-		Default = 9,
+		// No forced strategy: the ident factory tests the unset (zero) feature toggle against Default.
+		Default = Undef,
 		DefaultValueAsTypedConstant = 10,
 		DisplayFullStandardVariableName = 11,
 		External = 12,
