@@ -3,11 +3,10 @@ using System;
 namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
 {
     /// <summary>
-    /// One bit per changed member property, combinable. Everything is 0x3F, and the byte base type
-    /// leaves room for two more flags.
+    /// One bit per changed member property, combinable. Everything is 0x3F.
     /// </summary>
     [Flags]
-    public enum ChangeReason : byte
+    public enum ChangeReason : ushort
     {
         None = 0,
         Name = 1 << 0,
@@ -23,6 +22,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         Offset = 128,
         TypeData = Type,
         Unknown = None,
-        Value = 66,
+        // A start value change: a bit of its own, apart from the Type bit the browsable containers test.
+        Value = 256,
     }
 }
