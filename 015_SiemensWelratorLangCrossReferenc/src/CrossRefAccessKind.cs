@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         ComponentInvocation = 32,
         ComponentInvocationAndSymbol = 33,
         Constant = 34,
-        ConstantSymbPathAccess = 35,
+        ConstantSymbPathAccess = 224, // 35 is the stored create-reference kind (XRefAccessKind.CreateReference): value after the highest
         CrfTagAltAsInputOfCallAltOB = 36,
         CrfTagAltasInOutofAltOB = 37,
         CrfTagAltasOutputofAltOB = 38,
