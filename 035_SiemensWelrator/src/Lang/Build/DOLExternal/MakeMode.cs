@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
     /// </remarks>
     [PublicUse]
     [Flags]
-    public enum MakeMode : byte
+    public enum MakeMode : ushort
     {
         /// <summary>
         /// The 'None' flags has the meaning, that none of the 'non-essential'-checks(execution, bock and interface checks)
@@ -53,7 +53,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         Build = 17,
         CBlock = 18,
         COMPILE = Compile,
-        CheckTemporaryInterface = 20,
+        // Tested alone by the offset calculation (no make selection sets it): a bit of its own.
+        CheckTemporaryInterface = 0x100,
         // 009 sets Compile when it rebuilds all; its tests (COMPILE, Compile) mean that mode.
         Compile = RebuildAll,
         // The offset repair sets ForceRecalculateRelevantOffsets and the interface compile tests it as RecalculateOffsets.
