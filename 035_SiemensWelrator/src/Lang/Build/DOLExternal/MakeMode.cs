@@ -51,7 +51,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         RebuildAll = Rebuild | IsConsistentCompile | UpdateDependencies,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Build = 17,
-        CBlock = 18,
+        // Tested alone by the storage manager (no make selection sets it): a bit of its own.
+        CBlock = 0x200,
         COMPILE = Compile,
         // Tested alone by the offset calculation (no make selection sets it): a bit of its own.
         CheckTemporaryInterface = 0x100,
