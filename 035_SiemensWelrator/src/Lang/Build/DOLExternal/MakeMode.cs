@@ -61,7 +61,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         // The offset repair sets ForceRecalculateRelevantOffsets and the interface compile tests it as RecalculateOffsets.
         ForceRecalculateRelevantOffsets = 0x40,
         LIBRARY = 23,
-        Library = 24,
+        // Tested alone by the storage manager (no make selection sets it): a bit of its own.
+        Library = 0x400,
         MakeCRC = 25,
         // The offset repair sets Normal back after the forced recalculation: no mode flag.
         Normal = None,
