@@ -60,7 +60,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         Compile = RebuildAll,
         // The offset repair sets ForceRecalculateRelevantOffsets and the interface compile tests it as RecalculateOffsets.
         ForceRecalculateRelevantOffsets = 0x40,
-        LIBRARY = 23,
+        // The library make, as Library (COMPILE and Compile likewise).
+        LIBRARY = Library,
         // Tested alone by the storage manager (no make selection sets it): a bit of its own.
         Library = 0x400,
         MakeCRC = 25,
