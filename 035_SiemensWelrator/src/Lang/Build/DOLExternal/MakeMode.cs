@@ -64,7 +64,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         LIBRARY = Library,
         // Tested alone by the storage manager (no make selection sets it): a bit of its own.
         Library = 0x400,
-        MakeCRC = 25,
+        // Tested alone by the offset storage (no make selection sets it): a bit of its own.
+        MakeCRC = 0x800,
         // The offset repair sets Normal back after the forced recalculation: no mode flag.
         Normal = None,
         RepairMode = 27,
