@@ -68,7 +68,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         MakeCRC = 0x800,
         // The offset repair sets Normal back after the forced recalculation: no mode flag.
         Normal = None,
-        RepairMode = 27,
+        // Tested alone by the offset calculation (no make selection sets it): a bit of its own.
+        RepairMode = 0x1000,
         // Members the callers name that this copy lacked.
         Consistency = 32,
         // The make selection sets ForcedRebuild in GeneralRebuild's place (between Rebuild and ResetExtensionMemory).
