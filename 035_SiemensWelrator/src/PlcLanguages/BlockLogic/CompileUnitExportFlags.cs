@@ -19,9 +19,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Members the PLC languages name that this copy lacked (values follow the last one; those the statements test as
         // bits have free bits of their own).
         ContentOnly = 0x400,
-        Expand = 18,
-        ExportCommentsOfNetworkElements = 19,
-        ExportIntermediateFile = 20,
+        // The EOM XML source export sets these; none asks for read-only data: bits of their own.
+        Expand = 0x4000,
+        ExportCommentsOfNetworkElements = 0x8000,
+        ExportIntermediateFile = 0x10000,
         ExportToBaseline = 0x800,
         ExportToDiff = 0x1000,
         NodeOnly = 0x2000,
