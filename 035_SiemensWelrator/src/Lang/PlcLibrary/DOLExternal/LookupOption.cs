@@ -49,7 +49,9 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         // Members the PLC languages name that this copy lacked (values follow the last one).
         AccessReadOnly = 65,
         AllowAutoUpdate = 66,
-        CacheOnlyMasterCopy2338 = 67,
+        // Options the lookups pass that no lookup test means (the library access tests OnlyLibrary and
+        // SwitchToCurrentVersion): bits of their own.
+        CacheOnlyMasterCopy2338 = 0x20000,
         CreateFB = 68,
         Default = 69,
         DoNotLoadFromLibrary = 70,
@@ -62,7 +64,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         OnlyFailsafeProductFunctions = 77,
         PreferBlockVersionInLibrary = 78,
         Released = 79,
-        Retrieve = 80,
+        Retrieve = 0x10000,
         SubstituteIfNotFound = 81,
         SuppressLeadingZeroCheck = 82,
         TIA_DbAttributes_Support = 83,
