@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         LoadFromLibrary = 75,
         NotFoundIsNoError = 76,
         OnlyFailsafeProductFunctions = 77,
-        PreferBlockVersionInLibrary = 78,
+        PreferBlockVersionInLibrary = 0x40000,
         Released = 79,
         Retrieve = 0x10000,
         SubstituteIfNotFound = 81,
