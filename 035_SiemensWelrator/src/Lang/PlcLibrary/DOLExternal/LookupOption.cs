@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         Released = 79,
         Retrieve = 0x10000,
         SubstituteIfNotFound = 81,
-        SuppressLeadingZeroCheck = 82,
+        SuppressLeadingZeroCheck = 0x80000,
         TIA_DbAttributes_Support = 83,
         UsePreverifiedLibVersion = 84,
         Internal = 128,
