@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         SubstituteIfNotFound = 81,
         SuppressLeadingZeroCheck = 0x80000,
         TIA_DbAttributes_Support = 83,
-        UsePreverifiedLibVersion = 84,
+        UsePreverifiedLibVersion = 0x100000,
         Internal = 128,
         Private = 256,
         IsEditable = 512,
