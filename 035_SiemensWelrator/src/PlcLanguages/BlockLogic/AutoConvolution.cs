@@ -1360,7 +1360,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Members the PLC languages name that this copy lacked (values follow the last one; the two that the object
         // state tests, CanEdit and CanUseInProgram, are the bits their tests name).
         BlockExportToXmlFilePossibleConstraint = 16,
-        DisplayOnlyMode = 17,
+        // The block logic returns it for blocks the target does not support: only display is left.
+        DisplayOnlyMode = All,
         DownloadInModifiedStateAction = 18,
         EditInProgrammingEditor = Edit,
         EditSupport = 20,
