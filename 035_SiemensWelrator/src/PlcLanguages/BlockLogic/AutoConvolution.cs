@@ -1362,7 +1362,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         BlockExportToXmlFilePossibleConstraint = 16,
         // The block logic returns it for blocks the target does not support: only display is left.
         DisplayOnlyMode = All,
-        DownloadInModifiedStateAction = 18,
+        DownloadInModifiedStateAction = Download,
         EditInProgrammingEditor = Edit,
         EditSupport = 20,
         InstanceReferenceConstraint = 21,
