@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         Retrieve = 0x10000,
         SubstituteIfNotFound = 81,
         SuppressLeadingZeroCheck = 0x80000,
-        TIA_DbAttributes_Support = 83,
+        TIA_DbAttributes_Support = 0x200000,
         UsePreverifiedLibVersion = 0x100000,
         Internal = 128,
         Private = 256,
