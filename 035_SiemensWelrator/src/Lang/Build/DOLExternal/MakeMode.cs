@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
     /// </remarks>
     [PublicUse]
     [Flags]
-    public enum MakeMode : byte
+    public enum MakeMode : ushort
     {
         /// <summary>
         /// The 'None' flags has the meaning, that none of the 'non-essential'-checks(execution, bock and interface checks)
@@ -51,19 +51,25 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         RebuildAll = Rebuild | IsConsistentCompile | UpdateDependencies,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         Build = 17,
-        CBlock = 18,
+        // Tested alone by the storage manager (no make selection sets it): a bit of its own.
+        CBlock = 0x200,
         COMPILE = Compile,
-        CheckTemporaryInterface = 20,
+        // Tested alone by the offset calculation (no make selection sets it): a bit of its own.
+        CheckTemporaryInterface = 0x100,
         // 009 sets Compile when it rebuilds all; its tests (COMPILE, Compile) mean that mode.
         Compile = RebuildAll,
         // The offset repair sets ForceRecalculateRelevantOffsets and the interface compile tests it as RecalculateOffsets.
         ForceRecalculateRelevantOffsets = 0x40,
-        LIBRARY = 23,
-        Library = 24,
-        MakeCRC = 25,
+        // The library make, as Library (COMPILE and Compile likewise).
+        LIBRARY = Library,
+        // Tested alone by the storage manager (no make selection sets it): a bit of its own.
+        Library = 0x400,
+        // Tested alone by the offset storage (no make selection sets it): a bit of its own.
+        MakeCRC = 0x800,
         // The offset repair sets Normal back after the forced recalculation: no mode flag.
         Normal = None,
-        RepairMode = 27,
+        // Tested alone by the offset calculation (no make selection sets it): a bit of its own.
+        RepairMode = 0x1000,
         // Members the callers name that this copy lacked.
         Consistency = 32,
         // The make selection sets ForcedRebuild in GeneralRebuild's place (between Rebuild and ResetExtensionMemory).
