@@ -2437,7 +2437,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         AddOn = 16,
         BusinessLogic = 512,
         Editor = 1024,
-        SymbolicInformation = 2048,
+        SymbolicInformation = SymbolInfoChanged,
         NetworkLineOperation = 1 << 13,
         UploadFromControllerUniversal = 12,
         ExternalSourceReference = 13,
