@@ -21,9 +21,8 @@ namespace Siemens.Welrator.Lang.Build.DAC
 		{
 			get
 			{
-				// The two enums are matched by member name, so every member must exist in both
-				// with the same spelling. If a name is missing, Enum.Parse throws
-				// ArgumentException.
+				// The two enums hold the same values (SkipByMake widens to SplMakeLevel's), so the
+				// level converts by value: MakeLevel gives some values a second name.
 				return GetSplMakeLevel(MakeUtilities.GetMakeLevel(m_CoreObject));
 			}
 			set
@@ -64,7 +63,7 @@ namespace Siemens.Welrator.Lang.Build.DAC
 
 		private static SplMakeLevel GetSplMakeLevel(MakeLevel makeLevel)
 		{
-			return (SplMakeLevel)Enum.Parse(typeof(SplMakeLevel), makeLevel.ToString());
+			return (SplMakeLevel)makeLevel;
 		}
 
 		private static MakeLevel GetMakeLevel(SplMakeLevel splMakeLevel)
