@@ -2443,7 +2443,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         ExternalSourceReference = 13,
         GraphicalCodeUsedForGeneration = 14,
         Code = 15,
-        AbsoluteAccessReferences = 17,
+        AbsoluteAccessReferences = ContainsAbsoluteAccesses,
         Recompile = 18,
         MakeLevelCompileDependent = CompileDependents,
     }
