@@ -2394,7 +2394,7 @@ namespace Siemens.Welrator.Lang.Model.Structures
         MakeBlock = Interface | Body,
         MakeBlockCheck = unchecked((short)0x8044),
         MakeBody = Body,
-        MakeChangedBlockBody = unchecked((short)0x8046),
+        MakeChangedBlockBody = Body,
         MakeDeep = DeepCheck,
         MakeForTypLib = unchecked((short)0x8048),
         MakeInterface = Interface,
