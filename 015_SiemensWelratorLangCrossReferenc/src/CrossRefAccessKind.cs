@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         CallBlock = 59,
         CallOn = 60,
         CallRef = 61,
-        CallUsage = 62,
+        CallUsage = 4, // only ORed with ExecUsage (AwlTables): the stored Call (12), with Read UC (13), with Write CC (14)
         Call_CPU = 63,
         Change = 64,
         ChangeUsage = ReadWrite,
@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         ElementRead = 87,
         ElementWrite = 88,
         EnableOutput = 89,
-        ExecUsage = 90,
+        ExecUsage = Jump,
         ExtEnumSymbPathAccess = 91,
         Extern = 92,
         External = 93,
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         NoAccess = 122,
         NoUsage = None,
         Normal = 124,
-        OpenUsage = 125,
+        OpenUsage = 16, // the stored instance-DB kind; with Read the stored Open (17)
         OpennessNamedValueTypeLocation = 126,
         OutParam = 127,
         Output = 128,
