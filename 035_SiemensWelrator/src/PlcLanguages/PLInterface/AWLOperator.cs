@@ -350,7 +350,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         COb = 409,
         Call = 410,
         CallAsynchronous = 411,
-        CallExpression = 412,
+        // The operation of an STL call info: the CALL statement (AwlTables.Usage indexes its row by this value).
+        CallExpression = CALL,
         CallFromLibrary = 413,
         CallFunction = 414,
         CallFunctionWithoutParameters = 415,
