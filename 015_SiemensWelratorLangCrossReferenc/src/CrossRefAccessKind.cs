@@ -108,6 +108,12 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         NoUsage = None,
         Normal = 124,
         OpenUsage = 16, // the stored instance-DB kind; with Read the stored Open (17)
+        // The stored kinds 034's call structure reads by name (XRefAccessKind's numbers); InstanceDB is the name
+        // OpenUsage's number prints as.
+        UC = 13,
+        CC = 14,
+        InstanceAndSymbol = 25,
+        InstanceDB = OpenUsage,
         OpennessNamedValueTypeLocation = 126,
         OutParam = 127,
         Output = 128,
