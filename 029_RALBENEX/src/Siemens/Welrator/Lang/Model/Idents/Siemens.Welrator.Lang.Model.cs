@@ -2410,8 +2410,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         NeedsCheckIdent,
         NeedsCompileInterface,
         NeedsMake,
-        No,
-        NotCompilable,
+        // 012's PostCompilePhase tests 'makeLevel != No' where its twin tests 'makeLevel != 0': no make level left.
+        No = None,
+        NotCompilable = unchecked((short)0x8057),
         NotNecessary,
         NumberModified = NumberChanged,
         OffsetsValid = unchecked((short)0x805a),
