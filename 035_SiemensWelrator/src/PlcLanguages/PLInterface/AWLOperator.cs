@@ -830,7 +830,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         NOT_BooleanResult__usePlusOneBytewise = 887,
         NOT_RLO = 888,
         NULL = 889,
-        NULLOPERATION = 890,
+        NULLOPERATION = EMPTY_LINE,
         NegD = 891,
         NegI = 892,
         NegateDInt = 893,
