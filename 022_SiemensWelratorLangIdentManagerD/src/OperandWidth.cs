@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		pQ8 = 75,
 		Classic6 = 76,
 		pQ7 = 77,
-		AnyPointer = 78,
+		AnyPointer = Any,
 		W64 = 79,
 		W16 = 80,
 		W24 = 81,
