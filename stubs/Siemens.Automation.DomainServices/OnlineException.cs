@@ -27,6 +27,12 @@ namespace Siemens.Automation.DomainServices
             SubErrorCode = subErrorCode;
         }
 
+        /// <summary>The exception of a failed online request: its error and the online layer's return value.</summary>
+        public OnlineException(ErrorID errorId, OnlineReturnValue returnValue)
+            : this((long)errorId, (int)returnValue, errorId.ToString())
+        {
+        }
+
         public long ErrorCode { get; }
 
         public int SubErrorCode { get; }
