@@ -266,5 +266,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
             return finishingBehaviour;
         }
+
+        /// <summary>
+        /// Creates the list for a complete datablock prefix such as "Db.": the datablock itself as a structural
+        /// reference, inserted under its display name, where the allowed types let it stand as a whole; null else.
+        /// Its members are listed by the interface contributor.
+        /// </summary>
+        private ISolutionCollection CreateReferenceSolutionCollection(AutoCompletionOptions context, AutoCompletionInput input, IDataBlock dataBlock, IAutoCompleteSolutionStrategy solutionStrategy)
+        {
+            if (!DataBlockSolutionCreatorStrategyCommon.IsStructuralReference(context.AllowedTypes, dataBlock.DatablockType.Type))
+            {
+                return null;
+            }
+
+            var namespaceEntity = dataBlock.GetService<Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces.INamespaceEntity>();
+            string value = solutionStrategy.GetDisplay(namespaceEntity.Namespace, namespaceEntity.EntityName);
+            return SolutionCollection.FromSolutions(new StructuralReferenceSolution<IDataBlock>(dataBlock, value));
+        }
     }
 }
