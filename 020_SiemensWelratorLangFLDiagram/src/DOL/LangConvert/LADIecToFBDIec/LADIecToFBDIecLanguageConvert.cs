@@ -21,6 +21,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADIecToFBDIec
         // The pin through which a contact-like part (compare, trigger contact, range ...) hangs in the
         // series chain; the FBD to LAD conversion hooks such parts into the chain through the same pin.
         private const PinNames cPidForce = PinNames.StdPx;
+        // The line-out of a contact or other part in the chain: the wire the debug information steps of this
+        // conversion (RebuildAnd_Start, RebuildAnd_InTheRemoveContactLoop, HangOut_DefaultFamily_...) take as the part's out.
+        private const PinNames cPidENOOut = PinNames.LineOut;
         #region LADIecToFBDIec
         public LADIecToFBDIecLanguageConvert(IFLDNet net) : base(net)
         {
