@@ -42,5 +42,8 @@ namespace Siemens.Automation.CommonServices
         Reject = 31,
         WARNING = 32,
         CompilerError = 33,
+        // The last class the make log counts as an error (012 takes classes at or below it as errors, warnings and
+        // infos above it): Error.
+        OnErrorInProgram = Error,
     }
 }

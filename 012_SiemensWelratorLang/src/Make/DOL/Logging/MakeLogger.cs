@@ -26,6 +26,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using ProgrammingLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using FeedbackMessageClass = Siemens.Automation.CommonServices.MessageClass;
 
 #pragma warning disable 1591
 #pragma warning disable 618 // allow using obsolete members inside implementation
