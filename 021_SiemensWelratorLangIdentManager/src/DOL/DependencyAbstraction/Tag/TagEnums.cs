@@ -23,6 +23,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
         /// Value 6 is not used, so numbers must not be renumbered to close the gap.
         /// </summary>
         PeripheralInput = 7,
-        PeripheralOutput = 8
+        PeripheralOutput = 8,
+        // The range the tag notification names for drive tags (no other copy gives its number: a value after the highest).
+        Drive = 9
     }
 }
