@@ -80,4 +80,6 @@ public enum JobState : long
     // As the long-term trace job names a job whose results can be read and one that is done.
     ResultAvailable = STOPPED_WITH_VALID_RESULTS,
     Done = TisJob_DoneFlag,
+    // The TO diagnostics job starts reading only once its TIS job state has this bit (the next free bit).
+    PDTready = 1L << 33,
 }
