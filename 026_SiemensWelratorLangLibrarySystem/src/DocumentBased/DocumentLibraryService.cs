@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
 
 namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
@@ -99,6 +100,29 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
             }
 
             hashStore.StoreHashValue(ComputeHash(m_Files));
+            return result;
+        }
+
+        /// <summary>
+        /// The elements are the named value type documents held: a named value type is named as
+        /// its document without the ".nvt" extension.
+        /// </summary>
+        public Result ValidateElementNameAlreadyUsed(ILibraryElementNameCheck nameCheck)
+        {
+            if (nameCheck == null)
+            {
+                throw new ArgumentNullException(nameof(nameCheck));
+            }
+
+            var result = Result.CreateEmpty();
+            foreach (var file in m_Files.Where(file => string.Equals(Path.GetExtension(file.Name), ".nvt", StringComparison.OrdinalIgnoreCase)))
+            {
+                string name = Path.GetFileNameWithoutExtension(file.Name);
+                if (nameCheck.LibraryElementExists(name))
+                {
+                    result.Add(Result.CreateError($"The name '{name}' of the element of library '{file.LibraryName}' is already used."));
+                }
+            }
             return result;
         }
 

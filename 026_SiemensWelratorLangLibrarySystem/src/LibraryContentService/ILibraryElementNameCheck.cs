@@ -5,5 +5,6 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
     /// </summary>
     public interface ILibraryElementNameCheck
     {
+        bool LibraryElementExists(string name);
     }
 }

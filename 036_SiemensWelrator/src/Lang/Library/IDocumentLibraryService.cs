@@ -1,4 +1,5 @@
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
 using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
 
 namespace Siemens.Welrator.Lang.Library
@@ -16,5 +17,8 @@ namespace Siemens.Welrator.Lang.Library
 
         /// <summary>Writes the library's files to the directory and stores their hash.</summary>
         Result Export(ILibraryDirectory directory, IHashStore hashStore);
+
+        /// <summary>An error for each held element whose name the check finds already used.</summary>
+        Result ValidateElementNameAlreadyUsed(ILibraryElementNameCheck nameCheck);
     }
 }
