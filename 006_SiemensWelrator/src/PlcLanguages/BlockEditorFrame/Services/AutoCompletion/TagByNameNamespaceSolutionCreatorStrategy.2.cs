@@ -22,20 +22,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
             return new TagByNameSolution(new TagAccess(tag, context.GetIcon), solutionStrategy, this.DetermineFinishingBehaviour(context, tag));
         }
-
-        /// <summary>
-        /// The list for a complete structured tag prefix such as "Motor.": the tag itself as a structural reference,
-        /// inserted under its display name, where the allowed types let a structure of a user data type stand as a
-        /// whole (the rule of a UDT data block); null else. Its members are listed by the interface contributor.
-        /// </summary>
-        private ISolutionCollection CreateReferenceSolutionCollection(AutoCompletionOptions context, AutoCompletionInput input, IBLTag accessedTag, IAutoCompleteSolutionStrategy solutionStrategy)
-        {
-            if (!DataBlockSolutionCreatorStrategyCommon.IsStructuralReference(context.AllowedTypes, Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.DB_UDT))
-            {
-                return null;
-            }
-
-            return SolutionCollection.FromSolutions(new StructuralReferenceSolution<IBLTag>(accessedTag, solutionStrategy.GetDisplay(string.Empty, accessedTag.Name)));
-        }
     }
 }
