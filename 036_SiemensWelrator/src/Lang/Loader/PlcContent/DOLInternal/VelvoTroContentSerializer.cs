@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
 
                 foreach (VelvoTroEntityProvider<XElement> provider in entity.GetEntityProvider().OfType<VelvoTroEntityProvider<XElement>>())
                 {
-                    var providerElement = new XElement(c_ProviderElement, new XAttribute(c_IdAttribute, provider.ProviderId ?? string.Empty));
+                    var providerElement = new XElement(ProviderElementName(provider.ProviderId));
                     if (provider.WriteDestinationData(entity, providerElement))
                     {
                         entityElement.Add(providerElement);
@@ -136,8 +136,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
                         entity.AddEntityProvider(provider);
                         if (provider is VelvoTroEntityProvider<XElement> xmlProvider)
                         {
-                            XElement providerElement = entityElement.Elements(c_ProviderElement)
-                                .FirstOrDefault(element => (string)element.Attribute(c_IdAttribute) == (xmlProvider.ProviderId ?? string.Empty));
+                            XElement providerElement = entityElement.Elements(ProviderElementName(xmlProvider.ProviderId)).FirstOrDefault();
                             if (providerElement != null)
                             {
                                 xmlProvider.ReadDestinationData(entity, providerElement);
@@ -150,6 +149,13 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
             }
             return content;
         }
+
+        /// <summary>
+        /// A provider's data stands in an element named by its id, as the XML providers check the element's name
+        /// against their ProviderId before they write or read it.
+        /// </summary>
+        private static string ProviderElementName(string providerId)
+            => XmlConvert.EncodeLocalName(providerId ?? c_ProviderElement);
 
         private static bool TryConvertToText(object value, out string text)
         {
