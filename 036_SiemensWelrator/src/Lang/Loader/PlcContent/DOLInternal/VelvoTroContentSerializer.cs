@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
         private const string c_PropertyElement = "Property";
         private const string c_ProviderElement = "Provider";
         private const string c_IdAttribute = "Id";
-        private const string c_EntityIdAttribute = "EntityId";
+        private const string c_RidAttribute = "Rid";
         private const string c_NameAttribute = "Name";
         private const string c_TypeAttribute = "Type";
 
@@ -44,9 +44,9 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
                 var entityElement = new XElement(c_EntityElement);
                 if (entity.Id is EntityInstanceRid rid)
                 {
-                    entityElement.SetAttributeValue(c_IdAttribute, rid.ToString());
+                    entityElement.SetAttributeValue(c_RidAttribute, rid.ToString());
                 }
-                entityElement.SetAttributeValue(c_EntityIdAttribute, entity.EntityId);
+                entityElement.SetAttributeValue(c_IdAttribute, entity.EntityId);
 
                 foreach (IPlcEntityProperty property in entity.Properties)
                 {
@@ -107,8 +107,8 @@ namespace Siemens.Welrator.Lang.Loader.PlcContent.DOLInternal
             var content = new VelvoTroContentInfo();
             foreach (XElement entityElement in document.Root.Elements(c_EntityElement))
             {
-                var entity = new VelvoTroEntityInfo { EntityId = (string)entityElement.Attribute(c_EntityIdAttribute) };
-                string id = (string)entityElement.Attribute(c_IdAttribute);
+                var entity = new VelvoTroEntityInfo { EntityId = (string)entityElement.Attribute(c_IdAttribute) };
+                string id = (string)entityElement.Attribute(c_RidAttribute);
                 if (id != null)
                 {
                     entity.Id = new EntityInstanceRid(uint.Parse(id, NumberStyles.None, CultureInfo.InvariantCulture));
