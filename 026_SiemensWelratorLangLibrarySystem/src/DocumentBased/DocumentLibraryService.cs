@@ -104,18 +104,14 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
         }
 
         /// <summary>
-        /// The elements are the named value type documents held: a named value type is named as
-        /// its document without the ".nvt" extension.
+        /// The elements to be exported are the named value type documents held from outside the
+        /// library directory (external); a named value type is named as its document without the
+        /// ".nvt" extension. The documents read from the library directory are already in it.
         /// </summary>
         public Result ValidateElementNameAlreadyUsed(ILibraryElementNameCheck nameCheck)
         {
-            if (nameCheck == null)
-            {
-                throw new ArgumentNullException(nameof(nameCheck));
-            }
-
             var result = Result.CreateEmpty();
-            foreach (var file in m_Files.Where(file => string.Equals(Path.GetExtension(file.Name), ".nvt", StringComparison.OrdinalIgnoreCase)))
+            foreach (var file in m_Files.Where(file => file.IsExternal && string.Equals(Path.GetExtension(file.Name), ".nvt", StringComparison.OrdinalIgnoreCase)))
             {
                 string name = Path.GetFileNameWithoutExtension(file.Name);
                 if (nameCheck.LibraryElementExists(name))
