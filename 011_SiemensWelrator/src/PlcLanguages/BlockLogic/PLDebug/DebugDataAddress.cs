@@ -89,9 +89,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			get { return m_PossibleFormatList; }
 		}
 
-		internal Range Range
+		/// <summary>
+		/// The operand range of the operand the address was made for, as the syntax check finds it; Unknown
+		/// without one. The server's own range is that of TisDataAddress.
+		/// </summary>
+		internal OperandRange Range
 		{
-			get { return m_TisDataAddress.Range; }
+			get { return DebugSyntaxCheck.GetOperandRange(Operand as IStorage); }
 		}
 
 		/// <summary>
@@ -210,25 +214,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			ushort dbNumber = 0;
 			switch (m_TisDataAddress.Range)
 			{
-				case Range.EI:
-				case Range.EB:
+				case TisServer.Range.EI:
+				case TisServer.Range.EB:
 					area = c_AreaInput;
 					break;
-				case Range.AB:
+				case TisServer.Range.AB:
 					area = c_AreaOutput;
 					break;
-				case Range.PA:
-				case Range.io:
+				case TisServer.Range.PA:
+				case TisServer.Range.io:
 					area = c_AreaPeriphery;
 					break;
-				case Range.DB_load:
-				case Range.DB_load_static:
-				case Range.DB_internal:
-				case Range.DB_internal_static:
+				case TisServer.Range.DB_load:
+				case TisServer.Range.DB_load_static:
+				case TisServer.Range.DB_internal:
+				case TisServer.Range.DB_internal_static:
 					area = c_AreaDataBlock;
 					dbNumber = (ushort)m_TisDataAddress.PartNumberRegister;
 					break;
-				case Range.FB_INSTANCE:
+				case TisServer.Range.FB_INSTANCE:
 					area = c_AreaInstanceDataBlock;
 					dbNumber = (ushort)m_TisDataAddress.PartNumberRegister;
 					break;
