@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -63,18 +64,49 @@ namespace Tests
         public void WatchReportsTheNewSessionTheLogoutAndTheLostService()
         {
             Task<string> watch;
-            using (var service = new DesktopSsoService("alice:secret:Alice Smith"))
+            TextWriter error = Console.Error;
+            var notices = new Notices();
+            Console.SetError(notices);
+            try
             {
-                watch = Task.Run(() => Host.Run("sso-watch", "3"));
-                SpinWait.SpinUntil(() => service.SessionListeners > 0, 2500);
-                Host.Run("sso-logon", "alice", "secret");
-                Host.Run("sso-logout");
+                using (new DesktopSsoService("alice:secret:Alice Smith"))
+                {
+                    watch = Task.Run(() => Host.Run("sso-watch", "3"));
+                    // The job says when its handler is attached; the first job of a run loads every part first.
+                    SpinWait.SpinUntil(() => notices.Watching.IsSet || watch.IsCompleted, TimeSpan.FromMinutes(2));
+                    if (!notices.Watching.IsSet && watch.IsCompleted)
+                    {
+                        watch.GetAwaiter().GetResult();
+                    }
+                    Assert.True(notices.Watching.IsSet, "sso-watch did not say it is watching within two minutes");
+                    Host.Run("sso-logon", "alice", "secret");
+                    Host.Run("sso-logout");
+                }
+            }
+            finally
+            {
+                Console.SetError(error);
             }
 
             string changes = watch.Result;
             Assert.Contains("NewSession: Alice Smith (user id 1, domain ", changes);
             Assert.Contains("Logout", changes);
             Assert.Contains("NoConnection", changes);
+        }
+
+        /// <summary>What a job writes on the error output; set once sso-watch says it is watching.</summary>
+        sealed class Notices : StringWriter
+        {
+            public ManualResetEventSlim Watching { get; } = new ManualResetEventSlim();
+
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                if (value.StartsWith("watching", StringComparison.Ordinal))
+                {
+                    Watching.Set();
+                }
+            }
         }
 
         [Fact]

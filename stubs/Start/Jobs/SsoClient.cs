@@ -86,7 +86,7 @@ namespace Start.Jobs
             }
         }
 
-        [Job("sso-watch", "SECONDS - prints the changes of the signed-on user that the sign-on service reports within SECONDS")]
+        [Job("sso-watch", "SECONDS - prints the changes of the signed-on user that the sign-on service reports within SECONDS (it says on the error output when it watches)")]
         static string Watch(string[] args)
         {
             var changes = new ConcurrentQueue<string>();
@@ -97,6 +97,9 @@ namespace Start.Jobs
                     var change = (SessionUserChangedEventArgs)e;
                     changes.Enqueue(change.SessionInfo == null ? change.SessionUserChangeStatus.ToString() : $"{change.SessionUserChangeStatus}: {Describe(change.SessionInfo)}");
                 };
+                // Only now is the handler attached: the service counts the listener before the client attaches
+                // it, and a change in between reaches no handler.
+                Console.Error.WriteLine($"watching for {args[0]} s");
                 Thread.Sleep(TimeSpan.FromSeconds(double.Parse(args[0], CultureInfo.InvariantCulture)));
                 return changes.IsEmpty ? "no change" : string.Join(Environment.NewLine, changes);
             });
