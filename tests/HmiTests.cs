@@ -439,10 +439,10 @@ namespace Tests
         }
 
         [Fact]
-        public void TrendViewPropertiesJobConvertsTheAxisValuesCurvesAndButtonsThroughTheirConvertersAndRefusesACurveAsAxisValue()
+        public void TrendViewPropertiesJobConvertsTheAxisValuesCurvesAndButtonsThroughTheirConvertersAndRefusesACurveAsAxisValueAndACurveOfNoTag()
         {
             string result = Host.Run("hmi-trend-view-properties", "tag:Tag_1", "ValueAxis1Begin=10", "ValueAxis1End=Tag_1", "Curves=Curve_1,Curve_2:Tag_1",
-                "ButtonBarStyle=32", "ButtonBarElements=1,3", "ValueAxis1Begin=@Curve_1");
+                "ButtonBarStyle=32", "ButtonBarElements=1,3", "ValueAxis1Begin=@Curve_1", "Curves=Curve_3:Missing", "Curves=Curve_3");
 
             string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Equal("ValueAxis1Begin=10 (TrendViewAxisValueTypeConverter): \"10\" (HmiConstValue)", lines[2]);
@@ -451,6 +451,8 @@ namespace Tests
             Assert.Equal("ButtonBarElements=1,3 (TrendViewButtonBarElementsTypeConverter): takes no text, set by its editor; \"Start/Stop, Scroll backward\"", lines[6]);
             Assert.StartsWith("ValueAxis1Begin=@Curve_1 (TrendViewAxisValueTypeConverter): refused: ", lines[7]);
             Assert.Contains("HmiCurve", lines[7]);
+            Assert.Equal("Curves=Curve_3:Missing (TrendViewCurvesTypeConverter): refused: curve Curve_3: no tag Missing in the project", lines[8]);
+            Assert.Equal("Curves=Curve_3 (TrendViewCurvesTypeConverter): \"Trend view_1\\Curve_3\"", lines[9]);
         }
 
         [Fact]

@@ -137,18 +137,15 @@ namespace Start.Jobs
         private static HmiObjectHandleList MakeCurves(HmiObjectManager curveManager, HmiObjectManager tagManager, IHmiObject view, string[] items)
         {
             var curves = new HmiObjectHandleList();
-            foreach (string item in items)
+            // The tags are looked up before any curve is made: a refused value leaves no curve in the view.
+            IHmiObject[] tags = items.Select(item => item.Split(':')).Select(parts => parts.Length < 2 ? null
+                : tagManager.GetHmiObject(parts[1], true) ?? throw new ArgumentException($"curve {parts[0]}: no tag {parts[1]} in the project")).ToArray();
+            for (int i = 0; i < items.Length; i++)
             {
-                string[] parts = item.Split(':');
-                var curve = (HmiCurve)curveManager.CreateHmiObject(view.Handle, parts[0]).BaseHmiObject;
-                if (parts.Length > 1)
+                var curve = (HmiCurve)curveManager.CreateHmiObject(view.Handle, items[i].Split(':')[0]).BaseHmiObject;
+                if (tags[i] != null)
                 {
-                    IHmiObject tag = tagManager.GetHmiObject(parts[1], true);
-                    if (tag == null)
-                    {
-                        throw new ArgumentException($"curve {parts[0]}: no tag {parts[1]} in the project");
-                    }
-                    curve.TrendTag = tag.Handle;
+                    curve.TrendTag = tags[i].Handle;
                 }
                 curves.Add(curve.Handle);
             }
