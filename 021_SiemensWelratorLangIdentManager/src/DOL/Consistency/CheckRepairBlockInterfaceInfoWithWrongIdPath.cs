@@ -119,8 +119,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
             // Idents constructed internally or from current hardware are counted as valid and are
             // never repaired.
-            if (blockInterfaceInfo.IdentState.HasFlag(Ident.IdentState.ConstructedInternal)
-                || blockInterfaceInfo.IdentState.HasFlag(Ident.IdentState.ConstructedByHardwareCurrent))
+            if (blockInterfaceInfo.IdentState.HasFlag(IdentStates.ConstructedInternal)
+                || blockInterfaceInfo.IdentState.HasFlag(IdentStates.ConstructedByHardwareCurrent))
             {
                 return (true, null);
             }

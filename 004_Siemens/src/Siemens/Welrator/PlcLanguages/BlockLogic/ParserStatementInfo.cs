@@ -1496,8 +1496,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          // Any operator other than CALL (apart from UC and CC), or a CALL whose target was
          // renamed, is also special-cased.
          if ((this.Operation != AwlOperator.CALL ||
-              (this.Operands[0].Operand.IdentState & IdentStateEnum.ChangedName) ==
-              IdentStateEnum.ChangedName))
+              (this.Operands[0].Operand.IdentState & IdentStates.NameChanged) ==
+              IdentStates.NameChanged))
          {
             if (this.Operation != AwlOperator.UC &&
                 this.Operation != AwlOperator.CC )
@@ -1518,7 +1518,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          // A CALL on a multi-instance interface access is not handled here.
          if (this.Operation == AwlOperator.CALL &&
              this.Operands[0].Operand is IInterfaceAccess &&
-             ((this.Operands[0].Operand.IdentState & IdentStateEnum.MultiInstance) == IdentStateEnum.MultiInstance))
+             ((this.Operands[0].Operand.IdentState & IdentStates.MultiInstance) == IdentStates.MultiInstance))
          {
             isSpecialEventHandling = true;
          }

@@ -275,7 +275,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IIdent replMaxLenIdent = CreateIdentTemp(maxLenBitsize, baseOffset, typeSafe);
             // An ident outside the local stack throws here. This happens before any statement for
             // this string is queued.
-            bool exceeded = (replMaxLenIdent.IdentState & IdentBaseState.IsExceeded) != 0;
+            bool exceeded = (replMaxLenIdent.IdentState & IdentStates.IsExceeded) != 0;
             if (exceeded)
             {
                 throw new LStackExceededExpectedException("BL_ERROR_BLOCK_LSTACK_SIZE_EXCEEDED_S71500");

@@ -484,7 +484,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             {
                 // The DB is not fully resolved yet, so its size is not known and a SAUBDB
                 // statement is made instead.
-                if ((operand.IdentState & (IdentStateFlags.InProcess | IdentStateFlags.InTryToResolve | IdentStateFlags.Unresolved)) != 0)
+                if ((operand.IdentState & (IdentStates.InProcess | IdentStates.InTryToResolve | IdentStates.Unresolved)) != 0)
                 {
                     AddStmt(awlStatement, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.SAUBDB)
                         .Add(GetDB_DI_Reg(awlStatement.Range))
