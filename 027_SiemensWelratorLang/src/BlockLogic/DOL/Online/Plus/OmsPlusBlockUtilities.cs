@@ -46,6 +46,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     /// <summary>The range of numbers of data blocks the PLC creates itself: two 16-bit numbers, minimum and maximum (as the download's transformator writes it).</summary>
     private const uint DynSubrangesAid = 4543u;
 
+    /// <summary>The PLC program folder (as the download strategies guard it).</summary>
+    private const uint PlcProgramFolderRid = 3u;
+
+    /// <summary>The last modified time stamp of the PLC program folder, in PLC time (the download writes its time there).</summary>
+    private const uint PlcProgramLastModifiedAid = 2453u;
+
     /// <summary>
     /// The block class of an OMS+ class rid (the rids <see cref="Siemens.Welrator.PlcLanguages.Utilities.OmsPlusStaticUtilities"/>
     /// gives the block classes); unknown for a rid of no block class.
@@ -174,6 +180,36 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
       }
       pValue.Dispose();
       return changeCounter;
+    }
+
+    /// <summary>
+    /// Reads the time of the last offline change of the PLC program from the PLC connected by the client session: the
+    /// last modified time stamp of the PLC program folder (the download time the download strategies write there, see
+    /// PlusDeltaDownloadStrategy.SetPlcProgramLastModified), in engineering time. The time stays as it is where the read
+    /// fails.
+    /// </summary>
+    public static Error GetChangeOffline(ClientSession clientSession, ref DateTime changeTime)
+    {
+      int cacheHint = -1;
+      Value pValue = new Value();
+      try
+      {
+        ulong timestamp = 0uL;
+        Error error = clientSession.GetVariableRemote(new Rid(PlcProgramFolderRid), new Aid(PlcProgramLastModifiedAid), ref pValue, ref cacheHint);
+        if (error.Succeeded)
+        {
+          error = pValue.GetValue(ref timestamp);
+        }
+        if (error.Succeeded)
+        {
+          changeTime = DateTimeExtensions.ConvertPLCToESTime(timestamp);
+        }
+        return error;
+      }
+      finally
+      {
+        pValue.Dispose();
+      }
     }
 
     /// <summary>

@@ -726,6 +726,22 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
     #endregion
 
     /// <summary>
+    /// The relation under which an event handler (an OB) links its software event. The value is the stand-in
+    /// controller's (no file gives the device's): an id no other attribute or object of the stand-in and the loader
+    /// holds (the hardware events' relation, which the upload reads beside it, is 2050).
+    /// </summary>
+    private const uint SwEventRelationAid = 9121u;
+
+    /// <summary>
+    /// The relations under which an event handler of the class links its software event, in the order GetAsSwEvent tries
+    /// them: the stand-in controller's event handler classes all keep the one software event relation.
+    /// </summary>
+    public static uint[] GetRelationIDs(uint classRid)
+    {
+      return new uint[] { SwEventRelationAid };
+    }
+
+    /// <summary>
     /// The software event the event handler object links under the first of the relations that holds a link (its
     /// first linked object, found below the session's proxy root). Where no relation links an object the proxy root
     /// holds, the event stays null and the last error is returned (success for no relations); the caller then takes

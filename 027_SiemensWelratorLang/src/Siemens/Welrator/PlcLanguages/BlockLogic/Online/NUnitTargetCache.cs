@@ -63,6 +63,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     /// </summary>
     internal class NUnitTargetCache : TargetCache
     {
+        /// <summary>
+        /// The flags the controller target's blocks are read with: the framework's ongoing read of the shared schema.
+        /// The value is the stand-in object frame's: it keeps every object in memory, in one schema, and its lookups heed
+        /// only a link's direction; all 64 bits of its flags are named, so the value is its forward lookup
+        /// (GetDestObjects, as GetLinkedObject reads a relation by default).
+        /// </summary>
+        private const Automation.ObjectFrame.GetLinkedObjectsFlags OngoingReadFlags_SharedSchema = Automation.ObjectFrame.GetLinkedObjectsFlags.GetDestObjects;
+
         public NUnitTargetCache(ISwControllerTarget onlineTarget, IWorkingContext workingContext)
             : base(onlineTarget)
         {

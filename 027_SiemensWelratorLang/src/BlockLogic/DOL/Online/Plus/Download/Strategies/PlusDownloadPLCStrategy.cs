@@ -25,6 +25,16 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 			set { m_pendingRequestManager = value; }
 		}
 
+		/// <summary>
+		/// What a download adds to the program change counters of the PLC program's change object (see
+		/// SetChangeCounterInPlcProgramChangeObject): a folder download changes the program folder once, as a whole, where
+		/// the delta download counts each block it loads as one change.
+		/// </summary>
+		internal enum ProgramChangeCounter : ulong
+		{
+			FolderChange = 1uL,
+		}
+
 		#endregion
 
 		#region constructor

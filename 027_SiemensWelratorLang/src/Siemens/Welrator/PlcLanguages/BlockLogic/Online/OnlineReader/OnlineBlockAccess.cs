@@ -503,7 +503,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 				return new uint[] { };
 			}
 
-			return OmsPlusBlockUtilities.GetRelationIDs((uint)classRid);
+			return OmsPlusBlockUtilitiesLoad.GetRelationIDs((uint)classRid);
 		}
 	}
 
