@@ -189,8 +189,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                     IResourceIdHelperFactory subRessourceIdFactory = context.ResourceIdHelperFactory.GetSubRessourceIdFactory(
                         context.ControllerTarget, declaration, semanticTreeFactory);
                     // The symbolic name fills the display, insert and match texts, while the plain
-                    // declaration name is used as the complex access part.
-                    return new SimpleAccessSolution(this, name, name, name, complexAccessPartName, finishingBehaviour, dataBlock.IconTypeName, subRessourceIdFactory);
+                    // declaration name is used as the complex access part. The icon's type name is the
+                    // block's core subtype, the type name the icon service knows the block's icon by.
+                    return new SimpleAccessSolution(this, name, name, name, complexAccessPartName, finishingBehaviour, dataBlock.Subtype, subRessourceIdFactory);
                 });
         }
 

@@ -1,5 +1,6 @@
 namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 {
+    using System.Linq;
     using Siemens.Automation.DomainServices;
     using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
     using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
@@ -21,6 +22,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
             }
 
             return new TagByNameSolution(new TagAccess(tag, context.GetIcon), solutionStrategy, this.DetermineFinishingBehaviour(context, tag));
+        }
+
+        /// <summary>
+        /// The list for a complete structured tag prefix such as "Motor.": the members of that tag, as the interface
+        /// contributor's member filter lists the members of a structure the navigator reached; null when the input
+        /// does not lead to the tag or it has no member to offer.
+        /// </summary>
+        private ISolutionCollection CreateReferenceSolutionCollection(AutoCompletionOptions context, AutoCompletionInput input, IBLTag accessedTag, IAutoCompleteSolutionStrategy solutionStrategy)
+        {
+            IInterfaceNavigator navigator = new AutoCompletionInterfaceNavigator(context.ControllerTarget, context.ReferenceBlock, context.NamespaceOfStartingScope());
+            if (navigator.Navigate(InputScope.None, input.Symbolic) != NavigatorScope.StructuredTag)
+            {
+                return null;
+            }
+
+            IInterfaceFilter memberFilter = new MemberFilter();
+            var solutions = memberFilter.Filter(input, navigator, context).ToList();
+            return solutions.Count == 0 ? null : SolutionCollection.FromSolutions(solutions);
         }
     }
 }
