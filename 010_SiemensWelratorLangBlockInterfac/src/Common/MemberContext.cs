@@ -178,7 +178,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                             // one-bit booleans even on controllers that support byte booleans.
                             bool isLibrarySlFB = InsideLibraryType
                                                  && ((Declaration.BlockTypeFamily == BlockTypeFamily.Functionblock && Declaration.BlockType == BlockClass.F_build_in_block
-                                                      || Declaration.BlockTypeFamily == BlockTypeFamily.Datablock && Declaration.DatablockType == BlockClass.F_build_in_block));
+                                                      || Declaration.BlockTypeFamily == BlockTypeFamily.Datablock && Declaration.BlockType == BlockClass.F_build_in_block));
                             if (isLibrarySlFB)
                             {
                                 m_BoolBitSize = 1;

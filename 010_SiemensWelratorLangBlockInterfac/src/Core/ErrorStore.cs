@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+// The kind of external type a member is inside (IMember.InsideExternal) is the public TypeDataKind.
+using MemberInsideExternal = Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.CommonServices;

@@ -1,4 +1,6 @@
 using Siemens.Automation.Basics;
+// The member flags a line holds (ILine.MemberFlags), as the name validation tests them.
+using IPMemberFlags = Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members.MemberFlags;
 using Siemens.Automation.Basics.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.BlockInterface.Common;

@@ -132,6 +132,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             // Names the STL compiler's instructions give: an elementary type is a native one.
             Native = Elementary,
             Reference = 90,
+            // The error store keeps errors of members inside an external type up to this kind (only compared):
+            // the next free value.
+            NamesOnly = 91,
         }
     }
 }

@@ -4,7 +4,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
     /// The member flags values its users tell apart.
     /// </summary>
     [System.Flags]
-    public enum MemberFlags
+    public enum MemberFlags : long
     {
         // A new line gets IsHmiAccessible|IsHmiVisible|IsUserVisible|IsUserDeletable and a stored
         // "MFlags" of 0x0F is left out, so these four are bits 0-3; a new root interface gets
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
         DB_NO_EXT_SUPPORT = 1 << 9,
         D_ReadOnly = IsUserReadOnly,
         DisplayLibExtensionError = 1 << 10,
-        EnclosedByNoComplexAccessBlock = 1 << 31,
+        EnclosedByNoComplexAccessBlock = 1L << 31,
         FixedSafe = 1 << 14,
         FlagKHPDeclared = None,
         FlagKHPImplSourceIsProtected = None,
@@ -110,5 +110,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Members
         InvalidType = 1 << 3,
         IsSetPoint = SetPoint,
         IsUserData = None,
+        // The flags the extension name validation tests (a library property line; a line with a name
+        // or type): bits no other member holds, above the 32 the stored "MFlags" keeps; nothing sets them.
+        LibraryPropertyFlag = 1L << 32,
+        IsNameFlag = 1L << 33,
+        IsTypeFlag = 1L << 34,
     }
 }
