@@ -19,6 +19,8 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using Siemens.Welrator.Lang.Toolbox;
 using FeatureToggles = Siemens.Welrator.Lang.SharedServices.FeatureToggles;
+// The controller's next build level (ProgramInformation.GetNextBuildLevel).
+using BasicBuildLevel = Siemens.Welrator.PlcLanguages.BlockLogic.NextBuildLevel;
 
 namespace Siemens.Welrator.Lang.Make.DOL
 {

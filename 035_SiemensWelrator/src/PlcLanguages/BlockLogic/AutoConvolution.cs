@@ -1788,7 +1788,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     [PublicUse]
     [Flags]
-    public enum Timestamps : ushort
+    public enum Timestamps : uint
     {
         /// <summary>
         /// none
@@ -1966,6 +1966,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         BBOffsets = 0x1000,
         BBRev = 0x2000,
         EditMask = 0x8000,
+        // The block's time stamp a member attribute change sets (passed to the bit tests of
+        // UpdateTimeStamps): a bit no other member holds, above the sixteen the members above take.
+        Block = 0x10000,
     }
 
     /// <summary>

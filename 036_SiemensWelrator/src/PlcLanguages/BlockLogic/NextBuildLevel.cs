@@ -32,5 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         RecreateProxies = 15,
         // The level from which on the declaration counts a build as a full rebuild (its NeedsRebuildAll): RebuildAll.
         CrossUnit = RebuildAll,
+        // The level from which on the make builds no interface dependencies (only compared): the next free value.
+        Release = 16,
     }
 }

@@ -88,6 +88,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         public static readonly MemberID Empty = new MemberID();
 
         /// <summary>
+        /// The internal id of a root's block-end line (only compared): the next free id after the sections
+        /// (2 to 8), below the ids the counter hands to members (51 on).
+        /// </summary>
+        public const uint BlockEnd = 9;
+
+        /// <summary>
         /// Holds the sequence of ids.
         /// </summary>
         private readonly uint[] m_IdPath;

@@ -6,6 +6,8 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.Model.Structures;
 using Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake;
+// The interface state of an object's make data (ICoreObjectAccess.GetInterfaceState).
+using ObjectInterfaceState = Siemens.Welrator.Lang.Model.Structures.InterfaceState;
 
 namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
 {

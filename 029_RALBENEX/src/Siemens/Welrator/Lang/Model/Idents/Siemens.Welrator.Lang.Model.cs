@@ -2243,6 +2243,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         // which IsExtensionMemoryActive reads back as ExtensionMemory: the same member.
         LogicalStateCanceled = ExtensionMemoryActive,
         UpdateTrackingGuid = RequestNewTrackingGuid,
+        // The state from which on the make reads an object's interface as loaded (only compared): the next
+        // free value after the highest (NewOffsetHandling).
+        Loaded = 0x40000001,
     }
 
     /// <summary>
