@@ -900,8 +900,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
 
         internal static CompilerMessage UpdateExternal(this IDeclaration externalDecl)
         {
-            ICompileMessageCollection errors = externalDecl.Update(MemberProperty.Offsets | MemberProperty.Type,
-                                                                   returnError: false);
+            ICompileMessageCollection errors = externalDecl.Update(MemberProperty.Offsets | MemberProperty.Type);
             return externalDecl.CheckExternalErrors(errors);
         }
 
@@ -912,7 +911,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             // want to update the collected messages (make project e.g.).
             if (externalDecl.Has(InterfaceState.AccessorErrorDirty))
             {
-                externalDecl.Update(MemberProperty.ValueInValid, returnError: false);
+                externalDecl.Update(MemberProperty.ValueInValid);
             }
 
             if (!externalDecl.Has(InterfaceState.UpdateErrorDirty))

@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
       get
       {
         ITypeDataPrivate td = m_TypeData ?? base.TypeDataPrivate;
-        return UpdateBoolTypeSize(td, m_Line, restrictToNextSubinterface: false);
+        return UpdateBoolTypeSize(td, m_Line, bitSlotInFCs: false);
       }
     }
 

@@ -344,7 +344,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
             }
             else
             {
-                if (!dbOnline.GetCurrentWorkMemoryBuffers(onlyClassicHeader: true, out binaries))
+                if (!dbOnline.GetCurrentWorkMemoryBuffers(readFromAS: true, out binaries))
                     return false;
 
                 // Only check for structure change on standard, classic DB

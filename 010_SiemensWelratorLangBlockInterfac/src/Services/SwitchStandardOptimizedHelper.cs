@@ -227,7 +227,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 
             // Update attrib
             SetOwnSymbolicAccessFlag(decl, true);
-            decl.UpdateTimeStamps(DeclarationChanges.GlobalRemanenceIdbOfType, Section.None, null, forceUpdate: true);
+            decl.UpdateTimeStamps(DeclarationChanges.GlobalRemanenceIdbOfType, Section.None, null, checkDirtyParts: false);
         }
 
         //---------------------------------------------------------------------
@@ -606,7 +606,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
             decl.RefreshSymbolicAccessOnly(true);
 
             // Update WA memory size if necessary
-            storageManager.GetExtensionMemoryManager(isIdb: true)?.ReloadFromStorage(fromDisk: false);
+            storageManager.GetExtensionMemoryManager(create: false)?.ReloadFromStorage(fromDisk: false);
         }
 
         /// <summary>
@@ -839,7 +839,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
             // offsets-changed event is raised at the end.
             SetOwnSymbolicAccessFlag(decl, raiseEvent: false);
             UpdateAttributesRelatedToMemberAddressing(decl);
-            decl.UpdateTimeStamps(changes, section, null, forceUpdate: true);
+            decl.UpdateTimeStamps(changes, section, null, checkDirtyParts: false);
             OffsetCalculatorFactory.Instance.ResetBaseOffsets(decl, false);
             decl.EventBroker.RaiseOffsetsChangedEvent(EventCause.DeltaUpdate);
         }

@@ -34,7 +34,7 @@ internal sealed class ParamSectionOffsetCalculator : OffsetCalculatorBase
 		// constructor is kept.
 		if (m_Part.Kind != InterfacePartKind.RETURN || !m_Part.LineCollection.First().TypeData.IsType(TypeClass.DONT_CARE))
 		{
-			m_Part.ResetOffsets(resetIEC: true);
+			m_Part.ResetOffsets();
 		}
 		// An empty part still stores global info, so the parameters section always has an entry.
 		if (m_Part.TotalMemberCount == 0)

@@ -126,7 +126,7 @@ internal class SectionOffsetCalculator : NewOffsetCalculator
     }
 
     protected SectionOffsetCalculator(IXmlStructuralPartBase part)
-        : base(isRoot: true, part)
+        : base(toActivateExtensionMemory: true, part)
     {
         // Starts from the stored TCom size instead of zero, so TCom offsets continue after what is
         // already allocated.

@@ -495,9 +495,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// reloads always the complete storage from xml representation.
         /// MUST ONLY BE CALLED FROM STORAGE MANAGER! if you need to refresh the data call UnlinkTillRoot in RootXmlPart!
         /// </summary>
-        internal void ReloadFromStorage(bool sendRefreshUIEvent = false)
+        /// <param name="sendRefreshUIEvent">Raise a UI refresh event after the reload.</param>
+        /// <param name="fromDisk">Read the root's stored copy again first; else the root data in memory is taken.</param>
+        internal void ReloadFromStorage(bool sendRefreshUIEvent = false, bool fromDisk = false)
         {
             var decl = Declaration;
+            if (fromDisk)
+            {
+                m_StorageManager.Root.Load(true);
+            }
             ResetDataCache();
             // Any block other than an instance DB must have reserve data unless validation is
             // turned off globally.

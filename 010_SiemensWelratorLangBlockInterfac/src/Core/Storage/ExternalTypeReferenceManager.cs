@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
             else
             {
-                ModelHelper.SetReferencedBlockAt(this.PartCoreObject, fixedIndex, newPart, useRef: false);
+                ModelHelper.SetReferencedBlockAt(this.PartCoreObject, fixedIndex, newPart);
             }
             return fixedIndex;
         }
@@ -298,7 +298,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             {
                 this.StorageManager.UpdateTimeStamps(
                     PlcLanguages.BlockLogic.Timestamps.BLOCK_DATA_TIME_STAMP);
-                this.StorageManager.Block.SetMakeLevel(ml, forceBlock: true);
+                this.StorageManager.Block.SetMakeLevel(ml);
             }
         }
 

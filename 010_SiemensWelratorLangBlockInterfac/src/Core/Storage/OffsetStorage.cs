@@ -318,7 +318,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     if (Has(OffsetContext.HasTemp) && !Has(OffsetContext.MultiFBs))
                     {
                         // new FB parts do not include the temp section
-                        m_StartOfMultiFBs.AddStaticSection(Part, adjustRealmSizes: false);
+                        m_StartOfMultiFBs.AddStaticSection(Part);
                     }
                     // The retain start is rounded to 64 bits but never exceeds the actual retain
                     // size, so it cannot point past the retain realm.

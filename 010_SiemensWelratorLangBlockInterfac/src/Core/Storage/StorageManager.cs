@@ -255,7 +255,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 }
                 else if (blockLogic is IUserDataType)
                 {
-                    ((IUserDataType)blockLogic).CanOpen(withOfflineState: true);
+                    ((IUserDataType)blockLogic).CanOpen(readOnly: true);
                 }
             }
             finally

@@ -421,9 +421,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             {
                 if (m_Data == null)
                 {
-                    // A silent load is expected to fill m_Data through ReadLines and its ref
-                    // parameter.
-                    Load(silent: true);
+                    // The load fills m_Data through ReadLines and its ref parameter; it shows no
+                    // feedback, so it is silent.
+                    Load();
                 }
 
                 return m_Data;

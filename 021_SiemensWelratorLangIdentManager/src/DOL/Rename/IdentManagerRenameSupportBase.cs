@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Rename
          imPrivate.ActiveEventDispatcher.AddMergedIdents(sourceIdent, targetIdent, NotificationType.Modified);
          // Argument order is target first, then source: the source ident is merged into the
          // target.
-         imPrivate.MergeIdents(targetIdent, sourceIdent, checkRenameFirst: true);
+         imPrivate.MergeIdents(targetIdent, sourceIdent);
       }
 
       private void CheckAndAdaptIdents(bool isKnowHowProtectionActive)

@@ -38,11 +38,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		/// <param name="iecplObject">the object</param>
 		/// <param name="updateState">Update state before checking the object</param>
+		/// <param name="forWrite">Ask only whether the object can be edited (no other prohibited action counts)</param>
 		/// <returns><c>true</c>, if PLC supports the object.</returns>
-		public static bool IsSupported(this IIECPLObject iecplObject, bool updateState = true)
+		public static bool IsSupported(this IIECPLObject iecplObject, bool updateState = true, bool forWrite = false)
 		{
 			IMessageCell reason;
-			return iecplObject.IsSupported(out reason, updateState);
+			return iecplObject.IsSupported(out reason, updateState, forWrite);
 		}
 
 		/// <summary>
@@ -51,8 +52,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <param name="iecplObject">the object</param>
 		/// <param name="reason">the reason why it is not supported (if not supported)</param>
 		/// <param name="updateState">Update state before checking the object</param>
+		/// <param name="forWrite">Ask only whether the object can be edited (no other prohibited action counts)</param>
 		/// <returns><c>true</c>, if PLC supports the object.</returns>
-		public static bool IsSupported(this IIECPLObject iecplObject, out IMessageCell reason, bool updateState = true)
+		public static bool IsSupported(this IIECPLObject iecplObject, out IMessageCell reason, bool updateState = true, bool forWrite = false)
 		{
 			// The iecplObject object parameter must not be null. This method is implemented as an extension method, so if invoked with a null object, the this parameter will be silently null.
 			if (iecplObject == null)
@@ -77,7 +79,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 
 			// get the information
-			if (objectState.IsSupported)
+			if (forWrite ? objectState.CanEdit : objectState.IsSupported)
 			{
 				return true;
 			}
