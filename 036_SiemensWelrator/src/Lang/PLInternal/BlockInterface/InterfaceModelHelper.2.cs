@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
                 yield break;
 
             ICoreObject target = libElement.GetTarget();
-            var copyVersionElement = libElement.GetCopyVersionElement(invalidate: false, getByHistory: false);
+            var copyVersionElement = libElement.GetCopyVersionElement(returnInWork: true);
 
             foreach (ICoreObject userObject in EnumerateBlocksWhereLibraryInterfaceIsUsed
                 (libElementRoot, target, libElement, copyVersionElement, excludeIDBs, includeAllTypeLibDependencies, ignoreTypeLibVersioning))
@@ -156,7 +156,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
              ICoreObject      copyVersionElement,
              bool             ignoreTypeLibVersioning)
         {
-            var blockLibByVersionElement = userBlock.GetCopyVersionElement(invalidate: true, getByHistory: false);
+            var blockLibByVersionElement = userBlock.GetCopyVersionElement(returnOnlyNotInWork: true);
             if (blockLibByVersionElement != null)
             {
                 if (copyVersionElement == null)

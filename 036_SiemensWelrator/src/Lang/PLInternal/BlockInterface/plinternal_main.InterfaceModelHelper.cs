@@ -166,8 +166,9 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 		/// <param name="subPart"></param>
 		/// <param name="withSubPart"></param>
 		/// <param name="refreshBL">also refresh Business Logic (cached subparts) </param>
-		/// <returns>Position that was replaced</returns>
-		public static int ReplaceSubPart(this ICoreObject root, ICoreObject subPart, ICoreObject withSubPart, bool refreshBL = true)
+		/// <param name="onlyOnceUsedParts">replace the subpart only where no other version uses it (as UpdateOwnSubPartNames renames only such parts)</param>
+		/// <returns>Position that was replaced (-1 where a shared subpart was left in place)</returns>
+		public static int ReplaceSubPart(this ICoreObject root, ICoreObject subPart, ICoreObject withSubPart, bool refreshBL = true, bool onlyOnceUsedParts = false)
 		{
 			if (root == null)
 			{
@@ -176,6 +177,10 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			if (subPart == null)
 			{
 				throw new ArgumentNullException("subPart");
+			}
+			if (onlyOnceUsedParts && subPart.GetLinkCount(InterfacePartData.UsedByVersions) > 1)
+			{
+				return -1;
 			}
 			using (ICoreObjectCollection coreObjectCollection = root.GetParts())
 			{

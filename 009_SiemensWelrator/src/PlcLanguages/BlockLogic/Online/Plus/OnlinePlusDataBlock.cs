@@ -582,7 +582,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				return;
 			}
 
-			if (!hardwareService.Connect(ControllerTarget, NeededProtectionLevel.DbRead_Read, isCpuDb: true).IsSuccess)
+			if (!hardwareService.Connect(ControllerTarget, NeededProtectionLevel.DbRead_Read, askUserForPassword: true).IsSuccess)
 			{
 				return;
 			}
@@ -1221,7 +1221,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				throw new BlockLogicException("Fatal: Could not load ONLINE block service");
 			}
 
-			var result = onlineService.Connect(ControllerTarget, NeededProtectionLevel.DbRead_Read, isCpuDb: true);
+			var result = onlineService.Connect(ControllerTarget, NeededProtectionLevel.DbRead_Read, askUserForPassword: true);
 			if (result.IsSuccess)
 			{
 				var commandInvoke = (Automation.DomainServices.IOnlineCommandInvoke)BlockWorkingContext.DlcManager.Load("Siemens.Automation.DomainServices.OnlineService.OnlineCommandInvoke");
@@ -1274,7 +1274,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				protectionLevel = NeededProtectionLevel.DbRead_Write;
 			}
 
-			var result = onlineService.Connect(ControllerTarget, protectionLevel, isCpuDb: true);
+			var result = onlineService.Connect(ControllerTarget, protectionLevel, askUserForPassword: true);
 			if (!result.IsSuccess)
 			{
 				errorMessage = result.Message	?? feedbackContext.Log("140", "16662", DisplayStrategy.DefaultOutput, null);

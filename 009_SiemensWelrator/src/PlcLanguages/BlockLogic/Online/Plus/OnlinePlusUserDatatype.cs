@@ -294,7 +294,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			{
 				neededProtectionLevel = NeededProtectionLevel.WriteAccess;
 			}
-			ConnectResult connectResult = onlineService.Connect(ControllerTarget, neededProtectionLevel, force: true);
+			ConnectResult connectResult = onlineService.Connect(ControllerTarget, neededProtectionLevel, askUserForPassword: true);
 			if (!connectResult.IsSuccess)
 			{
 				// A message from the connect result is preferred. The logged fallback is used only
