@@ -146,8 +146,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
                     // Instance DBs, blocks without compile units and know-how protected blocks
                     // cannot be written as source.
-                    if (ProgrammingLanguages.AWL_DB == businessLogic.Blocktype ||
-                        ProgrammingLanguages.BRIVOBEX_DB == businessLogic.Blocktype ||
+                    if (BlockClass.AWL_DB == businessLogic.Blocktype ||
+                        BlockClass.BRIVOBEX_DB == businessLogic.Blocktype ||
                         !businessLogic.HasCompileUnits ||
                         businessLogic.IsKnowHowProtected)
                     {

@@ -341,8 +341,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
           // salt and verification tag are written only for the two Common protection versions.
           int protectionVersion = (int)m_OmsPlusObj.GetExpandoBlockAttribute("ProtectionVersionId");
           writer.WriteElementString("ProtectionVersionId", protectionVersion.ToString());
-          if (protectionVersion == (int)ProtectionVersion.Common_V1_0 ||
-              protectionVersion == (int)ProtectionVersion.Common_V1_1)
+          if (protectionVersion == (int)Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection.EncryptionModes.Common_V1_0 ||
+              protectionVersion == (int)Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection.EncryptionModes.Common_V1_1)
           {
             writer.WriteElementString("ProtectionIV", (string)m_OmsPlusObj.GetExpandoBlockAttribute("ProtectionIV"));
             writer.WriteElementString("ProtectionSalt", (string)m_OmsPlusObj.GetExpandoBlockAttribute("ProtectionSalt"));

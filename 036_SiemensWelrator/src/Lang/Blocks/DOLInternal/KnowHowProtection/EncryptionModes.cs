@@ -21,5 +21,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection
         SAESv3 = 11,
         SystemDefined = 12,
         UserDefined = 13,
+        // The two common protection versions 011's OMS+ block utilities compare the block's "ProtectionVersionId"
+        // with, under the older name ProtectionVersion (only compared: the next free values).
+        Common_V1_0 = 14,
+        Common_V1_1 = 15,
     }
 }

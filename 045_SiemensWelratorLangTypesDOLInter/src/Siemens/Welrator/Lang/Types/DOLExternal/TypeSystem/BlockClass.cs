@@ -691,5 +691,9 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         FunctionBlockInDB = 682,
         FunctionInDB = 683,
+        // The instance DB kinds 011's source export compares a block's class with under the older name
+        // ProgrammingLanguages (only compared: the next free values).
+        AWL_DB = 684,
+        BRIVOBEX_DB = 685,
     }
 }
