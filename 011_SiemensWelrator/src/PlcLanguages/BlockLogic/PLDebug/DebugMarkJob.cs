@@ -366,7 +366,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 return;
             }
 
-            Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobResultArgs resultArgs = args as Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobResultArgs;
+            TisServer.MarkJobResultArgs resultArgs = args as TisServer.MarkJobResultArgs;
 
             // Failed results and results that are not mark job results go to the base handler
             // unchanged.

@@ -13,6 +13,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.PlcLanguages.TisServer;
 using JobState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.JobState;
 using ConnectionState = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.ConnectionState;
+using MarkJobResultArgs = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.MarkJobResultArgs;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 {

@@ -33,15 +33,5 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
             get;
             set;
         }
-
-        /// <summary>
-        /// Gets or sets what the mark job's result brings anew (idents, force or monitor values, break, flag, clear,
-        /// trigger or extended information).
-        /// </summary>
-        public MarkJobUpdate MarkJobUpdate
-        {
-            get;
-            set;
-        }
     }
 }
