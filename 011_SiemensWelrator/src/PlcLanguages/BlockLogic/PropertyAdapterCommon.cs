@@ -44,6 +44,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// Update args to use when sending an update that will inform that the visualisation changed but nothing else.
         /// </summary>
         public static readonly PropertyAdapterUpdateEventArgs VisualizationChangedUpdateArgs = PropertyAdapterExtensions.VisualizationChangedUpdateArgs;
+        /// <summary>
+        /// Update args to use when the structure behind the property changed (its model), so the control shows it anew.
+        /// </summary>
+        public static readonly PropertyAdapterUpdateEventArgs StructureChangedUpdateArgs =
+            new PropertyAdapterUpdateEventArgs { PropertyChangedReason = PropertyChangedReason.Model, UpdateControlState = true };
         #endregion CommonPropertyAdapters
 
         #region Constants
