@@ -222,6 +222,22 @@ internal partial class Module1
     }
 
     /// <summary>
+    /// The information as the controller loads it with the block; the controller is the stand-in controller, so in a plain
+    /// layout it reads back: the four version bytes, then each record the exchangers were given (as DescribeOptimizationInfo
+    /// lists them) as UTF-8 text ending in a line feed.
+    /// </summary>
+    internal static unsafe void WriteOptimizationInfo(UmOptimizationInfo* info, System.IO.Stream output)
+    {
+        OptimizationInfoRecords records = StateOf<OptimizationInfoRecords>(info);
+        output.Write(records.Version, 0, records.Version.Length);
+        foreach (string entry in records.Entries)
+        {
+            byte[] line = System.Text.Encoding.UTF8.GetBytes(entry + "\n");
+            output.Write(line, 0, line.Length);
+        }
+    }
+
+    /// <summary>
     /// Destroys the information and its exchangers; delete frees the memory.
     /// </summary>
     internal static unsafe void amn(UmOptimizationInfo* info)

@@ -25,5 +25,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.OptimizationInfo
         {
             return Module1.DescribeOptimizationInfo(m_Impl);
         }
+
+        public virtual void Write(System.IO.Stream output)
+        {
+            Module1.WriteOptimizationInfo(m_Impl, output);
+        }
     }
 }

@@ -11,5 +11,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOLInternal.MC7plus
         IndependentFragments.IExchanger GetIndependentFragments();
         SingleAttributes.IExchanger GetSingleAttributes();
         ArrayLength.IExchanger GetArrayLength();
+
+        /// <summary>Writes what the exchangers were given, as the controller loads it with the block.</summary>
+        void Write(System.IO.Stream output);
     }
 }
