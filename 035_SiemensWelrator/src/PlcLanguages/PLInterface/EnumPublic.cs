@@ -492,6 +492,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		IdentMerge = 48,
 		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
 		DeclarationSolved = 49,
+		// The reason the block logic tests as a flag (ReplaceRefIdsInXML: Reason & REFACTORING_CHANGE) where it maps an old
+		// RefId to a new one: a bit that no member above holds.
+		REFACTORING_CHANGE = 1 << 6,
 	}
 
 	/// <summary>

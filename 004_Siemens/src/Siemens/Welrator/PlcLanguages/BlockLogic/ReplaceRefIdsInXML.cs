@@ -35,8 +35,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // Only REFACTORING_CHANGE entries with a positive new id are mapped. A second
                 // entry with the same old id makes Add throw.
                 if (((updateInfo.Reason &
-                    enRefreshActions.REFACTORING_CHANGE) ==
-                    enRefreshActions.REFACTORING_CHANGE) &&
+                    Siemens.Welrator.PlcLanguages.PLInterface.SyntaxCheckReason.REFACTORING_CHANGE) ==
+                    Siemens.Welrator.PlcLanguages.PLInterface.SyntaxCheckReason.REFACTORING_CHANGE) &&
                     (updateInfo.NewRefId>0))
                 {
                     oldToNewRefIds.Add(updateInfo.OldRefId, updateInfo.NewRefId);

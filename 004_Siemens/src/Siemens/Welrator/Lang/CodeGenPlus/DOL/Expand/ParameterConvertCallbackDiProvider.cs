@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 var operandType = convertInfo.SrcType;
                 var tcsList = new List<IPlusStatement>();
                 IDebugOperand debugOperand;
-                if (convertInfo.Operator == DataConverterType.StringMaxCurLength)
+                if (convertInfo.Operator == DOLExternal.MC7plus.PlusOperator.StrWStrConvert)
                 {
                     // For a string max/current length the header is read with a fixed size: 32
                     // bits for WSTRING and 16 for other strings.

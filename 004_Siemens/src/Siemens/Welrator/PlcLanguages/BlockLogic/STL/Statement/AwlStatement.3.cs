@@ -117,7 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                     }
                     else if (instanceDBIdent is IAufDBBlock)
                     {
-                        if (instanceDBIdent.TypeOfDB == SimaticBlockInterface.TIA)
+                        if (instanceDBIdent.TypeOfDB == Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.IDBofSDT)
                         {
                             // Only the first template type is used. The loop breaks after one
                             // pass, and with no template types the expected type stays as before.
@@ -132,8 +132,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                         }
                         else
                         {
-                            // An instance DB that is not a TIA-interface DB is always expected to
-                            // be a strict FB instance here.
+                            // An instance DB that is not the instance of a system data type (the
+                            // IEC timers and counters) is always expected to be a strict FB instance here.
                             expectedBlockType = TypeClass.BLOCK_FB_STRICT;
                         }
 
