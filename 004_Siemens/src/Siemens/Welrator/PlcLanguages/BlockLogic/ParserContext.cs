@@ -3808,7 +3808,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     var src = new XrefSourceObjectDescription(srcObjType, dataBlock.CoreObject);
                     var dstObjType = IecplXRefSupportUtil.GetSupportedXRefObjectType(srcObj as IBrowsable, null);
                     var dst = new XrefObjectDescription(dstObjType, srcObj);
-                    XRefDataSourceServiceCoordinator.AddLocation(src, dst);
+                    XRefDataSourceServiceCoordinator.AddLocation(src, dst, Siemens.Automation.XRef.Data.XRefRelationType.UsedByBlockInterface, Siemens.Automation.XRef.Data.UsageKind.Declaration);
                 }
             }
         }

@@ -208,7 +208,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 
 		private static bool CheckIfSupported(IBlock block)
 		{
-			if (block.IsSupported(out var messageCell, useIECPLSpecificReason: true))
+			if (block.IsSupported(out var messageCell))
 			{
 				return true;
 			}

@@ -216,7 +216,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                                 UseExtentedLifetime = true;
                                 SetCurrentKeepAliveOperand(plusStatement.UId, 0);
                             }
-                            destPointer = ExpandParameter(dInfo, writing: false, expand: true);
+                            destPointer = ExpandParameter(dInfo, false, isWrite: false, false, InsertPos.End, false, false, false, doTransformIndirectAccess: true);
                             // UseExtentedLifetime is reset straight after each expansion so it
                             // does not leak into later allocations.
                             UseExtentedLifetime = false;
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     }
                     // destLocalPointers and destBaseIdents grow in step, so the MOVEP loop below
                     // can pair them by index.
-                    destLocalPointers.Add(ExpandParameter(actualInfo, writing: false, expand: true));
+                    destLocalPointers.Add(ExpandParameter(actualInfo, false, isWrite: false, false, InsertPos.End, false, false, false, doTransformIndirectAccess: true));
                     UseExtentedLifetime = false;
                 }
             }

@@ -378,7 +378,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statement.AddReference(new InstructionCompilerReference(posRef.UId, CompilerTempIdentProvider.CreateTempConstant(0, TypeClass.UINT)));
             instructionCompilerStatementList.Add(statement);
 
-            GenerateMC7pToHandleError(instructionCompilerStatementList, outRef, new InstructionCompilerReference(outRef.UId, CompilerTempIdentProvider.CreateTempConstant(errorCodeForIndexOutOfRange)), endLabelRef);
+            GenerateMC7pToHandleError(instructionCompilerStatementList, outRef, new InstructionCompilerReference(outRef.UId, CompilerTempIdentProvider.CreateTempConstant(errorCodeForIndexOutOfRange, TypeClass.Word)), endLabelRef);
 
             // Equality is allowed because the variable may end exactly at the array end; with a
             // length of 10, pos 6 and size 4 pass, while pos 7 gives 11 and fails.
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statement.AddReference(lengthRef);
             instructionCompilerStatementList.Add(statement);
 
-            GenerateMC7pToHandleError(instructionCompilerStatementList, outRef, new InstructionCompilerReference(outRef.UId, CompilerTempIdentProvider.CreateTempConstant(errorCodeForIndexPlusSizeOutOfRange)), endLabelRef);
+            GenerateMC7pToHandleError(instructionCompilerStatementList, outRef, new InstructionCompilerReference(outRef.UId, CompilerTempIdentProvider.CreateTempConstant(errorCodeForIndexPlusSizeOutOfRange, TypeClass.Word)), endLabelRef);
         }
 
         protected bool IsArrayWithVariableBounds(IOperand operand)

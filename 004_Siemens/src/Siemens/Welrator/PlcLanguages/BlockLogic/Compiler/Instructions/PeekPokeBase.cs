@@ -563,13 +563,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // the bit offset is read as a native ident, so it must be given as an INativeIdent.
             if (bitOffset == null)
             {
-                indirectIdent = (CompileUnit.Parent.IdentManager.IdentFactory as INativeIdentFactory).CreateNativeIndirect(irPointer.Operand.RefId, 0, temporary);
+                indirectIdent = (CompileUnit.Parent.IdentManager.IdentFactory as INativeIdentFactory).CreateNativeIndirect(irPointer.Operand.RefId, 0, temporary, false);
             }
             else
             {
                 INativeIdent bitOffsetIdent = bitOffset.Operand as INativeIdent;
                 indirectIdent = (CompileUnit.Parent.IdentManager.IdentFactory as INativeIdentFactory).CreateNativeIndirect(
-                    irPointer.Operand.RefId, bitOffsetIdent.Location, bitOffsetIdent.Scope, (int)bitOffsetIdent.Number, temporary);
+                    irPointer.Operand.RefId, bitOffsetIdent.Location, bitOffsetIdent.Scope, (int)bitOffsetIdent.Number, temporary, false);
             }
             // The indirect ident is registered with the temp provider so it is freed together with
             // the other temporaries.

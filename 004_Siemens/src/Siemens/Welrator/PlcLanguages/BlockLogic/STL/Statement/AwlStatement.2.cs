@@ -560,12 +560,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                     case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)12:
                         operandXRefLocation =
                            Siemens.Welrator.PlcLanguages.BlockLogic.OperandGenerator.GetOperandXRefLocation(Operation, CompileUnit.RefID, UIdProvider.GetUId());
-                        IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)12));
+                        IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)12, 0));
                         return;
                     case (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange)13:
                         operandXRefLocation =
                            Siemens.Welrator.PlcLanguages.BlockLogic.OperandGenerator.GetOperandXRefLocation(Operation, CompileUnit.RefID, UIdProvider.GetUId());
-                        IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)14));
+                        IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)14, 0));
                         return;
                     default:
                         return;
@@ -575,7 +575,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             {
                 operandXRefLocation =
                    Siemens.Welrator.PlcLanguages.BlockLogic.OperandGenerator.GetOperandXRefLocation(Operation, CompileUnit.RefID, UIdProvider.GetUId());
-                IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)10));
+                IndirectIdent = CreateReference(operandXRefLocation.UId, identCache.IdentFactory.CreateTypeOperand(operandXRefLocation, (Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass)10, 0));
             }
         }
 
