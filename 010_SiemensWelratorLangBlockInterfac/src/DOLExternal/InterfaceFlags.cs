@@ -32,5 +32,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         S7_BP_ISMANDATORY = Required,
         S7_BP_ISREADONLY = ReadOnly,
         S7_BP_ISVISIBLE = VisibleInEditor,
+        // An input parameter and an optional one, as the FLD library parameters test them with &: bits no
+        // other member holds.
+        In = 64,
+        Optional = 128,
     }
 }
