@@ -280,7 +280,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
       if (net != null && net.Parts != null && net.Dependency.CompileUnit != null)
       {
         foreach (var instructionPartN in net.Parts.Values.Select(a => a == null ? null : a.AsInstructionPart)
-          .Where(a => a != null && a.Kind != FLDInstructionPartKind.Undefined))
+          .Where(a => a != null && a.Kind != LREFState.Undefined))
         {
           var compilerType = instructionPartN.PartAttributes.GetCompilerTypeOrDefault();
           // Every instruction part records the compile unit RefID together with its own UId and

@@ -654,7 +654,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
             
             // A part whose kind is NonExisting has no code block to call, so it produces an error
             // instead of code.
-            if (current.PartAttributes.Kind == PartModeType.NonExisting)
+            if (current.PartAttributes.Kind == LREFState.NonExisting)
             {
                 return new ErrorMessage(current.Part.UId, null,
                                        ErrorTypes.General,

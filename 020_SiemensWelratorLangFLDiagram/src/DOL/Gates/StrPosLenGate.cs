@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 
             stc = cvtr.ConvertIfNeeded(
                     lCon, lIdent,
-                    opType, CompilerMessages.FLD_ADD_CONVERT_TOPO_OP1, out lIdent,
+                    opType, BlockLogicError.FLD_ADD_CONVERT_TOPO_OP1, out lIdent,
                     reuseTempSlots, lAfterConvertCallback, true);
             // Temp slots may be reused for the second operand only when the first one needed no
             // conversion statement.
@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
 
             stc = cvtr.ConvertIfNeeded(
                     pCon, pIdent,
-                    opType, CompilerMessages.FLD_ADD_CONVERT_TOPO_OP2, out pIdent,
+                    opType, BlockLogicError.FLD_ADD_CONVERT_TOPO_OP2, out pIdent,
                     reuseTempSlots, pAfterConvertCallback, true);
             return opType;
         }

@@ -1355,6 +1355,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         BL_INVALID_VALUE = 6326,
         BL_OPTIMIZED_BLOCK_NOT_SPECIFIED = 6327,
         BL_INVALID_CLASSIC_OB = 6328,
-        BL_DB_ACCESS_CANNOT_BE_RESOLVED = 6329
+        BL_DB_ACCESS_CANNOT_BE_RESOLVED = 6329,
+        // The FLD string position/length gates report these when the first or the second operand cannot be converted
+        // to the type the two have in common (only passed on, so the next free values).
+        FLD_ADD_CONVERT_TOPO_OP1 = 6330,
+        FLD_ADD_CONVERT_TOPO_OP2 = 6331
     }
 }

@@ -33,6 +33,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		Condition = 3,
 		Unkown = 4,
+		// A call part whose called block does not exist (the classic generator reports it) and the kind of an
+		// instruction part not yet determined (the compile's location update skips it): only compared, so the next
+		// free values.
+		NonExisting = 5,
+		Undefined = 6,
 	}
 
 	/// <summary>

@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
 				// Only idents that the parse just created, and that are reported as unknown, offer
 				// the pin to define a new symbol.
-				if (ident is not null && (ident.IdentState & EvtalinbleState.Created) != 0)
+				if (ident is not null && (ident.IdentState & IdentStates.Created) != 0)
 				{
 					if (FindHelpId(errorInfos, BlockLogicError.UNKNOWN_IDENT))
 					{
@@ -254,7 +254,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 				//In this case we need to delete the created created location and try to parse the text again with the parser.OperandParse()
 				if (identCheck)
 				{
-					if (ident != null && !ident.IsValid() && (ident.IdentState & EvtalinbleState.Created) != 0)
+					if (ident != null && !ident.IsValid() && (ident.IdentState & IdentStates.Created) != 0)
 					{
 						// A created but invalid ident is kept only if it carries an access
 						// modifier or is a named value, so it reports as unknown instead of
@@ -294,7 +294,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 				identCheck = parser.Operand(parsedText, out ident, out _, xRefs, expectedType, true);
 				if (identCheck)
 				{
-					if (ident != null && !ident.IsValid() && (ident.IdentState & EvtalinbleState.Created) != 0)
+					if (ident != null && !ident.IsValid() && (ident.IdentState & IdentStates.Created) != 0)
 					{
 						ident.DeleteLocation(xRefs.NetId, xRefs.UId);
 						ident = null;

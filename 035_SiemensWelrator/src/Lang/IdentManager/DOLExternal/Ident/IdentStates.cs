@@ -700,6 +700,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         ModIParam4Enable = 0x40000000000000,
         ModIAccessInvalid = 0x80000000000000,
         ModIAddressInvalid = AddressDuplicate,
+        // An ident the parse has just created for the text (020's FLD check tests it with &); set nowhere in the tree,
+        // so it takes two of bits 46-62, which only tested members hold: its test reads false and it equals no other
+        // member.
+        Created = 0x2800000000000,
         IsBaseTypeVariableAccess = 0x200000000000000,
         IsDomainObjectTag = 0x400000000000000,
         IsMixedPointAccess = 0x800000000000000,
