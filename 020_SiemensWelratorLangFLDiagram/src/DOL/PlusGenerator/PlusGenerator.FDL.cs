@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 PlusOperator.PlusCounterClassAssignFromFLDtoCLP,
                 con,
                 newIdent.ToReference(con.GetLanguageElementId()),
-                FLDPart.ITEMpin);
+                FLDCounterPin.pn_counter);
             // The assignment is typed as WORD regardless of the wire type; any conversion to the
             // wire type is left to the convert helper.
             assignStatement.Types[0] = TypeClass.DtWord;
@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 PlusOperator.PlusCounterClassAssignCVtoCUint,
                 con,
                 newIdent.ToReference(con.GetLanguageElementId()),
-                FLDPart.ITEMpin);
+                FLDCounterPin.pn_counter);
             // The statement type follows the type of the wire operand rather than a fixed WORD.
             assignStatement.Types[0] = con.Net.Dependency.IdentInfo.UnorderedTypeFromIdent(newIdent);
             frag.DebugInfo.ReadOperand(newIdent, assignStatement.Types[0]).Attach(con.Wire).LinkOutputOperandToRealStatement(assignStatement.ToRealStatement());
@@ -210,7 +210,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             var assignStatement = frag.Generates(
                 PlusOperator.PlusCounterClassAssignPVtoPreset,
                 con,
-                FLDPart.ITEMpin,
+                FLDCounterPin.pn_counter,
                 ident.ToReference(con.Wire.GetReverseLookupUId()));
 
             // The type is taken from the operand actually placed in the statement, which may be
@@ -246,7 +246,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             var assignStatement = frag.Generates(
                 PlusOperator.PlusCounterClassAssignPresetToCV,
                 con,
-                FLDPart.ITEMpin);
+                FLDCounterPin.pn_counter);
 
             ((IFLDCounterGate)con.Part.Gate).CreateDebugInfoForLineOutPin(assignStatement.ToRealStatement(), con.Part, frag);
             // Negation is stored after the output statement, so it acts on the result just
@@ -277,7 +277,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             frag.Generates(
                 PlusOperator.PlusCounterClassAssignZeroCount,
                 con,
-                FLDPart.ITEMpin);
+                FLDCounterPin.pn_counter);
         }
 
         /// <summary>

@@ -24,6 +24,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.LADIecToFBDIec
         // The line-out of a contact or other part in the chain: the wire the debug information steps of this
         // conversion (RebuildAnd_Start, RebuildAnd_InTheRemoveContactLoop, HangOut_DefaultFamily_...) take as the part's out.
         private const PinNames cPidENOOut = PinNames.LineOut;
+        // The connection through which the RLO comes into a part: its top connection, the pin the prewiring
+        // information (NetObjectBasedStrategy) reads as a contact's "connection to the rlo left" and a negation's input.
+        private const PinNames cPidConRlo = PinNames.TopConnection;
         #region LADIecToFBDIec
         public LADIecToFBDIecLanguageConvert(IFLDNet net) : base(net)
         {
