@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using MessageClass = Siemens.Automation.CommonServices.MessageClass;
 using Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertMigration
 {
@@ -337,6 +338,45 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertMigration
 			}
 		}
 		
+		/// <summary>
+		/// The conversion's errors go to the block's feedback context; a block without one gets the default context
+		/// of the feedback service while the conversion runs (disposing the result takes it off again). Networks left
+		/// in another language are reported below one parent message naming the block, logged with the first of them.
+		/// </summary>
+		private IDisposable UseFeedbackContextForErrorsAndAddParentMessage(out LogErrorMessageForNetworkInWrongLanguage messageLogger,
+																		   out IFeedbackContext defaultContext)
+		{
+			IFeedbackContext feedbackContext = m_CodeBlock.FeedbackContext ??
+											   WorkingContextExtensionFacade.Instance.GetCommonService<IFeedbackService>(m_WorkingContext).DefaultContext;
+			bool attached = m_CodeBlock.FeedbackContext == null;
+			if (attached)
+			{
+				m_CodeBlock.FeedbackContext = feedbackContext;
+			}
+
+			IMessageCell parentMessage = null;
+			defaultContext = feedbackContext;
+			messageLogger = delegate(NetworkExpectation networkExpectation)
+			{
+				if (parentMessage == null)
+				{
+					parentMessage = feedbackContext.LogDirect(MessageClass.ProgrammingLanguageConflict, 0, 0,
+															  new MultiLanguageString(m_CodeBlock.Name), null, false,
+															  StandardLocationNavigator.Create(m_CodeBlock));
+				}
+				LogMessageForDifferentNetworkLanguage(parentMessage, feedbackContext, networkExpectation);
+			};
+
+			return OnDispose.Invoke(
+				delegate
+				{
+					if (attached)
+					{
+						m_CodeBlock.FeedbackContext = null;
+					}
+				});
+		}
+
 		/// <summary>
 		/// Order matters: the block language is converted first, the resulting network languages
 		/// are then checked against the expectations, and STL networks are refreshed last.
