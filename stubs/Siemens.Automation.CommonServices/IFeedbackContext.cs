@@ -39,8 +39,8 @@ namespace Siemens.Automation.CommonServices
             MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin);
 
         IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,
-            MultiLanguageString detailedText, bool detailedTextContainsCoreinfo, ILocationNavigator messageOrigin, int helpId,
-            string helpFile, bool doNotShowAgainCheckBox, MultiLanguageString checkboxLabel, string buttonCombination,
+            MultiLanguageString detailedText, bool isPGMsg, ILocationNavigator messageOrigin, int helpId,
+            string helpFile, bool isInspectorMessage, MultiLanguageString checkboxLabel, string buttonCombination,
             int buttonDefault, int selectionIfInvisible, MultiLanguageString[] buttons);
 
         IMessageCell LogDirect(MessageClass type, int serviceNumber, int feedbackNumber, MultiLanguageString coreText,

@@ -18,6 +18,9 @@ namespace Siemens.Automation.CommonServices
         /// <summary>The message's text.</summary>
         Siemens.Automation.Basics.MultiLanguageString Text { get; }
 
+        /// <summary>The message's detailed text (as it was logged with).</summary>
+        Siemens.Automation.Basics.MultiLanguageString DetailText { get; }
+
         /// <summary>The message's title (as it was created with).</summary>
         Siemens.Automation.Basics.MultiLanguageString Title { get; }
 

@@ -155,6 +155,12 @@ namespace Start
                     {
                         Console.WriteLine($"  {type.FullName}");
                     }
+                    IDictionary<string, Exception> failures = global::Start.Entries.Dlc.Failed;
+                    Console.WriteLine($"entry classes failed: {failures.Count}");
+                    foreach (var failed in failures.OrderBy(f => f.Key))
+                    {
+                        Console.WriteLine($"  {failed.Key}: {failed.Value.GetType().Name}: {failed.Value.Message}");
+                    }
                     Console.WriteLine("jobs:");
                     foreach (var job in Jobs().OrderBy(j => j.Key))
                     {

@@ -51,6 +51,7 @@ namespace Start.Entries
             var message = new Message(new FeedbackId(serviceNumber.ToString(), feedbackNumber.ToString()), new object[] { coreText?.ToString() })
             {
                 FeedbackMessageClass = type,
+                DetailText = detailedText,
                 LocationNavigator = messageOrigin
             };
             m_Messages.Add(message);
@@ -176,6 +177,9 @@ namespace Start.Entries
             public MessageClass FeedbackMessageClass { get; set; }
 
             public MultiLanguageString Text => new MultiLanguageString(ToString());
+
+            /// <summary>The detailed text the message was logged with (null for none).</summary>
+            public MultiLanguageString DetailText { get; internal set; }
 
             /// <summary>The title the message was created with (null for none).</summary>
             public MultiLanguageString Title { get; internal set; }

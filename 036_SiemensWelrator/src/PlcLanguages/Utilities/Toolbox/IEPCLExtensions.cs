@@ -184,7 +184,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 
       public static bool IsOnlineObject(this ICoreObject co) => co?.IsTypeOf(OnlineObjectData.FullName) == true;
 
-      public static ICoreObject GetSourceBlockOfIDB(this ICoreObject block, bool validateBlockType = true)
+      public static ICoreObject GetSourceBlockOfIDB(this ICoreObject block, bool validateBlockType = true, bool resolveTemporary = false)
       {
          // Invalid objects, null included, give null instead of throwing.
          if (!CoreExtensionFacade.Instance.IsValidObject(block))
@@ -202,18 +202,18 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          switch (idbData.Type.ToBlockHandlingDatablockType())
          {
             case DatablockType.GlobalFb:
-               return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, BlockClass.FunctionBlock);
+               return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, resolveTemporary, BlockClass.FunctionBlock);
             case DatablockType.GlobalSfb:
-               return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, BlockClass.SFunctionBlock);
+               return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, resolveTemporary, BlockClass.SFunctionBlock);
             case DatablockType.GlobalIFb:
-               return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, BlockClass.IFunctionBlock);
+               return GetSource(block, DataBlockData.IsGeneratedFrom, validateBlockType, resolveTemporary, BlockClass.IFunctionBlock);
 
             case DatablockType.InstanceDb:
-               return GetSource(block, DataBlockData.GeneratedFromMaster, validateBlockType, BlockClass.DataType);
+               return GetSource(block, DataBlockData.GeneratedFromMaster, validateBlockType, resolveTemporary, BlockClass.DataType);
             case DatablockType.InstanceSfb:
-               return GetSource(block, DataBlockData.GeneratedFromMaster, validateBlockType, BlockClass.ProcessType);
+               return GetSource(block, DataBlockData.GeneratedFromMaster, validateBlockType, resolveTemporary, BlockClass.ProcessType);
             case DatablockType.InstanceSfc:
-               return GetSource(block, DataBlockData.GeneratedFromMaster, validateBlockType, BlockClass.FunctionBlockTemplate);
+               return GetSource(block, DataBlockData.GeneratedFromMaster, validateBlockType, resolveTemporary, BlockClass.FunctionBlockTemplate);
 
             default:
                return null;
@@ -285,7 +285,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          return default(RelationId);
       }
 
-      private static ICoreObject GetSource(ICoreObject block, RelationId relation, bool validateBlockType, BlockClass bt)
+      private static ICoreObject GetSource(ICoreObject block, RelationId relation, bool validateBlockType, bool resolveTemporary, BlockClass bt)
       {
          var source = block.GetLinkedObject(relation);
 
@@ -293,8 +293,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
          // unexpected block class.
          if (validateBlockType)
          {
+            // A source that is not (yet) a valid object, such as a temporary one, is returned as linked when asked
+            // to resolve it.
             if (!CoreExtensionFacade.Instance.IsValidObject(source))
-               return null;
+               return resolveTemporary ? source : null;
 
             // Must come after the validity check, because the IECPL object of an invalid source is
             // not read.

@@ -2339,6 +2339,40 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          return ret;
       }
 
+      /// <summary>
+      /// A symbol whose bit is taken by an access modifier (grammar symbol 383), read as the symbolic
+      /// periphery access reads its modifier (MakeModifiedPeripheryAccess), without the periphery.
+      /// </summary>
+      private void MakeModifiedBitaddressAccess(IIdentManager identManager)
+      {
+         if (identManager == null)
+            throw new ArgumentNullException("identManager");
+         AccessModifier accessModifier = AccessModifier.NONE;
+         if (this.ParserIdentInfo.NextComponent != null)
+         {
+            bool bIsBit;
+            OperandWidth operandWidth;
+            ushort operand;
+            String nextComponent = this.ParserIdentInfo.NextComponent.Name;
+            if (!ParserUtilities.ParseBitAccessModifier(nextComponent, out bIsBit, out operandWidth, out operand) || !bIsBit)
+            {
+               this.ErrorObject.yy_err_report((int)BlockLogicError.ACCESSMODIFIER_SYNTAXERROR, nextComponent);
+               this.Operands[0] = null;
+               this.Valid = TokenProperty.SYNTAX_ERROR;
+               return;
+            }
+            accessModifier = ParserUtilities.GetAccessModifier(operandWidth, operand);
+         }
+         this.Operands[0] =
+            this.CreateReference(
+               0,
+               identManager.IdentFactory.CreateSimpleAccess(
+                     null,
+                     this.ParserIdentInfo.Name,
+                     SimpleAccessModifier.None,
+                     accessModifier));
+      }
+
       private bool MakeModifiedPeripheryAccess(
          IIdentManager identManager,
          ICompileUnit compileUnit,

@@ -726,6 +726,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         IsSystemReserved = 0x42800000000000,
         IsTempBeforeInit = 0x42C00000000000,
         TypeCannotBeResolved = 0x43000000000000,
+        // A constant of character type (004's language check tests it with &); set nowhere in the tree, so it takes a
+        // combination of bits 46-54, which nothing sets.
+        Char = 0x48000000000000,
         // As the block logic (004) and the consistency check (021) name them.
         MultiInstance = 0xC00000000000,
         InTryToResolve = 0x1400000000000,

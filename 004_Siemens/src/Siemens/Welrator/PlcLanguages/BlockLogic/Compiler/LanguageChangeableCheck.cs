@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 			// decides the code page, and the loop stops there.
 			foreach (IIdent ident in identManager.GetIdentsByType(typeof(IConstant), true, IdentSearchMode.ThisBlockOnly))
 			{
-				if ((ident.IdentState & LSState.Char) == LSState.Char)
+				if ((ident.IdentState & IdentStates.Char) == IdentStates.Char)
 				{
 					CultureInfo defaultCutureInfo = codeBlock.CoreObject.Context.DefaultLanguage;
 					if (defaultCutureInfo == null || defaultCutureInfo.TextInfo == null)
