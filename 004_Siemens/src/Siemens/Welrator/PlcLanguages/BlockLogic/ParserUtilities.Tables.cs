@@ -1,7 +1,6 @@
-// Stand-in for the parser generator's output (Yacc++): the pieces of 004's ParserUtilities that read the STL grammar's
-// generated tables, its literal token ids and its data type rule. As for the parsers' tables
-// (yy_psr_awl_obj.Tables.cs), the generated tables are not in the tree, so they throw NotSupportedException as the
-// engine (yy_psr_obj_small.Engine.cs) does.
+// The pieces of ParserUtilities that read the STL grammar's generated tables: its literal token ids and its data type
+// rule. The parser generator's output is not in the tree (stubs/yy_lol stands in for it), so, as its engine
+// (yy_psr_obj_small.Engine.cs) does, they throw NotSupportedException.
 using System;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
