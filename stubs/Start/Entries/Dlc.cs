@@ -21,6 +21,8 @@ namespace Start.Entries
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
         static readonly List<object> s_Services = new List<object>();
+        static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
+        static ILookup<string, Type> s_ById;
 
         /// <summary>The DLCs that failed to load, by id, with what they threw.</summary>
         public static IDictionary<string, Exception> Failed { get; } = new Dictionary<string, Exception>(StringComparer.Ordinal);
@@ -42,7 +44,7 @@ namespace Start.Entries
                 {
                     return dlc;
                 }
-                dlc = Classes().Where(t => Ids(t).Contains(serviceId)).Select(t => Create(t, ServiceId(t) ?? t.FullName)).FirstOrDefault(d => d != null);
+                dlc = ById(serviceId).Select(t => Create(t, ServiceId(t) ?? t.FullName)).FirstOrDefault(d => d != null);
                 if (dlc != null)
                 {
                     s_Loaded[serviceId] = dlc;
@@ -164,6 +166,16 @@ namespace Start.Entries
             return type.GetCustomAttribute<DlcServiceIdAttribute>(false)?.ServiceId;
         }
 
+        /// <summary>The classes loaded under an id, in the order of <see cref="Classes"/>; found once for all ids, as the parts are loaded once.</summary>
+        static IEnumerable<Type> ById(string serviceId)
+        {
+            lock (s_Lock)
+            {
+                s_ById = s_ById ?? Classes().SelectMany(t => Ids(t).Distinct().Select(id => new { Id = id, Type = t })).ToLookup(c => c.Id, c => c.Type);
+                return s_ById[serviceId];
+            }
+        }
+
         /// <summary>The ids a class is loaded under.</summary>
         static IEnumerable<string> Ids(Type type)
         {
@@ -177,16 +189,11 @@ namespace Start.Entries
                 yield break;
             }
             yield return type.FullName;
-            Type[] types;
-            try
+            if (!s_DlcIds.TryGetValue(type.Assembly, out Type[] dlcIds))
             {
-                types = type.Assembly.GetTypes();
+                s_DlcIds[type.Assembly] = dlcIds = Host.Types(type.Assembly).Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed).ToArray();
             }
-            catch (ReflectionTypeLoadException e)
-            {
-                types = e.Types.Where(t => t != null).ToArray();
-            }
-            foreach (Type ids in types.Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed))
+            foreach (Type ids in dlcIds)
             {
                 if (ids.GetField(type.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)?.GetValue(null) is string id)
                 {
@@ -252,7 +259,7 @@ namespace Start.Entries
             IDlcMetaInfo IDlcManager.GetMetaInfo(string serviceId)
             {
                 Host.Load();
-                Type type = serviceId == null ? null : Classes().FirstOrDefault(t => Ids(t).Contains(serviceId));
+                Type type = serviceId == null ? null : ById(serviceId).FirstOrDefault();
                 return type == null ? null : new MetaInfo(serviceId, type.FullName);
             }
 

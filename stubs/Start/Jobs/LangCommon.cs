@@ -296,10 +296,12 @@ namespace Start.Jobs
             }
         }
 
-        [Job("lang-command", "COMMANDID... - hands each command to the command targets of the loaded parts as the framework's command processor does: each target it is routed to (the target its id names, else the others) updates the command's UI state, the first of those that claim it that is responsible executes it")]
+        [Job("lang-command", "COMMANDID... - hands each command to the command targets of the loaded parts (the PLC-languages group's aside) as the framework's command processor does: each target it is routed to (the target its id names, else the others) updates the command's UI state, the first of those that claim it that is responsible executes it")]
         static string Command(string[] args)
         {
-            ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t)).OrderBy(t => t.FullName)
+            // The PLC-languages group's targets (e.g. 006's instruction card's column header switch) claim every command they are
+            // handed, as the framework routes them only the commands registered for them; this job routes none to them.
+            ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t) && t.Assembly.GetName().Name != "LangGroup").OrderBy(t => t.FullName)
                 .Select(t => Dlc.Load(t.FullName) as ICommandTarget ?? (ICommandTarget)Host.Entries[t]).ToArray();
             // The command processor resolves a command id that is a target's DLC id (its class name) to that target, as the parts
             // declare such ids (their ...CommandId constants, e.g. 002's security wizard command): that target gets no other command.
