@@ -38,6 +38,25 @@ namespace Tests
                 Host.Run("fld-text", "LAD", text));
         }
 
+        [Fact]
+        public void EquationJobChecksACalculateBoxsEquationAndRenumbersItsInputs()
+        {
+            Assert.Equal("valid: (IN1 + IN2) * IN3, inputs: 3", Host.Run("fld-equation", "REAL", "3", "(IN1 + IN2) * IN3"));
+            Assert.Equal(string.Join(Environment.NewLine, "valid: in1 + in3, inputs: 3", "after deleting IN2: in1 + in2"), Host.Run("fld-equation", "INT", "3", "in1 + in3", "delete:2"));
+            Assert.Equal(string.Join(Environment.NewLine, "valid: (in1 and in2) or in3, inputs: 3", "IN2 is used: no renumbering"), Host.Run("fld-equation", "WORD", "3", "(in1 and in2) or in3", "delete:2"));
+        }
+
+        [Fact]
+        public void EquationsWithUnknownInputsOperatorsOutsideTheTypeOrOpenParenthesesAreRefused()
+        {
+            Assert.Equal("CalcInputNumberOutOfBounds at 6+3: IN4, INT, IN3", Host.Run("fld-equation", "INT", "2", "IN1 + IN4"));
+            Assert.Equal("OperatorOrOperandOutsideAllowedTypeRange at 4+3: MOD, REAL, IN3", Host.Run("fld-equation", "REAL", "2", "IN1 MOD IN2"));
+            Assert.Equal("OperatorOrOperandOutsideAllowedTypeRange at 4+3: AND, INT, IN3", Host.Run("fld-equation", "INT", "2", "IN1 AND IN2"));
+            Assert.Equal("NotAllParenthesesCanBeClosed at 0+1: (, INT, IN3", Host.Run("fld-equation", "INT", "2", "(IN1 + IN2"));
+            Assert.Equal("OperandMissing_BetweenOperators at 6+1: *, INT, IN3", Host.Run("fld-equation", "INT", "2", "IN1 + * IN2"));
+            Assert.Equal("NoExpressionSpecified at 0+0: ", Host.Run("fld-equation", "INT", "2", ""));
+        }
+
         static string Document(string name, string source, string resource)
         {
             string dir = Path.Combine(Path.GetTempPath(), "LangFldTests", Guid.NewGuid().ToString("N"));

@@ -19,7 +19,13 @@ using LangGroup::Siemens.Welrator.Lang.Documents.DOLInternal;
 using LangGroup::Siemens.Welrator.Lang.FLD.Text.DOLInternal;
 using LangGroup::Siemens.Welrator.Lang.FLD.Text.DOLInternal.FeatureToggleInfo;
 using LangGroup::Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects;
+using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler;
+using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Check;
 using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Text;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import;
 
 namespace Start.Jobs
@@ -44,6 +50,39 @@ namespace Start.Jobs
                 lines.Add("network");
                 lines.AddRange(network.NetworkElements.Select(e => "  " + Element(e)));
                 lines.AddRange(network.Wires.Select(w => "  wire " + string.Join(" - ", w.Connections.Select(Connection))));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("fld-equation", "TYPE INPUTS EQUATION [delete:N] - checks the equation of a calculate box with INPUTS inputs of the operand type TYPE (the compiler's type class names, e.g. INT, WORD, REAL) as the equation support of the FLG syntax check (FLGSyntaxCheckDlc) does, and prints the equation as the box keeps it and the inputs it needs, or the check's message id with the faulty token, its place and the message's parameters; delete:N renumbers the inputs (written in1, in2 ...) after input N is deleted")]
+        static string Equation(string[] args)
+        {
+            if (args.Length < 3 || args.Length > 4 || !int.TryParse(args[1], out int inputs))
+            {
+                throw new ArgumentException("usage: fld-equation TYPE INPUTS EQUATION [delete:N]");
+            }
+            if (!Enum.TryParse(args[0], false, out TypeClass type) || char.IsDigit(args[0][0]))
+            {
+                throw new ArgumentException($"unknown type: {args[0]}");
+            }
+            // FLGSyntaxCheckDlc's equation support runs its net check, which takes the block of the block syntax
+            // check's ident manager (none in the start); the check it runs there: CheckCalcEquation, the box's
+            // calculate compiler on the ident info of the block logic extraction.
+            IIdentInfo identInfo = Entries.Dlc.WorkingContext.DlcResolver.Get<IBlockLogicExtractionInterface>().CreateIdentInfo();
+            var compiler = new CalcCompiler(identInfo);
+            var lines = new List<string>();
+            if (compiler.CheckEquation(args[2], type, null, inputs, out int needed, out string equation, out var range, out BlockLogicError error, out string[] parameters))
+            {
+                lines.Add($"valid: {equation.Trim()}, inputs: {needed}");
+            }
+            else
+            {
+                lines.Add($"{error} at {range.First}+{range.Length}: {string.Join(", ", parameters)}");
+            }
+            if (args.Length > 3)
+            {
+                int deleted = args[3].StartsWith("delete:", StringComparison.Ordinal) && int.TryParse(args[3].Substring(7), out int n) ? n : throw new ArgumentException($"not a deleted input: {args[3]}");
+                lines.Add(new CheckCalcEquation().RenumberEquationInputs(deleted, args[2], out string renumbered) ? $"after deleting IN{deleted}: {renumbered.Trim()}" : $"IN{deleted} is used: no renumbering");
             }
             return string.Join(Environment.NewLine, lines);
         }
