@@ -1,0 +1,147 @@
+// Jobs of the PLC languages' LAD/FBD diagrams (part 020) and documents (part 016). 020: a network's
+// text form read by the parser that 020's text network importer (TextFldNetworkSupportDlc) uses. The start has no code block: a
+// block's PLC comes from the target info cache and its ident manager from the ident manager factory,
+// and no class of the tree serves either (nor the type system DLC the ident depository needs), so
+// the parser reads with no compile unit and a call's part, whose ident the compile unit's ident
+// manager makes, stops the reading there. 016: the multilingual texts of a document, the first step of
+// its import (DocumentImporter takes the blocks from the syntax tree reader next, which no class of the
+// tree implements).
+extern alias LangGroup;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Siemens.Automation.DataExchange.Import;
+using Siemens.Automation.ObjectFrame;
+using LangGroup::Siemens.Welrator.Lang.DBE;
+using LangGroup::Siemens.Welrator.Lang.Documents.DOL;
+using LangGroup::Siemens.Welrator.Lang.Documents.DOLInternal;
+using LangGroup::Siemens.Welrator.Lang.FLD.Text.DOLInternal;
+using LangGroup::Siemens.Welrator.Lang.FLD.Text.DOLInternal.FeatureToggleInfo;
+using LangGroup::Siemens.Welrator.Lang.FLD.Text.DOLInternal.Parser.DomainObjects;
+using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler;
+using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Check;
+using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Text;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
+using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import;
+
+namespace Start.Jobs
+{
+    static class LangFld
+    {
+        [Job("fld-text", "LAD|FBD TEXT - reads LAD or FBD networks from their text form ({ S7_Language := ...; } NETWORK, Label(L), RUNG [OPERAND|wire#W] ... wire#W ... END_RUNG [wire#W], END_NETWORK) with the parser of 020's text network importer and prints each network's labels, operands, parts and wires; a fault in the text gives the parser's message and its line")]
+        static string Text(string[] args)
+        {
+            if (args.Length != 2 || args[0] != "LAD" && args[0] != "FBD")
+            {
+                throw new ArgumentException("usage: fld-text LAD|FBD TEXT");
+            }
+            bool fbd = args[0] == "FBD";
+            // As TextFldNetworkImporter.ParseContent: a feature helper on the compile unit (none here) and the import manager's parser of the language.
+            var helper = new TextFldFeatureHelper(null);
+            ITextFldParser parser = fbd ? TextFldImportManager.Instance.CreateTextFbdParser(helper) : TextFldImportManager.Instance.CreateTextLadParser(helper);
+            ITextFldParseResult result = fbd ? parser.ParseTextFbdContent(args[1]) : parser.ParseTextLadContent(args[1]);
+            var lines = result.Messages.Select(m => $"{m.ErrorType} in line {m.LineNumber}: {m.Message}").ToList();
+            foreach (ITextFldNetwork network in result.TextFldNetworks)
+            {
+                lines.Add("network");
+                lines.AddRange(network.NetworkElements.Select(e => "  " + Element(e)));
+                lines.AddRange(network.Wires.Select(w => "  wire " + string.Join(" - ", w.Connections.Select(Connection))));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("fld-equation", "TYPE INPUTS EQUATION [delete:N] - checks the equation of a calculate box with INPUTS inputs of the operand type TYPE (the compiler's type class names, e.g. INT, WORD, REAL) as the equation support of the FLG syntax check (FLGSyntaxCheckDlc) does, and prints the equation as the box keeps it and the inputs it needs, or the check's message id with the faulty token, its place and the message's parameters; delete:N renumbers the inputs (written in1, in2 ...) after input N is deleted")]
+        static string Equation(string[] args)
+        {
+            if (args.Length < 3 || args.Length > 4 || !int.TryParse(args[1], out int inputs))
+            {
+                throw new ArgumentException("usage: fld-equation TYPE INPUTS EQUATION [delete:N]");
+            }
+            if (!Enum.TryParse(args[0], false, out TypeClass type) || char.IsDigit(args[0][0]))
+            {
+                throw new ArgumentException($"unknown type: {args[0]}");
+            }
+            // FLGSyntaxCheckDlc's equation support runs its net check, which takes the block of the block syntax
+            // check's ident manager (none in the start); the check it runs there: CheckCalcEquation, the box's
+            // calculate compiler on the ident info of the block logic extraction.
+            IIdentInfo identInfo = Entries.Dlc.WorkingContext.DlcResolver.Get<IBlockLogicExtractionInterface>().CreateIdentInfo();
+            var compiler = new CalcCompiler(identInfo);
+            var lines = new List<string>();
+            if (compiler.CheckEquation(args[2], type, null, inputs, out int needed, out string equation, out var range, out BlockLogicError error, out string[] parameters))
+            {
+                lines.Add($"valid: {equation.Trim()}, inputs: {needed}");
+            }
+            else
+            {
+                lines.Add($"{error} at {range.First}+{range.Length}: {string.Join(", ", parameters)}");
+            }
+            if (args.Length > 3)
+            {
+                int deleted = args[3].StartsWith("delete:", StringComparison.Ordinal) && int.TryParse(args[3].Substring(7), out int n) ? n : throw new ArgumentException($"not a deleted input: {args[3]}");
+                lines.Add(new CheckCalcEquation().RenumberEquationInputs(deleted, args[2], out string renumbered) ? $"after deleting IN{deleted}: {renumbered.Trim()}" : $"IN{deleted} is used: no renumbering");
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        [Job("doc-texts", "SOURCE [None|Update|Override] [CULTURE,...] - reads the multilingual texts of the document SOURCE (its S7_BlockComment, S7_BlockTitle, S7_NetworkComment, S7_NetworkTitle and S7_MLC ids, translated in SOURCE's .s7res beside it) as 016's document importer does, with the import option (default Update) and the project's cultures (default en-US), and prints each text's translations")]
+        static string DocumentTexts(string[] args)
+        {
+            if (args.Length < 1 || args.Length > 3)
+            {
+                throw new ArgumentException("usage: doc-texts SOURCE [None|Update|Override] [CULTURE,...]");
+            }
+            ImportOptions option = args.Length > 1 ? (ImportOptions)Enum.Parse(typeof(ImportOptions), args[1], true) : ImportOptions.Update;
+            var cultures = new CultureManager((args.Length > 2 ? args[2] : "en-US").Split(',').Select(name => new CultureInfo(name)));
+            // As DocumentImporter.GetBlocksAndNamespaceForDocuments: the extractor on the YAML parser DLC the importer is made with.
+            var extractor = new MultiLingualTextExtractor(Entries.Dlc.Load<IYamlParser>());
+            MultiLingualTexts texts = extractor.GetResourceNodes(args[0], option, cultures);
+            if (texts == null)
+            {
+                return "no multilingual texts";
+            }
+            return string.Join(Environment.NewLine, texts.MultiLingualTextList.Select(text =>
+                $"{text.Id}: {string.Join(", ", text.Translations.Select(t => $"{t.Key}={t.Value}"))}")
+                .Concat(new[] { $"project cultures: {string.Join(", ", cultures.GetUsedCultures().Select(c => c.Name))}" }));
+        }
+
+        static string Element(INetworkElement element)
+        {
+            switch (element)
+            {
+                case ILabel label: return $"label {label.Name}";
+                case IOperandReference operand: return $"operand {Operand(operand)} ({(operand.IsConstant ? "constant" : operand.IsNamedValue ? "named value" : operand.Scope.ToString().ToLowerInvariant())})";
+                case IPart part: return $"part {part.Name}";
+                default: return element.GetType().Name;
+            }
+        }
+
+        static string Operand(IOperandReference operand)
+        {
+            var parts = new List<string>();
+            for (IOperandReference component = operand; component != null; component = component.NextComponent)
+            {
+                parts.Add(component.Name + (component.ArrayIndex != null ? $"[{component.ArrayIndex}]" : string.Empty) + (component.Slice != null ? "." + component.Slice : string.Empty));
+                if (component.IsConstant || component.IsNamedValue || component.IsAddressIdentifier)
+                {
+                    break;
+                }
+            }
+            return string.Join(".", parts);
+        }
+
+        static string Connection(IConnection connection)
+        {
+            switch (connection)
+            {
+                case IPowerRail _: return "powerrail";
+                case IOperandConnection operand: return Operand(operand.Reference);
+                case IPartConnection pin: return $"{pin.Part.Name}.{pin.PinName}";
+                default: return connection.GetType().Name;
+            }
+        }
+    }
+}
