@@ -1,5 +1,6 @@
 // Stands in for the host framework's object frame: an object of the model as the core context keeps it,
-// its attribute values held in memory by attribute set and slot, its links by relation.
+// its attribute values held in memory by attribute set and slot, its links by relation; a service provider, as the
+// framework's objects are.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,7 @@ using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector
+    internal class CoreObjectInMemory : ICoreObject, IServiceProvider, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -321,7 +322,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICorePersistence Persistence => (Context as CoreContext)?.CorePersistence;
 
-        public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : (Context as IServiceProvider)?.GetService(serviceType);
+        /// <summary>The object itself, else a business logic set on it of the type (as a tag's business logic serves IBLTag), else the context's service.</summary>
+        public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this
+            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType);
 
         public object GetService(Type serviceType) => GetCoreService(serviceType);
 
