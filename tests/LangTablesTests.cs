@@ -33,5 +33,21 @@ namespace Tests
             Assert.Equal(Print(a, "TagTableCompleteContent"), Print(b, "TagTableCompleteContent"));
             Assert.NotEqual(Print(a, "TagTableValidContent"), Print(Lines("Start:%I0.0:Bool", "Speed:%IW4:Int"), "TagTableValidContent"));
         }
+        [Fact]
+        public void WatchTableJobStoresTheLinesAndReadsThemBackAsWritten()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "23: %MW10 - Signed modify 42 (UserJob)", "25: - Motor Bool modify true (UserJob)", "27: %IB0 - HEX modify - (UserJob)"),
+                Host.Run("vat-table", "%MW10:DecSigned:42", "=Motor:Bool:true", "%IB0:Hex"));
+        }
+
+        [Fact]
+        public void WatchTableOfAnotherStorageVersionIsRefused()
+        {
+            Exception e = Assert.ThrowsAny<Exception>(() => Host.Run("vat-table", "version=13.0", "%MW10"));
+
+            Assert.Equal("VatServiceException", e.GetType().Name);
+            Assert.Equal("Unknown storage version : 13.0", e.Message);
+            Assert.StartsWith("23: %MW10", Host.Run("vat-table", "version=14.0", "%MW10"));
+        }
     }
 }

@@ -20,7 +20,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public bool IsTypeOf(string modelClassName)
         {
             var type = MetaInfo.FindModelType(Id);
-            return type != null && (type.FullName == modelClassName || type.Name == modelClassName);
+            // The name the model gives the class (its static FullName, e.g. a model class's name as its model states it) counts too.
+            return type != null && (type.FullName == modelClassName || type.Name == modelClassName
+                || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)?.GetValue(null) as string == modelClassName);
         }
 
         public bool IsTypeOf(IObjectTypeInfo typeInfo)

@@ -1,6 +1,7 @@
 // Stands in for the host framework's object frame: the core context service
 // ("Siemens.Automation.ObjectFrame.CoreContext"). The objects it creates hold their attributes and links
-// in memory; a child created with a ChildRelationId is linked from its parent through that relation.
+// in memory; a child created with a ChildRelationId is linked from its parent through that relation, one created
+// without through the aggregation relation both model classes name.
 // It gives each object an id, finds it by that id, and reports each change of its objects (created,
 // deleted, attribute written, link added or removed) to its notification service as it is made; an
 // object gets the business logic of each factory registered before its creation is reported. It is a
@@ -318,13 +319,43 @@ namespace Siemens.Automation.ObjectFrame
 
         T Link<T>(T child, ICoreObject parent, ICreateParams createParams) where T : CoreObjectInMemory
         {
-            RelationId? relation = (createParams as CreateParams)?.ChildRelationId;
+            RelationId? relation = (createParams as CreateParams)?.ChildRelationId ?? AggregationOf(child, parent);
             child.Parent = parent;
             if (parent != null && relation.HasValue)
             {
                 ((CoreObjectInMemory)parent).AddLink(relation.Value, child);
             }
             return child;
+        }
+
+        static readonly Dictionary<Tuple<TypeId, TypeId>, RelationId?> s_Aggregations = new Dictionary<Tuple<TypeId, TypeId>, RelationId?>();
+
+        /// <summary>
+        /// The relation through which a parent aggregates a child created under it without a ChildRelationId: an
+        /// Aggregated... relation that the child's model class names among its inverse relations (a nested class) and the
+        /// parent's model class declares with the same id (e.g. a watch table's AggregatedVarItemContainer); null where
+        /// none.
+        /// </summary>
+        static RelationId? AggregationOf(ICoreObject child, ICoreObject parent)
+        {
+            if (child == null || parent == null)
+            {
+                return null;
+            }
+            var key = Tuple.Create(parent.GetObjectType().Id, child.GetObjectType().Id);
+            lock (s_Aggregations)
+            {
+                if (!s_Aggregations.TryGetValue(key, out RelationId? relation))
+                {
+                    Type parentClass = MetaInfo.FindModelType(key.Item1), childClass = MetaInfo.FindModelType(key.Item2);
+                    Func<Type, IEnumerable<RelationId>> aggregations = t => t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                        .Where(f => f.FieldType == typeof(RelationId) && f.Name.StartsWith("Aggregated", StringComparison.Ordinal)).Select(f => (RelationId)f.GetValue(null));
+                    relation = parentClass == null || childClass == null ? null
+                        : childClass.GetNestedTypes().SelectMany(aggregations).Intersect(aggregations(parentClass)).Select(r => (RelationId?)r).FirstOrDefault();
+                    s_Aggregations[key] = relation;
+                }
+                return relation;
+            }
         }
 
         /// <summary>The objects of the context not deleted, in the order they were created.</summary>
