@@ -1934,25 +1934,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						break;
 
 					case 8:
-						value = (format == ValueFormat.Dec)
+						value = (format == ValueFormat.DecSigned)
 							? FormatSigned(valueReader.ReadSByte())
 							: FormatUnsigned(valueReader.ReadByte());
 						break;
 
 					case 16:
-						value = (format == ValueFormat.Dec)
+						value = (format == ValueFormat.DecSigned)
 							? FormatSigned(valueReader.ReadInt16())
 							: FormatUnsigned(valueReader.ReadUInt16());
 						break;
 
 					case 32:
-						value = (format == ValueFormat.Dec)
+						value = (format == ValueFormat.DecSigned)
 							? FormatSigned(valueReader.ReadInt32())
 							: FormatUnsigned(valueReader.ReadUInt32());
 						break;
 
 					case 64:
-						value = (format == ValueFormat.Dec)
+						value = (format == ValueFormat.DecSigned)
 							? FormatSigned(valueReader.ReadInt64())
 							: FormatUnsigned(valueReader.ReadUInt64());
 						break;

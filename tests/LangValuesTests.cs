@@ -1,0 +1,65 @@
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class LangValuesTests
+    {
+        [Fact]
+        public void ValueFormatJobShowsTheValueInEachFormatOfItsTypeDefaultFirst()
+        {
+            string result = Host.Run("value-format", "DInt", "FFFFFFFE");
+
+            Assert.StartsWith("DInt, 4 byte(s), default format Signed", result);
+            Assert.Contains("  Signed: -2", result);
+            Assert.Contains("  HEX: 16#FFFF_FFFE", result);
+            Assert.Contains("  Bin: 2#1111_1111_1111_1111_1111_1111_1111_1110", result);
+        }
+
+        [Fact]
+        public void SignedTypesAreShownSignedAndUnsignedTypesUnsignedInDecimal()
+        {
+            Assert.Contains("  Dec: 4_294_967_294", Host.Run("value-format", "UDInt", "FFFFFFFE"));
+            Assert.Contains("  Signed: -32768", Host.Run("value-format", "Int", "8000"));
+        }
+
+        [Fact]
+        public void TimeAndRealValuesAreShownInTheirOwnNotation()
+        {
+            Assert.Contains("  TIME: T#1S", Host.Run("value-format", "Time", "000003E8"));
+            Assert.Contains("  RealNumber: 1.5", Host.Run("value-format", "Real", "3FC00000"));
+        }
+
+        [Fact]
+        public void ValueWithTooFewBytesForItsTypeIsShownInHexInEveryFormat()
+        {
+            string result = Host.Run("value-format", "Int", "12");
+
+            Assert.Contains("  Signed: 16#12", result);
+            Assert.Contains("  Bin: 16#12", result);
+        }
+
+        [Fact]
+        public void ConstantParseJobHasNoParserWithoutTheStlGrammarTables()
+        {
+            Assert.StartsWith("no constant-value parser", Host.Run("constant-parse", "TIA", "Int", "18"));
+        }
+
+        [Fact]
+        public void NameConstraintsJobChecksTheNamespaceAndEachName()
+        {
+            string result = Host.Run("name-constraints", "Plant.Line", "Motor_1", "Bad\"Name", "");
+
+            Assert.Contains("namespace 'Plant.Line': valid", result);
+            Assert.Contains("Motor_1: valid", result);
+            Assert.Contains("Bad\"Name: InvalidCharacterInEntityName (IllegalCharacterInName)", result);
+            Assert.Contains(": Length (Error): The name is empty.", result);
+        }
+
+        [Fact]
+        public void NamespacePartThatIsNoIdentifierIsRefused()
+        {
+            Assert.StartsWith("namespace 'Plant.1Line': InvalidCharacterInNameSpace (NamespaceViolation)", Host.Run("name-constraints", "Plant.1Line", "Motor"));
+        }
+    }
+}
