@@ -61,5 +61,24 @@ namespace Tests
         {
             Assert.StartsWith("namespace 'Plant.1Line': InvalidCharacterInNameSpace (NamespaceViolation)", Host.Run("name-constraints", "Plant.1Line", "Motor"));
         }
+
+        [Fact]
+        public void DeviceChangesJobMovesTheCountOfEachExchangedWatchedControllerOnly()
+        {
+            string result = Host.Run("device-changes", "A,B", "A,C,A");
+
+            Assert.Contains("A: count moved by 2", result);
+            Assert.Contains("B: count moved by 0", result);
+            Assert.Contains("C exchanged", result);
+        }
+
+        [Fact]
+        public void ExchangeOfAnObjectThatIsNoControllerIsRefused()
+        {
+            string result = Host.Run("device-changes", "A", "~X");
+
+            Assert.StartsWith("~X refused: This argument must be a controller or cardreader target", result);
+            Assert.Contains("A: count moved by 0", result);
+        }
     }
 }

@@ -21,6 +21,7 @@ using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic
 {
+	[DlcServiceId("Siemens.Welrator.PlcLanguages.BlockLogic.TargetInfoCache")]
 	internal class TargetInfoCacheDlc : DlcBase, ITargetInfoCacheInternal, ICommandTarget
 	{
 		//####################################################################################################
