@@ -3,7 +3,10 @@
 // resolve. A type written into one of them makes its line unneeded.
 namespace Siemens.Automation.AutomationServices.DataRecord { }
 namespace Siemens.Automation.AutomationServices.PlcBlock.Legacy { }
+namespace Siemens.Automation.ObjectFrame.Attributes { }
+namespace Siemens.Automation.ObjectFrame.Meta.Extensions { }
 namespace Siemens.Automation.OpennessInterface.Types { }
+namespace Siemens.Automation.XRef.Extensions { }
 namespace Siemens.Automation.XRef.Services { }
 namespace Siemens.Welrator.Lang.CrossReference.CrossReferenceComputationEnvironment.Interfaces { }
 namespace Siemens.Welrator.Lang.CrossReference.DOLInternal { }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame;
@@ -48,7 +49,7 @@ namespace Siemens.Welrator.Lang.CrossReference.DisplayInformation
         protected MultilingualText GetBlockComment()
         {
             var attributes = (ICoreAttributes)CoreObject.GetAttributeSet(typeof(ICoreAttributes));
-            return attributes?.Comment ?? string.Empty;
+            return attributes?.Comment?.GetFormattedText(CultureInfo.CurrentUICulture) ?? string.Empty;
         }
     }
 }
