@@ -9,7 +9,7 @@ using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector
+    internal class CoreObjectInMemory : ICoreObject, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector, IServiceProvider
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -321,7 +321,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICorePersistence Persistence => (Context as CoreContext)?.CorePersistence;
 
-        public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this : (Context as IServiceProvider)?.GetService(serviceType);
+        /// <summary>The object itself, else its business logic of the service type (a tag's tag service ...), else the context's service.</summary>
+        public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this
+            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType);
 
         public object GetService(Type serviceType) => GetCoreService(serviceType);
 
