@@ -5,5 +5,7 @@ namespace Siemens.Automation.DomainModel
     {
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.ConstantTagData";
+
+        public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7743106);
     }
 }

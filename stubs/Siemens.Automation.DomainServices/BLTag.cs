@@ -33,6 +33,9 @@ namespace Siemens.Automation.DomainServices
 
         public string LogicalAddress { get; set; }
 
+        /// <summary>The parts of the logical address by category (as the address service gives them); null where none was given.</summary>
+        public IAddressDescriptor LogicalAddressDescriptor { get; set; }
+
         public BLDataType DataType { get; }
 
         IBLDataType IBLTag.DataType => DataType;
@@ -113,7 +116,6 @@ namespace Siemens.Automation.DomainServices
         public bool IsStructured => false;
         public string Value { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public bool IsAttributeSupported(string attributeId) => throw new NotSupportedException();
-        public IAddressDescriptor LogicalAddressDescriptor { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public string Comment => null;
         public bool IsSystemDefined { get => false; set => throw new NotSupportedException(); }
         public object GetAttribute(string attributeName) => throw new NotSupportedException();

@@ -25,6 +25,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         internal static IEnumerable<TypeId> DerivedModelTypeIds(Type modelClass) => modelClass == null ? Enumerable.Empty<TypeId>() :
             LoadedTypes.Where(modelClass.IsAssignableFrom).Select(ModelTypeId).Where(id => id.HasValue).Select(id => id.Value).Distinct();
 
+        /// <summary>The full name the model class declares (its static FullName, e.g. an older namespace's), else its own full name.</summary>
+        internal static string ModelFullName(Type type) => type.GetField("FullName", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) as string ?? type.FullName;
+
         internal static TypeId? ModelTypeId(Type type)
         {
             var field = type.GetField("TypeId", BindingFlags.Public | BindingFlags.Static);
@@ -35,7 +38,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public IObjectTypeInfo GetObjectType(string className)
         {
-            var type = LoadedTypes.FirstOrDefault(t => t.FullName == className || t.Name == className);
+            string shortName = className.Substring(className.LastIndexOf('.') + 1);
+            // The model class (one with a TypeId) of the name: other classes may share its short name.
+            var type = LoadedTypes.FirstOrDefault(t => (t.FullName == className || t.Name == className || t.Name == shortName && ModelFullName(t) == className) && ModelTypeId(t).HasValue);
             var id = type == null ? null : ModelTypeId(type);
             return id.HasValue ? new ObjectTypeInfo(id.Value) : null;
         }

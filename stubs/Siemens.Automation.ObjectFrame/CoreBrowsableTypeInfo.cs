@@ -1,0 +1,33 @@
+// Stands in for the host framework's object frame: the browsable type of an object created in memory with a type of
+// the model (a class with a TypeId): its type name is the full name the model class declares, else its own (e.g.
+// "Siemens.Automation.DomainModel.EAMTZTagData"); it has no base types, icon or localized names.
+using Siemens.Automation.Basics;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.ObjectFrame.Meta;
+
+namespace Siemens.Automation.ObjectFrame
+{
+    internal sealed class CoreBrowsableTypeInfo : IBrowsableTypeInfo
+    {
+        readonly TypeId m_TypeId;
+        string m_TypeName;
+
+        internal CoreBrowsableTypeInfo(TypeId typeId)
+        {
+            m_TypeId = typeId;
+        }
+
+        /// <summary>The model class's full name (found once, when first asked for); null where no loaded class has the type's id.</summary>
+        public string TypeName => m_TypeName ?? (m_TypeName = MetaInfo.FindModelType(m_TypeId) is System.Type type ? MetaInfo.ModelFullName(type) : null);
+
+        public IBrowsableTypeInfo[] GetBaseTypes() => new IBrowsableTypeInfo[0];
+
+        public ImageResource GetIcon() => null;
+
+        public MultiLanguageString GetLocalizedAttributeName(string attributeName) => null;
+
+        public MultiLanguageString GetLocalizedTypeName(bool plural) => null;
+
+        public string GetNameOfNameAttribute() => "Name";
+    }
+}
