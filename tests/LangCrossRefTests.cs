@@ -9,15 +9,17 @@ namespace Tests
         const string Choices = "choices: Ob, Fb, Fc, OcDb, Instruction, Tag, PlcInputTag, PlcOutputTag, PlcMemoryTag, UserDefinedDataType, Constant, Tdb, Label, Brivobex, Db, UdtMember, TagMember, Step7Types";
 
         [Fact]
-        public void FilterJobListsTheObjectsWithTheirSupportAndFilterTypesInTheOrderOfTheFilterChoices()
+        public void FilterJobListsTheObjectsWithTheirSupportFilterTypesAndUsesInTheOrderOfTheFilterChoices()
         {
             Assert.Equal(string.Join(Environment.NewLine, Choices,
                 "Data (Active) support DataBlockXRefSupport: OcDb",
                 "Start Bool (Active) support PlcTagXRefSupport: Tag, PlcInputTag",
+                "  used in Main network 2 uid 21",
+                "  used in Main network 3 uid 5",
                 "Level Int (Active) support PlcTagXRefSupport: Tag, PlcMemoryTag",
                 "Motor_T (Active) support UdtXRefSupport: UserDefinedDataType",
                 "Main (Active) support CodeBlockXRefSupport: Unspecified"),
-                Host.Run("xref-filter", "-", "EAMTZTagData:Start:Bool:1", "CodeBlockData:Main", "EAMTZTagData:Level:Int:3", "UserTypeData:Motor_T", "DataBlockData:Data"));
+                Host.Run("xref-filter", "-", "EAMTZTagData:Start:Bool:1@Main/2/21,Main/3/5", "CodeBlockData:Main", "EAMTZTagData:Level:Int:3", "UserTypeData:Motor_T", "DataBlockData:Data"));
         }
 
         [Fact]

@@ -25,12 +25,12 @@ namespace Start.Jobs
 {
     static class LangCrossRef
     {
-        [Job("xref-filter", "FILTER CLASS:NAME[:TYPE:RANGE]... - objects made in the project (CLASS: the model class, e.g. EAMTZTagData, CodeBlockData, UserTypeData; a tag (EAMTZTagData) takes its data TYPE and its address's operand RANGE, 1 input, 2 output, 3 memory) as the cross-reference lists them: the support the part's factory hands for each (by its browsable type), its name, type and state, and the object types the object type filter gives it (XRefObjectTypeProvisionExt); FILTER (- or object types, e.g. Tag,PlcInputTag) keeps those of one of its types, sorted in the order the filter offers its choices")]
+        [Job("xref-filter", "FILTER CLASS:NAME[:TYPE:RANGE][@OBJECT/NETWORK/UID,...]... - objects made in the project (CLASS: the model class, e.g. EAMTZTagData, CodeBlockData, UserTypeData; a tag (EAMTZTagData) takes its data TYPE and its address's operand RANGE, 1 input, 2 output, 3 memory; after @ where it is used: the using object given, network and uid) as the cross-reference lists them: the support the part's factory hands for each (by its browsable type), its name, type and state, and the object types the object type filter gives it (XRefObjectTypeProvisionExt); FILTER (- or object types, e.g. Tag,PlcInputTag) keeps those of one of its types, sorted in the order the filter offers its choices")]
         static string Filter(string[] args)
         {
             if (args.Length < 2)
             {
-                throw new ArgumentException("usage: xref-filter FILTER CLASS:NAME[:TYPE:RANGE]...");
+                throw new ArgumentException("usage: xref-filter FILTER CLASS:NAME[:TYPE:RANGE][@OBJECT/NETWORK/UID,...]...");
             }
             var context = new CoreContext();
             ICoreObject plc = context.CreateObject(TypeId.InvalidId, null, null);
@@ -43,10 +43,11 @@ namespace Start.Jobs
             List<XRefObjectType> order = choices.Select(choice => choice.Value).ToList();
             HashSet<XRefObjectType> kept = args[0] == "-" ? null : new HashSet<XRefObjectType>(args[0].Split(',').Select(ParseObjectType));
 
+            // The objects first, then where each is used (by name among them).
+            var objects = args.Skip(1).Select(text => (Object: Create(context, plc, text.Split('@')[0]), Uses: text.Contains("@") ? text.Substring(text.IndexOf('@') + 1).Split(',') : new string[0])).ToList();
             var rows = new List<(int Rank, string Text)>();
-            foreach (string text in args.Skip(1))
+            foreach ((ICoreObject coreObject, string[] uses) in objects)
             {
-                ICoreObject coreObject = Create(context, plc, text);
                 IXRefSupport support = factory.GetHandlingXRefSupport(coreObject);
                 var hierarchyObject = new PlainHierarchyObject(XRefObjectType.Unspecified, plc, coreObject, null, null, null);
                 CoreObjectDisplayInformation display = coreObject.IsTypeOf(Siemens.Automation.DomainModel.EAMTZTagData.FullName)
@@ -59,7 +60,21 @@ namespace Start.Jobs
                 }
                 int rank = types.Select(type => order.IndexOf(type)).Where(index => index >= 0).DefaultIfEmpty(order.Count).Min();
                 string dataType = display is PlcTagDisplayInformation ? $" {display.GetObjectType()}" : string.Empty;
-                rows.Add((rank, $"{display.GetName()}{dataType} ({display.GetState()}) support {support.GetType().Name}: {string.Join(", ", types.Select(Name))}"));
+                var row = new List<string> { $"{display.GetName()}{dataType} ({display.GetState()}) support {support.GetType().Name}: {string.Join(", ", types.Select(Name))}" };
+                foreach (string use in uses)
+                {
+                    // A use: the using object with the location (network and uid) encoded as the cross-reference keeps it.
+                    string[] parts = use.Split('/');
+                    ICoreObject user = parts.Length == 3 ? objects.Select(o => o.Object).FirstOrDefault(o => o.GetName() == parts[0]) : null;
+                    if (user == null || !int.TryParse(parts[1], out int net) || !int.TryParse(parts[2], out int uid))
+                    {
+                        throw new ArgumentException($"a use is OBJECT/NETWORK/UID of an object given: {use}");
+                    }
+                    var reference = new PlainHierarchyObject(types[0], plc, user, null, null, LocationConverter.ToBinaryNetUid(net, uid, types[0]));
+                    LocationConverter.BinaryToNetIdUId(reference.GetLocation(), out int usedNet, out int usedUid);
+                    row.Add($"  used in {new CodeBlockDisplayInformation(Entries.Dlc.WorkingContext, reference).GetName()} network {usedNet} uid {usedUid}");
+                }
+                rows.Add((rank, string.Join(Environment.NewLine, row)));
             }
             return string.Join(Environment.NewLine, new[] { "choices: " + string.Join(", ", order.Select(Name)) }
                 .Concat(rows.Count == 0 ? new[] { "no object passes the filter" } : rows.OrderBy(row => row.Rank).Select(row => row.Text)));
