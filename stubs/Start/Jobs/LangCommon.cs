@@ -300,8 +300,10 @@ namespace Start.Jobs
         static string Command(string[] args)
         {
             // The PLC-languages group's targets (e.g. 006's instruction card's column header switch) claim every command they are
-            // handed, as the framework routes them only the commands registered for them; this job routes none to them.
-            ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t) && t.Assembly.GetName().Name != "LangGroup").OrderBy(t => t.FullName)
+            // handed, as the framework routes them only the commands registered for them; this job routes none to them. So with the
+            // RSE's target (048), which the framework hands only its Rse.* commands and which updates no command's UI (NotSupportedException).
+            ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t) && t.Assembly.GetName().Name != "LangGroup"
+                && t.Assembly.GetName().Name != "048_SiemensWelratorRSELogic").OrderBy(t => t.FullName)
                 .Select(t => Dlc.Load(t.FullName) as ICommandTarget ?? (ICommandTarget)Host.Entries[t]).ToArray();
             // The command processor resolves a command id that is a target's DLC id (its class name) to that target, as the parts
             // declare such ids (their ...CommandId constants, e.g. 002's security wizard command): that target gets no other command.
