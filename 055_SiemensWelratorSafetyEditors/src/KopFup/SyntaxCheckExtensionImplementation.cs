@@ -1,6 +1,8 @@
+extern alias Tags041;
 namespace Siemens.Welrator.Safety.Editors.KopFup
 {
     using Automation.CommonServices;
+    using BlockLogicError = Tags041::Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError;
     using Constants;
     using PlcLanguages.FLGraphicEditor;
     using Interface;

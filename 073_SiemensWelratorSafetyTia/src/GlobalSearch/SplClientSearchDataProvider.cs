@@ -9,7 +9,6 @@ using Siemens.Welrator.PlcLanguages.GlobalSearch.Notification;
 using Siemens.Welrator.Safety.Interface;
 
 using Siemens.Welrator.Lang.Model.Blocks;
-using ICancellationToken = global::Siemens.Welrator.Lang.Online.Scheduling.Tokens.ICancellationToken;
 using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.Tia.GlobalSearch

@@ -1,7 +1,9 @@
+extern alias Tags041;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Safety.Interface;
+using BlockLogicError = Tags041::Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError;
 
 namespace Siemens.Welrator.Safety.Tia.Lang
 {

@@ -1,5 +1,6 @@
+extern alias Tags041;
 using Siemens.Welrator.Safety.Interface.FOM;
-using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
+using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
 
 namespace Siemens.Welrator.Safety.Tia.TagService
 {

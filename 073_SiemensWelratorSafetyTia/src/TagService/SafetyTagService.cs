@@ -1,9 +1,10 @@
+extern alias Tags041;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface;
-using ISplTagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
-using ISplTagServiceFactory = Siemens.Welrator.Lang.Tags.DOLExternal.ITagServiceFactory;
+using ISplTagService = Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
+using ISplTagServiceFactory = Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.ITagServiceFactory;
 
 namespace Siemens.Welrator.Safety.Tia.TagService
 {
@@ -49,7 +50,7 @@ namespace Siemens.Welrator.Safety.Tia.TagService
         {
             return Resolve<ISplTagServiceFactory>()
                 .CreateTagService(
-                    Welrator.Lang.Tags.LegacySupport.TargetScope.CreateCoreObjectBasedScope(targetCoreObject)
+                    Tags041::Siemens.Welrator.Lang.Tags.LegacySupport.TargetScope.CreateCoreObjectBasedScope(targetCoreObject)
                 );
         }
 
@@ -109,7 +110,7 @@ namespace Siemens.Welrator.Safety.Tia.TagService
             // legacy resolver.
             foreach (var t in filteredTags)
             {
-                ICoreObject tag = Welrator.Lang.Tags.LegacySupport.CoreObjectResolver.ToCoreObject(t);
+                ICoreObject tag = Tags041::Siemens.Welrator.Lang.Tags.LegacySupport.CoreObjectResolver.ToCoreObject(t);
                 tags.Add(tag);
             }
 
@@ -121,7 +122,7 @@ namespace Siemens.Welrator.Safety.Tia.TagService
         {
             // Single requires exactly one tag table with this name, compared case-sensitively;
             // none or several throws InvalidOperationException.
-            Welrator.Lang.Tags.DOLExternal.TagTable.ITagTable splTagTable =
+            Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.TagTable.ITagTable splTagTable =
                 GetTagService(tagTable.Cpu.ExtractEncapsulatedCoreObject())
                     .GetTagTables()
                     .Single(t => t.Name.Equals(tagTable.Name));
@@ -134,7 +135,7 @@ namespace Siemens.Welrator.Safety.Tia.TagService
         #region Private_Methods
 
         private IEnumerable<Interface.FOM.IUserConstant> CreateUserConstants(
-            IEnumerable<Welrator.Lang.Tags.DOLExternal.GlobalConst.IGlobalConstant> globalConstantTags)
+            IEnumerable<Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst.IGlobalConstant> globalConstantTags)
         {
             // A new SafetyTagServiceFactory is created for every constant while the sequence is
             // enumerated.
@@ -144,11 +145,11 @@ namespace Siemens.Welrator.Safety.Tia.TagService
         }
 
         private IEnumerable<Interface.FOM.ITag> CreateTags(
-            IEnumerable<Welrator.Lang.Tags.DOLExternal.Tag.ITag> splTags)
+            IEnumerable<Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.Tag.ITag> splTags)
         {
             // Tags that cannot be created as a failsafe ITag are left out, so the result can be
             // shorter than the source; evaluation is deferred.
-            return splTags.Select(t => Welrator.Lang.Tags.LegacySupport.CoreObjectResolver.ToCoreObject(t))
+            return splTags.Select(t => Tags041::Siemens.Welrator.Lang.Tags.LegacySupport.CoreObjectResolver.ToCoreObject(t))
                 .Select(t =>
                 {
                     if (!FailsafeObjectFactory.TryCreate(t, out Interface.FOM.ITag tag))

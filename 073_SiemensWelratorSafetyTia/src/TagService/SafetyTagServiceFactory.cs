@@ -1,9 +1,10 @@
+extern alias Tags041;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
+using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
-using ISplTagService = Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
-using TargetScope = Siemens.Welrator.Lang.Tags.LegacySupport.TargetScope;
+using ISplTagService = Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.ITagService;
+using TargetScope = Tags041::Siemens.Welrator.Lang.Tags.LegacySupport.TargetScope;
 
 namespace Siemens.Welrator.Safety.Tia.TagService
 {
@@ -32,7 +33,7 @@ namespace Siemens.Welrator.Safety.Tia.TagService
         /// Every call wraps the given constant in a new UserConstant; there is no caching and no
         /// check here.
         /// </summary>
-        public Welrator.Safety.Interface.FOM.IUserConstant CreateUserConstant(Welrator.Lang.Tags.DOLExternal.GlobalConst.IGlobalConstant constant)
+        public Welrator.Safety.Interface.FOM.IUserConstant CreateUserConstant(Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst.IGlobalConstant constant)
         {
             return new Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.UserConstant(constant);
         }

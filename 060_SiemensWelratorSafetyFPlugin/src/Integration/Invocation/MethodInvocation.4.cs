@@ -1,3 +1,4 @@
+extern alias Tags041;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.ReleaseManagement;
 using Siemens.Automation.CommonServices.SettingsService;
@@ -83,7 +84,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
-using MemberView = Siemens.Welrator.Lang.BlockInterface.MemberAccess.MemberView;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {
@@ -336,7 +336,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             Register<Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.IFCodeGenerationBlFactory, Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.FCodeGenerationBlFactory>();
             Register<IFunctionalSignatureFactory, FunctionalSignatureFactory>();
             Register<Siemens.Welrator.Safety.Compiler.Plus.Factory.IPlusCompileBlFactory, Siemens.Welrator.Safety.Compiler.Plus.Factory.PlusCompileBlFactory>();
-            Register<Siemens.Welrator.Lang.Tags.DOLExternal.ITagServiceFactory>(TagServiceDLC);
+            Register<Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.ITagServiceFactory>(TagServiceDLC);
             // The coded protection FOM package is registered only when the working context has a
             // non-default environment; the plug-in FOM package is always registered.
             if (WorkingContext.WorkingContextEnvironment != default(Siemens.Automation.Basics.WorkingContextEnvironment))

@@ -1,3 +1,4 @@
+extern alias Tags041;
 using System.ComponentModel.Composition;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
@@ -35,9 +36,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
     using Siemens.Automation.UI.Controls;
     using Siemens.Automation.UI.Win32.FolderSelection;
     using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
-    using Siemens.Welrator.Lang.Tags.DOLExternal;
-    using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
-    using Siemens.Welrator.Lang.Tags.LegacySupport;
+    using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal;
+    using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
+    using Tags041::Siemens.Welrator.Lang.Tags.LegacySupport;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.Lang.Types.LegacySupport;
     using Safety.Compiler.Interfaces.CodeGeneration;

@@ -1,10 +1,11 @@
+extern alias Tags041;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.DataAreas;
 using Siemens.Welrator.HwConfiguration.FHwcn;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
-using Siemens.Welrator.Lang.Tags.DOLExternal;
+using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Interface;

@@ -1,5 +1,6 @@
-using Siemens.Welrator.Lang.Tags.DOLExternal;
-using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
+extern alias Tags041;
+using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal;
+using Tags041::Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
 using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
