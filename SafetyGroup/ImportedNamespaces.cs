@@ -1242,6 +1242,7 @@ namespace Siemens.Welrator.Safety.Tia.CompilerServices { }
 namespace Siemens.Welrator.Safety.Tia.CompilerSettings { }
 namespace Siemens.Welrator.Safety.Tia.Core.Common { }
 namespace Siemens.Welrator.Safety.Tia.Core.Common.WaitHandles { }
+namespace Siemens.Welrator.Safety.Tia.Core.FOM.CoreObjects.Technical.Cores { }
 namespace Siemens.Welrator.Safety.Tia.Core.Services { }
 namespace Siemens.Welrator.Safety.Tia.CoreObjects { }
 namespace Siemens.Welrator.Safety.Tia.Enums.Failsafe { }

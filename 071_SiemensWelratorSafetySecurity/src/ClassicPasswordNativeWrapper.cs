@@ -112,6 +112,18 @@ namespace Siemens.Welrator.Safety.Security
     }
 
     /// <summary>
+    /// Converts this instance to a byte array.
+    /// </summary>
+    /// <returns>The characters of the native password, one byte each.</returns>
+    public unsafe byte[] ToByteArray()
+    {
+      this.CheckForDisposed();
+      byte[] numArray = Module1.ToByteArray((ClassicPassword*) this.m_PasswordNative);
+      GC.KeepAlive((object) this);
+      return numArray;
+    }
+
+    /// <summary>
     /// Checks if the object is disposed.
     /// </summary>
     /// <exception cref="System.ObjectDisposedException">

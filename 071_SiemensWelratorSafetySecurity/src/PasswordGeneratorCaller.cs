@@ -4,6 +4,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using Siemens.Welrator.Safety.Interface.Security;
+using Siemens.Welrator.Safety.Security.Native;
 
 namespace Siemens.Welrator.Safety.Security
 {

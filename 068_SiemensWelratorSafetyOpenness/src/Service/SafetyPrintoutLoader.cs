@@ -10,6 +10,7 @@ using System.Security.Principal;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Printing.Service;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Openness.Browsable;
@@ -168,6 +169,34 @@ namespace Siemens.Welrator.Safety.Openness.Service
         }
 
         #endregion
+
+        /// <summary>
+        /// Creates and prints the safety printout of the F-CPU found on browsing: after the parameter checks, the
+        /// framework's guiless print command prints it to the file, on the given printer, layout and option.
+        /// </summary>
+        /// <returns>The print command's result, or the failed result of the checks.</returns>
+        public CommandResult Print(SafetyPrintoutFilePrinter filePrinter, FileInfo fullOutputPath, string documentLayout, SafetyPrintoutOption documentationOption)
+        {
+            CommandResult failedResult = CheckParameters(filePrinter, fullOutputPath, documentLayout, documentationOption);
+            if (failedResult != null)
+            {
+                return failedResult;
+            }
+
+            ICoreObject cpu = m_FCpu.ExtractEncapsulatedCoreObject();
+            ICommandProcessor commandProcessor = GetWorkingContext(cpu).DlcResolver.Get<ICommandProcessor>();
+            ICommand printCommand = commandProcessor.CreateCommand(GuilessPrintCommandId);
+            printCommand.CommandObjects = new List<ICoreObject> { cpu };
+            printCommand.Arguments = new NameObjectCollection
+            {
+                { GuilessPrintArguments.PrinterName, GetPrinterName(filePrinter) },
+                { GuilessPrintArguments.OutputFile, fullOutputPath.FullName },
+                { GuilessPrintArguments.DocumentLayout, documentLayout },
+                { GuilessPrintArguments.DocumentationOption, documentationOption }
+            };
+            commandProcessor.Execute(printCommand);
+            return printCommand.CommandResult ?? new CommandResult(CommandReturnCodes.Failed);
+        }
 
         /// <summary>
         /// Gets the relation name to which this loader (as service implementation) should be assigned to.

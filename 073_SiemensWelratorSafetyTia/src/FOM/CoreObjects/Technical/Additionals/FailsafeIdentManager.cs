@@ -225,6 +225,25 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         }
 
         /// <summary>
+        /// Repairs V11 links: an FB ident of a block converted from V11 or older can be linked to a block that is
+        /// not in a folder (HasWrongLink); its right link is the block of the same name used in the block interface
+        /// (GetCorrectLinkFromMultiInstance). The ident interface offers no call that links an ident to another
+        /// block, so the relink itself is absent: a wrong link found is refused (NotSupportedException); a block
+        /// without one passes unchanged.
+        /// </summary>
+        public void RepairV11Links()
+        {
+            foreach (var fbBlockIdent in IdentManager.GetIdentsByType(typeof(IFBBlock), true).OfType<IFBBlock>())
+            {
+                if (HasWrongLink(fbBlockIdent, out var wrongLink))
+                {
+                    throw new NotSupportedException(
+                        $"The FB ident is linked to {wrongLink.GetName()} outside a folder; relinking an ident is not offered by the ident interface.");
+                }
+            }
+        }
+
+        /// <summary>
         /// A linked block counts as wrongly linked when its parent is not a folder; a block with no
         /// link is never reported.
         /// </summary>

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO.Compression;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
@@ -34,6 +35,14 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         /// </summary>
         public OnlineBackup(ICoreObject coreObject, IFailsafeObjectFactory failsafeObjectFactory) : base(coreObject, failsafeObjectFactory)
         {
+        }
+
+        /// <summary>
+        /// A backup holds a failsafe program when its block list, as the provider gives it, has the SDB99.
+        /// </summary>
+        public bool BackupContainsFailsafeProgram(IOnlineBackupProvider onlineBackupProvider)
+        {
+            return onlineBackupProvider.GetBackupBlocks(CoreObject).Any(IsSdb99);
         }
 
         /// <summary>

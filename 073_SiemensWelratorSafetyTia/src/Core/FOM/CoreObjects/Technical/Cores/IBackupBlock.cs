@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Tia.Core.FOM.CoreObjects.Technical.Cores
-{
-    public interface IBackupBlock
-    {
-    }
-}
