@@ -18,6 +18,10 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic
     {
         none,
         connected,
-        disconnected
+        disconnected,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Found = 3,
+        NotReachable = 4,
+        Unknown = 5,
     }
 }

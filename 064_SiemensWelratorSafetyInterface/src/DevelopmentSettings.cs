@@ -505,5 +505,7 @@ namespace Siemens.Welrator.Safety.Interface
     /// TIS is allowed but a dialog will ask for confirmation
     /// </summary>
     AskFor = 2,
-  }
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    NOTEST = 3,
+}
 }

@@ -60,20 +60,38 @@ namespace Siemens.Welrator.Safety.Interface
         ParentStartValue = 4,
         ChannelPassivation = 5,
         CrcSeedSupported = 6,
-        AddressRange = 7
+        AddressRange = 7,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AddressRangeCrc = 8,
+        Driver = 9,
+        FgiVersion = 10,
+        InOutSubModuleByteLengthForRevisionCounter = 11,
+        NumberOfInformationBytesToSend = 12,
+        ParentInstanceNameCrc = 13,
+        WatchdogTimeOutMs = 14,
     }
 
     public enum CodedIdentificationContext
     {
         Schema = 0,
-        Instance = 1
+        Instance = 1,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Definition = 2,
+        FBlock = 3,
+        FInstanceDb = 4,
+        Instanciation = 5,
+        SafetyConcept = 6,
     }
 
     public enum CodedIdentificationType
     {
         CodedIdentification = 0,
         CodedIdentificationChannel = 1,
-        CodedIdentificationChannelValue = 2
+        CodedIdentificationChannelValue = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Channel = 3,
+        ChannelValue = 4,
+        Module = 5,
     }
 
     /// <summary>
@@ -85,7 +103,12 @@ namespace Siemens.Welrator.Safety.Interface
         NotPROFIsafe2XP = 1,
         NotPROFIsafe2LP = 2,
         // The condition the know-how member infos give when none is read (implicit value).
-        Undefined
+        Undefined,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Always = 4,
+        Any = 5,
+        F = 6,
+        Fplus = 7,
     }
 
     /// <summary>
@@ -111,7 +134,15 @@ namespace Siemens.Welrator.Safety.Interface
         [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SemanticCheck, "CustomerSpecificSettings_Rule8Index_Name", "CustomerSpecificSettings_Rule8Index_Information")]
         IgnoreIndexIdentsForRule8 = 0,
         [CustomerSpecificSettingsCategory(CustomerSpecificSettingsCategoryId.SemanticCheck, "CustomerSpecificSettings_AllowOutputVariableOnSetResetInstructionInFC_Name", "CustomerSpecificSettings_AllowOutputVariableOnSetResetInstructionInFC_Information")]
-        AllowOutputVariableOnSetResetInstructionInFC = 4
+        AllowOutputVariableOnSetResetInstructionInFC = 4,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CultureInvariantC6SignatureBuilding = 5,
+        DeactivateOriginChecks = 6,
+        RtgUniquenessCheckInterlocking = 7,
+        SetFailsafeEditorErrorToWarning = 8,
+        SfcMergerR302 = 9,
+        UseRosAccessForInChannel = 10,
+        V10_COMPATIBILITY = 11,
     }
 
     /// <summary>

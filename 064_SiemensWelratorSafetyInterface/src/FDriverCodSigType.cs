@@ -40,6 +40,20 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// Output qualifier
         /// </summary>
-        QbadOutput = 8
+        QbadOutput = 8,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Bool = 9,
+        BoolInput = 10,
+        BoolOutput = 11,
+        DWInput = 12,
+        DWOutput = 13,
+        FDrvTxt = 14,
+        F_DI = 15,
+        F_DO = 16,
+        F_IN = 17,
+        F_OU = 18,
+        F_SIM = 19,
+        WordInput = 20,
+        WordOutput = 21,
     }
 }

@@ -30,6 +30,8 @@ namespace Siemens.Welrator.Safety.Interface
         Reduced,
         SignatureRange,
         StructuralProof,
-        Undefined
+        Undefined,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Reduced14Bit = 14,
     }
 }

@@ -20,6 +20,11 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// Report
         /// </summary>
-        Printing = 4
+        Printing = 4,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Complete = 5,
+        FailsafeLibraryBlocks = 6,
+        Online = 7,
+        Print = 8,
     }
 }

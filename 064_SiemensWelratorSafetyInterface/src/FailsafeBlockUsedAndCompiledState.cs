@@ -25,6 +25,24 @@ namespace Siemens.Welrator.Safety.Interface
         /// one of the sources is newer than the block created by compiler
         /// </summary>
         OutOfDate=4,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Error = 5,
+        NoVersion = 6,
+        NoVersionButOriginalFlagSet = 7,
+        None = 8,
+        NotAvailable = 9,
+        NotInitialized = 10,
+        NotUsedAndCompiled = 11,
+        NotUsedOrNotCompiled = 12,
+        USED_AND_COMPILED = 13,
+        Undefined = 14,
+        UnusedOrNotCompiled = 15,
+        UsedAndCompiled = 16,
+        UsedAndIncompletelyCompiled = 17,
+        VersionDownloaded = 18,
+        WasChanged = 19,
+        WithoutSignature = 20,
+        WíthSignature = 21,
     };
 
 }

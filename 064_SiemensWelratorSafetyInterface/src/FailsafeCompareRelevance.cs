@@ -14,6 +14,10 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// The compare result isn't relevant for the user.
         /// </summary>
-        NotRelevantForUser
+        NotRelevantForUser,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BlockType = 2,
+        NotUserCompareRelevant = 3,
+        Other = 4,
     }
 }

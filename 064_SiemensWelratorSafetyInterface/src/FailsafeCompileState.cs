@@ -38,6 +38,22 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// Take decision later
         /// </summary>
-        DecideLater
+        DecideLater,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Block = 7,
+        Clean = 8,
+        Delta = 9,
+        DeltaForDriver = 10,
+        Dirty = 11,
+        Finished = 12,
+        Full = 13,
+        FullWithoutFeedback = 14,
+        Module = 15,
+        NeedsRecompile = 16,
+        NoErrors = 17,
+        None = 18,
+        SignatureChanged = 19,
+        SoftwareAndInterfaceChanged = 20,
+        SoftwareChanged = 21,
     }
 }

@@ -22,6 +22,8 @@ namespace Siemens.Welrator.Safety.Interface
         /// A block is changed online, but the instance data block is still consistent with the changed block
         /// due to a wrong signature.This case exists parallel to the good one.
         /// </summary>
-        Online
+        Online,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Safety = 3,
     };
 }

@@ -27,6 +27,18 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// Unknown - SymConnector or PlcIDatabaseExt couldn't be located
         /// </summary>
-        Unknown
+        Unknown,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Deleted = 4,
+        DiagnosisReadonly = 5,
+        FSO = 6,
+        Offline = 7,
+        OfflineEditor = 8,
+        OfflineEditorOfOnlinePlc = 9,
+        Online = 10,
+        OnlineAndOfflineEditor = 11,
+        OnlineEditor = 12,
+        OnlineReadOnly = 13,
+        ScopeLifeList = 14,
     };
 }

@@ -53,6 +53,32 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// none
         /// </summary>
-        None
+        None,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Block = 10,
+        Blocks = 11,
+        CPUProperties = 12,
+        Cpu = 13,
+        Default = 14,
+        FAILSAFE_RUNTIMEGROUP = 15,
+        FAILSAFE_RUNTIMEGROUPS = 16,
+        FCpu = 17,
+        FDataBlocks = 18,
+        FProgram = 19,
+        F_ProgTree = 20,
+        FailsafeCpu = 21,
+        FailsafeCpuProtection = 22,
+        FailsafeRuntimeGroup = 23,
+        GeneralPropertiesConfigNotMatchingEsd = 24,
+        IFailsafeInfo = 25,
+        Interface = 26,
+        LocalData = 27,
+        NONE = None,
+        PROGRAM_SETTINGS_STORED_SAFETY_SYSTEM_VERSION = 28,
+        ProjectProperties = 29,
+        RuntimeGroups = 30,
+        SafetyProgram = 31,
+        SafetySystemVersion = 32,
+        SourceExpert = 33,
     }
 }

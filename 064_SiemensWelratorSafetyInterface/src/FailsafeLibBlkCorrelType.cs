@@ -41,6 +41,17 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// Value to be set on a box input
         /// </summary>
-        ActParam
+        ActParam,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        FromAttrOfTarget = 7,
+        FromCallId = 8,
+        FromFixedValue = 9,
+        FromOwnIdb = 10,
+        IDB = 11,
+        IsBlock = 12,
+        IsBlockOfIdb = 13,
+        IsK7Block = 14,
+        Library = 15,
+        OwnFailsafeBlock = 16,
     };
 }

@@ -13,6 +13,10 @@ namespace Siemens.Welrator.Safety.Interface
         /// <summary>
         /// Use the calculation provider identity of the module.
         /// </summary>
-        Module
+        Module,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        FOOffline = 2,
+        Hwcn = 3,
+        IntermediateCode = 4,
     }
 }

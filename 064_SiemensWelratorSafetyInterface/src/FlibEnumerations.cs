@@ -22,6 +22,10 @@ namespace Siemens.Welrator.Safety.Interface
         /// One of the types for system F-FLibs.
         /// </summary>
         System = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        FApplicationBlk = 3,
+        FSystemBlk = 4,
+        FUnknown = 5,
     }
 
     /// <summary>

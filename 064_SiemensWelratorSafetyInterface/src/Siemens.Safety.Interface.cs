@@ -79,7 +79,56 @@ namespace Siemens.Welrator.Safety.Interface
         CrcOfArray,
         CrcCompensationByte,
         ArrayLength,
-        UdtDefinition
+        UdtDefinition,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ArrayMember = 14,
+        ArrayWithCombinedType = 15,
+        ArrayWithCombinedTypeArrayLength = 16,
+        ArrayWithCombinedTypeDatas = 17,
+        ArrayWithCombinedTypeInterfacePosition = 18,
+        ArrayWithCombinedTypeSectionAsString = 19,
+        Block = 20,
+        BlockInterfaceMemberElement = 21,
+        BlockInterfaceUdtMemberElement = 22,
+        CoName = 23,
+        CoType = 24,
+        CoValue = 25,
+        Compensation = 26,
+        ConstantValue = 27,
+        CrcRelevantName = 28,
+        DataMember = 29,
+        DataMemberStartDataComponents = 30,
+        DataTypeName = 31,
+        DefaultValue = 32,
+        FullInterfaceMember = 33,
+        IN_OUT = 34,
+        IdentifierIndex = 35,
+        IdentifierOwnSection = 36,
+        InitialValue = 37,
+        InstanceRelatedValue = 38,
+        InterfaceMemberPartValue = 39,
+        InterfacePosition = 40,
+        InterfaceValue = 41,
+        Interval = 42,
+        MemberDescriptionElements = 43,
+        MemberPosition = 44,
+        MultiInstance = 45,
+        Name = 46,
+        Offset = 47,
+        Padding = 48,
+        Property = 49,
+        Struct = 50,
+        Type = 51,
+        TypeInformation = 52,
+        TypeName = 53,
+        Udt = 54,
+        UdtStartValueMemberName = 55,
+        UdtStartValueMemberStartValue = 56,
+        UdtStartValueMemberTypeName = 57,
+        UdtStartValueNestedType = 58,
+        UserDefinedType = 59,
+        ValDataType = 60,
+        Value = 61,
     }
 
     public enum Level
@@ -97,7 +146,12 @@ namespace Siemens.Welrator.Safety.Interface
         Licensed,
         NotLicensed,
         StopRunning,
-        Error
+        Error,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Aborted = 4,
+        EditingGranted = 5,
+        Granted = 6,
+        InvalidLicense = 7,
     }
 
     public enum MemberTypeEnum
@@ -110,7 +164,45 @@ namespace Siemens.Welrator.Safety.Interface
         Coded,
         Protection,
         ProtectionOnlyNewGlobalDataConcept,
-        Call
+        Call,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Bool = 9,
+        DataMember = 10,
+        Dint = 11,
+        Enum = 12,
+        ExternalInput = 13,
+        ExternalOutput = 14,
+        FCOver1v6Outbound = 15,
+        IgnoreVariable = 16,
+        InOutParameter = 17,
+        Inoutvar = 18,
+        Inputvar = 19,
+        Int = 20,
+        IsFailsafeReintegration = 21,
+        IsModuleParameter = 22,
+        IsNotInWCRC = 23,
+        Method = 24,
+        MultiInstanceFromSystemBlockFromID = 25,
+        NotCoded = 26,
+        OnlyFirstTool = 27,
+        Parameter = 28,
+        PlainCodedVariable = 29,
+        PlainVariable = 30,
+        STATIC = 31,
+        Static = 32,
+        StoreVariable = 33,
+        SysBlockStandardId = 34,
+        TEMP = 35,
+        UdtByteArray = 36,
+        UdtWithComponents = 37,
+        Undefined = 38,
+        Unknown = 39,
+        Var_Input = 40,
+        Var_Output = 41,
+        Variable = 42,
+        var_input = 43,
+        var_local = 44,
+        var_output = 45,
     }
 
     public enum ModuleChangeState
@@ -118,7 +210,16 @@ namespace Siemens.Welrator.Safety.Interface
         Created,
         AboutToChange,
         Changed,
-        AboutToDelete
+        AboutToDelete,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AddedBecauseCpuRelated = 4,
+        Adding = 5,
+        BeforeChanged = 6,
+        BeforeDeleted = 7,
+        Deleting = 8,
+        PostUpdate = 9,
+        PreUpdate = 10,
+        Removing = 11,
     }
 
     public delegate void ModuleChangedEventHandler(object sender, ModuleChangedEventArgs e);
@@ -130,14 +231,23 @@ namespace Siemens.Welrator.Safety.Interface
     {
         None = 0,
         CallerAdded = 1,
-        CallerDeleted = 2
+        CallerDeleted = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CallerRemoved = 4,
+        MainSafetyParentIdentified = 8,
+        Undefined = 16,
     }
 
     public enum OnlineEventPriority
     {
         High = 10,
         Normal = 100,
-        Low = 1000
+        Low = 1000,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        EventHandled = 1001,
+        HIGH = High,
+        OperationResult = 1002,
+        Undefined = 1003,
     }
 
     [Flags]
@@ -145,13 +255,23 @@ namespace Siemens.Welrator.Safety.Interface
     {
         Succeeded = 1,
         SubscriptionForSafetyModeChangeFailed = 2,
-        SubscriptionForFailsafeProgamChangeFailed = 4
+        SubscriptionForFailsafeProgamChangeFailed = 4,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        FProgChangeNotSupported = 8,
+        GlobalError = 16,
+        MultiEsUsabilityUnknown = 32,
+        Ok = 64,
+        SafetyModeChanged = 128,
     }
 
     public enum OnlineSource
     {
         EsTree,
-        OnlinePlc
+        OnlinePlc,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CPU = 2,
+        Device = 3,
+        IsInOffline = 4,
     }
 
     public enum OnlineState
@@ -167,7 +287,18 @@ namespace Siemens.Welrator.Safety.Interface
         NothingChanged = 0,
         SafetyModeDeactivated = 1,
         FProgramChangedLocally = 2,
-        FProgramChangedExternally = 4
+        FProgramChangedExternally = 4,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AssignedInstances = 8,
+        FProgramChanged = 16,
+        Fsoftware = 32,
+        MultiESChange = 64,
+        MultiESCount = 128,
+        None = 256,
+        OnlineDataChanged = 512,
+        OtherES = 1024,
+        Runmode = 2048,
+        SafetyModeChanged = 4096,
     }
 
     public delegate void ProcessorBlockChangedHandler(object sender, ProcessingBlockAttributeChangedEventArgs e);
@@ -194,7 +325,10 @@ namespace Siemens.Welrator.Safety.Interface
         External,
         Internal,
         Call,
-        Simple
+        Simple,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BSignatureBypass = 4,
+        CallMacro = 5,
     }
 
     public enum ProtectionVersionId
@@ -239,7 +373,22 @@ namespace Siemens.Welrator.Safety.Interface
         ConnectionStateChangedLowPrio,
         OperationModeChange,
         ThreadAbortion,
-        Determination
+        Determination,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AllRtgsInactive = 8,
+        CheckProgramConsistency = 9,
+        ClearInactiveStateInformation = 10,
+        Connected = 11,
+        OnlineConnectionChanged = 12,
+        OnlineStateChanged = 13,
+        OnlineToOffline = 14,
+        OperationModeChanged = 15,
+        QueryOpSafetyModePost = 16,
+        QueryOpSafetyModePre = 17,
+        SafetyModeStateChanged = 18,
+        StateChangedReported = 19,
+        StateChangedToDeactivated = 20,
+        UndefinedError = 21,
     }
 
     public enum SafetyModeState
@@ -260,13 +409,21 @@ namespace Siemens.Welrator.Safety.Interface
 
     public enum SafetySystemId
     {
-        SafetySystem
+        SafetySystem,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Core = 1,
+        Simatic = 2,
+        V20 = 3,
     }
 
     public enum SafetySystemSignatureCallCardinalityRecognition
     {
         None,
-        Singleton
+        Singleton,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Number = 2,
+        Undefined = 3,
+        Unique = 4,
     }
 
     [Serializable]
@@ -443,7 +600,51 @@ namespace Siemens.Welrator.Safety.Interface
         OpcUaConsumerResponseBlockPostCallWirings,
         OpcUaConsumerResponseBlockPreCallWirings,
         OpcUaConsumerResponseTelegramWirings,
-        OpcUaConsumerResponseBlockPostCallDataWirings
+        OpcUaConsumerResponseBlockPostCallDataWirings,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CommunicationNaturalNumberGroup = 43,
+        CommunicationUserDataBlockGroup = 44,
+        CommunicationUserDataBlockPropertyGroup = 45,
+        CommunicationUserDataBlockReferenceGroup = 46,
+        ConstantCrossReferenceGroup = 47,
+        CrossReferenceGroup = 48,
+        CyclicUDTStatusInfoInherenceGroup = 49,
+        DynamicCom = 50,
+        ExportToHmiReferenceGroup = 51,
+        ExportToHmiReferenceUserGroup = 52,
+        ExportToTiaOnlineReferenceGroup = 53,
+        FBlockRootFoisFalses = 54,
+        FBlockRootFoisTrues = 55,
+        FBlockRootPoiFalses = 56,
+        FBlockRootPoiTrues = 57,
+        ImportFromPdmUserGroup = 58,
+        InstanceDBCrossReferenceGroup = 59,
+        InstanceDBCrossReferenceUserGroup = 60,
+        InstanceDBPropertyGroup = 61,
+        LocalVariableCrossReferenceGroup = 62,
+        LocalVariableCrossReferenceUserGroup = 63,
+        LocalVariableImplicitCrossReferenceGroup = 64,
+        ParameterCrossReferenceGroup = 65,
+        ParameterCrossReferenceUserGroup = 66,
+        ParameterImplicitCrossReferenceGroup = 67,
+        ParameterOutputDBGroup = 68,
+        ParameterOutputDBPropertyGroup = 69,
+        ParameterOutputDatablockGroup = 70,
+        ParameterOutputDatablockPropertyGroup = 71,
+        ParameterOutputGroup = 72,
+        ParameterOutputParameterGroup = 73,
+        ParameterOutputPropertyGroup = 74,
+        ProgramSectionReferenceGroup = 75,
+        ProgramSectionUserExplicitGroup = 76,
+        ProgramSectionUserGroup = 77,
+        ProgramSectionUserImplicitGroup = 78,
+        ReferenceInputDBGroup = 79,
+        ReferenceInputDBPropertyGroup = 80,
+        ReferenceInputGroup = 81,
+        ReferenceInputParameterGroup = 82,
+        WpcProvData = 83,
+        WpcProvDef = 84,
+        WpcProvValidItemsDefFixed = 85,
     }
 
     public enum SystemElreViatemSignatureIdentificatorType
@@ -453,7 +654,14 @@ namespace Siemens.Welrator.Safety.Interface
         CoverBlock,
         QConvertBlock,
         ChannelDriverBlock,
-        InstanceNameAndConstant
+        InstanceNameAndConstant,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BlockVariable = 6,
+        ChannelDriver = 7,
+        ConstantKbDriven = 8,
+        CoverFunction = 9,
+        InstanceNameAndModuleId = 10,
+        QConvert = 11,
     }
 
     public static class TiaCommandArguments
@@ -570,7 +778,10 @@ namespace Siemens.Welrator.Safety.Interface
     public enum UserKnowHowProtectionClientInterfaceRole
     {
         CodedBlockRole = 6,
-        FailSafeTypeLibraryEventRole = 7
+        FailSafeTypeLibraryEventRole = 7,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        COMPLETE_BLOCK_LOGIC = 8,
+        Temporary = 9,
     }
 
     public delegate bool VerifyPasswordCallback(Siemens.Automation.ObjectFrame.ObjectId plcId, SecureString pwd);
@@ -752,7 +963,13 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
     {
         Default = 0,
         Gate = 1,
-        Propagation = 2
+        Propagation = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        LogicBoxAttributeDirectional = 4,
+        LogicBoxAttributeGate = 8,
+        None = 16,
+        PropagationMacro = 32,
+        TargetCodeUnknown = 64,
     }
 
     public enum MacroLookupIds
@@ -833,7 +1050,64 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
         SEL,
         ConvertPlain,
         FC_IF_START_PLAIN,
-        FC_IF_END_PLAIN
+        FC_IF_END_PLAIN,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ADD_LOOP_D = 77,
+        BCorrMove = 78,
+        BJumpCheckToDataSet = 79,
+        BlockD = 80,
+        BrivobexAssign = 81,
+        CALLCHECK_EXTERNAL_PROPAGATION = 82,
+        CORR_B_COND_MACRO = 83,
+        CORR_DINIT_MACRO = 84,
+        CodedSplitOrConcat = 85,
+        ComConverter = 86,
+        DCorr = D_CORR,
+        DSigCorr = 87,
+        DecD = 88,
+        Endp = 89,
+        ExpectationPropagationMacroId = 90,
+        FBreakIteration = 91,
+        FClusterInit = 92,
+        FCommunication = 93,
+        FModBlockEnd = 94,
+        FModGateDCorrBSignatureFinalization = 95,
+        FModNewBlock = 96,
+        FOB_CHKMacro = 97,
+        FPropagation = 98,
+        FcorrAdd = 99,
+        FgetCorrByLoadDAndGetCorrEnd = 100,
+        FgetCorrectionBlockBegin = 101,
+        FgetCorrectionBlockEnd = 102,
+        Flx = 103,
+        FlxInternal = 104,
+        InitPropagationMacroId = 105,
+        LabelD = 106,
+        MoveParams = 107,
+        OpCondJump = 108,
+        OpJump = 109,
+        OpStore = 110,
+        OpTempAssignment = 111,
+        OpTrAdd = 112,
+        PGSUMMacro = 113,
+        PlainAdd = 114,
+        PlainAssign = 115,
+        PlainSub = 116,
+        Reference = 117,
+        Safety = 118,
+        Seperator = 119,
+        StartingTimestampToTracerTemp = 120,
+        StdMove = 121,
+        T_Move = 122,
+        T_Move_Cr_S_Static = 123,
+        T_Move_NegBi = 124,
+        T_Move_PlainSTD = 125,
+        T_ReadFromFpi = 126,
+        T_Read_From_TwoDWords = 127,
+        T_WriteToFPI_Const_Complex = 128,
+        Tracer = 129,
+        User64 = 130,
+        ValLoopDCorr = 131,
     }
 
     public enum MacroSelectorIds
@@ -874,7 +1148,11 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
     {
         S71500,
         S71200,
-        S71200G2
+        S71200G2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        WinAC = 3,
+        _1500 = 4,
+        _1500_TF = 5,
     }
 
     public enum PropagationUsageType
@@ -882,7 +1160,11 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
         Propagation,
         Simulation,
         Correction,
-        Elimination
+        Elimination,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CorrectionMacro = 4,
+        PropagationElimination = 5,
+        PropagationSimulation = 6,
     }
 }
 

@@ -29,5 +29,8 @@ namespace Siemens.Automation.Basics.Browsing
         Synchronous = 16385,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         IsBrowsable = 32768,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        IgnoreFilters = 65536,
+        UseRelationLookup = 131072,
     }
 }

@@ -66,5 +66,9 @@ namespace Siemens.Automation.Basics.DataBinding
         HardErrorEditing = 56,
         // Members the safety UI's tip provider names (values after the highest):
         Hard = 57,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NO_ERROR = NoError,
+        VALIDATION_FAILED = 58,
+        noError = NoError,
     }
 }

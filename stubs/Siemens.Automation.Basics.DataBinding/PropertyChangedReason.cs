@@ -87,5 +87,8 @@ namespace Siemens.Automation.Basics.DataBinding
         Property = ValueChanged,
         AlarmMemberChanged = 1L << 35,
         Visualization = PropertyVisualizationChanged,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Browsable = 137438953472,
+        PropertyChanged = 274877906944,
     }
 }

@@ -49,5 +49,9 @@ namespace Siemens.Automation.Basics
         CanAlwaysDetach = 41,
         Uninterruptible = 42,
         Denied = 43,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Accept = 44,
+        GrantCancel = 45,
+        UnloadAlways = 46,
     }
 }

@@ -35,5 +35,11 @@ namespace Siemens.Automation.Basics
         ExecutionVelraRa = 31,
         StandardApplication = 32,
         ProjectNavigation = 33,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Application = 34,
+        CoreObjectAggregation = 35,
+        DataAccess = 36,
+        ESafetyObject = 37,
+        Tia = TIA,
     }
 }

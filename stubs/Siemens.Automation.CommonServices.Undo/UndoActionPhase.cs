@@ -12,5 +12,7 @@ namespace Siemens.Automation.CommonServices.Undo
         ExecutingRedo = 6,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         Default = Idle,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        None = 7,
     }
 }

@@ -95,5 +95,17 @@ namespace Siemens.Automation.CommonServices
         UseCustomDescription = 87,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         WillUndo = 88,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Disable = 89,
+        False = 90,
+        FullUndo = 91,
+        IsNotTarget = 92,
+        IsTargetNoUndo = 93,
+        NoUndoToBeDone = 94,
+        True = 95,
+        UndoCommand = 96,
+        UndoSupported = 97,
+        UndoTransactionGrouping = 98,
+        UseTargetUndo = 99,
     }
 }

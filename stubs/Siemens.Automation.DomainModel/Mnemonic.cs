@@ -52,5 +52,7 @@ namespace Siemens.Automation.DomainModel
         AutomationSystemView = 42,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         iec = IEC,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        UseMnemonoc_IEC = 43,
     }
 }

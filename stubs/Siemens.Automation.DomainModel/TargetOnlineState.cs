@@ -35,5 +35,11 @@ namespace Siemens.Automation.DomainModel
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         Disconnected = 30,
         DisconnectedTimedOut = 31,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Busted = 32,
+        Consistent = 33,
+        ESServicesOnly = 34,
+        Inconsistent = 35,
+        NotReachable = 36,
     }
 }

@@ -8,5 +8,9 @@ namespace Siemens.Automation.DomainServices.OnlineTreeService
         OnlineConnected = 3,
         /// <summary>The name the PLC languages give <see cref="Offline"/>.</summary>
         NotOnline = Offline,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Establishing = 4,
+        Online = 5,
+        ReConnecting = 6,
     }
 }

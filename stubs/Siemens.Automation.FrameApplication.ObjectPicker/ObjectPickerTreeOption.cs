@@ -13,6 +13,9 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
         ExpandAll = 8,
 
         /// <summary>The picker shows no tree (as None).</summary>
-        ShowTreeNever = None
+        ShowTreeNever = None,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NavigationView = 16,
+        RelationBrowser = 32,
     }
 }

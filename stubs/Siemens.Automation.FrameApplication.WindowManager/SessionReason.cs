@@ -21,5 +21,8 @@ namespace Siemens.Automation.FrameApplication.WindowManager
         RequiredData = 15,
         Show = 16,
         AutoCompletion = 17,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        All = 18,
+        Restore = 19,
     }
 }

@@ -3,6 +3,8 @@ namespace Siemens.Automation.ObjectFrame.KnowHowProtection
 {
     public enum CoreKeyType
     {
-        KnowHowProtection
+        KnowHowProtection,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Builtin = 1,
     }
 }

@@ -17,5 +17,9 @@ namespace Siemens.Automation.ObjectFrame
         // Named by the safety block queries (flags: the next free bits).
         Clone = 32,
         OneTimeCollection = 64,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        DirectAccessible = 128,
+        Registered = 256,
+        WithRelations = 512,
     }
 }

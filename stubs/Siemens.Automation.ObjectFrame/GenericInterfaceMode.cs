@@ -12,5 +12,7 @@ namespace Siemens.Automation.ObjectFrame
         // Members the PLC languages name that this copy lacked (values follow the last one).
         NotSet = 5,
         Read = 6,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        OnlineInterface = 7,
     }
 }

@@ -12,5 +12,7 @@ namespace Siemens.Automation.Openness.ObjectModel
         Published = 4,
         System = 5,
         Internal = 6,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        PublishedTypeDefinition = 7,
     }
 }

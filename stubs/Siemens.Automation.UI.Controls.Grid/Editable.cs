@@ -12,6 +12,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         ReadonlyRestrictedEdit,
         Hidden,
         Transfer,
-        YesWithDropDownButtonVisible
+        YesWithDropDownButtonVisible,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NotEditable = 9,
     }
 }

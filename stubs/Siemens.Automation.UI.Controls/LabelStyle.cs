@@ -10,5 +10,7 @@ namespace Siemens.Automation.UI.Controls
         Default = 3,
         Label = 4,
         Normal = 5,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Text = 6,
     }
 }

@@ -7,6 +7,9 @@ namespace Siemens.Automation.UI.Controls
         Information,
         Warning,
         Error,
-        Question
+        Question,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Asterisk = 5,
+        Stop = 6,
     }
 }

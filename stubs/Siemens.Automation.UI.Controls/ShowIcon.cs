@@ -5,6 +5,9 @@ namespace Siemens.Automation.UI.Controls
     {
         Always,
         Disabled,
-        HideIfDisabled
+        HideIfDisabled,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Left = 3,
+        OnlyIcon = 4,
     }
 }

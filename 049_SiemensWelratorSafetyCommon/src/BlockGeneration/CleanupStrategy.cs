@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
     {
         Complete = 0,
         ContentOnly = 1,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        PlainCompiled = 2,
     }
 }

@@ -8,5 +8,7 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
     {
         SystemInfoDb = 0,
         GlobalCorrectionDb = 1,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        GlobalCorrection = 2,
     }
 }

@@ -16,6 +16,12 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
         /// <summary>
         /// Everything is regenerated.
         /// </summary>
-        ForSoftwareFull
+        ForSoftwareFull,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Mandatory = 3,
+        None = 4,
+        NoneMandatory = 5,
+        Startup = 6,
+        UpdateIoAddresses = 7,
     }
 }

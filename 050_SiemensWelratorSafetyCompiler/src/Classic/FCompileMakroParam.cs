@@ -67,6 +67,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// <summary>
         /// A label within the sequence 
         /// </summary>
-        Label
+        Label,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NotUsed = 14,
     }
 }

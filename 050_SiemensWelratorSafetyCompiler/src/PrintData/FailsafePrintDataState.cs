@@ -8,8 +8,12 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData {
     Unknown,
     PasswordProtected,
     Unprotected,
-    UmacProtected
-  }
+    UmacProtected,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    PasswordProtectionNo = 4,
+    PasswordProtectionYes = 5,
+    UmacProtectionYes = 6,
+}
 
   public enum FailsafePrintParameterTypeKey {
     Profibus,

@@ -23,7 +23,10 @@ namespace Siemens.Welrator.Safety.CompileWorkflowAddIn.Services.Enums
         /// <summary>
         /// The execution state cancelled.
         /// </summary>
-        Cancelled
-
+        Cancelled,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Compiled = 4,
+        Undo = 5,
+        Unknown = 6,
     }
 }

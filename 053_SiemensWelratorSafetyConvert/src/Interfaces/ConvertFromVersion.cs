@@ -14,6 +14,9 @@ namespace Siemens.Welrator.Safety.Convert.Interfaces
         V17 = 5,
         V18Spx = 6,
         V19 = 7,
-        V20 = 8
+        V20 = 8,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        V13SPx = 9,
+        V173 = 10,
     }
 }

@@ -25,6 +25,11 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies
         /// we need to set the change the SubModule count by writing dataset;
         /// then the multimodule configuration can be done
         /// </summary>
-        LowInvalidModuleCount
+        LowInvalidModuleCount,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Missing = 3,
+        PlusLess = 4,
+        RestartRequired = 5,
+        TooMany = 6,
     }
 }

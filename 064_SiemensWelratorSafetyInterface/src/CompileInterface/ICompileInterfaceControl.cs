@@ -10,7 +10,11 @@ namespace Siemens.Welrator.Safety.Interface.CompileInterface
     {
         Undefined, 
         InEditMode,
-        OutsideEditMode
+        OutsideEditMode,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Edit = 3,
+        EditInMetadata = 4,
+        EditOutOfMetadata = 5,
     }
 
     public interface ICompileInterfaceControl: ICompileInterfaceControlBase

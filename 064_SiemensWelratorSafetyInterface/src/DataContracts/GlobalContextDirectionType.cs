@@ -43,4 +43,9 @@ public enum GlobalContextDirectionType
     Unknown,
     Variable,
     Write,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    GLOBAL_CONTEXT_CALL_DECIDENT = 27,
+    GLOBAL_CONTEXT_CALL_WRITTEN = 28,
+    GLOBAL_CONTEXT_READ = 29,
+    GLOBAL_CONTEXT_WRITTEN = 30,
 }

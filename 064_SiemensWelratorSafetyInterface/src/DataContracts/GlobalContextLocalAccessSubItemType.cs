@@ -21,6 +21,15 @@ namespace Siemens.Welrator.Safety.Interface.DataContracts
         /// </summary>
         [EnumMember] Call = 1000,
         [EnumMember] CallJumpCorrection = 1001,
-        [EnumMember] CallLoopEndCorrection = 1002
+        [EnumMember] CallLoopEndCorrection = 1002,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ARRAY = 1003,
+        CALL_RECORD_1000 = 1004,
+        CCorrRead = 1005,
+        CallStart = 1006,
+        JumpLabelCorrectionBlockStart = 1007,
+        LoopEndCorrectionBlockStart = 1008,
+        PROPAGATION = Propagation,
+        READ = Read,
     }
 }

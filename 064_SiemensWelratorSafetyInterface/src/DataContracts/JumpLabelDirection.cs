@@ -17,5 +17,10 @@ namespace Siemens.Welrator.Safety.Interface.DataContracts
 
         [EnumMember]
         Backward = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BACKWARD = Backward,
+        Backwards = 3,
+        FORWARD = Forward,
+        Forwards = 4,
     }
 }

@@ -14,6 +14,13 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// <summary>
         /// The Number of the block was manually changed. Manual number is stored in PLCNumber and is returned by number. 
         /// </summary>
-        Manual
+        Manual,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Automatic = 2,
+        ExternallyManaged = 3,
+        FixRangeByUser = 4,
+        InternallyManaged = 5,
+        Selectable = 6,
+        SystemBlockRanges = 7,
     }
 }

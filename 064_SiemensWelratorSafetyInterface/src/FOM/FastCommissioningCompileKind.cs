@@ -13,6 +13,16 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// <summary>
         /// Fast compile with check of consistency of different compile times.
         /// </summary>
-        Consistent = 2
+        Consistent = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CompileWithoutF = 3,
+        Disabled = 4,
+        FastCommissioningCompileFast = 5,
+        FastCommissioningMode = 6,
+        Inconsistent = 7,
+        None = 8,
+        OriginalAndFastCommissioning = 9,
+        Undefined = 10,
+        Unknown = 11,
     }
 }

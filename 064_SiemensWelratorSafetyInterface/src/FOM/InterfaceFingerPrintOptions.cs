@@ -42,5 +42,22 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// appears in this set and also in ExcludeCallSections.
         /// </summary>
         ExcludeNonInstanceMemorySections = ExcludeDynamicSection | ExcludeConstSection | ExcludeReturnSection | ExcludeUndefSection | ExcludeNoneSection,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ArrayBounds = 8192,
+        CodeGeneration = 16384,
+        ExcludeConstant = 32768,
+        ExcludeDocumentation = 65536,
+        ExcludeDynamic = 131072,
+        ExcludeInOut = 262144,
+        ExcludeInput = 524288,
+        ExcludeNone = 1048576,
+        ExcludeOutput = 2097152,
+        ExcludeReturn = 4194304,
+        ExcludeStatic = 8388608,
+        ExcludeUndef = 16777216,
+        ExplicitInit = 33554432,
+        Normal = 67108864,
+        OrderByName = 134217728,
+        Section = 268435456,
     }
 }

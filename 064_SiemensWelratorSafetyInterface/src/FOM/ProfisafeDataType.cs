@@ -15,5 +15,22 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Composite = 4,
         U8U8 = 5,
         Undef = 6,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ANALOG_INOUT = 7,
+        ANALOG_INPUT = 8,
+        Bool = 9,
+        Boolean = 10,
+        DBool = 11,
+        DDInt = 12,
+        DINT = DInt,
+        DUInt = 13,
+        Dint = DInt,
+        INT = Int,
+        INTEGER = 14,
+        LInt = 15,
+        UInt = 16,
+        USInt_USInt = 17,
+        USInt_USInt_Real = 18,
+        Unknown = 19,
     }
 }

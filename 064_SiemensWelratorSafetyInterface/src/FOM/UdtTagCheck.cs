@@ -14,5 +14,13 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         EndAddressAfterModuleEnd = 3,
         UdtEmpty = 4,
         UdtDoesNotContainOnlyFudts = 5,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        FailsafeStructCoversNoBit = 6,
+        FailsafeStructCoversOuterModule = 7,
+        NotApplicable = 8,
+        Ok = 9,
+        UdtIsNotChannelName = 10,
+        UdtNotFailsafeCompliant = 11,
+        UdtStructureDoesNotFittoCpuChannelStructure = 12,
     }
 }

@@ -18,6 +18,13 @@ namespace Siemens.Welrator.Safety.Interface.FailsafeLibrary
         /// <summary>
         /// Indicates that the safety version of the library block was undefined.
         /// </summary>
-        Undefined
+        Undefined,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Compatible = 3,
+        Compliant = 4,
+        FullyCompliant = 5,
+        NotSafetyCompliant = 6,
+        RevisionDeviates = 7,
+        Valid = 8,
     }
 }

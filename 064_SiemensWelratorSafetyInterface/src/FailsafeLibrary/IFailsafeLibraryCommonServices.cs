@@ -70,5 +70,13 @@ namespace Siemens.Welrator.Safety.Interface.FailsafeLibrary
         NoChange = 0,
         PlainChange = 1,
         CodedOrSystemChange = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AdaptedDisplayName = 4,
+        FunctionalityChange = 8,
+        InterfaceChange = 16,
+        NoChanges = 32,
+        PlainLogic = 64,
+        Supplement = 128,
+        Unchanged = 256,
     }
 }

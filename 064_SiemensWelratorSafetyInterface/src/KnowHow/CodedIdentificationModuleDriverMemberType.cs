@@ -6,6 +6,9 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
     public enum CodedIdentificationModuleDriverMemberType
     {
         CodedDataMember = 0,
-        CodedPduDataMember = 1
+        CodedPduDataMember = 1,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Signature = 2,
+        Value = 3,
     }
 }

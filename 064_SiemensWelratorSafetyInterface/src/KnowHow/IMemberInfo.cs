@@ -36,7 +36,19 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
         Global = 0x10,
         SystemGlobalInputs = 0x11,
         SystemGlobalOutputs = 0x12,
-        SystemGlobalInOuts = 0x13
+        SystemGlobalInOuts = 0x13,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        InDB = 32,
+        Inout = InOut,
+        None = 64,
+        Outputs = 128,
+        Return = 256,
+        Stat = 512,
+        SystemInOut = 1024,
+        SystemInput = 2048,
+        SystemOutput = 4096,
+        Temp = 8192,
+        Temporaries = 16384,
     }
 
     /// <summary>

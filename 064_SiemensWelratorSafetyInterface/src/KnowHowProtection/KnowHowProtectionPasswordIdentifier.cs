@@ -13,6 +13,9 @@ namespace Siemens.Welrator.Safety.Interface.KnowHowProtection
     ClassicMigration = 5,
     Test1 = 6,
     Test2 = 7,
-    Test3 = 8
-  }
+    Test3 = 8,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    DSafetyWithDesignReferences = 9,
+    KopId_Password = 10,
+}
 }

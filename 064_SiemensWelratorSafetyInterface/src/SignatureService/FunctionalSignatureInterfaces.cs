@@ -30,8 +30,18 @@ namespace Siemens.Welrator.Safety.Interface.SignatureService
   {
     BlockTypeSignature,
     ElementSignature,
-    IdentifierSignature
-  }
+    IdentifierSignature,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    Block = 3,
+    BlockInterface = 4,
+    BlockSignature = 5,
+    BlockType = 6,
+    Element = 7,
+    FileSignature = 8,
+    Identifier = 9,
+    Interface = 10,
+    SourceCode = 11,
+}
 
 
   /// <summary>
@@ -50,8 +60,20 @@ namespace Siemens.Welrator.Safety.Interface.SignatureService
     Version1 = V1,
     Version2 = V2,
     Version3 = V3,
-    Current = Latest
-  }
+    Current = Latest,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    Fs4 = 5,
+    V04 = 6,
+    V0_NoCompensationNeeded = 7,
+    V13 = 8,
+    V14 = 9,
+    V1_LegacyAndValid = 10,
+    V2_RedundantFailsafeDeviceType = 11,
+    V_FBuilder_664 = 12,
+    V_FBuilder_669__V15 = 13,
+    V_FBuilder_669__V18 = 14,
+    V_FBuilder_669__V20 = 15,
+}
 
   /// <summary>
   /// Internal service for functional signatures of the plain program and its know-how protection

@@ -11,5 +11,17 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder
         Invalid = 0,
         Failsafe = 1,
         Standard = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CALL = 4,
+        CoverAccess = 8,
+        Custom = 16,
+        FModuleMemoryAccess = 32,
+        ModuleAccess = 64,
+        NoAccess = 128,
+        ProfisafeCommunication = 256,
+        StandardMemoryAccess = 512,
+        WRITE = 1024,
+        Write = 2048,
+        Writing = 4096,
     }
 }

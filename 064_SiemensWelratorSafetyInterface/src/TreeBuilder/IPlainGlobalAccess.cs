@@ -59,7 +59,15 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder
     {
         Unknown = 0,
         Read = 1,
-        Write = 2
+        Write = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Direct = 4,
+        Indirect = 8,
+        None = 16,
+        ReadWrite = 32,
+        WriteDeclaredOutput = 64,
+        WriteInput = 128,
+        WriteOutput = 256,
     }
 
     /// <summary>

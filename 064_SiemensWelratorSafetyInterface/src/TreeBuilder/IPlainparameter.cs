@@ -15,7 +15,9 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder
         Long = 1,
         SimpleAccess,
         GlobalAccess,
-        InterfaceAccess
+        InterfaceAccess,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        LongConstant = 5,
     }
 
     /// <summary>
@@ -29,7 +31,15 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder
         ACK_IN,
 
         GlobalAccessed_CallByRef_UDT,
-        TIMEOUT
+        TIMEOUT,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ACKNOWLEDGE_ID = 7,
+        CrcCorrection = 8,
+        DynamicParameterType = 9,
+        EMERGENCY_STOP = 10,
+        Laddr = LADDR,
+        SEL = 11,
+        StaticParamterType = 12,
     }
 
     /// <summary>

@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder
     public enum PeripheryType
     {
         Input = 1,
-        Output = 2
+        Output = 2,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        In = 4,
     }
 }

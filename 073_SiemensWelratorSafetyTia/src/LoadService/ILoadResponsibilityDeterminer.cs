@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         OnlinePlcIsF,
         StdPlcContainsFUdt,
         TargetContainsFUdt,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NotFPlc = 5,
     }
 
     internal interface ILoadResponsibilityDeterminer

@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
     {
         ValueInitial = 0,
         ValueActual,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ValueStart = 2,
     }
     /// <summary>
     /// Time units from hours down to milliseconds, in that order.

@@ -14,5 +14,8 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Communication
         TooLong = 3,
         CommNameNotUnique = 4,
         BlockNameNotUnique = 5,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NotUnique = 6,
+        Valid = 7,
     }
 }

@@ -18,6 +18,14 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping
         Ok,
         Error,
         NotAvailable,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NO_VALUE = 3,
+        NoMatchButConsistentCrcCurrentModule = 4,
+        NotCalculated = 5,
+        VALUES_EQUAL = 6,
+        VALUES_NOT_EQUAL = 7,
+        ValidCRCAndName = 8,
+        Wrong = 9,
     }
 
     /// <summary>

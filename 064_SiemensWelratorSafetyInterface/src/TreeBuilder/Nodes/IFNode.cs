@@ -24,7 +24,26 @@ namespace Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes
         LibraryCallNode,
         TabOperandNode,
         ContactNode,
-        ImplicitConverterNode
+        ImplicitConverterNode,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Access = 8,
+        ArgTableIn = 9,
+        ArgTableOut = 10,
+        Call = 11,
+        Delay = 12,
+        FContactNode = 13,
+        FDefaultNode = 14,
+        FLibraryCallNode = 15,
+        FNumericEnableNode = 16,
+        FTabNode = 17,
+        FTabOperandNode = 18,
+        FUserCall = 19,
+        Gate = 20,
+        KhpLibraryDataBlock = 21,
+        KhpUserDataBlock = 22,
+        LibraryCall = 23,
+        OverflowTab = 24,
+        StatusAccess = 25,
     };
 
     /// <summary>

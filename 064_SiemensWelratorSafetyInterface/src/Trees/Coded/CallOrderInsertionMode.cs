@@ -6,6 +6,11 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     public enum CallOrderInsertionMode
     {
         Append,
-        InsertAtBegin
+        InsertAtBegin,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AfterCallPlaceholder = 2,
+        BeforeCallPlaceholder = 3,
+        OnEnd = 4,
+        Prepend = 5,
     }
 }

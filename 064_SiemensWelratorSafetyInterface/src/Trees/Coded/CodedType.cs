@@ -6,6 +6,10 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     internal enum CodedType
     {
         Undefined,
-        Normal
+        Normal,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Coded = 2,
+        Unknown = 3,
+        Variable = 4,
     }
 }

@@ -13,6 +13,12 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Out,
         GctxAdaptionBlock,
         In,
-        Area
+        Area,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BaseOffset = 8,
+        Call = 9,
+        DataBlockLength = 10,
+        DataMember = 11,
+        Peripheral = 12,
     }
 }

@@ -8,7 +8,16 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     internal enum InsertionPosition
     {
         Before,
-        After
+        After,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Above = 2,
+        AfterCurrent = 3,
+        Append = 4,
+        BeforeCoded = 5,
+        BeforeCurrent = 6,
+        BeforeNewLine = 7,
+        Behind = 8,
+        Below = 9,
     }
 
     /// <summary>

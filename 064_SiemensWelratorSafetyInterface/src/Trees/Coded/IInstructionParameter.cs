@@ -14,7 +14,18 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Tracer,
         Interface,
         Propagation,
-        GlobalContext
+        GlobalContext,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Bool = 8,
+        Context = 9,
+        D_Signatur = 10,
+        Enumeration = 11,
+        Input = 12,
+        InstructionInterface = 13,
+        OtherParameter = 14,
+        Output = 15,
+        Simple = 16,
+        TracerConstant = 17,
     }
 
     /// <summary>

@@ -18,7 +18,29 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         CallTemplate,
         Label,
         // The kind the uncoded interface parameter templates take by default (implicit value).
-        Normal
+        Normal,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Actual = 6,
+        Basic = 7,
+        Constant = 8,
+        IN = 9,
+        IT_INSINK = 10,
+        Iec = 11,
+        In = 12,
+        Inout = 13,
+        Input = 14,
+        InputOutput = 15,
+        NewApplicationInstanceDB = 16,
+        NewInstruction = 17,
+        None = 18,
+        NormalParameter = 19,
+        ParameterOrCall = 20,
+        RefPar = 21,
+        SfcTransition = 22,
+        StateChangeDetection = 23,
+        Switchover = 24,
+        Unspecific = 25,
+        ValPar = 26,
     }
 
     /// <summary>

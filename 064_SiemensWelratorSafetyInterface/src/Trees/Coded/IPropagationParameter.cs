@@ -8,7 +8,12 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Local,
         Global,
         Expectation,
-        ExpectationGlobal
+        ExpectationGlobal,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        External = 4,
+        ExternalGlobal = 5,
+        GlobalNoValue = 6,
+        Input = 7,
     }
 
     internal interface IPropagationParameter : IInstructionParameter, IDataTypeParameter

@@ -12,7 +12,13 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Block,
         Constant,
         Label,
-        Tag
+        Tag,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Counter = 6,
+        Identifier = 7,
+        Reference = 8,
+        Timer = 9,
+        UdtName = 10,
     }
 
     /// <summary>

@@ -15,7 +15,17 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Coded,
         // The names the data member init elements use: pre-coded target system code, coded library constant.
         Targetsystemcode = PreCoded,
-        Codedlibconstant = CodedLibConstant
+        Codedlibconstant = CodedLibConstant,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CodedConstantLibrary = 5,
+        Constant = 6,
+        Current = 7,
+        DIntType = 8,
+        DataMember = 9,
+        FSafeActual = 10,
+        INITIAL = 11,
+        InitialValueDatabase = 12,
+        MODULATED = 13,
     }
 
     internal interface IValueDatabase

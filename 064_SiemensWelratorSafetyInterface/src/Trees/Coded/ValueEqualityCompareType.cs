@@ -6,6 +6,9 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     internal enum ValueEqualityCompareType
     {
         WithValueType,
-        WithoutValueType
+        WithoutValueType,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        IgnoreSteering = 2,
+        SameCompiled = 3,
     }
 }

@@ -72,7 +72,12 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
         /// </summary>
         None,
         ProgramConsistency,
-        AccessControlProtection
+        AccessControlProtection,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AccessProtectionChecker = 3,
+        GlobalConsistencyCheckSignatureListener = 4,
+        IFailsafeObjectChangedStructuralFilterAspect = 5,
+        ProgramConsistencyChecker = 6,
     }
 
     public interface IEventFilterContext

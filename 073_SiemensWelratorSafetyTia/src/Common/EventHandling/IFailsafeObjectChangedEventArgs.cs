@@ -27,6 +27,15 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
         NotDeterminable,
         Create,
         Change,
-        Delete
+        Delete,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Add = 5,
+        Changed = 6,
+        Created = 7,
+        Deleted = 8,
+        NoOperation = 9,
+        Remove = 10,
+        Undefined = 11,
+        Update = 12,
     }
 }

@@ -19,5 +19,9 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Caching
         OnlinePassword=                          1 << 7,
         HasActiveSupportedFPlc =                 1 << 8,
         OnlinePasswordData=                      1 << 9,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CpuLoadedOnlineProgram = 1024,
+        ModuleSignature = 2048,
+        ProgramBlocks = 4096,
     }
 }

@@ -59,5 +59,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
         LWord,
         Bool,
         Byte,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        EndOfDocument = 50,
     }
 }

@@ -12,6 +12,16 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature
         IfBThen,
         IfBElse,
         IfBCondition,
-        IfBFi
+        IfBFi,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Constant = 5,
+        ExpectTraceProtocolRuntime = 6,
+        False = 7,
+        Sequenced = 8,
+        TracerAkt = 9,
+        Tracer_Akt = 10,
+        Tracer_E = 11,
+        Tracer_R = 12,
+        True = 13,
     }
 }

@@ -14,5 +14,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
         /// Visits all code block instructions containing failsafe logic.
         /// </summary>
         OnlyGenerationNeededBlocks,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        NoTreeFiltering = 2,
     }
 }

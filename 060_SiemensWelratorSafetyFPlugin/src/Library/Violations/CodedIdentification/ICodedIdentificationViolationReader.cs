@@ -81,6 +81,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Violations.CodedIdentification
         EvenSum,
         UniqueSum,
         UniqueDifference,
-        DifferentSignature
+        DifferentSignature,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        MaxDistance = 5,
+        MinDistance = 6,
     }
 }

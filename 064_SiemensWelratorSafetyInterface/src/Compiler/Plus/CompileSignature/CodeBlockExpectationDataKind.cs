@@ -14,4 +14,12 @@ public enum CodeBlockExpectationDataKind
     PropagationValue,
     GlobalCorrectionInstructions,
     Default,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    CALL = 9,
+    CorrectionInstruction = 10,
+    DSignature = 11,
+    GlobalVariables = 12,
+    InterfaceSnapshot = 13,
+    MultiCall = 14,
+    PropagationExpectation = 15,
 }

@@ -13,7 +13,27 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.IdentifierMappin
         IfConstant5,
         BeginIf,
         EndIf,
-        IfTracerTrue, IfTracerThen, IfTracerElse
+        IfTracerTrue, IfTracerThen, IfTracerElse,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ActualElseTracer = 11,
+        ActualThenTracer = 12,
+        Comment = 13,
+        EndTracerElse = 14,
+        EndTracerThen = 15,
+        FirstElseTracer = 16,
+        FirstThenTracer = 17,
+        If1 = 18,
+        If2 = 19,
+        If3 = 20,
+        If4 = 21,
+        If5 = 22,
+        If6 = 23,
+        If7 = 24,
+        If8 = 25,
+        IfContentTracer = 26,
+        StartTracer = 27,
+        endif = EndIf,
+        @if = 28,
     }
 
   /// <summary>

@@ -160,6 +160,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Tasks
         /// Deletes any existing coded instance data blocks which were not registered in coded tree.
         /// </summary>
         CleanupOrphanedCodedInstanceDataBlocks = 27,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BasicCheck = 28,
     }
 
     /// <summary>

@@ -9,6 +9,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     PlainMove,
     PlainComConverter,
     Reference,
-    CodedComConverter
-  }
+    CodedComConverter,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    WpcReadX = 5,
+}
 }

@@ -48,5 +48,16 @@ public enum CoverSchemaType
   /// <summary>
   /// Schema of a Cover in ConsumerOpCMode with Pro-request.
   /// </summary>
-  OpcConsumerRequestCover
+  OpcConsumerRequestCover,
+  // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+  ChannelIsG120Schema = 10,
+  Communication = 11,
+  Cover = 12,
+  Driver = 13,
+  FOPCUADiagnosticProvider = 14,
+  FOPCUAProvider = 15,
+  ISafeOp = 16,
+  QAnalogConvertSchema = 17,
+  SimpleCover = 18,
+  UserRelevantSchema = 19,
 }

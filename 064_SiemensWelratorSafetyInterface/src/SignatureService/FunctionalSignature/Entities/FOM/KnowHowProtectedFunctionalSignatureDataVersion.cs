@@ -10,6 +10,9 @@ namespace Siemens.Welrator.Safety.Interface.SignatureService.FunctionalSignature
     V1 = 1,
     V2 = 2,
     V3 = 3,
-    Latest = V3
-  }
+    Latest = V3,
+    // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+    UNDEFINED = Undefined,
+    VERSION_1st = 4,
+}
 }

@@ -36,5 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.
         /// The "normal" operand B-Signature without keyword.
         /// </summary>
         Temp = 5,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        None = 6,
     }
 }

@@ -7,7 +7,11 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
     {
         Profisafe,
         Opc,
-        OpcOutput
+        OpcOutput,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        OpcDataAreaInput = 3,
+        OpcDataAreaOutput = 4,
+        ProfiSafe = Profisafe,
     }
 
     /// <summary>
@@ -164,7 +168,19 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
         ToOpcUaProviderOutputSignalsMapping,
         FromOpcResponseToRequest,
         FromOpcRequestToResponse,     
-        FromOpcRequestToCover
+        FromOpcRequestToCover,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ComplementaryFromOtherComplementaryFunc = 21,
+        FromComplementaryFunc = 22,
+        FromMultiFunc = 23,
+        FromMultiXPFunc = 24,
+        FromPADFunc = 25,
+        FromPADXPFunc = 26,
+        FromProcessImage = 27,
+        FromTwoDWordsToOneLWord = 28,
+        OPC_CONSUMER_REQ_DIAG_WIRE = 29,
+        OPC_CONSUMER_REQ_WIRE = 30,
+        OPC_CONSUMER_RESP_WIRE = 31,
     }
 
     [CrcCheck(0x0C7F6698)]
@@ -175,7 +191,9 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
         /// </summary>
         None,
         NotPROFIsafe2XP,
-        NotPROFIsafe2LP
+        NotPROFIsafe2LP,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ReplicatedOnCpu = 3,
     }
 
     [CrcCheck(0xE02080DB)]
@@ -193,7 +211,16 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
 
         NoQualifierSupportedMode,
 
-        ModuleIsInSiemensQualifierModeAndNotChannelPassivationMode
+        ModuleIsInSiemensQualifierModeAndNotChannelPassivationMode,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AlwaysOne = 7,
+        CompactFlx = 8,
+        FReadModeDisabled = 9,
+        FReadModeEnabled = 10,
+        None = 11,
+        RioDisabled = 12,
+        RioEnabled = 13,
+        SiemensQualifierEnabled = 14,
     }
 
     /// <summary>
@@ -227,7 +254,11 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
         None,
         Coded,
         SubValue,
-        SubValueCoded
+        SubValueCoded,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ElementCoded = 4,
+        ElementValue = 5,
+        Value = 6,
     }
 
     /// <summary>
