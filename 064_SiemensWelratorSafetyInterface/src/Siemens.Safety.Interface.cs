@@ -278,7 +278,16 @@ namespace Siemens.Welrator.Safety.Interface
     {
         NotRelevant,
         Offline,
-        Online
+        Online,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AnyOnline = 3,
+        Disconnected = 4,
+        IsOnline = 5,
+        NotOnline = 6,
+        OfflineInit = 7,
+        OnlineBusted = 8,
+        OnlineOk = 9,
+        UndefinedValue = 10,
     }
 
     [Flags]
