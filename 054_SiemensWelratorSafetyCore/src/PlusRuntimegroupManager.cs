@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using TypeSystemBlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
+using IFSynchronousInterruptOrganisationBlock = global::Siemens.Welrator.Safety.Tia.FOM.Export.IFSynchronousInterruptOrganisationBlock;
 
 namespace Siemens.Welrator.Safety.Core
 {

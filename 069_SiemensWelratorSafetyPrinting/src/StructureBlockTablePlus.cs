@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml;
+using FailsafeBlockTable = global::Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeBlockTable;
 
 namespace Siemens.Welrator.Safety.Printing
 {

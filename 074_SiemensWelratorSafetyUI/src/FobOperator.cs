@@ -1,6 +1,7 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Model;
+using IFSynchronousInterruptOrganisationBlock = global::Siemens.Welrator.Safety.Tia.FOM.Export.IFSynchronousInterruptOrganisationBlock;
 
 namespace Siemens.Welrator.Safety.UI
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Siemens.Welrator.Safety.Common.Helper;
 using Siemens.Welrator.Safety.UI.Controls;
 using Siemens.Welrator.Safety.Model;
+using ErrorProvider = global::Siemens.Automation.UI.Controls.ErrorProvider;
 
 namespace Siemens.Welrator.Safety.UI
 {

@@ -15,6 +15,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using ICsharpCoherencyCheckerDlc = Siemens.Welrator.Safety.Interface.ICsharpCoherencyCheckerDlc;
 using Icon = Siemens.Welrator.Safety.UI.Resources.Global;
+using ImageResource = global::Siemens.Automation.Basics.ImageResource;
 
 namespace Siemens.Welrator.Safety.UI
 {

@@ -17,6 +17,7 @@ using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.SignatureService;
+using BlockSignatureConverter = global::Siemens.Welrator.Safety.Core.BlockSignatureConverter;
 
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 {

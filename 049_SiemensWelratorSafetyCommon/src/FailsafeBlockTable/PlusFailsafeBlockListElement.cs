@@ -11,6 +11,7 @@ using Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.SignatureService;
+using BlockSignatureConverter = global::Siemens.Welrator.Safety.Core.BlockSignatureConverter;
 
 namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 {

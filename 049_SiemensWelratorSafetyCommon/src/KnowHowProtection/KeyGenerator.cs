@@ -8,6 +8,7 @@ using Siemens.Automation.ObjectFrame.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.CoTabExchange;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Security;
+using ISecurityStringsWrapper = global::Siemens.Welrator.Safety.Common.KnowHowProtection.PasswordIdentifierDeterminer.ISecurityStringsWrapper;
 
 namespace Siemens.Welrator.Safety.Common.KnowHowProtection
 {

@@ -28,6 +28,7 @@ using Siemens.Welrator.Safety.Interface.TIAIntegration.Interfaces;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Runtime.Library;
+using ISafetyOnlineServiceProvider = global::Siemens.Welrator.Safety.Online.FOM.Package.ISafetyOnlineServiceProvider;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

@@ -24,6 +24,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Model.HardwareCommunication;
+using ISafetyOnlineServiceProvider = global::Siemens.Welrator.Safety.Online.FOM.Package.ISafetyOnlineServiceProvider;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

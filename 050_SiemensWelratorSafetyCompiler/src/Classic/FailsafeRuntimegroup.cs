@@ -1,3 +1,4 @@
+using FailsafeCodedDriverValuesDataBlock = global::Siemens.Welrator.HwConfiguration.FHwcn.Safety.FailsafeCodedDriverValuesDataBlock;
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {
     using System;

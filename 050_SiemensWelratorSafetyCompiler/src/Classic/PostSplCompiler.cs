@@ -5,6 +5,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.TIAIntegration.Interfaces;
+using ProtectionMode = global::Siemens.Automation.ObjectFrame.ProtectionMode;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

@@ -23,6 +23,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
+using CheckAckOp = global::Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.F_ACK_OP.CheckAckOp;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.SafetyGlobalSettings;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using System;
+using ITiaChangelogHandler = global::Siemens.Welrator.Safety.Interface.ChangeHistory.ITiaChangelogHandler;
 
 namespace Siemens.Welrator.Safety.Core.Log
 {

@@ -1,3 +1,4 @@
+using NonRecoverableException = global::Siemens.Welrator.PlcLanguages.CrossReference.NonRecoverableException;
 namespace Siemens.Welrator.Safety.FPlugin.Openness
 {
     using System;

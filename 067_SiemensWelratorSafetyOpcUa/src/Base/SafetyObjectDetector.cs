@@ -5,6 +5,7 @@ using Siemens.Welrator.OpcUa.BusinessLogic.Nodes;
 using Siemens.Welrator.OpcUa.Base.Types;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Client.List;
+using UaInstance = global::Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions.UaInstance;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base
 {

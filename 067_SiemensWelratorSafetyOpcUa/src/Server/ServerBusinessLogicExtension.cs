@@ -21,6 +21,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 using Siemens.Welrator.Safety.OpcUa.Server.ConsistencyCheck;
+using IImportResult = global::Siemens.Welrator.Lang.Documents.DOLInternal.IImportResult;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server
 {

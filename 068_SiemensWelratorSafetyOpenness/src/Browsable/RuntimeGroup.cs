@@ -20,6 +20,8 @@ using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Feedback;
+using IFProgramCycleOrganisationBlock = global::Siemens.Welrator.Safety.Tia.Common.Euro4Diac.IFProgramCycleOrganisationBlock;
+using IFSynchronousInterruptOrganisationBlock = global::Siemens.Welrator.Safety.Tia.FOM.Export.IFSynchronousInterruptOrganisationBlock;
 
 namespace Siemens.Welrator.Safety.Openness.Browsable {
     // Runtime group object in TIA Openness feature

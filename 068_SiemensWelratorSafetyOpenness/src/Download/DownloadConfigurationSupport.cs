@@ -4,6 +4,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Automation.Openness.OnlineServices.Download;
 using Siemens.Automation.Openness.OnlineServices.Properties;
 using Siemens.Welrator.Safety.Interface;
+using ILoadSettingSelection = global::Siemens.Welrator.Safety.Openness.PropertyAdapter.ILoadSettingSelection;
 
 namespace Siemens.Welrator.Safety.Openness.Download
 {

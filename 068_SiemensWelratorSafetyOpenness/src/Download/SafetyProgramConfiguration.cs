@@ -6,6 +6,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.CommonObjectIdService.Provider;
 using Siemens.Automation.DomainServices;
 using Siemens.Welrator.Safety.Openness.PropertyAdapter;
+using ILoadSetting = global::Siemens.Automation.Openness.OnlineServices.Properties.ILoadSetting;
 
 namespace Siemens.Welrator.Safety.Openness.Download
 {

@@ -16,6 +16,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Openness.Browsable;
 using Siemens.Welrator.Safety.Openness.Exceptions;
 using Siemens.Welrator.Safety.Openness.Printing;
+using NonRecoverableException = global::Siemens.Welrator.PlcLanguages.CrossReference.NonRecoverableException;
 
 namespace Siemens.Welrator.Safety.Openness.Service
 {

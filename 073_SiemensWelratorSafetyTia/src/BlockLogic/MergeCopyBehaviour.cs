@@ -1,3 +1,4 @@
+using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
 namespace Siemens.Welrator.Safety.Tia.BlockLogic
 {
     using Siemens.Automation.ObjectFrame;

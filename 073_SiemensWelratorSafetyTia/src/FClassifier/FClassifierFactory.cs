@@ -21,6 +21,17 @@ using Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical;
 using Siemens.Welrator.HwConfiguration;
 using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
+using IsTypeLibElementWithCodedDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.IsTypeLibElementWithCodedDomainProperty;
+using IxrorioNeoSafetyPlcDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.IxrorioNeoSafetyPlcDomainProperty;
+using KnowHowProtectionLevelDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.KnowHowProtectionLevelDomainProperty;
+using OnlineDeviceItemData = global::Siemens.Welrator.HwConfiguration.Online.Model.OnlineDeviceItemData;
+using OpnsExportImportIsAllowedDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.OpnsExportImportIsAllowedDomainProperty;
+using PlcSupportedDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.PlcSupportedDomainProperty;
+using RenamedCodedPartNameDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.RenamedCodedPartNameDomainProperty;
+using SystemKhpDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.SystemKhpDomainProperty;
+using UnhandledCoreObjectDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.UnhandledCoreObjectDomainProperty;
+using UnhandledIdentDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.UnhandledIdentDomainProperty;
+using UpdateDbDomainProperty = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.UpdateDbDomainProperty;
 
 namespace Siemens.Welrator.Safety.Tia.FClassifier
 {

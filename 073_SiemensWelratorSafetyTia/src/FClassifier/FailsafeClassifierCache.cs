@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Tia.FClassifier;
 using System;
 using System.Collections.Generic;
+using IInternalClassifier = global::Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier.IInternalClassifier;
 
 namespace Siemens.Welrator.Safety.Tia.FClassifier
 {

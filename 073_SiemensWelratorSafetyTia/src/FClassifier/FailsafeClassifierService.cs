@@ -15,6 +15,7 @@ using Siemens.Welrator.Safety.Interfaces.IsInDomainConcept;
 using Siemens.Welrator.Safety.Tia.FClassifier;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using IInternalClassifier = global::Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier.IInternalClassifier;
 
 namespace Siemens.Welrator.Safety.Tia.FClassifier
 {

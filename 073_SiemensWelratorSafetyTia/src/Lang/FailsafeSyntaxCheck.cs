@@ -19,6 +19,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.SyntaxCheck;
 using IFLGElement = Siemens.Welrator.PlcLanguages.FLGraphicEditor.IFLGElement;
 using Siemens.Welrator.Safety.Interface.Utilities;
+using IFlgSyntaxCheckFactory = global::Siemens.Welrator.Safety.Interface.Common.FailsafeSyntaxCheck.IFlgSyntaxCheckFactory;
 
 namespace Siemens.Welrator.Safety.Tia.Lang
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.PLInterface;
 using Siemens.Welrator.Safety.Interface;
 using BlockLogicError = Tags041::Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicError;
+using IFlgSyntaxCheckFactory = global::Siemens.Welrator.Safety.Interface.Common.FailsafeSyntaxCheck.IFlgSyntaxCheckFactory;
 
 namespace Siemens.Welrator.Safety.Tia.Lang
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Tia.LoadService.Factories;
 using Siemens.Welrator.Safety.Tia.OnlineService;
 using System.Collections.Generic;
 using System.Linq;
+using S7DownloadInstruction = global::Siemens.Welrator.PlcLanguages.BlockLogic.S7DownloadInstruction;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 using S7DownloadDescriptionModifiedEventArgs = global::Siemens.Welrator.PlcLanguages.BlockLogic.S7DownloadDescriptionModifiedEventArgs;
+using INormalDownloadChecker = global::Siemens.Welrator.Safety.Tia.LoadService.Factories.INormalDownloadChecker;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

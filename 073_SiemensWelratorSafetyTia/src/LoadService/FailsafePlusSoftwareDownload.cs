@@ -14,6 +14,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Policies;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using INormalDownloadChecker = global::Siemens.Welrator.Safety.Tia.LoadService.Factories.INormalDownloadChecker;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

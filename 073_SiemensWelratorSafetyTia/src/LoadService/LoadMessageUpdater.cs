@@ -3,6 +3,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using NotNull = global::JetBrains.Annotations.NotNullAttribute;
 using CanBeNull = global::JetBrains.Annotations.CanBeNullAttribute;
+using ChangeState = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ChangeState;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
+using ISafetyOnlineServiceProvider = global::Siemens.Welrator.Safety.Online.FOM.Package.ISafetyOnlineServiceProvider;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService
 {

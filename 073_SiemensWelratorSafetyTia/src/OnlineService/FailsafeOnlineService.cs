@@ -32,6 +32,8 @@ using Siemens.Welrator.Safety.Tia.OnlineService.Connections;
 using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineProgram;
 using Siemens.Welrator.Safety.Tia.OnlineService.PasswordUtilities;
+using IDownUploadConnection = global::Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.IDownUploadConnection;
+using IDownloadManager = global::Siemens.Welrator.Safety.Tia.LoadService.Factories.IDownloadManager;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService
 {

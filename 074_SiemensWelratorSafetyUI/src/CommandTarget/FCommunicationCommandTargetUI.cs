@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ITextGridFormatter = global::Siemens.Automation.UI.Controls.Grid.ITextGridFormatter;
 
 namespace Siemens.Welrator.Safety.UI.CommandTarget
 {

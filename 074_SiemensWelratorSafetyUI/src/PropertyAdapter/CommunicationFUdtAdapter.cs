@@ -9,6 +9,8 @@ using Siemens.Welrator.Safety.UI.Controls;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.Factory;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.TypeConverters;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.Validation;
+using PropertyAdapterUpdateEventArgs = global::Siemens.Automation.Basics.DataBinding.PropertyAdapterUpdateEventArgs;
+using PropertyChangedReason = global::Siemens.Automation.Basics.DataBinding.PropertyChangedReason;
 
 namespace Siemens.Welrator.Safety.UI.PropertyAdapter
 {

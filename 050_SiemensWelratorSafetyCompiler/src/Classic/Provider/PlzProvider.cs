@@ -1,5 +1,6 @@
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FailsafeLibBlkParamType = global::Siemens.Welrator.Safety.Interface.FailsafeLibBlkParamType;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.KnowHow;
+using IArrayQualifier = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.IArrayQualifier;
 
 namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
 {

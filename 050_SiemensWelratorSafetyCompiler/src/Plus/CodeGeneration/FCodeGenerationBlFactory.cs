@@ -31,6 +31,7 @@ using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Model;
+using IQualifiersConvert = global::Siemens.Welrator.Safety.Common.Qualifiers.IQualifiersConvert;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.CompileWorkflowAddIn.Services;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface;
+using BlockOrigin = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.BlockOrigin;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.PreCompile
 {

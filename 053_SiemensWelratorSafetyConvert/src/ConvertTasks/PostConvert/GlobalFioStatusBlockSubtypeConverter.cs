@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Lang.Upgrade.Interface;
 using Siemens.Welrator.Safety.Tia.LoadService;
 using Siemens.Welrator.Safety.Convert.Shared.Tasks;
+using AttributeValueInfo = global::Siemens.Automation.ObjectFrame.Meta.AttributeValueInfo;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PostConvert
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores;
+using IStructureRefBase = global::Siemens.Welrator.Lang.BlockInterface.IStructureRefBase;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {

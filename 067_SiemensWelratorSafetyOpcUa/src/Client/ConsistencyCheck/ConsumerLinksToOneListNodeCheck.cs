@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.OpcUa.BusinessLogic.Nodes;
+using ListDataNode = global::Siemens.Welrator.OpcUa.Base.Types.ListDataNode;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
 {

@@ -21,6 +21,7 @@ using OpcUa.Itf.Interfaces.ProductExtension;
 using OpcUa.Itf.Interfaces.ProductExtension.Base;
 using OpcUa.Itf.Interfaces.ProductExtension.Client;
 using Access = System.Linq.Expressions.Expression<System.Func<string>>;
+using ListDataNode = global::Siemens.Welrator.OpcUa.Base.Types.ListDataNode;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.Integration
 {

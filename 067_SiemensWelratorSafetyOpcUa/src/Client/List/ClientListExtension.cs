@@ -1,3 +1,4 @@
+using IClientInterfaceListType = global::Siemens.Welrator.OpcUa.BusinessLogic.Utilities.IClientInterfaceListType;
 namespace Siemens.Welrator.Safety.OpcUa.Client.List
 {
     using System;

@@ -9,6 +9,7 @@ using Siemens.Welrator.OpcUa.BusinessLogic.Nodes;
 using Siemens.Welrator.Safety.Interface;
 using OpcUa.Itf.Interfaces.ProductExtension.Base;
 using OpcUa.Itf.Interfaces.ProductExtension.Client;
+using ListDataNode = global::Siemens.Welrator.OpcUa.Base.Types.ListDataNode;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.List
 {

@@ -14,6 +14,7 @@ using Siemens.Welrator.OpcUa.Base.Nodes;
 using OpcUa.Itf.Feedback;
 using OpcUa.Itf.Interfaces.ListTypes;
 using OpcUa.Itf.Interfaces.Nodes;
+using ListDataNode = global::Siemens.Welrator.OpcUa.Base.Types.ListDataNode;
 
 
 

@@ -9,6 +9,7 @@ using Siemens.Welrator.OpcUa.BusinessLogic.Nodes;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Base.UI;
+using ListDataNode = global::Siemens.Welrator.OpcUa.Base.Types.ListDataNode;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.UI
 {

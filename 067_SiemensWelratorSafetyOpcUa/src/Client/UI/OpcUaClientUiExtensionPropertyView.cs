@@ -17,6 +17,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.OpcUa.Client.List;
 using Siemens.Welrator.Safety.OpcUa.Client.UI.PropertyAdapter;
+using ListDataNode = global::Siemens.Welrator.OpcUa.Base.Types.ListDataNode;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.UI
 {

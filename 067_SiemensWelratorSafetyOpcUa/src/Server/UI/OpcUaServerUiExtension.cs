@@ -4,6 +4,7 @@ using OpcUa.Itf.Interfaces.UI;
 
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.Interface;
+using INodesetAccess = global::Siemens.Welrator.OpcUa.Base.Types.INodesetAccess;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.UI
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.Safety.Telemetry.Dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IDomainObject = global::Siemens.Automation.DomainObject.IDomainObject;
 
 namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Telemetry;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using System;
+using IAccessControlCheckFacade = global::Siemens.Automation.CommonServices.AccessControl.IAccessControlCheckFacade;
 
 namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
 {

@@ -1,3 +1,4 @@
+using IFBlockInfoExtension = global::Siemens.Welrator.Safety.Model.IFBlockInfoExtension;
 namespace Siemens.Welrator.Safety.Tia.BlockLogic.FBlockIdentityStorage
 {
     using System;

@@ -1,3 +1,4 @@
+using IKnowHowSignatureRemover = global::Siemens.Welrator.Safety.Tia.KnowHow.Utilities.Keys.IKnowHowSignatureRemover;
 namespace Siemens.Welrator.Safety.Tia.KnowHow.Reader
 {
 	using System;

@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Interface.Exceptions;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
+using IDownUploadConnection = global::Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.IDownUploadConnection;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
 {

@@ -18,6 +18,7 @@ using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Cards;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms;
 using Siemens.Automation.DomainModel.Security;
+using ICardReader = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.ICardReader;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
 {

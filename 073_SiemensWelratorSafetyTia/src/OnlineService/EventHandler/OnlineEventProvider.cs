@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
+using ISafetyOnlineServiceProvider = global::Siemens.Welrator.Safety.Online.FOM.Package.ISafetyOnlineServiceProvider;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
 {

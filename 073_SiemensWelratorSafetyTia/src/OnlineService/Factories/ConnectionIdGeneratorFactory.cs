@@ -3,6 +3,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia.OnlineService.Connections;
 using ServiceContainer = global::Siemens.Welrator.Safety.Interface.ServiceContainer;
+using ISafetyOnlineServiceProvider = global::Siemens.Welrator.Safety.Online.FOM.Package.ISafetyOnlineServiceProvider;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
 {

@@ -17,6 +17,7 @@ using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Tia.OnlineService.Connections;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer;
+using ISafetyOnlineServiceProvider = global::Siemens.Welrator.Safety.Online.FOM.Package.ISafetyOnlineServiceProvider;
 
 namespace  Siemens.Welrator.Safety.Tia.OnlineService.Factories
 {

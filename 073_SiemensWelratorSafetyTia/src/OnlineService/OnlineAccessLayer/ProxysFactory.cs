@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms;
 using Siemens.Automation.ObjectFrame;
+using ICardReader = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.ICardReader;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer
 {

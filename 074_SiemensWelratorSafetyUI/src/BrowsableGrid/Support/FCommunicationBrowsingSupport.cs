@@ -14,6 +14,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter;
 using Siemens.Welrator.Safety.Telemetry;
 using Siemens.Welrator.Safety.Telemetry.Dto;
+using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
 
 namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
 {

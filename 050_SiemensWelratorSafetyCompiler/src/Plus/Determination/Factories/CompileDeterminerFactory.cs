@@ -4,6 +4,7 @@ using static Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Compiler.Plus.Datas;
 using Siemens.Welrator.Safety.Compiler.Plus.Determination;
+using IFailsafeObjectFactory = global::Siemens.Welrator.Safety.Interface.FOM.IFailsafeObjectFactory;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.Determination.Factories
 {

@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IHasInstance = global::Siemens.Welrator.Safety.Interface.Common.Idents.IHasInstance;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTasks
 {

@@ -1,3 +1,6 @@
+using CodedInterfaceCreator = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.CodedBlocks.CodedInterfaceCreator;
+using InstanceDbKnowledgebaseFilteredCodedInterfaceCreator = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.CodedBlocks.InstanceDbKnowledgebaseFilteredCodedInterfaceCreator;
+using NoInterfaceCreationNeededCreator = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.CodedBlocks.NoInterfaceCreationNeededCreator;
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Factories
 {
   using System.Collections.Generic;

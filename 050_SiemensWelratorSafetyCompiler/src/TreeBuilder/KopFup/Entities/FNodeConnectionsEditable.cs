@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface.Extensions;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+using BlockClass = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 {

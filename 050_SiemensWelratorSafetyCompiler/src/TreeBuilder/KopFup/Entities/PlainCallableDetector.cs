@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Compiler.Common;
 using Siemens.Welrator.Safety.Compiler.TreeBuilder.SFS.StorageDefinitions;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.TreeBuilder.Nodes;
+using IdentStates = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
+using DataMemberContext = global::Siemens.Welrator.Safety.Interface.FOM.DataMemberContext;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation
 {

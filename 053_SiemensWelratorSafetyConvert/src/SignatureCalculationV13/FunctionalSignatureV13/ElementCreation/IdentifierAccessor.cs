@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Interface.Common;
 using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
 using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;
+using CodedIdentificationStartValues = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationStartValues;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

@@ -22,6 +22,17 @@ using Siemens.Welrator.Safety.Interface.Invariance;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Automation.CommonServices;
+using FProgramFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FProgramFunctionalElement;
+using FSignatureCalculatorFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.Calculators.Factories.FSignatureCalculatorFactory;
+using FobFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FobFunctionalElement;
+using GlobalReferences = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.GlobalReferences;
+using GroupFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.GroupFunctionalElement;
+using ImpactFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ImpactFunctionalElement;
+using IoWiringsFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IoWiringsFunctionalElement;
+using LibraryCodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.LibraryCodeBlockFunctionalElement;
+using OperandFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.OperandFunctionalElement;
+using OperationFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.OperationFunctionalElement;
+using PeripheryIdentificationAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.PeripheryIdentificationAccessor;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories
 {

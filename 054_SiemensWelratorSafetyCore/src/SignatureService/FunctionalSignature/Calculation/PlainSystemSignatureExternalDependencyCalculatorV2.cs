@@ -1,3 +1,7 @@
+using BlockReferenceType = global::Siemens.Welrator.Safety.Interface.FOM.BlockReferenceType;
+using DataMemberContext = global::Siemens.Welrator.Safety.Interface.FOM.DataMemberContext;
+using IFDataBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFDataBlock;
+using IUdtReference = global::Siemens.Welrator.Safety.Interface.FOM.IUdtReference;
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation
 {
     using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using ICommunicationUsage = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ICommunicationUsage;
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation
 {
     using System;

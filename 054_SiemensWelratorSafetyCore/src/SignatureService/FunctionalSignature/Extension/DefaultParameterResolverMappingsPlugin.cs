@@ -1,3 +1,6 @@
+using IByteIndexedUdtMembers = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IByteIndexedUdtMembers;
+using IIoCoverBlockInfoAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIoCoverBlockInfoAccessor;
+using ParameterResolver = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterResolver;
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
 {
   using System;

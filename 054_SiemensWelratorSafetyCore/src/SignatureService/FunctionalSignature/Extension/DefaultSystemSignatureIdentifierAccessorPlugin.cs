@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using IIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierAccessor;
+using FLinkCoverIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.FLinkCoverIdentifierAccessor;
+using FobIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.FobIdentifierAccessor;
+using IoCoverIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IoCoverIdentifierAccessor;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
 {

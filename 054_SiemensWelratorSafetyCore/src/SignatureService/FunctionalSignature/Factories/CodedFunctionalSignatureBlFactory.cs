@@ -26,6 +26,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
+using FailureInjectionLibElementGuidExtractor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Utilities.SpecificFunctionalElementImplementations.FailureInjectionLibElementGuidExtractor;
 
 #endregion
 

@@ -10,6 +10,7 @@ using ICodedIdentDataAccessBuilder = global::Siemens.Welrator.Safety.Core.Signat
 using IIdentDataAccess = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IIdentDataAccess;
 using IIdentDataAccessFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IIdentDataAccessFactory;
 using IIdentWrapperFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IIdentWrapperFactory;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories
 {

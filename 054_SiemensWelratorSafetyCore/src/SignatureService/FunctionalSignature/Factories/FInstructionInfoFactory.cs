@@ -4,6 +4,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using IDataTypeMapper = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IDataTypeMapper;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories
 {

@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Interfaces;
+using LoadableHWConfigurationS7Data = global::Siemens.Welrator.Lang.Model.Blocks.LoadableHWConfigurationS7Data;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
 {

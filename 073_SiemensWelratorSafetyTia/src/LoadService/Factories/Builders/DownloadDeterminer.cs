@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interface.SwUnit;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores;
+using ICpuSwUnit = global::Siemens.Welrator.Safety.Tia.FOM.Supplements.Common.Utils.Tia_Ambient.ICpuSwUnit;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
 {

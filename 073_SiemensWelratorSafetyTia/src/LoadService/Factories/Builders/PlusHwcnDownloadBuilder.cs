@@ -1,3 +1,4 @@
+using LoadableHWConfigurationS7Data = global::Siemens.Welrator.Lang.Model.Blocks.LoadableHWConfigurationS7Data;
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
 {
     using System.Collections.Generic;

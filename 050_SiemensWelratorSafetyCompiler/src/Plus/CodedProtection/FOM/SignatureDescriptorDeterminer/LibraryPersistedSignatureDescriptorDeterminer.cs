@@ -27,6 +27,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 
 using System.IO;
+using ProjectFolderArchitecture = global::Siemens.Automation.ProjectManager.ProjectFolderArchitecture;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.FOM.SignatureDescriptorDeterminer
 {

@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Code
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.ParameterDefinitions.DSignature;
 using Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.DOffset
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Safety.Interface.CodeGeneration;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.DSignature 
 {

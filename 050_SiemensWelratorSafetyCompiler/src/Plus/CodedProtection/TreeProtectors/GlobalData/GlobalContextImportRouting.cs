@@ -15,6 +15,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Flx.Compiler.Plus;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {

@@ -1,6 +1,7 @@
 using Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection;
 using Siemens.Welrator.Safety.Interface.DataContracts;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using TypeClass = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.CodeGeneration;
 using Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.JumpLabelCorrectionElements
 {

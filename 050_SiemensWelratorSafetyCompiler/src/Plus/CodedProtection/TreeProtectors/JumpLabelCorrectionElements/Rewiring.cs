@@ -2,6 +2,7 @@ using System.Linq;
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.CodeGeneration;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.JumpLabelCorrectionElements
 {

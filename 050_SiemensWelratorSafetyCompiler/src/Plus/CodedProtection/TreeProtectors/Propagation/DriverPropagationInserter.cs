@@ -1,3 +1,4 @@
+using ICodedProtectionBlockExtension = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.ICodedProtectionBlockExtension;
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Propagation
 {
 	using BSignature.Interface;

@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Param
 using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Propagation
 {

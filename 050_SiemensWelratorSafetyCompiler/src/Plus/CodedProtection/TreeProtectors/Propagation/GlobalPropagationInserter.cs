@@ -15,6 +15,9 @@ using IInterfaceValue = Siemens.Welrator.Safety.Interface.Trees.Coded.IInterface
 using IMacroInstruction = Siemens.Welrator.Safety.Interface.Trees.Coded.IMacroInstruction;
 using InterfaceSection = Siemens.Welrator.Safety.Interface.Trees.Coded.InterfaceSection;
 using IValue = Siemens.Welrator.Safety.Interface.Trees.Coded.IValue;
+using IFCompilerIntrinsicInstruction = global::Siemens.Welrator.Safety.Interface.FailsafeLibrary.IFCompilerIntrinsicInstruction;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
+using TypeClass = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Propagation
 {

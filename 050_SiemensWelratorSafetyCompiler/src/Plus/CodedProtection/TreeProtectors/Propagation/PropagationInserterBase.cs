@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Param
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using IFactory =Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded.IProtectionInstructionFactory;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Propagation
 {

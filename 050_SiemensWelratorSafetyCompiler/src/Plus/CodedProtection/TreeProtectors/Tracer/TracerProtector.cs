@@ -10,6 +10,7 @@ using System;
 using System.Linq;
 using Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded;
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Tracer
 {

@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Compiler.Common;
 using Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded;
 using ICallContext = Siemens.Welrator.Safety.Interface.Trees.Coded.ICallContext;
+using IFCpuComInstanceBlock = global::Siemens.Welrator.Safety.Interface.FOM.Compatibility.IFCpuComInstanceBlock;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factories;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

@@ -16,6 +16,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.Interface.InternalQuality.Annotations;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using IFCpuComInstanceBlock = global::Siemens.Welrator.Safety.Interface.FOM.Compatibility.IFCpuComInstanceBlock;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities {
     /// <summary>

@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
+using IFCompilerIntrinsicInstruction = global::Siemens.Welrator.Safety.Interface.FailsafeLibrary.IFCompilerIntrinsicInstruction;
 
 #endregion
 

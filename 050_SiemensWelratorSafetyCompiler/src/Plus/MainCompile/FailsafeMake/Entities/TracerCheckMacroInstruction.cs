@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Param
 using Siemens.Welrator.Safety.Interface.DataContracts;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

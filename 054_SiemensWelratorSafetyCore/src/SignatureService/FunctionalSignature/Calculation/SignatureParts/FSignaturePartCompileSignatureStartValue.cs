@@ -1,3 +1,4 @@
+using IFCodeBlock = global::Siemens.Welrator.Safety.Interface.FOM.IFCodeBlock;
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.SignatureParts
 {
     using FBlockExtensions;

@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using GateType = global::Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parsing
 {

@@ -1,3 +1,4 @@
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
     using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.DataAccess;

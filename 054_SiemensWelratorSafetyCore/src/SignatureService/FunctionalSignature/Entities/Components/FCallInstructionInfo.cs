@@ -2,6 +2,7 @@ using System.Linq;
 using Siemens.Welrator.Safety.Core.SignatureService.Exceptions;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Drivers;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Interfaces;
+using IInstanceDBCallIdentDataAccess = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.IInstanceDBCallIdentDataAccess;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {

@@ -15,6 +15,7 @@ using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+using OperandType = global::Siemens.Welrator.Lang.Model.Idents.OperandType;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {

@@ -1,5 +1,6 @@
 using System;
 using Siemens.Welrator.Safety.Interface.FOM;
+using IFChannelCore = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.IFChannelCore;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {

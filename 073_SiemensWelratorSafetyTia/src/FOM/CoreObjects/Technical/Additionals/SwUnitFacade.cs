@@ -1,3 +1,4 @@
+using ICpuSwUnit = global::Siemens.Welrator.Safety.Tia.FOM.Supplements.Common.Utils.Tia_Ambient.ICpuSwUnit;
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
     using System;

@@ -1,6 +1,7 @@
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores;
+using LoadableHWConfigurationS7Data = global::Siemens.Welrator.Lang.Model.Blocks.LoadableHWConfigurationS7Data;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
 {

@@ -14,6 +14,7 @@ using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals;
+using IFSynchronousInterruptOrganisationBlock = global::Siemens.Welrator.Safety.Tia.FOM.Export.IFSynchronousInterruptOrganisationBlock;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {

@@ -4,6 +4,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores;
+using IFCpuComInstanceBlock = global::Siemens.Welrator.Safety.Interface.FOM.Compatibility.IFCpuComInstanceBlock;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
 {

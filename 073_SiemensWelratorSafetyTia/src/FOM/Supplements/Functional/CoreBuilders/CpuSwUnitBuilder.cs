@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Common;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores;
+using ICpuSwUnit = global::Siemens.Welrator.Safety.Tia.FOM.Supplements.Common.Utils.Tia_Ambient.ICpuSwUnit;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
 {

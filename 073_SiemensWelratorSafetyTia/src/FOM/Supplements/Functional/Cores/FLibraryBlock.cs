@@ -56,6 +56,7 @@ using Siemens.Welrator.Safety.Tia.Resources.Properties.CommonConstants;
 using Siemens.Welrator.Safety.Tia.Resources.TIAWordlist;
 using static Siemens.Welrator.Safety.Tia.FOM.Supplements.Common.Utils.Tia_Ambient.FOMCacheDecorator;
 using TemplatePos = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.TemplatePos;
+using IECPLInstructionProxyData = global::Siemens.Welrator.Lang.Model.Blocks.IECPLInstructionProxyData;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 {

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using PropagationParameterDefinition = global::Siemens.Welrator.Safety.Interface.PropagationParameterDefinition;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.ParameterDefinitions.Propagation
 {

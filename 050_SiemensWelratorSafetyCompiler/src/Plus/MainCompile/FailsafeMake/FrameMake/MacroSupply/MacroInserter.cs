@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.MacroSupply;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 /*
  * IMPORTANT: since this file is central part of code generation, we don't handle ipe states.

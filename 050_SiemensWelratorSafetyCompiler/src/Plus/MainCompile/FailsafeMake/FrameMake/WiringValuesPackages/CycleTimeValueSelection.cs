@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IFSynchronousInterruptOrganisationBlock = global::Siemens.Welrator.Safety.Tia.FOM.Export.IFSynchronousInterruptOrganisationBlock;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.WiringValuesPackages
 {

@@ -1,3 +1,5 @@
+using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using ILoadableObject = global::Siemens.Automation.ObjectFrame.Models.ILoadableObject;
 namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventListener.FailsafeObjectListener.EventFilter
 {
     using System;

@@ -1,3 +1,4 @@
+using IFChannelCore = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.IFChannelCore;
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.Factory
 {
     using System;

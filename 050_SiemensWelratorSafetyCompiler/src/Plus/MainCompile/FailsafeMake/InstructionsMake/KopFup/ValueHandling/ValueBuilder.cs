@@ -15,6 +15,7 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.InstructionsMake.KopFup.ValueHandling
 {

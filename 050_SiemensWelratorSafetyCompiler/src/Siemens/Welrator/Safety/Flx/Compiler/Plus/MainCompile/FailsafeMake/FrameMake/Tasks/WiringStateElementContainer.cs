@@ -16,6 +16,7 @@ using Siemens.Welrator.Safety.Interface.Extensions;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
+using DslEnumUtil = global::Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.DslEnumUtil;
 
 namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks
 {
