@@ -40,6 +40,8 @@ using Siemens.Welrator.Safety.Common.FEngineDlc;
 
 namespace Siemens.Welrator.Safety.Core
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Contains the FEngine implementation and all related operations, classes.
     /// </summary>

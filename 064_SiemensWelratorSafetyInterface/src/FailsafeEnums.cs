@@ -355,6 +355,10 @@ namespace Siemens.Welrator.Safety.Interface
         Warmstart_P = 147,
         Warmstart_PF = 148,
         Warmstart_TF = 149,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        PLZ_A1 = 150,
+        PLZ_FB1_CONTROL = 151,
+        PLZ_FB1_FEEDBACK = 152,
     }
 
     /// <summary>

@@ -12,6 +12,8 @@ using ISecurityStringsWrapper = global::Siemens.Welrator.Safety.Common.KnowHowPr
 
 namespace Siemens.Welrator.Safety.Common.KnowHowProtection
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     ///     Generates a CoreKey
     /// </summary>

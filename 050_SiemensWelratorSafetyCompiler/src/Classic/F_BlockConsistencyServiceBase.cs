@@ -28,6 +28,8 @@ using Siemens.Welrator.Lang.PLInterface.DOLExternal.Workflow;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   internal abstract class F_BlockConsistencyServiceBase
   {
     protected Siemens.Automation.DomainServices.IDomainServiceProcessState ProgressBar { get; private set; }

@@ -20,6 +20,8 @@ using TriggerMode = Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.TriggerMod
 
 namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     
     /// <summary>
     /// Wraps one failsafe operand and creates the simulation accesses, the simulation constants and

@@ -18,6 +18,8 @@ using System.Linq;
 
 namespace Siemens.Welrator.Safety.Core.OfflineDataBasedUploadRegenerationService
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Rebuilds the offline hardware-side data of an uploaded F-CPU in a fixed order: hardware
     /// signatures, software signature check, module model, cover model, tag and constant caches,

@@ -2,6 +2,8 @@ using System;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>Extensions for integral types.</summary>
   internal static class IntegralTypeExtension
   {

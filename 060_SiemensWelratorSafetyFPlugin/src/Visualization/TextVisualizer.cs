@@ -13,6 +13,8 @@ using Siemens.Welrator.Safety.Interface.InternalQuality.Annotations;
 
 namespace Siemens.Welrator.Safety.FPlugin.Visualization
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     [UsedImplicitly]
     class TextVisualizer : IVisualizer
     {

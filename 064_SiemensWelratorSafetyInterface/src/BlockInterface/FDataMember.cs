@@ -12,6 +12,8 @@ using ParameterArea = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Parameter
 
 namespace Siemens.Welrator.Safety.Interface.BlockInterface
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     [DebuggerDisplay("{DebugString(),nq}")]
     internal class FDataMember : FOM.IFDataMember
     {

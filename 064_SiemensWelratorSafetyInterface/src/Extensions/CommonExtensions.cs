@@ -4,6 +4,8 @@ using System.Linq;
 
 namespace Siemens.Welrator.Safety.Interface.Extensions
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
 	/// <summary>
 	/// Contains extensions for common classes and types.
 	/// </summary>

@@ -6,6 +6,8 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.I
 
 namespace Siemens.Welrator.Safety.Interface.FDriver
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// Builds names for cover blocks, their instance data blocks and the multi-instances inside them.
   /// </summary>

@@ -32,5 +32,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         USInt_USInt = 17,
         USInt_USInt_Real = 18,
         Unknown = 19,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        None = 20,
     }
 }

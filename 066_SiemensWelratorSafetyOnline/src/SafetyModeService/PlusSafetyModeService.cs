@@ -22,6 +22,8 @@ using Siemens.Welrator.Safety.Tia.OnlineService;
 
 namespace Siemens.Welrator.Safety.Online.SafetyModeService
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class PlusSafetyModeService : BasicSafetyModeService
     {
         private readonly ISafetyModeServiceTelemetry m_SafetyModeServiceTelemetry;

@@ -20,6 +20,8 @@ using Siemens.Welrator.Safety.Tia.DebugService;
 
 namespace Siemens.Welrator.Safety.Tia.KnowHow
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class DebugKnowHow : FailsafeKnowHow, IDebugKnowHow
     {
         #region Private Members

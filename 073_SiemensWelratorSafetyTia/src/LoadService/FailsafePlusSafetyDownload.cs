@@ -27,6 +27,8 @@ using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDt
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class FailsafePlusSafetyDownload : FailsafePlusSoftwareDownload
     {     
         public static readonly uint CanSimulatePlcSimValue = 42;

@@ -12,6 +12,8 @@ using IServiceContainer = Siemens.Welrator.Safety.Interface.ServiceContainer.ISe
 
 namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Static service class containing frequently used helper functions.
     /// </summary>

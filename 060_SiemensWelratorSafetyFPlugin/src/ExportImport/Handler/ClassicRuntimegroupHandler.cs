@@ -9,6 +9,8 @@ using Siemens.Welrator.Safety.Utilities.Commands;
 
 namespace Siemens.Welrator.Safety.FPlugin.ExportImport.Handler
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Handles runtime groups on Classic CPUs, where the interrupt caller, main safety block and
     /// instance DB are identified by Rid.

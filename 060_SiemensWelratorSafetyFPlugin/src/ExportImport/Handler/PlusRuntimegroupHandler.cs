@@ -14,6 +14,8 @@ using Siemens.Welrator.Safety.Utilities.Commands;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 namespace Siemens.Welrator.Safety.FPlugin.ExportImport.Handler
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Handles runtime groups on Plus CPUs, where the caller is a cyclic interrupt OB with its own
     /// cycle time, phase shift and priority.

@@ -10,6 +10,8 @@ using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     ///<summary>
     /// Implementation of the CodedProtection Checker.
     /// Coded protection is the main mechanism implemented to ensure memory error detection.

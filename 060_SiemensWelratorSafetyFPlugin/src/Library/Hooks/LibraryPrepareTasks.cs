@@ -30,6 +30,8 @@ using CodedProtectionId = Siemens.Welrator.Safety.Flx.Compiler.Plus.CodedProtect
 
 namespace Siemens.Welrator.Safety.FPlugin.Library.Hooks
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class LibraryPrepareTasks : LibraryTasksBase, ILibraryPrepareTasks
     {
         private static readonly Regex s_ArrayRegex = new Regex(@"_C\[(?<Index>\d+)\]$");

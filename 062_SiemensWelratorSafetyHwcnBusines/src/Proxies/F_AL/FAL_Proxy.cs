@@ -13,6 +13,8 @@ using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.F_AL
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class FailsafeNoDilOnlineOfflineAddressCompareResult : IFailsafeNoDilOnlineOfflineAddressCompareResult
     {
         public bool AddressesAndCrcsAreEqual { get; set; }

@@ -35,6 +35,8 @@ using IFBaseUtilities = global::Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devic
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class OnlineServiceProxy : NoDilProxyBase, IDeviceOnlineAccess, IOnlineServiceProxy
     {
         #region Attributes

@@ -12,6 +12,8 @@ using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices;
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     using Siemens.Automation.DomainServices;
     using Siemens.Automation.Basics;
     using Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PnStationNumberProvider;

@@ -16,6 +16,8 @@ using PictureBox = global::Siemens.Automation.UI.Controls.PictureBox;
 
 namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.ModuleCountDialog
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Dialog shown when more failsafe modules are projected than found. OK applies the entered
     /// count to every projected F-module and restarts identification of the selected modules.

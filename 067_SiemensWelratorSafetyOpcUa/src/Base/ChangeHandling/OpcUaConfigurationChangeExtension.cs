@@ -24,6 +24,8 @@ using Siemens.Welrator.OpcUa.BusinessLogic.Notifications;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Removes the safety configuration of an F-CPU when the device, firmware, safety system
     /// version or F-capability no longer supports it.

@@ -20,6 +20,8 @@ using Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration;
 using BlockIdentityConstants = global::Siemens.Welrator.Safety.OpcUa.Server.BlockIdentityConstants;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class ConsumerResponseCoverGenerator : CoverGeneratorBase, IConsumerResponseCoverGenerator {
         private IFCpu FCpu { get; }
 

@@ -22,6 +22,8 @@ using Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class ProviderCoverGenerator : ProviderCoverGeneratorBase, IProviderCoverGenerator
     {
         public ProviderCoverGenerator(

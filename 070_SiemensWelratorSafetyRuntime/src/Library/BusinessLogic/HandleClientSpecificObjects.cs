@@ -20,6 +20,8 @@ using PlainCodedLinkLogic = Siemens.Welrator.Safety.Interface.FOM.PlainCodedLink
 
 namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class HandleClientSpecificObjects : AbstractDlc, IHandleClientSpecificObjects
     {
         /// <summary>

@@ -7,6 +7,8 @@ using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.Blocks
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Online fail-safe control object. Values set through the Set* methods are held locally until
     /// WriteToOnlineTree, while the getters read live through the proxy.

@@ -14,6 +14,8 @@ using Serializer = Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.O
 
 namespace  Siemens.Welrator.Safety.Tia.OnlineService.Factories
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Builds the business-logic helpers of the online service, choosing the concrete cache,
     /// password helper, program handler and data converter by connection kind, controller type and

@@ -12,6 +12,8 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class CoverCache : ICoverCache, IDisposable
     {
         #region Fields

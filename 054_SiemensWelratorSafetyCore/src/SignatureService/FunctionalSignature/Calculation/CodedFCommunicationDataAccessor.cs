@@ -14,6 +14,8 @@ using CoverDirection = Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverC
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Reads communication values from the compiled instance data block, inside the multi-instance
     /// chosen by direction.

@@ -8,6 +8,8 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Reads module values from the compiled instance data block under the "M_REC" multi-instance.
     /// </summary>

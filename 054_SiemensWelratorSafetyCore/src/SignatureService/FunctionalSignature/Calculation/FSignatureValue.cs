@@ -7,6 +7,8 @@ using Siemens.Welrator.Safety.Interface.SignatureService;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Class to wrap a value to implement the <see cref="IFSignatureValue"/>
     /// interface.

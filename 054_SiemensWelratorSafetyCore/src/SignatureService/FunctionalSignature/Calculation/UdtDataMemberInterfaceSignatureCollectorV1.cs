@@ -12,6 +12,8 @@ using Siemens.Welrator.Safety.Interface.SignatureService;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Collects a member of a user-defined type: its type definition signature first, then those
     /// nested member values that differ from the type's defaults or were set explicitly.

@@ -4,6 +4,8 @@ using Siemens.Welrator.Safety.Interface.SignatureService;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
 
     internal class FSignatureValueFactory<TSw> : IFSignatureValueFactory where TSw : struct
     {

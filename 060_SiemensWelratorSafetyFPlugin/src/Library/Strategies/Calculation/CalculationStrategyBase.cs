@@ -9,6 +9,8 @@ using System;
 
 namespace Siemens.Welrator.Safety.FPlugin.Library.Strategies.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// An abstract class for all code task strategies, that calculates values.
   /// </summary>

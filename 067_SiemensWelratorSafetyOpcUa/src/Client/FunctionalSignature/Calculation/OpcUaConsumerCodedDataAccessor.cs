@@ -11,6 +11,8 @@ using IEnumerableExtensions = Siemens.Welrator.Safety.Interface.Extensions.IEnum
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Reads consumer parameters from the compiled instance data blocks. A value from the value
     /// database takes precedence over the value from the data member resolver.

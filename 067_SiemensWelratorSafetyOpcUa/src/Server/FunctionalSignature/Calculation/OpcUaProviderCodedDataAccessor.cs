@@ -12,6 +12,8 @@ using Siemens.Welrator.Safety.OpcUa.Base;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature.Calculation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Reads provider values from the compiled instance data block. The plain accessor reads the
     /// same values from the configured provider, so the two must produce matching strings and

@@ -21,6 +21,8 @@ using Siemens.Welrator.PlcLanguages.Public.BlockInterface;
 
 namespace Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Builds the protected cover block for one communication; members are created by algorithm
     /// attribute, and the block stays unlocked while in use and is locked again on dispose.

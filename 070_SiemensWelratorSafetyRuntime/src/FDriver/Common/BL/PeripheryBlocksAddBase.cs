@@ -19,6 +19,8 @@ using Siemens.Automation.CommonServices;
 
 namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// Creates the driver function block and user-relevant instance data block for a module and
   /// records the resulting name and number on the module.

@@ -13,6 +13,8 @@ using Siemens.Welrator.Safety.Tia.Common.EventHandling.EventArgs;
 
 namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventSources
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// This event source is used to fire "ChangedObject" events when an object has skipped the classification 
   /// for classified objects like udts, that are also linked inside format pou.

@@ -18,6 +18,8 @@ using Siemens.Welrator.Safety.Tia.OnlineService.PasswordUtilities;
 
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// This class has the responsibility to manage all Background collector function to get the 
   /// Information about the Oms protocol from the 

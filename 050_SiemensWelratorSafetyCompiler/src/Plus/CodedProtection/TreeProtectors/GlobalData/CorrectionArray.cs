@@ -6,6 +6,8 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     // At the end of build, the array (e.g. distinctCorrectionValues) should contain of
     // list of each distinct value. This array is further used to calulate lower bound offset
     // and add those corrsponding values in the outgoing and incoming datablock.

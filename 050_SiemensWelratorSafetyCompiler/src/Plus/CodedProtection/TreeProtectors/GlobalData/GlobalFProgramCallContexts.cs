@@ -5,6 +5,8 @@ using System.Linq;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// Read-only view of one block's calls. Enumeration yields the called contexts in a fixed order:
   /// plain calls first, then calls with shared context, then calls with propagation.

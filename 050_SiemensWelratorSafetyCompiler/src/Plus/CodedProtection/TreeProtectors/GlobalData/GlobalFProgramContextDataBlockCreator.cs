@@ -14,6 +14,8 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class GlobalFProgramContextDataBlockCreator : IGlobalFProgramContextDataBlockCreator {
         private readonly IBlockGenerationService m_BlockGenerationService;
         private readonly ICompilerFlagService m_CompilerFlagService;

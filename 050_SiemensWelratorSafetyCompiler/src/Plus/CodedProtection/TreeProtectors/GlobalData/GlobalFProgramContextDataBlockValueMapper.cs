@@ -13,6 +13,8 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// This class maps the values to the DB.
     /// </summary>

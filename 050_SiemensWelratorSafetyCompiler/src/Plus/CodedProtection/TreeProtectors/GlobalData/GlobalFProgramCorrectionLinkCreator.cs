@@ -9,6 +9,8 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Maps the values from the data structure to the db values calulated by CBACore.
     /// </summary>

@@ -15,6 +15,8 @@ using ModuleOperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Creates calculation inputs for one identification type, then appends the start values in the
     /// order the knowledge base lists them.

@@ -17,6 +17,8 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// Base for builders whose input ties a channel driver member to the matching channel entry of a
   /// module driver member. Channel blocks are supported only as multi-instances; other shapes throw

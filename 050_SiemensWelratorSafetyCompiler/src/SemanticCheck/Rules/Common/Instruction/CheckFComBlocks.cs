@@ -21,6 +21,8 @@ using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExt
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instruction
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Handles True/False Plausibility of outputs of communication block instructions
     /// </summary>

@@ -6,6 +6,8 @@ using Siemens.Welrator.Safety.Interface.SignatureService;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class AddressIdentificationCalculator : IAddressIdentificationCalculator
     {
         private readonly IFSignatureFactory m_FSignatureFactory;

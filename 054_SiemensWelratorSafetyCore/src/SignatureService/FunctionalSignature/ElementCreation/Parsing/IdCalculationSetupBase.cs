@@ -8,6 +8,8 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parsing
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
    /// <summary>
    /// Base for a setup that names the code block and identificator type an operand part is computed
    /// from. Two setups are equal only when type, block instance and the subclass's extra state all

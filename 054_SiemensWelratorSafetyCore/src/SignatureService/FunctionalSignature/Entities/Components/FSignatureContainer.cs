@@ -11,6 +11,8 @@ using IFSignatureContainer = Siemens.Welrator.Safety.Core.SignatureService.Funct
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Container for functional Signatures <see cref="IFSignature"/>
     /// </summary>

@@ -4,6 +4,8 @@ using IFChannelCore = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Base for per-channel helpers that compute derived data once, lazily, and refuse to work on a
     /// channel whose core object is no longer valid.

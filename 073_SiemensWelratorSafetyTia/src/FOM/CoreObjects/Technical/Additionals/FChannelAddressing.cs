@@ -5,6 +5,8 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Computes the bit positions of a channel's value and qualifier bits in the process image from
     /// the module base addresses and the cover criteria order.

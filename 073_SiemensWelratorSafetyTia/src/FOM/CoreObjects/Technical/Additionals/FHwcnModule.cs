@@ -7,6 +7,8 @@ using Siemens.Welrator.Safety.Interface.FOM.Internal;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// This class accesses all F_parameters that are not part of the hardware engineering (OMS).
   /// It gets the values out of the HWCN/FHWCN. All not safety relevant parameters could be accessed as "normal" OMS parameters.

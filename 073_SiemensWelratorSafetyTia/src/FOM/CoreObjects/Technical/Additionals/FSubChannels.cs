@@ -4,6 +4,8 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
   /// <summary>
   /// Works out how many sub-channels (bits) an F-channel covers and where they start in the
   /// module's in or out channel mask.

@@ -11,6 +11,8 @@ using System.Text;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// A class which gets a set of <see cref="IFDataMember"/> and does the following steps:
     /// 1. Get all <see cref="IInterfaceMember"/>s in a certain order.

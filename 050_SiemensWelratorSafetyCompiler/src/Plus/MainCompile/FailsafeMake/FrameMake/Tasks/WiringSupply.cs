@@ -23,6 +23,8 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Connects the parameters of safety blocks to driver and runtime blocks by inserting plain
     /// moves, coded moves, process image reads and writes, and default values into the current

@@ -8,6 +8,8 @@ using IFModuleDataStructure = Siemens.Welrator.Safety.Interface.FOM.IFModuleData
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.HardwareData.Functional
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
    internal class FhsValueAccessorViaHwcn : IHardwareParameterAccessor
    {
       #region Constants

@@ -20,6 +20,8 @@ using Siemens.Welrator.Safety.Interface.Utilities;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FOM.Implementation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Class that implements the <see cref="IBlockSignatureSupplement"/> and the <see cref="IBlockSignatureSupplementInternal"/> interface. 
     /// </summary>

@@ -11,6 +11,8 @@ using System.Linq;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FOM.Implementation
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class OnlineSignatureRepository : FailsafeSupplementObjectBase<IUnspecificOnlineCpu>, IOnlineSignatureRepository
     {
         private readonly IOnlineGroupSignatureStorage m_OnlineGroupSignatureStorage;

@@ -10,6 +10,8 @@ using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.SafetyDiversity
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Builds the diverse description of every fail-safe module of one F-CPU from
     /// hardware-configuration attributes and fills the shared bit-address lookup.

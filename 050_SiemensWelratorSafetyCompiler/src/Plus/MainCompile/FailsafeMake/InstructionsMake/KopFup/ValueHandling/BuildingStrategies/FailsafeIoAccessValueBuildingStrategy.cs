@@ -14,6 +14,8 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.InstructionsMake.KopFup.ValueHandling.BuildingStrategies
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     /// Routes a simple failsafe I/O operand to the qualifier or value member of its cover channel
     /// instance.
