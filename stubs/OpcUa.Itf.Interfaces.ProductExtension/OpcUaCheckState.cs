@@ -9,6 +9,9 @@ namespace OpcUa.Itf.Interfaces.ProductExtension
         Warning,
         WARNING = Warning,
         Error,
-        Fault
+        Fault,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        OK = Ok,
+        Warn = 5,
     }
 }

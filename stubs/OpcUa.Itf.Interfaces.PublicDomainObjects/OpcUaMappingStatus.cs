@@ -6,6 +6,8 @@ namespace OpcUa.Itf.Interfaces.PublicDomainObjects
         InvalidMappingType,
         MultipleMappings,
         NoMappingFound,
-        Success
+        Success,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        TooManyMappings = 4,
     }
 }

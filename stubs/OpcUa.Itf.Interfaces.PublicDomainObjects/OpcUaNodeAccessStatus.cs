@@ -7,6 +7,10 @@ namespace OpcUa.Itf.Interfaces.PublicDomainObjects
         MultipleBrownPaths,
         NamespaceUriNotFound,
         NodeNotFound,
-        Success
+        Success,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Available = 5,
+        Default = 6,
+        Ok = 7,
     }
 }

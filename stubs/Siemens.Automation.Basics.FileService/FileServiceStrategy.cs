@@ -12,5 +12,10 @@ namespace Siemens.Automation.Basics.FileService
         Root,
         /// <summary>The application data folder shared by all users.</summary>
         AllUsers,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ApplicationData = 4,
+        RelativeToAutomationBase = 5,
+        RelativeToInstallationDirectory = 6,
+        Runtime = 7,
     }
 }

@@ -45,5 +45,23 @@ namespace Siemens.Automation.CommonServices
         // The last class the make log counts as an error (012 takes classes at or below it as errors, warnings and
         // infos above it): Error.
         OnErrorInProgram = Error,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ApplicationError = 34,
+        ConfigurationError = 35,
+        ErrorMessage = 36,
+        Exception = 37,
+        FAILURE_OCCURED = 38,
+        FailsafeMessage = 39,
+        Failure = 40,
+        InformationMessage = 41,
+        MSG95 = 42,
+        SafetyError = 43,
+        Text = 44,
+        WarningMessage = 45,
+        error = ERROR,
+        fatal = Fatal,
+        kMsgClassError = 46,
+        kMsgClassWarning = 47,
+        warning = WARNING,
     }
 }

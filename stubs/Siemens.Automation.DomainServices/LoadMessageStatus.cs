@@ -23,5 +23,21 @@ namespace Siemens.Automation.DomainServices
         INVALID_PASSWORD,
         // The name another version gives the state a line the user deselected has (as the download preview sets it).
         NotReadyForLoad = UNREADY,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        CriticalWarningCritical = 15,
+        CriticalWarningNoLoad = 16,
+        Disabled = 17,
+        ERROR = Error,
+        ErrorWithResults = 18,
+        HasWarning = 19,
+        IgnorableError = 20,
+        Inactive = 21,
+        Info = 22,
+        No = 23,
+        NoWarningNoLoad = 24,
+        Ok = OK,
+        OkWarning = 25,
+        Success = 26,
+        Yes = 27,
     }
 }

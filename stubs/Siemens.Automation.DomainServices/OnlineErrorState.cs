@@ -37,5 +37,9 @@ namespace Siemens.Automation.DomainServices
         LegitimationFailureNeedProgramOrKnowHowProtectionPassword = 30,
         Okay = 31,
         UserAbort = 32,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Conflict = 33,
+        PlcNotAccessible = 34,
+        UpdateError = 35,
     }
 }

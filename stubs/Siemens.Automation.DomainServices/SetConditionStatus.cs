@@ -30,5 +30,13 @@ namespace Siemens.Automation.DomainServices
         notActiveOrActive = 23,
         trueInRun = 24,
         wouldBeTrue = 25,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ClientConditionFulfilled = 26,
+        Error = ERROR,
+        InvalidCondition = 27,
+        Modified = 28,
+        Ok = 29,
+        Success = 30,
+        Warning = 31,
     }
 }

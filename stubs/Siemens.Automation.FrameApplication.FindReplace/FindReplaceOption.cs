@@ -38,5 +38,16 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         RemainingCaption = 31,
         ShowReplaceOneButton = 32,
         ShowReplaceAllButton = 33,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        ChangeExecution = 34,
+        CheckOfflineOnline = 35,
+        CheckOnlineCompare = 36,
+        ExcludeConditions = 37,
+        FilterSettings = 38,
+        FindHighlight = 39,
+        MaintainConditions = 40,
+        ReportExecution = 41,
+        TypeFilter = 42,
+        VisibleInProxy = 43,
     }
 }

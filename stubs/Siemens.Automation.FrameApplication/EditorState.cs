@@ -8,5 +8,13 @@ namespace Siemens.Automation.FrameApplication
         PartiallyOnline,
         FailSafe,
         FailSafePartiallyOnline,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        GlobalSafetyOfflineOnlineData = 4,
+        Offline = 5,
+        Online = 6,
+        OnlineBusy = 7,
+        ReadOnly = 8,
+        RunningNormally = 9,
+        RunningOnTarget = 10,
     }
 }

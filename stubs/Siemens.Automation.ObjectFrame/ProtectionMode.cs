@@ -67,5 +67,12 @@ namespace Siemens.Automation.ObjectFrame
         KHProtectedReadable = 57,
         UnProtected = None,
         SystemKnowHowProtection = 59,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        KnowHowReadOnly = 60,
+        Locked = 61,
+        Mode1Changeable = 62,
+        Mode1Readable = 63,
+        NotProtected = 64,
+        UserKnowHowProtected = 65,
     }
 }

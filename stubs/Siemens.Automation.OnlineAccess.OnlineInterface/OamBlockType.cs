@@ -28,5 +28,16 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         Fb = FB,
         Fc = FC,
         Ob = OB,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        DataArray = 20,
+        DataType = 21,
+        FX = 22,
+        Function = 23,
+        FunctionBlock = 24,
+        Organization = 25,
+        SDB = 26,
+        StructType = 27,
+        SystemDb = 28,
+        Variable = 29,
     }
 }

@@ -12,6 +12,8 @@ namespace Siemens.Automation.Openness.State
         Export = 0x2,
         RoundTrip = 0x4,
         ExternalSourceSync = 0x8,
-        Silent = 0x10
+        Silent = 0x10,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Failsafe = 32,
     }
 }

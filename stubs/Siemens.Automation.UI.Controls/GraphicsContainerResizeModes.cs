@@ -8,5 +8,10 @@ namespace Siemens.Automation.UI.Controls
         ResizeControltoBitmap,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         ResizeModeFitImageHeightConstWidth,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Fixed = 3,
+        None = 4,
+        Scaled = 5,
+        StretchImage = 6,
     }
 }

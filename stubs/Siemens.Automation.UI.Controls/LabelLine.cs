@@ -21,5 +21,10 @@ namespace Siemens.Automation.UI.Controls
         Two = 8,
         // As the S7-1500 trace (076) names the automatic layout of single lines.
         LayoutAutoLinesSingle = 9,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Fix2 = 10,
+        MultipleLines = 11,
+        OneLine = 12,
+        TwoLines = 13,
     }
 }

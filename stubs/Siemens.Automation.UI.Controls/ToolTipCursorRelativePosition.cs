@@ -11,5 +11,8 @@ namespace Siemens.Automation.UI.Controls
         UnderCursor,
         Right,
         BelowRectangle,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        Left = 7,
+        RightBottom = 8,
     }
 }

@@ -9,6 +9,8 @@ namespace Siemens.Automation.UI.Controls
         MouseOver,
         MouseHover,
         Tip,
-        OpenHelpTopic
+        OpenHelpTopic,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AppearRequested = 6,
     }
 }
