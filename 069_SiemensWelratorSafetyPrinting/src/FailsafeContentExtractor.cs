@@ -38,6 +38,7 @@ using Siemens.Automation.UserProjectManagement.BL.PrimaryProject;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Welrator.Lang.PlcLibrary.DOLExternal;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Printing
 {

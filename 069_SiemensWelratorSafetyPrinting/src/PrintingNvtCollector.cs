@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Printing
 {

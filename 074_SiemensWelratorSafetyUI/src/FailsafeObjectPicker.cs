@@ -22,6 +22,7 @@ using Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventListener
 using Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeObjectComparer;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Common.Helper;
+using IBrowsableExtender = global::Siemens.Automation.CommonServices.GenericBrowser.Extensions.IBrowsableExtender;
 
 namespace Siemens.Welrator.Safety.UI
 {

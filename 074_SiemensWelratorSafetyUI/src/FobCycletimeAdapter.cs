@@ -18,6 +18,7 @@ using Siemens.Welrator.Safety.Interface.Properties;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Tia;
 using Siemens.Welrator.Lang.Model.Blocks;
+using TextBox = global::Siemens.Automation.UI.Controls.TextBox;
 
 namespace Siemens.Welrator.Safety.UI
 {

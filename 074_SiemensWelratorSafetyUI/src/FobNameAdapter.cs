@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Automation.Win32;
+using TextBox = global::Siemens.Automation.UI.Controls.TextBox;
 
 namespace Siemens.Welrator.Safety.UI
 {

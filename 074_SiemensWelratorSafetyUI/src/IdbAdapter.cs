@@ -23,6 +23,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Automation.Basics.Interfaces;
 using Siemens.Automation.CommonServices.GenericBrowser;
 using Control = System.Windows.Forms.Control;
+using IBrowsableExtender = global::Siemens.Automation.CommonServices.GenericBrowser.Extensions.IBrowsableExtender;
 
 namespace Siemens.Welrator.Safety.UI
 {

@@ -51,6 +51,7 @@ using Siemens.Welrator.Safety.UI.Layout;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.Factory;
 using SpecialTypes = Siemens.Welrator.PlcLanguages.BlockLogic.Enums.SpecialTypes;
 using RoutingSelectionProvider = global::Siemens.Welrator.Safety.UI.AccessControl.RoutingSelectionProvider;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 using IApplicationAXMLParameters =
     Siemens.Welrator.HwConfiguration.FHwcn.CoreServices.ApplicationAXML.IApplicationAXMLParameters;
 

@@ -22,6 +22,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Telemetry;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Telemetry;
 using Siemens.Welrator.Hwcn.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Compiler.Classic;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Compiler.PrintData
 {

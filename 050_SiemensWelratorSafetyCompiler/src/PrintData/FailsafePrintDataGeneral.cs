@@ -30,6 +30,7 @@ using Siemens.Welrator.Safety.Compiler.Classic;
 using Siemens.Welrator.Lang.Common.Internal;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Compiler.PrintData
 {

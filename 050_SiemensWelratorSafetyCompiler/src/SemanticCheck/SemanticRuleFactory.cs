@@ -24,6 +24,7 @@ using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using CheckAckOp = global::Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.F_ACK_OP.CheckAckOp;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 {

@@ -28,6 +28,7 @@ namespace Siemens.Welrator.Safety.FPlugin.ExportImport
   using Siemens.Welrator.Safety.Core;
 
   using IToolManagementService = Siemens.Automation.ObjectFrame.IToolManagementService;
+  using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
   internal class SafetyExportImportImplementation : AbstractDlc, VelvoTroDataExportImport, IFBlockCreationClassificationHandler
   {

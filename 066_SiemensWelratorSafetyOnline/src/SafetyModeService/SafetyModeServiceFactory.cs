@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.SafetyGlobalSettings;
 using Siemens.Welrator.Safety.Online.Security;
 using Siemens.Welrator.Safety.Telemetry;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Online.SafetyModeService
 {

@@ -29,6 +29,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
     using TreeNode = Siemens.Automation.UI.Controls.TreeNode;
     using TreeNodeCollection = Siemens.Automation.UI.Controls.TreeNodeCollection;
     using UserControl = Siemens.Automation.UI.Controls.UserControl;
+    using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
     internal class FailsafeContainerControl : IFailsafeContainerControl, IDisposable
     {

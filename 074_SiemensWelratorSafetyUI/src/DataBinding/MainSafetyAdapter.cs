@@ -32,6 +32,7 @@ using Siemens.Welrator.Safety.UI.Controls;
 using Siemens.Welrator.Safety.UI.Controls.ObjectPicker;
 using Siemens.Welrator.Safety.UI.Resources;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.UI.DataBinding
 {

@@ -11,6 +11,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
     using Siemens.Welrator.Safety.Interface.FailsafeCompareService;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.FOM.Internal;
+    using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
     /// <summary>
     /// Specifies the logic for the protection grid.

@@ -17,6 +17,7 @@ using Siemens.Welrator.Safety.UI.Controls;
 using Siemens.Welrator.Safety.Interface.FailsafeCompareService;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.UI.DataBinding
 {

@@ -65,6 +65,8 @@ using Siemens.Welrator.Safety.Targets.Z4xx.Model.BlocksOffline.Factory;
 using Siemens.Welrator.Safety.Tia.View;
 using Siemens.Welrator.Safety.UI;
 using Siemens.Welrator.Safety.UI.RegisterAddress;
+using Form = global::Siemens.Automation.UI.Controls.Form;
+using TextBox = global::Siemens.Automation.UI.Controls.TextBox;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {

@@ -64,6 +64,7 @@ using MessageBoxIcon = Siemens.Automation.UI.Controls.MessageBoxIcon;
 using NVBinary = Siemens.Welrator.Lang.NamedValueTypes.Interfaces.IBinary;
 using NVInteger = Siemens.Welrator.Lang.NamedValueTypes.Interfaces.IInteger;
 using UsedImplicitlyAttribute = global::Siemens.Welrator.Safety.Interface.InternalQuality.Annotations.UsedImplicitlyAttribute;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {

@@ -78,6 +78,10 @@ using static Siemens.Welrator.Safety.FPlugin.Integration.ChangeBridge.ChangeBrid
 using Siemens.Welrator.Safety.Interface.Logging;
 using static Siemens.Welrator.PlcLanguages.Utilities.CommandProcessorExtensions;
 using ITransformationCommand = Siemens.Welrator.Safety.Interface.OpennessRun.ITransformationCommand;
+using Form = global::Siemens.Automation.UI.Controls.Form;
+using Label = global::Siemens.Automation.UI.Controls.Label;
+using TextBox = global::Siemens.Automation.UI.Controls.TextBox;
+using Button = global::Siemens.Automation.UI.Controls.Button;
 
 #endregion
 

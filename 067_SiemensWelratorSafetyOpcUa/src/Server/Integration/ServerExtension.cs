@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.OpcUa.Base.Integration;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.Integration
 {

@@ -12,6 +12,7 @@ using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfi
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using System;
 using IAccessControlCheckFacade = global::Siemens.Automation.CommonServices.AccessControl.IAccessControlCheckFacade;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
 {

@@ -24,6 +24,7 @@ using Siemens.Welrator.Safety.Tia.TagService;
 using System;
 using System.Linq;
 using WorkingContextEnvironment = Siemens.Automation.Basics.WorkingContextEnvironment;
+using IInstructionProfileService = global::Siemens.Welrator.Safety.Tia.BlockLogic.InstructionProfile.IInstructionProfileService;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects
 {

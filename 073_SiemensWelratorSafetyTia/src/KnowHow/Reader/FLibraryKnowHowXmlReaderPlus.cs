@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow.Assignment;
 using Siemens.Welrator.Safety.Interface.KnowHow.DataSets;
 using Siemens.Welrator.Safety.Interface.KnowHow.Objects;
 using Siemens.Welrator.Safety.Tia.KnowHow.Assignment;
+using SelectorBuildInTypeEnum = global::Siemens.Welrator.Safety.Interface.SelectorBuildInTypeEnum;
 
 namespace Siemens.Welrator.Safety.Tia.KnowHow.Reader
 {

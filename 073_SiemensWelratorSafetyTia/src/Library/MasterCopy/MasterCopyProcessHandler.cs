@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.Extensions;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interfaces;
+using CoreObjectExtensions = global::Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Telemetry;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.Factory

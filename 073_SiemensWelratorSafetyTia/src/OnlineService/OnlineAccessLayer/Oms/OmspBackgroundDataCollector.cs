@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
 {
     // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
     using Convert = global::System.Convert;
+    using Object = global::Siemens.Automation.OMSPlus.Managed.Object;
   /// <summary>
   /// This class has the responsibility to manage all Background collector function to get the 
   /// Information about the Oms protocol from the 

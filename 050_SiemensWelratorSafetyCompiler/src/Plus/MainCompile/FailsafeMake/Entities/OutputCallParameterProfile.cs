@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 
 using BlockInterface_DOLExternalSection = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using TypeSystem_TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
+using WiringRestrictionsEnum = global::Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Compiler.Common;
 using Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using WiringRestrictionsEnum = global::Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Validations.CodedTreePreProtect
 {
