@@ -46,6 +46,25 @@ namespace Siemens.Welrator.Safety.Security
     }
 
     /// <summary>
+    /// Derives the key and IV from the stored password hash in the native core key.
+    /// </summary>
+    public unsafe void Generate(byte[] passwordHash)
+    {
+      Module1.GenerateClassicCoreKey((ClassicCoreKeyNative*) this.m_CoreKey, passwordHash);
+      GC.KeepAlive((object) this);
+    }
+
+    /// <summary>
+    /// The generated key.
+    /// </summary>
+    public unsafe byte[] Key => Module1.GetCoreKey((ClassicCoreKeyNative*) this.m_CoreKey);
+
+    /// <summary>
+    /// The generated initialization vector.
+    /// </summary>
+    public unsafe byte[] Iv => Module1.GetCoreKeyIv((ClassicCoreKeyNative*) this.m_CoreKey);
+
+    /// <summary>
     /// Disposes the remaining resources in Native-Code
     /// </summary>
     private unsafe void DisposeNative()
