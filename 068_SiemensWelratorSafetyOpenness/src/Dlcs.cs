@@ -12,5 +12,8 @@ namespace Siemens.Welrator.Safety.Openness
         /// A dlcId to get the import state.
         /// </summary>
         public const string ImportState = "Siemens.Automation.Openness.ObjectModel.DataExchange.ImportState";
+
+        // Ids this part names that stand in another part's Dlcs (the same service).
+        public static readonly string FailsafeLicenseService = global::Siemens.Welrator.Safety.Interface.Dlcs.FailsafeLicenseService;
     }
 }
