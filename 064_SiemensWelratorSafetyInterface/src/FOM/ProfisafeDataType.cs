@@ -15,22 +15,24 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Composite = 4,
         U8U8 = 5,
         Undef = 6,
-        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member;
+        // the diverse module data structure's and the channel type's names of the BOOL byte, U8U8 and composite channels, and the
+        // Profisafe data structure's Boolean, name those members).
         ANALOG_INOUT = 7,
         ANALOG_INPUT = 8,
-        Bool = 9,
-        Boolean = 10,
+        Bool = Bool_8,
+        Boolean = Bool_8,
         DBool = 11,
         DDInt = 12,
         DINT = DInt,
         DUInt = 13,
         Dint = DInt,
         INT = Int,
-        INTEGER = 14,
+        INTEGER = Int,
         LInt = 15,
         UInt = 16,
-        USInt_USInt = 17,
-        USInt_USInt_Real = 18,
+        USInt_USInt = U8U8,
+        USInt_USInt_Real = Composite,
         Unknown = 19,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         None = 20,
