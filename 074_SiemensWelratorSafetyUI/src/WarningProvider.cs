@@ -2,6 +2,7 @@ namespace Siemens.Welrator.Safety.UI
 {
     using Siemens.Automation.Basics;
     using Siemens.Automation.CommonServices;
+    using FeedbackService = global::Siemens.Automation.CommonServices.FeedbackService;
 
     /// <summary>
     /// WarningProvider for some kind of warnings

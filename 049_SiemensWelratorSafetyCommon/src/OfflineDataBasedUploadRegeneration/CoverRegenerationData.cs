@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FModuleParameters;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.Interface.Model.FOM.Supplements.DriverConcepts.F_COVER;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Common.OfflineDataBasedUploadRegeneration
 {

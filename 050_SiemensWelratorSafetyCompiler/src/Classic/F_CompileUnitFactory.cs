@@ -39,6 +39,7 @@ using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using ProgrammingLanguage = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
+using ConstantValueHandling = global::Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

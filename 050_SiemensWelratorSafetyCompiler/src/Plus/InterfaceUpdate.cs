@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.CommonLogic.DOLInternal;
 using Siemens.Welrator.Lang.Make;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus
 {

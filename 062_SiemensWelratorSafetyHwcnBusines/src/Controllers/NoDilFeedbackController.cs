@@ -2,6 +2,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.CommonServices;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Resources;
+using FeedbackService = global::Siemens.Automation.CommonServices.FeedbackService;
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Controllers
 {

@@ -22,6 +22,7 @@ using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 using Siemens.Welrator.Safety.OpcUa.Server.ConsistencyCheck;
 using IImportResult = global::Siemens.Welrator.Lang.Documents.DOLInternal.IImportResult;
+using CompileExtension = global::OpcUa.Itf.Interfaces.ProductExtension.Server.CompileExtension;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server
 {

@@ -2,6 +2,7 @@ using Siemens.Automation.ObjectFrame.Conversion;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.BlockLogic
 {

@@ -3,6 +3,7 @@ using System.Linq;
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -23,6 +23,7 @@ namespace Siemens.Welrator.Safety.Utilities.BusinessLogic
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
+    using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
     public static class ProjectUtilities
     {

@@ -3,6 +3,7 @@ using System.Globalization;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Welrator.Safety.Security;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Common.KnowHowProtection.PasswordIdentifierDeterminer
 {

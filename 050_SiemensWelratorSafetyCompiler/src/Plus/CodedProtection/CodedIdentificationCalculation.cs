@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection;
 using System.Collections.Generic;
 using System.Collections;
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface;
+using F_COVER = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection {
     internal class CodedIdentificationCalculation : ICodedIdentificationCalculation {

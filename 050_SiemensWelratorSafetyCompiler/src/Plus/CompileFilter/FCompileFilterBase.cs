@@ -2,6 +2,7 @@ using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Make;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CompileFilter
 {

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.Make;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CompileFilter
 {

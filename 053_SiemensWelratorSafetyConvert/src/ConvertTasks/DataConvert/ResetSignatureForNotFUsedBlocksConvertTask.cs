@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Model;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Editors.KopFup.BlockInterface
 {

@@ -11,6 +11,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 {
     // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
     using Convert = global::System.Convert;
+    using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     /// <summary>
     /// Ein IDB-Objekt dient quasi als Container um die zu einer einzelnen Multiinstanz gehörenden Variablen zu halten
     /// </summary>

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 
 namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation

@@ -39,6 +39,7 @@ using DslFunc = Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMa
 using IWiringSupply = Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.IWiringSupply;
 using WireFunc = Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.WireFunc;
 using WiringStateElementContainer = Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.WiringStateElementContainer;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base.Compile
 {

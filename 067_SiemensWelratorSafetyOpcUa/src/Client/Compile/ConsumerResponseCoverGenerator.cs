@@ -22,6 +22,7 @@ using BlockIdentityConstants = global::Siemens.Welrator.Safety.OpcUa.Server.Bloc
 namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
     // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
     using Convert = global::System.Convert;
+    using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
     internal class ConsumerResponseCoverGenerator : CoverGeneratorBase, IConsumerResponseCoverGenerator {
         private IFCpu FCpu { get; }
 

@@ -3,6 +3,7 @@ using Siemens.Automation.CommonServices.ClipboardService;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.Common.Programming
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier;
 using MultiuserClassificationDomainPropertyResult = global::Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties.MultiuserClassificationDomainPropertyResult;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties
 {

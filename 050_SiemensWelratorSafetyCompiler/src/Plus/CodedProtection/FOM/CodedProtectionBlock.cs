@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Common;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.FOM
 {

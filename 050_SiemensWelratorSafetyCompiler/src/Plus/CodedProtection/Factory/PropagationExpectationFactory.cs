@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.SignatureService;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using static System.Linq.Enumerable;
 using PropagationExpectationType = Siemens.Welrator.Safety.Interface.KnowHow.PropagationExpectationType;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory
 {

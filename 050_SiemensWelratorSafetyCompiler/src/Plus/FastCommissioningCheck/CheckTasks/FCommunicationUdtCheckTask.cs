@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
 using System.Collections.Generic;
 using System.Linq;
+using F_COVER = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTasks
 {

@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressHandling;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
+using F_COVER = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 {

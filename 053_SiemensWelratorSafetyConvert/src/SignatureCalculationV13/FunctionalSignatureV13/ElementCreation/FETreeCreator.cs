@@ -8,6 +8,8 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
+using DriverConcepts = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
+using F_Cover = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.F_Cover;
 
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation

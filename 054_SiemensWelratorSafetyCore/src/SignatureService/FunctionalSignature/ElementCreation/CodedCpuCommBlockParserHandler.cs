@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factorie
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using System.Diagnostics.CodeAnalysis;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation
 {

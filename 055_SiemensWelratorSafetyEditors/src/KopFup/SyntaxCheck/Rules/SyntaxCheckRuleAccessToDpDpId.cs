@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Result;
 using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.FailsafeLibrary;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
 {

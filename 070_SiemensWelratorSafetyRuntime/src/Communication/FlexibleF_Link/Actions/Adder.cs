@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover;
 using Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.Factories;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.Actions
 {

@@ -6,6 +6,7 @@ using Siemens.Welrator.Safety.Flx.Compiler.Plus;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Storage;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {

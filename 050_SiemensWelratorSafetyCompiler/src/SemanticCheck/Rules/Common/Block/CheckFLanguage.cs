@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using System.Collections.Generic;
 using System;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 {

@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressHandling;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
+using Ident = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block;
 

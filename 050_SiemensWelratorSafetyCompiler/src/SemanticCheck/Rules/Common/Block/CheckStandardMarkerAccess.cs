@@ -7,6 +7,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
+using Ident = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block;
 

@@ -10,6 +10,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Plain;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instruction
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Feedback;
 using Siemens.Welrator.Safety.Interface.FOM;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Program
 {

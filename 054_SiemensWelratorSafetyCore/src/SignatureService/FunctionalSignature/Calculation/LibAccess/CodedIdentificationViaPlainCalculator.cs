@@ -6,6 +6,8 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
 using Siemens.Welrator.Safety.Interface.SignatureService;
+using F_COVER = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
+using Ident = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess
 {

@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Factories;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.SignatureParts.Factories;
+using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.DependencyResolution.Resolver
 {

@@ -1,6 +1,7 @@
 using System;
 using Siemens.Welrator.Safety.Interface.FOM;
 using LibElementGuidExtractor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.LibElementGuidExtractor;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Utilities.SpecificFunctionalElementImplementations
 {

@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Safety.Interface.BlockInterface;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
+using MemoryLayout = global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemoryLayout;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 {

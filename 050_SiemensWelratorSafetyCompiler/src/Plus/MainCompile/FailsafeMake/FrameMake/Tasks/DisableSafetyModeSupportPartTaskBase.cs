@@ -32,6 +32,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Generation;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Model.CompileSafetyConfiguration;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks;
 

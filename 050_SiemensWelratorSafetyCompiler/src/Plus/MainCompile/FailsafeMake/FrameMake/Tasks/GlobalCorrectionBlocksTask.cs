@@ -11,6 +11,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using System.Linq;
 using Siemens.Welrator.Safety.Common.BlockGeneration;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
+using FBlockExtensions = global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks
 {
