@@ -24,5 +24,7 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         User_Skipped = 9,
         /// <summary>The "no" option of a message cell that offers options.</summary>
         OptionNo = No,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        YES = Yes,
     }
 }

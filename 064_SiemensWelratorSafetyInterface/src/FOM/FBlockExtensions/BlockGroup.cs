@@ -177,5 +177,15 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         access_SafetyControl = 124,
         access_SafetyMode = 125,
         access_SafetyParameter = 126,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        BasicRuntextblocks = 127,
+        CommunicationCpuDp = 128,
+        Consumer = 129,
+        DriverConcepts = 130,
+        FbOperatingSystem = 131,
+        LIB = 132,
+        SIEMENS = 133,
+        SimaticSafety = 134,
+        SysBlockTemplateMap = 135,
     }
 }

@@ -361,5 +361,23 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         WrapError = 183,
         _F_CheckProtMem = 184,
         fRcvBlocks = 185,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        AssignableDataBlock = 186,
+        CoverAdapter = 187,
+        CoverFB = 188,
+        CreateInterfaceDb = 189,
+        FB_PG_TSI_MCAGGR = 190,
+        FCFld = 191,
+        FCFldCoded = 192,
+        FC_DiscrepancyTimeFc = 193,
+        FFollowerStateCoverIdb = 194,
+        FLinkCoverIdb = 195,
+        F_Ctrl_Sm = FCtrlSm,
+        F_OPC_UA_CONSUMER_RESPONSE = 196,
+        IOData = 197,
+        MyDataAreaProvider = 198,
+        ReadData = 199,
+        ScalComm = 200,
+        WriteData = 201,
     }
 }

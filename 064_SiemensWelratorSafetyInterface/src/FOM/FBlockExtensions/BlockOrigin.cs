@@ -108,5 +108,12 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         V5ImageFile = 82,
         VendorLibrary = 83,
         WithoutProgramPackage = 84,
+        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        FromLibrary = 85,
+        KNOW_HOW_PROTECTED = 86,
+        LIBRARY = Library,
+        LOCAL = Local,
+        SystemLibrary = 87,
+        SystemToolAutomation = 88,
     }
 }
