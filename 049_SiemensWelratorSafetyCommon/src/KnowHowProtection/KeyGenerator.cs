@@ -8,9 +8,12 @@ using Siemens.Automation.ObjectFrame.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.CoTabExchange;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Security;
+using ISecurityStringsWrapper = global::Siemens.Welrator.Safety.Common.KnowHowProtection.PasswordIdentifierDeterminer.ISecurityStringsWrapper;
 
 namespace Siemens.Welrator.Safety.Common.KnowHowProtection
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     /// <summary>
     ///     Generates a CoreKey
     /// </summary>

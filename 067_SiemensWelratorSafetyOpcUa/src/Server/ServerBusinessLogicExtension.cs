@@ -21,6 +21,8 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 using Siemens.Welrator.Safety.OpcUa.Server.ConsistencyCheck;
+using IImportResult = global::Siemens.Welrator.Lang.Documents.DOLInternal.IImportResult;
+using CompileExtension = global::OpcUa.Itf.Interfaces.ProductExtension.Server.CompileExtension;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server
 {

@@ -31,9 +31,12 @@ using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter;
 using Siemens.Welrator.SystemDiagnosis.Sdal.SdalPE;
 using IServiceProvider = System.IServiceProvider;
+using IFBaseUtilities = global::Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices.SpecialCases.IFBaseUtilities;
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
 {
+    // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
+    using Convert = global::System.Convert;
     internal class OnlineServiceProxy : NoDilProxyBase, IDeviceOnlineAccess, IOnlineServiceProxy
     {
         #region Attributes

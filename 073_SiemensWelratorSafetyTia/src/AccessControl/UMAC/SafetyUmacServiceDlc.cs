@@ -11,6 +11,8 @@ using Siemens.Welrator.Safety.Telemetry;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration;
 using Siemens.Automation.DomainObject.ObjectFrameLegacy;
 using System;
+using IAccessControlCheckFacade = global::Siemens.Automation.CommonServices.AccessControl.IAccessControlCheckFacade;
+using Dlcs = global::Siemens.Welrator.Safety.Interface.Dlcs;
 
 namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
 {
