@@ -20,6 +20,15 @@ namespace Siemens.Automation.ProjectManager
             return project;
         }
 
+        /// <summary>Opens a library (a project that is one), as Open does a project.</summary>
+        public ITiaProject OpenLibrary(string name, string directoryPath)
+        {
+            var project = new TiaProject(name, directoryPath) { Manager = this, IsLibrary = true };
+            m_Opened.Add(project);
+            Opened?.Invoke(this, new TiaProjectEventArgs(project));
+            return project;
+        }
+
         /// <summary>Opens the project of the path (its folder and file name).</summary>
         public ITiaProject OpenProject(OpenProjectParams openParams)
         {
