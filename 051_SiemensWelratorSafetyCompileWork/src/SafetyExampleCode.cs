@@ -8,6 +8,9 @@ using Siemens.Welrator.Safety.Interface.InternalQuality.Annotations;
 
 namespace Siemens.Welrator.Safety.CompileWorkflowAddIn.Impl;
 
+// Siemens.Welrator.Safety.Resources (imported by 049) would hide the imported Properties.Resources here.
+using Resources = Siemens.Welrator.Safety.CompileWorkflowAddIn.Impl.Properties.Resources;
+
 /// <summary>
 /// Names shared between the snippet keys, property lists and resource lookups; a key changed here
 /// must also change in every place that uses it as a literal.
