@@ -18,7 +18,7 @@ namespace Siemens.Automation.CommonServices
             ReturnValue = returnValue;
         }
 
-        public CommandResult(CommandReturnCodes returnCode, object returnValue, System.Exception exception)
+        public CommandResult(CommandReturnCodes returnCode, object returnValue = null, System.Exception exception = null)
             : this(returnCode, returnValue)
         {
             Exception = exception;

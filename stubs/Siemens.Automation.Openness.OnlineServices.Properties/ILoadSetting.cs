@@ -11,5 +11,11 @@ namespace Siemens.Automation.Openness.OnlineServices.Properties
 
         /// <summary>Whether the setting hinders the load.</summary>
         bool IsLoadHandicap { get; }
+
+        /// <summary>The setting's message text.</summary>
+        Siemens.Automation.Basics.MultiLanguageString Text { get; }
+
+        /// <summary>Whether the setting is disposed (its load dialog closed).</summary>
+        bool Disposed { get; }
     }
 }
