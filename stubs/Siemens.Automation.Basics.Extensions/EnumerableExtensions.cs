@@ -33,6 +33,18 @@ namespace Siemens.Automation.Basics.Extensions
             }
         }
 
+        /// <summary>Runs each of the actions on each item, the actions in order for an item, the items in order.</summary>
+        public static void ForEach<T>(this IEnumerable<T> items, params Action<T>[] actions)
+        {
+            foreach (T item in items)
+            {
+                foreach (Action<T> action in actions)
+                {
+                    action(item);
+                }
+            }
+        }
+
         /// <summary>The same, for a sequence of no declared type (e.g. a hashtable's entries), each item taken as T.</summary>
         public static void ForEach<T>(this System.Collections.IEnumerable items, Action<T> action)
         {

@@ -13,6 +13,15 @@ namespace Siemens.Automation.Basics
         public NameObjectCollection() { m_Values = new OrderedDictionary(); }
         public NameObjectCollection(int capacity) { m_Values = new OrderedDictionary(capacity); }
 
+        /// <summary>A writable collection holding a copy of the values (read-only collections are not kept here).</summary>
+        public NameObjectCollection(IDictionary values, bool readOnly) : this()
+        {
+            if (readOnly)
+                throw new System.NotSupportedException("A read-only collection is not kept by this stand-in.");
+            foreach (DictionaryEntry entry in values)
+                m_Values.Add(entry.Key, entry.Value);
+        }
+
         public object this[string name] { get => m_Values[name]; set => m_Values[name] = value; }
 
         /// <summary>The name and value at the position (in the order added).</summary>

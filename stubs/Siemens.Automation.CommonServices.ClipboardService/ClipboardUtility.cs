@@ -88,6 +88,13 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             /// <summary>The start's clipboard has no target of its own for drops and pastes no other target takes.</summary>
             public IClipboardTarget DefaultClipboardTarget { get; }
 
+            public void ClearClipboard() => ClipboardData = null;
+
+            /// <summary>The start's clipboard has no default copy or paste target (a command goes to the target it names).</summary>
+            public Siemens.Automation.CommonServices.ICommandTarget CopyDefaultCommandTarget => null;
+
+            public Siemens.Automation.CommonServices.ICommandTarget PasteDefaultCommandTarget => null;
+
             public bool IsRemoteDataObject(System.Windows.Forms.IDataObject dataObject) => dataObject != null && !ReferenceEquals(dataObject, ClipboardData?.SharedDataObject);
         }
 

@@ -23,5 +23,14 @@ namespace Siemens.Automation.CommonServices.ClipboardService
 
         /// <summary>Whether the data object came from elsewhere than this program's clipboard data (its objects can't be resolved).</summary>
         bool IsRemoteDataObject(System.Windows.Forms.IDataObject dataObject);
+
+        /// <summary>Empties the program's clipboard data.</summary>
+        void ClearClipboard();
+
+        /// <summary>The target a copy command goes to where it names none.</summary>
+        Siemens.Automation.CommonServices.ICommandTarget CopyDefaultCommandTarget { get; }
+
+        /// <summary>The target a paste command goes to where it names none.</summary>
+        Siemens.Automation.CommonServices.ICommandTarget PasteDefaultCommandTarget { get; }
     }
 }

@@ -19,6 +19,9 @@ namespace Siemens.Welrator.Safety.Interface.FOM
 {
   public interface IFCodeBlock : IFBlock, IOfflineBlockBase, ICommonBlockBase, IFObject, IEquatable<IFObject>, IRelatedFObjects, INotifyPropertyChanged, IHasUnspecificCpu, IHasFcpu, ICodeBlockBase
   {
+    /// <summary>The one name of IFObject and ICodeBlockBase.</summary>
+    new string Name { get; set; }
+
     /// <summary>
     /// Signed by digital signature on platform 1 at any version, and on platform 2 only from
     /// 1_00_02_113 up to and including 1_01_05.

@@ -342,6 +342,22 @@ namespace Siemens.Welrator.Safety.Openness.Service
             return deleteCommand.CommandResult;
         }
 
+        private CommandResult GenerateGlobalFIOStatusBlock(RuntimeGroup runtimeGroup)
+        {
+            // Fails without throwing when the object is not a runtime group or wraps no F-runtime
+            // group, as DeleteRuntimeGroup does.
+            if (runtimeGroup?.FRuntimeGroup is not IFRuntimegroup fRuntimeGroup)
+            {
+                return new CommandResult(CommandReturnCodes.Failure);
+            }
+
+            ICommandProcessor commandProcessor = this.WorkingContext.DlcResolver.Get<ICommandProcessor>();
+            // The block is generated anew: an existing one is overwritten.
+            ICommand generateCommand = Safety.Utilities.Commands.RuntimegroupCommandExecution.ExecuteCreateDiagnosticBlock(commandProcessor, fRuntimeGroup, true);
+
+            return generateCommand.CommandResult;
+        }
+
         private CommandResult CreateFailedCommandResult(FeedbackMessage feedbackMessage, 
                                                         params MultilingualText[] args)
         {

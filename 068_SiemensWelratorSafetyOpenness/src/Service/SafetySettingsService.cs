@@ -7,6 +7,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Openness.Browsable;
 using static Siemens.Welrator.Safety.Interface.Dlcs;
+using BrowsableCollection = global::Siemens.Automation.Basics.Browsing.BrowsableCollection;
 
 namespace Siemens.Welrator.Safety.Openness.Service
 {
