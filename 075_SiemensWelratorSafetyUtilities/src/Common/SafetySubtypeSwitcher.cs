@@ -114,12 +114,12 @@ namespace Siemens.Welrator.Safety.Utilities.Common
 
                 SetIsFailsafe(true);
 
-                if (m_CoreObject.IsPlusPLC())
+                if (IecplUtilities.IsPlusPLC(m_CoreObject))
                 {
                     // The cache is cleared before the create hook runs, so the hook does not see a
                     // cached object from before the change.
                     ClearFomObjectCache(m_CoreObject.Id);
-                    m_IecplCreateHook.OnCreate((IIECPLObject)m_CoreObject.GetBusinessLogicBlock(), HookingContext.None);
+                    m_IecplCreateHook.OnCreate((IIECPLObject)IecplUtilities.GetBusinessLogicBlock(m_CoreObject), HookingContext.None);
                 }
             }
             else
@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Safety.Utilities.Common
 
                 SetIsFailsafe(false);
 
-                if (m_CoreObject.IsPlusPLC() && m_CoreObject.HasBlockInfo())
+                if (IecplUtilities.IsPlusPLC(m_CoreObject) && m_CoreObject.HasBlockInfo())
                 {
                     m_CoreObject.GetBlockInfo().Delete();
                 }

@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Safety.Utilities.Runtime {
             if (block == null) {
                 throw new ArgumentNullException(nameof(block));
             }
-            foreach (var dataMember in block.BlockInterface.Children.Where(t => CodedSuffixRegex.IsMatch(t.Name) && t.Section != Lang.Model.Idents.Section.Output)) {
+            foreach (var dataMember in block.BlockInterface.Children.Where(t => CodedSuffixRegex.IsMatch(t.Name) && t.Section != Lang.BlockInterface.DOLExternal.Section.Output)) {
                 yield return dataMember;
                 foreach (var structMember in dataMember.Children) {
                     yield return structMember;
