@@ -4,8 +4,17 @@ using System.Windows.Forms;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class TextBox : System.Windows.Forms.TextBox, IControlToolTipSupport
+    public class TextBox : System.Windows.Forms.TextBox, IControlToolTipSupport, System.ComponentModel.ISupportInitialize
     {
+        /// <summary>The designer code of the trace's trigger view brackets the box's settings by these (nothing to defer here).</summary>
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+
         /// <summary>Raised before the box's auto-completion list opens, and before it closes.</summary>
         public event System.EventHandler AutoCompletionControlOpening;
 
