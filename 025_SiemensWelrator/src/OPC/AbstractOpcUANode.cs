@@ -77,7 +77,7 @@ namespace Siemens.Welrator.OPC
 			m_NodeIdAttribute = nodeIdAttr;
 			DescriptionProvider = descriptionProvider;
 
-			References = new OpcUAReferences();
+			References = new OpcUAReferences(this);
 		}
 		#endregion
 

@@ -12,9 +12,12 @@ namespace Siemens.Welrator.OPC
     {
         private readonly IList<OpcUAReferenceNode> m_References = new List<OpcUAReferenceNode>();
 
-        internal OpcUAReferences()
+        private readonly AbstractOpcUANode m_Owner;
+
+        internal OpcUAReferences(AbstractOpcUANode owner)
             : base(OpcConstants.OpcUANodeTypes.References, false, true)
         {
+            m_Owner = owner;
         }
 
         protected override bool CanExport => m_References.Count > 0;
@@ -33,11 +36,12 @@ namespace Siemens.Welrator.OPC
         }
 
         /// <summary>
-        /// The local id of the base type (the target of the last HasSubtype reference); empty when there is none.
+        /// The local id of the base type (the target of the last HasSubtype reference); a type with none (a built-in
+        /// type) is its own base, as the data type mapping and the fields of elementary types expect.
         /// </summary>
         public string GetBaseOpcType()
         {
-            string baseOpcType = string.Empty;
+            string baseOpcType = m_Owner?.NodeIdLocal ?? string.Empty;
             foreach (var referenceNode in m_References.Where(reference => reference.ReferenceType == OpcConstants.UAStandard.References.HasSubtype.ToString()))
             {
                 if (referenceNode.ReferredNode == null)
