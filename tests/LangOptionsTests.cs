@@ -1,0 +1,42 @@
+using System;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class LangOptionsTests
+    {
+        [Fact]
+        public void ProjectOptionsJobSetsTheOptionsOnTheProjectAndTheProviderReadsThem()
+        {
+            string output = Host.Run("project-options", "SimulationEnabled=true", "VirtualPlcEnabled=false");
+            Assert.Contains("Siemens.Welrator.Lang.BlockLogic.SimulationSupported (Boolean) = True", output);
+            Assert.Contains("provider: SimulationSupported=True VirtualPlcSupported=False", output);
+            Assert.Contains("provider: SimulationSupported=False ", Host.Run("project-options", "SimulationEnabled=false"));
+        }
+
+        [Fact]
+        public void ProjectOptionAccessRefusesAnotherTypeAndAnUnknownOption()
+        {
+            string output = Host.Run("project-options", "SimulationEnabled:int=1", "7");
+            Assert.Contains("SimulationEnabled:int=1 refused: Try to get the 'System.Boolean' option 'Siemens.Welrator.Lang.BlockLogic.SimulationSupported' as type 'System.Int32'", output);
+            Assert.Contains("7 refused:", output);
+        }
+
+        [Fact]
+        public void OpcUaTypesJobMapsElementaryTypesToTheirOpcUaNodesAndNoneForAStructure()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "Int: i=4", "LReal: i=11", "Word: i=3002", "DTL: no OPC UA data type"),
+                Host.Run("opcua-types", "Int", "LReal", "Word", "DTL"));
+        }
+
+        [Fact]
+        public void MethodArgumentsJobMakesTheArgumentPropertiesOfTheMethodAndRefusesPreAndPost()
+        {
+            string output = Host.Run("opcua-method-args", "Reset", "InParameter", "Post");
+            Assert.StartsWith("method PLC.Method, declaration M_Reset.Method", output);
+            Assert.Contains("<UAVariable NodeId=\"ns=3;s=PLC.Method.InputArguments\" BrowseName=\"3:InputArguments\" ParentNodeId=\"ns=3;s=PLC.Method\" DataType=\"Argument\" AccessLevel=\"3\" ValueRank=\"1\">", output);
+            Assert.EndsWith("Post refused: CC_OPC_UA_EXPORT_FAILED", output);
+        }
+    }
+}
