@@ -6,7 +6,7 @@ using Siemens.Automation.Basics;
 namespace Siemens.Automation.ObjectFrame
 {
     [DlcServiceId("Siemens.Automation.ObjectFrame.CorePersistence")]
-    public sealed class CorePersistence : ICorePersistence
+    public sealed class CorePersistence : ICorePersistence, IDlc
     {
         readonly CoreContext m_ProjectContext;
 
@@ -76,5 +76,23 @@ namespace Siemens.Automation.ObjectFrame
             m_ActiveTransaction = transaction;
             return transaction;
         }
+
+        /// <summary>As a DLC (the program loads it through the DLC manager and checks that it is one): it stays with
+        /// the project's context it was made for.</summary>
+        PreDetachResults IDlc.CanUnload => PreDetachResults.Allow;
+
+        string IDlc.ClassName => GetType().FullName;
+
+        IWorkingContext IDlc.WorkingContext => m_ProjectContext.WorkingContext;
+
+        bool IDlc.Attach(IWorkingContext workingContext) => true;
+
+        void IDlc.PostAttach() { }
+
+        void IDlc.PreDetach() { }
+
+        void IDlc.Detach() { }
+
+        IDlc IDlc.Clone(IWorkingContext workingContext) => new CorePersistence(m_ProjectContext);
     }
 }
