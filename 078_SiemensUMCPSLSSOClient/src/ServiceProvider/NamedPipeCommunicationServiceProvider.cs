@@ -57,6 +57,11 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
             {
                 throw new DesktopSsoPipeBrokenException(ioException.Message, ioException);
             }           
+            catch (ObjectDisposedException disposedException)
+            {
+                // A read that a Dispose cuts off finds the pipe closed: it is broken as well.
+                throw new DesktopSsoPipeBrokenException(disposedException.Message, disposedException);
+            }
         }
 
         public void Post(string postMsg)
