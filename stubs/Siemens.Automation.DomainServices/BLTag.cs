@@ -1,7 +1,8 @@
 // Stands in for the host framework's tag service: a PLC tag of a tag table, the business logic
 // ("Siemens.Automation.DomainServices.TagService") of the tag's object and its structure item. It holds the name,
 // logical address, data type, local id and HMI access it is given; a tag without a local id has no valid
-// type-safe address. It has no members and no generic (data block) address.
+// type-safe address, and the error state of its last check (a tag at the root of its table). It has no members and no
+// generic (data block) address.
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.DomainModel;
@@ -12,7 +13,7 @@ using Siemens.Automation.ObjectFrame.BusinessLogic;
 
 namespace Siemens.Automation.DomainServices
 {
-    public sealed class BLTag : IBLTag, IStructureItem, IAbsoluteAddress, IAddressTypeSafe, IAccessiblity, IBusinessLogicObject
+    public sealed class BLTag : IBLRootTag, IStructureItem, IAbsoluteAddress, IAddressTypeSafe, IAccessiblity, IBusinessLogicObject
     {
         readonly Accessiblity m_HmiAccess;
 
@@ -26,6 +27,11 @@ namespace Siemens.Automation.DomainServices
         }
 
         public ICoreObject CoreObject { get; set; }
+
+        /// <summary>The error state of the tag's last check (0: none; the low eight bits are hints).</summary>
+        public long ErrorState { get; set; }
+
+        public long RetrieveErrorState() => ErrorState;
 
         public string Name { get; set; }
 
@@ -72,6 +78,10 @@ namespace Siemens.Automation.DomainServices
 
         public bool HmiReadOnly { get => m_HmiAccess.HasFlag(Accessiblity.HmiReadOnly); set { } }
 
+        public bool HmiStructureTypeRelevant { get; set; }
+
+        public string Value { get; set; }
+
         // Structure item: a tag is the root of its structure and has no members.
         IStructureItem IStructureItem.Parent => null;
 
@@ -114,7 +124,6 @@ namespace Siemens.Automation.DomainServices
 
         // Members of the tag that the callers here don't read.
         public bool IsStructured => false;
-        public string Value { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public bool IsAttributeSupported(string attributeId) => throw new NotSupportedException();
         public string Comment => null;
         public bool IsSystemDefined { get => false; set => throw new NotSupportedException(); }
@@ -123,7 +132,6 @@ namespace Siemens.Automation.DomainServices
         public DateTime LoadRelevantModifiedTime { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public DateTime ModifiedTime => throw new NotSupportedException();
         public CoreTextAttribute CommentObject => null;
-        public bool HmiStructureTypeRelevant { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         public bool IsRetained { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
         IBLTag IBLTag.Parent => null;
         public IBLTag Root => this;

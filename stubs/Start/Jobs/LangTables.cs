@@ -1,6 +1,6 @@
 // Jobs of the PLC languages' tables: 042 (the tag tables' fingerprints) and 046 (the watch tables' storage). The tables
 // are made through the object-frame stand-in: a tag table's tags each with the stand-in of its business logic
-// (BLRootTag), a watch table's line storage by 046's core object factory; the fingerprint sink comes from 019's sink
+// (BLTag), a watch table's line storage by 046's core object factory; the fingerprint sink comes from 019's sink
 // factory, loaded as the framework loads it.
 extern alias LangGroup;
 using System;
@@ -9,6 +9,7 @@ using System.Globalization;
 using System.Linq;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.ObjectFrame;
 using LangGroup::Siemens.Welrator.PlcLanguages.Fingerprints;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
@@ -41,11 +42,10 @@ namespace Start.Jobs
                     throw new ArgumentException($"a tag is NAME:ADDRESS:TYPE[:ERRORSTATE]: {text}");
                 }
                 ICoreObject tag = context.CreateObject(EAMTZTagData.TypeId, table, null);
-                var logic = new BLRootTag(f[0], f[1], f[2], f.Length > 3 ? long.Parse(f[3], NumberStyles.HexNumber, CultureInfo.InvariantCulture) : 0)
+                var logic = new BLTag(f[0], f[1], new BLDataType(f[2]), ++localId, Accessiblity.None)
                 {
                     CoreObject = tag,
-                    LocalIdentifier = ++localId,
-                    LocalIdentifierIsValid = true,
+                    ErrorState = f.Length > 3 ? long.Parse(f[3], NumberStyles.HexNumber, CultureInfo.InvariantCulture) : 0,
                 };
                 ((Siemens.Automation.ObjectFrame.BusinessLogic.IBusinessLogicConnector)tag).SetBusinessLogic(0, logic);
                 table.AddLink(TagTableData.Content, tag);
