@@ -313,7 +313,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeNumberBehavior(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             var value = GetValue<bool>(command);
             var controllerTarget = GetControllerTarget(command);
@@ -337,7 +337,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeNumberAreaValue(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             int value = GetValue<int>(command);
             IFCpu fCpu = GetFCpuFromTarget(command);
@@ -381,7 +381,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeVersionSettings(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             string value = this.GetValue<string>(command);
             ICoreObject controllerTarget = this.GetControllerTarget(command);
@@ -394,7 +394,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeVersionSettingsWithValidation(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             string normalizedVersion = this.GetValue<string>(command);
             ICoreObject controllerTarget = this.GetControllerTarget(command);
@@ -455,7 +455,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeSafetyModeCanBeDisabled(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             bool disableAllowed = GetValue<bool>(command);
             ICoreObject controllerTarget = GetControllerTarget(command);
@@ -475,7 +475,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
                 throw new InvalidOperationException("The given command id is not supported for classic plc.");
             }
 
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             bool enabled = GetValue<bool>(command);
             ICoreObject controllerTarget = GetControllerTarget(command);
@@ -501,7 +501,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
                 throw new InvalidOperationException("The given command id is not supported for classic plc.");
             }
 
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             FastCommissioningCompileKind compileKind = GetValue<FastCommissioningCompileKind>(command);
             ICoreObject controllerTarget = GetControllerTarget(command);
@@ -525,7 +525,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
                 throw new InvalidOperationException("The given command id is not supported for classic plc.");
             }
 
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             uint deactivationTimeOut = GetValue<uint>(command);
             ICoreObject controllerTarget = GetControllerTarget(command);
@@ -543,7 +543,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeLocalDataLength(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             var localdata = GetValue<int>(command);
             IFailsafeInfo failsafeInfo = GetFailsafeInfo(command);
@@ -559,7 +559,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ToggleFChangelogActive(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             bool isActive = this.GetValue<bool>(command);
             IFCpu fCpu = GetFCpuFromTarget(command);
@@ -577,7 +577,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeConsistentUploadEnabled(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             bool isActive = this.GetValue<bool>(command);
             IFCpu fCpu = GetFCpuFromTarget(command);
@@ -600,7 +600,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeSerialNumber(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "SerialNumber");
+            ValidateArguments(command, "ControllerTarget", "SerialNumber");
 
             var serialNumber = GetArgument<string>(command, "SerialNumber");
             var isSecondSerialNumber = GetArgument<bool>(command, "IsSecondSerialNumber");
@@ -658,7 +658,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult CleanCompilerGeneratedObjects(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget");
+            ValidateArguments(command, "ControllerTarget");
 
             var fCpu = GetFCpuFromTarget(command);
             CleanCompilerGeneratedObjects(fCpu);
@@ -753,7 +753,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
 
         private CommandResult CreateDriverIdbsWithoutPrefix(ICommand command)
         {
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget");
+            ValidateArguments(command, "ControllerTarget");
 
             bool createDriverIdbsWithoutPrefix = GetValue<bool>(command);
 
@@ -785,7 +785,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
         private CommandResult ChangeVariableCommunicationEnabled(ICommand command)
         {
             // check arguments
-            SettingCommandTarget.ValidateArguments(command, "ControllerTarget", "Value");
+            ValidateArguments(command, "ControllerTarget", "Value");
 
             bool isActive = this.GetValue<bool>(command);
             IFCpu fCpu = GetFCpuFromTarget(command);

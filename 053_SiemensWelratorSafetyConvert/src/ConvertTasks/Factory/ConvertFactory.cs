@@ -54,8 +54,8 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.Factory
             this.Register<Automation.Umac.BL.ProjectUpgrade.ToVersion15_1.IUmacConvertState>(Siemens.Welrator.Safety.Interface.Dlcs.UmacConvertState);
             // Unlike the other keys, this one is a literal type name string rather than a Dlcs
             // constant, so renaming that type will not show up at compile time.
-            this.Register<Simatic.HwConfiguration.FHwcn.Safety.IFCpuSigning>("Siemens.Simatic.Hwcn.FHwcn.FEngineItf.FCpuInfo");
-            this.Register<Simatic.HwConfiguration.Basics.Services.ChangeObserver.IHwcnChangeObserver>(Interface.Dlcs.HwcnChangeObserver);
+            this.Register<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IFCpuSigning>("Siemens.Simatic.Hwcn.FHwcn.FEngineItf.FCpuInfo");
+            this.Register<Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver.IHwcnChangeObserver>(Interface.Dlcs.HwcnChangeObserver);
         }
 
         /// <summary>
@@ -174,8 +174,8 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.Factory
                 libraryBlocksUsedInFProgram,
                 this.Resolve<Automation.Umac.BL.ProjectProtection.IProjectProtectionService>(),
                 this.Resolve<Automation.Umac.BL.ProjectUpgrade.ToVersion15_1.IUmacConvertState>(),
-                this.Resolve<Simatic.HwConfiguration.FHwcn.Safety.IFCpuSigning>(),
-                this.Resolve<Simatic.HwConfiguration.Basics.Services.ChangeObserver.IHwcnChangeObserver>());
+                this.Resolve<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IFCpuSigning>(),
+                this.Resolve<Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver.IHwcnChangeObserver>());
         }
 
         /// <summary>

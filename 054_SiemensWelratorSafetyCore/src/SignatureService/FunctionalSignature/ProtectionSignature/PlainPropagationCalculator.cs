@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Prot
     {
       int count = m_PropagationInformationCache.GetSimplePropagationsCount(fNode);
 
-      if (Simatic.Safety.Interface.CodeGeneration.GateRelations.GenericsGates.Contains(fNode.GateType))
+      if (Siemens.Welrator.Safety.Interface.CodeGeneration.GateRelations.GenericsGates.Contains(fNode.GateType))
       {
         int paramCount = fNode.Connections.Inputs.Count();
 

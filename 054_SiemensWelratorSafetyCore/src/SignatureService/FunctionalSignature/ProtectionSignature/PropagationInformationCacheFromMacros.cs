@@ -120,7 +120,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Prot
       try
       {
         // The gate macro is requested with no selector and with the final flag false.
-        var compilerMacroInformation = Simatic.Safety.Interface.CodeGeneration.CompilerMacroInformation.CreateGateMacro(m_TargetInfo, macroInformation.GateType, MacroSelectorIds.None, macroInformation.SrcType, macroInformation.DestType, false);
+        var compilerMacroInformation = Siemens.Welrator.Safety.Interface.CodeGeneration.CompilerMacroInformation.CreateGateMacro(m_TargetInfo, macroInformation.GateType, MacroSelectorIds.None, macroInformation.SrcType, macroInformation.DestType, false);
         macroImplementation = m_MacroCodeGenerator.GetMacro(compilerMacroInformation);
       }
       catch (NoMacroFoundException)

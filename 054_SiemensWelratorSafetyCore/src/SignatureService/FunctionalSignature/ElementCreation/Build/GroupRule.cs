@@ -30,6 +30,14 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             OverallPath = overallPath;
         }
 
+        /// <summary>
+        /// The rule with its path groups listed one by one.
+        /// </summary>
+        public GroupRule(SystemElreViatemSignatureCodeGroup systemElreViatemSignatureCodeGroup, bool isOrderRelevant, bool instructionIsAlwaysTerminating, params SystemElreViatemSignatureCodeGroup[] pathGroups)
+            : this(systemElreViatemSignatureCodeGroup, isOrderRelevant, instructionIsAlwaysTerminating, (IEnumerable<SystemElreViatemSignatureCodeGroup>)pathGroups)
+        {
+        }
+
         public bool IsOrderRelevant { get; }
 
         public bool InstructionIsAlwaysTerminating { get; }

@@ -20,11 +20,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
             m_DecisionsList = new List<Tuple<Predicate<TSource>, Func<TSource, TTarget>>>(capacity);
         }
 
-        public void AddDecisionRule(Predicate<TSource> predicate, Func<TSource, TTarget> creation)
+        public void AddDecisionRule(Predicate<TSource> predicate, Func<TSource, TTarget> target)
         {
             // Rules are checked in the order they were added, so a broad rule added early hides
             // any narrower rule added later.
-            m_DecisionsList.Add(new Tuple<Predicate<TSource>, Func<TSource, TTarget>>(predicate, creation));
+            m_DecisionsList.Add(new Tuple<Predicate<TSource>, Func<TSource, TTarget>>(predicate, target));
         }
 
         public bool TryCreateTarget(TSource source, out TTarget target)
