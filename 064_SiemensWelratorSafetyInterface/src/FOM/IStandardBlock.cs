@@ -1,6 +1,10 @@
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
-    public interface IStandardBlock
+    /// <summary>
+    /// A standard (not fail-safe) block: an offline block (its implementer StandardBlock is an OfflineBlockBase), so
+    /// it is created by the failsafe object factory and read as a block (BlockType, Language, Name ...).
+    /// </summary>
+    public interface IStandardBlock : IOfflineBlockBase
     {
     }
 }
