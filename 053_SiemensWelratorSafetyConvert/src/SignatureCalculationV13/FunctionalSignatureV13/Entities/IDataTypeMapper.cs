@@ -7,6 +7,6 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         /// <summary>
         /// The plain operand type is optional and only relevant when fromPlain is true.
         /// </summary>
-        uint GetCommonDataTypeIdentifier(TypeClass operandType, bool fromPlain, TypeClass? plainOperandType = null);
+        uint GetCommonDataTypeIdentifier(TypeClass operandType, bool fromPlain = false, TypeClass? plainOperandType = null);
     }
 }

@@ -4,7 +4,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities
 {
-    internal interface IFProgramFETree : IEnumerable<IRuntimegroupFETree>
+    internal interface IFProgramFETree : IEnumerable<IRuntimegroupFETree>, ISystemBlocksOwner
     {
         void AddRuntimegroupFETree(IRuntimegroupFETree runtimegroupFeTree);
 

@@ -4,7 +4,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities
 {
-    internal interface IRuntimegroupFETree : IContainerFunctionalElement, IEnumerable<IFobFunctionalElement>
+    internal interface IRuntimegroupFETree : IContainerFunctionalElement, IEnumerable<IFobFunctionalElement>, ISystemBlocksOwner
     {
         IFRuntimegroup Runtimegroup { get; }
 

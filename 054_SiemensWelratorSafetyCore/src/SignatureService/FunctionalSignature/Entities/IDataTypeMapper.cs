@@ -10,6 +10,6 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     /// <summary>
     /// When fromPlain is set, the plain type can also be passed; it is optional.
     /// </summary>
-    uint GetCommonDataTypeIdentifier(TypeClass operandType, bool fromPlain, TypeClass? plainOperandType=null);
+    uint GetCommonDataTypeIdentifier(TypeClass operandType, bool fromPlain = false, TypeClass? plainOperandType=null);
   }
 }

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
   /// The whole program tree, made of one tree per runtime group plus the system blocks and I/O
   /// wirings.
   /// </summary>
-  internal interface IFProgramFETree : IEnumerable<IRuntimegroupFETree>
+  internal interface IFProgramFETree : IEnumerable<IRuntimegroupFETree>, ISystemBlocksOwner
   {
     void AddRuntimegroupFETree(IRuntimegroupFETree runtimegroupFeTree);
 

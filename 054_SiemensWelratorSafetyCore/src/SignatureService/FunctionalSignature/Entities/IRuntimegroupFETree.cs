@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.SignatureService;
 
-    internal interface IRuntimegroupFETree : IContainerFunctionalElement, IEnumerable<IFobFunctionalElement>, IFunctionalElement
+    internal interface IRuntimegroupFETree : IContainerFunctionalElement, IEnumerable<IFobFunctionalElement>, IFunctionalElement, ISystemBlocksOwner
     {
         /// <summary>
         /// A runtime group is the root of one tree of organisation-block elements.

@@ -58,10 +58,10 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         {
             if (!(fElement is IFSignatureContentDefinable signatureContentDefinable))
                 return;
-            signatureContentDefinable.AddSignaturePart(FSignatureType.Identificator, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.NegationProperty, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, (object) fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.Identificator, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.NegationProperty, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, fElement));
         }
 
         protected override void ResolveAsOutputs(

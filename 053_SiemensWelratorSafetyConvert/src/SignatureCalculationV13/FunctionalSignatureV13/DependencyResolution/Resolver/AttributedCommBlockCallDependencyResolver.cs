@@ -55,10 +55,10 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 return;
             // The parts are added in a set order, the same as for block calls, and the signature
             // depends on that order.
-            signatureContentDefinable.AddSignaturePart(FSignatureType.Identificator, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.NegationProperty, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, (object) fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.Identificator, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.NegationProperty, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, fElement));
         }
 
         private void ResolveInputs(IAttributedFunctionalElement<TSource> fElement, IEnumerable<TConn> parameters)

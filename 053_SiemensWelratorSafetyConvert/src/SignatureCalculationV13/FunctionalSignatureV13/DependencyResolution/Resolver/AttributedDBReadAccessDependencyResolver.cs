@@ -45,15 +45,15 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 return;
             // The inner signature has to be defined before line 310 reads it and embeds it as the
             // first part of the element signature.
-            signatureContentDefinable.AddSignaturePart(FSignatureType.InnerSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.DataType, (object) fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.InnerSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.DataType, fElement));
             signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, fElement.GetFElementFSignature(FSignatureType.InnerSignature).AsPart());
             // Only structure-typed operands carry the UDT interface, so a change to the UDT layout
             // changes the read's signature.
             if (((IIdentOwner) fElement).HasIdent && ((IIdentOwner) fElement).IdentDataAccess.OperandType == TypeClass.Structure)
-                signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.UdtInterface, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.NegationProperty, (object) fElement));
-            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, (object) fElement));
+                signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.UdtInterface, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.IdentityValue, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.NegationProperty, fElement));
+            signatureContentDefinable.AddSignaturePart(FSignatureType.ElementSignature, this.FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, fElement));
         }
     }
 }
