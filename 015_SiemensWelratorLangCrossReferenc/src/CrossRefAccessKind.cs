@@ -247,5 +247,10 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         User = 249,
         // As the ladder text's label factory (020) names the kind its text-FBD sibling gives labels.
         InstructionReadAccess = Dlp,
+        // The F-compiler's names (050): the label definition of a network is its jump destination; the type instance
+        // symbol of a coded call and the indirect read take values after the highest.
+        crsaLabelDefinition = AccessLabelJmpDestination,
+        Type = 250,
+        IndirectRead = 251,
     }
 }

@@ -548,5 +548,24 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		PeripheryOutput = POutput,
 		// The range of a bit number, which the S7-1500 trace does not split into bits (value after the highest).
 		BitNumber = 378,
+		// The names of the F-compiler's classic checks (050): the process image I/Q that F-I/O data are read and written
+		// through, memory, data, constants (literals), timers, counters and the block call ranges; the table and the two
+		// constant-mask ranges and project information have values after the highest.
+		RANGE_PERIPHERY_I = Input,
+		RANGE_PERIPHERY_O = Output,
+		InputData = Input,
+		OutputData = Output,
+		RANGE_MEMORY = Memory,
+		RANGE_DB = Data,
+		RANGE_CONSTANT = Const,
+		Literal = Const,
+		RANGE_TIMER = Timer,
+		RANGE_COUNTER = Counter,
+		FunctionCall = FC,
+		FunctionBlockCall = FB,
+		RANGE_TAB = 379,
+		RANGE_M_8000 = 380,
+		RANGE_M_FFFF = 381,
+		ProjectInformation = 382,
 	}
 }

@@ -17,5 +17,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         IReference IndirectIdent { get; set; }
 
         ICallInfo AddCallInfo();
+
+        // A reference of the statement to the ident (null for a null ident): AwlStatement and StlStatementDataCache have it,
+        // the F-compiler's unit factory calls it.
+        IReference CreateReference(int uid, IIdent operand);
     }
 }

@@ -1364,5 +1364,36 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         OR_NOT_BRACKET_OPEN = ON_BRACKET,
         // The call of a system block that the STL debug information looks at like CALL (the FLD debug info names it).
         CALLSP = 1414,
+        // The names of the F-compiler (050: classic unit factory, code optimizer, macros): those of the STL operations
+        // above point at them (load, transfer, call, jump, open, set, the German U/Und for A); its meta, information
+        // and generic-part marker lines and the operations no STL line has take values after the highest.
+        AW_CALL = CALL,
+        CallConditional = CC,
+        AwlLoad = L,
+        AwlTransfer = T,
+        AwlNOP = NOP,
+        AwlNONE = No_oprt,
+        NonOpCode = No_oprt,
+        AwlGoto = JU,
+        AwlIntegerAdd = ADD,
+        AwlOpen = OPEN_DB,
+        Opn = OPN,
+        AwlSet = SET,
+        AwlComment = COMMENT,
+        Ret = RET,
+        u = U,
+        Und = U,
+        plus = PLUS,
+        eq_i = EQ_I,
+        AwlClose = 1415,
+        AwlMeta = 1416,
+        AwlNext = 1417,
+        Aob = 1418,
+        NU_L = 1419,
+        NopBn = 1420,
+        NopBu = 1421,
+        it_GENERIC = 1422,
+        it_INFORMATION = 1423,
+        it_STL_BLOCK_INFORMATION = 1424,
     }
 }
