@@ -213,5 +213,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
 		Width1 = Bit,
 		Width64 = LWord,
+		// As the safety program's online operands (073) name them: widths in bits (aliases).
+		In8 = Byte,
+		In32 = DWord,
+		In64 = LWord,
 	}
 }

@@ -11,7 +11,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Tia.Common.EventHandling;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
-using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
 
 namespace Siemens.Welrator.Safety.Tia.AccessControl
 {

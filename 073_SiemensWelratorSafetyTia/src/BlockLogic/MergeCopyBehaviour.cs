@@ -1,4 +1,4 @@
-using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
 namespace Siemens.Welrator.Safety.Tia.BlockLogic
 {
     using Siemens.Automation.ObjectFrame;

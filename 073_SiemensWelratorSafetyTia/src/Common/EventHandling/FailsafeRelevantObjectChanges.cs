@@ -6,7 +6,7 @@ using Siemens.Welrator.Lang.Model.ProgUnit;
 using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.HwConfiguration.Model;
-using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
 
 namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
 {

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Model
 {
-    public interface IRuntimegroupInfoExpando
+    public interface IRuntimegroupInfoExpando : Siemens.Automation.ObjectFrame.IGenericAttributeSet
     {
     }
 }

@@ -207,7 +207,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
       get
       {
         IList<IFCommunication> fcommunicationList = (IList<IFCommunication>) new List<IFCommunication>();
-        using (ICoreObjectCollection linkedObjects = this.CoreObject.GetLinkedObjects(FCommunication.InRelations.UserTypeDataToFCommunication))
+        using (ICoreObjectCollection linkedObjects = this.CoreObject.GetLinkedObjects(global::Siemens.Welrator.Safety.Model.FCommunication.InRelations.UserTypeDataToFCommunication))
         {
           foreach (ICoreObject item in (IEnumerable) linkedObjects)
           {

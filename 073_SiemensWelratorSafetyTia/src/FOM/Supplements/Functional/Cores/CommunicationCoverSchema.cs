@@ -7,7 +7,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Model;
-using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 {
