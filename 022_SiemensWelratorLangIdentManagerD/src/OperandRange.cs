@@ -548,5 +548,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		PeripheryOutput = POutput,
 		// The range of a bit number, which the S7-1500 trace does not split into bits (value after the highest).
 		BitNumber = 378,
+		// The names the safety program's module address logic (073) gives the process image ranges of an F-module (aliases).
+		Nothing = None,
+		EInputRange = Input,
+		EOutputRange = Output,
+		INPUT = Input,
+		OUTPUT = Output,
 	}
 }

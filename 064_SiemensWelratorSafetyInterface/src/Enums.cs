@@ -22,7 +22,11 @@ namespace Siemens.Welrator.Safety.Interface
         FailsafeBlockInfo = 0x20,
         FailsafeProgramInfo = 0x40,
         OverallSignature = 0x80,
-        DetermineSpecificFailsafeBlocks = 0x100
+        DetermineSpecificFailsafeBlocks = 0x100,
+        // As the safety program's online service (073) names them: every attribute (no filter), and the header
+        // information of the F-program (password, F-system info) it caches apart (the next flag).
+        AllAttributes = NoFilter,
+        HeaderInformation = 0x200
     }
 
     /// <summary>

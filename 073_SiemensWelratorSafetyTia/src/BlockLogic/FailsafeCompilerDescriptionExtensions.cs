@@ -1,3 +1,4 @@
+using CommonUtilities = Siemens.Welrator.Safety.Interface.Utilities.CommonUtilities;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;

@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.ObjectFrame;

@@ -35,6 +35,8 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// </summary>
         internal IDownloadManager DownloadManager { get; private set; }
         public const string MessageServiceId = "Siemens.Simatic.Safety.Tia.FailsafeLoadService";
+        /// <summary>The namespace of the load service's feedback messages, as its downloads log them ("FeedbackFLoadService").</summary>
+        internal const string MessageNamespace = "FeedbackFLoadService";
         private IUploadManager m_UploadManager;
         private ISPLOnlineExtensionHandler m_SPLOnlineExtensionHandler;
 

@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.DomainServices;

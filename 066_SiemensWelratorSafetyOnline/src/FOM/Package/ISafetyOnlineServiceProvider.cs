@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Online.FOM.Package
 {
-    public interface ISafetyOnlineServiceProvider
+    public interface ISafetyOnlineServiceProvider : System.IServiceProvider
     {
     }
 }

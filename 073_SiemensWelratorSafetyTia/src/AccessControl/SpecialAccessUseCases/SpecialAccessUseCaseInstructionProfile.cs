@@ -1,3 +1,4 @@
+using Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 namespace Siemens.Welrator.Safety.Tia.AccessControl.SpecialAccessUseCases;
 
 using Automation.CommonServices;

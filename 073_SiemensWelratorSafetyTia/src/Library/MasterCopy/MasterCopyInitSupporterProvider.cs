@@ -1,3 +1,4 @@
+using CommonUtilities = Siemens.Welrator.Safety.Interface.Utilities.CommonUtilities;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -258,8 +259,8 @@ namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
                 typeof (FailsafeUserFeedback));
 
             IIECPLObject iecplObject = IecplUtilities.GetIECPLObject(instance);
-            if (iecplObject != null && BasicsExtensions.GetService<Simatic.Lang.Platform.DOLExternal.Namespaces.INamespaceEntity>(iecplObject) != null)
-                name = new MultiLanguageString(BasicsExtensions.GetService<Simatic.Lang.Platform.DOLExternal.Namespaces.INamespaceEntity>(iecplObject).EntityName);
+            if (iecplObject != null && BasicsExtensions.GetService<global::Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces.INamespaceEntity>(iecplObject) != null)
+                name = new MultiLanguageString(BasicsExtensions.GetService<global::Siemens.Welrator.Lang.Platform.DOLExternal.Namespaces.INamespaceEntity>(iecplObject).EntityName);
 
             initializer.SetName(name.ToString());
         }

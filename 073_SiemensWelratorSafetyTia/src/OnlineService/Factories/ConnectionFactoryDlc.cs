@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
             {
                 return FConnectionType.CardReader;
             }
-            if (controllerTarget.IsTypeOf(typeof(Simatic.HwConfiguration.Online.Model.S7ControllerOnlineTargetData)) && IecplUtilitiesWrapper.GetInstance().IsScopeLifeList(controllerTarget))
+            if (controllerTarget.IsTypeOf(typeof(global::Siemens.Welrator.HwConfiguration.Online.Model.S7ControllerOnlineTargetData)) && IecplUtilitiesWrapper.GetInstance().IsScopeLifeList(controllerTarget))
             {
                 return FConnectionType.LifeList;
             }
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
         {
             ICoreObject offlineObject, onlineObject;
 
-            if (target.IsTypeOf(typeof(Simatic.HwConfiguration.Online.Model.S7ControllerOnlineTargetData)))
+            if (target.IsTypeOf(typeof(global::Siemens.Welrator.HwConfiguration.Online.Model.S7ControllerOnlineTargetData)))
             {
                 onlineObject = target;
                 offlineObject = Resolve<IFOnlineDlc>().GetOfflineObject(onlineObject);

@@ -286,7 +286,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
             }
             // Instructions are split by the fail-safe flag. Only the fail-safe kind needs the
             // library service and the IECPL facade.
-            if (identBase is Simatic.Lang.IdentManager.DOLExternal.Ident.IInstruction)
+            if (identBase is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInstruction)
             {
 	            if (isFailsafeIdent)
 	            {
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
 			// A global access that resolves to a member becomes a symbolic reference with its own
 			// data member. One that has no member, such as a purely absolute address, falls back
 			// to an absolute reference without member data.
-			var globalAccess = identBase as Simatic.Lang.IdentManager.DOLExternal.Ident.IGlobalAccess;
+			var globalAccess = identBase as global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IGlobalAccess;
             if (globalAccess != null)
             {
 	            var iecplMember = globalAccess.GetMember();
@@ -309,14 +309,14 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
 	            }
                 return new GlobalAbsoluteAccessReference(ident);
             }
-            if (identBase is Simatic.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess)
+            if (identBase is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess)
             {
                 // The hard cast requires callers to pass an ISimpleAccessWrapper for every
                 // simple-access ident. Any other wrapper type throws InvalidCastException here
                 // instead of reaching the final throw.
                 return new TagAccessReference((ISimpleAccessWrapper)ident, FailsafeObjectFactory);
             }
-            if (identBase is Simatic.Lang.IdentManager.DOLExternal.Ident.IMultInstAccess)
+            if (identBase is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IMultInstAccess)
             {
 	            return new FMultiInstanceBlockReference(ident, FailsafeObjectFactory);
             }
@@ -817,7 +817,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
         /// <returns>True, if ident is a ident for a DB, otherwise false.</returns>
         private bool IdentIsADataBlock(IIdentWrapper ident)
         {
-            return (ident.IecplIdent is Simatic.Lang.IdentManager.DOLExternal.Ident.IDBBlock);
+            return (ident.IecplIdent is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock);
         }
 
         /// <summary>Decide, if ident is a ident for a code block.</summary>
@@ -825,8 +825,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical
         /// <returns>True, if ident is a ident for a code block, otherwise false.</returns>
         private bool IdentIsACodeBlock(IIdentWrapper ident)
         {
-            return ((ident.IecplIdent is Simatic.Lang.IdentManager.DOLExternal.Ident.IFBBlock) ||
-                (ident.IecplIdent is Simatic.Lang.IdentManager.DOLExternal.Ident.IFCBlock));
+            return ((ident.IecplIdent is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IFBBlock) ||
+                (ident.IecplIdent is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IFCBlock));
 	    }
 
         /// <summary>Decide, if ident is a ident for a block.</summary>

@@ -284,7 +284,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           defaultValue);
       }
       else if (type == typeof(int))
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           0);
       }
       else if (type == typeof(uint))
@@ -302,7 +302,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           0u);
       }
       else if (type == typeof(string))
@@ -311,7 +311,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           string.Empty);
       }
       else if (type == typeof(long))
@@ -320,7 +320,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           0L);
       }
       else if ((type == typeof(System.Collections.Generic.IEnumerable<byte>)) || type == typeof(byte[]))
@@ -329,7 +329,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           Array.Empty<byte>());
       }
       else if (type == typeof(object))
@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
           attributeName,
           this.CpuCore,
           this.PeripheryCore,
-          out successCode,
+          ref successCode,
           null);
       }
       else
@@ -361,7 +361,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     private bool HasFHwcnAttribute(string hwcnAttributeName)
     {
       var successCode = SuccessCode.Unknown;
-      this.m_HwcnInfo.GetPeripheryAttribute(hwcnAttributeName, this.CpuCore, this.PeripheryCore, out successCode, null);
+      this.m_HwcnInfo.GetPeripheryAttribute(hwcnAttributeName, this.CpuCore, this.PeripheryCore, ref successCode, null);
       return successCode == SuccessCode.Succeeded;
     }
 

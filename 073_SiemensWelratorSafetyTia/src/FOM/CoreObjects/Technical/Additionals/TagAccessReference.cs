@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
                 : Option.None<IUdt>());
 
             // Matches by type name only. Access objects without a type are skipped.
-            var usedUdtNamesByTagAccess = new HashSet<string>(structuredTagAccess.AccessObjects.Where(t => t.Type?.TypeClass == Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.Udt).Select(t => t.Type.Name));
+            var usedUdtNamesByTagAccess = new HashSet<string>(structuredTagAccess.AccessObjects.Where(t => t.Type?.TypeClass == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Udt).Select(t => t.Type.Name));
 
             // refUdt stays null when there is no UDT, so the filter below then removes nothing.
             this.HasUdt(out IUdt refUdt);

@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores {
                 // The success code is never checked here, so a missing attribute reads as whatever
                 // the lookup returns, and any nonzero value counts as enabled.
                 SuccessCode code = default(SuccessCode);
-                uint value = (uint)m_HwcnInfo.GetCpuUInt32Attribute("ClockMemory", CoreObject, ref code);
+                uint value = (uint)m_HwcnInfo.GetCpuUInt32Attribute("ClockMemory", CoreObject, ref code, 0u);
 
                 return (value != 0);
             }
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores {
         public uint ClockMemoryByte {
             get {
                 SuccessCode code = default(SuccessCode);
-                uint uValue = (uint)m_HwcnInfo.GetCpuUInt32Attribute("MemoryByte", CoreObject, ref code);
+                uint uValue = (uint)m_HwcnInfo.GetCpuUInt32Attribute("MemoryByte", CoreObject, ref code, 0u);
                 if (code == SuccessCode.Success) {
                     return uValue;
                 }
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores {
 
         private bool HasFHwcnAttribute(string hwcnAttributeName) {
             SuccessCode code = default(SuccessCode);
-            m_HwcnInfo.GetCpuAttribute(hwcnAttributeName, CoreObject, ref code);
+            m_HwcnInfo.GetCpuAttribute(hwcnAttributeName, CoreObject, ref code, null);
             return code == SuccessCode.Success;
         }
 
@@ -404,14 +404,14 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores {
 
         private uint GetUIntFHwcnAttribute(string hwcnAttributeName) {
             SuccessCode code = default(SuccessCode);
-            var retVal = m_HwcnInfo.GetCpuUInt32Attribute(hwcnAttributeName, CoreObject, ref code);
+            var retVal = m_HwcnInfo.GetCpuUInt32Attribute(hwcnAttributeName, CoreObject, ref code, 0u);
             CheckHwcnAttributeSuccessCode(code, hwcnAttributeName);
             return retVal;
         }
 
         private long GetInt64FHwcnAttribute(string hwcnAttributeName) {
             SuccessCode code = default(SuccessCode);
-            long retVal = m_HwcnInfo.GetCpuInt64Attribute(hwcnAttributeName, CoreObject, ref code);
+            long retVal = m_HwcnInfo.GetCpuInt64Attribute(hwcnAttributeName, CoreObject, ref code, 0L);
             CheckHwcnAttributeSuccessCode(code, hwcnAttributeName);
             return retVal;
         }

@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
             }
 
             var dataTypeCoreObject = blTag?.DataType?.CoreObject;
-            if (dataTypeCoreObject != null && dataTypeCoreObject.GetObjectType().Id == Simatic.Lang.Model.Blocks.UserTypeData.TypeId)
+            if (dataTypeCoreObject != null && dataTypeCoreObject.GetObjectType().Id == global::Siemens.Welrator.Lang.Model.Blocks.UserTypeData.TypeId)
             {
                 return true;
             }
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
             }
 
             var dataTypeCoreObject = blTag.DataType?.CoreObject;
-            if (dataTypeCoreObject != null && dataTypeCoreObject.GetObjectType().Id == Simatic.Lang.Model.Blocks.UserTypeData.TypeId)
+            if (dataTypeCoreObject != null && dataTypeCoreObject.GetObjectType().Id == global::Siemens.Welrator.Lang.Model.Blocks.UserTypeData.TypeId)
             {
                 udtCoreObject = dataTypeCoreObject;
             }
@@ -298,7 +298,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                     {
                         foreach (var tempMemberMemory in udtMembersView)
                         {
-                            if (tempMemberMemory.TypeData.BaseOperandType != Simatic.Lang.Types.DOLExternal.TypeSystem.TypeClass.UserDefinedType
+                            if (tempMemberMemory.TypeData.BaseOperandType != global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.UserDefinedType
                                 || !IsUdtFailsafeCompliant(tempMemberMemory.TypeData.GetExternalType()))
                             {
                                 isUdtHierarchyOk = false;
