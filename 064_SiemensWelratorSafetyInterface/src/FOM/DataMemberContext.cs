@@ -74,5 +74,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// Data member is a GenericArray
         /// </summary>
         MemberOfGenericArray = 0x00000882,
+
+        /// <summary>
+        /// No context given, as 073's compile interface members are created (the same as <see cref="Normal"/>)
+        /// </summary>
+        Undefined = Normal,
     }
 }

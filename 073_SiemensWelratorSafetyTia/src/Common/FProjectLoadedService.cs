@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Tia.Common
       // IEventHandlingFactory.
       Register<IEventHandlingFactory, EventHandlingFactory>();
 
-      Register(Dlcs.CorePersistence);
+      Register<ICorePersistence>(Dlcs.CorePersistence);
 
       // The listener manager exists only for writable projects; a read-only project leaves it
       // null, so detach must check the same condition.

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Safety.Tia.Common
     protected override void RegisterServices()
     {
       // Supplies the IIecplTargetPublicFacade that CreateCpuInformation resolves.
-      Register(Dlcs.IecplUtilities);
+      Register<IIecplTargetPublicFacade>(Dlcs.IecplUtilities);
     }
   }
 }

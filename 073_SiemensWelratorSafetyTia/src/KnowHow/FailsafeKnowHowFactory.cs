@@ -82,10 +82,10 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
       // Passing null selects the offline module info collector. A new address logic is built on
       // every call and is never cached.
       if (cpu.IsPlusPLC())
-        return new PlusModuleAddressLogic(Resolve<FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
+        return new PlusModuleAddressLogic(Resolve<Interface.FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
           CreateModuleInfoCollector(cpu, null));
       else
-        return new ClassicModuleAddressLogic(Resolve<FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
+        return new ClassicModuleAddressLogic(Resolve<Interface.FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
           CreateModuleInfoCollector(cpu, null));
     }
 
@@ -108,10 +108,10 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     public IAddressModuleKnowHow GetAddressModuleKnowHow(ICoreObject cpu, IFailsafeOnlineService failsafeOnlineService)
     {
       if (cpu.IsPlusPLC())
-        return new PlusModuleAddressLogic(Resolve<FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
+        return new PlusModuleAddressLogic(Resolve<Interface.FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
           CreateModuleInfoCollector(cpu, failsafeOnlineService));
       else
-        return new ClassicModuleAddressLogic(Resolve<FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
+        return new ClassicModuleAddressLogic(Resolve<Interface.FOM.IFailsafeObjectFactory>(), Resolve<IAddressService>(),
           CreateModuleInfoCollector(cpu, failsafeOnlineService));
     }
 
@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
       // Without an online service, the offline collector is used for both Plus and classic CPUs.
       // Only the online collectors are chosen by CPU family.
       if (failsafeOnlineService == null)
-        return new OfflineModuleInfoCollector(Resolve<FOM.IFailsafeObjectFactory>());
+        return new OfflineModuleInfoCollector(Resolve<Interface.FOM.IFailsafeObjectFactory>());
       if (cpu.IsPlusPLC())
         return new OnlinePlusModuleInfoCollector(failsafeOnlineService);
       else

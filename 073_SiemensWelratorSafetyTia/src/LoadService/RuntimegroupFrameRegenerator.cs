@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             if (m_OnlineFProgramInfo.SafetyModeCanBeDisabled)
             {
                 // Single throws if no data block, or more than one, has the instance DB number.
-                var offlineDataBlock = (IFInstanceDataBlock)m_AllFBlocks.Single(t => t.BlockType == Lang.Types.DOLExternal.TypeSystem.BlockClass.DataBlock &&
+                var offlineDataBlock = (IFInstanceDataBlock)m_AllFBlocks.Single(t => t.BlockType == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DataBlock &&
                                                                                      t.BlockNumber == systemSafetyModeBlockInfo.IDbNumber);
                 // The F_Ctrl_Sm extension is checked before the F_ACK_OP name, so a block matching
                 // both is linked as the control instance.

@@ -51,14 +51,14 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
     {
       // detail level 2
 
-      Register(Dlcs.CoreContext);
-      Register(Dlcs.FailsafeClassifierService);
+      Register<ICoreContext>(Dlcs.CoreContext);
+      Register<IClassifier>(Dlcs.FailsafeClassifierService);
       // The F engine may be absent, so CreateFailsafeCpuListenerManager can be handed whatever
       // Resolve returns for a missing service.
       Register<IFEngine>(Dlcs.FEngineDlc).AllowServiceNotPresent();
-      Register(Dlcs.FailsafeEventManager);
-      Register(Dlcs.LibraryVersionService);
-      Register(Dlcs.NamedValueTypesServiceFactory);
+      Register<IFailsafeEventManager>(Dlcs.FailsafeEventManager);
+      Register<ILibraryVersionService>(Dlcs.LibraryVersionService);
+      Register<INamedValueTypesServiceFactory>(Dlcs.NamedValueTypesServiceFactory);
     }
 
     #endregion Methods (service registration and resolution)

@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
         /// </summary>
         protected override void OnPostAttach()
         {
-            Register(Dlcs.SafetyOnlineServiceProvider);
+            Register<ISafetyOnlineServiceProvider>(Dlcs.SafetyOnlineServiceProvider);
 
 
             Register<IOnlineEventProviderFactory, OnlineEventProviderFactory>();

@@ -100,10 +100,10 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventSources
 
 		private bool IsPropagationNeeded(IIECPLObject iecplObject)
 		{
-			return (iecplObject.Blocktype == Lang.Types.DOLExternal.TypeSystem.BlockClass.DB ||
-					iecplObject.Blocktype == Lang.Types.DOLExternal.TypeSystem.BlockClass.FC ||
-					iecplObject.Blocktype == Lang.Types.DOLExternal.TypeSystem.BlockClass.UDT ||
-					iecplObject.Blocktype == Lang.Types.DOLExternal.TypeSystem.BlockClass.FB ||
+			return (iecplObject.Blocktype == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DB ||
+					iecplObject.Blocktype == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC ||
+					iecplObject.Blocktype == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.UDT ||
+					iecplObject.Blocktype == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB ||
 					IsSafetyRelevant(iecplObject));
 		}
 

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventSources
         throw new ArgumentNullException("iecplObject");
       }
 
-      if ((insideUndo) || (iecplObject.Blocktype != Lang.Types.DOLExternal.TypeSystem.BlockClass.Udt))
+      if ((insideUndo) || (iecplObject.Blocktype != global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Udt))
       {
         // data which is recovered when user stops sgtation of code (rewinds)  
         // should not change the interface
