@@ -567,5 +567,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		RANGE_M_8000 = 380,
 		RANGE_M_FFFF = 381,
 		ProjectInformation = 382,
+		// The names the safety program's module address logic (073) gives the process image ranges of an F-module (aliases).
+		Nothing = None,
+		EInputRange = Input,
+		EOutputRange = Output,
+		INPUT = Input,
+		OUTPUT = Output,
 	}
 }
