@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
 {
-    public interface ICoverInstance
+    // A cover instance is a frame block (073's DriverInstance lists ICoverInstance, IFFrameBlock, IFBlockExtension).
+    public interface ICoverInstance : IFFrameBlock
     {
     }
 }
