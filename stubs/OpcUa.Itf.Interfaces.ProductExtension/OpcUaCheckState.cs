@@ -12,6 +12,6 @@ namespace OpcUa.Itf.Interfaces.ProductExtension
         Fault,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         OK = Ok,
-        Warn = 5,
+        Warn = Warning, // the client checks pass what is "Warn or better" and stop "at Error or above"
     }
 }
