@@ -5,6 +5,7 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.UI.Abstraction;
 using Siemens.Automation.UI.Controls;
 using Siemens.Welrator.Safety.OpcUa.Base.UI;
+using PropertyViewControl = Siemens.Automation.UI.Controls.PropertyViewControl;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.UI
 {

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Printing
-{
-    public class ClientContentItem
-    {
-    }
-}
