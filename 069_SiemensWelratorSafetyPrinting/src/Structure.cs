@@ -369,6 +369,27 @@ namespace Siemens.Welrator.Safety.Printing
             return ComponentProvider.FailsafePrintServer?.CreatePrintElement(null, printElementKey, null, printElementObject);
         }
 
+        // A table row of text columns (the library chapter's rows): the columns go as one array object, as the other
+        // tables pass theirs.
+        protected IPrintElement CreatePrintElementWithObject(string column1, string column2, params string[] columns)
+        {
+            return CreatePrintElementWithObject(Columns(column1, column2, columns));
+        }
+
+        protected IPrintElement CreatePrintElementWithKeyObject(string printElementKey, string column1, string column2, params string[] columns)
+        {
+            return CreatePrintElementWithKeyObject(printElementKey, Columns(column1, column2, columns));
+        }
+
+        private static object Columns(string column1, string column2, string[] columns)
+        {
+            var all = new string[2 + columns.Length];
+            all[0] = column1;
+            all[1] = column2;
+            columns.CopyTo(all, 2);
+            return all;
+        }
+
         protected HwConfiguration.FHwcn.Safety.Printing.IPrintNode RootNode { get; set; }
 
         protected IWorkingContext WorkingContext { get; set; }

@@ -14,6 +14,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.Printing.Resources;
+using static Siemens.Welrator.Safety.Printing.BasicPrintContent;
 
 namespace Siemens.Welrator.Safety.Printing
 {
@@ -1687,6 +1688,17 @@ namespace Siemens.Welrator.Safety.Printing
 			{
 				WriteLeafColumnDescription(xwGeneralInfo, this.GetKey(routingString), minimumWidth, alignment, unit, isBigColumn);
 			}
+		}
+
+		// The single-title forms of BasicPrintContent's column descriptions, which this class's routing-string form hides.
+		private static void WriteLeafColumnDescription(System.Xml.XmlWriter xmlWriter, String title, String minimumWidth, String alignment, String unit, String isBigColumn)
+		{
+			BasicPrintContent.WriteLeafColumnDescription(xmlWriter, title, minimumWidth, alignment, unit, isBigColumn);
+		}
+
+		private static void WriteLeafColumnDescription(System.Xml.XmlWriter xmlWriter, String title, String minimumWidth)
+		{
+			BasicPrintContent.WriteLeafColumnDescription(xmlWriter, title, minimumWidth);
 		}
 
 		/// <summary>

@@ -14,5 +14,7 @@ namespace Siemens.Automation.CommonServices.Printing.Content
         void AddClientContentItem(XmlWriter item);
 
         void AddClientContentItem(SingleFragmentTable table);
+
+        void AddClientContentItem(ClientContentItem item);
     }
 }

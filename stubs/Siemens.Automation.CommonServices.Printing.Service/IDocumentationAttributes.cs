@@ -5,5 +5,9 @@ namespace Siemens.Automation.CommonServices.Printing.Service
     public interface IDocumentationAttributes
     {
         IDocumentationAttribute this[string attributeName] { get; }
+
+        bool Exists(string attributeName);
+
+        void Add(string attributeName, object value);
     }
 }

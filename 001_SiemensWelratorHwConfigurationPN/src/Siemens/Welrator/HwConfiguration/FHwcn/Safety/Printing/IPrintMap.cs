@@ -12,5 +12,8 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing
         void Add(IPrintElement element);
 
         List<IPrintElement> List { get; }
+
+        // Releases the elements (and a node's child nodes), as its implementers, 069's PrintMap and PrintNode, do.
+        void Discard();
     }
 }
