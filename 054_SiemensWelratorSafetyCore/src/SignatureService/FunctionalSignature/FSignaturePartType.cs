@@ -53,6 +53,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
         /// <summary>
         /// Last member. New part types go after this one.
         /// </summary>
-        ModuleDriverInitData
+        ModuleDriverInitData,
+        // Members the OPC UA parts (067) name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
+        OpcUaProvider = OpcUaProviderProperties,
+        FSignaturePartOpcUaConsumerProperties = OpcUaConsumerProperties,
+        FixedString = ModuleDriverInitData + 1
     }
 }

@@ -32,5 +32,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 		/// Highest value so far.
 		/// </summary>
 		ModuleInitializationSignature = 20,
+		// Members the OPC UA parts (067) name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
+		OpcUa = OpcUaSignature,
+		AdditionalProperties = 21,
+		Folding = 22,
+		Methodology = 23
 	}
 }

@@ -69,6 +69,31 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     /// Appended after the OPC UA members, so the positions of the earlier members stay as they
     /// were.
     /// </summary>
-    F_CTRL_BASEID
+    F_CTRL_BASEID,
+    // Members the OPC UA parts (067) name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
+    OpcUaProviderSafetyDataIdbMemberName = OpcUaProviderIdbMemberName_SafetyData,
+    OpcUaProviderInputSignalsIdbMemberName = OpcUaProviderIdbMemberName_InputSignals,
+    OpcUaProviderBaseIdIdbMemberName = OpcUaProviderIdbMemberName_BaseId,
+    OpcUaProviderProviderIdIdbMemberName = OpcUaProviderIdbMemberName_ProviderId,
+    Index = F_CTRL_BASEID + 1,
+    OpcUaConsumerDataByteIndex,
+    OpcUaConsumerRequestCoverId,
+    OpcUaConsumerRequestCoverName,
+    OpcUaConsumerRequestDataMemberCrcValue,
+    OpcUaConsumerRequestInstanceId,
+    OpcUaConsumerResponseCoverId,
+    OpcUaConsumerResponseCoverName,
+    OpcUaConsumerResponseDataMemberCrcValue,
+    OpcUaConsumerResponseInstanceId,
+    OpcUaConsumerUdtChildName,
+    OpcUaProviderBaseIdConfigured,
+    OpcUaProviderCoverName,
+    OpcUaProviderDataIdbMemberName,
+    OpcUaProviderProviderIdConfigured,
+    OpcUaProviderSafetyStructureSignature,
+    SafetyBaseIDConfigured,
+    SafetyConsumerIDConfigured,
+    SafetyProviderIDConfigured,
+    SafetyProviderLevelConfigured
     }
 }

@@ -8,6 +8,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     Cover,
     CoverSH,
     FOB,
-    CurrentCoverSupplements
+    CurrentCoverSupplements,
+    // Members the OPC UA parts (067) name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
+    Any,
+    Local,
+    Provider,
+    OpcUaConsumerResponse
   }
 }
