@@ -22,7 +22,14 @@ namespace Siemens.Welrator.Safety.Interface
         FailsafeBlockInfo = 0x20,
         FailsafeProgramInfo = 0x40,
         OverallSignature = 0x80,
-        DetermineSpecificFailsafeBlocks = 0x100
+        DetermineSpecificFailsafeBlocks = 0x100,
+        // What the safety mode services (066) read of the control blocks' instance DBs, each a flag of its own (free bits,
+        // kept clear of the next ones): the test operands (classic), the switched state of the safety mode (plus), the
+        // runtime data the deactivation writes back, and only the DB numbers of the safety mode blocks.
+        TestOperands = 0x10000,
+        Switched = 0x20000,
+        RuntimeData = 0x40000,
+        SafetyModeBlockDbNumbers = 0x80000
     }
 
     /// <summary>
