@@ -28,6 +28,15 @@ namespace Siemens.Automation.Basics
             Scope = scope;
         }
 
+        /// <summary>A context of its own under a parent context (e.g. a facade's application context around the one it gets).</summary>
+        public WorkingContext(IWorkingContext parentWorkingContext, WorkingContextEnvironment environment, string applicationId)
+            : this((parentWorkingContext as WorkingContext)?.IsWriteAccess ?? false, environment, applicationId)
+        {
+            m_ParentWorkingContext = parentWorkingContext;
+        }
+
+        private readonly IWorkingContext m_ParentWorkingContext;
+
         /// <summary>Whether the context's objects may be changed.</summary>
         public bool IsWriteAccess { get; }
 
@@ -47,7 +56,7 @@ namespace Siemens.Automation.Basics
 
         public WorkingContextEnvironment WorkingContextEnvironment { get; }
 
-        public IWorkingContext ParentWorkingContext => null;
+        public IWorkingContext ParentWorkingContext => m_ParentWorkingContext;
 
         public object ApplicationId { get; }
 
