@@ -26,7 +26,14 @@ namespace Siemens.Welrator.Safety.Interface
         // As the safety program's online service (073) names them: every attribute (no filter), and the header
         // information of the F-program (password, F-system info) it caches apart (the next flag).
         AllAttributes = NoFilter,
-        HeaderInformation = 0x200
+        HeaderInformation = 0x200,
+        // What the safety mode services (066) read of the control blocks' instance DBs, each a flag of its own (free bits,
+        // kept clear of the next ones): the test operands (classic), the switched state of the safety mode (plus), the
+        // runtime data the deactivation writes back, and only the DB numbers of the safety mode blocks.
+        TestOperands = 0x10000,
+        Switched = 0x20000,
+        RuntimeData = 0x40000,
+        SafetyModeBlockDbNumbers = 0x80000
     }
 
     /// <summary>
