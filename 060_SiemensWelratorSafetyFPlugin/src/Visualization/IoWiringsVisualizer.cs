@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             // The opening parenthesis is left unclosed so that the signature values written by the
             // container visit stay on the group line; line 61 closes it.
             m_Writer.Write("Group '{0}' ({1})", visObject.Name, visObject.Order.ToString());
-            m_CurrentGroupIsOrdered = visObject.Order == FSignatureOrderAlgorithm.Ordered;
+            m_CurrentGroupIsOrdered = visObject.Order == FSignatureOrderAlgorithm.OrderVariant;
 
             // Signatures are passed the group's own level, but each one writes only " [value]"
             // inline, so the level does not indent anything here.
@@ -112,13 +112,13 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         {
             var group = visObject as GroupFunctionalElement;
 
-            if (group != null && group.Order == FSignatureOrderAlgorithm.Independent)
+            if (group != null && group.Order == FSignatureOrderAlgorithm.OrderInvariant)
             {
                 // Ties on name are broken by the hardware configuration system signature. An
                 // element without that signature would throw during enumeration, not here, because
                 // the ordering is deferred.
                 return group.OrderBy(t => t.Name)
-                    .ThenBy(t => t.GetFElementFSignature(FSignatureType.HardwareConfigurationSystemSignature)
+                    .ThenBy(t => t.GetFElementFSignature(FSignatureType.SystemHardwareSignature)
                         .SignatureValue.GetValue<long>());
             }
 

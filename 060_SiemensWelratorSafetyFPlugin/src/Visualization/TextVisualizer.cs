@@ -258,7 +258,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
 
             WriteStartIndents(level);
             // BitWidth is what appears under the "Type:" label.
-            m_Writer.Write("   - '{0}' Type:{1}, Sig: {2}", visObject.Identifier, visObject.BitWidth, visObject.SignatureValue);
+            m_Writer.Write("   - '{0}' Type:{1}, Sig: {2}", visObject.Identifier, ((IFSignaturePartVisualizable)visObject).BitWidth, visObject.SignatureValue);
         }
 
         public void Visualize(FSignatureProxy visObject, int level)
@@ -347,13 +347,13 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             // listed; when there are none, just the "CompensationValues" heading is written.
             foreach (var signatureType in
                 ((FSignatureType[])Enum.GetValues(typeof(FSignatureType))).Where
-                    (signatureType => visObject.HasCompensationValue(signatureType)))
+                    (signatureType => ((IFEFSignatureCalculationDataProvider)visObject).HasCompensationValue(signatureType)))
             {
                 WriteStartIndents(level + 1);
                 // The value is read as uint, so Convert.ToUInt32 does not change it; it is printed
                 // in decimal, one "Type = value" per line.
                 m_Writer.Write(string.Format("{0} = {1}", signatureType, 
-                    Convert.ToUInt32(visObject.GetCompensationValue(signatureType).GetValue<uint>()).ToString()));
+                    Convert.ToUInt32(((IFEFSignatureCalculationDataProvider)visObject).GetCompensationValue(signatureType).GetValue<uint>()).ToString()));
             }
         }
     }

@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             // elements written below.
             m_Writer.WriteAttributeString("OverallFunctionalSignature", tree.CalculatedSignatures.OverallFunctionalSignature.ToString());
             m_Writer.WriteAttributeString("OverallSystemSignature", tree.CalculatedSignatures.OverallSystemSignature.ToString());
-            WriteFEXmlAttributes(tree);
+            WriteFEXmlAttributes((BaseFunctionalElement)tree);
 
             tree.IoWirings.Visualize(this);
             tree.SystemBlocks.Visualize(this);
@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             }
 
             m_Writer.WriteStartElement("Runtimegroup");
-            WriteFEXmlAttributes(runtimegroupFeTree);
+            WriteFEXmlAttributes((BaseFunctionalElement)runtimegroupFeTree);
 
             runtimegroupFeTree.GlobalReferences.Visualize(this);
             runtimegroupFeTree.SystemBlocks.Visualize(this);
@@ -133,8 +133,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             // Custom attributes go through WriteFEXmlAttributes, because it writes child elements
             // and no attribute can be added after it returns.
             Dictionary<string, string> extendedAttributes = new Dictionary<string, string>(1);
-            extendedAttributes.Add("EstimatedChildren", visObject.EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture));
-            WriteFEXmlAttributes(visObject, extendedAttributes);
+            extendedAttributes.Add("EstimatedChildren", ((IContainerVisualizable)visObject).EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture));
+            WriteFEXmlAttributes((BaseFunctionalElement)visObject, extendedAttributes);
 
             foreach (var codeBlock in visObject)
             {
@@ -154,8 +154,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
 
             m_Writer.WriteStartElement("CodeBlock");
             Dictionary<string, string> extendedAttributes = new Dictionary<string, string>(2);
-            extendedAttributes.Add("EstimatedChildren", visObject.EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture));
-            extendedAttributes.Add("EstimatedInterfaceRefs", visObject.EstimatedInterfaceRefs.ToString(CultureInfo.InvariantCulture));
+            extendedAttributes.Add("EstimatedChildren", ((IContainerVisualizable)visObject).EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture));
+            extendedAttributes.Add("EstimatedInterfaceRefs", ((IInterfaceRefsVisualizable)visObject).EstimatedInterfaceRefs.ToString(CultureInfo.InvariantCulture));
             WriteFEXmlAttributes(visObject, extendedAttributes);
 
             visObject.VisualizeInterfaceRefs(this, level);
@@ -217,9 +217,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             m_Writer.WriteStartElement("ImpactFunctionalElement");
             var extendedAttributes = new Dictionary<string, string>(1)
             {
-                { "Variable", visObject.IdentDataAccess.VariableName },
-                { "Failsafe", visObject.IdentDataAccess.IsFailSafe.ToString() },
-                { "OperandType", visObject.IdentDataAccess.OperandType.ToString() }
+                { "Variable", ((IIdentOwner)visObject).IdentDataAccess.VariableName },
+                { "Failsafe", ((IIdentOwner)visObject).IdentDataAccess.IsFailSafe.ToString() },
+                { "OperandType", ((IIdentOwner)visObject).IdentDataAccess.OperandType.ToString() }
             };
             WriteFEXmlAttributes(visObject, extendedAttributes);
             m_Writer.WriteEndElement();
@@ -236,9 +236,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             m_Writer.WriteStartElement("DBStateImpactFunctionalElement");
             var extendedAttributes = new Dictionary<string, string>(1)
             {
-                { "Variable", visObject.IdentDataAccess.VariableName },
-                { "IsInitialState", visObject.IsInitialState.ToString() },
-                { "IsExitState", visObject.IsExitState.ToString() }
+                { "Variable", ((IIdentOwner)visObject).IdentDataAccess.VariableName },
+                { "IsInitialState", ((IDBState)visObject).IsInitialState.ToString() },
+                { "IsExitState", ((IDBState)visObject).IsExitState.ToString() }
             };
             WriteFEXmlAttributes(visObject, extendedAttributes);
             m_Writer.WriteEndElement();
@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             }
 
             m_Writer.WriteStartElement("Signature");
-            m_Writer.WriteAttributeString("Identifier", visObject.Name);
+            m_Writer.WriteAttributeString("Identifier", ((IFSignatureVisualizable)visObject).Name);
             m_Writer.WriteAttributeString("SigType", visObject.SignatureType.ToString());
             m_Writer.WriteAttributeString("Value", visObject.SignatureValue.ToString());
 
@@ -408,8 +408,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             }
 
             m_Writer.WriteStartElement("Signature");
-            m_Writer.WriteAttributeString("Identifier", visObject.Name);
-            m_Writer.WriteAttributeString("SigType", visObject.SigType.ToString());
+            m_Writer.WriteAttributeString("Identifier", ((IFSignatureVisualizable)visObject).Name);
+            m_Writer.WriteAttributeString("SigType", ((IFSignatureVisualizable)visObject).SigType.ToString());
             m_Writer.WriteAttributeString("Value", visObject.SignatureValue.ToString());
 
             m_Writer.WriteEndElement();
@@ -639,7 +639,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             bool started = false;
             foreach (FSignatureType sigType in Enum.GetValues(typeof(FSignatureType)))
             {
-                if (visObject.HasCompensationValue(sigType))
+                if (((IFEFSignatureCalculationDataProvider)visObject).HasCompensationValue(sigType))
                 {
                     if (!started)
                     {
@@ -649,7 +649,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
 
                     // The attribute name is the enum member name of the signature type, and the
                     // value is read as an unsigned 32-bit integer.
-                    m_Writer.WriteAttributeString($"{sigType}", visObject.GetCompensationValue(sigType).GetValue<uint>().ToString());
+                    m_Writer.WriteAttributeString($"{sigType}", ((IFEFSignatureCalculationDataProvider)visObject).GetCompensationValue(sigType).GetValue<uint>().ToString());
                 }
             }
 

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
          m_Writer.Write("Group '{0}' ({1})", visObject.Name, visObject.Order.ToString());
 
          // This flag is recorded for each group, but nothing in this class reads it.
-         m_CurrentGroupIsOrdered = visObject.Order == FSignatureOrderAlgorithm.Ordered;
+         m_CurrentGroupIsOrdered = visObject.Order == FSignatureOrderAlgorithm.OrderVariant;
          visObject.FSignatures.Visualize(this, level);
 
          m_Writer.Write(")");

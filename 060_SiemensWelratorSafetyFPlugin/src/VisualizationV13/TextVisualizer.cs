@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
          m_Writer.Write(
             "   - '{0}' Type:{1}, Sig: {2}",
             visObject.Identifier,
-            visObject.BitWidth,
+            ((IFSignaturePartVisualizable)visObject).BitWidth,
             visObject.SignatureValue);
       }
 

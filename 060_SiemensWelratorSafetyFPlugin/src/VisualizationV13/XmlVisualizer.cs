@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             m_Writer.WriteStartElement("FOB");
             // Counts are formatted with the invariant culture so the output reads the same on
             // every machine locale; for example 1200 is never written as "1.200".
-            var additionalAttributes = new Dictionary<string, string>(1) { { "EstimatedChildren", visObject.EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture) } };
+            var additionalAttributes = new Dictionary<string, string>(1) { { "EstimatedChildren", ((IContainerVisualizable)visObject).EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture) } };
             WriteFEXmlAttributes((BaseFunctionalElement)visObject, additionalAttributes);
 
             foreach (var visObject2 in visObject)
@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             if (visObject == null) throw new ArgumentNullException("visObject");
 
             m_Writer.WriteStartElement("CodeBlock");
-            var additionalAttributes = new Dictionary<string, string>(2) { { "EstimatedChildren", visObject.EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture) }, { "EstimatedInterfaceRefs", visObject.EstimatedInterfaceRefs.ToString(CultureInfo.InvariantCulture) } };
+            var additionalAttributes = new Dictionary<string, string>(2) { { "EstimatedChildren", ((IContainerVisualizable)visObject).EstimatedChildrenCount.ToString(CultureInfo.InvariantCulture) }, { "EstimatedInterfaceRefs", ((IInterfaceRefsVisualizable)visObject).EstimatedInterfaceRefs.ToString(CultureInfo.InvariantCulture) } };
             WriteFEXmlAttributes(visObject, additionalAttributes);
             
             // Interface references come before children in the output so a block's declared
@@ -146,9 +146,9 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             m_Writer.WriteStartElement("ImpactFunctionalElement");
             var attributes = new Dictionary<string, string>(1)
             {
-                { "Variable", visObject.IdentDataAccess.VariableName },
-                { "Failsafe", visObject.IdentDataAccess.IsFailSafe.ToString() },
-                { "OperandType", visObject.IdentDataAccess.OperandType.ToString() }
+                { "Variable", ((global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IIdentOwner)visObject).IdentDataAccess.VariableName },
+                { "Failsafe", ((global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IIdentOwner)visObject).IdentDataAccess.IsFailSafe.ToString() },
+                { "OperandType", ((global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IIdentOwner)visObject).IdentDataAccess.OperandType.ToString() }
             };
             WriteFEXmlAttributes(visObject, attributes);
             m_Writer.WriteEndElement();
@@ -160,9 +160,9 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             m_Writer.WriteStartElement("DBStateImpactFunctionalElement");
             var attributes = new Dictionary<string, string>(1)
             {
-                { "Variable", visObject.IdentDataAccess.VariableName },
-                { "IsInitialState", visObject.IsInitialState.ToString() },
-                { "IsExitState", visObject.IsExitState.ToString() }
+                { "Variable", ((IIdentOwner)visObject).IdentDataAccess.VariableName },
+                { "IsInitialState", ((IDBState)visObject).IsInitialState.ToString() },
+                { "IsExitState", ((IDBState)visObject).IsExitState.ToString() }
             };
             WriteFEXmlAttributes(visObject, attributes);
             m_Writer.WriteEndElement();
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             if (visObject == null) throw new ArgumentNullException("visObject");
 
             m_Writer.WriteStartElement("Signature");
-            m_Writer.WriteAttributeString("Identifier", visObject.Name);
+            m_Writer.WriteAttributeString("Identifier", ((IFSignatureVisualizable)visObject).Name);
             m_Writer.WriteAttributeString("SigType", visObject.SignatureType.ToString());
             // The value is boxed and formatted with its own ToString, so its text form is decided
             // by the signature value type.
@@ -291,8 +291,8 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
         {
             if (visObject == null) throw new ArgumentNullException("visObject");
             m_Writer.WriteStartElement("Signature");
-            m_Writer.WriteAttributeString("Identifier", visObject.Name);
-            m_Writer.WriteAttributeString("SigType", visObject.SigType.ToString());
+            m_Writer.WriteAttributeString("Identifier", ((IFSignatureVisualizable)visObject).Name);
+            m_Writer.WriteAttributeString("SigType", ((IFSignatureVisualizable)visObject).SigType.ToString());
             m_Writer.WriteAttributeString("Value", ((object)visObject.SignatureValue).ToString());
             m_Writer.WriteEndElement();
         }
