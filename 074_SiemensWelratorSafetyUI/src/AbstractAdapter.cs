@@ -40,6 +40,11 @@ namespace Siemens.Welrator.Safety.UI
         internal IWorkingContext WorkingContext => ((IDlc)SafetyView).WorkingContext;
 
         /// <summary>
+        /// The view's factory of the failsafe objects of core objects.
+        /// </summary>
+        protected Siemens.Welrator.Safety.Interface.FOM.Internal.IFailsafeCoreObjectFactory FailsafeCoreObjectFactory => SafetyView.FailsafeCoreObjectFactory;
+
+        /// <summary>
         /// The objects a drop-down of the adapter offers; none unless the adapter names them.
         /// </summary>
         public virtual IEnumerable<IBrowsable> GetRootCollection()

@@ -190,17 +190,17 @@ namespace Siemens.Welrator.Safety.UI
         private void InitializeToolTipInfo()
         {
             // create new password tooltip info
-            m_ToolTipInfoNewPassord = new ToolTipInfo(new MultiLanguageString("TooltipNewPassword", typeof(ChangePasswordView)), null);
+            m_ToolTipInfoNewPassord = new ToolTipInfo(new MultiLanguageString("TooltipNewPassword", typeof(ChangePasswordView)), (string)null);
             // Width 0 is passed through to the tooltip framework unchanged; the same value is used
             // for all three tooltips so they look alike.
             m_ToolTipInfoNewPassord.ToolTipWidth = 0;
             
             // create confirm password tooltip info
-            m_ToolTipInfoConfirmPassord = new ToolTipInfo(new MultiLanguageString("TooltipConfirmPassword", typeof(ChangePasswordView)), null);
+            m_ToolTipInfoConfirmPassord = new ToolTipInfo(new MultiLanguageString("TooltipConfirmPassword", typeof(ChangePasswordView)), (string)null);
             m_ToolTipInfoConfirmPassord.ToolTipWidth = 0;
 
             // create current password tooltip info
-            m_ToolTipInfoCurrentPassord = new ToolTipInfo(new MultiLanguageString("TooltipCurrentPassword", typeof(ChangePasswordView)), null);
+            m_ToolTipInfoCurrentPassord = new ToolTipInfo(new MultiLanguageString("TooltipCurrentPassword", typeof(ChangePasswordView)), (string)null);
             m_ToolTipInfoCurrentPassord.ToolTipWidth = 0;
         }
 

@@ -168,13 +168,13 @@ namespace Siemens.Welrator.Safety.UI
         private void InitializeToolTipInfo()
         {            
             // create new password tip info
-            m_ToolTipInfoNewPassord = new ToolTipInfo(new MultiLanguageString("TooltipNewPassword", typeof(DefinePasswordView)), null);
+            m_ToolTipInfoNewPassord = new ToolTipInfo(new MultiLanguageString("TooltipNewPassword", typeof(DefinePasswordView)), (string)null);
             // Width 0 is handed to the tooltip framework as is and matches the other tooltip in
             // this view.
             m_ToolTipInfoNewPassord.ToolTipWidth = 0;
             
             // create confirm password tip info
-            m_ToolTipInfoConfirmPassord = new ToolTipInfo(new MultiLanguageString("TooltipConfirmPassword", typeof(DefinePasswordView)), null);
+            m_ToolTipInfoConfirmPassord = new ToolTipInfo(new MultiLanguageString("TooltipConfirmPassword", typeof(DefinePasswordView)), (string)null);
             m_ToolTipInfoConfirmPassord.ToolTipWidth = 0;
         }
 

@@ -111,6 +111,11 @@ namespace Siemens.Welrator.Safety.UI
 		IFailsafeCoreObjectFactory FailsafeCoreObjectFactory { get; }
 
 		/// <summary>
+		/// The working context the view is attached to.
+		/// </summary>
+		IWorkingContext WorkingContext { get; }
+
+		/// <summary>
 		/// The object factory, kept separate from FailsafeCoreObjectFactory.
 		/// </summary>
 		IFailsafeObjectFactory FailsafeObjectFactory { get; }

@@ -115,19 +115,19 @@ namespace Siemens.Welrator.Safety.UI
         /// </summary>
         protected override void OnPostAttach()
         {
-            Register<ISafetyGlobalSettings>(Simatic.Safety.Interface.Dlcs.SafetyGlobalSettings);
-            Register<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IHwcnInfo>(Simatic.Safety.Interface.Dlcs.FEngineFacadeDlc);
-            Register<IFeedbackService>(Simatic.Safety.Interface.Dlcs.FeedbackService);
-            Register<IFailsafePassword>(Simatic.Safety.Interface.Dlcs.FailsafePasswordService);
-            Register<IFailsafeAccessControl>(Simatic.Safety.Interface.Dlcs.FailsafeAccessControl);
-            Register<ICoreContext>(Simatic.Safety.Interface.Dlcs.CoreContext);
+            Register<ISafetyGlobalSettings>(Welrator.Safety.Interface.Dlcs.SafetyGlobalSettings);
+            Register<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IHwcnInfo>(Welrator.Safety.Interface.Dlcs.FEngineFacadeDlc);
+            Register<IFeedbackService>(Welrator.Safety.Interface.Dlcs.FeedbackService);
+            Register<IFailsafePassword>(Welrator.Safety.Interface.Dlcs.FailsafePasswordService);
+            Register<IFailsafeAccessControl>(Welrator.Safety.Interface.Dlcs.FailsafeAccessControl);
+            Register<ICoreContext>(Welrator.Safety.Interface.Dlcs.CoreContext);
 
             // ISafetyUmacEventing is registered only in project scope, so m_SafetyUmacEventing
             // stays null elsewhere. Every use of it must be guarded by
             // IsWorkingContextInScopeProject.
             if (IsWorkingContextInScopeProject())
             {
-                Register<ISafetyUmacEventing>(Simatic.Safety.Interface.Dlcs.SafetyUmacEventingDlc);
+                Register<ISafetyUmacEventing>(Welrator.Safety.Interface.Dlcs.SafetyUmacEventingDlc);
                 m_SafetyUmacEventing = Resolve<ISafetyUmacEventing>();
             }
 
@@ -659,8 +659,8 @@ namespace Siemens.Welrator.Safety.UI
         /// <returns></returns>
         private string ExtendPlcName(ICoreObject plc)
         {
-            var fEngineFacade = Resolve<Simatic.HwConfiguration.FHwcn.Safety.IHwcnInfo>();
-            var statusCode = Simatic.HwConfiguration.FHwcn.Safety.SuccessCode.Ok;
+            var fEngineFacade = Resolve<Welrator.HwConfiguration.FHwcn.Safety.IHwcnInfo>();
+            var statusCode = Welrator.HwConfiguration.FHwcn.Safety.SuccessCode.Ok;
 
             var cpuName = fEngineFacade.GetCpuStringAttribute("InvariantTypeName", plc, ref statusCode, string.Empty);
             // The result is the name alone when no type name is returned, otherwise the name plus
@@ -764,7 +764,7 @@ namespace Siemens.Welrator.Safety.UI
         {
             // The password commands run through the command processor. Each returns true on
             // success, and the ReturnValue is cast to bool.
-            ICommandProcessor commandProcessor = (ICommandProcessor) workingContext.DlcManager.Load(Simatic.Safety.Interface.Dlcs.CommandProcessor, true);
+            ICommandProcessor commandProcessor = (ICommandProcessor) workingContext.DlcManager.Load(Welrator.Safety.Interface.Dlcs.CommandProcessor, true);
             ICommand command = commandProcessor.CreateCommand("S7FP.DefinePassword");
             command.Arguments = new NameObjectCollection
         {
@@ -788,7 +788,7 @@ namespace Siemens.Welrator.Safety.UI
 
         private bool ModifyPassword(ObjectId plcId, IWorkingContext workingContext, SecureString currentPassword, SecureString newPassword)
         {
-            ICommandProcessor commandProcessor = (ICommandProcessor)workingContext.DlcManager.Load(Simatic.Safety.Interface.Dlcs.CommandProcessor, true);
+            ICommandProcessor commandProcessor = (ICommandProcessor)workingContext.DlcManager.Load(Welrator.Safety.Interface.Dlcs.CommandProcessor, true);
             ICommand command = commandProcessor.CreateCommand("S7FP.ModifyPassword");
             command.Arguments = new NameObjectCollection
         {
@@ -816,7 +816,7 @@ namespace Siemens.Welrator.Safety.UI
 
         private bool RevokePassword(ObjectId plcId, IWorkingContext workingContext, SecureString password)
         {
-            ICommandProcessor commandProcessor = (ICommandProcessor)workingContext.DlcManager.Load(Simatic.Safety.Interface.Dlcs.CommandProcessor, true);
+            ICommandProcessor commandProcessor = (ICommandProcessor)workingContext.DlcManager.Load(Welrator.Safety.Interface.Dlcs.CommandProcessor, true);
             ICommand command = commandProcessor.CreateCommand("S7FP.RemovePassword");
             command.Arguments = new NameObjectCollection
         {
@@ -860,7 +860,7 @@ namespace Siemens.Welrator.Safety.UI
 
         private bool OpenPasswordDialodUsingViewWorkingContext(ObjectId plcId)
         {
-            IBlToViewIntermediary blToViewIntermediary = (IBlToViewIntermediary)WorkingContext.DlcManager.Load(Simatic.Safety.Interface.Dlcs.BlToViewIntermediary, true);
+            IBlToViewIntermediary blToViewIntermediary = (IBlToViewIntermediary)WorkingContext.DlcManager.Load(Welrator.Safety.Interface.Dlcs.BlToViewIntermediary, true);
             // Without a valid view callback no dialog can be shown, and false is returned.
             if (blToViewIntermediary.HasValidCallback())
             {
@@ -877,7 +877,7 @@ namespace Siemens.Welrator.Safety.UI
 
         private bool OpenPasswordDialogWithContextUsingViewWorkingContext(IFailsafePasswordDialogContext protectionDialogContext)
         {
-            IBlToViewIntermediary blToViewIntermediary = (IBlToViewIntermediary)WorkingContext.DlcManager.Load(Simatic.Safety.Interface.Dlcs.BlToViewIntermediary, true);
+            IBlToViewIntermediary blToViewIntermediary = (IBlToViewIntermediary)WorkingContext.DlcManager.Load(Welrator.Safety.Interface.Dlcs.BlToViewIntermediary, true);
             if (blToViewIntermediary.HasValidCallback())
             {
                 ViewCtxDelegateWithPassword viewCtxDelegate = OpenOfflineLoginPasswordDialogWithContext;

@@ -689,119 +689,119 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
         private void SetNotificationIdOnlineUserDataType()
         {
             this.m_NotificationIdOnlineUserDataTypeCreated = m_OnlineNotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterCreate,
-                                        changedType: OnlineUserTypeData.TypeId,
-                                            handler: this.FOnlineUdtCreated);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterCreate,
+                                        OnlineUserTypeData.TypeId,
+                                            this.FOnlineUdtCreated);
             this.m_NotificationIdOnlineUserDataTypeDeleted = m_OnlineNotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterDelete,
-                                        changedType: OnlineUserTypeData.TypeId,
-                                            handler: this.FOnlineUdtDeleted);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterDelete,
+                                        OnlineUserTypeData.TypeId,
+                                            this.FOnlineUdtDeleted);
         }
         private void SetNotificationIdOnlineCodeBlock()
         {
             this.m_NotificationIdOnlineCodeBlockCreated = m_OnlineNotificationService.SubscribeNotification(
-                               type: NotificationType.Model,
-                                   modelChangeTypes: ModelChangeTypes.AfterCreate,
-                                       changedType: OnlineCodeBlockData.TypeId,
-                                           handler: this.FOnlineCodeBlockCreated);
+                               NotificationType.Model,
+                                   ModelChangeTypes.AfterCreate,
+                                       OnlineCodeBlockData.TypeId,
+                                           this.FOnlineCodeBlockCreated);
             this.m_NotificationIdOnlineCodeBlockDeleted = m_OnlineNotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterDelete,
-                                        changedType: OnlineCodeBlockData.TypeId,
-                                            handler: this.FOnlineCodeBlockDeleted);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterDelete,
+                                        OnlineCodeBlockData.TypeId,
+                                            this.FOnlineCodeBlockDeleted);
         }
         private void SetNotificationIdOnlineDataBlock()
         {
             this.m_NotificationIdOnlineDataBlockCreated = m_OnlineNotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterCreate,
-                                        changedType: OnlineDataBlockData.TypeId,
-                                            handler: this.FOnlineDataBlockCreated);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterCreate,
+                                        OnlineDataBlockData.TypeId,
+                                            this.FOnlineDataBlockCreated);
             this.m_NotificationIdOnlineDataBlockDeleted = m_OnlineNotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterDelete,
-                                        changedType: OnlineDataBlockData.TypeId,
-                                            handler: this.FOnlineDataBlockDeleted);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterDelete,
+                                        OnlineDataBlockData.TypeId,
+                                            this.FOnlineDataBlockDeleted);
         }
 
         private void SetNotificationIdCodeBlock()
         {
             this.m_NotificationIdCodeBlockCreated = m_NotificationService.SubscribeNotification(
-                            type: NotificationType.Model,
-                                modelChangeTypes: ModelChangeTypes.AfterCreate,
-                                    changedType: CodeBlockData.TypeId,
-                                        handler: this.FBlockCodeCreated);
+                            NotificationType.Model,
+                                ModelChangeTypes.AfterCreate,
+                                    CodeBlockData.TypeId,
+                                        this.FBlockCodeCreated);
 
             this.m_NotificationIdCodeBlockDeleted = m_NotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterDelete,
-                                        changedType: CodeBlockData.TypeId,
-                                            handler: this.FBlockCodeDeleted);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterDelete,
+                                        CodeBlockData.TypeId,
+                                            this.FBlockCodeDeleted);
         }
 
         private void SetNotificationIdDataBlock()
         {
             this.m_NotificationIdDataBlockCreated = m_NotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterCreate,
-                                        changedType: DataBlockData.TypeId,
-                                            handler: this.FBlockDataCreated);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterCreate,
+                                        DataBlockData.TypeId,
+                                            this.FBlockDataCreated);
 
             this.m_NotificationIdDataBlockDeleted = m_NotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterDelete,
-                                        changedType: DataBlockData.TypeId,
-                                            handler: this.FBlockDataDeleted);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterDelete,
+                                        DataBlockData.TypeId,
+                                            this.FBlockDataDeleted);
         }
 
         private void SetNotificationIdCodeBlockLink()
         {
             this.m_NotificationIdCodeBlockLinkAdded = m_NotificationService.SubscribeNotification(
-                                    type: NotificationType.Model,
-                                        modelChangeTypes: ModelChangeTypes.LinksChanged,
-                                            changedType: CodeBlockData.TypeId,
-                                                handler: this.FBlockLinkAddedOrRemoved);
+                                    NotificationType.Model,
+                                        ModelChangeTypes.LinksChanged,
+                                            CodeBlockData.TypeId,
+                                                this.FBlockLinkAddedOrRemoved);
             // Both ids subscribe to the same LinksChanged notification with the same handler. Each
             // is unsubscribed separately.
             this.m_NotificationIdCodeBlockLinkRemoved = m_NotificationService.SubscribeNotification(
-                                    type: NotificationType.Model,
-                                        modelChangeTypes: ModelChangeTypes.LinksChanged,
-                                            changedType: CodeBlockData.TypeId,
-                                                handler: this.FBlockLinkAddedOrRemoved);
+                                    NotificationType.Model,
+                                        ModelChangeTypes.LinksChanged,
+                                            CodeBlockData.TypeId,
+                                                this.FBlockLinkAddedOrRemoved);
 
         }
 
         private void SetNotificationIdUserDataType()
         {
             this.m_NotificationIdUserDataTypeCreated = m_NotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterCreate,
-                                        changedType: UserTypeData.TypeId,
-                                            handler: this.FUdtCreated);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterCreate,
+                                        UserTypeData.TypeId,
+                                            this.FUdtCreated);
 
             // you have to react on delete as well, a deleted UDT needs to be removed from the grid.
             this.m_NotificationIdUserDataTypeDeleted = m_NotificationService.SubscribeNotification(
-                                type: NotificationType.Model,
-                                    modelChangeTypes: ModelChangeTypes.AfterDelete,
-                                        changedType:   UserTypeData.TypeId,
-                                            handler: this.FUdtDeleted);
+                                NotificationType.Model,
+                                    ModelChangeTypes.AfterDelete,
+                                          UserTypeData.TypeId,
+                                            this.FUdtDeleted);
         }
 
         private void SetNotificationIdFolderLink()
         {
             this.m_NotificationIdFolderLinkAdded = this.m_NotificationService.SubscribeNotification(
-                                    type: NotificationType.Model,
-                                        modelChangeTypes: ModelChangeTypes.IncomingLinkAdded,
-                                            changedType: FolderData.TypeId,
-                                                handler: this.FolderDataChanged);
+                                    NotificationType.Model,
+                                        ModelChangeTypes.IncomingLinkAdded,
+                                            FolderData.TypeId,
+                                                this.FolderDataChanged);
 
             this.m_NotificationIdFolderLinkRemoved = this.m_NotificationService.SubscribeNotification(
-                                    type: NotificationType.Model,
-                                        modelChangeTypes: ModelChangeTypes.IncomingLinkRemoved,
-                                            changedType: FolderData.TypeId,
-                                                handler: this.FolderDataChanged);
+                                    NotificationType.Model,
+                                        ModelChangeTypes.IncomingLinkRemoved,
+                                            FolderData.TypeId,
+                                                this.FolderDataChanged);
         }
         #endregion
         private bool HaveToFireFObjectCreatedEvent(IEnumerable<ObjectId> changedObjects, bool isForOnline)

@@ -8,6 +8,7 @@ using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter;
 using Siemens.Welrator.Safety.UI.Controls;
+using Siemens.Welrator.Safety.UI.PropertyAdapter;
 using Siemens.Welrator.Safety.UI.PropertyAdapter.TypeConverters;
 using CellEditor = global::Siemens.Automation.UI.Controls.Grid.CellEditor;
 using CellPainter = global::Siemens.Automation.UI.Controls.Grid.CellPainter;
@@ -28,13 +29,13 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
         /// </summary>
         public static int UuidIndex { get { return GetColumnIndex("CommunicationGuid"); } }
 
-        public static int TimeoutIndex { get { return GetColumnIndex(Constant.PropertyName.Timeout); } }
+        public static int TimeoutIndex { get { return GetColumnIndex(CommunicationAdapterNames.CommunicationTimeoutPropertyAdapter); } }
 
-        public static int DirectionIndex { get { return GetColumnIndex(Constant.PropertyName.Direction); } }
+        public static int DirectionIndex { get { return GetColumnIndex(CommunicationAdapterNames.CommunicationDirectionPropertyAdapter); } }
 
-        public static int UdtIndex { get { return GetColumnIndex(Constant.PropertyName.Udt); } }
+        public static int UdtIndex { get { return GetColumnIndex(CommunicationAdapterNames.CommunicationUdtSelectionPropertyAdapter); } }
 
-        public static int NameIndex { get { return GetColumnIndex(Constant.PropertyName.Name); } }
+        public static int NameIndex { get { return GetColumnIndex(CommunicationAdapterNames.CommunicationNamePropertyAdapter); } }
 
         /// <summary>
         /// Number of leading columns (Name through CommunicationGuid, indices 0 to 4) a full-row
@@ -55,13 +56,13 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
         /// </summary>
         private static readonly Dictionary<string, int> s_ColumnOrder = new Dictionary<string, int>
         {
-            [Constant.PropertyName.Name] = 0,
-            [Constant.PropertyName.Udt] = 1,
-            [Constant.PropertyName.Direction] = 2,
-            [Constant.PropertyName.Timeout] = 3,
+            [CommunicationAdapterNames.CommunicationNamePropertyAdapter] = 0,
+            [CommunicationAdapterNames.CommunicationUdtSelectionPropertyAdapter] = 1,
+            [CommunicationAdapterNames.CommunicationDirectionPropertyAdapter] = 2,
+            [CommunicationAdapterNames.CommunicationTimeoutPropertyAdapter] = 3,
             ["CommunicationGuid"] = 4,
-            [Constant.PropertyName.CommunicationSendStringPropertyAdapter] = 5,
-            [Constant.PropertyName.CommunicationRcvStringPropertyAdapter] = 6
+            [CommunicationAdapterNames.CommunicationSendStringPropertyAdapter] = 5,
+            [CommunicationAdapterNames.CommunicationRcvStringPropertyAdapter] = 6
         };
 
         /// <summary>
@@ -93,18 +94,18 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
             {
                 // Name, send and receive strings accept any non-empty text of at most 128
                 // characters; null or empty is rejected.
-                case Constant.PropertyName.Name:
-                case Constant.PropertyName.CommunicationSendStringPropertyAdapter:
-                case Constant.PropertyName.CommunicationRcvStringPropertyAdapter:
+                case CommunicationAdapterNames.CommunicationNamePropertyAdapter:
+                case CommunicationAdapterNames.CommunicationSendStringPropertyAdapter:
+                case CommunicationAdapterNames.CommunicationRcvStringPropertyAdapter:
                     return !String.IsNullOrEmpty(data) && data.Length <= 128;
 
                 // Timeout must parse as a positive Int32: "0", "-5" or "abc" fail, and so does a
                 // value above Int32.MaxValue, since TryParse then returns false.
-                case Constant.PropertyName.Timeout:
+                case CommunicationAdapterNames.CommunicationTimeoutPropertyAdapter:
                     int val;
                     return Int32.TryParse(data, out val) && val > 0;
 
-                case Constant.PropertyName.Direction:
+                case CommunicationAdapterNames.CommunicationDirectionPropertyAdapter:
                     return DirectionTypeConverter.IsValidDirection(data);
 
                 case "CommunicationGuid":
@@ -112,7 +113,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
                     return Guid.TryParse(data, out uuid);
 
                 // Every UDT value passes here.
-                case Constant.PropertyName.Udt:
+                case CommunicationAdapterNames.CommunicationUdtSelectionPropertyAdapter:
                     return true;
 
                 default: throw new InvalidOperationException(column + " not supported.");
@@ -149,7 +150,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
                 {
                     Caption = new MultiLanguageString("Name", typeof(FailsafeCommunicationsLeaf)),
                     ColumnWidth = 180,
-                    ColumnName = Constant.PropertyName.Name,
+                    ColumnName = CommunicationAdapterNames.CommunicationNamePropertyAdapter,
                     CanChangeVisibility = true,
                     AllowResize = true,
                     CanBeOptimized = true,
@@ -162,7 +163,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
             {
                 Caption = new MultiLanguageString("ConnectionSendString", typeof(FailsafeCommunicationsLeaf)),
                 ColumnWidth = 220,
-                ColumnName = Constant.PropertyName.CommunicationSendStringPropertyAdapter,
+                ColumnName = CommunicationAdapterNames.CommunicationSendStringPropertyAdapter,
                 CanChangeVisibility = true,
                 AllowResize = true,
                 CanBeOptimized = true,
@@ -175,7 +176,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
             {
                 Caption = new MultiLanguageString("ConnectionRcvString", typeof(FailsafeCommunicationsLeaf)),
                 ColumnWidth = 220,
-                ColumnName = Constant.PropertyName.CommunicationRcvStringPropertyAdapter,
+                ColumnName = CommunicationAdapterNames.CommunicationRcvStringPropertyAdapter,
                 CanChangeVisibility = true,
                 AllowResize = true,
                 CanBeOptimized = true,
@@ -188,7 +189,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
             {
                 Caption = new MultiLanguageString("UdtSelection", typeof(FailsafeCommunicationsLeaf)),
                 ColumnWidth = 160,
-                ColumnName = Constant.PropertyName.Udt,
+                ColumnName = CommunicationAdapterNames.CommunicationUdtSelectionPropertyAdapter,
                 CanChangeVisibility = true,
                 AllowResize = true,
                 CanBeOptimized = true,
@@ -201,7 +202,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
             {
                 Caption = new MultiLanguageString("Timeout", typeof(FailsafeCommunicationsLeaf)),
                 ColumnWidth = 100,
-                ColumnName = Constant.PropertyName.Timeout,
+                ColumnName = CommunicationAdapterNames.CommunicationTimeoutPropertyAdapter,
                 CanChangeVisibility = true,
                 AllowResize = true,
                 CanBeOptimized = true,
@@ -214,7 +215,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
             {
                 Caption = new MultiLanguageString("CommunicationDirection", typeof(FailsafeCommunicationsLeaf)),
                 ColumnWidth = 80,
-                ColumnName = Constant.PropertyName.Direction,
+                ColumnName = CommunicationAdapterNames.CommunicationDirectionPropertyAdapter,
                 CanChangeVisibility = true,
                 AllowResize = true,
                 CanBeOptimized = true,

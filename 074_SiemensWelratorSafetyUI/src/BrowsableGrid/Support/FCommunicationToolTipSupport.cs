@@ -4,6 +4,7 @@ using Siemens.Automation.FrameApplication.BrowsableGridSupport;
 using Siemens.Automation.UI.Controls;
 using Siemens.Automation.UI.Controls.Grid;
 using Siemens.Welrator.Safety.UI.Controls;
+using Siemens.Welrator.Safety.UI.PropertyAdapter;
 
 namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
 {
@@ -45,25 +46,25 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
         /// </summary>
         private ToolTipInfo CurrenToolTipInfo(string columnIdentifier)
         {
-            if (columnIdentifier.Equals(Constant.PropertyName.Name))
+            if (columnIdentifier.Equals(CommunicationAdapterNames.CommunicationNamePropertyAdapter))
             {
                 return new ToolTipInfo(
                     new MultiLanguageString("CommunicationNameBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
                     Constant.OnlineHelp.FCommunications.Name);
             }
-            if (columnIdentifier.Equals(Constant.PropertyName.CommunicationSendStringPropertyAdapter))
+            if (columnIdentifier.Equals(CommunicationAdapterNames.CommunicationSendStringPropertyAdapter))
             {
                 return new ToolTipInfo(
                     new MultiLanguageString("CommunicationSendBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
                     Constant.OnlineHelp.FCommunications.VariableSend);
             }
-            if (columnIdentifier.Equals(Constant.PropertyName.CommunicationRcvStringPropertyAdapter))
+            if (columnIdentifier.Equals(CommunicationAdapterNames.CommunicationRcvStringPropertyAdapter))
             {
                 return new ToolTipInfo(
                     new MultiLanguageString("CommunicationRcvBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
                     Constant.OnlineHelp.FCommunications.VariableReceive);
             }
-            if (columnIdentifier.Equals(Constant.PropertyName.Timeout))
+            if (columnIdentifier.Equals(CommunicationAdapterNames.CommunicationTimeoutPropertyAdapter))
             {
                 return new ToolTipInfo(
                     new MultiLanguageString("CommunicationTimeoutBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
@@ -75,13 +76,13 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
                     new MultiLanguageString("CommunicationUuidBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
                     Constant.OnlineHelp.FCommunications.Uuid);
             }
-            if (columnIdentifier.Equals(Constant.PropertyName.Direction))
+            if (columnIdentifier.Equals(CommunicationAdapterNames.CommunicationDirectionPropertyAdapter))
             {
                 return new ToolTipInfo(
                     new MultiLanguageString("CommunicationDirectionBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
                     Constant.OnlineHelp.FCommunications.Direction);
             }
-            if (columnIdentifier.Equals(Constant.PropertyName.Udt))
+            if (columnIdentifier.Equals(CommunicationAdapterNames.CommunicationUdtSelectionPropertyAdapter))
             {
                 return new ToolTipInfo(
                     new MultiLanguageString("CommunicationUdtSelectionBasicToolTip", typeof(FailsafeCommunicationsLeaf)),
