@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 
         public string InstanceName { get; set; }
 
-        public long Value { get; set; }
+        public int Value { get; set; }
 
         /// <summary>Observed sum minus <see cref="Value"/>.</summary>
         public long GlobalOffset { get; set; }

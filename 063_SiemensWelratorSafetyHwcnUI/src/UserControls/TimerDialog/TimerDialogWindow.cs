@@ -10,7 +10,7 @@ using Siemens.Welrator.Safety.Hwcn.UI.Resources;
 namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.TimerDialog
 {
     using Resources = Siemens.Welrator.Safety.Hwcn.UI.Resources.Resources;
-    using PictureBox = global::Siemens.Automation.UI.Controls.PictureBox;
+    using PictureBox = global::System.Windows.Forms.PictureBox;
 
     /// <summary>
     /// Confirmation dialog that counts down once per second; when the count reaches zero it stops

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.UI
-{
-    public class DialogFrameButtonEventArgs : System.EventArgs
-    {
-    }
-}
