@@ -57,9 +57,9 @@ namespace Siemens.Welrator.Safety.Interface
             set { }
         }
 
-        public virtual bool ReadOnly { get; protected set; }
+        public virtual bool ReadOnly { get; set; }
 
-        public virtual bool Enable { get; protected set; } = true;
+        public virtual bool Enable { get; set; } = true;
 
         public virtual bool Browsable { get; protected set; } = true;
 

@@ -40,5 +40,7 @@ namespace Siemens.Welrator.Safety.Interface
         OnlineEditor = 12,
         OnlineReadOnly = 13,
         ScopeLifeList = 14,
+        Monitoring = 15,
+        ReferenceProjectEditing = 16,
     };
 }

@@ -41,6 +41,11 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             => option.IsSome(out T value) ? value : alternative;
 
         /// <summary>
+        /// The value; with no value, the default of its type.
+        /// </summary>
+        public static T ValueOrDefault<T>(this Option<T> option) => option.ValueOr(default(T));
+
+        /// <summary>
         /// The value; with no value, the given exception is thrown, or an <see cref="InvalidOperationException"/>.
         /// </summary>
         public static T ValueOrThrow<T>(this Option<T> option, Exception exception = null)
