@@ -350,7 +350,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             bool checkRcvOrder = true;
             bool rcvOrderError = false;
             bool sndOrderError = false;
-            Dictionary<string, IFDataBlock> communicationDbs = new Dictionary<string, Simatic.Safety.Interface.FOM.IFDataBlock>();
+            Dictionary<string, IFDataBlock> communicationDbs = new Dictionary<string, IFDataBlock>();
             if (m_ProxyBlk != null)
             {
                 foreach (FNet network in m_ProxyBlk.Nets)
@@ -761,7 +761,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             {
                 if (m_ProxyBlk.Block.BlockType == BlockClass.BcFunc)
                 {
-                    List<Simatic.Safety.ReleaseCompanion.IFailsafeNet> netList = m_ProxyBlk.Nets;
+                    List<IFailsafeNet> netList = m_ProxyBlk.Nets;
                     int lastNetwork = netList.Count;
 
                     foreach (FNet parsedNetwork in netList)

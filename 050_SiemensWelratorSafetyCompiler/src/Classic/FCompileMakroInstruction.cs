@@ -102,6 +102,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             get { return m_IsHighComponent; }
         }
 
+        /// <summary>
+        /// An instruction without second detail and label (the built-in macros of FCompileMakro).
+        /// </summary>
+        public FCompileMakroInstruction(AwlOperator opCode, FCompileMakroParam opPar1, string detail1, FCompileMakroParam opPar2)
+            : this(opCode, opPar1, detail1, opPar2, null, null)
+        {
+        }
+
         public FCompileMakroInstruction(AwlOperator opCode, FCompileMakroParam opPar1, string detail1, FCompileMakroParam opPar2, string detail2, string label)
         {
             m_Operator = opCode;

@@ -734,7 +734,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// The message arguments hold one or two localizable strings. When the first argument is
         /// null, the second is ignored.
         /// </summary>
-        public void LogErrorMessage(string messTxt, string addInfo1, string addInfo2, ILocationNavigator navi)
+        public void LogErrorMessage(string messTxt, string addInfo1, string addInfo2 = null, ILocationNavigator navi = null)
         {
             object[] addInfo = null;
 

@@ -95,17 +95,17 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     }
 
                     int blkNumber = value.BlockNumber;
-                    if (value.BlockType == TypeSystem.BlockClass.Db && blkNumber >= fdbBlkNoLow && blkNumber <= fdbBlkNoHigh)
+                    if (value.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Db && blkNumber >= fdbBlkNoLow && blkNumber <= fdbBlkNoHigh)
                     {
                         string blkName = value.Name;
                         m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Warning, "S7FCO_ERR_CO_RESERVED_BLK", value, blkName, m_ConsistencyCheck.ParentMessageCell);
                     }
-                    else if (value.BlockType == TypeSystem.BlockClass.Fc && blkNumber >= fcBlkNoLow && blkNumber <= fcBlkNoHigh)
+                    else if (value.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Fc && blkNumber >= fcBlkNoLow && blkNumber <= fcBlkNoHigh)
                     {
                         string blkName2 = value.Name;
                         m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Warning, "S7FCO_ERR_CO_RESERVED_BLK", value, blkName2, m_ConsistencyCheck.ParentMessageCell);
                     }
-                    else if (value.BlockType == TypeSystem.BlockClass.Fb && blkNumber >= fbBlkNoLow && blkNumber <= fbBlkNoHigh)
+                    else if (value.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Fb && blkNumber >= fbBlkNoLow && blkNumber <= fbBlkNoHigh)
                     {
                         string blkName3 = value.Name;
                         m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Warning, "S7FCO_ERR_CO_RESERVED_BLK", value, blkName3, m_ConsistencyCheck.ParentMessageCell);

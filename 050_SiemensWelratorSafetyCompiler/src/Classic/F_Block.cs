@@ -289,7 +289,7 @@ internal class F_Block
         return view;
     }
 
-    internal virtual IMember AddInterfaceItem(IMember parent, string name, TypeClass type, IFailsafeDevSetting devSetting, long actVal, bool hmiVisible = false)
+    internal virtual IMember AddInterfaceItem(IMember parent, string name, TypeClass type, IFailsafeDevSetting devSetting, long actVal = 0, bool hmiVisible = false)
     {
         string actValue = null;
         // A value of 0 writes no actual value, which leaves the item at its default; 0 and "not

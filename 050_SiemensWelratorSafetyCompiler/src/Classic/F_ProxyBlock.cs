@@ -830,7 +830,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
         private void LogCodedError()
         {
-            ILocationNavigator locationNavigator = new CommandLocationNavigator(Program.CreateEditCommand(BlockWithoutShadow));
+            ILocationNavigator locationNavigator = new CommandLocationNavigator(Program.CreateEditCommand(BlockWithoutShadow, null));
             string key = "S7FCO_ERR_CO_BLK_BUILDFAILED";
             string codedName = m_CodedBlock.Name;
             // If the binary is larger than the CPU allows for an FB, a size error is reported that
@@ -1209,7 +1209,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
         private void GenerateCompileErrorMessage(IFailsafeRuntimegroup alg, string errorMessage)
         {
-            ILocationNavigator locationNavigator = new CommandLocationNavigator(alg.Program.CreateEditCommand(BlockWithoutShadow));
+            ILocationNavigator locationNavigator = new CommandLocationNavigator(alg.Program.CreateEditCommand(BlockWithoutShadow, null));
             ProgramIntern.LogErrorMessage(errorMessage, m_BlockName, null, locationNavigator);
         }
 
@@ -1414,7 +1414,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 if (b_ret && m_CodedBlock == null)
                 {
                     b_ret = false;
-                    ILocationNavigator locationNavigator = new CommandLocationNavigator(Program.CreateEditCommand(BlockWithoutShadow));
+                    ILocationNavigator locationNavigator = new CommandLocationNavigator(Program.CreateEditCommand(BlockWithoutShadow, null));
                     ProgramIntern.LogErrorMessage("S7FCO_ERR_CO_BLK_BUILDFAILED", codedName, null, locationNavigator);
                 }
             }
@@ -1865,7 +1865,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         else if (!BlockWithoutShadow.IsUnlocked)
                         {
                             ILocationNavigator locationNavigator = new CommandLocationNavigator(
-                                m_Alg.Program.CreateEditCommand(BlockWithoutShadow));
+                                m_Alg.Program.CreateEditCommand(BlockWithoutShadow, null));
                             // In temporary library edit mode, a block that is still locked cannot
                             // be copied; the user must remove protection.
                             ProgramIntern.LogErrorMessage("SFCO_ERR_REMOVE_KHP_FOR_FBLOCK", m_BlockName, null, locationNavigator);

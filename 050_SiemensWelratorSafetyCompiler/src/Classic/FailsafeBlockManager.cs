@@ -1044,7 +1044,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         {
             base.OnPostAttach();
 
-            Register<Simatic.PlcLanguages.BlockLogic.IBlockService>("PlcLanguages.BlockLogic.BlockService");
+            Register<Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService>("PlcLanguages.BlockLogic.BlockService");
             Register<IFailsafeKnowHowProtection>(Dlcs.FailsafeKnowHowProtectionService);
             Register<IBlockGenerationService>(Dlcs.BlockGenerationService);
             Register<IDefaultBlocknameService>(Dlcs.DefaultBlocknameService);
@@ -1054,7 +1054,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             // The block service is resolved on attach and cleared on detach; the create methods
             // check it for null.
-            m_BlockService = Resolve<Simatic.PlcLanguages.BlockLogic.IBlockService>();
+            m_BlockService = Resolve<Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService>();
             CompileFactory = Resolve<IClassicCompileFactory>();
 
         }

@@ -218,7 +218,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             // Constant GLOBDB
             int const_globdb = 0;
-            IOfflineBlockBase globDb = program.GetBlock(TypeSystem.BlockClass.DB, "F_GLOBDB");
+            IOfflineBlockBase globDb = program.GetBlock(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DB, "F_GLOBDB");
             if (globDb != null)
             {
                 const_globdb = globDb.BlockNumber;

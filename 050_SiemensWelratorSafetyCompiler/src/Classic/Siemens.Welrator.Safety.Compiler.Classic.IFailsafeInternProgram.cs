@@ -156,7 +156,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// </summary>
         void ReleaseShadowBlocks();
 
-        void LogErrorMessage(string messTxt, string addInfo1, string addInfo2, ILocationNavigator navi);
+        void LogErrorMessage(string messTxt, string addInfo1, string addInfo2 = null, ILocationNavigator navi = null);
 
         List<int> UsedDpDpIds { get; }
 

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
                     failProgIntern != null)
                 {
                     failProgIntern.LogErrorMessage(
-                      FailsafeErrorDef.S7FCO_ERR_INTERNAL_FCOMPILER,
+                      FCompilerStrings.Messages.ErrInternalFcompiler,
                       "unknown USEND-block", null, null);
                 }
                 // The block number is cast to UInt32 even when the header family does not match.
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
                 // "erstellen Sie den *%1*-Baustein in der Projektsicht. Anschließend wird die fehlgeschlagene Übersetzung automatisch fortgesetzt.")
                 if (failProgIntern != null)
                 {
-                    failProgIntern.LogErrorMessage(FailsafeErrorDef.S7FCO_ERR_CO_BLK_NOT_FOUND, "USEND");
+                    failProgIntern.LogErrorMessage(FCompilerStrings.Messages.ErrCoBlkNotFound, "USEND");
                 }
             }
 

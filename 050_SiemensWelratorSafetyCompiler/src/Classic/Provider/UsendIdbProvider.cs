@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
                 if (usendBlk.HeaderFamily != "xyz")
                 {
                     failProgIntern.LogErrorMessage(
-                      FailsafeErrorDef.S7FCO_ERR_INTERNAL_FCOMPILER,
+                      FCompilerStrings.Messages.ErrInternalFcompiler,
                       "unknown USEND", null, null);
                 }
 
@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
             {
                 // WELRATOR__SAFETY:Failsafe\Fehlermeldungen.stw(3,$ID_S7FCO_ERR_FB_NOT_FOUND,"*%1*-Baustein nicht gefunden. Bitte laden Sie den *%1*-Baustein in die CPU oder "
                 //  "erstellen Sie den *%1*-Baustein in der Projektsicht. Anschließend wird die fehlgeschlagene Übersetzung automatisch fortgesetzt.")
-                failProgIntern.LogErrorMessage(FailsafeErrorDef.S7FCO_ERR_CO_BLK_NOT_FOUND, "USEND");
+                failProgIntern.LogErrorMessage(FCompilerStrings.Messages.ErrCoBlkNotFound, "USEND");
             }
             return 0;
         } // Calculate

@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.F_ACK_OP
       {
         ISimpleAccessWrapper markerIdentWrapper = identWrapper as ISimpleAccessWrapper;
         // Only the Marker operand range counts; other ranges with a marker ident kind do not.
-        if (markerIdentWrapper != null && markerIdentWrapper.Range == Simatic.Lang.IdentManager.DOLExternal.Ident.OperandRange.Marker)
+        if (markerIdentWrapper != null && markerIdentWrapper.Range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Marker)
         {
           return true;
         }

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 
 		public void Insert(IGenericInstruction call, IGenericInstruction nextCall, int nextCallNumber)
 		{
-			Simatic.Safety.Interface.Trees.Coded.ICallable callable = call.CallParameter.Value.Callable;
+			Siemens.Welrator.Safety.Interface.Trees.Coded.ICallable callable = call.CallParameter.Value.Callable;
 			var callableProtectionExtension = m_SupplementCachingFailsafeObjectFactory.Create<ICodedProtectionBlockExtension>(callable.CodeBlock.Block);
 			// A check macro against the context driver block's expectation is inserted only when
 			// the callee has a global propagation variable.

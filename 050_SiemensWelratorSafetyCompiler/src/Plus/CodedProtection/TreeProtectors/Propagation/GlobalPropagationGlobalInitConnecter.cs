@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 			// The D offset constant is chosen to match the operand type of the parameter's own
 			// data type.
 			parameter.Value = ValueCreatorFactory.CreateDSignature(
-				Simatic.Safety.Interface.Compiler.Plus.CodedProtection.ProtectionConstants.PosDDg(
+				Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection.ProtectionConstants.PosDDg(
 					parameter.DataType.OperandType));
 		}
 	}

@@ -26,8 +26,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks.BlockCreators
         protected override bool HandlesPlain()
         {
             // Only FBs and FCs qualify; library DBs are left to other creators.
-            if (PlainBlock.FBlock.BlockType == TypeSystem.BlockClass.FB ||
-                PlainBlock.FBlock.BlockType == TypeSystem.BlockClass.FC)
+            if (PlainBlock.FBlock.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB ||
+                PlainBlock.FBlock.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC)
             {
                 if (PlainBlock.Role == BlockMainRole.CPU_Safety &&
                     PlainBlock.Origin == BlockOrigin.Library)

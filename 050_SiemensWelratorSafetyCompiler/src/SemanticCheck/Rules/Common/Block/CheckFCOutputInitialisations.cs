@@ -215,7 +215,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
         {
             return !block.IsKnowHowProtected &&
                    block.FBlockExtension.Role.Equals(FBlockExtensions.BlockMainRole.OriginalBlock) &&
-                   ((ICommonBlockBase)block).BlockType == TypeSystem.BlockClass.FC;
+                   ((ICommonBlockBase)block).BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC;
         }
 
         private int GetLastNetworkNumberToCheck(IList<IFNet> netList)

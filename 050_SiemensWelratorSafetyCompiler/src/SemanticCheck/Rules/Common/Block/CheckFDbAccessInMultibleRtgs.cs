@@ -39,8 +39,8 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
                     // Only write accesses to global DBs and instance DBs are to be checked.
                     t => t.AccessType == AccessType.Write &&
                          t.AccessedMember.HasBlock &&
-                         (t.AccessedMember.Block.BlockType == TypeSystem.BlockClass.DB ||
-                          t.AccessedMember.Block.BlockType == TypeSystem.BlockClass.InstanceDb));
+                         (t.AccessedMember.Block.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DB ||
+                          t.AccessedMember.Block.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.InstanceDb));
 
             // Check all global accesses
             foreach (var globalAccess in globalAccesses)

@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
         {
           // Wirings whose call node has no call info, or whose called block is not a function
           // block, are skipped, since only function blocks own instance data.
-          if (callInfo.CalledBlock.BlockType == Simatic.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock)
+          if (callInfo.CalledBlock.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock)
           {
             yield return callInfo;
           }

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
       // Only local accesses inside a block of type Function are checked; function block locals are
       // left to other rules.
       if (currentNode.HasIdent && currentNode.Ident.IsAnyKindContaining(IdentKind.LocalAccessIdent) &&
-        m_Context.CurrentFBlock.BlockType == Simatic.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function)
+        m_Context.CurrentFBlock.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Function)
         CheckAccessToFcParam();
             
       return m_Result;
