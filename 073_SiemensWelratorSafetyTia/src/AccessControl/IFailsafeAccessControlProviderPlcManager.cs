@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl
     /// Manages the access rights of one PLC; notifications can be suspended and resumed around bulk
     /// changes.
     /// </summary>
-    internal interface IFailsafeAccessControlProviderPlcManager
+    internal interface IFailsafeAccessControlProviderPlcManager : System.IDisposable
     {
         void SuspendNotifications();
 

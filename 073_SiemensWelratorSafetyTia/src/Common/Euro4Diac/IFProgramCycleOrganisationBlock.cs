@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.Common.Euro4Diac
 {
-    public interface IFProgramCycleOrganisationBlock
+    public interface IFProgramCycleOrganisationBlock : Siemens.Welrator.Safety.Interface.FOM.IFOrganisationBlock
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.FOM.Export
 {
-    public interface IFSynchronousInterruptOrganisationBlock
+    public interface IFSynchronousInterruptOrganisationBlock : Siemens.Welrator.Safety.Interface.FOM.IFOrganisationBlock
     {
     }
 }

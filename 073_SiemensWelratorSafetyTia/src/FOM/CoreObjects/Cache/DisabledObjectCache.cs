@@ -16,6 +16,13 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache
         }
 
         /// <summary>
+        /// Nothing to release: the cache holds no objects.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
+        /// <summary>
         /// Removes the cache entry for objects with the given id.
         /// </summary>
         /// <param name="id">The object id to remove any cache entry for.</param>

@@ -4,7 +4,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache
 {
-	internal interface IFailsafeObjectCache
+	internal interface IFailsafeObjectCache : System.IDisposable
 	{
 		void Clear();
 		void Remove(ObjectId id);

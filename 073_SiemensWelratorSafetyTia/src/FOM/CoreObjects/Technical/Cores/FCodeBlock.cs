@@ -10,6 +10,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.Common.Idents;
+using Siemens.Welrator.Safety.Interface.DataContracts;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.KnowHowProtection;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
@@ -43,6 +44,15 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         private readonly Lazy<ICodedCorrectionLinkLogic> m_CodedCorrectionLinkLogic;
 
         private readonly IBlocknameLookupStorage m_BlocknameLookupStorage;       
+
+        protected FCodeBlock(ICoreObject iecplBlock, BlockData blockData, IStorageConverter<ICompilerBlockVersion, CompilerBlockVersionStorageBase> converter, IInterfaceCommonFactory commonFactory, IBlocknameLookupStorage blocknameLookupStorage)
+            : base(iecplBlock, blockData)
+        {
+            m_CompilerBlockVersionStorage = new Lazy<IStorage<ICompilerBlockVersion>>(() => commonFactory.CreateDataContractCompilerBlockVersionStorage(converter, this));
+            m_TypeLibraryConnection = new Lazy<ITypeLibraryConnection>(() => blockData.FomTechnicalCoreObjectsBlFactory.CreateTypeLibraryConnection(this));
+            m_CodedCorrectionLinkLogic = new Lazy<ICodedCorrectionLinkLogic>(commonFactory.CreateCodedCorrectionLinkLogic);
+            m_BlocknameLookupStorage = blocknameLookupStorage;
+        }
 
         #endregion
 
