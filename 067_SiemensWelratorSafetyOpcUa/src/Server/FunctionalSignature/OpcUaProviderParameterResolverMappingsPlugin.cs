@@ -1,3 +1,4 @@
+using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension;
 using Siemens.Welrator.Safety.Interface.FOM;
