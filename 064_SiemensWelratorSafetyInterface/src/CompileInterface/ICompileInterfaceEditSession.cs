@@ -1,8 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.CompileInterface
 {
-    public interface ICompileInterfaceEditSession : System.IDisposable
+    public interface ICompileInterfaceEditSession
     {
-        // The members its implementer (073's CompileInterfaceEditSession) has and its callers use.
-        ICompileInterfaceMember GetOrCreate(Siemens.Welrator.Safety.Interface.FOM.IVariableDefinition variableDefinition);
     }
 }
