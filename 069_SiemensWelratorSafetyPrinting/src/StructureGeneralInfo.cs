@@ -1673,6 +1673,12 @@ namespace Siemens.Welrator.Safety.Printing
 			return xwGeneralInfo;
 		}
 
+		// BasicPrintContent's single-value form, which this class's routing-string form hides.
+		private static void WriteTextCellSimpleTextLine(System.Xml.XmlWriter xmlWriter, String value)
+		{
+			BasicPrintContent.WriteTextCellSimpleTextLine(xmlWriter, value);
+		}
+
 		/// <summary>
 		/// Writes the leaf column description.
 		/// </summary>
