@@ -41,9 +41,9 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             => option.IsSome(out T value) ? value : alternative;
 
         /// <summary>
-        /// The value; with no value, the default of its type.
+        /// The value; with no value, the given default (the default of its type unless one is given).
         /// </summary>
-        public static T ValueOrDefault<T>(this Option<T> option) => option.ValueOr(default(T));
+        public static T ValueOrDefault<T>(this Option<T> option, T defaultValue = default(T)) => option.ValueOr(defaultValue);
 
         /// <summary>
         /// The value; with no value, the given exception is thrown, or an <see cref="InvalidOperationException"/>.
