@@ -19,6 +19,10 @@ namespace Siemens.Welrator.Safety.UI
         protected readonly MultiLanguageString m_FobNotAvailableMls = new MultiLanguageString("FobNotAvailable", typeof(PlusRuntimegroupLeaf));
         protected readonly MultiLanguageString m_MsNotAvailableMls = new MultiLanguageString("MsNotAvailable", typeof(PlusRuntimegroupLeaf));
         protected readonly MultiLanguageString m_IdbNotAvailableMls = new MultiLanguageString("IdbNotAvailable", typeof(PlusRuntimegroupLeaf));
+        // The texts of the kinds of F-OB that call the main safety block (each field's text has its name, as the ones above).
+        protected readonly MultiLanguageString m_CyclicInterruptMls = new MultiLanguageString("CyclicInterrupt", typeof(PlusRuntimegroupLeaf));
+        protected readonly MultiLanguageString m_ProgramCycleMls = new MultiLanguageString("ProgramCycle", typeof(PlusRuntimegroupLeaf));
+        protected readonly MultiLanguageString m_SynchronousInterruptMls = new MultiLanguageString("SynchronousInterrupt", typeof(PlusRuntimegroupLeaf));
         protected readonly string m_AdapterNotAvailableString;
 
         protected AbstractAdapter(ISafetyView safetyView)

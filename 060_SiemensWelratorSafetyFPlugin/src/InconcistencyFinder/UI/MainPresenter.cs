@@ -818,7 +818,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
                 return m_PropCache[instanceName];
             }
             
-            ICodedProtection codedProtection = new CodedProtection(false);
+            ICodedProtection codedProtection = new Implementation.CodedProtection(false);
 
             #region Own Instance Check
             //Calculate B-Locals and I-Actual
@@ -870,7 +870,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
 
                 if (instance.Variables != null && instance.BelongingBSignatures != null)
                 {
-                    ICodedProtection cp = new CodedProtection(m_Form.IsShowHexChecked());
+                    ICodedProtection cp = new Implementation.CodedProtection(m_Form.IsShowHexChecked());
                     cp.DataView = m_Form.GetDataGridView();
                     cp.ImageList = m_Form.GetImageList();
                     cp.CheckConsistency(instance);

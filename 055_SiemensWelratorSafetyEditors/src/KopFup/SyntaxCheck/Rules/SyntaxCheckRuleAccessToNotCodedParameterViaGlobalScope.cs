@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
             {
                 return false;
             }
-            else if (!(identWrapper.DataBlockBase is IFInstanceDataBlock calledIDB) || !calledIDB.IsValid || !calledIDB.HasFunctionBlock)
+            if (!(identWrapper.DataBlockBase is IFInstanceDataBlock calledIDB) || !calledIDB.IsValid || !calledIDB.HasFunctionBlock)
             {
                 return false;
             }
