@@ -37,5 +37,8 @@ namespace Siemens.Automation.Basics.DataBinding
         public PropertyChangedReason PropertyChangedReason { get; set; }
         public bool UpdateControlState { get; set; }
         public bool UpdateControlStateExclusive { get; }
+
+        /// <summary>Whether the control only validates the value it shows anew (the value itself is unchanged).</summary>
+        public bool RevalidateOnly { get; set; }
     }
 }

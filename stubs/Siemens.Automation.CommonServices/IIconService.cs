@@ -11,5 +11,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>The first icon with the second drawn over it.</summary>
         Siemens.Automation.Basics.ImageResource Merge(Siemens.Automation.Basics.ImageResource baseIcon, Siemens.Automation.Basics.ImageResource overlayIcon);
+
+        /// <summary>The icon in grey (as a disabled or read-only object shows it).</summary>
+        Siemens.Automation.Basics.ImageResource GrayScale(Siemens.Automation.Basics.ImageResource icon);
     }
 }

@@ -9,6 +9,7 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         Forwards = Down,
         forward = Down,
         Next = Down,
+        Ahead = Down,
         Up = 1,
         Backard = Up,
         Backwards = Up,

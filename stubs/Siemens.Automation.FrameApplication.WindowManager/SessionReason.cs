@@ -24,5 +24,6 @@ namespace Siemens.Automation.FrameApplication.WindowManager
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         All = 18,
         Restore = 19,
+        Default = 20,
     }
 }

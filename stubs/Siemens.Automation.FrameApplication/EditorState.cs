@@ -16,5 +16,7 @@ namespace Siemens.Automation.FrameApplication
         ReadOnly = 8,
         RunningNormally = 9,
         RunningOnTarget = 10,
+        // The state the safety editor gives an editor whose content may be changed (value after the highest).
+        Edit = 11,
     }
 }

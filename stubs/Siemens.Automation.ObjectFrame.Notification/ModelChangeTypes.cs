@@ -115,5 +115,16 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ModeChanged = 1 << 30,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         DataAttributes = AttributesChanged,
+        // Members the safety parts name: the changes after a creation or deletion are those flags; a relation is a
+        // link; a persistent object's change is a change; Post (tested as a flag of its own) takes the last free bit.
+        AfterCreate = Created,
+        AfterDelete = Deleted,
+        RelationChanged = LinksChanged,
+        RelationChangedEx = LinksChanged,
+        IncomingLinkAdded = LinksChanged,
+        IncomingLinkRemoved = LinksChanged,
+        PersistentObjectChange = Changed,
+        Post = 1 << 31,
+        PostDelete = Post | Deleted,
     }
 }

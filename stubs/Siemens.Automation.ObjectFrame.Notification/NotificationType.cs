@@ -140,5 +140,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         ObjectDeleted = 115,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         PostChange = Updates,
+        // Members the safety parts name: the normal notification is the updates after a change; the others take values after the highest.
+        NormalNotification = Updates,
+        CoreObjects = 116,
+        Postprocessed = 117,
     }
 }

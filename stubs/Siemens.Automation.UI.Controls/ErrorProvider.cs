@@ -62,6 +62,12 @@ namespace Siemens.Automation.UI.Controls
             GetErrorProvider(control)?.SetError(control, showsError ? errorInfo.ErrorDescription ?? string.Empty : string.Empty);
         }
 
+        /// <summary>Keeps an adapter's error info for the control (as a rollout of its description and state).</summary>
+        public static void SetErrorInfo(Control control, Siemens.Automation.Basics.DataBinding.IErrorInfo errorInfo)
+        {
+            SetErrorInfo(control, errorInfo == null ? null : errorInfo as RolloutInfo ?? new RolloutInfo(errorInfo.ErrorDescription, errorInfo.ErrorState));
+        }
+
         /// <summary>Shows the error of the control with the text the listeners give for its rollout.</summary>
         public void ShowError(Control control, object errorText, Siemens.Automation.Basics.DataBinding.ErrorState errorState)
         {

@@ -25,5 +25,12 @@ namespace Siemens.Automation.UI.Controls
             get { return SizeMode == System.Windows.Forms.PictureBoxSizeMode.AutoSize ? GraphicsContainerResizeModes.ResizeControltoBitmap : GraphicsContainerResizeModes.NoResize; }
             set { SizeMode = value == GraphicsContainerResizeModes.ResizeControltoBitmap ? System.Windows.Forms.PictureBoxSizeMode.AutoSize : System.Windows.Forms.PictureBoxSizeMode.Normal; }
         }
+
+        /// <summary>Whether the control draws a border around its image.</summary>
+        public bool Border
+        {
+            get { return BorderStyle != System.Windows.Forms.BorderStyle.None; }
+            set { BorderStyle = value ? System.Windows.Forms.BorderStyle.FixedSingle : System.Windows.Forms.BorderStyle.None; }
+        }
     }
 }

@@ -9,5 +9,13 @@ namespace Siemens.Automation.UI.Controls
         // Members the PLC languages name that this copy lacked (values follow the last one).
         NumericOnly = 3,
         Text = 4,
+        // Members the safety parts name (Normal, AllCharacters and Regular take every character, as AllValid; values after the highest):
+        Normal = AllValid,
+        AllCharacters = AllValid,
+        IntegerInput = 5,
+        Signed = 6,
+        Regular = AllValid,
+        Readonly = 7,
+        StringInput = Text,
     }
 }

@@ -6,6 +6,8 @@ namespace Siemens.Automation.UI.Controls
         OK,
         OKCancel,
         YesNo,
-        YesNoCancel
+        YesNoCancel,
+        // The spelling the safety parts give OK.
+        Ok = OK,
     }
 }

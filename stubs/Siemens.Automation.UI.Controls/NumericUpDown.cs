@@ -121,5 +121,12 @@ namespace Siemens.Automation.UI.Controls
 
         /// <summary>Whether the value was changed since it was last set so.</summary>
         public bool Modified { get; set; }
+
+        /// <summary>Whether a value may be typed in; without it the value changes by the up and down buttons alone.</summary>
+        public bool TextInput
+        {
+            get { return !ReadOnly; }
+            set { ReadOnly = !value; }
+        }
     }
 }

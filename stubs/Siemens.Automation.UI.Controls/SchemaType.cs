@@ -12,5 +12,9 @@ namespace Siemens.Automation.UI.Controls
         AllText,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         LabelSchemaTypeDefault,
+        // Members the safety parts name (Auto is their spelling of Automatic; values after the highest):
+        Auto = Automatic,
+        Body = 6,
+        WindowBackground = 7,
     }
 }

@@ -20,5 +20,18 @@ namespace Siemens.Automation.UI.Controls
                 return secure;
             }
         }
+
+        private bool m_DisplayContextMenu = true;
+
+        /// <summary>Whether a right click shows the context menu; without it the box shows an empty one (none).</summary>
+        public bool DisplayContextMenu
+        {
+            get { return m_DisplayContextMenu; }
+            set
+            {
+                m_DisplayContextMenu = value;
+                ContextMenu = value ? null : new System.Windows.Forms.ContextMenu();
+            }
+        }
     }
 }

@@ -95,5 +95,8 @@ namespace Siemens.Automation.UI.Controls
 
             Written?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>The text box the facade binds.</summary>
+        public System.Windows.Forms.TextBox Control => m_TextBox;
     }
 }

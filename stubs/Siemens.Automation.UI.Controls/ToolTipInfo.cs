@@ -140,5 +140,19 @@ namespace Siemens.Automation.UI.Controls
         string ShownText => string.IsNullOrEmpty(m_Description) ? Text(ToolTipStandardText) : Text(ToolTipStandardText) + Environment.NewLine + m_Description;
 
         static string Text(MultiLanguageString text) => text?.ToString() ?? string.Empty;
+
+        /// <summary>Whether the tooltip shows when the mouse rests on its control.</summary>
+        public bool Active
+        {
+            get { return m_ToolTip == null || m_ToolTip.Active; }
+            set
+            {
+                if (m_ToolTip == null)
+                {
+                    m_ToolTip = new ToolTip();
+                }
+                m_ToolTip.Active = value;
+            }
+        }
     }
 }

@@ -84,5 +84,9 @@ namespace Siemens.Automation.UI.Dpi
             }
             return scaled;
         }
+
+        /// <summary>The icon at its size scaled to the device.</summary>
+        public static Icon GetIconFromImageResource(Icon icon) =>
+            icon == null || !IsDpiAwarenessEnabled ? icon : new Icon(icon, new Size(GetScaledValue(icon.Width), GetScaledValue(icon.Height)));
     }
 }

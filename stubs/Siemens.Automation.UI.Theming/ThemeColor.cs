@@ -96,5 +96,17 @@ namespace Siemens.Automation.UI.Theming
 
         /// <summary>The colour of the light line of a separator.</summary>
         public System.Drawing.Color SeparatorLight => System.Drawing.SystemColors.ControlLightLight;
+
+        /// <summary>The background of the project navigator (as the safety editor's leaf tree takes it).</summary>
+        public System.Drawing.Color Navigator => System.Drawing.SystemColors.Window;
+
+        /// <summary>The background of a property view.</summary>
+        public System.Drawing.Color PVBG => System.Drawing.SystemColors.Control;
+
+        /// <summary>The background of an input whose value the rollout marks as an error.</summary>
+        public System.Drawing.Color RolloutErrorInput => System.Drawing.Color.MistyRose;
+
+        /// <summary>The border colour of a tab.</summary>
+        public System.Drawing.Color TabBorder => System.Drawing.SystemColors.ControlDark;
     }
 }

@@ -22,5 +22,8 @@ namespace Siemens.Automation.UI.Theming
         public System.Drawing.Font MsgCore { get; } = System.Drawing.SystemFonts.DefaultFont;
 
         public System.Drawing.Font HyperLink { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont, System.Drawing.FontStyle.Underline);
+
+        /// <summary>The font of a property view's first-level headline (as the safety editor's leaves name it): the default one, bold and larger.</summary>
+        public System.Drawing.Font PVCHeadlineLV1 { get; } = new System.Drawing.Font(System.Drawing.SystemFonts.DefaultFont.FontFamily, System.Drawing.SystemFonts.DefaultFont.Size + 2f, System.Drawing.FontStyle.Bold);
     }
 }
