@@ -313,7 +313,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             var blkType = FailsafeBlockType.None;
             if (KnowHow != null)
             {
-                blkType = KnowHow.GetS7FBlkType(block, this);
+                blkType = KnowHow.GetS7FBlkType(block);
             }
 
             return blkType;

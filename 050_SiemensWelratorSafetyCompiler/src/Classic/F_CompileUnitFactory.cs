@@ -438,7 +438,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             return statement;
         }
 
-        public void AddOperands(IAwlStatement statement, IFailsafeRuntimegroup alg, AwlOperator op, IReference ident1, int uid1, IReference ident2, int uid2, int netNum, string privateSel, IFailsafeNode node)
+        public void AddOperands(IAwlStatement statement, IFailsafeRuntimegroup alg, AwlOperator op, IReference ident1, int uid1, IReference ident2, int uid2, int netNum = 0, string privateSel = null, IFailsafeNode node = null)
         {
             statement.Operation = op;
             if (ident1 != null)

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
         public FailsafeSignal()
         {
-            m_UsedInRtg = new Dictionary<Siemens.Welrator.Safety.Interface.IFailsafeRuntimegroup, int>();
+            m_UsedInRtg = new Dictionary<IFailsafeRuntimegroup, int>();
         }
 
         public void AddGroup(Siemens.Welrator.Safety.Compiler.Classic.IFailsafeRuntimegroup group)

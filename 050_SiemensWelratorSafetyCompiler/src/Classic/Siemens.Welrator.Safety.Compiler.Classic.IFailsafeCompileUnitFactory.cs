@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
     void ChangeLanguage(ProgrammingLanguage lang);
     void AddStatement(IFailsafeRuntimegroup alg, AwlOperator op, IIdent ident1, int uid1, IIdent ident2, int uid2, int netNum);
     IAwlStatement AddStatement();
-    void AddOperands(IAwlStatement statement, IFailsafeRuntimegroup alg, AwlOperator op, IReference ident1, int uid1, IReference ident2, int uid2, int netNum, string privateSel, IFailsafeNode node);
+    void AddOperands(IAwlStatement statement, IFailsafeRuntimegroup alg, AwlOperator op, IReference ident1, int uid1, IReference ident2, int uid2, int netNum = 0, string privateSel = null, IFailsafeNode node = null);
     void AddCommunicationCopySequence(IFailsafeNode node, int idbNr, IMember item, IFailsafeParam parameter, bool formaPar2IdbPar, bool highComponent);
     /// <summary>
     /// Parameters are split into in, out, high out and operand lists; the last T parameter used is

@@ -6,6 +6,23 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     internal enum InstructionType
     {
         PlainRelated,
-        Protection
+        Protection,
+        // The kinds the coded trees of the F-compiler (050) and the signature (054) name: sections, interface, macro,
+        // call and parameter instructions; values after the last.
+        Normal,
+        InterfaceInstruction,
+        Macro,
+        Macro1,
+        Call,
+        Actual,
+        Input,
+        Code,
+        CodeGeneratingMacro,
+        Function,
+        Program,
+        Structured,
+        Unknown,
+        Nothing,
+        op_calls
     }
 }

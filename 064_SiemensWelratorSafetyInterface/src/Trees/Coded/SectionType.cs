@@ -10,5 +10,11 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Initialisation,
         Finalisation,
         PlainRelated,
+        // The kinds of the tree sections the F-compiler's tree parameters (050) name; values after the last.
+        Main,
+        DataFlow,
+        ControlFlow,
+        StateWriting,
+        Unassigned,
     }
 }

@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
         private IFeedbackEntry CreateMissingUserBlockReferenceFeedbackEntry(IFeedbackEntry parentFeedbackEntry, IFObject pathFObject, params object[] arguments)
         {
             return FeedbackEntryFactory.CreateFeedbackEntry(parentFeedbackEntry,
-                Common.MessageClass.WARNING,
+                Siemens.Automation.CommonServices.MessageClass.WARNING,
                 FeedbackMessage.FeatureIsMissingWarningSHBlocksRemoved,
                 pathFObject,
                 arguments);

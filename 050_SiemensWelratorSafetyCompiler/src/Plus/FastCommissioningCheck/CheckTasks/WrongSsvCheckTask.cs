@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
 
         private void CreateFeedbackEntryWrongSsv(IList<IFeedbackEntry> feedbackEntries, IFastCommissioningCheckContext context)
         {
-            feedbackEntries.Add(FeedbackEntryFactory.CreateFeedbackEntry(context.FeedbackEntryRoot, Common.MessageClass.WARNING, FeedbackMessage.SsvUpdateRequiredWarning,
+            feedbackEntries.Add(FeedbackEntryFactory.CreateFeedbackEntry(context.FeedbackEntryRoot, Siemens.Automation.CommonServices.MessageClass.WARNING, FeedbackMessage.SsvUpdateRequiredWarning,
                 context.FCpu, context.FCpu.Name));
         }
     }

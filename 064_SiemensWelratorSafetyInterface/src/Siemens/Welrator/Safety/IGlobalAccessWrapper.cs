@@ -3,7 +3,7 @@ namespace Siemens.Welrator.Safety
     /// <summary>
     /// An ident that accesses a member of a global data block: the block and the member.
     /// </summary>
-    public interface IGlobalAccessWrapper
+    public interface IGlobalAccessWrapper : Siemens.Welrator.Safety.Interface.Common.Idents.IInterfaceAccessInfo
     {
         string DbName { get; }
 
