@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             {
                 if (foundProblem.IsMultiInstance)
                 {
-                    yield return parentFeedbackEntry.CreateFeedbackEntry(
+                    yield return FeedbackEntryFactory.CreateFeedbackEntry(parentFeedbackEntry,
                         Siemens.Automation.CommonServices.MessageClass.Error,
                         Interface.FeedbackMessage.FastCommissioningBlockMayNotAccessCommunicationBlock,
                         foundProblem.MultiInstanceBlock,
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
                 }
                 else
                 {
-                    yield return parentFeedbackEntry.CreateFeedbackEntry(
+                    yield return FeedbackEntryFactory.CreateFeedbackEntry(parentFeedbackEntry,
                         Siemens.Automation.CommonServices.MessageClass.Error,
                         Interface.FeedbackMessage.FastCommissioningBlockMayNotAccessCommunicationBlock,
                         GetBlockByName(fCpu, foundProblem.Name),

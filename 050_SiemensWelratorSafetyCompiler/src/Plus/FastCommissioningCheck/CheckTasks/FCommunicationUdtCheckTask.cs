@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
 
         private void CreateFeedbackEntryChangedUdt(IList<IFeedbackEntry> feedbackEntries, IFastCommissioningCheckContext context, IFCommunication fcommunication)
         {
-            feedbackEntries.Add(context.FeedbackEntryRoot.CreateFeedbackEntry(
+            feedbackEntries.Add(FeedbackEntryFactory.CreateFeedbackEntry(context.FeedbackEntryRoot,
                 MessageClass.Error,
                 Interface.FeedbackMessage.FastCommissioningCommunicationHasBeenChangedWithIncompatibility,
                 context.FCpu,

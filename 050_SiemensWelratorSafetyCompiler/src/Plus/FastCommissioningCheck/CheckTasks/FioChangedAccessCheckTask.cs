@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             // Every reported module change also records a telemetry event with the CPU's target
             // family, so one run can send several events.
             m_CompileTelemetry.FastCommissioningHardwareConfigurationChanged(new PlcInformation(context.FCpu.TypeInformation.TargetFamily), "Tried to change module");
-            feedbackEntries.Add(context.FeedbackEntryRoot.CreateFeedbackEntry(
+            feedbackEntries.Add(FeedbackEntryFactory.CreateFeedbackEntry(context.FeedbackEntryRoot,
                 Siemens.Automation.CommonServices.MessageClass.Error,
                 Interface.FeedbackMessage.FastCommissioningFioModuleHasChanged,
                 context.FCpu,
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             // Uses the same telemetry text as the added-module case, so removals cannot be told
             // apart from additions in telemetry.
             m_CompileTelemetry.FastCommissioningHardwareConfigurationChanged(new PlcInformation(context.FCpu.TypeInformation.TargetFamily), "Tried to change module");
-            feedbackEntries.Add(context.FeedbackEntryRoot.CreateFeedbackEntry(
+            feedbackEntries.Add(FeedbackEntryFactory.CreateFeedbackEntry(context.FeedbackEntryRoot,
                 Siemens.Automation.CommonServices.MessageClass.Error,
                 Interface.FeedbackMessage.FastCommissioningFioModuleDeleted,
                 context.FCpu,
