@@ -74,8 +74,8 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace
         /// <inheritdoc />
         protected override void OnPostAttach()
         {
-            Register(Dlcs.CommandProcessor);
-            Register(Dlcs.FailsafeEventManager);
+            Register<ICommandProcessor>(Dlcs.CommandProcessor);
+            Register<IFailsafeEventManager>(Dlcs.FailsafeEventManager);
             Register<INotificationTraceFactory, NotificationTraceFactory>();
         }
 

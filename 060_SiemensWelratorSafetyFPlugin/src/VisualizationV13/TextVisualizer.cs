@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 
          // Every top-level child is expected to be a runtime group; any other kind of child throws
          // InvalidCastException.
-         foreach (var child in tree.Children)
+         foreach (var child in rootElement.Children)
          {
             ((IRuntimegroupFETree)child).Visualize(this, 1);
          }
