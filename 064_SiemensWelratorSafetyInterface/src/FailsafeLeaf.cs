@@ -80,5 +80,8 @@ namespace Siemens.Welrator.Safety.Interface
         SafetyProgram = 31,
         SafetySystemVersion = 32,
         SourceExpert = 33,
+        // The runtime group leaves' spelling of RuntimeGroup and AddRuntimeGroup.
+        Runtimegroup = RuntimeGroup,
+        AddRuntimegroup = AddRuntimeGroup,
     }
 }
