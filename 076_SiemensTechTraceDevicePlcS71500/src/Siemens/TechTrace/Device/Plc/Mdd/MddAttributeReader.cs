@@ -12,7 +12,7 @@ namespace Siemens.TechTrace.Device.Plc.Mdd
     /// </summary>
     internal sealed class MddAttributeReader : IMddAttributeReader
     {
-        private const string s_MddServiceFactoryId = "Siemens.Simatic.PlcLanguages.BlockLogic.MDDServiceFactory";
+        private const string s_MddServiceFactoryId = "Siemens.Welrator.PlcLanguages.BlockLogic.MDDServiceFactory";
         private readonly IWorkingContext m_WorkingContext;
         private readonly ICoreObject m_DeviceCoreObject;
         private IMDDServiceFactory m_MddServiceFactory;
@@ -56,12 +56,12 @@ namespace Siemens.TechTrace.Device.Plc.Mdd
             object value = null;
             if (typeof(TAttribute) == typeof(bool))
             {
-                if (m_MddService.BooleanDirectAccess(attributeName, out bool booleanValue) == MDDDirectAccessResult.Successful)
+                if (m_MddService.BooleanDirectAccess(attributeName, out bool booleanValue) == MDDDirectAccessResult.Success)
                 {
                     value = booleanValue;
                 }
             }
-            else if (m_MddService.IntegerDirectAccess(attributeName, out int integerValue) == MDDDirectAccessResult.Successful)
+            else if (m_MddService.IntegerDirectAccess(attributeName, out int integerValue) == MDDDirectAccessResult.Success)
             {
                 value = integerValue;
             }
