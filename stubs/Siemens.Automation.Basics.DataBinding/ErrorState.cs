@@ -40,7 +40,7 @@ namespace Siemens.Automation.Basics.DataBinding
         Invalid = 35,
         InvalidFormat = 36,
         IsValid = 37,
-        None = 38,
+        None = NoError, // the state of a valid value, as the callers set and test it (076, 009, 046, 074)
         ObjectInvalid = 39,
         Success = 40,
         TypeMismatch = 41,

@@ -370,6 +370,10 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The persistence of the project this context holds (the objects' <see cref="ICoreObject.Persistence"/>).</summary>
         internal CorePersistence CorePersistence => m_CorePersistence ?? (m_CorePersistence = new CorePersistence(this));
 
+        /// <summary>The persistence made for the context (the DLC the working context loads) is the one its objects report,
+        /// where they report none yet: a service that checks an object's persistence against the DLC finds it the same.</summary>
+        internal void UsePersistence(CorePersistence persistence) => m_CorePersistence = m_CorePersistence ?? persistence;
+
         public System.Globalization.CultureInfo DefaultLanguage { get; set; } = System.Globalization.CultureInfo.GetCultureInfo("en-US");
 
         public ICoreObject EnvironmentRootObject => Objects.FirstOrDefault(o => o.Parent == null);

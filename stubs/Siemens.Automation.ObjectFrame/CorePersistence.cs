@@ -18,6 +18,7 @@ namespace Siemens.Automation.ObjectFrame
         public CorePersistence(CoreContext projectContext)
         {
             m_ProjectContext = projectContext;
+            projectContext.UsePersistence(this);
         }
 
         public ICoreContext ProjectContext => m_ProjectContext;

@@ -3,7 +3,7 @@
 // DLCs whose service id their type carries (a DLC of the parts or a framework stand-in in stubs/),
 // loaded first where needed. A class that implements IDlc (or IAttachable, as the DLCs a part's
 // configuration names by class, e.g. 002's security wizard page factories) is known by its full name too, and by the
-// id a part's DlcIds class gives under the class's name; it is attached to the project's working
+// id a part's DlcIds class gives under the class's name (a string, or a typed id in a class nested in it); it is attached to the project's working
 // context and post-attached when created (one that throws meanwhile stays unloaded, kept in Failed), and
 // pre-detached and detached when unloaded. The context's
 // resolver finds the services the start hands in, and the DLCs loaded, by their type.
@@ -189,6 +189,16 @@ namespace Start.Entries
                 yield break;
             }
             yield return type.FullName;
+            // A DLC class XDlc is registered as X in a namespace that encloses its own (040's HwcnMetaCacheDlc of
+            // BlockLogic.MddPersistentCache as BlockLogic.HwcnMetaCache, 004's PortalVersionInfoProviderDlc of
+            // BlockLogic.Compiler.AssemblyVersion as BlockLogic.PortalVersionInfoProvider: the ids their callers load).
+            if (type.Name.EndsWith("Dlc", StringComparison.Ordinal) && type.Name.Length > 3 && type.Namespace != null)
+            {
+                for (string space = type.Namespace; space.Contains('.'); space = space.Substring(0, space.LastIndexOf('.')))
+                {
+                    yield return space.Substring(0, space.LastIndexOf('.') + 1) + type.Name.Substring(0, type.Name.Length - 3);
+                }
+            }
             if (!s_DlcIds.TryGetValue(type.Assembly, out Type[] dlcIds))
             {
                 s_DlcIds[type.Assembly] = dlcIds = Host.Types(type.Assembly).Where(t => t.Name == "DlcIds" && t.IsAbstract && t.IsSealed).ToArray();
@@ -199,7 +209,24 @@ namespace Start.Entries
                 {
                     yield return id;
                 }
+                // The group's DlcIds keep typed ids (DlcId<T>) in nested classes, under the class's name or its name without
+                // "Dlc", in any case (MddPersistentCache for MddPersistentCacheDlc, MddServiceFactory for MDDServiceFactory).
+                string shortName = type.Name.EndsWith("Dlc", StringComparison.Ordinal) ? type.Name.Substring(0, type.Name.Length - 3) : type.Name;
+                foreach (FieldInfo field in ids.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic).SelectMany(Nested).SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static)))
+                {
+                    if (field.FieldType.IsGenericType && field.FieldType.Name == "DlcId`1" && field.FieldType.GetGenericArguments()[0].IsAssignableFrom(type)
+                        && (string.Equals(field.Name, type.Name, StringComparison.OrdinalIgnoreCase) || string.Equals(field.Name, shortName, StringComparison.OrdinalIgnoreCase))
+                        && field.FieldType.GetMethod("op_Implicit", new[] { field.FieldType })?.Invoke(null, new[] { field.GetValue(null) }) is string typedId)
+                    {
+                        yield return typedId;
+                    }
+                }
             }
+        }
+
+        static IEnumerable<Type> Nested(Type type)
+        {
+            return new[] { type }.Concat(type.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic).SelectMany(Nested));
         }
 
         sealed class ProjectWorkingContext : IWorkingContext, IDlcManager, IDlcResolver
