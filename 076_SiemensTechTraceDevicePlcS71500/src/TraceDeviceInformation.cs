@@ -57,7 +57,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500 {
 
             // The MDD service factory is loaded by name. The handlers below let the limits be read
             // again after a library element is deleted or the PLC is exchanged.
-            this.m_MddServiceFactory = this.m_DlcLoader.LoadDlc<IMDDServiceFactory>("Siemens.Welrator.PlcLanguages.BlockLogic.MDDServiceFactory", false);
+            this.m_MddServiceFactory = this.m_DlcLoader.LoadDlc<IMDDServiceFactory>("Siemens.Simatic.PlcLanguages.BlockLogic.MDDServiceFactory", false);
             this.m_MddServiceFactory.OnLibElementDeletedEvent += this.MddServiceFactoryOnOnLibElementDeletedEvent;
             this.m_MddServiceFactory.PLCExchangedEvent += this.OnPlcExchangedEvent;
             this.m_MddServiceFactory.LibElementDeletedEvent += this.MddServiceFactoryLibElementDeletedEvent;

@@ -12,7 +12,7 @@ namespace Siemens.TechTrace.Device.Plc.Mdd
     /// </summary>
     internal sealed class MddAttributeReader : IMddAttributeReader
     {
-        private const string s_MddServiceFactoryId = "Siemens.Welrator.PlcLanguages.BlockLogic.MDDServiceFactory";
+        private const string s_MddServiceFactoryId = "Siemens.Simatic.PlcLanguages.BlockLogic.MDDServiceFactory";
         private readonly IWorkingContext m_WorkingContext;
         private readonly ICoreObject m_DeviceCoreObject;
         private IMDDServiceFactory m_MddServiceFactory;
