@@ -56,12 +56,12 @@ namespace Siemens.TechTrace.Device.Plc.Mdd
             object value = null;
             if (typeof(TAttribute) == typeof(bool))
             {
-                if (m_MddService.BooleanDirectAccess(attributeName, out bool booleanValue) == MDDDirectAccessResult.Successful)
+                if (m_MddService.BooleanDirectAccess(attributeName, out bool booleanValue) == MDDDirectAccessResult.Success)
                 {
                     value = booleanValue;
                 }
             }
-            else if (m_MddService.IntegerDirectAccess(attributeName, out int integerValue) == MDDDirectAccessResult.Successful)
+            else if (m_MddService.IntegerDirectAccess(attributeName, out int integerValue) == MDDDirectAccessResult.Success)
             {
                 value = integerValue;
             }
