@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 {
@@ -13,8 +14,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
     public static class OperandTypeUtilites
     {
         /// <summary>
-        /// Indexed by the enum's integer value, so every TypeClass value must lie in 0..256 or the
-        /// static constructor throws IndexOutOfRangeException. Slots with no enum member stay null.
+        /// Indexed by the enum's integer value, one slot for each value up to the largest. Slots with
+        /// no enum member stay null.
         /// </summary>
         private static readonly string[] s_Enum2String;
         private static readonly Dictionary<string, TypeClass> s_InverseMap;
@@ -37,8 +38,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         {
             //we never modify the array, so we instantiate it only once
             var allTypes = Enum.GetValues(typeof(TypeClass));
-            // 257 slots cover the values 0 through 256.
-            s_Enum2String = new string[257];
+            // One slot for each value from 0 through the largest.
+            s_Enum2String = new string[(int)allTypes.Cast<TypeClass>().Max() + 1];
             foreach (TypeClass i in allTypes)
             {
                 s_Enum2String[(int)i] = i.ToString();
@@ -55,8 +56,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
             s_InverseMap = new Dictionary<string, TypeClass>(s_Enum2String.Length, StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < s_Enum2String.Length; i++)
             {
-                // Skips integer values with no enum member.
-                if (s_Enum2String[i] != null)
+                // Skips integer values with no enum member; a name that two members spell alike
+                // (ignoring case) keeps the first value.
+                if (s_Enum2String[i] != null && !s_InverseMap.ContainsKey(s_Enum2String[i]))
                 {
                     s_InverseMap.Add(s_Enum2String[i], (TypeClass)i);
                 }
@@ -70,7 +72,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         public static string AsString(this TypeClass p)
         {
             // Returns null for an integer value with no enum member, and throws if the value is
-            // outside 0..256.
+            // outside the enum's range.
             return s_Enum2String[(int)p];
         }
 
@@ -136,9 +138,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
                     }
                 }
             }
-            // On failure op is always TypeClass.lower, which callers can use as the "unknown"
-            // marker.
-            op = TypeClass.lower;
+            // On failure op is always TypeClass.Undef, the "unknown" marker callers test for (021's
+            // ImTypeFactory resolves a name that gives Undef through the PLC).
+            op = TypeClass.Undef;
             if (throwIfNotSucceeded)
             {
                 throw new FormatException("Unknown operand type: " + s);
@@ -153,7 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ///<returns>the operand type instance.</returns>
         public static TypeClass AsOperandType(this string s)
         {
-            // The parse result is ignored: an unknown or empty name yields TypeClass.lower instead
+            // The parse result is ignored: an unknown or empty name yields TypeClass.Undef instead
             // of an exception.
             TypeClass op;
             TryParse(s, out op);
@@ -167,9 +169,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ///<returns>The corresponding ISplType.</returns>
         public static ISplSwType AsOperandSoftwareType(this TypeClass op)
         {
-            // TypeClass.lower gets length 0 without the RId2 conversion. Every other value gets
+            // TypeClass.Undef gets length 0 without the RId2 conversion. Every other value gets
             // its length from RId2.
-            int len = (op == TypeClass.lower) ? 0 : (int)new Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2(op);
+            int len = (op == TypeClass.Undef) ? 0 : (int)new Siemens.Welrator.Lang.Types.DOLExternal.RuntimeId.RId2(op);
             return Siemens.Welrator.Lang.API.TypeSystem.SplTypes.GetCompatibilityWrapperFactory().CreateType(op, (uint)len, op.AsString());
         }
 
