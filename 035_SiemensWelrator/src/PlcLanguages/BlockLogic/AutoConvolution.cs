@@ -209,13 +209,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         Readerror,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        Ok = 2,
-        Succeeded = 3,
+        Ok = Successful,
+        Succeeded = Successful,
         PropertyNotAvailableInCurrentContext = 4,
-        Success = 5,
-        OK = 6,
+        Success = Successful,
+        OK = Successful,
         PopupOccured = 7,
-        SUCCESS = 8,
+        SUCCESS = Successful,
         NoObject = 9,
     }
 
