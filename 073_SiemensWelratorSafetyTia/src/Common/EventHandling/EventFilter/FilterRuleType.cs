@@ -9,6 +9,12 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventFilter
         /// <summary>
         /// Event in NOT firing, when the event contains at least one event entity which is defined in a filter
         /// </summary>
-        NegativeMatch
+        NegativeMatch,
+        // Other names of the two rules that the safety parts' filters use: a positive rule is a white list, a
+        // negative one a black list (as the two members above describe them).
+        Positive = PositiveMatch,
+        Whitelist = PositiveMatch,
+        Negative = NegativeMatch,
+        Blacklist = NegativeMatch,
     }
 }

@@ -32,6 +32,14 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             return fsig.CurrentValue;
         }
 
+        /// <summary>
+        /// The name of the whole data block accessed: the ident's name, as for an instance data block's access.
+        /// </summary>
+        private string GetBlockName()
+        {
+            return IdentWrapper.Name;
+        }
+
         public string GetDbName()
         {
             return GetBlockName();

@@ -13,5 +13,9 @@ public enum Direction
   /// <summary>
   /// Output data
   /// </summary>
-  Output
+  Output,
+
+  // The short spellings some callers use name the same directions.
+  In = Input,
+  Out = Output,
 }
