@@ -148,12 +148,12 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
 
             if (connection == null)
             {
-                IFccCalculator calculator = factory.CreateFccActualCalculator(device);
+                IFccCalculator calculator = factory.CreateFccActualCalculator(device) as IFccCalculator;
                 return calculator.Calculate(device, useCachingIfPossible);
             }
             else
             {
-                IFccCalculator calculator = factory.CreateFccActualCalculator(device);
+                IFccCalculator calculator = factory.CreateFccActualCalculator(device) as IFccCalculator;
                 return calculator.Calculate(device, connection, useCachingIfPossible);
             }
         }
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
         {
             IFailsafeSignatureServiceFactory factory = this.Resolve<IFailsafeSignatureServiceFactory>();
 
-            IFccCalculator calculator = factory.CreateFccCompensationCalculator(cpu);
+            IFccCalculator calculator = factory.CreateFccCompensationCalculator(cpu) as IFccCalculator;
             calculator.Calculate(cpu, true);
         }
 
@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
         {
             IFailsafeSignatureServiceFactory factory = this.Resolve<IFailsafeSignatureServiceFactory>();
 
-            IFccCalculator calculator = factory.CreateFccValueCalculator(cpu);
+            IFccCalculator calculator = factory.CreateFccValueCalculator(cpu) as IFccCalculator;
             return calculator.Calculate(cpu, true);
         }
 
