@@ -249,5 +249,14 @@ namespace Siemens.Welrator.Safety.Interface
                 }
             }
         }
+
+        /// <summary>
+        /// Whether the object (a CPU program block or a controller target) belongs to a PLUS PLC, as the PLC languages'
+        /// IecplUtilities decide it.
+        /// </summary>
+        public static bool IsPlusPLC(this ICoreObject coreObject)
+        {
+            return global::Siemens.Welrator.PlcLanguages.BlockLogic.IecplUtilities.IsPlusPLC(coreObject);
+        }
     }
 }

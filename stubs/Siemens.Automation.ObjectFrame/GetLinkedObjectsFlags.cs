@@ -252,5 +252,9 @@ namespace Siemens.Automation.ObjectFrame
         AllObjects = 41,
         FilterOutDeletedObjects = 42,
         AddDefaultAddressSpaceObject = 43,
+        // As the safety program (073) names them: past the cache, and valid (not deleted) objects only (aliases).
+        ToNoCache = ReturnNonCachedObjects,
+        CheckValid = FilterOutDeletedObjects,
+        ValidObjectsOnly = FilterOutDeletedObjects,
     }
 }

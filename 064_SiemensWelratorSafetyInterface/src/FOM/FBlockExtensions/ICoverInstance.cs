@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
 {
-    public interface ICoverInstance
+    public interface ICoverInstance : IFFrameBlock
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
 {
-    public interface IFFrameBlock
+    public interface IFFrameBlock : IFBlockExtension
     {
     }
 }
