@@ -100,11 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.AddNewObjectDialog
 		/// <param name="parent"></param>
 		private void AddNewToControl(IWorkingContext workingContext, ICoreObject parent)
 		{
-			// Both scaling calls run before the control is created, so they receive the old
-			// NewTOControl value, which is null on the first call.
 			SuspendLayout();
-			DpiAwarenessHelper.ApplyAutoScaleDimension(NewTOControl);
-			DpiAwarenessHelper.ApplyAutoScaleMode(NewTOControl);
 			NewTOControl = new NewTOControl(workingContext, parent, this)
 			{
 				AllowDrop = true,
@@ -114,6 +110,8 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.AddNewObjectDialog
 				Name = "m_NewTOControl",
 				TabIndex = 0
 			};
+			DpiAwarenessHelper.ApplyAutoScaleDimension(NewTOControl);
+			DpiAwarenessHelper.ApplyAutoScaleMode(NewTOControl);
 			Controls.Add(NewTOControl);
 			// The dialog subscribes here and unsubscribes in Dispose, so this handler never
 			// outlives the control.

@@ -1,0 +1,21 @@
+using System;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class LangTechnologyTests
+    {
+        [Fact]
+        public void AddDialogJobLeavesOutTheButtonsOfAnotherFamilyAndFollowsTheCollapsedDetailsWithItsHeight()
+        {
+            // One button, for the S7-1500 family only: the start's PLC (no PLC business logic) is of none.
+            const string Buttons = "<AddNewTO><Namespace>N</Namespace><Assembly>LangGroup</Assembly>"
+                + "<Section family=\"S71500\"><Button techCategory=\"Motion\" tabIndex=\"1\"><Icon>Motion</Icon><Label>Motion</Label><ToolTip>Motion</ToolTip><Cascaded>false</Cascaded></Button></Section></AddNewTO>";
+            string[] shown = Host.Run("to-add-dialog", Buttons, "collapse").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("technology buttons: none", shown[1]);
+            Assert.Contains("      Button buttonOK 'buttonOK.Text' disabled", shown);
+            Assert.Equal("collapse the details: buttons at y 0, dialog 701x100", shown[shown.Length - 1]);
+        }
+    }
+}
