@@ -95,6 +95,12 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         /// <inheritdoc/>
         public static bool operator !=(Option<TValue> a, Option<TValue> b) => !(a == b);
 
+        // The other part of this partial struct is not in the tree; Some creates a filled option through this.
+        private Option(TValue value)
+        {
+            Value = value;
+        }
+
         /// <summary>
         /// Value or NULL.
         /// </summary>
