@@ -39,12 +39,13 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 		/// Stays last, as the fallback for an unknown element type.
 		/// </summary>
 		Undefined,
-		// Members the OPC UA parts (067) name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
+		// Members the OPC UA parts (067) and the know-how protected block element name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
 		OpcUaRootContainer = FOpcUaRootContainer,
 		OpcUaProviderContainer = FOpcUaProviderContainer,
 		OpcUaProvider = FOpcUaProvider,
 		OpcUaConsumerContainer = FOpcUaConsumerContainer,
 		OpcUaConsumer = FOpcUaConsumer,
+		UserKnowHowProtectedBlock = UserKnowHowProtectionBlock,
 		OpcUaRootContainerFObject = Undefined + 1,
 		OpcUaConsumerContainerFObject = Undefined + 2,
 		OpcUaConsumerFObject = Undefined + 3

@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 		{
 			string targetGroupName = targetGroup.ToString();
 			// With reverseSearch the last matching group wins instead of the first.
-			var groupSearchOrder = reverseSearch ? Groups.ToArray().Reverse() : Groups;
+			var groupSearchOrder = reverseSearch ? Groups.ToArray().AsEnumerable().Reverse() : Groups;
 			foreach (var group in groupSearchOrder)
 			{
 				LogicGroup foundGroup;
@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 		{
 			foundGroup = null;
 			var childGroupCandidates = parentGroup.Children.OfType<LogicGroup>().ToArray();
-			childGroupCandidates = (reverseSearch ? childGroupCandidates.Reverse() : childGroupCandidates).ToArray();
+			childGroupCandidates = (reverseSearch ? childGroupCandidates.AsEnumerable().Reverse() : childGroupCandidates).ToArray();
 			foreach (var childGroup in childGroupCandidates)
 			{
 				if (childGroup.Name == name)
