@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Tests
 {
+    // Their jobs make controller targets in the start's one project, which the software target service lists whole.
+    [Collection("Controller targets")]
     public class LangInterfaceTests
     {
         [Fact]

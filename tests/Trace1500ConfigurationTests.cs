@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Tests
 {
+    // Their jobs make controller targets in the start's one project, which the software target service lists whole.
+    [Collection("Controller targets")]
     public class Trace1500ConfigurationTests
     {
         const string Speed = "signal=Speed@%MW10:Int";

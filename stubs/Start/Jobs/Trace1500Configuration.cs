@@ -48,11 +48,18 @@ namespace Start.Jobs
             }
             ICoreObject device = NewController();
             var lines = new List<string>();
-            using (BaseConfigurationContainer container = MakeConfiguration(device, args[0] == "ltt", args[1], args.Skip(2), out TraceConfiguration configuration))
+            try
             {
-                lines.Add($"{(args[0] == "ltt" ? "long-term" : "standard")} trace configuration {configuration.ConfigurationName} of {container.DeviceName}: {configuration.Signals.Count} signals");
-                lines.Add($"device data: {configuration.DeviceData}");
-                AddCheck(container.CollectErrorDescriptions().Select(m => m.ToString()).ToList(), lines);
+                using (BaseConfigurationContainer container = MakeConfiguration(device, args[0] == "ltt", args[1], args.Skip(2), out TraceConfiguration configuration))
+                {
+                    lines.Add($"{(args[0] == "ltt" ? "long-term" : "standard")} trace configuration {configuration.ConfigurationName} of {container.DeviceName}: {configuration.Signals.Count} signals");
+                    lines.Add($"device data: {configuration.DeviceData}");
+                    AddCheck(container.CollectErrorDescriptions().Select(m => m.ToString()).ToList(), lines);
+                }
+            }
+            finally
+            {
+                RemoveController(device);
             }
             return string.Join(Environment.NewLine, lines);
         }
@@ -69,6 +76,8 @@ namespace Start.Jobs
             var mode = (TraceCompareMode)Enum.Parse(typeof(TraceCompareMode), args[0]);
             bool ltt = mode == TraceCompareMode.Ltt;
             ICoreObject device = NewController();
+            try
+            {
             using (BaseConfigurationContainer first = MakeConfiguration(device, ltt, args[1], args.Skip(2).Take(split - 2), out TraceConfiguration configuration1))
             using (BaseConfigurationContainer second = MakeConfiguration(device, ltt, args[split + 1], args.Skip(split + 2), out TraceConfiguration configuration2))
             {
@@ -84,6 +93,26 @@ namespace Start.Jobs
                 return $"{comparer.GetType().Name}: {configuration1.ConfigurationName} and {configuration2.ConfigurationName} are {(equal ? "equal" : "different")}"
                     + (equal ? $", hash codes {(comparer.GetHashCode(configuration1) == comparer.GetHashCode(configuration2) ? "equal" : "different")}" : "");
             }
+            }
+            finally
+            {
+                RemoveController(device);
+            }
+        }
+
+        /// <summary>
+        /// Deletes the controller and the project made for it from the start's one project context, which the other jobs
+        /// share (the PLC languages' software target service lists every controller target in it).
+        /// </summary>
+        static void RemoveController(ICoreObject device)
+        {
+            var made = new List<ICoreObject> { device };
+            ICoreObject project = device.GetParent();
+            if (project != null && project != device.Context.EnvironmentRootObject)
+            {
+                made.Add(project);
+            }
+            device.Context.DeleteObjects(made);
         }
 
         static void AddCheck(IList<string> messages, List<string> lines)
