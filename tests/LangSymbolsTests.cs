@@ -1,0 +1,44 @@
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class LangSymbolsTests
+    {
+        const string Library = "<Library><UILibElement><Version/><SpecificName NameKind=\"LDT\" Name=\"TON\"/></UILibElement>"
+            + "<UILibElement><Version/><SpecificName NameKind=\"SCL\" Name=\"IEC_Counter\"/><SpecificName NameKind=\"LDT\" Name=\"CTU\"/></UILibElement></Library>";
+
+        [Fact]
+        public void RestrictedSymbolsJobChecksEachNameAgainstTheNameConstraintsAndTheLibrarysInstructionNames()
+        {
+            string result = Host.Run("restricted-symbols", Library, "SystemLibraryType", "TON", "Motor", "Bad\"Name");
+
+            Assert.StartsWith("scope: SystemLibraryType", result);
+            Assert.Contains("TON: valid; restricted symbol", result);
+            Assert.Contains("Motor: valid; not restricted", result);
+            Assert.Contains("Bad\"Name: InvalidCharacterInEntityName (IllegalCharacterInName)", result);
+        }
+
+        [Fact]
+        public void InstructionNamesAreTheLdtNamesAndMatchInAnyCase()
+        {
+            string result = Host.Run("restricted-symbols", Library, "SystemLibraryType", "ctu", "IEC_Counter");
+
+            Assert.Contains("ctu: valid; restricted symbol", result);
+            Assert.Contains("IEC_Counter: valid; not restricted", result);
+        }
+
+        [Fact]
+        public void OnlyAScopeThatAsksForTheSystemLibraryTypeCheckSeesInstructionNames()
+        {
+            Assert.Contains("TON: valid; not restricted", Host.Run("restricted-symbols", Library, "Global,Local", "TON"));
+        }
+
+        [Fact]
+        public void LibraryWithoutInstructionsIsRefused()
+        {
+            Assert.Contains("TON: valid; refused (InvalidOperationException: content.xml file has unknown format - UILibElement node not found)",
+                Host.Run("restricted-symbols", "<Library/>", "SystemLibraryType", "TON"));
+        }
+    }
+}
