@@ -5,8 +5,8 @@ namespace Tests
 {
     public class LangSymbolsTests
     {
-        const string Library = "<Library><UILibElement><Version/><SpecificName NameKind=\"LDT\" Name=\"TON\"/></UILibElement>"
-            + "<UILibElement><Version/><SpecificName NameKind=\"SCL\" Name=\"IEC_Counter\"/><SpecificName NameKind=\"LDT\" Name=\"CTU\"/></UILibElement></Library>";
+        const string Library = "<Library><UILibElement><Version/><NameList><SpecificName NameKind=\"LDT\" Name=\"TON\"/></NameList></UILibElement>"
+            + "<UILibElement><Version/><NameList><SpecificName NameKind=\"SFB\" Name=\"4\"/><SpecificName NameKind=\"LDT\" Name=\"CTU\"/></NameList></UILibElement></Library>";
 
         [Fact]
         public void RestrictedSymbolsJobChecksEachNameAgainstTheNameConstraintsAndTheLibrarysInstructionNames()
@@ -20,12 +20,12 @@ namespace Tests
         }
 
         [Fact]
-        public void InstructionNamesAreTheLdtNamesAndMatchInAnyCase()
+        public void InstructionNamesAreTheLdtNamesOfTheNameListsAndMatchInAnyCase()
         {
-            string result = Host.Run("restricted-symbols", Library, "SystemLibraryType", "ctu", "IEC_Counter");
+            string result = Host.Run("restricted-symbols", Library, "SystemLibraryType", "ctu", "4");
 
             Assert.Contains("ctu: valid; restricted symbol", result);
-            Assert.Contains("IEC_Counter: valid; not restricted", result);
+            Assert.Contains("4: valid; not restricted", result);
         }
 
         [Fact]
