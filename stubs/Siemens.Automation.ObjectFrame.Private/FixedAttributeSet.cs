@@ -31,9 +31,13 @@ namespace Siemens.Automation.ObjectFrame.Private
             return null;
         }
 
-        protected object ProtectedGetAttribute(int index)
+        /// <summary>Reads a slot; a blob attribute (the generated property that reads it is of type CoreBlob) not written yet
+        /// reads as an empty blob, as the framework's blob attributes are never null (021's ident container reads its payload
+        /// so).</summary>
+        protected object ProtectedGetAttribute(int index, [CallerMemberName] string attributeName = null)
         {
-            return m_CoreObject.GetValue((m_AttributeSetId, index));
+            return m_CoreObject.GetValue((m_AttributeSetId, index))
+                ?? (attributeName != null && GetType().GetProperty(attributeName)?.PropertyType == typeof(CoreBlob) ? new CoreBlob() : null);
         }
 
         protected bool ProtectedGetAttributeBool(int index) => Get<bool>(index);

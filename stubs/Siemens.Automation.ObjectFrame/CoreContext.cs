@@ -33,7 +33,29 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
-            return Created(Operation(() => Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams)));
+            return Created(Operation(() => Initialized(Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams), createParams)));
+        }
+
+        /// <summary>Writes the initial values the create's parameters give (Initializer: per attribute set type, the values by
+        /// attribute name), as the framework's create does (021's ident container is made so, with its context provider GUID).</summary>
+        static CoreObjectInMemory Initialized(CoreObjectInMemory created, ICreateParams createParams)
+        {
+            if ((createParams as CreateParams)?.Initializer is System.Collections.IDictionary sets)
+            {
+                foreach (System.Collections.DictionaryEntry set in sets)
+                {
+                    if (set.Key is Type type && set.Value is System.Collections.IDictionary values)
+                    {
+                        IAttributeSet attributes = created.GetAttributeSet(type, true);
+                        foreach (System.Collections.DictionaryEntry value in values)
+                        {
+                            System.Reflection.PropertyInfo property = new[] { type }.Concat(type.GetInterfaces()).Select(t => t.GetProperty((string)value.Key)).FirstOrDefault(p => p != null && p.CanWrite);
+                            property?.SetValue(attributes, value.Value);
+                        }
+                    }
+                }
+            }
+            return created;
         }
 
         internal ICoreText CreateText(TypeId typeId, ICoreObject parent, ICreateParams createParams, ICoreObject category = null)

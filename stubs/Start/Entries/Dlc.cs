@@ -188,6 +188,10 @@ namespace Start.Entries
             {
                 yield break;
             }
+            foreach (KeyValuePair<string, string> registered in s_Registered.Where(r => r.Value == type.FullName))
+            {
+                yield return registered.Key;
+            }
             yield return type.FullName;
             // A DLC class XDlc is registered as X in a namespace that encloses its own (040's HwcnMetaCacheDlc of
             // BlockLogic.MddPersistentCache as BlockLogic.HwcnMetaCache, 004's PortalVersionInfoProviderDlc of
@@ -359,6 +363,28 @@ namespace Start.Entries
             }
         }
 
+        /// <summary>The service ids the framework's registrations give DLC classes where neither a DlcServiceId nor a DlcIds
+        /// entry names them (the start reads no registration files): the services of 021's ident manager (and 014's location
+        /// manager factory it asks for) under the ids its code loads them by.</summary>
+        static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
+        {
+            ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
+            ["PlcLanguages.IdentManager.GlobalNotificationManager"] = "Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.GlobalNotificationManager",
+            ["PlcLanguages.IdentManager.GlobalNotificationService"] = "Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.GlobalIdentManagerEvents",
+            ["PlcLanguages.IdentManager.IMCheckConsistencyLogicFactory"] = "Siemens.Welrator.Lang.IdentManager.DOL.Consistency.IMCheckConsistencyLogicFactory",
+            ["Siemens.Simatic.Lang.CrossReference.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory"] = "Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory",
+        };
+
+        /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
+        /// under the context provider GUID whose contexts they give (021's ClientContextHandling finds a provider by it; the
+        /// GUIDs of 035's StringDefs.IdentManagerContextProviderGuids, each the one the provider's context carries).</summary>
+        static readonly Dictionary<string, string[]> s_Keywords = new Dictionary<string, string[]>(StringComparer.Ordinal)
+        {
+            ["Siemens.Welrator.PlcLanguages.BlockLogic.IdentManagerContextProvider"] = new[] { "IdentManagerContextProviderGUID:256E1960-4E24-4683-B45C-42199F207B31" },
+            ["Siemens.Welrator.PlcLanguages.VatService.VatIdentManagerContextProvider"] = new[] { "IdentManagerContextProviderGUID:5A17885B-96B9-4BED-89AA-0F1C3A209109" },
+            ["Siemens.TechTrace.Device.Plc.Common.TraceIdentManagerContextProvider"] = new[] { "IdentManagerContextProviderGUID:FCC8DA9F-6DF9-4C7B-9CC2-842F8BE29B07" },
+        };
+
         sealed class MetaInfo : IDlcMetaInfo
         {
             public MetaInfo(string serviceId, string className)
@@ -379,8 +405,8 @@ namespace Start.Entries
 
             public string DlcVersion => null;
 
-            /// <summary>The start reads no registrations, so it knows no keywords.</summary>
-            public IEnumerable<string> KeywordsEnumerable => Enumerable.Empty<string>();
+            /// <summary>The start reads no registrations: it knows the keywords of <see cref="s_Keywords"/> alone.</summary>
+            public IEnumerable<string> KeywordsEnumerable => s_Keywords.TryGetValue(ClassName, out string[] keywords) ? keywords : Enumerable.Empty<string>();
 
             /// <summary>The start keeps one instance per service id.</summary>
             public DlcMode Mode => DlcMode.Singleton;
