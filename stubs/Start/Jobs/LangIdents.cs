@@ -1,0 +1,95 @@
+// Jobs of the PLC languages' ident manager (part 021 of the group LangGroup): the ident managers of blocks as the ident
+// manager factory DLC ("PlcLanguages.BlockLogic.IdentManager", as the start creates and attaches it) keeps them per block
+// and context provider GUID, over the ident container of the block's model instance.
+extern alias LangGroup;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.ObjectFrame;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using Siemens.Welrator.Lang.Model.Blocks;
+using Start.Entries;
+
+namespace Start.Jobs
+{
+    static class LangIdents
+    {
+        /// <summary>The context provider GUID of a block's body idents (035 StringDefs.IdentManagerContextProviderGuids.BodyIdentManager).</summary>
+        const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
+
+        [Job("ident-managers", "BLOCK[:GUID]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration (which makes its ident factory), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        static string IdentManagers(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                throw new ArgumentException("usage: ident-managers BLOCK[:GUID]...");
+            }
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            var factory = (IIdentManagerFactory)Dlc.Load("PlcLanguages.BlockLogic.IdentManager");
+            ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, null, null);
+            ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            try
+            {
+                var lines = new List<string>();
+                foreach (string arg in args)
+                {
+                    string[] fields = arg.Split(new[] { ':' }, 2);
+                    string guid = fields.Length == 2 ? fields[1] : BodyIdents;
+                    ICoreObject block = Block(context, target, fields[0]);
+                    string name = fields[0];
+                    try
+                    {
+                        lines.Add($"{name}: before a model instance: {Show(factory.GetBusinessLogicIdentManager(block, guid))}");
+                        factory.CreateIdentManagerModelInstance(block, guid);
+                        IIdentManagerExternal manager = factory.GetBusinessLogicIdentManager(block, guid);
+                        lines.Add($"{name}: model instance made: {Show(manager)}");
+                        lines.Add($"{name}: asked again: {(ReferenceEquals(manager, factory.GetBusinessLogicIdentManager(block, guid)) ? "the same manager" : "another manager")}");
+                        IIdentChangeBroker broker = factory.CreateIdentChangeBrokerInstance(manager);
+                        lines.Add($"{name}: change broker {broker.GetType().Name} over {(ReferenceEquals(broker.IdentManager, manager) ? "this manager" : "another manager")}");
+                        try
+                        {
+                            using (manager.Register(IdentManagerRegisterMode.EventingEnabled))
+                            {
+                                lines.Add($"{name}: registered: {Show(manager)}");
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            lines.Add($"{name}: registration failed: {e.GetType().Name}: {e.Message}");
+                        }
+                        factory.ResetIdentManagerModelInstance(block, guid);
+                        IIdentManagerExternal reset = factory.GetBusinessLogicIdentManager(block, guid);
+                        lines.Add($"{name}: model reset: the old manager {(manager.IsDisposed ? "disposed" : "not disposed")}, {(ReferenceEquals(reset, manager) ? "the same manager" : "a new manager")}: {Show(reset)}");
+                        factory.DisposeBusinessLogicIdentManager(block, guid);
+                        lines.Add($"{name}: disposed: {(reset.IsDisposed ? "the manager is disposed" : "the manager is not disposed")}");
+                    }
+                    catch (Exception e)
+                    {
+                        lines.Add($"{name}: refused: {e.GetType().Name}: {e.Message}");
+                    }
+                }
+                return string.Join(Environment.NewLine, lines);
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { target });
+            }
+        }
+
+        static ICoreObject Block(ICoreContext context, ICoreObject target, string name)
+        {
+            ICoreObject block = CodeBlockData.CreateInstance(context, target);
+            ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Name = name;
+            return block;
+        }
+
+        static string Show(IIdentManagerExternal manager)
+        {
+            return manager == null ? "no manager" : $"{manager.GetType().Name} of '{manager.ExternalContext.ContextObject.GetName()}' (provider {manager.ExternalContext.ContextProviderGuid}, "
+                + $"{manager.ExternalContext.ContextType}, block {manager.ExternalContext.ContextObject_IsABlock}), initialized {manager.IsInitialized}";
+        }
+    }
+}
