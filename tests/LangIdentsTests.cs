@@ -17,6 +17,8 @@ namespace Tests
             Assert.Contains("Block_1: model instance made: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default,", result);
             Assert.Contains("Block_1: asked again: the same manager", result);
             Assert.Contains("Block_1: change broker IdentChangeBroker over this manager", result);
+            Assert.Contains("Block_1: registered to read the stored idents: IdentManager of 'Block_1'", result);
+            Assert.Contains("initialized True, 0 ident(s) stored", result);
             Assert.Contains("Block_1: model reset: the old manager disposed, a new manager: IdentManager of 'Block_1'", result);
             Assert.Contains("Block_1: disposed: the manager is disposed", result);
         }

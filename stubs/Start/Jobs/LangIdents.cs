@@ -20,7 +20,7 @@ namespace Start.Jobs
         /// <summary>The context provider GUID of a block's body idents (035 StringDefs.IdentManagerContextProviderGuids.BodyIdentManager).</summary>
         const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
 
-        [Job("ident-managers", "BLOCK[:GUID]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration (which makes its ident factory), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        [Job("ident-managers", "BLOCK[:GUID]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
         static string IdentManagers(string[] args)
         {
             if (args.Length == 0)
@@ -49,6 +49,10 @@ namespace Start.Jobs
                         lines.Add($"{name}: asked again: {(ReferenceEquals(manager, factory.GetBusinessLogicIdentManager(block, guid)) ? "the same manager" : "another manager")}");
                         IIdentChangeBroker broker = factory.CreateIdentChangeBrokerInstance(manager);
                         lines.Add($"{name}: change broker {broker.GetType().Name} over {(ReferenceEquals(broker.IdentManager, manager) ? "this manager" : "another manager")}");
+                        using (manager.Register(IdentManagerRegisterMode.ReadStoredData))
+                        {
+                            lines.Add($"{name}: registered to read the stored idents: {Show(manager)}, {manager.Count} ident(s) stored");
+                        }
                         try
                         {
                             using (manager.Register(IdentManagerRegisterMode.EventingEnabled))
