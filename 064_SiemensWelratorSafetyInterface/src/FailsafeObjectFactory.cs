@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Safety.Interface
 
         private IFObject TrySafeCreate(ICoreObject coreObject)
         {
-            GetCoreObjectFactory(coreObject).TryCreate(coreObject, out var intermediate);
+            GetCoreObjectFactory(coreObject).TryCreate(coreObject, out IFObject intermediate);
             return intermediate;
         }
 

@@ -152,6 +152,8 @@ namespace Siemens.Welrator.Safety.Interface
         EditingGranted = 5,
         Granted = 6,
         InvalidLicense = 7,
+        // 049's LicenseBase: the grant ran without a manager error or a stop request; IsGranted tells whether a licence was found.
+        OK = 8,
     }
 
     public enum MemberTypeEnum
@@ -357,7 +359,19 @@ namespace Siemens.Welrator.Safety.Interface
         MainSafety,
         MainSafetyFB,
         MainSafetyFC,
-        MainSafetyIDB
+        MainSafetyIDB,
+        // 049's block ranges of the F-FB, F-FC and F-DB name these members so.
+        Fb = FFB,
+        Fc = FFC,
+        Db = FDB,
+        // 049's DefaultBlockRangesService.Calculate computes the six ranges under these names, in the order above (its
+        // BlockRangeCalculatorFactory takes the last three as the main safety ranges).
+        IncludingFMNoMainSafety = FFB,
+        NotUpdated = FFC,
+        NotUploaded = FDB,
+        IncludingExistingFMMainSafetyG120 = MainSafetyFB,
+        IncludingExistingFMMainSafety = MainSafetyFC,
+        IncludingFMMainSafety = MainSafetyIDB,
     }
 
     public enum RelatedGateTypeEnum

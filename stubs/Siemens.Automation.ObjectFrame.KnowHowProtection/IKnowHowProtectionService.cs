@@ -20,5 +20,11 @@ namespace Siemens.Automation.ObjectFrame.KnowHowProtection
 
         /// <summary>The text <see cref="EncryptString(string)"/> encrypted, decrypted again.</summary>
         string DecryptString(string encryptedText);
+
+        /// <summary>The XML blob encrypted with the key (049's classic know-how protection of a compile unit).</summary>
+        CoreXmlBlob EncryptCoreXmlBlob(CoreXmlBlob blob, ICoreKey key);
+
+        /// <summary>The XML blob <see cref="EncryptCoreXmlBlob"/> encrypted with the key, decrypted again.</summary>
+        CoreXmlBlob DecryptCoreXmlBlob(CoreXmlBlob blob, ICoreKey key);
     }
 }

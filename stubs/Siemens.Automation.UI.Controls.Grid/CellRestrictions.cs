@@ -14,6 +14,8 @@ namespace Siemens.Automation.UI.Controls.Grid
         Invalid = 5,
         DropDown = 32,
         EditFromDialog = 7,
-        FixedSize = 8
+        FixedSize = 8,
+        // A cell with no restriction (063's F-address grid sets it against ReadOnly).
+        Editable = None
     }
 }

@@ -96,12 +96,12 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
         {
             var xRefDataBaseSynchronizationState = m_XRefDataBaseSynchronization.GetSynchronizationState();
             var instance = IecplUtilitiesWrapper.GetInstance();
-            if (XRefDataBaseSynchronizationState.Enabled == xRefDataBaseSynchronizationState)
+            if (XRefDataBaseSynchronizationState.Activated == xRefDataBaseSynchronizationState)
             {
-                m_XRefDataBaseSynchronization.SetSynchronizationState(XRefDataBaseSynchronizationState.Disable);
+                m_XRefDataBaseSynchronization.SetSynchronizationState(XRefDataBaseSynchronizationState.Deactivated);
                 return instance.OnDisposeDo(() =>
                 {
-                    m_XRefDataBaseSynchronization.SetSynchronizationState(XRefDataBaseSynchronizationState.Enabled);
+                    m_XRefDataBaseSynchronization.SetSynchronizationState(XRefDataBaseSynchronizationState.Activated);
                 });
             }
             return instance.OnDisposeDoNoting();

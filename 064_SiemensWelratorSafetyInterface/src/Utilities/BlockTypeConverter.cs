@@ -21,9 +21,9 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
                 case BlockClass.FC:
                 case BlockClass.OB:
                 case BlockClass.DB:
-                    return new ExtendedBlockType(blockType, DataBlockTechnology.None);
+                    return new ExtendedBlockType(blockType, DataBlockTechnology.Undef);
                 default:
-                    return new ExtendedBlockType(BlockClass.None, DataBlockTechnology.None);
+                    return new ExtendedBlockType(BlockClass.None, DataBlockTechnology.Undef);
             }
         }
     }

@@ -73,5 +73,11 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         /// </summary>
         public static ICorePersistence GetCorePersistence(IPrimaryProjectManager projectManager)
             => projectManager?.PrimaryProject?.MainPersistence;
+
+        /// <summary>
+        /// Whether the object stands in a reference project: its context is read-only (as 048's RSECoreObject tells it).
+        /// </summary>
+        public static bool IsReferenceProject(ICoreObject coreObject)
+            => coreObject?.Context != null && coreObject.Context.IsReadOnly;
     }
 }

@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation
 
         public IDataMemberResolver CreateDataMemberResolver()
         {
-            return new Implementation.DataMemberResolver();
+            return new DataMemberResolver();
         }
 
         public IPlainCodedLinkLogic CreatePlainCodedLinkLogic()

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.ServiceContainer.Storages
 {
-    public interface IMultipleDlcStorage
+    internal interface IMultipleDlcStorage : IStorage
     {
     }
 }

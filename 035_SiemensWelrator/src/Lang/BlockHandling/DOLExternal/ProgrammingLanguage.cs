@@ -340,5 +340,18 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // prohibits instances.
         eHongkong = 914,
         eHongkongF = 915,
+        // Languages the safety parts name (049's block creation: Hwconfig and ActiveXblock blocks keep an empty unit; SCLE
+        // is the language of the coded shared and F-UDT data blocks; 064's F_BlockHelper counts the DesignerMonitor and K
+        // languages as fail-safe). Values follow the last one.
+        Hwconfig = 916,
+        ActiveXblock = 917,
+        SCLE = 918,
+        DesignerMonitor1 = 919,
+        DesignerMonitor1e = 920,
+        K3Ein = 921,
+        K3Fot = 922,
+        K3Sta = 923,
+        K4Ein = 924,
+        K4Sta = 925,
     }
 }
