@@ -38,10 +38,10 @@ namespace Siemens.Welrator.Safety.Common
         {
             IClassifier classifier = Resolve<IClassifier>();
             IList<IIECPLObject> callees = new List<IIECPLObject>();
-            // A null block, or a block whose classifier answer is anything but Isn, yields an
+            // A null block, or a block whose classifier answer is anything but True, yields an
             // empty list instead of an exception.
             if (block == null || classifier.HasDomainProperty(block.CoreObject, "Callees") !=
-                ClassifierResult.Isn)
+                ClassifierResult.True)
             {
                 return callees;
             }

@@ -33,7 +33,10 @@ namespace Siemens.Welrator.Safety.Interface
         TestOperands = 0x10000,
         Switched = 0x20000,
         RuntimeData = 0x40000,
-        SafetyModeBlockDbNumbers = 0x80000
+        SafetyModeBlockDbNumbers = 0x80000,
+        // What 049's block table reads of the online directory: the blocks' information and their path (flags of their own).
+        INFO = 0x400,
+        PATH = 0x800
     }
 
     /// <summary>

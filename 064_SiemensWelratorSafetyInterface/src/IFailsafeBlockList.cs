@@ -12,7 +12,8 @@ namespace Siemens.Welrator.Safety.Interface
     ///     All implementations of IObservableProperties have to ensure that NameChanged events are fired for the Name and Path
     ///     properties.
     /// </remarks>
-    public interface IFailsafeBlockList
+    // A block list (a folder of the block table) is a node of the table's tree (049's FailsafeBlockList is a NodeListBase).
+    public interface IFailsafeBlockList : IFailsafeBlockListNode
     {
         #region Public Properties
 

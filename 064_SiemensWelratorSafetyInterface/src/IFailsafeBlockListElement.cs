@@ -7,8 +7,12 @@ namespace Siemens.Welrator.Safety.Interface
     /// <summary>
     ///     Represents a block within a failsafe block list.
     /// </summary>
-    public interface IFailsafeBlockListElement : IFailsafeListElement
+    // A block of the list is a node of the block table's tree (049's FailsafeBlockListElement is one).
+    public interface IFailsafeBlockListElement : IFailsafeListElement, IFailsafeBlockListNode
     {
+        // Both bases name the core object: it is one.
+        new Siemens.Automation.ObjectFrame.ICoreObject CoreObject { get; }
+
         /// <summary>
         ///     Gets the absolute name of the block.
         /// </summary>

@@ -46,7 +46,8 @@ namespace Siemens.Welrator.Safety.Interface
 }
 namespace Siemens.Welrator.Safety.Interface
 {
-	public interface IFailsafeUdtList
+	// A list of UDTs is a node of the block table's tree (049's FailsafeUdtList is a NodeListBase).
+	public interface IFailsafeUdtList : IFailsafeBlockListNode
 	{
 		MultiLanguageString Name { get; }
 		MultiLanguageString[] Path { get; }
@@ -61,8 +62,11 @@ namespace Siemens.Welrator.Safety.Interface
 		/// </summary>
 		IEnumerable<IFailsafeUdtListElement> GetListElements(bool getSubfolders);
 	}
-	public interface IFailsafeUdtListElement : IFailsafeListElement
+	// A UDT of the list is a node of the block table's tree too (049's FailsafeUdtListElement is one).
+	public interface IFailsafeUdtListElement : IFailsafeListElement, IFailsafeBlockListNode
 	{
+		// Both bases name the core object: it is one.
+		new ICoreObject CoreObject { get; }
 		IUserDataType Block { get; }
 	}
 }

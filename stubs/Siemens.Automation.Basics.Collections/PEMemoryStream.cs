@@ -18,6 +18,11 @@ namespace Siemens.Automation.Basics.Collections
         {
         }
 
+        public PEMemoryStream(byte[] buffer, int index, int count)
+            : base(buffer, index, count)
+        {
+        }
+
         public PEMemoryStream(byte[] buffer, int index, int count, bool writable)
             : base(buffer, index, count, writable)
         {

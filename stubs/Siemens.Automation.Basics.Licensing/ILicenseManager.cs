@@ -9,6 +9,9 @@ namespace Siemens.Automation.Basics.Licensing
     {
         int GrantLicense(CultureInfo culture, string licenseKey, string licenseVersion, string productName, string productVersion, string editionName, string featureName, LicenseGrantModes grantModes, out byte licenseResult);
 
+        /// <summary>The grant as the safety licences (049) ask for it: with a window handle and the description of the key met.</summary>
+        int GrantLicense(CultureInfo culture, int windowHandle, string productId, string productVersion, string editionName, string featureName, string licenseKey, string licenseVersion, LicenseGrantModes grantModes, out byte licenseResult, out LicenseKeyDescription licenseKeyDescription);
+
         void ShowLicenseFeedback(string editionName, int grantResult);
 
         void ShowMissingLicenseFeedback(string editionName);

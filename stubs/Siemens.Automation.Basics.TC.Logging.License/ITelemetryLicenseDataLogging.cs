@@ -3,5 +3,7 @@ namespace Siemens.Automation.Basics.TC.Logging.License
 {
     public interface ITelemetryLicenseDataLogging
     {
+        /// <summary>Logs which licence a grant met (049's licence invoker: the key's serial id, its name and version).</summary>
+        void LogData(string serialId, string licenseName, string licenseVersion);
     }
 }

@@ -218,5 +218,7 @@ namespace Siemens.Automation.CommonServices
         Synchron = 208,
         Task = 209,
         UseLargeNavigator = 210,
+        // The safety feedback (064's TiaFeedback) logs its messages read-only and in the central dialog.
+        Readonly_And_CentralDialog = 211,
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices.UI.OnlineCommon
 {
     public interface IBoardSelectionControl
     {
+        /// <summary>Disposes the board selection control (063's F-address assignment service does, while its context is attached).</summary>
+        void DisposeControl();
     }
 }

@@ -126,5 +126,14 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PersistentObjectChange = Changed,
         Post = 1 << 31,
         PostDelete = Post | Deleted,
+        // The change kinds 064's FailsafeNotificationService maps (keys of one map, so each combination stays distinct) and
+        // 049's block table subscribes to: a creation in an external archive and a delete mark take values after the
+        // highest small one (no bit is free); the rest are the flags they name.
+        ObjectCreatedExternalArchive = 8242,
+        ObjectDeleteMarked = 8243,
+        ObjectCreatedOrDeleted = Created | Deleted,
+        RelationsChanged = LinksChanged,
+        ChildRelationsChanged = ChildAdded | ChildRemoved,
+        ContentChanged = Changed,
     }
 }

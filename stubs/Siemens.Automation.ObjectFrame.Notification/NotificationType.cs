@@ -144,5 +144,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         NormalNotification = Updates,
         CoreObjects = 116,
         Postprocessed = 117,
+        // The names 049's block table subscribes under: the updates after a change (of the content, of a core attribute).
+        Changes = Updates,
+        ChangedCoreAttribute = Updates,
     }
 }

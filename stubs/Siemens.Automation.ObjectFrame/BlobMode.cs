@@ -44,5 +44,7 @@ namespace Siemens.Automation.ObjectFrame
         public static readonly BlobMode CompleteReplacement = Write;
         /// <summary>The blob's whole data read (020's debug information), as <see cref="Read"/>.</summary>
         public static readonly BlobMode LoadAll = Read;
+        /// <summary>The blob read as text (064's storage transfer), as <see cref="AsText"/>.</summary>
+        public static readonly BlobMode Text = AsText;
     }
 }

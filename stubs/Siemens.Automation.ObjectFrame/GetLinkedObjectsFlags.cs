@@ -256,5 +256,10 @@ namespace Siemens.Automation.ObjectFrame
         ToNoCache = ReturnNonCachedObjects,
         CheckValid = FilterOutDeletedObjects,
         ValidObjectsOnly = FilterOutDeletedObjects,
+        // As the safety parts (049, 064) name them: no flags; no creation of missing linked objects; no lock request
+        // while the links are read (a value after the highest small one).
+        NoneFlags = None,
+        NoCreation = DisableAutoCreate,
+        NoLockRequestDuringGetLink = 44,
     }
 }

@@ -342,4 +342,48 @@ namespace Siemens.Welrator.Safety.Common.DefaultBlockRanges
         }
         #endregion
     }
+    /// <summary>
+    /// Pairs the CPU's block number limits (input, from the hardware configuration) with the ranges kept in the
+    /// F-program settings (output) for the block kind a range type names.
+    /// </summary>
+    internal class DefaultBlockRangesFactory : AbstractFactory, IDefaultBlockRangesFactory
+    {
+        public DefaultBlockRangesFactory(Interface.ServiceContainer.IServiceContainer serviceContainer) : base(serviceContainer)
+        {
+        }
+
+        protected override void RegisterServices()
+        {
+            // The hardware configuration information comes from the facade, as for the other factories of this part.
+            Register<HwConfiguration.FHwcn.Safety.IHwcnInfo>(Dlcs.FEngineFacadeDlc);
+        }
+
+        public IBlockTypeRanges GetBlockTypeRanges(IFCpu fCpu, RangeType type)
+        {
+            if (fCpu == null)
+            {
+                throw new ArgumentNullException(nameof(fCpu));
+            }
+
+            var input = new CpuBlockRangeRepository(Resolve<HwConfiguration.FHwcn.Safety.IHwcnInfo>(), fCpu);
+            var output = new FProgramBlockRangeRepository(fCpu.FProgramSettings);
+            switch (type)
+            {
+                case RangeType.FFB:
+                    return new FbBlockRanges(input, output);
+                case RangeType.FFC:
+                    return new FcBlockRanges(input, output);
+                case RangeType.FDB:
+                    return new DbBlockRanges(input, output);
+                case RangeType.MainSafetyFB:
+                    return new MainSafetyFBBlockRanges(input, output);
+                case RangeType.MainSafetyFC:
+                    return new MainSafetyFCBlockRanges(input, output);
+                case RangeType.MainSafetyIDB:
+                    return new MainSafetyIdbBlockRanges(input, output);
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(type), type, null);
+            }
+        }
+    }
 }

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
             {
                 // Each channel info object is created under moduleInfo, which ties it to that
                 // module.
-                CoreObject channelInfoCore = FChannelInfo.CreateInstance(moduleInfo.Context, moduleInfo);
+                ICoreObject channelInfoCore = FChannelInfo.CreateInstance(moduleInfo.Context, moduleInfo);
                 IFChannelInfo channelInfo = channelInfoCore.GetAttributeSet<IFChannelInfo>();
                 channelInfo.ChannelNumber = i;
             }

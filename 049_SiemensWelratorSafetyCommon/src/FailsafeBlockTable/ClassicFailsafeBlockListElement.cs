@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
                 if (linkedOnlineBlock != null && linkedOnlineBlock.IsSpecificBlockExisting)
                 {
                     var chksum = linkedOnlineBlock.CheckSum;
-                    var signatureConv = new TypeConverter.BlockSignatureConverter();
+                    var signatureConv = new Siemens.Welrator.Safety.Core.BlockSignatureConverter();
                     result = signatureConv.ConvertSignature(chksum);
                 }
             }
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
                             if (linkedOnlineBlock != null)
                             {
                                 var chksum = linkedOnlineBlock.CheckSum;
-                                var signatureConv = new TypeConverter.BlockSignatureConverter();
+                                var signatureConv = new Siemens.Welrator.Safety.Core.BlockSignatureConverter();
                                 result = signatureConv.ConvertSignature(chksum);
                             }
                         }

@@ -404,7 +404,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
       if (folder == null || !folder.IsOfType(FailsafeProgramFolderType.SystemLibraryBlocksHost) || !IsSafetyUnitHostingOfflineTarget(m_Table.ControllerTargetCore) )
         return;
 
-      IFolderService folderService = CommonUtilities.GetWorkingContext(ControllerTarget).DlcResolver.Get<IFolderService>();
+      IFolderService folderService = Interface.Utilities.CommonUtilities.GetWorkingContext(ControllerTarget).DlcResolver.Get<IFolderService>();
       var programFolder = BusinessLogicHelper.GetProgramFolder(ControllerTarget, folderService);
       foreach (var block in FailsafeObjectFactory.Create<IFolder>(programFolder).FailsafeBlocksDeep.Where(t => t.BlockExtension is IFPlainLibraryBlock|| t.BlockExtension is IFCpuComBlock))
       {

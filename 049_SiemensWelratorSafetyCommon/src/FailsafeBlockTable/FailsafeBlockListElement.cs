@@ -852,7 +852,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 		private IFOnlineDlc GetFOnlineDlc()
 		{
 			// ReSharper disable once SuspiciousTypeConversion.Global
-			return (IFOnlineDlc)CommonUtilities.GetWorkingContext(BlockOfflineInternal.CoreObject).DlcManager.Load(Dlcs.FOnlineDlc, true);
+			return (IFOnlineDlc)Interface.Utilities.CommonUtilities.GetWorkingContext(BlockOfflineInternal.CoreObject).DlcManager.Load(Dlcs.FOnlineDlc, true);
 		}
 
 		/// <summary>

@@ -63,12 +63,12 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
         {
             // Without a filter and not online, so no device blocks are read and every block passes
             // the filter.
-            Init(ObjectFactory.Create<IUnspecificCpu>(controllerTarget), null, ConnectionState.CONNECTED_NONE);
+            Init(ObjectFactory.Create<IUnspecificCpu>(controllerTarget), null, ConnectionState.Offline);
         }
 
         public void Init(IProgrammableDevice controllerTarget)
         {
-            Init(controllerTarget, null, ConnectionState.CONNECTED_NONE);
+            Init(controllerTarget, null, ConnectionState.Offline);
         }
 
         public void Init(IProgrammableDevice controllerTarget, IFailsafeBlockTableFilter blockTableFilter, ConnectionState connectionState)
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
             // GetOnlineBlock returns null in every other case.
             if (controllerTarget is IUnspecificOnlineCpu || controllerTarget is IFCpu)
             {
-                if (ConnectionState == ConnectionState.ONLINE)
+                if (ConnectionState == ConnectionState.Online)
                 {
                     InitOnlineBlocks(controllerTarget);
                 }
@@ -344,7 +344,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 
                 foreach (ICompileUnit potentialLookupDescr in compileUnits)
                 {
-                    Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent[] identList = block.IdentManager.GetIdentsOfNetwork(potentialLookupDescr.RefID);
+                    Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent[] identList = block.IdentManager.GetIdentsOfNetwork(potentialLookupDescr.RefID).ToArray();
 
                     foreach (Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident in identList)
                     {

@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
         {
             // The property must exist before it is read, because reading a missing domain property
             // cannot be cast to bool.
-            return m_Table.Classifier.HasDomainProperty(blockToAdd, "FailsafeCompliant") == Interfaces.ClassifierResult.Ok && (bool)m_Table.Classifier.GetDomainPropertyValue(blockToAdd, "FailsafeCompliant");
+            return m_Table.Classifier.HasDomainProperty(blockToAdd, "FailsafeCompliant") == Siemens.Welrator.Safety.Interfaces.ClassifierResult.Ok && (bool)m_Table.Classifier.GetDomainPropertyValue(blockToAdd, "FailsafeCompliant");
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
             {
                 // Called before the removal decision, so the element drops its offline part even
                 // when it stays in the list online.
-                elementToRemove.DeleteOfflineObject();
+                ((IFailsafeUdtListElementEvents)elementToRemove).DeleteOfflineObject();
 
                 // Offline, a deleted object always leaves the list; online, it may stay because
                 // the online counterpart still exists.

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
     /// The base interface for all elements stored in an IFailsafeBlockList. Its offline and online signature is automatically calculated, if 
     /// a compile information for this element is present. One or both may be empty or null.
     /// </summary>
-    internal interface IFailsafeBlockListElementInternal
+    internal interface IFailsafeBlockListElementInternal : IFailsafeBlockListElement
     {
         /// <summary>
         /// Initializes the element with a core, the table it is part of and the list.

@@ -389,7 +389,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 						var onlineBlock = failsafeBlockTable.GetOnlineBlock(this);
 						if (onlineBlock != null)
 						{
-							signatureValue = converter.ConvertSignature(onlineBlock.FunctionalSignature);
+							signatureValue = converter.ConvertSignature((uint)onlineBlock.FunctionalSignature);
 							m_OnlineSignatureValue = (uint)onlineBlock.FunctionalSignature;
 						}
 					}

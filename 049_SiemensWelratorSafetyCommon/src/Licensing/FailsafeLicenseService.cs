@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Safety.Common.Licensing
             // controller from the last call.
             if (!FailsafeObjectFactory.TryCreate(controllerTarget, out m_ProgrammableDevice))
             {
-                throw new ArgumentException($"{nameof(controllerTarget)} has wrong {nameof(ICoreObject.ObjectType)}");
+                throw new ArgumentException($"{nameof(controllerTarget)} has wrong ObjectType");
             }
             // Openness mode, where an external application drives the engineering tool, is passed
             // to the grant.

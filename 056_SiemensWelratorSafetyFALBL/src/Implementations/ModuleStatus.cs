@@ -11,6 +11,25 @@ namespace Siemens.Welrator.Safety.F_AL.BL.Implementations
         InconsistentFAddress,
         ModuleIsFlashing,
         ModuleUnready,
-        OnlineOfflineDifferenceOfPluggedModules
+        OnlineOfflineDifferenceOfPluggedModules,
+        // The F-address assignment states the hardware configuration's safety parts (062's modules, 063's assignment
+        // dialog) keep in this enum (062 sets a module's state from the FAL module information); values follow the last.
+        Unknown,
+        Unassigned,
+        Assigned,
+        AssignedAtRuntime,
+        AssignedToDifferentTarget,
+        AssignmentOk,
+        AssignmentPresent,
+        NewAssignment,
+        Unconfirmed,
+        Unreachable,
+        Aborted,
+        F_AddressAssignmentAborted,
+        F_AddressAssignmentSucceeded,
+        IdentificationOkOutputQualityOk,
+        ModuleMissing,
+        ModulTooMuch,
+        WrongModule
     }
 }

@@ -79,5 +79,37 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// No context given, as 073's compile interface members are created (the same as <see cref="Normal"/>)
         /// </summary>
         Undefined = Normal,
+
+        /// <summary>
+        /// Data member is an array of one or more dimensions with fixed bounds (as FDataMember tells every array): an
+        /// <see cref="Array"/> with a bit of its own
+        /// </summary>
+        MultiDimensionalArray = 0x00001041,
+
+        /// <summary>
+        /// Data member is an element of a <see cref="MultiDimensionalArray"/>
+        /// </summary>
+        MemberOfMultiDimensionalArray = 0x00002082,
+
+        /// <summary>
+        /// Data member is an array with a dynamic dimension: a <see cref="GenericArray"/> of one or more dimensions
+        /// </summary>
+        MultiDimensionalDynamicArray = 0x00001441,
+
+        /// <summary>
+        /// Data member is an element of a <see cref="MultiDimensionalDynamicArray"/>
+        /// </summary>
+        MemberOfMultiDimensionalDynamicArray = 0x00002882,
+
+        /// <summary>
+        /// Data member is an element of an array (049's qualifiers name it so)
+        /// </summary>
+        ArrayElement = MemberOfArray,
+
+        /// <summary>
+        /// Data member is a sub instance of a cover type: 049's cover regeneration takes the multi instances among the
+        /// statics of a cover schema so
+        /// </summary>
+        CoverTypeSubInstance = MultiInstance,
     }
 }

@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Safety.Interface.ServiceContainer
 
             // Each loaded object goes through Cast, so a DLC not implementing TI directly may
             // still be served through its provided extension.
-            return multipleDlcStorage.GetResolvedObject().Cast<object>().Select(Cast<TI>);
+            return ((System.Collections.IEnumerable)multipleDlcStorage.GetResolvedObject()).Cast<object>().Select(Cast<TI>);
         }
 
         /// <inheritdoc cref="IServiceContainer.Resolve{TI}"/>

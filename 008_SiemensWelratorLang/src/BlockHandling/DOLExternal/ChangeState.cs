@@ -93,5 +93,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Latest = 513,
         // Nothing changed since the last compile (DataBlockBase): no bit set.
         Clean = None,
+        // 049's classic block table takes a data block in this state as written since its last compile (a value after the highest).
+        DBWasWritten = 1025,
     }
 }

@@ -55,5 +55,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 
 		LibraryBlockCall = 1024,
 		IsFCCall = 2048,
+		// The name CalledFCInfo gives the kind of an FC call.
+		CallFC = IsFCCall,
 	}
 }

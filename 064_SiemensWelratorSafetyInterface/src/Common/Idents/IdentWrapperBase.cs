@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
             get
             {
                 // A slice access is any storage access whose modifier differs from Normal.
-                return this.IecplIdent is ISimaticStorage && (this.IecplIdent as ISimaticStorage).AccessModifier != SimaticStorageAccessModifier.Normal;
+                return this.IecplIdent is ISimaticStorage && (this.IecplIdent as ISimaticStorage).AccessModifier != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier.Normal;
             }
         }
 

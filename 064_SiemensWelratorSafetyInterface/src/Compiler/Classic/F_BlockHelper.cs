@@ -15,11 +15,11 @@ namespace Siemens.Welrator.Safety.Interface.Compiler.Classic
 		/// </summary>
 		public static string GetStartValSignature(IBlock block)
 		{
-		    var blockInfo = block?.CoreObject?.GetBlockInfo();
+		    var blockInfo = ModelUtilities.GetBlockInfo(block?.CoreObject);
 			return blockInfo != null ? blockInfo.GetAttributeSet<IFBlockClassicPrintData>().StartvalSignature : string.Empty;
         }
 
-		internal static bool IsFLanguage(IOfflineBlockBase block)
+		internal static bool IsFLanguage(this IOfflineBlockBase block)
 		{
 			// A block counts as fail-safe if it is an IFBlock or its language is one of the F
 			// languages.

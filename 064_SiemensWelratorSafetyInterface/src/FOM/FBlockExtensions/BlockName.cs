@@ -379,5 +379,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         ReadData = 199,
         ScalComm = 200,
         WriteData = 201,
+        // The name 049's CodedCreatorBase gives the identity of the coded blocks it creates (value after the last).
+        WithControlDb_0 = 202,
     }
 }

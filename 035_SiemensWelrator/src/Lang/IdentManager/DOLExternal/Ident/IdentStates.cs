@@ -735,6 +735,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         IsExceeded = 0x1800000000000,
         ConstructedInternal = 0x1C00000000000,
         ConstructedByHardwareCurrent = 0x2400000000000,
+        // 064's GlobalAccessWrapper reads the data block name of an ident in this state only: a resolved ident (an alias, as GoodIdent).
+        Instantiated = Valid,
     }
 #pragma warning restore 1591
 }

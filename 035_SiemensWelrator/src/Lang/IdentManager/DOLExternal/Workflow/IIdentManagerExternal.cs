@@ -467,6 +467,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         // As the S7-1500 trace (076) names them (aliases, or values after the highest).
         BlockLogic = 77,
         Single = 78,
+        // 049's block table registers so only to read the stored idents of the networks, without eventing (an alias).
+        INIT_ONLY = ReadStoredData,
     }
 
     /// <summary>

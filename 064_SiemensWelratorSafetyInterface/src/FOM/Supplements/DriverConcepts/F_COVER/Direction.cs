@@ -18,4 +18,7 @@ public enum Direction
   // The short spellings some callers use name the same directions.
   In = Input,
   Out = Output,
+  // 049's cover regeneration names the driver's input and output data so.
+  DI = Input,
+  DO = Output,
 }
