@@ -39,9 +39,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
         /// </summary>
         public uint Calculate(IFCpu cpu, IFunctionalSignaturesData<uint> functionalSignaturesData)
 		{
-			return (uint) 
+			return (uint) (
 				((FactorFSPlain * functionalSignaturesData.OverallFunctionalSignature + FactorFSCoded * cpu.FailsafeProgram.OverallSignature) / 16UL
-                + FactorSSPlain * functionalSignaturesData.OverallSystemSignature + s_FactorSSCoded * cpu.FailsafeProgram.OverallSystemSignature) % s_Module;
+                + FactorSSPlain * functionalSignaturesData.OverallSystemSignature + s_FactorSSCoded * cpu.FailsafeProgram.OverallSystemSignature) % s_Module);
 		}
 	}
 }

@@ -722,5 +722,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram
 		TStaticInput = 447, TTempInput = 448, TestConnector = 449, Transfer = 450, TransferContainer = 451, TypeFunction = 452,
 		TypeFunctionCall = 453, UNKNOWN = 454, UNKNOWN_TREE = 455, UserCallBlock = 456, WW = 457, XOR = 458,
 		convert = 459, not = 460, pccCall = 461, pcclContact = 462, pcclPart = 463, rlo = 464,
+		// The gate a masked single-input logic operation (an implicit name operand) stands on, as the signature's coded parser (054) names it.
+		ImplicitOperand = 465,
     }
 }

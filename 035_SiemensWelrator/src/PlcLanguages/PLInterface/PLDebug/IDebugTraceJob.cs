@@ -139,6 +139,8 @@ public enum TriggerMode
     OneShot = 31,
     // The start trigger of a trace that is saved to the memory card (076).
     PersistentTrace = 32,
+    // As the safety debug job service (054) names a cyclic trigger.
+    Cycle = Cyclic,
 }
 
 /// <summary>
@@ -346,4 +348,6 @@ public enum TriggerEvent
     Immediately = Now,
     OB = 61,
     TaskEnter = 62,
+    // The cyclic interrupt OB the safety debug job service (054) triggers on.
+    OB30 = 63,
 };

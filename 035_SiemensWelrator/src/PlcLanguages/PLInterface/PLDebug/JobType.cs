@@ -198,4 +198,6 @@ public enum JobType
     ToJob = TODiagnostics,
     TraceMeasurementJob = ListTraceMeasurements,
     OnlineCompletionJob = LongTermTrace,
+    // As the safety debug job service (054) names its monitoring job.
+    Monitoring = Monitor,
 };

@@ -331,5 +331,11 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         // Names 006 and 020 give views.
         LazyLoadingViewElements = None,
         View5 = None,
+        // Names 054 gives its online debug view of an instance DB (online and latest/actual are states of the view, not elements).
+        Online = None,
+        Latest = None,
+        Actual = None,
+        BlockInterfaceOfInnerStruct = SectionViewForStruct,
+        DataBlockView = DataElements,
     }
 }

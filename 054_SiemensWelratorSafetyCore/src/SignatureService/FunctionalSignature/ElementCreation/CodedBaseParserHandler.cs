@@ -219,7 +219,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         private bool IsSingleInputLogicOperation(IFInstructionInfo instruction)
         {
             return instruction is IMaskedSourceElement maskedSourceElement &&
-                   maskedSourceElement.UnderlyingGateType == XGateType.ImplicitOperand &&
+                   maskedSourceElement.UnderlyingGateType == GateType.ImplicitOperand &&
                    !instruction.Outputs.Any() &&
                    instruction.HasOperand;
         }

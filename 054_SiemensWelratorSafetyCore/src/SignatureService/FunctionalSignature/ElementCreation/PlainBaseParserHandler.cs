@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
         public void LinkParameterTargets(IFunctionalElement operationFe, IFNode param, IFunctionalElement contactFe)
         {
-            ((AttributedBaseFunctionalElement<IFNodeInfo>)operationFe).SourceData.ParameterTargets[param] = contactFe;
+            ((global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.AttributedBaseFunctionalElement<IFNodeInfo>)operationFe).SourceData.ParameterTargets[param] = contactFe;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
       this.AddResolvedReferencesAsPart(fElement as IReferenceHandler, resolutionSignaturePartType);
     }
 
-    void IVisualizable.Visualize(IVisualizer visualizer, int level) => visualizer.Visualize((IBaseFSignaturePart) this, level);
+    void IVisualizable.Visualize(IVisualizer visualizer, int level) => visualizer.Visualize(this, level);
 
     private void AddResolvedReferencesAsPart(
       IReferenceHandler referenceHandler,
