@@ -386,7 +386,7 @@ namespace Siemens.Welrator.Safety.Core
             // The name is built from the program block type and number; for example, function
             // block number 5 gives "FB5_Call1" and "FB5_Call2". Any block class other than
             // FunctionBlock yields the "FC" prefix.
-            string fCallName = (runtimegroup.MainBlocks.ProgramblockType == BlockClass.FunctionBlock ? "FB" : "FC");
+            string fCallName = (runtimegroup.MainBlocks.ProgramblockType == (int)BlockClass.FunctionBlock ? "FB" : "FC");
             fCallName += runtimegroup.MainBlocks.ProgramBlockNumber.ToString();
             fCallName += "_Call";
             string fCallType1Name = fCallName + "1";

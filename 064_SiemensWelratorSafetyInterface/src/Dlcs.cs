@@ -308,6 +308,9 @@ namespace Siemens.Welrator.Safety.Interface
         public static readonly string CompileProxy = "Siemens.Welrator.Safety.FPlugin.Compile.CompileProxy";
         public static readonly string SafetyExportImportImplementation = "Siemens.Welrator.Safety.FPlugin.ExportImport.SafetyExportImportImplementation";
         public static readonly string FunctionalSignatureElementViewProvider = "Siemens.Welrator.Safety.FPlugin.Visualization.PartDecorators.FunctionalSignatureElementViewProvider";
+        // The V13 signature calculation the convert (053) runs: its own tree serializer proxy and the V13 view provider of 060.
+        public static readonly string FProgramFETreeSerializerDlcForV13InConvert = "Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Visualization.FProgramFETreeSerializerDlcProxy";
+        public static readonly string FunctionalSignatureElementViewProviderForV13InConvert = "Siemens.Welrator.Safety.FPlugin.VisualizationV13.PartDecorators.FunctionalSignatureElementViewProvider";
         /// <summary>
         /// This names a type in the FPlugin Injection namespace. It is resolved at runtime like the
         /// other entries.

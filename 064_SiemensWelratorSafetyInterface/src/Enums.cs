@@ -33,7 +33,9 @@ namespace Siemens.Welrator.Safety.Interface
         TestOperands = 0x10000,
         Switched = 0x20000,
         RuntimeData = 0x40000,
-        SafetyModeBlockDbNumbers = 0x80000
+        SafetyModeBlockDbNumbers = 0x80000,
+        // The blocks' directory read without preparing them for a download, as the online overall signature (054) reads it (a free bit).
+        SkipPrepareForDownload = 0x100000
     }
 
     /// <summary>

@@ -129,6 +129,8 @@ namespace Siemens.Welrator.Safety.Interface
         UserDefinedType = 59,
         ValDataType = 60,
         Value = 61,
+        // The V13 signature calculation (053) names None so (054's copy of MemberDescriptionInfo gives None for the empty info).
+        Unknown = None,
     }
 
     public enum Level

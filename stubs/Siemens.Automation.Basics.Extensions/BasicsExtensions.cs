@@ -16,5 +16,10 @@ namespace Siemens.Automation.Basics.Extensions
         /// <summary>The object itself where it is a T, else the service of that type it provides.</summary>
         public static T GetInterface<T>(this object serviceSource) where T : class
             => ExtendedServices.GetInterface<T>(serviceSource);
+
+        /// <summary>Runs the action on each item, in order (called as BasicsExtensions.ForEach; not an extension, so it does not
+        /// compete with EnumerableExtensions.ForEach of the same namespace).</summary>
+        public static void ForEach<T>(System.Collections.Generic.IEnumerable<T> items, Action<T> action)
+            => EnumerableExtensions.ForEach(items, action);
     }
 }

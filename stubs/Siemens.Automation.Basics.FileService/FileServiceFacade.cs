@@ -28,6 +28,8 @@ namespace Siemens.Automation.Basics.FileService
 
             public bool ExistsDirectory(FilePath directory) => Directory.Exists(directory.FullPath);
 
+            public Stream ReadFile(FilePath file) => File.OpenRead(file.FullPath);
+
             public IEnumerable<FilePath> GetFiles(FilePath directory, string searchPattern)
             {
                 string folder = directory.FullPath;

@@ -15,5 +15,8 @@ namespace Siemens.Automation.Basics.FileService
 
         /// <summary>The files of the folder whose names match the pattern, sorted by name.</summary>
         IEnumerable<FilePath> GetFiles(FilePath directory, string searchPattern);
+
+        /// <summary>Opens the file for reading.</summary>
+        Stream ReadFile(FilePath file);
     }
 }

@@ -12,5 +12,9 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The load types registered for the object's download.</summary>
         System.Collections.Generic.IList<string> GetLoadTypes4Download(ICoreObject coreObject);
+
+        void UnRegisterLoadType4Download(ICoreObject coreObject, string loadType);
+
+        void UnRegisterLoadType4Upload(ICoreObject coreObject, string loadType);
     }
 }

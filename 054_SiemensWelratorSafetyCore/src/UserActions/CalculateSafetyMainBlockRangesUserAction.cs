@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Core.UserActions
                 // block type; the instance DB falls back to the data block range.
                 m_FCpu.FProgramSettings.BlockRanges.MainSafetyFB = TryGetBlockRange(RangeType.MainSafetyFB, m_FCpu.CpuInformation.FunctionBlockRange);
                 m_FCpu.FProgramSettings.BlockRanges.MainSafetyFC = TryGetBlockRange(RangeType.MainSafetyFC, m_FCpu.CpuInformation.FunctionsRange);
-                m_FCpu.FProgramSettings.BlockRanges.MainSafetyIdb = TryGetBlockRange(RangeType.MainSafetyIdb, m_FCpu.CpuInformation.DataBlockRange);
+                m_FCpu.FProgramSettings.BlockRanges.MainSafetyIdb = TryGetBlockRange(RangeType.MainSafetyIDB, m_FCpu.CpuInformation.DataBlockRange);
             }
         }
 

@@ -66,6 +66,30 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             => Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetWorkingContext(coreObject);
 
         /// <summary>
+        /// Whether the program runs as the application that creates the system library (its application id
+        /// "CreateSysLib", as the PLC languages' DLCs test it).
+        /// </summary>
+        public static bool IsInsideCreateSysLib(IWorkingContext workingContext)
+            => workingContext != null && workingContext.ApplicationId as string == "CreateSysLib";
+
+        public static bool IsInsideCreateSysLib(ICoreObject coreObject)
+            => IsInsideCreateSysLib(GetWorkingContext(coreObject));
+
+        /// <summary>
+        /// Every object of the type in the context (a query on the type, as the consistency check's readers build theirs).
+        /// </summary>
+        public static ICoreObjectCollection GetAllCoreObjectsOfType(Siemens.Automation.ObjectFrame.Meta.TypeId typeId, ICoreContext coreContext, bool searchOnlyContextLocally = false, CollectionFlag collectionFlag = 0)
+        {
+            var typeIterator = new Siemens.Automation.ObjectFrame.Filter.TypeIterator(coreContext.Meta.GetObjectType(typeId), true, false);
+            var query = coreContext.CreateObjectQuery(new Siemens.Automation.ObjectFrame.Filter.ObjectReferenceExpression(typeIterator), typeIterator, null, null);
+            return coreContext.GetCoreObjectCollection(query, null, collectionFlag);
+        }
+
+        /// <summary>Every object of the type in the core context of the working context.</summary>
+        public static ICoreObjectCollection GetAllCoreObjectsOfType(Siemens.Automation.ObjectFrame.Meta.TypeId typeId, IWorkingContext workingContext, bool searchOnlyContextLocally = false, CollectionFlag collectionFlag = 0)
+            => GetAllCoreObjectsOfType(typeId, (ICoreContext)workingContext.DlcManager.Load(Dlcs.CoreContext, true), searchOnlyContextLocally, collectionFlag);
+
+        /// <summary>
         /// The version a version text names, as the safety system versions ("V2.1") and display versions are written:
         /// a leading "V" is skipped; a text that names no version gives 0.0.
         /// </summary>

@@ -93,5 +93,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Latest = 513,
         // Nothing changed since the last compile (DataBlockBase): no bit set.
         Clean = None,
+        // A block whose compile preconditions are not met, as the safety folder signature (054) tests it; a value after the highest.
+        PreConditionsInvalid = 193,
     }
 }

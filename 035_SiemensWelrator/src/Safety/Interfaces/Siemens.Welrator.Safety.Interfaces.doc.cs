@@ -165,7 +165,9 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
     {
         Protect,
         Unprotect,
-        ChangePassword
+        ChangePassword,
+        // An invocation by the user (not by undo/redo or the program), as the safety know-how protection actions (054) test it; a free value.
+        UserAction = 3
     }
 
     [PublicUse]

@@ -204,7 +204,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
             copyResult &= CopyExpandoToFBlockInfoAttributeSet<T>(fBlock,
                 expandoToAttributeSetMapping, fBlock.ExpandoInformationData);
             copyResult &= CopyExpandoToFBlockInfoAttributeSet<T>(fBlock, expandoToAttributeSetMapping,
-                fBlock.ExtractEncapsulatedCoreObject().GetGenericAttributeSet<ICoreExpandoAttributes>(create: true));
+                fBlock.ExtractEncapsulatedCoreObject().GetGenericAttributeSet<ICoreExpandoAttributes>(true));
             return copyResult;
         }
 
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
             {
                 var expandoAttributeSet =
                     fRuntimegroup.ExtractEncapsulatedCoreObject()
-                        .GetGenericAttributeSet<IRuntimegroupInfoExpando>(create: true);
+                        .GetGenericAttributeSet<IRuntimegroupInfoExpando>(true);
 
                 var runtimeGroupAttributeSet =
                     fRuntimegroup.ExtractEncapsulatedCoreObject().GetAttributeSet<IRuntimegroupInfo>();

@@ -56,7 +56,11 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Call,
         Tracer,
         Dynamic,
-        Undef
+        Undef,
+        // As the signature's instruction info (054) names the in/out section.
+        InputOutput = InOut,
+        // The return value of a called coded block, as the signature's call instruction info (054) sorts it with the outputs (a free value).
+        Return = Undef + 1
     }
 
     /// <summary>

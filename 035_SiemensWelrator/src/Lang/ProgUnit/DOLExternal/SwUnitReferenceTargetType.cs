@@ -56,5 +56,8 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLExternal
         CodeElement = 1 << 20,
         // A reference to a unit's published interface (the data block details look its elements up through it).
         Interface = 1 << 21,
+        // As the safety unit filter (054) names a tag table and a single variable the unit exports.
+        VarTable = VariableTable,
+        Variable = 1 << 22,
     }
 }

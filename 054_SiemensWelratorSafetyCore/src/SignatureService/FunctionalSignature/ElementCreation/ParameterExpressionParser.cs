@@ -85,8 +85,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             = new Dictionary<System.Func<OperatorType,Operand, bool>, Regex>
                   {
                       {(operatorType,operand) => operatorType == OperatorType.Call, new Regex(PatternCallOperands)} ,
-                      {(operatorType,operand) => operatorType == OperatorType.Move && !operand.IsCombinedType, new Regex(PatternMoveOperands)},
-                      {(operatorType, operand) => operatorType == OperatorType.Move && operand.IsCombinedType, new Regex(PatternMoveCombinedTypeOperands)},
+                      {(operatorType,operand) => operatorType == OperatorType.PlainMove && !operand.IsCombinedType, new Regex(PatternMoveOperands)},
+                      {(operatorType, operand) => operatorType == OperatorType.PlainMove && operand.IsCombinedType, new Regex(PatternMoveCombinedTypeOperands)},
                       {(operatorType, operand) => operatorType == OperatorType.Reference, new Regex(PatternMoveOperands)},
                       {(operatorType, operand) => operatorType == OperatorType.PlainComConverter, new Regex(PatternComConverterOperands)}
                   };

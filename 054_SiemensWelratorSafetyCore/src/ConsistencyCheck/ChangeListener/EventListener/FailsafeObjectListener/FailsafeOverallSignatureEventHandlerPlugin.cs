@@ -525,7 +525,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
             {
                 // exclude pure deletions (support offline change)
                 if (failsafeBlockInterfaceChangedEventArgs.BlockInterfaceChangedObject.BlockInterfaceChangeInformations
-                                                                                      .Any(t => t.OperationOfChange != ChangeOperation.Removed))
+                                                                                      .Any(t => t.OperationOfChange != ChangeOperation.Delete))
                 {
                     IFailsafeOverallSignatureEventFilterContext liveContext = FailsafeOverallSignatureEventFilterFactory.GetFailsafeOverallSignatureEventFilterContext(CoreContext, FailsafeObjectFactory, this, Classifier);
 

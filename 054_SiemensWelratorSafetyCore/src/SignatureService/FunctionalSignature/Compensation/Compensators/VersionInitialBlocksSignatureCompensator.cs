@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Comp
                 {
                     // Each version has its own value table, so a compensation for one version
                     // never overwrites values kept for another.
-                    GetOrCreateVersionedCompensationValues(functionalSignatureCompensation, functionalSignatureVersionToCompensate)[functionalSignatureType.MapSignatureType()] = compensationValue;
+                    GetOrCreateVersionedCompensationValues(functionalSignatureCompensation, functionalSignatureVersionToCompensate)[FunctionalSignatureTypeMapper.MapSignatureType(functionalSignatureType)] = compensationValue;
                     isThereCompensationForBlock = true;
                 }
             }
@@ -183,7 +183,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Comp
 
                 if (originalSignatureValue != 0)
                 {
-                    functionalSignatureCompensation.FunctionalSignatureOriginalSignatureValues[functionalSignatureTypeToCompensate.MapSignatureType()] = originalSignatureValue;
+                    functionalSignatureCompensation.FunctionalSignatureOriginalSignatureValues[FunctionalSignatureTypeMapper.MapSignatureType(functionalSignatureTypeToCompensate)] = originalSignatureValue;
                 }
             }
         }

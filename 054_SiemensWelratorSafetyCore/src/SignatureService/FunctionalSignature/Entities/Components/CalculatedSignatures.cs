@@ -63,12 +63,12 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
  
         public IFSignatureValue HardwareFunctionalSignature
         {
-            get { return m_SignatureFactory.CreateFSignatureValue(m_FProgramFeTree.GetHwDataSignature()); }
+            get { return m_SignatureFactory.CreateFSignatureValue(((IModuleDriverHwDataProvider)m_FProgramFeTree).GetHwDataSignature()); }
         }
  
         public IFSignatureValue HardwareSystemSignature
         {
-            get { return m_SignatureFactory.CreateFSignatureValue(m_FProgramFeTree.GetSystemHardwareSignature()); }
+            get { return m_SignatureFactory.CreateFSignatureValue(((IShsDataProvider)m_FProgramFeTree).GetSystemHardwareSignature()); }
         }
 
         public IFSignatureValue CommunicationPropertiesSignature

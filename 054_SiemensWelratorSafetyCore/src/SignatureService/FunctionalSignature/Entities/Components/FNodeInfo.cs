@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
                 // operand type is read, so IdentDataAccess is never dereferenced when it is null.
                 return m_SourceElement.GateType == GateType.CG_IDENTLABEL &&
                     HasIdent &&
-                    IdentDataAccess.OperandType == OperandType.CC_LAD_LABEL;
+                    IdentDataAccess.OperandType == TypeClass.Label;
             }
         }
         public bool IsJump

@@ -18,4 +18,9 @@ public enum Direction
   // The short spellings some callers use name the same directions.
   In = Input,
   Out = Output,
+  // As the safety signature's F-communication accessors (054) name them: a communication receives its input (upstream) and
+  // sends its output downstream.
+  upstream = Input,
+  Receiving = Input,
+  downstream = Output,
 }

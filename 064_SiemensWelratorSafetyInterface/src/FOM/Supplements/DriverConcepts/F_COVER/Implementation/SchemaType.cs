@@ -12,6 +12,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
 		/// </summary>
 		Receive = 1,
 
-		Send = 2
+		Send = 2,
+
+		// The receiver (F_REC) and sender (F_SEND) driver schemas, as the safety hardware signature (054) names them.
+		F_REC = Receive,
+		F_SEND = Send
 	}
 }
