@@ -13,6 +13,8 @@ namespace Siemens.Welrator.Safety.Core
         public const string OnlineGroupSignatureStorageName = "Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Storage.OnlineGroupSignatureCache";
         public const string OnlineGroupSignatureRepositoryRemover = "Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Storage.OnlineGroupSignatureRepositoryRemoverDlc";
         public const string FailsafeDebugJobService = "Siemens.Welrator.Safety.Core.DebugJobService.FailsafeDebugJobService";
+        // The compiler's (050) DLC that implements IFailsafeEngineHelper for the migration.
+        public const string FailsafeEngineHelper = "Siemens.Welrator.Safety.Compiler.Common.FailsafeEngineHelper";
 
         // Ids this part names that stand in another part's Dlcs (the same service).
         public static readonly string AuditLogWriter = global::Siemens.Welrator.Safety.Interface.Dlcs.AuditLogWriter;

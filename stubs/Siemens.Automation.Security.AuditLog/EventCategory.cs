@@ -27,5 +27,8 @@ namespace Siemens.Automation.Security.AuditLog
 
         /// <summary>Values forced in a device.</summary>
         public static readonly EventCategory PlcForce = new EventCategory("PlcForce");
+
+        /// <summary>The program a device runs changed (e.g. a safety program downloaded).</summary>
+        public static readonly EventCategory ProgramExecution = new EventCategory("ProgramExecution");
     }
 }

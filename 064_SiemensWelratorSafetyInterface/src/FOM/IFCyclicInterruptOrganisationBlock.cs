@@ -1,6 +1,8 @@
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
-    public interface IFCyclicInterruptOrganisationBlock
+    // An organisation block (its one implementer, 073's FCyclicInterruptOrganisationBlock, is an FOrganisationBlock); callers read
+    // its CycleTime and Phaseshift.
+    public interface IFCyclicInterruptOrganisationBlock : IFOrganisationBlock
     {
     }
 }

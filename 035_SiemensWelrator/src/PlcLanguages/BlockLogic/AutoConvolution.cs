@@ -762,6 +762,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Range1500 = 146,
         Basic = 147,
         Simulation = 148,
+        // The controller kinds the safety runtime group values (054) give a minimum F-OB cycle time (values after the highest).
+        Elan = 149,
+        Profisafe = 150,
+        ProfisafePa = 151,
     }
 
     /// <summary>

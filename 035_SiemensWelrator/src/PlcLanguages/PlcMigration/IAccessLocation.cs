@@ -10,7 +10,9 @@ public enum CopyBehaviour
 {
     Default,
     CopyAnyway,
-    Ignore
+    Ignore,
+    // A block of the same identity in the target is overwritten, as the safety PLC migration (054) asks for its F-languages (a free value).
+    OverwriteTarget = 3
 }
 
 [PublicUse()]

@@ -4,7 +4,7 @@ using Siemens.Welrator.Safety.Interface;
 
 namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
 {
-    internal interface IOverallSignatureNotificator
+    internal interface IOverallSignatureNotificator : IDisposable
     {
         event EventHandler<FailsafeSignatureEventArgs> FProgramChanged;
         /// <summary>

@@ -3,7 +3,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
-    internal interface ISourceAnalyzer
+    internal interface ISourceAnalyzer : System.IDisposable
     {
         IFProgramFETree AnalyzeAndTransformSource();
     }

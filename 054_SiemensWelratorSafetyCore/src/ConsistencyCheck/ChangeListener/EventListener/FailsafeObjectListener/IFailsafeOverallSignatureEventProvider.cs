@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
     /// <summary>
     /// split FailsafeInvalidatedEvent from FailsafeChangedEvent to prevent recursion loops
     /// </summary>
-    internal interface IFailsafeOverallSignatureEventProvider : IFailsafeObjectsChangedEventProvider
+    internal interface IFailsafeOverallSignatureEventProvider : IFailsafeObjectsChangedEventProvider, IDisposable
     {
         /// <summary>
         /// Takes the same handler instance that was passed to

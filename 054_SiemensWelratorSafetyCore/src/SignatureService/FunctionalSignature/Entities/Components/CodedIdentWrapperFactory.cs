@@ -93,9 +93,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         protected override FBlockExtensions.FBlockIdentity FilterPredicateForBlockFromInstruction()
 		{
 			return new FBlockExtensions.FBlockIdentity(
-				origin: FBlockExtensions.BlockOrigin.CodedSystemBlock,
-				group: FBlockExtensions.BlockGroup.Unknown,
-				role: FBlockExtensions.BlockMainRole.SystemBlock);
+				blockOrigin: FBlockExtensions.BlockOrigin.CodedSystemBlock,
+				blockGroup: FBlockExtensions.BlockGroup.Unknown,
+				blockRole: FBlockExtensions.BlockMainRole.SystemBlock);
 		}
 
         /// <summary>
