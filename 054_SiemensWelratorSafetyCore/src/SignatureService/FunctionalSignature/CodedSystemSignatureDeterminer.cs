@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 
             // Only system signatures are reset in the factory before calculating, so the
             // functional signatures already in the tree stay intact.
-            BlFactory.GetFSignatureFactory().ResetSignatures(Interface.SignatureService.FSignatureType.SystemSignature);
+            BlFactory.GetFSignatureFactory().ResetSignatures(FSignatureType.SystemSignature);
             CalculateSystemSignatures(fProgramFeTree, FSignatureTypeGroup.SystemSignature);
             if (DebugMode)
             {

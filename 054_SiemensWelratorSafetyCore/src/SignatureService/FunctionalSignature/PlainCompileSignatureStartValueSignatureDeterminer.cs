@@ -57,8 +57,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
             // The factory is switched to CRC64 with 64-bit width after the tree exists and before
             // the calculation. Moving it after the calculation would compute these signatures with
             // the previous parameters.
-            BlFactory.GetFSignatureFactory().ChangeSignatureParametersAndReinitialize(Interface.SignatureService.FSignatureAlgorithm.CRC64,
-                                                                                      Interface.SignatureService.FSignatureBitWidth.Bits64);
+            BlFactory.GetFSignatureFactory().ChangeSignatureParametersAndReinitialize(FSignatureAlgorithm.CRC64,
+                                                                                      FSignatureBitWidth.Bits64);
             if (DebugMode)
             {
                 AddMeasuringPoint("spent for reinitializing the functional elements signatures");

@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         public void ParseInstructions(ICodeBlockFunctionalElement blockFunctionalElement, IEnumerable<ISourceElement> sourceElements)
         {
             // One variable scope per block; variables are not shared between blocks.
-            IVariablesScope<IFNode> variablesScope = new VariablesScope<IFNode>();
+            VariablesScope<IFNode> variablesScope = new VariablesScope<IFNode>();
             IParserContext<IFNode> parserContext = new ParserContext<IFNode>(blockFunctionalElement, variablesScope);
 
             // Source elements that are not IFNodeInfo are skipped without error.

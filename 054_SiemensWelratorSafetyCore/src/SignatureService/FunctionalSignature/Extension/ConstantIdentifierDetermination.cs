@@ -6,6 +6,7 @@ using System.Globalization;
 using IIdentifierContext = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierContext;
 using IIdentifierDetermination = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierDetermination;
 using ParameterType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterType;
+using DebugInfoForPlainCodedConstants = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.DebugInfoForPlainCodedConstants;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension
 {

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// signature type. The value starts as the factory's empty value, so IsCalculated is false
         /// until PerformCalculatePart runs.
         /// </summary>
-        public FSignature(IFunctionalElement fElement, FSignatureType sigType, FSignatureBitWidth signatureBitWidth, IFSignatureFactory signatureFactory, bool mayHaveZeroValue = false) : base(fElement, EnumToString.Get(sigType), signatureBitWidth, FSignatureOrderAlgorithm.OrderInvariant)
+        public FSignature(IFunctionalElement fElement, FSignatureType sigType, FSignatureBitWidth signatureBitWidth, IFSignatureFactory signatureFactory, bool mayHaveZeroValue = false) : base((IFEFSignatureCalculationDataProvider) fElement, sigType.ToString(), signatureBitWidth, FSignatureOrderAlgorithm.OrderInvariant)
         {
             FElement = fElement;
             SignatureType = sigType;
