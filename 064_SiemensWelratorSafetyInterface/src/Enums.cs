@@ -36,7 +36,9 @@ namespace Siemens.Welrator.Safety.Interface
         SafetyModeBlockDbNumbers = 0x80000,
         // What 049's block table reads of the online directory: the blocks' information and their path (flags of their own).
         INFO = 0x400,
-        PATH = 0x800
+        PATH = 0x800,
+        // The blocks' directory read without preparing them for a download, as the online overall signature (054) reads it (a free bit).
+        SkipPrepareForDownload = 0x100000
     }
 
     /// <summary>

@@ -95,5 +95,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Clean = None,
         // 049's classic block table takes a data block in this state as written since its last compile (a value after the highest).
         DBWasWritten = 1025,
+        // A block whose compile preconditions are not met, as the safety folder signature (054) tests it; a value after the highest.
+        PreConditionsInvalid = 193,
     }
 }

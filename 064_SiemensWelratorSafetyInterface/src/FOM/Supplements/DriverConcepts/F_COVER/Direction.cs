@@ -21,4 +21,9 @@ public enum Direction
   // 049's cover regeneration names the driver's input and output data so.
   DI = Input,
   DO = Output,
+  // As the safety signature's F-communication accessors (054) name them: a communication receives its input (upstream) and
+  // sends its output downstream.
+  upstream = Input,
+  Receiving = Input,
+  downstream = Output,
 }
