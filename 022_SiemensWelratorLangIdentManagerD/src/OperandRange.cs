@@ -398,6 +398,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		OtDataBlock = 259,
 		OtInstDataFlat = 260,
 		OtInstanceDataBlock = 261,
+		// Ranges the safety editors' syntax check rules (055) name: the data range (an alias), the others values after the highest.
+		DATA = Data,
+		GARNOVIO = 262,
+		PAA = 263,
+		OOL = 264,
+		PELEMENT_OPSTRUCT = 265,
+		UNARCHIVED = 266,
 		OtParam = 262,
 		OtConstant = 263,
 		LocDbd = 264,

@@ -275,5 +275,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		REGISTER = 168,
 		ScopeRedundantIO = 169,
 		UDT = 170,
+		// The scope the safety editors' syntax check rules (055) name for an access to local data: the local scope.
+		AccessToLocalData = Local,
 	}
 }

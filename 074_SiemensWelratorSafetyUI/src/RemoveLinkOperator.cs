@@ -29,13 +29,13 @@ namespace Siemens.Welrator.Safety.UI
         /// <param name="coreObject">The core object providing the source link for the notification.</param>
         /// <param name="relationId">RelationId used for filtering the link change.</param>
         /// <param name="notificationService">Is used to register the notification handle for the critical link removal.</param>
-        /// <param name="includeTRefs">True indicates that changes to the Links should be evaluated including the Links to TRefs otherwise false.</param>
-        public RemoveLinkOperator(ICoreObject coreObject, RelationId relationId, INotificationService notificationService, bool includeTRefs = true)
+        /// <param name="includeTrefs">True indicates that changes to the Links should be evaluated including the Links to TRefs otherwise false.</param>
+        public RemoveLinkOperator(ICoreObject coreObject, RelationId relationId, INotificationService notificationService, bool includeTrefs = true)
         {
             m_Core = coreObject;
             m_Rid = relationId;
             m_NotificationService = notificationService;
-            IncludeTrefs = includeTRefs;
+            IncludeTrefs = includeTrefs;
             EventingInit();
         }
         #endregion

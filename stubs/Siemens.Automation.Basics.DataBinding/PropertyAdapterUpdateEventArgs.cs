@@ -18,6 +18,14 @@ namespace Siemens.Automation.Basics.DataBinding
         public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, bool updateControlStateExclusive)
             : this(errorInfo, PropertyChangedReason.ErrorChanged, false, updateControlStateExclusive) { }
 
+        /// <summary>A change for the reason, without an error; the sender sets what else changed.</summary>
+        public PropertyAdapterUpdateEventArgs(PropertyChangedReason reason)
+            : this(null, reason, false, false) { }
+
+        /// <summary>A change for the reason, with the error to show (none: null); the sender sets what else changed.</summary>
+        public PropertyAdapterUpdateEventArgs(IErrorInfo errorInfo, PropertyChangedReason reason)
+            : this(errorInfo, reason, false, false) { }
+
         public PropertyAdapterUpdateEventArgs(PropertyChangedReason reason, bool updateControlState, bool updateControlStateExclusive)
             : this(null, reason, updateControlState, updateControlStateExclusive) { }
 

@@ -126,5 +126,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PersistentObjectChange = Changed,
         Post = 1 << 31,
         PostDelete = Post | Deleted,
+        // A change of the links (the safety UI's link operators hear of added and removed links by it).
+        LinkChange = LinksChanged,
     }
 }

@@ -245,5 +245,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         SectionReturn = Return,
         // The default section 020's part library writer leaves out.
         Automatic = None,
+        // The names the safety editors' interface checks give the parameter sections (055 ExtensionBase).
+        input = Input,
+        output = Output,
+        inout = InOut,
     }
 }

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Safety.Editors.CompareService
                             factory.CreateBlockCompare()
                     },
                     {
-                        typeof(Interface.SignatureService.IUdtInterfaceSignatureSupplement),
+                        typeof(Interface.FOM.IUdtInterfaceSignatureSupplement),
                         (factory) =>
                             factory.CreateUdtCompare()
                     },

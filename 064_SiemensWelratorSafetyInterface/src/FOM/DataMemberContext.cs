@@ -79,5 +79,19 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// No context given, as 073's compile interface members are created (the same as <see cref="Normal"/>)
         /// </summary>
         Undefined = Normal,
+
+        // Names the safety editors (055) and the F plug-in (060) give: an element of an array, a member of a udt and an
+        // instance are the contexts above; the others take free bits (no member is created with them, so their tests
+        // read false).
+        ArrayElement = MemberOfArray,
+        ARRAY_ELEMENT = MemberOfArray,
+        ARRAY_MEMBER = MemberOfArray,
+        UdtMember = MemberOfUdt,
+        Instance = MultiInstance,
+        Block = 0x00001000,
+        FUpBox = 0x00002000,
+        RegularMember = 0x00004000,
+        SelfAndSub = 0x00008000,
+        StaticVariable = 0x00010000,
     }
 }

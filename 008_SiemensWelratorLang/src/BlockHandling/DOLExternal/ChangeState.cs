@@ -93,5 +93,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Latest = 513,
         // Nothing changed since the last compile (DataBlockBase): no bit set.
         Clean = None,
+        // A block whose compile is done (the safety editors' user-DB rule, 055): up to date.
+        Done = UpToDate,
     }
 }

@@ -55,5 +55,19 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 
 		LibraryBlockCall = 1024,
 		IsFCCall = 2048,
+
+		// Kinds the safety editors (055) test: an interface access, data access and a named constant are the kinds
+		// above; the others take free bits (GetIdentKind sets none of them, so their tests read false).
+		INTERFACE_ACCESS = InterfaceAccess,
+		DATA = DataAccess,
+		NAMED_CONST = Constant,
+		INSTANCE = 8192,
+		GLOBALDB = 16384,
+		SHARED_GLOBALDB = 32768,
+		UNARCHIVED = 65536,
+		OB_DB = 131072,
+		FOC_PIN = 262144,
+		Variable = 524288,
+		DataBlockWholeData = 1048576,
 	}
 }

@@ -12,4 +12,11 @@ public enum FailsafeBSignatureType
     Array = 4,
     IfStructure = 5,
     PropagationExpectation = 6,
+    // Kinds the F plug-in (060) tells apart, after the highest value (stored values stay as they are).
+    ArrayElement = 7,
+    Deferred = 8,
+    Equidistant = 9,
+    EquidistantPropagation = 10,
+    IfContentTracer = 11,
+    TracerSignature = 12,
 }

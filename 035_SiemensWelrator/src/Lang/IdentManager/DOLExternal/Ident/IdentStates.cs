@@ -735,6 +735,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         IsExceeded = 0x1800000000000,
         ConstructedInternal = 0x1C00000000000,
         ConstructedByHardwareCurrent = 0x2400000000000,
+        // As the safety editors' syntax check rules (055) name them: IS_VALID is the valid state; Q, L, P and S are
+        // tested there (HasFlag/HasAny) and set nowhere in the tree, so they take combinations of bits 46-54, which
+        // nothing sets: their tests read false.
+        IS_VALID = Valid,
+        Q = 0x4E400000000000,
+        L = 0x4E800000000000,
+        P = 0x4EC00000000000,
+        S = 0x4F400000000000,
     }
 #pragma warning restore 1591
 }
