@@ -35,6 +35,9 @@ namespace Siemens.Welrator.Safety.Interface
 
         private bool m_Disposed;
 
+        /// <summary>Whether the adapter is disposed (its owner then binds it no more).</summary>
+        public bool Disposed => m_Disposed;
+
         public event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged;
 
         /// <summary>
@@ -87,6 +90,22 @@ namespace Siemens.Welrator.Safety.Interface
         protected void OnPropertyChanged(object sender, PropertyAdapterUpdateEventArgs e)
         {
             PropertyChanged?.Invoke(sender, e);
+        }
+
+        /// <summary>
+        /// Tells the listeners that the adapter's value changed: its control shows value, state and error anew.
+        /// </summary>
+        protected void OnPropertyChanged()
+        {
+            OnPropertyChanged(this, AllReasonUpdateAllEventArgs);
+        }
+
+        /// <summary>
+        /// Tells the listeners that the adapter's error changed to the given one (its control shows its state anew).
+        /// </summary>
+        protected void OnPropertyChanged(IErrorInfo errorInfo)
+        {
+            OnPropertyChanged(this, new PropertyAdapterUpdateEventArgs(errorInfo, PropertyChangedReason.ErrorChanged, true));
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.UI
           // A missing change record stops handling of the remaining objects in this notification.
           return;
         }
-        IAttributeChange[] changedAttributes = objectChanges.GetChangedAttributes();
+        System.Collections.Generic.IEnumerable<IAttributeChange> changedAttributes = objectChanges.GetChangedAttributes();
         foreach (IAttributeChange changedAttribute in changedAttributes)
         {
           // Both names must match exactly; == on strings compares ordinally and is case sensitive.

@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Siemens.Automation.FrameApplication.WaitCursorService;
+using IWaitCursorService = Siemens.Automation.FrameApplication.WaitCursorService.IWaitCursorService;
 
 namespace Siemens.Welrator.Safety.UI
 {

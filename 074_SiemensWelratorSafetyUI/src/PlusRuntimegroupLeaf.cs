@@ -20,6 +20,7 @@ using Label = Siemens.Automation.UI.Controls.Label;
 using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using ToolTip = Siemens.Automation.UI.Controls.ToolTip;
+using SpinBoxFacade = Siemens.Automation.UI.Controls.SpinBoxFacade;
 
 namespace Siemens.Welrator.Safety.UI
 {
@@ -297,7 +298,7 @@ namespace Siemens.Welrator.Safety.UI
                     runtimegroupExtendedName, rtgDeleteMessageBoxText
                 }));
             // The group is deleted only on an explicit Yes. Any other answer leaves it unchanged.
-            if (feedback.ConfirmationResult == FeedbackService.ConfirmationResult.Yes)
+            if (feedback.ConfirmationResult == global::Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.Yes)
             {
                 ExecuteDeleteRtgCommand();
             }
@@ -320,7 +321,7 @@ namespace Siemens.Welrator.Safety.UI
 
                 switch (cell.ConfirmationResult)
                 {
-                    case FeedbackService.ConfirmationResult.Yes:
+                    case global::Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.Yes:
                         // Yes means overwrite. Before that, the existing block is checked for
                         // writability. If it cannot be written, a warning is logged and the
                         // handler returns without running the generate command.
@@ -338,11 +339,11 @@ namespace Siemens.Welrator.Safety.UI
                         overwriteExistingGlobalFIOStatusBlock = true;
                         break;
                     // No still generates, but without overwriting the existing diagnostics block.
-                    case FeedbackService.ConfirmationResult.No:
+                    case global::Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.No:
                         overwriteExistingGlobalFIOStatusBlock = false;
                         break;
                     // Cancel aborts the whole action, so no command is created.
-                    case FeedbackService.ConfirmationResult.Cancel:
+                    case global::Siemens.Automation.CommonServices.FeedbackService.ConfirmationResult.Cancel:
                         return;
                     default:
                         // Any confirmation result other than Yes, No or Cancel is treated as a

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace Siemens.Automation.CommonServices
 {
-    public class LocalSelectionProvider : ILocalSelectionProvider, IDisposable
+    public class LocalSelectionProvider : ILocalSelectionProvider, IDisposable, IEnumerable
     {
         private object[] m_SelectedComponents = new object[0];
 
@@ -63,6 +63,12 @@ namespace Siemens.Automation.CommonServices
         }
 
         public void SetSelectedComponents(ICollection components, System.ComponentModel.Design.SelectionTypes selectionType) => SetSelectedComponents(components);
+
+        /// <summary>Adds the component to the selection (after those selected) and raises SelectionChanged; callers also fill a new provider so.</summary>
+        public void Add(object component) => SetSelectedComponents(m_SelectedComponents.Concat(new[] { component }).ToArray());
+
+        /// <summary>The selected components, the primary one first.</summary>
+        public IEnumerator GetEnumerator() => m_SelectedComponents.GetEnumerator();
 
         /// <summary>Selects the components with the primary one first, and keeps the object worked on.</summary>
         public void SetSelection(object primarySelection, object workedOnObject, ICollection selectedComponents) =>

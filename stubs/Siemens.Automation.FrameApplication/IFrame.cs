@@ -17,5 +17,17 @@ namespace Siemens.Automation.FrameApplication
         void Close();
 
         event System.EventHandler Closed;
+
+        /// <summary>The control the frame shows its content in.</summary>
+        System.Windows.Forms.Control FrameControl { get; }
+
+        /// <summary>Whether the frame is shown.</summary>
+        bool Visible { get; }
+
+        /// <summary>Raised before the frame closes; a handler may cancel the close.</summary>
+        event System.ComponentModel.CancelEventHandler Closing;
+
+        /// <summary>Raised before the frame is shown or hidden.</summary>
+        event System.EventHandler VisibleChanging;
     }
 }

@@ -128,5 +128,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PostDelete = Post | Deleted,
         // A change of the links (the safety UI's link operators hear of added and removed links by it).
         LinkChange = LinksChanged,
+        LinkChanged = LinksChanged,
+        // The safety UI's attribute operator (074) hears of attribute changes by this name.
+        AttributeChanges = AttributesChanged,
     }
 }

@@ -144,5 +144,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
         NormalNotification = Updates,
         CoreObjects = 116,
         Postprocessed = 117,
+        // Names the safety editors and UI (055, 074) give: the changes of objects and a deletion are the kinds above;
+        // the changes of links take a value after the highest.
+        ObjectsChanged = ObjectChanged,
+        ObjectDelete = ObjectDeleted,
+        Link = 118,
     }
 }

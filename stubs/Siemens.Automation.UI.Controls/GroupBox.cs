@@ -5,6 +5,12 @@ namespace Siemens.Automation.UI.Controls
     {
         public GroupBoxStyles GroupBoxStyle { get; set; }
 
+        /// <summary>The colour of the group's frame line.</summary>
+        public System.Drawing.Color LineColor { get; set; }
+
+        /// <summary>The width of the group's frame line.</summary>
+        public int LineWeight { get; set; }
+
         private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
 
         /// <summary>The heading in all languages; setting it shows its text.</summary>

@@ -17,5 +17,7 @@ namespace Siemens.Automation.UI.Controls
         Regular = AllValid,
         Readonly = 7,
         StringInput = Text,
+        // A name, as the safety UI's instance DB adapter (074) sets it: text.
+        Name = Text,
     }
 }

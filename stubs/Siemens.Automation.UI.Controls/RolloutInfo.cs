@@ -69,6 +69,9 @@ namespace Siemens.Automation.UI.Controls
         /// <summary>The rollout's width (0: as wide as its text).</summary>
         public int RolloutWidth { get; set; }
 
+        /// <summary>Whether the rollout's tip is shown now.</summary>
+        public bool IsDisplayed => m_ToolTip != null;
+
         /// <summary>Hides the tip the rollout shows.</summary>
         public void HideRollOutTip()
         {

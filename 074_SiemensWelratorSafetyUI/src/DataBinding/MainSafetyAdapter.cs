@@ -299,7 +299,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
 
                     if (m_FailsafeTypeEditor != null)
                     {
-                        m_FailsafeTypeEditor.Dispose();
+                        ((IDisposable)m_FailsafeTypeEditor).Dispose();
                     }
 
                 }

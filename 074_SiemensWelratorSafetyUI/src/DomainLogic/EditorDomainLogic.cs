@@ -365,7 +365,7 @@ namespace Siemens.Welrator.Safety.UI.DomainLogic
 
       // A transient controller target has no offline consistency state, so Unknown is returned and
       // nothing is cached.
-      if (ControllerTargetOfFailsafeInfo.IsTransient())
+      if (ControllerTargetOfFailsafeInfo.IsTransient)
       {
         return state;
       }

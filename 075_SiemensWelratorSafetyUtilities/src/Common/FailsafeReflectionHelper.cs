@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Safety.Utilities.Common
         /// <param name="obj">The object.</param>
         /// <param name="name">Name of the field.</param>
         /// <returns>Value of the field of type <typeparamref name="T"/>.</returns>
-        public static T GetPrivateField<T>(object obj, string name)
+        public static T GetPrivateField<T>(this object obj, string name)
         {
             if (obj == null)
             {
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.Safety.Utilities.Common
         /// <param name="name">Name of the property.</param>
         /// <returns>The value.</returns>
         // ReSharper disable once UnusedMember.Global
-        public static T GetPrivateProperty<T>(object obj, string name)
+        public static T GetPrivateProperty<T>(this object obj, string name)
         {
             if (obj == null)
             {

@@ -762,6 +762,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Range1500 = 146,
         Basic = 147,
         Simulation = 148,
+        // The small PLC types the safety UI (074) compares with (values of their own, high in the byte).
+        Micro = 240,
+        s7fp_mini = 241,
     }
 
     /// <summary>

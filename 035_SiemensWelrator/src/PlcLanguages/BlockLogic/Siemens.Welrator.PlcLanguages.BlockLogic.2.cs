@@ -1359,6 +1359,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // The FLD string position/length gates report these when the first or the second operand cannot be converted
         // to the type the two have in common (only passed on, so the next free values).
         FLD_ADD_CONVERT_TOPO_OP1 = 6330,
-        FLD_ADD_CONVERT_TOPO_OP2 = 6331
+        FLD_ADD_CONVERT_TOPO_OP2 = 6331,
+        // The failsafe access checks of the safety editors (055) report these (only passed on: values of their own).
+        FailsafeAccessToNonFailsafeDBWithoutParamWarning = 6940,
+        FailsafeAccessToNonFailsafeDBWithoutParamError = 6941,
+        FailsafeAccessToNonFailsafeTagWarning = 6942,
+        FailsafeAccessToNonFailsafeTagError = 6943
     }
 }

@@ -62,6 +62,12 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
 		Call = 17,
 		EnoCoil = 18,
 		GenericNetworkLabelControl = 19,
+		// The kinds the safety editors' connection rules and syntax checks (055) tell apart (values of their own).
+		Gate = 20,
+		FBBox = 21,
+		BT_JUMP = 22,
+		BT_LABEL = 23,
+		BT_JUMPLABEL = 24,
    		
    	};
 }

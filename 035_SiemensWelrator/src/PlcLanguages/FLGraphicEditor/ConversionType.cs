@@ -25,5 +25,7 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		LossyImplicit = 3,
 		Unknown = 4,
+		// A plain assignment, as the safety editors' syntax check (055) names it (a value of its own).
+		Assign = 5,
 	}
 }

@@ -424,7 +424,9 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
     {
         Internal,
         Call,
-        Polymorphic
+        Polymorphic,
+        // A call of a function, as the safety editors' position checker (055) names it (a value of its own).
+        Function
     }
 
     /// <summary>
@@ -489,6 +491,10 @@ namespace Siemens.Welrator.PlcLanguages.FLGraphicEditor
         Value = 138,
         Write = 139,
         ei = 140,
+        // The enable pins as the safety editors' LAD position checker (055) names them, and an unconnected pin.
+        DirectSpecifier_EN = Enable,
+        DirectSpecifier_ENO = EnableOut,
+        Unconnected = 141,
     }
 
     [PublicUse]

@@ -31,5 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         WithDebug = 15,
         WithDebugLimitedWithInterpreter = 16,
         OptimizedForDebugging = 17,
+        // The name the F plug-in's developer settings (060) give the switch turned off.
+        Disabled = Off,
     }
 }

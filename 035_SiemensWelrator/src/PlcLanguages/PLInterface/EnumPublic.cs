@@ -37,6 +37,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		UselessInput = 14,
 		UselessOutput = 15,
 		UselessReference = 16,
+		// An input pin that also writes its operand (the safety editors, 055, count it as written and as a call
+		// instance, apart from InOut): a value of its own.
+		InputWithOutput = 17,
 	}
 
 	/// <summary>

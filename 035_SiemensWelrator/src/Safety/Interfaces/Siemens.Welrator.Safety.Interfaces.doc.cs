@@ -124,6 +124,13 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         MEANINGLESS = Unhandled,
         // A null subject, which the classifier reports as a fault of its caller rather than as a classification.
         TriggersStackDump = 27,
+        // As the safety editors and UI (055, 074) compare: failsafe is in the domain, not related and not ok are not;
+        // the maker's and the customer's environment are kinds of their own.
+        IsFailsafe = True,
+        NotRelated = False,
+        NotOk = False,
+        Siemens = 28,
+        Customer = 29,
     }
 
     /// <summary>

@@ -20,7 +20,10 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
         Unspecific,
         Add,
         Delete,
-        Modify
+        Modify,
+        // The names the F plug-in's notification trace (060) gives a modification and a deletion.
+        Change = Modify,
+        Remove = Delete
     }
 
     public interface IBlockInterfaceChangeInformation

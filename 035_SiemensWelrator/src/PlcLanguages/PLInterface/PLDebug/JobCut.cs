@@ -83,6 +83,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		Idle = 45,
 		// As the S7-1500 trace (076) names them (aliases, or values after the highest).
 		Activated = Online,
+		// The debug states the safety UI's domain grid (074) maps its editor state to: online and offline.
+		DEBUG_CONNECTED = Online,
+		DEBUG_NOT_CONNECTED = Offline,
 	}
 
 	/// <summary>

@@ -331,5 +331,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         // Names 006 and 020 give views.
         LazyLoadingViewElements = None,
         View5 = None,
+        // The member list the safety UI's pre/post processing adapter (074) watches: the section members.
+        MemberList = SectionMembers,
     }
 }

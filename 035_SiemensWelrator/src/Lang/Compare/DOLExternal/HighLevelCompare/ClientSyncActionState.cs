@@ -20,6 +20,9 @@ namespace Siemens.Welrator.Lang.Compare.DOLExternal.HighLevelCompare
         /// <summary>
         /// The synchronization action should be disabled
         /// </summary>
-        Disabled
+        Disabled,
+        // As the safety editors' sync behaviour (055) names them: an enabled action, and one not shown at all.
+        IsEnabled = Enabled,
+        IsHidden = 3
     }
 }

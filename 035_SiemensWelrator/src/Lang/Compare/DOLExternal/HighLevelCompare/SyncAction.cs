@@ -37,6 +37,14 @@ namespace Siemens.Welrator.Lang.Compare.DOLExternal.HighLevelCompare
         /// <summary>
         /// The override project2 with project1
         /// </summary>
-        OverrideLeftWithRight
+        OverrideLeftWithRight,
+        // The names the safety editors' sync behaviour (055) gives: deleting and overwriting a side are the actions
+        // above; overwriting with the other side's archive is an action of its own.
+        ActionDeleteLeft = DeleteLeft,
+        ActionDeleteRight = DeleteRight,
+        ActionOverwriteLeftAndAdjustReferences = OverrideLeftWithRight,
+        ActionOverwriteRightAndAdjustReferences = OverrideRightWithLeft,
+        ActionOverwriteLeftWithArchiveRight = 7,
+        ActionOverwriteRightWithArchiveLeft = 8
     }
 }

@@ -18,4 +18,7 @@ public enum Direction
   // The short spellings some callers use name the same directions.
   In = Input,
   Out = Output,
+  // The F-communication's directions (074's property adapters): sending is the output, receiving the input.
+  Send = Output,
+  Receive = Input,
 }
