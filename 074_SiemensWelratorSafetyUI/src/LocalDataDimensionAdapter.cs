@@ -31,6 +31,12 @@ namespace Siemens.Welrator.Safety.UI
         private readonly int m_LowerLimit;
         private readonly IHwcnInfo m_HwcnInfo;
 
+        // The texts of the two range errors (resources of this adapter, the value's limit as their argument).
+        private readonly Siemens.Automation.Basics.MultiLanguageString m_MlsLocalDataLengthMustBeGreaterOrEqualMinimum =
+            new Siemens.Automation.Basics.MultiLanguageString("LocalDataLengthMustBeGreaterOrEqualMinimum", typeof(LocalDataDimensionAdapter));
+        private readonly Siemens.Automation.Basics.MultiLanguageString m_MlsLocalDataLengthMustBeLessOrEqualMaximum =
+            new Siemens.Automation.Basics.MultiLanguageString("LocalDataLengthMustBeLessOrEqualMaximum", typeof(LocalDataDimensionAdapter));
+
         // required for all operators
         private readonly INotificationService m_NotificationService;
 
@@ -45,7 +51,7 @@ namespace Siemens.Welrator.Safety.UI
                 SuccessCode code = SuccessCode.Failure;
                 // Read on each access, so a changed CPU order number takes effect without a cached
                 // value.
-                int upperLimit = m_HwcnInfo.GetCpuInt32Attribute("MaxLocalDataSizeForFailsafe", m_Cpu, out code);
+                int upperLimit = m_HwcnInfo.GetCpuInt32Attribute("MaxLocalDataSizeForFailsafe", m_Cpu, ref code);
                 if (code != SuccessCode.Success)
                     return m_LowerLimit;
 

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup
         {
             get
             {
-                return (IFailsafeKnowHowFactory)WorkingContext.DlcManager.Load(Dlcs.FailsafeKnowHowFactory, true);
+                return (IFailsafeKnowHowFactory)WorkingContext.DlcManager.Load(Interface.Dlcs.FailsafeKnowHowFactory, true);
             }
         }
 
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup
             {
                 // A failed cast leaves the field null, so the service is loaded again on the next
                 // access.
-                return m_FailsafeClassifier ?? (m_FailsafeClassifier = WorkingContext.DlcManager.Load(Dlcs.FailsafeClassifierService, true) as IClassifier);
+                return m_FailsafeClassifier ?? (m_FailsafeClassifier = WorkingContext.DlcManager.Load(Interface.Dlcs.FailsafeClassifierService, true) as IClassifier);
             }
         }
 
@@ -269,7 +269,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup
 
         protected override void OnDispose()
         {
-            IdentSynchronizer?.Dispose();
+            ((IDisposable)IdentSynchronizer)?.Dispose();
         }
 
         /// <summary>

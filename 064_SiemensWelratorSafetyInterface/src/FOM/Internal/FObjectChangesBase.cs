@@ -26,6 +26,16 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Internal
 
         public abstract IEnumerable<IFObjectChangesSetup> NotificationSetups { get; }
 
+        /// <summary>
+        /// The object of the id in the watched core context; false (and null) where the context holds none (or it
+        /// was deleted).
+        /// </summary>
+        protected bool TryGetCoreObject(ObjectId objectId, out ICoreObject coreObject)
+        {
+            coreObject = CoreContext.LookupInstance(objectId);
+            return coreObject != null;
+        }
+
         public void Dispose()
         {
             if (m_IsDisposed)
