@@ -64,5 +64,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     Absolute = None,
     Hex = 1073741828,
     NoAccess = 1073741829,
+    // The modifier the safety editors' periphery rule (055) refuses on process image accesses (a value after the highest).
+    D = 1073741830,
   }
 }

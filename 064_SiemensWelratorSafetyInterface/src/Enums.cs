@@ -33,7 +33,9 @@ namespace Siemens.Welrator.Safety.Interface
         TestOperands = 0x10000,
         Switched = 0x20000,
         RuntimeData = 0x40000,
-        SafetyModeBlockDbNumbers = 0x80000
+        SafetyModeBlockDbNumbers = 0x80000,
+        // The block signature the safety editors' online signature reader (055) reads alone (a free bit of its own).
+        Signature = 0x400
     }
 
     /// <summary>

@@ -19,6 +19,7 @@ namespace Siemens.Welrator.Safety.UI
     using Siemens.Welrator.Safety.UI.Properties;
     using Siemens.Welrator.Safety.UI.RuntimeGroup;
     using ICoreObject = global::Siemens.Automation.ObjectFrame.ICoreObject;
+    using TypeSystem = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 
     /// <summary>
     /// Shows the classic runtimegroup.

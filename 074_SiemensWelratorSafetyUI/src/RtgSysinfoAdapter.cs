@@ -262,7 +262,7 @@ internal class RtgSysinfoAdapter : AbstractAdapter
 		}
 		// Name validation is delegated to the forwarded Name property adapter, which applies the
 		// model's own naming rules.
-		PropertyAdapter adapter = m_RtgSysinfoName.Adapter;
+		IPropertyAdapter adapter = m_RtgSysinfoName.Adapter;
 		return ((IPropertyValidateValue)(object)adapter).ValidateValue(inputValue, typeContext, cultureInfo, errorInfo);
 	}
 

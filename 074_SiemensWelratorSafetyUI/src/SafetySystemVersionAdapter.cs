@@ -400,7 +400,7 @@ namespace Siemens.Welrator.Safety.UI
             this.ControlStateUpdate();
             // Raises an update for all reasons so every bound aspect (value, state, list) is
             // refreshed, not just the value.
-            this.OnPropertyChanged(this, this.AllReasonUpdateAllEventArgs);
+            this.OnPropertyChanged(this, AllReasonUpdateAllEventArgs);
         }
 
         /// <summary>

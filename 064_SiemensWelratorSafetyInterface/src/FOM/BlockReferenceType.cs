@@ -32,5 +32,9 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Nodes = 0x0010,
 
         UsedOriginalWithSafetyFix = 0x0020,
+        // Kinds the F plug-in's call tree and method invocations (060) follow: the next free bits.
+        Uses = 0x0040,
+        Call = 0x0080,
+        FlatCodeReferencedInstanceDBs = 0x0100,
     }
 }

@@ -498,6 +498,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		// The reason the block logic tests as a flag (ReplaceRefIdsInXML: Reason & REFACTORING_CHANGE) where it maps an old
 		// RefId to a new one: a bit that no member above holds.
 		REFACTORING_CHANGE = 1 << 6,
+		// No particular reason, as the safety editors' module info update (055) passes it: undefined.
+		Unknown = Undef,
 	}
 
 	/// <summary>

@@ -33,5 +33,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         nanoSeconds = Nanoseconds,
         seconds = Seconds,
         undefined = Undef,
+        // As the safety UI's runtime group view (074) names them.
+        MicroSeconds = Microseconds,
+        MilliSeconds = Milliseconds,
     }
 }
