@@ -38,7 +38,9 @@ namespace Siemens.Welrator.Safety.Interface
         INFO = 0x400,
         PATH = 0x800,
         // The blocks' directory read without preparing them for a download, as the online overall signature (054) reads it (a free bit).
-        SkipPrepareForDownload = 0x100000
+        SkipPrepareForDownload = 0x100000,
+        // The block signature the safety editors' online signature reader (055) reads alone (a free bit of its own).
+        Signature = 0x1000
     }
 
     /// <summary>

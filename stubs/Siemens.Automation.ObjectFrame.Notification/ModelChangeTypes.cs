@@ -135,5 +135,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
         RelationsChanged = LinksChanged,
         ChildRelationsChanged = ChildAdded | ChildRemoved,
         ContentChanged = Changed,
+        // A change of the links (the safety UI's link operators hear of added and removed links by it).
+        LinkChange = LinksChanged,
+        LinkChanged = LinksChanged,
+        // The safety UI's attribute operator (074) hears of attribute changes by this name.
+        AttributeChanges = AttributesChanged,
     }
 }

@@ -147,5 +147,10 @@ namespace Siemens.Automation.ObjectFrame.Notification
         // The names 049's block table subscribes under: the updates after a change (of the content, of a core attribute).
         Changes = Updates,
         ChangedCoreAttribute = Updates,
+        // Names the safety editors and UI (055, 074) give: the changes of objects and a deletion are the kinds above;
+        // the changes of links take a value after the highest.
+        ObjectsChanged = ObjectChanged,
+        ObjectDelete = ObjectDeleted,
+        Link = 118,
     }
 }

@@ -111,5 +111,17 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// statics of a cover schema so
         /// </summary>
         CoverTypeSubInstance = MultiInstance,
+        // Names the safety editors (055) and the F plug-in (060) give: an element of an array, a member of a udt and an
+        // instance are the contexts above; the others take free bits (after the multi-dimensional arrays'; no member is created with them, so their tests
+        // read false).
+        ARRAY_ELEMENT = MemberOfArray,
+        ARRAY_MEMBER = MemberOfArray,
+        UdtMember = MemberOfUdt,
+        Instance = MultiInstance,
+        Block = 0x00004000,
+        FUpBox = 0x00008000,
+        RegularMember = 0x00010000,
+        SelfAndSub = 0x00020000,
+        StaticVariable = 0x00040000,
     }
 }

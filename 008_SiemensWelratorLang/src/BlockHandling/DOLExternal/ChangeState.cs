@@ -97,5 +97,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         DBWasWritten = 1025,
         // A block whose compile preconditions are not met, as the safety folder signature (054) tests it; a value after the highest.
         PreConditionsInvalid = 193,
+        // A block whose compile is done (the safety editors' user-DB rule, 055): up to date.
+        Done = UpToDate,
     }
 }

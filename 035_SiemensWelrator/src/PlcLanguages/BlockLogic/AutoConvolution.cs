@@ -766,6 +766,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Elan = 149,
         Profisafe = 150,
         ProfisafePa = 151,
+        // The small PLC types the safety UI (074) compares with (values of their own, high in the byte).
+        Micro = 240,
+        s7fp_mini = 241,
     }
 
     /// <summary>

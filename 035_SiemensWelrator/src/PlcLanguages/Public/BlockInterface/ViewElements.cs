@@ -337,5 +337,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Actual = None,
         BlockInterfaceOfInnerStruct = SectionViewForStruct,
         DataBlockView = DataElements,
+        // The member list the safety UI's pre/post processing adapter (074) watches: the section members.
+        MemberList = SectionMembers,
     }
 }

@@ -26,4 +26,7 @@ public enum Direction
   upstream = Input,
   Receiving = Input,
   downstream = Output,
+  // The F-communication's directions (074's property adapters): sending is the output, receiving the input.
+  Send = Output,
+  Receive = Input,
 }
