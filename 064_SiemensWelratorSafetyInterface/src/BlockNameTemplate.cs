@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Safety.Interface
         /// <param name="format">type of postfix</param>
         /// <param name="suffix">failsafe block N or I</param>
         /// <param name="sequentialNumber">number to be padded</param>
-        public static BlockNameTemplate GetObject(string blockName, string format, string suffix, int sequentialNumber)
+        public static BlockNameTemplate GetObject(string blockName, string format = BasicFormat, string suffix = "", int sequentialNumber = 1)
         {
             return new BlockNameTemplate(blockName, format, suffix, sequentialNumber);
         }

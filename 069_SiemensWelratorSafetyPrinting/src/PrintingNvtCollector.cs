@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Safety.Printing
 				// printed with its library version. Any other type counts as a user type.
 				if (systemLibraryElementsResolver.TryResolveSystemLibraryElement<INamedValueType>(failsafeNvtData.Type, out version))
 				{
-					SystemNvtData item = new SystemNvtData(version.Version.VersionString, failsafeNvtData.Type);
+					SystemNvtData item = new SystemNvtData(((Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel.ISystemLibraryElementInternal)version).Versions.First().VersionString, failsafeNvtData.Type);
 					m_AllUsedSystemNvts.Add(item);
 				}
 				else

@@ -38,6 +38,8 @@ namespace Siemens.Automation.DomainServices
         /// <summary>As RegisterForOnline, heard in the order of the priority.</summary>
         void RegisterForOnline(IOnlineNotification notificationTarget, int priority);
         void UnregisterForOnline(IOnlineNotification notificationTarget);
+        /// <summary>Deletes the online object (an online partner the program made).</summary>
+        void DeleteOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject onlineObject);
         /// <summary>Raised when a target goes online or offline.</summary>
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
         /// <summary>Raised when the compare state of an object changes.</summary>

@@ -465,7 +465,7 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
 			{
 				// This may upload from the PLC. A communication failure counts as having no active
 				// safety program.
-				return m_FailsafeOnlineService.HasActiveSupportedFPlc(uploadIfNecessary: true);
+				return m_FailsafeOnlineService.HasActiveSupportedFPlc(useCacheIfPossible: true);
 			}
 			catch (FOnlineException)
 			{

@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
 
             // The final argument is passed as true, the default used when the block attribute is
             // read.
-            return block.ExtractEncapsulatedBlock<Welrator.PlcLanguages.BlockLogic.IBlock>().GetBlockAttribute(Welrator.PlcLanguages.PLInterface.BlockAttribute.OpcUaAccess, true);
+            return block.ExtractEncapsulatedBlock<Welrator.PlcLanguages.BlockLogic.IBlock>().GetBlockAttribute(Welrator.PlcLanguages.PLInterface.BlockAttribute.DBAccessibleFromOPCUA, true);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
                 return false;
             }
 
-            return block.ExtractEncapsulatedBlock<Welrator.PlcLanguages.BlockLogic.IBlock>().GetBlockAttribute(Welrator.PlcLanguages.PLInterface.BlockAttribute.WriteProtect, true);
+            return block.ExtractEncapsulatedBlock<Welrator.PlcLanguages.BlockLogic.IBlock>().GetBlockAttribute(Welrator.PlcLanguages.PLInterface.BlockAttribute.IsWriteProtectedInAs, true);
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ using Siemens.Welrator.Safety.OpcUa.Client.Compile;
 using Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck;
 using Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration;
 using System.Collections.Generic;
-using BaseTable = global::Siemens.Welrator.OpcUa.BusinessLogic.DataHandler.BaseTable;
 /// <summary>
 /// The namespace containing supporting code for generating blocks for Failsafe OPC UA.
 /// </summary>

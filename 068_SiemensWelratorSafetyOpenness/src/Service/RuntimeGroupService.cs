@@ -314,7 +314,7 @@ namespace Siemens.Welrator.Safety.Openness.Service
         private bool IsSafetyBlockOfGivenType(IPlusCodeBlock block, BlockClass blockType)
         {
             // A null block fails the property pattern, so this returns false rather than throwing.
-            return block is {Kind: BlockKind.Code, Blocktype: var type} && (type == blockType);
+            return block is {Kind: BlockKind.FailSafeCode, Blocktype: var type} && (type == blockType);
         }
 
         private bool BlockContainsIdb(IPlusCodeBlock block, IPlusDataBlock idb)

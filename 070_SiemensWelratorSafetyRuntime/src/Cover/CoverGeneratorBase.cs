@@ -248,7 +248,7 @@ namespace Siemens.Welrator.Safety.Runtime.Cover
             // A new free system block number is requested on every call, so calling this twice for
             // one member asks for two numbers.
             var systemBlockInformationForUserInterface = SystemBlockInformation.CreateSystemBlockInformation(
-                GetOrCreateCoverSchemaInternal().FCpu, memberInfo.AlgorithmAttribute.Value, GetNextFreeSystemBlockNumer(memberInfo.Name), schemaName: "Siemens.Welrator.FPlus.FEngine");
+                GetOrCreateCoverSchemaInternal().FCpu, memberInfo.AlgorithmAttribute.Value, GetNextFreeSystemBlockNumer(memberInfo.Name), typeOfCompiler: "Siemens.Welrator.FPlus.FEngine");
             var systemBlock = (IFFunctionBlock)m_LibraryService.SystemBlocks.GetSystemBlock(systemBlockInformationForUserInterface);
 
             // The instance is always placed in InOut, whatever section memberInfo names. Its name

@@ -104,6 +104,7 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         Domain = True,
         Object = True,
         ObjectWasModified = True,
+        Inside = True,
         IsNotInDomain = False,
         NotInDomain = False,
         DoesNotHaveProperty = False,

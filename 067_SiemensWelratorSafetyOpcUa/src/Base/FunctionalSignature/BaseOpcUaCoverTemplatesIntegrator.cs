@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature
       TypeClass typeOfDataMembers = orderedMembers.First<ICompileInterfaceMember>().TypeData.OperandType;
       if (orderedMembers.Any<ICompileInterfaceMember>((Func<ICompileInterfaceMember, bool>) (t => t.TypeData.OperandType != typeOfDataMembers)))
         throw new InvalidOperationException(string.Format("One member is not of Type{0}", (object) typeOfDataMembers));
-      return !reverse ? new TypeClassPair(typeOfDataMembers, Simatic.Safety.OpcUa.Base.FunctionalSignature.BaseOpcUaCoverTemplatesIntegrator.ByteDataType) : new TypeClassPair(Simatic.Safety.OpcUa.Base.FunctionalSignature.BaseOpcUaCoverTemplatesIntegrator.ByteDataType, typeOfDataMembers);
+      return !reverse ? new TypeClassPair(typeOfDataMembers, Welrator.Safety.OpcUa.Base.FunctionalSignature.BaseOpcUaCoverTemplatesIntegrator.ByteDataType) : new TypeClassPair(Welrator.Safety.OpcUa.Base.FunctionalSignature.BaseOpcUaCoverTemplatesIntegrator.ByteDataType, typeOfDataMembers);
     }
   }
 }

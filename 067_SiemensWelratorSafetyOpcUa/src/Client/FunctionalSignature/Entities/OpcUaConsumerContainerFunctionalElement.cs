@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature.Entities
         /// <param name="elements">The elements.</param>
         public OpcUaConsumerContainerFunctionalElement(IContainerFunctionalElement parentElement, IFSignatureFactory fSignatureFactory,
             IHybridDictionary<object, IOpcUaConsumerFunctionalElement> elements)
-            : base(parentElement, fSignatureFactory, elements, Indentation.OpcUaConsumer)
+            : base(parentElement, fSignatureFactory, elements, 7)
         {
             // empty
         }

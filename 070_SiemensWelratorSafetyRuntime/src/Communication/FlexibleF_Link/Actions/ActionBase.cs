@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.Actions
         protected void UpdateCommunicationIdbNumberAndBlockInterface(IFCommunication fCommunication)
         {
             var idb = fCommunication.Instance.FBlock;
-            idb.BlockInterface.UpdateBlockInterface(raiseEvents: false);
+            idb.BlockInterface.UpdateBlockInterface();
             var fCpu = idb.FCpu;
             if (fCpu.FProgramSettings.BlockRanges.DataBlocks.Contains(idb.BlockNumber))
                 return;

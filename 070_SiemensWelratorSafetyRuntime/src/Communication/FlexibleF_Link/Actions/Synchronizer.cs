@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.Actions
 
                 // The unused cover variables have to be removed as the last cover generation step.
                 var coverBlock = coverSchema.FBlock;
-                coverBlock.CompileInterface.RemoveUnusedVariables(VariableSections.AllWithoutTempAndReturn, raiseEvents: false);
+                coverBlock.CompileInterface.RemoveUnusedVariables(VariableSections.AllWithoutTempAndReturn, updateDependencies: false);
 
                 return coverSchema;
             }

@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover
             if (cachedEditSessionDisposed && !m_IsSoftwareCompile)
             {
                 m_CommunicationCoverSchema.FBlock.CompileInterface.EndEdit();
-                m_CommunicationCoverSchema.FBlock.InstanceDataBlocks.ForEach(t => t.BlockInterface.UpdateBlockInterface(false));
+                ((IFFunctionBlock)m_CommunicationCoverSchema.FBlock).InstanceDataBlocks.ForEach(t => t.BlockInterface.UpdateBlockInterface(false));
             }
 
             // Locking is skipped during software compile; on any other dispose the block is locked

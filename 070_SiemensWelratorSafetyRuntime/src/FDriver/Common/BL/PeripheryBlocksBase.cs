@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
       if (!finder.TryFindSystemBlock(blockType, out blockNumber))
       {
         WriteNumberRangeFeedback(FCpu, fModule.HwcnName);
-        blockNumber = finder.GetNextFreeBlockNumber(blockType);
+        blockNumber = finder.GetNextFreeBlockNumber(blockType, -1);
       }
 
       return blockNumber;

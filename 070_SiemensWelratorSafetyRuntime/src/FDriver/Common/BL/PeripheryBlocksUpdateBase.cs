@@ -205,7 +205,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
             {
                 foreach (var driverSchema in driverSchematas[tModule])
                 {
-                    if (!this.IsBlockInSafetyFbRange(driverSchema.FBlock))
+                    if (!this.IsBlockInSafetyFbRange((IFFunctionBlock)driverSchema.FBlock))
                     {
                         driverSchema.FBlock.BlockNumber = this.GetNextBlockNumber(tModule.Module, BlockClass.FB);
                     }

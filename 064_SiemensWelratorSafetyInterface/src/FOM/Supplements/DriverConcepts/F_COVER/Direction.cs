@@ -18,4 +18,11 @@ public enum Direction
   // The short spellings some callers use name the same directions.
   In = Input,
   Out = Output,
+  IN = Input,
+  OUT = Output,
+  // The runtime's names: a module that receives (F_Rx) loads as input, one that sends globally (F_GlobalTx) as
+  // output (the module driver of In is named M_REC), and a communication's receiver takes its data in.
+  F_Rx = Input,
+  F_GlobalTx = Output,
+  Receiver = Input,
 }
