@@ -9,5 +9,8 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The serial number of the memory card in the slot (empty where it has none).</summary>
         string SerialNumber { get; }
+
+        /// <summary>The file system of the memory card in the slot.</summary>
+        EpromFileSystemType FileSystemType { get; }
     }
 }

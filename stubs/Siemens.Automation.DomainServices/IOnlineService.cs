@@ -40,6 +40,8 @@ namespace Siemens.Automation.DomainServices
         void UnregisterForOnline(IOnlineNotification notificationTarget);
         /// <summary>Deletes the online object (an online partner the program made).</summary>
         void DeleteOnlineObject(Siemens.Automation.ObjectFrame.ICoreObject onlineObject);
+        /// <summary>Creates the online partner of the offline object below the online parent, with the create params given.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CreateOnlinePartner(Siemens.Automation.ObjectFrame.ICoreObject offlineObject, Siemens.Automation.ObjectFrame.ICreateParams createParams, Siemens.Automation.ObjectFrame.ICoreObject onlineParent);
         /// <summary>Raised when a target goes online or offline.</summary>
         event System.EventHandler<OnlineStateChangedEventArgs> OnlineStateChanged;
         /// <summary>Raised when the compare state of an object changes.</summary>

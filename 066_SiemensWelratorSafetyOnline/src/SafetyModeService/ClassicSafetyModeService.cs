@@ -396,6 +396,14 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
             }
             return result;
         }
+
+        /// <summary>
+        /// The same search, run on the synchronizer's thread.
+        /// </summary>
+        private List<IFOnlineCtrl1Idb> InvokeFindAllCtrl1IdbsSynchronously()
+        {
+            return (List<IFOnlineCtrl1Idb>)m_Synchronizer.Invoke(new Func<AttributesFilter, List<IFOnlineCtrl1Idb>>(m_FailsafeOnlineService.FindAllCtrl1Idbs), new object[] { AttributesFilter.TestOperands });
+        }
         #endregion
 
         private bool IsConsistent(int valuec, bool value)

@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
       // silently.
       if (m_CompileFeedbackProvider.IsCompileActive)
       {
-        IFeedbackSection section = FeedbackEntryFactory.CreateCpuSection(FeedbackType.Compile, fCpu);
+        IFeedbackEntry section = FeedbackEntryFactory.CreateCpuSection(FeedbackType.Compile, fCpu);
         var entry = FeedbackEntryFactory.CreateFeedbackEntry(section, MessageClass.Warning, FeedbackMessage.DriverIdbNumberRangeExceeded, fCpu, moduleName);
         m_CompileFeedbackProvider.CompileFeedback.Send(entry);
       }

@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
 
                 foreach (var driverInstance in driverInstanceses[tModule])
                 {
-                    if (!this.IsBlockInSafetyDbRange(driverInstance.FBlock))
+                    if (!this.IsBlockInSafetyDbRange((IFInstanceDataBlock)driverInstance.FBlock))
                     {
                         driverInstance.FBlock.BlockNumber = this.GetNextBlockNumber(tModule.Module, BlockClass.DB);
                     }

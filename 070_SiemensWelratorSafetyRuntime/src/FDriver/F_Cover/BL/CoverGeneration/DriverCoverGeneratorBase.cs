@@ -288,31 +288,31 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration
             out IDriverCoverSchema coverSchema,
             out SchemaType schemaType)
         {
-            if (direction == Direction.Default && m_CoverModule.TryGetUserRelevantSchema(out coverSchema))
+            if (direction == Direction.In && m_CoverModule.TryGetUserRelevantSchema(out coverSchema))
             {
-                schemaType = SchemaType.UserRelevant;
+                schemaType = SchemaType.Receive;
                 return true;
             }
             // For the shadow direction, the user-relevant schema serves as a fallback when no
             // shadow schema exists. The schema type still stays Shadow, so the module driver is
             // looked up under the shadow role.
-            if (direction == Direction.Shadow)
+            if (direction == Direction.Out)
             {
-                schemaType = SchemaType.Shadow;
+                schemaType = SchemaType.Send;
                 if (m_CoverModule.TryGetShadowSchema(out coverSchema))
                 {
                     return true;
                 }
                 if (m_CoverModule.TryGetUserRelevantSchema(out coverSchema))
                 {
-                    schemaType = SchemaType.Shadow;
+                    schemaType = SchemaType.Send;
                     return true;
                 }
             }
 
             // The default direction without a user-relevant schema ends here, and so does any
             // other direction. The caller then draws a new block number.
-            schemaType = SchemaType.UserRelevant;
+            schemaType = SchemaType.Receive;
             coverSchema = null;
             return false;
         }
@@ -426,7 +426,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration
             // Only the exact, case-sensitive text "RCV_DATA" maps to the default direction. Every
             // other algorithm attribute value, including a differently cased one, is treated as
             // the shadow direction.
-            return direction.Equals("RCV_DATA") ? Direction.Default : Direction.Shadow;
+            return direction.Equals("RCV_DATA") ? Direction.In : Direction.Out;
         }
 
         private void CreateArrayWithLength(IMemberInfo memberInfo, int length)
