@@ -318,7 +318,13 @@ namespace Siemens.Welrator.Safety.Interface
     {
         V1,
         V2,
-        V2XP
+        V2XP,
+        // The names 069/070 compare a cover criteria's mode with: PROFIsafe V1 and V2, V2 in its legacy protocol, and V2
+        // in the expanded protocol whose CRC takes the 32 bit seed (069 sets F_CRC_SEED for it, not for legacy).
+        ProfisafeV1Mode = V1,
+        ProfisafeV2Mode = V2,
+        PROFIsafe_LegacyMode = V2,
+        PROFIsafe_CRC_Seed32 = V2XP,
     }
 
     public enum PropagationExpectationType

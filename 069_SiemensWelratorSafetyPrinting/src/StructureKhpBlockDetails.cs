@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Safety.Printing
             else
                 PrintNotAvailable(container);
 
-            IPrinter printer = new Printer();
+            Printer printer = new Printer();
 
             // The prefix "12_" plus the class name keys this section in the print server, so
             // renaming the class changes the key.

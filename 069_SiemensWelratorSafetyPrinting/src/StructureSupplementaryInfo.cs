@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Safety.Printing
         {
             // With the developer setting active, a fixed 1970-01-01 timestamp is printed so
             // printouts do not differ by time; otherwise the current UTC time is used.
-            return StructureGeneralInfo.GetTimeInFailsafeFormat(((IFailsafeDevSetting)(object)base.WorkingContext.DlcManager.Load(DevSettingDispatch.Dlctype)).IsDeveloperSettingActive(DevelopmentSettings.PrintCenterShowsUtcTime) ? new DateTime(1970, 1, 1, 0, 0, 0) : DateTime.UtcNow);
+            return StructureGeneralInfo.GetTimeInFailsafeFormat(((IFailsafeDevSetting)(object)base.WorkingContext.DlcManager.Load(Dlcs.DevSettingDispatch)).IsDeveloperSettingActive(DevelopmentSettings.PrintCenterShowsUtcTime) ? new DateTime(1970, 1, 1, 0, 0, 0) : DateTime.UtcNow);
         }
     }
 }

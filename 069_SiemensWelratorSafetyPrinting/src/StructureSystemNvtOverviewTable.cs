@@ -101,9 +101,7 @@ namespace Siemens.Welrator.Safety.Printing
 
 		public SystemNvtData(string version, Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects.INamedValueType namedValueType)
 		{
-			// The name is read through INamedValueTypesEntity, so the cast throws if the type does
-			// not implement it.
-			Name = ((Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects.INamedValueTypesEntity)namedValueType).Name;
+			Name = namedValueType.Name;
 			Namespace = namedValueType.Namespace;
 			Version = version;
 			NamedValueType = namedValueType;

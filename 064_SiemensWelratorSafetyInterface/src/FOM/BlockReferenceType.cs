@@ -32,5 +32,12 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Nodes = 0x0010,
 
         UsedOriginalWithSafetyFix = 0x0020,
+
+        // The names the safety printing gives three of the kinds (069): instructions are the callable idents (their
+        // references are IFInstructionReference), data block accesses the global accesses (073's GlobalAccessReference
+        // is the IFDataBlockAccessReference), types the user data types.
+        Instruction = CallableIdents,
+        DataBlockAccess = GlobalAccesses,
+        Type = Udt,
     }
 }

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
-    public interface IFFunction
+    public interface IFFunction : IFCodeBlock
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
-    public interface IFSharedDataBlock
+    public interface IFSharedDataBlock : IFDataBlock
     {
     }
 }

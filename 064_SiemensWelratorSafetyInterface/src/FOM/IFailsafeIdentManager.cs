@@ -24,9 +24,9 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         void Register(bool readjustStoredData = false);
 
         /// <summary>
-        /// deep and searchMode control how far the search goes.
+        /// deep and searchMode control how far the search goes (by default the persistent idents, as the ident manager searches).
         /// </summary>
-        IEnumerable<IIdentWrapper> GetIdentsByType(Type identType, bool deep, IdentSearchMode searchMode);
+        IEnumerable<IIdentWrapper> GetIdentsByType(Type identType, bool deep, IdentSearchMode searchMode = IdentSearchMode.PersistentIdents);
 
         IEnumerable<IIdentWrapper> GetIdentsOfNetwork(int refId);
 

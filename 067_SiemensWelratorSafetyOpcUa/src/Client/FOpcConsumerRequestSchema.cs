@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
 				var block = (IFObject)this.FBlock.BlockInfo;
 				// Asks for write access because the fingerprint setter writes through this same
 				// attribute set.
-				var blockInfo = (IFBlockInfo)block.ExtractEncapsulatedCoreObject().GetAttributeSet(typeof(IFBlockInfo), requireWriteAccess: true);
+				var blockInfo = (IFBlockInfo)block.ExtractEncapsulatedCoreObject().GetAttributeSet(typeof(IFBlockInfo), true);
 
 				return blockInfo;
 			}

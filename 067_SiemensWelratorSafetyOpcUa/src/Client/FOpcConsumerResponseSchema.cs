@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
 				var block = (IFObject)this.FBlock.BlockInfo;
 				// Write access is requested because the fingerprint setter stores through this
 				// attribute set.
-				var blockInfo = (IFBlockInfo)block.ExtractEncapsulatedCoreObject().GetAttributeSet(typeof(IFBlockInfo), requireWriteAccess: true);
+				var blockInfo = (IFBlockInfo)block.ExtractEncapsulatedCoreObject().GetAttributeSet(typeof(IFBlockInfo), true);
 
 				return blockInfo;
 			}

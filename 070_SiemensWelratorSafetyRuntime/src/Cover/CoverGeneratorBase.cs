@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Safety.Runtime.Cover
 
         protected bool IsCodedRealMemoryMember(ICompileInterfaceMember codedMember)
         {
-            return ParameternameConventions.IsCodedOnBlockInterface(codedMember) && codedMember.Section != Section.Define;
+            return ParameternameConventions.IsCodedOnBlockInterface(codedMember) && codedMember.Section != Section.Constant;
         }
 
         protected virtual bool IsPlainForUser(IMemberInfo memberInfo)

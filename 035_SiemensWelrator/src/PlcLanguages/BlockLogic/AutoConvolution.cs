@@ -762,6 +762,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Range1500 = 146,
         Basic = 147,
         Simulation = 148,
+        // The scopes the safety printing tells apart (069): the S7-1500 under the names it gives it (its named value types
+        // are printed for it alone), and the S7-1500 H and T CPUs, whose cycle times it prints unconverted (values after
+        // the highest, apart from it).
+        Plc = S7_1500,
+        Alpha = S7_1500,
+        S7_1500_H = 190,
+        S7_1500_T = 191,
     }
 
     /// <summary>

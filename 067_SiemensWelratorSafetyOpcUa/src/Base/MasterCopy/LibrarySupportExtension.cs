@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.MasterCopy
             var sourceObjects = (IReadOnlyCollection<object>)input["SourceObjects"];
             foreach (var sourceObject in sourceObjects.OfType<ICoreObject>())
             {
-                var subType = sourceObject.GetSubType();
+                var subType = sourceObject.GetSubtype();
                 // The first matching object ends the scan, so only that object's name appears in
                 // the reason.
                 if (m_UnsupportedSubTypes.Contains(subType) || IsClientInterfaceWithConsumers(sourceObject))

@@ -21,8 +21,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Printing
         internal HashSet<IFOpcUaProvider> ExtractDynamicProviders(List<IPlainTree> plainTrees)
         {
             HashSet<IFOpcUaProvider> dynamicProviders = new HashSet<IFOpcUaProvider>();
-            IEnumerable<PlainTreeOpcSupplement> plainTreeSupplements = plainTrees.Select(p => p.GetServerSupplement());
-            foreach (PlainTreeOpcSupplement plainTreeSupplement in plainTreeSupplements)
+            IEnumerable<Siemens.Welrator.Safety.OpcUa.Server.PlainTreeOpcSupplement> plainTreeSupplements = plainTrees.Select(p => p.GetServerSupplement());
+            foreach (Siemens.Welrator.Safety.OpcUa.Server.PlainTreeOpcSupplement plainTreeSupplement in plainTreeSupplements)
             {
                 dynamicProviders.AddRange(plainTreeSupplement.DynamicProviders);
             }

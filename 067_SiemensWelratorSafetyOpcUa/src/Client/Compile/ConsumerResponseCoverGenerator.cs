@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
                 if (cachedEditSessionDisposed && !KeepBlockEditable) {
                     iFFunctionBlock.CompileInterface.EndEdit();
                     iFFunctionBlock.InstanceDataBlocks.ForEach(delegate (IFInstanceDataBlock t) {
-                        t.BlockInterface.UpdateBlockInterface(interfaceChanged: false);
+                        t.BlockInterface.UpdateBlockInterface(false);
                     });
                 }
                 if (!KeepBlockEditable) {

@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
                     {
                         // Only providers of this subtype ever got a consumer on insert, so others
                         // are skipped here.
-                        if (providers[i].GetSubType() == "OpcUa.ClientSafetyProviderList")
+                        if (providers[i].GetSubtype() == "OpcUa.ClientSafetyProviderList")
                         {
                             ClientCommander.RemoveConsumer(CommandProcessor, fcpu, providers[i], list[i]);
                         }

@@ -199,9 +199,9 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 
     private bool IsNameUnique(IFCpu fCpu, string libraryDisplayName, IFLibraryBlock failsafeLibraryBlock)
     {
-      var blockType = failsafeLibraryBlock.FBlock.BlockType.ConvertBlockType();
+      var blockType = BlockTypeConverter.ConvertBlockType(failsafeLibraryBlock.FBlock.BlockType);
       // The uniqueness check is made against the whole controller for the converted block type.
-      return ((IBlockFactoryLegacy)m_BlockService).IsNameUnique(fCpu.ExtractEncapsulatedCoreObject(), libraryDisplayName, blockType, TRefBehaviour.RefNameRenameFailure);
+      return m_BlockService.IsNameUnique(fCpu.ExtractEncapsulatedCoreObject(), libraryDisplayName, blockType, TRefBehaviour.RefNameRenameFailure);
     }
 
     private DateTime GetCompileTime(ICoreObject libBlock)

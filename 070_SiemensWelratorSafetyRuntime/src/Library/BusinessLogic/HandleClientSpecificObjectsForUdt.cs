@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 
       // Communications are taken from the updated data type's controller; ones referring to other
       // data types are left alone. Always reports success, even when nothing matched.
-      updatedUdt.Cpu.FCommunications
+      ((IFCpu)updatedUdt.Cpu).FCommunications
         .Where(t => t.Udt.Equals(oldUdt))
         .ForEach(c => RelinkFCommunicationWithUdt(c, updatedUdt));
       return true;

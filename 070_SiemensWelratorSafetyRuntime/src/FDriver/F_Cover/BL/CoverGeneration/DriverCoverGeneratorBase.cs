@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration
         {
             // Driver blocks are placed as IDB multi-instances in the InOut section. GetOrCreate
             // means a second call with the same name does not create a duplicate variable.
-            IVariableDefinition variableDefinition = VariableDefinition.CreateMultiInstance(multiinstanceName, driverSchema.Block, TypeClass.IDB, Section.InOut);
+            IVariableDefinition variableDefinition = VariableDefinition.CreateMultiInstance(multiinstanceName, driverSchema.Block, TypeClass.IDB, Section.InOut, VariableSettings.None);
             CompileInterfaceEditSession.GetOrCreate(variableDefinition);
         }
 
