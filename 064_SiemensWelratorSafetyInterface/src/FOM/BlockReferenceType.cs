@@ -36,5 +36,12 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Uses = 0x0040,
         Call = 0x0080,
         FlatCodeReferencedInstanceDBs = 0x0100,
+
+        // The names the safety printing gives three of the kinds (069): instructions are the callable idents (their
+        // references are IFInstructionReference), data block accesses the global accesses (073's GlobalAccessReference
+        // is the IFDataBlockAccessReference), types the user data types.
+        Instruction = CallableIdents,
+        DataBlockAccess = GlobalAccesses,
+        Type = Udt,
     }
 }

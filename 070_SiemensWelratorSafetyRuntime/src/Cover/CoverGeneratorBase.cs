@@ -248,7 +248,7 @@ namespace Siemens.Welrator.Safety.Runtime.Cover
             // A new free system block number is requested on every call, so calling this twice for
             // one member asks for two numbers.
             var systemBlockInformationForUserInterface = SystemBlockInformation.CreateSystemBlockInformation(
-                GetOrCreateCoverSchemaInternal().FCpu, memberInfo.AlgorithmAttribute.Value, GetNextFreeSystemBlockNumer(memberInfo.Name), schemaName: "Siemens.Welrator.FPlus.FEngine");
+                GetOrCreateCoverSchemaInternal().FCpu, memberInfo.AlgorithmAttribute.Value, GetNextFreeSystemBlockNumer(memberInfo.Name), typeOfCompiler: "Siemens.Welrator.FPlus.FEngine");
             var systemBlock = (IFFunctionBlock)m_LibraryService.SystemBlocks.GetSystemBlock(systemBlockInformationForUserInterface);
 
             // The instance is always placed in InOut, whatever section memberInfo names. Its name
@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Safety.Runtime.Cover
 
         protected bool IsCodedRealMemoryMember(ICompileInterfaceMember codedMember)
         {
-            return ParameternameConventions.IsCodedOnBlockInterface(codedMember) && codedMember.Section != Section.Define;
+            return ParameternameConventions.IsCodedOnBlockInterface(codedMember) && codedMember.Section != Section.Constant;
         }
 
         protected virtual bool IsPlainForUser(IMemberInfo memberInfo)

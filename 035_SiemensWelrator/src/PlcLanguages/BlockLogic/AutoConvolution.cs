@@ -769,6 +769,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // The small PLC types the safety UI (074) compares with (values of their own, high in the byte).
         Micro = 240,
         s7fp_mini = 241,
+        // The scopes the safety printing tells apart (069): the S7-1500 under the names it gives it (its named value types
+        // are printed for it alone), and the S7-1500 H and T CPUs, whose cycle times it prints unconverted (values after
+        // the highest, apart from it).
+        Plc = S7_1500,
+        Alpha = S7_1500,
+        S7_1500_H = 190,
+        S7_1500_T = 191,
     }
 
     /// <summary>

@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
       if (!finder.TryFindSystemBlock(blockType, out blockNumber))
       {
         WriteNumberRangeFeedback(FCpu, fModule.HwcnName);
-        blockNumber = finder.GetNextFreeBlockNumber(blockType);
+        blockNumber = finder.GetNextFreeBlockNumber(blockType, -1);
       }
 
       return blockNumber;
@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
       // silently.
       if (m_CompileFeedbackProvider.IsCompileActive)
       {
-        IFeedbackSection section = FeedbackEntryFactory.CreateCpuSection(FeedbackType.Compile, fCpu);
+        IFeedbackEntry section = FeedbackEntryFactory.CreateCpuSection(FeedbackType.Compile, fCpu);
         var entry = FeedbackEntryFactory.CreateFeedbackEntry(section, MessageClass.Warning, FeedbackMessage.DriverIdbNumberRangeExceeded, fCpu, moduleName);
         m_CompileFeedbackProvider.CompileFeedback.Send(entry);
       }

@@ -29,4 +29,11 @@ public enum Direction
   // The F-communication's directions (074's property adapters): sending is the output, receiving the input.
   Send = Output,
   Receive = Input,
+  IN = Input,
+  OUT = Output,
+  // The runtime's names: a module that receives (F_Rx) loads as input, one that sends globally (F_GlobalTx) as
+  // output (the module driver of In is named M_REC), and a communication's receiver takes its data in.
+  F_Rx = Input,
+  F_GlobalTx = Output,
+  Receiver = Input,
 }
