@@ -245,5 +245,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         SectionReturn = Return,
         // The default section 020's part library writer leaves out.
         Automatic = None,
+        // The section 050's F-call block adds its local "cnv" to (the caller keeps it as the temp container).
+        Refout = Temp,
     }
 }

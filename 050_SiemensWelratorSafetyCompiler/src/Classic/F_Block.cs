@@ -227,7 +227,7 @@ internal class F_Block
         long value = 0;
         if (valStr != null)
         {
-            PLInterface.IInitInfo info = null;
+            PlcLanguages.PLInterface.IInitInfo info = null;
             if (checker != null)
             {
                 // Without a checker, or when no init info comes back, the result is 0.

@@ -340,5 +340,15 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // prohibits instances.
         eHongkong = 914,
         eHongkongF = 915,
+        // The languages of the classic F-system's call and proxy blocks that 050's F-compiler tells apart (F_CALL and
+        // the proxies of F-programs and F-application subroutines), and the German names it gives FBD, LAD and GRAPH.
+        F_Call = 10500,
+        F_ASub = 10501,
+        F_Prg = 10502,
+        F_CallPrg = 10503,
+        F_CallASub = 10504,
+        F_FUP = F_FBD,
+        Kop = LAD,
+        S7_graph = Graph,
     }
 }

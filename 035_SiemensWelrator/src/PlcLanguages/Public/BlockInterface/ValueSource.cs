@@ -51,5 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ValSrcStartValue = 48,
         DesignTime = 64,
         Substitution = 128,
+        // The value 050's F-blocks read from memory: the actual value.
+        Memory = Actual,
     }
 }

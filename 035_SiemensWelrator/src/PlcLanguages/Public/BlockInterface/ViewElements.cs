@@ -331,5 +331,20 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         // Names 006 and 020 give views.
         LazyLoadingViewElements = None,
         View5 = None,
+        // Names 050 (the F-compiler's DB providers and F-blocks) gives views.
+        SubElementSections = AllSections,
+        SubElementSectionMembers = SectionMembers,
+        SubElementSectionMemberParameters = ParameterSections,
+        SubElementSectionMemberBlockData = DataElements,
+        SubElementDataType = Types,
+        MemberReference = Members,
+        AbsoluteOffsets = Offsets,
+        BlockMemoryLayout = MemoryLayout,
+        MultiFBMemoryLayout = MemoryLayout,
+        MetaDataBasics = DataElements,
+        DataViewBasics = DataElements,
+        View = AllElements,
+        ValueFromCompileTime = Value,
+        MetricsInfo = None,
     }
 }

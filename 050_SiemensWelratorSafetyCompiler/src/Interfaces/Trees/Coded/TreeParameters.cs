@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded
         public static readonly TreeSectionDefinition InnerCall = new TreeSectionDefinition("InnerCall", SectionType.Main, InstructionType.InterfaceInstruction, NotSplitable);
 
         // BasicBlock
-        public static readonly TreeSectionDefinition BasicBlockInit = TreeSectionNamesBl.BasicBlockInit;
+        public static readonly TreeSectionDefinition BasicBlockInit = new TreeSectionDefinition("Initialize BasicBlock", SectionType.DataFlow, InstructionType.Normal);
 
         /// <summary>
         /// These definitions pass no splittable flag and take the constructor's default for it.

@@ -50,10 +50,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
             m_DataMemberResolverInternal = dataMemberResolverInternal;
             m_CallInstructionFactory = callInstructionFactory;
             GateType = gateType;
-            AllParameters = new InstructionParameterCollection<IInstructionParameter>(instructionBuildProfile.GetOutsideParameter());
+            AllParameters = new Siemens.Welrator.Safety.Interface.InstructionParameterCollection<IInstructionParameter>(instructionBuildProfile.GetOutsideParameter());
             // Interface parameters are a filtered view of AllParameters. Both collections are
             // fixed at construction and come from the profile's outside parameters.
-            InterfaceParameters = new InstructionParameterCollection<IInterfaceParameter>(AllParameters.OfType<IInterfaceParameter>());
+            InterfaceParameters = new Siemens.Welrator.Safety.Interface.InstructionParameterCollection<IInterfaceParameter>(AllParameters.OfType<IInterfaceParameter>());
             m_MacrosForPreSecion = new List<IMacroInstruction>();
             IsCall = instructionBuildProfile.IsCall;
 

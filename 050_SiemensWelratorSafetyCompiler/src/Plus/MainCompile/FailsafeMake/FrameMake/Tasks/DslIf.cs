@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 		public string BlockExistString
 		{
 			get { return BlockExist.ToString(); }
-			// Only read for the BlockExists condition; for other conditions the value is ignored.
+			// Only read for the exists condition; for other conditions the value is ignored.
 			set { BlockExist = DslEnumUtil.Parse<Block>(value); }
 		}
 
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 		{
 			string dbgStr = string.Format("{0} Condition={1}", base.DebugString(), Condition);
 			// The block is shown only where the condition actually uses it.
-			if (Condition == Condition.BlockExists)
+			if (Condition == Condition.exists)
 			{
 				dbgStr += string.Format(" Block={0}", BlockExist);
 			}

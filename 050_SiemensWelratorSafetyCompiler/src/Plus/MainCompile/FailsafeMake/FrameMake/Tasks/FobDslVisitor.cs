@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
                 case Condition.SafetyModeCanBeDisabled:
                     conditionalResult = m_Supply.ConditionSupply.IsSafetyModeCanBeDisabled();
                     break;
-                case Condition.BlockExists:
+                case Condition.exists:
                     conditionalResult = m_Supply.ConditionSupply.Exists(dslIf.BlockExist);
                     break;
                 case Condition.RuntimeMultiGroup:

@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
         foreach (ICompileInterfaceMember member in codedTree
           .RequestIntructionBlockFor(codeBlock, IsGenerationNeeded(codeBlock))
           .CompileInterface
-          .GetSection(Section.Sections).Children.Where(t => t.AreYouA(DataMemberContext.MultiInstanceDeclarationInterface)))
+          .GetSection(Section.Static).Children.Where(t => t.AreYouA(DataMemberContext.MultiInstance)))
         {
           RequestInstructionBlock((IFCodeBlock)member.MultiInstanceBlock, codedTree, codedsWhichHaveRequestedInstructionBlocks);
         }
