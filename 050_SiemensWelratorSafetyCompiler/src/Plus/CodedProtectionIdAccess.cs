@@ -48,17 +48,17 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
         }
 
         /// <summary>
-        /// Temp variable with no section argument; it is Unsigned16, unlike the Unsigned32 base bit
+        /// Temp variable in the temp section; it is Unsigned16, unlike the Unsigned32 base bit
         /// offset variable.
         /// </summary>
         public static IVariableDefinition CreateDbNumberTempVariable()
         {
-            return VariableDefinition.CreateUserHidden(CodedProtectionId.DbNumberTempVariableName, TypeClass.Unsigned16);
+            return VariableDefinition.CreateUserHidden(CodedProtectionId.DbNumberTempVariableName, TypeClass.Unsigned16, Section.Temp);
         }
 
         public static IVariableDefinition CreateBaseBitOffsetTempVariable()
         {
-            return VariableDefinition.CreateUserHidden(CodedProtectionId.BaseBitOffsetTempVariableName, TypeClass.Unsigned32);
+            return VariableDefinition.CreateUserHidden(CodedProtectionId.BaseBitOffsetTempVariableName, TypeClass.Unsigned32, Section.Temp);
         }
 
         /// <summary>
@@ -73,8 +73,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
 
             HashSet<String> dCorrNames = new HashSet<String> { CodedProtectionId.DCorrName, CodedProtectionId.DCorrNameLong };
 
-            // Global parameters are matched by their ArrayName, all other members by Name.
-            if (interfaceMember.AreYouA(DataMemberContext.ParameterGlobal))
+            // Array elements are matched by their ArrayName, all other members by Name.
+            if (interfaceMember.AreYouA(DataMemberContext.MemberOfArray))
             {
                 return dCorrNames.Contains(interfaceMember.ArrayName);
             }

@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
+using AccessControl = Siemens.Automation.CommonServices.AccessControl;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus
 {
@@ -62,14 +63,14 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
         }
 
         /// <summary>
-        /// Logs in on every read; access holds for any right except Denied and NotDefined.
+        /// Logs in on every read; access holds for any right except Denied and Undefined.
         /// </summary>
         protected bool UserHasAccess
         {
             get
             {
                 var accessRight = FailsafeAccessControl.Login(FCompileData.FCpu, FCompileData.ViewWorkingContext);
-                return accessRight != AccessControl.AccessRight.Denied && accessRight != AccessControl.AccessRight.NotDefined;
+                return accessRight != AccessControl.AccessRight.Denied && accessRight != AccessControl.AccessRight.Undefined;
             }
         }
 

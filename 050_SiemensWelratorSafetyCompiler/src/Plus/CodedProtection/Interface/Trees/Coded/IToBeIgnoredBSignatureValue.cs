@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded
 {
-    public interface IToBeIgnoredBSignatureValue
+    // A B-signature value the protection ignores: its callers use it as an IBSignatureValue (its classes give no B-signatures).
+    internal interface IToBeIgnoredBSignatureValue : IBSignatureValue
     {
     }
 }

@@ -61,7 +61,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 			ICodedProtectionValueConverter converter =
 			  FailsafeCodedProtectionFactory.CreateValueConverter(dataMemberToWrite.TypeData.OperandType);
 
-			initData.ValueDatabase.GetTypeInstance<long>().SetValue(dataMemberToWrite, converter.ConvertValue(value));
+			initData.ValueDatabase.GetTypeInstance<long>().SetValue(dataMemberToWrite, converter.ConvertValue(value), ValueDatabaseType.Coded);
 		}
 
 		protected long GetValue(ICompileInterfaceMember dataMember, IEvtalinbleInitData initData)
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 		/// </summary>
 		protected bool EndsWithPossibleArray(ICompileInterfaceMember member, string postfix)
 		{
-			if (member.AreYouA(DataMemberContext.DataMemberFromArrayElement))
+			if (member.AreYouA(DataMemberContext.MemberOfArray))
 			{
 				return member.ArrayName.EndsWith(postfix);
 			}

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 				typeInstance.TryGetValue(child, out plainValue, out type);
 				// Any value already stored for the element is overwritten with the coded one.
 				long codedValue = this.CalculateCodedValue(plainValue, bSigArray, bSigMember);
-				typeInstance.SetValue(child, codedValue);
+				typeInstance.SetValue(child, codedValue, ValueDatabaseType.Coded);
 			}
 		}
 
