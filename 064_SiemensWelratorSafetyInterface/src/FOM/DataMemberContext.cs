@@ -79,5 +79,29 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         /// No context given, as 073's compile interface members are created (the same as <see cref="Normal"/>)
         /// </summary>
         Undefined = Normal,
+
+        // The names 050's F-compiler gives these contexts (aliases of the same flags: the combined-type bit marks every
+        // structured member; array-element checks read the array's name).
+        None = Normal,
+        Structure = CombinedType,
+        Compound = CombinedType,
+        Combined = CombinedType,
+        ComplexType = CombinedType,
+        STRUCT = Struct,
+        Stuct = Struct,
+        StructOrUnion = Struct,
+        UDT = Udt,
+        DataUDT = Udt,
+        ARRAY = Array,
+        ArrayLike = Array,
+        ArrayElement = MemberOfArray,
+        ARRAY_ELEMENT = MemberOfArray,
+        HAVE_ARRAY = MemberOfArray,
+        Element = MemberOfArray,
+        Multi = MultiInstance,
+        MultiInst = MultiInstance,
+        Multiinstance = MultiInstance,
+        DirectMultiInstance = MultiInstance,
+        multiInstanceBlock = MultiInstance,
     }
 }

@@ -15,6 +15,6 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.ModuleSignature;
+        protected override uint Attribute => (uint)BgObj.ModuleSignature;
     }
 }

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.AnzChannelBoolIn;
+        protected override uint Attribute => (uint)BgObj.AnzChannelBoolIn;
 
         protected override void HandleMissingModuleInfo()
         {

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.AnzChannelBoolOut;
+        protected override uint Attribute => (uint)BgObj.AnzChannelBoolOut;
 
         protected override void HandleMissingModuleInfo()
         {

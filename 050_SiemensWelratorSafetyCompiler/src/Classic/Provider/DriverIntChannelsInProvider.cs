@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.AnzChannelIntIn;
+        protected override uint Attribute => (uint)BgObj.AnzChannelIntIn;
 
         protected override void HandleMissingModuleInfo()
         {

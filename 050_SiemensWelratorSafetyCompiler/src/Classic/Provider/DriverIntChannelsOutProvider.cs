@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.AnzChannelIntOut;
+        protected override uint Attribute => (uint)BgObj.AnzChannelIntOut;
 
         protected override void HandleMissingModuleInfo()
         {

@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.FailsafeMonitoringTime;
+        protected override uint Attribute => (uint)BgObj.FailsafeMonitoringTime;
 
         protected override void HandleMissingModuleInfo()
         {

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.AnzByteInWithProfisafe;
+        protected override uint Attribute => (uint)BgObj.AnzByteInWithProfisafe;
 
         protected override void HandleMissingModuleInfo()
         {

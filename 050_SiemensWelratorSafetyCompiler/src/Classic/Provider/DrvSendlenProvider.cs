@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
         {
         }
 
-        protected override uint Attribute => BgObj.AnzByteOutWithProfisafe;
+        protected override uint Attribute => (uint)BgObj.AnzByteOutWithProfisafe;
 
         protected override void HandleMissingModuleInfo()
         {

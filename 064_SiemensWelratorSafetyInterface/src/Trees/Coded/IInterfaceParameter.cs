@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
     }
 
     /// <summary>
-    /// Undef is last, so it is not the default; an unset section reads as Input.
+    /// Undef is not first, so it is not the default; an unset section reads as Input.
     /// </summary>
     internal enum InterfaceSection
     {
@@ -56,7 +56,30 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Call,
         Tracer,
         Dynamic,
-        Undef
+        Undef,
+        // The sections 050's F-compiler gives its macro and call instructions (the block's sections, the call's
+        // parameter groups and the correction macros' operands), and its other names of the sections above.
+        Static,
+        Temp,
+        Return,
+        Param,
+        InVar,
+        OutVar,
+        InputWhenActive,
+        InputWhenPassive,
+        InArea,
+        OutArea,
+        Source,
+        EnLoadValue,
+        AssignmentInterface,
+        Connection,
+        UNKNOWN = Undef,
+        IN = Input,
+        INPUT = Input,
+        In = Input,
+        OUT = Output,
+        RETURN = Return,
+        In_Out = InOut,
     }
 
     /// <summary>
