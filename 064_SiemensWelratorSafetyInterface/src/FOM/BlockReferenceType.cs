@@ -32,5 +32,19 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Nodes = 0x0010,
 
         UsedOriginalWithSafetyFix = 0x0020,
+
+        // The names 050's F-compiler asks references by (aliases of the same bits: calls and the instances they use are
+        // callable idents, F-data accesses global accesses, the block's own references for the old-name table blocks).
+        Call = CallableIdents,
+        FunctionCall = CallableIdents,
+        CalledFCs = CallableIdents,
+        BlockCall4 = CallableIdents,
+        PLAIN_CALL = CallableIdents,
+        Instance = CallableIdents,
+        FEPI = GlobalAccesses,
+        NODE = Nodes,
+        Direct = Block,
+        Offline = Block,
+        Old = Block,
     }
 }

@@ -55,5 +55,30 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 
 		LibraryBlockCall = 1024,
 		IsFCCall = 2048,
+
+		// The names 050's F-compiler tests idents with (aliases of the same bits: local = interface access, global DB
+		// and direct DB access = DB block access, absolute process image/marker/address access = simple access).
+		GlobalAccessIdent = GlobalAccess,
+		Global = GlobalAccess,
+		LocalAccessIdent = InterfaceAccess,
+		LocalAccess = InterfaceAccess,
+		Local = InterfaceAccess,
+		LocalVariable = InterfaceAccess,
+		eInterfaceAccess = InterfaceAccess,
+		InterfaceAccessWrapper = InterfaceAccess,
+		DBDirect = DBBlockAccess,
+		DataBlock = DBBlockAccess,
+		GlobalDB = DBBlockAccess,
+		ConstantIdent = Constant,
+		IDENT_KIND_CONSTANT = Constant,
+		ConstAccess = Constant,
+		Multi = MultiInstanceAccess,
+		Instance = InstanceDataBlockCall,
+		eFB = InstanceDataBlockCall,
+		ProcessImage = SimpleAccess,
+		MarkerIdent = SimpleAccess,
+		Address = SimpleAccess,
+		DataOperand = DataAccess,
+		FLibraryFBlock = LibraryBlockCall,
 	}
 }

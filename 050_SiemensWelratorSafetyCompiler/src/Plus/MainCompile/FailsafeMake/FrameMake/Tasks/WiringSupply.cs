@@ -403,7 +403,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
                 // The parameter lookup result is not checked, so a relevant coded member must
                 // already be a parameter of the call.
                 m_CallInstruction.TryGetInterfaceParameter(compileInterfaceMember, out var interfaceParameter);
-                interfaceParameter.Value = MacroInserter.Factory.CreateInterfaceValue(valueChannelMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.Code);
+                interfaceParameter.Value = MacroInserter.Factory.CreateInterfaceValue(valueChannelMember, m_CodedTree, isVke: false, InterfaceValueType.Code);
             }
             else
             {
@@ -646,15 +646,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             // call's pre-section, so it runs before the call.
             if (m_CodedIdentification.IsRelevant(outMember))
             {
-                inValue = MacroInserter.Factory.CreateInterfaceValue(inMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.Code);
-                outValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.Code);
+                inValue = MacroInserter.Factory.CreateInterfaceValue(inMember, m_CodedTree, isVke: false, InterfaceValueType.Code);
+                outValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, isVke: false, InterfaceValueType.Code);
                 inValue.IsXpDynamicArrayValue = isXP;
                 macroInstruction = MacroInserter.GetPlainMove(outValue, inValue);
             }
             else
             {
-                inValue = MacroInserter.Factory.CreateInterfaceValue(inMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.CodedDestination);
-                outValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.CodedCopy);
+                inValue = MacroInserter.Factory.CreateInterfaceValue(inMember, m_CodedTree, isVke: false, InterfaceValueType.CodedDestination);
+                outValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, isVke: false, InterfaceValueType.CodedCopy);
                 inValue.IsXpDynamicArrayValue = isXP;
                 macroInstruction = MacroInserter.GetCodedMove(outValue, inValue);
             }
@@ -720,7 +720,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
                 interfaceParameter.Value = outValue;
                 return;
             }
-            Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue outValue2 = MacroInserter.Factory.CreateInterfaceValue(inMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.CodedCopy);
+            Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue outValue2 = MacroInserter.Factory.CreateInterfaceValue(inMember, m_CodedTree, isVke: false, InterfaceValueType.CodedCopy);
             MacroInserter.InsertCodedMove(outValue, outValue2);
         }
 
@@ -748,12 +748,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             // the enclosing block. Otherwise the value type follows WriteFromFProgramPossible.
             if (wire.IsGlobalWiringWithDirectRepresentationInGlobalAccesses)
             {
-                interfaceValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, independentRiodevel: false, InterfaceValueType.DirectRepresentation);
+                interfaceValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, isVke: false, InterfaceValueType.DirectRepresentation);
                 ((Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded.IInstructionBlockEdit)m_CallInstruction.ParentInstructionBlock).AddGlobalAccesses((Siemens.Welrator.Safety.Interface.Trees.Coded.IEvtalinbleValue)interfaceValue);
             }
             else
             {
-                interfaceValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, independentRiodevel: false, GetValueType(wire.WriteFromFProgramPossible));
+                interfaceValue = MacroInserter.Factory.CreateInterfaceValue(outMember, m_CodedTree, isVke: false, GetValueType(wire.WriteFromFProgramPossible));
             }
             return interfaceValue;
         }
@@ -777,7 +777,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
         private Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue CreateInterfaceValue(MacroWireBase macroWireToBlock, ICompileInterfaceMember blockMember)
         {
             InterfaceValueType type = GetInterfaceValueType(macroWireToBlock, blockMember);
-            return MacroInserter.Factory.CreateInterfaceValue(blockMember, m_CodedTree, independentRiodevel: false, type);
+            return MacroInserter.Factory.CreateInterfaceValue(blockMember, m_CodedTree, isVke: false, type);
         }
 
         private InterfaceValueType GetInterfaceValueType(MacroWireBase macroWireToBlock, ICompileInterfaceMember blockMember)
