@@ -31,6 +31,20 @@ namespace Siemens.Automation.CommonServices
             return feedbackContext.LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, detailedTextContainsCoreinfo, null);
         }
 
+        /// <summary>Logs the text and its detail as a message of no particular origin.</summary>
+        public static IMessageCell LogDirect(this IFeedbackContext feedbackContext, MessageClass type, int serviceNumber, int feedbackNumber,
+            Siemens.Automation.Basics.MultiLanguageString coreText, Siemens.Automation.Basics.MultiLanguageString detailedText)
+        {
+            return feedbackContext.LogDirect(type, serviceNumber, feedbackNumber, coreText, detailedText, false, null);
+        }
+
+        /// <summary>Logs the text, without detail, as a message of no particular origin.</summary>
+        public static IMessageCell LogDirect(this IFeedbackContext feedbackContext, MessageClass type, int serviceNumber, int feedbackNumber,
+            Siemens.Automation.Basics.MultiLanguageString coreText)
+        {
+            return feedbackContext.LogDirect(type, serviceNumber, feedbackNumber, coreText, null, false, null);
+        }
+
         /// <summary>Shows the message logged, the way the context decides.</summary>
         public static void FlushDelayed(this IFeedbackContext feedbackContext, IMessageCell messageCell)
         {

@@ -247,5 +247,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Automatic = None,
         // The section 050's F-call block adds its local "cnv" to (the caller keeps it as the temp container).
         Refout = Temp,
+        // Other names 050's F-compiler gives the sections (aliases of the same members).
+        ReturnSection = Return,
+        InSection = Input,
+        OutSection = Output,
+        InOutput = InOut,
+        OutVar = Output,
+        kInput = Input,
+        kOutput = Output,
+        kInOut = InOut,
+        TMP = Temp,
+        BLOCK_LOCAL = Temp,
+        StatDb = Static,
+        DataBlockBody = Static,
+        IfInstance = Instance,
+        MultiInstance = MULTIINSTANCE,
     }
 }

@@ -19,6 +19,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
 using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Welrator.Safety.Model;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {

@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Interface.FOM
 {
-    public interface IFFunction
+    // An F-function is an F-code block, as IFFunctionBlock is (073's FFunction is an FCodeBlock; 050 passes it as one).
+    public interface IFFunction : IFCodeBlock
     {
     }
 }

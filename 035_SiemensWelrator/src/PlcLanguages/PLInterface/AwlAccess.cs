@@ -104,5 +104,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         RegisterIndirect_RI_2 = RI_2,
         RegisterIndirect_RI_2_RangeCounter = 81,
         undef = UNDEF,
+        // The operand access 050's F-code optimizer gives a statement without operand.
+        aoThereIsNothing = None,
     }
 }

@@ -222,5 +222,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         FallingEdgeBit1 = 147,
         // No condition of either kind (the compiler statement's initial condition).
         NEITHER = UNDEF,
+        // The condition 050's F-code optimizer gives a statement without condition.
+        IfNone = None,
     }
 }

@@ -11,5 +11,7 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         Coded = 2,
         Unknown = 3,
         Variable = 4,
+        // The coding of a call parameter, which carries no value (050's CallParameter).
+        Void = 5,
     }
 }

@@ -350,5 +350,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         F_FUP = F_FBD,
         Kop = LAD,
         S7_graph = Graph,
+        // The block finder of 050 asks for the blocks of any language.
+        all = Any,
     }
 }

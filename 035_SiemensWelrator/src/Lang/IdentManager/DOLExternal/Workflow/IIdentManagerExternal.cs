@@ -467,6 +467,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         // As the S7-1500 trace (076) names them (aliases, or values after the highest).
         BlockLogic = 77,
         Single = 78,
+        // The registration 050's F-interface generator makes for its lookups, which leaves the eventing as it is.
+        DoNothing = EventingNotAffected,
     }
 
     /// <summary>

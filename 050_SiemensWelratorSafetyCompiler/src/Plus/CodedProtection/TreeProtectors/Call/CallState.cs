@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.C
     /// Per-block call bookkeeping for coded protection. Reset before each block, because the
     /// call-number map and the recorded sub-states would otherwise carry over into the next block.
     /// </summary>
-    internal class CallState:ICallState
+    internal class CallState:ICallState, IInstanceBState
     {
         private readonly Dictionary<IBlockEvtalinble, int> m_CurrentCallNumberMap = new Dictionary<IBlockEvtalinble, int>();
         private readonly IDCorrState m_DCorrState = new DCorrState();

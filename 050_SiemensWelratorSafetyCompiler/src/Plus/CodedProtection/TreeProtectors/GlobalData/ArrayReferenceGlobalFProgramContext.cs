@@ -47,17 +47,17 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 		/// These offsets come from the shared context group, not from this instance, so all
 		/// references in one group resolve to the same slots.
 		/// </summary>
-		public uint ArrayBSignatureIndex => ArrayReferenceContextGroup.ArrayBSignatureRecord.CalculateFbOffset();
+		public uint ArrayBSignatureIndex => ArrayReferenceContextGroup.ArrayBSignatureRecord.CalculateFbOffset(0);
 
-		public uint ArrayIndexCorrIndex => ArrayReferenceContextGroup.ArrayIndexCorrRecord.CalculateFbOffset();
+		public uint ArrayIndexCorrIndex => ArrayReferenceContextGroup.ArrayIndexCorrRecord.CalculateFbOffset(0);
 
-		public uint ArrayLengthCodedIndex => ArrayReferenceContextGroup.ArrayLengthCodedRecord.CalculateFbOffset();
+		public uint ArrayLengthCodedIndex => ArrayReferenceContextGroup.ArrayLengthCodedRecord.CalculateFbOffset(0);
 
-		public uint ArrayLengthPlainIndex => ArrayReferenceContextGroup.ArrayLengthPlainRecord.CalculateFbOffset();
+		public uint ArrayLengthPlainIndex => ArrayReferenceContextGroup.ArrayLengthPlainRecord.CalculateFbOffset(0);
 
-		public uint DbNumberOfBSignatureArrayIndex => ArrayReferenceContextGroup.DbNumberOfBSignatureArrayRecord.CalculateFbOffset();
+		public uint DbNumberOfBSignatureArrayIndex => ArrayReferenceContextGroup.DbNumberOfBSignatureArrayRecord.CalculateFbOffset(0);
 
-		public uint DbOffSetOfBSignatureArrayIndex => ArrayReferenceContextGroup.DbOffSetOfBSignatureArrayRecord.CalculateFbOffset();
+		public uint DbOffSetOfBSignatureArrayIndex => ArrayReferenceContextGroup.DbOffSetOfBSignatureArrayRecord.CalculateFbOffset(0);
 
 		public uint ArrayElementCount => (uint)GetArrayLength();
 

@@ -38,5 +38,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.
         Temp = 5,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         None = 6,
+        // The instance parameter's B-signature, as the parameter template names it.
+        Generic = Instance,
     }
 }

@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 
 		private static bool IsTracerStartVariable(ICompileInterfaceMember member)
 		{
-			const string postfix = CodedProtectionId.TrStartName;
+			string postfix = CodedProtectionId.TrStartName;
 
 			return member.Name.Equals(postfix, StringComparison.Ordinal);
 		}
