@@ -416,5 +416,23 @@ namespace Siemens.Welrator.Safety.Interface
         UserAsUsed = 274,
         WarmRS = WarmRs,
         unknown = Unknown,
+        // The classic F-system's block types 050's F-program consistency check tells apart (the F-library block
+        // families FPRI, FCDI, FUSI, FIMI, FRTC, FDRI, FCT1/2, F_GLOB, FCDV, FWSP, FDIA), free values.
+        FRight = 5000,
+        FPrimaryInput = 5001,
+        FTrigger = 5002,
+        FCallingProxy = 5003,
+        FCDI = 5004,
+        FUserInput = 5005,
+        FIMMI = 5006,
+        FRTC = 5007,
+        FResultInput = 5008,
+        FControlOutput = 5009,
+        FControlValue = 5010,
+        FGlobDb = 5011,
+        FLibGlobDb = 5012,
+        FOutputValue = 5013,
+        FSetpointInput = 5014,
+        FDiagnosticInput = 5015,
     }
 }

@@ -389,7 +389,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                         .HavingSize(sacc.BitSize).Into(
                                             Siemens.Welrator.PlcLanguages.Public.BlockInterface.AbsoluteAccessTarget
                                                 .INSTANCE).Lookup(db.ExtractEncapsulatedCoreObject()).Result ==
-                                    Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessLookupResult.Nonexistent)
+                                    Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessLookupResult.NotFound)
                                 {
                                     feedbackmsg = "S7FCO_ERR_NO_VALID_FDB_PARAM";
                                     addInfo = F_Param.GetIdentName(sacc);
@@ -424,7 +424,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                     .HavingSize(idbaccess.BitSize).Into(
                                         Siemens.Welrator.PlcLanguages.Public.BlockInterface.AbsoluteAccessTarget
                                             .INSTANCE).Lookup(db.ExtractEncapsulatedCoreObject()).Result ==
-                                Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessLookupResult.Nonexistent)
+                                Siemens.Welrator.PlcLanguages.Public.BlockInterface.AccessLookupResult.NotFound)
                             {
                                 feedbackmsg = "S7FCO_ERR_NO_VALID_FDB_PARAM";
                                 addInfo = F_Param.GetIdentName(idbaccess);

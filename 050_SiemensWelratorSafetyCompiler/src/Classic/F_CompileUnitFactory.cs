@@ -984,7 +984,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                            .Lookup(stdDb.ExtractEncapsulatedCoreObject());
                     // When no member lies exactly at the given offset and size, retry with the
                     // enclosing member's offset and size.
-                    if ((stdRec == null) || (stdRec.Result != AccessLookupResult.DeterminedMember))
+                    if ((stdRec == null) || (stdRec.Result != AccessLookupResult.Ok))
                     {
                         // access as byte sequence if element is not found by its (prev.) type type given
                         int baseOffset;
@@ -999,7 +999,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                     }
 
-                    if ((stdRec != null) && (stdRec.Result == AccessLookupResult.DeterminedMember))
+                    if ((stdRec != null) && (stdRec.Result == AccessLookupResult.Ok))
                     {
                         // get the mapping dbNr
                         int dbNrNew = alg.GetImageDbNr(dbNr);
@@ -1052,7 +1052,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             }
 
                             accessRes = ((IIECPLObject)codedDb.ExtractEncapsulatedBlock<IBlock>()).BlockInterface.Lookup(navi.ToArray());
-                            if ((accessRes != null) && (accessRes.Result == AccessLookupResult.DeterminedMember))
+                            if ((accessRes != null) && (accessRes.Result == AccessLookupResult.Ok))
                             {
                                 int baseOffset;
                                 int relOffset;
@@ -1181,7 +1181,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     res = intf.Lookup(navi);
 
                     AccessResult dbItem = dataView.Lookup(navi);
-                    if ((res != null) && (res.Result == AccessLookupResult.DeterminedMember) && (dbItem.State == AccessLookupResult.DeterminedMember))
+                    if ((res != null) && (res.Result == AccessLookupResult.Ok) && (dbItem.State == AccessLookupResult.Ok))
                     {
                         IMember member = dbItem.Member;
 
@@ -1692,7 +1692,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                                     AccessResult stdBgCoDbItemRec = dataViewDBCoded.Lookup(navigator);
 
-                                    if (stdBgCoDbItemRec.State == AccessLookupResult.DeterminedMember)
+                                    if (stdBgCoDbItemRec.State == AccessLookupResult.Ok)
                                     {
                                         return m_IdentManager.IdentFactory.CreateGlobalAccess(xref, coDb, stdBgCoDbItemRec.Member);
                                     }

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
 				// The lookup in data view
 				var accPath = new AccessPathPart[] { new AccessPathPart(symbolicName) };
 				var lookupResult = dataView.Lookup(accPath);
-				if (lookupResult.State == AccessLookupResult.Resolved)
+				if (lookupResult.State == AccessLookupResult.Ok)
 				{
 					var member = lookupResult.Member;
 					if (member != null)

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
             // UInt32.MaxValue.
             return this.m_ArrayBSignaturesValueSupplier.GetValues(
                 this.MemberSupply.DataBlock,
-                this.MemberSupply.DataMember.Parent.MultiInstanceBlock.GetFBlockExtension<IFLibraryBlock>().LibraryPartDisplayName,
+                ((IFBlock)this.MemberSupply.DataMember.Parent.MultiInstanceBlock).GetFBlockExtension<IFLibraryBlock>().LibraryPartDisplayName,
                 this.SecondaryTargetMemberName,
                 this.GetArrayMemberToBeInitializeds(),
                 this.MemberSupply.Source.AlgorithmAttributes.Single(t => t.Type == AlgorithmAttributeType.FModuleBSignatureType).Value,

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
                 return false;
             }
 
-            IDriverSchema fBlockExtension = fDataMember.MultiInstanceParent.MultiInstanceBlock.FBlockExtension as IDriverSchema;
+            IDriverSchema fBlockExtension = ((Siemens.Welrator.Safety.Interface.FOM.IFBlock)fDataMember.MultiInstanceParent.MultiInstanceBlock).FBlockExtension as IDriverSchema;
             if (fBlockExtension == null)
             {
                 return false;

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             get
             {
                 CheckForDisposed();
-                return m_TypeEnum == StatementTypeEnum.iStmtTypeAssignment;
+                return m_TypeEnum == StatementTypeEnum.STAss;
             }
         }
 
@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             get
             {
                 CheckForDisposed();
-                return m_TypeEnum == StatementTypeEnum.iStmtTypeRoot;
+                return m_TypeEnum == StatementTypeEnum.ROOT;
             }
         }
 
@@ -40,9 +40,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             get 
             {
                 CheckForDisposed();
-                // Only the If and BranchRegion kinds count as branches.
-                return m_TypeEnum == StatementTypeEnum.iStmtTypeBranchRegion
-                    || m_TypeEnum == StatementTypeEnum.iStmtTypeIf;
+                // Only the IF and CASE kinds count as branches.
+                return m_TypeEnum == StatementTypeEnum.STCAS
+                    || m_TypeEnum == StatementTypeEnum.STIF;
             }
         }
 
@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             get
             {
                 CheckForDisposed();
-                return m_TypeEnum == StatementTypeEnum.iStmtTypeForLoop
-                    || m_TypeEnum == StatementTypeEnum.iStmtTypeWhileLoop
-                    || m_TypeEnum == StatementTypeEnum.iStmtTypeRepeatLoop;
+                return m_TypeEnum == StatementTypeEnum.STFOR
+                    || m_TypeEnum == StatementTypeEnum.STWHI
+                    || m_TypeEnum == StatementTypeEnum.STREP;
             }
         }
 
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             get
             {
                 CheckForDisposed();
-                return m_TypeEnum == StatementTypeEnum.iStmtTypeComment;
+                return m_TypeEnum == StatementTypeEnum.COMMENT;
             }
         }
 
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             get
             {
                 CheckForDisposed();
-                return m_TypeEnum == StatementTypeEnum.iStmtTypeCall;
+                return m_TypeEnum == StatementTypeEnum.STSub;
             }
         }
     }

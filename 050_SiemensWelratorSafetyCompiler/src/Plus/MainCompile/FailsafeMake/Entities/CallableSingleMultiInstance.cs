@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 
                 // The checks above read MultiInstanceBlock, while these read the extension of
                 // m_MultiInstance.Block. No library part name exclusion is applied here.
-                var blockExtension = m_MultiInstance.Block.FBlockExtension;
+                var blockExtension = ((IFBlock)m_MultiInstance.Block).FBlockExtension;
                 bool isHmiService = blockExtension.BlockName == BlockName.F_HMI_S ||
                                     blockExtension.BlockName == BlockName.F_IO_S;
                 bool isFSysUserApp1 = blockExtension.BlockName == BlockName.F_Sys_UserApp_1;

@@ -132,8 +132,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
                               .GetCoverChannelCriteriaFor(blockEvtalinble.MultiInstance);
       }
 
-      return blockEvtalinble.MultiInstance
-                            .Block
+      return ((IFBlock)blockEvtalinble.MultiInstance
+                            .Block)
                             .GetFBlockExtension<IDriverSchema>()
                             .GetDriverConceptSchema<IDriverCoverSchema>()
                             .GetCoverChannelCriteriaFor(blockEvtalinble.MultiInstance);
@@ -173,9 +173,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
                     .GetModuleDriverInstance(schemaType);
       }
 
-      return build.BlockEvtalinble
+      return ((IFBlock)build.BlockEvtalinble
                   .MultiInstance
-                  .Block
+                  .Block)
                   .GetFBlockExtension<IDriverSchema>()
                   .GetDriverConceptSchema<IDriverCoverSchema>()
                   .GetModuleDriverInstance(schemaType);

@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
                     throw new FCompilerException("An instanciated multiinstance is only allowed for registration with a runtimegroup!");
                 }
 
-                var plainDataBlk = codedInstance.MultiInstance.Block.GetFBlockExtension<IFCodedBlock>().PlainBlock.GetFBlock<IFInstanceDataBlock>();
+                var plainDataBlk = ((IFBlock)codedInstance.MultiInstance.Block).GetFBlockExtension<IFCodedBlock>().PlainBlock.GetFBlock<IFInstanceDataBlock>();
 
                 // The coded member path is mapped to plain names through the variable conventions
                 // so that it can be looked up in the plain interface.
