@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
     /// Supplies the callables and value-block entries for cover drivers of one runtime group; Init
     /// must run before any GetCallInfos method, which otherwise throws.
     /// </summary>
-    internal class CoverCallWiringValuesSupply : ICallWiringValuesSupply
+    internal class CoverCallWiringValuesSupply : ICallWiringValuesSupply, ICallValueSupply
     {
         private readonly IFCpu m_FCpu;
 
