@@ -34,7 +34,6 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         UsedOriginalWithSafetyFix = 0x0020,
         // Kinds the F plug-in's call tree and method invocations (060) follow: the next free bits.
         Uses = 0x0040,
-        Call = 0x0080,
         FlatCodeReferencedInstanceDBs = 0x0100,
 
         // The names the safety printing gives three of the kinds (069): instructions are the callable idents (their
@@ -43,5 +42,19 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Instruction = CallableIdents,
         DataBlockAccess = GlobalAccesses,
         Type = Udt,
+
+        // The names 050's F-compiler asks references by (aliases of the same bits: calls and the instances they use are
+        // callable idents, F-data accesses global accesses, the block's own references for the old-name table blocks).
+        Call = CallableIdents,
+        FunctionCall = CallableIdents,
+        CalledFCs = CallableIdents,
+        BlockCall4 = CallableIdents,
+        PLAIN_CALL = CallableIdents,
+        Instance = CallableIdents,
+        FEPI = GlobalAccesses,
+        NODE = Nodes,
+        Direct = Block,
+        Offline = Block,
+        Old = Block,
     }
 }

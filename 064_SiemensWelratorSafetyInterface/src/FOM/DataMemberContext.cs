@@ -123,5 +123,26 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         RegularMember = 0x00010000,
         SelfAndSub = 0x00020000,
         StaticVariable = 0x00040000,
+        // The names 050's F-compiler gives these contexts (aliases of the same flags: the combined-type bit marks every
+        // structured member; array-element checks read the array's name).
+        None = Normal,
+        Structure = CombinedType,
+        Compound = CombinedType,
+        Combined = CombinedType,
+        ComplexType = CombinedType,
+        STRUCT = Struct,
+        Stuct = Struct,
+        StructOrUnion = Struct,
+        UDT = Udt,
+        DataUDT = Udt,
+        ARRAY = Array,
+        ArrayLike = Array,
+        HAVE_ARRAY = MemberOfArray,
+        Element = MemberOfArray,
+        Multi = MultiInstance,
+        MultiInst = MultiInstance,
+        Multiinstance = MultiInstance,
+        DirectMultiInstance = MultiInstance,
+        multiInstanceBlock = MultiInstance,
     }
 }

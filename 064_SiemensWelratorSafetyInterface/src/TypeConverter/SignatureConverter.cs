@@ -5,9 +5,9 @@ using System.Globalization;
 namespace Siemens.Welrator.Safety.Interface.TypeConverter
 {
     /// <summary>
-    /// Converts a signature (an int, as the signature cells and safety mode services hand it) to the text the editors show,
-    /// eight hex digits ("X8", as 074's editor logic formats signatures), and a checksum text back to its value (a block's
-    /// checksum reads "0x" and hex digits, 009's ClassicLoadableBinary.Checksum).
+    /// Converts an F-signature between its number and its text "0x" + hex digits (at least four, as 054's
+    /// BlockSignatureConverter writes it). Text is read into an int (050 casts the result to int; 32-bit
+    /// signatures above int.MaxValue keep their bits).
     /// </summary>
     public class SignatureConverter : System.ComponentModel.TypeConverter
     {
@@ -18,24 +18,28 @@ namespace Siemens.Welrator.Safety.Interface.TypeConverter
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            if (value is string text)
+            var text = value as string;
+            if (text == null)
             {
-                text = text.Trim();
-                if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
-                {
-                    text = text.Substring(2);
-                }
-                return int.Parse(text, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
+                return base.ConvertFrom(context, culture, value);
             }
-            return base.ConvertFrom(context, culture, value);
+
+            text = text.Trim();
+            if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                text = text.Substring(2);
+            }
+
+            return unchecked((int)uint.Parse(text, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture));
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            if (destinationType == typeof(string) && (value is int || value is uint))
+            if (destinationType == typeof(string) && value != null && !(value is string))
             {
-                return ((IFormattable)value).ToString("X8", CultureInfo.InvariantCulture);
+                return string.Format(CultureInfo.InvariantCulture, "0x{0:X04}", System.Convert.ToUInt32(value is int i ? unchecked((uint)i) : value, CultureInfo.InvariantCulture));
             }
+
             return base.ConvertTo(context, culture, value, destinationType);
         }
     }

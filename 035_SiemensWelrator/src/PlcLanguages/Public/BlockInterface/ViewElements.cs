@@ -339,5 +339,20 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         DataBlockView = DataElements,
         // The member list the safety UI's pre/post processing adapter (074) watches: the section members.
         MemberList = SectionMembers,
+        // Names 050 (the F-compiler's DB providers and F-blocks) gives views.
+        SubElementSections = AllSections,
+        SubElementSectionMembers = SectionMembers,
+        SubElementSectionMemberParameters = ParameterSections,
+        SubElementSectionMemberBlockData = DataElements,
+        SubElementDataType = Types,
+        MemberReference = Members,
+        AbsoluteOffsets = Offsets,
+        BlockMemoryLayout = MemoryLayout,
+        MultiFBMemoryLayout = MemoryLayout,
+        MetaDataBasics = DataElements,
+        DataViewBasics = DataElements,
+        View = AllElements,
+        ValueFromCompileTime = Value,
+        MetricsInfo = None,
     }
 }

@@ -469,6 +469,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Single = 78,
         // 049's block table registers so only to read the stored idents of the networks, without eventing (an alias).
         INIT_ONLY = ReadStoredData,
+        // The registration 050's F-interface generator makes for its lookups, which leaves the eventing as it is.
+        DoNothing = EventingNotAffected,
     }
 
     /// <summary>
