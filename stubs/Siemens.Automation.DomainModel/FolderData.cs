@@ -13,6 +13,15 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The folder's child objects (the aggregated elements).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Children = AggregatedElements;
 
+        /// <summary>The folder an element stands in (the aggregating folder).</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Parent = AggregatingFolder;
+
+        /// <summary>The relations into a folder, as the safety integration names them.</summary>
+        public static class InRelations
+        {
+            public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId AggregatedElements = FolderData.AggregatedElements;
+        }
+
         /// <summary>The browsable type of the watch table folder of a controller.</summary>
         public static class WatchtablesFolder
         {

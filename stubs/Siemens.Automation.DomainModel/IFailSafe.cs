@@ -12,5 +12,8 @@ namespace Siemens.Automation.DomainModel
         bool IsFailsafeCompliant { get; set; }
 
         int FailSafeAttributes { get; set; }
+
+        /// <summary>Whether the object is meant to be made fail-safe (under the conditions that allow it).</summary>
+        bool HasFailsafeIntent { get; set; }
     }
 }

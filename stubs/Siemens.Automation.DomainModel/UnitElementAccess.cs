@@ -30,6 +30,8 @@ namespace Siemens.Automation.DomainModel
         AccessibleFromOwningUnitOnly,
         PublishUnitItem,
         DoNotPublishUnitItem,
-        ExportUse
+        ExportUse,
+        // The safety integration's name for the initial access of an element (none set yet).
+        Init = None
     }
 }

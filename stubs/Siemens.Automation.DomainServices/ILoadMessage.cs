@@ -16,6 +16,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The text of the message's target column.</summary>
         string TargetText { get; }
 
+        /// <summary>The object the message is about (the affected object given to AddMessage).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject Target { get; }
+
         /// <summary>The line the message stands below (null for a top line).</summary>
         ILoadMessageCategoryLine Parent { get; }
 

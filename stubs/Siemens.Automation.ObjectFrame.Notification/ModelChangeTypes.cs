@@ -126,5 +126,19 @@ namespace Siemens.Automation.ObjectFrame.Notification
         PersistentObjectChange = Changed,
         Post = 1 << 31,
         PostDelete = Post | Deleted,
+        // Members the safety integration (073) names: an object added is a creation, a sub object's (or a
+        // construction's) creation or deletion a child added or removed; the common changes of an object are its
+        // creation, deletion, attributes and links; its structure its creation and deletion; the structure of its
+        // links their change and their order; other changes a change.
+        Add = Created,
+        SubObjectCreated = ChildAdded,
+        SubObjectDeleted = ChildRemoved,
+        ConstructionAdded = ChildAdded,
+        ConstructionRemoved = ChildRemoved,
+        CommonChanges = Created | Deleted | AttributesChanged | LinksChanged,
+        ObjectStructure = Created | Deleted,
+        LinkStructure = LinksChanged | LinkSequenceChanged,
+        OBJECT_ATTRIBUTES_CHANGED = AttributesChanged,
+        Others = Changed,
     }
 }

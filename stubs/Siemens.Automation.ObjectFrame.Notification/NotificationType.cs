@@ -144,5 +144,18 @@ namespace Siemens.Automation.ObjectFrame.Notification
         NormalNotification = Updates,
         CoreObjects = 116,
         Postprocessed = 117,
+        // Members the safety integration (073) names: the updates after an attribute or a common change, after the
+        // model's update; the business logic's update; reads and writes of a change (a synchronous notification is
+        // the write, reported as it is made); links and construction take values after the highest, as Object does.
+        AttributesChanged = Updates,
+        CommonChange = Updates,
+        PostModelUpdate = Updates,
+        BlModelUpdate = UpdateBL,
+        OfflineOnline = OfflineToOnline,
+        ReadChange = Read,
+        WriteChange = Writes,
+        SYNC = Writes,
+        Link = 118,
+        Construction = 119,
     }
 }

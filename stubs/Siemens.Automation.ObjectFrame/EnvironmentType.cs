@@ -60,5 +60,12 @@ namespace Siemens.Automation.ObjectFrame
         public static readonly EnvironmentType XrefLibrary = new EnvironmentType();
         public static readonly EnvironmentType toolProgramEditorProject = new EnvironmentType();
         public static readonly EnvironmentType toolTaskCenterProject = new EnvironmentType();
+        // Members the safety integration (073) names.
+        public static readonly EnvironmentType SystemManager = new EnvironmentType();
+        public static readonly EnvironmentType Testing = new EnvironmentType();
+        public static readonly EnvironmentType Language = new EnvironmentType();
+        public static readonly EnvironmentType ConfigPLD = new EnvironmentType();
+        public static readonly EnvironmentType MasterCopy = new EnvironmentType();
+        public static readonly EnvironmentType Synchronisation = new EnvironmentType();
     }
 }

@@ -93,5 +93,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Latest = 513,
         // Nothing changed since the last compile (DataBlockBase): no bit set.
         Clean = None,
+        // The safety load service's name for a block not changed since its compile (Unchanged, as an upload leaves it).
+        ChangeNever = Unchanged,
     }
 }

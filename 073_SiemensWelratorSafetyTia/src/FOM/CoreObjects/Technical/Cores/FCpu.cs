@@ -37,6 +37,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores {
         private const long MaxTotalLocalDataDefault = 16 * 1024;
         private const int MaxLocalDataPerBlockDefault = 16 * 1024;
         private const string FwVersionAttributeName = "FwVersion";
+        private const ModelChangeTypes MODEL_CHANGE_TYPE_ALL = ModelChangeTypes.All;
         private ICustomerSpecificSettingsFactory CustomerSpecificSettingsFactory { get; }
         private readonly IDiverseModuleDeterminer m_DiverseModuleDeterminer;
 

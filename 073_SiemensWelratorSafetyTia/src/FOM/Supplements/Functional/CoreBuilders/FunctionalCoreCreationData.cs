@@ -3,7 +3,7 @@ using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
-using DatablockType = global::Siemens.Welrator.Lang.Model.Blocks.DatablockType;
+using DatablockType = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
 {
