@@ -189,5 +189,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         ReportEvents = 169,
         // Named by the actual access info (a global structure reached through THIS).
         This = 170,
+        // Named by the safety integration (073): whether a copy of the block keeps its know-how protection (a value after the highest).
+        KeepKnowHow = 171,
     };
 }

@@ -21,6 +21,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The length of the block's compiled code (MC7) as the binary's header gives it.</summary>
         int MC7Length { get; }
 
+        /// <summary>The block's checksum as the binary's header holds it ("0x" and four hex digits; ClassicLoadableBinary.Checksum).</summary>
+        string Checksum { get; }
+
         /// <summary>The block's compiled code (MC7).</summary>
         byte[] MC7 { get; }
 

@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                 // attribute.
                 if (IsPlusBlock)
                     return ProtectionMode == ProtectionMode.KnowHowProtected ||
-                           ProtectionMode == ProtectionMode.WriteProtectedKnowHowProtected;
+                           ProtectionMode == ProtectionMode.KnowHowProtectWithWriteProtection;
                 return CoreAttributes.IsKnowHowProtected;
             }
 

@@ -137,14 +137,14 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 
         public bool IecCheck
         {
-            get { return Block.GetBlockAttribute(BlockAttribute.BrivobexCheckTypesIecCompliant); }
+            get { return Block.GetBlockAttribute(BlockAttribute.IecCheck); }
             set
             {
                 // Writes only on an actual change, avoiding a block modification when the value is
                 // unchanged.
-                if (Block.GetBlockAttribute(BlockAttribute.BrivobexCheckTypesIecCompliant) != value)
+                if (Block.GetBlockAttribute(BlockAttribute.IecCheck) != value)
                 {
-                    Block.SetBlockAttribute(BlockAttribute.BrivobexCheckTypesIecCompliant, value);
+                    Block.SetBlockAttribute(BlockAttribute.IecCheck, value);
                 }
             }
         }
@@ -162,12 +162,12 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 
         public bool CodeVersion1
         {
-            get { return Block.GetBlockAttribute(BlockAttribute.CodeDataSplitting); }
+            get { return Block.GetBlockAttribute(BlockAttribute.CodeVersion1); }
             set
             {
-                if (Block.GetBlockAttribute(BlockAttribute.CodeDataSplitting) != value)
+                if (Block.GetBlockAttribute(BlockAttribute.CodeVersion1) != value)
                 {
-                    Block.SetBlockAttribute(BlockAttribute.CodeDataSplitting, value);
+                    Block.SetBlockAttribute(BlockAttribute.CodeVersion1, value);
                 }
             }
         }
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 
             // Invalid references are not returned as null here, unlike the optional parameter of
             // the called method.
-            var lookup = GetOldBlockNameLookupTable(blockReferenceResolver.GetBlockReferencesFor(this, BlockReferenceType.Calls), false);
+            var lookup = GetOldBlockNameLookupTable(blockReferenceResolver.GetBlockReferencesFor(this, BlockReferenceType.Block), false);
 
             // For a Fob, tables of the called failsafe code blocks are merged in; on duplicate
             // keys the callee's entry overwrites the earlier one, and the last callee processed
@@ -285,7 +285,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                 // values before lookup is modified in the loop.
                 foreach (var fCodeBlock in lookup.Values.OfType<IFCodeBlock>().Where(x => !x.Equals(this)).ToList())
                 {
-                    foreach (var interfaceItem in fCodeBlock.GetOldBlockNameLookupTable(blockReferenceResolver.GetBlockReferencesFor(fCodeBlock, BlockReferenceType.Calls)))
+                    foreach (var interfaceItem in fCodeBlock.GetOldBlockNameLookupTable(blockReferenceResolver.GetBlockReferencesFor(fCodeBlock, BlockReferenceType.Block)))
                     {
                         lookup[interfaceItem.Key] = interfaceItem.Value;
                     }
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         {
             // The current table is built from the resolved call references (true), the original
             // list from the unresolved ones (false).
-            IFBlockReferences currentReferences = UsedReferences(BlockReferenceType.Calls, true);
+            IFBlockReferences currentReferences = UsedReferences(BlockReferenceType.Block, true);
             FBlockInfo.OldBlockNameLookupTable = new CoreXmlBlob(m_BlocknameLookupStorage.CreateOldBlockNameLookupTable(this, currentReferences));
         }
 
@@ -389,7 +389,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 
         public void StoreOldOriginalBlockNameLookupTable()
         {
-            var originalReferences = UsedReferences(BlockReferenceType.Calls, false);
+            var originalReferences = UsedReferences(BlockReferenceType.Block, false);
             FBlockInfo.OldOriginalBlockNameLookupTable = new CoreXmlBlob(m_BlocknameLookupStorage.CreateOriginalBlocknameList(this, originalReferences));
         }
 
@@ -429,7 +429,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         {
             using (var identManager = RegisterIdentManager(false))
             {
-                foreach (var simpleAccess in identManager.GetIdentsByType(typeof(DOLExternal.Ident.ISimpleAccess), recursive: true).
+                foreach (var simpleAccess in identManager.GetIdentsByType(typeof(DOLExternal.Ident.ISimpleAccess), true, Interface.IdentManagerConstants.DefaultIdentSearchMode).
                     Cast<ISimpleAccessWrapper>().Where(t => t.Range == DOLExternal.Ident.OperandRange.INPUT || t.Range == DOLExternal.Ident.OperandRange.OUTPUT))
                 {
                     

@@ -226,7 +226,7 @@ internal class OfflineBlockBase<T> : CommonBlockBase<T>, IOfflineBlockBase, ICom
         get
         {
             CheckForDisposed();
-            return ProtectionMode == ProtectionMode.UserKnowHowProtection;
+            return ProtectionMode == ProtectionMode.UserKnowHowProtected;
         }
     }
 
@@ -272,7 +272,7 @@ internal class OfflineBlockBase<T> : CommonBlockBase<T>, IOfflineBlockBase, ICom
             CheckForDisposed();
             if (m_CompileInterface == null)
             {
-                m_CompileInterface = BlockData.FomTechnicalCoreObjectsBlFactory.CreateCompileInterface((IFObject)this);
+                m_CompileInterface = BlockData.FomTechnicalCoreObjectsBlFactory.CreateCompileInterface(this);
             }
             return m_CompileInterface;
         }
@@ -675,7 +675,7 @@ internal class OfflineBlockBase<T> : CommonBlockBase<T>, IOfflineBlockBase, ICom
     /// <summary>
     /// The second argument is passed as the default used for the lookup.
     /// </summary>
-    public bool IsAccessibleFromOpcUa => ((IBlockBase)Block).GetBlockAttribute(BlockAttribute.S7OptKnowHowUa, true);
+    public bool IsAccessibleFromOpcUa => ((IBlockBase)Block).GetBlockAttribute(BlockAttribute.IsAccessibleFromOPCUA, true);
 
     public IUnspecificCpu Cpu
     {

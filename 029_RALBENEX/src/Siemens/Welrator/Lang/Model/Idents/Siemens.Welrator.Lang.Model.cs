@@ -2450,6 +2450,9 @@ namespace Siemens.Welrator.Lang.Model.Structures
         AbsoluteAccessReferences = ContainsAbsoluteAccesses,
         Recompile = 18,
         MakeLevelCompileDependent = CompileDependents,
+        // Named by the safety integration (073): a change of the external dependencies is Externals; SiMoNet a flag of its own (a free bit).
+        ExternalDependenciesChanged = Externals,
+        SiMoNet = 1 << 11,
     }
 
 }
