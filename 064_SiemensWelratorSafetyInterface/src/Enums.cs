@@ -27,6 +27,10 @@ namespace Siemens.Welrator.Safety.Interface
         // information of the F-program (password, F-system info) it caches apart (the next flag).
         AllAttributes = NoFilter,
         HeaderInformation = 0x200,
+        // As the safety connections (073) name them, each a flag of its own (the next free bits): only the blocks' meta data
+        // (no body), and the bistable counting the control block's instance DBs are read with.
+        MetaOnly = 0x400,
+        BistableCounting = 0x800,
         // What the safety mode services (066) read of the control blocks' instance DBs, each a flag of its own (free bits,
         // kept clear of the next ones): the test operands (classic), the switched state of the safety mode (plus), the
         // runtime data the deactivation writes back, and only the DB numbers of the safety mode blocks.

@@ -11,6 +11,9 @@ namespace Siemens.Automation.CommonServices.ClipboardService
         /// <summary>The object goes on the clipboard in the role.</summary>
         void Add(object clipboardObject, ClipboardObjectRoles role);
 
+        /// <summary>The object goes on the clipboard in no role of its own (ClipboardObjectRoles.None).</summary>
+        void Add(object clipboardObject);
+
         /// <summary>The object goes on the clipboard in the role, with what else the role needs (null for nothing).</summary>
         void Add(object clipboardObject, ClipboardObjectRoles role, object additionalData);
 

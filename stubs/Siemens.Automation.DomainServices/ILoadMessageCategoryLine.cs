@@ -11,6 +11,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Adds a message whose input the callback checks.</summary>
         ILoadMessage AddMessage(ICoreObject affectedObject, string feedbackServiceId, string messageId, string[] parameters, CheckAgain checkAgain);
 
+        /// <summary>The message below the line added for the object with the message id (null if none was added).</summary>
+        ILoadMessage LookForMessage(ICoreObject affectedObject, string feedbackServiceId, string messageId);
+
         /// <summary>Adds a line of a sub category below the line.</summary>
         ILoadMessageCategoryLine AddSubCategoryLine(string feedbackServiceId, string messageId, params string[] parameters);
 

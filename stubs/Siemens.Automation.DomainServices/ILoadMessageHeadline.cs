@@ -14,6 +14,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Adds a category line below the headline; the callback checks its input.</summary>
         ILoadMessageCategoryLine AddCategoryLine(string name, string feedbackServiceId, string messageId, CheckAgain checkAgain = null);
 
+        /// <summary>Adds a category line below the headline, its message text filled with the parameters; the callback checks its input.</summary>
+        ILoadMessageCategoryLine AddCategoryLine(string name, string feedbackServiceId, string messageId, string[] parameters, CheckAgain checkAgain);
+
         /// <summary>Adds a category line at the position (lines sort by it) below the headline.</summary>
         ILoadMessageCategoryLine AddCategoryLine(string name, int position, string feedbackServiceId, string messageId, params string[] parameters);
 

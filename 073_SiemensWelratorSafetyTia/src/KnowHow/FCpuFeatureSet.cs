@@ -55,10 +55,10 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         // reported as ContextPlus1200.
         switch (fCpu.TypeInformation.PlcType)
         {
-          case PlcScope.Plus1500:
+          case PlcScope.S71500:
             CpuContext = FCpuFeatureSetIds.ContextPlus1500;
             break;
-          case PlcScope.Plus1200G2:
+          case PlcScope.S71200G2:
             CpuContext = FCpuFeatureSetIds.ContextPlus1200G2;
             break;
           default:
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
       // test F-Device improvements
       bool hasFDevImprovements =
-        fCpu.TypeInformation.PlcType.HasFlag(PlcScope.Plus1200G2) || // default for 1200G2
+        fCpu.TypeInformation.PlcType.HasFlag(PlcScope.S71200G2) || // default for 1200G2
         FDownloadInRunAbilityDetector.HasFactor1WorkMemory(fCpu);
 
       // check F-Device Factor 1 (Work memory)
@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
       }
       
       // check consistent F-Download in RUN
-      if (fCpu.TypeInformation.PlcType.HasFlag(PlcScope.Plus1200G2) ||
+      if (fCpu.TypeInformation.PlcType.HasFlag(PlcScope.S71200G2) ||
         FDownloadInRunAbilityDetector.HasConsistentFDownloadRun_Full(fCpu))
       {
         // A Plus1200G2 CPU is always marked as fully supporting consistent download in RUN,

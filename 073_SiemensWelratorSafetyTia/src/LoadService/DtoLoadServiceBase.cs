@@ -4,10 +4,27 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Tia.AccessControl.UMAC;
 using Siemens.Welrator.Safety.Tia.LoadService.Factories;
 using Siemens.Welrator.Safety.Interfaces;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
+    /// <summary>
+    /// The services a load handler is built with, passed as one object (DtoLoadServiceBase below): the members the
+    /// load handlers read of it. Internal, as its implementer and the load preview display are.
+    /// </summary>
+    internal interface IDtoLoadServiceBase
+    {
+        IFailsafeDevSetting FDevSetting { get; }
+        IFOnlineDlc FOnlineDlc { get; }
+        ILoadServiceBLFactory LoadServiceBlFactory { get; }
+        IFailsafeObjectFactory FObjectFactory { get; }
+        IClassifier Classifier { get; }
+        IDataRegeneratorFactory DataRegeneratorFactory { get; }
+        LoadPreviewMessageDisplay LoadPreviewMessageDisplay { get; }
+        ISafetyUmacAuthorization UmacAuthorization { get; }
+        ISafetyUmacAction UmacAction { get; }
+        IOpennessDownloadProhibitionService OpennessDownloadProhibitionService { get; }
+    }
+
     //Class just used to create our DTO
     //Needed to circumvent SonarQube Constructor way to complex warning
     internal class DtoLoadServiceBase : IDtoLoadServiceBase

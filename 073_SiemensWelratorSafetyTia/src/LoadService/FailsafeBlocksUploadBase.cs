@@ -1,7 +1,7 @@
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interfaces;
 using System.Linq;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -6,7 +6,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using System;
 using System.Collections.Generic;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 using S7DownloadDescriptionModifiedEventArgs = global::Siemens.Welrator.PlcLanguages.BlockLogic.S7DownloadDescriptionModifiedEventArgs;
 using INormalDownloadChecker = global::Siemens.Welrator.Safety.Tia.LoadService.Factories.INormalDownloadChecker;
 

@@ -19,7 +19,6 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     using Safety.Tia.CompilerServices;
     using Safety.Tia.LanguagePlugin.ErrorHandling;
     using Safety.Tia.OnlineService;
-    using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
     /// <summary>
     /// This is the base for download behaviour and contains no specific behaviour to the download.

@@ -8,7 +8,6 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     using Safety.Interface;
     using Safety.Interface.FOM;
     using Safety.Interface.SignatureService;
-    using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
 
     class FailsafeGlobalFioStatusBlockPlusDownload : FailsafePlusSoftwareDownload
     {

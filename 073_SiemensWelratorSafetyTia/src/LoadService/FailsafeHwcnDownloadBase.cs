@@ -17,7 +17,7 @@ using HwDownload = Siemens.Welrator.HwCn.Basics.DownloadDialog.Download;
 using Siemens.Welrator.Safety.Tia;
 using Siemens.Welrator.Lang.LoadService;
 using Siemens.Welrator.Hwcn.Api;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {/*============================================================================*/

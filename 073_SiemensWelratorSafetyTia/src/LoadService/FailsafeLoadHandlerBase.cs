@@ -7,7 +7,7 @@ using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Tia.AccessControl.UMAC;
 using Siemens.Welrator.Safety.Tia.LoadService.Factories;
 using System;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

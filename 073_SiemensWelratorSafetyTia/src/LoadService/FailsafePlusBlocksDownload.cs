@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Safety.Interface.Exceptions;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

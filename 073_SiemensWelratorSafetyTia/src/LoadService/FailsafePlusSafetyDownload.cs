@@ -23,7 +23,7 @@ using Siemens.Welrator.Safety.Tia.OnlineService.Blocks.Attributes;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms;
 using KnowHowIoChannelDriverInfo = Siemens.Welrator.Safety.Tia.KnowHow.IoChannelDriverInfo;
 using OperandRange = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -1,7 +1,7 @@
 using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Automation.ObjectFrame;
 using System;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     using Safety.Tia.CompilerServices;
     using Safety.Tia.LanguagePlugin.ErrorHandling;
     using Safety.Tia.OnlineService;
-    using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+    using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
     internal interface IFailsafeDownloadBase : IDisposable
     {

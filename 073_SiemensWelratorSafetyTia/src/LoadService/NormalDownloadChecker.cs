@@ -4,6 +4,15 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.Security;
 using Siemens.Welrator.Safety.Tia.LoadService.Factories;
 
+namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
+{
+  // A normal download checker is a load message checker: its implementer below derives LoadMessageChecker, and callers
+  // hear its DownloadVariantChangedHandler.
+  internal partial interface INormalDownloadChecker : ILoadMessageChecker
+  {
+  }
+}
+
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
   /// <summary>

@@ -4,7 +4,7 @@ using Siemens.Automation.OMSPlus.Managed;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Safety.Interface;
 using FOM = Siemens.Welrator.Safety.Interface.FOM;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             {
                 IFOnlineUdt fOnlineUdt = FailsafeOnlineService.GetOnlineUdtFromEsOnlineTree(onlineObjectRid.RID);
                 // Only the failsafe-compliant flag is restored on upload; UsedInFProgram is not.
-                m_FObjectFactory.Create<FOM.IUdt>(offlineCoreObject).IsFailsafeCompliant = fOnlineUdt.FailsafeCompliant;
+                m_FObjectFactory.Create<global::Siemens.Welrator.Safety.Interface.FOM.IUdt>(offlineCoreObject).IsFailsafeCompliant = fOnlineUdt.FailsafeCompliant;
             }
             else
             {
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 return false;
             }
 
-            FOM.IFCpu fCpu = loadServiceOfflineTargetData.FCpu;
+            global::Siemens.Welrator.Safety.Interface.FOM.IFCpu fCpu = loadServiceOfflineTargetData.FCpu;
             if (fCpu.FunctionalHardwareSignatureExpected != fProgramInfo.FunctionalHardwareSignatureActual)
             {
                 return true;

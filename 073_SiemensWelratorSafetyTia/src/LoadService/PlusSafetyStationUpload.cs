@@ -2,7 +2,7 @@ using System.Linq;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Tia.LoadService.Factories;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -1,4 +1,4 @@
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
     // Any upload from SD card is prohibited:

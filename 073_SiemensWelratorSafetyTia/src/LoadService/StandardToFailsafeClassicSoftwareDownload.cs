@@ -1,6 +1,6 @@
 using Siemens.Automation.DomainServices;
 using System.Collections.Generic;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 using S7DownloadDescriptionModifiedEventArgs = global::Siemens.Welrator.PlcLanguages.BlockLogic.S7DownloadDescriptionModifiedEventArgs;
 using S7DownloadInstruction = global::Siemens.Welrator.PlcLanguages.BlockLogic.S7DownloadInstruction;
 

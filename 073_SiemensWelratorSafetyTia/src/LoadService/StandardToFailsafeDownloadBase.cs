@@ -8,7 +8,7 @@ using Siemens.Automation.DomainServices;
 using Siemens.Welrator.Safety.Interface.Exceptions;
 using Siemens.Welrator.Safety.Tia.Services;
 using Siemens.Welrator.Safety.Interfaces;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 using INormalDownloadChecker = global::Siemens.Welrator.Safety.Tia.LoadService.Factories.INormalDownloadChecker;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService

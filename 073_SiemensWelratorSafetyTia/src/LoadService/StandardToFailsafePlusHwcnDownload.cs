@@ -3,7 +3,7 @@ using Siemens.Welrator.Safety.Tia.Services;
 using Siemens.Automation.DomainObject;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame.Core;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// Both arguments pass unchanged to the base constructor; this type keeps no state of its
         /// own.
         /// </summary>
-        internal UndefinedUpload(ILoadServiceData loadServiceData, Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase dtoLoadServiceBase) : base(loadServiceData, dtoLoadServiceBase)
+        internal UndefinedUpload(ILoadServiceData loadServiceData, IDtoLoadServiceBase dtoLoadServiceBase) : base(loadServiceData, dtoLoadServiceBase)
         {
         }
         

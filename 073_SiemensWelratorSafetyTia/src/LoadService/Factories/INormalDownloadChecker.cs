@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
 {
-    public interface INormalDownloadChecker
+    // Internal, as ILoadMessageChecker is: NormalDownloadChecker.cs gives the other part (the base).
+    internal partial interface INormalDownloadChecker
     {
     }
 }

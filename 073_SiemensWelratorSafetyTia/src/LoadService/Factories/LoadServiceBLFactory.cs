@@ -33,7 +33,7 @@ using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.HwConfiguration.FHwcn.Safety;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
 {

@@ -44,14 +44,14 @@ namespace Siemens.Welrator.Safety.Tia.TIAIntegration.Wrapper
         {
             foreach (IMakeItemWrapper makeItem in m_MakeItems)
             {
-                // Within each list, items keep their input order. Actions other than CHECK and
-                // COMPILE are dropped and appear in neither list.
+                // Within each list, items keep their input order. Actions other than DoCheck and
+                // DoCompile are dropped and appear in neither list.
                 switch (makeItem.Action)
                 {
-                    case MakeAction.CHECK:
+                    case MakeAction.DoCheck:
                         m_ItemsToCheck.Add(makeItem);
                         break;
-                    case MakeAction.COMPILE:
+                    case MakeAction.DoCompile:
                         m_ItemsToCompile.Add(makeItem);
                         break;
                 }

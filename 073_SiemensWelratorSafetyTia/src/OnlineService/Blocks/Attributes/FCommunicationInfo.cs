@@ -23,10 +23,10 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Blocks.Attributes
         }
 
         /// <summary>
-        /// Defaults: empty name, zero timeout, empty GUID, ReadOnly direction and Rid 0.
+        /// Defaults: empty name, zero timeout, empty GUID, Input direction (data only read) and Rid 0.
         /// </summary>
         public FCommunicationInfo()
-            : this(String.Empty, 0, Guid.Empty, Direction.ReadOnly, 0)
+            : this(String.Empty, 0, Guid.Empty, Direction.Input, 0)
         {
         }
 

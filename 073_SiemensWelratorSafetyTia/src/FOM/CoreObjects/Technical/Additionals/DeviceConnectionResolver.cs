@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             {
                 // The linked-object collection is disposed after the loop, and also when the
                 // search returns early.
-                using (var coChildren = coDevice.GetLinkedObjects(DeviceData.Children))
+                using (var coChildren = coDevice.GetLinkedObjects(DeviceData.Elements))
                 {
                     foreach (ICoreObject coChild in coChildren)
                     {

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
 
         private FailsafeProgramFolderType GetFolderType(ICoreObject coreObject)
         {
-            var folderSubType = coreObject.GetCoreAttributes(loadPropertyData: true).Subtype;
+            var folderSubType = coreObject.GetCoreAttributes(true).Subtype;
             // The folder kind is the first enum member whose name ends the subtype. Members are
             // tried in Enum.GetValues order, which is ascending value, so when two names both
             // match, the lower value wins. With no match, FirstOrDefault returns the enum's

@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         {
             CheckForIsValid();
             // The linked object collection is disposed once the folder has been created from it.
-            using (var coreObjectCollection = parent.GetLinkedObjects(data: FolderParentData.Folders))
+            using (var coreObjectCollection = parent.GetLinkedObjects(FolderParentData.Folders))
             {
                 // SingleOrDefault throws when more than one linked folder maps to T, so a parent
                 // must hold at most one folder of each type.
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         protected bool HasSpecificFolder<T>(ICoreObject parent) where T : class, IFolder
         {
             CheckForIsValid();
-            using (var coreObjectCollection = parent.GetLinkedObjects(data: FolderParentData.Folders))
+            using (var coreObjectCollection = parent.GetLinkedObjects(FolderParentData.Folders))
             {
                 var specificFolder = FailsafeObjectFactory.TryCreateList<T>(coreObjectCollection.ToArray()).SingleOrDefault();
                 return specificFolder != null;
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         protected bool TryGetSpecificFolder<T>(ICoreObject parent, out T specificFolder) where T : class, IFolder
         {
             CheckForIsValid();
-            using (var coreObjectCollection = parent.GetLinkedObjects(data: FolderParentData.Folders))
+            using (var coreObjectCollection = parent.GetLinkedObjects(FolderParentData.Folders))
             {
                 specificFolder = FailsafeObjectFactory.TryCreateList<T>(coreObjectCollection.ToArray()).SingleOrDefault();
                 return specificFolder != null;
