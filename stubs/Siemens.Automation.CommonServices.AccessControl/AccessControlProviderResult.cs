@@ -4,6 +4,17 @@ namespace Siemens.Automation.CommonServices.AccessControl
 {
     public class AccessControlProviderResult
     {
+        public AccessControlProviderResult()
+        {
+        }
+
+        /// <summary>The answer granting the access under the token.</summary>
+        public AccessControlProviderResult(AccessRight access, string token)
+        {
+            Access = access;
+            Token = token;
+        }
+
         public AccessRight Access { get; set; }
 
         public string Token { get; set; }

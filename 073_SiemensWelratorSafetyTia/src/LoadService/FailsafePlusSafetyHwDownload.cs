@@ -272,7 +272,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                     "SubCategoryHwccId", "DownloadHwccCategory"),
                 "DiffSwHwHwcc", new[] { LoadServiceData.LoadConnection.OfflineTarget.GetName() });
 
-            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", "S7FLS_WARN_HWCC_SW_HW_DIFF", DisplayStrategy.DisplayStrategyOfferLined, parentNode: ParentMessageCell);
+            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", "S7FLS_WARN_HWCC_SW_HW_DIFF", DisplayStrategy.DisplayStrategyOfferLined, null, parentCell: ParentMessageCell);
         }
     }
 }

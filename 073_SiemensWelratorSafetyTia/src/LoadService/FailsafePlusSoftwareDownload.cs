@@ -322,7 +322,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         private void CreateLoadMessagesFor(ILoadMessageCategoryLine loadMessageCategoryLine, string loadMessageId, string feedbackMessageId, string[] messageParameters)
         {
             LoadMessageGenerator.GenerateSpecialMessage(LoadServiceData.LoadConnection.OnlineTarget, loadMessageCategoryLine, loadMessageId, messageParameters);
-            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", feedbackMessageId, DisplayStrategy.DisplayStrategyOfferLined, new MessageCellParameters(parameters: messageParameters), parentNode: ParentMessageCell);
+            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", feedbackMessageId, DisplayStrategy.DisplayStrategyOfferLined, new MessageCellParameters(parameters: messageParameters), parentCell: ParentMessageCell);
         }
     }
 }

@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         private void SetUdtCompliantAttributeToOnlineBlock(IClientSession clientSession, Rid onlineBlock, ICoreObject offlineBlock, ILoadConnectionDecorator loadConnectionDecorator)
         {
             // Offline UDTs the failsafe object factory cannot wrap are skipped without a message.
-            if (m_FObjectFactory.TryCreate(offlineBlock, out FOM.IUdt userTypeData))
+            if (m_FObjectFactory.TryCreate(offlineBlock, out global::Siemens.Welrator.Safety.Interface.FOM.IUdt userTypeData))
             {
                 // The online UDT is disposed right after the attributes are written.
                 using (IFOnlineUdt onlineUdt = GetOnlineUdtViaClientSession(onlineBlock, clientSession, loadConnectionDecorator))
