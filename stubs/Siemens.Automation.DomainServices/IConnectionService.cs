@@ -30,6 +30,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>Closes the connection where it is open.</summary>
         void TryCloseConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
 
+        /// <summary>The device the connection was opened to (null for a connection this service did not open).</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject GetTargetFromConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
+
         /// <summary>Whether the object is of a type one can connect to.</summary>
         bool IsConnectableType(Siemens.Automation.ObjectFrame.ICoreObject target);
 

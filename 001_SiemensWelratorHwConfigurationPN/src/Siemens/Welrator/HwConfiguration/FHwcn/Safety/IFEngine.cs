@@ -10,6 +10,9 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
     {
         void HandleAnyChangeableControllerTargetInitialized(object sender, CoreObjectEventArgs eventArgs);
 
+        /// <summary>Raised when HandleAnyChangeableControllerTargetInitialized passes a controller target on (FEngineDlc raises it there).</summary>
+        event EventHandler<CoreObjectEventArgs> AnyChangeableControllerTargetInitialized;
+
         void HandleCpuAdded(object sender, EventArgs eventData);
 
         void HandleCpuAttributeChanged(object sender, CpuAttributeChangedEventArgs eventData);

@@ -54,6 +54,12 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
 
         bool IsRack(ICoreObject periphery);
 
+        /// <summary>Whether the periphery is a central one (both implementers give it).</summary>
+        bool IsCentralPeriphery(ICoreObject periphery);
+
         bool IsValidModule(ICoreObject periphery);
+
+        /// <summary>The online information of the online CPU (both implementers, 057's facade and 073's service, give it).</summary>
+        IFOnlineCpuInfo GetOnlineCpuInfo(ICoreObject onlineCpuCore);
     }
 }

@@ -1,4 +1,4 @@
 namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
 {
-    public delegate void OperationModeChangedDelegate(object sender, System.EventArgs e);
+    public delegate void OperationModeChangedDelegate(object sender, OperationModeChangedEventArgs e);
 }
