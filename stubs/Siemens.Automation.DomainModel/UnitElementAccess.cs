@@ -30,8 +30,6 @@ namespace Siemens.Automation.DomainModel
         AccessibleFromOwningUnitOnly,
         PublishUnitItem,
         DoNotPublishUnitItem,
-        ExportUse,
-        // The safety integration's name for the initial access of an element (none set yet).
-        Init = None
+        ExportUse
     }
 }

@@ -144,10 +144,10 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         if (iecplObject != null)
         {
           ISwUnitCodeElement unitCodeElement = iecplObject.UnitCodeElement;
-          // Only an element with an access qualifier set (above Init) is named without quotes, as is a
+          // Only an element with an access qualifier set (above None) is named without quotes, as is a
           // block with no unit code element. Every other name, including a non-IECPL block, is
           // quoted.
-          flag = unitCodeElement == null || unitCodeElement.AccessQualifier > UnitElementAccess.Init;
+          flag = unitCodeElement == null || unitCodeElement.AccessQualifier > UnitElementAccess.None;
         }
         else
           flag = false;
