@@ -6,7 +6,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Exceptions;
 using Siemens.Welrator.Safety.Interface.Exceptions.OMS;
 using Siemens.Welrator.Safety.Interface.FOM;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
@@ -272,7 +272,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                     "SubCategoryHwccId", "DownloadHwccCategory"),
                 "DiffSwHwHwcc", new[] { LoadServiceData.LoadConnection.OfflineTarget.GetName() });
 
-            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", "S7FLS_WARN_HWCC_SW_HW_DIFF", DisplayStrategy.DisplayStrategyOfferLined, parentNode: ParentMessageCell);
+            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", "S7FLS_WARN_HWCC_SW_HW_DIFF", DisplayStrategy.DisplayStrategyOfferLined, null, parentCell: ParentMessageCell);
         }
     }
 }

@@ -13,7 +13,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Policies;
 using Siemens.Welrator.Safety.Interface.SignatureService;
-using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Model.BlockModel.IDtoLoadServiceBase;
+using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 using INormalDownloadChecker = global::Siemens.Welrator.Safety.Tia.LoadService.Factories.INormalDownloadChecker;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
@@ -322,7 +322,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         private void CreateLoadMessagesFor(ILoadMessageCategoryLine loadMessageCategoryLine, string loadMessageId, string feedbackMessageId, string[] messageParameters)
         {
             LoadMessageGenerator.GenerateSpecialMessage(LoadServiceData.LoadConnection.OnlineTarget, loadMessageCategoryLine, loadMessageId, messageParameters);
-            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", feedbackMessageId, DisplayStrategy.DisplayStrategyOfferLined, new MessageCellParameters(parameters: messageParameters), parentNode: ParentMessageCell);
+            LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", feedbackMessageId, DisplayStrategy.DisplayStrategyOfferLined, new MessageCellParameters(parameters: messageParameters), parentCell: ParentMessageCell);
         }
     }
 }

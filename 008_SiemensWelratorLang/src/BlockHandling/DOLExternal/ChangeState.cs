@@ -99,5 +99,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         PreConditionsInvalid = 193,
         // A block whose compile is done (the safety editors' user-DB rule, 055): up to date.
         Done = UpToDate,
+        // The safety load service's name for a block not changed since its compile (Unchanged, as an upload leaves it).
+        ChangeNever = Unchanged,
     }
 }
