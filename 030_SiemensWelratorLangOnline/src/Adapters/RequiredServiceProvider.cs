@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Lang.Online.Adapters
     /// Single entry point that builds every required-service adapter. The block factory, target
     /// factory and block info provider are shared by all adapters it creates.
     /// </summary>
+    [DlcServiceId("Siemens.Welrator.Lang.Online.RequiredServices.IRequiredServiceProvider")]
     internal class RequiredServiceProvider : DlcBase, IRequiredServiceProvider, IModelChangeObserverFactory, ICardReaderServiceFactory, ITargetInfoProvider
     {
         private const string CardReaderServiceDlcId = "Siemens.Automation.DomainServices.CardReaderService";

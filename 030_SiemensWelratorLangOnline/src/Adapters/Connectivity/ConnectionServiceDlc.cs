@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity
   /// Chooses the connection chain for the working-context scope once, at attach, and checks that
   /// every target belongs to this context.
   /// </summary>
+  [DlcServiceId("Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService")]
   internal class ConnectionServiceDlc : DlcBase, RequiredServices.IConnectionService, IConnectionServiceLifelistNonVerified
   {
     private const string CardReaderServiceDlcId = "Siemens.Automation.DomainServices.CardReaderService";

@@ -1,0 +1,170 @@
+// Stands in for the framework's online working context: the context (scope OnlineProject) the framework opens below the
+// project's when going online, in which the online side's DLCs are attached. Its DLC manager keeps its own instance of
+// each DLC (an IDlc class found by the id through the project's DLC manager, attached to this context); the framework's
+// services that are no DLC it takes from the project's context. Closed, it detaches the DLCs it loaded.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Siemens.Automation.Basics;
+
+namespace Start.Entries
+{
+    public sealed class OnlineWorkingContext : IWorkingContext, IDlcManager, IDlcResolver, IDisposable
+    {
+        readonly Dictionary<string, object> m_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
+        readonly Dictionary<Type, object> m_AddedServices = new Dictionary<Type, object>();
+
+        /// <summary>The DLCs that failed to attach to this context, by id, with what they threw.</summary>
+        public IDictionary<string, Exception> Failed { get; } = new Dictionary<string, Exception>(StringComparer.Ordinal);
+
+        public IDlcManager DlcManager => this;
+
+        public IDlcResolver DlcResolver => this;
+
+        public bool IsDetached { get; private set; }
+
+        public bool IsDetaching => false;
+
+        public bool IsViewContext => false;
+
+        public IWorkingContext SiblingInBusinessLogicContext => this;
+
+        public string Scope => "OnlineProject";
+
+        public WorkingContextEnvironment WorkingContextEnvironment => WorkingContextEnvironment.Project;
+
+        public IWorkingContext ParentWorkingContext => Dlc.WorkingContext;
+
+        public object ApplicationId => Dlc.WorkingContext.ApplicationId;
+
+        public event EventHandler WorkingContextClosingEvent;
+
+        public event EventHandler WorkingContextClosedEvent;
+
+        /// <summary>This context's instance of the DLC under the id; a framework service that is no DLC, the project's.</summary>
+        public object Load(string dlcId)
+        {
+            lock (m_Loaded)
+            {
+                if (dlcId == null)
+                {
+                    return null;
+                }
+                if (m_Loaded.TryGetValue(dlcId, out object loaded))
+                {
+                    return loaded;
+                }
+                string className = Dlc.WorkingContext.DlcManager.GetMetaInfo(dlcId)?.ClassName;
+                Type type = className == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className, false)).FirstOrDefault(t => t != null);
+                if (type == null || !typeof(IDlc).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+                {
+                    return Dlc.Load(dlcId);
+                }
+                var dlc = (IDlc)Activator.CreateInstance(type, true);
+                try
+                {
+                    if (!dlc.Attach(this))
+                    {
+                        return null;
+                    }
+                    dlc.PostAttach();
+                }
+                catch (Exception e)
+                {
+                    Failed[dlcId] = e;
+                    return null;
+                }
+                return m_Loaded[dlcId] = dlc;
+            }
+        }
+
+        object IDlcManager.Load(string dlcId, object[] arguments) => Load(dlcId);
+
+        IDlc IDlcManager.Load(string serviceId, bool throwOnError) =>
+            Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
+
+        IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
+
+        ICollection<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter) => Dlc.WorkingContext.DlcManager.FindDlcMetaInfos(filter);
+
+        IDlc[] IDlcManager.Load(IInterfaceFilter filter, bool loadOnlyMetaData) =>
+            ((IDlcManager)this).FindDlcMetaInfos(filter).Select(info => Load(info.ServiceId)).OfType<IDlc>().ToArray();
+
+        IDlcMetaInfo IDlcManager.GetMetaInfo(string serviceId) => Dlc.WorkingContext.DlcManager.GetMetaInfo(serviceId);
+
+        bool IDlcManager.Unload(object dlc)
+        {
+            lock (m_Loaded)
+            {
+                string[] ids = m_Loaded.Where(l => ReferenceEquals(l.Value, dlc)).Select(l => l.Key).ToArray();
+                Array.ForEach(ids, id => m_Loaded.Remove(id));
+                if (ids.Length > 0 && dlc is IDlc attached)
+                {
+                    attached.PreDetach();
+                    attached.Detach();
+                }
+                return ids.Length > 0;
+            }
+        }
+
+        public T Get<T>() where T : class
+        {
+            lock (m_Loaded)
+            {
+                return m_AddedServices.Values.OfType<T>().FirstOrDefault() ?? m_Loaded.Values.OfType<T>().FirstOrDefault() ?? Dlc.WorkingContext.DlcResolver.Get<T>();
+            }
+        }
+
+        public T Get<T>(string serviceId) where T : class => Load(serviceId) as T ?? Get<T>();
+
+        public bool TryGet<T>(out T dlc) where T : class
+        {
+            dlc = Get<T>();
+            return dlc != null;
+        }
+
+        public bool TryGet<T>(string serviceId, out T dlc) where T : class
+        {
+            dlc = Get<T>(serviceId);
+            return dlc != null;
+        }
+
+        public object GetService(Type serviceType)
+        {
+            lock (m_Loaded)
+            {
+                return m_AddedServices.TryGetValue(serviceType, out object service) ? service
+                    : m_Loaded.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? Dlc.WorkingContext.GetService(serviceType);
+            }
+        }
+
+        public void AddService(Type serviceType, object serviceInstance) => m_AddedServices.Add(serviceType, serviceInstance);
+
+        public void AddService(Type serviceType, object serviceInstance, bool promote) => AddService(serviceType, serviceInstance);
+
+        public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback) => AddService(serviceType, callback(this, serviceType));
+
+        public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback, bool promote) => AddService(serviceType, callback);
+
+        public void RemoveService(Type serviceType) => m_AddedServices.Remove(serviceType);
+
+        public void RemoveService(Type serviceType, bool promote) => RemoveService(serviceType);
+
+        /// <summary>Closes the context: its DLCs are pre-detached and detached.</summary>
+        public void Dispose()
+        {
+            WorkingContextClosingEvent?.Invoke(this, EventArgs.Empty);
+            object[] loaded;
+            lock (m_Loaded)
+            {
+                loaded = m_Loaded.Values.Distinct().ToArray();
+            }
+            foreach (object dlc in loaded)
+            {
+                ((IDlcManager)this).Unload(dlc);
+            }
+            IsDetached = true;
+            WorkingContextClosedEvent?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}

@@ -1,0 +1,71 @@
+// Jobs of the online side of the PLC languages (part 030, with 027): going online to the stand-in controller
+// (stubs/Devices/Controller.cs, at the address the setting START_CONTROLLER_ADDRESS gives, else this machine's name).
+// The job opens an online working context below the project's, as the framework does when going online, makes the
+// online controller target in that context's object frame, gives it the address the user enters, and connects through
+// the connection service DLC 030 registers (its legitimation, reference count and connection layers), over the
+// framework's connection and legitimation services. The online context is closed and the target deleted afterwards.
+extern alias LangGroup;
+
+using System;
+using System.Collections.Generic;
+using LangGroup::Siemens.Welrator.Lang.Online.Adapters.Connectivity;
+using LangGroup::Siemens.Welrator.Lang.Online.DomainModel;
+using LangGroup::Siemens.Welrator.Lang.Online.RequiredServices;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.ObjectFrame;
+using Start.Entries;
+using IConnectionService = LangGroup::Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
+
+namespace Start.Jobs
+{
+    static class LangOnline
+    {
+        [Job("online-connect", "ADDRESS [LEVEL] - goes online to the controller at ADDRESS (the stand-in controller stands at the setting START_CONTROLLER_ADDRESS, else at this machine's name) through 030's connection service with the access LEVEL (a NeededProtectionLevel, default Read), prints the result and the connection, and closes it")]
+        static string OnlineConnect(string[] args)
+        {
+            if (args.Length < 1 || args.Length > 2)
+            {
+                throw new ArgumentException("usage: online-connect ADDRESS [LEVEL]");
+            }
+            var level = args.Length > 1 ? (NeededProtectionLevel)Enum.Parse(typeof(NeededProtectionLevel), args[1]) : NeededProtectionLevel.Read;
+            var lines = new List<string>();
+            using (var online = new OnlineWorkingContext())
+            {
+                var objects = (ICoreContext)online.Load("Siemens.Automation.ObjectFrame.CoreContext");
+                ICoreObject targetObject = objects.CreateObject(OnlineControllerTargetData.TypeId, null, null);
+                try
+                {
+                    Siemens.Automation.DomainServices.ConnectionServiceDlc.SetAddress(targetObject, args[0]);
+                    var provider = (IRequiredServiceProvider)online.Load("Siemens.Welrator.Lang.Online.RequiredServices.IRequiredServiceProvider");
+                    if (!provider.GetBrowsableConverter().TryConvertToOnlineTarget(targetObject, out ISwControllerTarget target))
+                    {
+                        return "no online controller target";
+                    }
+                    var connections = online.Load("Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService") as IConnectionService;
+                    if (connections == null)
+                    {
+                        return "no connection service: " + string.Join("; ", online.Failed.Values);
+                    }
+                    ConnectResult result = connections.TryConnect(target, level, out IConnectionSurrogate connection);
+                    lines.Add($"{target.GetType().Name} at {args[0]}, {level}: {result.ErrorState}");
+                    if (result.MessageCell != null)
+                    {
+                        lines.Add($"  message {result.MessageCell.Id.ServiceId}/{result.MessageCell.Id.MessageId}");
+                    }
+                    if (connection is IPeConnectionSurrogate surrogate && surrogate.Connection is OnlineConnection open)
+                    {
+                        lines.Add($"  connection {open.ConnectionType} to {open.Address}: {open.State}");
+                        connection.Dispose();
+                        lines.Add(open.State == Siemens.Automation.OnlineAccess.OnlineInterface.OamConnectionState.Closed ? "  closed" : "  left open");
+                    }
+                }
+                finally
+                {
+                    targetObject.Delete();
+                }
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+    }
+}
