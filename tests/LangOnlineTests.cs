@@ -25,5 +25,12 @@ namespace Tests
                 "SwControllerClassicTarget at plc.invalid, Write: Failure",
                 "  message 140/16662"), Host.Run("online-connect", "plc.invalid", "Write"));
         }
+
+        [Fact]
+        public void ConnectionServiceRefusesATargetOfAnotherWorkingContext()
+        {
+            Assert.Equal("SwControllerClassicTarget at plc.invalid, Read: refused: target object does not belong to this working context. Current working context scope is OnlineProject",
+                Host.Run("online-connect", "--project", "plc.invalid"));
+        }
     }
 }

@@ -4,13 +4,16 @@
 // online controller target in that context's object frame, gives it the address the user enters, and connects through
 // the connection service DLC 030 registers (its legitimation, reference count and connection layers), over the
 // framework's connection and legitimation services. The online context is closed and the target deleted afterwards.
+// With --project the target is made in the project's context, which the online connection service refuses.
 extern alias LangGroup;
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LangGroup::Siemens.Welrator.Lang.Online.Adapters.Connectivity;
 using LangGroup::Siemens.Welrator.Lang.Online.DomainModel;
 using LangGroup::Siemens.Welrator.Lang.Online.RequiredServices;
+using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
@@ -21,18 +24,20 @@ namespace Start.Jobs
 {
     static class LangOnline
     {
-        [Job("online-connect", "ADDRESS [LEVEL] - goes online to the controller at ADDRESS (the stand-in controller stands at the setting START_CONTROLLER_ADDRESS, else at this machine's name) through 030's connection service with the access LEVEL (a NeededProtectionLevel, default Read), prints the result and the connection, and closes it")]
+        [Job("online-connect", "[--project] ADDRESS [LEVEL] - goes online to the controller at ADDRESS (the stand-in controller stands at the setting START_CONTROLLER_ADDRESS, else at this machine's name) through 030's connection service with the access LEVEL (a NeededProtectionLevel, default Read), prints the result and the connection, and closes it; --project makes the target in the project's context instead of the online one (a mistake the connection service refuses)")]
         static string OnlineConnect(string[] args)
         {
+            bool inProject = args.Length > 0 && args[0] == "--project";
+            args = inProject ? args.Skip(1).ToArray() : args;
             if (args.Length < 1 || args.Length > 2)
             {
-                throw new ArgumentException("usage: online-connect ADDRESS [LEVEL]");
+                throw new ArgumentException("usage: online-connect [--project] ADDRESS [LEVEL]");
             }
             var level = args.Length > 1 ? (NeededProtectionLevel)Enum.Parse(typeof(NeededProtectionLevel), args[1]) : NeededProtectionLevel.Read;
             var lines = new List<string>();
             using (var online = new OnlineWorkingContext())
             {
-                var objects = (ICoreContext)online.Load("Siemens.Automation.ObjectFrame.CoreContext");
+                var objects = (ICoreContext)(inProject ? Dlc.Load("Siemens.Automation.ObjectFrame.CoreContext") : online.Load("Siemens.Automation.ObjectFrame.CoreContext"));
                 ICoreObject targetObject = objects.CreateObject(OnlineControllerTargetData.TypeId, null, null);
                 try
                 {
@@ -47,7 +52,16 @@ namespace Start.Jobs
                     {
                         return "no connection service: " + string.Join("; ", online.Failed.Values);
                     }
-                    ConnectResult result = connections.TryConnect(target, level, out IConnectionSurrogate connection);
+                    ConnectResult result;
+                    IConnectionSurrogate connection;
+                    try
+                    {
+                        result = connections.TryConnect(target, level, out connection);
+                    }
+                    catch (WorkingContextException e)
+                    {
+                        return $"{target.GetType().Name} at {args[0]}, {level}: refused: {e.Message}";
+                    }
                     lines.Add($"{target.GetType().Name} at {args[0]}, {level}: {result.ErrorState}");
                     if (result.MessageCell != null)
                     {
