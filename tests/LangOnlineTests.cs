@@ -9,12 +9,13 @@ namespace Tests
     public class LangOnlineTests
     {
         [Fact]
-        public void OnlineConnectJobConnectsToTheControllerAtItsAddressAndClosesTheConnection()
+        public void OnlineConnectJobConnectsToTheControllerAtItsAddressReadsNoFingerprintsThroughTheS7ConnectionAndClosesIt()
         {
             string address = Stubs.Devices.Controller.Address;
             Assert.Equal(string.Join(Environment.NewLine,
                 $"SwControllerClassicTarget at {address}, Read: Success",
                 $"  connection SPS7 to {address}: Connected",
+                "  fingerprint data: none",
                 "  closed"), Host.Run("online-connect", address));
         }
 

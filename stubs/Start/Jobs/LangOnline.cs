@@ -4,7 +4,8 @@
 // online controller target in that context's object frame, gives it the address the user enters, and connects through
 // the connection service DLC 030 registers (its legitimation, reference count and connection layers), over the
 // framework's connection and legitimation services. The online context is closed and the target deleted afterwards.
-// With --project the target is made in the project's context, which the online connection service refuses.
+// With --project the target is made in the project's context, which the online connection service refuses. An open
+// connection's fingerprint data for the quick compare is read by 030's FingerprintDataProviderDlc.
 extern alias LangGroup;
 
 using System;
@@ -12,10 +13,12 @@ using System.Collections.Generic;
 using System.Linq;
 using LangGroup::Siemens.Welrator.Lang.Online.Adapters.Connectivity;
 using LangGroup::Siemens.Welrator.Lang.Online.DomainModel;
+using LangGroup::Siemens.Welrator.Lang.Online.QuickCompare.DOLInternal;
 using LangGroup::Siemens.Welrator.Lang.Online.RequiredServices;
 using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.Online.FingerprintData;
 using Siemens.Automation.ObjectFrame;
 using Start.Entries;
 using IConnectionService = LangGroup::Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
@@ -24,7 +27,7 @@ namespace Start.Jobs
 {
     static class LangOnline
     {
-        [Job("online-connect", "[--project] ADDRESS [LEVEL] - goes online to the controller at ADDRESS (the stand-in controller stands at the setting START_CONTROLLER_ADDRESS, else at this machine's name) through 030's connection service with the access LEVEL (a NeededProtectionLevel, default Read), prints the result and the connection, and closes it; --project makes the target in the project's context instead of the online one (a mistake the connection service refuses)")]
+        [Job("online-connect", "[--project] ADDRESS [LEVEL] - goes online to the controller at ADDRESS (the stand-in controller stands at the setting START_CONTROLLER_ADDRESS, else at this machine's name) through 030's connection service with the access LEVEL (a NeededProtectionLevel, default Read), prints the result, the connection and the quick compare's fingerprint data read through it, and closes it; --project makes the target in the project's context instead of the online one (a mistake the connection service refuses)")]
         static string OnlineConnect(string[] args)
         {
             bool inProject = args.Length > 0 && args[0] == "--project";
@@ -70,6 +73,10 @@ namespace Start.Jobs
                     if (connection is IPeConnectionSurrogate surrogate && surrogate.Connection is OnlineConnection open)
                     {
                         lines.Add($"  connection {open.ConnectionType} to {open.Address}: {open.State}");
+                        // The quick compare's online fingerprint data, as 030's provider reads it through the connection.
+                        var fingerprints = (IFingerprintDataProvider)online.Load(typeof(FingerprintDataProviderDlc).FullName);
+                        IList<IFingerprintDataItem> items = fingerprints.GetFingerprintData(open);
+                        lines.Add("  fingerprint data: " + (items.Count == 0 ? "none" : string.Join(", ", items)));
                         connection.Dispose();
                         lines.Add(open.State == Siemens.Automation.OnlineAccess.OnlineInterface.OamConnectionState.Closed ? "  closed" : "  left open");
                     }
