@@ -38,7 +38,7 @@ namespace Siemens.Automation.DomainServices
             {
                 throw new AddressNotFoundException($"No device answers at the address '{address}'.");
             }
-            return new OnlineConnection(controller, connectionType, address);
+            return new OnlineConnection(target, controller, connectionType, address);
         }
 
         public IConnection TryConnect(ICoreObject target, string connectionType, OnlineConnectionModes mode) => throw new NotSupportedException();
@@ -50,6 +50,9 @@ namespace Siemens.Automation.DomainServices
         public IConnection EndTryConnectToOnline(IAsyncResult asyncResult) => throw new NotSupportedException();
 
         public void CloseConnection(IConnection connection) => connection.Disconnect();
+
+        /// <summary>The online target a connection of this service was opened for.</summary>
+        public ICoreObject GetTargetFromConnection(IConnection connection) => (connection as OnlineConnection)?.Target;
 
         public void DisposeConnection(IConnection connection)
         {

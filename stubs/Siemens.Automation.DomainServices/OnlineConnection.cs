@@ -6,12 +6,16 @@ namespace Siemens.Automation.DomainServices
 {
     public sealed class OnlineConnection : IConnection, ISPS7Connection
     {
-        public OnlineConnection(Stubs.Devices.Controller controller, string connectionType, string address)
+        public OnlineConnection(Siemens.Automation.ObjectFrame.ICoreObject target, Stubs.Devices.Controller controller, string connectionType, string address)
         {
+            Target = target;
             Controller = controller;
             ConnectionType = connectionType;
             Address = address;
         }
+
+        /// <summary>The online target the connection was opened for.</summary>
+        public Siemens.Automation.ObjectFrame.ICoreObject Target { get; }
 
         /// <summary>The controller the connection leads to.</summary>
         public Stubs.Devices.Controller Controller { get; }
