@@ -63,7 +63,7 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
         /// </summary>
         protected bool NeedToSkipTheNoConnectionNotification(string jsonResponse)
         {
-            return m_NetworkCommunicationServiceProvider.IsConnected && jsonResponse == string.Empty;
+            return m_NetworkCommunicationServiceProvider?.IsConnected == true && jsonResponse == string.Empty;
         }
 
         protected virtual void OnSuccessfulRegistration()
@@ -185,7 +185,7 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
         /// </summary>
         private void ProcessBackgroundListener()
         {
-            while (m_NetworkCommunicationServiceProvider.IsConnected)
+            while (m_NetworkCommunicationServiceProvider?.IsConnected == true)
             {
                 string jsonResponse = Read();
                 if (m_IsDisposed)
