@@ -20,7 +20,6 @@ using Label = Siemens.Automation.UI.Controls.Label;
 using NumericUpDown = Siemens.Automation.UI.Controls.NumericUpDown;
 using TextBox = Siemens.Automation.UI.Controls.TextBox;
 using ToolTip = Siemens.Automation.UI.Controls.ToolTip;
-using SpinBoxFacade = Siemens.Automation.UI.Controls.SpinBoxFacade;
 
 namespace Siemens.Welrator.Safety.UI
 {
