@@ -277,5 +277,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		UDT = 170,
 		// The scope the safety editors' syntax check rules (055) name for an access to local data: the local scope.
 		AccessToLocalData = Local,
+		// The scope of a project information operand (the safety compiler's F_Param takes it before the operand's type); a value after the highest.
+		ProjectInformation = 171,
 	}
 }

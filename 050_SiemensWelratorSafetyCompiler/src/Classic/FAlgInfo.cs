@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             if (createPersObj)
             {
                 m_Runtimegroup = CompileFactory.FailsafeObjectFactory.Create<IFRuntimegroup>(
-                    Model.RuntimegroupInfo.CreateInstance(context, parent));
+                    Safety.Model.RuntimegroupInfo.CreateInstance(context, parent));
             }
             Initialize();
         }
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // Blocks are assigned only when found, but the numbers are always written back, even
             // when no block exists.
             var ctrlInstance = CompileFactory.BlockFinder
-                .FindBlockByAdress(m_Runtimegroup.FCpu, Lang.Types.DOLExternal.TypeSystem.IDENT_TYPES.BLOCK_DB, m_Ctrl1Nr)
+                .FindBlockByAdress(m_Runtimegroup.FCpu, Lang.Types.DOLExternal.TypeSystem.BlockClass.DB, m_Ctrl1Nr)
                 .OfType<IFInstanceDataBlock>().SingleOrDefault();
             if (ctrlInstance != null)
             {
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             Ctrl1Nr = m_Ctrl1Nr;
 
             ctrlInstance = CompileFactory.BlockFinder
-                .FindBlockByAdress(m_Runtimegroup.FCpu, Lang.Types.DOLExternal.TypeSystem.IDENT_TYPES.BLOCK_DB, m_Ctrl2Nr)
+                .FindBlockByAdress(m_Runtimegroup.FCpu, Lang.Types.DOLExternal.TypeSystem.BlockClass.DB, m_Ctrl2Nr)
                 .OfType<IFInstanceDataBlock>().SingleOrDefault();
             if (ctrlInstance != null)
             {
@@ -394,7 +394,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             Ctrl2Nr = m_Ctrl2Nr;
 
             var proxyInstanceDb = CompileFactory.BlockFinder
-                .FindBlockByAdress(m_Runtimegroup.FCpu, Lang.Types.DOLExternal.TypeSystem.IDENT_TYPES.BLOCK_DB,
+                .FindBlockByAdress(m_Runtimegroup.FCpu, Lang.Types.DOLExternal.TypeSystem.BlockClass.DB,
                     m_FirstProxyIDB)
                 .OfType<IFInstanceDataBlock>().SingleOrDefault();
             if (proxyInstanceDb != null)

@@ -758,7 +758,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             {
                 var parameters = new MessageCellParameters(navi, addInfo);
 
-                FeedbackContext.Log(nameof(IFeedbackProvider.FeedbackFCompiler), messTxt, DisplayStrategy.None, parameters, null, m_ParentMessageCell);
+                FeedbackContext.Log("FeedbackFCompiler", messTxt, DisplayStrategy.None, parameters, null, m_ParentMessageCell);
             }
         }
 

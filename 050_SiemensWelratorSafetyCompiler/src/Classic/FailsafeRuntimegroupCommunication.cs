@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             if (context != null)
             {
                 m_RuntimegroupCommunication = CompileFactory.FailsafeObjectFactory.Create<IFRuntimegroupCommunication>(
-                    Model.RuntimegroupCommunicationInfo.CreateInstance(context, runtimegroup.ExtractEncapsulatedCoreObject()));
+                    Safety.Model.RuntimegroupCommunicationInfo.CreateInstance(context, runtimegroup.ExtractEncapsulatedCoreObject()));
             }
         }
 
@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 // Takes the first DB with that number on the F-CPU; if none exists, null is
                 // linked.
                 return (IFSharedDataBlock)CompileFactory.BlockFinder.FindBlockByAdress(m_RuntimegroupCommunication.FCpu,
-                    IDENT_TYPES.BLOCK_DB, dbNumber).FirstOrDefault();
+                    Lang.Types.DOLExternal.TypeSystem.BlockClass.DB, dbNumber).FirstOrDefault();
             }
 
             return null;
@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 var programIntern = (IFailsafeInternProgram)(alg.Program);
                 var folder = programIntern.GetAndCreateFFolder(FailsafeFolderCategory.SystemSafetyCompilerFolder);
                 // With no communication block the number is 0 and the lookup is for DB 0.
-                var dataBlock = program.GetBlock(IDENT_TYPES.BLOCK_DB, RuntimegroupCommDbNumber) as IFDataBlock;
+                var dataBlock = program.GetBlock(Lang.Types.DOLExternal.TypeSystem.BlockClass.DB, RuntimegroupCommDbNumber) as IFDataBlock;
                 if (dataBlock != null)
                 {
                     alg.AddUserDB((uint)RuntimegroupCommDbNumber);
@@ -176,12 +176,12 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     // For exchange DB 12 the shadow name is "F_DB12_S"; the name, not the number,
                     // finds an existing shadow.
                     String sDbName = "F_DB" + RuntimegroupCommDbNumber.ToString() + "_S";
-                    m_SchattenDb = program.GetBlock(IDENT_TYPES.BLOCK_DB, sDbName) as IFDataBlock;
+                    m_SchattenDb = program.GetBlock(Lang.Types.DOLExternal.TypeSystem.BlockClass.DB, sDbName) as IFDataBlock;
                     // Only a missing or invalid shadow DB is rebuilt; a valid one is reused
                     // without being copied again.
                     if (m_SchattenDb == null || !m_SchattenDb.IsValid)
                     {
-                        int nBlkNr = programIntern.GetFreeBlockNr(IDENT_TYPES.BLOCK_DB);
+                        int nBlkNr = programIntern.GetFreeBlockNr(Lang.Types.DOLExternal.TypeSystem.BlockClass.DB);
                         // A free number of 0 means none is available, and then no shadow DB is
                         // created.
                         if (nBlkNr != 0)

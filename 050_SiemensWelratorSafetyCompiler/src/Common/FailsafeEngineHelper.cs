@@ -191,8 +191,8 @@ namespace Siemens.Welrator.Safety.Compiler.Common
 
         private void UpdateFailsafeProgramSettings(Automation.ObjectFrame.ICoreObject failsafeInfoCore, Compiler.Classic.FProgram fProgram)
         {
-            Automation.ObjectFrame.ICoreObject failsafeProgramSettingsCore = failsafeInfoCore.GetLinkedObject(Model.FailsafeInfo.FailsafeInfoToFailsafeProgramSettings);
-            Model.IFailsafeProgramSettings failsafeProgramSettings = failsafeProgramSettingsCore.GetAttributeSet<Model.IFailsafeProgramSettings>();
+            Automation.ObjectFrame.ICoreObject failsafeProgramSettingsCore = failsafeInfoCore.GetLinkedObject(Safety.Model.FailsafeInfo.FailsafeInfoToFailsafeProgramSettings);
+            Safety.Model.IFailsafeProgramSettings failsafeProgramSettings = failsafeProgramSettingsCore.GetAttributeSet<Safety.Model.IFailsafeProgramSettings>();
 
             // If the linked object has no settings attribute set, nothing is updated.
             if (failsafeProgramSettings != null)

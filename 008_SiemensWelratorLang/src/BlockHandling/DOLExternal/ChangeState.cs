@@ -101,5 +101,15 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Done = UpToDate,
         // The safety load service's name for a block not changed since its compile (Unchanged, as an upload leaves it).
         ChangeNever = Unchanged,
+        // The safety compiler's name for a block marked for recompile (021's consistency check sets OutOfDate for that).
+        Outdated = OutOfDate,
+        // The safety compiler's names for a block compiled and valid (073's OfflineBlockBase.IsUpToDate tests UpToDate).
+        COMPILER_VALID = UpToDate,
+        Defined = UpToDate,
+        eChangeStateClassCompiled = UpToDate,
+        // A block never compiled (009 sets TotallyOutOfDate on a block loaded without its compile).
+        Uncompiled = TotallyOutOfDate,
+        // A compile state not known (the safety library block creator); a value after the highest.
+        unknown = 194,
     }
 }

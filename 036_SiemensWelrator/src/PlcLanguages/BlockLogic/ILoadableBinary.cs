@@ -29,5 +29,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
         bool SetBinaryData(byte[] loadableBinary);
+
+        /// <summary>The binary's header (ClassicLoadableBinary.Header).</summary>
+        byte[] Header { get; }
+
+        /// <summary>The binary's additional information segment (ClassicLoadableBinary.AddInfo).</summary>
+        byte[] AddInfo { get; }
+
+        /// <summary>Takes the header, code, additional info and stack segment of a block (ClassicLoadableBinary.SetBinaryData).</summary>
+        bool SetBinaryData(byte[] header, byte[] mc7, byte[] addInfo, byte[] asSSB);
+
+        /// <summary>Recalculates the XOR checksum over the segments; with updateChecksum the header and segments are stored (ClassicLoadableBinary.RecalculateChecksum).</summary>
+        short RecalculateChecksum(bool updateChecksum);
     }
 }

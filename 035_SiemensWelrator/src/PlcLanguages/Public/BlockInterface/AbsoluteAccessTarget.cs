@@ -44,5 +44,9 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Markers = 13,
       ProcessData = 14,
       Timers = 15,
+      // The safety compiler's names for a data block's area (004 maps a DB area to GlobalDataBlock, an instance DB to InstanceDataBlock).
+      DataBlock = GlobalDataBlock,
+      DB = GlobalDataBlock,
+      INSTANCE = InstanceDataBlock,
    }
 }

@@ -19,4 +19,18 @@ public enum FailsafeBSignatureType
     EquidistantPropagation = 10,
     IfContentTracer = 11,
     TracerSignature = 12,
+    // The safety compiler's (050) names: a block interface member's signature (the user and library
+    // descriptor determiners give it for a data member), the propagation expectation, the tracer;
+    // the kinds it tells apart besides, after the highest value.
+    Data = InterfaceItem,
+    Regular = InterfaceItem,
+    Propagation = PropagationExpectation,
+    Tracer = TracerSignature,
+    Trc = TracerSignature,
+    Fixed = 13,
+    Constant = 14,
+    Temp = 15,
+    Temps = Temp,
+    FB = 16,
+    Option = 17,
 }
