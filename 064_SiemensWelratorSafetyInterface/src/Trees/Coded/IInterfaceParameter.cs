@@ -61,7 +61,8 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         InputOutput = InOut,
         // The sections 050's F-compiler gives its macro and call instructions (the block's sections, the call's
         // parameter groups and the correction macros' operands), and its other names of the sections above.
-        Static,
+        // Explicitly after Undef: following InputOutput = InOut it took Output's value.
+        Static = Undef + 1,
         Temp,
         Return,
         Param,
@@ -82,6 +83,17 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
         OUT = Output,
         RETURN = Return,
         In_Out = InOut,
+        // 050's names for the sections above: the call's input section, the block's input members, its
+        // in/out and output parameters, its statics, the tracer input; and the section of an IEC
+        // timer's outputs (a value after the highest).
+        InterfaceSectionIn = Input,
+        InputMembers = Input,
+        InOutParameters = InOut,
+        OutParameters = Output,
+        OutputParameter = Output,
+        StaticVariable = Static,
+        InputTracer = Tracer,
+        Iec_timer_outputs = Connection + 1,
     }
 
     /// <summary>

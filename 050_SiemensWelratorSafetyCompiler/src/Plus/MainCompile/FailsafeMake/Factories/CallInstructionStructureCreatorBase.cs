@@ -257,7 +257,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
             }
 
             // Counter operands are named as Word.
-            if (typeData.OperandType == DataTypeIdent.Ctr)
+            if (typeData.OperandType == Lang.Types.DOLExternal.TypeSystem.TypeClass.COUNTER)
             {
                 return ParameternameConventions.MapDatatypeToString(DataType.Word);
             }
