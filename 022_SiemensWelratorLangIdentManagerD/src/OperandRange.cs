@@ -580,5 +580,22 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		EOutputRange = Output,
 		INPUT = Input,
 		OUTPUT = Output,
+		// The F-compiler's (050) names of the process image input/output (an F-module's PRID/PROD data, I/Q accesses)
+		// and of the marker memory; the key-byte, the Q and read-back ranges of the load version part and the high
+		// user data have values after the highest.
+		Ipi = Input,
+		InputRange = Input,
+		Prid = Input,
+		Process_image_output = Output,
+		OutputRange = Output,
+		Prod = Output,
+		MarkerRange = Memory,
+		F = Memory,
+		KB = 383,
+		QInputRange = 384,
+		QOutputRange = 385,
+		QRangeAReDW = 386,
+		QRangeIReDW = 387,
+		UserDataHigh = 388,
 	}
 }

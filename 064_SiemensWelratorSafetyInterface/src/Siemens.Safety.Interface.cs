@@ -329,6 +329,9 @@ namespace Siemens.Welrator.Safety.Interface
         ProfisafeV2Mode = V2,
         PROFIsafe_LegacyMode = V2,
         PROFIsafe_CRC_Seed32 = V2XP,
+        // The F-compiler's (050) names: PROFIsafe V2; and the Z mode a cover may run in (a value after the highest).
+        ProfisafeV2 = V2,
+        ZMode = 3,
     }
 
     public enum PropagationExpectationType
@@ -336,7 +339,12 @@ namespace Siemens.Welrator.Safety.Interface
         FOBFirstCall,
         FOBSecondCall,
         PlainCall,
-        CodedCall
+        CodedCall,
+        // The F-compiler's (050) names of the F-OB calls, a plain call and a (coded) user block call.
+        FobFirstCall = FOBFirstCall,
+        FobSecondCall = FOBSecondCall,
+        Plain = PlainCall,
+        User = CodedCall,
     }
 
     public enum PropagationType

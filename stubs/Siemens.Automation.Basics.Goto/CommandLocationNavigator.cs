@@ -8,10 +8,19 @@ namespace Siemens.Automation.Basics.Goto
     public class CommandLocationNavigator : ILocationNavigator
     {
         private readonly ICommand m_Command;
+        private readonly ILocationNavigator m_Inner;
 
         public CommandLocationNavigator(ICommand command)
         {
             m_Command = command;
+        }
+
+        // The command opens the editor; the inner navigator gives the text and the check, and goes on to its
+        // location inside the editor (the safety parts pass their own navigator so).
+        public CommandLocationNavigator(ICommand command, ILocationNavigator inner)
+            : this(command)
+        {
+            m_Inner = inner;
         }
 
         // The location of a command never changes.
@@ -19,19 +28,27 @@ namespace Siemens.Automation.Basics.Goto
 
         public MultiLanguageString LocationText
         {
-            get { return null; }
+            get { return m_Inner != null ? m_Inner.LocationText : null; }
         }
 
         public bool CanGoto(IWorkingContext wc)
         {
+            if (m_Inner != null)
+            {
+                return m_Inner.CanGoto(wc);
+            }
             return m_Command != null && wc != null && wc.DlcResolver.TryGet(out ICommandProcessor commandProcessor);
         }
 
         public void Goto(IWorkingContext wc, IMessageCell info)
         {
-            if (CanGoto(wc))
+            if (m_Command != null && wc != null && wc.DlcResolver.TryGet(out ICommandProcessor commandProcessor))
             {
-                wc.DlcResolver.Get<ICommandProcessor>().Execute(m_Command);
+                commandProcessor.Execute(m_Command);
+            }
+            if (m_Inner != null && m_Inner.CanGoto(wc))
+            {
+                m_Inner.Goto(wc, info);
             }
         }
     }

@@ -46,5 +46,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         IUserDataType CreateUserDataType(ICoreObject parent, string name, NameObjectCollection initialValues);
 
         IDataBlock CreateSharedTechnologicalDatablock(ICoreObject parent, string name, int number, ProgrammingLanguage language, NameObjectCollection initialValues);
+
+        /// <summary>The mnemonic (language of the operand names) the user works in; BlockFactory reads and sets the user setting.</summary>
+        Siemens.Automation.DomainModel.Mnemonic Mnemonic { get; set; }
     }
 }

@@ -60,5 +60,8 @@ namespace Siemens.Welrator.PlcLanguages.Crossreference
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		RecreateDatabase = 2,
 		Synchronize = 3,
+		// The safety tree writer's (050) names: synchronization switched off, and ignored while it writes (a value after the highest).
+		Disable = Deactivated,
+		Ignore = 4,
 	}
 }

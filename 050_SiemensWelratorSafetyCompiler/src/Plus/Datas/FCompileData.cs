@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.Datas
       {
         throw new ArgumentException("iecplCompileDatas.CompileData.CompileBase must not be null.");
       }
-      if (compileData.ObjectsToCompile == null)
+      if (compileData.SelectedObjectsToCompile == null)
       {
         throw new ArgumentException("iecplCompileDatas.CompileData.ObjectsToCompile must not be null.");
       }
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.Datas
 
       ViewWorkingContext = command.WorkingContext;
 
-      FBlocksToCompile = failsafeObjectFactory.TryCreateList<IFBlock>(compileData.ObjectsToCompile);
+      FBlocksToCompile = failsafeObjectFactory.TryCreateList<IFBlock>(compileData.SelectedObjectsToCompile);
       // Create, unlike TryCreate, is expected to yield a CPU; a standard CPU gives a null FCpu and
       // HasFProgram false.
       Cpu = failsafeObjectFactory.Create<IUnspecificCpu>(compileData.CompileBase);

@@ -96,5 +96,27 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 		Address = SimpleAccess,
 		DataOperand = DataAccess,
 		FLibraryFBlock = LibraryBlockCall,
+		// More names 050's semantic checks and value builders test: a block interface, local area or single parameter
+		// access is an interface access, a tag or symbol a global access, an IDB or static DB access a DB block access, a
+		// data reference a data access; the kinds GetIdentKind does not tell take free bits (their tests read false).
+		BlockInterface = InterfaceAccess,
+		LocalArea = InterfaceAccess,
+		OneParameter = InterfaceAccess,
+		Tag = GlobalAccess,
+		Symbol = GlobalAccess,
+		IdbOrStaticDb = DBBlockAccess,
+		DataRef = DataAccess,
+		VARIABLE = Variable,
+		AnyUdt = 2097152,
+		ArrayOfBools = 4194304,
+		CONNECTION = 8388608,
+		ComplexMember = 16777216,
+		DecoratedMember = 33554432,
+		ElementaryMember = 67108864,
+		ErrorHandingDataBlock = 134217728,
+		FGenericInterfaceBlock = 268435456,
+		Name = 536870912,
+		Single = 1073741824,
+		Vbs = int.MinValue,
 	}
 }

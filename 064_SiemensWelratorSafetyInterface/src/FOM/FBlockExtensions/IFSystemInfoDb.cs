@@ -9,5 +9,8 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
     /// Gets / Sets the OverallSignature, this is a PLC Restriction and can NOT be Changed
     /// </summary>
     uint OverallSignature { get; set; }
+
+    /// <summary>The data block of the system info DB (073's FSystemInfoDb gives it).</summary>
+    IFDataBlock DataBlock { get; }
   }
 }

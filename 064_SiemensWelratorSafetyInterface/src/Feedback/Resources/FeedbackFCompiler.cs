@@ -10,6 +10,16 @@ namespace Siemens.Welrator.Safety.Interface.Feedback.Resources
 {
     public class FeedbackFCompiler
     {
+        // The feedback provider the F-compiler logs under (the classic compile logs as "FeedbackFCompiler"),
+        // and the message ids 050 logs, each its own name.
+        public const string FeedbackNode = "FeedbackFCompiler";
+        public const string S7FCO_ERR_USER_BREAK = "S7FCO_ERR_USER_BREAK";
+        public const string S7F_WARN_ACTION_STOPPED_FACCESS = "S7F_WARN_ACTION_STOPPED_FACCESS";
+        public const string S7FCO_WARN_BLOCK_NOT_USED_NO_FCHECK = "S7FCO_WARN_BLOCK_NOT_USED_NO_FCHECK";
+        public const string S7FCO_HINT_POST_CONSISTENCY_CHECK = "S7FCO_HINT_POST_CONSISTENCY_CHECK";
+        public const string S7FCO_HINT_FCOMPILE = "S7FCO_HINT_FCOMPILE";
+        public const string S7FCO_HINT_COMPILE = "S7FCO_HINT_COMPILE";
+        public const string S7FCO_ERR_RECOMPILE_NEEDED_FOR_UDT = "S7FCO_ERR_RECOMPILE_NEEDED_FOR_UDT";
         public FeedbackFCompiler()
         {
         }

@@ -36,4 +36,18 @@ public enum Direction
   F_Rx = Input,
   F_GlobalTx = Output,
   Receiver = Input,
+  // The F-compiler's (050) names: the cover's input channels are written to the module's data (Write2MC), its
+  // output channels read from it (Read2MC); a communication receives (RCV, RECEIVE, Down: the receiving one needs
+  // reintegration) or sends (SND); SF, the safety program's side, maps to the SFtoPA (output) schema; data from the
+  // device to the host is the host's input.
+  Write2MC = Input,
+  Read2MC = Output,
+  INPUT = Input,
+  OUTPUT = Output,
+  RCV = Input,
+  RECEIVE = Input,
+  Down = Input,
+  SND = Output,
+  SF = Output,
+  DeviceToHost = Input,
 }

@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             else
             {
                 // in this case we're dealing with the driver block template which is going to be instanced.
-                coverCriteria = safetyBlockExtension.GetDriverConceptSchema<IDriverCoverSchema>().CoverCriteria;
+                coverCriteria = ((IDriverSchema)safetyBlockExtension).GetDriverConceptSchema<IDriverCoverSchema>().CoverCriteria;
                 // On a template there is no instance criteria, so the call's instance name
                 // supplies the offset instead.
                 index = GetQAnalogBlockIndex(profisafeDataStructure, coverCriteria);
@@ -279,7 +279,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             }
             else
             {
-                return safetyBlockExtension.GetDriverConceptSchema<IDriverCoverSchema>().CoverCriteria;
+                return ((IDriverSchema)safetyBlockExtension).GetDriverConceptSchema<IDriverCoverSchema>().CoverCriteria;
 
             }
         }
@@ -303,7 +303,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
                     .Schema.GetCoverChannelCriteriaFor(associatedMultiInstanceMember);
             }
 
-            return safetyBlockExtension
+            return ((IDriverSchema)safetyBlockExtension)
                 .GetDriverConceptSchema<IDriverCoverSchema>()
                 .GetCoverChannelCriteriaFor(associatedMultiInstanceMember);
         }

@@ -16,6 +16,11 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
 
 		// The receiver (F_REC) and sender (F_SEND) driver schemas, as the safety hardware signature (054) names them.
 		F_REC = Receive,
-		F_SEND = Send
+		F_SEND = Send,
+		// The F-compiler's (050) module driver schemas, safety program to process image and back, and the UDT
+		// schema of an F-communication's data: values after the highest.
+		SFtoPA = 3,
+		PAtoSF = 4,
+		UDT = 5,
 	}
 }
