@@ -44,7 +44,40 @@ namespace Siemens.Welrator.Safety.Interface
         // The blocks' directory read without preparing them for a download, as the online overall signature (054) reads it (a free bit).
         SkipPrepareForDownload = 0x100000,
         // The block signature the safety editors' online signature reader (055) reads alone (a free bit of its own).
-        Signature = 0x1000
+        Signature = 0x1000,
+        // As the safety program's online service and load (073) name them. Every attribute, under two more names; the
+        // checksum, the F-configuration and the F-program's information, as the members above.
+        All = AllAttributes,
+        Everything = AllAttributes,
+        CheckSum = CRC,
+        FccInformation = FccConfig,
+        FProgramInfo = FailsafeProgramInfo,
+        // The bit the OAM connection tests to recognise the special safety blocks (control block IDBs, system info DB,
+        // engine DB) among the blocks it reads (a free bit); the F-blocks alone, and the blocks that have F, carry it, so
+        // the F-blocks its interface path reads and the system info DB its fast path picks out are recognised.
+        FSupported = 0x2000,
+        FailsafeOnly = FSupported,
+        IsFBlockHaveF = FSupported,
+        FBlocks = DetermineSpecificFailsafeBlocks | FSupported,
+        // Further reads of the online service, each a free bit: the blocks in the database, the core program blocks
+        // included (with their attributes for the safety mode blocks' IDBs), the F-program's settings, the PLC's
+        // attributes (its password), the interface attributes (or none), the integrities' checksum alone, the core
+        // object alone, its membership of a service library, the code attributes, and the program (its control block IDBs).
+        InDatabase = 0x4000,
+        IncludedCoreProgramBlocks = 0x8000,
+        ProgramBlocksWithAttributes = IncludedCoreProgramBlocks | DefaultAttributes,
+        FProgramSettings = 0x200000,
+        PlcAttributes = 0x400000,
+        InterfaceAttributesOrIgnore = 0x800000,
+        OnlyIntegritiesChecksum = 0x1000000,
+        RequestOnlyCoreObject = 0x2000000,
+        RequestServiceLibraryMembership = 0x4000000,
+        CodeAttributes = 0x8000000,
+        PROGRAM = 0x10000000,
+        // The keys the go-online cache (073) refills from changed online data: the password data under the key the
+        // online service reads it with (the header information), the overall signature under the F-program settings'.
+        EmptyFilter = HeaderInformation,
+        SignatureFilter = FProgramSettings
     }
 
     /// <summary>

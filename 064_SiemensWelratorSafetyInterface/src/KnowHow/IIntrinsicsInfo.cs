@@ -20,6 +20,9 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
     public enum RelatedGateTypeEnum
     {
         FlexibleRun, Mapped, NONE,
+        // The types the safety program's know-how readers (073) give a related gate: a new gate starts as an input,
+        // and a related gate without a type attribute connects flexible caller and callee.
+        Input, FlexibleCallerCallee,
     };
 
     /// <summary>

@@ -627,12 +627,12 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "http://www.siemens.com/Automation/2010/S7FP/Library/KnowledgeBase", IsNullable = true)]
     public class RelatedGateType : EntityBase<RelatedGateType>
     {
-        private Siemens.Welrator.Safety.Interface.RelatedGateTypeEnum m_TypeField;
+        private Siemens.Welrator.Safety.Interface.KnowHow.RelatedGateTypeEnum m_TypeField;
         private string m_GateNameField;
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public Siemens.Welrator.Safety.Interface.RelatedGateTypeEnum Type
+        public Siemens.Welrator.Safety.Interface.KnowHow.RelatedGateTypeEnum Type
         {
             get
             {

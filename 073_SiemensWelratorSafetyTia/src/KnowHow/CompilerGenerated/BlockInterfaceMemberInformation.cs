@@ -400,7 +400,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.CompilerGenerated
         private static IEnumerable<BlockInterfaceMemberInformationData> ReadFromFlxRepository()
         {
             var resourceFileReferences = FlxFacade.BlockInterfaceInformation.Files;
-            var loadingFactory = new LoadingFactory<BlockInterfaceMemberInformationDatas>(new XmlDeserializer<BlockInterfaceMemberInformationDatas>());
+            ILoadingFactory<BlockInterfaceMemberInformationDatas> loadingFactory = new LoadingFactory<BlockInterfaceMemberInformationDatas>(new XmlDeserializer<BlockInterfaceMemberInformationDatas>());
             // Lazily evaluated; the files are loaded when ParseXml's AddRange enumerates the
             // sequence.
             return resourceFileReferences.SelectMany((file) =>

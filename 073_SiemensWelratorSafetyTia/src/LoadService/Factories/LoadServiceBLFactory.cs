@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Management.Instrumentation;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.DomainServices.OnlineBackupProvider;

@@ -1,5 +1,6 @@
 using Siemens.Automation.AdvancedReleaseManagement.FacadeInterface;
 using Siemens.Automation.DomainObject.Services.CompareInterface;
+using Siemens.Automation.DomainServices;
 using Siemens.Automation.Multiuser.Basics;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.OnlineAccess.OnlineInterface;
@@ -24,6 +25,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow.GroupManagement;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping.ModuleArea;
 using Siemens.Welrator.Safety.Interface.Tia.OnlineManager;
 using Siemens.Welrator.Safety.Tia.OnlineService.Blocks;
+using Siemens.Welrator.Safety.Tia.OnlineService.Factories;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands;
 using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands.FOperand;
 using System;
@@ -52,6 +54,16 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam
         protected abstract IFOnlineAccessProxy GetBlockAccessProxy(IOamBlock oamBlock);
 
         protected IOnlineOperandFactory OnlineOperandFactory { get; }
+
+        /// <summary>
+        /// The relevant block types are the ones the directory query is limited to (see GetBlockFilterCollection).
+        /// </summary>
+        protected OamConnectionBase(IConnection connection, Func<IProgrammableDevice> onlineDevice, Func<IUnspecificCpu> offlineCpu, IProxysFactory proxysFactory, IBlockFactory blockFactory, Func<ICoreObject, IFailsafeReleaseManagementService> releaseManagementService, Func<ICoreObject, IConnectionService> connectionService, IOnlineOperandFactory onlineOperandFactory)
+            : base(connection, onlineDevice, offlineCpu, proxysFactory, blockFactory, releaseManagementService, connectionService)
+        {
+            OnlineOperandFactory = onlineOperandFactory;
+            m_RelevantOamBlockTypes = new[] { OamBlockType.SystemDb, OamBlockType.Db, OamBlockType.Fb, OamBlockType.Fc, OamBlockType.Ob };
+        }
 
         /// <summary>
         /// Both null checks throw the same 20766 error: the private helper already throws on a null
