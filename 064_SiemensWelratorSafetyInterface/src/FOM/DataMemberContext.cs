@@ -144,5 +144,25 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Multiinstance = MultiInstance,
         DirectMultiInstance = MultiInstance,
         multiInstanceBlock = MultiInstance,
+        // The names the safety program's compile interface and block interfaces (073) give. An element of an array (whose
+        // array indices and name its derived members copy), a member of a struct, and the statics, as the contexts above;
+        // the sections and kinds no member is created with take free bits (high ones, clear of the others'), so their
+        // tests read false.
+        ArrayMemberElement = MemberOfArray,
+        ArrayElementMember = MemberOfArray,
+        ArrayMember = MemberOfArray,
+        FDataMember = MemberOfArray,
+        StructMember = MemberOfStruct,
+        Static = 0x00400000,
+        StaticMember = Static,
+        FBlockStaticMember = Static,
+        InputOutput = 0x00800000,
+        OutOnly = 0x01000000,
+        Constant = 0x02000000,
+        FormalParameter = 0x04000000,
+        FBlockTemp = 0x08000000,
+        IndividualElementaryType = 0x10000000,
+        InstanceElementaryPassed = 0x20000000,
+        StorageDb = 0x40000000,
     }
 }

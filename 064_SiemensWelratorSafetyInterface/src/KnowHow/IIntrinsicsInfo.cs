@@ -5,16 +5,24 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
     public enum SelectorNameEnum
     {
         TRACER, NONE,
+        // The names the safety program's know-how (073) gives: a selector not yet named, and the reader's default.
+        Undefined, CallGroupA,
     };
 
     public enum SelectorBuildInTypeEnum
     {
         SSCVERSION_DOT_BTF, NONE,
+        // The names the safety program's know-how (073) gives: a selector of no build-in type, and the reader's default
+        // (the same as NONE).
+        NotABuildInType, None = NONE,
     };
     
     public enum SelectorTypeEnum
     {
         BTF, BTFMODE, BSIGNATURE, STATIC, NONE,
+        // The types the safety program's know-how (073) gives: a name selector (a new selector's), the DInt (overflow)
+        // and UInt formats of a sub-selector, a type not set, and the reader's default.
+        Name, DIntOverflowFormat, UIntFormat, NotSet, D09_1,
     };
 
     public enum RelatedGateTypeEnum

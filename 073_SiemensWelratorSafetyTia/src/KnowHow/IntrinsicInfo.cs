@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
             {
                 // create the OverFlow Mode Selector
                 if (selector.SubSelector != null && overflow == true
-                    && selector.SubSelector.SelectorType == Welrator.Safety.Interface.SelectorTypeEnum.DIntOverflowFormat)
+                    && selector.SubSelector.SelectorType == Welrator.Safety.Interface.KnowHow.SelectorTypeEnum.DIntOverflowFormat)
                 {
                     // A new Selector is built instead of changing the stored one, so the outer
                     // selector's type, name and build-in type stay as they are in the result.
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
                 // non-OverFlow Mode
                 if (selector.SubSelector != null && overflow == false
-                    && selector.SubSelector.SelectorType == Welrator.Safety.Interface.SelectorTypeEnum.UIntFormat)
+                    && selector.SubSelector.SelectorType == Welrator.Safety.Interface.KnowHow.SelectorTypeEnum.UIntFormat)
                 {
                     Selector newSelector = new Selector();
                     newSelector.SelectorType = selector.SelectorType;

@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
             selector.SelectorValue = selT.LeSelectorValue;
             selector.SelectorBuildInType = selT.BuildInType;
 
-            if ((selT.Selection != null) && (selT.SelectorType != Siemens.Welrator.Safety.Interface.SelectorTypeEnum.NotSet))
+            if ((selT.Selection != null) && (selT.SelectorType != Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum.NotSet))
                 selector.SubSelector = InitSelector(selT.Selection);
 
             return selector;
@@ -525,10 +525,10 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
     public class SelectorT : EntityBase<SelectorT>
     {
         private SelectorT m_SelectionField;
-        private Siemens.Welrator.Safety.Interface.SelectorTypeEnum m_SelectorTypeField;
-        private Siemens.Welrator.Safety.Interface.SelectorNameEnum m_LeSelectorNameField;
+        private Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum m_SelectorTypeField;
+        private Siemens.Welrator.Safety.Interface.KnowHow.SelectorNameEnum m_LeSelectorNameField;
         private string m_LeSelectorValueField;
-        private Siemens.Welrator.Safety.Interface.SelectorBuildInTypeEnum m_BuildInTypeField;
+        private Siemens.Welrator.Safety.Interface.KnowHow.SelectorBuildInTypeEnum m_BuildInTypeField;
         private bool m_BuildInTypeFieldSpecified;
 
         /// <remarks/>
@@ -550,7 +550,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public Siemens.Welrator.Safety.Interface.SelectorTypeEnum SelectorType
+        public Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum SelectorType
         {
             get
             {
@@ -564,7 +564,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public Siemens.Welrator.Safety.Interface.SelectorNameEnum LeSelectorName
+        public Siemens.Welrator.Safety.Interface.KnowHow.SelectorNameEnum LeSelectorName
         {
             get
             {
@@ -592,7 +592,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
         /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
-        public Siemens.Welrator.Safety.Interface.SelectorBuildInTypeEnum BuildInType
+        public Siemens.Welrator.Safety.Interface.KnowHow.SelectorBuildInTypeEnum BuildInType
         {
             get
             {

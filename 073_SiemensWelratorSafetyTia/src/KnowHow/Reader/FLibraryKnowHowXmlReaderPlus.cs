@@ -12,7 +12,10 @@ using Siemens.Welrator.Safety.Interface.KnowHow.Assignment;
 using Siemens.Welrator.Safety.Interface.KnowHow.DataSets;
 using Siemens.Welrator.Safety.Interface.KnowHow.Objects;
 using Siemens.Welrator.Safety.Tia.KnowHow.Assignment;
-using SelectorBuildInTypeEnum = global::Siemens.Welrator.Safety.Interface.SelectorBuildInTypeEnum;
+using SelectorBuildInTypeEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.SelectorBuildInTypeEnum;
+using SelectorTypeEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum;
+using SelectorNameEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.SelectorNameEnum;
+using RelatedGateTypeEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.RelatedGateTypeEnum;
 
 namespace Siemens.Welrator.Safety.Tia.KnowHow.Reader
 {
