@@ -576,9 +576,9 @@ internal class RtgComAdapter : AbstractAdapter
 		ICoreObject rtgCore = RtgCore;
 		if (IsAvailable(rtgCore))
 		{
-			m_RtgComRemove = new RemoveLinkOperator(rtgCore, RuntimegroupInfo.RuntimegroupInfoToRuntimegroupCommunicationInfo, m_NotificationService, runsInitial: true);
+			m_RtgComRemove = new RemoveLinkOperator(rtgCore, RuntimegroupInfo.RuntimegroupInfoToRuntimegroupCommunicationInfo, m_NotificationService, includeTrefs: true);
 			m_RtgComRemove.CoreLinkChanged += OnRtgComRemoved;
-			m_RtgComAdd = new AddLinkOperator(rtgCore, RuntimegroupInfo.RuntimegroupInfoToRuntimegroupCommunicationInfo, m_NotificationService, runsInitial: true);
+			m_RtgComAdd = new AddLinkOperator(rtgCore, RuntimegroupInfo.RuntimegroupInfoToRuntimegroupCommunicationInfo, m_NotificationService, includeTrefs: true);
 			m_RtgComAdd.CoreLinkChanged += OnRtgComAdded;
 		}
 		// The local is reused for the communication object and then the block; each level is wired
@@ -586,13 +586,13 @@ internal class RtgComAdapter : AbstractAdapter
 		rtgCore = RuntimegroupCommunicationCoreObject;
 		if (IsAvailable(rtgCore))
 		{
-			m_ComDbRemove = new RemoveLinkOperator(rtgCore, RuntimegroupCommunicationInfo.RuntimegroupCommunicationInfoToSafetyCommunicationDataBlock, m_NotificationService, runsInitial: true);
+			m_ComDbRemove = new RemoveLinkOperator(rtgCore, RuntimegroupCommunicationInfo.RuntimegroupCommunicationInfoToSafetyCommunicationDataBlock, m_NotificationService, includeTrefs: true);
 			m_ComDbRemove.CoreLinkChanged += OnComDbRemoved;
 		}
 		rtgCore = CommunicationBlock;
 		if (IsAvailable(rtgCore))
 		{
-			m_DbComRemove = new RemoveLinkOperator(rtgCore, RuntimegroupCommunicationInfo.InRelations.SafetyCommunicationDataBlockToRuntimegroupCommunicationInfo, m_NotificationService, runsInitial: true);
+			m_DbComRemove = new RemoveLinkOperator(rtgCore, RuntimegroupCommunicationInfo.InRelations.SafetyCommunicationDataBlockToRuntimegroupCommunicationInfo, m_NotificationService, includeTrefs: true);
 			m_DbComRemove.CoreLinkChanged += OnDbComRemoved;
 			m_DbDeletion = new DeletionOperator(rtgCore, m_NotificationService);
 			m_DbDeletion.ObjectDeleted += OnDbDeleted;

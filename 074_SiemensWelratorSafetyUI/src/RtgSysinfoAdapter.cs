@@ -90,11 +90,11 @@ internal class RtgSysinfoAdapter : AbstractAdapter
 			m_RtgSysinfoDeletion = new DeletionOperator(RtgSysinfoCoreObject, m_NotificationService);
 			m_RtgSysinfoDeletion.ObjectDeleted += OnRtgSysinfoDeleted;
 		}
-		// The link operator uses runsInitial false so it reports only later link additions, such
-		// as a CONTROL1 block created after (None) was chosen.
+		// The link operator passes includeTrefs false: a CONTROL1 link that only points to a temporary
+		// reference raises no update.
 		if (m_FRuntimegroup.IsValid)
 		{
-			m_RtgRtgSysinfo = new AddLinkOperator(m_FRuntimegroup.ExtractEncapsulatedCoreObject(), RuntimegroupInfo.RuntimegroupInfoToControl1Idb, m_NotificationService, runsInitial: false);
+			m_RtgRtgSysinfo = new AddLinkOperator(m_FRuntimegroup.ExtractEncapsulatedCoreObject(), RuntimegroupInfo.RuntimegroupInfoToControl1Idb, m_NotificationService, includeTrefs: false);
 			m_RtgRtgSysinfo.CoreLinkChanged += OnRtgRtgSysinfo;
 		}
 	}

@@ -4,5 +4,7 @@ namespace Siemens.Automation.UI.Controls
 {
     public class SpeedySplitter : SplitterBase
     {
+        /// <summary>Asks the owner for the label shown when the splitter stands at a side.</summary>
+        public event System.EventHandler<SpeedySplitterLabelNameEventArgs> SplitterLabelWindowName;
     }
 }

@@ -108,5 +108,8 @@ namespace Siemens.Automation.UI.Theming
 
         /// <summary>The border colour of a tab.</summary>
         public System.Drawing.Color TabBorder => System.Drawing.SystemColors.ControlDark;
+
+        /// <summary>The frame colour of an inactive tool bar button.</summary>
+        public System.Drawing.Color TBButtonFrameInactive => System.Drawing.SystemColors.Control;
     }
 }

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.UI.Controls
-{
-    public class SpeedySplitterLabelNameEventArgs : System.EventArgs
-    {
-    }
-}
