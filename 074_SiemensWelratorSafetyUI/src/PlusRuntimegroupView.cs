@@ -722,7 +722,7 @@ namespace Siemens.Welrator.Safety.UI
       }
 
       MultiLanguageString invalidCharMessage;
-      if (Utilities.ContainsInvalidChars(fobName, out invalidCharMessage))
+      if (Siemens.Automation.Basics.DataBinding.Utilities.ContainsInvalidChars(fobName, out invalidCharMessage))
       {
         IndicateError(m_FobNameTextBox, invalidCharMessage, instantRollout);
         return false;

@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Editors.Tag
             {
                 // A new module has no earlier state to compare, so every associated tag is
                 // revalidated.
-                fTags.ForEach(tag => tag.RevalidateState(ignoreVisibilityFlag:true));
+                fTags.ForEach(tag => tag.RevalidateState(updateTimestamp: true));
                 return;
             }
 
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Editors.Tag
                 {
                     //If there are changes in the module and the UDT tag is available in the module then revalidate
                     // all the tags associated with the module.
-                    fTags.Concat(m_PreviousModuleTags).Distinct().ForEach(tag => tag.RevalidateState(ignoreVisibilityFlag:true));
+                    fTags.Concat(m_PreviousModuleTags).Distinct().ForEach(tag => tag.RevalidateState(updateTimestamp: true));
                     // Cleared only when revalidation ran; otherwise the stored set stays until the
                     // next PreUpdate overwrites it.
                     m_PreviousModuleTags = null;
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Safety.Editors.Tag
                 // The module is passed along so the tags can be revalidated with that module taken
                 // into account.
                 fTags.ForEach(tag => tag.RevalidateState(
-                    ignoreVisibilityFlag: true, fModule));
+                    updateTimestamp: true, fModule));
             }
         }
     }

@@ -28,8 +28,8 @@ namespace Siemens.Welrator.Safety.Editors.CompareService.HighLevelComparison
         {
             // Items that are not safety objects become null here, which the behavior treats as
             // "leave enabled".
-            var leftSafetyObject = this.FailsafeObjectFactory.TryCreate<IFObject>(left).ValueOrDefault();
-            var rightSafetyObject = this.FailsafeObjectFactory.TryCreate<IFObject>(right).ValueOrDefault();
+            var leftSafetyObject = ((IFailsafeBrowsableFactory)this.FailsafeObjectFactory).TryCreate<IFObject>(left).ValueOrDefault();
+            var rightSafetyObject = ((IFailsafeBrowsableFactory)this.FailsafeObjectFactory).TryCreate<IFObject>(right).ValueOrDefault();
 
             return this.Resolve<ISyncActionsBehavior>().EnableSyncActionsFor(leftSafetyObject, rightSafetyObject, action);
         }

@@ -17,9 +17,9 @@ namespace Siemens.Welrator.Safety.Editors.CompareService.SignatureReader
                 try
                 {
                     IFOnlineBlock fOnlineBlock= FailsafeOnlineService.GetOnlineBlock(
-                        BlockRid: m_Block.Rid,
-                        OnlineSource:OnlineSource.CPU,
-                        Filter:AttributesFilter.Signature);
+                        rid: m_Block.Rid,
+                        source: OnlineSource.CPU,
+                        attributesFilter: AttributesFilter.Signature);
 
                     if (fOnlineBlock != null)
                     {
