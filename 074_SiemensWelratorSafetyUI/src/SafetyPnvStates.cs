@@ -19,5 +19,10 @@ namespace Siemens.Welrator.Safety.UI
 		/// the Pnv online state is online
 		/// </summary>
 		PnvOnline,
+
+		/// <summary>
+		/// no plant network view state is known
+		/// </summary>
+		NoPnv,
 	}
 }

@@ -14,6 +14,12 @@ namespace Siemens.Automation.FrameApplication.ObjectPicker
         /// <summary>Whether the control shows its OK and Cancel area.</summary>
         public bool AcknowledgeArea { get; set; }
 
+        /// <summary>Raised when an object of the picker's tree is double clicked.</summary>
+        public event System.EventHandler<ObjectPickerSelectionEventArgs> TreeDoubleClick;
+
+        /// <summary>Raised when Enter is pressed on an object of the picker's tree.</summary>
+        public event System.EventHandler<ObjectPickerSelectionEventArgs> TreeEnterKeyPressed;
+
         protected virtual void OnOkButton(object sender, System.EventArgs e)
         {
         }

@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.Utilities.Compile
             {
                 // The switcher is disposed before the settings are, so the signature handling is
                 // restored while the development settings are still on.
-                using (new OverallSignatureSwitcher(overallSignatureEvent, refFCpu, fCpu))
+                using (new OverallSignatureSwitcher(overallSignatureEvent, new[] { refFCpu, fCpu }))
                 {
                     // needed to unlock plain code blocks/groups
                     fCpu.CustomerSpecificSettingsStorage.SetCustomerSpecificSetting(
@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Safety.Utilities.Compile
         {
             string referenceFCpuNane = fCpu.Name + ReferenceCpuSuffix;
 
-            using (ICoreObjectCollection coCollectionCpus = CommonUtilities.GetAllCoreObjectsOfType(ControllerTargetData.TypeId,
+            using (ICoreObjectCollection coCollectionCpus = Siemens.Welrator.Safety.Interface.Utilities.CommonUtilities.GetAllCoreObjectsOfType(ControllerTargetData.TypeId,
                                                                                                     fCpu.ExtractEncapsulatedCoreObject().Context,
                                                                                                     false,
                                                                                                     default(CollectionFlag)))

@@ -19,6 +19,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>Filter setting for showing the S7-Safety-specific blocks.</summary>
         AllFailsafe = FBlocks + CBlocks,
         /// <summary>Filter setting for showing all project items.</summary>
-        All = Standard + CBlocks + FBlocks
+        All = Standard + CBlocks + FBlocks,
+        /// <summary>Filter setting of a compare: hide the standard blocks.</summary>
+        FilterStandardBlocks = 8,
+        /// <summary>Filter setting of a compare: hide the fail-safe blocks.</summary>
+        FilterFailsafeBlocks = 16,
+        /// <summary>Filter setting of a compare: no filter flag set, all blocks shown.</summary>
+        AllBlocks = None
     }
 }
