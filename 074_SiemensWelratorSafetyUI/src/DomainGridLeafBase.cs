@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Safety.UI
             // it.
             var command = SafetyView.CommandProcessor.CreateCommand("DomainGrid.ScrollToGridItem");
             command.CommandObjects = new ArrayList();
-            command.Arguments = new NameObjectCollection
+            command.Arguments = new Siemens.Automation.Basics.NameObjectCollection
             {
                 {"GridItem", domainGridObject},
                 {"GridColumn", "Description"},

@@ -332,7 +332,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup
 
             if (identification != null && identification.DataTag != null)
             {
-                logicID = identification.DataTag.RefID;
+                logicID = ((global::Siemens.Welrator.PlcLanguages.BlockLogic.ICompileUnit)identification.DataTag).RefID;
             }
 
             if (checkOperand?.Operand != null)

@@ -679,7 +679,7 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
             this.m_OnlineControllerTarget = onlineService.GetOnlineObject(m_GridContext.ControllerTarget);
             if (this.m_OnlineControllerTarget != null)
             {
-                onlineNotificationService = BusinessLogicHelper.GetNotificationService(this.m_OnlineControllerTarget.GetWorkingContext());
+                onlineNotificationService = BusinessLogicHelper.GetNotificationService(global::Siemens.Welrator.PlcLanguages.Utilities.Toolbox.CoreExtensions.GetWorkingContext(this.m_OnlineControllerTarget));
             }
             return onlineNotificationService != null;
         }

@@ -6,6 +6,7 @@ using Siemens.Welrator.PlcLanguages.FLGraphicEditor;
 using Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Base;
 using Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Result;
 using Siemens.Welrator.Safety.Interface.Common.Idents;
+using TypeDataKind = Siemens.Welrator.PlcLanguages.Public.BlockInterface.TypeDataKind;
 
 namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
 {
@@ -65,7 +66,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
         private bool IsDataMemberRelevantForRule(IInterfaceAccessWrapper interfaceAccessWrapper)
         {
             return interfaceAccessWrapper.HasDataMember &&
-                interfaceAccessWrapper.DataMember.InsideExternal == TypeDataKind.Param;
+                interfaceAccessWrapper.DataMember.InsideExternal == TypeDataKind.Parameter;
         }
 
         /// <summary>
