@@ -27,6 +27,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The block's compiled code (MC7).</summary>
         byte[] MC7 { get; }
 
+        /// <summary>The binary's block header as loaded (its first 78 bytes; ClassicLoadableBinary.Header).</summary>
+        byte[] Header { get; }
+
         /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
         bool SetBinaryData(byte[] loadableBinary);
     }
