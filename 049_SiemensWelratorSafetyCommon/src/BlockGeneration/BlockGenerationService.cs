@@ -5,7 +5,6 @@ using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
-using AssemblyIterator = global::Siemens.Automation.Signature.AssemblyIterator;
 
 namespace Siemens.Welrator.Safety.Common.BlockGeneration
 {
