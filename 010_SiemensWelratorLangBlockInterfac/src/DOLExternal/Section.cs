@@ -266,5 +266,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DataBlockBody = Static,
         IfInstance = Instance,
         MultiInstance = MULTIINSTANCE,
+        // The static section whose kind is not decided, which 060's start value export leaves out with the temps (a free value).
+        SectionStaticUndefined = 207,
     }
 }

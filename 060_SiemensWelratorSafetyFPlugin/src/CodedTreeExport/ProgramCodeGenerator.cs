@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using System.Linq;
+using IBasicBlock = global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded.IBasicBlock;
 
 namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport
 {

@@ -87,6 +87,15 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport.BSon64
       AddValue(value);
     }
 
+    /// <summary>
+    /// A 64-bit signature: BSON has no unsigned 64-bit value, so its bits are written as the int64.
+    /// </summary>
+    public void AddKeyValue(string key, ulong value)
+    {
+      AddKey(key);
+      AddValue(unchecked((long)value));
+    }
+
     public void AddKeyValue(string key, bool value)
     {
       AddKey(key);

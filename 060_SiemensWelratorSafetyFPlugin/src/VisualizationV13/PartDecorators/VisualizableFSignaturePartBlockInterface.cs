@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13.PartDecorators
         /// </summary>
         public int CompareTo(BaseFSignaturePart other)
         {
-            return ((IFSignaturePart)m_DecoratedElement).CompareTo(other);
+            return ((IComparable<BaseFSignaturePart>)m_DecoratedElement).CompareTo(other);
         }
 
         #endregion
