@@ -1439,9 +1439,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			get
 			{
-				// Unknown means not yet resolved. It is read once from the source data and then
-				// kept.
-				if (m_BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Unknown)
+				// Unknown or Undefined (a code block's, which may be an OB, FB or FC) means not yet
+				// resolved. It is read once from the source data and then kept.
+				if (m_BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Unknown || m_BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.Undefined)
 				{
 					m_BlockType = GeneralBlockSourceData.BlockType.ToBlockClass();
 				}

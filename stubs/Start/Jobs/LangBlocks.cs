@@ -1,0 +1,118 @@
+// Jobs of the PLC languages' blocks (parts 009, 011, 012, 031 of the group LangGroup): blocks made in a controller target's
+// program blocks folder, their block logic as the block service (009's BlockFactory, the start's DLC by its class name) gives
+// it, and what 031 does with them: the find extension for blocks (PlcBlockFinderDlc).
+extern alias LangGroup;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.Openness.ObjectModel;
+using Siemens.Welrator.Lang.Model.Blocks;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
+using Start.Entries;
+using BlockType = Siemens.Welrator.Lang.Model.Idents.BlockType;
+
+namespace Start.Jobs
+{
+    static class LangBlocks
+    {
+        /// <summary>The business logic service of blocks, served by 009's block factory.</summary>
+        const string BlockService = "PlcLanguages.BlockLogic.BlockService";
+
+        [Job("block-find", "KINDNUMBER=NAME,... QUERY... - makes a controller target whose program blocks folder holds the blocks (KIND: OB, FB, FC, DB or UDT, e.g. OB1=Main), "
+            + "each with its block logic from the block service, and asks 031's find extension for blocks (PlcBlockFinderDlc) for each QUERY in the folder: NAME, NAME@NAMESPACE, "
+            + "or NAME@- (no Namespace attribute given, which the finder refuses); it prints the block found (its name, kind and number as its block logic reads them) or none; the target is deleted again at the end")]
+        static string BlockFind(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                throw new ArgumentException("usage: block-find KINDNUMBER=NAME,... QUERY...");
+            }
+            var finder = (IFindExtensionDlc)Dlc.Load("Siemens.Welrator.PlcLanguages.BlockLogic.PlcBlockFinderDlc");
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, null, null);
+            ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            try
+            {
+                ICoreObject folder = Blocks(context, target, args[0]);
+                var lines = new List<string>();
+                foreach (string query in args.Skip(1))
+                {
+                    string[] fields = query.Split(new[] { '@' }, 2);
+                    var attributes = new Dictionary<IAttribute, object> { [new Attribute("Name")] = fields[0] };
+                    if (fields.Length == 1 || fields[1] != "-")
+                    {
+                        attributes[new Attribute("Namespace")] = fields.Length == 2 ? fields[1] : string.Empty;
+                    }
+                    try
+                    {
+                        IList<IBrowsable> found = finder.Find(folder, "Blocks", null, attributes, null);
+                        lines.Add($"{query}: {(found.Count == 0 ? "none" : string.Join(", ", found.Select(Show)))}");
+                    }
+                    catch (Exception e)
+                    {
+                        lines.Add($"{query}: refused: {e.GetType().Name}: {e.Message}");
+                    }
+                }
+                return string.Join(Environment.NewLine, lines);
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { target });
+            }
+        }
+
+        /// <summary>
+        /// The target's program blocks folder (as the project makes it with a controller) with the blocks KINDNUMBER=NAME,... in
+        /// its elements; each block's logic is the one the block service's factory makes for it, connected as the framework
+        /// connects business logic to a core object.
+        /// </summary>
+        static ICoreObject Blocks(ICoreContext context, ICoreObject target, string blocks)
+        {
+            ICoreObject folder = context.CreateObject(FolderData.TypeId, target, new CreateParams { ChildRelationId = FolderParentData.Folders });
+            var folderAttributes = (ICoreAttributes)folder.GetAttributeSet(typeof(ICoreAttributes));
+            folderAttributes.Name = "Program blocks";
+            folderAttributes.Subtype = "ProgramBlocksFolder";
+            var factory = (IBusinessLogicObjectFactory)Dlc.Load("Siemens.Welrator.PlcLanguages.BlockLogic.BlockFactory");
+            foreach (string block in blocks.Split(','))
+            {
+                Match match = Regex.Match(block, @"^(OB|FB|FC|DB|UDT)(\d+)=(.+)$");
+                if (!match.Success)
+                {
+                    throw new ArgumentException($"a block is KINDNUMBER=NAME (KIND: OB, FB, FC, DB or UDT): {block}");
+                }
+                var kind = (BlockType)Enum.Parse(typeof(BlockType), match.Groups[1].Value);
+                ICoreObject coreObject = context.CreateObject(kind == BlockType.DB ? DataBlockData.TypeId : kind == BlockType.UDT ? UserTypeData.TypeId : CodeBlockData.TypeId,
+                    folder, new CreateParams { ChildRelationId = FolderData.AggregatedElements });
+                ((ICoreAttributes)coreObject.GetAttributeSet(typeof(ICoreAttributes))).Name = match.Groups[3].Value;
+                var data = (IGeneralBlockSourceData)coreObject.GetAttributeSet(typeof(IGeneralBlockSourceData));
+                data.BlockType = kind;
+                data.Number = int.Parse(match.Groups[2].Value);
+                int cookie = CoreContext.BusinessLogicCookie(BlockService);
+                ((IBusinessLogicConnector)coreObject).SetBusinessLogic(cookie, factory.CreateBusinessLogicObject(coreObject, cookie));
+            }
+            return folder;
+        }
+
+        static string Show(IBrowsable found)
+        {
+            IIECPLObject block = ((ICoreObject)found).GetIECPLObject();
+            return block == null ? $"'{((ICoreObject)found).GetName()}' (no block logic)" : $"'{block.Name}' {block.Blocktype} {block.Number} ({block.GetType().Name})";
+        }
+
+        /// <summary>An attribute of the Openness object model, as the framework's find hands it to a find extension (by its name).</summary>
+        sealed class Attribute : IAttribute
+        {
+            public Attribute(string name)
+            {
+                Name = name;
+            }
+
+            public string Name { get; }
+        }
+    }
+}
