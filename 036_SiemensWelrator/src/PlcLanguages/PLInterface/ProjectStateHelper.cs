@@ -26,24 +26,25 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         }
 
         /// <summary>
-        /// True when one of the command's objects belongs to a project that is open read-only.
+        /// False when one of the command's objects belongs to a project that is open read-only: the command may not run
+        /// there (every caller leaves its command undone when this gives false).
         /// </summary>
         public static bool IsCommandInReadonlyProject(ICommand command)
         {
             if (command?.CommandObjects == null)
             {
-                return false;
+                return true;
             }
 
             foreach (object commandObject in command.CommandObjects)
             {
                 if (commandObject is ICoreObject coreObject && IsFromReadonlyProject(coreObject))
                 {
-                    return true;
+                    return false;
                 }
             }
 
-            return false;
+            return true;
         }
     }
 }
