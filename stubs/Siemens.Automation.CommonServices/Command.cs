@@ -2,7 +2,7 @@
 // acts on, as the framework's command processor hands it to the targets.
 namespace Siemens.Automation.CommonServices
 {
-    public class Command : ICommand
+    public class Command : ICommand, ICommandExecutionResult
     {
         public Command(string commandId)
         {
