@@ -16,13 +16,19 @@ namespace Siemens.Automation.Basics
             return new MultilingualText(string.Concat(texts.Select(text => text?.ToString())));
         }
 
+        /// <summary>The text as it is (the safety change history names it so).</summary>
+        public static MultilingualText Create(string text)
+        {
+            return CreateStringBased(text);
+        }
+
         public static MultilingualText CreateStringBased(string text)
         {
             return new MultilingualText(text);
         }
 
         /// <summary>The text with its placeholders ({0} ...) filled with the arguments.</summary>
-        public static MultilingualText CreateStringBased(string text, MultilingualText[] arguments)
+        public static MultilingualText CreateStringBased(string text, params MultilingualText[] arguments)
         {
             return new MultilingualText(arguments != null && arguments.Length > 0 ? string.Format(CultureInfo.CurrentCulture, text, arguments.Select(argument => (object)argument?.ToString()).ToArray()) : text);
         }
@@ -40,7 +46,7 @@ namespace Siemens.Automation.Basics
             return CreateResourceBased(resourceId, resourceType.Assembly.GetName().Name, resourceType.FullName, arguments);
         }
 
-        public static MultilingualText CreateResourceBased(string resourceId, string assemblyName, string resourceFileName, object[] arguments = null)
+        public static MultilingualText CreateResourceBased(string resourceId, string assemblyName, string resourceFileName, params object[] arguments)
         {
             string text = null;
             Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(loaded => loaded.GetName().Name == assemblyName);

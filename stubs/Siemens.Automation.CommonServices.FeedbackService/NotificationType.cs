@@ -8,6 +8,9 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         Warning,
         Error,
         WarningMessage,
-        ErrorMessage
+        ErrorMessage,
+        // An information entry of a persistent log, and one that records a validation (the safety change history).
+        LogInformation,
+        Validation
     }
 }

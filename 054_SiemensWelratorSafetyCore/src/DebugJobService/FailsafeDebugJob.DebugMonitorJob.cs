@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Safety.Core.DebugJobService
     /// The job counts as running while it is Starting or Running. After Dispose this is always
     /// false.
     /// </summary>
-    bool IFailsafeDebugJob.IsMonitorJobRunning => m_MonitorJob != null && (m_MonitorJob.JobState & (IDebugJobState.Starting | IDebugJobState.Running)) != 0;
+    bool IFailsafeDebugJob.IsMonitorJobRunning => m_MonitorJob != null && (m_MonitorJob.JobState & (JobState.Starting | JobState.Running)) != 0;
 
     #endregion
 

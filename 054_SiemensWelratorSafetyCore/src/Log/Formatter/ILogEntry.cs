@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Core.Log.Formatter
-{
-    public interface ILogEntry
-    {
-    }
-}
