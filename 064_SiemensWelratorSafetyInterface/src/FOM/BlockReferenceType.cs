@@ -56,5 +56,13 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Direct = Block,
         Offline = Block,
         Old = Block,
+
+        // The names 054's safety core asks references by (aliases of the same bits: code blocks are the blocks, udts
+        // the user data types, calls the callable idents); a know-how protected block's old-name table is taken over
+        // every reference the block has, each kind above.
+        CodeBlocks = Block,
+        Udts = Udt,
+        CALL = CallableIdents,
+        DependentAndViceVersa = Block | Udt | CallableIdents | GlobalAccesses,
     }
 }

@@ -144,5 +144,20 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Multiinstance = MultiInstance,
         DirectMultiInstance = MultiInstance,
         multiInstanceBlock = MultiInstance,
+        // The names 053's V13 signature calculation and 054's signature calculation give (aliases, matched by the
+        // parallel handler tables of the two parts: combined type, udt, array, struct, a multi instance; a member of a
+        // udt or a struct; a static member is the static variable).
+        CombinedTypes = CombinedType,
+        MultiInstanceStaticLeaf = CombinedType,
+        UdtStaticLeaf = Udt,
+        ArrayLeaf = Array,
+        StructLeaf = Struct,
+        FMultiInstanceType = MultiInstance,
+        MultiInstanceMember = MultiInstance,
+        UDTSimpleMember = MemberOfUdt,
+        CaResultPlc = MemberOfUdt,
+        UDTStructMember = MemberOfStruct,
+        CaInterfaceMemberUdt = MemberOfStruct,
+        Static = StaticVariable,
     }
 }

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         /// The failsafe information of the block: the object of type FBlockInfo created below it (FBlockInfo.CreateInstance
         /// with the block as parent); null when it has none.
         /// </summary>
-        public static ICoreObject GetBlockInfo(ICoreObject block)
+        public static ICoreObject GetBlockInfo(this ICoreObject block)
         {
             if (block == null)
             {
@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         /// <summary>
         /// Whether the block has failsafe information.
         /// </summary>
-        public static bool HasBlockInfo(ICoreObject block) => GetBlockInfo(block) != null;
+        public static bool HasBlockInfo(this ICoreObject block) => GetBlockInfo(block) != null;
 
         /// <summary>
         /// Whether the object has at least one object linked by the relation.

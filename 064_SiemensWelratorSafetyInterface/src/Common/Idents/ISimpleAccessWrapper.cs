@@ -96,5 +96,43 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 		Address = SimpleAccess,
 		DataOperand = DataAccess,
 		FLibraryFBlock = LibraryBlockCall,
+
+		// The names 053's V13 signature calculation and 054's signature ident wrappers test idents with (aliases of
+		// the same bits, matched by the parallel tests of the two parts: a multi-instance access, a DB block access,
+		// an interface access, a global access, a simple (I/O) access, a constant, data access, a code block call).
+		// An instance DB's static members are the instance kind; the lowercase names are those 054's own wrappers
+		// report (ensureNotStrucComponent: data, which every wrapper but a label reports).
+		MultiInstance = MultiInstanceAccess,
+		KindStart = MultiInstanceAccess,
+		multiCall = MultiInstanceAccess,
+		InstanceDBCall = InstanceDataBlockCall,
+		directCall = InstanceDataBlockCall,
+		InstanceDataBlock = INSTANCE,
+		KindStatic = INSTANCE,
+		instance = INSTANCE,
+		DBAccess = DBBlockAccess,
+		DBBlock = DBBlockAccess,
+		KindDb = DBBlockAccess,
+		InterfaceMemberAccess = InterfaceAccess,
+		InterfaceMember = InterfaceAccess,
+		AnyInterface = InterfaceAccess,
+		GlobalMemberAccess = GlobalAccess,
+		F_Local_global = GlobalAccess,
+		Identifier = GlobalAccess,
+		QualifiedSymbol = GlobalAccess,
+		IdentLit = SimpleAccess,
+		I_O = SimpleAccess,
+		tag = SimpleAccess,
+		ConstantBlockMemberAccess = Constant,
+		constant = Constant,
+		FOperand = DataAccess,
+		Operand = DataAccess,
+		ensureNotStrucComponent = DataAccess,
+		Call = CodeBlockAccess,
+		callInstance = CodeBlockAccess,
+		block = CodeBlockAccess,
+		SystemBlockCall = LibraryBlockCall,
+		label = Label,
+		noKind = Unknown,
 	}
 }
