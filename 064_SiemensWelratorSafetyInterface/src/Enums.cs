@@ -66,7 +66,9 @@ namespace Siemens.Welrator.Safety.Interface
         SettingsChange = Settings,
         SettingsState = FActivation,
         TiaUpgradeConversionInfo = Upgrade,
-        SerialNumber = SerialNumberChange
+        SerialNumber = SerialNumberChange,
+        // An information entry of no particular category (the core's engine logs its own notes so).
+        Info = None
     }
 
     /// <summary>

@@ -164,5 +164,7 @@ namespace Siemens.Automation.ObjectFrame.Notification
         WriteChange = Writes,
         SYNC = Writes,
         Construction = 119,
+        // The safety core (054) asks for the updates after the model's update under this name.
+        ModelUpdate = Updates,
     }
 }

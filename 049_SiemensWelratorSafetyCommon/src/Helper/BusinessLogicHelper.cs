@@ -90,13 +90,13 @@ namespace Siemens.Welrator.Safety.Common.Helper
       return (IFolder) null;
     }
 
-    public static ICoreObject GetFailsafeInfoCore(IProgrammableDevice fDevice)
+    public static ICoreObject GetFailsafeInfoCore(this IProgrammableDevice fDevice)
     {
       return BusinessLogicHelper.GetFailsafeInfoCoreObject(fDevice);
     }
 
     public static ICoreObject GetFailsafeInfoCore(
-      ICoreObject controllerTarget,
+      this ICoreObject controllerTarget,
       IFailsafeObjectFactory failsafeObjectFactory)
     {
       IProgrammableDevice programmableDevice;

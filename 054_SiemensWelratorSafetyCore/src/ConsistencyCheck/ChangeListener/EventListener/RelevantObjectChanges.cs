@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Safety.Model;
-using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
 
 namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventListener
 {

@@ -6,7 +6,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using System.Linq;
 
     using Entities;
-    using Entities.Components;
+
+    using FunctionalSignature.Entities;
+    using FunctionalSignature.Entities.Components;
 
     using Factories;
 

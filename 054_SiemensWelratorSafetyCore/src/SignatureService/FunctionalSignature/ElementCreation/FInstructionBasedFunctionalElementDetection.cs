@@ -1,8 +1,9 @@
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation
 {
     using System.Linq;
-    using Entities.Components;
+    using FunctionalSignature.Entities.Components;
     using Entities;
+    using FunctionalSignature.Entities;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
     using ISourceElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ISourceElement;
 

@@ -1,7 +1,8 @@
 namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation
 {
-    using Entities.Components;
+    using FunctionalSignature.Entities.Components;
     using Entities;
+    using FunctionalSignature.Entities;
     using Siemens.Welrator.Safety.Interface.Common.Idents;
     using ISourceElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ISourceElement;
 

@@ -5,7 +5,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     using System.Collections.Generic;
     using System.Linq;
     using Entities;
-    using Entities.Components;
+    using FunctionalSignature.Entities;
+    using FunctionalSignature.Entities.Components;
     using Extension;
     using Factories;
     using Interface.FOM;

@@ -16,5 +16,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventFilter
         Whitelist = PositiveMatch,
         Negative = NegativeMatch,
         Blacklist = NegativeMatch,
+        // The core's block filter (054) asks for the criteria it names to be met: a positive rule.
+        RequireAll = PositiveMatch,
     }
 }

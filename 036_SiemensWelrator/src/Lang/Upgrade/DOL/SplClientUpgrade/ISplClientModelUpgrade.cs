@@ -2,5 +2,7 @@ namespace Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade
 {
     public interface ISplClientModelUpgrade
     {
+        /// <summary>The log the upgrade writes its messages to (the safety convert writes its own there too).</summary>
+        Siemens.Welrator.Lang.Upgrade.DOL.IUpgradeLog UpgradeLog { get; }
     }
 }
