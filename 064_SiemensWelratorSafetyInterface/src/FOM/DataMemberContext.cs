@@ -159,5 +159,15 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         UDTStructMember = MemberOfStruct,
         CaInterfaceMemberUdt = MemberOfStruct,
         Static = StaticVariable,
+        IsStructure = Struct,
+        IsUdtInstance = Udt,
+        OnUdtInstance = Udt,
+        UserDefinedType = Udt,
+        STAT = StaticVariable,
+        // A member of the temporary section and an input/output parameter: free bits after StaticVariable (no member is
+        // created with them, so their tests read false).
+        TemporaryVariable = 0x00080000,
+        TEMP = TemporaryVariable,
+        IO = 0x00100000,
     }
 }
