@@ -279,5 +279,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		AccessToLocalData = Local,
 		// The scope of a project information operand (the safety compiler's F_Param takes it before the operand's type); a value after the highest.
 		ProjectInformation = 171,
+		// The scopes 054's signature ident wrappers report: a call's static data (the static scope) and a data constant (the
+		// constant scope).
+		Static = STATIC,
+		DataConstant = Constant,
 	}
 }

@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         ArrayMember = MemberOfArray,
         FDataMember = MemberOfArray,
         StructMember = MemberOfStruct,
-        Static = 0x00400000,
+        Static = StaticVariable,
         StaticMember = Static,
         FBlockStaticMember = Static,
         InputOutput = 0x00800000,
@@ -164,5 +164,29 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         IndividualElementaryType = 0x10000000,
         InstanceElementaryPassed = 0x20000000,
         StorageDb = 0x40000000,
+        // The names 053's V13 signature calculation and 054's signature calculation give (aliases, matched by the
+        // parallel handler tables of the two parts: combined type, udt, array, struct, a multi instance; a member of a
+        // udt or a struct; a static member is the static variable).
+        CombinedTypes = CombinedType,
+        MultiInstanceStaticLeaf = CombinedType,
+        UdtStaticLeaf = Udt,
+        ArrayLeaf = Array,
+        StructLeaf = Struct,
+        FMultiInstanceType = MultiInstance,
+        MultiInstanceMember = MultiInstance,
+        UDTSimpleMember = MemberOfUdt,
+        CaResultPlc = MemberOfUdt,
+        UDTStructMember = MemberOfStruct,
+        CaInterfaceMemberUdt = MemberOfStruct,
+        IsStructure = Struct,
+        IsUdtInstance = Udt,
+        OnUdtInstance = Udt,
+        UserDefinedType = Udt,
+        STAT = StaticVariable,
+        // A member of the temporary section and an input/output parameter: free bits after StaticVariable (no member is
+        // created with them, so their tests read false).
+        TemporaryVariable = 0x00080000,
+        TEMP = TemporaryVariable,
+        IO = 0x00100000,
     }
 }
