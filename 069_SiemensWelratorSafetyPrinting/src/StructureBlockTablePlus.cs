@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Safety.Printing
       if (folder != null)
       {
         blocks = folder.FailsafeBlocks.ToList();
-        blocks.Sort(new FailsafeBlockTable.FailsafeObjectComparer.FBlockComparer());
+        blocks.Sort(new global::Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeObjectComparer.FBlockComparer());
       }
 
       return blocks;

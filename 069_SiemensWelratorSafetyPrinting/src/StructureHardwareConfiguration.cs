@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Safety.Printing
                 throw new ArgumentNullException("printNodeFhwcn");
             }
 
-            int fModuleHardwareStartAddress = fModule.AddressLogic.GetStartAddress().ByteAdr;
+            int fModuleHardwareStartAddress = fModule.AddressLogic.GetStartAddress(global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Input).ByteAdr;
 
             IEnumerable<IPrintNode> printNodeModules = StructureHardwareConfiguration.GetModulesDeep(printNodeFhwcn);
             foreach (IPrintNode printNodeModule in printNodeModules)
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.Safety.Printing
 
             foreach (IFModule tmpModule in fCpu.FModules)
             {
-                if (tmpModule != null && modulestartAdress == tmpModule.AddressLogic.GetStartAddress().ByteAdr)
+                if (tmpModule != null && modulestartAdress == tmpModule.AddressLogic.GetStartAddress(global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Input).ByteAdr)
                 {
                     module = tmpModule;
                     break;

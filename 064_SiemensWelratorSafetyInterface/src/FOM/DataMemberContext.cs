@@ -144,5 +144,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Multiinstance = MultiInstance,
         DirectMultiInstance = MultiInstance,
         multiInstanceBlock = MultiInstance,
+        // 069's printing asks whether a multi-instance member has the role of a struct (a member with named children:
+        // the combined-type bit, as Structure); 067's OPC UA check asks for members an SFC uses (a free bit, set by no
+        // member created here, so AreYouNotA reads true).
+        RoleStruct = CombinedType,
+        SFC = 0x00080000,
     }
 }

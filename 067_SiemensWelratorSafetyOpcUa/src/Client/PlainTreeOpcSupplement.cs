@@ -10,7 +10,6 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
-using FCpuOpcSupplement = global::Siemens.Welrator.Safety.OpcUa.Server.FCpuOpcSupplement;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client
 {

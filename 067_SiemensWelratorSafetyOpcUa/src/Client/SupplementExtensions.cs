@@ -1,7 +1,6 @@
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.OpcUa.Base;
-using FCpuOpcSupplement = global::Siemens.Welrator.Safety.OpcUa.Server.FCpuOpcSupplement;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client
 {

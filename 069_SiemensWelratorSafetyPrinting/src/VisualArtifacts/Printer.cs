@@ -331,6 +331,6 @@ namespace Siemens.Welrator.Safety.Printing.VisualArtifacts
         #endregion IPrintVisitor<PrinterData> implementation
 
         private static long s_PrinterId = 1;
-        private static readonly IComparer<string> s_NaturalSortOrderComparer = new Common.FailsafeBlockTable.FailsafeObjectComparer.NaturalSortOrder();
+        private static readonly IComparer<string> s_NaturalSortOrderComparer = new global::Siemens.Welrator.Safety.Common.FailsafeBlockTable.FailsafeObjectComparer.NaturalSortOrder();
     }
 }

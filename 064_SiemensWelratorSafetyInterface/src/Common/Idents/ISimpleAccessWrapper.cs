@@ -96,5 +96,9 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 		Address = SimpleAccess,
 		DataOperand = DataAccess,
 		FLibraryFBlock = LibraryBlockCall,
+		// The kinds 067's OPC UA supplements count a fail-safe member access with (consumer members are read as inputs,
+		// provider members written and read): both are the data access; the member's consumer or provider cache decides.
+		InputKind = DataAccess,
+		InOut = DataAccess,
 	}
 }

@@ -360,6 +360,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         F_Prg = 10502,
         F_CallPrg = 10503,
         F_CallASub = 10504,
+        // The languages 069's printing leaves unprinted (library and F-DB code units) and the one 070's library service
+        // classifies as library safety logic (LBD); values in a block of their own, after the F-compiler's.
+        Lib = 10690,
+        Fd = 10691,
+        LBD = 10700,
         F_FUP = F_FBD,
         Kop = LAD,
         S7_graph = Graph,

@@ -74,5 +74,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         BothWithEntireNesting = 60,
         // Searches across transitive references too (the cross-reference's refill).
         TransRef = 61,
+        // 069's printing reads a block's constants with it (the repository searches the persistent idents, as its default).
+        ConstantsOnly = 62,
     }
 }
