@@ -329,6 +329,11 @@ namespace Siemens.Welrator.Safety.Interface
         ProfisafeV2Mode = V2,
         PROFIsafe_LegacyMode = V2,
         PROFIsafe_CRC_Seed32 = V2XP,
+        // 070's module driver criteria name the modes by F_Par_Version and seed: version 0 is V1, version 1 without the
+        // 32 bit seed V2, with it V2XP.
+        Prof2_2_UDT93 = V1,
+        Prof2_6_UDT103 = V2,
+        Prof2_6_Seed_UDT103 = V2XP,
     }
 
     public enum PropagationExpectationType

@@ -6,7 +6,6 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders;
-using BlockIdentityConstants = global::Siemens.Welrator.Safety.OpcUa.Server.BlockIdentityConstants;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client
 {

@@ -101,5 +101,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Done = UpToDate,
         // The safety load service's name for a block not changed since its compile (Unchanged, as an upload leaves it).
         ChangeNever = Unchanged,
+        // The safety printing's names for a block compiled and in sync (as the F-block's IsUpToDate reads UpToDate) and
+        // for one changed since (069).
+        IN_SYNCH = UpToDate,
+        IS_CHANGED = Changed,
     }
 }

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using NotNull = global::JetBrains.Annotations.NotNullAttribute;
-using BlockIdentityConstants = global::Siemens.Welrator.Safety.OpcUa.Server.BlockIdentityConstants;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
 {

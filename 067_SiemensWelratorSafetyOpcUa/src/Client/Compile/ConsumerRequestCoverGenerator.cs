@@ -16,7 +16,6 @@ using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.Runtime.Cover;
 using Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration;
-using BlockIdentityConstants = global::Siemens.Welrator.Safety.OpcUa.Server.BlockIdentityConstants;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
 {

@@ -17,7 +17,6 @@ using Siemens.Welrator.Safety.Interface.KnowHowProtection;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.Runtime.Cover;
 using Siemens.Welrator.Safety.Runtime.FDriver.F_Cover.BL.CoverGeneration;
-using BlockIdentityConstants = global::Siemens.Welrator.Safety.OpcUa.Server.BlockIdentityConstants;
 
 namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
     // The part 053 namespace Siemens.Welrator.Safety.Convert, now in the same assembly, would hide System.Convert here.
