@@ -149,5 +149,9 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         // member created here, so AreYouNotA reads true).
         RoleStruct = CombinedType,
         SFC = 0x00080000,
+        // The members 067's UDT byte lengths skip so that only elementary members count (the ones holding others: the
+        // combined-type bit).
+        Interface = CombinedType,
+        IdentifierItems = CombinedType,
     }
 }

@@ -16,6 +16,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
       ComCoverSend,
       OpcUaProvider,
       OpcUaConsumerRequest,
-      OpcUaConsumerResponse
+      OpcUaConsumerResponse,
+      // 067's names of the OPC UA cover kinds above; the response partner of a request accessor takes a value of its own.
+      Cover3000 = OpcUaProvider,
+      FB_OPCUA_CONSUMER_REQUEST_COVER = OpcUaConsumerRequest,
+      OpcUaConsumerNotificationCover = OpcUaConsumerResponse,
+      InstanceOther = 12,
    }
 }

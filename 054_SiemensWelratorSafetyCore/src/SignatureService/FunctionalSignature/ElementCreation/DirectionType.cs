@@ -11,6 +11,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
       SingleDirectionOut,
       BiDirectionIn,
       BiDirectionOut,
-      Undefined
+      Undefined,
+      // 067's OPC UA covers: the provider's and the consumer response's cover are output covers (the block template
+      // data give the provider SingleDirectionOut), the consumer's request cover the source block of the request.
+      Output = SingleDirectionOut,
+      SrcBlock = SingleDirectionOut,
    }
 }
