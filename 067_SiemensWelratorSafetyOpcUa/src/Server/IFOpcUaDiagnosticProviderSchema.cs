@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
   /// Schema for the diagnostic cover of OPC UA providers; one schema can be shared by several
   /// providers.
   /// </summary>
-  public interface IFOpcUaDiagnosticProviderSchema : ICoverSchema, ISchemaSelector
+  public interface IFOpcUaDiagnosticProviderSchema : ICoverSchema, ISchemaSelector, IBlockInterfaceFingerprint
   {
     IEnumerable<IFOpcUaProvider> Providers { get; }
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server
 {
-  public interface IFOpcUaProvider : IFObject, IProviderData
+  public interface IFOpcUaProvider : IFObject, IProviderData, ISchemaSelector
   {
     void InitProvider(IProviderData data);
 

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
   /// Cover schema that may be shared by several providers using the same selection of UDTs.
   /// </summary>
   public interface IFOpcUaProviderSchema
-    : ICoverSchema, ISchemaSelector
+    : ICoverSchema, ISchemaSelector, IBlockInterfaceFingerprint
   {
     IEnumerable<IFOpcUaProvider> Providers { get; }
 

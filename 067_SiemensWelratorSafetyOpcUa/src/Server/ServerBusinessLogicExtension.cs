@@ -426,7 +426,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
             CompileExtension.OpcUaFeedbackResult result = consistencyCheck.RunFrameCheck(providerDatas, out var validProviderDatas);
             // The frame check covers the whole batch. On Error or worse, only the first feedback
             // entry is reported and no single checks run.
-            if (result.State >= OpcUaFeedbackSeverity.Error)
+            if (result.State >= global::OpcUa.Itf.Interfaces.ProductExtension.OpcUaCheckState.Error)
             {
                 errorFeedback = result.FeedbackMetas.First();
             }
@@ -438,7 +438,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
                 {
                     // TransientSingleCheck
                     result = consistencyCheck.RunTransientSingleChecks(fCpu, validProviderData);
-                    if (result.State >= OpcUaFeedbackSeverity.Error)
+                    if (result.State >= global::OpcUa.Itf.Interfaces.ProductExtension.OpcUaCheckState.Error)
                     {
                         errorFeedback = result.FeedbackMetas.First();
                         break;

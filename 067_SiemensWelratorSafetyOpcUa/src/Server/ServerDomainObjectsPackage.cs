@@ -76,6 +76,24 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
             yield return new FOpcUaProviderCoverInstanceBuilder(builderData);
             yield return new FOpcUaProviderDiagnosticCoverSchemaBuilder(builderData);
         }
+
+        /// <summary>
+        /// Adds a builder unless one already registered serves one of its interface types (as the driver concept
+        /// package's AddBuilder): that throws ArgumentException naming the type and the offending builder.
+        /// </summary>
+        private static void AddBuilder(List<IFSupplementBuilder> builders, IFSupplementBuilder builder)
+        {
+            var alreadyRegisteredBuilderInterfaceType = System.Linq.Enumerable.FirstOrDefault(
+                System.Linq.Enumerable.SelectMany(builders, x => x.InterfaceTypes),
+                type => System.Linq.Enumerable.Contains(builder.InterfaceTypes, type));
+            if (alreadyRegisteredBuilderInterfaceType != null)
+            {
+                throw new System.ArgumentException(string.Format(
+                    "Supplement Package: Builder with the given type {0} already registered. The offending builder is {1}.",
+                    alreadyRegisteredBuilderInterfaceType, builder.GetType().Name));
+            }
+            builders.Add(builder);
+        }
     }
 
     /// <summary>

@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
 
                 // A missing check object counts as passing; only a check that runs and fails turns
                 // the result into ErrorPcnFeaturePCN401.
-                if ((check != null) && !check.RunPreCheck(compileData.ProgressFeedback, fCpu)) {
+                if ((check != null) && !check.RunPreCheck((IMessagePathFactory)compileData.ProgressFeedback, fCpu)) {
                     returnValue = CompileReturnValue.ErrorPcnFeaturePCN401;
                 }
             }

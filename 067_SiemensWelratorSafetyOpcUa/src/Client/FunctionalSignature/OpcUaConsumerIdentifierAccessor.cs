@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature
     using Core.SignatureService.FunctionalSignature;
     using Core.SignatureService.FunctionalSignature.ElementCreation;
     using BaseIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.BaseIdentifierAccessor;
+    using ConstantIdentifierDetermination = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.ConstantIdentifierDetermination;
 
     /// <summary>
     /// Implements the <see cref="IIdentifierAccessor"/> interface and handles the

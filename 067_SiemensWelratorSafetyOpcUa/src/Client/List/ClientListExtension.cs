@@ -183,7 +183,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
                                     // Any severity at or above Error stops the scan, and only the
                                     // first feedback of that provider is reported. Warnings do not
                                     // block insertion.
-                                    if (checkResult.State >= OpcUaFeedbackSeverity.Error)
+                                    if (checkResult.State >= global::OpcUa.Itf.Interfaces.ProductExtension.OpcUaCheckState.Error)
                                     {
                                         firstError = CreateErrorFeedback(checkResult.FeedbackMetas.First());
                                         break;

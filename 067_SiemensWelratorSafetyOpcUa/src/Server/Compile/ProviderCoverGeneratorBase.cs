@@ -219,7 +219,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
             // one. An unchanged schema keeps its existing code.
             if (!schema.CalculateNewCodeGenerationUdtFingerPrint().Equals(schema.CodeGenerationBlockInterfaceFingerprint))
             {
-                var schemaBlock = schema.GetFBlock<IFCodeBlock>();
+                var schemaBlock = ((IFBlockExtension)schema).GetFBlock<IFCodeBlock>();
                 // The compile signature is reset to 0 before the code is deleted, so the block no
                 // longer carries the signature of the removed code.
                 schemaBlock.CompileSignature = 0;

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.ConsistencyCheck
 
       protected override bool TriggerCondition()
       {
-         return ProviderStatus.MappingStatus != global::OpcUa.Itf.Interfaces.PublicDomainObjects.OpcUaNodeAccessStatus.Success;
+         return ProviderStatus.MappingStatus != global::OpcUa.Itf.Interfaces.PublicDomainObjects.OpcUaMappingStatus.Success;
       }
 
       protected override string SubnodeName

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature;
 using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation;
 using BaseIdentifierAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.BaseIdentifierAccessor;
+using ConstantIdentifierDetermination = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Extension.ConstantIdentifierDetermination;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
 {

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature.ElementCreati
         static readonly IGroupRules s_GroupRulesForOpcUaConsumerRequestBlock = new GroupRules(new Dictionary<SystemElreViatemSignatureCodeGroup, GroupRule>
         {
             { GroupRuleConstants.BlockRootRule.CodeGroup, GroupRuleConstants.BlockRootRule }
-        });
+        }, 0);
 
         /// <summary>
         /// Response schema blocks also split the block-root code into POI and FOI groups; each rule
@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.FunctionalSignature.ElementCreati
             { SystemElreViatemSignatureCodeGroup.FBlockRootPoiFalses, new GroupRule(SystemElreViatemSignatureCodeGroup.FBlockRootPoiFalses, false, false, new[] { SystemElreViatemSignatureCodeGroup.BlockRoot, SystemElreViatemSignatureCodeGroup.FBlockRootPoiTrues }) },
             { SystemElreViatemSignatureCodeGroup.FBlockRootFoisFalses, new GroupRule(SystemElreViatemSignatureCodeGroup.FBlockRootFoisFalses, false, false, new[] { SystemElreViatemSignatureCodeGroup.BlockRoot }) },
             { SystemElreViatemSignatureCodeGroup.FBlockRootFoisTrues, new GroupRule(SystemElreViatemSignatureCodeGroup.FBlockRootFoisTrues, false, false, new[] { SystemElreViatemSignatureCodeGroup.BlockRoot, SystemElreViatemSignatureCodeGroup.FBlockRootFoisFalses }) },
-        });
+        }, 0);
 
         /// <summary>
         /// Keys are lambdas, so lookups by key never match a new delegate; callers have to
