@@ -332,6 +332,11 @@ namespace Siemens.Welrator.Safety.Interface
         // The F-compiler's (050) names: PROFIsafe V2; and the Z mode a cover may run in (a value after the highest).
         ProfisafeV2 = V2,
         ZMode = 3,
+        // 070's module driver criteria name the modes by F_Par_Version and seed: version 0 is V1, version 1 without the
+        // 32 bit seed V2, with it V2XP.
+        Prof2_2_UDT93 = V1,
+        Prof2_6_UDT103 = V2,
+        Prof2_6_Seed_UDT103 = V2XP,
     }
 
     public enum PropagationExpectationType

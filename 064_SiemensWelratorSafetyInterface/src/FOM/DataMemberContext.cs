@@ -188,5 +188,14 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         TemporaryVariable = 0x00080000,
         TEMP = TemporaryVariable,
         IO = 0x00100000,
+        // 069's printing asks whether a multi-instance member has the role of a struct (a member with named children:
+        // the combined-type bit, as Structure); 067's OPC UA check asks for members an SFC uses (a free bit, set by no
+        // member created here, so AreYouNotA reads true).
+        RoleStruct = CombinedType,
+        SFC = 0x00080000,
+        // The members 067's UDT byte lengths skip so that only elementary members count (the ones holding others: the
+        // combined-type bit).
+        Interface = CombinedType,
+        IdentifierItems = CombinedType,
     }
 }

@@ -111,5 +111,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Uncompiled = TotallyOutOfDate,
         // A compile state not known (the safety library block creator); a value after the highest.
         unknown = 194,
+        // The safety printing's names for a block compiled and in sync (as the F-block's IsUpToDate reads UpToDate) and
+        // for one changed since (069).
+        IN_SYNCH = UpToDate,
+        IS_CHANGED = Changed,
     }
 }
