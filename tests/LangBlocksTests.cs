@@ -27,5 +27,16 @@ namespace Tests
             Assert.Contains("Main@-: refused: InvalidOperationException", Host.Run("block-find", "OB1=Main", "Main@-"));
             Assert.Throws<ArgumentException>(() => Host.Run("block-find", "XY1=Main", "Main"));
         }
+
+        [Fact]
+        public void BlockCommandsJobRoutesTheKnowHowProtectionCommandToItsHandlerWhichChecksItsBlocksFirst()
+        {
+            string result = Host.Run("block-commands", "OB1=Main,FB2=Motor", "Application.ManageKnowHowProtection@Motor", "IECPL.Openness.WriteProtection.Protect@Motor:pw", "Other.Command");
+
+            // Without a password the check step refuses before any block changes.
+            Assert.Contains("Application.ManageKnowHowProtection@Motor: UI claimed, enabled; undo DeleteTargetStack; executed: ErrorRollback (RecoverableException: No password was specified.); Motor not protected", result);
+            Assert.Contains("IECPL.Openness.WriteProtection.Protect@Motor:pw: UI not claimed, disabled; undo UndoPreventsCommitAndSave; not responsible", result);
+            Assert.Contains("Other.Command: UI claimed, disabled; undo Ignore; not responsible", result);
+        }
     }
 }
