@@ -38,5 +38,32 @@ namespace Tests
             Assert.Contains("IECPL.Openness.WriteProtection.Protect@Motor:pw: UI not claimed, disabled; undo UndoPreventsCommitAndSave; not responsible", result);
             Assert.Contains("Other.Command: UI claimed, disabled; undo Ignore; not responsible", result);
         }
+
+        [Fact]
+        public void MakeStatesJobSetsResetsAndForcesABlocksMakeLevelThroughItsMakeState()
+        {
+            string result = Host.Run("make-states", "OB1=Main,FB2=Motor", "Main+Body|Interface", "Main-Interface", "Main=DeepCheck", "Main:offsets", "Motor", "delete:Motor", "Motor");
+
+            Assert.Contains("Main+Body|Interface: make level Body, Interface, offsets not valid", result);
+            Assert.Contains("Main-Interface: make level Body, offsets not valid", result);
+            Assert.Contains("Main=DeepCheck: make level DeepCheck, offsets not valid", result);
+            Assert.Contains("Main:offsets: make level DeepCheck, offsets valid", result);
+            Assert.Contains("Motor: make level None, offsets not valid", result);
+            // The id of a deleted block maps to no object, so the repository gives no make state.
+            Assert.EndsWith("delete:Motor: deleted" + Environment.NewLine + "Motor: no make state", result);
+        }
+
+        [Fact]
+        public void CompileScopeJobGivesTheMakeTheScopeOfASelection()
+        {
+            string result = Host.Run("compile-scope", "OB1=Main,FB2=Motor", "PLC", "Main+Motor", "blocks+units", "rebuild:Main", "units");
+
+            Assert.Contains("PLC: scope CompletePLC; compiles PLC_1", result);
+            Assert.Contains("Main+Motor: scope ProgramBlocksFolder; compiles PLC_1", result);
+            Assert.Contains("blocks+units: scope CompletePLC; compiles PLC_1", result);
+            Assert.Contains("rebuild:Main: scope CompletePLC; compiles PLC_1", result);
+            // All software units are asked of the target's unit manager, which a target without units lacks.
+            Assert.Contains("units: scope AllSoftwareUnits; compiles refused: NullReferenceException", result);
+        }
     }
 }

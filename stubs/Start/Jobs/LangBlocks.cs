@@ -1,7 +1,8 @@
 // Jobs of the PLC languages' blocks (parts 009, 011, 012, 031 of the group LangGroup): blocks made in a controller target's
 // program blocks folder, their block logic as the block service (009's BlockFactory, the start's DLC by its class name) gives
 // it, and what 031 does with them: the find extension for blocks (PlcBlockFinderDlc), the block commands of its command target
-// (CommonCommandTarget).
+// (CommonCommandTarget); and the make's view of them: 012's make states of blocks (SplMakeStateProviderDlc over
+// SplMakeStateRepositoryDlc) and the compile scope of a selection (the make's utilities, which 012's make selection calls).
 extern alias LangGroup;
 using System;
 using System.Collections.Generic;
@@ -12,10 +13,13 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.DomainModel;
+using Siemens.Automation.DomainObject;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.Openness.ObjectModel;
 using Siemens.Welrator.Lang.Model.Blocks;
+using LangGroup::Siemens.Welrator.Lang.Build.DOLInternal;
+using LangGroup::Siemens.Welrator.Lang.Make;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Start.Entries;
@@ -39,8 +43,7 @@ namespace Start.Jobs
             }
             var finder = (IFindExtensionDlc)Dlc.Load("Siemens.Welrator.PlcLanguages.BlockLogic.PlcBlockFinderDlc");
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            ICoreObject target = Controller(context);
             try
             {
                 ICoreObject folder = Blocks(context, target, args[0]);
@@ -83,8 +86,7 @@ namespace Start.Jobs
             }
             var target = (ICommandTarget)Dlc.Load("Siemens.Welrator.Lang.BlockLogic.CommandHandling.CommonCommandTarget");
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject controller = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)controller.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            ICoreObject controller = Controller(context);
             try
             {
                 ICoreObject folder = Blocks(context, controller, args[0]);
@@ -135,6 +137,127 @@ namespace Start.Jobs
             }
         }
 
+        [Job("make-states", "KINDNUMBER=NAME,... STEP... - makes the blocks as block-find does and asks 012's make state provider DLC (SplMakeStateProviderDlc) for each block's make state "
+            + "by the id the make state repository DLC gives the block: STEP is NAME (show), NAME+LEVEL (set the levels), NAME-LEVEL (reset them), NAME=LEVEL (force the level), NAME:offsets (mark the offsets valid), "
+            + "delete:NAME (delete the block: its id then gives no make state); LEVEL: SplMakeLevel names joined by | (Externals, Body, Interface, NameChanged, NumberChanged, ...); the target is deleted again at the end")]
+        static string MakeStates(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                throw new ArgumentException("usage: make-states KINDNUMBER=NAME,... STEP...");
+            }
+            var provider = (IDomainObjectProvider)Dlc.Load("Siemens.Welrator.Lang.Build.DOL.SplMakeStateProviderDlc");
+            var ids = (ICoreObjectSupport)Dlc.Load("Siemens.Welrator.Lang.Build.DOL.SplMakeStateRepositoryDlc");
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject controller = Controller(context);
+            try
+            {
+                ICoreObject folder = Blocks(context, controller, args[0]);
+                // The ids are taken while the blocks stand, as the make model keeps them.
+                Dictionary<string, byte[]> blocks = folder.GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>()
+                    .ToDictionary(b => b.GetName(), b => ids.TryGetCoreObjectId(b));
+                var lines = new List<string>();
+                foreach (string step in args.Skip(1))
+                {
+                    Match match = Regex.Match(step, @"^(?:(delete):)?([^+\-=:]+)(?:([+\-=:])(.+))?$");
+                    if (!match.Success || !blocks.TryGetValue(match.Groups[2].Value, out byte[] id))
+                    {
+                        throw new ArgumentException($"a step is NAME[+|-|=LEVEL], NAME:offsets or delete:NAME of a block among {args[0]}: {step}");
+                    }
+                    if (match.Groups[1].Success)
+                    {
+                        context.DeleteObjects(new[] { ids.TryGetCoreObject(id) });
+                        lines.Add($"{step}: deleted");
+                        continue;
+                    }
+                    var state = (ISplMakeState)provider.TryGet(typeof(ISplMakeState), new DomainEntityId(id));
+                    if (state == null)
+                    {
+                        lines.Add($"{step}: no make state");
+                        continue;
+                    }
+                    string operation = match.Groups[3].Value;
+                    string operand = match.Groups[4].Value;
+                    if (operation == ":")
+                    {
+                        state.OffsetsValid = operand == "offsets" ? true : throw new ArgumentException($"NAME:offsets marks the offsets valid: {step}");
+                    }
+                    else if (operation.Length > 0)
+                    {
+                        var level = (SplMakeLevel)Enum.Parse(typeof(SplMakeLevel), operand.Replace('|', ','));
+                        switch (operation)
+                        {
+                            case "+":
+                                state.MakeLevel = level;
+                                break;
+                            case "-":
+                                state.ReSetMakeLevel(level);
+                                break;
+                            default:
+                                state.ForceSetMakeLevel(level);
+                                break;
+                        }
+                    }
+                    lines.Add($"{step}: make level {state.MakeLevel}, offsets {(state.OffsetsValid ? "valid" : "not valid")}");
+                }
+                return string.Join(Environment.NewLine, lines);
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { controller });
+            }
+        }
+
+        [Job("compile-scope", "KINDNUMBER=NAME,... [rebuild:]ITEM+ITEM...... - makes the blocks as block-find does (and the target's program units folder) and, for each selection of ITEMs "
+            + "(PLC: the controller target, blocks: its program blocks folder, units: its program units folder, or a block's NAME; rebuild: a rebuild of them), prints the compile scope the make "
+            + "gives the selection and the base objects it compiles for that scope on the target; the target is deleted again at the end")]
+        static string CompileScopeOf(string[] args)
+        {
+            if (args.Length < 2)
+            {
+                throw new ArgumentException("usage: compile-scope KINDNUMBER=NAME,... [rebuild:]ITEM+ITEM...");
+            }
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject controller = Controller(context);
+            try
+            {
+                ICoreObject folder = Blocks(context, controller, args[0]);
+                ICoreObject units = context.CreateObject(FolderData.TypeId, controller, new CreateParams { ChildRelationId = FolderParentData.Folders });
+                var unitsAttributes = (ICoreAttributes)units.GetAttributeSet(typeof(ICoreAttributes));
+                unitsAttributes.Name = "Software units";
+                unitsAttributes.Subtype = "ProgramUnitsFolder";
+                var items = new Dictionary<string, ICoreObject> { ["PLC"] = controller, ["blocks"] = folder, ["units"] = units };
+                foreach (ICoreObject block in folder.GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>())
+                {
+                    items[block.GetName()] = block;
+                }
+                var lines = new List<string>();
+                foreach (string selection in args.Skip(1))
+                {
+                    bool rebuild = selection.StartsWith("rebuild:", StringComparison.Ordinal);
+                    List<ICoreObject> selected = (rebuild ? selection.Substring("rebuild:".Length) : selection).Split(new[] { '+' }, StringSplitOptions.RemoveEmptyEntries)
+                        .Select(item => items.TryGetValue(item, out ICoreObject o) ? o : throw new ArgumentException($"no item '{item}' (PLC, blocks, units or a block of {args[0]})")).ToList();
+                    CompileScope scope = MakeUtilities.GetCompileScopeForSelectedObjects(selected, rebuild);
+                    string compiled;
+                    try
+                    {
+                        IList<ICoreObject> bases = MakeUtilities.GetBaseUnitsForCompileScope(controller, scope);
+                        compiled = bases.Count == 0 ? "nothing" : string.Join(", ", bases.Select(b => b.GetName()));
+                    }
+                    catch (Exception e)
+                    {
+                        compiled = $"refused: {e.GetType().Name}: {e.Message}";
+                    }
+                    lines.Add($"{selection}: scope {scope.Identifier}{(scope.Units.Count == 0 ? string.Empty : " of " + string.Join(", ", scope.Units.Select(u => u.GetName())))}; compiles {compiled}");
+                }
+                return string.Join(Environment.NewLine, lines);
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { controller });
+            }
+        }
+
         static SecureString Secure(string text)
         {
             var secure = new SecureString();
@@ -144,6 +267,15 @@ namespace Start.Jobs
             }
             secure.MakeReadOnly();
             return secure;
+        }
+
+        /// <summary>The controller target PLC_1, a device of the project (the object GetTarget gives for the objects below it).</summary>
+        static ICoreObject Controller(ICoreContext context)
+        {
+            ICoreObject controller = context.CreateObject(ControllerTargetData.TypeId, null, null);
+            ((ICoreAttributes)controller.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            ((CoreContext)context).SetTarget(controller);
+            return controller;
         }
 
         /// <summary>
