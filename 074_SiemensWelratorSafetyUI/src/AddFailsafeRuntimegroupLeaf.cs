@@ -570,7 +570,7 @@ namespace Siemens.Welrator.Safety.UI
 
         private void CreateRuntimegroupDialog()
         {
-            using ( RuntimegroupDialog dialog = new RuntimegroupDialog( SafetyView ) )
+            using ( IRuntimegroupDialog dialog = new RuntimegroupDialog( SafetyView ) )
             {
                 var result = dialog.ShowRuntimeGroupDialog( FailsafeInfoCore );
                 var command = dialog.ICommand;

@@ -27,6 +27,12 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the columns selected are all the columns of the grid (whole rows).</summary>
         public bool CheckRowSelected(IList<object> columnIdentifiers, IColumnAccess columns) => columns.All(c => columnIdentifiers.Contains(c.Identifier));
 
+        /// <summary>The first area that holds the row (every row for an all-rows area), or null.</summary>
+        public AreaDescription ContainsRow(object rowIdentifier) => Areas.FirstOrDefault(a => a.IsAllRows || a.RowIdentifiers.Contains(rowIdentifier));
+
+        /// <summary>The first area that holds the column (every column for an all-columns area), or null.</summary>
+        public AreaDescription ContainsColumn(object columnIdentifier) => Areas.FirstOrDefault(a => a.IsAllColumns || a.ColumnIdentifiers.Contains(columnIdentifier?.ToString()));
+
         public IEnumerator<AreaDescription> GetEnumerator() => Areas.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -72,9 +72,9 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
 
 			// Only the first root row gets the context. UpdateCurrentCell reads the controller
 			// from it.
-			if (objectCollection.Count > 0)
+			if (((IDomainGridObjectCollection)objectCollection).Count > 0)
 			{
-				((BlockTableObject)objectCollection[0]).DomainGridContext = domainGridContext;
+				((BlockTableObject)((IDomainGridObjectCollection)objectCollection)[0]).DomainGridContext = domainGridContext;
 			}
 
 			domainGridContext.RootNodes = objectCollection;
