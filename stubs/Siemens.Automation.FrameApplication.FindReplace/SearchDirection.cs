@@ -15,5 +15,6 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         Backwards = Up,
         backward = Up,
         Previous = Up,
+        DirectionDown = Down,
     }
 }

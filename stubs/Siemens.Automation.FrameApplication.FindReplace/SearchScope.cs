@@ -8,5 +8,7 @@ namespace Siemens.Automation.FrameApplication.FindReplace
         Current = Local,
         CurrentSelection = 1,
         CompleteDocument = 2,
+        // The safety view's search: every document of the editor (value after the highest).
+        AllDocuments = 3,
     }
 }

@@ -18,5 +18,7 @@ namespace Siemens.Automation.FrameApplication
         RunningOnTarget = 10,
         // The state the safety editor gives an editor whose content may be changed (value after the highest).
         Edit = 11,
+        // The state the safety view gives an editor that changes its content while connected online (value after the highest).
+        ConnectedEdit = 12,
     }
 }

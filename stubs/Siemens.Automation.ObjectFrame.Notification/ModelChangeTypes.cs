@@ -154,5 +154,9 @@ namespace Siemens.Automation.ObjectFrame.Notification
         LinkStructure = LinksChanged | LinkSequenceChanged,
         OBJECT_ATTRIBUTES_CHANGED = AttributesChanged,
         Others = Changed,
+        // 055's module info logic: a change of attributes whatever their data type.
+        AttributeChangedDatatypeIndependent = AttributesChanged,
+        // 074's safety view: a change of an object's name (an attribute).
+        Name = AttributesChanged,
     }
 }

@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.FlgLogicFeedbackSynchronizer
 
       public string ParentKey
       {
-         get { return (m_IdentWrapper.IecplIdent.GetIdentKey()); }
+         get { return (IdentHelper.GetIdentKey(m_IdentWrapper.IecplIdent)); }
       }
 
       private IList<IFLGLogic> FlgLogics
@@ -243,7 +243,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.FlgLogicFeedbackSynchronizer
       private void OnModuleInfoModified(NotificationType notificationType, ModelChangeTypes changeType, IModelChanges modelChanges)
       {
          // Only changes to this module's info object are examined.
-         IAttributeChangesInterface mic = modelChanges.GetObjectChanges(ModuleInfoCore.Id);
+         IObjectChanges mic = modelChanges.GetObjectChanges(ModuleInfoCore.Id);
          foreach (IAttributeChange ac in mic.GetChangedAttributes())
          {
             // Attributes are matched by set name and attribute name. Any of the four channel
