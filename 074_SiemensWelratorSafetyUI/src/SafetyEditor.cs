@@ -762,12 +762,12 @@ namespace Siemens.Welrator.Safety.UI
         /// </summary>
         private bool IsInCardReaderScope(ICoreObject selectedCoreObject)
         {
-           return selectedCoreObject.IsScopeCardReader();
+           return IecplUtilities.IsScopeCardReader(selectedCoreObject);
         }
 
         private bool IsInScopeOfLifeListOrCardReader(ICoreObject controllerTarget)
         {
-            return controllerTarget.IsScopeCardReader() || controllerTarget.IsScopeLifeList();
+            return IecplUtilities.IsScopeCardReader(controllerTarget) || IecplUtilities.IsScopeLifeList(controllerTarget);
         }
 
         /// <summary>
