@@ -43,5 +43,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Header = 5,
 		C6 = 6,
 		C7 = 7,
+		// As the safety program's library blocks (073) name the first input and the output of a template (aliases).
+		In1 = Source,
+		Out = Dest,
 	}
 }

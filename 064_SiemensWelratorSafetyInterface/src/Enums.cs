@@ -99,7 +99,9 @@ namespace Siemens.Welrator.Safety.Interface
         SettingsChange = Settings,
         SettingsState = FActivation,
         TiaUpgradeConversionInfo = Upgrade,
-        SerialNumber = SerialNumberChange
+        SerialNumber = SerialNumberChange,
+        // The category the safety program's software download (073) logs the user's actions under (a value of its own).
+        UserActions = 8
     }
 
     /// <summary>

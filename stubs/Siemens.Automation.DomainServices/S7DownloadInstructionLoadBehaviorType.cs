@@ -18,6 +18,8 @@ namespace Siemens.Automation.DomainServices
         AbsolutePreserveExistingDestination,
         ForceLoadTag,
         SoftwareLoadFlow,
-        FileGeneration
+        FileGeneration,
+        // The name the safety program's software download (073) gives a block that is not loaded.
+        NoDownload = DoNotLoad
     }
 }

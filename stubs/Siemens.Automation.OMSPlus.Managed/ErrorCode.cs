@@ -82,5 +82,11 @@ namespace Siemens.Automation.OMSPlus.Managed
         public static readonly ErrorCode UserNotPresentInConfiguration = new ErrorCode { Number = -146 };
         public static readonly ErrorCode ValueNotSet = new ErrorCode { Number = -147 };
         public static readonly ErrorCode Exception = new ErrorCode { Number = -99 };
+        // The codes the safety program's online service and load (073) test for: no global node or data object in the
+        // online tree, an invalid number of elements and an unsupported command or chunk (errors, negative).
+        public static readonly ErrorCode FErrOmsGlobalNodeNotFound = new ErrorCode { Number = -160 };
+        public static readonly ErrorCode FErrOmsDataObjectNotFound = new ErrorCode { Number = -161 };
+        public static readonly ErrorCode InvalidNumberOfELements = new ErrorCode { Number = -162 };
+        public static readonly ErrorCode UnsupportedCommandOrChunk = new ErrorCode { Number = -163 };
     }
 }

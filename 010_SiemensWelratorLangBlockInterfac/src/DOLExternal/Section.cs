@@ -266,5 +266,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DataBlockBody = Static,
         IfInstance = Instance,
         MultiInstance = MULTIINSTANCE,
+        // The sections the safety program's compile interface (073) names: no section, the static local data, as the members above where they stand; the UDT, its interface and the void section values of their own (after the highest).
+        UNDEFINED = 207,
+        Nothing = 208,
+        Void = 209,
+        UDT = 210,
+        UD = 211,
+        UDTINTERFACE = 212,
+        STATIC_LOCAL_DATA = Static,
     }
 }

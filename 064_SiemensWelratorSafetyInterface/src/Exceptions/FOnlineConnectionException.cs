@@ -30,6 +30,9 @@ namespace Siemens.Welrator.Safety.Interface.Exceptions
         {
             OAM,
             OMS,
+            // The connection proxy of the TIA online connection, whose failures the safety program's software download
+            // (073) retries after reconnecting.
+            Tia,
         }
     }
 }

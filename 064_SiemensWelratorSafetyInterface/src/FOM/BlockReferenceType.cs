@@ -56,5 +56,17 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Direct = Block,
         Offline = Block,
         Old = Block,
+
+        // The names the safety program's block references (073) give: the blocks (its dispatcher's FOB flag takes the
+        // block reference types), the user data types, the callable code blocks and the global accesses are the kinds
+        // above; the references of the F-program's settings, and of the settings and the runtime, which its block name
+        // lookup stores, take free bits of their own.
+        FOB = Block,
+        Blocks = Block,
+        UDT = Udt,
+        CALLABLE_CODEBLOCK = CallableIdents,
+        GLOBAL_ACCESS = GlobalAccesses,
+        ReferencingSetting = 0x1000,
+        ReferencingSettingsAndRuntime = 0x2000,
     }
 }

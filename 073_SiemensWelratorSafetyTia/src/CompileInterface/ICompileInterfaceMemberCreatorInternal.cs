@@ -11,5 +11,17 @@ namespace Siemens.Welrator.Safety.Tia.CompileInterface
 		event EventHandler<EventArgs> Disposed;
 
 		ICompileInterfaceMemberRoot RootInterfaceMember { get; }
+
+		// The editing the compile interfaces (EditableCompileInterfaceBase) do through their creator, as
+		// CompileInterfaceMemberCreatorBase gives it.
+		CompileInterfaceEditMode EditMode { get; }
+
+		void BeginEdit();
+
+		void EndEdit();
+
+		void RemoveUnusedVariables();
+
+		void RemoveUnusedVariables(System.Collections.Generic.IEnumerable<Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section> sectionToSearch, bool updateDependencies = true);
 	}
 }

@@ -195,12 +195,12 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
         private bool IsInAnyLifelistOrCardScope(ICoreObject target)
         {
             return
-                target.IsScopeMemoryCard() ||
-                target.IsScopeMemoryCardFile() ||
-                target.IsScopeMicroMemoryCard() ||
-                target.IsScopeSDCard() ||
-                target.IsScopeCardReader() ||
-                target.IsScopeLifeList();
+                IecplUtilities.IsScopeMemoryCard(target) ||
+                IecplUtilities.IsScopeMemoryCardFile(target) ||
+                IecplUtilities.IsScopeMicroMemoryCard(target) ||
+                IecplUtilities.IsScopeSDCard(target) ||
+                IecplUtilities.IsScopeCardReader(target) ||
+                IecplUtilities.IsScopeLifeList(target);
         }
     }
 }

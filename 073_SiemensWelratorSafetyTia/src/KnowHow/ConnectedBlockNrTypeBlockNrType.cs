@@ -1,6 +1,10 @@
 namespace Siemens.Welrator.Safety.Tia.KnowHow
 {
-    public class ConnectedBlockNrTypeBlockNrType
+    public enum ConnectedBlockNrTypeBlockNrType
     {
+        IDB_NR,
+        FBFC_NR,
+        GLOBDB_NR,
+        OWN_IDB_NR
     }
 }

@@ -1,6 +1,9 @@
 namespace Siemens.Welrator.Safety.Tia.KnowHow
 {
-    public class SimParamTypeSimDescription
+    public enum SimParamTypeSimDescription
     {
+        SimOn,
+        SimVal,
+        SimPerm
     }
 }

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using S7sfb = Siemens.Welrator.Safety.Interface;
 using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
+using DownloadBehavior = global::Siemens.Automation.DomainServices.S7DownloadInstructionLoadBehaviorType;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {

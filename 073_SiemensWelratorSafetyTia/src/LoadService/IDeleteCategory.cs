@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
-    public interface IDeleteCategory
+    internal interface IDeleteCategory : ICategoryBase
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
-    public interface ILoadCategory
+    internal interface ILoadCategory : ICategoryBase
     {
     }
 }

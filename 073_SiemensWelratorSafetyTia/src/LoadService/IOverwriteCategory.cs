@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
-    public interface IOverwriteCategory
+    internal interface IOverwriteCategory : ICategoryBase
     {
     }
 }

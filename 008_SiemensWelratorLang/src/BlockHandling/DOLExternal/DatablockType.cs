@@ -231,5 +231,11 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // Names the block editor frame and the LAD/FBD checks give (aliases of the same members, or values after the highest).
         // Named by the instruction compiler: a Simatic data block outside the program (value after the highest).
         SimaticDBExternal = 65721,
+        // The kinds the safety program (073) names: the instance DB of an FB as the member above; the others values of their own (after the highest).
+        IdBofFb = IDBofFB,
+        InstanceDdb = 65722,
+        InstanceF = 65723,
+        DbOfFUdt = 65724,
+        DCompoundBlock = 65725,
     }
 }

@@ -555,6 +555,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Debug = 22,
         DoNotOpen = 23,
         Edit = EditAccess,
+        // The modes the safety program's compiler description (073) opens blocks with: editable (aware of the editor), view only (read only), and in the graph editor (a value of its own).
+        EditAware = OpenEditable,
+        ViewOnly = OpenReadOnly,
+        OpenGraphEditor = 24,
     }
 
     /// <summary>
@@ -776,6 +780,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Alpha = S7_1500,
         S7_1500_H = 190,
         S7_1500_T = 191,
+        // The scopes the safety program (073) names: the S7-1200 and S7-1500 as the members above; the not optimized S7-1200, the software S7-1500, the Nx and the S7 family values of their own (after the highest).
+        CPU_1500 = S71500,
+        CPU_1200 = S71200,
+        CPU_1200_optimized = S71200,
+        CPU_1200_notoptimized = 242,
+        WELRATOR_S7_1200 = S71200,
+        WELRATOR_S7_1500 = S71500,
+        WELRATOR_S7_1500_SW = 243,
+        Nx = 244,
+        S7 = 245,
     }
 
     /// <summary>
@@ -1075,6 +1089,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         mlfbChangedRecreateOnlyInOffline = 71,
         recreated = 72,
         written = 73,
+        // The actions the safety program's load (073) names, values of their own (after the highest): its switches and bulk changes tell them apart.
+        LoadOfflineToNode = 74,
+        LoadSimplified = 75,
+        CreateBlockWithStandardHandling = 76,
+        OverwriteBlockForInstanceUpdater = 77,
+        OverwriteBlockDuringCorrectionLoad = 78,
+        KeepBlock = 79,
+        DeleteBlock = 80,
+        Selected = 81,
+        CompileOnly = 82,
+        Keep = 83,
+        Pull = 84,
+        New = 85,
+        DoNothing = 86,
     }
 
     /// <summary>
@@ -1333,6 +1361,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         Undefined = 9,
         Unknown = 10,
         UseConnectionDataForSync = 11,
+        // The synchronization states the safety program's load messages (073) name, values of their own (after the highest).
+        NotSynchronized = 12,
+        Synchronized = 13,
+        OverwriteDiff = 14,
+        OverwriteSame = 15,
     }
 
     /// <summary>

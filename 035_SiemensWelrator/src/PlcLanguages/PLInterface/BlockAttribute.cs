@@ -191,5 +191,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         This = 170,
         // Named by the safety integration (073): whether a copy of the block keeps its know-how protection (a value after the highest).
         KeepKnowHow = 171,
+        // The attributes the safety program (073) names: an F-block (the F-protection above), whether F-blocks exist and a multi instance block (values after the highest).
+        FAILSAFE = FProtection,
+        ExistFailsafeBlocks = 172,
+        MultiInst = 173,
     };
 }

@@ -135,6 +135,9 @@ namespace Siemens.Welrator.PlcLanguages.Public
             // The error store keeps errors of members inside an external type up to this kind (only compared):
             // the next free value.
             NamesOnly = 91,
+            // The kinds the safety program (073) names: an IFU block and a reference to one (values after the highest).
+            IFUBlock = 92,
+            IFUBlockRef = 93,
         }
     }
 }

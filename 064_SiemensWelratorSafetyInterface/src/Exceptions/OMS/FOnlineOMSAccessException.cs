@@ -29,6 +29,15 @@ namespace Siemens.Welrator.Safety.Interface.Exceptions.OMS
         }
 
         /// <summary>
+        /// Safety OMS Access Exception of an OMS error's code number (the online access layer (073) passes the error's
+        /// number as it reads it, a long; the OMS results are int numbers).
+        /// </summary>
+        public FOnlineOmsAccessException(long omsResult, long completeErrorCode)
+            : this((int)omsResult, completeErrorCode)
+        {
+        }
+
+        /// <summary>
         /// Message of the exception and its derived classes.
         /// </summary>
         public override string Message

@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
     /// Handles multi-ES change events. Subscriptions are keyed by the offline target together with
     /// the callback.
     /// </summary>
-    internal interface IMultiEsChangedEventBl : IChangedEventBL
+    internal interface IMultiEsChangedEventBl : IChangedEventBL, IDisposable
     {
         void SubscribeForMultiEsChange(ICoreObject offlineTarget, Action<OnlineValueChanged> callBack);
         /// <summary>

@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
     /// <summary>
     /// Lets callers subscribe per CPU to operation-mode and online-state changes.
     /// </summary>
-    internal interface IOnlineEventProviderBL : IChangedEventBL
+    internal interface IOnlineEventProviderBL : IChangedEventBL, IDisposable
     {
         void SubscribeOperationModeChangedEvent(ICoreObject cpu, Action callback);
 

@@ -364,6 +364,23 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         Kop = LAD,
         S7_graph = Graph,
         // The block finder of 050 asks for the blocks of any language.
-        all = Any,
+        all = Any,        // The languages the safety program (073) names: the F-languages of the classic and plain F-blocks, F-DBs and
+        // the safety FB/FC (values of their own, after the highest).
+        FLG = 10600,
+        F_DB = 10601,
+        GRAPH_F = 10602,
+        Ndb = 10603,
+        PLCOPEN_XML = 10604,
+        PlainF = 10605,
+        PlainF_JA = 10606,
+        PlainJ = 10607,
+        PlainK = 10608,
+        PlainK_JA = 10609,
+        PlainP = 10610,
+        PlainP_JA = 10611,
+        SPF_F = 10612,
+        STL_F = 10613,
+        SafetyFB = 10614,
+        SafetyFC = 10615,
     }
 }

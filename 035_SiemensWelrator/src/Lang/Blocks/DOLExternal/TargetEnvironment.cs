@@ -115,5 +115,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOLExternal
         // The engineering environments the FLD diagrams' text export (020) allows (values after the highest).
         TIA = 63,
         CROSSTOOLS = 64,
+        // The environments the safety program (073) names for S7-1200 and S7-1500 controllers (values after the highest).
+        S71200Plc = 65,
+        S71500Plc = 66,
     }
 }

@@ -29,6 +29,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
         /// <summary>
         /// Safety System
         /// </summary>
-        Safety
+        Safety,
+        // The left and right clients of the safety program's compare (073), values of their own.
+        LeftClient = 2,
+        RightClient = 3,
     }
 }

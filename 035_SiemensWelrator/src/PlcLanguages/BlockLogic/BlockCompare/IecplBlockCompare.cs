@@ -238,6 +238,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
         /// <summary>
         /// Fingerprint for comparing the textual interface editor properties
         /// </summary>
-        FingerprintTextualInterfaceEditor = 34
+        FingerprintTextualInterfaceEditor = 34,
+        // Whether the leaf blocks are equal, as the safety program's compare (073) asks (a value after the highest).
+        LeafBlockEquals = 35,
     }
 }

@@ -141,6 +141,11 @@ public enum TriggerMode
     PersistentTrace = 32,
     // As the safety debug job service (054) names a cyclic trigger.
     Cycle = Cyclic,
+    // The trigger modes the safety debug services (073) name: once on the trigger as Once; the breakpoint, the step and the permanent conditional trigger values of their own (after the highest).
+    OnceOnTrigger = Once,
+    Breakpoint = 33,
+    Step = 34,
+    PermanentConditional = 35,
 }
 
 /// <summary>

@@ -82,4 +82,8 @@ public enum JobState : long
     Done = TisJob_DoneFlag,
     // The TO diagnostics job starts reading only once its TIS job state has this bit (the next free bit).
     PDTready = 1L << 33,
+    // The states the safety debug services (073) test: a job that ran simulated (the free bit 13: they test it in the
+    // state's low 32 bits) and one that failed (a free bit of its own).
+    Simulated = 1L << 13,
+    Notok = 1L << 40,
 }

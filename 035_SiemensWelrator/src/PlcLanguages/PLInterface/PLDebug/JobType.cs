@@ -200,4 +200,8 @@ public enum JobType
     OnlineCompletionJob = LongTermTrace,
     // As the safety debug job service (054) names its monitoring job.
     Monitoring = Monitor,
+    // The job types the safety debug services (073) name: forcing and reading as the members above, uninstalling a value of its own (after the highest).
+    FORCE = Force,
+    READ = Read,
+    Uninstall = 322,
 };

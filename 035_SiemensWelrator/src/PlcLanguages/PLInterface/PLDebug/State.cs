@@ -200,6 +200,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface.PLDebug
 		// Members the PLC languages name that this copy lacked (values follow the last one).
 		AllowedWithoutTest = 3,
 		NotAllowed = 4,
+		// The results the safety debug services (073) give: a job that cannot be done, and one allowed only for test (values after the highest).
+		Impossible = 5,
+		TEST = 6,
 	}
 
 	/// <summary>

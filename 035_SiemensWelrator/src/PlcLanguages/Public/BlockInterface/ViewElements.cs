@@ -354,5 +354,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         View = AllElements,
         ValueFromCompileTime = Value,
         MetricsInfo = None,
+        // The views the safety program (073) asks for: a block's instance with its external types combined, a struct
+        // view's default elements, a UDT's attributes (the user-defined attributes) and its library information (the
+        // last free bit).
+        InstETCombined = ExternalTypes,
+        StructViewCreationDefaultViewElements = AllStructuralElements,
+        ProgUnitAttributesComplete = UDA,
+        LibraryInformation = 1UL << 62,
     }
 }

@@ -471,6 +471,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         INIT_ONLY = ReadStoredData,
         // The registration 050's F-interface generator makes for its lookups, which leaves the eventing as it is.
         DoNothing = EventingNotAffected,
+        // The modes the safety program's ident managers (073) register with: short-term, and all separated (with the stored data readjusted), values after the highest.
+        Shortterm = 158,
+        AllSeparated = 159,
+        AllSeparatedReadjustStoredData = 160,
     }
 
     /// <summary>

@@ -11,5 +11,20 @@ namespace Siemens.Welrator.Lang.Model.Blocks
 
         /// <summary>The number of the IO system an organization block is assigned to (kept by this name; none: not set).</summary>
         uint SelectedIOsystem { get; set; }
+
+        // The attributes the safety program's access control (073) watches by name: the block's load memory size, when its
+        // interface was last modified, its number before a renumbering and whether it is to be renumbered, its language
+        // level, and the length of its idents in the engineering system.
+        uint LoadMemorySize { get; set; }
+
+        System.DateTime LastInterfaceModified { get; set; }
+
+        int PreviousBlockNumber { get; set; }
+
+        bool PreferablyRenumbered { get; set; }
+
+        int BlockLanguageLevel { get; set; }
+
+        uint IdentESLength { get; set; }
     }
 }

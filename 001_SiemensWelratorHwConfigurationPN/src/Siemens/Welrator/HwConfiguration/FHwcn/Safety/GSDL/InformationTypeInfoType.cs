@@ -1,6 +1,40 @@
 namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety.GSDL
 {
-    public class InformationTypeInfoType
+    public enum InformationTypeInfoType
     {
+        CalculationForDriver,
+        CheckOnlyBoundaryValues,
+        ModuleAttribute,
+        FBlock_Multiinstanzoffset,
+        FCommunicationBlock_COUNT_BOOL,
+        FCommunicationBlock_COUNT_DINT_DWORD_TIME,
+        FCommunicationBlock_COUNT_INT_WORD,
+        FCommunicationBlock_CRCIMP,
+        FControlBlock_MAX_CYCLE_TIME,
+        FControlBlock_OnlySafetyModeAllowed,
+        FControlBlock_SIGNATURE_1,
+        FControlBlock_SIGNATURE_2,
+        FControlBlock_SIGNATURE_3,
+        FDriverBlock_F_CDV_DB_NR,
+        FDriverBlock_PointerPVBoolInCDVDB,
+        FDriverBlock_PointerPVBoolOutCDVDB,
+        FDriverBlock_PointerPVDIntInCDVDB,
+        FDriverBlock_PointerPVDIntOutCDVDB,
+        FDriverBlock_PointerPVIntInCDVDB,
+        FDriverBlock_PointerPVIntOutCDVDB,
+        FDriverBlock_PointerQBADBoolInCDVDB,
+        FDriverBlock_PointerQBADBoolOutCDVDB,
+        FDriverBlock_PointerQBADDIntInCDVDB,
+        FDriverBlock_PointerQBADDIntOutCDVDB,
+        FDriverBlock_PointerQBADIntInCDVDB,
+        FDriverBlock_PointerQBADIntOutCDVDB,
+        FRTGCOMBlock_DB,
+        FRTGCOMBlock_DB_P1,
+        FRTGCOMBlock_DB_LEN,
+        FRTGCOMBlock_DB_LEN_P1,
+        FRTGCOMBlock_DB_SIC,
+        FRTGCOMBlock_DB_SIC_P1,
+        FRTGCOMBlock_IDB_P1,
+        FRuntimeGroup_NR
     }
 }
