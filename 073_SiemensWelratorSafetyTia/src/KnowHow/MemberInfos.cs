@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
                 // undefined type and no restrictions is created and cached. It goes only into the
                 // lookup and never into the enumerated list, so enumeration still yields only the
                 // original members.
-                var memberInfo = new MemberInfo(variableName,MemberSection.None,MemberTypeEnum.Undefined,WiringRestrictionsEnum.None);
+                var memberInfo = new MemberInfo(variableName,MemberSection.None,MemberTypeEnum.Undefined,WiringRestrictionsEnum.NoRestriction);
                 m_Variables.Add(variableName,memberInfo);
             }
             return m_Variables[variableName];

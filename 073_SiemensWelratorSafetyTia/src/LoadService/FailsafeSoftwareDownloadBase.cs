@@ -289,7 +289,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             if (!SafetyModeDeactivated)
             {
                 LoadMessageGenerator.GenerateSpecialMessage(LoadServiceData.LoadConnection.OnlineTarget, SafetyModeDeactivationCategory,
-                    "FailsafeSafetyModeCouldNotDeactivated", LoadServiceData.LoadConnection.OfflineTargetName);
+                    "FailsafeSafetyModeCouldNotDeactivated", new[] { LoadServiceData.LoadConnection.OfflineTargetName });
                 LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", "S7FLS_ERR_SAFETYMODE_DEACTIVATION",
                     DisplayStrategy.Both, null, null, ParentMessageCell);
             }

@@ -16,6 +16,7 @@ using SelectorBuildInTypeEnum = global::Siemens.Welrator.Safety.Interface.KnowHo
 using SelectorTypeEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.SelectorTypeEnum;
 using SelectorNameEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.SelectorNameEnum;
 using RelatedGateTypeEnum = global::Siemens.Welrator.Safety.Interface.KnowHow.RelatedGateTypeEnum;
+using PropagationExpectationType = global::Siemens.Welrator.Safety.Interface.KnowHow.PropagationExpectationType;
 
 namespace Siemens.Welrator.Safety.Tia.KnowHow.Reader
 {

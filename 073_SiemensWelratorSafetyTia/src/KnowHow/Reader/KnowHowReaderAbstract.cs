@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.Reader
 		{
 			Siemens.Automation.Basics.FileService.FilePath directory = Siemens.Automation.Basics.FileService.FilePath.CreateFilePath(Automation.Basics.FileService.FileServiceStrategy.RelativeToInstallationDirectory, this.m_FileDir);
 
-			return Siemens.Automation.Basics.FileService.FileServiceFacade.FileService.GetFiles(directory).Select(x => this.GetUnsignedContent(x)).Select(t => this.LoadXmlDocument(t)).ToList();
+			return Siemens.Automation.Basics.FileService.FileServiceFacade.FileService.GetFiles(directory, "*").Select(x => this.GetUnsignedContent(x)).Select(t => this.LoadXmlDocument(t)).ToList();
 		}
 
 

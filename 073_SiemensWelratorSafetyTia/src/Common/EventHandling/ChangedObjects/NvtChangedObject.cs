@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.ChangedObjects
     /// The id is "Namespace.Name", or just Name when the namespace is empty; for example
     /// "Lib.Speed". Name is passed as both the name and the description.
     /// </summary>
-    public NvtChangedObject(INamedValueType blObject, string relatedPlcId) : base(string.IsNullOrEmpty(blObject.Namespace) ? (blObject as INamedValueTypesEntity).Name : blObject.Namespace + "." + (blObject as INamedValueTypesEntity).Name, (blObject as INamedValueTypesEntity).Name, (blObject as INamedValueTypesEntity).Name, relatedPlcId) => this.RawObject = blObject;
+    public NvtChangedObject(INamedValueType blObject, string relatedPlcId) : base(string.IsNullOrEmpty(blObject.Namespace) ? blObject.Name : blObject.Namespace + "." + blObject.Name, blObject.Name, blObject.Name, relatedPlcId) => this.RawObject = blObject;
 
     public INamedValueType RawObject { get; }
   }

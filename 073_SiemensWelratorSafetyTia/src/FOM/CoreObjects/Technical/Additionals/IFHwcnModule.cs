@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     using Siemens.Welrator.Safety.Interface.FOM.Internal;
     using Convert = global::System.Convert;
 
-    public interface IFHwcnModule
+    public interface IFHwcnModule : IFModuleInformationExtension
     {
         uint ChannelMaskIn { get; }
         string ChannelMaskInString { get; }
