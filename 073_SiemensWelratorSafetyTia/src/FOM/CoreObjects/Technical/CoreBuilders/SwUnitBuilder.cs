@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
         protected override IFObject CreateFailsafeCoreObject(ICoreObject coreObject)
         {
             // Both factories are passed on to the wrapper.
-            return new SwUnit(coreObject, FailsafeObjectFactory, FomTechnicalCoreObjectsBlFactory);
+            return new Cores.SwUnit(coreObject, FailsafeObjectFactory, FomTechnicalCoreObjectsBlFactory);
         }
     }
 }
