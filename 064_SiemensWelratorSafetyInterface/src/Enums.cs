@@ -101,7 +101,9 @@ namespace Siemens.Welrator.Safety.Interface
         TiaUpgradeConversionInfo = Upgrade,
         SerialNumber = SerialNumberChange,
         // An information entry of no particular category (the core's engine logs its own notes so).
-        Info = None
+        Info = None,
+        // The category the safety program's software download (073) logs the user's actions under (a value of its own).
+        UserActions = 8
     }
 
     /// <summary>

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using S7sfb = Siemens.Welrator.Safety.Interface;
 using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
+using DownloadBehavior = global::Siemens.Automation.DomainServices.S7DownloadInstructionLoadBehaviorType;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
@@ -288,7 +289,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             if (!SafetyModeDeactivated)
             {
                 LoadMessageGenerator.GenerateSpecialMessage(LoadServiceData.LoadConnection.OnlineTarget, SafetyModeDeactivationCategory,
-                    "FailsafeSafetyModeCouldNotDeactivated", LoadServiceData.LoadConnection.OfflineTargetName);
+                    "FailsafeSafetyModeCouldNotDeactivated", new[] { LoadServiceData.LoadConnection.OfflineTargetName });
                 LoadServiceData.MessagePathFactory.FeedbackContext.Log("FeedbackFLoadService", "S7FLS_ERR_SAFETYMODE_DEACTIVATION",
                     DisplayStrategy.Both, null, null, ParentMessageCell);
             }
