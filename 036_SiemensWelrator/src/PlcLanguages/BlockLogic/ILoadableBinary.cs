@@ -33,9 +33,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
         bool SetBinaryData(byte[] loadableBinary);
 
-        /// <summary>The binary's header (ClassicLoadableBinary.Header).</summary>
-        byte[] Header { get; }
-
         /// <summary>The binary's additional information segment (ClassicLoadableBinary.AddInfo).</summary>
         byte[] AddInfo { get; }
 
