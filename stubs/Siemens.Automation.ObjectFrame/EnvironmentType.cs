@@ -67,5 +67,8 @@ namespace Siemens.Automation.ObjectFrame
         public static readonly EnvironmentType ConfigPLD = new EnvironmentType();
         public static readonly EnvironmentType MasterCopy = new EnvironmentType();
         public static readonly EnvironmentType Synchronisation = new EnvironmentType();
+        // The contexts 053's safety convert tells apart: an add-on's, and an add-on's under unit test.
+        public static readonly EnvironmentType AddOn = new EnvironmentType();
+        public static readonly EnvironmentType AddOnUnitTesting = new EnvironmentType();
     }
 }

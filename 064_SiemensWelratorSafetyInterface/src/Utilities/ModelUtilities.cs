@@ -32,6 +32,26 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         }
 
         /// <summary>
+        /// The objects of the model type (its generated class, e.g. S7ControllerTargetData) in the project's context,
+        /// objects of derived types included; none when the meta information knows no such type.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<ICoreObject> GetObjectsOfType(this ICorePersistence persistence, System.Type coreType)
+        {
+            ICoreContext context = persistence.ProjectContext;
+            IObjectTypeInfo objectType = context.Meta.GetObjectType(coreType.FullName);
+            if (objectType == null)
+            {
+                return Enumerable.Empty<ICoreObject>();
+            }
+            var typeIterator = new Siemens.Automation.ObjectFrame.Filter.TypeIterator(objectType, true, false);
+            var query = context.CreateObjectQuery(new Siemens.Automation.ObjectFrame.Filter.ObjectReferenceExpression(typeIterator), typeIterator, null, null);
+            using (ICoreObjectCollection objects = context.GetCoreObjectCollection(query, new ICoreObject[0], CollectionFlag.None))
+            {
+                return objects.Cast<ICoreObject>().ToList();
+            }
+        }
+
+        /// <summary>
         /// Whether the block has failsafe information.
         /// </summary>
         public static bool HasBlockInfo(this ICoreObject block) => GetBlockInfo(block) != null;

@@ -91,6 +91,14 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.Factory
 
 
         /// <summary>
+        /// The accessor holds no state, so each call builds a new one, as the object collector is built.
+        /// </summary>
+        protected IObjectFrameAccessor GetObjectFrameAccessor()
+        {
+            return new ObjectFrameAccessor();
+        }
+
+        /// <summary>
         /// Construct FDataTypeConverter
         /// </summary>
         /// <returns></returns>

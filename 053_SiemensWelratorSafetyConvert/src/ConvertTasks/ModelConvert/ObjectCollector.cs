@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Interface.Utilities;
@@ -36,6 +37,13 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert
 		public IEnumerable<ICoreObject> GetObjectsToUpgrade(Type coreType)
 		{
 			return m_Persistence.GetObjectsOfType(coreType);
+		}
+
+		public IEnumerable<ICoreObject> GetObjectsToUpgrade(Siemens.Welrator.Safety.Interface.FOM.IUnspecificCpu cpu, Type coreType)
+		{
+			// The objects whose device target is the CPU's core object.
+			ICoreObject cpuCore = cpu.ExtractEncapsulatedCoreObject();
+			return GetObjectsToUpgrade(coreType).Where(coreObject => coreObject.GetTarget() == cpuCore);
 		}
 
 		#endregion // Implementation of IObjectCollector

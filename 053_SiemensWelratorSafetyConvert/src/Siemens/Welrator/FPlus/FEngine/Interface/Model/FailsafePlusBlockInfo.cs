@@ -1,8 +1,15 @@
 namespace Siemens.Welrator.FPlus.FEngine.Interface.Model
 {
-    public enum FailsafePlusBlockInfo
+    using Siemens.Automation.ObjectFrame.Meta;
+    using Siemens.Automation.ObjectFrame.Private;
+
+    /// <summary>
+    /// The older version's object type of a fail-safe block's information: its relations to the code block's and to the
+    /// data block's data, in the manner of the object frame's generated model types.
+    /// </summary>
+    public static class FailsafePlusBlockInfo
     {
-        CodeBlockData,
-        DataBlockData
+        public static readonly RelationId CodeBlockData = GeneratedCodeHelper.CreateRelationId(9174011);
+        public static readonly RelationId DataBlockData = GeneratedCodeHelper.CreateRelationId(9174012);
     }
 }
