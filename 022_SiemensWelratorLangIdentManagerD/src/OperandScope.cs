@@ -277,9 +277,5 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		UDT = 170,
 		// The scope the safety editors' syntax check rules (055) name for an access to local data: the local scope.
 		AccessToLocalData = Local,
-		// The scopes 054's signature ident wrappers report: a call's static data (the static scope) and a data constant (the
-		// constant scope).
-		Static = STATIC,
-		DataConstant = Constant,
 	}
 }

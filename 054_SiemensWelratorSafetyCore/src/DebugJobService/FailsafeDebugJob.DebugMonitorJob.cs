@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Core.DebugJobService
       // The first argument flags whether the value changed. The event is raised for every
       // applicable result, not only on changes.
       var jobresult = new FailsafeMonitorJobEventArgs(
-          args.Result == JobResult.ValueChanged, currentVal);
+          args.Result == JobResult.DataChanged, currentVal);
       {
         OnGetMonitoredValue?.Invoke(this, jobresult);
       }

@@ -246,7 +246,7 @@ namespace Siemens.Welrator.Safety.Core.Migration
             IList<IFCpu> fcpus = new List<IFCpu>();
             // The collection is disposed before the method returns, so the wrappers are gathered
             // into a separate list first.
-            using (var coll = CommonUtilities.GetAllCoreObjectsOfType(S7ControllerTargetData.TypeId, InProcessingContext.ProjectContext))
+            using (var coll = Interface.Utilities.CommonUtilities.GetAllCoreObjectsOfType(S7ControllerTargetData.TypeId, InProcessingContext.ProjectContext))
             {
                 foreach (ICoreObject coreObject in coll)
                 {

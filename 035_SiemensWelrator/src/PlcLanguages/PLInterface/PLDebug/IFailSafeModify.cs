@@ -122,8 +122,6 @@ public enum JobResult
     JobDeinstalled = 110,
     JobFailed = 111,
     Done = 112,
-    // The safety debug job (054) tests a monitor result for a changed value under this name: the data changed.
-    ValueChanged = DataChanged,
 }
 
 [PublicUse()]

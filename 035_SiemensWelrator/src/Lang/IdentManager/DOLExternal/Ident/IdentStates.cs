@@ -745,10 +745,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         L = 0x4E800000000000,
         P = 0x4EC00000000000,
         S = 0x4F400000000000,
-        // The fixed state 054's signature ident wrappers report for an ident they build themselves (a call, a coded-only
-        // value, a constant, a label, a library block): a resolved ident (aliases, as GoodIdent).
-        Required = Valid,
-        READ = Valid,
     }
 #pragma warning restore 1591
 }

@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         {
             get
             {
-                return IdentStates.READ;
+                return IdentStates.Valid;
             }
         }
 
@@ -85,7 +85,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
             get
             {
                 // BLANK-941: as everything within a call is known:
-                return OperandScope.Global | OperandScope.Local | OperandScope.Static;
+                return OperandScope.Global | OperandScope.Local | OperandScope.STATIC;
             }
         }
 

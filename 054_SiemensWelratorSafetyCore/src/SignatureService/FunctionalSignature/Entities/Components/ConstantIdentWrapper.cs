@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         {
             get
             {
-                return IdentStates.Required;
+                return IdentStates.Valid;
             }
         }
 
@@ -221,9 +221,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         {
             get
             {
-                // DataConstant is the only scope that marks this wrapper apart from the other
+                // The constant scope is the only scope that marks this wrapper apart from the other
                 // wrappers, which mostly return a default or Label scope.
-                return OperandScope.DataConstant;
+                return OperandScope.Constant;
             }
         }
 

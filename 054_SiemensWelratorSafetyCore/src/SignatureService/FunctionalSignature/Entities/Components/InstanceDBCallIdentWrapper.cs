@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         {
             get
             {
-                return IdentStates.Required;
+                return IdentStates.Valid;
             }
         }
 
