@@ -100,29 +100,6 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         public static ICoreObject GetProjectData(IPrimaryProjectManager projectManager)
             => projectManager?.PrimaryProject?.RootObject as ICoreObject;
 
-        /// <summary>
-        /// Every object of the persistence of the model class (or one derived from it), found below its root objects
-        /// through their children.
-        /// </summary>
-        public static System.Collections.Generic.IEnumerable<ICoreObject> GetObjectsOfType(this ICorePersistence persistence, System.Type modelType)
-        {
-            var pending = new System.Collections.Generic.Stack<ICoreObject>(persistence.RootObjects);
-            while (pending.Count > 0)
-            {
-                ICoreObject coreObject = pending.Pop();
-                if (coreObject.IsTypeOf(modelType))
-                {
-                    yield return coreObject;
-                }
-                using (ICoreObjectCollection children = coreObject.TryGetLinkedObjects(CoreObject.Children))
-                {
-                    foreach (ICoreObject child in children?.Cast<ICoreObject>() ?? Enumerable.Empty<ICoreObject>())
-                    {
-                        pending.Push(child);
-                    }
-                }
-            }
-        }
 
         /// <summary>
         /// Whether the object stands in a reference project: its context is read-only (as 048's RSECoreObject tells it).
