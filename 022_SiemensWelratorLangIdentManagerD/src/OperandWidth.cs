@@ -217,5 +217,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		In8 = Byte,
 		In32 = DWord,
 		In64 = LWord,
+		// The F-compiler's (050) name of the 32 bit width (a DINT operand).
+		Dint = DWord,
 	}
 }

@@ -66,5 +66,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
     NoAccess = 1073741829,
     // The modifier the safety editors' periphery rule (055) refuses on process image accesses (a value after the highest).
     D = 1073741830,
+    // The F-compiler's (050) classic check: a direct (periphery) access.
+    DIRECT = Periphery,
   }
 }

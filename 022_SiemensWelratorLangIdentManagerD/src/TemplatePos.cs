@@ -43,5 +43,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		Header = 5,
 		C6 = 6,
 		C7 = 7,
+		// The F-compiler's (050) names of a template entry's position: the return takes the source type, the in/out the
+		// destination type; the input has a value after the highest.
+		Return = Source,
+		InOut = Dest,
+		In = 8,
 	}
 }

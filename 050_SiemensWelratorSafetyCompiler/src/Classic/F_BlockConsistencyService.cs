@@ -365,7 +365,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // always resumed.
             if (ConsistencyCheckService != null)
             {
-                ConsistencyCheckService.ResumeConsistencyChangedEvent(controllerTarget);
+                (ConsistencyCheckService as Siemens.Welrator.Safety.Interface.ConsistencyCheckService.IOverallSignatureEvent).ResumeConsistencyChangedEvent(controllerTarget);
             }
             FailsafeAccessControlProviderService.ResumeNotifications(controllerTarget);
         }
@@ -966,7 +966,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
         private void SplPostCompile(IFCpu cpu, IFeedbackContext feedback)
         {
-            SplCompiler splcomp = CompileFactory.CreatePostSplCompiler(feedback);
+            IPostSplCompiler splcomp = CompileFactory.CreatePostSplCompiler(feedback);
             splcomp.Compile(cpu, this.ProgressBar);
         }
 

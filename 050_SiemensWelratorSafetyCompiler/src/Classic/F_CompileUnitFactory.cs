@@ -2866,12 +2866,12 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                 case FCompileMakroParam.Tracer:
                     myIdent = m_IdentManager.IdentFactory.CreateSimpleAccess(xref, OperandRange.Local,
-                            400, OperandWidth.Word);
+                            400, OperandWidth.Word, SimpleAccessModifier.None);
                     break;
 
                 case FCompileMakroParam.Plz:
                     myIdent = m_IdentManager.IdentFactory.CreateSimpleAccess(xref, OperandRange.Local,
-                            368, OperandWidth.Dint);
+                            368, OperandWidth.Dint, SimpleAccessModifier.None);
                     // When the fixed local address cannot be created, fall back to the named temp
                     // PLZ_C, which is added to the coded interface.
                     if (myIdent == null)

@@ -144,5 +144,18 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Multiinstance = MultiInstance,
         DirectMultiInstance = MultiInstance,
         multiInstanceBlock = MultiInstance,
+        // More of 050's names for these contexts: an element of an array (the doc of MemberOfArray names it ElementaryArray),
+        // an array-like type, a struct and its part, an aggregate (combined) type, a UDT record, an FB-typed member (a multi
+        // instance), a static.
+        ElementaryArray = MemberOfArray,
+        ArrayIndexed = MemberOfArray,
+        TypeIsArrayLike = Array,
+        StructVariable = Struct,
+        StructPart = MemberOfStruct,
+        Aggregate = CombinedType,
+        UdtItemRecord = Udt,
+        FB = MultiInstance,
+        Static = StaticVariable,
+        STATICS = StaticVariable,
     }
 }

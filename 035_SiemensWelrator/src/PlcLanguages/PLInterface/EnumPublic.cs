@@ -606,6 +606,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 		VAR_OR_CONST = 176,
 		WARNING = 177,
 		WV = 178,
+		// The F-compiler's (050) mark of a call whose supply is complete: valid.
+		Complete = Valid,
 	}
 
 	/// <summary>

@@ -410,7 +410,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile
             // notifications are resumed on every call.
             if (!m_PostCompileFinalized)
             {
-                m_ConsistencyCheckService.ResumeConsistencyChangedEvent(FCompileData.FCpu);
+                ((IOverallSignatureEvent)m_ConsistencyCheckService).ResumeConsistencyChangedEvent(FCompileData.FCpu);
             }
 
             m_FailsafeAccessControlProviderService.ResumeNotifications(FCompileData.FCpu);

@@ -37,6 +37,9 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping
         /// <summary>
         ///     storage vartiable for VbgInfo
         /// </summary>
+        /// <summary>The module info's own object (both implementers in 073 give it; null before it is created).</summary>
+        ICoreObject CoreObject { get; }
+
         int VbgInfo { get; }
 
         /// <summary>

@@ -76,5 +76,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         FoundSymbolicAccess = 36,
         // A member found by its name in the view (the lookup gives the normal match for it).
         FoundMemberOnEditableLevel = Ok,
+      // An address in a part of the block not instantiated (the F-compiler's (050) simple DB access check); a value after the highest.
+      Uninstantiated = 37,
    }
 }

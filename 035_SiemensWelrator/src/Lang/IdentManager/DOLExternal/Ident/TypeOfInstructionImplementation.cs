@@ -56,6 +56,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         FC_Implementation = 39,
         DB_Implementation = 40,
         NONE = 41,
+        // The F-compiler's (050) kind of an instruction implemented by a block of its own (a value after the highest).
+        IsL3 = 42,
     }
 #pragma warning restore 1591
 }

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
       // special template.
       m_SpecialParameterCreators = new List<Func<string, InterfaceSection, int, DataType, IParameterTemplate<IInterfaceParameter>>> {
         (name, section, sectionIndex, dataType) =>
-          dataType != DataType.Call ? null :
+          !dataType.Equals(DataType.Call) ? null :
             new CallInterfaceParameterTemplate(m_ParameterConventions,
               name, section, sectionIndex)
       }.AsReadOnly();

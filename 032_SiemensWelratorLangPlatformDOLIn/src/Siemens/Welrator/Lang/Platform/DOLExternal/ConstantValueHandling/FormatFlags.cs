@@ -58,5 +58,7 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		// The bit the block interface's start values test before retyping a REAL literal of an ANY_REAL member (a free
 		// bit of its own).
 		AnyReal = 1 << 29,
+		// The F-compiler's (050) flag for a constant written with its format's name (a free bit of its own).
+		FormatName = 1 << 30,
 	}
 }

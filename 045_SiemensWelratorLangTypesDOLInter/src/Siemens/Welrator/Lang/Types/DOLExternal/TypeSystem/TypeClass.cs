@@ -2716,5 +2716,7 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         Int_EQ = 2701,
         Int_DB_S5 = 2702,
         Int_DI_S5 = 2703,
+        // The F-compiler's (050) name of the data block type.
+        DB_BLOCK = BLOCK_DB,
     }
 }
