@@ -46,5 +46,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		// As the safety program's library blocks (073) name the first input and the output of a template (aliases).
 		In1 = Source,
 		Out = Dest,
+		// The F-compiler's (050) names of a template entry's position: the return takes the source type, the in/out the
+		// destination type; the input has a value after the highest.
+		Return = Source,
+		InOut = Dest,
+		In = 8,
 	}
 }

@@ -192,10 +192,22 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         // the combined-type bit, as Structure); 067's OPC UA check asks for members an SFC uses (a free bit, set by no
         // member created here, so AreYouNotA reads true).
         RoleStruct = CombinedType,
-        SFC = 0x00080000,
+        SFC = 0x00200000,
         // The members 067's UDT byte lengths skip so that only elementary members count (the ones holding others: the
         // combined-type bit).
         Interface = CombinedType,
         IdentifierItems = CombinedType,
+        // More of 050's names for these contexts: an element of an array (the doc of MemberOfArray names it ElementaryArray),
+        // an array-like type, a struct and its part, an aggregate (combined) type, a UDT record, an FB-typed member (a multi
+        // instance), a static.
+        ElementaryArray = MemberOfArray,
+        ArrayIndexed = MemberOfArray,
+        TypeIsArrayLike = Array,
+        StructVariable = Struct,
+        StructPart = MemberOfStruct,
+        Aggregate = CombinedType,
+        UdtItemRecord = Udt,
+        FB = MultiInstance,
+        STATICS = StaticVariable,
     }
 }
