@@ -36,6 +36,14 @@ namespace Siemens.Welrator.OpcUa.Base.Types
             return new OpcUaNodeConsistencyCheckResult(state, messages, feedbackMetas);
         }
 
+        /// <summary>
+        /// The same for localized messages (the server check's feedback texts): each is taken in the current UI culture.
+        /// </summary>
+        public static OpcUaNodeConsistencyCheckResult From(OpcUaCheckState state, IEnumerable<global::Siemens.Automation.Basics.MultiLanguageString> messages, IEnumerable<OpcUaFeedbackMeta> feedbackMetas)
+        {
+            return From(state, messages?.Select(m => m?.ToString()), feedbackMetas);
+        }
+
         public OpcUaNodeConsistencyCheckResult Combine(OpcUaNodeConsistencyCheckResult other)
         {
             if (other == null || other.State < State)
