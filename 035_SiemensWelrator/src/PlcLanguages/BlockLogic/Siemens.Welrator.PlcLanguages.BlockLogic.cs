@@ -46,7 +46,7 @@ public static class IecplUtilities
 	/// Throws on null block, and on any block that does not implement IBusinessLogicConnector,
 	/// because the cast is unchecked.
 	/// </summary>
-	public static IBusinessLogicObject GetBusinessLogicBlock(ICoreObject block)
+	public static IBusinessLogicObject GetBusinessLogicBlock(this ICoreObject block)
 	{
 		if (block == null)
 		{

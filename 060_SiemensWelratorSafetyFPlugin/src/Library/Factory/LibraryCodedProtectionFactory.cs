@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Factory
 
       public string GetSyntacticalText(IOfflineBlockBase block)
       {
-         return block.ExtractEncapsulatedCoreObject().GetBusinessLogicBlock().SyntacticalText;
+         return ((IIECPLObject)block.ExtractEncapsulatedCoreObject().GetBusinessLogicBlock()).SyntacticalText;
       }
 
       public ILibraryPrepareTasks CreateLibraryPreCompileTasks()

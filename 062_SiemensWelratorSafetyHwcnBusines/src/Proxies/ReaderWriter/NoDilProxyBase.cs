@@ -16,6 +16,13 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter
 
         protected IFailsafeNoDilHeadModuleInternal HeadModule { get; }
 
+        /// <summary>
+        /// The NoDil factory provider of the head module's working context (loaded as the devices and controllers
+        /// load it), from which the F_AL and online service proxies take their factories.
+        /// </summary>
+        protected Dlc.INoDilFactoryProvider FactoryProvider =>
+            HeadModule.DeviceConfigObject.HwcnBasicsFacade.WorkingContext.DlcManager.Load(FailsafeNoDilConstants.NoDilFactoryProvider) as Dlc.INoDilFactoryProvider;
+
         public void Dispose()
         {
             Dispose(true);
