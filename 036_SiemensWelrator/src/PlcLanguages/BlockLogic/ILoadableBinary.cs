@@ -30,7 +30,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The binary's block header as loaded (its first 78 bytes; ClassicLoadableBinary.Header).</summary>
         byte[] Header { get; }
 
+        /// <summary>The binary's additional information (after the code and the stack segment; ClassicLoadableBinary.AddInfo).</summary>
+        byte[] AddInfo { get; }
+
         /// <summary>Takes the whole binary of a block (header, code, additional info, stack segment).</summary>
         bool SetBinaryData(byte[] loadableBinary);
+
+        /// <summary>Takes the binary of a block in its pieces (header, code, additional info, stack segment; ClassicLoadableBinary).</summary>
+        bool SetBinaryData(byte[] header, byte[] mc7, byte[] addInfo, byte[] asSSB);
     }
 }
