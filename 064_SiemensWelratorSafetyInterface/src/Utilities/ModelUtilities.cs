@@ -100,7 +100,6 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         public static ICoreObject GetProjectData(IPrimaryProjectManager projectManager)
             => projectManager?.PrimaryProject?.RootObject as ICoreObject;
 
-
         /// <summary>
         /// Whether the object stands in a reference project: its context is read-only (as 048's RSECoreObject tells it).
         /// </summary>
