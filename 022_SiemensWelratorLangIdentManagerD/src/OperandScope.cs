@@ -279,11 +279,5 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		AccessToLocalData = Local,
 		// The scope of a project information operand (the safety compiler's F_Param takes it before the operand's type); a value after the highest.
 		ProjectInformation = 171,
-		// More of the F-compiler's (050) names: a block (the main safety block looked up by name, a table parameter's
-		// block), a global data block, an FB's parameter.
-		BLOCK_SCOPE = Block,
-		BlockCall = Block,
-		FGlobalDataBlock = DB,
-		FbParameter = Param,
 	}
 }

@@ -306,7 +306,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // memory even if the type list does not include it.
             var type1 = GetDataType(ident);
             var range1 = F_Param.GetRange(ident);
-            if (ident.Scope == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope.BLOCK_SCOPE) // Tabpar
+            if (ident.Scope == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope.Block) // Tabpar
             {
                 return true;
             }

@@ -702,7 +702,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 IInitInfo initInfo = m_IdentManager.IdentManager.CreateInitInfo();
                 initInfo.DintVal = blkNr;
                 initInfo.DataType = TypeClass.Word;
-                initInfo.ConstantFormat = ConstantValueHandling.Format.F_HEX;
+                initInfo.ConstantFormat = ConstantValueHandling.Format.HEX;
                 ident = m_IdentManager.IdentFactory.CreateConstant(xref, name[0], initInfo, ConstantValueHandling.FormatFlags.None);
             }
             else if (t == typeof(IFBBlock))
@@ -3959,7 +3959,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         IInitInfo res = m_IdentManager.IdentManager.CreateInitInfo();
                         res.WordVal = (ushort)imageDbNr;
                         res.DataType = TypeClass.Word;
-                        res.ConstantFormat = ConstantValueHandling.Format.F_HEX;
+                        res.ConstantFormat = ConstantValueHandling.Format.HEX;
                         // DB number as a hex word constant. For example, image DB 300 gives
                         // "W#16#12c".
                         string dbNrStr = string.Format("W#16#{0:x}", imageDbNr);

@@ -378,7 +378,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 IOfflineBlockBase block = null;
                 // A block passed as an FB parameter has no block ident of its own, so it is
                 // resolved through the parameter's type.
-                if (blockIdent.Scope == OperandScope.FbParameter)
+                if (blockIdent.Scope == OperandScope.Param)
                 {
                     var ifacAccess = blockIdent as IInterfaceAccess;
                     if (ifacAccess != null)

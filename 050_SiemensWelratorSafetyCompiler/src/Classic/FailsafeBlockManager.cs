@@ -1124,14 +1124,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 if (mainSafety != null)
                 {
                     mainSafetyName = mainSafety.Name;
-                    ident.IdentManager.FindIdentByName(mainSafetyName, OperandScope.BlockCall, IdentManagerConstants.DefaultIdentSearchMode);
+                    ident.IdentManager.FindIdentByName(mainSafetyName, OperandScope.Block, IdentManagerConstants.DefaultIdentSearchMode);
                 }
 
                 if (mainSafetyIdb != null)
                 {
                     // if not shared DB
                     mainSafetyIkdbName = mainSafetyIdb.Name;
-                    ident.IdentManager.FindIdentByName(mainSafetyIkdbName, OperandScope.FGlobalDataBlock, IdentManagerConstants.DefaultIdentSearchMode);
+                    ident.IdentManager.FindIdentByName(mainSafetyIkdbName, OperandScope.DB, IdentManagerConstants.DefaultIdentSearchMode);
                 }
 
                 IEnumerable<IIdent> idents = ident.IdentManager.GetIdentsOfNetwork(unit.RefId);

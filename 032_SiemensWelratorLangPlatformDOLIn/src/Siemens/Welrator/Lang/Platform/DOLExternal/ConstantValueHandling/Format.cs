@@ -212,7 +212,5 @@ namespace Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling
 		DBDefault = FMT_DEFAULT,
 		BitString = HEX,
 		CommonFormat = AUTO,
-		// The F-compiler's (050) name of the hexadecimal format.
-		F_HEX = HEX,
 	}
 }
