@@ -1140,7 +1140,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                               Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.RANGE_M_FFFF) &&
                              (param.StdParam.Scope !=
                               Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandScope
-                                  .BLOCK_SCOPE))
+                                  .Block))
                     {
                         m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Error,
                             "S7FCO_ERR_NO_VALID_OPERAND", GetFInstruction().Net, 0,
