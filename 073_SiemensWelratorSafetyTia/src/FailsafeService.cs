@@ -6,7 +6,6 @@ using Siemens.Welrator.Safety.Interface.Security;
 using Siemens.Welrator.Safety.Tia.Security;
 using System;
 using System.Collections.Generic;
-using AssemblyIterator = global::Siemens.Automation.Signature.AssemblyIterator;
 
 namespace Siemens.Welrator.Safety.Tia
 {

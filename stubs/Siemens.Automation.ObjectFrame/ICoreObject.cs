@@ -1,12 +1,12 @@
 // Stands in for the host framework's object frame: an object of the model. Its attributes are reached
 // through the attribute sets its type offers; its relations link it to other objects. It is browsable (its related
-// objects by relation name).
+// objects by relation name) and gives the services of its business logic.
 using System;
 using Siemens.Automation.ObjectFrame.Meta;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    public interface ICoreObject : Siemens.Automation.Basics.Browsing.IBrowsable
+    public interface ICoreObject : Siemens.Automation.Basics.Browsing.IBrowsable, IServiceProvider
     {
         ICoreContext Context { get; }
 

@@ -13,7 +13,6 @@ using Siemens.Welrator.Safety.Compiler.Security;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
-using AssemblyIterator = global::Siemens.Automation.Signature.AssemblyIterator;
 
 
 namespace Siemens.Welrator.Safety.Compiler.CompileSelectors

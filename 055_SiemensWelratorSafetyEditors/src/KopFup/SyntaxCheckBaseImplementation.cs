@@ -14,7 +14,6 @@ using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.Utilities;
 using Siemens.Welrator.Safety.Common.Security;
 using Siemens.Welrator.Safety.Editors.Security;
-using AssemblyIterator = global::Siemens.Automation.Signature.AssemblyIterator;
 
 namespace Siemens.Welrator.Safety.Editors.KopFup
 {

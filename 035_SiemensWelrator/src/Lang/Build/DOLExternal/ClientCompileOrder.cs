@@ -40,5 +40,7 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
         // Members the PLC languages name that this copy lacked (values follow the last one).
         First = 101,
         None = 102,
+        // The safety compile selector's order: after the compile of every other client (050).
+        Post = 103,
     }
 }
