@@ -373,8 +373,6 @@ namespace Start.Entries
             ["PlcLanguages.IdentManager.GlobalNotificationService"] = "Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.GlobalIdentManagerEvents",
             ["PlcLanguages.IdentManager.IMCheckConsistencyLogicFactory"] = "Siemens.Welrator.Lang.IdentManager.DOL.Consistency.IMCheckConsistencyLogicFactory",
             ["Siemens.Simatic.Lang.CrossReference.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory"] = "Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory",
-            // 004's VAT syntax check, under the id 035's StringDefs gives it (the watch table's input parser factory loads it by it).
-            ["PlcLanguages.BlockLogic.VatSyntaxCheck"] = "Siemens.Welrator.PlcLanguages.BlockLogic.VatSyntaxCheck.VatSyntaxCheck",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
-{
-    public interface ICategoryBase
-    {
-    }
-}
