@@ -454,7 +454,7 @@ internal class FNet : IFailsafeNet
         {
             failsafeCompileUnitFactory.AddStatement(Parent.Group, Siemens.Welrator.PlcLanguages.PLInterface.AwlOperator.SPA, null, 0, null, 0, NetNum);
         }
-        failsafeCompileUnitFactory.WriteCompileUnit(isLastUnit: false, isNop: true);
+        failsafeCompileUnitFactory.WriteCompileUnit(getDebugInfo: false, removeNops: true);
         failsafeCompileUnitFactory.Dispose();
         // The contact parameters are dropped after compiling; later calls to GetContactParam
         // return null until they are set again.

@@ -1,4 +1,3 @@
-using FailsafeCodedDriverValuesDataBlock = global::Siemens.Welrator.HwConfiguration.FHwcn.Safety.FailsafeCodedDriverValuesDataBlock;
 namespace Siemens.Welrator.Safety.Compiler.Classic
 {
     using System;

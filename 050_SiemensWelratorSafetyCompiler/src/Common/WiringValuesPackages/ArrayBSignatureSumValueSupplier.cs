@@ -32,15 +32,13 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
         /// <inheritdoc />
         protected override long GetValue()
         {
-            // Each signature is cast to UInt32 before summing; an unchecked sum wraps past
-            // UInt32.MaxValue.
+            // Each signature is cast to UInt32 before summing; the sum is taken as a long.
             return this.m_ArrayBSignaturesValueSupplier.GetValues(
                 this.MemberSupply.DataBlock,
                 ((IFBlock)this.MemberSupply.DataMember.Parent.MultiInstanceBlock).GetFBlockExtension<IFLibraryBlock>().LibraryPartDisplayName,
                 this.SecondaryTargetMemberName,
                 this.GetArrayMemberToBeInitializeds(),
-                this.MemberSupply.Source.AlgorithmAttributes.Single(t => t.Type == AlgorithmAttributeType.FModuleBSignatureType).Value,
-                t => (UInt32)t).Sum();
+                this.MemberSupply.Source.AlgorithmAttributes.Single(t => t.Type == AlgorithmAttributeType.FModuleBSignatureType).Value).Sum(t => (UInt32)t);
         }
 
         private IEnumerable<ICompileInterfaceMember> GetArrayMemberToBeInitializeds()

@@ -360,6 +360,22 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         F_Prg = 10502,
         F_CallPrg = 10503,
         F_CallASub = 10504,
+        // The further languages whose networks 050's classic FNet walks as graphical or binary code (after F_CallASub).
+        FBDSimple = 10505,
+        S7_gRAPH_PLUS = 10506,
+        BINARY = 10507,
+        // The languages 050's classic consistency checks tell apart: the F-system and F-application library languages
+        // (F-library blocks), the classic F-language a called F-block must have, the SPL fail-safe and PLCopen F-FBD
+        // languages that leave the standard compile, the hidden language of blocks the safety compiler creates, and the
+        // STL variant whose compile units the F-make rewrites like AWL.
+        S7_F_System = 10508,
+        S7_F_Application = 10509,
+        SIMATIC_F = 10510,
+        SPLScalableFail = 10511,
+        SPLStandardFail = 10512,
+        PLCOpen_FBDF = 10513,
+        SafetyCompiler = 10514,
+        AWLSimpleObjectProperty = 10515,
         // The languages 069's printing leaves unprinted (library and F-DB code units) and the one 070's library service
         // classifies as library safety logic (LBD); values in a block of their own, after the F-compiler's.
         Lib = 10690,
