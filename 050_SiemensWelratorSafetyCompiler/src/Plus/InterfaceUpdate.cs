@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
                 return fInstanceDataBlock.Compile();
             }
 
-            Boolean updateSuccessfull = dataBlock.BlockInterface.UpdateBlockInterface(recompile: false);
+            Boolean updateSuccessfull = dataBlock.BlockInterface.UpdateBlockInterface(validateErrors: false);
             // Falls back to a full DB compile only when the constructor enabled it; otherwise a
             // failed update returns false.
             if(!updateSuccessfull && m_RecompileDbIfUpdateNotSuccessfull)
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
 
         private Boolean UpdateNonKhpBlock(IFCodeBlock codeBlock)
         {
-            if(!codeBlock.BlockInterface.UpdateBlockInterface(recompile: true))
+            if(!codeBlock.BlockInterface.UpdateBlockInterface(validateErrors: true))
             {
                 return false;
             }

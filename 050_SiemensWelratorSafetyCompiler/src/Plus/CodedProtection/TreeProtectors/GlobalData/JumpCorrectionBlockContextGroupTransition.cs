@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			// Forward jumps correct all globals written in the jump label block, backward jumps
 			// those first read there, excluding values the range already corrects locally.
 			IEnumerable<IEvtalinbleValue> source = ((!(correctionBlockContextGroup.Direction == JumpLabelDirection.Forward)) ? ((IJumpLabelVariableReadWriteContextState)jumpLabelVariableWriteContextState).GetFirstReadContextExcept(correctionObjects) : jumpLabelVariableWriteContextState.GetAllWrittenGlobalValuesExcept(correctionObjects));
-			BuildCorrectionBlockDataStructure(phaseValidator: jumpLabelVariableWriteContextState, correctionBlockContextGroup: correctionBlockContextGroup, callContext: callContext, dataBlockSortedGlobalValues: GetDataBlockSortedGlobalValues(source.ToList()), calculationContextForIntegerCorrection: (IEvtalinbleValue av) => GetCalculationJumpLabelCorrectionContext(jumpLabelVariableWriteContextState, av, correctionBlockContextGroup.BelongingJump, callContext, needsDLoopAddition: true, isReadOnly: false));
+			BuildCorrectionBlockDataStructure(jumpLabelVariableWriteContextState, correctionBlockContextGroup, callContext, GetDataBlockSortedGlobalValues(source.ToList()), (IEvtalinbleValue av) => GetCalculationJumpLabelCorrectionContext(jumpLabelVariableWriteContextState, av, correctionBlockContextGroup.BelongingJump, callContext, needsDLoopAddition: true, isReadOnly: false));
 		}
 
 		/// <summary>
