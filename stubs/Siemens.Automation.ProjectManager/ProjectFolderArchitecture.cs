@@ -11,5 +11,8 @@ namespace Siemens.Automation.ProjectManager
         public const string DataName = "Data";
 
         public const string IntermediateFolder = "IM";
+
+        /// <summary>The folder of a project's additional files (050 keeps the library blocks' persisted B-signatures there).</summary>
+        public const string AdditionalFolder = "AdditionalFiles";
     }
 }

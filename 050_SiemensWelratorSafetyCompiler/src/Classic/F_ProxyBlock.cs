@@ -921,7 +921,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 RegisterCoded();  // to avoid double call
 
                 fret = CompileFactory.CreateInterfaceGenerator().
-                    CompileBlockInterface(rtg, this, m_CodedBlock, rtg.AlgDB, lddReserveParent, this.m_MaxLddSizeChildrenCoded);
+                    CompileBlockInterface(rtg, this, m_CodedBlock, (IFBlock)rtg.AlgDB, lddReserveParent, this.m_MaxLddSizeChildrenCoded);
                 CompileBlock(m_CodedBlock, rtg.ProgramIntern.MakeArtifactsResetter);
                 UnregisterCoded();
                 m_InterfaceDone = true;

@@ -515,7 +515,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
             var safetyMainCaller = rtg.MainBlocks.SafetyMainCaller as IFOrganisationBlock;
             if (safetyMainCaller != null && safetyMainCaller.IsValid)
             {
-                MapBlockToRtg(rtg.MainBlocks.SafetyMainCaller, rtg);
+                MapBlockToRtg((IFBlock)rtg.MainBlocks.SafetyMainCaller, rtg);
             }
         }
 

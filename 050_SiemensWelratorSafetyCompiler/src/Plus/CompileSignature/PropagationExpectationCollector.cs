@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CompileSignature
         private void CollectForFobBlockLevel(IList<string> inputValues, IList<string> outputValues, IInstructionBlock instructionBlock,
             ICodedProtectionBlockExtension blockInfo)
         {
-            var agentDb = GetRuntimegroupOf(instructionBlock.Block).ControlBlocks.Control2Instance;
+            var agentDb = GetRuntimegroupOf((IFBlock)instructionBlock.Block).ControlBlocks.Control2Instance;
             var globalStorageVariable = m_FailsafeObjectFactory.Create<ICodedProtectionBlockExtension>(agentDb).PropagationGlobalStorageVariable;
             var identifier = m_CompileSignatureValueBuilder.GetIdentifier(globalStorageVariable);
 

@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
 
                 // The extension is fetched per parameter; the caching factory keeps this from
                 // rebuilding it.
-                var signatureValue = CreateValueOfTempD(macroInstruction.ParentInstructionBlock.Block, dataType);
+                var signatureValue = CreateValueOfTempD((IFBlock)macroInstruction.ParentInstructionBlock.Block, dataType);
                 signatureParameter.Value = signatureValue;
             }
         }

@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
     internal class MultiInstanceCallable : PlainCallableBase
     {
         public MultiInstanceCallable(IFDataMember multiInstance)
-            : base(multiInstance.MultiInstanceBlock)
+            : base((IFCodeBlock)multiInstance.MultiInstanceBlock)
         {
             MultiInstance = multiInstance;
         }

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             {
                 // generationNeeded is false, so these blocks are referenced on the tree without
                 // being generated as part of this schema.
-                RegisterOnCodedTree(codedTree, multiInstances.MultiInstanceBlock, false);
+                RegisterOnCodedTree(codedTree, (IFBlock)multiInstances.MultiInstanceBlock, false);
             }
         }
 

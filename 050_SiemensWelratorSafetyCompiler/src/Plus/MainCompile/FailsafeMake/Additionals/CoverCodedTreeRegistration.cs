@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             // without code generation.
             foreach (var multiInstances in communicationCoverSchema.FBlock.CompileInterface.Children.Where(t => t.HasMultiInstanceBlock))
             {
-                RegisterOnCodedTree(codedTree, multiInstances.MultiInstanceBlock, false);
+                RegisterOnCodedTree(codedTree, (IFBlock)multiInstances.MultiInstanceBlock, false);
             }
         }
 

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             {
                 var safetyMainCaller = plainTree.Runtimegroup.MainBlocks.SafetyMainCaller;
                 var codeBlock = safetyMainCaller;
-                RegisterCodeBlock(codedTree, codeBlock, true);
+                RegisterCodeBlock(codedTree, (IFCodeBlock)codeBlock, true);
             }
         }
 
