@@ -890,7 +890,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         // get an empty list.
         if (IsBlock2Delete(elem) && elem.FomBlock != null && elem.FomBlock.IsValid)
         {
-          offlineBlocks.Add(elem.FomBlock);       
+          offlineBlocks.Add((IOfflineBlockBase)elem.FomBlock);       
         }
       }
       FailsafeObjectFactory.Delete(offlineBlocks);

@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
                         IFailsafeBlockListElement failsafeBlockListElement = m_BlockTable.GetBlock(BlockClass.DB, moduledataInfo.IDBNr);
                         if (failsafeBlockListElement != null)
                         {
-                            AddSubblocks(failsafeBlockListElement.FomBlock, blockService, folder); // this block will have no subblocks
+                            AddSubblocks((IOfflineBlockBase)failsafeBlockListElement.FomBlock, blockService, folder); // this block will have no subblocks
                         }
                     }
                 }

@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
 
             foreach (IFCommunication communication in communications)
             {
-                callInfos.Add(CodedTree.GetCallableFor(communication.Instance.FBlock));
+                callInfos.Add(CodedTree.GetCallableFor((IFInstanceDataBlock)communication.Instance.FBlock));
             }
 
             return callInfos;

@@ -149,7 +149,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
                 .CreateInterfaceValue(fob.PropagationLocalVariable, lastCall.CodedTree, false, InterfaceValueType.Standard);
 
             copyPToFobSequence.InterfaceParameters.Single(InterfaceParameterDefinitions.Output).Value = m_InterfaceValueFactory
-                .CreateInstanceValueForStandard(m_GlobalPropagationInfo.Ctrl2Instance.Block, m_GlobalPropagationInfo.Ctrl2Instance.PropagationGlobalStorageVariable, lastCall.CodedTree);
+                .CreateInstanceValueForStandard((Siemens.Welrator.Safety.Interface.FOM.IFDataBlock)m_GlobalPropagationInfo.Ctrl2Instance.Block, m_GlobalPropagationInfo.Ctrl2Instance.PropagationGlobalStorageVariable, lastCall.CodedTree);
             // Appended to the end of the last call's section, so the copy runs after everything
             // else in that section.
             lastCall.Section.Add(copyPToFobSequence);
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
         private void InsertMoveGlobalPToFob(ICodedProtectionBlockExtension fob, IMacroInstruction plainMoveInstruction, IGenericInstruction ctrl1Call)
         {
             plainMoveInstruction.InterfaceParameters.Single(InterfaceParameterDefinitions.Input).Value = m_InterfaceValueFactory
-                .CreateInstanceValueForStandard(m_GlobalPropagationInfo.Ctrl2Instance.Block, m_GlobalPropagationInfo.Ctrl2Instance.PropagationGlobalStorageVariable, plainMoveInstruction.CodedTree);
+                .CreateInstanceValueForStandard((Siemens.Welrator.Safety.Interface.FOM.IFDataBlock)m_GlobalPropagationInfo.Ctrl2Instance.Block, m_GlobalPropagationInfo.Ctrl2Instance.PropagationGlobalStorageVariable, plainMoveInstruction.CodedTree);
             plainMoveInstruction.InterfaceParameters.Single(InterfaceParameterDefinitions.Output).Value = m_InterfaceValueFactory
                 .CreateInterfaceValue(fob.PropagationLocalVariable, plainMoveInstruction.CodedTree, false, InterfaceValueType.Standard);
             m_GlobalPropagationInfo.FobInstructionBlock.Insert(InsertionPosition.Above, ctrl1Call, plainMoveInstruction);
@@ -293,7 +293,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
                 copyMacro.InterfaceParameters.Single(InterfaceParameterDefinitions.Input).Value = m_InterfaceValueFactory
                     .CreateInterfaceValue(m_GlobalPropagationInfo.FobBlock.PropagationLocalVariable, call.CodedTree, false, InterfaceValueType.Standard);
                 copyMacro.InterfaceParameters.Single(InterfaceParameterDefinitions.Output).Value = m_InterfaceValueFactory
-                        .CreateInstanceValueForStandard(extension.FObject, extension.PropagationLocalVariable, call.CodedTree);
+                        .CreateInstanceValueForStandard((Siemens.Welrator.Safety.Interface.FOM.IFDataBlock)extension.FObject, extension.PropagationLocalVariable, call.CodedTree);
 
                 // Single requires exactly one temp B-signature parameter in the InOut section and
                 // one in the Static section; the macro definition must keep that shape.

@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             {
                 foreach (var communication in plainTree.UsedFCommunications)
                 {
-                    RegisterInstanceDataBlock(codedTree, plainTree.Runtimegroup, communication.Instance.FBlock);
+                    RegisterInstanceDataBlock(codedTree, plainTree.Runtimegroup, (IFInstanceDataBlock)communication.Instance.FBlock);
                 }
             }
         }
@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             RegisterInstanceDataBlock(
                 codedTree,
                 runtimegroup,
-                communicationCoverInstance.FBlock);
+                (IFInstanceDataBlock)communicationCoverInstance.FBlock);
         }
 
         /// <summary>

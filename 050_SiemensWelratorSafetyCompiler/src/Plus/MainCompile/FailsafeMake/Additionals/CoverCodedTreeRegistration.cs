@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             {
                 foreach (var communication in plainTree.UsedFCommunications)
                 {
-                    RegisterInstanceDataBlock(codedTree, plainTree.Runtimegroup, communication.Instance.FBlock);
+                    RegisterInstanceDataBlock(codedTree, plainTree.Runtimegroup, (IFInstanceDataBlock)communication.Instance.FBlock);
                 }
             }
         }
@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             RegisterInstanceDataBlock(
                 codedTree,
                 runtimegroup,
-                communicationCoverInstance.FBlock);
+                (IFInstanceDataBlock)communicationCoverInstance.FBlock);
         }
 
         private void RegisterCoverSchema(ICodedTree codedTree, ICoverSchema communicationCoverSchema)
