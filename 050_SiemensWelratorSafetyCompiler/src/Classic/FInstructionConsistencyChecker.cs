@@ -1544,7 +1544,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         actParam = par.StdParam.Display();
                         if (par.StdParam is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock dbident)
                         {
-                            block = GetBlock(
+                            block = (IFBlock)GetBlock(
                                 Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DB,
                                 dbident.Number);
                             if (block == null)
@@ -2560,16 +2560,16 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     if (memberView != null)
                     {
                         inParamFormInt =
-                            m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
+                            (IMember)m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
                                 memberView, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN);
                         outParamFormInt =
-                            m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
+                            (IMember)m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
                                 memberView, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT);
                         retInt =
-                            m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
+                            (IMember)m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
                                 memberView, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.RETURN);
                         inoutParamFormInt =
-                            m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
+                            (IMember)m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(
                                 memberView, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.INOUT);
                     }
                 }

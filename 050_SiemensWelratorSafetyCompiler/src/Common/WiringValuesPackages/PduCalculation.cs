@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common.WiringValuesPackages
             var result = BitConverter.GetBytes(value);
             if (BitConverter.IsLittleEndian)
             {
-                return result.Reverse().ToArray();
+                return Enumerable.Reverse(result).ToArray();
             }
             return result;
         }

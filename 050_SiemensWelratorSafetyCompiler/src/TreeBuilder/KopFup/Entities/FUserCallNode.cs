@@ -24,6 +24,8 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
     class FUserCallNode : FCallNodeBase
     {
         public static readonly IEnumerable<GateType> SupportedGateTypes = CreateReadOnlyGateTypes(GateType.UserCallBlock);
+        // The overall index of the enable input (the parameters follow it), as FNumericEnableNode numbers its sons.
+        private const int EnIndex = 0;
 
         public FUserCallNode(IClassicNode classicNode, IFNet fNet, int pathNumber, IFNodeConnectionsEditable fNodeConnectionsEditable,
             IBlCommonFactory blCommonFactory, IUsedFModulesResolver usedFModulesResolver, IUsedFCommunicationResolver usedFCommunicationResolver,
