@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 
                 // Each entry records the member's absolute bit address, its cover channel and
                 // whether it lies in the qualifier range.
-                localUdtPeripheryInformation.UsedFChannels.Add(new Tuple<uint, ICoverChannel, bool>(overallBitAddress, channelArea.CoverChannel, channelArea.IsQualifierArea));
+                localUdtPeripheryInformation.UsedFChannels.Add((overallBitAddress, channelArea.CoverChannel, channelArea.IsQualifierArea));
             }
 
             // Published only after every member resolved, so the out value is either complete or

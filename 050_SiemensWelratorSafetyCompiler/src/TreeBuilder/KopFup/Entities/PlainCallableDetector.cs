@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
     {
       // Only members with a parent are looked up; an access is recorded only when the parent
       // multi-instance lies in a block.
-      IFDataMember multiInstanceParent = (node.Ident.Member.HasParent) ? node.Ident.Member.MultiInstanceParent : null;
+      IFDataMember multiInstanceParent = (node.Ident.Member.HasParent) ? (IFDataMember)node.Ident.Member.MultiInstanceParent : null;
       if (multiInstanceParent != null && multiInstanceParent.Block is IFBlock)
       {
         data.AddAccess(multiInstanceParent, node);

@@ -495,7 +495,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         {
             IDSignatureParameter firstDSignaturePardef = macro.AllParameters.OfType<IDSignatureParameter>().Single(t => t.DSignatureType == Siemens.Welrator.Safety.Interface.Trees.Coded.DSignatureType.Max);
 
-            IInterfaceValue firstPosition = firstDSignaturePardef.Value;
+            IInterfaceValue firstPosition = (IInterfaceValue)firstDSignaturePardef.Value;
             IBSignatureParameter bSignatureParameter = macro.AllParameters.OfType<IBSignatureParameter>().First(t => t.BSignatureType == Interface.Trees.Coded.BSignatureType.Instance);
             // The sum uses the signature value type, so the check only requires that the values
             // add up to zero.

@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             }
             else
             {
-                HashSet<WiringStateElementContainer> foreachContainer = m_Supply.ForeachSupply.Enumerate(forBlock);
+                IEnumerable<WiringStateElementContainer> foreachContainer = m_Supply.ForeachSupply.Enumerate(forBlock);
                 foreach (WiringStateElementContainer item in foreachContainer)
                 {
                     // Each element gets its own wiring state, pushed and popped around its
