@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
             {
                 // A tag counts as read if at least one of its cross reference locations is a read
                 // access, even when it is also written. With no locations it is not read.
-                return ident.XRefLocations.Any( t => t.AccessKind == CrossRefAccessKind.eReadAccess );
+                return ident.XRefLocations.Any( t => t.AccessKind == CrossRefAccessKind.Read );
             }
             return false;
         }

@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 		{
 			// Only the defining occurrence inside this network counts. Jumps to the label from
 			// other networks are references, not definitions.
-			if (xref.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.CXRefDefinition)
+			if (xref.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Definition)
 			{
 				return xref.NetId == m_CompileUnit.RefID;
 			}

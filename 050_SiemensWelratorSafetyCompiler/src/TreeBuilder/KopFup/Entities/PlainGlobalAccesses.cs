@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
       { CrossRefAccessKind.READ, UsageType.Read },
       { CrossRefAccessKind.WRITE, UsageType.Write },
       { CrossRefAccessKind.READ_WRITE, UsageType.ReadWrite },
-      { CrossRefAccessKind.NO_ACCESS, UsageType.None }
+      { CrossRefAccessKind.None, UsageType.None }
     };
 
     private readonly IAddressModuleKnowHow m_AddressModuleKnowHow;

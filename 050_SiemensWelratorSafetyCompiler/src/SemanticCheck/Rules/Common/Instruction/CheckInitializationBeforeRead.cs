@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
         {
           // A set-access (S) counts as a read only when the same temp is also wired to an input or
           // in/out of the block this node feeds.
-          if (m_Context.CurrentNode.XRefLocation.AccessKind == CrossRefAccessKind.R || m_Context.CurrentNode.XRefLocation.AccessKind == CrossRefAccessKind.RW || IsGateThatRequiresInitialization() || (m_Context.CurrentNode.XRefLocation.AccessKind == CrossRefAccessKind.S && IsTempVariableUsedAsInputOrInOutOfBlock(tempOfAccess)))
+          if (m_Context.CurrentNode.XRefLocation.AccessKind == CrossRefAccessKind.Read || m_Context.CurrentNode.XRefLocation.AccessKind == CrossRefAccessKind.ReadWrite || IsGateThatRequiresInitialization() || (m_Context.CurrentNode.XRefLocation.AccessKind == CrossRefAccessKind.S && IsTempVariableUsedAsInputOrInOutOfBlock(tempOfAccess)))
           {
             IFeedbackEntry feedbackEntry = FeedbackEntryFactory.CreateFeedbackEntry(m_Context.Section, MessageClass.Warning, FeedbackMessage.M_10133, m_Context.CurrentFBlock, FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(m_Context.CurrentNode), m_Context.CurrentNode.Ident.VariableName);
             m_Result.Add(feedbackEntry);
