@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
         /// </summary>
         public IEnumerable<IInterfaceMember> AllMembers => Children.SelectMany(x => x.Children).Concat(Children);
 
-        public IEnumerable<IInterfaceMember> AllElementaryMembers => AllMembers.Where(x => x.AreYouA(DataMemberContext.Elementary));
+        public IEnumerable<IInterfaceMember> AllElementaryMembers => AllMembers.Where(x => x.AreYouNotA(DataMemberContext.CombinedType));
 
         public IInterfaceMember GetChildByNameOrDefault(string childName)
         {
