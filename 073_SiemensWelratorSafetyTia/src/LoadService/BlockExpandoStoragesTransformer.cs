@@ -10,8 +10,8 @@ using Siemens.Welrator.Safety.Interface.FOM;
 namespace Siemens.Welrator.Safety.Tia.LoadService
 {
     /// <summary>
-    /// Restores the extra stored data that travels with a block, namely HMI/FM references and
-    /// simple proof output storings, from the online block into the offline one.
+    /// Restores the extra stored data that travels with a block (the storages the download writes
+    /// through ExpandoStorageData), from the online block into the offline one.
     /// </summary>
     internal class BlockExpandoStoragesTransformer : UploadTransformerBase
     {
@@ -49,10 +49,22 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// </summary>
         private IEnumerable<Lazy<bool>> BeginLoadStorageDatas(IFBlock fBlock, IFOnlineBlock onlineBlock)
         {
-            yield return AppendLoadStorages(onlineBlock.GetHMIFMReferencesStorageData(), fBlock,
-                m_StorageTransferStorage.AppendLoadHmiFmReferencesBlockStorageLazy);
-            yield return AppendLoadStorages(onlineBlock.GetSimpleProofOutputStoringsStorageData(), fBlock,
-                m_StorageTransferStorage.AppendLoadSimpleProofOutputStoringsBlockStorageLazy);
+            yield return AppendLoadStorages(onlineBlock.GlobalTreeStorage, fBlock,
+                m_StorageTransferStorage.BeginImportGlobalTreeStorage);
+            yield return AppendLoadStorages(onlineBlock.OldBlockNameLookupData, fBlock,
+                m_StorageTransferStorage.BeginImportOldBlockNameLookupTable);
+            yield return AppendLoadStorages(onlineBlock.OldOriginalBlockNameLookupData, fBlock,
+                m_StorageTransferStorage.BeginImportOldOriginalBlockNameLookupTable);
+            yield return AppendLoadStorages(onlineBlock.PlainTreeStorage, fBlock,
+                m_StorageTransferStorage.BeginImportPlainTreeStorage);
+            yield return AppendLoadStorages(onlineBlock.FunctionalSignatureStorage, fBlock,
+                m_StorageTransferStorage.BeginImportFunctionalSignatureStorage);
+            yield return AppendLoadStorages(onlineBlock.FunctionalSignatureCompensationStorage, fBlock,
+                m_StorageTransferStorage.BeginImportFunctionalSignatureCompensationStorage);
+            yield return AppendLoadStorages(onlineBlock.CodedTreeStorage, fBlock,
+                m_StorageTransferStorage.BeginImportCodedTreeStorage);
+            yield return AppendLoadStorages(onlineBlock.CompilerBlockVersion, fBlock,
+                m_StorageTransferStorage.BeginImportCompilerBlockVersion);
         }
 
         private Lazy<bool> AppendLoadStorages(byte[] data, IFBlock fBlock,
