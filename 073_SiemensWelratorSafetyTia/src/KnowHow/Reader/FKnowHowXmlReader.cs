@@ -332,7 +332,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.Reader
                 FailsafeSystemComponent key = ParseEnum<FailsafeSystemComponent>(id, reader.Name);
                 // Add on the shared components info receives each component only once. Whether a
                 // repeated Id throws depends on that collection.
-                systemComponentsInfo.Add(key, new FSystemSubComponentInfo(version));
+                ((FailsafeSystemComponentsInfo)systemComponentsInfo).Add(key, new FSystemSubComponentInfo(version));
             }
         }
 
