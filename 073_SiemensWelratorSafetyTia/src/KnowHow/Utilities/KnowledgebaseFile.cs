@@ -11,7 +11,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.Utilities
 	/// The knowledgebase file (class for protection of knowledge bases. Contains content, signature, etc.)
 	/// </summary>
 	/// <threadsafety static="true" instance="false" />
-	internal class KnowledgebaseFile : IKnowledgebaseFile
+	internal class KnowledgebaseFile : IKnowledgebaseFile, IXmlFileIO
 	{
 		#region Constructor
 

@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.Utilities.Keys
 	/// Certificate to store a public key signed by an authority.
 	/// </summary>
 	/// <InternalApi />
-	internal class Certificate : ICertificate
+	internal class Certificate : ICertificate, IXmlFileIO
 	{
 		#region Implementation of ICertificate
 		public string Name
