@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.KnowHow
 {
-    public interface IValueSupplyInfos
+    public interface IValueSupplyInfos : ISupplyInfosBase<IValueSupplyInfo, IValueSupplySource, FailsafeLibraryPlusBlockParamType>
     {
     }
 }
