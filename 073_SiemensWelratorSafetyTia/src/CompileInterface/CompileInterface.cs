@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Safety.Tia.CompileInterface
     /// This CompileInterface is not synchronized.
     /// Accessible as private member of CompileInterfaceDatabase. Not to be accessed by outside directly!
     /// </summary>
-    internal class CompileInterface : EditableCompileInterfaceBase
+    internal class CompileInterface : EditableCompileInterfaceBase, ICompileInterface
     {
         #region Fields
 

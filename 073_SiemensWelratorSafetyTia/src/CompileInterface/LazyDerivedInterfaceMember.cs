@@ -86,14 +86,14 @@ namespace Siemens.Welrator.Safety.Tia.CompileInterface
             {
                 // RealParent is used as the parent rather than this member, so the derived member
                 // sits directly under the real parent.
-                derivedMember = new DerivedInterfaceMember<ICompileInterfaceMember>(DataMemberResolver, RealParent, Udt.UdtCompileInterface.Root, m_InterfaceMember);
+                derivedMember = new DerivedInterfaceMember<ICompileInterfaceMember>(DataMemberResolver, RealParent, ((ICompileInterfaceRoot)Udt.UdtCompileInterface).Root, m_InterfaceMember);
                 return true;
             }
             IOfflineBlockBase multiInstanceBlock;
             if (TryGetMultiInstanceBlock(out multiInstanceBlock))
             {
                 derivedMember = new DerivedInterfaceMember<ICompileInterfaceMember>(DataMemberResolver,
-                    RealParent, multiInstanceBlock.CompileInterface.Root, m_InterfaceMember, multiInstanceBlock);
+                    RealParent, ((ICompileInterfaceRoot)multiInstanceBlock.CompileInterface).Root, m_InterfaceMember, multiInstanceBlock);
                 return true;
             }
             derivedMember = null;
