@@ -24,5 +24,8 @@ namespace Siemens.Automation.DomainServices
         event System.EventHandler<CardReaderDriveFormattedEventArgs> CardReaderDriveFormatted;
 
         event System.EventHandler<CardReaderDrivePluggedEventArgs> CardReaderDrivePlugged;
+
+        /// <summary>The card reader in use, or null when no card reader is active.</summary>
+        ICoreObject ActiveCardReader { get; }
     }
 }

@@ -12,5 +12,8 @@ namespace Siemens.Automation.DomainServices
 
         /// <summary>The file system of the memory card in the slot.</summary>
         EpromFileSystemType FileSystemType { get; }
+
+        /// <summary>The kind of the memory card in the slot.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.OamMemoryCardType MemoryCardType { get; }
     }
 }

@@ -8,5 +8,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>Whether the drive still answers: 0 where it does, else an error code.</summary>
         uint Ping();
+
+        /// <summary>The state of the drive (e.g. already attached to another client).</summary>
+        OamState State { get; }
     }
 }

@@ -17,5 +17,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>Deletes the block on the device; 0 where it succeeded, else an error code.</summary>
         int Delete(OamBlockType type, int number, OamBlockLocation location);
+
+        /// <summary>Whether the block is in the list at the location.</summary>
+        bool IsPresent(OamBlockType type, int number, OamBlockLocation location);
     }
 }
