@@ -8,6 +8,8 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Model.ProgUnit;
 using Siemens.Welrator.Safety.Interface.FOM;
 using SafetyObjectFactory = Siemens.Welrator.Safety.Interface.FailsafeObjectFactory;
+using DeviceData = Siemens.Automation.DomainModel.DeviceData;
+using DeviceItemData = Siemens.Automation.DomainModel.DeviceItemData;
 
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
 {
