@@ -32,8 +32,8 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic
 
         public void DoCopyActions(ICoreObject sourceObject, ICoreObject targetObject, IClassifier classifier, IFailsafeBasicBlockLogic failsafeBlockLogic)
         {
-            if (sourceObject.IsTypeOf(typeof(Lang.Model.Blocks.CodeBlockData))
-                || sourceObject.IsTypeOf(typeof(Lang.Model.Blocks.DataBlockData)))
+            if (sourceObject.IsTypeOf(typeof(global::Siemens.Welrator.Lang.Model.Blocks.CodeBlockData))
+                || sourceObject.IsTypeOf(typeof(global::Siemens.Welrator.Lang.Model.Blocks.DataBlockData)))
             {
                 // Migration runs only when the target block is not already supported on its new
                 // controller; a missing business-logic block or object state counts as

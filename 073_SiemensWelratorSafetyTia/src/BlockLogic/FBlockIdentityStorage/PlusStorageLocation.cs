@@ -1,4 +1,5 @@
 using IFBlockInfoExtension = global::Siemens.Welrator.Safety.Model.IFBlockInfoExtension;
+using ArrayOfUnsignedBytes = global::Siemens.Welrator.Safety.Model.ArrayOfUnsignedBytes;
 namespace Siemens.Welrator.Safety.Tia.BlockLogic.FBlockIdentityStorage
 {
     using System;

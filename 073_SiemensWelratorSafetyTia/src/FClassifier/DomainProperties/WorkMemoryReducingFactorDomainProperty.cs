@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier.DomainProperties
             // A CPU that lists the factor-1 feature gets 1; otherwise the factor comes from the
             // know-how table, keyed "Level5" only for an active fail-safe CPU on safety system
             // version "V1.6", and "Level6" in every other case.
-            if (!cpuFeatureSet.SupportedFeatures.Contains(Flx.Tia.KnowHow.FCpuFeatureSetIds.FeatureFactor1WorkMemory))
+            if (!cpuFeatureSet.SupportedFeatures.Contains(global::Siemens.Welrator.Safety.Flx.Tia.KnowHow.FCpuFeatureSetIds.FeatureFactor1WorkMemory))
             {
                 // The string comparison is exact, so any other spelling of the version selects
                 // "Level6".
