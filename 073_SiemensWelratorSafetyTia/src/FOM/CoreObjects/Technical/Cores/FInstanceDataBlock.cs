@@ -22,7 +22,7 @@ using Siemens.Welrator.Safety.Interface.SourceExtractor;
 using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals;
 using GetSourceCode = Siemens.Welrator.Safety.Interface.SourceExtractor.IBlockSourceFileWriter;
 using FDataBlock = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Blocks.Cores.FDataBlock;
-using DatablockType = global::Siemens.Welrator.Lang.Model.Blocks.DatablockType;
+using DatablockType = global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
 {
