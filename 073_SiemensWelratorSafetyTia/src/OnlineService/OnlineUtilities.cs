@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
         /// <summary>
         /// Converts a <see cref="OamBlockType"/> to a <see cref="BlockClass"/>.
         /// </summary>
-        public static BlockClass ConvertToBlockType(OamBlockType oamBlockType)
+        public static BlockClass ConvertToBlockType(this OamBlockType oamBlockType)
         {
             if (oamBlockType == OamBlockType.Organization)
                 return BlockClass.Organization;
