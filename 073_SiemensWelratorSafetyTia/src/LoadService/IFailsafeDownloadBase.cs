@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     using Safety.Tia.OnlineService;
     using IDtoLoadServiceBase = global::Siemens.Welrator.Safety.Tia.LoadService.IDtoLoadServiceBase;
 
-    internal interface IFailsafeDownloadBase : IDisposable
+    internal interface IFailsafeDownloadBase : IFailsafeLoadBase, IDisposable
     {
         ILoadServiceData LoadServiceData { get; set; }
         bool AddBlocksToCompile(IList<NeedCompile> objectsToCompileList);
