@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 messageId, 
                  DisplayStrategy.NotificationList, 
                 messageCellParameters, 
-                messageCell: messageCell);
+                parentCell: messageCell);
         }
     }
 }
