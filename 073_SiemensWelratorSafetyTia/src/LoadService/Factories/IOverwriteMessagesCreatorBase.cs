@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.LoadService.Factories
 {
-    public interface IOverwriteMessagesCreatorBase
+    internal interface IOverwriteMessagesCreatorBase : IMessagesCreatorBase
     {
     }
 }
