@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.Common.ConnectionRules
 {
-    public interface IFailsafeConnectionRulesFBD
+    internal interface IFailsafeConnectionRulesFBD : IConnectionRulesInitialization
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Interface.Common.ConnectionRules
 {
-    public interface IFailsafeConnectionRulesLAD
+    internal interface IFailsafeConnectionRulesLAD : IConnectionRulesInitialization
     {
     }
 }
