@@ -99,7 +99,6 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
                 case OperandRange.UcOutput:
                     break;
 
-                case OperandRange.Global:
                 case OperandRange.Db:
                 case OperandRange.Block:
                     return null;  // returning null here to allow dereferencing result of future call to this.ModifyJobEntry
