@@ -611,15 +611,15 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
         private bool IsCallIdent( IIdent mainSafetyIdent )
         {
             // A null ident means the caller does not reference the main safety at all. A reference
-            // counts as a call only when it has an FB, FC or block call location.
+            // counts as a call only when it has a call location (CALL, UC or CC).
             return mainSafetyIdent != null && mainSafetyIdent.Locations.Any( t => HasAccessKindCall( t ) );
         }
 
         private bool HasAccessKindCall( CrossRefLocation xrefLocation )
         {
-            if (xrefLocation.AccessKind == CrossRefAccessKind.FBCall
-                || xrefLocation.AccessKind == CrossRefAccessKind.FCCall
-                || xrefLocation.AccessKind == CrossRefAccessKind.BlockCall)
+            if (xrefLocation.AccessKind == CrossRefAccessKind.Call
+                || xrefLocation.AccessKind == CrossRefAccessKind.UC
+                || xrefLocation.AccessKind == CrossRefAccessKind.CC)
             {
                 return true;
             }
