@@ -9,5 +9,8 @@ namespace Siemens.Automation.CommonServices.Library
 
         /// <summary>The objects the master copy holds.</summary>
         Siemens.Automation.ObjectFrame.ICoreObjectCollection GetCoreObjectContent();
+
+        /// <summary>The subtype the master copy was stored with (e.g. "Safety"; empty where none was given).</summary>
+        string Subtype { get; }
     }
 }

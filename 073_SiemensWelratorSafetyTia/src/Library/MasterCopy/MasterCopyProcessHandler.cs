@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
 
             // The determiner is created once at attach time and takes the resolved classifier and
             // object factory at that moment.
-            m_MasterCopyFailsafeDeterminer = new MasterCopyFailsafeDeterminer(Classifier, Resolve<IFailsafeObjectFactory>(), typesToIgnore: null);
+            m_MasterCopyFailsafeDeterminer = new MasterCopyFailsafeDeterminer(Classifier, Resolve<IFailsafeObjectFactory>());
         }
         #endregion AbstractDlc
 
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
                 // Virtual references are not resolved, so only direct instance DB references
                 // count.
                 List<IFInstanceDataBlock> idbs =
-                    fCodeBlock.UsedReferences(BlockReferenceType.Blocks, resolveVirtualReferences: false)
+                    fCodeBlock.UsedReferences(BlockReferenceType.Blocks)
                         .OfType<IFDataBlockReference>()
                         .Where(t => t.HasDataBlock && t.DataBlock is IFInstanceDataBlock)
                         .Select(t => (IFInstanceDataBlock) t.DataBlock).ToList();
@@ -208,7 +208,7 @@ namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
             // plain source block. Unlike IsFKhpCodeBlock, HasBlockExtension is not checked here.
             return selectedCodeBlocks.Where(
                 t => t.IsPlusBlock && t.FBlockExtension.IsPlainCodeBlockUserKnowHowProtected && t.UsedReferences(
-                         BlockReferenceType.Blocks,resolveVirtualReferences: false)
+                         BlockReferenceType.Blocks)
                      .OfType<IFCodeBlockReference>()
                      .Any(r => r.HasCodeBlock && r.CodeBlock.FBlockExtension is IFPlainSourceBlock));
         }
