@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
       Func<ICoreObject, IHFCapableOnlineService> onlineService,
       IProxysFactory proxysFactory,
       ICommandProcessor commandProcessor)
-      : base((ICoreObject) null, cardReader, (Siemens.Automation.OnlineAccess.OnlineInterface.IConnection) null, fConnectionId, fObjectFactory, synchronizer, onlineService, proxysFactory, (IFOnlineConnectionDlc) null, commandProcessor)
+      : base((ICoreObject) null, cardReader, (Siemens.Automation.OnlineAccess.OnlineInterface.IConnection) null, fConnectionId, fObjectFactory, synchronizer, onlineService, proxysFactory, (IOnlineEventProvider) null, commandProcessor)
     {
       // Opens during construction, so the proxy must already be usable once the base constructor
       // returns.

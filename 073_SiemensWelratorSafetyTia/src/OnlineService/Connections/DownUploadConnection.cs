@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
       Func<ICoreObject, IHFCapableOnlineService> onlineService,
       IProxysFactory proxysFactory,
       ICommandProcessor commandProcessor)
-      : base(offlineCpu, onlineDevice, connection, fConnectionId, fObjectFactory, synchronizer, onlineService, proxysFactory, (IFOnlineConnectionDlc) null, commandProcessor)
+      : base(offlineCpu, onlineDevice, connection, fConnectionId, fObjectFactory, synchronizer, onlineService, proxysFactory, (Siemens.Welrator.Safety.Interface.IOnlineEventProvider) null, commandProcessor)
     {
       this.Open();
     }

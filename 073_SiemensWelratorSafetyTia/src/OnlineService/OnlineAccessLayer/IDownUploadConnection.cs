@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer
 {
-    public interface IDownUploadConnection
+    internal interface IDownUploadConnection : Siemens.Welrator.Safety.Interface.IFailsafeConnection, System.IDisposable
     {
     }
 }
