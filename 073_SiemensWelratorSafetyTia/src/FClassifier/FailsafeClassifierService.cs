@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier
                 return ClassifierResult.UNKNOWN;
             }
 
-            IFDomainProperty classifierDomainProperty = FClassifierFactory.GetIdentDomainProperty(propertyId);
+            DomainProperties.IDomainProperty<IIdent> classifierDomainProperty = FClassifierFactory.GetIdentDomainProperty(propertyId);
             ClassifierResult result = classifierDomainProperty.HasProperty(ident);
             return result;
         }
@@ -245,7 +245,7 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier
                 return ClassifierResult.UNKNOWN;
             }
 
-            IFDomainProperty domainPropertyRc = FClassifierFactory.GetIdentDomainProperty(propertyId);
+            DomainProperties.IDomainProperty<IIdent> domainPropertyRc = FClassifierFactory.GetIdentDomainProperty(propertyId);
 
             return domainPropertyRc.GetValue(ident);
         }
