@@ -20,5 +20,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>The block as the controller loads it.</summary>
         byte[] LoadableBinary { get; }
+
+        /// <summary>Where the controller keeps the block (RAM, EPROM ...).</summary>
+        OamBlockLocation Location { get; }
     }
 }

@@ -18,5 +18,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
 
         /// <summary>The length of the whole block (its loadable binary).</summary>
         int TotalLength { get; }
+
+        /// <summary>The attribute bits of the block header (bit 6: the block is fail-safe).</summary>
+        uint Attribute { get; }
     }
 }

@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier
             // Both checks run before the decision, so a block with a null header throws even if
             // its language alone would qualify.
             bool hasFAttribute = HasFAttribute(subject);
-            bool isOfFailsafeLanguage = m_FailsafeKnowledgebase.IsFailsafeProgLanguage(subject.Language);
+            bool isOfFailsafeLanguage = m_FailsafeKnowledgebase.IsFailsafeProgLanguage(global::Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguageConversion.ToBlockHandlingLanguage(subject.Language));
 
             // Either the attribute bit or a fail-safe language is enough.
             if (!hasFAttribute && !isOfFailsafeLanguage)

@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam
         /// Every access calls ReadHeader first, so reading a property may trigger device I/O and
         /// may throw the exception of the concrete ReadHeader.
         /// </summary>
-        private IOnlineBlockHeader Header
+        private IOamBlockHeader Header
         {
             get
             {
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam
         {
             get
             {
-                return m_OamObject.Language;
+                return m_OamObject.Language.ToBlockHandlingLanguage();
             }
         }
 
