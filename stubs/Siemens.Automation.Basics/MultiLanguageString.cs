@@ -41,10 +41,11 @@ namespace Siemens.Automation.Basics
 
         private string m_Appended = string.Empty;
 
-        /// <summary>Adds the text at the end of the string (in every language).</summary>
-        public void Append(string text)
+        /// <summary>Adds the text at the end of the string (in every language); gives this string back, so appends chain.</summary>
+        public MultiLanguageString Append(string text)
         {
             m_Appended += text;
+            return this;
         }
 
         public string ResourceId { get; }
