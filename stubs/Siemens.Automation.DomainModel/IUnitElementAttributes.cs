@@ -7,5 +7,8 @@ namespace Siemens.Automation.DomainModel
     public interface IUnitElementAttributes : IAttributeSet
     {
         UnitElementAccess ElementAccess { get; }
+
+        /// <summary>The software unit the element belongs to (null where it belongs to none).</summary>
+        ICoreObject BelongsToUnit { get; }
     }
 }

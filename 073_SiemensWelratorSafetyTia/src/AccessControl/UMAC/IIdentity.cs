@@ -2,5 +2,9 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
 {
     public interface IIdentity
     {
+        /// <summary>
+        /// The full name of the signed-in user.
+        /// </summary>
+        string FullName { get; }
     }
 }
