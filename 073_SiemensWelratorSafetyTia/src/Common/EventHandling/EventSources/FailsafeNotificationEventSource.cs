@@ -101,6 +101,27 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventSources
 
     #region Core events
 
+    /// <summary>
+    /// Raises one event for all objects the notification reports changed in this model change (the access
+    /// control handler filters the batch as a whole).
+    /// </summary>
+    private void OnModelChanged(NotificationId notificationId, IModelChanges modelChanges)
+    {
+      m_LastModelChanges = modelChanges;
+      var objectChangeEventArgsList = new List<IFailsafeCoreObjectChangedEventArgs>();
+      foreach (ObjectId objectId in modelChanges.GetChangedObjects(notificationId))
+      {
+        objectChangeEventArgsList.Add(new FailsafeCoreObjectChangedEventArgs(
+          new ChangedCoreObject(objectId, m_ChangedObjectInstantiationService),
+          modelChanges.GetObjectChanges(objectId), modelChanges, notificationId));
+      }
+
+      if (objectChangeEventArgsList.Count > 0)
+      {
+        ObjectChanged?.Invoke(this, new FailsafeCoreObjectsChangedEventArgs(objectChangeEventArgsList));
+      }
+    }
+
     private void SubscribeTypeBasedCoreEvents()
     {
       foreach (var filterDescriptor in FailsafeRelevantObjectChanges.MonitorableTypeIds)
