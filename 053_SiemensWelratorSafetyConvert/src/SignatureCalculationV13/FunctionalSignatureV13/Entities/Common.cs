@@ -131,37 +131,37 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
       m_CreationHandler = new Components.CreationHandler<IIdentWrapper, IIdentDataAccess>(10);
 
       // lib block call
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ILibBlockCallWrapper, identWrapper => new LibCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ILibBlockCallWrapper)identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ILibBlockCallWrapper, identWrapper => new Components.LibCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ILibBlockCallWrapper)identWrapper, IsPlain));
 
       // FC and FB call
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ICodeBlockCallWrapper && !identWrapper.IsAnyKindContaining(IdentKind.InstanceDBCall), identWrapper => new UserCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ICodeBlockCallWrapper)identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ICodeBlockCallWrapper && !identWrapper.IsAnyKindContaining(IdentKind.InstanceDBCall), identWrapper => new Components.UserCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ICodeBlockCallWrapper)identWrapper, IsPlain));
 
       // InstanceDB call
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ICalledInstanceInfo, identWrapper => new InstanceDBCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ICalledInstanceInfo)identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ICalledInstanceInfo, identWrapper => new Components.InstanceDBCallIdentDataAccess(m_FunctionalSignatureBlFactory, (ICalledInstanceInfo)identWrapper, IsPlain));
 
       // lib block
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ILibBlockIdentWrapper, identWrapper => new LibBlockIdentDataAccess(m_FunctionalSignatureBlFactory, (ILibBlockIdentWrapper)identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper is ILibBlockIdentWrapper, identWrapper => new Components.LibBlockIdentDataAccess(m_FunctionalSignatureBlFactory, (ILibBlockIdentWrapper)identWrapper, IsPlain));
 
       // DB
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.DBAccess), identWrapper => new DbBlockIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.DBAccess), identWrapper => new Components.DbBlockIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
       // Member
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.InterfaceMemberAccess), identWrapper => new InterfaceMemberIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.InterfaceMemberAccess), identWrapper => new Components.InterfaceMemberIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
       // SimpleAccess
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.SimpleAccess), identWrapper => new SimpleAccessIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, GetPeripheryIdentificationAccessor(), IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.SimpleAccess), identWrapper => new Components.SimpleAccessIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, GetPeripheryIdentificationAccessor(), IsPlain));
       
       // GlobalMember
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.GlobalMemberAccess), identWrapper => new GlobalMemberIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain, GetGlobalDriverAccessModeCalculator(IsPlain)));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.GlobalMemberAccess), identWrapper => new Components.GlobalMemberIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain, GetGlobalDriverAccessModeCalculator(IsPlain)));
 
       // Constant
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.ConstantBlockMemberAccess), identWrapper => new ConstantIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.IsAnyKindContaining(IdentKind.ConstantBlockMemberAccess), identWrapper => new Components.ConstantIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
       // Label
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.OperandType == TypeClass.T_LANGUAGE_BLOCK_ADDRESS, identWrapper => new LabelIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper.OperandType == TypeClass.T_LANGUAGE_BLOCK_ADDRESS, identWrapper => new Components.LabelIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
       // unknown is a fallback only!
-      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper != null, identWrapper => new UnknownIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
+      m_CreationHandler.AddDecisionRule(identWrapper => identWrapper != null, identWrapper => new Components.UnknownIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
     }
 
@@ -283,8 +283,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
     public IdentStates IdentState
     {
-      // Reported as counting, so labels take part in the signature.
-      get { return IdentStates.IS_COUNTING; }
+      // Reported as valid, as the other surrogate wrappers report.
+      get { return IdentStates.Valid; }
     }
 
     public IList<Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation> XRefLocations 
@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
     public IdentStates IdentState
     {
-      get { return IdentStates.IS_COUNTING; }
+      get { return IdentStates.Valid; }
     }
 
     public IOfflineBlockBase BlockParent
@@ -443,7 +443,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     {
       // IecplIdent is always null here, so the type test fails and this property always returns
       // false.
-      get { return IecplIdent is ISimaticStorage && (((ISimaticStorage)IecplIdent).AccessModifier != IecplAccessModifier.AM_NOFLAG); }
+      get { return IecplIdent is ISimaticStorage && (((ISimaticStorage)IecplIdent).AccessModifier != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier.undef); }
     }
 
     public OperandScope Scope

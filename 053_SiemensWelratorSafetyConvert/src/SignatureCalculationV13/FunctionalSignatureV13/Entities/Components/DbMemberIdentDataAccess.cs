@@ -105,6 +105,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             get { return IdentWrapper.IsAnyKindContaining(IdentKind.MultiInstance); }
         }
 
+        private bool IsUDTAccess
+        {
+            get { return ((IGlobalAccessWrapper)IdentWrapper).IsUdtAccess; }
+        }
+
         public override bool IsGlobal
         {
             get { return true; }
@@ -239,6 +244,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             return null;
         }
 
+        private System.Collections.Generic.IEnumerable<string> GetSinglePathNames()
+        {
+            return ((IGlobalAccessWrapper)IdentWrapper).GetSinglePathNames();
+        }
+
         /// <summary>
         /// Only a fail-safe global access to an instance data block whose extension is a driver
         /// instance yields a module; otherwise the result stays null.
@@ -353,6 +363,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             get { return IdentWrapper.IsAnyKindContaining(IdentKind.MultiInstance); }
         }
 
+        private bool IsUDTAccess
+        {
+            get { return ((IInterfaceAccessWrapper)IdentWrapper).IsUdtAccess; }
+        }
+
         public override bool IsGlobal
         {
             get { return false; }
@@ -435,6 +450,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             }
 
             return null;
+        }
+
+        private System.Collections.Generic.IEnumerable<string> GetSinglePathNames()
+        {
+            return ((IInterfaceAccessWrapper)IdentWrapper).GetSinglePathNames();
         }
 
         /// <summary>
