@@ -68,6 +68,11 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         public string VersionGuid { get; set; }
 
         /// <summary>
+        /// True, if the block is an F plain library source block.
+        /// </summary>
+        public bool IsFPlainLibrarySourceBlock { get; set; }
+
+        /// <summary>
         /// All member definitions of this block that should appear in activate settings
         /// </summary>
         public IMemberInfos MemberInfos

@@ -64,6 +64,11 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         public bool IdEndsWithWildCard { get; set; }
 
         /// <summary>
+        /// True, if this input describes the coded variant of the block.
+        /// </summary>
+        public bool IsCoded { get; set; }
+
+        /// <summary>
         /// Gets block informations
         /// </summary>
         public ILibElementInfo BlockData

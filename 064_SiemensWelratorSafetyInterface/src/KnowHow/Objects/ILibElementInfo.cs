@@ -88,5 +88,10 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.Objects
     /// Coded identification information.
     /// </summary>
     ICodedIdentificationInfo CodedIdentificationInfo { get; set; }
+
+    /// <summary>
+    /// True if the lib element is an F plain library source block (the BlockInfo of the V13 know-how output).
+    /// </summary>
+    bool IsFPlainLibrarySourceBlock { get; set; }
   }
 }

@@ -58,5 +58,10 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.Objects
     /// The Infos about the element that are used in FLD Import are provided within the driver block. This property contains additional infos that just need to be provided in s7dcl
     /// </summary>
     ILibElementInfo BlockData { get; }
+
+    /// <summary>
+    /// True if the input describes the coded variant of the lib element (the "Coded" attribute of the V13 know-how input).
+    /// </summary>
+    bool IsCoded { get; }
   }
 }

@@ -149,9 +149,9 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 }
             }
 
-            // Local members and XML-typed members are left out, but their descendants are still
+            // Local (temporary) members and XML-typed members are left out, but their descendants are still
             // yielded.
-            if (!(compileInterfaceMember.AreYouNotA(DataMemberContext.Local) &&
+            if (!(compileInterfaceMember.AreYouNotA(DataMemberContext.TemporaryVariable) &&
                     compileInterfaceMember.TypeData.OperandType != TypeClass.XML))
             {
                 yield break;

@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
             // The children of a member that is an UDT with sections are still yielded above; only
             // the container itself is skipped, because it carries no start value of its own.
-            if (compileInterfaceMember.AreYouNotA(DataMemberContext.UdtWithSections))
+            if (compileInterfaceMember.AreYouNotA(DataMemberContext.Udt))
             {
                 yield return compileInterfaceMember;
             }

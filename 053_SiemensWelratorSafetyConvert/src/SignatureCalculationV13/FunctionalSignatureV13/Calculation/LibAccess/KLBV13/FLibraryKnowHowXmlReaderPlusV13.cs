@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow.Objects;
 using Siemens.Welrator.Safety.Tia.KnowHow;
 using Siemens.Welrator.Safety.Tia.KnowHow.Reader;
 using Siemens.Welrator.Safety.Tia.KnowHow.Utilities;
+using PropagationExpectationType = Siemens.Welrator.Safety.Interface.KnowHow.PropagationExpectationType;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess.KLBV13
 {
@@ -862,7 +863,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
          bool                   userVisible               = true;
          string                 defaultValue              = null;
          MultiLanguageString    commentLink               = null;
-         WiringRestrictionsEnum commentWiringRestrictions = WiringRestrictionsEnum.None;
+         WiringRestrictionsEnum commentWiringRestrictions = WiringRestrictionsEnum.NoRestriction;
 
          using (reader)
          {
