@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
@@ -99,7 +100,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         {
             // A return that exists but has type Void does not count as a return value.
             IFDataMember returnValueMember = blockBase.BlockInterface.HasReturns ? blockBase.BlockInterface.Returns.Children.FirstOrDefault() : null;
-            return returnValueMember != null && returnValueMember.TypeData.OperandType != OperandType.Void;
+            return returnValueMember != null && returnValueMember.TypeData.OperandType != TypeClass.Void;
         }
 
         /// <summary>
@@ -225,7 +226,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         }
 
         /// <summary>
-        /// Sections with no mapping give InvalidInterfaceSection, which HasSection is then asked
+        /// Sections with no mapping give None, which HasSection is then asked
         /// about.
         /// </summary>
         private Section GetSection(BlockInterfaceSectionEnum blockInterfaceSectionEnum)
@@ -251,7 +252,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     return Section.Return;
 
                 default:
-                    return Section.InvalidInterfaceSection;
+                    return Section.None;
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Siemens.Welrator.Lang.Model.Idents;
+using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.BlockInterface;
@@ -182,7 +182,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
         private void Calculate(ValueDatas valueDatas, FSignatureTypeGroup fSignatureTypeGroup, ref IFSignatureCrc crcCalculator)
         {
-            IBlockInterfaceValueDataCalculator valueDataCalculator = BlockInterfaceSignatureCalculatorFactory.GetValueDataCalculator(fSignatureTypeGroup);
+            IValueDataCalculator valueDataCalculator = BlockInterfaceSignatureCalculatorFactory.GetValueDataCalculator(fSignatureTypeGroup);
             valueDataCalculator.Calculate( FSignatureFactory, valueDatas, ref crcCalculator);
         }
 
@@ -363,6 +363,18 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 }
             }
             return miChildrenDictionary;
+        }
+
+        /// <summary>
+        /// Pairs the compile interface section with the block interface section for each section
+        /// in m_SectionOrder.
+        /// </summary>
+        private IEnumerable<Tuple<IContainedMembersBase<ICompileInterfaceMember>, IInterfaceSection>> GetInterfaceSections(IFBlock block)
+        {
+            var compileInterface = ((IOfflineBlockBase)block).CompileInterface;
+            var blockInterface = (IBlockInterface)block.BlockInterface;
+            return m_SectionOrder.Select(t => new Tuple<IContainedMembersBase<ICompileInterfaceMember>, IInterfaceSection>(compileInterface.GetSection(t),
+                blockInterface.GetInterfaceSection(t)));
         }
     }
 }

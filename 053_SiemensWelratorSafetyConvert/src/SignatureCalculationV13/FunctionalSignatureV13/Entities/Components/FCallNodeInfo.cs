@@ -3,6 +3,7 @@ using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+using Section = global::Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 using IInstanceDBCallIdentDataAccess = global::Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.IInstanceDBCallIdentDataAccess;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components

@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.Model.Idents;
 using Siemens.Welrator.Safety.Interface.FOM;
+using OperandRange = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components
 {

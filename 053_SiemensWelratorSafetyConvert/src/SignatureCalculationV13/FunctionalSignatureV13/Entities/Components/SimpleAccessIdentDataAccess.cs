@@ -3,6 +3,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories;
 using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.FOM;
+using OperandRange = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange;
 using IPeripheryIdentificationAccessor = Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess.IPeripheryIdentificationAccessor;
 using BaseIdentDataAccess = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IdentDataAccess.BaseIdentDataAccess;
 
