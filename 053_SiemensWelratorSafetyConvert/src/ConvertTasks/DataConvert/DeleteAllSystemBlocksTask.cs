@@ -48,9 +48,9 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 
     internal static bool IsFCallInCompilerFolder(IFBlock fBlock, IUnspecificCpu cpu)
     {
-      // Both conditions must hold: blocks in FCALL language outside the compiler folder, or other
+      // Both conditions must hold: blocks in F_Call language outside the compiler folder, or other
       // blocks inside it, are kept.
-      return (fBlock.Language == ProgrammingLanguage.FCALL &&
+      return (fBlock.Language == ProgrammingLanguage.F_Call &&
               fBlock.Folder.Equals(cpu.ProgamBlockFolder.SafetyCompilerBlocksFolder));
     }
     

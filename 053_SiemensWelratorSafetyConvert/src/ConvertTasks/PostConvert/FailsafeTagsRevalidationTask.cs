@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;

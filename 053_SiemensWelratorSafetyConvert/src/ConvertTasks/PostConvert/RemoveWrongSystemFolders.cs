@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PostConvert
     {
       // Counts matching folders at every depth below the program block folder, not just its direct
       // children.
-      return fCpu.ProgamBlockFolder.GetFoldersDeep().Count(t => t.IsOfType(FailsafeProgramFolderType.FprogramSystemBlocks));
+      return fCpu.ProgamBlockFolder.FoldersDeep.Count(t => t.IsOfType(FailsafeProgramFolderType.FprogramSystemBlocks));
     }
   }
 }

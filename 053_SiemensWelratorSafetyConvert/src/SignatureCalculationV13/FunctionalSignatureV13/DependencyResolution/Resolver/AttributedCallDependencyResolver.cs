@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     sectionName = interfaceMemberByIndex.Section.ToString();
                 // A negative index is cast to uint here and wraps; it only gets this far if a
                 // member was found for it.
-                IFSignature fsignature = this.FSignatureFactory.CreateForCalleesParameterReference((IFSignatureProvider) fElement, sectionName, (uint) paramIndex);
+                IFSignature fsignature = this.FSignatureFactory.CreateForCalleesParameterReference(fElement, sectionName, (uint) paramIndex);
                 if (fsignature == null)
                     throw new FunctionalSignatureException("Could not find interfaceref for parameter of usercall of block: " + fElement.Name);
                 signatureProvider = (IFSignatureProvider) fsignature;
