@@ -7,7 +7,11 @@ namespace Siemens.Automation.ObjectFrame.Conversion
         /// <summary>Whether the conversion step of the name has finished.</summary>
         bool IsFinished(string convertState);
 
-        /// <summary>Marks the conversion step of the name available; true when it was set.</summary>
-        bool SetAvailable(string convertState);
+        /// <summary>Marks the conversion step of the name available; returns the cookie that identifies it to SetFinished
+        /// (053's V13 upgrade controller keeps it as an int).</summary>
+        int SetAvailable(string convertState);
+
+        /// <summary>Marks the conversion step of the cookie SetAvailable returned finished.</summary>
+        void SetFinished(int cookie);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.Umac.BL.ProjectUpgrade.ToVersion15_1
 {
     public interface IUmacConvertState
     {
+        /// <summary>Whether the UMAC part of the project upgrade succeeded.</summary>
+        bool IsConversionSuccessful();
     }
 }
