@@ -29,6 +29,9 @@ namespace Siemens.Welrator.Safety.Model
         public static readonly RelationId RuntimegroupInfoToRuntimegroupCommunicationInfo = GeneratedCodeHelper.CreateRelationId(9173159);
         public static readonly RelationId RuntimegroupInfoToSplitFobs = GeneratedCodeHelper.CreateRelationId(9173160);
         public static readonly RelationId RuntimegroupInfoToSystemAckOpIdb = GeneratedCodeHelper.CreateRelationId(9173161);
+        // The relation to the runtime group's global QBAD data block that 053's V13 runtime group conversion moves the
+        // old expando (RtgToGlobQbad) onto; the next id after the type's in-relations.
+        public static readonly RelationId RuntimegroupInfoToGlobQbad = GeneratedCodeHelper.CreateRelationId(9173169);
 
         public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent)
         {
