@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
 			string name = m_ConsumerNameGenerator.GetComBlockName(m_Consumer);
 
 			BlockCreationInformation creationInfo = new BlockCreationInformation(m_Consumer.FCpu.ProgamBlockFolder.SafetyOpcDataBlocksFolder,
-				BlockClass.Sequence, -1, ProgrammingLanguage.BRIVOBEX, name);
+				BlockClass.Sequence, -1, ProgrammingLanguage.BRIVOBEX, name, null, null, null);
 
 			// Create new standard block
 			m_Block = m_BlockGenerationService.CreateStandardBlock(creationInfo);
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
 			consumerStatement.AppendLine("");
 
 			// Any text written to the block earlier is overwritten by this generated text.
-			m_CodeGenerator.WriteStandardBlock(m_Block, consumerStatement.ToString());
+			m_CodeGenerator.WriteStandardBlock((ICodeBlockBase)m_Block, consumerStatement.ToString());
 		}
 
 		private string GetConfigDBName()
