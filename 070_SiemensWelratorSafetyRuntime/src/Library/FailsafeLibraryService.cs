@@ -9,7 +9,6 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Runtime.Library.Factories;
 using Siemens.Welrator.Safety.Runtime.Security;
-using AssemblyIterator = global::Siemens.Automation.Signature.AssemblyIterator;
 
 namespace Siemens.Welrator.Safety.Runtime.Library
 {
