@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
     {
       // Reset so that a provider cover from an earlier template cannot leak into this one.
       m_CurrentOpcUaProviderCover = null;
-      codeTemplate.Accept(this, null); // start the visit
+      ((IExpectationVisitable) codeTemplate).Accept(this, null); // start the visit
     }
 
     private bool NeedsBaseIdExpectation(Operation operation, IPlainTree plainTree)
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
       }
       foreach (var logicgroup in element.Groups)
       {
-        logicgroup.Accept(this, null);
+        ((IExpectationVisitable) logicgroup).Accept(this, null);
       }
       return true;
     }
@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
       }
       foreach (var child in element.Children)
       {
-        child.Accept(this, element);
+        ((IExpectationVisitable) child).Accept(this, element);
       }
       return true;
     }
@@ -146,10 +146,10 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
       // A stack keeps the state of each enclosing operation, so the operator and operands below
       // always see the operation they belong to.
       m_CurrentOperation.Push(OperationStateInfo.GetNew(element, false, parent));
-      element.Operator.Accept(this, parent);
+      ((IExpectationVisitable) element.Operator).Accept(this, parent);
       foreach (Operand operand in element.Operands)
       {
-        operand.Accept(this, parent);
+        ((IExpectationVisitable) operand).Accept(this, parent);
       }
       m_CurrentOperation.Pop();
       return true;

@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature.Calculation
   /// <summary>
   /// Provides the same provider values as the data accessor, for the signature calculation.
   /// </summary>
-  internal interface IOpcUaProviderDataProvider : IFSignatureCalculationDataProvider
+  internal interface IOpcUaProviderDataProvider : IFSignatureCalculationDataProvider, IDebugDataProvider
   {
     string BaseIdConfigured { get; }
 

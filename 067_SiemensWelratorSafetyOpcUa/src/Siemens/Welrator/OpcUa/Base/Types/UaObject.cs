@@ -1,6 +1,15 @@
+using Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions;
+
 namespace Siemens.Welrator.OpcUa.Base.Types
 {
-    public class UaObject
+    /// <summary>
+    /// An object node of a node set.
+    /// </summary>
+    public class UaObject : UaInstance
     {
+        public UaObject(UaNodeSet parentNodeSet, NodeId nodeId, QualifiedName browseName)
+            : base(parentNodeSet, nodeId, browseName)
+        {
+        }
     }
 }

@@ -1,6 +1,15 @@
+using Siemens.Welrator.OpcUa.Base.Types;
+
 namespace Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions
 {
-    public class UaInstance
+    /// <summary>
+    /// An instance node of a node set (an object, variable or method, as opposed to a type).
+    /// </summary>
+    public class UaInstance : UaNode
     {
+        public UaInstance(UaNodeSet parentNodeSet, NodeId nodeId, QualifiedName browseName)
+            : base(parentNodeSet, nodeId, browseName)
+        {
+        }
     }
 }
