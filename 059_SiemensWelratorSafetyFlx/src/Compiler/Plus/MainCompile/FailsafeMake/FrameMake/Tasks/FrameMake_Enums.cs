@@ -277,6 +277,14 @@ namespace Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.Fra
         TStart,
         TSupplyF,
         TSupplyT,
+        // The OPC UA parts' supply keys and cover instructions (067: consumer request/response wiring, the
+        // request/response cover PLC types, the provider and diagnostics cover calls; values follow the last one).
+        ConsumerRequestIn,
+        ConsumerResponseIn,
+        FSafetyOpcUaRequestCoverPlcType,
+        FSafetyOpcUaResponseCoverPlcType,
+        CoverGenerationMakeFrameCall,
+        CoverDiagnosticsGenerationMakeFrameCall,
     }
 
     [CrcCheck(0x8E6C0225)]
