@@ -1,7 +1,25 @@
+using System.Linq;
+using Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions;
+
 namespace Siemens.Welrator.OpcUa.Base.Types
 {
     public class UaNodeSet
     {
+        /// <summary>Attaches product-specific information to a node of this node set.</summary>
+        public void RegisterSimaticExtension(UaInstance node, ISimaticExtensionInformation information)
+        {
+            node.SimaticExtensionInformation.Add(information);
+        }
+
+        /// <summary>Removes the node's locally represented information (its mapping); other information stays.</summary>
+        public void UnregisterLocalDataSimaticExtension(UaInstance node)
+        {
+            foreach (var information in node.SimaticExtensionInformation.Where(t => t.IsLocalDataRepresentation).ToList())
+            {
+                node.SimaticExtensionInformation.Remove(information);
+            }
+        }
+
         /// <summary>The error the node set's import or mapping set last; null while none.</summary>
         public ErrorInformation ErrorInfo { get; private set; }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Siemens.Welrator.OpcUa.Base.Types;
 
 namespace Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions
@@ -11,5 +12,8 @@ namespace Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions
             : base(parentNodeSet, nodeId, browseName)
         {
         }
+
+        /// <summary>The product-specific information registered on the node (see UaNodeSet.RegisterSimaticExtension).</summary>
+        public IList<ISimaticExtensionInformation> SimaticExtensionInformation { get; } = new List<ISimaticExtensionInformation>();
     }
 }
