@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Printing
                 kvp["Dynamic F-IDs configured"] = Visualizer.Visualize(Extractor.ExtractProvider_DynamicFIDsConfigured(provider,DynamicProviders), null);
                 kvp["SafetyBaseIDConfigured edited manually"] = Visualizer.Visualize(Extractor.ExtractProvider_SafetyBaseIDConfiguredEditedManually(provider), null);
                 kvp["OPC UA data type"] = Visualizer.Visualize(Extractor.ExtractProvider_UaSafetyDataType(provider), null);
-                kvp["F-compliant PLC data type"] = Visualizer.Visualize(Extractor.ExtractProvider_SimaticSafetyDataType(provider), null);
+                kvp["F-compliant PLC data type"] = Visualizer.Visualize(Extractor.ExtractProvider_WelratorSafetyDataType(provider), null);
                 kvp["ProviderIdbName"] = Visualizer.Visualize(Extractor.ExtractProvider_ProviderIdbName(provider), null);
                 kvp["GlobalIndex"] = Visualizer.Visualize(provider?.GlobalNamespaceIndex,null);
                 kvp["NamespaceUri"] = Visualizer.Visualize(provider?.NamespaceUri,null);
@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Printing
                     ["ProviderNodeId"] = Visualizer.Visualize(consumer?.OriginNodeId, null),
                     ["Dynamic F-IDs configured"] = Visualizer.Visualize(Extractor.ExtractConsumer_DynamicFIDsConfigured(consumer, DynamicConsumers), null),
                     ["OPC UA data type"] = Visualizer.Visualize(Extractor.ExtractConsumer_UaSafetyDataType(consumer), null),
-                    ["F-compliant PLC data type"] = Visualizer.Visualize(Extractor.ExtractConsumer_SimaticSafetyDataType(consumer), null),
+                    ["F-compliant PLC data type"] = Visualizer.Visualize(Extractor.ExtractConsumer_WelratorSafetyDataType(consumer), null),
                     ["ConsumerIdbName"] = Visualizer.Visualize(Extractor.ExtractConsumer_ConsumerIdbName(consumer), null),
                     ["ProviderIDConfigured"] = Visualizer.Visualize(Extractor.ExtractConsumer_ProviderIDConfigured(consumer), null),
                     ["BaseIDConfigured"] = Visualizer.Visualize(Extractor.ExtractConsumer_BaseIDConfigured(consumer), null),

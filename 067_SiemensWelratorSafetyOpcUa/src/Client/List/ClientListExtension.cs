@@ -621,7 +621,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
                     return false;
                 }
 
-                if (!IsTypeSupported(subArg, Opc.StructureCheckService.SimaticValidSafetyDataChildTable))
+                if (!IsTypeSupported(subArg, Opc.StructureCheckService.WelratorValidSafetyDataChildTable))
                 {
                     firstError = CreateGeneralErrorFeedback(providerName);
                     return false;
@@ -670,7 +670,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
                     return CheckNonSafetyStructureArgument(providerName, subArg, subArg.NodeName, out firstError);
                 }
 
-                if (!IsTypeSupported(subArg, Opc.StructureCheckService.SimaticValidNonSafetyDataChildTable))
+                if (!IsTypeSupported(subArg, Opc.StructureCheckService.WelratorValidNonSafetyDataChildTable))
                 {
                     firstError = CreateGeneralErrorFeedback(providerName);
                     return false;

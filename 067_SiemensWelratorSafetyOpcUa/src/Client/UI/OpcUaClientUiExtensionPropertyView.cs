@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.UI
                     var propertyAdapters = new List<IPropertyAdapter>();
                     // selectedNode is dereferenced here, so a provider list always needs a
                     // ListDataNode under "ListDataNode".
-                    var opcUaConsumer = ClientService.GetConsumer(peripheralObject, selectedNode.NodeId);
+                    var opcUaConsumer = ClientService.GetConsumer(peripheralObject, selectedNode.NodeId?.ToString());
                     // If there is no consumer for the node, an empty list is returned rather than
                     // the empty sequence below.
                     if (opcUaConsumer != null)

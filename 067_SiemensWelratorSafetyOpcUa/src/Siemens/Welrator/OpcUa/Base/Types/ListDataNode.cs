@@ -5,23 +5,29 @@ using OpcUa.Itf.Interfaces.Nodes;
 namespace Siemens.Welrator.OpcUa.Base.Types
 {
     /// <summary>
-    /// A node of a client interface list: the node of the server's node set it stands for (its id, name and
-    /// instance), what kind of node it is, its type text ("Object", or the data type name of a variable) and the
-    /// list type it belongs to, and its child nodes. A node made with a parent is added to the parent's children.
+    /// A node of a client interface list: the node of the server's node set it stands for (its id in the namespace
+    /// of its URI, name and instance), what kind of node it is, its type text ("Object", or the data type name of a
+    /// variable) and the list type it belongs to, and its child nodes. A node made with a parent is added to the
+    /// parent's children. As an IDataNode its id is the text with the namespace URI ("nsu=...;i=5").
     /// </summary>
     public class ListDataNode : IDataNode
     {
         private readonly List<ListDataNode> m_Children = new List<ListDataNode>();
 
-        public ListDataNode(string nodeId, string nodeName, ListDataNode parent)
+        private readonly string m_NamespaceUri;
+
+        public ListDataNode(NodeId nodeId, string namespaceUri, string nodeName, ListDataNode parent)
         {
             NodeId = nodeId;
+            m_NamespaceUri = namespaceUri;
             NodeName = nodeName;
             Parent = parent;
             parent?.m_Children.Add(this);
         }
 
-        public string NodeId { get; }
+        public NodeId NodeId { get; }
+
+        string IDataNode.NodeId => NodeId?.DisplayId(m_NamespaceUri);
 
         public string NodeName { get; }
 
@@ -46,6 +52,14 @@ namespace Siemens.Welrator.OpcUa.Base.Types
         public bool IsMethod { get; set; }
 
         public bool IsObject { get; set; }
+
+        /// <summary>For an argument of a method: whether it is one of its input or of its output arguments.</summary>
+        public bool IsInputArgument { get; set; }
+
+        public bool IsOutputArgument { get; set; }
+
+        /// <summary>Any value rank but scalar (-1) and the "scalar or" ranks below it is an array.</summary>
+        public bool IsArray => ValueRank >= 0;
 
         public IEnumerable<ListDataNode> Children => m_Children;
 
