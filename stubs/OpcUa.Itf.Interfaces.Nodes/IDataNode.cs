@@ -19,5 +19,8 @@ namespace OpcUa.Itf.Interfaces.Nodes
 
         /// <summary>The node's children.</summary>
         IEnumerable<IDataNode> EvaluateChildren();
+
+        /// <summary>The value of the node's property of that name as text (e.g. "NodeName"); null if it has none.</summary>
+        string GetPropertyValue(string propertyName);
     }
 }

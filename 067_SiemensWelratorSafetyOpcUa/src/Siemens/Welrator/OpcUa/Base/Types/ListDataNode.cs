@@ -66,5 +66,7 @@ namespace Siemens.Welrator.OpcUa.Base.Types
         public bool HasChildren => m_Children.Count > 0;
 
         public IEnumerable<IDataNode> EvaluateChildren() => m_Children.Cast<IDataNode>();
+
+        public string GetPropertyValue(string propertyName) => GetType().GetProperty(propertyName)?.GetValue(this)?.ToString();
     }
 }
