@@ -149,7 +149,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
             }
             // Only the exact plain subtype is switched, so a configuration already marked, or of
             // any other subtype, keeps its subtype.
-            if (serverConfigurationObject.GetSubType() == "OpcUa.ServerConfiguration")
+            if (serverConfigurationObject.GetSubtype() == "OpcUa.ServerConfiguration")
             {
                 serverConfigurationObject.SetSubType("OpcUa.ServerConfiguration.Safety");
             }

@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 
         // Nodes whose filter id does not resolve, or that belong to a reference namespace, are not
         // taken up as provider nodes.
-        if (BaseService.TryCoreLookup(node?.FilterId, out serverInterface) && serverInterface.GetSubType() != "OpcUa.ReferenceNamespace")
+        if (BaseService.TryCoreLookup(node?.FilterId, out serverInterface) && serverInterface.GetSubtype() != "OpcUa.ReferenceNamespace")
           BaseTable.AddProviderNode(node);
       }
 

@@ -11,5 +11,8 @@ namespace Siemens.Welrator.OpcUa.Base.Types
             : base(parentNodeSet, nodeId, browseName)
         {
         }
+
+        /// <summary>The id of the core object (server interface) whose filter took the object up.</summary>
+        public string FilterId { get; set; }
     }
 }
