@@ -1365,6 +1365,7 @@ namespace Siemens.Welrator.Safety.UI.RegisterAddress { }
 namespace Siemens.Welrator.Safety.UI.RuntimeGroup { }
 namespace Siemens.Welrator.Safety.UI.Support { }
 namespace Siemens.Welrator.Safety.UI.Utilities { }
+namespace Siemens.Welrator.Safety.UI.View { }
 namespace Siemens.Welrator.Safety.UI.ViewInterface { }
 namespace Siemens.Welrator.Safety.UIControllerInterface { }
 namespace Siemens.Welrator.Safety.Utilities.FOMLink { }

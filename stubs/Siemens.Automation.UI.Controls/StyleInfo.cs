@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace Siemens.Automation.UI.Controls
 {
-    public class StyleInfo
+    public class StyleInfo : System.ICloneable
     {
         public Font Font { get; set; }
         public Color FontColor { get; set; }
@@ -15,5 +15,12 @@ namespace Siemens.Automation.UI.Controls
         public int DisabledFolderOpenedIconIndex { get; set; }
         public int ObjectIconIndex { get; set; }
         public int DisabledObjectIconIndex { get; set; }
+        public int StatusIconIndex { get; set; } = -1;
+        public bool ThreeState { get; set; }
+
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
     }
 }

@@ -8,6 +8,12 @@ namespace Siemens.Automation.UI.Controls
         {
         }
 
+        public TreeNode(object tag, TreeViewNodeType type)
+        {
+            Tag = tag;
+            Type = type;
+        }
+
         public TreeNode(Siemens.Automation.Basics.MultiLanguageString text, StyleInfo style, TreeViewNodeType type)
             : base(text?.ToString() ?? string.Empty)
         {
@@ -20,8 +26,14 @@ namespace Siemens.Automation.UI.Controls
             }
         }
 
-        public StyleInfo Style { get; }
+        public StyleInfo Style { get; set; }
 
         public TreeViewNodeType Type { get; }
+
+        /// <summary>Whether the node shows its status icon (the style's StatusIconIndex).</summary>
+        public bool ShowStatusIcon { get; set; }
+
+        /// <summary>Whether the node shows its extra icon.</summary>
+        public bool ShowExtraIcon { get; set; }
     }
 }

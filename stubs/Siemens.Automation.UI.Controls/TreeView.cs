@@ -6,7 +6,7 @@ namespace Siemens.Automation.UI.Controls
         private bool m_DisplayContextMenu = true;
 
         /// <summary>How folder nodes are drawn unless a node has a style of its own.</summary>
-        public StyleInfo FolderDefaultStyle { get; } = new StyleInfo { FontColor = System.Drawing.SystemColors.WindowText, BackColor = System.Drawing.SystemColors.Window };
+        public StyleInfo FolderDefaultStyle { get; set; } = new StyleInfo { FontColor = System.Drawing.SystemColors.WindowText, BackColor = System.Drawing.SystemColors.Window };
 
         /// <summary>Whether the tree scrolls sideways where a node is wider than the view.</summary>
         public bool VelrariaeHorizontalScroll
@@ -42,6 +42,59 @@ namespace Siemens.Automation.UI.Controls
         }
 
         public bool AllowRunTimeDataValidation { get; set; }
+
+        /// <summary>How object nodes are drawn unless a node has a style of its own.</summary>
+        public StyleInfo ObjectDefaultStyle { get; set; } = new StyleInfo { FontColor = System.Drawing.SystemColors.WindowText, BackColor = System.Drawing.SystemColors.Window };
+
+        /// <summary>The colour of the lines between the nodes.</summary>
+        public System.Drawing.Color SeparatorLineColor
+        {
+            get { return LineColor; }
+            set { LineColor = value; }
+        }
+
+        /// <summary>Whether node labels may be edited.</summary>
+        public bool AllowEdit
+        {
+            get { return LabelEdit; }
+            set { LabelEdit = value; }
+        }
+
+        /// <summary>The size of one scroll unit; its height is the height of a node.</summary>
+        public System.Drawing.Size PixelsPerUnit
+        {
+            get { return new System.Drawing.Size(1, ItemHeight); }
+            set { ItemHeight = value.Height; }
+        }
+
+        /// <summary>Whether the nodes show their status icons.</summary>
+        public bool ShowStatusIcon { get; set; }
+
+        /// <summary>Whether the nodes show their extra icons.</summary>
+        public bool ShowExtraIcon { get; set; }
+
+        /// <summary>The theme the tree is drawn in.</summary>
+        public Siemens.Automation.UI.Theming.Theme Theme => Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();
+
+        /// <summary>The selected nodes (this tree selects one node at most).</summary>
+        public TreeNode[] SelectedNodes => SelectedNode == null ? new TreeNode[0] : new[] { SelectedNode };
+
+        /// <summary>Raised before the tool tip of a node shows; handlers may set its text.</summary>
+        public event System.EventHandler<TreeViewToolTipInfoEventArgs> ToolTipInfoRequest;
+
+        protected override void OnNodeMouseHover(System.Windows.Forms.TreeNodeMouseHoverEventArgs e)
+        {
+            base.OnNodeMouseHover(e);
+            if (e.Node is TreeNode node && ToolTipInfoRequest != null)
+            {
+                var args = new TreeViewToolTipInfoEventArgs(node, node.ShowStatusIcon ? TreeViewNodeArea.StatusIcon : TreeViewNodeArea.Label);
+                ToolTipInfoRequest(this, args);
+                if (args.ToolTipText != null)
+                {
+                    node.ToolTipText = args.ToolTipText.ToString();
+                }
+            }
+        }
 
         /// <summary>The node at the point (client coordinates), or null.</summary>
         public new TreeNode GetNodeAt(System.Drawing.Point pt)

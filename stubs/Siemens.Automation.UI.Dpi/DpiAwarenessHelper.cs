@@ -29,6 +29,23 @@ namespace Siemens.Automation.UI.Dpi
             bitmap == null || !IsDpiAwarenessEnabled ? bitmap : ScaleBitmapToSize(bitmap, new Size(GetScaledValue(bitmap.Width), GetScaledValue(bitmap.Height)));
 
         public static void ApplyAutoScaleDimension(this System.Windows.Forms.ContainerControl control) => control.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+        /// <summary>A control that scales no children of its own (e.g. a tree) keeps its mode; a container scales by dpi.</summary>
+        public static void ApplyAutoScaleDimension(this System.Windows.Forms.Control control)
+        {
+            if (control is System.Windows.Forms.ContainerControl container)
+            {
+                container.ApplyAutoScaleDimension();
+            }
+        }
+
+        public static void ApplyAutoScaleMode(this System.Windows.Forms.Control control)
+        {
+            if (control is System.Windows.Forms.ContainerControl container)
+            {
+                container.ApplyAutoScaleMode();
+            }
+        }
+
         public static void ApplyAutoScaleMode(this System.Windows.Forms.ContainerControl control) => control.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 
         /// <summary>The control's designed dimensions; with scaling on, the display's own (96 dpi baseline) in their place.</summary>

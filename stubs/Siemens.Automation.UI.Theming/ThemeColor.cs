@@ -109,6 +109,8 @@ namespace Siemens.Automation.UI.Theming
         /// <summary>The border colour of a tab.</summary>
         public System.Drawing.Color TabBorder => System.Drawing.SystemColors.ControlDark;
 
+        public System.Drawing.Color TabActive => System.Drawing.SystemColors.ActiveCaption;
+
         /// <summary>The frame colour of an inactive tool bar button.</summary>
         public System.Drawing.Color TBButtonFrameInactive => System.Drawing.SystemColors.Control;
     }

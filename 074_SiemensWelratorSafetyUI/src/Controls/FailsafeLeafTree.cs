@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
             // Throws if an adapter is already registered for this index, so each node can hold
             // only one compare adapter.
             m_AdapterDictionary.Add(nodeIndex, adapter);
-            InitializeTreeNodeStyle(Nodes[nodeIndex]);
+            InitializeTreeNodeStyle((Automation.UI.Controls.TreeNode)Nodes[nodeIndex]);
             adapter.PropertyChanged += StatusIconChanged;
         }
 
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
             // The style is reset but the entry stays in the dictionary; the caller clears it
             // afterwards.
             m_AdapterDictionary[nodeIndex].PropertyChanged -= StatusIconChanged;
-            ResetTreeNodeStyle(Nodes[nodeIndex]);
+            ResetTreeNodeStyle((Automation.UI.Controls.TreeNode)Nodes[nodeIndex]);
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
                 // yields null rather than an exception.
                 if ((pair.Value == propertyAdapter) && (pair.Key < Nodes.Count))
                 {
-                    node = Nodes[pair.Key];
+                    node = (Automation.UI.Controls.TreeNode)Nodes[pair.Key];
                     break;
                 }
             }

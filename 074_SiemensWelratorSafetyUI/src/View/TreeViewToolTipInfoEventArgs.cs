@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.UI.View
-{
-    public class TreeViewToolTipInfoEventArgs : System.EventArgs
-    {
-    }
-}
