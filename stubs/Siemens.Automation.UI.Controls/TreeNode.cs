@@ -30,6 +30,19 @@ namespace Siemens.Automation.UI.Controls
 
         public TreeViewNodeType Type { get; }
 
+        /// <summary>The node's text in all languages; the label shows it in the current language.</summary>
+        public Siemens.Automation.Basics.MultiLanguageString MultiLanguageText
+        {
+            get { return m_MultiLanguageText; }
+            set
+            {
+                m_MultiLanguageText = value;
+                Text = value?.ToString() ?? string.Empty;
+            }
+        }
+
+        private Siemens.Automation.Basics.MultiLanguageString m_MultiLanguageText;
+
         /// <summary>Whether the node shows its status icon (the style's StatusIconIndex).</summary>
         public bool ShowStatusIcon { get; set; }
 
