@@ -14,7 +14,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.UI.BrowsableGrid.Sorter;
 using Siemens.Welrator.Safety.Telemetry;
 using Siemens.Welrator.Safety.Telemetry.Dto;
-using FCommunication = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores.FCommunication;
+using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
 
 namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
 {
@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
                 }
                 // A link without a UDT reports a length of 0, and the direction flag is true only
                 // for ConsumerFromProvider.
-                m_AccessControlTelemetry.FlexibleFLinkParametersChanged(new PlcInformation(fCommunication.FCpu.TypeInformation.TargetFamily), new FlexibleFLinkInformation(fCommunication.CommunicationGuid, fCommunication.FCpu.OrderNumber, fCommunication.Direction == Direction.ConsumerFromProvider, fCommunication.Timeout,fCommunication.HasUdt ? (int)ProfisafeConstants.GetUdtByteLength(fCommunication.Udt.TypeInterface) : 0));
+                m_AccessControlTelemetry.FlexibleFLinkParametersChanged(new PlcInformation(fCommunication.FCpu.TypeInformation.TargetFamily), new FlexibleFLinkInformation(fCommunication.CommunicationGuid, fCommunication.FCpu.OrderNumber, fCommunication.Direction == Direction.ConsumerFromProvider, fCommunication.Timeout,fCommunication.HasUdt ? (int)global::Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover.TypeInterfaceExtensions.GetUdtByteLength(fCommunication.Udt.TypeInterface) : 0));
             }
         }
 

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.UI.DataBinding.FastCommissioningMode
-{
-    public interface IReadOnlyStateProvider
-    {
-    }
-}

@@ -1,0 +1,53 @@
+// Stands in for the host framework's Siemens.Automation.Basics.Browsing.Wrappers collection a read-only wrapper factory makes:
+// the wrapped collection's rows as they are (same objects, so selections still find them), each read only where the state
+// provider says so (always without one).
+using System;
+using System.Collections;
+using Siemens.Automation.Basics.DataBinding;
+
+namespace Siemens.Automation.Basics.Browsing.Wrappers
+{
+    public class ReadOnlyBrowsableCollectionWrapper : IBrowsableCollection
+    {
+        private readonly IBrowsableCollection m_Collection;
+        private readonly IReadOnlyStateProvider m_ReadOnlyStateProvider;
+
+        public ReadOnlyBrowsableCollectionWrapper(IBrowsableCollection collection, IReadOnlyStateProvider readOnlyStateProvider)
+        {
+            m_Collection = collection ?? throw new ArgumentNullException(nameof(collection));
+            m_ReadOnlyStateProvider = readOnlyStateProvider;
+        }
+
+        /// <summary>Whether the row may not be changed now.</summary>
+        public bool IsReadOnly(object row) => m_ReadOnlyStateProvider == null || m_ReadOnlyStateProvider.IsReadOnly(row);
+
+        public BrowsableCollectionBehavior Behavior => m_Collection.Behavior;
+        public int Count => m_Collection.Count;
+        public object SyncRoot => m_Collection.SyncRoot;
+        public bool IsSynchronized => m_Collection.IsSynchronized;
+        public IBrowsable this[int index] => m_Collection[index];
+
+        public int PageSize
+        {
+            get { return m_Collection.PageSize; }
+            set { m_Collection.PageSize = value; }
+        }
+
+        public bool ApplyFilter(IBrowsingFilter filter) => m_Collection.ApplyFilter(filter);
+        public bool ApplySorter(IBrowsingSorter sorter) => m_Collection.ApplySorter(sorter);
+        public IBrowsingFilter CloneFilter() => m_Collection.CloneFilter();
+        public IBrowsingSorter CloneSorter() => m_Collection.CloneSorter();
+        public bool Contains(IBrowsable browsable) => m_Collection.Contains(browsable);
+        public int IndexOf(IBrowsable browsable) => m_Collection.IndexOf(browsable);
+        public string[] GetPreloadAttributes() => m_Collection.GetPreloadAttributes();
+        public void SetPreloadAttributes(string[] attributes) => m_Collection.SetPreloadAttributes(attributes);
+        public void Refresh() => m_Collection.Refresh();
+        public void CopyTo(Array array, int index) => m_Collection.CopyTo(array, index);
+        public IEnumerator GetEnumerator() => m_Collection.GetEnumerator();
+
+        /// <summary>The wrapped collection belongs to its owner, which disposes it.</summary>
+        public void Dispose()
+        {
+        }
+    }
+}
