@@ -152,8 +152,8 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
                         m_FCommunicationSelectionProvider, fcom, this.SafetyView.PropertyAdapterFactory, this));
                 }
                 // A link without a UDT reports a length of 0, and the direction flag is true only
-                // for ConsumerFromProvider.
-                m_AccessControlTelemetry.FlexibleFLinkParametersChanged(new PlcInformation(fCommunication.FCpu.TypeInformation.TargetFamily), new FlexibleFLinkInformation(fCommunication.CommunicationGuid, fCommunication.FCpu.OrderNumber, fCommunication.Direction == Direction.ConsumerFromProvider, fCommunication.Timeout,fCommunication.HasUdt ? (int)global::Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover.TypeInterfaceExtensions.GetUdtByteLength(fCommunication.Udt.TypeInterface) : 0));
+                // for a receiving link (the consumer that takes its data from the provider).
+                m_AccessControlTelemetry.FlexibleFLinkParametersChanged(new PlcInformation(fCommunication.FCpu.TypeInformation.TargetFamily), new FlexibleFLinkInformation(fCommunication.CommunicationGuid, fCommunication.FCpu.OrderNumber, fCommunication.Direction == Direction.Receive, fCommunication.Timeout,fCommunication.HasUdt ? (int)global::Siemens.Welrator.Safety.Runtime.Communication.FlexibleF_Link.F_Cover.TypeInterfaceExtensions.GetUdtByteLength(fCommunication.Udt.TypeInterface) : 0));
             }
         }
 

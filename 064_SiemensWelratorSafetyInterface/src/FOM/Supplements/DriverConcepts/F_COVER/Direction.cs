@@ -50,7 +50,4 @@ public enum Direction
   SND = Output,
   SF = Output,
   DeviceToHost = Input,
-  // A flexible F-link's direction as 074's browsing support names it: the consumer that takes its data from the
-  // provider receives (Receive).
-  ConsumerFromProvider = Input,
 }
