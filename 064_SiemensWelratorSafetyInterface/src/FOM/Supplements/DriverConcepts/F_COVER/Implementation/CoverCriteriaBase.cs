@@ -5,6 +5,15 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
     public abstract class CoverCriteriaBase
     {
         /// <summary>
+        /// Whether a criteria of this version carries an additional value (part of the cover's name): version 0, the
+        /// criteria before the additional value, does not; every later version does.
+        /// </summary>
+        public static bool IsAdditionalValueEnabledFor(ushort coverCriteriaVersion)
+        {
+            return coverCriteriaVersion > 0;
+        }
+
+        /// <summary>
         /// The criteria a derived class stands for.
         /// </summary>
         protected abstract ICoverCriteria GetCoverCriteria();
