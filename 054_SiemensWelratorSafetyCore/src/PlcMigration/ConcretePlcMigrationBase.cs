@@ -274,12 +274,12 @@ namespace Siemens.Welrator.Safety.Core.PlcMigration
 
         private void Log(MultilingualText message, NotificationType notificationType, IBlock block)
         {
-            LoggingService.Log(block.CoreObject, -1, -1, notificationType, message, -1, OnlineHelpFiles.PlcMigrationLog);
+            LoggingService.Log(block.CoreObject, -1, -1, notificationType, message, -1, OnlineHelpFiles.PlcMigrationNormal);
         }
 
         private void Log(MultilingualText message, NotificationType notificationType)
         {
-            LoggingService.Log((PlcMigrationLogParent)null, notificationType, message, -1, OnlineHelpFiles.PlcMigrationLog);
+            LoggingService.Log((PlcMigrationLogParent)null, notificationType, message, -1, OnlineHelpFiles.PlcMigrationNormal);
         }
 
         private void MigrateRuntimegroup(IFRuntimegroup sourceRuntimegroup, IFCpu targetFCpu, IRuntimegroupValues targetRuntimegroupValues)

@@ -69,10 +69,10 @@ namespace Siemens.Welrator.Safety.Core.PlcMigration
 		public IConcretePlcMigration CreateConcreteFailsafePlcMigration(ICoreObject sourceCpu, ICoreObject targetCpu, IFailsafePlcMigrationServices migrationServices)
 		{
 			IClassifier failsafeClassifierService = Resolve<IClassifier>();
-			// A CPU counts as fail-safe only when the classifier returns CORECORE; any other
+			// A CPU counts as fail-safe only when the classifier returns InFSDomain (in its domain); any other
 			// result treats it as standard.
-			bool isSourceCpuInFireWallDomain = failsafeClassifierService.IsInDomain(sourceCpu) == ClassifierResult.CORECORE;
-			bool isTargetCpuInFireWallDomain = failsafeClassifierService.IsInDomain(targetCpu) == ClassifierResult.CORECORE;
+			bool isSourceCpuInFireWallDomain = failsafeClassifierService.IsInDomain(sourceCpu) == ClassifierResult.InFSDomain;
+			bool isTargetCpuInFireWallDomain = failsafeClassifierService.IsInDomain(targetCpu) == ClassifierResult.InFSDomain;
 
 			// Order matters: the NCU builder and the fail-safe to standard builder both accept a
 			// fail-safe source with a standard target, and the NCU one is listed first so it gets

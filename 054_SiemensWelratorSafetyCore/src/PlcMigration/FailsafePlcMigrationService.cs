@@ -74,10 +74,10 @@ namespace Siemens.Welrator.Safety.Core.PlcMigration
 			// A new dictionary on each call; only the four fail-safe languages are listed, and
 			// they overwrite target blocks of the same identity.
 			Dictionary<ProgrammingLanguage, CopyBehaviour> copyBehaviours = new Dictionary<ProgrammingLanguage, CopyBehaviour>();
-			copyBehaviours.Add(ProgrammingLanguage.FGraphicalChart, CopyBehaviour.OverwriteTarget);
-			copyBehaviours.Add(ProgrammingLanguage.FGraphicalGate, CopyBehaviour.OverwriteTarget);
-			copyBehaviours.Add(ProgrammingLanguage.FGraphicalLad, CopyBehaviour.OverwriteTarget);
-			copyBehaviours.Add(ProgrammingLanguage.FStructured, CopyBehaviour.OverwriteTarget);
+			copyBehaviours.Add(ProgrammingLanguage.F_GRAPH, CopyBehaviour.OverwriteTarget);
+			copyBehaviours.Add(ProgrammingLanguage.F_FBD, CopyBehaviour.OverwriteTarget);
+			copyBehaviours.Add(ProgrammingLanguage.F_LAD, CopyBehaviour.OverwriteTarget);
+			copyBehaviours.Add(ProgrammingLanguage.F_STL, CopyBehaviour.OverwriteTarget);
 			return copyBehaviours;
 		}
 	}

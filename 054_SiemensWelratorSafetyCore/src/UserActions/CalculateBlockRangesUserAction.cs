@@ -40,9 +40,9 @@ namespace Siemens.Welrator.Safety.Core.UserActions
             {
                 // Each range comes from the safety client, or from the controller information if
                 // that call fails.
-                m_FCpu.FProgramSettings.BlockRanges.DataBlocks = SelectBlockFittingBlockRange(m_FCpu.FProgramSettings.BlockRanges.DataBlocks, TryGetBlockRange(RangeType.DataBlock, m_FCpu.CpuInformation.DataBlockRange));
-                m_FCpu.FProgramSettings.BlockRanges.FunctionBlocks = SelectBlockFittingBlockRange(m_FCpu.FProgramSettings.BlockRanges.FunctionBlocks, TryGetBlockRange(RangeType.FunctionBlock, m_FCpu.CpuInformation.FunctionBlockRange));
-                m_FCpu.FProgramSettings.BlockRanges.Functions = SelectBlockFittingBlockRange(m_FCpu.FProgramSettings.BlockRanges.Functions, TryGetBlockRange(RangeType.Function, m_FCpu.CpuInformation.FunctionsRange));
+                m_FCpu.FProgramSettings.BlockRanges.DataBlocks = SelectBlockFittingBlockRange(m_FCpu.FProgramSettings.BlockRanges.DataBlocks, TryGetBlockRange(RangeType.FDB, m_FCpu.CpuInformation.DataBlockRange));
+                m_FCpu.FProgramSettings.BlockRanges.FunctionBlocks = SelectBlockFittingBlockRange(m_FCpu.FProgramSettings.BlockRanges.FunctionBlocks, TryGetBlockRange(RangeType.FFB, m_FCpu.CpuInformation.FunctionBlockRange));
+                m_FCpu.FProgramSettings.BlockRanges.Functions = SelectBlockFittingBlockRange(m_FCpu.FProgramSettings.BlockRanges.Functions, TryGetBlockRange(RangeType.FFC, m_FCpu.CpuInformation.FunctionsRange));
 
                 // Runs after the three ranges are set, so it sees the updated settings.
                 m_CalculateMainSafetyBlockRangesUserAction.Do();

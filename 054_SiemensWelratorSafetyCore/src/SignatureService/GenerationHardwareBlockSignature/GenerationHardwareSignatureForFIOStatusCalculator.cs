@@ -87,9 +87,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.GenerationHardwareBlockS
         // group changes the checksum.
         signature = Siemens.Welrator.Safety.Interface.Common.Crc32.Calc(moduleRuntimeGroupUsage[fModule], signature);
 
-        // Channel activation is covered only for modules in Multi mode with RIO mode on; other
+        // Channel activation is covered only for modules in PROFIsafe V2 with RIO mode on (as 050's FIO status block writes
+        // their qualifier lines); other
         // modules add nothing per channel.
-        if (coverCriteria.PsMode == ProfisafeMode.Multi && coverCriteria.RioMode)
+        if (coverCriteria.PsMode == ProfisafeMode.ProfisafeV2 && coverCriteria.RioMode)
         {
           signature = CalculateForChannelActivation(coverModule, signature);
         }

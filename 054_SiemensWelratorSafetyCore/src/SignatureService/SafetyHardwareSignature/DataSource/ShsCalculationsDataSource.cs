@@ -72,12 +72,12 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.SafetyHardwareSignature.
 
         private ProfisafeMode GetProfisafeModeFrom(ICoverCriteria coverCriteria)
         {
-            // Only F_LP and F_XP are mapped. Any other mode throws NotImplementedException.
+            // Only the legacy (LP) and the expanded, 32 bit seed (XP) protocols of V2 are mapped. Any other mode throws NotImplementedException.
             switch (coverCriteria.PsMode)
             {
-                case Safety.Interface.ProfisafeMode.F_LP:
+                case Safety.Interface.ProfisafeMode.PROFIsafe_LegacyMode:
                     return ProfisafeMode.LP;
-                case Safety.Interface.ProfisafeMode.F_XP:
+                case Safety.Interface.ProfisafeMode.PROFIsafe_CRC_Seed32:
                     return ProfisafeMode.XP;
                 default:
                     throw new System.NotImplementedException();
