@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.Core
             unspecificCpu.ProgamBlockFolder.SafetyResourcesFolder.Delete();
             // The system blocks folder is deleted only if it is empty once the safety resources
             // folder is gone, so non-safety system blocks are kept.
-            if (!unspecificCpu.ProgamBlockFolder.SystemBlocksFolder.GetChildren().Any())
+            if (!unspecificCpu.ProgamBlockFolder.SystemBlocksFolder.GetChildren<IFObject>().Any())
             {
                 unspecificCpu.ProgamBlockFolder.SystemBlocksFolder.Delete();
             }

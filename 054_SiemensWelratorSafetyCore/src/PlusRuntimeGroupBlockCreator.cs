@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.Core
                     BlockName = interruptName,
                     BlockType = interruptType,
                     BlockNumber = interruptNumber,
-                    ProgrammingLanguage = ProgrammingLanguage.Sfb,
+                    ProgrammingLanguage = ProgrammingLanguage.SafetyFB,
                     InitValues = initValues
                 };
 

@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
             // comes before the rise info.
             var initInfos = new List<IInitInfo> { initInfoConst, initInfoEdge, initInfoRise};
             foreach (var initInfo in initInfos)
-                constants.Add(m_IdentDepository.DepositConstant("SimulationParam", initInfo, FormatFlags.ffNormal));
+                constants.Add(m_IdentDepository.DepositConstant("SimulationParam", initInfo, FormatFlags.Default));
             return constants;
         }
         

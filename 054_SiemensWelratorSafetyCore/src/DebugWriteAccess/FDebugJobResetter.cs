@@ -119,12 +119,12 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                         if (dataBlock == null) continue;
 
                         //Set the debugModifyJob trigger to immediately and without change over time.
-                        const uint mode = 0u;
+                        const int mode = 0;
                         // The trigger is set again for every entry, but it holds the same values
                         // each time.
-                        debugModifyJob.Trigger.Event = TriggerEvent.Immediate;
+                        debugModifyJob.Trigger.Event = TriggerEvent.Now;
 // ReSharper disable once SwitchStatementMissingSomeCases
-                        debugModifyJob.Trigger.SetMode(TriggerMode.Level, mode);
+                        debugModifyJob.Trigger.SetMode(TriggerMode.NORMAL, mode);
 
                         // If no replace-list address has an offset above 0, biggestOperand stays
                         // null and is still passed to CreateDataAddress.
@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                         initInfo.DataType = TypeClass.BOOL;
                         initInfo.BoolValue = false;
                         // ReSharper disable once PossibleNullReferenceException
-                        var constant = m_IdentDepository.DepositConstant("resetFDebugJob", initInfo, FormatFlags.ffNormal);
+                        var constant = m_IdentDepository.DepositConstant("resetFDebugJob", initInfo, FormatFlags.Default);
                         var value = debugDevice.CreateDebugValue(constant);
 
                         // Add and run the job.

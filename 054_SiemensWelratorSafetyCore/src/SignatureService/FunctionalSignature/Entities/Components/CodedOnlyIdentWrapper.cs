@@ -317,7 +317,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
                 // IecplIdent is always null, so the cast fails and this always reports no slice
                 // access.
                 var operand = this.IecplIdent as ISimaticStorage;
-                return operand != null && operand.AccessModifier != BytePointerType.None;
+                return operand != null && operand.AccessModifier != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier.None;
             }
         }
 
