@@ -12,7 +12,7 @@ using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.Extensions;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
-using IUnknownIdentWrapper = global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IUnknownIdentWrapper;
+using IUnknownIdentWrapper = global::Siemens.Welrator.Safety.Interface.Common.Idents.IUnknownIdentWrapper;
 
 namespace Siemens.Welrator.Safety.Core
 {

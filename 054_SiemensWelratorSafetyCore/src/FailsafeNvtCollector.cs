@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Safety.Core
 
 	using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 	using Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.DomainObjects;
+	using IUnknownIdentWrapper = global::Siemens.Welrator.Safety.Interface.Common.Idents.IUnknownIdentWrapper;
 
 	/// <summary>
 	/// Gathers the named value types and named constants that plain fail-safe blocks use, tagging

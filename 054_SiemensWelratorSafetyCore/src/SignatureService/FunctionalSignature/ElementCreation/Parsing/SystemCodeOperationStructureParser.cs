@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                                                                                };
 
             //building calculations
-            var systemCodeOperationCalculationInfo = m_SystemCodeEntityFactory.CreateSystemCodeOperationCalculationInfo(elreViatemSignatureCodeGroupOfMove, calculationType: SystemCodeOperationType.Call, sourceType: TypeClass.UNKNOWN, destinationType: TypeClass.UNKNOWN, identificatorCalculationInfos: operandCalculationInfos, instruction: callGenericInstruction, callCardinalityRecognition: callCardinalityRecognition, interfaceParameters: Enumerable.Empty<IInterfaceParameter>());
+            var systemCodeOperationCalculationInfo = m_SystemCodeEntityFactory.CreateSystemCodeOperationCalculationInfo(elreViatemSignatureCodeGroupOfMove, systemCodeOperationType: SystemCodeOperationType.Call, srcType: TypeClass.UNKNOWN, destType: TypeClass.UNKNOWN, codeOperandCalculationInfos: operandCalculationInfos, macroInstruction: callGenericInstruction, callCardinalityRecognition: callCardinalityRecognition, relatedMacroInterfaceParameters: Enumerable.Empty<IInterfaceParameter>());
 
             return systemCodeOperationCalculationInfo;
         }
@@ -153,8 +153,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             // block.
             SystemCodeOperationType systemCodeOperationType = GetSupportedMacroTypeMapping(macroInstruction.ParentInstructionBlock)[compilerMacroInformation.LookupId];
 
-            ISystemCodeOperationCalculationInfo systemCodeOperationCalculationInfo = m_SystemCodeEntityFactory.CreateSystemCodeOperationCalculationInfo(elreViatemSignatureCodeGroupOfMove, calculationType: systemCodeOperationType, sourceType: compilerMacroInformation.SourceType, destinationType: compilerMacroInformation.DestinationType, identificatorCalculationInfos: operandCalculationInfos, instruction: macroInstruction,
-                                                                                                                                     callCardinalityRecognition: SafetySystemSignatureCallCardinalityRecognition.Undefined, interfaceParameters: SelectInterfaceParameters(systemCodeOperationType, interfaceParameters));
+            ISystemCodeOperationCalculationInfo systemCodeOperationCalculationInfo = m_SystemCodeEntityFactory.CreateSystemCodeOperationCalculationInfo(elreViatemSignatureCodeGroupOfMove, systemCodeOperationType: systemCodeOperationType, srcType: compilerMacroInformation.SourceType, destType: compilerMacroInformation.DestinationType, codeOperandCalculationInfos: operandCalculationInfos, macroInstruction: macroInstruction,
+                                                                                                                                     callCardinalityRecognition: SafetySystemSignatureCallCardinalityRecognition.Undefined, relatedMacroInterfaceParameters: SelectInterfaceParameters(systemCodeOperationType, interfaceParameters));
             return systemCodeOperationCalculationInfo;
         }
 
@@ -187,7 +187,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                         // identification setup fails while this operand is being built.
                         IEnumerable<IIdentificatorCalculationSetup> operandCalculations = GetIdentificatorSetups(compileInterfaceMember: interfaceValue.CompileIntefaceMember, optionalCurrentCall: optionalCurrentCall).ToArray();
 
-                        yield return m_SystemCodeEntityFactory.CreateSystemCodeOperandCalculationInfo(compileInterfaceMember: interfaceValue.CompileIntefaceMember, identificatorCalculationInfos: operandCalculations);
+                        yield return m_SystemCodeEntityFactory.CreateSystemCodeOperandCalculationInfo(compileInterfaceMember: interfaceValue.CompileIntefaceMember, operandPartCalculationlInfos: operandCalculations);
                     }
                     else if (interfaceValue.ValueType == InterfaceValueType.Constant)
                     {
@@ -216,7 +216,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             {
                 // Every callable reached from a member must have an identification setup. A
                 // missing one is treated as a fault and stops the parse rather than being skipped.
-                if (m_SystemCodeDataBase.TryGetIdentificationSetup(foundCallable: callable, identificatorCalculationSetup: out IIdentificatorCalculationSetup identificatorCalculationSetup) == false)
+                if (m_SystemCodeDataBase.TryGetIdentificationSetup(callable: callable, identificationSetup: out IIdentificatorCalculationSetup identificatorCalculationSetup) == false)
                 {
                     throw new FailsafeException("No Identificator could be build for: " + callable.CodeBlock.Block.BlockName + ". This is prbly an KB error.");
                 }
