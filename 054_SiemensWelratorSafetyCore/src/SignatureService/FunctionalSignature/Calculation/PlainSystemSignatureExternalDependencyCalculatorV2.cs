@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             // Types used by plain block access and types of interface members declared on a type
             // instance are joined, and Distinct keeps a type found by both paths from being
             // returned twice.
-            return plainCodeBlock.UsedReferences(BlockReferenceType.PlainBlockAccess)
+            return plainCodeBlock.UsedReferences(BlockReferenceType.Udts)
                 .TopLevelUdtsWithAllNestedChildrenOfTopLevelUdt
                 .Concat(plainCodeBlock.BlockInterface.AllMembers
                     .Where(t => t.AreYouA(DataMemberContext.OnUdtInstance))
