@@ -87,9 +87,9 @@ namespace Siemens.Welrator.Safety.Core.SafetyClient
 
         private IFCpu ResolveFCpu(TargetObjectIdentifierData controllerTargetIdentifierData)
         {
-            long requiredPersistenceId = Resolve<ICorePersistence>().Id;
+            Guid requiredPersistenceId = Resolve<ICorePersistence>().Id;
 
-            long providedPersistenceid = controllerTargetIdentifierData.PersistanceId;
+            Guid providedPersistenceid = controllerTargetIdentifierData.PersistanceId;
 
             // The identifier must come from the same persistence that this provider is attached
             // to. An id from another project is rejected.

@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
         {
             var returnMember = blockBase.BlockInterface.HasReturns? blockBase.BlockInterface.Returns.Children.FirstOrDefault() 
                 : null;
-            return returnMember != null && returnMember.TypeData.OperandType != TypeInfo.Void;
+            return returnMember != null && returnMember.TypeData.OperandType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Void;
         }
 
         /// <summary>

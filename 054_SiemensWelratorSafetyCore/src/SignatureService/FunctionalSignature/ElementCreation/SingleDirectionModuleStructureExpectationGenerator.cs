@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         {
             // Any module with input channels gets an input cover, otherwise an output cover. A
             // module with both would still be treated as input.
-            var ioCoverBlockInfoAccessorType = module.HasInputChannels ? BlockType.SafeInputCover : BlockType.SafeOutputCover;
+            var ioCoverBlockInfoAccessorType = module.HasInputChannels ? BlockType.CoverIn : BlockType.CoverOut;
             return FunctionalSignatureBlFactory.GetCoverBlockInfoAccessor(DriverTemplateAccess, ioCoverBlockInfoAccessorType, TargetBlocks.Cover, module);
         }
     }
