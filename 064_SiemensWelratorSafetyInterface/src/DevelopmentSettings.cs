@@ -628,6 +628,10 @@ namespace Siemens.Welrator.Safety.Interface
     _2021_2 = 19195631723,
     _2023_6 = 19195631724,
     s_SkipEnforcedConsistencyByChecksumCheck = 19195631725,
+    // The switches 054's coded functional signature factory reads (simulate DLT version 4, inject template failures); the
+    // next free values.
+    SimulateDltVersion4 = 19195631726,
+    InjectTemplateFailures = 19195631727,
 }
 
   /// <summary>

@@ -73,10 +73,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 
         private bool IsLabel(IMacroInstruction instruction)
         {
-            // A label is an ALARM0_QS gate carrying the Label additional gate type; a null
+            // A label is a GateFL_Call gate (050 gives every F-gate macro that type) carrying the Label additional gate type; a null
             // instruction counts as no label.
             return instruction != null
-                        && instruction.GateType == Siemens.Welrator.Safety.Interface.Trees.Coded.GateType.ALARM0_QS
+                        && instruction.GateType == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.GateFL_Call
                         && instruction.AdditionalGateType == FGateType.Label;
         }
     }

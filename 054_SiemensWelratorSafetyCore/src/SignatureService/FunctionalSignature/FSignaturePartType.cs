@@ -57,6 +57,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
         // Members the OPC UA parts (067) name that this copy lacked: a spelling of a member it has names that member; the others take the values after the last.
         OpcUaProvider = OpcUaProviderProperties,
         FSignaturePartOpcUaConsumerProperties = OpcUaConsumerProperties,
-        FixedString = ModuleDriverInitData + 1
+        FixedString = ModuleDriverInitData + 1,
+        // The part a named value parameter of an attributed call adds to the call signature (section name and parameter
+        // index); the next free value. The factory has no built-in builder for it: it creates it only when an extension
+        // plugin maps it, and refuses it otherwise.
+        NamedValueParameterInterfaceReferenceSignature = FixedString + 1
     }
 }

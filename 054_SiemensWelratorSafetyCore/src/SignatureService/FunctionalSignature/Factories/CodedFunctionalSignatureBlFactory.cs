@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Fact
 			// The simulate-DLT-version-4 developer setting is read once here, so toggling it later
 			// has no effect on an already created determination.
 			return new CodedFSignatureDetermination(this, sourceAnalyzer, codedTree, FailsafeDevSetting.IsDeveloperSettingActive(
-				    DevelopmentSettingsSettingKind.SimulateDltVersion4),
+				    DevelopmentSettings.SimulateDltVersion4),
 				FailsafeDevSetting, FunctionalSignatureVersion.Fs4);
 		}
 
@@ -357,7 +357,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Fact
 			// extractor replaces the normal one; because the ident wrapper factory is cached, the
 			// setting only takes effect if it is active before the first GetIdentWrapperFactory
 			// call.
-			if (FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettingsSettingKind.InjectTemplateFailures))
+			if (FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.InjectTemplateFailures))
 			{
 				return new FailureInjectionLibElementGuidExtractor();
 			}

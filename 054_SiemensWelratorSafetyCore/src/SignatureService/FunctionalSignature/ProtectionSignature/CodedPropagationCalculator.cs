@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Prot
 
       // Entering a basic-block init section advances the basic-block factor before any of its
       // children are visited.
-      if (section.TreeSectionDefinition == TreeSectionNamesBl.BasicBlockInit)
+      if (section.TreeSectionDefinition == Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded.TreeSectionNames.BasicBlockInit)
       {
         data.MultiplyBasicBlock();
       }
