@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         private bool GetChannelIsNotInActivatedSiemensQualifierMode(IDiverseFChannel diverseFChannel)
         {
             return diverseFChannel.DiverseFModule.FCrcSeedSupported
-                || (diverseFChannel.DiverseFModule.ChannelPassivationSetting == FChannelPassivationSetting.ChannelPassivation);
+                || (diverseFChannel.DiverseFModule.ChannelPassivationSetting == (uint)F_PassivationWithRetentionSetting.True);
         }
 
         private DiverseModuleBitAddress GetDiverseModuleBitAddress(uint peripheryAccess, bool isInputRange)

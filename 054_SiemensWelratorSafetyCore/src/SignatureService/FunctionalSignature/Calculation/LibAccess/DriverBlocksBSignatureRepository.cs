@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             if (m_SafetySystemVersionSupportsPmode &&
                 diverseFChannel.ProfisafeDataType != ProfisafeDataType.Bool &&
                 !diverseFChannel.DiverseFModule.FCrcSeedSupported &&
-                diverseFChannel.DiverseFModule.ChannelPassivationSetting == FParameters.ChannelPassivationSetting.Yes)
+                diverseFChannel.DiverseFModule.ChannelPassivationSetting == (uint)F_PassivationWithRetentionSetting.True)
             {
                 return DirectionType.Input_P;
             }
