@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Controllers
             if (device == null)
                 throw new ArgumentNullException(nameof(device));
 
-            return Utilizer.Base.VerifyProperty(Simatic.HwConfiguration.Basics.Utilities.DeviceItemType.IsCpu, device) ? device : Utilizer.Navigation.GetControllerOfDevice(device);
+            return Utilizer.Base.VerifyProperty(Welrator.HwConfiguration.Basics.Utilities.DeviceItemType.IsCpu, device) ? device : Utilizer.Navigation.GetControllerOfDevice(device);
         }
 
         public bool LoadService()

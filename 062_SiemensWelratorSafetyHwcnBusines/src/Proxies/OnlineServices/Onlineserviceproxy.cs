@@ -31,7 +31,7 @@ using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter;
 using Siemens.Welrator.SystemDiagnosis.Sdal.SdalPE;
 using IServiceProvider = System.IServiceProvider;
-using IFBaseUtilities = global::Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices.SpecialCases.IFBaseUtilities;
+using IFBaseUtilities = global::Siemens.Welrator.HwConfiguration.FHwcn.Utilities.IFBaseUtilities;
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
 {

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices.SpecialCases
-{
-    public interface IFBaseUtilities
-    {
-    }
-}
