@@ -17,5 +17,8 @@ namespace Siemens.Automation.DomainServices.DomainGrid
 
         /// <summary>Brings the cell into view.</summary>
         void ScrollCellInView(object rowIdentifier, string columnIdentifier, bool alignTop);
+
+        /// <summary>The horizontal scroll bar.</summary>
+        Siemens.Automation.UI.Controls.HScrollBar HorizontalScrollBar { get; }
     }
 }

@@ -32,6 +32,9 @@ namespace Siemens.Automation.OnlineHelp
 
         /// <summary>Ends what <see cref="Register(System.Windows.Forms.Control)"/> started for the control.</summary>
         void Unregister(System.Windows.Forms.Control control);
+
+        /// <summary>Ends what the grid notifier's Register started.</summary>
+        void Unregister(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications);
         /// <inheritdoc cref="Register(Siemens.Automation.UI.Controls.IToolTipNotifications{Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs})"/>
         void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.ToolTipInfoEventArgs> notifications);
 

@@ -37,8 +37,22 @@ namespace Siemens.Automation.OnlineHelp
 
         public void Register(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications)
         {
-            if (notifications != null)
-                notifications.LinkClicked += (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+            if (notifications != null && !m_Notifiers.ContainsKey(notifications))
+            {
+                System.EventHandler<Siemens.Automation.UI.Controls.LinkClickedEventArgs> handler = (sender, e) => ShowLinkInHelpViewer(e?.LinkText);
+                notifications.LinkClicked += handler;
+                m_Notifiers.Add(notifications, handler);
+            }
+        }
+
+        /// <summary>Ends what the grid notifier's Register started (063's F-address grid on dispose).</summary>
+        public void Unregister(Siemens.Automation.UI.Controls.IToolTipNotifications<Siemens.Automation.UI.Controls.Grid.GridToolTipInfoEventArgs> notifications)
+        {
+            if (notifications != null && m_Notifiers.TryGetValue(notifications, out var handler))
+            {
+                notifications.LinkClicked -= (System.EventHandler<Siemens.Automation.UI.Controls.LinkClickedEventArgs>)handler;
+                m_Notifiers.Remove(notifications);
+            }
         }
 
         public void Register(Siemens.Automation.UI.Controls.ILinkClick notifier)

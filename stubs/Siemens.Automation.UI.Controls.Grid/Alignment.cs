@@ -6,6 +6,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         Left,
         MiddleCenter,
         Right,
-        Centered
+        Centered,
+        MiddleLeft
     }
 }

@@ -6,6 +6,12 @@ namespace Siemens.Automation.UI.Controls.Grid
 {
     public class CheckBoxCellPainter : CellPainter
     {
+        /// <summary>Whether the box shows a third (undetermined) state too.</summary>
+        public bool ThreeState { get; set; }
+
+        /// <summary>Where the box stands in the cell.</summary>
+        public Alignment CheckBoxAlignment { get; set; } = Alignment.MiddleCenter;
+
         protected override void DrawCenterArea()
         {
             base.DrawCenterArea();

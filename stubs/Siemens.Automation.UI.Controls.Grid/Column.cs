@@ -25,6 +25,9 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the column stays in place (the grid scrolls the other columns past it).</summary>
         public bool Lock { get; set; }
 
+        /// <summary>Whether a cell of the column can be dragged at once (without selecting it first).</summary>
+        public bool AllowImmediateDragDrop { get; set; } = true;
+
         public int Width
         {
             get => m_Width;

@@ -69,7 +69,7 @@ namespace Siemens.Automation.UI.Controls.Grid
             get => m_StockLayout;
             set
             {
-                if (value != m_StockLayout)
+                if (value != m_StockLayout && (value == StockLayout.LargeFields || m_StockLayout == StockLayout.LargeFields))
                     GridLayout.RowHeight = value == StockLayout.LargeFields ? GridLayout.RowHeight * 2 : GridLayout.RowHeight / 2;
                 m_StockLayout = value;
             }
@@ -133,7 +133,7 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public GridToolTipManager ToolTipManager { get; } = new GridToolTipManager();
         public GridLayout GridLayout { get; } = new GridLayout();
-        public GridCutCopyPaste GridCutCopyPaste { get; } = new GridCutCopyPaste();
+        public GridCutCopyPaste GridCutCopyPaste { get; set; } = new GridCutCopyPaste();
         public bool DisplayContextMenu { get; set; } = true;
         public bool Sorting { get; set; }
         public bool AllowColumnReorder { get; set; } = true;
@@ -280,7 +280,11 @@ namespace Siemens.Automation.UI.Controls.Grid
         public bool AllowRowHeaderResize { get; set; } = true;
 
         /// <summary>The height of a row, in pixels.</summary>
-        public int RowHeight => GridLayout.RowHeight;
+        public int RowHeight
+        {
+            get => GridLayout.RowHeight;
+            set => GridLayout.RowHeight = value;
+        }
 
         /// <summary>The column headers of the grid (none before it is created).</summary>
         public IGridColumnHeader[] ColumnHeaders => m_ColumnHeader is IGridColumnHeader header ? new[] { header } : new IGridColumnHeader[0];
@@ -567,6 +571,64 @@ namespace Siemens.Automation.UI.Controls.Grid
                 }
             }
         }
+
+        // The designer's settings of a grid (063's F-address dialog sets them in InitializeComponent); kept as set.
+        public bool Active { get; set; } = true;
+        public bool AllowColumnResizingForBodyGrid { get; set; } = true;
+        public bool AllowDrag { get; set; } = true;
+        public bool AllowRowHide { get; set; }
+        public bool AllowSelection { get; set; } = true;
+        public object AutoFillOut { get; set; }
+        public Color BorderColor { get; set; }
+        public int BorderWidth { get; set; } = 1;
+        public CellEditor CategoryEditor { get; set; }
+        public int ColumnWidth { get; set; } = 50;
+        public bool DefaultInputRow { get; set; }
+        public string DefaultInputRowText { get; set; }
+        public bool DelayRefresh { get; set; }
+        public bool DisplayCategoryExpansionSymbol { get; set; }
+        public DragStyles DragStyle { get; set; }
+        public EditButtonModes EditButtonMode { get; set; }
+        public Rectangle EditRectangle { get; set; }
+        public bool EnableSilentMode { get; set; }
+        public Color FrozenColumnBorderColor { get; set; }
+        public Color FrozenRowBorderColor { get; set; }
+        public object GridFindReplace { get; set; }
+        public bool HandleTabKey { get; set; } = true;
+        public bool HeaderBlockGrid { get; set; }
+        public Color LockedColumnsBorderColor { get; set; }
+        public Color MarginColor { get; set; }
+        public bool MarginColorFollowsNeighbor { get; set; }
+        public bool MarginGrid { get; set; }
+        public Image MarginImage { get; set; }
+        public int MaxNumberOfAutoFillOutInsertedRows { get; set; } = 100;
+        public int MinimumResizeRowWidth { get; set; }
+        public object PersistencyManager { get; set; }
+        public object ResourceHandler { get; set; }
+        public bool RightMouseButtonSelect { get; set; }
+        public int ScrollerThickness { get; set; }
+        public SelectionAfterEditMode SelectionAfterEditMode { get; set; }
+        public Color SelectionInProgressColor { get; set; }
+        public bool SeparateRowSelection { get; set; }
+        public bool ShowDefaultErrorText { get; set; }
+        public bool ShowTextinDefaultInputRow { get; set; }
+        public object StockLayoutManagerObj { get; set; }
+
+        /// <summary>Whether the user may collapse the rows' tree.</summary>
+        public bool CollapsableHierarchy { get; set; } = true;
+
+        /// <summary>Whether the column header shows.</summary>
+        public bool ColumnHeaderVisible
+        {
+            get => Visible;
+            set => Visible = value;
+        }
+
+        /// <summary>How the grid drags and drops rows and cells.</summary>
+        public GridDragDrop GridDragDrop { get; } = new GridDragDrop();
+
+        /// <summary>The horizontal scroll bar of the body.</summary>
+        public Siemens.Automation.UI.Controls.HScrollBar HorizontalScrollBar { get; } = new Siemens.Automation.UI.Controls.HScrollBar();
 
         private sealed class ColumnCollection : IColumnAccess
         {

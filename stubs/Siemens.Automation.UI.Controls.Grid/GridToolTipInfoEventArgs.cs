@@ -14,5 +14,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         public CellIdentifier Cell { get; }
         public string LinkText { get; set; }
+
+        /// <summary>The plain text of the tip (beside the formatted ToolTipText).</summary>
+        public string ToolTipInformation { get; set; }
     }
 }

@@ -101,6 +101,22 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Raised when the button of a cell was clicked.</summary>
         event EventHandler<EditorEventArgs> ButtonClicked;
 
+        /// <summary>How the grid drags and drops rows and cells.</summary>
+        GridDragDrop GridDragDrop { get; }
+
+        /// <summary>The auto fill-out handler of the grid; null for none.</summary>
+        object AutoFillOut { get; set; }
+
+        /// <summary>Whether the user may collapse the rows' tree, and whether the tree shows its expand symbols.</summary>
+        bool CollapsableHierarchy { get; set; }
+        bool DisplayCategoryExpansionSymbol { get; set; }
+
+        /// <summary>Whether the user may hide rows.</summary>
+        bool AllowRowHide { get; set; }
+
+        /// <summary>Whether the column header shows.</summary>
+        bool ColumnHeaderVisible { get; set; }
+
         event MouseEventHandler GridMouseDoubleClick;
         event EventHandler<ContextMenuEventArgs> ContextMenuItemsEdit;
         event EventHandler<SelectEventArgs> DeleteRequested;

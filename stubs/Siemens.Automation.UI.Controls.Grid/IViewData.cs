@@ -22,5 +22,8 @@ namespace Siemens.Automation.UI.Controls.Grid
 
         /// <summary>Shows the row's child rows; the number of rows shown anew.</summary>
         int ExpandRow(object rowIdent);
+
+        /// <summary>The area of the view data the description names.</summary>
+        IAreaData RetrieveAreaData(AreaDescription area);
     }
 }

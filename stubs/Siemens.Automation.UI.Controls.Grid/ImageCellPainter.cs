@@ -12,6 +12,10 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether the cell's value is drawn in its middle.</summary>
         public bool ShowCenterArea { get; set; } = true;
 
+        /// <summary>Where the indentation icon and the text stand from top to bottom.</summary>
+        public VerticalAlignment IndentationIconAlignment { get; set; }
+        public VerticalAlignment TextVerticalAlignment { get; set; }
+
         protected override void DrawCenterArea()
         {
             base.DrawCenterArea();

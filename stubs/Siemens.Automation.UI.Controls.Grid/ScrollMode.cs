@@ -4,6 +4,9 @@ namespace Siemens.Automation.UI.Controls.Grid
     public enum ScrollMode
     {
         /// <summary>A scroll bar only where the rows or columns do not fit.</summary>
-        Auto
+        Auto,
+
+        /// <summary>Both scroll bars, always.</summary>
+        All
     }
 }

@@ -17,6 +17,11 @@ namespace Siemens.Automation.UI.Controls.Grid
         /// <summary>Whether a tab key on the last cell moves the focus out of the grid.</summary>
         public bool LeaveGridOnLastCellTabKey { get; set; }
 
+        /// <summary>Whether the selection shows, whether the user may select, and select apart from the rows.</summary>
+        public bool SetSelectionVisible { get; set; } = true;
+        public bool AllowSelection { get; set; } = true;
+        public bool AllowSeparateSelection { get; set; } = true;
+
         /// <summary>Raised when a selection starts (the user selects), before Select.</summary>
         public event EventHandler<SelectEventArgs> StartSelection;
 

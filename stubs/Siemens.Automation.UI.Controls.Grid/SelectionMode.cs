@@ -14,5 +14,7 @@ namespace Siemens.Automation.UI.Controls.Grid
         MultiRow,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         MultipleRange,
+        // Named by 063's F-address grid: no cell can be selected.
+        NothingSelectable,
     }
 }

@@ -4,6 +4,9 @@ namespace Siemens.Automation.UI.Controls.Grid
     public enum StockLayout
     {
         Default,
-        LargeFields
+        LargeFields,
+
+        /// <summary>The grid's own settings (row height as set).</summary>
+        Custom
     }
 }
