@@ -15,6 +15,9 @@ namespace Siemens.Automation.Basics.Synchronizer
         IJobBarrier CreateJobBarrierExclusion(int[] jobIds);
 
         /// <summary>Calls the callback (with the state) once the handle is signalled or the timeout (ms, -1 none) passes.</summary>
+        /// <summary>Shows the dialog modally over the owner as part of the job; the dialog's result.</summary>
+        System.Windows.Forms.DialogResult ShowDialog(int jobId, System.Windows.Forms.Form dialog, System.Windows.Forms.IWin32Window owner);
+
         System.Threading.RegisteredWaitHandle RegisterWaitForSingleObject(System.Threading.WaitHandle waitObject, System.Threading.WaitOrTimerCallback callback, object state, int millisecondsTimeout, bool executeOnlyOnce);
     }
 }

@@ -3,5 +3,7 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IWindowManager
     {
+        /// <summary>The main window of the application (the owner of its modal dialogs).</summary>
+        System.Windows.Forms.IWin32Window ApplicationFrameWindow { get; }
     }
 }

@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices
         {
             // A null result is treated as an empty collection, so a head with no modules yields
             // nothing instead of throwing.
-            System.Collections.ICollection modules = DeviceConfigObject.HwcnBasicsFacade.LinkNavigator.GetObjects(DeviceConfigObject.CoreObject, "LinkNavigator", "GetModulesExt");
+            System.Collections.Generic.IEnumerable<Automation.ObjectFrame.ICoreObject> modules = DeviceConfigObject.HwcnBasicsFacade.LinkNavigator.GetObjects(DeviceConfigObject.CoreObject, "LinkNavigator", "GetModulesExt");
             foreach (Automation.ObjectFrame.ICoreObject module in modules ?? Array.Empty<Automation.ObjectFrame.ICoreObject>())
             {
                 // Modules at the parking place are skipped, as are non-module objects in the link

@@ -93,7 +93,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.Services
                     // Loaded on first use and then cached. This reads m_WorkingContext directly,
                     // so calling it after Detach fails on the null context.
                     m_HwcnBasicsFacade = m_WorkingContext.DlcManager.Load("Siemens.Welrator.HwConfiguration.Basics.Basics.HwcnBasicsFacade") as IHwcnBasicsFacade;
-                    Diagnostics.Assert(m_HwcnBasicsFacade != null, "m_HwcnBasicsFacade is null.");
+                    System.Diagnostics.Debug.Assert(m_HwcnBasicsFacade != null, "m_HwcnBasicsFacade is null.");
                 }
                 return m_HwcnBasicsFacade;
             }
@@ -459,7 +459,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.Services
         private bool IsGsdml(ICoreObject device)
         {
             // Both GSD and GSDML subtypes count as GSD-based here.
-            return Subtype.IsGSD(device.AsConfigObject()) || Subtype.IsGSDML(device.AsConfigObject());
+            return Subtype.IsGSD(device.GetConfigObject()) || Subtype.IsGSDML(device.GetConfigObject());
         }
 
         private bool IsSiemensManufacturer(ICoreObject device)
@@ -467,7 +467,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.Services
             string vendorName;
             // The result of TryGetAttribute is ignored. If the attribute is missing and vendorName
             // stays null, the Equals call throws.
-            device.GetResolver().Get<IFAttributeUtilities>().TryGetAttribute(device.AsConfigObject(), "VendorName", out vendorName);
+            device.GetResolver().Get<IFAttributeUtilities>().TryGetAttribute(device.GetConfigObject(), "VendorName", out vendorName);
             return vendorName.Equals("Siemens", StringComparison.InvariantCultureIgnoreCase);
         }
 

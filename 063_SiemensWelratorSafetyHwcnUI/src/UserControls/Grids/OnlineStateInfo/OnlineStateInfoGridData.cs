@@ -245,10 +245,10 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.OnlineStateInfo
         #region --> Interface IOnlineStateInfoGridDataItem
 
         [UsedImplicitly]
-        public string ReflectIcon => DataItem.Icon;
+        public string ReflectIcon => m_DataItem.Icon;
 
         [UsedImplicitly]
-        public string ReflectStatusText => DataItem.StatusText;
+        public string ReflectStatusText => m_DataItem.StatusText;
 
         #endregion
 

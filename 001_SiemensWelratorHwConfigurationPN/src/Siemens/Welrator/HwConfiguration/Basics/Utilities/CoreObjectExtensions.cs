@@ -21,6 +21,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return coreObject?.Context?.WorkingContext?.DlcManager.Load(HwcnBasicsFacadeDlcId) as IHwcnBasicsFacade;
         }
 
+        /// <summary>The DLC resolver of the working context the core object belongs to; null when it has none.</summary>
+        public static Siemens.Automation.Basics.IResolver GetResolver(this ICoreObject coreObject)
+        {
+            return coreObject?.Context?.WorkingContext?.DlcResolver;
+        }
+
         /// <summary>The facade of the working context; null when it has none.</summary>
         public static IHwcnBasicsFacade LoadHwcnBasicsFacadeDlc(this Siemens.Automation.Basics.IWorkingContext workingContext)
         {

@@ -109,6 +109,7 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
         public static bool IsSystem1200(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1200") == true;
         public static bool IsSystem1200G2(IConfigBase configObject) => Get(configObject)?.StartsWith("System", "1200", "G2") == true;
         public static bool IsGSD(IConfigBase configObject) => Get(configObject)?.GSD == true;
+        public static bool IsGSDML(IConfigBase configObject) => Get(configObject)?.GSDML == true;
         public static bool IsET200SP(IConfigBase configObject) => Get(configObject)?.ET200SP == true;
         public static bool IsET200AL(IConfigBase configObject) => Get(configObject)?.ET200AL == true;
         public static bool IsEtCon(IConfigBase configObject) => Get(configObject)?.Has("EtCon") == true;
