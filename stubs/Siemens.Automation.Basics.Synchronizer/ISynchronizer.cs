@@ -11,6 +11,9 @@ namespace Siemens.Automation.Basics.Synchronizer
         /// <summary>A barrier that keeps other jobs out while the job runs; released by disposing it.</summary>
         IJobBarrier CreateJobBarrierExclusion(int jobId);
 
+        /// <summary>A barrier that keeps every other job out until it is disposed.</summary>
+        IJobBarrier CreateJobBarrierExclusion();
+
         /// <summary>A barrier that keeps other jobs out while the jobs of the ids run; released by disposing it.</summary>
         IJobBarrier CreateJobBarrierExclusion(int[] jobIds);
 

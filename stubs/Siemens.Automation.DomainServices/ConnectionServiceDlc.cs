@@ -43,6 +43,13 @@ namespace Siemens.Automation.DomainServices
 
         public IConnection TryConnect(ICoreObject target, string connectionType, OnlineConnectionModes mode) => throw new NotSupportedException();
 
+        public IConnection ConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters) =>
+            ConnectToOnline(target, connectionType, mode, connectionParameters, default(OmsSessionType));
+
+        /// <summary>The named parameters ask nothing of the stand-in's controllers.</summary>
+        public IConnection ConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.Basics.NameObjectCollection parameters) =>
+            ConnectToOnline(target, connectionType, mode, connectionParameters, default(OmsSessionType));
+
         public IAsyncResult BeginTryConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, AsyncCallback callback, object state) => throw new NotSupportedException();
 
         public IAsyncResult BeginTryConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, OmsSessionType sessionType, AsyncCallback callback, object state) => throw new NotSupportedException();

@@ -24,6 +24,12 @@ namespace Siemens.Automation.DomainServices
         /// <summary>A connection of that type to the device, opened in the mode for a session of the kind; null where none can be opened.</summary>
         Siemens.Automation.OnlineAccess.OnlineInterface.IConnection ConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType sessionType);
 
+        /// <summary>As the other, for a session of the default kind.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection ConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters);
+
+        /// <summary>As the other, with further named parameters of the connection.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection ConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.Basics.NameObjectCollection parameters);
+
         /// <summary>As <see cref="ConnectToOnline"/>, without asking the user.</summary>
         Siemens.Automation.OnlineAccess.OnlineInterface.IConnection TryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType sessionType);
 

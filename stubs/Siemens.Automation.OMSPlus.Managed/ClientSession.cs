@@ -99,6 +99,12 @@ namespace Siemens.Automation.OMSPlus.Managed
             return NotConnected();
         }
 
+        /// <summary>Writes part of the attribute of the device's object; the stand-in reaches no device and fails.</summary>
+        public Error SetVariableSubrangeRemote<T>(Rid rid, uint[] path, Value value, byte mode, ref T requestData)
+        {
+            return NotConnected();
+        }
+
         /// <summary>Reads part of the attribute of the device's object; the stand-in reaches no device and fails.</summary>
         public Error GetVariableSubrangeRemote<T1, T2>(Rid rid, uint[] path, ref T1 value, ref T2 requestData)
         {

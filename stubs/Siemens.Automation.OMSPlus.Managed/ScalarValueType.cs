@@ -32,5 +32,6 @@ namespace Siemens.Automation.OMSPlus.Managed
         Utf16 = 24,
         VE_UINT16 = UInt16,
         Variant = 25,
+        OMSP_VT_BINARY = 26,
     }
 }

@@ -83,6 +83,13 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error();
         }
 
+        /// <summary>Makes the value a scalar of that type with no value set yet (bytes: none).</summary>
+        public Error SetEmptyValueScalar(ScalarValueType valueType)
+        {
+            m_Value = valueType == ScalarValueType.OMSP_VT_BINARY || valueType == ScalarValueType.Blob ? new byte[0] : null;
+            return new Error();
+        }
+
         /// <summary>The entries of an array value; null for any other.</summary>
         internal System.Array Entries => m_Value as System.Array;
 

@@ -5,5 +5,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
     public interface IOamControlAndMonitor
     {
         IOamControlVariables CreateControlVariables();
+
+        /// <summary>Reads and writes variables of the device (OAM variable requests).</summary>
+        IOamVariableControl VariableController { get; }
     }
 }

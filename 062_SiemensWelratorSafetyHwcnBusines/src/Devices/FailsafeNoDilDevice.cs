@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices
             int slotNumber = Utilizer.Attribute.GetPositionNumber(DeviceConfigObject); ;
 
             return NoDilDeviceCreationFactory.GetNoDilDeviceFactory()
-                .CreateSpecialCaseSolution<IScOpenControllerSlotNumber>(DeviceConfigObject, Utilizer.Base)
+                .CreateSpecialCaseSolution<IScOpenControllerSlotNumber>(DeviceConfigObject.ConfigObject, Utilizer.Base)
                 .GetCorrectedSlotNumber(slotNumber);
         }
 

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies
 {
-    public interface ISynchronizeInvokeAdapter
+    public interface ISynchronizeInvokeAdapter : System.ComponentModel.ISynchronizeInvoke
     {
     }
 }

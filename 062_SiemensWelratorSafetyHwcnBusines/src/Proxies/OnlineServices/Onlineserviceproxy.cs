@@ -512,7 +512,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
                 if ((moduleInternal != null) && (slot > 0))
                 {
                     var failsafeSubModule = moduleInternal.FailsafeSubModule;
-                    AddLogicalAdressToReaderWriterConfig(failsafeSubModule ?? offlineConfigObject, slot);
+                    AddLogicalAdressToReaderWriterConfig((failsafeSubModule ?? offlineConfigObject).ConfigObject, slot);
                 }
             }
         }
@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
                 if ((moduleInternal != null) && (slot > 0))
                 {
                     var failsafeSubModule = moduleInternal.FailsafeSubModule;
-                    AddRIDToReaderWriterConfig(failsafeSubModule ?? offlineConfigObject, slot);
+                    AddRIDToReaderWriterConfig((failsafeSubModule ?? offlineConfigObject).ConfigObject, slot);
                 }
             }
         }

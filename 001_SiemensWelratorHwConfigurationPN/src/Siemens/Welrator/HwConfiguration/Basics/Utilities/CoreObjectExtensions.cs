@@ -27,6 +27,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             return coreObject?.Context?.WorkingContext?.DlcResolver;
         }
 
+        /// <summary>The DLC of type <typeparamref name="T"/> of the working context the configuration object belongs to; null when it has none.</summary>
+        public static T ResolveDlc<T>(this IConfigBase configObject) where T : class
+        {
+            return configObject?.CoreObject.GetResolver()?.Get<T>();
+        }
+
         /// <summary>The facade of the working context; null when it has none.</summary>
         public static IHwcnBasicsFacade LoadHwcnBasicsFacadeDlc(this Siemens.Automation.Basics.IWorkingContext workingContext)
         {
