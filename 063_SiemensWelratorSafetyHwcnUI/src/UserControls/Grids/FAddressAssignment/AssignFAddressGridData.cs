@@ -691,7 +691,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
                 IndentationIconAlignment = VerticalAlignment.MiddleCenter,
                 TextVerticalAlignment = VerticalAlignment.MiddleCenter,
                 IconAlignment = Alignment.MiddleCenter,
-                LeftSideImage = true
+                ShowLeftArea = true
             };
 
             m_RelatedGrid.Body.Columns[ColumnNames.FailsafeIndication].Painter = nFailsafePainter;
@@ -751,7 +751,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
             // ModuleOnlineStateIcon
             var nOnlineImagePainter = new ImageCellPainter
             {
-                LeftSideImage = true,
+                ShowLeftArea = true,
                 TextVerticalAlignment = VerticalAlignment.Bottom,
                 IconAlignment = Alignment.MiddleCenter
             };

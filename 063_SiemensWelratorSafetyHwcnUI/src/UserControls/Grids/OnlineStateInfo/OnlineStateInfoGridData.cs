@@ -169,7 +169,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.OnlineStateInfo
                 IndentationIconAlignment = VerticalAlignment.Center,
                 TextVerticalAlignment = VerticalAlignment.Center,
                 IconAlignment = Alignment.Right,
-                LeftSideImage = true
+                ShowLeftArea = true
             };
 
             m_RelatedGrid.Body.Columns[ColumnNames.Icon].Painter = cellPainter;
