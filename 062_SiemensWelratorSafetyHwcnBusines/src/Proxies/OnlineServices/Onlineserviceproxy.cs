@@ -31,7 +31,7 @@ using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices;
 using Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter;
 using Siemens.Welrator.SystemDiagnosis.Sdal.SdalPE;
 using IServiceProvider = System.IServiceProvider;
-using IFBaseUtilities = global::Siemens.Welrator.Safety.Hwcn.BusinessLogic.Devices.SpecialCases.IFBaseUtilities;
+using IFBaseUtilities = global::Siemens.Welrator.HwConfiguration.FHwcn.Utilities.IFBaseUtilities;
 
 namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
 {
@@ -512,7 +512,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
                 if ((moduleInternal != null) && (slot > 0))
                 {
                     var failsafeSubModule = moduleInternal.FailsafeSubModule;
-                    AddLogicalAdressToReaderWriterConfig(failsafeSubModule ?? offlineConfigObject, slot);
+                    AddLogicalAdressToReaderWriterConfig((failsafeSubModule ?? offlineConfigObject).ConfigObject, slot);
                 }
             }
         }
@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
                 if ((moduleInternal != null) && (slot > 0))
                 {
                     var failsafeSubModule = moduleInternal.FailsafeSubModule;
-                    AddRIDToReaderWriterConfig(failsafeSubModule ?? offlineConfigObject, slot);
+                    AddRIDToReaderWriterConfig((failsafeSubModule ?? offlineConfigObject).ConfigObject, slot);
                 }
             }
         }

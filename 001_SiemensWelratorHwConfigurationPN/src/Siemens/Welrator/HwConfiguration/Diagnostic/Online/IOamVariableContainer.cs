@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.HwConfiguration.Diagnostic.Online
-{
-    public interface IOamVariableContainer
-    {
-    }
-}
