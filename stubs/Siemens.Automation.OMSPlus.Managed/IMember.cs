@@ -1,7 +1,8 @@
 // Stands in for the host framework's Siemens.Automation.OMSPlus.Managed interface IMember, as the PLC languages name it: a member of a type information, as the online and offline type informations are compared.
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public interface IMember
+    // Disposable: the callers free each member they walk.
+    public interface IMember : System.IDisposable
     {
         uint Lid { get; }
 

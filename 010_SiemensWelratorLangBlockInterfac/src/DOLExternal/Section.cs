@@ -276,5 +276,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         UD = 211,
         UDTINTERFACE = 212,
         STATIC_LOCAL_DATA = Static,
+        // The start value and actual value views of a failsafe data block's interface, which 060's variable list leaves out (free values).
+        BLOCK_STARTVALUE_IDENTIFIER = 214,
+        BLOCK_ACTVALUE_IDENTIFIER = 215,
     }
 }

@@ -71,7 +71,8 @@ namespace Siemens.Welrator.Safety.FPlugin.ExportImport.Handler
                 GetElementValue(runtimegroupElement, "NameIDB"),
                 Convert.ToInt32(GetElementValue(runtimegroupElement, "NumberIDB")),
                 null,
-                (BlockClass)TIA_OB_OBCLASS_TYPE.TIA_OB_OBCLASS_CYCLIC_INTERRUPT,
+                // The caller is a fail-safe OB, as the F-runtime group dialog of a Plus CPU passes it (074 PlusRuntimegroupView).
+                BlockClass.FOB,
                 GetElementValue(runtimegroupElement, "OBSubType"),
                 Convert.ToInt32(GetElementValue(runtimegroupElement, "PhaseShift")),
                 Convert.ToInt32(GetElementValue(runtimegroupElement, "Priority")));
@@ -149,12 +150,11 @@ namespace Siemens.Welrator.Safety.FPlugin.ExportImport.Handler
 
         private IEnumerable<Tuple<string, object>> GetGlobalFIOStatusBlockForRuntimeGroup(IFRuntimegroup fRuntimegroup)
         {
-            // Only a CTL OB whose name matches the generated status block name for this group
-            // counts; when none is found, none of the three elements is written.
+            // Only a block of the class and language the status block is created with whose name matches the generated
+            // status block name for this group counts; when none is found, none of the three elements is written.
             var globalFIOStatusBlock = fRuntimegroup.FCpu.GetAllBlocks().OfType<IGlobalFIOStatusBlock>().FirstOrDefault(t =>
                     t.BlockName == CodeBlockTemplateGenerator.GetFIOStatusBlockName(fRuntimegroup) &&
-                    t.BlockType == BlockClass.OB &&
-                    t.Language == Lang.BlockHandling.DOLExternal.ProgrammingLanguage.CTL);
+                    global::Siemens.Welrator.Safety.Tia.LoadService.OnlineFioStatusBlockRegenerationData.IsPotentialGlobalFioStatusBlock(t.Language, t.BlockType));
             if (globalFIOStatusBlock != null)
             {
                 yield return new Tuple<string, object>(HardwareSignatureDuringGenerationElement, globalFIOStatusBlock.HardwareSignatureDuringGeneration);

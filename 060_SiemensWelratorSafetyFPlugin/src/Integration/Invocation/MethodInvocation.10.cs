@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             {
                 // Aggregate members in the in/out section are skipped entirely, with no recursion
                 // and no entry in the list.
-                if (member.Section == Section.BLOCK_IN_OUT_IDENTIFIER)
+                if (member.Section == Section.InOut)
                 {
                     return;
                 }

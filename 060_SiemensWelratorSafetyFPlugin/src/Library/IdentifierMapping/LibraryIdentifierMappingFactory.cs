@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.IdentifierMapping
     {
       ISignatureDescriptorDeterminer signatureDescriptorDeterminer = FailsafeObjectFactory.Create<ISignatureDescriptorDeterminer>(block);
       return new LibraryIdentifierMapping(block, new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                    signatureDescriptorDeterminer.GetTracerDescriptor(tracerBSignatureDescription)));
+                                                                                                    (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetTracerDescriptor(tracerBSignatureDescription)));
     }
     #endregion
 
@@ -140,33 +140,33 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.IdentifierMapping
         {
           return new LibraryIdentifierMapping(block,
                                               new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                    signatureDescriptorDeterminer.GetFixedArrayBSignatureDescriptor(localConstantName)));
+                                                                                                    (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetFixedArrayBSignatureDescriptor(localConstantName)));
         }
 
         if (IdentifierMappingNameConventions.IsUserConstantFixedBSignature(localConstantName))
         {
           return new LibraryIdentifierMapping(block,
                                               new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                    signatureDescriptorDeterminer.GetFixedBSignatureDescriptor(localConstantName)));
+                                                                                                    (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetFixedBSignatureDescriptor(localConstantName)));
         }
 
         if (IdentifierMappingNameConventions.IsTempArrayBSignature(localConstantName))
         {
           return new LibraryIdentifierMapping(block,
                                               new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                    signatureDescriptorDeterminer.GetArrayTempDescriptor(localConstantName)));
+                                                                                                    (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetArrayTempDescriptor(localConstantName)));
         }
 
         if (IdentifierMappingNameConventions.IsInstanceBSignature(localConstantName))
         {
           return new LibraryIdentifierMapping(block,
                                               new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                    signatureDescriptorDeterminer.GetInstanceDescriptor(localConstantName)));
+                                                                                                    (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetInstanceDescriptor(localConstantName)));
         }
 
         return new LibraryIdentifierMapping(block,
                                             new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                  signatureDescriptorDeterminer.GetTempBSignatureDescriptor(localConstantName)));
+                                                                                                  (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetTempBSignatureDescriptor(localConstantName)));
       }
 
       // Names that are neither B-signatures nor propagation expectations map straight to a user
@@ -175,7 +175,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.IdentifierMapping
       {
         return new LibraryIdentifierMapping(block,
                                             new IdentifierMappingToBSignatureForStorageDescriptor(SignatureAccessingService,
-                                                                                                  signatureDescriptorDeterminer.GetPropagationDescriptor(localConstantName)));
+                                                                                                  (IPersistedBSignatureDescriptor)signatureDescriptorDeterminer.GetPropagationDescriptor(localConstantName)));
       }
       
       // Quotes are removed before the lookup, so "\"C1\"" finds the constant C1.
