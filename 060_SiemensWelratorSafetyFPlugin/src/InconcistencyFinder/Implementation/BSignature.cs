@@ -26,5 +26,8 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         public bool IsGlobal { get; set; }
 
         public bool NoBI { get; set; }
+
+        /// <summary>The variable of the compared data that the signature's variable was matched with.</summary>
+        public Variable ContraPart { get; set; }
     }
 }
