@@ -7,5 +7,8 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
         IPackageContainer GetPackageContainer(string packageName, PackageVersion version);
         bool PackageContainerExists(string packageName);
         bool PackageContainerExists(string packageName, PackageVersion version);
+
+        /// <summary>Every package container the installed products define.</summary>
+        System.Collections.Generic.IEnumerable<IPackageContainer> GetPackageContainers();
     }
 }

@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Hooks
             if (trStartVar != null)
             {
                 List<IPersistedBSignature> blockListSignaturesAvailable =
-                    ((IPersistedSignatureDescriptorDeterminer)SupplementCachingFactory.Create<ISignatureDescriptorDeterminer>(block)).AllSignatures.Where(t => t.SignatureType == FailsafeBSignatureType.TracerSignature && (t.SignatureName.Equals(TracerExpectationType.ExpectTraceProtocolRuntime.ToString()) || t.SignatureName.Equals(Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Tracer.TracerBSignatureDescription.GetTracerBSignatureName(TracerExpectationType.ExpectTraceProtocolRuntime)))).ToList();
+                    ((IPersistedSignatureDescriptorDeterminer)SupplementCachingFactory.Create<ISignatureDescriptorDeterminer>(block)).AllSignatures.Where(t => t.SignatureType == FailsafeBSignatureType.TracerSignature && (t.SignatureName.Equals(TracerExpectationType.ExpectTraceProtocolRuntime.ToString()) || t.SignatureName.Equals(Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Tracer.TracerBSignatureDescription.GetTracerBSignatureName((long)TracerExpectationType.ExpectTraceProtocolRuntime)))).ToList();
 
                 if (blockListSignaturesAvailable.Count() == 1)
                 {

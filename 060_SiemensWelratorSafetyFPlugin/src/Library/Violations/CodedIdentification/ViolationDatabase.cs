@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Violations.CodedIdentification
          }
          else
          {
-            var versionGuid = signature.SignatureDescriptor.DescriptorDeterminer.Block.VersionGuid;
+            var versionGuid = ((IEngineeringBlock)((IPersistedBSignature)signature).SignatureDescriptor.DescriptorDeterminer.Block).VersionGuid;
             // Each violation updates only if it involves this block version and signature; the
             // others keep their values.
             Violations.ForEach(t => t.TryUpdateValue(versionGuid, signature));

@@ -475,6 +475,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         Shortterm = 158,
         AllSeparated = 159,
         AllSeparatedReadjustStoredData = 160,
+        // The registration 060's failsafe-compliant marking makes, which updates an ident on a name collision (a value after the highest).
+        UpdateOnCollision = 161,
     }
 
     /// <summary>
