@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
         /// </summary>
         private XElement CreateTempSignature(XElement tempSignature, string containerName)
         {
-            var signatureType = tempSignature.ParseEnumOfChildElementAttribute<FailsafeBSignatureType>(FailsafeBSignatureTypeElement, $"value");
+            var signatureType = BSignatureXmlConstants.ParseEnumOfChildElementAttribute<FailsafeBSignatureType>(tempSignature, FailsafeBSignatureTypeElement, $"value");
 
             // Equidistant and propagation signatures are named after something other than the
             // container, so only the remaining types must match the container name.
@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
         {
             // The user constant name is optional; when absent no LocalConstantName element is
             // written.
-            if (tempSignature.HasChildElement(UserConstantNameElement))
+            if (BSignatureXmlConstants.HasChildElement(tempSignature, UserConstantNameElement))
             {
                 signature.Add(CreateValueElement(tempSignature, UserConstantNameElement, $"LocalConstantName"));
             }
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 
         private void VerifySignatureName(XElement tempSignature, string containerName)
         {
-            var signatureName = tempSignature.GetValueAttributeFromChildElement(NameAttribute);
+            var signatureName = BSignatureXmlConstants.GetValueAttributeFromChildElement(tempSignature, NameAttribute);
             // Comparison is ordinal and case-sensitive; a missing name in the signature also fails
             // here.
             if (!containerName.Equals(signatureName))
@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             valueElement.Add(
                 new XAttribute(
                     $"value",
-                    source.GetValueAttributeFromChildElement(sourceName)));
+                    BSignatureXmlConstants.GetValueAttributeFromChildElement(source, sourceName)));
             return valueElement;
         }
 
@@ -211,7 +211,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 
             foreach (var constant in orderedConstants)
             {
-                var variable = block.BlockInterface.AddVariable(VariableDefinition.Create(constant.Item1, constant.Item2, Section.Constant));
+                var variable = block.BlockInterface.AddVariable(VariableDefinition.Create(constant.Item1, constant.Item2, Section.Constant, VariableSettings.None));
                 variable.Comment = constant.Item3;
                 variable.SetValue(constant.Item4);
             }
@@ -368,7 +368,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                         // folders nor devices are ignored.
                         devicesData = devicesData.Concat(GetListOfAllDevicesOfFolderData(coProjectFolder).ToList());
                     }
-                    else if (coProjectFolder.IsTypeOf(typeof(DeviceData)))
+                    else if (coProjectFolder.IsTypeOf(typeof(Siemens.Automation.DomainModel.DeviceData)))
                     {
                         devicesData = devicesData.Concat(TargetsFromDevice(coProjectFolder).ToList());
                     }

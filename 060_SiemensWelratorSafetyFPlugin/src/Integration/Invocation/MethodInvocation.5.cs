@@ -370,11 +370,11 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation {
           (Section)5,
           (Section)6
         }.Where(delegate(Section section) {
-          return blockInterface.Sections.TryGet((Section?)section, out IInterfaceSection interfaceSection) && ((IContainedMembersBase<IFDataMember>)interfaceSection).Children.Any();
+          return blockInterface.HasSection(section) && ((IContainedMembersBase<IFDataMember>)blockInterface.GetInterfaceSection(section)).Children.Any();
         }).Select(delegate(Section section) {
-          // Looks the section up again because the out value from the filter is not carried into
-          // Select. The filter ensures this lookup succeeds.
-          return blockInterface.Sections.TryGet((Section?)section, out IInterfaceSection interfaceSection) ? interfaceSection : null;
+          // Looks the section up again because the filter's lookup is not carried into Select. The
+          // filter ensures the section is present.
+          return blockInterface.HasSection(section) ? blockInterface.GetInterfaceSection(section) : null;
         });
         foreach (IInterfaceSection item in enumerable) {
           stringBuilder.AppendLine($"{item.Section}:");

@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
         [UsedImplicitly]
         public CommandResult ChangeLanguage2FCALL(ICommand command)
         {
-            return ChangeBlockLanguage(command, ProgrammingLanguage.F_CALL, subtypeSafety: true);
+            return ChangeBlockLanguage(command, ProgrammingLanguage.F_Call, subtypeSafety: true);
         }
 
         [UsedImplicitly]
@@ -162,8 +162,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             // block fails.
             foreach (IOfflineBlockBase block in GetCommandObjects<IOfflineBlockBase>(command))
             {
+                // The model's languages carry the numbers of the block handling's, so the cast keeps the language.
                 success &= changeBlockLanguage.ChangeLanguage(block.ExtractEncapsulatedCoreObject(),
-                    programmingLanguage, subtypeSafety);
+                    (Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage)programmingLanguage, subtypeSafety);
             }
 
             // With no blocks in the command the loop never runs, so the result is Ok.
@@ -407,7 +408,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                         ("Welrator/Lang/IecplPlugin/BrivobexCrcInstructionsForFailsafe.enabled", true)))
                 using (Resolve<IDevelopmentSettingSwitchFactory>().CreateFunctionSwitch<bool>()
                     .ChangeFunction(() => VersionInfo.Unveiled, value => VersionInfo.Unveiled = value,
-                        newValue: VersionInfo.Unveiled))
+                        valueToSet: VersionInfo.Unveiled))
                 {
                     // The compile runs before the source export, inside the same switched
                     // settings, so the exported sources come from this compile.
