@@ -34,6 +34,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.IdentifierMappin
         StartTracer = 27,
         endif = EndIf,
         @if = 28,
+        // The if tracers 060's IfTracerStrategy maps to the tracer expectations Tracer_R, Tracer_E and Tracer_Akt (values after the highest).
+        If_TracerR = 29,
+        If_TracerE = 30,
+        If_TracerAkt = 31,
     }
 
   /// <summary>
