@@ -12,5 +12,8 @@ namespace Siemens.Automation.DomainServices.CommonTypeSystem
 
         /// <summary>The kind of the item.</summary>
         ItemKind Kind { get; set; }
+
+        /// <summary>Whether the item is visible to an HMI.</summary>
+        bool HmiVisible { get; set; }
     }
 }
