@@ -11,6 +11,10 @@ namespace Siemens.Automation.ObjectFrame
 
         public static readonly RelationId VisiblePartInverse = GeneratedCodeHelper.CreateRelationId(7743017);
 
-        public static readonly RelationId InRelations = GeneratedCodeHelper.CreateRelationId(7743018);
+        /// <summary>The incoming relations of a library object, as 060 names them: the parts that show it.</summary>
+        public static class InRelations
+        {
+            public static readonly RelationId Parts = GeneratedCodeHelper.CreateRelationId(7743018);
+        }
     }
 }

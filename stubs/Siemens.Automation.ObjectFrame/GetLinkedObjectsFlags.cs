@@ -261,5 +261,8 @@ namespace Siemens.Automation.ObjectFrame
         NoneFlags = None,
         NoCreation = DisableAutoCreate,
         NoLockRequestDuringGetLink = 44,
+        // As 060 names them: the linked objects of the project, and those of type packages (values after the highest small one).
+        ReturnProjectObjects = 45,
+        ReturnTypePackageObjects = 46,
     }
 }

@@ -36,6 +36,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
 		OpcUa = OpcUaSignature,
 		AdditionalProperties = 21,
 		Folding = 22,
-		Methodology = 23
+		Methodology = 23,
+		// The signature type 060's fault insertion test enters a compensation value for (a value after the last).
+		File = 24
 	}
 }

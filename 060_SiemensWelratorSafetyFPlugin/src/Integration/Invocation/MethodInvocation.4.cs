@@ -450,7 +450,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                 // fail-safe flag leaves the block timestamps as they were.
                 using (blockLogic.TimeStamps.LockoutChanges())
                 {
-                    blockLogic.SetBlockAttribute(BlockAttribute.FailSafe, enable);
+                    blockLogic.SetBlockAttribute(BlockAttribute.Failsafe, enable);
                 }
 
                 var fAttributes = coreObject.GetAttributeSet<IFailSafe>();

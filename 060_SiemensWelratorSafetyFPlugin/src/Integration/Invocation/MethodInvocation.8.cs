@@ -371,7 +371,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                                 // set, so setting it does not update the block's timestamps.
                                 using (((IIECPLObject)iBlock).TimeStamps.LockoutChanges())
                                 {
-                                    ((IBlockBase)iBlock).SetBlockAttribute(BlockAttribute.IsFailsafe, true);
+                                    ((IBlockBase)iBlock).SetBlockAttribute(BlockAttribute.Failsafe, true);
                                 }
                             }
                             catch (System.Exception ex)

@@ -387,5 +387,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         STL_F = 10613,
         SafetyFB = 10614,
         SafetyFC = 10615,
+        // The language 060's fault insertion test gives a failsafe block to trigger the language rule (a value of its own, after the highest).
+        Plus = 10640,
     }
 }

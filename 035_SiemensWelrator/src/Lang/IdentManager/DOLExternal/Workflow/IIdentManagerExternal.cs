@@ -477,6 +477,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         AllSeparatedReadjustStoredData = 160,
         // The registration 060's failsafe-compliant marking makes, which updates an ident on a name collision (a value after the highest).
         UpdateOnCollision = 161,
+        // 060's test commands: a registration that overwrites the active idents, and one that attaches a time stamp observer (values after the highest).
+        OverwriteActive = 162,
+        AttachTimeStampObserver = 163,
     }
 
     /// <summary>
