@@ -474,7 +474,7 @@ namespace Siemens.Welrator.Safety.Facade
             }
             // The closed handler clears m_ProjectContext, so the next FEngine access looks the
             // context up again and never resolves against a closed context.
-            this.m_ProjectContext.WorkingContextClosedEvent += new WorkingContextClosedEventHandler(this.OnWorkingContextClosed);
+            this.m_ProjectContext.WorkingContextClosedEvent += new EventHandler(this.OnWorkingContextClosed);
         }
 
         private void OnWorkingContextClosed(object sender, EventArgs eventArgs)
@@ -482,7 +482,7 @@ namespace Siemens.Welrator.Safety.Facade
             // The handler is removed from the sender itself, because m_ProjectContext has just
             // been cleared and can no longer be used to reach it.
             this.m_ProjectContext = null;
-            ((IWorkingContext)sender).WorkingContextClosedEvent -= new WorkingContextClosedEventHandler(this.OnWorkingContextClosed);
+            ((IWorkingContext)sender).WorkingContextClosedEvent -= new EventHandler(this.OnWorkingContextClosed);
         }
     }
 }
