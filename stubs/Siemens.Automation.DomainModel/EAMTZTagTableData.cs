@@ -8,5 +8,10 @@ namespace Siemens.Automation.DomainModel
 
         public static readonly Siemens.Automation.ObjectFrame.Meta.TypeId TypeId = Siemens.Automation.ObjectFrame.Private.GeneratedCodeHelper.CreateTypeId(7700621);
 
+        /// <summary>The attributes of a tag table as a software unit's element: how it may be reached from outside its unit
+        /// (IUnitElementAttributes.ElementAccess), and the unit it belongs to (054's tag table event filter watches both).</summary>
+        public const string ElementAccess = "ElementAccess";
+        public const string BelongsToUnit = "BelongsToUnit";
+
     }
 }

@@ -11,5 +11,9 @@ namespace Siemens.Welrator.Lang.Model.ProgUnit
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2232409);
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.ProgUnit.UnitData";
+        // The relations from a unit to the objects and the data blocks it references (054's software unit event filter
+        // watches them); numbers after the type's, free in this tree.
+        public static readonly RelationId References = GeneratedCodeHelper.CreateRelationId(2232410);
+        public static readonly RelationId ReferencesDataBlock = GeneratedCodeHelper.CreateRelationId(2232411);
     }
 }
