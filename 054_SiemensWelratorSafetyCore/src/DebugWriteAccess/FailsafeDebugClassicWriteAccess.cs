@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                 return "S7FDO_ERR_INTERNAL_DEBUG_ERROR";
             }
             // Peripheral inputs also count as inputs; every other range is treated as an output.
-            bool isInput = simpleAccess.Range == OperandRange.Inputs || simpleAccess.Range == OperandRange.PInputs;
+            bool isInput = simpleAccess.Range == OperandRange.Inputs || simpleAccess.Range == OperandRange.PInput;
             IFailsafeAddress startAddress = addressModuleKnowHow.GetStartAdr(address);
             IFailsafeAddress offsetAddress;
             // Type classes not listed in the switch keep offset 0 and type Bool.
@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                     return "S7FDO_ERR_TIS_NO_F_PERIPHERIE_BG_IDB";
                 }
                 IDataBlock onlinebl = (IDataBlock)IecplUtilitiesWrapper.GetInstance().GetBusinessLogicBlock(onlineBlockObject);
-                IList<IFailsafeAddress> valOnPermOperandAbsAddresses = fdebugSimpleOperand.GetValOnPermOperandAbsAddresses(fDriverCodSigType, blkDescr, adressOffset);
+                List<IFailsafeAddress> valOnPermOperandAbsAddresses = fdebugSimpleOperand.GetValOnPermOperandAbsAddresses(fDriverCodSigType, blkDescr, adressOffset);
                 if (valOnPermOperandAbsAddresses == null)
                 {
                     return "S7FDO_ERR_TIS_NO_F_PERIPHERIE_BG_IDB";
