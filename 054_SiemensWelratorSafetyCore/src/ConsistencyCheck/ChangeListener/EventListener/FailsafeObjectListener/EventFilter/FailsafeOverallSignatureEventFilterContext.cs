@@ -13,11 +13,11 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
     internal class FailsafeOverallSignatureEventFilterContext : EventFilterContext, IFailsafeOverallSignatureEventFilterContext
     {
         /// <summary>
-        /// Passes ConsistencyCheck as the client identificator to the base class. Filters using
+        /// Passes the global consistency check signature listener (the client its factory's evaluators use) as the client identificator to the base class. Filters using
         /// this context are registered for the consistency check client.
         /// </summary>
         public FailsafeOverallSignatureEventFilterContext(ICoreContext coreContext, IFailsafeObjectFactory failsafeObjectFactory, ICriteriaBasedEventFilterEvaluator<IFailsafeCoreObjectChangedEventArgs> criteriaBasedCoreObjectEventFilterEvaluator, ICriteriaBasedEventFilterEvaluator<IFailsafeBlockInterfaceChangedEventArgs> criteriaBasedBlockInterfaceEventFilterEvaluator, IFailsafeOverallSignatureFilterEvtalinbleDataProvider failsafeOverallSignatureFilterEvtalinbleDataProvider, IFailsafeDevSetting failsafeDevSetting, IClassifier classifier)
-            : base(EventManagerClientIdentificator.ConsistencyCheck, coreContext, failsafeObjectFactory, criteriaBasedCoreObjectEventFilterEvaluator, criteriaBasedBlockInterfaceEventFilterEvaluator, failsafeDevSetting, classifier)
+            : base(EventManagerClientIdentificator.GlobalConsistencyCheckSignatureListener, coreContext, failsafeObjectFactory, criteriaBasedCoreObjectEventFilterEvaluator, criteriaBasedBlockInterfaceEventFilterEvaluator, failsafeDevSetting, classifier)
         {
             // Fails at construction, so that EamtzTagDataEventFilter can always reach the CPU
             // providers through this property.
