@@ -239,10 +239,10 @@ namespace Siemens.Welrator.Safety.Core
         /// </summary>
         /// <param name="s"> An parameter declaration section container of a block interface.</param>
         /// <returns> true, if the declaration section is Inout, Input, Output or Return; Otherwise false. </returns>
-        private static bool IsSectionInputOutputInOutOrReturn(ModelIdent.Section s)
+        private static bool IsSectionInputOutputInOutOrReturn(Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section s)
         {
-            return s == ModelIdent.Section.Input || s == ModelIdent.Section.Output || s == ModelIdent.Section.InOut ||
-                   s == ModelIdent.Section.Return;
+            return s == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input || s == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output || s == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut ||
+                   s == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Return;
         }
 
         /// <summary>
@@ -269,11 +269,11 @@ namespace Siemens.Welrator.Safety.Core
         {
             if (member.TypeData.IsArray)
             {
-                // A dimension counts when either bound is variable, so fixed arrays never match
+                // A dimension counts when either bound is a named value, so numeric or constant bounds never match
                 // here.
                 return member.TypeData.ArrayDimensions.Any(t =>
-                    t.UpperBoundary.Kind == BlockInterface.BoundaryKind.Variable ||
-                    t.LowerBoundary.Kind == BlockInterface.BoundaryKind.Variable);
+                    t.UpperBoundary.Kind == BlockInterface.BoundaryKind.NamedValue ||
+                    t.LowerBoundary.Kind == BlockInterface.BoundaryKind.NamedValue);
             }
 
             return false;
