@@ -508,12 +508,12 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         /// </summary>
         protected readonly Section[] m_SectionOrder =
         {
-            Section.SectionInput,
-            Section.SectionOutput,
+            Section.Input,
+            Section.Output,
             Section.SectionInOut,
             Section.SectionTemp,
             Section.SectionStatic,
-            Section.SectionConstant,
+            Section.Constant,
             Section.SectionReturn
         };
 
