@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Safety.UI
         /// <returns>The interface, which represents the FProgramSettings Object.</returns>
         private ICoreObject GetFProgramSettings()
         {
-            return this.SafetyView.ProgrammableDevice.GetFailsafeInfoCore().GetProgramSettingsCore();
+            return BusinessLogicHelper.GetProgramSettingsCore(this.SafetyView.ProgrammableDevice.GetFailsafeInfoCore());
         }
 
         /// <summary>
