@@ -1,8 +1,10 @@
 // Stands in for the host framework's Siemens.Automation.Basics.Browsing.Wrappers collection a read-only wrapper factory makes:
-// the wrapped collection's rows as they are (same objects, so selections still find them), each read only where the state
-// provider says so (always without one).
+// each row of the wrapped collection in a wrapper around it (one per row, kept while the row is there), read only where the
+// state provider says so (always without one).
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics.DataBinding;
 
 namespace Siemens.Automation.Basics.Browsing.Wrappers
@@ -11,6 +13,7 @@ namespace Siemens.Automation.Basics.Browsing.Wrappers
     {
         private readonly IBrowsableCollection m_Collection;
         private readonly IReadOnlyStateProvider m_ReadOnlyStateProvider;
+        private readonly Dictionary<IBrowsable, ReadOnlyBrowsableWrapper> m_Wrappers = new Dictionary<IBrowsable, ReadOnlyBrowsableWrapper>();
 
         public ReadOnlyBrowsableCollectionWrapper(IBrowsableCollection collection, IReadOnlyStateProvider readOnlyStateProvider)
         {
@@ -25,7 +28,7 @@ namespace Siemens.Automation.Basics.Browsing.Wrappers
         public int Count => m_Collection.Count;
         public object SyncRoot => m_Collection.SyncRoot;
         public bool IsSynchronized => m_Collection.IsSynchronized;
-        public IBrowsable this[int index] => m_Collection[index];
+        public IBrowsable this[int index] => Wrap(m_Collection[index]);
 
         public int PageSize
         {
@@ -37,13 +40,28 @@ namespace Siemens.Automation.Basics.Browsing.Wrappers
         public bool ApplySorter(IBrowsingSorter sorter) => m_Collection.ApplySorter(sorter);
         public IBrowsingFilter CloneFilter() => m_Collection.CloneFilter();
         public IBrowsingSorter CloneSorter() => m_Collection.CloneSorter();
-        public bool Contains(IBrowsable browsable) => m_Collection.Contains(browsable);
-        public int IndexOf(IBrowsable browsable) => m_Collection.IndexOf(browsable);
+        public bool Contains(IBrowsable browsable) => m_Collection.Contains(Unwrap(browsable));
+        public int IndexOf(IBrowsable browsable) => m_Collection.IndexOf(Unwrap(browsable));
         public string[] GetPreloadAttributes() => m_Collection.GetPreloadAttributes();
         public void SetPreloadAttributes(string[] attributes) => m_Collection.SetPreloadAttributes(attributes);
         public void Refresh() => m_Collection.Refresh();
-        public void CopyTo(Array array, int index) => m_Collection.CopyTo(array, index);
-        public IEnumerator GetEnumerator() => m_Collection.GetEnumerator();
+        public void CopyTo(Array array, int index) => Rows().ToArray().CopyTo(array, index);
+        public IEnumerator GetEnumerator() => Rows().GetEnumerator();
+
+        private List<IBrowsable> Rows() => m_Collection.Cast<IBrowsable>().Select(Wrap).ToList();
+
+        private static IBrowsable Unwrap(IBrowsable browsable) => browsable is BrowsableWrapperBase wrapper ? wrapper.InnerBrowsable : browsable;
+
+        private IBrowsable Wrap(IBrowsable browsable)
+        {
+            if (browsable == null)
+                return null;
+            foreach (var gone in m_Wrappers.Keys.Where(t => !m_Collection.Contains(t)).ToList())
+                m_Wrappers.Remove(gone);
+            if (!m_Wrappers.TryGetValue(browsable, out var wrapper))
+                m_Wrappers[browsable] = wrapper = new ReadOnlyBrowsableWrapper(browsable, IsReadOnly);
+            return wrapper;
+        }
 
         /// <summary>The wrapped collection belongs to its owner, which disposes it.</summary>
         public void Dispose()
