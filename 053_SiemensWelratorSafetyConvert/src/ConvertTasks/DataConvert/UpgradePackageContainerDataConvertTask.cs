@@ -23,8 +23,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
         {
             if (Context.IsFCpu)
             {
-                // The second argument is always passed as true for this conversion.
-                m_ReleaseManagementService.UpgradePackageContainer(Context.FCpu, true);
+                m_ReleaseManagementService.UpgradePackageContainer(Context.FCpu);
             }
         }
     }

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     {
       // Any module that reports input channels gets the input block kind. Every other module falls
       // back to the output kind, including one with no channels at all.
-      var coverBlockType = module.HasInputChannels ? BlockType.SingleInputChannelFunction : BlockType.SingleOutputChannelFunction;
+      var coverBlockType = module.HasInputChannels ? BlockType.CoverIn : BlockType.CoverOut;
       return FunctionalSignatureBlFactory.GetCoverBlockCodeExpectationGenerator(DriverTemplateAccess, coverBlockType, TargetBlocks.Cover, module);
     }
   }
