@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     && interfaceMemberRelevancyChecker.CanHaveUserDefinedValue(relevancyCheckMemberName))
                 {
                     IFDataMember childMember = fDataMember.GetChildByName(compileInterfaceMemberChild.Name);
-                    IDataMemberInterfaceSignatureCollectorInternal subCollector = m_BlockInterfaceSignatureCalculator.CompileInterfaceMemberInterfaceSignatureCollectorFactory.GetCompileInterfaceMemberInterfaceSignatureCalculator
+                    IDataMemberInterfaceSignatureCollector subCollector = m_BlockInterfaceSignatureCalculator.CompileInterfaceMemberInterfaceSignatureCollectorFactory.GetCompileInterfaceMemberInterfaceSignatureCalculator
                         (m_BlockInterfaceSignatureCalculator, compileInterfaceMemberChild);
                     subCollector.CollectForInterfaceSignature(childMember, compileInterfaceMemberChild, i, interfaceMemberRelevancyChecker, onlyExplicitValues, valueDataList);
                 }
