@@ -30,10 +30,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.UserKno
 			// Invalidated first so references are resolved fresh rather than from an earlier
 			// lookup.
 			m_BlockReferenceResolver.Invalidate(fCodeBlock);
-			IDictionary<string, IOfflineBlockBase> blockReferencesFor = m_BlockReferenceResolver.GetBlockReferencesFor(fCodeBlock, BlockReferenceType.Old);
-			// keepIncomplete keeps names that no longer resolve, with a null value; any such entry
+			var blockReferencesFor = m_BlockReferenceResolver.GetBlockReferencesFor(fCodeBlock, BlockReferenceType.Old);
+			// withInvalidReferencesAsNull keeps names that no longer resolve, with a null value; any such entry
 			// means a reference has gone.
-			if (!fCodeBlock.GetOldBlockNameLookupTable(blockReferencesFor, keepIncomplete: true).Any((KeyValuePair<string, IOfflineBlockBase> t) => t.Value == null))
+			if (!fCodeBlock.GetOldBlockNameLookupTable(blockReferencesFor, withInvalidReferencesAsNull: true).Any((KeyValuePair<string, IOfflineBlockBase> t) => t.Value == null))
 			{
 				return KhpVerificationResult.Ok;
 			}

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.UserKno
 			{
 				return false;
 			}
-			return (from t in codeBlock.GetOldOriginalBlockNameLookupTable(m_BlockReferenceResolver.GetBlockReferencesFor(codeBlock, BlockReferenceType.Old), keepIncomplete: false)
+			return (from t in codeBlock.GetOldOriginalBlockNameLookupTable(m_BlockReferenceResolver.GetBlockReferencesFor(codeBlock, BlockReferenceType.Old), withInvalidReferencesAsNull: false)
 			where t.Value is IFCodeBlock && !(((IFBlock)(IFCodeBlock)t.Value).FBlockExtension.Origin == BlockOrigin.Project)
 			select t).Any((KeyValuePair<string, IOfflineBlockBase> t) => !t.Key.Equals(t.Value.OriginalBlockName));
 		}

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             {
                 // Subchannel numbers are cast from uint to byte, so only values 0 to 255 survive
                 // unchanged; larger ones wrap.
-                codedIdentificationCalculationInputs.AddAndBuildCalculationInput(evtalinble, channel.GetCodedValueForSubChannel((byte) subChannel, m_LibraryKnowHowPlus));
+                codedIdentificationCalculationInputs.AddAndBuildCalculationInput(evtalinble, channel.GetCodedValueForSubChannel((byte) subChannel, m_LibraryKnowHowPlus), false);
             }
             foreach (uint qualifier in usedFChannel.UsedQualifiers)
             {
