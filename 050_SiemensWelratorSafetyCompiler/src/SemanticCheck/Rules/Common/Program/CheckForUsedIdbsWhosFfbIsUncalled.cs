@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Program
 
                 // Instance data blocks without a block extension cannot be asked about use and are
                 // never reported.
-                foreach (IFInstanceDataBlock instanceDataBlock in failsafeFunctionBlock.InstanceDataBlocks.Where(idb => idb.HasBlockExtension && context.Analyzer.IsUsedPlainUserBlock(idb.FBlockExtension)).ToList())
+                foreach (IFInstanceDataBlock instanceDataBlock in failsafeFunctionBlock.InstanceDataBlocks.Where(idb => idb.HasBlockExtension && context.Analyzer.IsUsedPlainUserBlock((IFPlainBlock)idb.FBlockExtension)).ToList())
                 {
                     IFeedbackEntry entry = FeedbackEntryFactory.CreateFeedbackEntry(context.Section, MessageClass.Error, FeedbackMessage.ERROR_IN_USED_INSTANCE_DATA_BLOCK_UNCALLED_FUNCTION_BLOCK, failsafeSourceBlock.FBlock, FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(failsafeSourceBlock.FBlock), instanceDataBlock.Name, failsafeSourceBlock.FBlock.Name);
                     resultList.Add(entry);
