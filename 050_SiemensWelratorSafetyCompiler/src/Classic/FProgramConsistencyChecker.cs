@@ -398,8 +398,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         private void CheckForIncompatibleSafetySystemVersions(IFailsafeKnowHowFactory failsafeKnowHowFactory, IFailsafeObjectFactory failsafeObjectFactory)
         {
             IFCpu fCpu = failsafeObjectFactory.Create<IFCpu>(m_Program.GetControllerTarget());
-            int fProgramSafetySystemVersion = fCpu.FProgramSettings.SafetySystemVersion;
-            System.Collections.Generic.IEnumerable<int> applicableSafetySystemVersions = failsafeKnowHowFactory.LibraryKnowHowPlus.GetApplicableSafetySystemVersions(fCpu);
+            string fProgramSafetySystemVersion = fCpu.FProgramSettings.SafetySystemVersion;
+            System.Collections.Generic.IEnumerable<string> applicableSafetySystemVersions = failsafeKnowHowFactory.LibraryKnowHowPlus.GetApplicableSafetySystemVersions(fCpu);
             if (!applicableSafetySystemVersions.Contains(fProgramSafetySystemVersion))
             {
                 m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Error, "S7FCO_ERR_INCOMPATIBLE_SAFETY_SYSTEM", null, null);
