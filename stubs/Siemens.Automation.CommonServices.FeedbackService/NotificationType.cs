@@ -11,6 +11,8 @@ namespace Siemens.Automation.CommonServices.FeedbackService
         ErrorMessage,
         // An information entry of a persistent log, and one that records a validation (the safety change history).
         LogInformation,
-        Validation
+        Validation,
+        // The message 050's safety compile add-in logs when the compiler failed (its name is the message's key).
+        CompilerFailed
     }
 }

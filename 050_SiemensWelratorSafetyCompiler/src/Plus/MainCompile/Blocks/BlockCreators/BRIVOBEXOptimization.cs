@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks.BlockCreators
                 if (TryGetStandardBlock(fBlock, out codeBlock))
                 {
                     // Blocks without an encapsulated code block are left untouched.
-                    codeBlock.DebugSwitch = DebugSwitch.PlusDebugSwitchOff;
+                    codeBlock.DebugSwitch = DebugSwitch.Off;
                 }
             }
         }
