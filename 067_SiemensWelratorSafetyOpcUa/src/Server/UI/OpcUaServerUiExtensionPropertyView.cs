@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.UI
       // The page is added only for a controller that yields a failsafe object, is not a reference
       // namespace and passes IsCompatibleCpu; otherwise the list stays empty.
       if (cpu != null
-          && ServerService.FailsafeObjectFactory.TryCreate(cpu, out m_FCpu)
+          && ((Siemens.Welrator.Safety.Interface.FOM.Internal.IAbstractFailsafeObjectFactory<IBrowsable>)ServerService.FailsafeObjectFactory).TryCreate(cpu, out m_FCpu)
           && configurationObjectSubtype != "OpcUa.ReferenceNamespace"
           && IsCompatibleCpu(m_FCpu))
       {
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.UI
       if (!(inputData?["ControllerTarget"] is IBrowsable cpu))
         return data;
 
-      var failsafeObjectFactoryCreateResult = ServerService.FailsafeObjectFactory.TryCreate(cpu, out m_FCpu);
+      var failsafeObjectFactoryCreateResult = ((Siemens.Welrator.Safety.Interface.FOM.Internal.IAbstractFailsafeObjectFactory<IBrowsable>)ServerService.FailsafeObjectFactory).TryCreate(cpu, out m_FCpu);
       if (failsafeObjectFactoryCreateResult)
       {
         IsProviderSelected =
