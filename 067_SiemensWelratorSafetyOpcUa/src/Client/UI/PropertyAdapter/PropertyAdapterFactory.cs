@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.UI.PropertyAdapter
 
         private static IPropertyValidateValue CreateBaseIdValidator()
         {
-            return new BaseIdValidator();
+            return new GuidValidator();
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.UI.PropertyAdapter
     }
     private static IPropertyValidateValue CreateBaseIdValidator()
     {
-      return new BaseIdValidator();
+      return new GuidValidator();
     }
     private IPropertyObserver CreatePropertyObserver(string propertyName)
     {
