@@ -5,6 +5,9 @@ namespace Siemens.Welrator.OpcUa.Base.Types
 {
     public class UaNodeSet
     {
+        /// <summary>The namespaces the node set uses, by URI and global index.</summary>
+        public UaNamespaces.UaGlobalNamespaces GlobalNamespaces { get; } = new UaNamespaces.UaGlobalNamespaces();
+
         /// <summary>Attaches product-specific information to a node of this node set.</summary>
         public void RegisterSimaticExtension(UaInstance node, ISimaticExtensionInformation information)
         {
