@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
 
         private void AddChangelogEntry()
         {
-            m_LogService.Get(m_OnlineRegenerationData.FCpu).Log("Uploaded plc", Category.ChangelogLoad);
+            m_LogService.Get(m_OnlineRegenerationData.FCpu).Log("Uploaded plc", Category.Upload);
         }
 
         /// <summary>

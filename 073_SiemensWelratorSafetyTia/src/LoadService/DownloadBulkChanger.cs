@@ -48,9 +48,9 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 // download keep their action.
                 if (!IsObjectToDownload(downloadItem.Action) && IsFailsafeObject(downloadItem.Id))
                 {
-                    // Marking the item Different with a program compare makes the load treat it as
+                    // Marking the item Different as required for consistency makes the load treat it as
                     // changed, so the whole safety program is loaded together.
-                    m_LoadDescription.ChangeItem(downloadItem.Id, PlusDownloadAction.LoadOfflineToNode, PlusDownloadCompareState.Different, PlusDownloadCompareDescription.ProgramCompare, PlusDownloadSyncDescription.None);
+                    m_LoadDescription.ChangeItem(downloadItem.Id, PlusDownloadAction.LoadOfflineToNode, PlusDownloadCompareState.Different, PlusDownloadCompareDescription.RequiredForConsistency, PlusDownloadSyncDescription.None);
                 }
             }
         }

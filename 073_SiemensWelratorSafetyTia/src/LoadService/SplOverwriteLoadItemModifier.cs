@@ -82,9 +82,9 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         if (this.CodedBlocksToCheck.Contains(notLoadedCodedBlockLoadInfo.OfflineFBlock))
         {
           IPlusDownloadItem loadItem = notLoadedCodedBlockLoadInfo.LoadItem;
-          // Turned into a no-op marked Same with nothing compared; the original sync setting is
+          // Turned into a no-op marked Same with no compare description; the original sync setting is
           // kept.
-          this.m_IecplLoadData.ChangeItem(loadItem.Id, PlusDownloadAction.DoNothing, PlusDownloadCompareState.Same, PlusDownloadCompareDescription.NothingCompared, loadItem.SyncDescription);
+          this.m_IecplLoadData.ChangeItem(loadItem.Id, PlusDownloadAction.DoNothing, PlusDownloadCompareState.Same, PlusDownloadCompareDescription.None, loadItem.SyncDescription);
           yield return notLoadedCodedBlockLoadInfo;
         }
       }

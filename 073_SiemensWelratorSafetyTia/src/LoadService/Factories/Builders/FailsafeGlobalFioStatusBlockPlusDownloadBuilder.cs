@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
             // here.
             return loadServiceData.FailsafeLoadDescription.PlusDownloadDescription != null &&
                    loadServiceData.FailsafeLoadDescription.PlusDownloadDescription.LoadItems.Any(
-                       a => a.CompareState != Welrator.PlcLanguages.BlockLogic.PlusDownloadCompareState.Identical &&
+                       a => a.CompareState != Welrator.PlcLanguages.BlockLogic.PlusDownloadCompareState.Equal &&
                             loadServiceData.FailsafeLoadDescription.PlusDownloadDescription.GetOfflineItem(a.Id) != null &&
                             IsGlobalFioStatusBlock(loadServiceData.FailsafeLoadDescription.PlusDownloadDescription.GetOfflineItem(a.Id)));
         }
