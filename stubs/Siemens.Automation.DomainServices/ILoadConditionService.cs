@@ -32,6 +32,8 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The callback hears of the user's later choices on the condition of the connection.</summary>
         void RegisterLoadConditionCallback(string conditionName, ILoadConnection loadConnection, System.Action<LoadConditionModifiedBaseArgs> callback);
 
+        void UnRegisterLoadConditionCallback(string conditionName, ILoadConnection loadConnection, System.Action<LoadConditionModifiedBaseArgs> callback);
+
         /// <summary>The action of the connection is set to take no action.</summary>
         void SetActionValueToNoAction(string actionName, ILoadConnection loadConnection);
 

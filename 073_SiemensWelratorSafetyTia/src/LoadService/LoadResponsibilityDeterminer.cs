@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             {
                 // A UDT counts only when the classifier reports the FailsafeCompliant property as
                 // in the domain and its value is true.
-                if (unspecificCpu.SoftwareObjects(BlockClass.UserType).Any(
+                if (unspecificCpu.SoftwareObjects(new[] { BlockClass.UserType }).Any(
                     udt => m_Classifier.HasDomainProperty(udt.ExtractEncapsulatedCoreObject(), "FailsafeCompliant") ==
                     ClassifierResult.InDomain && (bool)m_Classifier.GetDomainPropertyValue(udt.ExtractEncapsulatedCoreObject(), "FailsafeCompliant")))
                 {

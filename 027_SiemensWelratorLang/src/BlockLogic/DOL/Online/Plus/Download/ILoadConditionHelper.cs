@@ -13,5 +13,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
         /// <summary>As <see cref="AddMessage(CheckAgain)"/>, with the parameters of the message's text.</summary>
         ILoadMessage AddMessage(string[] messageParameters, CheckAgain checkAgain);
+
+        /// <summary>Adds the condition's message with the parameters of its text, asking the user nothing (a warning the load
+        /// shows). Null where no message could be added.</summary>
+        ILoadMessage AddMessage(string[] messageParameters);
     }
 }
