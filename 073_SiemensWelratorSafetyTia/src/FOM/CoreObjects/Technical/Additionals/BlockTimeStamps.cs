@@ -113,7 +113,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
                 // Clear the cache before writing, so the next read loads the stored value even if
                 // Set throws.
                 m_InterfaceModificationTime = null;
-                Block.TimeStamps.Set(TimestampType.InterfaceModified, value);
+                Block.TimeStamps.Set(TimestampType.InterfaceModification, value);
             }
         }
 
