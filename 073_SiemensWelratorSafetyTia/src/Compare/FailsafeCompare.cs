@@ -481,7 +481,7 @@ namespace Siemens.Welrator.Safety.Tia.Compare
       #region Private Functions
       private bool IsOnlineBlock(ICoreObject subject)
       {
-         return subject.IsTypeOf<OnlineCodeBlockData>() || subject.IsTypeOf<OnlineDataBlockData>();
+         return subject.IsTypeOf(typeof(OnlineCodeBlockData)) || subject.IsTypeOf(typeof(OnlineDataBlockData));
       }
 
       private IFailsafeCompareService GetFailsafeCompareService(ICoreObject objectToResolve)

@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// </summary>
         public override Error CompleteUploadBlock(Rid onlineObjectRid, ICoreObject offlineCoreObject)
         {
-            if (offlineCoreObject.IsTypeOf<UserTypeData>())
+            if (offlineCoreObject.IsTypeOf(typeof(UserTypeData)))
             {
                 var onlineUdt = FailsafeOnlineService.GetOnlineUdtFromEsOnlineTree(onlineObjectRid.RID);
                 var udtOffline = m_FObjectFactory.Create<IUdt>(offlineCoreObject);

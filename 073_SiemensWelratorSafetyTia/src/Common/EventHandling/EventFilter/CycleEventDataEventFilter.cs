@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventFilter
                     // changes always match.
                     if (listOfAttributesChanged.Count == 1)
                     {
-                        return !listOfAttributesChanged.Any(t => t.AttributeName == nameof(ProgramCycleEventData.Name));
+                        return !listOfAttributesChanged.Any(t => t.AttributeName == "Name");
                     }
                     return true;
                 }
