@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.Hook
 	/// Clipboard source for blocks the failsafe factory can wrap; relevant blocks are passed on to
 	/// the wrapped core object, and their linked coded block is added first.
 	/// </summary>
-	internal sealed class SafetyBlockServiceHook : ProgrammingLogic, IClipboardSource
+	internal sealed class SafetyBlockServiceHook : ProgrammingLogic, IClipboardSource, IBusinessLogicObject
 	{
 		private IOfflineBlockBase m_OfflineBlock;
 		private readonly IClipboardSource m_ClipboardSource;

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.Hook
 	/// Fallback clipboard source for objects the full hook does not take; the clipboard calls are
 	/// passed on to the core object itself.
 	/// </summary>
-	internal sealed class SafetyDefaultClipboardServiceHook : IClipboardSource
+	internal sealed class SafetyDefaultClipboardServiceHook : IClipboardSource, IBusinessLogicObject
 	{
 		private readonly IFailsafeObjectFactory m_FailsafeObjectFactory;
 		private readonly IFailsafeDevSetting m_FailsafeDevSetting;
