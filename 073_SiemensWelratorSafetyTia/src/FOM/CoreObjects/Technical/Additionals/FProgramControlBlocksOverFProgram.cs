@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// Matches on the name of the extension's underlying block, which depends on the CPU type (see
     /// FSystemInfoDbName).
     /// </summary>
-    protected override Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFSystemInfoDb TryGetSystemInfoDb() => this.m_FProgram.GetAllFExtensionBlocks().SingleOrDefault<FBlockExtensions.IFBlockExtension>((Func<FBlockExtensions.IFBlockExtension, bool>) (t => t.FBlock.BlockName == this.FSystemInfoDbName)) as Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFSystemInfoDb;
+    protected override Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFSystemInfoDb TryGetSystemInfoDb() => this.m_FProgram.GetAllFExtensionBlocks().SingleOrDefault<global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFBlockExtension>((Func<global::Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFBlockExtension, bool>) (t => t.FBlock.BlockName == this.FSystemInfoDbName)) as Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.IFSystemInfoDb;
 
     /// <summary>
     /// Plus CPUs use a different system-information block name than other CPUs; both the getter and

@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.Fact
 
             // ToListAndDispose copies the linked channel infos and releases the collection before
             // the factory uses them.
-            var linkedChannelInfos = moduleModel.ModuleInfoCore.GetLinkedObjects(Model.FChannelInfo.InRelations.FModuleInfoToFChannelInfo).ToListAndDispose().Select(t => t);
+            var linkedChannelInfos = moduleModel.ModuleInfoCore.GetLinkedObjects(global::Siemens.Welrator.Safety.Model.FChannelInfo.InRelations.FModuleInfoToFChannelInfo).ToListAndDispose().Select(t => t);
             // Channels are returned in ascending channel number, whatever order the links come in.
             // OrderBy is deferred, so sorting happens when the result is enumerated.
             return this.Resolve<IFailsafeObjectFactory>().Create<IFChannelCore>(linkedChannelInfos).OrderBy(channel => channel.ChannelNumber);
