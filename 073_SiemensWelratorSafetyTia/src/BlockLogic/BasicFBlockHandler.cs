@@ -378,7 +378,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic
       // controller types is not visible here.
       TypeIterator queryIterator = new TypeIterator(coreContext.Meta.GetObjectType(typeId), true, false);
       ObjectReferenceExpression referenceExpression = new ObjectReferenceExpression((Iterator) queryIterator);
-      return coreContext.GetCoreObjectCollection(coreContext.Persistence.CreateObjectQuery((Expression) referenceExpression, (Iterator) queryIterator, (FilterCondition) null, (SortCondition) null), collectionFlag);
+      return coreContext.GetCoreObjectCollection(coreContext.Persistence.CreateObjectQuery(referenceExpression, (Iterator) queryIterator, (FilterCondition) null, (SortCondition) null), collectionFlag);
     }
   }
 }

@@ -183,7 +183,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
                 // block; SingleOrDefault yields null on no match and throws when more than one
                 // derived block exists.
                 IFLibraryBlock libraryBlock = block.FBlockExtension is IFPlainBlock
-                                                ? instructionReference.DerivedFPlainBlocks.SingleOrDefault()
+                                                ? (IFLibraryBlock)instructionReference.DerivedFPlainBlocks.SingleOrDefault()
                                                 : (IFLibraryBlock)instructionReference.DerivedCodedBlocks.SingleOrDefault();
                 
                 if (libraryBlock != null && libraryBlock.IsValid)
