@@ -112,6 +112,9 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>Whether the object is fixed by the device (it can't be deleted).</summary>
         public bool FlagObjectNativeFixed { get; set; }
 
+        /// <summary>The flag bits the device keeps for the object (bit 30: a fail-safe object).</summary>
+        public uint Flags { get; set; }
+
         private readonly System.Collections.Generic.Dictionary<uint, System.Collections.Generic.List<Object>> m_Links =
             new System.Collections.Generic.Dictionary<uint, System.Collections.Generic.List<Object>>();
 
