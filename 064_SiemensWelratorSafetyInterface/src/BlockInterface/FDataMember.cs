@@ -254,7 +254,7 @@ namespace Siemens.Welrator.Safety.Interface.BlockInterface
         public bool ContainsError(FeedbackMessage feedbackMessage)
         {
             var feedbackMessageId = FeedbackMessageMap.Default.GetFeedbackMessageId(feedbackMessage);
-            var compileMessages = m_Member.GetErrors(MemberProperty.AllAttributes);
+            var compileMessages = m_Member.GetErrors(MemberProperty.AllProperties);
             // Null from GetErrors is treated as no errors, not as an exception.
             return compileMessages?.Any(t => t.FeedbackMessageId == feedbackMessageId) == true;
         }
@@ -993,7 +993,7 @@ namespace Siemens.Welrator.Safety.Interface.BlockInterface
         {
             // Insertion needs a child collection and permission to modify defaults. Both are
             // checked before any settings are applied.
-            if (m_Member.Children == null || !m_Member.IsChangeable(MemberProperty.ModifyDefaults))
+            if (m_Member.Children == null || !m_Member.IsChangeable(MemberProperty.StartValue))
             {
                 throw new InvalidOperationException("Cannot add variable because section is readonly. Call IsUserDeletable before.");
             }

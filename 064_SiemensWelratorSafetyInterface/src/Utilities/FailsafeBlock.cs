@@ -35,6 +35,18 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             return blockType.ToString() + blockNumber.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The offsets of a member in its block as its memory layout holds them, both in bits as the callers add them:
+        /// the offset its structure starts at (its absolute offset less the one inside the structure) and its offset
+        /// inside the structure. A member without a layout gives 0 and 0.
+        /// </summary>
+        public static void CalculateOffsets(IMember member, out int byteOffset, out int bitOffset)
+        {
+            var layout = member?.MemoryLayout?.Member;
+            bitOffset = layout?.GetRelativeOffset() ?? 0;
+            byteOffset = (layout?.GetAbsoluteOffset() ?? 0) - bitOffset;
+        }
+
         private static bool TryParseValue(string text, out int value)
         {
             value = 0;

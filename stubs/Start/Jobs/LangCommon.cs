@@ -301,8 +301,10 @@ namespace Start.Jobs
         {
             // The PLC-languages group's targets (e.g. 006's instruction card's column header switch) claim every command they are
             // handed, as the framework routes them only the commands registered for them; this job routes none to them. So with the
-            // RSE's target (048), which the framework hands only its Rse.* commands and which updates no command's UI (NotSupportedException).
+            // RSE's target (048), which the framework hands only its Rse.* commands and which updates no command's UI (NotSupportedException),
+            // and the safety group's (063's hardware target reads the selection of the one command the framework routes to it).
             ICommandTarget[] targets = Host.Entries.Keys.Where(t => typeof(ICommandTarget).IsAssignableFrom(t) && t.Assembly.GetName().Name != "LangGroup"
+                && t.Assembly.GetName().Name != "SafetyGroup"
                 && t.Assembly.GetName().Name != "048_SiemensWelratorRSELogic").OrderBy(t => t.FullName)
                 .Select(t => Dlc.Load(t.FullName) as ICommandTarget ?? (ICommandTarget)Host.Entries[t]).ToArray();
             // The command processor resolves a command id that is a target's DLC id (its class name) to that target, as the parts

@@ -118,5 +118,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         bool SetExternalXml(string xml);
 
         void ExportXml(XmlWriter writer, CompileUnitExportFlags exportFlags);
+
+        /// <summary>The root of the unit's classic network tree (every implementer has it; 050's F-networks and 073's compile unit read it).</summary>
+        bool getRootNode(out FLDiagram.IClassicNode root);
     }
 }

@@ -138,6 +138,11 @@ namespace Siemens.Welrator.PlcLanguages.Public
             // The kinds the safety program (073) names: an IFU block and a reference to one (values after the highest).
             IFUBlock = 92,
             IFUBlockRef = 93,
+            // The kinds 064's failsafe data member passes over as structural parents: an unknown type, an elementary one
+            // and a bit array (values after the highest).
+            Unknown = 94,
+            BasicType = 95,
+            BitArray = 96,
         }
     }
 }

@@ -49,6 +49,8 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         ValSrcNominalValue = 46,
         ValSrcOrgStartValue = 47,
         ValSrcStartValue = 48,
+        // The value a named value type's member takes through its relation (064 reads it for NVT members; the next free value).
+        NVTRelational = 49,
         DesignTime = 64,
         Substitution = 128,
         // The value 050's F-blocks read from memory: the actual value.

@@ -48,6 +48,9 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
 
         bool CpuContainsSdb99(ICoreObject cpu);
 
+        /// <summary>The system data block 99 of the CPU (057's facade and 073's service give it, as the load service reads it).</summary>
+        Siemens.Welrator.HwConfiguration.Basics.SystemData.ISystemDataBlock GetSDB99Block(ICoreObject subject);
+
         bool HasFdxModule(ICoreObject coreObject);
 
         bool IsModule(ICoreObject periphery);
