@@ -264,5 +264,9 @@ namespace Siemens.Automation.ObjectFrame
         // As 060 names them: the linked objects of the project, and those of type packages (values after the highest small one).
         ReturnProjectObjects = 45,
         ReturnTypePackageObjects = 46,
+        // As 073's load responsibility names them: the linked objects that meet every condition given, within the current
+        // basis only (values after the highest small one; the stand-in's lookups give every link either way).
+        And = 47,
+        WithinCurrentBasisOnly = 48,
     }
 }
