@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Tests
 {
+    // The transfer client is one for the process (its login), so the classes that talk to a stand-in panel run one after another.
+    [Collection("Stand-in panel")]
     public class HmiPanelTransferTests
     {
         // The password of the stand-in panel the start runs.
