@@ -121,5 +121,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>The root of the unit's classic network tree (every implementer has it; 050's F-networks and 073's compile unit read it).</summary>
         bool getRootNode(out FLDiagram.IClassicNode root);
+
+        /// <summary>Frees the native temps the classic tree under the root allocated (every implementer has it; 050's F-network calls it on disposal).</summary>
+        void FreeAllocatedNativeTemps(FLDiagram.IClassicNode root);
     }
 }

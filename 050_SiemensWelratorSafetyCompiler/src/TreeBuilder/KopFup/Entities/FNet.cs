@@ -307,7 +307,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 		/// </summary>
 		private void IterateNodeTree(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.IClassicNode currentNode, int pathNumber)
 		{
-			if (currentNode.GateType == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.LogicGateType.TAB_FBox)
+			if (currentNode.GateType == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.TAB)
 			{
 				IterateTabGate(currentNode, pathNumber);
 			}
