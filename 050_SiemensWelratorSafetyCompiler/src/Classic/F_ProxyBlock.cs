@@ -1,6 +1,7 @@
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Goto;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Library;
 using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.Openness.AddIn.Common;

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
       this.m_CodeGenerator = new Lazy<ICodeGenerator>(new Func<ICodeGenerator>(this.CreateImplementation));
       // The propagation macro table is parsed once and reused by both the code generator and every
       // repository from CreatePropagationMacroInformationRepository.
-      this.m_PropagationMacroTable = new Lazy<PropagationMacroTable>((Func<PropagationMacroTable>) (() => new LoadingFactory<PropagationMacroTable>((IDeserializer<PropagationMacroTable>) new FCodeGenerationBlFactory.PropagationMacroTableDeserializer()).Load(FlxFacade.PropagationMacroTable)));
+      this.m_PropagationMacroTable = new Lazy<PropagationMacroTable>((Func<PropagationMacroTable>) (() => ((ILoadingFactory<PropagationMacroTable>) new LoadingFactory<PropagationMacroTable>((IDeserializer<PropagationMacroTable>) new FCodeGenerationBlFactory.PropagationMacroTableDeserializer())).Load(FlxFacade.PropagationMacroTable)));
     }
 
     private bool IsFPluginInstalled
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
       MacroDescriptionLookupTable descriptionLookupTable = new MacroDescriptionLookupTable(this.CreateMacroSources(macroStringFactory));
       PropagationMacroTable propagationMacroTable = this.GetPropagationMacroTable();
       MacroIntrinsicBuilder intrinsicBuilder = new MacroIntrinsicBuilder(descriptionLookupTable, macroStringFactory, propagationMacroTable);
-      return (ICodeGenerator) new CodeGeneratorImplementation((IFCodeGenerationBlFactory) this, this.Resolve<IQualifierIdentifierFactory>(), (ITreeWriter) new TreeWriter(this.Resolve<IFailsafeDevSetting>(), this, this.Resolve<IXRefDataBaseSynchronization>()), (IMacroIntrinsicBuilder) intrinsicBuilder, (IMacroDescriptionLookupTable) descriptionLookupTable);
+      return (ICodeGenerator) new CodeGeneratorImplementation((IFCodeGenerationBlFactory) this, this.Resolve<IQualifierIdentifierFactory>(), (ICodedTreeWriter) new TreeWriter(this.Resolve<IFailsafeDevSetting>(), this, this.Resolve<IXRefDataBaseSynchronization>()), (IMacroIntrinsicBuilder) intrinsicBuilder, (IMacroDescriptionLookupTable) descriptionLookupTable);
     }
 
     public IEnumerable<MacroSource> CreateMacroSources(
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration
     public IEnumerable<IBlockInterfaceUpdater> CreateBlockInterfaceUpdater(
       IEnumerable<IBlockEvtalinble> evtalinbles)
     {
-      yield return (IBlockInterfaceUpdater) new DbInterfaceUpdater(evtalinbles, this.Resolve<Siemens.Welrator.Safety.Interface.Feedback.ICompileFeedbackProvider>(), (IInterfaceUpdateWithState) new InterfaceUpdateWithState((IInterfaceUpdate) new InterfaceUpdate(this.Resolve<IBlockPatcher>(), true)));
+      yield return (IBlockInterfaceUpdater) new DbInterfaceUpdater(evtalinbles, this.Resolve<Siemens.Welrator.Safety.Interface.Feedback.ICompileFeedbackProvider>(), (IInterfaceUpdateState) new InterfaceUpdateWithState((IInterfaceUpdate) new InterfaceUpdate(this.Resolve<IBlockPatcher>(), true)));
     }
 
     public IMacroConvert CreateMacroConvert()
