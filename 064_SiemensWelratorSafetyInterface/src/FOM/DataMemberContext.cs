@@ -209,5 +209,9 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         UdtItemRecord = Udt,
         FB = MultiInstance,
         STATICS = StaticVariable,
+        // 050's value factory resolves an array element on an instance by its index unless the element is wired as a
+        // member of its own (looked up by name): a free bit (the last below InputOutput's), set by no member created
+        // here, so every array element is resolved by its index.
+        MemberIsWiredElementOfArray = 0x00400000,
     }
 }

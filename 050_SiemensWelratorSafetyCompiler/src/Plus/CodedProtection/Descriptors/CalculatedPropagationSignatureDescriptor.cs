@@ -47,7 +47,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
       /// scope, so only the three parameters vary.
       /// </summary>
       public CalculatedPropagationSignatureDescriptor(string blockName, int expectationIndex, ulong functionalSignature)
-         : base(blockName, "PropagationExpectation", FailsafeBSignatureType.Propagation, tempIndex: 0, callNumber: 0, arrayQualifier: ArrayQualifier.Empty, creationRangeType: Interface.FailsafeBSignatureRangeType.DefinitionScope)
+         : base(blockName, "PropagationExpectation", FailsafeBSignatureType.Propagation, tempIndex: 0, callNumber: 0, arrayQualifier: BSignature.ArrayQualifier.Empty, creationRangeType: Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType.DefinitionScope)
       {
          ExpectationIndex = expectationIndex;
          FunctionalSignature = functionalSignature;

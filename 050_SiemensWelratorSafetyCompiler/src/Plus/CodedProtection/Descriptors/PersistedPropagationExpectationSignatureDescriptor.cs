@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Descriptors
 
       public PersistedPropagationExpectationSignatureDescriptor(IPersistedSignatureDescriptorDeterminer descriptorDeterminer,
          int expectationIndex, LocalConstantDefinition localConstantDefinition)
-         : base(descriptorDeterminer, string.Empty, FailsafeBSignatureType.Propagation, 0, ArrayQualifier.NoArrayQualifier, Interface.FailsafeBSignatureRangeType.DefinitionScope, localConstantDefinition)
+         : base(descriptorDeterminer, string.Empty, FailsafeBSignatureType.Propagation, 0, BSignature.ArrayQualifier.NoArrayQualifier, Siemens.Welrator.Safety.Interface.FailsafeBSignatureRangeType.DefinitionScope, localConstantDefinition)
       {
          ExpectationIndex = expectationIndex;
       }
