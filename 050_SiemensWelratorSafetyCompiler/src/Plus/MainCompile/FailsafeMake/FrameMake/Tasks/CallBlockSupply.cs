@@ -116,7 +116,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     /// </summary>
     private void PrePostProcessorCall(ICodeBlockBase processorBlock)
     {
-      var fcInstructionBlock = m_CodedTree.RequestIntructionBlockFor(processorBlock);
+      // Processor blocks are user blocks: no generation (InstructionsMake asks it only for coded system blocks).
+      var fcInstructionBlock = m_CodedTree.RequestIntructionBlockFor(processorBlock, false);
       var callProcessor = m_MacroInserter.CreateCallMacroInstructionForFcOnly(fcInstructionBlock);
       m_MacroInserter.Insert(callProcessor);
     }
@@ -156,7 +157,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     {
       ICallValue callValue;
       var mainBlocks = m_PlainTree.Runtimegroup.MainBlocks;
-      var fcInstructionBlock = m_CodedTree.RequestIntructionBlockFor(mainBlocks.MainSafetyBlock);
+      // Main safety is a user block: no generation, as InstructionsMake requests it.
+      var fcInstructionBlock = m_CodedTree.RequestIntructionBlockFor(mainBlocks.MainSafetyBlock, false);
       if (mainBlocks.TryGetMainSafetyIDBBlock(out var mainSafetyIDBBlock))
       {
         var idbInstructionBlock = m_CodedTree.GetOrCreateCallable(m_PlainTree.Runtimegroup, mainSafetyIDBBlock);

@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.Common.Idents;
 using Siemens.Welrator.Safety.Interface.Compiler;
 using Siemens.Welrator.Safety.Interface.CompileInterface;
 using static Siemens.Welrator.Safety.Interface.Dlcs;
+using Dlcs = Siemens.Welrator.Safety.Interface.Dlcs;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.KnowHow;
