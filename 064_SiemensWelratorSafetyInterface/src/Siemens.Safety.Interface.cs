@@ -888,7 +888,12 @@ namespace Siemens.Welrator.Safety.Interface
         NeverWireToItself,
         WithNegativeBI,
         MustBeWiredWithInputOfUserGate,
-        XPDynamicArray
+        XPDynamicArray,
+        // Restrictions 050's compiler names (free values): a global context element that must be connected globally, a
+        // parameter wired with a constant, one only global data may be wired to.
+        MustBeGloballyConnected = 5,
+        Constant = 6,
+        OnlyGlobalWiringAllowed = 7,
     }
 }
 

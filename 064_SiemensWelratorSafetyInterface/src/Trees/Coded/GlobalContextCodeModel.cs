@@ -188,14 +188,9 @@ namespace Siemens.Welrator.Safety.Interface.Trees.Coded
   /// <summary>
   /// Order restriction on how an element may be wired; None means no ordering is required.
   /// </summary>
-  internal enum WiringRestrictionsEnum
-  {
-    None,
-    Ascending,
-    Descending,
-    // Named by the global data transitions' restriction check (implicit value).
-    MustBeGloballyConnected
-  }
+  // WiringRestrictionsEnum is built from Siemens.Safety.Interface.cs (Siemens.Welrator.Safety.Interface): the one the
+  // know-how member infos, the macro descriptions and the stored context elements hold and the compiler's parameters
+  // and context elements take over; another version stood here (None, Ascending, Descending, which nothing named).
 
   /// <summary>
   /// Elements are compared through IEquatable, so group membership and Remove rely on that equality

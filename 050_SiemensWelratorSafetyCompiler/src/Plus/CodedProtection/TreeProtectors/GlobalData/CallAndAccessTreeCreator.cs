@@ -24,7 +24,7 @@ using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.IdentifierMapping;
 using Siemens.Welrator.Lang.BlockInterface.DOLExternal;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Interface.Trees.Coded.ParameterDefinitions;
-using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.Trees.Coded.WiringRestrictionsEnum;
+using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum;
 
 #endregion
 

@@ -9,7 +9,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     using Siemens.Welrator.Safety.Interface.DataContracts;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
     using Siemens.Welrator.Safety.Common.Qualifiers;
-    using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.Trees.Coded.WiringRestrictionsEnum;
+    using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum;
 
     /// <summary>
     /// One global data element for coded program trees. Equality covers kind, direction,

@@ -5,7 +5,7 @@ using Siemens.Welrator.Safety.Common.Qualifiers;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.DataContracts;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
-using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.Trees.Coded.WiringRestrictionsEnum;
+using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.GlobalData
 {

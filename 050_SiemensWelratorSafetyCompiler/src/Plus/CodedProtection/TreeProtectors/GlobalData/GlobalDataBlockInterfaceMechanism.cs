@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                 return t.Value.CompileIntefaceMember.Name.Equals(item2);
               return false;
             }));
-            if (globalContextElement == null || globalContextElement.Restrictions != WiringRestrictionsEnum.ForbidWireToItself)
+            if (globalContextElement == null || globalContextElement.Restrictions != WiringRestrictionsEnum.NeverWireToItself)
               throw new InvalidOperationException("The block " + library.Name + " needs a NeverWireToItself restriction for datamember: " + item2 + ".");
           }
         }
@@ -202,7 +202,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
     {
       foreach (IFLibraryBlock flibraryBlock in fCpu.FailsafeProgram.GetAllFExtensionBlocks().OfType<IFLibraryBlock>())
       {
-        List<string> list = this.m_LibraryKnowHow.BlockInterfaceMemberInformations.GetMemberInfosFor((IOfflineBlockBase) flibraryBlock.FBlock).Where<IMemberInfo>((Func<IMemberInfo, bool>) (t => t.WiringRestrictions == WiringRestrictionsEnum.ForbidWireToItself)).Select<IMemberInfo, string>((Func<IMemberInfo, string>) (t => t.Name)).ToList<string>();
+        List<string> list = this.m_LibraryKnowHow.BlockInterfaceMemberInformations.GetMemberInfosFor((IOfflineBlockBase) flibraryBlock.FBlock).Where<IMemberInfo>((Func<IMemberInfo, bool>) (t => t.WiringRestrictions == WiringRestrictionsEnum.NeverWireToItself)).Select<IMemberInfo, string>((Func<IMemberInfo, string>) (t => t.Name)).ToList<string>();
         // Blocks without restricted members are not stored, so a failed lookup means there is
         // nothing to check.
         if (list.Any<string>())
@@ -276,7 +276,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         {
           Tuple<int, string> staticSignature = this.GetBSignatureForStatic(isPreInitialized, member);
           IInterfaceValue interfaceValue = this.m_InterfaceValueFactory.CreateInterfaceValue(member, instructionBlock.CodedTree, false, InterfaceValueType.INOUT_VIRTUAL);
-          IGlobalContextElement contextGroupMember = this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.ReadWrite, (IGlobalContextLocalAccessSubRecordBase) null, staticSignature.Item1, staticSignature.Item2, Array.Empty<int>(), WiringRestrictionsEnum.None, -1L, (IInterfaceValue) null);
+          IGlobalContextElement contextGroupMember = this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.ReadWrite, (IGlobalContextLocalAccessSubRecordBase) null, staticSignature.Item1, staticSignature.Item2, Array.Empty<int>(), WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null);
           contextGroup.Add(contextGroupMember);
         }
       }
@@ -314,8 +314,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       IInterfaceValue interfaceValue = this.m_InterfaceValueFactory.CreateInterfaceValue(dCorrSignature, codedTree, false, InterfaceValueType.INOUT_VIRTUAL);
       // The same interface value appears twice: once as a parameter with a read record and once as
       // a secondary member without one. Both use signature 0 and the fixed "No-BSig-DCorr" name.
-      dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.ReadWriteInitObserve, (IGlobalContextLocalAccessSubRecordBase) localAccessRecord.InsertReadRecord(), 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.None, -1L, (IInterfaceValue) null));
-      dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.ReadWriteInitObserve, (IGlobalContextLocalAccessSubRecordBase) null, 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.None, -1L, (IInterfaceValue) null));
+      dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.ReadWriteInitObserve, (IGlobalContextLocalAccessSubRecordBase) localAccessRecord.InsertReadRecord(), 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null));
+      dcorrGroupFor.Add(this.m_GlobalTreeFactory.CreateGlobalContextElement(interfaceValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.ReadWriteInitObserve, (IGlobalContextLocalAccessSubRecordBase) null, 0, "No-BSig-DCorr", Array.Empty<int>(), WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null));
       return dcorrGroupFor;
     }
 
@@ -349,7 +349,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       // correction member, and a secondary member with no access record. Both use the
       // out-parameter B-signature of the coded member.
       yield return this.m_GlobalTreeFactory.CreateGlobalContextElement(codedValue, GlobalContextNodeType.Parameter, GlobalContextDirectionType.Out, (IGlobalContextLocalAccessSubRecordBase) codedCorrectionRecord, orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, -1L);
-      yield return this.m_GlobalTreeFactory.CreateGlobalContextElement(codedValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.Out, (IGlobalContextLocalAccessSubRecordBase) null, orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, new int[0], WiringRestrictionsEnum.None, -1L, (IInterfaceValue) null);
+      yield return this.m_GlobalTreeFactory.CreateGlobalContextElement(codedValue, GlobalContextNodeType.SecondaryMember, GlobalContextDirectionType.Out, (IGlobalContextLocalAccessSubRecordBase) null, orCreateBsignature.BSignatureValue, orCreateBsignature.SignatureName, new int[0], WiringRestrictionsEnum.NoRestriction, -1L, (IInterfaceValue) null);
     }
 
     private ICompileInterfaceMember GetCodedInterfaceMemberFor(

@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			Interface.Trees.Coded.IInstructionParameter position,
 			Interface.Trees.Coded.IMacroInstruction macro,
 			Compiler.Plus.CodedProtection.Interface.Trees.Coded.IBSignatureParameter bSignatureParameter, Compiler.Plus.CodedProtection.Interface.Trees.Coded.IBSignatureParameter possibleInstancBSignatureParameter,
-			Interface.Trees.Coded.WiringRestrictionsEnum wiringRestrictions,
+			Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum wiringRestrictions,
 			long macroId,
 			Interface.Trees.Coded.IInterfaceValue additionalValue)
 		{
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			int bSignatureValue,
 			string bSignatureDebug,
 			int[] instanceBSignatures,
-			Interface.Trees.Coded.WiringRestrictionsEnum restrictions,
+			Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum restrictions,
 			long macroId,
 			Interface.Trees.Coded.IInterfaceValue additionalValue)
 		{
@@ -198,7 +198,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			int bSignatureValue,
 			string bSignatureDebug,
 			ICollection<Compiler.Plus.CodedProtection.BSignature.Interface.IBSignature> instanceBSignatures,
-			Interface.Trees.Coded.WiringRestrictionsEnum restrictions,
+			Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum restrictions,
 			long macroId,
 			Interface.Trees.Coded.IInterfaceValue additionalValue = null)
 		{
@@ -222,7 +222,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			// wiring restrictions and no additional value.
 			return new GlobalContextElementLight(
 				m_QualifiersConvert, type, direction, accessSubRecord, bSignatureValue, bSignatureDebug, interfaceValue,
-				new int[0], Interface.Trees.Coded.WiringRestrictionsEnum.None, macroId, this, null);
+				new int[0], Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum.NoRestriction, macroId, this, null);
 		}
 
 		public Interface.FOM.Storage.IGlobalTreeStorage CreateGlobalTreeStorage(Interface.Trees.Coded.IInstructionBlock instructionBlock)

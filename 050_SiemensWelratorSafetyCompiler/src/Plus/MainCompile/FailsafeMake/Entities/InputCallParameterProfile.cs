@@ -267,9 +267,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 
         private bool NeedsCodedMoveWithNegBI(IInterfaceParameter interfaceParameter)
         {
-            // This is a bit test, so NegBI is detected even when it is combined with other
-            // restriction flags.
-            return (interfaceParameter.WiringRestrictions & WiringRestrictionsEnum.NegBi) > 0;
+            // A parameter holds one restriction (the enum is no flag set: a bit test of WithNegativeBI
+            // would also take MustBeWiredWithInputOfUserGate), so it is compared.
+            return interfaceParameter.WiringRestrictions == WiringRestrictionsEnum.WithNegativeBI;
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
-using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.Trees.Coded.WiringRestrictionsEnum;
+using WiringRestrictionsEnum = Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entities
 {

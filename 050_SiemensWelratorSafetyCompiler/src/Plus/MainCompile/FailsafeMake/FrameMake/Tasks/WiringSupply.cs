@@ -698,7 +698,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
         {
             // Only parameters that allow global wiring alone have their elementary members
             // flagged.
-            if (inParameter.WiringRestrictions == WiringRestrictionsEnum.OnlyGlobalWiringAllowed)
+            if (inParameter.WiringRestrictions == Siemens.Welrator.Safety.Interface.WiringRestrictionsEnum.OnlyGlobalWiringAllowed)
             {
                 foreach (Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue allContainedElementaryMember in inParameter.Value.AllContainedElementaryMembers)
                 {
