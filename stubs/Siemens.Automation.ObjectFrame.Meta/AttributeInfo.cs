@@ -59,6 +59,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
             /// <summary>The sets in memory hold values of any type.</summary>
             public System.Type NativeType => typeof(object);
+
+            public string TypeString => NativeType.AssemblyQualifiedName;
+
+            /// <summary>A plain value, no custom type of the model.</summary>
+            public bool IsCustom => false;
         }
     }
 }

@@ -8,5 +8,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         /// <summary>The .NET type of the type's values.</summary>
         System.Type NativeType { get; }
+
+        /// <summary>The assembly-qualified name of the type's values (053's model conversion resolves it with Type.GetType).</summary>
+        string TypeString { get; }
+
+        /// <summary>Whether the type is a custom data type of the model, whose values a converter of its own makes.</summary>
+        bool IsCustom { get; }
     }
 }

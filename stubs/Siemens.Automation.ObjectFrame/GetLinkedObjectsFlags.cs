@@ -268,5 +268,8 @@ namespace Siemens.Automation.ObjectFrame
         // basis only (values after the highest small one; the stand-in's lookups give every link either way).
         And = 47,
         WithinCurrentBasisOnly = 48,
+        // As 053's model conversion names it: only the linked objects of the detached (upgrade) model (a value after the
+        // highest small one; the stand-in's lookups give every link either way).
+        DetachedOnly = 49,
     }
 }

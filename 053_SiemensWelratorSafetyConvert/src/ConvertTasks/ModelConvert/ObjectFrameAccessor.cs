@@ -85,8 +85,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert
         {
             // The set is found by the full name of the mapped attribute-set type, so that name
             // must match the metadata of the target object's type.
-            var attributeSetIndex = coreObject.GetObjectType().AttributeSets.GetIndex(attributeSetName);
-            return coreObject.GetObjectType().AttributeSets[attributeSetIndex];
+            return coreObject.GetObjectType().AttributeSets[attributeSetName];
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         private readonly Dictionary<Predicate<IDiverseFChannel>, string> m_BlockNameDecisionRules = new Dictionary<Predicate<IDiverseFChannel>, string>
         {
             {
-                (IDiverseFChannel t) => t.ChannelIsInput && t.DiverseFModule.ChannelPassivationSetting == ChannelPassivationSetting.KeepLast && t.ProfisafeDataType == ProfisafeDataType.Bool && !t.DiverseFModule.FCrcSeedSupported,
+                (IDiverseFChannel t) => t.ChannelIsInput && t.DiverseFModule.ChannelPassivationSetting == (int)F_PassivationWithRetentionSetting.True && t.ProfisafeDataType == ProfisafeDataType.Bool && !t.DiverseFModule.FCrcSeedSupported,
                 "F_8BOOL_INPUT"
             },
             {
@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 "F_8BOOL_INPUT_NC"
             },
             {
-                (IDiverseFChannel t) => !t.ChannelIsInput && t.DiverseFModule.ChannelPassivationSetting == ChannelPassivationSetting.KeepLast && t.ProfisafeDataType == ProfisafeDataType.Bool && !t.DiverseFModule.FCrcSeedSupported,
+                (IDiverseFChannel t) => !t.ChannelIsInput && t.DiverseFModule.ChannelPassivationSetting == (int)F_PassivationWithRetentionSetting.True && t.ProfisafeDataType == ProfisafeDataType.Bool && !t.DiverseFModule.FCrcSeedSupported,
                 "F_8BOOL_OUTPUT"
             },
             {
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 "F_8BOOL_OUTPUT_NC"
             },
             {
-                (IDiverseFChannel t) => t.ChannelIsInput && t.DiverseFModule.ChannelPassivationSetting == ChannelPassivationSetting.KeepLast && t.ProfisafeDataType == ProfisafeDataType.Int && !t.DiverseFModule.FCrcSeedSupported,
+                (IDiverseFChannel t) => t.ChannelIsInput && t.DiverseFModule.ChannelPassivationSetting == (int)F_PassivationWithRetentionSetting.True && t.ProfisafeDataType == ProfisafeDataType.Int && !t.DiverseFModule.FCrcSeedSupported,
                 "F_INT_INPUT"
             },
             {
@@ -68,11 +68,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 "LPNORIO"
             },
             {
-                (IDiverseFChannel t) => !t.DiverseFModule.FCrcSeedSupported && t.DiverseFModule.HasQualifiers && t.DiverseFModule.ChannelPassivationSetting == ChannelPassivationSetting.None,
+                (IDiverseFChannel t) => !t.DiverseFModule.FCrcSeedSupported && t.DiverseFModule.HasQualifiers && t.DiverseFModule.ChannelPassivationSetting == (int)F_PassivationWithRetentionSetting.False,
                 "LPSQ_NOPASS"
             },
             {
-                (IDiverseFChannel t) => !t.DiverseFModule.FCrcSeedSupported && t.DiverseFModule.HasQualifiers && t.DiverseFModule.ChannelPassivationSetting == ChannelPassivationSetting.KeepLast,
+                (IDiverseFChannel t) => !t.DiverseFModule.FCrcSeedSupported && t.DiverseFModule.HasQualifiers && t.DiverseFModule.ChannelPassivationSetting == (int)F_PassivationWithRetentionSetting.True,
                 "LPSQ_PASS"
             },
             {

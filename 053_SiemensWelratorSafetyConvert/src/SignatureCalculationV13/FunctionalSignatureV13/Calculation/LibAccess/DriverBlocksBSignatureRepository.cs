@@ -111,7 +111,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             // type is not DBool, the module has no CRC seed support, and passivation is per
             // channel. Otherwise the input channel uses the plain Input wiring.
             if (m_SafetySystemVersionSupportsPmode && diverseFChannel.ProfisafeDataType != ProfisafeDataType.DBool && !diverseFChannel.DiverseFModule.FCrcSeedSupported &&
-                diverseFChannel.DiverseFModule.ChannelPassivationSetting == ChannelPassivationSetting.PerChannel)
+                diverseFChannel.DiverseFModule.ChannelPassivationSetting == (int)F_PassivationWithRetentionSetting.True)
             {
                 return DirectionType.Input_P;
             }

@@ -56,8 +56,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 definable.AddSignaturePart(FSignatureType.ElementSignature, FSignaturePartFactory.GetFSignaturePart(FSignaturePartType.SignatureList, fElement));
                 // The global references and the system blocks go only into the system signature,
                 // not into the element signature passed to the parent.
-                definable.AddSignaturePart(FSignatureType.SystemSignature, ((IRuntimegroupFETree)fElement).GlobalReferences.GetFElementFSignature(FSignatureType.SystemSignature).AsPart());
-                definable.AddSignaturePart(FSignatureType.SystemSignature, ((IRuntimegroupFETree)fElement).SystemBlocks.GetFElementFSignature(FSignatureType.SystemSignature).AsPart());
+                definable.AddSignaturePart(FSignatureType.SystemSignature, ((IFunctionalElement)((IRuntimegroupFETree)fElement).GlobalReferences).GetFElementFSignature(FSignatureType.SystemSignature).AsPart());
+                definable.AddSignaturePart(FSignatureType.SystemSignature, ((IFunctionalElement)((IRuntimegroupFETree)fElement).SystemBlocks).GetFElementFSignature(FSignatureType.SystemSignature).AsPart());
 
                 // Impacts of the runtimegroup does not need to be added to signature because Impacts are considered in position element signatures of
                 // used global DBs because we can not be sure that every Impact of the Runtimegroup uses a global DB in its input.
@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             base.ResolveChildren(fElement, dependencyResolution);
             // The global references resolver then adds its element signature as a referenced
             // signature of this runtimegroup.
-            dependencyResolution.ResolveElement((IContainerFunctionalElement)fElement, ((IRuntimegroupFETree)fElement).GlobalReferences);
+            dependencyResolution.ResolveElement((IContainerFunctionalElement)fElement, (IFunctionalElement)((IRuntimegroupFETree)fElement).GlobalReferences);
             dependencyResolution.ResolveElement((IContainerFunctionalElement)fElement, ((ISystemBlocksOwner)fElement).SystemBlocksHandler);
         }
 

@@ -64,5 +64,9 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
 
         /// <summary>The online information of the online CPU (both implementers, 057's facade and 073's service, give it).</summary>
         IFOnlineCpuInfo GetOnlineCpuInfo(ICoreObject onlineCpuCore);
+
+        /// <summary>The objects related to a device item by the relation (both implementers, 057's facade and 073's service,
+        /// give it from the F-CPU info; 053's module model repair reads it).</summary>
+        ICoreObjectCollection GetRelatedObjectOfDeviceItemsByRelationId(ICoreObject deviceItemCore, Siemens.Automation.ObjectFrame.Meta.RelationId relationId);
     }
 }
