@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 
         protected override uint CalculateConversionFhws(IFBlock idb)
         {
-            return m_SignatureService.CalculateModuleFunctionalHardwareSignature((IFInstanceDataBlock)idb);
+            return ((ICodedFunctionalSignatureService)m_SignatureService).CalculateModuleFunctionalHardwareSignature((IFInstanceDataBlock)idb);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
         /// </summary>
         public override IFunctionalSignaturesBlockData<uint> CalculateSignatures(IFCpu fCpu)
         {
-            var recalculatedBlockData = m_SignatureService.CalculateBlockSignatures(fCpu, FunctionalSignatureVersion.V14);
+            var recalculatedBlockData = ((IPlainFunctionalSignatureService)m_SignatureService).CalculateBlockSignatures(fCpu, FunctionalSignatureVersion.V14);
             IntegrateDriverIdbs(fCpu, recalculatedBlockData);
             CheckDriverBlocksSignatures(recalculatedBlockData);
             return recalculatedBlockData;
@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
 
         protected override uint CalculateConversionFhws(IFBlock idb)
         {
-            return m_SignatureService.CalculateModuleFunctionalHardwareSignature((IFInstanceDataBlock)idb);
+            return ((ICodedFunctionalSignatureService)m_SignatureService).CalculateModuleFunctionalHardwareSignature((IFInstanceDataBlock)idb);
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
         /// </summary>
         private void IntegrateDriverIdbs(IFCpu fCpu, IFunctionalSignaturesBlockData<uint> recalculatedBlockData)
         {
-            IDictionary<IFBlock, uint> driverIdbFhwsValues = m_SignatureService.CalculateAllModuleFunctionalHardwareSignatures(fCpu);
+            IDictionary<IFBlock, uint> driverIdbFhwsValues = ((ICodedFunctionalSignatureService)m_SignatureService).CalculateAllModuleFunctionalHardwareSignatures(fCpu);
             foreach (var driverIdb in driverIdbFhwsValues.Keys)
             {
                 if(!recalculatedBlockData.BlockSignatures.ContainsKey(driverIdb))

@@ -3,6 +3,7 @@ using System.Linq;
 
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores;

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PostConvert
             // and are not in library persistence.
             if (CpuNeedsCompensation() && !Context.FCpu.IsInLibraryPersistence)
             {
-                m_FailsafeSignatureService.CompensateBlockSignatures(Context.FCpu,
+                ((IPlainFunctionalSignatureService)m_FailsafeSignatureService).CompensateBlockSignatures(Context.FCpu,
                                                                      m_SignatureChangeCompensationDescription.OldFunctionalSignatureVersion,
                                                                      m_SignatureChangeCompensationDescription.NewFunctionalSignatureVersion,
                                                                      m_SignatureChangeCompensationDescription.FunctionalSignatureTypesToCompensate,
@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PostConvert
             {
                 // Every other case, including a non-failsafe CPU, reaches this call, which
                 // receives Context.FCpu; for a non-failsafe CPU that property throws.
-                m_FailsafeSignatureService.StoreCompensationInformationToKhpBlocks(Context.FCpu, m_SignatureChangeCompensationDescription.OldFunctionalSignatureVersion);
+                ((IPlainFunctionalSignatureService)m_FailsafeSignatureService).StoreCompensationInformationToKhpBlocks(Context.FCpu, m_SignatureChangeCompensationDescription.OldFunctionalSignatureVersion);
             }
         }
 
