@@ -46,6 +46,44 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert
 			return GetObjectsToUpgrade(coreType).Where(coreObject => coreObject.GetTarget() == cpuCore);
 		}
 
+		public bool TryGetNewTargetObject(Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade.ISplClientModelUpgrade splClientModelUpgrade,
+			ICoreObject sourceObject, Type oldTargetCoreType, ISourceToTargetResolver sourceToTargetResolver, out ICoreObject newTargetObject)
+		{
+			if (sourceToTargetResolver.HasNewModelResolver)
+			{
+				// The resolver walks the new model from the object the upgrade made of the source.
+				ICoreObject newSourceObject = splClientModelUpgrade.ObjectMappings.GetNewUpgradeObjectFor(sourceObject);
+				return sourceToTargetResolver.TryResolveTargetObjectOnNewModel(newSourceObject, out newTargetObject) && newTargetObject != null;
+			}
+			newTargetObject = null;
+			// The old-model resolver gives the source itself where a relation is missing, so the type tells whether the
+			// old target was reached.
+			if (!sourceToTargetResolver.TryResolveTargetObjectOnOldModel(sourceObject, out ICoreObject oldTargetObject) ||
+				oldTargetObject == null || !oldTargetObject.IsTypeOf(oldTargetCoreType))
+			{
+				return false;
+			}
+			newTargetObject = splClientModelUpgrade.ObjectMappings.GetNewUpgradeObjectFor(oldTargetObject);
+			return newTargetObject != null;
+		}
+
+		public IEnumerable<Tuple<ICoreObject, ICoreObject>> GetSourceAndTargetObjects(
+			Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade.ISplClientModelUpgrade splClientModelUpgrade,
+			Siemens.Welrator.Safety.Interface.FOM.IUnspecificCpu cpu, Type oldSourceType, Type oldTargetType,
+			ISourceToTargetResolver sourceToTargetResolver)
+		{
+			// Copied to a list, so the caller may change the model while it walks the pairs.
+			var sourceAndTargetObjects = new List<Tuple<ICoreObject, ICoreObject>>();
+			foreach (ICoreObject sourceObject in GetObjectsToUpgrade(cpu, oldSourceType))
+			{
+				if (TryGetNewTargetObject(splClientModelUpgrade, sourceObject, oldTargetType, sourceToTargetResolver, out ICoreObject newTargetObject))
+				{
+					sourceAndTargetObjects.Add(Tuple.Create(sourceObject, newTargetObject));
+				}
+			}
+			return sourceAndTargetObjects;
+		}
+
 		#endregion // Implementation of IObjectCollector
 	}
 }

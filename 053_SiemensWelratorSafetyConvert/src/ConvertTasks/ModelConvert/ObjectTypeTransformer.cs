@@ -112,12 +112,12 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert
                 return true;
             }
 
-            if (attributeTransformDesc.OldTargetCoreType.FullName == FailsafeProgramSettings.FullName
+            if (attributeTransformDesc.OldTargetCoreType.FullName == Siemens.Welrator.Safety.Model.FailsafeProgramSettings.FullName
                 && attributeTransformDesc.TargetAttributeName == "SafetySystemVersion")
             {
                 // The cast assumes the value for this attribute is a string; a different type
                 // would throw here.
-                if (string.IsNullOrEmpty((string)attributeValueInfos[0].AttributeValue))
+                if (string.IsNullOrEmpty((string)attributeValueInfos[0].Value))
                 {
                     return true;
                 }
