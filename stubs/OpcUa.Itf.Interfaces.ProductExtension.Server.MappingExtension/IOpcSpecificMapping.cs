@@ -3,5 +3,7 @@ namespace OpcUa.Itf.Interfaces.ProductExtension.Server.MappingExtension
 {
     public interface IOpcSpecificMapping
     {
+        /// <summary>Whether the mapped data is evaluated locally (not connected to the controller).</summary>
+        bool IsLocalDataRepresentation { get; }
     }
 }

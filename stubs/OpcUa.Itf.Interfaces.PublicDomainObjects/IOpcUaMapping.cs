@@ -4,5 +4,7 @@ namespace OpcUa.Itf.Interfaces.PublicDomainObjects
 {
     public interface IOpcUaMapping
     {
+        /// <summary>The mapping as text (e.g. the symbolic tag the node stands for).</summary>
+        string Value { get; }
     }
 }

@@ -13,7 +13,6 @@ using Siemens.Welrator.Safety.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Argument = global::Siemens.Automation.Basics.Argument;
 
 namespace Siemens.Welrator.Safety.OpcUa.Base
 {

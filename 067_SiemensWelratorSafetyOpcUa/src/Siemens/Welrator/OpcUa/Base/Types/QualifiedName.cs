@@ -5,16 +5,16 @@ namespace Siemens.Welrator.OpcUa.Base.Types
     /// </summary>
     public class QualifiedName
     {
-        public QualifiedName(int globalNSIndex, string name)
+        public QualifiedName(int namespaceIndex, string name)
         {
-            GlobalNSIndex = globalNSIndex;
+            NamespaceIndex = namespaceIndex;
             Name = name;
         }
 
-        public int GlobalNSIndex { get; }
+        public int NamespaceIndex { get; }
 
         public string Name { get; }
 
-        public override string ToString() => GlobalNSIndex + ":" + Name;
+        public override string ToString() => NamespaceIndex + ":" + Name;
     }
 }

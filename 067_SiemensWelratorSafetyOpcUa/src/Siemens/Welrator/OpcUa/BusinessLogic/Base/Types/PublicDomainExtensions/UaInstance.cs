@@ -15,5 +15,8 @@ namespace Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions
 
         /// <summary>The product-specific information registered on the node (see UaNodeSet.RegisterSimaticExtension).</summary>
         public IList<ISimaticExtensionInformation> SimaticExtensionInformation { get; } = new List<ISimaticExtensionInformation>();
+
+        /// <summary>The id of the node the instance stands under; null for a node at the top of the node set.</summary>
+        public NodeId UaParentId { get; set; }
     }
 }
