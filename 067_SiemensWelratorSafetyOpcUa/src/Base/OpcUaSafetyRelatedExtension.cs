@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Siemens.Automation.Basics.Browsing;
+using Siemens.Automation.CommonServices.GenericBrowser.Extensions;
 using Siemens.Welrator.Safety.OpcUa.Base.UI;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.OpcUa.BusinessLogic;

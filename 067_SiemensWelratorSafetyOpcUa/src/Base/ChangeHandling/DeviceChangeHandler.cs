@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling
                 // if the device can not be created from FOM, don't handle it!
                 return false;
             }
-            bool OpcUaFCapabilityEnabled = fCpu.FCapabilities().IsOpcUaInUse();
+            bool OpcUaFCapabilityEnabled = fCpu.IsOpcUaInUse();
             bool isOpcUaCompatible = fCpu.FOpcUaFeatureStatus() == FeatureStatus.Active;
 
             // Both the F capability and the active OPC UA feature are required.

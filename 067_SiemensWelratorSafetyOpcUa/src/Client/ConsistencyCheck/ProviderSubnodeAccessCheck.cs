@@ -1,3 +1,4 @@
+using OpcUa.Itf.Interfaces.PublicDomainObjects;
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck;
@@ -6,8 +7,8 @@ using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
 {
     /// <summary>
-    /// Base for the checks that a provider subnode is readable. Any access level other than exactly
-    /// CurrentRead triggers the message, so combined or wider levels fail as well.
+    /// Base for the checks that a provider subnode is readable. Any access state other than exactly
+    /// Success (the node found once) triggers the message.
     /// </summary>
     internal abstract class ProviderSubnodeAccessCheck : FOpcCheck
     {
@@ -42,7 +43,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ObjectMappingAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.MappingStatus != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.MappingStatus != OpcUaMappingStatus.Success;
         protected override string SubnodeName => "SafetyObjectMapping";
     }
 
@@ -54,7 +55,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ParametersAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.ParametersPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.ParametersPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "Parameters";
     }
 
@@ -62,7 +63,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ProviderIDConfiguredAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.ProviderIdPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.ProviderIdPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyProviderIDConfigured";
     }
 
@@ -70,7 +71,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ProviderIDActiveAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.ProviderIdActivePropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.ProviderIdActivePropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyProviderIDActive";
     }
 
@@ -78,7 +79,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public BaseIDConfiguredAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.BaseIdPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.BaseIdPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyBaseIDConfigured";
     }
 
@@ -86,7 +87,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public BaseIDActiveAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.BaseIdActivePropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.BaseIdActivePropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyBaseIDActive";
     }
 
@@ -94,7 +95,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ProviderLevelAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.ProviderLevelPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.ProviderLevelPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyProviderLevel";
     }
 
@@ -102,7 +103,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public StructureSignatureAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.StructureSignaturePropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.StructureSignaturePropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyStructureSignature";
     }
 
@@ -110,7 +111,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public StructureSignatureVersionAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.StructureSignatureVersionPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.StructureSignatureVersionPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyStructureSignatureVersion";
     }
 
@@ -118,7 +119,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public StructureIdentifierAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.StructureIdentifierPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.StructureIdentifierPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyStructureIdentifier";
     }
 
@@ -126,7 +127,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ProviderDelayAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.ProviderDelayPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.ProviderDelayPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyProviderDelay";
     }
 
@@ -134,7 +135,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public ServerImplementedAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.ServerImplementedPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.ServerImplementedPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyServerImplemented";
     }
 
@@ -142,7 +143,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
     {
         public PubSubImplementedAccessCheck(ICheckInput input) : base(input) { }
 
-        protected override bool TriggerCondition() => ProviderStatus.PubSubImplementedPropertyState != OpcUaAccessLevel.CurrentRead;
+        protected override bool TriggerCondition() => ProviderStatus.PubSubImplementedPropertyState != OpcUaNodeAccessStatus.Success;
         protected override string SubnodeName => "SafetyPubSubImplemented";
     }
 }
