@@ -8,5 +8,11 @@ namespace Siemens.Automation.ObjectFrame
     {
         /// <summary>The object's subtype, as GetCoreSubtype gives it.</summary>
         public static string GetSubtype(this ICoreObject coreObject) => coreObject.GetCoreSubtype();
+
+        /// <summary>Sets the object's subtype: the expando attribute "Subtype" GetCoreSubtype reads.</summary>
+        public static void SetSubType(this ICoreObject coreObject, string subType)
+        {
+            (coreObject.GetAttributeSet(typeof(ICoreExpandoAttributes)) as IGenericAttributeSet)?.SetAttribute("Subtype", subType);
+        }
     }
 }

@@ -21,7 +21,7 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.OpcUa.Base;
 using Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 using Siemens.Welrator.Safety.OpcUa.Server.ConsistencyCheck;
-using IImportResult = global::Siemens.Welrator.Lang.Documents.DOLInternal.IImportResult;
+using IImportResult = global::Siemens.Welrator.OpcUa.Base.Types.IImportResult;
 using CompileExtension = global::OpcUa.Itf.Interfaces.ProductExtension.Server.CompileExtension;
 
 namespace Siemens.Welrator.Safety.OpcUa.Server
@@ -309,7 +309,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
             var providers = fCpu.FOpcUaProviders().ToList();
             if (providers.Any())
             {
-                var providerNodes = NodesetAccess.GetProviderNodesFromNodeSet(nodeSet, doAddOrphanedElements: true).ToList();
+                var providerNodes = NodesetAccess.GetProviderNodesFromNodeSet(nodeSet, ignoreFilter: true).ToList();
 
                 // The query is deferred and runs again inside RemoveProviders. Both runs read the
                 // same snapshot list, so they select the same providers.
@@ -380,7 +380,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
             {
                 // Orphaned elements are left out here, unlike on deletion, so new providers are
                 // built only from regular nodes.
-                var providerNodes = NodesetAccess.GetProviderNodesFromNodeSet(nodeSet, doAddOrphanedElements: false).ToList();
+                var providerNodes = NodesetAccess.GetProviderNodesFromNodeSet(nodeSet, ignoreFilter: false).ToList();
                 CreateOrUpdateProvider(fCpu, serverConfigurationObject, providerNodes, out errorFeedback);
             }
         }

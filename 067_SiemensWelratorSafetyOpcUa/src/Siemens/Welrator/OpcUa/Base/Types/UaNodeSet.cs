@@ -55,6 +55,13 @@ namespace Siemens.Welrator.OpcUa.Base.Types
             }
         }
 
+        /// <summary>The namespaces of the objects the filter of that server interface (its id) took up.</summary>
+        public IEnumerable<UaNamespaces.UaNamespaceUsage> GetFilteredNamespaces(string filterId)
+        {
+            return m_Nodes.Values.OfType<UaObject>().Where(o => o.FilterId == filterId)
+                .Select(o => GlobalNamespaces.FindGlobalNamespace(o.NodeId.GlobalNSIndex)).Where(n => n != null).Distinct();
+        }
+
         /// <summary>Attaches the node's mapping as locally represented data (its text).</summary>
         public void RegisterLocalDataSimaticExtension(UaInstance node, string data)
         {

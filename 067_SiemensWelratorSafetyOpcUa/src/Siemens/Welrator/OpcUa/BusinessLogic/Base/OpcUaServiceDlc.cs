@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using Siemens.Welrator.OpcUa.BusinessLogic.Services;
+
+namespace Siemens.Welrator.OpcUa.BusinessLogic.Base
+{
+    /// <summary>
+    /// The OPC UA business logic's service of a device (registered as "Siemens.Welrator.OpcUa.BusinessLogic.Base.OpcUaServiceDlc"):
+    /// its service factory gives the services of the OPC UA editor that have been made known to it, by their interface.
+    /// </summary>
+    public class OpcUaServiceDlc : IOpcUaService
+    {
+        public IServiceFactory ServiceFactory { get; } = new Factory();
+
+        private class Factory : IServiceFactory
+        {
+            private readonly Dictionary<Type, object> m_Services = new Dictionary<Type, object>();
+
+            public T GetService<T>() where T : class => m_Services.TryGetValue(typeof(T), out var service) ? service as T : null;
+        }
+    }
+}
