@@ -13,6 +13,9 @@ namespace Siemens.Automation.DomainModel
         /// <summary>The folder's child objects (the aggregated elements).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Children = AggregatedElements;
 
+        /// <summary>The object a folder stands under (a controller target for its folders): its parent.</summary>
+        public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId FolderParent = Siemens.Automation.ObjectFrame.CoreObject.Parent;
+
         /// <summary>The folder an element stands in (the aggregating folder).</summary>
         public static readonly Siemens.Automation.ObjectFrame.Meta.RelationId Parent = AggregatingFolder;
 

@@ -107,6 +107,11 @@ namespace Siemens.Automation.ObjectFrame
             return m_Objects.TryGetValue(id, out CoreObjectInMemory coreObject) ? coreObject : null;
         }
 
+        public IEnumerable<ICoreObject> LookupInstanceByGuid(Guid guid)
+        {
+            return m_Objects.Values.Where(o => o.Guid == guid).ToArray();
+        }
+
         public ICoreObject LookupInstance(ObjectId id, ILoadParams loadParams)
         {
             return LookupInstance(id) ?? (loadParams?.ReturnDeletedObjects == true && m_Deleted.TryGetValue(id, out CoreObjectInMemory deleted) ? deleted : null);

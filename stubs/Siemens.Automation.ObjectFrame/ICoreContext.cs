@@ -67,6 +67,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>The id of the context.</summary>
         new System.Guid Id { get; }
 
+        /// <summary>The objects of the context whose Guid that is.</summary>
+        System.Collections.Generic.IEnumerable<ICoreObject> LookupInstanceByGuid(System.Guid guid);
+
         /// <summary>A new object of the type under the parent.</summary>
         ICoreObject CreateInstance(IObjectTypeInfo objectType, ICoreObject parent, ICreateParams createParams = null);
 

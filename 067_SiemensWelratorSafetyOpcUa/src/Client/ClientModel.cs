@@ -432,7 +432,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
             ICoreObject opcFolder = null;
             // Folders are matched by their stored names rather than by type, so a renamed folder
             // makes the walk return an empty collection.
-            if (this.BaseModel.TryGetLinkedbjects(fCpu, S7ControllerTargetData.Folders, out IList<ICoreObject> folders))
+            if (this.BaseModel.TryGetLinkedbjects(fCpu, FolderParentData.Folders, out IList<ICoreObject> folders))
             {
                 opcFolder = folders.FirstOrDefault(this.IsOpcFolder);
             }
