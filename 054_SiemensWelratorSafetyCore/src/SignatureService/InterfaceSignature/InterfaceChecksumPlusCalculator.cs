@@ -12,6 +12,7 @@ using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
+using Section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section;
 
 namespace Siemens.Welrator.Safety.Core.SignatureService.InterfaceSignature
 {

@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
             TreeCreator.Resolve();
 
-            if (!TreeCreator.GetFProgramFETree(out Entities.IFProgramFETree result))
+            if (!TreeCreator.GetFProgramFETree(out global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IFProgramFETree result))
             {
                 throw new FunctionalSignatureCalculationException(ProgramTreeIsInconsistent);
             }

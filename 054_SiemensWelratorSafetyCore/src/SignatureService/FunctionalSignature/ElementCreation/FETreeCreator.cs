@@ -375,7 +375,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 m_FProgramFETree.IoWirings,
                 usedIoModules,
                 usedCommunications,
-                fob);
+                fob,
+                null);
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
             // The accessor is registered twice, once as the primary block info and once under its
             // link-specific interface, so the template can resolve it through either type.
-            coverTemplate.Groups.First().SetElement(typeof(IBlockInfoAccessor), fLinkCoverBlockInfoAccessor, isPrimary:true);
+            coverTemplate.Groups.First().SetElement(typeof(IBlockInfoAccessor), fLinkCoverBlockInfoAccessor, overwritable: true);
             coverTemplate.Groups.First().SetElement(typeof(IFLinkCoverBlockInfoAccessor), fLinkCoverBlockInfoAccessor);
             coverTemplate.Groups.First().SetElement(typeof (IFCommunication), fLinkCoverBlockInfoAccessor.GetCommunication());
 

@@ -40,10 +40,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         public void GenerateForFLinkCommunication(IContainerFunctionalElement parentElement, IFCommunication communication,
                                 string safetySystemVersion)
         {
-            // Any direction other than Sending is given the device wrapper block type.
-            var coverBlockType = communication.Direction == Direction.Sending
-                                    ? BlockType.F_SOS_COVER_16_BYTE
-                                    : BlockType.F_SOS_DEVICE_COVER_16_BYTE;
+            // Any direction other than sending is given the receiving cover block type.
+            var coverBlockType = communication.Direction == Direction.Send
+                                    ? BlockType.ComCoverSend
+                                    : BlockType.ComCoverRec;
 
             IFLinkCoverBlockInfoAccessor coverBlockInfoAccessor = m_FunctionalSignatureBlFactory
                                                        .GetFLinkCoverBlockInfoAccessor(m_DriverTemplateAccess, coverBlockType,
@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             {
                 IEnumerable<IContextElement> context = new List<IContextElement>()
                 {
-                    ContextElement.CreateContextElement(typeof (IBlockInfoAccessor), coverBlockInfoAccessor, isPrimary: true),
+                    ContextElement.CreateContextElement(typeof (IBlockInfoAccessor), coverBlockInfoAccessor, overwritable: true),
                     ContextElement.CreateContextElement(typeof (IFLinkCoverBlockInfoAccessor), coverBlockInfoAccessor),
                     ContextElement.CreateContextElement(typeof (IFCommunication), coverBlockInfoAccessor.GetCommunication()),
                 };

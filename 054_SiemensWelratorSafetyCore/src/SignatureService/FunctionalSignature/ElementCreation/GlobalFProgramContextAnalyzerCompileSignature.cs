@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         protected override void AddCodeBlock(Interface.FOM.FBlockExtensions.IFBlockExtension sourceBlock, IInstructionBlock instructionBlock, IFRuntimegroup runtimegrou, out ICodeBlockFunctionalElement addedFunctionalElement)
         {
             addedFunctionalElement =
-                TreeCreator.AddCodeBlock(sourceBlock, Enumerable.Empty<Entities.Components.IFInstructionInfo>());
+                TreeCreator.AddCodeBlock(sourceBlock, Enumerable.Empty<global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IFInstructionInfo>());
         }
 
         /// <inheritdoc/>

@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
     /// another, so that the order of runtime groups decides which group owns a shared communication
     /// or F-module.
     /// </summary>
-    internal class PlainSourceAnalyzer : SourceAnalyzerBase, IPlainSourceAnalyzer
+    internal class PlainSourceAnalyzer : SourceAnalyzerBase, ISourceAnalyzer, IPlainSourceAnalyzer
     {
         private readonly Interface.TreeBuilder.ITreeBuilder m_TreeBuilder;
         private readonly IPlainInstructionsListBuilder m_InstructionListBuilder;
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             }
 
             TreeCreator.AddIoModules(usedFModulesOfRtg);
-            TreeCreator.AddIoWiringsSignatureTree(m_SystemCodeStructureTreeCreator, usedFModulesOfRtg, usedCommunicationsOfRtg, rtg.MainBlocks.SafetyMainCaller, plainTree);
+            TreeCreator.AddIoWiringsSignatureTree(m_SystemCodeStructureTreeCreator, usedFModulesOfRtg, usedCommunicationsOfRtg, rtg.MainBlocks.SafetyMainCaller as IFOrganisationBlock, plainTree);
             // A communication already claimed by an earlier runtime group is left out here, so
             // each communication enters the tree under exactly one group, the first one that uses
             // it.

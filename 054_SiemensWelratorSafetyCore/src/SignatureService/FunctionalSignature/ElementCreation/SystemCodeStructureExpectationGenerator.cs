@@ -115,8 +115,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
             var contextElements = new List<IContextElement>
             {
-                FunctionalSignature.Entities.ContextElement.CreateContextElement(typeof(IBlockInfoAccessor),
-                    this.FobCodeTemplateExtendable, overrideExisting: true)
+                ContextElement.CreateContextElement(typeof(IBlockInfoAccessor),
+                    this.FobCodeTemplateExtendable, overwritable: true)
             };
 
             // Reset before transformation so the FOB's local content reflects every extension made

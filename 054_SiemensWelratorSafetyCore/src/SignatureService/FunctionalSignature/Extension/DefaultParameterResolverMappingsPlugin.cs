@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Exte
   using IIdentifierContext = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.IIdentifierContext;
   using ParameterType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterType;
   using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;
+  using QConvertInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.QConvertInfo;
+  using DirectionType = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.DirectionType;
 
   /// <summary>
   /// Provides the core function to parameter resolution from xml meta file.

@@ -123,7 +123,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 				// Problem routable outputs: if the call is connected with less outputs than FB-interface has routable ones, there might be outputs left, which
 				// could be routed, such as an output with initial value. Solution: take already routed outputs into account, by counting existing connections.
 				// For instance: 'FLY_MONITOR_F' has 3 routable outputs, but just two of them can be routed at a time.
-				return this.IsLibraryCall && m_SourceElement.Connections.Outputs.Count() < m_SourceElement.Connections.CompileInterface.GetSection(Section.OUT_).Children.Count();
+				return this.IsLibraryCall && m_SourceElement.Connections.Outputs.Count() < m_SourceElement.Connections.CompileInterface.GetSection(Section.Output).Children.Count();
             }
         }
     }

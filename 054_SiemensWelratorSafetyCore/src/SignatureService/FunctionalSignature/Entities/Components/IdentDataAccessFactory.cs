@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
             m_CreationHandler.AddDecisionRule(predicate: (identWrapper => identWrapper.IsAnyKindContaining(IdentKind.Constant)),
                                               target: identWrapper => new ConstantIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
-            m_CreationHandler.AddDecisionRule(predicate: (identWrapper => identWrapper.OperandType == Interface.Common.Idents.IdentType.LABEL),
+            m_CreationHandler.AddDecisionRule(predicate: (identWrapper => identWrapper.OperandType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Label),
                                               target: identWrapper => new LabelIdentDataAccess(m_FunctionalSignatureBlFactory, identWrapper, IsPlain));
 
             // Catch-all for any remaining non-null wrapper; keep it last or it hides every rule
