@@ -12,7 +12,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
   /// Manual instantiation is not required in most cases and even discouraged.
   /// </p>
   /// </summary>
-  public interface IFPlainSourceDb : IFPlainBlock<IFCodedSystemDb>
+  public interface IFPlainSourceDb : IFPlainBlock<IFCodedSystemDb>, IFHasDataBlock
   {
     /// <summary>
     /// Converts this <em>FPlainSourceDb</em> into a connected <em>FPlainRtgComDb</em>.

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
     /// Calculates the interface signature of a block and, when a coded twin exists, maps each plain
     /// member to its coded counterpart for position and stored-value lookup.
     /// </summary>
-    internal class CodedBlockInterfaceSignatureCalculator : BaseBlockInterfaceSignatureCalculator, IBlockInterfaceSignatureCalculatorInternalCoded
+    internal class CodedBlockInterfaceSignatureCalculator : BaseBlockInterfaceSignatureCalculator, IBlockInterfaceSignatureCalculatorInternalCoded, IBisChildrenLookup
     {
         private ICodedTree m_CodedTree;
         private readonly IDictionary<IFInstanceDataBlock, IFBlock> m_AlreadyFoundFBsForIDBs;

@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             parentElement.AddChildElement(feCodeTemplate);
             foreach (var subGroup in element.Groups)
             {
-                subGroup.Accept(this, feCodeTemplate);
+                ((IExpectationVisitable) subGroup).Accept(this, feCodeTemplate);
             }
             return true;
         }
@@ -149,7 +149,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             m_IdentifierContext.SetContextFromLogicGroup(element);
             foreach (var child in element.Children)
             {
-                child.Accept(this, feGroup);
+                ((IExpectationVisitable) child).Accept(this, feGroup);
             }
             m_IdentifierContext.ResetFrom(element);
             return true;
@@ -171,10 +171,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             parentElement.AddChildElement(feOperation);
             // The operator is visited before the operands because it records the current operator
             // type that operand parsing depends on.
-            element.Operator.Accept(this, feOperation);
+            ((IExpectationVisitable) element.Operator).Accept(this, feOperation);
             foreach (var operand in element.Operands)
             {
-                operand.Accept(this, feOperation);
+                ((IExpectationVisitable) operand).Accept(this, feOperation);
             }
             return true;
         }

@@ -79,5 +79,14 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 ident.IsAnyKindContaining(Interface.Common.Idents.IdentKind.DataAccess) && 
                 !ident.IsAnyKindContaining(Interface.Common.Idents.IdentKind.DBBlockAccess, Interface.Common.Idents.IdentKind.QualifiedSymbol);
         }
+
+        /// <summary>
+        /// A global, multi-instance or DB block access, as the base's IsGlobalDBAccess tells it from the ident data access.
+        /// </summary>
+        private bool IsGlobalDBAccess(Interface.Common.Idents.IIdentWrapper ident)
+        {
+            return ident.IsAnyKindContaining(Interface.Common.Idents.IdentKind.GlobalAccess,
+                Interface.Common.Idents.IdentKind.MultiInstanceAccess, Interface.Common.Idents.IdentKind.DBBlockAccess);
+        }
     }
 }

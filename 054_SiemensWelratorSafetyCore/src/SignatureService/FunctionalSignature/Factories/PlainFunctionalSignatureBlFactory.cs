@@ -81,10 +81,10 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Fact
             var isDevelopmentSettingAvailable =
                 FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.PlainSignatureComparisonLogger);
             return new PlainFSignatureDetermination(this, cpu, fSignatureVersion: fSignatureVersion,
-                plainTreeBuilder: sourceAnalyzer, persistSignatures: persistSignatures,
-                isDevelopmentSettingAvailable: isDevelopmentSettingAvailable,
+                sourceAnalyzer: sourceAnalyzer, persistSignatures: persistSignatures,
+                debugMode: isDevelopmentSettingAvailable,
                 failsafeDevSetting: FailsafeDevSetting,
-                signatureCompensationService: m_FSignatureCompensationService
+                fSignatureCompensationService: m_FSignatureCompensationService
                 );
         }
 
