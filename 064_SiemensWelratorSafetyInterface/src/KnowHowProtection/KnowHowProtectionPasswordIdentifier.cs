@@ -17,5 +17,10 @@ namespace Siemens.Welrator.Safety.Interface.KnowHowProtection
     // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
     DSafetyWithDesignReferences = 9,
     KopId_Password = 10,
+    // The identifiers 049's classic and plus password determiners give (free values; the security strings wrapper
+    // that takes them is not in the build).
+    KopId_Safety = 11,
+    KopId_Library = 12,
+    CommentPassword = 13,
 }
 }
