@@ -115,5 +115,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // for one changed since (069).
         IN_SYNCH = UpToDate,
         IS_CHANGED = Changed,
+        // A block just added or removed, as 054's UDT event filter tells them apart from a changed one (values after the highest).
+        Added = 195,
+        Removed = 196,
     }
 }

@@ -14,6 +14,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using FailsafeVersion = Siemens.Welrator.Safety.Printing.FailsafeVersion;
 
 namespace Siemens.Welrator.Safety.Core.Log.Formatter
 {

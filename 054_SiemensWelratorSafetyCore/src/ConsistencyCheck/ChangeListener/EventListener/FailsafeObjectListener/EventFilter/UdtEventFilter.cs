@@ -110,10 +110,10 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
         private readonly ISwUnitFilterAspects m_SwUnitFilterAspects;
         private readonly IFailsafeObjectFactory m_FailsafeObjectFactory;
         private readonly IEventFilterCriteria<string> m_EventFilterCriteriaUnitAccessibility =
-            new EventFilterCriteria<string>(EventObjectProperty.Attribute, nameof(UDTData.ElementAccess));
+            new EventFilterCriteria<string>(EventObjectProperty.Attribute, nameof(IUnitElementAttributes.ElementAccess));
 
         private readonly IEventFilterCriteria<string> m_EventFilterCriteriaBelongsToUnitChange =
-            new EventFilterCriteria<string>(EventObjectProperty.Attribute, nameof(UDTData.BelongsToUnit));
+            new EventFilterCriteria<string>(EventObjectProperty.Attribute, nameof(IUnitElementAttributes.BelongsToUnit));
 
         /// <summary>
         /// Constructs an instance of <see cref="UdtEventFilter"/>.
