@@ -790,6 +790,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         WELRATOR_S7_1500_SW = 243,
         Nx = 244,
         S7 = 245,
+        // The kinds of F-controller 054's runtime group logic tells apart for the synchronous cycle OB (values after the highest).
+        SafetyControllerAny = 246,
+        SafetyTechFunctionModule = 247,
     }
 
     /// <summary>
