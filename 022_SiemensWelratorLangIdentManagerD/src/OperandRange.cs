@@ -626,5 +626,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		StartOut = 420,
 		EInputQualifier = 421,
 		EOutputAdditionalInformation = 422,
+		// A range the safety signature's coded identification does not take (054 rejects it before the module lookup); a value after the highest.
+		Unsupported = 423,
 	}
 }

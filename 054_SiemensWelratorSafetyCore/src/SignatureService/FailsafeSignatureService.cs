@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
         {
             IFailsafeSignatureServiceFactory factory = this.Resolve<IFailsafeSignatureServiceFactory>();
 
-            IBlockInterfaceChecksumCalculator calculator = factory.CreateBlockInterfaceChecksumCalculator(block);
+            ISignatureCalculator calculator = factory.CreateBlockInterfaceChecksumCalculator(block);
             calculator.Calculate(block, true);
         }
 
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
         {
             IFailsafeSignatureServiceFactory factory = this.Resolve<IFailsafeSignatureServiceFactory>();
 
-            ICrcCalculator calculator = factory.CreateCrcCalculator(block);
+            ISignatureCalculator calculator = factory.CreateCrcCalculator(block);
             calculator.Calculate(block, true);
         }
 
@@ -479,14 +479,14 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
 
         void IPlainFunctionalSignatureService.CompensateBlockSignatures(IFCpu fCpu, FunctionalSignatureVersion oldFunctionalSignatureVersion, FunctionalSignatureVersion newFunctionalSignatureVersion, IEnumerable<FunctionalSignatureType> functionalSignatureTypesToCompensate, bool verifyMatchOfNewlyCalculatedOldSignatureWithBlockStoredOne)
         {
-            ISignatureCompensationService signatureCompensationService = this.Resolve<IFunctionalSignatureFactory>().CreateSignatureCompensationService();
+            FunctionalSignature.Compensation.IFSignatureCompensationService signatureCompensationService = this.Resolve<IFunctionalSignatureFactory>().CreateSignatureCompensationService();
             // Compensation here always targets converted plain blocks.
             signatureCompensationService.CompensateSignatures(fCpu, CompensationTarget.ConvertedPlainBlocks, oldFunctionalSignatureVersion, newFunctionalSignatureVersion, functionalSignatureTypesToCompensate, verifyMatchOfNewlyCalculatedOldSignatureWithBlockStoredOne);
         }
 
         void IPlainFunctionalSignatureService.StoreCompensationInformationToKhpBlocks(IFCpu fCpu, FunctionalSignatureVersion oldFunctionalSignatureVersion)
         {
-            ISignatureCompensationService signatureCompensationService = this.Resolve<IFunctionalSignatureFactory>().CreateSignatureCompensationService();
+            FunctionalSignature.Compensation.IFSignatureCompensationService signatureCompensationService = this.Resolve<IFunctionalSignatureFactory>().CreateSignatureCompensationService();
             signatureCompensationService.StoreCompensationInformationToKhpBlocks(fCpu, oldFunctionalSignatureVersion);
         }
 

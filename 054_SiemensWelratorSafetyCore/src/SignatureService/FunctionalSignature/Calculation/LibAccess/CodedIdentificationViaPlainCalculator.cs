@@ -82,9 +82,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             if (IsFPeriphery(identDataAccess))
             {
                 var funcSigCrC = FSignatureFactory.CreateFSignatureCrc(FSignatureOrderAlgorithm.OrderInvariant);
-                // Every range other than Input1AndAi is treated as output here; Unsupported has
+                // Every range other than Input is treated as output here; Unsupported has
                 // already been rejected by IsFPeriphery.
-                F_COVER.Direction dir = identDataAccess.Range == Ident.OperandRange.Input1AndAi ? F_COVER.Direction.Input : F_COVER.Direction.Output;
+                F_COVER.Direction dir = identDataAccess.Range == Ident.OperandRange.Input ? F_COVER.Direction.Input : F_COVER.Direction.Output;
                 foreach (var dataMember in ((IContainedMembersBase<IFDataMember>)identDataAccess.Udt.TypeInterface).AllElementaryMembers)
                 {
                     // Each member's bit address is the access offset plus the member's absolute
@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             }
 
             return DiverseModuleBitAddresses.TryGetInfo(
-                GetDiverseModuleBitAddress(identDataAccess.AbsOffset, identDataAccess.Range == Ident.OperandRange.Input1AndAi),
+                GetDiverseModuleBitAddress(identDataAccess.AbsOffset, identDataAccess.Range == Ident.OperandRange.Input),
                 out diverseModuleBitAddress);
         }
     }
