@@ -537,12 +537,12 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Hooks
                 Regex plainImageBlockNameRegex;
                 // Only names from which a plain-name pattern can be derived take part; the other
                 // blocks are just lookup candidates.
-                if (pair.Key.TryGetPartNameOfUserImageBlock(out plainImageBlockNameRegex))
+                if (LibraryElementExtService.TryGetPartNameOfUserImageBlock(pair.Key, out plainImageBlockNameRegex))
                 {
                     // From the name of the user block is also recovered the
                     // regular expression, which includes the part of the user image block.
                     // Therefore is searched with the regular expression the right user block.
-                    var key = dictionaryAllUserImageBlocks.Keys.SingleOrDefault(t => plainImageBlockNameRegex.IsMatchingPlainBlock(t));
+                    var key = dictionaryAllUserImageBlocks.Keys.SingleOrDefault(t => LibraryElementExtService.IsMatchingPlainBlock(plainImageBlockNameRegex, t));
                     if (key != null)
                     {
                         // The dictionary is keyed by element, so each source block appears at most
