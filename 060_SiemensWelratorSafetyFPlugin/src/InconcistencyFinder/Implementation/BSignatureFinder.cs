@@ -500,7 +500,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
       var newSignature = new BSignature();
       var calleeCodeBlock = TryGetPlainBlock(callable.DataBlock) ?? callable.DataBlock;
       newSignature.Name = newSignature.InstanceName = calleeCodeBlock.Name;
-      newSignature.Value = m_IMF.CreateBSignatureMapping(callingCd, callable).GetOrCreateBSignature().BSignatureValue;
+      newSignature.Value = m_IMF.CreateBSignatureMapping(callingCd, callable, 0).GetOrCreateBSignature().BSignatureValue;
       var callingCdPlain = TryGetPlainBlock(callingCd);
       if (callingCdPlain == null)
       {
