@@ -371,8 +371,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         /// </summary>
         private void WriteFEStruct(FEGroupType feGroupType, BaseFunctionalElement visObject)
         {
-            IFSignatureProvider signature = visObject.GetFElementFSignature(FSignatureType.App);
-            // An element with no App signature shows 0.
+            IFSignatureProvider signature = visObject.GetFElementFSignature(FSignatureType.ElementSignature);
+            // An element with no element signature shows 0.
             string sigValue = signature != null ? signature.SignatureValue.ToString() : "0";
             m_Writer.Write("{{rank=same;\"{0}\";", m_FEGroups[feGroupType]);
             m_Writer.Write("node_{0}", visObject.Name);
@@ -396,7 +396,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         /// </summary>
         private void WriteFEStruct(FEGroupType feGroupType, StringBuilder sb, BaseFunctionalElement visObject, bool bWriteRelations)
         {
-            IFSignatureProvider signature = visObject.GetFElementFSignature(FSignatureType.App);
+            IFSignatureProvider signature = visObject.GetFElementFSignature(FSignatureType.ElementSignature);
             string sigValue = signature != null ? signature.SignatureValue.ToString() : "0";
             sb.AppendFormat("{{rank=same;\"{0}\";", m_FEGroups[feGroupType]);
             sb.AppendFormat("node_{0}", visObject.Name);
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             string fromElement = "node_" + refElementName; 
             string targetElement = "node_" + targetElementName;
             m_SbRelations.AppendFormat("{0}:sig -> {1}:im [arrowhead=normal,color={2}];",
-                                      fromElement, targetElement, GetEdgeColor(FReferenceType.GlobalRef));
+                                      fromElement, targetElement, GetEdgeColor(FReferenceType.Ref2GlobalRef));
             m_SbRelations.AppendLine();
         }
         
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         {
             string fromElement = "node_" + dependent.ElementName;
             string targetElement = "node_" + dependency.ElementName;
-            // Part dependencies are always drawn green, which is also the colour of Reference
+            // Part dependencies are always drawn green, which is also the colour of Ref2Signature
             // edges.
             m_SbRelations.AppendFormat("{0}:sig -> {1}:sig [arrowhead=normal,color={2}];",
                                        fromElement, targetElement, "green");
@@ -465,21 +465,21 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
 
         private string GetEdgeColor(FReferenceType refType)
         {
-            // Abstract and Call share red; unknown reference types show as white, which is hard to
+            // NoRef and Ref2SLocalSignature share red; unknown reference types show as white, which is hard to
             // see on a white background.
             switch (refType)
             {
-                case FReferenceType.Abstract:
+                case FReferenceType.NoRef:
                     return "red";
-                case FReferenceType.GlobalRef:
+                case FReferenceType.Ref2GlobalRef:
                     return "orange";
-                case FReferenceType.LocalRef:
+                case FReferenceType.Ref2LocalRef:
                     return "yellow";
-                case FReferenceType.Reference:
+                case FReferenceType.Ref2Signature:
                     return "green";
-                case FReferenceType.Call:
+                case FReferenceType.Ref2SLocalSignature:
                     return "red";
-                case FReferenceType.Impact:
+                case FReferenceType.Ref2GlobalSig:
                     return "blue";
                 default:
                     return "white";
