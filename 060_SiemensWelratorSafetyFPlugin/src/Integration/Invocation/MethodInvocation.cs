@@ -66,6 +66,11 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
         #region Private
 
         /// <summary>
+        /// The failsafe code generator, loaded from the working context as the other services of this DLC.
+        /// </summary>
+        private ICodeGenerator CodeGenerator => (ICodeGenerator)WorkingContext.DlcManager.Load(Dlcs.CodeGeneratorService);
+
+        /// <summary>
         /// The order of these calls sets the column positions. Each key maps to its index in the
         /// header, and the optional second argument is the display text.
         /// </summary>
