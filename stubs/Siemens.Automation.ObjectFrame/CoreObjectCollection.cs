@@ -36,6 +36,18 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>Whether the list is to be taken as read-only (kept as set).</summary>
         public bool IsReadOnly { get; set; }
 
+        /// <summary>The type of the first object; the list holds objects of one type.</summary>
+        public Meta.IObjectTypeInfo Type => Count > 0 && this[0] != null ? this[0].GetObjectType() : null;
+
+        /// <summary>The condition the list was filtered by (GetFilteredCollection); null for a plain list.</summary>
+        public Filter.FilterCondition Filter { get; internal set; }
+
+        /// <summary>The order the list was sorted in (GetFilteredCollection); null for a plain list.</summary>
+        public Filter.SortCondition Sort { get; internal set; }
+
+        /// <summary>A list in memory keeps no keyed view: its objects are found by id through the indexer.</summary>
+        public ICoreObjectDictionary Dictionary => null;
+
         public void Add(ICoreObjectCollection collection)
         {
             AddRange(collection);

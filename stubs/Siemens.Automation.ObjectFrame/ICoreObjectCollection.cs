@@ -28,5 +28,17 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Whether the collection refuses changes.</summary>
         new bool IsReadOnly { get; set; }
+
+        /// <summary>The type of the objects the collection holds; null while it holds none.</summary>
+        Meta.IObjectTypeInfo Type { get; }
+
+        /// <summary>The condition the collection's objects were selected by; null for a plain list.</summary>
+        Filter.FilterCondition Filter { get; }
+
+        /// <summary>The order the collection's objects were selected in; null for a plain list.</summary>
+        Filter.SortCondition Sort { get; }
+
+        /// <summary>The keyed view of the collection; null where the collection keeps none.</summary>
+        ICoreObjectDictionary Dictionary { get; }
     }
 }

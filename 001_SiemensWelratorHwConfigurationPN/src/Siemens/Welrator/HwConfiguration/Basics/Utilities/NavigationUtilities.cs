@@ -865,6 +865,16 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
             /// <summary>Whether the list is to be taken as read-only (kept as set; the list itself holds no lock).</summary>
             public bool IsReadOnly { get; set; }
 
+            /// <summary>The type of the first object (null while empty).</summary>
+            public Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo Type => Count > 0 && this[0] != null ? this[0].GetObjectType() : null;
+
+            /// <summary>A plain list: selected by no filter and in no order, with no keyed view.</summary>
+            public Siemens.Automation.ObjectFrame.Filter.FilterCondition Filter => null;
+
+            public Siemens.Automation.ObjectFrame.Filter.SortCondition Sort => null;
+
+            public ICoreObjectDictionary Dictionary => null;
+
             public void Dispose()
             {
             }
