@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid
 				throw new ArgumentNullException(nameof (browsingSupport));
 			}
 		    this.FCpu = browsingSupport.FCpu;
-			m_NameAdapter = new EmptyRowPropertyAdapter(browsingSupport);
+			m_NameAdapter = new EmptyRowPropertyAdapter(browsingSupport.SafetyView);
 		}
 
 		public bool IsLink
