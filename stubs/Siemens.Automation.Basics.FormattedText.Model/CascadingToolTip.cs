@@ -14,6 +14,14 @@ namespace Siemens.Automation.Basics.FormattedText.Model
         /// <summary>The tooltip's text without its formatting.</summary>
         public string ClearText => string.IsNullOrEmpty(Xml) ? string.Empty : XElement.Parse(Xml).Value;
 
+        /// <summary>Adds the formatted text as the tooltip's next paragraph.</summary>
+        public void Add(FormattedString formattedString)
+        {
+            var root = string.IsNullOrEmpty(Xml) ? new XElement("CascadingToolTip") : XElement.Parse(Xml);
+            root.Add(formattedString.ToXml());
+            Xml = root.ToString(SaveOptions.DisableFormatting);
+        }
+
         public XmlSchema GetSchema() => null;
 
         public void ReadXml(XmlReader reader)
