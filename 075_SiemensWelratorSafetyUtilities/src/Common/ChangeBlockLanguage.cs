@@ -5,6 +5,7 @@ using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.PLInterface.Blocks;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Utilities.BusinessLogic;
+using BlockLanguage = Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage;
 
 namespace Siemens.Welrator.Safety.Utilities.Common
 {
@@ -24,6 +25,8 @@ namespace Siemens.Welrator.Safety.Utilities.Common
                 throw new ArgumentNullException("coreObject");
             }
 
+            // The blocks and units take the block handling's languages; the model's carry the same numbers.
+            var language = (BlockLanguage)lang;
             // Registering the ident manager as updatable for the whole change keeps renames
             // consistent during conversion.
             if (IecplUtilities.GetBusinessLogicBlock(coreObject) is IBlock businessLogicBlock)
@@ -35,7 +38,7 @@ namespace Siemens.Welrator.Safety.Utilities.Common
                     {
                         // Code blocks cannot take OB or FB as their language, so they stay
                         // unchanged.
-                        if (lang == ProgrammingLanguage.OB || lang == ProgrammingLanguage.FB)
+                        if (language == BlockLanguage.OB || language == BlockLanguage.FB)
                         {
                             return false;
                         }
@@ -45,20 +48,20 @@ namespace Siemens.Welrator.Safety.Utilities.Common
                             // Units in safety variants are first switched to their standard
                             // language so that the conversion starts from a plain language.
                             Change2StandardLanguage(unit);
-                            unit.ConvertTo(lang, false);
+                            unit.ConvertTo(language, false);
                         }
 
-                        codeB.ConvertTo(lang);
+                        codeB.ConvertTo(language);
                     }
 
                     // Data blocks accept only OB or FB here; by this point a code block has
                     // already been converted.
-                    if (businessLogicBlock is IDataBlock && lang != ProgrammingLanguage.OB && lang != ProgrammingLanguage.FB)
+                    if (businessLogicBlock is IDataBlock && language != BlockLanguage.OB && language != BlockLanguage.FB)
                     {
                         return false;
                     }
 
-                    businessLogicBlock.Language = lang;
+                    businessLogicBlock.Language = language;
                     BusinessLogicUtilities.SetBlockAttributes(businessLogicBlock.CoreObject, subtypeSafety);
                 }
             }
@@ -72,14 +75,14 @@ namespace Siemens.Welrator.Safety.Utilities.Common
         {
             switch (unit.ProgrammingLanguage)
             {
-                case ProgrammingLanguage.SCG_LAD:
-                    unit.ProgrammingLanguage = ProgrammingLanguage.LAD;
+                case BlockLanguage.SCG_LAD:
+                    unit.ProgrammingLanguage = BlockLanguage.LAD;
                     break;
-                case ProgrammingLanguage.SCG_STL:
-                    unit.ProgrammingLanguage = ProgrammingLanguage.STL;
+                case BlockLanguage.SCG_STL:
+                    unit.ProgrammingLanguage = BlockLanguage.STL;
                     break;
-                case ProgrammingLanguage.SCG_FBD:
-                    unit.ProgrammingLanguage = ProgrammingLanguage.FBD;
+                case BlockLanguage.SCG_FBD:
+                    unit.ProgrammingLanguage = BlockLanguage.FBD;
                     break;
             }
         }

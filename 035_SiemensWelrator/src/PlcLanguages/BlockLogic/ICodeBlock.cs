@@ -29,5 +29,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>Updates the calls of all networks to the callees' new versions; gives the networks changed.</summary>
         bool UpdateAllCalls(out IList<int> modifiedCompileUnit);
+
+        /// <summary>Converts the block to the language (CodeBlockBase.ConvertTo); false when it can't.</summary>
+        bool ConvertTo(Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage language);
     }
 }

@@ -405,5 +405,13 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         SafetyFC = 10615,
         // The language 060's fault insertion test gives a failsafe block to trigger the language rule (a value of its own, after the highest).
         Plus = 10640,
+        // The languages 075's block language change tells apart: OB and FB (the languages it refuses for a code block and
+        // takes for a data block) and the safety code generation's LAD, STL and FBD variants of a compile unit, which it
+        // turns back into the standard languages before converting (values of their own, after Plus).
+        OB = 10650,
+        FB = 10651,
+        SCG_LAD = 10652,
+        SCG_STL = 10653,
+        SCG_FBD = 10654,
     }
 }

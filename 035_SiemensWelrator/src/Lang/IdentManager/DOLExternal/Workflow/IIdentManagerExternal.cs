@@ -480,6 +480,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         // 060's test commands: a registration that overwrites the active idents, and one that attaches a time stamp observer (values after the highest).
         OverwriteActive = 162,
         AttachTimeStampObserver = 163,
+        // 075's block language change registers the block's ident manager as updatable while it converts the block and its units.
+        Updatable = 164,
     }
 
     /// <summary>
