@@ -213,7 +213,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
 
         private bool IsInSystemFolder(IFOnlineBlock onlineBlock)
         {
-            return (int)LoadServiceConstants.UploadParentFolderId.SystemFolder == GetRelevantParentFolderId(onlineBlock);
+            return (int)SystemfolderId.SafetyResourcesFolder == GetRelevantParentFolderId(onlineBlock);
         }
 
         private bool IsFOB(IFOnlineBlock onlineBlock)
