@@ -268,5 +268,9 @@ namespace Siemens.Automation.ObjectFrame
         // basis only (values after the highest small one; the stand-in's lookups give every link either way).
         And = 47,
         WithinCurrentBasisOnly = 48,
+        // As 073's F-runtime group and project folder name them: instances nested in the linked object, and the
+        // substitutes of the linked objects (values after the highest small one; the stand-in gives every link either way).
+        NestedInstances = 49,
+        WithSubstitutions = 50,
     }
 }
