@@ -10,5 +10,7 @@ namespace Siemens.Welrator.Lang.NamedValueTypes.DOLExternal.Service.Eventing
         FileChange,
         // Members the callers name that this copy lacked.
         Reassigned = 3,
+        // A compile of the named value types (the safety program skips its own rebuild on it; a value after the highest).
+        NvtCompile = 4,
     }
 }
