@@ -115,5 +115,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // for one changed since (069).
         IN_SYNCH = UpToDate,
         IS_CHANGED = Changed,
+        // The safety program's state of a classic block's source not yet placed (073 sets its F-program mark only then);
+        // a value after the highest.
+        NOT_PLACED = 195,
     }
 }

@@ -237,5 +237,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         InstanceF = 65723,
         DbOfFUdt = 65724,
         DCompoundBlock = 65725,
+        // The safety program's (073) shared F-DB and F-DB of an F-UDT, as its F-object builders name them (values after the highest).
+        SafetySharedDB = 65726,
+        FailsafeUDT = 65727,
     }
 }

@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
         {
             // The data block type comes from the IECPL facade rather than from the core object's
             // own attributes.
-            return DbIsTypeOf(IecplFacade, coreObject, Lang.BlockHandling.DOLExternal.DatablockType.SafetySharedDB);
+            return DbIsTypeOf(IecplFacade, coreObject, Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.SafetySharedDB);
         }
 
         protected override IFObject CreateDataBlockObject(BlockData blockData, 

@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
 
         private bool IsDBofFUdt(ICoreObject coreObject)
         {
-            return DbIsTypeOf(IecplFacade, coreObject, Lang.BlockHandling.DOLExternal.DatablockType.FailsafeUDT);
+            return DbIsTypeOf(IecplFacade, coreObject, Siemens.Welrator.Lang.BlockHandling.DOLExternal.DatablockType.FailsafeUDT);
         }
 
         protected override IFObject CreateDataBlockObject(BlockData blockData, 
