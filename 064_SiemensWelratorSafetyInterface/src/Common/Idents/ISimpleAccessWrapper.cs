@@ -160,5 +160,10 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 		// provider members written and read): both are the data access; the member's consumer or provider cache decides.
 		InputKind = DataAccess,
 		InOut = DataAccess,
+		// The kinds 073's F-FOM references test (aliases): a UDT-typed access (as 050's semantic analyzer tests AnyUdt with
+		// HasUdt), and a data block named as a whole (as 055 tests DataBlockWholeData with the data block base).
+		E_Data_UDT = AnyUdt,
+		UDT = AnyUdt,
+		IKDBSpecification = DataBlockWholeData,
 	}
 }
