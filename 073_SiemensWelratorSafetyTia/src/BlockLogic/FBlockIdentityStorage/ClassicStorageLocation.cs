@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.FBlockIdentityStorage
     using Interface.KnowHow;
     using Interface.Utilities;
     using global::Siemens.Welrator.Lang.BlockHandling.DOLExternal;
-    using Model;
+    using global::Siemens.Welrator.Safety.Model;
     using PlcLanguages.BlockLogic;
 
     /// <summary>

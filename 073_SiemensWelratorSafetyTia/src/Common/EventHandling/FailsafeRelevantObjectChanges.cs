@@ -7,6 +7,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.HwConfiguration.Model;
 using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
+using DeviceItemData = global::Siemens.Welrator.HwConfiguration.Model.DeviceItemData;
 
 namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
 {

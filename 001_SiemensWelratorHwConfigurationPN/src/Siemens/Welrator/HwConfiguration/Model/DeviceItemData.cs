@@ -9,6 +9,9 @@ namespace Siemens.Welrator.HwConfiguration.Model
         /// <summary>Name of the object type.</summary>
         public const string FullName = "Siemens.Welrator.HwConfiguration.Model.DeviceItemData";
 
+        /// <summary>The object type (the safety program watches its changes); an id after the model's others.</summary>
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(221412);
+
         public static readonly RelationId Children = GeneratedCodeHelper.CreateRelationId(221185);
 
         public static readonly RelationId Container = GeneratedCodeHelper.CreateRelationId(221186);
