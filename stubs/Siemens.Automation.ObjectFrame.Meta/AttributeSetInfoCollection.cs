@@ -15,6 +15,9 @@ namespace Siemens.Automation.ObjectFrame.Meta
         /// <summary>The stand-in meta model does not record which sets a type declares, so it lists none.</summary>
         public int Count => 0;
 
+        /// <summary>As it lists none, no set has a position: -1.</summary>
+        public int GetIndex(string attributeSetName) => -1;
+
         public IEnumerator<IAttributeSetInfo> GetEnumerator() => Enumerable.Empty<IAttributeSetInfo>().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

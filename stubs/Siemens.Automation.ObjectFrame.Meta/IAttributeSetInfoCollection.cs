@@ -9,5 +9,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
         IAttributeSetInfo this[string attributeSetName] { get; }
 
         int Count { get; }
+
+        /// <summary>The position of the set of that full name among the type's sets; -1 where the type has none of that name.</summary>
+        int GetIndex(string attributeSetName);
     }
 }
