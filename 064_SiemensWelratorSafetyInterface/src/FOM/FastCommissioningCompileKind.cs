@@ -24,5 +24,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         OriginalAndFastCommissioning = 9,
         Undefined = 10,
         Unknown = 11,
+        // The kind 073's F-program settings store when fast commissioning is switched on as a yes/no (a value after the highest).
+        WithCompileSourcesOnlyOnce = 12,
     }
 }

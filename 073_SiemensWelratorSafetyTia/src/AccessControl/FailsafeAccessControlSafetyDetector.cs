@@ -9,6 +9,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interfaces;
 using Siemens.Welrator.Safety.Model;
 using Siemens.Welrator.Safety.Tia.Common.EventHandling;
+using Siemens.Welrator.Safety.Tia.Common.EventHandling.ChangedObjects;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using FCommunication = global::Siemens.Welrator.Safety.Model.FCommunication;
@@ -37,7 +38,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl
             bool safetyRelevant = false;
             try
             {
-                if (failsafeObjectChangedEventArgs.CausingObject.ObjectType == FailsafeObjectType.CoreObject)
+                if (failsafeObjectChangedEventArgs.CausingObject.ObjectType == ChangedObjectType.CoreObject)
                 {
                     safetyRelevant = CheckCoreObjectForSafetyRelevance(failsafeObjectChangedEventArgs);
                 }
