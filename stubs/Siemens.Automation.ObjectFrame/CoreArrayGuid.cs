@@ -8,6 +8,11 @@ namespace Siemens.Automation.ObjectFrame
     [Serializable]
     public sealed class CoreArrayGuid : CoreValueArray<Guid>
     {
+        public CoreArrayGuid()
+            : base(null)
+        {
+        }
+
         public CoreArrayGuid(Guid[] initialData)
             : base(initialData)
         {

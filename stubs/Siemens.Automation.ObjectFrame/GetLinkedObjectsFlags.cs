@@ -271,5 +271,9 @@ namespace Siemens.Automation.ObjectFrame
         // As 053's model conversion names it: only the linked objects of the detached (upgrade) model (a value after the
         // highest small one; the stand-in's lookups give every link either way).
         DetachedOnly = 49,
+        // As 073's F-runtime group and project folder name them: instances nested in the linked object, and the
+        // substitutes of the linked objects (values after the highest small one; the stand-in gives every link either way).
+        NestedInstances = 50,
+        WithSubstitutions = 51,
     }
 }

@@ -118,5 +118,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         // A block just added or removed, as 054's UDT event filter tells them apart from a changed one (values after the highest).
         Added = 195,
         Removed = 196,
+        // The safety program's state of a classic block's source not yet placed (073 sets its F-program mark only then);
+        // a value after the highest.
+        NOT_PLACED = 197,
     }
 }
