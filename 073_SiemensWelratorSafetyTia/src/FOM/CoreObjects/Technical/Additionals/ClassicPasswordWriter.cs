@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         /// </summary>
         private void CreateKeyCore()
         {
-            FKey.CreateInstance(CpuModel.FailsafeInfoCore.Context, CpuModel.FailsafeInfoCore);
+            global::Siemens.Welrator.Safety.Model.FKey.CreateInstance(CpuModel.FailsafeInfoCore.Context, CpuModel.FailsafeInfoCore);
         }
 
         /// <summary>
