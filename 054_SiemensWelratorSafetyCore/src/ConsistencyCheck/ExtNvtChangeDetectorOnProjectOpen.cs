@@ -75,10 +75,10 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck
 
         private ICoreObjectCollection GetAllCoreObjectsOfType(ICoreContext coreContext, Siemens.Automation.ObjectFrame.Meta.TypeId typeId)
         {
-            TypeIterator typeIterator = new TypeIterator(coreContext.Meta.GetObjectType(typeId), true);
+            TypeIterator typeIterator = new TypeIterator(coreContext.Meta.GetObjectType(typeId), true, false);
             ObjectReferenceExpression objectRefExpression = new ObjectReferenceExpression(typeIterator);
-            IObjectQuery query = coreContext.Persistence.CreateObjectQuery(objectRefExpression, typeIterator);
-            return coreContext.GetCoreObjectCollection(query);
+            IQueryExpression query = coreContext.Persistence.CreateObjectQuery(objectRefExpression, new Iterator[] { typeIterator }, null, null);
+            return coreContext.GetCoreObjectCollection(query, null, 0);
         }
 
         private bool IsFailsafe(ICoreObject controllerTarget)

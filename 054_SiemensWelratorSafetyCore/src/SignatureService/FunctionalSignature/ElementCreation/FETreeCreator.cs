@@ -149,7 +149,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             // The number of user plain blocks referenced by the main safety block is only a
             // capacity hint for the FOB. A wrong value costs performance but does not change the
             // tree.
-            AddFOrganisationBlock(fRuntimegroup.MainBlocks.SafetyMainCaller, fRuntimegroup.MainBlocks.MainSafetyBlock.UsedReferences(BlockReferenceType.Package, false).AllUserPlainBlocks.Count());
+            AddFOrganisationBlock(fRuntimegroup.MainBlocks.SafetyMainCaller as IFOrganisationBlock, fRuntimegroup.MainBlocks.MainSafetyBlock.UsedReferences(BlockReferenceType.Call, false).AllUserPlainBlocks.Count());
             return m_CurrentRuntimegroupFETree;
         }
 

@@ -273,7 +273,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         {
             // Older safety system versions do not include F-module init data in the signature, so
             // nothing is added or recorded for them.
-            if (!rtg.FCpu.FProgramSettings.IsSafetySystemVersionAtLeast(Constants.MinimumVersionToIncludeFModuleInitDataOnSignature))
+            if (!rtg.FCpu.FProgramSettings.IsSafetySystemVersionAtLeast(FunctionalSignature.Constants.MinimumVersionToIncludeFModuleInitDataOnSignature))
             {
                 return;
             }
@@ -291,9 +291,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
         private void AddReferencedDataBlocksForUserKnowHowProtectedBlocks(IFCodeBlock codeBlock)
         {
-            // Only read references are taken, and every referenced block is accepted by the
+            // Only data block accesses are taken, and every referenced block is accepted by the
             // filter.
-            AddReferencedDataBlocksForUserKnowHowProtectedBlocks(codeBlock, codeBlock.UsedReferences(BlockReferenceType.Read, false), fb => true);
+            AddReferencedDataBlocksForUserKnowHowProtectedBlocks(codeBlock, codeBlock.UsedReferences(BlockReferenceType.DataBlockAccess, false), fb => true);
         }
 
         public bool IsTreeUpToDate(IFProgram fProgram)
