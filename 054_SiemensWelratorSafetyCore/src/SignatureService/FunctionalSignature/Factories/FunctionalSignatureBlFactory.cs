@@ -753,9 +753,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Fact
         /// <param name="isOrderRelevant">Decides between order and variant dictionary.</param>
         public IFunctionalElement GetGroupFunctionalElement(IContainerFunctionalElement parentElement, bool isOrderRelevant)
         {
-            // isOrderRelevant true selects OrderVariant, false selects VariantData; children are
+            // isOrderRelevant true selects OrderVariant, false selects OrderInvariant; children are
             // kept in insertion order in either case.
-            return new GroupFunctionalElement(parentElement, GetFSignatureFactory(), new OrderedKeyDictionary<object, IFunctionalElement>(), isOrderRelevant ? FSignatureOrderAlgorithm.OrderVariant : FSignatureOrderAlgorithm.VariantData, 3);
+            return new GroupFunctionalElement(parentElement, GetFSignatureFactory(), new OrderedKeyDictionary<object, IFunctionalElement>(), isOrderRelevant ? FSignatureOrderAlgorithm.OrderVariant : FSignatureOrderAlgorithm.OrderInvariant, 3);
         }
 
         /// <summary>
