@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Safety.UI
             }
             else if (command.CommandID == "Application.SearchReplace.NavigateToSearchHit")
             {
-                ISEditorCommandEvaluator evaluator = Resolve<ICommandEvaluatorFactory>().CreateOpenSaeFromGlobalSearchEvaluator(command);
+                ICommandEvaluator evaluator = Resolve<ICommandEvaluatorFactory>().CreateOpenSaeFromGlobalSearchEvaluator(command);
                 // Navigating from a search hit opens the editor only when the evaluator allows it.
                 // Otherwise the result stays Ok.
                 if (evaluator.IsValidToExecute)
