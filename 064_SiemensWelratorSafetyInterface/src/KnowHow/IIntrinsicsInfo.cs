@@ -23,6 +23,9 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
         // The types the safety program's know-how (073) gives: a name selector (a new selector's), the DInt (overflow)
         // and UInt formats of a sub-selector, a type not set, and the reader's default.
         Name, DIntOverflowFormat, UIntFormat, NotSet, D09_1,
+        // The tracer B-signature types of a point gate that 050's tracer map asks the know-how for (read from the Type
+        // of its TracerBSignature): an unconditional and a conditional output, an input.
+        POUO, POUC, POINP,
     };
 
     public enum RelatedGateTypeEnum

@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 
     private SelectorTypeEnum GetSelectorTypeEnum( IEnumerable<IInstructionParameter> parameters, GateType gateType )
     {
-      SelectorTypeEnum selectorTypeEnum = SelectorTypeEnum.None;
+      SelectorTypeEnum selectorTypeEnum = SelectorTypeEnum.NONE;
       // Both output kinds use POUO when unconditional and POUC otherwise. Inputs always use POINP.
       if (gateType == GateType.PointOutput || gateType == GateType.PointExtendedOutput)
       {

@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 
             // Any other condition evaluates to false, so its children are skipped and a following
             // DslElse runs.
-            if (dslIf.Condition == Condition.ForDriverWithXpIoVariants)
+            if (dslIf.Condition == Condition.useXp123)
             {
                 // True when any driver call of the module uses a code block whose name contains
                 // that fragment.

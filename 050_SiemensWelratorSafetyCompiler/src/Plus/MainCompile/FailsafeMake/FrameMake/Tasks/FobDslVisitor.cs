@@ -97,18 +97,18 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
                 case Condition.exists:
                     conditionalResult = m_Supply.ConditionSupply.Exists(dslIf.BlockExist);
                     break;
-                case Condition.RuntimeMultiGroup:
+                case Condition.multipleRtgGroups:
                     conditionalResult = m_Supply.ConditionSupply.HasMultipleRuntimeGroups();
                     break;
-                case Condition.DisabledSafetyModeTimeout:
+                case Condition.disabledSafetyModeTimeout:
                     conditionalResult = m_Supply.ConditionSupply.DisabledSafetyModeTimeout();
                     break;
-                case Condition.EDriveWiring:
+                case Condition.useXp123:
                     // Needs a current wiring state; it tests for an accessible block whose name
                     // has the given prefix.
                     conditionalResult = CurrentWiringState.CallInfo.BlockEvtalinbles.Any(x => x.CodeBlock.Name.StartsWith("F_PS_XP_"));
                     break;
-                case Condition.DataBlockSupportsBaseId:
+                case Condition.supportBaseId:
                     // With no wiring state the name passed is null, and the result comes from the
                     // condition supply.
                     conditionalResult = m_Supply.ConditionSupply.SupportBaseId(CurrentWiringState?.CallInfo.Callable.DataBlock.Name);
