@@ -58,11 +58,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection
             // in the configured PlcTypes list. Any other scope gives false.
             switch (unspecificCpu.TypeInformation.PlcType)
             {
-                case PlcLanguages.BlockLogic.PlcScope.PlcS7App:
+                case PlcLanguages.BlockLogic.PlcScope.S71200:
                     return PlcTypeExists("1200");
-                case PlcLanguages.BlockLogic.PlcScope.PlcS71500App:
+                case PlcLanguages.BlockLogic.PlcScope.S71500:
                     return PlcTypeExists("1500");
-                case PlcLanguages.BlockLogic.PlcScope.PlcCpudataApp:
+                case PlcLanguages.BlockLogic.PlcScope.S71200G2:
                     return PlcTypeExists("1200G2");
                 default:
                     return false;

@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.InterfaceVariabl
       CreateDCorrParameter(codeBlock, interfaceEditSession);
     }
 
-    private static void CreateDCorrParameter(IFBlock codeBlock, ICompileInterfaceMemberCreator interfaceEditSession)
+    private static void CreateDCorrParameter(IFBlock codeBlock, ICompileInterfaceEditSession interfaceEditSession)
     {
       // The correction variable is skipped when IsFob is true, so such blocks get only the D
       // signature variable.
@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.InterfaceVariabl
       }
     }
 
-    private void CreateDParameters(IFBlock codeBlock, ICompileInterfaceMemberCreator interfaceEditSession)
+    private void CreateDParameters(IFBlock codeBlock, ICompileInterfaceEditSession interfaceEditSession)
     {
       var constVariableDefinition = FailsafeDSignatureAccess.CreateMappedDSignatureVariable(codeBlock.FCpu);
 
