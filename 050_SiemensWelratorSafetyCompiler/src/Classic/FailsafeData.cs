@@ -1230,7 +1230,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     foreach (IMember member in staticSectionGlobDB.Children)
                     {
                         if (member.Name == "F_PROG_SIG" &&
-                          IsActValNot0(member.GetValue(ValueSource.ActVal)))
+                          IsActValNot0(member.GetValue(ValueSource.Actual)))
                         {
                             member.SetValue("0", true);
                         }

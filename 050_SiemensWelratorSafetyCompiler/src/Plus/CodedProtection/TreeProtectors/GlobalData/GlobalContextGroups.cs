@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       : base(callAndAccessTreeFactory, identifiers, globalContextGroupType)
     {
       // Only jump cut point and loop end correction blocks are accepted; any other type throws.
-      if (globalContextGroupType != GlobalContextGroupType.JmpCorrectionBlockCutPointGroup && globalContextGroupType != GlobalContextGroupType.LoopEndCorrectionBlockGroup)
+      if (globalContextGroupType != GlobalContextGroupType.JmpCorrectionBlockCutPointGroup && globalContextGroupType != GlobalContextGroupType.LoopEndCorrectionBlockCutPointGroup)
       {
         throw new ArgumentOutOfRangeException("identifiers", "globalContextGroupType is no JmpCorrectionBlockCutPointGroup or LoopEndCorrectionBlockCutPointGroup");
       }
