@@ -258,7 +258,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
         // Fills the Blocks and StandardTags lists of this instance with all used blocks/standardTags of the given RuntimeGroup.
         private void GetRuntimegroupBlocks()
         {
-            IFailsafeBlockManager blockManager = (IFailsafeBlockManager)m_WorkingContext.DlcManager.Load(FailsafeBlockManager);
+            IFailsafeBlockManager blockManager = (IFailsafeBlockManager)m_WorkingContext.DlcManager.Load(Siemens.Welrator.Safety.Interface.Dlcs.FailsafeBlockManager);
             // m_RtgInfoOF is used here without a null check, although Name allows it to be null. A
             // null group fails in the constructor.
             m_BlocksFolder = blockManager.GetFolderForProgramBlocks(m_RtgInfoOF.FCpu);
