@@ -465,7 +465,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
         {
             // Non-instruction objects are never looked up in the library, which saves the lookup
             // for ordinary blocks.
-            if (IecplInfo.GetIECPLObject(part).Kind != BlockKind.InstructionKind)
+            if (IecplInfo.GetIECPLObject(part).Kind != BlockKind.PlcLibElement)
             {
                 return null;
             }

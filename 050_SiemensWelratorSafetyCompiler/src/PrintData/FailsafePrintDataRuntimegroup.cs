@@ -170,7 +170,7 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
                 {
                     // The null-conditional means a CPU without address know-how, or an address
                     // with no module, just skips the tag.
-                    IFailsafeModuledataInfo moduledataInfo = failsafeKnowhow.GetAddressModuleKnowHow(folder.Cpu)?.FindBgInfoByPeripherieAddr(folder.Cpu, simpleIdent);
+                    IFailsafeModuledataInfo moduledataInfo = failsafeKnowhow.GetAddressModuleKnowHow(folder.Cpu.ExtractEncapsulatedCoreObject())?.FindBgInfoByPeripherieAddr(folder.Cpu.ExtractEncapsulatedCoreObject(), simpleIdent.IecplIdent);
                     if (moduledataInfo != null)
                     {
                         // moduledataInfo.IDBNr is the db number of F-Parameter-DB
