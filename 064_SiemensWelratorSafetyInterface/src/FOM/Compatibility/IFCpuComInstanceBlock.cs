@@ -1,6 +1,7 @@
 namespace Siemens.Welrator.Safety.Interface.FOM.Compatibility
 {
-    public interface IFCpuComInstanceBlock
+    // A block extension (the compiler tests FBlockExtension against it and reads its FBlock).
+    public interface IFCpuComInstanceBlock : FBlockExtensions.IFBlockExtension
     {
     }
 }

@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             // function block without an ICommunicationCoverSchema extension fails here.
             RegisterCoverSchema(
                 codedTree,
-                communicationCoverInstance.FBlock
+                ((IFInstanceDataBlock)communicationCoverInstance.FBlock)
                     .FunctionBlock.GetFBlockExtension<ICommunicationCoverSchema>());
 
             RegisterInstanceDataBlock(

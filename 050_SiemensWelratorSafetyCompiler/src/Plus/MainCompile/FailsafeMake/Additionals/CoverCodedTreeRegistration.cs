@@ -96,7 +96,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Additio
             // registered for the instance.
             RegisterCoverSchema(
                 codedTree,
-                communicationCoverInstance.FBlock
+                ((IFInstanceDataBlock)communicationCoverInstance.FBlock)
                     .FunctionBlock.GetFBlockExtension<ICoverSchema>());
 
             RegisterInstanceDataBlock(

@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
                         // A contact fed by a library call keeps its own code only when that block
                         // is a CPU communication block or its instance; every other library block,
                         // and any non-library source, leaves the contact without code.
-                        var hasNoRepresentation = !(block.FBlockExtension is Interface.FOM.FBlockExtensions.IFCpuComBlock || block.FBlockExtension is Interface.FOM.FBlockExtensions.IFCpuComInstanceBlock);
+                        var hasNoRepresentation = !(block.FBlockExtension is Interface.FOM.FBlockExtensions.IFCpuComBlock || block.FBlockExtension is Interface.FOM.Compatibility.IFCpuComInstanceBlock);
                         if (hasNoRepresentation)
                             return true;
                     }
