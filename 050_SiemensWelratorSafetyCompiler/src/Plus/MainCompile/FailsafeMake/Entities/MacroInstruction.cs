@@ -27,10 +27,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
     {
       this.GateType = gateType;
       this.Macro = macro ?? throw new ArgumentNullException(nameof (macro));
-      this.AllParameters = (IInstructionParameterCollection<IInstructionParameter>) new InstructionParameterCollection<IInstructionParameter>(parameters ?? throw new ArgumentNullException(nameof (parameters)));
+      this.AllParameters = (IInstructionParameterCollection<IInstructionParameter>) new Siemens.Welrator.Safety.Interface.InstructionParameterCollection<IInstructionParameter>(parameters ?? throw new ArgumentNullException(nameof (parameters)));
       // InterfaceParameters is a subset of AllParameters, filtered once at construction. It is a
       // separate collection and does not follow later changes to AllParameters.
-      this.InterfaceParameters = (IInstructionParameterCollection<IInterfaceParameter>) new InstructionParameterCollection<IInterfaceParameter>(this.AllParameters.OfType<IInterfaceParameter>());
+      this.InterfaceParameters = (IInstructionParameterCollection<IInterfaceParameter>) new Siemens.Welrator.Safety.Interface.InstructionParameterCollection<IInterfaceParameter>(this.AllParameters.OfType<IInterfaceParameter>());
       this.AdditionalGateType = additionalGateType;
     }
 
