@@ -235,8 +235,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
             var result = ((ICallAndAccessTreeFactory)this.m_GlobalTreeFactory).CreateCallContextGroup(callee,
                                                                 callContextData.LocalNumberOfCallable,
                                                                 callContextData.CallNumber,
-                                                                callContextData.PositionCall >= 0 ? localAccessRecord[callContextData.PositionCall] : null,
-                                                                callContextData.PositionPropagation >= 0 ? localAccessRecord[callContextData.PositionPropagation] : null,
+                                                                callContextData.PositionCall >= 0 ? (IGlobalContextLocalAccessSubRecord)localAccessRecord[callContextData.PositionCall] : null,
+                                                                callContextData.PositionPropagation >= 0 ? (IGlobalContextLocalAccessSubRecord)localAccessRecord[callContextData.PositionPropagation] : null,
                                                                 callContextData.InstanceBSignatureValue,
                                                                 callContextData.ContextGroupType);
            
@@ -299,7 +299,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
             var correctionFopGroup = ((ICallAndAccessTreeFactory)m_GlobalTreeFactory).CreateCorrectionBlockContextGroup(correctionData.ContextGroupType,
                                                                                                     correctionData.ContainsBlockCalls,
                                                                                                     correctionData.CorrectionBlockNumber,
-                                                                                                    correctionData.Position >= 0 ? data.LocalAccessRecord[correctionData.Position] : null,
+                                                                                                    correctionData.Position >= 0 ? (IGlobalContextLocalAccessSubRecord)data.LocalAccessRecord[correctionData.Position] : null,
                                                                                                     jumpContextGroup,
                                                                                                     identifiers
                                                                                                      );
