@@ -1,6 +1,7 @@
 using Siemens.Welrator.Safety.Compiler.Interfaces.Trees.Coded;
 using Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.InstructionsMake.KopFup.ValueHandling.Caching;
 using Siemens.Welrator.Safety.Interface.FOM;
+using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
@@ -78,7 +79,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
 
             // This runs in every case, so each Build call adds another call to the instance. Build
             // once per instruction.
-            calledInstanceDataBlock.AddCall(m_CallInstruction.CodedCall);
+            calledInstanceDataBlock.AddCall(m_CallInstruction.CodedCall, CallOrderInsertionMode.Append);
             
             return InterfaceValueFactory.CreateCallValue(calledInstanceDataBlock);
         }
