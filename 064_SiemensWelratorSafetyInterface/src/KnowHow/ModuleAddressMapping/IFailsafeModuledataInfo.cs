@@ -22,7 +22,8 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping
         NO_VALUE = 3,
         NoMatchButConsistentCrcCurrentModule = 4,
         NotCalculated = 5,
-        VALUES_EQUAL = 6,
+        // The classic module's checksum matches: no problem, as its consistency check takes any state other than zero for one.
+        VALUES_EQUAL = Ok,
         VALUES_NOT_EQUAL = 7,
         ValidCRCAndName = 8,
         Wrong = 9,
