@@ -54,7 +54,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
       // checked.
       this.BlocksWithAckGl.Clear();
       IFProgFeedbackContext context;
-      this.m_ConsistencyCheck.LogHint("S7FCO_HINT_CONSISTENCY_CHECK_ALG", logId, (FBlockInfo) null, alg.AlgInfo.Group, parentMessageCell, out context);
+      this.m_ConsistencyCheck.LogHint("S7FCO_HINT_CONSISTENCY_CHECK_ALG", logId, (IOfflineBlockBase) null, alg.AlgInfo.Group, parentMessageCell, out context);
       // When the hint opens a feedback context, later block checks log under its message cell;
       // otherwise they keep the caller's cell.
       if (context != null)

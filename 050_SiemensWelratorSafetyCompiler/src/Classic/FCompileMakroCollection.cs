@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                 // For an instruction that already lives inside the controller, it
                                 // is looked up again before every copy, so each implementation is
                                 // copied from a fresh reference.
-                                if (plcLibInstruction.Location == Location.ilPlcInternal)
+                                if (plcLibInstruction.Location == Location.PLC)
                                 {
                                     plcLibInstruction = m_LibTargetAccess.LookupInLibrary(lookupCriteria, null) as VelvoTroLibInstruction;
                                 }
@@ -206,7 +206,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             private bool IsPrivateCompilerSelector(ISelector selector)
             {
-                return selector.SelectorName == SelectorNameEnum.SelectorTypeOfCompiler;
+                return selector.SelectorName == Siemens.Welrator.Safety.Interface.KnowHow.SelectorNameEnum.SelectorTypeOfCompiler;
             }
 
             private void AddMakroFromImplementation(IIECPLObject part, IFailsafeObjectFactory objectFactory,

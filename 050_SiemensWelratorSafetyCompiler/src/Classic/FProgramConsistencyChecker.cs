@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                     // Blocks in LAD, CFC, STL or BRIVOBEX skip the range check unless they are one of
                     // the four proxy-like types or the FRight default.
-                    if ((value.Language == Lad || value.Language == CFC7 || value.Language == STL || value.Language == BRIVOBEX)
+                    if ((value.Language == Lad || value.Language == CFC || value.Language == STL || value.Language == BRIVOBEX)
                         && blockType != FCallingProxy && blockType != FTrigger && blockType != FPrimaryInput && blockType != FRight)
                     {
                         continue;
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             if (crc7State != 0)
                             {
                                 string logicalAdress = bg.LogicalAdress.ToString();
-                                if (crc7State == MissingDoCChecksum)
+                                if (crc7State == NO_VALUE)
                                 {
                                     m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Warning, "S7FCO_WARN_CRC7_NOT_FOUND", null, "CRC7", logicalAdress);
                                 }

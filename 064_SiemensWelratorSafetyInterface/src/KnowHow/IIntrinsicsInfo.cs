@@ -7,6 +7,8 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
         TRACER, NONE,
         // The names the safety program's know-how (073) gives: a selector not yet named, and the reader's default.
         Undefined, CallGroupA,
+        // The name a library element gives its compiler's private selector (050's classic macro collection tests it).
+        SelectorTypeOfCompiler,
     };
 
     public enum SelectorBuildInTypeEnum

@@ -745,6 +745,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         L = 0x4E800000000000,
         P = 0x4EC00000000000,
         S = 0x4F400000000000,
+        // As the classic consistency check (050) names them: ERROR_IN_ACDEFINE is tested (&) and set nowhere in the tree,
+        // so it takes a combination of bits 46-54, which nothing sets; OPERAND_IS_ADR is compared only (==) and takes bits 11
+        // and 35, which no other member holds together.
+        ERROR_IN_ACDEFINE = 0x4F800000000000,
+        OPERAND_IS_ADR = 0x800000800,
     }
 #pragma warning restore 1591
 }
