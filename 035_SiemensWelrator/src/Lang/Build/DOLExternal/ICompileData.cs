@@ -13,5 +13,8 @@ namespace Siemens.Welrator.Lang.Build.DOLExternal
 
         /// <summary>The kind of compile asked for (e.g. software only, or all), as the command names it.</summary>
         string CompileType { get; }
+
+        /// <summary>The objects the compile takes: the selected ones and those reached through them (the safety compile takes its blocks out of the standard one).</summary>
+        System.Collections.Generic.IList<Siemens.Automation.ObjectFrame.ICoreObject> ObjectsToCompile { get; }
     }
 }
