@@ -6,13 +6,11 @@ using Siemens.Welrator.OpcUa.BusinessLogic.Utilities;
 namespace Siemens.Welrator.OpcUa.BusinessLogic.Nodes
 {
     /// <summary>
-    /// A node list of a client interface in the tree: its name, its list type and the nodes it holds. A list made
+    /// A node list of a client interface in the tree: its name and its list type (nothing in the tree puts nodes in it). A list made
     /// with a folder is added to the folder's lists. As an IDataNode its id is its name.
     /// </summary>
     public class ListNode : IDataNode
     {
-        private readonly List<IDataNode> m_Nodes = new List<IDataNode>();
-
         public ListNode(ClientInterfaceListTypeBase listType, string nodeName, ListFolderNode parent)
         {
             ListType = listType;
@@ -35,9 +33,7 @@ namespace Siemens.Welrator.OpcUa.BusinessLogic.Nodes
 
         public bool IsObject => false;
 
-        public void AddNode(IDataNode node) => m_Nodes.Add(node);
-
-        public IEnumerable<IDataNode> EvaluateChildren() => m_Nodes.ToList();
+        public IEnumerable<IDataNode> EvaluateChildren() => Enumerable.Empty<IDataNode>();
 
         public string GetPropertyValue(string propertyName) => GetType().GetProperty(propertyName)?.GetValue(this)?.ToString();
     }
