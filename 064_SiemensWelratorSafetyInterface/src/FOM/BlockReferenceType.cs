@@ -75,5 +75,8 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         GLOBAL_ACCESS = GlobalAccesses,
         ReferencingSetting = 0x1000,
         ReferencingSettingsAndRuntime = 0x2000,
+        // 050's plain tree takes the user data types from a block's original references (as stored, no safety fix):
+        // every kind above, as the dispatcher resolves them.
+        UsedOriginal = Block | Udt | CallableIdents | GlobalAccesses,
     }
 }

@@ -213,5 +213,8 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         // member of its own (looked up by name): a free bit (the last below InputOutput's), set by no member created
         // here, so every array element is resolved by its index.
         MemberIsWiredElementOfArray = 0x00400000,
+        // 050's coded interface guideline passes a section override on to a compound's children unless the compound is
+        // invisible: the last free bit (the sign bit), set by no member created here, so every compound passes it on.
+        Invisible = unchecked((int)0x80000000),
     }
 }

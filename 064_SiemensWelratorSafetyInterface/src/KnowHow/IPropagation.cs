@@ -128,7 +128,14 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
         IntVectorToIntVector,
         IntVectorToDIntVector,
         DIntVectorToIntVector,
-        DIntVectorToDIntVector
+        DIntVectorToDIntVector,
+        // The call types a library element's PropagationExpectation names in its CallType element (the readers parse it into
+        // this enum), as the F-compiler's propagation expectation factory compares them: the F-OB's first and second call,
+        // a call from a plain block, a call from a user block (values follow the last one).
+        FobFirstCall,
+        FobSecondCall,
+        Plain,
+        User
     }
 
     public interface IPropagationExpectation

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory
         {
             int expectationIndex = GetExpectaionIndex(instruction);
             ulong blockFunctionalSignature64 = GetFunctionalSignature64((IFBlock)instruction.CalledBlock.Block);
-            IBSignaturePropagationMapping mapping = m_IdentifierMappingFactory.CreateBSignaturePropagationMapping(instruction.CalledBlock.Block, expectationIndex, blockFunctionalSignature64);
+            IIdentifierMappingToBSignature mapping = m_IdentifierMappingFactory.CreateBSignaturePropagationMapping(instruction.CalledBlock.Block, expectationIndex, blockFunctionalSignature64);
             return (IPropagationExpectationSignature)mapping.GetOrCreateBSignature();
         }
 
@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory
         {
             ulong blockFunctionalSignature64 = GetFunctionalSignature64((IFBlock)block);
             // A block with no calling context always uses expectation index 0.
-            IBSignaturePropagationMapping mapping = m_IdentifierMappingFactory.CreateBSignaturePropagationMapping(block, 0, blockFunctionalSignature64);
+            IIdentifierMappingToBSignature mapping = m_IdentifierMappingFactory.CreateBSignaturePropagationMapping(block, 0, blockFunctionalSignature64);
             return (IPropagationExpectationSignature)mapping.GetOrCreateBSignature();
         }
 
@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory
         {
             int expectationIndex = GetExpectaionIndex(caller, callee, reverseCallNumber);
             ulong blockFunctionalSignature64 = GetFunctionalSignature64((IFBlock)callee.Block);
-            IBSignaturePropagationMapping mapping = m_IdentifierMappingFactory.CreateBSignaturePropagationMapping(callee.Block, expectationIndex, blockFunctionalSignature64);
+            IIdentifierMappingToBSignature mapping = m_IdentifierMappingFactory.CreateBSignaturePropagationMapping(callee.Block, expectationIndex, blockFunctionalSignature64);
             return (IPropagationExpectationSignature)mapping.GetOrCreateBSignature();
         }
 

@@ -76,5 +76,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         TransRef = 61,
         // 069's printing reads a block's constants with it (the repository searches the persistent idents, as its default).
         ConstantsOnly = 62,
+        // 050's know-how check reads the idents the user wrote in a block (the repository searches the persistent idents, as its default).
+        UserLevel = 63,
     }
 }

@@ -37,11 +37,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
             Runtimegroup = runtimegroup;
 
             // The list is built on the first read of BlockEvtalinbles and then cached as
-            // read-only. Only members answering AreYouA(Stp7) are kept, and each evtalinble is
+            // read-only. Every member (AreYouA(Normal) holds for all) is kept, and each evtalinble is
             // shared through the coded tree.
             m_BlockEvtalinbles = new Lazy<IList<IBlockEvtalinble>>(() =>
                 m_InstanceDataBlock.CompileInterface.Children
-                    .Where(t => t.AreYouA(DataMemberContext.Stp7))
+                    .Where(t => t.AreYouA(DataMemberContext.Normal)) // the user's (STEP 7) members: 073 gives its members no context, so every child
                     .Select(member => CodedTree.GetOrCreateEvtalinble<IBlockEvtalinble>(member))
                     .ToList()
                     .AsReadOnly());

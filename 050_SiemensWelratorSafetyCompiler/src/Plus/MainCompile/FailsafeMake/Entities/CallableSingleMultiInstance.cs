@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
             
             m_BlockEvtalinbles = new Lazy<IList<IBlockEvtalinble>>(() =>
                 m_MultiInstance.Children
-                    .Where(t => t.AreYouA(DataMemberContext.Stp7))
+                    .Where(t => t.AreYouA(DataMemberContext.Normal)) // the user's (STEP 7) members: 073 gives its members no context, so every child
                     .Select(fDataMember => CodedTree.GetOrCreateEvtalinble<IBlockEvtalinble>(fDataMember))
                     .ToList()
                     .AsReadOnly());

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
                 // always added last. So the list is never empty, and First and Last always
                 // resolve.
                 var list = new List<IBlockEvtalinble>();
-                list.AddRange(MultiInstance.Parents.Where(t => t.AreYouA(DataMemberContext.ParentDataMember)).Select(parent => codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>(parent)));
+                list.AddRange(MultiInstance.Parents.Where(t => t.AreYouA(DataMemberContext.multiInstanceBlock)).Select(parent => codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>(parent)));
                 list.Add(codedTree.GetOrCreateEvtalinble<IBlockEvtalinble>((IFDataBlock)DataBlock));
 
                 return list.AsReadOnly();
@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
             // it.
             foreach (var c in MultiInstance.Parents.Reverse())
             {
-                if (c.AreYouA(DataMemberContext.ParentDataMember))
+                if (c.AreYouA(DataMemberContext.multiInstanceBlock))
                 {
                     sb.Append($"{c.Name}({c.MultiInstanceBlock.Name}).");
                 }

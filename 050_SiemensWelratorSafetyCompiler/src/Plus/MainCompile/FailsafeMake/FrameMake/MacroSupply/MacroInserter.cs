@@ -13,6 +13,7 @@ using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.Trees.Coded.Factory;
 using Siemens.Welrator.Safety.Model.CompilerCommon.Service;
 using Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus;
+using Siemens.Welrator.PlcLanguages.MC7plus;
 using System;
 using System.Collections.Generic;
 using System.Linq;

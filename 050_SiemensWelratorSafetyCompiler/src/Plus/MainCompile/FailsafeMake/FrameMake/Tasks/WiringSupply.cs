@@ -204,11 +204,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
                 Siemens.Welrator.Safety.Interface.Trees.Coded.IValue value = CreateConstantValue(channel.BitStartAddress, interfaceValue.OperandType);
                 if (wiringState.IsCalled)
                 {
-                    MacroInserter.InsertWriteToFpi(value, interfaceValue, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.ProcessImageInput);
+                    MacroInserter.InsertWriteToFpi(value, interfaceValue, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.Input);
                 }
                 else
                 {
-                    MacroInserter.InsertReadFromFpi(value, interfaceValue, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.ProcessImageOutput);
+                    MacroInserter.InsertReadFromFpi(value, interfaceValue, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.Output);
                 }
             }
         }
@@ -225,7 +225,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
             {
                 Siemens.Welrator.Safety.Interface.Trees.Coded.IInterfaceValue interfaceValue = MacroInserter.Factory.CreateInterfaceValueForStandard(compileInterfaceMember2);
                 Siemens.Welrator.Safety.Interface.Trees.Coded.IValue value = CreateConstantValue(coverChannel.Channel.QualifierBitStartAddress, interfaceValue.OperandType);
-                MacroInserter.InsertWriteToFpi(value, interfaceValue, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.ProcessImageInput);
+                MacroInserter.InsertWriteToFpi(value, interfaceValue, Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.Area.Input);
             }
         }
 
