@@ -1685,5 +1685,8 @@ namespace Siemens.Welrator.Safety.Interface
 		// The classic consistency check's information on a module whose channels no runtime group's driver uses.
 		[FeedbackMessageMetaAttribute("S7FCO_I_CHANNELS_CONFIGURED_BUT_UNUSED", "FeedbackFCompiler")]
 		S7FCO_I_CHANNELS_CONFIGURED_BUT_UNUSED = 806,
+		// The semantic check's error on an F_ACK_OP acknowledgement ID (ACK_ID) that more than one call uses (the ACK_IN one is ErrFackopInNotUnique).
+		[FeedbackMessageMetaAttribute("ERROR_ACKOP_ACK_ID_MULTI_CALLED", "FeedbackFCompiler")]
+		ERROR_ACKOP_ACK_ID_MULTI_CALLED = 807,
 }
 }

@@ -550,14 +550,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     {
                         // The new compile unit goes in at index 0, so the safety main call becomes
                         // the first network of the caller.
-                        cuf.InsertCompileUnit(callerBlk, 0);
+                        cuf.InsertCompileUnit(callerBlk, 0, null);
                         // The statements are added in this order: an empty statement, the call,
                         // then RET.
-                        cuf.AddStatement(null, default(AwlOperator));
+                        cuf.AddStatement(null, default(AwlOperator), null, 0, null, 0, 0);
                         InsertCallInstr(null, safetyMainBlk, safetyMainIdbBlk, cuf); // Call operator
-                        cuf.AddStatement(null, AwlOperator.Ret);
+                        cuf.AddStatement(null, AwlOperator.Ret, null, 0, null, 0, 0);
                         cuf.GetCompileUnit();
-                        cuf.WriteCompileUnit(true);
+                        cuf.WriteCompileUnit(true, false);
                         // The unit is built in AWL and then converted to the caller block's
                         // language.
                         cuf.ChangeLanguage(callerBlk.Language);
@@ -1203,7 +1203,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             using (var ident = blk.RegisterIdentManager(false))
             {
-                using (ident.IdentManager.Register(IdentManagerRegisterMode.Lookup))
+                using (ident.IdentManager.Register(IdentManagerRegisterMode.DoNothing))
                 {
                     // Each matching unit is temporarily converted to AWL so its statements can be
                     // scanned; the unit is converted back to the block language only when no call
@@ -1498,7 +1498,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 // The ident manager stays registered while the IDB is compiled.
                 using (IFailsafeIdentManager idm = retValue.RegisterIdentManager(false))
                 {
-                    CompileFactory.CreateClassicBlockHelper().CompileBlock(retValue);
+                    CompileFactory.CreateClassicBlockHelper().CompileBlock(retValue, null); // no program run to reset artifacts for: the helper takes none
                 }
             }
 

@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         {
                             if (blockname == calleeName)
                             {
-                                if (CommonUtilities.IsCallIdent(identWrapper.IecplIdent))
+                                if (Siemens.Welrator.Safety.Interface.Utilities.CommonUtilities.IsCallIdent(identWrapper.IecplIdent))
                                 {
                                     return true;
                                 }

@@ -182,11 +182,11 @@ namespace Siemens.Welrator.Safety.Compiler.Common
         }
 
         private static bool IsAuthorSafetyAndCompileNeededForBinary(string headerAuthor,
-            Lang.Model.Blocks.CompileNeededFor lastCompileStatus)
+            Lang.BlockHandling.DOLExternal.ChangeState lastCompileStatus)
         {
             // The author match is exact and case-sensitive. A null author never matches.
             return (headerAuthor == "Safety" || headerAuthor == "SafeSys") &&
-                   lastCompileStatus == Lang.Model.Blocks.CompileNeededFor.Binary;
+                   lastCompileStatus == Lang.BlockHandling.DOLExternal.ChangeState.Binary;
         }
 
         private void UpdateFailsafeProgramSettings(Automation.ObjectFrame.ICoreObject failsafeInfoCore, Compiler.Classic.FProgram fProgram)

@@ -42,6 +42,15 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
             return macro;
         }
         /// <summary>
+        /// A gate macro with no source or destination type (Undefined) and ENO off: what 050's stand-in for an F-compiler
+        /// intrinsic instruction carries (its macro is looked up by gate and selector alone).
+        /// </summary>
+        public static ICompilerMacroInformation CreateGateMacro(
+            ICompilerMacroTargetInformation target, GateType gate, MacroSelectorIds selector)
+        {
+            return CreateGateMacro(target, gate, selector, TypeClass.Undefined, TypeClass.Undefined, false);
+        }
+        /// <summary>
         /// Builds a macro for an F-gate; the standard gate is left Undef, so the lookup id comes
         /// from the F-gate alone.
         /// </summary>

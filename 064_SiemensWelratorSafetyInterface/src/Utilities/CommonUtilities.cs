@@ -102,5 +102,15 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             }
             return System.Version.TryParse(text, out System.Version version) ? version : new System.Version(0, 0);
         }
+
+        /// <summary>
+        /// Whether the ident is called, not only referenced: one of its cross-reference locations is a call (CALL, UC
+        /// or CC), as 073's main safety ident container tells a call ident.
+        /// </summary>
+        public static bool IsCallIdent(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident)
+            => ident != null && System.Linq.Enumerable.Any(ident.Locations, t =>
+                t.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.Call
+                || t.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.UC
+                || t.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.CC);
     }
 }

@@ -793,6 +793,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // The kinds of F-controller 054's runtime group logic tells apart for the synchronous cycle OB (values after the highest).
         SafetyControllerAny = 246,
         SafetyTechFunctionModule = 247,
+        // The S7-1500 pro CPU, which 050's F-compiler targets apart (a value of its own, free in the byte).
+        Cpu_1516pro = 152,
     }
 
     /// <summary>

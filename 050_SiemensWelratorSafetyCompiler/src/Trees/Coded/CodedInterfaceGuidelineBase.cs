@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Safety.Compiler.Trees.Coded
             this.CheckUpdateNecessary();
             if (this.TryUnwrapLocalDatamember(dataMember, out var codeDataMember))
             {
-                return codeDataMember.IsCodedOnBlockInterface();
+                return ParameternameConventions.IsCodedOnBlockInterface(codeDataMember);
             }
             return this.CodedTree.GetInstructionBlock((IFBlock)codeDataMember.Block).InterfaceGuideline.IsCoded(codeDataMember);
         }
@@ -315,7 +315,7 @@ namespace Siemens.Welrator.Safety.Compiler.Trees.Coded
             // returned even if coded themselves.
             foreach(var dataMember in source)
             {
-                if(dataMember.IsCodedOnBlockInterface())
+                if(ParameternameConventions.IsCodedOnBlockInterface(dataMember))
                 {
                     yield return dataMember;
 

@@ -119,13 +119,13 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.InterfaceVariabl
         private void SetValue(ICompileInterfaceMember dataMemberToWrite, long value)
         {
             ICodedProtectionValueConverter valueConverter = m_FailsafeCodedProtectionFactory.CreateValueConverter(dataMemberToWrite.TypeData.OperandType);
-            IDataMember resolvedCodedDataMember = m_DataMemberResolver.ResolveDataMember(dataMemberToWrite);
+            IFDataMember resolvedCodedDataMember = m_DataMemberResolver.ResolveDataMember(dataMemberToWrite);
             resolvedCodedDataMember.SetValue(valueConverter.ConvertValue(value));
         }
 
         private void AddProtectionVariablesToInterface(IFCodeBlock codeBlock, ICompileInterfaceEditSession interfaceEditSession)
         {
-            IFailsafeInterfaceCreator fsInterfaceCreator = m_FailsafeCodedProtectionFactory.CreateInterfaceCreator();
+            IInterfaceVariableCreator fsInterfaceCreator = m_FailsafeCodedProtectionFactory.CreateInterfaceCreator();
             fsInterfaceCreator.CreateInterfaceParameters(codeBlock, interfaceEditSession);
         }
 
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.InterfaceVariabl
             // Static members use the first fixed signature; members of all other sections use the
             // last.
             FailsafeFixedBSignatureType fixedBSignatureType = GetSectionOf(codedDataMember) == Section.Static ? FailsafeFixedBSignatureType.First : FailsafeFixedBSignatureType.Last;
-            IBSignatureMapping bSignatureMapping = m_IdentifierMappingFactory.CreateBSignatureMapping(codedDataMember, fixedBSignatureType);
+            IIdentifierMappingToBSignature bSignatureMapping = m_IdentifierMappingFactory.CreateBSignatureMapping(codedDataMember, fixedBSignatureType);
             return bSignatureMapping.GetOrCreateBSignature();
         }
 

@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
     private void AddAsInstanceDataBlockAccess(IFNode node, IPlainCallablesEdit data)
     {
       // Only connected idents are resolved to an instance data block; others are ignored.
-      if (node.Ident.IdentState == IdentStates.CONNECTED)
+      if (node.Ident.IdentState == IdentStates.IsConnected)
       {
         IFInstanceDataBlock idb = node.Ident.DataBlockBase as IFInstanceDataBlock;
         if (idb != null)

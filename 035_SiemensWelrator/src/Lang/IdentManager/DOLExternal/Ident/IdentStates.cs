@@ -750,6 +750,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         // and 35, which no other member holds together.
         ERROR_IN_ACDEFINE = 0x4F800000000000,
         OPERAND_IS_ADR = 0x800000800,
+        // 050's KOP/FUP instruction factory maps a contact whose ident is being repaired as empty (compared only: bits 11 and 41).
+        inrepair = 0x20000000800,
     }
 #pragma warning restore 1591
 }

@@ -13,10 +13,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
             // construction with InvalidOperationException.
             switch (cpu.TypeInformation.PlcType)
             {
-                case PlcScope.Cpu_15ug:
+                case PlcScope.WELRATOR_S7_1500_SW: // the software S7-1500
                     TargetType = PlcType.WinAC;
                     break;
-                case PlcScope.Cpu_1500:
+                case PlcScope.CPU_1500:
                     TargetType = PlcType._1500;
                     break;
                 // This controller maps to the _1500_TF target, not plain _1500.

@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 
         protected override FeedbackMessage FeedbackMessage
         {
-            get { return FeedbackMessage.ERROR_ACKOP_ACK_IN_MULTI_CALLED; }
+            get { return FeedbackMessage.ErrFackopInNotUnique; }
         }
 
         protected override MessageClass MessageClass
