@@ -134,5 +134,36 @@ namespace Siemens.Welrator.Safety.Interface.Extensions
 			// order their keys first occur.
 			return list.GroupBy(t => distinct(t)).Select(t => t.First()).ToList();
 		}
+
+		/// <summary>
+		/// Splits the sequence into consecutive groups of the given size, in order; the last group holds the rest
+		/// (5 elements in groups of 2 give 2, 2 and 1), as 050's packed data member foreach takes its members.
+		/// </summary>
+		public static IEnumerable<IEnumerable<T>> SplitList<T>(this IEnumerable<T> source, int size)
+		{
+			if (source == null)
+			{
+				throw new ArgumentNullException(nameof(source));
+			}
+			if (size <= 0)
+			{
+				throw new ArgumentOutOfRangeException(nameof(size));
+			}
+
+			var group = new List<T>(size);
+			foreach (T item in source)
+			{
+				group.Add(item);
+				if (group.Count == size)
+				{
+					yield return group;
+					group = new List<T>(size);
+				}
+			}
+			if (group.Count > 0)
+			{
+				yield return group;
+			}
+		}
 	}
 }

@@ -109,7 +109,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks
 
       private IFeedbackEntry GetFeedbackEntryForFailedUpdate(IOfflineBlockBase block)
       {
-         IFeedbackSection cpuSection = FeedbackEntryFactory.CreateCpuSection(FeedbackType.OFFLINE_SAFETY, block.Cpu);
+         IFeedbackEntry cpuSection = FeedbackEntryFactory.CreateCpuSection(FeedbackType.OFFLINE_SAFETY, block.Cpu);
          return FeedbackEntryFactory.CreateFeedbackEntry(cpuSection, MessageClass.ERROR, FeedbackMessage.SBLD_UD_CPU_LIMIT, block.Cpu, block.BlockName);
       }
 

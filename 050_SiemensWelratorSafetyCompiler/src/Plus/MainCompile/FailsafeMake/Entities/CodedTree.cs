@@ -147,7 +147,7 @@ internal class CodedTree : ICodedTree
     IInstructionBlock instructionBlock;
     if (!this.m_InstructionBlocksMap.TryGetValue(fBlock, out instructionBlock))
     {
-      instructionBlock = this.m_InstructionFactory.CreateInstructionBlock(this, (IOfflineBlockBase) fBlock, (IPlainDataMember) null, InstructionType.Code);
+      instructionBlock = this.m_InstructionFactory.CreateInstructionBlock(this, (IOfflineBlockBase) fBlock, (IInstructionCollection) null, InstructionType.Code);
       instructionBlock.GenerationNeeded = generationNeeded;
       this.m_InstructionBlocksMap.Add((IOfflineBlockBase) fBlock, instructionBlock);
     }

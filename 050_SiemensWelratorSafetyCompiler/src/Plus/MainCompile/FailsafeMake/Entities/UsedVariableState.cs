@@ -183,7 +183,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
             m_UsedCompileInterfaceMembers.Add(evtalinbleValue.CompileIntefaceMember);
         }
 
-        private void AddPropagated(IEvtalinbleValue evtalinbleValue)
+        private void AddPropagated(IInterfaceValue evtalinbleValue) // only its member is read: a created interface value serves too
         {
             m_UsedPropagatedCompileInterfaceMembers.Add(evtalinbleValue.CompileIntefaceMember);
         }

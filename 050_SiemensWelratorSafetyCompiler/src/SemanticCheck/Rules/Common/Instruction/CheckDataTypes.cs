@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
 
                 if (typeSupplier != null)
                 {
-                    return !typeSupplier.IsSupported(ident.Member.TypeData, arrayParent: false, baseType: ident.Member.TypeData.OperandType, section: ident.Member.Section, out _);
+                    return !typeSupplier.IsSupported(ident.Member.TypeData, isArray: false, checkType: ident.Member.TypeData.OperandType, section: ident.Member.Section, out _);
                 }
             }
 

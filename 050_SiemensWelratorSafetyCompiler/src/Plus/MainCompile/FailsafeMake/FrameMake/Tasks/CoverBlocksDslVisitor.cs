@@ -8,6 +8,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
     using Siemens.Welrator.Safety.Compiler.Interfaces;
     using Siemens.Welrator.Safety.Flx.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks;
     using Siemens.Welrator.Safety.Interface.CompileInterface;
+    using Siemens.Welrator.Safety.Interface.Extensions;
     using Siemens.Welrator.Safety.Interface.FOM;
     using Siemens.Welrator.Safety.Interface.Trees.Coded;
     using Siemens.Welrator.Safety.Interface.Utilities;

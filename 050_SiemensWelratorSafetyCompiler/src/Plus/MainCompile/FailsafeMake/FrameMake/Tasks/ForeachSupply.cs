@@ -122,12 +122,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 
         private IEnumerable<WiringStateElementContainer> GetInOutInCover()
         {
-            return WiringStateElementContainerFactory.CreateInOutInCover(Block.InOutInCover, m_CallWiringValuesSupply.GetCallInfosInOutInCover());
+            return WiringStateElementContainerFactory.Create(Block.InOutInCover, m_CallWiringValuesSupply.GetCallInfosInOutInCover());
         }
 
         private IEnumerable<WiringStateElementContainer> GetInOutOutCover()
         {
-            return WiringStateElementContainerFactory.CreateInOutOutCover(Block.InOutOutCover, m_CallWiringValuesSupply.GetCallInfosInOutOutCover());
+            return WiringStateElementContainerFactory.Create(Block.InOutOutCover, m_CallWiringValuesSupply.GetCallInfosInOutOutCover());
         }
 
         private IEnumerable<WiringStateElementContainer> GetOutputCover()

@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
         private IFNode FNode { get; }
         private IInterfaceValueFactory InterfaceValueFactory { get; }
         private IFFunctionBlock CalledCodedBlock { get; }
-        private IFFunctionBlock CallerCodeBlock { get { return (IFFunctionBlock)m_CallInstruction.Parent.Block; } }
+        private IFFunctionBlock CallerCodeBlock { get { return (IFFunctionBlock)((IInstructionBlock)m_CallInstruction.Parent).Block; } } // a call's parent is its instruction block, as the propagation factory casts it
 
         public IInterfaceValue Build(ICodedTree codedTree, IFRuntimegroup runtimegroup)
         {
