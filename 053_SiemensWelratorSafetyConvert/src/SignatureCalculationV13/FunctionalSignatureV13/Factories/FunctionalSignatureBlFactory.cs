@@ -26,12 +26,7 @@ using FProgramFunctionalElement = global::Siemens.Welrator.Safety.Core.Signature
 using FSignatureCalculatorFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.Calculators.Factories.FSignatureCalculatorFactory;
 using FobFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FobFunctionalElement;
 using GlobalReferences = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.GlobalReferences;
-using GroupFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.GroupFunctionalElement;
-using ImpactFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.ImpactFunctionalElement;
-using IoWiringsFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.IoWiringsFunctionalElement;
 using LibraryCodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.LibraryCodeBlockFunctionalElement;
-using OperandFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.OperandFunctionalElement;
-using OperationFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.OperationFunctionalElement;
 using PeripheryIdentificationAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.PeripheryIdentificationAccessor;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories
@@ -543,7 +538,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         /// </summary>
         public IFunctionalElement GetGroupFunctionalElement(IContainerFunctionalElement parentElement, bool isOrderRelevant)
         {
-            return new GroupFunctionalElement(parentElement, GetFSignatureFactory(), isOrderRelevant ? FSignatureOrderAlgorithm.Linear : FSignatureOrderAlgorithm.Summary, DefaultEstimatedChildrenCount);
+            return new GroupFunctionalElement(parentElement, GetFSignatureFactory(), isOrderRelevant ? FSignatureOrderAlgorithm.OrderVariant : FSignatureOrderAlgorithm.OrderInvariant, DefaultEstimatedChildrenCount);
         }
 
         public IFunctionalElement GetOperationFunctionalElement(IContainerFunctionalElement parentElement)
