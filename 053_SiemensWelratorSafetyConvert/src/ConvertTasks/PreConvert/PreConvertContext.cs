@@ -1,6 +1,7 @@
 using System;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Conversion;
+using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Interface.FOM;
 
@@ -52,5 +53,11 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PreConvert
         }
 
         public IConvertLog Log { get; }
+
+        /// <summary>
+        /// The object frame access the pre-convert steps read relations through (the same stateless accessor the
+        /// model convert context is given).
+        /// </summary>
+        public IObjectFrameAccessor ObjectFrameAccessor { get; } = new ObjectFrameAccessor();
     }
 }
