@@ -82,14 +82,14 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 				m_InternalState != CreationState.FobAdded)
 				throw new FunctionalSignatureCalculationException("Invalid state '" + Enum.GetName(typeof(CreationState), m_InternalState) + "' in tree creation while trying to add a runtimegroup.");
 
-			CreateRuntimegroupFETree(m_FProgramFETree, fRuntimegroup);
+			CreateRuntimegroupFETree((IContainerFunctionalElement)m_FProgramFETree, fRuntimegroup);
 			// The state must reach RuntimegroupAdded before the F organisation block is added,
 			// because CheckFobNotAddedState rejects any other state apart from FobAdded.
 			m_InternalState = CreationState.RuntimegroupAdded;
 			HandleRuntimegroupSystemBlocks(fRuntimegroup);
 			// The capacity hint counts the user blocks called from the main safety block, so it
 			// can differ from the number of blocks actually added later.
-			AddFOrganisationBlock(fRuntimegroup.MainBlocks.SafetyMainCaller, fRuntimegroup.MainBlocks.MainSafetyBlock.UsedReferences(BlockReferenceType.Call, false).AllUserPlainBlocks.Count());
+			AddFOrganisationBlock(fRuntimegroup.MainBlocks.SafetyMainCaller as IFOrganisationBlock, fRuntimegroup.MainBlocks.MainSafetyBlock.UsedReferences(BlockReferenceType.Call, false).AllUserPlainBlocks.Count());
 		}
 
 		private void AddFOrganisationBlock(IFOrganisationBlock fobBlock, int estimatedCountOfChildrenBlocks)
@@ -233,13 +233,13 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 		private void CreateSystemDataBlockFunctionalElement(ISystemBlocksOwner systemBlocksOwner, IFDataBlock dataBlock)
 		{
 			var systemBlockElement = m_FeFactory.GetSystemDataBlockFunctionalElement(systemBlocksOwner.SystemBlocksHandler, dataBlock);
-			systemBlocksOwner.SystemBlocksHandler.AddSystemBlockElement(systemBlockElement);
+			((ISystemBlocksHandler)systemBlocksOwner.SystemBlocksHandler).AddSystemBlockElement(systemBlockElement);
 		}
 
 		private void CreateModuleDriverSystemDataBlockFunctionalElement(ISystemBlocksOwner systemBlocksOwner, IFDataBlock dataBlock)
 		{
 			var systemBlockElement = m_FeFactory.GetModuleDriverSystemDataBlockFunctionalElement(systemBlocksOwner.SystemBlocksHandler, dataBlock);
-			systemBlocksOwner.SystemBlocksHandler.AddSystemBlockElement(systemBlockElement);
+			((ISystemBlocksHandler)systemBlocksOwner.SystemBlocksHandler).AddSystemBlockElement(systemBlockElement);
 		}
 
 		private void CreateSystemCodeBlockFunctionalElement(ISystemBlocksOwner systemBlocksOwner, IFBlock sourceBlock)
@@ -249,7 +249,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 			var surrogateIdentWrapper = m_FunctionalSignatureBlFactory.GetIdentWrapperFactory().GetIdentWrapperSurrogateForSystemBlock(sourceBlock);
 			var systemBlockElement = m_FeFactory.GetSystemCodeBlockFunctionalElement(systemBlocksOwner.SystemBlocksHandler,
 				m_FunctionalSignatureBlFactory.GetIdentDataAccessFactory().GetIdentDataAccess(surrogateIdentWrapper, null));
-			systemBlocksOwner.SystemBlocksHandler.AddSystemBlockElement(systemBlockElement);
+			((ISystemBlocksHandler)systemBlocksOwner.SystemBlocksHandler).AddSystemBlockElement(systemBlockElement);
 		}
 
 		private void HandleGlobalSystemBlocks(IFProgram fProgram)
