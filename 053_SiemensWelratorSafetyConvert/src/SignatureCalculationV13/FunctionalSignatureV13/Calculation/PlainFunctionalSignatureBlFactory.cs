@@ -24,7 +24,6 @@ using FunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.Sig
 using IPlainFunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IPlainFunctionalSignatureBlFactory;
 using CodedIdentificationStartValues = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationStartValues;
 using CodedIdentificationViaPlainCalculator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationViaPlainCalculator;
-using ParameterExpressionParser = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterExpressionParser;
 using ParameterResolver = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterResolver;
 using PlainSystemCodeStructureTreeCreator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.PlainSystemCodeStructureTreeCreator;
 

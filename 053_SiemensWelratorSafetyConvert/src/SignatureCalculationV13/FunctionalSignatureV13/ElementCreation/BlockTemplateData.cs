@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories;
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
-using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

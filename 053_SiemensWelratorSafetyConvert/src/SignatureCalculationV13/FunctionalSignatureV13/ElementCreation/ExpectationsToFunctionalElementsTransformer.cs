@@ -5,13 +5,6 @@ using System.Text;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Factories;
 using Siemens.Welrator.Safety.Interface;
-using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
-using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
-using Operand = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operand;
-using Operation = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operation;
-using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
-using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
-using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     /// <summary>
@@ -97,7 +90,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
             // Every template gets its own order-relevant root group, named after the current
             // block.
-            IContainerFunctionalElement root = m_FeFactory.GetGroupFunctionalElement(parentElement, orderRelevant: true, m_IdentifierContext.CurrentBlock.GetName());
+            IContainerFunctionalElement root = m_FeFactory.GetGroupFunctionalElement(parentElement, isOrderRelevant: true, m_IdentifierContext.CurrentBlock.GetName());
             parentElement.AddChildElement(root);
 
             foreach (LogicGroup group in element.Groups)

@@ -12,5 +12,12 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     }
 
     #endregion
+
+    /// <summary>
+    /// A child of no further kind has nothing to visit; groups and operations visit themselves.
+    /// </summary>
+    public virtual void Accept<TIn, TResult>(IExpectationVistor<TIn, TResult> visitor, TIn data)
+    {
+    }
   }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
-using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

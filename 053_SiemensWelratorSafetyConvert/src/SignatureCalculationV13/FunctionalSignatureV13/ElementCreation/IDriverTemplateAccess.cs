@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

@@ -1,6 +1,6 @@
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
-    internal interface IExpectationVisitable
+    public interface IExpectationVisitable
     {
         /// <summary>
         /// Double dispatch: each expectation element calls the Visit overload for its own type.

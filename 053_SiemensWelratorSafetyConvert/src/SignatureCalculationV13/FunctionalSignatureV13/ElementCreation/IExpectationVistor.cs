@@ -1,15 +1,10 @@
-using CodeTemplate = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.CodeTemplate;
-using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
-using Operand = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operand;
-using Operation = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operation;
-using Operator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Operator;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     /// <summary>
     /// One Visit overload exists per expectation element type; adding an element type needs a new
     /// overload here.
     /// </summary>
-    internal interface IExpectationVistor<in TIn, out TResult>
+    public interface IExpectationVistor<in TIn, out TResult>
     {
         TResult Visit(CodeTemplate element, TIn data);
         TResult Visit(LogicGroup element, TIn data);

@@ -1,4 +1,3 @@
-using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
     internal interface IIdentifierAccessor

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Text;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess;
 using Siemens.Welrator.Safety.Interface.Common;
-using OperandExpressionInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.OperandExpressionInfo;
-using Parameter = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.Parameter;
 using CodedIdentificationStartValues = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationStartValues;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Welrator.Safety.Interface.FOM.SafetyDiversity;
-using LogicGroup = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.LogicGroup;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
