@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation.LibAccess;
 using Siemens.Welrator.Safety.Interface.Common;
-using CodedIdentificationStartValues = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationStartValues;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {

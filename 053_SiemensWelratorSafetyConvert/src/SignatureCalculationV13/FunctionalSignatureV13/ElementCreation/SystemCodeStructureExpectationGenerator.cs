@@ -9,8 +9,6 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories;
 using System.Collections.Generic;
 using Siemens.Automation.Basics.FileService;
-using DriverSignatureTemplates = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.DriverSignatureTemplates;
-using DriverTemplateAccess = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.DriverTemplateAccess;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
