@@ -2,6 +2,7 @@ using Siemens.Automation.CommonServices.PersistentLogging;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Interface.FOM;
 using System;
+using System.Collections.Generic;
 
 namespace Siemens.Welrator.Safety.Interface
 {
@@ -25,5 +26,10 @@ namespace Siemens.Welrator.Safety.Interface
       /// Typed variant of IServiceProvider.GetService.
       /// </summary>
       T GetService<T>();
+      /// <summary>
+      /// The logger of an F-CPU's conversion log: its handler writes the block signatures calculated before and after
+      /// the upgrade (the convert's signature mapping log).
+      /// </summary>
+      ILogger CreateConvertLogger(IFCpu fCpu, IDictionary<IFCpu, IFunctionalSignaturesBlockData<uint>> oldCalculatedSignaturesStorage, IDictionary<IFCpu, IFunctionalSignaturesBlockData<uint>> newCalculatedSignaturesStorage);
    }
 }

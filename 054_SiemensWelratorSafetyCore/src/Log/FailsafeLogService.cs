@@ -5,6 +5,7 @@ using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.Internal;
 using System;
+using System.Collections.Generic;
 
 
 namespace Siemens.Welrator.Safety.Core.Log
@@ -50,6 +51,14 @@ namespace Siemens.Welrator.Safety.Core.Log
         throw new ArgumentNullException(nameof (cpu));
       }
       return BasicLogService.Get(cpu);
+    }
+    public ILogger CreateConvertLogger(IFCpu fCpu, IDictionary<IFCpu, IFunctionalSignaturesBlockData<uint>> oldCalculatedSignaturesStorage, IDictionary<IFCpu, IFunctionalSignaturesBlockData<uint>> newCalculatedSignaturesStorage)
+    {
+      if (fCpu == null)
+      {
+        throw new ArgumentNullException(nameof (fCpu));
+      }
+      return Resolve<ILogFactory>().CreateConvertLogger(fCpu, oldCalculatedSignaturesStorage, newCalculatedSignaturesStorage);
     }
     public IReadableLog GetCurrentLog(string logNameStartsWith)
     {

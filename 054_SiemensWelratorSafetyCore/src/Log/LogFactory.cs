@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.SafetyGlobalSettings;
 using Siemens.Welrator.Safety.Interface.ServiceContainer;
 using System;
+using System.Collections.Generic;
 using ITiaChangelogHandler = global::Siemens.Welrator.Safety.Interface.ChangeHistory.ITiaChangelogHandler;
 
 namespace Siemens.Welrator.Safety.Core.Log
@@ -139,6 +140,19 @@ namespace Siemens.Welrator.Safety.Core.Log
 			{
 				logger.LogHandlerManager.AddHandler(this.CreateHandler<ISecurityLogHandler>(cpu));
 			}
+			return logger;
+		}
+
+		/// <summary>
+		/// A logger with the conversion log handler alone (the F-Convert-Log's upgrade formatter, which writes the
+		/// block signatures calculated before and after the upgrade).
+		/// </summary>
+		public ILogger CreateConvertLogger(IFCpu fCpu, IDictionary<IFCpu, IFunctionalSignaturesBlockData<uint>> oldCalculatedSignaturesStorage, IDictionary<IFCpu, IFunctionalSignaturesBlockData<uint>> newCalculatedSignaturesStorage)
+		{
+			ILogger logger = CreateLogger(fCpu);
+			logger.LogHandlerManager.AddHandler(new TiaConvertLogHandler(fCpu, FailsafeObjectFactory, LogCreator, LogListProvider, FailsafeLogService,
+				oldCalculatedSignaturesStorage, newCalculatedSignaturesStorage, FailsafeKnowHowFactory, LibraryVersionService,
+				FailsafeReleaseManagementService, SafetyGlobalSettings, IecplTargetPublicFacade));
 			return logger;
 		}
 

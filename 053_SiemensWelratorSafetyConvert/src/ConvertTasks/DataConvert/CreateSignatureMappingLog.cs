@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
         private void WriteBlocksSignaturesToLog(IFCpu fCpu)
         {
             m_FailsafeLogService.CreateConvertLogger(fCpu, m_OldCalculatedSignaturesStorage, m_NewCalculatedSignaturesStorage)
-                .Log(Category.Conversion);
+                .Log(Category.TiaUpgradeConversionInfo);
         }
     }
 }
