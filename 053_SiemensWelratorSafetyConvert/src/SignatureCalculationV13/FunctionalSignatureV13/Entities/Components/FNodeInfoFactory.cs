@@ -1,7 +1,4 @@
 using ImplicitConverterFNode = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.ImplicitConverterFNode;
-using IrrelevantFNodeInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.IrrelevantFNodeInfo;
-using LabelFNodeInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.LabelFNodeInfo;
-using MaskedFNodeInfo = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.Components.MaskedFNodeInfo;
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components
 {
     using System;
