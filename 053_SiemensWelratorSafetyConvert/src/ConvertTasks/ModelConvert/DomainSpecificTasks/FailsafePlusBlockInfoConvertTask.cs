@@ -17,15 +17,15 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     protected override IEnumerable<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>> GetForeignExpandoTransformDescriptions()
     {
       yield return new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
-        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfoExpando),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfoExpando),
         CreateCoverInformationRelocateDescriptions());
     }
     protected override IEnumerable<IObjectTypeTransformDesc> GetObjectTypeTransformDescriptions()
     {
       yield return new ObjectTypeTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
-        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfo),
         CreateLocalAttributeSetRelocateDescriptions(),
         Enumerable.Empty<IRelationTransformDesc>());
     }
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       // CoverCriteria is stored as a string and becomes a CoreXmlBlob. Its content is cleaned
       // before wrapping.
       yield return new ConvertExpandoAttributeRelocateTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFCoverInformation),
         "CoverCriteria",
@@ -44,14 +44,14 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
         ConvertFunction,
         false);
       yield return new ExpandoAttributeRelocateTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFCoverInformation),
         "CoverSchemaType",
         "CoverSchemaType");
       // This attribute goes to IFBlockInfo, not to the cover information like the two before it.
       yield return new ExpandoAttributeRelocateTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFBlockInfo),
         "OpensWithoutCreationOfTagsForSimpleAccess",
@@ -65,13 +65,13 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     private IEnumerable<IAttributeRelocateTransformDesc> CreateLocalAttributeSetRelocateDescriptions()
     {
       yield return new AttributeRelocateTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFBlockInfoExtension),
         "FBlockIdentity",
         "FBlockIdentity");
       yield return new AttributeRelocateTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(), 
         typeof(IFBlockInfoExtension),
         "PrivateCompilerSelectors",
