@@ -8,6 +8,7 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Factories;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ProtectionSignature;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Storage;
+using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.SourceElementCreation;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Visualization;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.BlockInterface;
@@ -21,9 +22,7 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using IFSignatureFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IFSignatureFactory;
 using FunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.FunctionalSignatureBlFactory;
 using IPlainFunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IPlainFunctionalSignatureBlFactory;
-using CodedIdentificationStartValues = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationStartValues;
 using CodedIdentificationViaPlainCalculator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationViaPlainCalculator;
-using ParameterExpressionParser = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterExpressionParser;
 using ParameterResolver = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterResolver;
 using PlainSystemCodeStructureTreeCreator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.PlainSystemCodeStructureTreeCreator;
 
