@@ -13,5 +13,21 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
         {
             return connector.GetBusinessLogic(serviceId) != null;
         }
+
+        public static bool HasBusinessLogic(this IBusinessLogicConnector connector)
+        {
+            return connector.GetBusinessLogic() != null;
+        }
+
+        public static bool HasBusinessLogic(this IBusinessLogicConnector connector, int serviceCookie)
+        {
+            return connector.GetBusinessLogic(serviceCookie) != null;
+        }
+
+        /// <summary>Sets the business logic of no particular service (kept under the cookie 0).</summary>
+        public static void SetBusinessLogic(this IBusinessLogicConnector connector, IBusinessLogicObject businessLogic)
+        {
+            connector.SetBusinessLogic(0, businessLogic);
+        }
     }
 }

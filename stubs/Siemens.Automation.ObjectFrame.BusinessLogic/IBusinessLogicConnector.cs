@@ -7,6 +7,10 @@ namespace Siemens.Automation.ObjectFrame.BusinessLogic
         IBusinessLogicObject GetBusinessLogic();
 
         IBusinessLogicObject GetBusinessLogic(string serviceId);
+
+        /// <summary>The business logic of the service of the cookie (CoreContext.BusinessLogicCookie); null if none.</summary>
+        IBusinessLogicObject GetBusinessLogic(int serviceCookie);
+
         void SetBusinessLogic(int serviceId, IBusinessLogicObject businessLogic);
     }
 }

@@ -11,5 +11,14 @@ namespace Siemens.Automation.ObjectFrame.Events
 
         /// <summary>Raised when a link from the object was created (the event data are LinkCreatedEventArgs).</summary>
         event CoreObjectEventHandler LinkCreatedEvent;
+
+        /// <summary>Raised when a link from the object was deleted.</summary>
+        event CoreObjectEventHandler LinkDeletedEvent;
+
+        [System.Obsolete("Obsolete", true)]
+        void SuspendEvents();
+
+        [System.Obsolete("Obsolete", true)]
+        void ResumeEvents();
     }
 }

@@ -54,6 +54,17 @@ namespace Siemens.Automation.ObjectFrame
             return coreObject.GetAttributeSet(attributeSetType, create);
         }
 
+        /// <summary>As GetAttributeSet by the description: null where the object has no such set.</summary>
+        public static IAttributeSet TryGetAttributeSet(this ICoreObject coreObject, IAttributeSetInfo attributeSet, GenericInterfaceMode interfaceMode, GenericAccessMode accessMode)
+        {
+            return GetAttributeSet(coreObject, attributeSet, interfaceMode, accessMode);
+        }
+
+        public static IAttributeSet TryGetAttributeSet(this ICoreObject coreObject, IAttributeSetInfo attributeSet, GenericInterfaceMode interfaceMode, GenericAccessMode accessMode, bool throwOnError)
+        {
+            return GetAttributeSet(coreObject, attributeSet, interfaceMode, accessMode);
+        }
+
         static Type FindSetType(string setName)
         {
             return setName == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(setName)).FirstOrDefault(t => t != null);

@@ -37,7 +37,7 @@ namespace Siemens.Automation.ObjectFrame
             (Context as CoreContext)?.Delete(this);
         }
 
-        public bool IsTransient { get; }
+        public bool IsTransient { get; private set; }
 
         /// <summary>The object it was created below, or null.</summary>
         internal ICoreObject Parent { get; set; }
@@ -341,5 +341,15 @@ namespace Siemens.Automation.ObjectFrame
         public BusinessLogic.IBusinessLogicObject GetBusinessLogic(string serviceId) => m_BusinessLogic.TryGetValue(CoreContext.BusinessLogicCookie(serviceId), out var logic) ? logic : null;
 
         public void SetBusinessLogic(int serviceCookie, BusinessLogic.IBusinessLogicObject businessLogic) => m_BusinessLogic[serviceCookie] = businessLogic;
+
+        public BusinessLogic.IBusinessLogicObject GetBusinessLogic(int serviceCookie) => m_BusinessLogic.TryGetValue(serviceCookie, out var logic) ? logic : null;
+
+        /// <summary>Objects in memory are no library types and no parts of one (as they are no type references).</summary>
+        public bool IsType => false;
+
+        public bool IsTypePart => false;
+
+        /// <summary>Makes a transient object one that is stored with the project.</summary>
+        internal void SetPersistent() => IsTransient = false;
     }
 }

@@ -8,5 +8,11 @@ namespace Siemens.Automation.ObjectFrame
         {
             return coreObject.Id.ToString();
         }
+
+        /// <summary>As <see cref="GetObjectReference(ICoreObject)"/>: the reference names the object whatever the options.</summary>
+        public static string GetObjectReference(this ICoreObject coreObject, ReferenceOptions options)
+        {
+            return GetObjectReference(coreObject);
+        }
     }
 }

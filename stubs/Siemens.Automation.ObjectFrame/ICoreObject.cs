@@ -108,5 +108,11 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>The service of the type the object offers, as GetCoreService finds it.</summary>
         object GetService(Type serviceType);
+
+        /// <summary>Whether the object is a library type.</summary>
+        bool IsType { get; }
+
+        /// <summary>Whether the object is a part of a library type.</summary>
+        bool IsTypePart { get; }
     }
 }

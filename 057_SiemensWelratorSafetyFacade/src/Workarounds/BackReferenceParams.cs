@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Facade.Workarounds
-{
-    public class BackReferenceParams
-    {
-    }
-}
