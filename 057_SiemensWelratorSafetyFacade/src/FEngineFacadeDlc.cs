@@ -422,6 +422,22 @@ namespace Siemens.Welrator.Safety.Facade
             return this.HardwareFeedback.HasHardwareFeedbackEntries(objectId);
         }
 
+        private void RegisterEvents()
+        {
+            // The CPU info is captured, so the handlers are detached from it even after
+            // m_FCpuInfo was cleared.
+            IFCpuInfo fCpuInfo = this.m_FCpuInfo;
+            fCpuInfo.PeripheryAdded += this.OnPeripheryAdded;
+            fCpuInfo.PeripheryRemoved += this.OnPeripheryRemoved;
+            fCpuInfo.PeripheryAttributeChanged += this.OnPeripheryAttributeChanged;
+            this.m_UnregisterEventsDelegate = () =>
+            {
+                fCpuInfo.PeripheryAdded -= this.OnPeripheryAdded;
+                fCpuInfo.PeripheryRemoved -= this.OnPeripheryRemoved;
+                fCpuInfo.PeripheryAttributeChanged -= this.OnPeripheryAttributeChanged;
+            };
+        }
+
         private void UnregisterEvents()
         {
             // The delegate is cleared after it runs, so a second call does not detach the same

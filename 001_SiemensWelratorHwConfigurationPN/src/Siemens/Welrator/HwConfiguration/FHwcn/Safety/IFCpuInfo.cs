@@ -60,5 +60,14 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
 
         /// <summary>Raised when a controller target that can change is initialized.</summary>
         event EventHandler<CoreObjectEventArgs> OnAnyChangeableControllerTargetInitialized;
+
+        /// <summary>Raised when an F-periphery was added to a CPU (the sender is the CPU's core object).</summary>
+        event EventHandler<PeripheryEventArgs> PeripheryAdded;
+
+        /// <summary>Raised when an F-periphery was removed from a CPU (the sender is the CPU's core object).</summary>
+        event EventHandler<PeripheryEventArgs> PeripheryRemoved;
+
+        /// <summary>Raised when an attribute of an F-periphery changed (the sender is the CPU's core object).</summary>
+        event EventHandler<PeripheryAttributeChangedEventArgs> PeripheryAttributeChanged;
     }
 }
