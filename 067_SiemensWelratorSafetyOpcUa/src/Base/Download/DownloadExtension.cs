@@ -184,7 +184,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Download
          foreach (var fRuntimegroup in fRuntimegroups)
          {
             var nameHash = GetHash(fRuntimegroup.Name);
-            var cycleTime = fRuntimegroup.MainBlocks.SafetyMainCaller.CycleTime;
+            var cycleTime = ((IFOrganisationBlock)fRuntimegroup.MainBlocks.SafetyMainCaller).CycleTime;
             var runtimegroupInformation = new Telemetry.Dto.RuntimegroupInformation(nameHash, cycleTime);
             runtimegroupsInformation.Add(runtimegroupInformation);
          }

@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
                 m_PlainCodedVariableConventions, 
                 m_BlockInterfaceMemberInformations,
                 m_DslModuleExtensions);
-            ICallBlockSupply callBlockSupply = new CallBlockSupply(plainTree, CodedTree, systemMacroInserter, Section.CallToCover);
+            ICallBlockSupply callBlockSupply = new CallBlockSupply(plainTree, CodedTree, systemMacroInserter, Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Static);
 
             var fcnMakeVisitor = new CoverBlocksDslVisitor(
                 wiringSupply,
