@@ -7,11 +7,11 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic.Entities
 {
     /// <summary>
     /// Base of the selectors that pick the identity assignment of a library block by the intents of its
-    /// assignments ("Default", "Coded", "Source").
+    /// assignments (the default "CodeBlock", "Coded", "Source").
     /// </summary>
     internal abstract class BlockIdentitySelectorBase : ILibBlockIdentitySelector
     {
-        private const string DefaultIntentName = "Default";
+        private const string DefaultIntentName = "CodeBlock";
 
         public abstract bool CanSelect(IEnumerable<IFBlockIdentityAssignment> identityAssignments);
 
@@ -23,9 +23,12 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic.Entities
             return blockIdentityAssignment.Intent == intent;
         }
 
+        /// <summary>
+        /// Compared as the identity provider compares the default intent (any letter case).
+        /// </summary>
         protected static bool DefaultIntent(IFBlockIdentityAssignment blockIdentityAssignment)
         {
-            return Intent(DefaultIntentName, blockIdentityAssignment);
+            return blockIdentityAssignment.Intent.Equals(DefaultIntentName, System.StringComparison.CurrentCultureIgnoreCase);
         }
 
         /// <summary>
