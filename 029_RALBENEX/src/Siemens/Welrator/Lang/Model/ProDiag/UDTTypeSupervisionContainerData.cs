@@ -13,5 +13,11 @@ namespace Siemens.Welrator.Lang.Model.ProDiag
 	{
 		public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(4460553);
 		public static readonly string FullName = "Siemens.Welrator.Lang.Model.ProDiag.UDTTypeSupervisionContainerData";
+
+		public static class InRelations
+		{
+			/// <summary>The relation from a PLC data type to its supervision container; the one UserTypeData names.</summary>
+			public static readonly RelationId UDTTypeSupervisionContainer = GeneratedCodeHelper.CreateRelationId(4464664);
+		}
 	}
 }
