@@ -279,5 +279,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         // The start value and actual value views of a failsafe data block's interface, which 060's variable list leaves out (free values).
         BLOCK_STARTVALUE_IDENTIFIER = 214,
         BLOCK_ACTVALUE_IDENTIFIER = 215,
+        // The variables section 054's plain system signature (V0) counts with In, Out and InOut of a called block (a free value).
+        Variables = 216,
     }
 }

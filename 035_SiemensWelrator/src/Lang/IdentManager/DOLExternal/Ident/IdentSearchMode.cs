@@ -76,5 +76,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         TransRef = 61,
         // 069's printing reads a block's constants with it (the repository searches the persistent idents, as its default).
         ConstantsOnly = 62,
+        // 054's plain system signature (V0) reads the global constants with it, through the block's scopes up to the CPU (a free value).
+        HierarchicalSearch = 63,
     }
 }
