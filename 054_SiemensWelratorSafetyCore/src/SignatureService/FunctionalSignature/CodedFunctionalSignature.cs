@@ -91,13 +91,13 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
           BlFactory.GetBlockParser());
 
       ISourceAnalyzer sourceAnalyzer = 
-        BlFactory.GetSourceAnalyzer(treeCreator, codedTree, examineKnowHowProtection: true);
+        BlFactory.GetSourceAnalyzer(treeCreator, codedTree, preProtectRun: true);
 
       // Each call replaces the stored determination without disposing the previous one.
       m_Determination = BlFactory.GetFSignatureDetermination(sourceAnalyzer, codedTree);
       m_Determination.DetermineSignature(
-        group: FSignatureTypeGroup.FunctionalSignature, 
-        result: out IFProgramFETree fProgramFeTree);
+        signatureGroup: FSignatureTypeGroup.FunctionalSignature, 
+        fProgramFeTree: out IFProgramFETree fProgramFeTree);
 
       return fProgramFeTree.CalculatedSignatures.SoftwareFunctionalSignature.HasValue;
     }

@@ -263,9 +263,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature {
         {
             if (FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.LogCalculatedSignatures))
             {
-                BlFactory.GetFETreeSerializer().Serialize(fProgramFeTree, baseName, withPositions: false,
-                                    dumpFeTrees: FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.DumpFeTrees),
-                                    enrichModuleInitData: FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.EnrichModuleInitData));
+                BlFactory.GetFETreeSerializer().Serialize<ISourceElement>(fProgramFeTree, baseName, filterForCompileSignature: false,
+                                    debugMode: FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.DumpFeTrees));
             }
         }
 

@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 throw new FunctionalSignatureCalculationException("Invalid state '" + Enum.GetName(typeof(CreationState), m_InternalState) + "' in tree creation while trying to add a runtimegroup.");
             }
 
-            CreateRuntimegroupFETree(m_FProgramFETree, fRuntimegroup);
+            CreateRuntimegroupFETree((IContainerFunctionalElement)m_FProgramFETree, fRuntimegroup);
             m_InternalState = CreationState.RuntimegroupAdded;
             // The runtimegroup system blocks go into m_CurrentRuntimegroupFETree, so they must be
             // handled after CreateRuntimegroupFETree has replaced it.
@@ -479,7 +479,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         private void CreateSystemDataBlockFunctionalElement(ISystemBlocksOwner systemBlocksOwner, IFDataBlock dataBlock)
         {
             IFunctionalElement fe = FunctionalElementFactory.GetSystemDataBlockFunctionalElement(systemBlocksOwner.SystemBlocksHandler, dataBlock);
-            systemBlocksOwner.SystemBlocksHandler.AddSystemBlockElement(fe);
+            ((ISystemBlocksHandler)systemBlocksOwner.SystemBlocksHandler).AddSystemBlockElement(fe);
         }
 
         /// <summary>
@@ -497,7 +497,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 systemBlocksOwner.SystemBlocksHandler,
                 m_FunctionalSignatureBlFactory.GetIdentDataAccessFactory().GetIdentDataAccess(identWrapper, null));
 
-            systemBlocksOwner.SystemBlocksHandler.AddSystemBlockElement(fe);
+            ((ISystemBlocksHandler)systemBlocksOwner.SystemBlocksHandler).AddSystemBlockElement(fe);
         }
         #endregion
 
