@@ -5,5 +5,8 @@ namespace Siemens.Automation.DomainServices
     {
         /// <summary>Marks that the controller needs a download of its hardware and software.</summary>
         void SetHwSwDownloadRequired(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
+
+        /// <summary>Marks that the controller needs a download of its hardware configuration (054's settings target, when consistent upload is switched on).</summary>
+        void SetHwDownloadRequired(Siemens.Automation.ObjectFrame.ICoreObject controllerTarget);
     }
 }

@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
             {
                 // first set the block number behavior to automatic to avoid a validation error against manual assigned numbers
                 fCpu.FProgramSettings.BlockNumberAssignmentMode = BlockNumberAssignment.Automatic;
-                fCpu.Resolve<IFEngineDlcFactory>().CreateDefaultBlockRanges().Calculate(fCpu);
+                Resolve<IFEngineDlcFactory>().CreateDefaultBlockRanges().Calculate(fCpu);
             }
             else
             {
@@ -568,7 +568,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
             // stored either way.
             if (fCpu.IsValid)
             {
-                Resolve<IFailsafeLogService>().Get(fCpu.ExtractEncapsulatedCoreObject()).Log(Category.Switch);
+                Resolve<IFailsafeLogService>().Get(fCpu.ExtractEncapsulatedCoreObject()).Log(Category.SettingsChange);
             }
 
             return new CommandResult(CommandReturnCodes.OK, true);
