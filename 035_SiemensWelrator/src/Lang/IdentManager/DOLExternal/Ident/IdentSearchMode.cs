@@ -78,5 +78,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
         ConstantsOnly = 62,
         // 050's know-how check reads the idents the user wrote in a block (the repository searches the persistent idents, as its default).
         UserLevel = 63,
+        // 054's plain system signature (V0) reads the global constants with it, through the block's scopes up to the CPU (a free value).
+        HierarchicalSearch = 64,
     }
 }
