@@ -20,6 +20,22 @@ namespace Siemens.Automation.CommonServices.Library
             return coreObject.GetLinkedObjects(relation).Select(linked => linked.GetLogicObject<T>()).Where(logicObject => logicObject != null).ToList();
         }
 
+        /// <summary>Whether the object stands in a library: in a global library's context, or below the project library's root object.</summary>
+        public static bool IsInLibrary(this ICoreObject coreObject)
+        {
+            if (coreObject?.Context == null)
+                return false;
+            if (coreObject.Context.EnvironmentType == EnvironmentType.Library)
+                return true;
+            ICoreObject libraryRoot = coreObject.Context.RootObjects["Library"];
+            for (ICoreObject current = coreObject; current != null && libraryRoot != null; current = Siemens.Automation.ObjectFrame.Extensions.CoreObjectExtensions.GetParent(current))
+            {
+                if (current == libraryRoot)
+                    return true;
+            }
+            return false;
+        }
+
         /// <summary>The property adapter of the full name among the object's properties; null where it has none.</summary>
         public static IPropertyAdapter GetAdapter(this ICoreObject coreObject, string name)
         {

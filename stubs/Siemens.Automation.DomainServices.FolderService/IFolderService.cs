@@ -19,6 +19,9 @@ namespace Siemens.Automation.DomainServices.FolderService
         /// <summary>A new folder below the given one.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject CreateFolder(Siemens.Automation.ObjectFrame.ICoreObject parent);
 
+        /// <summary>A new folder of the named folder type (e.g. "ProgramBlocksFolder.Subfolder") below the given one.</summary>
+        Siemens.Automation.ObjectFrame.ICoreObject CreateFolderByTypeName(Siemens.Automation.ObjectFrame.ICoreObject parent, string folderTypeName);
+
         /// <summary>Whether the object may be inserted below the target (a folder, a device).</summary>
         bool IsInsertable(Siemens.Automation.Basics.Browsing.IBrowsable target, Siemens.Automation.ObjectFrame.ICoreObject objectToInsert);
 

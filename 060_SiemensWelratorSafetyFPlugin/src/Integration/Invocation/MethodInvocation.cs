@@ -1,6 +1,5 @@
 extern alias Tags041;
 using System.ComponentModel.Composition;
-using ITfsFileAccess = global::Siemens.Welrator.Safety.Common.TestFramework.Utilities.ITfsFileAccess;
 
 namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 {

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Common.TestFramework.Utilities
-{
-    public interface ITfsFileAccess
-    {
-    }
-}
