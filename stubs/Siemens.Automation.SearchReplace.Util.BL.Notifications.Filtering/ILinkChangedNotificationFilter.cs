@@ -3,5 +3,6 @@ namespace Siemens.Automation.SearchReplace.Util.BL.Notifications.Filtering
 {
     public interface ILinkChangedNotificationFilter
     {
+        bool MatchesFilter(Siemens.Automation.ObjectFrame.ICoreObject coreObject, Siemens.Automation.ObjectFrame.Notification.ILinkChange linkChange);
     }
 }

@@ -7,7 +7,6 @@ using Siemens.Automation.SearchReplace.BL;
 using Siemens.Welrator.Safety.Editors.GlobalSearch.Interface;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.Editors.GlobalSearch
 {

@@ -4,7 +4,6 @@ using Siemens.Automation.SearchReplace.BL;
 using Siemens.Welrator.Safety.Editors.GlobalSearch.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Model;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.Editors.GlobalSearch
 {

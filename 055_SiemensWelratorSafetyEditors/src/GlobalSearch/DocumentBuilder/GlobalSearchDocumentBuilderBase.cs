@@ -4,7 +4,6 @@ using Siemens.Automation.SearchReplace.BL;
 using Siemens.Automation.SearchReplace.Util.BL.DocumentCreation;
 using Siemens.Welrator.Safety.Editors.GlobalSearch.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.Editors.GlobalSearch.DocumentBuilder
 {

@@ -1,7 +1,6 @@
 using Siemens.Automation.SearchReplace.BL;
 using Siemens.Welrator.Safety.Interface.FOM;
 using System.Collections.Generic;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.Editors.GlobalSearch.Interface
 {

@@ -1,5 +1,4 @@
 using Siemens.Automation.SearchReplace.BL;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
 
 namespace Siemens.Welrator.Safety.Editors.GlobalSearch.Interface
 {
