@@ -49,6 +49,30 @@ namespace Siemens.Welrator.Safety.UI
             }
         }
 
+        /// <summary>
+        /// The editor page holding the frame of this view (the view frame's service). Null if this view is not in an editor.
+        /// </summary>
+        protected IEditorPageFrame EditorPageFrame
+        {
+            get { return ViewFrame?.GetService(typeof(IEditorPageFrame)) as IEditorPageFrame; }
+        }
+
+        /// <summary>
+        /// The editor frame this view belongs to (the view frame's service). Null if this view is not in an editor.
+        /// </summary>
+        protected IEditorFrame EditorFrame
+        {
+            get { return ViewFrame?.GetService(typeof(IEditorFrame)) as IEditorFrame; }
+        }
+
+        /// <summary>
+        /// The path navigation bar of the frame of this view (the view frame's service), showing the path to the edited object.
+        /// </summary>
+        protected IPathNavigator PathNavigator
+        {
+            get { return ViewFrame?.GetService(typeof(IPathNavigator)) as IPathNavigator; }
+        }
+
         ///<summary>
         /// Attaches this Dlc and all of its services within the specified working context.
         ///</summary>

@@ -4,5 +4,7 @@ namespace Siemens.Automation.FrameApplication
 {
     public interface IEditorPageFrame : IHierarchyFrame
     {
+        /// <summary>The editor frame that holds the page.</summary>
+        new IEditorFrame ParentFrame { get; }
     }
 }
