@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 		protected override void PreCheck(Siemens.Welrator.Safety.Compiler.SemanticCheck.ISemanticContext context)
 		{
 			// Marks the context as a runtime group section before the group's rules run.
-			context.SemanticContextSectionType = Interfaces.SemanticCheck.SemanticContextSectionType.Runtimegroup;
+			context.SemanticContextSectionType = SemanticContextSectionType.Runtimegroup;
 
 			SumResult.Add(context.Section);
 		}
@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 
 					// Set again before each child check, since a child checker may change the
 					// section type while it runs.
-					context.SemanticContextSectionType = Interfaces.SemanticCheck.SemanticContextSectionType.Runtimegroup;
+					context.SemanticContextSectionType = SemanticContextSectionType.Runtimegroup;
 					feedbackEntries.AddRange(m_BlockChecker.Check(context));
 				}
 			}
@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 				// are checked here as well.
 				context.CurrentFBlock = instanceDb.FBlockExtension.FBlock;
 
-				context.SemanticContextSectionType = Interfaces.SemanticCheck.SemanticContextSectionType.Runtimegroup;
+				context.SemanticContextSectionType = SemanticContextSectionType.Runtimegroup;
 				feedbackEntries.AddRange(m_DataBlockChecker.Check(context));
 			}
 
@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 			{
 				context.CurrentFBlock = sharedDb.FBlockExtension.FBlock;
 
-				context.SemanticContextSectionType = Interfaces.SemanticCheck.SemanticContextSectionType.Runtimegroup;
+				context.SemanticContextSectionType = SemanticContextSectionType.Runtimegroup;
 				feedbackEntries.AddRange(m_DataBlockChecker.Check(context));
 			}
 

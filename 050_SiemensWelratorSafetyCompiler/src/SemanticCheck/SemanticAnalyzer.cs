@@ -477,7 +477,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 
 		private void AddMemberToInitializedNodes(IFDataMember member)
 		{
-			if (member.AreYouA(DataMemberContext.StructVariableStat))
+			if (member.AreYouA(DataMemberContext.Struct | DataMemberContext.StaticVariable)) // a static struct
 			{
 				// Static structs are marked per leaf member, so reads of single members are
 				// matched.

@@ -472,7 +472,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup
         {
             // Only multi-instance members become instances; their children are searched
             // recursively so that nested multi-instances are found at any depth.
-            foreach (var ccMember in dataMembers.Where(t => t.AreYouA(DataMemberContext.MultiInstanceCC)))
+            foreach (var ccMember in dataMembers.Where(t => t.AreYouA(DataMemberContext.MultiInstance))) // the compile interface's (CC) multi-instance members
             {
                 m_InstanceInfos.Add(m_CompileCommonFactory.CreateInstance(ccMember));
                 AddMultiInstances(ccMember.Children);

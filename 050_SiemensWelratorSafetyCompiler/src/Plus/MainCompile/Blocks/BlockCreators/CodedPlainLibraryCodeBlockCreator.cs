@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks.BlockCreators
                 // With an unknown compile state, cleanup is needed only if some static interface
                 // member lacks its multi-instance block; in any other state it is always needed.
                 if (coded.FBlock.CompileState == Lang.BlockHandling.DOLExternal.ChangeState.unknown)
-                    return coded.FBlock.BlockInterface.Children.Where(t => t.AreYouA(DataMemberContext.InterfaceOwner|DataMemberContext.Static)).Any(t => !t.HasMultiInstanceBlock);
+                    return coded.FBlock.BlockInterface.Children.Where(t => t.AreYouA(DataMemberContext.MultiInstance|DataMemberContext.Static)).Any(t => !t.HasMultiInstanceBlock);
                 return true;
             }
         }
@@ -74,8 +74,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks.BlockCreators
             // Yields the coded block of each static multi-instance member. This assumes every such
             // member has a multi-instance block, or the selector fails.
             return PlainBlock.CodedBlock.FBlock.BlockInterface.Children
-                .Where(t => t.AreYouA(DataMemberContext.InterfaceOwner | DataMemberContext.Static))
-                .Select(t => t.MultiInstanceBlock.GetFBlockExtension<IFCodedBlock>());
+                .Where(t => t.AreYouA(DataMemberContext.MultiInstance | DataMemberContext.Static))
+                .Select(t => ((IFBlock)t.MultiInstanceBlock).GetFBlockExtension<IFCodedBlock>()); // a multi-instance's block is an F-block (as CodedInterface takes it)
         }
     }
 }

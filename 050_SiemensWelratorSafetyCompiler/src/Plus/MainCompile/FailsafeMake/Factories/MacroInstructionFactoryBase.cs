@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
 
 				// Array-context members keep their bounds, e.g. dimensions [0..3] and [1..2] give
 				// a two-dimensional data type with those same bounds.
-				if (interfaceMember.AreYouA(DataMemberContext.Ar))
+				if (interfaceMember.AreYouA(DataMemberContext.Array)) // the array context, as the comment below names it
 				{
 					// AT Overlay in a structure instance -> data member context = array -> create array dataType, otherwise there will be 
 					// an error in CreateLocalTagsToMirroringStatements due to overlaying array type is two dimensional ...
