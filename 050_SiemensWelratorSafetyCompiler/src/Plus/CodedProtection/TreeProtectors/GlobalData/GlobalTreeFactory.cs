@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 		{
 			return new GlobalDataContextState(
 				instructionBlock,
-				Resolve<Interface.FOM.Supplements.ISupplementCachingFailsafeObjectFactory>().Create<BSignature.Interface.ICodedProtectionBlockExtension>(instructionBlock.Block), this);
+				Resolve<Interface.FOM.Supplements.ISupplementCachingFailsafeObjectFactory>().Create<global::Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Interface.ICodedProtectionBlockExtension>(instructionBlock.Block), this);
 		}
 
 		public Interface.Trees.Coded.IGlobalContextGroup CreateCutPointContextGroup(
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
 		public Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier CreateGlobalContextGroupIdentifier(global::Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifierType plainRelatedLabelName, string label)
 		{
-			return new global::Siemens.Welrator.Safety.Interface.Trees.Coded.GlobalContextGroupIdentifier(plainRelatedLabelName, label);
+			return new global::Siemens.Welrator.Safety.Interface.DataContracts.GlobalContextGroupIdentifier(plainRelatedLabelName, label);
 		}
 
 		public Interface.Trees.Coded.Factory.GctxMembers CreateGctxMember(Interface.CompileInterface.ICompileInterfaceMember dbNumberMember, Interface.CompileInterface.ICompileInterfaceMember baseBitOffsetMember)
