@@ -302,7 +302,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
                 var destinationParameter = copyMacro.AllParameters.OfType<IBSignatureParameter>().Single(t =>
                     t.BSignatureType == BSignatureType.Temp && t.HasInterfaceParameter && t.InterfaceParameter.Section == InterfaceSection.Static);
                 IPropagationExpectationSignature fobExpectation =
-                    PropagationExpectationFactory.GetPropagationExpectation(m_GlobalPropagationInfo.FobBlock.FObject);
+                    PropagationExpectationFactory.GetPropagationExpectation((global::Siemens.Welrator.Safety.Interface.FOM.IOfflineBlockBase)m_GlobalPropagationInfo.FobBlock.FObject); // the F-OB block the supplement belongs to
                 spParameter.Value = ValueCreatorFactory.CreateToBeIgnoredBSignatureValue(fobExpectation.ExpectationValue);
                 IPropagationExpectationSignature callExpectation = PropagationExpectationFactory.GetPropagationExpectation(call);
                 destinationParameter.Value = ValueCreatorFactory.CreateToBeIgnoredBSignatureValue(callExpectation.ExpectationValue);
