@@ -404,6 +404,16 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
 			return GetStartAdr(param, out var _);
 		}
 
+		/// <summary>
+		/// The wrapper's address is that of the ident it wraps; the block of a global access comes back as its F-object.
+		/// </summary>
+		private IFailsafeAddress GetStartAdr(IIdentWrapper param, out IOfflineBlockBase blockBase)
+		{
+			IFailsafeAddress startAddress = GetStartAdr(param.IecplIdent, out ICoreObject blockCore);
+			blockBase = blockCore != null && FailsafeObjectFactory.TryCreate(blockCore, out IOfflineBlockBase block) ? block : null;
+			return startAddress;
+		}
+
 
 		public IFailsafeAddress GetStartAdr(IBLTag blTag)
 		{
@@ -568,7 +578,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
 			{
 				// Scope is tested before type, so a global variable gets this range even when it
 				// is a simple access.
-				if (par.Scope == OperandScope.GlobalVariable)
+				if (par.Scope == OperandScope.GlobalVar)
 				{
 					return OperandRange.TempStorageForEN_ENO;
 				}
@@ -600,6 +610,11 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
 			}
 
 			return OperandRange.Nothing;
+		}
+
+		private OperandRange GetRange(IIdentWrapper par)
+		{
+			return GetRange(par?.IecplIdent);
 		}
 
 		public static OperandRange GetRange(IAddressDescriptor addressDescriptor)
