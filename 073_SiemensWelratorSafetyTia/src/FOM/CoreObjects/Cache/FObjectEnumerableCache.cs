@@ -8,9 +8,10 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache
 
     /// <summary>
     /// Caches an enumerable of FObjects and automatically removes the cache on any invalidation of contained object.
+    /// Items that are no F-object (a module's channels without a core object) are cached but not watched.
     /// </summary>
     /// <typeparam name="T">The type of FObjects in the enumerable.</typeparam>
-    internal class FObjectEnumerableCache<T> : IFObjectEnumerableCache<T> where T : IFObject
+    internal class FObjectEnumerableCache<T> : IFObjectEnumerableCache<T> where T : class
     {
         /// <summary>
         /// Called lazily on the first enumeration and again after each invalidation.
@@ -57,7 +58,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache
                 return;
             }
 
-            foreach(var o in m_FObjects)
+            foreach(var o in m_FObjects.OfType<IFObject>())
             {
                 // Unsubscribes every object, so objects from a dropped list can no longer clear a
                 // newer list.
@@ -75,7 +76,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache
 
         private void RegisterFObjectsInvalidated()
         {
-            foreach(var o in m_FObjects)
+            foreach(var o in m_FObjects.OfType<IFObject>())
             {
                 o.ObjectInvalidated += ObjectsInvalidated;
             }
