@@ -213,5 +213,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         // member of its own (looked up by name): a free bit (the last below InputOutput's), set by no member created
         // here, so every array element is resolved by its index.
         MemberIsWiredElementOfArray = 0x00400000,
+        // 073's UDT event source deletes the coded block's members of the context struct when a UDT changes its structure
+        // (its method FindDataMemberWithContextStructAndDeleteThem): the struct context. The storage DB members without
+        // safety a UDT's communication check rejects: the last free bit (set by no member created here).
+        FailsafeContext = Struct,
+        NoSafety = unchecked((int)0x80000000),
     }
 }

@@ -92,5 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
       Update = 51,
       Validate = 52,
       FormalDeclaration = 53,
+      // The cause 073's block interface event source names a change of the editing language by (a value after the highest).
+      SetEditingLanguage = 54,
    }
 }

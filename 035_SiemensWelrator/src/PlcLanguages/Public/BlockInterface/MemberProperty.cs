@@ -199,5 +199,10 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         // mask of a view where everything may change (so Delete, Unlockable and the adapter bit too).
         All = 0xFFFFFFFF,
         FullyChangeable = All,
+        // The properties 073's safety event sources tell apart (free bits above Unlockable): the editing language a
+        // member's texts are shown in, and the array dimensions and member type a UDT's structural change is told by.
+        EditingLanguage = 0x4000000,
+        ArrayDims = 0x8000000,
+        MemberType = 0x10000000,
     }
 }
