@@ -191,6 +191,30 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
             };
         }
 
+        /// <summary>
+        /// The link changes of a group (its two subscriptions of SubscribeLinkNotifications): a main safety link added
+        /// makes its destination the group's main safety block; a change delivered as UpdateBL is an undo/redo.
+        /// </summary>
+        private void OnWriteMainSafetyChanged(NotificationType notificationType, ModelChangeTypes changeType, IModelChanges modelChanges)
+        {
+            if (!IncludesAnyChange(changeType, new[] { ModelChangeTypes.LinksChanged, ModelChangeTypes.LinkSequenceChanged, ModelChangeTypes.FixedIndexLinksPositionChanged }))
+                return;
+
+            foreach (var runtimegroupData in RuntimegroupDatas.ToArray())
+            {
+                var notificationId = notificationType == NotificationType.UpdateBL ? runtimegroupData.Value.UpdateBlNotificationId : runtimegroupData.Value.WriteNotificationId;
+                foreach (var changedObjectId in modelChanges.GetChangedObjects(notificationId).Where(id => id == runtimegroupData.Key.Id))
+                {
+                    var identContainer = runtimegroupData.Value.MainSafetyIdentContainer;
+                    foreach (var link in modelChanges.GetObjectChanges(changedObjectId).GetChangedLinks().Where(t => t.Relation != null && t.Relation.Id == RuntimegroupInfo.RuntimegroupInfoToMainSafety))
+                    {
+                        HandleRuntimegroupLinkChanges(runtimegroupData.Key, notificationType, link, ref identContainer);
+                    }
+                    runtimegroupData.Value.MainSafetyIdentContainer = identContainer;
+                }
+            }
+        }
+
         private static bool IncludesAnyChange(ModelChangeTypes changeType, IEnumerable<ModelChangeTypes> expectedChangeType)
         {
             // False when expectedChangeType is empty, because Any finds no element.
