@@ -14,7 +14,7 @@ namespace Siemens.Automation.ObjectFrame.Filter
 
         internal override object Evaluate(ICoreObject coreObject, IDictionary<string, object> parameters)
         {
-            return parameters != null && parameters.TryGetValue(m_Parameter.Name, out object value) ? value : null;
+            return parameters != null && parameters.TryGetValue(m_Parameter.Name, out object value) ? value : m_Parameter.Value;
         }
     }
 }

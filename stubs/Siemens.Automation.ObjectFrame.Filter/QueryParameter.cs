@@ -8,6 +8,13 @@ namespace Siemens.Automation.ObjectFrame.Filter
             Name = name;
         }
 
+        /// <summary>A parameter with the value it runs with unless the run gives another.</summary>
+        public QueryParameter(string name, object value)
+            : this(name)
+        {
+            Value = value;
+        }
+
         public string Name { get; }
 
         /// <summary>The value the query runs with.</summary>

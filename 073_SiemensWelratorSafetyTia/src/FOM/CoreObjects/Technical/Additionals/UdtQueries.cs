@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         ICoreObjectCollection GetObjectQuery(ICoreContext coreContext, ObjectReferenceExpression select,
             TypeIterator from, FilterCondition filter, CollectionFlag collectionFlag)
         {
-            var objectQuery = coreContext.CreateObjectQuery(select, from, filter);
+            var objectQuery = coreContext.CreateObjectQuery(select, from, filter, null);
             return coreContext.GetCoreObjectCollection(objectQuery, collectionFlag, true);
         }
     }
