@@ -3,5 +3,7 @@ namespace Siemens.Automation.DomainServices.StructureProvider
 {
     public interface IStructureTarget
     {
+        /// <summary>The item at the name path (e.g. of a data member, as 073's data member finder asks); null where none is there.</summary>
+        IStructureItem TryFindStructureItem(string namePath);
     }
 }

@@ -98,6 +98,11 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// </summary>
     private IFCpu GetPlc() => m_FCpu ?? (m_FCpu = FailsafeObjectFactory.Create<IFCpu>(GetPlcInfo().ControllerTarget));
 
+    /// <summary>
+    /// The library proxy the instruction ident links to (its target knows the PLC); none is an error, as for the target info.
+    /// </summary>
+    private ICoreObject GetIecplInstructionProxyData() => (GenericInterface as Siemens.Welrator.Lang.IdentManager.DOLInternal.Ident.IInstructionInternal)?.GetLinkedLibraryProxy() ?? throw new InvalidOperationException("No instruction proxy found!");
+
     private VELVOTROInfo GetPlcInfo() => m_TargetFacade.GetTargetInfo(GetIecplInstructionProxyData()) is VELVOTROInfo targetInfo ? targetInfo : throw new InvalidOperationException("Unkown target info data!");
 
     private bool TryGetTypeGuid(out Guid guid)

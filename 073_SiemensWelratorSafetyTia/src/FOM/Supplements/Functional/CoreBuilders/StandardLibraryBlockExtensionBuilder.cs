@@ -44,7 +44,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
 
             // The block handed to the factory is the one from the creation data. The
             // additional-info factory inherited from the base builder goes with it.
-            return FomFunctionalObjectsBlFactory.CreateLibraryBlock(buildInfo.Block,
+            return (IFSupplementObject)FomFunctionalObjectsBlFactory.CreateLibraryBlock(buildInfo.Block,
                 AdditionalsFactory);
         }
 
@@ -56,9 +56,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
             }
 
             // Non-failsafe blocks only. The wrapped block is unwrapped to IBlock before its kind
-            // is read, and only the StandardLibrary kind qualifies. This assumes buildInfo.Block
+            // is read, and only the library element kind qualifies. This assumes buildInfo.Block
             // is never null.
-            return !buildInfo.IsFBlock && buildInfo.Block.ExtractEncapsulatedBlock<IBlock>().Kind == BlockKind.StandardLibrary;
+            return !buildInfo.IsFBlock && buildInfo.Block.ExtractEncapsulatedBlock<IBlock>().Kind == BlockKind.PlcLibElement;
         }
         #endregion
 

@@ -12,7 +12,7 @@ using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Tia.Flx.Forcing;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores {
-    internal class LibraryBlock : BlockExtension, ILibraryBlockInternal {
+    internal class LibraryBlock : BlockExtension, ILibraryBlock, ILibraryBlockInternal {
         VelvoTroLibElement m_PlcLibElement;
         internal LibraryBlock(IOfflineBlockBase offlineBlockBase, IAdditionalsFactory additionalsFactory) : base(offlineBlockBase, additionalsFactory) {
         }
