@@ -6,6 +6,9 @@ namespace Siemens.Automation.CommonServices
         /// <summary>The icon of the object as the navigator shows it.</summary>
         Siemens.Automation.Basics.ImageResource GetIcon(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
 
+        /// <summary>The icon of the object built of the parts named; the OK state overlay only where allowed.</summary>
+        Siemens.Automation.Basics.ImageResource GetIcon(Siemens.Automation.Basics.Browsing.IBrowsable browsable, IconParts iconParts, bool isOKStateAllowed);
+
         /// <summary>The icon of the object's type, without the overlays of its state.</summary>
         Siemens.Automation.Basics.ImageResource GetBaseIcon(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
 

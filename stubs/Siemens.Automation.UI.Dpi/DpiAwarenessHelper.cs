@@ -81,7 +81,7 @@ namespace Siemens.Automation.UI.Dpi
 
         /// <summary>The size on the display of a logical size (FromLogic), or the logical size of a size on the display (ToLogic).</summary>
         /// <summary>The size on the display of a logical size.</summary>
-        public static Size LogicalToDeviceSize(Size size) => LogicalToDeviceSize(size, ZoomMode.FromLogic);
+        public static Size LogicalToDeviceSize(this Size size) => LogicalToDeviceSize(size, ZoomMode.FromLogic);
 
         public static Size LogicalToDeviceSize(Size size, ZoomMode zoomMode)
         {

@@ -102,5 +102,20 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             }
             return System.Version.TryParse(text, out System.Version version) ? version : new System.Version(0, 0);
         }
+
+        /// <summary>
+        /// The F-objects a folder holds, in it and in its sub folders (its aggregated elements, deep), without the
+        /// folders themselves (as 073's master copy naming counts a folder's content).
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<FOM.IFObject> GetFolderContentElementsOnly(FOM.IFObject folder)
+            => folder == null
+                ? System.Linq.Enumerable.Empty<FOM.IFObject>()
+                : System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(folder.GetAggregatedElements<FOM.IFObject>(true), t => !(t is FOM.IFolder)));
+
+        /// <summary>
+        /// The objects of the folder's content (GetFolderContentElementsOnly of its F-object).
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<ICoreObject> GetFolderContentObjectsOnly(ICoreObject folder, FOM.IFailsafeObjectFactory failsafeObjectFactory)
+            => System.Linq.Enumerable.Select(GetFolderContentElementsOnly(failsafeObjectFactory.Create<FOM.IFObject>(folder)), t => t.ExtractEncapsulatedCoreObject());
     }
 }
