@@ -67,6 +67,9 @@ namespace Siemens.Automation.DomainServices
 
         public IConnection TryConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, OmsSessionType sessionType) => throw new NotSupportedException();
 
+        public IConnection TryConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, OmsSessionType? sessionType = null) =>
+            TryConnectToOnline(target, connectionType, mode, connectionParameters, sessionType ?? default(OmsSessionType));
+
         public void TryCloseConnection(IConnection connection)
         {
             if (connection.State != OamConnectionState.Closed)

@@ -33,6 +33,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>As <see cref="ConnectToOnline"/>, without asking the user.</summary>
         Siemens.Automation.OnlineAccess.OnlineInterface.IConnection TryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType sessionType);
 
+        /// <summary>As the other; no session type (or none given) leaves the kind of session to the service.</summary>
+        Siemens.Automation.OnlineAccess.OnlineInterface.IConnection TryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.OnlineAccess.OnlineInterface.OmsSessionType? sessionType = null);
+
         /// <summary>Closes the connection where it is open.</summary>
         void TryCloseConnection(Siemens.Automation.OnlineAccess.OnlineInterface.IConnection connection);
 
