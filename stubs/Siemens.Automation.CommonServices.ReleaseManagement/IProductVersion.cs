@@ -8,5 +8,8 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
         string DisplayName { get; }
 
         string DisplayVersion { get; }
+
+        /// <summary>The options (products of their own) the product integrates.</summary>
+        System.Collections.Generic.IEnumerable<IProductVersion> IntegratesOptions { get; }
     }
 }

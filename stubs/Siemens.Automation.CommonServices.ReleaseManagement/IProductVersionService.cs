@@ -11,5 +11,8 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
 
         /// <summary>The installed products of that type.</summary>
         System.Collections.Generic.IEnumerable<IProductVersion> GetProductVersions(ProductType productType);
+
+        /// <summary>The product as installed now (with the updates installed since the list was read).</summary>
+        IProductVersion GetUpdatedProductVersion(IProductVersion productVersion);
     }
 }
