@@ -7,7 +7,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
     /// Only used in case of elementary members.
     /// </remarks>
     [System.Flags]
-    public enum DataMemberContext
+    public enum DataMemberContext : long
     {
         /// <summary>
         /// No other context information available
@@ -214,7 +214,13 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         // here, so every array element is resolved by its index.
         MemberIsWiredElementOfArray = 0x00400000,
         // 050's coded interface guideline passes a section override on to a compound's children unless the compound is
-        // invisible: the last free bit (the sign bit), set by no member created here, so every compound passes it on.
-        Invisible = unchecked((int)0x80000000),
+        // invisible: a bit above the int's (the enum is a long, as every int bit is taken), set by no member created
+        // here, so every compound passes it on.
+        Invisible = 0x80000000,
+        // 073's UDT event source deletes the coded block's members of the F-context struct when a UDT changes its
+        // structure (its method FindDataMemberWithContextStructAndDeleteThem), and a UDT's communication check rejects
+        // the storage DB members without safety: free bits, set by no member created here.
+        FailsafeContext = 0x100000000,
+        NoSafety = 0x200000000,
     }
 }
