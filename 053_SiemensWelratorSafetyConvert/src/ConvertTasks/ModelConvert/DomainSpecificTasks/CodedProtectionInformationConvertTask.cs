@@ -17,16 +17,16 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     protected override IEnumerable<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>> GetForeignExpandoTransformDescriptions()
     {
       yield return new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
-        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando),
         CreatePropagationSignatureRelocateDescriptions());
     }
 
     protected override IEnumerable<IObjectTypeTransformDesc> GetObjectTypeTransformDescriptions()
     {
       yield return new ObjectTypeTransformDesc(
-        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
-        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformation),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformation),
         CreateFunctionalSignatureRelocateDescriptions(),
         Enumerable.Empty<IRelationTransformDesc>());
     }
@@ -34,10 +34,10 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     private IEnumerable<IExpandoAttributeRelocateTransformDesc> CreatePropagationSignatureRelocateDescriptions()
     {
       yield return new ExpandoAttributeRelocateTransformDesc(
-      typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+      typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         GetSourceToTargetResolver(),
       typeof(IFBlockInfoExtension),
-        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando).Namespace + ".PropagationSignature",
+        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando).Namespace + ".PropagationSignature",
         "PropagationSignature"
         );
     }
@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     private IEnumerable<IAttributeRelocateTransformDesc> CreateFunctionalSignatureRelocateDescriptions()
     {
       yield return new AttributeRelocateTransformDesc(
-      typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
+      typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
         GetSourceToTargetResolver(),
       typeof(IFBlockInfoExtension),
         "FunctionalSignature",

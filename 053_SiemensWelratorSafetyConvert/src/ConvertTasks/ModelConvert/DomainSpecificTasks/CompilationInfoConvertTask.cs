@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     {
       get
       {
-        return new SourceToTargetRelationResolver(new RelationId[] { Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension.FailsafeCompilationInfoExtensionToFailsafeCompilationInfo });
+        return new SourceToTargetRelationResolver(new RelationId[] { Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension.FailsafeCompilationInfoExtensionToFailsafeCompilationInfo });
       }
     }
 
@@ -36,43 +36,43 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       return new List<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>>
       {
         new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
-          typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando),
+          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
+          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando),
           new List<IExpandoAttributeRelocateTransformDesc>
           {
-            new ExpandoAttributeRelocateTransformDesc(typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+            new ExpandoAttributeRelocateTransformDesc(typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver, typeof(IFailsafeCompilationInfo),
-              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".VersionOfUsedObjects",
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".VersionOfUsedObjects",
               "VersionOfUsedObjects"
               ),
-            new ExpandoAttributeRelocateTransformDesc(typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+            new ExpandoAttributeRelocateTransformDesc(typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver, typeof(IFailsafeCompilationInfo),
-              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".FunctionVersionId",
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".FunctionVersionId",
               "FunctionVersionId"
               ),
             new ConvertExpandoAttributeRelocateTransformDesc(
-              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver,
               typeof(IFailsafeCompilationInfo),
-              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedObjects", 
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedObjects", 
               "UsedObjects",
               typeof(CoreArrayString),
               CreateCoreArrayString,
               true),
             new ConvertExpandoAttributeRelocateTransformDesc(
-              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver,
               typeof(IFailsafeCompilationInfo),
-              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedTypes", 
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedTypes", 
               "UsedTypes",
               typeof(CoreArrayString),
               CreateCoreArrayString,
               true),
             new ConvertExpandoAttributeRelocateTransformDesc(
-              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver,
               typeof(IFailsafeCompilationInfo),
-              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedFunctionVersion", 
+              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedFunctionVersion", 
               "UsedFunctionVersions",
               typeof(CoreArrayString),
               CreateCoreArrayString,
@@ -90,10 +90,10 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       return new List<IObjectTypeTransformDesc>
       {
         new ObjectTypeTransformDesc(
-          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
-          typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtension),
+          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
+          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtension),
           new List<IAttributeRelocateTransformDesc>{new AttributeRelocateTransformDesc(
-            typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+            typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
             SourceToTargetResolver,
             typeof(IFailsafeCompilationInfo),
             "OverallSystemSignature",

@@ -31,12 +31,12 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
 
     protected override Type OldSourceType
     {
-      get { return typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo); }
+      get { return typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo); }
     }
 
     protected override Type OldTargetType
     {
-      get { return typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo); }
+      get { return typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo); }
     }
 
     protected override ISourceToTargetResolver SourceToTargetResolver
@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
 
     protected override void ConvertData(ICoreObject sourceObject, ICoreObject targetObject)
     {
-      var attributeSet = sourceObject.GetGenericAttributeSet<Simatic.FPlus.FEngine.Interface.Model.IPersistentFailsafeEx>(false);
+      var attributeSet = sourceObject.GetGenericAttributeSet<Siemens.Welrator.FPlus.FEngine.Interface.Model.IPersistentFailsafeEx>(false);
       // Objects that have no expando attribute set are left unchanged.
       if (attributeSet != null)
       {

@@ -6,6 +6,7 @@ using Siemens.Welrator.FPlus.FEngine.Interface.Model;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Private;
 using Siemens.Welrator.Safety.Model;
+using FailsafeInfo = Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecificTasks;
 

@@ -17,7 +17,7 @@ internal class FailsafeVersionConvertTask : ModelRelocatorBusinessLogicBaseTask
 {
     protected override Type OldSourceType => typeof(FailsafeVersion);
 
-    protected override Type OldTargetType => typeof(FailsafeCompilationInfo);
+    protected override Type OldTargetType => typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo);
 
     protected override ISourceToTargetResolver SourceToTargetResolver => new SourceToTargetRelationResolver(GeneratedCodeHelper.CreateRelationId(6301699));
 
@@ -41,7 +41,7 @@ internal class FailsafeVersionConvertTask : ModelRelocatorBusinessLogicBaseTask
     /// An ID of 0 means unset, so Value is used instead. For example, ID 0 with Value 7 gives 7,
     /// and ID 3 gives 3.
     /// </summary>
-    internal static int GetVersionId(Siemens.Welrator.Safety.Model.IFailsafeVersion failsafeVersion)
+    internal static int GetVersionId(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeVersion failsafeVersion)
     {
         return failsafeVersion.ID == 0 ? failsafeVersion.Value : failsafeVersion.ID;
     }

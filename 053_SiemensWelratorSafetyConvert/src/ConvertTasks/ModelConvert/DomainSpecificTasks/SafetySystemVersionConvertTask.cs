@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     {
         protected override IEnumerable<IObjectTypeTransformDesc> GetObjectTypeTransformDescriptions()
         {
-            yield return new ObjectTypeTransformDesc(typeof(FailsafeVersion), typeof(IFailsafeVersion), CreateSafetySystemVersionRelocateDescriptions(), System.Linq.Enumerable.Empty<IRelationTransformDesc>());
+            yield return new ObjectTypeTransformDesc(typeof(FailsafeVersion), typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeVersion), CreateSafetySystemVersionRelocateDescriptions(), System.Linq.Enumerable.Empty<IRelationTransformDesc>());
         }
 
         private IEnumerable<IAttributeRelocateTransformDesc> CreateSafetySystemVersionRelocateDescriptions()
@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
             // The target is reached from the version through FInfo and then
             // FailsafeProgramSettings; if either link is missing, the resolver stays on the object
             // reached so far.
-            yield return new AttributeRelocateTransformDesc(typeof(FailsafeProgramSettings), new SourceToTargetRelationResolver(FailsafeVersion.FInfo, Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo.FailsafeProgramSettings), typeof(IFailsafeProgramSettings), "Description", "SafetySystemVersion");
+            yield return new AttributeRelocateTransformDesc(typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeProgramSettings), new SourceToTargetRelationResolver(FailsafeVersion.FInfo, Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo.FailsafeProgramSettings), typeof(IFailsafeProgramSettings), "Description", "SafetySystemVersion");
         }
     }
 }
