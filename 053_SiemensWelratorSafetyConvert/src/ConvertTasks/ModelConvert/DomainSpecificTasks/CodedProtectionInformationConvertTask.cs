@@ -3,6 +3,7 @@ using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Model;
+using Simatic = Siemens.Welrator;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecificTasks
 {
@@ -17,16 +18,16 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     protected override IEnumerable<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>> GetForeignExpandoTransformDescriptions()
     {
       yield return new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando),
         CreatePropagationSignatureRelocateDescriptions());
     }
 
     protected override IEnumerable<IObjectTypeTransformDesc> GetObjectTypeTransformDescriptions()
     {
       yield return new ObjectTypeTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformation),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCodedProtectionInformation),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformation),
         CreateFunctionalSignatureRelocateDescriptions(),
         Enumerable.Empty<IRelationTransformDesc>());
     }
@@ -34,10 +35,10 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     private IEnumerable<IExpandoAttributeRelocateTransformDesc> CreatePropagationSignatureRelocateDescriptions()
     {
       yield return new ExpandoAttributeRelocateTransformDesc(
-      typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+      typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         GetSourceToTargetResolver(),
       typeof(IFBlockInfoExtension),
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando).Namespace + ".PropagationSignature",
+        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCodedProtectionInformationExpando).Namespace + ".PropagationSignature",
         "PropagationSignature"
         );
     }
@@ -46,7 +47,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     private IEnumerable<IAttributeRelocateTransformDesc> CreateFunctionalSignatureRelocateDescriptions()
     {
       yield return new AttributeRelocateTransformDesc(
-      typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+      typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         GetSourceToTargetResolver(),
       typeof(IFBlockInfoExtension),
         "FunctionalSignature",

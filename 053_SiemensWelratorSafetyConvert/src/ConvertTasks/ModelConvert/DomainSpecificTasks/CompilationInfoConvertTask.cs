@@ -3,6 +3,7 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Model;
+using Simatic = Siemens.Welrator;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecificTasks
 {
@@ -19,7 +20,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     {
       get
       {
-        return new SourceToTargetRelationResolver(new RelationId[] { Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension.FailsafeCompilationInfoExtensionToFailsafeCompilationInfo });
+        return new SourceToTargetRelationResolver(new RelationId[] { Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension.FailsafeCompilationInfoExtensionToFailsafeCompilationInfo });
       }
     }
 
@@ -36,43 +37,43 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       return new List<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>>
       {
         new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando),
           new List<IExpandoAttributeRelocateTransformDesc>
           {
-            new ExpandoAttributeRelocateTransformDesc(typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+            new ExpandoAttributeRelocateTransformDesc(typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver, typeof(IFailsafeCompilationInfo),
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".VersionOfUsedObjects",
+              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".VersionOfUsedObjects",
               "VersionOfUsedObjects"
               ),
-            new ExpandoAttributeRelocateTransformDesc(typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+            new ExpandoAttributeRelocateTransformDesc(typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver, typeof(IFailsafeCompilationInfo),
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".FunctionVersionId",
+              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".FunctionVersionId",
               "FunctionVersionId"
               ),
             new ConvertExpandoAttributeRelocateTransformDesc(
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver,
               typeof(IFailsafeCompilationInfo),
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedObjects", 
+              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedObjects", 
               "UsedObjects",
               typeof(CoreArrayString),
               CreateCoreArrayString,
               true),
             new ConvertExpandoAttributeRelocateTransformDesc(
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver,
               typeof(IFailsafeCompilationInfo),
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedTypes", 
+              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedTypes", 
               "UsedTypes",
               typeof(CoreArrayString),
               CreateCoreArrayString,
               true),
             new ConvertExpandoAttributeRelocateTransformDesc(
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
               SourceToTargetResolver,
               typeof(IFailsafeCompilationInfo),
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedFunctionVersion", 
+              typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtensionExpando).Namespace + ".UsedFunctionVersion", 
               "UsedFunctionVersions",
               typeof(CoreArrayString),
               CreateCoreArrayString,
@@ -90,10 +91,10 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       return new List<IObjectTypeTransformDesc>
       {
         new ObjectTypeTransformDesc(
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtension),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfoExtension),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeCompilationInfoExtension),
           new List<IAttributeRelocateTransformDesc>{new AttributeRelocateTransformDesc(
-            typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
+            typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeCompilationInfo),
             SourceToTargetResolver,
             typeof(IFailsafeCompilationInfo),
             "OverallSystemSignature",

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Model;
+using Simatic = Siemens.Welrator;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecificTasks
 {
@@ -22,19 +23,19 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
         new List<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>>();
 
       expandoTransformDescs.Add(new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeInfoExtensionExpando),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeInfoExtensionExpando),
           new List<IExpandoAttributeRelocateTransformDesc>{
             new ExpandoAttributeRelocateTransformDesc(
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo),
-              new SourceToTargetRelationResolver(new []{Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
+              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo),
+              new SourceToTargetRelationResolver(new []{Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
               typeof(Model.IFailsafeInfo),
               "FInfoToFEtLISchema",
               Model.FailsafeInfo.FailsafeInfoToFEtLISchemaCodeBlock
             ),
             new ExpandoAttributeRelocateTransformDesc(
-              typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo),
-              new SourceToTargetRelationResolver(new []{Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
+              typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo),
+              new SourceToTargetRelationResolver(new []{Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
               typeof(Model.IFailsafeInfo),
               "FInfoToFCtrlRuntime",
               Model.FailsafeInfo.FailsafeInfoToFCtrlRuntimeCodeBlock
@@ -53,33 +54,33 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       // No attributes are moved for this type. Only the relations below are transformed.
       objectTypeTransformDescs.Add(
       new ObjectTypeTransformDesc(
-      typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension),
-      typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafeInfoExtension),
+      typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension),
+      typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafeInfoExtension),
       new List<IAttributeRelocateTransformDesc>(),
       new List<IRelationTransformDesc>
       {
         new RelationTransformDesc(
-          new SourceToTargetRelationResolver(new []{Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo),
-          Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.Control1,
+          new SourceToTargetRelationResolver(new []{Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo),
+          Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.Control1,
           Model.FailsafeInfo.FailsafeInfoToControl1CodeBlock
         ),
           new RelationTransformDesc(
-          new SourceToTargetRelationResolver(new []{Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo),
-          Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.Control2,
+          new SourceToTargetRelationResolver(new []{Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo),
+          Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.Control2,
           Model.FailsafeInfo.FailsafeInfoToControl2CodeBlock
         ),
           new RelationTransformDesc(
-          new SourceToTargetRelationResolver(new []{Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo),
-          Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.ControlD,
+          new SourceToTargetRelationResolver(new []{Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo),
+          Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.ControlD,
           Model.FailsafeInfo.FailsafeInfoToControlDCodeBlock
         ),
           new RelationTransformDesc(
-          new SourceToTargetRelationResolver(new []{Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
-          typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfo),
-          Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.SystemInfo,
+          new SourceToTargetRelationResolver(new []{Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.FailsafeInfoExtensionToFailsafeInfo}),
+          typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafeInfo),
+          Simatic.FPlus.FEngine.Interface.Model.FailsafeInfoExtension.SystemInfo,
           Model.FailsafeInfo.FailsafeInfoToSystemInfoDataBlock
         ),
       }

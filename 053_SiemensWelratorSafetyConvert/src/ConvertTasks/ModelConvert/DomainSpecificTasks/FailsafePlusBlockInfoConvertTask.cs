@@ -5,6 +5,7 @@ using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.Interfaces;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER.Implementation;
 using Siemens.Welrator.Safety.Model;
+using Simatic = Siemens.Welrator;
 
 namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecificTasks
 {
@@ -17,15 +18,15 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     protected override IEnumerable<IExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>> GetForeignExpandoTransformDescriptions()
     {
       yield return new ExpandoTransformDesc<IExpandoAttributeRelocateTransformDesc>(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfoExpando),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfoExpando),
         CreateCoverInformationRelocateDescriptions());
     }
     protected override IEnumerable<IObjectTypeTransformDesc> GetObjectTypeTransformDescriptions()
     {
       yield return new ObjectTypeTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FailsafePlusBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.IFailsafePlusBlockInfo),
         CreateLocalAttributeSetRelocateDescriptions(),
         Enumerable.Empty<IRelationTransformDesc>());
     }
@@ -35,7 +36,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
       // CoverCriteria is stored as a string and becomes a CoreXmlBlob. Its content is cleaned
       // before wrapping.
       yield return new ConvertExpandoAttributeRelocateTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFCoverInformation),
         "CoverCriteria",
@@ -44,14 +45,14 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
         ConvertFunction,
         false);
       yield return new ExpandoAttributeRelocateTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFCoverInformation),
         "CoverSchemaType",
         "CoverSchemaType");
       // This attribute goes to IFBlockInfo, not to the cover information like the two before it.
       yield return new ExpandoAttributeRelocateTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFBlockInfo),
         "OpensWithoutCreationOfTagsForSimpleAccess",
@@ -65,13 +66,13 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.DomainSpecif
     private IEnumerable<IAttributeRelocateTransformDesc> CreateLocalAttributeSetRelocateDescriptions()
     {
       yield return new AttributeRelocateTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(),
         typeof(IFBlockInfoExtension),
         "FBlockIdentity",
         "FBlockIdentity");
       yield return new AttributeRelocateTransformDesc(
-        typeof(Siemens.Welrator.FPlus.FEngine.Interface.Model.FBlockInfo),
+        typeof(Simatic.FPlus.FEngine.Interface.Model.FBlockInfo),
         new FailsafePlusBlockInfoSourceToTargetResolver(), 
         typeof(IFBlockInfoExtension),
         "PrivateCompilerSelectors",
