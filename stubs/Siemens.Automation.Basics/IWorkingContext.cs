@@ -35,5 +35,8 @@ namespace Siemens.Automation.Basics
 
         /// <summary>Raised when the context has closed.</summary>
         event System.EventHandler WorkingContextClosedEvent;
+
+        /// <summary>Raised when a service (e.g. a DLC being unloaded) is removed from the context, before it is detached.</summary>
+        event ServiceChangedEventHandler ServiceRemovedEvent;
     }
 }

@@ -65,6 +65,8 @@ namespace Siemens.Automation.Basics
 
         public event EventHandler WorkingContextClosedEvent;
 
+        public event ServiceChangedEventHandler ServiceRemovedEvent;
+
         /// <summary>A service added to the context, else one of the application's context.</summary>
         public object GetService(Type serviceType)
         {
@@ -98,10 +100,15 @@ namespace Siemens.Automation.Basics
 
         public void RemoveService(Type serviceType)
         {
+            object service;
             lock (m_Services)
             {
-                m_Services.Remove(serviceType);
+                if (!m_Services.TryGetValue(serviceType, out service) || !m_Services.Remove(serviceType))
+                {
+                    return;
+                }
             }
+            ServiceRemovedEvent?.Invoke(this, new ServiceChangedEventArgs(service));
         }
 
         public void RemoveService(Type serviceType, bool promote) => RemoveService(serviceType);

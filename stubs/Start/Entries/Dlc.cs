@@ -65,6 +65,10 @@ namespace Start.Entries
                     s_Loaded.Remove(id);
                 }
             }
+            if (ids.Length > 0)
+            {
+                ((ProjectWorkingContext)WorkingContext).OnServiceRemoved(dlc);
+            }
             if (dlc is IDlc attached)
             {
                 attached.PreDetach();
@@ -261,6 +265,11 @@ namespace Start.Entries
 
             public event EventHandler WorkingContextClosedEvent;
 
+            /// <summary>Raised for a service removed and for a DLC unloaded, before it is detached.</summary>
+            public event ServiceChangedEventHandler ServiceRemovedEvent;
+
+            internal void OnServiceRemoved(object service) => ServiceRemovedEvent?.Invoke(this, new ServiceChangedEventArgs(service));
+
             object IDlcManager.Load(string dlcId) => Dlc.Load(dlcId);
 
             /// <summary>The start serves a DLC's constructor itself; the callers pass no arguments.</summary>
@@ -348,10 +357,15 @@ namespace Start.Entries
 
             public void RemoveService(Type serviceType)
             {
+                object service;
                 lock (s_Lock)
                 {
-                    m_AddedServices.Remove(serviceType);
+                    if (!m_AddedServices.TryGetValue(serviceType, out service) || !m_AddedServices.Remove(serviceType))
+                    {
+                        return;
+                    }
                 }
+                OnServiceRemoved(service);
             }
 
             public void RemoveService(Type serviceType, bool promote) => RemoveService(serviceType);

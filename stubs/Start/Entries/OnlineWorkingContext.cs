@@ -41,6 +41,9 @@ namespace Start.Entries
 
         public event EventHandler WorkingContextClosedEvent;
 
+        /// <summary>Raised for a service removed and for a DLC unloaded from this context, before it is detached.</summary>
+        public event ServiceChangedEventHandler ServiceRemovedEvent;
+
         /// <summary>This context's instance of the DLC under the id; a framework service that is no DLC, the project's.</summary>
         public object Load(string dlcId)
         {
@@ -98,6 +101,10 @@ namespace Start.Entries
             {
                 string[] ids = m_Loaded.Where(l => ReferenceEquals(l.Value, dlc)).Select(l => l.Key).ToArray();
                 Array.ForEach(ids, id => m_Loaded.Remove(id));
+                if (ids.Length > 0)
+                {
+                    ServiceRemovedEvent?.Invoke(this, new ServiceChangedEventArgs(dlc));
+                }
                 if (ids.Length > 0 && dlc is IDlc attached)
                 {
                     attached.PreDetach();
@@ -146,7 +153,13 @@ namespace Start.Entries
 
         public void AddService(Type serviceType, System.ComponentModel.Design.ServiceCreatorCallback callback, bool promote) => AddService(serviceType, callback);
 
-        public void RemoveService(Type serviceType) => m_AddedServices.Remove(serviceType);
+        public void RemoveService(Type serviceType)
+        {
+            if (m_AddedServices.TryGetValue(serviceType, out object service) && m_AddedServices.Remove(serviceType))
+            {
+                ServiceRemovedEvent?.Invoke(this, new ServiceChangedEventArgs(service));
+            }
+        }
 
         public void RemoveService(Type serviceType, bool promote) => RemoveService(serviceType);
 
