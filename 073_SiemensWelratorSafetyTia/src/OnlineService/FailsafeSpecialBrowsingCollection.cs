@@ -254,7 +254,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
 
             // The deletion handler is attached even when the block is not added to the dictionary
             // below.
-            failsafeBlock.ObjectDeletedEvent += OnFailsafeBlockDeleted;
+            ((ICoreObjectEvents)failsafeBlock).ObjectDeletedEvent += OnFailsafeBlockDeleted;
             Siemens.Welrator.PlcLanguages.BlockLogic.IBlock block =
                 (Siemens.Welrator.PlcLanguages.BlockLogic.IBlock)IecplUtilitiesWrapper.GetInstance().GetBusinessLogicBlock(failsafeBlock);
             // A block created twice is stored once; the Id is the key.
@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
         {
             ICoreObject failsafeBlock = args.Object;
             // Detaches first so one block cannot report its deletion twice.
-            failsafeBlock.ObjectDeletedEvent -= OnFailsafeBlockDeleted;
+            ((ICoreObjectEvents)failsafeBlock).ObjectDeletedEvent -= OnFailsafeBlockDeleted;
             m_Blocks.Remove(failsafeBlock.Id);
             // Fires on every deletion that leaves the dictionary empty, including deletion of a
             // block that was never stored.
@@ -316,7 +316,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
             // The duplicate check keeps a block from getting a second deletion handler.
             if (m_Blocks.ContainsKey(core.Id) == false)
             {
-                core.ObjectDeletedEvent += OnFailsafeBlockDeleted;
+                ((ICoreObjectEvents)core).ObjectDeletedEvent += OnFailsafeBlockDeleted;
                 m_Blocks.Add(core.Id, block);
             }
         }
@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
                 FailsafeBlockListener.FailsafeBlockCreated -= OnFailsafeBlockCreated;
                 foreach (KeyValuePair<ObjectId, Siemens.Welrator.PlcLanguages.BlockLogic.IBlock> pair in m_Blocks)
                 {
-                    pair.Value.CoreObject.ObjectDeletedEvent -= OnFailsafeBlockDeleted;
+                    ((ICoreObjectEvents)pair.Value.CoreObject).ObjectDeletedEvent -= OnFailsafeBlockDeleted;
                 }
             }
         }
@@ -381,6 +381,16 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
             if (evt != null)
             {
                 evt.LinkCreatedEvent -= OnBlockCreated;
+            }
+        }
+
+        /// <summary>A link created in the program folder: the block it leads to is checked for fail-safe intent.</summary>
+        private void OnBlockCreated(object sender, CoreObjectEventArgs args)
+        {
+            LinkCreatedEventArgs linkArgs = args as LinkCreatedEventArgs;
+            if (linkArgs != null && linkArgs.AddedObject != null)
+            {
+                UpdateHasFailsafeIntentAttribute(linkArgs.AddedObject);
             }
         }
 
