@@ -125,7 +125,8 @@ namespace Siemens.Automation.DomainServices
         // Members of the tag that the callers here don't read.
         public bool IsStructured => false;
         public bool IsAttributeSupported(string attributeId) => throw new NotSupportedException();
-        public string Comment => null;
+        /// <summary>The comment it is given; null until then.</summary>
+        public string Comment { get; set; }
         public bool IsSystemDefined { get => false; set => throw new NotSupportedException(); }
         public object GetAttribute(string attributeName) => throw new NotSupportedException();
         public int AddressOffset { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }

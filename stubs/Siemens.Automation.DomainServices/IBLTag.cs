@@ -19,7 +19,8 @@ namespace Siemens.Automation.DomainServices
         IAddressDescriptor LogicalAddressDescriptor { get; set; }
         /// <summary>The address as text (e.g. "%I0.0"); null for a tag without address.</summary>
         string LogicalAddress { get; set; }
-        string Comment { get; }
+        /// <summary>The tag's comment in the editing language; set by the safety program on its tags.</summary>
+        string Comment { get; set; }
         /// <summary>Whether the system created the tag (system and clock memory, hardware identifiers ...).</summary>
         bool IsSystemDefined { get; set; }
         /// <summary>The name as shown (quoted where needed).</summary>

@@ -4,6 +4,7 @@ using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.KnowHow.ModuleAddressMapping;
+using Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping;
 using Siemens.Welrator.Safety.Model;
 using System;
 using System.Collections.Generic;
