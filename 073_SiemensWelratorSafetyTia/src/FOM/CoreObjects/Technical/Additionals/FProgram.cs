@@ -22,7 +22,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     /// Wraps an IFProgramData and exposes the fail-safe program of one F-CPU; most members read or
     /// write the stored compilation info and throw when it is absent.
     /// </summary>
-    internal class FProgram : IFProgram
+    internal class FProgram : IFProgram, IHasServiceProvider
     {
         private readonly IFProgramData m_Data;
         /// <summary>
