@@ -21,5 +21,11 @@ namespace Siemens.Automation.CommonServices.GenericBrowser
         {
             return null;
         }
+
+        /// <summary>No object stands below another in the views either: an empty collection of the behavior asked for.</summary>
+        public Siemens.Automation.Basics.Browsing.IBrowsableCollection GetChildren(Siemens.Automation.Basics.Browsing.IBrowsable parent, Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior collectionBehavior)
+        {
+            return new Siemens.Automation.Basics.Browsing.BrowsableCollection(collectionBehavior);
+        }
     }
 }

@@ -8,5 +8,8 @@ namespace Siemens.Automation.CommonServices
 
         /// <summary>The object above the given one in the browser's view; null at the top.</summary>
         Siemens.Automation.Basics.Browsing.IBrowsable GetParent(Siemens.Automation.Basics.Browsing.IBrowsable browsable);
+
+        /// <summary>The objects below the given one in the browser's view (browsing them loads them, e.g. online blocks).</summary>
+        Siemens.Automation.Basics.Browsing.IBrowsableCollection GetChildren(Siemens.Automation.Basics.Browsing.IBrowsable parent, Siemens.Automation.Basics.Browsing.BrowsableCollectionBehavior collectionBehavior);
     }
 }

@@ -1206,6 +1206,15 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
             return m_FolderService(coreObject);
         }
 
+        /// <summary>
+        /// The folder of the target where objects of the type belong, as the target's folder service finds it; it is
+        /// not created where it is missing (null then).
+        /// </summary>
+        private ICoreObject GetCoreObject(ICoreObject controllerTarget, Siemens.Automation.ObjectFrame.Meta.IObjectTypeInfo objectType)
+        {
+            return GetFolderService(controllerTarget).GetAppropriateFolder(controllerTarget, objectType, false);
+        }
+
         private IOnlineEventProvider GetOnlineEventProvider(ICoreObject coreObject)
         {
             return m_OnlineEventProvider(coreObject);
