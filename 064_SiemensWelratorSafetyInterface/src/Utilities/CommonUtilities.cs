@@ -60,6 +60,15 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
             => GetSubtype(coreObject) == "OB.SynchronousCycle.Safety";
 
         /// <summary>
+        /// Whether the object lies in a safety IO data blocks system folder: its folder has the subtype
+        /// "SafetyIODataBlocksFolder", the identifier of that system folder below the safety resources folder (as
+        /// 073's ProgramFolder names it; the PLC languages tell the resources folder by its subtype alike), which the
+        /// folder has below the device and below a software unit.
+        /// </summary>
+        public static bool IsInSafetySystemIoBlockFolder(ICoreObject coreObject)
+            => GetSubtype(coreObject?.GetParent()) == "SafetyIODataBlocksFolder";
+
+        /// <summary>
         /// The working context of the object, as the PLC languages' CoreExtensions give it.
         /// </summary>
         public static IWorkingContext GetWorkingContext(ICoreObject coreObject)
