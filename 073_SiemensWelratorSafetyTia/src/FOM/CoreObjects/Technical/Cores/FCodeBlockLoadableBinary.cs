@@ -30,13 +30,13 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         {
             get
             {
-                // Classic blocks always report false; plus blocks report true only when the PLC binary's closed
-                // immediate long table exists and is non-empty.
+                // Classic blocks always report false; plus blocks report true only when a closed
+                // output-interface table exists and is non-empty.
                 if (m_IsPlusBlock)
                 {
-                    if (PlusLoadableCodeBlockBinary?.GetClosedImmediateLongTable(PlusBinaryType.Plc) != null)
+                    if (PlusLoadableCodeBlockBinary?.GetClosedImmediateLongTable(PlusBinaryType.OutputInterface) != null)
                     {
-                        return PlusLoadableCodeBlockBinary.GetClosedImmediateLongTable(PlusBinaryType.Plc).Length > 0;
+                        return PlusLoadableCodeBlockBinary.GetClosedImmediateLongTable(PlusBinaryType.OutputInterface).Length > 0;
                     }
                 }
                 return false;
