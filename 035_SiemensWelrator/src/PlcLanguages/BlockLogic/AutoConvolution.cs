@@ -976,6 +976,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SimulationSupport = 29,
         ToPLC = 30,
         ToVPLC = 31,
+        // 073's F-code block asks for the closed immediate table of the output interface's binary (a free value).
+        OutputInterface = 32,
     }
 
     /// <summary>
