@@ -335,13 +335,13 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         {
             if (!hasGlobalContext) {
                 if (!hasPropagation) {
-                    return GlobalContextGroupType.CallWithoutGlobalContext;
+                    return GlobalContextGroupType.EmptyCallContext;
                 }
 
-                return GlobalContextGroupType.CallWithPropagation;
+                return GlobalContextGroupType.CallContextWithPropagation;
             }
 
-            return GlobalContextGroupType.CallWithGlobalContext;
+            return GlobalContextGroupType.CallContextWithGlobalContext;
         }
         private void AssignInputs(IGlobalDataContextState data, IGenericInstruction genericInstruction, IInstructionSection callSection, IContainedMembersBase<ICompileInterfaceMember> membersOfCallable)
         {
@@ -664,7 +664,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                 throw new InvalidOperationException("Forward or Backward are the only viable options.");
             }
 
-            return innerCorrectionGroups.Any(t => t.GlobalContextGroupType == GlobalContextGroupType.CallWithGlobalContext);
+            return innerCorrectionGroups.Any(t => t.GlobalContextGroupType == GlobalContextGroupType.CallContextWithGlobalContext);
         }
         private bool NeedsAContextStateElement(IInterfaceValue interfaceValue, GlobalContextNodeType nodeType, IGlobalDataContextState data, VirtualSection virtualSection)
         {

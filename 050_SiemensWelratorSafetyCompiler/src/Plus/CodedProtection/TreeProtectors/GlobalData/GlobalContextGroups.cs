@@ -44,14 +44,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
   internal abstract class CallContextGroupBase : GlobalContextGroupBase, ICallContextGroup
   {
     /// <summary>
-    /// Shared base for block calls. Only OrdinaryCall, ParameterEntryCutPointCall and LoopCall are
-    /// accepted; any other group type throws ArgumentOutOfRangeException.
+    /// Shared base for block calls. Only the call kinds (a call with global context, with propagation
+    /// only, without either, and a multi-instance call) are accepted; any other group type throws
+    /// ArgumentOutOfRangeException.
     /// </summary>
     protected CallContextGroupBase(ICallAndAccessTreeFactory callAndAccessTreeFactory, uint localCallNumberOfCallable, uint callNumber, IGlobalContextLocalAccessSubRecord callRecord,
       IGlobalContextLocalAccessSubRecord propagationRecord, GlobalContextGroupType globalContextGroupType)
       : base(callAndAccessTreeFactory, globalContextGroupType)
     {
-      if (globalContextGroupType != GlobalContextGroupType.OrdinaryCall && globalContextGroupType != GlobalContextGroupType.ParameterEntryCutPointCall && globalContextGroupType != GlobalContextGroupType.LoopCall)
+      if (globalContextGroupType != GlobalContextGroupType.CallContextWithGlobalContext && globalContextGroupType != GlobalContextGroupType.CallContextWithPropagation && globalContextGroupType != GlobalContextGroupType.EmptyCallContext && globalContextGroupType != GlobalContextGroupType.MultiInstance)
       {
         throw new ArgumentOutOfRangeException("globalContextGroupType", globalContextGroupType.ToString());
       }
