@@ -12,34 +12,19 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
     internal class CheckFComBlockIdbsUsedMultiple : CheckFBlockIdbsInMultibleRtgsBase
     {
         /// <summary>
-        /// The F-communication blocks of the integrated or external library, by the names the coded
-        /// interface guideline treats as communication protocol blocks.
+        /// Plain-role blocks of the integrated or external library in either communication group (the
+        /// F-communication blocks, as the data access limitations tell their DBs).
         /// </summary>
         protected override bool IsRelevantFunctionType(IFBlockExtension fBlockExtension)
         {
-            if (fBlockExtension.Origin != BlockOrigin.IntegratedLibrary && fBlockExtension.Origin != BlockOrigin.ExternalLibrary)
-            {
-                return false;
-            }
-
-            switch (fBlockExtension.BlockName)
-            {
-                case BlockName.F_SENDDP:
-                case BlockName.F_RCVDP:
-                case BlockName.F_SENDS7:
-                case BlockName.F_RCVS7:
-                case BlockName.F_SENDBO:
-                case BlockName.F_RCVBO:
-                case BlockName.F_COMM_CTRL:
-                    return true;
-                default:
-                    return false;
-            }
+            return fBlockExtension.Role == BlockMainRole.Plain &&
+                   (fBlockExtension.Origin == BlockOrigin.IntegratedLibrary || fBlockExtension.Origin == BlockOrigin.ExternalLibrary) &&
+                   (fBlockExtension.Group == BlockGroup.Communication || fBlockExtension.Group == BlockGroup.LegacyCommunication);
         }
 
         protected override FM FeedbackMessage
         {
-            get { return FM.ErrIdbNotUnique; }
+            get { return FM.ErrFcommunicationIdbMultipleUsed; }
         }
 
         protected override IEnumerable<object> GetMessageParameters(IFInstanceDataBlock idb)
