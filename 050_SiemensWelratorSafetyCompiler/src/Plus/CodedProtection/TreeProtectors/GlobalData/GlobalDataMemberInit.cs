@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       IDataMemberInitProtectionElement newGdConceptCcorrProtectionElement = this.m_CodedProtectionProtectionElementFactory.CreateForNewGlobalDataConceptCCorr(cCorrInterfaceMember, value);
       // Correction members that are array elements are gathered under one array element per parent
       // array, not added to the block directly.
-      if (((IInterfaceMember) cCorrInterfaceMember).AreYouA(DataMemberContext.INDEX))
+      if (((IInterfaceMember) cCorrInterfaceMember).AreYouA(DataMemberContext.ArrayElement))
       {
         this.GetCCorrProtectionElement(blockEvtalinble, cCorrInterfaceMember.Parent).Add(newGdConceptCcorrProtectionElement);
       }
