@@ -364,7 +364,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile
         {
             // The cancel cleanup is executed as a command through the command processor.
             var command = m_CommandProcessor.CreateCommand("S7FP.GenericCommand", new List<Action> { CompileCanceled });
-            CommandHandlingResult result = m_CommandProcessor.Execute(command);
+            ICommandExecutionResult result = m_CommandProcessor.Execute(command);
 
             if (result.CommandResult.ReturnCode != CommandReturnCodes.OK)
             {
@@ -446,8 +446,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile
         /// </summary>
         private void WriteFChangelogEntry()
         {
-            // The changelog entry is logged under the Change category for the CPU.
-            m_FailsafeLogService.Get(FCompileData.Cpu).Log(Category.Change);
+            // The changelog entry is logged under the Compile category for the CPU (as NoCompileWithFLog does).
+            m_FailsafeLogService.Get(FCompileData.Cpu).Log(Category.Compile);
         }
     }
 }
