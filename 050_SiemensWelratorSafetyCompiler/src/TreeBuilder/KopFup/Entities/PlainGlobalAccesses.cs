@@ -16,6 +16,8 @@ using Siemens.Welrator.Safety.Interface.KnowHow.ModuleDescription;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Baustein;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
+// The access type storage of the F-program (one class in this group: the one the plain tree storage converter builds).
+using AccessTypeStorage = global::Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.AccessTypeStorage;
 
 namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 {
