@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.T
 
         private IMacroInstruction GetUncodedCopyMacro(IInstructionBlock instructionBlock)
         {
-            var macroById = InstructionFactory.GetMacroById(instructionBlock.CodedTree.MacroTargetInformation, MacroLookupIds.StartingTimestampToTracerTemp);
+            var macroById = InstructionFactory.GetMacroById(instructionBlock.CodedTree.MacroTargetInformation, MacroLookupIds.StartingTimestampToTracerTemp, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.NONE, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.NONE);
             return InstructionFactory.CreateMacroInstruction(
                 instructionBlock, macroById, m_BasicBlockAdministration.GetInitBasicBlock(instructionBlock));
         }
