@@ -148,8 +148,8 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
                     m_FNode.Connections.Callable.CalledCodeBlock,
                     optionalParameterType,
                     IdentKind.GlobalAccess,
-                    t => (Siemens.Welrator.Safety.Interface.Common.Idents.IGlobalAccessWrapper)t.Ident,
-                    out Siemens.Welrator.Safety.Interface.Common.Idents.IGlobalAccessWrapper value, out _))
+                    t => (Siemens.Welrator.Safety.IGlobalAccessWrapper)t.Ident,
+                    out Siemens.Welrator.Safety.IGlobalAccessWrapper value, out _))
             {
                 m_OptionalParameters.Add(
                     new OptionalParameterGlobalAccess(m_FNode.FNet.Runtimegroup, optionalParameterType, value, m_FNode.ParentBlock.FBlock
