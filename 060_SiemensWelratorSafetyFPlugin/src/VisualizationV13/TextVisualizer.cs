@@ -9,7 +9,6 @@ using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatur
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Entities.Components;
 using Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Visualization;
 using Siemens.Welrator.Safety.Interface.InternalQuality.Annotations;
-using LibraryCodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.LibraryCodeBlockFunctionalElement;
 
 namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 {

@@ -14,7 +14,6 @@ using Siemens.Welrator.Safety.FPlugin.VisualizationV13.Formatting;
 using Siemens.Welrator.Safety.FPlugin.VisualizationV13.Outputs;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.InternalQuality.Annotations;
-using LibraryCodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.LibraryCodeBlockFunctionalElement;
 namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 {
     #region XmlVisualizer

@@ -23,12 +23,6 @@ using Siemens.Welrator.Safety.Interface.Invariance;
 using Siemens.Welrator.Safety.Interface.KnowHow;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
 using Siemens.Automation.CommonServices;
-using FProgramFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FProgramFunctionalElement;
-using FSignatureCalculatorFactory = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.Calculators.Factories.FSignatureCalculatorFactory;
-using FobFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FobFunctionalElement;
-using GlobalReferences = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.GlobalReferences;
-using LibraryCodeBlockFunctionalElement = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.LibraryCodeBlockFunctionalElement;
-using PeripheryIdentificationAccessor = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.PeripheryIdentificationAccessor;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories
 {
