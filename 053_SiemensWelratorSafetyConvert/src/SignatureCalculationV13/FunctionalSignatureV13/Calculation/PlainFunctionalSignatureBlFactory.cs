@@ -22,9 +22,6 @@ using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 using IFSignatureFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IFSignatureFactory;
 using FunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.FunctionalSignatureBlFactory;
 using IPlainFunctionalSignatureBlFactory = global::Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Factories.IPlainFunctionalSignatureBlFactory;
-using CodedIdentificationViaPlainCalculator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calculation.LibAccess.CodedIdentificationViaPlainCalculator;
-using ParameterResolver = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterResolver;
-using PlainSystemCodeStructureTreeCreator = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.PlainSystemCodeStructureTreeCreator;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.Calculation
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ParameterResolver = global::Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.ElementCreation.ParameterResolver;
 
 namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSignatureV13.ElementCreation
 {
