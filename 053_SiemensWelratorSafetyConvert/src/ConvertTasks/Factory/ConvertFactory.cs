@@ -56,6 +56,56 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.Factory
             // constant, so renaming that type will not show up at compile time.
             this.Register<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IFCpuSigning>("Siemens.Simatic.Hwcn.FHwcn.FEngineItf.FCpuInfo");
             this.Register<Siemens.Welrator.HwConfiguration.Basics.Services.ChangeObserver.IHwcnChangeObserver>(Interface.Dlcs.HwcnChangeObserver);
+            // The services the V13 data conversion's task factory takes (GetDataConvertTaskFactory).
+            this.Register<Interface.KnowHow.IFailsafeKnowHowFactory>(Interface.Dlcs.FailsafeKnowHowFactory);
+            this.Register<Automation.CommonServices.ICommandProcessor>(Interface.Dlcs.CommandProcessor);
+            this.Register<SignatureCalculationV13.IPlainFunctionalSignatureServiceV13>(SignatureCalculationV13.PlainFunctionalSignatureServiceV13.DlcId);
+            this.Register<IFailsafeLogService>(Interface.Dlcs.FailsafeLogService);
+            this.Register<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IHwcnInfo>(Interface.Dlcs.FEngineFacadeDlc);
+            this.Register<Interface.FailsafeLibrary.ILibraryDisplayVersionSerivce>(Interface.Dlcs.LibraryDisplayVersionSerivce);
+            this.Register<IFailsafeDevSetting>(Interface.Dlcs.DevSettingDispatch);
+        }
+
+        /// <summary>
+        /// Gets the <see cref="IConvertTaskFactory"/> of the V13 data conversion (global and local
+        /// data upgrade), writing to the given upgrade log.
+        /// </summary>
+        public IConvertTaskFactory GetDataConvertTaskFactory(Siemens.Welrator.Lang.Upgrade.DOL.IUpgradeLog upgradeLog)
+        {
+            // The user action service is given only where it is registered (the Tia working
+            // context); the factory skips the tasks that need it otherwise.
+            return new DataConvertTaskFactory(
+                upgradeLog,
+                this.Resolve<IFailsafeObjectFactory>(),
+                new ModelConvert.ObjectCollector(this.Resolve<ICoreContext>()),
+                this.Resolve<Interface.KnowHow.IFailsafeKnowHowFactory>(),
+                this.Resolve<IFailsafeReleaseManagementService>(),
+                this.Resolve<Automation.CommonServices.ICommandProcessor>(),
+                this.ServiceContainer.WorkingContext.WorkingContextEnvironment == Automation.Basics.WorkingContextEnvironment.Tia ? this.Resolve<ICoreUserActionService>() : null,
+                this.Resolve<SignatureCalculationV13.IPlainFunctionalSignatureServiceV13>(),
+                this.Resolve<IFailsafeSignatureService>(),
+                this.Resolve<ICoreContext>(),
+                this.Resolve<IFailsafeLogService>(),
+                this.Resolve<Siemens.Welrator.HwConfiguration.FHwcn.Safety.IHwcnInfo>(),
+                this.Resolve<Interface.FailsafeLibrary.ILibraryDisplayVersionSerivce>(),
+                this.Resolve<IFailsafeDevSetting>(),
+                this.Resolve<IFDriverService>());
+        }
+
+        /// <summary>
+        /// Gets the <see cref="IConvertTaskFactory"/> of the V13 model upgrade of the given client upgrade.
+        /// </summary>
+        public IConvertTaskFactory GetModelConvertTaskFactory(Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade.ISplClientModelUpgrade splClientModelUpgrade)
+        {
+            return new ModelConvertTaskFactory(this.Resolve<ICoreContext>(), splClientModelUpgrade);
+        }
+
+        /// <summary>
+        /// Gets the <see cref="IConvertTaskFactory"/> of the null conversion (old objects no other task maps).
+        /// </summary>
+        public IConvertTaskFactory GetNullConvertTaskFactory(Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade.ISplClientModelUpgrade splClientModelUpgrade)
+        {
+            return new NullConvertTaskFactory(this.Resolve<ICoreContext>(), splClientModelUpgrade);
         }
 
         /// <summary>

@@ -28,5 +28,11 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.Factory
         IConvertTaskFactory GetMainConvertTaskFactory(ConvertScope convertScope);
 
         ITaskEngine GetTaskEngine(IConvertTaskFactory convertTaskFactory);
+
+        IConvertTaskFactory GetDataConvertTaskFactory(Siemens.Welrator.Lang.Upgrade.DOL.IUpgradeLog upgradeLog);
+
+        IConvertTaskFactory GetModelConvertTaskFactory(Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade.ISplClientModelUpgrade splClientModelUpgrade);
+
+        IConvertTaskFactory GetNullConvertTaskFactory(Siemens.Welrator.Lang.Upgrade.DOL.SplClientUpgrade.ISplClientModelUpgrade splClientModelUpgrade);
     }
 }
