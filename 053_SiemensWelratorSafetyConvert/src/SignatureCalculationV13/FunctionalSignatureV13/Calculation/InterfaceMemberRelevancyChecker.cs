@@ -73,15 +73,15 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         protected virtual bool IrrelevantDueToRootBlock(string memberName)
         {
             // For plain-source functions and plain-source instance DBs, only members that exist in
-            // the instance DB can have a user value; a name not found in the interface counts as
-            // not irrelevant.
+            // the instance DB (the function's temporaries, as 054's copy of this test reads them)
+            // can have a user value; a name not found in the interface counts as not irrelevant.
             if (RootBlock.FBlockExtension is IFPlainSourceBlock && RootBlock is IFFunction ||
                 RootBlock.FBlockExtension is IFPlainSourceInstanceDb)
             {
                 ICompileInterfaceMember compileInterfaceMember = Block.CompileInterface.GetChildByNameOrDefault(memberName);
                 if (compileInterfaceMember != null)
                 {
-                    return !compileInterfaceMember.AreYouA(DataMemberContext.InterfaceMemberInInstanceDB);
+                    return !compileInterfaceMember.AreYouA(DataMemberContext.TemporaryVariable);
                 }
             }
             return false;
