@@ -6,17 +6,14 @@ namespace Siemens.Welrator.OpcUa.BusinessLogic.Base
 {
     /// <summary>
     /// The OPC UA business logic's service of a device (registered as "Siemens.Welrator.OpcUa.BusinessLogic.Base.OpcUaServiceDlc"):
-    /// its service factory gives the services of the OPC UA editor that have been made known to it, by their interface;
-    /// the data handlers of its OPC UA objects by object id.
+    /// its service factory gives the services of the OPC UA editor that have been made known to it, by their interface.
     /// </summary>
     public class OpcUaServiceDlc : IOpcUaService
     {
         public IServiceFactory ServiceFactory { get; } = new Factory();
 
-        private readonly Dictionary<string, object> m_DataHandlers = new Dictionary<string, object>();
-
-        public object GetDataHandler(string objectId) =>
-            objectId != null && m_DataHandlers.TryGetValue(objectId, out var dataHandler) ? dataHandler : null;
+        // The OPC UA editor that makes the data handlers of its objects is not here: no object has one.
+        public object GetDataHandler(string objectId) => null;
 
         private class Factory : IServiceFactory
         {
