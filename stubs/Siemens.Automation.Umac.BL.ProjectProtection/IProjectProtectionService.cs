@@ -5,5 +5,8 @@ namespace Siemens.Automation.Umac.BL.ProjectProtection
     {
         /// <summary>Whether the project is protected (users must sign in to change it).</summary>
         bool IsProjectProtected { get; }
+
+        /// <summary>Raised when the project's protection is switched on or off.</summary>
+        event System.EventHandler<ProjectProtectedStateChangedEventArgs> ProjectProtectedStateChanged;
     }
 }

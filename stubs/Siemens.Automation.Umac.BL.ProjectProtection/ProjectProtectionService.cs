@@ -4,6 +4,22 @@ namespace Siemens.Automation.Umac.BL.ProjectProtection
 {
     public class ProjectProtectionService : IProjectProtectionService
     {
-        public bool IsProjectProtected { get; set; }
+        private bool m_IsProjectProtected;
+
+        /// <summary>Setting another value raises ProjectProtectedStateChanged.</summary>
+        public bool IsProjectProtected
+        {
+            get => m_IsProjectProtected;
+            set
+            {
+                if (m_IsProjectProtected != value)
+                {
+                    m_IsProjectProtected = value;
+                    ProjectProtectedStateChanged?.Invoke(this, new ProjectProtectedStateChangedEventArgs(value));
+                }
+            }
+        }
+
+        public event System.EventHandler<ProjectProtectedStateChangedEventArgs> ProjectProtectedStateChanged;
     }
 }

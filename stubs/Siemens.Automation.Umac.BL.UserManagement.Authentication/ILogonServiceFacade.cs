@@ -7,5 +7,8 @@ namespace Siemens.Automation.Umac.BL.UserManagement.Authentication
     public interface ILogonServiceFacade
     {
         event EventHandler<CurrentUserChangedEventArgs> CurrentUserChanged;
+
+        /// <summary>The identity of the signed-in user; null where nobody is.</summary>
+        Administration.IIdentity UserIdentity { get; }
     }
 }

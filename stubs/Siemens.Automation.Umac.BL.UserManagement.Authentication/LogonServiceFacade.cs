@@ -9,9 +9,12 @@ namespace Siemens.Automation.Umac.BL.UserManagement.Authentication
     {
         public event EventHandler<CurrentUserChangedEventArgs> CurrentUserChanged;
 
+        public Administration.IIdentity UserIdentity { get; private set; }
+
         /// <summary>Signs in the user (null: signs out) and raises CurrentUserChanged.</summary>
         public void SignIn(IIdentity user)
         {
+            UserIdentity = user == null ? null : new Administration.UserIdentity(user.Name);
             CurrentUserChanged?.Invoke(this, new CurrentUserChangedEventArgs { UserIdentity = user });
         }
     }

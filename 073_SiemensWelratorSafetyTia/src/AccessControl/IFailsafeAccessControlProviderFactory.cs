@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl
     /// Creates the per-PLC access-control manager with its transaction handling and login
     /// notification.
     /// </summary>
-    internal interface IFailsafeAccessControlProviderFactory
+    internal interface IFailsafeAccessControlProviderFactory : System.IDisposable
     {
         IFailsafeAccessControlProviderPlcManager CreateFailsafeAccessControlProviderPlcManager(
             IFCpu plc,

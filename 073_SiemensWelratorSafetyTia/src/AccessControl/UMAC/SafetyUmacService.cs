@@ -241,7 +241,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl.UMAC
 
         private bool HasPassword(IFCpu fCpu)
         {
-            IFPasswordReader reader = m_FomFactory.CreatePasswordReader(fCpu, fCpu.CpuModel);
+            FOM.CoreObjects.Technical.Additionals.IPasswordReader reader = m_FomFactory.CreatePasswordReader(fCpu, fCpu.CpuModel);
             return reader.HasPassword;
         }
 

@@ -1,6 +1,17 @@
+using System;
+
 namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
 {
-    public interface IFailsafeAccessControlProviderListener
+    /// <summary>
+    /// Reports the safety relevant changes of one CPU to its access control manager. It starts
+    /// suspended; notifications can be suspended and resumed around bulk changes.
+    /// </summary>
+    public interface IFailsafeAccessControlProviderListener : IDisposable
     {
+        event EventHandler<IFailsafeObjectChangedEventArgs> FailsafeObjectsChanged;
+
+        void SuspendNotifications();
+
+        void ResumeNotifications();
     }
 }

@@ -11,5 +11,11 @@ namespace Siemens.Welrator.Lang.Model.ProDiag
     {
         public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(2233401);
         public static readonly string FullName = "Siemens.Welrator.Lang.Model.ProDiag.BlockInstSupervisionContainerData";
+
+        public static class InRelations
+        {
+            /// <summary>The relation from a supervised block instance to its container, beside UDTInstSupervisionContainerData's. The meta model's number is not in this tree; this one is free in it.</summary>
+            public static readonly RelationId BlockInstSupervisionContainer = GeneratedCodeHelper.CreateRelationId(7743251);
+        }
     }
 }
