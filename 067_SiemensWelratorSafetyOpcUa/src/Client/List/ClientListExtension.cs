@@ -23,7 +23,6 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
     using Siemens.Welrator.OpcUa.Base.Types.UaDataTypeMapper;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Opc = OpcUa.Base.ConsistencyCheck;
-    using ClientService = global::Siemens.Welrator.OpcUa.BusinessLogic.DataHandler.ClientService;
 
     internal class ClientListExtension : AbstractDlc, IClientListExtension
     {

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.OpcUa.BusinessLogic.DataHandler
-{
-    public class ClientService
-    {
-    }
-}
