@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 
         protected override IFBlock LoadLibraryBlock(BlockInformationBase blockInformation, Guid versionGuid)
         {
-            return ToFBlock(FailsafeLibraryLoader.GetBlockWithTypeOfCompiler(versionGuid.ToString(), blockInformation.FCpu, FEngineCompiler));
+            return ToFBlock(FailsafeLibraryLoader.GetBlockWithTypeOfCompiler(versionGuid.ToString(), blockInformation.FCpu, PlainCompiler));
         }
 
         protected override IFObject SelectResult(IFBlock fBlock)

@@ -21,6 +21,11 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
     {
         protected const string FEngineCompiler = "Siemens.Welrator.FPlus.FEngine";
 
+        /// <summary>
+        /// The compiler of plain library blocks, as the loader copies them.
+        /// </summary>
+        protected const string PlainCompiler = "Siemens.Simatic.IECPL";
+
         protected BlockProviderBase(IFailsafeObjectFactory failsafeObjectFactory, IBlockService blockService,
             IFailsafeKnowHowFactory failsafeKnowHowFactory, IFailsafeLibraryBlFactory failsafeLibraryBlFactory,
             IFailsafeLibraryLoader failsafeLibraryLoader, ICompileFeedbackProvider compileFeedbackProvider)

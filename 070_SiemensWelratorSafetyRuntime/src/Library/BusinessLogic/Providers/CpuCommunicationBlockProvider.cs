@@ -14,7 +14,7 @@ using Siemens.Welrator.Safety.Runtime.Library.Factories;
 namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 {
     /// <summary>
-    /// Gives the communication block of a CPU-CPU communication instruction (its version), compiled by the F-engine.
+    /// Gives the communication block of a CPU-CPU communication instruction (its version), as a plain block.
     /// </summary>
     internal class CpuCommunicationBlockProvider : BlockProviderBase
     {
@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 
         protected override IFBlock LoadLibraryBlock(BlockInformationBase blockInformation, Guid versionGuid)
         {
-            return ToFBlock(FailsafeLibraryLoader.GetBlockWithTypeOfCompiler(versionGuid.ToString(), blockInformation.FCpu, FEngineCompiler));
+            return ToFBlock(FailsafeLibraryLoader.GetBlockWithTypeOfCompiler(versionGuid.ToString(), blockInformation.FCpu, PlainCompiler));
         }
 
         protected override IFObject SelectResult(IFBlock fBlock)
