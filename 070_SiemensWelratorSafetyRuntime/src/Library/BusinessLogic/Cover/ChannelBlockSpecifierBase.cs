@@ -7,7 +7,8 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic.Cover
     /// <summary>
     /// A channel driver block of the safety system library and the channels it drives: their direction and data
     /// types, and, where the library has a block with and one without channel passivation, whether the channels are
-    /// passivated channel by channel (the information's channel qualifier flag, set from the channel passivation). An invalid channel type is driven by no block.
+    /// passivated channel by channel (the information's channel qualifier flag, set from the channel passivation).
+    /// An invalid channel type is driven by no block.
     /// </summary>
     internal abstract class ChannelBlockSpecifierBase : IChannelBlockSpecifier
     {
