@@ -167,8 +167,8 @@ internal class PostConvertTaskFactory : BaseConvertTaskFactory
         // Updated OLL has to be checked explicitly as ControlSignatures from library may have changed when DB created in order to determine FBuilderVersion.
         yield return new UpdateExternalReferenceSignatureTask((IPlainFunctionalSignatureService)m_FailsafeSignatureService);
         // Only the file signature is compensated from builder version 664 to the V20 version. The
-        // two true flags mark the timestamp undefined and the state uncertain, going by the named
-        // arguments in the later lists.
+        // two true flags verify the recalculated old signature against the stored one and reset the
+        // overall signature afterwards, as the named arguments in the later lists say.
         yield return new FunctionalSignatureVersionChangeCompensationTask(
               m_FailsafeSignatureService,
               new FunctionalSignatureVersionChangeCompensationTask.SignatureChangeCompensationDescription(
@@ -276,8 +276,8 @@ internal class PostConvertTaskFactory : BaseConvertTaskFactory
                            {
                               FunctionalSignatureType.FileSignature
                            },
-                           setTimestampToUndefined: true,
-                           setStateToUncertain: true)
+                           verifyMatchOfNewlyCalculatedOldSignatureWithBlockStoredOne: true,
+                           resetOverallSignatureAfterCompensation: true)
                        );
         // Unlike the V14 to V16 lists, this list has no
         // ResetFobCompileSignatureIfFlexiFLinkUsedTask step before the hardware reset.
@@ -315,8 +315,8 @@ internal class PostConvertTaskFactory : BaseConvertTaskFactory
                 {
                     FunctionalSignatureType.FileSignature
                 },
-                setTimestampToUndefined: true,
-                setStateToUncertain: true)
+                verifyMatchOfNewlyCalculatedOldSignatureWithBlockStoredOne: true,
+                resetOverallSignatureAfterCompensation: true)
             );
         yield return new ResetHwccAndMakeHwCompileNecessaryTask(m_FCpuSigning, m_HwcnChangeObserver);
         yield return new ResetOverallSignatureTask();
@@ -360,8 +360,8 @@ internal class PostConvertTaskFactory : BaseConvertTaskFactory
                 {
                     FunctionalSignatureType.FileSignature
                 },
-                setTimestampToUndefined: true,
-                setStateToUncertain: true)
+                verifyMatchOfNewlyCalculatedOldSignatureWithBlockStoredOne: true,
+                resetOverallSignatureAfterCompensation: true)
             );
         yield return new ResetHwccAndMakeHwCompileNecessaryTask(m_FCpuSigning, m_HwcnChangeObserver);
         yield return new ResetOverallSignatureTask();
