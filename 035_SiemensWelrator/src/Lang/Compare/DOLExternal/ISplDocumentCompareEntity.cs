@@ -1,3 +1,5 @@
+using Siemens.Welrator.Lang.Platform.DOLExternal.Navigation;
+
 namespace Siemens.Welrator.Lang.Compare.DOLExternal
 {
     /// <summary>
@@ -5,5 +7,7 @@ namespace Siemens.Welrator.Lang.Compare.DOLExternal
     /// </summary>
     public interface ISplDocumentCompareEntity : ISplCompareEntity
     {
+        /// <summary>The navigator over the document's items of the given kind; false where the document holds no such kind.</summary>
+        bool TryGetNavigator<T>(out INavigator<T> navigator);
     }
 }
