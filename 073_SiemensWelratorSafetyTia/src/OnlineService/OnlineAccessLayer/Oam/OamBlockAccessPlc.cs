@@ -306,7 +306,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam
         /// not yet connected connection fails early with the fixed error code rather than a null
         /// reference.
         /// </summary>
-        private IOamOnlineBlockDirectory GetOnlineBlocks(ISPS7Connection connection)
+        private IOamBlockDirectory GetOnlineBlocks(ISPS7Connection connection)
         {
             if (connection == null || connection.State != OamConnectionState.Connected)
             {

@@ -1,6 +1,21 @@
+using Siemens.Automation.OnlineAccess.OnlineInterface;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands
 {
-    public class QTestModeOnlineOperand
+    /// <summary>
+    /// Reads the Q test mode word of the F-global DB.
+    /// </summary>
+    internal class QTestModeOnlineOperand : OnlineOperand<int, int>
     {
+        public QTestModeOnlineOperand(int blockNumber, ISPS7Connection sps7Connection) : base(sps7Connection)
+        {
+            OperandDefinitions.Add(new OperandDefinition(blockNumber, (uint)OffsetGlobalDb.QTestmode, OperandWidth.In32));
+        }
+
+        protected override int PurifyResults()
+        {
+            return Results.Count == 1 ? (int)Results[0] : 0;
+        }
     }
 }

@@ -1,6 +1,21 @@
+using Siemens.Automation.OnlineAccess.OnlineInterface;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+
 namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam.OnlineOperands
 {
-    public class VersionOnlineOperand
+    /// <summary>
+    /// Reads the version (DB_VERSION, a WORD) of the F-global DB.
+    /// </summary>
+    internal class VersionOnlineOperand : OnlineOperand<int, int>
     {
+        public VersionOnlineOperand(int blockNumber, ISPS7Connection sps7Connection) : base(sps7Connection)
+        {
+            OperandDefinitions.Add(new OperandDefinition(blockNumber, (uint)OffsetGlobalDb.Version, OperandWidth.In32));
+        }
+
+        protected override int PurifyResults()
+        {
+            return Results.Count == 1 ? (int)Results[0] : 0;
+        }
     }
 }
