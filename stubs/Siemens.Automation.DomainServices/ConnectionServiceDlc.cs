@@ -50,6 +50,8 @@ namespace Siemens.Automation.DomainServices
         public IConnection ConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, Siemens.Automation.Basics.NameObjectCollection parameters) =>
             ConnectToOnline(target, connectionType, mode, connectionParameters, default(OmsSessionType));
 
+        public IAsyncResult BeginTryConnectToOnline(ICoreObject target, string connectionType) => throw new NotSupportedException();
+
         public IAsyncResult BeginTryConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, AsyncCallback callback, object state) => throw new NotSupportedException();
 
         public IAsyncResult BeginTryConnectToOnline(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, OmsSessionType sessionType, AsyncCallback callback, object state) => throw new NotSupportedException();

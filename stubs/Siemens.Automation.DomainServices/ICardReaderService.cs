@@ -21,6 +21,11 @@ namespace Siemens.Automation.DomainServices
 
         void CloseSession(Siemens.Automation.OMSPlus.Managed.ClientSession session);
 
+        /// <summary>Opens a session on a snapshot of the memory card's store (read from the card's drive), in the card reader slot of the object.</summary>
+        Siemens.Automation.OMSPlus.Managed.ClientSession GetSessionSnapshot(ICoreObject cardReaderObject);
+
+        void CloseSessionSnapshot(Siemens.Automation.OMSPlus.Managed.ClientSession session);
+
         event System.EventHandler<CardReaderDriveFormattedEventArgs> CardReaderDriveFormatted;
 
         event System.EventHandler<CardReaderDrivePluggedEventArgs> CardReaderDrivePlugged;

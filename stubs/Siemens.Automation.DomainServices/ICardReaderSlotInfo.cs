@@ -4,6 +4,9 @@ namespace Siemens.Automation.DomainServices
 {
     public interface ICardReaderSlotInfo
     {
+        /// <summary>The drive the card in the slot is mounted as (for example "E:").</summary>
+        string DriveLetter { get; }
+
         /// <summary>Whether the card in the slot is write protected.</summary>
         bool IsReadOnly { get; }
 

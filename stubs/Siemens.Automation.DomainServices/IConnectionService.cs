@@ -9,6 +9,9 @@ namespace Siemens.Automation.DomainServices
         /// <summary>A connection to the device as <see cref="Connect"/> opens it, without asking the user; null where none can be opened.</summary>
         Siemens.Automation.OnlineAccess.OnlineInterface.IConnection TryConnect(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode);
 
+        /// <summary>Starts to connect to the device without a callback; <see cref="EndTryConnectToOnline"/> ends it.</summary>
+        System.IAsyncResult BeginTryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType);
+
         /// <summary>Starts to connect to the device; the callback ends it with <see cref="EndTryConnectToOnline"/>.</summary>
         System.IAsyncResult BeginTryConnectToOnline(Siemens.Automation.ObjectFrame.ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters, System.AsyncCallback callback, object state);
 

@@ -9,6 +9,9 @@ namespace Siemens.Automation.DomainServices
         /// </summary>
         bool Legitimate(object connection, NeededProtectionLevel neededProtectionLevel, bool requestPasswordFromUser);
 
+        /// <summary>Withdraws the access rights the connection was given, so that the next check asks the device again.</summary>
+        void Delegitimate(object connection);
+
         /// <summary>Raised when the connections to a target were given more access rights.</summary>
         event System.EventHandler<Siemens.Automation.OnlineAccess.OnlineInterface.TargetConnectionsGainedMoreAccessRightsEventArgs> TargetConnectionsGainedMoreAccessRightsEvent;
     }

@@ -15,6 +15,11 @@ namespace Siemens.Automation.DomainServices
             return connection is IConnection open && open.State != OamConnectionState.Closed;
         }
 
+        /// <summary>The stand-in controller holds no access rights for a connection, so there is nothing to withdraw.</summary>
+        public void Delegitimate(object connection)
+        {
+        }
+
         public event EventHandler<TargetConnectionsGainedMoreAccessRightsEventArgs> TargetConnectionsGainedMoreAccessRightsEvent
         {
             add { }

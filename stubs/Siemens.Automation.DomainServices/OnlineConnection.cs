@@ -45,5 +45,8 @@ namespace Siemens.Automation.DomainServices
         public IOamJobControl JobControl => null;
 
         public void Disconnect() => State = OamConnectionState.Closed;
+
+        /// <summary>Releasing the connection closes it.</summary>
+        public void Dispose() => Disconnect();
     }
 }

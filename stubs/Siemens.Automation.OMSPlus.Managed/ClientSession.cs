@@ -9,6 +9,12 @@ namespace Siemens.Automation.OMSPlus.Managed
         /// <summary>The root of the session's local (proxy) object tree.</summary>
         public ProxyRoot ProxyObjectRoot { get; } = new ProxyRoot();
 
+        /// <summary>The root of the session's proxy objects, under the name the interface of the session gives it.</summary>
+        public ProxyRoot IProxyObjectRoot => ProxyObjectRoot;
+
+        /// <summary>The access level the session has on the device; the stand-in devices have no protection set.</summary>
+        public ServiceLegitimationLevel LegitimationLevel { get; set; } = ServiceLegitimationLevel.FullAccess;
+
         /// <summary>
         /// Reads the object of the id on the device into <paramref name="onlineObject"/>; the stand-in session is connected
         /// to no device, so exploring fails.

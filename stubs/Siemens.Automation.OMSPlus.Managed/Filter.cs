@@ -3,7 +3,7 @@
 // (for IsClass the class RID).
 namespace Siemens.Automation.OMSPlus.Managed
 {
-    public class Filter
+    public class Filter : System.IDisposable
     {
         /// <summary>The attribute the filter compares (an empty Aid for the object's class).</summary>
         public Aid AID { get; set; }
@@ -12,5 +12,11 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         /// <summary>The value the attribute or class is compared with.</summary>
         public Value OperationValue { get; } = new Value();
+
+        /// <summary>Releases the filter's value.</summary>
+        public void Dispose()
+        {
+            OperationValue.Dispose();
+        }
     }
 }

@@ -30,6 +30,15 @@ namespace Siemens.Automation.OMSPlus.Managed
             return InitForEachChildIterator(parent?.ObjectGuarded);
         }
 
+        /// <summary>
+        /// Starts an iteration over the tree below <paramref name="parent"/> (with the parent where asked); the stand-in's
+        /// objects are connected to no device, so it fails and the iterator stands on no object.
+        /// </summary>
+        public Error InitTreeScanIterator(Object parent, bool includeParent)
+        {
+            return InitForEachChildIterator(parent);
+        }
+
         /// <summary>Ends the iteration; the iterator stands on no child.</summary>
         public void CleanupIterator()
         {

@@ -61,6 +61,14 @@ namespace Siemens.Automation.OMSPlus.Managed
             return new Error();
         }
 
+        /// <summary>
+        /// Reads the store of a memory card from the drive into the root's objects; the stand-in reaches no memory card and fails.
+        /// </summary>
+        public Error ReadStore(string driveLetter)
+        {
+            return new Error { CodeNumber = 1, DebugInfo = "No memory card store can be read from drive " + driveLetter + "." };
+        }
+
         /// <summary>Deletes the object of the root.</summary>
         public override Error DeleteChildObject(IObject childObject)
         {

@@ -14,5 +14,8 @@ namespace Siemens.Automation.OMSPlus.Managed
 
         /// <summary>The number of the class (resource).</summary>
         public uint RID { get; }
+
+        /// <summary>The number of the id (0 for none).</summary>
+        public static explicit operator uint(Rid rid) => rid?.RID ?? 0;
     }
 }

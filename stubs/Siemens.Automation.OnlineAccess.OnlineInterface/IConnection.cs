@@ -1,7 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.OnlineAccess.OnlineInterface interface IConnection, as the PLC languages name it.
 namespace Siemens.Automation.OnlineAccess.OnlineInterface
 {
-    public interface IConnection
+    public interface IConnection : System.IDisposable
     {
         /// <summary>The state of the connection.</summary>
         OamConnectionState State { get; }

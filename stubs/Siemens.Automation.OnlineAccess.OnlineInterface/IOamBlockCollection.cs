@@ -7,5 +7,8 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
     public interface IOamBlockCollection : ICollection
     {
         IOamBlock this[int index] { get; }
+
+        /// <summary>Empties the collection.</summary>
+        void Clear();
     }
 }

@@ -18,6 +18,12 @@ namespace Siemens.Automation.OnlineAccess.OnlineInterface
         /// <summary>Deletes the block on the device; 0 where it succeeded, else an error code.</summary>
         int Delete(OamBlockType type, int number, OamBlockLocation location);
 
+        /// <summary>Whether the blocks read before still stand as they are on the device (with the blocks the CPU created where asked).</summary>
+        bool IsUpToDate(IOamBlockCollection blocks, bool enableCpuCreatedBlockSearch);
+
+        /// <summary>Reads the blocks that the filters select into <paramref name="blocks"/> again; 0 where it succeeded, else an error code.</summary>
+        int Update(ref IOamBlockCollection blocks, IBlockFilterCollection filters, OamFilterFlags flags);
+
         /// <summary>Whether the block is in the list at the location.</summary>
         bool IsPresent(OamBlockType type, int number, OamBlockLocation location);
     }

@@ -186,6 +186,21 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer
         }
 
         /// <summary>
+        /// Creates the safety object of the class below the session's proxy root, under the object id, and gives it the name.
+        /// A failed creation goes to HandleOmsResult.
+        /// </summary>
+        protected void CreateSafetyObject(uint classRid, uint objectRid, string name)
+        {
+            Automation.OMSPlus.Managed.Object safetyObject = null;
+            using (var composition = new Composition())
+            {
+                HandleOmsResult(ClientSession.ProxyObjectRoot.CreateChildObject(new Rid(classRid), ref safetyObject, composition, new ObjectPlacement(), new Rid(objectRid)));
+            }
+
+            safetyObject.Name = name;
+        }
+
+        /// <summary>
         /// Each tuple is a user name and a permission blob. A failed iterator start gives an empty
         /// list instead of an error, and children of other classes are skipped.
         /// </summary>

@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
-{
-    public class ServiceLegitimationLevel
-    {
-    }
-}
