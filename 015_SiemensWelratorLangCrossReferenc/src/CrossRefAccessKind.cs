@@ -252,5 +252,10 @@ namespace Siemens.Welrator.Lang.CrossReference.DOLExternal
         crsaLabelDefinition = AccessLabelJmpDestination,
         Type = 250,
         IndirectRead = 251,
+        // More of the F-compiler's (050) names: a location written as an output, one naming a block, and a set (S coil)
+        // access (values after the highest).
+        Out = 252,
+        Block = 253,
+        S = 254,
     }
 }

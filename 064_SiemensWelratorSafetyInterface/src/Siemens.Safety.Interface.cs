@@ -1185,6 +1185,11 @@ namespace Siemens.Welrator.Safety.Interface.CodeGeneration
         Tracer = 129,
         User64 = 130,
         ValLoopDCorr = 131,
+        // The macros 050's global propagation inserts (values after the last, found in the macro sources by name).
+        GlobalPropagationGlobalInitAnd = 132,
+        PlainMove = 133,
+        MOVE5 = 134,
+        PgSumCover = 135,
     }
 
     public enum MacroSelectorIds

@@ -281,5 +281,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         BLOCK_ACTVALUE_IDENTIFIER = 215,
         // The variables section 054's plain system signature (V0) counts with In, Out and InOut of a called block (a free value).
         Variables = 216,
+        // The sections 050's library call contacts read: the input values and in/outs of the call's interface are its input
+        // and in/out sections; its outputs (destination and status) the output section, ahead of which the output values
+        // of a section of their own would count (a free value, held by no interface here). The sections 050's coded DB
+        // table leaves out besides OUT (free values).
+        InOperativeValue = Input,
+        InOperativeInOut = InOut,
+        OutputDestinationStatus = Output,
+        OutputValue = 217,
+        INVALID = 218,
+        IN_OUT_FIRST = 219,
     }
 }

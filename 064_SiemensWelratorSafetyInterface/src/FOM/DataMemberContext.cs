@@ -222,5 +222,30 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         // the storage DB members without safety: free bits, set by no member created here.
         FailsafeContext = 0x100000000,
         NoSafety = 0x200000000,
+        // More of 050's F-compiler names. The block interface updater takes the multi instances among a block's top-level
+        // members (of the input, in/out, output and static sections, the only ones that hold an instance): every top-level
+        // member, as Normal. The sections and kinds below are set by no member created here (the next free bits), so their
+        // tests read false.
+        NONE_INPUT_INOUT_OUTPUT_STATIC = Normal,
+        INOUT_POINTER = 0x400000000,
+        ARRAY_USER = 0x800000000,
+        S7Reference = 0x1000000000,
+        Input = 0x2000000000,
+        VkeInstance = 0x4000000000,
+        SHARED_DB = 0x8000000000,
+        SFC_CONVERSION_BLOCK = 0x10000000000,
+        TimerCounter = 0x20000000000,
+        DB = 0x40000000000,
+        SystemUDT = 0x80000000000,
+        BoolVariable = 0x100000000000,
+        Vardef = 0x200000000000,
+        CpuIndependentAsInOut = 0x400000000000,
+        ConfigurationData = 0x800000000000,
+        SafetyGlobalStruct = 0x1000000000000,
+        IsNormalRtgInput = 0x2000000000000,
+        DataUDTArray = 0x4000000000000,
+        FailsafeActivationParameter = 0x8000000000000,
+        InDB = 0x10000000000000,
+        DBContext = 0x20000000000000,
     }
 }

@@ -724,5 +724,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram
 		convert = 459, not = 460, pccCall = 461, pcclContact = 462, pcclPart = 463, rlo = 464,
 		// The gate a masked single-input logic operation (an implicit name operand) stands on, as the signature's coded parser (054) names it.
 		ImplicitOperand = 465,
+		// The gates the F-compiler's (050) DB access check names (values after the highest: the enum has no aliases, so the
+		// names printed for the existing values stay).
+		PDBGATE = 466,
+		RETURNGATE = 467,
     }
 }

@@ -90,6 +90,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.Factory
             return CreateMapping(descriptorDeterminer.GetTempBSignatureDescriptor(identifier, tempIndex, range, LocalConstantDefinition.CreateDefaultDefinition()));
         }
 
+        public IIdentifierMappingToBSignature CreateBSignatureMapping(IInterfaceMember dataMember)
+        {
+            return CreateBSignatureMapping(dataMember, FailsafeFixedBSignatureType.Standard);
+        }
+
         public IIdentifierMappingToBSignature CreateBSignatureMapping(IInterfaceMember dataMember, FailsafeFixedBSignatureType fixedBSignatureType)
         {
             // The multi-instance resolution has to run first, because it can hand back a member

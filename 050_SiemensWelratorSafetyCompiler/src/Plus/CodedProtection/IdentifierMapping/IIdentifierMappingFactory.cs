@@ -22,6 +22,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.IdentifierMappin
                                                            FailsafeFixedBSignatureType fixedBSignatureType);
 
     /// <summary>
+    /// The member's standard B-signature.
+    /// </summary>
+    IIdentifierMappingToBSignature CreateBSignatureMapping(IInterfaceMember dataMember);
+
+    /// <summary>
     /// Virtual mappings have a block, value or member, and fixed type, but no storage slot of their
     /// own.
     /// </summary>

@@ -19,10 +19,10 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
     {
         /// <summary>
         /// A list is materialized so that every Detect pass walks the enum values in the same
-        /// declaration order.
+        /// declaration order; a value with two names is walked once.
         /// </summary>
         private readonly IEnumerable<OptionalParameterType> m_AllOptionalParameterTypes =
-            Enum.GetValues(typeof(OptionalParameterType)).Cast<OptionalParameterType>().ToList();
+            Enum.GetValues(typeof(OptionalParameterType)).Cast<OptionalParameterType>().Distinct().ToList();
 
         private readonly IFNode m_FNode;
         /// <summary>

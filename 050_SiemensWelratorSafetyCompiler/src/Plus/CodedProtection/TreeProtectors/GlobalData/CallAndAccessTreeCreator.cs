@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                     // The global call number counts calls across the block; the local number
                     // counts calls of this instruction's callable.
                     uint globalCallNumber = data.GetNextCallNumber();
-                    ICallGlobalContextGroup codedCallGroup = m_CallAndAccessTreeFactory.CreateCallContextGroup(
+                    ICallContextGroup codedCallGroup = m_CallAndAccessTreeFactory.CreateCallContextGroup(
                         genericInstruction,
                         data.GetNextLocalCallNumberOf(genericInstruction),
                         globalCallNumber,
@@ -447,7 +447,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                     // we either have not connected the output, then make sure we are created, or we have connected it and must be created
                     IInterfaceValue outputInterfaceValue = m_InterfaceValueFactory.CreateInterfaceValue(codedParameterMember, genericInstruction.CalledBlock.CodedTree, false);
                     IBSignature b = m_IdentifierMappingFactory.CreateBSignatureMapping(codedParameterMember, FailsafeFixedBSignatureType.Output).GetOrCreateBSignature();
-                    data.Group.Add(m_CallAndAccessTreeFactory.CreateGlobalContextElement(outputInterfaceValue, GlobalContextNodeType.DataElementsAccess, GlobalContextDirectionType.CallOcorrWrite, data.AccessUsage.GetRecord(outputInterfaceValue, GlobalContextNodeType.DataElementsAccess), b.BSignatureValue, singleDsignature.Aggregate(b.SignatureName, (s, b_1) => s + ", " + b_1.SignatureName), singleDsignature));
+                    data.Group.Add(m_CallAndAccessTreeFactory.CreateGlobalContextElement(outputInterfaceValue, GlobalContextNodeType.DataElementsAccess, GlobalContextDirectionType.CallOcorrWrite, data.AccessUsage.GetRecord(outputInterfaceValue, GlobalContextNodeType.DataElementsAccess), b.BSignatureValue, singleDsignature.Aggregate(b.SignatureName, (s, b_1) => s + ", " + b_1.SignatureName), singleDsignature, parameter.Item2.WiringRestrictions, -1));
                 }
             }
 
@@ -565,7 +565,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                         throw new InvalidOperationException("The multiinstance of " + calledCallable.InstanceName + " is not called only once!");
                     }
 
-                    IBSignature callerBSignature = m_IdentifierMappingFactory.CreateBSignatureMapping(block.Block, calledCallable).GetOrCreateBSignature();
+                    IBSignature callerBSignature = m_IdentifierMappingFactory.CreateBSignatureMapping(block.Block, calledCallable, 0).GetOrCreateBSignature();
                     IBSignature targetBSignature = m_IdentifierMappingFactory.CreateBSignatureMapping(field.CompileIntefaceMember).GetOrCreateBSignature();
 
                     data.Group.Add(m_CallAndAccessTreeFactory.CreateGlobalContextElement(field, GlobalContextNodeType.DataElementsAccess, directionType, data.AccessUsage.GetRecord(field, GlobalContextNodeType.DataElementsAccess), targetBSignature.BSignatureValue, targetBSignature.SignatureName + ", " + callerBSignature.SignatureName, new int[1] { callerBSignature.BSignatureValue }, 0, macroId));

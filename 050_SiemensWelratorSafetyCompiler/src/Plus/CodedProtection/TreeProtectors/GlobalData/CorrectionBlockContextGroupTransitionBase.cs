@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
           IGlobalFProgramJumpLabelCorrectionLink correctionDataBlocks = this.GlobalTreeFactory.CreateGlobalFProgramJumpLabelCorrectionLink(correctionBlockContextGroup, (IEnumerable<ICorrectionDataMemberEntry>) allDataMemberEntries, (IEnumerable<ICorrectionDataBlockEntry>) dataBlockEntryList);
           // Null when there are no data blocks, so the link then starts an empty chain.
           correctionDataBlocks.NextEntry = dataBlockEntryList.FirstOrDefault();
-          callContext.Add((IGlobalFProgramElement) correctionDataBlocks);
+          callContext.Add(correctionDataBlocks);
         }
 
         /// <summary>

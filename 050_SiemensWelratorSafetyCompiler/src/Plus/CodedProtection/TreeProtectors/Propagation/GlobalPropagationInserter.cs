@@ -18,6 +18,7 @@ using IValue = Siemens.Welrator.Safety.Interface.Trees.Coded.IValue;
 using IFCompilerIntrinsicInstruction = global::Siemens.Welrator.Safety.Interface.FailsafeLibrary.IFCompilerIntrinsicInstruction;
 using InterfaceParameterDefinitions = global::Siemens.Welrator.Safety.Interface.InterfaceParameterDefinitions;
 using TypeClass = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
+using MacroLookupIds = global::Siemens.Welrator.Safety.Interface.CodeGeneration.MacroLookupIds;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.Propagation
 {

@@ -183,8 +183,8 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
 
                 // For these gate types only a native ident is accepted, because the accessed DB
                 // cannot be told apart from a periphery DB here.
-                if (node.GateType == Siemens.Welrator.Safety.Interface.FOM.FOMEntities.Gate.GateType.PDBGATE ||
-                    node.GateType == Siemens.Welrator.Safety.Interface.FOM.FOMEntities.Gate.GateType.RETURNGATE)
+                if (node.GateType == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.PDBGATE ||
+                    node.GateType == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.RETURNGATE)
                 {
                     //we may have now a peri DB.. its not possible to check for a peri DB
                     return node.Ident.IecplIdent is INativeIdent;

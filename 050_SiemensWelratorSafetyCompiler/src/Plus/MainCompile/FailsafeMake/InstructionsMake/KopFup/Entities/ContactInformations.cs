@@ -8,7 +8,7 @@ using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.Trees.Coded;
 using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
-using OperandType = global::Siemens.Welrator.Lang.Model.Idents.OperandType;
+using OperandType = global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 
 namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.InstructionsMake.KopFup.Entities
 {

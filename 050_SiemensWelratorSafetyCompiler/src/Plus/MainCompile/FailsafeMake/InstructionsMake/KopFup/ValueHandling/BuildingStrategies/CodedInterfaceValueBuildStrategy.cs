@@ -39,29 +39,29 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
                 // With a single path element the variable may not exist yet, so a hidden
                 // definition is built and GetOrCreateCodedVariable adds it if needed. Paths with
                 // more elements must already exist.
-                if (PlainIdentWrapper.GetSinglePathNames().Count() == 1)
+                if (((IInterfaceAccessInfo)PlainIdentWrapper).GetSinglePathNames().Count() == 1)
                 {
                     IVariableDefinition fakePlainVariable;
                     // For an array, the definition uses the array member name, element type and
                     // bounds of the first access object, not the plain data type.
-                    if (PlainIdentWrapper.AccessObjects.First().Type.TypeClass == TypeClass.ARRAY)
+                    if (((IInterfaceAccessInfo)PlainIdentWrapper).AccessObjects.First().Type.TypeClass == TypeClass.ARRAY)
                     {
-                        var plainArrayAccess = PlainIdentWrapper.AccessObjects.First();
+                        var plainArrayAccess = ((IInterfaceAccessInfo)PlainIdentWrapper).AccessObjects.First();
                         var plainArrayBounds = ArrayBounds.GetArrayBounds(plainArrayAccess.ArrayTypeData.ArrayDimensions).ToArray();
 
-                        fakePlainVariable = VariableDefinition.CreateUserHiddenArray(plainArrayAccess.ArrayMemberName, plainArrayAccess.ArrayOperandType.TypeClass, plainArrayBounds, PlainIdentWrapper.Section);
+                        fakePlainVariable = VariableDefinition.CreateUserHiddenArray(plainArrayAccess.ArrayMemberName, plainArrayAccess.ArrayOperandType.TypeClass, plainArrayBounds, ((IInterfaceAccessInfo)PlainIdentWrapper).Section);
                     }
                     else
                     {
                         // A non-array single variable is always created with input settings,
                         // whatever the section.
-                        fakePlainVariable = VariableDefinition.Create(PlainIdentWrapper.GetSinglePathNames().Single(), PlainDataType, PlainIdentWrapper.Section, VariableSettings.Input);
+                        fakePlainVariable = VariableDefinition.Create(((IInterfaceAccessInfo)PlainIdentWrapper).GetSinglePathNames().Single(), PlainDataType, ((IInterfaceAccessInfo)PlainIdentWrapper).Section, VariableSettings.Input);
                     }
 
                     return m_CodedInterface.GetOrCreateCodedVariable(fakePlainVariable, m_InterfaceEditSession);
                 }
 
-                return m_CodedInterface.GetCodedVariableFor(PlainIdentWrapper.GetSinglePathNames());
+                return m_CodedInterface.GetCodedVariableFor(((IInterfaceAccessInfo)PlainIdentWrapper).GetSinglePathNames());
             }
         }
 
