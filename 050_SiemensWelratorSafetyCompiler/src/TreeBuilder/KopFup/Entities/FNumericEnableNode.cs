@@ -18,6 +18,21 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
     /// </summary>
     class FNumericEnableNode : FNoContactNoCallClassicNodeBase
     {
+        // The numeric boxes with an enable input: those of one operand, and those of two. Declared before SupportedGateTypes,
+        // whose initializer reads them.
+        private static readonly GateType[] SingleInputGateTypes =
+        {
+            GateType.EN_CHK, GateType.Move, GateType.Neg, GateType.Inv, GateType.Abs, GateType.Sqr, GateType.Sqrt, GateType.Ln,
+            GateType.Exp, GateType.Sin, GateType.Cos, GateType.Tan, GateType.Asin, GateType.Acos, GateType.Atan, GateType.Frac,
+            GateType.Convert, GateType.Ceil, GateType.Floor, GateType.Round, GateType.Trunc, GateType.Swap
+        };
+
+        private static readonly GateType[] DoubleInputGateTypes =
+        {
+            GateType.Add, GateType.Sub, GateType.Mul, GateType.Div, GateType.Mod, GateType.Expt, GateType.Shl, GateType.Shr,
+            GateType.Rl, GateType.Rr
+        };
+
         public static readonly IEnumerable<GateType> SupportedGateTypes = CombineGateTypes();
         private const int EnIndex = 0;
 

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 		{
 			// Current parameters are accepted only when they already hold a value, and they are
 			// never assigned here.
-			if (parameter.Allocation == BSignatureAllocation.c)
+			if (parameter.Allocation == AllocationType.Current)
 			{
 				if (!((Siemens.Welrator.Safety.Interface.Trees.Coded.IInstructionParameter)parameter).HasValue)
 				{

@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 
 
 			// Constants have no location to assign a signature to.
-			return interfaceParameter.Value.ValueType != ValueTypes.Constant;
+			return interfaceParameter.Value.ValueType != InterfaceValueType.Constant;
 		}
 
 		private bool ValueHasXRefLocation(IInterfaceParameter interfaceParameter)

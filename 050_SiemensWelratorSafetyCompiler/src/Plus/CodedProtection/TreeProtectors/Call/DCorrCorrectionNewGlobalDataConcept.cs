@@ -134,8 +134,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.C
                                 genericInstruction.Section.CodedTree.MacroTargetInformation,
                                 MacroLookupIds.Safety,
                                 MacroSelectorIds.DCorrect,
-                                FenroViaypeClasses.NoneSpecified,
-                                FenroViaypeClasses.NoneSpecified
+                                TypeClass.NONE,
+                                TypeClass.NONE
                                 )
                                 ,
                             FGateType.NormalMemory);

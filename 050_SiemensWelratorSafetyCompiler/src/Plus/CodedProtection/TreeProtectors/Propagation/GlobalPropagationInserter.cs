@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
         private IMacroInstruction GetPlainMoveInstruction(IGenericInstruction instruction)
         {
             IFCompilerIntrinsicInstruction macro = InstructionFactory.GetMacroById(instruction.CodedTree.MacroTargetInformation, 
-                MacroLookupIds.PlainMove);
+                MacroLookupIds.PlainMove, TypeClass.NONE, TypeClass.NONE);
             IBasicBlock basicBlock = instruction.Section.GetBasicBlock<IBasicBlock>();
             return InstructionFactory.CreateMacroInstruction(instruction.Section, macro, basicBlock);
         }

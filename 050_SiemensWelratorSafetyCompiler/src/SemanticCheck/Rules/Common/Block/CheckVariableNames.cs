@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 						FeedbackMessage.F_VARIABLE_NAME_RESERVED,
 						m_FBlockToCheck,
 						FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(dataMember.Block),
-						dataMember.DebugDisplayName());
+						m_UserQualifierHelper.CreateFullyQualifiedIdentifier(dataMember, false));
 					m_Result.Add(feedbackEntry);
 				}
 			}

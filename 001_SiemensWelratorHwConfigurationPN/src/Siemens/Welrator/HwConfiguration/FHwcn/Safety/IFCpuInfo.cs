@@ -57,6 +57,12 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
         ICoreObjectCollection GetRelatedObjectOfDeviceItemsByRelationId(ICoreObject deviceItemCore, RelationId relationId);
 
         IFOnlineCpuInfo GetFOnlineCpuInfo(ICoreObject onlineCpuCore);
+        /// <summary>Whether the I/O address (LADDR) of the CPU names a device described by a GSD file (050's F-communication check).</summary>
+        bool IsGsdIoDevice(ICoreObject cpu, ushort laddr);
+        /// <summary>Whether the service pack feature of the given product and feature versions is installed.</summary>
+        bool IsServicePackFeatureInstalled(string productVersion, string featureVersion);
+        /// <summary>The hardware identifier of the module at the base address of the CPU (050's cover cache).</summary>
+        long GetAssociatedHwIdentifier(ICoreObject cpu, ushort baseAddress);
 
         /// <summary>Raised when a controller target that can change is initialized.</summary>
         event EventHandler<CoreObjectEventArgs> OnAnyChangeableControllerTargetInitialized;

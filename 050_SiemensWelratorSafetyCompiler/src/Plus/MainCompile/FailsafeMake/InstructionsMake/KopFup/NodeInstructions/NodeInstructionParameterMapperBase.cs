@@ -189,7 +189,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
         {
             // Timer output parameters count as outputs only for VKE and Assign nodes. For any
             // other gate type they are ignored here.
-            return t.Section == InterfaceSection.RETURN || t.Section == InterfaceSection.Output || (t.Section == InterfaceSection.Iec_timer_outputs && (outputNode.GateType == ENodeType.VKE || outputNode.GateType == ENodeType.Assign));
+            return t.Section == InterfaceSection.RETURN || t.Section == InterfaceSection.Output || (t.Section == InterfaceSection.Iec_timer_outputs && (outputNode.GateType == global::Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.rlo || outputNode.GateType == global::Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.GateType.AssignLogicalOperation));
         }
         
         private void MapVkeAsEnoOutput(IFNode fNode)
