@@ -795,6 +795,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         SafetyTechFunctionModule = 247,
         // The S7-1500 pro CPU, which 050's F-compiler targets apart (a value of its own, free in the byte).
         Cpu_1516pro = 152,
+        // The scopes 050's local data check asks of the CPU together (values after the highest, free in the byte; no scope holds
+        // the bits of both, so the check runs for every CPU).
+        CentralProcessingUnit = 248,
+        LanguageS7 = 249,
     }
 
     /// <summary>

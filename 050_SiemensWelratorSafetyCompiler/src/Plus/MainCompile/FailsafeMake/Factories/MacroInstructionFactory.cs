@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
 			IContainedMembersBase<IInterfaceMember> blockInterface = codeBlock.Interface;
 			// Members that are both in the constant section and of constVar operand type get no
 			// parameter; a member meeting only one of the two conditions is still kept.
-			IEnumerable<IParameterInfo> formalInfos = blockInterface.Children.Where(t => t.Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Constant || t.TypeData.OperandType != Siemens.Welrator.PlcLanguages.Public.NamedValueTypes.ENamedValueVarType.constVar).
+			IEnumerable<IParameterInfo> formalInfos = blockInterface.Children.Where(t => t.Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Constant || t.TypeData.OperandType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.constVar).
 				Select(x => InstructionFactory.CreateParameterInfo(x, x.Name, relatedParameters, blockInterface));
 			// The Select is lazy, so each parameter info is built only while AddRange enumerates,
 			// and each one sees the list as it stands at that moment.

@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
             }
 
             // Check FOB cycle times of RTG if available.
-            var fobCycletime = rtg.MainBlocks.SafetyMainCaller.CycleTime;
+            var fobCycletime = (rtg.MainBlocks.SafetyMainCaller as IFOrganisationBlock)?.CycleTime ?? -1;
             // A negative main block cycle time means no value is available; no further check or
             // warning is produced in that case.
             if (fobCycletime < 0)

@@ -2721,5 +2721,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         // The type class 050's library call contacts skip among a call's output values (a value after the highest, held by
         // no member created here).
         Neither = 2704,
+        // The type a macro's constant-section member is declared with when it names a value variable of the macro rather
+        // than a parameter (050's macro instruction factory makes no parameter of it; macro types are read by these names).
+        constVar = 2705,
     }
 }
