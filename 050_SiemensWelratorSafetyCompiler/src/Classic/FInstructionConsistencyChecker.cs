@@ -137,7 +137,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 {
                     return
                         Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass
-                            .DB_BLOCK;
+                            .BLOCK_DB;
                 }
             }
 
@@ -1098,7 +1098,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         ((range == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.RANGE_DB) &&
                          ((type !=
                            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass
-                               .DB_BLOCK) &&
+                               .BLOCK_DB) &&
                           (type !=
                            Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.FB_BLOCK))))
                     {

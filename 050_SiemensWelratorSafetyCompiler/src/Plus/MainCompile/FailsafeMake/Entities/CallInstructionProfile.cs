@@ -150,8 +150,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 
 		private IMacroInstruction GetMacroInstructionFor(IFCompilerIntrinsicInstruction macro, IInstructionSection parent, GateType gateType)
 		{
-			// Every macro here is created as a black box of input instruction type.
-			return this.InstructionFactory.CreateMacroInstruction(parent, macro, gateType, InstructionType.Input, isBlackBox: true);
+			// Every macro here is created as a black box of input instruction type: not simulated, so it gets no enable input.
+			return this.InstructionFactory.CreateMacroInstruction(parent, macro, gateType, InstructionType.Input, simulationPossible: false);
 		}
 
 		private IFCompilerIntrinsicInstruction GetRepresentingMacro()

@@ -2716,8 +2716,6 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         Int_EQ = 2701,
         Int_DB_S5 = 2702,
         Int_DI_S5 = 2703,
-        // The F-compiler's (050) name of the data block type.
-        DB_BLOCK = BLOCK_DB,
         // The type class 050's library call contacts skip among a call's output values (a value after the highest, held by
         // no member created here).
         Neither = 2704,
