@@ -34,6 +34,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         /// <summary>Needed to address expected compile properties of called blocks</summary>
         InputExpectationCompileSignature,
         /// <summary>Needed to address expected compile properties of called blocks</summary>
-        OutputExpectationCompileSignature
+        OutputExpectationCompileSignature,
+        /// <summary>The signature of what a force field includes</summary>
+        FORCEFIELD_INCLUDE
     }
 }
