@@ -1688,5 +1688,8 @@ namespace Siemens.Welrator.Safety.Interface
 		// The semantic check's error on an F_ACK_OP acknowledgement ID (ACK_ID) that more than one call uses (the ACK_IN one is ErrFackopInNotUnique).
 		[FeedbackMessageMetaAttribute("ERROR_ACKOP_ACK_ID_MULTI_CALLED", "FeedbackFCompiler")]
 		ERROR_ACKOP_ACK_ID_MULTI_CALLED = 807,
+		// The semantic check's error on an access of the safety program to an FB template (CheckFbTemplateAccessNotAllowed).
+		[FeedbackMessageMetaAttribute("FbTemplateAccessNotAllowed", "FeedbackFCompiler")]
+		FbTemplateAccessNotAllowed = 808,
 }
 }

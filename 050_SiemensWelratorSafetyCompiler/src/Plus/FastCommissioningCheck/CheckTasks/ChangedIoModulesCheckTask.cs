@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             IDictionary<string, uint> signatureDictionary = FCpuSigning.GetFunctionalHardwareSignaturesOfModules(context.FCpu.ExtractEncapsulatedCoreObject());
             // Both lookups below use indexers, so a module IDB or name missing from either
             // dictionary throws KeyNotFoundException.
-            IDictionary<IFBlock, uint> blockSignatureDictionary =  SignatureService.CalculateAllModuleFunctionalHardwareSignatures(context.FCpu);
+            IDictionary<IFBlock, uint> blockSignatureDictionary =  ((ICodedFunctionalSignatureService)SignatureService).CalculateAllModuleFunctionalHardwareSignatures(context.FCpu);
 
             foreach (var fModule in modules.Where(t => t.HasIdb && t.Idb.HasFunctionBlock))
             {

@@ -12,5 +12,12 @@ namespace Siemens.Welrator.HwConfiguration.FHwcn.Safety
         /// Writes the recalculated hardware signatures to the F-CPU; false when they could not be written.
         /// </summary>
         bool UpdateSignatures(Siemens.Automation.ObjectFrame.ICoreObject cpu);
+
+        /// <summary>
+        /// The functional hardware signatures the hardware configuration holds for the F-modules of the F-CPU, keyed by
+        /// module name (the safety compiler's fast commissioning check compares them with the ones it calculates from
+        /// the modules' instance DBs).
+        /// </summary>
+        System.Collections.Generic.IDictionary<string, uint> GetFunctionalHardwareSignaturesOfModules(Siemens.Automation.ObjectFrame.ICoreObject cpu);
     }
 }
