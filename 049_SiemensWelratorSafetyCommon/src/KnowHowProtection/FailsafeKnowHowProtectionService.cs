@@ -158,6 +158,19 @@ namespace Siemens.Welrator.Safety.Common.KnowHowProtection
 
             ExecuteProtection(fBlock, passwordDeterminer, (worker, s) => worker.EnableProtection(s));
         }
+
+        public void SetProtectionDuringDistributedSafetyMigration(IFCodeBlock codeBlock)
+        {
+            if (codeBlock == null)
+            {
+                throw new ArgumentNullException(nameof(codeBlock));
+            }
+
+            // The migrated blocks all share the password of the Distributed Safety migration.
+            var passwordDeterminer = Resolve<IKnowHowProtectionFactory>().CreateDistributedSafetyMigrationPasswordDeterminer(codeBlock);
+
+            ExecuteProtection(codeBlock, passwordDeterminer, (worker, s) => worker.EnableProtection(s));
+        }
         #endregion
 
         private Action<IProtectionWorker, SecureString> GetLockOrEnableProtectionFunc(IFBlock fBlock)

@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.Compiler.Common
 
                     // Only migrated programs whose CPU model has a migration core get their
                     // library blocks flagged.
-                    if (cpu.FailsafeProgram.IsMigrated && cpu.CpuModel.FailsafeMigrationCore != null)
+                    if (cpu.FailsafeProgram.ComesFromMigration && cpu.CpuModel.FailsafeMigrationCore != null)
                     {
                         this.SetFailsafeInLoadableBinary(cpu, fProgram);
                     }

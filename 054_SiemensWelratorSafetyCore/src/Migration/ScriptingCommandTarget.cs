@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Safety.Core.Migration
                         var failsafeObjectService = Resolve<IFailsafeObjectFactory>();
                         var fCpu = failsafeObjectService.Create<IFCpu>(parent);
 
-                        processEnvironment.Initialize(fCpu, true);
+                        processEnvironment.Initialize(fCpu);
                         result = BusinessLogicHelper.GetFailsafeInfoCore(fCpu);
                     }
                     else if (type == FailsafeMigrationInfo.FullName)

@@ -21,5 +21,14 @@ namespace Siemens.Welrator.Safety.Interface.FOM
     /// </summary>
     Func<ICoreObject> FailsafeInfoParentUpdate { get; set; }
     bool HasFailsafeInfoCore { get; }
+    /// <summary>
+    /// The migration info object of a migrated program, below the failsafe info; null where there is none.
+    /// </summary>
+    ICoreObject FailsafeMigrationCore { get; }
+    bool HasFailsafeMigrationCore { get; }
+    /// <summary>
+    /// Records the status of the migration on the migration info object, where there is one.
+    /// </summary>
+    void SetFailsafeMigrationStatus(uint migrationStatus);
   }
 }

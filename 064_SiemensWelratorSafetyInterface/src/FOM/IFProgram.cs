@@ -225,5 +225,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM
     /// Takes tuples in the same form that GetFailsafeVersionElements returns.
     /// </summary>
     void SetFailsafeVersions(IEnumerable<Tuple<string, int, short, string>> failsafeVersions);
+
+    /// <summary>
+    /// Whether the program was taken over by a migration; the migration sets it once the blocks are in their folders.
+    /// </summary>
+    bool ComesFromMigration { get; set; }
   }
 }

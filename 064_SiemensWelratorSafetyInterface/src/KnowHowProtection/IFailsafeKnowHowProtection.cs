@@ -67,5 +67,12 @@ namespace Siemens.Welrator.Safety.Interface.KnowHowProtection
     /// </summary>
     /// <param name="fBlock">The F-block that was modified</param>
     void RemoveKnowHowProtection(IFBlock fBlock);
+
+    /// <summary>
+    /// During a migration of a Distributed Safety program, the compile units of a know-how protected block are protected again
+    /// with the password of the migrated blocks.
+    /// </summary>
+    /// <param name="codeBlock">The migrated know-how protected code block</param>
+    void SetProtectionDuringDistributedSafetyMigration(IFCodeBlock codeBlock);
   }
 }

@@ -46,6 +46,13 @@ namespace Siemens.Welrator.Safety.Common.KnowHowProtection.Factory
         IPasswordIdentifierDeterminer CreateUserPasswordDeterminer(IFBlock fBlock, SecureString userPassword);
 
         /// <summary>
+        /// Creates the <see cref="IPasswordIdentifierDeterminer"/> of a block migrated from Distributed Safety.
+        /// </summary>
+        /// <param name="fBlock">The migrated F-Block to create the password determiner for.</param>
+        /// <returns>A <see cref="IPasswordIdentifierDeterminer"/>.</returns>
+        IPasswordIdentifierDeterminer CreateDistributedSafetyMigrationPasswordDeterminer(IFBlock fBlock);
+
+        /// <summary>
         /// Creates the generator that turns a compile unit and its password into the protection
         /// key; that key may be null.
         /// </summary>

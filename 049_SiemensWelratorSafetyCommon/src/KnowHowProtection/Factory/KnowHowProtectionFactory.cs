@@ -102,6 +102,11 @@ namespace Siemens.Welrator.Safety.Common.KnowHowProtection.Factory
             return new PlusUserPasswordIdentifierDeterminer(fBlock, userPassword, this.CreateSecurityStringWrapper());
         }
 
+        public IPasswordIdentifierDeterminer CreateDistributedSafetyMigrationPasswordDeterminer(IFBlock fBlock)
+        {
+            return new ClassicMigrationOfDSafetyPasswordIdDeterminer(fBlock, this.CreateSecurityStringWrapper());
+        }
+
         private ISecurityStringsWrapper CreateSecurityStringWrapper()
         {
             return new SecurityStringsWrapper();

@@ -12,5 +12,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         /// Caller typically will access one of the sublass specific properties.
         /// </summary>
         T GetDriverConceptInstance<T>() where T : class, IDriverConceptInstance;
+
+        /// <summary>
+        /// Whether the driver instance was taken over by a migration.
+        /// </summary>
+        bool IsMigrated { get; set; }
     }
 }

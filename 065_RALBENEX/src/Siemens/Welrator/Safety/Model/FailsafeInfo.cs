@@ -33,6 +33,7 @@ namespace Siemens.Welrator.Safety.Model
         public static readonly RelationId FailsafeInfoToSafetyOverOpcUaProvider = GeneratedCodeHelper.CreateRelationId(9173116);
         public static readonly RelationId FailsafeInfoToSystemInfoDataBlock = GeneratedCodeHelper.CreateRelationId(9173117);
         public static readonly RelationId FailsafeProgramSettings = GeneratedCodeHelper.CreateRelationId(9173118);
+        public static readonly RelationId FailsafeInfoToFailsafeMigrationInfo = GeneratedCodeHelper.CreateRelationId(9173250);
 
         public static ICoreObject CreateInstance(ICoreContext context, ICoreObject parent)
         {

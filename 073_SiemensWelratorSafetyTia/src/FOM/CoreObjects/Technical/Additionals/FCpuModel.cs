@@ -1,5 +1,6 @@
 using System;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Model;
@@ -65,6 +66,43 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             get
             {
                 return (FailsafeInfoCore != null);
+            }
+        }
+
+        /// <summary>
+        /// The migration info linked below the fail-safe info; null without fail-safe info or migration info.
+        /// </summary>
+        public ICoreObject FailsafeMigrationCore
+        {
+            get
+            {
+                ICoreObject failsafeMigrationCore = null;
+                if (HasFailsafeInfoCore)
+                {
+                    FailsafeInfoCore.TryGetLinkedObject(FailsafeInfo.FailsafeInfoToFailsafeMigrationInfo, out failsafeMigrationCore);
+                }
+
+                return failsafeMigrationCore;
+            }
+        }
+
+        public bool HasFailsafeMigrationCore
+        {
+            get
+            {
+                return (FailsafeMigrationCore != null);
+            }
+        }
+
+        /// <summary>
+        /// Without migration info there is no object to hold the status, and nothing is written.
+        /// </summary>
+        public void SetFailsafeMigrationStatus(uint migrationStatus)
+        {
+            ICoreObject failsafeMigrationCore = FailsafeMigrationCore;
+            if (failsafeMigrationCore != null)
+            {
+                failsafeMigrationCore.GetAttributeSet<IFailsafeMigrationInfo>().MigrationStatus = migrationStatus;
             }
         }
     }

@@ -204,6 +204,26 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             }
         }
 
+        private const string ComesFromMigrationExpandoName = "ComesFromMigration";
+
+        /// <summary>
+        /// Kept as an expando attribute of the failsafe info; a program whose failsafe info does not
+        /// hold it does not come from a migration.
+        /// </summary>
+        public bool ComesFromMigration
+        {
+            get
+            {
+                return m_Data.FCpuModel.HasFailsafeInfoCore
+                       && FailsafeInfoCore.GetGenericAttributeSet<IFailsafeInfoExpando>().GetAttribute(ComesFromMigrationExpandoName) is bool comesFromMigration
+                       && comesFromMigration;
+            }
+            set
+            {
+                FailsafeInfoCore.GetGenericAttributeSet<IFailsafeInfoExpando>().SetAttribute(ComesFromMigrationExpandoName, value);
+            }
+        }
+
         /// <summary>
         /// Unsubscribes first so the handler runs once, then releases the query collection so the
         /// next GetAllFBlocks builds a new one.

@@ -1,10 +1,12 @@
 using System;
 using System.ComponentModel;
+using Siemens.Automation.ObjectFrame.Extensions;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements;
 using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts;
+using Siemens.Welrator.Safety.Model;
 
 namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 {
@@ -39,5 +41,24 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
 		{
 			return m_SupplementCachingFailsafeObjectFactory.Create<T>(this);
 		}
+
+		/// <summary>
+		/// Kept in the block info of the instance data block; read without block info it is false.
+		/// </summary>
+		public bool IsMigrated
+		{
+			get
+			{
+				CheckForDisposed();
+				return FBlock.HasBlockInfo && DriverInstanceBlockInfo.ComesFromMigration;
+			}
+			set
+			{
+				CheckForDisposed();
+				DriverInstanceBlockInfo.ComesFromMigration = value;
+			}
+		}
+
+		private IFBlockInfo DriverInstanceBlockInfo => FBlock.BlockInfo.ExtractEncapsulatedCoreObject().GetAttributeSet<IFBlockInfo>();
 	}
 }
