@@ -10,14 +10,17 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Internal
     /// </summary>
     FailsafeInfoCore = 0,
     // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
-    FModuleInfo = 1,
-    FailsafeInfo = 2,
-    FailsafeInformation = 3,
+    // The parts name the one failsafe info core of a CPU (its FailsafeInfo) or of a module (its FModuleInfo) so:
+    // FCpu and FModule answer FailsafeInfo and ModuleInfo, the driver concept modules and the drivers model ask for
+    // FailsafeInfoCore and ModuleInfoCore.
+    FModuleInfo = FailsafeInfoCore,
+    FailsafeInfo = FailsafeInfoCore,
+    FailsafeInformation = FailsafeInfoCore,
     FolderRuntimegroups = 4,
     ImmediateIoAssignment = 5,
     MasterControlRelay = 6,
-    ModuleInfo = 7,
-    ModuleInfoCore = 8,
+    ModuleInfo = FailsafeInfoCore,
+    ModuleInfoCore = FailsafeInfoCore,
     RUNTIMEGROUPS = 9,
 }
 }

@@ -53,11 +53,13 @@ public enum CoverSchemaType
   ChannelIsG120Schema = 10,
   Communication = 11,
   Cover = 12,
-  Driver = 13,
+  // 070's cover generator stores its driver covers as Driver, 049's cover regeneration as UserRelevantSchema (the
+  // user relevant and shadow covers), and the Q analog convert block as QAnalogConvertSchema.
+  Driver = DriverCover,
   FOPCUADiagnosticProvider = 14,
   FOPCUAProvider = 15,
   ISafeOp = 16,
-  QAnalogConvertSchema = 17,
+  QAnalogConvertSchema = QAnalogConvert,
   SimpleCover = 18,
-  UserRelevantSchema = 19,
+  UserRelevantSchema = DriverCover,
 }

@@ -29,12 +29,12 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
 
         public IDriverCoverSchema Schema
         {
-            get { return m_CoverChannel.Instance.Schema; }
+            get { return m_CoverChannel.CoverInstance.Schema; }
         }
 
         public IDriverCoverInstance Instance
         {
-            get { return m_CoverChannel.Instance.Instance; }
+            get { return m_CoverChannel.CoverInstance; }
         }
 
         public ICompileInterfaceMember MultiInstance { get; }

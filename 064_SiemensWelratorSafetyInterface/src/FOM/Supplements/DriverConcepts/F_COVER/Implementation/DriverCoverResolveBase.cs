@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
         /// <returns>The schema types.</returns>
         protected IEnumerable<SchemaType> GetSchemaTypes()
         {
-            return s_SchemaTypes;
+            return s_SchemaTypes.Where(SchemaTypeMap.ContainsKey).Distinct();
         }
 
         /// <summary>
@@ -257,8 +257,8 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
         }
 
         /// <summary>
-        /// Built once per closed generic type from every SchemaType value, so adding an enum value
-        /// also requires an entry in SchemaTypeMap.
+        /// Built once per closed generic type from every SchemaType value; GetSchemaTypes takes each
+        /// value with an entry in SchemaTypeMap once (aliases share a value).
         /// </summary>
         private static readonly IList<SchemaType> s_SchemaTypes =
             Enum.GetValues(typeof(SchemaType))

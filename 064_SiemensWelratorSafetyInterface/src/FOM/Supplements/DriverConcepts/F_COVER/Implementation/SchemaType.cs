@@ -17,10 +17,10 @@ namespace Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COV
 		// The receiver (F_REC) and sender (F_SEND) driver schemas, as the safety hardware signature (054) names them.
 		F_REC = Receive,
 		F_SEND = Send,
-		// The F-compiler's (050) module driver schemas, safety program to process image and back, and the UDT
-		// schema of an F-communication's data: values after the highest.
-		SFtoPA = 3,
-		PAtoSF = 4,
+		// The F-compiler's (050) module driver schemas, safety program to process image (the sending driver) and back
+		// (the receiving driver), and the UDT schema of an F-communication's data: a value after the highest.
+		SFtoPA = Send,
+		PAtoSF = Receive,
 		UDT = 5,
 	}
 }
