@@ -930,6 +930,24 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
         }
 
         /// <summary>
+        /// Asks the safety mode service to deactivate the safety mode; the service does the
+        /// password, serial number and confirmation checks and logs why it refuses.
+        /// </summary>
+        /// <returns>
+        /// null when the safety mode is disabled, else the safety mode active warning, so the job
+        /// stays refused
+        /// </returns>
+        private IMessageCell DeactivateSafetyMode()
+        {
+            if (SafetyModeService != null && SafetyModeService.DeactivateSafetyModeState() == SafetyModeState.SafetyModeDisabled)
+            {
+                return null;
+            }
+
+            return LogMessageCellFromMessageId("S7FDO_WARN_SAFETY_MODE_ACTIVE", null, false, "FeedbackFDebugService");
+        }
+
+        /// <summary>
         /// Determines whether or not a SimpleOperand is failsafe
         /// </summary>
         /// <param name="simpleOperand">

@@ -9,7 +9,7 @@ using Siemens.Welrator.PlcLanguages.GlobalSearch.Notification;
 using Siemens.Welrator.Safety.Interface;
 
 using Siemens.Welrator.Lang.Model.Blocks;
-using IDocument = global::Siemens.Welrator.Lang.Documents.DOLExternal.IDocument;
+using IDocument = global::Siemens.Automation.SearchReplace.BL.IDocument;
 
 namespace Siemens.Welrator.Safety.Tia.GlobalSearch
 {
