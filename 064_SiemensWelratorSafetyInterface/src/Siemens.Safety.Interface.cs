@@ -454,7 +454,7 @@ namespace Siemens.Welrator.Safety.Interface
         Activated = 12,
         CpuInRunNoSafetyMode = 13,
         CpuNotRunning = 14,
-        Deactivated = 15,
+        Deactivated = SafetyModeDisabled,
         ExecutionNotPossibleDueToMissingConfigurationData = 16,
         NoOnlineConnection = 17,
         NotCalledSinceRuntimegroupNotCalled = 18,
