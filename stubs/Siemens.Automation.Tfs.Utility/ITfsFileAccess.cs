@@ -1,5 +1,5 @@
 // Stand-in for the host framework: Siemens.Automation.Tfs.Utility interface ITfsFileAccess, the access to the files of
-// a version-control workspace (fetch the latest copy, check a file out for edit, its server path and lock), disposed
+// a version-control workspace (fetch the latest copy, check a file out for edit, its server or local path and lock), disposed
 // after use.
 using System;
 
@@ -12,6 +12,8 @@ namespace Siemens.Automation.Tfs.Utility
         void PendEdit(string localPath);
 
         string GetServerPath(string localPath);
+
+        string GetLocalPath(string serverPath);
 
         bool IsItemLocked(string serverPath, out string accountName);
 

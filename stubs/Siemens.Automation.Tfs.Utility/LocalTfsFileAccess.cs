@@ -1,5 +1,5 @@
 // Stand-in for the host framework: the version-control file access of Siemens.Automation.Tfs.Utility without a server.
-// No local path is mapped to a server path and no item is locked; the local copy is the latest one, and an edit only
+// No local path is mapped to a server path (nor a server path to a local one) and no item is locked; the local copy is the latest one, and an edit only
 // makes the local file writable (as a checkout does).
 using System.IO;
 
@@ -20,6 +20,11 @@ namespace Siemens.Automation.Tfs.Utility
         }
 
         public string GetServerPath(string localPath)
+        {
+            return null;
+        }
+
+        public string GetLocalPath(string serverPath)
         {
             return null;
         }

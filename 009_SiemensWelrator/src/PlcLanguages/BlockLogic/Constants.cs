@@ -13,6 +13,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public const string AttributeOriginalOutOfDate = "KHP_OutOfDate";
 
         /// <summary>
+        /// The DLC that serves the BRIVOBEX facade of fail-safe code blocks (PLInterface's ISCLFailsafeFacade).
+        /// </summary>
+        public const string DLC_SCLFAILSAFEFACADE = "Siemens.Welrator.PlcLanguages.PLInterface.SCLFailsafeFacade";
+
+        /// <summary>
         /// The model version of the block type the protected data was written with.
         /// </summary>
         public const string AttributeOriginalKhpBlockModelVersion = "KHP_BLOCK_MODEL_VERSION";

@@ -558,6 +558,15 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
         private string CompileDataExportFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                         "Siemens", "FPlugin", "Exports");
 
+        /// <summary>
+        /// Writes the block's text (its syntactical text) into the export folder beside its interface dump.
+        /// </summary>
+        private static void StoreCodeBlockToTemp(IFCodeBlock codeBlock, string exportFolder)
+        {
+            Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded.BlockExportProcessor.StoreCodeBlockToTemp(
+                codeBlock, exportFolder, codeBlock.SyntacticalText);
+        }
+
 
 
         private void DeleteFCoverBlocks(IFCpu fCpu)

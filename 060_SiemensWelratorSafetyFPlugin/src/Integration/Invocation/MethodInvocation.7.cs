@@ -486,5 +486,67 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             return commandResult;
         }
         #endregion
+
+        /// <summary>
+        /// Gives each block of the class in the CPU's program block folder that shares its number with a block found
+        /// before it the lowest number no block of that class has; the first of each number keeps it.
+        /// </summary>
+        private static void RearrangeBlockNumbers(IFCpu fCpu, BlockClass blockClass)
+        {
+            var usedNumbers = new HashSet<int>();
+            var blocksWithTakenNumber = fCpu.ProgamBlockFolder.BlocksDeep.Where(t => t.BlockType == blockClass)
+                .Where(t => !usedNumbers.Add(t.BlockNumber)).ToList();
+            var freeNumber = 1;
+            foreach (var block in blocksWithTakenNumber)
+            {
+                while (!usedNumbers.Add(freeNumber))
+                {
+                    freeNumber++;
+                }
+
+                block.BlockNumber = freeNumber;
+            }
+        }
+
+        /// <summary>
+        /// True when the package container of the fail-safe option for S7-1500 is assigned to the CPU's safety program.
+        /// </summary>
+        private static bool CpuContainsPackageContainer(IFCpu fCpu)
+        {
+            var packageContainerSupport = FomServiceExtraction.GetServiceOf<Siemens.Automation.CommonServices.ReleaseManagement.IPackageContainerSupport>(fCpu.FailsafeProgram);
+            return packageContainerSupport != null &&
+                   packageContainerSupport.Any(t => t.Name == F_Strings.CommonConstants.FailsafePackageContainerOptionPlus1500);
+        }
+
+        /// <summary>
+        /// The blocks in the folder (and its subfolders) that the safety compiler generated.
+        /// </summary>
+        private static IFBlock[] DetermineCompilerBlocks(IFolder folder)
+        {
+            return folder.FailsafeBlocksDeep
+                .Where(t => t.FBlockExtension.Origin == Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions.BlockOrigin.CompilerGenerated)
+                .ToArray();
+        }
+
+        /// <summary>
+        /// Changes the block's language and switches its safety subtype over: the F-block becomes a standard block.
+        /// </summary>
+        private static void ChangeBlockLanguageAndToogleSafetySubType(IFBlock fBlock, ProgrammingLanguage programmingLanguage)
+        {
+            // The model's languages carry the numbers of the block handling's, so the cast keeps the language.
+            new Siemens.Welrator.Safety.Utilities.Common.ChangeBlockLanguage().ChangeLanguage(fBlock.ExtractEncapsulatedCoreObject(),
+                (Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage)programmingLanguage, subtypeSafety: false);
+        }
+
+        /// <summary>
+        /// The local folder the version-control workspace maps the server path to.
+        /// </summary>
+        private static string GetLocalPath(string serverPath)
+        {
+            using (var fileAccess = Siemens.Automation.Tfs.Utility.TfsFileFactory.CreateTfsFileAccess())
+            {
+                return fileAccess.GetLocalPath(serverPath);
+            }
+        }
     }
 }

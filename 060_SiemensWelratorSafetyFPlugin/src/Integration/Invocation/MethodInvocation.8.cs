@@ -118,6 +118,44 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             return ExecuteForFBlocks(RemoveKHPFromBlock, command);
         }
 
+        /// <summary>
+        /// Takes the know-how protection off each given F-block through the fail-safe know-how protection service;
+        /// blocks that are not user know-how protected stay as they are.
+        /// </summary>
+        private void RemoveKHPFromBlock(params IFBlock[] fBlocks)
+        {
+            var knowHowProtection = Resolve<Siemens.Welrator.Safety.Interface.KnowHowProtection.IFailsafeKnowHowProtection>();
+            foreach (var fBlock in fBlocks)
+            {
+                knowHowProtection.RemoveKnowHowProtection(fBlock);
+            }
+        }
+
+        /// <summary>
+        /// Runs the action once on all F-blocks of the command (those of a selected CPU or folder, or the selected
+        /// blocks). A cancel gives Cancel; any other exception is shown and gives Fault.
+        /// </summary>
+        private CommandResult ExecuteForFBlocks(System.Action<IFBlock[]> action, ICommand command)
+        {
+            CommandReturnCodes result;
+            try
+            {
+                action(EnumerateBlocksInCommand<IFBlock>(command).ToArray());
+                result = CommandReturnCodes.Success;
+            }
+            catch (System.OperationCanceledException)
+            {
+                result = CommandReturnCodes.Cancel;
+            }
+            catch (System.Exception ex)
+            {
+                result = CommandReturnCodes.Fault;
+                MessageBox.Show("Rolling back changes. Exception message", ex.Message, "Exception", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+            return new CommandResult(result);
+        }
+
         [UsedImplicitly]
         public CommandResult EnableInvalidEnvironmentForCompileWorkflowAddIn(ICommand command)
         {
