@@ -935,6 +935,7 @@ namespace Siemens.Welrator.Safety.Interface.FLoadService { }
 namespace Siemens.Welrator.Safety.Interface.FOM.Access { }
 namespace Siemens.Welrator.Safety.Interface.FOM.Analyses { }
 namespace Siemens.Welrator.Safety.Interface.FOM.Available { }
+namespace Siemens.Welrator.Safety.Interface.FOM.Behavior { }
 namespace Siemens.Welrator.Safety.Interface.FOM.BlockInterface { }
 namespace Siemens.Welrator.Safety.Interface.FOM.CallEnvironment { }
 namespace Siemens.Welrator.Safety.Interface.FOM.Check.HardwareCheck { }

@@ -31,6 +31,12 @@ namespace Siemens.Automation.UI.Controls
             return Show(text, detailText, null);
         }
 
+        /// <summary>The message the arguments describe (text, caption, icon), with an OK button.</summary>
+        public static MessageBoxResult Show(MessageBoxArguments arguments)
+        {
+            return Show(arguments.MessageText, null, arguments.MessageBoxCaption, MessageBoxButtons.OK, arguments.MessageBoxIcon);
+        }
+
         /// <summary>The text alone, with an OK button.</summary>
         public static MessageBoxResult Show(string text)
         {

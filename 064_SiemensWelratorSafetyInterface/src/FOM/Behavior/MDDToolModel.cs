@@ -1,6 +1,0 @@
-namespace Siemens.Welrator.Safety.Interface.FOM.Behavior
-{
-    public class MDDToolModel
-    {
-    }
-}
