@@ -238,9 +238,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             // KeyNotFoundException.
             var mapLanguagesFromFToNFs = new Dictionary<ProgrammingLanguage, ProgrammingLanguage>
             {
-                { ProgrammingLanguage.FBD_POU, ProgrammingLanguage.FBD_NPOU},
-                { ProgrammingLanguage.STL_POU, ProgrammingLanguage.STL_NPOU},
-                { ProgrammingLanguage.BRIVOBEX_POU, ProgrammingLanguage.BRIVOBEX_NPOU},
+                { ProgrammingLanguage.F_FBD, ProgrammingLanguage.FBD},
+                { ProgrammingLanguage.F_STL, ProgrammingLanguage.STL},
+                { ProgrammingLanguage.BrivobexFailsafe, ProgrammingLanguage.Brivobex},
                 { ProgrammingLanguage.LAD, ProgrammingLanguage.LAD}
             };     
 

@@ -413,13 +413,5 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         SCG_LAD = 10652,
         SCG_STL = 10653,
         SCG_FBD = 10654,
-        // The names 060's copy of fail-safe blocks into a standard PLC gives a fail-safe language (_POU) and its
-        // standard counterpart (_NPOU): the same languages as F_FBD/FBD, F_STL/STL and BrivobexFailsafe/Brivobex.
-        FBD_POU = F_FBD,
-        FBD_NPOU = FBD,
-        STL_POU = F_STL,
-        STL_NPOU = STL,
-        BRIVOBEX_POU = BrivobexFailsafe,
-        BRIVOBEX_NPOU = Brivobex,
     }
 }
