@@ -322,11 +322,35 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICorePersistence Persistence => (Context as CoreContext)?.CorePersistence;
 
-        /// <summary>The object itself, else a business logic set on it of the type (as a tag's business logic serves IBLTag), else the context's service.</summary>
+        /// <summary>The object itself, else a business logic set on it of the type (as a tag's business logic serves IBLTag), else the context's service;
+        /// the object's property container where business logics extend it (as a PLC data type's logic does).</summary>
         public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this
-            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType);
+            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType)
+            ?? (serviceType == typeof(Siemens.Automation.Basics.DataBinding.IPropertyContainer) && m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerExtender>().Any()
+                ? new CorePropertyContainerInMemory(m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerExtender>().ToList()) : null);
 
-        public object GetService(Type serviceType) => GetCoreService(serviceType);
+        /// <summary>The core service, else a service a business logic serves (as the fingerprint business logic serves the object's fingerprint
+        /// container); a logic that asks its object for the same service meanwhile gets the core service alone.</summary>
+        public object GetService(Type serviceType)
+        {
+            object service = GetCoreService(serviceType);
+            HashSet<(CoreObjectInMemory, Type)> asking = s_Asking ?? (s_Asking = new HashSet<(CoreObjectInMemory, Type)>());
+            if (service != null || !asking.Add((this, serviceType)))
+            {
+                return service;
+            }
+            try
+            {
+                return m_BusinessLogic.Values.OfType<IServiceProvider>().Select(logic => logic.GetService(serviceType)).FirstOrDefault(logicService => logicService != null);
+            }
+            finally
+            {
+                asking.Remove((this, serviceType));
+            }
+        }
+
+        [ThreadStatic]
+        static HashSet<(CoreObjectInMemory, Type)> s_Asking;
 
         /// <summary>The objects this object links to, through every relation.</summary>
         internal IEnumerable<ICoreObject> LinkedObjects => m_Links.Values.SelectMany(l => l);
