@@ -77,7 +77,7 @@ namespace Start.Jobs
         }
 
         /// <summary>A controller of the project named PLC_1, an S7-1500.</summary>
-        static ICoreObject NewTarget(ICoreContext context)
+        internal static ICoreObject NewTarget(ICoreContext context)
         {
             ICoreObject project = context.EnvironmentRootObject != null && context.EnvironmentRootObject.IsTypeOf(ProjectData.FullName)
                 ? context.EnvironmentRootObject

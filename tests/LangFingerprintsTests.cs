@@ -1,0 +1,31 @@
+using System;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class LangFingerprintsTests
+    {
+        [Fact]
+        public void BlockFingerprintJobFindsTheGeneralFingerprintChangedOnlyForTheRenamedBlock()
+        {
+            // The general fingerprint of a PLC data type: its name and a tab, hashed by the default sink (SHA-256).
+            Assert.Equal(string.Join(Environment.NewLine,
+                    "Point: General FD3AD80586786B074505881CDA77F989343417FC5E3B2C7D1BF8B10AEEF48869",
+                    "Line: General 10C525B708DB54A6411FD74F251FDCD62043F84B703C534AE08B38B21316CDD7",
+                    "renamed Point to Vector",
+                    "Vector: General changed",
+                    "Line: General unchanged"),
+                Host.Run("block-fingerprint", "UDT1=Point,UDT2=Line", "rename:Point=Vector"));
+        }
+
+        [Fact]
+        public void BlockFingerprintJobFindsAFingerprintTheConfigurationNamesNoSourceForNotSupported()
+        {
+            Assert.Equal(string.Join(Environment.NewLine,
+                    "Point: General FD3AD80586786B074505881CDA77F989343417FC5E3B2C7D1BF8B10AEEF48869, Interface not supported",
+                    "Point: General unchanged"),
+                Host.Run("block-fingerprint", "UDT1=Point", "fingerprints:General+Interface"));
+        }
+    }
+}
