@@ -1,6 +1,6 @@
 // Stands in for the host framework's object frame: an object of the model as the core context keeps it,
 // its attribute values held in memory by attribute set and slot, its links by relation; a service provider, as the
-// framework's objects are.
+// framework's objects are, and a property container of its attributes, as the framework's browsing reads it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,8 @@ using Siemens.Automation.ObjectFrame.Private;
 
 namespace Siemens.Automation.ObjectFrame
 {
-    internal class CoreObjectInMemory : ICoreObject, IServiceProvider, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector
+    internal class CoreObjectInMemory : ICoreObject, IServiceProvider, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector,
+        Siemens.Automation.Basics.DataBinding.IPropertyContainer
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -97,6 +98,11 @@ namespace Siemens.Automation.ObjectFrame
             if (relation == CoreObject.Children && Context is CoreContext context)
             {
                 linked = linked.Concat(context.Objects.Where(o => o.Parent == this)).Distinct();
+            }
+            // The software objects of a target: the objects below it whose target it is.
+            if (relation == Siemens.Automation.DomainModel.TargetData.SWObjectsBelongingToMe && IsTarget && Context is CoreContext owner)
+            {
+                linked = linked.Concat(owner.Objects.Where(o => o != this && o.GetTarget() == this)).Distinct();
             }
             return new CoreObjectCollection(linked);
         }
@@ -233,6 +239,17 @@ namespace Siemens.Automation.ObjectFrame
         {
             var related = relationNames.SelectMany(name => CoreObjectRelationNameExtensions.GetLinkedObjects(this, name).Cast<ICoreObject>()).ToList();
             return new Siemens.Automation.Basics.Browsing.BrowsableCollection(related, sorter, filter, collectionBehavior);
+        }
+
+        /// <summary>As the framework's browsing reads an object (to filter and sort it): its attributes as properties.</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Siemens.Automation.Basics.DataBinding.IPropertyContainer.this[string name] => AttributePropertyAdapter.Of(this, name);
+
+        IList<string> Siemens.Automation.Basics.DataBinding.IPropertyContainer.Properties => typeof(ICoreAttributes).GetProperties().Select(p => p.Name).ToList();
+
+        event EventHandler Siemens.Automation.Basics.DataBinding.IPropertyContainer.ObjectChanged
+        {
+            add { }
+            remove { }
         }
 
         /// <summary>Whether the object counts as a device (target) for GetTarget.</summary>
