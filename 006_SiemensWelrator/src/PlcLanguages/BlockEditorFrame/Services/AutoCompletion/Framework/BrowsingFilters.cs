@@ -8,7 +8,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
     /// </summary>
     internal static class BrowsingFilters
     {
-        private static readonly string[] s_SoftwareRelations = { "Blocks", "Types", "Tags", "Constants" };
+        private static readonly string[] s_SoftwareRelations = { "SWObjectsBelongingToMe" };
 
         public static IBrowsingSorter Sorter(params SortOrder[] orders)
         {
