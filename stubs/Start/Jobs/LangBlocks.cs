@@ -283,7 +283,7 @@ namespace Start.Jobs
         /// its elements; each block's logic is the one the block service's factory makes for it, connected as the framework
         /// connects business logic to a core object.
         /// </summary>
-        static ICoreObject Blocks(ICoreContext context, ICoreObject target, string blocks)
+        internal static ICoreObject Blocks(ICoreContext context, ICoreObject target, string blocks)
         {
             ICoreObject folder = context.CreateObject(FolderData.TypeId, target, new CreateParams { ChildRelationId = FolderParentData.Folders });
             var folderAttributes = (ICoreAttributes)folder.GetAttributeSet(typeof(ICoreAttributes));

@@ -102,7 +102,7 @@ namespace Start.Jobs
 
         static Control Find(Control parent, Func<Control, bool> match) => All(parent).FirstOrDefault(match);
 
-        static void Describe(Control parent, int depth, List<string> lines)
+        internal static void Describe(Control parent, int depth, List<string> lines)
         {
             foreach (Control c in parent.Controls)
             {
