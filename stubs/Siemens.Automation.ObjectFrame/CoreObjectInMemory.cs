@@ -339,12 +339,10 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICorePersistence Persistence => (Context as CoreContext)?.CorePersistence;
 
-        /// <summary>The object itself, else a business logic set on it of the type (as a tag's business logic serves IBLTag), else the context's service;
-        /// the object's property container where business logics extend it (as a PLC data type's logic does).</summary>
+        /// <summary>The object itself (also as the property container of its attributes), else a business logic set on it of the type (as a tag's
+        /// business logic serves IBLTag), else the context's service.</summary>
         public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this
-            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType)
-            ?? (serviceType == typeof(Siemens.Automation.Basics.DataBinding.IPropertyContainer) && m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerExtender>().Any()
-                ? new CorePropertyContainerInMemory(m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerExtender>().ToList()) : null);
+            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType);
 
         /// <summary>The core service, else a service a business logic serves (as the fingerprint business logic serves the object's fingerprint
         /// container); a logic that asks its object for the same service meanwhile gets the core service alone.</summary>
