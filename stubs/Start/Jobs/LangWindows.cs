@@ -21,6 +21,7 @@ namespace Start.Jobs
         {
             AddEditorWindows();
             AddBlockWindows();
+            AddCrossReferenceWindows();
             AddOtherWindows();
         }
 
@@ -30,7 +31,10 @@ namespace Start.Jobs
         /// <summary>011's views and dialogs.</summary>
         static partial void AddBlockWindows();
 
-        /// <summary>034's, 038's and 046's views and dialogs.</summary>
+        /// <summary>034's views and dialogs.</summary>
+        static partial void AddCrossReferenceWindows();
+
+        /// <summary>038's and 046's views and dialogs.</summary>
         static partial void AddOtherWindows();
 
         [Job("lang-window", "NAME [MILLISECONDS] - makes one of the PLC languages' Windows Forms views or dialogs (parts 006, 011, 034, 038, 046) as the program "
