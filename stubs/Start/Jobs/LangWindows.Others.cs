@@ -6,13 +6,15 @@
 //   Initialize) for a technology object the browser's filter disabled: one parameter, the dialog's own text MsgToDesabled.
 // - to-upgrade-details: UpgradeDetails as NewTOControl.TechnologyButtonClick makes it for a project to upgrade, its
 //   parent the NewTOControl that NewTODialog makes; the technology button it repeats can't be made, none is handed.
-// 046's ModifyValueDialog (modify-value) is made by the modify handler's own factory (CreateModifyValueDialog), the
-// handler loaded as the block editor loads it (PlcLanguages.ModifyHandler, Init on a block of the PLC), and shown as
-// ModifyToValueInternal shows it; the operand it shows comes from the debug syntax check's parser (004's STL parser,
-// whose tables are not in the tree), so none is set.
+// 046's ModifyValueDialog: modify-value made by the modify handler's own factory (CreateModifyValueDialog), the handler
+// loaded as the block editor loads it (PlcLanguages.ModifyHandler, Init on a block of the PLC), shown as
+// ModifyToValueInternal shows it; force-value made as the force handler's ForceToValue makes it (PlcLanguages.ForceHandler).
+// The operand it shows comes from the debug syntax check's parser (004's STL parser, whose tables are not in the tree),
+// so none is set; the value typed is checked on OK by the same parser, so no job types one.
 extern alias LangGroup;
+using System;
+using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
@@ -29,9 +31,9 @@ namespace Start.Jobs
     {
         static partial void AddOtherWindows()
         {
-            s_Views["to-type-details"] = () =>
+            s_Views["to-type-details"] = () => OnOthersPlc(plc =>
             {
-                var details = new TypeDetailsTO(Plc(), (LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService)Dlc.Load("PlcLanguages.BlockLogic.BlockService"))
+                var details = new TypeDetailsTO(plc, (LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.IBlockService)Dlc.Load("PlcLanguages.BlockLogic.BlockService"))
                 {
                     Visible = false,
                     Dock = DockStyle.None,
@@ -45,11 +47,11 @@ namespace Start.Jobs
                 details.Initialize(parameters);
                 details.Visible = true;
                 return details;
-            };
-            s_Views["to-upgrade-details"] = () =>
+            });
+            s_Views["to-upgrade-details"] = () => OnOthersPlc(plc =>
             {
                 var dialog = new NewTODialog(Dlc.WorkingContext, null);
-                var control = new NewTOControl(Dlc.WorkingContext, Plc(), dialog);
+                var control = new NewTOControl(Dlc.WorkingContext, plc, dialog);
                 return new UpgradeDetails(control, null)
                 {
                     Visible = true,
@@ -58,28 +60,44 @@ namespace Start.Jobs
                     Location = new Point(200, 12),
                     Size = new Size(300, 420),
                 };
-            };
-            s_Dialogs["modify-value"] = () =>
+            });
+            s_Dialogs["modify-value"] = () => OnOthersPlc(plc =>
             {
-                ICoreObject plc = Plc();
                 ICoreObject block = LangBlocks.Blocks(plc.Context, plc, "FC1=Block_1").GetLinkedObjects(FolderData.AggregatedElements)[0];
                 var handler = (ModifyHandler)Dlc.Load("PlcLanguages.ModifyHandler");
                 handler.Init(block);
                 IModifyValueDialog dialog = handler.CreateModifyValueDialog(JobType.ModifyJob);
                 dialog.StartPosition = FormStartPosition.CenterParent;
                 dialog.SetPredefinedModifyValue("");
-                dialog.ShowDialog();
-            };
+                return dialog.ShowDialog();
+            });
+            s_Dialogs["force-value"] = () => OnOthersPlc(plc =>
+            {
+                ICoreObject block = LangBlocks.Blocks(plc.Context, plc, "FC1=Block_1").GetLinkedObjects(FolderData.AggregatedElements)[0];
+                var handler = (ForceHandler)Dlc.Load("PlcLanguages.ForceHandler");
+                handler.Init(block);
+                return new ModifyValueDialog(handler, JobType.Force, LangGroup::Siemens.Welrator.Lang.VAT.UI.ModifyValueDialogAutoCompletionFactory.Instance).ShowDialog();
+            });
         }
 
-        /// <summary>A PLC made in the project, as to-add-dialog makes it, a device of the project (the target of the objects below it).</summary>
-        static ICoreObject Plc()
+        /// <summary>
+        /// Makes a view or shows a dialog for a PLC made in the project (as to-add-dialog makes it), a device of the project (the
+        /// target of the objects below it); the PLC is deleted after.
+        /// </summary>
+        static T OnOthersPlc<T>(Func<ICoreObject, T> make)
         {
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             ICoreObject plc = context.CreateObject(ControllerTargetData.TypeId, null, null);
             ((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
             ((CoreContext)context).SetTarget(plc);
-            return plc;
+            try
+            {
+                return make(plc);
+            }
+            finally
+            {
+                context.DeleteObjects(new List<ICoreObject> { plc });
+            }
         }
     }
 }
