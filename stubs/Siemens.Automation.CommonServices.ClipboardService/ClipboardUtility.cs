@@ -72,9 +72,37 @@ namespace Siemens.Automation.CommonServices.ClipboardService
             }
         }
 
-        sealed class Clipboard : IClipboardService
+        /// <summary>The program's one clipboard, also loaded as the framework's clipboard DLC (its data shared by every instance).</summary>
+        [DlcServiceId("Siemens.Automation.CommonServices.ClipboardService.Clipboard")]
+        sealed class Clipboard : IClipboardService, IDlc
         {
-            public IFormatterCache ClipboardData { get; private set; }
+            static IFormatterCache s_Data;
+
+            public IWorkingContext WorkingContext { get; private set; }
+
+            public string ClassName => GetType().FullName;
+
+            public PreDetachResults CanUnload => PreDetachResults.Allow;
+
+            public bool Attach(IWorkingContext workingContext)
+            {
+                WorkingContext = workingContext;
+                return workingContext != null;
+            }
+
+            public void PostAttach()
+            {
+            }
+
+            public void PreDetach()
+            {
+            }
+
+            public void Detach() => WorkingContext = null;
+
+            public IDlc Clone(IWorkingContext workingContext) => this;
+
+            public IFormatterCache ClipboardData { get => s_Data; private set => s_Data = value; }
 
             public void SetClipboardData(IFormatterCache data) => ClipboardData = data;
 
