@@ -12,11 +12,13 @@ namespace Siemens.Automation.FrameApplication.BrowsableGridSupport
             return CreateGrid(workingContext, provider, Supports.BrowsableTreeList);
         }
 
-        /// <summary>A new grid, created and laid out by the provider's initialization support (if it has one).</summary>
+        /// <summary>A new grid with its view data, created and laid out by the provider's initialization support (if it has one).</summary>
         public static Grid CreateGrid(IWorkingContext workingContext, AbstractSupportCreatorProvider provider, Supports supports)
         {
             var grid = new Grid();
             grid.Create();
+            // The grid's view data, which the framework fills from the browsing support (the stand-in fills no rows).
+            grid.GridData = new Siemens.Automation.UI.Controls.Grid.ViewData();
             UpdateGrid(grid, workingContext, provider, supports);
             return grid;
         }
