@@ -1,0 +1,58 @@
+// 006's Windows Forms views (the editors' frame, issue 70), for lang-window. The debugging and instruction task cards and
+// the monitoring structures tool window are views (AbstractViewDlc) the frame's view manager makes: created, attached to
+// the project's working context and post-attached, then asked for their control, before any editor hands them its editor
+// logic (the frame shows them with no editor open): trigger-condition (TriggerConditionView: TriggerConditionControl2),
+// call-stack (CallStackView: CallStackControl with its CallStackList), favourites (FavouritesView: FavouritesControl, an
+// ImageListControl), monitoring-structures (MonitoringStructuresView: GridContainerControl, its empty page while nothing
+// is selected). The breakpoint task card (breakpoints: BreakpointView, BreakpointControl with its BreakpointListControl)
+// is a DLC, handed its domain logic (BreakpointLogic, a DLC) and the logic its view, as the framework does.
+// instruction-search is the instructions toolbar's search box (CustomControl), made by its DLC CustomControlProvider;
+// waiting-for-online-data the banner (WaitingForOnlineDataIndicator) as IndicatorBasedDebugWatchJobObserver makes it;
+// fading-form the editor's busy overlay (FadingForm) as BlockEditorControlBase.FadingForm makes it (in the draw settings'
+// FadingFormBackColor, IECPLColors'), shown as a form of its own: no editor control of the tree derives from the base.
+extern alias LangGroup;
+using System.Windows.Forms;
+using Siemens.Automation.FrameApplication;
+using Siemens.Automation.FrameApplication.Toolbar;
+using Siemens.Automation.FrameApplication.ViewManager;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.ToolWindows.MonitoringStructures.Impl;
+using Start.Entries;
+
+namespace Start.Jobs
+{
+    static partial class LangWindows
+    {
+        static partial void AddEditorWindows()
+        {
+            s_Views["trigger-condition"] = () => TaskCard(new TriggerConditionView());
+            s_Views["call-stack"] = () => TaskCard(new CallStackView());
+            s_Views["favourites"] = () => TaskCard(new FavouritesView());
+            s_Views["monitoring-structures"] = () => TaskCard(new MonitoringStructuresView());
+            s_Views["breakpoints"] = () =>
+            {
+                var view = (BreakpointView)Dlc.Load(typeof(BreakpointView).FullName);
+                var logic = (IViewDomainLogic)Dlc.Load(typeof(BreakpointLogic).FullName);
+                logic.SetView(view);
+                view.SetDomainLogic(logic);
+                return view.Control;
+            };
+            s_Views["instruction-search"] = () => ((ICustomControlProvider)Dlc.Load(typeof(CustomControlProvider).FullName)).CreateControl();
+            s_Views["waiting-for-online-data"] = () => new WaitingForOnlineDataIndicator { Dock = DockStyle.Top };
+            s_Views["fading-form"] = () => new FadingForm(IECPLColors.FadingFormBackColor, 0.9);
+        }
+
+        /// <summary>A view as the view manager makes it: attached to the project's working context and post-attached, then its control.</summary>
+        static Control TaskCard<T>(AbstractViewDlc<T> view) where T : Control
+        {
+            view.Attach(Dlc.WorkingContext);
+            view.PostAttach();
+            return view.Control;
+        }
+    }
+}
