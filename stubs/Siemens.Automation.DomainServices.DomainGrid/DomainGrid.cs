@@ -25,10 +25,12 @@ namespace Siemens.Automation.DomainServices.DomainGrid
         {
         }
 
-        /// <summary>The stand-in grid is not shown in a control.</summary>
+        private Siemens.Automation.UI.Controls.Grid.Grid m_Grid;
+
+        /// <summary>The grid control CreateGrid made (it shows no rows); none before.</summary>
         public System.Windows.Forms.Control GetBaseControl()
         {
-            return null;
+            return m_Grid;
         }
 
         private readonly System.Collections.Generic.HashSet<string> m_HiddenColumns = new System.Collections.Generic.HashSet<string>();
@@ -65,6 +67,11 @@ namespace Siemens.Automation.DomainServices.DomainGrid
 
         public void CreateGrid(System.Resources.ResourceManager resourceManager)
         {
+            if (m_Grid == null)
+            {
+                m_Grid = new Siemens.Automation.UI.Controls.Grid.Grid();
+                m_Grid.Create();
+            }
         }
 
         public void RecreateGrid(string configurationPath)

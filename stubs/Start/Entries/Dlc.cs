@@ -381,7 +381,7 @@ namespace Start.Entries
         /// entry names them (the start reads no registration files): the services of 021's ident manager (and 014's location
         /// manager factory it asks for) under the ids its code loads them by; 019's fingerprint data sink factory under the id of
         /// 035's StringDefs.DlcServiceId.FingerprintDataSinkFactory, the sink the fingerprint service takes where its
-        /// configuration names none.</summary>
+        /// configuration names none; 034's icon manager (its proxy DLC) under the id its views load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -390,6 +390,7 @@ namespace Start.Entries
             ["PlcLanguages.IdentManager.IMCheckConsistencyLogicFactory"] = "Siemens.Welrator.Lang.IdentManager.DOL.Consistency.IMCheckConsistencyLogicFactory",
             ["Siemens.Simatic.Lang.CrossReference.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory"] = "Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory",
             ["BlockLogic.FingerprintDataSinkFactory"] = "Siemens.Welrator.PlcLanguages.FingerprintService.DataSink.FingerprintDataSinkFactory",
+            ["Siemens.Welrator.PlcLanguages.PLCrossRef.IconManager"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.IconManager+Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
