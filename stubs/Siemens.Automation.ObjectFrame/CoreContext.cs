@@ -5,7 +5,8 @@
 // It gives each object an id, finds it by that id, and reports each change of its objects (created,
 // deleted, attribute written, link added or removed) to its notification service as it is made; an
 // object gets the business logic of each factory registered before its creation is reported. It is a
-// DLC of the project's working context, and offers its notification service as a service.
+// DLC of the project's working context, and offers its notification service as a service, and that working
+// context (as IWorkingContextProvider, which the persistence's services give too).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +17,7 @@ using Siemens.Automation.ObjectFrame.Notification;
 namespace Siemens.Automation.ObjectFrame
 {
     [DlcServiceId("Siemens.Automation.ObjectFrame.CoreContext")]
-    public sealed class CoreContext : ICoreContext, IServiceProvider, IDlc, IQuerySerializerExceptionControlProvider
+    public sealed class CoreContext : ICoreContext, IServiceProvider, IDlc, IQuerySerializerExceptionControlProvider, IWorkingContextProvider
     {
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Objects = new Dictionary<ObjectId, CoreObjectInMemory>();
         // Every object created, in order.

@@ -1,12 +1,36 @@
 // Stands in for the host framework's project manager: the projects opened, each with its name and
 // folder, and its event on each one opened; a project stays open until closed, and is modified until saved.
+// It is a DLC of the project's working context under the id its users load it by (038's multi-instance service).
 using System.Collections.Generic;
 
 namespace Siemens.Automation.ProjectManager
 {
-    public class TiaProjectManager : ITiaProjectManager
+    [Siemens.Automation.Basics.DlcServiceId("Siemens.Automation.ProjectManager.TiaProjectManager")]
+    public class TiaProjectManager : ITiaProjectManager, Siemens.Automation.Basics.IDlc
     {
         readonly List<ITiaProject> m_Opened = new List<ITiaProject>();
+
+        Siemens.Automation.Basics.IWorkingContext m_WorkingContext;
+
+        bool Siemens.Automation.Basics.IDlc.Attach(Siemens.Automation.Basics.IWorkingContext workingContext)
+        {
+            m_WorkingContext = workingContext;
+            return true;
+        }
+
+        void Siemens.Automation.Basics.IDlc.PostAttach() { }
+
+        void Siemens.Automation.Basics.IDlc.PreDetach() { }
+
+        void Siemens.Automation.Basics.IDlc.Detach() => m_WorkingContext = null;
+
+        Siemens.Automation.Basics.IDlc Siemens.Automation.Basics.IDlc.Clone(Siemens.Automation.Basics.IWorkingContext workingContext) => throw new System.NotSupportedException();
+
+        Siemens.Automation.Basics.PreDetachResults Siemens.Automation.Basics.IDlc.CanUnload => Siemens.Automation.Basics.PreDetachResults.Allow;
+
+        string Siemens.Automation.Basics.IDlc.ClassName => GetType().FullName;
+
+        Siemens.Automation.Basics.IWorkingContext Siemens.Automation.Basics.IDlc.WorkingContext => m_WorkingContext;
 
         public IEnumerable<ITiaProject> OpenedProjects => m_Opened;
 
@@ -66,7 +90,9 @@ namespace Siemens.Automation.ProjectManager
 
             public event System.EventHandler Closing;
 
-            public Siemens.Automation.ObjectFrame.ICorePersistence MainPersistence { get; set; }
+            /// <summary>The persistence of the working context the manager is a DLC of (none for a manager outside one).</summary>
+            public Siemens.Automation.ObjectFrame.ICorePersistence MainPersistence
+                => Manager?.m_WorkingContext?.DlcManager.Load("Siemens.Automation.ObjectFrame.CorePersistence") as Siemens.Automation.ObjectFrame.ICorePersistence;
 
             public object RootObject { get; set; }
 

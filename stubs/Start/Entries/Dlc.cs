@@ -381,7 +381,11 @@ namespace Start.Entries
         /// entry names them (the start reads no registration files): the services of 021's ident manager (and 014's location
         /// manager factory it asks for) under the ids its code loads them by; 019's fingerprint data sink factory under the id of
         /// 035's StringDefs.DlcServiceId.FingerprintDataSinkFactory, the sink the fingerprint service takes where its
-        /// configuration names none.</summary>
+        /// configuration names none; 010's block interface factory under the id of 036's DlcId.BlockInterface (the business
+        /// logic of blocks' interfaces, the IBlockInterfaceCompileSupport 036's service container serves), and its symbol
+        /// declaration provider under the id 010's Declaration loads it by; 040's core-to-domain-object support of software
+        /// targets (CoreToSplDomainObjectSupport_Dlc, of the SwTarget...Legacy namespace the ids name) under both ids its
+        /// callers load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -390,6 +394,10 @@ namespace Start.Entries
             ["PlcLanguages.IdentManager.IMCheckConsistencyLogicFactory"] = "Siemens.Welrator.Lang.IdentManager.DOL.Consistency.IMCheckConsistencyLogicFactory",
             ["Siemens.Simatic.Lang.CrossReference.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory"] = "Siemens.Welrator.Lang.CrossReference.DOL.XRefLocationManager.IdentCompatibilityApi.IdentCompatibleXRefLocationManagerFactory",
             ["BlockLogic.FingerprintDataSinkFactory"] = "Siemens.Welrator.PlcLanguages.FingerprintService.DataSink.FingerprintDataSinkFactory",
+            ["BlockInterface.Factory"] = "Siemens.Welrator.Lang.BlockInterface.Core.BL.BlockInterfaceFactory",
+            ["BlockInterface.DeclarationDataProviderForBlockInterface"] = "Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlockInterface",
+            ["Siemens.Welrator.Lang.SwTarget.Legacy.CoreToSplDomainObjectSupport"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.Legacy.CoreToSplDomainObjectSupport_Dlc",
+            ["Siemens.Simatic.Lang.SwTarget.Legacy.CoreToSplDomainObjectSupport"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.Legacy.CoreToSplDomainObjectSupport_Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			}
 			switch (data.BlockType.ToBlockClass())
 			{
-			case BlockClass.PlcFunctionBlock:
+			case BlockClass.PlcFunctionBlock: case BlockClass.FB:
 				return InterfaceContext.FB;
 			case BlockClass.PlcFunctionBlockSource:
 				return InterfaceContext.FBSource;

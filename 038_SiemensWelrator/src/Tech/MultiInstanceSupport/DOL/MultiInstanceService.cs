@@ -313,7 +313,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             }
             // Proxies are only created for function blocks; the creator is null until a
             // non-library project opened.
-            if (createdObject.Blocktype == Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock ||
+            if (Lang.Types.DOLExternal.TypeSystem.BlockClassConversion.ToBlockType(createdObject.Blocktype) == Lang.Types.DOLExternal.TypeSystem.BlockClassConversion.ToBlockType(Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlock) ||
                 createdObject.Blocktype == Lang.Types.DOLExternal.TypeSystem.BlockClass.FunctionBlockExtended)
             {
                 m_TOProxyCreator?.OnCreate(createdObject);
