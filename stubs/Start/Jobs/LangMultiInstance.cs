@@ -64,7 +64,7 @@ namespace Start.Jobs
                 var projects = (TiaProjectManager)Dlc.Load("Siemens.Automation.ProjectManager.TiaProjectManager");
                 var service = Dlc.Load(ServiceId) as IInterfaceEditorChanges;
                 lines.Add(service == null ? $"service: not loaded: {Failed(ServiceId)}" : $"service: {service.GetType().Name} attached");
-                lines.Add($"  under ConstantStrings.MultiInstanceServiceId ({ConstantStrings.MultiInstanceServiceId}): DLC manager {Dlc.Load(ConstantStrings.MultiInstanceServiceId)?.GetType().Name ?? "none"}, resolver "
+                lines.Add($"  under ConstantStrings.MultiInstanceServiceId: DLC manager {Dlc.Load(ConstantStrings.MultiInstanceServiceId)?.GetType().Name ?? "none"}, resolver "
                     + $"{Dlc.WorkingContext.DlcResolver.Get<IInterfaceEditorChanges>(ConstantStrings.MultiInstanceServiceId)?.GetType().Name ?? "none"}");
                 try
                 {
@@ -93,10 +93,10 @@ namespace Start.Jobs
 
                 // The proxies as the project's store holds them: their business logic is the one 038's proxy factory makes.
                 // The factory's constructor takes the DAC, DOL and UIL factories, which the framework hands in by their DLC ids.
-                var dacs = (ITOProxyDACFactory)Dlc.Load("Siemens.Simatic.Tech.MultiInstanceSupport.DAC.TOProxyDACFactory");
-                var factory = (IBusinessLogicObjectFactory)new TOProxyFactory(persistence, dacs, (ITOProxyDOLFactory)Dlc.Load("Siemens.Simatic.Tech.MultiInstanceSupport.DOL.TOProxyDOLFactory"),
-                    (ITOProxyUILFactory)Dlc.Load("Siemens.Simatic.Tech.MultiInstanceSupport.UIL.TOProxyUILFactory"));
-                int proxyCookie = CoreContext.BusinessLogicCookie("Siemens.Simatic.Tech.MultiInstanceSupport.DOL.TOProxyFactory");
+                var dacs = (ITOProxyDACFactory)Dlc.Load(IdOf(typeof(TOProxyDACFactory)));
+                var factory = (IBusinessLogicObjectFactory)new TOProxyFactory(persistence, dacs, (ITOProxyDOLFactory)Dlc.Load(IdOf(typeof(TOProxyDOLFactory))),
+                    (ITOProxyUILFactory)Dlc.Load(IdOf(typeof(LangGroup::Siemens.Welrator.Tech.MultiInstanceSupport.UIL.TOProxyUILFactory))));
+                int proxyCookie = CoreContext.BusinessLogicCookie(IdOf(typeof(TOProxyFactory)));
                 var deletes = new List<string>();
                 foreach (string arg in args.Skip(1))
                 {
@@ -229,6 +229,9 @@ namespace Start.Jobs
             System.Reflection.MethodBase where = new System.Diagnostics.StackTrace(e).GetFrames()?.FirstOrDefault()?.GetMethod();
             return $"{e.GetType().Name}: {e.Message}{(where == null ? "" : $" (in {where.DeclaringType?.Name}.{where.Name})")}";
         }
+
+        /// <summary>The service id a DLC class carries.</summary>
+        static string IdOf(Type dlc) => ((DlcServiceIdAttribute)Attribute.GetCustomAttribute(dlc, typeof(DlcServiceIdAttribute))).ServiceId;
 
         static string Failed(string id) => Dlc.Failed.TryGetValue(id, out Exception e) ? Describe(e) : "no such DLC";
 

@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.Online
     /// keeps objects up to date across uploads subscribes to its upload notifications (038's TO proxy creator), which
     /// are of the type of a notification going on.
     /// </summary>
-    [DlcServiceId("Siemens.Simatic.PlcLanguages.GlobalOnlineNotificationBroker")]
+    [DlcServiceId(StringDefs.BusinessLogicServiceId.GlobalOnlineNotificationBroker)]
     internal sealed class GlobalOnlineNotificationBroker : DlcBase, INotification, IUploadNotificationPublisher
     {
         public event EventHandler<NotificationEventArgs> Notify;

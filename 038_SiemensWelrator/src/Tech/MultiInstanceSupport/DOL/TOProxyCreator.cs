@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             // The upload broker is used without a null check, so construction fails if it cannot
             // be loaded.
             m_OnlineNotification = ((IWorkingContextDlcFacade)WorkingContextExtensionFacade.Instance).TryLoadDlc<Welrator.PlcLanguages.Online.INotification>
-                (((IDlc)m_CorePersistence.ProjectContext).WorkingContext, "Siemens.Simatic.PlcLanguages.GlobalOnlineNotificationBroker");
+                (((IDlc)m_CorePersistence.ProjectContext).WorkingContext, Welrator.PlcLanguages.StringDefs.BusinessLogicServiceId.GlobalOnlineNotificationBroker);
             m_OnlineNotification.NotifyUpload += OnNotifyUpload;
         }
         #endregion
