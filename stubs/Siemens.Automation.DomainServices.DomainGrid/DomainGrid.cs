@@ -168,10 +168,14 @@ namespace Siemens.Automation.DomainServices.DomainGrid
             return new System.Xml.XmlDocument();
         }
 
-        /// <summary>The stand-in grid offers no services.</summary>
+        /// <summary>The working context it was given and the grid CreateGrid made, as the interfaces that grid implements; no other services.</summary>
         public object GetService(System.Type serviceType)
         {
-            return null;
+            if (serviceType == typeof(Siemens.Automation.Basics.IWorkingContext))
+            {
+                return WorkingContext;
+            }
+            return serviceType.IsInterface && serviceType.IsInstanceOfType(m_Grid) ? m_Grid : null;
         }
     }
 }
