@@ -10,8 +10,18 @@
 // waiting-for-online-data the banner (WaitingForOnlineDataIndicator) as IndicatorBasedDebugWatchJobObserver makes it;
 // fading-form the editor's busy overlay (FadingForm) as BlockEditorControlBase.FadingForm makes it (in the draw settings'
 // FadingFormBackColor, IECPLColors'), shown as a form of its own: no editor control of the tree derives from the base.
+// instructions: the instruction task card's palette (InstructionView: InstructionBrowser, its domain grid), made as the other
+// task cards, before the task card's initializer hands it the editor's support and an instruction logic: no instructions
+// (they come from the system library, which the tree lacks); its column headers' setting made with no value. Left out:
+// InstructionBrowserControl (038's add-new-object control loads it and fills it at once from the system library: the
+// library content's resource manager needs the system library's directories, absent), NewSymbolDialogForm (only an editor
+// logic's NewSymbolDialogSupport opens it, for an editor's operands; its NewSymbolService DLC attaches with 004's
+// ParserUtilities, whose tables are not in the tree), TriggerConditionDialog (opened by the online manager's
+// TriggerConditionDialogHelper with its device's debug device: 011's DebugDevice registers the PLC at 021's ident depository,
+// whose reader mode needs a storage manager that only IdentManager.Init sets: ArgumentNullException 'stoma').
 extern alias LangGroup;
 using System.Windows.Forms;
+using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Automation.FrameApplication;
 using Siemens.Automation.FrameApplication.Toolbar;
 using Siemens.Automation.FrameApplication.ViewManager;
@@ -45,6 +55,13 @@ namespace Start.Jobs
             s_Views["instruction-search"] = () => ((ICustomControlProvider)Dlc.Load(typeof(CustomControlProvider).FullName)).CreateControl();
             s_Views["waiting-for-online-data"] = () => new WaitingForOnlineDataIndicator { Dock = DockStyle.Top };
             s_Views["fading-form"] = () => new FadingForm(IECPLColors.FadingFormBackColor, 0.9);
+            s_Views["instructions"] = () =>
+            {
+                // The column headers' setting, which the framework makes from the installation's setting templates (not here): made
+                // with no value.
+                ((ISettingsService)Dlc.Load("Siemens.Automation.CommonServices.SettingsService")).CreateSetting(ShowHideColumnHeaders.ShowColumnHeadersSetting, null);
+                return TaskCard(new InstructionView());
+            };
         }
 
         /// <summary>A view as the view manager makes it: attached to the project's working context and post-attached, then its control.</summary>
