@@ -350,7 +350,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         ExternalGui = 44,
         ForEach = 45,
         ForEditLock = 46,
-        ForNormalOperation = 47,
+        // The ident depository's registration (021's IdentDepository.Register): its deposits need what its Init makes, which
+        // only a read/write mode runs, so the normal, eventing registration (IBaseIdentManager.Register's default).
+        ForNormalOperation = EventingEnabled,
         Force = 48,
         ForceNew = 49,
         Forward = 50,
