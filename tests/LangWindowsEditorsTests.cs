@@ -13,5 +13,14 @@ namespace Tests
             Assert.Contains("  CheckBox m_EnableOutputInRun 'EnableOutputInRunCheckBoxText' disabled", shown);
             Assert.Contains("  BreakpointListControl BreakpointList", shown);
         }
+
+        [Fact]
+        public void LangWindowOpensTheTriggerConditionDialogWithTheInstanceChoiceDisabledForAFunction()
+        {
+            string shown = Host.Run("lang-window", "trigger-condition-dialog");
+            Assert.StartsWith("Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging.TriggerConditionDialog: ", shown);
+            Assert.Contains("    RadioButton radioButtonInstanceDB disabled", shown);
+            Assert.Contains("    Button buttonOK", shown);
+        }
     }
 }

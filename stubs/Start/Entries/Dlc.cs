@@ -385,7 +385,9 @@ namespace Start.Entries
         /// factory under the id of 036's DlcId.BlockInterface (the business logic of blocks' interfaces, the
         /// IBlockInterfaceCompileSupport 036's service container serves), and its symbol declaration provider under the id 010's
         /// Declaration loads it by; 040's core-to-domain-object support of software targets (CoreToSplDomainObjectSupport_Dlc, of
-        /// the SwTarget...Legacy namespace the ids name) under both ids its callers load it by.</summary>
+        /// the SwTarget...Legacy namespace the ids name) under both ids its callers load it by; 021's ident depository, 006's
+        /// online connection factory (its proxy DLC) and 034's cross-reference information under the ids 011's DebugDevice,
+        /// 006's FrameDlcIds.Online and 036's DlcIds.Iecpl.CrossRef load them by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -399,6 +401,9 @@ namespace Start.Entries
             ["BlockInterface.DeclarationDataProviderForBlockInterface"] = "Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlockInterface",
             ["Siemens.Welrator.Lang.SwTarget.Legacy.CoreToSplDomainObjectSupport"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.Legacy.CoreToSplDomainObjectSupport_Dlc",
             ["Siemens.Simatic.Lang.SwTarget.Legacy.CoreToSplDomainObjectSupport"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.Legacy.CoreToSplDomainObjectSupport_Dlc",
+            ["PlcLanguages.IdentManager.IdentDepository"] = "Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository.IdentDepository",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory+Dlc",
+            ["Siemens.Simatic.PlcLanguages.PLCrossRef.XRefInformation"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.XRefInformationImplementation",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

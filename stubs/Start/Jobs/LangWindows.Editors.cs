@@ -16,9 +16,11 @@
 // InstructionBrowserControl (038's add-new-object control loads it and fills it at once from the system library: the
 // library content's resource manager needs the system library's directories, absent), NewSymbolDialogForm (only an editor
 // logic's NewSymbolDialogSupport opens it, for an editor's operands; its NewSymbolService DLC attaches with 004's
-// ParserUtilities, whose tables are not in the tree), TriggerConditionDialog (opened by the online manager's
-// TriggerConditionDialogHelper with its device's debug device: 011's DebugDevice registers the PLC at 021's ident depository,
-// whose reader mode needs a storage manager that only IdentManager.Init sets: ArgumentNullException 'stoma').
+// ParserUtilities, whose tables are not in the tree).
+// trigger-condition-dialog: the dialog (TriggerConditionDialog) the online manager's TriggerConditionDialogHelper shows for a
+// block's status trigger, made as the online manager makes them with no editor open: the device from the online connection
+// factory for a function of an S7-1500 (its debug device registered at 021's ident depository), its trigger as
+// CreateStatusTrigger makes it, the cross-reference information and settings (the dialog's size settings made with no value).
 extern alias LangGroup;
 using System.Windows.Forms;
 using Siemens.Automation.CommonServices.SettingsService;
@@ -27,6 +29,14 @@ using Siemens.Automation.FrameApplication.Toolbar;
 using Siemens.Automation.FrameApplication.ViewManager;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
+using LangGroup::Siemens.Welrator.PlcLanguages.PLCrossRef;
+using LangGroup::Siemens.Welrator.PlcLanguages.PLInterface.PLDebug;
+using LangGroup::Siemens.Welrator.PlcLanguages.Utilities;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Model.Blocks;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction;
@@ -55,6 +65,36 @@ namespace Start.Jobs
             s_Views["instruction-search"] = () => ((ICustomControlProvider)Dlc.Load(typeof(CustomControlProvider).FullName)).CreateControl();
             s_Views["waiting-for-online-data"] = () => new WaitingForOnlineDataIndicator { Dock = DockStyle.Top };
             s_Views["fading-form"] = () => new FadingForm(IECPLColors.FadingFormBackColor, 0.9);
+            s_Dialogs["trigger-condition-dialog"] = () =>
+            {
+                // The dialog's size settings, which the framework makes from the installation's setting templates (not here): made with
+                // no value.
+                var settings = (ISettingsService)Dlc.Load(DlcIds.Platform.CommonServices.SettingsService);
+                settings.CreateSetting("Welrator/Lang/Frame/TriggerConditionDialog/Width", null);
+                settings.CreateSetting("Welrator/Lang/Frame/TriggerConditionDialog/Height", null);
+                // A block with its block logic (LangBlocks.Blocks) of an S7-1500 (as open-block makes it), taken as the editor logic takes it.
+                ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+                ICoreObject target = LangEditors.NewTarget(context);
+                try
+                {
+                    ICoreObject core = LangBlocks.Blocks(context, target, "FC1=Block_1").GetLinkedObjects(FolderData.AggregatedElements)[0];
+                    var block = (ICodeBlock)IecplUtilitiesFacade.Instance.GetIECPLObject(core);
+                    // The online manager's device (Initialize) and status trigger (CreateStatusTrigger), then its dialog support (its
+                    // breakpoint service, the editor logic's language service, is used only to apply a breakpoint's result: none here).
+                    using (IOnlineDevice device = ((IOnlineConnectionFactory)Dlc.Load(FrameDlcIds.Online.OnlineConnectionFactory)).Create(block))
+                    {
+                        IDebugTrigger trigger = device.CreateTrigger();
+                        trigger.SetMode(TriggerMode.Permanent, 300);
+                        trigger.Event = TriggerEvent.CycleEnd;
+                        new TriggerConditionDialogHelper(device.DebugDevice, block, (IXRefInformation)Dlc.Load(DlcIds.Iecpl.CrossRef.XRefInformation),
+                            settings, null).ShowBlockDialog(trigger, out _);
+                    }
+                }
+                finally
+                {
+                    context.DeleteObjects(new[] { target });
+                }
+            };
             s_Views["instructions"] = () =>
             {
                 // The column headers' setting, which the framework makes from the installation's setting templates (not here): made
