@@ -15,6 +15,7 @@ extern alias LangGroup;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
@@ -42,8 +43,9 @@ namespace Start.Jobs
                     Size = new Size(DpiAwarenessHelper.GetScaledValue(250), DpiAwarenessHelper.GetScaledValue(420)),
                 };
                 var parameters = new NameObjectCollection();
-                parameters.Add("ToFolderDescrpt", new MultiLanguageString("MsgToDesabled", typeof(NewTOControl).Assembly.GetName().Name,
-                    "Siemens.Simatic.PlcLanguages.TechnologicalService.Resource").ToString());
+                // The text in the dialog's resources (the resource namespace NewTOControl names them by).
+                string resources = (string)typeof(NewTOControl).GetField("ResourceNamespace", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                parameters.Add("ToFolderDescrpt", new MultiLanguageString("MsgToDesabled", typeof(NewTOControl).Assembly.GetName().Name, resources).ToString());
                 details.Initialize(parameters);
                 details.Visible = true;
                 return details;
@@ -81,22 +83,30 @@ namespace Start.Jobs
         }
 
         /// <summary>
-        /// Makes a view or shows a dialog for a PLC made in the project (as to-add-dialog makes it), a device of the project (the
-        /// target of the objects below it); the PLC is deleted after.
+        /// Makes a view or shows a dialog for a PLC made in the project as LangEditors.cs makes it; the PLC is deleted after the
+        /// dialog, or with the view when its form disposes it.
         /// </summary>
         static T OnOthersPlc<T>(Func<ICoreObject, T> make)
         {
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject plc = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
-            ((CoreContext)context).SetTarget(plc);
+            ICoreObject plc = LangEditors.NewTarget(context);
+            Action delete = () => context.DeleteObjects(new List<ICoreObject> { plc });
+            T made = default(T);
             try
             {
-                return make(plc);
+                made = make(plc);
+                return made;
             }
             finally
             {
-                context.DeleteObjects(new List<ICoreObject> { plc });
+                if (made is Control view)
+                {
+                    view.Disposed += (s, e) => delete();
+                }
+                else
+                {
+                    delete();
+                }
             }
         }
     }
