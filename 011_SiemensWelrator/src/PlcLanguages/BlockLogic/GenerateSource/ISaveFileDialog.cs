@@ -21,7 +21,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
     {
         Openness,
         GUI,
-        // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        WithDialogsAndUserInteractionAndRunInCommandProcessor = 2,
+        // The mode 031's library document export runs its Openness command in (the command's "Parameters" name the file).
+        WithDialogsAndUserInteractionAndRunInCommandProcessor = Openness,
     }    
 }

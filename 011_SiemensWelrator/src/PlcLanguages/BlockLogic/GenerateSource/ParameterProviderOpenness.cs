@@ -11,14 +11,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
     /// <summary>
     /// The parameters of generating a source from blocks through the automation interface: the blocks, the option and
-    /// the file path come with the command and are checked here (an existing file is not overwritten).
+    /// the file (the "sourceFile" of the command's "Parameters", as 031's document export hands it) come with the
+    /// command and are checked here (an existing file is not overwritten).
     /// </summary>
     internal class ParameterProviderOpenness : IGenerateSourceParameterProvider
     {
         private const string c_GenerateOption = "GenerateOption";
 
-        // Guess: the automation interface names the target file by this argument.
-        private const string c_FilePath = "FilePath";
+        private const string c_Parameters = "Parameters";
+        private const string c_SourceFile = "sourceFile";
 
         private readonly ICoreObject m_ControllerTarget;
         private readonly ICommand m_Command;
@@ -31,7 +32,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
         public string GetAndValidateFilePath(SourceFileType expectedFileType)
         {
-            string filePath = m_Command.Arguments?[c_FilePath] as string;
+            var parameters = m_Command.Arguments?[c_Parameters] as IEnumerable<KeyValuePair<string, object>>;
+            string filePath = (parameters?.FirstOrDefault(parameter => parameter.Key == c_SourceFile).Value as FileInfo)?.FullName;
             if (string.IsNullOrEmpty(filePath))
             {
                 throw new GenerateSourceException(ErrorID.Opns_Fbk_ArgumentNullWithArgumentName, "filePath");
@@ -87,7 +89,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
         public GenerateOption GetGenerateOption()
         {
-            object option = m_Command.Arguments?[c_GenerateOption];
+            // No option given: the enum's default, WithoutDependencies.
+            object option = m_Command.Arguments?[c_GenerateOption] ?? default(GenerateOption);
             if (!(option is GenerateOption))
             {
                 throw new GenerateSourceException(ErrorID.Openness_GenerateASCII_WrongParameters);
