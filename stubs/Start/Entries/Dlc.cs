@@ -4,7 +4,8 @@
 // loaded first where needed. A class that implements IDlc (or IAttachable, as the DLCs a part's
 // configuration names by class, e.g. 002's security wizard page factories) is known by its full name too, and by the
 // id a part's DlcIds class gives under the class's name (a string, or a typed id in a class nested in it); it is attached to the project's working
-// context and post-attached when created (one that throws meanwhile stays unloaded, kept in Failed), and
+// context and post-attached when created (as the framework's manager, it counts as loaded once attached, so a DLC its
+// post-attach loads may load it in turn; one that throws meanwhile stays unloaded, kept in Failed), and
 // pre-detached and detached when unloaded. The context's
 // resolver finds the services the start hands in, and the DLCs loaded, by their type.
 using System;
@@ -135,6 +136,7 @@ namespace Start.Entries
                                 {
                                     return null;
                                 }
+                                s_Loaded[id] = dlc;
                                 attached.PostAttach();
                             }
                             else if (dlc is IAttachable attachable)
@@ -143,6 +145,7 @@ namespace Start.Entries
                                 {
                                     return null;
                                 }
+                                s_Loaded[id] = dlc;
                                 attachable.PostAttach();
                             }
                         }
@@ -151,6 +154,7 @@ namespace Start.Entries
                             // As the framework, the start keeps a DLC that fails to load out and goes on (a framework
                             // service it asks for may not stand in the start).
                             Failed[id] = (e as TargetInvocationException)?.InnerException ?? e;
+                            s_Loaded.Remove(id);
                             return null;
                         }
                         s_Loaded[id] = dlc;
@@ -387,7 +391,8 @@ namespace Start.Entries
         /// Declaration loads it by; 040's core-to-domain-object support of software targets (CoreToSplDomainObjectSupport_Dlc, of
         /// the SwTarget...Legacy namespace the ids name) under both ids its callers load it by; 021's ident depository, 006's
         /// online connection factory (its proxy DLC) and 034's cross-reference information under the ids 011's DebugDevice,
-        /// 006's FrameDlcIds.Online and 036's DlcIds.Iecpl.CrossRef load them by.</summary>
+        /// 006's FrameDlcIds.Online and 036's DlcIds.Iecpl.CrossRef load them by; 034's make service also under the id 011's
+        /// source generation and 034's consistency info load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -404,6 +409,7 @@ namespace Start.Entries
             ["PlcLanguages.IdentManager.IdentDepository"] = "Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository.IdentDepository",
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory+Dlc",
             ["Siemens.Simatic.PlcLanguages.PLCrossRef.XRefInformation"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.XRefInformationImplementation",
+            ["Siemens.Welrator.PlcLanguages.PLCrossRef.MakeService"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.Make.MakeService",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
