@@ -387,7 +387,8 @@ namespace Start.Entries
         /// Declaration loads it by; 040's core-to-domain-object support of software targets (CoreToSplDomainObjectSupport_Dlc, of
         /// the SwTarget...Legacy namespace the ids name) under both ids its callers load it by; 021's ident depository, 006's
         /// online connection factory (its proxy DLC) and 034's cross-reference information under the ids 011's DebugDevice,
-        /// 006's FrameDlcIds.Online and 036's DlcIds.Iecpl.CrossRef load them by.</summary>
+        /// 006's FrameDlcIds.Online and 036's DlcIds.Iecpl.CrossRef load them by; 009's block declaration change broker under the id
+        /// a block's create hook (IecplObjectBase) loads it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -404,6 +405,7 @@ namespace Start.Entries
             ["PlcLanguages.IdentManager.IdentDepository"] = "Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository.IdentDepository",
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory+Dlc",
             ["Siemens.Simatic.PlcLanguages.PLCrossRef.XRefInformation"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.XRefInformationImplementation",
+            ["Siemens.Simatic.Lang.BlockHandling.DOL.SemanticModel.DataProvider.BlockDeclarationRelevantChangeBroker"] = "Siemens.Welrator.Lang.BlockHandling.DOL.SemanticModel.DataProvider.BlockDeclarationRelevantChangeBroker",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
