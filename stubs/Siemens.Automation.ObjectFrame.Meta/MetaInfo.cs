@@ -1,5 +1,5 @@
 // Stands in for the host framework's object frame: the meta model. Types and relations are the
-// generated model classes' static TypeId and RelationId fields (a relation is named by its field);
+// generated model classes' static TypeId and RelationId fields (a relation is named by its field; CoreObject's among them);
 // an attribute set is the interface of that full name, its attributes are the interface's properties.
 using System;
 using System.Collections.Generic;
@@ -82,7 +82,7 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return id.HasValue ? new ObjectTypeInfo(id.Value) : null;
         }
 
-        static IEnumerable<FieldInfo> RelationFields() => LoadedTypes.Where(t => t.IsAbstract && t.IsSealed)
+        static IEnumerable<FieldInfo> RelationFields() => LoadedTypes.Where(t => t.IsAbstract && t.IsSealed || t == typeof(CoreObject))
             .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static)).Where(f => f.FieldType == typeof(RelationId));
     }
 }

@@ -17,6 +17,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public static readonly RelationId Target = GeneratedCodeHelper.CreateRelationId(7700507);
 
+        // The object's comment (the text ICoreAttributes.Comment holds).
+        public static readonly RelationId Comment = GeneratedCodeHelper.CreateRelationId(7700509);
+
         // The objects created under the object.
         public static readonly RelationId Children = GeneratedCodeHelper.CreateRelationId(7700520);
 
