@@ -29,7 +29,7 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>
         /// A stream over the blob's data: to read it (any access but Write), or, with FileAccess.Write, an empty stream whose
-        /// bytes replace the blob's data when it is closed; with FileAccess.ReadWrite a stream holding the data, written
+        /// bytes replace the blob's data when it is flushed or closed; with FileAccess.ReadWrite a stream holding the data, written
         /// back when it is closed.
         /// </summary>
         public System.IO.Stream GetStream(BlobMode mode, System.IO.FileAccess access)
@@ -87,6 +87,13 @@ namespace Siemens.Automation.ObjectFrame
                     m_Blob.SetData(ToArray());
                 }
                 base.Dispose(disposing);
+            }
+
+            /// <summary>A writer that leaves its stream open (an XmlWriter's default) hands the bytes on when it flushes.</summary>
+            public override void Flush()
+            {
+                base.Flush();
+                m_Blob.SetData(ToArray());
             }
         }
 
