@@ -26,9 +26,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.KnowHowProtection
         }
 
         /// <summary>
-        /// The state of a block that is not unlocked: no session.
+        /// The state of a block that is not unlocked: a session without a key, which hands blobs on unchanged (the
+        /// compile units of every block write and read their XML through their block's session).
         /// </summary>
-        public static readonly BlockCryptSession NoCryptSession = null;
+        public static readonly BlockCryptSession NoCryptSession = new BlockCryptSession();
 
         private readonly IProtectionService m_ProtectionService;
         private IProtectionKey m_Key;
@@ -38,6 +39,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.KnowHowProtection
         {
             m_ProtectionService = protectionService ?? throw new ArgumentNullException(nameof(protectionService));
             m_Key = key ?? throw new ArgumentNullException(nameof(key));
+            ErrorState = ErrorStates.NoError;
+        }
+
+        private BlockCryptSession()
+        {
             ErrorState = ErrorStates.NoError;
         }
 
@@ -57,22 +63,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.KnowHowProtection
 
         public CoreXmlBlob EncryptCoreXmlBlob(CoreXmlBlob xmlBlob)
         {
-            return m_ProtectionService.EncryptCoreXmlBlob(Key, xmlBlob);
+            return this == NoCryptSession ? xmlBlob : m_ProtectionService.EncryptCoreXmlBlob(Key, xmlBlob);
         }
 
         public CoreXmlBlob DecryptCoreXmlBlob(CoreXmlBlob xmlBlob)
         {
-            return m_ProtectionService.DecryptCoreXmlBlob(Key, xmlBlob);
+            return this == NoCryptSession ? xmlBlob : m_ProtectionService.DecryptCoreXmlBlob(Key, xmlBlob);
         }
 
         public CoreBlob EncryptCoreBlob(CoreBlob blob)
         {
-            return m_ProtectionService.EncryptCoreBlob(Key, blob);
+            return this == NoCryptSession ? blob : m_ProtectionService.EncryptCoreBlob(Key, blob);
         }
 
         public CoreBlob DecryptCoreBlob(CoreBlob blob)
         {
-            return m_ProtectionService.DecryptCoreBlob(Key, blob);
+            return this == NoCryptSession ? blob : m_ProtectionService.DecryptCoreBlob(Key, blob);
         }
 
         /// <summary>
