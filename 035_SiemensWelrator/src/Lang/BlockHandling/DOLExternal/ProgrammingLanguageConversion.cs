@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
                 case ModelLanguage.NotSpecified: return ProgrammingLanguage.Unspecified;
             }
             ProgrammingLanguage result;
-            return Enum.TryParse(language.ToString(), out result) ? result : ProgrammingLanguage.Undefined;
+            return TryConvert(language, out result) ? result : ProgrammingLanguage.Undefined;
         }
 
         public static ModelLanguage ToModelLanguage(this ProgrammingLanguage language)
@@ -28,7 +28,25 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
                 case ProgrammingLanguage.Unspecified: return ModelLanguage.NotSpecified;
             }
             ModelLanguage result;
-            return Enum.TryParse(language.ToString(), out result) ? result : ModelLanguage.NotSet;
+            return TryConvert(language, out result) ? result : ModelLanguage.NotSet;
+        }
+
+        /// <summary>
+        /// The language of the other side named as one of the language's names: a language has several (Kop = LAD),
+        /// and its ToString gives any of them.
+        /// </summary>
+        private static bool TryConvert<TTo>(Enum language, out TTo result) where TTo : struct
+        {
+            Type type = language.GetType();
+            foreach (string name in Enum.GetNames(type))
+            {
+                if (Enum.Parse(type, name).Equals(language) && Enum.TryParse(name, out result))
+                {
+                    return true;
+                }
+            }
+            result = default(TTo);
+            return false;
         }
 
         public static ProgrammingLanguage? ToBlockHandlingLanguage(this ModelLanguage? language)
