@@ -320,7 +320,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow
         AutoUnregistration = 14,
         AutomaticallyAddIdents = 15,
         Body = 16,
-        BoundToCompu8OrMenu = 17,
+        // The registration of reading a LAD/FBD network's XML (020's FLDNetSerialization.TryReadXml), which opens a transaction
+        // in it: a read/write mode, without eventing.
+        BoundToCompu8OrMenu = EventingNotAffected,
         CachingAndChangeDetection = 18,
         CanRaiseEvent = 19,
         Changeable = 20,
