@@ -57,6 +57,31 @@ namespace Tests
             Assert.Equal("NoExpressionSpecified at 0+0: ", Host.Run("fld-equation", "INT", "2", ""));
         }
 
+        static string Network(string version) => $"<FlgNet Version=\"{version}\" xmlns=\"http://www.siemens.com/automation/2015/FunctionLadderDiagram\"/>";
+
+        [Fact]
+        public void CheckJobPassesABlocksNetworkOfTheCurrentXmlVersion()
+        {
+            Assert.Equal("xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): passed (0 errors, 0 warnings)", Host.Run("fld-check", "LAD", Network("14.0.0.2"), "xml-version"));
+        }
+
+        [Fact]
+        public void XmlVersionCheckLogsAnotherMajorVersionAsErrorAndAMinorOneAsWarningThroughTheMessageCatalogue()
+        {
+            // The logger looks its message up by local id (INVALID_FLD_VERSION_NETWORK, _WARNING) in the installation's catalogue, which the tree lacks.
+            Assert.Equal("xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): refused: KeyNotFoundException: The given key '14' was not present in the dictionary.",
+                Host.Run("fld-check", "FBD", "repair", Network("13.0"), "xml-version"));
+            Assert.Equal("xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): refused: KeyNotFoundException: The given key '16' was not present in the dictionary.",
+                Host.Run("fld-check", "LAD", Network("14.1"), "xml-version"));
+        }
+
+        [Fact]
+        public void ChecksThatReadTheNetworkStopAtTheIdentManagersParserUtilities()
+        {
+            Assert.Equal("uid (FLD UId Check (C0022:FLD:003A)): refused: NotSupportedException: DLC implementing the common interface 'IParserUtilities' is not configured in class ServiceContainer!",
+                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid"));
+        }
+
         static string Document(string name, string source, string resource)
         {
             string dir = Path.Combine(Path.GetTempPath(), "LangFldTests", Guid.NewGuid().ToString("N"));

@@ -5,12 +5,15 @@
 // the parser reads with no compile unit and a call's part, whose ident the compile unit's ident
 // manager makes, stops the reading there. 016: the multilingual texts of a document, the first step of
 // its import (DocumentImporter takes the blocks from the syntax tree reader next, which no class of the
-// tree implements).
+// tree implements). fld-check: a code block made under PLC_1 as the program makes it, with a network given in the stored
+// XML form its compile unit keeps, and 020's consistency checks run on it through their ICheckObject, as the consistency
+// service calls them (the service and the object info are the start's: no class of the tree implements them).
 extern alias LangGroup;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Xml;
 using Siemens.Automation.DataExchange.Import;
 using Siemens.Automation.ObjectFrame;
 using LangGroup::Siemens.Welrator.Lang.DBE;
@@ -27,6 +30,13 @@ using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
 using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import;
+using Siemens.Automation.DomainModel;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using LangGroup::Siemens.Welrator.Lang.BlockHandling.DOLExternal;
+using LangGroup::Siemens.Welrator.Lang.Consistency;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
+using LangGroup::Siemens.Welrator.PlcLanguages.Consistency;
+using LangGroup::Siemens.Welrator.PlcLanguages.Consistency.Facade;
 
 namespace Start.Jobs
 {
@@ -106,6 +116,127 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, texts.MultiLingualTextList.Select(text =>
                 $"{text.Id}: {string.Join(", ", text.Translations.Select(t => $"{t.Key}={t.Value}"))}")
                 .Concat(new[] { $"project cultures: {string.Join(", ", cultures.GetUsedCultures().Select(c => c.Name))}" }));
+        }
+
+        /// <summary>020's consistency checks (their DLCs by class) by the names the job takes.</summary>
+        static readonly Dictionary<string, string> s_Checks = new Dictionary<string, string>(StringComparer.Ordinal)
+        {
+            ["xml-version"] = "XmlVersion.FLDXmlCheckAndRepairDlc",
+            ["uid"] = "UId.FLDUIdCheckAndRepairDlc",
+            ["floating-comment"] = "FloatingComment.FLDFloatingCommentCheckAndRepairDlc",
+            ["connection-wiring"] = "ConnectionWiring.FLDCheckConnectionWiringDlc",
+            ["or-wire"] = "OrWireInKOP.FLDCheckOrWireInKOPDlc",
+            ["tab-or-powerline"] = "PowerlineToTabToOr.FLDCheckTabBetweenOrAndPowerlineDlc",
+            ["template-variables"] = "TemplateVariablesOfParts.FLDCheckTemplateVariablesOfPartsDlc",
+            ["template-values"] = "AllTemplateValuesDefined.FLDCheckAllTemplateValuesDefinedDlc",
+            ["constant-types"] = "TypeOfConstant.FLDCheckTypeOfConstantsDlc",
+            ["zi-order"] = "ZIOrder.FLDCheckZIOrderDlc",
+            ["template-cardinality"] = "TemplateCardinality.FLDTemplateCardinalityDlc",
+            ["xref-details"] = "LocationDetailsCheck.FLDDetailedXRefCheckAndRepairDlc",
+        };
+
+        [Job("fld-check", "LAD|FBD [repair] XML CHECK... - makes the function block FB1 Block_1 of language LAD or FBD under PLC_1 (an S7-1500) with 009's block logic, its create hook run "
+            + "as the framework runs it, gives it a network: a compile unit of the language holding XML (the network's stored form, <FlgNet Version=\"14.0.0.2\" xmlns=\"http://www.siemens.com/automation/2015/FunctionLadderDiagram\">...), "
+            + "and runs each CHECK, one of 020's consistency checks (xml-version, uid, floating-comment, connection-wiring, or-wire, tab-or-powerline, template-variables, template-values, "
+            + "constant-types, zi-order, template-cardinality, xref-details), through its ICheckObject as the consistency service does: CanDo, then Do (with repair: check and repair); "
+            + "it prints whether the check passed, each message its logger wrote and the counts, or what refused it; the target is deleted again at the end")]
+        static string Check(string[] args)
+        {
+            bool repair = args.Length > 1 && args[1] == "repair";
+            int first = repair ? 3 : 2;
+            if (args.Length <= first || args[0] != "LAD" && args[0] != "FBD")
+            {
+                throw new ArgumentException("usage: fld-check LAD|FBD [repair] XML CHECK...");
+            }
+            var checks = args.Skip(first).Select(name => s_Checks.TryGetValue(name, out string check)
+                ? (ICheckObject)Entries.Dlc.Load("Siemens.Welrator.Lang.FLDiagram.DOL.Consistency." + check)
+                : throw new ArgumentException($"unknown check {name}; the checks: {string.Join(", ", s_Checks.Keys)}")).ToList();
+            var network = new XmlDocument();
+            network.LoadXml(args[first - 1]);
+            ProgrammingLanguage language = args[0] == "FBD" ? ProgrammingLanguage.FBD : ProgrammingLanguage.LAD;
+            ICoreContext context = ((ICorePersistence)Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject controller = LangEditors.NewTarget(context);
+            try
+            {
+                ICoreObject coreBlock = LangBlocks.Blocks(context, controller, "FB1=Block_1").GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                var block = (ICodeBlock)coreBlock.GetIECPLObject();
+                // As the framework after creating an object: the business logic's create hook (the block's ident manager model among what it makes).
+                ((ICreateHook)block).OnCreate(coreBlock, null);
+                block.Language = language;
+                block.CompileUnits.InsertNewCompileUnitAt(0, language).XmlDocument = network;
+                var lines = new List<string>();
+                for (int i = 0; i < checks.Count; i++)
+                {
+                    var messages = new List<string>();
+                    var service = new CheckService(CheckConsistencyLogger.Create(info => messages.Add($"  {info.Class}: {info.Message}"), "{0}", args[first + i]));
+                    var info = new SplObjectInfo(coreBlock);
+                    string result;
+                    try
+                    {
+                        result = !checks[i].CanDo(info, service) ? "can't do"
+                            : checks[i].Do(info, repair, service) ? "passed" : "failed";
+                        ICheckConsistencyInfo root = service.Logger.RootInfoObject;
+                        result += $" ({root.ErrorCount} errors, {root.WarningCount} warnings)";
+                    }
+                    catch (Exception e)
+                    {
+                        result = $"refused: {e.GetType().Name}: {e.Message}";
+                    }
+                    lines.Add($"{args[first + i]} ({((IConsistencyProvider)checks[i]).ComponentIdentifier}): {result}");
+                    lines.AddRange(messages);
+                }
+                return string.Join(Environment.NewLine, lines);
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { controller });
+            }
+        }
+
+        /// <summary>The consistency service a check is handed (the framework's part): a standard check, its logger, its own action context.</summary>
+        sealed class CheckService : ICheckConsistencyService
+        {
+            public CheckService(ICheckConsistencyLogger logger)
+            {
+                Logger = logger;
+            }
+
+            public CheckMode Mode => CheckMode.StandardCheck;
+
+            public ICheckConsistencyLogger Logger { get; }
+
+            public IMakeInformation MakeInformation { get; } = new NoMake();
+
+            public CheckAndRepairContext Context { get; } = new CheckAndRepairContext();
+        }
+
+        /// <summary>The start runs no make: whether a block needs compiling can't be told.</summary>
+        sealed class NoMake : IMakeInformation
+        {
+            public bool NeedsToBeCompiled(ICoreObject splCoreObject) => throw new NotSupportedException("no make runs in the start");
+
+            public bool TryGetNeedsToBeCompiled(ICoreObject splCoreObject, out bool splCoreObjectNeedsToBeCompiled) => splCoreObjectNeedsToBeCompiled = false;
+
+            public bool TryGetNeedsToBeCompiled(IIECPLObject splObject, out bool splObjectNeedsToBeCompiled) => splObjectNeedsToBeCompiled = false;
+        }
+
+        /// <summary>The object a check is run on: a standard block of the project.</summary>
+        sealed class SplObjectInfo : ISplObjectInfo
+        {
+            public SplObjectInfo(ICoreObject block)
+            {
+                CoreObj = block;
+            }
+
+            public ICoreObject CoreObj { get; }
+
+            public IIECPLObject IECPLObject => CoreObj.GetIECPLObject();
+
+            public Version CompatibilityVersion => null;
+
+            public Category TypeCategory => Category.Standard;
+
+            public ICoreObject Environment => CoreObj.Context.EnvironmentRootObject;
         }
 
         static string Element(INetworkElement element)
