@@ -388,7 +388,10 @@ namespace Start.Entries
         /// the SwTarget...Legacy namespace the ids name) under both ids its callers load it by; 021's ident depository, 006's
         /// online connection factory (its proxy DLC) and 034's cross-reference information under the ids 011's DebugDevice,
         /// 006's FrameDlcIds.Online and 036's DlcIds.Iecpl.CrossRef load them by; 009's block declaration change broker under the id
-        /// a block's create hook (IecplObjectBase) loads it by.</summary>
+        /// a block's create hook (IecplObjectBase) loads it by; 004's block logic extraction under 035's
+        /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
+        /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
+        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -406,6 +409,9 @@ namespace Start.Entries
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online.OnlineConnectionFactory+Dlc",
             ["Siemens.Simatic.PlcLanguages.PLCrossRef.XRefInformation"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.XRefInformationImplementation",
             ["Siemens.Simatic.Lang.BlockHandling.DOL.SemanticModel.DataProvider.BlockDeclarationRelevantChangeBroker"] = "Siemens.Welrator.Lang.BlockHandling.DOL.SemanticModel.DataProvider.BlockDeclarationRelevantChangeBroker",
+            ["BlockLogic.BlockLogicExtraction"] = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction",
+            ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
+            ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
