@@ -139,7 +139,7 @@ namespace Start.Jobs
             + "as the framework runs it, gives it a network: a compile unit of the language holding XML (the network's stored form, <FlgNet Version=\"14.0.0.2\" xmlns=\"http://www.siemens.com/automation/2015/FunctionLadderDiagram\">...), "
             + "and runs each CHECK, one of 020's consistency checks (xml-version, uid, floating-comment, connection-wiring, or-wire, tab-or-powerline, template-variables, template-values, "
             + "constant-types, zi-order, template-cardinality, xref-details), through its ICheckObject as the consistency service does: CanDo, then Do (with repair: check and repair); "
-            + "it prints whether the check passed, each message its logger wrote and the counts, or what refused it; the target is deleted again at the end")]
+            + "each check on a block of its own; it prints whether the check passed (a check a block is not affected by passes, as one that needs compiling for those that check compiled blocks only), each message its logger wrote and the counts, or what refused it; the target is deleted again after each")]
         static string Check(string[] args)
         {
             bool repair = args.Length > 1 && args[1] == "repair";
@@ -155,18 +155,19 @@ namespace Start.Jobs
             network.LoadXml(args[first - 1]);
             ProgrammingLanguage language = args[0] == "FBD" ? ProgrammingLanguage.FBD : ProgrammingLanguage.LAD;
             ICoreContext context = ((ICorePersistence)Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject controller = LangEditors.NewTarget(context);
-            try
+            var lines = new List<string>();
+            for (int i = 0; i < checks.Count; i++)
             {
-                ICoreObject coreBlock = LangBlocks.Blocks(context, controller, "FB1=Block_1").GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
-                var block = (ICodeBlock)coreBlock.GetIECPLObject();
-                // As the framework after creating an object: the business logic's create hook (the block's ident manager model among what it makes).
-                ((ICreateHook)block).OnCreate(coreBlock, null);
-                block.Language = language;
-                block.CompileUnits.InsertNewCompileUnitAt(0, language).XmlDocument = network;
-                var lines = new List<string>();
-                for (int i = 0; i < checks.Count; i++)
+                // Each check on a block of its own: one that refuses leaves the block's ident manager half made.
+                ICoreObject controller = LangEditors.NewTarget(context);
+                try
                 {
+                    ICoreObject coreBlock = LangBlocks.Blocks(context, controller, "FB1=Block_1").GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                    var block = (ICodeBlock)coreBlock.GetIECPLObject();
+                    // As the framework after creating an object: the business logic's create hook (the block's ident manager model among what it makes).
+                    ((ICreateHook)block).OnCreate(coreBlock, null);
+                    block.Language = language;
+                    block.CompileUnits.InsertNewCompileUnitAt(0, language).XmlDocument = network;
                     var messages = new List<string>();
                     var service = new CheckService(CheckConsistencyLogger.Create(info => messages.Add($"  {info.Class}: {info.Message}"), "{0}", args[first + i]));
                     var info = new SplObjectInfo(coreBlock);
@@ -185,12 +186,12 @@ namespace Start.Jobs
                     lines.Add($"{args[first + i]} ({((IConsistencyProvider)checks[i]).ComponentIdentifier}): {result}");
                     lines.AddRange(messages);
                 }
-                return string.Join(Environment.NewLine, lines);
+                finally
+                {
+                    context.DeleteObjects(new[] { controller });
+                }
             }
-            finally
-            {
-                context.DeleteObjects(new[] { controller });
-            }
+            return string.Join(Environment.NewLine, lines);
         }
 
         /// <summary>The consistency service a check is handed (the framework's part): a standard check, its logger, its own action context.</summary>
@@ -205,19 +206,19 @@ namespace Start.Jobs
 
             public ICheckConsistencyLogger Logger { get; }
 
-            public IMakeInformation MakeInformation { get; } = new NoMake();
+            public IMakeInformation MakeInformation { get; } = new NeverCompiled();
 
             public CheckAndRepairContext Context { get; } = new CheckAndRepairContext();
         }
 
-        /// <summary>The start runs no make: whether a block needs compiling can't be told.</summary>
-        sealed class NoMake : IMakeInformation
+        /// <summary>The make's view of the job's block: made here and never compiled, it needs compiling.</summary>
+        sealed class NeverCompiled : IMakeInformation
         {
-            public bool NeedsToBeCompiled(ICoreObject splCoreObject) => throw new NotSupportedException("no make runs in the start");
+            public bool NeedsToBeCompiled(ICoreObject splCoreObject) => true;
 
-            public bool TryGetNeedsToBeCompiled(ICoreObject splCoreObject, out bool splCoreObjectNeedsToBeCompiled) => splCoreObjectNeedsToBeCompiled = false;
+            public bool TryGetNeedsToBeCompiled(ICoreObject splCoreObject, out bool splCoreObjectNeedsToBeCompiled) => splCoreObjectNeedsToBeCompiled = true;
 
-            public bool TryGetNeedsToBeCompiled(IIECPLObject splObject, out bool splObjectNeedsToBeCompiled) => splObjectNeedsToBeCompiled = false;
+            public bool TryGetNeedsToBeCompiled(IIECPLObject splObject, out bool splObjectNeedsToBeCompiled) => splObjectNeedsToBeCompiled = true;
         }
 
         /// <summary>The object a check is run on: a standard block of the project.</summary>
