@@ -34,6 +34,9 @@ namespace Tests
             Assert.EndsWith(string.Join(Environment.NewLine, "check: 1 errors", "  Validation_LttFolderPathInvalidOrNotAccessible"),
                 Host.Run("trace-config", "ltt", "Long1", Speed, "reduction=1", "folder=/no/such/folder"));
             Assert.Throws<ArgumentException>(() => Host.Run("trace-config", "standard", "Cfg4", "folder=/tmp"));
+            // Signals of one bit (Bool, Bit) and of the time types have their sizes.
+            Assert.EndsWith("check: no errors", Host.Run("trace-config", "standard", "Cfg5", "reduction=1",
+                "signal=Run@%M0.0:Bool", "signal=B@%M1.0:Bit", "signal=Up@%MD4:Time", "signal=At@%MD8:Time_of_Day"));
         }
 
         [Fact]
@@ -45,6 +48,11 @@ namespace Tests
                 Host.Run("trace-config-compare", "Standard", "A", Speed, "reduction=2", "--", "A", Speed, "reduction=3"));
             Assert.Equal("StandardConfigurationComparer: A and A are different",
                 Host.Run("trace-config-compare", "Standard", "A", Speed, "--", "A", "signal=Speed@%MW12:Int"));
+            // The sample events are compared by their maximum duration's text first, then by their durations.
+            Assert.Equal("StandardConfigurationComparer: A and A are different",
+                Host.Run("trace-config-compare", "Standard", "A", Speed, "duration=500", "--", "A", Speed, "duration=600"));
+            Assert.Equal("StandardConfigurationComparer: A and A are equal, hash codes equal",
+                Host.Run("trace-config-compare", "Standard", "A", "signal=Run@%M0.0:Bool", "--", "A", "signal=Run@%M0.0:Bool"));
             Assert.Equal("refused by the comparer provider: no comparer for compare mode 2",
                 Host.Run("trace-config-compare", "2", "A", "reduction=1", "--", "A", "reduction=1"));
         }

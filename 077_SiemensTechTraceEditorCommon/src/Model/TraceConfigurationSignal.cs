@@ -48,7 +48,27 @@ namespace Siemens.TechTrace.Editor.Model
 
         public string Address { get; private set; } = string.Empty;
 
-        public uint BitSize => DataTypeCode.GetTypeBitsCount();
+        /// <summary>A Bool or Bit takes one bit, a Time or TOD 32 and their long forms 64; the numeric types the width the formatters give.</summary>
+        public uint BitSize
+        {
+            get
+            {
+                switch (DataTypeCode)
+                {
+                    case TraceConfigurationSignalTypeCode.Bool:
+                    case TraceConfigurationSignalTypeCode.Bit:
+                        return 1;
+                    case TraceConfigurationSignalTypeCode.Time:
+                    case TraceConfigurationSignalTypeCode.Time_of_Day:
+                        return 32;
+                    case TraceConfigurationSignalTypeCode.LTime:
+                    case TraceConfigurationSignalTypeCode.LTime_of_Day:
+                        return 64;
+                    default:
+                        return DataTypeCode.GetTypeBitsCount();
+                }
+            }
+        }
 
         public uint BitOffset { get; private set; }
 
