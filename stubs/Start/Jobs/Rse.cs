@@ -67,76 +67,98 @@ namespace Start.Jobs
                     report = true
                 }).ToArray()
             };
-            // Written: the installation's meta data folder of the RSE (RseMetaFileAccess opens "Systemdiagnostics").
-            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Meta", "Systemdiagnostics");
+            // Written: the installation's meta data folder of the RSE (RseMetaFileAccess opens "Systemdiagnostics", a name 048's
+            // factory fixes); the run removes the files and the folders it made again.
+            string meta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Meta");
+            string folder = Path.Combine(meta, "Systemdiagnostics");
+            string[] made = new[] { folder, meta }.Where(f => !Directory.Exists(f)).ToArray();
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, "Simatic-Rse-AlarmCategories.xml");
             string textTemplateFile = Path.Combine(folder, "Simatic-Rse-AlarmTextTemplates.xml");
             string templateFile = Path.Combine(folder, "Simatic-Rse-AlarmSendAndAckTemplates.xml");
             try
             {
-                Write(file, categories);
-                Write(textTemplateFile, textTemplates);
-                Write(templateFile, templates);
+                try
+                {
+                    Write(file, categories);
+                    Write(textTemplateFile, textTemplates);
+                    Write(templateFile, templates);
+                }
+                catch (InvalidOperationException e)
+                {
+                    throw new InvalidOperationException($"write: refused, {e.Message} {e.InnerException?.Message}".TrimEnd(), e);
+                }
+                log.Add($"written: {categories.AlarmCategory.Length} categories ({new FileInfo(file).Length} bytes), {textTemplates.AlarmTextTemplate.Length} text and {templates.AlarmTextTemplate.Length} send-and-acknowledge templates");
+
+                // Read: a meta data service of the RSE business logic's services (a new one, as the DLC's reads its files once).
+                // The framework's primary project manager, whose project events the RSE business logic follows.
+                if (Dlc.WorkingContext.DlcResolver.Get<IPrimaryProjectManager>() == null)
+                {
+                    Dlc.AddService(new PrimaryProjectManager());
+                }
+                var rse = (IServiceProvider)Dlc.Load(typeof(RseBusinessLogic).FullName);
+                var metaData = new RseMetaDataService();
+                metaData.Init(rse);
+                IDictionary<int, Siemens.Welrator.RSE.Interfaces.Logic.BusinessLogic.Serializer.IAlarmCategory> read;
+                try
+                {
+                    read = metaData.AlarmCategories;
+                }
+                catch (ArgumentException e)
+                {
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, log.Concat(new[] { $"read: refused, {e.GetType().Name}: {e.Message}" })), e);
+                }
+                log.Add($"read: {read.Count} categories, {metaData.AlarmTextTemplates.Count} text and {metaData.AlarmSendAndAckTemplates.Count} send-and-acknowledge templates");
+                foreach (var category in read.Values.OrderBy(c => c.AlarmId))
+                {
+                    log.Add($"  alarm id {category.AlarmId}: text list {category.TextListType}, template {category.AlarmTextTemplateId ?? "none"}");
+                }
+
+                // Checked: the system diagnosis alarm of each category asked for, made by the business logic.
+                var services = new Services(metaData, rse);
+                // The CPU the alarms are made for: a controller of the project with the subtype given.
+                var context = new CoreContext();
+                ICoreObject plc = context.CreateObject(ControllerTargetData.TypeId, null, null);
+                ((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Subtype = cpu;
+                bool refused = false;
+                foreach (string name in alarmArgs)
+                {
+                    if (!Enum.TryParse(name, out AlarmCategoryTypeId id))
+                    {
+                        log.Add($"{name}: no alarm category type");
+                        refused = true;
+                        continue;
+                    }
+                    try
+                    {
+                        // The alarm's text list is its category's.
+                        var alarm = new DiagnosticAlarmV12(id, plc, services, read.TryGetValue((int)id, out var category) ? category.TextListType : 0, null);
+                        log.Add($"{name} ({(int)id}): alarm number 0x{alarm.AlarmNumber:X8}, text list {alarm.TextListName}");
+                        log.Add($"  acknowledged: {alarm.Acknowledgement}");
+                    }
+                    catch (InvalidOperationException e)
+                    {
+                        log.Add($"{name} ({(int)id}) refused: {e.Message}");
+                        refused = true;
+                    }
+                }
+                // A refusal ends the start with an error, as the parts' exceptions do: the lines go with it.
+                if (refused)
+                {
+                    throw new InvalidOperationException(string.Join(Environment.NewLine, log));
+                }
+                return string.Join(Environment.NewLine, log);
             }
-            catch (InvalidOperationException e)
+            finally
             {
                 File.Delete(file);
                 File.Delete(textTemplateFile);
                 File.Delete(templateFile);
-                return $"write: refused, {e.Message} {e.InnerException?.Message}".TrimEnd();
-            }
-            log.Add($"written: {categories.AlarmCategory.Length} categories ({new FileInfo(file).Length} bytes), {textTemplates.AlarmTextTemplate.Length} text and {templates.AlarmTextTemplate.Length} send-and-acknowledge templates");
-
-            // Read: a meta data service of the RSE business logic's services (a new one, as the DLC's reads its files once).
-            // The framework's primary project manager, whose project events the RSE business logic follows.
-            if (Dlc.WorkingContext.DlcResolver.Get<IPrimaryProjectManager>() == null)
-            {
-                Dlc.AddService(new PrimaryProjectManager());
-            }
-            var rse = (IServiceProvider)Dlc.Load(typeof(RseBusinessLogic).FullName);
-            var metaData = new RseMetaDataService();
-            metaData.Init(rse);
-            IDictionary<int, Siemens.Welrator.RSE.Interfaces.Logic.BusinessLogic.Serializer.IAlarmCategory> read;
-            try
-            {
-                read = metaData.AlarmCategories;
-            }
-            catch (ArgumentException e)
-            {
-                return string.Join(Environment.NewLine, log.Concat(new[] { $"read: refused, {e.GetType().Name}: {e.Message}" }));
-            }
-            log.Add($"read: {read.Count} categories, {metaData.AlarmTextTemplates.Count} text and {metaData.AlarmSendAndAckTemplates.Count} send-and-acknowledge templates");
-            foreach (var category in read.Values.OrderBy(c => c.AlarmId))
-            {
-                log.Add($"  alarm id {category.AlarmId}: text list {category.TextListType}, template {category.AlarmTextTemplateId ?? "none"}");
-            }
-
-            // Checked: the system diagnosis alarm of each category asked for, made by the business logic.
-            var services = new Services(metaData, rse);
-            // The CPU the alarms are made for: a controller of the project with the subtype given.
-            var context = new CoreContext();
-            ICoreObject plc = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Subtype = cpu;
-            foreach (string name in alarmArgs)
-            {
-                if (!Enum.TryParse(name, out AlarmCategoryTypeId id))
+                foreach (string directory in made.Where(f => !Directory.EnumerateFileSystemEntries(f).Any()))
                 {
-                    log.Add($"{name}: no alarm category type");
-                    continue;
-                }
-                try
-                {
-                    var alarm = new DiagnosticAlarmV12(id, plc, services, 0, null);
-                    log.Add($"{name} ({(int)id}): alarm number 0x{alarm.AlarmNumber:X8}, text list {alarm.TextListName}");
-                    log.Add($"  acknowledged: {alarm.Acknowledgement}");
-                }
-                catch (InvalidOperationException e)
-                {
-                    log.Add($"{name} ({(int)id}) refused: {e.Message}");
+                    Directory.Delete(directory);
                 }
             }
-            return string.Join(Environment.NewLine, log);
         }
 
         /// <summary>Writes meta data as the part's serializer for its type does.</summary>
