@@ -444,7 +444,7 @@ namespace Tests
         public void TrendViewPropertiesJobConvertsTheAxisValuesCurvesAndButtonsThroughTheirConvertersAndRefusesACurveAsAxisValueAndACurveOfNoTag()
         {
             string result = Host.Run("hmi-trend-view-properties", "tag:Tag_1", "ValueAxis1Begin=10", "ValueAxis1End=Tag_1", "Curves=Curve_1,Curve_2:Tag_1",
-                "ButtonBarStyle=32", "ButtonBarElements=1,3", "ValueAxis1Begin=@Curve_1", "Curves=Curve_3:Missing", "Curves=Curve_3");
+                "ButtonBarStyle=32", "ButtonBarElements=1,3", "ValueAxis1Begin=@Curve_1", "Curves=Curve_3:Missing", "Curves=Curve_3", "Curves=Curve_1:Tag_1");
 
             string[] lines = result.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Equal("ValueAxis1Begin=10 (TrendViewAxisValueTypeConverter): \"10\" (HmiConstValue)", lines[2]);
@@ -455,6 +455,8 @@ namespace Tests
             Assert.Contains("HmiCurve", lines[7]);
             Assert.Equal("Curves=Curve_3:Missing (TrendViewCurvesTypeConverter): refused: curve Curve_3: no tag Missing in the project", lines[8]);
             Assert.Equal("Curves=Curve_3 (TrendViewCurvesTypeConverter): \"Trend view_1\\Curve_3\"", lines[9]);
+            // A set replaces the value: the curves it held are gone, their names free again.
+            Assert.Equal("Curves=Curve_1:Tag_1 (TrendViewCurvesTypeConverter): \"Trend view_1\\Curve_1 (TrendTag)\"", lines[10]);
         }
 
         [Fact]

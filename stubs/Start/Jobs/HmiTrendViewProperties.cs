@@ -95,7 +95,7 @@ namespace Start.Jobs
                         }
                         IList list = property.PropertyType == typeof(short[])
                             ? (IList)SplitItems(text).Select(item => short.Parse(item, culture)).ToArray()
-                            : MakeCurves(curveManager, tagManager, view, SplitItems(text));
+                            : MakeCurves(curveManager, tagManager, view, (IList)property.GetValue(view), SplitItems(text));
                         value = converter.CanConvertFrom(descriptorContext, typeof(IList)) ? converter.ConvertFrom(descriptorContext, culture, list) : list;
                         if (!converter.CanConvertFrom(descriptorContext, typeof(string)))
                         {
@@ -133,13 +133,21 @@ namespace Start.Jobs
             return text.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        /// <summary>The curves the curve list editor adds to the view: NAME[:TAG], the curve showing the tag TAG.</summary>
-        private static HmiObjectHandleList MakeCurves(HmiObjectManager curveManager, HmiObjectManager tagManager, IHmiObject view, string[] items)
+        /// <summary>
+        /// The curves the curve list editor puts in the view in place of its curves <paramref name="old"/>: NAME[:TAG], the curve
+        /// showing the tag TAG.
+        /// </summary>
+        private static HmiObjectHandleList MakeCurves(HmiObjectManager curveManager, HmiObjectManager tagManager, IHmiObject view, IList old, string[] items)
         {
             var curves = new HmiObjectHandleList();
             // The tags are looked up before any curve is made: a refused value leaves no curve in the view.
             IHmiObject[] tags = items.Select(item => item.Split(':')).Select(parts => parts.Length < 2 ? null
                 : tagManager.GetHmiObject(parts[1], true) ?? throw new ArgumentException($"curve {parts[0]}: no tag {parts[1]} in the project")).ToArray();
+            // The value is replaced: the curves it held are deleted (which frees their names).
+            foreach (HmiObjectHandle curve in old ?? new object[0])
+            {
+                curve.GetHmiBaseObject(curveManager)?.Delete();
+            }
             for (int i = 0; i < items.Length; i++)
             {
                 var curve = (HmiCurve)curveManager.CreateHmiObject(view.Handle, items[i].Split(':')[0]).BaseHmiObject;
