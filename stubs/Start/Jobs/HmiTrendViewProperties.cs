@@ -20,7 +20,7 @@ namespace Start.Jobs
         [Job("hmi-trend-view-properties", "[xy] [tag:NAME...] PROPERTY=VALUE... - makes a trend view screen item (with xy: an XY trend view) through the project's managers, and a tag of each NAME; "
             + "then sets each PROPERTY of the view from VALUE through the converter the property carries (TypeDescriptor, as the property grid does) and prints the text the converter gives back for it, the standard values where it offers them, "
             + "and what a converter refuses. VALUE is the text typed (e.g. ValueAxis1Begin=1.5: a constant, or a tag's name), @NAME the project's object NAME dropped on the property (a tag or curve), "
-            + "and for a list property (Curves, ButtonBarElements) the items its list editor gives, comma-separated: a curve NAME[:TAG] made through the curve manager (showing the tag TAG), a button id")]
+            + "and for a list property (Curves, ButtonBarElements) the items its list editor gives, comma-separated: a curve NAME[:TAG] made through the curve manager (showing the tag TAG; the curves the view held are deleted), a button id")]
         static string TrendViewProperties(string[] args)
         {
             bool xy = args.Length > 0 && args[0] == "xy";

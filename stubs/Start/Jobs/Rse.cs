@@ -22,9 +22,9 @@ namespace Start.Jobs
     static class Rse
     {
         [Job("rse-alarm-categories", "[--cpu SUBTYPE] ALARMID:TEXTLIST[:TEMPLATE]... [EVENTCLASS=ACK...] [-- CATEGORY...] - writes the alarm categories, the text templates they name and the send-and-acknowledge templates of the event classes "
-            + "(ACK true or false) through the part's serializers into the installation's meta data (Meta/Systemdiagnostics beside the start), reads them back through the RSE meta data service of the RSE business logic DLC, "
-            + "and makes a system diagnosis alarm (DiagnosticAlarmV12) of each CATEGORY (an AlarmCategoryTypeId name or number) for a CPU of SUBTYPE (default S71500.CPU): its alarm number, text list and whether it is acknowledged (from the send-and-acknowledge template of its event class); "
-            + "an id the category schema doesn't hold, a category twice or a CATEGORY without a category is refused by the part's code")]
+            + "(ACK true or false) through the part's serializers into the installation's meta data (Meta/Systemdiagnostics beside the start, removed again at the end), reads them back through the RSE meta data service of the RSE business logic DLC, "
+            + "and makes a system diagnosis alarm (DiagnosticAlarmV12) of each CATEGORY (an AlarmCategoryTypeId name or number) for a CPU of SUBTYPE (default S71500.CPU): its alarm number, text list (its category's) and whether it is acknowledged (from the send-and-acknowledge template of its event class); "
+            + "an id the category schema doesn't hold, a category twice, a template file without templates or a CATEGORY without a category is refused by the part's code (the start ends with an error, exit code 1)")]
         static string AlarmCategories(string[] args)
         {
             string cpu = "S71500.CPU";
