@@ -396,7 +396,8 @@ namespace Start.Entries
         /// a block's create hook (IecplObjectBase) loads it by; 004's block logic extraction under 035's
         /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
         /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
-        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them.</summary>
+        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 026's instruction profile service
+        /// under the id 026's library content service and 006's profile editor load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -418,6 +419,7 @@ namespace Start.Entries
             ["BlockLogic.BlockLogicExtraction"] = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction",
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
+            ["Siemens.Welrator.PlcLanguages.BlockLogic.InstructionProfileService"] = "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.InstructionProfileService",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

@@ -1,5 +1,6 @@
 // Stands in for the framework's feedback service (the DLC Siemens.Automation.CommonServices.FeedbackService): the start
-// shows no message list; its default context (a FeedbackLog) keeps the messages logged, for the jobs to print.
+// shows no message list; its default context (a FeedbackLog) keeps the messages logged, for the jobs to print. It is a DLC
+// of the project's context, as the framework's callers load it (by id, as an IDlc).
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
@@ -7,7 +8,7 @@ using Siemens.Automation.CommonServices;
 namespace Start.Entries
 {
     [DlcServiceId("Siemens.Automation.CommonServices.FeedbackService")]
-    public sealed class FeedbackServiceDlc : IFeedbackService
+    public sealed class FeedbackServiceDlc : ServiceDlc, IFeedbackService
     {
         readonly HashSet<string> m_DoNotShowAgain = new HashSet<string>();
 
