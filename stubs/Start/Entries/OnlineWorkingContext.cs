@@ -1,7 +1,7 @@
 // Stands in for the framework's online working context: the context (scope OnlineProject) the framework opens below the
 // project's when going online, in which the online side's DLCs are attached. Its DLC manager keeps its own instance of
 // each DLC (an IDlc class found by the id through the project's DLC manager, attached to this context); the framework's
-// services that are no DLC it takes from the project's context. Closed, it detaches the DLCs it loaded.
+// services that are no DLC, and those the start serves as DLCs of its own (ServiceDlc), it takes from the project's context. Closed, it detaches the DLCs it loaded.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,7 @@ namespace Start.Entries
         /// <summary>Raised for a service removed and for a DLC unloaded from this context, before it is detached.</summary>
         public event ServiceChangedEventHandler ServiceRemovedEvent;
 
-        /// <summary>This context's instance of the DLC under the id; a framework service that is no DLC, the project's.</summary>
+        /// <summary>This context's instance of the DLC under the id; a framework service that is no DLC or is the start's, the project's.</summary>
         public object Load(string dlcId)
         {
             lock (m_Loaded)
@@ -59,7 +59,7 @@ namespace Start.Entries
                 }
                 string className = Dlc.WorkingContext.DlcManager.GetMetaInfo(dlcId)?.ClassName;
                 Type type = className == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className, false)).FirstOrDefault(t => t != null);
-                if (type == null || !typeof(IDlc).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+                if (type == null || !typeof(IDlc).IsAssignableFrom(type) || typeof(ServiceDlc).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
                 {
                     return Dlc.Load(dlcId);
                 }
