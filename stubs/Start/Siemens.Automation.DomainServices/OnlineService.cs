@@ -52,7 +52,7 @@ namespace Siemens.Automation.DomainServices
             }
         }
 
-        /// <summary>A target may go offline where it is online and none registered for online objects.</summary>
+        /// <summary>A target may go offline where it is online and every object registered for online lets it.</summary>
         public bool CanGoOffline(ICoreObject offlineTarget) => GetOnlineState(offlineTarget) == TargetOnlineState.Online && Notifications().All(n => n.CanGoOffline(offlineTarget));
 
         public void GoOffline(ICoreObject offlineTarget)
