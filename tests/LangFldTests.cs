@@ -76,10 +76,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ChecksThatReadTheNetworkStopAtTheIdentManagersParserUtilities()
+        public void ChecksThatReadTheNetworkStopAtTheCrossReferenceDataSourceOfTheIdentManagersTransaction()
         {
-            Assert.Equal("uid (FLD UId Check (C0022:FLD:003A)): refused: NotSupportedException: DLC implementing the common interface 'IParserUtilities' is not configured in class ServiceContainer!",
+            Assert.Equal("uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context",
                 Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid"));
+        }
+
+        [Fact]
+        public void TemplateChecksPassANetworkWithoutTemplatesThroughTheIdentManagersDisplayStrategies()
+        {
+            Assert.Equal(string.Join(Environment.NewLine,
+                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): passed (0 errors, 0 warnings)",
+                    "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)"),
+                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "template-values", "template-cardinality"));
         }
 
         static string Document(string name, string source, string resource)

@@ -40,9 +40,10 @@ namespace Tests
         }
 
         [Fact]
-        public void ConstantParseJobHasNoParserWithoutTheStlGrammarTables()
+        public void ConstantParseJobMakesTheStlParserAndStopsAtItsGrammarEngine()
         {
-            Assert.StartsWith("no constant-value parser", Host.Run("constant-parse", "TIA", "Int", "18"));
+            // The lexer's tables are there; the grammar engine stands in, and the parser's cleanup fails on the stacks it never set up.
+            Assert.Equal("18: refused (NullReferenceException: Object reference not set to an instance of an object)", Host.Run("constant-parse", "TIA", "Int", "18"));
         }
 
         [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the host framework: the settings service DLC ("Siemens.Automation.CommonServices.SettingsService"). It keeps
 // the settings of the session in memory, by path ("Node/Name"): a setting is there once it is created (from a template, whose
 // definitions are not here: with no value) or a value is set; a node is there while a setting lies below it. A changed value is
-// reported to the handlers added for its path.
+// reported to the handlers added for its path. The application's mnemonic (General/Application/Mnemonic) is there from the
+// start, with the value the STL parser takes as its default (Mnemonic.AWL, the German mnemonics).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +13,10 @@ namespace Siemens.Automation.CommonServices.SettingsService
     [DlcServiceId("Siemens.Automation.CommonServices.SettingsService")]
     public sealed class SettingsServiceDlc : ISettingsService, IDlc
     {
-        readonly Dictionary<string, object> m_Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        readonly Dictionary<string, object> m_Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "General/Application/Mnemonic", (int)Siemens.Automation.DomainModel.Mnemonic.AWL },
+        };
         readonly Dictionary<string, EventHandler<SettingChangedEventArgs>> m_Handlers = new Dictionary<string, EventHandler<SettingChangedEventArgs>>(StringComparer.OrdinalIgnoreCase);
 
         public bool SettingExists(string settingPath)

@@ -1,6 +1,10 @@
-// Stand-in for the parser generator's output (Yacc++): the tables of the TIA STL lexer. The generated tables are not
-// in the tree: the command, state and start-state tables are empty, and so is the generated (German mnemonic) keyword
-// table; the parser (Parser) puts its own international keyword table in its place before it makes a lexer.
+// Stand-in for the parser generator's output (Yacc++): the tables of the TIA STL lexer. The command and state tables
+// are not in the tree and stay empty (the engine can't scan without them). Built from the tree: the start state of the
+// one lexer class the parser makes (class 0: state 0, the first of the state table), and the German mnemonic keyword
+// table: the international table of Parser (m_InternationalKeywords), entry for entry in the same order with the same
+// tokens, each keyword under its German mnemonic (the language's published mnemonic set, as AwlTables also writes it:
+// I/Q/C operands as E/A/Z, A as U, jumps JU/JC.. as SPA/SPB.., OPN as AUF, timers SP/SE/SD/SF as SI/SV/SE/SA, counters
+// CU/CD as ZV/ZR, CAR as TAR ...). The parser puts the international table in its place for the international mnemonic.
 namespace yy_lol
 {
 	public partial class yy_lex_tiaawl_obj
@@ -9,8 +13,116 @@ namespace yy_lol
 
 		private static readonly yy_lex_small_dt[] yy_lex_tiaawl_state = new yy_lex_small_dt[0];
 
-		private static readonly int[] yy_lex_tiaawl_start_state = new int[0];
+		private static readonly int[] yy_lex_tiaawl_start_state = new int[] { 0 };
 
-		public static yy_lex_kw_obj[] yy_lex_tiaawl_kw_tbl = new yy_lex_kw_obj[0];
+		public static yy_lex_kw_obj[] yy_lex_tiaawl_kw_tbl = new yy_lex_kw_obj[]
+		{
+			new yy_lex_kw_obj(342, 3, "stw"), new yy_lex_kw_obj(332, 3, "bie"), new yy_lex_kw_obj(328, 3, "pad"),
+			new yy_lex_kw_obj(327, 3, "ped"), new yy_lex_kw_obj(322, 2, "ad"), new yy_lex_kw_obj(321, 2, "ed"),
+			new yy_lex_kw_obj(320, 3, "paw"), new yy_lex_kw_obj(319, 3, "pew"), new yy_lex_kw_obj(314, 2, "aw"),
+			new yy_lex_kw_obj(313, 2, "ew"), new yy_lex_kw_obj(312, 3, "pab"), new yy_lex_kw_obj(311, 3, "peb"),
+			new yy_lex_kw_obj(306, 2, "ab"), new yy_lex_kw_obj(305, 2, "eb"), new yy_lex_kw_obj(300, 1, "z"),
+			new yy_lex_kw_obj(299, 1, "e"), new yy_lex_kw_obj(297, 1, "a"), new yy_lex_kw_obj(292, 3, "auf"),
+			new yy_lex_kw_obj(293, 5, "aufdi"), new yy_lex_kw_obj(284, 3, "tad"), new yy_lex_kw_obj(283, 3, "taw"),
+			new yy_lex_kw_obj(282, 3, "itd"), new yy_lex_kw_obj(280, 4, "rnd+"), new yy_lex_kw_obj(279, 4, "rnd-"),
+			new yy_lex_kw_obj(277, 3, "dtr"), new yy_lex_kw_obj(276, 3, "dtb"), new yy_lex_kw_obj(275, 3, "btd"),
+			new yy_lex_kw_obj(274, 3, "itb"), new yy_lex_kw_obj(273, 3, "bti"), new yy_lex_kw_obj(268, 3, "ssi"),
+			new yy_lex_kw_obj(267, 3, "ssd"), new yy_lex_kw_obj(260, 2, "ud"), new yy_lex_kw_obj(257, 2, "uw"),
+			new yy_lex_kw_obj(248, 3, "spl"), new yy_lex_kw_obj(246, 4, "sppz"), new yy_lex_kw_obj(245, 4, "spmz"),
+			new yy_lex_kw_obj(244, 3, "spu"), new yy_lex_kw_obj(243, 3, "sps"), new yy_lex_kw_obj(242, 5, "spbin"),
+			new yy_lex_kw_obj(241, 4, "spbi"), new yy_lex_kw_obj(240, 5, "spbnb"), new yy_lex_kw_obj(239, 4, "spbb"),
+			new yy_lex_kw_obj(238, 4, "spbn"), new yy_lex_kw_obj(237, 3, "spn"), new yy_lex_kw_obj(236, 3, "spm"),
+			new yy_lex_kw_obj(235, 3, "spp"), new yy_lex_kw_obj(234, 3, "spz"), new yy_lex_kw_obj(233, 3, "spo"),
+			new yy_lex_kw_obj(232, 3, "spb"), new yy_lex_kw_obj(231, 3, "spa"), new yy_lex_kw_obj(219, 4, "negr"),
+			new yy_lex_kw_obj(218, 2, "/r"), new yy_lex_kw_obj(217, 2, "*r"), new yy_lex_kw_obj(216, 2, "-r"),
+			new yy_lex_kw_obj(215, 2, "+r"), new yy_lex_kw_obj(214, 3, ">=r"), new yy_lex_kw_obj(213, 2, ">r"),
+			new yy_lex_kw_obj(212, 3, "<=r"), new yy_lex_kw_obj(211, 2, "<r"), new yy_lex_kw_obj(210, 3, "<>r"),
+			new yy_lex_kw_obj(209, 3, "==r"), new yy_lex_kw_obj(208, 3, ">=d"), new yy_lex_kw_obj(207, 2, ">d"),
+			new yy_lex_kw_obj(206, 3, "<=d"), new yy_lex_kw_obj(205, 2, "<d"), new yy_lex_kw_obj(204, 3, "<>d"),
+			new yy_lex_kw_obj(203, 3, "==d"), new yy_lex_kw_obj(202, 3, ">=i"), new yy_lex_kw_obj(201, 2, ">i"),
+			new yy_lex_kw_obj(200, 3, "<=i"), new yy_lex_kw_obj(199, 2, "<i"), new yy_lex_kw_obj(198, 3, "<>i"),
+			new yy_lex_kw_obj(197, 3, "==i"), new yy_lex_kw_obj(193, 2, "/d"), new yy_lex_kw_obj(192, 2, "*d"),
+			new yy_lex_kw_obj(191, 2, "-d"), new yy_lex_kw_obj(190, 2, "+d"), new yy_lex_kw_obj(189, 4, "negi"),
+			new yy_lex_kw_obj(188, 4, "invi"), new yy_lex_kw_obj(187, 2, "/i"), new yy_lex_kw_obj(186, 2, "*i"),
+			new yy_lex_kw_obj(185, 2, "-i"), new yy_lex_kw_obj(184, 2, "+i"), new yy_lex_kw_obj(183, 3, "tdb"),
+			new yy_lex_kw_obj(182, 3, "beb"), new yy_lex_kw_obj(176, 3, "bea"), new yy_lex_kw_obj(175, 4, "+ar2"),
+			new yy_lex_kw_obj(174, 4, "+ar1"), new yy_lex_kw_obj(173, 2, "zr"), new yy_lex_kw_obj(172, 2, "zv"),
+			new yy_lex_kw_obj(170, 2, "sv"), new yy_lex_kw_obj(168, 2, "sa"), new yy_lex_kw_obj(167, 2, "se"),
+			new yy_lex_kw_obj(166, 2, "si"), new yy_lex_kw_obj(165, 2, "lc"), new yy_lex_kw_obj(164, 1, "="),
+			new yy_lex_kw_obj(157, 2, "un"), new yy_lex_kw_obj(156, 1, "u"), new yy_lex_kw_obj(153, 4, ")mcr"),
+			new yy_lex_kw_obj(152, 4, "mcr("), new yy_lex_kw_obj(151, 3, "<>0"), new yy_lex_kw_obj(150, 2, ">0"),
+			new yy_lex_kw_obj(149, 3, ">=0"), new yy_lex_kw_obj(148, 2, "<0"), new yy_lex_kw_obj(147, 3, "<=0"),
+			new yy_lex_kw_obj(146, 3, "==0"), new yy_lex_kw_obj(145, 1, "+"), new yy_lex_kw_obj(144, 1, ")"),
+			new yy_lex_kw_obj(143, 3, "xn("), new yy_lex_kw_obj(142, 2, "x("), new yy_lex_kw_obj(141, 3, "on("),
+			new yy_lex_kw_obj(140, 2, "o("), new yy_lex_kw_obj(139, 3, "un("), new yy_lex_kw_obj(138, 2, "u("),
+			new yy_lex_kw_obj(132, 2, "l#"), new yy_lex_kw_obj(128, 2, "b#"), new yy_lex_kw_obj(127, 2, "p#"),
+			new yy_lex_kw_obj(129, 2, "w#"), new yy_lex_kw_obj(130, 3, "dw#"), new yy_lex_kw_obj(131, 3, "lw#"),
+			new yy_lex_kw_obj(133, 1, "#"), new yy_lex_kw_obj(126, 1, "("), new yy_lex_kw_obj(103, 3, "udt"),
+			new yy_lex_kw_obj(100, 2, "dt"), new yy_lex_kw_obj(100, 13, "date_and_time"), new yy_lex_kw_obj(97, 3, "tod"),
+			new yy_lex_kw_obj(97, 11, "time_of_day"), new yy_lex_kw_obj(34, 18, "organization_block"),
+			new yy_lex_kw_obj(35, 22, "end_organization_block"), new yy_lex_kw_obj(36, 10, "data_block"),
+			new yy_lex_kw_obj(37, 14, "end_data_block"), new yy_lex_kw_obj(38, 8, "function"), new yy_lex_kw_obj(39, 12, "end_function"),
+			new yy_lex_kw_obj(40, 14, "function_block"), new yy_lex_kw_obj(41, 18, "end_function_block"),
+			new yy_lex_kw_obj(42, 15, "system_function"), new yy_lex_kw_obj(43, 19, "end_system_function"),
+			new yy_lex_kw_obj(44, 21, "system_function_block"), new yy_lex_kw_obj(45, 25, "end_system_function_block"),
+			new yy_lex_kw_obj(46, 5, "begin"), new yy_lex_kw_obj(47, 6, "family"), new yy_lex_kw_obj(48, 16, "know_how_protect"),
+			new yy_lex_kw_obj(49, 6, "author"), new yy_lex_kw_obj(50, 4, "name"), new yy_lex_kw_obj(51, 8, "unlinked"),
+			new yy_lex_kw_obj(52, 8, "standard"), new yy_lex_kw_obj(53, 7, "version"), new yy_lex_kw_obj(54, 9, "read_only"),
+			new yy_lex_kw_obj(55, 13, "code_version1"), new yy_lex_kw_obj(56, 10, "comm_block"), new yy_lex_kw_obj(57, 10, "non_retain"),
+			new yy_lex_kw_obj(58, 2, "at"), new yy_lex_kw_obj(59, 6, "retain"), new yy_lex_kw_obj(60, 11, "db_specific"),
+			new yy_lex_kw_obj(61, 10, "end_struct"), new yy_lex_kw_obj(62, 6, "struct"), new yy_lex_kw_obj(63, 5, "array"),
+			new yy_lex_kw_obj(64, 2, "of"), new yy_lex_kw_obj(65, 9, "var_input"), new yy_lex_kw_obj(66, 10, "var_output"),
+			new yy_lex_kw_obj(67, 10, "var_in_out"), new yy_lex_kw_obj(68, 8, "var_temp"), new yy_lex_kw_obj(70, 8, "constant"),
+			new yy_lex_kw_obj(71, 5, "const"), new yy_lex_kw_obj(72, 9, "end_const"), new yy_lex_kw_obj(69, 3, "var"),
+			new yy_lex_kw_obj(73, 7, "end_var"), new yy_lex_kw_obj(74, 4, "type"), new yy_lex_kw_obj(75, 8, "end_type"),
+			new yy_lex_kw_obj(32, 9, "namespace"), new yy_lex_kw_obj(33, 13, "end_namespace"), new yy_lex_kw_obj(76, 6, "ref_to"),
+			new yy_lex_kw_obj(77, 3, "ref"), new yy_lex_kw_obj(78, 4, "void"), new yy_lex_kw_obj(79, 4, "bool"),
+			new yy_lex_kw_obj(80, 4, "byte"), new yy_lex_kw_obj(85, 5, "usint"), new yy_lex_kw_obj(84, 4, "sint"),
+			new yy_lex_kw_obj(81, 4, "char"), new yy_lex_kw_obj(83, 4, "word"), new yy_lex_kw_obj(87, 4, "uint"),
+			new yy_lex_kw_obj(86, 3, "int"), new yy_lex_kw_obj(88, 5, "dword"), new yy_lex_kw_obj(89, 5, "lword"),
+			new yy_lex_kw_obj(90, 4, "lint"), new yy_lex_kw_obj(91, 5, "ulint"), new yy_lex_kw_obj(93, 5, "udint"),
+			new yy_lex_kw_obj(92, 4, "dint"), new yy_lex_kw_obj(94, 4, "real"), new yy_lex_kw_obj(95, 5, "lreal"),
+			new yy_lex_kw_obj(96, 4, "date"), new yy_lex_kw_obj(98, 4, "time"), new yy_lex_kw_obj(99, 6, "s5time"),
+			new yy_lex_kw_obj(101, 6, "string"), new yy_lex_kw_obj(102, 7, "wstring"), new yy_lex_kw_obj(82, 5, "wchar"),
+			new yy_lex_kw_obj(106, 4, "true"), new yy_lex_kw_obj(107, 5, "false"), new yy_lex_kw_obj(108, 5, "timer"),
+			new yy_lex_kw_obj(109, 7, "counter"), new yy_lex_kw_obj(110, 8, "block_fb"), new yy_lex_kw_obj(111, 8, "block_fc"),
+			new yy_lex_kw_obj(115, 9, "block_sfb"), new yy_lex_kw_obj(114, 9, "block_sfc"), new yy_lex_kw_obj(112, 8, "block_db"),
+			new yy_lex_kw_obj(113, 9, "block_sdb"), new yy_lex_kw_obj(116, 7, "pointer"), new yy_lex_kw_obj(104, 4, "this"),
+			new yy_lex_kw_obj(117, 3, "any"), new yy_lex_kw_obj(118, 2, "fb"), new yy_lex_kw_obj(119, 2, "fc"),
+			new yy_lex_kw_obj(120, 2, "ob"), new yy_lex_kw_obj(121, 3, "sfb"), new yy_lex_kw_obj(122, 3, "sfc"),
+			new yy_lex_kw_obj(123, 3, "sdb"), new yy_lex_kw_obj(124, 2, "db"), new yy_lex_kw_obj(125, 7, "network"),
+			new yy_lex_kw_obj(134, 4, "call"), new yy_lex_kw_obj(135, 5, "ccall"), new yy_lex_kw_obj(136, 2, "uc"),
+			new yy_lex_kw_obj(137, 2, "cc"), new yy_lex_kw_obj(154, 4, "mcra"), new yy_lex_kw_obj(155, 4, "mcrd"),
+			new yy_lex_kw_obj(158, 1, "o"), new yy_lex_kw_obj(159, 2, "on"), new yy_lex_kw_obj(160, 1, "x"),
+			new yy_lex_kw_obj(161, 2, "xn"), new yy_lex_kw_obj(162, 1, "s"), new yy_lex_kw_obj(163, 1, "r"),
+			new yy_lex_kw_obj(169, 2, "ss"), new yy_lex_kw_obj(171, 2, "fr"), new yy_lex_kw_obj(177, 3, "set"),
+			new yy_lex_kw_obj(178, 3, "not"), new yy_lex_kw_obj(179, 3, "clr"), new yy_lex_kw_obj(180, 4, "save"),
+			new yy_lex_kw_obj(181, 2, "be"), new yy_lex_kw_obj(194, 3, "mod"), new yy_lex_kw_obj(195, 4, "invd"),
+			new yy_lex_kw_obj(196, 4, "negd"), new yy_lex_kw_obj(220, 3, "abs"), new yy_lex_kw_obj(221, 4, "sqrt"),
+			new yy_lex_kw_obj(222, 3, "sqr"), new yy_lex_kw_obj(223, 2, "ln"), new yy_lex_kw_obj(224, 3, "exp"),
+			new yy_lex_kw_obj(225, 3, "sin"), new yy_lex_kw_obj(226, 4, "asin"), new yy_lex_kw_obj(227, 3, "cos"),
+			new yy_lex_kw_obj(228, 4, "acos"), new yy_lex_kw_obj(229, 3, "tan"), new yy_lex_kw_obj(230, 4, "atan"),
+			new yy_lex_kw_obj(247, 4, "loop"), new yy_lex_kw_obj(249, 2, "fp"), new yy_lex_kw_obj(250, 2, "fn"),
+			new yy_lex_kw_obj(251, 4, "lar1"), new yy_lex_kw_obj(252, 4, "lar2"), new yy_lex_kw_obj(253, 4, "tar1"),
+			new yy_lex_kw_obj(254, 4, "tar2"), new yy_lex_kw_obj(255, 3, "tar"), new yy_lex_kw_obj(256, 3, "inc"),
+			new yy_lex_kw_obj(258, 2, "ow"), new yy_lex_kw_obj(259, 3, "xow"), new yy_lex_kw_obj(261, 2, "od"),
+			new yy_lex_kw_obj(262, 3, "xod"), new yy_lex_kw_obj(263, 3, "sld"), new yy_lex_kw_obj(264, 3, "slw"),
+			new yy_lex_kw_obj(265, 3, "srd"), new yy_lex_kw_obj(266, 3, "srw"), new yy_lex_kw_obj(269, 3, "rld"),
+			new yy_lex_kw_obj(270, 3, "rrd"), new yy_lex_kw_obj(271, 4, "rlda"), new yy_lex_kw_obj(272, 4, "rrda"),
+			new yy_lex_kw_obj(278, 3, "rnd"), new yy_lex_kw_obj(281, 5, "trunc"), new yy_lex_kw_obj(285, 3, "ent"),
+			new yy_lex_kw_obj(286, 5, "leave"), new yy_lex_kw_obj(287, 4, "push"), new yy_lex_kw_obj(288, 3, "pop"),
+			new yy_lex_kw_obj(289, 3, "tak"), new yy_lex_kw_obj(290, 3, "bld"), new yy_lex_kw_obj(291, 3, "nop"),
+			new yy_lex_kw_obj(294, 3, "dec"), new yy_lex_kw_obj(295, 1, "l"), new yy_lex_kw_obj(296, 1, "t"),
+			new yy_lex_kw_obj(298, 1, "p"), new yy_lex_kw_obj(301, 1, "m"), new yy_lex_kw_obj(302, 2, "di"),
+			new yy_lex_kw_obj(303, 3, "dbx"), new yy_lex_kw_obj(304, 3, "dix"), new yy_lex_kw_obj(307, 2, "mb"),
+			new yy_lex_kw_obj(308, 3, "dbb"), new yy_lex_kw_obj(309, 3, "dib"), new yy_lex_kw_obj(310, 2, "lb"),
+			new yy_lex_kw_obj(315, 2, "mw"), new yy_lex_kw_obj(316, 3, "dbw"), new yy_lex_kw_obj(317, 3, "diw"),
+			new yy_lex_kw_obj(318, 2, "lw"), new yy_lex_kw_obj(323, 2, "md"), new yy_lex_kw_obj(324, 3, "dbd"),
+			new yy_lex_kw_obj(325, 3, "did"), new yy_lex_kw_obj(326, 2, "ld"), new yy_lex_kw_obj(329, 1, "b"),
+			new yy_lex_kw_obj(330, 1, "w"), new yy_lex_kw_obj(331, 1, "d"), new yy_lex_kw_obj(333, 2, "os"),
+			new yy_lex_kw_obj(334, 2, "ov"), new yy_lex_kw_obj(335, 2, "uo"), new yy_lex_kw_obj(336, 4, "dblg"),
+			new yy_lex_kw_obj(337, 4, "dilg"), new yy_lex_kw_obj(338, 4, "dbno"), new yy_lex_kw_obj(339, 4, "dino"),
+			new yy_lex_kw_obj(340, 3, "ar1"), new yy_lex_kw_obj(341, 3, "ar2"), new yy_lex_kw_obj(105, 4, "null")
+		};
 	}
 }

@@ -10,6 +10,8 @@ using Siemens.Automation.ObjectFrame;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Start.Entries;
 
@@ -20,12 +22,12 @@ namespace Start.Jobs
         /// <summary>The context provider GUID of a block's body idents (035 StringDefs.IdentManagerContextProviderGuids.BodyIdentManager).</summary>
         const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
 
-        [Job("ident-managers", "BLOCK[:GUID]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        [Job("ident-managers", "BLOCK[:GUID][@NAME,...]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents NAME are made by the ident factory, global, or local with a leading #, and read back by their ref id with their display), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
         static string IdentManagers(string[] args)
         {
             if (args.Length == 0)
             {
-                throw new ArgumentException("usage: ident-managers BLOCK[:GUID]...");
+                throw new ArgumentException("usage: ident-managers BLOCK[:GUID][@NAME,...]...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             var factory = (IIdentManagerFactory)Dlc.Load("PlcLanguages.BlockLogic.IdentManager");
@@ -36,7 +38,8 @@ namespace Start.Jobs
                 var lines = new List<string>();
                 foreach (string arg in args)
                 {
-                    string[] fields = arg.Split(new[] { ':' }, 2);
+                    string[] idents = arg.Contains("@") ? arg.Substring(arg.IndexOf('@') + 1).Split(',') : new string[0];
+                    string[] fields = arg.Split('@')[0].Split(new[] { ':' }, 2);
                     string guid = fields.Length == 2 ? fields[1] : BodyIdents;
                     ICoreObject block = Block(context, target, fields[0]);
                     string name = fields[0];
@@ -58,6 +61,10 @@ namespace Start.Jobs
                             using (manager.Register(IdentManagerRegisterMode.EventingEnabled))
                             {
                                 lines.Add($"{name}: registered: {Show(manager)}");
+                                foreach (string ident in idents)
+                                {
+                                    lines.Add($"{name}: ident {ident}: {MakeAndReadBack(manager, ident)}");
+                                }
                             }
                         }
                         catch (Exception e)
@@ -80,6 +87,26 @@ namespace Start.Jobs
             finally
             {
                 context.DeleteObjects(new[] { target });
+            }
+        }
+
+        /// <summary>The ident made by the manager's ident factory (a leading # makes it local), read back by its ref id.</summary>
+        static string MakeAndReadBack(IIdentManagerExternal manager, string name)
+        {
+            try
+            {
+                bool local = name.StartsWith("#");
+                IIdent made = manager.IdentFactory.CreateIdent(null, local ? name.Substring(1) : name, local ? OperandScope.Local : OperandScope.Global);
+                if (made == null)
+                {
+                    return "no ident made";
+                }
+                IIdent read = manager.Get(made.RefId);
+                return $"ref id {made.RefId}, read back {(ReferenceEquals(read, made) ? "the same ident" : read == null ? "nothing" : "another ident")}: {read?.Name} ({read?.Scope}), display {read?.Display()}";
+            }
+            catch (Exception e)
+            {
+                return $"{e.GetType().Name}: {e.Message}";
             }
         }
 

@@ -58,8 +58,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         }
 
         /// <summary>
-        /// Returns null for an enum value that no case handles, so callers must be ready for a null
-        /// strategy when new values are added.
+        /// Returns null for an enum value that no case handles (Undef), so callers must be ready for a
+        /// null strategy when new values are added.
         /// </summary>
         internal IIdentDisplayStringStrategy CreateStrategyFromEnum(IdentDisplayStringStrategies strategy)
         {
@@ -84,11 +84,33 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                         CreateFullyQualifiedIdentDisplayStringStrategy(
                             DisplayStringStrategies.FullyQualifiedForNamespaces));
                 case IdentDisplayStringStrategies.RelativeFullyQualified:
+                // What is used in code, relative to the caller (Ident.Display).
+                case IdentDisplayStringStrategies.Relative:
+                case IdentDisplayStringStrategies.Simple:
                     return CreateRelativeIdentDisplayStringStrategy();
+                // Cross-references keep the legacy appearance (IIdentDisplay).
+                case IdentDisplayStringStrategies.XRef:
+                    return CreateLegacyIdentDisplayStringStrategy();
+                // With the scope identifiers, as written back into code and as the fully qualified
+                // name with its global identifier (IIdentDisplay.GetFullyQualifiedName(true)).
+                case IdentDisplayStringStrategies.Writable:
+                case IdentDisplayStringStrategies.FullQualifiedLegacyWithGlobalIdentifier:
+                    return CreateFullyQualifiedIdentDisplayStringStrategy(DisplayStringStrategies.FullyQualified);
+                // Names as stored, without quotes or scope identifiers: the symbol keys, the legacy
+                // display without quotes and the fully qualified name without its identifier.
+                case IdentDisplayStringStrategies.Verbatim:
+                case IdentDisplayStringStrategies.ClassicWithAttributesNoQuotes:
+                case IdentDisplayStringStrategies.FullyQualifiedClassic:
+                case IdentDisplayStringStrategies.FullyQualifiedWithoutScopeIdentifier:
+                    return new VerbatimIdentDisplayStringStrategy();
                 // Default and RelativeForNamespaces build the same dispatcher, so changing one
-                // changes the other.
+                // changes the other. The value forms and the recursive one, whose text no caller
+                // reads apart, take the default.
                 case IdentDisplayStringStrategies.Default:
                 case IdentDisplayStringStrategies.RelativeForNamespaces:
+                case IdentDisplayStringStrategies.Recursive:
+                case IdentDisplayStringStrategies.BitlessValue:
+                case IdentDisplayStringStrategies.NonaliasValue:
                     return new DispatchRelativeForNamespacesStrategy(
                         CreateLegacyIdentDisplayStringStrategy(),
                         CreateRelativeIdentDisplayStringStrategy(),

@@ -588,8 +588,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
         }
 
         /// <summary>
-        /// All six providers are built together on first use. The cache is dropped when the last
-        /// cookie is returned. A strategy outside these six throws KeyNotFoundException.
+        /// All ten providers (those the idents ask for) are built together on first use. The cache is
+        /// dropped when the last cookie is returned. A strategy outside these ten throws
+        /// KeyNotFoundException.
         /// </summary>
         public IIdentDisplayStringProvider GetIdentDisplayStringProvider(IdentDisplayStringStrategies strategy)
         {
@@ -603,6 +604,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
                         { IdentDisplayStringStrategies.BitlessValue, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.BitlessValue) },
                         { IdentDisplayStringStrategies.NonaliasValue, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.NonaliasValue) },
                         { IdentDisplayStringStrategies.Recursive, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.Recursive) },
+                        { IdentDisplayStringStrategies.Simple, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.Simple) },
+                        { IdentDisplayStringStrategies.ClassicWithAttributesNoQuotes, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.ClassicWithAttributesNoQuotes) },
+                        { IdentDisplayStringStrategies.FullQualifiedLegacyWithGlobalIdentifier, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.FullQualifiedLegacyWithGlobalIdentifier) },
+                        { IdentDisplayStringStrategies.FullyQualifiedClassic, IdentDisplayStringProviderFactory.CreateIdentDisplayStringProvider(ExtractionInterface, IdentDisplayStringStrategies.FullyQualifiedClassic) },
                     };
             }
             var retValue = m_IdentDisplayStringProviderDict[strategy];
