@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Tests
 {
+    [Collection("Controller targets")]
     public class LangIecplPluginTests
     {
         [Fact]
@@ -21,6 +22,13 @@ namespace Tests
             Assert.Equal(string.Join(Environment.NewLine, "table T: 1 of 2 tags (left out: Old)",
                 "Hidden \"Hidden\" %Q0.1 Bool lid=7 path=7 hmi: visible=False accessible=False writable=False"),
                 Host.Run("hmi-tags", "T", "Old:%M1.0:Bool:0:va", "Hidden:%Q0.1:Bool:7"));
+        }
+
+        [Fact]
+        public void HmiDbJobHandsAnEmptyRecordForADataBlockWhoseCoreObjectServesNoStructureItem()
+        {
+            Assert.Equal("Recipe: record '': scope , block type , generic addressing False, 0 member(s)", Host.Run("hmi-db", "DB2=Recipe", "children"));
+            Assert.StartsWith("a block is KINDNUMBER=NAME", Assert.Throws<ArgumentException>(() => Host.Run("hmi-db", "DB2")).Message);
         }
     }
 }

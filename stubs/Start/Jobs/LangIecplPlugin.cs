@@ -47,6 +47,29 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
+        [Job("hmi-db", "DBNUMBER=NAME [children] - the global data block NAME made under PLC_1 (an S7-1500) with 009's block logic, as the IEC plug-in hands it to the HMI (DataBlockWrapper.GetDataBlock, with its members where children is given): its name, scope, block type and members (the block's structure item is the one its core object serves); a block that is not DB<number>=NAME is refused; the target is deleted again")]
+        static string HmiDataBlock(string[] args)
+        {
+            if (args.Length < 1 || !args[0].StartsWith("DB"))
+            {
+                throw new ArgumentException("usage: hmi-db DBNUMBER=NAME [children]");
+            }
+            ICoreContext context = ((ICorePersistence)Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject controller = LangEditors.NewTarget(context);
+            try
+            {
+                ICoreObject block = LangBlocks.Blocks(context, controller, args[0]).GetLinkedObjects(Siemens.Automation.DomainModel.FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                var data = (Siemens.Welrator.Hmi.Utah.BT.Database.Interface.DataBlockData)DataBlockWrapper.GetDataBlock(block, args.Length > 1 && args[1] == "children");
+                var lines = new List<string> { $"{block.GetName()}: record '{data.Name}': scope {data.Scope}, block type {data.BlockType}, generic addressing {data.SupportsGenericAddressing}, {data.Children.Count} member(s)" };
+                lines.AddRange(data.Children.Select(tag => $"  {tag.FullName} {tag.TagDataType} {tag.Section}"));
+                return string.Join(Environment.NewLine, lines);
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { controller });
+            }
+        }
+
         static string Describe(HmiTag tag)
         {
             return $"{tag.FullName} {tag.FullNameQuoted} {tag.GenericAddressString} {tag.TagDataType} lid={string.Join(".", tag.Lid ?? new uint[0])}"
