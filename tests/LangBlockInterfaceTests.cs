@@ -9,10 +9,11 @@ namespace Tests
         const string Namespace = "http://www.plc-schemas.example/automation/Openness/SW/Interface/";
 
         [Fact]
-        public void IfaceXmlJobStopsAtTheDeviceDescriptionAndRefusesMalformedXml()
+        public void IfaceXmlJobGoesPastTheDeviceDescriptionToTheTypeClassesAndRefusesMalformedXml()
         {
+            // The interface reads the MDD's data type bits (256) by the type class UInt8, numbered past them.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "initialize interface of Motor: refused: InvalidOperationException: Can't get cached MDD for controllertarget: (in MddPersistentCache.ReadPropertiesFromTarget)",
+                    "initialize interface of Motor: refused: ArgumentOutOfRangeException: Index was out of range. Must be non-negative and less than the size of the collection. (in BitArray.Get)",
                     "export: refused: ExportImportException: May not export into Block that is not initialized (in XmlExportImport.Export)",
                     "import <Sections: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)"),
                 Host.Run("iface-xml", "Motor", "<Sections"));

@@ -22,6 +22,16 @@ namespace Tests
         }
 
         [Fact]
+        public void BlockFindJobGivesABlockWithoutANumberTheFirstFreeOneOfTheDescribedRange()
+        {
+            // The block factory's query of the target's blocks finds none made here, so both free numbers are the range's first.
+            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC 1 (ClassicCodeBlock)", "Motor: 'Motor' FB 1 (ClassicCodeBlock)"),
+                Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
+            // An OB's free number depends on its OB type, which the job doesn't give.
+            Assert.Equal("obSubType", Assert.Throws<ArgumentNullException>(() => Host.Run("block-find", "OB=Main", "Main")).ParamName);
+        }
+
+        [Fact]
         public void BlockFindJobRefusesAFindWithoutANamespaceAttribute()
         {
             Assert.Contains("Main@-: refused: InvalidOperationException", Host.Run("block-find", "OB1=Main", "Main@-"));

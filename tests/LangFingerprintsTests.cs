@@ -27,5 +27,17 @@ namespace Tests
                     "Point: General unchanged"),
                 Host.Run("block-fingerprint", "UDT1=Point", "fingerprints:General+Interface"));
         }
+
+        [Fact]
+        public void BlockFingerprintJobGoesPastTheDeviceDescriptionForCodeAndDataBlocks()
+        {
+            // A code block's data source asks its target group, which a block made here lacks; a data block's stops further on.
+            Assert.Equal(string.Join(Environment.NewLine,
+                    "Motor: refused: ArgumentOutOfRangeException: Specified argument was out of the range of valid values.",
+                    "Data: refused: NullReferenceException: Object reference not set to an instance of an object",
+                    "Motor: refused: ArgumentOutOfRangeException: Specified argument was out of the range of valid values.",
+                    "Data: refused: NullReferenceException: Object reference not set to an instance of an object"),
+                Host.Run("block-fingerprint", "FB1=Motor,DB2=Data"));
+        }
     }
 }

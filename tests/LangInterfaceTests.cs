@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Start;
 using Xunit;
 
@@ -9,10 +10,12 @@ namespace Tests
     public class LangInterfaceTests
     {
         [Fact]
-        public void SwTargetsJobListsNoSoftwareTargetForControllerTargetsWithoutIecPl()
+        public void SwTargetsJobGivesASoftwareTargetIdToAnS71500ControllerTargetWithIecPlOnly()
         {
-            Assert.Equal(string.Join(Environment.NewLine, "PLC_1: software target id none", "PLC_2: software target id none", "targets: none",
-                "target of an id of another kind: none"), Host.Run("sw-targets", "PLC_1", "PLC_2:disabled"));
+            // The stand-in controller's description gives its PLC family (S7-1500): IEC PL is on unless switched off.
+            string[] lines = Host.Run("sw-targets", "PLC_1", "PLC_2:disabled").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Matches("^PLC_1: software target id [0-9A-F]{2}(-[0-9A-F]{2}){7}$", lines[0]);
+            Assert.Equal(new[] { "PLC_2: software target id none", "targets: none", "target of an id of another kind: none" }, lines.Skip(1));
         }
 
         [Fact]

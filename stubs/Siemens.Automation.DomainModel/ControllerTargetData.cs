@@ -1,8 +1,13 @@
-// Stands in for the host framework's Siemens.Automation.DomainModel.ControllerTargetData.
+// Stands in for the host framework's Siemens.Automation.DomainModel.ControllerTargetData. A class (not a static
+// one), as the model classes of the controller targets of a device family derive from it.
 namespace Siemens.Automation.DomainModel
 {
-    public static class ControllerTargetData
+    public class ControllerTargetData
     {
+        protected ControllerTargetData()
+        {
+        }
+
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.ControllerTargetData";
 

@@ -12,17 +12,25 @@ namespace Siemens.Automation.ObjectFrame.Meta
 
         public TypeId Id { get; }
 
+        /// <summary>Whether the type is the model class or one derived from it.</summary>
         public bool IsTypeOf(System.Type modelClass)
         {
-            return MetaInfo.ModelTypeId(modelClass) == Id;
+            return MetaInfo.ModelTypeId(modelClass) == Id || modelClass != null && MetaInfo.FindModelType(Id) is System.Type type && modelClass.IsAssignableFrom(type);
         }
 
         public bool IsTypeOf(string modelClassName)
         {
-            var type = MetaInfo.FindModelType(Id);
-            // The name the model gives the class (its static FullName, e.g. a model class's name as its model states it) counts too.
-            return type != null && (type.FullName == modelClassName || type.Name == modelClassName
-                || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)?.GetValue(null) as string == modelClassName);
+            // The model class or one it derives from, by name. The name the model gives the class (its static FullName, e.g. a
+            // model class's name as its model states it) counts too.
+            for (var type = MetaInfo.FindModelType(Id); type != null; type = type.BaseType)
+            {
+                if (type.FullName == modelClassName || type.Name == modelClassName
+                    || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly)?.GetValue(null) as string == modelClassName)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public bool IsTypeOf(IObjectTypeInfo typeInfo)

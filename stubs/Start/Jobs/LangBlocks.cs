@@ -18,12 +18,14 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.Openness.ObjectModel;
 using Siemens.Welrator.Lang.Model.Blocks;
+using LangGroup::Siemens.Welrator.Lang.Blocks.DOLExternal;
 using LangGroup::Siemens.Welrator.Lang.Build.DOLInternal;
 using LangGroup::Siemens.Welrator.Lang.Make;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Start.Entries;
 using BlockType = Siemens.Welrator.Lang.Model.Idents.BlockType;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 
 namespace Start.Jobs
 {
@@ -269,17 +271,12 @@ namespace Start.Jobs
             return secure;
         }
 
-        /// <summary>The controller target PLC_1, a device of the project (the object GetTarget gives for the objects below it).</summary>
-        static ICoreObject Controller(ICoreContext context)
-        {
-            ICoreObject controller = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)controller.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
-            ((CoreContext)context).SetTarget(controller);
-            return controller;
-        }
+        /// <summary>The controller target PLC_1, a device of the project (the object GetTarget gives for the objects below it): the stand-in S7-1500 with its device description.</summary>
+        static ICoreObject Controller(ICoreContext context) => LangEditors.NewTarget(context);
 
         /// <summary>
-        /// The target's program blocks folder (as the project makes it with a controller) with the blocks KINDNUMBER=NAME,... in
+        /// The target's program blocks folder (as the project makes it with a controller) with the blocks KIND[NUMBER]=NAME,... (without a
+        /// number: the next free one) in
         /// its elements; each block's logic is the one the block service's factory makes for it, connected as the framework
         /// connects business logic to a core object.
         /// </summary>
@@ -292,10 +289,10 @@ namespace Start.Jobs
             var factory = (IBusinessLogicObjectFactory)Dlc.Load("Siemens.Welrator.PlcLanguages.BlockLogic.BlockFactory");
             foreach (string block in blocks.Split(','))
             {
-                Match match = Regex.Match(block, @"^(OB|FB|FC|DB|UDT)(\d+)=(.+)$");
+                Match match = Regex.Match(block, @"^(OB|FB|FC|DB|UDT)(\d*)=(.+)$");
                 if (!match.Success)
                 {
-                    throw new ArgumentException($"a block is KINDNUMBER=NAME (KIND: OB, FB, FC, DB or UDT): {block}");
+                    throw new ArgumentException($"a block is KIND[NUMBER]=NAME (KIND: OB, FB, FC, DB or UDT): {block}");
                 }
                 var kind = (BlockType)Enum.Parse(typeof(BlockType), match.Groups[1].Value);
                 ICoreObject coreObject = context.CreateObject(kind == BlockType.DB ? DataBlockData.TypeId : kind == BlockType.UDT ? UserTypeData.TypeId : CodeBlockData.TypeId,
@@ -303,11 +300,22 @@ namespace Start.Jobs
                 ((ICoreAttributes)coreObject.GetAttributeSet(typeof(ICoreAttributes))).Name = match.Groups[3].Value;
                 var data = (IGeneralBlockSourceData)coreObject.GetAttributeSet(typeof(IGeneralBlockSourceData));
                 data.BlockType = kind;
-                data.Number = int.Parse(match.Groups[2].Value);
+                data.Number = match.Groups[2].Value.Length > 0 ? int.Parse(match.Groups[2].Value) : FreeNumber(target, kind);
                 int cookie = CoreContext.BusinessLogicCookie(BlockService);
                 ((IBusinessLogicConnector)coreObject).SetBusinessLogic(cookie, factory.CreateBusinessLogicObject(coreObject, cookie));
             }
             return folder;
+        }
+
+        /// <summary>
+        /// The next free number of the kind from 1 on, in the range the controller's description (MDD) gives, as the target's block
+        /// factory finds it (as 009's BlockUtilitiesProvider asks it); an OB's needs its OB type, which the job doesn't give.
+        /// </summary>
+        static int FreeNumber(ICoreObject target, BlockType kind)
+        {
+            BlockClass blockClass = kind == BlockType.FB ? BlockClass.FB : kind == BlockType.FC ? BlockClass.FC : kind == BlockType.DB ? BlockClass.DB_Block
+                : kind == BlockType.UDT ? BlockClass.UDT : BlockClass.OB;
+            return ((IBlockFactorySupport)target.GetTargetInfo().Factory).GetNextFreeBlockNumber(blockClass, 1, null);
         }
 
         static string Show(IBrowsable found)

@@ -9,6 +9,7 @@ using System.Linq;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Model;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Registry;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.Logic;
@@ -76,17 +77,17 @@ namespace Start.Jobs
             }
         }
 
-        /// <summary>A controller of the project named PLC_1, an S7-1500.</summary>
-        internal static ICoreObject NewTarget(ICoreContext context)
+        /// <summary>A controller of the project named PLC_1 (or the name given), the stand-in S7-1500 with its device description.</summary>
+        internal static ICoreObject NewTarget(ICoreContext context, string name = "PLC_1")
         {
             ICoreObject project = context.EnvironmentRootObject != null && context.EnvironmentRootObject.IsTypeOf(ProjectData.FullName)
                 ? context.EnvironmentRootObject
                 : context.CreateObject(ProjectData.TypeId, null, null);
-            ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, project, null);
+            ICoreObject target = context.CreateObject(S7ControllerTargetData.TypeId, project, null);
             ((CoreContext)context).SetTarget(target);
             var targetAttributes = (ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes));
-            targetAttributes.Name = "PLC_1";
-            targetAttributes.Subtype = "S71500.CPU";
+            targetAttributes.Name = name;
+            Trace1500Configuration.Describe(target);
             return target;
         }
     }

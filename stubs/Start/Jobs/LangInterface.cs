@@ -17,7 +17,7 @@ namespace Start.Jobs
 {
     static class LangInterface
     {
-        [Job("sw-targets", "NAME[:disabled]... - makes the controller targets NAME in the project (disabled: with IEC PL switched off) and prints, for each, the software target id the repository gives it, then the software targets the sw target service lists and the target it gives for an id of another kind; the targets are deleted again at the end")]
+        [Job("sw-targets", "NAME[:disabled]... - makes the controller targets NAME in the project (each the stand-in S7-1500 with its device description) (disabled: with IEC PL switched off) and prints, for each, the software target id the repository gives it, then the software targets the sw target service lists and the target it gives for an id of another kind; the targets are deleted again at the end")]
         static string SwTargets(string[] args)
         {
             if (args.Length == 0)
@@ -38,9 +38,8 @@ namespace Start.Jobs
                     {
                         throw new ArgumentException($"a target is NAME[:disabled]: {arg}");
                     }
-                    ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, null, null);
+                    ICoreObject target = LangEditors.NewTarget(context, fields[0]);
                     made.Add(target);
-                    ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = fields[0];
                     if (fields.Length == 2)
                     {
                         target.SetExpandoAttribute("IECPLDisabled", true);

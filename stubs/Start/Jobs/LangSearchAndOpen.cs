@@ -13,7 +13,6 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.SettingsService;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
-using Siemens.Welrator.HwConfiguration.Model;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion.Framework;
@@ -35,12 +34,7 @@ namespace Start.Jobs
                 throw new ArgumentException("usage: search-open KINDNUMBER=NAME,... VIEWID TEXT...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject project = context.EnvironmentRootObject != null && context.EnvironmentRootObject.IsTypeOf(ProjectData.FullName)
-                ? context.EnvironmentRootObject
-                : context.CreateObject(ProjectData.TypeId, null, null);
-            ICoreObject target = context.CreateObject(S7ControllerTargetData.TypeId, project, null);
-            ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
-            ((CoreContext)context).SetTarget(target);
+            ICoreObject target = LangEditors.NewTarget(context);
             // The command's setting, which the framework makes from the installation's setting templates (not here): made with no
             // value (whole-PLC support off).
             ((ISettingsService)Dlc.Load("Siemens.Automation.CommonServices.SettingsService")).CreateSetting("Welrator/Lang/Frame/SearchAndOpenSettings/SearchAndOpenWholePLCSupport", null);

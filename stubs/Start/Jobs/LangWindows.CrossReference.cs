@@ -5,8 +5,8 @@
 // tree), handing it a FrameInformation made for the PLC and the command, and takes the view's Control. Here each view class
 // is made as that DLC, attached to the project's working context, given that payload and asked for its Control, on a
 // controller target PLC_1 made in the project as LangEditors.cs makes it (an S7-1500); the controls exist only inside them.
-// Left out: the resources view (ResourcesView, ResourcesControl) reads the PLC's device description (MDD), which no part
-// serves; the filter dialog (FilterDialog) reads its page from Meta\FrameApplication\SettingsEditor\
+// Left out: the resources view (ResourcesView, ResourcesControl): its control reads its designer resources, not in the
+// tree, as it is made (MissingManifestResourceException in InitializeComponent); the filter dialog (FilterDialog) reads its page from Meta\FrameApplication\SettingsEditor\
 // Welrator-Lang-PLCrossRef-AssignmentFilterEditor.xml, not in the tree; the dialog of accesses to go to (RWAccessDialog)
 // is opened for two or more accesses of an ident found in the blocks' written idents, which need 004's STL parser tables.
 extern alias LangGroup;

@@ -16,8 +16,10 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache;
+using LangGroup::Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.TechTrace.Device.Plc.S71500;
 using Siemens.TechTrace.Device.Plc.S71500.Compare;
 using Siemens.TechTrace.Device.Plc.S71500.Configuration;
@@ -126,39 +128,47 @@ namespace Start.Jobs
         const string ControllerType = "S71500 CPU_1.0";
 
         /// <summary>
-        /// The device description of the stand-in controller: the trace limits its MDD gives (trace jobs, signals a job
-        /// records, the large buffer in bytes, measurements it keeps, whether it records technology object events).
-        /// </summary>
-        static readonly Dictionary<string, object> s_ControllerDescription = new Dictionary<string, object>(StringComparer.Ordinal)
-        {
-            ["IecplTisMaxNumberOfTraceJobs"] = 4,
-            ["IecplTisMaxTraceAddresses"] = 16,
-            ["IecplTisMaxLargeBufferSize"] = 524288,
-            ["IecplTisMaxTotalTraceMeasurements"] = 16,
-            ["IecplTisToDiagnosticsSupported"] = true,
-        };
-
-        /// <summary>
         /// A controller of the S7-1500 family named PLC_1 in the project, of the configuration type the hardware catalog
-        /// describes (its description given to the catalog), whose MDD cache the PLC languages keep as they do for a
-        /// changed target.
+        /// describes, whose MDD cache the PLC languages keep as they do for a changed target.
         /// </summary>
         static ICoreObject NewController()
         {
-            HwConfigurationPN.MetaService.TypeAttributes[ControllerType] = s_ControllerDescription;
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             ICoreObject project = context.EnvironmentRootObject != null && context.EnvironmentRootObject.IsTypeOf(ProjectData.FullName)
                 ? context.EnvironmentRootObject
                 : context.CreateObject(ProjectData.TypeId, null, null);
-            ICoreObject device = context.CreateObject(ControllerTargetData.TypeId, project, null);
+            ICoreObject device = context.CreateObject(S7ControllerTargetData.TypeId, project, null);
             ((CoreContext)context).SetTarget(device);
-            var attributes = (ICoreAttributes)device.GetAttributeSet(typeof(ICoreAttributes));
-            attributes.Name = "PLC_1";
-            attributes.Subtype = "S71500.CPU";
+            ((ICoreAttributes)device.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            Describe(device);
+            return device;
+        }
+
+        /// <summary>
+        /// Makes the controller target (a target of its context) the stand-in controller (an S7-1500, see stubs/Devices/Controller.mdd): the hardware
+        /// catalog gets the device description (MDD) for its configuration type, the target gets that type's name and version,
+        /// its hardware configuration answers the IECPL method GetLibraryPLCFamily with the family the description gives, and
+        /// the PLC languages write its MDD cache as they do for a changed target.
+        /// </summary>
+        internal static void Describe(ICoreObject device)
+        {
+            ((CoreContext)device.Context).SetTarget(device);
+            HwConfigurationPN.MetaService.TypeAttributes[ControllerType] = Stubs.Devices.Controller.Description.ToDictionary(p => p.Key, p => (object)p.Value);
+            ((ICoreAttributes)device.GetAttributeSet(typeof(ICoreAttributes))).Subtype = "S71500.CPU";
             CoreAttributeAccess.SetAttribute(device, "ConfigObjectTypeName", null, ControllerType);
             CoreAttributeAccess.SetAttribute(device, "ConfigObjectTypeVersion", null, "1.0");
-            ((IMddPersistentCache)Dlc.Load("Siemens.Simatic.PlcLanguages.BlockLogic.MddPersistentCache")).UpdatePersistentCache_OfChangedTarget(device);
-            return device;
+            var family = (Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums.PlcFamily)Enum.Parse(typeof(Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums.PlcFamily),
+                Stubs.Devices.Controller.Description["LibraryPLCFamily"]);
+            device.GetCommonService<IHwcnBasicsFacade>().GetConfigObject(device).BaseActions.RegisterMethod("GetLibraryPLCFamily", method =>
+            {
+                method.Arguments["LibraryPLCFamily"] = family;
+                method.ReturnValue = true;
+            });
+            // The cache the program keeps is its project's: a target of another project (a reference project) keeps none here.
+            if (device.Persistence == Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence"))
+            {
+                ((IMddPersistentCache)Dlc.Load("Siemens.Simatic.PlcLanguages.BlockLogic.MddPersistentCache")).UpdatePersistentCache_OfChangedTarget(device);
+            }
         }
 
         /// <summary>
@@ -293,13 +303,57 @@ namespace Start.Jobs
                 propertyValue = default(T);
                 try
                 {
-                    propertyValue = (T)Convert.ChangeType(propertyValueString, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+                    propertyValue = (T)ConvertValue(propertyValueString, typeof(T));
                     return true;
                 }
-                catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+                catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)
                 {
                     return false;
                 }
+            }
+
+            /// <summary>
+            /// The value as the type: a list's entries separated by ';', a range as n-m (or one value n), a number in hex
+            /// after 0x (its bits: 0xFFFFFFFF is -1 as an int), else the value itself.
+            /// </summary>
+            static object ConvertValue(string value, Type type)
+            {
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IList<>))
+                {
+                    var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetGenericArguments()));
+                    foreach (string entry in value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        list.Add(ConvertValue(entry.Trim(), type.GetGenericArguments()[0]));
+                    }
+                    return list;
+                }
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IRangeEntry<>))
+                {
+                    int dash = value.IndexOf('-', 1);
+                    Type bound = type.GetGenericArguments()[0];
+                    return Activator.CreateInstance(typeof(RangeEntry<>).MakeGenericType(bound),
+                        ConvertValue(dash < 0 ? value : value.Substring(0, dash), bound), ConvertValue(dash < 0 ? value : value.Substring(dash + 1), bound));
+                }
+                if (value.StartsWith("0x", StringComparison.OrdinalIgnoreCase) && type != typeof(string))
+                {
+                    ulong bits = Convert.ToUInt64(value.Substring(2), 16);
+                    return type == typeof(int) ? unchecked((int)(uint)bits) : Convert.ChangeType(bits, type, System.Globalization.CultureInfo.InvariantCulture);
+                }
+                return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+
+            /// <summary>An inclusive range of values as the catalog's property gives it.</summary>
+            sealed class RangeEntry<T> : IRangeEntry<T>
+            {
+                public RangeEntry(T minValue, T maxValue)
+                {
+                    MinValue = minValue;
+                    MaxValue = maxValue;
+                }
+
+                public T MinValue { get; }
+
+                public T MaxValue { get; }
             }
 
             public bool TryGetProperty<T>(IConfigObjectTypeInfo typeInfo, string propertyName, out T propertyValue)

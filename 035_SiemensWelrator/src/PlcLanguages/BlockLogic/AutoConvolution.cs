@@ -667,9 +667,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         OP = 48,
         OnlineOfflineLibrary = 49,
         OpcUa = 50,
-        Plc1200 = 51,
-        Plc1200G2 = 52,
-        Plc1500 = 53,
+        // Other names of the families above: the scope is set under those, and read under these too.
+        Plc1200 = S71200,
+        Plc1200G2 = S71200G2,
+        Plc1500 = S71500,
         Plc400V1 = 54,
         Plc400V2 = 55,
         Plus = 56,

@@ -191,9 +191,12 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
         public bool CallMethod(string methodName, object target, NameObjectCollection arguments, out object returnValue)
         {
             returnValue = null;
+            // A method of one of the configuration's interfaces (its name the target, e.g. IECPL) is the controller's that
+            // the arguments name.
             IConfigObject configObject = target is IConfigBase configBase
                 ? configBase.ConfigObject
-                : target is ICoreObject coreObject ? GetConfigObject(coreObject) : null;
+                : target is ICoreObject coreObject ? GetConfigObject(coreObject)
+                : target is string && arguments?["Controller"] is ICoreObject controller ? GetConfigObject(controller) : null;
             if (configObject == null)
             {
                 // No object handles a method without a target.
@@ -210,6 +213,11 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Basics
             }
             bool handled = configObject.BaseActions.CallMethod(methodData);
             returnValue = methodData.ReturnValue;
+            // The values the method gives back stand in the arguments, where the caller reads them.
+            if (arguments != null)
+            {
+                methodData.Arguments.MergeTo(arguments);
+            }
             return handled;
         }
 
