@@ -68,10 +68,10 @@ namespace Tests
         [Fact]
         public void XmlVersionCheckLogsAnotherMajorVersionAsErrorAndAMinorOneAsWarningThroughTheMessageCatalogue()
         {
-            // The logger looks its message up by local id (INVALID_FLD_VERSION_NETWORK, _WARNING) in the installation's catalogue, which the tree lacks.
-            Assert.Equal("xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): refused: KeyNotFoundException: The given key '14' was not present in the dictionary.",
+            // The logger looks its message up by local id (INVALID_FLD_VERSION_NETWORK, _WARNING) in 020's catalogue FLD.xml: the network's id and version.
+            Assert.Equal(string.Join(Environment.NewLine, "xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): failed (1 errors, 0 warnings)", "  Error: INVALID_FLD_VERSION_NETWORK: 1, 13.0"),
                 Host.Run("fld-check", "FBD", "repair", Network("13.0"), "xml-version"));
-            Assert.Equal("xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): refused: KeyNotFoundException: The given key '16' was not present in the dictionary.",
+            Assert.Equal(string.Join(Environment.NewLine, "xml-version (FLD Xml Version Check And Repair (C0022:FLD:0012)): failed (0 errors, 1 warnings)", "  Warning: INVALID_FLD_VERSION_NETWORK_WARNING: 1, 14.1"),
                 Host.Run("fld-check", "LAD", Network("14.1"), "xml-version"));
         }
 
