@@ -29,11 +29,16 @@ namespace Tests
         }
 
         [Fact]
-        public void IfaceXmlImportOfAWellFormedInterfaceNeedsTheOpennessSchema()
+        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndStopsAtTheUninitializedInterface()
         {
-            string xml = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start' Datatype='Bool'/></Section></Sections>";
-            Assert.Contains($"import {xml}: refused: FileNotFoundException: Failed to find Schema: SW.Interface_v3.xsd (in OpennessXmlHandling.GetSchemaStream)",
-                Host.Run("iface-xml", "Motor", xml));
+            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; the block's interface, not initialized
+            // without the controller's device description, has no block type family, so no importer is found for it.
+            string xml = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start' Datatype='Bool'><Comment><MultiLanguageText Lang='en-US'>on</MultiLanguageText></Comment></Member></Section>"
+                + "<Section Name='Static'><Member Name='Speed' Datatype='Int'><StartValue>100</StartValue></Member></Section></Sections>";
+            string refused = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start'/></Section></Sections>";
+            string result = Host.Run("iface-xml", "Motor", xml, refused);
+            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgUnknownOpennessError (Motor; MsgNoOpennessImporterFound) (in XmlExportImport.PerformAldeDorImportCore)", result);
+            Assert.Contains($"import {refused}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Motor; OpennessXmlHandling: The required attribute 'Datatype' is missing. (line 1, position 109) (in XmlExportImport.PerformAldeDorImportCore)", result);
         }
     }
 }

@@ -27,5 +27,15 @@ namespace Tests
                     "Point: General unchanged"),
                 Host.Run("block-fingerprint", "UDT1=Point", "fingerprints:General+Interface"));
         }
+
+        [Fact]
+        public void BlockFingerprintJobTakesEachFingerprintFromTheFactoryTheConfigurationNamesForTheBlocksType()
+        {
+            // Code blocks: CodeBlock's factory (no compile unit: the hash of no data); data blocks: Supervision's factory.
+            Assert.StartsWith(string.Join(Environment.NewLine,
+                    "Motor: ProgramCodeWithOutComments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Supervision not supported",
+                    "Data: ProgramCodeWithOutComments not supported, Supervision E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855"),
+                Host.Run("block-fingerprint", "FB1=Motor,DB3=Data", "fingerprints:ProgramCodeWithOutComments+Supervision"));
+        }
     }
 }
