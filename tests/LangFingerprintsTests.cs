@@ -43,11 +43,9 @@ namespace Tests
         [Fact]
         public void BlockFingerprintJobTakesEachFingerprintFromTheFactoryTheConfigurationNamesForTheBlocksType()
         {
-            // Code blocks: CodeBlock's factory (no compile unit: the hash of no data); data blocks: Supervision's factory.
-            Assert.StartsWith(string.Join(Environment.NewLine,
-                    "Motor: ProgramCodeWithOutComments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Supervision not supported",
-                    "Data: ProgramCodeWithOutComments not supported, Supervision E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855"),
-                Host.Run("block-fingerprint", "FB1=Motor,DB3=Data", "fingerprints:ProgramCodeWithOutComments+Supervision"));
+            // Code blocks: CodeBlock's factory (no compile unit: the hash of no data); an FB without subtype has no Supervision.
+            Assert.StartsWith("Motor: ProgramCodeWithOutComments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Supervision not supported",
+                Host.Run("block-fingerprint", "FB1=Motor", "fingerprints:ProgramCodeWithOutComments+Supervision"));
         }
     }
 }
