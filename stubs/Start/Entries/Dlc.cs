@@ -396,7 +396,9 @@ namespace Start.Entries
         /// a block's create hook (IecplObjectBase) loads it by; 004's block logic extraction under 035's
         /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
         /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
-        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them.</summary>
+        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 067's OPC UA client and server
+        /// extensions, the server model and the server's compile extensions under the older-prefix ids 067's safety product
+        /// extension and server extension load them by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -418,6 +420,12 @@ namespace Start.Entries
             ["BlockLogic.BlockLogicExtraction"] = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction",
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
+            ["Siemens.Simatic.Safety.OpcUa.Client.Integration.ClientExtension"] = "Siemens.Welrator.Safety.OpcUa.Client.Integration.ClientExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Integration.ServerExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Integration.ServerExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.ServerModel"] = "Siemens.Welrator.Safety.OpcUa.Server.ServerModel",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerCompilerExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerCompilerExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerDslExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerDslExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerCoreExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerCoreExtension",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
