@@ -296,5 +296,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		// The first and the last bit access, as the FLD diagrams' instruction compiler (020) names them.
 		Bit = x0,
 		Bit63 = x63,
+		// A direct access (no slice), as 054's classic debug write access names it.
+		amDirect = undef,
 	}
 }

@@ -3,7 +3,8 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
 namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 {
 	/// <summary>
-	/// Operand ranges.
+	/// Operand ranges. S7FInputIn and S7FOutputIn are the controller's area ids of an F-module's channel data: values
+	/// of the stand-in controller's own, distinct from all others.
 	/// </summary>
 	[PublicUse]
 	public enum OperandRange
@@ -628,5 +629,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident
 		EOutputAdditionalInformation = 422,
 		// A range the safety signature's coded identification does not take (054 rejects it before the module lookup); a value after the highest.
 		Unsupported = 423,
+		// The S7-F input and output ranges 054's debug write access tells an F-channel access by (the controller's ids).
+		S7FInputIn = 424,
+		S7FOutputIn = 425,
 	}
 }

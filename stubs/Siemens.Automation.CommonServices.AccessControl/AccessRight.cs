@@ -34,5 +34,8 @@ namespace Siemens.Automation.CommonServices.AccessControl
         Unknown = 32,
         WriteAccess = 33,
         WriteAccessNoLock = 34,
+        // The granted login (Full) as 054's settings command target names it: a login's result at or below it lets the
+        // setting be written (None, no password set; Full), the refusal NoAccess lies above it.
+        OKWithMaintenanceSwitch = Full,
     }
 }

@@ -1,7 +1,8 @@
 namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
 {
     /// <summary>
-    /// The parameter area values its users tell apart.
+    /// The parameter area values its users tell apart. pseDB is the controller's area id of a data block's memory, a
+    /// value of the stand-in controller's own, distinct from all others.
     /// </summary>
     public enum ParameterArea
     {
@@ -169,6 +170,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ClassicRealm = 154,
         RetainRealm = 155,
         VolatileRealm = 156,
+        // The data block area 054's classic debug write access deposits its simulation accesses in (the controller's id).
+        pseDB = 157,
         // The retain setting kept in the data block (009's interface text writes it as the legacy retain).
         DB_Specific = Classic,
         // The area of an instance DB member whose retain setting is the DB's own (its block attribute

@@ -22,6 +22,8 @@ using Siemens.Welrator.Safety.Model;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.ProgressService;
 using Siemens.Welrator.Safety.Interface;
+// The result of FailsafeAccessControl.Login, as this file names it.
+using FailsafeAccessControlReturnCode = Siemens.Automation.CommonServices.AccessControl.AccessRight;
 
 
 namespace Siemens.Welrator.Safety.Core.CommandTarget

@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                 {
                     for (var i = 0; i < operandsToModify.Count; i++)
                     {
-                        entry.AppendEntry(operandsToModify[i], correspondingConstants[i]);
+                        entry.AppendEntry(operandsToModify[i], correspondingConstants[i], null);
                     }
                 }
             }
@@ -200,7 +200,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
 
                 foreach (var simulationParamsConstantValInit in simulationParamsConstantValInits)
                 {
-                    correspondingConstants.Add(m_IdentDepository.DepositConstant("SimulationParam", simulationParamsConstantValInit));
+                    correspondingConstants.Add(m_IdentDepository.DepositConstant("SimulationParam", simulationParamsConstantValInit, FormatFlags.Default));
                 }
             }
 
@@ -237,7 +237,7 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                             new PathElement(instanceName),                      //F_Data_PPM_PNx (The Instance block for the cover driver)
                             new PathElement(multiinstanceName),                 //CH_{n} (The Multiinstance STRUCT name)
                             new PathElement(simParamNames[i]),                 //bMOD_VAL_V (The simulation Parameters)
-                        });
+                        }, OperandScope.Global);
                     // A storage that is not a global access is added as null, keeping the list
                     // length and index pairing intact.
                     modifyAccesses.Add(access as IGlobalAccess);

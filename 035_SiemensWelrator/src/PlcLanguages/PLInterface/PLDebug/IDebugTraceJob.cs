@@ -146,6 +146,12 @@ public enum TriggerMode
     Breakpoint = 33,
     Step = 34,
     PermanentConditional = 35,
+    // The trigger modes 054's debug write accesses test for the simulation's edge and permanent-mode flags; no job here
+    // is given them (values after the highest).
+    Edge = 36,
+    Both = 37,
+    OnGoingTrigger = 38,
+    SingleTrigger = 39,
 }
 
 /// <summary>
