@@ -397,7 +397,9 @@ namespace Start.Entries
         /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
         /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
         /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 026's instruction profile service
-        /// under the id 026's library content service and 006's profile editor load it by.</summary>
+        /// under the id 026's library content service and 006's profile editor load it by; 067's OPC UA client and server
+        /// extensions, the server model and the server's compile extensions under the older-prefix ids 067's safety product
+        /// extension and server extension load them by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -420,6 +422,12 @@ namespace Start.Entries
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
             ["Siemens.Welrator.PlcLanguages.BlockLogic.InstructionProfileService"] = "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.InstructionProfileService",
+            ["Siemens.Simatic.Safety.OpcUa.Client.Integration.ClientExtension"] = "Siemens.Welrator.Safety.OpcUa.Client.Integration.ClientExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Integration.ServerExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Integration.ServerExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.ServerModel"] = "Siemens.Welrator.Safety.OpcUa.Server.ServerModel",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerCompilerExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerCompilerExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerDslExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerDslExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerCoreExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerCoreExtension",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
