@@ -42,8 +42,8 @@ namespace Tests
         public void EquationJobChecksACalculateBoxsEquationAndRenumbersItsInputs()
         {
             Assert.Equal("valid: (IN1 + IN2) * IN3, inputs: 3", Host.Run("fld-equation", "REAL", "3", "(IN1 + IN2) * IN3"));
-            Assert.Equal(string.Join(Environment.NewLine, "valid: in1 + in3, inputs: 3", "after deleting IN2: in1 + in2"), Host.Run("fld-equation", "INT", "3", "in1 + in3", "delete:2"));
-            Assert.Equal(string.Join(Environment.NewLine, "valid: (in1 and in2) or in3, inputs: 3", "IN2 is used: no renumbering"), Host.Run("fld-equation", "WORD", "3", "(in1 and in2) or in3", "delete:2"));
+            Assert.Equal(string.Join(Environment.NewLine, "valid: IN1 + IN3, inputs: 3", "after deleting IN2: IN1 + IN2"), Host.Run("fld-equation", "INT", "3", "IN1 + IN3", "delete:2"));
+            Assert.Equal(string.Join(Environment.NewLine, "valid: (IN1 AND IN2) OR IN3, inputs: 3", "IN2 is used: no renumbering"), Host.Run("fld-equation", "WORD", "3", "(IN1 AND IN2) OR IN3", "delete:2"));
         }
 
         [Fact]

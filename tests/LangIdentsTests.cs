@@ -14,7 +14,7 @@ namespace Tests
             string result = Host.Run("ident-managers", "Block_1");
 
             Assert.Contains("Block_1: before a model instance: no manager", result);
-            Assert.Contains("Block_1: model instance made: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default,", result);
+            Assert.Contains("Block_1: model instance made: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default, block True)", result);
             Assert.Contains("Block_1: asked again: the same manager", result);
             Assert.Contains("Block_1: change broker IdentChangeBroker over this manager", result);
             Assert.Contains("Block_1: registered to read the stored idents: IdentManager of 'Block_1'", result);

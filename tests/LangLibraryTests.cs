@@ -17,6 +17,13 @@ namespace Tests
         }
 
         [Fact]
+        public void NvtReadJobShowsASignedDefaultValueSigned()
+        {
+            Assert.EndsWith(" -5 (Signed)", Host.Run("nvt-read", "<Ident Name=\"Offset\" Scope=\"Global\"><Access><NamedValueType Type=\"DInt\" TypeRId=\"6\">"
+                + "<DefaultValue Type=\"DInt\" Format=\"DEC_SIGNED\" Value=\"FBFFFFFFFFFFFFFF\"/></NamedValueType></Access></Ident>"));
+        }
+
+        [Fact]
         public void NvtReadJobRefusesANamedValueTypeWithoutAKnownType()
         {
             Assert.Equal("Parsing NamedValueType failed", Assert.ThrowsAny<Exception>(() => Host.Run("nvt-read", NamedValueType.Replace("Type=\"Int\" TypeRId", "Type=\"Colour\" TypeRId"))).Message);

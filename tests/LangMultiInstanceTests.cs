@@ -34,6 +34,12 @@ namespace Tests
         }
 
         [Fact]
+        public void ToProxiesJobMakesAFunctionBlockOfTheSubtypeFBWhereNoneIsGiven()
+        {
+            Assert.Contains("create hooks of Motor: registered hook applied False, TO proxies 0", Host.Run("to-proxies", "Motor"));
+        }
+
+        [Fact]
         public void ToProxiesJobsCreateHookOfATechnologyObjectsBlockNeedsTheTechnologyObjectsMetaData()
         {
             Assert.Matches(@"create hooks of Axis: refused: DirectoryNotFoundException: .*Data\\IECPL\\PLTOSupport\\TechnologicalService \(in TechnologicalServiceMeta.ReadMeta\)\r?\nTO proxies of Axis: 0",

@@ -26,7 +26,7 @@ namespace Tests
         [Fact]
         public void OpcUaTypesJobMapsElementaryTypesToTheirOpcUaNodesAndNoneForAStructure()
         {
-            Assert.Equal(string.Join(Environment.NewLine, "Int: i=4", "LReal: i=11", "Word: i=3002", "DTL: no OPC UA data type"),
+            Assert.Equal(string.Join(Environment.NewLine, "Int: i=4", "LReal: i=11", "Word: i=5, PLC type i=3002 ''", "DTL: no OPC UA data type"),
                 Host.Run("opcua-types", "Int", "LReal", "Word", "DTL"));
         }
 
@@ -37,6 +37,14 @@ namespace Tests
             Assert.StartsWith("method PLC.Method, declaration M_Reset.Method", output);
             Assert.Contains("<UAVariable NodeId=\"ns=3;s=PLC.Method.InputArguments\" BrowseName=\"3:InputArguments\" ParentNodeId=\"ns=3;s=PLC.Method\" DataType=\"Argument\" AccessLevel=\"3\" ValueRank=\"1\">", output);
             Assert.EndsWith("Post refused: CC_OPC_UA_EXPORT_FAILED", output);
+        }
+
+        [Fact]
+        public void MethodArgumentsJobExportsEachKindWithThePlcAndMethodNodes()
+        {
+            string output = Host.Run("opcua-method-args", "Reset", "InParameter", "OutParameter");
+            Assert.Equal(2, output.Split(new[] { "<UAObject NodeId=\"ns=3;s=PLC_1\"" }, StringSplitOptions.None).Length - 1);
+            Assert.Equal(2, output.Split(new[] { "<UAMethod NodeId=\"ns=3;s=PLC.Method\"" }, StringSplitOptions.None).Length - 1);
         }
     }
 }

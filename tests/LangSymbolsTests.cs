@@ -17,6 +17,8 @@ namespace Tests
             Assert.Contains("TON: valid; restricted symbol", result);
             Assert.Contains("Motor: valid; not restricted", result);
             Assert.Contains("Bad\"Name: InvalidCharacterInEntityName (IllegalCharacterInName)", result);
+            // The library's folders go with it.
+            Assert.False(System.IO.Directory.Exists(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Lib")));
         }
 
         [Fact]

@@ -19,5 +19,20 @@ namespace Tests
             Assert.Contains("      Button buttonOK 'buttonOK.Text' disabled", shown);
             Assert.Equal("collapse the details: buttons at y 0, dialog 701x100", shown[shown.Length - 1]);
         }
+
+        [Fact]
+        public void AddDialogJobMakesTheButtonsOfThePlcsFamilyWithoutTheirMissingIconsAndStopsAtTheInstructionBrowser()
+        {
+            // The start's PLC is of no family: a section of none holds its buttons; their icons are not in the assembly.
+            const string Buttons = "<AddNewTO><Namespace>N</Namespace><Assembly>LangGroup.dll</Assembly>"
+                + "<Section family=\"\"><Button techCategory=\"Motion\" tabIndex=\"1\"><Icon>Motion</Icon><Label>Motion</Label><ToolTip>Motion</ToolTip><Cascaded>false</Cascaded></Button></Section></AddNewTO>";
+            Assert.Contains("no DLC 'Siemens.Simatic.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.InstructionBrowser'", Assert.ThrowsAny<Exception>(() => Host.Run("to-add-dialog", Buttons)).Message);
+        }
+
+        [Fact]
+        public void AddDialogJobWithoutButtonFilesIsRefusedWithTheMessageThatSaysSo()
+        {
+            Assert.Equal("refused: ButtonXmlFileNotFound: MsgNoToInstall", Host.Run("to-add-dialog", "-"));
+        }
     }
 }

@@ -21,6 +21,7 @@ namespace Tests
         {
             Assert.Contains("  Dec: 4_294_967_294", Host.Run("value-format", "UDInt", "FFFFFFFE"));
             Assert.Contains("  Signed: -32768", Host.Run("value-format", "Int", "8000"));
+            Assert.Contains("  Signed: -10", Host.Run("value-format", "SInt", "F6"));
         }
 
         [Fact]

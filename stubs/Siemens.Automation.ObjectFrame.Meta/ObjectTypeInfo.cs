@@ -21,8 +21,20 @@ namespace Siemens.Automation.ObjectFrame.Meta
         {
             var type = MetaInfo.FindModelType(Id);
             // The name the model gives the class (its static FullName, e.g. a model class's name as its model states it) counts too.
-            return type != null && (type.FullName == modelClassName || type.Name == modelClassName
-                || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)?.GetValue(null) as string == modelClassName);
+            if (type == null)
+            {
+                return false;
+            }
+            if (type.FullName == modelClassName || type.Name == modelClassName
+                || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)?.GetValue(null) as string == modelClassName)
+            {
+                return true;
+            }
+            // A base type of the meta model: the generated class of a type repeats every relation of its base types.
+            var named = MetaInfo.Instance.GetObjectType(modelClassName) as ObjectTypeInfo;
+            var baseRelations = named == null ? new IRelationInfo[0] : MetaInfo.RelationsOf(MetaInfo.FindModelType(named.Id)).Skip(1).ToArray();
+            var relations = MetaInfo.RelationsOf(type).Select(r => r.Id).ToList();
+            return baseRelations.Length > 0 && baseRelations.All(r => relations.Contains(r.Id));
         }
 
         public bool IsTypeOf(IObjectTypeInfo typeInfo)

@@ -317,7 +317,12 @@ namespace Siemens.Welrator.OPC
                 }
                 else
                 {
-                    AddNode(name, new OpcUADataTypeNode(nodeId, isStandardNode: true));
+                    var dataType = new OpcUADataTypeNode(nodeId, isStandardNode: true);
+                    AddNode(name, dataType);
+                    if (s_ElementaryBaseTypes.TryGetValue(name, out int baseType))
+                    {
+                        dataType.References.Add(new OpcUAReferenceNode((OpcConstants.UAStandard.Types)baseType, OpcConstants.UAStandard.References.HasSubtype, false));
+                    }
                 }
             }
             // The variable types of the structures (e.g. SimaticStructuresType) hold values of their structure.
@@ -329,6 +334,16 @@ namespace Siemens.Welrator.OPC
                 node.References.Add(new OpcUAReferenceNode(OpcConstants.UAStandard.Nodes.BaseDataVariableType, OpcConstants.UAStandard.References.HasSubtype, false));
             }
         }
+
+        /// <summary>
+        /// The OPC UA built-in type of each elementary type of the PLC that has a node of its own, by the id the
+        /// hardware configuration's export (002's OpcUAKnownNodes.InitializeSiemensElementaryTypes) gives it.
+        /// </summary>
+        private static readonly Dictionary<string, int> s_ElementaryBaseTypes = new Dictionary<string, int>
+        {
+            ["BYTE"] = 3, ["WORD"] = 5, ["DWORD"] = 7, ["LWORD"] = 9, ["TIME"] = 6, ["DATE"] = 4, ["S5TIME"] = 5, ["DT"] = 13,
+            ["TOD"] = 7, ["CHAR"] = 3, ["WCHAR"] = 5, ["STRING"] = 12, ["TIMER"] = 5, ["COUNTER"] = 5,
+        };
 
         /// <summary>
         /// The predefined nodes of the server namespace (the device and block types and the folders and properties of a

@@ -64,7 +64,7 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
-        [Job("fld-equation", "TYPE INPUTS EQUATION [delete:N] - checks the equation of a calculate box with INPUTS inputs of the operand type TYPE (the compiler's type class names, e.g. INT, WORD, REAL) as the equation support of the FLG syntax check (FLGSyntaxCheckDlc) does, and prints the equation as the box keeps it and the inputs it needs, or the check's message id with the faulty token, its place and the message's parameters; delete:N renumbers the inputs (written in1, in2 ...) after input N is deleted")]
+        [Job("fld-equation", "TYPE INPUTS EQUATION [delete:N] - checks the equation of a calculate box with INPUTS inputs of the operand type TYPE (the compiler's type class names, e.g. INT, WORD, REAL) as the equation support of the FLG syntax check (FLGSyntaxCheckDlc) does, and prints the equation as the box keeps it and the inputs it needs, or the check's message id with the faulty token, its place and the message's parameters; delete:N renumbers the inputs (IN1, IN2 ..., in either case) after input N is deleted")]
         static string Equation(string[] args)
         {
             if (args.Length < 3 || args.Length > 4 || !int.TryParse(args[1], out int inputs))

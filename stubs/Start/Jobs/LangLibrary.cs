@@ -19,7 +19,7 @@ namespace Start.Jobs
 {
     static class LangLibrary
     {
-        [Job("nvt-read", "XML - reads the Ident element XML (an Access holding a NamedValueType with Type, TypeRId, AccessQualifier and an optional DefaultValue with Type, Format, FormatFlags, SourceDefaultValue and Value as 8 bytes BinHex, little-endian) as the ident manager's V15.0.0.1 XML reader does, and prints the named value type's name, scope, type, type id, access and default value; a NamedValueType without a known Type is refused")]
+        [Job("nvt-read", "XML - reads the Ident element XML (an Access holding a NamedValueType with Type, TypeRId, AccessQualifier and an optional DefaultValue with Type, Format, FormatFlags, SourceDefaultValue and Value as 8 bytes BinHex, little-endian) as the ident manager's V15.0.0.1 XML reader does, and prints the named value type's name, scope, type, type id, access and default value (signed where its format is); a NamedValueType without a known Type is refused")]
         static string ReadNamedValueType(string[] args)
         {
             if (args.Length != 1)
@@ -35,7 +35,7 @@ namespace Start.Jobs
                 return $"{ident.Name} ({ident.Scope}): no named value type but {ident.Access?.ItemBL.ToString() ?? "no access"}";
             }
             string defaultValue = type.DefaultValue == null ? "none"
-                : $"{type.DefaultValue.DataType} {type.DefaultValue.Value64} ({type.DefaultValue.ConstantFormat}{(type.SourceDefaultValue == null ? "" : ", source " + type.SourceDefaultValue)})";
+                : $"{type.DefaultValue.DataType} {(type.DefaultValue.ConstantFormat == Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format.DecSigned ? unchecked((long)type.DefaultValue.Value64).ToString() : type.DefaultValue.Value64.ToString())} ({type.DefaultValue.ConstantFormat}{(type.SourceDefaultValue == null ? "" : ", source " + type.SourceDefaultValue)})";
             return string.Join(Environment.NewLine,
                 $"{ident.Name} ({ident.Scope}, ref {ident.RefId})",
                 $"type: {type.Type}, type id {type.TypeRId}, access {type.AccessQualifier}",

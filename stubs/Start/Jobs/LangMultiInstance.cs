@@ -41,7 +41,7 @@ namespace Start.Jobs
 
         [Job("to-proxies", "NAME[:SUBTYPE] [[-]MEMBER=TOSUBTYPE[@MAJOR.MINOR]]... [delete:MEMBER]... - loads 038's multi-instance service as 036's create hook "
             + "does and opens a project in the project manager (the service makes its TO proxy creator then); makes the function block FB1 NAME (of the block "
-            + "SUBTYPE) under PLC_1 with its block logic and block interface and runs its create hooks (036's ExecuteCreateHook: the one the compiler "
+            + "SUBTYPE, default FB) under PLC_1 with its block logic and block interface and runs its create hooks (036's ExecuteCreateHook: the one the compiler "
             + "description registers, then the multi-instance service's); gives the block the TO proxies a project stores, each of a multi-instance MEMBER (a name path, e.g. Axes.Axis_1) "
             + "of the TO TOSUBTYPE (e.g. FB.TO.SpeedAxis), its data written by 038's DAC, in the older version MAJOR.MINOR (0.1) where given, with a leading - "
             + "no longer linked to its block; lists them as 038's proxy factory's business logic reads them (name, subtype, version state, access path, member), "
@@ -81,10 +81,8 @@ namespace Start.Jobs
                 made.Add(plc);
                 string[] name = args[0].Split(new[] { ':' }, 2);
                 ICoreObject fb = LangBlocks.Blocks(context, plc, "FB1=" + name[0]).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
-                if (name.Length > 1)
-                {
-                    ((ICoreAttributes)fb.GetAttributeSet(typeof(ICoreAttributes))).Subtype = name[1];
-                }
+                // A function block the program makes has its block's subtype, FB where no other is given.
+                ((ICoreAttributes)fb.GetAttributeSet(typeof(ICoreAttributes))).Subtype = name.Length > 1 ? name[1] : "FB";
                 var interfaces = (IBusinessLogicObjectFactory)Dlc.Load(BlockInterfaceService);
                 int interfaceCookie = CoreContext.BusinessLogicCookie(BlockInterfaceService);
                 ((IBusinessLogicConnector)fb).SetBusinessLogic(interfaceCookie, interfaces.CreateBusinessLogicObject(fb, interfaceCookie));

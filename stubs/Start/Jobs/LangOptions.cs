@@ -104,17 +104,19 @@ namespace Start.Jobs
             Dlc.Load(typeof(OpcUaElementaryDataTypeMappingService).FullName);
             string plc = OpcConstants.SiemensStandard.Nodes.PLC.ToString();
             string declarationId = (args[0] + "." + OpcConstants.OpcMethods.Method).WithMethodDeclarationPrefix();
-            if (!(OpcUAKnownNodes.GetKnownNodeIfExist(declarationId) is OpcUAMethodDeclarationNode declaration))
-            {
-                OpcUAKnownNodes.AddUserNode(declaration = new OpcUAMethodDeclarationNode(declarationId, plc, null));
-            }
-            if (!(OpcUAKnownNodes.GetKnownNodeIfExist(plc + "." + OpcConstants.OpcMethods.Method) is OpcUAMethodNode method))
-            {
-                OpcUAKnownNodes.AddUserNode(method = new OpcUAMethodNode(plc, declaration, null));
-            }
-            var lines = new List<string> { $"method {method.NodeIdLocal}, declaration {declaration.NodeIdLocal}" };
+            var lines = new List<string>();
             foreach (ServerMethodVariableType type in types.Select(t => t.Value))
             {
+                // Each kind is exported on its own: the known nodes (and their export states) start afresh.
+                OpcUAKnownNodes.Initialize(new OPCSettings(OpcUAKnownNodes.PlcName));
+                var declaration = new OpcUAMethodDeclarationNode(declarationId, plc, null);
+                OpcUAKnownNodes.AddUserNode(declaration);
+                var method = new OpcUAMethodNode(plc, declaration, null);
+                OpcUAKnownNodes.AddUserNode(method);
+                if (lines.Count == 0)
+                {
+                    lines.Add($"method {method.NodeIdLocal}, declaration {declaration.NodeIdLocal}");
+                }
                 try
                 {
                     OpcUAVariableNode node = new UAVariableForMethodArgument().GetNode(plc, type, null, OpcConstants.VariableAccessLevel.ReadWrite);

@@ -34,8 +34,14 @@ namespace Start.Jobs
             }
             var scope = new Scope((RestrictedSymbolsCheckMode)Enum.Parse(typeof(RestrictedSymbolsCheckMode), args[1]));
             string content = args[0] == "-" ? null : Path.Combine(PLCLibraryUtilities.GetSystemLibraryProjectsPath()[0], "content.xml");
+            string made = null;
             if (content != null)
             {
+                // The folders the job makes for the library (the first that isn't there yet) go again at the end.
+                for (string folder = Path.GetDirectoryName(content); folder != null && !Directory.Exists(folder); folder = Path.GetDirectoryName(folder))
+                {
+                    made = folder;
+                }
                 Directory.CreateDirectory(Path.GetDirectoryName(content));
                 File.WriteAllText(content, File.Exists(args[0]) ? File.ReadAllText(args[0]) : args[0]);
             }
@@ -68,6 +74,10 @@ namespace Start.Jobs
                 if (content != null)
                 {
                     File.Delete(content);
+                    if (made != null)
+                    {
+                        Directory.Delete(made, true);
+                    }
                 }
             }
         }

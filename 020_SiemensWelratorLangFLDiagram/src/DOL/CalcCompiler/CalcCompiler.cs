@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler
                 string tokenString = nextToken.TokenString;
 
                 //skip the keyword modifiers
-                if (tokenString.Contains("in"))
+                if (tokenString.IndexOf("in", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     string numString = tokenString.Substring(2);
                     int stringInput;
@@ -394,7 +394,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler
                         if (stringInput > deletedInputNumber)
                         {
                             stringInput--;
-                            tokenString = "in" + stringInput.ToString();
+                            tokenString = tokenString.Substring(0, 2) + stringInput.ToString();
                             equationChanged = true;
                         }
                     }

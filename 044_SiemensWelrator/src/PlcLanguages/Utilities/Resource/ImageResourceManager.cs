@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Resources;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
@@ -19,7 +20,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
         private readonly Dictionary<string, ImageResource> m_Loaded = new Dictionary<string, ImageResource>();
         private readonly List<ImageResource> m_Added = new List<ImageResource>();
 
-        /// <summary>The image named <paramref name="name"/> among the resources of the assembly of <paramref name="resourceType"/>, or null.</summary>
+        /// <summary>The image named <paramref name="name"/> among the resources of the assembly of <paramref name="resourceType"/>; MissingManifestResourceException where there is none.</summary>
         public ImageResource Get(Type resourceType, string name)
         {
             if (resourceType == null)
@@ -29,12 +30,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
             return Get(resourceType.Assembly, resourceType.Namespace, name);
         }
 
-        /// <summary>The image named <paramref name="name"/> in <paramref name="resourceNamespace"/> of the assembly file, or null.</summary>
+        /// <summary>The image named <paramref name="name"/> in <paramref name="resourceNamespace"/> of the assembly file; MissingManifestResourceException where there is none.</summary>
         public ImageResource Get(string assemblyPath, string resourceNamespace, string name)
         {
             if (string.IsNullOrEmpty(assemblyPath) || !File.Exists(assemblyPath))
             {
-                return null;
+                throw new MissingManifestResourceException($"No resource assembly '{assemblyPath}' for the image '{name}'.");
             }
             return Get(Assembly.LoadFrom(assemblyPath), resourceNamespace, name);
         }
@@ -62,7 +63,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
         {
             if (string.IsNullOrEmpty(name))
             {
-                return null;
+                throw new MissingManifestResourceException("No image name.");
             }
             string key = assembly.FullName + "|" + resourceNamespace + "|" + name;
             ImageResource resource;
@@ -83,6 +84,10 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
                 {
                     resource = new ImageResource { Image = new Bitmap(Image.FromStream(stream)) };
                 }
+            }
+            else
+            {
+                throw new MissingManifestResourceException($"No image '{name}' in '{resourceNamespace}' of {assembly.GetName().Name}.");
             }
             m_Loaded[key] = resource;
             return resource;

@@ -453,7 +453,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					ValueFormat.Number,
 				},
 
-				[TypeClass.Int8] = new List<Format>
+				[TypeClass.SInt] = new List<Format>
 				{
 					ValueFormat.Hex,
 					ValueFormat.Bin,
@@ -1058,7 +1058,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					ValueFormat.Number,
 				},
 
-				[TypeClass.Int8] = new HashSet<Format>
+				[TypeClass.SInt] = new HashSet<Format>
 				{
 					ValueFormat.Hex,
 					ValueFormat.Bin,
@@ -4169,7 +4169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						case TypeClass.LWord:
 							return LWORD;
 
-						case TypeClass.Int8:
+						case TypeClass.SInt:
 							return SINT;
 
 						case TypeClass.Int:
@@ -4344,7 +4344,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					case TypeClass.Byte:
 					case TypeClass.USInt:
-					case TypeClass.Int8:
+					case TypeClass.SInt:
 					case TypeClass.Int:
 					case TypeClass.UInt:
 					case TypeClass.Word:
@@ -4362,7 +4362,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			public static bool IsSignedInteger(TypeClass type)
 			{
-				return type == TypeClass.Int8 || type == TypeClass.Int || type == TypeClass.DInt || type == TypeClass.LInt;
+				return type == TypeClass.SInt || type == TypeClass.Int || type == TypeClass.DInt || type == TypeClass.LInt;
 			}
 
 			//---------------
@@ -4425,7 +4425,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 					case TypeClass.Byte:
 					case TypeClass.Char:
-					case TypeClass.Int8:
+					case TypeClass.SInt:
 					case TypeClass.USInt:
 					case TypeClass.BCD8:
 						return 8;
