@@ -21,6 +21,13 @@ namespace Tests
         }
 
         [Fact]
+        public void TextJobReadsAPartIntoTheBlocksCompileUnitUpToTheFailsafeKnowHowFactory()
+        {
+            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.KnowHow.FailsafeKnowHowFactory",
+                Assert.ThrowsAny<Exception>(() => Host.Run("fld-text", "LAD", Lines("NETWORK", "RUNG wire#powerrail", "Contact(%I0.0)", "END_RUNG", "END_NETWORK"))).Message);
+        }
+
+        [Fact]
         public void TextJobRefusesAMalformedNetworkWithTheParsersMessageAndLine()
         {
             Assert.Equal("Parser in line 3: END_RUNG expected: 'END_NETWORK'", Host.Run("fld-text", "FBD", Lines("NETWORK", "RUNG", "END_NETWORK")));

@@ -30,11 +30,11 @@ namespace Siemens.Automation.ObjectFrame.Meta
             {
                 return true;
             }
-            // A base type of the meta model: the generated class of a type repeats every relation of its base types.
+            // A base type of the meta model: the generated class of a type repeats every relation of its base types and adds its own.
             var named = MetaInfo.Instance.GetObjectType(modelClassName) as ObjectTypeInfo;
             var baseRelations = named == null ? new IRelationInfo[0] : MetaInfo.RelationsOf(MetaInfo.FindModelType(named.Id)).Skip(1).ToArray();
             var relations = MetaInfo.RelationsOf(type).Select(r => r.Id).ToList();
-            return baseRelations.Length > 0 && baseRelations.All(r => relations.Contains(r.Id));
+            return baseRelations.Length > 0 && baseRelations.Length + 1 < relations.Count && baseRelations.All(r => relations.Contains(r.Id));
         }
 
         public bool IsTypeOf(IObjectTypeInfo typeInfo)

@@ -1,9 +1,7 @@
 // Jobs of the PLC languages' LAD/FBD diagrams (part 020) and documents (part 016). 020: a network's
-// text form read by the parser that 020's text network importer (TextFldNetworkSupportDlc) uses. The start has no code block: a
-// block's PLC comes from the target info cache and its ident manager from the ident manager factory,
-// and no class of the tree serves either (nor the type system DLC the ident depository needs), so
-// the parser reads with no compile unit and a call's part, whose ident the compile unit's ident
-// manager makes, stops the reading there. 016: the multilingual texts of a document, the first step of
+// text form read by the parser that 020's text network importer (TextFldNetworkSupportDlc) uses;
+// the parser reads into the compile unit of a function block made as fld-check makes it (deleted again at the end), its
+// ident manager registered as checker, as the importer does. 016: the multilingual texts of a document, the first step of
 // its import (DocumentImporter takes the blocks from the syntax tree reader next, which no class of the
 // tree implements). fld-check: a code block made under PLC_1 as the program makes it, with a network given in the stored
 // XML form its compile unit keeps, and 020's consistency checks run on it through their ICheckObject, as the consistency
@@ -26,6 +24,8 @@ using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler;
 using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Check;
 using LangGroup::Siemens.Welrator.Lang.FLDiagram.DOL.Text;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLInternal.Workflow;
+using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.Compiler;
@@ -42,7 +42,7 @@ namespace Start.Jobs
 {
     static class LangFld
     {
-        [Job("fld-text", "LAD|FBD TEXT - reads LAD or FBD networks from their text form ({ S7_Language := ...; } NETWORK, Label(L), RUNG [OPERAND|wire#W] ... wire#W ... END_RUNG [wire#W], END_NETWORK) with the parser of 020's text network importer and prints each network's labels, operands, parts and wires; a fault in the text gives the parser's message and its line")]
+        [Job("fld-text", "LAD|FBD TEXT - reads LAD or FBD networks from their text form ({ S7_Language := ...; } NETWORK, Label(L), RUNG [OPERAND|wire#W] ... wire#W ... END_RUNG [wire#W], END_NETWORK) with the parser of 020's text network importer, into the compile unit of a function block FB1 of the language under PLC_1, and prints each network's labels, operands, parts and wires; a fault in the text gives the parser's message and its line")]
         static string Text(string[] args)
         {
             if (args.Length != 2 || args[0] != "LAD" && args[0] != "FBD")
@@ -50,10 +50,30 @@ namespace Start.Jobs
                 throw new ArgumentException("usage: fld-text LAD|FBD TEXT");
             }
             bool fbd = args[0] == "FBD";
-            // As TextFldNetworkImporter.ParseContent: a feature helper on the compile unit (none here) and the import manager's parser of the language.
-            var helper = new TextFldFeatureHelper(null);
-            ITextFldParser parser = fbd ? TextFldImportManager.Instance.CreateTextFbdParser(helper) : TextFldImportManager.Instance.CreateTextLadParser(helper);
-            ITextFldParseResult result = fbd ? parser.ParseTextFbdContent(args[1]) : parser.ParseTextLadContent(args[1]);
+            // The compile unit of a function block of the language, made as fld-check makes it.
+            ICoreContext context = ((ICorePersistence)Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject controller = LangEditors.NewTarget(context);
+            ITextFldParseResult result;
+            try
+            {
+                ICoreObject coreBlock = LangBlocks.Blocks(context, controller, "FB1=Block_1").GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                var block = (ICodeBlock)coreBlock.GetIECPLObject();
+                ((ICreateHook)block).OnCreate(coreBlock, null);
+                block.Language = fbd ? ProgrammingLanguage.FBD : ProgrammingLanguage.LAD;
+                var compileUnit = block.CompileUnits.InsertNewCompileUnitAt(0, block.Language);
+                // As TextFldNetworkImporter.ImportNetwork and ParseContent: the block's ident manager registered as checker, a feature
+                // helper on the compile unit and the import manager's parser of the language.
+                using (((IIdentManager)block.IdentManager).Register(IdentManagerRegisterMode.Checker))
+                {
+                    var helper = new TextFldFeatureHelper(compileUnit);
+                    ITextFldParser parser = fbd ? TextFldImportManager.Instance.CreateTextFbdParser(helper) : TextFldImportManager.Instance.CreateTextLadParser(helper);
+                    result = fbd ? parser.ParseTextFbdContent(args[1]) : parser.ParseTextLadContent(args[1]);
+                }
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { controller });
+            }
             var lines = result.Messages.Select(m => $"{m.ErrorType} in line {m.LineNumber}: {m.Message}").ToList();
             foreach (ITextFldNetwork network in result.TextFldNetworks)
             {

@@ -20,7 +20,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
         private readonly Dictionary<string, ImageResource> m_Loaded = new Dictionary<string, ImageResource>();
         private readonly List<ImageResource> m_Added = new List<ImageResource>();
 
-        /// <summary>The image named <paramref name="name"/> among the resources of the assembly of <paramref name="resourceType"/>; MissingManifestResourceException where there is none.</summary>
+        /// <summary>The image named <paramref name="name"/> among the resources of the assembly of <paramref name="resourceType"/>, or null.</summary>
         public ImageResource Get(Type resourceType, string name)
         {
             if (resourceType == null)
@@ -37,7 +37,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
             {
                 throw new MissingManifestResourceException($"No resource assembly '{assemblyPath}' for the image '{name}'.");
             }
-            return Get(Assembly.LoadFrom(assemblyPath), resourceNamespace, name);
+            return Get(Assembly.LoadFrom(assemblyPath), resourceNamespace, name)
+                ?? throw new MissingManifestResourceException($"No image '{name}' in '{resourceNamespace}' of {assemblyPath}.");
         }
 
         /// <summary>Keeps <paramref name="imageResource"/> until this manager is disposed.</summary>
@@ -63,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
         {
             if (string.IsNullOrEmpty(name))
             {
-                throw new MissingManifestResourceException("No image name.");
+                return null;
             }
             string key = assembly.FullName + "|" + resourceNamespace + "|" + name;
             ImageResource resource;
@@ -84,10 +85,6 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
                 {
                     resource = new ImageResource { Image = new Bitmap(Image.FromStream(stream)) };
                 }
-            }
-            else
-            {
-                throw new MissingManifestResourceException($"No image '{name}' in '{resourceNamespace}' of {assembly.GetName().Name}.");
             }
             m_Loaded[key] = resource;
             return resource;
