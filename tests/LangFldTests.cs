@@ -21,6 +21,13 @@ namespace Tests
         }
 
         [Fact]
+        public void TextJobReadsAPartIntoTheBlocksCompileUnitUpToTheFailsafeKnowHowFactory()
+        {
+            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.KnowHow.FailsafeKnowHowFactory",
+                Assert.ThrowsAny<Exception>(() => Host.Run("fld-text", "LAD", Lines("NETWORK", "RUNG wire#powerrail", "Contact(%I0.0)", "END_RUNG", "END_NETWORK"))).Message);
+        }
+
+        [Fact]
         public void TextJobRefusesAMalformedNetworkWithTheParsersMessageAndLine()
         {
             Assert.Equal("Parser in line 3: END_RUNG expected: 'END_NETWORK'", Host.Run("fld-text", "FBD", Lines("NETWORK", "RUNG", "END_NETWORK")));
@@ -42,8 +49,8 @@ namespace Tests
         public void EquationJobChecksACalculateBoxsEquationAndRenumbersItsInputs()
         {
             Assert.Equal("valid: (IN1 + IN2) * IN3, inputs: 3", Host.Run("fld-equation", "REAL", "3", "(IN1 + IN2) * IN3"));
-            Assert.Equal(string.Join(Environment.NewLine, "valid: in1 + in3, inputs: 3", "after deleting IN2: in1 + in2"), Host.Run("fld-equation", "INT", "3", "in1 + in3", "delete:2"));
-            Assert.Equal(string.Join(Environment.NewLine, "valid: (in1 and in2) or in3, inputs: 3", "IN2 is used: no renumbering"), Host.Run("fld-equation", "WORD", "3", "(in1 and in2) or in3", "delete:2"));
+            Assert.Equal(string.Join(Environment.NewLine, "valid: IN1 + IN3, inputs: 3", "after deleting IN2: IN1 + IN2"), Host.Run("fld-equation", "INT", "3", "IN1 + IN3", "delete:2"));
+            Assert.Equal(string.Join(Environment.NewLine, "valid: (IN1 AND IN2) OR IN3, inputs: 3", "IN2 is used: no renumbering"), Host.Run("fld-equation", "WORD", "3", "(IN1 AND IN2) OR IN3", "delete:2"));
         }
 
         [Fact]

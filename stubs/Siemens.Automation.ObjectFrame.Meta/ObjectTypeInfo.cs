@@ -22,7 +22,8 @@ namespace Siemens.Automation.ObjectFrame.Meta
         {
             // The model class or one it derives from, by name. The name the model gives the class (its static FullName, e.g. a
             // model class's name as its model states it) counts too.
-            for (var type = MetaInfo.FindModelType(Id); type != null; type = type.BaseType)
+            var modelType = MetaInfo.FindModelType(Id);
+            for (var type = modelType; type != null; type = type.BaseType)
             {
                 if (type.FullName == modelClassName || type.Name == modelClassName
                     || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly)?.GetValue(null) as string == modelClassName)
@@ -30,7 +31,15 @@ namespace Siemens.Automation.ObjectFrame.Meta
                     return true;
                 }
             }
-            return false;
+            if (modelType == null)
+            {
+                return false;
+            }
+            // A base type of the meta model: the generated class of a type repeats every relation of its base types and adds its own.
+            var named = MetaInfo.Instance.GetObjectType(modelClassName) as ObjectTypeInfo;
+            var baseRelations = named == null ? new IRelationInfo[0] : MetaInfo.RelationsOf(MetaInfo.FindModelType(named.Id)).Skip(1).ToArray();
+            var relations = MetaInfo.RelationsOf(modelType).Select(r => r.Id).ToList();
+            return baseRelations.Length > 0 && baseRelations.Length + 1 < relations.Count && baseRelations.All(r => relations.Contains(r.Id));
         }
 
         public bool IsTypeOf(IObjectTypeInfo typeInfo)

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Resources;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
@@ -29,14 +30,15 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Resource
             return Get(resourceType.Assembly, resourceType.Namespace, name);
         }
 
-        /// <summary>The image named <paramref name="name"/> in <paramref name="resourceNamespace"/> of the assembly file, or null.</summary>
+        /// <summary>The image named <paramref name="name"/> in <paramref name="resourceNamespace"/> of the assembly file; MissingManifestResourceException where there is none.</summary>
         public ImageResource Get(string assemblyPath, string resourceNamespace, string name)
         {
             if (string.IsNullOrEmpty(assemblyPath) || !File.Exists(assemblyPath))
             {
-                return null;
+                throw new MissingManifestResourceException($"No resource assembly '{assemblyPath}' for the image '{name}'.");
             }
-            return Get(Assembly.LoadFrom(assemblyPath), resourceNamespace, name);
+            return Get(Assembly.LoadFrom(assemblyPath), resourceNamespace, name)
+                ?? throw new MissingManifestResourceException($"No image '{name}' in '{resourceNamespace}' of {assemblyPath}.");
         }
 
         /// <summary>Keeps <paramref name="imageResource"/> until this manager is disposed.</summary>
