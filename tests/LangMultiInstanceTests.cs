@@ -11,7 +11,7 @@ namespace Tests
         {
             Assert.Equal(string.Join(Environment.NewLine,
                     "service: MultiInstanceService attached",
-                    "  under ConstantStrings.MultiInstanceServiceId: DLC manager none, resolver MultiInstanceService",
+                    "  under ConstantStrings.MultiInstanceServiceId: DLC manager MultiInstanceService, resolver MultiInstanceService",
                     "project opened: the service made its proxy creator",
                     "create hooks of Motor: registered hook applied False, TO proxies 0",
                     "TO proxies of Motor: 2",

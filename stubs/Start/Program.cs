@@ -59,6 +59,8 @@ namespace Start
             {
                 return;
             }
+            // As the framework at its start, the application's context of the business logic is the one the DLCs load in.
+            Siemens.Automation.Basics.WorkingContext.ApplicationWorkingContextInBusinessLogic = global::Start.Entries.Dlc.WorkingContext;
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             foreach (string file in Directory.GetFiles(dir, "*.dll").Where(f => s_PartFile.IsMatch(Path.GetFileName(f))).OrderBy(f => f))
             {

@@ -16,7 +16,7 @@ using Siemens.Automation.Basics;
 
 namespace Start.Entries
 {
-    public static class Dlc
+    public static partial class Dlc
     {
         static readonly Dictionary<string, object> s_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
@@ -174,13 +174,14 @@ namespace Start.Entries
             return type.GetCustomAttribute<DlcServiceIdAttribute>(false)?.ServiceId;
         }
 
-        /// <summary>The classes loaded under an id, in the order of <see cref="Classes"/>; found once for all ids, as the parts are loaded once.</summary>
+        /// <summary>The classes loaded under an id, in the order of <see cref="Classes"/>; found once for all ids, as the parts are loaded once;
+        /// an id that no class carries finds its class by the rules of <see cref="ByRule"/>.</summary>
         static IEnumerable<Type> ById(string serviceId)
         {
             lock (s_Lock)
             {
                 s_ById = s_ById ?? Classes().SelectMany(t => Ids(t).Distinct().Select(id => new { Id = id, Type = t })).ToLookup(c => c.Id, c => c.Type);
-                return s_ById[serviceId];
+                return s_ById[serviceId].Any() ? s_ById[serviceId] : ByRule(serviceId);
             }
         }
 
@@ -286,11 +287,13 @@ namespace Start.Entries
 
             IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);
 
+            /// <summary>The classes that implement an interface of the filter, but for those whose code asks: a class is not its own client.</summary>
             ICollection<IDlcMetaInfo> IDlcManager.FindDlcMetaInfos(IInterfaceFilter filter)
             {
                 Host.Load();
                 var interfaceIds = new HashSet<string>(filter?.InterfaceIds ?? Enumerable.Empty<string>(), StringComparer.Ordinal);
-                return Classes().Where(t => t.GetInterfaces().Any(i => interfaceIds.Contains(i.FullName)))
+                HashSet<Type> asking = Asking();
+                return Classes().Where(t => t.GetInterfaces().Any(i => interfaceIds.Contains(i.FullName)) && !asking.Contains(t))
                     .Select(t => new MetaInfo(ServiceId(t) ?? t.FullName, t.FullName)).ToArray();
             }
 
@@ -396,7 +399,11 @@ namespace Start.Entries
         /// a block's create hook (IecplObjectBase) loads it by; 004's block logic extraction under 035's
         /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
         /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
-        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them.</summary>
+        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 027's online tag table service and
+        /// 030's adapter of the online block service under 035's StringDefs.DlcServiceId.OnlineTagTableService and
+        /// .OnlineBlockService, by which the block logic loads them; 010's compare session under 036's
+        /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it. (Ids that no class carries find it by
+        /// the rules of <see cref="ByRule"/>.)</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -418,6 +425,9 @@ namespace Start.Entries
             ["BlockLogic.BlockLogicExtraction"] = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction",
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
+            ["PlcLanguages.BlockLogic.OnlineTagTableService"] = "Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineTagTableServiceDlc",
+            ["PlcLanguages.BlockLogic.OnlineBlockService"] = "Siemens.Welrator.Lang.Online.Adapters.OfferedServices.OnlineBlockServiceDlc",
+            ["BlockInterface.ConfiguredTypesComparer"] = "Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer.CompareSession",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

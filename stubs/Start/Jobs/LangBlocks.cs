@@ -1,5 +1,5 @@
 // Jobs of the PLC languages' blocks (parts 009, 011, 012, 031 of the group LangGroup): blocks made in a controller target's
-// program blocks folder, their block logic as the block service (009's BlockFactory, the start's DLC by its class name) gives
+// program blocks folder, their block logic as the block service (009's BlockFactory, the start's DLC under the block service's id) gives
 // it, and what 031 does with them: the find extension for blocks (PlcBlockFinderDlc), the block commands of its command target
 // (CommonCommandTarget); and the make's view of them: 012's make states of blocks (SplMakeStateProviderDlc over
 // SplMakeStateRepositoryDlc) and the compile scope of a selection (the make's utilities, which 012's make selection calls).
@@ -289,7 +289,7 @@ namespace Start.Jobs
             var folderAttributes = (ICoreAttributes)folder.GetAttributeSet(typeof(ICoreAttributes));
             folderAttributes.Name = "Program blocks";
             folderAttributes.Subtype = "ProgramBlocksFolder";
-            var factory = (IBusinessLogicObjectFactory)Dlc.Load("Siemens.Welrator.PlcLanguages.BlockLogic.BlockFactory");
+            var factory = (IBusinessLogicObjectFactory)Dlc.Load(BlockService);
             foreach (string block in blocks.Split(','))
             {
                 Match match = Regex.Match(block, @"^(OB|FB|FC|DB|UDT)(\d+)=(.+)$");
