@@ -14,22 +14,32 @@ namespace Start.Entries
         const string Prefix = "Siemens.Welrator.";
 
         static Dictionary<string, Type[]> s_TableInterfaces;
+        static readonly Dictionary<string, Type[]> s_ByRule = new Dictionary<string, Type[]>(StringComparer.Ordinal);
 
         /// <summary>The classes an id that no class carries is loaded under, by the rules, in this order: an id under the older
         /// prefix Siemens.Simatic.* finds the class of the id under Siemens.Welrator.* with the same rest (062's NoDilFactoryProvider,
         /// 054's BlocksFinder, 001's HwcnBasicsFacade), and the other way round (013's MetaNotificationBrokerFactory, whose
-        /// DlcIds entry is under the older prefix, as 009's IecplObjectNotificationService loads it); an id of 036's ServiceContainer table (interface → id) finds the one class
-        /// of the parts that implements its interface (PlcLanguages.BlockLogic.BlockService → 009's BlockFactory, SPL.Make → 034's
-        /// Make, ...); an id that names an interface of the parts, under either prefix, finds the one class of the parts that
+        /// DlcIds entry is under the older prefix, as 009's IecplObjectNotificationService loads it); an id of 036's
+        /// ServiceContainer table (interface → id) finds the one class of the parts that implements its interfaces
+        /// (PlcLanguages.BlockLogic.BlockService → 009's BlockFactory, SPL.Make → 012's Make, ...); an id that names an interface of the parts, under either prefix, finds the one class of the parts that
         /// implements it (030's Lang.Online.OfferedServices.IOnlineBlockService → its OnlineBlockServiceDlc,
-        /// RequiredServices.IClassicProgramBlocksBrowser → ClassicProgramBlocksBrowsingExtension). Called under s_Lock.</summary>
+        /// RequiredServices.IClassicProgramBlocksBrowser → ClassicProgramBlocksBrowsingExtension). Found once an id; called under s_Lock.</summary>
         static IEnumerable<Type> ByRule(string serviceId)
+        {
+            if (!s_ByRule.TryGetValue(serviceId, out Type[] found))
+            {
+                s_ByRule[serviceId] = found = FindByRule(serviceId);
+            }
+            return found;
+        }
+
+        static Type[] FindByRule(string serviceId)
         {
             string id = serviceId.StartsWith(OlderPrefix, StringComparison.Ordinal) ? Prefix + serviceId.Substring(OlderPrefix.Length)
                 : serviceId.StartsWith(Prefix, StringComparison.Ordinal) ? OlderPrefix + serviceId.Substring(Prefix.Length) : serviceId;
             if (s_ById[id].Any())
             {
-                return s_ById[id];
+                return s_ById[id].ToArray();
             }
             if (!TableInterfaces().TryGetValue(serviceId, out Type[] implemented))
             {
