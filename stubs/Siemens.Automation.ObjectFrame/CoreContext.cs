@@ -38,14 +38,16 @@ namespace Siemens.Automation.ObjectFrame
         }
 
         /// <summary>Writes the initial values the create's parameters give (Initializer: per attribute set type, the values by
-        /// attribute name), as the framework's create does (021's ident container is made so, with its context provider GUID).</summary>
+        /// attribute name; a set by its type or its type's full name), as the framework's create does (021's ident container is made so, with its context provider GUID).</summary>
         static CoreObjectInMemory Initialized(CoreObjectInMemory created, ICreateParams createParams)
         {
             if ((createParams as CreateParams)?.Initializer is System.Collections.IDictionary sets)
             {
                 foreach (System.Collections.DictionaryEntry set in sets)
                 {
-                    if (set.Key is Type type && set.Value is System.Collections.IDictionary values)
+                    // A set is given by its type, or by its type's full name (as CreateParamsInitializer and scripts give it).
+                    Type type = set.Key as Type ?? (set.Key is string name ? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null) : null);
+                    if (type != null && set.Value is System.Collections.IDictionary values)
                     {
                         IAttributeSet attributes = created.GetAttributeSet(type, true);
                         foreach (System.Collections.DictionaryEntry value in values)

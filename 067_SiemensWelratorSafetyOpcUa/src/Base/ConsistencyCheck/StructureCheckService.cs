@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck
             if (typeNodeID.GlobalNSIndex == 0 && typeNodeID.IdType == NodeId.IdentifierType.Numeric)
             {
                 // Enumeration types are accepted as well.
-                OpcUaTypeId typeID = (OpcUaTypeId)typeNodeID.Value;
+                OpcUaTypeId typeID = (OpcUaTypeId)(uint)typeNodeID.Value;
                 isValid = (typeID == OpcUaTypeId.Enumeration) || s_UaValidSafetyDataChildTable.ContainsKey(typeID);
             }
 
