@@ -1,0 +1,59 @@
+using System;
+using System.Resources;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class SafetyJobsTests
+    {
+        [Fact]
+        public void OpcUaCheckTakesBuiltInTypeIdsAndRefusesArraysAsSafetyData()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "F1: Boolean ns=0;i=1", "F2: Int16 ns=0;i=4", "F3: Int32 ns=0;i=6", "valid as safety data: True"),
+                Host.Run("safety-opcua-check", "safety", "Boolean,Int16,Int32"));
+            Assert.EndsWith("valid as safety data: False", Host.Run("safety-opcua-check", "safety", "Boolean,Int16[2]"));
+            Assert.EndsWith("valid as safety data: False", Host.Run("safety-opcua-check", "safety", "Boolean,Float"));
+            Assert.EndsWith("valid as nonsafety data: True", Host.Run("safety-opcua-check", "nonsafety", "SByte,UInt64,Double,String,DateTime"));
+        }
+
+        [Fact]
+        public void SettingsJobWritesAndReadsTheGlobalSettingsAndCutsTheUserNameTo256Characters()
+        {
+            string result = Host.Run("safety-settings", "SafetyModificationsPossible=false", "AreSafetyModificationsPossible",
+                "UsernameForFChangeHistory=" + new string('u', 300), "GetUsernameForFChangeHistory",
+                "GenerationOfDefaultFailsafeProgram=true", "GetGenerationOfDefaultFailsafeProgram", "SafetyModificationsPossible=true");
+
+            Assert.Equal(string.Join(Environment.NewLine, "SafetyModificationsPossible: Executed", "AreSafetyModificationsPossible: Executed False",
+                "UsernameForFChangeHistory: Executed", $"GetUsernameForFChangeHistory: Executed \"{new string('u', 256)}\" (256 characters)",
+                "GenerationOfDefaultFailsafeProgram: Executed", "GetGenerationOfDefaultFailsafeProgram: Executed True", "SafetyModificationsPossible: Executed"), result);
+            Assert.Throws<InvalidCastException>(() => Host.Run("safety-settings", "SafetyModificationsPossible=maybe"));
+        }
+
+        [Fact]
+        public void CreateJobMakesAnFBlockInfoUnderThePlcWithItsInitializerAndNothingOfAnUnknownType()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "Common.Create: Success, FBlockInfo under PLC_1", "IFBlockInfo.BlockNumber=5", "IFBlockInfo.IsHiddenFromUser=True"),
+                Host.Run("safety-create", "FBlockInfo", "IFBlockInfo.BlockNumber=5", "IFBlockInfo.IsHiddenFromUser=true", "Comment=skipped"));
+            Assert.Equal("Common.Create: Success, nothing created", Host.Run("safety-create", "FBlock", "IFBlockInfo.BlockNumber=5"));
+        }
+
+        [Fact]
+        public void UpgradeJobResolvesTheModelVersionAndWaitsForTheLanguagesConvertInPostConvert()
+        {
+            string result = Host.Run("safety-upgrade", "5.0.0.14", "4");
+
+            Assert.StartsWith("converts from: V19", result);
+            Assert.Contains("finished Siemens.Welrator.Lang.SPLConvert: False", result);
+            Assert.EndsWith("Convert: False", result);
+            Assert.StartsWith("converts from: Undefined", Host.Run("safety-upgrade", "21.0.0.1", "3"));
+        }
+
+        [Fact]
+        public void WindowJobStopsAtTheViewsIconResources()
+        {
+            Assert.StartsWith("no window nothing; the windows: change-password, define-password", Host.Run("safety-window", "nothing"));
+            Assert.Throws<MissingManifestResourceException>(() => Host.Run("safety-window", "define-password"));
+        }
+    }
+}
