@@ -399,7 +399,8 @@ namespace Start.Entries
         /// a block's create hook (IecplObjectBase) loads it by; 004's block logic extraction under 035's
         /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
         /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
-        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 027's online tag table service and
+        /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 026's instruction profile service
+        /// under the id 026's library content service and 006's profile editor load it by; 027's online tag table service and
         /// 030's adapter of the online block service under 035's StringDefs.DlcServiceId.OnlineTagTableService and
         /// .OnlineBlockService, by which the block logic loads them; 010's compare session under 036's
         /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it. (Ids that no class carries find it by
@@ -425,6 +426,7 @@ namespace Start.Entries
             ["BlockLogic.BlockLogicExtraction"] = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction",
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
+            ["Siemens.Welrator.PlcLanguages.BlockLogic.InstructionProfileService"] = "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.InstructionProfileService",
             ["PlcLanguages.BlockLogic.OnlineTagTableService"] = "Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineTagTableServiceDlc",
             ["PlcLanguages.BlockLogic.OnlineBlockService"] = "Siemens.Welrator.Lang.Online.Adapters.OfferedServices.OnlineBlockServiceDlc",
             ["BlockInterface.ConfiguredTypesComparer"] = "Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer.CompareSession",
