@@ -272,7 +272,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The controller target PLC_1, a device of the project (the object GetTarget gives for the objects below it): the stand-in S7-1500 with its device description.</summary>
-        static ICoreObject Controller(ICoreContext context) => LangEditors.NewTarget(context);
+        internal static ICoreObject Controller(ICoreContext context) => LangEditors.NewTarget(context);
 
         /// <summary>
         /// The target's program blocks folder (as the project makes it with a controller) with the blocks KIND[NUMBER]=NAME,... (without a
