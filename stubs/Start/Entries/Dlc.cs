@@ -310,7 +310,10 @@ namespace Start.Entries
                 return type == null ? null : new MetaInfo(serviceId, type.FullName);
             }
 
-            bool IDlcManager.Unload(object dlc) => Dlc.Unload(dlc);
+            /// <summary>The framework counts a DLC's loads and detaches it when the last is unloaded: an entry class the start created
+            /// is held by the project's context (as an autoloaded DLC), so a load and unload of the program's (a temporary load)
+            /// leaves it attached; a DLC loaded on demand alone is unloaded.</summary>
+            bool IDlcManager.Unload(object dlc) => Host.Entries.Values.Any(entry => ReferenceEquals(entry, dlc)) || Dlc.Unload(dlc);
 
             public T Get<T>() where T : class
             {
