@@ -397,7 +397,9 @@ namespace Start.Entries
         /// StringDefs.DlcServiceId.BlockLogicExtraction, by which 036's ServiceContainer serves IBlockCompilerExtractionInterface; 033's restricted symbols provider
         /// factory and display string provider factory under 036's DlcId.RestrictedSymbolsProviderFactory and
         /// DlcId.DisplayStringProviderFactory, by which 021's ident manager and 006 load them; 026's instruction profile service
-        /// under the id 026's library content service and 006's profile editor load it by.</summary>
+        /// under the id 026's library content service and 006's profile editor load it by; 036's semantic tree factory and
+        /// symbol factory under 036's DlcId.SemanticTreeFactory and DlcId.SymbolFactory, by which 011, 021 and the others load
+        /// them, and 009's declaration data provider for blocks under the id a block's create hook and the tree factory load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -420,6 +422,9 @@ namespace Start.Entries
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
             ["Siemens.Welrator.PlcLanguages.BlockLogic.InstructionProfileService"] = "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.InstructionProfileService",
+            ["Lang.Symbols.SemanticModel.SemanticTreeFactory"] = "Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.SemanticTreeFactory",
+            ["Lang.Symbols.SemanticModel.SymbolFactory"] = "Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolLinking.SymbolFactory",
+            ["Siemens.Simatic.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks"] = "Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

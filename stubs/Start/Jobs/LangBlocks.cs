@@ -270,7 +270,7 @@ namespace Start.Jobs
         }
 
         /// <summary>The controller target PLC_1, a device of the project (the object GetTarget gives for the objects below it).</summary>
-        static ICoreObject Controller(ICoreContext context)
+        internal static ICoreObject Controller(ICoreContext context)
         {
             ICoreObject controller = context.CreateObject(ControllerTargetData.TypeId, null, null);
             ((ICoreAttributes)controller.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
