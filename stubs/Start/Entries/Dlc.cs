@@ -407,7 +407,9 @@ namespace Start.Entries
         /// 030's adapter of the online block service under 035's StringDefs.DlcServiceId.OnlineTagTableService and
         /// .OnlineBlockService, by which the block logic loads them; 010's compare session under 036's
         /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it. (Ids that no class carries find it by
-        /// the rules of <see cref="ByRule"/>.)</summary>
+        /// the rules of <see cref="ByRule"/>.) 036's semantic tree factory and symbol factory under 036's DlcId.SemanticTreeFactory
+        /// and DlcId.SymbolFactory, by which 011, 021 and the others load them, and 009's declaration data provider for blocks under
+        /// the id a block's create hook and the tree factory load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -433,6 +435,9 @@ namespace Start.Entries
             ["PlcLanguages.BlockLogic.OnlineTagTableService"] = "Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineTagTableServiceDlc",
             ["PlcLanguages.BlockLogic.OnlineBlockService"] = "Siemens.Welrator.Lang.Online.Adapters.OfferedServices.OnlineBlockServiceDlc",
             ["BlockInterface.ConfiguredTypesComparer"] = "Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer.CompareSession",
+            ["Lang.Symbols.SemanticModel.SemanticTreeFactory"] = "Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.SemanticTreeFactory",
+            ["Lang.Symbols.SemanticModel.SymbolFactory"] = "Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolLinking.SymbolFactory",
+            ["Siemens.Simatic.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks"] = "Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
