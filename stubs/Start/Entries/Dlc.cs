@@ -404,7 +404,8 @@ namespace Start.Entries
         /// 030's adapter of the online block service under 035's StringDefs.DlcServiceId.OnlineTagTableService and
         /// .OnlineBlockService, by which the block logic loads them; 010's compare session under 036's
         /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it. (Ids that no class carries find it by
-        /// the rules of <see cref="ByRule"/>.)</summary>
+        /// the rules of <see cref="ByRule"/>.) 067's OPC UA client and server extensions, the server model and the server's
+        /// compile extensions under the older-prefix ids 067's safety product extension and server extension load them by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -430,6 +431,12 @@ namespace Start.Entries
             ["PlcLanguages.BlockLogic.OnlineTagTableService"] = "Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineTagTableServiceDlc",
             ["PlcLanguages.BlockLogic.OnlineBlockService"] = "Siemens.Welrator.Lang.Online.Adapters.OfferedServices.OnlineBlockServiceDlc",
             ["BlockInterface.ConfiguredTypesComparer"] = "Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer.CompareSession",
+            ["Siemens.Simatic.Safety.OpcUa.Client.Integration.ClientExtension"] = "Siemens.Welrator.Safety.OpcUa.Client.Integration.ClientExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Integration.ServerExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Integration.ServerExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.ServerModel"] = "Siemens.Welrator.Safety.OpcUa.Server.ServerModel",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerCompilerExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerCompilerExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerDslExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerDslExtension",
+            ["Siemens.Simatic.Safety.OpcUa.Server.Compile.ServerCoreExtension"] = "Siemens.Welrator.Safety.OpcUa.Server.Compile.ServerCoreExtension",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
