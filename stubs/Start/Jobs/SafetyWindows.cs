@@ -28,9 +28,13 @@ namespace Start.Jobs
 
         [Job("safety-window", "NAME [MILLISECONDS] - makes one of the safety UI's password views (define-password, change-password, login-password, login-password-online) "
             + "as the view manager makes it for its dialog, for PLC_1, shows it under xvfb-run -a for a while (300 ms), prints its visible controls and closes it; "
-            + "no password is checked or made; an unknown NAME lists the names it knows")]
+            + "no password is checked or made; an unknown NAME lists the names it knows; SafetyEditor: 074's safety administration editor opened on the F-CPU PLC_1 by S7FP.OpenSAE")]
         static string Window(string[] args)
         {
+            if (args.Length > 0 && args[0] == "SafetyEditor")
+            {
+                return SafetyFCpu.Editor();
+            }
             if (args.Length == 0 || !s_Views.TryGetValue(args[0], out var made))
             {
                 return (args.Length == 0 ? "usage: safety-window NAME [MILLISECONDS]" : $"no window {args[0]}") + "; the windows: "

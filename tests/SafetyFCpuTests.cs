@@ -1,0 +1,62 @@
+using System;
+using Start;
+using Xunit;
+
+namespace Tests
+{
+    public class SafetyFCpuTests
+    {
+        const string OnlineDlc = "stops at InvalidOperationException: Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc";
+
+        [Fact]
+        public void ClassifyAsksTheClassifierForEachControllerUntilTheFOnlineDlcAndRefusesAControllerWithoutItsFCapability()
+        {
+            string result = Host.Run("safety-classify", "PLC_1=on", "PLC_2=off", "PLC_3");
+
+            Assert.Equal(string.Join(Environment.NewLine, "PLC_1 (F-capable on) IsInDomain: " + OnlineDlc, "PLC_2 (F-capable off) IsInDomain: " + OnlineDlc,
+                "PLC_3: refused, give NAME=on or NAME=off"), result);
+        }
+
+        [Fact]
+        public void BlocksAskTheDefaultNamesUntilTheFOnlineDlcAndAnInvertedRangeIsRefusedByTheBlockRange()
+        {
+            string[] lines = Host.Run("safety-blocks", "FB=100-199", "DB=300-200").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Equal("main safety FB: " + OnlineDlc, lines[0]);
+            Assert.Equal("set FB=100-199: " + OnlineDlc, lines[6]);
+            Assert.Equal("set DB=300-200: stops at ArgumentException: lowerBound is greater than upperBound", lines[7]);
+        }
+
+        [Fact]
+        public void RuntimegroupsRunTheCommandTargetUntilTheFOnlineDlcAndListNoGroups()
+        {
+            string result = Host.Run("safety-runtimegroups", "create=RTG1", "frobnicate=RTG1");
+
+            Assert.Equal(string.Join(Environment.NewLine, "create=RTG1: " + OnlineDlc + "; runtime groups: none",
+                "frobnicate=RTG1: stops at ArgumentException: no step frobnicate: create, delete, maxcycletime; runtime groups: none"), result);
+        }
+
+        [Fact]
+        public void CommunicationStopsWhereTheFomAsksTheFOnlineDlcForTheFCpu()
+        {
+            Assert.Equal("create=COMM1:UDT_1:200: " + OnlineDlc, Host.Run("safety-communication", "create=COMM1:UDT_1:200"));
+        }
+
+        [Fact]
+        public void PasswordCommandsStayBehindTheProjectProtectionWhichNeedsTheFrameworksLogonService()
+        {
+            string result = Host.Run("safety-password", "define", "abc", "modify", "wrong", "def");
+
+            Assert.Equal(string.Join(Environment.NewLine,
+                "S7FP.DefinePassword: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.Umac.Impl.BL.UserManagement.Authentication.LogonServiceFacade",
+                "S7FP.ModifyPassword: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.Umac.Impl.BL.UserManagement.Authentication.LogonServiceFacade"), result);
+        }
+
+        [Fact]
+        public void SafetyEditorIsNotAttachedWithoutTheLoadService()
+        {
+            Assert.Equal("S7FP.OpenSAE: stops at InvalidOperationException: the editor does not attach: no DLC 'Siemens.Welrator.Safety.Tia.LoadService.FailsafeLoadService' in the Project context",
+                Host.Run("safety-window", "SafetyEditor"));
+        }
+    }
+}
