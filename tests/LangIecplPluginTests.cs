@@ -28,7 +28,7 @@ namespace Tests
         public void HmiDbJobHandsAnEmptyRecordForADataBlockWhoseCoreObjectServesNoStructureItem()
         {
             Assert.Equal("Recipe: record '': scope , block type , generic addressing False, 0 member(s)", Host.Run("hmi-db", "DB2=Recipe", "children"));
-            Assert.StartsWith("a block is KINDNUMBER=NAME", Assert.Throws<ArgumentException>(() => Host.Run("hmi-db", "DB2")).Message);
+            Assert.StartsWith("a block is KIND[NUMBER]=NAME", Assert.Throws<ArgumentException>(() => Host.Run("hmi-db", "DB2")).Message);
         }
     }
 }
