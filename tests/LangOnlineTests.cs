@@ -33,5 +33,32 @@ namespace Tests
             Assert.Equal("SwControllerClassicTarget at plc.invalid, Read: refused: target object does not belong to this working context. Current working context scope is OnlineProject",
                 Host.Run("online-connect", "--project", "plc.invalid"));
         }
+
+        [Fact]
+        public void OnlineBrowseJobLoadsTheBlocksToTheControllerAndStopsWhereTheObjectBrowserAsksTheOnlineTargetForItsFeatureSet()
+        {
+            string address = Stubs.Devices.Controller.Address;
+            Assert.Equal(string.Join(Environment.NewLine,
+                $"controller at {address}: OB1 Main, FC2 Calc, DB3 Data",
+                "stops in OnlineObjectBrowserDlc.GetExternalFeatureSet: NullReferenceException: Object reference not set to an instance of an object"),
+                Host.Run("online-browse", address, "DB3=Data", "OB1=Main:0A0B", "FC2=Calc:01"));
+        }
+
+        [Fact]
+        public void ControllerRefusesABlockOfAKindItDoesNotHold()
+        {
+            Assert.Equal("the controller holds no block of kind 'UDT' (kinds: OB, FB, FC, DB)",
+                Assert.Throws<ArgumentException>(() => Host.Run("online-browse", Stubs.Devices.Controller.Address, "UDT5=Type")).Message);
+        }
+
+        [Fact]
+        public void OnlineCompareJobMakesTheBlocksInPlc1AndOnTheControllerAndStopsWhereGoingOnlineResolvesPlc1sSoftwareTarget()
+        {
+            string address = Stubs.Devices.Controller.Address;
+            Assert.Equal(string.Join(Environment.NewLine,
+                $"PLC_1: OB1=Main, FC2=Calc; controller at {address}: OB1 Main, DB3 Data",
+                "stops in SWTargetResolverRoutingProxy.GetSWTarget: NullReferenceException: Object reference not set to an instance of an object"),
+                Host.Run("online-compare", address, "OB1=Main", "FC2=Calc", "--", "OB1=Main:0A0B", "DB3=Data"));
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for the host framework's connection to a device (the IConnection its connection service opens): an open
-// S7 protocol connection (SPS7) to the stand-in controller (stubs/Devices/Controller.cs).
+// S7 protocol connection (SPS7) to the stand-in controller (stubs/Devices/Controller.cs), with the list of its blocks.
 using Siemens.Automation.OnlineAccess.OnlineInterface;
 
 namespace Siemens.Automation.DomainServices
@@ -12,6 +12,7 @@ namespace Siemens.Automation.DomainServices
             Controller = controller;
             ConnectionType = connectionType;
             Address = address;
+            Blocks = new ControllerBlockDirectory(this);
         }
 
         /// <summary>The online target the connection was opened for.</summary>
@@ -30,7 +31,7 @@ namespace Siemens.Automation.DomainServices
 
         public OamConnectionType Type => OamConnectionType.s7Protocol;
 
-        public IOamBlockDirectory Blocks => null;
+        public IOamBlockDirectory Blocks { get; }
 
         public IOamNodeControl NodeControl => null;
 

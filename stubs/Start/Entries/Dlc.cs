@@ -403,7 +403,9 @@ namespace Start.Entries
         /// under the id 026's library content service and 006's profile editor load it by; 027's online tag table service and
         /// 030's adapter of the online block service under 035's StringDefs.DlcServiceId.OnlineTagTableService and
         /// .OnlineBlockService, by which the block logic loads them; 010's compare session under 036's
-        /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it. (Ids that no class carries find it by
+        /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it; 030's online notification service under
+        /// the id Notifications.INotificationService, by which 027's target caches and 030's legacy publisher load it, and its
+        /// object provider DLC under OfferedServices.IOnlineObjectProvider (its decorators implement the interface too). (Ids that no class carries find it by
         /// the rules of <see cref="ByRule"/>.)</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
@@ -430,6 +432,8 @@ namespace Start.Entries
             ["PlcLanguages.BlockLogic.OnlineTagTableService"] = "Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineTagTableServiceDlc",
             ["PlcLanguages.BlockLogic.OnlineBlockService"] = "Siemens.Welrator.Lang.Online.Adapters.OfferedServices.OnlineBlockServiceDlc",
             ["BlockInterface.ConfiguredTypesComparer"] = "Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer.CompareSession",
+            ["Siemens.Welrator.Lang.Online.Notifications.INotificationService"] = "Siemens.Welrator.Lang.Online.Notifications.OnlineNotificationService",
+            ["Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider"] = "Siemens.Welrator.Lang.Online.ObjectProviders.OnlineObjectProviderDlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

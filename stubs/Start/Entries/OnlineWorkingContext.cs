@@ -1,4 +1,4 @@
-// Stands in for the framework's online working context: the context (scope OnlineProject) the framework opens below the
+// Stands in for the framework's online working context: the context (scope OnlineProject, or LifeList for the accessible devices) the framework opens below the
 // project's when going online, in which the online side's DLCs are attached. Its DLC manager keeps its own instance of
 // each DLC (an IDlc class found by the id through the project's DLC manager, attached to this context); the framework's
 // services that are no DLC, and those the start serves as DLCs of its own (ServiceDlc), it takes from the project's context. Closed, it detaches the DLCs it loaded.
@@ -29,7 +29,14 @@ namespace Start.Entries
 
         public IWorkingContext SiblingInBusinessLogicContext => this;
 
-        public string Scope => "OnlineProject";
+        /// <summary>An online working context of the scope OnlineProject (going online to the project's controllers), or of the
+        /// scope LifeList (the accessible devices, browsed without a project's partner).</summary>
+        public OnlineWorkingContext(string scope = "OnlineProject")
+        {
+            Scope = scope;
+        }
+
+        public string Scope { get; }
 
         public WorkingContextEnvironment WorkingContextEnvironment => WorkingContextEnvironment.Project;
 

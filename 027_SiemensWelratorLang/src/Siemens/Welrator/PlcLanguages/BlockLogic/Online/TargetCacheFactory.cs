@@ -14,6 +14,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
 using Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions;
 using IOnlineService = Siemens.Welrator.Lang.Online.RequiredServices.IOnlineService;
 using IConnectionService = Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService;
+using WorkingContextScope = Siemens.Welrator.Lang.Online.WorkingContextScope;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
     /// <summary>
@@ -99,7 +100,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
                     throw new ArgumentException("Could not retrieve the offline-target from the online-target!");
                 }
 
-                return TargetLogicTuple.Create(new OnlinePlusTargetCache(targetPlus, offlineTarget, m_WorkingContext, CoreExtensionFacade.Instance));
+                throw new NotSupportedException("the plus controllers' online target cache is left out of the build with the import model it needs");
             }
 
             ISwControllerClassicTarget targetClassic = onlineTarget as ISwControllerClassicTarget;
@@ -122,7 +123,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
 
             ISwControllerPlusTarget targetPlus = onlineTarget as ISwControllerPlusTarget;
             if (targetPlus != null) {
-                return TargetLogicTuple.Create(new WFSTargetCache(targetPlus, m_WorkingContext, CoreExtensionFacade.Instance));
+                throw new NotSupportedException("the plus controllers' memory card target cache is left out of the build with the import model it needs");
             }
 
             var targetClassic = onlineTarget as ISwControllerClassicTarget;
@@ -136,7 +137,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
         private TargetLogicTuple CreateLifelistTargetCache(ISwControllerTarget onlineTarget) {
             ISwControllerPlusTarget targetPlus = onlineTarget as ISwControllerPlusTarget;
             if (targetPlus != null) {
-                return TargetLogicTuple.Create(new LifeListPlusTargetCache(targetPlus, m_WorkingContext, CoreExtensionFacade.Instance));
+                throw new NotSupportedException("the plus controllers' accessible-devices target cache is left out of the build with the import model it needs");
             }
 
             var targetClassic = onlineTarget as ISwControllerClassicTarget;
