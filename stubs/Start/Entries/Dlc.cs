@@ -406,7 +406,9 @@ namespace Start.Entries
         /// under the id 026's library content service and 006's profile editor load it by; 027's online tag table service and
         /// 030's adapter of the online block service under 035's StringDefs.DlcServiceId.OnlineTagTableService and
         /// .OnlineBlockService, by which the block logic loads them; 010's compare session under 036's
-        /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it. (Ids that no class carries find it by
+        /// DlcId.ConfiguredTypesComparer, by which 027's check before download loads it; 030's online notification service under
+        /// the id Notifications.INotificationService, by which 027's target caches and 030's legacy publisher load it, and its
+        /// object provider DLC under OfferedServices.IOnlineObjectProvider (its decorators implement the interface too). (Ids that no class carries find it by
         /// the rules of <see cref="ByRule"/>.) 036's semantic tree factory and symbol factory under 036's DlcId.SemanticTreeFactory
         /// and DlcId.SymbolFactory, by which 011, 021 and the others load them, and 009's declaration data provider for blocks under
         /// the id a block's create hook and the tree factory load it by.</summary>
@@ -438,6 +440,8 @@ namespace Start.Entries
             ["Lang.Symbols.SemanticModel.SemanticTreeFactory"] = "Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.SemanticTreeFactory",
             ["Lang.Symbols.SemanticModel.SymbolFactory"] = "Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolLinking.SymbolFactory",
             ["Siemens.Simatic.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks"] = "Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks",
+            ["Siemens.Welrator.Lang.Online.Notifications.INotificationService"] = "Siemens.Welrator.Lang.Online.Notifications.OnlineNotificationService",
+            ["Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider"] = "Siemens.Welrator.Lang.Online.ObjectProviders.OnlineObjectProviderDlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
