@@ -55,5 +55,14 @@ namespace Tests
             Assert.StartsWith("no window nothing; the windows: change-password, define-password", Host.Run("safety-window", "nothing"));
             Assert.Throws<MissingManifestResourceException>(() => Host.Run("safety-window", "define-password"));
         }
+
+        [Fact]
+        public void FAddressAssignmentIsEnabledForAStationWithFModulesAndForAHeadModuleOnlyWhenAssignedToACpu()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "PLC_1 (F-DI_1, DQ_2): assign F-addresses enabled", "IM_2 (F-DI_3, F-DQ_4): assign F-addresses enabled",
+                "IM_3 (F-DI_5): assign F-addresses disabled", "PLC_4 (DI_6): assign F-addresses disabled"),
+                Host.Run("safety-faa", "cpu:F-DI_1,DQ_2", "head>1:F-DI_3,F-DQ_4", "head:F-DI_5", "cpu:DI_6"));
+            Assert.Throws<FormatException>(() => Host.Run("safety-faa", "head>1:F-DI_1"));
+        }
     }
 }

@@ -22,13 +22,16 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic
             return s_Instance;
         }
 
+        /// <summary>A controller of the interface asked for, its service loaded (the utilities, the feedback service), as destroying it unloads it.</summary>
         public T CreateUtilityController<T>(IWorkingContext context) where T : class, INoDilControllerBase
         {
+            INoDilBLService controller = null;
             if (typeof(T).IsAssignableFrom(typeof(UtilityController)))
-                return new UtilityController(context) as T;
-            if (typeof(T).IsAssignableFrom(typeof(NoDilFeedbackController)))
-                return new NoDilFeedbackController(context) as T;
-            return null;
+                controller = new UtilityController(context);
+            else if (typeof(T).IsAssignableFrom(typeof(NoDilFeedbackController)))
+                controller = new NoDilFeedbackController(context);
+            controller?.LoadService();
+            return controller as T;
         }
 
         public bool DestroyController(INoDilControllerBase controller)
