@@ -21,7 +21,8 @@ namespace Start.Jobs
             + "read back through its attribute sets; with no initializer the command has none")]
         static string Create(string[] args)
         {
-            var context = new CoreContext();
+            // A context of the project's working context, as the controller's description asks its services through it.
+            var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
             ICoreObject plc = LangBlocks.Controller(context);
             var arguments = new NameObjectCollection { ["Type"] = Model + args[0] };
             var given = new List<(Type set, string attribute)>();
