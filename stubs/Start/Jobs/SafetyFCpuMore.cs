@@ -3,6 +3,7 @@
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Printing.Service;
 using Siemens.Automation.ObjectFrame;
 using Start.Entries;
 
@@ -33,6 +34,32 @@ namespace Start.Jobs
             {
                 return $"{command.CommandID}: refused, the safety signature service does not attach: its assemblies' signature check stays in force ({refusal.GetType().Name}: {refusal.Message})";
             }
+        }
+
+        [Job("safety-print", "[COMMAND] - sends Common.DocumentSelectionRequest (or Common.COMMAND) with the controller PLC_1 as FCpu to the safety printing's document selection target, as the editor's print does, "
+            + "and prints its result and the documentation object it hands the printing")]
+        static string Print(string[] args)
+        {
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject plc = LangBlocks.Controller(context);
+            var target = (ICommandTarget)Dlc.Load("Siemens.Welrator.Safety.Printing.DocumentSelectionCommandTarget");
+            var command = new Command("Common." + (args.Length > 0 ? args[0] : "DocumentSelectionRequest")) { Arguments = new NameObjectCollection { ["FCpu"] = plc }, WorkingContext = Dlc.WorkingContext };
+            if (!target.IsResponsible(command))
+            {
+                return $"{command.CommandID}: no target";
+            }
+            CommandResult result;
+            try
+            {
+                result = target.Execute(command);
+            }
+            catch (InvalidOperationException e) when (e.Message.StartsWith("Cannot load dlc: ", StringComparison.Ordinal))
+            {
+                // The safety objects of a controller come from 073's F-object factory, which loads the F online DLC.
+                return $"{command.CommandID}: stops, the safety objects of PLC_1 need a DLC that is out of the build ({e.Message})";
+            }
+            return $"{command.CommandID}: {result.ReturnCode}" + (result.ReturnValue is DocumentationObjectParameter parameter
+                ? $" {parameter.DocumentationObjectName} {parameter.SupportedDocumentationOptions} by {parameter.DocumentationServiceProvider?.GetType().Name}" : "");
         }
     }
 }
