@@ -837,7 +837,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             ParameterArea ms      = member.Remanence;
             // && binds tighter than ||: Retain always qualifies, InitWarmRestart only when access
             // is not symbolic only.
-            return ms == ParameterArea.Retain || ms == ParameterArea.InitWarmRestart && !decl.SymbolicAccessOnly;
+            return ms == ParameterArea.Retain || ms == ParameterArea.Classic && !decl.SymbolicAccessOnly;
         }
 
         /// <summary>
@@ -900,7 +900,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
 
         internal static CompilerMessage UpdateExternal(this IDeclaration externalDecl)
         {
-            ICompileMessageCollection errors = externalDecl.Update(MemberProperty.Offsets | MemberProperty.Type);
+            ICompileMessageCollection errors = externalDecl.Update(MemberProperty.Offset | MemberProperty.Type);
             return externalDecl.CheckExternalErrors(errors);
         }
 
@@ -945,7 +945,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             }
 
             // check if corresponding decl has error
-            if (externalDecl.ErrorStore.HasError(MemberProperty.Offsets))
+            if (externalDecl.ErrorStore.HasError(MemberProperty.Offset))
             {
                 return CompilerErrorFactory.CreateNotCompiledError(externalDecl);
             }
@@ -981,7 +981,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             if (declaration.Has(InterfaceState.AccessorExternalDirty))
             {
                 // type list may not be computed
-                if (declaration.GetErrors(MemberProperty.Offsets)
+                if (declaration.GetErrors(MemberProperty.Offset)
                     .Any(message => message.FeedbackMessageId == "MsgTypeRecursion"))
                 {
                     return false;

@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				public static CompilerMessage CreateTypeError(string messageID, params object[] parameters)
 				{
 						var m = new CompilerMessage(messageID, parameters);
-						m.ColumnId = MemberProperty.Datatype;
+						m.ColumnId = MemberProperty.Type;
 						return m;
 				}
 
@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				public static CompilerMessage CreateValueError(string errorId, params string[] parameters)
 				{
 						var m = new CompilerMessage(errorId, parameters);
-						m.ColumnId = MemberProperty.InitialValue;
+						m.ColumnId = MemberProperty.Value;
 						return m;
 				}
 				public static CompilerMessage CreateInitialConstantNotFoundError()

@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 		{
 			var commandProcessor = WorkingContextExtensionFacade.Instance.GetCommonService<ICommandProcessor>(wc);
 			var headerName = MemberUtilities.AsString(memberProperty);
-			if(memberProperty == MemberProperty.InitialValue)
+			if(memberProperty == MemberProperty.Value)
 			{
 				// the header column for initial value is called just "Initial value" so ScrollToGridItem fails to find the column
 				headerName = "InitialValue";

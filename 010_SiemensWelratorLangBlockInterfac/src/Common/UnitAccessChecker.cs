@@ -58,13 +58,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
             }
         }
 
-        public bool IsUnitAccessible(ICoreObject externalBlock, Section section = Section.TempVars)
+        public bool IsUnitAccessible(ICoreObject externalBlock, Section section = Section.Temp)
         {
             // When no checker is available, this returns true without calling CheckUnitAccess.
             return !CanCheckAccess || CheckUnitAccess(externalBlock, section) == null;
         }
 
-        public CompilerMessage CheckUnitAccess(ICoreObject externalBlock, Section section = Section.TempVars)
+        public CompilerMessage CheckUnitAccess(ICoreObject externalBlock, Section section = Section.Temp)
         {
             // A null external element, or no checker, yields no message, so callers cannot tell
             // "allowed" from "not checkable".
@@ -83,7 +83,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
             return CheckIsInterfaceMemberAccessible(accessibleElement, section, externalBlock.GetName());
         }
 
-        public CompilerMessage CheckUnitAccess(INamedValueType externalNamedValueType, Section section = Section.TempVars)
+        public CompilerMessage CheckUnitAccess(INamedValueType externalNamedValueType, Section section = Section.Temp)
         {
             if (!CanCheckAccess || externalNamedValueType == null || m_Checker == null)
             {
@@ -134,7 +134,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                     // Exception to the qualifier mismatch: a constant section may use an element
                     // of its own unit when the block's effective access is Write, so no error is
                     // raised.
-                    if(section == Section.ConstVars && UnitAccessibleElement?.Unit == externalAccessibleElement.Unit &&
+                    if(section == Section.Constant && UnitAccessibleElement?.Unit == externalAccessibleElement.Unit &&
                         UnitAccessibleElement?.EffectiveAccessQualifier == SplSwUnitElementAccess.Write )
                     {
                         return null;

@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       int clientError = CollectNumberOfClientErrors(result);
       // A pending client data type error already stored on the declaration causes the set client
       // errors to be removed from the messages, so they are not reported twice.
-      if (clientError != 0 && (object) Declaration.ErrorStore.GetError(Core.ErrorStore.ClientError, MemberProperty.Datatype) != null)
+      if (clientError != 0 && (object) Declaration.ErrorStore.GetError(Core.ErrorStore.ClientError, MemberProperty.Type) != null)
       {
         RemoveSetClientError(result.Messages);
       }

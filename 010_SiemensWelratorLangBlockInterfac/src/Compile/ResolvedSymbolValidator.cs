@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                     var member = structuralView.Find(usage.MemberID);
 
                     //skip further validation as it will lead to unnecessary error messages
-                    var hasError = ((IMemberBase) member).GetErrors(MemberProperty.Datatype, false) != null;
+                    var hasError = ((IMemberBase) member).GetErrors(MemberProperty.Type, false) != null;
                     // This returns from the whole method rather than skipping one usage, so no
                     // further usages or types are checked once an existing data type error is
                     // found.
@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
         {
             // An existing MsgTypeNotAllowed error on the member is left in place, so repeated
             // compiles neither duplicate the error nor add it to the messages again.
-            var error = declaration.GetError(member.MemberID, MemberProperty.Datatype);
+            var error = declaration.GetError(member.MemberID, MemberProperty.Type);
             if (error != null && error.FeedbackMessageId.Equals("MsgTypeNotAllowed"))
                 return;
 
@@ -211,7 +211,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             // For arrays the element type name is reported, since the element type is the one that
             // is not allowed.
             var errorNew = Common.CompilerErrorFactory.CreateTypeError("MsgTypeNotAllowed", new object[] { typeData.IsArray ? typeData.ElementName() : typeData.DisplayName });
-            declaration.SetError(member.MemberID, MemberProperty.Datatype, errorNew);
+            declaration.SetError(member.MemberID, MemberProperty.Type, errorNew);
             // A null result still records the error on the declaration; only the message list is
             // skipped.
             result?.Messages.Add(errorNew);

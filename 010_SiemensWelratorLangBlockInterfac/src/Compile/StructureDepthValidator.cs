@@ -85,11 +85,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             // The error goes on the nearest user-visible ancestor, because hidden members cannot
             // show errors. If no ancestor is visible, this dereferences null.
             var errorMember = GetUserVisibleParentMember(member);
-            var error = declaration.GetError(errorMember.MemberID, MemberProperty.Datatype);
+            var error = declaration.GetError(errorMember.MemberID, MemberProperty.Type);
             if (error == null)
             {
                 var newError = CompilerErrorFactory.CreateTypeError("MsgTypeDepth", errorMember.Name);
-                declaration.SetError(errorMember.MemberID, MemberProperty.Datatype, newError);
+                declaration.SetError(errorMember.MemberID, MemberProperty.Type, newError);
                 compileResult?.Messages.Add(newError);
             }
 

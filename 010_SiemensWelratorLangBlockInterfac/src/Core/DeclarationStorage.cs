@@ -1615,7 +1615,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
                 case MemberProperty.Accessibility:
                     declarationChange = DeclarationChanges.Accessibilty;
                     break;
-                case MemberProperty.Setpoint:
+                case MemberProperty.SetPoint:
                     declarationChange = DeclarationChanges.SetPoint;
                     break;
                 case MemberProperty.GlobalRemanence:

@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
           newState |= InterfaceState.ModifiedNames;
         if (changedProperty.Has(MemberProperty.Type))
           newState |= InterfaceState.ModifiedTypes;
-        if (changedProperty.Has(MemberProperty.InitialValue))
+        if (changedProperty.Has(MemberProperty.Value))
           newState |= InterfaceState.ModifiedInitialData; 
       }
       m_Declaration.Set(newState, false);
@@ -456,7 +456,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
           if (!isInterfaceTypeUnknown)
             isInterfaceTypeUnknown |= IsInterfaceTypeUnknown(m_Errors[key]);
           break;
-        case MemberProperty.InitialValue:
+        case MemberProperty.Value:
           state |= InterfaceState.ModifiedInitialData;
           view = dataView;
           break;
@@ -467,7 +467,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
         }
         // Name and Type errors with indices are invalid because Set always stores them without
         // indices.
-        if (key.MemberProperty != MemberProperty.InitialValue)
+        if (key.MemberProperty != MemberProperty.Value)
         {
           if (key.MemberID.HasIndices)
           {
@@ -486,7 +486,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
             logMember?.Invoke(key.MemberID.ToString(), key.MemberProperty.ToString());
           }
         }
-        else if (key.MemberProperty == MemberProperty.InitialValue)
+        else if (key.MemberProperty == MemberProperty.Value)
         {
           if (!found.CanHaveValue())
           {
@@ -540,7 +540,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
           return InterfaceState.ModifiedNames;
         case MemberProperty.Type:
           return InterfaceState.ModifiedTypes;
-        case MemberProperty.InitialValue:
+        case MemberProperty.Value:
           // A non-error initial value message such as a warning maps to the import values state
           // instead of modified initial data.
           return isError ? InterfaceState.ModifiedInitialData : InterfaceState.ModifiedDataImportValues;

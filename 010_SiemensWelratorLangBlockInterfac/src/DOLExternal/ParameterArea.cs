@@ -23,8 +23,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Temporary,
         None,
         Temps,
-        // The area of what is no data block of a type: 0, the area non-DBs pass to OutOfDateOffsetProvider.
-        Local = Undefined,
         NOT_ASSIGNED = 16,
         TEMP,
         NONE,
@@ -160,8 +158,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         vdDB = 147,
         // Members the callers name that this copy lacked.
         Remanent = 148,
-        none = None,
-        PA_TEMP = Temp,
         TempUninit = 149,
         DB_Optimized = 150,
         Local_Optimized = 151,
@@ -172,10 +168,5 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         VolatileRealm = 156,
         // The data block area 054's classic debug write access deposits its simulation accesses in (the controller's id).
         pseDB = 157,
-        // The retain setting kept in the data block (009's interface text writes it as the legacy retain).
-        DB_Specific = Classic,
-        // The area of an instance DB member whose retain setting is the DB's own (its block attribute
-        // InitialWarmRestart), as UseGlobalRemanence tests it for non-optimized blocks.
-        InitWarmRestart = Classic,
     }
 }

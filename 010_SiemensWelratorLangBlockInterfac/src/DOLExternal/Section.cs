@@ -9,8 +9,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         // Input, Output, InOut, Static, Temp, Return at 1..6 and Constant at 9, as the model's Section: the callers' ranges,
         // the one-based section slots and XmlPartUtility.GetKind (InterfacePartKind.InputSection + the offset from Input) need it.
         Input,
-        // The name the RSE gives the input section.
-        Var_Input = Input,
         Output,
         InOut,
         Static,
@@ -28,12 +26,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         In,
         RETURN,
         Unknown,
-        // The names OperandTypeFilter, UnitAccessChecker and the lines give these sections (aliases; the members after keep their values).
-        ReturnValue = Return,
         INOUT = 20,
         Const,
         Enum,
-        OutputVars = Output,
         OUTPUT = 24,
         STATIC,
         Empty,
@@ -50,13 +45,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Undefined,
         VarIn,
         VarInOut,
-        InputVars = Input,
         GlobalTemp = 41,
         NotSpecified,
         Comp,
         Comment,
-        TempVars = Temp,
-        ConstVars = Constant,
         NamedVarIn = 47,
         NotSet,
         NONE,
@@ -73,7 +65,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         OutputSection,
         InOutSection,
         VarOut,
-        InOutVars = InOut,
         SECTION_NOT_DEFINED = 64,
         SEC_TEMP,
         CONST,
@@ -148,7 +139,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         ExternalInstance,
         VariableOutput,
         In_Out,
-        StaticVars = Static,
         SystemDB = 139,
         VarInput,
         LocalTemporaries,
@@ -178,23 +168,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         none,
         AK_VAR_STAT,
         // Members the callers name that this copy lacked.
-        CONSTANT = Constant,
         COUNTER = 168,
         Error = 169,
         InterfaceSection = 170,
-        PARAM = Param,
-        TEMPORARY = Temporary,
         TIMER = 171,
-        VAR_IN_OUT = Var_In_Out,
         Value = 172,
         // Members the callers name that this copy lacked.
         NOT_RELEVANT = 173,
-        empty = Empty,
         // Members the callers name that this copy lacked.
         AK_INOUT = 174,
         AK_INPUT = 175,
         CallInterface = 176,
-        InoutSection = InOutSection,
         RetainSection = 177,
         VarConstant = 178,
         // Members the callers name that this copy lacked.
@@ -220,17 +204,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         Instance = 198,
         BlockInputParameter = 199,
         Cross = 200,
-        // The first section: the member list's one-based section slots start here.
-        Begin = Input,
-        // Names the block editor frame's new-symbol service and the LAD/FBD diagrams give (aliases of the same members, or values after the highest).
-        DB_Input = Input,
-        DB_Output = Output,
-        DB_InOut = InOut,
-        DB_Static = Static,
-        DB_Temp = Temp,
-        DB_Return = Return,
-        DB_NoSection = NoSection,
-        BlockInterfaceInOut = InOut,
+        // A name the block editor frame's new-symbol service and the LAD/FBD diagrams give (a value after the highest).
         Elementary = 201,
         // Sections the interface's checks tell apart (statics of a standard block, the range check sections, the sections of
         // named values).
@@ -239,33 +213,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         StaticRangeCheckOut = 204,
         PublicVN = 205,
         Vn = 206,
-        // The names 009's interface text gives the input, output and return sections.
-        PAI = Input,
-        PAO = Output,
-        SectionReturn = Return,
-        // The default section 020's part library writer leaves out.
-        Automatic = None,
-        // The names the safety editors' interface checks give the parameter sections (055 ExtensionBase).
-        input = Input,
-        output = Output,
-        inout = InOut,
-        // The section 050's F-call block adds its local "cnv" to (the caller keeps it as the temp container).
-        Refout = Temp,
-        // Other names 050's F-compiler gives the sections (aliases of the same members).
-        ReturnSection = Return,
-        InSection = Input,
-        OutSection = Output,
-        InOutput = InOut,
-        OutVar = Output,
-        kInput = Input,
-        kOutput = Output,
-        kInOut = InOut,
-        TMP = Temp,
-        BLOCK_LOCAL = Temp,
-        StatDb = Static,
-        DataBlockBody = Static,
-        IfInstance = Instance,
-        MultiInstance = MULTIINSTANCE,
         // The static section whose kind is not decided, which 060's start value export leaves out with the temps (a free value).
         SectionStaticUndefined = 213,
         // The sections the safety program's compile interface (073) names: no section, the static local data, as the members above where they stand; the UDT, its interface and the void section values of their own (after the highest).
@@ -275,19 +222,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         UDT = 210,
         UD = 211,
         UDTINTERFACE = 212,
-        STATIC_LOCAL_DATA = Static,
         // The start value and actual value views of a failsafe data block's interface, which 060's variable list leaves out (free values).
         BLOCK_STARTVALUE_IDENTIFIER = 214,
         BLOCK_ACTVALUE_IDENTIFIER = 215,
         // The variables section 054's plain system signature (V0) counts with In, Out and InOut of a called block (a free value).
         Variables = 216,
-        // The sections 050's library call contacts read: the input values and in/outs of the call's interface are its input
-        // and in/out sections; its outputs (destination and status) the output section, ahead of which the output values
-        // of a section of their own would count (a free value, held by no interface here). The sections 050's coded DB
-        // table leaves out besides OUT (free values).
-        InOperativeValue = Input,
-        InOperativeInOut = InOut,
-        OutputDestinationStatus = Output,
+        // The section of a library call's output values, which 050's library call contacts count ahead of its outputs
+        // (held by no interface here), and the sections 050's coded DB table leaves out besides OUT (free values).
         OutputValue = 217,
         INVALID = 218,
         IN_OUT_FIRST = 219,

@@ -571,7 +571,7 @@ using System;
             return null;
           }
         }
-        else if ( ( section >= Section.Begin ) )
+        else if ( ( section >= Section.Input ) )
         {
           LineCollection lineCollection1 = parent.LineCollection;
           // Sections are expected at position section-1; if that line does not match, a backward

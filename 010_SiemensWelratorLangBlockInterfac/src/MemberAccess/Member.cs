@@ -192,12 +192,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             switch (property)
             {
                 case MemberProperty.Name:
-                case MemberProperty.TypeName:
+                case MemberProperty.Type:
                 case MemberProperty.Accessibility:
-                case MemberProperty.AmeVisible:
-                case MemberProperty.AmeAccessible:
+                case MemberProperty.HmiVisible:
+                case MemberProperty.HmiAccessible:
                 case MemberProperty.SetPoint:
-                case MemberProperty.AmeReadOnly:
+                case MemberProperty.HmiReadonly:
                     args = new ChangedEventArgsEx(this.Declaration, this.MemberID.OnlyIdPath(), property, EventCause.Member, oldValue, newValue);
                     break;
                 default:
@@ -365,7 +365,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             }
             set
             {
-                IXmlPartLine line = GetLine(MemberProperty.TypeName);
+                IXmlPartLine line = GetLine(MemberProperty.Type);
                 if (line != null)
                 {
                     line.SetTypeName(value, this);
@@ -667,7 +667,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             }
             set
             {
-                var line = GetLine(MemberProperty.TypeName);
+                var line = GetLine(MemberProperty.Type);
                 if (line == null)
                     return;
                 if (Utilities.IsOverlay(line) == value)
@@ -679,7 +679,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     throw new NotSupportedException($"Cannot set IsOverlayMember for {this} inside {decl}");
 
                 string backupStr = line.TypeName;
-                using (decl.Transaction(MemberProperty.TypeName, Section))
+                using (decl.Transaction(MemberProperty.Type, Section))
                 {
                     uint overlayMemberId = 0; // reset overlaying member -> delete
 
@@ -716,7 +716,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 EvalChangeableProperties();
                 // Old and new values are the same type name string. The event only tells listeners
                 // that the overlay layout of the type column changed.
-                RaiseChangedEvent(MemberProperty.TypeName, backupStr, backupStr);
+                RaiseChangedEvent(MemberProperty.Type, backupStr, backupStr);
             }
         }
 
@@ -914,7 +914,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         void IMemberInternal.SetRawHmiFlags(bool? accessible, bool? visible, bool? readOnly)
         {
             IXmlPartLine line = GetLine(MemberProperty.Name);
-            using (Declaration.Transaction(MemberProperty.AmeAccessible, line.Section, line))
+            using (Declaration.Transaction(MemberProperty.HmiAccessible, line.Section, line))
             {
                 // These writes use the cached m_Line, which the GetLine call above has just
                 // refreshed.
@@ -927,13 +927,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 EvalChangeableProperties(); // clear cached memberproperties like "isHmiAccessible"         
 
                 if (accessibleChanged)
-                    RaiseChangedEvent(MemberProperty.AmeAccessible, accessible.Value, !accessible.Value);
+                    RaiseChangedEvent(MemberProperty.HmiAccessible, accessible.Value, !accessible.Value);
                 // Accessibility drives the effective visible and read-only values, so a change to
                 // it also raises those events.
                 if (accessibleChanged || visibleChanged)
-                    RaiseChangedEvent(MemberProperty.AmeVisible);
+                    RaiseChangedEvent(MemberProperty.HmiVisible);
                 if (accessibleChanged || readonlyChanged)
-                    RaiseChangedEvent(MemberProperty.AmeReadOnly);
+                    RaiseChangedEvent(MemberProperty.HmiReadonly);
             }
         }
 
@@ -1310,7 +1310,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             }
             set
             {
-                IXmlPartLine line = GetLine(MemberProperty.AmeAccessible); // do NOT allow to set HMI properties for constants
+                IXmlPartLine line = GetLine(MemberProperty.HmiAccessible); // do NOT allow to set HMI properties for constants
                 if (line == null)
                     return;
                 // Old and new values are the effective values, which include parent and
@@ -1320,7 +1320,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 bool oldAccessible = this.IsHmiAccessible;
                 if (oldAccessible == value) return;
 
-                using (Declaration.Transaction(MemberProperty.AmeAccessible, Section))
+                using (Declaration.Transaction(MemberProperty.HmiAccessible, Section))
                 {
                     line.SetFlag(value, MemberFlags.AmeAccessible);
                 }
@@ -1328,9 +1328,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 if (newAccessible!=oldAccessible)
                 {
                     EvalChangeableProperties(); // clear cached memberproperties like "isHmiVisible" and "isHmiReadonly"  
-                    RaiseChangedEvent(MemberProperty.AmeAccessible, newAccessible, oldAccessible);
-                    RaiseChangedEvent(MemberProperty.AmeVisible);
-                    RaiseChangedEvent(MemberProperty.AmeReadOnly);
+                    RaiseChangedEvent(MemberProperty.HmiAccessible, newAccessible, oldAccessible);
+                    RaiseChangedEvent(MemberProperty.HmiVisible);
+                    RaiseChangedEvent(MemberProperty.HmiReadonly);
                 }
             }
         }
@@ -1356,21 +1356,21 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             }
             set
             {
-                IXmlPartLine line = GetLine(MemberProperty.AmeVisible); // do NOT allow to set HMI properties for constants
+                IXmlPartLine line = GetLine(MemberProperty.HmiVisible); // do NOT allow to set HMI properties for constants
                 if (line == null)
                     return;
                 bool oldVisible = this.IsHmiVisible;
                 if (oldVisible == value)
                     return;
 
-                using (Declaration.Transaction(MemberProperty.AmeVisible, Section))
+                using (Declaration.Transaction(MemberProperty.HmiVisible, Section))
                 {
                     line.SetFlag(value, MemberFlags.AmeVisible);
                 }
                 bool newVisible = this.IsHmiVisible;
                 if (newVisible!=oldVisible)
                 {
-                        RaiseChangedEvent(MemberProperty.AmeVisible, newVisible, oldVisible);
+                        RaiseChangedEvent(MemberProperty.HmiVisible, newVisible, oldVisible);
                 }
             }
         }
@@ -1399,7 +1399,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             }
             set
             {
-                IXmlPartLine line = GetLine(MemberProperty.AmeReadOnly);
+                IXmlPartLine line = GetLine(MemberProperty.HmiReadonly);
                 if (line == null)
                     return;
 
@@ -1407,14 +1407,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 if (oldReadOnly == value)
                     return;
 
-                using (Declaration.Transaction(MemberProperty.AmeReadOnly, Section))
+                using (Declaration.Transaction(MemberProperty.HmiReadonly, Section))
                 {
                     line.SetFlag(value, MemberFlags.HmiRoVariant);
                 }
                 bool newReadOnly = this.IsHmiReadonly;
                 if (newReadOnly!=oldReadOnly)
                 {
-                    RaiseChangedEvent(MemberProperty.AmeReadOnly, newReadOnly, oldReadOnly);
+                    RaiseChangedEvent(MemberProperty.HmiReadonly, newReadOnly, oldReadOnly);
                 }
             }
         }
@@ -1880,8 +1880,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             ErrorCollection errors = new ErrorCollection();
             if (property.Has(MemberProperty.Name))
                 errors.Add(store.GetError(MemberID, MemberProperty.Name));
-            if (property.Has(MemberProperty.TypeName))
-                errors.Add(store.GetError(MemberID, MemberProperty.TypeName));
+            if (property.Has(MemberProperty.Type))
+                errors.Add(store.GetError(MemberID, MemberProperty.Type));
             if (property.Has(MemberProperty.Value))
                 errors.Add(decl.GetError(MemberID, MemberProperty.Value));
             if (property.Has(MemberProperty.Comment))
@@ -1999,8 +1999,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             #region 1) check custom rules of member
             if (IsLocked())
             {
-                res = res & ~(MemberProperty.Name | MemberProperty.TypeName | MemberProperty.Remanence | MemberProperty.Accessibility
-                              | MemberProperty.AmeVisible | MemberProperty.AmeAccessible | MemberProperty.Delete | MemberProperty.AmeReadOnly);
+                res = res & ~(MemberProperty.Name | MemberProperty.Type | MemberProperty.Remanence | MemberProperty.Accessibility
+                              | MemberProperty.HmiVisible | MemberProperty.HmiAccessible | MemberProperty.Delete | MemberProperty.HmiReadonly);
                 if (this.Section == Section.Const)
                     res = res & ~(MemberProperty.Value);
                 if (res == MemberProperty.None) // return immediately if not changeable
@@ -2017,7 +2017,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 if (Declaration.BlockTypeFamily == BlockTypeFamily.DeviceDataBlock)
                     res |= MemberProperty.Value;
 
-                res &= MemberProperty.Name | MemberProperty.TypeName | MemberProperty.Value | MemberProperty.Comment;
+                res &= MemberProperty.Name | MemberProperty.Type | MemberProperty.Value | MemberProperty.Comment;
 
                 if ((res & MemberProperty.Value) == MemberProperty.Value && !this.TypeDataPrivate.IsValid)
                     res &= ~MemberProperty.Value;
@@ -2049,9 +2049,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     MemberProperty valueProperty = CanChangeValue(tdThis);
                     res &= valueProperty | MemberProperty.ShowArrayWithNamedElements;
 
-                    if (valueProperty.Has(MemberProperty.ArrayOfElementTypeValue))
+                    if (valueProperty.Has(MemberProperty.ArrayBulkValue))
                     {
-                        res |= MemberProperty.ArrayOfElementTypeValue; // allow bulk value change for arrays
+                        res |= MemberProperty.ArrayBulkValue; // allow bulk value change for arrays
                     }
                 }
 
@@ -2106,11 +2106,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 
                 if (res.Has(MemberProperty.Value) && section != Section.InOut && tdThis.SupportsBulkValues())
                 {
-                    res |= MemberProperty.ArrayOfElementTypeValue; // allow bulk value change for arrays
+                    res |= MemberProperty.ArrayBulkValue; // allow bulk value change for arrays
                 }
                 if (Declaration.BlockTypeFamily == BlockTypeFamily.HmiGlobalDataBlock && GetLine().Name == "THIS")
                 {
-                    res |= MemberProperty.AmeVisible | MemberProperty.AmeAccessible | MemberProperty.AmeReadOnly;
+                    res |= MemberProperty.HmiVisible | MemberProperty.HmiAccessible | MemberProperty.HmiReadonly;
                 }
 
                 res &= ~MemberProperty.Value; // no value for arrays
@@ -2126,7 +2126,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 if (IsBase)
                 {
                     if (BlockInterfaceContext.IsCreateSysLibActive)
-                        return MemberProperty.AmeVisible|MemberProperty.AmeAccessible;
+                        return MemberProperty.HmiVisible|MemberProperty.HmiAccessible;
 
                     return MemberProperty.None;
                 }
@@ -2151,7 +2151,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 
                 res &= ~MemberProperty.Delete;
                 if (section == Section.Temp)
-                    res &= ~(MemberProperty.AmeAccessible | MemberProperty.AmeVisible | MemberProperty.Value | MemberProperty.Remanence);
+                    res &= ~(MemberProperty.HmiAccessible | MemberProperty.HmiVisible | MemberProperty.Value | MemberProperty.Remanence);
                 else if (res.Has(MemberProperty.Value) && !CanHaveValue(tdThis))
                 {
                     res &= ~MemberProperty.Value;
@@ -2165,11 +2165,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             }
 
             // eval HMI properties
-            if (res.HasAny(MemberProperty.AmeAccessible | MemberProperty.AmeVisible | MemberProperty.AmeReadOnly))
+            if (res.HasAny(MemberProperty.HmiAccessible | MemberProperty.HmiVisible | MemberProperty.HmiReadonly))
             {
                 if (Declaration.OnlyStoreInLoadMemory()) // AMEs should not accessible for load-memory only blocks
                 {
-                        res &= ~(MemberProperty.AmeAccessible | MemberProperty.AmeVisible | MemberProperty.AmeReadOnly);
+                        res &= ~(MemberProperty.HmiAccessible | MemberProperty.HmiVisible | MemberProperty.HmiReadonly);
                 }
                 else
                 {
@@ -2181,23 +2181,23 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                         // matching flag.
                         if (!parent.IsHmiAccessible || this.Accessibility != Accessibility.Visible)
                         {
-                            res &= ~(MemberProperty.AmeAccessible | MemberProperty.AmeVisible | MemberProperty.AmeReadOnly);
+                            res &= ~(MemberProperty.HmiAccessible | MemberProperty.HmiVisible | MemberProperty.HmiReadonly);
                         }
                         else
                         {
                             if (!parent.IsHmiVisible)
-                                res &= ~MemberProperty.AmeVisible;
+                                res &= ~MemberProperty.HmiVisible;
                             if (parent.IsHmiReadonly)
-                                res &= ~MemberProperty.AmeReadOnly;
+                                res &= ~MemberProperty.HmiReadonly;
                         }
                     }
-                    if (res.HasAny(MemberProperty.AmeAccessible | MemberProperty.AmeVisible | MemberProperty.AmeReadOnly))
+                    if (res.HasAny(MemberProperty.HmiAccessible | MemberProperty.HmiVisible | MemberProperty.HmiReadonly))
                     {
                         if (
                              ParameterAccess != ParameterAccess.None
                           && ParameterAccess != ParameterAccess.NetInOut)
                         {
-                            res &= ~(MemberProperty.AmeAccessible | MemberProperty.AmeVisible | MemberProperty.AmeReadOnly);
+                            res &= ~(MemberProperty.HmiAccessible | MemberProperty.HmiVisible | MemberProperty.HmiReadonly);
                         }
 
                     }
@@ -2205,7 +2205,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                     // flag is set.
                     if (!GetLine().IsHmiAccessible)
                     {
-                        res &= ~(MemberProperty.AmeVisible | MemberProperty.AmeReadOnly);
+                        res &= ~(MemberProperty.HmiVisible | MemberProperty.HmiReadonly);
                     }
 
                 }
@@ -2363,7 +2363,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
             {
                 if (td.SupportsBulkValues())
                 {
-                    res |= MemberProperty.ArrayOfElementTypeValue;
+                    res |= MemberProperty.ArrayBulkValue;
                 }
             }
             else if (td.IsElementary())

@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
       {
         if (property.Has(MemberProperty.Name) && blockDeclaration.Has(InterfaceState.NameNotUpdated))
           blockDeclaration.Update(MemberProperty.Name, false);
-        if (property.Has(MemberProperty.TypeName) && blockDeclaration.Has(InterfaceState.TypeNotUpdated))
+        if (property.Has(MemberProperty.Type) && blockDeclaration.Has(InterfaceState.TypeNotUpdated))
           Utilities.CheckTypes(blockDeclaration, false, true);
         if (property.Has(MemberProperty.OffsetValue) && blockDeclaration.Has(InterfaceState.ValuesDirty))
           blockDeclaration.ValueAccess.ValidateValues((CompileResult) null, false, false);
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
           // the member is added as one change.
           using (blockDeclaration.UnlockReadonly())
           {
-            using (blockDeclaration.Transaction(MemberProperty.TypeName, Section.Statics, (ILine) null))
+            using (blockDeclaration.Transaction(MemberProperty.Type, Section.Statics, (ILine) null))
             {
               // Reads the children part of the last declaration line; this throws if the
               // declaration has no lines.
@@ -433,7 +433,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
       }
       set
       {
-        this.CheckReadOnly(MemberProperty.TypeName);
+        this.CheckReadOnly(MemberProperty.Type);
         base.TypeName = value;
       }
     }

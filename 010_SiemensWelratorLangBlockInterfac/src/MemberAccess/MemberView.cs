@@ -126,7 +126,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 }
                 else if (decl.IsUnlockReadOnly)
                 {
-                    m_GlobalChangeableProperties = MemberProperty.FullyChangeable;
+                    m_GlobalChangeableProperties = MemberProperty.All;
                 }
                 else if (!decl.IsScopeOffline || decl.BlockLogicObject.IsCpuDb())
                 {
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                         case BlockTypeFamily.ClassLibraryBlock:
                             m_GlobalChangeableProperties = decl.IsFailsafe
                                 ? MemberProperty.FailsafeChangeable
-                                : MemberProperty.FullyChangeable;
+                                : MemberProperty.All;
                             break;
                         case BlockTypeFamily.Organization:
                             m_GlobalChangeableProperties = MemberProperty.NameNotChangeable |
@@ -171,7 +171,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                             }
                             break;
                         default:
-                            m_GlobalChangeableProperties = MemberProperty.FullyChangeable;
+                            m_GlobalChangeableProperties = MemberProperty.All;
                             break;
                     }
                 }
@@ -787,7 +787,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         private static bool IsParameterSection(DOLExternal.Section section) =>
           section == DOLExternal.Section.InputSection ||
           section == DOLExternal.Section.OutputSection ||
-          section == DOLExternal.Section.InoutSection ||
+          section == DOLExternal.Section.InOutSection ||
           section == DOLExternal.Section.RetainSection;
         private bool HideExternalTypesMembers(ILineContainer lineContainer, bool reachedEnd)
         {

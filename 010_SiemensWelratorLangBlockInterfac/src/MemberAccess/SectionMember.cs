@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 {
                     case Section.Input:
                     case Section.Output:
-                    case Section.ReturnValue:
+                    case Section.Return:
                         {
                             // If the logic object is not an IBlock, the attribute cannot be read
                             // and the section is treated as unlockable.

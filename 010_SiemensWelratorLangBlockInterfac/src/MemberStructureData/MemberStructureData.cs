@@ -220,7 +220,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 			}
 			// Data type errors on the member itself, on an enclosing struct of a data block, or on
 			// any parent member all make the type invalid.
-			ICompileMessageCollection errors = ((IMemberBase)OwnerBase).GetErrors(MemberProperty.DataType, false);
+			ICompileMessageCollection errors = ((IMemberBase)OwnerBase).GetErrors(MemberProperty.Type, false);
 			if (errors != null && errors.HasErrors)
 			{
 				return false;
@@ -233,7 +233,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 			// errors are not consulted.
 			for (IMemberContainer parent = OwnerBase.Parent; parent is IMember; parent = parent.Parent)
 			{
-				errors = ((IMemberBase)parent).GetErrors(MemberProperty.DataType, false);
+				errors = ((IMemberBase)parent).GetErrors(MemberProperty.Type, false);
 				if (errors != null && errors.HasErrors)
 				{
 					return false;
@@ -249,7 +249,7 @@ internal abstract class TypeDataBase : IUnifiedTypeData, IOpcUaUnifiedTypeData
 		// matched by member id path prefix; a message on a child of this member also counts.
 		if (member != null && ((IMemberContainerPrivate)member).Declaration.IsDB && TypeData.IsPlainStruct())
 		{
-			ICompileMessageCollection errors = ((IMemberContainerPrivate)member).Declaration.GetErrors(MemberProperty.DataType);
+			ICompileMessageCollection errors = ((IMemberContainerPrivate)member).Declaration.GetErrors(MemberProperty.Type);
 			if (errors != null)
 			{
 				foreach (ICompileMessage item in errors)

@@ -827,7 +827,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             {
                 result |= ChangeReason.TypeData;
             }
-            if (e.HasChanged(MemberProperty.MemberName))
+            if (e.HasChanged(MemberProperty.Name))
             {
                 result |= ChangeReason.Name;
             }
@@ -843,7 +843,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             {
                 result |= ChangeReason.Comment;
             }
-            if (e.HasChanged(MemberProperty.HasChildren))
+            if (e.HasChanged(MemberProperty.Children))
             {
                 result |= ChangeReason.HasChildren;
             }

@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
       m_BlockRemanence = blockRemanence;
     }
 
-    private bool IsDBofType => m_BlockRemanence != ParameterArea.Local;
+    private bool IsDBofType => m_BlockRemanence != ParameterArea.Undefined;
 
     private int TypeCodingSize
     {

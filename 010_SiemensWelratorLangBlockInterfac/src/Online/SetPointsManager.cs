@@ -300,7 +300,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
           continue;
 
         // check for red exclamation mark => no server commnunication
-        ICompileMessageCollection col = member.GetErrors(MemberProperty.StartValue, false);
+        ICompileMessageCollection col = member.GetErrors(MemberProperty.Value, false);
         // Any error on the start value stops the whole write before a device is created. The user
         // is taken to the faulty field.
         if (col != null && col.Count > 0)
@@ -309,7 +309,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
           {
             if (m.Error)
             {
-              member.GotoMember(uiWorkingContext, MemberProperty.StartValue);
+              member.GotoMember(uiWorkingContext, MemberProperty.Value);
               OnJobDone("MsgSetPointValueErr", member.Name, member.DisplayValue);
               return;
             }

@@ -967,7 +967,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
             {
                 netWorkCoreText = GetBrivobexComment(codeBlockCast);
 
-                var blockInterfaceMembers = MemberViewUtils.GetBlockInterfaceSection(codeBlockCast, Section.Var_Input);
+                var blockInterfaceMembers = MemberViewUtils.GetBlockInterfaceSection(codeBlockCast, Section.Input);
 
                 foreach (IMember member in blockInterfaceMembers)
                 {
@@ -1035,7 +1035,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
                 if (iBlock != null)
                 {
-                    var blockInterfaceMembers = MemberViewUtils.GetBlockInterfaceSection(iBlock, Section.Var_Input);
+                    var blockInterfaceMembers = MemberViewUtils.GetBlockInterfaceSection(iBlock, Section.Input);
                     // Comments are matched to the new members by name. Comments of members that no
                     // longer exist are left in the list.
                     foreach (IMember member in blockInterfaceMembers)

@@ -517,7 +517,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                         if (m_ProxyBlk.Block.BlockType == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.BcFunc)
                         {
-                            container = m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(view, Section.ReturnSection);
+                            container = m_ConsistencyCheck.CompileFactory.CreateClassicBlockHelper().GetSectionContainer(view, Section.Return);
                             if (container != null && container.Children != null)
                             {
                                 foreach (IMember param in container.Children)

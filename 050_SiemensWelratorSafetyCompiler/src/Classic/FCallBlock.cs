@@ -518,7 +518,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
     private void AddParams()
     {
       IMemberView memberView = GetMemberView(m_CallBlock);
-      IMemberContainer tempContainer = GetSectionContainer(memberView, Section.Refout);
+      IMemberContainer tempContainer = GetSectionContainer(memberView, Section.Temp);
       if (tempContainer != null)
       {
         F_Param.AddInterfaceItem(tempContainer, ParnameCnv, "Int", null, null, false, null);

@@ -533,7 +533,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             foreach (var param in m_InitialisedLocalParams)
             {
-                if (param == localParam && aCAccess.Section == Section.TMP)
+                if (param == localParam && aCAccess.Section == Section.Temp)
                 {
                     return true;
                 }
@@ -2968,7 +2968,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             var cmd1 = funcDiagramCommand.ToString();
             // Temporary locals must be written before they are read. Edge and flip-flop gates read
             // their operand even when it is registered as a write.
-            if (section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.TMP)
+            if (section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Temp)
             {
                 var notInitialisedReported = false;
                 if (usedRead ||

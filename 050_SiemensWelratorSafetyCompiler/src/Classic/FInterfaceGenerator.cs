@@ -607,7 +607,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 						{
 							// The instance section is skipped entirely; the Return value is placed
 							// in the Output section.
-							case Section.IfInstance:
+							case Section.Instance:
 								continue;
 							case Section.Input:
 								searchedSection = Section.Input;

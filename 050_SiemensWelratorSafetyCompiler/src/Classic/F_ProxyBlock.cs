@@ -1272,7 +1272,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             IMemberView memberView = GetMemberView(Block);
             if (memberView != null)
             {
-                IMemberContainer mc = GetSectionContainer(memberView, Section.MultiInstance);
+                IMemberContainer mc = GetSectionContainer(memberView, Section.MULTIINSTANCE);
                 if ((mc != null) && (mc.Children != null))
                 {
                     foreach (var navi in mc.Children.OfType<IMember>())

@@ -131,8 +131,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 using (stdMemberView.UseBulkMode())
                 using (shadowMemberView.UseBulkMode())
                 {
-                    var stdSection = CompileFactory.CreateClassicBlockHelper().GetSectionContainer(stdMemberView, Section.DataBlockBody);
-                    var shadowSection = CompileFactory.CreateClassicBlockHelper().GetSectionContainer(shadowMemberView, Section.DataBlockBody);
+                    var stdSection = CompileFactory.CreateClassicBlockHelper().GetSectionContainer(stdMemberView, Section.Static);
+                    var shadowSection = CompileFactory.CreateClassicBlockHelper().GetSectionContainer(shadowMemberView, Section.Static);
 
                     // An empty standard body produces no copies, so a shadow DB is never given
                     // three empty structures.

@@ -33,7 +33,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 		/// These are the interface sections whose top-level members are listed as "Block".Member
 		/// tags for each group.
 		/// </summary>
-		private readonly IList<Section> m_TagSections = new List<Section> { Section.StatDb, Section.InOut, Section.InSection, Section.OutSection, Section.ReturnSection };
+		private readonly IList<Section> m_TagSections = new List<Section> { Section.Static, Section.InOut, Section.Input, Section.Output, Section.Return };
 		private readonly HashSet<IFPlainSourceBlock> m_CalledPlainBlocks;
 		private readonly IBlockInterfaceFactory m_BlockInterfaceFactory;
 		private readonly ILibraryKnowHowPlus m_LibraryKnowHowPlus;

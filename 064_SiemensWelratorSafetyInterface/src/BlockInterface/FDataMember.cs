@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Safety.Interface.BlockInterface
                 // multi-instance, or is itself a combined type but not a multi-instance. TimeData
                 // and Variant members always count, whatever their section.
                 return m_IsReferenceOnlyMember ?? (m_IsReferenceOnlyMember =
-                    Section == Lang.BlockInterface.DOLExternal.Section.StaticVars
+                    Section == Lang.BlockInterface.DOLExternal.Section.Static
                     && (AreYouAAndNotB(FOM.DataMemberContext.MemberOfCombinedType, FOM.DataMemberContext.MemberOfMultiInstance)
                         || AreYouAAndNotB(FOM.DataMemberContext.CombinedType, FOM.DataMemberContext.MultiInstance))
                     || OperandType == Lang.Types.DOLExternal.TypeSystem.TypeClass.TimeData
@@ -993,7 +993,7 @@ namespace Siemens.Welrator.Safety.Interface.BlockInterface
         {
             // Insertion needs a child collection and permission to modify defaults. Both are
             // checked before any settings are applied.
-            if (m_Member.Children == null || !m_Member.IsChangeable(MemberProperty.StartValue))
+            if (m_Member.Children == null || !m_Member.IsChangeable(MemberProperty.Value))
             {
                 throw new InvalidOperationException("Cannot add variable because section is readonly. Call IsUserDeletable before.");
             }

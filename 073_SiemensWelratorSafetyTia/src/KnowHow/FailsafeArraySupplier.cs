@@ -269,7 +269,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         /// </summary>
         private readonly IDictionary<FailsafeBlockType, IList<Section>> m_ArrayAllowedInBlock = new Dictionary<FailsafeBlockType, IList<Section>>
         {
-            { FailsafeBlockType.IB_GLOBAL_DB, new List<Section>{Section.STATIC_LOCAL_DATA} }
+            { FailsafeBlockType.IB_GLOBAL_DB, new List<Section>{Section.Static} }
         };
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// via external interface TypeName is "Array or "UDT
 			// via internal interface TypeData is ok
 			if (!e.MemberID.Equals(ThisMember.MemberID) || 
-				!e.HasChanged(MemberProperty.TypeName))
+				!e.HasChanged(MemberProperty.Type))
 			{
 				return;
 			}

@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
             {
                 case TypeClass.VOID: // NONE.
                     // VOID is only valid as a return type.
-                    return !(section == Section.ReturnValue);
+                    return !(section == Section.Return);
 
                 case TypeClass.FB:
                 case TypeClass.ALLOWEDINBLOCKTYPEINST:
@@ -361,15 +361,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
                     {
                         return true;
                     }
-                    return !(section == Section.InputVars);
+                    return !(section == Section.Input);
 
                 case TypeClass.STRUCT:
-                    if (section == Section.OutputVars)
+                    if (section == Section.Output)
                     {
                         // STRUCT outputs are only allowed for SFB blocks.
                         return blockType != BlockClass.SFB;
                     }
-                    else if (section == Section.ConstVars)
+                    else if (section == Section.Constant)
                     {
                         // Constants of this type are refused for symbolic-only blocks.
                         return decl.SymbolicAccessOnly;
@@ -377,11 +377,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
                     break;
 
                 case TypeClass.BLOCK_FC:
-                    if (section == Section.OutputVars)
+                    if (section == Section.Output)
                     {
                         return blockType == BlockClass.UDT;
                     }
-                    else if (section == Section.ConstVars)
+                    else if (section == Section.Constant)
                     {
                         return decl.SymbolicAccessOnly;
                     }
@@ -389,7 +389,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
 
                 case TypeClass.BLOCK_FB:
                 case TypeClass.VARIANT:
-                    if (section == Section.OutputVars && blockType == BlockClass.UDT)
+                    if (section == Section.Output && blockType == BlockClass.UDT)
                     {
                         return true;
                     }
@@ -401,8 +401,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
                     if (isNested || decl.SymbolicAccessOnly)
                         break;
                     var blockTypeFamily = decl.BlockTypeFamily;
-                    bool invalid = blockTypeFamily == BlockTypeFamily.FunctionBlock && (section == Section.InputVars || section == Section.OutputVars || section == Section.InOutVars);
-                    bool invalid2 = blockTypeFamily == BlockTypeFamily.DataBlock && section == Section.InOutVars;
+                    bool invalid = blockTypeFamily == BlockTypeFamily.FunctionBlock && (section == Section.Input || section == Section.Output || section == Section.InOut);
+                    bool invalid2 = blockTypeFamily == BlockTypeFamily.DataBlock && section == Section.InOut;
 
                     if (invalid || invalid2)
                         return true;
@@ -447,13 +447,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
         {
             if (!isNested && decl.Features.SupportsNonPersistentReferenceTypes && decl.SymbolicAccessOnly)
             {
-                if (section == Section.ConstVars)
+                if (section == Section.Constant)
                 {
                     return true;
                 }
                 if (decl.BlockType == BlockClass.SFB)
                 {
-                    if (section == Section.InputVars || section == Section.OutputVars || section == Section.ReturnValue)
+                    if (section == Section.Input || section == Section.Output || section == Section.Return)
                     {
                         return true;
                     }
@@ -471,8 +471,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
             if (decl.Features.SupportsPersistentReferenceTypes &&
                 (decl.SymbolicAccessOnly || decl.BlockTypeFamily == BlockTypeFamily.Function))
             {
-                return section == Section.InputVars || section == Section.OutputVars || section == Section.Static
-                    || section == Section.ReturnValue || section == Section.TempVars;
+                return section == Section.Input || section == Section.Output || section == Section.Static
+                    || section == Section.Return || section == Section.Temp;
             }
 
             return false;
@@ -582,10 +582,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common.TypeByContextValidation
 
         internal static bool IsParameterInstanceAllowed(IDeclaration decl, Section section)
         {
-            if (section == Section.InOutVars) return true;
+            if (section == Section.InOut) return true;
             // In/out instances are allowed for every block family; input and output instances only
             // for function blocks.
-            return decl.BlockTypeFamily == BlockTypeFamily.FunctionBlock && (section == Section.InputVars || section == Section.OutputVars);
+            return decl.BlockTypeFamily == BlockTypeFamily.FunctionBlock && (section == Section.Input || section == Section.Output);
         }
 
         /// <summary>

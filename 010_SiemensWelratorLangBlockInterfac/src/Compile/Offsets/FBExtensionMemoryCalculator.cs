@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                     {
                         if (Result != null)
                         {
-                            var error = Declaration.GetError(line.MemberID, MemberProperty.DataType);
+                            var error = Declaration.GetError(line.MemberID, MemberProperty.Type);
                             Result.Messages.Add(error);
                         }
 

@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			catch (OverflowException)
 			{
 				CompilerMessage message = GetOverflowErrorMessage(line, elementBitSize);
-				Declaration.SetError(line.MemberID, MemberProperty.DataType, message);
+				Declaration.SetError(line.MemberID, MemberProperty.Type, message);
 				HandleSpecialLine(line);
 				return;
 			}

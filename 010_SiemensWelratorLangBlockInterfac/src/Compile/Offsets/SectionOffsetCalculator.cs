@@ -373,7 +373,7 @@ internal class SectionOffsetCalculator : NewOffsetCalculator
             if( line.TypeData.IsArray )
             {
                 CompilerMessage message = line.TypeData.GenerateTooManyArrayElementsError( line.Remanence );
-                Declaration.SetError( line.MemberID, MemberProperty.DataType, message );
+                Declaration.SetError( line.MemberID, MemberProperty.Type, message );
             }
         }
         LineHandled();

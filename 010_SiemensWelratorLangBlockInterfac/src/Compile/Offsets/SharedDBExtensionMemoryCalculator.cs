@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                     {
                         if (Result != null)
                         {
-                            var error = Declaration.GetError(line.MemberID, MemberProperty.DataType);
+                            var error = Declaration.GetError(line.MemberID, MemberProperty.Type);
                             Result.Messages.Add(error);
                         }
                         RealmsData.FinishedExtensionMemory();

@@ -431,7 +431,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.EventHandling
             {
                 MemberProperty changedProperty = changedEvent.ChangedProperty;
 
-                if (MemberUtilities.HasAny(changedProperty, MemberProperty.ValueChanged | MemberProperty.Comment) &&
+                if (MemberUtilities.HasAny(changedProperty, MemberProperty.Value | MemberProperty.Comment) &&
                     !changedEvent.IsFromUndoAction)
                 {
                     // Move to normal changed events only when run mode
@@ -638,7 +638,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.EventHandling
                          m_BulkChangedEvents != null &&
                          m_BulkChangedEvents.ContainsKey(e.MemberID.IdPathNoClone)) ||
                         (e.MemberID.HasIndices &&
-                         MemberUtilities.HasAny(e.ChangedProperty, MemberProperty.ValueChanged | MemberProperty.Comment)))
+                         MemberUtilities.HasAny(e.ChangedProperty, MemberProperty.Value | MemberProperty.Comment)))
                     {
                         // either root or item, newer => ChangedEventEx
                         // don't optimize collection of events here

@@ -336,14 +336,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 return;
             }
             bool refreshConsistency = false;
-            var messages = Declaration.GetErrors(MemberProperty.DataType);
+            var messages = Declaration.GetErrors(MemberProperty.Type);
             foreach(var message in messages)
             {
                 // Only errors with this message id are cleared; other DataType errors are left in
                 // place.
                 if (message.FeedbackMessageId == "MsgExtensionMemoryCannotUpdateMember")
                 {
-                    Declaration.SetError(message.MemberID, MemberProperty.DataType, null);
+                    Declaration.SetError(message.MemberID, MemberProperty.Type, null);
                     refreshConsistency = true;
                 }
             }

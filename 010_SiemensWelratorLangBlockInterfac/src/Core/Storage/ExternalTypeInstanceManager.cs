@@ -349,7 +349,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         using (BlockInterfaceContext.RequireTransaction())
         {
           var dependent = Utilities.GetDeclaration(externalType);
-          dependent.Update(MemberProperty.Offsets, false);
+          dependent.Update(MemberProperty.Offset, false);
         }
       }
 

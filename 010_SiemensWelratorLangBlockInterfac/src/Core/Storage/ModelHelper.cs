@@ -408,7 +408,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             case DOLExternal.Section.OUTPUT:  return (uint) InterfacePartKind.PARAMETER_OUTPUT ;
             case DOLExternal.Section.TIMER:   return (uint) InterfacePartKind.PARAMETER_TIMER  ;
             case DOLExternal.Section.COUNTER: return (uint) InterfacePartKind.PARAMETER_COUNTER;
-            case DOLExternal.Section.PARAM:   return (uint) InterfacePartKind.PARAMETER_PARAM  ;
+            case DOLExternal.Section.Param:   return (uint) InterfacePartKind.PARAMETER_PARAM  ;
             case DOLExternal.Section.TEMP:    return (uint) InterfacePartKind.LOCAL_TEMP       ;
             case DOLExternal.Section.STAT:    return (uint) InterfacePartKind.LOCAL_STATIC     ;
             default:
@@ -424,7 +424,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             case (uint) InterfacePartKind.PARAMETER_OUTPUT:  return DOLExternal.Section.OUTPUT ;
             case (uint) InterfacePartKind.PARAMETER_TIMER:   return DOLExternal.Section.TIMER  ;
             case (uint) InterfacePartKind.PARAMETER_COUNTER: return DOLExternal.Section.COUNTER;
-            case (uint) InterfacePartKind.PARAMETER_PARAM:   return DOLExternal.Section.PARAM  ;
+            case (uint) InterfacePartKind.PARAMETER_PARAM:   return DOLExternal.Section.Param  ;
             case (uint) InterfacePartKind.LOCAL_TEMP:        return DOLExternal.Section.TEMP   ;
             case (uint) InterfacePartKind.LOCAL_STATIC:      return DOLExternal.Section.STAT   ;
             default:
@@ -593,7 +593,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                             unitAccessChecker = new UnitAccessChecker(block.GetIECPLObject());
                         }
 
-                        if (!unitAccessChecker.IsUnitAccessible(currentRoot, DOLExternal.Section.CONSTANT))
+                        if (!unitAccessChecker.IsUnitAccessible(currentRoot, DOLExternal.Section.Constant))
                         {
                             return true;
                         }
@@ -767,7 +767,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 {
                     unitAccessChecker = new UnitAccessChecker(storageManager.Declaration);
                 }
-                if (!unitAccessChecker.IsUnitAccessible(block, DOLExternal.Section.CONSTANT))
+                if (!unitAccessChecker.IsUnitAccessible(block, DOLExternal.Section.Constant))
                 {
                     return true;
                 }

@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         // DI-60982
         public static OffsetStorage GetTempSectionStorage(this IDeclaration decl)
         {
-            ILine temp = Utilities.GetSection(decl, DOLExternal.Section.TEMPORARY);
+            ILine temp = Utilities.GetSection(decl, DOLExternal.Section.Temporary);
             // A declaration without a temporary section has no temp storage.
             if (temp == null)
             {

@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     public IDictionary<string, Value> Data => this.StartValues;
 
-    public bool IsValidMember(IMember member) => member.IsChangeable(MemberProperty.StartValue);
+    public bool IsValidMember(IMember member) => member.IsChangeable(MemberProperty.Value);
 
     public void RemovePath(string path) => this.RemoveValue(path);
 
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           ValueParseResult namedValueUsage = this.CreateNamedValueUsage(member, initInfo, (ICompileMessage) null);
           // A named value is dropped for a member whose start value cannot be changed, unless it
           // resolved to no value.
-          if (!member.IsChangeable(MemberProperty.StartValue) && namedValueUsage.Value != null)
+          if (!member.IsChangeable(MemberProperty.Value) && namedValueUsage.Value != null)
             return;
           this.SetError(member.MemberID, namedValueUsage.Error);
           this.InternalSetValue(member, namedValueUsage.Value, false);
@@ -718,7 +718,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       if (member == null)
         return (string) null;
       // A non-changeable member can still be cleared with null but never set.
-      if (!member.IsChangeable(MemberProperty.StartValue) && value != null)
+      if (!member.IsChangeable(MemberProperty.Value) && value != null)
         return (string) null;
       this.ValueExtension?.SetValue(member, ref value, this.m_Context);
       value = StringExtensions.RemoveInvalidCharacters(value, true);
@@ -749,12 +749,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         case IInitInfo initInfo:
           return this.SetValue(member, initInfo) == null;
-        case Value _ when member.IsChangeable(MemberProperty.StartValue):
+        case Value _ when member.IsChangeable(MemberProperty.Value):
           this.SetValue(member, ((Value) value).DisplayText);
           return true;
         // Byte arrays are stored as bulk values only for Byte, Word or Dword members that allow
         // bulk values; ushort and uint arrays only when a matching bulk accessor exists.
-        case byte[] numArray1 when member.IsChangeable(MemberProperty.BulkValues) && (member.TypeData.OperandType == TypeClass.Byte || member.TypeData.OperandType == TypeClass.Word || member.TypeData.OperandType == TypeClass.Dword):
+        case byte[] numArray1 when member.IsChangeable(MemberProperty.ArrayBulkValue) && (member.TypeData.OperandType == TypeClass.Byte || member.TypeData.OperandType == TypeClass.Word || member.TypeData.OperandType == TypeClass.Dword):
           this.SetBulkValue(member.MemberID, numArray1, member.TypeData.OperandType);
           return true;
         case ushort[] numArray2 when ValuePartManager.SetBulkValue<ushort>(member, numArray2):
@@ -826,7 +826,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         foreach (string key in (IEnumerable<string>) byMatchingIdPath.Keys)
         {
           IMember member = this.DataView.Find(ValuePartManager.ToMemberId(key));
-          if (member != null && member.IsChangeable(MemberProperty.StartValue))
+          if (member != null && member.IsChangeable(MemberProperty.Value))
             this.AdaptValue(key, member);
           else
             this.RemoveValue(key);
@@ -1012,7 +1012,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       this.UpdateTimestamps(this.StartValues[path].HasLocalScope, updateCodeModified);
       MemberID memberId = ValuePartManager.ToMemberId(path);
       this.UpdateErrorState(path, memberId);
-      this.RaiseChangedEvent(new ChangedEventArgsEx(this.Declaration, memberId, MemberProperty.StartValue, EventCause.General));
+      this.RaiseChangedEvent(new ChangedEventArgsEx(this.Declaration, memberId, MemberProperty.Value, EventCause.General));
     }
 
     private void UpdateErrorState(string path, MemberID memberId)
@@ -1116,7 +1116,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           return;
         string oldValueStr = oldValue?.GetStringValue();
         string newValueStr = newValue?.GetStringValue();
-        this.RaiseChangedEvent(new ChangedEventArgsEx(this.Declaration, memberID, MemberProperty.StartValue, EventCause.General, (object) oldValueStr, (object) newValueStr));
+        this.RaiseChangedEvent(new ChangedEventArgsEx(this.Declaration, memberID, MemberProperty.Value, EventCause.General, (object) oldValueStr, (object) newValueStr));
       }
     }
 
@@ -1161,7 +1161,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       }
     }
 
-    private void SetError(MemberID memberId, ICompileMessage error) => this.Declaration.SetError(memberId, MemberProperty.StartValue, error);
+    private void SetError(MemberID memberId, ICompileMessage error) => this.Declaration.SetError(memberId, MemberProperty.Value, error);
 
     private void RaiseChangedEvent(ChangedEventArgsEx args) => this.Declaration.EventBroker.RaiseChangedEvent((ChangedEventArgs) args);
 
@@ -1333,7 +1333,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       IDeclaration declaration = this.Declaration;
       if (!declaration.HasOffsetStorage)
         return false;
-      if (declaration.GetErrors(MemberProperty.StartValue).HasErrors)
+      if (declaration.GetErrors(MemberProperty.Value).HasErrors)
         return false;
       IConsistencyInfoInternal consistencyChecker = this.m_StorageManager.GetConsistencyChecker(true);
       return consistencyChecker.IsUpToDate;
@@ -1373,13 +1373,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       ErrorStoreLogger errorLogger = new ErrorStoreLogger(this.Declaration);
       IErrorStore errorStore = this.Declaration.ErrorStore;
       if (update)
-        errorStore.RemoveAll(memberID, MemberProperty.StartValue);
+        errorStore.RemoveAll(memberID, MemberProperty.Value);
       bool allVars = this.Declaration.IsInstanceDB;
       string path = memberID.ToString();
       if (update)
         this.CheckLocalValues((IValueErrorLogger) errorLogger, allVars ? (string) null : path, true);
       // The start value state is cleared only when no start value error remains.
-      if (errorStore.HasError(MemberProperty.StartValue))
+      if (errorStore.HasError(MemberProperty.Value))
         return;
       this.Declaration.Reset(InterfaceState.StartValues);
     }
@@ -1735,7 +1735,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           // Undetermined remanence counts as retain when the whole DB is retained.
           if (remanence == ParameterArea.Retain || flag && remanence == ParameterArea.Undetermined)
           {
-            if (member.IsChangeable(MemberProperty.StartValue) && !member.IsUserReadOnly)
+            if (member.IsChangeable(MemberProperty.Value) && !member.IsUserReadOnly)
             {
               string snapshotValue = member.SnapshotValue;
               if (!snapshotValue.IsNullOrEmpty() && !snapshotValue.Equals("---"))
@@ -1743,7 +1743,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
             foreach (IMember member1 in MemberUtilities.RecursiveAll<IMember>((IEnumerable<IMember>) member, (Func<IMember, bool>) null))
             {
-              if (member1.IsChangeable(MemberProperty.StartValue) && !member1.IsUserReadOnly)
+              if (member1.IsChangeable(MemberProperty.Value) && !member1.IsUserReadOnly)
               {
                 string snapshotValue = member1.SnapshotValue;
                 if (!snapshotValue.IsNullOrEmpty() && !snapshotValue.Equals("---"))
@@ -1783,7 +1783,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           ISnapshotDataProvider snapshotProvider = this.SnapshotProvider;
           foreach (IMember member in MemberUtilities.RecursiveAll<IMember>((IEnumerable<IMember>) memberDataView, (Func<IMember, bool>) null))
           {
-            if (member.SetPoint && member.IsChangeable(MemberProperty.StartValue) && !member.IsUserReadOnly)
+            if (member.SetPoint && member.IsChangeable(MemberProperty.Value) && !member.IsUserReadOnly)
             {
               string str = snapshotProvider.GetValue(member);
               if (!str.IsNullOrEmpty() && !str.Equals("---"))
@@ -1829,7 +1829,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             foreach (IMember member in MemberUtilities.RecursiveAll<IMember>((IEnumerable<IMember>) this.DataView, (Func<IMember, bool>) null))
             {
               ITypeData typeData = member.TypeData;
-              if (!typeData.IsArray && member.IsChangeable(MemberProperty.StartValue) && !member.IsUserReadOnly)
+              if (!typeData.IsArray && member.IsChangeable(MemberProperty.Value) && !member.IsUserReadOnly)
               {
                 string str = snapshotProvider.GetValue(member);
                 if (!str.IsNullOrEmpty() && !str.Equals("---"))
@@ -1861,7 +1861,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         }
       }
       // Events were disabled during the copy, so one root change event is raised at the end.
-      ChangedEventArgsEx args = new ChangedEventArgsEx(this.Declaration, MemberID.Root, MemberProperty.StartValue, EventCause.General);
+      ChangedEventArgsEx args = new ChangedEventArgsEx(this.Declaration, MemberID.Root, MemberProperty.Value, EventCause.General);
       this.Declaration.EventBroker.RaiseChangedEvent((ChangedEventArgs) args);
       messageId = "MsgAllValuesUpdated";
       return true;
@@ -2029,7 +2029,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
           error = (ICompileMessage) new CompilerMessage(info)
           {
-            ColumnId = MemberProperty.StartValue,
+            ColumnId = MemberProperty.Value,
             Error = false
           };
         }
@@ -2041,7 +2041,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           initInfo = (IInitInfo) null;
         error = (ICompileMessage) new CompilerMessage(info)
         {
-          ColumnId = MemberProperty.StartValue,
+          ColumnId = MemberProperty.Value,
           Error = true
         };
       }
@@ -2083,7 +2083,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           if (!syntaxCheck.CheckIsImplicitConvertAllowed((IIdent) ident, expectedType.OperandType, out info))
             return (ICompileMessage) new CompilerMessage(info)
             {
-              ColumnId = MemberProperty.StartValue
+              ColumnId = MemberProperty.Value
             };
         }
         string stringValue = constValue.GetStringValue();
@@ -2158,7 +2158,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
           string key = keyValuePair.Key;
           MemberID memberId = ValuePartManager.ToMemberId(key);
-          ICompileMessage error = this.Declaration.GetError(memberId, MemberProperty.StartValue);
+          ICompileMessage error = this.Declaration.GetError(memberId, MemberProperty.Value);
           // Only values without an error or with an access or type mismatch error are checked
           // again; an error is replaced only when its id changes.
           if (error == null || this.IsUnitAccessibilityMessageId(error.FeedbackMessageId) || this.IsInitialConstantTypeMismatchMessageId(error.FeedbackMessageId))
@@ -2200,9 +2200,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     private void SetValueError(IMember member, CompilerMessage error)
     {
       this.SetValueCheckCompileState();
-      ChangedEventArgsEx args = new ChangedEventArgsEx(member, MemberProperty.StartValue, EventCause.General);
+      ChangedEventArgsEx args = new ChangedEventArgsEx(member, MemberProperty.Value, EventCause.General);
       this.Declaration.EventBroker.RaiseChangedEvent((ChangedEventArgs) args);
-      this.Declaration.SetError(member.MemberID, MemberProperty.StartValue, (ICompileMessage) error);
+      this.Declaration.SetError(member.MemberID, MemberProperty.Value, (ICompileMessage) error);
     }
 
     private bool IsUnitAccessibilityMessageId(string msgId) => msgId == "MsgAccessInValid" || msgId == "MsgMissingUnitReference" || msgId == "MsgAccessNotAllowed";

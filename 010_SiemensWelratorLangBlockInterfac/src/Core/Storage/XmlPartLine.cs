@@ -398,7 +398,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
       // The chain is ordered and only the first matching rule applies. For example, a constant is
       // always volatile, even if another rule would also match.
-      if (Section == DOLExternal.Section.CONSTANT)
+      if (Section == DOLExternal.Section.Constant)
         StoredRemanence = ParameterArea.VOLATILE;
       else if (Section == DOLExternal.Section.IN_OUT && TypeData.IsComplexType())
         StoredRemanence = decl.IsClassicPLC ? ParameterArea.RETAIN : ParameterArea.VOLATILE;
@@ -439,7 +439,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       if (!IsFirstLevelMember)
         return false;
 
-      if (Section == DOLExternal.Section.CONSTANT)
+      if (Section == DOLExternal.Section.Constant)
         return false;
 
       IDeclaration decl = Declaration;
@@ -894,7 +894,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           case InterfaceContext.FUNCTION_BLOCK_RELATED_DATA_BLOCK:
             return ParameterAccess.INPUT_OUTPUT;
           case InterfaceContext.DATA_TYPE:
-            if (!TypeData.IsValid || TypeData.IsType(TypeClass.VOID) || Section == DOLExternal.Section.CONSTANT)
+            if (!TypeData.IsValid || TypeData.IsType(TypeClass.VOID) || Section == DOLExternal.Section.Constant)
               return ParameterAccess.NOT_ASSIGNED;
             else if (Section != DOLExternal.Section.TEMP)
               return ParameterAccess.INPUT;
@@ -921,7 +921,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         return GetTempSectionPassing();
       }
-      else if (section == DOLExternal.Section.CONSTANT)
+      else if (section == DOLExternal.Section.Constant)
       {
         return ParameterAccess.NOT_ASSIGNED;
       }
@@ -1052,7 +1052,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         var section = Section;
         // An empty name is replaced by a unique generated one: "Element" for sectionless or
         // VAR_IN_OUT members, otherwise the section's name.
-        if (section == DOLExternal.Section.NONE || section == DOLExternal.Section.VAR_IN_OUT)
+        if (section == DOLExternal.Section.NONE || section == DOLExternal.Section.Var_In_Out)
           newName = "Element";
         else
           newName = MemberUtilities.AsString(section);
@@ -1523,10 +1523,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
       if (storMgr.ValuePartManager.AdaptValues(member, oldTypeData))
       {
-        member.RaiseChangedEvent(MemberProperty.StartValue, null, null);
+        member.RaiseChangedEvent(MemberProperty.Value, null, null);
 
         // Constant start values that changed release the ident manager reference.
-        if (Section == DOLExternal.Section.CONSTANT)
+        if (Section == DOLExternal.Section.Constant)
           storMgr.ReleaseIdentManagerReference();
       }
 
@@ -2072,7 +2072,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           return;
 
         if (Section == DOLExternal.Section.TEMP ||
-            Section == DOLExternal.Section.CONSTANT)
+            Section == DOLExternal.Section.Constant)
           return;
 
         if (Declaration.IsClassicPLC)
@@ -2158,7 +2158,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           StoredOverlayMemberID = value;
           // An overlay member is forced private and loses its local set points. Clearing the
           // overlay later does not restore either.
-          m_Accessibility = Accessibility.PRIVATE;
+          m_Accessibility = Accessibility.Private;
           var setPoints = ContainingPart.StorageManager.GetSetPoints(true);
           if (setPoints != null)
             setPoints.DeleteLocalSetPoints(this, null);
@@ -2247,7 +2247,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         // Only static, VAR_IN_OUT and sectionless members can be set points. Any other section
         // yields false regardless of flags.
-        if (Section != DOLExternal.Section.STATIC && Section != DOLExternal.Section.VAR_IN_OUT && Section != DOLExternal.Section.NONE)
+        if (Section != DOLExternal.Section.STATIC && Section != DOLExternal.Section.Var_In_Out && Section != DOLExternal.Section.NONE)
           return false;
         bool isExternalTypeExceptOfDtl = TypeData.IsExternalTypeExceptOfDtl();
         bool isSetPointFlagSet = Has(MemberFlags.IsSetPoint);

@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			StorageRootPart.AddPart(m_SubPartIndex, this);
 			MergeXML = StorageRootPart.MergeXML ||
 					   section.Section == Section.Input ||
-					   section.Section == Section.ReturnValue;
+					   section.Section == Section.Return;
 		}
 
 		protected override void DoFlush()
@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			base.ChangedDuringUndo();
 			// The return value line is always at position 0, so listeners are told about it
 			// directly.
-			if (ParentLine.Section == Section.ReturnValue)
+			if (ParentLine.Section == Section.Return)
 			{
 				var line = LineCollection[0];
 				Declaration.EventBroker.RaiseChangedEvent(line.MemberID, MemberProperty.None, EventCause.Modified);
@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			var ridVoid = new RId2(TypeClass.None);
 			var type = TypeDataFactory.Instance.CreateFromRid(MemberContext, null, ridVoid);
 			var storageMember = new XmlPartLine(this, GetNextFreeInternalId(true), "Ret_Val", type, 
-				Section.ReturnValue, -1, -1)
+				Section.Return, -1, -1)
 			{
 				LocalId = GetNextLocalId(),
 				MemberFlags = memberFlags,

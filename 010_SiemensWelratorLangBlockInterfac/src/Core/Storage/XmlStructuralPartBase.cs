@@ -839,14 +839,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					if (oldTypeData == TypeDataFactory.Instance.InvalidType && typeData.RId.StructIndex == 255)
 					{
 						typeData.SetToInvalid(typeData.TypeError, TypeErrorCategory.Major);
-						Declaration.SetError(line.MemberID, MemberProperty.TypeName, typeData.TypeError);
+						Declaration.SetError(line.MemberID, MemberProperty.Type, typeData.TypeError);
 					}
 					else
 					{
 						StorageRootPart.CreateStructure(line);
 						if (typeError != typeData.TypeError)
 						{
-							Declaration.SetError(line.MemberID, MemberProperty.TypeName, typeData.TypeError);
+							Declaration.SetError(line.MemberID, MemberProperty.Type, typeData.TypeError);
 						}
 					}
 				}

@@ -2116,7 +2116,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
         /// </summary>
         private bool CanHaveBulkValue(IMember member)
         {
-            if (member.IsChangeable(MemberProperty.TypeName))
+            if (member.IsChangeable(MemberProperty.Type))
             {
                 return true;
             }

@@ -1014,7 +1014,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             // For static vars the root is updated only when the offsets and ranges themselves were
             // fine. Otherwise the root is updated, and every queued part is kept until the root
             // repair is done.
-            if (parent.Section != Section.StaticVars || !(offsetsStand && rangesResult))
+            if (parent.Section != Section.Static || !(offsetsStand && rangesResult))
             {
                 // we cannot repair static vars of FBs
                 // so update the root only if we have hope to repair,

@@ -30,7 +30,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
         /// </summary>
         /// <param name="member">The data access object.</param>
         public HiddenAssignment(UiObjectMember member)
-            : base(member, MemberProperty.HiddenAssignment, null, null)
+            : base(member, MemberProperty.S7_HiddenAssignment, null, null)
         {
             m_UiObjectMember = member;
         }
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                 if (!declaration.IsScopeOffline
                     ||       declaration.IsReadOnly
                     ||       declaration.IsKnowHowProtected
-                    || !Member.IsChangeable(MemberProperty.HiddenAssignment)
+                    || !Member.IsChangeable(MemberProperty.S7_HiddenAssignment)
                     || declaration.IsOpenModeReadOnly())
                 {
                     return true;

@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 
         private bool    IsAttributeNotSupportedInTextualView()
         {
-            MemberProperty  flags2   =  MemberProperty.Address | MemberProperty.InitialValue | MemberProperty.MonitorConfiguration | MemberProperty.S7_Retain | MemberProperty.DefaultsReadback | MemberProperty.IsHmiAccessible | MemberProperty.IsHmiWritable;
+            MemberProperty  flags2   =  MemberProperty.Address | MemberProperty.Value | MemberProperty.MonitorConfiguration | MemberProperty.S7_Retain | MemberProperty.DefaultsReadback | MemberProperty.IsHmiAccessible | MemberProperty.IsHmiWritable;
 
             if (PropertyName.HasAny(flags2))
             {

@@ -50,7 +50,7 @@ using Siemens.Welrator.Lang.BlockInterface.DebugService;
         #endregion
 
         public PredefinedAssignment(UiObjectMember member)
-            : base(member, MemberProperty.PredefinedAssignment)
+            : base(member, MemberProperty.S7_PredefinedAssignment)
         {
             m_UiObjectMember = member;
         }
@@ -129,7 +129,7 @@ using Siemens.Welrator.Lang.BlockInterface.DebugService;
                     // if it is not a Member.
                     ChangedEventArgsEx eventArgsEx = new ChangedEventArgsEx(
                         (IMember)owner,
-                        MemberProperty.PredefinedAssignment,
+                        MemberProperty.S7_PredefinedAssignment,
                         EventCause.Property,
                         textOld,
                         value );
@@ -158,7 +158,7 @@ using Siemens.Welrator.Lang.BlockInterface.DebugService;
                 if (!declaration.IsScopeOffline ||
                     declaration.IsReadOnly ||
                     declaration.IsKnowHowProtected ||
-                    !Member.IsChangeable(MemberProperty.PredefinedAssignment) ||
+                    !Member.IsChangeable(MemberProperty.S7_PredefinedAssignment) ||
                     Siemens.Welrator.Lang.BlockInterface.Utilities.IsOpenModeReadOnly(declaration))
                 {
                     return true;

@@ -33,7 +33,7 @@ using Siemens.Welrator.PlcLanguages.Utilities;
         /// <summary>
         /// Reads and writes the member's SetPoint flag directly; the name below is not localised.
         /// </summary>
-        public SetpointPropertyAdapter(UiObjectMember container) : base(container, MemberProperty.Setpoint, m => m.SetPoint, (m,v) => m.SetPoint = v)
+        public SetpointPropertyAdapter(UiObjectMember container) : base(container, MemberProperty.SetPoint, m => m.SetPoint, (m,v) => m.SetPoint = v)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
         private readonly UiObjectMember m_UiObjectMember;
 
         public ShowAssignmentIfParamsNotIdentical(UiObjectMember member)
-            : base(member, MemberProperty.ShowAssignmentIfParamsNotIdentical)
+            : base(member, MemberProperty.S7_ShowAssignmentIfParamsNotIdentical)
         {
             m_UiObjectMember = member;
         }
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 
                     // The event carries the old stored string and the new boxed bool, so handlers
                     // see different types for the old and new value.
-                    ChangedEventArgsEx args = new ChangedEventArgsEx(member, MemberProperty.ShowAssignmentIfParamsNotIdentical, EventCause.Load, oldAttributeValue, value);
+                    ChangedEventArgsEx args = new ChangedEventArgsEx(member, MemberProperty.S7_ShowAssignmentIfParamsNotIdentical, EventCause.Load, oldAttributeValue, value);
                     m_UiObjectMember.Declaration.EventBroker.RaiseChangedEvent(args);
                 }
             }
@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                 if (declaration.IsScopeOffline == false
                     || declaration.IsReadOnly == true
                     || declaration.IsKnowHowProtected == true
-                    || Member.IsChangeable(MemberProperty.ShowAssignmentIfParamsNotIdentical) == false)
+                    || Member.IsChangeable(MemberProperty.S7_ShowAssignmentIfParamsNotIdentical) == false)
                 {
                     return true;
                 }

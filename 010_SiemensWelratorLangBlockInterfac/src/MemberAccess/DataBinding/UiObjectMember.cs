@@ -397,7 +397,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
                 memberView.Changed += new System.EventHandler<Siemens.Welrator.PlcLanguages.Public.BlockInterface.ChangedEventArgs>(this.OnMemberChanged);
                 memberView.Declaration.EventBrokerClient.ErrorChanged += new System.EventHandler<Siemens.Welrator.PlcLanguages.Public.BlockInterface.ErrorEventArgs>(this.OnErrorChanged);
                 (this.Owner as IMemberPrivate)?.EvalChangeableProperties();
-                var prop = GetAdapter(MemberProperty.Initial);
+                var prop = GetAdapter(MemberProperty.Value);
                 if (prop != null) {
                     prop.PromptText = GetDefaultValue();
                 }
@@ -445,10 +445,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
                     }
                 }
                 if ((!MemberUtilities.HasAny(e.ChangedProperty, (MemberProperty.Name 
-                                | (MemberProperty.Datatype 
+                                | (MemberProperty.Type 
                                 | MemberProperty.BlockFunction))) 
                             || !e.MemberID.EqualsIdPath(member.MemberID))) {
-                    if ((!MemberUtilities.HasAny(e.ChangedProperty, MemberProperty.Initial) 
+                    if ((!MemberUtilities.HasAny(e.ChangedProperty, MemberProperty.Value) 
                                 || ((member.MemberID.Depth <= 1) 
                                 || !member.ParentPrivate.TypeDataPrivate.IsType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.InterfaceRef)))) {
                         return;
@@ -468,7 +468,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
             }
             // The prompt is set again because initial values of named value types are shown
             // relative to the start value.
-            if (((e.ChangedProperty == MemberProperty.Initial) 
+            if (((e.ChangedProperty == MemberProperty.Value) 
                         && member.TypeDataPrivate.ReferencesNamedValueType)) {
                 string promptText = this.GetDefaultValue();
                 if ((adapter.PromptText != promptText)) {
@@ -478,8 +478,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
             adapter.FirePropertyChangedEvent(Siemens.Automation.Basics.DataBinding.PropertyChangedReason.Any);
             // A type change can change the prompt, retain, comment, monitor, attribute and
             // visibility states and the client attributes, so all of them are refreshed.
-            if (MemberUtilities.Has(changedProperty, MemberProperty.Datatype)) {
-                adapter = this.GetAdapter(MemberProperty.Initial);
+            if (MemberUtilities.Has(changedProperty, MemberProperty.Type)) {
+                adapter = this.GetAdapter(MemberProperty.Value);
                 if ((adapter != null)) {
                     adapter.PromptText = this.GetDefaultValue();
                     adapter.FirePropertyChangedEvent(Siemens.Automation.Basics.DataBinding.PropertyChangedReason.Any);
@@ -498,9 +498,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
                 
                 // The flags are widened so that the start value and retain steps below also run
                 // after a type change.
-                changedProperty |= (MemberProperty.Remanence | MemberProperty.Initial);
+                changedProperty |= (MemberProperty.Remanence | MemberProperty.Value);
             }
-            if (MemberUtilities.Has(changedProperty, MemberProperty.Initial)) {
+            if (MemberUtilities.Has(changedProperty, MemberProperty.Value)) {
                 this.RefreshAdapter("PlcLanguages.BlockInterfaceService.StartValue");
             }
             if (MemberUtilities.Has(changedProperty, MemberProperty.Remanence)) {
@@ -534,12 +534,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
         }
         
         private void RefreshAllProperties() {
-            Siemens.Welrator.Lang.Toolbox.PropertyAdapterBase valueAdapter = this.GetAdapter(MemberProperty.Initial);
+            Siemens.Welrator.Lang.Toolbox.PropertyAdapterBase valueAdapter = this.GetAdapter(MemberProperty.Value);
             if ((valueAdapter != null)) {
                 valueAdapter.PromptText = this.GetDefaultValue();
                 // The result is unused here; the call only brings the initial value errors up to
                 // date before the refresh.
-                Owner.GetErrors(MemberProperty.Initial, false);
+                Owner.GetErrors(MemberProperty.Value, false);
             }
             Siemens.Welrator.Lang.Toolbox.PropertyAdapterBase startValueAdapter = this.GetAdapterByString("PlcLanguages.BlockInterfaceService.StartValue");
             if ((startValueAdapter != null)) {
@@ -557,12 +557,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
             // need the exact member id. All other error kinds are ignored.
             switch (e.MemberProperty) {
                 case Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Name:
-                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Datatype:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Type:
                     if (!this.Owner.MemberID.EqualsIdPath(e.MemberId)) {
                         return;
                     }
                     break;
-                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Initial:
+                case Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Value:
                 case Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.BlockFunction:
                     if ((this.Owner.MemberID != e.MemberId)) {
                         return;
@@ -576,7 +576,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
                 adapter.FirePropertyChangedEvent(Siemens.Automation.Basics.DataBinding.PropertyChangedReason.Value);
             }
             // Initial value errors are also shown on the start value adapter.
-            if (MemberUtilities.Has(e.MemberProperty, Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Initial)) {
+            if (MemberUtilities.Has(e.MemberProperty, Siemens.Welrator.PlcLanguages.Public.BlockInterface.MemberProperty.Value)) {
                 adapter = this.GetAdapterByString("PlcLanguages.BlockInterfaceService.StartValue");
                 if ((adapter != null)) {
                     adapter.FirePropertyChangedEvent(Siemens.Automation.Basics.DataBinding.PropertyChangedReason.Value);

@@ -302,7 +302,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.Notifications
                     return BlockInterfaceChangeType.Address;
                 case MemberProperty.Version:
                     return BlockInterfaceChangeType.MemberVersion;
-                case MemberProperty.DataType:
+                case MemberProperty.Type:
                     return BlockInterfaceChangeType.DataType;
                 // Instance has been directly accessed (e.g. via new Declaration data server but not changeable via UI)
                 case MemberProperty.Instance:

@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.UserAttributes.UI
 		{
 			// The grid is rebuilt only when user attributes changed, with the same support flags
 			// used at creation.
-			if (MemberUtilities.Has(changedEventArgs.ChangedProperty, MemberProperty.UserAttributes))
+			if (MemberUtilities.Has(changedEventArgs.ChangedProperty, MemberProperty.UDA))
 			{
 				BrowsableGridCreator.UpdateGrid(_grid, WorkingContext, _gridSupportFactory, Supports.All & ~Supports.RowHeader);
 			}

@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
             string nameToBeUpdated = updatedPlusMultInstName;
 
             var parent = variableToBeUpdated.Parent as IMember;
-            if (parent != null && parent.IsChangeable(MemberProperty.Datatype))
+            if (parent != null && parent.IsChangeable(MemberProperty.Type))
             {
               string currentArrayType = parent.TypeName;
               // Array members are retyped by textual substitution inside the parent's type string.
@@ -277,7 +277,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
           }
           else
           {
-            if (variableToBeUpdated.IsChangeable(MemberProperty.Datatype))
+            if (variableToBeUpdated.IsChangeable(MemberProperty.Type))
             {
               variableToBeUpdated.TypeName = updatedPlusMultInstName;
             }

@@ -433,7 +433,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
       {
         IInterfaceAccess access = this.Operand as IInterfaceAccess;
         isLBit = access.AccessObjects == null
-          && this.Net.Dependency.IdentInfo.TopSection(access) == Welrator.Lang.BlockInterface.DOLExternal.Section.BlockInterfaceInOut
+          && this.Net.Dependency.IdentInfo.TopSection(access) == Welrator.Lang.BlockInterface.DOLExternal.Section.InOut
           && access.Type.TypeClass == Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Bool;
       }
 

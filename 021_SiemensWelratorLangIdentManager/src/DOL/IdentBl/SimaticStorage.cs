@@ -1273,7 +1273,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             if (!IsAccessIntoLStack())
             {
-                return Section.empty;
+                return Section.Empty;
             }
 
             return Section.PLCOpenTC6_LOCALS;
@@ -1417,7 +1417,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 {
                     // A temporary ident uses its stored section, and only falls back when the
                     // stored section is empty. A persistent one asks its resolved member.
-                    return Data.Section == Section.empty ? GetSection_ForSimaticStorage_WithoutMember() : Data.Section;
+                    return Data.Section == Section.Empty ? GetSection_ForSimaticStorage_WithoutMember() : Data.Section;
                 }
                 else
                 {

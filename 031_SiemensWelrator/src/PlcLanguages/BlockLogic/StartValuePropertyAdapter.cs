@@ -201,7 +201,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     private void CheckForErrorInStartValueOfMember(string stringValue)
     {
       // Assumes the property owner is a member; another owner makes the cast throw.
-      ICompileMessageCollection errors = ((IMemberBase) (IMember) ((IPropertyAdapter) this).PropertyOwner).GetErrors(MemberProperty.StartValue, true);
+      ICompileMessageCollection errors = ((IMemberBase) (IMember) ((IPropertyAdapter) this).PropertyOwner).GetErrors(MemberProperty.Value, true);
       if (errors == null || errors.Count <= 0)
         return;
       // These parameters are collected but not passed on; the message uses only the value text and

@@ -20,13 +20,11 @@ namespace Siemens.Welrator.PlcLanguages.Public
             Invisible = 17,
             NOT_SPECIFIED = 8,
             NOT_SUPPORTED = 9,
-            PRIVATE = Private,
             READ_ONLY = 10,
             READ_WRITE = 11,
             Unknown = 12,
             Visible = 13,
             WRITE_ONLY = 14,
-            AccessibleByAll = Accessible,
             LocalOnly = 15,
             SemiVisible = 16,
         }

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.BlockInterface
         {
             clientInfo = ClientInfo.Success;
 
-            if (section == Section.input || section == Section.output || section == Section.inout)
+            if (section == Section.Input || section == Section.Output || section == Section.InOut)
             {
                 if (block.IsTypeOf(typeof(CodeBlockData)))
                 {

@@ -417,7 +417,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
             // Visibility can change only while the member is HMI-accessible. That is why
             // accessibility is set first.
-            var isHMIAccessibleAndChangeableProperty = (member.IsHmiAccessible && member.IsChangeable(MemberProperty.IsHMIVisible));
+            var isHMIAccessibleAndChangeableProperty = (member.IsHmiAccessible && member.IsChangeable(MemberProperty.HmiVisible));
             var visibility = "HmiVisible";
             bool? visible = this.GetSystemAttributeVT<bool>(node, member, visibility, true);
             if (!visible.HasValue) {
@@ -429,7 +429,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                     member.IsHmiVisible = visible.Value;
                 } else if (!visible.Value.Equals(member.IsHmiVisible)) {
                     if (ImportOptions.HasFlag(BlockInterfaceImportOptions.ImportWithDLCBlockUpgradeSupport)) {
-                        SetRawHmiFlag((IMemberPrivate)member, MemberFlags.IsHmiVisible, MemberProperty.IsHMIVisible, visible.Value);
+                        SetRawHmiFlag((IMemberPrivate)member, MemberFlags.IsHmiVisible, MemberProperty.HmiVisible, visible.Value);
                     } else {
                         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
                             Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", visibility));
@@ -441,7 +441,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
             Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember parent = member.Parent as IMember;
             // Readonly can change only while the member is HMI-accessible and its parent is not
             // HMI-readonly.
-            bool isHMIAccessibleReadonlyChangeableProp = (member.IsHmiAccessible && member.IsChangeable(MemberProperty.IsReadOnly) && (parent == null || !parent.IsHmiReadonly));
+            bool isHMIAccessibleReadonlyChangeableProp = (member.IsHmiAccessible && member.IsChangeable(MemberProperty.HmiReadonly) && (parent == null || !parent.IsHmiReadonly));
             var writable = "HmiReadonly";
             bool? readOnly = this.GetSystemAttributeVT<bool>(node, member, writable, true);
             if (!readOnly.HasValue) {
@@ -458,7 +458,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
                 } else {
                     if (!readOnly.Value.Equals(member.IsHmiReadonly)) {
                         if (ImportOptions.HasFlag(BlockInterfaceImportOptions.ImportWithDLCBlockUpgradeSupport)) {
-                            SetRawHmiFlag((IMemberPrivate)member, MemberFlags.IsReadOnly, MemberProperty.IsReadOnly, readOnly.Value);
+                            SetRawHmiFlag((IMemberPrivate)member, MemberFlags.IsReadOnly, MemberProperty.HmiReadonly, readOnly.Value);
                         } else {
                             throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
                                 Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgAttributeNotSettable", writable));
@@ -673,7 +673,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         /// </remarks>
         /// <returns>A boolean if the member is not userReadonly or the blocklogic is created. Else false.</returns>
         public bool VerifyStartValueImportAtMember(IMember dataViewMember) {
-            if (!dataViewMember.IsChangeable(MemberProperty.StartValue)) {
+            if (!dataViewMember.IsChangeable(MemberProperty.Value)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
                     Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(dataViewMember), GetOpennessString("MsgValueIsNotChangable"));
             } else if (dataViewMember.IsUserReadOnly && !BlockInterfaceContext.IsCreateSysLibActive) {
@@ -712,7 +712,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
 
             // The bytes are parsed before the changeability check, so malformed hex is reported
             // ahead of a value that is not changeable.
-            if (!member.IsChangeable(MemberProperty.BulkStartvalue)) {
+            if (!member.IsChangeable(MemberProperty.ArrayBulkValue)) {
                 throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage,
                     Siemens.Welrator.Lang.BlockInterface.ExportImport.XmlExportImport.CreateExceptionLocation(member), GetOpennessString("MsgValueIsNotChangable"));
             }

@@ -91,10 +91,6 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         Hmi,
         IECProgram,
         Init,
-        // The start value, as the adapters refresh it and the error store marks initial data modified for it (as
-        // StartValue); the next member keeps the value it had.
-        Initial = Value,
-        InitialValue = Value,
         Instance = 0x40029,
         InstanceValue,
         Interface,
@@ -168,37 +164,12 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         // The properties the cross-reference reads of a member (after the highest).
         OffsetInBytes = 0x200000,
         TypeClass = 0x400000,
-        // Names the callers test as flags: each is the first-commit property it names (the HMI
-        // rules in Member.cs clear AmeVisible when the parent is not HmiVisible, and so on), or a
-        // bit of its own above the others.
-        TypeName = Type,
-        Datatype = Type,
-        DataType = Type,
-        StartValue = Value,
-        ValueChanged = Value,
-        AmeVisible = HmiVisible,
-        IsHMIVisible = HmiVisible,
-        AmeAccessible = HmiAccessible,
-        AmeReadOnly = HmiReadonly,
-        IsReadOnly = HmiReadonly,
-        HiddenAssignment = S7_HiddenAssignment,
-        PredefinedAssignment = S7_PredefinedAssignment,
-        ShowAssignmentIfParamsNotIdentical = S7_ShowAssignmentIfParamsNotIdentical,
-        Setpoint = SetPoint,
-        UserAttributes = UDA,
-        ArrayOfElementTypeValue = ArrayBulkValue,
-        BulkValues = ArrayBulkValue,
-        BulkStartvalue = ArrayBulkValue,
-        HasChildren = Children,
-        MemberName = Name,
-        Offsets = Offset,
         Delete = 0x800000,
         AllowPropertyAdapter = 0x1000000,
         Unlockable = 0x2000000,
         // Every property: the event of a whole reload, the error query of all properties and the
         // mask of a view where everything may change (so Delete, Unlockable and the adapter bit too).
         All = 0xFFFFFFFF,
-        FullyChangeable = All,
         // The properties 073's safety event sources tell apart (free bits above Unlockable): the editing language a
         // member's texts are shown in, and the array dimensions and member type a UDT's structural change is told by.
         EditingLanguage = 0x4000000,

@@ -514,7 +514,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             Section.SectionTemp,
             Section.SectionStatic,
             Section.Constant,
-            Section.SectionReturn
+            Section.Return
         };
 
         /// <returns>Dictional of ComponentMember lists per section</returns>

@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.EventSources
     private bool IsStructuralChange(ICollection<ChangedEventArgs> changedEventArgs)
     {
       return changedEventArgs.Any(e =>
-        e.ChangedProperty == MemberProperty.DataType ||
+        e.ChangedProperty == MemberProperty.Type ||
         e.ChangedProperty == MemberProperty.ArrayDims ||
         e.ChangedProperty == MemberProperty.MemberType);
     }

@@ -508,7 +508,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             // since EvtaLinrea is NOT INITIALIZED!!!
                             if (this.Operand is ISimpleAccess)
                             {
-                                this.m_ParameterArea = ParameterArea.Local;
+                                this.m_ParameterArea = ParameterArea.Undefined;
                             }
                             else
                             {
@@ -522,7 +522,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     // is reached through temporaries.
                                     this.m_ParameterArea = usedFromThisOf
                                         ? ParameterArea.Temp
-                                        : ParameterArea.Local;
+                                        : ParameterArea.Undefined;
                                 }
                             }
                         }
@@ -559,12 +559,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             }
                             else
                             {
-                                this.m_ParameterArea = ParameterArea.Local;
+                                this.m_ParameterArea = ParameterArea.Undefined;
                             }
                         }
                         else if (this.Type != TypeClass.DB_ANY)
                         {
-                            this.m_ParameterArea = ParameterArea.Local;
+                            this.m_ParameterArea = ParameterArea.Undefined;
                         }
                     }
                     else if (this.Operand is IVirtualResource)
@@ -573,7 +573,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                     else if (this.Operand is IConstant)
                     {
-                        this.m_ParameterArea = ParameterArea.Local;
+                        this.m_ParameterArea = ParameterArea.Undefined;
                     }
                     else
                     {
@@ -1513,7 +1513,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         // Non-instance operands in the local area, and strings, use the actual
                         // size. Elementary members below do the same.
-                        if (this.ParameterArea == ParameterArea.Local || this.Type == TypeClass.String || this.Type == TypeClass.WString)
+                        if (this.ParameterArea == ParameterArea.Undefined || this.Type == TypeClass.String || this.Type == TypeClass.WString)
                         {
                             return this.SizeInBytesActual;
                         }

@@ -927,7 +927,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 if ((reference.HasIndex != Ident.HasIndex.NoIndex || reference.AccessObjects.Length > 1))
                 {
-                    if (Compiler.Util.Extensions.IdentFactoryExtensions.IsFCParaAccess(reference) || reference.Section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.CONSTANT)
+                    if (Compiler.Util.Extensions.IdentFactoryExtensions.IsFCParaAccess(reference) || reference.Section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Constant)
                     {
                         return true;
                     }

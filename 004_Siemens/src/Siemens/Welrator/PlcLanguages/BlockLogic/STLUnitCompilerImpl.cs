@@ -1274,7 +1274,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// the additions must stay in this order.
 				if (classicAreaSize > 0)
 				{
-					var l1Slot32 = NewTempLocal(ParameterArea.Local, TypeClass.POINTER);
+					var l1Slot32 = NewTempLocal(ParameterArea.Undefined, TypeClass.POINTER);
 					var blockPointer2 = PlusOp(PlusOperator.LoadBlockPointer)._(l1Slot32, 0)._Block.Pointer(2).Statement;
 					var l142 = ((TypeOperand)PlusOp(PlusOperator.TransSrt32))._(TypeClass.POINTER)._Local.Slot32<INativeIdent>(out var pointerAddress, 0)._(l1Slot32, 0).Statement;
 					var oR32L = PlusOp(PlusOperator.OR32L)._Local.Slot8(1)._Local.Slot32(1)._((IIdent)pointerAddress, 0).SetEndLifeTimeOf(new IIdent[] { pointerAddress });

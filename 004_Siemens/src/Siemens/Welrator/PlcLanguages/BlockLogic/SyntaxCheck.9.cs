@@ -131,8 +131,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       for (int i = 1; i < member.Children.Count; ++i)
       {
         // A pair fails only when both members carry a remanence setting and those settings differ.
-        if (member.Children[i].Remanence != ParameterArea.none &&
-            member.Children[i - 1].Remanence != ParameterArea.none &&
+        if (member.Children[i].Remanence != ParameterArea.None &&
+            member.Children[i - 1].Remanence != ParameterArea.None &&
             !(member.Children[i].Remanence == member.Children[i - 1].Remanence))
         {
           return false;

@@ -115,7 +115,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 
 				return member.Accessibility switch
 				{
-					Accessibility.AccessibleByAll => true,
+					Accessibility.Accessible => true,
 					// LocalOnly means non switchable to block is in g_Member inside of an Instance-DB
 					Accessibility.LocalOnly => HeaderFamily == null || IsInsideInstanceMember() && CheckSameHeaderFamilyForInstanceMember(),
 					// SemiVisible means the member can be seen but is not accessible, e.g. for f.e hidden ERRinBOOL

@@ -79,19 +79,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
         {
             switch (modelSection)
             {
-                case Lang.BlockInterface.DOLExternal.Section.DB_Input:
+                case Lang.BlockInterface.DOLExternal.Section.Input:
                     return Section.LocalInput;
-                case Lang.BlockInterface.DOLExternal.Section.DB_Output:
+                case Lang.BlockInterface.DOLExternal.Section.Output:
                     return Section.LocalOutput;
-                case Lang.BlockInterface.DOLExternal.Section.DB_InOut:
+                case Lang.BlockInterface.DOLExternal.Section.InOut:
                     return Section.LocalInOut;
-                case Lang.BlockInterface.DOLExternal.Section.DB_Static:
+                case Lang.BlockInterface.DOLExternal.Section.Static:
                     // Static members map to the class section only when that section is offered;
                     // otherwise to the local static section.
                     return possibleSections.Contains(Section.ClassStatic) ? Section.ClassStatic : Section.LocalStatic;
-                case Lang.BlockInterface.DOLExternal.Section.DB_Temp:
+                case Lang.BlockInterface.DOLExternal.Section.Temp:
                     return Section.LocalTemp;
-                case Lang.BlockInterface.DOLExternal.Section.DB_Return:
+                case Lang.BlockInterface.DOLExternal.Section.Return:
                     return Section.LocalReturn;
                 default:
                     throw new ArgumentOutOfRangeException("modelSection");
@@ -107,20 +107,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
             switch (newSymbolSection)
             {
                 case Section.LocalInput:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_Input;
+                    return Lang.BlockInterface.DOLExternal.Section.Input;
                 case Section.LocalOutput:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_Output;
+                    return Lang.BlockInterface.DOLExternal.Section.Output;
                 case Section.LocalInOut:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_InOut;
+                    return Lang.BlockInterface.DOLExternal.Section.InOut;
                 case Section.LocalStatic:
                 case Section.ClassStatic:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_Static;
+                    return Lang.BlockInterface.DOLExternal.Section.Static;
                 case Section.LocalTemp:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_Temp;
+                    return Lang.BlockInterface.DOLExternal.Section.Temp;
                 case Section.LocalReturn:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_Return;
+                    return Lang.BlockInterface.DOLExternal.Section.Return;
                 default:
-                    return Lang.BlockInterface.DOLExternal.Section.DB_NoSection;
+                    return Lang.BlockInterface.DOLExternal.Section.NoSection;
             }
         }
         #endregion

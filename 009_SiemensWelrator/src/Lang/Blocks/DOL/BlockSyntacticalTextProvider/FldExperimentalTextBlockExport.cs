@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                     {
                         // An FC is assumed to have a return section. First() throws if the section
                         // is empty.
-                        builder.Append(" : " + GetBlockInterfaceSection(Welrator.Lang.BlockInterface.DOLExternal.Section.SectionReturn).First().TypeName);
+                        builder.Append(" : " + GetBlockInterfaceSection(Welrator.Lang.BlockInterface.DOLExternal.Section.Return).First().TypeName);
                     }
 
                     // This appends the prefix followed by a line break, so the header line ends in
@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                     // for functions append the return type
                     if (Blocktype == Types.DOLExternal.TypeSystem.BlockClass.FC)
                     {
-                        builder.Append(" : " + GetBlockInterfaceSection(Welrator.Lang.BlockInterface.DOLExternal.Section.SectionReturn).First().TypeName);
+                        builder.Append(" : " + GetBlockInterfaceSection(Welrator.Lang.BlockInterface.DOLExternal.Section.Return).First().TypeName);
                     }
                     builder.AppendLine();
 

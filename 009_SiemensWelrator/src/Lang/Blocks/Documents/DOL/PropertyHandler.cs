@@ -175,7 +175,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         public string ProcessDataType(IMember member)
         {
             var dataType = ((IMemberInternal)member).TypeDisplay;
-            var hasErrors = HasMemberPropertyErrors(member, MemberProperty.DataType);
+            var hasErrors = HasMemberPropertyErrors(member, MemberProperty.Type);
 
             // If the type has errors but is still a plain keyword type, it is returned unchanged,
             // because quoting it would turn a valid keyword into a name.

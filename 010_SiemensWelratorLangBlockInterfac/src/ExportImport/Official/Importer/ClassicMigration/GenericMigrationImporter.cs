@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Cl
         }
       }
 
-      if (!((IMemberBase)member).IsChangeable(MemberProperty.StartValue)) // value must be changeable to set it
+      if (!((IMemberBase)member).IsChangeable(MemberProperty.Value)) // value must be changeable to set it
       {
         return;
       }

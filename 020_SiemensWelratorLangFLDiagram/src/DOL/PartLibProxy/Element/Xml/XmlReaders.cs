@@ -606,7 +606,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Xml
       {
         WriteAttributeString("Name", parameter.Name);
       }
-      if (parameter.Section != MemoryArea.Automatic)
+      if (parameter.Section != MemoryArea.None)
       {
         WriteAttributeString("Section", parameter.Section.ToString());
       }

@@ -16,7 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste.PasteHelperImp
                 return;
             }
 
-            if (member == null || !member.IsChangeable(MemberProperty.UserAttributes))
+            if (member == null || !member.IsChangeable(MemberProperty.UDA))
             {
                 return;
             }

@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 			// For inputs and in-outs the caller's value feeds the IN side and the member reference
 			// receives it. The else branch swaps the sides but is reached only for sections that
 			// LoadReferenceParameterMacro rejects.
-			if (dataMember.Section == DOLExternal.Section.kInput || dataMember.Section == DOLExternal.Section.kInOut)
+			if (dataMember.Section == DOLExternal.Section.Input || dataMember.Section == DOLExternal.Section.InOut)
 			{
 				macroInstruction.InterfaceParameters.Single((IInterfaceParameter t) => t.Section == InterfaceSection.IN).Value = inoutReferenceParameter.Value;
 				macroInstruction.InterfaceParameters.Single((IInterfaceParameter t) => t.Section == InterfaceSection.OUT).Value = this.InterfaceValueFactory.CreateInterfaceValueForReference(dataMember);
@@ -135,11 +135,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 			IFCompilerIntrinsicInstruction macroInstruction;
 			switch (dataMemberSection)
 			{
-			case DOLExternal.Section.kInput:
-			case DOLExternal.Section.kInOut:
+			case DOLExternal.Section.Input:
+			case DOLExternal.Section.InOut:
 				macroInstruction = this.BlockCallMacroLoader.LoadFcMoveInAndInouts();
 				break;
-			case DOLExternal.Section.kOutput:
+			case DOLExternal.Section.Output:
 				// Output reference parameters are not supported and stop the build.
 				throw new NotSupportedException();
 			default:

@@ -278,7 +278,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
 
                 // Members of the block's OutVar section are created as Param, so their names get
                 // no index.
-                var retVal = this.Block.CompileInterface.GetSection(Section.OutVar);
+                var retVal = this.Block.CompileInterface.GetSection(Section.Output);
                 this.CreateSection(retVal, callInstructionStructure, InterfaceSection.Param);
             }
         }

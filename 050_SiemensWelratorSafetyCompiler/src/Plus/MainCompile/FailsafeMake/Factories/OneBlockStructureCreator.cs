@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
             // the index numbering within each section.
             this.CreateSection(this.Block.CompileInterface.GetSection(Section.InVar).Children, staticDataMembers, callInstructionStructure, InterfaceSection.InVar);
             this.CreateSection(this.Block.CompileInterface.GetSection(Section.InOut).Children, staticDataMembers, callInstructionStructure, InterfaceSection.InOut);
-            this.CreateSection(this.Block.CompileInterface.GetSection(Section.OutVar).Children, staticDataMembers, callInstructionStructure, InterfaceSection.OutVar);
+            this.CreateSection(this.Block.CompileInterface.GetSection(Section.Output).Children, staticDataMembers, callInstructionStructure, InterfaceSection.OutVar);
         }
 
         private void CreateSection(IEnumerable<ICompileInterfaceMember> dataMembers, IEnumerable<ICompileInterfaceMember> staticDataMembers, CallInstructionStructure callInstructionStructure, InterfaceSection sectionType)

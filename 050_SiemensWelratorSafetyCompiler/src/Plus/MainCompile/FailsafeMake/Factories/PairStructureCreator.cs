@@ -55,14 +55,14 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
                 // paired with coded OutVar members instead.
                 this.CreatePlainSectionInCoded(
                     this.m_PlainBlock.FBlock.CompileInterface.GetSection(Section.Return).Children,
-                    this.m_CodedBlock.FBlock.CompileInterface.GetSection(Section.OutVar).Children,
+                    this.m_CodedBlock.FBlock.CompileInterface.GetSection(Section.Output).Children,
                     callInstructionStructure,
                     InterfaceSection.OutVar);
             }
 
             this.CreateSection(
-                this.m_PlainBlock.FBlock.CompileInterface.GetSection(Section.OutVar).Children,
-                this.m_CodedBlock.FBlock.CompileInterface.GetSection(Section.OutVar).Children,
+                this.m_PlainBlock.FBlock.CompileInterface.GetSection(Section.Output).Children,
+                this.m_CodedBlock.FBlock.CompileInterface.GetSection(Section.Output).Children,
                 callInstructionStructure,
                 InterfaceSection.OutVar);
         }

@@ -80,7 +80,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
       }
 
       // In-out parameters are handled like outputs: any read, including read-write, is reported.
-      if (section == Section.Output || section == Section.InOutput)
+      if (section == Section.Output || section == Section.InOut)
       {
         if ((curNode.XRefLocation.AccessKind == CrossRefAccessKind.Read) ||
           (curNode.XRefLocation.AccessKind == CrossRefAccessKind.ReadWrite))

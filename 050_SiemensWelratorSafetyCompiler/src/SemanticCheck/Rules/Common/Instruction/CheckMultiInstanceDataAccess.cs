@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
         }
 
         // An access into the MultiInstance section that is not nested still warns, with M_10163.
-        if (multiInstanceInterfaceAccess.Section == Lang.BlockInterface.DOLExternal.Section.MultiInstance)
+        if (multiInstanceInterfaceAccess.Section == Lang.BlockInterface.DOLExternal.Section.MULTIINSTANCE)
         {
           IFeedbackEntry entry = CreateFeedbackEntry(FeedbackMessage.M_10163, node, ident.VariableName);
           m_Result.Add(entry);

@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
             {
                 // Any block-local wiring ends the whole loop, so wirings listed after it are left
                 // unchecked.
-                if (wiring.Section == Section.BLOCK_LOCAL)
+                if (wiring.Section == Section.Temp)
                 {
                     return;
                 }

@@ -191,7 +191,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             // as well.
             foreach (IMember memberBase in MemberUtilities.RecursiveAll<IMember>(GetMemberDataView()))
             {
-                ICompileMessageCollection errorCollection = memberBase.GetErrors(MemberProperty.Datatype, false);
+                ICompileMessageCollection errorCollection = memberBase.GetErrors(MemberProperty.Type, false);
                 if (errorCollection == null)
                 {
                     continue;
@@ -282,7 +282,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             {
                 // The errors are requested only so they get evaluated; the result is discarded and
                 // does not change the return value.
-                rootView.GetErrors(MemberProperty.Datatype, true);
+                rootView.GetErrors(MemberProperty.Type, true);
             }
             return updateResult;
         }

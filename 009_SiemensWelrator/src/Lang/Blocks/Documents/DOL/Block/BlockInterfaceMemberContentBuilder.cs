@@ -176,8 +176,8 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL.Block
          // only for fail-safe blocks.
          switch (member.Section)
          {
-            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAI:
-            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAO:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output:
             case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut:
                return true;
             default:
@@ -199,13 +199,13 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL.Block
 
          switch (member.Section)
          {
-            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAI:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input:
                displayName = SECTION_BEGIN_IN;
                break;
             case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut:
                displayName = SECTION_BEGIN_INOUT;
                break;
-            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.PAO:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output:
                displayName = SECTION_BEGIN_OUT;
                break;
             case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Stat:
@@ -225,7 +225,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL.Block
       {
          switch (member.Remanence)
          {
-            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.DB_Specific:
+            case Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.Classic:
                return LEGACY_RETAIN;
             case Siemens.Welrator.Lang.BlockInterface.DOLExternal.ParameterArea.Retain:
                return RETAIN;

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             m_RefId = refId;
             // The pointer number always comes from the local parameter area, whatever the accessed
             // area was.
-            m__Number = (uint)PlusExpandUtilities.GetInstancePointerNumber(ParameterArea.Local);
+            m__Number = (uint)PlusExpandUtilities.GetInstancePointerNumber(ParameterArea.Undefined);
             m_Scope = OperandScope.NativeIndirect;
             // Granted is always true; the granted argument has no effect.
             m_Granted = true;

@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // at +0, area at +8, a byte value at +9, block location at +10, destination offset at
             // +12, block at +16 and callee index at +68. The slots below must stay consistent with
             // that layout.
-            IInterfaceAccess temp_ia2 = NewTempLocal(BlockInterface.DOLExternal.ParameterArea.Local, TypeClass.BUBY);
+            IInterfaceAccess temp_ia2 = NewTempLocal(BlockInterface.DOLExternal.ParameterArea.Undefined, TypeClass.BUBY);
 
             IIdent temp_destOffsetLocal =
                 NewTempLocalOffset(TypeClass.UDINT, (int)temp_ia2.AbsOffset + 12, true);
@@ -246,7 +246,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         private void StoreDrefToDIoArray(INativeIdent destIdent, INativeIdent srcIdent, ITypeData srcTypeData, InsertPos insertPos)
         {
             INativeIdent srcPointer = NewPtrIndirectAccess(destIdent, true);
-            IInterfaceAccess temp_ia2 = NewTempLocal(BlockInterface.DOLExternal.ParameterArea.Local, TypeClass.BUBY);
+            IInterfaceAccess temp_ia2 = NewTempLocal(BlockInterface.DOLExternal.ParameterArea.Undefined, TypeClass.BUBY);
 
             IIdent temp_destOffsetLocal =
                 NewTempLocalOffset(TypeClass.UDINT, (int)temp_ia2.AbsOffset + 12, true);

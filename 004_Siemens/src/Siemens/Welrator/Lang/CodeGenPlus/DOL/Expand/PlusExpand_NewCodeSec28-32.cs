@@ -560,7 +560,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     if (formalParameter.DoCopyOut && !PlusExpandUtilities.IsTypeSafe(formalParameter.ParameterArea))
                     {
                         // no copy out for implicit cast
-                        ExpandedLinkList.AddPStmntCopyOut(CreateMREF(NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewTempGlobal(0, BDBlock.ParameterArea.PA_TEMP, 0)));
+                        ExpandedLinkList.AddPStmntCopyOut(CreateMREF(NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewTempGlobal(0, BDBlock.ParameterArea.Temp, 0)));
                     }
                 }
             }

@@ -325,7 +325,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 					case Section.Output:
 					case Section.InOut:
 					case Section.Static:
-					case Section.ReturnValue:
+					case Section.Return:
 
 						// Inside an FC or FB, interface members always use ABW access.
 						if (PBType == TypeClass.Function || PBType == TypeClass.FunctionBlock)

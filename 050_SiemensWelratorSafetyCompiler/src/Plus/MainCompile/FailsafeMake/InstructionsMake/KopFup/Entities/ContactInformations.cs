@@ -168,9 +168,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
                         }
                     }
 
-                    return callInterface.GetSection(Section.InOperativeValue).Children.ElementAt(index);
+                    return callInterface.GetSection(Section.Input).Children.ElementAt(index);
                 case InterfaceSection.InOut:
-                    return callInterface.GetSection(Section.InOperativeInOut).Children.ElementAt(index);
+                    return callInterface.GetSection(Section.InOut).Children.ElementAt(index);
                 case InterfaceSection.Output:
                     // Output indices count over the combined list from GetOutputs, which puts
                     // output values ahead of destination status members.
@@ -193,7 +193,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
             }
 
             // OutputDestinationStatus is read without a HasSection check, unlike OutputValue.
-            outputs = outputs.Concat(blockInterface.GetSection(Section.OutputDestinationStatus).Children);
+            outputs = outputs.Concat(blockInterface.GetSection(Section.Output).Children);
 
             return outputs;
         }
