@@ -278,7 +278,8 @@ namespace Start.Jobs
             }
             finally
             {
-                workingContext.DlcManager.Unload(service);
+                // Detached, so the next run's service reads the projects anew (the program's unload leaves an entry class attached).
+                Dlc.Unload(service);
             }
         }
         [Job("trace-format", "FORMAT TYPE VALUE [DATETIMETYPE] - shows VALUE of a signal of TYPE (Bool, Byte, Char, Int16, Word, Int32, Dword, Int64, Lword, FLOAT, DOUBLE, or a PLC name: SInt, Int, DInt, LInt, UInt, UDInt, ULInt, Real, LReal …) "
