@@ -18,5 +18,13 @@ namespace Siemens.Automation.DomainServices
                 action();
             }
         }
+
+        public object Invoke(Delegate method, params object[] args)
+        {
+            lock (m_Lock)
+            {
+                return method.DynamicInvoke(args);
+            }
+        }
     }
 }
