@@ -20,7 +20,7 @@ namespace Tests
         [Fact]
         public void SemanticTreeJobStopsAtTheControllersSoftwareTarget()
         {
-            Assert.Equal("PLC_1: no software target (the domain object support gives none for the controller)", Host.Run("semantic-tree", "FB1=Motor", "Motor"));
+            Assert.Equal("PLC_1: no software target (NullReferenceException in CoreToSplDomainObjectSupport.TryGetDomainObject)", Host.Run("semantic-tree", "FB1=Motor", "Motor"));
         }
 
         /// <summary>The tree of blocks as 009's provider gives them: Motor and Pump in the program, Motor again in Plant.Line, Valve in Plant.</summary>

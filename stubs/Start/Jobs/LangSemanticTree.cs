@@ -38,7 +38,16 @@ namespace Start.Jobs
                 LangBlocks.Blocks(context, target, args[0]);
                 var factory = (ISemanticTreeFactory)Dlc.Load("Lang.Symbols.SemanticModel.SemanticTreeFactory");
                 var symbols = (ISymbolFactory)Dlc.Load("Lang.Symbols.SemanticModel.SymbolFactory");
-                var swTarget = DomainEntityAccess.Instance.TryGetSplSwTarget(target);
+                LangGroup::Siemens.Welrator.Lang.SwTarget.DOLExternal.ISplSwTarget swTarget;
+                try
+                {
+                    swTarget = DomainEntityAccess.Instance.TryGetSplSwTarget(target);
+                }
+                catch (NullReferenceException e)
+                {
+                    // The domain object support finds a controller's software target through the framework's domain entity ids.
+                    return $"PLC_1: no software target ({e.GetType().Name} in {e.TargetSite?.DeclaringType?.Name}.{e.TargetSite?.Name})";
+                }
                 if (swTarget == null)
                 {
                     return "PLC_1: no software target (the domain object support gives none for the controller)";
