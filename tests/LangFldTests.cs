@@ -21,9 +21,9 @@ namespace Tests
         }
 
         [Fact]
-        public void TextJobReadsAPartIntoTheBlocksCompileUnitUpToTheFailsafeKnowHowFactory()
+        public void TextJobReadsAPartIntoTheBlocksCompileUnitUpToTheFailsafeOnlineDlc()
         {
-            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.KnowHow.FailsafeKnowHowFactory",
+            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc",
                 Assert.ThrowsAny<Exception>(() => Host.Run("fld-text", "LAD", Lines("NETWORK", "RUNG wire#powerrail", "Contact(%I0.0)", "END_RUNG", "END_NETWORK"))).Message);
         }
 
@@ -83,19 +83,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ChecksThatReadTheNetworkStopAtTheCrossReferenceDataSourceOfTheIdentManagersTransaction()
+        public void ChecksThatReadTheNetworkStopWhereTheIdentManagerMapsTheBlocksClass()
         {
-            Assert.Equal("uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context",
-                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid"));
-        }
-
-        [Fact]
-        public void TemplateChecksPassANetworkWithoutTemplatesThroughTheIdentManagersDisplayStrategies()
-        {
+            // 021's restricted symbols scope maps the block class by its long names; a block made here reports FB.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): passed (0 errors, 0 warnings)",
-                    "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)"),
-                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "template-values", "template-cardinality"));
+                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: FB not handled!",
+                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): refused: InvalidOperationException: FB not handled!"),
+                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid", "template-values"));
         }
 
         static string Document(string name, string source, string resource)
