@@ -35,8 +35,6 @@ namespace Tests
             Assert.Contains("Block_1: disposed: the manager is disposed", result);
         }
 
-        const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
-
         [Fact]
         public void IdentManagersJobRefusesAProviderGuidNoContextProviderServes()
         {
