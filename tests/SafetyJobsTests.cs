@@ -39,14 +39,13 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradeJobResolvesTheModelVersionAndWaitsForTheLanguagesConvertInPostConvert()
+        public void UpgradeJobStopsWhereTheFomAsksTheFOnlineDlcForTheProjectsControllers()
         {
-            string result = Host.Run("safety-upgrade", "5.0.0.14", "4");
+            // The jobs share one project: a job that leaves its controller PLC_1 in it runs first, so that the upgrade lists one whatever ran before.
+            Host.Run("safety-fileload-signature", "GetFailsafeSignature");
 
-            Assert.StartsWith("converts from: V19", result);
-            Assert.Contains("finished Siemens.Welrator.Lang.SPLConvert: False", result);
-            Assert.EndsWith("Convert: False", result);
-            Assert.StartsWith("converts from: Undefined", Host.Run("safety-upgrade", "21.0.0.1", "3"));
+            Exception stop = Assert.ThrowsAny<Exception>(() => Host.Run("safety-upgrade", "5.0.0.14", "4")).GetBaseException();
+            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc", stop.Message);
         }
 
         [Fact]

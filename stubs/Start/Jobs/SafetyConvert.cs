@@ -38,6 +38,8 @@ namespace Start.Jobs
             object resolver = Activator.CreateInstance(resolverType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { persistence }, null);
             object from = resolverType.GetMethod("ResolveUpgradeVersion").Invoke(resolver, new object[] { info });
             info.Asked.Clear();
+            // As when the framework opens a project to upgrade it, the service is made anew for the project's controllers as they are now.
+            Dlc.Unload(Dlc.Load(Dlcs.FConvertService));
             var service = (IFConvertService)Dlc.Load(Dlcs.FConvertService);
             bool converted = service.Convert(info);
             var lines = new List<string> { $"converts from: {from}" };
