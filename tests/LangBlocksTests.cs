@@ -11,11 +11,13 @@ namespace Tests
         [Fact]
         public void BlockFindJobFindsABlockOfTheFolderByItsNameAndNamespaceWithItsBlockLogic()
         {
-            string result = Host.Run("block-find", "OB1=Main,FB2=Motor,DB4=Data,UDT5=Point,FC3=Ns.Calc", "Motor", "Point", "Calc@Ns", "main", "Calc");
+            string result = Host.Run("block-find", "OB1=Main,FB2=Motor,DB4=Data,UDT5=Point,FC3=Ns.Calc", "Motor", "Data", "Point", "Calc@Ns", "main", "Calc");
 
-            Assert.Contains("Motor: 'Motor' FB 2 (ClassicCodeBlock)", result);
-            Assert.Contains("Point: 'Point' Datatype 5 (UserDatatype)", result);
-            Assert.Contains("Calc@Ns: 'Ns.Calc' FC 3 (ClassicCodeBlock)", result);
+            Assert.Contains("Motor: 'Motor' FB2 (ClassicCodeBlock)", result);
+            // A data block's class reads InstanceDataBlock, a type's Datatype: the absolute name gives the model's code of either.
+            Assert.Contains("Data: 'Data' DB4 (ClassicDataBlock)", result);
+            Assert.Contains("Point: 'Point' UDT5 (UserDatatype)", result);
+            Assert.Contains("Calc@Ns: 'Ns.Calc' FC3 (ClassicCodeBlock)", result);
             // The folder's lookup compares names as they are written; a name without its namespace is another name.
             Assert.Contains("main: none", result);
             Assert.Contains("Calc: none", result);
@@ -25,7 +27,7 @@ namespace Tests
         public void BlockFindJobGivesABlockWithoutANumberTheFirstFreeOneOfTheDescribedRange()
         {
             // The block factory's query of the target's blocks finds none made here, so both free numbers are the range's first.
-            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC 1 (ClassicCodeBlock)", "Motor: 'Motor' FB 1 (ClassicCodeBlock)"),
+            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (ClassicCodeBlock)", "Motor: 'Motor' FB1 (ClassicCodeBlock)"),
                 Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
             // An OB's free number depends on its OB type, which the job doesn't give.
             Assert.Equal("obSubType", Assert.Throws<ArgumentNullException>(() => Host.Run("block-find", "OB=Main", "Main")).ParamName);
@@ -72,8 +74,9 @@ namespace Tests
             Assert.Contains("Main+Motor: scope ProgramBlocksFolder; compiles PLC_1", result);
             Assert.Contains("blocks+units: scope CompletePLC; compiles PLC_1", result);
             Assert.Contains("rebuild:Main: scope CompletePLC; compiles PLC_1", result);
-            // All software units are asked of the target's unit manager, which a target without units lacks.
-            Assert.Contains("units: scope AllSoftwareUnits; compiles refused: NullReferenceException", result);
+            // The target's unit manager (036's unit service factory serves one to a target with a program units folder) holds the
+            // default unit alone, the target's program, which the complete PLC compiles and all software units leave out.
+            Assert.Contains("units: scope AllSoftwareUnits; compiles nothing", result);
         }
     }
 }

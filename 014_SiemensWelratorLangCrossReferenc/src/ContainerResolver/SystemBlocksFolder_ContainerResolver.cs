@@ -48,14 +48,14 @@ namespace Siemens.Welrator.Lang.CrossReference.ContainerResolver
                 if (coreObject is not null)
                 {
                     // Code and data blocks are kept only when their source data can be read and
-                    // the block type is neither SystemSubroutine nor ProgramResource. Blocks
+                    // the block type is neither SystemSubroutine (SFC) nor ProgramResource. Blocks
                     // without that attribute set are skipped.
                     if (coreObject.IsCodeBlockData() || coreObject.IsDataBlockData())
                     {
                         IGeneralBlockSourceData generalBlockSourceData = coreObject.TryGetAttributeSet(typeof(IGeneralBlockSourceData)) as IGeneralBlockSourceData;
 
                         if (generalBlockSourceData is not null &&
-                            generalBlockSourceData.BlockType != Siemens.Welrator.Lang.Model.Idents.BlockType.SystemSubroutine &&
+                            generalBlockSourceData.BlockType != Siemens.Welrator.Lang.Model.Idents.BlockType.SFC &&
                             generalBlockSourceData.BlockType != Siemens.Welrator.Lang.Model.Idents.BlockType.ProgramResource)
                         {
                             forwardedItems.Add(item);

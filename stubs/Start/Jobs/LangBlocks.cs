@@ -36,7 +36,7 @@ namespace Start.Jobs
 
         [Job("block-find", "KINDNUMBER=NAME,... QUERY... - makes a controller target whose program blocks folder holds the blocks (KIND: OB, FB, FC, DB or UDT, e.g. OB1=Main), "
             + "each with its block logic from the block service, and asks 031's find extension for blocks (PlcBlockFinderDlc) for each QUERY in the folder: NAME, NAME@NAMESPACE, "
-            + "or NAME@- (no Namespace attribute given, which the finder refuses); it prints the block found (its name, kind and number as its block logic reads them) or none; the target is deleted again at the end")]
+            + "or NAME@- (no Namespace attribute given, which the finder refuses); it prints the block found (its name and its absolute name, kind and number, as its block logic gives it) or none; the target is deleted again at the end")]
         static string BlockFind(string[] args)
         {
             if (args.Length < 2)
@@ -321,7 +321,7 @@ namespace Start.Jobs
         static string Show(IBrowsable found)
         {
             IIECPLObject block = ((ICoreObject)found).GetIECPLObject();
-            return block == null ? $"'{((ICoreObject)found).GetName()}' (no block logic)" : $"'{block.Name}' {block.Blocktype} {block.Number} ({block.GetType().Name})";
+            return block == null ? $"'{((ICoreObject)found).GetName()}' (no block logic)" : $"'{block.Name}' {block.GetAbsoluteName()} ({block.GetType().Name})";
         }
 
         /// <summary>An attribute of the Openness object model, as the framework's find hands it to a find extension (by its name).</summary>

@@ -104,7 +104,15 @@ public static class IecplUtilities
 			throw new ArgumentNullException("iecplObject");
 		}
 		// Block type followed by number with no separator, e.g. type FB and number 12 give "FB12".
-		return iecplObject.Blocktype.ToString() + iecplObject.Number;
+		return AbsoluteType(iecplObject.Blocktype) + iecplObject.Number;
+	}
+
+	/// <summary>The type of an absolute name: the model's block code, which a class's other names share (a data block's
+	/// InstanceDataBlock is DB, a type's Datatype UDT); a class without a code by its own name.</summary>
+	private static string AbsoluteType(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass blockClass)
+	{
+		var code = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClassConversion.ToBlockType(blockClass);
+		return code == Siemens.Welrator.Lang.Model.Idents.BlockType.Undef ? blockClass.ToString() : code.ToString();
 	}
 
 	public static string GetExtendedName(this IIECPLObject iecplObject)
@@ -114,7 +122,7 @@ public static class IecplUtilities
 			throw new ArgumentNullException("iecplObject");
 		}
 		// Name, then type and number in brackets, e.g. "Motor [FB12]".
-		return string.Format("{0} [{1}{2}]", iecplObject.Name, iecplObject.Blocktype, iecplObject.Number);
+		return string.Format("{0} [{1}{2}]", iecplObject.Name, AbsoluteType(iecplObject.Blocktype), iecplObject.Number);
 	}
 
 	public static string GetNameWithUnit(this IIECPLObject iecplObject)

@@ -33,11 +33,11 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// <inheritdoc/>
         public IDirector GetDirector(IIECPLObject businessLogicObject, IResourceDocumentContent resourceDocumentContent)
         {
-            if (businessLogicObject.Blocktype == BlockClass.Udt)
+            if (businessLogicObject.Blocktype.ToBlockType() == BlockClass.Udt.ToBlockType())
             {
                 return new UdtDirector(this, businessLogicObject, resourceDocumentContent);
             }
-            else if (businessLogicObject.Blocktype == BlockClass.Db)
+            else if (businessLogicObject.Blocktype.ToBlockType() == BlockClass.Db.ToBlockType())
             {
                 return new DataBlockDirector(this, businessLogicObject, resourceDocumentContent);
             }
@@ -57,11 +57,11 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         /// <inheritdoc/>
         IContentBuilder IDocumentFactory.GetAttributeContentBuilder(IIECPLObject businessLogicObject)
         {
-            if (businessLogicObject.Blocktype == BlockClass.Udt)
+            if (businessLogicObject.Blocktype.ToBlockType() == BlockClass.Udt.ToBlockType())
             {
                 return new UdtAttributeBuilder(businessLogicObject);
             }
-            else if (businessLogicObject.Blocktype == BlockClass.Db)
+            else if (businessLogicObject.Blocktype.ToBlockType() == BlockClass.Db.ToBlockType())
             {
                 return new DatablockAttributesBuilder(businessLogicObject);
             }
@@ -73,11 +73,11 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         IContentBuilder IDocumentFactory.GetInterfaceBuilder(IIECPLObject businessLogicObject)
         {
             SplDocumentFactory splDocumentFactory = new SplDocumentFactory();
-            if (businessLogicObject.Blocktype == BlockClass.Udt)
+            if (businessLogicObject.Blocktype.ToBlockType() == BlockClass.Udt.ToBlockType())
             {
                 return new UdtInterfaceBuilder(businessLogicObject, splDocumentFactory);
             }
-            else if (businessLogicObject.Blocktype == BlockClass.Db)
+            else if (businessLogicObject.Blocktype.ToBlockType() == BlockClass.Db.ToBlockType())
             {
                 return new DatablockInterfaceBuilder(businessLogicObject, splDocumentFactory);
             }

@@ -1288,7 +1288,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                     var sourceData = offlineObject.GetAttributeSet(typeof(IGeneralBlockSourceData), false) as IGeneralBlockSourceData;
                     // Items without source data or of type data type are removed. Items with no
                     // offline object stay in the list.
-                    if (sourceData == null || sourceData.BlockType == Siemens.Welrator.Lang.Model.Idents.BlockType.DataType)
+                    if (sourceData == null || sourceData.BlockType == Siemens.Welrator.Lang.Model.Idents.BlockType.UDT)
                     {
                         filterToRemove.Add(filterItem);
                     }

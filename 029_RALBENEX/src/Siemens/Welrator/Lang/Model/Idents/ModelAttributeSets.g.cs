@@ -136,11 +136,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
         FCStandard = 279,
         Fc = 280,
         Fb = 281,
-        // As the cross-reference's system blocks folder names them: system functions, and program resources (after the highest).
-        SystemSubroutine = SFC,
+        // Program resources, as the cross-reference's system blocks folder names them (after the highest).
         ProgramResource = 282,
-        // A data type (the download's check before download leaves them out).
-        DataType = UDT,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]
