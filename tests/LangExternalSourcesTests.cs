@@ -12,9 +12,9 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "UDT3=Point", "Point:point.udt");
 
-            // The file is written; the type is left out of it, as the PLC's support check finds the controller without an
-            // order number (a product of the hardware configuration) and the PLC not supported.
-            Assert.Equal("Point:point.udt: SceChanged; 0 lines", result);
+            // The PLC supports the type (its controller's order number, the release count the type's create hook set), whose text
+            // stops at its interface's context: 036's InterfaceModelHelper knows a model block type by names no conversion gives.
+            Assert.Equal("Point:point.udt: refused: NotSupportedException: Unknown BlockType: UDT (in InterfaceModelHelper.GetContextBlockType)", result);
         }
 
         [Fact]

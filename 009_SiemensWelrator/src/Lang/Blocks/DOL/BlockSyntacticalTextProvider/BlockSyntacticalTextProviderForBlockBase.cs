@@ -159,11 +159,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 
         /// <summary>
         /// Also used for the END_ keyword, so header and footer always match. Block classes not
-        /// listed here throw.
+        /// listed here throw; a class is read by its model code (a type's Datatype is UDT, a data block's InstanceDataBlock DB).
         /// </summary>
         protected string GetBlockTypeText()
         {
-            switch (Blocktype)
+            switch (Blocktype.ToBlockType().ToBlockClass())
             {
                 case BlockClass.OB:
                     return "ORGANIZATION_BLOCK";
