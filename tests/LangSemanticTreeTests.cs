@@ -18,9 +18,15 @@ namespace Tests
         static readonly Guid Blocks = new Guid("256E1960-4E24-4683-B45C-42199F207B31");
 
         [Fact]
-        public void SemanticTreeJobStopsAtTheControllersSoftwareTarget()
+        public void SemanticTreeJobLinksAndChecksNamesInTheTreeOfTheControllersBlocks()
         {
-            Assert.Equal("PLC_1: no software target (NullReferenceException in CoreToSplDomainObjectSupport.TryGetDomainObject)", Host.Run("semantic-tree", "FB1=Motor", "Motor"));
+            Assert.Equal(new[]
+            {
+                "program: Motor (EntityFunctionBlock), Pump (EntityFunction), Motor (EntityDataBlock)",
+                "Motor: ambiguous; as a new named value type's name: refused (Ambiguous): The name 'Motor' stands for more than one declaration of the program.",
+                "Plant/Pump: Pump (EntityFunction); as a new named value type's name: accepted",
+                "Tank: not found; as a new named value type's name: accepted",
+            }, Host.Run("semantic-tree", "FB1=Motor,FC2=Pump,DB3=Motor", "Motor", "Plant/Pump", "Tank").Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         }
 
         /// <summary>The tree of blocks as 009's provider gives them: Motor and Pump in the program, Motor again in Plant.Line, Valve in Plant.</summary>

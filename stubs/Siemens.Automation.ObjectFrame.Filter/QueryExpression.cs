@@ -37,6 +37,9 @@ namespace Siemens.Automation.ObjectFrame.Filter
         /// <summary>The values a value query selects of each object (its SELECT list), e.g. "block.ID".</summary>
         internal string[] Columns { get; set; } = new string[0];
 
+        /// <summary>The names the result gives the values of the SELECT list, in its order.</summary>
+        internal string[] ColumnNames { get; set; } = new string[0];
+
         internal List<ICoreObject> Evaluate(CoreContext context, ICoreObject[] startObjects, IDictionary<string, object> parameters = null)
         {
             parameters = parameters ?? Parameters.Values();

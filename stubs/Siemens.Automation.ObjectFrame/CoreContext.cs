@@ -467,7 +467,7 @@ namespace Siemens.Automation.ObjectFrame
             GenericAccessMode accessMode = GenericAccessMode.Default, ReaderBehavior behavior = ReaderBehavior.Default)
         {
             var expression = (Filter.QueryExpression)query;
-            return new Filter.ValueResultReader(expression.Evaluate(this, startObjects.ToArray()), expression.Columns);
+            return new Filter.ValueResultReader(expression.Evaluate(this, startObjects.ToArray()), expression.Columns, expression.ColumnNames);
         }
 
         /// <summary>The cookie of a business logic service: a hash of its id that does not change between runs.</summary>

@@ -2,7 +2,8 @@
 // software target as 036's semantic tree factory DLC ("Lang.Symbols.SemanticModel.SemanticTreeFactory", the id 011, 021 and the
 // others load it by) builds it from the declaration data providers (009's blocks, 010's block interface members), and names
 // linked in it by 036's symbol factory ("Lang.Symbols.SemanticModel.SymbolFactory") as 021's symbol lookup and 011's new data
-// type dialog link them.
+// type dialog link them. The target's software target is found as 036's DomainEntityAccess finds it: 040's core-to-domain-object
+// support asks the framework's domain entity id factory for the id that 040's software target provider knows it by.
 extern alias LangGroup;
 using System;
 using System.Collections.Generic;
@@ -38,16 +39,7 @@ namespace Start.Jobs
                 LangBlocks.Blocks(context, target, args[0]);
                 var factory = (ISemanticTreeFactory)Dlc.Load("Lang.Symbols.SemanticModel.SemanticTreeFactory");
                 var symbols = (ISymbolFactory)Dlc.Load("Lang.Symbols.SemanticModel.SymbolFactory");
-                LangGroup::Siemens.Welrator.Lang.SwTarget.DOLExternal.ISplSwTarget swTarget;
-                try
-                {
-                    swTarget = DomainEntityAccess.Instance.TryGetSplSwTarget(target);
-                }
-                catch (NullReferenceException e)
-                {
-                    // The domain object support finds a controller's software target through the framework's domain entity ids.
-                    return $"PLC_1: no software target ({e.GetType().Name} in {e.TargetSite?.DeclaringType?.Name}.{e.TargetSite?.Name})";
-                }
+                LangGroup::Siemens.Welrator.Lang.SwTarget.DOLExternal.ISplSwTarget swTarget = DomainEntityAccess.Instance.TryGetSplSwTarget(target);
                 if (swTarget == null)
                 {
                     return "PLC_1: no software target (the domain object support gives none for the controller)";

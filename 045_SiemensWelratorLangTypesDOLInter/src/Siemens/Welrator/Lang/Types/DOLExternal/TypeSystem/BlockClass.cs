@@ -6,6 +6,8 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
     /// </summary>
     public enum BlockClass
     {
+        // The default value is no class (the program reads a class of 0 as none read).
+        None,
         FB,
         OB,
         DB,
@@ -26,7 +28,6 @@ namespace Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem
         DataType,
         Class,
         Fc,
-        None,
         FUNCTION_BLOCK,
         Organization,
         SDB,
