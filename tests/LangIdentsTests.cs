@@ -29,8 +29,8 @@ namespace Tests
             Assert.Contains("Block_1: change broker IdentChangeBroker over this manager", result);
             Assert.Contains("Block_1: registered to read the stored idents: IdentManager of 'Block_1'", result);
             Assert.Contains("initialized True, 0 ident(s) stored", result);
-            // Registering to write builds 021's restricted symbols scope, which reads the block's logic: a code block made here has none.
-            Assert.Contains("Block_1: registration failed: NullReferenceException", result);
+            // Registering to write builds 021's restricted symbols scope, which maps the block's class by its long names: a function reports FC.
+            Assert.Contains("Block_1: registration failed: InvalidOperationException: FC not handled!", result);
             Assert.Contains("Block_1: model reset: the old manager disposed, a new manager: IdentManager of 'Block_1'", result);
             Assert.Contains("Block_1: disposed: the manager is disposed", result);
         }

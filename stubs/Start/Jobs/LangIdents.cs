@@ -22,7 +22,7 @@ namespace Start.Jobs
         /// <summary>The context provider GUID of a block's body idents (035 StringDefs.IdentManagerContextProviderGuids.BodyIdentManager).</summary>
         const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
 
-        [Job("ident-managers", "BLOCK[:GUID][@NAME,...]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents NAME are made by the ident factory, global, or local with a leading #, and read back by their ref id with their display), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        [Job("ident-managers", "BLOCK[:GUID][@NAME,...]... - makes a controller target with the functions BLOCK (as block-find makes its blocks) and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents NAME are made by the ident factory, global, or local with a leading #, and read back by their ref id with their display), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
         static string IdentManagers(string[] args)
         {
             if (args.Length == 0)
@@ -31,8 +31,7 @@ namespace Start.Jobs
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             var factory = (IIdentManagerFactory)Dlc.Load("PlcLanguages.BlockLogic.IdentManager");
-            ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            ICoreObject target = LangBlocks.Controller(context);
             try
             {
                 var lines = new List<string>();
@@ -110,11 +109,10 @@ namespace Start.Jobs
             }
         }
 
+        /// <summary>A function of the name in the target's program blocks, with its logic, as block-find makes its blocks.</summary>
         static ICoreObject Block(ICoreContext context, ICoreObject target, string name)
         {
-            ICoreObject block = CodeBlockData.CreateInstance(context, target);
-            ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Name = name;
-            return block;
+            return LangBlocks.Blocks(context, target, "FC=" + name).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
         }
 
         static string Show(IIdentManagerExternal manager)
