@@ -83,13 +83,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ChecksThatReadTheNetworkStopWhereTheIdentManagerMapsTheBlocksClass()
+        public void TemplateChecksPassANetworkWithoutPartsAndTheUIdCheckStopsAtTheCrossReferenceDataSource()
         {
-            // 021's restricted symbols scope maps the block class by its long names; a block made here reports FB.
+            // The block's ident manager registers past 021's restricted symbols scope (the function block reports FB); the uid check's ident transaction loads the
+            // cross-reference data source, which no class of the tree implements.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: FB not handled!",
-                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): refused: InvalidOperationException: FB not handled!"),
-                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid", "template-values"));
+                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context",
+                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): passed (0 errors, 0 warnings)",
+                    "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)"),
+                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid", "template-values", "template-cardinality"));
         }
 
         static string Document(string name, string source, string resource)

@@ -25,7 +25,7 @@ namespace Tests
                     "    error C0030:0209 TOProxy .PLC_1.Program blocks.Motor.Old is not the last version. Version is 0.1",
                     "check MultiInstanceCheckTOProxy of Lost: 1 findings",
                     "    error C0030:0203 TOProxy .PLC_1.Program blocks.Motor.Lost is not aggregated by a block",
-                    "delete Axis_1: refused: NullReferenceException: Object reference not set to an instance of an object (in CoreToSplDomainObjectSupport.TryGetDomainObject)",
+                    "delete Axis_1: refused: InvalidOperationException: Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc (in DlcStorage.LoadDlc)",
                     "TO proxies of Motor: 2",
                     "  Axis_1: subtype FB.TO.SpeedAxis, version: Last (0.2), access path: Axis_1, member: none",
                     "  Old: subtype FB.TO.SpeedAxis, version: Outdated (0.1), access path: Old, member: none",

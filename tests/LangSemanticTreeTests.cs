@@ -18,9 +18,10 @@ namespace Tests
         static readonly Guid Blocks = new Guid("256E1960-4E24-4683-B45C-42199F207B31");
 
         [Fact]
-        public void SemanticTreeJobStopsAtTheControllersSoftwareTarget()
+        public void SemanticTreeJobStopsAtTheBlocksDeclarationDataOfTheControllersSoftwareTarget()
         {
-            Assert.Equal("PLC_1: no software target (NullReferenceException in CoreToSplDomainObjectSupport.TryGetDomainObject)", Host.Run("semantic-tree", "FB1=Motor", "Motor"));
+            Assert.Equal("PLC_1: tree refused: InvalidOperationException: Unhandled query expression result value! (in ResultValueReader.Siemens.Welrator.Lang.Blocks.DAC.DeclarationDataProvider.IResultValueReader.ReadValue)",
+                Host.Run("semantic-tree", "FB1=Motor", "Motor"));
         }
 
         /// <summary>The tree of blocks as 009's provider gives them: Motor and Pump in the program, Motor again in Plant.Line, Valve in Plant.</summary>

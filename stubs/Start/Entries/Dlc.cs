@@ -21,7 +21,8 @@ namespace Start.Entries
         static readonly Dictionary<string, object> s_Loaded = new Dictionary<string, object>(StringComparer.Ordinal);
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
-        static readonly List<object> s_Services = new List<object>();
+        /// <summary>The framework's services the project's context holds from its start (its domain entity id factory) and those handed in.</summary>
+        static readonly List<object> s_Services = new List<object> { new Siemens.Automation.DomainObject.DomainEntityIdFactory() };
         static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
         static ILookup<string, Type> s_ById;
 
@@ -411,7 +412,8 @@ namespace Start.Entries
         /// object provider DLC under OfferedServices.IOnlineObjectProvider (its decorators implement the interface too). (Ids that no class carries find it by
         /// the rules of <see cref="ByRule"/>.) 036's semantic tree factory and symbol factory under 036's DlcId.SemanticTreeFactory
         /// and DlcId.SymbolFactory, by which 011, 021 and the others load them, and 009's declaration data provider for blocks under
-        /// the id a block's create hook and the tree factory load it by.</summary>
+        /// the id a block's create hook and the tree factory load it by; 040's software target provider (its proxy DLC) under both
+        /// ids its callers load it by and name in the entity ids they make.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -442,6 +444,8 @@ namespace Start.Entries
             ["Siemens.Simatic.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks"] = "Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks",
             ["Siemens.Welrator.Lang.Online.Notifications.INotificationService"] = "Siemens.Welrator.Lang.Online.Notifications.OnlineNotificationService",
             ["Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider"] = "Siemens.Welrator.Lang.Online.ObjectProviders.OnlineObjectProviderDlc",
+            ["Siemens.Welrator.Lang.SwTarget.SplSwTargetProvider"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.DI.SplSwTargetProvider_Dlc",
+            ["Siemens.Simatic.Lang.SwTarget.SplSwTargetProvider"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.DI.SplSwTargetProvider_Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

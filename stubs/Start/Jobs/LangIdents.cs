@@ -22,17 +22,16 @@ namespace Start.Jobs
         /// <summary>The context provider GUID of a block's body idents (035 StringDefs.IdentManagerContextProviderGuids.BodyIdentManager).</summary>
         const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
 
-        [Job("ident-managers", "BLOCK[:GUID][@NAME,...]... - makes a controller target with the code blocks BLOCK and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents NAME are made by the ident factory, global, or local with a leading #, and read back by their ref id with their display), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        [Job("ident-managers", "[KIND[NUMBER]=]BLOCK[:GUID][@NAME,...]... - makes a controller target (PLC_1, an S7-1500) with the blocks BLOCK of the KIND given (OB, FB, FC, DB or UDT; default FB), each with 009's block logic as block-find makes them, and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents NAME are made by the ident factory, global, or local with a leading #, and read back by their ref id with their display), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
         static string IdentManagers(string[] args)
         {
             if (args.Length == 0)
             {
-                throw new ArgumentException("usage: ident-managers BLOCK[:GUID][@NAME,...]...");
+                throw new ArgumentException("usage: ident-managers [KIND[NUMBER]=]BLOCK[:GUID][@NAME,...]...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             var factory = (IIdentManagerFactory)Dlc.Load("PlcLanguages.BlockLogic.IdentManager");
-            ICoreObject target = context.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)target.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
+            ICoreObject target = LangEditors.NewTarget(context);
             try
             {
                 var lines = new List<string>();
@@ -41,8 +40,8 @@ namespace Start.Jobs
                     string[] idents = arg.Contains("@") ? arg.Substring(arg.IndexOf('@') + 1).Split(',') : new string[0];
                     string[] fields = arg.Split('@')[0].Split(new[] { ':' }, 2);
                     string guid = fields.Length == 2 ? fields[1] : BodyIdents;
-                    ICoreObject block = Block(context, target, fields[0]);
-                    string name = fields[0];
+                    ICoreObject block = LangBlocks.Blocks(context, target, fields[0].Contains("=") ? fields[0] : "FB=" + fields[0]).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                    string name = fields[0].Substring(fields[0].IndexOf('=') + 1);
                     try
                     {
                         lines.Add($"{name}: before a model instance: {Show(factory.GetBusinessLogicIdentManager(block, guid))}");
@@ -108,13 +107,6 @@ namespace Start.Jobs
             {
                 return $"{e.GetType().Name}: {e.Message}";
             }
-        }
-
-        static ICoreObject Block(ICoreContext context, ICoreObject target, string name)
-        {
-            ICoreObject block = CodeBlockData.CreateInstance(context, target);
-            ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Name = name;
-            return block;
         }
 
         static string Show(IIdentManagerExternal manager)

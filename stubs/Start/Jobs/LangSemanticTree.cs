@@ -52,7 +52,16 @@ namespace Start.Jobs
                 {
                     return "PLC_1: no software target (the domain object support gives none for the controller)";
                 }
-                ISemanticTree tree = factory.CreateSemanticTree(swTarget, false);
+                ISemanticTree tree;
+                try
+                {
+                    tree = factory.CreateSemanticTree(swTarget, false);
+                }
+                catch (InvalidOperationException e)
+                {
+                    // 009's declaration data of the controller's blocks are read from the object frame's value query.
+                    return $"PLC_1: tree refused: {e.GetType().Name}: {e.Message} (in {e.TargetSite?.DeclaringType?.Name}.{e.TargetSite?.Name})";
+                }
                 IScope root = ((IScopeGivingDeclaration)tree.RootDeclaration).LocalScope;
                 var lines = new List<string> { "program: " + string.Join(", ", root.GetDeclarations(LookupStrategy.Local).Select(d => $"{d.Name} ({d.Kind})")) };
                 ISymbolLinker linker = symbols.CreateLinkerInstance(tree);

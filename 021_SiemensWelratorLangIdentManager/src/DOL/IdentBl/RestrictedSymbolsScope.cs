@@ -46,17 +46,23 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         {
             switch (blockClass)
             {
+                case BlockClass.FB:
                 case BlockClass.FunctionBlock:
                 case BlockClass.FunctionBlockInstance:
                     return DeclarationKind.FunctionBlock;
+                case BlockClass.FC:
                 case BlockClass.Function:
+                case BlockClass.SFC:
                 case BlockClass.SystemFunction:
                     return DeclarationKind.Function;
+                case BlockClass.DB:
                 case BlockClass.DataBlock:
+                case BlockClass.InstanceDataBlock:
                 case BlockClass.DataBlockInstance:
                     return DeclarationKind.DataBlock;
                 case BlockClass.SourceDataBlock:
                     return DeclarationKind.SourceDataBlock;
+                case BlockClass.OB:
                 case BlockClass.OrganizationBlock:
                     return DeclarationKind.OrganizationBlock;
                 case BlockClass.ModuleDrvDefBlock:
