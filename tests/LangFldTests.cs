@@ -83,14 +83,16 @@ namespace Tests
         }
 
         [Fact]
-        public void TemplateChecksRunPastTheIdentManagersRegistrationOnANetworkWithoutParts()
+        public void TemplateChecksRunPastTheIdentManagersRegistrationAndTheUIdCheckStopsAtTheCrossReferenceDataSource()
         {
             // The block's ident manager registers past 021's restricted symbols scope (the function block reports FB, its controller's software target is found);
-            // a block made here stores no instruction idents, so no network holds a template to check.
+            // a block made here stores no instruction idents, so no network holds a template to check. The uid check reads the network in an ident transaction,
+            // which loads the cross-reference data source: no class of the tree implements it.
             Assert.Equal(string.Join(Environment.NewLine,
                     "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): passed (0 errors, 0 warnings)",
-                    "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)"),
-                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "template-values", "template-cardinality"));
+                    "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)",
+                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context"),
+                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "template-values", "template-cardinality", "uid"));
         }
 
         static string Document(string name, string source, string resource)

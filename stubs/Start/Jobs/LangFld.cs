@@ -203,6 +203,11 @@ namespace Start.Jobs
                     {
                         result = $"refused: {e.GetType().Name}: {e.Message}";
                     }
+                    finally
+                    {
+                        // The check's action context is active on this thread from its making until it is disposed, as the consistency service ends it.
+                        service.Context.Dispose();
+                    }
                     lines.Add($"{args[first + i]} ({((IConsistencyProvider)checks[i]).ComponentIdentifier}): {result}");
                     lines.AddRange(messages);
                 }
