@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Tests
 {
+    // Its jobs make controller targets in the start's one project.
+    [Collection("Controller targets")]
     public class LangFldTests
     {
         static string Lines(params string[] lines) => string.Join("\n", lines);

@@ -5,6 +5,8 @@ using Xunit;
 
 namespace Tests
 {
+    // Its upgrade job converts every controller of the start's one project, where the jobs of this collection make theirs.
+    [Collection("Controller targets")]
     public class SafetyJobsTests
     {
         [Fact]
