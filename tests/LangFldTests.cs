@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Tests
 {
+    // Its jobs make controller targets in the start's one project.
+    [Collection("Controller targets")]
     public class LangFldTests
     {
         static string Lines(params string[] lines) => string.Join("\n", lines);
@@ -83,13 +85,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ChecksThatReadTheNetworkStopWhereTheIdentManagerMapsTheBlocksClass()
+        public void TemplateChecksRunPastTheIdentManagersRegistrationAndTheUIdCheckStopsAtTheCrossReferenceDataSource()
         {
-            // 021's restricted symbols scope maps the block class by its long names; a block made here reports FB.
+            // The block's ident manager registers past 021's restricted symbols scope (the function block reports FB, its controller's software target is found);
+            // a block made here stores no instruction idents, so no network holds a template to check. The uid check reads the network in an ident transaction,
+            // which loads the cross-reference data source: no class of the tree implements it.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: FB not handled!",
-                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): refused: InvalidOperationException: FB not handled!"),
-                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "uid", "template-values"));
+                    "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): passed (0 errors, 0 warnings)",
+                    "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)",
+                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context"),
+                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "template-values", "template-cardinality", "uid"));
         }
 
         static string Document(string name, string source, string resource)
