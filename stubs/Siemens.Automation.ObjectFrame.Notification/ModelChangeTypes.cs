@@ -52,7 +52,8 @@ namespace Siemens.Automation.ObjectFrame.Notification
         // The data bags test these two as the flags of a created or deleted object.
         CreatedObject = Created,
         Creation = 8205,
-        Delete = 8206,
+        // The deletion of an object (073's FOM notification factory hears of Add | Delete, which 064 maps as ObjectCreatedOrDeleted).
+        Delete = Deleted,
         DeletedObject = Deleted,
         Deletion = 8208,
         HierarchyTreeChange = 8209,

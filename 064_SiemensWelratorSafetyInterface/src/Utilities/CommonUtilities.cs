@@ -136,5 +136,12 @@ namespace Siemens.Welrator.Safety.Interface.Utilities
         /// </summary>
         public static System.Collections.Generic.IEnumerable<ICoreObject> GetFolderContentObjectsOnly(ICoreObject folder, FOM.IFailsafeObjectFactory failsafeObjectFactory)
             => System.Linq.Enumerable.Select(GetFolderContentElementsOnly(failsafeObjectFactory.Create<FOM.IFObject>(folder)), t => t.ExtractEncapsulatedCoreObject());
+
+        /// <summary>
+        /// The password of a classic F-program as the controller gives it (an online version below V11): its
+        /// decryption is not in the tree and no key is made, so it stands in and refuses (NotSupportedException).
+        /// </summary>
+        public static byte[] DecryptClassicPasswordBuffer(byte[] passwordBuffer)
+            => throw new System.NotSupportedException("The decryption of a classic F-program's password is not in the build.");
     }
 }

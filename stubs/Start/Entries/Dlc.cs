@@ -411,7 +411,8 @@ namespace Start.Entries
         /// object provider DLC under OfferedServices.IOnlineObjectProvider (its decorators implement the interface too). (Ids that no class carries find it by
         /// the rules of <see cref="ByRule"/>.) 036's semantic tree factory and symbol factory under 036's DlcId.SemanticTreeFactory
         /// and DlcId.SymbolFactory, by which 011, 021 and the others load them, and 009's declaration data provider for blocks under
-        /// the id a block's create hook and the tree factory load it by.</summary>
+        /// the id a block's create hook and the tree factory load it by. 036's IecplUtilitiesFacadeDlc (the target and info
+        /// facades of the PLC languages) under 064's Dlcs.IecplUtilities, by which 048 and the safety parts load it.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -442,6 +443,7 @@ namespace Start.Entries
             ["Siemens.Simatic.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks"] = "Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider.DeclarationDataProviderForBlocks",
             ["Siemens.Welrator.Lang.Online.Notifications.INotificationService"] = "Siemens.Welrator.Lang.Online.Notifications.OnlineNotificationService",
             ["Siemens.Welrator.Lang.Online.OfferedServices.IOnlineObjectProvider"] = "Siemens.Welrator.Lang.Online.ObjectProviders.OnlineObjectProviderDlc",
+            ["Siemens.Welrator.Lang.Utilities.IecplUtilities"] = "Siemens.Welrator.PlcLanguages.Utilities.IecplUtilitiesFacadeDlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
