@@ -81,7 +81,8 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         WARNING = 20,
         Yes = 21,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        InDomain = 22,
+        // In the domain, as the safety classifier (073) returns it (True) and its callers test it.
+        InDomain = True,
         On = 23,
         ClassOrItsbase = 24,
         IrrelevantDomain = 25,
