@@ -21,10 +21,10 @@ namespace Tests
         }
 
         [Fact]
-        public void TextJobReadsAPartIntoTheBlocksCompileUnitUpToTheFailsafeOnlineDlc()
+        public void TextJobReadsAPartIntoTheBlocksCompileUnitUpToTheSystemLibrarysContent()
         {
-            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc",
-                Assert.ThrowsAny<Exception>(() => Host.Run("fld-text", "LAD", Lines("NETWORK", "RUNG wire#powerrail", "Contact(%I0.0)", "END_RUNG", "END_NETWORK"))).Message);
+            // The part's instruction is looked up in the system library, whose content (its resource files) is not here.
+            Assert.Throws<NullReferenceException>(() => Host.Run("fld-text", "LAD", Lines("NETWORK", "RUNG wire#powerrail", "Contact(%I0.0)", "END_RUNG", "END_NETWORK")));
         }
 
         [Fact]

@@ -14,9 +14,9 @@ namespace Tests
         }
 
         [Fact]
-        public void PrintOfTheControllersSafetyProgramStopsAtTheFOnlineDlc()
+        public void PrintOfTheFCpusSafetyProgramStopsAtTheContentExtractorWithoutAPrimaryProject()
         {
-            Assert.Equal("Common.DocumentSelectionRequest: stops, the safety objects of PLC_1 need a DLC that is out of the build (Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc)",
+            Assert.Equal("Common.DocumentSelectionRequest: stops, a DLC the printing needs does not attach (no DLC 'Siemens.Welrator.Safety.Printing.FailsafeContentExtractor' in the Project context)",
                 Host.Run("safety-print"));
             Assert.Equal("Common.Print: no target", Host.Run("safety-print", "Print"));
         }

@@ -6,40 +6,40 @@ namespace Tests
 {
     public class SafetyFCpuTests
     {
-        const string OnlineDlc = "stops at InvalidOperationException: Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc";
+        const string BlockGeneration = "stops at InvalidOperationException: no DLC 'Siemens.Welrator.Safety.Common.BlockGeneration.BlockGenerationService' in the Project context";
 
         [Fact]
-        public void ClassifyAsksTheClassifierForEachControllerUntilTheFOnlineDlcAndRefusesAControllerWithoutItsFCapability()
+        public void ClassifyPutsAnFCapableControllerInTheDomainWhereTheFomMakesItsFCpuAndRefusesAControllerWithoutItsFCapability()
         {
             string result = Host.Run("safety-classify", "PLC_1=on", "PLC_2=off", "PLC_3");
 
-            Assert.Equal(string.Join(Environment.NewLine, "PLC_1 (F-capable on) IsInDomain: " + OnlineDlc, "PLC_2 (F-capable off) IsInDomain: " + OnlineDlc,
-                "PLC_3: refused, give NAME=on or NAME=off"), result);
+            Assert.Equal(string.Join(Environment.NewLine, "PLC_1 (F-capable on) IsInDomain: IsFailsafe", "PLC_1 F-CPU: FCpu 'PLC_1'",
+                "PLC_2 (F-capable off) IsInDomain: False", "PLC_3: refused, give NAME=on or NAME=off"), result);
         }
 
         [Fact]
-        public void BlocksAskTheDefaultNamesUntilTheFOnlineDlcAndAnInvertedRangeIsRefusedByTheBlockRange()
+        public void BlocksGiveTheDefaultNamesAndStopAtTheRangesFacadeBehindTheSignatureCheckAndAnInvertedRangeIsRefusedByTheBlockRange()
         {
             string[] lines = Host.Run("safety-blocks", "FB=100-199", "DB=300-200").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
-            Assert.Equal("main safety FB: " + OnlineDlc, lines[0]);
-            Assert.Equal("set FB=100-199: " + OnlineDlc, lines[6]);
+            Assert.Equal("main safety FB: MsgDefaultMainBlocknameWithAppendix", lines[0]);
+            Assert.Equal("set FB=100-199: stops at InvalidOperationException: no DLC 'Siemens.Welrator.Safety.Facade.FEngineFacadeDlc' in the Project context", lines[6]);
             Assert.Equal("set DB=300-200: stops at ArgumentException: lowerBound is greater than upperBound", lines[7]);
         }
 
         [Fact]
-        public void RuntimegroupsRunTheCommandTargetUntilTheFOnlineDlcAndListNoGroups()
+        public void RuntimegroupsRunTheCommandTargetUntilTheBlockGenerationBehindTheSignatureCheckAndListNoGroups()
         {
             string result = Host.Run("safety-runtimegroups", "create=RTG1", "frobnicate=RTG1");
 
-            Assert.Equal(string.Join(Environment.NewLine, "create=RTG1: " + OnlineDlc + "; runtime groups: none",
+            Assert.Equal(string.Join(Environment.NewLine, "create=RTG1: " + BlockGeneration + "; runtime groups: none",
                 "frobnicate=RTG1: stops at ArgumentException: no step frobnicate: create, delete, maxcycletime; runtime groups: none"), result);
         }
 
         [Fact]
-        public void CommunicationStopsWhereTheFomAsksTheFOnlineDlcForTheFCpu()
+        public void CommunicationStopsAtTheBlockGenerationBehindTheSignatureCheck()
         {
-            Assert.Equal("create=COMM1:UDT_1:200: " + OnlineDlc, Host.Run("safety-communication", "create=COMM1:UDT_1:200"));
+            Assert.Equal("create=COMM1:UDT_1:200: " + BlockGeneration, Host.Run("safety-communication", "create=COMM1:UDT_1:200"));
         }
 
         [Fact]
@@ -53,9 +53,9 @@ namespace Tests
         }
 
         [Fact]
-        public void SafetyEditorIsNotAttachedWithoutTheLoadService()
+        public void SafetyEditorAttachesAndOpensUpToTheFrameworksViewManager()
         {
-            Assert.Equal("S7FP.OpenSAE: stops at InvalidOperationException: the editor does not attach: no DLC 'Siemens.Welrator.Safety.Tia.LoadService.FailsafeLoadService' in the Project context",
+            Assert.Equal("S7FP.OpenSAE: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.FrameApplication.ViewManager",
                 Host.Run("safety-window", "SafetyEditor"));
         }
     }

@@ -38,9 +38,8 @@ namespace Tests
                 object classifier = Dlc.Load("Siemens.Simatic.Safety.Tia.FClassifier.FailsafeClassifierService");
                 MethodInfo isInDomain = classifier.GetType().GetInterfaces().Single(i => i.Name == "IClassifier").GetMethod("IsInDomain", new[] { typeof(ICoreObject) });
 
-                // The internal client's classifier needs 073's F online DLC, which is out of the build.
-                var refused = Assert.Throws<TargetInvocationException>(() => isInDomain.Invoke(classifier, new object[] { controller }));
-                Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc", refused.InnerException.Message);
+                // A controller without a fail-safe info is not in the safety domain.
+                Assert.Equal("False", isInDomain.Invoke(classifier, new object[] { controller }).ToString());
             }
             finally
             {

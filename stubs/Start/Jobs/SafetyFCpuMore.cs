@@ -41,7 +41,7 @@ namespace Start.Jobs
         static string Print(string[] args)
         {
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject plc = LangBlocks.Controller(context);
+            ICoreObject plc = SafetyFCpu.Controller(context, "PLC_1", true);
             var target = (ICommandTarget)Dlc.Load("Siemens.Welrator.Safety.Printing.DocumentSelectionCommandTarget");
             var command = new Command("Common." + (args.Length > 0 ? args[0] : "DocumentSelectionRequest")) { Arguments = new NameObjectCollection { ["FCpu"] = plc }, WorkingContext = Dlc.WorkingContext };
             if (!target.IsResponsible(command))
@@ -53,10 +53,11 @@ namespace Start.Jobs
             {
                 result = target.Execute(command);
             }
-            catch (InvalidOperationException e) when (e.Message.StartsWith("Cannot load dlc: ", StringComparison.Ordinal))
+            catch (InvalidOperationException e) when (e.Message.StartsWith("Cannot load dlc: ", StringComparison.Ordinal) || e.Message.StartsWith("no DLC ", StringComparison.Ordinal))
             {
-                // The safety objects of a controller come from 073's F-object factory, which loads the F online DLC.
-                return $"{command.CommandID}: stops, the safety objects of PLC_1 need a DLC that is out of the build ({e.Message})";
+                // The printing's content extractor attaches to the primary project's context, which the framework's project
+                // manager gives (its stand-in opens no project).
+                return $"{command.CommandID}: stops, a DLC the printing needs does not attach ({e.Message})";
             }
             return $"{command.CommandID}: {result.ReturnCode}" + (result.ReturnValue is DocumentationObjectParameter parameter
                 ? $" {parameter.DocumentationObjectName} {parameter.SupportedDocumentationOptions} by {parameter.DocumentationServiceProvider?.GetType().Name}" : "");
