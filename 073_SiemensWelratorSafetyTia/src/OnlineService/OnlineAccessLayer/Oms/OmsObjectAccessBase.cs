@@ -219,16 +219,28 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
 
         #region F-data entries
 
-        public override IFailsafeProgramInfo FailsafeProgramInfo =>
-            ConverterFactory.GetConverter(GetEsVersion()).ConvertStreamToBlObject(GetEntry(OmsSparseArrayKeys.KeyFailsafeProgramInfo));
+        public override IFailsafeProgramInfo FailsafeProgramInfo
+        {
+            get
+            {
+                byte[] bytes = GetEntry(OmsSparseArrayKeys.KeyFailsafeProgramInfo);
+                return ConverterFactory.GetConverter(GetEsVersion()).ConvertStreamToBlObject(bytes);
+            }
+        }
 
         public override void SetFailsafeProgramInfo(IFailsafeProgramInfo programInfo, bool consistentUploadEnabled)
         {
             SetEntry(OmsSparseArrayKeys.KeyFailsafeProgramInfo, ConverterFactory.GetConverter(ConverterVersion).ConvertBlObjectToStream(programInfo, consistentUploadEnabled));
         }
 
-        public override IFailsafeRtgData RtgData =>
-            ConverterFactory.GetRtgDataConverter(GetEsVersion()).ConvertStreamToBlObject(GetEntry(OmsSparseArrayKeys.KeyFailsafeRtgData));
+        public override IFailsafeRtgData RtgData
+        {
+            get
+            {
+                byte[] bytes = GetEntry(OmsSparseArrayKeys.KeyFailsafeRtgData);
+                return ConverterFactory.GetRtgDataConverter(GetEsVersion()).ConvertStreamToBlObject(bytes);
+            }
+        }
 
         public override void SetRtgData(IFailsafeRtgData rtgData, bool consistentUploadEnabled)
         {
@@ -379,7 +391,11 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
 
         public DateTime KhpCompileTimeOfPlain
         {
-            get { return ConverterFactory.GetDateTimeUtcConverter(GetEsVersion()).ConvertStreamToBlObject(GetEntry(OmsSparseArrayKeys.KhpCompileTimeOfPlain)); }
+            get
+            {
+                byte[] bytes = GetEntry(OmsSparseArrayKeys.KhpCompileTimeOfPlain);
+                return ConverterFactory.GetDateTimeUtcConverter(GetEsVersion()).ConvertStreamToBlObject(bytes);
+            }
             set { SetEntry(OmsSparseArrayKeys.KhpCompileTimeOfPlain, ConverterFactory.GetDateTimeUtcConverter(ConverterVersion).ConvertBlObjectToStream(value, false)); }
         }
 
@@ -448,9 +464,11 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
             return ReadEntry(ProxyBlock, key);
         }
 
+        /// <summary>The entry, read before the ES version that chooses its converter.</summary>
         private T GetEntry<T>(OmsSparseArrayKeys key)
         {
-            return ConverterFactory.GetDotNetTypesConverter<T>(GetEsVersion()).ConvertStreamToBlObject(GetEntry(key));
+            byte[] bytes = GetEntry(key);
+            return ConverterFactory.GetDotNetTypesConverter<T>(GetEsVersion()).ConvertStreamToBlObject(bytes);
         }
 
         private void SetEntry<T>(OmsSparseArrayKeys key, T entry)
