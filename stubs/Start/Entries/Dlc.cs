@@ -415,7 +415,8 @@ namespace Start.Entries
         /// and DlcId.SymbolFactory, by which 011, 021 and the others load them, and 009's declaration data provider for blocks under
         /// the id a block's create hook and the tree factory load it by; 040's software target provider (SplSwTargetProvider_Dlc)
         /// under the id its callers load it by (036's DomainEntityAccess, 040's core-to-domain-object support, 009's provider); 033's
-        /// name constraint factory under 036's DlcId.NamespaceNameConstraintFactory, by which 009 and 011 load it; the provider also under the older Siemens.Simatic form of its id.</summary>
+        /// name constraint factory under 036's DlcId.NamespaceNameConstraintFactory, by which 009 and 011 load it; the provider also under the older Siemens.Simatic form of its id. 036's IecplUtilitiesFacadeDlc (the target and info
+        /// facades of the PLC languages) under 064's Dlcs.IecplUtilities, by which 048 and the safety parts load it.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -449,6 +450,7 @@ namespace Start.Entries
             ["Siemens.Welrator.Lang.SwTarget.SplSwTargetProvider"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.DI.SplSwTargetProvider_Dlc",
             ["Lang.Platform.Namespaces.NameConstraintFactory"] = "Siemens.Welrator.Lang.Platform.DOL.Namespaces.NameConstraint.NameConstraintFactoryDlc",
             ["Siemens.Simatic.Lang.SwTarget.SplSwTargetProvider"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.DI.SplSwTargetProvider_Dlc",
+            ["Siemens.Welrator.Lang.Utilities.IecplUtilities"] = "Siemens.Welrator.PlcLanguages.Utilities.IecplUtilitiesFacadeDlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
