@@ -1,7 +1,9 @@
 // Job of the safety program on two F-CPUs (issue 100): a flexible F-link (070's FlexibleF_LinkService behind 054's
 // F-communication command target) made between a sending and a receiving F-CPU as the safety administration makes it
 // (075's FCommunicationCommandExecution: the commands' arguments, a new GUID for each communication, the receiver given
-// the sender's GUID), and the link's checks. Controllers and F-CPUs are made as SafetyFCpu.cs makes them.
+// the sender's GUID), and the link's checks. Controllers and F-CPUs are made as SafetyFCpu.cs makes them, in the project's
+// context. The link service's actions need 049's block generation service, which stays behind the assemblies' signature
+// check: the communications are not made from the start, and the job says so.
 extern alias SafetyGroup;
 using System;
 using System.Collections.Generic;
