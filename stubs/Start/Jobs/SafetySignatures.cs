@@ -51,6 +51,7 @@ namespace Start.Jobs
             {
                 ICoreObject item = HwConfigurationPN.NewObject(context, DeviceItem.TypeId, controller, "Module", module);
                 bool failsafe = module.StartsWith("F-", StringComparison.Ordinal);
+                // The failsafe capable bit of the device item's features, as the safety-faa job's hardware sets it.
                 Siemens.Welrator.HwConfiguration.Basics.Basics.CoreAttributeAccess.SetAttribute(item, "DeviceItemFeatures", typeof(Siemens.Welrator.HwConfiguration.Model.IDeviceItemData).FullName, failsafe ? 8L : 0L);
                 if (failsafe && info != null)
                 {
@@ -68,6 +69,7 @@ namespace Start.Jobs
                 lines.Add(SafetyFCpu.Step("SHS", () =>
                 {
                     Service();
+                    // The SHS the compile's signature calculation stores in the F-program settings.
                     return $"0x{fCpu.SystemHardwareSignatureActual:X8}";
                 }));
             }
