@@ -57,7 +57,7 @@ namespace Start.Jobs
             }
         }
 
-        static IFailsafeCoreObjectFactory Fom => (IFailsafeCoreObjectFactory)Dlc.Load(Dlcs.FailsafeCoreObjectFactory);
+        internal static IFailsafeCoreObjectFactory Fom => (IFailsafeCoreObjectFactory)Dlc.Load(Dlcs.FailsafeCoreObjectFactory);
 
         /// <summary>The F-CPU object the FOM makes for the controller, or why it makes none.</summary>
         internal static IFCpu FCpu(ICoreObject controller) => Fom.TryCreate(controller, out IFCpu fCpu) ? fCpu : throw new InvalidOperationException($"the FOM makes no F-CPU of {controller.GetName()}");
