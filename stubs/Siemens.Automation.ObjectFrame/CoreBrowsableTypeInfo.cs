@@ -1,6 +1,7 @@
 // Stands in for the host framework's object frame: the browsable type of an object created in memory with a type of
 // the model (a class with a TypeId): its type name is the full name the model class declares, else its own (e.g.
-// "Siemens.Automation.DomainModel.EAMTZTagData"); it has no base types, icon or localized names.
+// "Siemens.Automation.DomainModel.EAMTZTagData"), an object of a subtype's with the subtype after a dot (e.g.
+// "Siemens.Automation.DomainModel.FolderData.ProgramBlocksFolder", as the parts compare it); it has no base types, icon or localized names.
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -10,15 +11,18 @@ namespace Siemens.Automation.ObjectFrame
     internal sealed class CoreBrowsableTypeInfo : IBrowsableTypeInfo
     {
         readonly TypeId m_TypeId;
+        readonly string m_Subtype;
         string m_TypeName;
 
-        internal CoreBrowsableTypeInfo(TypeId typeId)
+        internal CoreBrowsableTypeInfo(TypeId typeId, string subtype = null)
         {
             m_TypeId = typeId;
+            m_Subtype = subtype;
         }
 
-        /// <summary>The model class's full name (found once, when first asked for); null where no loaded class has the type's id.</summary>
-        public string TypeName => m_TypeName ?? (m_TypeName = MetaInfo.FindModelType(m_TypeId) is System.Type type ? MetaInfo.ModelFullName(type) : null);
+        /// <summary>The model class's full name (found once, when first asked for), the subtype after a dot; null where no loaded class has the type's id.</summary>
+        public string TypeName => m_TypeName ?? (m_TypeName = MetaInfo.FindModelType(m_TypeId) is System.Type type
+            ? MetaInfo.ModelFullName(type) + (string.IsNullOrEmpty(m_Subtype) ? "" : "." + m_Subtype) : null);
 
         public IBrowsableTypeInfo[] GetBaseTypes() => new IBrowsableTypeInfo[0];
 

@@ -229,8 +229,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public bool SupportsMultiRelationQuery => true;
 
-        /// <summary>An object of a model type is browsed as that type (its class's full name); one created without a type (InvalidId) gives no browsing information.</summary>
-        public Siemens.Automation.Basics.Browsing.IBrowsableTypeInfo GetBrowsableType() => m_TypeId == TypeId.InvalidId ? null : new CoreBrowsableTypeInfo(m_TypeId);
+        /// <summary>An object of a model type is browsed as that type (its class's full name, with its subtype after a dot where it has one); one created without a type (InvalidId) gives no browsing information.</summary>
+        public Siemens.Automation.Basics.Browsing.IBrowsableTypeInfo GetBrowsableType() =>
+            m_TypeId == TypeId.InvalidId ? null : new CoreBrowsableTypeInfo(m_TypeId, (GetAttributeSet(typeof(ICoreAttributes), false) as ICoreAttributes)?.Subtype);
 
         /// <summary>The objects linked through the relations of the names, in the order of the names.</summary>
         public Siemens.Automation.Basics.Browsing.IBrowsableCollection GetRelatedObjects(string[] relationNames, Siemens.Automation.Basics.Browsing.IBrowsingFilter filter,

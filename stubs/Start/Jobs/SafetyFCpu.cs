@@ -29,7 +29,7 @@ namespace Start.Jobs
     static class SafetyFCpu
     {
         /// <summary>A controller NAME of the project; F-capable: a fail-safe info linked to it, as the F-activation leaves it.</summary>
-        static ICoreObject Controller(ICoreContext context, string name, bool failsafe)
+        internal static ICoreObject Controller(ICoreContext context, string name, bool failsafe)
         {
             ICoreObject controller = LangEditors.NewTarget(context, name);
             if (failsafe)
@@ -41,7 +41,7 @@ namespace Start.Jobs
         }
 
         /// <summary>Runs one step, its result or where it stops (the exception's innermost message) as a line.</summary>
-        static string Step(string label, Func<string> step)
+        internal static string Step(string label, Func<string> step)
         {
             try
             {

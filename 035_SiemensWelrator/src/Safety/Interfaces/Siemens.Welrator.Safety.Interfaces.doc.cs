@@ -66,7 +66,8 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         Done = 5,
         Error = 6,
         FAIL = 7,
-        IsInDomain = 8,
+        // In the domain, as the safety classifier (073) returns it (True) and the compare, block filter and classifier's own properties test it.
+        IsInDomain = True,
         None = 9,
         NotApplicable = 10,
         OK = 11,
@@ -74,7 +75,8 @@ using Siemens.Welrator.Lang.Infrastructure.ComponentContracts;
         PropertyExists = 13,
         Safety = 14,
         SafetyAndStandardCallGeneratingWarning = 15,
-        Success = 16,
+        // Likewise in the domain / having the property, as the safety compare and online service test the classifier's answer.
+        Success = True,
         Successful = 17,
         Unreliable = 18,
         Valid = 19,
