@@ -363,8 +363,9 @@ namespace Siemens.Automation.ObjectFrame
         /// <summary>
         /// The relation through which a parent aggregates a child created under it without a ChildRelationId: an
         /// Aggregated... relation that the child's model class names among its inverse relations (a nested class) and the
-        /// parent's model class declares with the same id (e.g. a watch table's AggregatedVarItemContainer); null where
-        /// none.
+        /// parent's model class declares with the same id (e.g. a watch table's AggregatedVarItemContainer); else the parent's
+        /// relation ParentToChild where the child's class declares ChildToParent, both ways (the failsafe info's
+        /// FailsafeInfoToSafetyOverOpcUaProvider beside SafetyOverOpcUaProviderToFailsafeInfo); null where none.
         /// </summary>
         static RelationId? AggregationOf(ICoreObject child, ICoreObject parent)
         {
@@ -380,8 +381,10 @@ namespace Siemens.Automation.ObjectFrame
                     Type parentClass = MetaInfo.FindModelType(key.Item1), childClass = MetaInfo.FindModelType(key.Item2);
                     Func<Type, IEnumerable<RelationId>> aggregations = t => t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
                         .Where(f => f.FieldType == typeof(RelationId) && f.Name.StartsWith("Aggregated", StringComparison.Ordinal)).Select(f => (RelationId)f.GetValue(null));
+                    Func<Type, string, RelationId?> named = (t, name) => t.GetField(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)?.GetValue(null) as RelationId?;
                     relation = parentClass == null || childClass == null ? null
-                        : childClass.GetNestedTypes().SelectMany(aggregations).Intersect(aggregations(parentClass)).Select(r => (RelationId?)r).FirstOrDefault();
+                        : childClass.GetNestedTypes().SelectMany(aggregations).Intersect(aggregations(parentClass)).Select(r => (RelationId?)r).FirstOrDefault()
+                          ?? (named(childClass, childClass.Name + "To" + parentClass.Name).HasValue ? named(parentClass, parentClass.Name + "To" + childClass.Name) : null);
                     s_Aggregations[key] = relation;
                 }
                 return relation;

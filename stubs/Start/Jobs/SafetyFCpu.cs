@@ -29,7 +29,7 @@ namespace Start.Jobs
     static class SafetyFCpu
     {
         /// <summary>A controller NAME of the project; F-capable: a fail-safe info linked to it, as the F-activation leaves it.</summary>
-        static ICoreObject Controller(ICoreContext context, string name, bool failsafe)
+        internal static ICoreObject Controller(ICoreContext context, string name, bool failsafe)
         {
             ICoreObject controller = LangEditors.NewTarget(context, name);
             if (failsafe)
@@ -41,7 +41,7 @@ namespace Start.Jobs
         }
 
         /// <summary>Runs one step, its result or where it stops (the exception's innermost message) as a line.</summary>
-        static string Step(string label, Func<string> step)
+        internal static string Step(string label, Func<string> step)
         {
             try
             {
@@ -60,7 +60,7 @@ namespace Start.Jobs
         static IFailsafeCoreObjectFactory Fom => (IFailsafeCoreObjectFactory)Dlc.Load(Dlcs.FailsafeCoreObjectFactory);
 
         /// <summary>The F-CPU object the FOM makes for the controller, or why it makes none.</summary>
-        static IFCpu FCpu(ICoreObject controller) => Fom.TryCreate(controller, out IFCpu fCpu) ? fCpu : throw new InvalidOperationException($"the FOM makes no F-CPU of {controller.GetName()}");
+        internal static IFCpu FCpu(ICoreObject controller) => Fom.TryCreate(controller, out IFCpu fCpu) ? fCpu : throw new InvalidOperationException($"the FOM makes no F-CPU of {controller.GetName()}");
 
         [Job("safety-classify", "CONTROLLER... - CONTROLLER is NAME=on|off (F-capable or not); classifies each controller with 073's classifier (IsInDomain) "
             + "and prints the F-CPU object the FOM makes for each that is in the domain; a controller without =on|off is refused")]
@@ -121,7 +121,7 @@ namespace Start.Jobs
         static string Format(BlockRange range) => $"{range.LowerBound}-{range.UpperBound}";
 
         /// <summary>Runs the command ID with the arguments on the command target as the command processor runs it; its return code and value.</summary>
-        static string Run(string target, string id, ICoreObject controller, NameObjectCollection arguments)
+        internal static string Run(string target, string id, ICoreObject controller, NameObjectCollection arguments)
         {
             var processor = (ICommandProcessor)Dlc.Load("Siemens.Automation.CommonServices.CommandProcessor");
             ICommand command = processor.CreateCommand(id, controller, arguments, (ICommandTarget)Dlc.Load(target));

@@ -183,6 +183,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Feedback
         [FeedbackMessageMeta("S7FOPC_SafetyDataHasNoMapping", "OpcFeedback")]
         S7FOPC_SafetyDataHasNoMapping,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        [FeedbackMessageMeta("S7FOPC_SafetyProviderParsingNodeSetFailedDuplicatedMapping", "OpcFeedback")]
         S7FOPC_SafetyProviderParsingNodeSetFailedDuplicatedMapping = 61,
     }
 }
