@@ -39,11 +39,15 @@ namespace Tests
         [Fact]
         public void ScopeJobMakesATargetScopeOverTheTargetAndItsUnitsThatResolvesToNoSingleObject()
         {
-            Assert.Equal(string.Join(Environment.NewLine, "scope: TargetScope over ObjectFrameObjects", "objects: 1, 2, 3",
-                "equal to the same scope: True, to one over the cache: False, to one over another object: False",
-                "resolved object: InvalidOperationException: The TargetScope may has multiple coreObjects"), Host.Run("tag-scope", "target", "objects", "2"));
-            Assert.EndsWith("objects: 1" + Environment.NewLine + "equal to the same scope: True, to one over the objects: False, to one over another object: False"
-                + Environment.NewLine + "resolved object: 1", Host.Run("tag-scope", "unit", "cache"));
+            // Object ids are the process's: the ones printed are those of the objects the job made, whatever was made before.
+            string[] target = Host.Run("tag-scope", "target", "objects", "2").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("scope: TargetScope over ObjectFrameObjects", target[0]);
+            Assert.Matches(@"^objects: \d+, \d+, \d+$", target[1]);
+            Assert.Equal(new[] { "equal to the same scope: True, to one over the cache: False, to one over another object: False",
+                "resolved object: InvalidOperationException: The TargetScope may has multiple coreObjects" }, target.Skip(2));
+            string[] unit = Host.Run("tag-scope", "unit", "cache").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("equal to the same scope: True, to one over the objects: False, to one over another object: False", unit[unit.Length - 2]);
+            Assert.Equal(unit[unit.Length - 3].Replace("objects: ", "resolved object: "), unit[unit.Length - 1]);
         }
 
         [Theory]

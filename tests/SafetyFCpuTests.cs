@@ -14,7 +14,7 @@ namespace Tests
             string result = Host.Run("safety-classify", "PLC_1=on", "PLC_2=off", "PLC_3");
 
             Assert.Equal(string.Join(Environment.NewLine, "PLC_1 (F-capable on) IsInDomain: IsFailsafe", "PLC_1 F-CPU: FCpu 'PLC_1'",
-                "PLC_2 (F-capable off) IsInDomain: False", "PLC_3: refused, give NAME=on or NAME=off"), result);
+                "PLC_2 (F-capable off) IsInDomain: NotOk", "PLC_3: refused, give NAME=on or NAME=off"), result);
         }
 
         [Fact]

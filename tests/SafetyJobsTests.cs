@@ -41,13 +41,13 @@ namespace Tests
         }
 
         [Fact]
-        public void UpgradeJobStopsWhereTheFomAsksTheFOnlineDlcForTheProjectsControllers()
+        public void UpgradeJobConvertsFromTheVersionTheResolverGivesThroughTheHookCycles()
         {
-            // The jobs share one project: a job that leaves its controller PLC_1 in it runs first, so that the upgrade lists one whatever ran before.
-            Host.Run("safety-fileload-signature", "GetFailsafeSignature");
-
-            Exception stop = Assert.ThrowsAny<Exception>(() => Host.Run("safety-upgrade", "5.0.0.14", "4")).GetBaseException();
-            Assert.Equal("Cannot load dlc: Siemens.Welrator.Safety.Tia.OnlineService.FOnlineDlc", stop.Message);
+            // Whether the shared project holds a controller or not, the upgrade of its F-CPUs runs through.
+            string result = Host.Run("safety-upgrade", "5.0.0.14", "4");
+            Assert.StartsWith(string.Join(Environment.NewLine, "converts from: V19", "  hook cycles passed: 4", "  old version of FailsafeInfo: 5.0.0.14"), result);
+            Assert.EndsWith("Convert: False", result);
+            Assert.StartsWith("converts from: Undefined", Host.Run("safety-upgrade", "21.0.0.1", "3"));
         }
 
         [Fact]

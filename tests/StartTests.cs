@@ -39,7 +39,7 @@ namespace Tests
                 MethodInfo isInDomain = classifier.GetType().GetInterfaces().Single(i => i.Name == "IClassifier").GetMethod("IsInDomain", new[] { typeof(ICoreObject) });
 
                 // A controller without a fail-safe info is not in the safety domain.
-                Assert.Equal("False", isInDomain.Invoke(classifier, new object[] { controller }).ToString());
+                Assert.Equal(1, Convert.ToInt32(isInDomain.Invoke(classifier, new object[] { controller }))); // False (its aliases print as any of them)
             }
             finally
             {

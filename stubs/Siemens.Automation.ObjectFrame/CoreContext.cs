@@ -23,7 +23,9 @@ namespace Siemens.Automation.ObjectFrame
         // Every object created, in order.
         readonly List<CoreObjectInMemory> m_Created = new List<CoreObjectInMemory>();
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Deleted = new Dictionary<ObjectId, CoreObjectInMemory>();
-        ulong m_LastId;
+        // Object ids are unique across the process's contexts, as the framework's are across a project's: what caches by an
+        // object's id (073's FOM) tells objects of two contexts apart.
+        static long s_LastId;
         // How deep operations that change several things (creating with a link, deleting) are nested.
         int m_Operations;
 
@@ -336,7 +338,7 @@ namespace Siemens.Automation.ObjectFrame
 
         T Add<T>(T coreObject) where T : CoreObjectInMemory
         {
-            coreObject.Id = new ObjectId(++m_LastId);
+            coreObject.Id = new ObjectId((ulong)System.Threading.Interlocked.Increment(ref s_LastId));
             m_Objects.Add(coreObject.Id, coreObject);
             m_Created.Add(coreObject);
             foreach (KeyValuePair<int, BusinessLogic.IBusinessLogicObjectFactory> factory in BusinessLogicFactories.ToArray())
