@@ -14,6 +14,7 @@ using System.Security;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.Basics.Utilities;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using SafetyGroup::Siemens.Welrator.Safety.Interface;
 using SafetyGroup::Siemens.Welrator.Safety.Interface.Common;
@@ -28,7 +29,7 @@ namespace Start.Jobs
 {
     static class SafetyFCpu
     {
-        /// <summary>A controller NAME of the project; F-capable: a fail-safe info linked to it, as the F-activation leaves it.</summary>
+        /// <summary>A controller NAME of the project; F-capable: a fail-safe info linked to it and its safety mode 1 (failsafe functionality active), as the F-activation leaves it.</summary>
         internal static ICoreObject Controller(ICoreContext context, string name, bool failsafe)
         {
             ICoreObject controller = LangEditors.NewTarget(context, name);
@@ -36,6 +37,7 @@ namespace Start.Jobs
             {
                 ICoreObject info = FailsafeInfo.CreateInstance(context, controller);
                 controller.AddLink(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo, info);
+                controller.GetConfigObject().AttributeAccess.SetAnyAttribute("Failsafe_SafetyMode", 1u);
             }
             return controller;
         }
