@@ -85,16 +85,22 @@ namespace Tests
         }
 
         [Fact]
-        public void TemplateChecksRunPastTheIdentManagersRegistrationAndTheUIdCheckStopsAtTheCrossReferenceDataSource()
+        public void TemplateAndUIdChecksReadTheNetworkInAnIdentTransactionOfTheBlocksIdentManager()
         {
             // The block's ident manager registers past 021's restricted symbols scope (the function block reports FB, its controller's software target is found);
-            // a block made here stores no instruction idents, so no network holds a template to check. The uid check reads the network in an ident transaction,
-            // which loads the cross-reference data source: no class of the tree implements it.
+            // a block made here stores no instruction idents, so no network holds a template to check. The uid, template-variables and xref-details checks
+            // read the network in an ident transaction, which opens one of 014's cross-reference data source.
+            string network = "<FlgNet Version=\"14.0.0.2\" Lang=\"LAD\" Routed=\"true\" xmlns=\"http://www.siemens.com/automation/2015/FunctionLadderDiagram\"><Parts/><Wires/></FlgNet>";
             Assert.Equal(string.Join(Environment.NewLine,
                     "template-values (FLD Check all template values for IInstruction locations have values. (C0022:FLD:0038)): passed (0 errors, 0 warnings)",
                     "template-cardinality (FLD Networks (C0022:FLD:0001)): passed (0 errors, 0 warnings)",
-                    "uid (FLD UId Check (C0022:FLD:003A)): refused: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context"),
-                Host.Run("fld-check", "LAD", Network("14.0.0.2"), "template-values", "template-cardinality", "uid"));
+                    "uid (FLD UId Check (C0022:FLD:003A)): passed (0 errors, 0 warnings)",
+                    "template-variables (FLD Check Template Variables of Part (not LREF) in FLG XML (C0022:FLD:003D)): passed (0 errors, 0 warnings)",
+                    "xref-details (FLD Detailed IIdentXRefLocations Check (C0022:FLD:0020 / C0022:FLD:0021)): passed (0 errors, 0 warnings)"),
+                Host.Run("fld-check", "LAD", network, "template-values", "template-cardinality", "uid", "template-variables", "xref-details"));
+            // A network is read with its language and routed flag.
+            Assert.Equal("uid (FLD UId Check (C0022:FLD:003A)): refused: NetException: missing routed flag",
+                Host.Run("fld-check", "LAD", network.Replace(" Routed=\"true\"", ""), "uid"));
         }
 
         static string Document(string name, string source, string resource)

@@ -6,6 +6,13 @@ using Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.XRef.Data;
+using Siemens.Automation.XRef.Dlcs;
+using Siemens.Welrator.Lang.CrossReference;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.CrossReference.Services;
+using Siemens.Welrator.PlcLanguages.CrossReference;
+using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Start;
@@ -31,10 +38,74 @@ namespace Tests
             Assert.Contains("initialized True, 0 ident(s) stored", result);
             // Registering to write builds 021's restricted symbols scope over the block's class and its controller's software target.
             Assert.Contains("Block_1: registered: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default, block True), initialized True", result);
-            // An ident is made in the manager's transaction, which loads the cross-reference data source: no class of the tree implements it.
-            Assert.Contains("Block_1: ident Motor: InvalidOperationException: no DLC 'Simatic.Lang.CrossReference.IECPL_XRefDataSource' in the Project context", result);
+            // A global name is looked up among the global constants first, through the tag service factory, which no class of the tree implements.
+            Assert.Contains("Block_1: ident Motor: NullReferenceException: Object reference not set to an instance of an object (in ConstantsContainer.get_SplTagService)", result);
             Assert.Contains("Block_1: model reset: the old manager disposed, a new manager: IdentManager of 'Block_1'", result);
             Assert.Contains("Block_1: disposed: the manager is disposed", result);
+        }
+
+        [Fact]
+        public void IdentManagersJobMakesLabelsInTheManagersTransactionsAndTheirLocationsReachTheCrossReference()
+        {
+            // A label at a location is persistent (ref id 1), a second location keeps the ident; one without a location is temporary.
+            // Each location is handed to 014's data source as the manager's transaction ends, except at a reserved uid (21, the lower bound):
+            // the coordinator keeps those out. An access kind the cross-reference maps to no usage is refused.
+            string result = Host.Run("ident-managers", "Block_1@label:Start/1/24,label:Start/2/30/CR_NORMALWRITE,label:Loop,label:Jump/3/21,label:Stop/2/40/AccessLabelJmpDestination,#Speed");
+
+            Assert.Contains("Block_1: ident label:Start/1/24: ref id 1, read back the same ident: Start (LabelName), display Start", result);
+            Assert.Contains("Block_1: ident label:Start/2/30/CR_NORMALWRITE: ref id 1, read back the same ident: Start (LabelName), display Start", result);
+            Assert.Contains("Block_1: ident label:Loop: ref id -1, read back the same ident: Loop (LabelName), display Loop", result);
+            Assert.Contains("Block_1: ident label:Stop/2/40/AccessLabelJmpDestination: ArgumentException: No internal mapping defined for accesskind: crsaLabelDefinition (in IecplXRefSupportUtil.GetUsageKindFromAccessKind)", result);
+            // A local name is looked up in the block's interface, which declares no member.
+            Assert.Contains("Block_1: ident #Speed: no ident made", result);
+            Assert.Contains(string.Join(Environment.NewLine,
+                "Block_1: cross-reference IecplCodeBlockFB network 1 uid 24 -> Label ref id 1: NormalRead (Iecpl)",
+                "Block_1: cross-reference IecplCodeBlockFB network 2 uid 30 -> Label ref id 1: NormalWrite (Iecpl)",
+                "Block_1: model reset"), result);
+            Assert.DoesNotContain("uid 21", result);
+        }
+
+        [Fact]
+        public void TheCrossReferenceDataSourceHandsItsLocationsOnWhenTheOutermostTransactionEndsAndMovesTheBlocksChangeCounter()
+        {
+            var source = (IIECPL_XRefDataSourceService)Dlc.Load("Simatic.Lang.CrossReference.IECPL_XRefDataSource");
+            var collector = (XRefDataManagementDlc)Dlc.Load(typeof(XRefDataManagementDlc).FullName);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject block = context.CreateObject(CodeBlockData.TypeId, null, new CreateParams());
+            var data = (IGeneralBlockSourceData)block.GetAttributeSet(typeof(IGeneralBlockSourceData));
+            long counter = data.XRefChangeCounter;
+            XrefSourceObjectDescription At(int net, int uid) => new XrefSourceObjectDescription((XRefObjectType)SPLXRefObjectType.IecplCodeBlockFB, block, new CrossRefLocation(CrossRefAccessKind.CR_NORMALREAD, 0, null, net, 0, uid));
+            var label = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.Label, block, 1);
+            try
+            {
+                using (source.GetTransaction())
+                {
+                    using (source.GetTransaction())
+                    {
+                        source.AddLocation(At(1, 24), label, XRefRelationType.Iecpl, UsageKind.NormalRead, XRefUpdateContext.Edit);
+                    }
+                    source.AddLocation(At(2, 30), label, XRefRelationType.Iecpl, UsageKind.NormalRead, XRefUpdateContext.Edit);
+                    source.DeleteLocation(At(1, 24), label, XRefRelationType.Iecpl, UsageKind.NormalRead, XRefUpdateContext.Edit);
+
+                    // Nothing reaches the collector, nor the counter, before the outermost transaction ends.
+                    Assert.DoesNotContain(collector.References, r => ReferenceEquals(r.Source.GetPrimaryObject(), block));
+                    Assert.Equal(counter, data.XRefChangeCounter);
+                }
+
+                // Then the changes in their order (the first location added and deleted again), and the counter moved once a change.
+                var (reference, _, info) = Assert.Single(collector.References, r => ReferenceEquals(r.Source.GetPrimaryObject(), block));
+                LocationConverter.BinaryToNetIdUId(reference.GetLocation(), out int net, out int uid);
+                Assert.Equal((2, 30, UsageKind.NormalRead), (net, uid, info.Usage));
+                Assert.Equal(counter + 3, data.XRefChangeCounter);
+
+                // A location on its own is a transaction of its own.
+                source.DeleteLocation(At(2, 30), label, XRefRelationType.Iecpl, UsageKind.NormalRead, XRefUpdateContext.Edit);
+                Assert.DoesNotContain(collector.References, r => ReferenceEquals(r.Source.GetPrimaryObject(), block));
+            }
+            finally
+            {
+                context.DeleteObjects(new[] { block });
+            }
         }
 
         [Fact]

@@ -416,7 +416,9 @@ namespace Start.Entries
         /// the id a block's create hook and the tree factory load it by; 040's software target provider (SplSwTargetProvider_Dlc)
         /// under the id its callers load it by (036's DomainEntityAccess, 040's core-to-domain-object support, 009's provider); 033's
         /// name constraint factory under 036's DlcId.NamespaceNameConstraintFactory, by which 009 and 011 load it; the provider also under the older Siemens.Simatic form of its id. 036's IecplUtilitiesFacadeDlc (the target and info
-        /// facades of the PLC languages) under 064's Dlcs.IecplUtilities, by which 048 and the safety parts load it.</summary>
+        /// facades of the PLC languages) under 064's Dlcs.IecplUtilities, by which 048 and the safety parts load it. 014's
+        /// cross-reference data source under 036's DlcIds.Iecpl.CrossRef.XRefDataSource, by which 021's ident manager and 014's
+        /// analyzers load it; 034's cross-reference lookup under the id 006's open-block dispatcher loads it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -451,6 +453,8 @@ namespace Start.Entries
             ["Lang.Platform.Namespaces.NameConstraintFactory"] = "Siemens.Welrator.Lang.Platform.DOL.Namespaces.NameConstraint.NameConstraintFactoryDlc",
             ["Siemens.Simatic.Lang.SwTarget.SplSwTargetProvider"] = "Siemens.Welrator.Lang.SwTarget.PeDomainObject.DI.SplSwTargetProvider_Dlc",
             ["Siemens.Welrator.Lang.Utilities.IecplUtilities"] = "Siemens.Welrator.PlcLanguages.Utilities.IecplUtilitiesFacadeDlc",
+            ["Simatic.Lang.CrossReference.IECPL_XRefDataSource"] = "Siemens.Welrator.Lang.CrossReference.Services.IECPL_XRefDataSource",
+            ["Siemens.Welrator.PlcLanguages.XRef.PLCrossRef.XRefLookup"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess.XRefLookup+Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

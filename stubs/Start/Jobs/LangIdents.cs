@@ -7,6 +7,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
+using Siemens.Automation.XRef.Dlcs;
+using Siemens.Welrator.Lang.CrossReference.DOLExternal;
+using Siemens.Welrator.Lang.CrossReference.Services;
+using SPLXRefObjectType = LangGroup::Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription.SPLXRefObjectType;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
 using LangGroup::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow;
@@ -22,12 +27,15 @@ namespace Start.Jobs
         /// <summary>The context provider GUID of a block's body idents (035 StringDefs.IdentManagerContextProviderGuids.BodyIdentManager).</summary>
         const string BodyIdents = "256E1960-4E24-4683-B45C-42199F207B31";
 
-        [Job("ident-managers", "[KIND[NUMBER]=]BLOCK[:GUID][@NAME,...]... - makes a controller target (PLC_1, an S7-1500) with the blocks BLOCK of the KIND given (OB, FB, FC, DB or UDT; default FB), each with 009's block logic as block-find makes them, and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents NAME are made by the ident factory, global, or local with a leading #, and read back by their ref id with their display), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        /// <summary>The DLC of 010's block interface factory, which gives a block its interface.</summary>
+        const string BlockInterfaceService = "BlockInterface.Factory";
+
+        [Job("ident-managers", "[KIND[NUMBER]=]BLOCK[:GUID][@IDENT,...]... - makes a controller target (PLC_1, an S7-1500) with the blocks BLOCK of the KIND given (OB, FB, FC, DB or UDT; default FB), each with 009's block logic as block-find makes them and 010's block interface, and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents IDENT, NAME[/NETWORK/UID[/ACCESSKIND]], are made by the ident factory, global, local with a leading #, a label with a leading label:, at the cross-reference location given (access kind default CR_NORMALREAD), and read back by their ref id with their display; then the references from the block that the framework's cross-reference collector was handed by 014's data source), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
         static string IdentManagers(string[] args)
         {
             if (args.Length == 0)
             {
-                throw new ArgumentException("usage: ident-managers [KIND[NUMBER]=]BLOCK[:GUID][@NAME,...]...");
+                throw new ArgumentException("usage: ident-managers [KIND[NUMBER]=]BLOCK[:GUID][@IDENT,...]...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             var factory = (IIdentManagerFactory)Dlc.Load("PlcLanguages.BlockLogic.IdentManager");
@@ -42,6 +50,15 @@ namespace Start.Jobs
                     string guid = fields.Length == 2 ? fields[1] : BodyIdents;
                     ICoreObject block = LangBlocks.Blocks(context, target, fields[0].Contains("=") ? fields[0] : "FB=" + fields[0]).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
                     string name = fields[0].Substring(fields[0].IndexOf('=') + 1);
+                    // A code block the program makes has its kind as its subtype (as to-proxies gives a function block its subtype).
+                    string kind = fields[0].Contains("=") ? new string(fields[0].TakeWhile(char.IsLetter).ToArray()) : "FB";
+                    if (kind == "OB" || kind == "FB" || kind == "FC")
+                    {
+                        ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Subtype = kind;
+                    }
+                    // Its interface, as a block the program makes has one: 010's business logic, connected as to-proxies connects it.
+                    int interfaceCookie = CoreContext.BusinessLogicCookie(BlockInterfaceService);
+                    ((IBusinessLogicConnector)block).SetBusinessLogic(interfaceCookie, ((IBusinessLogicObjectFactory)Dlc.Load(BlockInterfaceService)).CreateBusinessLogicObject(block, interfaceCookie));
                     try
                     {
                         lines.Add($"{name}: before a model instance: {Show(factory.GetBusinessLogicIdentManager(block, guid))}");
@@ -65,6 +82,7 @@ namespace Start.Jobs
                                     lines.Add($"{name}: ident {ident}: {MakeAndReadBack(manager, ident)}");
                                 }
                             }
+                            lines.AddRange(References(block).Select(reference => $"{name}: cross-reference {reference}"));
                         }
                         catch (Exception e)
                         {
@@ -94,8 +112,13 @@ namespace Start.Jobs
         {
             try
             {
+                string[] fields = name.Split('/');
+                CrossRefLocation? location = fields.Length == 1 ? (CrossRefLocation?)null
+                    : new CrossRefLocation(fields.Length > 3 ? (CrossRefAccessKind)Enum.Parse(typeof(CrossRefAccessKind), fields[3]) : CrossRefAccessKind.CR_NORMALREAD, 0, null, int.Parse(fields[1]), 0, int.Parse(fields[2]));
+                name = fields[0];
                 bool local = name.StartsWith("#");
-                IIdent made = manager.IdentFactory.CreateIdent(null, local ? name.Substring(1) : name, local ? OperandScope.Local : OperandScope.Global);
+                bool label = name.StartsWith("label:");
+                IIdent made = manager.IdentFactory.CreateIdent(location, local ? name.Substring(1) : label ? name.Substring(6) : name, local ? OperandScope.Local : label ? OperandScope.Label : OperandScope.Global);
                 if (made == null)
                 {
                     return "no ident made";
@@ -105,7 +128,23 @@ namespace Start.Jobs
             }
             catch (Exception e)
             {
-                return $"{e.GetType().Name}: {e.Message}";
+                return $"{e.GetType().Name}: {e.Message} (in {e.TargetSite?.DeclaringType?.Name}.{e.TargetSite?.Name})";
+            }
+        }
+
+        /// <summary>
+        /// The references from the block that the framework's cross-reference collector holds (as 014's data source handed
+        /// them in when the ident manager's transactions ended): where in the block (network and uid), what is referenced
+        /// (its ref id) and how.
+        /// </summary>
+        static IEnumerable<string> References(ICoreObject block)
+        {
+            var collector = (XRefDataManagementDlc)Dlc.Load(typeof(XRefDataManagementDlc).FullName);
+            foreach (var (source, referenced, info) in collector.References.Where(r => ReferenceEquals(r.Source.GetPrimaryObject(), block)))
+            {
+                LocationConverter.BinaryToNetIdUId(source.GetLocation(), out int net, out int uid);
+                string refId = referenced.GetBindingObject().IsEmpty ? "" : $" ref id {referenced.GetBindingObject().CreateReader().ReadInt32()}";
+                yield return $"{(SPLXRefObjectType)source.GetXRefObjectType()} network {net} uid {uid} -> {(SPLXRefObjectType)referenced.GetXRefObjectType()}{refId}: {info.Usage} ({info.Relation})";
             }
         }
 

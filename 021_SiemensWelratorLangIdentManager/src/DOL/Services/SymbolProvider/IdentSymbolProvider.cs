@@ -571,17 +571,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
         ///     Symbol cache. Maps the SPL target to the ident managers used to manage different PLC source files.
         ///     {target1 -> [identManager1, identManager2], target2 -> [identManager3]}
         /// </summary>
-        private readonly IDictionary<ISwTarget, IDictionary<IIdentManagerExternal, SymbolInformationForEntity>> m_SymbolsCache;
+        private readonly IDictionary<ISwTarget, IDictionary<IIdentManagerExternal, SymbolInformationForEntity>> m_SymbolsCache = new Dictionary<ISwTarget, IDictionary<IIdentManagerExternal, SymbolInformationForEntity>>();
 
         /// <summary>
         ///     Maps the client IDs to the subscribed SPL targets.
         /// </summary>
-        private readonly IDictionary<int, TargetSubscription> m_ClientToSubscriptions;
+        private readonly IDictionary<int, TargetSubscription> m_ClientToSubscriptions = new Dictionary<int, TargetSubscription>();
 
         /// <summary>
         ///     Maps the subscribed SPL targets to the symbol change handlers.
         /// </summary>
-        private readonly IDictionary<ISwTarget, TargetSubscription> m_TargetToSubscriptions;
+        private readonly IDictionary<ISwTarget, TargetSubscription> m_TargetToSubscriptions = new Dictionary<ISwTarget, TargetSubscription>();
 
         #endregion
 

@@ -131,7 +131,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
             }
 
             //check if we found namespace node
-            if (!string.Equals(xmlns, "http://www.vendor.example/automation/2015/FunctionLadderDiagram")) {
+            if (!string.Equals(xmlns, Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlStrings.XmlStringsV14.Values.XmlNamespace)) {
                 isOk = false;
                 LogNetError(ErrorKind.UnhandledValue, "FlgNet", "xmlns");
             }
