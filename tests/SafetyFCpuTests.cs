@@ -53,9 +53,9 @@ namespace Tests
         }
 
         [Fact]
-        public void SafetyEditorAttachesAndOpensUpToTheFrameworksViewManager()
+        public void SafetyEditorOpensItsViewInTheViewManagersEditorUpToTheSignInServiceOfTheProjectProtection()
         {
-            Assert.Equal("S7FP.OpenSAE: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.FrameApplication.ViewManager",
+            Assert.Equal("S7FP.OpenSAE: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.Umac.Impl.BL.UserManagement.Authentication.LogonServiceFacade",
                 Host.Run("safety-window", "SafetyEditor"));
         }
     }

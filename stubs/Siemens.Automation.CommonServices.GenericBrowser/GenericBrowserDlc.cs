@@ -1,12 +1,13 @@
 // Stand-in for the host framework: the generic browser DLC, loaded under GenericBrowserConstants.ServiceId. It
 // keeps the name of the browser definition it was initialised with (the definitions themselves, views and
-// columns, are the framework's and not here).
+// columns, are the framework's and not here). A DLC of the context it is loaded in, as the callers that load it as a DLC
+// need.
 using Siemens.Automation.Basics;
 
 namespace Siemens.Automation.CommonServices.GenericBrowser
 {
     [DlcServiceId(GenericBrowserConstants.ServiceId)]
-    public sealed class GenericBrowserDlc : IGenericBrowser
+    public sealed class GenericBrowserDlc : IGenericBrowser, IDlc
     {
         /// <summary>The browser definition named at InitBrowser, or null.</summary>
         public string BrowserName { get; private set; }
@@ -27,5 +28,32 @@ namespace Siemens.Automation.CommonServices.GenericBrowser
         {
             return new Siemens.Automation.Basics.Browsing.BrowsableCollection(collectionBehavior);
         }
+
+        public IWorkingContext WorkingContext { get; private set; }
+
+        public string ClassName => GetType().FullName;
+
+        public PreDetachResults CanUnload => PreDetachResults.Allow;
+
+        public bool Attach(IWorkingContext workingContext)
+        {
+            WorkingContext = workingContext;
+            return workingContext != null;
+        }
+
+        public void PostAttach()
+        {
+        }
+
+        public void PreDetach()
+        {
+        }
+
+        public void Detach()
+        {
+            WorkingContext = null;
+        }
+
+        public IDlc Clone(IWorkingContext workingContext) => null;
     }
 }

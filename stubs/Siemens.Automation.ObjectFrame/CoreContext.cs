@@ -172,6 +172,7 @@ namespace Siemens.Automation.ObjectFrame
             {
                 coreObject.IsModified = true;
                 LastChange = DateTime.UtcNow;
+                coreObject.OnChanged(changes);
                 Operation(() =>
                 {
                     m_NotificationService.Raise(coreObject, changes);

@@ -1,6 +1,7 @@
 // Stands in for the host framework's object frame: an object of the model as the core context keeps it,
 // its attribute values held in memory by attribute set and slot, its links by relation; a service provider, as the
-// framework's objects are, and a property container of its attributes, as the framework's browsing reads it.
+// framework's objects are, and a property container of its attributes, as the framework's browsing reads it. Its events
+// (ICoreObjectEvents) are raised as its context reports its changes: an attribute written, a link added or removed, its deletion.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,7 @@ using Siemens.Automation.ObjectFrame.Private;
 namespace Siemens.Automation.ObjectFrame
 {
     internal class CoreObjectInMemory : ICoreObject, IServiceProvider, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector,
-        Siemens.Automation.Basics.DataBinding.IPropertyContainer
+        Siemens.Automation.Basics.DataBinding.IPropertyContainer, Events.ICoreObjectEvents
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
@@ -219,6 +220,7 @@ namespace Siemens.Automation.ObjectFrame
             if (!Equals(old, value))
             {
                 (Context as CoreContext)?.Changed(this, ObjectChanges.Attribute(change));
+                ObjectChangedEvent?.Invoke(this, new Events.ObjectChangedEventArgs(this, old, change?.AttributeName, value));
             }
         }
 
@@ -251,6 +253,45 @@ namespace Siemens.Automation.ObjectFrame
         {
             add { }
             remove { }
+        }
+
+        public event Events.ObjectChangedEventHandler ObjectChangedEvent;
+
+        public event Events.CoreObjectEventHandler ObjectDeletedEvent;
+
+        public event Events.CoreObjectEventHandler LinkCreatedEvent;
+
+        public event Events.CoreObjectEventHandler LinkDeletedEvent;
+
+        [Obsolete("Obsolete", true)]
+        public void SuspendEvents()
+        {
+        }
+
+        [Obsolete("Obsolete", true)]
+        public void ResumeEvents()
+        {
+        }
+
+        /// <summary>Raises the object's events for a deletion or a link change its context reports (an attribute written raises its
+        /// own, with the value, as it is written).</summary>
+        internal void OnChanged(ObjectChanges changes)
+        {
+            if (changes.IsDeleted)
+            {
+                ObjectDeletedEvent?.Invoke(this, new Events.CoreObjectEventArgs(this));
+            }
+            foreach (ILinkChange change in changes.GetChangedLinks())
+            {
+                if (change.IsAdded)
+                {
+                    LinkCreatedEvent?.Invoke(this, new Events.LinkCreatedEventArgs(change.LinkDestination, change.Relation));
+                }
+                else
+                {
+                    LinkDeletedEvent?.Invoke(this, new Events.LinkDeletedEventArgs(change.LinkDestination, change.Relation));
+                }
+            }
         }
 
         /// <summary>Whether the object counts as a device (target) for GetTarget.</summary>

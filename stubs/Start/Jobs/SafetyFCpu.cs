@@ -13,6 +13,8 @@ using System.Linq;
 using System.Security;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.FrameApplication;
+using Siemens.Automation.FrameApplication.ViewManager;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using SafetyGroup::Siemens.Welrator.Safety.Interface;
@@ -234,9 +236,10 @@ namespace Start.Jobs
 
         /// <summary>
         /// safety-window SafetyEditor: 074's safety administration editor opened on the F-CPU PLC_1 as the command S7FP.OpenSAE on its fail-safe
-        /// info opens it (on the UI thread, under xvfb-run -a), the command's result printed, the editor detached again.
+        /// info opens it (on the UI thread, under xvfb-run -a), the command's result printed; the editor the view manager opened is shown for a
+        /// while, its visible controls printed, and closed again as its window is closed.
         /// </summary>
-        internal static string Editor()
+        internal static string Editor(int milliseconds)
         {
             Host.Load();
             return WindowsFormsTools.OnUiThread(() =>
@@ -246,18 +249,41 @@ namespace Start.Jobs
                 ICoreObject info = controller.GetLinkedObject(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo);
                 const string editor = "Siemens.Welrator.Safety.UI.SafetyEditor";
                 var processor = (ICommandProcessor)Dlc.Load("Siemens.Automation.CommonServices.CommandProcessor");
-                return Step("S7FP.OpenSAE", () =>
+                var viewManager = (ViewManagerDlc)Dlc.Load("Siemens.Automation.FrameApplication.ViewManager");
+                int open = viewManager.Editors.Count;
+                var lines = new List<string>
                 {
-                    var target = (ICommandTarget)Dlc.Load(editor);
-                    if (target == null)
+                    Step("S7FP.OpenSAE", () =>
                     {
-                        Exception failed = Dlc.Failed.TryGetValue(editor, out Exception e) ? e : null;
-                        throw new InvalidOperationException($"the editor does not attach: {failed?.Message}");
-                    }
-                    ICommand command = processor.CreateCommand("S7FP.OpenSAE", info, null, target);
-                    CommandResult result = processor.Execute(command).CommandResult;
-                    return $"{result.ReturnCode}{(result.ReturnValue == null ? "" : ", " + result.ReturnValue)}";
-                });
+                        var target = (ICommandTarget)Dlc.Load(editor);
+                        if (target == null)
+                        {
+                            Exception failed = Dlc.Failed.TryGetValue(editor, out Exception e) ? e : null;
+                            throw new InvalidOperationException($"the editor does not attach: {failed?.Message}");
+                        }
+                        ICommand command = processor.CreateCommand("S7FP.OpenSAE", info, null, target);
+                        CommandResult result = processor.Execute(command).CommandResult;
+                        return $"{result.ReturnCode}{(result.ReturnValue == null ? "" : ", " + result.ReturnValue)}";
+                    }),
+                };
+                if (viewManager.Editors.Count > open)
+                {
+                    IEditorFrame frame = viewManager.Editors[viewManager.Editors.Count - 1];
+                    var form = (System.Windows.Forms.Form)frame.FrameControl;
+                    var timer = new System.Windows.Forms.Timer { Interval = Math.Max(1, milliseconds) };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Stop();
+                        lines.Add($"editor '{form.Text}' {form.ClientSize.Width}x{form.ClientSize.Height}, {frame.EditorState}");
+                        LangTechnology.Describe(form, 1, lines);
+                        form.Close();
+                    };
+                    timer.Start();
+                    Exception failure = WindowsFormsTools.RunLoop(form);
+                    timer.Dispose();
+                    lines.Add(failure == null ? $"editor closed: {frame.IsClosed}" : $"editor failed while shown: {failure.GetType().Name}: {failure.Message}; closed: {frame.IsClosed}");
+                }
+                return string.Join(Environment.NewLine, lines);
             });
         }
 
