@@ -1,8 +1,8 @@
 // Stands in for the host framework's editor frame group (what the view manager's CreateEditorFrameGroup gives): Show makes
 // the view of the id (the view class of the parts whose full name it is: created, attached to the group's working context
 // and post-attached, handed its payload, then its frame), puts it in a view frame on the page of an editor frame, and shows
-// the editor as a plain form, one of the view manager's open editors until it closes. The group keeps the undo registrations and background logic for the editor's lifetime and
-// disposes the logic with the editor.
+// the editor as a plain form, one of the view manager's open editors until it closes. The group keeps the undo
+// registrations and background logic for the editor's lifetime and disposes the logic with the editor.
 using System;
 using System.Collections.Generic;
 using System.Linq;
