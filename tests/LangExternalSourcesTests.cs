@@ -12,9 +12,10 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "UDT3=Point", "Point:point.udt");
 
-            // The PLC supports the type (its controller's order number, the release count the type's create hook set), whose text
-            // stops at its interface's context: 036's InterfaceModelHelper knows a model block type by names no conversion gives.
-            Assert.Equal("Point:point.udt: refused: NotSupportedException: Unknown BlockType: UDT (in InterfaceModelHelper.GetContextBlockType)", result);
+            // The PLC supports the type, whose interface's context is a type's (036 knows the model's UDT) and whose text stops at
+            // 010's table of predefined types: past its zero-size types (HasNoPadding is one of the padding flags it reads), at a
+            // derived type whose base 045's TypeClass numbers above the table's last class, DB_INSTANCE.
+            Assert.Equal("Point:point.udt: refused: NullReferenceException: Object reference not set to an instance of an object (in PredefinedType..ctor)", result);
         }
 
         [Fact]
@@ -24,6 +25,27 @@ namespace Tests
 
             Assert.Contains("Point:point.txt: Error (FeedbackOpenness: Openness_GenerateASCII_wrong_extension (udt)); no file", result);
             Assert.EndsWith("Point:point.udt: Error (FeedbackOpenness: Openness_GenerateASCII_FileAlreadyExist (point.udt)); 0 lines", result);
+        }
+
+        [Fact]
+        public void ExtSourceExportJobExportsAnStlBlockWithItsNetworkAndRefusesALadderOne()
+        {
+            string result = Host.Run("ext-source", "export", "FB1=Motor:STL,FB2=Pump:LAD", "Motor:motor.awl", "Pump:pump.awl");
+
+            // The STL block keeps the network it was given (its compile unit stays linked to it) and its undefined target group
+            // passes the support check, which goes on to the compiler descriptions: none is in the tree for the PLC's scope.
+            Assert.Equal("Motor:motor.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in CompilerDescriptionService.GetIsBlockSupported)"
+                + System.Environment.NewLine + "Pump:pump.awl: Error (FeedbackBlocklogic: BL_NOT_ALL_BRIVOBEX_OR_STL_FILES); no file", result);
+        }
+
+        [Fact]
+        public void ExtSourceExportJobSortsTwoBlocksByTheMakeServiceOnEachExport()
+        {
+            string result = Host.Run("ext-source", "export", "FB1=Motor:STL,FC2=Calc:STL", "Motor+Calc:mc.awl", "Calc+Motor:cm.awl");
+
+            // The make service reads each block's subtype, and is initialized again after the first export disposed it.
+            Assert.Equal("Motor+Calc:mc.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in CompilerDescriptionService.GetIsBlockSupported)"
+                + System.Environment.NewLine + "Calc+Motor:cm.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in CompilerDescriptionService.GetIsBlockSupported)", result);
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stands in for the host framework's object frame: the plain list behind ICoreObjectCollection.
+// Stands in for the host framework's object frame: the plain list behind ICoreObjectCollection (a relation's live
+// collection changes the relation's links as it changes).
 using System.Collections.Generic;
 
 namespace Siemens.Automation.ObjectFrame
@@ -51,6 +52,41 @@ namespace Siemens.Automation.ObjectFrame
         public void Add(ICoreObjectCollection collection)
         {
             AddRange(collection);
+        }
+
+        /// <summary>The links of the relation the list was got for with AddToCollection (a live relation collection): what is
+        /// inserted, set or removed through the list's members is linked or unlinked there; null for a plain list.</summary>
+        internal List<ICoreObject> Links { get; set; }
+
+        void System.Collections.IList.Insert(int index, object value)
+        {
+            Insert(index, (ICoreObject)value);
+            Links?.Insert(index, (ICoreObject)value);
+        }
+
+        void System.Collections.IList.RemoveAt(int index)
+        {
+            RemoveAt(index);
+            Links?.RemoveAt(index);
+        }
+
+        void System.Collections.IList.Remove(object value)
+        {
+            Remove(value as ICoreObject);
+            Links?.Remove(value as ICoreObject);
+        }
+
+        ICoreObject ICoreObjectCollection.this[int index]
+        {
+            get => base[index];
+            set
+            {
+                base[index] = value;
+                if (Links != null)
+                {
+                    Links[index] = value;
+                }
+            }
         }
 
         /// <summary>A list in memory holds nothing to release.</summary>

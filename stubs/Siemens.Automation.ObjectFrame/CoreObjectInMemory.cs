@@ -94,6 +94,15 @@ namespace Siemens.Automation.ObjectFrame
                 return new CoreObjectCollection(objects.Where(o => relation == CoreObject.Parent ? o.Parent == this
                     : o.m_Links.TryGetValue(relation, out List<ICoreObject> targets) && targets.Contains(this)).ToList<ICoreObject>());
             }
+            // A live collection of the relation's links: what it inserts or removes is linked or unlinked.
+            if (flags.HasFlag(GetLinkedObjectsFlags.AddToCollection) && relation != CoreObject.Children)
+            {
+                if (!m_Links.TryGetValue(relation, out List<ICoreObject> own))
+                {
+                    m_Links[relation] = own = new List<ICoreObject>();
+                }
+                return new CoreObjectCollection(own) { Links = own };
+            }
             IEnumerable<ICoreObject> linked = m_Links.TryGetValue(relation, out List<ICoreObject> links) ? links : Enumerable.Empty<ICoreObject>();
             if (relation == CoreObject.Children && Context is CoreContext context)
             {

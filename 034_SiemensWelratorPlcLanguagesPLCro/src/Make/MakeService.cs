@@ -775,6 +775,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
 
             m_MakeRelevantItems = null;
             m_TargetBlocks      = null;
+            m_IsInitialized     = false;
 
             m_ItemsToBeChecked  = null;
             m_AddedByHierarchy  = null;

@@ -15,23 +15,25 @@ using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion;
+using Siemens.Welrator.Lang.Model.Blocks;
 using Start.Entries;
 
 namespace Start.Jobs
 {
     static class LangExternalSources
     {
-        [Job("ext-source", "export KINDNUMBER=NAME,... NAME[+NAME...]:FILE... - makes the blocks as block-find does, under an S7-1500 controller target, each with its block interface's "
-            + "business logic and its create hook run, and generates a source "
+        [Job("ext-source", "export KINDNUMBER=NAME[:LANGUAGE],... NAME[+NAME...]:FILE... - makes the blocks as block-find does, under an S7-1500 controller target, each with the "
+            + "subtype the block builder gives (its kind), its language where given (as open-block gives it: LAD, FBD, STL ...), its block interface's business logic and its "
+            + "create hook run and, a code block given a language, one empty compile unit of it as the block factory gives a new one; generates a source "
             + "FILE (a file name, in a folder of its own) from each list of blocks: 031's document export hands 011's source generation the command "
             + "IECPL.BlockLogic.GenerateSourceFromBlocksOpenness with the blocks and the file (its \"Parameters\": sourceFile, blocks); prints the command's result (with the "
-            + "feedback message of a refusal, or what the generation threw) and the lines of the file written (a block the PLC does not support is left out of it); "
+            + "feedback message of a refusal, or what the generation threw, a type initializer's by its cause) and the lines of the file written (a block the PLC does not support is left out of it); "
             + "the target and the folder are deleted again at the end")]
         static string ExtSource(string[] args)
         {
             if (args.Length < 3 || args[0] != "export")
             {
-                throw new ArgumentException("usage: ext-source export KINDNUMBER=NAME,... NAME[+NAME...]:FILE...");
+                throw new ArgumentException("usage: ext-source export KINDNUMBER=NAME[:LANGUAGE],... NAME[+NAME...]:FILE...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             ICoreObject target = LangEditors.NewTarget(context);
@@ -39,15 +41,31 @@ namespace Start.Jobs
             Directory.CreateDirectory(directory);
             try
             {
-                List<ICoreObject> blocks = LangBlocks.Blocks(context, target, args[1]).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().ToList();
+                // A block's language given after its name, as open-block gives it.
+                var languages = args[1].Split(',').Select(b => b.Split(':')).Where(b => b.Length > 1)
+                    .ToDictionary(b => b[0].Substring(b[0].IndexOf('=') + 1), b => (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), b[1], true));
+                List<ICoreObject> blocks = LangBlocks.Blocks(context, target, Regex.Replace(args[1], ":[^,]*", string.Empty))
+                    .GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().ToList();
                 var interfaces = (IBusinessLogicObjectFactory)Dlc.Load("BlockInterface.Factory");
                 int interfaceCookie = CoreContext.BusinessLogicCookie("BlockInterface.Factory");
                 foreach (ICoreObject block in blocks)
                 {
+                    // The subtype and language the block builder gives a new block (its kind's name; the make service reads the subtype).
+                    var source = (IGeneralBlockSourceData)block.GetAttributeSet(typeof(IGeneralBlockSourceData));
+                    ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Subtype = source.BlockType.ToString();
+                    if (languages.TryGetValue(block.GetName(), out ProgrammingLanguage language))
+                    {
+                        source.BlockLanguage = language;
+                    }
                     // As the framework after creating an object: its block interface's business logic and the block logic's create hook
                     // (a new block's release count among what it sets).
                     ((IBusinessLogicConnector)block).SetBusinessLogic(interfaceCookie, interfaces.CreateBusinessLogicObject(block, interfaceCookie));
                     ((ICreateHook)block.GetIECPLObject()).OnCreate(block, null);
+                    if (languages.ContainsKey(block.GetName()) && block.GetIECPLObject() is ICodeBlock code)
+                    {
+                        // As the block factory gives a new code block: one empty compile unit of its language.
+                        code.CompileUnits.InsertNewCompileUnitAt(code.CompileUnits.Count, code.Language);
+                    }
                 }
                 var lines = new List<string>();
                 foreach (string step in args.Skip(2))
@@ -71,8 +89,9 @@ namespace Start.Jobs
                     {
                         result = new GenerateSourceFromBlocksHandlingExporter().Export(Dlc.WorkingContext, command);
                     }
-                    catch (Exception e)
+                    catch (Exception thrown)
                     {
+                        Exception e = thrown is TypeInitializationException ? thrown.GetBaseException() : thrown;
                         lines.Add($"{step}: refused: {e.GetType().Name}: {e.Message} (in {e.TargetSite?.DeclaringType?.Name}.{e.TargetSite?.Name})");
                         continue;
                     }

@@ -175,6 +175,8 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			{
 			case BlockClass.PlcFunctionBlock: case BlockClass.FB:
 				return InterfaceContext.FB;
+			case BlockClass.UDT:
+				return InterfaceContext.UDT;
 			case BlockClass.PlcFunctionBlockSource:
 				return InterfaceContext.FBSource;
 			case BlockClass.PlcInstanceDataBlockStructured:

@@ -91,7 +91,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         Standard = 22,
         TIA_LIBRARY = 23,
         Target = 24,
-        Undefined = 25,
+        // The block logic's name of no target group (a block made without one: Undef).
+        Undefined = Undef,
         Unspecified = 26,
         multi = 27,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
