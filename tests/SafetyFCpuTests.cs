@@ -43,13 +43,29 @@ namespace Tests
         }
 
         [Fact]
-        public void PasswordCommandsStayBehindTheProjectProtectionWhichNeedsTheFrameworksLogonService()
+        public void PasswordIsDefinedAndAWrongOldPasswordChangesNothing()
         {
             string result = Host.Run("safety-password", "define", "abc", "modify", "wrong", "def");
 
             Assert.Equal(string.Join(Environment.NewLine,
-                "S7FP.DefinePassword: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.Umac.Impl.BL.UserManagement.Authentication.LogonServiceFacade",
-                "S7FP.ModifyPassword: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.Umac.Impl.BL.UserManagement.Authentication.LogonServiceFacade"), result);
+                "S7FP.DefinePassword: Ok, True; password: set, changed",
+                "S7FP.ModifyPassword: Ok, True; password: set, unchanged"), result);
+        }
+
+        [Fact]
+        public void PasswordCommandsOfAProtectedProjectDoNothing()
+        {
+            var protection = (Siemens.Automation.Umac.Impl.BL.ProjectProtection.ProjectProtectionService)Start.Entries.Dlc.Load(
+                "Siemens.Automation.Umac.Impl.BL.ProjectProtection.ProjectProtectionService");
+            protection.IsProjectProtected = true;
+            try
+            {
+                Assert.Equal("S7FP.DefinePassword: Unknown; password: none, unchanged", Host.Run("safety-password", "define", "abc"));
+            }
+            finally
+            {
+                protection.IsProjectProtected = false;
+            }
         }
 
         [Fact]

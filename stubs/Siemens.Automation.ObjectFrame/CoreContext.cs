@@ -2,7 +2,8 @@
 // ("Siemens.Automation.ObjectFrame.CoreContext"). The objects it creates hold their attributes and links
 // in memory; a child created with a ChildRelationId is linked from its parent through that relation, one created
 // without through the aggregation relation both model classes name.
-// It gives each object an id, finds it by that id, and reports each change of its objects (created,
+// It gives each object an id (unique among all contexts of the process: they all stand for the open project, whose ids
+// are unique, as the program's object caches read them), finds it by that id, and reports each change of its objects (created,
 // deleted, attribute written, link added or removed) to its notification service as it is made; an
 // object gets the business logic of each factory registered before its creation is reported. It is a
 // DLC of the project's working context, and offers its notification service as a service, and that working
@@ -23,7 +24,7 @@ namespace Siemens.Automation.ObjectFrame
         // Every object created, in order.
         readonly List<CoreObjectInMemory> m_Created = new List<CoreObjectInMemory>();
         readonly Dictionary<ObjectId, CoreObjectInMemory> m_Deleted = new Dictionary<ObjectId, CoreObjectInMemory>();
-        ulong m_LastId;
+        static long s_LastId;
         // How deep operations that change several things (creating with a link, deleting) are nested.
         int m_Operations;
 
@@ -336,7 +337,7 @@ namespace Siemens.Automation.ObjectFrame
 
         T Add<T>(T coreObject) where T : CoreObjectInMemory
         {
-            coreObject.Id = new ObjectId(++m_LastId);
+            coreObject.Id = new ObjectId((ulong)System.Threading.Interlocked.Increment(ref s_LastId));
             m_Objects.Add(coreObject.Id, coreObject);
             m_Created.Add(coreObject);
             foreach (KeyValuePair<int, BusinessLogic.IBusinessLogicObjectFactory> factory in BusinessLogicFactories.ToArray())

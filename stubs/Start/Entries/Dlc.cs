@@ -284,7 +284,8 @@ namespace Start.Entries
 
             IDlc IDlcManager.Load(string serviceId, bool throwOnError)
             {
-                return Dlc.Load(serviceId) as IDlc ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
+                object loaded = Dlc.Load(serviceId);
+                return loaded as IDlc ?? OfPlainClass(loaded) ?? (throwOnError ? throw new InvalidOperationException($"no DLC '{serviceId}' in the {Scope} context") : (IDlc)null);
             }
 
             IDlc IDlcManager.Load(string serviceId, string dlcVersion, bool throwOnError) => ((IDlcManager)this).Load(serviceId, throwOnError);

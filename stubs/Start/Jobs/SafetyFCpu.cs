@@ -34,8 +34,18 @@ namespace Start.Jobs
             ICoreObject controller = LangEditors.NewTarget(context, name);
             if (failsafe)
             {
-                ICoreObject info = FailsafeInfo.CreateInstance(context, controller);
-                controller.AddLink(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo, info);
+                // The info and its link in one step, as the F-activation makes them: those listening (074's protection dialog
+                // manager) are told of the info once the controller holds it.
+                context.StartSchedulingEvents();
+                try
+                {
+                    ICoreObject info = FailsafeInfo.CreateInstance(context, controller);
+                    controller.AddLink(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo, info);
+                }
+                finally
+                {
+                    context.StopSchedulingEvents();
+                }
             }
             return controller;
         }
@@ -209,12 +219,15 @@ namespace Start.Jobs
             fCpu.FCommunications.FirstOrDefault(c => c.Name == name) ?? throw new ArgumentException($"no F-communication {name}");
 
         [Job("safety-password", "STEP... - STEP is define NEW, modify OLD NEW or remove OLD: runs 054's protection command target (S7FP.DefinePassword, ModifyPassword, RemovePassword) "
-            + "on the F-CPU PLC_1 as the command processor runs it, with 054's password service, and prints after each step whether the F-program holds a password; "
+            + "on the F-CPU PLC_1 as the command processor runs it, with 054's password service, and prints after each step whether the F-program holds a password and whether the step changed it; "
             + "its checks stay in force (a wrong OLD changes nothing)")]
         static string Password(string[] args)
         {
             var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
             ICoreObject controller = Controller(context, "PLC_1", true);
+            // The F-program's settings, where its password is kept, under the fail-safe info, as the F-activation leaves them.
+            ICoreObject info = controller.GetLinkedObject(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo);
+            info.AddLink(FailsafeInfo.FailsafeInfoToFailsafeProgramSettings, FailsafeProgramSettings.CreateInstance(context, info));
             var lines = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
@@ -226,10 +239,22 @@ namespace Start.Jobs
                 }
                 string id = step == "define" ? "S7FP.DefinePassword" : step == "modify" ? "S7FP.ModifyPassword" : step == "remove" ? "S7FP.RemovePassword"
                     : throw new ArgumentException($"no step {step}: define, modify, remove");
-                lines.Add(Step(id, () => Run("Siemens.Welrator.Safety.Core.CommandTarget.ProtectionCommandTarget", id, controller, arguments)
-                    + "; password: " + (FCpu(controller).FailsafeProgram.Password == null ? "none" : "set")));
+                lines.Add(Step(id, () =>
+                {
+                    object before = Password(controller);
+                    string result = Run("Siemens.Welrator.Safety.Core.CommandTarget.ProtectionCommandTarget", id, controller, arguments);
+                    object after = Password(controller);
+                    return result + "; password: " + (after == null ? "none" : "set") + (Equals(before, after) ? ", unchanged" : ", changed");
+                }));
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        /// <summary>The F-program's password as the F-CPU holds it; null where it holds none.</summary>
+        static object Password(ICoreObject controller)
+        {
+            IFProgram program = FCpu(controller).FailsafeProgram;
+            return program.HasPassword ? program.Password : null;
         }
 
         /// <summary>
