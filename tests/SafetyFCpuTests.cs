@@ -69,9 +69,9 @@ namespace Tests
         }
 
         [Fact]
-        public void SafetyEditorOpensItsViewInTheViewManagersEditorUpToTheSignInServiceOfTheProjectProtection()
+        public void SafetyEditorOpensItsViewInTheViewManagersEditorUpToTheOnlineObjectOfItsController()
         {
-            Assert.Equal("S7FP.OpenSAE: stops at InvalidOperationException: Cannot load dlc: Siemens.Automation.Umac.Impl.BL.UserManagement.Authentication.LogonServiceFacade",
+            Assert.Equal("S7FP.OpenSAE: stops at NotSupportedException: the start's object frame has no online types: no online object is created",
                 Host.Run("safety-window", "SafetyEditor"));
         }
     }

@@ -1,7 +1,8 @@
 // Stands in for the host framework's editor frame group (what the view manager's CreateEditorFrameGroup gives): Show makes
 // the view of the id (the view class of the parts whose full name it is: created, attached to the group's working context
 // and post-attached, handed its payload, then its frame), puts it in a view frame on the page of an editor frame, and shows
-// the editor as a plain form, one of the view manager's open editors until it closes. The group keeps the undo
+// the editor as a plain form, one of the view manager's open editors until it closes (a view that throws on taking its
+// frame is closed and detached again, not opened). The group keeps the undo
 // registrations and background logic for the editor's lifetime and disposes the logic with the editor.
 using System;
 using System.Collections.Generic;
@@ -71,7 +72,29 @@ namespace Siemens.Automation.FrameApplication.ViewManager
             m_Frames.Add(editor);
             m_Frames.Add(page);
             m_Frames.Add(frame);
-            view.ViewFrame = frame;
+            try
+            {
+                view.ViewFrame = frame;
+            }
+            catch
+            {
+                // A view that fails to take its frame is not opened: it is closed and detached again, so that nothing of it
+                // stays subscribed (what its close throws of the half-made view is dropped), and the failure goes to the caller.
+                m_Frames.RemoveRange(m_Frames.Count - 3, 3);
+                try
+                {
+                    view.Close();
+                    if (view is IDlc attached)
+                    {
+                        attached.PreDetach();
+                        attached.Detach();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+                throw;
+            }
             frame.FrameControl.Controls.Add(view.Control);
             m_Open.Add(editor);
             editor.Show();
