@@ -26,9 +26,8 @@ namespace Tests
                     "check MultiInstanceCheckTOProxy of Lost: 1 findings",
                     "    error C0030:0203 TOProxy .PLC_1.Program blocks.Motor.Lost is not aggregated by a block",
                     "  deleted-member event: Motor, member 1",
-                    "delete Axis_1: refused: NullReferenceException: Object reference not set to an instance of an object (in <>c.<Siemens.Welrator.Lang.PLInternal.BlockInterface.Notifications.IEventBroadcast.OnInterfaceChanged>b__16_1)",
-                    "TO proxies of Motor: 2",
-                    "  Axis_1: subtype FB.TO.SpeedAxis, version: Last (0.2), access path: Axis_1, member: none",
+                    "delete Axis_1: reported",
+                    "TO proxies of Motor: 1",
                     "  Old: subtype FB.TO.SpeedAxis, version: Outdated (0.1), access path: Old, member: none",
                     "  Lost (not linked): subtype FB.TO.SpeedAxis, version: Last (0.2), access path: Lost, member: refused: NullReferenceException: Object reference not set to an instance of an object (in Extensions.GetMember)"),
                 Host.Run("to-proxies", "Motor:FB", "Axis_1=FB.TO.SpeedAxis", "Old=FB.TO.SpeedAxis@0.1", "-Lost=FB.TO.SpeedAxis", "delete:Axis_1"));

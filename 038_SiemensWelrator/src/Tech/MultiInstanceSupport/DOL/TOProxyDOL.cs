@@ -409,8 +409,8 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         #region IServiceProvider Members
 
         /// <summary>
-        /// The proxy serves the interfaces it implements itself; every other service comes from the service provider it was
-        /// created with (none once disposed).
+        /// The proxy serves the interfaces it implements itself and its core object (as the multi-instance service deletes a
+        /// proxy through it); every other service comes from the service provider it was created with (none once disposed).
         /// </summary>
         public object GetService(Type serviceType)
         {
@@ -421,6 +421,10 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             if (serviceType.IsInstanceOfType(this))
             {
                 return this;
+            }
+            if (serviceType == typeof(ICoreObject))
+            {
+                return m_TOProxyDAC?.CoreObject;
             }
             return m_ServiceProvider?.GetService(serviceType);
         }
