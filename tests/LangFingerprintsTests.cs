@@ -31,11 +31,12 @@ namespace Tests
         [Fact]
         public void BlockFingerprintJobGoesPastTheDeviceDescriptionForCodeAndDataBlocks()
         {
-            // A code block's data source asks its target group, which a block made here lacks; a data block's stops further on.
+            // A code block's data source goes past its target group (none: the empty target context) to the block's ident manager,
+            // which stops in the project options' lookup of their target (the job runs no create hook); a data block's stops further on.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "Motor: refused: ArgumentOutOfRangeException: Specified argument was out of the range of valid values.",
+                    "Motor: refused: NullReferenceException: Object reference not set to an instance of an object",
                     "Data: refused: NullReferenceException: Object reference not set to an instance of an object",
-                    "Motor: refused: ArgumentOutOfRangeException: Specified argument was out of the range of valid values.",
+                    "Motor: refused: NullReferenceException: Object reference not set to an instance of an object",
                     "Data: refused: NullReferenceException: Object reference not set to an instance of an object"),
                 Host.Run("block-fingerprint", "FB1=Motor,DB2=Data"));
         }

@@ -22,8 +22,8 @@ namespace Start.Jobs
 {
     static class LangExternalSources
     {
-        [Job("ext-source", "export KINDNUMBER=NAME[:LANGUAGE],... NAME[+NAME...]:FILE... - makes the blocks as block-find does, under an S7-1500 controller target, each with the "
-            + "subtype the block builder gives (its kind), its language where given (as open-block gives it: LAD, FBD, STL ...), its block interface's business logic and its "
+        [Job("ext-source", "export KINDNUMBER=NAME[:LANGUAGE[:OBTYPE]],... NAME[+NAME...]:FILE... - makes the blocks as block-find does, under an S7-1500 controller target, each with the "
+            + "subtype the block builder gives (its kind; an OB's with its OB type where given, e.g. ProgramCycle), its language where given (as open-block gives it: LAD, FBD, STL ...), its block interface's business logic and its "
             + "create hook run and, a code block given a language, one empty compile unit of it as the block factory gives a new one; generates a source "
             + "FILE (a file name, in a folder of its own) from each list of blocks: 031's document export hands 011's source generation the command "
             + "IECPL.BlockLogic.GenerateSourceFromBlocksOpenness with the blocks and the file (its \"Parameters\": sourceFile, blocks); prints the command's result (with the "
@@ -33,7 +33,7 @@ namespace Start.Jobs
         {
             if (args.Length < 3 || args[0] != "export")
             {
-                throw new ArgumentException("usage: ext-source export KINDNUMBER=NAME[:LANGUAGE],... NAME[+NAME...]:FILE...");
+                throw new ArgumentException("usage: ext-source export KINDNUMBER=NAME[:LANGUAGE[:OBTYPE]],... NAME[+NAME...]:FILE...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             ICoreObject target = LangEditors.NewTarget(context);
@@ -44,6 +44,7 @@ namespace Start.Jobs
                 // A block's language given after its name, as open-block gives it.
                 var languages = args[1].Split(',').Select(b => b.Split(':')).Where(b => b.Length > 1)
                     .ToDictionary(b => b[0].Substring(b[0].IndexOf('=') + 1), b => (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), b[1], true));
+                var obTypes = args[1].Split(',').Select(b => b.Split(':')).Where(b => b.Length > 2).ToDictionary(b => b[0].Substring(b[0].IndexOf('=') + 1), b => b[2]);
                 List<ICoreObject> blocks = LangBlocks.Blocks(context, target, Regex.Replace(args[1], ":[^,]*", string.Empty))
                     .GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().ToList();
                 var interfaces = (IBusinessLogicObjectFactory)Dlc.Load("BlockInterface.Factory");
@@ -52,7 +53,9 @@ namespace Start.Jobs
                 {
                     // The subtype and language the block builder gives a new block (its kind's name; the make service reads the subtype).
                     var source = (IGeneralBlockSourceData)block.GetAttributeSet(typeof(IGeneralBlockSourceData));
-                    ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Subtype = source.BlockType.ToString();
+                    // An OB's is "OB." and its OB type, which the block factory requires for a controller of the Plus kind (its SecondaryType).
+                    ((ICoreAttributes)block.GetAttributeSet(typeof(ICoreAttributes))).Subtype = source.BlockType.ToString()
+                        + (obTypes.TryGetValue(block.GetName(), out string obType) ? "." + obType : string.Empty);
                     if (languages.TryGetValue(block.GetName(), out ProgrammingLanguage language))
                     {
                         source.BlockLanguage = language;

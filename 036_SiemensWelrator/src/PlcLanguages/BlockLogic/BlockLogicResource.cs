@@ -9,9 +9,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 	public static class BlockLogicResource
 	{
 		/// <summary>
-		/// The Block Logic assembly
+		/// The Block Logic assembly (the one that holds this class: the PLC languages are built as one)
 		/// </summary>
-		public static readonly Assembly Assembly = Assembly.Load("Siemens.Welrator.Lang.BlockLogic");
+		public static readonly Assembly Assembly = typeof(BlockLogicResource).Assembly;
 
 		/// <summary>
 		/// Resource Manager for menus

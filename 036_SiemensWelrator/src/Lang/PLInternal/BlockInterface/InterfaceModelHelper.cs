@@ -185,7 +185,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				return InterfaceContext.GlobalDb;
 			case BlockClass.PlcInstanceDataBlock:
 				return InterfaceContext.GlobalDbOrGlobalDbSourceFB;
-			case BlockClass.PlcFunctionBlockTemplate:
+			case BlockClass.PlcFunctionBlockTemplate: case BlockClass.FC:
 			case BlockClass.PCFunctionBlock:
 			case BlockClass.SDBType:
 				return InterfaceContext.FC;

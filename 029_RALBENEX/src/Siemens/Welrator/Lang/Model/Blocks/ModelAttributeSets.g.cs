@@ -98,7 +98,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         OnlyHMI = 28,
         Ultra = 29,
-        TargetIndependend = 30,
+        // The block logic's name of no target group, whose target context is the empty one (a block made without one: Undef).
+        TargetIndependend = Undef,
     }
 
     [GeneratedCodeAttribute("Siemens.Automation.ObjectFrame.CodeGenerator", "20.0.0.0")]

@@ -1675,7 +1675,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         MultiFBT = 1048641,
         NO_CONTEXT = Undef,
         None = 1048643,
-        OBJECT = 1048644,
+        // The block interface's name of a function's context (GetBlockTypeFamily gives it the FC family).
+        OBJECT = FC,
         ORGANIZATION_BLOCK = 1048645,
         OT = 1048646,
         Offsets120VerBit = Offsets1200V3,
