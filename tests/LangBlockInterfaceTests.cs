@@ -11,9 +11,9 @@ namespace Tests
         [Fact]
         public void IfaceXmlJobGoesPastTheDeviceDescriptionToTheTypeClassesAndRefusesMalformedXml()
         {
-            // The interface reads the MDD's data type bits (256) by the type class UInt8, numbered past them.
+            // The interface reads the MDD's data type bits (256) by the type class UInt8, then maps the project's version to its parts' version.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "initialize interface of Motor: refused: ArgumentOutOfRangeException: Index was out of range. Must be non-negative and less than the size of the collection. (in BitArray.Get)",
+                    "initialize interface of Motor: refused: ArgumentOutOfRangeException: Exception of type 'System.ArgumentOutOfRangeException' was thrown. (in ModelHelper.GetProjectVersion)",
                     "export: refused: ExportImportException: May not export into Block that is not initialized (in XmlExportImport.Export)",
                     "import <Sections: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)"),
                 Host.Run("iface-xml", "Motor", "<Sections"));

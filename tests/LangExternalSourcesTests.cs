@@ -12,10 +12,10 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "UDT3=Point", "Point:point.udt");
 
-            // The PLC supports the type, whose interface's context is a type's (036 knows the model's UDT) and whose text stops at
-            // 010's table of predefined types: past its zero-size types (HasNoPadding is one of the padding flags it reads), at a
-            // derived type whose base 045's TypeClass numbers above the table's last class, DB_INSTANCE.
-            Assert.Equal("Point:point.udt: refused: NullReferenceException: Object reference not set to an instance of an object (in PredefinedType..ctor)", result);
+            // The PLC supports the type, whose interface's context is a type's (036 knows the model's UDT): past 010's table of predefined
+            // types, its text is written as a type block's, its members (none) in one structure.
+            Assert.Equal(string.Join(System.Environment.NewLine, "Point:point.udt: SceChanged; 7 lines", "  TYPE \"Point\"", "     STRUCT", "     END_STRUCT;", "  ",
+                "  END_TYPE", "  ", "  "), result);
         }
 
         [Fact]
@@ -24,7 +24,7 @@ namespace Tests
             string result = Host.Run("ext-source", "export", "UDT3=Point", "Point:point.txt", "Point:point.udt", "Point:point.udt");
 
             Assert.Contains("Point:point.txt: Error (FeedbackOpenness: Openness_GenerateASCII_wrong_extension (udt)); no file", result);
-            Assert.EndsWith("Point:point.udt: Error (FeedbackOpenness: Openness_GenerateASCII_FileAlreadyExist (point.udt)); 0 lines", result);
+            Assert.Contains("Point:point.udt: Error (FeedbackOpenness: Openness_GenerateASCII_FileAlreadyExist (point.udt)); 7 lines", result);
         }
 
         [Fact]

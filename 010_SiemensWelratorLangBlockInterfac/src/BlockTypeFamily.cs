@@ -35,8 +35,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block
         SourceBlock,
         FMigrFB,
         FSFB,
-        TypeBlock,
-        FUNCTION,
+        // The family a user type's interface is set under (ModelHelper: InterfaceContext.UDT), as the text provider reads it.
+        TypeBlock = UDT,
+        FUNCTION = 31,
         FC,
         ClassLibraryBlock,
         InstanceData,
