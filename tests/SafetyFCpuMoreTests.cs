@@ -14,9 +14,14 @@ namespace Tests
         }
 
         [Fact]
-        public void PrintOfTheFCpusSafetyProgramStopsAtTheContentExtractorWithoutAPrimaryProject()
+        public void PrintOfTheFCpusSafetyProgramStopsAtThePartsOfItsFailsafeInfo()
         {
-            Assert.Equal("Common.DocumentSelectionRequest: stops, a DLC the printing needs does not attach (no DLC 'Siemens.Welrator.Safety.Printing.FailsafeContentExtractor' in the Project context)",
+            Assert.Equal(string.Join(System.Environment.NewLine,
+                "Common.DocumentSelectionRequest: Completed FailsafeInfo IncludeGotoTargets, SingleOmmittableSection, SingleNotOmmittableSection by FailsafeContentExtractor",
+                "printed tree (IncludeGotoTargets, SingleOmmittableSection, SingleNotOmmittableSection):",
+                "  FailsafeInfo of PLC_1",
+                "    content: none",
+                "    parts: none given for an object of the class CoreObjectInMemory (the extractor parts the object frame's generated FailsafeInfoImplementation, not in the tree)"),
                 Host.Run("safety-print"));
             Assert.Equal("Common.Print: no target", Host.Run("safety-print", "Print"));
         }

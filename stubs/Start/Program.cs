@@ -66,6 +66,8 @@ namespace Start
             {
                 Parts.Add(Assembly.LoadFrom(file));
             }
+            // The framework's primary project manager is there before any part: the start's project, open from the start, is its primary project.
+            global::Start.Entries.Dlc.Load("Siemens.Automation.UserProjectManagement.BL.PrimaryProject.PrimaryProjectManager");
             MethodInfo[] kinds = Methods<EntryKindAttribute>().ToArray();
             foreach (Type type in Parts.SelectMany(Types))
             {

@@ -1,8 +1,11 @@
 // Jobs of the safety program on a controller (issue 100): the file-load signature commands of 054's
 // F-file-load command target, as the file load sends them with the controller as its target.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.CommonServices.Printing.Content;
 using Siemens.Automation.CommonServices.Printing.Service;
 using Siemens.Automation.ObjectFrame;
 using Start.Entries;
@@ -37,7 +40,7 @@ namespace Start.Jobs
         }
 
         [Job("safety-print", "[COMMAND] - sends Common.DocumentSelectionRequest (or Common.COMMAND) with the controller PLC_1 as FCpu to the safety printing's document selection target, as the editor's print does, "
-            + "and prints its result and the documentation object it hands the printing")]
+            + "and prints its result, then the tree the documentation service prints of the documentation object it hands the printing: each part's content and parts as the object's content extractor gives them")]
         static string Print(string[] args)
         {
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
@@ -56,11 +59,88 @@ namespace Start.Jobs
             catch (InvalidOperationException e) when (e.Message.StartsWith("Cannot load dlc: ", StringComparison.Ordinal) || e.Message.StartsWith("no DLC ", StringComparison.Ordinal))
             {
                 // The printing's content extractor attaches to the primary project's context, which the framework's project
-                // manager gives (its stand-in opens no project).
+                // manager gives.
                 return $"{command.CommandID}: stops, a DLC the printing needs does not attach ({e.Message})";
             }
-            return $"{command.CommandID}: {result.ReturnCode}" + (result.ReturnValue is DocumentationObjectParameter parameter
-                ? $" {parameter.DocumentationObjectName} {parameter.SupportedDocumentationOptions} by {parameter.DocumentationServiceProvider?.GetType().Name}" : "");
+            var parameter = result.ReturnValue as DocumentationObjectParameter;
+            var lines = new List<string> { $"{command.CommandID}: {result.ReturnCode}" + (parameter != null
+                ? $" {parameter.DocumentationObjectName} {parameter.SupportedDocumentationOptions} by {parameter.DocumentationServiceProvider?.GetType().Name}" : "") };
+            if (parameter?.DocumentationServiceProvider?.GetService(typeof(IDocumentationContentExtractor)) is IDocumentationContentExtractor extractor)
+            {
+                // The framework's documentation service: the options offered, all selected; the object's content and parts as
+                // its extractor gives them, each part's content in a document of its own; the renderer (a plain stand-in) prints
+                // the tree of the documents' items.
+                var attributes = new DocumentationAttributes();
+                attributes.Add("SelectedOptions", parameter.SupportedDocumentationOptions);
+                lines.Add($"printed tree ({parameter.SupportedDocumentationOptions}):");
+                PrintTree(extractor, parameter.DocumentationObject, $"{parameter.DocumentationObjectName} of {((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Name}", attributes, "  ", lines);
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
+
+        static void PrintTree(IDocumentationContentExtractor extractor, object docObject, string title, IDocumentationAttributes attributes, string indent, List<string> lines)
+        {
+            var document = new ClientContentDocument(attributes);
+            var log = new EventLog();
+            lines.Add(indent + title);
+            try
+            {
+                extractor.GetContent(docObject, document, log);
+            }
+            catch (Exception e)
+            {
+                lines.Add($"{indent}  content: stops at {e.GetType().Name}: {e.Message}");
+            }
+            lines.AddRange(document.Items.Select(item => indent + "  " + Describe(item)).Concat(log.Warnings.Select(w => $"{indent}  warning: {w}")));
+            if (document.Items.Count == 0)
+            {
+                lines.Add(indent + "  content: none");
+            }
+            object[] parts;
+            try
+            {
+                parts = extractor.GetSubstructure(docObject, attributes);
+            }
+            catch (Exception e)
+            {
+                lines.Add($"{indent}  parts: stops at {e.GetType().Name}: {e.Message}");
+                return;
+            }
+            if (parts == null)
+            {
+                // The extractor parts a failsafe info by the name of its class in the object frame (its generated
+                // FailsafeInfoImplementation), which the stand-in object frame does not make.
+                lines.Add($"{indent}  parts: none given for an object of the class {docObject?.GetType().Name} (the extractor parts the object frame's generated FailsafeInfoImplementation, not in the tree)");
+                return;
+            }
+            foreach (object part in parts)
+            {
+                var descriptor = part as DocObjectDescriptor;
+                PrintTree(extractor, descriptor != null ? descriptor.DocObject : part, descriptor != null ? descriptor.Title : part?.GetType().Name, attributes, indent + "  ", lines);
+            }
+        }
+
+        static string Describe(object item)
+        {
+            switch (item)
+            {
+                case ClientSubsection subsection:
+                    return $"heading {subsection.Level}: {subsection.Text}";
+                case SingleFragmentTable table:
+                    return $"table {table.Title}: {table.RootColumns.Count} columns, {table.Rows.Count} rows";
+                case KeyValuePair<string, string> xml:
+                    return $"{xml.Key}: {xml.Value}";
+                default:
+                    return item.GetType().Name;
+            }
+        }
+
+        /// <summary>The documentation service's log of what a printing client could not put into its document.</summary>
+        sealed class EventLog : IDocumentationEventLogger
+        {
+            public List<string> Warnings { get; } = new List<string>();
+
+            public void LogWarning(string text) => Warnings.Add(text);
         }
     }
 }
