@@ -69,9 +69,9 @@ namespace Tests
         }
 
         [Fact]
-        public void SafetyEditorOpensItsViewInTheViewManagersEditorUpToTheOnlineObjectOfItsController()
+        public void SafetyEditorGetsItsControllersOnlineObjectNotConnectedAndStopsAtTheFrameworksIconsOfItsLeafTree()
         {
-            Assert.Equal("S7FP.OpenSAE: stops at NotSupportedException: the start's object frame has no online types: no online object is created",
+            Assert.Equal("S7FP.OpenSAE: stops at ArgumentNullException: Value cannot be null." + Environment.NewLine + "Parameter name: value",
                 Host.Run("safety-window", "SafetyEditor"));
         }
     }

@@ -21,12 +21,14 @@ namespace Siemens.Automation.ObjectFrame.Meta
         public bool IsTypeOf(string modelClassName)
         {
             // The model class or one it derives from, by name. The name the model gives the class (its static FullName, e.g. a
-            // model class's name as its model states it) counts too.
+            // model class's name as its model states it) counts too, and so do the further base types of the meta model it
+            // names (its static BaseTypeNames: a model class has one base class).
             var modelType = MetaInfo.FindModelType(Id);
             for (var type = modelType; type != null; type = type.BaseType)
             {
                 if (type.FullName == modelClassName || type.Name == modelClassName
-                    || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly)?.GetValue(null) as string == modelClassName)
+                    || type.GetField("FullName", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly)?.GetValue(null) as string == modelClassName
+                    || (type.GetField("BaseTypeNames", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.DeclaredOnly)?.GetValue(null) as string[])?.Contains(modelClassName) == true)
                 {
                     return true;
                 }

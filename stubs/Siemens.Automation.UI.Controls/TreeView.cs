@@ -5,6 +5,12 @@ namespace Siemens.Automation.UI.Controls
     {
         private bool m_DisplayContextMenu = true;
 
+        /// <summary>A tree with an image list of its own, to which its users add their icons.</summary>
+        public TreeView()
+        {
+            ImageList = new System.Windows.Forms.ImageList();
+        }
+
         /// <summary>How folder nodes are drawn unless a node has a style of its own.</summary>
         public StyleInfo FolderDefaultStyle { get; set; } = new StyleInfo { FontColor = System.Drawing.SystemColors.WindowText, BackColor = System.Drawing.SystemColors.Window };
 

@@ -2,7 +2,9 @@
 // project's controller targets online to the stand-in controller (stubs/Devices) and back offline, keeps each target's
 // online state and the links of offline objects to their online partners, and tells the objects registered for online
 // and the state's listeners. A target goes online where the controller answers at its address (the setting of
-// Stubs.Devices.Controller); the start makes no online objects of the model (their types are the framework's).
+// Stubs.Devices.Controller). An offline object whose type has an online partner type (an S7 controller target: the
+// online controller target) gets its online object where a mode allows it: made transient in the online working
+// context, named as it, of its subtype, its own target, linked to it; not connected (the target's online state stays as it is).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +12,8 @@ using Siemens.Automation.Basics;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Meta;
+using Siemens.Welrator.HwConfiguration.Model;
+using Siemens.Welrator.HwConfiguration.Online.Model;
 using Start.Entries;
 using Stubs.Devices;
 
@@ -21,6 +25,12 @@ namespace Siemens.Automation.DomainServices
         readonly Dictionary<ICoreObject, TargetOnlineState> m_States = new Dictionary<ICoreObject, TargetOnlineState>();
         readonly Dictionary<ICoreObject, ICoreObject> m_OnlineByOffline = new Dictionary<ICoreObject, ICoreObject>();
         readonly List<KeyValuePair<int, IOnlineNotification>> m_Registered = new List<KeyValuePair<int, IOnlineNotification>>();
+
+        /// <summary>The online partner types of the model's offline types, as the framework's meta model pairs them.</summary>
+        static readonly Dictionary<TypeId, TypeId> s_OnlineTypes = new Dictionary<TypeId, TypeId>
+        {
+            [S7ControllerTargetData.TypeId] = S7ControllerOnlineTargetData.TypeId,
+        };
 
         public bool IsOnline => m_States.Values.Contains(TargetOnlineState.Online);
 
@@ -99,7 +109,7 @@ namespace Siemens.Automation.DomainServices
             ICoreObject online = FindOnlineObject(offlineObject);
             if (online == null && mode != OnlineCreateMode.NoCreate && mode != OnlineCreateMode.NormalOnlineMode)
             {
-                throw new NotSupportedException("the start's object frame has no online types: no online object is created");
+                online = CreateOnlinePartner(offlineObject, new CreateParams { Transient = true }, null);
             }
             return online;
         }
@@ -118,16 +128,32 @@ namespace Siemens.Automation.DomainServices
         /// <summary>The stand-in controller is no node of an accessible-devices list.</summary>
         public bool IsLifelistNode(ICoreObject instance) => false;
 
-        /// <summary>The start's object frame has no online types.</summary>
-        public bool HasOnlinePartnerType(ICoreObject offlineObject) => false;
+        public bool HasOnlinePartnerType(ICoreObject offlineObject) => offlineObject != null && GetOnlineType(offlineObject.GetObjectType()) != null;
 
-        public IObjectTypeInfo GetOnlineType(IObjectTypeInfo offlineType) => null;
+        public IObjectTypeInfo GetOnlineType(IObjectTypeInfo offlineType) =>
+            offlineType != null && s_OnlineTypes.TryGetValue(offlineType.Id, out TypeId online) ? offlineType.MetaInfo.GetObjectType(online) : null;
 
         public ICoreObject CreateOnlineObject(IObjectTypeInfo onlineType, ICoreObject onlineParent, bool initializeState) =>
-            throw new NotSupportedException("the start's object frame has no online types: no online object is created");
+            throw new NotSupportedException("the start makes an online object only as the partner of an offline one");
 
-        public ICoreObject CreateOnlinePartner(ICoreObject offlineObject, ICreateParams createParams, ICoreObject onlineParent) =>
-            throw new NotSupportedException("the start's object frame has no online types: no online object is created");
+        /// <summary>The offline object's online object, of its online partner type, named as it, of its subtype and linked to
+        /// it; an online target is its own target. Refused where its type has no online partner.</summary>
+        public ICoreObject CreateOnlinePartner(ICoreObject offlineObject, ICreateParams createParams, ICoreObject onlineParent)
+        {
+            IObjectTypeInfo onlineType = GetOnlineType(offlineObject.GetObjectType())
+                ?? throw new NotSupportedException($"{offlineObject.GetObjectType().FullName} has no online partner type: no online object is created");
+            ICoreObject online = (onlineParent?.Context ?? OnlineObjects).CreateObject(onlineType.Id, onlineParent, createParams);
+            var attributes = (ICoreAttributes)online.GetAttributeSet(typeof(ICoreAttributes));
+            var offlineAttributes = (ICoreAttributes)offlineObject.GetAttributeSet(typeof(ICoreAttributes));
+            attributes.Name = offlineAttributes.Name;
+            attributes.Subtype = offlineAttributes.Subtype;
+            if (ReferenceEquals(offlineObject.GetTarget(), offlineObject))
+            {
+                ((CoreContext)online.Context).SetTarget(online);
+            }
+            AddOffline2OnlineLink(offlineObject, online);
+            return online;
+        }
 
         public void DeleteOnlineObject(ICoreObject onlineObject)
         {
@@ -145,6 +171,11 @@ namespace Siemens.Automation.DomainServices
         public void RegisterForOnline(IOnlineNotification notificationTarget, int priority) => m_Registered.Add(new KeyValuePair<int, IOnlineNotification>(priority, notificationTarget));
 
         public void UnregisterForOnline(IOnlineNotification notificationTarget) => m_Registered.RemoveAll(r => ReferenceEquals(r.Value, notificationTarget));
+
+        /// <summary>The objects of the online working context (scope OnlineProject) the online objects are made in, opened on first use.</summary>
+        ICoreContext OnlineObjects => m_OnlineObjects ?? (m_OnlineObjects = (ICoreContext)new OnlineWorkingContext().Load("Siemens.Automation.ObjectFrame.CoreContext"));
+
+        ICoreContext m_OnlineObjects;
 
         /// <summary>A list of the one target, as the objects registered for online are told.</summary>
         static ICoreObjectCollection Targets(ICoreObject target)

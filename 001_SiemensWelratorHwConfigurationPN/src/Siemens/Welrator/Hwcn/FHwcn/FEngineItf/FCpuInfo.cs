@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
+using Siemens.Automation.DomainServices;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.Events;
 using Siemens.Automation.ObjectFrame.Meta;
@@ -107,7 +108,9 @@ namespace Siemens.Welrator.Hwcn.FHwcn.FEngineItf
 
         public ICoreObjectCollection GetRelatedObjectOfDeviceItemsByRelationId(ICoreObject deviceItemCore, RelationId relationId) => throw NotWritten();
 
-        public IFOnlineCpuInfo GetFOnlineCpuInfo(ICoreObject onlineCpuCore) => throw NotWritten();
+        /// <summary>The information on the online CPU, its operating mode as the framework's online service reads it.</summary>
+        public IFOnlineCpuInfo GetFOnlineCpuInfo(ICoreObject onlineCpuCore) =>
+            new FOnlineCpuInfo(onlineCpuCore, m_WorkingContext?.DlcManager.Load("Siemens.Automation.DomainServices.OnlineService") as IOnlineService);
 
         public bool IsGsdIoDevice(ICoreObject cpu, ushort laddr) => throw NotWritten();
 
