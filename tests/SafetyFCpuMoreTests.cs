@@ -21,7 +21,7 @@ namespace Tests
                 "printed tree (IncludeGotoTargets, SingleOmmittableSection, SingleNotOmmittableSection):",
                 "  FailsafeInfo of PLC_1",
                 "    content: none",
-                "    parts: none given for an object of the class CoreObjectInMemory (the extractor parts the object frame's generated FailsafeInfoImplementation, not in the tree)"),
+                "    parts: stops at the part titles, texts of 069's Resources.Master, whose .resx is not in the tree (MissingManifestResourceException)"),
                 Host.Run("safety-print"));
             Assert.Equal("Common.Print: no target", Host.Run("safety-print", "Print"));
         }

@@ -37,7 +37,7 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObject CreateObject(TypeId typeId, ICoreObject parent, ICreateParams createParams)
         {
-            return Created(Operation(() => Initialized(Link(Add(new CoreObjectInMemory(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams), createParams)));
+            return Created(Operation(() => Initialized(Link(Add(CoreObjectInMemory.Create(this, typeId, (createParams as CreateParams)?.Transient ?? false)), parent, createParams), createParams)));
         }
 
         /// <summary>Writes the initial values the create's parameters give (Initializer: per attribute set type, the values by

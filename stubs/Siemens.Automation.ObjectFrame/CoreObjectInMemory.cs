@@ -2,12 +2,17 @@
 // its attribute values held in memory by attribute set and slot, its links by relation; a service provider, as the
 // framework's objects are, and a property container of its attributes, as the framework's browsing reads it. Its events
 // (ICoreObjectEvents) are raised as its context reports its changes: an attribute written, a link added or removed, its deletion.
+// An object of a model type is, as the framework's, of the class made for that type, named after it (see Create).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Automation.ObjectFrame.Private;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Siemens.Automation.ObjectFrame.Implementations")]
 
 namespace Siemens.Automation.ObjectFrame
 {
@@ -24,6 +29,63 @@ namespace Siemens.Automation.ObjectFrame
             Context = context;
             m_TypeId = typeId;
             IsTransient = transient;
+        }
+
+        /// <summary>
+        /// A new object of the type. The framework gives an object of a model type a class of its own, named after the type (the model
+        /// class's name and "Implementation"), and its callers read that name (069's content extractor parts a FailsafeInfoImplementation):
+        /// so an object of a loaded model type is of such a class, made once per type, derived from this one; any other is of this class.
+        /// </summary>
+        internal static CoreObjectInMemory Create(ICoreContext context, TypeId typeId, bool transient)
+        {
+            ConstructorInfo constructor = ImplementationOf(typeId);
+            return constructor == null ? new CoreObjectInMemory(context, typeId, transient) : (CoreObjectInMemory)constructor.Invoke(new object[] { context, typeId, transient });
+        }
+
+        static readonly Dictionary<TypeId, ConstructorInfo> s_Implementations = new Dictionary<TypeId, ConstructorInfo>();
+        // The ids with no model type among the assemblies loaded, by how many were loaded.
+        static readonly Dictionary<TypeId, int> s_NoModelType = new Dictionary<TypeId, int>();
+        static ModuleBuilder s_ImplementationsModule;
+
+        static ConstructorInfo ImplementationOf(TypeId typeId)
+        {
+            if (typeId == TypeId.InvalidId)
+            {
+                return null;
+            }
+            lock (s_Implementations)
+            {
+                if (s_Implementations.TryGetValue(typeId, out ConstructorInfo known))
+                {
+                    return known;
+                }
+                int loaded = AppDomain.CurrentDomain.GetAssemblies().Length;
+                Type modelType = s_NoModelType.TryGetValue(typeId, out int count) && count == loaded ? null : MetaInfo.FindModelType(typeId);
+                if (modelType == null)
+                {
+                    s_NoModelType[typeId] = loaded;
+                    return null;
+                }
+                const string assembly = "Siemens.Automation.ObjectFrame.Implementations";
+                ModuleBuilder module = s_ImplementationsModule ?? (s_ImplementationsModule =
+                    AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(assembly), AssemblyBuilderAccess.Run).DefineDynamicModule(assembly));
+                string name = (modelType.Namespace == null ? "" : modelType.Namespace + ".") + modelType.Name + "Implementation";
+                Type[] parameters = { typeof(ICoreContext), typeof(TypeId), typeof(bool) };
+                Type implementation = module.GetType(name);
+                if (implementation == null)
+                {
+                    TypeBuilder builder = module.DefineType(name, TypeAttributes.Public | TypeAttributes.Class, typeof(CoreObjectInMemory));
+                    ILGenerator il = builder.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, parameters).GetILGenerator();
+                    il.Emit(OpCodes.Ldarg_0);
+                    il.Emit(OpCodes.Ldarg_1);
+                    il.Emit(OpCodes.Ldarg_2);
+                    il.Emit(OpCodes.Ldarg_3);
+                    il.Emit(OpCodes.Call, typeof(CoreObjectInMemory).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, parameters, null));
+                    il.Emit(OpCodes.Ret);
+                    implementation = builder.CreateType();
+                }
+                return s_Implementations[typeId] = implementation.GetConstructor(parameters);
+            }
         }
 
         public ICoreContext Context { get; }
@@ -117,10 +179,10 @@ namespace Siemens.Automation.ObjectFrame
             return new CoreObjectCollection(linked);
         }
 
-        /// <summary>A new object of this one's type in the context, with this one's attribute values and links.</summary>
+        /// <summary>A new object of this one's type (and class) in the context, with this one's attribute values and links.</summary>
         internal CoreObjectInMemory CreateCopy(ICoreContext context)
         {
-            var copy = new CoreObjectInMemory(context, m_TypeId, IsTransient);
+            var copy = Create(context, m_TypeId, IsTransient);
             foreach (KeyValuePair<object, object> value in m_Values)
             {
                 copy.m_Values[value.Key] = value.Value;

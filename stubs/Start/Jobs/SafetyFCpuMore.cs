@@ -101,6 +101,12 @@ namespace Start.Jobs
             {
                 parts = extractor.GetSubstructure(docObject, attributes);
             }
+            catch (System.Resources.MissingManifestResourceException e) when (e.Message.Contains("Printing.Resources.Master"))
+            {
+                // Each part's title is a text of the printing's resources (069's Resources.Master), whose .resx is not in the tree.
+                lines.Add($"{indent}  parts: stops at the part titles, texts of 069's Resources.Master, whose .resx is not in the tree ({e.GetType().Name})");
+                return;
+            }
             catch (Exception e)
             {
                 lines.Add($"{indent}  parts: stops at {e.GetType().Name}: {e.Message}");
@@ -108,9 +114,7 @@ namespace Start.Jobs
             }
             if (parts == null)
             {
-                // The extractor parts a failsafe info by the name of its class in the object frame (its generated
-                // FailsafeInfoImplementation), which the stand-in object frame does not make.
-                lines.Add($"{indent}  parts: none given for an object of the class {docObject?.GetType().Name} (the extractor parts the object frame's generated FailsafeInfoImplementation, not in the tree)");
+                lines.Add($"{indent}  parts: none given for an object of the class {docObject?.GetType().Name}");
                 return;
             }
             foreach (object part in parts)
