@@ -14,14 +14,17 @@ namespace Tests
         }
 
         [Fact]
-        public void PrintOfTheFCpusSafetyProgramStopsAtThePartsOfItsFailsafeInfo()
+        public void PrintOfTheFCpusSafetyProgramStopsAtTheSummarysFHardwarePrintClient()
         {
             Assert.Equal(string.Join(System.Environment.NewLine,
                 "Common.DocumentSelectionRequest: Completed FailsafeInfo IncludeGotoTargets, SingleOmmittableSection, SingleNotOmmittableSection by FailsafeContentExtractor",
                 "printed tree (IncludeGotoTargets, SingleOmmittableSection, SingleNotOmmittableSection):",
                 "  FailsafeInfo of PLC_1",
                 "    content: none",
-                "    parts: stops at the part titles, texts of 069's Resources.Master, whose .resx is not in the tree (MissingManifestResourceException)"),
+                "    PrintingSummaryContent (title: no text)",
+                "      content: none",
+                "      (the summary's extraction stops at the F-hardware print client DLC Siemens.Welrator.Hwcn.FHwcn.FEngineItf.Printing.FHwcnPrintLogic: no class of the tree)",
+                "      parts: none given for an object of the class PrintingSummaryContent"),
                 Host.Run("safety-print"));
             Assert.Equal("Common.Print: no target", Host.Run("safety-print", "Print"));
         }

@@ -78,6 +78,8 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
+        const string FHwcnPrintLogic = "Siemens.Welrator.Hwcn.FHwcn.FEngineItf.Printing.FHwcnPrintLogic";
+
         static void PrintTree(IDocumentationContentExtractor extractor, object docObject, string title, IDocumentationAttributes attributes, string indent, List<string> lines)
         {
             var document = new ClientContentDocument(attributes);
@@ -95,17 +97,16 @@ namespace Start.Jobs
             if (document.Items.Count == 0)
             {
                 lines.Add(indent + "  content: none");
+                if (docObject?.GetType().Name == "PrintingSummaryContent" && Dlc.Load(FHwcnPrintLogic) == null)
+                {
+                    // The summary's extraction loads the F-hardware configuration's print client first and ends where it does not load.
+                    lines.Add($"{indent}  (the summary's extraction stops at the F-hardware print client DLC {FHwcnPrintLogic}: no class of the tree)");
+                }
             }
             object[] parts;
             try
             {
                 parts = extractor.GetSubstructure(docObject, attributes);
-            }
-            catch (System.Resources.MissingManifestResourceException e) when (e.Message.Contains("Printing.Resources.Master"))
-            {
-                // Each part's title is a text of the printing's resources (069's Resources.Master), whose .resx is not in the tree.
-                lines.Add($"{indent}  parts: stops at the part titles, texts of 069's Resources.Master, whose .resx is not in the tree ({e.GetType().Name})");
-                return;
             }
             catch (Exception e)
             {
@@ -120,7 +121,8 @@ namespace Start.Jobs
             foreach (object part in parts)
             {
                 var descriptor = part as DocObjectDescriptor;
-                PrintTree(extractor, descriptor != null ? descriptor.DocObject : part, descriptor != null ? descriptor.Title : part?.GetType().Name, attributes, indent + "  ", lines);
+                // A part's title is a text of 069's Resources.Master: its .resx is not in the tree, the empty one embedded gives none.
+                PrintTree(extractor, descriptor != null ? descriptor.DocObject : part, descriptor != null ? descriptor.Title ?? $"{descriptor.DocObject?.GetType().Name} (title: no text)" : part?.GetType().Name, attributes, indent + "  ", lines);
             }
         }
 
