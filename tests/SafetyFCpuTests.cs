@@ -69,10 +69,11 @@ namespace Tests
         }
 
         [Fact]
-        public void SafetyEditorGetsItsControllersOnlineObjectNotConnectedAndStopsAtTheFrameworksIconsOfItsLeafTree()
+        public void SafetyEditorGetsPastTheFrameworksIconsOfItsLeafTreeAndStopsAtTheSafetyUIsOwnIconResources()
         {
-            Assert.Equal("S7FP.OpenSAE: stops at ArgumentNullException: Value cannot be null." + Environment.NewLine + "Parameter name: value",
-                Host.Run("safety-window", "SafetyEditor"));
+            string output = Host.Run("safety-window", "SafetyEditor");
+            Assert.StartsWith("S7FP.OpenSAE: stops at MissingManifestResourceException:", output);
+            Assert.Contains("\"Siemens.Welrator.Safety.UI.Resources.Global.resources\"", output);
         }
     }
 }

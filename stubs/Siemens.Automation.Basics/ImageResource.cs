@@ -1,6 +1,7 @@
 // Stands in for the host framework's Siemens.Automation.Basics.ImageResource: an image, given as such or named by
 // the resources (a resource class, or an assembly and its resource set) it is read from when first asked for;
-// one made of pictures under an id is kept, and asked for again, by that id.
+// one made of pictures under an id is kept, and asked for again, by that id. The host framework's own icon library (its
+// basics assembly's icon resource set, as callers name it) is not here: its icons are plain blank images (16x16).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -77,6 +78,12 @@ namespace Siemens.Automation.Basics
         /// <summary>The image of that name in the resource set of the (loaded) assembly of that file name.</summary>
         public ImageResource(string assemblyName, string resourceName, string iconIdOrFilename)
         {
+            if (string.Equals(assemblyName, "Siemens.Automation.Basics.dll", StringComparison.OrdinalIgnoreCase) && resourceName == "Siemens.Automation.Basics.Icons")
+            {
+                m_Image = new Bitmap(16, 16);
+                m_Loaded = true;
+                return;
+            }
             m_ResourceManager = () =>
             {
                 var assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic &&
