@@ -14,7 +14,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PrintOfTheFCpusSafetyProgramStopsAtTheSummarysFHardwarePrintClient()
+        public void PrintOfTheFCpusSafetyProgramStopsAtTheSummarysSignatureService()
         {
             Assert.Equal(string.Join(System.Environment.NewLine,
                 "Common.DocumentSelectionRequest: Completed FailsafeInfo IncludeGotoTargets, SingleOmmittableSection, SingleNotOmmittableSection by FailsafeContentExtractor",
@@ -22,8 +22,9 @@ namespace Tests
                 "  FailsafeInfo of PLC_1",
                 "    content: none",
                 "    PrintingSummaryContent (title: no text)",
+                "      content: stops, the safety signature service does not attach: its assemblies' signature check stays in force (DllNotFoundException)",
                 "      content: none",
-                "      (the summary's extraction stops at the F-hardware print client DLC Siemens.Welrator.Hwcn.FHwcn.FEngineItf.Printing.FHwcnPrintLogic: no class of the tree)",
+                "      F-hardware print tree: Master Name=PLC_1",
                 "      parts: none given for an object of the class PrintingSummaryContent"),
                 Host.Run("safety-print"));
             Assert.Equal("Common.Print: no target", Host.Run("safety-print", "Print"));

@@ -8,6 +8,7 @@ using Siemens.Automation.CommonServices;
 using Siemens.Automation.CommonServices.Printing.Content;
 using Siemens.Automation.CommonServices.Printing.Service;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.HwConfiguration.FHwcn.Safety.Printing;
 using Start.Entries;
 
 namespace Start.Jobs
@@ -40,11 +41,14 @@ namespace Start.Jobs
         }
 
         [Job("safety-print", "[COMMAND] - sends Common.DocumentSelectionRequest (or Common.COMMAND) with the controller PLC_1 as FCpu to the safety printing's document selection target, as the editor's print does, "
-            + "and prints its result, then the tree the documentation service prints of the documentation object it hands the printing: each part's content and parts as the object's content extractor gives them")]
+            + "and prints its result, then the tree the documentation service prints of the documentation object it hands the printing: each part's content and parts as the object's content extractor gives them; "
+            + "PLC_1 holds its program blocks with Main (OB1), as a new controller does; at the summary part, the F-hardware print tree that 001's F-hardware print client gives the extraction")]
         static string Print(string[] args)
         {
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             ICoreObject plc = SafetyFCpu.Controller(context, "PLC_1", true);
+            // Its program blocks with the main OB, as a new controller has them.
+            LangBlocks.Blocks(context, plc, "OB1=Main");
             var target = (ICommandTarget)Dlc.Load("Siemens.Welrator.Safety.Printing.DocumentSelectionCommandTarget");
             var command = new Command("Common." + (args.Length > 0 ? args[0] : "DocumentSelectionRequest")) { Arguments = new NameObjectCollection { ["FCpu"] = plc }, WorkingContext = Dlc.WorkingContext };
             if (!target.IsResponsible(command))
@@ -73,14 +77,14 @@ namespace Start.Jobs
                 var attributes = new DocumentationAttributes();
                 attributes.Add("SelectedOptions", parameter.SupportedDocumentationOptions);
                 lines.Add($"printed tree ({parameter.SupportedDocumentationOptions}):");
-                PrintTree(extractor, parameter.DocumentationObject, $"{parameter.DocumentationObjectName} of {((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Name}", attributes, "  ", lines);
+                PrintTree(extractor, parameter.DocumentationObject, $"{parameter.DocumentationObjectName} of {((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Name}", attributes, "  ", lines, plc);
             }
             return string.Join(Environment.NewLine, lines);
         }
 
         const string FHwcnPrintLogic = "Siemens.Welrator.Hwcn.FHwcn.FEngineItf.Printing.FHwcnPrintLogic";
 
-        static void PrintTree(IDocumentationContentExtractor extractor, object docObject, string title, IDocumentationAttributes attributes, string indent, List<string> lines)
+        static void PrintTree(IDocumentationContentExtractor extractor, object docObject, string title, IDocumentationAttributes attributes, string indent, List<string> lines, ICoreObject plc)
         {
             var document = new ClientContentDocument(attributes);
             var log = new EventLog();
@@ -88,6 +92,11 @@ namespace Start.Jobs
             try
             {
                 extractor.GetContent(docObject, document, log);
+            }
+            catch (InvalidOperationException e) when (e.Message.Contains(SignatureService) && Dlc.Failed.TryGetValue(SignatureService, out Exception refusal))
+            {
+                // The summary's print data engine asks the safety signature service of the F-CPU's compile.
+                lines.Add($"{indent}  content: stops, the safety signature service does not attach: its assemblies' signature check stays in force ({Innermost(refusal).GetType().Name})");
             }
             catch (Exception e)
             {
@@ -97,11 +106,11 @@ namespace Start.Jobs
             if (document.Items.Count == 0)
             {
                 lines.Add(indent + "  content: none");
-                if (docObject?.GetType().Name == "PrintingSummaryContent" && Dlc.Load(FHwcnPrintLogic) == null)
-                {
-                    // The summary's extraction loads the F-hardware configuration's print client first and ends where it does not load.
-                    lines.Add($"{indent}  (the summary's extraction stops at the F-hardware print client DLC {FHwcnPrintLogic}: no class of the tree)");
-                }
+            }
+            if (docObject?.GetType().Name == "PrintingSummaryContent" && Dlc.Load(FHwcnPrintLogic) is IFailsafePrintClient hwcn)
+            {
+                // The F-hardware configuration's print tree, as the summary's extraction asks it of the F-hardware print client.
+                lines.Add($"{indent}  F-hardware print tree: {Describe(hwcn.GetPrintData(plc) as IPrintNode)}");
             }
             object[] parts;
             try
@@ -122,7 +131,7 @@ namespace Start.Jobs
             {
                 var descriptor = part as DocObjectDescriptor;
                 // A part's title is a text of 069's Resources.Master: its .resx is not in the tree, the empty one embedded gives none.
-                PrintTree(extractor, descriptor != null ? descriptor.DocObject : part, descriptor != null ? descriptor.Title ?? $"{descriptor.DocObject?.GetType().Name} (title: no text)" : part?.GetType().Name, attributes, indent + "  ", lines);
+                PrintTree(extractor, descriptor != null ? descriptor.DocObject : part, descriptor != null ? descriptor.Title ?? $"{descriptor.DocObject?.GetType().Name} (title: no text)" : part?.GetType().Name, attributes, indent + "  ", lines, plc);
             }
         }
 
@@ -136,10 +145,16 @@ namespace Start.Jobs
                     return $"table {table.Title}: {table.RootColumns.Count} columns, {table.Rows.Count} rows";
                 case KeyValuePair<string, string> xml:
                     return $"{xml.Key}: {xml.Value}";
+                case IPrintNode node:
+                    return $"{node.Type}" + string.Concat(node.List.Select(e => $" {e.PrintId}={e.Value}")) + (node.Children?.Length > 0 ? $" ({node.Children.Length} nodes below)" : "");
+                case null:
+                    return "none";
                 default:
                     return item.GetType().Name;
             }
         }
+
+        static Exception Innermost(Exception e) => e.InnerException == null ? e : Innermost(e.InnerException);
 
         /// <summary>The documentation service's log of what a printing client could not put into its document.</summary>
         sealed class EventLog : IDocumentationEventLogger
