@@ -13,11 +13,12 @@ namespace Tests
         {
             string result = Host.Run("block-find", "OB1=Main,FB2=Motor,DB4=Data,UDT5=Point,FC3=Ns.Calc", "Motor", "Data", "Point", "Calc@Ns", "main", "Calc");
 
-            Assert.Contains("Motor: 'Motor' FB2 (ClassicCodeBlock)", result);
+            // A new block (target group none) takes its controller's block logic: the S7-1500's Plus logic.
+            Assert.Contains("Motor: 'Motor' FB2 (PlusCodeBlock)", result);
             // A data block's class reads InstanceDataBlock, a type's Datatype: the absolute name gives the model's code of either.
-            Assert.Contains("Data: 'Data' DB4 (ClassicDataBlock)", result);
+            Assert.Contains("Data: 'Data' DB4 (PlusDataBlock)", result);
             Assert.Contains("Point: 'Point' UDT5 (UserDatatype)", result);
-            Assert.Contains("Calc@Ns: 'Ns.Calc' FC3 (ClassicCodeBlock)", result);
+            Assert.Contains("Calc@Ns: 'Ns.Calc' FC3 (PlusCodeBlock)", result);
             // The folder's lookup compares names as they are written; a name without its namespace is another name.
             Assert.Contains("main: none", result);
             Assert.Contains("Calc: none", result);
@@ -27,7 +28,7 @@ namespace Tests
         public void BlockFindJobGivesABlockWithoutANumberTheFirstFreeOneOfTheDescribedRange()
         {
             // The block factory's query of the target's blocks finds none made here, so both free numbers are the range's first.
-            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (ClassicCodeBlock)", "Motor: 'Motor' FB1 (ClassicCodeBlock)"),
+            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (PlusCodeBlock)", "Motor: 'Motor' FB1 (PlusCodeBlock)"),
                 Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
             // An OB's free number depends on its OB type, which the job doesn't give.
             Assert.Equal("obSubType", Assert.Throws<ArgumentNullException>(() => Host.Run("block-find", "OB=Main", "Main")).ParamName);

@@ -32,10 +32,12 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "FB1=Motor:STL,FB2=Pump:LAD", "Motor:motor.awl", "Pump:pump.awl");
 
-            // The STL block keeps the network it was given (its compile unit stays linked to it) and passes the support check
-            // against the S7-1500's compiler description (009's Data\IECPL\BlockLogic\Compiler); its text stops where the type's does.
-            Assert.Equal("Motor:motor.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in PredefinedType..ctor)"
-                + System.Environment.NewLine + "Pump:pump.awl: Error (FeedbackBlocklogic: BL_NOT_ALL_BRIVOBEX_OR_STL_FILES); no file", result);
+            // The STL block keeps the network it was given (its compile unit stays linked to it), passes the support check
+            // against the S7-1500's compiler description (009's Data\IECPL\BlockLogic\Compiler) and its unit (context Plain) is
+            // written by 004's STL unit compiler, which the description names for STL units based on AWL; LAD has no source form.
+            Assert.Equal(string.Join(System.Environment.NewLine, "Motor:motor.awl: SceChanged; 9 lines", "  FUNCTION_BLOCK \"Motor\"",
+                "  { S7_Optimized_Access := 'FALSE' }", "  ", "  BEGIN", "  NETWORK", "  TITLE = ", "  END_FUNCTION_BLOCK", "  ", "  ",
+                "Pump:pump.awl: Error (FeedbackBlocklogic: BL_NOT_ALL_BRIVOBEX_OR_STL_FILES); no file"), result);
         }
 
         [Fact]
@@ -45,7 +47,7 @@ namespace Tests
 
             // The make service reads each block's subtype, and is initialized again after the first export disposed it. The function
             // (an FC's interface context) has no interface sections: its interface stays uninitialized.
-            Assert.Equal("Motor+Calc:mc.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in PredefinedType..ctor)"
+            Assert.Equal("Motor+Calc:mc.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in MemberViewUtils.GetBlockInterfaceSection)"
                 + System.Environment.NewLine + "Calc+Motor:cm.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in MemberViewUtils.GetBlockInterfaceSection)", result);
         }
 
@@ -54,10 +56,11 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "OB1=Main:STL:ProgramCycle,OB100=Start:STL", "Main:main.awl", "Start:start.awl");
 
-            // A new block's target group is none, its target context the empty one. An OB on the S7-1500 (a Plus controller) needs
-            // its OB type: without it the OB is not supported (BL_UNKNOWN_OB_TYPE_NOT_SUPPORTED) and left out of the file; with it the
-            // check reads the OB's data through the Plus block logic, which 009's block factory gives only a block of the group None.
-            Assert.Equal("Main:main.awl: refused: InvalidCastException: Specified cast is not valid. (in BlockBase.UpdateSupportState)"
+            // A new block's target group is none (Undef), so 009's block factory gives it the logic of its controller: the
+            // S7-1500's Plus logic. An OB on it needs its OB type: without it the OB is not supported
+            // (BL_UNKNOWN_OB_TYPE_NOT_SUPPORTED) and left out of the file; with it the OB's source is written.
+            Assert.Equal(string.Join(System.Environment.NewLine, "Main:main.awl: SceChanged; 9 lines", "  ORGANIZATION_BLOCK \"Main\"",
+                "  { S7_Optimized_Access := 'FALSE' }", "  ", "  BEGIN", "  NETWORK", "  TITLE = ", "  END_ORGANIZATION_BLOCK", "  ", "  ")
                 + System.Environment.NewLine + "Start:start.awl: SceChanged; 0 lines", result);
         }
     }

@@ -420,7 +420,8 @@ namespace Start.Entries
         /// facades of the PLC languages) under 064's Dlcs.IecplUtilities, by which 048 and the safety parts load it. 014's
         /// cross-reference data source under 036's DlcIds.Iecpl.CrossRef.XRefDataSource, by which 021's ident manager and 014's
         /// analyzers load it; 034's cross-reference lookup under the id 006's open-block dispatcher loads it by; 027's rid service
-        /// factory DLC under 064's Dlcs.SplOnlineRidService, by which 073's online service factory loads it.</summary>
+        /// factory DLC under 064's Dlcs.SplOnlineRidService, by which 073's online service factory loads it; 004's STL unit compiler factory under 035's
+        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -458,6 +459,7 @@ namespace Start.Entries
             ["Simatic.Lang.CrossReference.IECPL_XRefDataSource"] = "Siemens.Welrator.Lang.CrossReference.Services.IECPL_XRefDataSource",
             ["Siemens.Welrator.PlcLanguages.XRef.PLCrossRef.XRefLookup"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess.XRefLookup+Dlc",
             ["SPL.Online.RidServiceFactory"] = "Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService.RidServiceFactoryDlc",
+            ["IECPL.STL.UnitCompiler"] = "Siemens.Welrator.PlcLanguages.BlockLogic.STLUnitCompiler",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

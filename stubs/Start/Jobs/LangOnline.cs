@@ -164,9 +164,8 @@ namespace Start.Jobs
                 controller.Load(ParseBlock(block));
             }
             ICoreContext project = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
-            ICoreObject plc = project.CreateObject(ControllerTargetData.TypeId, null, null);
-            ((ICoreAttributes)plc.GetAttributeSet(typeof(ICoreAttributes))).Name = "PLC_1";
-            ((CoreContext)project).SetTarget(plc);
+            // A controller target as the other jobs make it (an S7-1500, its block logic's subtype set).
+            ICoreObject plc = LangEditors.NewTarget(project);
             var lines = new List<string>();
             try
             {

@@ -49,8 +49,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             private string m_Title = string.Empty;
             private UnitSubtype m_UnitSubType = UnitSubtype.Standard;
 
-            // Data for CUData
-            private string m_ProgrammingContext = string.Empty;
+            // Data for CUData (a new unit's context is the default one, Plain, which the unit compilers attach to)
+            private string m_ProgrammingContext = "Plain";
 
             private bool m_InheritLibVersion;
             private string m_XmlData = string.Empty;

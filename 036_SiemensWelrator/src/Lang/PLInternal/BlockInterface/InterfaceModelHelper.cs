@@ -181,11 +181,11 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				return InterfaceContext.FBSource;
 			case BlockClass.PlcInstanceDataBlockStructured:
 				return InterfaceContext.InstanceDB_Structured;
-			case BlockClass.PlcGlobalDataBlock:
+			case BlockClass.PlcGlobalDataBlock: case BlockClass.DB:
 				return InterfaceContext.GlobalDb;
 			case BlockClass.PlcInstanceDataBlock:
 				return InterfaceContext.GlobalDbOrGlobalDbSourceFB;
-			case BlockClass.PlcFunctionBlockTemplate: case BlockClass.FC:
+			case BlockClass.PlcFunctionBlockTemplate: case BlockClass.FC: case BlockClass.OB:
 			case BlockClass.PCFunctionBlock:
 			case BlockClass.SDBType:
 				return InterfaceContext.FC;

@@ -76,7 +76,8 @@ namespace Siemens.Welrator.Lang.Model.Blocks
         General = 7,
         IEC_LANGUAGES = 8,
         MasterCopy = 9,
-        None = 10,
+        // The block factory's name of no target group (a new block's: Undef), whose logic it takes from the controller.
+        None = Undef,
         PLCUser = 11,
         PlcContentConvetorOfflineOnlineCode = 12,
         PlcLanguage = 13,
