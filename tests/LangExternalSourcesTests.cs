@@ -63,5 +63,15 @@ namespace Tests
                 "  { S7_Optimized_Access := 'FALSE' }", "  ", "  BEGIN", "  NETWORK", "  TITLE = ", "  END_ORGANIZATION_BLOCK", "  ", "  ")
                 + System.Environment.NewLine + "Start:start.awl: SceChanged; 0 lines", result);
         }
+
+        [Fact]
+        public void ExtSourceExportJobWritesADataBlocksSourceInItsGlobalContext()
+        {
+            string result = Host.Run("ext-source", "export", "DB2=Data:DB", "Data:data.db");
+
+            // A data block's interface context is a global DB's, whose block type family the block interface reads as DB.
+            Assert.StartsWith(string.Join(System.Environment.NewLine, "Data:data.db: SceChanged; 9 lines", "  DATA_BLOCK \"Data\""), result);
+            Assert.Contains("  END_DATA_BLOCK", result);
+        }
     }
 }

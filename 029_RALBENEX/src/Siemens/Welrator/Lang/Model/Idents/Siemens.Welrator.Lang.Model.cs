@@ -1733,7 +1733,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         OwnedByVersion = 1 << 25,
         FCOrFCSource = 1 << 26,
         GlobalDbOrGlobalDbSourceFB = 1 << 27,
-        GlobalDb = 1 << 28,
+        // The block interface's name of a global data block's context (GetBlockTypeFamily reads it as DB_GLOBAL).
+        GlobalDb = DB,
         LibraryElement = 1 << 29,
         MS10xTarget = 1 << 30,
         RequiredStepVersion = unchecked((int)0x80000000),
