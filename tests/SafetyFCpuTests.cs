@@ -69,11 +69,18 @@ namespace Tests
         }
 
         [Fact]
-        public void SafetyEditorGetsPastTheFrameworksIconsOfItsLeafTreeAndStopsAtTheSafetyUIsOwnIconResources()
+        public void SafetyEditorOpensOnTheGeneralLeafShowsItsViewsUpToTheRuntimeGroupsKnowledgeBaseAndCloses()
         {
-            string output = Host.Run("safety-window", "SafetyEditor");
-            Assert.StartsWith("S7FP.OpenSAE: stops at MissingManifestResourceException:", output);
-            Assert.Contains("\"Siemens.Welrator.Safety.UI.Resources.Global.resources\"", output);
+            string[] lines = Host.Run("safety-window", "SafetyEditor").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal("S7FP.OpenSAE: Refuse", lines[0]);
+            Assert.StartsWith("editor 'ShortCaption'", lines[1]);
+            Assert.Contains("          FailsafeGeneralLeaf ", lines);
+            Assert.Contains(lines, l => l.StartsWith("S7FP.OpenSAE FailsafeLeaf=AddRuntimeGroup: stops at DirectoryNotFoundException:") && l.Contains("S7FP/BusinessLogic/KnowledgeBase"));
+            Assert.Contains("S7FP.OpenSAE FailsafeLeaf=FCommunications: Refuse", lines);
+            Assert.Contains("          FailsafeCommunicationsLeaf ", lines);
+            Assert.Contains("          FailsafeProtectionLeaf ProtectionLeaf", lines);
+            Assert.Contains("              Button m_ButtonDefineChange 'HeadingButtonDefine'", lines);
+            Assert.Equal("editor closed: True", lines[lines.Length - 1]);
         }
     }
 }

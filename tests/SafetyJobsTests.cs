@@ -1,5 +1,4 @@
 using System;
-using System.Resources;
 using Start;
 using Xunit;
 
@@ -51,10 +50,13 @@ namespace Tests
         }
 
         [Fact]
-        public void WindowJobStopsAtTheViewsIconResources()
+        public void WindowJobShowsAPasswordViewWithItsControlsAndListsTheViewsForAnUnknownName()
         {
             Assert.StartsWith("no window nothing; the windows: change-password, define-password", Host.Run("safety-window", "nothing"));
-            Assert.Throws<MissingManifestResourceException>(() => Host.Run("safety-window", "define-password"));
+            string output = Host.Run("safety-window", "define-password");
+            Assert.StartsWith("Siemens.Welrator.Safety.UI.DefinePasswordView: 'DefinePasswordView'", output);
+            Assert.Contains("  SecureTextBox m_textBoxConfirmPassword", output);
+            Assert.Contains("  GraphicsContainer m_graphicContainerLock", output);
         }
 
         [Fact]

@@ -66,7 +66,6 @@ namespace Siemens.Welrator.Safety.Interface
         FDataBlocks = 18,
         FProgram = 19,
         F_ProgTree = 20,
-        FailsafeCpu = 21,
         FailsafeCpuProtection = 22,
         FailsafeRuntimeGroup = 23,
         GeneralPropertiesConfigNotMatchingEsd = 24,
@@ -76,12 +75,15 @@ namespace Siemens.Welrator.Safety.Interface
         NONE = None,
         PROGRAM_SETTINGS_STORED_SAFETY_SYSTEM_VERSION = 28,
         ProjectProperties = 29,
-        RuntimeGroups = 30,
         SafetyProgram = 31,
         SafetySystemVersion = 32,
         SourceExpert = 33,
-        // The runtime group leaves' spelling of RuntimeGroup and AddRuntimeGroup.
+        // The runtime group leaves' spelling of RuntimeGroup and AddRuntimeGroup; the editor's container finds the leaf
+        // that holds the runtime groups' nodes, the add runtime group leaf, as RuntimeGroups.
         Runtimegroup = RuntimeGroup,
         AddRuntimegroup = AddRuntimeGroup,
+        RuntimeGroups = AddRuntimeGroup,
+        // The editor opens on the F-CPU's leaf, the general leaf, as FailsafeCpu.
+        FailsafeCpu = General,
     }
 }

@@ -32,5 +32,15 @@ namespace Siemens.Automation.UI.Controls
             get { return BorderStyle != System.Windows.Forms.BorderStyle.None; }
             set { BorderStyle = value ? System.Windows.Forms.BorderStyle.FixedSingle : System.Windows.Forms.BorderStyle.None; }
         }
+
+        /// <summary>The image shown; the control keeps it when it is disposed (its owner disposes the image after it),
+        /// where Mono's picture box lets it go.</summary>
+        public new System.Drawing.Image Image
+        {
+            get { return base.Image ?? m_Image; }
+            set { m_Image = value; base.Image = value; }
+        }
+
+        private System.Drawing.Image m_Image;
     }
 }

@@ -303,6 +303,20 @@ namespace Start.Jobs
                         timer.Stop();
                         lines.Add($"editor '{form.Text}' {form.ClientSize.Width}x{form.ClientSize.Height}, {frame.EditorState}");
                         LangTechnology.Describe(form, 1, lines);
+                        // Its other views, each as the command opens the editor on a leaf (its argument FailsafeLeaf).
+                        foreach (string leaf in new[] { "AddRuntimeGroup", "FCommunications", "Protection" })
+                        {
+                            int at = lines.Count;
+                            lines.Add(Step($"S7FP.OpenSAE FailsafeLeaf={leaf}", () =>
+                            {
+                                ICommand command = processor.CreateCommand("S7FP.OpenSAE", info, new NameObjectCollection { ["FailsafeLeaf"] = leaf }, (ICommandTarget)Dlc.Load(editor));
+                                return processor.Execute(command).CommandResult.ReturnCode.ToString();
+                            }));
+                            if (!lines[at].Contains(": stops at "))
+                            {
+                                LangTechnology.Describe(form, 1, lines);
+                            }
+                        }
                         form.Close();
                     };
                     timer.Start();
