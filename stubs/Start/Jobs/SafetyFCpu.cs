@@ -264,7 +264,8 @@ namespace Start.Jobs
         /// <summary>
         /// safety-window SafetyEditor: 074's safety administration editor opened on the F-CPU PLC_1 as the command S7FP.OpenSAE on its fail-safe
         /// info opens it (on the UI thread, under xvfb-run -a), the command's result printed; the editor the view manager opened is shown for a
-        /// while, its visible controls printed, and closed again as its window is closed.
+        /// while, its visible controls printed, then opened by the command on its runtime groups, F-communication and protection leaves (each
+        /// result and the controls printed), and closed again as its window is closed.
         /// </summary>
         internal static string Editor(int milliseconds)
         {

@@ -29,7 +29,8 @@ namespace Start.Jobs
         [Job("safety-window", "NAME [MILLISECONDS] - makes one of the safety UI's password views (define-password, change-password, login-password, login-password-online) "
             + "as the view manager makes it for its dialog, for PLC_1, shows it under xvfb-run -a for a while (300 ms), prints its visible controls and closes it; "
             + "no password is checked or made; an unknown NAME lists the names it knows; SafetyEditor: 074's safety administration editor opened on the F-CPU PLC_1 by S7FP.OpenSAE "
-            + "in the view manager's editor window, shown and closed the same way")]
+            + "in the view manager's editor window on its general leaf, then on its runtime groups, F-communication and protection leaves (the command's FailsafeLeaf argument), "
+            + "its visible controls printed after each, and closed")]
         static string Window(string[] args)
         {
             if (args.Length > 0 && args[0] == "SafetyEditor")
