@@ -264,7 +264,8 @@ namespace Start.Jobs
         /// <summary>
         /// safety-window SafetyEditor: 074's safety administration editor opened on the F-CPU PLC_1 as the command S7FP.OpenSAE on its fail-safe
         /// info opens it (on the UI thread, under xvfb-run -a), the command's result printed; the editor the view manager opened is shown for a
-        /// while, its visible controls printed, and closed again as its window is closed.
+        /// while, its visible controls printed, then opened by the command on its runtime groups, F-communication and protection leaves (each
+        /// result and the controls printed), and closed again as its window is closed.
         /// </summary>
         internal static string Editor(int milliseconds)
         {
@@ -303,6 +304,20 @@ namespace Start.Jobs
                         timer.Stop();
                         lines.Add($"editor '{form.Text}' {form.ClientSize.Width}x{form.ClientSize.Height}, {frame.EditorState}");
                         LangTechnology.Describe(form, 1, lines);
+                        // Its other views, each as the command opens the editor on a leaf (its argument FailsafeLeaf).
+                        foreach (string leaf in new[] { "AddRuntimeGroup", "FCommunications", "Protection" })
+                        {
+                            int at = lines.Count;
+                            lines.Add(Step($"S7FP.OpenSAE FailsafeLeaf={leaf}", () =>
+                            {
+                                ICommand command = processor.CreateCommand("S7FP.OpenSAE", info, new NameObjectCollection { ["FailsafeLeaf"] = leaf }, (ICommandTarget)Dlc.Load(editor));
+                                return processor.Execute(command).CommandResult.ReturnCode.ToString();
+                            }));
+                            if (!lines[at].Contains(": stops at "))
+                            {
+                                LangTechnology.Describe(form, 1, lines);
+                            }
+                        }
                         form.Close();
                     };
                     timer.Start();
