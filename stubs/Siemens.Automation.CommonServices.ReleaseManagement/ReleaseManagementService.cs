@@ -12,7 +12,7 @@ namespace Siemens.Automation.CommonServices.ReleaseManagement
     [DlcServiceId("Siemens.Automation.CommonServices.ReleaseManagement.ReleaseManagementService")]
     public sealed class ReleaseManagementService : IReleaseManagementService, IDlc
     {
-        public Version ProjectCompatibilityVersion { get; } = new Version(21, 0);
+        public Version ProjectCompatibilityVersion { get; } = new Version(21, 0, 0, 0);
 
         public void UpdateProductVersions(IEnumerable<ICoreObject> coreObjects)
         {

@@ -1498,18 +1498,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// The current version
         /// </summary>
         Current = 0x15000000,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
+        // Members the PLC languages name that this copy lacked: the version each name means (PV15_01 is 15.1, as V15_10);
+        // PV14_06, PV14_0A and PV18_0A, which no member confirms, keep values after the last one.
         PV14_06 = 4294967040,
         PV14_0A = 4294967041,
-        PV15_00 = 4294967042,
-        PV15_01 = 4294967043,
-        PV16_00 = 4294967044,
-        PV17_00 = 4294967045,
-        PV18_00 = 4294967046,
+        PV15_00 = V15_00,
+        PV15_01 = V15_10,
+        PV16_00 = V16_00,
+        PV17_00 = V17_00,
+        PV18_00 = V18_00,
         PV18_0A = 4294967047,
-        PV19_00 = 4294967048,
-        PV20_00 = 4294967049,
-        PV21_00 = 4294967050,
+        PV19_00 = V19_00,
+        PV20_00 = V20_00,
+        PV21_00 = V21_00,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
         Invalid = 4294967051,
         Version_Mask = 4294967052,
