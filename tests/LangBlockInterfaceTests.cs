@@ -6,8 +6,6 @@ namespace Tests
 {
     public class LangBlockInterfaceTests
     {
-        const string Namespace = "http://www.plc-schemas.example/automation/Openness/SW/Interface/";
-
         [Fact]
         public void IfaceXmlJobGoesPastTheProjectVersionToTheRootPartOfTheInterface()
         {
@@ -18,29 +16,6 @@ namespace Tests
                     "export: refused: ArgumentException: Part with unknown InterfacePartKind (in XmlPartBase.CreateInstance)",
                     "import <Sections: refused: ArgumentException: Part with unknown InterfacePartKind (in XmlPartBase.CreateInstance)"),
                 Host.Run("iface-xml", "Motor", "<Sections"));
-        }
-
-        [Fact(Skip = "the import reads the interface's root first, which stops at its kind (see IfaceXmlJobGoesPastTheProjectVersionToTheRootPartOfTheInterface)")]
-        public void IfaceXmlImportsOnlyASectionsRootInAnInterfaceNamespaceOfASupportedVersion()
-        {
-            string result = Host.Run("iface-xml", "Motor", "<Block/>", "<Sections/>", "<Sections xmlns='http://other/v1'/>", $"<Sections xmlns='{Namespace}v4'/>");
-            Assert.Contains("import <Block/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)", result);
-            Assert.Contains("import <Sections/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (namespace not found in xml file; ) (in OpennessXmlHandling.CheckNamespaceString)", result);
-            Assert.Contains("import <Sections xmlns='http://other/v1'/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (wrong format of namespace version:; http://other/v1) (in OpennessXmlHandling.CheckNamespaceString)", result);
-            Assert.Contains($"import <Sections xmlns='{Namespace}v4'/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (not supported namespace version:; {Namespace}v4) (in OpennessXmlHandling.CreateSchemaInformation)", result);
-        }
-
-        [Fact(Skip = "the import reads the interface's root first, which stops at its kind (see IfaceXmlJobGoesPastTheProjectVersionToTheRootPartOfTheInterface)")]
-        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndStopsAtTheUninitializedInterface()
-        {
-            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; the block's interface, not initialized
-            // without the controller's device description, has no block type family, so no importer is found for it.
-            string xml = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start' Datatype='Bool'><Comment><MultiLanguageText Lang='en-US'>on</MultiLanguageText></Comment></Member></Section>"
-                + "<Section Name='Static'><Member Name='Speed' Datatype='Int'><StartValue>100</StartValue></Member></Section></Sections>";
-            string refused = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start'/></Section></Sections>";
-            string result = Host.Run("iface-xml", "Motor", xml, refused);
-            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgUnknownOpennessError (Motor; MsgNoOpennessImporterFound) (in XmlExportImport.PerformAldeDorImportCore)", result);
-            Assert.Contains($"import {refused}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Motor; OpennessXmlHandling: The required attribute 'Datatype' is missing. (line 1, position 109) (in XmlExportImport.PerformAldeDorImportCore)", result);
         }
     }
 }
