@@ -6,16 +6,40 @@ namespace Tests
 {
     public class LangBlockInterfaceTests
     {
+        const string Namespace = "http://www.plc-schemas.example/automation/Openness/SW/Interface/";
+
         [Fact]
-        public void IfaceXmlJobGoesPastTheProjectVersionToTheRootPartOfTheInterface()
+        public void IfaceXmlJobReadsTheInterfaceRootAndStopsAtItsSections()
         {
             // The interface reads the MDD's data type bits (256) by the type class UInt8, maps the project's version (V21) to its parts'
-            // version and makes its root; the root's kind (FB) is none its part reader knows, and export and import read that root.
+            // version and makes its root of kind FB, which the part reader reads as StaticInterface; the sections' offsets and ids stop.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "initialize interface of Motor: refused: ArgumentException: Part with unknown InterfacePartKind (in XmlPartBase.CreateInstance)",
-                    "export: refused: ArgumentException: Part with unknown InterfacePartKind (in XmlPartBase.CreateInstance)",
-                    "import <Sections: refused: ArgumentException: Part with unknown InterfacePartKind (in XmlPartBase.CreateInstance)"),
+                    "initialize interface of Motor: refused: NotSupportedException: : not supported FB/Undef (in OffsetStorage.GetOffsetContext)",
+                    "export: refused: NotSupportedException: Section not supported: Input (in ModelHelper.MapSectionID)",
+                    "import <Sections: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)"),
                 Host.Run("iface-xml", "Motor", "<Sections"));
+        }
+
+        [Fact]
+        public void IfaceXmlImportsOnlyASectionsRootInAnInterfaceNamespaceOfASupportedVersion()
+        {
+            string result = Host.Run("iface-xml", "Motor", "<Sections/>", "<Sections xmlns='http://other/v1'/>", $"<Sections xmlns='{Namespace}v4'/>");
+            Assert.Contains("import <Sections/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (namespace not found in xml file; ) (in OpennessXmlHandling.CheckNamespaceString)", result);
+            Assert.Contains("import <Sections xmlns='http://other/v1'/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (wrong format of namespace version:; http://other/v1) (in OpennessXmlHandling.CheckNamespaceString)", result);
+            Assert.Contains($"import <Sections xmlns='{Namespace}v4'/>: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (not supported namespace version:; {Namespace}v4) (in OpennessXmlHandling.CreateSchemaInformation)", result);
+        }
+
+        [Fact]
+        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndStopsAtTheUninitializedInterface()
+        {
+            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; the block's interface, whose
+            // initialization stops at its sections, has no block type family, so no importer is found for it.
+            string xml = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start' Datatype='Bool'><Comment><MultiLanguageText Lang='en-US'>on</MultiLanguageText></Comment></Member></Section>"
+                + "<Section Name='Static'><Member Name='Speed' Datatype='Int'><StartValue>100</StartValue></Member></Section></Sections>";
+            string refused = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start'/></Section></Sections>";
+            string result = Host.Run("iface-xml", "Motor", xml, refused);
+            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgUnknownOpennessError (Motor; MsgNoOpennessImporterFound) (in XmlExportImport.PerformAldeDorImportCore)", result);
+            Assert.Contains($"import {refused}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Motor; OpennessXmlHandling: The required attribute 'Datatype' is missing. (line 1, position 109) (in XmlExportImport.PerformAldeDorImportCore)", result);
         }
     }
 }
