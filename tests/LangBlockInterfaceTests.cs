@@ -9,12 +9,13 @@ namespace Tests
         const string Namespace = "http://www.plc-schemas.example/automation/Openness/SW/Interface/";
 
         [Fact]
-        public void IfaceXmlJobReadsTheInterfaceRootAndStopsAtItsSections()
+        public void IfaceXmlJobInitializesTheInterfaceAndStopsAtItsSectionMembers()
         {
             // The interface reads the MDD's data type bits (256) by the type class UInt8, maps the project's version (V21) to its parts'
-            // version and makes its root of kind FB, which the part reader reads as StaticInterface; the sections' offsets and ids stop.
+            // version, makes its root of kind FB (read as StaticInterface) with its context and sections and stores their offsets;
+            // the export's section members stop at their ids.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "initialize interface of Motor: refused: NotSupportedException: : not supported FB/Undef (in OffsetStorage.GetOffsetContext)",
+                    "initialize interface of Motor: done",
                     "export: refused: NotSupportedException: Section not supported: Input (in ModelHelper.MapSectionID)",
                     "import <Sections: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)"),
                 Host.Run("iface-xml", "Motor", "<Sections"));
@@ -32,8 +33,8 @@ namespace Tests
         [Fact]
         public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndStopsAtTheUninitializedInterface()
         {
-            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; the block's interface, whose
-            // initialization stops at its sections, has no block type family, so no importer is found for it.
+            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; no Openness importer is found for
+            // the block's interface.
             string xml = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start' Datatype='Bool'><Comment><MultiLanguageText Lang='en-US'>on</MultiLanguageText></Comment></Member></Section>"
                 + "<Section Name='Static'><Member Name='Speed' Datatype='Int'><StartValue>100</StartValue></Member></Section></Sections>";
             string refused = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start'/></Section></Sections>";

@@ -17,8 +17,12 @@ namespace Siemens.Automation.ObjectFrame
         /// sets by their type or by its full name, in a dictionary of either kind, so the value is taken as given.</summary>
         public dynamic Initializer { get; set; }
 
-        /// <summary>The initial values by attribute set type or name, as callers through the interface hand them.</summary>
-        System.Collections.IDictionary ICreateParams.Initializer { get; set; } = new System.Collections.Hashtable();
+        /// <summary>The same initial values, as callers through the interface hand them (an empty table until one is given).</summary>
+        System.Collections.IDictionary ICreateParams.Initializer
+        {
+            get => (System.Collections.IDictionary)(Initializer ?? (Initializer = new System.Collections.Hashtable()));
+            set => Initializer = value;
+        }
 
         /// <summary>The data the created object's business logic initializes itself from, as its creator hands it.</summary>
         public object CustomInitializer { get; set; }
