@@ -31,7 +31,7 @@ namespace Tests
         }
 
         [Fact]
-        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndStopsAtTheUninitializedInterface()
+        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndFindsNoImporterForTheInterface()
         {
             // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; no Openness importer is found for
             // the block's interface.

@@ -1879,7 +1879,8 @@ namespace Siemens.Welrator.Lang.Model.Structures
         ExternalTypeReferenceCache = 23,
         ExternalTypes = 24,
         // The roots 010's part factory makes (FB with the sections, FC empty, as for a library block, IDB) are the ones its part reader
-        // reads as StaticInterface, Libblock and InstanceDB, and its check and repair names CalParams, IdbDataBlockData and IdbBlockData.
+        // reads as StaticInterface, Libblock and InstanceDB, its check and repair names CalParams, IdbDataBlockData and IdbBlockData,
+        // and its offset storage (with OT) ComplexComposite, SimpleComposite and TechnologyObject.
         FB = 25,
         FC = 26,
         FcParamReturn = 27,
