@@ -8,6 +8,8 @@
 // post-attach loads may load it in turn; one that throws meanwhile stays unloaded, kept in Failed), and
 // pre-detached and detached when unloaded. The context's
 // resolver finds the services the start hands in, and the DLCs loaded, by their type.
+extern alias LangGroup;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,8 +24,14 @@ namespace Start.Entries
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
         /// <summary>The framework's services handed in: those its resolver gives by type alone from the start on (the domain
-        /// entity id factory), and those a job hands in.</summary>
-        static readonly List<object> s_Services = new List<object> { new Siemens.Automation.DomainObject.DomainEntityIdFactory() };
+        /// entity id factory; the project's document service factory by scope, 018's, over 017's factory of the project's
+        /// document storage; 036's factory of the named value types' parser services), and those a job hands in.</summary>
+        static readonly List<object> s_Services = new List<object>
+        {
+            new Siemens.Automation.DomainObject.DomainEntityIdFactory(),
+            new Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.SplDocumentServiceScopeFactory(new Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.SplDocumentServiceFactory()),
+            new LangGroup::Siemens.Welrator.Lang.NamedValueTypes.DOL.Service.NamedValueTypesParserServiceFactory(),
+        };
         static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
         static ILookup<string, Type> s_ById;
 
@@ -103,6 +111,10 @@ namespace Start.Entries
             {
                 return null;
             }
+            if (InOtherContext(type, id, out object entry))
+            {
+                return entry;
+            }
             lock (s_Lock)
             {
                 return Create(type, id);
@@ -111,6 +123,11 @@ namespace Start.Entries
 
         static object Create(Type type, string id)
         {
+            // A class registered for a context of another kind is not offered in the project's (EntryContexts.cs).
+            if (s_EntryContexts.ContainsKey(type.FullName))
+            {
+                return null;
+            }
             if (s_Loaded.TryGetValue(id, out object loaded))
             {
                 return type.IsInstanceOfType(loaded) ? loaded : null;
@@ -318,11 +335,14 @@ namespace Start.Entries
             /// leaves it attached; a DLC loaded on demand alone is unloaded.</summary>
             bool IDlcManager.Unload(object dlc) => Host.Entries.Values.Any(entry => ReferenceEquals(entry, dlc)) || Dlc.Unload(dlc);
 
+            /// <summary>A service the start handed in or a DLC loaded of the type; else, as the framework's resolver loads the DLC
+            /// registered for an interface, the one DLC class of the parts that implements it (026's hash validator).</summary>
             public T Get<T>() where T : class
             {
                 lock (s_Lock)
                 {
-                    return s_Services.OfType<T>().FirstOrDefault() ?? s_Loaded.Values.OfType<T>().FirstOrDefault();
+                    return s_Services.OfType<T>().FirstOrDefault() ?? s_Loaded.Values.OfType<T>().FirstOrDefault()
+                        ?? (typeof(T).IsInterface && Host.Parts.Count > 0 && ById(typeof(T).FullName).Any(t => typeof(IDlc).IsAssignableFrom(t)) ? Dlc.Load(typeof(T).FullName) as T : null);
                 }
             }
 
@@ -421,7 +441,10 @@ namespace Start.Entries
         /// cross-reference data source under 036's DlcIds.Iecpl.CrossRef.XRefDataSource, by which 021's ident manager and 014's
         /// analyzers load it; 034's cross-reference lookup under the id 006's open-block dispatcher loads it by; 027's rid service
         /// factory DLC under 064's Dlcs.SplOnlineRidService, by which 073's online service factory loads it; 004's STL unit compiler factory under 035's
-        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it.</summary>
+        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it. 006's searchable factory of the
+        /// instruction task card under 036's DlcIds...TaskcardSearchFactory, by which SearchDown and SearchUp load it; 006's
+        /// printing of PLC blocks under the base printing DLC's id, by which 048's PrintingPLBlock loads it; 006's undo state
+        /// (its DLC) under FrameDlcIds.UndoState, by which the editor controllers load it.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -460,16 +483,23 @@ namespace Start.Entries
             ["Siemens.Welrator.PlcLanguages.XRef.PLCrossRef.XRefLookup"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess.XRefLookup+Dlc",
             ["SPL.Online.RidServiceFactory"] = "Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService.RidServiceFactoryDlc",
             ["IECPL.STL.UnitCompiler"] = "Siemens.Welrator.PlcLanguages.BlockLogic.STLUnitCompiler",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.Factory"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Searching.SearchableFactoryDlc",
+            ["Siemens.Welrator.PlcLanguages.Printing.PrintingPLBlock"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing.PrintingPLBlock",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.UndoState"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.UndoState.UndoStateService+Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
         /// under the context provider GUID whose contexts they give (021's ClientContextHandling finds a provider by it; the
-        /// GUIDs of 035's StringDefs.IdentManagerContextProviderGuids, each the one the provider's context carries).</summary>
+        /// GUIDs of 035's StringDefs.IdentManagerContextProviderGuids, each the one the provider's context carries); the compiler
+        /// factories (ICompilerPlugIn) under the entity type they compile, by which 012's compilation service factory picks
+        /// the one for a compile entity (EntityType of 012's DummyCompileEntity, SystemElementCompileEntity).</summary>
         static readonly Dictionary<string, string[]> s_Keywords = new Dictionary<string, string[]>(StringComparer.Ordinal)
         {
             ["Siemens.Welrator.PlcLanguages.BlockLogic.IdentManagerContextProvider"] = new[] { "IdentManagerContextProviderGUID:256E1960-4E24-4683-B45C-42199F207B31" },
             ["Siemens.Welrator.PlcLanguages.VatService.VatIdentManagerContextProvider"] = new[] { "IdentManagerContextProviderGUID:5A17885B-96B9-4BED-89AA-0F1C3A209109" },
             ["Siemens.TechTrace.Device.Plc.Common.TraceIdentManagerContextProvider"] = new[] { "IdentManagerContextProviderGUID:FCC8DA9F-6DF9-4C7B-9CC2-842F8BE29B07" },
+            ["Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Compile.DummyEntityCompilerFactoryDlc"] = new[] { "DummyEntity" },
+            ["Siemens.Welrator.Lang.BlockHandling.DOL.Compile.SystemElementCompilerFactory"] = new[] { "SystemElement" },
         };
 
         sealed class MetaInfo : IDlcMetaInfo

@@ -2,6 +2,8 @@
 // project's when going online, in which the online side's DLCs are attached. Its DLC manager keeps its own instance of
 // each DLC (an IDlc class found by the id through the project's DLC manager, attached to this context); the framework's
 // services that are no DLC, and those the start serves as DLCs of its own (ServiceDlc), it takes from the project's context. Closed, it detaches the DLCs it loaded.
+// The same context below the project's stands for the other kinds the framework makes there (EntryContexts.cs): the
+// project's persistence context and the view context of the opened project.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,20 +27,28 @@ namespace Start.Entries
 
         public bool IsDetaching => false;
 
-        public bool IsViewContext => false;
+        public bool IsViewContext { get; }
 
         public IWorkingContext SiblingInBusinessLogicContext => this;
 
         /// <summary>An online working context of the scope OnlineProject (going online to the project's controllers), or of the
         /// scope LifeList (the accessible devices, browsed without a project's partner).</summary>
         public OnlineWorkingContext(string scope = "OnlineProject")
+            : this(scope, WorkingContextEnvironment.Project, false)
+        {
+        }
+
+        /// <summary>A context below the project's of another environment (the persistence) or a view context.</summary>
+        public OnlineWorkingContext(string scope, WorkingContextEnvironment environment, bool isViewContext)
         {
             Scope = scope;
+            WorkingContextEnvironment = environment;
+            IsViewContext = isViewContext;
         }
 
         public string Scope { get; }
 
-        public WorkingContextEnvironment WorkingContextEnvironment => WorkingContextEnvironment.Project;
+        public WorkingContextEnvironment WorkingContextEnvironment { get; }
 
         public IWorkingContext ParentWorkingContext => Dlc.WorkingContext;
 
