@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Siemens.Automation.DomainModel;
@@ -45,6 +46,72 @@ namespace Tests
             {
                 context.DeleteObjects(new[] { controller });
             }
+        }
+
+        [Fact]
+        public void EntryClassesAttachInTheContextTheyCheckForUnderTheIdsTheyAreLoadedByAndOnlyTheNamedOnesFail()
+        {
+            Host.Load();
+            var attached = Host.Entries.ToDictionary(entry => entry.Key.FullName, entry => entry.Value);
+
+            // Each in the kind of working context it checks for: online project, persistence, the project's view.
+            var contexts = new[]
+            {
+                "Siemens.Welrator.Lang.Online.Adapters.Connectivity.ConnectionServiceDlc", "Siemens.Welrator.Lang.VatService.Consistency.Idents.AdaptIdentChangesDlc",
+                "Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor.TiaOpenDefaultEditorStrategyViewContextInjectionDlc",
+                "Siemens.Welrator.Lang.VatService.VatMonitoring.VatMonitorServiceFactory",
+            }.Select(name => ((Siemens.Automation.Basics.IDlc)attached[name]).WorkingContext)
+                .Select(context => $"{context.Scope} {context.WorkingContextEnvironment} {context.IsViewContext} {context.ParentWorkingContext == Dlc.WorkingContext}");
+            Assert.Equal(new[] { "OnlineProject Project False True", "Project Persistence False True", "Project Project True True", "Project Project True True" }, contexts);
+            Assert.DoesNotContain("Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService", attached.Keys);
+
+            // Those that load a DLC by an id, a keyword or a service the start registers or serves.
+            foreach (string entry in new[]
+            {
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.SearchDown", "Siemens.Welrator.RSE.Logic.Printing.PrintingPLBlock",
+                "Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.CompilationServiceFactoryDlc", "Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling.SSVChangeHandler",
+                "Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling.OpcUaConfigurationChangeExtension",
+            })
+            {
+                Assert.Contains(entry, attached.Keys);
+            }
+
+            // The ones left, each for the piece it stops at.
+            var left = new Dictionary<string, string>
+            {
+                ["Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AcfFactory"] = "signature check",
+                ["Siemens.Welrator.Safety.Common.BlockGeneration.BlockGenerationService"] = "signature check",
+                ["Siemens.Welrator.Safety.Core.SignatureService.FailsafeSignatureService"] = "signature check",
+                ["Siemens.Welrator.Safety.Core.UserKnowHowProtection.UserKnowHowProtectionStorageService"] = "signature check (the signature service)",
+                ["Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheckFailsafeImplementation"] = "signature check",
+                ["Siemens.Welrator.Safety.Facade.FEngineFacadeDlc"] = "signature check",
+                ["Siemens.Welrator.Safety.Online.SafetyModeService.SafetyModeServiceFactory"] = "signature check",
+                ["Siemens.Welrator.Safety.Runtime.Library.FailsafeLibraryService"] = "signature check",
+                ["Siemens.Welrator.Safety.Tia.FailsafeService"] = "signature check",
+                ["Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.DslInstructionParser"] = "the F-compiler's frame-make templates",
+                ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager"] = "library content resources (installation data)",
+                ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.SysLibResourceManager"] = "the installed system library (installation data)",
+                ["Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.CodeGeneratorService"] = "the F-runtime's propagations (installation data)",
+                ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration"] = "the system library's LibraryData root (its hash validator)",
+                ["Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService"] = "an IPI file's context (the IPI core's persistence proxy access)",
+                ["Siemens.Welrator.Lang.IPI.Target.BL.IpiFileAccessService"] = "an IPI file's context (its persistence with the file's TargetData)",
+                // Items 12 to 21 of issue 111, mended on another branch.
+                ["Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.IODeviceConversion.SyncDomainAssignmentConverterDlc"] = "request collector",
+                ["Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ExtendedDeviceNameConversion.ExtendedDeviceNameConverterDlc"] = "request collector",
+                ["Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedRedundancyConversion.ForcedRedundancyConverterDlc"] = "request collector",
+                ["Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron.ConfigService.GenericMethodsIecplConfigService"] = "compile commands",
+                ["Siemens.Welrator.Lang.BlockInterface.Services.UDAProvider.CfcUdaDescriptionProvider"] = "CFC UDA description",
+                ["Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl.ProjectOptionService+Dlc"] = "project path",
+                ["Siemens.Welrator.Lang.IPI.Upgrade.IpiUpgradeService"] = "project root",
+                ["Siemens.Welrator.Lang.IPI.Upgrade.IpiUpgradeServiceIpe"] = "project root",
+                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc"] = "culture manager's read events",
+                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.OnlineEditorControllerDlc"] = "culture manager's read events",
+                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.StandardEditorControllerDlc"] = "culture manager's read events",
+                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.NewSymbolService"] = "domain services",
+                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings.BlockEditorFramePropertyContainer"] = "print scale setting",
+                ["Siemens.Welrator.Safety.FPlugin.Integration.FDynamicPlugIn"] = "F-plugin package",
+            };
+            Assert.Empty(Dlc.Failed.Keys.Except(left.Keys));
         }
     }
 }
