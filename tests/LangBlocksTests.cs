@@ -30,8 +30,8 @@ namespace Tests
             // The block factory's query of the target's blocks finds none made here, so both free numbers are the range's first.
             Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (PlusCodeBlock)", "Motor: 'Motor' FB1 (PlusCodeBlock)"),
                 Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
-            // An OB's free number depends on its OB type, which the job doesn't give.
-            Assert.Equal("obSubType", Assert.Throws<ArgumentNullException>(() => Host.Run("block-find", "OB=Main", "Main")).ParamName);
+            // An OB's free number is the first of its OB type's numbers, a program cycle OB's (1).
+            Assert.Equal("Main: 'Main' OB1 (PlusCodeBlock)", Host.Run("block-find", "OB=Main", "Main"));
         }
 
         [Fact]

@@ -309,13 +309,14 @@ namespace Start.Jobs
 
         /// <summary>
         /// The next free number of the kind from 1 on, in the range the controller's description (MDD) gives, as the target's block
-        /// factory finds it (as 009's BlockUtilitiesProvider asks it); an OB's needs its OB type, which the job doesn't give.
+        /// factory finds it (as 009's BlockUtilitiesProvider asks it); an OB's in the numbers of its OB type, a program cycle OB's
+        /// (the subtype OB.ProgramCycle) as the job gives no other.
         /// </summary>
         static int FreeNumber(ICoreObject target, BlockType kind)
         {
             BlockClass blockClass = kind == BlockType.FB ? BlockClass.FB : kind == BlockType.FC ? BlockClass.FC : kind == BlockType.DB ? BlockClass.DB_Block
                 : kind == BlockType.UDT ? BlockClass.UDT : BlockClass.OB;
-            return ((IBlockFactorySupport)target.GetTargetInfo().Factory).GetNextFreeBlockNumber(blockClass, 1, null);
+            return ((IBlockFactorySupport)target.GetTargetInfo().Factory).GetNextFreeBlockNumber(blockClass, 1, kind == BlockType.OB ? "OB.ProgramCycle" : null);
         }
 
         static string Show(IBrowsable found)
