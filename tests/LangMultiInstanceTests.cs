@@ -34,6 +34,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ToProxiesJobKeepsTheCurrentFormatOfAProxyOfTheCurrentVersion()
+        {
+            Assert.Contains("  Axes.Axis_2: subtype FB.TO.SpeedAxis, version: Last (0.2), access path: Axes.Axis_2, member: none",
+                Host.Run("to-proxies", "Motor", "Axes.Axis_2=FB.TO.SpeedAxis@0.2"));
+        }
+
+        [Fact]
         public void ToProxiesJobMakesAFunctionBlockOfTheSubtypeFBWhereNoneIsGiven()
         {
             Assert.Contains("create hooks of Motor: registered hook applied False, TO proxies 0", Host.Run("to-proxies", "Motor"));

@@ -116,12 +116,12 @@ namespace Start.Jobs
                     dac.AccessPath = new AccessPath(fields[0].Split('.').Select(name => new AccessPathPart(name, null)).ToList());
                     if (fields.Length == 3)
                     {
-                        // The data of an older version: two bytes of version, then the path, its parts separated by '"'.
+                        // The data of the version given: two bytes of version, then the path, its parts separated by '"' in the older version 0.1.
                         byte[] data = ((ITOProxyData)proxy.GetAttributeSet(typeof(ITOProxyData))).Data.ReadToArray();
                         string[] version = fields[2].Split('.');
                         data[0] = byte.Parse(version[0]);
                         data[1] = byte.Parse(version[1]);
-                        for (int i = 2; i < data.Length; i += 2)
+                        for (int i = 2; data[0] == 0 && data[1] == 1 && i < data.Length; i += 2)
                         {
                             data[i] = data[i] == (byte)'\r' && data[i + 1] == 0 ? (byte)'"' : data[i];
                         }
