@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Start;
 using Xunit;
 
@@ -29,16 +30,14 @@ namespace Tests
         }
 
         [Fact]
-        public void BlockFingerprintJobGoesPastTheDeviceDescriptionForCodeAndDataBlocks()
+        public void BlockFingerprintJobRunsTheCreateHookSoACodeBlocksDataSourceFindsItsIdentManager()
         {
-            // A code block's data source goes past its target group (none: the empty target context) to the block's ident manager,
-            // which stops in the project options' lookup of their target (the job runs no create hook); a data block's stops further on.
+            // The block logic's create hook registers the code block's ident manager, which its general and code data sources use
+            // (no compile unit: the code's hash is the hash of no data); a data block's general data source stops further on.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "Motor: refused: NullReferenceException: Object reference not set to an instance of an object",
-                    "Data: refused: NullReferenceException: Object reference not set to an instance of an object",
-                    "Motor: refused: NullReferenceException: Object reference not set to an instance of an object",
+                    "Calc: General 8CA7074B0017207534645F34C55A26A65686B70BAE951CE4C985549807345DEC, Code E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
                     "Data: refused: NullReferenceException: Object reference not set to an instance of an object"),
-                Host.Run("block-fingerprint", "FB1=Motor,DB2=Data"));
+                string.Join(Environment.NewLine, Host.Run("block-fingerprint", "FC5=Calc,DB2=Data", "fingerprints:General+Code").Split(new[] { Environment.NewLine }, StringSplitOptions.None).Take(2)));
         }
 
         [Fact]

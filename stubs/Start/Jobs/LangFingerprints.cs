@@ -10,6 +10,7 @@ using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.PlcLanguages.Fingerprints;
+using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.Fingerprints;
 using LangGroup::Siemens.Welrator.PlcLanguages.Fingerprints.Verification;
 using LangGroup::Siemens.Welrator.PlcLanguages.Utilities.Toolbox;
@@ -43,6 +44,8 @@ namespace Start.Jobs
                 foreach (ICoreObject block in blocks)
                 {
                     ((IBusinessLogicConnector)block).SetBusinessLogic(cookie, factory.CreateBusinessLogicObject(block, cookie));
+                    // As the framework after creating an object: the block logic's create hook (it registers the block's ident manager).
+                    ((ICreateHook)block.GetIECPLObject()).OnCreate(block, null);
                     var container = block.GetService<IFingerprintContainer>();
                     IEnumerable<FingerprintId> ids = asked ? args[1].Substring("fingerprints:".Length).Split('+').Select(id => new FingerprintId(id))
                         : ((IFingerprintProvider)container).Fingerprints.Select(f => f.Id).ToList();
