@@ -21,12 +21,14 @@ namespace Tests
         }
 
         [Fact]
-        public void AddDialogJobMakesTheButtonsOfThePlcsFamilyWithoutTheirMissingIconsAndStopsAtTheInstructionBrowser()
+        public void AddDialogJobMakesTheButtonsOfThePlcsFamilyWithoutTheirMissingIconsAndStopsAtTheSystemLibrary()
         {
             // The start's PLC is of no family: a section of none holds its buttons; their icons are not in the assembly.
             const string Buttons = "<AddNewTO><Namespace>N</Namespace><Assembly>LangGroup.dll</Assembly>"
                 + "<Section family=\"\"><Button techCategory=\"Motion\" tabIndex=\"1\"><Icon>Motion</Icon><Label>Motion</Label><ToolTip>Motion</ToolTip><Cascaded>false</Cascaded></Button></Section></AddNewTO>";
-            Assert.Contains("no DLC 'Siemens.Simatic.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.InstructionBrowser'", Assert.ThrowsAny<Exception>(() => Host.Run("to-add-dialog", Buttons)).Message);
+            // The instruction browser (006's DLC) is made and lists the system library, whose content is installation data.
+            Assert.StartsWith("stopped at the system library: NullReferenceException (in LibraryContentService.GetBasicTree); its content manager LcsResourceManager did not load: BlockLogicException",
+                Host.Run("to-add-dialog", Buttons));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using Start;
 using Xunit;
 
@@ -56,6 +57,13 @@ namespace Tests
             Assert.Contains("Motor_1: valid", result);
             Assert.Contains("Bad\"Name: InvalidCharacterInEntityName (IllegalCharacterInName)", result);
             Assert.Contains(": Length (Error): The name is empty.", result);
+        }
+
+        [Fact]
+        public void NameConstraintsJobTellsTheLanguagesKeywordsRestrictedInAnyCase()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "namespace '': valid", "end_if: valid; restricted", "BOOL: valid; restricted", "Motor: valid; not restricted"),
+                Host.Run("name-constraints", "-", "end_if", "BOOL", "Motor"));
         }
 
         [Fact]

@@ -421,7 +421,9 @@ namespace Start.Entries
         /// cross-reference data source under 036's DlcIds.Iecpl.CrossRef.XRefDataSource, by which 021's ident manager and 014's
         /// analyzers load it; 034's cross-reference lookup under the id 006's open-block dispatcher loads it by; 027's rid service
         /// factory DLC under 064's Dlcs.SplOnlineRidService, by which 073's online service factory loads it; 004's STL unit compiler factory under 035's
-        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it.</summary>
+        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it; 006's instruction browser DLC (InstructionBrowserControl)
+        /// under the id 038's add-new-object control (NewTOControl) loads it by; 036's keyword provider under the id 036's
+        /// restricted-symbols sessions and 009's document directors load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -442,8 +444,10 @@ namespace Start.Entries
             ["Siemens.Simatic.Lang.BlockHandling.DOL.SemanticModel.DataProvider.BlockDeclarationRelevantChangeBroker"] = "Siemens.Welrator.Lang.BlockHandling.DOL.SemanticModel.DataProvider.BlockDeclarationRelevantChangeBroker",
             ["BlockLogic.BlockLogicExtraction"] = "Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicExtraction",
             ["Lang.Platform.LanguageSupport.RestrictedSymbolsProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.LanguageSupport.RestrictedSymbolsProviderFactoryDlc",
+            ["Lang.Symbols.DOL.LanguageSupport.KeywordProviderDlc"] = "Siemens.Welrator.Lang.Symbols.DOL.LanguageSupport.KeywordProviderDlc",
             ["Lang.Platform.DisplayStringProvider.DisplayStringProviderFactory"] = "Siemens.Welrator.Lang.Platform.DOL.DisplayStringProvider.DisplayStringProviderFactoryDlc",
             ["Siemens.Welrator.PlcLanguages.BlockLogic.InstructionProfileService"] = "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.InstructionProfileService",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.InstructionBrowser"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.InstructionBrowserControl",
             ["PlcLanguages.BlockLogic.OnlineTagTableService"] = "Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineTagTableServiceDlc",
             ["PlcLanguages.BlockLogic.OnlineBlockService"] = "Siemens.Welrator.Lang.Online.Adapters.OfferedServices.OnlineBlockServiceDlc",
             ["BlockInterface.ConfiguredTypesComparer"] = "Siemens.Welrator.Lang.BlockInterface.Compile.OMSp.Comparer.CompareSession",

@@ -3,8 +3,8 @@
 // system library (026's InstructionSymbolsDataProviderDlc, a restricted-symbols data provider by its associated
 // interface, loaded as the framework loads a DLC). The library's content.xml given on the command line is put where
 // the system library utilities (036's PLCLibraryUtilities) look for it, and removed after the run. The restricted-
-// symbols provider factory (RestrictedSymbolsProviderFactoryDlc) decides through the keyword provider DLC, which is no
-// class of the tree: name-constraints shows its answer.
+// symbols provider factory (RestrictedSymbolsProviderFactoryDlc) decides through 036's keyword provider DLC (the languages'
+// keywords): name-constraints shows its answer.
 extern alias LangGroup;
 
 using System;

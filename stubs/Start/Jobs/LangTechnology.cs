@@ -21,6 +21,9 @@ namespace Start.Jobs
         /// <summary>The installation's folder of the dialog's button files (038's Helper.AddNewTOFolder).</summary>
         const string AddNewTOFolder = @"Data\IECPL\PLTOSupport\AddNewTO\";
 
+        /// <summary>026's manager of the system library's content, which the instruction browser the dialog makes lists (its DLC class).</summary>
+        const string LibraryContent = "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager";
+
         [Job("to-add-dialog", "BUTTONFILE|- [collapse|expand] - (under xvfb-run -a) installs the button file BUTTONFILE (a path or the XML itself; - : none) in the installation's add-new-object folder, makes a PLC in the project and opens 038's add-new-object dialog for it as its command target does (NewTODialog.Init; it reads the buttons of the PLC's target family from the files, those of other families it leaves out, and selects the first); prints its controls, then collapses or expands the details palette as a user would and prints where the control moved its buttons and the height the dialog took")]
         static string AddDialog(string[] args)
         {
@@ -63,7 +66,18 @@ namespace Start.Jobs
                     using (var dialog = new NewTODialog(Dlc.WorkingContext, plc))
                     {
                         string message = string.Empty;
-                        NewToInfo info = dialog.Init(ref message);
+                        NewToInfo info;
+                        try
+                        {
+                            info = dialog.Init(ref message);
+                        }
+                        catch (Exception e) when (Dlc.Failed.TryGetValue(LibraryContent, out Exception failed))
+                        {
+                            // The instruction browser lists the system library, whose content (installation data) is not here.
+                            System.Reflection.MethodBase where = new System.Diagnostics.StackTrace(e).GetFrames()?.FirstOrDefault()?.GetMethod();
+                            return $"stopped at the system library: {e.GetType().Name} (in {where?.DeclaringType?.Name}.{where?.Name}); "
+                                + $"its content manager LcsResourceManager did not load: {failed.GetType().Name}: {failed.Message}";
+                        }
                         if (info != NewToInfo.OK)
                         {
                             return $"refused: {info}: {message}";
