@@ -29,6 +29,13 @@ namespace Tests
             }, Host.Run("semantic-tree", "FB1=Motor,FC2=Pump,DB3=Motor", "Motor", "Plant/Pump", "Tank").Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         }
 
+        [Fact]
+        public void SemanticTreeJobLinksADottedNameThroughTheBlocksInterface()
+        {
+            // The blocks have 010's interface business logic, whose declaration data provider the tree asks for the block's members.
+            Assert.EndsWith("Main_FB.x: Main_FB (EntityFunctionBlock), structure x; as a new named value type's name: accepted", Host.Run("semantic-tree", "FB1=Main_FB", "Main_FB.x"));
+        }
+
         /// <summary>The tree of blocks as 009's provider gives them: Motor and Pump in the program, Motor again in Plant.Line, Valve in Plant.</summary>
         static (SemanticTree, ISymbolLinker, ISymbolLinkerMatchCondition) Tree(params (string Name, string Namespace, DeclarationKind Kind)[] extra)
         {

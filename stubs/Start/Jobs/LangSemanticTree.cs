@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
 using Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
 using Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint;
@@ -16,13 +17,17 @@ using LangGroup::Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel;
 using LangGroup::Siemens.Welrator.Lang.Symbols.DOLInternal.SemanticModel.Declaration;
 using LangGroup::Siemens.Welrator.Lang.Symbols.DOLInternal.SymbolLinking;
 using LangGroup::Siemens.Welrator.Lang.Toolbox.SPL.Legacy.DomainModel;
+using Siemens.Automation.DomainModel;
 using Start.Entries;
 
 namespace Start.Jobs
 {
     static class LangSemanticTree
     {
-        [Job("semantic-tree", "KINDNUMBER=NAME,... [NAMESPACE/]NAME... - makes the blocks as block-find does and asks 036's semantic tree factory DLC for the tree of the target's "
+        /// <summary>The business logic service of block interfaces, served by 010's block interface factory.</summary>
+        const string BlockInterfaceService = "BlockInterface.Factory";
+
+        [Job("semantic-tree", "KINDNUMBER=NAME,... [NAMESPACE/]NAME... - makes the blocks as block-find does, each with 010's block interface, and asks 036's semantic tree factory DLC for the tree of the target's "
             + "software target: the program scope's declarations (name, kind); then links each NAME, seen from NAMESPACE (dotted), through 036's symbol factory with the kinds "
             + "021's symbol lookup accepts (the declaration found, ambiguous or not found), and checks it as a new named value type's name with the tree as 011's new data type "
             + "control does (036's name constraint validator: the name taken twice in the program's scope is ambiguous); the target is deleted again at the end")]
@@ -36,7 +41,12 @@ namespace Start.Jobs
             ICoreObject target = LangBlocks.Controller(context);
             try
             {
-                LangBlocks.Blocks(context, target, args[0]);
+                foreach (ICoreObject block in LangBlocks.Blocks(context, target, args[0]).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>())
+                {
+                    // Its interface, as a block the program makes has one: 010's business logic, connected as ident-managers connects it.
+                    int interfaceCookie = CoreContext.BusinessLogicCookie(BlockInterfaceService);
+                    ((IBusinessLogicConnector)block).SetBusinessLogic(interfaceCookie, ((IBusinessLogicObjectFactory)Dlc.Load(BlockInterfaceService)).CreateBusinessLogicObject(block, interfaceCookie));
+                }
                 var factory = (ISemanticTreeFactory)Dlc.Load("Lang.Symbols.SemanticModel.SemanticTreeFactory");
                 var symbols = (ISymbolFactory)Dlc.Load("Lang.Symbols.SemanticModel.SymbolFactory");
                 LangGroup::Siemens.Welrator.Lang.SwTarget.DOLExternal.ISplSwTarget swTarget = DomainEntityAccess.Instance.TryGetSplSwTarget(target);
