@@ -1,8 +1,9 @@
 // Stands in for the host framework's Siemens.Automation.DomainModel.ControllerTargetData. A class (not a static
-// one), as the model classes of the controller targets of a device family derive from it.
+// one), as the model classes of the controller targets of a device family derive from it; a unit's object (BaseUnitData),
+// as the PLC languages read a controller target (011's system folders, 036's tag service).
 namespace Siemens.Automation.DomainModel
 {
-    public class ControllerTargetData
+    public class ControllerTargetData : BaseUnitData
     {
         protected ControllerTargetData()
         {

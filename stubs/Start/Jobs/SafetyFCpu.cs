@@ -54,6 +54,13 @@ namespace Start.Jobs
             return controller;
         }
 
+        /// <summary>The F-program's settings of the F-CPU, under its fail-safe info, as the F-activation leaves them.</summary>
+        internal static void ProgramSettings(ICoreContext context, ICoreObject controller)
+        {
+            ICoreObject info = controller.GetLinkedObject(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo);
+            info.AddLink(FailsafeInfo.FailsafeInfoToFailsafeProgramSettings, FailsafeProgramSettings.CreateInstance(context, info));
+        }
+
         /// <summary>Runs one step, its result or where it stops (the exception's innermost message) as a line.</summary>
         internal static string Step(string label, Func<string> step)
         {
@@ -229,9 +236,8 @@ namespace Start.Jobs
         {
             var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
             ICoreObject controller = Controller(context, "PLC_1", true);
-            // The F-program's settings, where its password is kept, under the fail-safe info, as the F-activation leaves them.
-            ICoreObject info = controller.GetLinkedObject(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo);
-            info.AddLink(FailsafeInfo.FailsafeInfoToFailsafeProgramSettings, FailsafeProgramSettings.CreateInstance(context, info));
+            // The F-program's settings, where its password is kept.
+            ProgramSettings(context, controller);
             var lines = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {

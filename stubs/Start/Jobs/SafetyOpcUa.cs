@@ -12,7 +12,9 @@ using SafetyGroup::Siemens.Welrator.OpcUa.Base.Types;
 using SafetyGroup::Siemens.Welrator.OpcUa.Base.Types.UaDataTypeMapper;
 using SafetyGroup::Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck;
 using SafetyGroup::Siemens.Welrator.OpcUa.BusinessLogic.Base.Types.PublicDomainExtensions;
+using SafetyGroup::Siemens.Welrator.Safety.Interface;
 using SafetyGroup::Siemens.Welrator.Safety.Interface.FOM;
+using SafetyGroup::Siemens.Welrator.Safety.Interface.KnowHow;
 using SafetyGroup::Siemens.Welrator.Safety.OpcUa.Base;
 using SafetyGroup::Siemens.Welrator.Safety.OpcUa.Base.Feedback;
 using SafetyGroup::Siemens.Welrator.Safety.OpcUa.Client;
@@ -131,6 +133,28 @@ namespace Start.Jobs
             return providers;
         }
 
+        /// <summary>
+        /// The F-program's safety system version, set as the F-activation sets it (049's FCpuModelEnvironment): the highest the library
+        /// know-how gives for the F-CPU; the frame checks read it.
+        /// </summary>
+        static string SafetySystemVersion(ICoreObject controller)
+        {
+            IFCpu fCpu = SafetyFCpu.FCpu(controller);
+            var knowHow = (IFailsafeKnowHowFactory)Dlc.Load(Dlcs.FailsafeKnowHowFactory);
+            return fCpu.FProgramSettings.SafetySystemVersion = knowHow.LibraryKnowHowPlus.GetHighestAvailableSafetySystemVersion(fCpu);
+        }
+
+        /// <summary>The frame checks' result, or that they don't run: they read the F-program's safety system version, which it doesn't hold.</summary>
+        static string FrameChecks(ICoreObject controller, Func<OpcUaFeedbackResult> run)
+        {
+            if (SafetyFCpu.FCpu(controller).FProgramSettings.SafetySystemVersion == null)
+            {
+                return "not run, the F-program holds no safety system version";
+            }
+            OpcUaFeedbackResult frame = run();
+            return frame.State + Feedback(frame.FeedbackMetas);
+        }
+
         static string Feedback(IEnumerable<OpcUaFeedbackMeta> metas) =>
             string.Concat(metas.Select(m => Environment.NewLine + "  " + OpcFeedback.GetMessage(m.MessageId, m.Parameters.ToArray())));
 
@@ -141,6 +165,7 @@ namespace Start.Jobs
         {
             var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
             ICoreObject controller = SafetyFCpu.Controller(context, "PLC_1", true);
+            SafetyFCpu.ProgramSettings(context, controller);
             var baseService = (IBaseService)Dlc.Load("Siemens.Welrator.Safety.OpcUa.Base.BaseService");
             var lines = new List<string>();
             List<UaObject> nodes = null;
@@ -162,11 +187,11 @@ namespace Start.Jobs
                 // The server service's check of the F-CPU: its frame checks (the F-CPU's family, firmware and safety system version),
                 // then, as 067's core consistency check of the compile runs them, each provider's core checks.
                 ISafetyServerConsistencyCheck check = null;
+                lines.Add(SafetyFCpu.Step("safety system version", () => SafetySystemVersion(controller)));
                 lines.Add(SafetyFCpu.Step("frame checks", () =>
                 {
                     check = baseService.ServerService.CreateConsistencyCheck(SafetyFCpu.FCpu(controller));
-                    var frame = check.RunFrameCheck(SafetyFCpu.FCpu(controller).FOpcUaProviders(), out _);
-                    return frame.State + Feedback(frame.FeedbackMetas);
+                    return FrameChecks(controller, () => check.RunFrameCheck(SafetyFCpu.FCpu(controller).FOpcUaProviders(), out _));
                 }));
                 foreach (IFOpcUaProvider provider in check == null ? Enumerable.Empty<IFOpcUaProvider>() : SafetyFCpu.FCpu(controller).FOpcUaProviders())
                 {
@@ -187,6 +212,9 @@ namespace Start.Jobs
         {
             var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
             ICoreObject controller = SafetyFCpu.Controller(context, "PLC_1", true);
+            SafetyFCpu.ProgramSettings(context, controller);
+            // Its program blocks with the main OB, as a new controller has them.
+            LangBlocks.Blocks(context, controller, "OB1=Main");
             var baseService = (IBaseService)Dlc.Load("Siemens.Welrator.Safety.OpcUa.Base.BaseService");
             var lines = new List<string>();
             List<UaObject> nodes = null;
@@ -206,11 +234,8 @@ namespace Start.Jobs
                 // The client factory's check of the F-CPU, as the client service's update of the system interface runs it: its frame
                 // checks, then each consumer's single checks.
                 ISafetyClientConsistencyCheck check = baseService.ClientService.ClientFactory.CreateConsistencyCheck(SafetyFCpu.FCpu(controller));
-                lines.Add(SafetyFCpu.Step("frame checks", () =>
-                {
-                    var frame = check.RunFrameCheck(consumers, out _);
-                    return frame.State + Feedback(frame.FeedbackMetas);
-                }));
+                lines.Add(SafetyFCpu.Step("safety system version", () => SafetySystemVersion(controller)));
+                lines.Add(SafetyFCpu.Step("frame checks", () => FrameChecks(controller, () => check.RunFrameCheck(consumers, out _))));
                 foreach (IFOpcUaConsumer consumer in consumers)
                 {
                     lines.Add(SafetyFCpu.Step($"{consumer.ListDataNodeName} single checks", () =>

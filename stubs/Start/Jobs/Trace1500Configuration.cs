@@ -157,8 +157,9 @@ namespace Start.Jobs
             ((ICoreAttributes)device.GetAttributeSet(typeof(ICoreAttributes))).Subtype = "S71500.CPU";
             CoreAttributeAccess.SetAttribute(device, "ConfigObjectTypeName", null, ControllerType);
             CoreAttributeAccess.SetAttribute(device, "ConfigObjectTypeVersion", null, "1.0");
-            // The order number of the CPU the description is of (the data sheet's, Controller.mdd), as its device item gives it.
+            // The order number and firmware version of the CPU the description is of (the data sheet's, Controller.mdd), as its device item gives them.
             CoreAttributeAccess.SetAttribute(device, "OrderNumber", typeof(IDeviceItemData).FullName, "6ES7516-3AN02-0AB0");
+            CoreAttributeAccess.SetAttribute(device, "FwVersion", typeof(IDeviceItemData).FullName, "V3.1");
             var family = (Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums.PlcFamily)Enum.Parse(typeof(Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums.PlcFamily),
                 Stubs.Devices.Controller.Description["LibraryPLCFamily"]);
             device.GetCommonService<IHwcnBasicsFacade>().GetConfigObject(device).BaseActions.RegisterMethod("GetLibraryPLCFamily", method =>

@@ -19,9 +19,11 @@ namespace Siemens.Automation.DomainServices.FolderService
     [DlcServiceId("Siemens.Automation.DomainServices.FolderService")]
     public sealed class FolderServiceDlc : ServiceDlc, IFolderService
     {
-        public ICoreObject GetAppropriateFolder(ICoreObject parent, IObjectTypeInfo objectType, bool createIfNotExits)
+        public ICoreObject GetAppropriateFolder(ICoreObject parent, IObjectTypeInfo objectType, bool createIfNotExits) => Folder(parent, Subtype(objectType.Name), createIfNotExits);
+
+        /// <summary>The child folder of the subtype, made where asked.</summary>
+        static ICoreObject Folder(ICoreObject parent, string subtype, bool createIfNotExits)
         {
-            string subtype = Subtype(objectType.Name);
             ICoreObject folder = parent.GetLinkedObjects(FolderParentData.Folders).Cast<ICoreObject>()
                 .FirstOrDefault(f => ((ICoreAttributes)f.GetAttributeSet(typeof(ICoreAttributes))).Subtype == subtype);
             if (folder == null && createIfNotExits)
@@ -45,11 +47,13 @@ namespace Siemens.Automation.DomainServices.FolderService
 
         public ICoreObject GetAppropriateFolder(ICoreObject parent, string typeName, bool create, bool checkAccess) => throw new NotSupportedException();
 
-        public ICoreObject GetAppropriateFolder(ICoreObject parent, string typeName, bool create) => throw new NotSupportedException();
+        /// <summary>As for the type's info, the type given by its full name.</summary>
+        public ICoreObject GetAppropriateFolder(ICoreObject parent, string typeName, bool create) => Folder(parent, Subtype(typeName.Substring(typeName.LastIndexOf('.') + 1)), create);
 
         public ICoreObject FindAppropriateFolder(ICoreObject scope, string typeName) => throw new NotSupportedException();
 
-        public ICoreObject GetAppropriateSubFolder(ICoreObject folder, string identifier) => throw new NotSupportedException();
+        /// <summary>The folder's child folder whose subtype is the identifier (e.g. the program blocks' SystemBlocksFolder), made where it has none.</summary>
+        public ICoreObject GetAppropriateSubFolder(ICoreObject folder, string identifier) => Folder(folder, identifier, true);
 
         public ICoreObject CreateFolder(ICoreObject parent) => throw new NotSupportedException();
 
