@@ -20,11 +20,12 @@ namespace Tests
         [Fact]
         public void BlocksGiveTheDefaultNamesAndStopAtTheRangesFacadeBehindTheSignatureCheckAndAnInvertedRangeIsRefusedByTheBlockRange()
         {
-            string[] lines = Host.Run("safety-blocks", "FB=100-199", "DB=300-200").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] lines = Host.Run("safety-blocks", "FB=100-199", "DB=300-200", "XX=5-6").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
             Assert.Equal("main safety FB: MsgDefaultMainBlocknameWithAppendix", lines[0]);
             Assert.Equal("set FB=100-199: stops at InvalidOperationException: no DLC 'Siemens.Welrator.Safety.Facade.FEngineFacadeDlc' in the Project context", lines[6]);
             Assert.Equal("set DB=300-200: stops at ArgumentException: lowerBound is greater than upperBound", lines[7]);
+            Assert.Equal("set XX=5-6: refused, KIND is FB, FC or DB", lines[8]);
         }
 
         [Fact]

@@ -129,6 +129,11 @@ namespace Start.Jobs
             foreach (string arg in args)
             {
                 string[] f = arg.Split('=', '-');
+                if (f[0] != "FB" && f[0] != "FC" && f[0] != "DB")
+                {
+                    lines.Add($"set {arg}: refused, KIND is FB, FC or DB");
+                    continue;
+                }
                 lines.Add(Step($"set {arg}", () =>
                 {
                     var range = new BlockRange(int.Parse(f[1], CultureInfo.InvariantCulture), int.Parse(f[2], CultureInfo.InvariantCulture));
