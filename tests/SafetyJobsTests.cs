@@ -40,6 +40,13 @@ namespace Tests
         }
 
         [Fact]
+        public void CreateJobOfAFailsafeInfoPrintsItsStopAtTheLibraryServiceBehindTheSignatureCheck()
+        {
+            Assert.Equal("Common.Create: stops at InvalidOperationException: no DLC 'Siemens.Welrator.Safety.Runtime.Library.FailsafeLibraryService' in the Project context",
+                Host.Run("safety-create", "FailsafeInfo"));
+        }
+
+        [Fact]
         public void UpgradeJobConvertsFromTheVersionTheResolverGivesThroughTheHookCycles()
         {
             // Whether the shared project holds a controller or not, the upgrade of its F-CPUs runs through.

@@ -50,9 +50,16 @@ namespace Start.Jobs
             }
             var target = (ICommandTarget)Dlc.Load("Siemens.Welrator.Safety.Core.Migration.ScriptingCommandTarget");
             var command = new Command("Common.Create") { Arguments = arguments, CommandObjects = new[] { plc }, WorkingContext = Dlc.WorkingContext };
-            CommandResult result = target.Execute(command);
-            var created = result.ReturnValue as ICoreObject;
-            var lines = new List<string> { $"Common.Create: {result.ReturnCode}, " + (created == null ? "nothing created" : $"{created.GetObjectType().Name} under {((ICoreAttributes)created.GetParent().GetAttributeSet(typeof(ICoreAttributes))).Name}") };
+            ICoreObject created = null;
+            var lines = new List<string>
+            {
+                SafetyFCpu.Step("Common.Create", () =>
+                {
+                    CommandResult result = target.Execute(command);
+                    created = result.ReturnValue as ICoreObject;
+                    return $"{result.ReturnCode}, " + (created == null ? "nothing created" : $"{created.GetObjectType().Name} under {((ICoreAttributes)created.GetParent().GetAttributeSet(typeof(ICoreAttributes))).Name}");
+                }),
+            };
             if (created != null)
             {
                 lines.AddRange(given.Select(g => $"{g.set.Name}.{g.attribute}={ModelValues.Format(g.set.GetProperty(g.attribute).GetValue(created.GetAttributeSet(g.set)))}"));
