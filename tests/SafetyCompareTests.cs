@@ -6,7 +6,7 @@ namespace Tests
 {
     public class SafetyCompareTests
     {
-        const string Interface = "stops at the F-block's interface: the block serves no member data view (the framework's block interface, not here)";
+        const string Interface = "stops at NotSupportedException: Section not supported: Input";
         const string NotResponsible = "stops at InvalidOperationException: Client is not responsible for this object. Please ask IsResponsible before!";
 
         static string[] Lines(string job, params string[] args) => Host.Run(job, args).Split(new[] { Environment.NewLine }, StringSplitOptions.None);

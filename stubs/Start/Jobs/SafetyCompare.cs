@@ -13,10 +13,12 @@ using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.CommonServices.Compare.Core;
 using Siemens.Automation.DomainModel;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.SearchReplace.BL;
 using SafetyGroup::Siemens.Welrator.Safety.Interface;
 using SafetyGroup::Siemens.Welrator.Safety.Interface.FOM.Deletion;
 using LangGroup::Siemens.Welrator.PlcLanguages.Public.BlockInterface;
+using LangGroup::Siemens.Welrator.Lang.PLInternal.BlockInterface;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic;
 using LangGroup::Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare;
 using Siemens.Welrator.Safety.Model;
@@ -48,12 +50,25 @@ namespace Start.Jobs
             folder.GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().FirstOrDefault(b => b.GetName() == name)
             ?? throw new ArgumentException($"no block {name}");
 
+        const string BlockInterfaceService = "BlockInterface.Factory";
+
+        /// <summary>The block with its interface, made by 010's business logic factory and initialized as the block factory sets up a new block's interface (as iface-xml does).</summary>
+        static ICoreObject Interface(ICoreObject block)
+        {
+            var interfaces = (IBusinessLogicObjectFactory)Dlc.Load(BlockInterfaceService);
+            int cookie = CoreContext.BusinessLogicCookie(BlockInterfaceService);
+            ((IBusinessLogicConnector)block).SetBusinessLogic(cookie, interfaces.CreateBusinessLogicObject(block, cookie));
+            ((IBLBlockInterfaceInternal)((IBlock)block.GetIECPLObject()).BlockInterface).Initialize(null, null);
+            return block;
+        }
+
         [Job("safety-compare", "BLOCKS1 BLOCKS2 [off] - compares the program blocks folder of PLC_1 (F-capable unless off; blocks BLOCKS1: [F-]KIND[NUMBER]=NAME,..., F- a fail-safe block) "
             + "offline against that of the F-CPU PLC_2 (BLOCKS2), and then each block of BLOCKS1 with PLC_2's of its name, as the framework's compare calls 073's compare hook (FailsafeCompare: IMatching, then IEquality), "
             + "IIECPLCompareHook for a block), which hands it to 055's FailsafeCompareService (FullCompare); prints whether the hook is responsible, the right match, the results and their details")]
         static string Compare(string[] args)
         {
-            var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
+            // The project's context: the blocks' interfaces read their controller's device description, which the program caches for its project.
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             ICoreObject left = Controller(context, "PLC_1", args.Length < 3 || args[2] != "off", args[0], out ICoreObject leftFolder);
             ICoreObject right = Controller(context, "PLC_2", true, args[1], out ICoreObject rightFolder);
             object hook = Dlc.Load(Dlcs.FailsafeCompare);
@@ -85,16 +100,8 @@ namespace Start.Jobs
             {
                 lines.Add(SafetyFCpu.Step($"compare block {block}", () =>
                 {
-                    var result = new BlockCompareResult(Block(leftFolder, block), Block(rightFolder, block));
-                    try
-                    {
-                        ((IIECPLCompareHook)hook).LeafEquals(result);
-                    }
-                    catch (NullReferenceException) when (new[] { result.CoreObject1, result.CoreObject2 }.Any(b => ((ICoreAttributes)b.GetAttributeSet(typeof(ICoreAttributes))).Subtype?.EndsWith(".Safety") == true && b.CreateMemberDataView() == null))
-                    {
-                        // The F-block's interface is read from its member data view, which the framework serves for a block.
-                        return "stops at the F-block's interface: the block serves no member data view (the framework's block interface, not here)";
-                    }
+                    var result = new BlockCompareResult(Interface(Block(leftFolder, block)), Interface(Block(rightFolder, block)));
+                    ((IIECPLCompareHook)hook).LeafEquals(result);
                     return $"{(result.Results[ComparedProperty.LeafBlockEquals] ? "Equal" : "NotEqual")}, details: {result.DetailsTexts[ClientId.LeftClient]}";
                 }));
             }
