@@ -54,6 +54,13 @@ namespace Start.Jobs
             return controller;
         }
 
+        /// <summary>The F-program's settings of the F-CPU, under its fail-safe info, as the F-activation leaves them.</summary>
+        internal static void ProgramSettings(ICoreContext context, ICoreObject controller)
+        {
+            ICoreObject info = controller.GetLinkedObject(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo);
+            info.AddLink(FailsafeInfo.FailsafeInfoToFailsafeProgramSettings, FailsafeProgramSettings.CreateInstance(context, info));
+        }
+
         /// <summary>Runs one step, its result or where it stops (the exception's innermost message) as a line.</summary>
         internal static string Step(string label, Func<string> step)
         {
@@ -122,6 +129,11 @@ namespace Start.Jobs
             foreach (string arg in args)
             {
                 string[] f = arg.Split('=', '-');
+                if (f[0] != "FB" && f[0] != "FC" && f[0] != "DB")
+                {
+                    lines.Add($"set {arg}: refused, KIND is FB, FC or DB");
+                    continue;
+                }
                 lines.Add(Step($"set {arg}", () =>
                 {
                     var range = new BlockRange(int.Parse(f[1], CultureInfo.InvariantCulture), int.Parse(f[2], CultureInfo.InvariantCulture));
@@ -229,9 +241,8 @@ namespace Start.Jobs
         {
             var context = new CoreContext { WorkingContext = Dlc.WorkingContext };
             ICoreObject controller = Controller(context, "PLC_1", true);
-            // The F-program's settings, where its password is kept, under the fail-safe info, as the F-activation leaves them.
-            ICoreObject info = controller.GetLinkedObject(FailsafeInfo.InRelations.ControllerTargetToFailsafeInfo);
-            info.AddLink(FailsafeInfo.FailsafeInfoToFailsafeProgramSettings, FailsafeProgramSettings.CreateInstance(context, info));
+            // The F-program's settings, where its password is kept.
+            ProgramSettings(context, controller);
             var lines = new List<string>();
             for (int i = 0; i < args.Length; i++)
             {
