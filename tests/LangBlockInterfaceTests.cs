@@ -9,16 +9,16 @@ namespace Tests
         const string Namespace = "http://www.plc-schemas.example/automation/Openness/SW/Interface/";
 
         [Fact]
-        public void IfaceXmlJobInitializesTheInterfaceAndStopsAtItsSectionMembers()
+        public void IfaceXmlJobExportsTheSectionsTheInterfacesFactoryMakesForAFunctionBlock()
         {
             // The interface reads the MDD's data type bits (256) by the type class UInt8, maps the project's version (V21) to its parts'
             // version, makes its root of kind FB (read as StaticInterface) with its context and sections and stores their offsets;
-            // the export's section members stop at their ids.
-            Assert.Equal(string.Join(Environment.NewLine,
-                    "initialize interface of Motor: done",
-                    "export: refused: NotSupportedException: Section not supported: Input (in ModelHelper.MapSectionID)",
-                    "import <Sections: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)"),
-                Host.Run("iface-xml", "Motor", "<Sections"));
+            // the export lists each section by the id its line carries (ModelHelper.MapSectionID: Input 2 ... Constant 8).
+            string result = Host.Run("iface-xml", "Motor", "<Sections");
+            Assert.StartsWith(string.Join(Environment.NewLine, "initialize interface of Motor: done", "export: written",
+                $"<Sections xmlns=\"{Namespace}v3\">", "  <AttributeList />", "  <Section Name=\"Input\" />", "  <Section Name=\"Output\" />",
+                "  <Section Name=\"InOut\" />", "  <Section Name=\"Static\" />", "  <Section Name=\"Temp\" />", "  <Section Name=\"Constant\" />", "</Sections>"), result);
+            Assert.EndsWith("import <Sections: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Sections; MsgXMLIsNotValid) (in XmlExportImport.GetSectionFromXml)", result);
         }
 
         [Fact]
@@ -31,15 +31,15 @@ namespace Tests
         }
 
         [Fact]
-        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndFindsNoImporterForTheInterface()
+        public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndHandsItToTheFunctionBlocksImporter()
         {
-            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; no Openness importer is found for
-            // the block's interface.
+            // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; the official importer of a function
+            // block's family (BlockTypeFamily.Function_Block, the FB its context gives) refuses the block as read-only.
             string xml = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start' Datatype='Bool'><Comment><MultiLanguageText Lang='en-US'>on</MultiLanguageText></Comment></Member></Section>"
                 + "<Section Name='Static'><Member Name='Speed' Datatype='Int'><StartValue>100</StartValue></Member></Section></Sections>";
             string refused = $"<Sections xmlns='{Namespace}v3'><Section Name='Input'><Member Name='Start'/></Section></Sections>";
             string result = Host.Run("iface-xml", "Motor", xml, refused);
-            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgUnknownOpennessError (Motor; MsgNoOpennessImporterFound) (in XmlExportImport.PerformAldeDorImportCore)", result);
+            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgOpennessImportFailed (Motor; MsgBlockReadOnly) (in OfficialImporterBase.Import)", result);
             Assert.Contains($"import {refused}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Motor; OpennessXmlHandling: The required attribute 'Datatype' is missing. (line 1, position 109) (in XmlExportImport.PerformAldeDorImportCore)", result);
         }
     }

@@ -73,8 +73,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLInternal.Block
         InstanceDb,
         Datatype,
         TypeDB,
-        Function_Block,
-        SharedDB,
+        // The family a function block's interface is set under (ModelHelper: InterfaceContext.FB_LIKE), as the official importer reads it.
+        Function_Block = FB,
+        SharedDB = 68,
         SharedData,
         FunctionObject,
         Organization,

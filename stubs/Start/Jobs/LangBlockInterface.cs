@@ -39,6 +39,8 @@ namespace Start.Jobs
             try
             {
                 ICoreObject fb = LangBlocks.Blocks(context, plc, "FB1=" + args[0]).GetLinkedObjects(FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                // The subtype the block builder gives a function block (its kind's name), as ext-source gives it.
+                ((ICoreAttributes)fb.GetAttributeSet(typeof(ICoreAttributes))).Subtype = "FB";
                 var interfaces = (IBusinessLogicObjectFactory)Dlc.Load(BlockInterfaceService);
                 int cookie = CoreContext.BusinessLogicCookie(BlockInterfaceService);
                 ((IBusinessLogicConnector)fb).SetBusinessLogic(cookie, interfaces.CreateBusinessLogicObject(fb, cookie));

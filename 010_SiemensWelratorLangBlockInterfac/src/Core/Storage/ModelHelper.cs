@@ -404,13 +404,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
             switch (section)
             {
-            case DOLExternal.Section.INPUT:   return (uint) InterfacePartKind.PARAMETER_INPUT  ;
-            case DOLExternal.Section.OUTPUT:  return (uint) InterfacePartKind.PARAMETER_OUTPUT ;
-            case DOLExternal.Section.TIMER:   return (uint) InterfacePartKind.PARAMETER_TIMER  ;
-            case DOLExternal.Section.COUNTER: return (uint) InterfacePartKind.PARAMETER_COUNTER;
-            case DOLExternal.Section.Param:   return (uint) InterfacePartKind.PARAMETER_PARAM  ;
-            case DOLExternal.Section.TEMP:    return (uint) InterfacePartKind.LOCAL_TEMP       ;
-            case DOLExternal.Section.STAT:    return (uint) InterfacePartKind.LOCAL_STATIC     ;
+            case DOLExternal.Section.Input:    return MemberIDs.InputSection   ;
+            case DOLExternal.Section.Output:   return MemberIDs.OutputSection  ;
+            case DOLExternal.Section.InOut:    return MemberIDs.InOutSection   ;
+            case DOLExternal.Section.Static:   return MemberIDs.StaticSection  ;
+            case DOLExternal.Section.Temp:     return MemberIDs.TempSection    ;
+            case DOLExternal.Section.Return:   return MemberIDs.ReturnSection  ;
+            case DOLExternal.Section.Constant: return MemberIDs.ConstantSection;
             default:
                 throw new NotSupportedException("Section not supported: " + section);
             }
@@ -420,13 +420,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
             switch (id)
             {
-            case (uint) InterfacePartKind.PARAMETER_INPUT:   return DOLExternal.Section.INPUT  ;
-            case (uint) InterfacePartKind.PARAMETER_OUTPUT:  return DOLExternal.Section.OUTPUT ;
-            case (uint) InterfacePartKind.PARAMETER_TIMER:   return DOLExternal.Section.TIMER  ;
-            case (uint) InterfacePartKind.PARAMETER_COUNTER: return DOLExternal.Section.COUNTER;
-            case (uint) InterfacePartKind.PARAMETER_PARAM:   return DOLExternal.Section.Param  ;
-            case (uint) InterfacePartKind.LOCAL_TEMP:        return DOLExternal.Section.TEMP   ;
-            case (uint) InterfacePartKind.LOCAL_STATIC:      return DOLExternal.Section.STAT   ;
+            case MemberIDs.InputSection:    return DOLExternal.Section.Input   ;
+            case MemberIDs.OutputSection:   return DOLExternal.Section.Output  ;
+            case MemberIDs.InOutSection:    return DOLExternal.Section.InOut   ;
+            case MemberIDs.StaticSection:   return DOLExternal.Section.Static  ;
+            case MemberIDs.TempSection:     return DOLExternal.Section.Temp    ;
+            case MemberIDs.ReturnSection:   return DOLExternal.Section.Return  ;
+            case MemberIDs.ConstantSection: return DOLExternal.Section.Constant;
             default:
                 throw new NotSupportedException();
             }

@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       }
 
       // With extension memory active, every non-temp member is marked as user data.
-      if (Section != DOLExternal.Section.TEMP && Utilities.IsExtensionMemoryActive(decl))
+      if (Section != DOLExternal.Section.Temp && Utilities.IsExtensionMemoryActive(decl))
       {
         SetFlagInit(MemberFlags.IsUserData, true);
       }
@@ -389,7 +389,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         // NOT_ASSIGNED, NONE and any temp member keep the volatile default.
         if (cps.Remanence != ParameterArea.NOT_ASSIGNED && cps.Remanence != ParameterArea.NONE &&
-            Section != DOLExternal.Section.TEMP)
+            Section != DOLExternal.Section.Temp)
         {
           // else don't set, keep remanence
           StoredRemanence = cps.Remanence;
@@ -400,7 +400,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       // always volatile, even if another rule would also match.
       if (Section == DOLExternal.Section.Constant)
         StoredRemanence = ParameterArea.VOLATILE;
-      else if (Section == DOLExternal.Section.IN_OUT && TypeData.IsComplexType())
+      else if (Section == DOLExternal.Section.InOut && TypeData.IsComplexType())
         StoredRemanence = decl.IsClassicPLC ? ParameterArea.RETAIN : ParameterArea.VOLATILE;
       else if (StoredRemanence == ParameterArea.RETAIN && Utilities.IsExtensionMemoryActive(decl))
         StoredRemanence = ParameterArea.VOLATILE;
@@ -706,7 +706,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
           // Volatile temps report NOT_ASSIGNED. Volatile members of a retained shared DB report
           // RETAIN_OPERATION_DATA.
-          if (Section == DOLExternal.Section.TEMP)
+          if (Section == DOLExternal.Section.Temp)
             remanence = ParameterArea.NOT_ASSIGNED;
           else if (declaration.BlockTypeFamily == BlockTypeFamily.SHARED_DATA_BLOCK && 
             Utilities.IsDbRetained(declaration))
@@ -785,7 +785,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           if (!IsFirstLevelMember)
             throw new InvalidOperationException("Must be a first-level member!");
 
-          if (Section == DOLExternal.Section.TEMP)
+          if (Section == DOLExternal.Section.Temp)
             throw new InvalidOperationException("The temp variable '" + Name + "' is not allowed to have a remanence value!");
 
           ParameterArea oldValue = StoredRemanence;
@@ -896,7 +896,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           case InterfaceContext.DATA_TYPE:
             if (!TypeData.IsValid || TypeData.IsType(TypeClass.VOID) || Section == DOLExternal.Section.Constant)
               return ParameterAccess.NOT_ASSIGNED;
-            else if (Section != DOLExternal.Section.TEMP)
+            else if (Section != DOLExternal.Section.Temp)
               return ParameterAccess.INPUT;
             else
               return GetTempSectionPassing();
@@ -917,7 +917,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         return ParameterAccess.NOT_ASSIGNED;
 
       DOLExternal.Section section = Section;
-      if (section == DOLExternal.Section.TEMP)
+      if (section == DOLExternal.Section.Temp)
       {
         return GetTempSectionPassing();
       }
@@ -933,7 +933,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         case TypeClass.STRUCT:
           // Arrays, strings and structs in static, or as the return value, are passed by variable
           // DB; elsewhere they are passed as input.
-          if (section == DOLExternal.Section.STATIC || Id == ReturnValueId)
+          if (section == DOLExternal.Section.Static || Id == ReturnValueId)
             return ParameterAccess.INPUT_VARIABLE_DB;
           else
             return ParameterAccess.INPUT;
@@ -946,7 +946,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           return ParameterAccess.INPUT_OUTPUT;
 
         default:
-          if (section == DOLExternal.Section.IN_OUT)
+          if (section == DOLExternal.Section.InOut)
           {
             // A complex top-level IN_OUT is passed as input under symbolic access, as a standard
             // variable on classic PLCs and as optimized otherwise.
@@ -1052,7 +1052,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         var section = Section;
         // An empty name is replaced by a unique generated one: "Element" for sectionless or
         // VAR_IN_OUT members, otherwise the section's name.
-        if (section == DOLExternal.Section.NONE || section == DOLExternal.Section.Var_In_Out)
+        if (section == DOLExternal.Section.None || section == DOLExternal.Section.Var_In_Out)
           newName = "Element";
         else
           newName = MemberUtilities.AsString(section);
@@ -1557,8 +1557,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     private void UpdateAlarms(ITypeDataPrivate oldTypeData)
     {
       // Alarms are synchronised for static members and for elementary inputs only.
-      if (Section == DOLExternal.Section.STATIC ||
-        Section == DOLExternal.Section.INPUT && m_TypeData.IsElementary()) // only elementary input can be alarm
+      if (Section == DOLExternal.Section.Static ||
+        Section == DOLExternal.Section.Input && m_TypeData.IsElementary()) // only elementary input can be alarm
       {
         IAlarmSynchronizer alarmSynchronizer = ContainingPart.StorageManager.GetAlarmSynchronizer();
         alarmSynchronizer.SynchronizeAlarmsOfFB(this, oldTypeData, false);
@@ -1591,7 +1591,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         Timestamps timestamps = Timestamps.INTERFACE;
         // A renamed global constant also touches the global program timestamp, but not for temp
         // members.
-        if (globConstNameChanged && ((IMember)member).Section != DOLExternal.Section.TEMP)
+        if (globConstNameChanged && ((IMember)member).Section != DOLExternal.Section.Temp)
           timestamps |= Timestamps.PLC_PROGRAM_GLOBAL;
         decl.UpdateTimeStamps(timestamps);
         RaiseChangedEvent(MemberProperty.Type, null, null);
@@ -2071,7 +2071,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         if (Declaration.BlockTypeFamily == BlockTypeFamily.INSTANCE_DATA_BLOCK)
           return;
 
-        if (Section == DOLExternal.Section.TEMP ||
+        if (Section == DOLExternal.Section.Temp ||
             Section == DOLExternal.Section.Constant)
           return;
 
@@ -2247,7 +2247,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         // Only static, VAR_IN_OUT and sectionless members can be set points. Any other section
         // yields false regardless of flags.
-        if (Section != DOLExternal.Section.STATIC && Section != DOLExternal.Section.Var_In_Out && Section != DOLExternal.Section.NONE)
+        if (Section != DOLExternal.Section.Static && Section != DOLExternal.Section.Var_In_Out && Section != DOLExternal.Section.None)
           return false;
         bool isExternalTypeExceptOfDtl = TypeData.IsExternalTypeExceptOfDtl();
         bool isSetPointFlagSet = Has(MemberFlags.IsSetPoint);

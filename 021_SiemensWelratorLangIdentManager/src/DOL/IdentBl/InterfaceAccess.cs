@@ -231,7 +231,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             else
             {
                 var identType = member.TypeData.OperandType;
-                return !((identType == TypeClass.Timer || identType == TypeClass.Counter) && BlockInterfaceHelper.GetSectionOfFirstLevelMember(member) == Section.STAT);
+                return !((identType == TypeClass.Timer || identType == TypeClass.Counter) && BlockInterfaceHelper.GetSectionOfFirstLevelMember(member) == Section.Static);
             }
         }
 
@@ -723,7 +723,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 case IdentChangeTypes.NoChanges:
                     return PlcLanguages.PLInterface.SyntaxCheckReason.None;
                 case IdentChangeTypes.PlausibilityError:
-                    if (Section != Lang.BlockInterface.DOLExternal.Section.TEMP)
+                    if (Section != Lang.BlockInterface.DOLExternal.Section.Temp)
                         return PlcLanguages.PLInterface.SyntaxCheckReason.OtherEdit;
                     else
                         return PlcLanguages.PLInterface.SyntaxCheckReason.CopyPaste;

@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // section is undefined is treated as TEMP.
                                 if (IsPlusTarget)
                                 {
-                                    section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.TEMP;
+                                    section = Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Temp;
                                 }
                             }
                         }
@@ -707,14 +707,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 if (
                     ActRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.LCLPTR &&
-                    FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN)
+                    FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input)
                 {
                     return (int)BlockLogicError.INCOMPAT_DATA_TYPES;
                 }
                 if (
                     ActRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.GLOBPTR &&
-                    FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT &&
-                    FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.RETURN)
+                    FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output &&
+                    FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Return)
                 {
                     return (int)BlockLogicError.INCOMPAT_DATA_TYPES;
                 }
@@ -983,7 +983,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return CI_UNDEF;
             }
             PinDirection pinDirection = PinDirection.Undefined;
-            if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT)
+            if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output)
             {
                 pinDirection = PinDirection.OUT;
             }
@@ -1249,7 +1249,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     ActType.TypeClass == TypeClass.T_VARIANT)
                 {
                     var interfaceAccess = ActPara as Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess;
-                    if (interfaceAccess == null || interfaceAccess.Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.STAT)
+                    if (interfaceAccess == null || interfaceAccess.Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Static)
                     {
                         int refOperandId = CallInfo.GetActPara(ParaPos).UId;
                         var tmpErrInfo = new ErrorInfo(refOperandId, BlockLogicError.INPUT_AND_OUTPUT_TYPES_MIXED_UP, IdentInfo.GetTypeNameFromIdentForSyntaxCheck(correspondingIdent, null), this.ActType.TypeClass);
@@ -1602,8 +1602,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (ParserUtilities.IsAlarmType(FormalTypeHW.TypeClass))
             {
                 if (ActPara is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage &&
-                    (((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage)ActPara).Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN &&
-                     ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage)ActPara).Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.TEMP))
+                    (((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage)ActPara).Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input &&
+                     ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage)ActPara).Section != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Temp))
                 {
                     return (int)BlockLogicError.DP_TEMP_ONLY;
                 }
@@ -1624,7 +1624,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             // A base reference of a library instruction on an IN pin only accepts DB_ANY.
-            if (IsInstructionFormalParameterOfBaseTypeReference() && FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN)
+            if (IsInstructionFormalParameterOfBaseTypeReference() && FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input)
             {
                 if (ActPara.Type.TypeClass == TypeClass.T_DB_ANY)
                 {
@@ -2271,8 +2271,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (FormalType.TypeClass == TypeClass.T_POINTER || FormalType.TypeClass == TypeClass.T_ANY)
             {
-                if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN
-                    || FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN_OUT)
+                if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input
+                    || FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut)
                 {
                     if (ActRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.GLOBPTR)
                     {
@@ -2280,7 +2280,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                 }
 
-                if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT)
+                if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output)
                 {
                     if (ActRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.LCLPTR)
                     {
@@ -2385,7 +2385,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (this.DataTypeConditions != null && this.DataTypeConditions.Contains(DataTypeCondition.D25_REF_TO_ALLOWED))
                     {
                         // NIL has to be checked in the corresponding instructions
-                        if (CallInfo != null && this.FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN)
+                        if (CallInfo != null && this.FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input)
                         {
                             int refOperandId = CallInfo.GetActPara(ParaPos).UId;
                             ErrorInfo errorInfo = new ErrorInfo(refOperandId, BlockLogicError.CONSTANT_TYPE_UNALLOWED);
@@ -2443,7 +2443,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // A static member that is accessed whole, or any access with a modifier,
                         // may match a non-struct type of equal bit size. For example, INT (16)
                         // matches WORD (16).
-                        if (interfaceAccess.Section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.STAT
+                        if (interfaceAccess.Section == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Static
                             && (interfaceAccess.AccessObjects == null || interfaceAccess.AccessObjects.Length == 0)
                             || interfaceAccess.AccessModifier != 0)
                         {
@@ -2562,7 +2562,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (ActType.TypeClass != TypeClass.T_POINTER &&
                 ActType.TypeClass != TypeClass.T_ANY &&
                 ActType.TypeClass != TypeClass.T_VOID &&
-                (FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN))
+                (FormalSection != Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input))
             {
                 return (int)BlockLogicError.CONSTANT_TYPE_UNALLOWED;
             }
@@ -3448,8 +3448,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // other non-constant string is accepted.
                 if (CalleeType == TypeClass.T_BLOCK_SFB || CalleeType == TypeClass.T_BLOCK_FB)
                 {
-                    if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN
-                        || FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT)
+                    if (FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input
+                        || FormalSection == Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output)
                     {
                         if (actualStringLen != formalStringLen)
                         {
@@ -3489,16 +3489,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             PinDirection pinDirection = PinDirection.Undefined;
             switch (this.FormalSection)
             {
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input:
                     pinDirection = PinDirection.IN;
                     break;
 
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT:
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.RETURN:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Return:
                     pinDirection = PinDirection.OUT;
                     break;
 
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN_OUT:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut:
                     pinDirection = PinDirection.INOUT;
                     break;
             }
@@ -3511,16 +3511,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             var pinDirection = IdentClientSyntaxCheckExtensionDataflowDirection.Undefined;
             switch (this.FormalSection)
             {
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Input:
                     pinDirection = IdentClientSyntaxCheckExtensionDataflowDirection.IN;
                     break;
 
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.OUT:
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.RETURN:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Output:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.Return:
                     pinDirection = IdentClientSyntaxCheckExtensionDataflowDirection.OUT;
                     break;
 
-                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.IN_OUT:
+                case Siemens.Welrator.Lang.BlockInterface.DOLExternal.Section.InOut:
                     pinDirection = IdentClientSyntaxCheckExtensionDataflowDirection.INOUT;
                     break;
             }
