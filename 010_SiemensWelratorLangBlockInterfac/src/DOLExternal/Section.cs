@@ -203,7 +203,6 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOLExternal
         DB = 197,
         Instance = 198,
         BlockInputParameter = 199,
-        Cross = 200,
         // A name the block editor frame's new-symbol service and the LAD/FBD diagrams give (a value after the highest).
         Elementary = 201,
         // Sections the interface's checks tell apart (statics of a standard block, the range check sections, the sections of

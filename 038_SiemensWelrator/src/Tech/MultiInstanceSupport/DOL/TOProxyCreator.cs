@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
         /// <summary>
         /// Get all MI-TOs (FB and DB) for the given block from its block interface. Returns not only
-        /// root members but all members of a MI section, e.g. for nested cross sections.
+        /// root members but all members of a MI section, e.g. for nested structures.
         /// </summary>
         /// <param name="block">Block of technological object</param>
         /// <returns>interface members</returns>
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
         /// <summary>
         /// Get all MI-TOs (FB and DB) for the given interface. 
-        /// Returns not only root members but all members of a MI section, e.g. for nested cross sections.
+        /// Returns not only root members but all members of a MI section, e.g. for nested structures.
         /// </summary>        
         /// <param name="block">Block of technological object</param>
         /// <param name="member">Member to check</param>
@@ -402,7 +402,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
 
         /// <summary>
-        /// get all MI-TO (FB or DB) from given member. Gets members at each section (CROSS).
+        /// get all MI-TO (FB or DB) from given member. Gets the members of the static section.
         /// </summary> 
         static void GetMiToMember(IList<IMember> members, IBlock block, IMember member)
         {
@@ -410,9 +410,9 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             {
                 return;
             }
-            // Only Cross-section members are walked; a non-Cross member ends that branch,
-            // including its children.
-            if (member.Section != Section.Cross) // only relevant for CROSS section
+            // Only static members are walked (where the multi-instance service looks for them); another
+            // member ends that branch, including its children.
+            if (member.Section != Section.Static) // only relevant for the static section
             {
                 return;
             }
@@ -434,9 +434,9 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         }
         static void GetMiToMember(IBlock block, IList<IMember> members, IMemberDataView memberItem)
         {
-            // Get all members from all cross sections, also nested cross sections
-            var memberSection = MemberViewUtils.GetSection(memberItem, Section.Cross);
-            // A view without a Cross section yields no members.
+            // Get all members of the static section, also nested ones
+            var memberSection = MemberViewUtils.GetSection(memberItem, Section.Static);
+            // A view without a static section yields no members.
             if (memberSection == null)
             {
                 return;
