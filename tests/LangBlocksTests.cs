@@ -30,6 +30,10 @@ namespace Tests
             // The block factory's query of the target's blocks finds none made here, so both free numbers are the range's first.
             Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (PlusCodeBlock)", "Motor: 'Motor' FB1 (PlusCodeBlock)"),
                 Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
+            // A DB's range is the device description's DB numbers (as 009's BlockUtilitiesProvider asks it, BlockClass.DB); it describes
+            // none for a UDT.
+            Assert.Equal("Store: 'Store' DB1 (PlusDataBlock)", Host.Run("block-find", "DB=Store", "Store"));
+            Assert.Equal("blockType", Assert.Throws<ArgumentOutOfRangeException>(() => Host.Run("block-find", "UDT=Gear", "Gear")).ParamName);
             // An OB's free number depends on its OB type, which the job doesn't give.
             Assert.Equal("obSubType", Assert.Throws<ArgumentNullException>(() => Host.Run("block-find", "OB=Main", "Main")).ParamName);
         }

@@ -25,8 +25,9 @@ namespace Tests
         {
             Assert.Equal(string.Join(Environment.NewLine, "OB4=Main: refused, a block is [F-]KIND NUMBER=NAME (KIND: FB, FC or DB)",
                 "F-FB1=Safe_FB F-block: FFunctionBlock 'Safe_FB'", "F-FB1=Safe_FB interface signature: " + Refused, "F-FB1=Safe_FB CRC: " + Refused,
-                "FC3=Std_FC F-block: none, the FOM makes no F-block of it"),
-                Host.Run("safety-block-signatures", "F-FB1=Safe_FB", "FC3=Std_FC", "OB4=Main"));
+                "FC3=Std_FC F-block: none, the FOM makes no F-block of it", "F-FC5=Safe_FC F-block: FFunction 'Safe_FC'",
+                "F-FC5=Safe_FC interface signature: " + Refused, "F-FC5=Safe_FC CRC: " + Refused),
+                Host.Run("safety-block-signatures", "F-FB1=Safe_FB", "FC3=Std_FC", "OB4=Main", "F-FC5=Safe_FC"));
         }
 
         // Behind the service's check: the formulas its calculators run.

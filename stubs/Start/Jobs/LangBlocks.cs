@@ -313,7 +313,7 @@ namespace Start.Jobs
         /// </summary>
         static int FreeNumber(ICoreObject target, BlockType kind)
         {
-            BlockClass blockClass = kind == BlockType.FB ? BlockClass.FB : kind == BlockType.FC ? BlockClass.FC : kind == BlockType.DB ? BlockClass.DB_Block
+            BlockClass blockClass = kind == BlockType.FB ? BlockClass.FB : kind == BlockType.FC ? BlockClass.FC : kind == BlockType.DB ? BlockClass.DB
                 : kind == BlockType.UDT ? BlockClass.UDT : BlockClass.OB;
             return ((IBlockFactorySupport)target.GetTargetInfo().Factory).GetNextFreeBlockNumber(blockClass, 1, null);
         }

@@ -409,7 +409,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 case BlockClass.OB:
                     return OBRangeList;
                 case BlockClass.FB:
-                case BlockClass.GlobalDataBlock:
+                case BlockClass.DB:
                     range = DBRange;
                     break;
                 case BlockClass.FC:
@@ -431,7 +431,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             switch (blockType)
             {
                 case BlockClass.FB:
-                case BlockClass.GlobalDataBlock:
+                case BlockClass.DB:
                     return DBRange;
                 case BlockClass.FC:
                 case BlockClass.GlobalDataFunction:

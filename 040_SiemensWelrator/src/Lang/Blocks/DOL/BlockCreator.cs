@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL
           return NextFreeBlockNumberOB(fromNumber, obSubType);
         case BlockClass.FC:
         case BlockClass.FB:
-        case BlockClass.DB_Block:
+        case BlockClass.DB:
         case BlockClass.DB_TO:
         case BlockClass.DB_Instance:
         case BlockClass.UDT:
@@ -268,7 +268,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL
         case BlockClass.OB: return PreviousFreeBlockNumberOB(fromNumber, obSubType);
         case BlockClass.FC:
         case BlockClass.FB:
-        case BlockClass.DB_Block:
+        case BlockClass.DB:
         case BlockClass.DB_TO:
         case BlockClass.DB_Instance:
         case BlockClass.UDT:

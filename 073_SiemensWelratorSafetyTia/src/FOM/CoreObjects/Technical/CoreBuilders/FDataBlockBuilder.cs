@@ -47,9 +47,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
         protected bool IsSafetyDataBlock([NotNull] ICoreObject coreObject)
         {
             // Shared precondition for subclasses: the object must carry the safety subtype and be
-            // of block class Datablock. If either fails, the result is false.
+            // of the data block class (InstanceDataBlock, as every data block reports it). If either fails, the result is false.
             return CommonUtilities.IsSafetySubtype(coreObject)
-                   && GetBlockType(coreObject) == BlockClass.Datablock;
+                   && GetBlockType(coreObject) == BlockClass.InstanceDataBlock;
         }
 
         [NotNull]

@@ -27,7 +27,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
             // taken here. A safety block of any other class is left to the other code-block
             // builders.
             return Interface.Utilities.CommonUtilities.IsSafetySubtype(coreObject) &&
-                   GetBlockType(coreObject) == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.blFUNCTION;
+                   GetBlockType(coreObject) == global::Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC;
         }
 
         protected override Interface.FOM.IFObject CreateCodeBlockObject(BlockData blockData,
