@@ -45,10 +45,11 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "FB1=Motor:STL,FC2=Calc:STL", "Motor+Calc:mc.awl", "Calc+Motor:cm.awl");
 
-            // The make service reads each block's subtype, and is initialized again after the first export disposed it. The function
-            // (an FC's interface context) has no interface sections: its interface stays uninitialized.
-            Assert.Equal("Motor+Calc:mc.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in MemberViewUtils.GetBlockInterfaceSection)"
-                + System.Environment.NewLine + "Calc+Motor:cm.awl: refused: NullReferenceException: Object reference not set to an instance of an object (in MemberViewUtils.GetBlockInterfaceSection)", result);
+            // The make service reads each block's subtype, and is initialized again after the first export disposed it. The function's
+            // interface, initialized as the block factory does, has no Return section (010's part factory gives an FC none), which
+            // the FC's source reads first.
+            Assert.Equal("Motor+Calc:mc.awl: refused: ArgumentNullException: Value cannot be null.\nParameter name: source (in Enumerable.TryGetFirst)"
+                + System.Environment.NewLine + "Calc+Motor:cm.awl: refused: ArgumentNullException: Value cannot be null.\nParameter name: source (in Enumerable.TryGetFirst)", result);
         }
 
         [Fact]
@@ -69,8 +70,10 @@ namespace Tests
         {
             string result = Host.Run("ext-source", "export", "DB2=Data:DB", "Data:data.db");
 
-            // A data block's interface context is a global DB's, whose block type family the block interface reads as DB.
-            Assert.StartsWith(string.Join(System.Environment.NewLine, "Data:data.db: SceChanged; 9 lines", "  DATA_BLOCK \"Data\""), result);
+            // A data block's interface context is a global DB's, whose block type family the block interface reads as DB; a global
+            // DB (SharedDB, read by the source text as NCT) has no type line.
+            Assert.StartsWith(string.Join(System.Environment.NewLine, "Data:data.db: SceChanged; 8 lines", "  DATA_BLOCK \"Data\"",
+                "  { S7_Optimized_Access := 'FALSE' }", "  ", "  BEGIN"), result);
             Assert.Contains("  END_DATA_BLOCK", result);
         }
     }

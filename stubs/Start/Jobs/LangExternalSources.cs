@@ -60,13 +60,24 @@ namespace Start.Jobs
                     {
                         source.BlockLanguage = language;
                     }
+                    if (block.GetAttributeSet(typeof(IGeneralDataBlockSourceData)) is IGeneralDataBlockSourceData dataBlock)
+                    {
+                        // A data block of no type is a global one, as 009's block factory makes it (CreateDatablock) and the project stores it.
+                        dataBlock.Type = DatablockType.SharedDB;
+                    }
                     // As the framework after creating an object: its block interface's business logic and the block logic's create hook
                     // (a new block's release count among what it sets).
                     ((IBusinessLogicConnector)block).SetBusinessLogic(interfaceCookie, interfaces.CreateBusinessLogicObject(block, interfaceCookie));
                     ((ICreateHook)block.GetIECPLObject()).OnCreate(block, null);
                     if (languages.ContainsKey(block.GetName()) && block.GetIECPLObject() is ICodeBlock code)
                     {
-                        // As the block factory gives a new code block: one empty compile unit of its language.
+                        // As the block factory gives a new code block (BlockFactoryMainPath): its interface initialized (an FB's or FC's: an
+                        // OB's stops at the Return section 010's part factory gives it, whose part has no OB context), then one empty
+                        // compile unit of its language.
+                        if (source.BlockType != Siemens.Welrator.Lang.Model.Idents.BlockType.OB)
+                        {
+                            ((LangGroup::Siemens.Welrator.Lang.PLInternal.BlockInterface.IBLBlockInterfaceInternal)code.BlockInterface).Initialize(null, null);
+                        }
                         code.CompileUnits.InsertNewCompileUnitAt(code.CompileUnits.Count, code.Language);
                     }
                 }

@@ -29,7 +29,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         UDT_INSTANCE_IDB = 65540,
         ArrayDatablock = 65541,
         DataDB = 65542,
-        Global = 65543,
+        // A global data block, as 009's block factory sets it (its data block logic takes only SharedDB for a DB without a type).
+        Global = SharedDB,
         InconsistentType = 65544,
         InstanceDatablock = 65545,
         IsInstanceDB = 65546,
@@ -185,7 +186,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         MultiInstanceBlock = 65679,
         MultilevelInstance = 65680,
         NCINSTANCE = 65681,
-        NCT = 65682,
+        // The global data block 009's source text writes without a type line.
+        NCT = SharedDB,
         OPNDS_ACCODR_STRING = 65683,
         OpcUaDb = 65684,
         Optdb = 65685,
