@@ -6,7 +6,6 @@ namespace Tests
 {
     public class SafetyCompareTests
     {
-        const string Interface = "stops at NotSupportedException: Section not supported: Input";
         const string NotResponsible = "stops at InvalidOperationException: Client is not responsible for this object. Please ask IsResponsible before!";
 
         static string[] Lines(string job, params string[] args) => Host.Run(job, args).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
@@ -19,7 +18,8 @@ namespace Tests
             Assert.Equal("responsible for PLC_1's program blocks: True", lines[0]);
             Assert.Equal("right match: Program blocks", lines[1]);
             Assert.StartsWith("compare: refused, the safety signature service does not attach: its assemblies' signature check stays in force (DllNotFoundException", lines[2]);
-            Assert.Equal("compare block Main: " + Interface, lines[3]);
+            // The F-block's interface is made and initialized, so its sections reach the compare as the standard block's do.
+            Assert.Equal("compare block Main: Equal, details: MsgCheckSumDifferent", lines[3]);
             Assert.Equal("compare block Calc: Equal, details: MsgCheckSumDifferent", lines[4]);
         }
 
