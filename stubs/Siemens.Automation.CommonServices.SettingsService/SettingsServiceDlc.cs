@@ -2,7 +2,8 @@
 // the settings of the session in memory, by path ("Node/Name"): a setting is there once it is created (from a template, whose
 // definitions are not here: with no value) or a value is set; a node is there while a setting lies below it. A changed value is
 // reported to the handlers added for its path. The application's mnemonic (General/Application/Mnemonic) is there from the
-// start, with the value the STL parser takes as its default (Mnemonic.AWL, the German mnemonics).
+// start, with the value the STL parser takes as its default (Mnemonic.AWL, the German mnemonics), and so is the block editors'
+// print scale (Welrator/Lang/Frame/FLG/PrintScalePercentage, in percent, 10 to 400): 100, the scale of 006's print zoom steps.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,7 @@ namespace Siemens.Automation.CommonServices.SettingsService
         readonly Dictionary<string, object> m_Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
         {
             { "General/Application/Mnemonic", (int)Siemens.Automation.DomainModel.Mnemonic.AWL },
+            { "Welrator/Lang/Frame/FLG/PrintScalePercentage", 100 },
         };
         readonly Dictionary<string, EventHandler<SettingChangedEventArgs>> m_Handlers = new Dictionary<string, EventHandler<SettingChangedEventArgs>>(StringComparer.OrdinalIgnoreCase);
 

@@ -415,6 +415,9 @@ namespace Siemens.Automation.ObjectFrame
 
         public ICoreObject EnvironmentRootObject => Objects.FirstOrDefault(o => o.Parent == null);
 
+        /// <summary>The culture manager of the project's languages, which the context's root object serves (none where it is not set).</summary>
+        public CultureManager CultureManager { get; set; }
+
         public bool IsReadOnly { get; set; }
 
         public string ProjectPath { get; set; }

@@ -453,9 +453,11 @@ namespace Siemens.Automation.ObjectFrame
         public ICorePersistence Persistence => (Context as CoreContext)?.CorePersistence;
 
         /// <summary>The object itself (also as the property container of its attributes), else a business logic set on it of the type (as a tag's
-        /// business logic serves IBLTag), else the context's service.</summary>
+        /// business logic serves IBLTag), else, for the context's root object, the context's culture manager (and its read events), else the context's service.</summary>
         public object GetCoreService(Type serviceType) => serviceType.IsInstanceOfType(this) ? this
-            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType) ?? (Context as IServiceProvider)?.GetService(serviceType);
+            : m_BusinessLogic.Values.FirstOrDefault(serviceType.IsInstanceOfType)
+              ?? (Parent == null && Context is CoreContext context && serviceType.IsInstanceOfType(context.CultureManager) ? context.CultureManager : null)
+              ?? (Context as IServiceProvider)?.GetService(serviceType);
 
         /// <summary>The core service, else a service a business logic serves (as the fingerprint business logic serves the object's fingerprint
         /// container); a logic that asks its object for the same service meanwhile gets the core service alone.</summary>

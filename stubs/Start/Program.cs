@@ -68,6 +68,7 @@ namespace Start
             }
             // The framework's primary project manager is there before any part: the start's project, open from the start, is its primary project.
             global::Start.Entries.Dlc.Load("Siemens.Automation.UserProjectManagement.BL.PrimaryProject.PrimaryProjectManager");
+            OpenProject();
             MethodInfo[] kinds = Methods<EntryKindAttribute>().ToArray();
             foreach (Type type in Parts.SelectMany(Types))
             {
@@ -81,6 +82,27 @@ namespace Start
                     }
                 }
             }
+        }
+
+        /// <summary>The start's project, open from the start as the framework opens one: its folder (Project_1 in a folder of the
+        /// start's own in the temp folder, removed again when the start ends) and its root object, ProjectData (the root "Project"),
+        /// whose culture manager holds the project's language (the context's default).</summary>
+        static void OpenProject()
+        {
+            var persistence = (Siemens.Automation.ObjectFrame.CorePersistence)global::Start.Entries.Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence");
+            var context = (Siemens.Automation.ObjectFrame.CoreContext)persistence.ProjectContext;
+            string folder = Path.Combine(Path.GetTempPath(), "Start." + System.Diagnostics.Process.GetCurrentProcess().Id);
+            context.ProjectPath = Path.Combine(folder, "Project_1");
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
+            };
+            context.CultureManager = new Siemens.Automation.ObjectFrame.CultureManager(new[] { context.DefaultLanguage });
+            ((Siemens.Automation.ObjectFrame.RootObjectCollection)persistence.RootObjects).Add("Project",
+                context.CreateObject(Siemens.Automation.DomainModel.ProjectData.TypeId, null, null));
         }
 
         public static IDictionary<string, MethodInfo> Jobs()
