@@ -22,8 +22,11 @@ namespace Start.Entries
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
         /// <summary>The framework's services handed in: those its resolver gives by type alone from the start on (the domain
-        /// entity id factory), and those a job hands in.</summary>
-        static readonly List<object> s_Services = new List<object> { new Siemens.Automation.DomainObject.DomainEntityIdFactory() };
+        /// entity id factory; 001's conversion request collector, which the hardware configuration's converters ask of the
+        /// project's context as the framework converts it; 001's link navigator, which its facade resolves for every caller), and
+        /// those a job hands in.</summary>
+        static readonly List<object> s_Services = new List<object> { new Siemens.Automation.DomainObject.DomainEntityIdFactory(),
+            new Siemens.Welrator.HwConfiguration.Basics.Conversion.RequestCollector(), new Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator() };
         static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
         static ILookup<string, Type> s_ById;
 

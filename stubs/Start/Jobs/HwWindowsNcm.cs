@@ -20,16 +20,9 @@ namespace Start.Jobs
             ["ncm-protection-grid"] = NewNcmProtection,
         };
 
-        static bool s_LinkNavigatorServed;
-
-        /// <summary>The NCM protection grid, made by the protection grids' factory, the link navigator served (once).</summary>
+        /// <summary>The NCM protection grid, made by the protection grids' factory.</summary>
         static Control NcmProtectionGrid()
         {
-            if (!s_LinkNavigatorServed)
-            {
-                Dlc.AddService(new Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator());
-                s_LinkNavigatorServed = true;
-            }
             return ByFactory("ProtectionGrid.ProtectionWrapperFactory", "NcmProtectionGrid");
         }
 
