@@ -26,6 +26,60 @@ namespace Tests
         }
 
         [Fact]
+        public void TheEntryClassesThatFailToAttachAreThoseLeftForTheirReasons()
+        {
+            // The start with no job, in a process of its own (the jobs the other tests run load DLCs that may fail too).
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + typeof(Host).Assembly.Location + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            string output;
+            using (var process = System.Diagnostics.Process.Start(start))
+            {
+                output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+            }
+            string[] failed = output.Split('\n').SkipWhile(line => !line.StartsWith("entry classes failed:", StringComparison.Ordinal)).Skip(1)
+                .TakeWhile(line => line != "jobs:").Where(line => line.StartsWith("  ", StringComparison.Ordinal)).Select(line => line.Substring(2, line.IndexOf(": ", StringComparison.Ordinal) - 2)).ToArray();
+
+            Assert.Equal(new[]
+            {
+                // The assemblies' signature check stays in force (the native loader behind it is not here), and the classes behind it.
+                "Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AcfFactory",
+                "Siemens.Welrator.Safety.Common.BlockGeneration.BlockGenerationService",
+                "Siemens.Welrator.Safety.Core.SignatureService.FailsafeSignatureService",
+                "Siemens.Welrator.Safety.Core.UserKnowHowProtection.UserKnowHowProtectionStorageService",
+                "Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheckFailsafeImplementation",
+                "Siemens.Welrator.Safety.Facade.FEngineFacadeDlc",
+                "Siemens.Welrator.Safety.Online.SafetyModeService.SafetyModeServiceFactory",
+                "Siemens.Welrator.Safety.Runtime.Library.FailsafeLibraryService",
+                "Siemens.Welrator.Safety.Tia.FailsafeService",
+                // The F-compiler's frame-make templates are not here.
+                "Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.DslInstructionParser",
+                // The maker's installation data is not here: the library content resources, the installed system library, the F-runtime's propagations.
+                "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager",
+                "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.SysLibResourceManager",
+                "Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.CodeGeneratorService",
+                // Attached in a working context of another kind (online, persistence, view, IPI file, library), or made by its view alone.
+                "Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService",
+                "Siemens.Welrator.Lang.VatService.Consistency.Idents.AdaptIdentChangesDlc",
+                "Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor.TiaOpenDefaultEditorStrategyViewContextInjectionDlc",
+                "Siemens.Welrator.Lang.VatService.VatMonitoring.VatMonitorServiceFactory",
+                "Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService",
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc",
+                "Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService",
+                // An id, keyword or class the start does not give yet (issue 111, items 6 to 11).
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.SearchDown",
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.SearchUp",
+                "Siemens.Welrator.RSE.Logic.Printing.PrintingPLBlock",
+                "Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.CompilationServiceFactoryDlc",
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.StandardEditorControllerDlc",
+                "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration",
+                "Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling.OpcUaConfigurationChangeExtension",
+                "Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling.SSVChangeHandler",
+                // The framework's data type, address and validation services have no stand-in yet (item 16).
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.NewSymbolService",
+            }.OrderBy(name => name, StringComparer.Ordinal), failed.OrderBy(name => name, StringComparer.Ordinal));
+        }
+
+        [Fact]
         public void AControllerIsClassifiedThroughTheSafetyClientsWithoutTheirServiceAskingItself()
         {
             var persistence = (ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence");
