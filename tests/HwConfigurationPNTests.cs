@@ -25,8 +25,8 @@ namespace Tests
         {
             string dlcs = Host.Run("hw-acfs");
             Assert.Contains("HwcnBasicsFacade: attached, working context the project's", dlcs);
-            // A DLC that asks for a framework service the start lacks stays unloaded; the others load.
-            Assert.Contains("ForcedRedundancyConverterDlc: not loaded, InvalidOperationException: Could not get RequestCollector", dlcs);
+            // The converters get 001's conversion request collector from the project's context.
+            Assert.Contains("ForcedRedundancyConverterDlc: attached, working context the project's", dlcs);
             // Part 002's DLCs too; its ACF factory's check of the assemblies' signatures needs the framework's native loader.
             Assert.Contains("OpcUaServerCertificateFactory: attached, working context the project's", dlcs);
             // The security wizard's command target loads the framework's settings service when it attaches.
