@@ -25,12 +25,16 @@ namespace Start.Entries
         static readonly object s_Lock = new object();
         /// <summary>The framework's services handed in: those its resolver gives by type alone from the start on (the domain
         /// entity id factory; the project's document service factory by scope, 018's, over 017's factory of the project's
-        /// document storage; 036's factory of the named value types' parser services), and those a job hands in.</summary>
+        /// document storage; 036's factory of the named value types' parser services; 001's conversion request collector, which
+        /// the hardware configuration's converters ask of the project's context as the framework converts it; 001's link
+        /// navigator, which its facade resolves for every caller), and those a job hands in.</summary>
         static readonly List<object> s_Services = new List<object>
         {
             new Siemens.Automation.DomainObject.DomainEntityIdFactory(),
             new Siemens.Welrator.Lang.Documents.DOLInternal.TIA.DocumentService.SplDocumentServiceScopeFactory(new Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.SplDocumentServiceFactory()),
             new LangGroup::Siemens.Welrator.Lang.NamedValueTypes.DOL.Service.NamedValueTypesParserServiceFactory(),
+            new Siemens.Welrator.HwConfiguration.Basics.Conversion.RequestCollector(),
+            new Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator(),
         };
         static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
         static ILookup<string, Type> s_ById;
