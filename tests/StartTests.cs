@@ -58,24 +58,13 @@ namespace Tests
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager",
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.SysLibResourceManager",
                 "Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.CodeGeneratorService",
-                // Attached in a working context of another kind (online, persistence, view, IPI file, library), or made by its view alone.
-                "Siemens.Welrator.Lang.Online.RequiredServices.IConnectionService",
-                "Siemens.Welrator.Lang.VatService.Consistency.Idents.AdaptIdentChangesDlc",
-                "Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor.TiaOpenDefaultEditorStrategyViewContextInjectionDlc",
-                "Siemens.Welrator.Lang.VatService.VatMonitoring.VatMonitorServiceFactory",
+                // An IPI file's context needs framework pieces the start can't make plainly (the IPI file model's TargetData, its persistence,
+                // the IPI core's persistence proxy access).
                 "Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService",
+                // A library's working context (its LibraryData root), which the start does not make.
                 "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc",
-                "Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService",
-                // An id, keyword or class the start does not give yet (issue 111, items 6 to 11).
-                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.SearchDown",
-                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.SearchUp",
-                "Siemens.Welrator.RSE.Logic.Printing.PrintingPLBlock",
-                "Siemens.Welrator.Lang.Build.DOL.TIA.Workflow.CompilationServiceFactoryDlc",
-                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.StandardEditorControllerDlc",
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration",
-                "Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling.OpcUaConfigurationChangeExtension",
-                "Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling.SSVChangeHandler",
-                // The framework's data type, address and validation services have no stand-in yet (item 16).
+                // The framework's data type, address and validation services have no stand-in.
                 "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.NewSymbolService",
             }.OrderBy(name => name, StringComparer.Ordinal), failed.OrderBy(name => name, StringComparer.Ordinal));
         }
@@ -103,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EntryClassesAttachInTheContextTheyCheckForUnderTheIdsTheyAreLoadedByAndOnlyTheNamedOnesFail()
+        public void EntryClassesAttachInTheContextTheyCheckForUnderTheIdsTheyAreLoadedBy()
         {
             Host.Load();
             var attached = Host.Entries.ToDictionary(entry => entry.Key.FullName, entry => entry.Value);
@@ -129,43 +118,6 @@ namespace Tests
             {
                 Assert.Contains(entry, attached.Keys);
             }
-
-            // The ones left, each for the piece it stops at.
-            var left = new Dictionary<string, string>
-            {
-                ["Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AcfFactory"] = "signature check",
-                ["Siemens.Welrator.Safety.Common.BlockGeneration.BlockGenerationService"] = "signature check",
-                ["Siemens.Welrator.Safety.Core.SignatureService.FailsafeSignatureService"] = "signature check",
-                ["Siemens.Welrator.Safety.Core.UserKnowHowProtection.UserKnowHowProtectionStorageService"] = "signature check (the signature service)",
-                ["Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheckFailsafeImplementation"] = "signature check",
-                ["Siemens.Welrator.Safety.Facade.FEngineFacadeDlc"] = "signature check",
-                ["Siemens.Welrator.Safety.Online.SafetyModeService.SafetyModeServiceFactory"] = "signature check",
-                ["Siemens.Welrator.Safety.Runtime.Library.FailsafeLibraryService"] = "signature check",
-                ["Siemens.Welrator.Safety.Tia.FailsafeService"] = "signature check",
-                ["Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMake.Tasks.DslInstructionParser"] = "the F-compiler's frame-make templates",
-                ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager"] = "library content resources (installation data)",
-                ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.SysLibResourceManager"] = "the installed system library (installation data)",
-                ["Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.CodeGeneratorService"] = "the F-runtime's propagations (installation data)",
-                ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration"] = "the system library's LibraryData root (its hash validator)",
-                ["Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService"] = "an IPI file's context (the IPI core's persistence proxy access)",
-                ["Siemens.Welrator.Lang.IPI.Target.BL.IpiFileAccessService"] = "an IPI file's context (its persistence with the file's TargetData)",
-                // Items 12 to 21 of issue 111, mended on another branch.
-                ["Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.IODeviceConversion.SyncDomainAssignmentConverterDlc"] = "request collector",
-                ["Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ExtendedDeviceNameConversion.ExtendedDeviceNameConverterDlc"] = "request collector",
-                ["Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedRedundancyConversion.ForcedRedundancyConverterDlc"] = "request collector",
-                ["Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron.ConfigService.GenericMethodsIecplConfigService"] = "compile commands",
-                ["Siemens.Welrator.Lang.BlockInterface.Services.UDAProvider.CfcUdaDescriptionProvider"] = "CFC UDA description",
-                ["Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl.ProjectOptionService+Dlc"] = "project path",
-                ["Siemens.Welrator.Lang.IPI.Upgrade.IpiUpgradeService"] = "project root",
-                ["Siemens.Welrator.Lang.IPI.Upgrade.IpiUpgradeServiceIpe"] = "project root",
-                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc"] = "culture manager's read events",
-                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.OnlineEditorControllerDlc"] = "culture manager's read events",
-                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.StandardEditorControllerDlc"] = "culture manager's read events",
-                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.NewSymbolService"] = "domain services",
-                ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings.BlockEditorFramePropertyContainer"] = "print scale setting",
-                ["Siemens.Welrator.Safety.FPlugin.Integration.FDynamicPlugIn"] = "F-plugin package",
-            };
-            Assert.Empty(Dlc.Failed.Keys.Except(left.Keys));
         }
     }
 }
