@@ -12,10 +12,11 @@ namespace Tests
         [Fact]
         public void SwTargetsJobGivesASoftwareTargetIdToAnS71500ControllerTargetWithIecPlOnly()
         {
-            // The stand-in controller's description gives its PLC family (S7-1500): IEC PL is on unless switched off.
+            // The stand-in controller's description gives its PLC family (S7-1500): IEC PL is on unless switched off. The
+            // service lists the enabled targets its query of the derived types of ControllerTargetData finds.
             string[] lines = Host.Run("sw-targets", "PLC_1", "PLC_2:disabled").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Matches("^PLC_1: software target id [0-9A-F]{2}(-[0-9A-F]{2}){7}$", lines[0]);
-            Assert.Equal(new[] { "PLC_2: software target id none", "targets: none", "target of an id of another kind: none" }, lines.Skip(1));
+            Assert.Equal(new[] { "PLC_2: software target id none", "targets: PLC_1", "target of an id of another kind: none" }, lines.Skip(1));
         }
 
         [Fact]
