@@ -31,6 +31,13 @@ namespace Tests
         }
 
         [Fact]
+        public void OpcUaTypesJobMapsLTimeAndLTodToTheBuiltInTypesTheirValuesAreReadAs()
+        {
+            Assert.Equal(string.Join(Environment.NewLine, "LTime: i=8, PLC type i=3007 ''", "LTOD: i=9, PLC type i=3010 ''"),
+                Host.Run("opcua-types", "LTime", "LTOD"));
+        }
+
+        [Fact]
         public void MethodArgumentsJobMakesTheArgumentPropertiesOfTheMethodAndRefusesPreAndPost()
         {
             string output = Host.Run("opcua-method-args", "Reset", "InParameter", "Post");

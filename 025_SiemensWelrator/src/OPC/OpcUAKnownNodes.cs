@@ -337,12 +337,14 @@ namespace Siemens.Welrator.OPC
 
         /// <summary>
         /// The OPC UA built-in type of each elementary type of the PLC that has a node of its own, by the id the
-        /// hardware configuration's export (002's OpcUAKnownNodes.InitializeSiemensElementaryTypes) gives it.
+        /// hardware configuration's export (002's OpcUAKnownNodes.InitializeSiemensElementaryTypes) gives it; LTIME and
+        /// LTOD, which that table lacks, by the value 036's IOperandTypeReader reads of them (Int64, UInt64), as its
+        /// values of the others match the table's.
         /// </summary>
         private static readonly Dictionary<string, int> s_ElementaryBaseTypes = new Dictionary<string, int>
         {
             ["BYTE"] = 3, ["WORD"] = 5, ["DWORD"] = 7, ["LWORD"] = 9, ["TIME"] = 6, ["DATE"] = 4, ["S5TIME"] = 5, ["DT"] = 13,
-            ["TOD"] = 7, ["CHAR"] = 3, ["WCHAR"] = 5, ["STRING"] = 12, ["TIMER"] = 5, ["COUNTER"] = 5,
+            ["TOD"] = 7, ["CHAR"] = 3, ["WCHAR"] = 5, ["STRING"] = 12, ["TIMER"] = 5, ["COUNTER"] = 5, ["LTIME"] = 8, ["LTOD"] = 9,
         };
 
         /// <summary>
