@@ -35,12 +35,12 @@ namespace Tests
         }
 
         [Fact]
-        public void OnlineBrowseJobLoadsTheBlocksToTheControllerAndStopsWhereTheObjectBrowserAsksTheOnlineTargetForItsFeatureSet()
+        public void OnlineBrowseJobLoadsTheBlocksToTheControllerAndStopsAtTheAccessibleDevicesTargetCacheLeftOutOfTheBuild()
         {
             string address = Stubs.Devices.Controller.Address;
             Assert.Equal(string.Join(Environment.NewLine,
                 $"controller at {address}: OB1 Main, FC2 Calc, DB3 Data",
-                "stops in OnlineObjectBrowserDlc.GetExternalFeatureSet: NullReferenceException: Object reference not set to an instance of an object"),
+                "stops in TargetCacheFactory.CreateLifelistTargetCache: NotSupportedException: the plus controllers' accessible-devices target cache is left out of the build with the import model it needs"),
                 Host.Run("online-browse", address, "DB3=Data", "OB1=Main:0A0B", "FC2=Calc:01"));
         }
 
@@ -52,12 +52,13 @@ namespace Tests
         }
 
         [Fact]
-        public void OnlineCompareJobMakesTheBlocksInPlc1AndOnTheControllerAndStopsWhereGoingOnlineResolvesPlc1sSoftwareTarget()
+        public void OnlineCompareJobTakesPlc1OnlineAndStopsAtTheOnlineTargetCacheLeftOutOfTheBuild()
         {
             string address = Stubs.Devices.Controller.Address;
             Assert.Equal(string.Join(Environment.NewLine,
                 $"PLC_1: OB1=Main, FC2=Calc; controller at {address}: OB1 Main, DB3 Data",
-                "stops in SWTargetResolverRoutingProxy.GetSWTarget: NullReferenceException: Object reference not set to an instance of an object"),
+                $"PLC_1 to {address}: Online",
+                "stops in TargetCacheFactory.CreateOnlineProjectTargetCache: NotSupportedException: the plus controllers' online target cache is left out of the build with the import model it needs"),
                 Host.Run("online-compare", address, "OB1=Main", "FC2=Calc", "--", "OB1=Main:0A0B", "DB3=Data"));
         }
     }

@@ -22,8 +22,8 @@ namespace Start.Entries
         static readonly HashSet<string> s_Loading = new HashSet<string>(StringComparer.Ordinal);
         static readonly object s_Lock = new object();
         /// <summary>The framework's services handed in: those its resolver gives by type alone from the start on (the domain
-        /// entity id factory), and those a job hands in.</summary>
-        static readonly List<object> s_Services = new List<object> { new Siemens.Automation.DomainObject.DomainEntityIdFactory() };
+        /// entity id factory, the software target resolver), and those a job hands in.</summary>
+        static readonly List<object> s_Services = new List<object> { new Siemens.Automation.DomainObject.DomainEntityIdFactory(), new SWTargetResolver() };
         static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
         static ILookup<string, Type> s_ById;
 

@@ -115,10 +115,12 @@ namespace Start.Jobs
             using (var online = new OnlineWorkingContext("LifeList"))
             {
                 var objects = (ICoreContext)online.Load("Siemens.Automation.ObjectFrame.CoreContext");
-                ICoreObject targetObject = objects.CreateObject(OnlineControllerTargetData.TypeId, null, null);
+                // The online target of the controller it goes online to (the stand-in S7-1500), described as the offline one.
+                ICoreObject targetObject = objects.CreateObject(Siemens.Welrator.HwConfiguration.Online.Model.S7ControllerOnlineTargetData.TypeId, null, null);
                 try
                 {
                     Siemens.Automation.DomainServices.ConnectionServiceDlc.SetAddress(targetObject, args[0]);
+                    Trace1500Configuration.Describe(targetObject);
                     var provider = (IRequiredServiceProvider)online.Load("Siemens.Welrator.Lang.Online.RequiredServices.IRequiredServiceProvider");
                     if (!provider.GetBrowsableConverter().TryConvertToOnlineTarget(targetObject, out ISwControllerTarget target))
                     {
@@ -178,10 +180,12 @@ namespace Start.Jobs
                 using (var online = new OnlineWorkingContext())
                 {
                     var objects = (ICoreContext)online.Load("Siemens.Automation.ObjectFrame.CoreContext");
-                    ICoreObject targetObject = objects.CreateObject(OnlineControllerTargetData.TypeId, null, null);
+                    // PLC_1's online target (the stand-in S7-1500's), described as the offline one.
+                    ICoreObject targetObject = objects.CreateObject(Siemens.Welrator.HwConfiguration.Online.Model.S7ControllerOnlineTargetData.TypeId, null, null);
                     try
                     {
                         Siemens.Automation.DomainServices.ConnectionServiceDlc.SetAddress(targetObject, args[0]);
+                        Trace1500Configuration.Describe(targetObject);
                         onlineService.AddOffline2OnlineLink(plc, targetObject);
                         onlineService.GoOnline(plc);
                         lines.Add($"PLC_1 to {args[0]}: {onlineService.GetOnlineState(plc)}");
