@@ -31,6 +31,14 @@ namespace Tests
         }
 
         [Fact]
+        public void IfaceXmlChecksAVersion2ImportAgainstItsSchema()
+        {
+            string xml = $"<Sections xmlns='{Namespace}v2'><Section Name='Input'><Member Name='Start' Datatype='Bool'/></Section></Sections>";
+            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgUnknownOpennessError (Motor; MsgNoOpennessImporterFound) (in XmlExportImport.PerformAldeDorImportCore)",
+                Host.Run("iface-xml", "Motor", xml));
+        }
+
+        [Fact]
         public void IfaceXmlChecksAnImportAgainstTheOpennessSchemaAndFindsNoImporterForTheInterface()
         {
             // SW.Interface_v3.xsd (embedded in the block assembly) takes a well-formed interface; no Openness importer is found for
