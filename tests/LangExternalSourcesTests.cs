@@ -19,6 +19,15 @@ namespace Tests
         }
 
         [Fact]
+        public void ExtSourceExportJobGivesAnSclBlockItsNetworkAndWritesTheTextItsTextProviderGives()
+        {
+            // The new SCL network goes through the general SCL init service; 009's text provider writes LAD and STL networks
+            // only, so the block's text is none.
+            Assert.Equal(string.Join(System.Environment.NewLine, "Motor:motor.brivobex: SceChanged; 2 lines", "  ", "  "),
+                Host.Run("ext-source", "export", "FB1=Motor:BRIVOBEX", "Motor:motor.brivobex"));
+        }
+
+        [Fact]
         public void ExtSourceExportJobRefusesAFileOfAnotherTypeOrOneThatExists()
         {
             string result = Host.Run("ext-source", "export", "UDT3=Point", "Point:point.txt", "Point:point.udt", "Point:point.udt");
