@@ -460,6 +460,8 @@ namespace Start.Entries
             ["Siemens.Welrator.PlcLanguages.XRef.PLCrossRef.XRefLookup"] = "Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess.XRefLookup+Dlc",
             ["SPL.Online.RidServiceFactory"] = "Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.RidService.RidServiceFactoryDlc",
             ["IECPL.STL.UnitCompiler"] = "Siemens.Welrator.PlcLanguages.BlockLogic.STLUnitCompiler",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.UndoState"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.UndoState.UndoStateService+Dlc",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.TopCommand"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.TopCommand.TopCommandService+Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

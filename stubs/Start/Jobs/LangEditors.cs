@@ -21,7 +21,7 @@ namespace Start.Jobs
 {
     static class LangEditors
     {
-        [Job("open-block", "[readonly] NAME:TYPE:LANGUAGE... - makes code blocks (TYPE e.g. FB, FC, OB; LANGUAGE e.g. LAD, FBD, ST, Awl) under a controller target (readonly: in a project open read-only, a reference project) and opens each in its editor with the edit command (Application.EditObject) of 006's editor starter facade DLC, run through the command processor: prints the command's result, the editor registered for the block (006's editor registry) and, as the facade's callers ask it, the result of opening the block's editor")]
+        [Job("open-block", "[readonly] NAME:TYPE:LANGUAGE... - makes code blocks (TYPE e.g. FB, FC, OB; LANGUAGE e.g. LAD, FBD, ST, Awl) under a controller target (readonly: in a project open read-only, a reference project) and opens each in its editor with the edit command (Application.EditObject) of 006's editor starter facade DLC, run through the command processor: prints the command's result, the editor registered for the block (006's editor registry) and, as the facade's callers ask it, the result of opening the block's editor; where the editor starter the facade picks does not attach, its refusal with what the starter's attach threw")]
         static string OpenBlock(string[] args)
         {
             bool readOnly = args.Length > 0 && args[0] == "readonly";
@@ -62,11 +62,26 @@ namespace Start.Jobs
                 var lines = new List<string>();
                 foreach (ICoreObject block in made)
                 {
-                    ICommandExecutionResult result = processor.Execute(processor.CreateCommand("Application.EditObject", new List<ICoreObject> { block }, null, facade));
-                    OpenEditorResult opened = ((IEditorStarter)facade).OpenEditor(new OpenEditorContext(block, Dlc.WorkingContext));
+                    string edit, open;
+                    try
+                    {
+                        edit = processor.Execute(processor.CreateCommand("Application.EditObject", new List<ICoreObject> { block }, null, facade)).CommandResult.ReturnCode.ToString();
+                    }
+                    catch (EditorStarterException e)
+                    {
+                        edit = Refused(e);
+                    }
+                    try
+                    {
+                        OpenEditorResult opened = ((IEditorStarter)facade).OpenEditor(new OpenEditorContext(block, Dlc.WorkingContext));
+                        open = $"{(opened.HasEditor ? opened.Editor.Id : "no editor")} ({opened.Hint})";
+                    }
+                    catch (EditorStarterException e)
+                    {
+                        open = Refused(e);
+                    }
                     IEditor editor = registry.GetRegisteredEditor(block);
-                    lines.Add($"{block.GetName()}: edit command {result.CommandResult.ReturnCode}, editor registered: {(editor == null ? "none" : editor.Id)}, "
-                        + $"open editor: {(opened.HasEditor ? opened.Editor.Id : "no editor")} ({opened.Hint})");
+                    lines.Add($"{block.GetName()}: edit command {edit}, editor registered: {(editor == null ? "none" : editor.Id)}, open editor: {open}");
                 }
                 return string.Join(Environment.NewLine, lines);
             }
@@ -75,6 +90,13 @@ namespace Start.Jobs
                 ((CoreContext)context).IsReadOnly = false;
                 context.DeleteObjects(new[] { target });
             }
+        }
+
+        /// <summary>A starter the facade picked that did not attach: the facade's refusal and what the starter's attach threw.</summary>
+        static string Refused(EditorStarterException e)
+        {
+            Exception cause = Dlc.Failed.Where(f => e.Message.Contains(f.Key.Substring(f.Key.LastIndexOf('.') + 1).Replace("Dlc", string.Empty))).Select(f => f.Value).FirstOrDefault();
+            return $"refused: {e.Message}" + (cause == null ? string.Empty : $" ({cause.GetType().Name}: {cause.Message.Replace(Environment.NewLine, " ")})");
         }
 
         /// <summary>A controller of the project named PLC_1 (or the name given), the stand-in S7-1500 with its device description.</summary>

@@ -1,0 +1,11 @@
+namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
+{
+    /// <summary>
+    /// The editor starter of code blocks (OB, FB, FC), as its base assembles it; the editor starter meta of the block
+    /// editor frame (Data\IECPL\BlockEditorFrame\EditorStarter) names it for them, by its id
+    /// Siemens.Welrator.PlcLanguages.BlockEditorFrame.CodeBlockEditorStarter.
+    /// </summary>
+    internal sealed class CodeBlockEditorStarterDlc : CodeBlockEditorStarterDlcBase
+    {
+    }
+}
