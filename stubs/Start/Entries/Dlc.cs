@@ -421,7 +421,8 @@ namespace Start.Entries
         /// cross-reference data source under 036's DlcIds.Iecpl.CrossRef.XRefDataSource, by which 021's ident manager and 014's
         /// analyzers load it; 034's cross-reference lookup under the id 006's open-block dispatcher loads it by; 027's rid service
         /// factory DLC under 064's Dlcs.SplOnlineRidService, by which 073's online service factory loads it; 004's STL unit compiler factory under 035's
-        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it.</summary>
+        /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it; 006's undo state and top command
+        /// services (their proxy DLCs) under 006's FrameDlcIds.UndoState and .TopCommand, by which its editor starters load them.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
