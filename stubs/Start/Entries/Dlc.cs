@@ -27,7 +27,7 @@ namespace Start.Entries
         /// entity id factory; the project's document service factory by scope, 018's, over 017's factory of the project's
         /// document storage; 036's factory of the named value types' parser services; 001's conversion request collector, which
         /// the hardware configuration's converters ask of the project's context as the framework converts it; 001's link
-        /// navigator, which its facade resolves for every caller), and those a job hands in.</summary>
+        /// navigator, which its facade resolves for every caller; the software target resolver), and those a job hands in.</summary>
         static readonly List<object> s_Services = new List<object>
         {
             new Siemens.Automation.DomainObject.DomainEntityIdFactory(),
@@ -35,6 +35,7 @@ namespace Start.Entries
             new LangGroup::Siemens.Welrator.Lang.NamedValueTypes.DOL.Service.NamedValueTypesParserServiceFactory(),
             new Siemens.Welrator.HwConfiguration.Basics.Conversion.RequestCollector(),
             new Siemens.Welrator.HwConfiguration.Basics.LinkNavigator.LinkNavigator(),
+            new SWTargetResolver(),
         };
         static readonly Dictionary<Assembly, Type[]> s_DlcIds = new Dictionary<Assembly, Type[]>();
         static ILookup<string, Type> s_ById;
@@ -448,7 +449,8 @@ namespace Start.Entries
         /// StringDefs' IECPL_STL_UnitCompiler, by which the compiler description names it. 006's searchable factory of the
         /// instruction task card under 036's DlcIds...TaskcardSearchFactory, by which SearchDown and SearchUp load it; 006's
         /// printing of PLC blocks under the base printing DLC's id, by which 048's PrintingPLBlock loads it; 006's undo state
-        /// (its DLC) under FrameDlcIds.UndoState, by which the editor controllers load it; 006's instruction browser DLC (InstructionBrowserControl)
+        /// and top command services (their DLCs) under FrameDlcIds.UndoState and .TopCommand, by which the editor controllers and
+        /// its editor starters load them; 006's instruction browser DLC (InstructionBrowserControl)
         /// under the id 038's add-new-object control (NewTOControl) loads it by; 036's keyword provider under the id 036's
         /// restricted-symbols sessions and 009's document directors load it by.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
@@ -494,6 +496,7 @@ namespace Start.Entries
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.Searching.Factory"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Searching.SearchableFactoryDlc",
             ["Siemens.Welrator.PlcLanguages.Printing.PrintingPLBlock"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing.PrintingPLBlock",
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.UndoState"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.UndoState.UndoStateService+Dlc",
+            ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.TopCommand"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.TopCommand.TopCommandService+Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers
