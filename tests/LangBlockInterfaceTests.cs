@@ -31,10 +31,10 @@ namespace Tests
         }
 
         [Fact]
-        public void IfaceXmlChecksAVersion2ImportAgainstItsSchema()
+        public void IfaceXmlChecksAVersion2ImportAgainstItsSchemaAndHandsItToTheFunctionBlocksImporter()
         {
             string xml = $"<Sections xmlns='{Namespace}v2'><Section Name='Input'><Member Name='Start' Datatype='Bool'/></Section></Sections>";
-            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgUnknownOpennessError (Motor; MsgNoOpennessImporterFound) (in XmlExportImport.PerformAldeDorImportCore)",
+            Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgOpennessImportFailed (Motor; MsgBlockReadOnly) (in OfficialImporterBase.Import)",
                 Host.Run("iface-xml", "Motor", xml));
         }
 
