@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Siemens.Automation.DomainModel;
+using Siemens.Automation.DomainServices;
+using Siemens.Automation.DomainServices.StructureProvider;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Automation.ObjectFrame.BusinessLogic;
 using Siemens.Automation.XRef.Dlcs;
@@ -30,12 +32,12 @@ namespace Start.Jobs
         /// <summary>The DLC of 010's block interface factory, which gives a block its interface.</summary>
         const string BlockInterfaceService = "BlockInterface.Factory";
 
-        [Job("ident-managers", "[KIND[NUMBER]=]BLOCK[:GUID][@IDENT,...]... - makes a controller target (PLC_1, an S7-1500) with the blocks BLOCK of the KIND given (OB, FB, FC, DB or UDT; default FB), each with 009's block logic as block-find makes them and 010's block interface, and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents IDENT, NAME[/NETWORK/UID[/ACCESSKIND]], are made by the ident factory, global, local with a leading #, a label with a leading label:, at the cross-reference location given (access kind default CR_NORMALREAD), and read back by their ref id with their display; then the references from the block that the framework's cross-reference collector was handed by 014's data source), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
+        [Job("ident-managers", "[tags=NAME:ADDRESS:TYPE,...] [KIND[NUMBER]=]BLOCK[:GUID][@IDENT,...]... - makes a controller target (PLC_1, an S7-1500) with a tag table of the tags given (each tags= a table of its own) and the blocks BLOCK of the KIND given (OB, FB, FC, DB or UDT; default FB), each with 009's block logic as block-find makes them and 010's block interface, and asks the ident manager factory DLC (PlcLanguages.BlockLogic.IdentManager) for each block's ident manager under the context provider GUID (default: the body idents' 256E1960-...): the manager of a block without a model instance, then the model instance made and its manager, with the context its provider gives, asked again, a change broker made over it, its registration to read the stored idents and to write (which makes its ident factory; while it is registered, the idents IDENT, NAME[/NETWORK/UID[/ACCESSKIND]], are made by the ident factory, global, local with a leading #, a label with a leading label:, at the cross-reference location given (access kind default CR_NORMALREAD), and read back by their ref id with their display; then the references from the block that the framework's cross-reference collector was handed by 014's data source), the model reset and the manager disposed; a GUID that no context provider serves is refused by the ident manager's context lookup; the target is deleted again at the end")]
         static string IdentManagers(string[] args)
         {
             if (args.Length == 0)
             {
-                throw new ArgumentException("usage: ident-managers [KIND[NUMBER]=]BLOCK[:GUID][@IDENT,...]...");
+                throw new ArgumentException("usage: ident-managers [tags=NAME:ADDRESS:TYPE,...] [KIND[NUMBER]=]BLOCK[:GUID][@IDENT,...]...");
             }
             ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
             var factory = (IIdentManagerFactory)Dlc.Load("PlcLanguages.BlockLogic.IdentManager");
@@ -43,7 +45,11 @@ namespace Start.Jobs
             try
             {
                 var lines = new List<string>();
-                foreach (string arg in args)
+                foreach (string arg in args.Where(a => a.StartsWith(TagsPrefix, StringComparison.Ordinal)))
+                {
+                    MakeTagTable(context, target, arg.Substring(TagsPrefix.Length).Split(','));
+                }
+                foreach (string arg in args.Where(a => !a.StartsWith(TagsPrefix, StringComparison.Ordinal)))
                 {
                     string[] idents = arg.Contains("@") ? arg.Substring(arg.IndexOf('@') + 1).Split(',') : new string[0];
                     string[] fields = arg.Split('@')[0].Split(new[] { ':' }, 2);
@@ -104,6 +110,33 @@ namespace Start.Jobs
             finally
             {
                 context.DeleteObjects(new[] { target });
+            }
+        }
+
+        const string TagsPrefix = "tags=";
+
+        /// <summary>
+        /// A tag table of the target (made below it, and linked to it as the tables the target's tag system reads) with the
+        /// tags NAME:ADDRESS:TYPE, each with its tag business logic as tagtable-fingerprint makes it.
+        /// </summary>
+        static void MakeTagTable(ICoreContext context, ICoreObject target, string[] tags)
+        {
+            ICoreObject table = context.CreateObject(TagTableData.TypeId, target, null);
+            ((ICoreAttributes)table.GetAttributeSet(typeof(ICoreAttributes))).Name = "Tag table_" + target.GetLinkedObjects(TagTableData.InRelations.InverseTarget).Count;
+            target.AddLink(TagTableData.InRelations.InverseTarget, table);
+            uint localId = 0;
+            foreach (string text in tags)
+            {
+                string[] f = text.Split(':');
+                if (f.Length != 3)
+                {
+                    throw new ArgumentException($"a tag is NAME:ADDRESS:TYPE: {text}");
+                }
+                ICoreObject tag = context.CreateObject(EAMTZTagData.TypeId, table, null);
+                ((ICoreAttributes)tag.GetAttributeSet(typeof(ICoreAttributes))).Name = f[0];
+                ((IBusinessLogicConnector)tag).SetBusinessLogic(CoreContext.BusinessLogicCookie("Siemens.Automation.DomainServices.TagService"),
+                    new BLTag(f[0], f[1], new BLDataType(f[2]), ++localId, Accessiblity.None) { CoreObject = tag });
+                table.AddLink(TagTableData.Content, tag);
             }
         }
 
