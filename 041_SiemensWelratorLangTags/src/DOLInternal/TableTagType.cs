@@ -1,13 +1,14 @@
 namespace Siemens.Welrator.Lang.Tags.DOLInternal
 {
     using System;
+    using System.Linq;
     using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
     using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
     using Siemens.Welrator.Lang.Types.DOLInternal.RuntimeId;
 
     /// <summary>
-    /// The data type of a tag of a tag table, known by its name: an elementary type's name is its type class, as it is written
-    /// (any other is Undef); its size is the width of the tag's address.
+    /// The data type of a tag of a tag table, known by its name: an elementary type's name is its type class (any other is
+    /// Undef); its size is the width of the tag's address.
     /// </summary>
     internal sealed class TableTagType : ITagType
     {
@@ -15,7 +16,9 @@ namespace Siemens.Welrator.Lang.Tags.DOLInternal
         {
             Name = name;
             SizeInBits = sizeInBits;
-            TypeClass = Enum.TryParse(name, false, out TypeClass typeClass) && !char.IsDigit(name[0]) ? typeClass : TypeClass.Undef;
+            // The languages' tables of widths and types key on the type classes spelled in capitals (BOOL for Bool).
+            TypeClass = new[] { name?.ToUpperInvariant(), name }.Select(spelling => Enum.TryParse(spelling, false, out TypeClass typeClass) && !char.IsDigit(spelling[0]) ? typeClass : (TypeClass?)null)
+                .FirstOrDefault(typeClass => typeClass != null) ?? TypeClass.Undef;
         }
 
         public string Name { get; }

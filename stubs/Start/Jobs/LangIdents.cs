@@ -157,7 +157,9 @@ namespace Start.Jobs
                     return "no ident made";
                 }
                 IIdent read = manager.Get(made.RefId);
-                return $"ref id {made.RefId}, read back {(ReferenceEquals(read, made) ? "the same ident" : read == null ? "nothing" : "another ident")}: {read?.Name} ({read?.Scope}), display {read?.Display()}";
+                // A tag's access gives the type and address of the tag it reads.
+                string access = read is ISimpleAccess tag ? $", type {tag.Type?.Name} ({tag.BitSize} bit), range {tag.Range} at bit {tag.AbsOffset}" : "";
+                return $"ref id {made.RefId}, read back {(ReferenceEquals(read, made) ? "the same ident" : read == null ? "nothing" : "another ident")}: {read?.Name} ({read?.Scope}), display {read?.Display()}{access}";
             }
             catch (Exception e)
             {
