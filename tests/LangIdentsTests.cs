@@ -38,10 +38,22 @@ namespace Tests
             Assert.Contains("initialized True, 0 ident(s) stored", result);
             // Registering to write builds 021's restricted symbols scope over the block's class and its controller's software target.
             Assert.Contains("Block_1: registered: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default, block True), initialized True", result);
-            // A global name is looked up among the global constants first, through the tag service factory, which no class of the tree implements.
-            Assert.Contains("Block_1: ident Motor: NullReferenceException: Object reference not set to an instance of an object (in ConstantsContainer.get_SplTagService)", result);
+            // A global name that no tag table holds is looked up among the global constants (041's tag service: none), the blocks, and then
+            // the library blocks, whose failsafe check reads the safety know-how's knowledge base (installation data, not here).
+            Assert.Contains("Block_1: ident Motor: DirectoryNotFoundException: Could not find a part of the path", result);
+            Assert.Contains("KnowledgeBase'. (in FileSystemEnumerator`1.CreateDirectoryHandle)", result);
             Assert.Contains("Block_1: model reset: the old manager disposed, a new manager: IdentManager of 'Block_1'", result);
             Assert.Contains("Block_1: disposed: the manager is disposed", result);
+        }
+
+        [Fact]
+        public void IdentManagersJobMakesAGlobalIdentOfATagOfTheTargetsTagTableWithItsTypeAndAddress()
+        {
+            // 041's tag service reads the tag tables of the block's target; the tag's access takes its type and address from the table.
+            string result = Host.Run("ident-managers", "tags=Pump:%Q0.0:Bool,Level:%IW2:Int", "Block_1@Pump,Level");
+
+            Assert.Contains("Block_1: ident Pump: ref id -1, read back the same ident: Pump (DataBlock), display Pump, type Bool (1 bit), range OutputPab at bit 0", result);
+            Assert.Contains("Block_1: ident Level: ref id -2, read back the same ident: Level (DataBlock), display Level, type Int (16 bit), range InputGarnovio at bit 16", result);
         }
 
         [Fact]
