@@ -5,7 +5,6 @@ namespace Siemens.Welrator.Lang.Tags.DOLInternal
     using System.Linq;
     using Siemens.Automation.DomainServices;
     using Siemens.Automation.ObjectFrame;
-    using Siemens.Automation.ObjectFrame.BusinessLogic;
     using Siemens.Automation.ObjectFrame.Extensions;
     using Siemens.Welrator.Lang.Tags.DOLExternal.GlobalConst;
     using Siemens.Welrator.Lang.Tags.DOLExternal.Tag;
@@ -23,8 +22,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLInternal
         public TableGlobalConstant(ICoreObject coreObject)
         {
             m_CoreObject = coreObject ?? throw new ArgumentNullException(nameof(coreObject));
-            m_BlTag = (coreObject as IBusinessLogicConnector)?.GetBusinessLogic(TableTag.TagBusinessLogic) as IBLTag
-                ?? throw new ArgumentException("The object holds no constant.", nameof(coreObject));
+            m_BlTag = TableTag.BusinessLogic(coreObject) ?? throw new ArgumentException("The object holds no constant.", nameof(coreObject));
             DataType = new TableTagType(m_BlTag.DataTypeName, 0);
         }
 

@@ -31,10 +31,15 @@ namespace Siemens.Welrator.Lang.Tags.DOLInternal
         public TableTag(ICoreObject coreObject)
         {
             m_CoreObject = coreObject ?? throw new ArgumentNullException(nameof(coreObject));
-            m_BlTag = (coreObject as IBusinessLogicConnector)?.GetBusinessLogic(TagBusinessLogic) as IBLTag
-                ?? throw new ArgumentException("The object holds no tag.", nameof(coreObject));
+            m_BlTag = BusinessLogic(coreObject) ?? throw new ArgumentException("The object holds no tag.", nameof(coreObject));
             m_Address = new TagAddress(m_BlTag.LogicalAddress);
             DataType = new TableTagType(m_BlTag.DataTypeName, m_Address.SizeInBits);
+        }
+
+        /// <summary>The tag business logic of a tag's (or constant's) object; null for an object that has none.</summary>
+        internal static IBLTag BusinessLogic(ICoreObject coreObject)
+        {
+            return (coreObject as IBusinessLogicConnector)?.GetBusinessLogic(TagBusinessLogic) as IBLTag;
         }
 
         public ITagAddress Address => m_Address;

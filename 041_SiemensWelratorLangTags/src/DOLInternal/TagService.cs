@@ -40,14 +40,17 @@ namespace Siemens.Welrator.Lang.Tags.DOLInternal
             return m_NotificationService;
         }
 
+        /// <summary>The tag of the object; null for an object that holds no tag (its callers then take the object by its name).</summary>
         public ITag ObtainTag(ObjectContainer container)
         {
-            return new TableTag(((ICoreObjectProvider)container).CoreObject);
+            ICoreObject tag = ((ICoreObjectProvider)container).CoreObject;
+            return TableTag.BusinessLogic(tag) == null ? null : new TableTag(tag);
         }
 
         public IGlobalConstant ObtainGlobalConstant(ObjectContainer container)
         {
-            return new TableGlobalConstant(((ICoreObjectProvider)container).CoreObject);
+            ICoreObject constant = ((ICoreObjectProvider)container).CoreObject;
+            return TableTag.BusinessLogic(constant) == null ? null : new TableGlobalConstant(constant);
         }
 
         public ITagTable ObtainTagTable(ObjectContainer container)
@@ -61,7 +64,7 @@ namespace Siemens.Welrator.Lang.Tags.DOLInternal
             return m_ScopeObjects
                 .SelectMany(owner => owner.GetLinkedObjects(TagTableData.InRelations.InverseTarget, GetLinkedObjectsFlags.GetDestObjects).Cast<ICoreObject>())
                 .SelectMany(table => table.GetLinkedObjects(TagTableData.Content, GetLinkedObjectsFlags.GetDestObjects).Cast<ICoreObject>())
-                .Where(item => !item.IsDeleted && item.GetObjectType().Id == typeId)
+                .Where(item => !item.IsDeleted && item.GetObjectType().Id == typeId && TableTag.BusinessLogic(item) != null)
                 .ToList();
         }
 
