@@ -61,8 +61,7 @@ namespace Tests
                 // An IPI file's context needs framework pieces the start can't make plainly (the IPI file model's TargetData, its persistence,
                 // the IPI core's persistence proxy access).
                 "Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService",
-                // A library's working context (its LibraryData root), which the start does not make.
-                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc",
+                // The system library's factory (IOverwriteSystemLibraryCreation) is left out of the build with the system library model it reads.
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration",
                 // The framework's data type, address and validation services have no stand-in.
                 "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.NewSymbolService",
@@ -97,15 +96,22 @@ namespace Tests
             Host.Load();
             var attached = Host.Entries.ToDictionary(entry => entry.Key.FullName, entry => entry.Value);
 
-            // Each in the kind of working context it checks for: online project, persistence, the project's view.
+            // Each in the kind of working context it checks for: online project, persistence, the project's view, a library (whose
+            // root, as the online project's, serves the culture manager's read events).
             var contexts = new[]
             {
                 "Siemens.Welrator.Lang.Online.Adapters.Connectivity.ConnectionServiceDlc", "Siemens.Welrator.Lang.VatService.Consistency.Idents.AdaptIdentChangesDlc",
                 "Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor.TiaOpenDefaultEditorStrategyViewContextInjectionDlc",
                 "Siemens.Welrator.Lang.VatService.VatMonitoring.VatMonitorServiceFactory",
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc",
+                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.OnlineEditorControllerDlc",
             }.Select(name => ((Siemens.Automation.Basics.IDlc)attached[name]).WorkingContext)
                 .Select(context => $"{context.Scope} {context.WorkingContextEnvironment} {context.IsViewContext} {context.ParentWorkingContext == Dlc.WorkingContext}");
-            Assert.Equal(new[] { "OnlineProject Project False True", "Project Persistence False True", "Project Project True True", "Project Project True True" }, contexts);
+            Assert.Equal(new[]
+            {
+                "OnlineProject Project False True", "Project Persistence False True", "Project Project True True", "Project Project True True",
+                "Library GlobalLibrary False True", "OnlineProject Project False True",
+            }, contexts);
             Assert.DoesNotContain("Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService", attached.Keys);
 
             // Those that load a DLC by an id, a keyword or a service the start registers or serves.

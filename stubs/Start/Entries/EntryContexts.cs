@@ -1,7 +1,9 @@
 // Stands in for the framework's DLC configuration, beside Dlc.cs: the kind of working context an entry class is registered
 // for, where that is not the project's. The framework attaches such a class in a context of that kind, which it makes below
 // the project's (as the start does: an OnlineWorkingContext of that scope, environment and view flag, each made once); a
-// class that only its view makes (and hands itself) is no entry class of its own.
+// class that only its view makes (and hands itself) is no entry class of its own. A library's context and the online
+// project's are opened as the framework opens them: their own core context and persistence, whose root object (LibraryData,
+// OnlineProjectData) serves the project's culture manager as the project's root does.
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
@@ -16,7 +18,9 @@ namespace Start.Entries
         /// <summary>The entry classes by the kind of context they check for: 030's connection service accepts the online
         /// project's scope (or the life list's, the card reader's); 046's ident change handler of the watch tables needs
         /// the persistence environment; 033's view context injection and 046's monitor service factory the project's
-        /// view context (Scope Project, IsViewContext); 074's embedded service of a safety view is made by its view alone
+        /// view context (Scope Project, IsViewContext); 006's editor controllers of a library and of the online project,
+        /// and 026's system library merge (whose hash validator reads the library's LibraryData root), the library's and
+        /// the online project's context; 074's embedded service of a safety view is made by its view alone
         /// (which sets its Host).</summary>
         static readonly Dictionary<string, string> s_EntryContexts = new Dictionary<string, string>(StringComparer.Ordinal)
         {
@@ -24,6 +28,9 @@ namespace Start.Entries
             ["Siemens.Welrator.Lang.VatService.Consistency.Idents.AdaptIdentChangesDlc"] = "Persistence",
             ["Siemens.Welrator.Lang.Platform.DOL.Workflow.DocumentEditor.TiaOpenDefaultEditorStrategyViewContextInjectionDlc"] = "View",
             ["Siemens.Welrator.Lang.VatService.VatMonitoring.VatMonitorServiceFactory"] = "View",
+            ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc"] = "Library",
+            ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration"] = "Library",
+            ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.OnlineEditorControllerDlc"] = "Online",
             ["Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService"] = "ItsView",
         };
 
@@ -45,7 +52,8 @@ namespace Start.Entries
             {
                 if (!s_Contexts.TryGetValue(kind, out context))
                 {
-                    s_Contexts[kind] = context = kind == "Online" ? new OnlineWorkingContext()
+                    s_Contexts[kind] = context = kind == "Online" ? Opened(new OnlineWorkingContext(), Siemens.Automation.DomainModel.OnlineProjectData.TypeId)
+                        : kind == "Library" ? Opened(new OnlineWorkingContext("Library", WorkingContextEnvironment.GlobalLibrary, false), Siemens.Automation.DomainModel.LibraryData.TypeId)
                         : kind == "Persistence" ? new OnlineWorkingContext("Project", WorkingContextEnvironment.Persistence, false)
                         : new OnlineWorkingContext("Project", WorkingContextEnvironment.Project, true);
                 }
@@ -56,6 +64,19 @@ namespace Start.Entries
                 Failed[id] = (failed as System.Reflection.TargetInvocationException)?.InnerException ?? failed;
             }
             return true;
+        }
+
+        /// <summary>The context with its own core context and persistence (as the project's), whose root object, of the type
+        /// given, serves the project's culture manager.</summary>
+        static OnlineWorkingContext Opened(OnlineWorkingContext context, Siemens.Automation.ObjectFrame.Meta.TypeId root)
+        {
+            var core = new Siemens.Automation.ObjectFrame.CoreContext();
+            var persistence = new Siemens.Automation.ObjectFrame.CorePersistence(core);
+            context.Attach("Siemens.Automation.ObjectFrame.CoreContext", core);
+            context.Attach("Siemens.Automation.ObjectFrame.CorePersistence", persistence);
+            core.CultureManager = ((Siemens.Automation.ObjectFrame.CoreContext)Load("Siemens.Automation.ObjectFrame.CoreContext")).CultureManager;
+            persistence.RootObjects.Add(context.Scope, core.CreateObject(root, null, null));
+            return context;
         }
     }
 }

@@ -98,6 +98,16 @@ namespace Start.Entries
             }
         }
 
+        /// <summary>Attaches the DLC made for this context under the id (the persistence of the context opened).</summary>
+        public void Attach(string dlcId, IDlc dlc)
+        {
+            lock (m_Loaded)
+            {
+                dlc.Attach(this);
+                m_Loaded[dlcId] = dlc;
+            }
+        }
+
         object IDlcManager.Load(string dlcId, object[] arguments) => Load(dlcId);
 
         IDlc IDlcManager.Load(string serviceId, bool throwOnError) =>
@@ -135,7 +145,9 @@ namespace Start.Entries
         {
             lock (m_Loaded)
             {
-                return m_AddedServices.Values.OfType<T>().FirstOrDefault() ?? m_Loaded.Values.OfType<T>().FirstOrDefault() ?? Dlc.WorkingContext.DlcResolver.Get<T>();
+                T found = m_AddedServices.Values.OfType<T>().FirstOrDefault() ?? m_Loaded.Values.OfType<T>().FirstOrDefault() ?? Dlc.WorkingContext.DlcResolver.Get<T>();
+                // A DLC the project's resolver finds has its own instance in this context, as one loaded by its id.
+                return found == null || m_AddedServices.ContainsValue(found) || m_Loaded.ContainsValue(found) ? found : Load(found.GetType().FullName) as T ?? found;
             }
         }
 
