@@ -1,9 +1,9 @@
 // Stands in for the framework's online working context: the context (scope OnlineProject, or LifeList for the accessible devices) the framework opens below the
 // project's when going online, in which the online side's DLCs are attached. Its DLC manager keeps its own instance of
-// each DLC (an IDlc class found by the id through the project's DLC manager, attached to this context); the framework's
+// each DLC (an IDlc class found by the id through the project's DLC manager, or by its type through the project's resolver, attached to this context); the framework's
 // services that are no DLC, and those the start serves as DLCs of its own (ServiceDlc), it takes from the project's context. Closed, it detaches the DLCs it loaded.
 // The same context below the project's stands for the other kinds the framework makes there (EntryContexts.cs): the
-// project's persistence context and the view context of the opened project.
+// project's persistence context, the view context of the opened project and an opened library's context.
 using System;
 using System.Collections.Generic;
 using System.Linq;
