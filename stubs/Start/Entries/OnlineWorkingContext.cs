@@ -1,9 +1,9 @@
 // Stands in for the framework's online working context: the context (scope OnlineProject, or LifeList for the accessible devices) the framework opens below the
 // project's when going online, in which the online side's DLCs are attached. Its DLC manager keeps its own instance of
-// each DLC (an IDlc class found by the id through the project's DLC manager, attached to this context); the framework's
+// each DLC (an IDlc class found by the id through the project's DLC manager, or by its type through the project's resolver, attached to this context); the framework's
 // services that are no DLC, and those the start serves as DLCs of its own (ServiceDlc), it takes from the project's context. Closed, it detaches the DLCs it loaded.
 // The same context below the project's stands for the other kinds the framework makes there (EntryContexts.cs): the
-// project's persistence context and the view context of the opened project.
+// project's persistence context, the view context of the opened project and an opened library's context.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,6 +98,16 @@ namespace Start.Entries
             }
         }
 
+        /// <summary>Attaches the DLC made for this context under the id (the persistence of the context opened).</summary>
+        public void Attach(string dlcId, IDlc dlc)
+        {
+            lock (m_Loaded)
+            {
+                dlc.Attach(this);
+                m_Loaded[dlcId] = dlc;
+            }
+        }
+
         object IDlcManager.Load(string dlcId, object[] arguments) => Load(dlcId);
 
         IDlc IDlcManager.Load(string serviceId, bool throwOnError) =>
@@ -135,7 +145,9 @@ namespace Start.Entries
         {
             lock (m_Loaded)
             {
-                return m_AddedServices.Values.OfType<T>().FirstOrDefault() ?? m_Loaded.Values.OfType<T>().FirstOrDefault() ?? Dlc.WorkingContext.DlcResolver.Get<T>();
+                T found = m_AddedServices.Values.OfType<T>().FirstOrDefault() ?? m_Loaded.Values.OfType<T>().FirstOrDefault() ?? Dlc.WorkingContext.DlcResolver.Get<T>();
+                // A DLC the project's resolver finds has its own instance in this context, as one loaded by its id.
+                return found == null || m_AddedServices.ContainsValue(found) || m_Loaded.ContainsValue(found) ? found : Load(found.GetType().FullName) as T ?? found;
             }
         }
 
