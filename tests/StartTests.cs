@@ -64,8 +64,6 @@ namespace Tests
                 // A library's working context (its LibraryData root), which the start does not make.
                 "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc",
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration",
-                // The framework's data type, address and validation services have no stand-in.
-                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.NewSymbolService",
             }.OrderBy(name => name, StringComparer.Ordinal), failed.OrderBy(name => name, StringComparer.Ordinal));
         }
 
