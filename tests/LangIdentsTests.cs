@@ -28,7 +28,7 @@ namespace Tests
         [Fact]
         public void IdentManagersJobKeepsOneManagerPerBlockAndProviderUntilResetOrDisposed()
         {
-            string result = Host.Run("ident-managers", "Block_1@Motor");
+            string result = Host.Run("ident-managers", "Block_1@Conveyor_9");
 
             Assert.Contains("Block_1: before a model instance: no manager", result);
             Assert.Contains("Block_1: model instance made: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default, block True)", result);
@@ -38,9 +38,9 @@ namespace Tests
             Assert.Contains("initialized True, 0 ident(s) stored", result);
             // Registering to write builds 021's restricted symbols scope over the block's class and its controller's software target.
             Assert.Contains("Block_1: registered: IdentManager of 'Block_1' (provider 256E1960-4E24-4683-B45C-42199F207B31, Default, block True), initialized True", result);
-            // A global name that no tag table holds is looked up among the global constants (041's tag service: none), the blocks, and then
+            // A global name that no tag table holds (nor any block another job leaves in the project) is looked up among the global constants (041's tag service: none), the blocks, and then
             // the library blocks, whose failsafe check reads the safety know-how's knowledge base (installation data, not here).
-            Assert.Contains("Block_1: ident Motor: DirectoryNotFoundException: Could not find a part of the path", result);
+            Assert.Contains("Block_1: ident Conveyor_9: DirectoryNotFoundException: Could not find a part of the path", result);
             Assert.Contains("KnowledgeBase'. (in FileSystemEnumerator`1.CreateDirectoryHandle)", result);
             Assert.Contains("Block_1: model reset: the old manager disposed, a new manager: IdentManager of 'Block_1'", result);
             Assert.Contains("Block_1: disposed: the manager is disposed", result);

@@ -14,12 +14,12 @@ namespace Tests
         {
             // The stand-in controller's description gives its PLC family (S7-1500): IEC PL is on unless switched off. The
             // service lists the enabled targets its query of the derived types of ControllerTargetData finds.
-            string[] lines = Host.Run("sw-targets", "PLC_1", "PLC_2:disabled").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
-            Assert.Matches("^PLC_1: software target id [0-9A-F]{2}(-[0-9A-F]{2}){7}$", lines[0]);
-            Assert.Equal("PLC_2: software target id none", lines[1]);
-            // Other jobs' controller targets of the project may stand beside it.
-            Assert.Matches("^targets: (.*, )?PLC_1(, .*)?$", lines[2]);
-            Assert.DoesNotContain("PLC_2", lines[2]);
+            string[] lines = Host.Run("sw-targets", "SwTarget_1", "SwTarget_2:disabled").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Matches("^SwTarget_1: software target id [0-9A-F]{2}(-[0-9A-F]{2}){7}$", lines[0]);
+            Assert.Equal("SwTarget_2: software target id none", lines[1]);
+            // Other jobs' controller targets of the project may stand beside it (names of their own).
+            Assert.Matches("^targets: (.*, )?SwTarget_1(, .*)?$", lines[2]);
+            Assert.DoesNotContain("SwTarget_2", lines[2]);
             Assert.Equal("target of an id of another kind: none", lines[3]);
         }
 
