@@ -41,7 +41,7 @@ namespace Tests
             // A global name that no tag table holds (nor any block another job leaves in the project) is looked up among the global constants (041's tag service: none), the blocks, and then
             // the library blocks, whose failsafe check reads the safety know-how's knowledge base (installation data, not here).
             Assert.Contains("Block_1: ident Conveyor_9: DirectoryNotFoundException: Could not find a part of the path", result);
-            Assert.Contains("KnowledgeBase'. (in FileSystemEnumerator`1.CreateDirectoryHandle)", result);
+            Assert.Contains("Data/S7FP/BusinessLogic/KnowledgeBase'.", result.Replace('\\', '/'));
             Assert.Contains("Block_1: model reset: the old manager disposed, a new manager: IdentManager of 'Block_1'", result);
             Assert.Contains("Block_1: disposed: the manager is disposed", result);
         }
