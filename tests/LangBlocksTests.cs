@@ -31,9 +31,9 @@ namespace Tests
             Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (PlusCodeBlock)", "Motor: 'Motor' FB1 (PlusCodeBlock)"),
                 Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
             // A DB's range is the device description's DB numbers (as 009's BlockUtilitiesProvider asks it, BlockClass.DB); it describes
-            // none for a UDT.
+            // none for a UDT, whose range is the numbers the block service gives it (1 to 65535).
             Assert.Equal("Store: 'Store' DB1 (PlusDataBlock)", Host.Run("block-find", "DB=Store", "Store"));
-            Assert.Equal("blockType", Assert.Throws<ArgumentOutOfRangeException>(() => Host.Run("block-find", "UDT=Gear", "Gear")).ParamName);
+            Assert.Equal("Gear: 'Gear' UDT1 (UserDatatype)", Host.Run("block-find", "UDT=Gear", "Gear"));
             // An OB's free number is the first of its OB type's numbers, a program cycle OB's (1).
             Assert.Equal("Main: 'Main' OB1 (PlusCodeBlock)", Host.Run("block-find", "OB=Main", "Main"));
         }

@@ -30,6 +30,15 @@ namespace Tests
                 Host.Run("safety-block-signatures", "F-FB1=Safe_FB", "FC3=Std_FC", "OB4=Main", "F-FC5=Safe_FC"));
         }
 
+        [Fact]
+        public void BlockSignaturesOfAGlobalFDbTakeItAsTheSharedFDataBlockAndAStandardDbIsNoFBlock()
+        {
+            // A DB of no type block is global (the block factory's type): the shared F-DB builder takes it, not the array F-DB builder before it.
+            Assert.Equal(string.Join(Environment.NewLine, "F-DB1=Safe_DB F-block: FSharedDataBlock 'Safe_DB'", "F-DB1=Safe_DB interface signature: " + Refused,
+                "F-DB1=Safe_DB CRC: " + Refused, "DB2=Std_DB F-block: none, the FOM makes no F-block of it"),
+                Host.Run("safety-block-signatures", "F-DB1=Safe_DB", "DB2=Std_DB"));
+        }
+
         // Behind the service's check: the formulas its calculators run.
 
         [Fact]

@@ -239,8 +239,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOLExternal
         InstanceF = 65723,
         DbOfFUdt = 65724,
         DCompoundBlock = 65725,
-        // The safety program's (073) shared F-DB and F-DB of an F-UDT, as its F-object builders name them (values after the highest).
-        SafetySharedDB = 65726,
+        // The safety program's (073) shared F-DB: a global DB, as 009's block factory sets it (Global); its F-DB of an F-UDT, as its
+        // F-object builders name it (a value after the highest).
+        SafetySharedDB = SharedDB,
         FailsafeUDT = 65727,
     }
 }

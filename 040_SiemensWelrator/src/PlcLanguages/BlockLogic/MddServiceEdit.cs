@@ -438,6 +438,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     return FCRange;
                 case BlockClass.ProgramFunctionBlock:
                     return FBRange;
+                // The device describes no UDT numbers: a UDT's are those the block service numbers it in (1 to 65535).
+                case BlockClass.UDT:
                 case BlockClass.Program:
                     return new MDDMinMax(1, 0xFFFF);
                 case BlockClass.LibraryFunction:

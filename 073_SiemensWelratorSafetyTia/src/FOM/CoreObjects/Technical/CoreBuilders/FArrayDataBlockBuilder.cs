@@ -10,7 +10,7 @@ using Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores;
 namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
 {
     /// <summary>
-    /// Handles only safety data blocks of the shared kind and wraps them as FArrayDataBlock.
+    /// Handles only safety data blocks of the array kind (ArrayDB, as the block factory makes an array DB) and wraps them as FArrayDataBlock.
     /// </summary>
     internal class FArrayDataBlockBuilder : FDataBlockBuilder
     {
@@ -37,12 +37,12 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.CoreBuilders
             }
 
             // A safety data block of any other data block type is rejected.
-            return IsSharedDb(coreObject);
+            return IsArrayDb(coreObject);
         }
 
-        private bool IsSharedDb([NotNull] ICoreObject coreObject)
+        private bool IsArrayDb([NotNull] ICoreObject coreObject)
         {
-            return DbIsTypeOf(IecplFacade, coreObject, DatablockType.Shared);
+            return DbIsTypeOf(IecplFacade, coreObject, DatablockType.ArrayDB);
         }
 
         [NotNull]
