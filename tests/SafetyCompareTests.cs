@@ -24,6 +24,14 @@ namespace Tests
         }
 
         [Fact]
+        public void CompareOfAnFDbMakesItsInterfaceByTheDataBlockClassItsLogicReportsAndStopsAtItsBlockTypeFamily()
+        {
+            // 010's part factory takes the data block by the class its logic reports (InstanceDataBlock); the families it reads for a DB
+            // (Closed, Q, QI, Global) are not those its context sets.
+            Assert.Equal("compare block D: stops at InvalidOperationException: Don't know how to handle IDB ofUnknown", Lines("safety-compare", "F-DB1=D", "F-DB1=D")[3]);
+        }
+
+        [Fact]
         public void HookAnswersOnlyForTheProgramBlocksOfAControllerInTheSafetyDomain()
         {
             Assert.Equal("responsible for PLC_1's program blocks: False", Lines("safety-compare", "FB1=Main", "F-FB1=Main", "off")[0]);

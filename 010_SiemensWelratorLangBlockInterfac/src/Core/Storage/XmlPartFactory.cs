@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     AddSection(rootPart, Section.Temp, ref subPartIndex, 6u, true); // Temp
                     AddSection(rootPart, Section.Constant, ref subPartIndex, 8u);
                     break;
-                case BlockClass.IDB:
+                case BlockClass.InstanceDataBlock: // the class every data block's logic reports
                     switch (decl.BlockTypeFamily)
                     {
                         // These instance data block families get a root with no section lines.
