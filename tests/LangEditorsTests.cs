@@ -7,14 +7,12 @@ namespace Tests
     public class LangEditorsTests
     {
         [Fact]
-        public void OpenBlockJobFindsTheCodeBlockEditorStarterWhichNeedsAnEditorViewFrameFactory()
+        public void OpenBlockJobStopsAtTheLicenceCheckOfTheCodeBlockEditorStarter()
         {
-            // The editor starter meta names 006's code block starter for OB, FB and FC; its builder needs the language editor's
-            // view frame factory, which the tree does not hold. A data block has no starter.
-            const string refused = "refused: The editor starter Dlc Siemens.Welrator.PlcLanguages.BlockEditorFrame.CodeBlockEditorStarter cannot be loaded. "
-                + "(ArgumentNullException: Value cannot be null. Parameter name: editorViewFrameFactory)";
+            // The editor starter meta names 006's code block starter for OB, FB and FC; it attaches with the code block editor's
+            // view frames, and opening refuses at the licence check, which stays in force. A data block has no starter.
             Assert.Equal(string.Join(Environment.NewLine,
-                    $"FB1: edit command {refused}, editor registered: none, open editor: {refused}",
+                    "FB1: edit command ErrorRollback, editor registered: none, open editor: no editor (FailureLicenseIsMissing)",
                     "DB2: edit command ErrorRollback, editor registered: none, open editor: no editor (FailureNoEditorStarter)"),
                 Host.Run("open-block", "FB1:FB:LAD", "DB2:DB:DB"));
         }

@@ -63,8 +63,6 @@ namespace Tests
                 "Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService",
                 // The system library's factory (IOverwriteSystemLibraryCreation) is left out of the build with the system library model it reads.
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration",
-                // 006's code block editor starter: its builder needs the language editors' view frame factory, not in the tree.
-                "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter.CodeBlockEditorStarterDlc",
             }.OrderBy(name => name, StringComparer.Ordinal), failed.OrderBy(name => name, StringComparer.Ordinal));
         }
 
