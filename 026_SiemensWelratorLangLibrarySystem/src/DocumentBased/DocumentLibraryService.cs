@@ -122,6 +122,16 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
             return result;
         }
 
+        /// <summary>
+        /// The system library's model is read from the content of the library documents held: each element's versions and
+        /// namespace, and its named value type, parsed through the parser services of the factory. That parser, and the
+        /// documents' form it reads, are not in the tree (the factory's parser services have no members its callers ask).
+        /// </summary>
+        public (Result Result, ISystemLibrary SystemLibrary) GetSystemLibrary()
+        {
+            throw new NotSupportedException("The system library is read from the library documents, whose parser (the elements' versions, namespaces and named value types) is not in the tree.");
+        }
+
         private static bool IsSameFile(ILibraryFile left, ILibraryFile right)
         {
             return string.Equals(left.LibraryName, right.LibraryName, StringComparison.Ordinal)

@@ -19,7 +19,7 @@ namespace Start.Entries
         /// project's scope (or the life list's, the card reader's); 046's ident change handler of the watch tables needs
         /// the persistence environment; 033's view context injection and 046's monitor service factory the project's
         /// view context (Scope Project, IsViewContext); 006's editor controllers of a library and of the online project,
-        /// and 026's system library merge (whose hash validator reads the library's LibraryData root), the library's and
+        /// and 026's system library merge and creation (whose hash validator reads the library's LibraryData root), the library's and
         /// the online project's context; 074's embedded service of a safety view is made by its view alone
         /// (which sets its Host).</summary>
         static readonly Dictionary<string, string> s_EntryContexts = new Dictionary<string, string>(StringComparer.Ordinal)
@@ -30,6 +30,7 @@ namespace Start.Entries
             ["Siemens.Welrator.Lang.VatService.VatMonitoring.VatMonitorServiceFactory"] = "View",
             ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc"] = "Library",
             ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration"] = "Library",
+            ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceCreateSysLibWorkflowIntegration"] = "Library",
             ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.OnlineEditorControllerDlc"] = "Online",
             ["Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService"] = "ItsView",
         };

@@ -20,5 +20,8 @@ namespace Siemens.Welrator.Lang.Library
 
         /// <summary>An error for each held element whose name the check finds already used.</summary>
         Result ValidateElementNameAlreadyUsed(ILibraryElementNameCheck nameCheck);
+
+        /// <summary>The system library made of the library files held; the library is null when the result has errors.</summary>
+        (Result Result, ISystemLibrary SystemLibrary) GetSystemLibrary();
     }
 }
