@@ -58,9 +58,6 @@ namespace Tests
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager",
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.SysLibResourceManager",
                 "Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.CodeGeneratorService",
-                // An IPI file's context needs framework pieces the start can't make plainly (the IPI file model's TargetData, its persistence,
-                // the IPI core's persistence proxy access).
-                "Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService",
                 // The system library's factory (IOverwriteSystemLibraryCreation) is left out of the build with the system library model it reads.
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration",
                 // 006's code block editor starter: its builder needs the language editors' view frame factory, not in the tree.

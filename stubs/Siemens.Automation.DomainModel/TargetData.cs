@@ -1,6 +1,6 @@
 // Stand-in for the host framework: Siemens.Automation.DomainModel.TargetData, the relations of a target (the
 // software side of a device item, e.g. a PLC's controller target): the target an IO controller belongs to, and its
-// container.
+// container. It is also the object type of the target an IPI file holds (its one TargetData object); its number is a free one.
 using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Automation.ObjectFrame.Private;
 
@@ -10,6 +10,8 @@ namespace Siemens.Automation.DomainModel
     {
         /// <summary>The full name of the object type.</summary>
         public const string FullName = "Siemens.Automation.DomainModel.TargetData";
+
+        public static readonly TypeId TypeId = GeneratedCodeHelper.CreateTypeId(7700007);
 
         public static readonly RelationId Target = Siemens.Automation.ObjectFrame.CoreObject.Target;
         /// <summary>The objects whose target this is (the inverse of Target).</summary>

@@ -3,7 +3,9 @@
 // the project's (as the start does: an OnlineWorkingContext of that scope, environment and view flag, each made once); a
 // class that only its view makes (and hands itself) is no entry class of its own. A library's context and the online
 // project's are opened as the framework opens them: their own core context and persistence, whose root object (LibraryData,
-// OnlineProjectData) serves the project's culture manager as the project's root does.
+// OnlineProjectData) serves the project's culture manager as the project's root does. An IPI file's context is opened so
+// too, below its persistence proxy in the project (a controller target of an IPI device whose sub-persistence id is the
+// file's): the file's persistence holds its project root and one TargetData, the file's target.
 using System;
 using System.Collections.Generic;
 using Siemens.Automation.Basics;
@@ -20,8 +22,9 @@ namespace Start.Entries
         /// the persistence environment; 033's view context injection and 046's monitor service factory the project's
         /// view context (Scope Project, IsViewContext); 006's editor controllers of a library and of the online project,
         /// and 026's system library merge (whose hash validator reads the library's LibraryData root), the library's and
-        /// the online project's context; 074's embedded service of a safety view is made by its view alone
-        /// (which sets its Host).</summary>
+        /// the online project's context; 025's access service of an IPI file (it reads the file's one target) and its lookup
+        /// of the file's objects in the project (through the parent context's persistence proxy access), an IPI file's
+        /// context; 074's embedded service of a safety view is made by its view alone (which sets its Host).</summary>
         static readonly Dictionary<string, string> s_EntryContexts = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["Siemens.Welrator.Lang.Online.Adapters.Connectivity.ConnectionServiceDlc"] = "Online",
@@ -31,6 +34,8 @@ namespace Start.Entries
             ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.LibraryEditorControllerDlc"] = "Library",
             ["Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentLibraryServiceMergeSysLibWorkflowIntegration"] = "Library",
             ["Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller.OnlineEditorControllerDlc"] = "Online",
+            ["Siemens.Welrator.Lang.IPI.Target.BL.IpiFileAccessService"] = "IpiFile",
+            ["Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService"] = "IpiFile",
             ["Siemens.Welrator.Safety.UI.AbstractViewService+EmbeddedService"] = "ItsView",
         };
 
@@ -54,6 +59,7 @@ namespace Start.Entries
                 {
                     s_Contexts[kind] = context = kind == "Online" ? Opened(new OnlineWorkingContext(), Siemens.Automation.DomainModel.OnlineProjectData.TypeId)
                         : kind == "Library" ? Opened(new OnlineWorkingContext("Library", WorkingContextEnvironment.GlobalLibrary, false), Siemens.Automation.DomainModel.LibraryData.TypeId)
+                        : kind == "IpiFile" ? IpiFile()
                         : kind == "Persistence" ? new OnlineWorkingContext("Project", WorkingContextEnvironment.Persistence, false)
                         : new OnlineWorkingContext("Project", WorkingContextEnvironment.Project, true);
                 }
@@ -64,6 +70,19 @@ namespace Start.Entries
                 Failed[id] = (failed as System.Reflection.TargetInvocationException)?.InnerException ?? failed;
             }
             return true;
+        }
+
+        /// <summary>An IPI file's context, opened below its proxy in the project: the file's target below its root, and the
+        /// proxy (an IPI device's controller target) that carries the file's sub-persistence id.</summary>
+        static OnlineWorkingContext IpiFile()
+        {
+            OnlineWorkingContext context = Opened(new OnlineWorkingContext("IpiFile", WorkingContextEnvironment.Project, false), Siemens.Automation.DomainModel.ProjectData.TypeId);
+            var persistence = (Siemens.Automation.ObjectFrame.CorePersistence)context.Load("Siemens.Automation.ObjectFrame.CorePersistence");
+            persistence.ProjectContext.CreateObject(Siemens.Automation.DomainModel.TargetData.TypeId, persistence.RootObjects[context.Scope], null);
+            var project = (Siemens.Automation.ObjectFrame.CorePersistence)Load("Siemens.Automation.ObjectFrame.CorePersistence");
+            Siemens.Automation.ObjectFrame.ICoreObject proxy = project.ProjectContext.CreateObject(Siemens.Welrator.HwConfiguration.IPI.Core.Model.IPIControllerTargetData.TypeId, null, null);
+            ((Siemens.Automation.CommonServices.IPI.Model.IPersistenceProxyAttributes)proxy.GetAttributeSet(typeof(Siemens.Automation.CommonServices.IPI.Model.IPersistenceProxyAttributes))).SubPersistenceId = persistence.Id;
+            return context;
         }
 
         /// <summary>The context with its own core context and persistence (as the project's), whose root object, of the type
