@@ -58,9 +58,6 @@ namespace Tests
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.LcsResourceManager",
                 "Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService.SysLibResourceManager",
                 "Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.CodeGeneratorService",
-                // An IPI file's context needs framework pieces the start can't make plainly (the IPI file model's TargetData, its persistence,
-                // the IPI core's persistence proxy access).
-                "Siemens.Welrator.Lang.IPI.File.BL.IpiTargetLookupService",
             }.OrderBy(name => name, StringComparer.Ordinal), failed.OrderBy(name => name, StringComparer.Ordinal));
         }
 
