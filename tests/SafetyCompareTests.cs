@@ -24,11 +24,11 @@ namespace Tests
         }
 
         [Fact]
-        public void CompareOfAnFDbMakesItsInterfaceByTheDataBlockClassItsLogicReportsAndStopsAtItsBlockTypeFamily()
+        public void CompareOfAnFDbMakesItsInterfaceByItsBlockTypeFamilyAndStopsAtTheBlockCreatedNotification()
         {
-            // 010's part factory takes the data block by the class its logic reports (InstanceDataBlock); the families it reads for a DB
-            // (Closed, Q, QI, Global) are not those its context sets.
-            Assert.Equal("compare block D: stops at InvalidOperationException: Don't know how to handle IDB ofUnknown", Lines("safety-compare", "F-DB1=D", "F-DB1=D")[3]);
+            // 010's part factory takes the data block by the class its logic reports (InstanceDataBlock) and its family, DB, as Global,
+            // which survives the Idb mask; the created DB is announced through 024's forwarder, whose handler no part subscribes.
+            Assert.Equal("compare block D: stops at NullReferenceException: Object reference not set to an instance of an object", Lines("safety-compare", "F-DB1=D", "F-DB1=D")[3]);
         }
 
         [Fact]
