@@ -301,6 +301,11 @@ namespace Start.Jobs
                 var data = (IGeneralBlockSourceData)coreObject.GetAttributeSet(typeof(IGeneralBlockSourceData));
                 data.BlockType = kind;
                 data.Number = match.Groups[2].Value.Length > 0 ? int.Parse(match.Groups[2].Value) : FreeNumber(target, kind);
+                if (coreObject.GetAttributeSet(typeof(IGeneralDataBlockSourceData)) is IGeneralDataBlockSourceData dataBlock)
+                {
+                    // A DB of no type block is a global one, as 009's block factory makes it (CreateDatablock: DatablockType.Global).
+                    dataBlock.Type = DatablockType.SharedDB;
+                }
                 int cookie = CoreContext.BusinessLogicCookie(BlockService);
                 ((IBusinessLogicConnector)coreObject).SetBusinessLogic(cookie, factory.CreateBusinessLogicObject(coreObject, cookie));
             }

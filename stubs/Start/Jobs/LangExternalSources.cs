@@ -60,11 +60,6 @@ namespace Start.Jobs
                     {
                         source.BlockLanguage = language;
                     }
-                    if (block.GetAttributeSet(typeof(IGeneralDataBlockSourceData)) is IGeneralDataBlockSourceData dataBlock)
-                    {
-                        // A data block of no type is a global one, as 009's block factory makes it (CreateDatablock) and the project stores it.
-                        dataBlock.Type = DatablockType.SharedDB;
-                    }
                     // As the framework after creating an object: its block interface's business logic and the block logic's create hook
                     // (a new block's release count among what it sets).
                     ((IBusinessLogicConnector)block).SetBusinessLogic(interfaceCookie, interfaces.CreateBusinessLogicObject(block, interfaceCookie));

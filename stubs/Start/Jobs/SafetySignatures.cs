@@ -76,7 +76,7 @@ namespace Start.Jobs
             return string.Join(Environment.NewLine, lines);
         }
 
-        [Job("safety-block-signatures", "BLOCK... - BLOCK is [F-]KIND NUMBER=NAME (KIND: FB, FC or DB; F- a failsafe block, its subtype marked .Safety; a DB a global one) in the program blocks of the "
+        [Job("safety-block-signatures", "BLOCK... - BLOCK is [F-]KIND NUMBER=NAME (KIND: FB, FC or DB; F- a failsafe block, its subtype marked .Safety) in the program blocks of the "
             + "F-CPU PLC_1; for each the F-block the FOM makes (a standard block none), then its interface signature (054's interface checksum calculators) "
             + "and its CRC (054's CRC calculators) asked of the signature service as the F-compiler asks them")]
         static string BlockSignatures(string[] args)
@@ -104,11 +104,6 @@ namespace Start.Jobs
                 {
                     // As the safety subtype switcher marks a block failsafe.
                     block.GetCoreAttributes(true).Subtype += ".Safety";
-                }
-                if (block.GetAttributeSet(typeof(Siemens.Welrator.Lang.Model.Blocks.IGeneralDataBlockSourceData)) is Siemens.Welrator.Lang.Model.Blocks.IGeneralDataBlockSourceData dataBlock)
-                {
-                    // A DB of no type block is a global one: the type 009's block factory gives it (CreateDatablock: DatablockType.Global).
-                    dataBlock.Type = Siemens.Welrator.Lang.Model.Blocks.DatablockType.SharedDB;
                 }
                 IFBlock fBlock = null;
                 lines.Add(SafetyFCpu.Step($"{arg} F-block", () => SafetyFCpu.Fom.TryCreate(block, out fBlock) ? $"{fBlock.GetType().Name} '{fBlock.Name}'" : "none, the FOM makes no F-block of it"));

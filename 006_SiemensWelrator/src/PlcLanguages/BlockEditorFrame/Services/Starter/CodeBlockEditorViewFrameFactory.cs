@@ -22,9 +22,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
 
         EditorViewFrameCollection IEditorViewFrameFactory.CreateEditorViewFrames(IEditorPayload editorPayload, EditorMode editorMode, IEditorFrameGroup editorFrameGroup)
         {
-            if (editorPayload == null) throw new ArgumentNullException(nameof(editorPayload));
-            if (editorFrameGroup == null) throw new ArgumentNullException(nameof(editorFrameGroup));
-
             var source = (IGeneralBlockSourceData)editorPayload.CoreObject.GetAttributeSet(typeof(IGeneralBlockSourceData));
             ProgrammingLanguage language = source.BlockLanguage.ToBlockHandlingLanguage();
             if (language != ProgrammingLanguage.BRIVOBEX)
