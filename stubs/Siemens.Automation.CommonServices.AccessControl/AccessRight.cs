@@ -10,7 +10,9 @@ namespace Siemens.Automation.CommonServices.AccessControl
         Deny = 10,
         // Members the PLC languages name that this copy lacked (values follow the last one).
         FullAccess = 11,
-        MemoryReset = 12,
+        // The access a protected block gives without its password: 009's blocks set it as Write once protected, and
+        // their protection state reads it as MemoryReset (the access of a protected mode).
+        MemoryReset = Write,
         OpennessLight = 13,
         AccessDeny = 14,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).

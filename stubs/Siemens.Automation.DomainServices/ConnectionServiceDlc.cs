@@ -22,6 +22,9 @@ namespace Siemens.Automation.DomainServices
             s_Addresses.Add(target, address);
         }
 
+        /// <summary>The address the user gave for the online target; null where none is given.</summary>
+        public static string GetAddress(ICoreObject target) => target != null && s_Addresses.TryGetValue(target, out string address) ? address : null;
+
         public IConnection Connect(ICoreObject target, string connectionType, OnlineConnectionModes mode, object connectionParameters)
         {
             return ConnectToOnline(target, connectionType, mode, connectionParameters, default(OmsSessionType));

@@ -20,7 +20,8 @@ namespace Siemens.Automation.ObjectFrame
         public ProtectionMode Protection { get => m_Values.GetAttribute(nameof(Protection)) is ProtectionMode mode ? mode : ProtectionMode.None; set => m_Values.SetAttribute(nameof(Protection), value); }
         public string Password { get => (string)m_Values.GetAttribute(nameof(Password)); set => m_Values.SetAttribute(nameof(Password), value); }
         public System.DateTime ModifiedTime { get => m_Values.GetAttribute(nameof(ModifiedTime)) is System.DateTime time ? time : default(System.DateTime); set => m_Values.SetAttribute(nameof(ModifiedTime), value); }
-        public CoreTextAttribute Comment { get => m_Values.GetAttribute(nameof(Comment)) as CoreTextAttribute; set => m_Values.SetAttribute(nameof(Comment), value); }
+        /// <summary>An object's comment is an empty text until one is written.</summary>
+        public CoreTextAttribute Comment { get => m_Values.GetAttribute(nameof(Comment)) as CoreTextAttribute ?? new CoreTextAttribute(); set => m_Values.SetAttribute(nameof(Comment), value); }
         public string Subtype { get => (string)m_Values.GetAttribute(nameof(Subtype)); set => m_Values.SetAttribute(nameof(Subtype), value); }
         public System.DateTime CreationTime { get => m_Values.GetAttribute(nameof(CreationTime)) as System.DateTime? ?? System.DateTime.MinValue; set => m_Values.SetAttribute(nameof(CreationTime), value); }
         public ICoreObject DerivedFrom => m_Values.GetAttribute(nameof(DerivedFrom)) as ICoreObject;

@@ -17,12 +17,14 @@ using Siemens.Automation.ObjectFrame.Private;
 namespace Siemens.Automation.ObjectFrame
 {
     internal class CoreObjectInMemory : ICoreObject, IServiceProvider, Siemens.Automation.Basics.IWorkingContextProvider, BusinessLogic.IBusinessLogicConnector,
-        Siemens.Automation.Basics.DataBinding.IPropertyContainer, Events.ICoreObjectEvents
+        Siemens.Automation.Basics.DataBinding.IPropertyContainer, Events.ICoreObjectEvents, BusinessLogic.IBusinessLogicFlush
     {
         // The attribute values: by attribute set and slot, or by expando set and name.
         readonly Dictionary<object, object> m_Values = new Dictionary<object, object>();
         readonly Dictionary<RelationId, List<ICoreObject>> m_Links = new Dictionary<RelationId, List<ICoreObject>>();
         readonly TypeId m_TypeId;
+        // The flush flags the services set, by their cookie.
+        readonly HashSet<int> m_FlushFlags = new HashSet<int>();
 
         internal CoreObjectInMemory(ICoreContext context, TypeId typeId, bool transient)
         {
@@ -505,5 +507,16 @@ namespace Siemens.Automation.ObjectFrame
 
         /// <summary>Makes a transient object one that is stored with the project.</summary>
         internal void SetPersistent() => IsTransient = false;
+
+        bool BusinessLogic.IBusinessLogicFlush.IsFlushFlagSet(int serviceCookie) => m_FlushFlags.Contains(serviceCookie);
+
+        void BusinessLogic.IBusinessLogicFlush.SetFlushFlag(int serviceCookie) => m_FlushFlags.Add(serviceCookie);
+
+        void BusinessLogic.IBusinessLogicFlush.ResetFlushFlag(int serviceCookie) => m_FlushFlags.Remove(serviceCookie);
+
+        /// <summary>Writes the object to the store: an object in memory is kept nowhere else, so there is nothing to write.</summary>
+        void BusinessLogic.IBusinessLogicFlush.Flush()
+        {
+        }
     }
 }

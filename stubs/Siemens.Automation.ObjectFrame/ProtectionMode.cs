@@ -3,9 +3,11 @@ namespace Siemens.Automation.ObjectFrame
 {
     public enum ProtectionMode
     {
-        Complete,
-        KnowHowBlockCopyProtection,
-        None,
+        // A block's know-how protections (009's DetermineProtectionMode) are the strongest: the callers test know-how
+        // protection, write protection and read-only with >= and > against them.
+        Complete = 67,
+        KnowHowBlockCopyProtection = 66,
+        None = 2,
         // The members that name no protection are one value, below every level the callers test with >= (a block
         // unprotected under one name reads unprotected under the others).
         Unprotected = None,

@@ -13,7 +13,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         WrongFirmware = 0x1,
         WrongSafetySystemVersion = 0x2 ,
         WrongCpuFamily = 0x4,
-        // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
+        // Members the safety parts name that this copy lacked: a spelling of a member above takes its value, the others follow the last one.
         Active = 8,
         Available = 16,
         Compatible = 32,
@@ -21,13 +21,13 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         Enabled = 128,
         None = 256,
         NotSupportedByCpu = 512,
-        NotSupportedByCpuFamily = 1024,
-        NotSupportedByFirmwareVersion = 2048,
-        NotSupportedBySafetySystemVersion = 4096,
-        PlcFirmwareVersionUnsupported = 8192,
-        PlcTypeUnsupported = 16384,
-        SafetySystemVersionUnsupported = 32768,
-        Supported = 65536,
+        NotSupportedByCpuFamily = WrongCpuFamily,
+        NotSupportedByFirmwareVersion = WrongFirmware,
+        NotSupportedBySafetySystemVersion = WrongSafetySystemVersion,
+        PlcFirmwareVersionUnsupported = WrongFirmware,
+        PlcTypeUnsupported = WrongCpuFamily,
+        SafetySystemVersionUnsupported = WrongSafetySystemVersion,
+        Supported = FeatureIsSupported,
         Valid = 131072,
     }
 }

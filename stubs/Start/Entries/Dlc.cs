@@ -452,7 +452,8 @@ namespace Start.Entries
         /// and top command services (their DLCs) under FrameDlcIds.UndoState and .TopCommand, by which the editor controllers and
         /// its editor starters load them; 006's instruction browser DLC (InstructionBrowserControl)
         /// under the id 038's add-new-object control (NewTOControl) loads it by; 036's keyword provider under the id 036's
-        /// restricted-symbols sessions and 009's document directors load it by.</summary>
+        /// restricted-symbols sessions and 009's document directors load it by; 011's know-how protection service (its DLC)
+        /// under 035's StringDefs id KnowHowProtectionService, by which 009's blocks and protection service and 036 load it.</summary>
         static readonly Dictionary<string, string> s_Registered = new Dictionary<string, string>(StringComparer.Ordinal)
         {
             ["PlcLanguages.IdentManager.IdentSymbolProvider"] = "Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider.IdentSymbolProvider",
@@ -497,6 +498,7 @@ namespace Start.Entries
             ["Siemens.Welrator.PlcLanguages.Printing.PrintingPLBlock"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing.PrintingPLBlock",
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.UndoState"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.UndoState.UndoStateService+Dlc",
             ["Siemens.Simatic.PlcLanguages.BlockEditorFrame.Services.TopCommand"] = "Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.TopCommand.TopCommandService+Dlc",
+            ["Siemens.Simatic.Lang.Blocks.DOLInternal.KnowHowProtectionService"] = "Siemens.Welrator.Lang.Blocks.DOLInternal.KnowHowProtection.SPLKnowHowProtectionService+Dlc",
         };
 
         /// <summary>The keywords the framework's registrations give DLCs, by class: the ident manager's context providers

@@ -298,6 +298,8 @@ namespace Start.Jobs
                 ICoreObject coreObject = context.CreateObject(kind == BlockType.DB ? DataBlockData.TypeId : kind == BlockType.UDT ? UserTypeData.TypeId : CodeBlockData.TypeId,
                     folder, new CreateParams { ChildRelationId = FolderData.AggregatedElements });
                 ((ICoreAttributes)coreObject.GetAttributeSet(typeof(ICoreAttributes))).Name = match.Groups[3].Value;
+                // Its subtype as 009's block factory gives it: its kind, an OB's that of a program cycle OB (as FreeNumber asks).
+                ((ICoreAttributes)coreObject.GetAttributeSet(typeof(ICoreAttributes))).Subtype = kind == BlockType.OB ? "OB.ProgramCycle" : match.Groups[1].Value;
                 var data = (IGeneralBlockSourceData)coreObject.GetAttributeSet(typeof(IGeneralBlockSourceData));
                 data.BlockType = kind;
                 data.Number = match.Groups[2].Value.Length > 0 ? int.Parse(match.Groups[2].Value) : FreeNumber(target, kind);

@@ -1,10 +1,12 @@
 // Stands in for the host framework's online service (the DLC Siemens.Automation.DomainServices.OnlineService): takes the
 // project's controller targets online to the stand-in controller (stubs/Devices) and back offline, keeps each target's
 // online state and the links of offline objects to their online partners, and tells the objects registered for online
-// and the state's listeners (the state's event names the target's online partner where it has one). A target goes online where the controller answers at its address (the setting of
-// Stubs.Devices.Controller). An offline object whose type has an online partner type (an S7 controller target: the
-// online controller target) gets its online object where a mode allows it: made transient in the online working
-// context, named as it, of its subtype, its own target, linked to it; not connected (the target's online state stays as it is).
+// and the state's listeners (the state's event names the target's online partner where it has one). A target goes
+// online where the controller answers at the address the user gave its online partner (the connection service's; the
+// controller stands at the setting of Stubs.Devices.Controller). An offline object whose type has an online partner
+// type (an S7 controller target: the online controller target) gets its online object where a mode allows it: made
+// transient in the online working context, named as it, of its subtype, its own target, linked to it; not connected
+// (the target's online state stays as it is).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +52,7 @@ namespace Siemens.Automation.DomainServices
             {
                 notification.GoingOnline(targets);
             }
-            bool answers = Controller.At(Controller.Address) != null;
+            bool answers = Controller.At(ConnectionServiceDlc.GetAddress(FindOnlineTarget(offlineTarget))) != null;
             m_States[offlineTarget] = answers ? TargetOnlineState.Online : TargetOnlineState.ConnectingFailed;
             OnlineStateChanged?.Invoke(this, new OnlineStateChangedEventArgs(FindOnlineTarget(offlineTarget) ?? offlineTarget, answers ? OnlineStateTransition.OfflineToOnline : OnlineStateTransition.Offline));
             if (answers)

@@ -9,10 +9,23 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
 {
   /// <summary>
   /// Per-declaration target settings read from the MDD cache, shared by every type info built for
-  /// one block.
+  /// one block; or, made of a PLC's security ids, the target a MAC is computed for (011's know-how protection).
   /// </summary>
   internal sealed class TargetInfo
   {
+    public TargetInfo(object targetId, object publicId, int csiMode)
+    {
+      TargetId = targetId;
+      PublicId = publicId;
+      CsiMode = csiMode;
+    }
+
+    public object TargetId { get; }
+
+    public object PublicId { get; }
+
+    public int CsiMode { get; }
+
     public TargetInfo(IDeclaration decl)
     {
       m_Declaration = decl;
