@@ -24,10 +24,19 @@ namespace Tests
         }
 
         [Fact]
-        public void CompareOfAnFDbMakesItsInterfaceByItsBlockTypeFamilyAndStopsAtTheBlockCreatedNotification()
+        public void CompareOfAStandardDbAnnouncesItAsCreatedToTheStructureHandlerAndIsEqual()
+        {
+            // The created DB is announced through 024's forwarder to the handler the start subscribes, as the framework's structure provider.
+            Assert.Equal("compare block Data: Equal, details: MsgCheckSumDifferent", Lines("safety-compare", "FB7=Motor,DB4=Data", "F-FB8=Guard,FB7=Motor,DB4=Data")[4]);
+        }
+
+        [Fact]
+        public void CompareOfAnFDbMakesItsInterfaceByItsBlockTypeFamilyAndStopsAtTheNullPlaceholderOfItsSection()
         {
             // 010's part factory takes the data block by the class its logic reports (InstanceDataBlock) and its family, DB, as Global,
-            // which survives the Idb mask; the created DB is announced through 024's forwarder, whose handler no part subscribes.
+            // which survives the Idb mask. The FOM's interface lists its sections' members: 010's TypeData takes the Input section for a
+            // string (IsAnyString reads DE_ComplexInternal, 1 << 36, which TypeFlags.Has cuts to 16 bits, so any type has it), and the
+            // section's member list puts the string's null character placeholder first, whose line Utilities.GetLine reads.
             Assert.Equal("compare block D: stops at NullReferenceException: Object reference not set to an instance of an object", Lines("safety-compare", "F-DB1=D", "F-DB1=D")[3]);
         }
 

@@ -6,7 +6,8 @@
 // id a part's DlcIds class gives under the class's name (a string, or a typed id in a class nested in it); it is attached to the project's working
 // context and post-attached when created (as the framework's manager, it counts as loaded once attached, so a DLC its
 // post-attach loads may load it in turn; one that throws meanwhile stays unloaded, kept in Failed), and
-// pre-detached and detached when unloaded. The context's
+// pre-detached and detached when unloaded. A structure notification forwarder, once attached, is subscribed the
+// start's handler (StructureNotificationHandler.cs), as the framework's structure provider does for an opened project. The context's
 // resolver finds the services the start hands in, and the DLCs loaded, by their type.
 extern alias LangGroup;
 
@@ -171,6 +172,10 @@ namespace Start.Entries
                                 }
                                 s_Loaded[id] = dlc;
                                 attachable.PostAttach();
+                            }
+                            if (dlc is Siemens.Welrator.Lang.Common.BlockInterface.IStructureNotificationForwarder forwarder)
+                            {
+                                forwarder.SubscribeInternal(WorkingContext, new StructureNotificationHandler());
                             }
                         }
                         catch (Exception e)
