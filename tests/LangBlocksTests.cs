@@ -27,15 +27,16 @@ namespace Tests
         [Fact]
         public void BlockFindJobGivesABlockWithoutANumberTheFirstFreeOneOfTheDescribedRange()
         {
-            // The block factory's query of the target's blocks finds none made here, so both free numbers are the range's first.
-            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (PlusCodeBlock)", "Motor: 'Motor' FB1 (PlusCodeBlock)"),
-                Host.Run("block-find", "FC=Calc,FB=Motor", "Calc", "Motor"));
+            // The block factory's query of the target's blocks finds those of the kind: a number another kind holds is free, one the kind holds is not.
+            Assert.Equal(string.Join(Environment.NewLine, "Calc: 'Calc' FC1 (PlusCodeBlock)", "Motor: 'Motor' FB1 (PlusCodeBlock)", "Pump: 'Pump' FB2 (PlusCodeBlock)"),
+                Host.Run("block-find", "FC=Calc,FB=Motor,FB=Pump", "Calc", "Motor", "Pump"));
             // A DB's range is the device description's DB numbers (as 009's BlockUtilitiesProvider asks it, BlockClass.DB); it describes
             // none for a UDT, whose range is the numbers the block service gives it (1 to 65535).
-            Assert.Equal("Store: 'Store' DB1 (PlusDataBlock)", Host.Run("block-find", "DB=Store", "Store"));
+            Assert.Equal("Bin: 'Bin' DB2 (PlusDataBlock)", Host.Run("block-find", "DB=Store,DB=Bin", "Bin"));
             Assert.Equal("Gear: 'Gear' UDT1 (UserDatatype)", Host.Run("block-find", "UDT=Gear", "Gear"));
-            // An OB's free number is the first of its OB type's numbers, a program cycle OB's (1).
-            Assert.Equal("Main: 'Main' OB1 (PlusCodeBlock)", Host.Run("block-find", "OB=Main", "Main"));
+            // An OB's free number is the first free one of its OB type's numbers, a program cycle OB's (1, then 123 to 32767).
+            Assert.Equal(string.Join(Environment.NewLine, "Main: 'Main' OB1 (PlusCodeBlock)", "Cyc: 'Cyc' OB123 (PlusCodeBlock)"),
+                Host.Run("block-find", "OB=Main,OB=Cyc", "Main", "Cyc"));
         }
 
         [Fact]

@@ -44,9 +44,10 @@ namespace Siemens.Automation.ObjectFrame.Meta
             return baseRelations.Length > 0 && baseRelations.Length + 1 < relations.Count && baseRelations.All(r => relations.Contains(r.Id));
         }
 
+        /// <summary>Whether the type is the one given or one derived from it.</summary>
         public bool IsTypeOf(IObjectTypeInfo typeInfo)
         {
-            return typeInfo != null && typeInfo.Id == Id;
+            return typeInfo != null && (typeInfo.Id == Id || MetaInfo.FindModelType(typeInfo.Id) is System.Type model && IsTypeOf(model));
         }
 
         public string FullName => MetaInfo.FindModelType(Id)?.FullName;

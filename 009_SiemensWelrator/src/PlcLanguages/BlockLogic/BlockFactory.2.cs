@@ -133,7 +133,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			int num = -1;
 			int num2 = fromNumber;
-			IList blocksByTypeAndLanguage = GetBlocksByTypeAndLanguage(parent, type, ProgrammingLanguage.Undef);
+			// Blocks of every language hold numbers: Unknown is the language GetBlocksByTypeAndLanguage reads as none (by number order).
+			IList blocksByTypeAndLanguage = GetBlocksByTypeAndLanguage(parent, type, ProgrammingLanguage.Unknown);
 			if (blocksByTypeAndLanguage != null)
 			{
 				num = blocksByTypeAndLanguage.Count - 1;
@@ -164,7 +165,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			int num = -1;
 			int num2 = fromNumber;
-			IList blocksByTypeAndLanguage = GetBlocksByTypeAndLanguage(parent, type, ProgrammingLanguage.Undef);
+			IList blocksByTypeAndLanguage = GetBlocksByTypeAndLanguage(parent, type, ProgrammingLanguage.Unknown);
 			if (blocksByTypeAndLanguage != null)
 			{
 				num = blocksByTypeAndLanguage.Count - 1;
