@@ -58,6 +58,17 @@ namespace Tests
         }
 
         [Fact]
+        public void BlockCommandsJobProtectsABlockWithAPasswordThroughTheKnowHowProtectionServiceAndUnprotectsItWithTheSameOne()
+        {
+            string[] lines = Host.Run("block-commands", "FB3=Mixer,FC4=Heat", "Application.ManageKnowHowProtection@Mixer:secret7",
+                "Application.ManageKnowHowProtection@Mixer:wrong", "Application.ManageKnowHowProtection@Mixer:secret7").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.EndsWith("executed: Handled; Mixer protected", lines[0]);
+            Assert.EndsWith("executed: ErrorRollback; Mixer protected", lines[1]);
+            Assert.EndsWith("executed: Handled; Mixer not protected", lines[2]);
+        }
+
+        [Fact]
         public void MakeStatesJobSetsResetsAndForcesABlocksMakeLevelThroughItsMakeState()
         {
             string result = Host.Run("make-states", "OB1=Main,FB2=Motor", "Main+Body|Interface", "Main-Interface", "Main=DeepCheck", "Main:offsets", "Motor", "delete:Motor", "Motor");

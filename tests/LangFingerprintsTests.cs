@@ -10,13 +10,14 @@ namespace Tests
         [Fact]
         public void BlockFingerprintJobFindsTheGeneralFingerprintChangedOnlyForTheRenamedBlock()
         {
-            // The general fingerprint of a PLC data type: its name and a tab, hashed by the default sink (SHA-256).
+            // The general fingerprint of a PLC data type: its name and a tab, hashed by the default sink (SHA-256); a type
+            // without supervisions has the hash of no data as its Supervision.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "Point: General FD3AD80586786B074505881CDA77F989343417FC5E3B2C7D1BF8B10AEEF48869",
-                    "Line: General 10C525B708DB54A6411FD74F251FDCD62043F84B703C534AE08B38B21316CDD7",
+                    "Point: General FD3AD80586786B074505881CDA77F989343417FC5E3B2C7D1BF8B10AEEF48869, Supervision E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
+                    "Line: General 10C525B708DB54A6411FD74F251FDCD62043F84B703C534AE08B38B21316CDD7, Supervision E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
                     "renamed Point to Vector",
-                    "Vector: General changed",
-                    "Line: General unchanged"),
+                    "Vector: General changed, Supervision unchanged",
+                    "Line: General unchanged, Supervision unchanged"),
                 Host.Run("block-fingerprint", "UDT1=Point,UDT2=Line", "rename:Point=Vector"));
         }
 
@@ -25,7 +26,7 @@ namespace Tests
         {
             Assert.Equal(string.Join(Environment.NewLine,
                     "Point: General FD3AD80586786B074505881CDA77F989343417FC5E3B2C7D1BF8B10AEEF48869, Interface not supported",
-                    "Point: General unchanged"),
+                    "Point: General unchanged, Supervision changed"),
                 Host.Run("block-fingerprint", "UDT1=Point", "fingerprints:General+Interface"));
         }
 
@@ -43,9 +44,10 @@ namespace Tests
         [Fact]
         public void BlockFingerprintJobTakesEachFingerprintFromTheFactoryTheConfigurationNamesForTheBlocksType()
         {
-            // Code blocks: CodeBlock's factory (no compile unit: the hash of no data); an FB without subtype has no Supervision.
-            Assert.StartsWith("Motor: ProgramCodeWithOutComments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Supervision not supported",
-                Host.Run("block-fingerprint", "FB1=Motor", "fingerprints:ProgramCodeWithOutComments+Supervision"));
+            // Code blocks: CodeBlock's factory and its comments factory, whose texts go to the sink of the project's cultures
+            // (no compile unit: the hash of no data); an FB without supervisions: the hash of no data.
+            Assert.StartsWith("Motor: ProgramCodeWithOutComments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Comments E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855, Supervision E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
+                Host.Run("block-fingerprint", "FB1=Motor", "fingerprints:ProgramCodeWithOutComments+Comments+Supervision"));
         }
     }
 }

@@ -60,6 +60,8 @@ namespace Tests
                 $"PLC_1 to {address}: Online",
                 "stops in TargetCacheFactory.CreateOnlineProjectTargetCache: NotSupportedException: the plus controllers' online target cache is left out of the build with the import model it needs"),
                 Host.Run("online-compare", address, "OB1=Main", "FC2=Calc", "--", "OB1=Main:0A0B", "DB3=Data"));
+            // Where nothing answers at the address the user gives, PLC_1 stays offline.
+            Assert.Contains("PLC_1 to cell8.invalid: ConnectingFailed", Host.Run("online-compare", "cell8.invalid", "FB2=Fill", "--", "FB2=Fill"));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Siemens.Welrator.Safety.Interface.FOM;
 using Start;
 using Xunit;
 
@@ -42,6 +43,16 @@ namespace Tests
             AssertVersionStop(lines[2]);
             Assert.Equal(new[] { FrameStop, "Provider_1 single checks: passed False", "  S7FOPC_IsUdtIncompatibleToUaStructure" }, lines.Skip(3).Take(3));
             Assert.Equal("  S7FOPC_ConsumerCannotResolveObjectLinks", lines.Last());
+        }
+
+        [Fact]
+        public void EachReasonTheSupportValidatorSetsIsTheOneTheFrameChecksRead()
+        {
+            // 067's SafetySupportValidator sets these; its InvalidCpuFamilyCheck and firmware and safety system version checks read the others.
+            Assert.True(FeatureStatus.PlcTypeUnsupported.HasFlag(FeatureStatus.NotSupportedByCpuFamily));
+            Assert.True(FeatureStatus.PlcFirmwareVersionUnsupported.HasFlag(FeatureStatus.NotSupportedByFirmwareVersion));
+            Assert.True(FeatureStatus.SafetySystemVersionUnsupported.HasFlag(FeatureStatus.NotSupportedBySafetySystemVersion));
+            Assert.False(FeatureStatus.PlcTypeUnsupported.HasFlag(FeatureStatus.NotSupportedByFirmwareVersion));
         }
 
         [Fact]
