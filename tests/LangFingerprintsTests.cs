@@ -34,11 +34,19 @@ namespace Tests
         public void BlockFingerprintJobRunsTheCreateHookSoACodeBlocksDataSourceFindsItsIdentManager()
         {
             // The block logic's create hook registers the code block's ident manager, which its general and code data sources use
-            // (no compile unit: the code's hash is the hash of no data); a data block's general data source stops further on.
+            // (no compile unit: the code's hash is the hash of no data); a data block's general data source reads its block's
+            // properties through the business logic's property container.
             Assert.Equal(string.Join(Environment.NewLine,
-                    "Calc: General 8CA7074B0017207534645F34C55A26A65686B70BAE951CE4C985549807345DEC, Code E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
-                    "Data: refused: NullReferenceException: Object reference not set to an instance of an object"),
+                    "Calc: General 2811A774BD12EBAF8B4C1A44D2F874DB92C910CFB35EA432E1FC04DF4370AC49, Code E3B0C44298FC1C149AFBF4C8996FB92427AE41E4649B934CA495991B7852B855",
+                    "Data: General B6E9E6E26947E3C6C80F81F1BD40CBB492DE162FFB1370F86039AD789F3DC9B2, Code not supported"),
                 string.Join(Environment.NewLine, Host.Run("block-fingerprint", "FC5=Calc,DB2=Data", "fingerprints:General+Code").Split(new[] { Environment.NewLine }, StringSplitOptions.None).Take(2)));
+        }
+
+        [Fact]
+        public void BlockFingerprintJobHashesACodeBlocksNumberInItsGeneralFingerprint()
+        {
+            string[] lines = Host.Run("block-fingerprint", "FC1=F,FC2=F", "fingerprints:General").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.NotEqual(lines[0], lines[1]);
         }
 
         [Fact]

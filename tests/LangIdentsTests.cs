@@ -50,10 +50,11 @@ namespace Tests
         public void IdentManagersJobMakesAGlobalIdentOfATagOfTheTargetsTagTableWithItsTypeAndAddress()
         {
             // 041's tag service reads the tag tables of the block's target; the tag's access takes its type and address from the table.
-            string result = Host.Run("ident-managers", "tags=Pump:%Q0.0:Bool,Level:%IW2:Int", "Block_1@Pump,Level");
+            // A tag at a location is stored with its access's section (NONE) and read back.
+            string result = Host.Run("ident-managers", "tags=Pump:%Q0.0:Bool,Level:%IW2:Int", "Block_1@Pump/1/24,Level");
 
-            Assert.Contains("Block_1: ident Pump: ref id -1, read back the same ident: Pump (DataBlock), display Pump, type Bool (1 bit), range OutputPab at bit 0", result);
-            Assert.Contains("Block_1: ident Level: ref id -2, read back the same ident: Level (DataBlock), display Level, type Int (16 bit), range InputGarnovio at bit 16", result);
+            Assert.Contains("Block_1: ident Pump/1/24: ref id 1, read back the same ident: Pump (DataBlock), display Pump, type Bool (1 bit), range OutputPab at bit 0", result);
+            Assert.Contains("Block_1: ident Level: ref id -1, read back the same ident: Level (DataBlock), display Level, type Int (16 bit), range InputGarnovio at bit 16", result);
         }
 
         [Fact]

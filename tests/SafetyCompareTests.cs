@@ -31,13 +31,11 @@ namespace Tests
         }
 
         [Fact]
-        public void CompareOfAnFDbMakesItsInterfaceByItsBlockTypeFamilyAndStopsAtTheNullPlaceholderOfItsSection()
+        public void CompareOfAnFDbMakesItsInterfaceByItsBlockTypeFamilyAndFindsItEqualToItself()
         {
             // 010's part factory takes the data block by the class its logic reports (InstanceDataBlock) and its family, DB, as Global,
-            // which survives the Idb mask. The FOM's interface lists its sections' members: 010's TypeData takes the Input section for a
-            // string (IsAnyString reads DE_ComplexInternal, 1 << 36, which TypeFlags.Has cuts to 16 bits, so any type has it), and the
-            // section's member list puts the string's null character placeholder first, whose line Utilities.GetLine reads.
-            Assert.Equal("compare block D: stops at NullReferenceException: Object reference not set to an instance of an object", Lines("safety-compare", "F-DB1=D", "F-DB1=D")[3]);
+            // which survives the Idb mask; its sections' members are told apart by the type flags each type data holds.
+            Assert.Equal("compare block D: Equal, details: MsgCheckSumDifferent", Lines("safety-compare", "F-DB1=D", "F-DB1=D")[3]);
         }
 
         [Fact]

@@ -68,13 +68,13 @@ namespace Siemens.Welrator.Lang.BlockInterface
         public static bool Has(this TypeFlags flags, TypeFlags mask)
         {
             // True only when every bit of mask is set; an empty mask always yields true.
-            return (((UInt16)flags) & (UInt16)mask) == (UInt16)mask;
+            return (flags & mask) == mask;
         }
 
         public static bool HasAny(this TypeFlags flags, TypeFlags mask)
         {
             // True when at least one bit of mask is set; an empty mask always yields false.
-            return (((UInt16)flags) & (UInt16)mask) != 0;
+            return (flags & mask) != 0;
         }
 
         public static String AsString(this TypeFlags flags)
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
             {
                 // HasOffsets is cleared so it does not appear in the enum text; its absence is
                 // reported by the " - NO offsets" suffix instead.
-                flags = (TypeFlags)((UInt16)flags & unchecked((UInt16)~DOLInternal.Types.TypeFlags.HasOffsets));
+                flags &= ~DOLInternal.Types.TypeFlags.HasOffsets;
             }
             else
             {

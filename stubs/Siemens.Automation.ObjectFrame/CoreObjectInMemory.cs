@@ -317,8 +317,10 @@ namespace Siemens.Automation.ObjectFrame
             return new Siemens.Automation.Basics.Browsing.BrowsableCollection(related, sorter, filter, collectionBehavior);
         }
 
-        /// <summary>As the framework's browsing reads an object (to filter and sort it): its attributes as properties.</summary>
-        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Siemens.Automation.Basics.DataBinding.IPropertyContainer.this[string name] => AttributePropertyAdapter.Of(this, name);
+        /// <summary>As the framework reads an object's property: its business logic's forwarder first, then its attributes.</summary>
+        Siemens.Automation.Basics.DataBinding.IPropertyAdapter Siemens.Automation.Basics.DataBinding.IPropertyContainer.this[string name] =>
+            m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerForwarder>().Select(forwarder => forwarder[name]).FirstOrDefault(adapter => adapter != null)
+            ?? AttributePropertyAdapter.Of(this, name);
 
         IList<string> Siemens.Automation.Basics.DataBinding.IPropertyContainer.Properties => typeof(ICoreAttributes).GetProperties().Select(p => p.Name).ToList();
 

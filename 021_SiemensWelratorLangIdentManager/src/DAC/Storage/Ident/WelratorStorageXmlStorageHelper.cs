@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // only the last section written to it.
             Section2String = new Dictionary<Section, string>
                              {
-                                 {Section.Body, "U"},
+                                 {Section.NONE, "U"},
                                  {Section.In, "I"},
                                  {Section.Out, "O"},
                                  {Section.InOut, "IO"},

@@ -43,7 +43,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             // Defaults here must match the values the writer omits: Public, Variable, AmUndefined,
             // SO true and RO false. An unknown code throws KeyNotFoundException from the lookup.
             var accessibility = reader.ParseAttribute("ACC", s => storageHelper.String2Acc[s], Accessibility.Public);
-            var section = reader.ParseAttribute("S", s => storageHelper.String2Section[s], Section.Body);
+            var section = reader.ParseAttribute("S", s => storageHelper.String2Section[s], Section.NONE);
             var pa = reader.ParseAttribute("AA", s => storageHelper.String2Pa[s], ParameterArea.Variable);
             var accessModifier = reader.ParseEnum("AM", AccessModifier.AmUndefined);
             var absOffset = reader.ParseUIntAttribute("AO");

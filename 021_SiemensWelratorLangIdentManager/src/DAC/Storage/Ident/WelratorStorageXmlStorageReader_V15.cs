@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
             var storageHelper = WelratorStorageXmlStorageHelper.Instance;
 
             var accessibility = reader.ParseAttribute("ACC", s => storageHelper.String2Acc[s], Accessibility.Public);
-            var section = reader.ParseAttribute("S", s => storageHelper.String2Section[s], Section.Body);
+            var section = reader.ParseAttribute("S", s => storageHelper.String2Section[s], Section.NONE);
             var pa = reader.ParseAttribute("AA", s => storageHelper.String2Pa[s], ParameterArea.Variable);
             var accessModifier = reader.ParseEnum("AM", AccessModifier.AmUndefined);
             var absOffset = reader.ParseUIntAttribute("AO");

@@ -56,19 +56,20 @@ namespace Siemens.Welrator.Lang.Model.Blocks {
         BindDynamicToPLC = 5,
         
         BindDynamicToSDCard = 6,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        BindingMode_None = 7,
-        BindingToMemoryConfiguration = 8,
-        CpuSerial = 9,
-        MemoryCard = 10,
-        MemoryCardProtection = 11,
-        ModuleProtection = 12,
-        None = 13,
-        UuidIdent = 14,
+        // Spellings the PLC languages use: no binding, the memory card's ident and the CPU's serial
+        // (1 and 2, as the copy protection mode adapter indexes its texts).
+        BindingMode_None = NoBinding,
+        BindingToMemoryConfiguration = UuidIdent,
+        CpuSerial = 2,
+        MemoryCard = UuidIdent,
+        MemoryCardProtection = UuidIdent,
+        ModuleProtection = CpuSerial,
+        None = NoBinding,
+        UuidIdent = 1,
         // Members the loader, online and Openness code names (aliases of the same members, or values after the highest).
-        Cpu = 15,
-        OnCard = 16,
-        OnSDCard = 17,
+        Cpu = CpuSerial,
+        OnCard = UuidIdent,
+        OnSDCard = UuidIdent,
         StructureBinding = 18,
     }
     
