@@ -317,9 +317,11 @@ namespace Siemens.Automation.ObjectFrame
             return new Siemens.Automation.Basics.Browsing.BrowsableCollection(related, sorter, filter, collectionBehavior);
         }
 
-        /// <summary>As the framework reads an object's property: its business logic's forwarder first, then its attributes.</summary>
+        /// <summary>As the framework reads an object's property: an attribute by its set's name (as browsing filters name it), else
+        /// its business logic's forwarder first, then its attributes.</summary>
         Siemens.Automation.Basics.DataBinding.IPropertyAdapter Siemens.Automation.Basics.DataBinding.IPropertyContainer.this[string name] =>
-            m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerForwarder>().Select(forwarder => forwarder[name]).FirstOrDefault(adapter => adapter != null)
+            (name.Contains('.') ? AttributePropertyAdapter.Of(this, name) : null)
+            ?? m_BusinessLogic.Values.OfType<Siemens.Automation.Basics.DataBinding.IPropertyContainerForwarder>().Select(forwarder => forwarder[name]).FirstOrDefault(adapter => adapter != null)
             ?? AttributePropertyAdapter.Of(this, name);
 
         IList<string> Siemens.Automation.Basics.DataBinding.IPropertyContainer.Properties => typeof(ICoreAttributes).GetProperties().Select(p => p.Name).ToList();
