@@ -25,9 +25,9 @@ namespace Tests
         }
 
         [Fact]
-        public void HmiDbJobHandsAnEmptyRecordForADataBlockWhoseCoreObjectServesNoStructureItem()
+        public void HmiDbJobHandsTheDataBlocksRecordWithItsNameAndItsControllersScope()
         {
-            Assert.Equal("Recipe: record '': scope , block type , generic addressing False, 0 member(s)", Host.Run("hmi-db", "DB2=Recipe", "children"));
+            Assert.Equal("Recipe: record 'Recipe': scope S71500, block type InstanceDataBlock, generic addressing True, 0 member(s)", Host.Run("hmi-db", "DB2=Recipe", "children"));
             Assert.StartsWith("a block is KIND[NUMBER]=NAME", Assert.Throws<ArgumentException>(() => Host.Run("hmi-db", "DB2")).Message);
         }
     }

@@ -58,7 +58,7 @@ namespace Start.Jobs
             ICoreObject controller = LangEditors.NewTarget(context);
             try
             {
-                ICoreObject block = LangBlocks.Blocks(context, controller, args[0]).GetLinkedObjects(Siemens.Automation.DomainModel.FolderData.AggregatedElements).Cast<ICoreObject>().Single();
+                ICoreObject block = SafetyCompare.Interface(LangBlocks.Blocks(context, controller, args[0]).GetLinkedObjects(Siemens.Automation.DomainModel.FolderData.AggregatedElements).Cast<ICoreObject>().Single());
                 var data = (Siemens.Welrator.Hmi.Utah.BT.Database.Interface.DataBlockData)DataBlockWrapper.GetDataBlock(block, args.Length > 1 && args[1] == "children");
                 var lines = new List<string> { $"{block.GetName()}: record '{data.Name}': scope {data.Scope}, block type {data.BlockType}, generic addressing {data.SupportsGenericAddressing}, {data.Children.Count} member(s)" };
                 lines.AddRange(data.Children.Select(tag => $"  {tag.FullName} {tag.TagDataType} {tag.Section}"));

@@ -53,7 +53,7 @@ namespace Start.Jobs
         const string BlockInterfaceService = "BlockInterface.Factory";
 
         /// <summary>The block with its interface, made by 010's business logic factory and initialized as the block factory sets up a new block's interface (as iface-xml does).</summary>
-        static ICoreObject Interface(ICoreObject block)
+        internal static ICoreObject Interface(ICoreObject block)
         {
             var interfaces = (IBusinessLogicObjectFactory)Dlc.Load(BlockInterfaceService);
             int cookie = CoreContext.BusinessLogicCookie(BlockInterfaceService);

@@ -160,6 +160,8 @@ namespace Start.Jobs
             // The order number and firmware version of the CPU the description is of (the data sheet's, Controller.mdd), as its device item gives them.
             CoreAttributeAccess.SetAttribute(device, "OrderNumber", typeof(IDeviceItemData).FullName, "6ES7516-3AN02-0AB0");
             CoreAttributeAccess.SetAttribute(device, "FwVersion", typeof(IDeviceItemData).FullName, "V3.1");
+            // Its address scope, as the hardware configuration gives a CPU's (a classic one's S7300400; 021 names a 1500's S71500).
+            CoreAttributeAccess.SetAttribute(device, "AddressScope", typeof(IControllerTarget).FullName, "S71500");
             var family = (Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums.PlcFamily)Enum.Parse(typeof(Siemens.Welrator.HwConfiguration.BusinessLogic.Iecpl._Enums.PlcFamily),
                 Stubs.Devices.Controller.Description["LibraryPLCFamily"]);
             device.GetCommonService<IHwcnBasicsFacade>().GetConfigObject(device).BaseActions.RegisterMethod("GetLibraryPLCFamily", method =>
