@@ -39,8 +39,9 @@ namespace Start.Jobs
             var host = new SnapInHost(context);
             context.AddService(typeof(ISnapInHost), host);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
-            // The frame's resource manager (menus and tool bars of the snap-ins), a service of the context.
-            context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)) }, true);
+            // The frame's resource manager (menus and tool bars of the snap-ins) and its tool bar generator, services of the context.
+            context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)),
+                new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ToolBarGenerator)) }, true);
             Type[] snapIns = types.Where(t => t.IsClass && !t.IsAbstract && typeof(ISnapIn).IsAssignableFrom(t) && typeof(SnapInBase).IsAssignableFrom(t)).OrderBy(t => t.Name).ToArray();
             // The container logs what an attach threw (ErrorService's log file) and goes on: what it logs meanwhile tells of the snap-ins' failures.
             string log = Path.Combine(Path.GetTempPath(), "Utah.log");
