@@ -35,13 +35,16 @@ namespace Start.Jobs
             // The project's contexts: the snap-in context with the event manager over its manager context with the manager host, and the snap-in host of it.
             var managers = new Context(null, null);
             managers.AddService(typeof(IManagerHost), new ManagerHost(managers));
+            // The project's languages in its managers, as opening it makes them.
+            HmiViews.ProjectLanguages(managers);
             var context = new SnapInContext(null, null, managers);
             var host = new SnapInHost(context);
             context.AddService(typeof(ISnapInHost), host);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
-            // The frame's resource manager (menus and tool bars of the snap-ins) and its tool bar generator, services of the context.
+            // The frame's resource manager (menus and tool bars of the snap-ins), its tool bar generator and the help provider, services of the context.
             context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)),
-                new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ToolBarGenerator)) }, true);
+                new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ToolBarGenerator)),
+                new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.HmiHelpProvider)) }, true);
             Type[] snapIns = types.Where(t => t.IsClass && !t.IsAbstract && typeof(ISnapIn).IsAssignableFrom(t) && typeof(SnapInBase).IsAssignableFrom(t)).OrderBy(t => t.Name).ToArray();
             // The container logs what an attach threw (ErrorService's log file) and goes on: what it logs meanwhile tells of the snap-ins' failures.
             string log = Path.Combine(Path.GetTempPath(), "Utah.log");

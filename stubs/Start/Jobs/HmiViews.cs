@@ -167,7 +167,7 @@ namespace Start.Jobs
         /// language is made in it), the project's configuration and folders as the languages' job makes them, the language
         /// and language settings managers with their system folders; the reference language (of its settings) the editing one.
         /// </summary>
-        static HmiProjectLanguageManager ProjectLanguages(Context project)
+        internal static HmiProjectLanguageManager ProjectLanguages(Context project)
         {
             System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo("en-US");
             var managers = (ManagerHost)project.GetService(typeof(IManagerHost));
