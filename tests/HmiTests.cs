@@ -30,8 +30,8 @@ namespace Tests
             Assert.Contains("  AppTransferSnapIn: attached for IAppTransferManager, context the project's snap-in context", result);
             Assert.Contains("  TextListSnapIn: attached for HmiTextList, context the project's snap-in context", result);
             Assert.Contains("  LanguageSnapIn: attached for HmiProjectLanguage, context the project's snap-in context", result);
-            // Its tool bar and buttons are made from its description; no part holds the frame's global selection service.
-            Assert.Contains("  FontSnapIn: attach failed, InvalidProgramException in UtahFontToolBar..ctor: Could not get IGlobalSelectionService from context!", result);
+            // Its tool bar and buttons are made from its description, over the frame's global selection and focus service.
+            Assert.Contains("  FontSnapIn: attached for HmiFontList, context the project's snap-in context", result);
             Assert.Contains(".Transfer.ITransferManager: Siemens.Welrator.Hmi.Utah.Transfer.TransferSnapIn", result);
             Assert.Contains("Siemens.Welrator.Hmi.Utah.Tag.TagManager: no snap-in", result);
         }

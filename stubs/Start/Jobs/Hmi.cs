@@ -41,6 +41,10 @@ namespace Start.Jobs
             var host = new SnapInHost(context);
             context.AddService(typeof(ISnapInHost), host);
             context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IEventManager), new Siemens.Welrator.Hmi.Utah.Common.Services.EventManager());
+            // The frame's global selection and focus, one service under both its interfaces.
+            var focus = new Siemens.Welrator.Hmi.Utah.Common.Services.GlobalFocusService();
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IGlobalSelectionService), focus);
+            context.AddService(typeof(Siemens.Welrator.Hmi.Utah.Common.Services.IGlobalFocusService), focus);
             // The frame's resource manager (menus and tool bars of the snap-ins), its tool bar generator and the help provider, services of the context.
             context.AttachServices(new ArrayList { new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ResourceManager)),
                 new ServiceStartupEntry(typeof(Siemens.Welrator.Hmi.Utah.Framework.Resources.ToolBarGenerator)),
