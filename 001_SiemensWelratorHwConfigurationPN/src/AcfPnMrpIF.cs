@@ -26,6 +26,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
     {
         private OpennessUtilities m_OpennessUtilities;
 
+        private bool m_IsInstanceRingPortsMethodRegistered;
+
         public virtual IConfigBase ConfigObject
         {
             get
@@ -75,7 +77,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             tsk.RegisterMethod("GetIsMultipleMrpActive", GenericMethodIsMultipleMrpActive);
             tsk.RegisterMethod("GetPnMrpDomainNameService", GenericMethodGetPnMrpDomainNameService);
             // This method exists only when multiple instances are available at init time.
-            if (MultipleMrpUtilities.AreMultipleInstancesAvailable(ConfigObject))
+            m_IsInstanceRingPortsMethodRegistered = MultipleMrpUtilities.AreMultipleInstancesAvailable(ConfigObject);
+            if (m_IsInstanceRingPortsMethodRegistered)
             {
                 tsk.RegisterMethod("GetSelectedRingPortsOfInstance", GenericMethodGetSelectedRingPortsOfInstance);
             }
@@ -92,6 +95,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             tsk.UnregisterMethod("GetInterfaceMrpParameterBlocks");
             tsk.UnregisterMethod("SetInterfaceMrpParameterBlocks");
             tsk.UnregisterMethod("GetSelectedRingPorts");
+            tsk.UnregisterMethod("GetIsMultipleMrpActive");
+            tsk.UnregisterMethod("GetPnMrpDomainNameService");
+            if (m_IsInstanceRingPortsMethodRegistered)
+            {
+                tsk.UnregisterMethod("GetSelectedRingPortsOfInstance");
+                m_IsInstanceRingPortsMethodRegistered = false;
+            }
             // Unregistering must pass the same priority and handler as the registration in
             // InitAcf.
             tsk.UnregisterMulticastMethod("CheckConsistency", 5000, MethodConsistencyCheck);
@@ -617,11 +627,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
                         // read as the single-block layout at offset 6.
                         bool isMrpBlocksV1_1 = (blob[5] == 0x01);
 
-                        if (isMrpBlocksV1_1)
+                        if (isMrpBlocksV1_1 && !IsMultipleMrpSupported)
                         {
-                            // A V1.1 record sets PnMrpMaxInstances to 1 before it is parsed. The
-                            // multiple-instance loop below reads this attribute back as its upper
-                            // bound.
+                            // A V1.1 record on an interface without multiple-instance support sets
+                            // PnMrpMaxInstances to 1 before it is parsed. The multiple-instance
+                            // loop below reads this attribute as its upper bound.
                             currentConfigObject.AttributeAccess.SetAnyAttribute<byte>("PnMrpMaxInstances", 1);
                         }
 
@@ -1392,7 +1402,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
                 if (instanceNumber == 0)
                 {
                     IConfigBase mediaRedundancyDomain = NavigationUtilities.GetMediaRedundancyDomainOfInterface(interfaceSubmodule);
-                    if (mediaRedundancyDomain != null)
+                    if (mediaRedundancyDomain != null && instanceCoreObject != null)
                     {
                         instanceCoreObject.AddLink(DomainInstanceData.DomainInstanceToDomain, mediaRedundancyDomain.ConfigObject.CoreObject);
                     }
