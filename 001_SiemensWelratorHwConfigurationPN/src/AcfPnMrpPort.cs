@@ -355,7 +355,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
          // exempt.
          foreach (ITypedModelObjectPNPort partnerPort in partnerPorts)
          {
-            if (!Common.Utility.IsUnManagedSwitch(partnerPort.PNInterface.Station))
+            if (partnerPort.PNInterface == null || !Common.Utility.IsUnManagedSwitch(partnerPort.PNInterface.Station))
             {
                if (partnerPort.PNInterface == null || port.PNInterface.NodeIE.SubnetIE.NetSubnetId != partnerPort.PNInterface.NodeIE.SubnetIE.NetSubnetId)
                {
@@ -717,15 +717,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions
             return; // No multiple instances
          }
 
-         ICoreObjectCollection instanceObjectCollection = configObject.CoreObject.GetLinkedObjects(DeviceItemBaseData.PortToDomainInstances);
-
-         if (instanceObjectCollection.Count == 0)
+         using (ICoreObjectCollection instanceObjectCollection = configObject.CoreObject.GetLinkedObjects(DeviceItemBaseData.PortToDomainInstances))
          {
-            return;
-         }
+            if (instanceObjectCollection.Count == 0)
+            {
+               return;
+            }
 
-         // Only the first linked instance is mapped to a domain.
-         CreateDomainInstanceToDomainRelation(configObject, interfaceSubmod, instanceObjectCollection[0]);
+            // Only the first linked instance is mapped to a domain.
+            CreateDomainInstanceToDomainRelation(configObject, interfaceSubmod, instanceObjectCollection[0]);
+         }
       }
       
       /// <summary>
