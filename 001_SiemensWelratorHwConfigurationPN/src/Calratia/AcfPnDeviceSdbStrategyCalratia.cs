@@ -705,7 +705,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Calratia
                         {
                             int subslotNumber = subModule.AttributeAccess.GetAnyAttribute("PnSubslotNumber", checkConfiguration.GetNew(), 1);
 
-                            CreateRelatedEntries(subModule, positionNumber, subslotNumber, inputPnFrameData, outputPnFrameData, ioRelatedObjectsInput, ioRelatedObjectsOutput, isAPDU);
+                            if (module.AttributeAccess.GetAnyAttribute("PnAPI", checkConfiguration.GetNew(), 0u) == api)
+                            {
+                                CreateRelatedEntries(subModule, positionNumber, subslotNumber, inputPnFrameData, outputPnFrameData, ioRelatedObjectsInput, ioRelatedObjectsOutput, isAPDU);
+                            }
                         }
                     }
                 }
