@@ -67,33 +67,31 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.AddressReuse
                 switch (ioType)
                 {
                     case IoType.Input:
-                        // Each found address replaces the list rather than appending, so only the
-                        // last address of each type keeps its errors; warnings accumulate across
-                        // all addresses.
-                        overlappingInAddressList =
+                        // Errors and warnings accumulate across all found addresses.
+                        ((List<int>)overlappingInAddressList).AddRange(
                             AddOverlappingAddressesToList(
                                 address.GetStartAddress(null),
                                 address.GetLengthInByte(null),
                                 inAddressList,
                                 newId,
-                                possiblyOverlappingInAddressList);
+                                possiblyOverlappingInAddressList));
                         break;
 
                     case IoType.Output:
-                        overlappingOutAddressList =
+                        ((List<int>)overlappingOutAddressList).AddRange(
                             AddOverlappingAddressesToList(
                                 address.GetStartAddress(null),
                                 address.GetLengthInByte(null),
                                 outAddressList,
                                 newId,
-                                possiblyOverlappingOutAddressList);
+                                possiblyOverlappingOutAddressList));
                         break;
 
                     case IoType.Diagnostics:
                         // Diagnostics occupy one byte in the input space, whatever length the
                         // property reports.
-                        overlappingInAddressList =
-                            AddOverlappingAddressesToList(address.GetStartAddress(null), 1, inAddressList, newId, possiblyOverlappingInAddressList);
+                        ((List<int>)overlappingInAddressList).AddRange(
+                            AddOverlappingAddressesToList(address.GetStartAddress(null), 1, inAddressList, newId, possiblyOverlappingInAddressList));
                         break;
                 }
             }
