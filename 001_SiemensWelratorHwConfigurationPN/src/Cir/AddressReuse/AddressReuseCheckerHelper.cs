@@ -294,9 +294,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.AddressReuse
                     }
                     else
                     {
-                        foreach (ICoreObject submodule in NavigationUtilities.GetInterfaceSubmodules(module))
+                        using (ICoreObjectCollection cpInterfaces = NavigationUtilities.GetInterfaceSubmodules(module))
                         {
-                            retVal.Add(submodule);
+                            foreach (ICoreObject submodule in cpInterfaces)
+                            {
+                                retVal.Add(submodule);
+                            }
                         }
                     }
                 }
