@@ -368,7 +368,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.AddressReuse
 
             // Only the first device item is taken as the DP master; a head module with no device
             // items would throw here.
-            ICoreObject dpMaster = headModule.GetLinkedObjects(HWObjectData.DeviceItems)[0];
+            ICoreObject dpMaster;
+            using (ICoreObjectCollection deviceItems = headModule.GetLinkedObjects(HWObjectData.DeviceItems))
+            {
+                dpMaster = deviceItems[0];
+            }
 
             var masterSystem = dpMaster.GetLinkedObject(DeviceItemBaseData.MasterToMastersystem);
 
@@ -516,6 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.AddressReuse
 
                 foreach (var submodule in submodules)
                 {
+                    curInterfaceOrModule = module as IConfigBase;
                     IConfigBase curSubmodule = submodule as IConfigBase;
 
                     // Check if it is an interface or submodule.
