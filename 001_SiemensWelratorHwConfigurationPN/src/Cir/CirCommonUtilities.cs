@@ -142,7 +142,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
 
             // The result is the hyphen-separated hex form of the MD5 digest, e.g. "3F-A2-...", 47
             // characters long.
-            return BitConverter.ToString(MD5.Create().ComputeHash(Encoding.Default.GetBytes(compareValue.ToString())));
+            using (MD5 md5 = MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(Encoding.Default.GetBytes(compareValue.ToString())));
+            }
         }
 
         /// <summary>
