@@ -195,6 +195,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
       public byte[] GenerateConfigId()
       {
          // The concatenation order is fixed; reordering it changes every generated id.
+         m_Buffer.Clear();
          m_Buffer.AddRange(m_IPAddress1);
          m_Buffer.AddRange(m_IPAddress2);
          m_Buffer.AddRange(m_BufferConfigurationDataBlock);
@@ -204,8 +205,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
          m_Buffer.AddRange(m_RedundancyDataHoldTime);
          m_Buffer.AddRange(m_SRProperties);
 
-         // m_Buffer is never cleared, so a second call on the same instance hashes the earlier
-         // bytes again and returns a different id.
+         // m_Buffer is cleared at the start of each call, so only the current parts are hashed.
          return ComputeHash2(m_Buffer.ToArray());
       }
 
