@@ -28,9 +28,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir
          }
 
          PlausibilityInstantCheck dlc = new PlausibilityInstantCheck();
-         // The clone is attached to this instance's context, not to the argument, which is only
-         // null-checked.
-         if (((IDlc)dlc).Attach(this.WorkingContext) == false)
+         // The clone is attached to the given working context.
+         if (((IDlc)dlc).Attach(workingContext) == false)
          {
             throw new Siemens.Automation.Basics.DlcManagerException("PlausibilityInstantCheck.Attach() method failed");
          }
