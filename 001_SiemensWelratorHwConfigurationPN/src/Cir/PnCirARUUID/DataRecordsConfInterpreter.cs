@@ -34,6 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.PnCirARUUID
 
         public byte[] GetBytes()
         {
+            m_AsomBlockList.Clear();
             Interpret();
             return m_AsomBlockList.ToByteArray();
         }
