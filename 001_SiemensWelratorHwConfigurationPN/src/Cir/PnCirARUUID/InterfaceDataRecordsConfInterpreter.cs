@@ -42,6 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.PnCirARUUID
 
         private void Interpret()
         {
+            m_AsomBlockList.Clear();
             m_DataRecordsConf = m_AoInterface.GetDataRecords("DataRecordsConf").ToDictionary(x => x.Key, x => x.Value);
             // The order of these lookups sets the order of the output bytes and so the hash. A
             // missing record is skipped without a placeholder.
