@@ -24,6 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Cir.PnCirARUUID
         {
             // GetBytes is the only public member here that returns data; both identifier-part
             // methods throw NotSupportedException.
+            m_AsomBlockList.Clear();
             Interpret();
             return m_AsomBlockList.ToByteArray();
         }
