@@ -19,6 +19,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         {
             // 24 bytes, of which offsets 16-23 have no property and stay zero.
             this.data = new byte[24];
+            this.BlockLength += this.data.Length;
         }
 
         /// <summary>
@@ -144,8 +145,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         /// <summary>
-        /// BlockLength is never increased by the 24 data bytes here, so the header length does not
-        /// cover them unless the caller sets it.
+        /// BlockLength is increased by the 24 data bytes in the constructor, so the header length
+        /// covers them.
         /// </summary>
         public override byte[] ToByteArray
         {
