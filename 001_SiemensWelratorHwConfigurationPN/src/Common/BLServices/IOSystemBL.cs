@@ -552,7 +552,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
             // needs both the old and the new value.
             int oldPositionNumber = GetPositionNumberBLP(ac);
 
-            ConfigObject.AttributeAccess.SetAnyAttribute("PositionNumber", newPositionNumber);
+            AttributeAccessCode setAc = ConfigObject.AttributeAccess.SetAnyAttribute("PositionNumber", newPositionNumber);
+
+            if (!setAc.IsOkay)
+            {
+                return setAc;
+            }
 
             if (!ac.IsOkay)
             {
@@ -642,11 +647,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
         /// <returns>Success</returns>
         private AttributeAccessCode SetWlanParamBLP(int wlansPerSegment)
         {
-            // This access code is never changed, so the setter reports its default state
-            // regardless of how the write went.
+            // This access code receives the result of the attribute write, which the setter
+            // reports.
             AttributeAccessCode ac = new AttributeAccessCode();
 
-            ConfigObject.AttributeAccess.SetAnyAttribute("PnMaxNumberWlanlinksPerSegment", wlansPerSegment);
+            ac = ConfigObject.AttributeAccess.SetAnyAttribute("PnMaxNumberWlanlinksPerSegment", wlansPerSegment);
 
             // All domains are marked dirty after a WLAN link limit change, so dependent data is
             // recomputed. The cast gives null if the loaded object is not an IDomainDirtyFlag, and
