@@ -149,7 +149,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
         {
             get
             {
-                ITypedModelObjectIOController ioController = this.PNInterface.PNIOController;
+                ITypedModelObjectPNInterface pnInterface = this.PNInterface;
+                ITypedModelObjectIOController ioController = (pnInterface != null) ? pnInterface.PNIOController : null;
                 // A missing IO controller gives false here instead of reading IsMasterType.
                 return (ioController != null) && ioController.IsMasterType;
             }
