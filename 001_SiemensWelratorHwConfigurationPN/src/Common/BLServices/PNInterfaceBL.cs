@@ -681,7 +681,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.BLServices
 			get
 			{
 				ITypedModelObjectPNInterface ioControllerInterface = null;
-				if (this.NodeIE.IsItIOSystemController)
+				if (this.NodeIE?.IsItIOSystemController == true)
 				{
 					ioControllerInterface = this;
 				}
