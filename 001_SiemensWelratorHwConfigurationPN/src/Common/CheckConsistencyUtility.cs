@@ -991,10 +991,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                     var supportedFrameClassOfDevice = Utility.GetSupportedFrameClassesOfDevice(currentDevice.ConfigObject);
 
                     // A device that supports both classes, or that passes one of the checks below,
-                    // ends the whole method with return, not continue. Devices after it in the
-                    // list are never checked.
+                    // is skipped with continue. Devices after it in the list are still checked.
                     if (supportedFrameClassOfDevice.Contains(PnIoFrameClass.FrameClass11) && supportedFrameClassOfDevice.Contains(PnIoFrameClass.FrameClass12Plug2_0))
-                        return;
+                        continue;
 
                     //1. centrally:  only RT frame classes
                     //2. device:     IRT frame class
@@ -1015,7 +1014,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                             checkData.SetReturnCode(controllerInterfaceSubmodule, ActionReturnCode.Failed);
                         }
                         else
-                            return;
+                            continue;
                     }
 
                     if (!supportedFrameClassOfDevice.Contains(PnIoFrameClass.FrameClass11) && supportedFrameClassOfDevice.Contains(PnIoFrameClass.FrameClass12Plug2_0))
@@ -1033,7 +1032,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                             checkData.SetReturnCode(controllerInterfaceSubmodule, ActionReturnCode.Failed);
                         }
                         else
-                            return;
+                            continue;
                     }
                 }
             }
@@ -1542,9 +1541,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             if (dxDeviceIsNull && addDevSubmodulesIO)
                 return;
 
-            // All virtual submodules are counted, including those that are out of scope and
-            // skipped below. Scope only limits the length and PIP totals.
-            subModuleCount += virtualSubmoduleList.Count;
+            // Only virtual submodules in scope are counted. Scope also limits the length and PIP
+            // totals.
+            subModuleCount += virtualSubmoduleList.Count(v => !(v is IConfigBase) || IsInScope(((IConfigBase)v).CoreObject, scope));
 
             foreach (var virtualContainer in virtualSubmoduleList)
             {
