@@ -64,14 +64,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command
                 {
                     this.InitMacroIfNecessary(pnBaseCommand.CommonCommandParameter, commandInterfaceName, commandVariableName);
                     this.WriteMacroBody(baseCommand, commandVariableName);
-
-                    // Items are written a second time here, after the Execute block that
-                    // WriteMacroBody already closed.
-                    var itemIndex = 0;
-                    foreach (var item in baseCommand.Items)
-                    {
-                        item.CreateMacro(itemIndex++, this.MacroStreamWriter);
-                    }
                 }
             }
             else
