@@ -73,9 +73,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.A
         private bool IsWatchdogFactorValid(IWatchdogFactorConsistencyRole watchdogFactorRole, out double calculatedWatchdogFactor)
         {
             calculatedWatchdogFactor = 200f / watchdogFactorRole.UpdateTime;
-            // A factor counts as valid only when it covers the calculated minimum and also equals
-            // exactly 3.
-            return watchdogFactorRole.WatchdogFactor >= calculatedWatchdogFactor && watchdogFactorRole.WatchdogFactor == 3;
+            // A factor counts as valid only when it covers the calculated minimum and is also at
+            // least 3.
+            return watchdogFactorRole.WatchdogFactor >= calculatedWatchdogFactor && watchdogFactorRole.WatchdogFactor >= 3;
         }
 
         #endregion
