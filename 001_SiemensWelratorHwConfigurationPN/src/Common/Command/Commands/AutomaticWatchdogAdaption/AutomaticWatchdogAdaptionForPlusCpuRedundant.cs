@@ -76,7 +76,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.A
             // This writes back into the role object that the caller shares, so the result of the
             // check is visible outside this method.
             watchdogFactorRole.MinimumWatchdogFactor = (double) Math.Ceiling(calculatedWatchdogFactor);
-            return watchdogFactorRole.WatchdogFactor >= watchdogFactorRole.MinimumWatchdogFactor && watchdogFactorRole.WatchdogFactor == 3;
+            return watchdogFactorRole.WatchdogFactor >= watchdogFactorRole.MinimumWatchdogFactor && watchdogFactorRole.WatchdogFactor >= 3;
         }
 
         #endregion
