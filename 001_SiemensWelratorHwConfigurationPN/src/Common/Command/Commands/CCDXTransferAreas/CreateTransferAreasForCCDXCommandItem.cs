@@ -150,8 +150,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
 			int? startAddress = CcdxTransferAreaUtility.Helper.GetAddressObject(senderVirtualSubmodule.CoreObject)?.GetStartAddress();
 			if (!startAddress.HasValue)
 			{
-				// Without a start address the created area cannot be found again; the submodules
-				// stay in place, but failure is reported.
+				// Without a start address the created area cannot be found again; both new
+				// submodules are removed and failure is reported.
+				CcdxTransferAreaUtility.Helper.DeleteVirtualSubmodule(senderVirtualSubmodule.CoreObject);
+				CcdxTransferAreaUtility.Helper.DeleteVirtualSubmodule(receiverVirtualSubmodule.CoreObject);
 				return CommonCommandResult.OperationInvalid;
 			}
 			// TransferArea stays null if no DTO matches the name, IO type and output start
