@@ -22,8 +22,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.C
         /// <returns>The command item.</returns>
         public ICheckRedundancyLevelCommandItem AddCheckRedundancyLevelCommandItem(ICoreObject interfaceSubmodule)
         {
-            // Every call reuses the single item created in the constructor. Its submodule and
-            // macro name are overwritten, and the same item is added to Items again on each call.
+            // Every call creates its own item, so each interface submodule is checked separately.
+            CheckRedundancyLevelCommandItem = new CheckRedundancyLevelCommandItem(this, SystemRedundancyLevelValidator, new CheckRedundancyLevelCommandItemMacroSupport());
             CheckRedundancyLevelCommandItem.InterfaceSubModule = interfaceSubmodule ?? throw new System.ArgumentNullException(nameof(interfaceSubmodule));
             CheckRedundancyLevelCommandItem.CheckRedundancyLevelCommandItemMacroSupport.SubModuleName = CoreObjUtilities.GetString(interfaceSubmodule);
             Items.Add(CheckRedundancyLevelCommandItem);
