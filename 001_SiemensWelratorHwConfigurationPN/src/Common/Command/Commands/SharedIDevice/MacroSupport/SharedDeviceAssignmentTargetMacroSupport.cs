@@ -30,10 +30,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.S
             {
                 throw new ArgumentNullException("streamWriter");
             }
-            // The parts are joined without separators; with index 0 and name TA the line is "var
-            // getSharedDeviceAssignmentTargetPropertyAdapterCommandItem0GetSharedAccessPropertyAdapterCommand.AddSharedDeviceAssignmentTargetPropertyAdapterCommandItemTA".
-            var macroText = $"var getSharedDeviceAssignmentTargetPropertyAdapterCommandItem{index}"
-                            + "GetSharedAccessPropertyAdapterCommand.AddSharedDeviceAssignmentTargetPropertyAdapterCommandItem" + this.m_TransferAreaName;
+            // With index 0 and name TA the line is "var
+            // getSharedDeviceAssignmentTargetPropertyAdapterCommandItem0 = GetSharedAccessPropertyAdapterCommand.AddSharedDeviceAssignmentTargetPropertyAdapterCommandItem(TA);".
+            var macroText = $"var getSharedDeviceAssignmentTargetPropertyAdapterCommandItem{index} = "
+                            + "GetSharedAccessPropertyAdapterCommand.AddSharedDeviceAssignmentTargetPropertyAdapterCommandItem(" + this.m_TransferAreaName + ");";
             streamWriter.WriteLine(macroText);
         }
     }
