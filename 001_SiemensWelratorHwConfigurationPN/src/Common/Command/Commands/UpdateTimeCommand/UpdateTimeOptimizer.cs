@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common.Command.Commands.U
                 // Without CIR, a time that is already as fast or faster is left alone; for
                 // example, a current 2 against a table 4 is kept. Stations with CIR are always
                 // overwritten. The mode has already been switched to manual by this point.
-                if (station.IsCirSupported == false && station.UpdateTime >= updateTime)
+                if (station.IsCirSupported == false && station.UpdateTime <= updateTime)
                     return false;
                 station.UpdateTime = updateTime;
                 m_Logger?.LogInfo(station.Name, station.Number, updateTime);
