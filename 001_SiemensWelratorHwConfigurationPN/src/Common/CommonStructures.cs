@@ -114,8 +114,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         /// <summary>
-        /// Reads a count, its 8-byte entries and two shorts. The second short is discarded, and the
-        /// IOCS loop reads as many entries as the IO data count.
+        /// Reads a count, its 8-byte entries and two shorts. The second short is the IOCS count,
+        /// which sets how many entries the IOCS loop reads.
         /// </summary>
         public IOCRRelatedSubblockStructV1_0(byte[] _data)
         {
@@ -131,9 +131,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             creator.DeSerializeShort();
 
-            creator.DeSerializeShort();
+            ushort countIOCS = (ushort)creator.DeSerializeShort();
 
-            for (int i = 0; i < countIOData; i++)
+            for (int i = 0; i < countIOCS; i++)
             {
                 RelatedIOBlockStruct csRelatedIOStruct = new RelatedIOBlockStruct(creator.DeSerializeByteArrayOfKnownSize(8));
                 listRelatedIOCS.Add(csRelatedIOStruct);
