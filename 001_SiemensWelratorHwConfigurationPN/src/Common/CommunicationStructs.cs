@@ -313,7 +313,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             {
                 byte[] dataBlock = new byte[12];
                 Array.Copy(_data, 12, dataBlock, 0, 12);
-                listSubDataBlocks.Add(new ARConfigSubslotDataStruct(dataBlock));
+                AddSubmoduleData(new ARConfigSubslotDataStruct(dataBlock));
             }
         }
 
