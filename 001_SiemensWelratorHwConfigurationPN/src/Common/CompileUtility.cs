@@ -34,6 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
 
             if (pdSyncData != null && pdSyncData.Length != 0) {
                 methodData.Arguments["PdSyncDataStructEntry"] = pdSyncData;
+                methodData.ReturnValue = true;
                 return true;
             }
 
@@ -461,6 +462,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common {
                     }
                     if (pdArray == null && Subtype.IsLink(interfaceSubmodule))
                     {
+                        pdArray = new ParameterDatasetStruct(false);
+                    }
+                    if (pdArray == null)
+                    {
+                        //Controller side
                         pdArray = new ParameterDatasetStruct(false);
                     }
 
