@@ -23,6 +23,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         public void ByteArrayToStruct(byte[] byteArray)
         {
+            m_DataBlock = new byte[byteArray.Length - Header.Length];
             System.Array.Copy(byteArray, Header.Length, m_DataBlock, 0, m_DataBlock.Length);
         }
     }
