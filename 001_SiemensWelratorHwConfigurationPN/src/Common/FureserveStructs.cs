@@ -91,9 +91,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             get
             {
                 byte[] buffer = new byte[BlockLength];
-                // Copies BlockLength - 1 bytes into a BlockLength-sized array, so the last byte of
-                // the result is left zero.
-                Array.Copy(data, buffer, BlockLength - 1);
+                // Copies BlockLength bytes into a BlockLength-sized array.
+                Array.Copy(data, buffer, BlockLength);
                 return buffer;
             }
         }
@@ -168,8 +167,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         #region Methods
         public void AddParameterData(byte[] param, int length)
         {
-            // Appending starts at offset 12, which equals the array size, so any length above zero
-            // writes beyond the 12-byte array.
+            // Appending starts at offset 12, which equals the array size, so the array is grown
+            // to hold the appended data first.
+            Array.Resize(ref data, BlockLength + length);
             BufferManager.WriteBuffer(data, BlockLength, param, length);
             BlockLength += length;
         }
