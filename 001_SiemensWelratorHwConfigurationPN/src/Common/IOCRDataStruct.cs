@@ -35,6 +35,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
             int cRBlockSize = Transformator.Read16(inputData, 6);
             m_CRBlocks = new CRBlock[cRBlockSize];
+            IOCRCount = cRBlockSize;
 
             int pos = 8;
             for (int i = 0; i < cRBlockSize; i++)
