@@ -84,7 +84,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 			}
 		}
 
-		public virtual byte[] IpAddress{get{return BufferManager.ReadBuffer(this.data, IpAddressOffset, 4);}set{BufferManager.WriteBuffer(this.data, 76, value);}}
+		public virtual byte[] IpAddress{get{return BufferManager.ReadBuffer(this.data, IpAddressOffset, 4);}set{BufferManager.WriteBuffer(this.data, IpAddressOffset, value);}}
 
 		/// <summary>
 		/// The length word sits at this offset, and the name text starts 2 bytes after it.
@@ -104,8 +104,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 		/// Reads a fixed 256 bytes and trims trailing NUL characters, so "io1" followed by zero
 		/// padding yields "io1".
 		/// </summary>
-		public virtual string NameOfStation{get{return System.Text.Encoding.ASCII.GetString(BufferManager.ReadBuffer(this.data, this.NameOfStationOffset + 2, 256)).TrimEnd(new char[1]);}set{BufferManager.WriteBuffer(this.data, 82, System.Text.Encoding.ASCII.GetBytes(value));}}
-		public virtual int StationNameLength{get{return BufferManager.Read16(this.data, NameOfStationOffset);} set{ BufferManager.Write16(this.data, 80 , value); } }
+		public virtual string NameOfStation{get{return System.Text.Encoding.ASCII.GetString(BufferManager.ReadBuffer(this.data, this.NameOfStationOffset + 2, 256)).TrimEnd(new char[1]);}set{BufferManager.WriteBuffer(this.data, this.NameOfStationOffset + 2, System.Text.Encoding.ASCII.GetBytes(value));}}
+		public virtual int StationNameLength{get{return BufferManager.Read16(this.data, NameOfStationOffset);} set{ BufferManager.Write16(this.data, NameOfStationOffset , value); } }
 		public virtual int SlotCount{get{return BufferManager.Read16(this.data, 338);}set{BufferManager.Write16(this.data, 338, value);}}
 		public virtual int MaxSlotNumber{get{return BufferManager.Read16(this.data, 340);}set{BufferManager.Write16(this.data, 340, value);}}
 		public virtual int MaxRecordSize{get{return BufferManager.Read16(this.data, 342);}set{BufferManager.Write16(this.data, 342, value);}}
