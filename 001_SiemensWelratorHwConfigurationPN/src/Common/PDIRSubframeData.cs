@@ -124,7 +124,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         public void AddSubframeData(SubframeData subframeData)
         {
             // Copies the bytes now, so later setter calls on subframeData do not show up here.
-            byte[] bytes = subframeData.ToByteArray;
+            byte[] bytes = (byte[])subframeData.ToByteArray.Clone();
             m_SubframeDatas.Add(bytes);
             ParaBlockLength += bytes.Length;
         }
