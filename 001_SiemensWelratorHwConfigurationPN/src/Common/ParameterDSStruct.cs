@@ -807,10 +807,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             }
             #endregion
             this.ParaBlockType = 0x203;// 515
-            // The length does not include the name bytes. This constructor does not add them,
-            // unlike the SyncDomainName setter.
+            // The name bytes and padding are added to the length through the SyncDomainName
+            // setter below.
             this.ParaBlockLength = 3 * 16 + 1; // 16 header + 16 PTCPSubdomainID + 16 reserved Iterval + 1 Sync Domain Name Length
             this.ParaBlockVersion = 0x0102;
+            this.SyncDomainName = this.domainName;
 
         }
         #endregion //NORTAVEL_Adapter_2070 -->2070_SP2
@@ -994,8 +995,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 // written by ToByteArray. Only the low 8 bits of a length over 255 are stored.
                 this.SyncDomainNameLength = this.domainName.Length;
                 // fixed against round-trip.
-                int padcountAlignment = BufferManager.Alignment(this.ParaBlockLength + this.SyncDomainNameLength, 4);
-                this.ParaBlockLength += this.SyncDomainNameLength + padcountAlignment; 
+                int baseLength = 3 * 16 + 1;
+                int padcountAlignment = BufferManager.Alignment(baseLength + this.SyncDomainNameLength, 4);
+                this.ParaBlockLength = baseLength + this.SyncDomainNameLength + padcountAlignment; 
             }
         }
     }
@@ -1131,8 +1133,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <param name="dsBlock">dsBlock PN Param DS Fabric Adapter - FSHello</param>
         public FSHelloBlockStruct(byte[] dsBlock)
         {
-            // The data is copied from behind an 8-byte header. Type and version are not set from
-            // dsBlock and stay zero unless assigned, and the length is 4 + 16 = 20.
+            // The data is copied from behind an 8-byte header. Type and version are set to the
+            // FSHello values, and the length is 4 + 16 = 20.
+            this.ParaBlockType = 1536;// 0x0600 
+            this.ParaBlockVersion = 256;// 0x100
             Array.Copy(dsBlock, 8, this.data, 0, 16);
             this.AddSubblock(this.data);
         }
