@@ -988,7 +988,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                     // counted, since setting the new partner removes them anyway. A link that
                     // already runs between the two ports still counts as a conflict.
                     if ((connection.Key == port && connection.Value != partnerPort)
-                        || (connection.Value == port && connection.Key != partnerPort))
+                        || (connection.Value == port && connection.Key != partnerPort)
+                        || (connection.Key == partnerPort && connection.Value != port))
                     {
                         numberOfConnectionToRemove--;
                     }
@@ -1770,14 +1771,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 
         private static uint UpdateMaxValue(uint maxValue, uint maxRetentionTime1, uint maxRetentionTime2 = 0)
         {
-            // The smaller of the two retention times is used, despite the variable name. The more
-            // restrictive interface therefore sets the cap.
-            uint maximumOfMaximumRetentionTimes = Math.Min(maxRetentionTime1, maxRetentionTime2);
+            // The larger of the two retention times is used.
+            uint maximumOfMaximumRetentionTimes = Math.Max(maxRetentionTime1, maxRetentionTime2);
             // The result is at least 18000 and never above maxValue. A null partner interface
-            // yields a retention time of 0, so the inner Min becomes 0 and the floor of 18000
-            // applies. Example: maxValue 40000, retention times 30000 and 25000 give Min 25000,
-            // Max 25000, result 25000. With maxValue 10000 the result is 10000, even below the
-            // 18000 floor.
+            // yields a retention time of 0, so the port's own retention time is used. Example:
+            // maxValue 40000, retention times 30000 and 25000 give Max 30000, Max 30000, result
+            // 30000. With maxValue 10000 the result is 10000, even below the 18000 floor.
             return Math.Min(Math.Max(18000u, maximumOfMaximumRetentionTimes), maxValue);
         }
 
@@ -1828,8 +1827,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         private static uint GetMaxRetentionTimeOfRelativeForwarder(ICoreObject interfaceSubmodule)
         {
             uint maxRetentionTime = 0u;
-            // A missing interface yields 0. In UpdateMaxValue that 0 wins the Min and so drops to
-            // the 18000 floor.
+            // A missing interface yields 0. In UpdateMaxValue that 0 loses the Max to the other
+            // side's retention time.
             if (interfaceSubmodule == null)
             {
                 return maxRetentionTime;
