@@ -330,8 +330,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         }
 
         /// <summary>
-        /// Ports 0 to 7 go to group 0. Higher ports use (port - 7) / 8 + 1, so port 8 goes to group
-        /// 1, port 14 to group 1, and port 15 to group 2. A port whose group index is not below
+        /// Ports 0 to 7 go to group 0. Higher ports use port / 8, so ports 8 to 15 go to group 1
+        /// and port 16 to group 2. A port whose group index is not below
         /// numberOfTxPortGroups throws ArgumentOutOfRangeException.
         /// </summary>
         private static List<List<int>> SplitPortsToTxPortGroups(IList<int> ports, int numberOfTxPortGroups)
@@ -351,7 +351,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
                 else
                 {
-                    int portIndex = ((port - 7) / 8) + 1;
+                    int portIndex = port / 8;
                     portsOfTxPortGroups[portIndex].Add(port);
                 }
             }
