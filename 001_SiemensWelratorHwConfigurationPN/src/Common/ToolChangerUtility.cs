@@ -576,7 +576,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             // Search for the first port with the rule number two that belongs to one of the docking unit interfaces.
             foreach (ICoreObject dockingUnitInterface in dockingUnit)
             {
-                ICoreObjectCollection ports = NavigationUtilities.GetPortModulesCore(dockingUnitInterface);
+                using (ICoreObjectCollection ports = NavigationUtilities.GetPortModulesCore(dockingUnitInterface))
                 foreach (ICoreObject port in ports)
                 {
                     string inconsistencies = AttributeUtilities.GetAttribute(port, "Siemens.Simatic.HwConfiguration.Model.IPersistentExpandoData", "PnWWInconsistencies").ToString();
@@ -776,8 +776,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <returns>return bool</returns>
         internal static bool IsConnectedToDockingPortCore(ICoreObject port)
         {
-            ICoreObjectCollection listPartner = port.GetLinkedObjects(DeviceItemData.PortToPorts);
-            return listPartner != null && listPartner.Count == 1 && IsDockingPortCore(listPartner[0]);
+            using (ICoreObjectCollection listPartner = port.GetLinkedObjects(DeviceItemData.PortToPorts))
+            {
+                return listPartner != null && listPartner.Count == 1 && IsDockingPortCore(listPartner[0]);
+            }
         }
 
         /// <summary>
@@ -1635,7 +1637,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 }
             }
 
-            return false;
+            return hasConnectionWithTheStation;
         }
 
         private static void CheckWWRule9(ICheckConsistencyMethodData checkData, ICoreObject port, IConfigBase interfaceSubmodule)
