@@ -128,8 +128,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
 			// Keeps the field inside the 32-bit word.
 			if (bitOffset+bitLength>32)
 				throw new ArgumentException("bitOffset + bitLength must be <= 32");
-			UInt32 mask = ((UInt32)1) << bitLength;
-			mask--;
+			UInt32 mask = (UInt32)((((UInt64)1) << bitLength) - 1);
 			mask <<= bitOffset;
 			UInt32 localVal = Transformator.Read32(arr, byteOffset);
 			UInt32 retVal = localVal & mask;
