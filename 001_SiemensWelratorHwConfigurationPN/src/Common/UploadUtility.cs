@@ -605,7 +605,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             blobCreator.Index = blobCreator.Index + 6;
 
             ulong upperMask = (ulong)blobCreator.DeSerializeInt();
-            ulong lowerMask = (ulong)blobCreator.DeSerializeInt();
+            ulong lowerMask = (ulong)(uint)blobCreator.DeSerializeInt();
 
             // Joins the two halves high-to-low. For example, upper 0x1 and lower 0x2 give
             // 0x0000000100000002.
