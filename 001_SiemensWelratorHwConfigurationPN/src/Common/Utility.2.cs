@@ -285,7 +285,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 deviceData.SRAlarmBehavior = false;
                 deviceData.SupportSRP = SDB.SupportSRP;
             }
-            else if (redundancyLevel > RedundancyLevel.S2)
+            else if (redundancyLevel > RedundancyLevel.S2 && !(redundancyLevel == RedundancyLevel.R1 && isControllerSupportCir))
             {
                 deviceData.SupportCiR = isDeviceSupportCir;
                 deviceData.SRAlarmBehavior = interfaceSubmodule.AttributeAccess.GetAnyAttribute(Attributes.PnIoPrmBeginPrmEndSequenceSupported, new AttributeAccessCode(), false);
