@@ -150,7 +150,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
           }
         }
         // Not reached after the break, so currentInterfaceIndex then stays on the target; the
-        // decrement below must stay in step with this.
+        // walk below starts from that entry.
         currentInterfaceIndex++;
       } while (currentInterfaceIndex < visitedInterfaces.Count);
 
@@ -159,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         return new List<IConfigBase>();
 
       // Traverse from targetPort's Interface to sourcePort's Interface
-      currentInterfaceIndex--;
+      currentInterfaceIndex = visitedInterfaces.IndexOf(currentInterface);
       // Following parents runs from target back to source; pushing onto a stack and then
       // enumerating it gives the order source first, target last. Example: source A, B reached
       // from A, target C reached from B gives parents [-1, 0, 1] and the path A, B, C.
