@@ -126,10 +126,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                 paramObjectRefreshSlcInput.OutputGrossFrameLength += length;
                 paramObjectRefreshSlcInput.OutputNetFrameLength += length;
                 // For an InputOutput virtual submodule the input frame receives the IOCS length
-                // and the output frame the IOPS length, then no further status bytes are added.
-                // The Input and Output cases above do the reverse.
+                // and the output frame the IOPS length, as for overlapping submodules.
+                // The status bytes of the Input and Output cases above are then added as well.
                 paramObjectRefreshSlcInput.InputGrossFrameLength += ioCSLength;
                 paramObjectRefreshSlcInput.OutputGrossFrameLength += ioPSLength;
+                paramObjectRefreshSlcInput.InputGrossFrameLength += ioPSLength;
+                paramObjectRefreshSlcInput.OutputGrossFrameLength += ioCSLength;
                 break;
             }
           }
