@@ -32,8 +32,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             if (!string.IsNullOrEmpty(errorMessageId))
             {
                 // A given message id is logged only when the last message differs from it. That id
-                // is never logged while the feedback context holds no message at all.
-                if (feedbackContext.LastMessage != null &&
+                // is also logged while the feedback context holds no message at all.
+                if (feedbackContext.LastMessage == null ||
                     feedbackContext.LastMessage.Id.MessageId != errorMessageId)
                 {
                     CreateMessage(ioConnector.LinkAccess.ParentObject, errorMessageId, null, controllerInterface);
