@@ -471,6 +471,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                         }
                     }
 
+                    linkedObjects?.Dispose();
                     IterateSetToMakeDeviceItemsWriteable(configObject, hwcnBasicsFacade);
                     // A child is made writeable only after its own subtree has been processed.
                     configObject.AttributeAccess.SetAnyAttribute("IsPersistentReadOnly", false);
