@@ -45,10 +45,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.IODeviceConver
                 return false;
             }
 
+            var allConsistent = true;
             foreach (var coreObject in requests.Select(x => x.CoreObject).Where(y => y != null))
             {
-                // Stops at the first inconsistent object: true when the repair succeeded, false
-                // with a warning otherwise. Later requests in the batch are then not checked.
+                // Each inconsistent object is repaired, or reported with a warning and the result
+                // becomes false. All requests in the batch are checked.
                 var result = m_Checker!.GetResult(coreObject);
                 if (!result.IsConsistent)
                 {
@@ -58,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.IODeviceConver
                             MessageType.Information,
                             (MultiLanguageString)(
                                 "C0010:0031 Repaired: The IOConnector of " + result.IoDeviceName + " was assigned but the PN Interface of the device was not in a SyncDomain!"));
-                        return true;
+                        continue;
                     }
 
                     info.Output(
@@ -66,11 +67,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.IODeviceConver
                         (MultiLanguageString)(
                             "C0010:0031 The IOConnector of " + result.IoDeviceName +
                             " is assigned but the PN Interface of the device is not in a SyncDomain!"));
-                    return false;
+                    allConsistent = false;
                 }
             }
 
-            return true;
+            return allConsistent;
         }
 
         /// <inheritdoc />
