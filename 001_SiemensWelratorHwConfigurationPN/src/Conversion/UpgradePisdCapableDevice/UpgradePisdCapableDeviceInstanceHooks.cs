@@ -302,7 +302,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Conversion.UpgradePisdCap
         {
             // ES-only submodules are ignored, so a module whose only submodules are ES-only still
             // counts as having none.
-            return module.IsModule() && !module.GetLinkedObjects(DeviceItemData.Elements).ToArray().Any(item => item.IsSubModule() && !item.IsEsObjectOnly());
+            if (!module.IsModule())
+            {
+                return false;
+            }
+
+            using (var elements = module.GetLinkedObjects(DeviceItemData.Elements))
+            {
+                return !elements.ToArray().Any(item => item.IsSubModule() && !item.IsEsObjectOnly());
+            }
         }
 
         [ExcludeFromCodeCoverage]
