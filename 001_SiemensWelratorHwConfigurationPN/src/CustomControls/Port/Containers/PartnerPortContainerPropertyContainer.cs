@@ -124,12 +124,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.CustomControls.Port.Conta
             if (notificationType == Automation.ObjectFrame.Notification.NotificationType.PropertyChange)
             {
                 // Attribute changes are checked first. When a notification reports both attribute
-                // and link changes, the link branch is not taken.
+                // and link changes, both branches are taken.
                 if (objectChanges.IsAttributesChanged)
                 {
                     this.HandleAttributeChangedNotification(objectChanges);
                 }
-                else if (objectChanges.IsLinkChanged)
+                if (objectChanges.IsLinkChanged)
                 {
                     this.HandleLinkChangedNotification(objectChanges);
                 }
