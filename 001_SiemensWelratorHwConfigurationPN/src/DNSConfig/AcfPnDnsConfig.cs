@@ -540,7 +540,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig
             string controlId;
             string treeNodeId;
 
-            if (m_Controller.FindGotoInformation(attributeName, out treeNodeId, out controlId))
+            if (m_Controller != null && m_Controller.FindGotoInformation(attributeName, out treeNodeId, out controlId))
             {
                 methodData.Arguments["ControlId"] = controlId;
                 methodData.Arguments["TreeNodeId"] = treeNodeId;
