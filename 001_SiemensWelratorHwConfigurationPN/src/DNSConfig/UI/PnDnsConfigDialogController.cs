@@ -557,7 +557,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
                     }
 
                     // Only the first command object is inspected as the selection list.
-                    var list = command.CommandObjects[0] as System.Collections.IList;
+                    var list = command.CommandObjects.Count > 0 ? command.CommandObjects[0] as System.Collections.IList : null;
                     if(list != null)
                     {
                         foreach (var item in list)
