@@ -245,6 +245,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 
 			var browsable = new PnDnsConfigGridRowBrowsable();
 			var propertySettings = AddNewDnsAddress(address);
+			if (propertySettings == null)
+			{
+				return;
+			}
+
 			foreach (var propertyName in propertySettings.Properties)
 			{
 				browsable.PropertyAdapters.Add(propertySettings[propertyName]);
@@ -419,7 +424,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DNSConfig.UI
 				{
 					var nRError = new List<string>();
 
-					var newIpAddress = new IPAddress(peContext.PropertyAdapter.PropertyValue.ToString()).AsInt64;
+					var newIpAddress = new IPAddress(inputValue.ToString()).AsInt64;
 
 					var dnsAddress = peContext.PropertyAdapter.PropertyOwner as PnDnsAddress;
 
