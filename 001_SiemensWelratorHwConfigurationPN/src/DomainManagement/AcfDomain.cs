@@ -861,7 +861,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 if (m_IOControllerInterfaces == null)
                 {
-                    m_IOControllerInterfaces = new SortedList<string, ICoreObject>();
+                    if (m_IODeviceInterfaces == null)
+                    {
+                        InitParticipantsLists();
+                    }
+                    else
+                    {
+                        m_IOControllerInterfaces = new SortedList<string, ICoreObject>();
+                    }
                 }
 
                 string ioSystemIdentifier;
