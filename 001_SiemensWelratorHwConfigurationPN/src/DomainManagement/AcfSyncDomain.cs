@@ -1552,6 +1552,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 actions.CreateInit -= this.CreateInit;
                 actions.UnregisterForEditAction(AcfSyncDomain.s_EditModes, this.EditInit);
+                actions.UnregisterForEditAction(new[] { "AllReadableEomAttributes", "SelectedReadableEomAttributes" }, this.EditInitEom);
             }
 
             this.CloseActions();
@@ -1971,6 +1972,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 
                 foreach (var adapterName in item.AdapterNames)
                 {
+                    adapter = null;
                     switch (adapterName)
                     {
                         case "CalcBandwidthForCyclicTextBox":
@@ -2675,6 +2677,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 // stop if the controller requested to break the execution
                 if (methoddata.Arguments["BreakExecution"] != null && (bool)methoddata.Arguments["BreakExecution"])
                 {
+                    this.m_CachedSyncMaster = null;
+                    this.m_CachedSyncMasterInitialised = false;
                     return false;
                 }
 
