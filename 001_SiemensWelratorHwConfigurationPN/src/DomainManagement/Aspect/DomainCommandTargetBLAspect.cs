@@ -51,14 +51,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
         }
 
         /// <summary>
-        /// Always reports Mrp, whatever type was passed to the constructor; the command arguments
-        /// use the constructor value instead.
+        /// Reports the type that was passed to the constructor, the same value the command
+        /// arguments use.
         /// </summary>
         public AttributeValues.PnDomainType DomainType
         {
             get
             {
-                return AttributeValues.PnDomainType.Mrp;
+                return m_DomainType;
             }
         }
 
