@@ -127,8 +127,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
       {
          var domainSubnetAspect = new DomainToSubnetNavigatorBLAspect();
          var domainSubnet = domainSubnetAspect.GetSubnetFromDomain(domain);
-         var interfaceSubnet = m_InterfaceSubmodule.LinkAccess.GetLinkCollection((int)DeviceItemData.DeviceItemNodes)?[0]?.LinkAccess?.GetLinkedObject((int)NodeData.Subnet);
-         return ((domainSubnet != null) && (interfaceSubnet != null) && domainSubnet.Id == interfaceSubnet.CoreObject.Id);
+         using (var nodeCollection = m_InterfaceSubmodule.LinkAccess.GetLinkCollection((int)DeviceItemData.DeviceItemNodes))
+         {
+            var interfaceSubnet = nodeCollection?[0]?.LinkAccess?.GetLinkedObject((int)NodeData.Subnet);
+            return ((domainSubnet != null) && (interfaceSubnet != null) && domainSubnet.Id == interfaceSubnet.CoreObject.Id);
+         }
       }
       #endregion
    }
