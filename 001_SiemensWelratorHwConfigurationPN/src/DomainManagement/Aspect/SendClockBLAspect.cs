@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
       public SendClockBLAspect(IConfigBase syncDomain)
       {
          m_SyncDomain = syncDomain;
-         // Null when the domain has no sync ACF; reads then fall back, but writes are not guarded.
+         // Null when the domain has no sync ACF; reads then fall back and writes are skipped.
          m_AcfSyncDomain = m_SyncDomain.AcfManager.GetSingleAcfByInterface(typeof(IAcfSyncDomain)) as AcfSyncDomain;
       }
       #endregion
@@ -70,7 +70,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Aspect
          // whole factor.
          var factorValue = Convert.ToInt64(Convert.ToSingle(value, CultureInfo.InvariantCulture) * m_SendClockSetFactor);
 
-         m_AcfSyncDomain.ChangeSendClockFactor(factorValue);
+         m_AcfSyncDomain?.ChangeSendClockFactor(factorValue);
       }
       #endregion
    }
