@@ -544,16 +544,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                                 else
                                 {
                                     //Do not change the device size for IO-Device as those devices send multicast frames (from irt point of view) to all other devices.
+                                    int frameDataLengthLimit = maxFrameDataLength;
                                     if (deviceAssignedIdsWithSC23Activated.Contains(frameData.CoreId))
                                     {
-                                        // This reassigns the local limit, so every later frame
-                                        // handled in this call, for any sender, is capped at 1464
-                                        // rather than at the attribute value.
-                                        maxFrameDataLength = 1464;
+                                        // The limit of 1464 applies to this frame only; other
+                                        // frames keep the attribute value.
+                                        frameDataLengthLimit = 1464;
                                     }
-                                    if (frameData.DataLength > maxFrameDataLength)
+                                    if (frameData.DataLength > frameDataLengthLimit)
                                     {
-                                        frameData.DataLength = maxFrameDataLength;
+                                        frameData.DataLength = frameDataLengthLimit;
                                     }
                                 }
                                 // Dictionary.Add throws when two frames share a FrameID. Sync ids
