@@ -272,10 +272,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
         }
 
         /// <summary>
-        /// Turns each Notice element into a result entry and returns true when the last processed
-        /// notice is an error. The value is overwritten for every notice, so an earlier error is
-        /// not kept in the return value, although its entry is still added to results. A malformed
-        /// document adds a SystemError entry and returns true.
+        /// Turns each Notice element into a result entry and returns true when any processed
+        /// notice is an error. A malformed document adds a SystemError entry and returns true.
         /// </summary>
         internal bool ReadErrorXml(byte[] errorXmlBuf, int byteCount, ICollection<CytatoHelper.CytatoResult> results)
         {
@@ -332,13 +330,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                         }
 
                         // adapt notice messages
-                        result = ProcessErrorResults(switchNumber, portNumber, resultText, ref resultId, ref messageId, ref parameters);
+                        bool isError = ProcessErrorResults(switchNumber, portNumber, resultText, ref resultId, ref messageId, ref parameters);
+                        result |= isError;
 
                         // ProcessErrorResults can reset the ID to None to suppress a notice. Those
                         // notices add nothing.
                         if (resultId != CytatoResultId.None)
                         {
-                            if (result)
+                            if (isError)
                             {
                                 results.Add(new CytatoHelper.CytatoResult(CytatoConstants.CytatoResultType.AlgorithmError, messageId, parameters));
                             }
