@@ -339,9 +339,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                     "PnPortNumber",
                     new AttributeAccessCode(),
                     0);
-                // This relies on each port module's number matching an Nr read in Ports. A port
-                // with no match gives a null irtPort here.
+                // A port module whose number matches no Nr read in Ports is skipped.
                 PortElement irtPort = irtTopPortsOfInterface.FirstOrDefault(irtPortElement => irtPortElement.Nr == portNo);
+                if (irtPort == null)
+                {
+                    continue;
+                }
                 portModule.AttributeAccess.SetAnyAttribute(
                     "PnIrtUsingShortPreamble", irtPort.UsingShortPreamble);
             }
