@@ -109,11 +109,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                         IConfigObjectCollection receivers = GetReceiversOfFrame(f, this.SyncDomain, controller, itfIdIocIdMapping);
                         if (receivers != null && receivers.Count > 0)
                         {
-                            controllerTable.Add(controller, ControllerRtClassState.IrtTopUnchecked);
+                            acfTopCandidateFound = true;
                             break;
                         }
 
-                        controllerTable.Add(controller, ControllerRtClassState.Unchecked);
+                        controllerTable[controller] = ControllerRtClassState.Unchecked;
                     }
                     else if (f.FrameClass == 3)
                     {
@@ -130,11 +130,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                 // Unchecked state.
                 if (acfTopCandidateFound)
                 {
-                    controllerTable.Add(controller, ControllerRtClassState.IrtTopUnchecked);
+                    controllerTable[controller] = ControllerRtClassState.IrtTopUnchecked;
                 }
                 else if (rtTopCandidateFound)
                 {
-                    controllerTable.Add(controller, ControllerRtClassState.RtTopUnchecked);
+                    controllerTable[controller] = ControllerRtClassState.RtTopUnchecked;
                 }
                 else if (!controllerTable.ContainsKey(controller))
                 {
@@ -1469,8 +1469,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
 
             int coreId = -1;
 
-            // The first mapped device ID found in coreIds wins. After each mapping entry without a
-            // match, a proxy is tried and returned at once if one exists.
+            // The first mapped device ID found in coreIds wins. If no mapping entry matches, a
+            // proxy is tried and returned at once if one exists.
             foreach (List<int> tmpCoreIds in itfIdIocIdMapping.Values)
             {
                 foreach (int id in tmpCoreIds)
@@ -1483,7 +1483,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement.Cytato
                 }
                 if (coreId != -1)
                     break;
+            }
 
+            if (coreId == -1 && itfIdIocIdMapping.Count > 0)
+            {
                 int coreIdproxy;
                 IConfigBase deviceInterfaceModuleWithProxy = CheckForProxy(acfSyncDomain.Participants, coreIds, out coreIdproxy);
                 if (deviceInterfaceModuleWithProxy != null)
