@@ -454,8 +454,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 throw new ArgumentNullException("toBeSetRingPort");
             }
 
-            // This uses the name without the device name, but the loop below compares it with
-            // names that also drop the interface name. Both must match for the flags to change.
+            // This uses the name without the device name, and the loop below compares it with
+            // port names built the same way.
             string currentName = (currentRingPort == null) ? String.Empty : currentRingPort.GetConfigObject().GetPortNameWithoutDeviceName();
             string toBeSetName = toBeSetRingPort.GetConfigObject().GetPortNameWithoutDeviceName();
 
@@ -469,11 +469,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 foreach (IConfigObject port in interfaceSubmodule.GetPortModules())
                 {
-                    if (port.GetPortNameWithoutDeviceNameAndInterfaceName() == currentName)
+                    if (port.GetPortNameWithoutDeviceName() == currentName)
                     {
                         port.ConfigObject.AttributeAccess.SetAnyAttribute<bool>("PnMrpIsDefaultRingPort", false);
                     }
-                    if (port.GetPortNameWithoutDeviceNameAndInterfaceName() == toBeSetName)
+                    if (port.GetPortNameWithoutDeviceName() == toBeSetName)
                     {
                         port.ConfigObject.AttributeAccess.SetAnyAttribute<bool>("PnMrpIsDefaultRingPort", true);
                     }
