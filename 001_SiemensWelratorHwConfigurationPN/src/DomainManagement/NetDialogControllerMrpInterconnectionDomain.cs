@@ -848,6 +848,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             private readonly string m_MrpDomainName;
             private readonly string m_MrpInterconnectionRoleName;
             private string m_MrpInterconnectionPortName;
+            private Image m_GoToPortImage;
             private readonly ThinPropertyAdapter m_PropertyAdapterMrpRole;
             private readonly ThinPropertyAdapter m_PropertyAdapterMrpDomain;
             private readonly ThinPropertyAdapter m_PropertyAdapterDevicePortWithThisRole;
@@ -1010,17 +1011,26 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                     }
                 }
 
+                if (m_MrpInterconnectionPortName != null)
+                {
+                    m_MrpInterconnectionPortName = null;
+                    m_PropertyAdapterGoToPort.Refresh(PropertyChangedReason.All, false);
+                }
                 return null;
             }
             /// <summary>
-            /// The icon depends on the port name cached by GetHandlerDevicePortWithThisRole; a new
-            /// Bitmap is created on each read.
+            /// The icon depends on the port name cached by GetHandlerDevicePortWithThisRole; the
+            /// Bitmap is created on the first read and reused afterwards.
             /// </summary>
             protected virtual object GetHandlerGoToPort(PropertyAdapterBase info)
             {
                 if (!string.IsNullOrEmpty(m_MrpInterconnectionPortName))
                 {
-                    return new Bitmap(PNFunctions.ICO_PE_Goto);
+                    if (m_GoToPortImage == null)
+                    {
+                        m_GoToPortImage = new Bitmap(PNFunctions.ICO_PE_Goto);
+                    }
+                    return m_GoToPortImage;
                 }
                 return null;
             }
