@@ -395,6 +395,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 errorInfo.ErrorState = ErrorState.Error;
                 return false;
             }
+            catch (OverflowException ex)
+            {
+                errorInfo.ErrorDescription = ex.Message;
+                errorInfo.ErrorState = ErrorState.Error;
+                return false;
+            }
             // The bandwidth checks run only after the ratio passed the range test, and only while
             // the send clock factor is valid. Neither result blocks the input: the overload is an
             // error message and the IRT shortfall is a warning, but the method returns true either
