@@ -511,6 +511,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 {
                     return;
                 }
+                controller.ConfigObject.Events.UnregisterAttributeChanged("PnIoSendClockFactor", OnPnIoSendClockFactorChanged);
                 controller.ConfigObject.Events.RegisterAttributeChanged("PnIoSendClockFactor", OnPnIoSendClockFactorChanged);
             }
 
