@@ -224,7 +224,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 				// This blocks setting NRT on a decentral-PDEV device interface whose connector is
 				// a slave when another interface aligns its send clock to this one. The outcome is
 				// reported through errorInfo; the method itself always returns true.
-				if ((PnRtClass)inputValue == PnRtClass.NRT && m_InterfaceSubmodule.IsDecentralPDEV() && m_IoConnector.AttributeAccess.GetAnyAttribute("IsSlaveType", new AttributeAccessCode(), defaultValue: false))
+				if ((PnRtClass)inputValue == PnRtClass.NRT && m_InterfaceSubmodule.IsDecentralPDEV() && m_IoConnector != null && m_IoConnector.AttributeAccess.GetAnyAttribute("IsSlaveType", new AttributeAccessCode(), defaultValue: false))
 				{
 					ISendClockAlignmentPeriphery sendClockAlignmentPeriphery = SendClockAlignmentPeripheryFactory.CreateSendClockAlignmentPeriphery(m_InterfaceSubmodule);
 					if (sendClockAlignmentPeriphery == null)
