@@ -373,6 +373,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 else
                 {
                     //Handle Diag Repeater behaviour
+                    if (m_IoConnector == null)
+                    {
+                        return;
+                    }
                     PnIoFrameClass frameClass = (PnIoFrameClass)(int)m_IoConnector.AttributeAccess.GetAnyAttribute<long>("PnIoFrameClass", new AttributeAccessCode(), 1L);
                     // Diagnostic repeater frame classes map to R4. Everything else without class 3
                     // sync maps to R1.
@@ -528,15 +532,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
 					bool isMasterType = m_IoConnector.AttributeAccess.GetAnyAttribute("IsMasterType", new AttributeAccessCode(), false);
 					// Becoming Slave_Alone or Off while the domain has no master also counts as a
 					// master change.
-					bool masterWithoutChange = (m_SyncRole == PnIrtSyncRole.Slave_Alone && syncDomainAcf.SyncMaster == null) || (m_SyncRole == PnIrtSyncRole.Off && syncDomainAcf.SyncMaster == null);
+					bool masterWithoutChange = (m_SyncRole == PnIrtSyncRole.Slave_Alone && syncDomainAcf?.SyncMaster == null) || (m_SyncRole == PnIrtSyncRole.Off && syncDomainAcf?.SyncMaster == null);
 					// Listeners are notified when leaving a master role, when no master remains,
 					// or when a master-type connector joins a domain that has a master.
-					if (((GetPreviousSyncRole() == PnIrtSyncRole.Master || GetPreviousSyncRole() == PnIrtSyncRole.Master_Alone) || masterWithoutChange || (isMasterType && (syncDomainAcf.SyncMaster != null))))
+					if (((GetPreviousSyncRole() == PnIrtSyncRole.Master || GetPreviousSyncRole() == PnIrtSyncRole.Master_Alone) || masterWithoutChange || (isMasterType && (syncDomainAcf?.SyncMaster != null))))
 					{
 						SyncMasterChanged?.Invoke(this, null);
 					}
 
-                    if (m_SyncRole == PnIrtSyncRole.Slave_Alone) // set sendclock factor only when Role is ALONE
+                    if (m_SyncRole == PnIrtSyncRole.Slave_Alone && syncDomainAcf != null) // set sendclock factor only when Role is ALONE
                     {
                         // A Slave_Alone interface takes over the send clock of its domain.
                         SetSendClockFactorOfSlave(syncDomainAcf.SendClockFactor);
