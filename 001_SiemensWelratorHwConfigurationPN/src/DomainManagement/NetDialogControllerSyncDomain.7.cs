@@ -162,9 +162,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 {
                     for (int size = m_Items.Count, j = 0; j < size; j++)
                     {
-                        // An empty key is treated as "nothing chosen yet". The first non-empty key
-                        // becomes the baseline, and index 0 stays the pick until a better key is
-                        // found.
+                        // The key of the first item becomes the baseline, and index 0 stays the
+                        // pick until a better key is found.
                         string lowestInAlphabetOrder = string.Empty;
                         int indexOfUnsortedLowestInAlphabetOrder = 0;
                         foreach (var item in m_Items)
@@ -194,7 +193,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                             {
                                 return;
                             }
-                            if (string.IsNullOrEmpty(lowestInAlphabetOrder))
+                            if (ReferenceEquals(item, m_Items[0]))
                             {
                                 lowestInAlphabetOrder = item2;
                             }
@@ -443,8 +442,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                             // The participant becomes a slave, so the domain's sync master is set
                             // here. The current send clock factor is then re-applied so the
                             // derived values follow the new membership.
-                            SetIrtSyncMaster(syncDomainNet, IOController);
-                            syncDomainNet.ChangeSendClockFactor(syncDomainNet.SendClockFactor);
+                            if (syncDomainNet != null)
+                            {
+                                SetIrtSyncMaster(syncDomainNet, IOController);
+                                syncDomainNet.ChangeSendClockFactor(syncDomainNet.SendClockFactor);
+                            }
                         }
                         break;
                 }
@@ -454,17 +456,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                 // processes the incremented counters.
                 IncreaseSlcCounters();
 
-                syncDomainNet.ExecuteCytatoAndSlcSequence("", 31);
+                syncDomainNet?.ExecuteCytatoAndSlcSequence("", 31);
 
                 // Bandwidth figures are only refreshed when the domain has a sync master.
-                if (syncDomainNet.SyncMaster != null)
+                if (syncDomainNet?.SyncMaster != null)
                 {
                     m_OwnerView.RefreshBandwidthInformations();
                 }
 
                 // A participant that is now a slave in a domain without a master also counts as a
                 // master change. Listeners are told so the missing master can be handled.
-                bool becomingSyncSlave = (m_SyncRole == PnIrtSyncRole.SyncSlave) && (syncDomainNet.SyncMaster == null);
+                bool becomingSyncSlave = (m_SyncRole == PnIrtSyncRole.SyncSlave) && (syncDomainNet?.SyncMaster == null);
 
                 // The previous role is checked as well, because losing a (redundant) sync master
                 // changes the domain even when the new role is not a master.
