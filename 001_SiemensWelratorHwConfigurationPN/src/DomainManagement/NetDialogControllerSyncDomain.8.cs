@@ -197,23 +197,22 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
           {
             case PnIrtSyncRole.IsolatedSlave: 
             case PnIrtSyncRole.ClockSlave:
-              beforeInOrder = true; 
-              break;
-
-            case PnIrtSyncRole.SendClockSlave:
-              beforeInOrder = !(compareSyncRole == PnIrtSyncRole.IsolatedSlave || compareSyncRole == PnIrtSyncRole.ClockSlave);
-              break;
-
-            case PnIrtSyncRole.SyncMaster:
-              beforeInOrder = !(compareSyncRole == PnIrtSyncRole.IsolatedSlave || 
-                              compareSyncRole == PnIrtSyncRole.ClockSlave ||
+              beforeInOrder = !(compareSyncRole == PnIrtSyncRole.ClockMaster ||
+                              compareSyncRole == PnIrtSyncRole.SyncMaster ||
                               compareSyncRole == PnIrtSyncRole.SendClockSlave);
               break;
 
+            case PnIrtSyncRole.SendClockSlave:
+              beforeInOrder = !(compareSyncRole == PnIrtSyncRole.ClockMaster || compareSyncRole == PnIrtSyncRole.SyncMaster);
+              break;
+
+            case PnIrtSyncRole.SyncMaster:
+              beforeInOrder = compareSyncRole != PnIrtSyncRole.ClockMaster;
+              break;
+
             case PnIrtSyncRole.ClockMaster:
-              // Even a second ClockMaster answers true, so two clock masters that differ only in
-              // name are not put in name order.
-              beforeInOrder = compareSyncRole == PnIrtSyncRole.ClockMaster;
+              // No role is ranked above a ClockMaster.
+              beforeInOrder = true;
               break;
 
             default:
