@@ -145,9 +145,26 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 var numberOfDomain = DomainManagementUtility.GetNumberOfDomain(m_AcfSyncDomain.ConfigObject, m_AcfSyncDomain.DomainName);
                 // Deletion is allowed only while the current section id contains this domain's
-                // "secSync_<n>" prefix.
-                return CurrentSection.Contains("secSync_" + numberOfDomain);
+                // "secSync_<n>" prefix, not followed by a further digit.
+                return ContainsDomainPrefix(CurrentSection, "secSync_" + numberOfDomain);
             }
+        }
+
+        private static bool ContainsDomainPrefix(string section, string prefix)
+        {
+            int index = section.IndexOf(prefix, StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                int end = index + prefix.Length;
+                if (end == section.Length || !char.IsDigit(section[end]))
+                {
+                    return true;
+                }
+
+                index = section.IndexOf(prefix, index + 1, StringComparison.Ordinal);
+            }
+
+            return false;
         }
 
         /// <summary>
