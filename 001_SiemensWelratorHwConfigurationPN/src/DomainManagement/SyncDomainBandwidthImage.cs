@@ -125,9 +125,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                   Font SchriftArtGross = new Font(ThemeManager.Instance.DefaultTheme.Font.Default.FontFamily.Name, 9.25F, FontStyle.Regular);
                   try { 
 
-                     // The pens are not disposed here.
-                     Pen BlackPen = new Pen(Brushes.Black, DpiAwarenessHelper.GetScaledValue(1));
-                     Pen LightPen = new Pen(Brushes.SlateGray, DpiAwarenessHelper.GetScaledValue(1));
+                     // The pens are disposed when the using block ends.
+                     using( Pen BlackPen = new Pen(Brushes.Black, DpiAwarenessHelper.GetScaledValue(1)),
+                        LightPen = new Pen(Brushes.SlateGray, DpiAwarenessHelper.GetScaledValue(1)) )
+                     {
 
                      //Hauptlinien
                      Graphic.DrawLine(BlackPen, DpiAwarenessHelper.GetScaledPoint(new Point( m_BorderWidth,  m_BarHeight ) ), DpiAwarenessHelper.GetScaledPoint(new Point(m_BorderWidth, m_GraphEnd)));
@@ -301,6 +302,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
                      // The send-clock label is pulled a further border width left, so it ends near
                      // the right axis instead of past the image edge.
                      Graphic.DrawString(sHelper, Schriftart, Brushes.Black, DpiAwarenessHelper.GetScaledPoint(new Point(iHelper - m_BorderWidth, m_GraphEnd - m_BorderHeight) ) );
+                     }
 
                   }
                   finally {
