@@ -685,8 +685,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
                             PnDxDiagnosticGridItem diagnosticGridItem = diagnosticController.Grid.GridItems[0];
 
                             // Lookup order is table, then detail dialog, then diagnostic grid. The
-                            // first adapter found for any column ends the column loop, so at most
-                            // one adapter is added per partner.
+                            // first adapter found for a column ends the lookup for that column, so at
+                            // most one adapter is added per column and partner.
                             foreach (string columnName in currentDataEditItem.AdapterNames)
                             {
                                 PnDxAddressMapColumnSetup.ColumnId columnId = PnDxAddressMapColumnSetup.GetColumnIdFromString(columnName);
@@ -695,21 +695,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
                                 if (tableAdapter != null)
                                 {
                                     currentDataEditItem.TryAddPropertyAdapter(tableAdapter);
-                                    break;
+                                    continue;
                                 }
 
                                 PropertyAdapterBase detailAdapter = detailController.GetPropertyAdapter(columnName);
                                 if (detailAdapter != null)
                                 {
                                     currentDataEditItem.TryAddPropertyAdapter(detailAdapter);
-                                    break;
+                                    continue;
                                 }
 
                                 IPropertyAdapter gridAdapter = diagnosticGridItem.GetPropertyAdapter(columnName);
                                 if (gridAdapter != null)
                                 {
                                     currentDataEditItem.TryAddPropertyAdapter(gridAdapter);
-                                    break;
+                                    continue;
                                 }
                             }
                         }
