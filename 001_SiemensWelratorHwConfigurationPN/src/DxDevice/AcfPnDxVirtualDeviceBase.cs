@@ -362,6 +362,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
                 return;
             }
 
+            if (checkOnly)
+            {
+                return;
+            }
+
             (dlc as IDomainDirtyFlag).SetPn23(configObject.ConfigObject.CoreObject.Id, properties.Name, newValue);
 
 
