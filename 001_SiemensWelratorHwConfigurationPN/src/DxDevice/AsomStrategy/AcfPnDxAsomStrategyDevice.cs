@@ -56,9 +56,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.AsomStrategy
             else
             {
                 // Example: frame 0 with length 100 sets previousFrameOffset to 100. Frame 1 with
-                // length 50 then starts at 101, gets the window (101, 151] and leaves
+                // length 50 then starts at 100, gets the window (100, 150] and leaves
                 // previousFrameOffset at 150.
-                frameOffset = previousFrameOffset + 1;
+                frameOffset = previousFrameOffset;
                 previousFrameOffset += (int)frameDataLength;
             }
 
