@@ -236,7 +236,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
                             // ReceiverIndex starts at -1, so the first change moves modules from
                             // receiver 0 to receiver 1. The move relies on Receivers having an
                             // entry at ReceiverIndex + 1.
-                            MoveDownReceiverModules(AttributeUtilities.GetPositionNumber(linkedReceiverModules[linkedvirtualReceiverModuleIndex]), ++ReceiverIndex);
+                            if (ReceiverIndex + 2 < this.Receivers.Count)
+                            {
+                                MoveDownReceiverModules(AttributeUtilities.GetPositionNumber(linkedReceiverModules[linkedvirtualReceiverModuleIndex]), ++ReceiverIndex);
+                            }
                         }
                     }
 
@@ -288,12 +291,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
 
         /// <summary>
         /// This returns true when the two helpers share at least one receiver. Because of that, the
-        /// relation is not transitive, and it throws if other.Receivers is null while
-        /// this.Receivers is not.
+        /// relation is not transitive, and it returns false if either side has no receivers.
         /// </summary>
         public bool Equals(PnDx1AR4CRHelper other)
         {
-            if (this.Receivers != null)
+            if (this.Receivers != null && other != null && other.Receivers != null)
             {
                 foreach (ICoreObject coreObj in other.Receivers)
                 {
