@@ -87,9 +87,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
                 {
                     if (module != null && linkedModules.Count > 0)
                     {
-                        // This reads the first linked module on every pass, not the current one,
-                        // so the first pass decides the result.
-                        using (ICoreObjectCollection transferredModule = linkedModules[0].GetLinkedObjects(ConfigDeviceItemData.TransferDeviceItems, GetLinkedObjectsFlags.Children))
+                        // Each linked module is checked in turn, and the first one with a
+                        // transfer link decides the result.
+                        using (ICoreObjectCollection transferredModule = module.GetLinkedObjects(ConfigDeviceItemData.TransferDeviceItems, GetLinkedObjectsFlags.Children))
                         {
                             if (transferredModule != null && transferredModule.Count > 0
                                && transferredModule[0].GetParent() != null)
@@ -111,7 +111,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
         public int GetVirtualDeviceCurrentLength(ICoreObject virtualDevice)
         {
             int deviceLength = 0;
-            ICoreObjectCollection links = virtualDevice.GetLinkedObjects(ConfigDeviceItemData.DeviceItems, GetLinkedObjectsFlags.Children);
+            using (ICoreObjectCollection links = virtualDevice.GetLinkedObjects(ConfigDeviceItemData.DeviceItems, GetLinkedObjectsFlags.Children))
             if (links != null)
             {
                 foreach (ICoreObject module in links)
@@ -339,10 +339,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
                     }
                 }
 
-                // This loop runs exactly once, for the last module's submodule only. The counter
-                // is therefore 0 for it, and 1 for the "select module" entry.
-                for (int idx = 0; idx <= 0; idx++)
+                // This loop runs once for each module's submodule. The counter numbers the
+                // entries, and the "select module" entry gets the next value.
+                for (int idx = 0; idx < virtualModules.Count; idx++)
                 {
+                    virtualSubmodule = PnDxUtility.GetVirtualSubmodule(virtualModules[idx]);
+                    if (virtualSubmodule == null)
+                    {
+                        continue;
+                    }
                     if (onlyWithAddress)
                     {
                         IPropertyContainer inputAddress;
@@ -1835,9 +1840,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.Basics
 
             PnDxHelper dxHelper = new PnDxHelper();
             IPropertyContainer addressObject = dxHelper.GetAddressObject(inputVirtualSubmodule.CoreObject);
-            // GetLength is called before the null check below, so a missing address object throws
-            // here instead of returning false.
-            int addressLengthReceiving = addressObject.GetLength(0);
+            // A missing address object gives length 0 here, and the null check below then
+            // returns false.
+            int addressLengthReceiving = addressObject != null ? addressObject.GetLength(0) : 0;
 
             
             ICoreObject virtDev = PnDxUtility.GetVirtualDeviceFromVirtualSubmodule(inputVirtualSubmodule.CoreObject);
