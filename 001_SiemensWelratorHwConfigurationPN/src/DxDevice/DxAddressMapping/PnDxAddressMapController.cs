@@ -792,6 +792,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxAddressMapping
           column.WidthChangedEvent += this.OnColumnWidthChangedHandler;
         }
       }
+      else
+      {
+        foreach (Column column in this.Grid.Body.Columns)
+        {
+          // store the initial column width, so every column has a saved value once the node exists.
+          SettingsService.SetValue<int>(string.Format("CCDXColumns/{0}", column.Identifier), column.Width);
+
+          // register the columnwidthchanged event to update the settings DB whenever the column is resized.
+          column.WidthChangedEvent += this.OnColumnWidthChangedHandler;
+        }
+      }
 
       // set the tipinfo provider for the column header
       this.m_TipInfoProvider.Register(this.Grid.ColumnHeader.ToolTipManager);
