@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxDelete.Contain
 
         private void Init()
         {
-            m_Receivers = new List<IPnDxDeviceItems>();
+            var receivers = new List<IPnDxDeviceItems>();
             ICoreObject senderDxDeviceAccessPoint = GetSenderDeviceAccessPoint();
             CheckEssentialDeviceItemNullReference(senderDxDeviceAccessPoint, nameof(senderDxDeviceAccessPoint));
 
@@ -94,10 +94,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxDelete.Contain
                 // transfer areas, so the sender list holds only areas used by this link.
                 allSenderTransferArea.AddRange(CollectSenderTransferAreas(transferAreas));
 
-                m_Receivers.Add(new PnDxDeviceItems(receiverDxDeviceAccessPoint, receiverDxVirtualModule, receiverDiagnosticTransferArea, transferAreas));
+                receivers.Add(new PnDxDeviceItems(receiverDxDeviceAccessPoint, receiverDxVirtualModule, receiverDiagnosticTransferArea, transferAreas));
             }
 
             m_Sender = new PnDxDeviceItems(senderDxDeviceAccessPoint, senderDxVirtualModule, senderDiagnosticTransferArea, allSenderTransferArea );
+            m_Receivers = receivers;
         }
 
         private ICoreObject GetSenderDiagnosticTransferArea(ICoreObject senderDxVirtualModule)
