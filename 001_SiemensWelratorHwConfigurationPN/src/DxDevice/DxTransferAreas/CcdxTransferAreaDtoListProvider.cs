@@ -14,9 +14,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
     {
         private readonly ICcdxTransferAreaDtoBuilder m_Builder;
         /// <summary>
-        /// Created once per instance and never cleared, so each build call appends to it and
-        /// returns it. A second call on the same instance also returns the DTOs from earlier calls,
-        /// and callers share this one list.
+        /// Replaced with a new list at the start of each build call, which appends to it and
+        /// returns it. A second call on the same instance returns only its own DTOs, and callers
+        /// do not share one list.
         /// </summary>
         private IList<ICcdxTransferAreaDTO> m_TransferAreas = new List<ICcdxTransferAreaDTO>();
 
@@ -37,6 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                  throw new ArgumentNullException("interfaceSubmodules");
             }
 
+            m_TransferAreas = new List<ICcdxTransferAreaDTO>();
             AddDtosFromInterfaceSubmodules(interfaceSubmodules);
 
             // Returns the accumulated field itself, not a copy.
@@ -60,8 +61,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                     //  => no TransferAreaDtos to add
                     return new List<ICcdxTransferAreaDTO>();
                 }
-                // Goes through the same accumulating path, so a CPU build also picks up DTOs from
-                // any earlier call on this instance.
+                // Goes through the same path, so a CPU build also starts from a new list and does
+                // not pick up DTOs from any earlier call on this instance.
                 return BuildTransferAreaDtoListFromInterfaceSubmodule(interfaceSubmodules);
             }
         }
