@@ -49,6 +49,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
 
 		public void Initialize()
 		{
+			if (m_Grid != null)
+			{
+				m_Grid.Dispose();
+			}
 			m_Grid = new PnDxDiagnosticGrid(m_InterfaceSubmodule, m_PvcWrapper);
 			m_Grid.Initialize();
 		}
