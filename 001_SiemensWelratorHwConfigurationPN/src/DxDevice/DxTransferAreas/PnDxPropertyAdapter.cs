@@ -175,14 +175,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             {
                 if (this.m_PropertyChangedEvent != null)
                 {
-                    if (((IPropertyAdapter)this).PropertyOwner != null)
+                    this.m_PropertyChangedEvent = (EventHandler<PropertyAdapterUpdateEventArgs>)Delegate.Remove(this.m_PropertyChangedEvent, value);
+                    // The owner's data-binding event is unregistered only once the last handler
+                    // has been removed.
+                    if (this.m_PropertyChangedEvent == null && ((IPropertyAdapter)this).PropertyOwner != null)
                     {
                         ((PnDxTableServiceObject)((IPropertyAdapter)this).PropertyOwner).UnregisterDataBindingEvent();
                     }
-                    this.m_PropertyChangedEvent = (EventHandler<PropertyAdapterUpdateEventArgs>)Delegate.Remove(this.m_PropertyChangedEvent, value);
-                    // Clearing the field drops every remaining handler, not only the one removed,
-                    // so one removal ends all notifications for this adapter.
-                    this.m_PropertyChangedEvent = null;
                 }
             }
         }
