@@ -323,17 +323,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             PnDxHelper pnDxHelper = new PnDxHelper();
             foreach (ICoreObject senderVirtualDevice in senderVirtualDevices)
             {
-                // A null device ends the whole pass, not just this iteration, so devices later in
-                // the list keep their previous position numbers.
+                // A null device is skipped; devices later in the list are still renumbered.
                 if (null == senderVirtualDevice)
                 {
-                    return;
+                    continue;
                 }
                 // Numbering restarts at 1 for each sender virtual device. Items whose position
                 // number is 0 are skipped. A sender item and its partner receiver module get the
-                // same number. The counter only advances when a partner exists, so with items A
-                // (paired), B (no partner) and C (paired), A and its partner get 1, while B, C and
-                // C's partner all get 2.
+                // same number. The counter advances for every numbered item, so with items A
+                // (paired), B (no partner) and C (paired), A and its partner get 1, B gets 2, and
+                // C and its partner get 3.
                 int positionNumber = 1;
                 using (ICoreObjectCollection deviceItems = senderVirtualDevice.GetLinkedObjects(DeviceItemData.DeviceItems,
                                                                          GetLinkedObjectsFlags.RefitFilter))
@@ -350,8 +349,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                                 if (null != partnerDeviceItem)
                                 {
                                     ((IConfigObject)this.m_ConfigObject.HwcnBasicsFacade.GetConfigObject(partnerDeviceItem)).AttributeAccess.SetAnyAttribute<int>("PositionNumber", positionNumber);
-                                    positionNumber++;
                                 }
+                                positionNumber++;
                             }
                         }
                     }
@@ -411,11 +410,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                         // sender frames. For example, 1440 bytes and 2 frames give 2880: a total
                         // address length of 3000 logs the maximum-output message with "2880",
                         // while 2500 logs the frame-number message with "2".
-                        if (multicastMaxOutputLength * maxSenderFrame < addressLength)
+                        if ((long)multicastMaxOutputLength * maxSenderFrame < addressLength)
                         {
                             object[] objLength = new object[]
                                 {
-                                    string.Format("{0}",multicastMaxOutputLength * maxSenderFrame)
+                                    string.Format("{0}",(long)multicastMaxOutputLength * maxSenderFrame)
                                 };
                             context.Log("PnDxIoDataFeedback",
                                         "CC_DDX_MSG_ERROR_REACH_MAX_OUTPUT_ADDRESS",
