@@ -838,7 +838,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                 short firstAddress = m_AddressMapItemUtils.GetFirstNumberFromString(value);
               
                 ICoreObject c_PartnerVirtualSubmodule = PnDxUtility.GetPartnerVirtualSubmoduleDDx(m_VirtualSubmodule.CoreObject, m_Id - 1);
-                if (c_PartnerVirtualSubmodule != null)
+                if (c_PartnerVirtualSubmodule != null && firstAddress > -1)
                 {
                     // The address is written on the partner side, not on this row's own submodule.
                     PnDxHelper.SetStartAddress(m_VirtualSubmodule.HwcnBasicsFacade.GetConfigObject(c_PartnerVirtualSubmodule), firstAddress);
@@ -862,7 +862,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             RelationId sourceRelation = (RelationId)BaseDeviceItemData.Parent;
 
             // Detach the link between the current virtual module and the owning device
-            virtualModule.RemoveLink(sourceRelation, virtualModule.GetParent());
+            ICoreObject c_OldParent = virtualModule.GetParent();
+            virtualModule.RemoveLink(sourceRelation, c_OldParent);
 
             // save virtual module
             ICoreObject c_VirtualDeviceModule = PnDxUtility.GetVirtualDeviceFromVirtualSubmodule(virtualSubmodule);
@@ -922,6 +923,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                 {
                     m_VirtualSubmodule.LinkAccess.ParentObject.AttributeAccess.SetAnyAttribute<int>("PnAddressMappingNumber", newMappingNumber);
                 }
+            }
+            else if (c_OldParent != null)
+            {
+                virtualModule.AddLink(sourceRelation, c_OldParent);
             }
         }
 
@@ -1058,6 +1063,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                         ICoreObjectCollection partners = null;
                         ICoreObject currentDDXModule = null;
 
+                        try
+                        {
                         if (c_PartnerVirtualSubmodule != null)
                         {
                             // As in SetLengthHandler, the checks run against the output side and
@@ -1153,12 +1160,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                                 return true;
                             }
                         }
-
-                        // The collection is disposed only on the paths that reach here. An early
-                        // return leaves it open.
+                        }
+                        finally
+                        {
+                        // The collection is disposed on every path out of this block.
                         if (partners != null)
                         {
                             partners.Dispose();
+                        }
                         }
                    }
                 }
@@ -1301,7 +1310,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                 // would keep reacting to undo after the table drops it.
                 m_VirtualSubmodule.Events.UnregisterAttributeChanged("StartInputAddressUI", OnInputAddressChanged);
                 m_VirtualSubmodule.Events.UnregisterAttributeChanged("Length", OnLengthChanged);
-                m_VirtualSubmodule.ConfigObject.Events.UnregisterAttributeChanged("Name", OnTransferAreaNameChanged);
+                m_VirtualSubmodule.Events.UnregisterAttributeChanged("Name", OnTransferAreaNameChanged);
                 m_VirtualSubmodule.ConfigObject.Events.LinkCreated -= LinksChanged;
                 m_VirtualSubmodule.ConfigObject.Events.LinkDeleted -= LinksChanged;
             }
