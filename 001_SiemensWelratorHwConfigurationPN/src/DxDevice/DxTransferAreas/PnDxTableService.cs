@@ -223,6 +223,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
         /// </summary>
         public override void Detach()
         {
+            if (null != this.m_CommandRouter)
+            {
+                if (null != this.m_ServiceCommandTarget)
+                {
+                    this.m_CommandRouter.UnregisterCommandTarget(this.m_ServiceCommandTarget);
+                    this.m_ServiceCommandTarget = null;
+                }
+                this.WorkingContext.DlcManager.Unload(this.m_CommandRouter as IDlc);
+                this.m_CommandRouter = null;
+            }
+
             if (null != this.m_CommandProcessor)
             {
                 this.WorkingContext.DlcManager.Unload(this.m_CommandProcessor as IDlc);
