@@ -165,9 +165,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             }
 
             PnDxTableServiceObject obj = null;
-            // An entry is added to the duplicate table only when the runtime type string matches
-            // exactly. Otherwise the value goes into the list alone.
-            if (value.GetType().ToString() == "DxTableServiceObject")
+            // An entry is added to the duplicate table only when the value is a
+            // PnDxTableServiceObject. Otherwise the value goes into the list alone.
+            if (value is PnDxTableServiceObject)
             {
                 obj = value as PnDxTableServiceObject;
             }
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             }
 
             PnDxTableServiceObject obj = null;
-            if (value.GetType().ToString() == "DxTableServiceObject")
+            if (value is PnDxTableServiceObject)
             {
                 obj = value as PnDxTableServiceObject;
             }
