@@ -532,8 +532,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
             // For ICoreObject this returns the core object of whichever config object the row
             // holds. A receiver whose attribute set has CurrentItem "IDevice" is special. If it is
             // an interface submodule with a linked VirtualSlave, the first slave's core object is
-            // returned. Otherwise the receiver config object itself is returned, not its
-            // CoreObject.
+            // returned. Otherwise the receiver's own CoreObject is returned.
             if (serviceType == typeof(ICoreObject))
             {
                 if (m_DirectDataExchange != null)
@@ -552,7 +551,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                                 return deviceItemCollection[0].CoreObject;
                             }
                         }
-                        return m_Receiver;
+                        return m_Receiver.CoreObject;
                     }
                     else
                     {
