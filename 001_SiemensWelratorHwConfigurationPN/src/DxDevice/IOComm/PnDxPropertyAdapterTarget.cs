@@ -694,7 +694,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
                 return false;
             ICommand command = commandProcessor.CreateCommand("Hwcn.CreateNewDirectDataExchange.NewObject");
             if (command == null)
+            {
+                workingContext.DlcManager.Unload(commandProcessor as IDlc);
                 return false;
+            }
 
             IDeviceItem senderModule = (IDeviceItem)HwcnBasicsFacade.GetSmartConfigObject(senderDeviceItem.CoreObject, typeof(IDeviceItem));
             // A null interface submodule lets any interface submodule on the sender's subnet with
@@ -702,7 +705,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
             IDeviceItem receiverModule = GetModuleNode(receiverDeviceItem, senderModule, null);
             // Check devices before create the command.
             if (!CheckDevices(senderModule, receiverModule))
+            {
+                workingContext.DlcManager.Unload(commandProcessor as IDlc);
                 return false;
+            }
 
             command.WorkingContext = workingContext;
             command.CommandTarget = new PnDxDomainManagementCommandTarget();
@@ -729,11 +735,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
                 = (IDirectDataExchange)commandProcessor.Execute(command).Arguments["newObject"];
             if (newObject == null)
             {
+                workingContext.DlcManager.Unload(commandProcessor as IDlc);
                 return false;
             }
             // Since the command DX.NewObject already exist in HW Config,
             // we need to update some attributes of new created DX link.
             PnDxUtility.UpdateDirectDataExchange(newObject, m_ViewContextItem.ConfigObject, commandProcessor);
+            workingContext.DlcManager.Unload(commandProcessor as IDlc);
             return true;
         }
 
@@ -1095,7 +1103,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.IOComm
         {
             get
             {
-                return m_ViewContextItem;
+                return (IConfigBase)m_ViewContextItem;
             }
         }
 
