@@ -121,17 +121,19 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 			int version = SdbStrategy.GetBlockVersion(1);
 
 			var pnDxGeneratorHelper = new PnDxGeneratorHelper(SdbStrategy);
+			int slotCount = 0;
 			switch (version)
 			{
 				case 0x0100:
 
 					foreach (var module in SdbStrategy.GetModules())
 					{
-						// Version 0x0100 never sets APICount, so its data is built and then
-						// dropped by the APICount check below.
+						// Version 0x0100 never sets APICount, so its slots are counted
+						// separately for the check below.
 						var slot = pnDxGeneratorHelper.GetConfigurationSlotData(module, 0L);
 						result.AddSubBlock(slot.ByteArray);
 						result.BlockLength += slot.SlotBlockLength;
+						slotCount++;
 					}
 
 					break;
@@ -157,7 +159,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice
 			{
 				result.AddAlignment(new byte[alignment]);
 			}
-			if (result.APICount > 0)
+			if (result.APICount > 0 || slotCount > 0)
 			{
 				return result.ToByteArray;
 			}
