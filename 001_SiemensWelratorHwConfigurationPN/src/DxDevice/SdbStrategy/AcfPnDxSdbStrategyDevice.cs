@@ -1057,11 +1057,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
                 // get first virtual submodule i.e. DDI or DDXConnectedNotTerminated
                 foreach (ICoreObject virtualSubmodule in PnDxUtility.GetVirtualSubmodules(interfaceSubmodule.CoreObject, slotNumber))
                 {
-                    // Finding a non-interface virtual submodule only reloads the module's own
-                    // address objects again.
+                    // A non-interface virtual submodule supplies the address objects instead.
                     if (DeviceItemType.Get((IConfigBase) virtualSubmodule).InterfaceSubmodule == false)
                     {
-                        AddressUtility.GetAddressObjectsOfModule(module.CoreObject, out moduleInput, out moduleOutput, out isVirtualDevice);
+                        AddressUtility.GetAddressObjectsOfModule(virtualSubmodule, out moduleInput, out moduleOutput, out isVirtualDevice);
                         break;
                     }
                 }
@@ -1267,7 +1266,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
             //expect that the devices only expose their input data
             bool inputAddressIsTheFirstInAddressTable = preConditionForInputAddressIsTheFirstInAddressTable && api == 0 && ioType == IoType.InputOutput;
 
-            IList<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted(submodule ?? module, SortOrder.APDU, busIsolation);
+            IList<IPropertyContainer> addressObjects = SdbUtility.GetAddressObjectsSorted(submodule ?? module, sortOrder, busIsolation);
             AddressTableEntryStruct addressInInputDirection = null;
             int index = 1;
             foreach (IPropertyContainer addressObj in addressObjects)
@@ -1391,10 +1390,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
             AddressTableEntryStruct addressBlock = new AddressTableEntryStruct();
             addressBlock.SlotNumber = submodule.LinkAccess.ParentObject.AttributeAccess.GetAnyAttribute<int>("PositionNumber", new AttributeAccessCode(), 0);
             addressBlock.SubslotNumber = submodule.AttributeAccess.GetAnyAttribute<int>("PnSubslotNumber", new AttributeAccessCode(), 1);
-            addressBlock.LogicalAddress = AddressUtility.GetAllAddressesChecked(submodule.CoreObject).FirstOrDefault().GetStartAddress(0);
+            addressBlock.LogicalAddress = addressObj.GetStartAddress(0);
             addressBlock.DSNr = m_NoDSMapping;
 
-            IoType ioType = AddressUtility.GetAllAddressesChecked(submodule.CoreObject).FirstOrDefault().GetIoType();
+            IoType ioType = AddressDataExtension.GetIoType(addressObj);
             // The default setter serves input blocks. It places the IOPS byte right after the
             // input data in the input VGA and the IOCS byte at the current output VGA offset, and
             // moves each offset by one. Because SetAddressBlockParameters runs before the input
@@ -2175,10 +2174,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
             int multicastMaxOutputLength = ((IConfigObject)this.InterfaceSubmodule).AttributeAccess.GetAnyAttribute<int>("PnMulticastMaxOutputLength", new AttributeAccessCode(), 768);
 
             int minimalIOBorder;
-            // Frame 0 starts at border 0. Each later frame starts one byte after the accumulated
+            // Frame 0 starts at border 0. Each later frame starts at the accumulated
             // length of the previous frames. A module is selected when its running IO+IOPS total
             // falls inside (min, min + frame length]. Example: with frame lengths 40 and 40, frame
-            // 1 takes totals from 41 to 81. Diagnostic modules go only to frame 0.
+            // 1 takes totals from 41 to 80. Diagnostic modules go only to frame 0.
             if (frameNumber == 0)
             {
                 minimalIOBorder = multicastMaxOutputLength * frameNumber;
@@ -2186,7 +2185,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
             }
             else
             {
-                minimalIOBorder = this.previousFrameOffset + 1;
+                minimalIOBorder = this.previousFrameOffset;
                 this.previousFrameOffset = this.previousFrameOffset + (int)frameDataLength;
             }
             int maximalIOBorder = minimalIOBorder + (int)frameDataLength;
@@ -2403,12 +2402,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
                 if (isInOutOrDiag && !DeviceItemType.IsVirtual(module))
                 {
                     uint moduleAPI = ((IConfigObject)module).AttributeAccess.GetAnyAttribute<uint>("PnAPI", moduleAttribAccessCode.GetNew(), 0);
-                    if (moduleAPI != api)
+                    if (moduleAPI == api)
                     {
-                        continue;
+                        this.CreateRelatedEntries(module, slotNumber, 1, frameData, iOCRRelatedSubBlockObject, isAPDU);
                     }
-
-                    this.CreateRelatedEntries(module, slotNumber, 1, frameData, iOCRRelatedSubBlockObject, isAPDU);
                 }
 
                 IList<IConfigBase> subModules = this.GetSubmodulesInternal(module);
