@@ -207,11 +207,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                             if (virtualSubmoduleIdentNumbers != null && fixedInSlots != null)
                             {
                                 int positionNumber = submodule.LinkAccess.ParentObject.GetPositionNumber();
-                                int mappingIndex = 0;
+                                int mappingIndex = -1;
                                 // If no entry in fixedInSlots matches the parent's position,
-                                // mappingIndex stays 0, so the first mapped ident number is
-                                // returned rather than the attribute fallback. For example, with
-                                // fixedInSlots {2, 3} and position 5, index 0 is used.
+                                // mappingIndex stays -1, so the attribute fallback is returned
+                                // rather than a mapped ident number. For example, with
+                                // fixedInSlots {2, 3} and position 5, no index is used.
                                 for (int i = 0; i < fixedInSlots.Length; i++)
                                 {
                                     if (fixedInSlots[i] == positionNumber)
@@ -221,7 +221,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
                                     }
                                 }
-                                if (mappingIndex < virtualSubmoduleIdentNumbers.Length)
+                                if (mappingIndex >= 0 && mappingIndex < virtualSubmoduleIdentNumbers.Length)
                                     return (uint)virtualSubmoduleIdentNumbers[mappingIndex];
                             }
                         }
@@ -268,10 +268,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                         if (virtualModuleIdentNumbers != null && fixedInSlots != null)
                         {
                             int positionNumber = ((IConfigBase)module).GetPositionNumber();
-                            int mappingIndex = 0;
-                            // As with submodules, an unmatched position leaves mappingIndex at 0
-                            // and yields the first entry of VirtualModuleIdentNumbers, not the
-                            // PnModuleIdentNumber attribute.
+                            int mappingIndex = -1;
+                            // As with submodules, an unmatched position leaves mappingIndex at -1
+                            // and yields the PnModuleIdentNumber attribute, not an entry of
+                            // VirtualModuleIdentNumbers.
                             for (int i = 0; i < fixedInSlots.Length; i++)
                             {
                                 if (fixedInSlots[i] == positionNumber)
@@ -284,7 +284,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                             // The two arrays from the mapping method may differ in length; this
                             // bound check keeps the index inside the ident array, and the code
                             // falls through to the attribute otherwise.
-                            if (mappingIndex < virtualModuleIdentNumbers.Length)
+                            if (mappingIndex >= 0 && mappingIndex < virtualModuleIdentNumbers.Length)
                                 return (uint)(virtualModuleIdentNumbers[mappingIndex]);
                         }
 
