@@ -107,10 +107,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             bool isPersistenReadOnly = iDeviceInterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("IsPersistentReadOnly", new AttributeAccessCode(), false);
 
             // Creating children below a persistent read-only object would be blocked. The saved
-            // value is restored only on the normal path; if creation throws, the flag stays false.
+            // value is restored in the finally block, also if creation throws.
             iDeviceInterfaceSubmodule.AttributeAccess.SetAnyAttribute<bool>("IsPersistentReadOnly", false);
 
-            IConfigObject virtualObject = hwcnBasicsFacade.CreateObject(structureTypeInfo, iDeviceInterfaceSubmodule, "Project", positionNrParam, hwcnBasicsFacade.FeedbackService.DefaultContext);
+            IConfigObject virtualObject;
+            try
+            {
+            virtualObject = hwcnBasicsFacade.CreateObject(structureTypeInfo, iDeviceInterfaceSubmodule, "Project", positionNrParam, hwcnBasicsFacade.FeedbackService.DefaultContext);
             // A null result here is an error, unlike a missing type info, which returns null
             // quietly.
             if (virtualObject == null)
@@ -135,9 +138,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 this.CreateVirtualPnModule(virtualObject.ConfigObject, posNr, posNr);
             }
 
-            // The restore uses the value saved before creation, so a flag that was already false
-            // stays false.
-            iDeviceInterfaceSubmodule.AttributeAccess.SetAnyAttribute<bool>("IsPersistentReadOnly", isPersistenReadOnly);
+            }
+            finally
+            {
+                // The restore uses the value saved before creation, so a flag that was already false
+                // stays false.
+                iDeviceInterfaceSubmodule.AttributeAccess.SetAnyAttribute<bool>("IsPersistentReadOnly", isPersistenReadOnly);
+            }
 
             return virtualObject.ConfigObject;
         }
@@ -475,7 +482,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 // Create the device only, if the connection to the iodevice is build
                 //
                 remoteIDevice = CreateVirtualPnDevice(confBase, false);
-                MirrorLocalVirtualPnDevice(confBase, localIDevice, remoteIDevice);
+                if (localIDevice != null && remoteIDevice != null)
+                    MirrorLocalVirtualPnDevice(confBase, localIDevice, remoteIDevice);
             }
 
         }
