@@ -319,11 +319,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                     if (interfaceConfigObj != null)
                     {
                         AttributeAccessCode code = new AttributeAccessCode();
-                        interfaceConfigObj.AttributeAccess.GetAnyAttribute("PnNRTFeedInLoadLimitationSupported", code, false);
+                        bool loadLimitationSupported = interfaceConfigObj.AttributeAccess.GetAnyAttribute("PnNRTFeedInLoadLimitationSupported", code, false);
 
                         // The controller interface is only changed when the attribute read
-                        // succeeded and this interface acts as an I-device.
-                        if (code.IsOkay && AttributeUtilities.IsIDevice(configObject))
+                        // succeeded, reports support and this interface acts as an I-device.
+                        if (code.IsOkay && loadLimitationSupported && AttributeUtilities.IsIDevice(configObject))
                         {
                             interfaceConfigObj.AttributeAccess.SetAnyAttribute("PnNRTFeedInLoadLimitationActivated", true);
                         }
