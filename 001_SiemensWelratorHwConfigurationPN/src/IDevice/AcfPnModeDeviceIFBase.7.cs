@@ -69,17 +69,19 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                     if (type.InterfaceSubmodule)
                     {
                         //check if there is a linked object since we deal with a send interface
-                        ICoreObjectCollection deviceItemNodeColl = subElement.GetLinkedObjects(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.DeviceItemNodes);
-                        // Only the first linked node of an interface submodule is marked
-                        // read-only; further nodes are not touched.
-                        if (deviceItemNodeColl != null && deviceItemNodeColl.Count > 0)
+                        using (ICoreObjectCollection deviceItemNodeColl = subElement.GetLinkedObjects(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.DeviceItemNodes))
                         {
-                            // Because this node is added to the attribute store before the
-                            // recursion below, it is marked before any of this element's own
-                            // children.
-                            hwcnBasicsFacade.GetConfigObject(deviceItemNodeColl[0]).AttributeAccess.AddAnyAttribute<bool>("IsPersistentReadOnly", "IsPersistentReadOnly", true, false, true);
+                            // Only the first linked node of an interface submodule is marked
+                            // read-only; further nodes are not touched.
+                            if (deviceItemNodeColl != null && deviceItemNodeColl.Count > 0)
+                            {
+                                // Because this node is added to the attribute store before the
+                                // recursion below, it is marked before any of this element's own
+                                // children.
+                                hwcnBasicsFacade.GetConfigObject(deviceItemNodeColl[0]).AttributeAccess.AddAnyAttribute<bool>("IsPersistentReadOnly", "IsPersistentReadOnly", true, false, true);
 
-                            NavUtil.GetIOConnectors(subElement);
+                                NavUtil.GetIOConnectors(subElement);
+                            }
                         }
                     }
 
