@@ -670,8 +670,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                         if (ccMd.InitializeReturnCode(ioDev.ConfigObject))
                         {
                             ioDev.BaseActions.CallMethod(methodData);
-                            // The I-Device's return code is overwritten with each IO device's
-                            // result, so after the loop it holds the last forwarded device's code.
+                            // The I-Device's return code takes each IO device's result;
+                            // SetReturnCode keeps the worst, so an earlier error is not lost.
                             ccMd.SetReturnCode(iDevice, ccMd.GetReturnCode(ioDev.ConfigObject));
                         }
                     }
