@@ -899,7 +899,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             }
 
             // Get current target IDevice
-            IConfigBase currentTargetIDevice = exchangeData.CurrentObject;
+            IConfigBase currentTargetIDevice = exchangeItem.Target;
             if (currentTargetIDevice != null)
             {
                 // Re-arrange virtual IDevices, to shorten vertical distance
