@@ -115,7 +115,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
                     // When virtual modules already exist, list entries past the number of local
                     // virtual submodules are skipped, and no mapping is created for them.
-                    if (deviceWithVirtualModules && (virtualSubmodules == null || idx > virtualSubmodules.Count))
+                    if (deviceWithVirtualModules && (virtualSubmodules == null || idx >= virtualSubmodules.Count))
                     {
                         continue;
                     }
