@@ -299,6 +299,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 				PnIrtIFDecentralPvc pnIrtIFDecentralPvc = new PnIrtIFDecentralPvc(null, currentObject, "PN_Device_Dialog", hiddenNodeTagIds);
 				foreach (string adapterName in editItem.AdapterNames)
 				{
+					propertyAdapterBase = null;
 					if (adapterName == "RtClassRtRadioButton")
 					{
 						propertyAdapterBase = pnIrtIFDecentralPvc.CreateAdapterRtClassRtRadioButton();
@@ -629,12 +630,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 			if (mgr == null)
 			{
 				throw new ArgumentNullException("mgr");
-			}
-			// Unless the interface is shared-access capable and hosts an I-device, nothing is
-			// unregistered.
-			if (!IsIDeviceSharedAccessCapableAndHostingIDevice(mgr.ConfigObject))
-			{
-				return;
 			}
 			mgr.BaseActions.UnregisterMethod("IsInterfaceSubmoduleIDeviceShareCapable");
 			mgr.BaseActions.UnregisterMulticastMethod("CheckConsistency", 5000, new MethodCallback(MethodCheckConsistency));
