@@ -118,10 +118,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
                 // a full page.
                 PnIrtIFDecentralPvc rt = new PnIrtIFDecentralPvc(null, configObject, "PN_Device_Dialog", propertyGroupNames);
 
-                // Names not listed below leave the previous adapter in place, so it is offered
-                // again for that name.
+                // Names not listed below leave no adapter, so nothing is offered for that name.
                 foreach (string name in actionItemData.AdapterNames)
                 {
+                    adapter = null;
                     if (name == "RtClassRtRadioButton")
                     {
                         adapter = rt.CreateAdapterRtClassRtRadioButton();
