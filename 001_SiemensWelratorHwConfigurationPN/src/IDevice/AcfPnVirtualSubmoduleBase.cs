@@ -202,7 +202,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // Project opening might run dataspace cleanup, ignore this method till project is fully loaded.
             if (methodData.ConfigObject == null)
             {
-                methodData.ReturnValue = 0;
+                methodData.ReturnValue = false;
                 return;
             }
 
