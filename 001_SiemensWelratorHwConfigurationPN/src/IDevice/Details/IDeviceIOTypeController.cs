@@ -119,10 +119,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.Details
 		protected override void SetHandler(PropertyAdapterBase adapter, object propertyValue)
 		{
 			MultiLanguageString multiLanguageString = propertyValue as MultiLanguageString;
-			// Assumes an address object exists; FirstOrDefault returning null here throws before
-			// anything is written.
+			// With no address object, FirstOrDefault returns null and nothing is written.
 			IConfigBase configBase = (IConfigBase)this.DetailsController.GetAddressObjectsByPropertyAdapterNamePC(this.Name).
-			   FirstOrDefault().GetAddresseeConfigObject(true);
+			   FirstOrDefault()?.GetAddresseeConfigObject(true);
+			if (configBase == null)
+			{
+				return;
+			}
 			// With no IO type set yet, the choice goes to the forward attribute instead of
 			// "IoType", so the submodule's IO type itself stays unset.
 			if (IDeviceUtility.GetIoType(configBase) == AttributeValues.IoType.Null)
