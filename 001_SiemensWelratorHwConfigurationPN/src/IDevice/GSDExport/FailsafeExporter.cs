@@ -360,7 +360,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             m_FailsafeVars.Add(new FailsafeVar("F_Par_CRC", 53356, 0, 65535, (ushort)16, (ushort)0, true, true, true));
             // This is created invisible and not required, so it is skipped by both the export and
             // the CRC unless VALIDITY makes it visible.
-            m_FailsafeVars.Add(new FailsafeVar("F_iPar_CRC", 0, 0, 429467295, (ushort)32, (ushort)0, true, true, false));
+            m_FailsafeVars.Add(new FailsafeVar("F_iPar_CRC", 0, 0, uint.MaxValue, (ushort)32, (ushort)0, true, true, false));
         }
 
         /// <summary>
@@ -445,10 +445,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
             AttributeAccessCode _enumAttrCode = new AttributeAccessCode();
             ICompositeAttribute _ca_v = module.AttributeAccess.GetAnyAttribute<ICompositeAttribute>(_enumAttrName, _enumAttrCode, null);
 
-            // This tests the code from reading the value, not _enumAttrCode. If the value can be
-            // read but the Enumerated attribute cannot, _ca_v is the null default and reading
-            // Children fails.
-            if (_code.IsOkay)
+            // The children are read only when the Enumerated attribute itself could be read.
+            if (_enumAttrCode.IsOkay)
             {
                 foreach (ICompositeAttribute _child in _ca_v.Children)
                 {
