@@ -934,7 +934,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.GSDExport
                 }
 
                 // Drops the trailing separator. For example, "RSI;CLRPC;" becomes "RSI;CLRPC".
-                serviceProtocols.Remove(serviceProtocols.Length - 1, 1);
+                if (serviceProtocols.Length > 0)
+                {
+                    serviceProtocols.Remove(serviceProtocols.Length - 1, 1);
+                }
 
                 // always overwrite the default value because list could be empty
                 writer.WriteAttributeString("SupportedServiceProtocols", serviceProtocols.ToString());
