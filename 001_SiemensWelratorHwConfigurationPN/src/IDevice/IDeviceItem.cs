@@ -268,7 +268,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 					    bool useWords = IDeviceUtility.CheckWordUnitShouldUse(m_PNInterface.CoreObject, m_VirtualSubmodule);
 					    if (useWords)
 					    {
-					        return string.Format("{0} {1}", m_XddPropertyAdapter.PropertyValue, IDeviceItem.m_MStringWords);
+					        return string.Format("{0} {1}", Convert.ToInt32(m_XddPropertyAdapter.PropertyValue) / 2, IDeviceItem.m_MStringWords);
 					    }
 					    return string.Format("{0} {1}", m_XddPropertyAdapter.PropertyValue, IDeviceItem.m_MStringBytes);
 					}
@@ -402,6 +402,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 					IPropertyAdapter newXddPropertyAdapter = null;
 					if (addressContainer != null)
 					{
+						if (m_addressInterface != null)
+						{
+							m_addressInterface.ObjectChanged -= AddressInterface_ObjectChanged;
+							addressContainer.ObjectChanged += AddressInterface_ObjectChanged;
+						}
 						m_addressInterface = addressContainer;
 						m_ThinPropertyAdapter.CoreObject = m_VirtualSubmodule.ConfigObject.CoreObject;
 						newXddPropertyAdapter = IDeviceUtility.GetXddPropertyAdapter(m_AddressAttribute, addressContainer);
@@ -414,9 +419,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 						newXddPropertyAdapter = MDDUtility.GetXddPropertyAdapter(m_VirtualSubmodule, ioTypeStorageAttributeName);
 						m_XddPropertyAdapter = newXddPropertyAdapter;
 					}
-					// The converter is replaced with the underlying one, so after a reload the
-					// length cell no longer turns words into bytes.
-					m_ThinPropertyAdapter.TypeConverter = m_XddPropertyAdapter.TypeConverter;
+					// The length cell keeps its word-to-byte converter; other cells take the
+					// converter of the underlying attribute.
+					if (m_AddressAttribute != AddressMappingUtilityAddressAttribute.LengthAttribute)
+					{
+						m_ThinPropertyAdapter.TypeConverter = m_XddPropertyAdapter.TypeConverter;
+					}
 					m_ThinPropertyAdapter.Refresh(PropertyChangedReason.All, true);
 				}
 			}
