@@ -409,9 +409,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.IsochronMode
                 return null;
             }
 
-            // This overload has no null check on the base result, unlike the overload above.
+            // Like the overload above, a null base result is passed on.
             IConfigBase oppositeSubModule = base.CreateOppositeVirtualSubmodule(interfaceSubmodule, 
 				remoteIDevice, newVirtualModulePositionNumber, localVirtualSubModule);
+
+            if (oppositeSubModule == null)
+            {
+                return null;
+            }
 
             bool clcSync = localVirtualSubModule.AttributeAccess.GetAnyAttribute<bool>("ClockSyncMode", new AttributeAccessCode(), false);
             oppositeSubModule.AttributeAccess.SetAnyAttribute<bool>("ClockSyncMode", clcSync);
