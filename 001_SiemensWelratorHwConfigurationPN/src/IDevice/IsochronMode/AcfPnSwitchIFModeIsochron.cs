@@ -273,7 +273,7 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 
 	private void SetPnIsoTiMin(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long newValue, bool checkOnly)
 	{
-		configAttributes.ConfigObject.AttributeAccess.SetAnyAttribute("PnIsoTiMinCalculated", newValue);
+		configAttributes.AttributeAccess.SetAnyAttribute("PnIsoTiMinCalculated", newValue);
 	}
 
 	private long CalculatePnIsoTiMin(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long defaultValue)
@@ -285,8 +285,7 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 
 	private void SetPnIsoToMin(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long newValue, bool checkOnly)
 	{
-		// Writes through the internal access, unlike SetPnIsoTiMin, which writes through the
-		// public access.
+		// Writes through the internal access, like SetPnIsoTiMin.
 		configAttributes.AttributeAccess.SetAnyAttribute("PnIsoToMinCalculated", newValue);
 	}
 
