@@ -40,9 +40,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             // Change notifications are only needed when the custom number is editable.
             if (m_PnIdeviceUseCustomModuleIdentNumber)
             {
-                // Only the submodule internal attribute is watched, even when the module number is
-                // in use.
+                // Both the submodule and the parent module internal attributes are watched, since
+                // either may carry the number.
                 virtualModule.Events.RegisterAttributeChanged("PnSubmoduleIdentNumberInternal", tt);
+                virtualModule.LinkAccess.ParentObject.Events.RegisterAttributeChanged("PnModuleIdentNumberInternal", tt);
             }
         }
         private void InitPropertyAdapter(IConfigObject virtualSubModule)
@@ -280,9 +281,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
             {
                 if (value is string)
                 {
-                    // Only a lowercase "0x" prefix is stripped, and every occurrence of it is
+                    // A "0x" or "0X" prefix is stripped, and every occurrence of it is
                     // removed.
-                    value = ((string)value).Replace("0x", "");
+                    value = ((string)value).Replace("0x", "").Replace("0X", "");
                     UInt64 uintValue = 0;
                     // Parsed as 64-bit so values above the 32-bit range are detected instead of
                     // failing silently.
@@ -368,8 +369,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice
 
         private static bool ValidateInputHexValue(string hexValue)
         {
-            // Strips lowercase "0x" so "0x1A" and "1A" are checked alike.
-            hexValue = hexValue.Replace("0x", "");
+            // Strips "0x" or "0X" so "0x1A" and "1A" are checked alike.
+            hexValue = hexValue.Replace("0x", "").Replace("0X", "");
             // The pattern is anchored only at the start, so a hex prefix matches even if later
             // characters are not hex; the parse below rejects such input by yielding 0.
             Regex hexExpression = new Regex("^[a-fA-F0-9]+", RegexOptions.Compiled, RegexTimeoutValues.SimplePattern);
