@@ -97,6 +97,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
             {
                 SynchronizeDCPReadonlySettingToIDevice(deviceInterface);
             }
+            else
+            {
+                SetDCPReadOnlySetting(deviceInterface, false);
+            }
         }
 
         public static void SetDCPReadOnlySetting(ICoreObject deviceInterface, bool value)
