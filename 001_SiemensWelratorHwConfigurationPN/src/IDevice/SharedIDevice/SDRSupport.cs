@@ -54,9 +54,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             {
                 return "";
             }
-            // Takes the second capable connector in enumeration order, so at least two connectors
-            // must exist before .CoreObject is reached.
-            ObjectId connectorId = ifs.CapableIoDeviceConnectors.Skip(1).FirstOrDefault().CoreObject.Id;
+            // Takes the second capable connector in enumeration order; with fewer than two there
+            // is nothing to assign.
+            var secondConnector = ifs.CapableIoDeviceConnectors.Skip(1).FirstOrDefault();
+            if (secondConnector == null)
+            {
+                return "";
+            }
+            ObjectId connectorId = secondConnector.CoreObject.Id;
             var command = ActionHelper.ExecuteAction(GeneralUtilities.GetWorkingContext(telegram),
                 () =>
                 {
