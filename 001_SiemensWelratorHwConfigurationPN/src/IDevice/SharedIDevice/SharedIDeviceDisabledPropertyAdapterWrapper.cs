@@ -162,10 +162,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
                 return false;
             }
             // Looks for a validator on the real adapter itself, then through its GetService; when
-            // neither exists the input is rejected.
+            // neither exists the input is accepted.
             var validator = (m_RealAdapter as IPropertyValidateValue)
                             ?? m_RealAdapter.GetService(typeof (IPropertyValidateValue)) as IPropertyValidateValue;
-            return validator?.ValidateValue(inputValue, typeContext, cultureInfo, errorInfo) == true;
+            return validator?.ValidateValue(inputValue, typeContext, cultureInfo, errorInfo) ?? true;
         }
 
         #endregion
