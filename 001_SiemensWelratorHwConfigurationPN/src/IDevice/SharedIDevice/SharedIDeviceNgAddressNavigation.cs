@@ -39,9 +39,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             if (!module.GetWorkingContext().DlcResolver.Get<ISharedIDeviceServiceInternal>().IsShareableVirtualObject(module))
                 return false;
 
-            // Only an unknown shared access is given a value; a known one returns false so that
-            // nothing is recalculated.
-            if (virtSubSid.SharedAccess.IsUnknown)
+            // Only a known shared access is given a value; an unknown one returns false so that
+            // nothing is calculated.
+            if (!virtSubSid.SharedAccess.IsUnknown)
             {
                 // We do not calculate if unknown. This way the address navigation creates missing virtual IO-Devices.
                 // it is important for shared ioDevice addressing scheme that the sequence of new created virtual IO-Devices follows the sequence of opening or creating the assigned arTwo. 
