@@ -208,9 +208,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.SharedIDevice
             // Counts distinct, non-null mastersystem ids across the capable connectors; the use
             // case needs connectors wired to at least two different controllers. Example:
             // connectors on mastersystems A, A and B give 2 distinct ids, so true; a connector
-            // with no mastersystem contributes null, which is not equal to ObjectId.Null and so
-            // passes the filter and counts as one extra id.
-            return ifsSid.CapableIoDeviceConnectors.Select(a => a.Mastersystem?.CoreObject.Id).Where(a => a != ObjectId.Null).Distinct().Count() > 1;
+            // with no mastersystem contributes null, which is removed by the filter and so
+            // is not counted.
+            return ifsSid.CapableIoDeviceConnectors.Select(a => a.Mastersystem?.CoreObject.Id).Where(a => a != null && a != ObjectId.Null).Distinct().Count() > 1;
         }
 
 		internal static bool IsRemoteVirtualSlaveConnected(IRemoteVirtualSlaveSID remoteVirtualSlave)
