@@ -83,7 +83,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.TransferAreas
                 // TransferTypes member throws.
                 CoreAttributeAccess.GetAttribute<uint>(localTransferArea, "TransferType", typeof(IPersistentExpandoData).FullName, out transferType, 32768u);
                 TransferTypes transferTypeEnumValue;
-                if(!Enum.TryParse(transferType.ToString(), out transferTypeEnumValue))
+                if(!Enum.TryParse(transferType.ToString(), out transferTypeEnumValue) || !Enum.IsDefined(typeof(TransferTypes), transferTypeEnumValue))
                 {
                     throw new InvalidOperationException("Invalid transfer type " + transferType + " found!");
                 }
