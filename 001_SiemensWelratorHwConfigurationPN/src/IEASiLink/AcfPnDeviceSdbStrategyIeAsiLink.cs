@@ -139,7 +139,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                     // Slaves of the second master are keyed at address + 100 so they sort after
                     // every slave of the first master. A duplicate key keeps the first slave seen
                     // and drops the later one.
-                    asiAddress = ASiUtility.getSlaveAsiAddress(coreSlave, m1);
+                    asiAddress = ASiUtility.getSlaveAsiAddress(coreSlave, m2);
                     if (!sortedModules.ContainsKey(asiAddress + 100))
                         sortedModules.Add((asiAddress) + 100, coreSlave);
                 }
@@ -897,7 +897,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             IList<ICoreObject> allModules = PnNavigationUtility.GetModulesSortedCore(this.interfaceSubmodule.CoreObject);
             // allModules[asiAddress] requires asiAddress < Count. When the address equals Count,
             // indexing goes past the end of the list.
-            if (allModules.Count() >= asiAddress)
+            if (allModules.Count() > asiAddress)
             {
                 module = this.interfaceSubmodule.ConfigObject.HwcnBasicsFacade.GetConfigObject(allModules[asiAddress]);
             }
@@ -1382,7 +1382,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
             UploadSlaveDescriptor slaveDescriptor = new UploadSlaveDescriptor();
 
             //--- Add station modules
-            IList<IConfigBase> modules = this.GetModulesInternal();
+            IList<IConfigBase> modules = new List<IConfigBase>();
             foreach (var coreModule in this.Modules)
             {
                 modules.Add(this.AcfManager.ConfigObject.HwcnBasicsFacade.GetConfigObject(coreModule));
