@@ -45,7 +45,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
 
          if(mgr.BaseActions != null)
          {
-            base.InitAcf(mgr);
             // This subscription stays active until PrepareRemove removes it. Without that removal
             // the handler would keep this instance reachable from the base actions.
             mgr.BaseActions.FinalizeInit += FinalizeInit;
