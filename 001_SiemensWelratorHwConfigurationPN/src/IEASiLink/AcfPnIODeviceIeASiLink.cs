@@ -113,12 +113,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
 
           AttributeValues.PnSlcFrameType frameType = AttributeValues.PnSlcFrameType.Cyclic;
 
-          ICoreObjectCollection subsystems;
-          subsystems = interfaceSubmodule.CoreObject.GetLinkedObjects(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.VirtualSlave);
+          using ICoreObjectCollection subsystems = interfaceSubmodule.CoreObject.GetLinkedObjects(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.VirtualSlave);
 
           bool ctrlSharedDeviceAssignmentSupp = false;
           if(methodData.Arguments["CtrlSharedDeviceAssignmentSupp"] != null
-            && (bool)methodData.Arguments["ctrlSharedDeviceAssignmentSupp"])
+            && (bool)methodData.Arguments["CtrlSharedDeviceAssignmentSupp"])
           {
               // If there are device items which are assigned to other AR than the IO controller's AR,
               // the IO controller performs the IoXS locally, since it doesn't exchange IO data with these ARs.
@@ -504,7 +503,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
           if(!result)
           {
               List<IPnFrameData> objectFramesInList = pnFrameDataList[isFrameOfInterfaceSubmodule ? controllerCoreId : coreId];
-              foreach(IPnFrameData frame in pnFrameData)
+              foreach(IPnFrameData frame in pnFrameData.ToList())
               {
                   objectFramesInList.Remove(frame);
               }
