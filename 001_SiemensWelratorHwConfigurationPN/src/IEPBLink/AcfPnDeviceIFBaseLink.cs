@@ -697,7 +697,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                         sectionUpdateTime.AddProperty(propName, propDesc, propValue, null, 1, false);
                     }
 
-                    propName = "AdjustableUpdateTimeRadioButton";
+                    propName = "AdjustableUpdateTimeIePbLinkRadioButton";
                     propValue = Boolean.TrueString;
                     propDesc = resources.GetString("Heading_UpdateTimeAdjustable", data.Culture);
                     if (sectionUpdateTime.GetProperty(propName) == null)
@@ -705,7 +705,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                         sectionUpdateTime.AddProperty(propName, propDesc, propValue, null, 2, false);
                     }
 
-                    propName = "AdjustableUpdateTimeIePbLinkRadioButton";
+                    propName = "AdjustableUpdateTimeIePbLinkComboBox";
                     propValue = GetUpdateTimeIePbLink(this.ConfigObject).ToString("0.000");
                     propDesc = resources.GetString(s_UpdateTimeResourceEntry, data.Culture);
                     if (sectionUpdateTime.GetProperty(propName) == null)
@@ -1393,7 +1393,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
                         // PNIO_S7_IOCR0_REC
                         case 0x3102:
-                            if ((records.Value != null) && (records.Value.Length >= 8))
+                            if ((records.Value != null) && (records.Value.Length >= 10))
                             {
                                 // Drops the first 2 bytes. Position 6 in this array is therefore
                                 // byte 8 of the downloaded record, and InterpretIOCRData reads the
