@@ -723,7 +723,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             creator.SerializeUShort(0x00);              //Mapped logical base address (bits 3 to 15) of the slot to the address translation module.  0 for no address mapping.  
                                                         //Or not significance for subslot 0.  Other subslots must be 0.
             creator.SerializeByte(slotNr);              //Physical slot number (0 denotes no associated physical slot)
-            creator.SerializeByte(16); //Additional slot information:  `10000000' B  The module has been successfully configured.
+            creator.SerializeByte(0x80); //Additional slot information:  `10000000' B  The module has been successfully configured.
                                        //<Other bits>   Reserved - must be `00' Bin.
 
             return creator.ToByteArray();
