@@ -585,7 +585,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                 return false;
    
             // not applicable if controller is not aSom-based
-            if (!m_IsControllerAsomBased)
+            if (!IsControllerAsomBased)
                 return false;
 
             // check if controller is MCP
