@@ -1084,7 +1084,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                     if (m_S7SlaveButUseAkf)
                     {
                         CfgDataParserCfgDataModule module = GetCfgDataModuleByIndex(l_module.SlotNr);
-                        if (module.InLength > 0)
+                        if (module != null && module.InLength > 0)
                         {
                             if (module.OutLength > 0)
                             {
@@ -1097,7 +1097,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
                         }
                         else
                         {
-                            if (module.OutLength > 0)
+                            if (module != null && module.OutLength > 0)
                             {
                                 return (uint)(0x002A9340u & ~(parameterbit));
                             }
@@ -1266,7 +1266,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 
             // One method data object serves every frame. An entry with a false return value
             // throws, and empty entries are skipped.
-            foreach (IPnFrameData frameData in frameDataList)
+            foreach (IPnFrameData frameData in frameDataList ?? new List<IPnFrameData>())
             {
                 methodData.Arguments["PnFrameData"] = frameData;
                 this.IePbLinkIeSubmodule.BaseActions.CallMethod(methodData);
