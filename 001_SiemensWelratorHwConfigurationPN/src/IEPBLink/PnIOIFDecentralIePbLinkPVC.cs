@@ -288,10 +288,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
             // to avoid that effect ignore that "wrong" update time value 
             if (oldUpdateTime != 0 && oldUpdateTimeMode == PnUpdateTimeMode.Automatic)
             {
-                // A value of exactly 1, or any value that differs from the previous one, is
-                // treated as unreliable while the old mode was automatic, and the previous update
-                // time is kept.
-                if (m_UpdateTimeIePbLink == 1 || oldUpdateTime != m_UpdateTimeIePbLink)
+                // A value of exactly 1 is treated as unreliable while the old mode was automatic,
+                // and the previous update time is kept.
+                if (m_UpdateTimeIePbLink == 1)
                 {
                     m_UpdateTimeIePbLink = oldUpdateTime;
                 }
