@@ -506,7 +506,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
                 }
                 if (isCheck)
                 {
-                    data.ReturnValue = false;
+                    data.ReturnValue = true;
                     return;
                 }
                 if (!CheckConsistencyUtility.CheckPDEVModelCompatibility(cif, ioDevice, iODevice, "Msg_IOControllerDoesNotSupportIODevice", "Msg_AssignToIOController"))
