@@ -43,8 +43,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController.ConsistencyC
             // Devices are counted either as list entries plus virtual DX devices or as station
             // numbers, whichever is larger; e.g. 3 devices + 1 DX vs 5 station numbers gives 5.
             int countDevices = Math.Max(deviceCounterDto.IoDeviceList.Count + countVirtualDxDevices, countPnStationNumbers);
-            // With no devices at all the result is false but no message is logged.
-            if (countDevices == 0) { return false; }
+            // With no devices at all nothing can exceed the limit.
+            if (countDevices == 0) { return true; }
 
             if (countDevices + localVirtualDevice > m_PnIoMaxDevices)
             {
