@@ -365,7 +365,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 
             propertyAdapter = CreateThinPropertyAdapter(propertyName: "IsoToRangesTextBox",
                                                          typeof(string),
-                getCallback: GetHandlerTiInterval,
+                getCallback: GetHandlerToInterval,
                 setCallback: null,
                 typeConvertDescriptionProvider: null);
             propertyAdapter.TypeConverter = new DecimalTypeConverter(inputType: InputType.Decimal, doShowExtension: true);
@@ -604,11 +604,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 			if(interfaceNumber == 0)
 			{
 				m_NavigateSendclockSettingsPictureContainer.Enabled = false;
+				m_NavigateSendclockSettingsPictureContainer.Image?.Dispose();
 			    m_NavigateSendclockSettingsPictureContainer.Image = null;
 			}
 			else
 			{
 				m_NavigateSendclockSettingsPictureContainer.Enabled = true;
+				m_NavigateSendclockSettingsPictureContainer.Image?.Dispose();
 				m_NavigateSendclockSettingsPictureContainer.Image =
 					new System.Drawing.Bitmap(PNFunctionsResources.ICO_PE_Goto);
 			}
@@ -942,6 +944,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
         {
             // Invariant culture keeps '.' as the decimal separator whatever the UI language is.
             return BLService.GetBLProperty<decimal>("IsoTiRangesTextBox").PropertyValue.ToString(
+                                                                                                  System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private object GetHandlerToInterval(PropertyAdapterBase adapter)
+        {
+            // Invariant culture keeps '.' as the decimal separator whatever the UI language is.
+            return BLService.GetBLProperty<decimal>("IsoToRangesTextBox").PropertyValue.ToString(
                                                                                                   System.Globalization.CultureInfo.InvariantCulture);
         }
 
