@@ -13,7 +13,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
       public override IDlc Clone(IWorkingContext workingContext)
       {
          IDlc result = new IODeviceCreator();
-         if (!result.Attach(WorkingContext))
+         if (!result.Attach(workingContext))
          {
             return null;
          }
