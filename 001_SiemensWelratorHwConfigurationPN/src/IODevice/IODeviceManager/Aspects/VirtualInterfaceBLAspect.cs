@@ -75,7 +75,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager.
             using (var coreObjectCollection = m_InterfaceSubmodule?.TryGetLinkedObjects(Model.DeviceItemData.DeviceItems, GetLinkedObjectsFlags.ConfiguredObjectsOnly))
             {
                 if (coreObjectCollection != null)
-                    return coreObjectCollection.Cast<ICoreObject>().Where(DeviceItemType.IsIOControllerConnector).Where(IsIoDeviceConnector);
+                    return coreObjectCollection.Cast<ICoreObject>().Where(DeviceItemType.IsIOControllerConnector).Where(IsIoDeviceConnector).ToList();
             }
 
             // A null submodule or an unavailable linked-object collection gives zero connectors.
