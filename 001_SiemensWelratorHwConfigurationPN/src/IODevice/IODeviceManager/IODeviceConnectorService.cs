@@ -61,9 +61,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.IODeviceManager
             if (string.IsNullOrEmpty(ioDeviceId))
                 return false;
 
-            // Example: target 2 and current 1 give delta 1. A delta of 0 or below makes
-            // CreateAdditionalIODevices return false.
+            // Example: target 2 and current 1 give delta 1. A delta of 0 or below
+            // means enough devices already exist.
             var delta = decentralInterfaceSubmodule.NumberOfIOConnectorsToCreate - decentralInterfaceSubmodule.CurrentNumberOfIOConnectors;
+            if (delta <= 0)
+                return true;
 
             return creator.CreateAdditionalIODevices(ioDeviceId, delta);
         }
