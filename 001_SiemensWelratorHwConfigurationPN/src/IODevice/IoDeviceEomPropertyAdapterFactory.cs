@@ -104,7 +104,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                         liste.Add(s_AdaptUpdateTime);
                     }
                 }
-                liste.Add(s_AdaptUpdateTime);
                 liste.Add(s_WatchdogFactor);
                 liste.Add(s_WatchdogTime);
                 // Sync role and RT class are offered only when IRT is supported and a PDEV is
@@ -448,7 +447,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                 {
                     // as part of new functionality a PDEV of type BMTB can also be a sync domain
                     // in this case the setter for sync role updates the new value to match the current one to avoid error
-                    value = comparedValue;
+                    newValue = comparedValue;
                     isValid = true;
                     break;
                 }
