@@ -105,6 +105,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.RedundantAttribu
                     isOkay = false;
                 }
             }
+            (oldValue as IDisposable)?.Dispose();
             return isOkay;
         }
     }
