@@ -317,9 +317,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
         IConfigObject otherInstance;
         sdbStrategyHigherThanS2 = FindSDBStartegyForHigherThanS2(rdIOInterface, out otherInstance);
 
-        // The return value is not stored, so this layout carries no device function status from
-        // this call.
-        this.SdbStrategy.GetDeviceFunctionStatus();
+        ioDeviceData.DeviceFunctionStatus = this.SdbStrategy.GetDeviceFunctionStatus();
         ioDeviceData.IsSystemRedundancy = rdIOInterface > RedundancyLevel.RL_S1;
         SetDeviceTypeInfos(ioDeviceData);
         SetToolChangerInfos(ioDeviceData);
