@@ -282,7 +282,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         {
             // Only the first frame data entry's class is checked; an IR info block is required
             // only for class 3 with an assigned sync domain in advanced startup mode.
-            if (NavigationUtilities.GetPnFrameDataListOfIODevice(this.IODevice, false)[0].FrameClass == 3)
+            var frameDataList = NavigationUtilities.GetPnFrameDataListOfIODevice(this.IODevice, false);
+            if ((frameDataList != null) && (frameDataList.Count > 0) && (frameDataList[0].FrameClass == 3))
             {
                 var cfg = interfaceSubmodule.ConfigObject.GetSyncDomainOfInterface();
                 if (cfg == null) return false;
