@@ -75,6 +75,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 				{
 					configObject = twoKeyDictionary.GetValue(slot, -1);
 				}
+				if (configObject == null)
+				{
+					continue;
+				}
 				// Address blocks whose parameter offset matches no parameter block are skipped
 				// without error.
 				if (!dictionary.TryGetValue((int)adrBlock.ParaDS_Offset, out IParameterDatenblock value))
