@@ -643,13 +643,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 bool bHasModuleInOutAddress = module.HasModuleInOutOrDiagAddress();
                 if (bHasModuleInOutAddress && !module.IsVirtual())
                 {
-                    if (module.ConfigObject.AttributeAccess.GetAnyAttribute<uint>(AttributeNames.PnAPI, attributeCode.GetNew(), 0) != api)
+                    if (module.ConfigObject.AttributeAccess.GetAnyAttribute<uint>(AttributeNames.PnAPI, attributeCode.GetNew(), 0) == api)
                     {
-                        // A module whose API does not match skips its submodules as well, even
-                        // when their API would match.
-                        continue;
+                        // Only the module's own entry depends on its API; its submodules are
+                        // checked one by one below.
+                        CreateRelatedEntries(module, slotNumber, (int)Common.DSNumbers.DummySubslotNumber, inputPnFrameData, outputPnFrameData, inputRelatedObjs, outputRelatedObjs, isAPDU);
                     }
-                    CreateRelatedEntries(module, slotNumber, (int)Common.DSNumbers.DummySubslotNumber, inputPnFrameData, outputPnFrameData, inputRelatedObjs, outputRelatedObjs, isAPDU);
                 }
                 //SUBMODULE
                 IList<IConfigBase> submodules = GetSubmodulesInternalFromCache(module);
