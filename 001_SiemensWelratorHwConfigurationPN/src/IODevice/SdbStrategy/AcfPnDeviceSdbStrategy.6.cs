@@ -523,7 +523,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
             int align = pdpData.ToByteArray.Length % 4;
             if (align != 0)
             {
-                pdpData.BlockLength += align;
+                pdpData.BlockLength += 4 - align;
             }
         }
 
@@ -569,6 +569,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 {
                     newPrmBlock.AddParamDSBlock(paramBlock.GetParamDataset(i));
                 }
+                Crc64 crc64 = new Crc64();
+                newPrmBlock.PrmID = crc64.ComputeHash(newPrmBlock.ToByteArrayNetto);
             }
             else
             {
