@@ -250,6 +250,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
                 }
             }
 
+            if (stackedEntry is not null)
+            {
+                Addresses.Add(stackedEntry);
+            }
+
             // if there is no IO address (but entries in the address space), a dummy one is inserted (marked with 32767)
             if (objectsToParse.Count == 0 && IsControllerAsomBased)
             {
