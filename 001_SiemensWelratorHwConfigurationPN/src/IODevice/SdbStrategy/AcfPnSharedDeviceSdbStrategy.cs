@@ -541,9 +541,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 
 			if (addressObjects.Count == 0 && IsControllerAsomBased)
 			{
-				// Both fallback entries take outputPnFrameData, including the one placed in the
-				// input subblock.
-				CreateRelatedIOEntry(slotNumber, subslotNumber, 1, inputIocrApi, IoType.ISInput, outputPnFrameData);
+				// Each fallback entry takes the frame data of the subblock it is placed in.
+				CreateRelatedIOEntry(slotNumber, subslotNumber, 1, inputIocrApi, IoType.ISInput, inputPnFrameData);
 				CreateRelatedIOEntry(slotNumber, subslotNumber, 1, outputIocrApi, IoType.ISInput, outputPnFrameData);
 			}
 		}
