@@ -494,7 +494,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 			// register for printing
 			actions.RegisterMulticastMethod("ProcessPrintAnchor", 5000, ProcessPrintAnchor);
 
-			ICoreObjectCollection interfaceSubmodules = NavigationUtilities.GetInterfaceSubmodules(headModule.CoreObject);
+			using ICoreObjectCollection interfaceSubmodules = NavigationUtilities.GetInterfaceSubmodules(headModule.CoreObject);
 
 			// PISD-capable devices get no IO device link events here. CloseActions mirrors this
 			// choice by calling OnPrepareRemove instead of unsubscribing.
@@ -638,25 +638,22 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
 
 		private void UnsubscribeIODeviceLinkCreatedDeletedEvents()
 		{
-			ICoreObject ioDevice = null;
 			using (ICoreObjectCollection interfaceSubmodules
 				= AcfManager.ConfigObject.CoreObject.GetInterfaceSubmodules())
 			{
-				//try to get the device based on the configured interface (Dp in case of PN devices)
+				//try to get the devices based on the configured interface (Dp in case of PN devices)
 				if (interfaceSubmodules != null
 					&& interfaceSubmodules.Count > 0)
 				{
-					ioDevice = interfaceSubmodules[0].GetIODevice();
-				}
-			}
-
-			if (ioDevice != null)
-			{
-				IConfigBase ioDeviceBase = AcfManager.ConfigObject.HwcnBasicsFacade.GetConfigObject(ioDevice);
-				if (ioDeviceBase != null)
-				{
-					ioDeviceBase.LinkAccess.Events.LinkCreated -= IODeviceEvents_LinkChanged;
-					ioDeviceBase.LinkAccess.Events.LinkDeleted -= IODeviceEvents_LinkChanged;
+					foreach (ICoreObject ioDevice in interfaceSubmodules[0].GetIODevices())
+					{
+						IConfigBase ioDeviceBase = AcfManager.ConfigObject.HwcnBasicsFacade.GetConfigObject(ioDevice);
+						if (ioDeviceBase != null)
+						{
+							ioDeviceBase.LinkAccess.Events.LinkCreated -= IODeviceEvents_LinkChanged;
+							ioDeviceBase.LinkAccess.Events.LinkDeleted -= IODeviceEvents_LinkChanged;
+						}
+					}
 				}
 			}
 		}
