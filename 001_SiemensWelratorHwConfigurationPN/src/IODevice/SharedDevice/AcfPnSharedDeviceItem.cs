@@ -659,7 +659,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
                 return currentObject;
             }
             
-            if (pasteItem.Target != null && pasteItem.Target.CoreObject == currentObject)
+            if (pasteItem.Target != null && pasteItem.Target.CoreObject == currentObject.CoreObject)
             {
                 return pasteItem.Source;
             }
