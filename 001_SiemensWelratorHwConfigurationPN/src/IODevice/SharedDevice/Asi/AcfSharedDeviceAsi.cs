@@ -169,7 +169,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.Asi
 								return;
 							}
 						}
-						else if (partnerInterfacesubmodule == null)
+						if (partnerInterfacesubmodule == null)
 						{
 							return;
 						}
