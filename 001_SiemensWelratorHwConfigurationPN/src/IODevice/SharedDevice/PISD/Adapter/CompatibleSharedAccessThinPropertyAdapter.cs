@@ -33,6 +33,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PIS
         /// </summary>
         private EventHandler<Automation.Basics.DataBinding.PropertyAdapterUpdateEventArgs> m_PropertyChanged;
 
+        /// <inheritdoc />
+        public override event EventHandler<Automation.Basics.DataBinding.PropertyAdapterUpdateEventArgs> PropertyChanged
+        {
+            add { m_PropertyChanged += value; }
+            remove { m_PropertyChanged -= value; }
+        }
+
         /// <summary>
         /// Gets the extended name of the property adapter.
         /// </summary>
@@ -145,6 +152,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PIS
             }
 
             m_WrappedAdapter = innerAdapter;
+            m_WrappedAdapter.PropertyChanged += OnWrappedPropertyChanged;
             // This view exposes a uint, while the wrapped adapter exposes ObjectId. The named
             // values are rebuilt right away so the grid starts with entries of the matching type.
             PropertyType = typeof(uint);
