@@ -62,7 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice.PIS
                 // "---" is the display text for ObjectId.Null, so it is mapped back here before
                 // the wrapped converter is asked. The match is exact and case-sensitive. Every
                 // other value, text or not, goes to the wrapped converter.
-                if (Equals("---", value))
+                if (Equals("---", value.ToString()))
                 {
                     return ObjectId.Null;
                 }
