@@ -120,11 +120,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
                     foundationForAPlace = new RowHeaderObject(string.Empty);
                     // Each child goes after the row inserted just before it, so the children
                     // appear below the parent in the order of item.Children.
-                    iad1 = base.InsertRow(((object[])iad1.ContainedArea.RowIdentifiers)[0], directionFlag, gridItem, null);
-                    ArrayList rowObjects1 = (ArrayList)this.RowCellAssoc[gridItem];
-                    rowObjects1.Add(gridItem);
-                    rowObjects1.Add(foundationForAPlace);
-                    HierarchyAssociation.Add(gridItem, gridItem.HierarchyLevel);
+                    iad1 = InsertRow(((object[])iad1.ContainedArea.RowIdentifiers)[0], directionFlag, gridItem, null);
                 }
             }
             return iad1;
@@ -265,7 +261,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
             // also visited and expanded.
             for (int i = 0; i < this.RowIdentOrder.Count; i++)
             {
-                ExpandRow(this.RowIdentOrder[i]);
+                if (IsRowCollapsed(this.RowIdentOrder[i]))
+                {
+                    ExpandRow(this.RowIdentOrder[i]);
+                }
             }
         }
 
