@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
+using Siemens.Welrator.HwConfiguration.BusinessLogic.AdapterFramework;
 using Siemens.Welrator.HwConfiguration.BusinessLogic.Constants.AttributeValues;
 using Siemens.Welrator.HwConfiguration.Model;
 using Siemens.Welrator.HwConfiguration.PNFunctions;
+using Siemens.Welrator.HwConfiguration.PNFunctions.Cir.PnCirARUUID;
 using Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement;
 using Start;
 using Start.Entries;
@@ -99,6 +102,24 @@ namespace Tests
             string twoManagers = Host.Run("hw-mrp-roles", "manager", "manager", "client");
             Assert.Contains("PN/IE_1: Fail", twoManagers);
             Assert.EndsWith("CC_ERROR_MRP_MORE_THAN_ONE_MANAGER on PN/IE_1 (mrpdomain_1)", twoManagers);
+        }
+
+        [Fact]
+        public void AnUploadedV11MrpAdjustRecordKeepsTheInterfacesNumberOfMrpInstances()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            facade.RegisterAcfs("PnInterface", "AcfPnMrpIF");
+            ICoreObject interfaceSubmodule = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            CoreAttributeAccess.SetAttribute(interfaceSubmodule, "ConfigObjectTypeName", null, "PnInterface");
+            IConfigObject configInterface = facade.GetConfigObject(interfaceSubmodule);
+            configInterface.AttributeAccess.SetAnyAttribute("PnMrpMaxInstances", 2u);
+
+            // A PDInterfaceMrpDataAdjust record of block version 1.1 (byte 5) with no instance blocks.
+            facade.CallMethod("SetInterfaceMrpParameterBlocks", configInterface, new Siemens.Automation.Basics.NameObjectCollection
+                { ["SelectedDataset"] = 0x8052, ["PDInterfaceMrpDataBlockEntry"] = new byte[] { 0x02, 0x11, 0, 4, 1, 1, 0, 0 } }, out _);
+            Assert.Equal(2u, configInterface.AttributeAccess.GetAnyAttribute<uint>("PnMrpMaxInstances"));
         }
 
         [Fact]
@@ -222,6 +243,32 @@ namespace Tests
             Assert.EndsWith(Lines(
                 "io5 after take-over: Port_1 to none, 0 ns, Port_2 to none, 1200 ns",
                 "io6 after take-over: Port_1 to none, 1200 ns, Port_2 to none, 0 ns"), result);
+        }
+
+        [Fact]
+        public void TheDataRecordsOfADeviceGiveTheSameBytesEachTimeTheyAreRead()
+        {
+            var submodule = new AdapterObject { IsSubmodule = true };
+            var device = new AdapterObject { Elements = { new AdapterObject { IsModuleLean = true, Elements = { submodule } } } };
+            var interpreter = new DataRecordsConfInterpreter(device, 0, false);
+
+            // The AR UUID reads the configuration id's bytes and then the discriminator's of one interpreter.
+            Assert.Equal(new byte[] { 1, 2 }, interpreter.GetConfigIdBytes());
+            Assert.Equal(new byte[] { 1, 2 }, interpreter.GetDiscriminatorBytes());
+        }
+
+        /// <summary>An object of a device's adapter model with one data record (index 0x8000: 1, 2).</summary>
+        sealed class AdapterObject : IAdapterObject
+        {
+            public List<IAdapterObject> Elements { get; } = new List<IAdapterObject>();
+            IEnumerable<IAdapterObject> IAdapterObject.Elements => Elements;
+            public bool IsModuleLean { get; set; }
+            public bool IsSubmodule { get; set; }
+            public bool IsIOSubmodule => false;
+            public bool IsNetworkParameters => false;
+            public string GetAdapterAttributeString(string attributeName) => string.Empty;
+            public IEnumerable<KeyValuePair<uint, byte[]>> GetDataRecords(string recordListName) =>
+                new[] { new KeyValuePair<uint, byte[]>(0x8000u, new byte[] { 1, 2 }) };
         }
 
         [Fact]
