@@ -275,16 +275,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB
 
             set
             {
-                // Each assignment adds to BlockLength, so assign the name once, after BlockLength
-                // holds its fixed value.
                 this.m_DomainName = value;
                 // Counts characters. For an ASCII name this equals the number of bytes ToByteArray
                 // writes.
                 this.SyncDomainNameLength = this.m_DomainName.Length;
                 // Example: the default name has 16 characters. 49 + 16 = 65, padded to 68, so
                 // BlockLength becomes 68.
-                int alignmentOffset = BufferManager.Alignment(this.BlockLength + this.SyncDomainNameLength, 4);
-                this.BlockLength += this.SyncDomainNameLength + alignmentOffset;
+                int alignmentOffset = BufferManager.Alignment(0x31 + this.SyncDomainNameLength, 4);
+                this.BlockLength = 0x31 + this.SyncDomainNameLength + alignmentOffset;
             }
         }
 

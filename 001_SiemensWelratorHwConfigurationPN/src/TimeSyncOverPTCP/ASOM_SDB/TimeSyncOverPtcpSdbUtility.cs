@@ -107,8 +107,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB
             pdSyncTimeStructEntry.SyncID = s_SyncId;
             pdSyncTimeStructEntry.PTCPMasterPriority2 = s_PtcpMasterPriority2;
 
-            // These repeat the constructor values. BlockLength must be back at 0x31 before
-            // SyncDomainName is set, because that setter adds the name length to it.
+            // These repeat the constructor values.
             pdSyncTimeStructEntry.BlockLength = s_BlockLength;
             pdSyncTimeStructEntry.BlockType = s_BlockType;
             pdSyncTimeStructEntry.BlockVersion = s_BlockVersion;
