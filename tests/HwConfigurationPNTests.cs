@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.Basics.Basics;
 using Siemens.Welrator.HwConfiguration.Basics.Utilities.Addresses;
@@ -183,6 +185,33 @@ namespace Tests
             Assert.True(AddressUtility.IsAddressFree(first, 10, 8, IoType.Input));
             Assert.False(AddressUtility.IsAddressFree(second, -1, 8, IoType.Input));
         }
+        static object Pn(string type, params object[] args) => Activator.CreateInstance(typeof(Siemens.Welrator.HwConfiguration.Basics.Utilities.BlobCreator).Assembly.GetType("Siemens.Welrator.HwConfiguration.PNFunctions.Common." + type, true), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+
+        [Fact]
+        public void TheIrtFrameDataPutsPorts8To15InTheSecondTransmitPortGroup()
+        {
+            MethodInfo split = typeof(Siemens.Welrator.HwConfiguration.Basics.Utilities.BlobCreator).Assembly.GetType("Siemens.Welrator.HwConfiguration.PNFunctions.Common.SdbUtility", true).GetMethod("SplitPortsToTxPortGroups", BindingFlags.Static | BindingFlags.NonPublic);
+            var groups = (List<List<int>>)split.Invoke(null, new object[] { new List<int> { 1, 9, 15, 16 }, 3 });
+            Assert.Equal(new[] { "1", "9 15", "16" }, groups.Select(g => string.Join(" ", g)));
+        }
+
+        [Fact]
+        public void ASyncBlocksLengthMatchesItsBytesAfterARenameAndAnIocrBlockReadsItsOwnIocsCount()
+        {
+            object sync = Pn("PDSyncDataStruct");
+            PropertyInfo name = sync.GetType().GetProperty("SyncDomainName");
+            name.SetValue(sync, "syncdomain-1");
+            name.SetValue(sync, "sd2");
+            Assert.Equal(((byte[])sync.GetType().GetProperty("ToByteArray").GetValue(sync)).Length - 4, sync.GetType().GetProperty("ParaBlockLength").GetValue(sync));
+
+            // API, 1 IO data entry, reserved, 2 IOCS entries, reserved: 4 + 2 + 8 + 2 + 2 + 16 + 2 bytes.
+            byte[] block = new byte[36];
+            block[5] = 1;
+            block[17] = 2;
+            object iocr = Pn("IOCRAPISubblockStruct", block);
+            Assert.Equal(36, iocr.GetType().GetProperty("BlockLength").GetValue(iocr));
+        }
+
         [Fact]
         public void IDeviceGsdJobWritesTheWritableImRecordsForSubslotsBelow1001AndRefusesAVersionWithoutV()
         {
