@@ -77,7 +77,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
         /// <param name="properties">The properties.</param>
         /// <param name="accessCode">This  parameter is ignored.</param>
         /// <param name="newValue">The new value.</param>
-        /// <param name="checkOnly">This  parameter is ignored.</param>
+        /// <param name="checkOnly">If true only check; nothing is written.</param>
         /// <exception cref="System.ArgumentNullException"></exception>
         public void SetPn23(IInternalAttributeAccess configAttributes, IAttributeProperties properties, AttributeAccessCode accessCode, uint newValue, bool checkOnly)
         {
@@ -87,12 +87,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
 
             // Without the store service the write is dropped without error.
             IDomainDirtyFlag domainDirtyFlag = HwcnBasicsFacade.WorkingContext.DlcManager.Load("Siemens.Simatic.HwConfiguration.PNFunctions.Common.DomainDirtyFlagDlc") as IDomainDirtyFlag;
-            if(domainDirtyFlag == null)
+            if(domainDirtyFlag == null || checkOnly)
             {
                 return;
             }
 
-            // Written even when checkOnly is true, since that flag is not evaluated.
             domainDirtyFlag.SetPn23(m_CoreObject.Id, properties.Name, newValue);
         }
 
