@@ -41,7 +41,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxAddressMapping
         public short GetFirstNumberFromString(object value)
         {
             string digits = new string((value?.ToString() ?? string.Empty).SkipWhile(c => !char.IsDigit(c)).TakeWhile(char.IsDigit).ToArray());
-            return short.TryParse(digits, NumberStyles.None, CultureInfo.InvariantCulture, out short number) ? number : (short)0;
+            return short.TryParse(digits, NumberStyles.None, CultureInfo.InvariantCulture, out short number) ? number : (short)-1;
         }
 
         public int GetUnitFromString(object value)
