@@ -1098,7 +1098,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                                 if (length > submoduleMaxFrameLength - 1)
                                 {
                                     errorInfo.ErrorDescription = string.Format(CultureInfo.CurrentCulture, PNFunctions.Msg_ValidationErrorMaxSubmodulDataLength, submoduleMaxFrameLength - 1) +
-                                                                string.Format(CultureInfo.CurrentCulture, PNFunctions.Msg_ValidationErrorMaxNetQuantitativeData, validSenderFrames * submoduleMaxFrameLength);
+                                                                string.Format(CultureInfo.CurrentCulture, PNFunctions.Msg_ValidationErrorMaxNetQuantitativeData, (long)validSenderFrames * submoduleMaxFrameLength);
                                     errorInfo.ErrorState = Siemens.Automation.Basics.DataBinding.ErrorState.Error;
                                     return false;
                                 }
@@ -1106,9 +1106,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.DxTransferAreas
                                 // This covers the existing data plus the growth plus one, against
                                 // senders times frame length. For example, 8 senders with 255 each
                                 // allow 2040.
-                                if (lengthPartnerVirtualSubmodules + partnerLength + 1 > validSenderFrames * submoduleMaxFrameLength)
+                                if (lengthPartnerVirtualSubmodules + partnerLength + 1 > (long)validSenderFrames * submoduleMaxFrameLength)
                                 {
-                                    errorInfo.ErrorDescription = string.Format(CultureInfo.CurrentCulture, PNFunctions.Msg_ValidationErrorMaxNetQuantitativeData, validSenderFrames * submoduleMaxFrameLength);
+                                    errorInfo.ErrorDescription = string.Format(CultureInfo.CurrentCulture, PNFunctions.Msg_ValidationErrorMaxNetQuantitativeData, (long)validSenderFrames * submoduleMaxFrameLength);
                                     errorInfo.ErrorState = Siemens.Automation.Basics.DataBinding.ErrorState.Error;
                                     return false;
                                 }
