@@ -504,13 +504,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
         /// <summary>
         /// The block version picks the layout. 0x0100 writes slots directly, and 0x0102 groups the
         /// slots by API. Any other version adds no sub-blocks. The block is padded to a multiple of
-        /// 16 bytes. It is returned only when APICount &gt; 0, and the 0x0100 path never sets that
-        /// count.
+        /// 16 bytes. It is returned only when it holds APIs (0x0102) or slots (0x0100).
         /// </summary>
         internal static ExpectedSubmoduleDataStruct GetArConfigurationDataPlus(IPnDeviceSdbStrategyBase sdbStrategy, IList<object> modules)
         {
             var expectedSubmodule = new ExpectedSubmoduleDataStruct();
             var ArVersion = sdbStrategy.GetBlockVersion(1);
+            var slotCount = 0;
             switch (ArVersion)
             {
                 case 0x0100:
@@ -519,6 +519,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
                         var arDeviceConfigSlotStruct = GetConfigurationSlotData(module, 0, sdbStrategy);
                         expectedSubmodule.AddSubBlock(arDeviceConfigSlotStruct.ToByteArray);
                         expectedSubmodule.BlockLength += arDeviceConfigSlotStruct.SlotBlockLength;
+                        slotCount++;
                     }
                     break;
                 case 0x0102:
@@ -542,7 +543,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             {
                 expectedSubmodule.AddAlignment(new byte[alignment]);
             }
-            return expectedSubmodule.APICount > 0 ? expectedSubmodule : null;
+            return expectedSubmodule.APICount > 0 || slotCount > 0 ? expectedSubmodule : null;
         }
 
         internal static ARConfigAPIStruct GetConfigurationAPIData(long api, IPnDeviceSdbStrategyBase sdbStrategy, IList<object> modules)
