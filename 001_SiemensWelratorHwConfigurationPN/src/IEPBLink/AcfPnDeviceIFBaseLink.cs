@@ -174,6 +174,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         /// <param name="checkOnly">If true only check; if false check and set.</param>
         private void SetPnStationNumbersForUpload(IConfigObject configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, string newValue, bool checkOnly)
         {
+            if (checkOnly)
+            {
+                return;
+            }
+
             // The value goes only to the transient attribute, which is created on first use. The
             // getter above computes its result from the connectors, so a value set here is
             // returned by GenericMethod_GetStationNumbersDuringUpload and not by this getter.
