@@ -170,7 +170,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.IODevPar
     /// <param name="value">Data belongs to the IOCRBlock data record.</param>
     private void UploadIOCRData(byte[] value)
     {
-      if (value == null || value.Length < 8 || UploadStrategy == null)
+      if (value == null || value.Length < 10 || UploadStrategy == null)
       {
         return;
       }
