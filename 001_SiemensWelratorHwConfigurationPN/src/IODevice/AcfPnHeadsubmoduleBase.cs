@@ -28,8 +28,6 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice
                 return;
             if (mgr.BaseActions != null)
             {
-                // The base init runs a second time here when base actions exist.
-                base.InitAcf(mgr);
                 // Subscribing lets a pending import or migration finish once the object's init is
                 // complete.
                 mgr.BaseActions.FinalizeInit += new ActionInitEventHandler(this.FinalizeInit);
