@@ -262,7 +262,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
                 // later step has to rebuild them. A shared relation keeps its frames under the
                 // controller's key, which is why the key is chosen from hasSharedIOCR.
                 List<IPnFrameData> iOCRFramesOfDevice = pnFrameDataList[hasSharedIOCR ? controllerCoreId : coreId];
-                foreach (var iOCR in iOCRFramesOfIoDevice)
+                foreach (var iOCR in iOCRFramesOfIoDevice.ToList())
                 {
                     iOCRFramesOfDevice.Remove(iOCR);
                 }
