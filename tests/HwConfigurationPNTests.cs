@@ -307,5 +307,16 @@ namespace Tests
             Assert.Equal("OPC_1: the group's servers offer the same tags", Host.Run("hw-opc-tag-compare", "OPC_1=t1,t2", "OPC_2=t2,t1"));
             Assert.Equal("OPC_1: OPC_3 offers other tags", Host.Run("hw-opc-tag-compare", "OPC_1=t1,t2", "OPC_2=t1,t2", "OPC_3=t1"));
         }
+
+        [Fact]
+        public void AnIePbLinksUploadedIocrRecordTooShortForItsBlockCountIsLeftUnread()
+        {
+            Host.Run("hw-acfs");
+            Type link = Host.Parts.Single(p => p.GetName().Name == "001_SiemensWelratorHwConfigurationPN").GetType("Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink.AcfPnDeviceIFBaseLink", true);
+            MethodInfo set = link.GetMethod("SetIoDevParamData", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            // 8 bytes: the record format and the object UUID; the block count behind them is missing.
+            set.Invoke(Activator.CreateInstance(link, new object[] { null }), new object[] { false, new Dictionary<uint, byte[]> { [0x3102] = new byte[8] }, null });
+        }
     }
 }
