@@ -37,6 +37,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.RedundantAttribu
                 {
                     isOkay &= SetAttributeValue(attributeName, target, sourceAttributeValue);
                 }
+                (sourceAttributeValue as IDisposable)?.Dispose();
                 // With no targets the result is true.
                 return isOkay;
             }
