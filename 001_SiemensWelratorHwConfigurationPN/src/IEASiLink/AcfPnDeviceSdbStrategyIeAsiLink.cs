@@ -1546,6 +1546,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                     // if we don´t have a matching subslot, we take the first matching slot
                     else if (allObjectsInDevice.ContainsKey(slot, -1))
                         submodule = allObjectsInDevice.GetValue(slot, -1);
+                    if (submodule == null)
+                        continue;
 
                     // go on with the parameterblock offset
                     IParameterDatenblock parameterDatenblock;
