@@ -1298,16 +1298,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                     //--- Generate IO-Block for this submodule (both, IOCR and AR block).
                     if (!DeviceItemType.IsVirtual(module))
                     {
-                        // Only modules whose API matches the requested API contribute related
-                        // entries.
-                        if (module.AttributeAccess.GetAnyAttribute<uint>("PnAPI", getContext.GetNew(), 0) != api)
+                        // Only the module's own entry depends on its API; its submodules are
+                        // checked one by one below.
+                        if (module.AttributeAccess.GetAnyAttribute<uint>("PnAPI", getContext.GetNew(), 0) == api)
                         {
-                            continue;
+                            this.CreateRelatedEntries(module, slotNumber, 1, inputPnFrameData, outputPnFrameData,
+                                                     inputApiBlock,
+                                                     outputApiBlock, isAPDU);
                         }
-
-                        this.CreateRelatedEntries(module, slotNumber, 1, inputPnFrameData, outputPnFrameData,
-                                                 inputApiBlock,
-                                                 outputApiBlock, isAPDU);
                     }
                 }
 
