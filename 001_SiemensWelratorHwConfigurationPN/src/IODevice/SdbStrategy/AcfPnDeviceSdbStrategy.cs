@@ -474,12 +474,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy {
                     // A real module with its own addresses gets a subslot 1 entry before its
                     // submodules are processed.
                     if (hasDirectOrRecordDataAddress.Value && (!submodule.IsVirtual()) && (submodule.IsModule())) {
-                        // Submodules of another API are skipped with continue, which also skips
-                        // their subslot handling below.
-                        if (submodule.AttributeAccess.GetAnyAttribute<uint>("PnAPI", attrCode.GetNew(), 0) != api) {
-                            continue;
+                        // Only the module's own entry depends on its API; its submodules are
+                        // checked one by one below.
+                        if (submodule.AttributeAccess.GetAnyAttribute<uint>("PnAPI", attrCode.GetNew(), 0) == api) {
+                            this.CreateRelatedEntriesForNIOCR(submodule, slotNumber, 1, pnFrameData, iocrApi, isAPDU);
                         }
-                        this.CreateRelatedEntriesForNIOCR(submodule, slotNumber, 1, pnFrameData, iocrApi, isAPDU);
                     }
 
                     bool skipSubsub = false;
