@@ -2699,7 +2699,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
                             int cntPaddingByte = parameterStruct.ToByteArray.Length % 4;
                             if (cntPaddingByte != 0)
                             {
-                                parameterStruct.BlockLength += cntPaddingByte;
+                                parameterStruct.BlockLength += 4 - cntPaddingByte;
                             }
                         }
                     }
@@ -2835,7 +2835,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DxDevice.SdbStrategy
             int cntSDBBytes = paramDataBlockStruct.ToByteArray.Length % 4;
             if (cntSDBBytes != 0)
             {
-                paramDataBlockStruct.BlockLength += cntSDBBytes;
+                paramDataBlockStruct.BlockLength += 4 - cntSDBBytes;
             }
 
             // Add throws if a module is processed twice before the dictionary is cleared.
