@@ -977,9 +977,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Common
             int oddByte = parameterDataBlockStruct.ToByteArray.Length % 4;
             if (oddByte != 0)
             {
-                // The remainder of the length modulo 4 is added to the block length; it is not
-                // rounded up to the next multiple of 4.
-                parameterDataBlockStruct.BlockLength += oddByte;
+                // The block length is rounded up to the next multiple of 4.
+                parameterDataBlockStruct.BlockLength += 4 - oddByte;
             }
 
             if (generateParameterBlock)
