@@ -265,7 +265,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
             // are visited and expanded too.
             for (int RowIdent = 0; RowIdent < RowIdentOrder.Count; RowIdent++)
             {
-                this.ExpandRow(RowIdentOrder[RowIdent]);
+                if (IsRowCollapsed(RowIdentOrder[RowIdent]))
+                {
+                    this.ExpandRow(RowIdentOrder[RowIdent]);
+                }
             }
 
 
