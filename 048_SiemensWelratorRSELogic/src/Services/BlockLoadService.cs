@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
         public override IDlc Clone(IWorkingContext workingContext)
         {
             BlockLoadService clone = new BlockLoadService();
-            clone.Attach(this.WorkingContext);
+            clone.Attach(workingContext);
             return clone;
         }
 
