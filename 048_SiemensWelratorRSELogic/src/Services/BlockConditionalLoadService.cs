@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
         public virtual IDlc Clone(IWorkingContext workingContext)
         {
             BlockConditionalLoadService clone = new BlockConditionalLoadService();
-            clone.Attach(this.m_WorkingContext);
+            clone.Attach(workingContext);
             return clone;
         }
 
