@@ -466,13 +466,10 @@ namespace Siemens.Welrator.Rse.Logic.Services
         {
         }
 
-        /// <summary>
-        /// The clone attaches to this instance's context, not to the one passed in.
-        /// </summary>
         public IDlc Clone(IWorkingContext workingContext)
         {
             CompileLogic clone = new CompileLogic();
-            clone.Attach(this.m_WorkingContext);
+            clone.Attach(workingContext);
             return clone;
         }
 
