@@ -287,10 +287,10 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
         public IDlc Clone(IWorkingContext workingContext)
         {
-            // The clone is attached to this instance's context, not the one passed in, and
-            // PostAttach is not run on it, so it has no service provider until that is called.
+            // PostAttach is not run on the clone, so it has no service provider until that is
+            // called.
             RseCommandTarget clone = new RseCommandTarget();
-            clone.Attach(this.m_WorkingContext);
+            clone.Attach(workingContext);
             return clone;
         }
 
