@@ -144,7 +144,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		public IDlc Clone(IWorkingContext workingContext)
 		{
 			RseBusinessLogic rseBusinessLogic = new RseBusinessLogic();
-			((IDlc)rseBusinessLogic).Attach(WorkingContext);
+			((IDlc)rseBusinessLogic).Attach(workingContext);
 			return rseBusinessLogic;
 		}
 
