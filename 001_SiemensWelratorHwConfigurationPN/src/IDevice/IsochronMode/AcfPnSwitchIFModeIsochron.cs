@@ -273,6 +273,10 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 
 	private void SetPnIsoTiMin(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long newValue, bool checkOnly)
 	{
+		if (checkOnly)
+		{
+			return;
+		}
 		configAttributes.AttributeAccess.SetAnyAttribute("PnIsoTiMinCalculated", newValue);
 	}
 
@@ -285,6 +289,10 @@ public class AcfPnSwitchIFModeIsochron : AcfPnSwitchIFModeCpu
 
 	private void SetPnIsoToMin(IInternalAttributeAccess configAttributes, IAttributeProperties attributeProperties, AttributeAccessCode accessCode, long newValue, bool checkOnly)
 	{
+		if (checkOnly)
+		{
+			return;
+		}
 		// Writes through the internal access, like SetPnIsoTiMin.
 		configAttributes.AttributeAccess.SetAnyAttribute("PnIsoToMinCalculated", newValue);
 	}
