@@ -335,8 +335,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
             syncData.BlockLength = c_BlockLength;
             syncData.BlockType = c_BlockType;
             syncData.BlockVersion = c_BlockVersion;
-            // This must come after BlockLength is set, because the setter adds the name length and
-            // padding to the current BlockLength.
             syncData.SyncDomainName = "PTCPSubdomain-100";
 
             return syncData.ToByteArray;
@@ -546,10 +544,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
                     // The length is taken in characters. It matches the encoded byte count only
                     // for ASCII names.
                     SyncDomainNameLength = m_DomainName.Length;
-                    // Each assignment adds to BlockLength again, so setting the name twice grows
-                    // the length twice.
-                    int paddingbytes = BufferManager.Alignment(BlockLength + SyncDomainNameLength, 4);
-                    BlockLength += SyncDomainNameLength + paddingbytes;
+                    int paddingbytes = BufferManager.Alignment(c_BlockLength + SyncDomainNameLength, 4);
+                    BlockLength = c_BlockLength + SyncDomainNameLength + paddingbytes;
                 }
             }
 
