@@ -363,6 +363,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.DomainManagement
             {
                 actions.CreateInit -= CreateInit;
                 actions.UnregisterForEditAction(s_EditModes, EditInit);
+                actions.UnregisterForEditAction(new[] { EditModeValueEdit.AllReadableEomAttributes, EditModeValueEdit.SelectedReadableEomAttributes }, EditInitEom);
             }
             base.PrepareRemove();
         }
