@@ -198,6 +198,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
             AcfManager.ConfigObject.BaseActions.CopyInit -= OnCopyInit;
             AcfManager.ConfigObject.BaseActions.MoveInit -= OnMoveInit;
             AcfManager.ConfigObject.BaseActions.ExchangeInit -= OnExchangeInit;
+            AcfManager.ConfigObject.BaseActions.UnregisterForEditAction(new string[] { "AllReadableEomAttributes", "SelectedReadableEomAttributes" }, EditInitEom);
         }
 
         /// <summary>
