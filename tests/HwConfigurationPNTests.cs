@@ -91,6 +91,42 @@ namespace Tests
         }
 
         [Fact]
+        public void ASyncDomainGivenAControllerInterfaceFirstTakesADeviceInterfaceLinkedLater()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            facade.RegisterAcfs(SubnetData.FullName, "AcfDomainManagement");
+            facade.RegisterAcfs(DomainData.FullName, "AcfSyncDomain");
+            ICoreObject subnet = context.CreateObject(SubnetData.TypeId, null, new CreateParams());
+            CoreAttributeAccess.SetAttribute(subnet, "ConfigObjectTypeName", null, SubnetData.FullName);
+            var management = (IAcfDomainManagement)facade.GetConfigObject(subnet).AcfManager.GetAcfByName("AcfDomainManagement");
+            management.AddDomain("SD", PnDomainType.DomainTypeSync, true);
+            var domain = (ConfigObject)management.GetDomain("SD", PnDomainType.DomainTypeSync).ConfigObject;
+            var acfDomain = (AcfDomain)domain.AcfManager.GetAcfByName("AcfSyncDomain");
+            IConfigObject NewInterface(string name, uint operatingMode)
+            {
+                // An interface submodule (its type bit 13) of the operating mode.
+                ICoreObject item = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+                CoreAttributeAccess.SetAttribute(item, "Name", null, name);
+                CoreAttributeAccess.SetAttribute(item, "DeviceItemType", typeof(IDeviceItemData).FullName, 1L << 13);
+                IConfigObject configObject = facade.GetConfigObject(item);
+                configObject.AttributeAccess.SetAnyAttribute("PnIoOperatingMode", operatingMode);
+                return configObject;
+            }
+
+            acfDomain.AddIOControllerInterface(NewInterface("PLC_1", 1U));
+            // A device interface: the IO device connector lies in it.
+            IConfigObject device = NewInterface("IO device_1", 2U);
+            ICoreObject connector = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, device.CoreObject, new CreateParams());
+            CoreAttributeAccess.SetAttribute(connector, "DeviceItemType", typeof(IDeviceItemData).FullName, 1L << 16);
+            device.CoreObject.AddLink(DeviceItemData.Elements, connector);
+            domain.AddLink((int)DomainData.InterfaceSubmodules, device);
+
+            Assert.Contains(device.CoreObject, acfDomain.IODeviceInterfaces);
+        }
+
+        [Fact]
         public void MrpRolesJobFindsTheRingAndReportsASecondManager()
         {
             Assert.Equal(Lines(
