@@ -542,7 +542,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
 				ref programCycleOB);
 
 			// Only the "does not exist" case triggers a search by class; a successful direct
-			// lookup returns immediately without adding a link, and any other error is returned.
+			// lookup is linked as found, and any other error is returned.
 			if (errRet.Code == OnlineErrorCode.Error_ObjectDoesNotExist)
 			{
 				// no program cycle found under its fixed id, search for it by its class.
@@ -570,7 +570,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
 				}
 				programCycleOB = foundObjects[0];
 			}
-			else
+			else if (errRet.Failed)
 			{
 				return errRet;
 			}
