@@ -106,11 +106,22 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v02
         {
             CoreXmlBlob esBlob = codeBlockData.ModelAccess.CompilerSettings;
 
-            Stream blobStream = esBlob.GetStream(BlobMode.ReadMode);
-            // Reads the blob in one call with the full stream length as size, so the array is as
-            // long as the stream.
-            byte[] arr = new byte[blobStream.Length];
-            blobStream.Read(arr, 0, (int)blobStream.Length);
+            byte[] arr;
+            using (Stream blobStream = esBlob.GetStream(BlobMode.ReadMode))
+            {
+                // Reads the blob until the array, which is as long as the stream, is filled.
+                arr = new byte[blobStream.Length];
+                int offset = 0;
+                while (offset < arr.Length)
+                {
+                    int read = blobStream.Read(arr, offset, arr.Length - offset);
+                    if (read <= 0)
+                    {
+                        break;
+                    }
+                    offset += read;
+                }
+            }
 
             arr = transformator.IfrManager.CompressByteArray(Siemens.Welrator.PlcLanguages.PLInterface.DictTypes.CompilerSettings, arr);
             return arr;
