@@ -182,11 +182,14 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v03
 				foreach (IIECPLOnlineExtensionHook hook in plusDownloadHooks)
 				{
 					IList<HookDownloadAction> currentHookDownloadActions;
-					// A failing hook does not stop the loop, but its error stays in err, and the
-					// last hook's result decides whether the hash below is written and what is
-					// returned.
-					err = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out currentHookDownloadActions);
-					if (err.Succeeded && currentHookDownloadActions != null && currentHookDownloadActions.Count != 0)
+					// A failing hook does not stop the loop, but the first hook error is kept in
+					// err and decides whether the hash below is written and what is returned.
+					Error hookErr = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out currentHookDownloadActions);
+					if (err.Succeeded)
+					{
+						err = hookErr;
+					}
+					if (hookErr.Succeeded && currentHookDownloadActions != null && currentHookDownloadActions.Count != 0)
 					{
 						if (hookDownloadActions == null)
 						{
