@@ -152,8 +152,12 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v04
                 IList<IList<HookDownloadAction>> actions = null;
                 foreach (IIECPLOnlineExtensionHook hook in hooks)
                 {
-                    result = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out IList<HookDownloadAction> actionsOfOneHook);
-                    if (result.Succeeded &&
+                    Error hookResult = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out IList<HookDownloadAction> actionsOfOneHook);
+                    if (result.Succeeded)
+                    {
+                        result = hookResult;
+                    }
+                    if (hookResult.Succeeded &&
                         actionsOfOneHook != null &&
                         actionsOfOneHook.Count > 0)
                     {
