@@ -204,11 +204,15 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v06
                 foreach (var hook2 in hooks)
                 {
                     IList<HookDownloadAction> returnActions;
-                    // Each hook overwrites omspError, so only the result of the last hook reaches
-                    // the hash step below; an earlier hook failure followed by a success is not
-                    // reported.
-                    omspError = hook2.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out returnActions);
-                    if (omspError.Succeeded && returnActions != null && returnActions.Count > 0)
+                    // The first hook failure is kept in omspError and reaches the hash step below;
+                    // later hook results do not replace it.
+                    OMSPlus.Managed.Error hookError = hook2.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out returnActions);
+                    if (omspError.Succeeded)
+                    {
+                        omspError = hookError;
+                    }
+
+                    if (hookError.Succeeded && returnActions != null && returnActions.Count > 0)
                     {
                         if (actions == null)
                         {
@@ -221,7 +225,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v06
             }
 
             // The attribute hash is stored only for objects of class 2547 and only when the
-            // preceding steps succeeded, so a failing last hook skips it and is returned below.
+            // preceding steps succeeded, so a failing hook skips it and is returned below.
             if (omspError.Succeeded && splAsObject.IsClass(2547u))
             {
                 byte[] hash = splAsObject.GetBlockAttributesHash();
