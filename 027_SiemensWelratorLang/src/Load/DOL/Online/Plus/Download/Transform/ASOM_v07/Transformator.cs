@@ -156,12 +156,15 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v07
 
                 foreach (var hook in iecPlHooks)
                 {
-                    // Each hook overwrites failAssert, so the later check sees the result of the
-                    // last hook only.
-                    failAssert = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject,
+                    // The first failing hook's result is kept, so the later check sees that failure.
+                    var hookResult = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject,
                         out var actions);
+                    if (failAssert.Succeeded)
+                    {
+                        failAssert = hookResult;
+                    }
                     // Empty or null action lists are not stored.
-                    if (failAssert.Succeeded && actions != null && actions.Count > 0)
+                    if (hookResult.Succeeded && actions != null && actions.Count > 0)
                     {
                         if (storedDownloadActions == null)
                         {
