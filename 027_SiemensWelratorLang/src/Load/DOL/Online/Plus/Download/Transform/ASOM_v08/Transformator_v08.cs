@@ -133,13 +133,16 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v08
                 foreach (var hook in hooks)
                 {
                     IList<HookDownloadAction> actions;
-                    // Each hook overwrites error, so only the last hook's result reaches the
-                    // checks below. A failed hook's actions are dropped, but the loop still goes
-                    // on to the next hook.
-                    error = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out actions);
+                    // A failed hook's actions are dropped, and the first hook failure stays in
+                    // error for the checks below; the loop still goes on to the next hook.
+                    var hookError = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out actions);
+                    if (error.Succeeded)
+                    {
+                        error = hookError;
+                    }
                     // If CompleteDownloadBlock has returned successfull insert download actions into queue.
                     // Warning or fault will be catched later
-                    if (error.Succeeded && actions != null && actions.Count != 0)
+                    if (hookError.Succeeded && actions != null && actions.Count != 0)
                     {
                         if (downloadActions == null)
                         {
@@ -151,7 +154,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v08
             }
 
             // Only objects of class 2547 get their block attribute hash written to attribute 7949.
-            // This step is skipped when the last hook reported failure.
+            // This step is skipped when a hook reported failure.
             if (error.Succeeded && splAsObject.IsClass(2547u))
             {
                 byte[] hashValue = splAsObject.GetBlockAttributesHash();
