@@ -212,16 +212,20 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v09
                 System.Collections.Generic.IList<System.Collections.Generic.IList<HookDownloadAction>> hookActions = null;
 
                 // Every collected hook runs even if an earlier one failed. transformationResult
-                // ends up holding the last hook's result, and that result gates the steps below.
+                // ends up holding the first failed hook's result, and that result gates the steps below.
                 foreach (IIECPLOnlineExtensionHook hook in extensionHooks)
                 {
                     System.Collections.Generic.IList<HookDownloadAction> hookAction;
-                    transformationResult = hook.CompleteDownloadBlock(ClientSession,
+                    var hookResult = hook.CompleteDownloadBlock(ClientSession,
                                                                 splAsObject.RID,
                                                                 esObject, out hookAction);
+                    if (transformationResult.Succeeded)
+                    {
+                        transformationResult = hookResult;
+                    }
                     // Actions are kept only from hooks that succeeded and returned at least one
                     // action.
-                    if (transformationResult.Succeeded && hookAction != null && hookAction.Count > 0)
+                    if (hookResult.Succeeded && hookAction != null && hookAction.Count > 0)
                     {
                         if (hookActions == null)
                         {
