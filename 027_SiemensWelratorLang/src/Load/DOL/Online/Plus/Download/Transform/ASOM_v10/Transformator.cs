@@ -174,11 +174,15 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v10
                 foreach (var extensionHook in hooks)
                 {
                     
-                    // Each hook overwrites err, so only the last hook's result decides whether the
-                    // hash step runs; an earlier hook failure is hidden when a later one succeeds.
-                    err = extensionHook.CompleteDownloadBlock(this.ClientSession, splAsObject.RID, esObject,
+                    // The first hook failure is kept in err and decides whether the hash step runs;
+                    // later hooks still run.
+                    Error hookErr = extensionHook.CompleteDownloadBlock(this.ClientSession, splAsObject.RID, esObject,
                         out var hookDownloadActions);
-                    if (err.Succeeded && hookDownloadActions != null && hookDownloadActions.Count > 0)
+                    if (err.Succeeded)
+                    {
+                        err = hookErr;
+                    }
+                    if (hookErr.Succeeded && hookDownloadActions != null && hookDownloadActions.Count > 0)
                     {
                         if (completeDownloadHooksList == null)
                         {
