@@ -264,11 +264,14 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v11
                 foreach (IIECPLOnlineExtensionHook hook in hooks)
                 {
                     IList<HookDownloadAction> hookDownloadActions;
-                    // Each hook overwrites transformError, so only the last hook's result reaches
-                    // the hash step and the final return; an earlier hook failure can be hidden by
-                    // a later success.
-                    transformError = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out hookDownloadActions);
-                    if (transformError.Succeeded && (hookDownloadActions != null) && (hookDownloadActions.Count != 0))
+                    // The first hook failure is kept in transformError, so it reaches the final
+                    // return and the hash step is skipped.
+                    var hookError = hook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out hookDownloadActions);
+                    if (transformError.Succeeded)
+                    {
+                        transformError = hookError;
+                    }
+                    if (hookError.Succeeded && (hookDownloadActions != null) && (hookDownloadActions.Count != 0))
                     {
                         if (collectedHookDownloadActions == null)
                         {
