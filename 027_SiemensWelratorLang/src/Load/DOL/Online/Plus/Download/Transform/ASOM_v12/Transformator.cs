@@ -200,15 +200,19 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v12
                 //BRIVOBEX-61839 - End
                 
                 IList<IList<HookDownloadAction>> actions = null;
-                // A failing hook does not stop the loop, but its error stays in error and blocks
-                // the hash step unless a later hook succeeds.
+                // A failing hook does not stop the loop, and its error stays in error and blocks
+                // the hash step even if a later hook succeeds.
                 foreach (IIECPLOnlineExtensionHook iecplOnlineExtensionHook in extensionList)
                 {
                     IList<HookDownloadAction> newActions;
-                    error = iecplOnlineExtensionHook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out newActions);
+                    Error hookError = iecplOnlineExtensionHook.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out newActions);
+                    if (error.Succeeded)
+                    {
+                        error = hookError;
+                    }
                     // Empty or null action lists are dropped, and actions stays null until at
                     // least one hook returns actions.
-                    if (error.Succeeded && newActions != null && newActions.Count > 0)
+                    if (hookError.Succeeded && newActions != null && newActions.Count > 0)
                     {
                         if (actions == null)
                         {
