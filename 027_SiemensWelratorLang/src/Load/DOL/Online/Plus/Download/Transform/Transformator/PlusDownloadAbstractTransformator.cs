@@ -277,9 +277,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                     return (dar, null);
                 }
 
-                // Add throws if the key is still present, that is for any case other than the
-                // removals above, when the online container already holds this document.
-                documentsDictionary.Add(document.Key, dataSerialized);
+                // An entry the online container already holds for this document is replaced.
+                documentsDictionary[document.Key] = dataSerialized;
             }
 
             return (DataAccessResult.Success(), documentsDictionary);
@@ -1167,6 +1166,10 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
 
                     asObject.Name = ESSourceInfoName.CreateFromOnlineRid(onlineRidConstant);
                 }
+                else if (error.Failed)
+                {
+                    return error;
+                }
 
                 error = EStoAS(null, SPLOMSPlusObject.Create(ref asObject, false));
                 if (error.Failed)
@@ -1392,7 +1395,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.Transfor
                 // If the object is missing, or is a data block with value that
                 // RemoveDBWithValueActual has just deleted, it is recreated. The short-circuit
                 // means RemoveDBWithValueActual is only called when the lookup returned an object.
-                if ((int)error.Code == NoSuchObjectIdError || RemoveDBWithValueActual(asObject))
+                if ((int)error.Code == NoSuchObjectIdError || (error.Succeeded && RemoveDBWithValueActual(asObject)))
                 {
                     error = CreateBlock(esObject, ref asObject);
                     // A class rid of 0 makes CreateBlock return this code; such blocks are
