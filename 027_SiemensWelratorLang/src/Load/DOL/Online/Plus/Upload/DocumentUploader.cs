@@ -143,10 +143,15 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload
                 return null;
             }
 
+            // If any entry has no content, the method returns null before creating any document.
+            if (documents.Any(document => !fileContents.ContainsKey(document.Key)))
+            {
+                return null;
+            }
+
             var documentService = DocumentUtilities.Instance.GetDocumentService(m_PlusLoadContext.LoadConnection.OfflineTarget);
             var offlineDocumentCoreObjects = new List<ICoreObject>();
-            // Documents are created one after another. If one entry has no content, the method
-            // returns null, and documents created before it stay in the project.
+            // Documents are created one after another.
             foreach (var document in documents)
             {
                 var path = DocumentUtilities.Instance.ExpandPath(document);
@@ -345,9 +350,8 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload
                 var tmp = offlineDocuments.Where(offlineDocument =>
                 {
                     // Path segments are joined with "/". For example, ["Docs", "Sub"] gives
-                    // "Docs/Sub". Aggregate without a seed throws when a document has an empty
-                    // path.
-                    var offlinePath = offlineDocument.Path.Aggregate((current, p) => current + "/" + p);
+                    // "Docs/Sub". An empty path gives an empty string.
+                    var offlinePath = string.Join("/", offlineDocument.Path);
                     return offlineDocument.Name == document.DocumentName && offlinePath == document.Path;
                 }).Select(offlineDocument => documentHandleService.TryGetDocumentHandle(offlineDocument.Id));
                 allOfflineDocumentObjectsToBeUploaded.AddRange(tmp);
