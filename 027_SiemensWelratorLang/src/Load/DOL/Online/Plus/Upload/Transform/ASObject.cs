@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform
     }
 
     /// <summary>
-    /// The attributes of the P area's AS object (the upload's PQPN range) the upload reads: its remanence. The value is the stand-in
+    /// The attributes of the EA area's AS object (the upload's QPB range) the upload reads: its remanence. The value is the stand-in
     /// controller's (no file gives the device's): an id no other attribute or object of the stand-in and the loader holds.
     /// </summary>
     public enum ASO_QPB_Attribute : uint
@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform
     }
 
     /// <summary>
-    /// The attributes of the EA area's AS object (the upload's QPB range) the upload reads: its remanence. The value is the stand-in
+    /// The attributes of the P area's AS object (the upload's PQPN range) the upload reads: its remanence. The value is the stand-in
     /// controller's (no file gives the device's): an id no other attribute or object of the stand-in and the loader holds.
     /// </summary>
     public enum ASO_QPN_Attribute : uint

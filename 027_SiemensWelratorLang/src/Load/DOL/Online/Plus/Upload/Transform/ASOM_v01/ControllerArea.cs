@@ -149,7 +149,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v01
                     addressRangeType = SimaticAddressRange.PQPN;
 
                     ushort iRemanenceQb;
-                    (ret, iRemanenceQb) = splAsObject.TryGetData<ushort>((uint) ASO_QPB_Attribute.Remanence);
+                    (ret, iRemanenceQb) = splAsObject.TryGetData<ushort>((uint) ASO_QPN_Attribute.Remanence);
 
                     if (ret.Failed)
                         return ret.ToOmspError();
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v01
                     addressRangeType = SimaticAddressRange.QPB;
 
                     ushort iRemanenceIb;
-                    (ret, iRemanenceIb) = splAsObject.TryGetData<ushort>((uint) ASO_QPN_Attribute.Remanence);
+                    (ret, iRemanenceIb) = splAsObject.TryGetData<ushort>((uint) ASO_QPB_Attribute.Remanence);
 
                     if (ret.Failed)
                         return ret.ToOmspError();
