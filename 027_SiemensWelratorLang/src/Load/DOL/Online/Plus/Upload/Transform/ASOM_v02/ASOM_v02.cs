@@ -938,7 +938,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v02
                 (result, pip) = splAsObject.TryGetData<byte[]>(Constants.SynchronousCycleOB_PIP);
                 if (result.Failed)
                     return result.ToOmspError();
-                else if (error.CompleteCode != Constants.cc_ACCES_NOT_REQUIRED_SPL)
+                else if (result.ToOmspError().CompleteCode != Constants.cc_ACCES_NOT_REQUIRED_SPL)
                 {
                     List<UInt32> pipList = new List<uint>();
 
