@@ -109,7 +109,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v03
                 (result, dataCycleThreshold) = splAsObject.TryGetData<byte>(2076u);
                 if (result.Failed)
                     return result.ToOmspError();
-                else if (result.ToOmspError().Code != ErrorCode.UserNotPresentInConfiguration)
+                else if (result.ToOmspError().CompleteCode != 10L)
                     esInitializer.SetAttributeValue(typeof(IOrganizationBlockEventDataAttributes),
                         "Threshold", (int)dataCycleThreshold);
             }
