@@ -48,11 +48,17 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v04 {
             // The transformator must be a PlusUploadAbstractTransformator, or the cast throws. The
             // block runs only when the download is set to synchronise first.
             if (((IMDDPlusServiceDownload)((PlusUploadAbstractTransformator)transformator).LoadContextData.MddService.DownloadAttributes).SyncBeforeDownload) {
-                // Only the timestamp value is read here. The read result is not checked, unlike in
-                // the sibling transformers.
-                ulong plcTime = (ulong)splAsObject.TryGetData<Timestamp>(8067u).Item2.Int64Value;
-                DateTime downloadTime = DateTimeExtensions.ConvertPLCToESTime(plcTime);
-                esInitializer.SetAttributeValue(typeof(IExpandoInformationData), "DownloadTime", downloadTime);
+                // The timestamp is read and its result is checked before the download time is set;
+                // code 10 leaves it unset.
+                var readResult = splAsObject.TryGetData<Timestamp>(8067u);
+                if (readResult.Item1.Failed) {
+                    return readResult.Item1.ToOmspError();
+                }
+                if (readResult.Item1.ToOmspError().CompleteCode != 10) {
+                    ulong plcTime = (ulong)readResult.Item2.Int64Value;
+                    DateTime downloadTime = DateTimeExtensions.ConvertPLCToESTime(plcTime);
+                    esInitializer.SetAttributeValue(typeof(IExpandoInformationData), "DownloadTime", downloadTime);
+                }
             }
 
             return rtError;
