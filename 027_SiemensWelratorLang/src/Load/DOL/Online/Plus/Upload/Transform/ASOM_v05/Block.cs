@@ -48,9 +48,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v05
                 var result = valueGetResult.Item1;
                 bool blockUsesWA = valueGetResult.Item2;
 
-                // A failed read aborts the conversion. A NotSet status means the attribute is
+                // A failed read other than NotSet aborts the conversion. A NotSet status means the attribute is
                 // absent, and ResourceHandling is then left untouched.
-                if (result.Failed)
+                if (result.Failed && result.ToOmspError().Code != Siemens.Automation.OMSPlus.Managed.ErrorCode.NotSet)
                     return result.ToOmspError();
 
                 // ignore the error we get if the block does not use WA at all.
