@@ -173,7 +173,7 @@ namespace Siemens.Welrator.Lang.Load.DOL
                 {
                     var onlineObject = onlineService.FindOnlineObject(loadObject);
                     // An offline document with no online counterpart is dropped silently.
-                    if (onlineObject != null)
+                    if (onlineObject != null && !m_PlusLoadContext.LoadData.ObjectsToLoad.Contains(onlineObject))
                     {
                         m_PlusLoadContext.LoadData.ObjectsToLoad.Add(onlineObject);
                     }
