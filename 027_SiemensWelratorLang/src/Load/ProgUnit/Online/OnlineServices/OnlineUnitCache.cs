@@ -1045,7 +1045,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
 
             // The tag table service is notified after every observer event, including events that
             // changed nothing above.
-            TagTableService.NotifyOnlineContentUpdated(CoreObject);
+            TagTableService?.NotifyOnlineContentUpdated(CoreObject);
         }
         #endregion internal helpers
     }
