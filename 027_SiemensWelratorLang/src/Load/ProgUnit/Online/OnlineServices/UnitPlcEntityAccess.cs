@@ -519,9 +519,9 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
             }
 
             PlcEntityUnitTargetProvider tmpOfflineInfo = offlinePlcEntity.GetEntityProvider<PlcEntityUnitTargetProvider>();
-            // Data is dereferenced without a null-conditional here, unlike in the system block
-            // analysis, so a provider with null Data throws NullReferenceException.
-            if (tmpOfflineInfo?.Data.SystemObjectContainer == null)
+            // Data is checked with a null-conditional here, as in the system block analysis, so a
+            // provider with null Data returns false.
+            if (tmpOfflineInfo?.Data?.SystemObjectContainer == null)
             {
                 return false;
             }
@@ -529,7 +529,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
             PlcEntityUnitTargetProvider tmpOnlineInfo = onlinePlcEntity.GetEntityProvider<PlcEntityUnitTargetProvider>();
 
             // Compare the named value type entities
-            if (tmpOnlineInfo?.Data.SystemObjectContainer == null)
+            if (tmpOnlineInfo?.Data?.SystemObjectContainer == null)
             {
                 // Without online system objects, all offline named value types count as new, so
                 // nothing is reported and no download is flagged.
@@ -704,7 +704,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
             var tmpPlcRelationMap = new Dictionary<string, IList<string>>();
             plcObjectReferencingUnitsMap = tmpPlcRelationMap;
 
-            PlcEntityUnitTargetProvider tmpOfflineInfo = offlinePlcEntity.GetEntityProvider<PlcEntityUnitTargetProvider>();
+            PlcEntityUnitTargetProvider tmpOfflineInfo = offlinePlcEntity?.GetEntityProvider<PlcEntityUnitTargetProvider>();
             if (tmpOfflineInfo?.Data == null)
             {
                 return false;
@@ -714,14 +714,14 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
             if (unitsToBeDownloaded.Contains(string.Empty))
             {
                 // Collect the info of all units
-                var tmpOfflineUnits = tmpOfflineInfo.Data.UnitContainer.Units;
+                var tmpOfflineUnits = tmpOfflineInfo.Data.UnitContainer?.Units ?? Enumerable.Empty<VelvoTroUnit>();
                 foreach (VelvoTroUnit tmpOfflineUnit in tmpOfflineUnits)
                 {
                     AddPlcRelation(tmpOfflineUnit, ref tmpPlcRelationMap);
                 }
 
                 PlcEntityUnitTargetProvider tmpOnlineInfo = onlinePlcEntity.GetEntityProvider<PlcEntityUnitTargetProvider>();
-                if (tmpOnlineInfo?.Data != null)
+                if (tmpOnlineInfo?.Data?.UnitContainer != null)
                 {
                     var tmpOnlineUnits = tmpOnlineInfo.Data.UnitContainer.Units;
 
@@ -1369,9 +1369,9 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.OnlineServices
                     IEnumerable<VelvoTroUnitReference> timerAndCounterReferences = tmpUnitEntity.UnitReferences.References.Where(x => x.Type == PlcUnitReferenceTargetType.Timer || x.Type == PlcUnitReferenceTargetType.Counter);
                     if (timerAndCounterReferences.Any())
                     {
-                        // SelectMany throws when a reference has null ReferencedElements, because
-                        // the selector then returns null.
-                        unitsReferencingMe.Add((tmpUnitEntity.Name, timerAndCounterReferences.SelectMany(x => x.ReferencedElements?.Select(int.Parse))));
+                        // A reference with null ReferencedElements contributes no elements to the
+                        // sequence.
+                        unitsReferencingMe.Add((tmpUnitEntity.Name, timerAndCounterReferences.SelectMany(x => x.ReferencedElements?.Select(int.Parse) ?? Enumerable.Empty<int>())));
                     }
                 }
             }
