@@ -205,8 +205,8 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity.PlcContent
             plcSystemConstant.Name = systemTag.Name;
             plcSystemConstant.ModifiedTime = systemTag.ModifiedTime;
             // When the tag table has no unit code element, the hosting unit becomes the empty
-            // name. A code element whose Unit is null is not guarded.
-            plcSystemConstant.HostingUnit = m_CoreExtensionAccessor.GetUnitService<ISplSwUnitCodeElement>(systemTag.TagTable)?.Unit.Name ?? string.Empty;
+            // name. A code element whose Unit is null also gives the empty name.
+            plcSystemConstant.HostingUnit = m_CoreExtensionAccessor.GetUnitService<ISplSwUnitCodeElement>(systemTag.TagTable)?.Unit?.Name ?? string.Empty;
 
             return plcSystemConstant;
         }
