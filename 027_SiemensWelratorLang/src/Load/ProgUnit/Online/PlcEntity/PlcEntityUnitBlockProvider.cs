@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
             // below.
             Data = new PlcBlockUnit
             {
-                UnitName = splUnitCodeElement.Unit.Name,
+                UnitName = splUnitCodeElement.Unit?.Name,
                 UnitAccess = splUnitCodeElement.AccessQualifier.ToString(),
                 TypeGuid = "",
             };
