@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
                 {
                     // Handlers that are not unit code elements contribute no unit name.
                     var handlerUnit = m_CoreExtensionAccessor.GetUnitService<ISplSwUnitCodeElement>(handler);
-                    if (handlerUnit != null)
+                    if (handlerUnit?.Unit != null)
                     {
                         var unitName = handlerUnit.Unit.Name;
                         if (!unitNames.Contains(unitName))
