@@ -143,9 +143,6 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
             var semanticTree = m_SemanticTreeFactory.CreateSemanticTree(GetSplSwTarget(unit.CoreObject.GetTarget()), false);
 
             var reverseReferences = new Dictionary<ISplSwUnit, HashSet<OnlineID>>();
-            // The cache entry is added before it is filled, so any unit that ends up using nothing
-            // gets an empty result on later calls instead of a new calculation.
-            m_RelationCache.Add(referencedObject, reverseReferences);
 
             IEnumerable<ISplSwUnitCodeElement> blocks;
             IEnumerable<ISplSwUnitCodeElement> dataBlocks;
@@ -193,6 +190,10 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
                         foreach (var reference in referenceBy)
                         {
                             var usingElement = GetCoreObjectFromDeclaration(reference.ParentDeclaration);
+                            if (usingElement == null)
+                            {
+                                continue;
+                            }
                             var usingUnit = GetUnit(usingElement, unit.Manager);
                             AddToReferenceTargetUsageInfo(reverseReferences, new NamedValueTypeID(namedValueType), usingUnit);
                         }
@@ -230,6 +231,10 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
             }
 
 
+            // The cache entry is added once it is filled, so any unit that ends up using nothing
+            // gets an empty result on later calls instead of a new calculation.
+            m_RelationCache.Add(referencedObject, reverseReferences);
+
             // The result is read back from the cache rather than from the local dictionary, which
             // is the same instance added above.
             if (!m_RelationCache[referencedObject].TryGetValue(unit, out var ids))
@@ -244,10 +249,10 @@ namespace Siemens.Welrator.Lang.Load.ProgUnit.Online.PlcEntity
         {
             var provider = m_SemanticTreeFactory.GetDeclarationDataProvider(declaration.DeclarationDataProviderId);
             var resolver = provider.GetService<IBusinessLogicResolver>();
-            // Only the resolver is checked for null; if the declaration has no business logic
-            // object, reading CoreObject throws.
+            // Without a resolver or a business logic object for the declaration, no core object
+            // is returned.
             var pl = resolver?.GetBusinessLogic<IIECPLObject>(declaration);
-            return pl.CoreObject;
+            return pl?.CoreObject;
         }
 
         private static SplSwTarget GetSplSwTarget(ICoreObject controllerTarget)
