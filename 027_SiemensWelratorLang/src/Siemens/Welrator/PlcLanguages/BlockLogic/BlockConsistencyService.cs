@@ -101,6 +101,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         private IOamBlockDirectory m_BlockDirectory;
         private ILoadConditionService m_LoadConditionService;
         private ICardReaderService m_CardReaderService;
+        private IEpromS7BlocksDrive m_UploadBlocksDrive;
 	    
 		#endregion
 
@@ -1588,6 +1589,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 	        // building instructions.
 	        if (missingProductsAsString != null)
 	        {
+				if (epromBlocksDrive != null) CardReaderService.CloseDrive(epromBlocksDrive);
 				var category = ILoadMessageHeadline["NotAllProductsInstalleds"];
 		        if (category != null)
 		        {
@@ -1651,6 +1653,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					category.AddMessage(null, MessageServiceId, "BL_DOWNLOAD_DUPLICATE_ADDRESS", null);
 				}	
                 loadableBlocks.Dispose();
+                if (epromBlocksDrive != null) CardReaderService.CloseDrive(epromBlocksDrive);
 				return;
 			}
 
@@ -1678,6 +1681,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						category.AddMessage(null, MessageServiceId, "BL_DOWNLOAD_EDITORPROHIBITION", null);
 	                }						
 		            loadableBlocks.Dispose();
+		            if (epromBlocksDrive != null) CardReaderService.CloseDrive(epromBlocksDrive);
 		            return;
 		        }
             }
@@ -2187,6 +2191,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             finally
             {
                 XRefDataSourceServiceCoordinator.EnableXRefSync(WorkingContext);
+                if (m_UploadBlocksDrive != null)
+                {
+                    CardReaderService.CloseDrive(m_UploadBlocksDrive);
+                    m_UploadBlocksDrive = null;
+                }
             }
             return true;
         }
@@ -2281,8 +2290,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IOamBlockDirectory blockList;
             if (m_LoadConnection.CardReaderSlot != null)
             {
-                IEpromS7BlocksDrive epromBlocksDrive = CardReaderService.GetDrive(m_LoadConnection.CardReaderSlot);
-                blockList = epromBlocksDrive.Blocks;
+                m_UploadBlocksDrive = CardReaderService.GetDrive(m_LoadConnection.CardReaderSlot);
+                blockList = m_UploadBlocksDrive.Blocks;
             }
             else
             {
@@ -2583,6 +2592,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                          GetLinkedObjectsFlags.ExcludeTRefs);
 
             // Don't consider synchronized objects
+            var synchronizedObjects = new List<ICoreObject>();
             foreach (ICoreObject currentObject in linkedObjs)
             {
                 if (currentObject == null)
@@ -2598,9 +2608,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (results.OwnCompareState == OnlineCompareState.Synchron ||
                     results.OwnCompareState == OnlineCompareState.NotCheckedInSynchron)
                 {
-                    linkedObjs.Add(linkedObject);
+                    synchronizedObjects.Add(currentObject);
                 }
             }
+            linkedObjs.RemoveRange(synchronizedObjects.ToArray());
             return linkedObjs;
         }
 
