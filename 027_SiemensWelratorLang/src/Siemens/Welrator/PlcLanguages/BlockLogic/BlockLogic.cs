@@ -383,6 +383,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         string substName = co.SubstituteName;
         string substType = co.SubstituteObjectSubType;
         bool substituteNotFound = true;
+        bool isOnlineTechDb = tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineTechnologicalDataBlockData.FullName);
+        bool isOnlineDb = tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineDataBlockData.FullName);
+        bool isOnlineCodeBlock = tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineCodeBlockData.FullName);
+        bool isOnlineUserType = tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineUserTypeData.FullName);
         // The reference is deleted before a replacement is looked for or created. After this point
         // only the values captured above may be used.
         tRefs[i - 1].Delete();
@@ -441,7 +445,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         }
         // The technological data block type is tested before the plain online data block type. A
         // reference matching both takes this branch and gets a TechnologicalDataBlockData type.
-        if (tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineTechnologicalDataBlockData.FullName))
+        if (isOnlineTechDb)
         {
           Automation.ObjectFrame.Meta.IObjectTypeInfo typeInfo =
             parents[i - 1].Context.Meta.GetObjectType(Lang.Model.Blocks.TechnologicalDataBlockData.FullName);
@@ -469,7 +473,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             tMatch.AddLinks(Lang.Model.Blocks.OnlineDataBlockData.GeneratedFromMaster, generatedBy);
           }
         }
-        else if (tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineDataBlockData.FullName))
+        else if (isOnlineDb)
         {
           Automation.ObjectFrame.Meta.IObjectTypeInfo typeInfo =
             parents[i - 1].Context.Meta.GetObjectType(Lang.Model.Blocks.DataBlockData.FullName);
@@ -493,7 +497,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             tMatch.AddLinks(Lang.Model.Blocks.OnlineDataBlockData.GeneratedFromMaster, generatedBy);
           }
         }
-        else if (tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineCodeBlockData.FullName))
+        else if (isOnlineCodeBlock)
         {
           Automation.ObjectFrame.Meta.IObjectTypeInfo typeInfo =
             parents[i - 1].Context.Meta.GetObjectType(Lang.Model.Blocks.CodeBlockData.FullName);
@@ -512,7 +516,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
           // links.
           tMatch.AddLinks(Lang.Model.Idents.TypeOperandData.InRelations.SWObjectData2TypeOperandData, usingBlocks);
         }
-        else if (tRefs[i - 1].IsTypeOf(Lang.Model.Blocks.OnlineUserTypeData.FullName))
+        else if (isOnlineUserType)
         {
           Automation.ObjectFrame.Meta.IObjectTypeInfo typeInfo =
             parents[i - 1].Context.Meta.GetObjectType(Lang.Model.Blocks.UserTypeData.FullName);
