@@ -249,8 +249,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Browsables
 			// and resubscribes to the deleted event.
 			if (e.StateTransition == OnlineStateTransition.ConnectionClosed)
 			{
-				// The deleted-event subscription for this target is not removed here. A later read
-				// adds another one when it recreates the entry.
+				// The deleted-event subscription for this target is removed together with the entry.
+				// A later read adds it again when it recreates the entry.
+				UnSubscribeFromObjectDeletedEvent(e.OnlineTarget);
 				m_Cache.Remove(e.OnlineTarget);
 			}
 		}
