@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Drawing.Design;
 using System.Globalization;
 using Siemens.Automation.Basics.Browsing;
 using Siemens.Automation.Basics.DataBinding;
@@ -43,7 +44,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Browsables.PropertyAda
 
 		public virtual TypeConverter TypeConverter => TypeDescriptor.GetConverter(PropertyType);
 
-		public virtual object TypeEditor => TypeDescriptor.GetEditor(PropertyType, PropertyType);
+		public virtual object TypeEditor => TypeDescriptor.GetEditor(PropertyType, typeof(UITypeEditor));
 
 		public virtual bool ReadOnly => true;
 
