@@ -99,10 +99,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
         protected bool ShowFeedBackMessage(object errorState)
         {
-            // With no feedback context the result counts as a failure, so the caller returns -1
-            // even when every deletion succeeded.
+            // With no feedback context no message is shown, and only a nonzero error code counts
+            // as a failure.
             if (OnlineServiceHelper.FeedbackContext == null)
-                return true;
+                return !(errorState is int) || (int)errorState != 0;
 
             // DeleteBlocks returns an object so that overrides can use other result types; this
             // class accepts only the int error code it produces itself.
