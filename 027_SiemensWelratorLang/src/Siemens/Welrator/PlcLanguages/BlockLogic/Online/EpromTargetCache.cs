@@ -181,7 +181,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     internal override IAsyncResult BeginUpdateDependantOnlineObjects(IObjectTypeInfoCollection desiredTypes, AsyncCallback callback, object state)
     {
       // While a read is running, the new request is only queued; it is marked completed when the
-      // running read finishes successfully.
+      // running read finishes.
       if (AsyncRead.IsBusy)
       {
         var queuedReq = new AsyncRequest(ControllerTarget, desiredTypes, callback, state);
@@ -226,8 +226,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       {
         AsyncRequest request = e.Result as AsyncRequest;
 
-        // On failure the queued requests stay in the list and are not marked completed.
-        if (request.OnlineErrorState == OnlineErrorState.Success)
+        // The queued requests are marked completed with the read result, whether it succeeded or not.
+        if (request != null)
         {
           lock (m_RequestQueueLock)
           {
@@ -235,6 +235,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
             foreach (AsyncRequest req in oldReqs)
             {
+              req.OnlineErrorState = request.OnlineErrorState;
               req.Completed = true;
               Requests.Remove(req);
             }
