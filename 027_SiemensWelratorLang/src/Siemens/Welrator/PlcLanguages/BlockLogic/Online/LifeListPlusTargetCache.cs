@@ -650,7 +650,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             string subType;
             DataBlockTechnology technology;
             // When the type cannot be derived from the type info, the type and parent come from
-            // the decompressed IdentES data instead. In that case subType stays empty.
+            // the decompressed IdentES data instead. In that case subType keeps any value already
+            // read from the entity info.
             if (!this.GetBrowsableType(newOmspBlock, out typeInfo1, out parentFolder, out subType, out technology))
             {
               PEDictionary<Type, PEDictionary<string, object>> initializer = new PEDictionary<Type, PEDictionary<string, object>>();
@@ -1156,6 +1157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       if (omspBlock.TypeInfo == null)
       {
         subType = omspBlock.PlcEntityInfo.GetPropertyValue<string>("SubType");
+        return false;
       }
       else if (omspBlock.Type == BlockClass.BtOb || omspBlock.Type == BlockClass.BtFc || omspBlock.Type == BlockClass.BtFb || omspBlock.Type == BlockClass.BtDb || omspBlock.Type == BlockClass.BtUdt)
       {
