@@ -316,12 +316,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 
 			foreach (var block in Dictionary.Values)
 			{
-				// For ALL, every cached block is reset to Indeterminate but none is added to
-				// foundBlocks, so the count returned is 0. Only a specific class fills the list.
+				// For ALL, every cached block is reset to Indeterminate and added to
+				// foundBlocks. A specific class fills the list with matching blocks only.
 				if (type == BlockClass.ALL)
 				{
 					var enumElementBaseAttributes = block.GetAttributeSet<IOnlineObjectData>();
 					enumElementBaseAttributes.OwnCompareState = OnlineCompareState.Indeterminate;
+					foundBlocks.Add(block);
 				}
 				else if (type == block.GetBlockType())
 				{
@@ -675,9 +676,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 		protected virtual void ReadSnapshot()
 		{
 			// lock(this) is the same lock that ConnectWithLock and Disconnect take, so a snapshot
-			// cannot run while the connection opens or closes. Enter and Exit are not in a
-			// try/finally, so an exception from SmartReadSnapshot leaves the lock held.
+			// cannot run while the connection opens or closes. Exit runs in a finally block, so
+			// an exception from SmartReadSnapshot does not leave the lock held.
 			Monitor.Enter(this);
+			try
+			{
 			var readSmartResult = SPS7Connection.Blocks.SmartReadSnapshot();
 			// The call is retried only once, after 2 seconds, and only for this single result
 			// code, which the inline comment links to the target merging. The second result is not
@@ -688,7 +691,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 				System.Threading.Thread.Sleep(2000);
 				readSmartResult = SPS7Connection.Blocks.SmartReadSnapshot();
 			}
-			Monitor.Exit(this);
+			}
+			finally
+			{
+				Monitor.Exit(this);
+			}
 		}
 
 		protected virtual void UpdateOnlineCoreBlock(ICoreObject onlineCoreBlock)
