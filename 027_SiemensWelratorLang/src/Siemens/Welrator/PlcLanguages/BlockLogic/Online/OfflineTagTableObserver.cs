@@ -54,7 +54,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                     // Snapshot of the current tables, taken before subscribing, so later
                     // notifications can tell tables of this target from tables of other targets.
                     this.m_TagTables = new List<ICoreObject>(this.OfflineTagService.GetAllTagTables(this.m_OfflineTarget));
-                    this.m_NotificationId = this.m_NotificationService.SubscribeNotification(NotificationType.ModelNotification, ModelChangeTypes.ObjectChanged | ModelChangeTypes.ObjectCreated | ModelChangeTypes.ObjectLinksChanged, EAMTZTagTableData.TypeId, this.ModelChangedNotificationHandler);
+                    this.m_NotificationId = this.m_NotificationService.SubscribeNotification(NotificationType.ModelNotification, ModelChangeTypes.ObjectChanged | ModelChangeTypes.ObjectCreated | ModelChangeTypes.ObjectDeleted | ModelChangeTypes.ObjectLinksChanged, EAMTZTagTableData.TypeId, this.ModelChangedNotificationHandler);
                 }
             }
             remove
