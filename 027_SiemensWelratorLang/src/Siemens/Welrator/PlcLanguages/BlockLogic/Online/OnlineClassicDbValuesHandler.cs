@@ -111,9 +111,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 // The out parameter is set before any early return, so callers on a false result
                 // still get an empty binary with a zero timestamp instead of an unassigned value.
                 binaryToRead = new Siemens.Welrator.PlcLanguages.BlockLogic.OnlineBinary(baseType, extData, headerCode, 0);
-                // Connect requests the Write protection level even though this path only reads; a
-                // user with only read access is refused with PlcIsSecured.
-                OnlineErrorState state = this.OnlineServiceHelper.Connect(NeededProtectionLevel.Write, "SPS7", true);
+                // Connect requests the Read protection level, since this path only reads.
+                OnlineErrorState state = this.OnlineServiceHelper.Connect(NeededProtectionLevel.Read, "SPS7", true);
 
                 // ShowFeedBackMessage returns true for any state other than Ok, after logging it
                 // when a feedback context exists; the finally block still disconnects.
