@@ -561,6 +561,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 				// base.Dispose always runs, even if a step fails.
 				UnsubscribeFromNotifications();
 
+				if (m_SubsriptionTimer != null)
+				{
+					m_SubsriptionTimer.Dispose();
+					m_SubsriptionTimer = null;
+				}
+
 				if (m_MddServiceFactory != null)
 				{
 					m_MddServiceFactory.UnRegisterSpecificMDDServiceInstance(m_MddServiceCookie);
