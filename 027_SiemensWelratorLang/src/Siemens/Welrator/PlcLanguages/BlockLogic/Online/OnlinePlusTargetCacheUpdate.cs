@@ -114,6 +114,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       this.OnlinePlusTargetCacheUpdateCallback.UpdateTargetInfoCacheInformation();
 
       bool onlineProgramChanges;
+      if (omspFactory == null)
+      {
+        return false;
+      }
+
       // Queried before the lock is taken, so the reachability decision is made outside the lock
       // and reused for every branch below.
       var onlineTargetIsReachableDueToEsVersion =
@@ -433,11 +438,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     private OMSpCollection ReadOnlineDBs(OMSpFactory omspFactory, object readLock)
     {
       Monitor.Enter(readLock);
-      var onlineDBs = omspFactory.GetTrimmerOnlineDBs();
-      // An exception from the read skips this Exit and leaves the lock held.
-      Monitor.Exit(readLock);
-
-      return onlineDBs;
+      try
+      {
+        var onlineDBs = omspFactory.GetTrimmerOnlineDBs();
+        return onlineDBs;
+      }
+      finally
+      {
+        // The lock is released even when the read throws.
+        Monitor.Exit(readLock);
+      }
     }
 
     private void UpdateOnlineData(GetOnlineBlocksDelegate getOnlineBlocks, bool targetReachable)
