@@ -142,9 +142,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             {
                 // The propagator runs on the calling thread, outside the main-thread call, and the
                 // context is disposed on the main thread afterwards, the thread it was created on.
-                matchPropagator();
-                // The context is not disposed if the propagator throws.
-                invokeOnMainThread(() => context.Dispose());
+                try
+                {
+                    matchPropagator();
+                }
+                finally
+                {
+                    // The context is disposed even if the propagator throws.
+                    invokeOnMainThread(() => context.Dispose());
+                }
             }
         }
 
