@@ -468,8 +468,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 						}
 					}
 
-					// Each linked rid is explored in turn and only the last error is returned, so
-					// an earlier failure is overwritten by a later success.
+					// Each linked rid is explored in turn; the loop stops at the first failure and
+					// returns that error.
 					foreach (uint ridInProductiveWay in ridsSetInProductiveWay)
 					{
 						exploreErr = session.Explore(new NetAutomation.OMSPlus.Managed.Rid(ridInProductiveWay),
@@ -478,6 +478,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 													 null,
 													 null,
 													 ref objectsByType, ref errCtr, false, true, false, ref incompleteObj);
+						if (exploreErr.Failed)
+						{
+							break;
+						}
 					}
 				}
 			}
@@ -597,8 +601,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 		#region IOnlinePlusBlockAccess Members
 
 		/// <summary>
-		/// Bypasses the cache and always reads from the device; the cast fails for a memory card
-		/// reader.
+		/// Bypasses the cache and always reads from the device; a memory card reader returns
+		/// false.
 		/// </summary>
 		bool IOnlinePlusBlockAccess.GetAllHeaderByType(OnlineRid classRid,
 													   out NetAutomation.OMSPlus.Managed.Object[] objectsByType)
@@ -609,8 +613,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.OnlineReader
 				throw new NotImplementedException("Only DB header is currently implemented.");
 			}
 
-			if (((OnlinePlusReader)OnlineReader).ReadAllDBHeader(this.ClientSession,
-																 this.TrimmerList, out objectsByType).Failed)
+			OnlinePlusReader plusReader = OnlineReader as OnlinePlusReader;
+			if (plusReader == null)
+			{
+				objectsByType = null;
+				return false;
+			}
+
+			if (plusReader.ReadAllDBHeader(this.ClientSession,
+										   this.TrimmerList, out objectsByType).Failed)
 			{
 				return false;
 			}
