@@ -215,9 +215,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         {
             if (FeedbackContext == null)
             {
-                // A missing feedback context counts as an error, so callers abort even though
-                // nothing was shown.
-                return true;
+                // Without a feedback context nothing is shown; only a non-OK code counts as an
+                // error.
+                return errorState.Code != ErrorCode.OK;
             }
 
             Error error = errorState;
