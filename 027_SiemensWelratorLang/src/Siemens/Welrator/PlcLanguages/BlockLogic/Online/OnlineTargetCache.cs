@@ -597,18 +597,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             {
                 var genBlkSourceData = offlineCoreBlock.GetAttributeSet<IGeneralBlockSourceData>();
 
-                // The key is built from the offline block's type and number, not the online
-                // block's current ones. The entry is removed and then re-added under the same key
-                // after the online attributes are overwritten, so afterwards the online block is
-                // filed under the offline identity.
+                // The entry is removed under the online block's current type and number. It is
+                // re-added under a key built from the offline block's type and number after the
+                // online attributes are overwritten, so afterwards the online block is filed under
+                // the offline identity.
+                var onlineGenBlkSourceData = onlineCoreBlock.GetAttributeSet<IGeneralBlockSourceData>();
+                var oldKey = (int)onlineGenBlkSourceData.BlockType << 16;
+                oldKey |= (onlineGenBlkSourceData.Number & 0x00FFFF);
                 var key = (int)genBlkSourceData.BlockType << 16;
                 key |= (genBlkSourceData.Number & 0x00FFFF);
 
                 // Remove the core object from the cache with the old key
-                Dictionary.Remove(key);
+                Dictionary.Remove(oldKey);
 
                 // Update the number and the type from the offline source data
-                var onlineGenBlkSourceData = onlineCoreBlock.GetAttributeSet<IGeneralBlockSourceData>();
 
                 onlineGenBlkSourceData.BlockType = genBlkSourceData.BlockType;
                 onlineGenBlkSourceData.Number = genBlkSourceData.Number;
