@@ -66,7 +66,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 error = this.ClientSession.ProxyObjectRoot.GetObjectFromID(progRID.RID, ref guardedPLCProgram);
                 if (error.Failed)
                 {                    
-                    guardedPLCProgram.ReleaseGuard();
+                    if (guardedPLCProgram != null)
+                    {
+                        guardedPLCProgram.ReleaseGuard();
+                        guardedPLCProgram.Dispose();
+                    }
                     this.ErrorHandling.ShowError(error);
                     return null;
                 }
@@ -271,11 +275,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             // refusal and a failed fetch both give null.
             if (!m_OnlineBlockAccess.AccessBlock(onlineRid))
             {
+                guardedObject.Dispose();
                 return null;
             }
 
             if (ClientSession.ProxyObjectRoot.GetObjectFromID((uint)onlineRid, ref guardedObject).Failed)
             {
+                if (guardedObject != null)
+                {
+                    guardedObject.ReleaseGuard();
+                    guardedObject.Dispose();
+                }
                 return null;
             }
 
@@ -596,7 +606,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 Automation.OMSPlus.Managed.GuardedObject guardedObject = new Automation.OMSPlus.Managed.GuardedObject();
                 // The block's attributes are read from its proxy object, not from the block rid
                 // passed in.
-                this.m_ClientSession.ProxyObjectRoot.GetObjectFromID(omspBlock.OmsObjectProxyRid.RID, ref guardedObject);
+                if (this.m_ClientSession.ProxyObjectRoot.GetObjectFromID(omspBlock.OmsObjectProxyRid.RID, ref guardedObject).Failed)
+                {
+                    if (guardedObject != null)
+                    {
+                        guardedObject.ReleaseGuard();
+                        guardedObject.Dispose();
+                    }
+                    return false;
+                }
                 Automation.OMSPlus.Managed.Object blockObject = guardedObject.ObjectGuarded;
 
                 byte[] BlockAttributesHash = Welrator.Lang.BlockLogic.DOL.Online.Plus.SPLOMSPlus.SPLOMSPlusObject.Create(ref blockObject, false).GetBlockAttributesHash();
