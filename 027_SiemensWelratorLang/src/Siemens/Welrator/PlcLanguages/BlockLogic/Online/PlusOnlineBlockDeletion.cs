@@ -208,8 +208,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             foreach (Rid ridelem in ridList)
             {
                 err = ((IOMSConnection)this.OnlineServiceHelper.Connection).ClientSession.BeginSequence(ServiceTransactionType.DeleteHead, dummyValue, ref sequenceId, ref serviceError);
-                // When a sequence cannot be opened, that block is silently passed over and the
-                // loop moves on.
+                // When a sequence cannot be opened, the first such failure is kept, that block is
+                // passed over and the loop moves on.
+                if (err.Failed && retValue.Succeeded)
+                {
+                    retValue = err;
+                }
+
                 if (err.Succeeded)
                 {
                     var requestedObject = new Siemens.Automation.OMSPlus.Managed.Object();
@@ -228,7 +233,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 }
             }
 
-            // A delete failure takes priority; otherwise the result of the last end-sequence call
+            // A begin or delete failure takes priority; otherwise the result of the last end-sequence call
             // is returned.
             if (retValue.Failed)
             {
