@@ -42,6 +42,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
 					try {
 						Exception error = null;
 						bool canceled = false;
+						object result = null;
 
 						// Any exception from DoWork is captured and handed to RunWorkerCompleted
 						// rather than lost on the pool thread.
@@ -50,6 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
 							if (doWork != null) {
 								var args = new DoWorkEventArgs(state);
 								doWork(this, args);
+								result = args.Result;
 								if (args.Cancel) {
 									canceled = true;
 								}
@@ -62,7 +64,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online {
 						// synchronization context.
 						var runWorkerCompleted = RunWorkerCompleted;
 						if (runWorkerCompleted != null) {
-							var args = new RunWorkerCompletedEventArgs(state, error, canceled);
+							var args = new RunWorkerCompletedEventArgs(result, error, canceled);
 							runWorkerCompleted(this, args);
 						}
 					} finally {
