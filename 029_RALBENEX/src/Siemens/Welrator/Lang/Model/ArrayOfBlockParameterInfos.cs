@@ -173,7 +173,7 @@ namespace Idents
 
 			    public int IndexOf(global::Siemens.Welrator.Lang.Model.Idents.IBlockParameterInfoData value)
 			    {
-			      for(int i = m_ArrayBuffer.Count-1; i>= 0; i--)
+			      for(int i = 0; i < m_ArrayBuffer.Count; i++)
 			      {
 			        if(value.Equals(m_ArrayBuffer.GetItem(i)))
 			        {
