@@ -550,7 +550,7 @@ namespace Idents
 
 			    public int IndexOf(int value)
 			    {
-			      for(int i = m_ArrayBuffer.Count-1; i>= 0; i--)
+			      for(int i = 0; i < m_ArrayBuffer.Count; i++)
 			      {
 			        if(value.Equals(m_ArrayBuffer.GetItem(i)))
 			        {
