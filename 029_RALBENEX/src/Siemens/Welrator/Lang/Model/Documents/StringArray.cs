@@ -159,8 +159,8 @@ namespace Siemens.Welrator.Lang.Model.Documents
       // Null is rejected, so Contains and Remove with null throw instead of returning false or -1.
       if (value == null) throw new ArgumentNullException("value");
 
-      // Searches from the end, so with duplicates the last matching index is returned.
-      for (int i = m_ArrayBuffer.Count - 1; i >= 0; --i)
+      // Searches from the start, so with duplicates the first matching index is returned.
+      for (int i = 0; i < m_ArrayBuffer.Count; ++i)
       {
         // Uses ordinal string equality against the stored normalized form; an unnormalized
         // argument may not match.
@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Lang.Model.Documents
       int index = IndexOf(value);
       if (0 <= index)
       {
-        // Removes the last occurrence found by IndexOf, not the first.
+        // Removes the first occurrence found by IndexOf.
         RemoveAt(index);
         return true;
       }
