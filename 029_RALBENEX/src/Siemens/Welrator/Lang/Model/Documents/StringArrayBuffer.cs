@@ -352,10 +352,9 @@ namespace Siemens.Welrator.Lang.Model.Documents
     {
       if (array == null) throw new ArgumentNullException("array");
 
-      // NOTE: Theoretically the index parameter should be used to start copying
-      //       at a specific position in target array. For simplicity we use 0
-      //       instead of index.
-      Array.Copy(m_Data, array, m_Count);
+      // NOTE: The index parameter is used to start copying
+      //       at a specific position in target array.
+      Array.Copy(m_Data, 0, array, index, m_Count);
     }
 
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
