@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.Model.Idents {
             return IndexOf((PayLoadBool)value);
         }
         public int IndexOf(PayLoadBool value) {
-            for (int i = m_ArrayBuffer.Count - 1; i >= 0; i--) {
+            for (int i = 0; i < m_ArrayBuffer.Count; i++) {
                 if (value.Equals(m_ArrayBuffer.GetItem(i))) {
                     return i;
                 }
