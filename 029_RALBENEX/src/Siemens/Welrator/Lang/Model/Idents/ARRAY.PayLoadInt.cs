@@ -337,7 +337,7 @@ namespace Siemens.Welrator.Lang.Model.Idents {
             return IndexOf((PayLoadInt)value);
         }
         public int IndexOf(PayLoadInt value) {
-            for (int i = m_ArrayBuffer.Count - 1; i >= 0; i--) {
+            for (int i = 0; i < m_ArrayBuffer.Count; i++) {
                 if (value.Equals(m_ArrayBuffer.GetItem(i))) {
                     return i;
                 }
@@ -437,6 +437,9 @@ namespace Siemens.Welrator.Lang.Model.Idents {
                 return 1;
             }
             var rhs = obj as ArrayOfPayLoadInt;
+            if (rhs == null) {
+                return 1;
+            }
             return m_ArrayBuffer.CompareTo(rhs.m_ArrayBuffer);
         }
         public override Siemens.Automation.ObjectFrame.Meta.ArrayId TypeId {
