@@ -303,9 +303,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
 		/// </remarks>
 		public int IndexOf ( AccessObj value )
 		{
-			// Searching runs from the end, so with duplicates the last matching index is returned,
-			// not the first.
-			for ( int index = m_ArrayBuffer.Count - 1 ; index >= 0 ; --index )
+			// Searching runs from the start, so with duplicates the first matching index is returned.
+			for ( int index = 0 ; index < m_ArrayBuffer.Count ; ++index )
 			{
 				// Each comparison reads a cloned element, so matching relies on value equality,
 				// not reference identity; a null value throws here.
@@ -539,8 +538,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 		/// </returns>
 		bool ICollection<AccessObj>.Remove ( AccessObj value )
 		{
-			// Because IndexOf returns the last match, the last equal element is removed, not the
-			// first.
+			// Because IndexOf returns the first match, the first equal element is removed.
 			int index = IndexOf( value );
 
 			if ( 0 <= index )
