@@ -333,12 +333,12 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			// The count is set before the array check so the new array below is sized for the
 			// incoming data.
 			m_Count = data.Length;
-			// The old array is reused when large enough; slots past the new count keep their
-			// earlier references.
+			// The old array is reused when large enough; slots past the new count are cleared.
 			if ( m_Count > m_Data.Length )
 			{
 				m_Data = new AccessObj[m_Count];
 			}
+			System.Array.Clear( m_Data, m_Count, m_Data.Length - m_Count );
 
 			for ( int i = 0; i < m_Count; i++ )
 			{
