@@ -203,7 +203,7 @@ using Siemens.Automation.ObjectFrame.Private;
     /// <returns>The index of the given value, if found. If not found returns -1.</returns>
     public int IndexOf(LibParameter value)
     {
-      for (int index = m_ArrayBuffer.Count - 1; index >= 0; index--)
+      for (int index = 0; index < m_ArrayBuffer.Count; index++)
       {
         if (value.Equals(m_ArrayBuffer.GetItem(index)))
         {
