@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 		
 		public int IndexOf(uint value)
 		{
-			for (int i = this.m_ArrayBuffer.Count - 1; i >= 0; i--)
+			for (int i = 0; i < this.m_ArrayBuffer.Count; i++)
 			{
 				if (value.Equals(this.m_ArrayBuffer.GetItem(i)))
 				{
