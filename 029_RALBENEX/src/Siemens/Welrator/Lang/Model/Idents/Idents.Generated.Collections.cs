@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 
         public int IndexOf(IIdentXRefLocation value)
         {
-            for (int num1 = (m_ArrayBuffer.Count - 1); (0 <= num1); num1--) {
+            for (int num1 = 0; (num1 < m_ArrayBuffer.Count); num1++) {
                 if (value.Equals(m_ArrayBuffer.GetItem(num1))) {
                     return num1;
                 }
