@@ -61,6 +61,7 @@ namespace Siemens.Welrator.Lang.Online.Adapters.CardReaders.FileSystemWatcher
 
       // A fresh watcher is fetched on every call; a null result means no watcher is available for
       // this slot, and false is returned.
+      var previousWatcher = m_CardReaderFileSystemWatcher;
       m_CardReaderFileSystemWatcher = m_DomainCardReaderService.GetCardReaderFileSystemWatcher(m_SlotInfo);
 
       if (m_CardReaderFileSystemWatcher == null)
@@ -68,9 +69,9 @@ namespace Siemens.Welrator.Lang.Online.Adapters.CardReaders.FileSystemWatcher
         return false;
       }
 
-      // Watcher events are wired only when no callback is registered yet, so each file event
-      // reaches OnFileChanged once.
-      if (m_FilesChangedEventHandler == null)
+      // Watcher events are wired only when no callback is registered yet or the watcher has been
+      // replaced, so each file event reaches OnFileChanged once.
+      if (m_FilesChangedEventHandler == null || !ReferenceEquals(previousWatcher, m_CardReaderFileSystemWatcher))
       {
         m_CardReaderFileSystemWatcher.Changed += OnFileChanged;
         m_CardReaderFileSystemWatcher.Deleted += OnFileChanged;
