@@ -71,7 +71,18 @@ namespace Siemens.Welrator.Lang.Online.Adapters.Connectivity
       ConnectResult connectResult = m_connectionService.TryConnect(target, implicitlyTrustedConnection, out connectionSurrogate);
       if (connectResult.IsSuccess)
       {
-        ConnectResult legitimate = Legitimate(target, connectionSurrogate, desiredLevel, requestPasswordFromUser);
+        ConnectResult legitimate;
+        try
+        {
+          legitimate = Legitimate(target, connectionSurrogate, desiredLevel, requestPasswordFromUser);
+        }
+        catch
+        {
+          connectionSurrogate.Dispose();
+          connectionSurrogate = null;
+          throw;
+        }
+
         if (!legitimate.IsSuccess)
         {
           // Disposing the surrogate releases this caller's share of the connection.
