@@ -207,9 +207,9 @@ namespace Siemens.Welrator.Lang.Online.Adapters
                                             IList<ISoftwareBlock> list,
                                             IecplObjectChangeTypes changeTypes)
         {
-            // All flags in the mask must be set, not just one: with the attribute mask, a change
-            // with only AttributesChangedDirectly is not added.
-            if ((item.ChangeTypes & changeTypes) == changeTypes)
+            // Any one flag of the mask is enough: with the attribute mask, a change
+            // with only AttributesChangedDirectly is added.
+            if ((item.ChangeTypes & changeTypes) != IecplObjectChangeTypes.None)
             {
                 ISoftwareBlock softwareBlock =
                     m_blockFactory.CreateOfflineBlock(item.ChangedObject.CoreObject);
@@ -226,9 +226,9 @@ namespace Siemens.Welrator.Lang.Online.Adapters
         /// <param name="changes">The changes of SPLObject.</param>
         private void AddItemToListIfModifiedAttributeIsChanged(IIecplObjectChange item, IList<ISoftwareBlock> modificationList, IIecplObjectChanges changes)
         {
-            // Only changes carrying every bit of Any are checked here; the attribute name is then
+            // Changes carrying any bit of Any are checked here; the attribute name is then
             // compared exactly and case-sensitively.
-            if ((item.ChangeTypes & IecplObjectChangeTypes.Any) == IecplObjectChangeTypes.Any)
+            if ((item.ChangeTypes & IecplObjectChangeTypes.Any) != IecplObjectChangeTypes.None)
             {
                 if (changes.GetChangedAttributes(item.ChangedObject)
                     .Any(attribute => attribute.AttributeName == "Modified"))
