@@ -82,7 +82,8 @@ namespace Siemens.Welrator.Lang.Online.Notifications.Publishers
             {
                 // The subscription arrives later through the callback, and until then content
                 // changes are not forwarded.
-                m_onlineTargetAccess.SubscribeToContentChanges(m_connection, OnSubscriptionCreated, OnContentChanged);
+                var connection = m_connection;
+                m_onlineTargetAccess.SubscribeToContentChanges(connection, subscription => OnSubscriptionCreatedFor(connection, subscription), OnContentChanged);
             }
         }
 
@@ -103,12 +104,26 @@ namespace Siemens.Welrator.Lang.Online.Notifications.Publishers
         }
 
         /// <summary>
-        /// May run after Stop has cleared the field, in which case the subscription is stored again
-        /// and not released.
+        /// Stores the subscription of the active session.
         /// </summary>
         private void OnSubscriptionCreated(IOnlineSubscription subscription)
         {
             m_subscription = subscription;
+        }
+
+        private void OnSubscriptionCreatedFor(IConnectionSurrogate connection, IOnlineSubscription subscription)
+        {
+            if (!m_disposed && ReferenceEquals(connection, m_connection))
+            {
+                OnSubscriptionCreated(subscription);
+                return;
+            }
+
+            // The session that requested this subscription has ended, so it is released at once.
+            if (subscription != null)
+            {
+                m_onlineTargetAccess.UnsubscribeFromContentChanges(connection, subscription);
+            }
         }
 
         private void OnContentChanged()
