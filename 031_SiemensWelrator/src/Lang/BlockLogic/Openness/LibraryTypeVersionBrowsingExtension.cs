@@ -27,11 +27,15 @@ namespace Siemens.Welrator.Lang.BlockLogic.Openness
           BrowsableCollection result = new BrowsableCollection(BrowsableCollectionBehavior.None);
           IVersionObject versionObject = parent.AccessService<IVersionObject>();
           // While the version is in work, the first project instance is shown; FirstOrDefault
-          // yields null when there is none, so the member access then throws.
+          // yields null when there is none, and then nothing is shown.
           if (versionObject.IsInWork())
           {
-              ICoreObject instanceCore = versionObject.GetInstancesInProject().FirstOrDefault().CoreObject;
-              result.Add(instanceCore);
+              var firstInstance = versionObject.GetInstancesInProject().FirstOrDefault();
+              if (firstInstance != null)
+              {
+                  ICoreObject instanceCore = firstInstance.CoreObject;
+                  result.Add(instanceCore);
+              }
           }
           else
           {
