@@ -131,8 +131,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.Openness
          // itself is skipped as parent.
          if (parentFolder.Subtype.Equals("SystemDataTypeFolder"))
          {
-            // This branch returns without applying filter or sorter, unlike the one below.
-            return new BrowsableCollection(new[] { (IBrowsable)typeCoreObject.GetParent() }, collectionBehavior);
+            // This branch applies filter and sorter, like the one below.
+            return new BrowsableCollection(new[] { (IBrowsable)typeCoreObject.GetParent() }, sorter, filter, collectionBehavior);
          }
          return new BrowsableCollection(new[] { (IBrowsable)typeCoreObject }, sorter, filter, collectionBehavior);
 
