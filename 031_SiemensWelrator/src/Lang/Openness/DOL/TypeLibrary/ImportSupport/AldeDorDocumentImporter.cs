@@ -30,12 +30,16 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
             var pnvBlockImporter = m_DocumentHandlerFactory.CreatePnvBlockImporter();
             const Automation.DataExchange.Import.ImportOptions importOption = Automation.DataExchange.Import.ImportOptions.ImportToNotExistingStructures;
             var executionResult = pnvBlockImporter.ExecuteImportCommand(fileFullPath, targetEnvironment, additionalParameters, libraryBlockType, importOption);
-            // User errors are wrapped with their message id; other failed results go on to read
-            // ReturnValue.
+            // User errors are wrapped with their message id; other failed results with an exception
+            // rethrow it.
             if (executionResult.ReturnCode != CommandReturnCodes.Success && executionResult.Exception is UserExceptionBase exception)
             {
                 throw new DocumentHandlerException(exception, DocumentHandlerException.OfflineMessageCatalog,
                     exception.MessageId, executionResult.Exception.Message);
+            }
+            if (executionResult.ReturnCode != CommandReturnCodes.Success && executionResult.Exception != null)
+            {
+                throw executionResult.Exception;
             }
             var importedBrowsables = new List<IBrowsable>();
             // If ReturnValue is not a browsable collection, the cast gives null and the loop
