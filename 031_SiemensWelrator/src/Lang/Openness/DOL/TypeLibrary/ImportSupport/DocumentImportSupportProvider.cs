@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
         {
             // Takes the text after the first dot of the extension; an extension of ".brivobex" gives
             // "BRIVOBEX". A file without an extension leaves index 1 out of range.
-            return file.Extension.Split('.')[1].ToUpper(CultureInfo.CurrentCulture);
+            return file.Extension.Split('.')[1].ToUpper(CultureInfo.InvariantCulture);
         }
     }
 }
