@@ -128,13 +128,14 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.ImportSupport
                 var userException = commandResult.Exception as UserExceptionBase;
                 if (userException != null)
                 {
+                    DeleteExternalSourceData(externalSourceData, commandProcessor);
                     throw new DocumentHandlerException(userException, DocumentHandlerException.OfflineMessageCatalog,
                         userException.MessageId, commandResult.Exception.Message);
                 }
             }
 
             // The temporary source is deleted once generation has been attempted, whether or not
-            // it succeeded, but not when a user exception was thrown before this line.
+            // it succeeded, and also before a user exception is thrown above.
             DeleteExternalSourceData(externalSourceData, commandProcessor);
 
             var createdBlocks = commandResult.ReturnValue as IBrowsableCollection;
