@@ -220,7 +220,7 @@ namespace Siemens.Welrator.Lang.Openness.DOL.TypeLibrary.LibraryVersion
         {
             // The text after the first dot of the extension, upper-cased: ".brivobex" becomes "BRIVOBEX". An
             // empty extension throws an IndexOutOfRangeException.
-            return file.Extension.Split('.')[1].ToUpper(CultureInfo.CurrentCulture);
+            return file.Extension.Split('.')[1].ToUpper(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
