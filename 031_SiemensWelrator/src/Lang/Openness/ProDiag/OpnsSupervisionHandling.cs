@@ -709,9 +709,9 @@ namespace Siemens.Welrator.Lang.Openness.ProDiag
                 // from the position in the full list, so numbering can have gaps. If the second of
                 // three has no operand, the numbers are 1 and 3.
                 List<IAssociatedValue> avs = svn.AssociatedValues?.Where(assocVal => assocVal.Operand != null).ToList();
-                // SpecificFieldText below is written whenever SpecificText is not null, even when
-                // no cultures are available; only the decision to open SpecificField looks at the
-                // cultures.
+                // SpecificFieldText below is written only when SpecificText is not null and its
+                // cultures are available; the same check also decides whether SpecificField is
+                // opened.
                 bool textAvailable = svn.SpecificText != null && svn.SpecificText.CoreText.GetAllCultures() != null;
                 if ((avs != null && avs.Count > 0) || textAvailable)
                 {
@@ -737,7 +737,7 @@ namespace Siemens.Welrator.Lang.Openness.ProDiag
                         writer.WriteEndElement();
                     }
 
-                    if (svn.SpecificText != null)
+                    if (textAvailable)
                     {
                         writer.WriteStartElement("SpecificFieldText");
                         foreach (CultureInfo cult in svn.SpecificText.CoreText.GetAllCultures())
