@@ -265,9 +265,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		private ICodeBlock GetSupervisionFb(string supervisionFbName)
 		{
 			ITargetInfoContainer iecplObject = IecplUtilities.GetTargetInfo(m_Member.MemberView.Block);
-			// The lookup uses block class DB, and the result is kept only if it is also a code
+			// The lookup uses block class FB, and the result is kept only if it is also a code
 			// block; otherwise it is null and reported as not found.
-			var supervisionFb = iecplObject?.Lookup.FindBlockByName(null, supervisionFbName, BlockClass.DB) as ICodeBlock;
+			var supervisionFb = iecplObject?.Lookup.FindBlockByName(null, supervisionFbName, BlockClass.FB) as ICodeBlock;
 			return supervisionFb;
 		}
 
