@@ -166,12 +166,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>
         /// Gets the element name.
         /// </summary>
-        internal string ElementName { get { return "MemberName"; } }
+        public string ElementName { get { return "MemberName"; } }
 
         /// <summary>
         /// Gets the parent of this browsable.
         /// </summary>
-        internal IBrowsable Parent { get; }
+        public IBrowsable Parent { get; }
 
         /// <summary>
         /// Gets a value indicating whether this instance is a link..
