@@ -218,7 +218,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return this.IsAccessListDefined ? 1 : 0;
 		}
 
 		public virtual object Clone()
