@@ -1110,9 +1110,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="obj">AccessOpns</param>
         public AccessOpns(AccessOpns opns)
         {
-            // The copy keeps the flag for Indirect, Statusword and Expression but not their
-            // objects, so a clone with those flags set holds null parts. NumBLsIntegerAttribute is
-            // shared, not cloned. DataType and Reference are not copied.
+            // Indirect, Statusword, Expression, DataType and Reference are shared with the
+            // original, not cloned. NumBLsIntegerAttribute is
+            // shared, not cloned.
             if (opns == null)
             {
                 throw new ArgumentNullException("opns");
@@ -1155,10 +1155,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
 
             IsIndirectDefined = opns.IsIndirectDefined;
+            Indirect = opns.Indirect;
 
             IsStatuswordDefined = opns.IsStatuswordDefined;
+            Statusword = opns.Statusword;
 
             IsExpressionDefined = opns.IsExpressionDefined;
+            Expression = opns.Expression;
+
+            IsDataTypeOpnsDefined = opns.IsDataTypeOpnsDefined;
+            DataType = opns.DataType;
+
+            IsReferenceDefined = opns.IsReferenceDefined;
+            Reference = opns.Reference;
 
             IsSymbolDefined = opns.IsSymbolDefined;
             if (IsSymbolDefined)
