@@ -178,9 +178,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
     /// <returns></returns>
     public override bool Equals(object obj, bool isImport)
     {
-      // A wrong type throws on the cast; null returns false. The isImport argument does not affect
+      // A wrong type or null returns false. The isImport argument does not affect
       // the comparison.
-      ActionAttributesOpns attributesOpns = (ActionAttributesOpns) obj;
+      ActionAttributesOpns attributesOpns = obj as ActionAttributesOpns;
       if (attributesOpns == null)
         return false;
       int num1 = this.IsUIdDefined == attributesOpns.IsUIdDefined ? 1 : 0;
