@@ -77,8 +77,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
 
             // Loops until the closing Actions tag is reached; text and whitespace nodes are passed
-            // over without being handled.
-            do
+            // over. The end is tested first, so Actions with only a Title reads no further.
+            while (xmlReader.NodeType != XmlNodeType.EndElement || !(xmlReader.Name == "Actions"))
             {
                 if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "Action")
                 {
@@ -97,8 +97,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     actionsT.Actions.Add(actionOpns);
                     xmlReader.Skip();
                 }
+                else
+                {
+                    xmlReader.Read();
+                }
             }
-            while (xmlReader.NodeType != XmlNodeType.EndElement || !(xmlReader.Name == "Actions"));
 
             return actionsT;
         }
