@@ -493,10 +493,14 @@ using System.Xml;
         /// <returns>The string in BRIVOBEX-style to representing address of an actual absolute address</returns>
         internal static string GetBRIVOBEXAbsString(string type, int Address, string uIdStr)
         {
-            // The block number is always 0 and the area is always DataBlock, so only the type
-            // width and the offset change the generated text.
+            return GetBRIVOBEXAbsString(type, Address, uIdStr, OperandRange.DataBlock);
+        }
+
+        private static string GetBRIVOBEXAbsString(string type, int Address, string uIdStr, OperandRange Area)
+        {
+            // The block number is always 0, so only the area, the type width and the offset
+            // change the generated text.
             int BlockNumber = 0;
-            OperandRange Area = OperandRange.DataBlock;
             TypeClass typeClass = TypeClass.Unknown;
             // The type name must match a TypeClass member exactly, otherwise the import fails with
             // a user error.
@@ -563,8 +567,8 @@ using System.Xml;
 
             // AddressOpns should not have call info name atrr
             // In BRIVOBEX, absolute addressing does not support call info name attribute
-            if ((isCallInfoNameDefined && !string.IsNullOrEmpty(area.ToString()))
-                || (!isCallInfoNameDefined && string.IsNullOrEmpty(area.ToString())))
+            if ((isCallInfoNameDefined && area != AreaOpns.None)
+                || (!isCallInfoNameDefined && area == AreaOpns.None))
             {
                 throw new UserException(
                         "FeedbackOpenness",
@@ -608,7 +612,7 @@ using System.Xml;
                     && isBitOffsetDefined
                     && !string.IsNullOrEmpty(addressType))
                 {
-                    addressString = Siemens.Welrator.PlcLanguages.BlockLogic.Openness.AddressOpns.GetBRIVOBEXAbsString(addressType, bitOffset, parentUId);
+                    addressString = Siemens.Welrator.PlcLanguages.BlockLogic.Openness.AddressOpns.GetBRIVOBEXAbsString(addressType, bitOffset, parentUId, AreaOpnsMapper.AreaOpnsToOperandRange(area));
                 }
 
                 bool hasPercentage = false;
