@@ -112,31 +112,40 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 var subTreeReader = xmlReader.ReadSubtree();
                 subTreeReader.MoveToContent();
                 // UId checking is switched on only around the FlgNet import and switched off
-                // afterwards. If the import throws, the flag is left on.
+                // afterwards, also when the import throws.
                 GeneralAttributesOpns.IsUidCheckEnabled = true;
-                FlgNetOpnsImpl flgNet = new FlgNetOpnsImpl();
-                flgNet.ImportFromOpnsXml(subTreeReader, parentUId, Lang.BlockHandling.DOLExternal.ProgrammingLanguage.Unknown);
-                newAlarmSupportingLanguageModule.FlgNet = flgNet;
-                newAlarmSupportingLanguageModule.IsFlgNetDefined = true;
-                xmlReader.Skip();
-                GeneralAttributesOpns.IsUidCheckEnabled = false;
+                try
+                {
+                    FlgNetOpnsImpl flgNet = new FlgNetOpnsImpl();
+                    flgNet.ImportFromOpnsXml(subTreeReader, parentUId, Lang.BlockHandling.DOLExternal.ProgrammingLanguage.Unknown);
+                    newAlarmSupportingLanguageModule.FlgNet = flgNet;
+                    newAlarmSupportingLanguageModule.IsFlgNetDefined = true;
+                    xmlReader.Skip();
+                }
+                finally
+                {
+                    GeneralAttributesOpns.IsUidCheckEnabled = false;
+                }
             }
             return newAlarmSupportingLanguageModule;
         }
 
         /// <summary>
-        /// Reads every following node until the reader ends, and treats each node as a module
-        /// element whose name must parse as a module type.
+        /// Reads every following node until the reader ends, and treats each element node as a
+        /// module element whose name must parse as a module type.
         /// </summary>
         internal static IList<AlarmSupportingLanguageModuleOpns> ImportList(XmlReader xmlReader, string parentUId)
         {
             IList<AlarmSupportingLanguageModuleOpns> list = new List<AlarmSupportingLanguageModuleOpns>();
             while (xmlReader.Read())
             {
-                var subTreeReader = xmlReader.ReadSubtree();
-                subTreeReader.MoveToContent();
-                list.Add(Import(subTreeReader, parentUId));
-                xmlReader.Skip();
+                while (xmlReader.NodeType == XmlNodeType.Element)
+                {
+                    var subTreeReader = xmlReader.ReadSubtree();
+                    subTreeReader.MoveToContent();
+                    list.Add(Import(subTreeReader, parentUId));
+                    xmlReader.Skip();
+                }
             }
             return list;
         }
