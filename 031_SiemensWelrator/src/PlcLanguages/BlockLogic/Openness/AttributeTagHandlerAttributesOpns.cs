@@ -304,7 +304,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <exception cref="System.ArgumentNullException">First parameter is null</exception>
         void IOpnsAttribute.Import(XmlReader xmlReader, string parentUId)
         {
-            Import(xmlReader, parentUId);
+            AttributeTagHandlerAttributesOpns imported = Import(xmlReader, parentUId);
+            this.Name = imported.Name;
+            this.IsInformative = imported.IsInformative;
+            this.IsInformativeDefined = imported.IsInformativeDefined;
+            this.SystemDefined = imported.SystemDefined;
+            this.IsSystemDefinedDefined = imported.IsSystemDefinedDefined;
+            this.IsUIdDefined = imported.IsUIdDefined;
+            this.UId = imported.UId;
         }
 
         /// <exception cref="System.ArgumentNullException">First parameter is null</exception>
