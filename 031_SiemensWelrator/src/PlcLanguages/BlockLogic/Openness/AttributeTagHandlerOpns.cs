@@ -58,6 +58,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             AttributeTagHandlerOpns<T> attributeTagHandlerOpns = new AttributeTagHandlerOpns<T>();
             string nodeName = xmlReader.Name;
+            bool isEmptyElement = xmlReader.IsEmptyElement;
             // The element name alone sets AttributeType. It is not checked against T.
             switch (nodeName)
             {
@@ -89,11 +90,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
 
             // Only an explicit Informative="true" skips the entry. Read then Skip consume the
-            // content and leave the reader past it.
+            // content of a non-empty element and leave the reader past it.
             if (attributeTagHandlerOpns.Attributes.IsInformativeDefined && attributeTagHandlerOpns.Attributes.IsInformative)
             {
-                xmlReader.Read();
-                xmlReader.Skip();
+                if (!isEmptyElement)
+                {
+                    xmlReader.Read();
+                    xmlReader.Skip();
+                }
                 return null;
             }
 
@@ -101,9 +105,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             // Moves to the text node. An empty element yields an empty string, which fails
             // conversion for non-string types.
-            xmlReader.Read();
+            if (!isEmptyElement)
+            {
+                xmlReader.Read();
+            }
 
-            string stringValue = xmlReader.Value;
+            string stringValue = isEmptyElement ? String.Empty : xmlReader.Value;
             Type valueType = typeof(T);
 
             try
@@ -116,7 +123,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 else
                 {
                     // Convert.ChangeType parses numbers and dates with the current culture.
-                    attributeTagHandlerOpns.Value = (T)Convert.ChangeType(xmlReader.Value, valueType);
+                    attributeTagHandlerOpns.Value = (T)Convert.ChangeType(stringValue, valueType);
 
                     if (attributeTagHandlerOpns.AttributeType == AttributeTypeOpns.String)
                     {
@@ -136,7 +143,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 throw;
             }
 
-            xmlReader.Skip();
+            if (!isEmptyElement)
+            {
+                xmlReader.Skip();
+            }
             return attributeTagHandlerOpns;
         }
 
@@ -198,6 +208,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 if (typeof(T) == typeof(DateTime))
                 {
                     DateTime date = (DateTime)Convert.ChangeType(attributeTagHandler.Value, typeof(DateTime));
+                    if (date.Kind == DateTimeKind.Unspecified)
+                    {
+                        date = DateTime.SpecifyKind(date, DateTimeKind.Utc);
+                    }
                     // Dates are written in UTC in the sortable "s" pattern, yyyy-MM-ddTHH:mm:ss
                     // with no offset.
                     value = date.ToUniversalTime().ToString("s");
@@ -301,13 +315,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public ProgrammingLanguage Language { get; set; }
 
-        IOpnsAttribute IOpnsClass.Attributes { get; set; }
+        IOpnsAttribute IOpnsClass.Attributes { get { return Attributes; } set { Attributes = (AttributeTagHandlerAttributesOpns)value; } }
 
         /// <exception cref="System.ArgumentNullException">First parameter is null</exception>
         [OpnsImportContract("FeedbackOpenness", 1, 1)]
         public void Import(XmlReader xmlReader, ProgrammingLanguage language, string parentUId, object extraParams)
         {
-            Import(xmlReader, parentUId);
+            AttributeTagHandlerOpns<T> imported = Import(xmlReader, parentUId);
+            if (imported != null)
+            {
+                Attributes = imported.Attributes;
+                AttributeType = imported.AttributeType;
+                Value = imported.Value;
+            }
         }
 
         /// <exception cref="System.ArgumentNullException">First parameter is null</exception>
