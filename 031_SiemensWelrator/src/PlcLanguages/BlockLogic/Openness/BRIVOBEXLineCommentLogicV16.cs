@@ -77,7 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
                 // The opening tag is written once, before the first child element, so the text and
                 // any nested comments follow it.
-                if (!flagAddedComment)
+                if (!flagAddedComment && xmlReader.Name != "IntegerAttribute")
                 {
                     string commentTagToAdd = brivobexCommentTag;
                     if (commentAttrs.Inserted)
@@ -119,9 +119,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                         xmlReader.Skip();
                         break;
 
-                    // IntegerAttribute is not consumed, so it reaches the unsupported-tag check
-                    // below just as unknown elements do.
+                    // IntegerAttribute carries no comment text, so it is consumed without output.
                     case "IntegerAttribute":
+                        hasNext = true;
+                        xmlReader.Skip();
                         break;
 
                     default:
