@@ -177,11 +177,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
 
             string systemDefinded = xmlReader.GetAttribute("SystemDefined");
-            // As with Informative, any SystemDefined attribute present counts as true, whatever
-            // its text.
+            // Unlike Informative, a present SystemDefined attribute counts as true unless its
+            // text is false or 0.
             if (systemDefinded != null)
             {
-                this.IsSystemDefined = true;
+                this.IsSystemDefined = systemDefinded.Trim() != "false" && systemDefinded.Trim() != "0";
                 this.IsSystemDefinedDefined = true;
             }
         }
