@@ -72,9 +72,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             int numberValue;
             if (!Int32.TryParse(number, out numberValue))
             {
-                // Unlike the missing-attribute case, this feedback is given an empty context, even
-                // though parentUid now holds the number.
-                OpnsStaticHelper2.ThrowWrongTypeException("Number", typeof(Int32).ToString(), number, string.Empty);
+                // Like the missing-attribute case, this feedback is given parentUid as context,
+                // which now holds the number.
+                OpnsStaticHelper2.ThrowWrongTypeException("Number", typeof(Int32).ToString(), number, parentUid);
             }
 
             result.Number = numberValue;
