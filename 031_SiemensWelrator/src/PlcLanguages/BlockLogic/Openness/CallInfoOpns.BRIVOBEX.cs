@@ -74,7 +74,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
                             // Informative block number and date attributes are checked and then
                             // dropped; they do not produce BRIVOBEX text.
-                            AttributeTagHandlerOpns<InterfaceFlags> blockNumberAsIntAttr = AttributeTagHandlerOpns<InterfaceFlags>.Import(xmlReader, parentUId);
+                            AttributeTagHandlerOpns<InterfaceFlags> blockNumberAsIntAttr = AttributeTagHandlerOpns<InterfaceFlags>.Import(tempXmlReader, parentUId);
                             if (blockNumberAsIntAttr != null && blockNumberAsIntAttr.Attributes != null && blockNumberAsIntAttr.Attributes.IsInformative == false)
                             {
                                 // BlockNumber attribute as Integer is only accepted when informative.
@@ -89,7 +89,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                             tempXmlReader = xmlReader.ReadSubtree();
                             tempXmlReader.MoveToContent();
 
-                            AttributeTagHandlerOpns<InterfaceFlags> parametersModifiedTS = AttributeTagHandlerOpns<InterfaceFlags>.Import(xmlReader, parentUId);
+                            AttributeTagHandlerOpns<InterfaceFlags> parametersModifiedTS = AttributeTagHandlerOpns<InterfaceFlags>.Import(tempXmlReader, parentUId);
                             if (parametersModifiedTS != null && parametersModifiedTS.Attributes != null && parametersModifiedTS.Attributes.IsInformative == false)
                             {
                                 // Date attribute for ParametersModifiedTS is only accepted when informative.
