@@ -205,7 +205,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     // With UId checking on, an instance without a UId gets one more than the
                     // largest UId seen in the XML. For example, if the largest is 41, it gets 42.
                     // That value is added to the set so the next generated UId is unique too.
-                    if (GeneralAttributesOpns.IsUidCheckEnabled && !instanceOpns.IsUIdDefined)
+                    if (GeneralAttributesOpns.IsUidCheckEnabled && instanceOpns != null && !instanceOpns.IsUIdDefined)
                     {
                         instanceOpns.UId = GeneralAttributesOpns.UidsFromOpennessXml.Max() + 1;
                         creatParams.SecondUid = instanceOpns.UId;
