@@ -216,8 +216,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             return true;
          var cultures = comment.GetAllCultures();
          // Returns true also when there are no cultures at all, because All on an empty sequence
-         // is true. A culture holding an empty, non-null text counts as filled.
-         return cultures.All(culture => (comment[culture] == null));
+         // is true. A culture holding an empty, non-null text counts as empty.
+         return cultures.All(culture => string.IsNullOrEmpty(comment[culture]));
       }
       #endregion
    }
