@@ -177,9 +177,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			{
 				return false;
 			}
-			// NoClosingBracket flags are left out of the equality test, so comments differing only
-			// there compare equal.
+			// NoClosingBracket flags take part in the equality test as well.
 			bool flag = IsUIdDefined.Equals(((CommentAttributesOpns)other).IsUIdDefined) && UId.Equals(((CommentAttributesOpns)other).UId);
+			flag &= NoClosingBrackets.Equals(((CommentAttributesOpns)other).NoClosingBrackets) && NoClosingBracketsDefined.Equals(((CommentAttributesOpns)other).NoClosingBracketsDefined);
 			return flag & (Inserted.Equals(((CommentAttributesOpns)other).Inserted) && IsInsertedDefined.Equals(((CommentAttributesOpns)other).IsInsertedDefined));
 		}
 
