@@ -231,9 +231,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <inheritdoc/>
         public override bool Equals(object obj)
         {
-            // A direct cast throws InvalidCastException for a non-comment argument; only null
-            // reaches the false branch.
-            CommentOpns otherComment = (CommentOpns)obj;
+            // A null or non-comment argument yields null and reaches the false branch.
+            CommentOpns otherComment = obj as CommentOpns;
             if (otherComment == null)
             {
                 return false;
