@@ -199,9 +199,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <inheritdoc/>
         public override bool Equals(object obj)
         {
-            // A non-CommentTOpns argument throws InvalidCastException here instead of returning
-            // false.
-            CommentTOpns otherComment = (CommentTOpns)obj;
+            // A non-CommentTOpns argument yields null here and so returns false.
+            CommentTOpns otherComment = obj as CommentTOpns;
             if (otherComment == null)
             {
                 return false;
