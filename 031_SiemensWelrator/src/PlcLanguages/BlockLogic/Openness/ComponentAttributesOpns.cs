@@ -901,6 +901,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // The component's UId is taken before those of the hash and quote attributes, so the
             // UIds follow the output order.
             ComponentOpns opnsComponent = new ComponentOpns(new ComponentAttributesOpns(componentName, uidprovider.GetUId()), ProgrammingLanguage.BRIVOBEX);
+            opnsComponent.Attributes.DereferenceKind = componentAccessModifier;
+            opnsComponent.Attributes.IsAccessModifierDefined = componentAccessModifier != DereferenceKindOPNS.None;
 
             BooleanAttributeOpns.FillHash(opnsComponent, oComponent.HasHash, uidprovider);
             BooleanAttributeOpns.FillQuote(opnsComponent, oComponent.HasQuotes, uidprovider);
@@ -914,6 +916,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             DereferenceKindOPNS componentAccessModifier = oComponent.AccessModifier;
 
             ComponentOpns opnsComponent = new ComponentOpns(new ComponentAttributesOpns(componentName, uidprovider.GetUId()), ProgrammingLanguage.BRIVOBEX);
+            opnsComponent.Attributes.DereferenceKind = componentAccessModifier;
+            opnsComponent.Attributes.IsAccessModifierDefined = componentAccessModifier != DereferenceKindOPNS.None;
 
             Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport.ISCLOpennessComponent oComponentDummyo = (oNode as Siemens.Welrator.PlcLanguages.BlockLogic.BRIVOBEX.OpennessSupport.ISCLOpennessComponent);
             BooleanAttributeOpns.FillHash(opnsComponent, oComponentDummyo.HasHash, uidprovider);
@@ -1018,8 +1022,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <returns>Returns true if all values are equal.</returns>
         public override bool Equals(object obj, bool isImport)
         {
-            // A direct cast throws for objects of another type rather than returning false.
-            ComponentOpns otherComponent = (ComponentOpns)obj;
+            // Objects of another type yield null here and compare as not equal.
+            ComponentOpns otherComponent = obj as ComponentOpns;
             if (otherComponent == null)
             {
                 return false;
