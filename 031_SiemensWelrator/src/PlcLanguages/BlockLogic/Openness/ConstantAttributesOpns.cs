@@ -124,6 +124,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // The UId and its IsUIdDefined flag are copied together, so a copy keeps whether its
             // id was given or still has to be generated.
             this.Name = opns.Name;
+            this.Scope = opns.Scope;
             this.WriteConstantTypeAsNode = opns.WriteConstantTypeAsNode;
             this.UId = opns.UId;
             this.IsUIdDefined = opns.IsUIdDefined;
@@ -203,7 +204,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// </param> 
         void IOpnsAttribute.Import(XmlReader xmlReader, string parentUId)
         {
-            ConstantAttributesOpns.Import(xmlReader, parentUId);
+            ConstantAttributesOpns imported = ConstantAttributesOpns.Import(xmlReader, parentUId);
+            this.Name = imported.Name;
+            this.Scope = imported.Scope;
+            this.UId = imported.UId;
+            this.IsUIdDefined = imported.IsUIdDefined;
         }
 
         /// <summary>
@@ -418,7 +423,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
             // Only Name and WriteConstantTypeAsNode take part in equality. Two instances that
             // differ only in UId, IsUIdDefined or Scope compare as equal.
-            bool res = this.Name.Equals(((ConstantAttributesOpns)other).Name);
+            bool res = string.Equals(this.Name, ((ConstantAttributesOpns)other).Name);
             res = res && this.WriteConstantTypeAsNode.Equals(((ConstantAttributesOpns)other).WriteConstantTypeAsNode);
             return res;
 
@@ -440,7 +445,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <returns>The hash code of this instance.</returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (this.Name ?? string.Empty).GetHashCode() ^ this.WriteConstantTypeAsNode.GetHashCode();
         }
 
         #endregion
