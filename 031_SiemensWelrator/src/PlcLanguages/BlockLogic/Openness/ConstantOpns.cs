@@ -246,7 +246,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 if (xmlReader.Name == "BooleanAttribute") throw new UserException("FeedbackOpenness", "Opns_Fbk_NotSupportedTagOrAttr", "Constant", parentUId);
                 if (xmlReader.Name != "StringAttribute") break;
                 //wrong xml data
-                var name = xmlReader.GetAttribute("Name");
+                var name = xmlReader.GetAttribute("Name") ?? string.Empty;
 
                 //New Attribute
                 if (name.Equals("Format"))
@@ -903,7 +903,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             {
                 ret = false;
             }
-            else if (base.Equals(otherConstantOpns, isImport) == false)
+            if (base.Equals(otherConstantOpns, isImport) == false)
             {
                 ret = false;
             }
