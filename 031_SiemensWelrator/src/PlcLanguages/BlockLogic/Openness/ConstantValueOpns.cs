@@ -188,9 +188,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
             //Validate Member constant value
             constValue = xmlReader.ReadElementContentAsString();
-            // The reader has already moved past the element, so the Name reported here belongs to
-            // the following node, not to ConstantValue.
-            OpnsStaticHelper.CheckSingleLineText(constValue, string.Empty, xmlReader.Name, parentUId);
+            // The reader has already moved past the element, so the element name is given
+            // explicitly rather than taken from the reader.
+            OpnsStaticHelper.CheckSingleLineText(constValue, string.Empty, "ConstantValue", parentUId);
 
             this.Value = constValue;
         }
@@ -255,8 +255,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             if (other == null)
                 return false;
             return Language == other.Language
-                    && Attributes.Equals(other.Attributes)
-                    && Value.Equals(other.Value);
+                    && Attributes.Equals(other.Attributes, isImport)
+                    && string.Equals(Value, other.Value);
         }
         #endregion
     }
