@@ -43,10 +43,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// </summary>
         public DataTypeAttributesOpns(DataTypeAttributesOpns opns)
             : base() {
-            // Only the UId fields are copied; IsInformative and IsInformativeDefined go back to
-            // false in the clone.
+            // The UId fields and the informative flags are copied into the clone.
             this.IsUIdDefined = opns.IsUIdDefined;
             this.UId = opns.UId;
+            this.IsInformativeDefined = opns.IsInformativeDefined;
+            this.IsInformative = opns.IsInformative;
         }
         /// <summary>
         /// Report, base constructor
