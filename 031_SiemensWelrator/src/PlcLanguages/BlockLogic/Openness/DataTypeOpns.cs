@@ -282,9 +282,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 null, controllerTarget, "Siemens.Simatic.Lang.BRIVOBEX", instruction);
 
             // Exception: no type found
-            if (paramTypes.Count < 2) {
-                // Fewer than two candidate types is reported as an invalid template parameter, so
-                // a single-type template parameter is rejected here.
+            if (paramTypes.Count == 0) {
+                // No candidate types is reported as an invalid template parameter.
                 throw new UserException("FeedbackOpenness",
                     "Openness_Fbk_Invalid_Template_Parameter",
                     (MultilingualText)templateValueName,
