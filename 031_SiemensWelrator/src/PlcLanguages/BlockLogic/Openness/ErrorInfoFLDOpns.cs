@@ -246,9 +246,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
                 return ExtendedErrorInfo?.IdentFactoryResult;
             }
             set {
-                // Throws if the error has no extended info, even though the getter returns null in
-                // that case.
-                ExtendedErrorInfo.IdentFactoryResult = value;
+                // Ignored if the error has no extended info; the getter returns null in that case.
+                IExtendedErrorInfoEOM extendedErrorInfo = ExtendedErrorInfo;
+                if (extendedErrorInfo != null) {
+                    extendedErrorInfo.IdentFactoryResult = value;
+                }
             }
         }
 
