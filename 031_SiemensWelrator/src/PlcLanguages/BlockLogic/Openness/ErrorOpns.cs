@@ -140,6 +140,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         {
             get
             {
+                if (m_StlErrorInfo == null) { return null; }
                 StlStatementOpns statement = null;
                 if (m_StlErrorInfo.OperandUId.HasValue)
                 {
@@ -332,11 +333,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                     }
                     else if (versionValue != null)
                     {
-                        throw new UserException("FeedbackOpenness", "Openness_FeedBack_InstructionNotFound", error_FlgnetOpnsImpl, versionValue, error.ReferenceUIdOpenness.ToString());
+                        throw new UserException("FeedbackOpenness", "Openness_FeedBack_InstructionNotFound", error_FlgnetOpnsImpl, versionValue, versionedUID.ToString());
                     }
                     else
                     {
-                        throw new UserException("FeedbackOpenness", "Opns_Fbk_PartNotFoundWithoutVersionUID", error_FlgnetOpnsImpl, error.ReferenceUIdOpenness.ToString());
+                        throw new UserException("FeedbackOpenness", "Opns_Fbk_PartNotFoundWithoutVersionUID", error_FlgnetOpnsImpl, versionedUID.ToString());
                     }
                     break;
 
