@@ -81,8 +81,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                 if (!String.IsNullOrEmpty(tiaVersion)) //version is optional. 
                 {
                     var version = tiaVersion.Trim(new Char[] { 'V' }); //V1 -> 1
-                    // The unescaped '.' matches any character, so "1x2" also passes.
-                    var reg = new Regex(@"^[0-9]+(.[0-9]+)*$");
+                    // Only digit groups separated by '.' are accepted.
+                    var reg = new Regex(@"^[0-9]+(\.[0-9]+)*$");
                     var match = reg.IsMatch(version);
                     if(match)
                         instrRefAttrOpns.Version = version; 
