@@ -140,9 +140,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                         if (call != null)
                             usedUIds.Add(call.Attributes.UId);
 
-                        // Unlike the update pass, this also checks IsInstanceDefined. An instance
-                        // that is present but not flagged as defined is then missing from the map,
-                        // and its lookup during the update throws KeyNotFoundException.
+                        // Like the update pass, this also checks IsInstanceDefined. An instance
+                        // that is present but not flagged as defined is neither collected nor
+                        // renumbered.
                         if (call.CallInfo != null
                             && call.CallInfo.IsInstanceDefined && call.CallInfo.Instance != null
                             && call.CallInfo.Instance.SymbolTInstanceT != null
@@ -277,7 +277,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness.FromFLD
                             call.Attributes.UId = oldToNewUId[call.Attributes.UId];
 
                         if (call.CallInfo != null
-                            && call.CallInfo.Instance != null
+                            && call.CallInfo.IsInstanceDefined && call.CallInfo.Instance != null
                             && call.CallInfo.Instance.SymbolTInstanceT != null
                             && call.CallInfo.Instance.SymbolTInstanceT.Attributes != null)
                         {
