@@ -339,9 +339,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override int GetHashCode()
         {
-            // Equals compares values but the hash is per reference, so equal attribute sets can
-            // hash differently.
-            return base.GetHashCode();
+            // The hash uses the same values that Equals compares, so equal attribute sets hash alike.
+            return unchecked((UId * 397) ^ IsUIdDefined.GetHashCode());
         }
 
         /// <summary>
