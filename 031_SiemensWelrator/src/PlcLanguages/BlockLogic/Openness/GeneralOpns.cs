@@ -162,9 +162,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// </returns>
         public override int GetHashCode()
         {
-            // Equals compares fields, yet the hash is the reference hash, so equal objects do not
-            // share a hash code.
-            return base.GetHashCode();
+            // The hash is built from the same fields that Equals compares, so equal objects share a
+            // hash code.
+            unchecked
+            {
+                return (Language.GetHashCode() * 397) ^ (Attributes?.GetHashCode() ?? 0);
+            }
         }
 
         #region IClonable Interface
