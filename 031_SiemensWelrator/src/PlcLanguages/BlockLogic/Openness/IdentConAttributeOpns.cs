@@ -40,9 +40,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // UId is a mandatory attribute
             bool isUIDDefined = false;
             int uId = 0;
-            // An empty parent UId is passed, so a malformed UId error does not name the parent;
-            // the parent is named only for a missing UId.
-            GeneralAttributesOpns.Import(xmlReader, string.Empty, ref isUIDDefined, ref uId);
+            // The parent UId is passed, so a malformed UId error names the parent;
+            // the parent is also named for a missing UId.
+            GeneralAttributesOpns.Import(xmlReader, parentUid, ref isUIDDefined, ref uId);
 
             // UId is mandatory here: a missing or empty attribute throws instead of falling back
             // to 0.
