@@ -101,9 +101,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override bool Equals(object obj, bool isImport)
         {
-            // A direct cast throws InvalidCastException for a non-null object of another type.
-            // Only null returns false.
-            InstanceAttributesOpns other = (InstanceAttributesOpns)obj;
+            // A null object or an object of another type returns false.
+            InstanceAttributesOpns other = obj as InstanceAttributesOpns;
             if (other == null)
             {
                 return false;
