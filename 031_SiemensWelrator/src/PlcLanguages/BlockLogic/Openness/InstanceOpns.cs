@@ -274,9 +274,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override string ToString()
         {
-            // Throws if SymbolTInstanceT was set to null, for example through the copy
+            // Returns an empty string if SymbolTInstanceT was set to null, for example through the copy
             // constructor.
-            return this.SymbolTInstanceT.ToString();
+            return this.SymbolTInstanceT?.ToString() ?? string.Empty;
         }
 
         /// <summary>
