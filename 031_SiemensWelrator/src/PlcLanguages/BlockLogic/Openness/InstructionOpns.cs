@@ -296,9 +296,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
     // @CommentLocalization.Example@
     public override bool Equals(object obj, bool isImport)
     {
-      // The direct cast throws for an object of another type, so only null reaches the false
-      // return.
-      InstructionOpns objectToCompare = (InstructionOpns)obj;
+      // An object of another type, like null, reaches the false return.
+      InstructionOpns objectToCompare = obj as InstructionOpns;
       if (objectToCompare == null)
       {
         return false;
