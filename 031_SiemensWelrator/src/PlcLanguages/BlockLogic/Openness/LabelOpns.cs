@@ -46,6 +46,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       this.NumBLsIntegerAttribute = opns.NumBLsIntegerAttribute == null ? null : (AttributeTagHandlerOpns<int>)opns.NumBLsIntegerAttribute.Clone();
       this.IsTokenDefined = opns.IsTokenDefined;
       this.Token = opns.Token == null ? null : (TokenOpns)opns.Token.Clone();
+      this.CommentListBeforeColon = opns.CommentListBeforeColon == null ? null : opns.CommentListBeforeColon.Select(c => (CommentGOpns)c.Clone()).ToList();
+      this.CommentListAfterColon = opns.CommentListAfterColon == null ? null : opns.CommentListAfterColon.Select(c => (CommentGOpns)c.Clone()).ToList();
     }
     #endregion
 
