@@ -37,8 +37,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				// The UId check is suspended only while the declaration's general attributes are
 				// read, and turned back on at once so later imports still validate.
 				GeneralAttributesOpns.IsUIdCheckSuspended = true;
-				GeneralAttributesOpns.Import(xmlReader, string.Empty, ref flag, ref value);
-				GeneralAttributesOpns.IsUIdCheckSuspended = false;
+				try
+				{
+					GeneralAttributesOpns.Import(xmlReader, string.Empty, ref flag, ref value);
+				}
+				finally
+				{
+					GeneralAttributesOpns.IsUIdCheckSuspended = false;
+				}
 				if (flag)
 				{
 					// A declaration carrying its own UId becomes the parent for error reports, and
