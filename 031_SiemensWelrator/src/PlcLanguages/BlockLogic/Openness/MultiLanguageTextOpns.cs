@@ -130,7 +130,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // A bare line feed is normalized to the platform newline, so "a\nb" becomes "a\r\nb"
             // on Windows.
             this.Value = xmlReader.Value.Replace("\n", Environment.NewLine);
-            if (!string.IsNullOrEmpty(Value) && xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name != "MultiLanguageText")
+            if (!string.IsNullOrEmpty(Value) && xmlReader.NodeType == XmlNodeType.Text && xmlReader.Name != "MultiLanguageText")
             {
                 OpnsStaticHelper.CheckForMultiLineText(Value, "Value", "MultiLanguageText", parentUId);
             }
