@@ -42,8 +42,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             if (!uidDefined)
             {
-                // The error text names NameCon although the element being read is OpenCon.
-                throw new UserException("FeedbackOpenness", "Openness_FeedBack_MissingMandatoryAttribute", new Siemens.Automation.Basics.MultilingualText[] { (Siemens.Automation.Basics.MultilingualText)"UId", (Siemens.Automation.Basics.MultilingualText)"NameCon", (Siemens.Automation.Basics.MultilingualText)parentUid });
+                // The error text names the OpenCon element being read.
+                throw new UserException("FeedbackOpenness", "Openness_FeedBack_MissingMandatoryAttribute", new Siemens.Automation.Basics.MultilingualText[] { (Siemens.Automation.Basics.MultilingualText)"UId", (Siemens.Automation.Basics.MultilingualText)"OpenCon", (Siemens.Automation.Basics.MultilingualText)parentUid });
             }
 
             attributes.UId = uid;
