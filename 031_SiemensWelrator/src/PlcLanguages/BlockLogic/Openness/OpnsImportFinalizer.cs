@@ -112,6 +112,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
                 if (execCommandResult.ReturnCode == CommandReturnCodes.Error || (execCommandResult.Exception != null)) {
                     // A failed command aborts the whole finalize step; when the result carries no
                     // exception the message text is an empty string.
+                    ((IVarTableOpnsSupport)Item).Dispose();
                     throw new Siemens.Automation.CommonServices.UserException("FeedbackOpenness", "Openness_FeedBack_ImportFinalizerError", 
                                                                                                     new MultilingualText(execCommandResult.Exception?.ToString() ?? string.Empty));
                 }
