@@ -71,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       // export the instance, the pragma, the parameters and the accesses
       if (instruction.IsInstanceDefined)
       {
-        instruction.Export(xmlWriter, flags);
+        instruction.Instance.Export(xmlWriter, flags);
       }
 
       // export the parameters
