@@ -20,8 +20,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
       InstructionOpns instruction = (InstructionOpns)opns;
 
-      // Always exports with LAD, whatever language opns reports.
-      InstructionOpns.Export(xmlWriter, flags, instruction, ProgrammingLanguage.LAD);
+      // Exports with the language that opns reports.
+      InstructionOpns.Export(xmlWriter, flags, instruction, instruction.Language);
     }
 
     public override void Import(
