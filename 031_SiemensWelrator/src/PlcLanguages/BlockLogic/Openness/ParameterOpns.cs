@@ -463,7 +463,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 										stringReader.MoveToContent();
 										// The interface flags string attribute is accepted only as
 										// informative and adds nothing to the text.
-										AttributeTagHandlerOpns<InterfaceFlags> attributeTagHandlerOpns = AttributeTagHandlerOpns<InterfaceFlags>.Import(xmlReader, parentUId);
+										AttributeTagHandlerOpns<InterfaceFlags> attributeTagHandlerOpns = AttributeTagHandlerOpns<InterfaceFlags>.Import(stringReader, parentUId);
 										if (attributeTagHandlerOpns != null && attributeTagHandlerOpns.Attributes != null && !attributeTagHandlerOpns.Attributes.IsInformative)
 										{
 											throw new UserException("FeedbackOpenness", "Opns_Fbk_NotSupportedTagOrAttr", new MultilingualText[]
@@ -611,6 +611,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				throw new ArgumentNullException("parameterOpns");
 			}
 			this.Access = ((parameterOpns.Access != null) ? ((AccessOpns)parameterOpns.Access.Clone()) : null);
+			this.IsAccessDefined = parameterOpns.IsAccessDefined;
+			this.IsNumBLsIntegerAttributeDefined = parameterOpns.IsNumBLsIntegerAttributeDefined;
 			this.Attributes = (ParameterAttributesOpns)parameterOpns.Attributes.Clone();
 			this.IsInterfaceFlagsStringAttributeDefined = parameterOpns.IsInterfaceFlagsStringAttributeDefined;
 			// Interface flags and NumBLs handlers are shared with the source object, while access,
