@@ -161,16 +161,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             xmlWriter.WriteStartElement("Part");
             PartAttributesOpns.Export(xmlWriter, flags, partOpns.Attributes, language);
 
-            // An Equation takes precedence. An Instance is written only when no Equation is
-            // defined.
-            if (partOpns.IsEquationDefined)
-            {
-                EquationOpns.Export(xmlWriter, flags, partOpns.Equation, language);
-            }
-            else if (partOpns.IsInstanceDefined)
+            // An Instance is written first, as it must be the first child, followed by an
+            // Equation when one is defined.
+            if (partOpns.IsInstanceDefined)
             {
                 partOpns.Instance.Language = language;
                 partOpns.Instance.Export(xmlWriter, flags);
+            }
+            if (partOpns.IsEquationDefined)
+            {
+                EquationOpns.Export(xmlWriter, flags, partOpns.Equation, language);
             }
 
             if (partOpns.IsPartSequenceGDefined)
