@@ -268,9 +268,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
                     break;
 
                 case "AutomaticTyped":
-                    // AutomaticTyped is not ordered against the others, but once any entry exists,
-                    // another AutomaticTyped element is rejected.
-                    isValid = !partSequenceGrp.IsAutomaticTypedListDefined;
+                    // AutomaticTyped is not ordered against the others, and any number of entries
+                    // may appear.
+                    isValid = true;
                     break;
             }
             return isValid;
