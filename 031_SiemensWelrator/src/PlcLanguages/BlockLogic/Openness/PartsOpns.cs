@@ -97,10 +97,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
                 throw new ArgumentNullException("partsOpns");
             }
             writer.WriteStartElement("Parts");
-            // This assumes PartsTypesList is set; a list from an empty Parts element is null and
-            // fails here.
-            foreach(PartsTypeOpns item in partsOpns.PartsTypesList) {
-                PartsTypeOpns.Export(writer, flags, item, language);
+            // A list from an empty Parts element is null; then no parts are written.
+            if(partsOpns.PartsTypesList != null) {
+                foreach(PartsTypeOpns item in partsOpns.PartsTypesList) {
+                    PartsTypeOpns.Export(writer, flags, item, language);
+                }
             }
             writer.WriteEndElement();
         }
