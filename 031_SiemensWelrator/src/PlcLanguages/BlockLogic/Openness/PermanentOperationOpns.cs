@@ -84,15 +84,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 						flgNetReader.MoveToContent();
 
 						// UId checking is switched on only while the FlgNet is imported and
-						// switched off again afterwards; an exception inside the import leaves it
-						// on.
+						// switched off again afterwards, also when the import throws.
 						GeneralAttributesOpns.IsUidCheckEnabled = true;
-						var flgNetOpns = new FlgNetOpnsImpl();
-						flgNetOpns.ImportFromOpnsXml(flgNetReader, parentUId, ProgrammingLanguage.Unspecified);
-						permanentOperationOpns.FlgNet = flgNetOpns;
-						permanentOperationOpns.IsFlgNetDefined = true;
-						xmlReader.Skip();
-						GeneralAttributesOpns.IsUidCheckEnabled = false;
+						try
+						{
+							var flgNetOpns = new FlgNetOpnsImpl();
+							flgNetOpns.ImportFromOpnsXml(flgNetReader, parentUId, ProgrammingLanguage.Unspecified);
+							permanentOperationOpns.FlgNet = flgNetOpns;
+							permanentOperationOpns.IsFlgNetDefined = true;
+							xmlReader.Skip();
+						}
+						finally
+						{
+							GeneralAttributesOpns.IsUidCheckEnabled = false;
+						}
 					}
 				}
 			}
