@@ -42,9 +42,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// </summary>
         public override void Clear()
         {
-            // Clear sets a TextAttributesOpns rather than predefined-variable attributes, so a
-            // later Export writes whatever that type exports.
-            this.Attributes = new TextAttributesOpns();
+            // Clear resets the attributes to empty predefined-variable attributes.
+            this.Attributes = new PredefinedVariableAttributesOpns();
         }
 
         /// <summary>
