@@ -52,8 +52,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
                     break;
                 default:
                     // Enum.TryParse without ignoreCase is case sensitive. It also accepts numeric
-                    // strings, so a string like "5" parses without throwing.
-                    if (!System.Enum.TryParse<ProgrammingLanguage>(langString, out retLang)) {
+                    // strings; one that names no language throws too.
+                    if (!System.Enum.TryParse<ProgrammingLanguage>(langString, out retLang)
+                        || !System.Enum.IsDefined(typeof(ProgrammingLanguage), retLang)) {
                         throw new UserException("FeedbackOpenness", 
                                                 "Openness_FeedBack_WrongType", 
                                                 new MultilingualText(@"ProgrammingLanguage"),
