@@ -818,6 +818,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="opns"><see cref="StlTokenOpns"/> instance.</param>
         /// <remarks>Used by Clone.</remarks>
         public StlTokenOpns(StlTokenOpns opns)
+            : base(opns)
         {
             if (opns == null)
             {
@@ -917,6 +918,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
 
             // -- Seg NumBLs Integer Attribute
+            if (xmlReader.IsEmptyElement)
+            {
+                return stlToken;
+            }
+
             if (xmlReader.Read() && xmlReader.Name == "IntegerAttribute")
             {
                 // Import of the NumBLs attribute
@@ -1230,9 +1236,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <inheritdoc/>
         public override bool Equals(object obj, bool isImport)
         {
-            // This is a direct cast, not "as". An object of another type throws
-            // InvalidCastException and does not return false.
-            var otherObj = (StlTokenOpns)obj;
+            // An object of another type gives null here, so false is returned.
+            var otherObj = obj as StlTokenOpns;
             if (otherObj == null)
             {
                 return false;
