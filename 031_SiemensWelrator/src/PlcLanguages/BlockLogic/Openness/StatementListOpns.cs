@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml;
 using Siemens.Automation.Basics;
 using Siemens.Welrator.Lang.BlockHandling.DOLExternal;
@@ -162,9 +163,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public virtual bool Equals(object obj, bool isImport)
         {
-            // A direct cast, so a foreign type throws; the list casts below also require both
-            // lists to be List instances.
-            StatementListOpns other = (StatementListOpns)obj;
+            // A safe cast, so a foreign type yields false; the lists below are copied into
+            // List instances for the comparison.
+            StatementListOpns other = obj as StatementListOpns;
             if (other == null)
             {
                 return false;
@@ -174,7 +175,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             // differ.
             bool ret =
                 (this.Language == other.Language) 
-                & OpnsStaticHelper2.AreObjectsEquals((List<StlStatementOpns>)this.OpnsStatements, (List<StlStatementOpns>)other.OpnsStatements)
+                & OpnsStaticHelper2.AreObjectsEquals(this.OpnsStatements?.ToList(), other.OpnsStatements?.ToList())
                 ;
                 return ret;
         }
@@ -190,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Language.GetHashCode();
         }
 
         #endregion Overrides for IOpnsClass
