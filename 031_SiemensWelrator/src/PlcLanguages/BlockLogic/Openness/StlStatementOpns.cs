@@ -60,6 +60,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             {
                 StlToken = (StlTokenOpns)opns.StlToken.Clone();
             }
+
+            IsCommentsBeforeLabelDeclarationDefined = opns.IsCommentsBeforeLabelDeclarationDefined;
+            if (opns.CommentsBeforeLabelDeclaration != null)
+            {
+                CommentsBeforeLabelDeclaration = opns.CommentsBeforeLabelDeclaration.Select(c => (CommentGOpns)c.Clone()).ToList();
+            }
+
+            IsCommentsAfterStlTokenDefined = opns.IsCommentsAfterStlTokenDefined;
+            if (opns.CommentsAfterStlToken != null)
+            {
+                CommentsAfterStlToken = opns.CommentsAfterStlToken.Select(c => (CommentGOpns)c.Clone()).ToList();
+            }
         }
 
         /// <summary>
