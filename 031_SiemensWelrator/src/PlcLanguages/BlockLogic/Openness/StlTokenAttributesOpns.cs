@@ -203,9 +203,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <returns>True if instances are equal, False otherwise</returns>
         public override bool Equals(object obj, bool isImport)
         {
-            // The direct cast throws InvalidCastException for objects of another type; only null
-            // reaches the false branch.
-            var stlTokenAttributes = (StlTokenAttributesOpns)obj;
+            // Objects of another type and null both reach the false branch.
+            var stlTokenAttributes = obj as StlTokenAttributesOpns;
             if (stlTokenAttributes == null)
             {
                 return false;
