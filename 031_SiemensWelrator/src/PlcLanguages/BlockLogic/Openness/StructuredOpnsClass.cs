@@ -372,9 +372,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override bool Equals(object obj, bool isImport)
         {
-            // A direct cast throws InvalidCastException for a non-null object of another type
-            // instead of returning false; the null check only covers a null argument.
-            var other = (StructuredOpnsClass)obj;
+            // An object of another type yields null here, so the null check covers both a null
+            // argument and a non-null object of a different type.
+            var other = obj as StructuredOpnsClass;
             if (other == null)
             {
                 return false;
