@@ -267,9 +267,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             if (BRIVOBEXOpennessSupport == null) throw new ArgumentNullException("BRIVOBEXOpennessSupport");
 
             StructuredTextAttributesOpns attributes = new StructuredTextAttributesOpns(xmlReader, parentUId);
-            // Uid checking is switched on for the length of this import; an exception thrown below
-            // leaves the static flag set, because the reset at the end is not in a finally block.
+            // Uid checking is switched on for the length of this import; the finally block at the
+            // end switches it off again, also when an exception is thrown below.
             GeneralAttributesOpns.IsUidCheckEnabled = true;
+            try
+            {
             if (attributes.IsUIdDefined)
             {
                 parentUId = attributes.UId.ToString();
@@ -292,7 +294,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             }
 
             // Check the maxLines
-            string[] lines = sb.ToString().Split(Environment.NewLine.ToCharArray());
+            string[] lines = sb.ToString().Split(new string[] { "\r\n", "\r", "\n" }, StringSplitOptions.None);
             
             // The count is checked before the line lengths, so a text that is both too long and
             // too wide reports only the line count.
@@ -314,7 +316,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 }
             }
 
-            GeneralAttributesOpns.IsUidCheckEnabled = false;
+            }
+            finally
+            {
+                GeneralAttributesOpns.IsUidCheckEnabled = false;
+            }
         }
         #endregion //XML to BRIVOBEX export methods
 
