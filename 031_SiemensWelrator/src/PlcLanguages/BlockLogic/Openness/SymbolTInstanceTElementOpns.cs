@@ -60,9 +60,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override bool Equals(object obj)
         {
-            // A direct cast, so comparing with an object of another type throws
-            // InvalidCastException instead of returning false; a null argument does return false.
-            SymbolTInstanceTElementOpns obj2 = (SymbolTInstanceTElementOpns)obj;
+            // An object of another type or a null argument returns false.
+            SymbolTInstanceTElementOpns obj2 = obj as SymbolTInstanceTElementOpns;
             if (obj2 == null) return false;
             // Every defined flag and every part must match; the parts are compared through the
             // helper so that null values can be compared with each other.
@@ -80,9 +79,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override int GetHashCode()
         {
-            // The hash comes from object identity, so two instances that Equals treats as equal
-            // can hash differently; do not use this type as a dictionary key.
-            return base.GetHashCode();
+            // The hash comes from the defined flags only, which Equals also compares,
+            // so two instances that Equals treats as equal hash alike.
+            return (IsAbsoluteOffsetDefined ? 1 : 0) | (IsCommentGListDefined ? 2 : 0)
+                | (IsComponentDefined ? 4 : 0) | (IsTokenDefined ? 8 : 0);
         }
 
         public SymbolTInstanceTElementOpns()
