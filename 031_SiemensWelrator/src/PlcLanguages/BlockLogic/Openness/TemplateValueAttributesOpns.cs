@@ -246,9 +246,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <returns>True if instances are equal, False otherwise</returns>
         public override bool Equals(object obj, bool isImport)
         {
-            // The direct cast throws for objects of another type; only null reaches the false
-            // branch.
-            var attributes = (TemplateValueAttributesOpns)obj;
+            // Objects of another type, like null, reach the false branch.
+            var attributes = obj as TemplateValueAttributesOpns;
             if (attributes == null)
             {
                 return false;
