@@ -47,7 +47,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness {
     }
 
     public override void Export(XmlWriter xmlWriter, CompileUnitExportFlags flags) {
-      Export(xmlWriter, this);
+      Export(xmlWriter, this, this.Language);
     }
 
     internal static void Import(XmlReader xmlReader, ISCLOpennessSupport IECPLOpnsS, ProgrammingLanguage language, string parentUId, ref bool outIsUIdDefined, ref int outUId, ref string outText) {
