@@ -123,9 +123,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             string outText = string.Empty;
             bool outIsNumBLsIntegerAttributeDefined = false;
             AttributeTagHandlerOpns<int> outNumBLsIntegerAttribute = new AttributeTagHandlerOpns<int>();
-            // The helper receives this.Language as set before the call; the language argument is
-            // stored only after it returns.
-            Import(xmlReader, BRIVOBEXOpennessSupport, this.Language, parentUId, ref outIsUidDefined, ref outUId, ref outText, ref outNumBLsIntegerAttribute, ref outIsNumBLsIntegerAttributeDefined);
+            // The helper receives the language argument, which is stored in this.Language only
+            // after it returns.
+            Import(xmlReader, BRIVOBEXOpennessSupport, language, parentUId, ref outIsUidDefined, ref outUId, ref outText, ref outNumBLsIntegerAttribute, ref outIsNumBLsIntegerAttributeDefined);
 
             // Attributes are rebuilt rather than updated so no value from a former import remains.
             Attributes = new TokenAttributesOpns();
@@ -389,9 +389,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <returns>True if instances are equal, False otherwise</returns>
         public override bool Equals(object obj, bool isImport)
         {
-            // The direct cast throws for objects of another type; only null reaches the false
-            // branch.
-            var token = (TokenOpns)obj;
+            // Null and objects of another type both reach the false branch.
+            var token = obj as TokenOpns;
             if (token == null)
             {
                 return false;
