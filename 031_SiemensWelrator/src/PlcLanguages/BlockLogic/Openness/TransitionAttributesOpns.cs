@@ -91,7 +91,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <exception cref="System.ArgumentNullException">Specified argument is null: " + transitionAttributesOpns
         ///                                                 or
         ///                                                 Specified argument is null: " + xmlReader</exception>
-        /// <exception cref="Siemens.Automation.CommonServices.UserException">Init - Bool  - Openness_FeedBack_WrongType
+        /// <exception cref="Siemens.Automation.CommonServices.UserException">IsMissing - Bool  - Openness_FeedBack_WrongType
         ///                                                 or
         ///                                                 Name - Transition  - Openness_FeedBack_MissingMandatoryAttribute
         ///                                                 or
@@ -123,9 +123,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                 // whitespace.
                 if (!bool.TryParse(isMissingTransition, out isMissing))
                 {
-                    // The message reports the attribute as "Init" while the value came from
-                    // IsMissing.
-                    throw new UserException("FeedbackOpenness", "Openness_FeedBack_WrongType", new List<MultilingualText> { (MultilingualText)"Init", (MultilingualText)"Bool", (MultilingualText)isMissingTransition, (MultilingualText)parentUId }.ToArray());
+                    // The message reports the attribute as "IsMissing", where the value came
+                    // from.
+                    throw new UserException("FeedbackOpenness", "Openness_FeedBack_WrongType", new List<MultilingualText> { (MultilingualText)"IsMissing", (MultilingualText)"Bool", (MultilingualText)isMissingTransition, (MultilingualText)parentUId }.ToArray());
                 }
 
                 transitionAttributesOpns.IsMissing = isMissing;
@@ -279,8 +279,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 		/// </returns>
 		public override bool Equals(object obj, bool isImport)
 		{
-            // A cast that throws when obj has another type. Null passes the cast and gives false.
-            TransitionAttributesOpns other = (TransitionAttributesOpns)obj;
+            // Null or an object of another type gives false.
+            TransitionAttributesOpns other = obj as TransitionAttributesOpns;
 
 			if (other == null)
 			{
