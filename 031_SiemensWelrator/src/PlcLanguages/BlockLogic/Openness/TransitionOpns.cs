@@ -178,15 +178,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 							tempReader = xmlReader.ReadSubtree();
 							tempReader.MoveToContent();
 
-                            // UId checking is switched on only while the network is parsed. If the
-                            // network import throws, the reset below is not reached and the flag
-                            // stays on.
+                            // UId checking is switched on only while the network is parsed. The
+                            // flag is switched off again even if the network import throws.
                             GeneralAttributesOpns.IsUidCheckEnabled = true;
 
                             FlgNetOpnsImpl flgNetOpns = new FlgNetOpnsImpl();
                             // The network is always parsed as LAD, whatever language the
                             // transition attributes name.
-                            flgNetOpns.ImportFromOpnsXml(tempReader, parentUId, ProgrammingLanguage.LAD);
+                            try
+                            {
+                                flgNetOpns.ImportFromOpnsXml(tempReader, parentUId, ProgrammingLanguage.LAD);
+                            }
+                            finally
+                            {
+                                GeneralAttributesOpns.IsUidCheckEnabled = false;
+                            }
 
                             transitionOpns.FlgNet = flgNetOpns;
 
@@ -451,8 +457,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             {
                 ICompileUnit compileUnit = transition.Condition.CompileUnit;
 
-                // An empty condition leaves FlgNet null, and Export then calls ExportToOpnsXml on
-                // that null.
+                // An empty condition leaves FlgNet null, and Export then writes no network.
                 if (!compileUnit.IsEmpty)
                 {
                     FlgNetOpnsImpl flgNetOpns = new FlgNetOpnsImpl();
@@ -567,8 +572,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 				CommentOpns.Export(xmlWriter, flags, this.Comment);
 			}
 
-            // The network is always written as LAD. FlgNet must not be null here.
-            this.FlgNet.ExportToOpnsXml(xmlWriter, flags, ProgrammingLanguage.LAD, false);
+            // The network is always written as LAD, and only when FlgNet is set.
+            if (this.FlgNet != null)
+            {
+                this.FlgNet.ExportToOpnsXml(xmlWriter, flags, ProgrammingLanguage.LAD, false);
+            }
 
 			xmlWriter.WriteEndElement();
 		}
