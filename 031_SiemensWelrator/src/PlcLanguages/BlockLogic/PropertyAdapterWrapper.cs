@@ -75,9 +75,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         if (this.m_HideDefaultValue)
         {
           object propertyValue = this.m_PropertyAdapter.PropertyValue;
-          // Compares references, so a boxed value type equal to the hidden default but not the
-          // same object is not replaced.
-          if (propertyValue == null && this.m_HiddenDefaultValue.Key == null || propertyValue != null && propertyValue == this.m_HiddenDefaultValue.Key)
+          // Compares by value, so a boxed value type equal to the hidden default is replaced.
+          if (object.Equals(propertyValue, this.m_HiddenDefaultValue.Key))
             return this.m_HiddenDefaultValue.Value;
         }
         object propertyValue1 = this.m_PropertyAdapter.PropertyValue;
