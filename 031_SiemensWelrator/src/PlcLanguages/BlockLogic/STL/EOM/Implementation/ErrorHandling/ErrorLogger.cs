@@ -60,7 +60,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation.ErrorH
 					else
 					{
 						// no original UId for the call info, therefore try to set the UId of the referencing statement
+						var operandUid = extendedErrorInfo.OperandUId;
+						extendedErrorInfo.OperandUId = null;
 						SetErrorUIds(extendedErrorInfo);
+						extendedErrorInfo.OperandUId = operandUid;
 					}
 				}
 			}
