@@ -108,20 +108,26 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM.Implementation
                 compileUnit.Parent.FeedbackContext = localFeedbackContext;
             }
 
-            var ok = statementArrayProvider.SetXml(false, false, true, true, true);
+            bool ok;
+            try
+            {
+                ok = statementArrayProvider.SetXml(false, false, true, true, true);
+            }
+            finally
+            {
+                // The temporary context is removed only if this method set it, so a context set by the
+                // caller stays in place.
+                if (localFeedbackContext == compileUnit.Parent.FeedbackContext)
+                {
+                    compileUnit.Parent.FeedbackContext = null;
+                }
+            }
 
             // SW import would use this method equally and in this case (user lib or global lib is imported) call 
             // is not ok since instance data base is missing which is only created at SW import. 
             if (!ok && !IsUserTypeInUserLibOrGlobalLib(compileUnit.Parent))
             {
                 return null;
-            }
-
-            // The temporary context is removed only if this method set it, so a context set by the
-            // caller stays in place. On the early null return it stays attached.
-            if (localFeedbackContext == compileUnit.Parent.FeedbackContext)
-            {
-                compileUnit.Parent.FeedbackContext = null;
             }
 
             var statementDataList = new StatementDataListEOM();
