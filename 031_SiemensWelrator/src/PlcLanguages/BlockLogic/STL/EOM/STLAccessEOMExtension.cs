@@ -58,9 +58,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.EOM
           // Only the timer range restores the ranged variant here.
           return range == OperandRange.Timer ? AwlAccess.RegisterIndirect_RI_1_RangeTimer : AwlAccess.RegisterIndirect_RI_1;
         case STLAccessEOM.RegisterIndirect_RI_2:
-          // Tested against Timer, not Counter, so a counter range maps back to plain RI_2 while a
-          // timer range maps to the counter variant.
-          return range == OperandRange.Timer ? AwlAccess.RegisterIndirect_RI_2_RangeCounter : AwlAccess.RegisterIndirect_RI_2;
+          // Only the counter range restores the ranged variant here.
+          return range == OperandRange.Counter ? AwlAccess.RegisterIndirect_RI_2_RangeCounter : AwlAccess.RegisterIndirect_RI_2;
         default:
           return AwlAccess.undef;
       }
