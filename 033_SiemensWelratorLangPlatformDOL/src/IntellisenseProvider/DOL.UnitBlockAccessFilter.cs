@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.Platform.DOL.IntellisenseProvider
             m_SemanticTreeFactory = semanticTreeFactory ?? throw new ArgumentNullException(nameof(semanticTreeFactory));
             // The context object's unit code element may be null or another type. In that case the
             // filter accepts everything.
-            m_UsingCodeElement = (ISplSwUnitCodeElement)(contextObject ?? throw new ArgumentNullException(nameof(contextObject))).UnitCodeElement;
+            m_UsingCodeElement = (contextObject ?? throw new ArgumentNullException(nameof(contextObject))).UnitCodeElement as ISplSwUnitCodeElement;
         }
 
         bool IIntellisenseFilter.IsValidElement(IDeclaration declaration)
