@@ -74,7 +74,13 @@ namespace Siemens.Welrator.Lang.Platform.DOL.Tasks
 
             // second we stop all threads
             // the finish task queue should still work because the rest of the synchronous code will be blocked
-            foreach (ISchedulerThread thread in m_Threads)
+            List<ISchedulerThread> threads;
+            lock (m_Lock)
+            {
+                threads = new List<ISchedulerThread>(m_Threads);
+            }
+
+            foreach (ISchedulerThread thread in threads)
             {
                 // Runs outside the lock because a worker finishing its item takes m_Lock in
                 // RecycleThread and RunBackgroundAction.
@@ -256,7 +262,34 @@ namespace Siemens.Welrator.Lang.Platform.DOL.Tasks
                 {
                     // An exception from Prepare escapes this loop, and items not yet dequeued stay
                     // queued.
-                    workItem.Task.Prepare(workItem.Context);
+                    try
+                    {
+                        workItem.Task.Prepare(workItem.Context);
+                    }
+                    catch
+                    {
+                        lock (m_Lock)
+                        {
+                            // The failing item is not prepared again: it is released, so its
+                            // waiters return, and the postponed items are put back.
+                            m_WorkItems.Remove(workItem);
+                            workItem.Dispose();
+                            if (postponedQueue != null)
+                            {
+                                foreach (WorkItem postponedItem in postponedQueue)
+                                {
+                                    m_PreparationQueue.Enqueue(postponedItem);
+                                }
+                            }
+
+                            if (m_PrepareAsyncResult == null && m_Services.IsMainSynchronizerRunning && !m_PreparationQueue.IsEmpty)
+                            {
+                                m_PrepareAsyncResult = new DeferredAsyncResult();
+                            }
+                        }
+
+                        throw;
+                    }
 
                     lock (m_Lock)
                     {
