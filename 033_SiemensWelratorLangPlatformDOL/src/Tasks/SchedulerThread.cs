@@ -81,6 +81,7 @@ namespace Siemens.Welrator.Lang.Platform.DOL.Tasks
                     // running it.
                     if (m_Abort)
                     {
+                        task.Dispose();
                         break;
                     }
 
