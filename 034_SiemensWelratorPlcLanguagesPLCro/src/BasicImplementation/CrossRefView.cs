@@ -269,7 +269,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.BasicImplementation {
                 return;
             }
             // Do not register with events if not needed.
-            if (FrameInformation != null && !string.IsNullOrEmpty(m_ViewOptionsSettingsPath)) {
+            if (FrameInformation != null) {
                 //Unregistering ObjectDeleted Event to close the view
                 var coreObjectEvents = m_CoreObject as ICoreObjectEvents;
                 if (coreObjectEvents != null) {
