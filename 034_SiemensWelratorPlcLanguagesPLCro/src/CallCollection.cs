@@ -497,7 +497,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 }
                             }
 
-                            if (callTreeItem.HasChildren)
+                            if (callTreeItem.CoreIecplObject == null && callTreeItem.HasChildren)
                             {
                                 CallCollection callCollection = callTreeItem.GetChildren("", GridCollection) as CallCollection;
 
@@ -1595,8 +1595,6 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                         {
                             isObjectAdded |= Add(newItem) >= 0;
                         }
-
-                        isObjectAdded = TryAddCallTreeItem(newItem);
                     }
                 }
             }
@@ -2033,6 +2031,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     {
                         foundItem.XRefLocations.Add(newItem.XRefLocationInfo);
                         isObjectAdded = true;
+                        continue;
                     }
                 }
 
