@@ -1296,6 +1296,7 @@ theme = Siemens.Automation.UI.Theming.ThemeManager.Instance.GetTheme();resources
                     CallFilter.ShowOnlyConflicts = View.FrameInformation.PieuiBasics.SettingsService.GetValue<bool>(s_ViewOptionsSettingsPath + "ShowOnlyConflicts");
                     CallFilter.ShowDoubleCalls = View.FrameInformation.PieuiBasics.SettingsService.GetValue<bool>(s_ViewOptionsSettingsPath + "ShowDoubleAccess");
                     CallFilter.CombineMultipleCalls = View.FrameInformation.PieuiBasics.SettingsService.GetValue<bool>(s_ViewOptionsSettingsPath + "ShowMultipleAccess");
+                    CallFilter.MaximalLocalData = View.FrameInformation.PieuiBasics.SettingsService.GetValue<bool>(s_ViewOptionsSettingsPath + "ShowWithMaxLocMem");
                     Collapsed = View.FrameInformation.PieuiBasics.SettingsService.GetValue<bool>(s_ViewOptionsSettingsPath + "Collapsed");
                     break;
 
