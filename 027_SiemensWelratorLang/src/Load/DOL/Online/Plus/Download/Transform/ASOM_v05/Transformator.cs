@@ -175,13 +175,17 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v05
                 // The collected hook actions are never read after the loop.
                 IList<IList<HookDownloadAction>> hookActionsInfos = null;
 
-                // A failing hook does not stop later hooks; only the error of the last hook
-                // survives in omspErr.
+                // A failing hook does not stop later hooks; the first hook error is kept in
+                // omspErr.
                 foreach (var ext in extensions)
                 {
                     IList<HookDownloadAction> hookActions;
-                    omspErr = ext.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out hookActions);
-                    if (omspErr.Succeeded && hookActions != null && hookActions.Count > 0)
+                    var hookErr = ext.CompleteDownloadBlock(ClientSession, splAsObject.RID, esObject, out hookActions);
+                    if (omspErr.Succeeded)
+                    {
+                        omspErr = hookErr;
+                    }
+                    if (hookErr.Succeeded && hookActions != null && hookActions.Count > 0)
                     {
                         if (hookActionsInfos == null)
                         {
