@@ -576,8 +576,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
             }
 
             // Joins the path segments with '/', so ["A","B"] gives "A/B" for comparison with the
-            // online path; Aggregate throws on an empty path.
-            var relDocumentPath = document.Path.Aggregate((current, p) => $"{current}/{p}");
+            // online path; an empty path gives an empty string.
+            var relDocumentPath = string.Join("/", document.Path);
             foreach (var onlineDocument in onlineDocuments)
             {
                 // try searching the document within the document which exists already 
