@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v02
             (result, timestamp) = splAsObject.TryGetData<DateTime>(2453u);
             if (result.Failed)
                 return result.ToOmspError();
-            else if (result.ToOmspError().Code != ErrorCode.UserNotPresentInConfiguration)
+            else if (result.ToOmspError().CompleteCode != Constants.cc_ACCES_NOT_REQUIRED_SPL)
                 esInitializer.SetAttributeValue(typeof(ITimestampData), "structTimestamp", timestamp);
 
             return error;
@@ -877,7 +877,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Upload.Transform.ASOM_v02
                 (result, dataCycleThreshold) = splAsObject.TryGetData<byte>(Constants.ASOM_THRESHOLD);
                 if (result.Failed)
                     return result.ToOmspError();
-                else if (result.ToOmspError().Code != ErrorCode.UserNotPresentInConfiguration)
+                else if (result.ToOmspError().CompleteCode != Constants.cc_ACCES_NOT_REQUIRED_SPL)
                     esInitializer.SetAttributeValue(typeof(IOrganizationBlockEventDataAttributes), "Threshold", (int)dataCycleThreshold);
             }
 
