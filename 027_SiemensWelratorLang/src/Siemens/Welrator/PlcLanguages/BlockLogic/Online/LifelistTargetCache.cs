@@ -525,15 +525,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
 						}
 
 						// Calls all the merge callbacks.
-						if (OnlineErrorState.OK == request.OnlineErrorState)
+						if (request != null)
 						{
-							// Requests are finished only when the read succeeded. On any error
-							// they stay queued for a later read.
+							// Requests are finished with the read result, whether it succeeded
+							// or not.
 							lock(m_RequestQueueLock)
 							{
 								var requests = Requests.ToArray();
 								foreach(var onlineRequest in requests)
 								{
+									onlineRequest.OnlineErrorState = request.OnlineErrorState;
 									onlineRequest.Completed = true;
 									Requests.Remove(onlineRequest);
 								}
