@@ -380,11 +380,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 {
                     var request = e.Result as AsyncRequest;
 
-                    // The queue is emptied only on success. After an error the pending requests
-                    // stay queued. Disconnect is called either way.
-                    if (request.OnlineErrorState == OnlineErrorState.NoError)
+                    // The queue is emptied with the read result, whether it succeeded or not.
+                    // Disconnect is called either way.
+                    if (request != null)
                     {
-                        // All blocks have been read successfully, so we can just clear the queue.
                         lock (m_RequestQueueLock)
                         {
                             // A copy is iterated because Requests is modified inside the loop; the
@@ -392,6 +391,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                             var requestCopy = Requests.ToArray();
                             foreach (var r in requestCopy)
                             {
+                                r.OnlineErrorState = request.OnlineErrorState;
                                 r.Completed = true;
                                 Requests.Remove(r);
                             }
