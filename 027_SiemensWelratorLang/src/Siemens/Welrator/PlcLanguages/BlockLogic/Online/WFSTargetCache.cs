@@ -330,15 +330,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
                 {
                     AsyncRequest request = args.Result as AsyncRequest;
 
-                    // After a failed read the queued requests are left in the queue and are not
-                    // marked completed, but the connection is still released.
-                    if (request.OnlineErrorState == OnlineErrorState.Ok)
+                    // The queued requests are marked completed with the read result, whether it
+                    // succeeded or not, and the connection is released.
+                    if (request != null)
                     {
                         lock (m_RequestQueueLock)
                         {
                             var requests = Requests.ToArray();
                             foreach (var curRequest in requests)
                             {
+                                curRequest.OnlineErrorState = request.OnlineErrorState;
                                 curRequest.Completed = true;
                                 Requests.Remove(curRequest);
                             }
