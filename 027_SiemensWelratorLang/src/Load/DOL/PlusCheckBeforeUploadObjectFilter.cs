@@ -130,9 +130,9 @@ namespace Siemens.Welrator.Lang.Load.DOL
             if (blockLogic != null &&
                 blockLogic.Number == originalObject.Number)
             {
-                // The unit name reads through the null-conditional operator only as far as
-                // UnitCodeElement, so an element with a null Unit throws here.
-                if (blockLogic.UnitCodeElement?.Unit.Name == originalObject.UnitCodeElement?.Unit.Name)
+                // The unit name reads through the null-conditional operator, so an element with a
+                // null Unit gives a null name.
+                if (blockLogic.UnitCodeElement?.Unit?.Name == originalObject.UnitCodeElement?.Unit?.Name)
                 {
                     return blockLogic.CoreObject;
                 }
