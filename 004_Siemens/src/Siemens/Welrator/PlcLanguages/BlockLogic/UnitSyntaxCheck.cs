@@ -85,7 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
 
                 // "?" stands in wherever a unit or reference name cannot be resolved.
-                string usingUnitName = this.GetUsingCodeElement(ident)?.Unit.Name ?? "?";
+                string usingUnitName = this.GetUsingCodeElement(ident)?.Unit?.Name ?? "?";
                 errorInfo = new ErrorInfo(uid, BlockLogicError.UnitReferenceNotRequired, usingUnitName, referenceName);
             }
             else if (state.HasFlag(IdentStates.UnpublishedUnit_Unit))
