@@ -364,7 +364,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.EntityNames.EntityNameProvide
             {
             // Yields null when the block has no unit code element, and the prefix is then left
             // out.
-            value = m_Block.UnitCodeElement?.Unit.Name;
+            value = m_Block.UnitCodeElement?.Unit?.Name;
             }
 
             if (!string.IsNullOrEmpty(value))
