@@ -382,7 +382,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 		}
 		public int IndexOf(PayLoadString value)
 		{
-			for (int index = m_ArrayBuffer.Count - 1; index >= 0; --index) if (value.Equals(m_ArrayBuffer.GetItem(index))) return index;
+			for (int index = 0; index < m_ArrayBuffer.Count; ++index) if (value.Equals(m_ArrayBuffer.GetItem(index))) return index;
 			return -1;
 		}
 		void System.Collections.IList.Insert(int index, object value)
@@ -912,7 +912,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 		}
 		public int IndexOf(TemplateParameter value)
 		{
-			for (int index = m_ArrayBuffer.Count - 1; index >= 0; --index) if (value.Equals(m_ArrayBuffer.GetItem(index))) return index;
+			for (int index = 0; index < m_ArrayBuffer.Count; ++index) if (value.Equals(m_ArrayBuffer.GetItem(index))) return index;
 			return -1;
 		}
 		void System.Collections.IList.Insert(int index, object value)
