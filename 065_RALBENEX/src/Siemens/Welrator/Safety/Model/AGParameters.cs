@@ -697,7 +697,7 @@ public sealed class ArrayOfFailsafeVersions : CoreArray, IList, IList<FailsafeVe
     /// <returns>The index of <paramref name="value"/> if found in the array; otherwise, -1.</returns>
     public int IndexOf(FailsafeVersionElement value)
     {
-        for (int i = m_ArrayBuffer.Count-1 ; i >= 0 ; i--)
+        for (int i = 0 ; i < m_ArrayBuffer.Count ; i++)
         {
             if (value.Equals(m_ArrayBuffer.GetItem(i)))
             {
