@@ -197,13 +197,13 @@ m_ArrayBuffer = temp; // atomic replacement
 
 	///
 	///<summary>
-	///<para>Searches for the specified element and returns the zero-based index of the last occurrence within the entire <see cref="ArrayOfUnsignedBytes" />.</para>
+	///<para>Searches for the specified element and returns the zero-based index of the first occurrence within the entire <see cref="ArrayOfUnsignedBytes" />.</para>
 	///</summary>
 	///
 	///
 	public int IndexOf(byte value)
 	{
-		for(int i = m_ArrayBuffer.Count - 1; i >= 0; i--)
+		for(int i = 0; i < m_ArrayBuffer.Count; i++)
 		{
 			if(value.Equals(m_ArrayBuffer.GetItem(i)))
 				{
@@ -246,7 +246,7 @@ m_ArrayBuffer = temp; // atomic replacement
 
 	///
 	///<summary>
-	///<para>Removes the last occurrence of a specific object from the <see cref="ArrayOfUnsignedBytes" />.</para>
+	///<para>Removes the first occurrence of a specific object from the <see cref="ArrayOfUnsignedBytes" />.</para>
 	///</summary>
 	///
 	///
