@@ -670,11 +670,11 @@ namespace Siemens.Welrator.Safety.Model {
             return this.IndexOf(((CompilerSelectorElement)(value)));
         }
         /// <summary>
-        /// Searches from the end, so the last equal entry's index is returned. As a result, Remove
-        /// deletes the last match.
+        /// Searches from the start, so the first equal entry's index is returned. As a result, Remove
+        /// deletes the first match.
         /// </summary>
         public int IndexOf(CompilerSelectorElement value) {
-            for (int i = (this.m_ArrayBuffer.Count - 1); (i >= 0); i--) {
+            for (int i = 0; (i < this.m_ArrayBuffer.Count); i++) {
                 if (value.Equals(this.m_ArrayBuffer.GetItem(i))) {
                     return i;
                 }
