@@ -433,7 +433,7 @@ public class ArrayOfFailsafeVersionsBuffer : CoreArrayBuffer, IComparable
     /// <b>Copies copies of the data in the buffer: If it is a structure type any data is copied. If it is a String only the string reference.</b>
     /// </summary>
     /// <param name="array"><see cref="Array"/> that is the destination of the elements copied from buffer. Array must have the element type with enough entries to store all copied data.</param>
-    /// <param name="index">Reserved for future use. Index is inactive on all current targets.</param>
+    /// <param name="index">The index in <paramref name="array"/> at which copying begins.</param>
     public void CopyTo(Array array, int index)
     {
         if (array == null)
@@ -441,7 +441,7 @@ public class ArrayOfFailsafeVersionsBuffer : CoreArrayBuffer, IComparable
             throw new ArgumentNullException("array");
         }
 
-        Array.Copy(m_Data, array, m_Count);
+        Array.Copy(m_Data, 0, array, index, m_Count);
     }
 
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -1370,7 +1370,7 @@ public class ArrayOfKeysBuffer : CoreArrayBuffer, IComparable
     /// <b>Copies copies of the data in the buffer: If it is a structure type any data is copied. If it is a String only the string reference.</b>
     /// </summary>
     /// <param name="array"><see cref="Array"/> that is the destination of the elements copied from buffer. Array must have the element type with enough entries to store all copied data.</param>
-    /// <param name="index">Reserved for future use. Index is inactive on all current targets.</param>
+    /// <param name="index">The index in <paramref name="array"/> at which copying begins.</param>
     public void CopyTo(Array array, int index)
     {
         if (array == null)
@@ -1378,7 +1378,7 @@ public class ArrayOfKeysBuffer : CoreArrayBuffer, IComparable
             throw new ArgumentNullException("array");
         }
 
-        Array.Copy(m_Data, array, m_Count);
+        Array.Copy(m_Data, 0, array, index, m_Count);
     }
 
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
