@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.Platform.DOL.IntellisenseProvider
 
             m_UnitAccessibilityCheck = unitAccessibilityCheck ?? throw new ArgumentNullException(nameof(unitAccessibilityCheck));
             m_SemanticTreeFactory = semanticTreeFactory ?? throw new ArgumentNullException(nameof(semanticTreeFactory));
-            m_UsingCodeElement = (ISplSwUnitCodeElement)contextObject.UnitCodeElement;
+            m_UsingCodeElement = contextObject.UnitCodeElement as ISplSwUnitCodeElement;
         }
 
         public bool IsValidElement(IDeclaration declaration)
