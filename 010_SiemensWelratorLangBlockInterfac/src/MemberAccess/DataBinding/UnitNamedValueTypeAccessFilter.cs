@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 
             // Without a unit code element the context is not inside a software unit, and the
             // filter then lets every declaration pass.
-            m_UsingCodeElement = (ISplSwUnitCodeElement)contextObject.UnitCodeElement;
+            m_UsingCodeElement = contextObject.UnitCodeElement as ISplSwUnitCodeElement;
             m_Section = section;
         }
 
