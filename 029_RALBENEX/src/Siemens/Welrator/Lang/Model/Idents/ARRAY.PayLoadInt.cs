@@ -122,6 +122,7 @@ namespace Siemens.Welrator.Lang.Model.Idents {
             if (m_Count > m_Data.Length) {
                 m_Data = new PayLoadInt[m_Count];
             }
+            System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
             for (var i = 0 ; i < m_Count ; i++) {
                 m_Data[i] = (PayLoadInt) data.GetValue( i );
             }
