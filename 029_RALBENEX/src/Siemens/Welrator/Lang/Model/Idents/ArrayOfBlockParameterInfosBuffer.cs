@@ -321,6 +321,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 				m_Data = new IBlockParameterInfoData[m_Count];
 			}
 
+			System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
 			for ( int i = 0; i < m_Count; i++ )
 			{
 				// data must be a reference-type array; other arrays fail the cast.
