@@ -135,6 +135,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
       {
         m_Data = new PayLoadBool[m_Count];
       }
+      System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
       for (int i = 0; i < m_Count; i++) m_Data[i] = (PayLoadBool)((object[])data)[i];
       m_EstimatedContentSize = ObjectFrame.Private.GeneratedCodeHelper.EstimateSizeOfArray(m_Data, false);
     }
