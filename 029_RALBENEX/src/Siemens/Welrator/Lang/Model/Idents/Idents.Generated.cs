@@ -141,6 +141,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
             if (m_Count > m_Data.Length) {
                 m_Data = new IIdentXRefLocation[m_Count];
             }
+            System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
             for (int num1 = 0; (num1 < m_Count); num1++) {
                 m_Data[num1] = (IIdentXRefLocation)data.GetValue(num1);
             }
