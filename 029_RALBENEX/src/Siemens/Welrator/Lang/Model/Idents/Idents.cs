@@ -112,6 +112,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			m_Count = data.Length;
 			if (m_Count > m_Data.Length)
 				m_Data = new PayLoadString[m_Count];
+			System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
 			for (int	i = 0;	i < m_Count;	i++)
 				m_Data[i] = (PayLoadString)((object[])data)[i];
 			m_EstimatedContentSize = GeneratedCodeHelper.EstimateSizeOfArray(m_Data, false);
@@ -642,6 +643,7 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			m_Count = data.Length;
 			if (m_Count > m_Data.Length)
 				m_Data = new TemplateParameter[m_Count];
+			System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
 			for (int	i = 0;	i < m_Count;	i++)
 				m_Data[i] = (TemplateParameter)((object[])data)[i];
 			m_EstimatedContentSize = GeneratedCodeHelper.EstimateSizeOfArray(m_Data, false);
