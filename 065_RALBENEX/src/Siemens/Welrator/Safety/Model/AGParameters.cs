@@ -212,6 +212,7 @@ public class ArrayOfFailsafeVersionsBuffer : CoreArrayBuffer, IComparable
             m_Data = new FailsafeVersionElement[m_Count];
         }
 
+        System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
         for (int i = 0; i < m_Count; i++)
         {
             m_Data[i] = (FailsafeVersionElement)((object[])data)[i];
@@ -1159,6 +1160,7 @@ public class ArrayOfKeysBuffer : CoreArrayBuffer, IComparable
             m_Data = new FKeyStructure[m_Count];
         }
 
+        System.Array.Clear(m_Data, m_Count, m_Data.Length - m_Count);
         for (int i = 0; i < m_Count; i++)
         {
             m_Data[i] = (FKeyStructure)((object[])data)[i];
