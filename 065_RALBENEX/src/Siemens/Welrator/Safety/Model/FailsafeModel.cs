@@ -404,6 +404,7 @@ namespace Siemens.Welrator.Safety.Model {
             if ((this.m_Count > this.m_Data.Length)) {
                 this.m_Data = new CompilerSelectorElement[this.m_Count];
             }
+            System.Array.Clear(this.m_Data, this.m_Count, this.m_Data.Length - this.m_Count);
             for (int i = 0; (i < this.m_Count); i++) {
                 this.m_Data[i] = ((CompilerSelectorElement)(((object[])(data))[i]));
             }
