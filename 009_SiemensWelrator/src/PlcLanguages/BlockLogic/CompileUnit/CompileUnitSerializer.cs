@@ -1776,17 +1776,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 						// FlgNet
 						if (xmlReader.Name == "FlgNet")
 						{
-							// UId checking is switched on only while a FlgNet is imported. If the
-							// import throws, the flag stays on.
+							// UId checking is switched on only while a FlgNet is imported, and off
+							// again also when the import throws.
 							GeneralAttributesOpns.IsUidCheckEnabled = true;
-							if (!OpnsStaticHelper2.IsKopFupImport(ProgrammingLanguage))
+							try
 							{
-								throw new UserException("FeedbackOpenness", "Openness_FeedBack_WrongLanguage", new MultilingualText[] { OpnsStaticHelper.GetOpnsLanguageName(ProgrammingLanguage), string.Empty });
+								if (!OpnsStaticHelper2.IsKopFupImport(ProgrammingLanguage))
+								{
+									throw new UserException("FeedbackOpenness", "Openness_FeedBack_WrongLanguage", new MultilingualText[] { OpnsStaticHelper.GetOpnsLanguageName(ProgrammingLanguage), string.Empty });
+								}
+								FlgNetOpnsImpl flgNetOpnsImpl = new FlgNetOpnsImpl();
+								flgNetOpnsImpl.ImportFromOpnsXml(xmlReader, String.Empty, ProgrammingLanguage);
+								flgNetOpnsImpl.ExportToCompileUnit((ICompileUnit)this.CompileUnitForSerializer.CompileUnit);
 							}
-							FlgNetOpnsImpl flgNetOpnsImpl = new FlgNetOpnsImpl();
-							flgNetOpnsImpl.ImportFromOpnsXml(xmlReader, String.Empty, ProgrammingLanguage);
-							flgNetOpnsImpl.ExportToCompileUnit((ICompileUnit)this.CompileUnitForSerializer.CompileUnit);
-							GeneralAttributesOpns.IsUidCheckEnabled = false;
+							finally
+							{
+								GeneralAttributesOpns.IsUidCheckEnabled = false;
+							}
 						}
 
 						// S7TF
@@ -1882,34 +1888,39 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 				throw new ArgumentNullException("xmlReader");
 			}
 
-			// As with FlgNet, the UId check flag stays on if the STL import throws.
+			// As with FlgNet, the UId check flag is switched off again also when the STL import throws.
 			GeneralAttributesOpns.IsUidCheckEnabled = true;
-
-			ISTLEOMCompilerFactory STLEOMCompilerFactory = this.GetStlEOMCompilerFactory();
-
-			IStatementDataListEOM statementDataList = STLEOMCompilerFactory.CreateStatementDataList();
-
-			if (xmlReader.Name == "StatementList")
+			try
 			{
-				StatementListOpns statemtListOpn = new StatementListOpns(xmlReader, ProgrammingLanguage.AWL);
-				ICompileUnit currentCu = this.CompileUnitForSerializer.CompileUnit;
-				CreateDependency opnsDependencyObject = GetNewDependencyObjectOPNS(currentCu);
+				ISTLEOMCompilerFactory STLEOMCompilerFactory = this.GetStlEOMCompilerFactory();
 
-				foreach (StlStatementOpns stlStatementOpn in statemtListOpn.OpnsStatements)
+				IStatementDataListEOM statementDataList = STLEOMCompilerFactory.CreateStatementDataList();
+
+				if (xmlReader.Name == "StatementList")
 				{
-					IStatementDataEOM stmData = statementDataList.AppendNewStatement();
-					VelvoTroLibElementInstanciateInfo plcLibraryInfo = GetPlcLibraryInfo(currentCu, stlStatementOpn);
-					// The last argument tells whether the statement's instruction name was found
-					// in the target's PLC library.
-					StlStatementOpns.Create(opnsDependencyObject, stlStatementOpn, stmData, plcLibraryInfo != null);
+					StatementListOpns statemtListOpn = new StatementListOpns(xmlReader, ProgrammingLanguage.AWL);
+					ICompileUnit currentCu = this.CompileUnitForSerializer.CompileUnit;
+					CreateDependency opnsDependencyObject = GetNewDependencyObjectOPNS(currentCu);
+
+					foreach (StlStatementOpns stlStatementOpn in statemtListOpn.OpnsStatements)
+					{
+						IStatementDataEOM stmData = statementDataList.AppendNewStatement();
+						VelvoTroLibElementInstanciateInfo plcLibraryInfo = GetPlcLibraryInfo(currentCu, stlStatementOpn);
+						// The last argument tells whether the statement's instruction name was found
+						// in the target's PLC library.
+						StlStatementOpns.Create(opnsDependencyObject, stlStatementOpn, stmData, plcLibraryInfo != null);
+					}
+					HandleSTLImportError(STLEOMCompilerFactory.CreateStatementGenerator(this.CompileUnitForSerializer.CompileUnit).WriteXmlToCompileUnit(statementDataList), statemtListOpn.OpnsStatements);
 				}
-				HandleSTLImportError(STLEOMCompilerFactory.CreateStatementGenerator(this.CompileUnitForSerializer.CompileUnit).WriteXmlToCompileUnit(statementDataList), statemtListOpn.OpnsStatements);
+				else
+				{
+					throw new UserException("FeedbackOpenness", "Opns_Fbk_NotSupportedTagOrAttr", new MultilingualText[] {xmlReader.Name, String.Empty});
+				}
 			}
-			else
+			finally
 			{
-				throw new UserException("FeedbackOpenness", "Opns_Fbk_NotSupportedTagOrAttr", new MultilingualText[] {xmlReader.Name, String.Empty});
+				GeneralAttributesOpns.IsUidCheckEnabled = false;
 			}
-			GeneralAttributesOpns.IsUidCheckEnabled = false;
 		}
 
 		private VelvoTroLibElementInstanciateInfo GetPlcLibraryInfo(ICompileUnit compileUnit, StlStatementOpns statement)
