@@ -222,14 +222,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         }
 
         /// <summary>
-        /// Casts without a type check, so obj must be a NamelessParameterOpns; a null Attributes on
-        /// this side is compared through the other object's Equals.
+        /// An object of another type, or null, is not equal; a null Attributes on this side is
+        /// compared through the other object's Equals.
         /// </summary>
         public override bool Equals(object obj, bool isImport)
         {
-            NamelessParameterOpns namelessParameterOpns = (NamelessParameterOpns)obj;
+            NamelessParameterOpns namelessParameterOpns = obj as NamelessParameterOpns;
 
-            if (!namelessParameterOpns.Attributes.Equals(Attributes) ||
+            if (namelessParameterOpns == null || !namelessParameterOpns.Attributes.Equals(Attributes) ||
                namelessParameterOpns.Language != Language)
             {
                 return false;
