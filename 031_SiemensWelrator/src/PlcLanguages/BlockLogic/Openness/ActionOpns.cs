@@ -210,9 +210,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
     /// <returns></returns>
     public override bool Equals(object obj, bool isImport)
     {
-      // A non-ActionOpns argument throws InvalidCastException rather than returning false. The
-      // isImport argument is not passed on.
-      ActionOpns other = (ActionOpns) obj;
+      // A non-ActionOpns argument returns false. The isImport argument is not passed on.
+      ActionOpns other = obj as ActionOpns;
       return other != null && base.Equals(obj) && OpnsStaticHelper2.AreObjectsEquals<IList<AccessTokenCommentOpns>>(this.AccessTokenCommentList, other.AccessTokenCommentList);
     }
 
