@@ -367,9 +367,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
 		public override bool Equals(object obj, bool isImport)
 		{
-			// The direct cast throws InvalidCastException for a non-null object of another type;
-			// only null returns false.
-			AddressAttributesOpns addressAttributesOpns = (AddressAttributesOpns)obj;
+			// An object of another type, like null, returns false.
+			AddressAttributesOpns addressAttributesOpns = obj as AddressAttributesOpns;
 			if (addressAttributesOpns == null)
 			{
 				return false;
