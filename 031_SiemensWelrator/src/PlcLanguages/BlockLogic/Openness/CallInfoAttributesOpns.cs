@@ -176,12 +176,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         }
 
         /// <summary>
-        /// A null or non-CallInfo object throws InvalidCastException from the direct cast before
-        /// the null check runs. isImport does not affect the result.
+        /// A null or non-CallInfo object returns false. isImport does not affect the result.
         /// </summary>
         public override bool Equals(object obj, bool isImport)
         {
-            CallInfoAttributesOpns callInfo = (CallInfoAttributesOpns)obj;
+            CallInfoAttributesOpns callInfo = obj as CallInfoAttributesOpns;
             if (callInfo == null)
             {
                 return false;
