@@ -947,8 +947,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <returns>True if objects are equal, false otherwise.</returns>
         public override bool Equals(object obj, bool isImport)
         {
-            // The cast throws for an object of another type; only a null argument returns false.
-            CallInfoOpns n = (CallInfoOpns)obj;
+            // An object of another type, like a null argument, returns false.
+            CallInfoOpns n = obj as CallInfoOpns;
 
             if (n == null)
             {
