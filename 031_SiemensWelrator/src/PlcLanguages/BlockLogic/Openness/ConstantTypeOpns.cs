@@ -197,9 +197,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="isImport">if set to <c>true</c> [is import].</param>
         public override bool Equals(object obj, bool isImport)
         {
-            // A direct cast throws InvalidCastException for an object of another type; only a null
-            // argument reaches the false return.
-            ConstantTypeOpns other = (ConstantTypeOpns)obj;
+            // An object of another type, like a null argument, reaches the false return.
+            ConstantTypeOpns other = obj as ConstantTypeOpns;
             if (other == null)
                 return false;
             return Language == other.Language
@@ -382,7 +381,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="isImport">if set to <c>true</c> [is import].</param>
         public override bool Equals(object obj, bool isImport)
         {
-            ConstantTypeAttributesOpns other = (ConstantTypeAttributesOpns)obj;
+            ConstantTypeAttributesOpns other = obj as ConstantTypeAttributesOpns;
             if (other == null)
                 return false;
            
