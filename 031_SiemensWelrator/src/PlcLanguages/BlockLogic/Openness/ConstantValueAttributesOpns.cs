@@ -154,7 +154,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="isImport">if set to <c>true</c> [is import].</param>
         public override bool Equals(object obj, bool isImport)
         {
-            ConstantValueAttributesOpns other = (ConstantValueAttributesOpns)obj;
+            ConstantValueAttributesOpns other = obj as ConstantValueAttributesOpns;
             if (other == null)
                 return false;
            
