@@ -186,7 +186,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override bool Equals(object obj, bool isImport)
         {
-            InstanceOpns other = (InstanceOpns)obj;
+            InstanceOpns other = obj as InstanceOpns;
             if (other == null)
             {
                 return false;
