@@ -546,9 +546,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
     public virtual bool Equals(object obj, bool isImport)
     {
-      // The direct cast throws InvalidCastException for an object of another type. Only null
-      // yields false.
-      LabelDeclarationOpns other = (LabelDeclarationOpns)obj;
+      // An object of another type, like null, yields false.
+      LabelDeclarationOpns other = obj as LabelDeclarationOpns;
 
       if (other == null)
       {
@@ -872,7 +871,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
     /// <returns>true if the current instance and the obj are equal, false otherwise.</returns>
     public override bool Equals(object obj, bool isImport)
     {
-      LabelOpns other = (LabelOpns)obj;
+      LabelOpns other = obj as LabelOpns;
 
       if (other == null)
       {
