@@ -181,9 +181,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
 		public override bool Equals(object obj, bool isImport)
 		{
-			// The direct cast throws InvalidCastException for a non-LineCommentOpns object; only
-			// null reaches the false return.
-			LineCommentOpns lineCommentOpns = (LineCommentOpns)obj;
+			// A non-LineCommentOpns object, like null, reaches the false return.
+			LineCommentOpns lineCommentOpns = obj as LineCommentOpns;
 			if (lineCommentOpns == null)
 			{
 				return false;
