@@ -233,9 +233,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override bool Equals(object obj)
         {
-            // A direct cast throws InvalidCastException for objects of another type, rather than
-            // returning false.
-            var obj2 = (MultiLanguageTextOpns)obj;
+            // Objects of another type return false.
+            var obj2 = obj as MultiLanguageTextOpns;
             if (obj2 == null)
             {
                 return false;
