@@ -566,7 +566,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 		/// </summary>
 		public override bool Equals(object obj, bool isImport)
 		{
-			ParameterOpns parameterOpns = (ParameterOpns)obj;
+			ParameterOpns parameterOpns = obj as ParameterOpns;
 			return parameterOpns.Attributes.Equals(this.Attributes) && parameterOpns.InterfaceFlagsStringAttribute == this.InterfaceFlagsStringAttribute && parameterOpns.Language == this.Language && parameterOpns.NumBLsIntegerAttribute == this.NumBLsIntegerAttribute && OpnsStaticHelper2.AreObjectsEquals<IList<CommentGOpns>>(parameterOpns.BottomCommentList, this.BottomCommentList) && OpnsStaticHelper2.AreObjectsEquals<IList<CommentGOpns>>(parameterOpns.TopCommentList, this.TopCommentList) && OpnsStaticHelper2.AreObjectsEquals<List<IOpnsClass>>(parameterOpns.StructuredItems, this.StructuredItems);
 		}
 
