@@ -860,8 +860,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
         public override bool Equals(object obj, bool isImport)
         {
-            // A non-statement argument throws an invalid cast instead of returning false.
-            var obj2 = (StlStatementOpns)obj;
+            // A non-statement argument returns false.
+            var obj2 = obj as StlStatementOpns;
 
             if (obj2 == null)
             {
