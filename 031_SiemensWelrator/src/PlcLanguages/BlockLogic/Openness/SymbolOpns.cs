@@ -434,8 +434,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         #region IEquals Members
         public override bool Equals(object obj, bool isImport)
         {
-            // The cast throws for a non-SymbolOpns argument; only null reaches the false return.
-            SymbolOpns other = (SymbolOpns)obj;
+            // A non-SymbolOpns argument, like null, reaches the false return.
+            SymbolOpns other = obj as SymbolOpns;
             if (other == null) return false;
             bool result = base.Equals(obj, isImport);
 
