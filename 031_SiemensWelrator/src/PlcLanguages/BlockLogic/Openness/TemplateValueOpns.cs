@@ -223,12 +223,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         }
 
         /// <summary>
-        /// A direct cast, so a non-TemplateValueOpns argument throws InvalidCastException instead
-        /// of returning false.
+        /// A non-TemplateValueOpns argument returns false.
         /// </summary>
         public override bool Equals(object obj, bool isImport)
         {
-            TemplateValueOpns templateParam = (TemplateValueOpns)obj;
+            TemplateValueOpns templateParam = obj as TemplateValueOpns;
 
             if (templateParam == null)
             {
