@@ -609,9 +609,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 		/// </returns>
 		public override bool Equals(object obj, bool isImport)
 		{
-            // A cast that throws InvalidCastException when obj is not a TransitionOpns. Null
-            // passes the cast and returns false.
-            TransitionOpns other = (TransitionOpns)obj;
+            // An obj that is not a TransitionOpns, like null, returns false.
+            TransitionOpns other = obj as TransitionOpns;
 
 			if (other == null)
 			{
