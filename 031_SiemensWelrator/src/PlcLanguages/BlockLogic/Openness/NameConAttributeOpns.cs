@@ -42,9 +42,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
             bool uidIsDefined = false;
             int uid = 0;
-            // An empty parent id is passed because the missing-UId error below is raised here with
-            // the caller's parent id.
-            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, string.Empty, ref uidIsDefined, ref uid);
+            // The caller's parent id is passed, so a malformed UId error names the parent, as the
+            // missing-UId error below does.
+            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, parentUId, ref uidIsDefined, ref uid);
             if (!uidIsDefined)
             {
                 throw new UserException("FeedbackOpenness", "Openness_FeedBack_MissingMandatoryAttribute", new List<Siemens.Automation.Basics.MultilingualText>() { (Siemens.Automation.Basics.MultilingualText)"UId", (Siemens.Automation.Basics.MultilingualText)"NameCon", (Siemens.Automation.Basics.MultilingualText)parentUId }.ToArray());
