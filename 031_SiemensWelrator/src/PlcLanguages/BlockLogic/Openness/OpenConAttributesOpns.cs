@@ -36,9 +36,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             bool uidDefined = false;
             int uid = 0;
 
-            // An empty parent id is passed; the missing-UId error below uses the caller's parent
-            // id.
-            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, string.Empty, ref uidDefined, ref uid);
+            // The caller's parent id is passed, so a malformed UId error names the parent, as the
+            // missing-UId error below does.
+            Siemens.Welrator.PlcLanguages.BlockLogic.Openness.GeneralAttributesOpns.Import(xmlReader, parentUid, ref uidDefined, ref uid);
 
             if (!uidDefined)
             {
