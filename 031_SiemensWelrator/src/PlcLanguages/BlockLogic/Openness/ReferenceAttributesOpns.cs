@@ -61,7 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			int uId = 0;
 			// UId values that were read are recorded on this object only when the attribute was
 			// present.
-			GeneralAttributesOpns.Import(xmlReader, string.Empty, ref isUidDefined, ref uId);
+			GeneralAttributesOpns.Import(xmlReader, parentUId, ref isUidDefined, ref uId);
 			if (isUidDefined)
 			{
 				referenceAttributes.UId = uId;
