@@ -40,7 +40,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 			int uid = 0;
 			// The shared attribute reader reports whether a UId was present and what its value is.
 			// A wire without a UId is rejected.
-			GeneralAttributesOpns.Import(xmlReader, string.Empty, ref hasUIdAttr, ref uid);
+			GeneralAttributesOpns.Import(xmlReader, parentUId, ref hasUIdAttr, ref uid);
 
 			if (!hasUIdAttr)
 			{
