@@ -507,9 +507,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// </returns>
         public override bool Equals(object obj, bool isImport)
         {
-            // A direct cast throws InvalidCastException for an object of another type instead of
-            // returning false.
-            ComponentAttributesOpns otherComponentAttributes = (ComponentAttributesOpns)obj;
+            // Objects of another type yield null here and compare as not equal.
+            ComponentAttributesOpns otherComponentAttributes = obj as ComponentAttributesOpns;
             if (otherComponentAttributes == null)
             {
                 return false;
