@@ -206,7 +206,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
 
 		public override bool Equals(object obj)
 		{
-			AccessListOpns accessListOpns = (AccessListOpns)obj;
+			AccessListOpns accessListOpns = obj as AccessListOpns;
 			if (accessListOpns == null)
 			{
 				return false;
