@@ -251,7 +251,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
         /// <param name="isImport">if set to <c>true</c> [is import].</param>
         public override bool Equals(object obj, bool isImport)
         {
-            ConstantValueOpns other = (ConstantValueOpns)obj;
+            ConstantValueOpns other = obj as ConstantValueOpns;
             if (other == null)
                 return false;
             return Language == other.Language
