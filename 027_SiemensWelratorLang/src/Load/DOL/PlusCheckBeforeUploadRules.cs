@@ -544,7 +544,7 @@ namespace Siemens.Welrator.Lang.Load.DOL
 
 		private void GetConflictNamesOfTags(ICoreObject onlineEsObject, IOnlineTagTableBL onlineTagTable, ITagCache allOfflineTags, List<string> conflictNames)
 		{
-			string onlineUnitName = m_CoreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(onlineEsObject)?.Unit.Name;
+			string onlineUnitName = m_CoreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(onlineEsObject)?.Unit?.Name;
 
 			conflictNames.AddRange(onlineTagTable.TagAndConstantNames
 												 .Select(onlineTagNameToCheck => new { onlineTagNameToCheck, offlineTag = allOfflineTags.FindTag(onlineTagNameToCheck) })
@@ -556,7 +556,7 @@ namespace Siemens.Welrator.Lang.Load.DOL
 
 		private void GetConflictNamesOfBlocksAndUdts(ICoreObject onlineEsObject, IOnlineTagTableBL onlineTagTable, List<string> conflictNames)
 		{
-			string onlineUnitName = m_CoreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(onlineEsObject)?.Unit.Name;
+			string onlineUnitName = m_CoreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(onlineEsObject)?.Unit?.Name;
 
 			IBlockService blockService = m_CoreExtensionFacade.GetCommonService<IBlockService>(m_PlusLoadContext.LoadConnection.OfflineTarget);
 
