@@ -342,6 +342,10 @@ namespace Idents
 					}
 
 					ArrayOfBlockParameterInfos other = obj as ArrayOfBlockParameterInfos;
+					if(other == null)
+					{
+						return 1;
+					}
 					return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
 				}
 
