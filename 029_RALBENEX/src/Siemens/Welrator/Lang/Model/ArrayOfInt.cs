@@ -719,6 +719,10 @@ namespace Idents
 					}
 
 					ArrayOfInt other = obj as ArrayOfInt;
+					if(other == null)
+					{
+						return 1;
+					}
 					return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
 				}
 
