@@ -194,6 +194,9 @@ namespace Siemens.Welrator.Lang.Model.Idents {
                 return 1;
             }
             var rhs = obj as ArrayOfPayLoadBool;
+            if (rhs == null) {
+                return 1;
+            }
             return m_ArrayBuffer.CompareTo(rhs.m_ArrayBuffer);
         }
         public override Siemens.Automation.ObjectFrame.Meta.ArrayId TypeId {
