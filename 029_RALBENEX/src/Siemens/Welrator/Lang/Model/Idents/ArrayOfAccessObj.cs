@@ -645,9 +645,11 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			}
 
 			ArrayOfAccessObj anotherArray = obj as ArrayOfAccessObj;
+			if ( anotherArray == null )
+			{
+				return 1;
+			}
 
-			// Only a null argument is handled; obj must be this array type for the access to
-			// anotherArray to succeed.
 			return m_ArrayBuffer.CompareTo( anotherArray.m_ArrayBuffer );
 		}
 		/// <summary>
