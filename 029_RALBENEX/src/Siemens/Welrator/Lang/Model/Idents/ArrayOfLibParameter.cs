@@ -431,6 +431,8 @@ using Siemens.Automation.ObjectFrame.Private;
         return 1;
 
       ArrayOfLibParameter castObj = obj as ArrayOfLibParameter;
+      if (castObj == null)
+        return 1;
 
       return m_ArrayBuffer.CompareTo(castObj.m_ArrayBuffer);
     }
