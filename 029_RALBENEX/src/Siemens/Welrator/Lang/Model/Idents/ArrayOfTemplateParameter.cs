@@ -318,6 +318,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			}
 			
 			ArrayOfTemplateParameter typedObj = obj as Siemens.Welrator.Lang.Model.Idents.ArrayOfTemplateParameter;
+			if (typedObj == null)
+			{
+				return 1;
+			}
 			
 			return this.m_ArrayBuffer.CompareTo(typedObj.m_ArrayBuffer);
 		}
