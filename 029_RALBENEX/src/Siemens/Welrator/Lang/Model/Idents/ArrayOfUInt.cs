@@ -319,6 +319,10 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			}
 			
 			ArrayOfUInt typedObj = obj as Siemens.Welrator.Lang.Model.Idents.ArrayOfUInt;
+			if (typedObj == null)
+			{
+				return 1;
+			}
 			
 			return this.m_ArrayBuffer.CompareTo(typedObj.m_ArrayBuffer);
 		}
