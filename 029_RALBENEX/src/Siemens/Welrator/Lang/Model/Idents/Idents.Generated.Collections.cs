@@ -281,6 +281,9 @@ namespace Siemens.Welrator.Lang.Model.Idents
                 return 1;
             }
             ArrayOfXRefLocations locations1 = obj as ArrayOfXRefLocations;
+            if (locations1 == null) {
+                return 1;
+            }
             return m_ArrayBuffer.CompareTo(locations1.m_ArrayBuffer);
         }
 
