@@ -505,6 +505,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			if (obj == null)
 				return 1;
 			ArrayOfPayLoadString rhs = obj as ArrayOfPayLoadString;
+			if (rhs == null)
+				return 1;
 			return m_ArrayBuffer.CompareTo(rhs.m_ArrayBuffer);
 		}
 
@@ -1036,6 +1038,8 @@ namespace Siemens.Welrator.Lang.Model.Idents
 			if (obj == null)
 				return 1;
 			ArrayOfTemplateParameter rhs = obj as ArrayOfTemplateParameter;
+			if (rhs == null)
+				return 1;
 			return m_ArrayBuffer.CompareTo(rhs.m_ArrayBuffer);
 		}
 
