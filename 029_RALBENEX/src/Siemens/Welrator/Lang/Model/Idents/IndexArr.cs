@@ -333,6 +333,8 @@ namespace Siemens.Welrator.Lang.Model.Idents {
 			if (obj == null)
 				return 1;
 			IndexArr other = obj as IndexArr;
+			if (other == null)
+				return 1;
 			return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
 		}
 		#endregion
