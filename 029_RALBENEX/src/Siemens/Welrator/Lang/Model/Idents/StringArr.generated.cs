@@ -345,6 +345,8 @@ namespace Siemens.Welrator.Lang.Model.Idents {
 			if (obj == null)
 				return 1;
 			StringArr other = obj as StringArr;
+			if (other == null)
+				return 1;
 			return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
 		}
 		#endregion
