@@ -928,6 +928,10 @@ public sealed class ArrayOfFailsafeVersions : CoreArray, IList, IList<FailsafeVe
         }
 
         ArrayOfFailsafeVersions other = obj as ArrayOfFailsafeVersions;
+        if (other == null)
+        {
+            return 1;
+        }
 
         return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
     }
