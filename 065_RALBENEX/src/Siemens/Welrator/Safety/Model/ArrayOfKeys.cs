@@ -455,6 +455,10 @@ m_ArrayBuffer = temp; // atomic replacement
 		}
 		
 ArrayOfKeys other = obj as ArrayOfKeys; 
+		if(other == null)
+		{
+			return 1;
+		}
 		return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
 	}
 	///
