@@ -456,6 +456,10 @@ m_ArrayBuffer = temp; // atomic replacement
 		}
 		
 ArrayOfUnsignedBytes other = obj as ArrayOfUnsignedBytes; 
+		if(other == null)
+		{
+			return 1;
+		}
 		return m_ArrayBuffer.CompareTo(other.m_ArrayBuffer);
 	}
 	///
