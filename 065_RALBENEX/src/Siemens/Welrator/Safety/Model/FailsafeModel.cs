@@ -781,6 +781,9 @@ namespace Siemens.Welrator.Safety.Model {
                 return 1;
             }
             ArrayOfCompilerSelectorElements arr = (obj as ArrayOfCompilerSelectorElements);
+            if (arr == null) {
+                return 1;
+            }
             return this.m_ArrayBuffer.CompareTo(arr.m_ArrayBuffer);
         }
         public override ArrayId TypeId {
