@@ -202,7 +202,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 					return Address + " " + CallFactory.ResourceManager.GetString("ToolTip.InterfaceChange");
 				}
 				else if ((DirtyFlag & IdentStates.TIMESTAMP_OF_INTERFACE_CONFLICT) == IdentStates.TIMESTAMP_OF_INTERFACE_CONFLICT ||
-					(DirtyFlag & IdentStates.TIMESTAMP_OF_INTERFACE_CONFLICT) == IdentStates.TIMESTAMP_OF_INTERFACE_CONFLICT)
+					(DirtyFlag & IdentStates.REL_INSTANCE_DB_TIMESTAMP_STATE) == IdentStates.REL_INSTANCE_DB_TIMESTAMP_STATE ||
+					(DirtyFlag & IdentStates.TIMESTAMP_OF_INTERFACE_CHANGED) == IdentStates.TIMESTAMP_OF_INTERFACE_CHANGED)
 				{
 					return Address + " " + CallFactory.ResourceManager.GetString("ToolTip.TimestampConflict");
 				}
