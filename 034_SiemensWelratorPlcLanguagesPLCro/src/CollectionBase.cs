@@ -191,7 +191,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
         public object SyncRoot
         {
-            get { return null; }
+            get { return m_ObjectList.SyncRoot; }
         }
 
         public IEnumerator GetEnumerator()
@@ -346,6 +346,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                         // with the display DPI.
                         Icon scaled = new Icon(icon, DpiAwarenessHelper.LogicalToDeviceSize(new Size(16, 16)));
                         Bitmap iconBmp = scaled.ToBitmap();
+                        scaled.Dispose();
+                        WarningIcon.NormalImage = iconBmp;
                     }
                 }
 
