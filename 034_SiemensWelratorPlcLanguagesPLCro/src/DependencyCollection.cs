@@ -323,9 +323,8 @@ internal class DependencyCollection : PSCollectionBase
 			}
 		}
 		{
-			// When no child matches, the method returns 0, not -1, so a caller cannot tell a miss
-			// from a match at index 0.
-			return 0;
+			// When no child matches, the method returns -1.
+			return -1;
 		}
 	}
 
