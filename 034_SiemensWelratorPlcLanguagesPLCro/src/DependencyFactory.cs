@@ -359,11 +359,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             && CallPathSelectionChanged != null && treeItem.CoreIecplObject != null)
         {
           CallPathArguments args = new CallPathArguments();
-          // Each array holds one slot per hierarchy level, so a negative HierarchyLevels throws
-          // here; callers leave it at -1 when no depth was parsed.
-          ICoreObject[] cpObject = new ICoreObject[treeItem.DependencyFilter.HierarchyLevels];
-          string[] cpUID = new string[treeItem.DependencyFilter.HierarchyLevels];
-          string[] cpNetId = new string[treeItem.DependencyFilter.HierarchyLevels];
+          // Each array holds one slot per hierarchy level; a negative HierarchyLevels (left at -1
+          // when no depth was parsed) gives empty arrays.
+          int levels = Math.Max(0, treeItem.DependencyFilter.HierarchyLevels);
+          ICoreObject[] cpObject = new ICoreObject[levels];
+          string[] cpUID = new string[levels];
+          string[] cpNetId = new string[levels];
 
           DependencyTreeItem item = treeItem;
           int i = 0;
