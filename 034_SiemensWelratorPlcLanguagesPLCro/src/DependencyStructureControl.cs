@@ -70,16 +70,16 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         /// <summary>
-        /// base.Dispose runs first, and Close then still uses View and the grid to store the
+        /// Close runs before base.Dispose, while View and the grid can still store the
         /// layout.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
-            if (disposing)
+            if (disposing && View != null && DependencyDomainGrid != null)
             {
                 Close();
             }
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
