@@ -114,7 +114,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                   }
 
                   //the logical address is changed
-                  state = changedAdapter.PropertyValue.ToString().Remove(2);
+                  state = changedAdapter.PropertyValue == null ? string.Empty : changedAdapter.PropertyValue.ToString();
+                  state = state.Substring(0, Math.Min(2, state.Length));
                   area = state.Replace("%", "");
 
                   // Both the German and the English mnemonics are accepted, such as E/I for inputs
