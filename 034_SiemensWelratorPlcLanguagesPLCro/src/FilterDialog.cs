@@ -732,7 +732,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             {                
                 // A name without stored settings is a new filter. Its settings are copied from the
                 // cached default values.
-                if (!FilterExists(s_FilterSettingsPath + this.m_FilterComboBox.Text + "/InputValue"))
+                if (this.m_FilterComboBox.Text != AssignmentListControl.FilterManager.DefaultUiFilterName
+                    && !FilterExists(s_FilterSettingsPath + this.m_FilterComboBox.Text + "/InputValue"))
                 {
                     // Create new FilterSettings
                     this.LoadNewFilterSettings(this.m_FilterComboBox.Text);
@@ -900,7 +901,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 // added under key 10 with the value "10-20". Entries that do not
                                 // split into exactly two parts are dropped.
                                 string[] wildcardValues = value.Split(s_AreaDelocatorArray);
-                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals('*') == false)
+                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals("*") == false)
                                 {
                                     assignmentFilterObject.Input.Add(Convert.ToInt32(wildcardValues[0]), value);
                                 }
@@ -929,7 +930,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             else
                             {
                                 string[] wildcardValues = value.Split(s_AreaDelocatorArray);
-                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals('*') == false)
+                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals("*") == false)
                                 {
                                     assignmentFilterObject.Output.Add(Convert.ToInt32(wildcardValues[0]), value);
                                 }
@@ -958,7 +959,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             else
                             {
                                 string[] wildcardValues = value.Split(s_AreaDelocatorArray);
-                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals('*') == false)
+                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals("*") == false)
                                 {
                                     assignmentFilterObject.Memory.Add(Convert.ToInt32(wildcardValues[0]), value);
                                 }
@@ -987,7 +988,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             else
                             {
                                 string[] wildcardValues = value.Split(s_AreaDelocatorArray);
-                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals('*') == false)
+                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals("*") == false)
                                 {
                                     assignmentFilterObject.Counter.Add(Convert.ToInt32(wildcardValues[0]), value);
                                 }
@@ -1016,7 +1017,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             else
                             {
                                 string[] wildcardValues = value.Split(s_AreaDelocatorArray);
-                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals('*') == false)
+                                if (wildcardValues.Length == 2 && wildcardValues[0].Equals("*") == false)
                                 {
                                     assignmentFilterObject.Timer.Add(Convert.ToInt32(wildcardValues[0]), value);
                                 }
@@ -1615,6 +1616,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             if (this.m_PropertyView != null)
             {
                 Stream propertyPageFileStream = this.GetPropertyPageFileStream();
+                if (propertyPageFileStream != null)
+                {
                 SecureXmlDocument propertyPageDocument = new SecureXmlDocument();
 
                 propertyPageDocument.Load(propertyPageFileStream);
@@ -1625,6 +1628,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 this.m_PropertyView.AddXml(propertyPageDocument.DocumentElement);
 
                 propertyPageFileStream.Close();
+                }
             }
             
             // Adding eventhandler for the filter controls
