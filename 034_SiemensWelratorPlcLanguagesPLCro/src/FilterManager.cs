@@ -559,14 +559,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         // Valide Address Areas
-        foreach (string parts in split)
+        for (int k = 0; k < split.Length; k++)
         {
-          string[] test = parts.Split(s_AreaDelocatorArray);
+          string[] test = split[k].Split(s_AreaDelocatorArray);
           // A degenerate range such as 5-5 is collapsed to the single address 5 in the output
           // text.
           if ((!test[0].Equals(Convert.ToString('*'))) && (test.Length == 2) && (test[0] == test[1]))
           {
-            newText = newText.Replace(test[0] + "-" + test[1], test[0]);
+            split[k] = test[0];
+            newText = new StringBuilder(string.Join(";", split));
           }
         }
 
@@ -616,14 +617,14 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
           // Error center: Check wether the second range number is a negative number
           if (second > 65536)
           {
-            var values = new object[] { first };
+            var values = new object[] { second };
             var errorResult = new MultiLanguageString(
               s_FilterValueToBig, typeof(AssignmentGridResource), values);
             return errorResult.ToString();
           }
           if (second < 0)
           {
-            var values = new object[] { first };
+            var values = new object[] { second };
             var errorResult = new MultiLanguageString(
               s_FilterValueToSmall, typeof(AssignmentGridResource), values);
             return errorResult.ToString();
@@ -686,7 +687,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             int fourth = Convert.ToInt32(validText.GetValue(j, 1));
 
             // Because rows are sorted by start, first > third cannot happen for distinct keys; the
-            // real overlap test is second > third, e.g. 1-10;7-15 fails since 10 > 7.
+            // real overlap test is second >= third, e.g. 1-10;7-15 fails since 10 > 7.
             if ((first > third) || (first > fourth))
             {
               if (first > third)
@@ -704,9 +705,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 return errorResult.ToString();
               }
             }
-            if ((second > third) || (second > fourth))
+            if ((second >= third) || (second >= fourth))
             {
-              if (second > third)
+              if (second >= third)
               {
                 var values = new object[] { third, first, second };
                 var errorResult = new MultiLanguageString(
