@@ -136,12 +136,14 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess
           {
             // The dialog shows the candidates from m_XRefPair and returns the chosen pair and its
             // referencer.
-            var dialog = new RWAccessDialog(WorkingContext, m_XRefPair);
-            var result = dialog.ShowDialog();
-            if (result == DialogResult.OK && dialog.FinalGoto != null)
+            using (var dialog = new RWAccessDialog(WorkingContext, m_XRefPair))
             {
-              m_GoToStack.Push(m_XRefPairStack); // Store the previous graph window
-              JumpToRWAccess(dialog.FinalGoto, dialog.FinalObject); // Open the new graph window
+              var result = dialog.ShowDialog();
+              if (result == DialogResult.OK && dialog.FinalGoto != null)
+              {
+                m_GoToStack.Push(m_XRefPairStack); // Store the previous graph window
+                JumpToRWAccess(dialog.FinalGoto, dialog.FinalObject); // Open the new graph window
+              }
             }
           }
 
@@ -165,10 +167,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess
           {
             JumpToRWAccess(goToXRefPair, referencer);
           }
+
+          return CommandResults.Handled();
         }
       }
 
-      // The stack command also ends here, so it reports NotHandled even after a jump.
+      // Only commands this target does not execute end here and report NotHandled.
       return CommandResults.NotHandled();
     }
 
