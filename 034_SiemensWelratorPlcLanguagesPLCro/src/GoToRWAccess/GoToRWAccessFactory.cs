@@ -55,8 +55,6 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess
       {
         m_HelperCollection.Clear();
       }
-
-      m_DomainGrid?.DisposeGrid();
     }
 
     bool IDomainGridObjectFactory.IsResponsibleForItem(IDomainGridObject item)
