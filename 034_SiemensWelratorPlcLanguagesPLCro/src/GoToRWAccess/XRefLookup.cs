@@ -43,14 +43,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.GoToRWAccess {
 
             // multiple results require the user to choose 
             if (resultSet.Count > 1) {
-                var dlg = new RWAccessDialog(m_WorkingContext, resultSet);
-                var dialogResult = dlg.ShowDialog();
-                // A cancelled dialog, or one closed without a chosen target, falls through to
-                // Failed.
-                if (dialogResult == System.Windows.Forms.DialogResult.OK && dlg.FinalGoto != null) {
-                    var container = IecplUtilities.GetIECPLObject(dlg.FinalObject);
-                    var location = dlg.FinalGoto.IdentXRefLocation;
-                    return XRefLookupResult.Succeeded(container, location);
+                using (var dlg = new RWAccessDialog(m_WorkingContext, resultSet)) {
+                    var dialogResult = dlg.ShowDialog();
+                    // A cancelled dialog, or one closed without a chosen target, falls through to
+                    // Failed.
+                    if (dialogResult == System.Windows.Forms.DialogResult.OK && dlg.FinalGoto != null) {
+                        var container = IecplUtilities.GetIECPLObject(dlg.FinalObject);
+                        var location = dlg.FinalGoto.IdentXRefLocation;
+                        return XRefLookupResult.Succeeded(container, location);
+                    }
                 }
             }
 
