@@ -29,15 +29,17 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.HardwareInfo
     {
         private ICoreObject m_ControllerTarget;
         private IIdentQueryService m_IdentQueryService;
+        private ICoreObject m_IdentQueryServiceTarget;
         private IIdentQueryService IdentQueryService
         {
             get
             {
-                // The provider is created once, with the target set at first use; later calls with
-                // another target keep using it.
-                if (m_IdentQueryService == null)
+                // The provider is created for the current target and created again when the
+                // target changes.
+                if (m_IdentQueryService == null || m_IdentQueryServiceTarget != m_ControllerTarget)
                 {
                     m_IdentQueryService = new IdentQueryServiceProvider(m_ControllerTarget);
+                    m_IdentQueryServiceTarget = m_ControllerTarget;
                 }
                 return m_IdentQueryService;
             }
