@@ -263,9 +263,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         {
           if (findReplaceData.SearchDirection == SearchDirection.Down)
           {
-            for (int index = startIndex; index < this.m_ObjectList.Count; index++)
+            for (int index = gridObject != null ? startIndex + 1 : startIndex; index < this.m_ObjectList.Count; index++)
             {
-              foreach (IQMObject iqmObject in this.m_ObjectList)
+              IQMObject iqmObject = this.m_ObjectList[index] as IQMObject;
               {
                 foreach (ICoreObject coreObject in iqmObject.IQMStructure.CoreObjectRef)
                 {
@@ -280,7 +280,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
           if (findReplaceData.SearchDirection == SearchDirection.Up)
           {
-            for (int index = this.m_ObjectList.Count - 1; index >= 0; index--)
+            for (int index = gridObject != null && startIndex >= 0 ? startIndex - 1 : this.m_ObjectList.Count - 1; index >= 0; index--)
             {
               IQMObject iqmObject = this.m_ObjectList[index] as IQMObject;
               for (int refIndex = iqmObject.IQMStructure.CoreObjectRef.Length - 1; refIndex >= 0; refIndex--)
@@ -976,12 +976,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
           iqmStructure.TargetWidthMask[0, 0] = hardwareCollection.Key;
           iqmStructure.TargetWidthMask[0, 1] = 1;
 
-          // A pointer keyed on this byte number gets its bit mask cloned. The row then does not
+          // A pointer on this byte gets its bit mask cloned. The row then does not
           // share the mask array with the pointer structure.
-          if (pointerColl != null && pointerColl.ContainsKey(hardwareCollection.Key))
+          if (pointerColl != null && pointerColl.Values.Any(p => p.TargetByteNr == hardwareCollection.Key))
           {
             iqmStructure.IsAPointer = true;
-            iqmStructure.TargetBitMask = (int[,,])pointerColl[hardwareCollection.Key].TargetBitMask.Clone();
+            iqmStructure.TargetBitMask = (int[,,])pointerColl.Values.First(p => p.TargetByteNr == hardwareCollection.Key).TargetBitMask.Clone();
           }
 
           this.m_Tags[targetRange].Add(iqmStructure);
@@ -1101,12 +1101,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
           pointerColl.RemoveAt(0);
         }
 
-        if (!callFromHw)
+        if (!callFromHw && !ReferenceEquals(this.m_Tags[targetRange].LastOrDefault(), structure))
         {
           this.m_Tags[targetRange].Add(structure);
         }
       }
-      else if (!callFromHw)
+      else if (!callFromHw && !ReferenceEquals(this.m_Tags[targetRange].LastOrDefault(), structure))
       {
         this.m_Tags[targetRange].Add(structure);
       }
@@ -1244,6 +1244,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
         SortedList<int, IDictionary<IPropertyContainer, ObjectId>> ioTag =
           ioType == IoType.Input ? this.m_HWInputColl : this.m_HWOutputColl;
+        ioTag.Clear();
 
         var filterStringDictionary =
           ioType == IoType.Input ? this.FilterLogic.AssignmentFilterObject.Input : this.FilterLogic.AssignmentFilterObject.Output;
@@ -2445,7 +2446,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
           var secondInstance = finishedList[finishedListIdx + 1];
           this.SetByteNrInWidthMask(rawDataListInstance, secondInstance, rawIdx, rawDataList);
 
-          currentFinishedListInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)] =
+          secondInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)] =
             rawDataListInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)];
 
           if (finishedList.Count > finishedListIdx + 2)
@@ -2453,7 +2454,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             secondInstance = finishedList[finishedListIdx + 2];
             this.SetByteNrInWidthMask(rawDataListInstance, secondInstance, rawIdx, rawDataList);
 
-            currentFinishedListInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)] =
+            secondInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)] =
               rawDataListInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)];
           }
           else if (finishedList.Count <= finishedListIdx + 3)
@@ -2466,12 +2467,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             secondInstance = finishedList[finishedListIdx + 3];
             this.SetByteNrInWidthMask(rawDataListInstance, secondInstance, rawIdx, rawDataList);
 
-            currentFinishedListInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)] =
+            secondInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)] =
               rawDataListInstance.CoreObjectRef[11 + (rawDataListInstance.TargetByteNr % 4)];
           }
           else
           {
-            this.CreateNewEAMStructures(1, rawDataListInstance, finishedList, 2, rawDataList, rawIdx);
+            this.CreateNewEAMStructures(1, rawDataListInstance, finishedList, 3, rawDataList, rawIdx);
           }
         }
         else
