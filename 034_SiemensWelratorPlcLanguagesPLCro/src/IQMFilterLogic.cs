@@ -60,7 +60,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             var seperator = new[] { "-" };
                             foreach (KeyValuePair<int, string> pair in AssignmentFilterObject.Input)
                             {
-                                if (pair.Value != "*" || pair.Value.Length == 0)
+                                if (pair.Value != "*" && pair.Value.Length != 0)
                                 {
                                     // Split always returns at least one element, so stringValue[0]
                                     // is the start of a range or the whole single address. For
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             var seperator = new[] { "-" };
                             foreach (KeyValuePair<int, string> pair in AssignmentFilterObject.Output)
                             {
-                                if (pair.Value != "*" || pair.Value.Length == 0)
+                                if (pair.Value != "*" && pair.Value.Length != 0)
                                 {
                                     string[] stringValue = pair.Value.Split(seperator, StringSplitOptions.None);
                                     int valueKey;
@@ -109,7 +109,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                             var seperator = new[] { "-" };
                             foreach (KeyValuePair<int, string> pair in AssignmentFilterObject.Memory)
                             {
-                                if (pair.Value != "*" || pair.Value.Length == 0)
+                                if (pair.Value != "*" && pair.Value.Length != 0)
                                 {
                                     string[] stringValue = pair.Value.Split(seperator, StringSplitOptions.None);
                                     int valueKey;
@@ -889,10 +889,14 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             newEAM.TargetRange = rawDataInstance.TargetRange;
             newEAM.TargetByteNr = address;
 
-            // Steps back one entry so the backward walk starts with the entry just below the
-            // address. This lets wider accesses that end on this byte be attached to the empty
-            // row.
-            rawIdx--;
+            // The backward walk starts one entry below rawIdx, so it begins with the entry just
+            // below the address; when every entry lies below the address, rawIdx moves one past
+            // the last entry. This lets wider accesses that end on this byte be attached to the
+            // empty row.
+            if (rawDataList[rawIdx].TargetByteNr < address)
+            {
+                rawIdx++;
+            }
 
             // set changed value directs
             UpdateWithPreviousAccessKinds(newEAM, rawDataList, rawIdx);
