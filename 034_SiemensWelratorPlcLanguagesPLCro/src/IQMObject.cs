@@ -1665,9 +1665,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// <returns>True if dictionary includes valid objects, otherwise false.</returns>
         private bool IsValid(IDictionary<IPropertyContainer, ObjectId> dict)
         {
-            // Because All returns true on an empty sequence, an empty dictionary passes this
-            // check. Only null fails it outright.
-            return dict != null && dict.All(kvp => IsValid(kvp));
+            // Because All returns true on an empty sequence, the count check rejects an empty
+            // dictionary first. Null fails it outright.
+            return dict != null && dict.Count > 0 && dict.All(kvp => IsValid(kvp));
         }
 
         /// <summary>
