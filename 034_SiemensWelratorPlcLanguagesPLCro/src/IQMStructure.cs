@@ -58,6 +58,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             IsOverLapping = structure.IsOverLapping;
             // Cloned, so later edits to this width mask leave the source's mask unchanged.
             TargetWidthMask = (int[,])structure.TargetWidthMask.Clone();
+            TargetBitMask = structure.TargetBitMask != null ? (int[,,])structure.TargetBitMask.Clone() : null;
+            TargetByteNr = structure.TargetByteNr;
+            IsAPointer = (structure as IQMStructure)?.IsAPointer ?? false;
+            IsAIecplObject = structure.IsAIecplObject;
+            HWAddressObject = structure.HWAddressObject;
             // The array reference itself is assigned, so both instances see any change to an
             // element of CoreObjectRef.
             CoreObjectRef = structure.CoreObjectRef;
