@@ -620,7 +620,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                }
                else
                {
-                  ovlIcon1 = TryGetProgramStructureIcon(attributeId);
+                  ovlIcon1 = TryGetProgramStructureIcon(ProgramStructureView.CellTypes.BlockNotReferencedByOB);
                }
                if (icon != null && ovlIcon1 != null)
                {
