@@ -94,12 +94,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo.ImplUsingIdentManag
 					}
 					else
 					{
-						// If the text has no '-', addressParts[1] throws IndexOutOfRangeException.
+						// If the text has no '-', the end part is treated as not a number.
 						// An end part that is not a number becomes -1, and since the lower bound
 						// is never below -1, that condition matches nothing.
 						string[] addressParts = address.Split('-');
 						int endAddress;
-						if (!int.TryParse(addressParts[1], out endAddress))
+						if (addressParts.Length < 2 || !int.TryParse(addressParts[1], out endAddress))
 						{
 							endAddress = -1;
 						}
