@@ -650,7 +650,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
                 throw new ArgumentNullException("scopeObjects", "scopeObjects[0] is null");
             }
 
-            ICoreObject rootObject = scopeObjects[0].GetTarget();
+            ICoreObject rootObject = GetControllerTarget(scopeObjects[0]);
 
             if (rootObject == null)
             {
@@ -870,8 +870,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
             List<ICoreObject> swObjectList = new List<ICoreObject>();
             foreach (ICoreObject scopeObject in selectedSwObjectList)
             {
-                // swObjectList is not de-duplicated: a block reached through two selected objects,
-                // such as a folder and a block inside it, appears twice.
+                // A software object reached through two selected objects, such as a folder and a
+                // block inside it, is listed only once.
                 GetAllSWObjectDataOf(scopeObject, ref swObjectList);
             }
 
@@ -897,7 +897,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
             // its aggregated elements, each walked recursively.
             if (scopeObject.IsTypeOf(SWObjectData.FullName))
             {
-                refList.Add(scopeObject);
+                if (!refList.Contains(scopeObject))
+                {
+                    refList.Add(scopeObject);
+                }
 
                 if (scopeObject.IsTypeOf(ClassData.FullName))
                 {
@@ -923,7 +926,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
                         IIECPLObject iecplObject = IecplUtilities.GetIECPLObject(codeElement.CoreObject);
                         if (iecplObject != null)
                         {
-                            if (iecplObject.Blocktype != BlockClass.DataBlock && iecplObject.Blocktype != BlockClass.LibraryBlock && iecplObject.Blocktype != BlockClass.LibraryTypeInstanceDataBlock)
+                            if (iecplObject.Blocktype != BlockClass.DataBlock && iecplObject.Blocktype != BlockClass.LibraryBlock && iecplObject.Blocktype != BlockClass.LibraryTypeInstanceDataBlock
+                                && !refList.Contains(codeElement.CoreObject))
                             {
                                 refList.Add(codeElement.CoreObject);
                             }
