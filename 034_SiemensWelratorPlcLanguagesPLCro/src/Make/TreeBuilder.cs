@@ -341,10 +341,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.Make
         {
           if (m_ItemCollection.TryGetMakeServiceItem(user, out MakeServiceItem userItem))
           {
-            // Users are added without duplicate checks, unlike LinkItems. A user already linked
-            // during CreateSubTree would get a second entry.
-            userItem.Uses.Add(newItem);
-            newItem.UsedBy.Add(userItem);
+            // Users are linked through LinkItems, so a user already linked during CreateSubTree
+            // does not get a second entry.
+            LinkItems(userItem, newItem);
             // The path holds only the user, so a cycle back to the user stops the level
             // propagation.
             IList<MakeServiceItem> userPath = new List<MakeServiceItem>
