@@ -301,6 +301,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     if (pointer != null && pointer.Count > 0)
                     {
                         List<int> keysToClear = new List<int>();
+                        var tagAdded = false;
                         // The loop stops at the first pointer at or above the tag byte. Keys
                         // sorted by byte and bit make every earlier entry a lower byte.
                         for (int i = 0; i < pointer.Count; i++)
@@ -344,18 +345,18 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                         }
                                     }
                                 }                                                                
-                                // The tag is added here and again after the loop, so a tag that
-                                // shares its byte with a pointer appears twice in m_MTags.
+                                // The tag is added here, and the add after the loop is skipped.
                                 m_MTags.Add(clone);
+                                tagAdded = true;
                                 break;
                             }
                             else if (pcOp.TargetByteNr > byteNr)
                             {
                                 // When the next pointer lies above the tag byte, the tag is
-                                // emitted without pointer marking. It is added again after the
-                                // loop, so it too appears twice.
+                                // emitted without pointer marking.
                                 clone.IsAPointer = false;
                                 m_MTags.Add(clone);
+                                tagAdded = true;
                                 break;
                             }
                         }
@@ -372,9 +373,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 pointer.RemoveAt(0);
                             }
                         }
-                        // Always runs, even after an in-loop add. Later merge steps receive this
-                        // duplicate entry.
-                        m_MTags.Add(clone);
+                        // Runs only when the loop did not add the tag already.
+                        if (!tagAdded)
+                        {
+                            m_MTags.Add(clone);
+                        }
                     }
                     else
                     {
@@ -760,9 +763,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
          private void UpdateByteAccess(IQMStructure rawDataItem, IQMStructure currentFinishedListItem, int rawIdx,
              List<IQMStructure> rawDataList)
          {
-             // Only the first seven width slots are scanned here. Elsewhere eight are used, so a
-             // row with seven accesses takes no further byte access.
-             for (int i = 0; i < 7; i++)
+             // All eight width slots are scanned, the same as elsewhere.
+             for (int i = 0; i < 8; i++)
              {
                  if (currentFinishedListItem.TargetWidthMask[i, 1] == 0)
                  {
@@ -933,12 +935,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
              // The current row always takes the access, and the following row does if one exists.
              // Otherwise the second byte row is created at offset 1.
              SetByteNrInWithMask(rawDataItem, currentFinishedListItem);
+             currentFinishedListItem.CoreObjectRef[9 + (rawDataItem.TargetByteNr % 2)] = rawDataItem.CoreObjectRef[9 + (rawDataItem.TargetByteNr % 2)];
 
              if (finishedList.Count > (finishedListIdx + 1))
              {
                  var item3 = finishedList[finishedListIdx + 1];
                  SetByteNrInWithMask(rawDataItem, item3);
-                 currentFinishedListItem.CoreObjectRef[9 + (rawDataItem.TargetByteNr % 2)] = rawDataItem.CoreObjectRef[9 + (rawDataItem.TargetByteNr % 2)];
                  item3.CoreObjectRef[9 + (rawDataItem.TargetByteNr % 2)] = rawDataItem.CoreObjectRef[9 + (rawDataItem.TargetByteNr % 2)];
              }
              else
@@ -1342,9 +1344,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                              currentFinishedListItem.IsAHwObject = rawDataItem.IsAHwObject;
                          }
 
-                         // Appends four rows starting at offset 3. The first of them repeats the
-                         // byte of the last row, so row byte numbers overlap.
-                         CreateNewEAMStructures(4, rawDataItem, finishedList, 3, rawDataList, rawIdx);
+                         // Appends four rows starting at offset 4, the bytes after the last row.
+                         CreateNewEAMStructures(4, rawDataItem, finishedList, 4, rawDataList, rawIdx);
                      }
 
                      if (finishedListinstance.TargetByteNr - rawDataItem.TargetByteNr == 2)
@@ -1475,7 +1476,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                  }
                  else
                  {
-                     CreateNewEAMStructures(1, rawDataListInstance, finishedList, 2, rawDataList, rawIdx);
+                     CreateNewEAMStructures(1, rawDataListInstance, finishedList, 3, rawDataList, rawIdx);
                  }
              }
              else
@@ -1621,12 +1622,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                  {
                      if (findArgs.SearchDirection == FindReplace.SearchDirection.Forwards)
                      {
-                         // The outer index is unused and the inner loop always scans from the
-                         // first row. A forward search returns the first match in the list,
-                         // whatever row it starts from.
-                         for (int i = startDataIndex; i < m_ObjectList.Count; i++)
+                         // Each row after the start row is scanned once. A forward search
+                         // returns the first match after the start row.
+                         for (int i = startObject != null ? startDataIndex + 1 : 0; i < m_ObjectList.Count; i++)
                          {
-                             foreach (IQMObject item in m_ObjectList)
+                             var item = (IQMObject)m_ObjectList[i];
                              {
                                  foreach (ICoreObject column in item.IQMStructure.CoreObjectRef)
                                  {
@@ -1657,14 +1657,13 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
                      if (findArgs.SearchDirection == FindReplace.SearchDirection.Backwards)
                      {
-                         // A backward search ignores the start row and scans from the last row.
-                         for (int i = m_ObjectList.Count - 1; i >= 0; i--)
+                         // A backward search scans from the row before the start row, or from the last row.
+                         for (int i = startObject != null && startDataIndex >= 0 ? startDataIndex - 1 : m_ObjectList.Count - 1; i >= 0; i--)
                          {
                              var qmObj = m_ObjectList[i] as IQMObject;
 
-                             // The loop stops at j > 0, so the object in bit cell 0 is never
-                             // matched by a backward search.
-                             for (int j = qmObj.IQMStructure.CoreObjectRef.Length - 1; j > 0 ; j--)
+                             // The loop runs down to bit cell 0, so every cell is checked.
+                             for (int j = qmObj.IQMStructure.CoreObjectRef.Length - 1; j >= 0 ; j--)
                              {
                                  if (qmObj.IQMStructure.CoreObjectRef[j] != null)
                                  {
