@@ -57,6 +57,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
           // Read before the collection is built so that the new collection can already see the
           // current retain size.
           RetainMemory = TagService.GetRetainMemorySize(FrameInformation.TargetProgram, WelratorAddressRange.Memory);
+          m_SystemFlags = uint.MaxValue;
+          m_ClockFlags = uint.MaxValue;
           NameObjectCollection temp = GetSpecialPlcTags(this.FrameInformation.TargetProgram, this.WorkingContext);
           foreach (string tempKey in temp)
           {
