@@ -57,13 +57,14 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             }
             set
             {
-                // The old value is captured before the write for change detection; "MemoryValue"
-                // must already exist in Filter.
-                string helpValue = FilterPropertyContainer.FilterManager.Filter["MemoryValue"].ToString();
+                // The old value is captured before the write for change detection; a missing or
+                // null "MemoryValue" counts as null.
+                object storedValue = FilterPropertyContainer.FilterManager.Filter["MemoryValue"];
+                string helpValue = storedValue == null ? null : storedValue.ToString();
                 FilterPropertyContainer.FilterManager.Filter["MemoryValue"] = value;
                 // Only a string equal to the stored text counts as unchanged; other inputs raise
                 // PropertyChanged.
-                if (!(value.Equals(helpValue)))
+                if (!object.Equals(value, helpValue))
                 {
                     OnPropertyChanged();
                 }
