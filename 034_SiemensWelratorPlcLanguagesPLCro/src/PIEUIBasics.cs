@@ -127,11 +127,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
                     ICommand c = ExecuteCommandFromGridContext(commandId, domainGrid, factoryName, command);
 
-                    // Only a null command changes the result; a created and executed command still
-                    // leaves the preset FailedCritical code in the returned result.
+                    // A null command keeps FailedCritical; otherwise the command's own result is
+                    // returned.
                     if (null == c)
                     {
                         rr.ReturnCode = CommandReturnCodes.FailedCritical;
+                    }
+                    else if (null != c.CommandResult)
+                    {
+                        rr = c.CommandResult;
                     }
 
                     break;
