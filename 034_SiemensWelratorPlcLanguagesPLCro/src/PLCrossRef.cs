@@ -1352,7 +1352,19 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         /// </summary>
         public IList<string> Properties
         {
-            get { return AdapterList as IList<string>; }
+            get
+            {
+                List<string> names = new List<string>();
+                foreach (object adapter in AdapterList)
+                {
+                    PropertyAdapterComboBox current = adapter as PropertyAdapterComboBox;
+                    if (current != null)
+                    {
+                        names.Add(current.Name);
+                    }
+                }
+                return names;
+            }
         }
 
         /// <summary>
