@@ -509,9 +509,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
     /// <param name="index">start index</param>
     void ICollection.CopyTo(Array array, int index)
     {
-      // The cast yields null for any array that is not an IDomainGridObject[], which List.CopyTo
-      // rejects.
-      ChildrenCollection.CopyTo(array as IDomainGridObject[], index);
+      // Copies through the non-generic interface so any compatible array type is accepted.
+      ((ICollection)ChildrenCollection).CopyTo(array, index);
     }
 
     /// <summary>
