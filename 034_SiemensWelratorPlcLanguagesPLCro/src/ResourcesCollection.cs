@@ -797,7 +797,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
     /// <summary>
     /// Counts used channels from tags addressed to inputs or outputs. Each tag is tried as digital
-    /// first and, if no new configured bit matches, as analog over bitSize/8 bytes.
+    /// first and, if no configured bit matches, as analog over bitSize/8 bytes.
     /// </summary>
     private void CountUsedChannels(ICoreObject target)
     {
@@ -806,6 +806,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         return;
       }
 
+      m_UsedDiChannels.Clear();
+      m_UsedDoChannels.Clear();
+      m_UsedAiChannels.Clear();
+      m_UsedAoChannels.Clear();
       IEnumerable tags;
       // If the used tags cannot be queried, the used counts on the factory are left as they were.
       bool queryTags = ResourcesFactory.FrameInformation.IdentQueryService.TryGetUsedTagsOfTypeInputOutputAndPointer(out tags);
@@ -899,8 +903,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
     }
 
     /// <summary>
-    /// Returns true only when the bit is configured and was not yet counted, so the set counts each
-    /// channel once.
+    /// Returns true when the bit is configured, also when it was counted already; the set counts
+    /// each channel once.
     /// </summary>
     private bool SetUsedDIChannel(int targetByteNr, int targetBitNr)
     {
@@ -908,10 +912,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
       if (m_ConfiguredDiChannels.Contains(channelAddress))
       {
         // Add unique channel address value to cache to not double count DIs
-        if (m_UsedDiChannels.Add(channelAddress))
-        {
-          return true;
-        }
+        m_UsedDiChannels.Add(channelAddress);
+        return true;
       }
       return false;
     }
@@ -939,10 +941,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
       if (m_ConfiguredDoChannels.Contains(channelAddress))
       {
         // Add unique channel address value to cache to not double count DOs
-        if (m_UsedDoChannels.Add(channelAddress))
-        {
-          return true;
-        }
+        m_UsedDoChannels.Add(channelAddress);
+        return true;
       }
       return false;
     }
