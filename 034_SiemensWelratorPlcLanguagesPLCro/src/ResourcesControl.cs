@@ -286,9 +286,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 			{
 				switch (command.CommandID)
 				{
-					// This id differs from "IECPL.UpdateResources", which Execute and
+					// This id matches "IECPL.UpdateResources", which Execute and
 					// UpdateCommandUI handle.
-					case "IECPL.UpdatResources":
+					case "IECPL.UpdateResources":
 						simpleDescription = "Update the data from the resources grid.";
 						detailedDescription = "Update the data from the resources grid.";
 						tooltipText = "ResourcesUpdate";
@@ -679,8 +679,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
 					// This check runs after the SMCWeight check and calls the same enable or
 					// disable grid action. If the controller has an SMC weight but no extended
-					// weight, this branch invokes "DisableColumnMotionResources" after
-					// "EnableColumnMotionResources" was invoked above.
+					// weight, the motion resources stay enabled.
 					int smcExtWeight = (offlineCache?.TechSMCAttributes as IMDDPlusServiceTechSMC)?.TfpSMCMaxExtWeight ?? -1;
 					if (smcExtWeight > 0)
 					{
@@ -690,7 +689,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 					else
 					{
 						this.DomainGrid.HideColumn("SMCExtWeight");
-						this.DomainGrid.InvokeGridAction("DisableColumnMotionResources");
+						if (smcWeight <= 0)
+							this.DomainGrid.InvokeGridAction("DisableColumnMotionResources");
 					}
 
 				}
