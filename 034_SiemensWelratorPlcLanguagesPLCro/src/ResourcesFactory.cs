@@ -179,7 +179,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         /// <summary>
-        /// Unlike InitMaxMemoryData, this does not check that target info or its MDD exist before
+        /// Like InitMaxMemoryData, this checks that target info and its MDD exist before
         /// reading them.
         /// </summary>
         public int GetMaxRetentiveValue(ICoreObject plc)
@@ -187,7 +187,12 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             int maxRetentive = 0;
             if (plc != null)
             {
-                maxRetentive = IecplUtilities.GetTargetInfo(plc).MDD.EditAttributes.GetMaxRetentive();
+                ITargetInfoContainer targetInfo = IecplUtilities.GetTargetInfo(plc);
+                IMDDService mdd = targetInfo != null ? targetInfo.MDD : null;
+                if (mdd != null)
+                {
+                    maxRetentive = mdd.EditAttributes.GetMaxRetentive();
+                }
             }
             return maxRetentive;
         }
