@@ -357,7 +357,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         private static void ResetDoubleIconStates(int iqmObjIdx, LastSelectedObjectDetails lsod)
         {
             // previous object in assignment
-            if (lsod.LastCollection.Count > iqmObjIdx - 1)
+            if (iqmObjIdx - 1 >= 0 && lsod.LastCollection.Count > iqmObjIdx - 1)
             {
                 var predecessor = lsod.LastCollection[iqmObjIdx - 1] as IQMObject;
                 if (predecessor != null)
@@ -383,7 +383,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             }
 
             // object two rows before
-            if (lsod.LastCollection.Count > iqmObjIdx - 2)
+            if (iqmObjIdx - 2 >= 0 && lsod.LastCollection.Count > iqmObjIdx - 2)
             {
                 var next = lsod.LastCollection[iqmObjIdx - 2] as IQMObject;
                 if (next != null)
@@ -409,7 +409,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             }
 
             // object three rows before
-            if (lsod.LastCollection.Count > iqmObjIdx - 3)
+            if (iqmObjIdx - 3 >= 0 && lsod.LastCollection.Count > iqmObjIdx - 3)
             {
                 var previous = lsod.LastCollection[iqmObjIdx - 3] as IQMObject;
                 if (previous != null)
@@ -435,7 +435,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             }
 
             // object four rows before
-            if (lsod.LastCollection.Count > iqmObjIdx - 4)
+            if (iqmObjIdx - 4 >= 0 && lsod.LastCollection.Count > iqmObjIdx - 4)
             {
                 var before = lsod.LastCollection[iqmObjIdx - 4] as IQMObject;
                 if (before != null)
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         {
 
             // previous object in assignment
-            if (lsod.LastCollection.Count > iqmObjIdx - 1)
+            if (iqmObjIdx - 1 >= 0 && lsod.LastCollection.Count > iqmObjIdx - 1)
             {
                 var next = lsod.LastCollection[iqmObjIdx - 1] as IQMObject;
                 if (next != null)
@@ -519,8 +519,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
             foreach (var idx in iqmObjIdxArr)
             {
-                // Only the upper bound of each index is checked.
-                if (iqmGridControllerCount > idx)
+                // Both bounds of each index are checked.
+                if (idx >= 0 && iqmGridControllerCount > idx)
                 {
                     var iqmCrtl = lsod.LastCollection[idx] as IQMObject;
 
