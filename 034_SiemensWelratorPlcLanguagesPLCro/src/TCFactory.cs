@@ -237,7 +237,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             TCItem selectedItem;
 
             // Only TCItem rows are forwarded; any other selected object is ignored.
-            if (TryGetTcItem(selectedObject, out selectedItem))
+            if (TryGetTcItem(selectedObject, out selectedItem) && m_LocalSelectionProvider != null)
             {
                 // The primary selection is set before the full selection. The full selection
                 // passes the tag as both the first and the second argument, together with the
