@@ -522,6 +522,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                         }
                     }
                 }
+                if (!bFound)
+                {
+                    bitNo = -1;
+                }
                 string columnId = string.Empty;
                 // Positions 0 to 7 map to Bit0 to Bit7, and positions 8 to 14 map to the byte,
                 // word and double access columns below. Any other value leaves columnId empty.
