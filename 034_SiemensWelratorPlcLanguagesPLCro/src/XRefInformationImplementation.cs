@@ -65,7 +65,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
             string metaDirectory = PlatformEnvironment.MetaDirectory;
             if (System.IO.Directory.Exists(metaDirectory))
-                resourcePath = System.IO.Path.Combine(metaDirectory, "\\DomainGrid\\", corePath);
+                resourcePath = System.IO.Path.Combine(metaDirectory, "DomainGrid", corePath);
 
             DomainGrid grid = new DomainGrid();
             grid.ConfigureGrid(resourcePath);
