@@ -117,11 +117,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     foreach (var item in m_OpenedFrames)
                     {
                         var events = item.Value.TargetProgram as ICoreObjectEvents;
-                        if (events != null)
+                        if (events != null && item.Value.EditorFrame.Equals(closingFrame))
                         {
-                            // The deleted-event handler is removed from every tracked target, not
-                            // only from the closing frame's. GetTargetPlc adds it again on the
-                            // next resolve, so each handler is added once per resolve.
+                            // The deleted-event handler is removed only from the closing frame's
+                            // target. GetTargetPlc adds it again on the next resolve, and each
+                            // controller holds it at most once.
                             events.ObjectDeletedEvent -= OnCoreEventsObjectDeletedEvent;
                         }
 
@@ -573,11 +573,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                         if (string.Compare(name, s_SnapInFileName, true, System.Globalization.CultureInfo.InvariantCulture)==0)
                         {
                     
-                            var str = packagingService.OpenStream(name);
                             // The XML is read through SecureXmlReader instead of a plain
                             // XmlReader.
-                            var reader = SecureXmlReader.Create(str);
-
+                            using (var str = packagingService.OpenStream(name))
+                            using (var reader = SecureXmlReader.Create(str))
+                            {
                             while (reader.Read())
                             {
                                 reader.MoveToContent();
@@ -609,6 +609,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                                 }
                             }
                             str.Close();
+                            }
                         }
                     }
                 }
@@ -653,6 +654,11 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 tempList.Add(xRef);
             }
 
+            if (tempList.Count == 0)
+            {
+                return new CommandResult(CommandReturnCodes.Failed);
+            }
+
             // A new frame group is created only for a controller that has no views open yet. For a
             // known controller, frameGroup stays null.
             if (!m_TargetList.Contains(m_CurrentTargetPlc.Id))
@@ -673,12 +679,10 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 }
             }
 
-            // A known controller with no open frames enters this block with frameGroup null and
-            // returns Failed at the check below, even though its Id has already been added to
-            // m_TargetList.
+            // The controller Id is added to m_TargetList only after the frame group check below
+            // succeeds.
             if (!m_TargetList.Contains(m_CurrentTargetPlc.Id) || m_OpenedFrames.Count == 0)
             {
-                m_TargetList.Add(m_CurrentTargetPlc.Id);
 
                 // If no entry matches the command ID, foundValue stays 0 and the first configured
                 // view is shown first. For example, with views [call, dependency, assignment] and
@@ -696,7 +700,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                     }
                 }
 
-                // If the view list is empty, tempList[0] throws.
+                // The view list is not empty here, as checked at the top.
                 string[,] xRefView = tempList[foundValue];
                 tempList.RemoveAt(foundValue);
 
@@ -710,6 +714,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 {
                     return new CommandResult(CommandReturnCodes.Failed);
                 }
+
+                m_TargetList.Add(m_CurrentTargetPlc.Id);
 
                 var frame = frameGroup.Show(xRefViewId, frameInfo);
 
@@ -966,8 +972,9 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 var events = m_CurrentTargetPlc as ICoreObjectEvents;
                 if (events != null)
                 {
-                    // Every resolve adds the deleted handler again, so one controller can hold it
-                    // several times until a frame closes.
+                    // Any earlier subscription is removed first, so one controller holds the
+                    // deleted handler at most once.
+                    events.ObjectDeletedEvent -= OnCoreEventsObjectDeletedEvent;
                     events.ObjectDeletedEvent += OnCoreEventsObjectDeletedEvent;
                 }
             }
