@@ -81,7 +81,8 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
         {
             if(string.IsNullOrEmpty(version))
             {
-                throw new ArgumentNullException("version");
+                v = new LibElementVersion();
+                return false;
             }
             byte major;
             byte minor;
@@ -137,7 +138,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
                 return Equals((LibElementVersion)obj);
             }
             var v = obj as Version;
-            return v != null && Equals((LibElementVersion)v);
+            return v != null && Equals(v);
         }
 
         public override int GetHashCode()
