@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal.Meta
         return;
       }
 
-      var conditionArray = conditions.Split(new[] { ' ', ',' })
+      var conditionArray = conditions.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries)
                                           .Select(condition => (DataTypeConditions)(Enum.Parse(typeof(DataTypeConditions), condition, true)))
                                           .Distinct()
                                           .ToArray();
@@ -273,7 +273,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal.Meta
       List<TypeClass> typeList;
       // This reads the backing field, not the lazy TemplateParameter property, so it sees only
       // entries that have already been added through that property.
-      return templateParameterName != null && m_TemplateParameter.TryGetValue(templateParameterName, out typeList)
+      return templateParameterName != null && m_TemplateParameter != null && m_TemplateParameter.TryGetValue(templateParameterName, out typeList)
                ? typeList
                : new List<TypeClass>();
     }
