@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.DOLExternal
             // compiled with overflow checking.
             unchecked
             {
-                int h0 = Name.GetHashCode();
+                int h0 = Name != null ? Name.GetHashCode() : 0;
                 h0 = (h0 * 397) ^ (int)Type;
                 h0 = (h0 * 397) ^ (int)Section;
                 h0 = (h0 * 397) ^ 
