@@ -592,7 +592,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // The marker is written under LockoutChanges so that setting it is not recorded as a
             // change of the released instance. It must be in place before CopyObjects runs,
             // because it is set only for the duration of the copy.
-            using (changeTracking.LockoutChanges())
+            using (changeTracking?.LockoutChanges())
             {
                 // remove reference to release state
                 coreAttributes.SetAttribute(s_MakeCopyOfReleasedInstanceExpandoAttributeName, true);
@@ -613,7 +613,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // The marker is cleared again after the copy, whether or not a usable copy came back,
             // so the released instance does not keep it. This runs only if CopyObjects returns; an
             // exception from the copy skips it.
-            using (changeTracking.LockoutChanges())
+            using (changeTracking?.LockoutChanges())
             {
                 // remove special expando attribute
                 coreAttributes.SetAttribute(s_MakeCopyOfReleasedInstanceExpandoAttributeName, null);
