@@ -123,8 +123,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         /// <summary>
         /// The 13th entry, 365, stops the month loop in Days2YearMonthDay. Entry 1 is overwritten
-        /// with 28 or 29 on every conversion, so the shared array is mutated and is not safe for
-        /// concurrent calls.
+        /// with 28 or 29 in a per-call copy on every conversion, so the shared array is never
+        /// mutated.
         /// </summary>
         private static int[] DaysInMonth = new int[] { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31, 365 };
         private static int[] DaysBeforeMonth = new int[] { 0, 31, 59, 90, 120, 151, 181, 212, 243, 273, 304, 334, 365 };
@@ -155,21 +155,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             totalDays -= PrevYearDaysTotal;
 
             // correct the days per month:
+            int[] daysInMonth = (int[])DaysInMonth.Clone();
             if( IsLeap( year ) )
             {
-                DaysInMonth[1] = 29;
+                daysInMonth[1] = 29;
             }
             else
             {
-                DaysInMonth[1] = 28;
+                daysInMonth[1] = 28;
             }
 
             month = 0;
-            // DaysInMonth[1] must already be set for this year's leap status before this loop
+            // daysInMonth[1] must already be set for this year's leap status before this loop
             // runs.
-            while( totalDays >= DaysInMonth[month] )
+            while( totalDays >= daysInMonth[month] )
             {
-                totalDays -= DaysInMonth[month];
+                totalDays -= daysInMonth[month];
                 month++;
             }
 
@@ -185,13 +186,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             bool IsLeapYear = IsLeap( year );
 
             // correct the days per month:
+            int[] daysInMonth = (int[])DaysInMonth.Clone();
             if( IsLeapYear )
             {
-                DaysInMonth[1] = 29;
+                daysInMonth[1] = 29;
             }
             else
             {
-                DaysInMonth[1] = 28;
+                daysInMonth[1] = 28;
             }
 
             // year test:
@@ -210,7 +212,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             // day test:
-            if( day < 1 || day > DaysInMonth[month] )
+            if( day < 1 || day > daysInMonth[month] )
             {
                 return 3;
             }
