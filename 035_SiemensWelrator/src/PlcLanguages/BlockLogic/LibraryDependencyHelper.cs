@@ -262,8 +262,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // if there is no visible parts other than main part than don't process this method.
             if( visibleParts.Count> 0 )
             {
-                // The role is declared outside the loop. Once a part is marked as a customer type
-                // part, every later part keeps that role, including the main part.
+                // The role is declared outside the loop and is set again for each untagged part,
+                // so the main part keeps the interface object role.
                 string role = (( int )StandardRoles.InterfaceObj).ToString();
                 string mainPartName = mainPart.GetName();
                 // iterate and process each visible part
@@ -282,6 +282,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         if( !visiblePart.GetName().Equals( mainPartName ) )
                         {
                             role = (( int )StandardRoles.CustomerTypePartDefinition).ToString();
+                        }
+                        else
+                        {
+                            role = (( int )StandardRoles.InterfaceObj).ToString();
                         }
 
                         IGenericAttributeSet attributeSet =
