@@ -205,7 +205,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return ProjectVersion.Undefined;
             }
 
-            uint bits = (MakeUShort(projectVersion.Major, projectVersion.Minor) << 16) | MakeUShort(projectVersion.Build, rev) - buffer;
+            uint bits = (MakeUShort(projectVersion.Major, projectVersion.Minor) << 16) | MakeUShort(Math.Max(projectVersion.Build, 0), rev) - buffer;
             return (ProjectVersion)bits;
         }
 
