@@ -436,22 +436,25 @@ namespace Siemens.Welrator.PlcLanguages.Fingerprints
 				// The stored hash is a cheap filter, and the ordinal comparison settles hash
 				// collisions. A null name throws NullReferenceException here.
 				var hashValue = configurationName.GetHashCode();
-				for (int i = 0; i < m_EntryCount; i++)
+				lock (m_EntryNames)
 				{
-					// the hashes must equal and the names must match
+					for (int i = 0; i < m_EntryCount; i++)
+					{
+						// the hashes must equal and the names must match
 
-					if (m_EntryHashes[i] == hashValue && m_EntryNames[i].Equals(configurationName, StringComparison.Ordinal))
-						return i;
+						if (m_EntryHashes[i] == hashValue && m_EntryNames[i].Equals(configurationName, StringComparison.Ordinal))
+							return i;
+					}
+
+					// if here, we must add the item to the table
+
+					m_EntryNames[m_EntryCount] = configurationName;
+					m_EntryHashes[m_EntryCount] = hashValue;
+
+					// Returns the slot just written and then advances the count, so the new index is
+					// the old m_EntryCount.
+					return m_EntryCount++; // give the actual value and increment
 				}
-
-				// if here, we must add the item to the table
-
-				m_EntryNames[m_EntryCount] = configurationName;
-				m_EntryHashes[m_EntryCount] = hashValue;
-
-				// Returns the slot just written and then advances the count, so the new index is
-				// the old m_EntryCount.
-				return m_EntryCount++; // give the actual value and increment
 			}
 
 
