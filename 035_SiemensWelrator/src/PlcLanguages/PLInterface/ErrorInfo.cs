@@ -32,6 +32,8 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
 
             m_Uid = uid;
 
+            m_NetId = -1;
+
             m_BlockLogicError = blockLogicError;
 
             // The feedback number is the numeric value of the enum member.
@@ -189,9 +191,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInterface
         private BlockLogicError m_BlockLogicError;
         private MessageClass m_MessageClass;
         /// <summary>
-        /// This field is static, so a NetId set on one ErrorInfo is seen by every instance; -1 is
-        /// the starting value.
+        /// This field holds the NetId of this ErrorInfo only; -1 is the starting value set by the
+        /// constructor.
         /// </summary>
-        private static int m_NetId = -1;
+        private int m_NetId;
     }
 }
