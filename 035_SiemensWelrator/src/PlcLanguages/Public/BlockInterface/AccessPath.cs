@@ -461,7 +461,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         {
             // ToList copies, so this path is unchanged. The result is list-backed and accepts Add.
             // index may equal Depth to append.
-            var pars = m_Parts.ToList();
+            var pars = m_Parts != null ? m_Parts.ToList() : new List<AccessPathPart>();
             pars.Insert(index, new AccessPathPart(name));
             return new AccessPath()
             {
