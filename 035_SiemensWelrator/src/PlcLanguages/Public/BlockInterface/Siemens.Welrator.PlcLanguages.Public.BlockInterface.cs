@@ -228,7 +228,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
         public static bool GetRelativeMemberIDTo(this MemberID mid, MemberID cutPrefix, out MemberID relativeMId)
         {
             // The result is Empty on every false return. At equal depth the result is also Empty
-            // and true is returned.
+            // and true is returned when the path starts with the prefix.
             relativeMId = MemberID.Empty;
 
             var cutDepth = mid.Depth - cutPrefix.Depth;
@@ -239,7 +239,7 @@ namespace Siemens.Welrator.PlcLanguages.Public.BlockInterface
 
             if (cutDepth == 0)
             {
-                return true;
+                return mid.StartsWithIdPath(cutPrefix);
             }
 
             // A root prefix matches any path, so it still cuts one level: {50, 51} relative to
