@@ -106,11 +106,13 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             }
 
             var toBeJoined = new StringBuilder();
+            var isFirst = true;
             foreach (T singleElement in data)
             {
-                if (toBeJoined.Length > 0) {
+                if (!isFirst) {
                     toBeJoined.Append(separator);
                 }
+                isFirst = false;
                 toBeJoined.Append(converter(singleElement));
             }
 
