@@ -10,7 +10,7 @@ namespace Siemens.Welrator.Lang.CEM.Logic.DOLInternal.Logic.Model
     /// <comparison>
     /// This transaction can be compared to a <see cref="Siemens.Welrator.Lang.KnowHow.DOLInternal.Context.EditContext"/>.
     /// </comparison>
-    public interface ICemModelTransaction
+    public interface ICemModelTransaction : IDisposable
     {
         /// <summary>
         /// Commits the changes in the transaction/model.
