@@ -9,6 +9,8 @@ namespace Siemens.Welrator.Lang.Cem.Telemetry.DOL
     {
         private static CemTelemetryEventSource s_Instance;
 
+        private static readonly object s_InstanceLock = new object();
+
         private CemTelemetryEventSource()
         {
         }
@@ -17,8 +19,16 @@ namespace Siemens.Welrator.Lang.Cem.Telemetry.DOL
         /// One event source is created on first use and reused, since the name given in the
         /// attribute should be registered only once per process.
         /// </summary>
-        internal static ICemTelemetryEventSource Instance =>
-            s_Instance ?? (s_Instance = new CemTelemetryEventSource());
+        internal static ICemTelemetryEventSource Instance
+        {
+            get
+            {
+                lock ( s_InstanceLock )
+                {
+                    return s_Instance ?? (s_Instance = new CemTelemetryEventSource());
+                }
+            }
+        }
 
         public void WriteData<T>( CemTelemetryEvent @event, T data )
         {
