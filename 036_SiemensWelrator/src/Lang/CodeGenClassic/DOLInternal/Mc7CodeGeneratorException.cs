@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Siemens.Welrator.Lang.CodeGenClassic.DOLInternal
 {
@@ -10,6 +11,10 @@ namespace Siemens.Welrator.Lang.CodeGenClassic.DOLInternal
 	{
 		public Mc7CodeGeneratorException(String msg)
 			: base(msg)
+		{ }
+
+		protected Mc7CodeGeneratorException(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{ }
 	}
 }
