@@ -216,10 +216,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOLInternal.Utilities
                 var srcLibEl = libServ.FindPlcType(typeObjectAttributes.TypeObjectId, coDatablock.GetTarget());
                 if (srcLibEl != null && !srcLibEl.CoreObject.IsTRef)
                 {
-                    var visibleParts = srcLibEl.CoreObject.GetLinkedObjects(IECPLLibraryTypeData.VisibleParts);
-                    if (visibleParts != null && visibleParts.Count == 1)
+                    using (var visibleParts = srcLibEl.CoreObject.GetLinkedObjects(IECPLLibraryTypeData.VisibleParts))
                     {
-                        return visibleParts[0];
+                        if (visibleParts != null && visibleParts.Count == 1)
+                        {
+                            return visibleParts[0];
+                        }
                     }
                 }
             }
