@@ -195,9 +195,10 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
                         .GetLinkedObject(CoreObject.IsInstanceOf);
                     if (containingCopyVersionElement != copyVersionElement)
                     {
-                        // The null check above does not cover the case where copyVersionElement is
-                        // null and ignoreTypeLibVersioning is false. In that case this line
-                        // dereferences null whenever a differing element is found.
+                        // When copyVersionElement is null and ignoreTypeLibVersioning is false, a
+                        // differing element of the same target means this usage does not count.
+                        if (copyVersionElement == null)
+                            return false;
                         VersionData currentElementVersion = copyVersionElement.GetAttributeSet<IVersionInfo>().Version;
                         VersionData checkElementVersion = containingCopyVersionElement.GetAttributeSet<IVersionInfo>().Version;
 
