@@ -120,10 +120,6 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
             }
             ResizeReferencedBlocksCollection(libraryRootPart, coreObject, targetObject);
             RenameVersionRootToBlock(coreObject, firstLinkedObject.GetParent());
-            // Raises the block RID and the block number by one each. This sets the duplicated root
-            // and its block apart from the root they were copied from.
-            GetRootData(coreObject).BlockRID += 1U;
-            targetObject.GetAttributeSet<IGeneralBlockSourceData>().Number += 1;
         }
 
         /// <summary>
@@ -653,9 +649,8 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
             /// <summary>
             /// Logs the summary messages, then one entry per changed root under the dependents
             /// message. The summary pair is chosen by whether internals changed, and each entry can
-            /// navigate to the using block. For every changed root it also compares the PLC scope
-            /// with the target family of the previous version. This warning is therefore raised
-            /// once per changed root.
+            /// navigate to the using block. It also compares the PLC scope once with the target
+            /// family of the previous version, whether or not any roots changed.
             /// </summary>
             public void LogFeedbackMesssages()
             {
@@ -683,6 +678,8 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
                     {
                         iecplobject.Name
                     }), logger);
+                }
+                {
                     string plcScopeAsString = IecplUtilities.GetIECPLObject(this.m_Block).PLC.VersionInfo.PlcScopeAsString;
                     IVersionObject versionObject;
                     if (IecplUtilities.GetIECPLObject(this.m_Block).CoreObject.AccessService<IInstanceObject>().TryGetVersion(out versionObject))
