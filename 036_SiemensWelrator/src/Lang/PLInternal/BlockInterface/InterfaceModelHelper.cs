@@ -332,13 +332,13 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				{
 					flag2 = false;
 				}
-				else if (flag2)
+				else
 				{
 					libCopied = true;
 					ICoreObject libraryRootPart = iCoreObject.GetLibraryRootPart();
 					// The copy counts as matching only if it kept the same root or a root with the
 					// same name.
-					flag2 = libraryRootPart == item || libraryRootPart.GetName() == item.GetName();
+					flag2 = flag2 && (libraryRootPart == item || libraryRootPart.GetName() == item.GetName());
 				}
 			}
 			if (flag)
