@@ -284,15 +284,18 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
                 return 0;
             }
             
+            int usageCount = 0;
             foreach (IInterfaceAccess interfaceAccess in
                       identManager.GetIdentsByType(typeof(IInterfaceAccess), true, IdentSearchMode.BothWithEntireNesting)
                                   .Cast<IInterfaceAccess>())
             {
                 if (IsIdentRelatedToMember(interfaceAccess, selectedMemberID))
                 {
-                    return interfaceAccess.NumLocations;
+                    usageCount += interfaceAccess.NumLocations;
                 }
             }
+            if (usageCount > 0)
+                return usageCount;
 
             foreach (ILocalConstant ident in identManager.GetIdentsByType(typeof(ILocalConstant), false, IdentSearchMode.BothWithEntireNesting).Cast<ILocalConstant>())
             {
