@@ -298,10 +298,9 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
         /// </returns>
         public static bool SafetyUnitExists(this ISwUnitManager unitManager)
         {
-            // This calls IsSafetyHost for each unit, and IsSafetyHost on the default unit calls
-            // this again for the same manager, so the default-unit branch must not be reached
-            // during this scan.
-            return unitManager?.GetUnits(true).Any(u => IsSafetyHost(u)) == true;
+            // Only the explicit "Safety" client key is checked for each unit, because
+            // IsSafetyHost on the default unit calls this again for the same manager.
+            return unitManager?.GetUnits(true).Any(u => u.ClientKey.Any(s => s.Equals("Safety"))) == true;
         }
     }
 #pragma warning restore SA1649 // File name should match first type name
