@@ -206,9 +206,9 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
             /// </summary>
             public void Toggle()
             {
-                // Before the first IsEnabled or Set, m_Enabled is null and stays null. After that,
-                // IsEnabled reads the feature set again.
-                m_Enabled = !m_Enabled;
+                // Before the first IsEnabled or Set, the current value is read from the feature set
+                // and then inverted.
+                m_Enabled = !IsEnabled();
             }
         }
 
@@ -260,8 +260,8 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
             /// </summary>
             public void Toggle()
             {
-                // Inverting null gives null, so a toggle before the first read does nothing.
-                m_Enabled = !m_Enabled;
+                // A toggle before the first read inverts the value read from the feature set.
+                m_Enabled = !IsEnabled();
             }
         }
 
@@ -293,10 +293,9 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
         /// </summary>
         public static void DisableCheckMakeLevelReset()
         {
-            // This only clears the cached object. The next access creates a new one, which is
-            // enabled by default when the main feature is on, so this does not turn the check off
-            // for good.
-            s_CheckMakeLevelResetFeature = null;
+            // Turns the check off on the cached object; the disabled variant is already off.
+            if (CheckMakeLevelReset.IsEnabled())
+                CheckMakeLevelReset.Set(false);
         }
 
         internal class DisabledCheckMakeLevelResetFeature : ICheckMakeLevelResetFeature
@@ -377,8 +376,8 @@ namespace Siemens.Welrator.Lang.SharedServices.FeatureToggles
             /// </summary>
             public void Toggle()
             {
-                // Before the first read this inverts null, which gives null.
-                m_Enabled = !m_Enabled;
+                // A toggle before the first read inverts the value read from the feature set.
+                m_Enabled = !IsEnabled();
             }
         }
 
