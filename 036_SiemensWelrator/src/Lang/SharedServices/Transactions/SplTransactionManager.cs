@@ -75,8 +75,8 @@ namespace Siemens.Welrator.Lang.SharedServices.Transactions
             if (!m_IsNotificationPhaseActive)
             {
                 BufferCallbacks(callbacksToNotify);
-                // If a handler throws, the notification flag stays set and the remaining buffered
-                // batches do not run.
+                // If a handler throws, the notification flag is cleared and the remaining buffered
+                // batches run after the next commit.
                 NotifyCallbacks();
             }
             else
@@ -111,11 +111,17 @@ namespace Siemens.Welrator.Lang.SharedServices.Transactions
             // Set for the whole drain, so batches queued by handlers are picked up by this same
             // loop.
             m_IsNotificationPhaseActive = true;
-            while (m_CallbackBuffer.Count > 0)
+            try
             {
-                NotifyCallbacks(m_CallbackBuffer.Dequeue());
+                while (m_CallbackBuffer.Count > 0)
+                {
+                    NotifyCallbacks(m_CallbackBuffer.Dequeue());
+                }
             }
-            m_IsNotificationPhaseActive = false;
+            finally
+            {
+                m_IsNotificationPhaseActive = false;
+            }
         }
 
         private void BufferCallbacks(Queue<CallbackTuple> callbacksToNotify)
