@@ -6,9 +6,9 @@ namespace Siemens.Welrator.Lang.Telemetry.DOL
 	[EventSource(Name = "Siemens-Simatic-Lang-Diagnostics")]
 	internal sealed class SplDiagnosticsEventSource : EventSource, ISplDiagnosticsEventSource
 	{
-		private static ISplDiagnosticsEventSource s_Instance;
+		private static readonly ISplDiagnosticsEventSource s_Instance = new SplDiagnosticsEventSource();
 
-		public static ISplDiagnosticsEventSource Instance => s_Instance ?? (s_Instance = new SplDiagnosticsEventSource());
+		public static ISplDiagnosticsEventSource Instance => s_Instance;
 
 		private SplDiagnosticsEventSource()
 		{
