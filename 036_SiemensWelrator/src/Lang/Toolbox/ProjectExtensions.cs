@@ -75,6 +75,10 @@ namespace Siemens.Welrator.Lang.Toolbox
 
                 if (createTemplateProjectOnlyDoNotCopyToFullProjectPath)
                 {
+                    if (currentStandardProjectName != standardProjectName)
+                    {
+                        DoFileOperationWithRetries(10, () => DeleteProject(currentStandardProjectName));
+                    }
                     Trace.WriteLine($"| Done - {nameof(createTemplateProjectOnlyDoNotCopyToFullProjectPath)} = {createTemplateProjectOnlyDoNotCopyToFullProjectPath} - {nameof(CreateStandardStep7Project)}");
                     return null;
                 }
@@ -107,6 +111,11 @@ namespace Siemens.Welrator.Lang.Toolbox
                             }
                         }
                     });
+
+                if (currentStandardProjectName != standardProjectName)
+                {
+                    DoFileOperationWithRetries(10, () => DeleteProject(currentStandardProjectName));
+                }
 
                 Trace.WriteLine("| open project: " + fullProjectPath);
                 // throwOnError is tied to createTemplateProject. With a template that already
@@ -193,11 +202,15 @@ namespace Siemens.Welrator.Lang.Toolbox
                 throw new ArgumentNullException(nameof(fullProjectPath));
             }
             Trace.WriteLine("| Begin - DeleteProject");
+            if (Directory.Exists(fullProjectPath + "$"))
+            {
+                Directory.Delete(fullProjectPath + "$", true);
+            }
             if (Directory.Exists(fullProjectPath))
             {
                 Trace.WriteLine("| Deleting project = " + fullProjectPath + " - DeleteProject");
                 // Renaming first makes the original path vanish at once, so no other process sees
-                // a half-deleted project. A leftover "<path>$" folder makes Directory.Move throw.
+                // a half-deleted project. A leftover "<path>$" folder was removed above.
                 var tempFullProjectPath = fullProjectPath + "$";
                 // 1. Move the project folder and ...
                 Directory.Move(fullProjectPath, tempFullProjectPath);
@@ -658,8 +671,8 @@ namespace Siemens.Welrator.Lang.Toolbox
             {
                 if (throwOnError)
                 {
-                    throw new InvalidOperationException($"Error while creating library, returncode is: '{cmdNew.CommandResult.ReturnCode}'/r/n" +
-                                                        $"cmdNew CommandID:{cmdNew.CommandID}/r/n",
+                    throw new InvalidOperationException($"Error while executing project command, returncode is: '{cmdNew.CommandResult.ReturnCode}'\r\n" +
+                                                        $"cmdNew CommandID:{cmdNew.CommandID}\r\n",
                                                         cmdNew.CommandResult.Exception);
                 }
 
