@@ -198,10 +198,8 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
                                                         (node, value, ixError) =>
                                                         {
                                                             // The "???" placeholder covers nodes without
-                                                            // attributes. A node that has attributes but no UId
-                                                            // would still throw here, because the indexer result
-                                                            // is dereferenced.
-                                                            var nodeUId = node.Attributes?["UId"].Value ?? "???";
+                                                            // attributes or without a UId.
+                                                            var nodeUId = node.Attributes?["UId"]?.Value ?? "???";
                                                             var compileUnitNumber = m_Services.ModelHelper.GetCompileUnitNumber(compileUnit);
                                                             m_Services.Logger.LogWarning(value, ixError, "literal constant", 
                                                                 String.Format("Const-Node (UId:{0}) of compile unit #{1}(BRIVOBEX) (RefId: {2})", nodeUId, compileUnitNumber, compileUnitRefId));
@@ -228,7 +226,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
                                                         s => StringSanitizer.Check(s, RuleSet.SingleLineText),
                                                         (node, value, ixError) =>
                                                         {
-                                                            var nodeUId = node.Attributes?["UId"].Value ?? "???";
+                                                            var nodeUId = node.Attributes?["UId"]?.Value ?? "???";
                                                             var nodeType = node.LocalName;
                                                             var compileUnitNumber = m_Services.ModelHelper.GetCompileUnitNumber(compileUnit);
                                                             m_Services.Logger.LogWarning(value, ixError, "operand display name",
@@ -254,7 +252,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
                                                         s => StringSanitizer.Check(s, RuleSet.SingleLineText),
                                                         (node, value, ixError) =>
                                                         {
-                                                            var nodeUId = node.Attributes?["UId"].Value ?? "???";
+                                                            var nodeUId = node.Attributes?["UId"]?.Value ?? "???";
                                                             var compileUnitNumber = m_Services.ModelHelper.GetCompileUnitNumber(compileUnit);
                                                             m_Services.Logger.LogWarning(value, ixError, "SymVa text",
                                                                 String.Format("SymVa-Node (UId:{0}) of compile unit #{1}(BRIVOBEX) (RefId: {2})", nodeUId, compileUnitNumber, compileUnitRefId));
@@ -280,7 +278,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
                                                         s => StringSanitizer.Check(s, RuleSet.SingleLineText),
                                                         (node, value, ixError) =>
                                                         {
-                                                            var nodeUId = node.Attributes?["UId"].Value ?? "???";
+                                                            var nodeUId = node.Attributes?["UId"]?.Value ?? "???";
                                                             var compileUnitNumber = m_Services.ModelHelper.GetCompileUnitNumber(compileUnit);
                                                             m_Services.Logger.LogWarning(value, ixError, "SymVa text",
                                                                 String.Format("SymVa-Node (UId:{0}) of compile unit #{1}(BRIVOBEX) (RefId: {2})", nodeUId, compileUnitNumber, compileUnitRefId));
