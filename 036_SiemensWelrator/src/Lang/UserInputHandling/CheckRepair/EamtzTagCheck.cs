@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Lang.UserInputHandling.CheckRepair
                   string name = tagObject.GetCoreAttributes().Name;
                   if (doRepair)
                   {
-                     comment[culture] = StringSanitizer.Sanitize(commentStr, RuleSet.Name);
+                     comment[culture] = StringSanitizer.Sanitize(commentStr, RuleSet.SingleLineText);
                      // Only the text up to and including the first bad character is logged, so for
                      // "ab\x01cd" with the error at index 2, "ab\x01" is logged.
                      m_Services.Logger.LogRepair(commentStr.Substring(0, sanCom + 1), sanCom, "tag comment " + culture.EnglishName, name, "");
