@@ -468,6 +468,11 @@ namespace Siemens.Welrator.Lang.UserInputHandling
                 }
             }
 
+            if (ixMin < sString.Length && SingleDollarWasFound(ixMin, sString[ixMin], sString))
+            {
+                return ixMin - 1;
+            }
+
             if (usString.Length == sString.Length)
             {
                 return -1; // equal strings
