@@ -309,6 +309,8 @@ namespace Siemens.Welrator.PlcLanguages
         if (m_UndoStackAdapter != null)
         {
           m_UndoStackAdapter.UndoStackChanged -= this.OnUndoStackChanged;
+          ReflectingUndoStackAdapter ownedAdapter = m_UndoStackAdapter as ReflectingUndoStackAdapter;
+          if (ownedAdapter != null) { ownedAdapter.Dispose(); }
           m_UndoStackAdapter = null;
         }
         if (m_ConsistencyCheckers != null)
