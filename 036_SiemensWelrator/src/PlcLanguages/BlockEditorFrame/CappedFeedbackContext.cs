@@ -32,6 +32,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// so it can be put back.
         /// </summary>
         private IMessageList m_SubstitutedRealActiveMessageList;
+        private int m_UseMessageListDepth;
 
         #region constructor
 
@@ -407,6 +408,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         private void BeginUseMessageList()
         {
             // can be re-entered by message listeners
+            this.m_UseMessageListDepth++;
 
             if (this.m_SubstitutedRealActiveMessageList != null)
             {
@@ -421,6 +423,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         private void EndUseMessageList()
         {
             // can be re-entered by message listeners
+            if (--this.m_UseMessageListDepth > 0)
+            {
+                return;
+            }
 
             if (this.m_SubstitutedRealActiveMessageList == null)
             {
