@@ -10,9 +10,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         private static DefaultCaretPositionProvider s_Instance;
 
         /// <summary>
-        /// Restricts the search for user32 to user-defined directories when it is loaded.
+        /// Restricts the search for user32 to the system directory when it is loaded.
         /// </summary>
-        [DefaultDllImportSearchPaths(DllImportSearchPath.UserDirectories)]
+        [DefaultDllImportSearchPaths(DllImportSearchPath.System32)]
         [DllImport("user32.dll")]
         private static extern bool GetCaretPos(out Point caretPos);
 
