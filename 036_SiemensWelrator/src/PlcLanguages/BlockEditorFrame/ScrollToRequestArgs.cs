@@ -36,6 +36,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
             m_ScreenCoordinates = screenCoords;
             m_ScrollType = type;
             m_ScrollIfVisible = scrollIfVisible;
+            SuppressAnimatedScrolling = suppressAnimatedScrolling;
         }
 
         /// <summary>
@@ -43,12 +44,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
         /// already visible.
         /// </summary>
         public ScrollToRequestArgs( ScrollType type, Rectangle rectangle, bool screenCoords, bool suppressAnimatedScrolling = false )
-            : this( type, rectangle, ScrollAnchorType.HCenter | ScrollAnchorType.VCenter, screenCoords, true, false )
+            : this( type, rectangle, ScrollAnchorType.HCenter | ScrollAnchorType.VCenter, screenCoords, true, suppressAnimatedScrolling )
         {
         }
 
         public ScrollToRequestArgs( ScrollType type, Rectangle rectangle, bool screenCoords, bool scrollIfVisible, bool suppressAnimatedScrolling = false )
-            : this( type, rectangle, ScrollAnchorType.HCenter | ScrollAnchorType.VCenter, screenCoords, scrollIfVisible, false )
+            : this( type, rectangle, ScrollAnchorType.HCenter | ScrollAnchorType.VCenter, screenCoords, scrollIfVisible, suppressAnimatedScrolling )
         {
         }
 
@@ -70,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
             m_ScrollType = type;
             m_TargetAnchorType = ScrollAnchorType.HCenter | ScrollAnchorType.VCenter;
             m_ScreenCoordinates = screenCoordinates;
-            SuppressAnimatedScrolling = false;
+            SuppressAnimatedScrolling = suppressAnimatedScrolling;
         }
 
         /// <summary>
