@@ -50,11 +50,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame {
         }
 
         /// <summary>
-        /// Reference hashing does not follow the value-based Equals, so equal descriptors may land
-        /// in different hash buckets.
+        /// Hashing follows the value-based Equals, combining type, start and length.
         /// </summary>
         public override int GetHashCode() {
-            return base.GetHashCode();
+            unchecked {
+                return ((DescriptorType.GetHashCode() * 397) ^ SelectionStart) * 397 ^ SelectionLength;
+            }
         }
     }
 
