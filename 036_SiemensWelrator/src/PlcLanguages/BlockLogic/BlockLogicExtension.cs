@@ -200,7 +200,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 
 			// return that there is knowhow protection and therefore the pattern can't be used			
-			if (iecplObject.IsKnowHowProtected)
+			if (iecplObject.IsKnowHowProtected && !(ignoreIDBs && iecplObject.Blocktype == BlockClass.IDB))
 			{
 				var iecplObjectProtection = iecplObject.GetLanguageService<IIecplObjectProtection>();
 				// A missing protection service is treated as locked.
