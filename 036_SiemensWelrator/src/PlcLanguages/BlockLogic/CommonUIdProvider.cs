@@ -346,16 +346,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // Releasing the most recently issued counter id moves the counter back instead of
             // adding the id to the set. Only the top id is folded back; lower released ids that
-            // become the top later stay in the set.
-            if (m_NextUId - 1 == uId)
+            // become the top later stay in the set, and releasing one of them again throws below.
+            if (m_NextUId - 1 == uId && !m_ReleasedUIds.Contains(uId))
             {
                 m_NextUId--; // reset m_NextUID to former UID (allow reuse)
             }
             else
             {
-                // The duplicate check only covers the set. Releasing an id at or above m_NextUId
-                // that was never issued is accepted.
-                if (m_ReleasedUIds.Contains(uId))
+                // The duplicate check covers the set and the id the counter points at. Releasing an
+                // id above m_NextUId that was never issued is accepted.
+                if (m_ReleasedUIds.Contains(uId) || uId == m_NextUId)
                 {
                     throw new InvalidOperationException(
                         $"The UID [{uId}] was already released or missing in the list of initial UIDs.");
@@ -433,8 +433,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (m_NextUId < int.MaxValue)
             {
                 // For example, with m_NextUId at 21 and three released ids, this gives 2147483647
-                // − 21 + 1 + 3.
-                return int.MaxValue - m_NextUId + 1 - numberOfDemandedIds + m_ReleasedUIds.Count;
+                // − 21 + 3.
+                return int.MaxValue - m_NextUId - numberOfDemandedIds + m_ReleasedUIds.Count;
             }
             return m_ReleasedUIds.Count - numberOfDemandedIds;
         }
