@@ -34,10 +34,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             // Auto-remove entries are wrapped, so retrieval can tell them apart from plain values.
             // Using Add means a duplicate type for the same element fails instead of overwriting.
-            entry.Add(typeof(T2), autoRemoveOnRetrieval ? new AutoRemoveContextEntry(context) : (object)context);
+            object stored = autoRemoveOnRetrieval ? new AutoRemoveContextEntry(context) : (object)context;
+            entry.Add(typeof(T2), stored);
             // The handle removes only this type for this element. When it was the last type, the
             // whole element entry is removed.
-            return new DisposeContextEntry(contextObject, typeof(T2), RemoveContext);
+            return new DisposeContextEntry(contextObject, typeof(T2), (o, t) => RemoveContext(o, t, stored));
         }
 
         /// <summary>
@@ -196,7 +197,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // This is reached when the element entry is already gone, for example after a
                 // disposed handle's last type was removed some other way.
-                throw new InvalidOperationException();
+                return;
             }
             // When the last type goes, the whole element key is dropped, so elements with no
             // context are not kept alive.
@@ -209,6 +210,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // If an auto-remove entry was already taken out on retrieval, removing it again does
             // nothing.
             entry.Remove(type);
+            if (0 == entry.Count)
+            {
+                m_ContextTypeDict.Remove(contextObject);
+            }
+        }
+
+        /// <summary>
+        /// Remove the context data only while the stored value is still the one owned by the handle.
+        /// </summary>
+        private void RemoveContext(object contextObject, Type type, object stored)
+        {
+            PEDictionary<Type, object> entry;
+            object current;
+            if (m_ContextTypeDict.TryGetValue(contextObject, out entry) && entry.TryGetValue(type, out current) && !ReferenceEquals(current, stored))
+            {
+                return;
+            }
+            RemoveContext(contextObject, type);
         }
     }
 }
