@@ -11,7 +11,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <summary>
 		/// No flag at all for export and download to DEV/PLC
 		/// </summary>
-		None = 0x00000001,
+		None = 0x00000000,
 		/// <summary>
 		/// Flag which signals that the export will be written to the library
 		/// </summary>
