@@ -23,10 +23,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (dataSink == null)
                 throw new ArgumentNullException(nameof(dataSink));
 
-            // The single-byte buffer is shared by every caller, so concurrent calls can overwrite
-            // each other's byte before the sink reads it.
-            s_Help[0] = b;
-            dataSink.AddData(s_Help);
+            // Each call passes its own single-byte array, so concurrent calls and sinks that keep
+            // the array never see another caller's byte.
+            dataSink.AddData(new byte[] { b });
         }
 
         /// <summary>
@@ -153,10 +152,5 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             dataToBeAdded.AddRange(BitConverter.GetBytes(input));
         }
-
-        /// <summary>
-        /// One-element buffer reused by AddByte to avoid allocating an array per byte.
-        /// </summary>
-        private static readonly byte[] s_Help = new byte[1];
     }
 }
