@@ -492,9 +492,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (controllerTarget == null)
                 throw new ArgumentNullException(nameof(controllerTarget));
 
-            // Matches on the runtime type name of the target object, so any type whose name
-            // contains this text counts, including derived types.
-            return controllerTarget.GetTarget().GetType().Name.Contains("IPIControllerTargetData");
+            // Matches on the object type name of the controller target, so any object type whose
+            // name contains this text counts.
+            var target = controllerTarget.GetTarget() ?? controllerTarget;
+            return target.GetObjectType().Name.Contains("IPIControllerTargetData");
         }
 
         /// <summary>
@@ -629,9 +630,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (compareExactOnPlusPLC)
                 return d1 == d2;
 
-            // Non-exact comparison still checks milliseconds but ignores sub-millisecond ticks and
-            // DateTimeKind.
-            return d1.Date == d2.Date && d1.Hour == d2.Hour && d1.Minute == d2.Minute && d1.Second == d2.Second && d1.Millisecond == d2.Millisecond;
+            // Non-exact comparison ignores milliseconds, sub-millisecond ticks and DateTimeKind.
+            return d1.Date == d2.Date && d1.Hour == d2.Hour && d1.Minute == d2.Minute && d1.Second == d2.Second;
         }
 
         /// <summary>
