@@ -223,16 +223,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             else
             {
-                Stream blobStream = binaryBlob.GetStream(BlobMode.Plain, FileAccess.Read);
-                blobStream.Seek(0, SeekOrigin.Begin);
+                using (Stream blobStream = binaryBlob.GetStream(BlobMode.Plain, FileAccess.Read))
+                {
+                    blobStream.Seek(0, SeekOrigin.Begin);
 
-                // blobs are stored in little endian
-                byte lowestByteLittle = (byte) blobStream.ReadByte();
-                byte lower2ByteLittle = (byte) blobStream.ReadByte();
-                byte upper2ByteLittle = (byte) blobStream.ReadByte();
-                byte highestByteLittle = (byte)blobStream.ReadByte();
+                    // blobs are stored in little endian
+                    int lowestByteLittle;
+                    while ((lowestByteLittle = blobStream.ReadByte()) != -1)
+                    {
+                        int lower2ByteLittle = blobStream.ReadByte();
+                        int upper2ByteLittle = blobStream.ReadByte();
+                        int highestByteLittle = blobStream.ReadByte();
+                        if (lower2ByteLittle == -1 || upper2ByteLittle == -1 || highestByteLittle == -1)
+                        {
+                            break;
+                        }
 
-                pipList.Add((uint) lowestByteLittle | ((uint)lower2ByteLittle << 8) | ((uint)upper2ByteLittle << 16) | ((uint)highestByteLittle << 24));
+                        pipList.Add((uint)(byte)lowestByteLittle | ((uint)(byte)lower2ByteLittle << 8) | ((uint)(byte)upper2ByteLittle << 16) | ((uint)(byte)highestByteLittle << 24));
+                    }
+                }
             }
 
             return pipList;
@@ -251,17 +260,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             var blob = new CoreBlob();
-            Stream blobStream = blob.GetStream(BlobMode.Plain, FileAccess.Write);
-            blobStream.Seek(0, SeekOrigin.Begin);
-
-            // Each PIP is written as four little-endian bytes, so an empty list gives an empty
-            // blob.
-            foreach (uint pip in pipList)
+            using (Stream blobStream = blob.GetStream(BlobMode.Plain, FileAccess.Write))
             {
-                blobStream.WriteByte((byte)(pip));
-                blobStream.WriteByte((byte)(pip >> 8));
-                blobStream.WriteByte((byte)(pip >> 16));
-                blobStream.WriteByte((byte)(pip >> 24));
+                blobStream.Seek(0, SeekOrigin.Begin);
+
+                // Each PIP is written as four little-endian bytes, so an empty list gives an empty
+                // blob.
+                foreach (uint pip in pipList)
+                {
+                    blobStream.WriteByte((byte)(pip));
+                    blobStream.WriteByte((byte)(pip >> 8));
+                    blobStream.WriteByte((byte)(pip >> 16));
+                    blobStream.WriteByte((byte)(pip >> 24));
+                }
+
+                blobStream.Flush();
             }
 
             return blob;
