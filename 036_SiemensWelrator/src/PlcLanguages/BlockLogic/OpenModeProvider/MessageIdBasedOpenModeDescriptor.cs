@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Siemens.Automation.Basics;
 
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider
@@ -123,18 +124,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.OpenModeProvider
 
         public override int GetHashCode()
         {
-            // The arguments array hashes by reference, so equal-content arrays from different
-            // calls give different hashes.
-            return m_Arguments.GetHashCode() ^ m_MessageId.GetHashCode() ^ m_ServiceId.GetHashCode();
+            // The arguments array hashes by content, so equal-content arrays from different
+            // calls give equal hashes.
+            return StructuralComparisons.StructuralEqualityComparer.GetHashCode(m_Arguments) ^ m_MessageId.GetHashCode() ^ m_ServiceId.GetHashCode();
 
         }
 
         public override bool Equals(object obj)
         {
             var other = obj as MessageIdBasedOpenModeDescriptor;
-            // Arrays are compared by reference, not content, so two descriptors with equal ids but
-            // separately built arguments differ.
-            return !ReferenceEquals(other, null) && other.m_Arguments.Equals(m_Arguments) &&
+            // Arrays are compared by content, so two descriptors with equal ids and equal
+            // separately built arguments compare equal.
+            return !ReferenceEquals(other, null) && StructuralComparisons.StructuralEqualityComparer.Equals(other.m_Arguments, m_Arguments) &&
                    other.m_MessageId.Equals(m_MessageId) && other.m_ServiceId.Equals(m_ServiceId);
         }
     }
