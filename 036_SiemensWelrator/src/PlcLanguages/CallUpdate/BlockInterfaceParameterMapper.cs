@@ -30,9 +30,9 @@ namespace Siemens.Welrator.PlcLanguages.CallUpdate
 		}
 
 		/// <summary>
-		/// Returns the new index of an old parameter, or -1. Each new parameter is tried in order:
-		/// same first id when the creation ids match, then any InOut slot for an InOut parameter,
-		/// then an exact name.
+		/// Returns the new index of an old parameter, or -1. Matches are preferred in order:
+		/// same first id when the creation ids match, then an exact name, then the first InOut
+		/// slot for an InOut parameter.
 		/// </summary>
 		public int Map(int oldParameterPosition, out GetNewParaNumMatchType matchType)
 		{
@@ -54,6 +54,7 @@ namespace Siemens.Welrator.PlcLanguages.CallUpdate
 			bool flag = this.m_OldBlockInterfaceInfo.CreationId == this.m_NewBlockInterfaceInfo.CreationId;
 			bool flag2 = blockParameterInfo.Section == Section.InOut;
 			int num = -1;
+			int num3 = -1;
 			int num2 = (this.m_NewBlockInterfaceInfo.BlockParameterInfos == null) ? 0 : this.m_NewBlockInterfaceInfo.BlockParameterInfos.Count;
 			for (int i = 0; i < num2; i++)
 			{
@@ -63,19 +64,23 @@ namespace Siemens.Welrator.PlcLanguages.CallUpdate
 					matchType = GetNewParaNumMatchType.IdPath;
 					return i;
 				}
-				// The first InOut slot in the new interface wins, even if its name differs.
-				if (flag2 && blockParameterInfo2.Section == Section.InOut)
+				// The first InOut slot in the new interface is kept as a fallback for an InOut parameter.
+				if (flag2 && num3 == -1 && blockParameterInfo2.Section == Section.InOut)
 				{
-					matchType = GetNewParaNumMatchType.Section;
-					return i;
+					num3 = i;
 				}
-				// The first name match is only kept; a later id or InOut match still takes
+				// The first name match is only kept; a later id match still takes
 				// priority.
 				if (num == -1 && string.CompareOrdinal(blockParameterInfo2.Name, blockParameterInfo.Name) == 0)
 				{
 					matchType = GetNewParaNumMatchType.Name;
 					num = i;
 				}
+			}
+			if (num == -1 && num3 != -1)
+			{
+				matchType = GetNewParaNumMatchType.Section;
+				return num3;
 			}
 			// If nothing matched, the match type stays Undef and the result is -1.
 			return num;
