@@ -151,7 +151,11 @@ namespace Siemens.Welrator.PlcLanguages.Compressing
 			{
 				return null;
 			}
-			string text = new StreamReader(manifestResourceStream, System.Text.Encoding.UTF8).ReadToEnd();
+			string text;
+			using (StreamReader reader = new StreamReader(manifestResourceStream, System.Text.Encoding.UTF8))
+			{
+				text = reader.ReadToEnd();
+			}
 			if (string.IsNullOrEmpty(text))
 			{
 				return null;
