@@ -59,9 +59,9 @@ namespace Siemens.Welrator.PlcLanguages.Consistency
         /// </summary>
         public static void AddChildMessageToParent(ICheckConsistencyInfo parentInfo, ICheckConsistencyInfo childInfo)
         {
-            // Unlike AddToParentMessage, this does not set the child's parent link, so the child
-            // is in the list but cannot walk up to the parent.
-            parentInfo.ChildMessages.Add(childInfo);
+            // AddToParentMessage also sets the child's parent link, so the child
+            // is in the list and can walk up to the parent.
+            ((CheckConsistencyInfo)childInfo).AddToParentMessage((CheckConsistencyInfo)parentInfo);
 
             PropagationInfos callbackResult;
             callbackResult.Class = childInfo.Class;
