@@ -214,10 +214,9 @@ namespace Siemens.Welrator.PlcLanguages.Consistency.XRef
         {
             bool success = true;
 
-            // Every owner key that had a location was added to checkedIdents, so equal counts mean
-            // nothing is left over; a mismatch means the owner references idents that are not in
-            // the network's ident list.
-            if (knownXRefLocations.Count != checkedIdents.Count)
+            // An owner key that is missing from checkedIdents means the owner references an ident
+            // that is not in the network's ident list.
+            if (knownXRefLocations.Keys.Any(key => !checkedIdents.Contains(key)))
             {
                 foreach (KeyValuePair<int, IList<CrossRefLocation>> kvp in knownXRefLocations)
                 {
