@@ -16,7 +16,7 @@ namespace Siemens.Welrator.PlcLanguages
         private List<EditorIntervall> m_List;
         /// <summary>
         /// Both callbacks may be null after ClearEvents, and the methods that call them check for
-        /// that first, except ClearOldIntervalls.
+        /// that first.
         /// </summary>
         private ReadCurrentObjectTimestamp m_ReadCurrentObjectTimestamp;
         private UpdateBusinessLogicConsistency m_UpdateBusinessLogicConsistency;
@@ -337,7 +337,7 @@ namespace Siemens.Welrator.PlcLanguages
 
         /// <summary>
         /// Reduces the list to one open interval. If the last one is closed, the list is simply
-        /// emptied. The reader callback is called without a null check.
+        /// emptied. Without a reader callback the last interval is kept.
         /// </summary>
         internal void ClearOldIntervalls()
         {
@@ -350,7 +350,8 @@ namespace Siemens.Welrator.PlcLanguages
                 }
 
                 CurrentTimeStampEventArgs args = new CurrentTimeStampEventArgs();
-                m_ReadCurrentObjectTimestamp(this, args);
+                if (m_ReadCurrentObjectTimestamp != null)
+                    m_ReadCurrentObjectTimestamp(this, args);
                 EditorIntervall lastIntervall;
                 if (args.CurrentTimeStamp == null)
                 {
