@@ -414,7 +414,7 @@ namespace Siemens.Welrator.PlcLanguages.CrossReference
 
         private bool IsValidReferenceObject(XrefObjectDescription referenceObject)
         {
-            if (referenceObject.CoreObject == null || referenceObject.CoreObject.IsDeleting ||
+            if (referenceObject == null || referenceObject.CoreObject == null || referenceObject.CoreObject.IsDeleting ||
                 referenceObject.CoreObject.IsDeleted || referenceObject.CoreObject.IsTRef)
             {
                 return false;
