@@ -112,18 +112,20 @@ namespace Siemens.Welrator.PlcLanguages.DataBag
 
             XDocument xmlDocument;
             CoreBlob dataBagBlob = dataBagAccess.Data;
-            Stream inputStream = dataBagBlob.GetStream(BlobMode.Read, FileAccess.Read);
-            // An empty blob gets a fresh document instead of being parsed, since empty input is
-            // not valid XML.
-            if (inputStream.Length == 0)
+            using (Stream inputStream = dataBagBlob.GetStream(BlobMode.Read, FileAccess.Read))
             {
-                xmlDocument = new XDocument();
-            }
-            else
-            {
-                xmlDocument = SecureXDocument.Load(inputStream);
-                var matchingXmlElements = from el in xmlDocument.Elements(cRootForAttributes) select el;
-                rootElement = matchingXmlElements.FirstOrDefault();
+                // An empty blob gets a fresh document instead of being parsed, since empty input is
+                // not valid XML.
+                if (inputStream.Length == 0)
+                {
+                    xmlDocument = new XDocument();
+                }
+                else
+                {
+                    xmlDocument = SecureXDocument.Load(inputStream);
+                    var matchingXmlElements = from el in xmlDocument.Elements(cRootForAttributes) select el;
+                    rootElement = matchingXmlElements.FirstOrDefault();
+                }
             }
 
             // Also covers a non-empty document without the root element, which adds a second root
@@ -136,7 +138,10 @@ namespace Siemens.Welrator.PlcLanguages.DataBag
 
             // Creates the element if missing; a null value removes it.
             rootElement.SetElementValue(attributeID, attributeValue);
-            xmlDocument.Save(dataBagBlob.GetStream(BlobMode.Write, FileAccess.Write));
+            using (Stream outputStream = dataBagBlob.GetStream(BlobMode.Write, FileAccess.Write))
+            {
+                xmlDocument.Save(outputStream);
+            }
 
             // Assigning the blob back publishes the new content to the host.
             dataBagAccess.Data = dataBagBlob;
@@ -158,7 +163,10 @@ namespace Siemens.Welrator.PlcLanguages.DataBag
             // Save the XML document again
             CoreBlob dataBagBlob = dataBagAccess.Data;
             // Saves the whole document the root belongs to, keeping other attributes.
-            rootElement.Document.Save(dataBagBlob.GetStream(BlobMode.Write, FileAccess.Write));
+            using (Stream outputStream = dataBagBlob.GetStream(BlobMode.Write, FileAccess.Write))
+            {
+                rootElement.Document.Save(outputStream);
+            }
 
             dataBagAccess.Data = dataBagBlob;
         }
@@ -204,18 +212,20 @@ namespace Siemens.Welrator.PlcLanguages.DataBag
                 return null;
             }
 
-            Stream blobStream = this.dataBagAccess.Data.GetStream(BlobMode.Read, FileAccess.Read);
-            // An empty blob means no attributes yet, handled as no root.
-            if (blobStream.Length <= 0)
+            using (Stream blobStream = this.dataBagAccess.Data.GetStream(BlobMode.Read, FileAccess.Read))
             {
-                return null;
-            }
+                // An empty blob means no attributes yet, handled as no root.
+                if (blobStream.Length <= 0)
+                {
+                    return null;
+                }
 
-            // The document is parsed anew on every call, so results always reflect the current
-            // blob.
-            XDocument xmlDocument = SecureXDocument.Load(blobStream);
-            var matchingXmlElements = from el in xmlDocument.Elements(cRootForAttributes) select el;
-            return matchingXmlElements.FirstOrDefault();
+                // The document is parsed anew on every call, so results always reflect the current
+                // blob.
+                XDocument xmlDocument = SecureXDocument.Load(blobStream);
+                var matchingXmlElements = from el in xmlDocument.Elements(cRootForAttributes) select el;
+                return matchingXmlElements.FirstOrDefault();
+            }
         }
     }
 }
