@@ -39,7 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.FwData
         if (indexOfPostText < originalText.Length)
           postText = originalText.Substring(indexOfPostText, originalText.Length - indexOfPostText);
 
-        string subTextRebuild = string.Empty;
+        string subTextRebuild = subText;
         int startOfReplace = 0;
 
         startOfReplace = subText.IndexOf(searchText, startOfReplace, subText.Length - startOfReplace, GetComparison(matchCase));
@@ -225,13 +225,13 @@ namespace Siemens.Welrator.PlcLanguages.FwData
     }
 
     /// <summary>
-    /// replace is used as a regex substitution pattern, so sequences such as $0 are expanded. The
-    /// plain string paths insert replaceText as it is.
+    /// replace is inserted as it is, like in the plain string paths, so sequences such as $0 are
+    /// not expanded.
     /// </summary>
     private static string ReplaceWholeWord(string value, string search, string replace, RegexOptions regexOptions)
     {
       string searchString = string.Format(@"\b{0}\b", Regex.Escape(search));
-      return Regex.Replace(value, searchString, replace, regexOptions);
+      return Regex.Replace(value, searchString, replace.Replace("$", "$$"), regexOptions);
     }
   }
 }
