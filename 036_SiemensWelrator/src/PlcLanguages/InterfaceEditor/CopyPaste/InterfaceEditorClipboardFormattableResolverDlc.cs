@@ -31,13 +31,14 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
       BlockInterfaceNavigatorClipboardObject clipboardObject = new BlockInterfaceNavigatorClipboardObject();
       // The outer reader holds base64 text in a CDATA node; that text is zlib-deflated XML
       // describing one member and its child tree.
-      System.Xml.XmlReader xmlReader = ExtractXML(objectDescription);
+      using (System.Xml.XmlReader xmlReader = ExtractXML(objectDescription))
+      {
+        // Skips the declaration and whitespace so ReadElement begins on the root element, whose
+        // attributes describe the top-level member.
+        xmlReader.MoveToContent();
 
-      // Skips the declaration and whitespace so ReadElement begins on the root element, whose
-      // attributes describe the top-level member.
-      xmlReader.MoveToContent();
-
-      ReadElement(xmlReader, clipboardObject.MemberData);
+        ReadElement(xmlReader, clipboardObject.MemberData);
+      }
 
       // Name, type and path of the clipboard object are copied from the root member after parsing,
       // so a missing attribute leaves them null.
@@ -59,7 +60,9 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
       // clipboard caller.
       byte[] byteArray = Convert.FromBase64String(ReadCData(compressedXmlReader));
       System.IO.Stream memoryStream = CreateMemoryStream(byteArray);
-      return System.Xml.XmlReader.Create(CreateDecompressedStream(memoryStream));
+      System.Xml.XmlReaderSettings settings = new System.Xml.XmlReaderSettings();
+      settings.CloseInput = true;
+      return System.Xml.XmlReader.Create(CreateDecompressedStream(memoryStream), settings);
     }
 
     /// <summary>
