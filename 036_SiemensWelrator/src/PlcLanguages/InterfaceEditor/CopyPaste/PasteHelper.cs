@@ -462,7 +462,8 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
                     }
                     if (!memberData.IsOverlayMember)
                     {
-                        pos -= overlayList.Count;
+                        if (insertIndex != -1)
+                            pos -= overlayList.Count;
                         var member = DoCreateMember(targetCollection, memberData, creationParameters, pos);
                         // A pasted entry without a Path is keyed by its new MemberID. Overlay
                         // entries find the member they overlay through this key in modelList.
