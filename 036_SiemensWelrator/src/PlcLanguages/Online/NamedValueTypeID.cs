@@ -38,12 +38,12 @@ namespace Siemens.Welrator.PlcLanguages.Online
                 return 1; // We are after a "null" element.
             }
 
-            // When the name is empty, only the namespace orders the items. Otherwise the namespace
-            // is ignored, so IDs that differ only in namespace compare as 0 here while Equals
-            // returns false.
-            if (!string.IsNullOrEmpty(m_Name))
+            // The name orders the items first and the namespace breaks ties, so IDs compare as 0
+            // here only when Equals returns true.
+            int nameComparison = string.Compare(m_Name, otherTyped.m_Name, StringComparison.Ordinal);
+            if (nameComparison != 0)
             {
-                return string.Compare(m_Name, otherTyped.m_Name, StringComparison.Ordinal);
+                return nameComparison;
             }
 
             return string.Compare(m_Namespace, otherTyped.m_Namespace, StringComparison.Ordinal);
