@@ -44,10 +44,9 @@ namespace Siemens.Welrator.PlcLanguages.Online
                 return 1; // We are after a "null" element.
             }
 
-            // The ordering depends on this instance's unit. With an empty unit, only table names
-            // are compared, so mixing single- and multi-unit IDs can order inconsistently
-            // depending on which side is asked.
-            if (string.IsNullOrEmpty(m_UnitName))
+            // When both units are empty, only table names are compared; otherwise the unit
+            // is compared first.
+            if (string.IsNullOrEmpty(m_UnitName) && string.IsNullOrEmpty(otherTyped.m_UnitName))
             {
                 return string.Compare(m_TagTableId, otherTyped.m_TagTableId, StringComparison.Ordinal);
             }
