@@ -373,9 +373,9 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
             FileInfo fi = new FileInfo(filePath);
 
             // The stream is opened before the length check so an empty file still yields an empty
-            // array; it is closed explicitly below, not by a using block, so an exception while
-            // reading leaves it open.
-            Stream s = fi.OpenRead();
+            // array; it is closed by a using block, so it is also closed when reading throws.
+            using (Stream s = fi.OpenRead())
+            {
             if (s.Length != 0)
             {
                 XmlReaderSettings settings = SecureXmlReaderSettings.CreateXmlReaderSettings();
@@ -432,6 +432,7 @@ namespace Siemens.Welrator.PlcLanguages.PLInternal
             }
 
             s.Close(); //save to close the stream to get the stream free
+            }
             return libFiles.ToArray();
         }
 
