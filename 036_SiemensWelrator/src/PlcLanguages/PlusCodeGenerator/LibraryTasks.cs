@@ -45,9 +45,12 @@ namespace Siemens.Welrator.PlcLanguages.PlusCodeGenerator
         return false;
       }
 
-      SHA256CryptoServiceProvider sha256 = new SHA256CryptoServiceProvider();
+      byte[] codesHash;
 
-      byte[] codesHash = sha256.ComputeHash(mc7Plus);
+      using (SHA256CryptoServiceProvider sha256 = new SHA256CryptoServiceProvider())
+      {
+        codesHash = sha256.ComputeHash(mc7Plus);
+      }
       byte[] checkData = check.GetContent();
 
       if (codesHash.Length != checkData.Length)
@@ -89,35 +92,38 @@ namespace Siemens.Welrator.PlcLanguages.PlusCodeGenerator
         return (null);
       }
 
-      RijndaelManaged rijndael = new RijndaelManaged();
-
-      byte[] key = m_RSA.Decrypt(libKey, true);
-      byte[] aesKey = new byte[32];
-      byte[] iv = new byte[16];
-
-      for (int i = 0; i < aesKey.Length; i++)
+      using (RijndaelManaged rijndael = new RijndaelManaged())
       {
-        aesKey[i] = key[i];
+        byte[] key = m_RSA.Decrypt(libKey, true);
+        byte[] aesKey = new byte[32];
+        byte[] iv = new byte[16];
+
+        for (int i = 0; i < aesKey.Length; i++)
+        {
+          aesKey[i] = key[i];
+        }
+
+        for (int i = 0; i < iv.Length; i++)
+        {
+          iv[i] = key[i + aesKey.Length];
+        }
+
+        rijndael.Key = aesKey;
+        rijndael.IV = iv;
+
+        using (ICryptoTransform decryptor = rijndael.CreateDecryptor())
+        {
+          // The reader is not disposed so that the caller's stream stays open.
+          StreamReader sr = new StreamReader(new CryptoStream(mc7Plus, decryptor, CryptoStreamMode.Read));
+
+          MemoryStream decryptedStream = new MemoryStream();
+
+          for (int data = sr.Read(); data >= 0; data = sr.Read())
+            decryptedStream.WriteByte((byte)data);
+          decryptedStream.Position = 0;
+          return decryptedStream;
+        }
       }
-
-      for (int i = 0; i < iv.Length; i++)
-      {
-        iv[i] = key[i + aesKey.Length];
-      }
-
-      rijndael.Key = aesKey;
-      rijndael.IV = iv;
-
-      ICryptoTransform decryptor = rijndael.CreateDecryptor();
-
-      StreamReader sr = new StreamReader(new CryptoStream(mc7Plus, decryptor, CryptoStreamMode.Read));
-
-      MemoryStream decryptedStream = new MemoryStream();
-
-      for (int data = sr.Read(); data >= 0; data = sr.Read())
-        decryptedStream.WriteByte((byte)data);
-      decryptedStream.Position = 0;
-      return decryptedStream;
     }
 
     /// <summary>
