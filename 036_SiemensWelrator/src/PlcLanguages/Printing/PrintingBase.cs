@@ -168,10 +168,10 @@ namespace Siemens.Welrator.PlcLanguages.Printing
                 throw new ArgumentNullException("command");
             }
 
-            if (command.CommandID == DocumentSelectionRequest)
+            if (editor != null && command.CommandID == DocumentSelectionRequest)
             {
-                // The editor is passed unchecked. PrintEditor throws ArgumentNullException for a
-                // null editor.
+                // A null editor is not handled here, since PrintEditor throws ArgumentNullException
+                // for a null editor.
                 result = new CommandResult(CommandReturnCodes.OK, PrintEditor (editor));
                 return true;
             }
