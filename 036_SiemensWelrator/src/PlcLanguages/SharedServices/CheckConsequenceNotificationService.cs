@@ -176,9 +176,9 @@ namespace Siemens.Welrator.PlcLanguages.SharedServices
             // type and flags of interest.
             var consequence = m_CheckConsequenceService.CheckConsequence(identChanges, cookieOfNotification);
 
-            // If a handler subscribes or unsubscribes during this loop, the dictionary changes and
-            // the enumeration throws InvalidOperationException.
-            foreach (CheckConsequenceSubscription subscription in m_SubscriptionsForBlock.Values)
+            // A copy of the subscriptions is enumerated, so a handler may subscribe or unsubscribe
+            // during this loop.
+            foreach (CheckConsequenceSubscription subscription in new List<CheckConsequenceSubscription>(m_SubscriptionsForBlock.Values))
             {
                 subscription.InvokeHandler(identChanges, notificationType, consequence);
             }
