@@ -138,7 +138,7 @@ namespace Siemens.Welrator.PlcLanguages.SharedServices
             }
 
             // A service that was already removed, for example by its own Dispose, is ignored.
-            if (m_NotificationServices.ContainsKey(service.SubscriptionParent))
+            if (service.SubscriptionParent != null && m_NotificationServices.ContainsKey(service.SubscriptionParent))
             {
                 // Only the last release removes the entry. Obtained three times, the count goes 3
                 // to 2, then 2 to 1, and the third release removes it.
