@@ -25,10 +25,17 @@ namespace Siemens.Welrator.PlcLanguages.SharedServices.Transactions
 				return;			
 			
 			m_Transaction = transactionManager.OpenTransaction();
-			// DoStuff opens its own nested transaction, and that transaction is disposed before
-			// the outer one is committed here.
-			DoStuff();
-			m_Transaction.Commit();
+			try
+			{
+				// DoStuff opens its own nested transaction, and that transaction is disposed before
+				// the outer one is committed here.
+				DoStuff();
+				m_Transaction.Commit();
+			}
+			finally
+			{
+				m_Transaction.Dispose();
+			}
 		}
 
 		internal void DoStuff()
