@@ -213,9 +213,9 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
                         continue;
                     }
 
-                    // Tags and constants are kept apart; constants are split by the IsConstant
-                    // flag into system-defined and user constants, and each group is included only
-                    // when its flag is set.
+                    // Tags and constants are kept apart; constants are split by the system-defined
+                    // flag of their structure root into system-defined and user constants, and each
+                    // group is included only when its flag is set.
                     if (includeTags && childCoreObject.IsTypeOf(EAMTZTagData.FullName))
                     {
                         var tagService = childCoreObject.GetService<IBLTag>();
@@ -226,7 +226,7 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
                     }
                     else if ((includeUserConstants || includeSystemConstants) && childCoreObject.IsTypeOf(SimaticConstantTagData.FullName))
                     {
-                        bool isSystemDefined = childCoreObject.GetAttributeSet<ICoreAttributes>().IsConstant;
+                        bool isSystemDefined = childCoreObject.GetAttributeSet<IStructureRoot>()?.IsSystemDefined ?? false;
 
                         if ((includeUserConstants && !isSystemDefined) || (includeSystemConstants && isSystemDefined))
                         {
@@ -417,9 +417,9 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
             }
 
             // Only tables found through GetTagTables are searched, so the parent must be a type
-            // that method accepts, or it throws. The first table the underlying service reports as
+            // that method accepts, or it throws. The first table that IsDefaultTagTable reports as
             // default is returned.
-            return GetTagTables(parent).FirstOrDefault(tagTable => m_TagService.IsDefaultTagTable(tagTable));
+            return GetTagTables(parent).FirstOrDefault(tagTable => IsDefaultTagTable(tagTable));
         }
 
         /// <summary>
@@ -820,12 +820,12 @@ namespace Siemens.Welrator.PlcLanguages.SplTagService
             string tmpSubtype = Guid.NewGuid().ToString(); // this is needed because if we would assign "Default" to the new tag table then subtype is not unique.
             var defaultTablesSubtypeAttributes = currentDefaultTable.GetAttributeSet<ICoreAttributes>();
             var newDefaultTablesSubtypeAttributes = tagTableToBeSetAsDefaultTable.GetAttributeSet<ICoreAttributes>();
-            // The temporary subtype goes on both tables before the real values are assigned,
+            // A distinct temporary subtype goes on each table before the real values are assigned,
             // because setting "Default" while the old table still holds it would give two tables
             // the same subtype; the old table is moved off "Default" first, then the new one takes
             // it.
             defaultTablesSubtypeAttributes.Subtype = tmpSubtype;
-            newDefaultTablesSubtypeAttributes.Subtype = tmpSubtype;
+            newDefaultTablesSubtypeAttributes.Subtype = Guid.NewGuid().ToString();
 
             // The undeletable flag moves with the default role, so the old default table can be
             // deleted once it stops being default and the new one cannot.
