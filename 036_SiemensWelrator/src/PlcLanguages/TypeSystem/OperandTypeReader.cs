@@ -227,15 +227,13 @@ namespace Siemens.Welrator.PlcLanguages.TypeSystem
 
             // convert to little endian for proper int-conversion
             FromBigEndianToRuntimeEndianness(bytes, 0, 2);
-            // Reverses bytes 3..5 only, so the three address bytes of the four-byte area are
-            // flipped on a little-endian runtime while byte 2 stays in place. The hex string below
-            // then joins bytes 2..5 in array order into one 32-bit address.
-            FromBigEndianToRuntimeEndianness(bytes, 3, 3);
+            // Reverses the four address bytes 2..5 on a little-endian runtime, so that
+            // BitConverter below reads the big-endian address correctly.
+            FromBigEndianToRuntimeEndianness(bytes, 2, 4);
 
-            // Builds the address by formatting each byte as two hex digits and parsing the text
-            // back. For example, bytes 84, 00, 00, 10 give "84000010" and so 0x84000010, so the
-            // result follows the array order and not the runtime byte order.
-            uint addr = UInt32.Parse(String.Format("{0:x2}{1:x2}{2:x2}{3:x2}", bytes[2], bytes[3], bytes[4], bytes[5]), System.Globalization.NumberStyles.HexNumber);
+            // Builds the address from bytes 2..5 in runtime byte order. For example, stream bytes
+            // 84, 00, 00, 10 give 0x84000010.
+            uint addr = BitConverter.ToUInt32(bytes, 2);
 
             return new S7Pointer { DbNumber = BitConverter.ToUInt16(bytes, 0), Ptr = addr };
         }
@@ -372,11 +370,9 @@ namespace Siemens.Welrator.PlcLanguages.TypeSystem
                 case TypeClass.LDT:
                     return ReadTyped<T, ulong>(ReadLWord);
                 case TypeClass.SINT: return ReadTyped<T, SByte>(ReadSInt);
+                case TypeClass.DATE:
                 case TypeClass.INT: return ReadTyped<T, Int16>(ReadInt);
                 case TypeClass.DINT:
-                // DATE is read as 32 bits here but as 16 bits in ReadBytes and ReadDate, so the
-                // two paths consume different byte counts for DATE.
-                case TypeClass.DATE:
                 case TypeClass.TIME:
                     return ReadTyped<T, int>(ReadDInt);
                 case TypeClass.LINT:
