@@ -152,7 +152,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 			var classifier = userDataType.CoreObject.TryLoadDlc<IClassifier>("Siemens.Welrator.Safety.Tia.FClassifier.FailsafeClassifierService");
 			// The && short-circuit means the value is read and cast to bool only after the
 			// property is confirmed present. A missing property yields false, not an exception.
-			return classifier.HasDomainProperty(userDataType.CoreObject, "FailsafeCompliant") == ClassifierResult.Ok &&
+			return classifier != null &&
+				   classifier.HasDomainProperty(userDataType.CoreObject, "FailsafeCompliant") == ClassifierResult.Ok &&
 				   (bool)classifier.GetDomainPropertyValue(userDataType.CoreObject, "FailsafeCompliant");
 		}
 
@@ -252,7 +253,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 		{
 			// Reads the provider from the target info container of the block or target. It has the
 			// same lookup rules as GetTargetInfo.
-			return GetTargetInfo(blockOrTarget).FeatureSetProvider;
+			return GetTargetInfo(blockOrTarget)?.FeatureSetProvider;
 		}
 
 		/// <summary>
