@@ -118,9 +118,8 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
       // Empty or null content still appends a bare newline.
       if (!string.IsNullOrEmpty(content))
       {
-        // "hh" is the 12-hour clock with no AM/PM marker, so morning and evening times look the
-        // same.
-        logContent = string.Format("{0:dd.MM.yyyy hh:mm:ss.fff}: {1}", DateTime.UtcNow.ToLocalTime(), content);
+        // "HH" is the 24-hour clock, so morning and evening times are distinct.
+        logContent = string.Format("{0:dd.MM.yyyy HH:mm:ss.fff}: {1}", DateTime.UtcNow.ToLocalTime(), content);
       }
 
       // AppendAllText creates the file if missing. IO exceptions reach the caller.
