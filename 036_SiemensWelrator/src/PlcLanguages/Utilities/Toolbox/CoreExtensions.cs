@@ -92,7 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             IPropertyContainer service = coreObject.GetService<IPropertyContainer>();
             // The result is null when no property with this name exists; TryGetPropertyValue
             // relies on this.
-            return service[name];
+            return service?[name];
         }
         public static object TryGetPropertyValue(this ICoreObject coreObject, string name)
         {
@@ -168,16 +168,22 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             return EnumerateLinkedObjects(childCollection);
         }
         /// <summary>
-        /// Dispose is reached only after the foreach loop finishes, so the collection stays open
-        /// while the caller is still enumerating.
+        /// Dispose is reached when enumeration ends, whether completed or stopped early, so the
+        /// collection stays open while the caller is still enumerating.
         /// </summary>
         private static IEnumerable<ICoreObject> EnumerateLinkedObjects(ICoreObjectCollection coll)
         {
-            foreach (ICoreObject item in (IEnumerable)coll)
+            try
             {
-                yield return item;
+                foreach (ICoreObject item in (IEnumerable)coll)
+                {
+                    yield return item;
+                }
             }
-            coll.Dispose();
+            finally
+            {
+                coll.Dispose();
+            }
         }
         public static ICoreContext GetProjectContext(this IWorkingContext workingContext)
         {
@@ -415,6 +421,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             // Only a non-empty collection counts as having links.
             if (coreObjectCollection == null || coreObjectCollection.Count == 0)
             {
+                coreObjectCollection?.Dispose();
                 return false;
             }
             coreObjectCollection.Dispose();
@@ -446,6 +453,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             ICoreObjectCollection coreObjectCollection = coreObject.TryGetLinkedObjects(relationId, BuildTypeFilter(coreObject, filterByTypes), GetLinkedObjectsFlags.IncludeTRefs);
             if (coreObjectCollection == null || coreObjectCollection.Count == 0)
             {
+                coreObjectCollection?.Dispose();
                 return null;
             }
             // Returns the last element in collection order, which may be of any of the filter
@@ -494,16 +502,22 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
         }
         /// <summary>
         /// Items are fetched by index up to the count captured at creation. The collection is
-        /// disposed only after the last index has been yielded.
+        /// disposed when enumeration ends, whether completed or stopped early.
         /// </summary>
         private static IEnumerable<ICoreObject> EnumerateLinkedObjects(ICoreObjectCollection coll, int count)
         {
-            for (int i = 0; i < count; i++)
+            try
             {
-                ICoreObject coreObject = coll[i];
-                yield return coreObject;
+                for (int i = 0; i < count; i++)
+                {
+                    ICoreObject coreObject = coll[i];
+                    yield return coreObject;
+                }
             }
-            coll.Dispose();
+            finally
+            {
+                coll.Dispose();
+            }
         }
         public static INotificationService GetNotificationService(this ICoreObject coreObject)
         {
