@@ -72,13 +72,12 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             if (queryTarget == null)
                 throw new ArgumentNullException(nameof(queryTarget));
 
-            // The enumerator is disposed when this method returns, before the caller enumerates
-            // the Cast sequence, so callers that iterate later read from a disposed enumerator.
+            // The enumerator is disposed when this method returns, so the results are copied
+            // before that and callers iterate the copy.
             using (var enumerator = queryTarget.Context.GetQueryEnumerator(query, new[] { queryTarget }))
             {
-                // Cast is deferred: no element is read here, only a wrapper over the enumerator is
-                // built.
-                return enumerator.Cast<ICoreObject>();
+                // ToArray reads every element while the enumerator is still open.
+                return enumerator.Cast<ICoreObject>().ToArray();
             }
         }
 
