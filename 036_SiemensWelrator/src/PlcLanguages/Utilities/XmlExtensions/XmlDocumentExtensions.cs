@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -213,11 +214,11 @@ using Siemens.Automation.Basics.Xml;
 				if (value == null) throw new ArgumentNullException("value");
 
 				// Enum values are parsed by name or numeric text, and the match is case-sensitive.
-				// All other types go through Convert.ChangeType, which uses the current culture
+				// All other types go through Convert.ChangeType, which uses the invariant culture
 				// for formatting.
 				if (typeof(T).IsEnum)
 					return (T)Enum.Parse(typeof(T), value);
-				return (T) Convert.ChangeType(value, typeof (T));
+				return (T) Convert.ChangeType(value, typeof (T), CultureInfo.InvariantCulture);
 			}
 
 			/// <summary>
@@ -329,9 +330,9 @@ using Siemens.Automation.Basics.Xml;
 				if ( node == null ) throw new ArgumentNullException( "node" );
 
 				// Attributes and elements have their own overloads, which are reached here through
-				// a cast because the static type is XmlNode. Only text, comments and processing
-				// instructions fall through to the generic code below; any other node type is
-				// rejected.
+				// a cast because the static type is XmlNode. The document node is the root. Only
+				// text, CDATA, comments and processing instructions fall through to the generic
+				// code below; any other node type is rejected.
 				switch ( node.NodeType )
 				{
 					case XmlNodeType.Attribute:
@@ -339,7 +340,11 @@ using Siemens.Automation.Basics.Xml;
 					case XmlNodeType.Element:
 						return ( ( XmlElement ) node ).XPathX();
 										
+					case XmlNodeType.Document:
+						return "/";
+
 					case XmlNodeType.Text:
+					case XmlNodeType.CDATA:
 					case XmlNodeType.Comment:
 					case XmlNodeType.ProcessingInstruction:
 						break;
@@ -352,6 +357,7 @@ using Siemens.Automation.Basics.Xml;
 				switch ( node.NodeType )
 				{
 					case XmlNodeType.Text:
+					case XmlNodeType.CDATA:
 						test = "text()";
 						break;
 					case XmlNodeType.Comment:
@@ -622,8 +628,8 @@ using Siemens.Automation.Basics.Xml;
 				if ( elemRef == null ) throw new ArgumentNullException( "elemRef" );
 
 				// If the handler accepts a different child count, the loop below still walks the
-				// test children. When the reference side has fewer children, MoveNext fails and
-				// Current is not valid, so the counts must match for the walk to be meaningful.
+				// test children. When the reference side has fewer children, the walk stops once
+				// the reference children are used up.
 				if ( elemTest.ChildNodes.Count != elemRef.ChildNodes.Count )
 				{
 					if ( xmlDiffHandler == null ||
@@ -637,7 +643,8 @@ using Siemens.Automation.Basics.Xml;
 				var chREnumerator = elemRef.ChildNodes.GetEnumerator( );
 				foreach ( XmlNode chTest in elemTest.ChildNodes )
 				{
-					chREnumerator.MoveNext( );
+					if ( !chREnumerator.MoveNext( ) )
+						break;
 					var chRef = ( XmlNode ) chREnumerator.Current;
 
 					if ( !CompareX( chTest, chRef, xmlDiffHandler ) )
