@@ -160,7 +160,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.XmlUtilities
             string env = Environment.GetEnvironmentVariable("TIASkipXmlSigningCreation");
             if (!string.IsNullOrEmpty(env) && env.ToLower(CultureInfo.InvariantCulture) == "true")
             {
-                return String.Empty;
+                return xmldata;
             }
 
             //************************************************
@@ -290,6 +290,11 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.XmlUtilities
                                 }
                             }
                         }
+                    }
+
+                    if (NamespaceLength == 0)
+                    {
+                        return xmldata;
                     }
 
                     // remove hash
@@ -635,7 +640,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.XmlUtilities
                 }
             }
 
-			return string.Empty;
+			return xmldata;
 		}
 
 		/// <summary>
