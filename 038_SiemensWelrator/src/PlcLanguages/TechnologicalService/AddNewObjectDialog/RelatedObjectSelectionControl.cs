@@ -89,9 +89,9 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.AddNewObjectDialog
 
 		protected override void Dispose(bool disposing)
 		{
-			// The combo box is disposed even on the finalizer path, not only when disposing is
+			// The combo box is disposed only when disposing is
 			// true.
-			if (comboBoxRelatedObject != null)
+			if (disposing && comboBoxRelatedObject != null)
 			{
 				comboBoxRelatedObject.Dispose();
 				comboBoxRelatedObject = null;
