@@ -267,7 +267,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.AddNewObjectDialog
                     prevBlockNr = BlockService.GetPreviousFreeBlockNumber(m_TOFolder, m_BlockType, s_MaximumBlockNumber);
                     var mdd = m_TOFolder.GetTargetInfo().MDD.EditAttributes;
                     if (!mdd.IsSupported(m_BlockType, prevBlockNr))
-                        prevBlockNr = BlockService.GetPreviousFreeBlockNumber(m_TOFolder, m_BlockType, mdd.GetBlockNumberRange(m_BlockType).MinValue);
+                        prevBlockNr = BlockService.GetPreviousFreeBlockNumber(m_TOFolder, m_BlockType, mdd.GetBlockNumberRange(m_BlockType).MaxValue);
                 }
             }
             else
