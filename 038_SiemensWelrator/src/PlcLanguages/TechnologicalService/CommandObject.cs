@@ -150,9 +150,8 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             {
                 if (m_FullNames == null)
                 {
-                    // An empty SubTypes list yields no full names, so such an object matches
-                    // nothing. Only a null list falls back to the bare type name.
-                    if (m_SubTypes == null)
+                    // A null or empty SubTypes list falls back to the bare type name.
+                    if (m_SubTypes == null || m_SubTypes.Count == 0)
                     {
                         m_FullNames = new List<string>(1) { TypeName };
                     }
