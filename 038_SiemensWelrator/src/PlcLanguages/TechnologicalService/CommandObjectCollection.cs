@@ -316,8 +316,8 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
                     // what we later use to ask the editor registry. The editor registry knows "DB.DataBlock".
                     if (typeName != null && typeName.Contains(".FB."))
                     {
-                        // Every "FB." is replaced, e.g. "a.FB.b" becomes "a.DB.b".
-                        typeName = typeName.Replace("FB.", "DB.");
+                        // Every ".FB." segment is replaced, e.g. "a.FB.b" becomes "a.DB.b".
+                        typeName = typeName.Replace(".FB.", ".DB.");
                     }
                 }
                 else
@@ -336,10 +336,10 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
                 return null;
             }
 
-            // An entry ending in "*" matches by prefix after trailing '.' and '*' are trimmed.
-            // "T.V*" matches "T.V1" and "T.V2.x". "T.*" becomes "T" and also matches "TB.x".
+            // An entry ending in "*" matches by prefix after trailing '*' is trimmed.
+            // "T.V*" matches "T.V1" and "T.V2.x". "T.*" becomes "T." and does not match "TB.x".
             // StartsWith here is culture-sensitive; Equals is ordinal.
-            char[] charToTrim = new char[] { '.', '*' };
+            char[] charToTrim = new char[] { '*' };
             // The first hit in collection order wins, so an earlier wildcard beats a later exact
             // entry.
             foreach (CommandObject commandObject in this)
