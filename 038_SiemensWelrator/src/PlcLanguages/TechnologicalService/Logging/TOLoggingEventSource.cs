@@ -31,7 +31,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.Logging
     public bool IsAvailable => IsEnabled();
 
 
-    [Event(1, Message = "TOId {1} with the TypeName {2} with Version {3} for PLC {4} in the context {5} was created.", Level = EventLevel.Informational)]
+    [Event(1, Message = "TOId {0} with the TypeName {1} with Version {2} for PLC {3} in the context {5} was created.", Level = EventLevel.Informational)]
     public void OnCreateTO(string TOObjectId, string TOTypeName, string TOVersion, string PLCObjectId, string ProjectId, string CreatedContext)
     {
       // The null checks matter because the message template has six placeholders; a null in any
@@ -40,6 +40,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.Logging
         WriteEvent(1, new object[] { TOObjectId ?? c_NullReferenceEventData, TOTypeName ?? c_NullReferenceEventData, TOVersion ?? c_NullReferenceEventData, PLCObjectId ?? c_NullReferenceEventData, ProjectId ?? c_NullReferenceEventData, CreatedContext?? c_NullReferenceEventData });
     }
 
+    [NonEvent]
     public void OnCreateTO(ICoreObject TOObject, string TOTypeName, string TOVersion, string CreatedContext)      
     {
       IProjectTelemetryIdProvider projectTelemetryIdProvider = null;
