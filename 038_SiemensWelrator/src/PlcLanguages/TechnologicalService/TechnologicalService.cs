@@ -749,7 +749,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             string expandoType = dlImplementationCoreObject.CoreObject.GetExpandoAttribute<string>("IecplLibraryElementType");
             // The kind of block for the uniqueness check comes from the library element's expando.
             // A clash throws the common not-unique exception before anything is copied.
-            if(!blockService.IsNameUnique(folderData, name, expandoType == "DB" ? ExtendedBlockType.TO_DB : ExtendedBlockType.TA_DB))
+            if(!blockService.IsNameUnique(folderData, name, expandoType == "TO" ? ExtendedBlockType.TO_DB : ExtendedBlockType.TA_DB))
                 throw CommonExceptionFactory.CommonCreateObjectNotUniqueException(name);
 
             ICoreObject newImplementation =
