@@ -390,7 +390,10 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             }
             finally
             {
-                xmlReader.Close();
+                if (xmlReader != null)
+                {
+                    xmlReader.Close();
+                }
                 if (validationHandler != null)
                 {
                     // Detaches the closure so the settings object keeps no reference to it.
