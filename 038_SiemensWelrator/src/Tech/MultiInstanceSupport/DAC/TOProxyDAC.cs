@@ -255,9 +255,9 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DAC
 				{	// V0.1 data detected -> format data of accesspath to <unicode : \r>!!!
 					// Each character takes two bytes in UTF-16, so an ASCII separator shows up as
 					// a single low byte, and the byte-wise swap relies on that.
-					for (int i = 2; i < binData.Length; ++i)
+					for (int i = 2; i + 1 < binData.Length; i += 2)
 					{
-						if (binData[i] == (byte)m_AccessPathSeparator_V0_1)
+						if (binData[i] == (byte)m_AccessPathSeparator_V0_1 && binData[i + 1] == 0)
 						{
 							binData[i] = (byte)m_AccessPathSeparator_V0_2;
 						}
