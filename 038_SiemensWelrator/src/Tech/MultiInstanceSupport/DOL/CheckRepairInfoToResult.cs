@@ -41,13 +41,19 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
         /// <summary>
         /// The message text must start with "ID text": "C0030:0104 TOProxy missing" gives id
-        /// "C0030:0104" and text "TOProxy missing". A message without a space makes Substring
-        /// throw, because IndexOf returns -1.
+        /// "C0030:0104" and text "TOProxy missing". A message without a space gives an empty id
+        /// and the whole message as text.
         /// </summary>
         private static void ProcessMessage(MultiLanguageString message, out string id, out string text)
         {
             text = message.ToString();
             var spacePos = text.IndexOf(' ');
+            if (spacePos < 0)
+            {
+                id = string.Empty;
+                return;
+            }
+
             id = text.Substring(0, spacePos);
             text = text.Substring(spacePos + 1);
         }
