@@ -127,12 +127,17 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             }
 
             // Each forwarding call swaps the command id to the target id and restores it
-            // afterwards; an exception from the target leaves the swapped id in place.
+            // afterwards, also when the target throws.
             var oldCommandID = command.CommandID;
             command.CommandID = targetCommandID;
-            var ret = GetCommandTarget(command.WorkingContext, command).IsResponsible(command);
-            command.CommandID = oldCommandID;
-            return ret;
+            try
+            {
+                return GetCommandTarget(command.WorkingContext, command).IsResponsible(command);
+            }
+            finally
+            {
+                command.CommandID = oldCommandID;
+            }
         }
 
         bool ICommandTarget.UpdateCommandUI(ICommand command, ICommandUIUpdate updateUi)
@@ -158,9 +163,14 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
             var oldCommandID = command.CommandID;
             command.CommandID = targetCommandID;
-            var ret = GetCommandTarget(command.WorkingContext, command).UpdateCommandUI(command, updateUi);
-            command.CommandID = oldCommandID;
-            return ret;
+            try
+            {
+                return GetCommandTarget(command.WorkingContext, command).UpdateCommandUI(command, updateUi);
+            }
+            finally
+            {
+                command.CommandID = oldCommandID;
+            }
         }
 
         CommandResult ICommandTarget.Execute(ICommand command)
@@ -178,9 +188,14 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
             var oldCommandID = command.CommandID;
             command.CommandID = targetCommandID;
-            var ret = GetCommandTarget(command.WorkingContext, command).Execute(command);
-            command.CommandID = oldCommandID;
-            return ret;
+            try
+            {
+                return GetCommandTarget(command.WorkingContext, command).Execute(command);
+            }
+            finally
+            {
+                command.CommandID = oldCommandID;
+            }
         }
 
         TargetUndoBehavior ICommandTarget.GetUndoBehavior(ICommand command)
@@ -199,9 +214,14 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
             var oldCommandID = command.CommandID;
             command.CommandID = targetCommandID;
-            var ret = GetCommandTarget(command.WorkingContext, command).GetUndoBehavior(command);
-            command.CommandID = oldCommandID;
-            return ret;
+            try
+            {
+                return GetCommandTarget(command.WorkingContext, command).GetUndoBehavior(command);
+            }
+            finally
+            {
+                command.CommandID = oldCommandID;
+            }
         }
 
         string ICommandTarget.CreateMacro(ICommand command)
@@ -219,9 +239,14 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
             var oldCommandID = command.CommandID;
             command.CommandID = targetCommandID;
-            var ret = GetCommandTarget(command.WorkingContext, command).CreateMacro(command);
-            command.CommandID = oldCommandID;
-            return ret;
+            try
+            {
+                return GetCommandTarget(command.WorkingContext, command).CreateMacro(command);
+            }
+            finally
+            {
+                command.CommandID = oldCommandID;
+            }
         }
 
         void ICommandTarget.GetDescription(ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
@@ -242,8 +267,14 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
 
             var oldCommandID = command.CommandID;
             command.CommandID = targetCommandID;
-            GetCommandTarget(command.WorkingContext, command).GetDescription(command, out simpleDescription, out detailedDescription, out tooltipText);
-            command.CommandID = oldCommandID;
+            try
+            {
+                GetCommandTarget(command.WorkingContext, command).GetDescription(command, out simpleDescription, out detailedDescription, out tooltipText);
+            }
+            finally
+            {
+                command.CommandID = oldCommandID;
+            }
         }
 
         #endregion // ICommandTarget Members
