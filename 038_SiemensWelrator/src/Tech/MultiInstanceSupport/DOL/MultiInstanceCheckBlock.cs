@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
                         // type is not valid.
                         MultiInstanceCheckTOProxy.CheckTOProxy(toProxyCO, result, MessageType.Error);
                         var toProxy = toProxyCO.GetTOProxyDOL();
-                        if (toProxy.HasValidLibType())
+                        if (toProxy != null && toProxy.HasValidLibType())
                         {
                             var member = toProxy.Member;
                             // A member already claimed means a second proxy for it.
