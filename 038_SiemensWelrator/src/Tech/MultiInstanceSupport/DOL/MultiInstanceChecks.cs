@@ -222,6 +222,14 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
                     TOProxyDOL.CreateTechnologicalDataBlockProxy(member, null);
                 }
             }
+            else
+            {
+                foreach (IMember member in members)
+                {
+                    info.Output(messageType,
+                        string.Format("C0030:0004 Member {0} has no TOProxy", member.AccessPath));
+                }
+            }
         }
     }
 }
