@@ -86,6 +86,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         {
             if (m_TiaProjectManager != null)
             {
+                m_TiaProjectManager.Opened -= ProjectManagerOpened;
                 m_TiaProjectManager = null;
             }
         }
