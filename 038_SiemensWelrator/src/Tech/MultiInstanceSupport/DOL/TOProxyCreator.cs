@@ -201,17 +201,20 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             // fields.
             m_Project.Closing -= OnProjectClosing;
 
-            foreach (NotificationId id in m_NotificationIds.Values)
-            {
-                m_NotificationService.UnsubscribeNotification(id);
-            }
+            if (m_NotificationIds != null)
+                foreach (NotificationId id in m_NotificationIds.Values)
+                {
+                    m_NotificationService.UnsubscribeNotification(id);
+                }
             m_NotificationService = null;
             m_NotificationIds = null;
 
-            m_MDDServiceFactory.PLCExchangedEvent -= OnPLCExchanged;
+            if (m_MDDServiceFactory != null)
+                m_MDDServiceFactory.PLCExchangedEvent -= OnPLCExchanged;
             m_MDDServiceFactory = null;
 
-            m_OnlineNotification.NotifyUpload -= OnNotifyUpload;
+            if (m_OnlineNotification != null)
+                m_OnlineNotification.NotifyUpload -= OnNotifyUpload;
             m_OnlineNotification = null;
 
             m_CorePersistence = null;
