@@ -149,9 +149,9 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         {
             get
             {
-                // This returns the negation of the stored flag, so callers get true when
-                // TOProxyDAC.IsDB is false.
-                return TOProxyDAC.IsDB == false;
+                // This returns the stored flag, so callers get true when
+                // TOProxyDAC.IsDB is true.
+                return TOProxyDAC.IsDB;
             }
         }
 
