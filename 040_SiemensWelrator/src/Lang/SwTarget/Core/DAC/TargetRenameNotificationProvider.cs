@@ -117,12 +117,12 @@ namespace Siemens.Welrator.Lang.SwTarget.Core.DAC
                 {
                     if (targets.ContainsKey(renamedTarget))
                     {
-                        // Both paths leave the loop, so at most one target is reported per
-                        // notification.
-                        break;
+                        // A target already collected is skipped, so each target is reported once
+                        // per notification.
+                        continue;
                     }
                     targets.Add(renamedTarget, new TargetData(renamedTarget.GetName(), targetId));
-                    break;
+                    continue;
                 }
             }
 
