@@ -23,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// <summary>
     /// The feature set context
     /// </summary>
-    private readonly FeatureSetContext m_FeatureSetContext;
+    private FeatureSetContext m_FeatureSetContext;
 
     /// <summary>
     /// All supported feature sets
@@ -70,8 +70,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         throw new ArgumentNullException("controllerTarget");
       }
 
-      // On a provider built without a target the context is null, so this throws a
-      // NullReferenceException rather than creating a context.
+      // On a provider built without a target the context is null, so it is created here.
+      if (this.m_FeatureSetContext == null)
+      {
+        this.m_FeatureSetContext = new FeatureSetContext(controllerTarget, this);
+        return;
+      }
+
       this.m_FeatureSetContext.Update(controllerTarget);
     }
 
