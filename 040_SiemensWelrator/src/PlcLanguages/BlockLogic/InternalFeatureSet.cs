@@ -225,9 +225,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             FeatureSetError error = this.Context.GetFeatureSetError();
-            // Only the listed feature set errors, or an object inside a library on an S7
+            // Only no error or the listed feature set errors, or an object inside a library on an S7
             // controller target, let the check continue; any other state returns false.
-            if (error != FeatureSetError.PluginDestroyed && error != FeatureSetError.TargetProtocolVersionDeprecated && error != FeatureSetError.TargetProtocolVersionOutdated && !this.IsInsideLibrary(iecplObject))
+            if (error != FeatureSetError.NoError && error != FeatureSetError.TargetProtocolVersionDeprecated && error != FeatureSetError.TargetProtocolVersionOutdated && !this.IsInsideLibrary(iecplObject))
             {
                 return false;
             }
