@@ -328,6 +328,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             m_ExcludeRangesForAutoNumberOfDBs = null;
             m_ExcludeRangesForAutoNumberOfFBs = null;
             m_ExcludeRangesForAutoNumberOfFCs = null;
+            m_ReplacedPointers = null;
 
             // These values are read eagerly. Each default applies only when the description lacks
             // that property.
