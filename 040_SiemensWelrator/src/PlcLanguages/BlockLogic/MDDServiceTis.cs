@@ -130,6 +130,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             MaxWatchJobsPerBlock = GetMddPropertyOrDefault("IecplTisMaxWatchJobsPerBlock", 1);
             MaxBreakJobsPerBlock = GetMddPropertyOrDefault("IecplTisMaxBreakJobsPerBlock", 0);
             MaxBlocksWithBreakJobs = GetMddPropertyOrDefault("IecplTisMaxBlocksWithBreakJobs", 0);
+            LittleEndian = GetMddPropertyOrDefault("IecplLittleEndian", false);
         }
     }
 }
