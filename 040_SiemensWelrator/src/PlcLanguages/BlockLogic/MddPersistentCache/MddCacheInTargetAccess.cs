@@ -101,9 +101,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
 
     public void RemoveMddCache(ICoreObject splControllerTarget)
     {
-      // Removes only the blob, and the remaining signature and version expandos are then left
-      // behind; HasMddCache reports false from then on.
+      // Removes the blob together with its signature and version expandos; HasMddCache reports
+      // false from then on.
       RemoveExpando(splControllerTarget, c_TargetExpandoNameForMdd);
+      RemoveExpando(splControllerTarget, c_TargetExpandoNameForSignature);
+      RemoveExpando(splControllerTarget, c_TargetExpandoNameForVersion);
     }
     #endregion
 
