@@ -176,11 +176,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MddPersistentCache
     }
 
     /// <summary>
-    /// Throws when the version info has neither name/version nor MLFB, or when the HWCN cache has
-    /// no MDD for it.
+    /// Throws when there is no version info, when it has neither name/version nor MLFB, or when the
+    /// HWCN cache has no MDD for it.
     /// </summary>
     private ISignedMdd ReadPropertiesFromHwcnMeta(ICoreObject controllerTarget, VelvoTroVersionInfo versionInfo)
     {
+      if (versionInfo == null)
+      {
+        throw new InvalidOperationException("Can't get HWCN info for controllertarget: '" + controllerTarget.GetAttributeSet<ICoreAttributes>().Name + "'");
+      }
       // The description is built only when an exception needs it.
       string GetTargetDescription() => MddPersistentCache.GetTargetDescription(controllerTarget, versionInfo);
       var targetConfigType = TargetConfigType.CreateFromVersionInfo(versionInfo, GetTargetDescription);
