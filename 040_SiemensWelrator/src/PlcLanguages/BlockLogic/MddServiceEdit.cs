@@ -651,6 +651,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             m_AllAndSysReachableDataTypes = null;
             m_SfcVersionDictionary = null;
             m_SfbVersionDictionary = null;
+            m_MultiCoreDictionary = null;
             m_DbRange = default;
             m_FbRange = default;
             m_FcRange = default;
