@@ -16,8 +16,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <summary>
 		/// An empty interface type resolves to the default, or to the first interface when no
 		/// default is set. An unknown name also falls back to the default. If
-		/// ObInterfaceTypeDefault itself names no listed interface, the recursion calls itself with
-		/// that name again and never ends.
+		/// ObInterfaceTypeDefault itself names no listed interface, an InvalidDataException is thrown.
 		/// </summary>
 		public int GetLibraryNumber(string interfaceType)
 		{
@@ -45,6 +44,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						return obinterfaceType.librarynumber;
 					}
 				}
+			}
+			if (interfaceType.Equals(ObInterfaceTypeDefault, StringComparison.OrdinalIgnoreCase))
+			{
+				throw new InvalidDataException("No interface defined for OB " + DisplayName);
 			}
 			return GetLibraryNumber(ObInterfaceTypeDefault);
 		}
