@@ -76,8 +76,8 @@ internal static class OnlineCompatibility
         new MultiLanguageString( "BL_INVALID_VERSION_TITLE", "Siemens.Welrator.Lang.BlockLogic", "Siemens.Welrator.PlcLanguages.BlockLogic.FeedbackBlocklogic" ),
         mcParams );
       feedbackService.DefaultContext.TitleMultiLanguageString = defaultFeedbackTitle;
-      // Every invalid version blocks backup, going offline and both program start modes.
-      return ProhibitedActions.Backup | ProhibitedActions.GoOffline | ProhibitedActions.StartProgDebug | ProhibitedActions.StartProgNormal;
+      // Every invalid version blocks backup and both program start modes.
+      return ProhibitedActions.Backup | ProhibitedActions.StartProgDebug | ProhibitedActions.StartProgNormal;
     }
 
     private static string BuildVersionStringWithoutUpdatePart( ProjectVersion version )
