@@ -40,9 +40,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 								string typeName = xmlReader.ReadInnerXml();
 								m_MddServiceObTypes.SetDefaultOb(displayName, typeName);
 							}
-							// Only the first DefaultOBType entry ends this inner loop; later
-							// entries are picked up only if the reader reaches them again.
-							if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name == "DefaultOBType")
+							// The end of the DefaultOBTypes section ends this inner loop, so every
+							// DefaultOBType entry inside it is read.
+							if (xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name == "DefaultOBTypes")
 							{
 								break;
 							}
@@ -256,7 +256,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// <summary>
 		/// Reads attributes on the PIP element and on each Range until the PIP end tag is reached.
 		/// Ranges lacking either bound are skipped. An empty PIP element written as a self-closing
-		/// tag has no end tag, so this loop would run past it.
+		/// tag has no end tag, so only its attributes are read.
 		/// </summary>
 		private static void ReadPip(XmlReader xmlReader, ObType obType)
 		{
@@ -264,6 +264,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			if (xmlReader.MoveToAttribute("defaultValue") && uint.TryParse(xmlReader.Value, out pipDefault))
 			{
 				obType.PipDefault = pipDefault;
+			}
+			xmlReader.MoveToElement();
+			if (xmlReader.IsEmptyElement)
+			{
+				return;
 			}
 			while (xmlReader.NodeType != XmlNodeType.EndElement || !(xmlReader.Name == "PIP"))
 			{
