@@ -132,7 +132,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       // Flag is set first, so a missing environment or an exception below is never retried and
       // leaves defaults in place.
       m_IsCsiInitialized = true;
-      var envObj = ControllerTarget.GetLinkedObject(ControllerTargetData.Environment);
+      var envObj = ControllerTarget?.GetLinkedObject(ControllerTargetData.Environment);
       if (envObj == null)
       {
         return;
