@@ -82,6 +82,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (omsTarget != null)
                 {
                     omsTarget.ObjectDeletedEvent += OnTargetDeleted;
+                    this.m_OmsTarget = omsTarget;
                 }
                 // The deleted state is copied at construction because the deleted event only
                 // reports later deletions.
@@ -102,6 +103,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             ResetCachedTargetData();
             this.m_FeatureSetProvider = null;
+            if (this.m_OmsTarget != null)
+            {
+                this.m_OmsTarget.ObjectDeletedEvent -= OnTargetDeleted;
+                this.m_OmsTarget = null;
+            }
         }
         #endregion
 
@@ -147,6 +153,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         private readonly ICoreExtensionServiceFacade m_CoreServiceFacade;
         private readonly ITargetInfoCacheInternal m_CacheDlc;
         private readonly TargetEnvironment m_TargetEnvironment;
+        private ICoreObjectEvents? m_OmsTarget;
         private PEDictionary<Type, object>? m_Services;
         private ProjectVersion m_MinimalSupportedVersion;
         private ProjectVersion m_MaximalSupportedVersion;
@@ -759,7 +766,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             //  Remove all existing Siemens.Welrator.Lang.x.y.z package containers
-            IEnumerable<IPackageContainer> toRemove = packageContainerSupport.Where(attachedPc => attachedPc.Name.StartsWith("Siemens.Welrator.Lang.")).Where(attachedPc => !attachedPc.Name.Equals(pcName));
+            IEnumerable<IPackageContainer> toRemove = packageContainerSupport.Where(attachedPc => attachedPc.Name.StartsWith("Siemens.Welrator.Lang.")).Where(attachedPc => !attachedPc.Name.Equals(pcName)).ToList();
             foreach (IPackageContainer package in toRemove)
             {
                 packageContainerSupport.Remove(package);
