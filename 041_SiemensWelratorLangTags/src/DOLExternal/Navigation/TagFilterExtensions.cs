@@ -90,10 +90,10 @@ namespace Siemens.Welrator.Lang.Tags.DOLExternal.Navigation
 
             uint offset = tag.Address.ByteAddress;
 
-            // Math.Max keeps a zero-size tag at a one-byte range: offset + 0 - 1 wraps in uint,
-            // and Max returns offset.
+            // Math.Max keeps a zero-size tag at a one-byte range: its length counts as one byte,
+            // so the end stays at offset.
             return new Range(offset, Math.Max(offset, 
-                offset + GetTagLengthInFullBytes(tag) - 1));
+                offset + Math.Max(1u, GetTagLengthInFullBytes(tag)) - 1));
         }
         #endregion
         #region Private methods
