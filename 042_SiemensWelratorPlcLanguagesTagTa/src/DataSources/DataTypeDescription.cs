@@ -44,7 +44,7 @@ namespace Siemens.Welrator.PlcLanguages.TagTableFingerprints.DataSources
                 {
                     return new DataTypeDescription(typeName, DataTypeRuntimeFromUserDataType(userDataTypeCoreObject));
                 }
-                else if (userDataTypeObjectTypeId == UserTypeData.TypeId) //For PCL SDT
+                else if (userDataTypeObjectTypeId == SystemDatatypeData.TypeId) //For PCL SDT
                 {
                     return new DataTypeDescription(typeName, DataTypeRuntimeFromSystemDataType(userDataTypeCoreObject));
                 }
