@@ -62,9 +62,8 @@ namespace Siemens.Welrator.Lang.Common.Toolbox
       IDlc newInstance = OnRequestNewInstance();
       if (newInstance != null && newInstance.Attach(workingContext))
       {
-        // This runs OnPostAttach on this instance, not on the clone; the clone's PostAttach is not
-        // called here.
-        OnPostAttach();
+        // This runs PostAttach on the clone after it attached successfully.
+        newInstance.PostAttach();
 
         return newInstance;
       }
