@@ -37,9 +37,8 @@ namespace Siemens.Welrator.Lang.Toolbox
         throw new ArgumentNullException(nameof(creator));
       }
 
-      // A key stored with null is found and returned as null; the creator is only called for
-      // missing keys.
-      if (!TryGetValue(key, out object value))
+      // The creator is called for missing keys and for keys stored with null.
+      if (!TryGetValue(key, out object value) || value == null)
       {
         value = creator();
         this[key] = value;
