@@ -74,7 +74,15 @@ namespace Siemens.Welrator.PlcLanguages.Utilities
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                foreach (var pc in m_PropertyContainers)
+                {
+                    hash = hash * 31 + (pc != null ? pc.GetHashCode() : 0);
+                }
+                return hash;
+            }
         }
         #endregion
 
