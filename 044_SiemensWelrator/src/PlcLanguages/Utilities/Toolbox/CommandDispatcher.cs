@@ -282,9 +282,9 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 		/// <param name="commandID">The command to remove.</param>
 		public void Remove(string commandID)
 		{
-			// Removing does not clear the cached handler, so a command that was just routed can
-			// still reach the removed handler until another command ID is queried.
+			// Removing clears the cached handler, so the next query for any command routes again.
 			m_Actions.Remove(commandID);
+			ClearCache();
 			if (m_Commands != null)
 			{
 				m_Commands.Remove(commandID);
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
 
 			// When the ID is cached, a refused or blocked result leaves m_LastHandler null or set
 			// to the disabled blocker.
-			if (m_LastCommandID == command.CommandID || IsResponsible(command))
+			if (IsResponsible(command))
 			{
 				if (m_LastHandler != null)
 				{
