@@ -121,10 +121,9 @@ public class CommandTargetList : ICommandTarget
         }
         // Only a hit is cached; a miss leaves the old ID and handler in place, so the same
         // unclaimed ID is searched again on every call.
-        if (command.CommandID == m_LastCommandID)
+        if (command.CommandID == m_LastCommandID && m_LastHandler != null && m_LastHandler.IsResponsible(command))
         {
-            // The cached target is not asked again, so a target that would refuse this command
-            // instance still receives it.
+            // The cached target is asked again, since its responsibility can change between calls.
             return m_LastHandler;
         }
 
