@@ -104,6 +104,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
       {
         while (reader.Read())
         {
+          bool isEmptyElement = reader.NodeType == XmlNodeType.Element && reader.IsEmptyElement;
           if (reader.NodeType == XmlNodeType.Element)
           {
             // Elements are written with an empty namespace, so prefixes stay part of the name and
@@ -111,7 +112,7 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
             writer.WriteStartElement(reader.Name, "");
           }
 
-          if (reader.NodeType == XmlNodeType.Text)
+          if (reader.NodeType == XmlNodeType.Text || reader.NodeType == XmlNodeType.CDATA)
           {
             writer.WriteValue(reader.Value);
           }
@@ -131,9 +132,14 @@ namespace Siemens.Welrator.PlcLanguages.Utilities.Toolbox
               writer.WriteAttributeString(reader.Name, reader.Value);
             }
           }
+
+          if (isEmptyElement)
+          {
+            writer.WriteEndElement();
+          }
         }
 
-        new StringWriter(returnString).Flush();
+        writer.Close();
 
         return returnString.ToString();
       }
