@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
             // The search starts after "[", so a "]" before it is ignored.
             var endStringLength = name.IndexOf( "]", startStringLength, StringComparison.Ordinal );
 
-            if ( endStringLength < 0 ) // not found, no trailing "]"
+            if ( endStringLength < 0 || endStringLength != name.Length - 1 ) // not found, no trailing "]", or text after "]"
             {
                 return new SplStringTypeData();
             }
@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Lang.Types.DOLInternal.TypeSystem
             uint stringLength;
 
             // TryParse rejects signs that go negative, non-digits, an empty "[]" and values above
-            // uint.MaxValue; anything after "]" is ignored, so "String[10]abc" still parses.
+            // uint.MaxValue; text after "]" has already been rejected above.
             if ( !uint.TryParse( dataString, out stringLength ) )
             {
                 return new SplStringTypeData();
