@@ -94,10 +94,10 @@ namespace Siemens.Welrator.Lang.VAT.UI
             // created once above, so the order stays the same.
             IOrderedEnumerable<IAutoCompleteSolution> resultingList = filteredSolutions.OrderBy(a => a.Solution);
 
-            // An empty result keeps the previous suggestions and raises nothing. The event fires
+            // An empty result replaces the previous suggestions. The event fires
             // only when the sorted list differs from the current one, and it is compared by
             // reference because each call creates new solution objects.
-            if (resultingList.Any() && !m_OrderedSolutions.SequenceEqual(resultingList))
+            if (!m_OrderedSolutions.SequenceEqual(resultingList))
             {
                 m_OrderedSolutions = resultingList;
 
