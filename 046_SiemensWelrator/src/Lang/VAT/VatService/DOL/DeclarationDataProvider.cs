@@ -462,13 +462,13 @@ namespace Siemens.Welrator.Lang.VAT.VatService.DOL
         {
           continue;
         }
-        // A change can report both deleted and changed; the delete then runs twice, but the second
-        // finds nothing and adds no removal.
+        // A change can report both deleted and changed; the object is then only removed, not
+        // recreated.
         if (objChange.IsDeleted)
         {
           HandleObjectDeleted(affectedDeclTargets, co);
         }
-        if (objChange.IsChanged)
+        else if (objChange.IsChanged)
         {
           // 2.1. AfterUpdate -> in case our object is still existing, we might have changed name and location.
           // so lets delete and recreate our data.
@@ -488,7 +488,7 @@ namespace Siemens.Welrator.Lang.VAT.VatService.DOL
       {
         // Only targets passed IsTargetSubscribed reach here, so the subscription list exists; it
         // must still exist if a handler unsubscribes inside this loop, else the indexer throws.
-        foreach ((HandleEntityDeclarationChanges change, int) handler in m_Subscriptions[item.Key])
+        foreach ((HandleEntityDeclarationChanges change, int) handler in m_Subscriptions[item.Key].ToList())
         {
           // Handlers get the added list first and the removed list second, which is the reverse
           // order of the tuple.
