@@ -317,6 +317,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.FitForJob
                 vatJobModifyResult == CounterArgument.IllegalOperand ||
                 vatJobModifyResult == CounterArgument.CannotWriteMemberWithoutMemoryInDB ||
                 vatJobModifyResult == CounterArgument.CannotModifyBlock ||
+                vatJobModifyResult == CounterArgument.CannotModifyRange ||
                 vatJobModifyResult == CounterArgument.IllegalOffset ||
                 vatJobModifyResult == CounterArgument.CannotExecutePaModificationInNoneExpertMode ||
                 vatJobModifyResult == CounterArgument.SafetyModifyNotAllowed ||
