@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.Formatting
             type = HWOperandTypeMapping.HWTypeToBaseType(type);
 
             // If we are in timer or counter range convert the word type into the corresponding timer or counter types
-            if (type == TypeClass.S5Time && range == OperandRange.Timer)
+            if ((type == TypeClass.Word || type == TypeClass.S5Time) && range == OperandRange.Timer)
             {
                 type = TypeClass.Timer;
             }
