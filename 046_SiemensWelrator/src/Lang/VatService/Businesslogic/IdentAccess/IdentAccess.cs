@@ -428,8 +428,11 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentAccess
 				// Both notification subscriptions are removed first, and then the cookie and the
 				// parser are disposed. Each field is set to null so that later access fails
 				// instead of reaching a disposed object.
-				this.m_Notifications.UnsubscribeIdentWriteNotifications();
-				this.m_Notifications.UnsubscribeIdentUpdateBLNotifications();
+				if (this.m_Notifications != null)
+				{
+					this.m_Notifications.UnsubscribeIdentWriteNotifications();
+					this.m_Notifications.UnsubscribeIdentUpdateBLNotifications();
+				}
 				this.m_Notifications = null;
 				((IDisposable)this.m_IdentManagerRegisterCookie).Dispose();
 				this.m_IdentManagerRegisterCookie = null;
