@@ -353,8 +353,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 }
             }
 
-            // If nothing matched, the first child is used.
-            return 0;
+            // If nothing matched, the method returns -1.
+            return -1;
 
         }
 
