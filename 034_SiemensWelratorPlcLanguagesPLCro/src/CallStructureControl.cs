@@ -104,16 +104,16 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
         }
 
         /// <summary>
-        /// Close runs only on explicit disposal, because it touches the view, the grid and the
-        /// settings service, which are managed objects.
+        /// Close runs only on explicit disposal and before base.Dispose, while View and the grid
+        /// can still store the layout.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            base.Dispose(disposing);
-            if (disposing)
+            if (disposing && View != null && CallDomainGrid != null)
             {
                 Close();
             }
+            base.Dispose(disposing);
         }
 
         /// <summary>
