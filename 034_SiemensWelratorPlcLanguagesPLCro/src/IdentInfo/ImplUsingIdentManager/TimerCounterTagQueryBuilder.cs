@@ -88,7 +88,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo.ImplUsingIdentManag
 					}
 					else
 					{
-						// If the text has no '-', addressParts[1] throws IndexOutOfRangeException.
+						// If the text has no '-', the end part is treated as not a number.
 						// Bounds that cannot be parsed become -1, so a bad end value matches
 						// nothing.
 						string[] addressParts = address.Split('-');
@@ -99,7 +99,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef.IdentInfo.ImplUsingIdentManag
 						}
 
 						int endAddress;
-						if (!int.TryParse(addressParts[1], out endAddress))
+						if (addressParts.Length < 2 || !int.TryParse(addressParts[1], out endAddress))
 						{
 							endAddress = -1;
 						}
