@@ -423,7 +423,7 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
 
     object ICollection.SyncRoot
     {
-      get { return null; }
+      get { return ((ICollection)m_Children).SyncRoot; }
     }
 
     #endregion
