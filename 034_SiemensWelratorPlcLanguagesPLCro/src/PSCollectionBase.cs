@@ -411,8 +411,8 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
     /// <summary>
     /// gets an object that can be used to synchronize access to the collection.
     /// </summary>
-    /// <returns>null - it is not implemented and never used by the PlcLanguages specific applications</returns>
-    public Object SyncRoot { get { return null; } }
+    /// <returns>the synchronization object of the children collection</returns>
+    public Object SyncRoot { get { return ((ICollection)ChildrenCollection).SyncRoot; } }
 
     /// <summary>
     /// removes the item at a certain position
