@@ -63,14 +63,14 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
       }
       set
       {
-        // Throws if the loaded filter has no InputValue entry, since ToString is called on the
-        // stored value.
-        string content = FilterPropertyContainer.FilterManager.Filter["InputValue"].ToString();
+        // A missing or null InputValue entry counts as null.
+        object storedValue = FilterPropertyContainer.FilterManager.Filter["InputValue"];
+        string content = storedValue == null ? null : storedValue.ToString();
         FilterPropertyContainer.FilterManager.Filter["InputValue"] = value;
 
         // The event fires only when the value really changes, so re-setting the same text does not
         // refresh the grid.
-        if (!(value.Equals(content)))
+        if (!object.Equals(value, content))
         {
           OnPropertyChanged();
         }
