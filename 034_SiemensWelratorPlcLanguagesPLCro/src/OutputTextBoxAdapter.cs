@@ -59,14 +59,15 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
             }
             set
             {
-                // The old value is read before it is overwritten so a change can be detected; the
-                // key "OutputValue" must already exist, as there is no add path here.
-                string helpValue = FilterPropertyContainer.FilterManager.Filter["OutputValue"].ToString();
+                // The old value is read before it is overwritten so a change can be detected; a
+                // missing or null "OutputValue" counts as null.
+                object storedValue = FilterPropertyContainer.FilterManager.Filter["OutputValue"];
+                string helpValue = storedValue == null ? null : storedValue.ToString();
                 FilterPropertyContainer.FilterManager.Filter["OutputValue"] = value;
                 // Compares the new value with the old one's string form, so only a string input
                 // equal to the stored text counts as no change; anything else raises
                 // PropertyChanged.
-                if (!(value.Equals(helpValue)))
+                if (!object.Equals(value, helpValue))
                 {
                     OnPropertyChanged();
                 }
