@@ -66,19 +66,20 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 // "TimerValue".
                 if(FilterPropertyContainer.FilterManager.Filter.ContainsKey("TimerValue"))
                 {
-            	    helpValue = FilterPropertyContainer.FilterManager.Filter["TimerValue"].ToString();
+            	    object storedValue = FilterPropertyContainer.FilterManager.Filter["TimerValue"];
+            	    helpValue = storedValue == null ? null : storedValue.ToString();
                     FilterPropertyContainer.FilterManager.Filter["TimerValue"] = value;
                 }
                 else
                 {
                 	// On first insertion the old value equals the new one, so a string input
                 	// raises no change event.
-                	helpValue = value.ToString();
+                	helpValue = value == null ? null : value.ToString();
                     FilterPropertyContainer.FilterManager.Filter.Add("TimerValue", value);
                 }
                 // Only a string equal to the previous text counts as unchanged; any other input
                 // raises PropertyChanged.
-                if (!(value.Equals(helpValue)))
+                if (!object.Equals(value, helpValue))
                 {
                     OnPropertyChanged();
                 }
