@@ -65,20 +65,21 @@ namespace Siemens.Welrator.PlcLanguages.PLCrossRef
                 // being required up front.
                 if(FilterPropertyContainer.FilterManager.Filter.ContainsKey("CounterValue"))
                 {
-              	    helpValue = FilterPropertyContainer.FilterManager.Filter["CounterValue"].ToString();
+              	    object storedValue = FilterPropertyContainer.FilterManager.Filter["CounterValue"];
+              	    helpValue = storedValue == null ? null : storedValue.ToString();
                     FilterPropertyContainer.FilterManager.Filter["CounterValue"] = value;	
                 }
                 else
                 {
                 	// On first insertion the old value is taken as the new one, so a string input
                 	// raises no change event on that write.
-                	helpValue = value.ToString();
+                	helpValue = value == null ? null : value.ToString();
                     FilterPropertyContainer.FilterManager.Filter.Add("CounterValue", value);
                 }
     
                 // Only a string equal to the previous text counts as unchanged; other inputs raise
                 // PropertyChanged.
-                if (!(value.Equals(helpValue)))
+                if (!object.Equals(value, helpValue))
                 {
                     OnPropertyChanged();
                 }
