@@ -10,13 +10,12 @@ namespace Siemens.Welrator.Lang.CEM.Telemetry.DOL
 	[EventSource(Name = "Siemens-Welrator-Lang-CEM-Telemetry")]
 	internal sealed class CemTelemetryEventSource : EventSource, ICemTelemetryEventSource
 	{
-		static CemTelemetryEventSource s_Instance;
+		static readonly CemTelemetryEventSource s_Instance = new CemTelemetryEventSource();
 
 		/// <summary>
-		/// Lazily created without a lock, so concurrent first calls could construct more than one
-		/// instance.
+		/// Created once with the type, so the name is registered only once per process.
 		/// </summary>
-		internal static ICemTelemetryEventSource Instance => s_Instance ??= new CemTelemetryEventSource();
+		internal static ICemTelemetryEventSource Instance => s_Instance;
 
 		private CemTelemetryEventSource() : base()
 		{ }
