@@ -6,13 +6,9 @@ namespace Siemens.Welrator.Lang.Telemetry.DOL
     [EventSource(Name = "Siemens-Simatic-Lang-Telemetry-SplCommon")]
     internal sealed class CommonSplTelemetryEventSource : EventSource, ICommonSplTelemetryEventSource
     {
-        private static ICommonSplTelemetryEventSource s_Instance;
+        private static readonly ICommonSplTelemetryEventSource s_Instance = new CommonSplTelemetryEventSource();
 
-        /// <summary>
-        /// The lazy singleton is not synchronized, so concurrent first access can create more than
-        /// one instance.
-        /// </summary>
-        public static ICommonSplTelemetryEventSource Instance => s_Instance ?? (s_Instance = new CommonSplTelemetryEventSource());
+        public static ICommonSplTelemetryEventSource Instance => s_Instance;
 
         private CommonSplTelemetryEventSource()
         {
