@@ -1,6 +1,7 @@
 using System;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.SharedServices.Transactions;
 using Start;
 using Xunit;
 
@@ -46,6 +47,21 @@ namespace Tests
         {
             Assert.Throws<ArgumentOutOfRangeException>(() =>
                 new TemplateParameter(1, 0, new string('n', 129), TemplatePos.Source, TemplateType.Type, true));
+        }
+
+        [Fact]
+        public void ACommitAfterACallbackThrewStillRunsItsCallbacks()
+        {
+            var manager = new SplTransactionManager();
+            ISplTransaction failing = manager.OpenTransaction();
+            manager.NotifyAtEndOfTransaction(_ => throw new InvalidOperationException(), null);
+            Assert.Throws<InvalidOperationException>(() => failing.Commit());
+
+            bool heard = false;
+            ISplTransaction next = manager.OpenTransaction();
+            manager.NotifyAtEndOfTransaction(_ => heard = true, null);
+            next.Commit();
+            Assert.True(heard);
         }
     }
 }
