@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.SharedServices.Transactions;
+using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.FwData;
 using Start;
 using Xunit;
 
@@ -62,6 +66,22 @@ namespace Tests
             manager.NotifyAtEndOfTransaction(_ => heard = true, null);
             next.Commit();
             Assert.True(heard);
+        }
+
+        [Fact]
+        public void PipListOfASynchronousCycleOBComesBackWholeFromItsBlob()
+        {
+            CoreBlob blob = OBEventUtilities.InitializeBinaryBlobFromPipList(new List<uint> { 1, 65535 });
+
+            Assert.Equal(new uint[] { 1, 65535 }, OBEventUtilities.GetPipListFromBinaryBlob(blob));
+            Assert.Empty(OBEventUtilities.GetPipListFromBinaryBlob(new CoreBlob()));
+        }
+
+        [Fact]
+        public void ReplacingIgnoringCaseWhereTheTextNoLongerMatchesKeepsTheText()
+        {
+            Assert.Equal("Start Pump end", FindReplaceStringHelper.Replace(6, "Start MOTOR end", "motor", "Pump", false));
+            Assert.Equal("Start Valve end", FindReplaceStringHelper.Replace(6, "Start Valve end", "motor", "Pump", false));
         }
     }
 }
