@@ -68,9 +68,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus
                 return 1;
             }
 
-            // An empty path means the ordering uses the name only. Otherwise the path comes first
-            // and the name breaks ties, e.g. "a/b" sorts before "a/c" regardless of name.
-            if (string.IsNullOrEmpty(m_Path))
+            // When both paths are empty the ordering uses the name only. Otherwise the path comes
+            // first and the name breaks ties, e.g. "a/b" sorts before "a/c" regardless of name.
+            if (string.IsNullOrEmpty(m_Path) && string.IsNullOrEmpty(docId.m_Path))
             {
                 return string.Compare(m_DocumentName, docId.m_DocumentName, StringComparison.Ordinal);
             }
