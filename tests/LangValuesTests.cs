@@ -1,4 +1,7 @@
 using System;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
+using Siemens.Welrator.Lang.ValueFormatting;
+using Siemens.Welrator.PlcLanguages.TypeSystem;
 using Start;
 using Xunit;
 
@@ -39,6 +42,17 @@ namespace Tests
 
             Assert.Contains("  Signed: 16#12", result);
             Assert.Contains("  Bin: 16#12", result);
+        }
+
+        [Fact]
+        public void OperandTypeReaderReadsAPointersAddressAndADateInTheControllersOrder()
+        {
+            var reader = new OperandTypeReader(new ByteBufferValueReader(new byte[] { 0x00, 0x0A, 0x84, 0x00, 0x00, 0x10, 0x00, 0x05, 0x00, 0x07 }, Endianness.BigEndian));
+
+            S7Pointer pointer = reader.ReadPointer();
+            Assert.Equal("10 84000010", $"{pointer.DbNumber} {pointer.Ptr:X8}");
+            Assert.Equal(5, reader.Read<int>(TypeClass.DATE));
+            Assert.Equal(7, reader.ReadInt());
         }
 
         [Fact]
