@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Text;
+using Siemens.Welrator.PlcLanguages.Utilities.XmlUtilities;
 using Start;
 using Xunit;
 
@@ -33,6 +36,13 @@ namespace Tests
         public void NvtReadJobKeepsATypeWithoutDefaultValueAndWithoutAccessUnset()
         {
             Assert.Equal(string.Join(Environment.NewLine, "Color (ProgramGlobal, ref 0)", "type: WORD, type id 4, access Unknown", "default value: none"), Host.Run("nvt-read", "<Ident Name=\"Color\" Scope=\"Global\"><Access><NamedValueType Type=\"Word\" TypeRId=\"4\"/></Access></Ident>"));
+        }
+
+        [Fact]
+        public void LibraryXmlHashCheckRejectsAnUnsignedDocumentAndAcceptsASignedOne()
+        {
+            Assert.False(XmlHashing.VerifyXmlStreamHash(new MemoryStream(Encoding.UTF8.GetBytes("<a><b/></a>")), out _));
+            Assert.True(XmlHashing.VerifyXmlStreamHash(new MemoryStream(Encoding.UTF8.GetBytes(XmlHashing.HashXmlString("<a><b/></a>"))), out _));
         }
 
         [Fact]
