@@ -129,8 +129,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		}
 
 		/// <summary>
-		/// February is overwritten per call for leap years; the trailing 365 stops the month loop.
-		/// The shared array is not guarded against concurrent calls.
+		/// February is overwritten in a per-call copy for leap years; the trailing 365 stops the
+		/// month loop. The shared array is never changed.
 		/// </summary>
 		static readonly int[] s_DaysInMonth = {31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31, 365};
 
@@ -160,15 +160,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			totalDays -= prevYearDays;
 
+			int[] daysInMonth = (int[])s_DaysInMonth.Clone();
 			if (IsLeap(year))
-				s_DaysInMonth[1] = 29;
+				daysInMonth[1] = 29;
 			else
-				s_DaysInMonth[1] = 28;
+				daysInMonth[1] = 28;
 
 			// Subtracts month lengths until the remainder fits; month ends zero-based and is then
 			// made one-based.
-			for (month = 0; totalDays >= s_DaysInMonth[month];
-				totalDays -= s_DaysInMonth[month], month ++)
+			for (month = 0; totalDays >= daysInMonth[month];
+				totalDays -= daysInMonth[month], month ++)
 				;
 			month ++; day = totalDays + 1;
 		}
@@ -183,17 +184,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			// detect leap year i.e. 366 days
 			bool isLeapYear = IsLeap(year);  
+			int[] daysInMonth = (int[])s_DaysInMonth.Clone();
 			if( isLeapYear )
-				s_DaysInMonth[1] = 29; //import for latter calculations
+				daysInMonth[1] = 29; //import for latter calculations
 			else
-				s_DaysInMonth[1] = 28;
+				daysInMonth[1] = 28;
 		
 			if (year < baseYear ) return 1;
 
 			month--;
 			if (month<0 || month>11) return 2;
 
-			if (day<1 || day>s_DaysInMonth[month]) return 3;
+			if (day<1 || day>daysInMonth[month]) return 3;
 			day--;
 
 			totalDays  = PrevYearDays(year, baseYear);
