@@ -357,9 +357,9 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData
             if (depth < 0)
                 return false;
 
-            // Equal depth reports success but leaves relativeMId as Invalid without comparing ids.
+            // Equal depth leaves relativeMId as Invalid and reports success only for the same ids.
             if (depth == 0)
-                return true;
+                return rootMId.StartsWithIdPath(cutPrefix);
 
             if (!rootMId.StartsWithIdPath(cutPrefix))
                 return false;
