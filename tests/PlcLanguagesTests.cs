@@ -19,6 +19,8 @@ namespace Tests
         [InlineData("GermanAbsOperand", "MW 1__0", "no match")]
         [InlineData("InternationalToken", "A I0.1 (* x *)", "\"A\" at 0 Identifier=A Ident=A\n\" \" at 1 Whitespace= \n\"I0.1\" at 2 AbsoluteOperand=I0.1 Byte=0 InternationalRangeBit=I Bit=1\n\" \" at 6 Whitespace= \n\"(* x *)\" at 7 CommentBlock=(* x *) NESTED= x ")]
         [InlineData("GermanToken", "(* a (* b *)", "\"(\" at 0 Operation=(\n\"*\" at 1 Operation=*\n\" \" at 2 Whitespace= \n\"a\" at 3 Identifier=a Ident=a\n\" \" at 4 Whitespace= \n\"(* b *)\" at 5 CommentBlock=(* b *) NESTED= b ")]
+        [InlineData("GraphActionListRegex", "LT#1.5S", "\"LT#1.5S\" at 0 Identifier=LT#1.5S Seconds=1 SFrac=5 LTime=LT")]
+        [InlineData("GraphActionListRegex", "P#\"a\nb\"", "\"P#\"a\" at 0 Identifier=P#\"a\n\"\n\" at 4 NewLine=\n\n\"b\"\" at 5 Identifier=b\"")]
         public void RegexJobPrintsEachMatchWithItsNamedGroups(string regex, string text, string expected)
         {
             Assert.Equal(expected.Replace("\n", Environment.NewLine), Host.Run("regex", regex, text));
