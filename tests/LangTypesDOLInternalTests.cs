@@ -45,6 +45,7 @@ namespace Tests
                 "String[254]: String, length 254", "String[255]: no string type", "Stringx: no string type"),
                 Host.Run("string-type", "WString [16382]", "string", "String[254]", "String[255]", "Stringx"));
             Assert.Equal(StringKind.None, SplStringTypeUtilities.Instance.TryExtractStringDataFromName("WString[16383]").Kind);
+            Assert.Equal(StringKind.None, SplStringTypeUtilities.Instance.TryExtractStringDataFromName("String[10]abc").Kind);
         }
 
         [Fact]
