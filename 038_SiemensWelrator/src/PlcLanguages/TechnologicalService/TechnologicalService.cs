@@ -316,7 +316,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
             {
                 if (globalSearchSupportingSubType.StartsWith("DB."))
                 {
-                    var instanceFbSubType = globalSearchSupportingSubType.Replace("DB.", "FB.");
+                    var instanceFbSubType = "FB." + globalSearchSupportingSubType.Substring(3);
                     if (globalSearchSupportingSubTypes.Contains(instanceFbSubType) == false && this.TechServiceMeta.CommandObjectTypes.TryGetHasMultiInstanceSupport("Siemens.Welrator.Lang.Model.Blocks.TechnologicalDataBlockData." + globalSearchSupportingSubType, out var multiInstanceSupported))
                     {
                         globalSearchSupportingSubTypesNames.Add(instanceFbSubType);
@@ -404,7 +404,7 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService
                 // FB subtypes are looked up under the matching instance DB subtype. For example,
                 // "FB.Name" becomes "DB.Name", so an FB and its instance DB resolve to the same
                 // service, editor and multi-instance entry.
-                subType = subType.Replace("FB.", "DB."); //Get same service as for the corresponding instance DB.
+                subType = "DB." + subType.Substring(3); //Get same service as for the corresponding instance DB.
             }
 
             return subType;
