@@ -390,7 +390,7 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
             if ((subType.StartsWith("FB.TO.", StringComparison.Ordinal) || subType.StartsWith("DB.TO.", StringComparison.Ordinal)) 
                 && ((block as IBusinessLogicObject).CoreObject.Context as IDlc)?.WorkingContext.DlcManager.Load("Siemens.Welrator.PlcLanguages.TechnologicalService.TechnologicalService") as ITechnologicalService is ITechnologicalService technologicalService)
             {
-                return technologicalService.HasMultiInstanceSupport(subType.Replace("FB.", "DB."));
+                return technologicalService.HasMultiInstanceSupport("DB." + subType.Substring(3));
             }
             return false;
         }
