@@ -180,12 +180,11 @@ namespace Siemens.Welrator.Tech.MultiInstanceSupport.DOL
         BlockClass IIECPLObject.Blocktype { get { return BlockClass.DB; } }
 
         /// <summary>
-        /// Reports the proxied object's subtype with every "FB." turned into "DB.", so an "FB.X"
-        /// subtype reads as "DB.X" and matches the DB block type reported above. Replace changes
-        /// all occurrences, not just a leading prefix, and a null SubType throws
-        /// NullReferenceException here.
+        /// Reports the proxied object's subtype with a leading "FB." turned into "DB.", so an "FB.X"
+        /// subtype reads as "DB.X" and matches the DB block type reported above. A null SubType
+        /// throws NullReferenceException here.
         /// </summary>
-        string IIECPLObject.Subtype { get { return this.TOProxyDOL.SubType.Replace("FB.","DB."); } }
+        string IIECPLObject.Subtype { get { var subType = this.TOProxyDOL.SubType; return subType.StartsWith("FB.") ? "DB." + subType.Substring(3) : subType; } }
 
         int IIECPLObject.Number { get { throw new NotSupportedException(); } }
         bool IIECPLObject.AutoNumber { get { throw new NotSupportedException(); } set { throw new NotSupportedException(); } }
