@@ -43,6 +43,13 @@ namespace Tests
         }
 
         [Fact]
+        public void ToProxiesJobReadsANameWithALetterBeyondAsciiFromAProxyOfTheOlderVersionUnchanged()
+        {
+            Assert.Contains("  Ģirts: subtype FB.TO.SpeedAxis, version: Outdated (0.1), access path: Ģirts, member: none",
+                Host.Run("to-proxies", "Motor", "Ģirts=FB.TO.SpeedAxis@0.1"));
+        }
+
+        [Fact]
         public void ToProxiesJobMakesAFunctionBlockOfTheSubtypeFBWhereNoneIsGiven()
         {
             Assert.Contains("create hooks of Motor: registered hook applied False, TO proxies 0", Host.Run("to-proxies", "Motor"));
