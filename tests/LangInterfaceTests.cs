@@ -29,5 +29,17 @@ namespace Tests
             Assert.Contains("NAME[:disabled]", Assert.Throws<ArgumentException>(() => Host.Run("sw-targets", "PLC_1:off")).Message);
             Assert.Throws<ArgumentException>(() => Host.Run("sw-targets"));
         }
+
+        [Fact]
+        public void ObTypesParserKeepsEveryDefaultObTypeOfTheDescription()
+        {
+            const string ob = "<OBType><TypeName>{0}</TypeName><DisplayName>Cycle</DisplayName><Cardinality>1</Cardinality><MaxInstances maxinst=\"1\"/><Numbers><Range min=\"{1}\" max=\"{1}\"/></Numbers></OBType>";
+            string xml = "<OBTypes><DefaultOBTypes><DefaultOBType><DisplayName>First</DisplayName><TypeName>A</TypeName></DefaultOBType>"
+                + "<DefaultOBType><DisplayName>Second</DisplayName><TypeName>B</TypeName></DefaultOBType></DefaultOBTypes>"
+                + string.Format(ob, "A", 1) + string.Format(ob, "B", 2) + "</OBTypes>";
+            var obTypes = new Siemens.Welrator.PlcLanguages.BlockLogic.PlusObTypesXmlParser().Parse(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
+            Assert.Equal("A", obTypes.GetOBTypeByDisplayName("First").TypeName);
+            Assert.Equal("B", obTypes.GetOBTypeByDisplayName("Second")?.TypeName);
+        }
     }
 }
