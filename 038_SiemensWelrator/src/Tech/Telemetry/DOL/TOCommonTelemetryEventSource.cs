@@ -12,12 +12,11 @@ namespace Siemens.Welrator.Tech.Telemetry.DOL
     [EventSource(Name = "Siemens-Welrator-Tech-Telemetry-TOCommon")]
     public sealed class TOCommonTelemetryEventSource : EventSource
     {
-        private static TOCommonTelemetryEventSource s_Instance;
+        private static readonly TOCommonTelemetryEventSource s_Instance = new TOCommonTelemetryEventSource();
 
         public static TOCommonTelemetryEventSource Instance
         {
-            // Lazily created on first access; this getter takes no lock.
-            get { return s_Instance ?? (s_Instance = new TOCommonTelemetryEventSource()); }
+            get { return s_Instance; }
         }
 
         [NonEvent]
