@@ -16,11 +16,9 @@ namespace Siemens.Welrator.PlcLanguages.TechnologicalService.Logging
     private const string c_EventSourceName = "Siemens-Simatic-PlcLanguages-TechnologicalService-OnCreateTO";
     private const string c_NullReferenceEventData = "NULL-REFERENCE-EVENTDATA";
 
-    private static TOLoggingEventSource s_Instance;
-    /// <summary>
-    /// The lazy creation is not locked, so concurrent first calls can construct two sources.
-    /// </summary>
-    public static TOLoggingEventSource Instance => s_Instance ?? (s_Instance = new TOLoggingEventSource());
+    private static readonly TOLoggingEventSource s_Instance = new TOLoggingEventSource();
+
+    public static TOLoggingEventSource Instance => s_Instance;
 
 
     private TOLoggingEventSource()
