@@ -158,6 +158,14 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 
                     // RecreateMissingIdentIfNeccessary may have set RefId to 0, and the check at
                     // the top of the loop does not run again.
+                    if (storageLine.RefId == 0)
+                    {
+                        if (storageLine.Dirty)
+                        {
+                            ret.Add(storageLine.UId);
+                        }
+                        continue;
+                    }
                     var ident = identAccess.Get(storageLine.RefId);
                     if (ident == null)
                     {
@@ -532,7 +540,7 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
                 }
 
                 // TIAPLCLANG-4090: save display string for peripheral ident from modified VAL-line
-                var forcedSymString = string.IsNullOrEmpty(symString) ? symString : storage.DisplayAddressString;
+                var forcedSymString = string.IsNullOrEmpty(symString) ? storage.DisplayAddressString : symString;
 
                 // store original display string value from system constant
                 if (!string.IsNullOrEmpty(access.Display()))
