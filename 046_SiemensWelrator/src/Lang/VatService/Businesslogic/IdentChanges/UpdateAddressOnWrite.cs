@@ -228,8 +228,8 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
             
             // Both texts are lowered with the invariant culture so the comparisons below ignore
             // case.
-            string addressWithoutProperty = Line.DisplayAddressString.ToLower(CultureInfo.InvariantCulture);
-            string addressWithProperty = Line.DisplayTagString.ToLower(CultureInfo.InvariantCulture);
+            string addressWithoutProperty = (Line.DisplayAddressString ?? string.Empty).ToLower(CultureInfo.InvariantCulture);
+            string addressWithProperty = (Line.DisplayTagString ?? string.Empty).ToLower(CultureInfo.InvariantCulture);
 
             // A merge must resolve its target. Without it the line cannot be redirected, so the
             // handler throws.
