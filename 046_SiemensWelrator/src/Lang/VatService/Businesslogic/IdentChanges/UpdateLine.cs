@@ -49,6 +49,8 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.IdentChanges
 
             if (userValueCanHandleDeleted)
                 UpdateUserValue.PrepareDeleted(refId);
+
+            UpdateUserValue.PrepareBecauseOperandChanged(addressCanHandleDeleted);
         }
 
         public void PrepareMerged(MergedIdents mergedIdents)
