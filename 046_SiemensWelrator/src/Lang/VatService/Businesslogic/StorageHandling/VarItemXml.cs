@@ -99,9 +99,10 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
         {
             IVarItemAttributes myAttribSet = m_VarItemData.GetAttributeSet<IVarItemAttributes>();
 
-            // An empty blob yields a new empty list, and the cached row list is left as it was.
+            // An empty blob yields a new empty list, and the cached row list is emptied as well.
             if (myAttribSet.ItemData.Length == 0)
             {                
+                m_VarLineStorages = new List<IVarLineStorage>();
                 return new List<IVarLineStorage>();
             }
 
