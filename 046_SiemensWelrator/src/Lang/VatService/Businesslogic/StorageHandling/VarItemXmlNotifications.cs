@@ -10,6 +10,8 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling {
     private NotificationId m_WriteVarItemDataNotificationId = NotificationId.InvalidId;
     private NotificationId m_UpdateBLVarItemDataParentNotificationId = NotificationId.InvalidId;
     private NotificationId m_WriteVarItemDataParentNotificationId = NotificationId.InvalidId;
+    private ICoreObject m_WriteVarItemDataParent;
+    private ICoreObject m_UpdateBLVarItemDataParent;
     Func<int, IVarLineStorage> m_GetStorageByUIdFunc;
     Action<SortedList<int, IVarLineStorage>, IList<IVarLineStorage>> m_UpdateCollectionAction;
     Func<ICoreObject, IVarItemXml> m_GetVarItemXmlFunc;
@@ -86,8 +88,8 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling {
     event CollectionChanged m_CollectionChangedUpdateBL;
 
     private void SignInAttributesChangedNotifications(NotificationType notificationType) {
-      // The parent is looked up on every call rather than stored, so sign-in and sign-out use
-      // whatever the parent is at that moment.
+      // The parent is looked up at sign-in and the one signed in on is stored, so sign-out
+      // releases the same object even if the parent has changed since.
       ICoreObject varItemDataParent = m_VarItemData.GetParent();
 
       // One subscription per notification kind is shared by both events of that kind; the
@@ -98,18 +100,18 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling {
         // The parent is watched as well because line comments are read from the parent under the
         // "LineComments" attribute, while line data lives on the item itself.
         m_WriteVarItemDataParentNotificationId = NotificationSupport.SignInNotificationsFor(varItemDataParent, notificationType, ModelChangeTypes. AttributesChanged, OnAttributeChanged);
+        m_WriteVarItemDataParent = varItemDataParent;
       }
       
       if(notificationType == NotificationType.UpdateBackground &&
          m_UpdateVarItemDataBLNotificationId == NotificationId.InvalidId) {
         m_UpdateVarItemDataBLNotificationId = NotificationSupport.SignInNotificationsFor(m_VarItemData, notificationType, ModelChangeTypes.AttributesChanged, OnAttributeChanged);
         m_UpdateBLVarItemDataParentNotificationId = NotificationSupport.SignInNotificationsFor(varItemDataParent, notificationType, ModelChangeTypes.AttributesChanged, OnAttributeChanged);
+        m_UpdateBLVarItemDataParent = varItemDataParent;
       }
     }
 
     private void SignOutAttributesChangedNotifications(NotificationType notificationType) {
-      ICoreObject varItemDataParent = m_VarItemData.GetParent();
-
       // Sign-out runs only when both handlers of this kind are gone, so the remove accessors must
       // detach the handler before calling here; reversing that order would keep the subscription
       // alive after the last listener left.
@@ -132,15 +134,17 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling {
       if (notificationType == NotificationType.Write &&
           m_CollectionChangedWrite == null && m_VarLineXmlDataChangedWrite == null &&
           m_WriteVarItemDataParentNotificationId != NotificationId.InvalidId) {
-        NotificationSupport.SignOutNotificationsFor(varItemDataParent, m_WriteVarItemDataParentNotificationId);
+        NotificationSupport.SignOutNotificationsFor(m_WriteVarItemDataParent, m_WriteVarItemDataParentNotificationId);
         m_WriteVarItemDataParentNotificationId = NotificationId.InvalidId;
+        m_WriteVarItemDataParent = null;
       }
 
       if (notificationType == NotificationType.UpdateBackground &&
         m_CollectionChangedUpdateBL == null && m_VarLineXmlDataChangedUpdateBL == null &&
         m_UpdateBLVarItemDataParentNotificationId != NotificationId.InvalidId) {
-        NotificationSupport.SignOutNotificationsFor(varItemDataParent, m_UpdateBLVarItemDataParentNotificationId);
+        NotificationSupport.SignOutNotificationsFor(m_UpdateBLVarItemDataParent, m_UpdateBLVarItemDataParentNotificationId);
         m_UpdateBLVarItemDataParentNotificationId = NotificationId.InvalidId;
+        m_UpdateBLVarItemDataParent = null;
       }
     }
 
