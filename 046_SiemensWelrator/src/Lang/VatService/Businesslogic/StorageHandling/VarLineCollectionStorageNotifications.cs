@@ -331,9 +331,15 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
 			if (addedVarItemDataList != null && addedVarItemDataList.Count > 0)
 			{
 				IList<ICoreObject> values = addedVarItemDataList.Values;
-				// Added items are hooked for both types, which lazily creates both tracking lists.
-				this.SubscribeVarItemDataNotifications(NotificationType.WriteNotification, values);
-				this.SubscribeVarItemDataNotifications(NotificationType.UpdateBLNotification, values);
+				// Added items are hooked only for the types that have a listener registered.
+				if (!NotificationId.InvalidId.Equals(this.m_WriteNotificationId))
+				{
+					this.SubscribeVarItemDataNotifications(NotificationType.WriteNotification, values);
+				}
+				if (!NotificationId.InvalidId.Equals(this.m_UpdateBLNotificationId))
+				{
+					this.SubscribeVarItemDataNotifications(NotificationType.UpdateBLNotification, values);
+				}
 			}
 		}
 
