@@ -186,12 +186,12 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.StorageHandling
                 if (triggerNameAttributeString != null) changedAttributeNames.Add(triggerNameAttributeString);
             }
             
-            if (CheckedIntention != currStorage.CheckedIntention)
+            if (CheckedIntention != currStorage.CheckedIntention || HasCheckedCollision != currStorage.HasCheckedCollision)
             {
                 m_CheckedIntention = currStorage.CheckedIntention;
 
-                // The collision flag is copied only when CheckedIntention also changed; a change
-                // in the collision flag alone is not taken over.
+                // The collision flag is copied whenever it differs; it is reported together with
+                // CheckedIntention.
                 if (HasCheckedCollision != currStorage.HasCheckedCollision)
                 {
                     m_HasCheckedCollision = currStorage.HasCheckedCollision;
