@@ -132,10 +132,9 @@ namespace Siemens.Welrator.Lang.VatService.Businesslogic.TextBrowsables
       if (otherCb == null)
         return 1;
 
-      // Comments of different tables always compare as 1 in both directions, so no ordering exists
-      // across tables.
+      // Comments of different tables are ordered by their tables.
       if (VarTableStorage.CompareTo(otherCb.VarTableStorage) != 0)
-        return 1;
+        return VarTableStorage.CompareTo(otherCb.VarTableStorage);
 
       // UIds are compared as strings, so 10 sorts before 9.
       int ret = string.Compare(VarLineStorage.UId.ToString(), otherCb.VarLineStorage.UId.ToString(), StringComparison.Ordinal);
