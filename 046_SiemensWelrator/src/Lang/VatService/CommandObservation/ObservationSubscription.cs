@@ -105,6 +105,10 @@ namespace Siemens.Welrator.Lang.VatService.CommandObservation
                 commands = new ICommand[] {eventArgs.RootCommand};
             }
             
+            if (commands == null)
+            {
+                return null;
+            }
             return FilterCommands(commands);
         }
 
