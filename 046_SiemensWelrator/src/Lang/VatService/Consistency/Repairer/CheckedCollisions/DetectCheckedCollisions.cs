@@ -84,6 +84,17 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer.CheckedCollision
                 using (var debugDevice = DebugService.GetDevice(ObjectToRepair.ControllerTarget))
                 {
                     var collisionDetected = DetectCollisions(checkForCollisions, identAccess, debugDevice);
+                    foreach (var collisionList in collisionDetected)
+                    {
+                        if (collisionList.Value.Count > 0)
+                        {
+                            Logger.LogMessage($"Checked collisions detected for trigger {collisionList.Key}.{Environment.NewLine}");
+                            if (!andRepair)
+                            {
+                                isCheckOk = false;
+                            }
+                        }
+                    }
                     if (andRepair)
                     {
                         foreach (var collisionList in collisionDetected)
