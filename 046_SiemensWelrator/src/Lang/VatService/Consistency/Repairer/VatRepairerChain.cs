@@ -57,9 +57,11 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer
 
             foreach (var repairer in m_Repairers)
             {
-                // Only the message of the last repairer run is returned. An empty chain yields
+                // The messages of all repairers run are concatenated. An empty chain yields
                 // null and true.
-                if (!repairer.Repair(out message))
+                bool repaired = repairer.Repair(out var repairMessage);
+                message = message == null ? repairMessage : message + repairMessage;
+                if (!repaired)
                 {
                     return false;
                 }
