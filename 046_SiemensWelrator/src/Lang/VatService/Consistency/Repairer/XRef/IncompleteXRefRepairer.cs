@@ -344,9 +344,8 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer.XRef
                 {
                     LogHeader();
                 }
-                // AppendLine comes before the ref id, so each ref id starts the next line and the
-                // last entry ends without a line break.
-                m_Builder.Append(reason).Append(" Line UID:").Append(uid).Append(" Line No:").Append(lineNo).AppendLine(" Ident RefId:").Append(refId);
+                // AppendLine comes after the ref id, so each entry ends with its own line break.
+                m_Builder.Append(reason).Append(" Line UID:").Append(uid).Append(" Line No:").Append(lineNo).Append(" Ident RefId:").Append(refId).AppendLine();
             }
 
             /// <summary>
