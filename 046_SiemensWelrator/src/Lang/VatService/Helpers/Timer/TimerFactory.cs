@@ -62,6 +62,14 @@ using Siemens.Automation.Basics.Online;
             /// Mirrors whether m_Timer is set. It is cleared together with it in Stop.
             /// </summary>
             private bool m_Enabled;
+            /// <summary>
+            /// Guards the timer state against concurrent access from callers and timer callbacks.
+            /// </summary>
+            private readonly object m_Lock = new object();
+            /// <summary>
+            /// Identifies the current start; a callback whose state differs belongs to an earlier start.
+            /// </summary>
+            private Tuple<object> m_State;
             
             #region ISingleShotThreadingTimer Members
 
@@ -70,7 +78,10 @@ using Siemens.Automation.Basics.Online;
             {
                 get
                 {
-                    return m_Enabled;
+                    lock (m_Lock)
+                    {
+                        return m_Enabled;
+                    }
                 }
             }
 
@@ -80,31 +91,39 @@ using Siemens.Automation.Basics.Online;
             /// <inheritdoc/>
             public void Start(long period, object cookie)
             {
-                if (m_Timer is null)
+                lock (m_Lock)
                 {
-                    m_Enabled = true;
-                    // The due time is the period, and the infinite repeat interval makes the timer
-                    // fire once. The cookie is handed back to the callback.
-                    m_Timer = new System.Threading.Timer(OnTimerExpired, cookie, period, System.Threading.Timeout.Infinite);
-                }
-                else
-                {
-                    // A running timer must be stopped before it is started again.
-                    // AsyncSingleshotTimer always calls Stop before restarting.
-                    throw new InvalidOperationException("the timer is already started!");
+                    if (m_Timer is null)
+                    {
+                        m_Enabled = true;
+                        // The due time is the period, and the infinite repeat interval makes the timer
+                        // fire once. The cookie is handed back to the callback.
+                        m_State = Tuple.Create(cookie);
+                        m_Timer = new System.Threading.Timer(OnTimerExpired, m_State, period, System.Threading.Timeout.Infinite);
+                    }
+                    else
+                    {
+                        // A running timer must be stopped before it is started again.
+                        // AsyncSingleshotTimer always calls Stop before restarting.
+                        throw new InvalidOperationException("the timer is already started!");
+                    }
                 }
             }
 
             /// <inheritdoc/>
             public void Stop()
             {
-                if (m_Timer != null)
+                lock (m_Lock)
                 {
-                    // A callback that has already been queued may still run after Dispose. The
-                    // cookie checks in the callers discard it.
-                    m_Timer.Dispose();
-                    m_Timer = null;
-                    m_Enabled = false;
+                    m_State = null;
+                    if (m_Timer != null)
+                    {
+                        // A callback that has already been queued may still run after Dispose. The
+                        // state check in OnTimerExpired discards it.
+                        m_Timer.Dispose();
+                        m_Timer = null;
+                        m_Enabled = false;
+                    }
                 }
             }
 
@@ -117,12 +136,21 @@ using Siemens.Automation.Basics.Online;
             {
                 // Stopping first puts the timer back in its initial state, so handlers can call
                 // Start without getting the exception above.
-                Stop();
+                var state = (Tuple<object>)cookie;
+                lock (m_Lock)
+                {
+                    if (!ReferenceEquals(state, m_State))
+                    {
+                        return;
+                    }
+
+                    Stop();
+                }
 
                 // The handler list is copied so that a concurrent unsubscribe cannot null it
                 // between the check and the invoke.
                 var callback = Expired;
-                callback?.Invoke(cookie);
+                callback?.Invoke(state.Item1);
             }
 
             #region IDisposable Members
