@@ -127,18 +127,19 @@ namespace Siemens.Welrator.Lang.VatService.Jobs
         private string GetTableNames(IEnumerable<IVarTable> tables)
         {
             var tableNames = string.Empty;
+            var addedNames = new HashSet<string>();
 
             if (tables != null)
             {
                 foreach (var table in tables)
                 {
-                    if (!string.IsNullOrEmpty(tableNames))
+                    if (addedNames.Add(table.Name))
                     {
-                        tableNames += ", ";
-                    }
+                        if (!string.IsNullOrEmpty(tableNames))
+                        {
+                            tableNames += ", ";
+                        }
 
-                    if (!tableNames.Contains(table.Name))
-                    {
                         tableNames += table.Name;
                     }
                 }
