@@ -135,8 +135,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AccessControl
         }
       }
 
-      // Autofill needs authorization only if every changed attribute needs it. A single
-      // display-only attribute exempts the whole fill.
+      // Autofill needs authorization if any changed attribute needs it. A fill of only
+      // display-only attributes is exempt.
       if (command.CommandID == "DomainGrid.AutoFillEnd")
       {
         if (AutoFillCommandAuthorizationHelper.ChangedAttributes == null)
@@ -144,12 +144,18 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AccessControl
           return false;
         }
 
+        var anyAttributeMustBeAuthorized = false;
         foreach (var attribute in AutoFillCommandAuthorizationHelper.ChangedAttributes)
         {
-          if (!PropertyMustBeAuthorized(attribute))
+          if (PropertyMustBeAuthorized(attribute))
           {
-            return false;
+            anyAttributeMustBeAuthorized = true;
           }
+        }
+
+        if (!anyAttributeMustBeAuthorized)
+        {
+          return false;
         }
       }
 
@@ -247,8 +253,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AccessControl
     }
 
     /// <summary>
-    /// Adding a line after its table was already added as a whole replaces the null with a line
-    /// list, so the entry narrows to those lines. A duplicate line is stored once.
+    /// A table added as a whole keeps its null entry, whether its lines come before or after it.
+    /// A duplicate line is stored once.
     /// </summary>
     private static void AddToInflunecedTablesList(IEnumerable<object> objects, Dictionary<ICoreObject, List<IVarLineStorage>> influencedObjects)
     {
@@ -264,22 +270,19 @@ namespace Siemens.Welrator.PlcLanguages.VatService.AccessControl
         IVarLineStorage lineStorage = obj as IVarLineStorage;
         if (varTable != null && varTable.IsTypeOf(VarTableData.FullName))
         {
-          if (!influencedObjects.ContainsKey(varTable))
-          {
-            influencedObjects.Add(varTable, null);
-          }
+          influencedObjects[varTable] = null;
         }
         else if (lineStorage != null)
         {
           treeOwner = lineStorage.GetParent();
           if (!influencedObjects.ContainsKey(treeOwner))
           {
-            influencedObjects.Add(treeOwner, null);
+            influencedObjects.Add(treeOwner, new List<IVarLineStorage>());
           }
 
           if (influencedObjects[treeOwner] == null)
           {
-            influencedObjects[treeOwner] = new List<IVarLineStorage>();
+            continue;
           }
 
           if (!influencedObjects[treeOwner].Contains(lineStorage))
