@@ -160,8 +160,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ApplicationServices.TagCommen
         m_CommentProperty = LoadProperty();
       }
 
-      if (m_CommentProperty == null)
+      if (m_CommentProperty?.PropertyAdapter == null)
       {
+        m_CommentProperty = null;
         return;
       }
 
