@@ -119,12 +119,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.DisplayAttribut
                     break;
 
                 default:
-                    // When both flags are true the id stays 0, yet the method still returns true.
+                    // Any other combination of the flags falls back to the 1xxx id.
                     if (checkedUserIntention && !checkedForJob)
                     {
                         modifyValueAttributId = 3054;
                     }
-                    else if (!checkedUserIntention)
+                    else
                     {
                         modifyValueAttributId = 1008;
                     }
