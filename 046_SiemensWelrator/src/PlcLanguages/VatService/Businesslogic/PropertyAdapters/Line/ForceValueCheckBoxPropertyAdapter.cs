@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
         {
           // When the address cannot be forced, specific causes are checked in order: unsupported
           // operands on the AS400, then failsafe outputs, then a generic user-intention error.
-          if (address.IsProcessImageInputOnAs400 || address.IsProcessImageOutputOnAs400 || address.IsMemoryOperandOnAs400 || address.IsMemoryOperand)
+          if (address.IsProcessImageInputOnAs400 || address.IsProcessImageOutputOnAs400 || address.IsMemoryOperandOnAs400)
           {
             errorState = ErrorState.Error;
             errorDesription = VatService.GetMultiLanguageString("Tooltip.PLC400InvalidForceOperand",
