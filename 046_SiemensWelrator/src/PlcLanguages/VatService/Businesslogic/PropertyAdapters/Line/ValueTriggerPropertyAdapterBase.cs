@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
 
       ErrorState errorState = ErrorState.NoError;
       MultiLanguageString errorDesc = string.Empty;
-      long errorAttributeId = VatAttributeStates.ModifyTrigger.Default;
+      long errorAttributeId = this.GetDefaultAttributeId();
 
       return new VatErrorInfo(errorState, errorDesc, errorAttributeId);
     }
@@ -84,7 +84,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
       // null.
       if (!this.TypeConverter.CanConvertFrom(typeContext, inputValue.GetType()))
       {
-        return new VatErrorInfo(ErrorState.Error, string.Empty, VatAttributeStates.MonitorTrigger.Default);
+        return new VatErrorInfo(ErrorState.Error, string.Empty, this.GetDefaultAttributeId());
       }
 
       VatTriggerConversionHelper conversionHelper = ((VatTriggerTypeConverter)this.TypeConverter).TriggerConversionHelper;
@@ -103,10 +103,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
       // An input that does not map to a trigger abbreviation is an error.
       if (string.IsNullOrEmpty(abbreviation))
       {
-        return new VatErrorInfo(ErrorState.Error, string.Empty, VatAttributeStates.MonitorTrigger.Default);
+        return new VatErrorInfo(ErrorState.Error, string.Empty, this.GetDefaultAttributeId());
       }
 
-      return new VatErrorInfo(ErrorState.NoError, string.Empty, VatAttributeStates.MonitorTrigger.Default);
+      return new VatErrorInfo(ErrorState.NoError, string.Empty, this.GetDefaultAttributeId());
     }
 
     /// <summary>
