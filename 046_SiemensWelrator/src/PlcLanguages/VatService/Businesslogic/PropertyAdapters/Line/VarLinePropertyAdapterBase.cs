@@ -467,14 +467,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
           switch (this.PropertyName)
           {
             case c_VarLineAddress:
-              // Setting the address re-arms the flag, so the tag name that follows it is checked
-              // for doubled quotes.
+              // Setting the address clears the flag, so the tag name that follows it is accepted
+              // without the doubled-quote check.
               VarLinePropertyAdapterBase.s_ReadOnlyPresentInAddress = false;
               return true;
             case c_VarLineTagName:
               string value = inputValue as string;
-              // The first tag name seen without a preceding address is accepted and only sets the
-              // flag. The flag is static, so it is shared by all adapters and tables.
+              // A tag name that follows an address is accepted and only sets the flag again.
+              // The flag is static, so it is shared by all adapters and tables.
               if (!VarLinePropertyAdapterBase.s_ReadOnlyPresentInAddress)
               {
                 VarLinePropertyAdapterBase.s_ReadOnlyPresentInAddress = true;
