@@ -35,15 +35,15 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.PropertyAdapter
     /// <returns>The concrete <see cref="IVarLinePropertyAdapter"/>.</returns>
     public IVarLinePropertyAdapter Create(IVarLineInternal line, string attributeId)
     {
-      // An empty id throws ArgumentNullException just like null; an unsupported id also throws
-      // ArgumentNullException, not the exception in the default branch.
+      // An empty id throws ArgumentNullException just like null; an unsupported id throws
+      // VatServiceInvalidOperationException, as the default branch does.
       if (string.IsNullOrEmpty(attributeId) == true)
       {
         throw new ArgumentNullException(nameof(attributeId));
       }
       if (VarLinePropertyAdapterFactory.s_SupportedPropertyNames.Contains(attributeId) == false)
       {
-        throw new ArgumentNullException(nameof(attributeId));
+        throw new VatServiceInvalidOperationException("PropertyAdapter not implemented for attriuteId: '" + attributeId + "'.");
       }
       IVarLinePropertyAdapter propertyAdapter = null;
       // Each case must match an entry of s_SupportedPropertyNames; an id added to the list without
