@@ -282,7 +282,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
 			}
 
 			// A comment missing for this language comes back as an empty string, never null.
-			string comment = m_CoreAttributes.Comment[projectLanguage];
+			CoreTextAttribute textAttr = m_CoreAttributes.Comment;
+			string comment = (textAttr != null) ? textAttr[projectLanguage] : null;
 
 			if (comment != null)
 			{
