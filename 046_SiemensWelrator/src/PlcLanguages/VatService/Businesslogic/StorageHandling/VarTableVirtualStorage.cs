@@ -144,9 +144,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic.StorageHandling
     /// <returns>comment in default language</returns>
     public string GetCommentOfDefaultLanguage()
     {
-      // CoreObject always returns null in this class, so this call dereferences null and throws
-      // instead of returning a comment.
-      return GetComment(this.CoreObject.Context.DefaultLanguage);
+      // CoreObject always returns null in this class, so the default language is taken from the
+      // context of the controller target instead.
+      return GetComment(m_ControllerTarget.Context.DefaultLanguage);
     }
 
     /// <summary>
