@@ -633,10 +633,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 // needed.
                 line.Address.AddressHandlingStrategy.SetIdentWithoutParsing(access);
 
-                // This reads Children.Count without a null check, unlike CountItems; the method
+                // Like CountItems, this skips a null child collection; the method
                 // calls itself for every nested level, and CheckNumberOfItems limits how much is
                 // expanded.
-                if (childMember.Children.Count > 0)
+                if (childMember.Children != null && childMember.Children.Count > 0)
                 {
                     // Childs are added in this case.
                     Expand(childMember, dataBlockCoreObject, line);
