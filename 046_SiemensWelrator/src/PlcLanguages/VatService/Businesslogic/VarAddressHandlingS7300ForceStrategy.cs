@@ -59,12 +59,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
       {
         // When offline and online differ for a line already in the force job, the suffix follows
         // the referenced line's operand instead of re-deriving it from this line's operand.
-        if (this.VarAddress.VatDevice.OfflineOnlineMismatch && this.VarAddress.IsForced && this.VarAddress.Line.ForceValue.IsInJob)
+        if (this.VarAddress.VatDevice.OfflineOnlineMismatch && this.VarAddress.IsForced && this.VarAddress.Line.ForceValue.IsInJob && (this.VarAddress.Line.ReferencedLine != null))
         {
           string str = base.Address;
-          // Direct cast with no null check: this branch assumes ReferencedLine and its operand are
-          // a simple access, unlike Symbol and OldSymbol, which also check ReferencedLine for
-          // null.
+          // Direct cast: this branch assumes the referenced line's operand is a simple access;
+          // like Symbol and OldSymbol, it also checks ReferencedLine for null.
           ISimpleAccess access = (ISimpleAccess)this.VarAddress.Line.ReferencedLine.Address.Operand;
           if (access.SimAccModifier == SimpleAccessModifier.Peripheral)
           {
@@ -451,9 +450,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 strnew = strnew.Remove(pPos, 2);
               }
 
-              // This condition is always false right after the location was added above, so the
-              // reference is not deleted in this path.
-              if (xRefLocation != null && !ident.Locations.Contains((CrossRefLocation)xRefLocation))
+              // The reference of the peripheral ident at this location is dropped so only the base
+              // ident stays referenced here.
+              if (xRefLocation != null)
               {
                 // delete cross reference, since it is created implicitly.
                 this.VarAddress.Line.Table.IdentAccess.DeleteReference(ident.RefId, xRefLocation);
