@@ -1945,7 +1945,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                     return false;
                 }
 
-                if (this.IsReadOnly)
+                if (this.IsReadOnly || this.LockedAgainstDeletion)
                 {
                     return false;
                 }
