@@ -527,7 +527,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             if (varLine == null)
             {
                 IValueFormatProvider formatProvider = Table.Service.FormatProviderAccess.DefaultValueFormatProvider;
-                varLine = new VarLine(Table, varLineStorage, formatProvider);
+                varLine = new VarLine(Parent, varLineStorage, formatProvider);
                 InsertVarLineIntoCollection(varLine, lineNumber);
             }
 
