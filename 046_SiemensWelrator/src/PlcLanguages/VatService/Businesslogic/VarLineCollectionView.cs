@@ -325,15 +325,22 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 throw new NotImplementedException("This part of the method or operation is not implemented.");
             }
             
-            // Turns off the added notice for the command's own insert, then turns it back on. If
-            // the command throws, the flag stays false and later inserts are never announced.
+            // Turns off the added notice for the command's own insert, then turns it back on, also
+            // when the command throws.
             m_TriggerAddedEvent = false;
             int count = Count;
-            ((IDomainGridObjectCollection)this).CreateNewItem(count);
-            m_TriggerAddedEvent = true;
+            IDomainGridObject newItem;
+            try
+            {
+                newItem = ((IDomainGridObjectCollection)this).CreateNewItem(count);
+            }
+            finally
+            {
+                m_TriggerAddedEvent = true;
+            }
             // Returns the count taken before the insert, which is the index of the new row when
-            // the insert succeeds. It is returned even if no row was created.
-            return count;
+            // the insert succeeds. -1 is returned if no row was created.
+            return newItem != null ? count : -1;
         }
 
         void IList.Clear()
@@ -387,8 +394,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             if (value == null)
             {
                 m_TriggerAddedEvent = false;
-                ((IDomainGridObjectCollection)this).CreateNewItem(index);
-                m_TriggerAddedEvent = true;
+                try
+                {
+                    ((IDomainGridObjectCollection)this).CreateNewItem(index);
+                }
+                finally
+                {
+                    m_TriggerAddedEvent = true;
+                }
             }
             else
             {
@@ -418,22 +431,22 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 throw new ArgumentNullException("array");
             }
-            // Same bounds rules as the typed CopyTo, but it throws the standard argument
-            // exceptions.
-            if (index >= Count)
+            // Copies every row into the array starting at position 'index', and throws the
+            // standard argument exceptions.
+            if (index > array.Length)
             {
-                throw new ArgumentException("Error calling the interface method ICollection.CopyTo method. The argument 'index' (" + index + ") is out of range. The collection only contains ." + Count + " elements.");
+                throw new ArgumentException("Error calling the interface method ICollection.CopyTo method. The argument 'index' (" + index + ") is out of range. The array only contains ." + array.Length + " elements.");
             }
             if (index < 0)
             {
                 throw new ArgumentOutOfRangeException("index");
             }
-            if (array.Length < Count - index)
+            if (array.Length - index < Count)
             {
-                throw new ArgumentException("Error calling the interface method ICollection.CopyTo method. The size of the argument 'array' is to small to copy " + (Count - index) + " elements.");
+                throw new ArgumentException("Error calling the interface method ICollection.CopyTo method. The size of the argument 'array' is to small to copy " + Count + " elements.");
             }
-            int num = 0;
-            for (int i = index; i < Count; i++)
+            int num = index;
+            for (int i = 0; i < Count; i++)
             {
                 array.SetValue(this[i], num++);
             }
@@ -541,11 +554,15 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
         private ICommand CreateNewVarLineCommand()
         {
+            if (VarLineCollection.Table.VarTableView == null)
+            {
+                return null;
+            }
             ICommand command = VarLineCollection.Table.Service.CommandProcessor.CreateCommand("IECPL.VatService.CreateNewVarLine");
             IList list = new System.Collections.Generic.List<IVarTable>();
             list.Add(VarLineCollection.Table);
             // The command acts on the owning table alone. The working context comes from the table
-            // view, so a missing view makes this throw.
+            // view, so a missing view gives no command.
             command.CommandObjects = list;
             command.WorkingContext = VarLineCollection.Table.VarTableView.WorkingContext;
             command.CommandTarget = null;
