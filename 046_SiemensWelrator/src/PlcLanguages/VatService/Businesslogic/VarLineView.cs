@@ -1908,7 +1908,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
             if (null != Line.OldData && Line.OldData.IsInModifyJob)
             {
-                ReturnResult(attributeId, VatAttributeStates.ModifyValueCheckBox.Checked);
+                return ReturnResult(attributeId, VatAttributeStates.ModifyValueCheckBox.Checked);
             }
             VarAddress varAddress = Line.Address;
             IVarValueInternal modifyValue = Line.ModifyValue;
@@ -3256,7 +3256,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                         return Line.OldData.ModifyValue;
                     }
 
-                    // ModifyValue is dereferenced without a check once OldData is absent.
+                    // Without OldData the live modify value is shown, if there is one.
+                    if (Line.ModifyValue == null)
+                        return string.Empty;
                     if (Line.ModifyValue.IsInJob && Line.ModifyValue.IsManipulated == false)
                         return Line.ModifyValue.JobValue;
                     return Line.ModifyValue.UserValue;
@@ -3281,6 +3283,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                     return Line.ForceValue.CheckedForJob.ToString();
                 case ForceValuePropertyName:
                     //see ValuePropertyName
+                    if (Line.ForceValue == null)
+                        return string.Empty;
                     if (Line.ForceValue.IsInJob && Line.ForceValue.IsManipulated == false)
                         return Line.ForceValue.JobValue;
                     return Line.ForceValue.UserValue;
@@ -3793,8 +3797,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 
         /// <summary>
         /// The line notifications are subscribed with the first handler and unsubscribed with the
-        /// last. A handler on either event keeps them active, but only the changed event performs
-        /// this check.
+        /// last. A handler on either event keeps them active. Only the changed event subscribes
+        /// them, and removing a handler from either event can unsubscribe them.
         /// </summary>
         public event DomainGridObjectEventHandler ObjectChangedEvent
         {
@@ -3861,6 +3865,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             remove
             {
                 m_ObjectDeletedEvent -= value;
+                if ((null == m_ObjectChangedEvent) && (null == m_ObjectDeletedEvent))
+                    SignOutLineNotifications();
             }
         }
         #endregion
@@ -4184,10 +4190,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                             {
                                 if (Line.Table.VarTableView.ModifyCol == false)
                                 {
-                                    // This resets the monitor trigger's last value, not the modify
-                                    // trigger's. After the modify trigger column is hidden,
-                                    // m_AttributStateModifyTriggerLast keeps its old value.
-                                    m_AttributStateMonitorTriggerLast = 0;
+                                    // The last value is reset to 0, so the real state is sent
+                                    // again once the column is shown.
+                                    m_AttributStateModifyTriggerLast = 0;
                                     return ReturnResult1(0);
                                 }
                             }
@@ -4195,7 +4200,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                             {
                                 if (Line.Table.VarTableView.Expert == false)
                                 {
-                                    m_AttributStateMonitorTriggerLast = 0;
+                                    m_AttributStateModifyTriggerLast = 0;
                                     return ReturnResult1(0);
                                 }
                             }
