@@ -643,7 +643,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         // The device's active force table is hooked up so that its force job results reach
         // OnVarJobResult.
         VarTableForceStatus forceTable = Device.GetActiveForceTable() as VarTableForceStatus;
-        forceTable.ForceJobResultEvent += new JobResultHandler(OnVarJobResult);
+        if (forceTable != null)
+        {
+          forceTable.ForceJobResultEvent += new JobResultHandler(OnVarJobResult);
+        }
 
         ((VatDevice)Device).AddTable(this);
       }
