@@ -423,7 +423,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			}
 			finally
 			{
-				IsReadOnly = false;
+				IsReadOnly = true;
 			}
 		}
 
@@ -631,7 +631,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 				return null;
 			}
 
-			IVarLineCollection co = ((VarTableBase)((IVarLine)this).Table).GetVarLineCollectionByUId(VarLineCollection, uid);
+			IVarLineCollection co = this.GetVarLineCollectionByUId(VarLineCollection, uid);
 			if (co == null)
 			{
 				return null;
@@ -1071,6 +1071,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			// Mark changes are ignored while the force job is being recreated, installed, replaced
 			// or removed. Those operations raise mark events of their own, and reacting to them
 			// would start a second rebuild of the same job.
+			if (ForceJob == null)
+			{
+				return;
+			}
 			if (ForceJob.VatDevice.IsAlreadyReCreatingForceJob)
 			{
 				return;
@@ -1284,13 +1288,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 					if (device != null)
 					{
 						device.RemoveTable(this);
-						// The constructor's high-priority and mark handlers are unhooked only when
-						// a device result handler was subscribed.
-						if (m_DeviceResultEvent != null)
-						{
-							((VatDevice)Device).DeviceResultEventHighPriority -= new DeviceResultHandler(OnConnectionStateChange);
-							((VatDevice)Device).DebugMarkJobExtendedEvent -= new JobResultHandler(OnDebugMarkJobChange);
-						}
+						// The constructor's high-priority and mark handlers are unhooked.
+						((VatDevice)Device).DeviceResultEventHighPriority -= new DeviceResultHandler(OnConnectionStateChange);
+						((VatDevice)Device).DebugMarkJobExtendedEvent -= new JobResultHandler(OnDebugMarkJobChange);
 					}
 				}
 				m_DeviceResultEvent = null;
@@ -1897,11 +1897,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			if (m_MonitorSingleShotVarLines == null)
 			{
 				// Setup lines for single shoting.
-				int startRow = m_CurrentTopRow;
-				// Rows run from m_CurrentTopRow up to, but not including, m_CurrentBottomRow. For
+				int startRow = CurrentTopRow;
+				// Rows run from CurrentTopRow up to, but not including, CurrentBottomRow. For
 				// example, top 2 and bottom 5 monitor rows 2, 3 and 4. An empty table forces the
 				// count to zero, so the loop does nothing.
-				int rowCount = m_CurrentBottomRow;
+				int rowCount = CurrentBottomRow;
 
 				if (VarLineCollection.Count == 0)
 				{
