@@ -135,7 +135,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                         if (modifyJob.IsJobRunning)
                         {
                             JobResultArgs eventArgs = new JobResultArgs();
-                            eventArgs.Result = JobResult.ModifyJobContainsUnknownValueType;
+                            eventArgs.Result = JobResult.ModifyJobStarted;
                             eventArgs.Changes = modifyJob.ValueList.Count;
                             value.Invoke(this, eventArgs);
                         }
@@ -689,8 +689,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 return;
             }
-            // Only sends a request when outputs are currently disabled; the flag is set before the
-            // request, and a later successful result clears it.
+            // Only sends a request when outputs are currently disabled; the pending-disable flag is
+            // cleared before the request.
             if (!IsPeripheralOutputsEnabled && Device != null)
             {
                 VatDevice vatDevice = (VatDevice)Device;
@@ -819,10 +819,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                     ((VatDevice)Device).DeviceResultEvent -= OnConnectionStateChange;
                     ((VatDevice)Device).ConditionChangedEvent -= OnDeviceConditionChange;
                     ((VatDevice)Device).DebugMarkJobExtendedEvent -= OnDebugMarkJobChange;
-                    // This assumes the active force table is a VarTableForceStatus; any other
-                    // value gives null and fails on unsubscribe.
+                    // The force result handler is only unhooked when the active force table is a
+                    // VarTableForceStatus.
                     VarTableForceStatus varTableForceStatus = Device.GetActiveForceTable() as VarTableForceStatus;
-                    varTableForceStatus.ForceJobResultEvent -= OnVarJobResult;
+                    if (varTableForceStatus != null)
+                        varTableForceStatus.ForceJobResultEvent -= OnVarJobResult;
                     ((VatDevice)Device).PeripheralOutputsChangedEvent -= m_PeripheralOutputsChangedAsync;
                 }
 
