@@ -585,7 +585,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             }
 
             IOfflineOnlineStatusDetails statusDetails = offlineOnlineComparer.StatusDetails;
-            actOnlineCompareState = statusDetails.CompareState;
+            if (statusDetails != null)
+            {
+                actOnlineCompareState = statusDetails.CompareState;
+            }
 
             // Is the status setting possible for this data block
             if (VarAddress.IsStatusPossible(offlineOnlineComparer))
