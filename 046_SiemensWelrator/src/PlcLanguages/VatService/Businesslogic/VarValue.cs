@@ -958,6 +958,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             // disposed.
             if (jobType == VatJob.Monitor && TryGetSplDocumentOfflineOnlineStatusForNamedValueTypes(out var offlineOnlineStatus))
             {
+                if (m_OfflineOnlineStatus is not null)
+                {
+                    m_OfflineOnlineStatus.StatusChanged -= OfflineOnlineStatus_StatusChanged;
+                }
                 m_OfflineOnlineStatus = offlineOnlineStatus;
                 m_OfflineOnlineStatus!.StatusChanged += OfflineOnlineStatus_StatusChanged;
                 UpdateNamedValueTypeState();
@@ -2986,7 +2990,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
         private void SetTypeInfoTranslationDependingOnOnlineCompareState()
         {
             var symbolicTypeInfo = (ISymbolicTypeInfoInternal?)m_DebugJobValue!.DataAddress?.SplTypeInfo?.SymbolicTypeInfo;
-            if (symbolicTypeInfo != null)
+            if (symbolicTypeInfo != null && m_OfflineOnlineStatus != null)
             {
                 // Translation of named values is switched on only while the online and offline
                 // documents differ. Otherwise it is switched off.
