@@ -247,7 +247,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             {
                 throw new ArgumentNullException("coreText");
             }
-            if (repair && coreText == null)
+            if (repair && category == null)
             {
                 throw new ArgumentNullException("category", "A valid category must be passed, if the comment shall be repaired." );
             }
