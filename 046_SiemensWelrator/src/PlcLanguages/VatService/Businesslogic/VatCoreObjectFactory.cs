@@ -116,7 +116,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			m_CoreNameAttributeInfo = attributeSetInfo.Attributes["Name"];
 
 			m_VarTableForceTypeInfo = VatService.GetObjectTypeInfo(m_CoreContext, typeof(VarTableForceData).FullName);
-			attributeSetInfo = m_VarTableTypeInfo.AttributeSets[typeof(ICoreAttributes).FullName];
+			attributeSetInfo = m_VarTableForceTypeInfo.AttributeSets[typeof(ICoreAttributes).FullName];
 			m_CoreNameAttributeInfoForce = attributeSetInfo.Attributes["Name"];
 
 			m_CommentFactory = new VatCommentFactory(m_WorkingContext);
@@ -379,10 +379,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 				return null;
 			}
 			// The first force table found is returned.
-			ICoreObjectCollection linkedObjects = parent.GetLinkedObjects(FolderData.AggregatedElements, objectTypeInfo, GetLinkedObjectsFlags.StopRecursion);
-			if (linkedObjects.Count > 0)
+			using (ICoreObjectCollection linkedObjects = parent.GetLinkedObjects(FolderData.AggregatedElements, objectTypeInfo, GetLinkedObjectsFlags.StopRecursion))
 			{
-				return linkedObjects[0];
+				if (linkedObjects.Count > 0)
+				{
+					return linkedObjects[0];
+				}
 			}
 			return null;
 		}
