@@ -1488,6 +1488,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                     // also no peripherals outputs, since denied or removed
                     m_PeripheralOutputTable = null;
 
+                    m_EnablePeripheralOutputsInProgress = false;
                     m_DisablePeripheralOutputsInProgress = false;
                     // Subscribers are notified while m_PeripheralOutputsJob still refers to the
                     // job; it is disposed only afterwards.
@@ -1663,6 +1664,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
             if (null == m_DebugMarkJob)
             {
                 CreateDebugMarkJob();
+            }
+            if (null == m_DebugMarkJob)
+            {
+                return;
             }
             // Install only when not yet installed, so repeated CONNECTED events do not reinstall
             // the job.
