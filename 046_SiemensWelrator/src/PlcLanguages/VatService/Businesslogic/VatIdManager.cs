@@ -329,9 +329,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                 {
                     int minGet = freeIds[0];
                     int maxGet = freeIds[0];
-                    // The loop starts at index 1, so only freeIds[1] and later are tested against
-                    // the reserved band. freeIds[0] is checked only by the min and max bounds.
-                    for (int i = 1; i < freeIds.Count; i++)
+                    // The loop starts at index 0, so every entry, freeIds[0] included, is tested
+                    // against the reserved band.
+                    for (int i = 0; i < freeIds.Count; i++)
                     {
                         minGet = Math.Min(minGet, freeIds[i]);
                         maxGet = Math.Max(maxGet, freeIds[i]);
@@ -347,7 +347,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
                         throw new VatServiceIdManagerDataInconsistencyException("Cannot initialize internal ID Manager. Min(FreeIds)" + minGet.ToString() +
                             " is not inside the Interval [ " + MinId.ToString() + "; " + MaxId.ToString() + "]!");
                     }
-                    if (maxGet > nextFreeId)
+                    if (maxGet >= nextFreeId)
                     {
                         throw new VatServiceIdManagerDataInconsistencyException("Cannot initialize internal ID Manager. Max(FreeIds)" + maxGet.ToString() +
                             " is not inside the Interval [ " + MinId.ToString() + "; " + MaxId.ToString() + "]!");
