@@ -676,9 +676,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
                     trw = command.CommandObjects[0] as BrowsableSelection;
                     if ((trw != null) && (trw.SelectedObject != null))
                     {
-                        // A BrowsableSelection is also cast to ICoreObject here. The cast throws
-                        // if the selection is not a core object.
-                        ICoreObject commandObject = (ICoreObject)command.CommandObjects[0];
+                        // The selected object of a BrowsableSelection is cast to ICoreObject here.
+                        // The cast throws if the selected object is not a core object.
+                        ICoreObject commandObject = (ICoreObject)trw.SelectedObject;
                         if (commandObject.IsTypeOf(VarTableData.FullName))
                         {
                             targetTable = GetVarTableOfCoreObject(commandObject);
