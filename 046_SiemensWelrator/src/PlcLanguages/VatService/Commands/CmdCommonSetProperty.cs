@@ -45,7 +45,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
             CheckCommand(command);
 
             // This cast is null when only Name was passed; for a VarLine object that null is not
-            // replaced below, so the ReadOnly check would then throw a NullReferenceException.
+            // replaced below, so the command then sets nothing.
             IPropertyAdapter propertyAdapter = (IPropertyAdapter)command.Arguments["PropertyAdapter"];
 
             // Only the first command object is looked at; any further objects in the list are
@@ -68,10 +68,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
                 }
             }
 
-            // A read-only property is skipped without feedback, and CommandExecuted rather than
+            // A missing adapter or a read-only property is skipped without feedback, and CommandExecuted rather than
             // CommandExecutedCanUndo is returned, so no undo step is offered for a change that
             // never happened.
-            if (propertyAdapter.ReadOnly == true)
+            if (propertyAdapter == null || propertyAdapter.ReadOnly == true)
             {
                 return new CommandResult(CommandReturnCodes.CommandExecuted); // no Feedback
             }
