@@ -143,10 +143,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
                 throw new ArgumentNullException("command");
             }
 
-            // Any other command ID throws instead of returning false.
+            // Any other command ID is not handled by this command.
             if ("IECPL.VatService.CreateNewVarLine" != command.CommandID)
             {
-                throw new VatServiceInvalidOperationException("The execution of commands with the CommandId " + command.CommandID + " is not supported.");
+                return false;
             }
 
             return true;
