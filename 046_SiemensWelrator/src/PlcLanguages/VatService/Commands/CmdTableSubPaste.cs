@@ -312,7 +312,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 			}
 
 			string targetType = targetBrowsable.GetBrowsableType().TypeName;
-			if (targetType != "Siemens.Automation.DomainModel.FolderData.WatchtablesFolder")
+			if (targetType != "Siemens.Automation.DomainModel.FolderData.WatchtablesFolder" && targetType != "Siemens.Automation.DomainModel.FolderData.WatchtablesFolder.Subfolder")
 			{
 				return;
 			}
@@ -546,6 +546,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 					}
 				}
 			}
+
+			linkedObjects.Dispose();
 
 			return watchtablesBelow;
 		}
