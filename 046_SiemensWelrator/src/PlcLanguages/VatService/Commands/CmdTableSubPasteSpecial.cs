@@ -285,7 +285,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
                         // to the application command's UI state.
                         if (formatterCache.ClipboardService.IsRemoteDataObject(formatterCache.SharedDataObject))
                         {
-                            updateUi.Enabled = UpdateUICommonSubPasteSpecialForVarTable(command, updateUi);
+                            updateUi.Enabled = ret = UpdateUICommonSubPasteSpecialForVarTable(command, updateUi);
                         }
                         else
                         {
