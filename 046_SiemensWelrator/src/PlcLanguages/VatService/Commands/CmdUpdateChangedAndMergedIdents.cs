@@ -59,10 +59,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
             // When MergedIdents is present it wins, and ChangedIdents is ignored for this call.
             if (mergedIdentsEnumerable != null)
             {
-                // The updated lines travel back in ReturnValue; the Failed code set next is what
+                // The updated lines travel back in ReturnValue; the Successful code set next is what
                 // callers will see.
                 returnResult.ReturnValue = UpdateMergeIdents(varTable, varLineOnIdentChangeProvider, mergedIdentsEnumerable);
-                returnResult.ReturnCode = CommandReturnCodes.Failed;
+                returnResult.ReturnCode = CommandReturnCodes.Successful;
                 return returnResult;
             }
 
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
                 // because a null unboxes to an exception.
                 var identChangeTypes = (IdentChangeTypes)command.Arguments["IdentChangeTypes"];
                 returnResult.ReturnValue = UpdateChangedIdents(varTable, varLineOnIdentChangeProvider, identChangeTypes, changedIdents);
-                returnResult.ReturnCode = CommandReturnCodes.Failed;
+                returnResult.ReturnCode = CommandReturnCodes.Successful;
                 return returnResult;
             }
 
