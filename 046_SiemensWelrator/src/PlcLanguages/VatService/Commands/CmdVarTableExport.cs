@@ -76,11 +76,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
             List<ICoreObject> listOfObjectsToExport = new List<ICoreObject>();
             foreach (object objectToExport in objectsToExport)
             {
-                // One object that is not an ICoreObject ends the export before anything is
-                // written, and the result is still Successful.
+                // An object that is not an ICoreObject is skipped; the remaining objects are still exported.
                 if (!(objectToExport is ICoreObject))
                 {
-                    return new CommandResult(CommandReturnCodes.Successful);
+                    continue;
                 }
 
                 ICoreObject coreObject = (ICoreObject)objectToExport;
@@ -108,7 +107,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
 
             DataExchangeService.Export(listOfObjectsToExport, fileNames[0], feedback);
 
-            return new CommandResult(CommandReturnCodes.Failed);
+            return new CommandResult(CommandReturnCodes.Successful);
         }
 
         /// <summary>
