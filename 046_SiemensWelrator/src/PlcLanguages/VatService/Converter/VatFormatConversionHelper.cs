@@ -65,12 +65,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Converter
             {
                 return string.Empty;
             }
-            // The internal-name match returns the neutral ToString, not the culture-specific text.
+            // The internal-name match returns the culture-specific text, like the display-text match.
             for (int i = 0; i < VatFormatMapping.FormatEnumStrings.Count; i++)
             {
                 if (VatFormatMapping.FormatEnumStrings[i].Equals(value, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    return VatFormatMapping.FormatMultiLanguageStrings[i].ToString();
+                    return VatFormatMapping.FormatMultiLanguageStrings[i].ToString(culture);
                 }
             }
 
