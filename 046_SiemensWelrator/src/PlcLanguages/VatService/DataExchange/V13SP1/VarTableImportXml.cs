@@ -271,6 +271,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.V13SP1
             }
 
             NameObjectCollection initialAttributes = GetVarLineAttributesForForceTableLine(coreParent, reader);
+            if (initialAttributes == null)
+            {
+                return;
+            }
 
             // The line takes the next free id from the storage. When a force value is present, a
             // second id is taken further down for it, so the line and its force value never share
@@ -309,12 +313,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.V13SP1
             {
                 triggerMonitor = (string)initialAttributes["MonitorTriggerName"];
             }
-            // Both checks read "MonitorTriggerName", so the modify trigger is always set to the
-            // monitor trigger. The "ModifyTriggerName" value read from the file is never used
-            // here.
-            if (initialAttributes["MonitorTriggerName"] != null)
+            // The modify trigger is taken from the "ModifyTriggerName" value read from the file.
+            if (initialAttributes["ModifyTriggerName"] != null)
             {
-                triggerModify = (string)initialAttributes["MonitorTriggerName"];
+                triggerModify = (string)initialAttributes["ModifyTriggerName"];
             }
             string displayTagName, displayAddress;
             TypeClass operandType;
@@ -560,7 +562,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.DataExchange.V13SP1
             NameObjectCollection initialAttributes = new NameObjectCollection();
             reader.ReadToFollowing("Comment");
             // Without a further "Comment" the input is exhausted and null is returned.
-            // AddLineToForceTable then indexes into that null.
+            // AddLineToForceTable then adds no line.
             if (reader.EOF)
             {
                 return null;
