@@ -129,6 +129,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.FolderSnapIn
 
 			((ICreateHook)m_GenericFolderSnapIn).OnCreate(createdObject, customInitializer);
 
+			if (!m_AutoCreateObjects)
+			{
+				return;
+			}
+
 			// Throws InvalidCastException when the object's context is not an IDlc.
 			var dlc = (IDlc)createdObject.Context;
 			var workingContext = dlc.WorkingContext;
