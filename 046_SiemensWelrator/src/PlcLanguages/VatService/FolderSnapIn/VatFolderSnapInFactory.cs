@@ -51,7 +51,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService.FolderSnapIn
 				Exception ex = new DlcManagerException("workingContext");
 				throw ex;
 			}
-			m_WorkingContext = workingContext;
 			IDlc obj = new VatFolderSnapInFactory();
 			obj.Attach(workingContext);
 			return obj;
