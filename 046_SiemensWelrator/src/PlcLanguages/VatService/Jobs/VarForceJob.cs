@@ -259,9 +259,20 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                     return;
                 }
             }
+            if (m_OfflineDebugForceJob != null)
+            {
+                m_OfflineDebugForceJob.JobResultAsync -= this.DebugJobResultAsync;
+                m_OfflineDebugForceJob.Dispose();
+                m_OfflineDebugForceJob = null;
+            }
             if (CreateOfflineDebugForceJob() == false)
             {
                 throw new VatServiceException("Could not create " + VarJobType.ToString() + " job.");
+            }
+            if (m_RunningDebugForceJob != null)
+            {
+                m_RunningDebugForceJob.JobResultAsync -= DebugJobResultAsync;
+                m_RunningDebugForceJob.Dispose();
             }
             m_RunningDebugForceJob = DebugDevice.CreateJob(VarJobBase.GetDebugJobType(VarJobType)) as DebugExternal.IDebugModifyJob;
             if (m_RunningDebugForceJob == null)
@@ -369,6 +380,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                         IVarLine copyOfLine = Table.AppendCopyOfVarLine(orgLine as VarLine, true);
                         if (copyOfLine == null)
                         {
+                            m_CurrentlyInstallingVarOfflineForceJob = null;
+                            ReverseChanges();
                             throw new VatServiceException("Unexpected Error. Could not add the line to the ForceTable.");
                         }
                         m_AddedVarLines.Add(copyOfLine);
@@ -383,7 +396,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             }
             else
             {
-                ReplaceForceJob();
+                if (!ReplaceForceJob())
+                {
+                    m_CurrentlyInstallingVarOfflineForceJob = null;
+                    ReverseChanges();
+                }
             }
         }
 
@@ -493,7 +510,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                 return true;
             }
             if (m_RunningDebugForceJob == null)
+            {
+                newValues.Dispose();
+                forceJob.Dispose();
                 return false;
+            }
             DebugExternal.IDebugValueList oldValues = m_RunningDebugForceJob.GetValueList();
 
             //check if any differences could be found - first
@@ -618,6 +639,16 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                 {
                     //this error means that a value attached to this job may work on the original job - but not on the copy of it.
                     //it also means the values are not uptodate regarding the current target
+                    if (value != null)
+                    {
+                        value.Dispose();
+                    }
+                    foreach (DebugExternal.IDebugValue copiedValue in offlineValueList.Values)
+                    {
+                        copiedValue.Dispose();
+                    }
+                    offlineValueList.Clear();
+                    copyOfflineDebugJob.Dispose();
                     throw new VatServiceInvalidOperationException("Cannot create copy of OfflineDebugForceJob as values at index "
                             + i.ToString()+ " cannot be append to the DebugJob. Append job result: "+result.ToString() + ", Operand: "
 							+(origLine.Address as VarAddress).Operand.Display() + "("
@@ -712,6 +743,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                 IVarLine copyOfLine = Table.AppendCopyOfVarLine(line, true);
                 if(copyOfLine == null)
                 {
+                    m_AddedVarLines = null;
+                    JobInstallationInProgress = false;
                     throw new VatServiceException("Unexpected Error. Could not add the line to the ForceTable.");
                 }
                 m_AddedVarLines.Add(copyOfLine);
@@ -752,6 +785,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                     }
                     OldAttributes changedAttributes = new OldAttributes();
                     VarLine referencedLine = (VarLine)line.ReferencedLine;
+                    if (referencedLine == null)
+                    {
+                        m_ChangedVarLines = null;
+                        JobInstallationInProgress = false;
+                        return false;
+                    }
                     VarValue valueToChangeOnJob = (VarValue)referencedLine.ForceValue;
 
                     changedAttributes.ForceCheckedStatus = valueToChangeOnJob.Checked;
@@ -770,7 +809,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             }
             else
             {
-                ReplaceForceJob();
+                if (!ReplaceForceJob())
+                {
+                    ReverseChanges();
+                    this.m_ExternalJobResultHandler = null;
+                    return false;
+                }
             }
             return true;
         }
@@ -825,7 +869,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             m_ChangedVarLines.Add(referencedLine, changedAttributes);
 
             this.m_ExternalJobResultHandler = jobResultAsync;
-            ReplaceForceJob();
+            if (!ReplaceForceJob())
+            {
+                ReverseChanges();
+                this.m_ExternalJobResultHandler = null;
+                return false;
+            }
             return true;
         }
 
@@ -1063,7 +1112,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             {
                 foreach (KeyValuePair<IVarTable, IVarOfflineForceJobInternal> forceJob in m_VarOfflineForceJobs)
                 {
-                    (forceJob.Key as VarTable).UpdateFitForJobStatus(true);
+                    (forceJob.Key as VarTable).UpdateFitForJobStatus(false);
                     forceJob.Value.RebuildOfflineJobInOfflineMode();
                 }
             }
@@ -1271,6 +1320,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             else
             {
                 IsOwnerOfPhysicalForceJob = true;
+                m_AddedVarLines = null;
+                m_ChangedVarLines = null;
             }
             this.IsModified = false;
             m_IsRecreatedForceJob = false;
