@@ -260,8 +260,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                     break;
                 case PLDebug.JobResult.Stopped:
                     {
-                        m_JobState &= ~PLDebug.JobState.Starting;
-                        m_JobState |= PLDebug.JobState.Running;
+                        m_JobState &= ~PLDebug.JobState.Stopping;
+                        m_JobState &= ~PLDebug.JobState.Running;
                     }
                     break;
                 // Removed clears Stopping and Running but keeps Installed, so the job still counts
