@@ -67,10 +67,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             if (item == null)
                 throw new ArgumentNullException("item");
             // The duplicate check runs before the add so that FindJob can never meet two matches
-            // later. A duplicate with a null trigger throws NullReferenceException while building
-            // the message, because Trigger.Name is read.
+            // later. A duplicate with a null trigger is reported with "none" in place of the
+            // trigger name.
             if (FindJob(item.VarJobType, item.Trigger, item.VarJobExecutionMode) != null)
-                throw new VatServiceException("The job " + item.VarJobType.ToString() + "with the trigger " + item.Trigger.Name + "already exists on " + item.VatDevice.DeviceString + ".");
+                throw new VatServiceException("The job " + item.VarJobType.ToString() + "with the trigger " + (item.Trigger != null ? item.Trigger.Name : "none") + "already exists on " + item.VatDevice.DeviceString + ".");
             m_Jobs.Add(item);
         }
 
