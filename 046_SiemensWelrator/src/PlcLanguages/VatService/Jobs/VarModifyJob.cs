@@ -316,9 +316,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
           else
             m_NumOfInstalledModifyJobs = 2;
 
-          // The lock keys on the first job only. Lines are unlocked again on RemoveOk, on error,
+          // The lock is taken when either job holds values. Lines are unlocked again on RemoveOk, on error,
           // after a single execution, or when the device goes offline.
-          if (numOfValuesInJob1 > 0)
+          if (numOfValuesInJob1 > 0 || numOfValuesInJob2 > 0)
           {
             //Lock all VarLines in the m_OfflineVarValues list against deletion before the Modify DebugJob is installed. 
             LockLinesAgainstDeletionWhileModifying(OfflineVarValues);
@@ -1650,7 +1650,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
           ((IDebugJob)m_OfflineDebugModifyJobExtension).Trigger.SetMode(TriggerMode.NORMAL, JobStartWaitTime);
         }
       }
-      else
+      else if (m_OfflineDebugModifyJob != null)
       {
         ((IDebugJob)m_OfflineDebugModifyJob).Trigger.Event = VarTrigger.DebugTriggerEvent;
         ((IDebugJob)m_OfflineDebugModifyJob).Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
