@@ -436,7 +436,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                 }
 
                 // the job will not be installed again and again
-                m_NumOfInstalledMonitorJobs = 0;
+                if (!JobRemovingInProgess)
+                {
+                    m_NumOfInstalledMonitorJobs = 0;
+                }
 
                 // The polling job is never removed from the device; it runs once per install. Its
                 // removal is simulated by feeding a JobRemoved result straight into the handler,
@@ -1650,8 +1653,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             }
             else
             {
-                m_RunningDebugMonitorJob.Trigger.Event = VarTrigger.DebugTriggerEvent;
-                m_RunningDebugMonitorJob.Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
+                if (m_RunningDebugMonitorJob != null)
+                {
+                    m_RunningDebugMonitorJob.Trigger.Event = VarTrigger.DebugTriggerEvent;
+                    m_RunningDebugMonitorJob.Trigger.SetMode(VarTrigger.DebugTriggerMode, JobStartWaitTime);
+                }
             }
         }
 
@@ -2064,7 +2070,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
             for (int i = 0; i < ValueList.Count; i++)
             {
                 VarLine line = ValueList[i] as VarLine;
-                if (!line.IsDisposed)
+                if (line != null && !line.IsDisposed && !line.IsDeleting)
                 {
                     IDebugValue debugValue = null;
                     AppendJobResult result = AppendLineToDebugJob(line, out debugValue);
@@ -2355,6 +2361,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
                     if (m_RunningDebugMonitorJob != null)
                     {
                         m_RunningDebugMonitorJob.Dispose();
+                        m_RunningDebugMonitorJob = null;
                     }
                     RestartJobAfterMonOptLevelChange();
                 }
