@@ -480,10 +480,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Jobs
         /// </summary>
         private void RestartMonitorJobs()
         {
-            if ((m_VarTable.MonitorCyclicIsActiv == true) && RestartingCancelled == false)
+            if ((m_VarTable.IsMonitoring == true || m_VarTable.MonitorCyclicIsActiv == true) && RestartingCancelled == false)
             {                
-                // Jobs are started again only while cyclic monitoring is active. Otherwise the
-                // restart ends with the jobs left stopped.
+                // Jobs are started again only while monitoring or cyclic monitoring is active.
+                // Otherwise the restart ends with the jobs left stopped.
                 m_VarTable.StartJobs(Siemens.Welrator.Lang.Model.Debugging.VatJob.All, m_VarTable.MonitorWaitTime);
             }
             m_IsRestartingMonitorJobs = false;
