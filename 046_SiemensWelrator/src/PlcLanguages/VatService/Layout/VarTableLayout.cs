@@ -35,8 +35,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 		public const int DefaultWidth = 60;
 		private int m_NextFreeColumnNumber;
 		/// <summary>
-		/// Counts only numbers handed out by CreateColumnNumber; it is never raised when columns
-		/// are read from XML, so after loading it stays 0.
+		/// Next number handed out by CreateColumnNumber; when columns are read from XML it is
+		/// raised past the highest column number read.
 		/// </summary>
 		private int NextFreeColumnNumber
 		{
@@ -51,8 +51,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 			}
 			set
 			{
-				// Accepts only numbers already handed out, so with NextFreeColumnNumber at 0 every
-				// value throws.
+				// Accepts only numbers already handed out or read from XML, that is below
+				// NextFreeColumnNumber.
 				if (0 <= value && value < this.m_NextFreeColumnNumber)
 				{
 					this.m_LeftColumnNumber = value;
@@ -350,9 +350,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 				}
 				else
 				{
-					// Uses NextFreeColumnNumber without advancing it, so several columns added
-					// this way can share a number.
-					defaults.ColumnNumber = this.NextFreeColumnNumber;
+					// Takes the next free number and advances it, so columns added this way get
+					// distinct numbers.
+					defaults.ColumnNumber = CreateColumnNumber();
 				}
 				this.m_VarTableLayout.Add(name, defaults);
 			}
@@ -425,7 +425,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 				}
 				else
 				{
-					defaults.ColumnNumber = this.NextFreeColumnNumber;
+					defaults.ColumnNumber = CreateColumnNumber();
 				}
 				this.m_VarTableLayout.Add(name, defaults);
 			}
@@ -438,7 +438,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 
 			// Collects the incoming columns separately so they can be compared with the current
 			// ones instead of duplicating keys.
-			ReadVarTableLayout(xmlBlob, varColumn => changedColumnSettings.Add(varColumn.Name, varColumn));
+			ReadVarTableLayout(xmlBlob, varColumn =>
+			{
+				changedColumnSettings.Add(varColumn.Name, varColumn);
+				this.m_NextFreeColumnNumber = Math.Max(this.m_NextFreeColumnNumber, varColumn.ColumnNumber + 1);
+			});
 			
 			var changedColumnNames = ApplyChangedColumns(m_VarTableLayout, changedColumnSettings);
 			return changedColumnNames;
@@ -503,7 +507,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 
 			// Left Column
 			xmlWriter.WriteStartElement(XmlLeftColumn);
-			// Written as LeftColumn, while the reader takes the left column from VarColumn
+			// Written as LeftColumn; the reader takes the left column from LeftColumn or VarColumn
 			// elements.
 			xmlWriter.WriteAttributeString(XmlAttributeColumnNumber, this.LeftColumnNumber.ToString());
 			xmlWriter.WriteEndElement();
@@ -586,7 +590,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 				{
 					if (reader.NodeType == XmlNodeType.Element)
 					{
-						if (reader.LocalName.Equals(XmlVarColumn))
+						if (reader.LocalName.Equals(XmlVarColumn) || reader.LocalName.Equals(XmlLeftColumn))
 						{
 							// int.Parse throws if the attribute is missing, as do the other parses
 							// below.
@@ -645,7 +649,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Layout
 
 		private void ReadVarTableLayout(CoreXmlBlob xmlBlob)
 		{
-			ReadVarTableLayout(xmlBlob, varColumn => this.m_VarTableLayout.Add(varColumn.Name, varColumn));
+			ReadVarTableLayout(xmlBlob, varColumn =>
+			{
+				this.m_VarTableLayout.Add(varColumn.Name, varColumn);
+				this.m_NextFreeColumnNumber = Math.Max(this.m_NextFreeColumnNumber, varColumn.ColumnNumber + 1);
+			});
 		}
 
 		private int CreateColumnNumber()
