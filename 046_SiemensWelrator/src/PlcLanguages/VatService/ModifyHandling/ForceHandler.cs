@@ -125,25 +125,33 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             if (!CanForce(operand) || !CreateDebugDataAddress(operand, out addr))
                 return false;
          
-            ModifyValueDialog dialog = new ModifyValueDialog(this, JobType.Force, Lang.VAT.UI.ModifyValueDialogAutoCompletionFactory.Instance);
-            dialog.SetOperand(operand, addr);
+            ModifyValueDialog dialog = null;
             bool result = false;
-            // The job barrier is held for as long as the modal dialog is open, so debug service
-            // jobs wait until the user confirms or cancels.
-            using (Synchronizer.CreateJobBarrierExclusion(DebugService.SynchronizerJobIds))
+            try
             {
-                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                dialog = new ModifyValueDialog(this, JobType.Force, Lang.VAT.UI.ModifyValueDialogAutoCompletionFactory.Instance);
+                dialog.SetOperand(operand, addr);
+                // The job barrier is held for as long as the modal dialog is open, so debug service
+                // jobs wait until the user confirms or cancels.
+                using (Synchronizer.CreateJobBarrierExclusion(DebugService.SynchronizerJobIds))
                 {
-                    // A null constant after OK forces nothing and leaves the result false.
-                    if (dialog.ModifyConstant != null)
-                        result = ForceToValue(operand, dialog.ModifyConstant, jobResultAsync);
-                    // The constant is released only after it has been used to force.
-                    dialog.ReleaseConstant();
+                    if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                    {
+                        // A null constant after OK forces nothing and leaves the result false.
+                        if (dialog.ModifyConstant != null)
+                            result = ForceToValue(operand, dialog.ModifyConstant, jobResultAsync);
+                        // The constant is released only after it has been used to force.
+                        dialog.ReleaseConstant();
+                    }
                 }
             }
-            // The address is disposed after the barrier ends; an exception thrown in the dialog
-            // skips this.
-            addr.Dispose();
+            finally
+            {
+                // The dialog and the address are disposed after the barrier ends, also when an
+                // exception is thrown.
+                if (dialog != null) dialog.Dispose();
+                addr.Dispose();
+            }
             return result;
         }
 
@@ -299,11 +307,23 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             if (jobResultAsync == null) throw new ArgumentNullException("jobResultAsync");            
             IDebugDataAddress addr;
             IDebugValue value;
-            if (!CreateDebugDataAddress(operand, out addr) || !CreateDebugValue(constant, out value))
+            if (!CreateDebugDataAddress(operand, out addr))
                 return false;
-            // The result is true only when the value fits the address; no force job is started
-            // here, and neither the address nor the value is disposed.
-            return value.IsFitForDataAddress(addr) == null;
+            try
+            {
+                if (!CreateDebugValue(constant, out value))
+                    return false;
+                // The result is true only when the value fits the address; no force job is started
+                // here, and both the address and the value are disposed afterwards.
+                bool fits = value.IsFitForDataAddress(addr) == null;
+                IDisposable disposableValue = value as IDisposable;
+                if (disposableValue != null) disposableValue.Dispose();
+                return fits;
+            }
+            finally
+            {
+                addr.Dispose();
+            }
         }
         #endregion
     }  
