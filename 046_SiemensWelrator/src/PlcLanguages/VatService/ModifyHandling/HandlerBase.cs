@@ -154,14 +154,15 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
                     IMessageCell messageCell;
                     // A false result, a returned message cell, or a null constant each count as
                     // failure. A parse that succeeds but still reports a message is rejected too.
-                    // The cached constant is released in Dispose.
-                    if (!DebugSyntaxCheck.ParseValue("0", out m_Constant0, out messageCell))
+                    // A rejected constant is released and not cached; the cached one is released
+                    // in Dispose.
+                    if (!DebugSyntaxCheck.ParseValue("0", out m_Constant0, out messageCell) || messageCell != null)
                     {
-                        throw new VatServiceException(
-                            "Cannot create a constant object that represents the value 0.");
-                    }
-                    if (messageCell != null)
-                    {
+                        if (m_Constant0 != null)
+                        {
+                            DebugSyntaxCheck.ReleaseIdent(m_Constant0);
+                        }
+                        m_Constant0 = null;
                         throw new VatServiceException(
                             "Cannot create a constant object that represents the value 0.");
                     }
@@ -184,13 +185,13 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
                     IMessageCell messageCell;
                     // Same three failure checks as for Constant0. The cached constant is released
                     // in Dispose.
-                    if (!DebugSyntaxCheck.ParseValue("1", out m_Constant1, out messageCell))
+                    if (!DebugSyntaxCheck.ParseValue("1", out m_Constant1, out messageCell) || messageCell != null)
                     {
-                        throw new VatServiceException(
-                            "Cannot create a constant object that represents the value 1.");
-                    }
-                    if (messageCell != null)
-                    {
+                        if (m_Constant1 != null)
+                        {
+                            DebugSyntaxCheck.ReleaseIdent(m_Constant1);
+                        }
+                        m_Constant1 = null;
                         throw new VatServiceException(
                             "Cannot create a constant object that represents the value 1.");
                     }
