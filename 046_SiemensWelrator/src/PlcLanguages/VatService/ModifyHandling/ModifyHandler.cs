@@ -372,8 +372,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
                 || !CanModify(pOperand)
                 || !DebugSyntaxCheck.ParseValue(constant, default(Format), TypeClass.Undefined, out pConstant, out parseMessages))
             {
-                // When parsing the address succeeds but a later check fails, this early return
-                // skips DeleteReferencedIdent for the parsed operand.
+                // When parsing the address succeeds but a later check fails, the parsed operand
+                // is released before returning.
+                DeleteReferencedIdent(pOperand);
                 return false;
             }
 
@@ -416,8 +417,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             // Check if modify is enabled
             if (!CanModify(pOperand))
             {
-                // As above, returning here skips DeleteReferencedIdent for the parsed operand.
+                // As above, the parsed operand is released before returning.
                 // ModifyToValueInternal repeats the CanModify check anyway.
+                DeleteReferencedIdent(pOperand);
                 return false;
             }
 
@@ -531,8 +533,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             if (!CreateDebugDataAddress(operand, out pDataAddress)
                 || !CreateDebugValue(constant, out pValue))
             {
-                // If creating the value fails after the address was created, or the value does not
-                // fit the address, that address is not disposed on this path.
+                // If creating the value fails after the address was created, that address is
+                // disposed here.
+                pDataAddress?.Dispose();
                 return false;
             }
 
@@ -540,6 +543,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             IMessageCell result = pValue.IsFitForDataAddress(pDataAddress);
             if (result != null)
             {
+                pValue.Dispose();
+                pDataAddress.Dispose();
                 return false;
             }
 
@@ -547,6 +552,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             IDebugModifyJob pJob;
             if (!CreateDebugModifyJob(jobResultAsync, out pJob))
             {
+                pValue.Dispose();
+                pDataAddress.Dispose();
                 return false;
             }
 
@@ -559,6 +566,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.ModifyHandling
             // return false.
             if (appendResult != AppendJobResult.Ok || collisions != null)
             {
+                pJob.JobResultAsync -= OnDebugJobResult;
+                DebugJobs.Remove(pJob);
+                pJob.Dispose();
+                pValue.Dispose();
+                pDataAddress.Dispose();
                 return false;
             }
 
