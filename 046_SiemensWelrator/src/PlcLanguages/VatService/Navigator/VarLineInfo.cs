@@ -429,10 +429,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
         operand = identManager.Get(lineStorage.RefId) as ISimaticStorage;
       }
 
-      if (valueStorage.RefId > 0)
+      // A value RefId that does not resolve to an IConstant falls back to the input string.
+      var constant = valueStorage.RefId > 0 ? identManager.Get(valueStorage.RefId) as IConstant : null;
+      if (constant != null)
       {
-        // The cast throws if the value RefId resolves to anything other than an IConstant.
-        var constant = (IConstant)identManager.Get(valueStorage.RefId);
         using (var debugValue = debugDevice.CreateDebugValue(constant))
         {
           IDebugDataAddress debugDataAddress = null;
