@@ -52,7 +52,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
       get
       {
         // A new array is built on each access.
-        var result = Lines.ToArray();
+        var result = Lines.Cast<IVarLineInfo>().ToArray();
         return result;
       }
     }
