@@ -46,6 +46,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
             // navigator.
             var tableInfos = Navigator.GetTableInfos(targetObject);
             var result = new List<IVarTableInfo>();
+            if(tableInfos == null)
+            {
+                return result;
+            }
             foreach(var tableInfo in tableInfos)
             {
                 // Each legacy table info is wrapped through the injected factory, so the caller
