@@ -120,9 +120,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Navigator
                 return null;
             }
 
-            // Null from GetTableInfos makes ToArray throw here, so a target without a watch table
-            // folder surfaces as an exception, not null.
-            return GetTableInfos(controllerTarget).ToArray();
+            // A target without a watch table folder gives null from GetTableInfos, and null is
+            // returned here as well.
+            var tableInfos = GetTableInfos(controllerTarget);
+            return tableInfos == null ? null : tableInfos.ToArray();
         }
         #endregion
 
