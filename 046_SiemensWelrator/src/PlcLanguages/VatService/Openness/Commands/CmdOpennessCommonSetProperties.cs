@@ -202,12 +202,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness.Commands
                                             if (!propertyValidateValue.ValidateValue(dictionaryEntry.Value, new OpnsTypeDescriptorContext(), CultureInfo.CurrentCulture, errorInfo))
                                             {
                                                 commandResult = new CommandResult(CommandReturnCodes.Error);
-                                                // Value.ToString() throws if the rejected value is
-                                                // null.
+                                                // A rejected value of null is reported as an empty
+                                                // string.
                                                 MultilingualText[] param = new List<MultilingualText>()
                                                 {
                                                     (MultilingualText)propertyAdapter.PropertyName,
-                                                    (MultilingualText)dictionaryEntry.Value.ToString()
+                                                    (MultilingualText)(dictionaryEntry.Value == null ? string.Empty : dictionaryEntry.Value.ToString())
                                                 }.ToArray();
                                                 commandResult.Exception = new UserException("FeedbackOpenness", "Openness_Fbk_Invalid_Attribute_Value", param);
                                                 return commandResult;
