@@ -106,8 +106,14 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Openness
 				// The shared export handler is loaded and given the same command; the target is
 				// set back to this handler afterwards so the command stays with this target.
 				command.CommandTarget = base.WorkingContext.DlcManager.Load("Siemens.Automation.DataExchange.Export.ContextExportHandler", true) as ICommandTarget;
-				result = command.CommandTarget.Execute(command);
-				command.CommandTarget = this;
+				try
+				{
+					result = command.CommandTarget.Execute(command);
+				}
+				finally
+				{
+					command.CommandTarget = this;
+				}
 			}
 			return result;
 		}
