@@ -54,7 +54,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Paste
             }
 
             //Nothing moveable if source Table is read-only
-            if (m_sourceTable != null && m_sourceTable.IsReadOnly && m_sourceTable.Storage.CoreObject.Persistence.IsReadOnly)
+            if (m_sourceTable != null && (m_sourceTable.IsReadOnly || m_sourceTable.Storage.CoreObject.Persistence.IsReadOnly))
             {
                 return false;
             }
