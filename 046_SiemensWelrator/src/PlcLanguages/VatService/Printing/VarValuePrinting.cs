@@ -78,6 +78,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Printing
 				if ((m_VarLinePrinting.Address.DebugDataAddress == null) ||
 				    (debugValue.IsFitForDataAddress(m_VarLinePrinting.Address.DebugDataAddress) != null))
 				{
+					debugValue.Dispose();
 					return null;
 				}
 
