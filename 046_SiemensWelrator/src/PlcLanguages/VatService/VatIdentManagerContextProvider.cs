@@ -80,8 +80,6 @@ namespace Siemens.Welrator.PlcLanguages.VatService
             if (workingContext == null)
                 throw new ArgumentNullException("workingContext");
 
-            m_WorkingContext = workingContext;
-
             // The clone is attached on its own with the given context.
             var cln = new VatIdentManagerContextProvider();
             cln.Attach(workingContext);
