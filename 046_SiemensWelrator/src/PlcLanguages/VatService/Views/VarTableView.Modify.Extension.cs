@@ -414,14 +414,18 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
       // The flag marks the initialisation window; an exception from InitView leaves it set.
       IsCurrentlyInitialized = true;
 
-      // A new context clears the old view first; the collection view is created only once, so it
-      // still refers to the first table after a context change.
+      // A new context clears the old view first, including the collection view of the old table.
       if (context != ContextObject)
       {
         if (ContextObject != null)
         {
           // Clear old data
           ClearVarTableView();
+          if (m_VarLineCollectionView != null)
+          {
+            m_VarLineCollectionView.Close();
+            m_VarLineCollectionView = null;
+          }
         }
 
         InitView((ICoreObject)context, policy, collContext);
@@ -1197,9 +1201,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
       }
 
       var device = Table.Device as VatDevice;
-      // The device is cast with as but dereferenced without a null check, so Table.Device must be
-      // a VatDevice whenever this is reached.
-      if (device.IsConnected() && device.CanJob(VarJobBase.GetDebugJobType(VatJob.Modify)))
+      // A missing device or one that is not a VatDevice disables the button.
+      if (device != null && device.IsConnected() && device.CanJob(VarJobBase.GetDebugJobType(VatJob.Modify)))
       {
         if ((device.CurrentOperatingState.IsRunning == true) ||
                 (device.CurrentOperatingState.IsStoppedOrHalted == true))
@@ -1236,7 +1239,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
       }
 
       var device = Table.Device as VatDevice;
-      if (device.IsConnected() && device.CanJob(VarJobBase.GetDebugJobType(VatJob.Modify)))
+      if (device != null && device.IsConnected() && device.CanJob(VarJobBase.GetDebugJobType(VatJob.Modify)))
       {
         if ((device.CurrentOperatingState.IsRunning == true) ||
                 (device.CurrentOperatingState.IsStoppedOrHalted == true))
