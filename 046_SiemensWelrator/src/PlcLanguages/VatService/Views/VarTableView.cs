@@ -261,11 +261,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
                 return result;
 
             IVarLine line = domainGridObjLineView.Line;
-            if (line == null)
+            if (line == null || line.Address == null)
                 return result;
 
-            // Assumes the line's address is a VarAddress; no null check is made on the address
-            // itself, unlike in GetForcingAddresses.
+            // Assumes the line's address is a VarAddress; a missing address returns an empty
+            // string, as in GetForcingAddresses.
             result = ((VarAddress)line.Address).DataBlockName;
             return result;
         }
@@ -1434,7 +1434,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
             // Monitor values of the visible rows are cleared, and the grid is then told, in one
             // pass, that monitoring stopped for exactly those rows.
             List<IVarLine> changedLines = new List<IVarLine>();
-            for (int lineNum = this.Table.CurrentTopRow; lineNum < this.Table.CurrentBottomRow; lineNum++)
+            for (int lineNum = this.Table.CurrentTopRow; lineNum < this.Table.CurrentBottomRow && lineNum < ((IVarTable)this.Table).VarLineCollection.Count; lineNum++)
             {
                 IVarLine line = ((IVarTable)this.Table).VarLineCollection[lineNum];
                 // reset monitor value
