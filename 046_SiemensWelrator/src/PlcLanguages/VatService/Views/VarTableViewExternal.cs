@@ -1741,9 +1741,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
                                                 || (forceDebugValueFlags & DebugValueJobFlags.CaCtFreField) != 0 || (forceDebugValueFlags & DebugValueJobFlags.CaCtTri) != 0
                                                 || (forceDebugValueFlags & DebugValueJobFlags.CaCtForce) == 0 && forceDebugValueFlags != 0))
                                         {
-                                            // Unlike the monitor paths, this branch selects by the
-                                            // PlcOutput mark, not by OnlineInput.
-                                            if ((varLine.Address.MaxForceMark & Mark.PlcOutput) > 0)
+                                            // Like the monitor paths, this branch selects by the
+                                            // OnlineInput mark.
+                                            if ((varLine.Address.MaxForceMark & Mark.OnlineInput) > 0)
                                             {
                                                 if (varLine.Address.VatDevice != null && varLine.Address.VatDevice.IsPlusDevice)
                                                 {
@@ -2143,7 +2143,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 
                     IStructureItem structureItem = pair.Key as IStructureItem;
                     IBLTag tag = pair.Key as IBLTag;
-                    if (tag.HasInconsistentData())
+                    if (tag != null && tag.HasInconsistentData())
                     {
                         continue;
                     }
@@ -2329,9 +2329,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
                 return;
             }
 
-            long eventId = 17000L;
             foreach (VarLine varLine in ((IVarTable)Table).VarLineCollection)
             {
+                long eventId = 17000L;
                 // Only lines bound to a grid object are reported, because the dictionaries are
                 // keyed by that object.
                 if (varLine.DomGridObj != null)
