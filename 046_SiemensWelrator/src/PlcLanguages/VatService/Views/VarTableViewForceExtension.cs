@@ -164,7 +164,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
             // A row string that is not a number throws from Convert.ToInt32. A negative row is not
             // rejected here.
             int currentRow = System.Convert.ToInt32(sCurrentRow);
-            // Out-of-range rows return 1 here, while ForcenToOne returns 0 for the same case.
+            // Out-of-range rows return 1 here, as in ForcenToOne.
             if (currentRow >= Table.VarLineCollection.Count)
             {
                 return (long)1;
@@ -217,10 +217,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 
             List<int> lines = new List<int>(1);
             int currentRow = System.Convert.ToInt32(sCurrentRow);
-            // Unlike ForcenToZero, an out-of-range row returns 0 here.
+            // As in ForcenToZero, an out-of-range row returns 1 here.
             if (currentRow >= Table.VarLineCollection.Count)
             {
-                return (long)0;
+                return (long)1;
             }
 
             lines.Add(currentRow);
@@ -349,6 +349,11 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
                 if (this.ContextObject != null)
                 {
                     ClearVarTableView();
+                    if (m_VarLineCollectionView != null)
+                    {
+                        m_VarLineCollectionView.Close();
+                        m_VarLineCollectionView = null;
+                    }
                 }
 
                 InitView(coreObject, policy, collContext);
