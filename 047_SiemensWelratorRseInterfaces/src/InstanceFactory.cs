@@ -259,9 +259,10 @@ namespace Siemens.Welrator.Rse.Interfaces
                 throw new ArgumentNullException("createInstanceMethod");
 
             List<InterfaceConfigurationInformation> configs;
-            // The same set is registered under every member type, each time as a separate copy of
-            // the entry. A later Replace call found through one key therefore does not change the
-            // copies under the other keys.
+            // The same set is registered under every member type as one shared entry, so a later
+            // Replace call found through any key changes it for all keys.
+            InterfaceConfigurationInformation newConfig = new InterfaceConfigurationInformation(
+                            new List<Type>(listOfInterfaces), createInstanceMethod);
             foreach (Type type in listOfInterfaces)
             {
                 if (Instance.m_InterfaceConfiguration.ContainsKey(type))
@@ -273,15 +274,9 @@ namespace Siemens.Welrator.Rse.Interfaces
                     configs = new List<InterfaceConfigurationInformation>();
                     Instance.m_InterfaceConfiguration.Add(type, configs);
                 }
-                // Registering a create method wipes all earlier entries under each listed type,
-                // including load-dlc entries and entries for other sets. For example, registering
-                // {IA} after {IA,IB} leaves only {IA} under IA, while IB still holds {IA,IB}.
-                if (configs.Count > 0)
-                {
-                    configs.Clear();
-                }
-                configs.Add(new InterfaceConfigurationInformation(
-                                new List<Type>(listOfInterfaces), createInstanceMethod));
+                // The new entry is put first under each listed type, so it wins the lookup while
+                // earlier entries, including load-dlc entries and other sets, stay reachable.
+                configs.Insert(0, newConfig);
             }
         }
 
@@ -315,6 +310,9 @@ namespace Siemens.Welrator.Rse.Interfaces
                 throw new ArgumentNullException("loadDlcMethod");
 
             List<InterfaceConfigurationInformation> configs;
+            // One shared entry for all member types, as in the create-method variant.
+            InterfaceConfigurationInformation newConfig = new InterfaceConfigurationInformation(
+                            new List<Type>(listOfInterfaces), loadDlcMethod);
             foreach (Type type in listOfInterfaces)
             {
                 if (Instance.m_InterfaceConfiguration.ContainsKey(type))
@@ -326,10 +324,9 @@ namespace Siemens.Welrator.Rse.Interfaces
                     configs = new List<InterfaceConfigurationInformation>();
                     Instance.m_InterfaceConfiguration.Add(type, configs);
                 }
-                // Unlike the create-method variant, this appends without clearing. Earlier entries
-                // under the key win during lookup, because the first match is taken.
-                configs.Add(new InterfaceConfigurationInformation(
-                                new List<Type>(listOfInterfaces), loadDlcMethod));
+                // Unlike the create-method variant, this appends. Earlier entries under the key
+                // win during lookup, because the first match is taken.
+                configs.Add(newConfig);
             }
         }
 
@@ -564,7 +561,7 @@ namespace Siemens.Welrator.Rse.Interfaces
                 throw new ArgumentNullException("createInstanceMethod");
 
             // The entry found may be a superset registration. If so, its create method is swapped
-            // for that larger set as well, and only in the copy stored under the first type's key.
+            // for that larger set as well.
             InterfaceConfigurationInformation config = Instance.GetInterfaceConfigurationInformation(new List<Type>(listOfInterfaces));
             if (config == null)
             {
