@@ -40,13 +40,26 @@ namespace Siemens.Welrator.Rse.Interfaces.Logic.BusinessLogic
             {
                 GenerateAWLCodeReturnValue other = (GenerateAWLCodeReturnValue) obj;
                 return ((m_iErrorCode == other.ErrorCode) &&
-                        (m_UsedSharedDBNumbers.Count == other.m_UsedSharedDBNumbers.Count) &&
-                        ((m_UsedSharedDBNumbers.Count < 1) || (m_UsedSharedDBNumbers[0] == other.m_UsedSharedDBNumbers[0])) &&
+                        ListsEqual(m_UsedSharedDBNumbers, other.m_UsedSharedDBNumbers) &&
                         ((m_GeneratedAWLCode != null && m_GeneratedAWLCode.Equals(other.m_GeneratedAWLCode, System.StringComparison.InvariantCulture)) ||
                          (m_GeneratedAWLCode == null && other.m_GeneratedAWLCode == null))
                        );
             }
             return false;
+        }
+
+        private static bool ListsEqual(List<int> a, List<int> b)
+        {
+            if (a == b)
+                return true;
+            if (a == null || b == null || a.Count != b.Count)
+                return false;
+            for (int i = 0; i < a.Count; i++)
+            {
+                if (a[i] != b[i])
+                    return false;
+            }
+            return true;
         }
 
         /// <summary>
