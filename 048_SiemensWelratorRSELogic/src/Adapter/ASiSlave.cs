@@ -119,14 +119,13 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
             return AsiNr;
         }
         /// <summary>
-        /// The geo address getters read the master without a null check and throw when the master
-        /// is not an ASiCPMaster.
+        /// The geo address getters give 0 when the master is not an ASiCPMaster.
         /// </summary>
         public override uint SubsystemId
         {
             get
             {
-                return m_ASiCPMaster.ComponentInfo.GeoAddress.SubSystemId;
+                return m_ASiCPMaster?.ComponentInfo.GeoAddress.SubSystemId ?? 0;
             }
         }
 
@@ -134,7 +133,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
         {
             get
             {
-                return m_ASiCPMaster.ComponentInfo.GeoAddress.StationId;
+                return m_ASiCPMaster?.ComponentInfo.GeoAddress.StationId ?? 0;
             }
         }
 
@@ -142,7 +141,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
         {
             get
             {
-                return m_ASiCPMaster.ComponentInfo.GeoAddress.RackId;
+                return m_ASiCPMaster?.ComponentInfo.GeoAddress.RackId ?? 0;
             }
         }
 
@@ -150,7 +149,7 @@ namespace Siemens.Welrator.Rse.Logic.Adapter
         {
             get
             {
-                return (uint)m_ASiCPMaster.GetSlot();
+                return m_ASiCPMaster != null ? (uint)m_ASiCPMaster.GetSlot() : 0;
             }
         }
 
