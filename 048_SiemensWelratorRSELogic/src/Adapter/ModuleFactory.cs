@@ -133,10 +133,10 @@ namespace Siemens.Welrator.RSE.Logic.Adapter
         throw new NotImplementedException();
       }
 
-      // This line logs the container's text, not the module's, unlike the other creation methods.
+      // This line logs the module's text, like the other creation methods.
       if (m_ExportToFile == true)
       {
-        WriteLineToFile(GetText(adapterType, moduleContainer.ToString(), sNodeLine));
+        WriteLineToFile(GetText(adapterType, retVal.ToString(), sNodeLine));
       }
 
       return retVal;
