@@ -142,8 +142,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
             IVirtualAddress vAdd = null;
             if (m_VirtualAdressEnumerator != null)
             {
-                m_VirtualAdressEnumerator.MoveNext();
-                if (m_VirtualAdressEnumerator.Current != null)
+                if (m_VirtualAdressEnumerator.MoveNext() && m_VirtualAdressEnumerator.Current != null)
                 {
                     vAdd = m_VirtualAdressEnumerator.Current;
                 }
