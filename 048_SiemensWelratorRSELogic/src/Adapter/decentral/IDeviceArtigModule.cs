@@ -160,7 +160,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
                 }
 
                 // Determine wether this module is a part of a virtual TM before we release the SysDiagGraphReader.
-                m_xVirtualAdressBG = PnioDnnModule.IsVirtualAdressBG(m_SysDiagGraphReader, ComponentInfo);
+                m_xVirtualAdressBG |= PnioDnnModule.IsVirtualAdressBG(m_SysDiagGraphReader, ComponentInfo);
                 // The reader is dropped after use; Init must not run its check again, because that
                 // would pass null.
                 m_SysDiagGraphReader = null;
@@ -266,7 +266,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         /// </summary>
         public void SetToVirtualAdressBG()
         {
-            // If this is called before Init, Init later overwrites the flag with the graph
+            // If this is called before Init, Init later keeps the flag set regardless of the graph
             // reader's result.
             m_xVirtualAdressBG = true;
         }
