@@ -312,7 +312,7 @@ namespace Siemens.Welrator.Rse.Logic
             {
                 ICoreObject projectDataCoreObject = RseAlarmService.GetProjectDataCoreObject(m_PlcCoreObject);
 
-                if (null != projectDataCoreObject)
+                if (null != projectDataCoreObject && null != AlarmServices && null != AlarmServices.AlarmClassManager)
                 {
                     // Get all AlarmClasses, which belong to an alarm ProjectDataCoreObject.
                     alarmClasses = AlarmServices.AlarmClassManager.GetAlarmClasses(projectDataCoreObject);
