@@ -174,6 +174,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 
             // Stays null when ParseBuffer or the wrapping throws.
             generatedBlocks = null;
+            m_BatchCompiler.CompileEvent += batchCompiler_CompileEvent;
             try
             {
                 int iBuffersProcessed;
@@ -200,6 +201,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                 // temporary RseFeedbackContext.
                 m_xBL_PARSE_1103BlockSFCW51doesnotexist = BlockGeneration.IsBL_PARSE_1103BlockSFCW51doesnotexist(m_BatchCompiler);
                 m_BatchCompiler.FeedbackContext = feedbackContext;
+                m_BatchCompiler.CompileEvent -= batchCompiler_CompileEvent;
             }
             m_BatchCompiler.Mnemonic = originalMnemonic;
             return ret;
