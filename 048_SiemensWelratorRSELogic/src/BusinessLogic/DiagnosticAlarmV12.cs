@@ -294,7 +294,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                 }
             }
 
-            ISimpleControllerAlarm alarmSimple;
+            ISimpleControllerAlarm alarmSimple = null;
 
             if (OldAlarm == null)
                 recreate = true;
@@ -335,7 +335,8 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                     {
                         // On a 1500 CPU a stored alarm that is not a plus alarm is deleted and
                         // nothing new is created in this call.
-                        this.OldAlarmCoreObj.Delete();
+                        if (alarmSimple != null)
+                            this.OldAlarmCoreObj.Delete();
                         return this.OldAlarmCoreObj;
                     }
                 }
@@ -403,7 +404,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 
             // The old object must be deleted before GetOrCreateAlarm below, otherwise it could be
             // returned again instead of a new one.
-            if ((OldAlarmCoreObj != null) && (recreate == true))
+            if ((OldAlarmCoreObj != null) && (alarmSimple != null) && (recreate == true))
             {
                 OldAlarmCoreObj.Delete();
             }
@@ -418,10 +419,11 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                     this.EnsureAcknowledgementIsSet(this.OldAlarm, alarmType);
                 }
 
-                // A failed class or text update falls back to recreation; the old object is not
-                // deleted on this path, since the delete above already ran.
+                // A failed class or text update falls back to recreation; the old object is
+                // deleted on this path before a new one is requested.
                 if (res == false)
                 {
+                    OldAlarmCoreObj.Delete();
                     recreate = true;
                 }
                 else if (updateAlarmTexts == true)
@@ -429,6 +431,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                     res = this.SetAlarmTexts(OldAlarm as ISimpleControllerAlarm, DiagnosticAlarm.Cultures, DiagnosticAlarm.RseAlarmService, eventClass);
                     if (res == false)
                     {
+                        OldAlarmCoreObj.Delete();
                         recreate = true;
                     }
                 }
