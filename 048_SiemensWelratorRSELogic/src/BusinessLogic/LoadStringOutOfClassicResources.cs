@@ -209,11 +209,13 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                     }
                     else
                     {
+                        defaultResourceDllHandle = defaultResourceDllHandle != IntPtr.Zero ? defaultResourceDllHandle : LoadDefaultResourceDll(defaultLanguageLetter, resourceDllPathTemplate);
                         result = LoadStringOutOfDefaultResource(resourceId, defaultResourceDllHandle, defaultLanguageLetter, resourceDllPathTemplate);
                     }
                 }
                 else
                 {
+                    defaultResourceDllHandle = defaultResourceDllHandle != IntPtr.Zero ? defaultResourceDllHandle : LoadDefaultResourceDll(defaultLanguageLetter, resourceDllPathTemplate);
                     result = LoadStringOutOfDefaultResource(resourceId, defaultResourceDllHandle, defaultLanguageLetter, resourceDllPathTemplate);
                 }
             }
