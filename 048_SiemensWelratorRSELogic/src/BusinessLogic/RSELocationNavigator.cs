@@ -173,11 +173,11 @@ namespace Siemens.Welrator.RSE.Logic.BusinessLogic
         /// <returns>-1 when this is smaller than the passed object. 0 when the objects are equal. 1 when this is larger than the passed object.</returns>
         public int CompareTo(object obj)
         {
-            int compareResults = -1;
-            // A null argument or an object of another type gives -1 rather than an exception.
+            int compareResults = obj is null ? 1 : -1;
+            // A null argument gives 1 and an object of another type gives -1 rather than an exception.
             if (obj is RSELocationNavigator deviceLocationNavigator)
             {
-                compareResults = String.Compare(deviceLocationNavigator.m_sPLCObjectId, m_sPLCObjectId, StringComparison.InvariantCulture);
+                compareResults = String.Compare(m_sPLCObjectId, deviceLocationNavigator.m_sPLCObjectId, StringComparison.InvariantCulture);
             }
 
             return compareResults;
