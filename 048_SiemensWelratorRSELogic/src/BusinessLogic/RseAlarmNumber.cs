@@ -78,6 +78,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                 {
                     // 2.2.2    present -> return alarmNumber
                     m_AlarmNumber = (uint)tmpAlarmNumber;
+                    m_DictionaryErrorTextListIDIndex = rseAlarmNumberCategory.m_DictionaryErrorTextListIDIndex;
                 }
             }
         }
