@@ -534,6 +534,8 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                         this.m_DeletedCookie = null;
                     }
 
+                    m_CpuCoreObject.ICoreObjectEvents.ObjectDeletedEvent -= new CoreObjectEventHandler(events_ObjectDeletedEvent);
+
                     // After this point the delegating IRSEIecplFacade members cannot be used.
                     this.m_RseIecplFacade = null;
                 }
