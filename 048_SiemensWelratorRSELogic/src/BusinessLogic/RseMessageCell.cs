@@ -933,6 +933,11 @@ namespace Siemens.Welrator.RSE.Logic.BusinessLogic
         /// </summary>
         public object GetAttribute(string key)
         {
+            if (attributeList == null)
+            {
+                return null;
+            }
+
             foreach (string attribute in attributeList)
             {
                 // Each entry is compared as a whole string; an entry such as "key=value" only
