@@ -1817,6 +1817,10 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic {
                 // Switches the proxy from defaults to the settings that were just linked.
                 m_RseCpuSettingsData = GetAttributeSet(m_CpuCoreObject, out rseObject);
                 m_RseCpuSettingsCoreObject = rseObject;
+                if (m_RseCpuSettingsCoreObject != null) {
+                    m_RseCpuSettingsCoreObject.ICoreObjectEvents.ObjectChangedEvent -= new ObjectChangedEventHandler(ObjectChangedEventHandler);
+                    m_RseCpuSettingsCoreObject.ICoreObjectEvents.ObjectChangedEvent += new ObjectChangedEventHandler(ObjectChangedEventHandler);
+                }
 
                 // Every registered listener is told that the settings changed, because the whole
                 // set was replaced and not a single attribute.
@@ -2048,6 +2052,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic {
                 SetDefaultValuesInAttributeSet(m_RseCpuSettingsData, xIsInnovationPLC);
                 // Both branches subscribe to ObjectChangedEvent; setting-change events reach
                 // listeners only after this subscription.
+                m_RseCpuSettingsCoreObject.ICoreObjectEvents.ObjectChangedEvent -= new ObjectChangedEventHandler(ObjectChangedEventHandler);
                 m_RseCpuSettingsCoreObject.ICoreObjectEvents.ObjectChangedEvent += new ObjectChangedEventHandler(ObjectChangedEventHandler);
             } else {
                 m_RseCpuSettingsData = rseAttributeSetRseCpuSettingsData;
