@@ -341,7 +341,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 							{
 								IPropertyAdapter currentUserBlockInterfaceComment = userInterfaceData[entryIterator]["UserBlockInterfaceComment"];
 								IPropertyValidateValue commentValidation = currentUserBlockInterfaceComment as IPropertyValidateValue;
-								if (mappedArgumentNameValidation != null)
+								if (commentValidation != null)
 								{
 									commentValidation.ValidateValue(
 										currentUserBlockInterfaceComment.PropertyValue,
