@@ -12,6 +12,7 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
     /// </summary>
     public class AlarmEventsAcknowledgementAdapterV13SP1 : AlarmEventsAcknowledgementAdapter
     {
+        private Action m_DetachAlarmClass;
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "From old PropertyHandling. Will be changed when msg and service types are ready.")]
         internal AlarmEventsAcknowledgementAdapterV13SP1(IAlarmDataTemplate alarmTemplate, IRseSettingsProxy settingsProxy, IPropertyContainer container, IServiceProvider serviceProvider)
             : base(alarmTemplate, settingsProxy, container, serviceProvider)
@@ -27,20 +28,23 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
 
             if (AlarmTemplateStore.AlarmClass != null)
             {
-                AlarmTemplateStore.AlarmClass.AcknowledgementChanged += AlarmClass_AcknowledgementChanged;
+                var alarmClass = AlarmTemplateStore.AlarmClass;
+                alarmClass.AcknowledgementChanged += AlarmClass_AcknowledgementChanged;
+                m_DetachAlarmClass = () => { alarmClass.AcknowledgementChanged -= AlarmClass_AcknowledgementChanged; };
             }
         }
 
         /// <summary>
         /// Detaches from the alarm class before the base cleanup, the reverse of RegisterEvents. If
-        /// AlarmClass was replaced in between, this detaches from the new object and not the one
+        /// AlarmClass was replaced in between, this still detaches from the object that was
         /// subscribed.
         /// </summary>
         protected override void UnregisterEvents()
         {
-            if (AlarmTemplateStore.AlarmClass != null)
+            if (m_DetachAlarmClass != null)
             {
-                AlarmTemplateStore.AlarmClass.AcknowledgementChanged -= AlarmClass_AcknowledgementChanged;
+                m_DetachAlarmClass();
+                m_DetachAlarmClass = null;
             }
             base.UnregisterEvents();
         }
