@@ -226,8 +226,8 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
                 }
 
 
-                // This runs unconditionally and dereferences m_PlcCoreObject, so it throws if the
-                // PLC object could not be resolved.
+                // This runs unconditionally; the partner update is skipped if the PLC object could
+                // not be resolved.
                 MirrorAttributeOnPartnerCpuInCaseOfHRSystem((bool)value);
             }
         }
@@ -373,7 +373,7 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
         {
 
             IServiceProvider localServiceProvider = ServiceProvider;
-            m_PlcCoreObject.SetSysDiagAlarmLastModifiedTimeOnPartnerCpu(localServiceProvider, m_WorkingContext, newAttributeValue);
+            m_PlcCoreObject?.SetSysDiagAlarmLastModifiedTimeOnPartnerCpu(localServiceProvider, m_WorkingContext, newAttributeValue);
         }
 
         #endregion
