@@ -87,8 +87,8 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
     protected override void RegisterEvents()
     {
       base.RegisterEvents();
-      m_RseBlockService.RegisterForBlockAddedEvents(m_PlcCoreObject, new EventHandler(OBBlockAddedEventHandler));
-      m_RseBlockService.RegisterForBlockDeletedEvents(m_PlcCoreObject, new EventHandler(OBBlockDeletedEventHandler));
+      m_AddedCookie = m_RseBlockService.RegisterForBlockAddedEvents(m_PlcCoreObject, new EventHandler(OBBlockAddedEventHandler));
+      m_DeletedCookie = m_RseBlockService.RegisterForBlockDeletedEvents(m_PlcCoreObject, new EventHandler(OBBlockDeletedEventHandler));
     }
 
     protected override void UnregisterEvents()
