@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
 
     public override Type PropertyType
     {
-      get { return typeof(Boolean); }
+      get { return typeof(Int32); }
     }
 
     /// <summary>
