@@ -1167,6 +1167,9 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
                 case SettingsProxyHandler.UserFBBlockNumberChanged:
                     settingsProxy.UserFBBlockNumberChanged -= OnVisualitationChangedHandler;
                     break;
+                case SettingsProxyHandler.NetworkFaultsAsMaintenanceChanged:
+                    settingsProxy.NetworkFaultsAsMaintenanceChanged -= OnVisualitationChangedHandler;
+                    break;
                 default:
                     // Reached for any member without a case in this switch.
                     throw new NotImplementedException("Implementation Error");
@@ -1305,6 +1308,9 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
                     break;
                 case SettingsProxyHandler.UserFBBlockNumberChanged:
                     settingsProxy.UserFBBlockNumberChanged += OnVisualitationChangedHandler;
+                    break;
+                case SettingsProxyHandler.NetworkFaultsAsMaintenanceChanged:
+                    settingsProxy.NetworkFaultsAsMaintenanceChanged += OnVisualitationChangedHandler;
                     break;
                 default:
                     // Reached for any member without a case in this switch.
