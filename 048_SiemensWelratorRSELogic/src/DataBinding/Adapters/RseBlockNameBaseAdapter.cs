@@ -139,7 +139,6 @@ namespace Siemens.Welrator.Rse.Logic.DataBinding.Adapters
                 isValid = m_RseBlockService.ValidateBlockName(m_RseIecplFacade,
                                                               SettingsProxy, m_PlcCoreObject, name, SettingsProxy.MaxFBBlockNameLength, RseBlockClassType,
                                                               DBType, out localErrorInfo);
-                isValid = true;
                 // The service's error details are copied to the caller's errorInfo in every case,
                 // so warnings reach the UI as well as errors.
                 localErrorInfo.CopyTo(errorInfo);
