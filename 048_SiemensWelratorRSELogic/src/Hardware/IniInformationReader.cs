@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Rse.Logic.Hardware
         {
             Stream stream;
 
-            string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Substring(8)), "s7usfasx.ini");
+            string path = Path.Combine(Path.GetDirectoryName(new System.Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "s7usfasx.ini");
 
             if (File.Exists(path))
             {
