@@ -139,6 +139,8 @@ namespace Siemens.Welrator.Rse.Logic.Hardware
             // parent adds it twice.
             Init(diagNode, hostNodeBase);
             Parent = parentNode;
+            if (parentNode != null && parentNode.NodeBase != null)
+                m_ParentDnnId = parentNode.NodeBase.DnnId;
             if (parentNode != null)
                 parentNode.Children.Add(this);
         }
