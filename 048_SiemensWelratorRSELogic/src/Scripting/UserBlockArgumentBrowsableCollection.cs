@@ -242,7 +242,7 @@ namespace Siemens.Welrator.Rse.Logic.Scripting
     /// </returns>
     public IEnumerator GetEnumerator()
     {
-      return ((IEnumerable<IPropertyContainer>)m_UserBlock).GetEnumerator();
+      return this.BlockArguments.GetEnumerator();
     }
 
     /// <summary>
