@@ -177,8 +177,9 @@ namespace Siemens.Welrator.Rse.Logic.Services
                 }
                 #endregion
 
-                // Unlike GenerateOBs, a missing folder here still returns true.
+                // As in GenerateOBs, a missing folder here returns false.
                 compileOutputLog.LogGoto("MsgGenerationErr_RSENoProgramBlockFolder", RseSection.None, "");
+                allUnitsGeneratedSuccessfully = false;
             }
 
             return allUnitsGeneratedSuccessfully;
@@ -270,7 +271,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
             int faultyOBNumber;
             // Reports only the first unsupported OB found, across both the insert and delete
             // lists.
-            if (ExistsOBNotSupportedAfterUpload(folder, toInsert, toDelete, out faultyOBNumber))
+            if (folder != null && ExistsOBNotSupportedAfterUpload(folder, toInsert, toDelete, out faultyOBNumber))
             {
                 LogErrorMessageForOBNumbers(faultyOBNumber, "MsgGenerationErr_UploadedBRIVOBEXBlockFound", compileOutputLog);
                 isOk = false;
