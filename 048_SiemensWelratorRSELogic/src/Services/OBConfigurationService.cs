@@ -1263,6 +1263,10 @@ namespace Siemens.Welrator.Rse.Logic.Services
                     // existing call is kept without an insert entry.
                     obNumbersToDelete.Remove(obNumber);
                 }
+                else if (rseCallExistsInOB && rseCallShouldBeDeleted && rseCallShouldBeInserted)
+                {
+                    obNumbersToDelete.Remove(obNumber);
+                }
             }
         }
 
