@@ -1115,7 +1115,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			Automation.ObjectFrame.ICoreFile coreFile = ((IServiceProvider)m_CpuCoreObject).GetService(typeof(Automation.ObjectFrame.ICoreFile)) as Automation.ObjectFrame.ICoreFile;
 			if (coreFile != null)
 			{
-				((ICoreAttributes)m_CpuCoreObject.GetAttributeSet(typeof(ICoreAttributes))).Subtype = ext.ToLower(CultureInfo.CurrentCulture);
+				((ICoreAttributes)m_CpuCoreObject.GetAttributeSet(typeof(ICoreAttributes))).Subtype = ext.ToLowerInvariant();
 				coreFile.SetFile(fileName);
 			}
 			return coreFile;
@@ -1226,6 +1226,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			if (coreObjectCollectionContainer != null)
 			{
 				ICoreObjectCollection linkedObjects = m_CpuCoreObject.GetLinkedObjects("Elements", flags);
+				coreObjectCollectionContainer.Add(linkedObjects);
 				for (int i = 0; i < linkedObjects.Count; i++)
 				{
 					coreObjectCollectionContainer.Add(linkedObjects[i].GetLinkedObjects("Elements", flags));
@@ -1641,6 +1642,10 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			string[] array2 = array;
 			foreach (string s in array2)
 			{
+				if (string.IsNullOrEmpty(s))
+				{
+					continue;
+				}
 				int num = 0;
 				int num2 = 0;
 				long result;
@@ -1675,8 +1680,8 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		}
 
 		/// <summary>
-		/// Same format as the OB list, except that empty entries (for example from a trailing ';')
-		/// are skipped.
+		/// Same format as the OB list. Empty entries (for example from a trailing ';') are
+		/// skipped.
 		/// </summary>
 		private static IList<int> GetSFCNumberList(string numberOfSFCListEntriesString)
 		{
