@@ -858,17 +858,22 @@ namespace Siemens.Welrator.Rse.Logic.Services
                     if (m_node.ChildNodes != null)
                     {
                         {
-                            // Breaking leaves only the inner loop, so each child overwrites the
-                            // value and the last child that has a physical address decides. Each
+                            // The first child that has a physical address decides. Each
                             // child's PhysicalAddress is enumerated without a null check.
+                            bool found = false;
                             foreach (NodeBase tNode in m_node.ChildNodes)
                             {
                                 {
                                     foreach (PhysicalAddress tPhysicalAddress in tNode.PhysicalAddress)
                                     {
                                         addressInfo = tPhysicalAddress.AddressInfo;
+                                        found = true;
                                         break;  //get first element only
                                     }
+                                }
+                                if (found)
+                                {
+                                    break;
                                 }
                             }
                         }
