@@ -372,7 +372,7 @@ public class RseBlockService : IRseBlockService, IDisposable
 
             if (valUsable == ValueUsable.NotUsable)
             {
-                returnValue = true;
+                returnValue = false;
                 if (errorInfo != null)
                 {
                     errorInfo.ErrorDescription = new MultiLanguageString(messageId,
@@ -846,12 +846,21 @@ public class RseBlockService : IRseBlockService, IDisposable
         }
         if (globalDBs != null && globalDBs.Count > 0)
         {
+            List<string> usedGlobalDbNames = new List<string>(globalDBs.Count);
             foreach (IDataBlock globalDB in globalDBs)
             {
                 // A free name is searched for each global DB in turn, trying the configured name
                 // first and then the name with _1, _2 and so on appended. For example, if "GDB" is
                 // not usable, "GDB_1" is tried next.
                 string newDBName = SearchFreeGlobalDbName(instanceData, instanceData.CpuCoreObject, rseSettings);
+                int iNameIndex = 0;
+                while (usedGlobalDbNames.Contains(newDBName) ||
+                       IsBlockNameUsable(instanceData, rseSettings, instanceData.CpuCoreObject, RseBlockClassType.DB, DBType.GlobalDB, newDBName, out _) == ValueUsable.NotUsable)
+                {
+                    iNameIndex++;
+                    newDBName = rseSettings.GlobalDBBlockName + "_" + iNameIndex.ToString(CultureInfo.InvariantCulture);
+                }
+                usedGlobalDbNames.Add(newDBName);
                 if (rseKHP)
                 {
                     SetBlockNameLanguageAndSubtype(rseIecplFacade, new RSECoreObject(((IBusinessLogicObject)globalDB).CoreObject),
@@ -963,7 +972,7 @@ public class RseBlockService : IRseBlockService, IDisposable
                     int iDB127SubComponentSize = settingsProxy.DB127SubComponentSize;
                     if (GetDB127SubComponentSize(diagnosticStatusDb) != iDB127SubComponentSize)
                     {
-                        hasModified = SetDB127SubComponentSize(diagnosticStatusDb, iDB127SubComponentSize);
+                        hasModified |= SetDB127SubComponentSize(diagnosticStatusDb, iDB127SubComponentSize);
                     }
 
                     if (hasModified)
@@ -2565,7 +2574,7 @@ public class RseBlockService : IRseBlockService, IDisposable
                 {
                     returnValue = ValueUsable.Reusable;
                 }
-                else if (dbType is DBType.DB or DBType.GlobalDB or DBType.DiagnosticStatusDB or DBType.PB)
+                else if (dbType is DBType.DB or DBType.GlobalDB or DBType.DiagnosticStatusDB or DBType.PB or DBType.PN)
                 {
                     // DB related:
                     if (rseBlock.IsRSEBlock())
