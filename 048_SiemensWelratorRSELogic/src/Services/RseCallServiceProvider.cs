@@ -759,11 +759,21 @@ namespace Siemens.Welrator.Rse.Logic.Services
                 // Saving Your Data to a File using StreamWriter
                 StreamWriter sw = new StreamWriter(strSourceFile, false, Encoding.UTF32);
 
-                if (sw != null)
+                try
                 {
-                    sw.Write(sbBRIVOBEXSourceText.ToString());
-                    sw.Close();
-                    sw = null;
+                    if (sw != null)
+                    {
+                        sw.Write(sbBRIVOBEXSourceText.ToString());
+                        sw.Close();
+                        sw = null;
+                    }
+                }
+                finally
+                {
+                    if (sw != null)
+                    {
+                        sw.Dispose();
+                    }
                 }
 
                 sbBRIVOBEXSourceText = null;
@@ -902,9 +912,9 @@ namespace Siemens.Welrator.Rse.Logic.Services
                             if (iIdentMngExt != null)
                             {
                                 iIdentMngExt.Purge();
-
-                                newICodeBlock.Close();
                             }
+
+                            newICodeBlock.Close();
                         }
                     }
                 }
@@ -1609,6 +1619,8 @@ namespace Siemens.Welrator.Rse.Logic.Services
                         cookie = identMngExt.Register(IdentManagerRegisterMode.Import);
                     }
 
+                    try
+                    {
                     DeleteRseCallOutOfXmlDocument((foundXmlNodes[0]));
 
                     if (identMngExt != null)
@@ -1641,6 +1653,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
                         if (identMngExt != null)
                         {
                             ((IDisposable)cookie).Dispose();
+                            cookie = null;
                         }
                     }
                     // if there is no IdentMngrExternal instance, available the external Xml is not saved in
@@ -1658,6 +1671,14 @@ namespace Siemens.Welrator.Rse.Logic.Services
                             }
 
                             firstFoundCompileUnit.SetExternalXml(sExternalXML);
+                        }
+                    }
+                    }
+                    finally
+                    {
+                        if (cookie != null)
+                        {
+                            ((IDisposable)cookie).Dispose();
                         }
                     }
                 }
