@@ -647,7 +647,7 @@ internal class Subtype : ISubtype
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return StringComparer.InvariantCulture.GetHashCode(m_SubType);
     }
 
     /// <summary>
