@@ -255,9 +255,11 @@ namespace Siemens.Welrator.RSE.Logic.SystemFunctions
 			// appears in the output.
 			if (enableRseProperty == null || (bool)enableRseProperty.PropertyValue == false)
 			{
-				// When the property is missing this passes null, which SetProperty rejects with
-				// ArgumentNullException.
-				rsePrintingSectionGeneral.SetProperty("RseEnableRse", RsePropertyContainer["EnableRse"], "", 1, false, 100);
+				// When the property is missing there is no value to print, so SetProperty is skipped.
+				if (enableRseProperty != null)
+				{
+					rsePrintingSectionGeneral.SetProperty("RseEnableRse", enableRseProperty, "", 1, false, 100);
+				}
 				rsePrintingSection.Serialize();
 
 				return;
