@@ -246,20 +246,13 @@ namespace Siemens.Welrator.RSE.Logic.SystemFunctions
                 throw new ArgumentNullException("printItem");
             }
 
-            // The sub-section is added here and then looked up again by the new instance's
-            // constructor; which overload is used depends on which data object this instance was
-            // created from.
+            // The sub-section is added here and then looked up again under this section by the
+            // new instance's constructor.
             m_PrintingSection.AddSubSection(sectionId, sectionName, sortIndex, style, priority, printItem);
 
-            // Instances built from an enclosing section have neither printing data nor action
-            // data, so for them the call below passes null and its constructor throws
-            // ArgumentNullException.
-            if (m_PrintingData != null)
-            {
-                return new RsePrintingSection(m_PrintingData, sectionId, sectionName, sortIndex, style, priority, printItem);
-            }
-            
-            return new RsePrintingSection(m_PrintActionData, sectionId, sectionName, sortIndex, style, priority, printItem);
+            // The new instance wraps the sub-section of this section, so instances built from an
+            // enclosing section can add sub-sections as well.
+            return new RsePrintingSection(m_PrintingSection, sectionId, sectionName, sortIndex, style, priority, printItem);
         }
 
         /// <summary>
@@ -333,9 +326,8 @@ namespace Siemens.Welrator.RSE.Logic.SystemFunctions
             // from their corresponding sub elements that are decorated with "CompositeView.CommonViewAttribute=1"
             if (m_PrintingSection.GetProperty(sectionId) == null)
             {
-                // A null adapter gives a null value, but a non-null adapter whose PropertyValue is
-                // null throws on ToString.
-                m_PrintingSection.AddProperty(sectionId, label, ((pa != null) ? (pa.PropertyValue).ToString() : null), unit, sortIndex, isIdColumn, priority, m_PrintItem);
+                // A null adapter or a null PropertyValue gives a null value.
+                m_PrintingSection.AddProperty(sectionId, label, ((pa != null && pa.PropertyValue != null) ? (pa.PropertyValue).ToString() : null), unit, sortIndex, isIdColumn, priority, m_PrintItem);
             }
         }
 
@@ -382,8 +374,8 @@ namespace Siemens.Welrator.RSE.Logic.SystemFunctions
             // property name cannot both be printed in one section.
             if (m_PrintingSection.GetProperty(pa.PropertyName) == null)
             {
-                // A null PropertyValue throws NullReferenceException here.
-                string value = (pa.PropertyValue).ToString();
+                // A null PropertyValue gives a null value.
+                string value = (pa.PropertyValue != null) ? (pa.PropertyValue).ToString() : null;
                 var mlsId = new MultiLanguageString(resourceIdForLabel, "Siemens.Simatic.RSE.Gui", "Siemens.Simatic.RSE.Gui.Resources");
                 string label = mlsId.ToString(CultureInfo.InvariantCulture);
                 m_PrintingSection.AddProperty(pa.PropertyName, label, value, unit, sortIndex, isIdColumn, priority, m_PrintItem);
