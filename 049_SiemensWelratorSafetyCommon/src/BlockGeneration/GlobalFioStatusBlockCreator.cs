@@ -39,13 +39,12 @@ namespace Siemens.Welrator.Safety.Common.BlockGeneration
 			{
 				{"AutoNumber", true},
 			};
-			// The decorated init values are not passed to CreateGlobalFIOBlock, so this call only
-			// changes the local collection.
+			// The decorated init values are passed to CreateGlobalFIOBlock.
 			m_BlockClassificationHeaderDecorator.DecorateInitialValues(initValues,
 				new FBlockIdentity(BlockMainRole.Organization, BlockOrigin.SystemUser, BlockGroup.DataBlock,
 					BlockName.GlobalFioStatusBlock));
 			var fBlock =
-				BlockService.CreateGlobalFIOBlock(m_FCpu, GetBlockName(), GlobalFioStatusBlockCreationData.BlockType, GlobalFioStatusBlockCreationData.ProgrammingLanguage, "GlobalFailsafeIoStatus");
+				BlockService.CreateGlobalFIOBlock(m_FCpu, GetBlockName(), GlobalFioStatusBlockCreationData.BlockType, GlobalFioStatusBlockCreationData.ProgrammingLanguage, "GlobalFailsafeIoStatus", initValues);
 			// The block is marked as having failsafe intent after it is created.
 			fBlock.HasFailsafeIntent = true;
 			return fBlock;
