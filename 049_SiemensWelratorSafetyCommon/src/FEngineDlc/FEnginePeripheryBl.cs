@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
             }
 
             // The lifecycle is registered before fModules exists; if the early returns are taken,
-            // fModules stays null and the lifecycle is not unregistered in the finally block.
+            // fModules stays null and only the lifecycle is unregistered in the finally block.
             IModuleModelLifecycle moduleModelLifecycle = CreateRegisteredModuleModelLifecycle(fCpu, peripheryUpdateType);
             IEnumerable<IFModule> fModules = null;
             try
@@ -200,6 +200,10 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
                 if (fModules != null)
                 {
                     UnRegister(moduleModelLifecycle, fModules);
+                }
+                else
+                {
+                    UnRegister(moduleModelLifecycle);
                 }
 
                 // The blocks cache is cleared on every exit path, including early returns and
