@@ -152,6 +152,7 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
         {
             IList<IFModule> result = new List<IFModule>();
             var coModuleInfos = new List<ICoreObject>();
+            var allValid = true;
             foreach (var hwcnModule in GetHwcnModules(fCpu))
             {
                 if (!(m_FailsafeObjectFactory.TryCreate<IFModule>(hwcnModule, out var fModule) &&
@@ -165,12 +166,12 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
                     ((IHasAdditionalCoreObjects) fModule).GetAdditionalCoreObject(AdditionalCoreObjects
                         .FailsafeInformation);
                 coModuleInfos.Add(coModuleInfo);
-                // Returning here leaves module infos created earlier in the loop in place and
-                // skips the deletion pass, so stale infos survive a failed sync.
+                // An invalid periphery fails the sync, but the loop goes on so the deletion pass
+                // below still runs.
                 if (!m_HwcnInfo.IsValidModule(hwcnModule))
                 {
-                    fModules = null;
-                    return false;
+                    allValid = false;
+                    continue;
                 }
 
                 // Reload happens only after the validity check so an invalid periphery is never
@@ -186,8 +187,8 @@ namespace Siemens.Welrator.Safety.Common.FEngineDlc
                 moduleInfoToDelete.Delete();
             }
 
-            fModules = result;
-            return true;
+            fModules = allValid ? result : null;
+            return allValid;
         }
 
         public void ExChangePeriphery(ICoreObject module)
