@@ -514,8 +514,11 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 		/// <param name="propagateToParent">if set to <c>true</c> the call is propagate to root</param>
 		public void ResetCache(bool propagateToParent)
         {
-            // Only propagation to the parent happens here. Local signature caches are cleared
-            // through ResetOfflineSignature and ResetOnlineSignature instead.
+            // Local signature caches are cleared first, then the call is propagated to the parent
+            // when requested.
+            ResetOfflineSignature();
+            ResetOnlineSignature();
+
             if (m_Parent != null)
             {
                 if (propagateToParent)
