@@ -304,8 +304,8 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 
                 if (this.m_FUdt == null)
                 {
-                    // An online-only type reports IdentIdentical.
-                    return FailsafeCompareState.IdentIdentical;
+                    // An online-only type reports ExistsOnlyInOnline.
+                    return FailsafeCompareState.ExistsOnlyInOnline;
                 }
 
                 if (this.OfflineOnlineStatus.CompareState == OnlineCompareState.Identical)
