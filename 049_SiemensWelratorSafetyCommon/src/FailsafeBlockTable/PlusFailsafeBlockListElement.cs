@@ -448,6 +448,7 @@ namespace Siemens.Welrator.Safety.Common.FailsafeBlockTable
 		{
 			// Fetched anew on every call, because GetOnlineSignature refreshes
 			// m_OnlineSignatureValue as a side effect.
+			m_OnlineSignatureValue = -1;
 			this.GetOnlineSignature();
 			return m_OnlineSignatureValue > -1;
 		}
