@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 helper.AddInterfaceItem(algStruc, AlginfoParnames.PrxNr, TypeClass.TypeInt, devSetting, ProxyNr);
                 helper.AddInterfaceItem(algStruc, AlginfoParnames.PrxTyp, TypeClass.TypeWord, devSetting, ProxyType);
                 helper.AddInterfaceItem(algStruc, AlginfoParnames.PrxIdb, TypeClass.TypeWord, devSetting, ProxyIDB);
-                helper.AddInterfaceItem(algStruc, AlginfoParnames.Cyc, TypeClass.TypeWord, devSetting, m_CycTime);
+                helper.AddInterfaceItem(algStruc, AlginfoParnames.Cyc, TypeClass.TypeWord, devSetting, MaxCycleTime);
                 helper.AddInterfaceItem(algStruc, AlginfoParnames.Locdata, TypeClass.TypeInt, devSetting, m_LocaldataMissing);
                 helper.AddInterfaceItem(algStruc, AlginfoParnames.Gentime, TypeClass.TypeWord, devSetting);
 
