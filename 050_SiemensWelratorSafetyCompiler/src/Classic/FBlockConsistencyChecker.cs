@@ -580,7 +580,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             if (param.TypeData.OperandType == TypeClass.TcMInstance)
             {
                 IIECPLObject complPlObject;
-                IFailsafeProgram failsafeProgram = m_ProxyBlk.Program;
+                IFailsafeProgram failsafeProgram = m_ProxyBlk != null ? m_ProxyBlk.Program : null;
                 FailsafeBlockType fBlkType = 0;
                 if (failsafeProgram != null)
                 {
