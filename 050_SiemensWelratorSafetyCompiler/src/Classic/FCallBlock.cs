@@ -243,7 +243,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             // A failed coded main safety setup returns false straight away from inside the
             // transaction, without compiling the call block.
             if (!WriteCodedFbToPart2(parent, alg, progressbar))
+            {
+              myFactory.Dispose();
+              if (unlocked)
+              {
+                kh.LockBlock(m_CallBlock);
+              }
               return false;
+            }
 
             IFCodeBlock ctrl2blk = WriteCtrl2Net(parent, alg, progressbar, myFactory, ref ctrl2IDB);
 
@@ -255,7 +262,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             // create idb for F_CTRL_2 and call block for DIAG
             if (!ProvideAndCompileCtrl2Idb(alg, progressbar, ctrl2IDB, ctrl2blk))
+            {
+              myFactory.Dispose();
+              if (unlocked)
+              {
+                kh.LockBlock(m_CallBlock);
+              }
               return false;
+            }
 
             if (progressbar != null)
             {
@@ -1042,8 +1056,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
           string oldHeaderFamily = idb.HeaderFamily;
           string oldHeaderAuthor = idb.HeaderAuthor;
           IFolder folder = idb.Folder;
+          int oldBlockNumber = idb.BlockNumber;
           idb.Delete();
-          idb = alg.ProgramIntern.FailsafeBlockManager.CreateIDB(folder, fb, idb.BlockNumber, oldName,
+          idb = alg.ProgramIntern.FailsafeBlockManager.CreateIDB(folder, fb, oldBlockNumber, oldName,
                                                              oldHeaderName, oldHeaderFamily,
                                                              oldHeaderAuthor);
         }
