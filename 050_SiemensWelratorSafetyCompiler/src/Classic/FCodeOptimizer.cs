@@ -206,10 +206,11 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             if (loadStatement != null && loadStatement.Operation == AwlOperator.AwlTransfer)
                             {
                                 loadStatement = statements[fromIndex - 2] as IAwlStatement;
-                                if (loadStatement != null && loadStatement.Operation == AwlOperator.AwlLoad)
+                                if (loadStatement != null && loadStatement.Operation == AwlOperator.AwlLoad
+                                    && loadStatement.Operands != null && loadStatement.Operands.Length > 0 && loadStatement.Operands[0] != null)
                                 {
-                                    // Unlike the scan above, this line does not test Operands for
-                                    // null or empty before indexing [0].
+                                    // As in the scan above, a load without a first operand is
+                                    // skipped.
                                     checkIdent = loadStatement.Operands[0].Operand;
                                     if (checkIdent != null && singleBitAccess.RefId == checkIdent.RefId)
                                     {
@@ -335,9 +336,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             {
                                 if (transferStatement.Operation == AwlOperator.AwlLoad)
                                 {
-                                    // Only Operands[0] is tested here. Operands itself is not
-                                    // checked for null or length in the forward scan.
-                                    if (transferStatement.Operands[0] == null)
+                                    // A statement without a first operand is skipped in the
+                                    // forward scan.
+                                    if (transferStatement.Operands == null || transferStatement.Operands.Length == 0 || transferStatement.Operands[0] == null)
                                     {
                                         continue;//Defekte Parametrierung! kann aber beim neuparametrieren, verschieben passieren!
                                     }
@@ -350,7 +351,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                 }
                                 else if (transferStatement.Operation == AwlOperator.AwlTransfer)
                                 {
-                                    if (transferStatement.Operands[0] == null)
+                                    if (transferStatement.Operands == null || transferStatement.Operands.Length == 0 || transferStatement.Operands[0] == null)
                                     {
                                         continue;//Defekte Parametrierung! kann aber beim neuparametrieren, verschieben passieren!
                                     }
@@ -410,6 +411,10 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             {
                                 if (loadStatement.Operation == AwlOperator.AwlIntegerAdd)
                                 {
+                                    if (loadStatement.Operands == null || loadStatement.Operands.Length == 0 || loadStatement.Operands[0] == null)
+                                    {
+                                        break;
+                                    }
                                     var loadedValue = loadStatement.Operands[0].Operand;
                                     if (loadedValue == null)
                                     {
