@@ -84,6 +84,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             if (compileUnit.ProgrammingLanguage is ProgrammingLanguage.AWL
                                 or ProgrammingLanguage.AWLSimpleObjectProperty)
                             {
+                                isUpdated = false;
                                 if (!compileUnit.HasAwlStatements)
                                     try
                                     {
@@ -137,6 +138,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 }
                 catch (CoreException ex)
                 {
+                    hasParsed = false;
                     if (feedback != null)
                     {
                         var make = new MultiLanguageString("Makro wrong: ");
@@ -150,6 +152,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 }
                 catch (NullReferenceException ex)
                 {
+                    hasParsed = false;
                     if (feedback != null)
                     {
                         var make = new MultiLanguageString("Makro wrong: ");
@@ -163,6 +166,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 }
                 catch (ApplicationException ex)
                 {
+                    hasParsed = false;
                     if (feedback != null)
                     {
                         var make = new MultiLanguageString("Makro wrong: ");
