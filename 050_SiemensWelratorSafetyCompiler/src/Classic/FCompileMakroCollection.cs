@@ -68,6 +68,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 FCpu = fCpu;
                 m_LibInstruction = instruction;
                 CompileFactory = compileFactory;
+                m_CompileMakros = new Dictionary<string, FCompileMakro>();
             }
 
             #region private
@@ -155,17 +156,20 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             private IEnumerable<LookupCriteria> GetLookups(IIntrinsicInfo info, PlcLibElementVersionId versionGuid)
             {
                 LookupCriteria versionCriteria = new LookupExactVersion(versionGuid);
-                // With a compiler-type selector, one lookup is made per selector, each using the
-                // compiler type found in that selector or its sub-selectors. Without one, only the
-                // exact version is looked up.
+                // With a compiler-type selector, one lookup is made per selector that has one, each
+                // using the compiler type found in that selector or its sub-selectors. Without one,
+                // only the exact version is looked up.
                 if (info.Selectors.Any(t => HasPrivateCompilerSelector(t)))
                 {
                     foreach (var selector in info.Selectors)
                     {
                         var compilerSelector = GetPrivateCompilerSelector(selector);
                         // Reached only when some selector has a compiler-type selector; a selector
-                        // without one gives null here and the dereference throws.
-                        yield return versionCriteria.WithTypeOfCompiler(compilerSelector!.SelectorValue);
+                        // without one gives null here and is skipped.
+                        if (compilerSelector != null)
+                        {
+                            yield return versionCriteria.WithTypeOfCompiler(compilerSelector.SelectorValue);
+                        }
                     }
                 }
                 else
@@ -511,6 +515,11 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             catch (ReadOnlyException readOnlyException)
             {
                 RemoveSafetySystemVersionFromMacroInstructionAndLogError(safetySystemVersion, feedback, MessageClass.Error, readOnlyException);
+            }
+            catch (Exception)
+            {
+                m_MacroInstructions.Remove(safetySystemVersion);
+                throw;
             }
             finally
             {
