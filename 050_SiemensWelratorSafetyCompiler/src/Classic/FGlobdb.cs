@@ -124,8 +124,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
         /// <summary>
         /// The stored value is whole seconds since 1970-01-01 UTC. The getter converts it to local
-        /// time and also refreshes m_LastGen. The setter subtracts a UTC epoch from the value as
-        /// given, so the value is read as if it were UTC, and sub-second parts are truncated.
+        /// time and also refreshes m_LastGen. The setter converts a local value, such as the one
+        /// the getter returns, to UTC before subtracting a UTC epoch; other values are read as
+        /// UTC. Sub-second parts are truncated.
         /// </summary>
         public DateTime LastGenTime
         {
@@ -144,7 +145,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 m_LastGen = value;
                 var start = new DateTime(1970, 1, 1);
                 start = DateTime.SpecifyKind(start, DateTimeKind.Utc);
-                TimeSpan date = value - start;
+                TimeSpan date = (value.Kind == DateTimeKind.Local ? value.ToUniversalTime() : value) - start;
                 // Integer division drops any fraction of a second. For example, 1.9 s is stored as
                 // 1.
                 m_LastGenCTime = date.Ticks/ 10000000;
@@ -663,8 +664,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             // The direction of the sync depends on createdAlgInfo. When it is false, the settings
             // overwrite the values just read, including the FC range. When it is true, the block
-            // values are written into the settings, where the FC range is never read from the
-            // block.
+            // values are written into the settings, where the FC range, never read from the
+            // block, keeps its current settings value.
             if (allFInfo != null && controllerTarget.HasFProgramSettings)
             {
                 if (!createdAlgInfo)
@@ -673,6 +674,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 }
                 else
                 {
+                    m_BereichFCvon = controllerTarget.FProgramSettings.BlockRanges.Functions.LowerBound;
+                    m_BereichFCbis = controllerTarget.FProgramSettings.BlockRanges.Functions.UpperBound;
                     NumberAreaFromGlobdbToOF(controllerTarget.FProgramSettings);
                 }
             }
