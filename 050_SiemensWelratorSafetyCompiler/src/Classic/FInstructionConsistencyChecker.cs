@@ -915,8 +915,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     if (typeSource != typeDest)
                     {
                         // These pairs share a length and are accepted without further checks.
-                        // Other type mismatches pass only when both sides are memory or periphery
-                        // of equal bit length.
+                        // Other type mismatches pass only when at least one side is memory or
+                        // periphery and both have equal bit length, as in the editor's syntax check.
                         if ((typeSource ==
                              Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass
                                  .INT) &&
@@ -2062,7 +2062,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             // For the data-sharing check, member names between start and end are compared by name
             // with those used by other runtime groups in the same DB.
-            var usedMemberParams = GetParamsFromStartToEnd(start, end);
+            var usedMemberParams = GetParamsFromStartToEnd(start, end) ?? new List<string>();
             if (GetFProgram() is IFailsafeInternProgram prog)
             {
                 foreach (FailsafeRuntimegroup alg in prog.Algs)
@@ -2921,7 +2921,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         {
             // Partly qualified DB operands are forbidden on every parameter of a call to an FC.
             if ((GetFInstructionID() == GateType.CallBoxFC) &&
-                (GetFInstruction().GetCalledBlock(out var plausible).BlockType ==
+                (GetFInstruction().GetCalledBlock(out var plausible)?.BlockType ==
                  Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FC))
             {
                 var n = GetFInstruction().GetInParamCount();
@@ -4321,7 +4321,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 var endParam = instruction.GetActPar2FormParName(GetParamName(FlibCopyblkEndaddrIntName));
                 // For copy block calls, the whole start..end range counts as used, not just the
                 // two endpoint members.
-                if ((startParam.DBNr == dbNumber) && (endParam != null))
+                if ((startParam != null) && (startParam.DBNr == dbNumber) && (endParam != null))
                 {
                     var usedParams = GetUsedParamsOfCopyInstruction(startParam.StdParamItem,
                         endParam.StdParamItem);
