@@ -252,7 +252,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 						else if (libBlk == null || !IsAdditionalParam(libBlk, itemStd))
 						{
 							//just show error if it's no additional block param of library block
-							LogError("S7FCO_ERR_NO_VALID_OPERAND", itemStd, itemStdCl);
+							LogError("S7FCO_ERR_NO_VALID_OPERAND", itemStd, itemStdCl, program);
 						}
 					}
 				}
@@ -273,10 +273,10 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 			}
 		}
 
-		private void LogError(string errorMessage, IMember itemStd, IMember item)
+		private void LogError(string errorMessage, IMember itemStd, IMember item, IFailsafeProgram program)
 		{
-			// Without a feedback context nothing is reported, so errors from the user DB overload
-			// before a proxy is set are skipped only if the context is null.
+			// Without a feedback context nothing is reported. The user DB overload sets no proxy,
+			// so its errors are logged through the program.
 			if(m_FeedbackContext is null)
 				return;
 
@@ -288,7 +288,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
 			string textInfo = itemStd.Name + " : " + item.TypeData.DisplayName;
 
-			m_Proxy.ProgramIntern.LogErrorMessage(errorMessage, textInfo, null, navigator);
+			(m_Proxy?.ProgramIntern ?? program as IFailsafeInternProgram)?.LogErrorMessage(errorMessage, textInfo, null, navigator);
 		}
 
 
