@@ -481,7 +481,7 @@ internal class FNet : IFailsafeNet
         // comment.
         string value = NotRelevantNetworkComment;
         value += "\n";
-        return m_Comment.StartsWith(value, StringComparison.Ordinal);
+        return (m_Unit.Comment ?? m_Comment).StartsWith(value, StringComparison.Ordinal);
     }
 
     public bool ContainsInstrType(GateType instrID)
