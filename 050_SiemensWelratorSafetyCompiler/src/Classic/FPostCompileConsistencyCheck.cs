@@ -135,9 +135,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
          }
 
-         // Start values make an empty block type pass: with no F-DB, min stays 32767 and max stays
-         // -1, so the check only fails if 32767 exceeds the CPU upper bound or -1 is below its
-         // lower bound.
+         // Start values mark an empty block type: with no F-DB, min stays 32767 and max stays
+         // -1, so max is below min and the range check below is skipped for that
+         // block type.
          int maxFdbNr = -1;
          int maxFfbNr = -1;
          int maxFfcNr = -1;
@@ -169,19 +169,19 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
          // Checking both ends of the min/max pair covers every block in between, e.g. F-DBs 100
          // and 60000 against range 1..59999 fail on the max alone.
-         if (minFdbNr < MinimumDbNumber || minFdbNr > MaximumDbNumber ||
-             maxFdbNr < MinimumDbNumber || maxFdbNr > MaximumDbNumber)
+         if (maxFdbNr >= minFdbNr && (minFdbNr < MinimumDbNumber || minFdbNr > MaximumDbNumber ||
+             maxFdbNr < MinimumDbNumber || maxFdbNr > MaximumDbNumber))
          {
             feedback.Log("FeedbackFCompiler", "S7FCO_WARN_FDB_NOT_IN_VALID_RANG", default(DisplayStrategy), null, null, m_ParentMessageCell);
             result = false;
          }
-         if (minFfbNr < MinimumFbNumber || minFfbNr > MaximumFbNumber ||
-             maxFfbNr < MinimumFbNumber || maxFfbNr > MaximumFbNumber)
+         if (maxFfbNr >= minFfbNr && (minFfbNr < MinimumFbNumber || minFfbNr > MaximumFbNumber ||
+             maxFfbNr < MinimumFbNumber || maxFfbNr > MaximumFbNumber))
          {
             feedback.Log("FeedbackFCompiler", "S7FCO_WARN_FFB_NOT_IN_VALID_RANG", default(DisplayStrategy), null, null, m_ParentMessageCell);
             result = false;
          }
-         if (minFfcNr < MinimumFcNumber || minFfcNr > MaximumFcNumber || maxFfcNr < MinimumFcNumber || maxFfcNr > MaximumFcNumber)
+         if (maxFfcNr >= minFfcNr && (minFfcNr < MinimumFcNumber || minFfcNr > MaximumFcNumber || maxFfcNr < MinimumFcNumber || maxFfcNr > MaximumFcNumber))
          {
             feedback.Log("FeedbackFCompiler", "S7FCO_WARN_FFC_NOT_IN_VALID_RANG", default(DisplayStrategy), null, null, m_ParentMessageCell);
             result = false;
