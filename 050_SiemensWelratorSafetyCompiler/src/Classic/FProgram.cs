@@ -781,6 +781,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// </summary>
         public void AddBgInfo(IFailsafeModuledataInfo bgInfo)
         {
+            _ = BgInfos; // Force creation of the module info
             if (m_DriverIdb2LogAdr == null)
             {
                 m_DriverIdb2LogAdr = new Dictionary<int, IFailsafeModuledataInfo>();
@@ -1651,6 +1652,12 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                         done = true;
                     }
+                    else
+                    {
+                        codeblock = blkFound as IFBlock;
+                        AddUsedBlock(blkFound);
+                        done = true;
+                    }
                 }
             }
 
@@ -2433,6 +2440,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             catch (NullReferenceException ex)
             {
                 m_FeedbackContext.LogDirect(MessageClass.Error, 45054, 45054, ex.Message, null);
+                result = false;
             }
 
             return result;
