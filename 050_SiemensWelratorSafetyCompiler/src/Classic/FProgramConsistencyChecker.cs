@@ -180,9 +180,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         {
                              fLibBlkDescr = fSafetyLibDescr.GetFLibBlkDescrByName(family);
                         }
-                        // Once the author test has failed, the second message repeats for the same
-                        // block with the family as its argument, so one block can get two errors.
-                        isInvalid = isInvalid || fLibBlkDescr != null;
+                        // The family is reported only when it matches a library block name, so one
+                        // block gets two errors only when both the author and the family are reserved.
+                        isInvalid = fLibBlkDescr != null;
                         if (isInvalid)
                         {
                             m_ConsistencyCheck.LogMessage(m_Feedback, MessageClass.Error, "S7FCO_ERR_BLK_HAS_RESERVED_ATTRIBUTENAME", value, instanceDbName, family);
