@@ -457,7 +457,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     return false;
                 }
                 // Post-processing and the program update run only when every changed module
-                // compiled; a failing module still makes this method return true.
+                // compiled; a failing module makes this method return false.
                 if (CompileChangedModuleInfos(prog))
                 {
                     FailsafeDeltaCompilePostprocessing(prog);
@@ -465,6 +465,10 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     {
                         internProg.Update(this.ProgressBar);
                     }
+                }
+                else
+                {
+                    return false;
                 }
             }
             return true;
