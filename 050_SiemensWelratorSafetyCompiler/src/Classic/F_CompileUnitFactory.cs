@@ -138,10 +138,10 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
         /// </summary>
         private CrossRefAccessKind Usage(AwlOperator operation, int operandNumber)
         {
-            // Index the table by operator value and a 1-based operand position; position 1 maps to
-            // column 0. Any operator whose value is at or beyond the row count, or an
-            // operandNumber outside 1..7, throws IndexOutOfRangeException.
-            return s_OpndUsage[(int)operation, operandNumber - 1];
+            // Index the table by operator value and a 1-based operand position; column 0 is the
+            // "none" column, so position 1 maps to column 1. Any operator whose value is at or beyond the row count, or an
+            // operandNumber outside 0..6, throws IndexOutOfRangeException.
+            return s_OpndUsage[(int)operation, operandNumber];
         }
 
 
@@ -802,9 +802,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
         public void Dispose()
         {
-            // Throws when no compile unit was ever set up, because m_TempAwlCompiler is still
-            // null.
-            m_TempAwlCompiler.ClearStatements();
+            // m_TempAwlCompiler is still null when no compile unit was ever set up.
+            m_TempAwlCompiler?.ClearStatements();
             m_TempAwlCompiler = null;
             m_CompileUnit = null;
             m_UidProvider = null;
@@ -3500,7 +3499,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
             if ((instruction == null) && (node != null) && (node.Node != null))  // GenericInterface might have been set the net .. (F_EF IMR_MV)
             {
-                if (operand1.Operand.GetType() == typeof(IInstruction))
+                if (node.Node.GenericInterface != null)
                 {
                     instruction = node.Node.GenericInterface;
                 }
