@@ -256,14 +256,14 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 isProvLow = true;
                 isComplem = true;
 
-                // The shortest suffix is tested first, so a name ending in "_C_L" loses only "_L".
-                if (parname.EndsWith("_L", StringComparison.Ordinal))
-                {
-                    newParName = parname.Substring(0, parname.Length - "_L".Length);
-                }
-                else if(parname.EndsWith("_C_L", StringComparison.Ordinal))
+                // The longer suffix is tested first, so a name ending in "_C_L" loses all of "_C_L".
+                if (parname.EndsWith("_C_L", StringComparison.Ordinal))
                 {
                     newParName = parname.Substring(0, parname.Length - "_C_L".Length);
+                }
+                else if(parname.EndsWith("_L", StringComparison.Ordinal))
+                {
+                    newParName = parname.Substring(0, parname.Length - "_L".Length);
                 }
                 else
                 {
@@ -275,13 +275,13 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 isProvHigh = true;
                 isComplem = true;
 
-                if (parname.EndsWith("_H", StringComparison.Ordinal))
-                {
-                    newParName = parname.Substring(0, parname.Length - "_H".Length);
-                }
-                else if (parname.EndsWith("_C_H", StringComparison.Ordinal))
+                if (parname.EndsWith("_C_H", StringComparison.Ordinal))
                 {
                     newParName = parname.Substring(0, parname.Length - "_C_H".Length);
+                }
+                else if (parname.EndsWith("_H", StringComparison.Ordinal))
+                {
+                    newParName = parname.Substring(0, parname.Length - "_H".Length);
                 }
                 else
                 {
