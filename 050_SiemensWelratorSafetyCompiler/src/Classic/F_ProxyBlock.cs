@@ -1159,7 +1159,8 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             {                                
                                 GenerateCompileErrorMessage(alg, "S7FCO_ERR_CO_BLK_BUILDFAILED");
                                 // The first failing network stops the loop. The nets already read
-                                // are kept and b_ret stays unchanged.
+                                // are kept and the read is reported as failed.
+                                b_ret = false;
                                 break;
                             }
                             m_Nets.Add(n);
@@ -1175,7 +1176,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                     // if a block is once found to be non valid then no further calls should be done
                     alg.AddProxy(this);
                     AddUnknownMultiInstancesToCalledBlocks();
-                    b_ret = ReadCalledBlocks(alg);
+                    b_ret &= ReadCalledBlocks(alg);
                 }
                 else if (alg.ProgramIntern.CompileState != FailsafeCompileState.Finished)
                 {
