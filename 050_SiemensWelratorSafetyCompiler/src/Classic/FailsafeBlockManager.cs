@@ -263,11 +263,11 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
             var block = FindBlockByName(cpu, type, blockName);
 
             // An existing library block is replaced only when a version is requested and its
-            // uppercased version GUID differs from versionGuid as passed; versionGuid itself is
-            // not uppercased, so a lowercase argument always forces a re-import.
+            // version GUID differs from versionGuid; both are uppercased, so the comparison
+            // ignores case.
             if (block != null && !String.IsNullOrEmpty(versionGuid) && block is IFCodeBlock && ((IFCodeBlock)block).HasLibInstruction)
             {
-                if (((IBlock)block.ExtractEncapsulatedBlock<IBlock>()).PlcLibraryInfo.VersionGuid.ToString().ToUpper(CultureInfo.InvariantCulture) != versionGuid)
+                if (((IBlock)block.ExtractEncapsulatedBlock<IBlock>()).PlcLibraryInfo.VersionGuid.ToString().ToUpper(CultureInfo.InvariantCulture) != versionGuid.ToUpper(CultureInfo.InvariantCulture))
                 {
                     block.Delete();
                     block = null;
@@ -694,6 +694,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                             IIdent newBlockOperand = null;
                             IIdent newIDBOperand = null;
                             CrossRefLocation blockLocation = new CrossRefLocation();
+                            CrossRefLocation idbLocation = new CrossRefLocation();
                             int newIDBUid = 0;
                             if (safetyMainBlkNew != null)
                             {
@@ -706,7 +707,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
 
                             if (safetyMainIdbNew != null)
                             {
-                                CrossRefLocation idbLocation = new CrossRefLocation();
+                                idbLocation = new CrossRefLocation();
                                 // The new IDB reference always gets its own fresh UID, separate
                                 // from the block operand's UID.
                                 newIDBUid = GetFreeUid(idm); //each statement needs a unique UID
@@ -730,9 +731,9 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                                 if (newIDBOperand != null)
                                 {
                                     newIDB = statementInstr.CreateReference(newIDBUid, newIDBOperand);
-                                    // This updates blockLocation, not idbLocation, with the IDB
+                                    // This updates idbLocation with the IDB
                                     // operand's RefId.
-                                    idm.IdentManager.UpdateLocation(blockLocation, newIDBOperand.RefId);
+                                    idm.IdentManager.UpdateLocation(idbLocation, newIDBOperand.RefId);
                                 }
 
                                 // When no new block is given, operand 0 becomes null and the call
