@@ -1994,6 +1994,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 }
                 catch (NullReferenceException e)
                 {
+                    ret = false;
                     this.Program.FeedbackContext?.LogDirect(
                         MessageClass.ERROR,
                         45054,
@@ -2096,6 +2097,11 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                         idbnr = this.ProgramIntern.GetFreeBlockNr(BlockClass.BLOCK_DB);
                     }
 
+                    if (idbnr == -1)
+                    {
+                        return;
+                    }
+
                     var zkf = string.Format("{0:X4}", this.AlgInfo.FCallNr);
                     var fct = "FDIA" + zkf;
                     string caller = string.Format("{0}{1:X4}", "FRTG", this.AlgInfo.RuntimegroupID);
@@ -2119,7 +2125,7 @@ namespace Siemens.Welrator.Safety.Compiler.Classic
                 {
                     if (this.Program.FeedbackContext != null)
                     {
-                        this.ProgramIntern.LogErrorMessage("S7FCO_ERR_BLOCK_MISSING", "F_CTRL_1", null, null);
+                        this.ProgramIntern.LogErrorMessage("S7FCO_ERR_BLOCK_MISSING", "F_DIAG_N", null, null);
                     }
                 }
             }
