@@ -165,9 +165,13 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
                                 int all16Count;
                                 int all32Count;
                                 string dbErrMsg = GetCommDbParamCount((IFBlock)sendDb, true, out allBoolCount, out all16Count, out all32Count);
-                                // Unlike the branch above, a declaration error here is not logged
-                                // itself. Only the general internal error at the end reports it,
-                                // because IsSet stays false.
+                                // As in the branch above, a declaration error is logged here and
+                                // IsSet stays false, so the general internal error at the end is
+                                // logged as well.
+                                if (dbErrMsg != null)
+                                {
+                                    Rtg.ProgramIntern.LogErrorMessage(dbErrMsg, null, null, null);
+                                }
                                 if (dbErrMsg == null)
                                 {
                                     switch (ParamDescr.ParamType)
@@ -335,11 +339,10 @@ namespace Siemens.Welrator.Safety.Compiler.Classic.Provider
                                 if (isImageDb)
                                 {
                                     // In image DBs a 16-bit variable without the _L suffix counts
-                                    // as 16 bools' worth of space only once, by incrementing
-                                    // countBool, not by 16.
+                                    // as 16 bools' worth of space, by adding 16 to countBool.
                                     if (!foundImageLow)
                                     {
-                                        countBool++;
+                                        countBool += 16;
                                     }
                                 }
                                 else
