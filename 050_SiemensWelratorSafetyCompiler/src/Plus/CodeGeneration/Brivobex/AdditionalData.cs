@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
             {
                 throw new InvalidOperationException("Has no data: " + t.FullName);
             }
-            if (!(m_Storage[t] is T))
+            if (m_Storage[t] != null && !(m_Storage[t] is T))
             {
                 throw new InvalidOperationException("Data is not of type " + t.FullName);
             }
