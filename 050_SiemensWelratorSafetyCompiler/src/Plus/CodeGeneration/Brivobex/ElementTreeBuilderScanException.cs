@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 using Siemens.Welrator.Safety.Compiler.Interfaces.CodeGeneration;
 
@@ -12,6 +13,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Brivobex
     {
         public ElementTreeBuilderScanException(string message) :
             base(message)
+        {
+        }
+
+        protected ElementTreeBuilderScanException(SerializationInfo info, StreamingContext context) :
+            base(info, context)
         {
         }
     }
