@@ -115,6 +115,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
                 m_Line++;
                 m_Col = 0;
             }
+            else
+            {
+                m_Col++;
+            }
         }
 
 
