@@ -104,9 +104,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Macros
  
             foreach (MacroTypeSelector typeSelector in compilerUsage.TypeSelectors)
             {
-                // Parses the whole Source text as one TypeClass name, so a multi-word or "*"
-                // source that GetTypeSelector accepts would throw here for ENO-enabled usages.
-                m_TableData.EnoEnabledMacros.Add(Tuple.Create(lookupId, (TypeClass)Enum.Parse(typeof(TypeClass), typeSelector.Source)));
+                // Each space-separated Source type is recorded, parsed like GetTypeSelector does;
+                // "*" is recorded as TypeClass.Auto.
+                foreach (TypeClass sourceType in typeSelector.Source.Split(' ').Select(x => x.Trim()).Select(ParseOperand))
+                {
+                    m_TableData.EnoEnabledMacros.Add(Tuple.Create(lookupId, sourceType));
+                }
             }
         }
  
