@@ -48,9 +48,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded
 			var stringBuilder = new StringBuilder();
 			AppendInterface(dataMemberResolver, stringBuilder, interfaceMembers, string.Empty);
 
-			// OpenWrite does not truncate the file. If a dump already exists and is longer than
-			// the new text, its old bytes stay at the end of the file.
-			using (var textWriter = new StreamWriter(new FileInfo(Path.Combine(tempFolder, (block.Cpu.Name + "." + GetIoName(block.Name) + ".itf"))).OpenWrite()))
+			// An existing dump is truncated before writing, so none of its old bytes stay at
+			// the end of the file.
+			using (var textWriter = new StreamWriter(new FileInfo(Path.Combine(tempFolder, (block.Cpu.Name + "." + GetIoName(block.Name) + ".itf"))).Open(FileMode.Create, FileAccess.Write, FileShare.None)))
 			{
 				textWriter.Write(stringBuilder.ToString());
 			}
@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded
 		{
 			// The file name is the CPU name, the cleaned block name and ".brivobex". The same
 			// truncation rule applies as for the interface dump.
-			using (var textWriter = new StreamWriter(new FileInfo(Path.Combine(tempFolder, (block.FCpu.Name + "." + GetIoName(block.Name) + ".brivobex"))).OpenWrite()))
+			using (var textWriter = new StreamWriter(new FileInfo(Path.Combine(tempFolder, (block.FCpu.Name + "." + GetIoName(block.Name) + ".brivobex"))).Open(FileMode.Create, FileAccess.Write, FileShare.None)))
 			{
 				textWriter.Write(macroCode);
 			}
