@@ -260,10 +260,9 @@ namespace Siemens.Welrator.Lang.VatService.Consistency.Repairer.Format
                 {
                     LogHeader();
                 }
-                // AppendLine comes before the new format, so each new format starts the next line
-                // and the last entry ends without a line break.
+                // AppendLine comes after the new format, so each entry ends with its own line break.
                 m_Builder.Append(reason).Append(" Line UID:").Append(uid).Append(" The unsupported Format: ").Append(unsupportedFormat)
-                    .Append(" for OperandType: ").Append(type).Append(" and OperandRange: ").Append(range).AppendLine(" must be replaced with new Format: ").Append(newFormat);
+                    .Append(" for OperandType: ").Append(type).Append(" and OperandRange: ").Append(range).Append(" must be replaced with new Format: ").Append(newFormat).AppendLine();
             }
 
             /// <summary>
