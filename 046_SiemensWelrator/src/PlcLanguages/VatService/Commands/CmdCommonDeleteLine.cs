@@ -199,8 +199,9 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
         /// <returns>Returns true if the object can be deleted and false if not.</returns>
         private bool CanDeleteObject(IVarLineInternal line)
         {
-            // The order puts the cheap read-only check first; any true condition keeps the line.
-            if (line.IsReadOnly)
+            // The order puts the cheap read-only and lock checks first; any true condition keeps the
+            // line.
+            if (line.IsReadOnly || line.LockedAgainstDeletion)
             {
                 return false;
             }
@@ -219,8 +220,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Commands
             IVarValueInternal modifyValue = (IVarValueInternal)line.ModifyValue;
             if (modifyValue != null)
             {
-                // The lock and the modified-once checks are only reached when the line has a
-                // modify value; a line without one skips them.
+                // The modified-once check is only reached when the line has a modify value; a line
+                // without one skips it.
                 if (modifyValue.IsInJob || modifyValue.IsInSingleShotJob
                     || line.LockedAgainstDeletion || line.WasModifiedOnce())
                 {
