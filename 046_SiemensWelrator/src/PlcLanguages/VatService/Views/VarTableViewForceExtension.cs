@@ -1483,8 +1483,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Views
 
             VarLine line = null;
             // Only the rows from CurrentTopRow up to, but not including, CurrentBottomRow are
-            // refreshed.
-            for (int row = Table.CurrentTopRow; row < Table.CurrentBottomRow; row++)
+            // refreshed, and none past the last line.
+            for (int row = Table.CurrentTopRow; row < Table.CurrentBottomRow && row < Table.VarLineCollection.Count; row++)
             {
                 line = Table.VarLineCollection[row] as VarLine;
                 if (line != null)
