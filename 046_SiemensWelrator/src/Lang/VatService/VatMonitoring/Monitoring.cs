@@ -325,7 +325,7 @@ namespace Siemens.Welrator.Lang.VatService.VatMonitoring
       List<IVarLine> changedLines = new List<IVarLine>();
 
       // clean the monitor value
-      for (int i = this.Table.CurrentTopRow, count = this.Table.CurrentBottomRow; i < count; i++)
+      for (int i = this.Table.CurrentTopRow, count = Math.Min(this.Table.CurrentBottomRow, this.Table.VarLineCollection.Count); i < count; i++)
       {
         IVarLine varLine = this.Table.VarLineCollection[i];
         if (varLine != null)
