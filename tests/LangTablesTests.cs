@@ -49,5 +49,19 @@ namespace Tests
             Assert.Equal("Unknown storage version : 13.0", e.Message);
             Assert.StartsWith("23: %MW10", Host.Run("vat-table", "version=14.0", "%MW10"));
         }
+
+        [Fact]
+        public void WatchTableLayoutReadBackKeepsTheLeftColumnAndNumbersANewColumnAfterTheStoredOnes()
+        {
+            var layout = new Siemens.Welrator.PlcLanguages.VatService.Layout.VarTableLayout();
+            layout.SetColumnWidth("TagName", 80);
+            layout.SetColumnWidth("Address", 90);
+            layout.LeftColumnNumber = 1;
+            var read = new Siemens.Welrator.PlcLanguages.VatService.Layout.VarTableLayout(layout.GetCoreXmlBlobFromLayout());
+            read.SetColumnWidth("Comment", 100);
+
+            Assert.Equal(1, read.LeftColumnNumber);
+            Assert.Equal(2, read.GetColumnNumber("Comment"));
+        }
     }
 }
