@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Interface.TIAIntegration.Interfaces
     /// The block class, language and name postfix define the kind of global FIO status block.
     /// </summary>
     IGlobalFIOStatusBlock CreateGlobalFIOBlock( IFCpu fCpu, string blockName, BlockClass blockType,
-                                               ProgrammingLanguage programmingLanugage, string blockTypePostfix);
+                                               ProgrammingLanguage programmingLanugage, string blockTypePostfix, NameObjectCollection initValues);
 
 		/// <summary>
 		/// Moves an existing block into another folder.
