@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Safety.Tia.TIAIntegration.Wrapper
 
         /// <inheritdoc />
         IGlobalFIOStatusBlock IBlockServiceWrapper.CreateGlobalFIOBlock(IFCpu fCpu, string blockName,
-            BlockClass blockType, ProgrammingLanguage programmingLanguage, string blockTypePostfix)
+            BlockClass blockType, ProgrammingLanguage programmingLanguage, string blockTypePostfix, NameObjectCollection initValues)
         {
             if (fCpu == null)
             {
@@ -108,14 +108,11 @@ namespace Siemens.Welrator.Safety.Tia.TIAIntegration.Wrapper
             //use -1 as default and let this STL handling determine the next free number
             int blockNumber = -1;
             // Name repeats blockName; TypePostfix is handed to the block service together with it
-            // as init values.
+            // and the caller's values as init values.
+            initValues["Name"] = blockName;
+            initValues["TypePostfix"] = blockTypePostfix;
             ICodeBlock fob = m_BlockService.CreateCodeblock(folder, blockName, blockType, blockNumber,
-                programmingLanguage,
-                new NameObjectCollection
-                {
-                    { "Name", blockName },
-                    { "TypePostfix", blockTypePostfix }
-                });
+                programmingLanguage, initValues);
 
             // The status block info is created in the block's own context and linked to the block
             // before the wrapper is returned, so callers only receive a block that already carries
