@@ -17,6 +17,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <summary>The folder the compiled data types go to.</summary>
         Siemens.Automation.ObjectFrame.ICoreObject TargetFolderTypes { get; set; }
 
+        /// <summary>Raised for each message the batch's parser logs while compiling.</summary>
+        event CompileEvent CompileEvent;
+
         /// <summary>Compiles the source file into blocks; false on errors.</summary>
         bool ParseFile(string file, out int lines, out int errors, out int warnings, out Siemens.Automation.ObjectFrame.ICoreObject[] blockList);
 
