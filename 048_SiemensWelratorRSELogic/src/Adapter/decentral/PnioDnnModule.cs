@@ -157,9 +157,8 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
 
         /// <summary>
         /// Runs its body once per instance, on first use by SupportedMessageTypes, GetAddressInfo
-        /// or SupportsDiagnostic. It overwrites m_xVirtualAdressBG, so a SetToVirtualAdressBG call
-        /// made before the first Init is lost. After Init the reader is null and the result cannot
-        /// be recomputed.
+        /// or SupportsDiagnostic. It keeps a flag set by an earlier SetToVirtualAdressBG call.
+        /// After Init the reader is null and the result cannot be recomputed.
         /// </summary>
         private void Init()
         {
@@ -176,7 +175,7 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
                     m_xHatKanaele = false;
                 }
 
-                m_xVirtualAdressBG = IsVirtualAdressBG(m_SysDiagGraphReader, ComponentInfo);
+                m_xVirtualAdressBG |= IsVirtualAdressBG(m_SysDiagGraphReader, ComponentInfo);
                 m_SysDiagGraphReader = null;
             }
         }
@@ -384,9 +383,6 @@ namespace Siemens.Welrator.RSE.Logic.Adapter.decentral
         }
 
 
-        /// <summary>
-        /// Only lasts if Init has already run, because Init assigns this field again.
-        /// </summary>
         public void SetToVirtualAdressBG()
         {
             m_xVirtualAdressBG = true;
