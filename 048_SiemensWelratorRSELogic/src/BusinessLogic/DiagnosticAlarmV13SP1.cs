@@ -325,7 +325,8 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                         alarmNumber = ((IAlarm)controllerAlarm).Id;
                     else
                     {
-                        OldAlarmCoreObj.Delete();
+                        if (diagA != null)
+                            OldAlarmCoreObj.Delete();
                         return OldAlarmCoreObj;
                     }
                 }
@@ -369,7 +370,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
 
 
             //if an old alarm was found but should not be used, than we have to delete it
-            if(createNewDiagA && OldAlarmCoreObj != null)
+            if(createNewDiagA && OldAlarmCoreObj != null && OldAlarm is ISimpleControllerAlarm)
                 OldAlarmCoreObj.Delete();
 
             // A reused alarm with no class, or a System alarm with the wrong class, also takes the
@@ -397,6 +398,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                 // scratch.
                 if (!success)
                 {
+                    OldAlarmCoreObj.Delete();
                     createNewDiagA = true;
                 }
                 else
@@ -407,6 +409,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
                         success = SetAlarmTexts(OldAlarm as ISimpleControllerAlarm, Cultures, RseAlarmService, tmpEventClass);
                         if (!success)
                         {
+                            OldAlarmCoreObj.Delete();
                             createNewDiagA = true;
                         }
                     }
