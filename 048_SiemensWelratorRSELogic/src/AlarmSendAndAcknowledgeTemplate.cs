@@ -237,7 +237,7 @@ namespace Siemens.Welrator.Rse.Logic
             {
                 ICoreObject projectDataCoreObject = RseAlarmService.GetProjectDataCoreObject(m_PlcCoreObject);
 
-                if (projectDataCoreObject != null)
+                if (projectDataCoreObject != null && AlarmServices != null && AlarmServices.AlarmClassManager != null)
                 {
                     alarmClasses = AlarmServices.AlarmClassManager.GetAlarmClasses(projectDataCoreObject);
                 }
