@@ -40,5 +40,14 @@ namespace Tests
             Assert.Contains("Rack (4) refused: Inconsistent meta date of RSE. No AlarmCategory defined for Rack", output);
             Assert.Contains("Device (5) refused: RSE meta data inconsistent. No alarm send and acknowledgement template for id Fault", output);
         }
+
+        [Fact]
+        public void FeedbackLocationsSortByTheirPlcObjectIdAfterNull()
+        {
+            var first = new Siemens.Welrator.RSE.Logic.BusinessLogic.RSELocationNavigator(null, "1.1");
+            var second = new Siemens.Welrator.RSE.Logic.BusinessLogic.RSELocationNavigator(null, "1.2");
+            Assert.True(first < second);
+            Assert.True(first.CompareTo(null) > 0);
+        }
     }
 }
