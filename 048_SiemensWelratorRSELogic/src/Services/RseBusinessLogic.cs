@@ -182,12 +182,11 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		}
 
 		/// <summary>
-		/// Also unsubscribes from the project manager. Only PostAttach subscribes again.
+		/// Keeps the project manager subscription, so the next opened project subscribes again.
 		/// </summary>
 		private void OnProjectClosing(object sender, EventArgs e)
 		{
 			UnregisterCultureAddedEvent();
-			UnregisterProjectManagerEvents();
 		}
 
 		/// <summary>
