@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
         /// <returns>The full path to the file</returns>
         public string DTAFile()
         {
-            var path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Substring("file:///".Length));
+            var path = System.IO.Path.GetDirectoryName(new System.Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             var dtaFile = path + Path.DirectorySeparatorChar + "s7usfasx.dta";
 
             // A missing file raises RseException instead of returning a path that does not exist.
