@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Rse.Logic.BusinessLogic
         /// </summary>
         public LoadStringOutOfClassicResources()
         {
-            this.ClassicResourceDllSearchDirectory = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().CodeBase.Substring(8));
+            this.ClassicResourceDllSearchDirectory = System.IO.Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         }
 
         /// <summary>
