@@ -95,9 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
       protected override IDlc Clone(IWorkingContext workingContext)
       {
          IDlc clone = new StandardEditorControllerDlc();
-         // The clone is attached to this instance's WorkingContext, not to the workingContext
-         // argument.
-         clone.Attach(WorkingContext);
+         clone.Attach(workingContext);
          return clone;
       }
 
@@ -172,10 +170,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
 
       protected override IDlc Clone(IWorkingContext workingContext)
       {
-         // As in the standard variant, the clone attaches to the current WorkingContext rather
-         // than the passed one.
          IDlc clone = new LibraryEditorControllerDlc();
-         clone.Attach(WorkingContext);
+         clone.Attach(workingContext);
          return clone;
       }
 
@@ -244,9 +240,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
 
       protected override IDlc Clone(IWorkingContext workingContext)
       {
-         // The clone attaches to the current WorkingContext rather than the passed one.
          IDlc clone = new OnlineEditorControllerDlc();
-         clone.Attach(WorkingContext);
+         clone.Attach(workingContext);
          return clone;
       }
 
