@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Siemens.Welrator.Safety.Compiler.Interfaces.CodeGeneration
 {
@@ -10,6 +11,10 @@ namespace Siemens.Welrator.Safety.Compiler.Interfaces.CodeGeneration
     internal class CodeGenerationException : Siemens.Welrator.Safety.Interface.FailsafeException
     {
         protected CodeGenerationException(string message) : base(message)
+        {
+        }
+
+        protected CodeGenerationException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }
