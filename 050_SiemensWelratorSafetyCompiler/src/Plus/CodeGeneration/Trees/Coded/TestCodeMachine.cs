@@ -126,10 +126,6 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodeGeneration.Trees.Coded
         /// </summary>
         private static void RemoveCommatas(StringBuilder itestLine)
         {
-            // Replace works on the whole builder, so a double comma anywhere in the line,
-            // including inside converted values, is removed together with both commas.
-            itestLine.Replace(",,", string.Empty);
-
             // An empty parameter list still leaves the opening bracket as last character, so the
             // index is never out of range here.
             if (itestLine[itestLine.Length - 1] == ',')
