@@ -40,8 +40,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Cache
 
         public void CleanCache()
         {
-            // Clears the caches but leaves the dispose handlers attached; a later dispose then
-            // calls Remove on a missing key, which returns false and throws nothing.
+            // Detaches the dispose handlers and clears the caches, so a later request registers
+            // the handler again exactly once.
+            foreach (IPersistedSignatureDescriptorDeterminer determiner in m_BSignatureCacheMap.Keys)
+            {
+                UnregisterDisposeEvent(determiner);
+            }
             m_BSignatureCacheMap.Clear();
         }
 
