@@ -35,10 +35,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature.Cache
         public short GetRandomValue()
         {
             if (IsEmpty) throw new InvalidOperationException("The random template is already empty.");
-            // The generator returns a value in [0, Count-1), so the last element is never picked;
-            // with one element left the range is [0,0) and Random.Next returns 0. ElementAt walks
-            // the set, so each pick costs O(Count).
-            short value = HashSetTemplate.ElementAt(BSignatureGenerator.GetValue((short)(HashSetTemplate.Count - 1)));
+            // The generator returns a value in [0, Count), so every element can be picked.
+            // ElementAt walks the set, so each pick costs O(Count).
+            short value = HashSetTemplate.ElementAt(BSignatureGenerator.GetValue((short)HashSetTemplate.Count));
             // Taking the last value refills the pool, so a value can repeat after the range is
             // used up.
             Remove(value);
