@@ -94,8 +94,7 @@ readonly string m_LocalConstantName;
         public override string ToString()
         {
             if ( !HasLocalConstantName ) {
-                // A constant actually named this prints and hashes the same as the default
-                // definition.
+                // A constant actually named this prints the same as the default definition.
                 return "NoLocalUserConstant";
             }
             return LocalConstantName;
@@ -104,8 +103,8 @@ readonly string m_LocalConstantName;
         /// <inheritdoc/>
         public override int GetHashCode()
         {
-            // Is valid because of immutability.
-            return ToString().GetHashCode();
+            // A definition without a name equals every definition, so the name can't take part.
+            return 0;
         }
 
         #endregion Methods
