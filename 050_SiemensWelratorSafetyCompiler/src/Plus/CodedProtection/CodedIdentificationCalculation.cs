@@ -31,8 +31,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection {
                 // on that wrap instead of failing.
                 result += startValues[i];
             }
-            // Doubling also wraps: sum 0x80000001 gives 2 after multiplying by 2.
-            return result * 2u;
+            // The wrapped sum is returned as the base for the signature calculation.
+            return result;
         }
 
         /// <summary>
