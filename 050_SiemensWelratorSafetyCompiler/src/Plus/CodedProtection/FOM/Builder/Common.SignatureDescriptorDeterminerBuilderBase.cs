@@ -177,14 +177,14 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.FOM.Builder
             if (!this.IsInsideCreateSyslib && !this.FailsafeDevSetting().IsDeveloperSettingActive(DevelopmentSettings.Id_AllowPersistedBSignaturesInAllInstances))
             {
                 var fblock = block as IFBlock;
-                // Non-library blocks and user-origin blocks fall through to the final return true,
-                // so in this mode only non-user-origin function blocks can reach the computed
-                // path.
-                if (fblock != null && fblock.FBlockExtension.Origin != BlockOrigin.UserBlock)
+                // Blocks that are not function blocks fall through to the final return true, so
+                // in this mode only function blocks can reach the computed path.
+                if (fblock != null)
                 {
-                    // A non-user-origin function block picks persisted or computed descriptors
-                    // through its own UsePersistedBSignatureDescriptor flag.
-                    return fblock.UsePersistedBSignatureDescriptor;
+                    // A user-origin function block always uses computed descriptors. Any other
+                    // function block picks persisted or computed descriptors through its own
+                    // UsePersistedBSignatureDescriptor flag.
+                    return fblock.FBlockExtension.Origin != BlockOrigin.UserBlock && fblock.UsePersistedBSignatureDescriptor;
                 }
             }
 
