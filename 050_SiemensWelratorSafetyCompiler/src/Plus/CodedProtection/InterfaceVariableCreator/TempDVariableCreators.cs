@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.InterfaceVariabl
       new Dictionary<DataType, TypeClass>
         {
           { DataType.Int, TypeClass.Int },
-          { ProtectionConstants.BlockDsignatureTypeShort, TypeClass.Bool }, // no word as data can not passed as word
+          { ProtectionConstants.BlockDsignatureTypeShort, TypeClass.DInt }, // no word as data can not passed as word
           { ProtectionConstants.BlockDSignatureType, TypeClass.Real },      // no dword as data can not passed as dword
         };
 
