@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.SystemLibrary
                 throw new FCodedProtectionException("The schema file Welrator-Safety-Compiler-FailsafeCodedProtectionInformation.xsd to validate the xml file was not found.");
 
             XmlSchemaSet schemas = new XmlSchemaSet();
-            using (XmlReader reader = System.Xml.XmlReader.Create(FileService.FileService.ReadFile(filePath)))
+            using (XmlReader reader = System.Xml.XmlReader.Create(FileService.FileService.ReadFile(filePath), new XmlReaderSettings { CloseInput = true }))
             {
                 // Added with an empty target namespace.
                 schemas.Add(string.Empty, reader);
