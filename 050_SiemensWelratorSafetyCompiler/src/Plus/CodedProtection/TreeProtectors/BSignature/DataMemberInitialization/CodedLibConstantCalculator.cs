@@ -32,6 +32,6 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 			return value * 31541 + bSignatureValue;
 		}
 
-		public ValueDatabaseType ResponsibleType => ValueDatabaseType.CodedConstantLibrary;
+		public ValueDatabaseType ResponsibleType => ValueDatabaseType.Codedlibconstant;
 	}
 }
