@@ -62,10 +62,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.B
 				m_FixedBSignatureCache.Add(fixedDataMember, bSignature);
 			}
 
-			// Dictionary.Add throws on a key already present, so a second call for the same member
-			// throws, and so does a call whose member resolves to itself, since that key was just
-			// added.
-			m_FixedBSignatureCache.Add(dataMemberToWrite, bSignature);
+			// Also key the signature on the unresolved member; a key already present, from an
+			// earlier call or a member resolving to itself, keeps the same signature.
+			m_FixedBSignatureCache[dataMemberToWrite] = bSignature;
 
 			return bSignature;
 		}
