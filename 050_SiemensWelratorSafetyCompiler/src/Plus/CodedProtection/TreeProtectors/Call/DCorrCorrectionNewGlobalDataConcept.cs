@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.C
             {
                 // The reference check keeps later calls to the same block within one basic block
                 // from getting another macro.
-                if (IsDirectlyCalledFirstInBasicBlock(genericInstruction, blockEvtalinble))
+                if (IsDirectlyCalledFirstInBasicBlock(genericInstruction, directlyCalledInstance))
                 {
                     if (callState.IsFob == false)
                     {
