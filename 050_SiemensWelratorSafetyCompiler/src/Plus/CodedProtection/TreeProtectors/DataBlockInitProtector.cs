@@ -98,12 +98,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
                         var blockCall = evtalinble as ICallable;
                         var instanceName= blockCall != null?blockCall.InstanceName: 
                             evtalinble.DataBlock.Name;
-                        // Dictionary.Add throws if the same accessor fails for a second protector,
-                        // and that exception escapes this catch block and ends the whole run.
-                        failedInstances.Add(evtalinble,
-                            new FCodedProtectionException(
-                                $"Applying DbInitProtector({actualProtector.GetType().FullName}) to block ({instanceName})" +
-                                $" failed. Stage: {m_IdbInitStage}.", ex));
+                        // Only the first failure of an accessor is recorded; a failure of the same
+                        // accessor in a later protector is not added again.
+                        if (!failedInstances.ContainsKey(evtalinble))
+                        {
+                            failedInstances.Add(evtalinble,
+                                new FCodedProtectionException(
+                                    $"Applying DbInitProtector({actualProtector.GetType().FullName}) to block ({instanceName})" +
+                                    $" failed. Stage: {m_IdbInitStage}.", ex));
+                        }
                     }
                     else
                     {
