@@ -67,7 +67,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
       RecordData recordData;
       // Only a global read reuses an existing entry. A local read, or a global read after a write,
       // always inserts a new read record and replaces the entry.
-      if (nodeType == GlobalContextNodeType.ReadGlobal && m_AccessTable.TryGetValue(interfaceValue, out recordData))
+      if (nodeType == GlobalContextNodeType.ReadGlobal && m_AccessTable.TryGetValue(interfaceValue, out recordData) && recordData.Type == RecordType.ReadGlobally)
       {
         //There exist already a record for the plain value. Fine, than no additional read record is required.
         return recordData.Record;
