@@ -397,7 +397,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
                     FindAndAssignUnconnectedPins(data, macro, GlobalContextDirectionType.DisplayCcorr, wiringRestrictions, data.GetMacroIdFor(macro));
                 }
             }
-            else if (interfaceValueType == InterfaceValueType.NormalAccess || interfaceValueType == InterfaceValueType.NormalAccessForComparison) {
+            else if (macro != null && (interfaceValueType == InterfaceValueType.NormalAccess || interfaceValueType == InterfaceValueType.NormalAccessForComparison)) {
                 FindAndAssignGlobalDataOf(data, macro, GlobalContextDirectionType.DisplayCcorr, wiringRestrictions, data.GetMacroIdFor(macro), section);
             }
 
