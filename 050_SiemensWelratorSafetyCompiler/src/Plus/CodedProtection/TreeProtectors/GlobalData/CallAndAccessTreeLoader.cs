@@ -140,7 +140,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
             {
                 // The check is on the caller, so a discrepancy time FC yields itself but none of
                 // its callees.
-                if (caller.Block is IFBlock callerAsFb && callerAsFb.FBlockExtension.BlockName == FBlockExtensions.BlockName.FC_DiscrepancyTimeFc)
+                if (caller.Block is IFBlock callerAsFb && callerAsFb.FBlockExtension?.BlockName == FBlockExtensions.BlockName.FC_DiscrepancyTimeFc)
                 {
                     continue;
                 }
