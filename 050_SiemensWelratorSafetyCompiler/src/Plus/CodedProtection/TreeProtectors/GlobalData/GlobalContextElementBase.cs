@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
             hashCode = 13 ^ BSignatureValue.GetHashCode() ^
                 BSignatureDebug.GetHashCode() ^
-                InstanceBSignatures.GetHashCode() ^
+                InstanceBSignatures.Aggregate(0, (current, instanceBSignature) => unchecked(current * 31 + instanceBSignature)) ^
                 Value.GetHashCode() ^
                 HasAdditionalValue.GetHashCode();
 
