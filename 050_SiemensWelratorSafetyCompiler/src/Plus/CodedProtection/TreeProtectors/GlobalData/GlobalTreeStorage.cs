@@ -16,13 +16,14 @@ internal class GlobalTreeStorage : IGlobalTreeStorage
     }
 
     /// <inheritdoc/>
-    public bool Equals(IGlobalTreeStorage? other) => other is not null;
+    public bool Equals(IGlobalTreeStorage? other) =>
+        other is not null && object.Equals(GlobalEvtaLinndCallTreeStorage, other.GlobalEvtaLinndCallTreeStorage);
 
     /// <inheritdoc/>
     public override bool Equals(object? obj) => Equals(obj as IGlobalTreeStorage);
 
     /// <inheritdoc/>
-    public override int GetHashCode() => base.GetHashCode();
+    public override int GetHashCode() => GlobalEvtaLinndCallTreeStorage?.GetHashCode() ?? 0;
 
     /// <inheritdoc/>
     public IStorage<IGlobalEvtaLinndCallTreeStorage> GlobalEvtaLinndCallTreeStorage { get; }
