@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 
         public override int GetHashCode()
         {
-            int hash = this.CallContexts.GetHashCode();
+            int hash = 0;
             if (this.CallContexts.Any())
             {
                 // XOR over the contexts ignores their order. This still agrees with the ordered
