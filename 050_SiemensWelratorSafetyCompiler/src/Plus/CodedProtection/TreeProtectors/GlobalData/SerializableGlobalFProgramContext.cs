@@ -42,7 +42,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         {
             // Aggregate without a seed throws on an empty list, which is why an empty context
             // takes the other branch.
-            return this.BlockContextGroups.Any() ? this.BlockContextGroups.Select(t => t.GetHashCode()).Aggregate((x, y) => x ^ y) : base.GetHashCode();
+            return this.BlockContextGroups.Any() ? this.BlockContextGroups.Select(t => t.GetHashCode()).Aggregate((x, y) => x ^ y) : 0;
         }
         #endregion
     }
