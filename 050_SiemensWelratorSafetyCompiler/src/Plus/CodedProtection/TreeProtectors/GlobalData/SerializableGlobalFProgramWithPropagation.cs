@@ -6,7 +6,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
         /// Lists of this type are compared with SequenceEqual, and its default comparer reaches
         /// this override because the class does not implement IEquatable.
         /// </summary>
-        public override bool Equals(object obj) => this.Equals(obj as SerializableGlobalFProgramWithPropagation);
+        public override bool Equals(object obj) => obj is SerializableGlobalFProgramWithPropagation other && this.Equals(other);
 
         public bool Equals(SerializableGlobalFProgramWithPropagation serializableGlobalFProgramWithPropagation) {
             if (serializableGlobalFProgramWithPropagation == null) {
