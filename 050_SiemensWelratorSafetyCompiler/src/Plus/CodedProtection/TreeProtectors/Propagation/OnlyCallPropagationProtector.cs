@@ -53,10 +53,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.P
 						((IFCodeBlock)t.Callable.MultiInstance.Block).FBlockExtension.BlockName != FBlockExtensions.BlockName.FB_PG_TSI_MCAGGR))
 				.Where(t => this.HasLocalPropagationVariable(t.Callable))
 				.ToArray();
+			if (calls.Length == 0)
+				return;
 			var propagationInserter = this.PropagationFactory.CreateOnlyCallPropagationInserter(instructionBlock);
 			var callNumbers = this.InitCallNumbers(calls);
-			// calls[0] throws when the filter leaves no call, so a block needs at least one
-			// relevant call.
+			// A block without any relevant call has already returned above, so calls[0] exists.
 			propagationInserter.StartBlock(calls[0].CallWiring);
 			// Each call is chained to its successor with the successor's call number, so the calls
 			// form one chain in block order.
