@@ -93,9 +93,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors
         {
             foreach (var treeProtector in m_TreeProtectors)
             {
-                // && binds tighter than ||, so the condition reads as NoTreeFiltering or
+                // && binds tighter than ||, so the condition reads as AllBlocks or
                 // (OnlyGenerationNeededBlocks and GenerationNeeded).
-                if (treeProtector.FilterMode == TreeFilterMode.NoTreeFiltering || treeProtector.FilterMode == TreeFilterMode.OnlyGenerationNeededBlocks && instructionBlock.GenerationNeeded)
+                if (treeProtector.FilterMode == TreeFilterMode.AllBlocks || treeProtector.FilterMode == TreeFilterMode.OnlyGenerationNeededBlocks && instructionBlock.GenerationNeeded)
                 {
                     treeProtector.Protect(instructionBlock);
                 }
