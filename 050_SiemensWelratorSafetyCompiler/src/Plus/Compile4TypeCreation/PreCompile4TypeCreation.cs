@@ -230,9 +230,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.Compile4TypeCreation
             foreach (IFCodeBlock codeBlock in fCodeBlocks)
             {
                 // A block with no online content is reported once, and its calls are not examined.
-                if (!trees.TryGetContent(codeBlock, out IPlainSourceBlockContent content) && !m_FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.CheckConsistency))
+                if (!trees.TryGetContent(codeBlock, out IPlainSourceBlockContent content))
                 {
-                    yield return new Tuple<IFCodeBlock, FeedbackMessage, string>(codeBlock, FeedbackMessage.BrivobexBlockNotOnline, string.Empty);
+                    if (!m_FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.CheckConsistency))
+                    {
+                        yield return new Tuple<IFCodeBlock, FeedbackMessage, string>(codeBlock, FeedbackMessage.BrivobexBlockNotOnline, string.Empty);
+                    }
                     continue;
                 }
 
