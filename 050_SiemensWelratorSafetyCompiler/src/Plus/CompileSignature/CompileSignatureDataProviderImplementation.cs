@@ -83,9 +83,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CompileSignature
           .Distinct()
           .ToList();
 
-        // Fobs are appended after Distinct, so a Fob also reached through a call can appear twice
-        // in the list.
-        instructionBlocksOfRtgs.AddRange(GetAllFobs(codedTree));
+        // Fobs are appended after Distinct, skipping any Fob already reached through a call.
+        instructionBlocksOfRtgs.AddRange(GetAllFobs(codedTree).Except(instructionBlocksOfRtgs).ToList());
 
         return instructionBlocksOfRtgs;
       }
