@@ -58,15 +58,18 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
         {
             try
             {
-                // If creation throws, m_FCompile is still null, so the catch below fails with
-                // NullReferenceException before the error can be reported.
+                // If creation throws, m_FCompile is still null, so the catch below has no
+                // feedback to report to and only rethrows.
                 m_FCompile = m_PlusCompilerBlFactory.CreateFCompileBl(command, compileData, compileCommonData, messagePathFactory, domainServiceProcessState, m_FCompileStep);
                 SetupCompileFilter(CompileFilterType.Init);
             }
             catch (Siemens.Welrator.Safety.Interface.FOM.FomException fomException)
             {
-                HandleError(fomException, m_FCompile.CompileFeedback, m_FCompile.FCompileData.FCpu, FeedbackEntryFactory.CreateCpuSection(FeedbackType.Compile, m_FCompile.FCompileData.Cpu));
-                // The FomException is reported as feedback first, then rethrown wrapped, so the
+                if (m_FCompile != null)
+                {
+                    HandleError(fomException, m_FCompile.CompileFeedback, m_FCompile.FCompileData.FCpu, FeedbackEntryFactory.CreateCpuSection(FeedbackType.Compile, m_FCompile.FCompileData.Cpu));
+                }
+                // The FomException is reported as feedback first when a compile object exists, then rethrown wrapped, so the
                 // caller still sees init as failed.
                 throw new ArgumentException("Error during init. See inner exception!", fomException);
             }
@@ -256,9 +259,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
                     compileFeedback.Send(stackTraceFeedback);   
                 }
 
-                HandleInnerErrors(exception, compileFeedback, fCpu, errorFeedback);
+                if (!(exception is AggregateException))
+                {
+                    HandleInnerErrors(exception, compileFeedback, fCpu, errorFeedback);
+                }
                 // An AggregateException's InnerException is also its first InnerExceptions item,
-                // so that exception is reported twice.
+                // so for it only the aggregated list is walked.
                 HandleAggregatedErrors(exception, compileFeedback, fCpu, errorFeedback);
             }
         }
