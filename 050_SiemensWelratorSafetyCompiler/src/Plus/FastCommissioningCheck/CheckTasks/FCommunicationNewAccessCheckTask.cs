@@ -45,6 +45,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             var blockNamesToCheck = new HashSet<string>();
             context.FCpu.FCommunications.ForEach(t => blockNamesToCheck.Add(t.Schema.Name));
             IList<IFeedbackEntry> feedbackEntries = new List<IFeedbackEntry>();
+            m_BlocksLookup = null;
 
             foreach (IPlainTree plainTree in contextWithSourceTree.PlainTrees)
             {
@@ -138,8 +139,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
 
         private IFObject GetBlockByName(IFCpu fCpu, string instanceName)
         {
-            // The lookup is built once per task object and reused by later checks, so it reflects
-            // the blocks of the first F-CPU passed in. Add throws on a duplicate block name.
+            // The lookup is built once per check run and reused within it, so it reflects
+            // the blocks of the F-CPU being checked. Add throws on a duplicate block name.
             if (m_BlocksLookup == null)
             {
                 m_BlocksLookup = new Dictionary<string, IFObject>();
