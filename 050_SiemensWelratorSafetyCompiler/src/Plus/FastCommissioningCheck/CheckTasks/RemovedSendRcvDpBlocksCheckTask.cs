@@ -50,7 +50,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             IEnumerable<IFInstanceDataBlock> missingCalledShInstances = CheckForCallsInUserProgram(fcpu, missingShInstances);
             feedbackEntries.AddRange(CreateFeedbackEntryForMissingRefCall(context.FeedbackEntryRoot, missingCalledShInstances));
 
-            IEnumerable<MissingInstanceReference> invalidShInstances = m_ReferenceUsageDetector.DetectUsagesOfInvalidInstancesWhichAreReferencedBySpecifiedBlocks(m_BlockNamesToCheck, fob).Distinct();
+            IEnumerable<MissingInstanceReference> invalidShInstances = m_ReferenceUsageDetector.DetectUsagesOfInvalidInstancesWhichAreReferencedBySpecifiedBlocks(m_BlockNamesToCheck, fob)
+                .GroupBy(t => new { t.TypeName, t.InstanceName }).Select(g => g.First());
             // The invalid instance has no block of its own, so the warning is placed on the CPU
             // and carries the recorded type and instance names.
             feedbackEntries.AddRange(CreateFeedbackEntryForMissingRefCall(context.FCpu, context.FeedbackEntryRoot, invalidShInstances));
