@@ -50,9 +50,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus
             }
 
             IFInstanceDataBlock fInstanceDataBlock = dataBlock as IFInstanceDataBlock;
-            // A compiled instance DB whose function block check fails and is not compiler
+            // A compiled instance DB whose function block exists and is not compiler
             // generated is fully compiled instead of updated.
-            if (dataBlock.CompileState != ChangeState.Uncompiled && fInstanceDataBlock != null && !fInstanceDataBlock.HasFunctionBlock && fInstanceDataBlock.FunctionBlock.FBlockExtension.Origin != FBlockExtensions.BlockOrigin.CompilerGenerated)
+            if (dataBlock.CompileState != ChangeState.Uncompiled && fInstanceDataBlock != null && fInstanceDataBlock.HasFunctionBlock && fInstanceDataBlock.FunctionBlock.FBlockExtension.Origin != FBlockExtensions.BlockOrigin.CompilerGenerated)
             {
                 return fInstanceDataBlock.Compile();
             }
