@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Blocks.BlockCreators
         {
             // A function counts as main safety only if some runtime group names it as its main
             // safety block.
-            return plainBlock.FBlock is IFFunction && plainBlock.FBlock.FCpu.FailsafeProgram.Runtimegroups.Any(t => t.MainBlocks.MainSafetyBlock.Equals(plainBlock.FBlock));
+            return plainBlock.FBlock is IFFunction && plainBlock.FBlock.FCpu.FailsafeProgram.Runtimegroups.Any(t => t.MainBlocks.HasMainSafetyBlock && t.MainBlocks.MainSafetyBlock.Equals(plainBlock.FBlock));
         }
     }
 }
