@@ -60,13 +60,6 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.CodedBlocks
 
         private void CreateInterface(IFPlainBlock plain, IFCodedBlock codedBlock)
         {
-            // Instance DBs get no interface here; their interface is updated from their FB
-            // elsewhere.
-            if (codedBlock.FBlock is IFInstanceDataBlock)
-            {
-                return;
-            }
-
             var codedInterface = m_MainCompileBlFactory.CreateCodedInterface(codedBlock);
 
             // Insertion, multi-instances and protection share one edit session, so protection sees
