@@ -107,6 +107,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.Entities.CodedInterf
                }
             }
             dataMember = foundMember;
+            if (dataMember == null)
+               break;
          }
          return dataMember;
       }
