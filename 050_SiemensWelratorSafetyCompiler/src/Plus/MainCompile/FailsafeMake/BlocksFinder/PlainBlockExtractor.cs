@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksF
         {
             /// <summary>
             /// Library FCs and FCs share rank 1 and FBs come after them. A block type that is not
-            /// in this table throws KeyNotFoundException in Compare.
+            /// in this table ranks after all listed types.
             /// </summary>
             private readonly Dictionary<BlockClass, int> m_Order = new Dictionary<BlockClass, int>
             {
@@ -34,7 +34,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksF
             {
                 // The difference of small ranks cannot overflow. OrderBy is stable, so the
                 // discovery order is kept within each rank.
-                return m_Order[x] - m_Order[y];
+                return Rank(x) - Rank(y);
+            }
+
+            private int Rank(BlockClass blockClass)
+            {
+                return m_Order.TryGetValue(blockClass, out var rank) ? rank : m_Order.Values.Max() + 1;
             }
         }
 
@@ -94,9 +99,16 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksF
          */
         private IEnumerable<IFPlainBlock> FindAllPlains(IEnumerable<IFPlainBlock> plains)
         {
-            // Visited is local to each call. Nested calls start empty, so a block reachable by
-            // several paths can be yielded more than once.
-            var visited = new List<IFPlainBlock>();
+            foreach (var item in FindAllPlains(plains, new List<IFPlainBlock>()))
+            {
+                yield return item;
+            }
+        }
+
+        private IEnumerable<IFPlainBlock> FindAllPlains(IEnumerable<IFPlainBlock> plains, List<IFPlainBlock> visited)
+        {
+            // Visited is shared by nested calls, so a block reachable by several paths is
+            // yielded only once.
 
             // The Where is evaluated lazily per element, so blocks added earlier in this same call
             // are skipped.
@@ -111,12 +123,10 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksF
                     var slaveFc = fb.FunctionBlock.GetFBlockExtension<IFPlainBlock>();
 
                     // MB1_2_FB -> MB1_2_FC_FB breaks the chain!
-                    if (visited.Contains(slaveFc))
-                        yield return slaveFc;
-                    else
+                    if (!visited.Contains(slaveFc))
                     {
                         var items = new List<IFPlainBlock> { slaveFc };
-                        foreach (var item in FindAllPlains(items))
+                        foreach (var item in FindAllPlains(items, visited))
                         {
                             yield return item;
                         }
@@ -125,7 +135,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksF
 
                 // Multi-instances, library FCs and user FCs are each resolved depth first and
                 // yielded before the block that uses them, so dependencies come first.
-                foreach (var multiInstanceFb in FindAllPlains(plainBlock.FBlock.BlockInterface.GetMultiInstances()))
+                foreach (var multiInstanceFb in FindAllPlains(plainBlock.FBlock.BlockInterface.GetMultiInstances(), visited))
                 {
                     yield return multiInstanceFb;
                 }
@@ -133,12 +143,12 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.BlocksF
                 var usedFcs = plainBlock.FBlock.UsedReferences(BlockReferenceType.CalledFCs, false);
                 if (usedFcs is IFBlockReferences usedReferences)
                 {
-                    foreach (var library in FindAllPlains(usedReferences.AllLibraryFcs))
+                    foreach (var library in FindAllPlains(usedReferences.AllLibraryFcs, visited))
                     {
                         yield return library;
                     }
 
-                    foreach (var calledFc in FindAllPlains(usedReferences.AllUserPlainFFcs))
+                    foreach (var calledFc in FindAllPlains(usedReferences.AllUserPlainFFcs, visited))
                     {
                         yield return calledFc;
                     }
