@@ -82,11 +82,11 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 
 		private void WireReferenceInOuts(IInstructionSection innerCallSection)
 		{
-			// Built from all reference parameters, including ones without a value. A trailing
-			// separator is therefore still emitted when the last reference parameter has no value.
-			// Example: A valued, B unvalued gives move A, separator.
+			// Built from all reference parameters, including ones without a value. The last one is
+			// taken among those with a value, so no trailing separator is emitted.
+			// Example: A valued, B unvalued gives move A only.
 			IInterfaceParameter[] referenceInOutParameters = this.OutsideParameters.Where(IsReferenceParameter).ToArray();
-			IInterfaceParameter lastReferenceInOutParameter = referenceInOutParameters.LastOrDefault();
+			IInterfaceParameter lastReferenceInOutParameter = referenceInOutParameters.LastOrDefault((IInterfaceParameter t) => t.HasValue);
 			foreach (IInterfaceParameter item in referenceInOutParameters.Where((IInterfaceParameter t) => t.HasValue))
 			{
 				innerCallSection.Add(this.InsertReferenceMoveMacro(innerCallSection, item));
