@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Entitie
 
             // The actual's member list is only read when the formal has children, so an empty
             // structure never touches elementValue.
-            IList<IInterfaceValue> allContainedMembersFirstLevel = parentMemberFormalChildren.Count != 0
+            IList<IInterfaceValue> allContainedMembersFirstLevel = parentMemberFormalChildren.Count != 0 && elementValue != null
                       ? elementValue.AllContainedMembersFirstLevel.ToList()
                       : null;
 
