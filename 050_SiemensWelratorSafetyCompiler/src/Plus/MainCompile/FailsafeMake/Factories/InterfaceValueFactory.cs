@@ -387,9 +387,9 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Factori
 		public ICallValue CreateCallValue(IInstructionBlock calledUserFc)
 		{
             if (calledUserFc == null) { throw new ArgumentNullException(nameof(calledUserFc)); }
-            // Only blocks of type FunctionBlock are accepted here, and any other block type throws
+            // Only blocks of type Function are accepted here, and any other block type throws
             // ArgumentOutOfRangeException.
-            if (calledUserFc.Block.BlockType != BlockClass.FunctionBlock) { throw new ArgumentOutOfRangeException(nameof(calledUserFc)); }
+            if (calledUserFc.Block.BlockType != BlockClass.Function) { throw new ArgumentOutOfRangeException(nameof(calledUserFc)); }
 			return new CallValue(calledUserFc, m_QualifierIdentifierFactory);
 		}
 
