@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 			// Cleanup always runs first. It removes the instance of the other support variant, and
 			// it also removes this variant's instance when safety mode can no longer be disabled.
 			this.m_DisableSafetyModeSupportPartTask.CleanUpIdb(this.Runtimegroup);
+			this.m_SupportBlockIdb = null;
 			// The block is not needed when the controller supports the target security
 			// configuration feature.
 			if (this.DisableSafetyModeSupportBlockNeeded)
@@ -35,7 +36,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 				}
 			}
 			// The field is only set in this method. If the block is not needed, or no support
-			// block is found, nothing is yielded unless an earlier run set it.
+			// block is found, nothing is yielded.
 			if (this.m_SupportBlockIdb != null)
 			{
 				yield return this.m_SupportBlockIdb;
