@@ -200,8 +200,8 @@ internal abstract class DisableSafetyModeSupportPartTaskBase : IDisableSafetyMod
     [Obsolete("TODO: The Library or BlockGenService should handle the block numbering ONLY!")]
     protected int GetNextFreeSystemBlockNumber()
     {
-        // Looks for the next free OB number, passing 187 as the value the finder works from.
+        // Looks for the next free FB number, passing 187 as the value the finder works from.
         return m_FProgram.GetBlockNumbersFinder(m_BlockService)
-                         .GetNextFreeBlockNumber(BlockClass.OB, 187);
+                         .GetNextFreeBlockNumber(BlockClass.FB, 187);
     }
 }
