@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 		public string DataMemberContainer { get; set; }
 
 		[XmlAttribute("ofType")]
-		[DefaultValue("Undef")]
+		[DefaultValue("")]
 		public string OfTypeString
 		{
 			get
