@@ -126,6 +126,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.FrameMa
 		
 		private void SyncGroupSignatureVariables(IFCpu cpu, IFolder programBlocksFolder, ICodedTree codedTree)
 		{
+			this.m_NumberOfGroupsPerLevel = new Dictionary<int, int>();
 			// GetOrCreate makes the sync repeatable on an existing block. Members that are already
 			// there are reused, not duplicated.
 			using (ICompileInterfaceEditSession compileInterface = this.SystemInfoDb.FBlock.CompileInterface.CreateEditSession())
