@@ -112,15 +112,15 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Generat
 
     /// <summary>
     /// A multi-instance is looked up as a member of this block's own interface. A single instance
-    /// is looked up as a block name in the lookup table. Only when that lookup fails are the
-    /// group's identifiers walked. When it succeeds, or when generation is already needed, the
+    /// is looked up as a block name in the lookup table. Only when that lookup succeeds are the
+    /// group's identifiers walked. When it fails, or when generation is already needed, the
     /// result is true.
     /// </summary>
     bool IGlobalContextGroupDispatcher<bool, bool>.Visit(GlobalContextCallContextGroupStorage globalcontextcallcontextgroupstorage, bool generationNeeded)
     {
       if (!generationNeeded && (globalcontextcallcontextgroupstorage.IsMultiInstance
-        ? !m_CodeBlock.CompileInterface.HasCompileInterfaceMember(globalcontextcallcontextgroupstorage.CalledInstanceName)
-        : !ReferenceIsValid(globalcontextcallcontextgroupstorage.CalledInstanceName)))
+        ? m_CodeBlock.CompileInterface.HasCompileInterfaceMember(globalcontextcallcontextgroupstorage.CalledInstanceName)
+        : ReferenceIsValid(globalcontextcallcontextgroupstorage.CalledInstanceName)))
       {
         return NeedsGeneration(globalcontextcallcontextgroupstorage);
       }
