@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PostCompile
         /// </summary>
         private void CalculateInterfaceChecksum()
         {
-            var setBlocks = FCompileData.FProgram.UsedFBlocks.Where(IsNotALockedUserKnowHowProtectedBlock);
+            var setBlocks = FCompileData.FProgram.GetAllFBlocks().Where(IsNotALockedUserKnowHowProtectedBlock);
             // If no code generation happened, only blocks with a zero signature or system info DBs
             // are recomputed. Every other block keeps its existing interface signature.
             if (!FCompileData.GenerationNeeded)
