@@ -234,8 +234,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.PreCompile
             m_FlexibleFLinkService.Synchronize(FProgram.FCpu, false);
 
             // The worst extension result wins because Max picks the highest enum value. An empty
-            // extension sequence makes Max throw, since the enum is a value type.
-            return m_CompilerModuleExtensions.Select(x => x.DoPreCompile(FCompileData)).Max();
+            // extension sequence yields Noerr.
+            return m_CompilerModuleExtensions.Select(x => x.DoPreCompile(FCompileData)).DefaultIfEmpty(CompileReturnValue.Noerr).Max();
         }
 
         private void InvalidateKhpStoragesForUnlockedBlocks(IEnumerable<IFPlainSourceBlock> unlockedUserKnowHowProtectedBlocks)
