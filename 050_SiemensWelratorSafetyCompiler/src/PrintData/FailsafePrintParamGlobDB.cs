@@ -49,11 +49,12 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
 					if (member != null)
 					{
 						uint parameterBitOffset;
-						uint parameterBitSize;
-						CompileFactory.CreateClassicBlockHelper().CalculateOffsets(member, out parameterBitOffset, out parameterBitSize);
-						// The result is the bit position just after the member, not its start. For
-						// example, a bit offset of 88 with a size of 1 gives 89.
-						offset = parameterBitOffset + parameterBitSize;
+						uint parameterRelativeBitOffset;
+						CompileFactory.CreateClassicBlockHelper().CalculateOffsets(member, out parameterBitOffset, out parameterRelativeBitOffset);
+						// The result is the bit position of the start of the member: the offset of
+						// its outermost level plus its offset within that level. For example, a
+						// member at bit 8 of a structure at bit 80 gives 88.
+						offset = parameterBitOffset + parameterRelativeBitOffset;
 						type = member.TypeData.OperandType;
 						return true;
 					}
@@ -69,8 +70,8 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
 			uint offset;
 			TypeClass type;
 
-			// A missing block gives false and an empty name. An unresolved symbol instead falls
-			// through to return true with an empty name.
+			// A missing block gives false and an empty name. An unresolved symbol also gives
+			// false with an empty name.
 			if (this.Block?.Block == null)
 			{
 				return false;
@@ -128,8 +129,9 @@ namespace Siemens.Welrator.Safety.Compiler.PrintData
 						//POINTER		6Byte				P#M0.0 to P#M65535.7 P#M2.0 P#W3, P#A0.0 P#DB1.DBX0.0
 						return false;
 				}
+				return true;
 			}
-			return true;
+			return false;
 		}
 	}
 
