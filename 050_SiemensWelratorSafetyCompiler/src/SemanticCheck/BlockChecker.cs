@@ -125,8 +125,8 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
                 }
             }
 
-            // join consecutive networks by adding a fallthrough jump to the label
-            SemanticJumpInfo fallthrough = new SemanticJumpInfo(GateType.Jump, -1, context.CurrentNetwork.Label.VariableName, context.CurrentNetworksDisplayNumber);
+            // record the label of this network so that later jumps can resolve it
+            SemanticJumpInfo fallthrough = new SemanticJumpInfo(GateType.LabelPeabDestination, -1, context.CurrentNetwork.Label.VariableName, context.CurrentNetworksDisplayNumber);
             context.Analyzer.GetJumpInfos().Add(fallthrough);
         }
     }
