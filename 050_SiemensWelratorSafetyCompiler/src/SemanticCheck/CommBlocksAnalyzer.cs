@@ -3,6 +3,7 @@ using System.Linq;
 using Siemens.Welrator.Safety.Interface.FOM;
 using Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions;
 using Siemens.Welrator.Safety.Interface.TreeBuilder;
+using Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes;
 
 namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 {
@@ -72,8 +73,9 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
         }
 
         /// <summary>
-        /// Empty networks are allowed; a network fails if it has several roots, any non-call node,
-        /// or a call to a block of another name. A block with no networks passes.
+        /// Empty networks are allowed; a network fails if it has several roots, any non-call node
+        /// that is no operand of a call, or a call to a block of another name. A block with no
+        /// networks passes.
         /// </summary>
         private bool CheckIfOnlyCommBlockCallsInside(IPlainSourceBlockContent currentBlockContent, BlockName expectedBlockName)
         {
@@ -84,7 +86,9 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
                     return false;
                 }
 
-                bool hasOtherNodes = !net.FNodes.Any(t => t.IsCall);
+                // The operands wired to a call's parameters belong to that call.
+                var callOperands = new HashSet<IFNode>(net.FNodes.Where(t => t.IsCall).SelectMany(t => t.Connections.AllNonRoutableNodes));
+                bool hasOtherNodes = net.FNodes.Any(t => !t.IsCall && !callOperands.Contains(t));
                 bool hasOtherCommBlocks = net.FNodes.Any(t => t.IsCall && t.Connections.Callable.CalledCodeBlock.FBlockExtension.BlockName != expectedBlockName);
                 if (net.FNodes.Any() && (hasOtherNodes || hasOtherCommBlocks))
                 {
