@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 			// Marks the context as a runtime group section before the group's rules run.
 			context.SemanticContextSectionType = SemanticContextSectionType.Runtimegroup;
 
-			SumResult.Add(context.Section);
+			var section = context.Section;
 		}
 
 		/// <inheritdoc/>
