@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
     {
         protected override IEnumerable<OptionalParameterType> OptionalParameterTypesToCheck
         {
-            get { yield return OptionalParameterType.EMERGENCY_STOP; }
+            get { yield return OptionalParameterType.ACK_IN; }
         }
 
         protected override FeedbackMessage FeedbackMessage
