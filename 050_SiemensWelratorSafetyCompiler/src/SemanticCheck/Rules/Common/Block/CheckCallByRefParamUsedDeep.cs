@@ -160,10 +160,10 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Block
 
             var definedGlobalAccess = globalAccessLeft ?? (IIdentWrapper)globalAccessRight;
 
-            // Assumes at least one side is a UDT data block; if neither is, the null-coalescing
-            // result is null and the dereference throws.
-            return (udtOfLeft ?? udtOfRight).BlockInterface.AllMembers.Any(
-                t => t != null ? t.Equals(definedGlobalAccess?.Member) : false);
+            // If neither side is a UDT data block, there is no interface to search and no
+            // overlap is reported.
+            return (udtOfLeft ?? udtOfRight)?.BlockInterface.AllMembers.Any(
+                t => t != null ? t.Equals(definedGlobalAccess?.Member) : false) == true;
         }
         #endregion
     }
