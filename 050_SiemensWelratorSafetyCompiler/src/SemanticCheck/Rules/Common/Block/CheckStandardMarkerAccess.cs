@@ -115,9 +115,8 @@ internal class CheckStandardMarkerAccess : ISemanticRule
             return;
         }
 
-        // The first usage stands for the whole access; later usages of the same access are not
-        // compared.
-        UsageType usage = markerAccess.Usages.First().Usage;
+        // Each usage of the access is compared on its own.
+        UsageType usage = blockUsage.Usage;
         foreach (IMemoryAccess item in value)
         {
             // An overlap only counts when the other access has some usage type that differs from
