@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
 
         private Siemens.Welrator.Safety.Interface.Feedback.IFeedbackEntry CreateFeedbackEntry(Siemens.Welrator.Safety.Interface.TreeBuilder.Nodes.IFNode node, FeedbackMessage message)
         {
-            return Siemens.Welrator.Safety.Interface.Feedback.FeedbackEntryFactory.CreateFeedbackEntry(m_Context.Section, Siemens.Automation.CommonServices.MessageClass.Warning, message,
+            return Siemens.Welrator.Safety.Interface.Feedback.FeedbackEntryFactory.CreateFeedbackEntry(m_Context.Section, Siemens.Automation.CommonServices.MessageClass.Error, message,
                                                                                 m_Context.CurrentFBlock, FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(node), ParamNameDb);
         }
 
