@@ -29,6 +29,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
 
             m_Result = new List<IFeedbackEntry>();
             m_Context = context;
+            m_IdbAccessChecked = false;
             // Only operand nodes are examined; the calls themselves are reached through their
             // wirings.
             if (!context.CurrentNode.IsCall && context.CurrentNode.HasIdent)
@@ -68,9 +69,13 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
                 if (callInfo != null && callInfo.CalledBlock != null && callInfo.CalledBlock.FBlockExtension.BlockName == BlockName.fRcvBlocks)
                 {
                     CheckOutParamUsedAlreadyForInput(wiring);
-                    // This scans every call info for each receive wiring, so the same global
-                    // access can be reported once per wiring.
-                    CheckIdbAccessToOutputsOfPrecedingRcv();
+                    // This scans every call info, so it runs only for the first receive wiring
+                    // of the node.
+                    if (!m_IdbAccessChecked)
+                    {
+                        m_IdbAccessChecked = true;
+                        CheckIdbAccessToOutputsOfPrecedingRcv();
+                    }
                 }
             }
         }
@@ -139,5 +144,6 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
 
         private List<IFeedbackEntry> m_Result;
         private ISemanticContext m_Context;
+        private bool m_IdbAccessChecked;
     }
 }
