@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
             {
                 // The key is built from network id, line, uid and name, which identify the
                 // location.
-                dictionaryKey = String.Format(String.Format("{0}_{1}_{2}_{3}", node.XRefLocation.NetId, node.XRefLocation.LineNo, node.XRefLocation.UId, node.XRefLocation.Name));
+                dictionaryKey = String.Format("{0}_{1}_{2}_{3}", node.XRefLocation.NetId, node.XRefLocation.LineNo, node.XRefLocation.UId, node.XRefLocation.Name);
             }
             else
             {
