@@ -184,9 +184,9 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Instructio
                             }
                         }
 
-                        // Any access to ACK_REI, read or write, is recorded for this runtime group
-                        // and data block number.
-                        if (identWrapper.MemberName == "ACK_REI")
+                        // Only a write or read-write access to ACK_REI is recorded for this runtime
+                        // group and data block number.
+                        if (identWrapper.MemberName == "ACK_REI" && (fNode.XRefLocation.AccessKind == CrossRefAccessKind.Write || fNode.XRefLocation.AccessKind == CrossRefAccessKind.ReadWrite))
                         {
                             m_Context.Analyzer.AddAckReiWrittenForIdb(m_Context.CurrentPlainTree.Runtimegroup, dataBlock.BlockNumber);
                         }
