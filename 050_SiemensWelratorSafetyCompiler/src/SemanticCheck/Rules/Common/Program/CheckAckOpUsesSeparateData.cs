@@ -100,7 +100,10 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Program
 
                     // Only the first call of each parent is followed upward; a parent with more
                     // than one call would already have been reported just above.
-                    CheckBlockCallableIsCalledOnlyOnce((IFCodeBlock)plainCallableParent.AllCallsOfCallable.First().ParentBlock.FBlock, context);
+                    if (plainCallableParent.AllCallsOfCallable.Any())
+                    {
+                        CheckBlockCallableIsCalledOnlyOnce((IFCodeBlock)plainCallableParent.AllCallsOfCallable.First().ParentBlock.FBlock, context);
+                    }
                 }
             }
         }
