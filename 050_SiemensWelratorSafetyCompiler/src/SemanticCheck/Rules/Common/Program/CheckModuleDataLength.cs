@@ -66,8 +66,9 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Program
             }
             
             int CRCLength = moduleInformationExtension.F_CRC_Seed_Length;
-            // Seed lengths other than 0 and 3 leave int.MinValue, so the subtraction below
-            // overflows unchecked to a large positive value and the length check fails.
+            // Seed lengths other than 0 and 3 (e.g. 2, the 4-byte CRC of telegrams with up to 123
+            // bytes of user data) leave int.MinValue, so the subtraction below wraps to a negative
+            // length and only the channel type checks apply.
             int CRCLengthBytes = int.MinValue;
             if (CRCLength == 0)
             {
