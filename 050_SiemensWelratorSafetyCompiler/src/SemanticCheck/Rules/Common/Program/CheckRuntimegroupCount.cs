@@ -31,7 +31,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Program
             {
                 IFeedbackEntry maximumNumberOfRuntimegroupsError =
                     FeedbackEntryFactory.CreateFeedbackEntry(context.Section,
-                        MessageClass.Text,
+                        MessageClass.Error,
                         FeedbackMessage.MaximumNumberOfRuntimegroupsError,
                         context.CurrentCpu,
                         FeedbackEditorDefinitionFactory.CreateCommonEditorDefinition(context.CurrentCpu));
