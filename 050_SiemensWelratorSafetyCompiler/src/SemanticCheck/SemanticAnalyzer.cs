@@ -363,7 +363,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 			}
 
 			// Each call node must be seen only once, because Dictionary.Add throws on a duplicate.
-			// AnalyzeFcCall can store null when the FC is not in the fail-safe program.
+			// AnalyzeFcCall stores an empty info when the FC is not in the fail-safe program.
 			CallInfos.Add(node, rtgInfo);
 		}
 
@@ -1052,7 +1052,7 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck
 			//This means that the called block doesn't belong to the failsafe program. It is not coded and therefore the call must not be checked.
 			if (calledBlock == null)
 			{
-				return null;
+				return new SemanticCallInfo(rtgOfNode);
 			}
 
 			AnalyzeWiringsOfCall(node, calledBlock);
