@@ -175,7 +175,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
             this.Resolve();
 
             var modules = new HashSet<IFModule>();
-            // Each address found inside a module skips ahead by that module's stored BitLength.
+            // Each address found inside a module skips ahead past the rest of that module's range.
             // Addresses outside every module are stepped one bit at a time. When absEndOffset is
             // uint.MaxValue the loop condition never becomes false.
             for (uint overallBitAddress = absStartOffset; overallBitAddress <= absEndOffset; overallBitAddress++)
@@ -184,7 +184,10 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
                 if (TryGetModuleAreaFor(overallBitAddress, direction, out moduleArea))
                 {
                     modules.Add(moduleArea.FModule);
-                    overallBitAddress = overallBitAddress + moduleArea.BitLength - 1;
+                    while (overallBitAddress < absEndOffset && moduleArea.IsInRange(overallBitAddress + 1, direction))
+                    {
+                        overallBitAddress++;
+                    }
                 }
             }
 
@@ -323,7 +326,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
                 ModuleArea moduleArea;
                 if (TryGetModuleAreaFor(paddingOverallOffset, direction, out moduleArea))
                 {
-                    potentialUsedFModules.Add(new Tuple<uint, IFModule>(overallOffset, moduleArea.FModule));
+                    potentialUsedFModules.Add(new Tuple<uint, IFModule>(paddingOverallOffset, moduleArea.FModule));
                 }
 
                 paddingOverallOffset += 8;
