@@ -75,9 +75,10 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 
         public IOfflineBlockBase ResolveBlock(string blockName, IDictionary<string, IOfflineBlockBase> oldBlockNameTable)
         {
-            // The indexer throws KeyNotFoundException for an unknown name; the check below catches
-            // only a name that maps to null.
-            var fBlock = oldBlockNameTable[blockName];
+            // An unknown name leaves fBlock null, so the check below catches it as well as a name
+            // that maps to null.
+            IOfflineBlockBase fBlock;
+            oldBlockNameTable.TryGetValue(blockName, out fBlock);
             if (fBlock == null)
             {
                 throw new PersistenceException("A stored block reference could not be restored");
