@@ -71,8 +71,8 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
         }
 
         /// <summary>
-        /// Uses Single on the net's library call nodes, so it throws unless the net holds exactly
-        /// one IFLibraryCallNode.
+        /// Uses the library call node this contact is connected to; false if the connected node
+        /// is not an IFLibraryCallNode.
         /// </summary>
         protected override Boolean GetIsLibraryParameterWithAllowedStandardReadWrite()
         {
@@ -81,7 +81,8 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 			// Check if standard read/write is allowed
 			return Connections.HasCalledInstanceInfo
 				&& Connections.CalledInstanceInfo.CalledCodeBlock.FBlockExtension.Origin == BlockOrigin.Library
-				&& this.FNet.FNodes.OfType<IFLibraryCallNode>().Single().StandardParametersReadWriteAllowed.Any(t => t.Name.Equals(Ident.Name));
+				&& m_ConnectedNode is IFLibraryCallNode
+				&& ((IFLibraryCallNode)m_ConnectedNode).StandardParametersReadWriteAllowed.Any(t => t.Name.Equals(Ident.Name));
             
         }
 
