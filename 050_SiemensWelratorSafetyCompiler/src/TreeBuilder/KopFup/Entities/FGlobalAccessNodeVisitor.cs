@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 
             // A non-fail-safe access is recorded only when the ident names a member; an access to
             // the whole block records nothing.
-            if (fNode.Ident.HasMember)
+            if (globalAccess.HasMember)
             {
                 this.AddBlockAccess(
                         fNode,
