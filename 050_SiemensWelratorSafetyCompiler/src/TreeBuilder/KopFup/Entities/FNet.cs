@@ -268,6 +268,7 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 		public bool HasNode(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.IClassicNode classicNode)
 		{
 			base.CheckForDisposed();
+			Resolve();
 			return m_FNodesMap.ContainsKey(classicNode);
 		}
 
