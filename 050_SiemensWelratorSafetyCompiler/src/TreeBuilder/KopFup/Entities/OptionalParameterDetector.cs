@@ -116,9 +116,9 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 
         private IEnumerable<IFNode> GetNodesForCallByRefUdt(IFNode callNode,IFBlock calledBlock)
         {
-            // When the called block is a DB, only the in-outs are considered. Otherwise inputs,
+            // When the called block is an FB, only the in-outs are considered. Otherwise inputs,
             // in-outs and outputs are all scanned.
-            var connectedDataBlocks = calledBlock.BlockType == BlockClass.DB ? callNode.Connections.InOuts.ToList() : callNode.Connections.InputsAndInOuts.Concat(callNode.Connections.Outputs).ToList();
+            var connectedDataBlocks = calledBlock.BlockType == BlockClass.FB ? callNode.Connections.InOuts.ToList() : callNode.Connections.InputsAndInOuts.Concat(callNode.Connections.Outputs).ToList();
 
             return connectedDataBlocks.Where(t => t.HasIdent && t.Ident.IsFailSafe && t.Ident.HasUdt);
         }
