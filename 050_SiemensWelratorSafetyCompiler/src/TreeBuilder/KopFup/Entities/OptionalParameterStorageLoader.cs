@@ -60,13 +60,14 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
       if (m_OptionalParameters == null)
         using (IFailsafeIdentManager identManager = m_ParentBlock.RegisterIdentManager(false))
         {
-          // The list is assigned before restoring, so if a restore throws, the field keeps a
-          // partial list and later calls return it as is.
-          m_OptionalParameters = new List<IOptionalParameter>();
+          // The list is assigned only after every entry is restored, so if a restore throws, the
+          // field stays unset and a later call loads again.
+          List<IOptionalParameter> optionalParameters = new List<IOptionalParameter>();
           foreach (IOptionalParameterStorage optionalParameterStorage in GetOptionalParameterStoragesForOwnCall())
           {
-            m_OptionalParameters.Add(RestoreOptionalParameter(identManager, optionalParameterStorage));
+            optionalParameters.Add(RestoreOptionalParameter(identManager, optionalParameterStorage));
           }
+          m_OptionalParameters = optionalParameters;
         }
 
       return m_OptionalParameters;
@@ -130,8 +131,9 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
       if (optionalParameterStorage.IdentRefId >= 0)
       {
         IIdentWrapper identWrapper = RestoreIdentFromOptionalParameterStorage(identManager, optionalParameterStorage);
-        // A null ident leaves the result null and lets the caller try the next kind.
-        if (identWrapper != null)
+        // A null ident or one of another kind leaves the result null and lets the caller try the
+        // next kind.
+        if (identWrapper is T)
           optionalParameter =
             s_OptionalParameterMap[typeof (T)](
               m_FRuntimegroup,
