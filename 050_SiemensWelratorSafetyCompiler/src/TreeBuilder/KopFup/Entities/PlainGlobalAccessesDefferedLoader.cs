@@ -54,9 +54,9 @@ namespace Siemens.Welrator.Safety.Compiler.TreeBuilder.KopFup.Entities
 				}
 				catch (PersistenceException) // inconsistency on load 
 				{
-					// A load inconsistency clears the block content's StoredInconsistent flag
+					// A load inconsistency sets the block content's StoredInconsistent flag
 					// before the exception is rethrown to the caller.
-					m_BlockContent.StoredInconsistent = false; // reset Flag
+					m_BlockContent.StoredInconsistent = true; // set Flag
 					throw;
 				}
 				return m_LoadedAccesses;
