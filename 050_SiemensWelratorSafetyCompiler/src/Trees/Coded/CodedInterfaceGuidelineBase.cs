@@ -218,6 +218,8 @@ namespace Siemens.Welrator.Safety.Compiler.Trees.Coded
 
         protected void InternalOverrideOriginalSectionOf(ICompileInterfaceMember dataMember, Section section, InterfaceSection interfaceSection)
         {
+            this.m_CodedMembersInSections.Clear(); // invalidate lookup map
+
             // An UNKNOWN interface section is derived from the section, e.g. Static gives Static;
             // Undefined still maps to UNKNOWN and is not stored.
             if (interfaceSection == InterfaceSection.UNKNOWN)
@@ -293,6 +295,7 @@ namespace Siemens.Welrator.Safety.Compiler.Trees.Coded
 
         public IEnumerable<ICompileInterfaceMember> GetCodeds(Section section)
         {
+            this.CheckUpdateNecessary();
             IEnumerable<ICompileInterfaceMember> result;
             if (!this.m_CodedMembersInSections.TryGetValue(section, out result))
             {
