@@ -69,6 +69,8 @@ internal class SafetyCompileContext : SafetyCompileBrowsableBase, IPropertyConta
 {
 	private readonly IPropertyAdapter m_Progress;
 
+	private readonly IProgress m_ProgressService;
+
 	private readonly ILogContext m_LogContext;
 
 	private string m_PlcName;
@@ -106,6 +108,7 @@ internal class SafetyCompileContext : SafetyCompileBrowsableBase, IPropertyConta
 		}
 		m_WorkingContext = workingContext ?? throw new ArgumentNullException("workingContext");
 		m_Progress = new SimplePropertyAdapter<IProgress>("Progress", progress);
+		m_ProgressService = progress;
 		m_PlcName = plcName;
 		m_LogContext = LogContextFactory.Create(feedbackContext, parentMessageCell);
 	}
@@ -128,10 +131,10 @@ internal class SafetyCompileContext : SafetyCompileBrowsableBase, IPropertyConta
 		{
 			return this;
 		}
-		// Returns the property adapter that wraps the progress, not the IProgress itself.
+		// Returns the IProgress itself, not the property adapter that wraps it.
 		if (serviceType == typeof(IProgress))
 		{
-			return m_Progress;
+			return m_ProgressService;
 		}
 		if (serviceType == typeof(IWorkingContextProvider))
 		{
