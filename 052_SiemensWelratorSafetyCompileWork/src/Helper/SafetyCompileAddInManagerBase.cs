@@ -154,11 +154,13 @@ namespace Siemens.Welrator.Safety.CompileWorkflowAddIn.Services.Helper
             }
             catch (WorkflowException workflowException)
             {
-                // The add-in's message is passed as the message id text; the original
-                // WorkflowException is not kept as an inner exception.
+                // The declared failed-message id is passed, with the add-in's message as its
+                // parameter and the original WorkflowException as the inner exception.
                 throw new SafetyCompileAddInException(
                             FeedbackServiceId,
-                            "AddInExecutionFailedException: " + workflowException.Message);  //lang: en-US only text from static fcp
+                            AddInExecutionFailedMessageId,
+                            new MultilingualText[] { workflowException.Message },
+                            workflowException);
             }
         }
         
@@ -184,7 +186,9 @@ namespace Siemens.Welrator.Safety.CompileWorkflowAddIn.Services.Helper
             {
                 throw new SafetyCompileAddInException(
                             FeedbackServiceId,
-                            "AddInExecutionFailedException: " + workflowException.Message);  //lang: en-US only text from static fcp
+                            AddInExecutionFailedMessageId,
+                            new MultilingualText[] { workflowException.Message },
+                            workflowException);
             }
         }
 
