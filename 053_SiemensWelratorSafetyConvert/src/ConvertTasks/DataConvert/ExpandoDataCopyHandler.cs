@@ -315,9 +315,9 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
                 var runtimeGroupAttributeSet =
                     fRuntimegroup.ExtractEncapsulatedCoreObject().GetAttributeSet<IRuntimegroupInfo>();
 
-                // This return ends the whole method, so no further runtime groups are processed
-                // after one that has no typed info set.
-                if (runtimeGroupAttributeSet == null) return true;
+                // A group that has no typed info set is skipped, and the remaining runtime groups
+                // are still processed.
+                if (runtimeGroupAttributeSet == null) continue;
 
                 var expandosWithAttributeSet = ExpandoToRuntimeGroupInfoAttributeSetMapping.Where(expando =>
                     (expandoAttributeSet.GetAttribute(expando.Key) != null)).ToList();
