@@ -55,7 +55,7 @@ internal class FParameterPrintDataConvertTask : ModelRelocatorBusinessLogicBaseT
     }
 
     /// <summary>
-    /// A non-empty instructionName is returned as is. Otherwise the text before the first marker is
+    /// With a non-empty instructionName, usedInstanceData is returned as is. Otherwise the text before the first marker is
     /// used, e.g. "DB1" from the example above. A string without markers is returned whole.
     /// </summary>
     internal static string GetNameOfCalledBlock(string usedInstanceData, string instructionName)
@@ -79,7 +79,7 @@ internal class FParameterPrintDataConvertTask : ModelRelocatorBusinessLogicBaseT
             return usedInstanceData;
         }
 
-        return instructionName;
+        return usedInstanceData;
     }
 
     /// <summary>
