@@ -229,9 +229,9 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert
       IExpandoAttributeTransformDesc mapping,
       ICoreObject coreObject)
     {
-      // The result of the resolve call is ignored, so a failed resolve passes a null targetObject
-      // on to the mapping lookup.
-      mapping.SourceToTargetResolver.TryResolveTargetObjectOnOldModel(coreObject, out ICoreObject targetObject);
+      // A link whose target cannot be resolved on the old model is skipped.
+      if (!mapping.SourceToTargetResolver.TryResolveTargetObjectOnOldModel(coreObject, out ICoreObject targetObject))
+        return;
       ICoreObject newUpgradeObjectFor = m_SplClientModelUpgrade.ObjectMappings.GetNewUpgradeObjectFor(targetObject);
       // A deleted new object gets no link, and the old value is still cleared afterwards.
       if (newUpgradeObjectFor.IsDeleted)
