@@ -64,10 +64,10 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PostConvert
                     Context.FCpu.FailsafeProgram.OverallSignature = 0;
                 }
             }
-            else
+            else if (Context.IsFCpu)
             {
-                // Every other case, including a non-failsafe CPU, reaches this call, which
-                // receives Context.FCpu; for a non-failsafe CPU that property throws.
+                // Every other failsafe CPU case reaches this call, which receives Context.FCpu;
+                // a non-failsafe CPU is skipped because that property throws for it.
                 ((IPlainFunctionalSignatureService)m_FailsafeSignatureService).StoreCompensationInformationToKhpBlocks(Context.FCpu, m_SignatureChangeCompensationDescription.OldFunctionalSignatureVersion);
             }
         }
