@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.PostConvert
         // ToArray makes the library-block query run once, so each relation searches a fixed
         // snapshot.
         m_CachedCodedLibBlocksOfPlc =
-          Context.FCpu.FailsafeProgram.GetAllFBlocks().Where(t => t.FBlockExtension.Origin == FBlockExtensions.BlockOrigin.Library)
+          Context.FCpu.FailsafeProgram.GetAllFBlocks().Where(t => t.HasBlockExtension && t.FBlockExtension.Origin == FBlockExtensions.BlockOrigin.Library)
             .ToArray();
 
         DoUpdateGctxBlockLinks();
