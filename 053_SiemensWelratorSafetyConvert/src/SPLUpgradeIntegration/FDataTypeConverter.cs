@@ -4,6 +4,7 @@ namespace Siemens.Welrator.Safety.Convert.SPLUpgradeIntegration
     using Siemens.Welrator.Lang.Upgrade.DOL.ModelUpgrade;
     using FE=Siemens.Welrator.FPlus.FEngine.Interface.Model;
     using SM=Siemens.Welrator.Safety.Model;
+    using SI=Siemens.Welrator.Safety.Interface.Compiler.Plus.CodedProtection;
     using System.Linq;
     using Siemens.Automation.ObjectFrame;
 
@@ -66,12 +67,12 @@ namespace Siemens.Welrator.Safety.Convert.SPLUpgradeIntegration
                     value = Convert((FE::ArrayOfUnsignedBytesBuffer)value);
                     break;
                 case "Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeFixedBSignatureType":
-                    // Source and target enum types are the same here, so the value is only rebuilt
-                    // from its integer value before being handed to the inner converter.
-                    value = ConvertEnum<FE::FailsafeFixedBSignatureType, FE::FailsafeFixedBSignatureType>((FE::FailsafeFixedBSignatureType)value);
+                    // The value is rebuilt from its integer value as the safety interface's enum before
+                    // being handed to the inner converter.
+                    value = ConvertEnum<FE::FailsafeFixedBSignatureType, SI::FailsafeFixedBSignatureType>((FE::FailsafeFixedBSignatureType)value);
                     break;
                 case "Siemens.Welrator.FPlus.FEngine.Interface.Model.FailsafeBSignatureType":
-                    value = ConvertEnum<FE::FailsafeBSignatureType, FE::FailsafeBSignatureType>((FE::FailsafeBSignatureType)value);
+                    value = ConvertEnum<FE::FailsafeBSignatureType, SI::FailsafeBSignatureType>((FE::FailsafeBSignatureType)value);
                     break;
                 default: break;
             }
