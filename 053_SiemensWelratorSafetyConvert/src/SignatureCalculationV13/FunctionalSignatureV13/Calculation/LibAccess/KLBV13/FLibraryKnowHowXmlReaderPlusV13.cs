@@ -770,7 +770,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                throw new XmlSchemaException(GetErrorMessage(reader, "Method ReadMemberInfos cannot handle passed tag:{0}", reader.Name));
             }
 
-            do
+            while (reader.Read())
             {
                if (reader.NodeType == XmlNodeType.Element)
                {
@@ -782,7 +782,6 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                   memberInfos.AddRange(ReadMemberInfo(reader.ReadSubtree(), section));
                }
             }
-            while (reader.Read());
          }
          return new MemberInfos(memberInfos);
       }
