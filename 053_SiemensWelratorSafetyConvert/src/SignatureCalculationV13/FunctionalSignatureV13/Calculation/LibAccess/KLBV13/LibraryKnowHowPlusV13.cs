@@ -77,9 +77,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     }
                 }
             }
-            // May be non-null here: a display-version input whose output was found but did not
-            // match leaves its info in resultInfo, so the last such output is returned.
-            return resultInfo;
+            // No matching input was found.
+            return null;
         }
 
         /// <summary>
