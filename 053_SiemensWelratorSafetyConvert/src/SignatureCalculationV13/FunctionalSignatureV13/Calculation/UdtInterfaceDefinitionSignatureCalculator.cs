@@ -121,6 +121,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             crcCalculator.CalcFuncSigCRC_NextValue(type);
 
 
+            if (blockValues == null)
+            {
+                return;
+            }
+
             // Transfer the values to the calculated block values list if it was separate
             IValueData valueData = ValueData.Create(ValueDataType.Primitive);
 
