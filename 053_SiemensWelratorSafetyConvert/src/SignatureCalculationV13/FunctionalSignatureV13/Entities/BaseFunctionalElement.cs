@@ -141,8 +141,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             this.m_BaseName = baseName;
             Identifier = this.GetPureFEIdentifier();
             FSignatures = this.SignatureFactory.CreateFSignatureContainer(this, validSignatures);
-            // The compensation values returned here are discarded and not stored in
-            // CompensationValues.
+            // The V13 provider returns no compensation values, so CompensationValues stays unset.
             var providerForgetCompensationValues = this.SignatureFactory.GetFSignatureCompensationValueProvider();
             providerForgetCompensationValues.GetCompensationValues();
         }
