@@ -231,13 +231,14 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
         public bool GetDataBlockInformationProvider(string dbIdentifier, out IDataBlockInformationProvider dataBlockInformationProvider)
         {
-            // FOrganisationBlock casts ParentElement, so the else branch is reached only when the
-            // parent is null. The lookup then returns false.
-            if (FOrganisationBlock != null)
+            // A parent that is not an F organisation block is asked in turn. Without a parent the
+            // lookup returns false.
+            IFobFunctionalElement fOrganisationBlock = ParentElement as IFobFunctionalElement;
+            if (fOrganisationBlock != null)
             {
-                if (FOrganisationBlock.ContainsBlockFEWithName(dbIdentifier))
+                if (fOrganisationBlock.ContainsBlockFEWithName(dbIdentifier))
                 {
-                    dataBlockInformationProvider = (IDataBlockInformationProvider) FOrganisationBlock.GetDataBlockFEByName(dbIdentifier);
+                    dataBlockInformationProvider = (IDataBlockInformationProvider) fOrganisationBlock.GetDataBlockFEByName(dbIdentifier);
                     return true;
                 }
             }
