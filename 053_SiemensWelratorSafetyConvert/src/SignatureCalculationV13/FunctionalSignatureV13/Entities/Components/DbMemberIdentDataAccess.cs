@@ -222,12 +222,12 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                     {
                         if (extension.HasCodedBlock)
                         {
-                            block = extension.CodedBlock.FBlock;
+                            afblock = extension.CodedBlock.FBlock;
+                            block = afblock;
                         }
                     }
 
-                    // The extension checked here is that of the block found first, not of the
-                    // swapped-in coded block.
+                    // The extension checked here is that of the swapped-in coded block, if any.
                     if (afblock.FBlockExtension is IFCodedSystemBlock
                         || afblock.FBlockExtension is IFCodedSystemInstanceDb
                         || afblock.FBlockExtension is IFCodedSystemDb)
