@@ -87,8 +87,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
         /// <summary>
         /// The value is cleared before the base reset runs. With the default null initialValue,
-        /// SignatureValue stays null until it is assigned again, and IsCalculated would then
-        /// dereference null.
+        /// SignatureValue stays null until it is assigned again, and IsCalculated then reports
+        /// the part as not calculated.
         /// </summary>
         public override void ReInitializeValues(
             HashSet<IFSignaturePart> partsResetted,
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
 
         public override IFSignatureValue PartSignature => ((IFSignatureProvider) this).SignatureValue;
 
-        public override bool IsCalculated => SignatureValue.HasValue;
+        public override bool IsCalculated => SignatureValue != null && SignatureValue.HasValue;
 
         public override bool NeedsCalculation => true;
 
