@@ -69,15 +69,15 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         public override bool IsCalculated => m_SignatureValue.HasValue;
 
         /// <summary>
-        /// With a null initialValue, the stored value is null until it is assigned again, and
-        /// IsCalculated would then dereference null.
+        /// With a null initialValue, the stored value becomes an empty signature value, so
+        /// IsCalculated is false until the list is calculated again.
         /// </summary>
         public override void ReInitializeValues(
             HashSet<IFSignaturePart> partsResetted,
             FSignatureBitWidth bitWidth,
             IFSignatureValue initialValue = null)
         {
-            m_SignatureValue = initialValue;
+            m_SignatureValue = initialValue ?? FSignatureFactory.GetEmptySignatureValue();
             base.ReInitializeValues(partsResetted, bitWidth, initialValue);
         }
 
