@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             }
             if (!(functionalSignatureBlFactory is IPlainFunctionalSignatureBlFactory))
             {
-                throw new ArgumentException("Wrong type {0} of a functionalSignatureBlFactory detected", functionalSignatureBlFactory.GetType().Name);
+                throw new ArgumentException(string.Format("Wrong type {0} of a functionalSignatureBlFactory detected", functionalSignatureBlFactory.GetType().Name), nameof(functionalSignatureBlFactory));
             }
 
             m_Cpu = cpu ?? throw new ArgumentNullException("cpu");
