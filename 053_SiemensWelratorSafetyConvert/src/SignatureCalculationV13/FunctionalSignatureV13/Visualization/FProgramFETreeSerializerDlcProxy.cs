@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
             m_IsFPluginInstalled = Resolve<IFailsafeDevSettingDispatch>().IsFPlugInInstalled;
         }
 
-        public void Serialize(IFProgramFETree fProgramFeTree, string baseName, bool filterForCompileSignature = false, bool debugMode = false)
+        public void Serialize(IFProgramFETree fProgramFeTree, string baseName, bool filterForCompileSignature = false, bool debugMode = true)
         {
             if (m_IsFPluginInstalled)
             {
