@@ -27,15 +27,10 @@ namespace Siemens.Welrator.Safety.Core
         }
 
         /// <summary>
-        /// A null context is rejected here, although ConvertTo below still accepts one.
+        /// A null context is accepted here, as ConvertTo below accepts one.
         /// </summary>
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
-            if (context == null)
-            {
-                throw new ArgumentNullException("context");
-            }
-
             return destinationType == typeof(MultiLanguageString) || destinationType == typeof(string) ||
                    base.CanConvertTo(context, destinationType);
         }
@@ -112,8 +107,14 @@ namespace Siemens.Welrator.Safety.Core
                 if (list.Count == 0)
                 {
                     // An empty list is checked first because the join below throws on an empty
-                    // sequence; this message is returned even when a string is requested.
-                    return new MultiLanguageString("MsgNoBlockAvailable", typeof(FProgramResources));
+                    // sequence; this message is returned as text when a string is requested.
+                    var noBlockMessage = new MultiLanguageString("MsgNoBlockAvailable", typeof(FProgramResources));
+                    if (destinationType == typeof(string))
+                    {
+                        return noBlockMessage.ToString();
+                    }
+
+                    return noBlockMessage;
                 }
 
                 var callers = GetFailsafeSaeCallers(list, context, culture, destinationType);
