@@ -33,8 +33,7 @@ namespace Siemens.Welrator.Safety.Core
         private readonly bool m_ShowOBs;
 
         /// <summary>
-        /// Stays null without a working context; the OB suffix for IBlock values is then skipped,
-        /// but the offline-block path does not check it.
+        /// Stays null without a working context; the OB suffix is then skipped.
         /// </summary>
         private readonly IFailsafeData m_FailsafeData;
 
@@ -156,9 +155,8 @@ namespace Siemens.Welrator.Safety.Core
             if (value is IOfflineBlockBase offlineBlock)
             {
                 var extendedName = string.Empty;
-                // The OB suffix is built without checking m_FailsafeData, so a converter created
-                // without a working context throws here when m_ShowOBs is set.
-                if (m_ShowOBs && offlineBlock.BlockType != BlockClass.OB)
+                // The OB suffix is skipped when no failsafe data is available.
+                if (m_ShowOBs && m_FailsafeData != null && offlineBlock.BlockType != BlockClass.OB)
                 {
                     extendedName = GetCallingBlocks(offlineBlock);
                 }
