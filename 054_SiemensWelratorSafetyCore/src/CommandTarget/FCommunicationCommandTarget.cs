@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
                     return;
 
                 case "S7FP.PasteMultipleCommunications":
-                    detailedDescr = simpleDescr = tooltipTxt = new MultiLanguageString("MsgInsertCommunications", typeof(FCommunicationCommandTarget));
+                    detailedDescr = simpleDescr = tooltipTxt = new MultiLanguageString("MsgInsertCommunication", typeof(FCommunicationCommandTarget));
                     return;
 
                 case "S7FP.DeleteCommunication":
