@@ -262,6 +262,7 @@ namespace Siemens.Welrator.Safety.Core.CommandTarget
                 case "S7FP.CleanCompilerGeneratedObjects":
                 case "S7FP.ChangeFastCommissioningEnabled":
                 case "S7FP.ChangeFastCommissioningCompileKind":
+                case "S7FP.ChangeSafetyModeDeactivationTimeOut":
                 case "S7FP.ChangeVariableCommunicationEnabled":
                 case "S7FP.ChangeLocalDataLength":
                 case "S7FP.ActivateFChangelog":
