@@ -44,9 +44,19 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
             usedObjectsCollector.UsedObjectIds.ForEach(t => UsedObjectIds.Add(t));
             usedObjectsCollector.UsedObjectIdsBlockNumberRelated.ForEach(t => UsedObjectIdsBlockNumberRelated.Add(t));
             usedObjectsCollector.UsedTypeIds.ForEach(t => UsedTypeIds.Add(t));
-            // Dictionary.Add throws if two collectors report the same library GUID key; the inner
-            // sets are shared, not copied.
-            usedObjectsCollector.UsedLibraryGuids.ForEach(t => UsedLibraryGuids.Add(t.Key, t.Value));
+            // A library GUID key reported by several collectors is merged into one set; the inner
+            // sets are copied, so the child collectors' own sets stay as they are.
+            usedObjectsCollector.UsedLibraryGuids.ForEach(t =>
+            {
+               if (UsedLibraryGuids.TryGetValue(t.Key, out var existing))
+               {
+                  existing.UnionWith(t.Value);
+               }
+               else
+               {
+                  UsedLibraryGuids.Add(t.Key, new HashSet<Guid>(t.Value));
+               }
+            });
             usedObjectsCollector.UsedNvtIds.ForEach(t => UsedNvtIds.Add(t));
          }
       }
