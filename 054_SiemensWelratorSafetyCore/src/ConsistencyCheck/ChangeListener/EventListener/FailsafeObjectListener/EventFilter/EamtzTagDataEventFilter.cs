@@ -176,7 +176,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
         private bool IsTagChangeBlockTypeContext(IEventFilterContext eventFilterContext, string objectId)
         {
             ICoreObject coreObject = eventFilterContext.CoreContext.LookupInstance(ObjectId.Parse(objectId));
-            if (this.IsValidCoreObject(coreObject) && this.IsTagChange(coreObject))
+            if (this.IsValidCoreObject(coreObject) && !this.IsTagChange(coreObject))
             {
                 TypeId typeId = coreObject.GetObjectType().Id;
                 // Only data blocks and code blocks count as a block or type context.
