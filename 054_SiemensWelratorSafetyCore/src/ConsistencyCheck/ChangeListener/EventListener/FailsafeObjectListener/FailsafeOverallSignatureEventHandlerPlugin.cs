@@ -415,11 +415,17 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
             if (disposing)
             {
                 // Unregistering happens only while object-change handlers exist. Signature
-                // notifications and queued requests are left as they are.
+                // notifications are unsubscribed; queued requests are left as they are.
                 if (m_ChangedEventMap.Count > 0)
                 {//unregister all other changes
                     FailsafeEventManager.UnregisterEventHandlerPlugin(this);
                 }
+                foreach (Tuple<NotificationId, IFailsafeOverallSignatureChangedObjectsCpuProvider> entry in m_NotificationIdsOverallSignature.Values)
+                {
+                    NotificationService.UnsubscribeNotification(entry.Item1);
+                }
+                m_NotificationIdsOverallSignature.Clear();
+                m_ChangedOverallSignatureMap.Clear();
             }
         }
         #endregion
