@@ -61,9 +61,8 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
         {
             base.ClearCollectedObjects();
 
-            // Emptied but kept, so the lazy getter then returns the empty map instead of
-            // rebuilding it.
-            m_AllGlobalConstantsByName?.Clear();
+            // Reset, so the lazy getter rebuilds it from the cached constants on next use.
+            m_AllGlobalConstantsByName = null;
             BlocksWithUnresolvableTagRefs.Clear();
         }
 
