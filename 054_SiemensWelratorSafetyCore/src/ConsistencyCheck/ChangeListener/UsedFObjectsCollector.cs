@@ -60,10 +60,13 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener
                     using (IFailsafeIdentManager failsafeIdentManager = ((IOfflineBlockBase)usedFBlock).RegisterIdentManager(false))
                     {
                         IIdentManagerExternal identManager = failsafeIdentManager.IdentManager;
-                        CheckConstantsForUsage(allConstants, identManager, usedFBlock);
-                        // The result of CheckConstantsForUsage is ignored here.
-                        // CollectBlockReferrers decides on its own whether to fall back to
-                        // collecting every block.
+                        // If a constant cannot be resolved, every block of the fallback types is
+                        // collected. CollectBlockReferrers also decides on its own whether to fall
+                        // back to collecting every block.
+                        if (CheckConstantsForUsage(allConstants, identManager, usedFBlock))
+                        {
+                            CollectAllBlocks();
+                        }
                         CollectBlockReferrers(identManager);
                         CollectUsedTags(identManager, usedFBlock);
                         CollectLocalNvtTypes(identManager);
