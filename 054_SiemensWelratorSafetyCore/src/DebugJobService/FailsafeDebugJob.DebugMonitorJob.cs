@@ -62,7 +62,10 @@ namespace Siemens.Welrator.Safety.Core.DebugJobService
 
       // The monitored value is overwritten on each call, so only the operand from the last Append
       // is reported.
-      return m_MonitorJob.Append(dataAddress, out m_MonitoredValue) == AppendJobResult.Success;
+      var previousValue = m_MonitoredValue;
+      bool appended = m_MonitorJob.Append(dataAddress, out m_MonitoredValue) == AppendJobResult.Success;
+      previousValue?.Dispose();
+      return appended;
     }
 
     /// <summary>
