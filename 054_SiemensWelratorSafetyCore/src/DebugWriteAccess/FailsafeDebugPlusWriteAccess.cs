@@ -186,11 +186,11 @@ namespace Siemens.Welrator.Safety.Core.DebugWriteAccess
                     default:
                         break;
                 }
-                // Ongoing and single triggers set the permanent-mode parameter; any other trigger
+                // Only the ongoing trigger sets the permanent-mode parameter; any other trigger
                 // mode leaves it false.
                 IInitInfo correspondingModeSimConstValInit = dataBlock.IdentManager.CreateInitInfo();
                 correspondingModeSimConstValInit.DataType = TypeClass.Bool;
-                correspondingModeSimConstValInit.BoolValue = triggerMode == TriggerMode.OnGoingTrigger || triggerMode == TriggerMode.SingleTrigger;
+                correspondingModeSimConstValInit.BoolValue = triggerMode == TriggerMode.OnGoingTrigger;
 
                 List<IInitInfo> simulationParamsConstantValInits = new List<IInitInfo>{
                     correspondingToValueSimConstValInit,
