@@ -981,6 +981,10 @@ namespace Siemens.Welrator.Safety.Core
                 {
                     address = -1;
                 }
+                catch (OverflowException)
+                {
+                    address = -1;
+                }
             }
 
             return isDriverIdb;
@@ -1074,7 +1078,7 @@ namespace Siemens.Welrator.Safety.Core
             }
             else
             {
-                ret = IDbErrorStatus.ErrorInvalidRange;
+                return IDbErrorStatus.ErrorInvalidRange;
             }
 
             // A number differing from the current IDB is accepted only if the block service
