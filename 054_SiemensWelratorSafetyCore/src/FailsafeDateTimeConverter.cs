@@ -37,25 +37,29 @@ namespace Siemens.Welrator.Safety.Core
         }
 
         /// <summary>
-        /// Checks whether the base converter can convert from the type of the given <paramref name="value"/>.
+        /// Converts the given <paramref name="value"/> to a <see cref="DateTime"/>.
         /// </summary>
         /// <param name="context">An <see cref="ITypeDescriptorContext"/> that provides a format context.</param>
         /// <param name="culture">The CultureInfo to use as the current culture.</param>
         /// <param name="value">The value to convert.</param>
         /// <returns>
-        /// <c>true</c> if the base converter can convert from the type of <paramref name="value"/>, otherwise <c>false</c>.
+        /// The <see cref="DateTime"/> represented by <paramref name="value"/>.
         /// </returns>
         /// <exception cref="ArgumentNullException">is thrown if the parameter value equals null.</exception>
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            // Returns a bool telling whether the base converter accepts the value's type; the
-            // value itself is not converted.
             if (value == null)
             {
                 throw new ArgumentNullException("value");
             }
             
-            return base.CanConvertFrom(value.GetType());
+            // A DateTime is returned as is; other values are converted by the standard DateTime converter.
+            if (value is DateTime)
+            {
+                return value;
+            }
+
+            return TypeDescriptor.GetConverter(typeof(DateTime)).ConvertFrom(context, culture, value);
         }
 
         /// <summary>
