@@ -489,8 +489,8 @@ namespace Siemens.Welrator.Safety.Core.Migration
             // number and its block class matches the stored program block type code. Both checks
             // must hold; matching the number alone is not enough.
             return currentBlockNumber == runtimeGroup.MainBlocks.ProgramBlockNumber &&
-                   ((currentBlockType == BlockClass.FC && runtimeGroup.MainBlocks.ProgramblockType == S7OBlockFBCT) ||
-                    (currentBlockType == BlockClass.FB && runtimeGroup.MainBlocks.ProgramblockType == S7OBlockFCCT));
+                   ((currentBlockType == BlockClass.FC && runtimeGroup.MainBlocks.ProgramblockType == S7OBlockFCCT) ||
+                    (currentBlockType == BlockClass.FB && runtimeGroup.MainBlocks.ProgramblockType == S7OBlockFBCT));
         }
 
         private void AddLinkForRtgCommIdb(IFRuntimegroup rtgInfo)
