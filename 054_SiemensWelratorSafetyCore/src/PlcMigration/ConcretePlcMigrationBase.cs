@@ -203,9 +203,16 @@ namespace Siemens.Welrator.Safety.Core.PlcMigration
                     // same ID.
                     if (targetRtg != null)
                     {
-                        Log(FailsafePlcMigrationFeedback.CreateText("Warn_DeleteCallFromOldOb",
-                                sourceMainBlock?.Name ?? "n/a", sourceMainCaller?.Name ?? "n/a", targetRtg.Name),
-                            NotificationType.WarningMessage, sourceMainCaller);
+                        MultilingualText warningText = FailsafePlcMigrationFeedback.CreateText("Warn_DeleteCallFromOldOb",
+                                sourceMainBlock?.Name ?? "n/a", sourceMainCaller?.Name ?? "n/a", targetRtg.Name);
+                        if (sourceMainCaller != null)
+                        {
+                            Log(warningText, NotificationType.WarningMessage, sourceMainCaller);
+                        }
+                        else
+                        {
+                            Log(warningText, NotificationType.WarningMessage);
+                        }
                     }
                 }
             }
@@ -240,10 +247,18 @@ namespace Siemens.Welrator.Safety.Core.PlcMigration
         private IFolder GetTargetFolder(IFCpu targetFCpu, IEnumerable<string> sourceFolderNames)
         {
             IFolder targetFolder = targetFCpu.ProgamBlockFolder;
-            // Each name is looked up directly under the target root, not under the previous match.
-            // The last name decides, and if it is not found the root is used, so the instance DB
-            // still gets a folder.
-            return sourceFolderNames.Select(t => GetSubFolder(targetFolder, t)).LastOrDefault() ?? targetFolder;
+            // Each name is looked up under the previous match, starting at the target root.
+            // If any name is not found the root is used, so the instance DB still gets a folder.
+            IFolder currentFolder = targetFolder;
+            foreach (string folderName in sourceFolderNames)
+            {
+                currentFolder = GetSubFolder(currentFolder, folderName);
+                if (currentFolder == null)
+                {
+                    return targetFolder;
+                }
+            }
+            return currentFolder;
         }
 
         private IFolder GetSubFolder(IFolder parentFolder, string subfolderName)
