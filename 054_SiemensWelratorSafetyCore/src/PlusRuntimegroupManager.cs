@@ -274,15 +274,16 @@ namespace Siemens.Welrator.Safety.Core
             var runtimegroupName = DefaultBlocknameService.GetDefaultRuntimegroupName(fCpu.ExtractEncapsulatedCoreObject()).ToString();
 
             var fRuntimegroup = CreateCoreRuntimegroupInfo(fCpu, runtimegroupName);
+
+            // GetDefaultOB replaces m_RuntimegroupValues with values for fCpu before the limits
+            // below are computed.
+            var fob = GetDefaultOB(fCpu, DefaultOBBlockNumber);
+            fRuntimegroup.MainBlocks.SafetyMainCaller = fob;
+
             // Here the limits are derived from the default cycle time in the current field values.
             // Unlike CreateRuntimegroup, the offset is added before the truncation.
             fRuntimegroup.MainBlocks.MaxCycleTime = (int)(m_RuntimegroupValues.FobCycleTimeDefault * m_RuntimegroupValues.DefaultMaxCycleTimeFactorForRtg + m_RuntimegroupValues.HCpuLatchingTimeOffset);
             fRuntimegroup.WarningCycletime = (int)(m_RuntimegroupValues.FobCycleTimeDefault * m_RuntimegroupValues.DefaultWarningCycleTimeFactorForRtg + m_RuntimegroupValues.HCpuLatchingTimeOffset);
-
-            // GetDefaultOB replaces m_RuntimegroupValues with values for fCpu, but only after the
-            // limits above have already been computed from the previous values.
-            var fob = GetDefaultOB(fCpu, DefaultOBBlockNumber);
-            fRuntimegroup.MainBlocks.SafetyMainCaller = fob;
 
             var fSafetyFB = GetDefaultMainSafety(fCpu, TypeSystemBlockClass.FB, fbNumber);
             fRuntimegroup.MainBlocks.MainSafetyBlock = fSafetyFB;
