@@ -232,7 +232,7 @@ namespace Siemens.Welrator.Safety.Core
             FailsafeObjectFactory.TryCreate(cpuCore, out fCpu);
            
             if ((null != fCpu) && fCpu.IsValid
-                && (null != runtimegroupInfo) && runtimegroupInfo.IsValid)
+                && ((null == runtimegroupInfo) || runtimegroupInfo.IsValid))
             {
                 var dictBlocks = this.BlocksFinder.FindAllValidStandardBlocks(fCpu);
 
@@ -332,7 +332,7 @@ namespace Siemens.Welrator.Safety.Core
             }
             else
             {
-                throw new ArgumentNullException("runtimegroupInfo");
+                return string.Empty;
             }
         }
 
