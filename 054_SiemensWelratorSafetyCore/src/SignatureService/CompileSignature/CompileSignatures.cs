@@ -97,6 +97,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.CompileSignature {
             ISourceAnalyzer sourceAnalyzer = this.BlFactory.GetSourceAnalyzer(treeCreator, codedTree, preProtectRun);
 
 
+            this.m_Determination?.Dispose();
             this.m_Determination = this.BlFactory.GetFSignatureDetermination(sourceAnalyzer, codedTree);
 
             // When no signature is determined, the result is an empty dictionary rather than null.
