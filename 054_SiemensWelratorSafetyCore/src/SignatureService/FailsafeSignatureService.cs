@@ -273,10 +273,15 @@ namespace Siemens.Welrator.Safety.Core.SignatureService
         {
             IFailsafeSignatureServiceFactory factory = this.Resolve<IFailsafeSignatureServiceFactory>();
 
-            // Unlike TryGetCachingSignatureCalculator, this cast is not checked. A CPU whose
-            // calculator does not implement ICachingSignatureCalculator ends in a
-            // NullReferenceException.
-            ICachingSignatureCalculator cachingSignatureCalculator = factory.GetOverallSignatureCalculatorManager().GetSignatureCalculator(fCpu) as ICachingSignatureCalculator;
+            // As in TryGetCachingSignatureCalculator, the cast is checked. A calculator without
+            // caching (the plain one of a developer setting) calculates the signatures itself;
+            // any other calculator yields null.
+            ISignatureCalculator calculator = factory.GetOverallSignatureCalculatorManager().GetSignatureCalculator(fCpu);
+            if (!(calculator is ICachingSignatureCalculator cachingSignatureCalculator))
+            {
+                return (calculator as IPlainFunctionalSignatureCalculator)?.CalculateFunctionalSignatures(fCpu);
+            }
+
             return cachingSignatureCalculator.CalculateFunctionalSignatures(fCpu, useCachingIfPossible);
         }
 
