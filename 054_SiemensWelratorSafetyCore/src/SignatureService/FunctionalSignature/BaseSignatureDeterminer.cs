@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
         }
 
         /// <summary>
-        /// Stops the debug measurements and clears the collected measurements.
+        /// Stops the debug measurements, writes the collected measurements to the trace and clears them.
         /// </summary>
         protected void DumpMeasurements()
         {
@@ -212,6 +212,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
             if (DebugMode)
             {
                 m_StopWatch.Stop();
+                Trace.WriteLine(m_SbMeasurements.ToString());
                 m_SbMeasurements.Clear();
             }
         }
