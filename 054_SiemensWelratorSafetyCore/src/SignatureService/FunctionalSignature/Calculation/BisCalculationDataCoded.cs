@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
 
             m_ChildrenLookup = childrenLookup;
             // May be null when the lookup finds no coded counterpart; GetSection and
-            // GetArrayLength would then throw.
+            // GetArrayLength then fall back to the plain data.
             CompileInterfaceMemberCoded = compileInterfaceMemberCoded;
         }
 
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             ICompileInterfaceMember compileInterfaceMember)
         {
             // Gegenstück im Codedteil holen
-            ICompileInterfaceMember codedCompileInterfaceMember = m_ChildrenLookup.GetChildByName(CompileInterfaceMemberCoded,
+            ICompileInterfaceMember codedCompileInterfaceMember = CompileInterfaceMemberCoded == null ? null : m_ChildrenLookup.GetChildByName(CompileInterfaceMemberCoded,
                 m_ChildrenLookup.GetCodedVariableName(compileInterfaceMember));
 
             // ggf. coded knoten nicht vorhanden
@@ -74,6 +74,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         /// <returns></returns>
         public override string GetSection()
         {
+            if (CompileInterfaceMemberCoded == null)
+            {
+                return DataMember.Section.ToString();
+            }
+
             // A member that is static in FOM but an input in the coded part still reports Static.
             if (DataMember.Section == Section.Static &&
                 CompileInterfaceMemberCoded.Section == Section.Input)
@@ -175,6 +180,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         /// </summary>
         public override UInt32 GetArrayLength()
         {
+            if (CompileInterfaceMemberCoded == null)
+            {
+                return base.GetArrayLength();
+            }
+
             // Dimensions come from the coded counterpart rather than the plain member.
             return ExtractArrayLength(CompileInterfaceMemberCoded.TypeData);
         }
