@@ -119,7 +119,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
          if (m_CalculateWithDebugInfo)
          {
             // The trace is cleared once per full run, so it covers all modules of the latest call
-            // only; the overload without a coded tree does not clear it and keeps appending.
+            // only; the overload without a coded tree clears it the same way.
             StringBuilder.Clear();
          }
 
@@ -168,6 +168,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
          if (cpu == null)
          {
             throw new ArgumentNullException("cpu");
+         }
+
+         if (m_CalculateWithDebugInfo)
+         {
+            StringBuilder.Clear();
          }
 
          blockSignatures = new Dictionary<IFBlock, uint>();
