@@ -104,7 +104,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         {
             if (RootBlock.FBlockExtension is IFPlainSourceBlock && RootBlock is IFFunction)
             {
-                ICompileInterfaceMember childByNameOrDefault = ((IContainedMembersBase<ICompileInterfaceMember>)Block.CompileInterface).GetChildByNameOrDefault(memberName);
+                ICompileInterfaceMember childByNameOrDefault = ((IContainedMembersBase<ICompileInterfaceMember>)CheckableBlock.CompileInterface).GetChildByNameOrDefault(memberName);
                 if (childByNameOrDefault != null)
                 {
                     return !childByNameOrDefault.AreYouA(Siemens.Welrator.Safety.Interface.FOM.DataMemberContext.TemporaryVariable);
