@@ -111,7 +111,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         {
             get
             {
-                using (var xmlReader = XmlReader.Create(GetFileStream()))
+                using (var fileStream = GetFileStream())
+                using (var xmlReader = XmlReader.Create(fileStream))
                 {
                     var xDocument = XDocument.Load(xmlReader);
                     foreach (var arrayBlockElement in xDocument.Descendants(BlockNameAttribute))
