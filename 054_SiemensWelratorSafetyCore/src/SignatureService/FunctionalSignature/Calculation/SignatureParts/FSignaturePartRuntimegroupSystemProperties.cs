@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         signaturePartFactory,
         fSignatureFactory,
         fElement,
-        FSignaturePartTypeAbbreviations.GetAbbreviation(FSignaturePartType.RuntimegroupProperties))
+        FSignaturePartTypeAbbreviations.GetAbbreviation(FSignaturePartType.RuntimegroupSystemProperties))
     {
       // Guards the casts in HasPartSignature and PerformCalculatePart.
       if (!(fElement is IRuntimegroupFSignatureCalculationDataProvider))
