@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
                 }
                 // The struct entry is added to the parent only after its children, but the CRC
                 // order is header first, then children.
-                blockValues.Add(udtInterfaceValue, MakeDescription(InterfaceMemberValueType.Udt, member.Udt.Name));
+                blockValues.Add(udtInterfaceValue, MakeDescription(InterfaceMemberValueType.Udt, GetNameAndValueDataTypeOfNestedType(member).name));
             }
             else
             {
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
             }
 
             //nested member type in NestedTypes - Udt, Udt within Udt, Array, Array if Udt within Udt, Struct, MultiInstance, NVT
-            AddSingleValue(member.Udt.UdtName, udtInterfaceValue, MakeDescription(InterfaceMemberValueType.Type, typeName));//Add type
+            AddSingleValue(member.IsUdt ? member.Udt.UdtName : typeName, udtInterfaceValue, MakeDescription(InterfaceMemberValueType.Type, typeName));//Add type
             // Type and name are only recorded here; the CRC already received them at the start of
             // this method.
             AddSingleValue(member.Name, udtInterfaceValue, MakeDescription(InterfaceMemberValueType.Name, typeName));//Add name
