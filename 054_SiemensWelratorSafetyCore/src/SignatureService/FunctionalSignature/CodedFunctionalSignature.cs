@@ -93,7 +93,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
       ISourceAnalyzer sourceAnalyzer = 
         BlFactory.GetSourceAnalyzer(treeCreator, codedTree, preProtectRun: true);
 
-      // Each call replaces the stored determination without disposing the previous one.
+      // Each call disposes the previous determination before storing the new one.
+      m_Determination?.Dispose();
       m_Determination = BlFactory.GetFSignatureDetermination(sourceAnalyzer, codedTree);
       m_Determination.DetermineSignature(
         signatureGroup: FSignatureTypeGroup.FunctionalSignature, 
