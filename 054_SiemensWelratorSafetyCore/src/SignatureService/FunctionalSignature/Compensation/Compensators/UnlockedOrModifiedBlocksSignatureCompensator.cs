@@ -152,6 +152,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Comp
                         blockToCheck, functionalSignatureCompensation, blockTypeSignatureFromFormerVersion))
                     {
                         functionalSignatureCompensation.Remove();
+                        atLeastOneBlockCompensated = true;
                     }
                     else
                     {
@@ -178,6 +179,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Comp
                         else
                         {
                             functionalSignatureCompensation.Remove();
+                            atLeastOneBlockCompensated = true;
                         }
                     }
                 }
