@@ -102,6 +102,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
             // external-reference contribution is added on top. Uint addition wraps on overflow,
             // since the project is not shown to use checked arithmetic.
             uint retVal = storage.Data.SystemSignatureOfBlock;
+            this.m_DebugStringBuilder?.Clear();
 
             // Only plain source blocks get the external-reference recalculation; every other
             // extension keeps the stored value unchanged.
@@ -118,8 +119,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Depe
                 retVal += khfsig.GetRecalculatedExternalReferencesSystemSignature(blockMap, this.m_DebugStringBuilder);
             }
 
-            // The builder is never cleared, so when one resolver handles several blocks, the text
-            // of earlier blocks stays in the string.
+            // The builder is cleared per block, so the string holds only the text of this block.
             string debugString = this.m_DebugStringBuilder?.ToString();
             // An empty or absent recalculated debug text falls back to the stored debug string, so
             // the element always carries some explanation of the reference impact.
