@@ -67,12 +67,20 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
       public void Calculate()
       {
-         // A non-null list marks the part as done. If OnCalculate throws, the list stays set and
-         // later reads return 0 and a null name.
+         // A non-null list marks the part as done. If OnCalculate throws, the list is cleared so
+         // that the next read calculates again.
          if (m_SignatureValues == null)
          {
             m_SignatureValues = new List<byte>();
-            OnCalculate();
+            try
+            {
+               OnCalculate();
+            }
+            catch
+            {
+               m_SignatureValues = null;
+               throw;
+            }
 
             m_OperandPartSignature = Crc32.Calc(m_SignatureValues.ToArray());
 
