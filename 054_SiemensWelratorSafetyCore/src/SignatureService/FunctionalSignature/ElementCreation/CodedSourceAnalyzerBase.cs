@@ -267,9 +267,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             {
                 foreach (var fModule in ioModuleUsage.UsedFModules)
                 {
-                    // Keyed by module ID; SortedKeyDictionary.Add is expected to reject a
-                    // duplicate key, so the same F-module used by a second code block or in a
-                    // second runtime group would end the analysis rather than be counted twice.
+                    // Keyed by module ID; SortedKeyDictionary.Add keeps the first entry of an
+                    // F-module already recorded by an earlier code block or runtime group.
                     UsedIoModules.Add(fModule.ModuleInformation.ModuleId, fModule);
                     UsedFModules.Add(fModule.ModuleInformation.ModuleId, new Tuple<IFRuntimegroup, IFModule>(fRuntimegroup, fModule));
                 }
