@@ -88,15 +88,18 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         {
             TreeCreator.InitializeFProgram(m_FCpu.FailsafeProgram);
 
+            var usedBlocksWithoutCalculation = new List<IFCodeBlock>();
+
             foreach (var runtimegroup in m_CodedTree.RuntimeGroups)
             {
                 var instructionBlocks = GetAllUsedInstructionBlocksOfRuntimeGroup(runtimegroup);
 
                 var conventionalSystemCodeds = instructionBlocks.Where(t => !t.IsPlainCodeBlockUserKnowHowProtectedAndLocked);
 
-                m_UsedBlockWithoutCompileSignatureCalculationNeeded =
-                    new List<IFCodeBlock>(instructionBlocks
-                        .Where(t => t.IsPlainCodeBlockUserKnowHowProtectedAndLocked).Select(t => (IFCodeBlock)t.Block));
+                usedBlocksWithoutCalculation.AddRange(instructionBlocks
+                        .Where(t => t.IsPlainCodeBlockUserKnowHowProtectedAndLocked).Select(t => (IFCodeBlock)t.Block)
+                        .Where(b => !usedBlocksWithoutCalculation.Contains(b)));
+                m_UsedBlockWithoutCompileSignatureCalculationNeeded = usedBlocksWithoutCalculation;
 
                 AddRuntimeGroup(runtimegroup);
 
