@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
         #region QConvert
         private void IntegrateQConverts(TargetBlocks targetBlock, CodeTemplate targetTemplate, IEnumerable<QConvertInfo> qualifierConvertInfos)
         {
-            foreach (var qualifierConvertInfo in qualifierConvertInfos)
+            foreach (var qualifierConvertInfo in qualifierConvertInfos ?? Enumerable.Empty<QConvertInfo>())
             {
                 IntegrateQConvertTemplate(targetBlock, targetTemplate, qualifierConvertInfo);
             }
