@@ -34,8 +34,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
       protected override bool AdditionalEquals(IIdentificatorCalculationSetup other)
       {
          // The constructor rejects a null callable, so the null branch is never taken here.
-         // Calling other.GetCallable() throws if the other setup is a fixed-constant one.
-         return (m_Callable == null) || other.GetCallable().Equals(m_Callable);
+         // Only another kb-driven setup carries a callable to compare against.
+         var otherKbDriven = other as IdCalculationSetupKbDriven;
+         return otherKbDriven != null && ((m_Callable == null) || otherKbDriven.m_Callable.Equals(m_Callable));
       }
 
       protected override int GetAdditionalHashCode()
