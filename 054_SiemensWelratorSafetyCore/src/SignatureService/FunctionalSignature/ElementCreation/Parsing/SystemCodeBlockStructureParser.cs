@@ -73,7 +73,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
                 throw new ArgumentNullException(nameof(generic));
             }
             // The call must be set before the section is visited so nested macros see it, and
-            // cleared afterwards even when visiting throws.
+            // the enclosing call restored afterwards even when visiting throws.
+            var enclosingCall = m_CurrentCall;
             if (generic.IsCall) {
                 m_CurrentCall = generic;
             }
@@ -84,7 +85,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             }
             finally {
                 if (generic.IsCall) {
-                    m_CurrentCall = null;
+                    m_CurrentCall = enclosingCall;
                 }
             }
             
