@@ -91,6 +91,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             // The nullable tracks whether any output matched, because the out value alone cannot
             // tell "no match" from a match on the default group. With no matching output the
             // result is false even though the out value holds the default.
+            elreViatemSignatureCodeGroupOfMove = tmpElreViatemSignatureCodeGroupOfMove.GetValueOrDefault();
             return tmpElreViatemSignatureCodeGroupOfMove.HasValue;
         }
 
