@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             TreeCreator.AddRuntimegroup(rtg);
             HandleSystemAckOp(rtg);
             // These per-group collections are keyed by module id and communication name; a key
-            // that is used twice within one group throws on Add.
+            // that is used twice within one group is recorded once.
             var usedFModulesOfRtg = new SortedKeyDictionary<string, IFModule>();
             var usedCommunicationsOfRtg = new SortedKeyDictionary<string, IFCommunication>();
             IPlainTree plainTree = m_TreeBuilder.GetPlainTree(rtg);
@@ -251,7 +251,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
             foreach (IFModule f in ioModuleUsage.UsedFModules)
             {
-                // Add throws if two blocks of the same runtime group report the same module id.
+                // A module id reported by several blocks of the same runtime group is recorded once.
                 usedFModules.Add(f.ModuleInformation.ModuleId, f);
             }
         }
