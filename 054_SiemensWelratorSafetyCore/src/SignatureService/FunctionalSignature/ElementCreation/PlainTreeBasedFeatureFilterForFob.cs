@@ -84,10 +84,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
 
         /// <summary>
         /// Mutates the given template in place and returns the same instance. Removals queued by
-        /// earlier calls stay in the list and are applied again on later calls.
+        /// earlier calls are discarded before each call.
         /// </summary>
         public CodeTemplate FilterByUnusedFeature(CodeTemplate codeTemplate)
         {
+            this.m_GroupchildrenToRemove.Clear();
             this.CollectData(codeTemplate);
             this.ApplyFilter();
             return codeTemplate;
