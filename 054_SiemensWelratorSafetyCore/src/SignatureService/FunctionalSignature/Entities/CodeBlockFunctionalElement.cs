@@ -197,17 +197,18 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         }
 
         /// <summary>
-        /// The parent is asked only when FOrganisationBlock is null; a name the organisation block
+        /// The parent is asked only when it is not an F organisation block; a name the organisation block
         /// lacks returns false without asking further up.
         /// </summary>
         public bool GetDataBlockInformationProvider(string dbIdentifier, out IDataBlockInformationProvider dataBlockInformationProvider)
         {
-            if (FOrganisationBlock != null)
+            var fOrganisationBlock = ParentElement as IFobFunctionalElement;
+            if (fOrganisationBlock != null)
             {
-                if (FOrganisationBlock.ContainsBlockFEWithName(dbIdentifier))
+                if (fOrganisationBlock.ContainsBlockFEWithName(dbIdentifier))
                 {
                     dataBlockInformationProvider =
-                        (IDataBlockInformationProvider)FOrganisationBlock.GetDataBlockFEByName(dbIdentifier);
+                        (IDataBlockInformationProvider)fOrganisationBlock.GetDataBlockFEByName(dbIdentifier);
                     return true;
                 }
             }
