@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         private IdentKind GetIdentKind()
         {
             // The kind always carries ensureNotStrucComponent; Poke adds tag, Variable and
-            // Parameter add instance, and Pointer adds constant, so a Literal ends up with only
+            // Parameter add instance, and Literal adds constant, so a Pointer ends up with only
             // the base flag.
             return
                 IdentKind.ensureNotStrucComponent |
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
                 ((this.m_InterfaceValue.ValueType == InterfaceValueType.Variable || this.m_InterfaceValue.ValueType == InterfaceValueType.Parameter) ?
                 IdentKind.instance :
                 IdentKind.noKind) |
-                (this.m_InterfaceValue.ValueType == InterfaceValueType.Pointer ? IdentKind.constant : IdentKind.noKind);
+                (this.m_InterfaceValue.ValueType == InterfaceValueType.Literal ? IdentKind.constant : IdentKind.noKind);
         }
 
 
