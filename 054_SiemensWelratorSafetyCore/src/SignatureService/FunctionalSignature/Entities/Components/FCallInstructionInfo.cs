@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// <summary>
         /// Determines if the instance DB of this FB call is accessed as a multi-instance
         /// </summary>
-        public override bool CallHasMultiInstance => IsRealFBCall && ((IInstanceDBCallIdentDataAccess)m_InstanceDataBlockIdentDataAccess).IsMultiInstAccess;
+        public override bool CallHasMultiInstance => CallHasInstanceDataBlock && ((IInstanceDBCallIdentDataAccess)m_InstanceDataBlockIdentDataAccess).IsMultiInstAccess;
 
         /// <summary>
         /// The called block itself
