@@ -147,8 +147,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 
         /// <summary>
         /// On the Coded path, the values come from the plain block that belongs to the coded block.
-        /// If there is no plain block, plainFBlock becomes null but the method still returns true.
-        /// In that case GetSupplement is then called on null.
+        /// If there is no plain block, plainFBlock becomes null and the method returns false.
+        /// In that case no values are read.
         /// </summary>
         private bool TryGetPlainFBlock(IBlockFunctionalElement blockFunctionalElement, out IFBlock plainFBlock)
         {
@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
                 }
             }
 
-            return true;
+            return plainFBlock != null;
         }
     }
 
