@@ -207,6 +207,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
                     if (fBlockExtension is IFPlainSourceBlock plainBlock && plainBlock.HasCodedBlock)
                     {
                         blockWithInterface = plainBlock.CodedBlock.FBlock;
+                        fBlockExtension = ((IFBlock)blockWithInterface).FBlockExtension;
                     }
                     // Members of coded system blocks and DBs carry the "_C" suffix in their names,
                     // and GetMemberNames appends this suffix to every looked-up name.
