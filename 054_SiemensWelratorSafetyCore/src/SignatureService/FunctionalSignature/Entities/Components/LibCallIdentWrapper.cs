@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// Gets the name of the variable.
         /// </summary>
         /// <value>The name of the variable.</value>
-        public override string VariableName => this.m_IfLibraryBlock.LibraryPartDisplayName;
+        public override string VariableName => this.m_IfLibraryBlock?.LibraryPartDisplayName;
 
         /// <summary>
         /// Gets a value indicating whether this instance contains the block object this operands points to
