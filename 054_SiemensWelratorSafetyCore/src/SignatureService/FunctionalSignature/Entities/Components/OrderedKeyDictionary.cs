@@ -58,7 +58,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         /// Before any Add this returns the default value. After that, an unknown key throws
         /// KeyNotFoundException.
         /// </summary>
-        public T this[TKey key] => m_List != null ? Items[m_LookupDict[key]] : default(T);
+        public T this[TKey key] => m_LookupDict != null && m_LookupDict.Count > 0 ? Items[m_LookupDict[key]] : default(T);
 
         /// <summary>
         /// Returns the insertion index of the key, or throws if the key is missing.
