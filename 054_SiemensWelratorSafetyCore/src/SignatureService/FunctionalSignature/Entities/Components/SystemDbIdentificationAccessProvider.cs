@@ -239,7 +239,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
 		private static int GetRtgNumber(IFInstanceDataBlock fBlock, System.Func<IFRuntimegroup, IFBlock> blockavigation)
 		{
 			// the runtime group number is integrity information and no diversity, is does not require extra data diversification
-			return GetFailsafeProgram(fBlock).Runtimegroups.Single(t => blockavigation(t).Equals(fBlock)).RuntimegroupID;
+			return GetFailsafeProgram(fBlock).Runtimegroups.Single(t => object.Equals(blockavigation(t), fBlock)).RuntimegroupID;
 		}
 
 		private static IEnumerable<IFRuntimegroupControlBlocks> GetRtgControlBlocks(IFInstanceDataBlock fBlock)
