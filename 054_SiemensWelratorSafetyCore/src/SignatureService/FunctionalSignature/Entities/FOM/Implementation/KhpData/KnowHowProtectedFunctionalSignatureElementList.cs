@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
         }
         public override int GetHashCode()
         {
-            return this.CheckSum.GetHashCode() ^ this.FunctionalSignatures.GetHashCode();
+            return this.CheckSum.GetHashCode() ^ m_FunctionalSignatures.Count.GetHashCode();
         }
         public void Dispose()
         {
