@@ -59,10 +59,11 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Enti
             }
 
             var hierarchy = groupHierarchyId.HashHierarchy;
-            var activeRoot = GetOnlineGroupSignatures().Children;
-            // Placeholder for the walk. If the hierarchy has at most one entry, the loop never
-            // runs and this empty group's Signature is parsed.
-            var foundRoot = new Group();
+            var storedRoot = GetOnlineGroupSignatures();
+            var activeRoot = storedRoot.Children;
+            // Starting point of the walk. If the hierarchy has at most one entry, the loop never
+            // runs and the stored root's Signature is parsed.
+            var foundRoot = storedRoot;
 
             // The first entry is skipped because it matches the stored root itself, whose children
             // are where the search begins.
