@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Exte
                 debugInfo.Append("(");
                 debugInfo.Append(identifierDetermination.GetIdentifier(parameterType, context).ToString(CultureInfo.InvariantCulture));
                 debugInfo.Append("[");
-                debugInfo.Append(string.Join(" ,", additionalInformation));
+                debugInfo.Append(string.Join(", ", additionalInformation));
                 debugInfo.Append("])");
             }
 
