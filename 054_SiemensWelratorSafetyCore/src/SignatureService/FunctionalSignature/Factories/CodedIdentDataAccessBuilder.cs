@@ -82,7 +82,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Fact
       {
         // Single throws when more than one operand parameter exists.
         IInterfaceParameter operand = instruction.InterfaceParameters.Single(InterfaceParameterDefinitions.Operand);
-        if (operand.Value.HasAssociatedUserPin && operand.HasValue && operand.Value.AssociatedUserPin.HasPlainLocation)
+        if (operand.HasValue && operand.Value.HasAssociatedUserPin && operand.Value.AssociatedUserPin.HasPlainLocation)
         {
           // The compile interface member is passed only when NeedsDataMember applies; otherwise
           // the ident stands without a data member.
