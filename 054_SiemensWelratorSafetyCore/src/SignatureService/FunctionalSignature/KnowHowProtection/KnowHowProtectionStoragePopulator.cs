@@ -101,6 +101,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Know
             {
                 // m_Storage is the shared target that Visualize(DedicatedReferences) fills, so it
                 // must be assigned before the reference handler is visited.
+                var outerStorage = m_Storage;
                 m_Storage = new KnowHowProtectedFunctionalSignatureData
                 {
                     ElementSignatureOfBlock = SpecificSignatureOfBlock(visObject, FSignatureType.ElementSignature),
@@ -110,8 +111,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Know
                 //visit all direcct external references - recursive if the external reference *is* a KHP block
                 ((IVisualizable)visObject.DedicatedReferenceHandler).Visualize(this, level);
 
-                // The walk over references can replace m_Storage, since a reference may itself be
-                // a protected block; later steps work on whatever m_Storage holds at this point.
+                // A reference may itself be a protected block; its visit restores m_Storage to
+                // this block's data before returning.
                 var functionalSignatureBlock = GetFunctionalSignatureBlock(visObject.FBlock);
 
                 // For a plain block, storing is allowed only when the new data equals the data
@@ -137,6 +138,8 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Know
                 // The block is marked visited even when storing was refused, so it is not tried
                 // again in the same walk.
                 m_BlocksToProtectVisited.Add(visObject.FBlock);
+
+                m_Storage = outerStorage;
             }
         }
 
