@@ -60,7 +60,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature {
             }
             m_FCpu = fCpu ?? throw new ArgumentNullException("fCpu");
             m_KnowHowProtectionTreeStorage = knowHowProtectionTreeStorage;
-            BlFactory = (functionalSignatureBlFactory as IPlainFunctionalSignatureBlFactory) ?? throw new ArgumentException("Wrong type {0} of a functionalSignatureBlFactory detected", functionalSignatureBlFactory.GetType().Name);
+            BlFactory = (functionalSignatureBlFactory as IPlainFunctionalSignatureBlFactory) ?? throw new ArgumentException(string.Format(CultureInfo.InvariantCulture, "Wrong type {0} of a functionalSignatureBlFactory detected", functionalSignatureBlFactory.GetType().Name), "functionalSignatureBlFactory");
             FailsafeDevSetting = failsafeDevSetting ?? throw new ArgumentNullException("failsafeDevSetting");
             FSDebug.EnableWriteDebugMessages = FailsafeDevSetting.IsDeveloperSettingActive(DevelopmentSettings.DumpFeTrees);
         }
@@ -118,6 +118,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature {
         {
             var feTreeCreator = BlFactory.GetTreeCreator(BlFactory.GetDependencyResolution<IFNodeInfo, Interface.TreeBuilder.Nodes.IFNode>(), BlFactory.GetBlockParser());
             var sourceAnalyzer = BlFactory.GetSourceAnalyzer(feTreeCreator, m_FCpu);
+            m_DeterminationForCompile?.Dispose();
             m_DeterminationForCompile = BlFactory.GetFSignatureDetermination(m_FCpu, sourceAnalyzer, true, FunctionalSignatureVersion.Current);
             IFProgramFETree fProgramFETree;
             var signatureTypesGroup64 = m_DeterminationForCompile.DetermineSignature(FSignatureTypeGroup.FunctionalSignature64, out fProgramFETree);
@@ -271,7 +272,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature {
         private IFProgramFETree GetUpToDateFETree()
         {
             IFProgramFETree fProgramFeTree;
-            if (!m_DeterminationForCompile.IsTreeUpToDate(m_FCpu.FailsafeProgram))
+            if (m_DeterminationForCompile == null || !m_DeterminationForCompile.IsTreeUpToDate(m_FCpu.FailsafeProgram))
             {
                 fProgramFeTree = CalculateFProgramFeTree();
             }
