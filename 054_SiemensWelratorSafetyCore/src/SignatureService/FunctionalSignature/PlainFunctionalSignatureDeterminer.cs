@@ -66,10 +66,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
                     AddMeasuringPoint("spent for calculating the signatures");
                 }
 
+                bool calculationSucceeded = true;
                 if (m_PersistSignatures)
                 {
-                    bool calculationSucceeded = true;
-
                     // Compensation is only checked when persisting; on a true result the values
                     // have been reloaded, so every signature is reset and recalculated before
                     // storing.
@@ -103,9 +102,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
                     DumpMeasurements();
                 }
 
-                // Returns true whenever the calculation succeeded, even if a recalculation after
-                // compensation failed and stored signatures were reset.
-                bReturn = true;
+                // Returns true only if the calculation succeeded, including any recalculation after
+                // compensation.
+                bReturn = calculationSucceeded;
             }
             else
             {
