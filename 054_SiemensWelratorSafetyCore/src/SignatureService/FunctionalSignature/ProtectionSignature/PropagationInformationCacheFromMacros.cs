@@ -62,9 +62,9 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Prot
       {
         throw new System.ArgumentNullException("fNode");
       }
-      // The node's destination type is passed in the source-type position, and its source type in
+      // The node's source type is passed in the source-type position, and its destination type in
       // the destination-type position.
-      return GetSimplePropagationsCount(fNode.GateType, fNode.DestType, fNode.SrcType);
+      return GetSimplePropagationsCount(fNode.GateType, fNode.SrcType, fNode.DestType);
     }
 
     public bool HasSimplePropagations(GateType gateType, TypeClass srcType, TypeClass destType)
