@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using Siemens.Welrator.Safety.Interface;
 using Siemens.Welrator.Safety.Interface.Common;
 using Siemens.Welrator.Safety.Interface.Exceptions;
@@ -82,16 +83,34 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.OverallSignature
                 // string is returned.
                 if (IsDirectoryInformationValid(directoryInformation))
                 {
+                    ExceptionDispatchInfo failure = null;
                     foreach (IFOnlineBlock onlineBlock in directoryInformation)
                     {
-                        if (ContributesToSignature(onlineBlock))
+                        try
                         {
-                            // The name is rebuilt from block type and number, for example type FB
-                            // with number 5 gives "FB5".
-                            AddStringToSortedList(BuildCrcString(GetAbsoluteBlockName(onlineBlock), onlineBlock.CheckSum));
+                            if (failure == null && ContributesToSignature(onlineBlock))
+                            {
+                                // The name is rebuilt from block type and number, for example type FB
+                                // with number 5 gives "FB5".
+                                AddStringToSortedList(BuildCrcString(GetAbsoluteBlockName(onlineBlock), onlineBlock.CheckSum));
+                            }
                         }
+                        catch (Exception ex)
+                        {
+                            if (failure == null)
+                            {
+                                failure = ExceptionDispatchInfo.Capture(ex);
+                            }
+                        }
+                        finally
+                        {
+                            ((IDisposable)onlineBlock).Dispose();
+                        }
+                    }
 
-                        ((IDisposable)onlineBlock).Dispose();
+                    if (failure != null)
+                    {
+                        failure.Throw();
                     }
                 }
 
