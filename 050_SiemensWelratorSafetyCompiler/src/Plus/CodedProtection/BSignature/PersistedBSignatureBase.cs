@@ -221,14 +221,14 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.BSignature
         }
 
         /// <summary>
-        /// Must agree with Equals: uses the same fields, and for a missing local constant name
-        /// hashes the flag instead of the name.
+        /// Must agree with Equals: uses the same fields; the local constant definition's hash
+        /// leaves out its name, as a definition without a name matches any other.
         /// </summary>
         public override int GetHashCode()
         {
             return SignatureType.GetHashCode() ^ TempIndex.GetHashCode() ^
                 ArrayQualifier.GetHashCode() ^ BSignatureValue.GetHashCode() ^
-                (LocalConstantDefinition.HasLocalConstantName ? LocalConstantDefinition.LocalConstantName.GetHashCode() : LocalConstantDefinition.HasLocalConstantName.GetHashCode()) ^ GetHashCodeInternal();
+                LocalConstantDefinition.GetHashCode() ^ GetHashCodeInternal();
         }
 
         /// <summary>
