@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM.FBlockExtensions
         Tia = 73,
         USER = User,
         USER_CODE = 74,
-        UserBlock = 75,
+        UserBlock = User,
         UserCodeBlock = 76,
         UserCreatedBlock = 77,
         UserDefinedBlock = 78,
