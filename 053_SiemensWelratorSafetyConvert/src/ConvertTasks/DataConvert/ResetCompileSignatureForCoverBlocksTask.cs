@@ -17,9 +17,10 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
             // OfType.
             foreach (var fCodeBlock in fBlocks.OfType<IFCodeBlock>())
             {
-                // All five conditions must hold; a block without a compile signature is left
+                // All six conditions must hold; a block without a compile signature is left
                 // untouched, so it does not get a zero it never had.
                 if (fCodeBlock.IsPlusBlock &&
+                    fCodeBlock.HasBlockExtension &&
                     fCodeBlock.FBlockExtension.Group == BlockGroup.Plus &&
                     fCodeBlock.FBlockExtension.Role == BlockMainRole.Cover &&
                     fCodeBlock.FBlockExtension.Origin == BlockOrigin.Safety &&
