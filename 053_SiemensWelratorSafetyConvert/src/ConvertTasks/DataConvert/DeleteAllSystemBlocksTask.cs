@@ -67,10 +67,11 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.DataConvert
       // Deletes blocks from the system library, every FEB role block, and FBO role blocks that are
       // not FOBs, not self defined and not of system origin.
       return fBlock.OriginateFromSystemLibrary || 
-             (fBlock.FBlockExtension.Role == BlockMainRole.FBO && 
+             fBlock.HasBlockExtension &&
+             ((fBlock.FBlockExtension.Role == BlockMainRole.FBO && 
               !fBlock.IsFob && fBlock.FBlockExtension.Group != BlockGroup.SELFDEFINED && 
               fBlock.FBlockExtension.Origin != BlockOrigin.SYSTEM) || 
-             fBlock.FBlockExtension.Role == BlockMainRole.FEB;
+             fBlock.FBlockExtension.Role == BlockMainRole.FEB);
     }
     #endregion
   }
