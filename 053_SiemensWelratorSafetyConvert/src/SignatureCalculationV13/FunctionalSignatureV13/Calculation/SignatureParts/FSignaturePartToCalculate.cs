@@ -50,7 +50,7 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
     /// </summary>
     public override void ReInitializeValues(HashSet<IFSignaturePart> partsResetted, FSignatureBitWidth bitWidth, IFSignatureValue initialValue)
     {
-      m_SignatureValue = initialValue;
+      m_SignatureValue = initialValue ?? SignatureFactory.GetEmptySignatureValue();
       base.ReInitializeValues(partsResetted, bitWidth, initialValue);
     }
   }
