@@ -28,7 +28,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Visu
             m_IsFPluginInstalled = Resolve<IFailsafeDevSettingDispatch>().IsFPlugInInstalled;
         }
 
-        public void Serialize<T>(IFProgramFETree fProgramFeTree, string baseName, bool filterForCompileSignature = false, bool debugMode = false, bool processSpecificFiles = false) where T : class, ISourceElement
+        public void Serialize<T>(IFProgramFETree fProgramFeTree, string baseName, bool filterForCompileSignature = false, bool debugMode = true, bool processSpecificFiles = false) where T : class, ISourceElement
         {
             // Without the plug-in, the call returns without serializing anything and without an
             // error.
