@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
         }
 
         /// <summary>
-        /// Stops the debug measurements and clears the collected measurements.
+        /// Stops the debug measurements, writes the collected measurements to the trace and clears them.
         /// </summary>
         [UsedImplicitly]
         protected void DumpMeasurements()
@@ -202,6 +202,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature
             if (m_DebugMode)
             {
                 m_StopWatch.Stop();
+                Trace.WriteLine(m_SbMeasurements.ToString());
                 m_SbMeasurements.Clear();
             }
         }
