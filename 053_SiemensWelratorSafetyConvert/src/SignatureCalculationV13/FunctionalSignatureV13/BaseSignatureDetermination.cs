@@ -98,10 +98,11 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
         protected void DumpMeasurements()
         {
             // This relies on AddMeasuringPoint having run first; otherwise the stopwatch and
-            // buffer are still null. The collected text is discarded, not output.
+            // buffer are still null. The collected text is written to the trace, then cleared.
             if (m_DebugMode)
             {
                 m_StopWatch.Stop();
+                Trace.WriteLine(m_SbMeasurements.ToString());
                 m_SbMeasurements.Clear();
             }
         }
