@@ -206,7 +206,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Calc
         /// </summary>
         private int GetPositionFromCoded(IBisCalculationData bisCalculationData)
         {
-            if (m_CodedBlock != null && bisCalculationData is IBisCalculationDataCoded bisCalculationDataCoded)
+            if (m_CodedBlock != null && bisCalculationData is IBisCalculationDataCoded bisCalculationDataCoded && bisCalculationDataCoded.CompileInterfaceMemberCoded != null)
             {
                 ICompileInterfaceMember compileInterfaceMemberCoded = bisCalculationDataCoded.CompileInterfaceMemberCoded;
                 if (!compileInterfaceMemberCoded.HasParent)
