@@ -45,6 +45,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
     {
       // Removal is deferred until the visit is over, because removing children while iterating a
       // group's Children would change the collection under the enumerator.
+      m_GroupchildrenToRemove.Clear();
       CollectData(codeTemplate);
       ApplyFilter();
       return codeTemplate;
@@ -55,8 +56,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.FunctionalSignature
     /// </summary>
     private void ApplyFilter()
     {
-      // The removal list is never cleared, so calling FilterByUnusedFeature a second time also
-      // retries the removals collected on the earlier call.
+      // The removal list is cleared at each FilterByUnusedFeature, so only this call's removals apply.
       foreach (var tuples in m_GroupchildrenToRemove)
       {
         tuples.Item1.RemoveChild(tuples.Item2);
