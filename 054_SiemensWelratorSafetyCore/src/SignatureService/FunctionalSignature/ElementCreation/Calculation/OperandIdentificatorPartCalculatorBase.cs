@@ -57,7 +57,7 @@ namespace Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Elem
             availableInfo.Append(OperandPartSignature.ToString(CultureInfo.InvariantCulture));
             availableInfo.Append("[");
             // Recomputes the identifier name rather than using the cached one.
-            availableInfo.Append(string.Join(" ,", GetDebugSignatureValueInformations()));
+            availableInfo.Append(string.Join(", ", GetDebugSignatureValueInformations()));
             availableInfo.Append("]");
             availableInfo.Append(")");
             return availableInfo.ToString();
