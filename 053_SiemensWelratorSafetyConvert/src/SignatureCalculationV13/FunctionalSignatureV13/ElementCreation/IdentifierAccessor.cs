@@ -113,8 +113,8 @@ namespace Siemens.Welrator.Safety.Convert.SignatureCalculationV13.FunctionalSign
                 builder.Append(identifictionDetermination.GetIdentifier(parameter.Type, context)
                     .ToString(CultureInfo.InvariantCulture));
                 builder.Append("[");
-                // Parts are joined with " ," (space before the comma).
-                builder.Append(string.Join(" ,", identifictionDetermination.GetDebugInfoFor(parameter.Type, context)));
+                // Parts are joined with ", " (comma, then a space).
+                builder.Append(string.Join(", ", identifictionDetermination.GetDebugInfoFor(parameter.Type, context)));
                 builder.Append("])");
 
                 return builder.ToString();
