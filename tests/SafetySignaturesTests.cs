@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using Siemens.Welrator.Safety.Core.SignatureService;
+using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FOM;
+using Siemens.Welrator.Safety.Core.SignatureService.FunctionalSignature.Entities.FOM.Implementation.KhpData;
 using Siemens.Welrator.Safety.Core.SignatureService.InterfaceSignature;
 using Siemens.Welrator.Safety.Interface.Common;
 using Start;
@@ -65,6 +68,21 @@ namespace Tests
         {
             Assert.Equal(0u, Scramble.CalcV13(0));
             Assert.NotEqual(Scramble.CalcV13(1), Scramble.CalcV13(2));
+        }
+
+        [Fact]
+        public void KnowHowProtectedDataReadBackFromItsStoredFormHashesAsTheDataItEquals()
+        {
+            var converter = new KnowHowProtectedFunctionalSignatureStorageConverter();
+            IKnowHowProtectedFunctionalSignatureData data = converter.CreateNew();
+            data.ElementSignatureOfBlock = 0x1234u;
+            data.DedicatedReferenceList.CheckSum = 7u;
+            data.DedicatedReferenceList.AddFunctionalSignature("Main_DB1", 1u, 2u, "DBReadAccess");
+
+            IKnowHowProtectedFunctionalSignatureData readBack = converter.Convert(converter.Convert(data));
+
+            Assert.Equal(data, readBack);
+            Assert.Single(new HashSet<IKnowHowProtectedFunctionalSignatureData> { data, readBack });
         }
     }
 }
