@@ -95,14 +95,8 @@ namespace Siemens.Welrator.Safety.Core
         /// <returns>
         ///     <c>true</c> if this converter can convert the object to the specified type, <c>false</c> otherwise.
         /// </returns>
-        /// <exception cref="ArgumentNullException">if parameter context equals null</exception>
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
-            if (context == null)
-            {
-                throw new ArgumentNullException("context");
-            }
-
             return destinationType == typeof(MultiLanguageString) || base.CanConvertTo(context, destinationType);
         }
 
