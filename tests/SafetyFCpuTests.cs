@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using Siemens.Welrator.Safety.Core;
 using Start;
 using Xunit;
 
@@ -82,6 +84,13 @@ namespace Tests
             Assert.Contains("          FailsafeProtectionLeaf ProtectionLeaf", lines);
             Assert.Contains("              Button m_ButtonDefineChange 'HeadingButtonDefine'", lines);
             Assert.Equal("editor closed: True", lines[lines.Length - 1]);
+        }
+
+        [Fact]
+        public void SafetyEditorsDateTimeConverterTakesAnEditedTextBackAsTheDateTime()
+        {
+            Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5),
+                new FailsafeDateTimeConverter().ConvertFrom(null, CultureInfo.InvariantCulture, "2024-01-02 03:04:05"));
         }
     }
 }
