@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Globalization;
+using Siemens.Automation.Basics;
 using Siemens.Welrator.Safety.Core;
+using Siemens.Welrator.Safety.Interface.Feedback.Resources;
 using Start;
 using Xunit;
 
@@ -91,6 +94,14 @@ namespace Tests
         {
             Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5),
                 new FailsafeDateTimeConverter().ConvertFrom(null, CultureInfo.InvariantCulture, "2024-01-02 03:04:05"));
+        }
+
+        [Fact]
+        public void SafetyEditorsBlockListConverterGivesAnEmptyListAsItsNoBlockText()
+        {
+            var converter = new BlockCollectionConverter(null);
+            Assert.True(converter.CanConvertTo(typeof(string)));
+            Assert.Equal(new MultiLanguageString("MsgNoBlockAvailable", typeof(FProgramResources)).ToString(), converter.ConvertToString(new ArrayList()));
         }
     }
 }
