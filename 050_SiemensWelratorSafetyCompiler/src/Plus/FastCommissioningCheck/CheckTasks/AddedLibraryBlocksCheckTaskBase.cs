@@ -24,8 +24,8 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
     {
         private readonly IReferenceUsageDetector m_ReferenceUsageDetector;
         /// <summary>
-        /// Built lazily on first lookup and kept for the task's lifetime, so a task instance reused
-        /// for another CPU would still resolve names against the first CPU's blocks.
+        /// Built lazily on first lookup and reset at the start of each check, so it holds the
+        /// blocks of the F-CPU being checked.
         /// </summary>
         private IDictionary<string, IFObject> m_BlocksLookup;
 
@@ -48,6 +48,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.FastCommissioningCheck.CheckTask
             }
             
             IList<IFeedbackEntry> feedbackEntries = new List<IFeedbackEntry>();
+            m_BlocksLookup = null;
             // Each tree is checked against the FOB splits of its own runtime group, so an instance
             // called from another group's FOB still counts as missing.
             foreach (IPlainTree tree in contextWithSourceTree.PlainTrees)
