@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.MainCompile.FailsafeMake.Instruc
       IFBlock plainBlock = coded.PlainBlock.FBlock;
       // True only for a plain function that some runtime group of the owning F-CPU uses as its
       // main safety block.
-      return plainBlock is IFFunction && coded.FBlock.FCpu.FailsafeProgram.Runtimegroups.Any(t => t.MainBlocks.MainSafetyBlock.Equals(plainBlock));
+      return plainBlock is IFFunction && coded.FBlock.FCpu.FailsafeProgram.Runtimegroups.Any(t => t.MainBlocks.HasMainSafetyBlock && t.MainBlocks.MainSafetyBlock.Equals(plainBlock));
     }
 
     void RequestInstructionBlock(IFCodeBlock codeBlock, ICodedTree codedTree, HashSet<IFCodeBlock> codedsWhichHaveRequestedInstructionBlocks)
