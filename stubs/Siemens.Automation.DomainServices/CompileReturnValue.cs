@@ -24,9 +24,7 @@ namespace Siemens.Automation.DomainServices
         Aborted = 16,
         Cancel = 17,
         CompileAborted = 18,
-        Error = 19,
         ErrorAbort = 20,
-        ErrorDeliveredRes = 21,
         ErrorDuringCompile = 22,
         ErrorPcnFeaturePCN401 = 23,
         Finished = 24,
@@ -53,5 +51,8 @@ namespace Siemens.Automation.DomainServices
         Warning = 45,
         WarningDeliveredRes = 46,
         noError = 47,
+        // The safety pre-compile stops on results ordered above WarningDeliveredRes.
+        Error = 48,
+        ErrorDeliveredRes = 49,
     }
 }
