@@ -23,7 +23,11 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.GlobalTasks
         public override void Run()
         {
             IList<ICoreObject> translatedOldRootObjects = new List<ICoreObject>();
-            var modelMapping = this.ReadMappingStream(stream => Context.SplClientModelUpgrade.NullConvertFactory.CreateModelMapping(stream));
+            IModelMapping modelMapping;
+            using (var stream = GetMappingStream())
+            {
+                modelMapping = Context.SplClientModelUpgrade.NullConvertFactory.CreateModelMapping(stream);
+            }
 
             // The factory's default converter is wrapped in FDataTypeConverter, which handles
             // custom data types.
@@ -118,14 +122,6 @@ namespace Siemens.Welrator.Safety.Convert.ConvertTasks.ModelConvert.GlobalTasks
         private Stream GetMappingStream()
         {
             return FileServiceFacade.FileService.ReadFile(this.GetMappingFilePath());
-        }
-
-        private TResult ReadMappingStream<TResult>(Func<Stream, TResult> read)
-        {
-            using (var stream = this.GetMappingStream())
-            {
-                return read(stream);
-            }
         }
 
         private IEnumerable<ICoreObject> GetOldModelObjectsOfTypeNotConvertedYet(System.Type objectType)
