@@ -90,13 +90,21 @@ namespace Siemens.Welrator.Safety.Core.UserKnowHowProtection
 
         private void Register(ICodeBlock codeBlock, IFPlainSourceBlock plainSourceBlock)
         {
-            // The delete handler is attached before Add, so a duplicate key throws only after a
-            // second handler has been attached to the block.
-            codeBlock.BlockDeleted += this.CodeBlockBlockDeleted;
+            // The delete handler is attached after Add, so a duplicate key throws before a
+            // second handler is attached to the block, and the new registration is disposed.
+            IBlockModificationChangeRegistration registration =
+                new BlockModificationChangeRegistration(codeBlock, plainSourceBlock, m_NotificationService, Service);
+            try
+            {
+                m_RegisteredCodeBlocks.Add(codeBlock, registration);
+            }
+            catch (ArgumentException)
+            {
+                registration.Dispose();
+                throw;
+            }
 
-            m_RegisteredCodeBlocks.Add(
-                codeBlock,
-                new BlockModificationChangeRegistration(codeBlock, plainSourceBlock, m_NotificationService, Service));
+            codeBlock.BlockDeleted += this.CodeBlockBlockDeleted;
         }
 
         private void UnRegister(ICodeBlock codeBlock)
