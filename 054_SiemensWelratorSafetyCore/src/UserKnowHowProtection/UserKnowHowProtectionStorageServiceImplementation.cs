@@ -46,10 +46,9 @@ namespace Siemens.Welrator.Safety.Core.UserKnowHowProtection
             if (plainSourceBlock == null) throw new ArgumentNullException("plainSourceBlock");
             if (codedSystemBlock == null) throw new ArgumentNullException("codedSystemBlock");
             if (plainTrees == null) throw new ArgumentNullException("plainTrees");
-            // Throws only when the plain block reports no coded block and its CodedBlock differs
-            // from the one passed in; a plain block that has a coded block passes this check
-            // whatever coded block is given.
-            if (!plainSourceBlock.HasCodedBlock && plainSourceBlock.CodedBlock != codedSystemBlock) throw new ArgumentOutOfRangeException("plainSourceBlock", " does not match with codedSystemBlock");
+            // Throws when the plain block reports no coded block or its CodedBlock differs
+            // from the one passed in.
+            if (!plainSourceBlock.HasCodedBlock || plainSourceBlock.CodedBlock != codedSystemBlock) throw new ArgumentOutOfRangeException("plainSourceBlock", " does not match with codedSystemBlock");
 
             // Plain data is stored first so that the consistency cache sees the stored plain state
             // when the coded block and the consistency flag are evaluated.
