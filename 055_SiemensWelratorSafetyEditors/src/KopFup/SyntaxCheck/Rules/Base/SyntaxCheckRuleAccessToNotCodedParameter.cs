@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Base
 		{
 			// This re-runs the pin lookup so the message names the wired pin when there is one,
 			// and the accessed variable otherwise.
-			return IsConnectedToNotCodedPin() ? CheckOperand.Operand.Pin.Name : m_InterfaceAccessInfo!.VariableName;
+			return CheckOperand?.Operand?.Pin != null && IsConnectedToNotCodedPin() ? CheckOperand.Operand.Pin.Name : m_InterfaceAccessInfo!.VariableName;
 		}
 
 		private bool HasNonCodedParameterAccessViaInterfaceAccessInfo()
