@@ -33,7 +33,6 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules.Base
 			// Only accesses flagged Q or L are checked; any other access passes.
 			if (!globalAccessWrapper.IdentState.HasAny(IdentStates.Q | IdentStates.L))
 			{
-				ret.MessageCell = null;
 				return ret;
 			}
 
