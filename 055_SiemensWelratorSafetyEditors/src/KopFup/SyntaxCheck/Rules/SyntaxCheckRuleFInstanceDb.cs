@@ -27,9 +27,9 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
         protected override SyntaxCheckRuleResult OnValidate()
         {
             var result = new SyntaxCheckRuleResult();
-            // Fail-safe global accesses are not this rule's concern; only accesses to
-            // non-fail-safe data blocks are examined.
-            if (GlobalAccessWrapper.IsFailSafe)
+            // Non-fail-safe global accesses are not this rule's concern; only accesses to
+            // fail-safe data blocks are examined.
+            if (!GlobalAccessWrapper.IsFailSafe)
             {
                 return result;
             }
