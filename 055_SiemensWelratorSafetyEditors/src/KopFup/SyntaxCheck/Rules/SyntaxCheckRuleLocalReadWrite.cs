@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup.SyntaxCheck.Rules
         private bool IsInputParameterBoundToWriteAccess(IInterfaceAccessWrapper interfaceAccessWrapper)
         {
             return interfaceAccessWrapper.Section == Section.Input &&
-                   (AccessedOperandSection == Section.InOut || AccessedOperandSection == Section.Parameter);
+                   (AccessedOperandSection == Section.InOut || AccessedOperandSection == Section.Output || AccessedOperandSection == Section.Parameter);
         }
 
         /// <summary>
