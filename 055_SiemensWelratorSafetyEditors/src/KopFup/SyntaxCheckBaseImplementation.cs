@@ -480,7 +480,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup
 
 		bool ISyntaxCheck.InitValue(string valueString, Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass expectedType, out IInitInfo initValue, bool isgnoreTypeQualifier)
 		{
-			return IecplSyntaxCheck.InitValue(valueString, expectedType,out initValue, false);
+			return IecplSyntaxCheck.InitValue(valueString, expectedType,out initValue, isgnoreTypeQualifier);
 		}
 
 		int ISyntaxCheck.InsertOperand(ICoreObject coreObject, int uId, IIdentification identification, out IMessageCell messageCell)
