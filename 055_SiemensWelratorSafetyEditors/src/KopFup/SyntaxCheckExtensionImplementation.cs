@@ -147,8 +147,7 @@ namespace Siemens.Welrator.Safety.Editors.KopFup
 
                     // Array elements are looked up by their array name, so every element shares
                     // the settings of its array declaration.
-                    if (memberInfos.HasMemberInfo(memberName) &&
-                        !member.AreYouAAndNotB(DataMemberContext.RegularMember, DataMemberContext.ArrayElement))
+                    if (memberInfos.HasMemberInfo(memberName))
                     {
                         // A member is allowed only when its settings carry the IdentFreeVariable
                         // flag.
