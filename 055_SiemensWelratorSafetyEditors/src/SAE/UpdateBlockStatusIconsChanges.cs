@@ -61,6 +61,8 @@ namespace Siemens.Welrator.Safety.Editors.SAE
             {
                 yield return new FObjectChangesSetup(FailsafeInfo.TypeId, ModelChangeTypes.Post | ModelChangeTypes.PostDelete,
                     NotificationType.ObjectDelete, OnFInfoChanged); // F-info change
+                yield return new FObjectChangesSetup(FailsafeInfo.TypeId, ModelChangeTypes.Post | ModelChangeTypes.PostDelete,
+                    NotificationType.ObjectCreated, OnFInfoChanged); // F-info creation
             }
         }
 
