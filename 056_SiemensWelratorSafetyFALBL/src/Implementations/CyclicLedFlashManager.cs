@@ -32,6 +32,7 @@ namespace Siemens.Welrator.Safety.F_AL.BL.Implementations
 
         private CancellationTokenSource _timerTokenSource = new CancellationTokenSource();
         private Task _timerTask;
+        private readonly object _timerLock = new object();
 
         private CyclicLedFlashManager(int cycleTime)
         {
@@ -49,20 +50,18 @@ namespace Siemens.Welrator.Safety.F_AL.BL.Implementations
         /// </summary>
         private void ExecuteFunction()
         {
-            for (int i = 0; i < _modulesToCall.Count; i++)
+            foreach (IModule module in _modulesToCall.Keys.ToArray())
             {
-                IModule module = _modulesToCall.Keys.ElementAt(i);
-
                 try
                 {
                     if (_modulesToCall[module])
                     {
-                        _modulesToCall[module] = module.LedFlash(); 
+                        ((ConcurrentDictionary<IModule, bool>)_modulesToCall).TryUpdate(module, module.LedFlash(), true);
                     }
                 }
                 catch
                 {
-                    _modulesToCall[module] = false;
+                    ((ConcurrentDictionary<IModule, bool>)_modulesToCall).TryUpdate(module, false, true);
                 }
             }
         }
@@ -79,17 +78,20 @@ namespace Siemens.Welrator.Safety.F_AL.BL.Implementations
 
             // The loop starts with the first added module and runs until Dispose. It waits one
             // full cycle before the first flash, and cancellation ends that wait early.
-            if (_timerTask == null)
+            lock (_timerLock)
             {
-                _timerTask = Task.Run(() =>
+                if (_timerTask == null)
                 {
-                    while (!_timerTokenSource.Token.IsCancellationRequested)
+                    _timerTask = Task.Run(() =>
                     {
-                        _timerTokenSource.Token.WaitHandle.WaitOne(_cycleTime);
+                        while (!_timerTokenSource.Token.IsCancellationRequested)
+                        {
+                            _timerTokenSource.Token.WaitHandle.WaitOne(_cycleTime);
 
-                        ExecuteFunction();
-                    }
-                }, _timerTokenSource.Token);
+                            ExecuteFunction();
+                        }
+                    }, _timerTokenSource.Token);
+                }
             }
         }
 
