@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Safety.Facade.Workarounds
         }
         /// <summary>
         /// Each call makes a new wrapper, so two reads of the same item give two different objects.
-        /// A null from Find is wrapped as well rather than returned as null.
+        /// A null from Find is returned as null rather than wrapped.
         /// </summary>
         private ICoreObject WrapCoreObject(ICoreObject coreObject)
         {
@@ -405,7 +405,8 @@ namespace Siemens.Welrator.Safety.Facade.Workarounds
 
         public ICoreObject Find(object key)
         {
-            return WrapCoreObject(m_CoreObjectCollection.Find(key));
+            var coreObject = m_CoreObjectCollection.Find(key);
+            return coreObject == null ? null : WrapCoreObject(coreObject);
         }
 
         public ICoreObject GetAt(int index)
