@@ -30,7 +30,14 @@ namespace Siemens.Welrator.Safety.Flx.Parsing
         protected virtual void Dispose(bool dispose)
         {
             // Disposing an unfinished task throws, hence the wait first.
-            m_LoadingTask.Wait();
+            try
+            {
+                m_LoadingTask.Wait();
+            }
+            catch (AggregateException)
+            {
+                // A load failure is surfaced through Result, not on disposal.
+            }
             m_LoadingTask.Dispose();
         }
     }
