@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport.BSon64
       // placeholder.
       m_BaseStream.Seek(-length - sizeof(long), SeekOrigin.Current);
       WriteAll(BitConverter.GetBytes(length));
-      m_BaseStream.Seek(length + sizeof(long), SeekOrigin.Current);
+      m_BaseStream.Seek(length, SeekOrigin.Current);
     }
 
     private void FinishCurrentStackItem()
