@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport.ContextTreeExport
 
       // Data member entries form a singly linked chain. Each NextEntry is appended until
       // HasNextEntry is false.
-      if (correctionDataBlockEntry.HasNextEntry)
+      if (correctionDataBlockEntry.FirstDataMemberEntry.HasNextEntry)
       {
         ICorrectionDataMemberEntry dataMemberEntry = correctionDataBlockEntry.FirstDataMemberEntry.NextEntry;
         convertedEntry.Add(CreateSerializableCorrectionDataMemberEntry(dataMemberEntry));
