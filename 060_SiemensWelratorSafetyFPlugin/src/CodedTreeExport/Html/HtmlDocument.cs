@@ -30,8 +30,8 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport.Html
 
             HtmlTag dateMeta = new HtmlTag("meta", true);
             dateMeta.Attributes["name"] = "date";
-            // Only the UTC time of day is written, not the date.
-            dateMeta.Attributes["content"] = System.DateTime.UtcNow.ToLongTimeString();
+            // The UTC date and time are written in a culture-independent format.
+            dateMeta.Attributes["content"] = System.DateTime.UtcNow.ToString("o", System.Globalization.CultureInfo.InvariantCulture);
             Head.Add(dateMeta);
 
             IHtmlTag generatorMeta = new HtmlTag("meta", true);
