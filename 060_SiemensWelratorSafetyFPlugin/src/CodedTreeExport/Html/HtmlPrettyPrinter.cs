@@ -20,6 +20,7 @@ namespace Siemens.Welrator.Safety.FPlugin.CodedTreeExport.Html
         /// </summary>
         private readonly static IDictionary<char, string> s_AttributeReplacementTable = new Dictionary<char, string>()
         {
+           { '&', "&amp;" },
            { '\"', "&quot;" },
            { '\n', "&#10;" },
            { '\r', "" }
