@@ -148,8 +148,13 @@ namespace Siemens.Welrator.Safety.FPlugin.ExportImport.Handler
         {
             string udtName = GetElementValue(fCommunicationElement, "CommunicationUdtName");
 
-            // Single throws when no UDT or more than one UDT has the name, including when the name
-            // is null because the element was absent.
+            // No UDT is used when the element was absent, so the name is null.
+            if (udtName == null)
+            {
+                return null;
+            }
+
+            // Single throws when no UDT or more than one UDT has the name.
             return fCpu.UserDataTypeFolder.UdtsDeep.Single(t => t.Name.Equals(udtName));
         }
     }
