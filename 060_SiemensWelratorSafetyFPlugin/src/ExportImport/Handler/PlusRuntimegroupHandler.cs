@@ -117,6 +117,10 @@ namespace Siemens.Welrator.Safety.FPlugin.ExportImport.Handler
             if (globalFIOStatusBlockRid > 0)
             {
                 var globalFIOStatusBlock = GetBlockFor<IGlobalFIOStatusBlock>(globalFIOStatusBlockRid, fRuntimegroup.FCpu);
+                if (globalFIOStatusBlock == null)
+                {
+                    return;
+                }
                 var fioStatusBlockCoreObject = globalFIOStatusBlock.ExtractEncapsulatedCoreObject();
 
                 // Links the status block's info object back to the block itself before its
