@@ -191,13 +191,14 @@ namespace Siemens.Welrator.Safety.FPlugin.Forms
                 .OrderBy(x => x.DisplayIndex)
                 .Select(x => x.Text));
 
-            // Each data row is written in sub-item order as built by MakeItem, one line per
-            // visible list entry.
+            // Each data row is written in the same on-screen column order as the header, one line
+            // per visible list entry.
             foreach(ListViewItem item in m_ResultView.Items)
             {
                 csvFile.AddLineData(
-                    item.SubItems.Cast<ListViewItem.ListViewSubItem>()
-                    .Select(x => x.Text));
+                    m_ResultView.Columns.Cast<ColumnHeader>()
+                    .OrderBy(x => x.DisplayIndex)
+                    .Select(x => x.Index < item.SubItems.Count ? item.SubItems[x.Index].Text : string.Empty));
             }
 
             return csvFile;
