@@ -93,9 +93,12 @@ namespace Siemens.Welrator.Safety.FPlugin.Forms
             }
 
             m_DataGridViewBSignatures.DataSource = bindingList;
-            // The unedited row colour is remembered here for restoring later. Rows[0] throws if
-            // the block uses no local constants.
-            m_DefaultBackColor = m_DataGridViewBSignatures.Rows[0].DefaultCellStyle.BackColor;
+            // The unedited row colour is remembered here for restoring later. With no local
+            // constants there are no rows, so the empty colour is kept.
+            if (m_DataGridViewBSignatures.Rows.Count > 0)
+            {
+                m_DefaultBackColor = m_DataGridViewBSignatures.Rows[0].DefaultCellStyle.BackColor;
+            }
         }
 
         private void DataItemOnValueChanged(object sender, EventArgs eventArgs)
