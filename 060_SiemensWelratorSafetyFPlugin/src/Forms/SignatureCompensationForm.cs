@@ -101,7 +101,14 @@ namespace Siemens.Welrator.Safety.FPlugin.Forms
 			// schema, so OK writes whatever parses as XML.
 			if (MessageBox.Show("By clicking 'OK', you hereby ensure that the given xml is well formed and conforms to the xml schema definition!", "Attention! Corrupt data warning", MessageBoxButtons.OKCancel) == DialogResult.OK)
 			{
-				SaveCompensationStorage(m_Block, m_TbCompStorage.Text);
+				try
+				{
+					SaveCompensationStorage(m_Block, m_TbCompStorage.Text);
+				}
+				catch (System.Xml.XmlException ex)
+				{
+					MessageBox.Show(ex.Message, Text);
+				}
 			}
 		}
 
