@@ -285,7 +285,9 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         if (call.Callable.HasMultiInstance && call.Callee.Block is IFBlock)
         {
           // A multi-instance resolves against the caller's memory, so this branch needs
-          // callMemory; from a runtime group root it is null and Resolve gets no member set.
+          // callMemory; from a runtime group root it is null and the call is skipped.
+          if (callMemory == null)
+            continue;
           var instanceCim = m_DataMemberResolver.Resolve<ICompileInterfaceMember>(
             callMemory.CompileInterfaceMembers, call.Callable.MultiInstance);
           var blockEvtalinbleWithIdb = this.m_CodedTree.GetEvtalinbleFor<IBlockEvtalinble>(instanceCim);
@@ -376,7 +378,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
             m_BSignaturesPlc.FirstOrDefault(
               b => !string.IsNullOrEmpty(b.Index)
                    && b.VariableName.Equals(myBSignature.VariableName)
-                   && b.BlockName.Equals(m_LastCodeBlock.Name)
+                   && m_LastCodeBlock.Name.Equals(b.BlockName)
                    && string.IsNullOrEmpty(b.InstanceName)
                    );
           if (theOne != null)
@@ -385,6 +387,8 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
             myBSignature.Name = theOne.Name;
             myBSignature.Index = theOne.Index;
           }
+          else
+            return;
         }
 
         myBSignature.BlockName = m_LastCodeBlock.Name;
@@ -397,7 +401,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
       {
         myBSignature.NoBI = true;
         // Offset is the observed sum minus the mapped value, e.g. sum 1000 and value 940 give 60;
-        // when the mapping threw and no library entry matched, Value keeps its default.
+        // when the mapping threw, Value comes from the matching library entry.
         myBSignature.GlobalOffset = (sum - myBSignature.Value);
       }
 
@@ -425,12 +429,11 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         libSignature.Name = bSignature.Name;
         libSignature.Value = bSignature.Value;
         libSignature.BlockName = bSignature.BlockName;
-        // The duplicate check compares against the library entry, whose InstanceName is empty by
-        // the filter above, so for fresh entries it does not match and copies are added again on
-        // each call.
+        // The duplicate check compares against the copy's instance name, so copies for an
+        // instance are added only once.
         if (!m_BSignaturesPlc.Exists(b =>
               !String.IsNullOrEmpty(b.Index) && !String.IsNullOrEmpty(b.InstanceName) && b.Index.Equals(bSignature.Index) &&
-              b.Name.Equals(bSignature.Name) && b.InstanceName.Equals(bSignature.InstanceName)
+              b.Name.Equals(bSignature.Name) && b.InstanceName.Equals(libSignature.InstanceName)
               ))
         {
           bSignaturesForAdding.Add(libSignature);
