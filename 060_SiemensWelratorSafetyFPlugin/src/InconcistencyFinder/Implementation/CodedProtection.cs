@@ -561,7 +561,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
             // which is above 255 and is reported as undefined (2). Negative values turn into large
             // unsigned numbers here, so they fall into the undefined case unless xMin has moved
             // them up.
-            ulong result = (ulong)xMin >> maxBit;
+            ulong result = maxBit >= 64 ? 0UL : (ulong)xMin >> maxBit;
             if (result == 0)
                 return 0; // no error
             if (result <= 255) // overflow if result less than max or min-overflow
@@ -729,10 +729,9 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
 
                 if (uncoded.Type.Equals(TypeSystem.TypeClass.Byte) || uncoded.Type.Equals(TypeSystem.TypeClass.Word) || uncoded.Type.Equals(TypeSystem.TypeClass.Dword))
                 {
-                    // Convert.ToInt32 throws if minTmp lies outside the int range. For Dword
-                    // values converted through the Lint branch, this is only guaranteed when the
-                    // value is in range.
-                    convertedCodedValue = DecToHex(Convert.ToInt32(minTmp));
+                    // Only the low 32 bits of minTmp are shown, so Dword values with the high bit
+                    // set keep their bit pattern.
+                    convertedCodedValue = DecToHex(unchecked((int)minTmp));
                 }
                 var trueInvCell = DataView.Rows[DataView.RowCount - 1].Cells[trueUColInvA];
                 trueInvCell.Value =
@@ -1102,7 +1101,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
             else if (variable.Type.Equals(TypeSystem.TypeClass.Dint))
             {
                 int converted = GetCodedIntWithoutSignatures(value, bSignature.Value, lnD);
-                if (bSignature.IsGlobal)
+                if (bSignature.IsGlobal && !startValue)
                 {
                     converted = GetCodedIntWithoutSignatures(value, bSignature.Value, lnD - CurrentIDB.ISig);
                 }
@@ -1319,9 +1318,9 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                     long tmp = DintToFDInt(value, bSignature.Value, lnD);
                     if (bSignature.IsGlobal && !startValue) // Ln_D with BI minus ISig);
                     {
-                        // Unlike the Int and Word branches, this recomputes with the same Ln_D, so
-                        // global current values get no ISig correction here.
-                        tmp = DintToFDInt(value, bSignature.Value, lnD);
+                        // Like the Int and Word branches, global current values get the ISig
+                        // correction here.
+                        tmp = DintToFDInt(value, bSignature.Value, lnD - CurrentIDB.ISig);
                     }
                     bSignString = tmp + "";
                 }
@@ -1330,7 +1329,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                     long tmp = DwordToFDWord(value, bSignature.Value, lnD);
                     if (bSignature.IsGlobal && !startValue) // Ln_D with BI minus ISig);
                     {
-                        tmp = DwordToFDWord(value, bSignature.Value, lnD);
+                        tmp = DwordToFDWord(value, bSignature.Value, lnD - CurrentIDB.ISig);
                     }
                     bSignString = tmp + "";
                 }
