@@ -400,7 +400,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                         }
                         variable.Type = type;
                         variable.StartValue = RemoveDatatype(lines[2]);
-                        variable.ActualValue = RemoveDatatype(lines[3]);
+                        variable.ActualValue = lines.Length > 3 ? RemoveDatatype(lines[3]) : string.Empty;
 
                         //convert time values
                         if(variable.Type.Equals(TypeSystem.TypeClass.T_Time))
