@@ -96,9 +96,9 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
                 if (this.m_List[i].Equals("BEGIN"))
                 {
                     //gehe eine zeile nach oben und entnehme den Blocknamen als Compilerblock
-                    for (int j = (i - 1); j > 0; j--)
+                    for (int j = (i - 1); j >= 0; j--)
                     {
-                        // The loop stops before index 0, so a name on the very first line is never
+                        // The loop includes index 0, so a name on the very first line is also
                         // picked up.
                         if (!string.IsNullOrEmpty(m_List[j]))
                         {
@@ -119,11 +119,9 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         private Dictionary<string, List<string>> BuildTree()
         {
             //Entferne unnötige erste zeilen
-            for (int i = 0; i < this.m_List.Count; i++)
+            while (this.m_List.Count > 0)
             {
-                // Removes lines from the front until "BEGIN" is first; because i grows while the
-                // list shrinks, this can stop before reaching BEGIN when many header lines precede
-                // it.
+                // Removes lines from the front until "BEGIN" is first.
                 if (this.m_List[0].Equals("BEGIN"))
                 {
                     break;
