@@ -26,12 +26,11 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
         }
 
         /// <summary>
-        /// Removes the second-to-last item; with exactly one item the index is -1 and RemoveAt
-        /// throws.
+        /// Removes the second-to-last item; with fewer than two items it does nothing.
         /// </summary>
         public void PopPreviousBeforeLast()
         {
-            if (m_Items.Count > 0)
+            if (m_Items.Count > 1)
             {
                 m_Items.RemoveAt(m_Items.Count - 2);
             }
