@@ -38,7 +38,9 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.Implementation
             prompt.Controls.Add(textBox);
             // Blocks until the form is closed, including by its close box.
             prompt.ShowDialog();
-            return textBox.Text;
+            string result = textBox.Text;
+            prompt.Dispose();
+            return result;
         }
     }
 }
