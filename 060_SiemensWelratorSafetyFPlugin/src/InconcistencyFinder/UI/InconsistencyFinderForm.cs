@@ -435,17 +435,25 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
             rect.Y += 1;
             rect.Width = rect.Width + width - 2;
             rect.Height = (rect.Height / 2) - 2;
-            e.Graphics.FillRectangle(new SolidBrush(m_DataGridViewResult.ColumnHeadersDefaultCellStyle.BackColor), rect);
+            using (var backBrush = new SolidBrush(m_DataGridViewResult.ColumnHeadersDefaultCellStyle.BackColor))
+            {
+                e.Graphics.FillRectangle(backBrush, rect);
+            }
 
             if (header == null)
             {
                 return;
             }
 
-            e.Graphics.DrawLine(new Pen(new SolidBrush(SystemColors.ControlDark), DpiAwarenessHelper.GetScaledValue(1f)), rect.Left, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
-            var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-            e.Graphics.DrawString(header, m_DataGridViewResult.ColumnHeadersDefaultCellStyle.Font,
-            new SolidBrush(m_DataGridViewResult.ColumnHeadersDefaultCellStyle.ForeColor), rect, format);
+            using (var lineBrush = new SolidBrush(SystemColors.ControlDark))
+            using (var linePen = new Pen(lineBrush, DpiAwarenessHelper.GetScaledValue(1f)))
+            using (var format = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+            using (var textBrush = new SolidBrush(m_DataGridViewResult.ColumnHeadersDefaultCellStyle.ForeColor))
+            {
+                e.Graphics.DrawLine(linePen, rect.Left, rect.Bottom - 1, rect.Right, rect.Bottom - 1);
+                e.Graphics.DrawString(header, m_DataGridViewResult.ColumnHeadersDefaultCellStyle.Font,
+                textBrush, rect, format);
+            }
         }
 
         private void DataGridViewResultColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)
