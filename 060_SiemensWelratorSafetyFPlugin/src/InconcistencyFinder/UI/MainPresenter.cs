@@ -181,6 +181,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
             {
                 path = fileDlg.FileName;
             }
+            fileDlg.Dispose();
             return path;
         }
 
@@ -331,7 +332,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
         /// <summary>
         /// Turns global connections into B-signatures for each instance that has a parent. A
         /// connection matches when its variable name, after backslashes and quotes are removed,
-        /// equals "Parent.Instance." plus the variable name with "_C" removed.
+        /// equals "Parent.Instance." plus the variable name with a trailing "_C" removed.
         /// </summary>
         public void AddGlobalWiring(List<BSignature> globalConnections)
         {
@@ -346,7 +347,7 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
                     foreach (var v in instance.Variables)
                     {
                         //New Global Bsignature
-                        if ((prefixIDB + v.Name).Replace("_C", "").Equals(connection.VariableName.Replace("\\", "").Replace("\"", "")))
+                        if ((prefixIDB + (v.Name.EndsWith("_C") ? v.Name.Substring(0, v.Name.Length - 2) : v.Name)).Equals(connection.VariableName.Replace("\\", "").Replace("\"", "")))
                         {
                             BSignature bSig = new BSignature();
                             // Drops the last two characters of the variable name, e.g. "Speed_C"
@@ -827,13 +828,19 @@ namespace Siemens.Welrator.Safety.FPlugin.InconcistencyFinder.UI
             // CheckConsistency adds rows to the shared grid; rows past this count are removed
             // afterwards so the visible grid stays as it was.
             var rowCounter = codedProtection.DataView.RowCount;
-            codedProtection.ImageList = m_Form.GetImageList();
-            codedProtection.CheckConsistency(mi);
-            while (codedProtection.DataView.RowCount > rowCounter)
+            try
             {
-                codedProtection.DataView.Rows.RemoveAt(codedProtection.DataView.RowCount - 1);
+                codedProtection.ImageList = m_Form.GetImageList();
+                codedProtection.CheckConsistency(mi);
             }
-            ResumeDrawing(codedProtection.DataView);
+            finally
+            {
+                while (codedProtection.DataView.RowCount > rowCounter)
+                {
+                    codedProtection.DataView.Rows.RemoveAt(codedProtection.DataView.RowCount - 1);
+                }
+                ResumeDrawing(codedProtection.DataView);
+            }
             #endregion
             // The calculation only needs the check, not the rows it produces.
             prop = codedProtection.ComparePLocalWithExpected(mi, ref prop);
