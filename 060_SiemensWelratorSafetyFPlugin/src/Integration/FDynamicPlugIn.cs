@@ -150,9 +150,12 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration
                 if (dlc != null)
                 {
                     Type dlcType = dlc.GetType();
-                    // GetMethod returns null for an unknown name, so the attribute check below
-                    // then throws NullReferenceException rather than returning false.
+                    // GetMethod returns null for an unknown name; no method is then reported.
                     methodInfo = dlcType.GetMethod(methodName);
+                    if (methodInfo == null)
+                    {
+                        return false;
+                    }
 
                     // Only methods marked UsedImplicitly may be invoked by menu commands.
                     if (!methodInfo.GetCustomAttributes(typeof(UsedImplicitlyAttribute), true).Any())
@@ -163,7 +166,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration
                     s_MethodInfos.Add(command.CommandID, methodInfo);
                 }
             }
-            // False only when no DLC could be loaded.
+            // False when no DLC could be loaded or no method matches.
             return methodInfo != null;
         }
 
