@@ -315,9 +315,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
         /// <param name="operandType">Datatype of Operand</param>
         private bool UnsignedValueType(TypeClass operandType)
         {
-            // The types that get hex conversion are exactly BYTE, USINT, SINT and WSTRING.
+            // The types that get hex conversion are exactly BYTE, USINT and SINT.
             return operandType.Equals(TypeClass.BYTE) || operandType.Equals(TypeClass.USINT) ||
-                   operandType.Equals(TypeClass.SINT) || operandType.Equals(TypeClass.WSTRING);
+                   operandType.Equals(TypeClass.SINT);
         }
 
 
@@ -353,7 +353,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
 
                 // Children are matched by string prefix. Each match is parented, appended after
                 // its parent, and then recursed into, which gives depth-first order.
-                if (mulitinstance.Path.StartsWith(rootPath))
+                if (mulitinstance.Path == rootPath || mulitinstance.Path.StartsWith(rootPath + "."))
                 {
                     mulitinstance.Parent = (IDB)parent;
                     orderedList.Add(mulitinstance);
@@ -552,6 +552,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                     // lids come after the lid of the reference.
                     TypeInfo nestedTypeInfo = GetTypeInfoFromStruct(structRef.RidOfNestedTypeInfo);
                     ParseTypeInfoAndAddStringAndLidPath(nestedTypeInfo, lidPath, stringPath, actValueType);
+                    nestedTypeInfo.Dispose();
                     RemoveLastEntries(stringPath, lidPath);
                     child.Dispose();
                 }
