@@ -392,14 +392,24 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             tb.Text = message.ToString();
             tb.WordWrap = false;
 
+            Font monospacedFont = null;
             if (preformatted)
             {
                 // A monospaced font keeps column alignment of preformatted text.
-                tb.Font = new Font(FontFamily.GenericMonospace, tb.Font.Size);
+                monospacedFont = new Font(FontFamily.GenericMonospace, tb.Font.Size);
+                tb.Font = monospacedFont;
             }
 
-            // Shown modally; the dialog is not disposed afterwards.
-            dialog.ShowDialog();
+            // Shown modally; the dialog and its font are disposed afterwards.
+            try
+            {
+                dialog.ShowDialog();
+            }
+            finally
+            {
+                dialog.Dispose();
+                monospacedFont?.Dispose();
+            }
         }
 
         private void AppendTo(StringBuilder message, object o)
@@ -414,7 +424,11 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                 {
                     // A getter that throws is reported through TargetInvocationException; its
                     // inner message is written in place of the value.
-                    message.AppendLine(p.GetValue(o, null).ToString());
+                    message.AppendLine(p.GetValue(o, null)?.ToString());
+                }
+                catch (TargetParameterCountException e)
+                {
+                    message.AppendLine(e.Message);
                 }
                 catch (TargetInvocationException e)
                 {
