@@ -339,9 +339,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                     {
                         var branchFolder = Path.Combine(loadedExportFolder,selectedVersion );
 
-                        // Paths are joined without quotes, so a project or CPU name containing
-                        // spaces splits the arguments that tf receives.
-                        Process.Start(tfFile.FullName, "folderdiff " + branchFolder + " " + compareFolder);
+                        // Paths are quoted, so a project or CPU name containing spaces stays a
+                        // single argument for tf.
+                        Process.Start(tfFile.FullName, "folderdiff \"" + branchFolder + "\" \"" + compareFolder + "\"");
                     }
 
                     
