@@ -253,9 +253,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation {
     /// </summary>
     private bool WriteXmlToPersistence(IOfflineBlockBase block, string path) {
       if (File.Exists(path)) {
-        // The stream is opened with FileMode.Open, which takes the default ReadWrite access, so
-        // the file must also be writable.
-        using (FileStream stream = new FileStream(path, FileMode.Open)) {
+        // The stream is opened with FileMode.Open and read-only access, so the file need not be
+        // writable.
+        using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read)) {
           SystemLibraryCodedProtection.ConvertXmlToPersistence(block, XDocument.Load(stream));
         }
         return true;
