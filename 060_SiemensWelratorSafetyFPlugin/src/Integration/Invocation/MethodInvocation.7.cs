@@ -459,11 +459,12 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
             }
             catch (Exception exception)
             {
-                // The error is only shown. The method still reports success.
+                // The error is shown and reported as a fatal error so the caller can roll back.
+                opCode = CommandReturnCodes.Execute_FatalError;
                 MessageBox.Show("Exception message", exception.Message, "Exception", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
 
-            return new CommandResult(CommandReturnCodes.Execute_Success);
+            return new CommandResult(opCode);
 
         }
 
