@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
                 }
             }
 
-            foreach (var fcBlockName in moveCodeInstanceVars)
+            foreach (var fcBlockName in moveCodeInstanceVars.OrderByDescending(kv => kv.Key.Length))
             {
                 foreach (var fcInstance in fcInstances)
                 {
