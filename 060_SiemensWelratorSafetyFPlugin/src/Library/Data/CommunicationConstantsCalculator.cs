@@ -39,9 +39,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Data
         /// <returns>The correction value that needs to be XORed with the S_MODE value.</returns>
         public long CalculateCorrectionForToggleMsb(ushort bsignature)
         {
-            // Forces bit 15 of the signature to 1 before the CRC; for example 0x1234 becomes
+            // Toggles bit 15 of the signature before the CRC; for example 0x1234 becomes
             // 0x9234.
-            return CalculateCorrectionValues((ushort)(bsignature | 0x8000));
+            return CalculateCorrectionValues((ushort)(bsignature ^ 0x8000));
         }
 
         /// <summary>
