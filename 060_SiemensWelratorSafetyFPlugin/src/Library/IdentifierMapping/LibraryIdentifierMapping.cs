@@ -105,7 +105,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.IdentifierMapping
     /// <value>
     /// The name of the local constant.
     /// </value>
-    public string LocalConstantName { get { return m_BSignatureDataMember.Name; } }
+    public string LocalConstantName { get { return m_BSignatureDataMember != null ? m_BSignatureDataMember.Name : m_Signature.LocalConstantName; } }
 
     /// <summary>
     /// Gets the block.
@@ -166,8 +166,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.IdentifierMapping
         // cache the result if it is used in a loop.
         using (IFailsafeIdentManager identManager = Block.RegisterIdentManager())
         {
-          // Name comparison is exact and case-sensitive, and it reads the data member name, so it
-          // throws when no local constant was resolved.
+          // Name comparison is exact and case-sensitive; it reads the data member name, or the
+          // signature's constant name when no local constant was resolved.
           return identManager.IdentManager.GetIdentsByType(typeof(IConstant)).Any(t => t.Name == LocalConstantName);
         }
       }
