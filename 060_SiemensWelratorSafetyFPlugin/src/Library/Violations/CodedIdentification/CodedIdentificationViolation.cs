@@ -203,7 +203,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Violations.CodedIdentification
 
 		public override string ToString()
 		{
-			return $@"State:{this.ValidationState}\t{this.ViolationParticipants.Item1} and {this.ViolationParticipants.Item2} -->\tValue:{this.CombinedValue}";
+			return $"State:{this.ValidationState}\t{this.ViolationParticipants.Item1} and {this.ViolationParticipants.Item2} -->\tValue:{this.CombinedValue}";
 		}
 	}
 	#endregion
