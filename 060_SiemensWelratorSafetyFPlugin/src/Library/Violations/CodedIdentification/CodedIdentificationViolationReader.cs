@@ -208,6 +208,9 @@ namespace Siemens.Welrator.Safety.FPlugin.Library.Violations.CodedIdentification
 		/// <summary> Reads the XML database. </summary>
 		private void ReadXmlDatabase()
 		{
+			s_ViolationDatabaseMap.Clear();
+			s_BlockDefinitionMap.Clear();
+			s_BSignatureMap.Clear();
 			var database = XDocument.Parse(this.GetContent());
 			foreach (var block in database.Descendants(BlockElement))
 			{
