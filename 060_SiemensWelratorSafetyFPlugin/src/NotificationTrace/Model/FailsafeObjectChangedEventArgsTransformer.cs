@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
                     // so the equality check keeps them apart by EventSource.
                     list.Add(new NotificationTraceGenericChangeEntry(
                                         notificationTransactionType,
-                                        failsafeObjectChangedEventArgs.CausingObject.Id,
+                                        failsafeObjectChangedEventArgs.CausingObject?.Id ?? default,
                                         GetObjectDescription(failsafeObjectChangedEventArgs),
                                         notificationTransactionType.ToString(),
                                         string.Empty,
