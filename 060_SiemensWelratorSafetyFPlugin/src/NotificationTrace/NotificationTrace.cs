@@ -115,6 +115,8 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace
                         EndCommand(multiUserCommand, true);
                     }
 
+                    m_MuVirtualCommands.Clear();
+
                     s_IsInMultiUserProjectSwitch = false;
                 }
                 else
@@ -276,6 +278,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace
         private void OnCommandExecuted(object sender, CommandCancelEventArgs e)
         {
             EndCommand(e.RootCommand, true);
+            m_RootCommandDict.Remove(e.RootCommand);
         }
 
         private void OnCommandStarted(object sender, CommandCancelEventArgs e)
