@@ -47,6 +47,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.View
                 string.Empty,
                 false);
 
+            m_Grid.Rows[rowIndex].Tag = notificationTraceTransactionViewData;
             notificationTraceTransactionViewData.SetViewIndex(rowIndex);
         }
 
@@ -77,6 +78,13 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.View
         /// <inheritdoc />
         public void DisplayEndTransaction(INotificationTraceTransactionViewData notificationTraceTransactionViewData)
         {
+            // The row of this transaction is gone when the list was cleared after it started.
+            var viewIndex = notificationTraceTransactionViewData.ViewIndex;
+            if (viewIndex < 0 || viewIndex >= m_Grid.Rows.Count || !ReferenceEquals(m_Grid.Rows[viewIndex].Tag, notificationTraceTransactionViewData))
+            {
+                return;
+            }
+
             // Columns are looked up by their Name, which is set to the field name in
             // InitializeComponent; renaming either breaks the lookup and the cell is skipped.
             var columnBoundary = m_Grid.Columns[nameof(this.m_ColBoundary)]?.Index;
