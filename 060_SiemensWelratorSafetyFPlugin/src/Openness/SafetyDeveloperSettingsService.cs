@@ -218,14 +218,15 @@ namespace Siemens.Welrator.Safety.FPlugin.Openness
         /// <returns>Result of the executed command.</returns>
         private CommandResult SetDebugSwitchFastCodeExecution(SafetyDeveloperSettings settings, IList<KeyValuePair<string, object>> commandParameters)
         {
+            string debugSwitchValue = commandParameters[2].Value.ToString();
+
             return this.SetPlusBlockSetting(
                 settings,
                 commandParameters,
                 plusBlock =>
                 {
-                    // The block's debug switch is always set to Disabled, whatever the parameters
-                    // say.
-                    plusBlock.DebugSwitch = DebugSwitch.Disabled;
+                    // The block's debug switch is set to the value requested in the parameters.
+                    plusBlock.DebugSwitch = (DebugSwitch)Enum.Parse(typeof(DebugSwitch), debugSwitchValue, true);
                 });
         }
 
