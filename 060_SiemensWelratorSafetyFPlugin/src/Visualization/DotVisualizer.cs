@@ -98,9 +98,8 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
                 throw new ArgumentNullException("runtimegroupFeTree");
             }
             runtimegroupFeTree.GlobalReferences.Visualize(this, 0);
-            // The name goes into the cluster id unquoted, so names with spaces or punctuation
-            // produce invalid dot.
-            m_Writer.WriteLine("subgraph cluster_{0} {{", runtimegroupFeTree.Runtimegroup.Name);
+            // The cluster id is quoted, so names with spaces or punctuation stay valid dot.
+            m_Writer.WriteLine("subgraph \"cluster_{0}\" {{", runtimegroupFeTree.Runtimegroup.Name);
             m_Writer.WriteLine("node [shape=record];");
             foreach (IFobFunctionalElement fob in runtimegroupFeTree)
             {
@@ -119,7 +118,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             {
                 throw new ArgumentNullException("visObject");
             }
-            m_Writer.WriteLine("subgraph cluster_{0} {{", visObject.Name);
+            m_Writer.WriteLine("subgraph \"cluster_{0}\" {{", visObject.Name);
             m_Writer.WriteLine("node [shape=record];");
             foreach (IBlockFunctionalElement block in visObject)
             {
@@ -146,7 +145,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
                 throw new ArgumentNullException("visObject");
             }
             m_FEStack.Push(visObject);
-            m_Writer.WriteLine("subgraph cluster_{0} {{", visObject.Name);
+            m_Writer.WriteLine("subgraph \"cluster_{0}\" {{", visObject.Name);
             m_Writer.WriteLine("node [shape=record];");
 
             // The buffers are reset for each block. The element nodes collected in them are
