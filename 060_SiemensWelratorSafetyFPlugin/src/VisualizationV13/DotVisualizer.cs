@@ -168,10 +168,10 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 
         public void Visualize(LibraryCodeBlockFunctionalElement visObject, int level)
         {
-            // The pushed element is never popped here, so it stays on the stack and later Peek
-            // calls in the same block resolve to it.
+            // The element is on the stack only while its own relations are written.
             m_FEStack.Push(visObject);
             this.WriteFEStruct(FEGroupType.Block, m_SbLocalData, visObject, true);
+            m_FEStack.Pop();
         }
 
         public void Visualize(ImpactFunctionalElement visObject)
@@ -428,9 +428,9 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string parentName = @"node_" + refElementName;
             string targetName = @"node_" + targetElementName;
 
-            // The target port "imp" differs from the "im" port declared in node labels.
+            // The target port "im" is the one declared in node labels.
             this.m_SbRelations.AppendFormat(
-                                            @"{0}:sig -> {1}:imp [arrowhead=normal,color={2}];",
+                                            @"{0}:sig -> {1}:im [arrowhead=normal,color={2}];",
                                             parentName,
                                             targetName,
                                             DotVisualizer.GetEdgeColor(FReferenceType.Include));
