@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 
          // The signature values are appended to this same line, one " [value]" each, and then a
          // ")" follows.
-         m_Writer.Write("Group '{0}' ({1})", visObject.Name, visObject.Order.ToString());
+         m_Writer.Write("Group '{0}' ({1}", visObject.Name, visObject.Order.ToString());
 
          // This flag is recorded for each group, but nothing in this class reads it.
          m_CurrentGroupIsOrdered = visObject.Order == FSignatureOrderAlgorithm.OrderVariant;
