@@ -564,7 +564,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.F_AL
 
                     if(m_FalModules.IsValueCreated)
                     {
-                        foreach (IDisposable moduleDispose in m_FalModules.Value.OfType<IDisposable>())
+                        foreach (IDisposable moduleDispose in m_FalModules.Value.Values.OfType<IDisposable>())
                         {
                             moduleDispose.Dispose();
                         }
