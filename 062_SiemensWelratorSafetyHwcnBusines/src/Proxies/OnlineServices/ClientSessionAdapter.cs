@@ -42,11 +42,10 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
                     }
                 }
             }
-            catch
+            finally
             {
-                // Disposed only when an exception escapes; the same exception is then rethrown.
+                // Disposed on every exit, whether the read returns or an exception escapes.
                 value.Dispose();
-                throw;
             }
 
             return result;
