@@ -166,7 +166,15 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
                     // then sets the type back to "Pnio", so after a successful connect
                     // OnlineConnectionType reads "Pnio" again.
                     OnlineConnectionType = DetermineConnectionTypeAccordingToPlcType(Cpu);
-                    TryConnectCpu();
+                    try
+                    {
+                        TryConnectCpu();
+                    }
+                    catch
+                    {
+                        OnlineConnectionType = "Pnio";
+                        throw;
+                    }
                     // This runs only after TryConnectCpu has returned, and TryConnectCpu throws on
                     // failure, so the head module link is never attempted without a legitimated
                     // CPU connection.
@@ -266,7 +274,7 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
 
         public bool Disconnect()
         {
-            if (IsConnected)
+            if (IsConnected || PEOnlineCPUConnection != null || PEOnlineHeadModuleConnection != null)
             {
                 // The context is disposed before the connections close; the reader/writer and the
                 // geo proxy built on it are dropped together with it.
@@ -691,6 +699,10 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
         {
             if (connection == null || OamConnectionState.Ok != connection.State)
             {
+                if (connection != null)
+                {
+                    CloseConnection(connection);
+                }
                 return false;
             }
 
@@ -712,6 +724,10 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.OnlineServices
         {
             if (connection == null || OamConnectionState.Ok != connection.State)
             {
+                if (connection != null)
+                {
+                    CloseConnection(connection);
+                }
                 return false;
             }
 
