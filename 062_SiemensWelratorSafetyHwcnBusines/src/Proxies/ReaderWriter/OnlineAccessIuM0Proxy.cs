@@ -102,9 +102,8 @@ namespace Siemens.Welrator.Safety.Hwcn.BusinessLogic.Proxies.ReaderWriter
         {
             object value;
             OnlineAccessResult onlineAccessResult;
-            // Unlike GeoAddressProxy, a PISD configuration takes this path even when m_OnlineCpu
-            // is null, and then m_OnlineCpu.CoreObject throws.
-            if ((null != m_OnlineCpu && HSystemBasics.IsRedundant(m_OnlineCpu.CoreObject)) || m_IsPisdConfiguration)
+            // A PISD configuration takes this path only when m_OnlineCpu is set.
+            if (null != m_OnlineCpu && (HSystemBasics.IsRedundant(m_OnlineCpu.CoreObject) || m_IsPisdConfiguration))
             {
                 IOnlineAccessParameterDataAttribute parameterData =
                          m_OnlineAccessContext.GetNewParameterData(m_HeadModule, m_OnlineCpu.CoreObject, "DiagSerialNumber");
