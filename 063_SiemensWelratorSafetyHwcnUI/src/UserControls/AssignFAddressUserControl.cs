@@ -784,9 +784,13 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls
 
             InitializeAndAddSelectionBoardControl();
 
-            // Removes and rebuilds the selection board that was just created, now bound to the
-            // current target CPU. This does nothing if no board was created.
-            RefreshSelectionBoard(m_CurrentSelectedTargetCpu);
+            // For connection types other than PROFINET, removes and rebuilds the selection board
+            // that was just created, now bound to the current target CPU. For PROFINET the board
+            // keeps the head module as its target. This does nothing if no board was created.
+            if (FailsafeNoDilService?.GetConnectionType() != "Pnio")
+            {
+                RefreshSelectionBoard(m_CurrentSelectedTargetCpu);
+            }
         }
 
 		private void InitializeAndAddSelectionBoardControl()
@@ -1333,7 +1337,11 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls
 			m_GraphicsContainerSharedDeviceInfoIcon.ResizeMode = GraphicsContainerResizeModes.None;
 			m_GraphicsContainerSharedDeviceInfoIcon.Size = new Size(16, 16);
 			m_GraphicsContainerSharedDeviceInfoIcon.TabIndex = 26;
-			m_GraphicsContainerSharedDeviceInfoIcon.Image = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Siemens.Welrator.Safety.Hwcn.UI.Resources.Resources.ICO_PE_InfoWarning, 16, 16)).ToBitmap();
+			using (var infoWarningIcon = new System.Drawing.Icon(Siemens.Welrator.Safety.Hwcn.UI.Resources.Resources.ICO_PE_InfoWarning, 16, 16))
+			using (var scaledInfoWarningIcon = DpiAwarenessHelper.GetIconFromImageResource(infoWarningIcon))
+			{
+				m_GraphicsContainerSharedDeviceInfoIcon.Image = scaledInfoWarningIcon.ToBitmap();
+			}
 			m_GraphicsContainerSharedDeviceInfoIcon.Hide();
 
 			// 
