@@ -925,9 +925,8 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
                 var cellIdentifier = args.Cell;
                 var modName = cellIdentifier.ColumnIdentifier;
                 var item = cellIdentifier.RowIdentifier as IAssignFAddressGridDataItem;               
-                // Throws a NullReferenceException when the tooltip request is for a column other
-                // than status or identification, or the row is not a grid data item, because
-                // ToolTipStandardText is then null when ToString is called.
+                // For a column other than status or identification, or a row that is not a grid
+                // data item, ToolTipStandardText stays null and no tooltip text is provided.
                 if (args.ToolTipText == null)
                 {
                     ToolTipInfo ttInfo = new ToolTipInfo();
@@ -941,7 +940,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
                         ttInfo.ToolTipStandardText = item?.ModuleIdentificationTooltip;
                     }
 
-                    args.ToolTipInformation = ttInfo.ToolTipStandardText.ToString();
+                    args.ToolTipInformation = ttInfo.ToolTipStandardText?.ToString();
                     args.ToolTipText = ttInfo.ToolTipStandardText;
                 }
             }
@@ -1440,7 +1439,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.Grids.FAddressAssignment
                     // RowIdentifiers holds every visible row, head module included; OfType drops
                     // anything that is not a grid data item before handing the list to the online
                     // handler.
-                    object[] allGridItems = identificationArea?.ContainedArea.RowIdentifiers;
+                    object[] allGridItems = (object[]) identificationArea?.ContainedArea.RowIdentifiers;
                     if (allGridItems != null)
                     {
                         return m_AddressGridDataOnlineHandler.UpdateOnlineDataAndIdentify(identByImSerialNumber,
