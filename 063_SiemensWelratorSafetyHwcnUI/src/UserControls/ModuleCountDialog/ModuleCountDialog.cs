@@ -142,8 +142,8 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.ModuleCountDialog
 
         private void ButtonOkClicked(object sender, EventArgs e)
         {
-            // OK is set even when the else branch resets the modules, so the caller sees OK for a
-            // count of 0.
+            // OK is set first; the else branch resets the modules and reports Cancel instead, so
+            // the caller sees Cancel for a count of 0.
             DialogResult = DialogResult.OK;
 
             if (m_NumvericUpDownModuleCount.Value > 0 && Convert.ToInt32(m_NumvericUpDownModuleCount.Value) <= m_ProjectedFModules.Count)
@@ -170,6 +170,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.ModuleCountDialog
             }
             else
             {
+                DialogResult = DialogResult.Cancel;
                 CancelAndResetAllModules();
             }
             Close();
