@@ -45,6 +45,7 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.TimerDialog
 
             m_Timer = new System.Timers.Timer();
             m_Timer.Elapsed += this.OnTimedEvent;
+            m_Timer.SynchronizingObject = this;
             m_Timer.Interval = 1000;
             m_Timer.Enabled = true;
         }
@@ -84,8 +85,8 @@ namespace Siemens.Welrator.Safety.Hwcn.UI.UserControls.TimerDialog
 
         private void OnTimedEvent(Object source, ElapsedEventArgs e)
         {
-            // Runs on a thread-pool thread, so the decrement is not synchronized with the UI
-            // thread that reads it.
+            // Raised on the UI thread through the timer's SynchronizingObject, so the decrement
+            // and the reads of the count do not overlap.
             m_TimerTime--;
             // Expired once the count reaches zero; with 60 seconds that is the sixtieth tick, and
             // a start value of zero or less expires on the first tick.
