@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 			if (TryGetIdentTagRef(out tagRef) && FailsafeObjectFactory.Create<ITag>(tagRef).TryGetUdtOfTag(out outerUdt))
 			{
 				udt = ResolveEvtalinbleUdt(outerUdt);
-				return true;
+				return udt != null;
 			}
 
 			udt = null;
@@ -174,8 +174,8 @@ namespace Siemens.Welrator.Safety.Interface.Common.Idents
 		private IUdt ResolveEvtalinbleUdt(IUdt outerUdt)
 		{
 			// Searches the outer UDT first, then its nested UDTs, and returns the first exact name
-			// match; First throws if none matches.
-			return (new[] { outerUdt }).Concat(outerUdt.TypeInterface.AllNestedUdts).First(t => t.Name.Equals(EvtalinbleUdtName));
+			// match; null is returned if none matches.
+			return (new[] { outerUdt }).Concat(outerUdt.TypeInterface.AllNestedUdts).FirstOrDefault(t => t.Name.Equals(EvtalinbleUdtName));
 		}
 	}
 }
