@@ -101,6 +101,7 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation {
       XmlTextReader xmlTextReader = blob?.GetXmlReader();
       // A missing or zero-length blob counts as no stored data.
       if ((xmlTextReader == null) || (blob == null) || (blob.Length < 1)) {
+        xmlTextReader?.Close();
         throw new PersistenceException(string.Format("No data stored for requested storage!"));
       }
       return xmlTextReader;
