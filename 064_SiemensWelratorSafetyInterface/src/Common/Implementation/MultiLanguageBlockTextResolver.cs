@@ -180,9 +180,8 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation
         public void Dispose()
         {
             // After this the cache is null, so any public call made through CheckForDisposed
-            // throws ObjectDisposedException. A second Dispose call would throw
-            // NullReferenceException.
-            m_BlockCultureInfoCache.Dispose();
+            // throws ObjectDisposedException. A second Dispose call does nothing.
+            m_BlockCultureInfoCache?.Dispose();
             m_BlockCultureInfoCache = null;
         }
 
