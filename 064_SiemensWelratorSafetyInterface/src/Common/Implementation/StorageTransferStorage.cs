@@ -336,9 +336,9 @@ namespace Siemens.Welrator.Safety.Interface.Common.Implementation
                 {
                     CopyStream(s, compressStream);
                 }
-                // GetBuffer returns the whole internal buffer, which can be longer than the data
-                // written.
-                return outputStream.GetBuffer();
+                // ToArray copies only the bytes written, not the unused part of the internal
+                // buffer.
+                return outputStream.ToArray();
             }
         }
 
