@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Safety.Interface.Common
         /// matches. Such a name yields an empty DataType group, which s_DatatypeMap resolves to
         /// Struct. The "a" sits outside the named group, so the DataType capture never contains it.
         /// </summary>
-        private const string DataTypes = "a?(?<DataType>n|un|dn|udn|ln|r|b|by|w|dw|lw|ch|t|d|dtl|tod|str|v|call)?";
+        private const string DataTypes = "a?(?<DataType>n|un|dn|udn|ln|r|b|by|w|dw|lw|t|d|dtl|tod|str|v|call|c)?";
         private const string GroupName = "(?<Name>[0-9a-zA-Z_]*?)";
         private const string QualifiedGroupName = "(?<Name>[0-9a-zA-Z_\"\\.]*?)";
        
@@ -321,9 +321,9 @@ namespace Siemens.Welrator.Safety.Interface.Common
         public static Regex GetPlainVariableNameRegex(string variableNameWithoutDataType)
         {
             // The name text goes into the pattern unescaped, so any regex metacharacters in it act
-            // as pattern syntax. In string.Format, "{1,1}" is argument 1 padded to a width of at
-            // least one character, not a regex quantifier.
-            return new Regex(string.Format("^({0}){1,1}{2}$", DataTypes, DataTypes, variableNameWithoutDataType));
+            // as pattern syntax. In string.Format, "{{1,1}}" is escaped and becomes the regex
+            // quantifier "{1,1}".
+            return new Regex(string.Format("^({0}){{1,1}}{2}$", DataTypes, DataTypes, variableNameWithoutDataType));
         }
 
         public static string GetBSignatureConstantName(string calledInstanceName, FailsafeFixedBSignatureType fixedBSignatureType)
