@@ -50,6 +50,7 @@ namespace Siemens.Welrator.Safety.Interface.Exceptions.OMS
                     "FOnlineOmsAccessException internal state: " + Environment.NewLine +
                     $"{nameof(ConnectionType)} = {ConnectionType} {Environment.NewLine}" +
                     $"{nameof(ErrorCode)} = {ErrorCode} {Environment.NewLine}" +
+                    $"{nameof(CompleteErrorCode)} = {CompleteErrorCode} {Environment.NewLine}" +
                     $"{nameof(OmsResult)} = {OmsResult} {Environment.NewLine}";
             }
         }
