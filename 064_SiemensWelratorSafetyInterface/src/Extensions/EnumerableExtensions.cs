@@ -45,8 +45,8 @@ namespace Siemens.Welrator.Safety.Interface.Extensions
 				throw new ArgumentNullException(nameof(enumerable));
 			}
 
-			// Except also removes duplicates, so {1,1,2}.Exclude(2) gives {1}, not {1,1}.
-			return enumerable.Except(new[] { exclude });
+			// Every element equal to exclude is removed; repeated other elements are kept, so {1,1,2}.Exclude(2) gives {1,1}.
+			return enumerable.Where(e => !EqualityComparer<T>.Default.Equals(e, exclude));
 		}
 
 		/// <summary>
