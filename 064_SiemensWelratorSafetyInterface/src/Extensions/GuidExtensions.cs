@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Safety.Interface.Extensions
             }
             // Each swap undoes itself, so the same reordering turns RFC 4122 order back into the
             // layout the Guid constructor expects.
-            return new Guid(ReverseFields(bytes));
+            return new Guid(ReverseFields((byte[])bytes.Clone()));
         }
 
         private static byte[] ReverseFields(byte[] bytes)
