@@ -335,7 +335,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         public override string ToString()
         {
             return $"Name:{this.Name}, OperandType:{this.OperandType}, Section:{this.Section}, Comment:{(this.HasCommentText? this.CommentText: "n.a.")}, " +
-                $" MultiInstance:{(this.IsMultiInstance ? MultiInstanceBlock.Name : "n.a.")}, Settings:{this.Settings}";
+                $" MultiInstance:{(this.IsMultiInstance ? (MultiInstanceBlock?.Name ?? "n.a.") : "n.a.")}, Settings:{this.Settings}";
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         private string GetArrayDefinition(string arrayType, ArrayBounds[] arrayBounds)
         {
             var builder = new StringBuilder();
-            var lastElement = arrayBounds.Last();
+            var index = 0;
             builder.Append("Array[");
             foreach (var arrayBound in arrayBounds)
             {
@@ -403,9 +403,8 @@ namespace Siemens.Welrator.Safety.Interface.FOM
                     builder.Append("..");
                     builder.Append(arrayBound.UpperBound);
                 }
-                // The separator is skipped by comparing against the last bound by value, so a
-                // bound equal to the last one elsewhere in the list also loses its ", ".
-                if (lastElement != arrayBound) builder.Append(", ");
+                // The separator is skipped only after the last bound, decided by its position.
+                if (++index < arrayBounds.Length) builder.Append(", ");
             }
             builder.Append("] of ");
             builder.Append(arrayType);
