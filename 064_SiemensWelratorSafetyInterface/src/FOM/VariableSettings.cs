@@ -18,7 +18,7 @@ namespace Siemens.Welrator.Safety.Interface.FOM
         UserReadOnly = 8,
         UserVisible = 16,
         UserDeletable = 32,
-        CommentReadOnly = 48,
+        CommentReadOnly = 67108864,
         WriteAccessFromStandardIsAllowed = 64,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         AllowInternalAttributes = 128,
