@@ -139,6 +139,8 @@ namespace Siemens.Welrator.Safety.Interface
             if (item.Key != null && item.Value != null)
             {
                 Unregister(id);
+                foreach (var targetId in m_NotificationIds.Where(n => Equals(n.Value[1], item.Key)).Select(n => n.Key).ToList())
+                    Unregister(targetId);
                 m_OnlineServiceDictionary.Remove(item.Key);
                 item.Value.Dispose();
             }
