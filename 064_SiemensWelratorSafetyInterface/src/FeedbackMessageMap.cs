@@ -41,14 +41,14 @@ namespace Siemens.Welrator.Safety.Interface
 
         public FeedbackMessageAttributeBase GetFeedbackMessageAttribute(TFeedbackMessageEnum feedbackMessage)
         {
-            // Reads the attributes of the enum field by name; Cast throws on any other custom
-            // attribute, and SingleOrDefault throws when there is more than one.
+            // Reads the attributes of the enum field by name; other custom attributes are
+            // skipped, and SingleOrDefault throws when there is more than one.
             return feedbackMessage
                 .GetType()
                 .GetMember(feedbackMessage.ToString())
                 .Single()
                 .GetCustomAttributes(true)
-                .Cast<FeedbackMessageAttributeBase>()
+                .OfType<FeedbackMessageAttributeBase>()
                 .SingleOrDefault();
         }
 
