@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
         /// <summary>
         /// If this flag is set, the given failsafe block can avoid the typecheck for the fault-checksum.
         /// </summary>
-        IsSfb = 0x03,
+        IsSfb = 0x20,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         HasDbUsed = 4,
         IsTycoBlock = 8,

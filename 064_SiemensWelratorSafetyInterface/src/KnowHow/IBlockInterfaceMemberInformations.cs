@@ -53,8 +53,7 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow
         IMemberInfos GetCoverMemberInfosFor(IFBlock fBlock, string safetySystemVersion);
 
         /// <summary>
-        /// BlockFlags has Flags semantics, so test single bits. IsSfb (0x03) equals
-        /// UserCanEditDbInitialValues | FHackIgnoreTemplateParameterCheckForInstances.
+        /// BlockFlags has Flags semantics, so test single bits.
         /// </summary>
         BlockFlags GetBlockFlags(IOfflineBlockBase fBlock);
         /// <summary>
