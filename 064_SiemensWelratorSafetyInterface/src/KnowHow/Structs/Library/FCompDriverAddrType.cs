@@ -46,11 +46,13 @@ namespace Siemens.Welrator.Safety.Interface.KnowHow.Structs.Library
             int endIndex = m_AddrSymName.IndexOf('}');
             if (startIndex != -1 && endIndex != -1)
             {
-                // The placeholder is cut out and appended at the end, so "FIDB_BEAM_ON3.{0}.0"
-                // with offset 100 becomes "FIDB_BEAM_ON3..0100", not the form shown in the
+                // The placeholder is replaced in place, so "FIDB_BEAM_ON3.{0}.0"
+                // with offset 100 becomes "FIDB_BEAM_ON3.100.0", the form shown in the
                 // summary.
                 absAddrFormat = m_AddrSymName.Substring(startIndex, endIndex - startIndex + 1);
-                m_AddrSymName = m_AddrSymName.Remove(startIndex, endIndex - startIndex + 1);
+                m_AddrSymName = m_AddrSymName.Remove(startIndex, endIndex - startIndex + 1)
+                    .Insert(startIndex, string.Format(absAddrFormat, absOffset));
+                absAddrFormat = string.Empty;
             }
             // With no braces the format string stays empty and the name is left unchanged; every
             // call with braces changes the name, so a second call finds no placeholder.
