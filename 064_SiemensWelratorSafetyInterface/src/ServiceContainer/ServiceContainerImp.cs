@@ -126,6 +126,7 @@ namespace Siemens.Welrator.Safety.Interface.ServiceContainer
         {
             // Defaults to not allowing a missing service; call AllowServiceNotPresent on the
             // returned options to relax this.
+            CheckForDisposed();
             return Register<TI>(serviceId, m_StorageFactory.CreateDlcStorageBehavior(false));
         }
 
@@ -151,7 +152,7 @@ namespace Siemens.Welrator.Safety.Interface.ServiceContainer
             if (!m_Storages.TryGetValue(typeof(TI), out multipleDlcStorage))
             {
                 m_AppropriateContainers.ForEach(t =>
-                    GetOrCreateStorage<IMultipleDlcStorage, TI>(y => y.CreateMultipleDlcStorage(m_WorkingContext, typeof(TI)), x =>
+                    ((IServiceContainerInternal) t.Value).GetOrCreateStorage<IMultipleDlcStorage, TI>(y => y.CreateMultipleDlcStorage(t.Key, typeof(TI)), x =>
                     { }));
                 multipleDlcStorage = GetOrCreateStorage<IMultipleDlcStorage, TI>(y => y.CreateMultipleDlcStorage(m_WorkingContext, typeof(TI)), x =>
                 {});
