@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
 		/// </summary>
 		public void GetSafetyModeStatePostAction()
 		{
-			m_PostAction();
+			m_PostAction?.Invoke();
 		}
 
 		public void Dispose()
@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
 			{
 				m_IsThreadAbort = true;
 				m_AutoResetEvent.Set();
-				if (!m_DetermineSafetyModeThreadAsync.Join(2000))
+				if (m_DetermineSafetyModeThreadAsync != null && !m_DetermineSafetyModeThreadAsync.Join(2000))
 				{
 					m_DetermineSafetyModeThreadAsync.Abort();
 				}
