@@ -168,9 +168,9 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
                     return false;
                 }
 
-                IEnumerable<ISafetyModeSupportBlock> idbs = m_FailsafeOnlineService.FindAllSafetyModeBlockIdbs();
+                IEnumerable<ISafetyModeSupportBlock> idbs = TryFindAllSafetyModeBlockIdbs();
 
-                return GetHasDeactivatedSafetyModeTimeout(idbs) && GetDeactivatedSafetyModeRemainingTimeMs(idbs) > 0;
+                return idbs != null && GetHasDeactivatedSafetyModeTimeout(idbs) && GetDeactivatedSafetyModeRemainingTimeMs(idbs) > 0;
             }
         }
 
