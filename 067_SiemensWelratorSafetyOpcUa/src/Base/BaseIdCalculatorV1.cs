@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
         {
             // see "https://www.ietf.org/rfc/rfc4122.txt" for description
             SetVariant(halfHash);
-            // The order doesn't matter, because the two steps touch different bytes (8 and 6).
+            // The order doesn't matter, because the two steps touch different bytes (8 and 7).
             SetVersion(halfHash);
         }
 
@@ -113,12 +113,13 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
             const uint onMask  = 0x40; // 0100 0000
             const uint offMask = 0x4f; // 0100 1111, bitwise negation: 1011 0000
 
-            uint currentValue = halfHash[6];
+            // The Guid byte-array constructor stores bytes 6-7 little-endian, so the version's high byte is index 7.
+            uint currentValue = halfHash[7];
             // This keeps the low nibble and forces the high nibble to 4, e.g. 0xFF becomes
             // (0xFF|0x40)&0x4F = 0x4F.
             uint nextValue    = (currentValue | onMask) & offMask;
 
-            halfHash[6] = (byte) nextValue;
+            halfHash[7] = (byte) nextValue;
         }
 
         /// <summary>
