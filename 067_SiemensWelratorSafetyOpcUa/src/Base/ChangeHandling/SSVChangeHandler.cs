@@ -48,10 +48,10 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.ChangeHandling
             // The inputs dictionary must contain the key "FCpu"; a missing key throws, while a
             // value of another type yields null and skips the safety cleanup.
             var fCpu = inputs["FCpu"] as IFCpu;
-            // Safety data is removed only when the feature is available and OPC UA is actually in
+            // Safety data is removed only when the feature is enabled and OPC UA is actually in
             // use; otherwise there is nothing to warn about.
             if (fCpu != null
-             && (fCpu.FOpcUaFeatureStatus() == FeatureStatus.Available)
+             && (fCpu.FOpcUaFeatureStatus() == FeatureStatus.Enabled)
              && fCpu.IsOpcUaInUse())
             {
                 var feedbackMsg = new FeedBackMessageCode("OpcFeedback",
