@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.Compile
             IEnumerable<IPlainSourceBlockContent> foundUsages = m_Context.Analyzer.PlainTrees
                 .Where(t => !t.Runtimegroup.Equals(plainSourceBlockContent.FRuntimegroup))
                 .SelectMany(t => t.GetAllCodeBlocks())
-                .Where(m => m.PlainGlobalAccesses.BlockAccesses.Any(b => b.AccessedMember.Block.Equals(blockAccess.AccessedMember.Block)));
+                .Where(m => m.PlainGlobalAccesses.BlockAccesses.Any(b => b.AccessedMember.HasBlock && b.AccessedMember.Block.Equals(blockAccess.AccessedMember.Block)));
 
             return foundUsages.Any();
         }
