@@ -391,9 +391,9 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.ConsistencyCheck
             }
 
             // Each member is rounded up to whole bytes, for example a 1-bit BOOL counts as 1 byte
-            // and a 32-bit DINT as 4. Nested structure entries also contribute their own BitSize
-            // on top of their members.
-            long sum = types.Select(x => (x.element.TypeData.BitSize + 7) / 8).Sum(x => x);
+            // and a 32-bit DINT as 4. Nested structure entries are skipped, because their members
+            // are already counted.
+            long sum = types.Where(x => !x.element.IsUdt).Select(x => (x.element.TypeData.BitSize + 7) / 8).Sum(x => x);
             // The lower bound excludes a structure whose members all report a size of zero.
             return sum >= 1 && sum <= 1500;
         }
