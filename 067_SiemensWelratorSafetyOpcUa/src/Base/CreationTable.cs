@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
         /// </summary>
         /// <typeparam name="T">Specifies a type used to find the concept.</typeparam>
         /// <returns>Returns an encapsuled concept of given type or the default value (null).</returns>
-        public T Get<T>() where T : class => Table[typeof(T)].Get() as T;
+        public T Get<T>() where T : class => Table.ContainsKey(typeof(T)) ? Table[typeof(T)].Get() as T : null;
 
         /// <summary>
         /// Adds an concept to the repository.
