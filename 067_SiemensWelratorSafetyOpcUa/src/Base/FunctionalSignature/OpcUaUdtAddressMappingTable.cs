@@ -49,11 +49,11 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature
       },
       {
         TypeClass.Real32,
-        64U
+        32U
       },
       {
         TypeClass.Float32,
-        64U
+        32U
       },
       {
         TypeClass.Boolean,
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.FunctionalSignature
       },
       {
         TypeClass.Timeofday32,
-        64U
+        32U
       }
     };
 
