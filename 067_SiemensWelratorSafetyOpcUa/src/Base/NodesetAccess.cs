@@ -131,8 +131,8 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
                 OpcUaStructuredDataType structuredDataType;
 
                 // Structured fields recurse with the same node set, so nesting depth follows the
-                // type definitions. A non-structured field whose DataType is null throws at its
-                // NodeId access, because only the DataTypeId was checked.
+                // type definitions. A non-structured field takes its ids from its DataTypeId, so a
+                // field whose DataType is not resolved in the node set is kept.
                 if (structField.DataType?.IsStructure == true)
                 {
                     structuredDataType = CreateStructureType(structField.Name, structField.DataType, uaNodeSet);
@@ -141,9 +141,9 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
                 {
                     structuredDataType = new OpcUaStructuredDataType();
                     structuredDataType.ParameterName = structField.Name;
-                    structuredDataType.ConfiguredTypeId = structField.DataType.NodeId;
-                    structuredDataType.RuntimeTypeId = GetRuntimeNodeId(structField.DataType.NodeId, uaNodeSet);
-                    structuredDataType.IsAbstract = structField.DataType.IsAbstract;
+                    structuredDataType.ConfiguredTypeId = structField.DataTypeId;
+                    structuredDataType.RuntimeTypeId = GetRuntimeNodeId(structField.DataTypeId, uaNodeSet);
+                    structuredDataType.IsAbstract = structField.DataType?.IsAbstract == true;
                     // ArrayDimensions is copied only for leaf fields; nested structures carry none
                     // here.
                     structuredDataType.ArrayDimensions = structField.ArrayDimensions.ToList();
@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
             List<UaNode> foundNodes = startNode
                 .FindReferences(refNodeId)
                 .Select(t => uaNodeSet.Lookup(t.RefNodeId, true))
-                .Where(n => n.BrowseName != null && Equals(n.BrowseName.Name, name) && Equals(n.BrowseName.NamespaceIndex, namespaceIndex))
+                .Where(n => n != null && n.BrowseName != null && Equals(n.BrowseName.Name, name) && Equals(n.BrowseName.NamespaceIndex, namespaceIndex))
                 .ToList();
 
             return CheckCardinality(foundNodes, out foundNode);
