@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
         public UaNode ParametersProperty { get; protected set; }
         public UaVariable BaseIdVariable { get; protected set; }
         public Guid BaseId { get; set; }
-        public bool BaseIdIsGenerated { get; }
+        public bool BaseIdIsGenerated { get; private set; }
         public uint BaseIdGeneratorVersion { get; set; }
         public UaVariable BaseIdActiveVariable { get; protected set; }
         public Guid BaseIdActive { get; set; }
@@ -196,6 +196,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
             // A non-safety structure with exactly one member may be the placeholder. It counts as
             // the placeholder only when both type ids are ns=0;i=1 and the member is named
             // "Dummy".
+            IsNonSafetyDataPlaceholderUsed = false;
             if (type.Children.Count() == 1)
             {
                 var placeholder = type.Children.First();
@@ -429,6 +430,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base
                 if (string.IsNullOrEmpty(ObjectMapping.SafetyBaseId))
                 {
                     BaseId = BaseIdCalculator.CalculateNewBaseId();
+                    BaseIdIsGenerated = true;
                     BaseIdGeneratorVersion = BaseIdCalculator.Version;
                 }
                 else
