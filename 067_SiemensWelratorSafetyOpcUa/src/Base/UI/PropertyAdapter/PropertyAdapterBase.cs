@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Base.UI.PropertyAdapter
 
         protected void FirePropertyChange(object sender, PropertyAdapterUpdateEventArgs eventArgs)
         {
-            PropertyChanged?.Invoke(this, CreateDefaultEventArgs());
+            PropertyChanged?.Invoke(this, eventArgs ?? CreateDefaultEventArgs());
         }
 
         private PropertyAdapterUpdateEventArgs CreateDefaultEventArgs()
