@@ -201,6 +201,10 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile
 		{
 			// This cast is not null-checked, so a consumer that is not IConsumerData fails here.
 			var node = (m_Consumer as IConsumerData).List;
+			if (node == null)
+			{
+				return "0";
+			}
 			var originNodeIdText = (m_Consumer as IConsumerData).OriginNodeId;
 
 			var idx = GetListNodes(node)
