@@ -67,10 +67,10 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.ConsistencyCheck
                                                   && ProviderStatus.BaseIdValueState != OpcUaVariableValueStatus.Good;
 
         /// <summary>
-        /// This label is "SafetyBaseID", while the access check for the same property reports
-        /// "SafetyBaseIDConfigured", so the two messages name this node differently.
+        /// This label is "SafetyBaseIDConfigured", as the access check for the same property
+        /// reports, so the two messages name this node the same way.
         /// </summary>
-        protected override string SubnodeName => "SafetyBaseID";
+        protected override string SubnodeName => "SafetyBaseIDConfigured";
     }
 
     internal class BaseIDActiveValueStateCheck : ProviderSubnodeValueStateCheck
