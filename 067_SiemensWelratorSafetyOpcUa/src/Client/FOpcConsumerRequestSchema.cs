@@ -69,15 +69,15 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
 		}
 
 		/// <summary>
-		/// The null-conditionals cover a missing block or interface, but a missing
-		/// F_OPC_UA_CONSUMER_REQUEST member is not guarded before TypeData is read.
+		/// The null-conditionals cover a missing block, interface or
+		/// F_OPC_UA_CONSUMER_REQUEST member before TypeData is read.
 		/// </summary>
 		private bool TryCreateLibBlock(out IFLibraryBlock libraryBlock)
 		{
 			var block = this.Block;
 
-			var safetyData = block?.BlockInterface?.GetChildByName("F_OPC_UA_CONSUMER_REQUEST")
-				.TypeData.GetExternalType();
+			var safetyData = block?.BlockInterface?.GetChildByNameOrDefault("F_OPC_UA_CONSUMER_REQUEST")
+				?.TypeData.GetExternalType();
 
 			return FailsafeObjectFactory.TryCreate(safetyData, out libraryBlock);
 		}
