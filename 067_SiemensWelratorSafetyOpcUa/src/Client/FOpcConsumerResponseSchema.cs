@@ -60,15 +60,15 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
 		}
 
 		/// <summary>
-		/// A missing F_OPC_UA_CONSUMER_RESPONSE member is not guarded by the null-conditionals,
-		/// since TypeData is read on the result.
+		/// A missing F_OPC_UA_CONSUMER_RESPONSE member is guarded by the null-conditionals,
+		/// so TypeData is only read on a found member.
 		/// </summary>
 		private bool TryCreateLibBlock(out IFLibraryBlock libraryBlock)
 		{
 			var block = this.Block;
 
-			var safetyData = block?.BlockInterface?.GetChildByName("F_OPC_UA_CONSUMER_RESPONSE")
-				.TypeData.GetExternalType();
+			var safetyData = block?.BlockInterface?.GetChildByNameOrDefault("F_OPC_UA_CONSUMER_RESPONSE")
+				?.TypeData.GetExternalType();
 
 			return FailsafeObjectFactory.TryCreate(safetyData, out libraryBlock);
 		}
