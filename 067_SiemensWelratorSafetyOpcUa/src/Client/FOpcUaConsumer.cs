@@ -1189,8 +1189,16 @@ namespace Siemens.Welrator.Safety.OpcUa.Client
     {
       // Random.Next(1, Int32.MaxValue) returns a value from 1 to Int32.MaxValue minus 1. The cast
       // to UInt32 is therefore lossless, and the ID is never zero.
-      return (UInt32)new Random().Next(1, Int32.MaxValue);
+      lock (ConsumerIdRandom)
+      {
+        return (UInt32)ConsumerIdRandom.Next(1, Int32.MaxValue);
+      }
     }
+
+    /// <summary>
+    /// Shared generator for consumer IDs, seeded once per process.
+    /// </summary>
+    private static readonly Random ConsumerIdRandom = new Random();
 
     #endregion
 
