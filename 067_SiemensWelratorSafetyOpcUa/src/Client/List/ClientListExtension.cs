@@ -572,7 +572,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
             firstError = null;
 
             if (!(argument?.NodeName == nodeName &&
-                  argument?.NodeType == dataType) &&
+                  argument?.NodeType == dataType) ||
                   argument.ValueRank != -1)
             {
                 firstError = CreateGeneralErrorFeedback(providerName);
@@ -666,7 +666,12 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.List
                 {
                     // The recursive call uses the child's own name as the expected name, so the
                     // name comparison there always matches.
-                    return CheckNonSafetyStructureArgument(providerName, subArg, subArg.NodeName, out firstError);
+                    if (!CheckNonSafetyStructureArgument(providerName, subArg, subArg.NodeName, out firstError))
+                    {
+                        return false;
+                    }
+
+                    continue;
                 }
 
                 if (!IsTypeSupported(subArg, Opc.StructureCheckService.WelratorValidNonSafetyDataChildTable))
