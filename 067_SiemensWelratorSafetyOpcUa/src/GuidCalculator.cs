@@ -83,10 +83,10 @@ namespace Siemens.Welrator.Safety.OpcUa
 
         private static void SetVersion(byte[] halfHash)
         {
-            // Forces the high nibble of byte 6 to 0100 and keeps the low nibble, e.g. 0xFF becomes
-            // 0x4F and 0x00 becomes 0x40.
-            var dataEightAndByte = (uint) ((halfHash[6] | (4 << 4)) & 0x4F);
-            halfHash[6] = (byte) dataEightAndByte;
+            // Forces the high nibble of byte 7 (the high byte of the little-endian third Guid field)
+            // to 0100 and keeps the low nibble, e.g. 0xFF becomes 0x4F and 0x00 becomes 0x40.
+            var dataEightAndByte = (uint) ((halfHash[7] | (4 << 4)) & 0x4F);
+            halfHash[7] = (byte) dataEightAndByte;
         }
 
         private static void SetVariant(byte[] halfHash)
