@@ -200,9 +200,12 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.Compile
 
 		private void TryWireInput(IFOpcUaProvider provider, IWiringSupply wiringSupply, WireFunc wireFunc, string mappingString)
 		{
-			// The result of the lookup is ignored; if no member is found, the cast of member on
-			// the next line fails.
-			provider.FCpu.FailsafeProgram.TryFindDataMember(mappingString, out var member);
+			// A mapping string that matches no data member is reported as an error.
+			if (!provider.FCpu.FailsafeProgram.TryFindDataMember(mappingString, out var member))
+			{
+				throw new InvalidOperationException("Cannot find data member for mapping string " + mappingString + ".");
+			}
+
 			((IPlainCodedLinkLogic)new PlainCodedLinkLogic(base.FailsafeObjectFactory)).TryGetLinkedCodedBlock((IFBlock)(object)((IInterfaceMember)member).Block, out var block);
 			// Input wiring needs the coded block linked to the member's block, which exists only
 			// when the user program uses the member.
