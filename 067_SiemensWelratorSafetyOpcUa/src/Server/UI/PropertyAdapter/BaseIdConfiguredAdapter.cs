@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Server.UI.PropertyAdapter
       {
         // Setting nil when the id is already nil may raise no model change, so the view is
         // refreshed by hand to replace the typed "0".
-        var triggerPropertyValueAgain = guidIsNil && m_Provider.BaseId.ToString() == value.ToString();
+        var triggerPropertyValueAgain = guidIsNil && m_Provider != null && m_Provider.BaseId.ToString() == value.ToString();
 
         ServerCommander.SetBaseId(m_CommandProcessor, m_FCpu, m_Provider?.UaNodeId, providerId);
 
