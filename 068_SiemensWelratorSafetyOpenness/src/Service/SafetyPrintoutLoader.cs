@@ -395,16 +395,17 @@ namespace Siemens.Welrator.Safety.Openness.Service
                 AuthorizationRuleCollection collection = Directory.GetAccessControl(path).GetAccessRules(true, true, typeof(SecurityIdentifier));
 
                 // Need a WindowsIdentity object to get the group SID
-                WindowsIdentity wi = WindowsIdentity.GetCurrent();
-
-                foreach (FileSystemAccessRule rule in collection)
+                using (WindowsIdentity wi = WindowsIdentity.GetCurrent())
                 {
-                    if (((wi.Groups?.Contains(rule.IdentityReference) ?? false)
-                        || wi.User?.Value == rule.IdentityReference.Value)
-                        && (rule.FileSystemRights & FileSystemRights.WriteData) == FileSystemRights.WriteData
-                        && rule.AccessControlType == AccessControlType.Allow)
+                    foreach (FileSystemAccessRule rule in collection)
                     {
-                        return true;
+                        if (((wi.Groups?.Contains(rule.IdentityReference) ?? false)
+                            || wi.User?.Value == rule.IdentityReference.Value)
+                            && (rule.FileSystemRights & FileSystemRights.WriteData) == FileSystemRights.WriteData
+                            && rule.AccessControlType == AccessControlType.Allow)
+                        {
+                            return true;
+                        }
                     }
                 }
             }
