@@ -137,9 +137,8 @@ namespace Siemens.Welrator.Safety.Printing.FHwcn {
       node023.Add(oPrintServer.CreatePrintElement("ReadbackTime", "Readback time (ms)", "1"));
       node023.Add(oPrintServer.CreatePrintElement("DiagnoseWireBreak", "Diagnostics: wire break", "True"));
 
-      // This node repeats the name "DO Channel 2" that node023 uses, so the two channels print
-      // with the same name.
-      node024.Add(oPrintServer.CreatePrintElement("Name", "Name", "DO Channel 2"));
+      // This node is the fourth DO channel and prints with the name "DO Channel 3".
+      node024.Add(oPrintServer.CreatePrintElement("Name", "Name", "DO Channel 3"));
       node024.Add(oPrintServer.CreatePrintElement("Activated", "Activated", "True"));
       node024.Add(oPrintServer.CreatePrintElement("ReadbackTime", "Readback time (ms)", "1"));
       node024.Add(oPrintServer.CreatePrintElement("DiagnoseWireBreak", "Diagnostics: wire break", "True"));
