@@ -78,9 +78,14 @@ namespace Siemens.Welrator.Safety.Printing.FHwcn {
     }
 
     public override int GetHashCode() {
-      // Uses the reference hash from the base class, so two elements that are equal by Equals can
-      // still have different hash codes.
-      return base.GetHashCode();
+      // Uses the stored string fields, so two elements that are equal by Equals have the same hash code.
+      unchecked {
+        int hash = 17;
+        hash = hash * 31 + (m_PrintId == null ? 0 : m_PrintId.GetHashCode());
+        hash = hash * 31 + (m_Key == null ? 0 : m_Key.GetHashCode());
+        hash = hash * 31 + (m_Value == null ? 0 : m_Value.GetHashCode());
+        return hash;
+      }
     }
 
     /// <summary>
@@ -88,7 +93,7 @@ namespace Siemens.Welrator.Safety.Printing.FHwcn {
     /// </summary>
     /// <returns>The string content of the PrintElement.</returns>
     public override string ToString() {
-      return string.Format("PrintElement Id=" + (m_PrintId ?? "Null") + ";Key=" + (m_Key ?? "Null") + ";Value=" + (m_Value ?? "Null"));
+      return string.Format("PrintElement Id={0};Key={1};Value={2}", m_PrintId ?? "Null", m_Key ?? "Null", m_Value ?? "Null");
     }
     #endregion
 
