@@ -136,6 +136,7 @@ namespace Siemens.Welrator.Safety.Printing
 
         private void InitFUdtTable()
         {
+            m_FailsafeUdtTable?.Dispose();
             m_FailsafeUdtTable = new FailsafeUdtTable(WorkingContext, FailsafeObjectFactory);
             m_FailsafeUdtTable.Init(m_ControllerTarget);
         }
@@ -1060,7 +1061,7 @@ namespace Siemens.Welrator.Safety.Printing
                                                                             null) as VelvoTroLibElement;
 
 
-                if (instIdent.Name != lookedUpInstruction.DisplayName)
+                if (lookedUpInstruction == null || instIdent.Name != lookedUpInstruction.DisplayName)
                 {
                     return true;
                 }
