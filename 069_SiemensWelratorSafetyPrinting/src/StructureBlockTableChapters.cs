@@ -135,7 +135,9 @@ namespace Siemens.Welrator.Safety.Printing {
             // node.
             IFailsafeBlockListNode rootNode = (IFailsafeBlockListNode)this.GetObject("0 0");
 
-            this.RecurseNode(rootNode, xw);
+            if (rootNode != null) {
+                this.RecurseNode(rootNode, xw);
+            }
 
             xw.WriteEndElement(); // ClientContentTable
 
@@ -359,11 +361,11 @@ namespace Siemens.Welrator.Safety.Printing {
             }
 
             MultiLanguageString initialValueSignature = null;
-            // Only dereferenced on success; Block is not null-checked on the failure path.
+            // Only dereferenced on success; Block is null-checked on the failure path.
             bool wasCalclationSuccesfull = failsafeBlockListElement.CalcInitialValueSignature(out initialValueSignature);
             if (!wasCalclationSuccesfull) {
                 // Error or not supported.
-                if (failsafeBlockListElement.Block.Blocktype == BlockClass.DataBlock) {
+                if (failsafeBlockListElement.Block != null && failsafeBlockListElement.Block.Blocktype == BlockClass.DataBlock) {
                     return "--"; // Not supported for global DBs.
                 } else {
                     return string.Empty; // Error, no checksum calculated.
