@@ -566,6 +566,11 @@ namespace Siemens.Welrator.Safety.Printing
 
         private string[] SplitByComma(string header)
         {
+            // A null or empty text gives a single empty part, so it still fills one cell.
+            if (string.IsNullOrEmpty(header))
+            {
+                return new string[] { string.Empty };
+            }
             // Empty parts are dropped and each part is trimmed. "a, ,b" gives ["a","b"] and ", x"
             // gives ["x"], so a blank part never produces an empty cell and the count of parts can
             // be smaller than the count of commas.
