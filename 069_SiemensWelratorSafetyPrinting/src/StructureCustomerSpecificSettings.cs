@@ -159,9 +159,9 @@ namespace Siemens.Welrator.Safety.Printing
         /// <returns>string to be printed</returns>
         private string GetRessourceString(string ressourceId)
         {
-            // The text is resolved with the invariant culture, so the printout does not follow the
+            // The text is resolved with the current UI culture, so the printout follows the
             // UI language.
-            return new Automation.Basics.MultiLanguageString(ressourceId, typeof(Resources.Master)).ToString(CultureInfo.InvariantCulture);
+            return new Automation.Basics.MultiLanguageString(ressourceId, typeof(Resources.Master)).ToString(CultureInfo.CurrentUICulture);
         }
 
         /// <summary>
