@@ -1397,9 +1397,8 @@ namespace Siemens.Welrator.Safety.Printing
 		    }
 
 		    var fCover = fModule.GetDriverConceptModule<ICoverModule>();
-		    // The instance must exist and its block must be used in the F-program. The block is
-		    // read without a null check.
-		    if (fCover.HasUserRelevantInstance && fCover.UserRelevantInstance.Block.UsedInFProgram)
+		    // The instance must exist and its block must exist and be used in the F-program.
+		    if (fCover.HasUserRelevantInstance && fCover.UserRelevantInstance.Block != null && fCover.UserRelevantInstance.Block.UsedInFProgram)
 		    {
 		        return true;
 		    }
