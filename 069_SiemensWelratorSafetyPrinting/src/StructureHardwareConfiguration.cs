@@ -87,8 +87,7 @@ namespace Siemens.Welrator.Safety.Printing
 
         /// <summary>
         /// Lazy form of the deep walk. The node passed in is never yielded itself, only its
-        /// descendants. A null Children on a non-module node throws when the enumeration reaches
-        /// it.
+        /// descendants. A node with null Children is a leaf and yields nothing.
         /// </summary>
         public static IEnumerable<IPrintNode> GetModulesDeep(IPrintNode printNode)
         {
@@ -98,6 +97,11 @@ namespace Siemens.Welrator.Safety.Printing
             }
 
             IEnumerable<IPrintNode> childrens = printNode.Children;
+            if (childrens == null)
+            {
+                yield break;
+            }
+
             foreach (IPrintNode children in childrens)
             {
                 if (StructureHardwareConfiguration.IsValidModuleType(children))
@@ -451,6 +455,7 @@ namespace Siemens.Welrator.Safety.Printing
                 {
                     int numberOfPrintElements = 0;
                     IPrintNode singleChannelTypeAsNode = printNode.Children[idxChannelType];
+                    bool hasHeaderDefined = false;
 
                     for (int i = 0; i < Structure.GetElementCount(singleChannelTypeAsNode); i++)
                     {
@@ -460,13 +465,16 @@ namespace Siemens.Welrator.Safety.Printing
                             BasicPrintContent.WriteTextCellSimpleTextLine(xmlWriter, this.GetValue(childOfcurrentChannelTypeAsPrintElement));
                             numberOfPrintElements++;
                         }
+                        else
+                        {
+                            hasHeaderDefined = true;
+                        }
                     }
 
                     // This must stay in step with the blank column written in
                     // CentralModuleGetChannelRootColumnContent; otherwise rows and columns get out
-                    // of line. That method adds the blank column only when a header exists, while
-                    // this one always adds the blank cell.
-                    if (numberOfPrintElements == 0)
+                    // of line. Both add the blank only when a header exists.
+                    if (hasHeaderDefined && numberOfPrintElements == 0)
                     {
                         // empty special case handling (last column with no content), need to add an artificial column
                         BasicPrintContent.WriteTextCellSimpleTextLine(xmlWriter, "  ");
