@@ -279,7 +279,7 @@ namespace Siemens.Welrator.Safety.Printing
 			int counter = 0;
 			foreach (IPrintNode slaveNode in slaves)
 			{
-				string key = GetKey(slaveNode["Name"]);
+				string key = GetValue(slaveNode["Name"]);
 				AddPeripheryOverviewTable(contentDocument, slaveNode, GetContentForPeripheryOverviewDecentral, key, $"Decentral_{counter++}");
 			}
 		}
