@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Safety.Printing
                     IFBlock blockOfUserRelevantInstance = fCoverModule.UserRelevantInstance.Block;
                     // Mismatch checks run only for blocks used in the F-program; blocks not used
                     // keep the configured values unchanged.
-                    bool isUsedInFProgram = blockOfUserRelevantInstance.UsedInFProgram;
+                    bool isUsedInFProgram = blockOfUserRelevantInstance != null && blockOfUserRelevantInstance.UsedInFProgram;
 
                     if (printBothDatasources)
                     {
