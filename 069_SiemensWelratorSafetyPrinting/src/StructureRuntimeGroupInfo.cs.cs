@@ -306,14 +306,14 @@ namespace Siemens.Welrator.Safety.Printing
 
         private void AddRuntimegroupPropertiesNode(IClientContentDocument clientContentDocument, int runtimeGroupNumber)
         {
-            // Index 2 is the properties node only when the FOB node was created. If the lookup
-            // returns null, a table with the missing-FOB message is printed instead.
-            IPrintNode runtimegroupPropertiesNode = GetNode($@"{runtimeGroupNumber} 2");
+            // Index 2 is the properties node only when the FOB node was created, else index 1.
+            // Without the FOB node, a table with the missing-FOB message follows the properties.
+            IPrintNode runtimegroupPropertiesNode = GetNode($@"{runtimeGroupNumber} {(HasFobNode(runtimeGroupNumber) ? 2 : 1)}");
             if (runtimegroupPropertiesNode != null)
             {
                 AddParametersForRuntimegroupPropertiesNode(clientContentDocument, runtimeGroupNumber, runtimegroupPropertiesNode);
             }
-            else
+            if (!HasFobNode(runtimeGroupNumber))
             {
                 AddParametersForFobNodeIsMissing(clientContentDocument);
             }
@@ -334,9 +334,9 @@ namespace Siemens.Welrator.Safety.Printing
             XmlWriter clientContentItemXml =
                 clientContentDocument.CreateClientContentItem(GetContentItemId(@"RuntimegroupPropertiesNode_{0}", i));
 
-            // "{i} 2 0" is the title element of the properties node and becomes the column group
+            // "{i} {n} 0" is the title element of the properties node and becomes the column group
             // heading.
-            string key = string.Format(@"{0} 2 0", i);
+            string key = string.Format(@"{0} {1} 0", i, HasFobNode(i) ? 2 : 1);
             WriteToXmlNode(clientContentItemXml, key, runtimegroupPropertiesNode);
             clientContentDocument.AddClientContentItem(clientContentItemXml);
         }
@@ -344,15 +344,26 @@ namespace Siemens.Welrator.Safety.Printing
         private void AddParametersForMainSafetyNode(IClientContentDocument clientContentDocument, int runtimeGroupNumber)
         {
             XmlWriter clientContentItemXmlMainSafety = clientContentDocument.CreateClientContentItem(GetContentItemId(@"MainSafetyNode_{0}", runtimeGroupNumber));
-            IPrintNode printNodeMainSafety = GetNode(string.Format(@"{0} 1", runtimeGroupNumber));
-            // "{i} 1 0" is the title element of the main safety node.
-            string addKey = string.Format(@"{0} 1 0", runtimeGroupNumber);
+            int nodeIndex = HasFobNode(runtimeGroupNumber) ? 1 : 0;
+            IPrintNode printNodeMainSafety = GetNode(string.Format(@"{0} {1}", runtimeGroupNumber, nodeIndex));
+            // The trailing "0" is the title element of the main safety node.
+            string addKey = string.Format(@"{0} {1} 0", runtimeGroupNumber, nodeIndex);
             WriteToXmlNode(clientContentItemXmlMainSafety, addKey, printNodeMainSafety);
             clientContentDocument.AddClientContentItem(clientContentItemXmlMainSafety);
         }
 
+        private bool HasFobNode(int runtimeGroupNumber)
+        {
+            return GetNode(string.Format(@"{0} 3", runtimeGroupNumber)) != null;
+        }
+
         private void AddParametersForFobNode(IClientContentDocument clientContentDocument, int runtimeGroupNumber)
         {
+            if (!HasFobNode(runtimeGroupNumber))
+            {
+                return;
+            }
+
             XmlWriter clientContentItemXmlFobNode = clientContentDocument.CreateClientContentItem(GetContentItemId(@"FobNode{0}", runtimeGroupNumber));
             IPrintNode printNodeFobNode = GetNode(string.Format(@"{0} 0", runtimeGroupNumber));
             // "{i} 0 0" is the title element of the FOB node.
@@ -465,8 +476,9 @@ namespace Siemens.Welrator.Safety.Printing
             // "ProcessingNode0".
             XmlWriter clientContentItemXmlPrePostProcessor = clientContentDocument.CreateClientContentItem(GetContentItemId(string.Format(@"{0}{1}", ProcessingNode, runtimeGroupNumber)));
             // Index 3 is the processing node only when all three earlier child nodes exist.
-            IPrintNode printNodePrePostProcessor = GetNode(string.Format(@"{0} 3", runtimeGroupNumber));
-            string addKey = string.Format(@"{0} 3 0", runtimeGroupNumber);
+            int nodeIndex = HasFobNode(runtimeGroupNumber) ? 3 : 2;
+            IPrintNode printNodePrePostProcessor = GetNode(string.Format(@"{0} {1}", runtimeGroupNumber, nodeIndex));
+            string addKey = string.Format(@"{0} {1} 0", runtimeGroupNumber, nodeIndex);
             WriteToXmlNode(clientContentItemXmlPrePostProcessor, addKey, printNodePrePostProcessor);
             clientContentDocument.AddClientContentItem(clientContentItemXmlPrePostProcessor);
         }
