@@ -33,10 +33,10 @@ namespace Siemens.Welrator.Safety.Printing
             ));
 
             List<IFailsafePrintDataRuntimegroup> fpdrs = fpde.Runtimegroups;
-            // Without runtime groups the method returns before the no-data note is added, so
-            // layout then falls back to key "1", which is not set here.
+            // Without runtime groups the no-data note is added as key "1" before returning.
             if (null == fpdrs)
             {
+                RootNode.Add(CreatePrintElementWithKey(Master.StandardDataUsage_NoDataPresent));
                 return;
             }
 
