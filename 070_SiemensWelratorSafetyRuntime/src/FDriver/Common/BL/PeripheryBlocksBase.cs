@@ -78,7 +78,7 @@ namespace Siemens.Welrator.Safety.Runtime.FDriver.Common.BL
       if (CanHaveUserDefinedIdbName && module.HasUserRelevantInstance &&
         !module.Module.StoredOriginalIdbName.Equals(module.UserRelevantInstance.Block.BlockName))
       {
-        result = module.Module.Idb.BlockName;
+        result = module.UserRelevantInstance.Block.BlockName;
       }
       return result;
     }
