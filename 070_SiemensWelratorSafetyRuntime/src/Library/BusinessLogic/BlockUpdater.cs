@@ -77,12 +77,12 @@ namespace Siemens.Welrator.Safety.Runtime.Library.BusinessLogic
 
     public void UpdateLoadableBinary()
     {
-      var cl = m_IecplBlock.LoadableBinary as ILoadableBinary;
-      // Blocks with no loadable binary of this type are skipped; the cast assumes any
-      // ILoadableBinary is a classic one.
+      var cl = m_IecplBlock.LoadableBinary as IClassicLoadableBinary;
+      // Blocks with no loadable binary of this type are skipped; only classic loadable
+      // binaries are recalculated.
       if (cl != null)
       {
-        ((IClassicLoadableBinary)cl).RecalculateChecksum(true);
+        cl.RecalculateChecksum(true);
       }
     }
   }
