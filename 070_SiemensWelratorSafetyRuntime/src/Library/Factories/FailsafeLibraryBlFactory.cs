@@ -239,10 +239,9 @@ namespace Siemens.Welrator.Safety.Runtime.Library.Factories
         private void CreateBlockCache()
         {
             m_BlocksCache = new BlocksCache<BlockInformationBase>();
-            // A cache only hears of safety version changes if it is added as a consumer before the
-            // validators are created, because CombineValidatorsWithValidationConsumers runs once,
-            // when the validators are first built. The cast requires the cache type to implement
-            // IBlockValidationConsumer.
+            // A cache added before the validators exist is subscribed when they are first built; one
+            // added afterwards is subscribed by AddBlockValidationConsumer. The cast requires the
+            // cache type to implement IBlockValidationConsumer.
             AddBlockValidationConsumer((IBlockValidationConsumer)m_BlocksCache);
         }
 
@@ -284,6 +283,13 @@ namespace Siemens.Welrator.Safety.Runtime.Library.Factories
                 m_BlockValidationConsumers = new List<IBlockValidationConsumer>();
             }
             m_BlockValidationConsumers.Add(consumer);
+            if (m_SafetyVersionValidators != null)
+            {
+                foreach (var validator in m_SafetyVersionValidators)
+                {
+                    validator.SafetyVersionChanged += consumer.NotifyOnSafetySystemVersionChanged;
+                }
+            }
         }
 
         /// <summary>
@@ -362,8 +368,8 @@ namespace Siemens.Welrator.Safety.Runtime.Library.Factories
                 m_SafetyVersionValidators =
                     CreateSafetySystemVersionValidators();
 
-                // This runs only on the first call, so consumers added afterwards are never
-                // subscribed.
+                // This runs only on the first call; consumers added afterwards are subscribed when
+                // they are added.
                 CombineValidatorsWithValidationConsumers();
             }
             return m_SafetyVersionValidators.FirstOrDefault(t => t.CanValidate(blockToValidate));
