@@ -130,13 +130,13 @@ namespace Siemens.Welrator.Safety.Runtime.Library.TypeLibrary
 
                 // The library display version is stored before the element version guid. For
                 // ESTOP1 "V1.3", the library is set to the definition's own "V1.7" and the element
-                // to the V1.6 guid. The element lookup in GetConfiguredElementDisplayVersion is
+                // to the V1.5 guid. The element lookup in GetConfiguredElementDisplayVersion is
                 // resolved against this library version. The last argument forces the store.
                 this.m_LibraryVersionService.StoreLibDisplayVersionForLibGuid(cpuCore, currentConfiguredUnsupportedVersion.LibraryDefinition.Guid, currentConfiguredUnsupportedVersion.LibraryDefinition.Version, true);
                 // The element is switched to the version guid from
                 // s_SupportedVersionGuidMapForConvert, not to a list from
                 // s_AllAvailableSupportedVersionGuidMap. For example, ESTOP1 V1.2 to V1.4 all
-                // become V1.6.
+                // become V1.5.
                 this.m_LibraryVersionService.StoreElementVersionGuidForTypeGuid(cpuCore, currentConfiguredUnsupportedVersion.TypeVersionDefinition.TypeGuid, supportedVersionGuid, true);
             }
         }
@@ -431,8 +431,8 @@ namespace Siemens.Welrator.Safety.Runtime.Library.TypeLibrary
         private static readonly LibraryTypeDefinition s_ESTOP1_V1_4 = new LibraryTypeDefinition(Estop1_DisplayName, s_F_Safety_Library_V1_7, Guid.Parse("FC358FFA-6910-4185-BC77-A65012B825FB"), Guid.Parse("65103EBD-4016-4373-BAB0-C6861B11418F"), "V1.4");
         internal static readonly LibraryTypeDefinition s_ESTOP1_V1_5 = new LibraryTypeDefinition(Estop1_DisplayName, s_F_Safety_Library_V1_7, Guid.Parse("FC358FFA-6910-4185-BC77-A65012B825FB"), Guid.Parse("B462D525-15D4-4611-92C9-E378AAE8E44E"), "V1.5");
         /// <summary>
-        /// ESTOP1 V1.6 moves to library V1.8, while V1.2 to V1.5 are in library V1.7. This is the
-        /// conversion target for every unsupported ESTOP1 version.
+        /// ESTOP1 V1.6 moves to library V1.8, while V1.2 to V1.5 are in library V1.7. Unsupported
+        /// ESTOP1 versions are converted to V1.5, which stays in library V1.7.
         /// </summary>
         internal static readonly LibraryTypeDefinition s_ESTOP1_V1_6 = new LibraryTypeDefinition(Estop1_DisplayName, s_F_Safety_Library_V1_8, Guid.Parse("FC358FFA-6910-4185-BC77-A65012B825FB"), Guid.Parse("A2942BE1-1DCE-4FEC-B04C-51B324A91EFF"), "V1.6");
 
@@ -694,9 +694,9 @@ namespace Siemens.Welrator.Safety.Runtime.Library.TypeLibrary
             {s_ACK_OP_V1_2, s_ACK_OP_V1_3.TypeVersionDefinition.VersionDefinition.Guid},
             {s_ACK_GL_V1_1, s_ACK_GL_V1_3.TypeVersionDefinition.VersionDefinition.Guid},
             {s_ACK_GL_V1_2, s_ACK_GL_V1_3.TypeVersionDefinition.VersionDefinition.Guid},
-            {s_ESTOP1_V1_2, s_ESTOP1_V1_6.TypeVersionDefinition.VersionDefinition.Guid},
-            {s_ESTOP1_V1_3, s_ESTOP1_V1_6.TypeVersionDefinition.VersionDefinition.Guid},
-            {s_ESTOP1_V1_4, s_ESTOP1_V1_6.TypeVersionDefinition.VersionDefinition.Guid},
+            {s_ESTOP1_V1_2, s_ESTOP1_V1_5.TypeVersionDefinition.VersionDefinition.Guid},
+            {s_ESTOP1_V1_3, s_ESTOP1_V1_5.TypeVersionDefinition.VersionDefinition.Guid},
+            {s_ESTOP1_V1_4, s_ESTOP1_V1_5.TypeVersionDefinition.VersionDefinition.Guid},
             {s_EV1oo2DI_V1_1, s_EV1oo2DI_V1_3.TypeVersionDefinition.VersionDefinition.Guid},
             {s_EV1oo2DI_V1_2, s_EV1oo2DI_V1_3.TypeVersionDefinition.VersionDefinition.Guid},
             {s_FDBACK_V1_2, s_FDBACK_V1_5.TypeVersionDefinition.VersionDefinition.Guid},
