@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Safety.Security
     /// <returns>The characters of the password, one byte each.</returns>
     public virtual byte[] ToByteArray()
     {
-      int length = this.m_Password.Length;
+      int length = this.m_Password == null ? 0 : this.m_Password.Length;
       byte[] numArray = new byte[length];
       for (int index = 0; index < length; ++index)
         numArray[index] = (byte) this.m_Password[index];
