@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Safety.Telemetry.EventSource.Download
 		/// No Event attribute here: the self-describing Write call names the event by string, so
 		/// nested objects and sequences can be logged without a manifest entry.
 		/// </summary>
+		[NonEvent]
 		public void OpcUaConfigurationChangedV2(string product, string projectId, OpcUaPlcInformation opcUaPlc, IEnumerable<RuntimegroupInformation> runtimegroups, IEnumerable<OpcUaProviderInformation> opcUaProviders, IEnumerable<OpcUaConsumerInformation> opcUaConsumers)
 		{
 			// The check comes before the payload is built, so the LINQ projections are never
