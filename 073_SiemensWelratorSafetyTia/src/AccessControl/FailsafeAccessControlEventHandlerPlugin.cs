@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl
         public void SubscribeObjectsChanged(EventHandler<IFailsafeObjectChangedEventArgs> eventHandler)
         {
             // should be called on UI thread - never mind
-            m_RequestedSubscriptions.Add(eventHandler, true);
+            m_RequestedSubscriptions[eventHandler] = true;
             // Applied at once unless an event is being handled; in that case it is applied when
             // handling ends.
             DoSubscriptionRequests();
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl
         public void UnsubscribeObjectsChanged(EventHandler<IFailsafeObjectChangedEventArgs> eventHandler)
         {
             // should be called on UI thread - never mind
-            m_RequestedSubscriptions.Add(eventHandler, false);
+            m_RequestedSubscriptions[eventHandler] = false;
             DoSubscriptionRequests();
         }
 
@@ -356,10 +356,16 @@ namespace Siemens.Welrator.Safety.Tia.AccessControl
                 // them while its handler runs, and they are cleared again right after.
                 AssignOrphanIdsToCpuProvider(orphandObjectIds);
 
-                (deletedFailsafeObjects.Concat(createdFailsafeObjects)).ForEach(DispatchObjectChange);
-                // This runs only after every dispatch, so orphan ids from one batch never carry
-                // over into the next.
-                m_CpuProviderMap.ForEach(cpuProvider => cpuProvider.ClearOrphanedObjectIds());
+                try
+                {
+                    (deletedFailsafeObjects.Concat(createdFailsafeObjects)).ForEach(DispatchObjectChange);
+                }
+                finally
+                {
+                    // This runs after dispatch, even when a handler throws, so orphan ids from one
+                    // batch never carry over into the next.
+                    m_CpuProviderMap.ForEach(cpuProvider => cpuProvider.ClearOrphanedObjectIds());
+                }
             }
             finally
             {
