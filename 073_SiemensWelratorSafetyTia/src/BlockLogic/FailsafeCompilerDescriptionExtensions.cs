@@ -388,10 +388,10 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic
                     m_FobDeleteSet.Remove(coreObject.Id);
                 }
 
-                // The information message is logged for every unlinked cycle block deleted, even
-                // one not recorded before deletion.
+                // When a default feedback context exists, the information message is logged for
+                // every unlinked cycle block deleted, even one not recorded before deletion.
                 var messageParameters = new Siemens.Automation.CommonServices.MessageCellParameters(null, deletedFobName);
-                Resolve<Siemens.Automation.CommonServices.IFeedbackService>().DefaultContext.Log(
+                Resolve<Siemens.Automation.CommonServices.IFeedbackService>().DefaultContext?.Log(
                     "FeedbackSafetyTia", "S7FGS_INFO_FOB_AFTER_DELETION", 
                     Siemens.Automation.CommonServices.DisplayStrategy.NativeNotification, 
                     messageParameters);
