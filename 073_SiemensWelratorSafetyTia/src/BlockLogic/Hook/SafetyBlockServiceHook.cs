@@ -15,7 +15,7 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.Hook
 	internal sealed class SafetyBlockServiceHook : ProgrammingLogic, IClipboardSource, IBusinessLogicObject
 	{
 		private IOfflineBlockBase m_OfflineBlock;
-		private readonly IClipboardSource m_ClipboardSource;
+		private IClipboardSource m_ClipboardSource;
 
 		public SafetyBlockServiceHook(
 			IOfflineBlockBase block,
@@ -63,7 +63,11 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.Hook
 		{
 			get => m_OfflineBlock.ExtractEncapsulatedCoreObject();
 			// Setting the core object replaces the held block with a fresh IFBlock wrapper.
-			set => m_OfflineBlock = FailsafeObjectFactory.Create<IFBlock>(value);
+			set
+			{
+				m_OfflineBlock = FailsafeObjectFactory.Create<IFBlock>(value);
+				m_ClipboardSource = (IClipboardSource)value;
+			}
 		}
 
 		public object GetService(Type serviceType)
