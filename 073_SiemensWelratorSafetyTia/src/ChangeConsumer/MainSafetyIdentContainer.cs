@@ -139,6 +139,7 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
                     // The counts are lowered before MarkAsMainSafety(false) runs, because
                     // MarkCallers asks CanRemoveMarkFor and would otherwise see the old count.
                     CallerBlockRefCount.DecrementRefCountFor( callerBlock.Id ); // decrement the reference count for each caller
+                    UnsubscribeCallerDeletedEvent( callerBlock.Id );
                 }
 
                 // Should only be done outside of undo redo operations
@@ -325,16 +326,14 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
 
                 foreach (var caller in m_MainSafetyCallersCollection)
                 {
-                    // A caller that appears several times in the usage list is added to the set
-                    // and subscribed for deletion only once. Its reference count is still raised
-                    // for each entry.
+                    // A caller that appears several times in the usage list is added to the set,
+                    // subscribed for deletion and counted only once.
                     if (!IdentParentBlockMap.Contains( caller ))
                     {
                         IdentParentBlockMap.Add( caller );
                         SubscribeCallerDeletedEvent( caller );
+                        CallerBlockRefCount.IncrementRefCountFor( caller.Id ); // increment the reference count for each caller
                     }
-
-                    CallerBlockRefCount.IncrementRefCountFor( caller.Id ); // increment the reference count for each caller
 
                     // Subscribers are informed only when at least one caller was found. An empty
                     // usage list raises no event.
