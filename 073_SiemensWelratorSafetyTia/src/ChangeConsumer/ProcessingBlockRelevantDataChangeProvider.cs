@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
         private IFRuntimegroupMainBlocks FRuntimegroupMainBlocks => m_FRuntimegroup.MainBlocks;
         private ICodeBlockBase? m_PreProcessorBlock;
         private ICodeBlockBase? m_PostProcessorBlock;
-        private RecreationWithSameNameChecker? m_RecreationWithSameNameChecker;
+        private readonly List<RecreationWithSameNameChecker?> m_RecreationWithSameNameCheckers = new List<RecreationWithSameNameChecker?>();
         private NotificationId? m_PostProcessorBlockNameNotificationId;
         private NotificationId? m_PreProcessorBlockNameNotificationId;
         private NotificationId? m_RuntimeGroupNotificationId;
@@ -254,8 +254,9 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
 
                 if (currentLinkedBlock != null)
                 {
-                    // A checker that is already pending is overwritten without being disposed.
-                    m_RecreationWithSameNameChecker = CreateRecreationWithSameNameChecker(currentLinkedBlock, blockWithSameCreatedWithinSameCommand);
+                    // A checker already pending for the other block in this command is kept beside
+                    // this one.
+                    m_RecreationWithSameNameCheckers.Add(CreateRecreationWithSameNameChecker(currentLinkedBlock, blockWithSameCreatedWithinSameCommand));
                     // The Executed handler ends the wait when the current command finishes, so
                     // only a recreation within the same command re-links.
                     m_CommandProcessor.Executed += CommandProcessorOnExecuted;
@@ -306,8 +307,8 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
 
         private void CommandProcessorOnExecuted(object? sender, CommandCancelEventArgs commandCancelEventArgs)
         {
-            m_RecreationWithSameNameChecker?.Dispose();
-            m_RecreationWithSameNameChecker = null;
+            m_RecreationWithSameNameCheckers.ForEach(checker => checker?.Dispose());
+            m_RecreationWithSameNameCheckers.Clear();
             // Unhooks itself, so only one command end is handled for each deletion.
             m_CommandProcessor.Executed -= CommandProcessorOnExecuted;
         }
