@@ -233,7 +233,7 @@ namespace Siemens.Welrator.Safety.Tia.ChangeConsumer
             // The destination must be present and not in the middle of being deleted before it
             // becomes the new main safety block. Removed links are ignored, so an existing
             // container is left as it is.
-            if (link.IsAdded && link.LinkDestination != null && !link.LinkDestination.IsDeleting && !link.LinkDestination.IsDeleting)
+            if (link.IsAdded && link.LinkDestination != null && !link.LinkDestination.IsDeleting && !link.LinkDestination.IsDeleted)
             {
                 // The container is created lazily, on the first added link, for groups that had no
                 // main safety block when they were initialised. It is passed by ref so that the
