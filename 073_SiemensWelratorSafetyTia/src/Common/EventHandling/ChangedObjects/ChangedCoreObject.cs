@@ -17,9 +17,9 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling.ChangedObjects
     /// A deleted object may no longer return its name or type, so the stored id string stands in
     /// for both.
     /// </summary>
-    public override string Description => !this.RawObject.IsDeleted ? string.Format("({0})-{1}", (object) this.RawObject.GetType(), (object) this.RawObject.GetName()) : this.Id ?? "";
+    public override string Description => this.RawObject != null && !this.RawObject.IsDeleted ? string.Format("({0})-{1}", (object) this.RawObject.GetType(), (object) this.RawObject.GetName()) : this.Id ?? "";
 
-    public override string Name => !this.RawObject.IsDeleted ? this.RawObject.GetName() : this.Id ?? "";
+    public override string Name => this.RawObject != null && !this.RawObject.IsDeleted ? this.RawObject.GetName() : this.Id ?? "";
 
     public override ChangedObjectType ObjectType => ChangedObjectType.CoreObject;
   }
