@@ -161,6 +161,11 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
                 eventSourcePlugin.Deactivate(); // for sure this action should be done before event manager is unsubscribed by manager
                 eventSourcePlugin.ObjectChanged -= this.OnEventSourcePluginObjectsChanged;
                 this.m_EventSourcePlugins.Remove(eventSourcePlugin.UniqueIdentifier);
+                if (eventSourcePlugin is IDlc dlc && this.m_Subscriptions.TryGetValue(dlc, out var dlcEventHandler))
+                {
+                    dlc.WorkingContext.ServiceRemovedEvent -= dlcEventHandler;
+                    this.m_Subscriptions.Remove(dlc);
+                }
             }
         }
 
@@ -206,14 +211,19 @@ namespace Siemens.Welrator.Safety.Tia.Common.EventHandling
         private void OnEventSourcePluginObjectsChanged(object sender, IFailsafeObjectChangedHandable failsafeObjectChangedHandable)
         {
             m_EventHandlerPluginsIsBeingReadInForeach = true;
-            // Each handler is visited in OrderIndex order through the event object's
-            // AcceptHandler.
-            foreach (var eventPlugin in this.m_EventHandlerPlugins.Values)
+            try
             {
-                failsafeObjectChangedHandable.AcceptHandler(eventPlugin);
+                // Each handler is visited in OrderIndex order through the event object's
+                // AcceptHandler.
+                foreach (var eventPlugin in this.m_EventHandlerPlugins.Values)
+                {
+                    failsafeObjectChangedHandable.AcceptHandler(eventPlugin);
+                }
             }
-
-            m_EventHandlerPluginsIsBeingReadInForeach = false;
+            finally
+            {
+                m_EventHandlerPluginsIsBeingReadInForeach = false;
+            }
 
             // Queued changes are replayed in request order after the flag is cleared, so they
             // apply directly instead of being queued again.
