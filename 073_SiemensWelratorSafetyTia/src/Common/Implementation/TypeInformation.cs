@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.Tia.Common.Implementation
     /// Also false when VersionInfo is not an VelvoTroVersionInfoAllPlcs, because the cast then gives
     /// null.
     /// </summary>
-    public bool HasFirmwareVersion => ((VelvoTroVersionInfoAllPlcs)m_TargetInfoContainer.VersionInfo)?.FwVersion != null;
+    public bool HasFirmwareVersion => (m_TargetInfoContainer.VersionInfo as VelvoTroVersionInfoAllPlcs)?.FwVersion != null;
 
     public PlcScope PlcType => m_TargetInfoContainer.PlcScope;
 
