@@ -133,9 +133,10 @@ namespace Siemens.Welrator.Safety.Tia.CompileInterface
         /// <returns>Indicator whether the compile interfaceMember with specified name exists.</returns>
         public bool HasCompileInterfaceMember(string name)
         {
-            // GetChildByNameOrDefault does the dispose check; unlike GetCompileInterfaceMember,
-            // prefixed coded names are not tried here.
-            return GetChildByNameOrDefault(name) != null;
+            // GetChildByNameOrDefault does the dispose check; like GetCompileInterfaceMember,
+            // prefixed coded names are also tried here.
+            return GetChildByNameOrDefault(name) != null
+                || m_CodedVariableConventions.GetPrefixedCodedCompileInterfaceMember(Children, name) != null;
         }
 
         /// <summary>
