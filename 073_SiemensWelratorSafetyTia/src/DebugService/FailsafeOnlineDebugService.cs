@@ -1027,8 +1027,7 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
         private void RegisterSafetyModeChanged()
         {
             // The flag prevents adding the handler twice. If the service is null, nothing is
-            // registered, but the synchronous read in TryRefreshSafetyModeState still dereferences
-            // it.
+            // registered, and TryRefreshSafetyModeState skips the synchronous read.
             if (m_SafetyModeChangedRegistered == false && SafetyModeService != null)
             {
                 SafetyModeService.SafetyModeChangedEvent += SaftyModeChanged;
@@ -1058,7 +1057,7 @@ namespace Siemens.Welrator.Safety.Tia.DebugService
         /// </returns>
         private SafetyModeState TryRefreshSafetyModeState()
         {
-            if (m_SafetyModeStateHasToBeRefreshed)
+            if (m_SafetyModeStateHasToBeRefreshed && SafetyModeService != null)
             {
                 RegisterSafetyModeChanged();
                 // The state is read after registering, so a change that arrives during the read is
