@@ -54,8 +54,8 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier
         /// <returns>Classification result.</returns>
         public override ClassifierResult IsInDomain(ICoreObject subject)
         {
-            // Declared outside the try so the cleanup call after the catch can reach it.
-            IFailsafeOnlineService fOnlineService;
+            // Declared outside the try so the cleanup call in the finally block can reach it.
+            IFailsafeOnlineService fOnlineService = null;
             try
             {
                 fOnlineService = m_FOnlineService.GetOrCreateFailsafeOnlineService(subject);
@@ -85,9 +85,11 @@ namespace Siemens.Welrator.Safety.Tia.FClassifier.InternalClassifier
                 // result instead of a guess.
                 return ClassifierResult.TriggersStackDump;
             }
-            // Temporary connections are closed only on the negative path; the early returns above
-            // leave them open.
-            fOnlineService.CloseTemporaryConnections();
+            finally
+            {
+                // Temporary connections are closed on every path once the service exists.
+                fOnlineService?.CloseTemporaryConnections();
+            }
             return ClassifierResult.DoesNotHaveProperty;
         }
 
