@@ -104,6 +104,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Cache
                 return;
             }
 
+            m_TransactionLocallyDeletedObjects.Remove(id);
             DisposeAndUnregister(id);
             m_Cache.Remove(id);
         }
