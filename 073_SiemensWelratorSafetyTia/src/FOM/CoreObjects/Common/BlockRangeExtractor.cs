@@ -233,12 +233,15 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Common
         }
 
         /// <summary>
-        /// The parse result is ignored. A value too large for int, such as "99999999999", silently
-        /// becomes 0.
+        /// A value too large for int, such as "99999999999", is rejected as an invalid range
+        /// format.
         /// </summary>
         private int ConvertValue(string value)
         {
-            int.TryParse(value.Trim(), out var intValue);
+            if (!int.TryParse(value.Trim(), out var intValue))
+            {
+                throw new InvalidRangeFormatException(value);
+            }
             return intValue;
         }
 
