@@ -18,10 +18,10 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
             if (disposing)
             {
-                // Allows a later read to subscribe again.
-                m_RegisteredOnInterfaceModified = false;
                 if (Block != null)
                     Block.InterfaceModifiedChanged -= new TimestampChanged(Block_InterfaceModifiedChanged);
+                // Allows a later read to subscribe again.
+                m_RegisteredOnInterfaceModified = false;
             }
             m_Disposed = true;
         }
@@ -44,7 +44,22 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
                 // Re-resolve the block from the stored core object when the cached block no longer
                 // reports a core object, so later calls reach the current block logic.
                 if ((m_Block as IBusinessLogicObject)?.CoreObject == null)
-                    m_Block = (m_CoreObject as IBusinessLogicConnector).GetBusinessLogic("PlcLanguages.BlockLogic.BlockService") as IBlock;
+                {
+                    IBlock resolved = (m_CoreObject as IBusinessLogicConnector).GetBusinessLogic("PlcLanguages.BlockLogic.BlockService") as IBlock;
+                    if (resolved != m_Block)
+                    {
+                        // Move the interface handler to the resolved block and drop the cached value.
+                        if (m_RegisteredOnInterfaceModified)
+                        {
+                            if (m_Block != null)
+                                m_Block.InterfaceModifiedChanged -= new TimestampChanged(Block_InterfaceModifiedChanged);
+                            if (resolved != null)
+                                resolved.InterfaceModifiedChanged += new TimestampChanged(Block_InterfaceModifiedChanged);
+                        }
+                        m_InterfaceModificationTime = null;
+                    }
+                    m_Block = resolved;
+                }
 
                 return m_Block;
             }
@@ -95,6 +110,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             {
                 // The value is loaded lazily and kept until the block reports an interface change
                 // or a new value is set.
+                IBlock block = Block;
                 if (m_InterfaceModificationTime == null)
                 {
                     // Subscribe only once, on the first read, so repeated reads don't add
@@ -102,9 +118,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
                     if (!m_RegisteredOnInterfaceModified)
                     {
                         m_RegisteredOnInterfaceModified = true;
-                        Block.InterfaceModifiedChanged += new TimestampChanged(Block_InterfaceModifiedChanged);
+                        block.InterfaceModifiedChanged += new TimestampChanged(Block_InterfaceModifiedChanged);
                     }
-                    m_InterfaceModificationTime = Block.TimeStamps.InterfaceModified;
+                    m_InterfaceModificationTime = block.TimeStamps.InterfaceModified;
                 }
                 return (DateTime)m_InterfaceModificationTime;
             }
