@@ -49,18 +49,18 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         /// </summary>
         protected void ThrowSetArgumentException(string control)
         {
-            throw new ArgumentException($"The {control}{m_ControlPostFix} is null on {m_ControlPostFix}");
+            throw new ArgumentException($"The {control}{m_ControlPostFix} is null on {m_ContainerName}");
         }
 
         protected void ThrowSetException(IFObject value, string control)
         {
-            throw new InvalidOperationException($"It is not allowed to set {value.Name} as {control}{m_ContainerName} on {m_ContainerName}");
+            throw new InvalidOperationException($"It is not allowed to set {value.Name} as {control}{m_ControlPostFix} on {m_ContainerName}");
         }
 
         protected ControlBlocksBase(string containerName, string controlPostFix)
         {
-            m_ControlPostFix = containerName ?? throw new ArgumentNullException(nameof(containerName));
-            m_ContainerName = controlPostFix ?? throw new ArgumentNullException(nameof(controlPostFix));
+            m_ContainerName = containerName ?? throw new ArgumentNullException(nameof(containerName));
+            m_ControlPostFix = controlPostFix ?? throw new ArgumentNullException(nameof(controlPostFix));
         }
 
         /// <summary>
