@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             }
 
             if (other == null) throw new ArgumentNullException("other");
-            return CodeBlock.Equals(other.CodeBlock);
+            return other.HasCodeBlock && CodeBlock.Equals(other.CodeBlock);
         }
 
         /// <summary>
