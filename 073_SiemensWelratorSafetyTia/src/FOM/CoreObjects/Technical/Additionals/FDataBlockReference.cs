@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         return false;
       if (other == null)
         throw new ArgumentNullException(nameof (other));
-      return DataBlock.Equals((IFObject) other.DataBlock);
+      return other.HasDataBlock && DataBlock.Equals((IFObject) other.DataBlock);
     }
 
     protected override int GetHashCodeInternal()
