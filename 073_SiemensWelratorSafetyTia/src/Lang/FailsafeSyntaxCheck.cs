@@ -433,7 +433,7 @@ namespace Siemens.Welrator.Safety.Tia.Lang
 
         bool ISyntaxCheck.InitValue(string valueString, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass expectedType, out IInitInfo initValue, bool isgnoreTypeQualifier)
         {
-            return ((ISyntaxCheck)SyntaxCheck).InitValue(valueString, expectedType, out initValue, false);
+            return ((ISyntaxCheck)SyntaxCheck).InitValue(valueString, expectedType, out initValue, isgnoreTypeQualifier);
         }
 
         int ISyntaxCheck.InsertOperand(ICoreObject coreObject, int uId, IIdentification identification, out IMessageCell messageCell)
