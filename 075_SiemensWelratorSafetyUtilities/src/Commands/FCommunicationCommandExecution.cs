@@ -40,11 +40,6 @@ namespace Siemens.Welrator.Safety.Utilities.Commands
                 throw new ArgumentNullException(nameof(fCpu));
             }
 
-            if (udt == null)
-            {
-                throw new ArgumentNullException(nameof(udt));
-            }
-
             // The arguments are looked up by key, so each key string must match what the command
             // expects. The UDT is passed by name, not as an object.
             ICommand createCommand = commandProcessor.CreateCommand("S7FP.CreateCommunication");
@@ -52,7 +47,7 @@ namespace Siemens.Welrator.Safety.Utilities.Commands
             createCommand.Arguments["CommunicationName"] = name;
             createCommand.Arguments["CommunicationDirection"] = direction;
             createCommand.Arguments["CommunicationTimeout"] = timeout;
-            createCommand.Arguments["CommunicationUdtName"] = udt.Name;
+            createCommand.Arguments["CommunicationUdtName"] = udt?.Name;
             // A fresh Guid is generated on every call, so two creations with the same name and UDT
             // still get distinct identifiers.
             createCommand.Arguments["CommunicationGuid"] = Guid.NewGuid();
