@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             // An element with no element signature shows 0.
             string sigValue = signature != null ? signature.SignatureValue.ToString() : "0";
             m_Writer.Write("{{rank=same;\"{0}\";", m_FEGroups[feGroupType]);
-            m_Writer.Write("node_{0}", visObject.Name);
+            m_Writer.Write("\"node_{0}\"", visObject.Name);
             m_Writer.Write(
                            "[shape=record, label=\"<sig> Sig|");
             m_Writer.Write("{{<p>{0}|{{{1} | Pos:{2}}}|",
@@ -398,7 +398,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             IFSignatureProvider signature = visObject.GetFElementFSignature(FSignatureType.ElementSignature);
             string sigValue = signature != null ? signature.SignatureValue.ToString() : "0";
             sb.AppendFormat("{{rank=same;\"{0}\";", m_FEGroups[feGroupType]);
-            sb.AppendFormat("node_{0}", visObject.Name);
+            sb.AppendFormat("\"node_{0}\"", visObject.Name);
             sb.Append("[shape=record, label=\"<sig> Sig|");
             sb.AppendFormat("{{<p>{0}|{{{1} | Pos:{2}}}|",
                            visObject.FEType.ToString(), visObject.Name, visObject.PositionID);
@@ -415,7 +415,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         {
             string sourceElement = "node_" + visObject.ParentElement.Name;
             string targetElement = "node_" + visObject.Name;
-            m_SbRelations.AppendFormat("{0}:c -> {1}:p [arrowhead=inv,color=black];",
+            m_SbRelations.AppendFormat("\"{0}\":c -> \"{1}\":p [arrowhead=inv,color=black];",
                                        sourceElement, targetElement);
             m_SbRelations.AppendLine();
         }
@@ -426,7 +426,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             string fromElement = "node_" + parentElement.Name;
             // Note the direction: the edge runs from the target's Imp port to the source's Imp
             // port.
-            m_SbRelations.AppendFormat("{0}:im -> {1}:im [arrowhead=normal,color={2}] ;",
+            m_SbRelations.AppendFormat("\"{0}\":im -> \"{1}\":im [arrowhead=normal,color={2}] ;",
                                        targetElement, fromElement, GetEdgeColor(refType));
             m_SbRelations.AppendLine();
         }
@@ -435,7 +435,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
         {
             string fromElement = "node_" + sourceElement.Name;
             string targetElement = "node_" + targetElementName;
-            m_SbRelations.AppendFormat("{0}:sig -> {1}:im [arrowhead=normal,color={2}];",
+            m_SbRelations.AppendFormat("\"{0}\":sig -> \"{1}\":im [arrowhead=normal,color={2}];",
                                        fromElement, targetElement, GetEdgeColor(refType));
             m_SbRelations.AppendLine();
         }
@@ -445,7 +445,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             
             string fromElement = "node_" + refElementName; 
             string targetElement = "node_" + targetElementName;
-            m_SbRelations.AppendFormat("{0}:sig -> {1}:im [arrowhead=normal,color={2}];",
+            m_SbRelations.AppendFormat("\"{0}\":sig -> \"{1}\":im [arrowhead=normal,color={2}];",
                                       fromElement, targetElement, GetEdgeColor(FReferenceType.Ref2GlobalRef));
             m_SbRelations.AppendLine();
         }
@@ -457,7 +457,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             string targetElement = "node_" + dependency.ElementName;
             // Part dependencies are always drawn green, which is also the colour of Ref2Signature
             // edges.
-            m_SbRelations.AppendFormat("{0}:sig -> {1}:sig [arrowhead=normal,color={2}];",
+            m_SbRelations.AppendFormat("\"{0}\":sig -> \"{1}\":sig [arrowhead=normal,color={2}];",
                                        fromElement, targetElement, "green");
             m_SbRelations.AppendLine();
         }
