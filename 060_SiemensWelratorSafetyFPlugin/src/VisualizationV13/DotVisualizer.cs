@@ -93,9 +93,8 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             // First of all, print "Global References":
             runtimegroupFeTree.GlobalReferences.Visualize(this);
 
-            // The name is written without quotes, so a name with spaces or punctuation yields an
-            // invalid cluster identifier.
-            m_Writer.WriteLine(@"subgraph cluster_{0} {{", runtimegroupFeTree.Runtimegroup.Name);
+            // The cluster id is quoted, so names with spaces or punctuation stay valid dot.
+            m_Writer.WriteLine(@"subgraph ""cluster_{0}"" {{", runtimegroupFeTree.Runtimegroup.Name);
             m_Writer.WriteLine(@"node [shape=record];");
 
             foreach (IFobFunctionalElement sfe in runtimegroupFeTree)
@@ -111,7 +110,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             if (visObject == null)
                 throw new ArgumentNullException(@"visObject");
 
-            m_Writer.WriteLine(@"subgraph cluster_{0} {{", visObject.Name);
+            m_Writer.WriteLine(@"subgraph ""cluster_{0}"" {{", visObject.Name);
             m_Writer.WriteLine(@"node [shape=record];");
 
             foreach (IBlockFunctionalElement block in visObject)
@@ -133,7 +132,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 
             m_FEStack.Push(visObject);
 
-            m_Writer.WriteLine(@"subgraph cluster_{0} {{", visObject.Name);
+            m_Writer.WriteLine(@"subgraph ""cluster_{0}"" {{", visObject.Name);
             m_Writer.WriteLine(@"node [shape=record];");
             
             // Buffers are recreated for every code block, so nested elements write only into the
@@ -344,7 +343,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string signatureString = fSignatureProvider == null ? @"0" : fSignatureProvider.SignatureValue.ToString();
 
             m_Writer.Write(@"{{rank=same;""{0}"";", this.m_FEGroups[feGroupType]);
-            m_Writer.Write(@"node_{0}", visObject.Name);
+            m_Writer.Write(@"""node_{0}""", visObject.Name);
             m_Writer.Write(@"[shape=record, label=""<sig> Sig|");
             // Doubled braces are literal record-field braces in the DOT label and are not format
             // placeholders; the ports p, c, sig and im named here are the targets of the edge
@@ -368,7 +367,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string signatureString = fSignatureProvider == null ? @"0" : fSignatureProvider.SignatureValue.ToString();
 
             sb.AppendFormat(@"{{rank=same;""{0}"";", this.m_FEGroups[feGroupType]);
-            sb.AppendFormat(@"node_{0}", visObject.Name);
+            sb.AppendFormat(@"""node_{0}""", visObject.Name);
             sb.Append(@"[shape=record, label=""<sig> Sig|");
             sb.AppendFormat(@"{{<p>{0}|{{{1} | Pos:{2}}}|", visObject.FEType, visObject.Name, visObject.PositionID);
             sb.AppendFormat(@"{{<c>{0}}}}} |", signatureString);
@@ -389,7 +388,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string targetName = @"node_" + visObject.Name;
 
             this.m_SbRelations.AppendFormat(
-                                            @"{0}:c -> {1}:p [arrowhead=inv,color=black];",
+                                            @"""{0}"":c -> ""{1}"":p [arrowhead=inv,color=black];",
                                             parentName,
                                             targetName);
             this.m_SbRelations.AppendLine();
@@ -403,7 +402,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string targetName = @"node_" + parentElement.Name;
 
             this.m_SbRelations.AppendFormat(
-                                            "{0}:im -> {1}:im [arrowhead=normal,color={2}] ;",
+                                            "\"{0}\":im -> \"{1}\":im [arrowhead=normal,color={2}] ;",
                                             parentName,
                                             targetName,
                                             DotVisualizer.GetEdgeColor(refType));
@@ -416,7 +415,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string targetName = @"node_" + targetElementName;
 
             this.m_SbRelations.AppendFormat(
-                                            @"{0}:sig -> {1}:im [arrowhead=normal,color={2}];",
+                                            @"""{0}"":sig -> ""{1}"":im [arrowhead=normal,color={2}];",
                                             parentName,
                                             targetName,
                                             DotVisualizer.GetEdgeColor(refType));
@@ -430,7 +429,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
 
             // The target port "im" is the one declared in node labels.
             this.m_SbRelations.AppendFormat(
-                                            @"{0}:sig -> {1}:im [arrowhead=normal,color={2}];",
+                                            @"""{0}"":sig -> ""{1}"":im [arrowhead=normal,color={2}];",
                                             parentName,
                                             targetName,
                                             DotVisualizer.GetEdgeColor(FReferenceType.Include));
@@ -443,7 +442,7 @@ namespace Siemens.Welrator.Safety.FPlugin.VisualizationV13
             string targetName = @"node_" + dependency.ElementName;
 
             this.m_SbRelations.AppendFormat(
-                                            @"{0}:sig -> {1}:sig [arrowhead=normal,color={2}];",
+                                            @"""{0}"":sig -> ""{1}"":sig [arrowhead=normal,color={2}];",
                                             parentName,
                                             targetName,
                                             @"green");
