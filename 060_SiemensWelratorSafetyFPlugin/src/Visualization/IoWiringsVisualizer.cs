@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.FPlugin.Visualization
             WriteStartIndents(level);
             // The opening parenthesis is left unclosed so that the signature values written by the
             // container visit stay on the group line; line 61 closes it.
-            m_Writer.Write("Group '{0}' ({1})", visObject.Name, visObject.Order.ToString());
+            m_Writer.Write("Group '{0}' ({1}", visObject.Name, visObject.Order.ToString());
             m_CurrentGroupIsOrdered = visObject.Order == FSignatureOrderAlgorithm.OrderVariant;
 
             // Signatures are passed the group's own level, but each one writes only " [value]"
