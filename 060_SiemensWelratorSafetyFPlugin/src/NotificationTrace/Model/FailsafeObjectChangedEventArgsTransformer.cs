@@ -56,7 +56,7 @@ namespace Siemens.Welrator.Safety.FPlugin.NotificationTrace.Model
         {
             return new NotificationTraceGenericChangeEntry(
                 GetNotificationTransactionType(failsafeObjectChangedEventArgs),
-                failsafeObjectChangedEventArgs.CausingObject.Id,
+                failsafeObjectChangedEventArgs.CausingObject?.Id ?? default,
                 GetObjectDescription(failsafeObjectChangedEventArgs),
                 genericChange.ChangedCategory,
                 genericChange.DescriptionText,
