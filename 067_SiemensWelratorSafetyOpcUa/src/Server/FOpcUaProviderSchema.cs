@@ -62,11 +62,10 @@ namespace Siemens.Welrator.Safety.OpcUa.Server
         /// </returns>
         private bool TryCreateLibBlock(out IFLibraryBlock libraryBlock)
         {
-            // Block and BlockInterface are null-checked here, but GetChildByName is not. If the
-            // F_OPC_UA_PROVIDER member is absent, TypeData is read on whatever GetChildByName
-            // returns.
+            // Block, BlockInterface and the F_OPC_UA_PROVIDER member are null-checked here, so a
+            // missing member gives a null coreObject.
             ICoreObject coreObject = this.Block?.BlockInterface
-                ?.GetChildByName("F_OPC_UA_PROVIDER").TypeData.GetExternalType();
+                ?.GetChildByNameOrDefault("F_OPC_UA_PROVIDER")?.TypeData.GetExternalType();
             // A null coreObject is passed to TryCreate as it is. HasLibBlock then depends on
             // TryCreate returning false, without an extra null check, when no library block type
             // was found.
