@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.UI.PropertyAdapter
                 // Computed before SetBaseId because the command may change BaseId. If the reset
                 // value equals the current one, the observer may not fire, so the view is
                 // refreshed explicitly.
-                var updatePropertyView = isResetCoupling && m_Consumer.BaseId.ToString() == value?.ToString();
+                var updatePropertyView = isResetCoupling && m_Consumer != null && m_Consumer.BaseId.ToString() == value?.ToString();
                 ClientCommander.SetBaseId(m_CommandProcessor, m_FCpu, ConsumerData, guid);
                 if (updatePropertyView)
                 {
