@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         /// <returns>Returns the hash code.</returns>
         public override int GetHashCode()
         {
-            return AccessType.GetHashCode() ^ BlockUsages.GetHashCode() ^ AddressRange.GetHashCode() ^ PeripheryType.GetHashCode() ^ UsedModule.GetHashCode();
+            return AccessType.GetHashCode() ^ BlockUsages.Aggregate(0, (hash, usage) => unchecked(hash * 31 + (usage?.GetHashCode() ?? 0))) ^ AddressRange.GetHashCode() ^ PeripheryType.GetHashCode() ^ UsedModule.GetHashCode();
         }
     }
 }
