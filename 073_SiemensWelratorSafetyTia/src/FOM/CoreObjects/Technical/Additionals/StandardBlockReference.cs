@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         return false;
 
       if (other == null) throw new ArgumentNullException("other");
-      return StandardBlock.Equals(other.StandardBlock);
+      return other.HasStandardBlock && StandardBlock.Equals(other.StandardBlock);
     }
 
     protected override int GetHashCodeInternal()
