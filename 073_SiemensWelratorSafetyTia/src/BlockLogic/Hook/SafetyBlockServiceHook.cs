@@ -72,7 +72,8 @@ namespace Siemens.Welrator.Safety.Tia.BlockLogic.Hook
 
 		public object GetService(Type serviceType)
 		{
-			return serviceType == typeof(IClipboardSource) || serviceType == typeof(ICanDeleteHook)
+			return (serviceType == typeof(IClipboardSource) || serviceType == typeof(ICanDeleteHook))
+					&& serviceType.IsInstanceOfType(this)
 				? this
 				: null;
 		}
