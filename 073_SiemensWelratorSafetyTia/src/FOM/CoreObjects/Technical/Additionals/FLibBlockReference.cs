@@ -35,9 +35,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
     public IOfflineBlockBase GetDbOfUDtIfIsDbOfUdtReference() => throw new InvalidOperationException("No DB of UDT");
 
     /// <summary>
-    /// Delegates to the called block's Equals with the given object.
+    /// Delegates to the typed Equals with the given object.
     /// </summary>
-    public override bool Equals(object obj) => this.m_CalledBlock.Equals(obj);
+    public override bool Equals(object obj) => this.Equals(obj as IFBlockReference);
 
     public override int GetHashCode() => this.m_CalledBlock.GetHashCode();
   }
