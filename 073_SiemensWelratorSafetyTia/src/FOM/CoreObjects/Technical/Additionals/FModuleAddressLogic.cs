@@ -235,8 +235,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             int channelRealCount = GetChannelRealCount(isInput);
             int byteBoolSizeBit = GetByteBoolCount(isInput) * 8;
             int channelRealSizeBit = channelRealCount * 4;
-            int channelSizeBit = channelRealSizeBit + GetByteBoolCount(isInput);
-            int channelIntSizeBit = channelSizeBit + GetChannelIntCount(isInput) * 2;
+            int channelSizeBit = GetByteBoolCount(isInput);
+            int channelIntSizeBit = GetChannelIntCount(isInput) * 2;
             int baseAddressOffset = (int)GetLogicalAddress(isInput);
 
             int boolStartAddress = baseAddressOffset + channelRealSizeBit;
