@@ -56,9 +56,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
       public bool TryGetMainSafetyIDBBlock( out IFInstanceDataBlock mainSafetyIdb )
       {
-         // A main safety block that is exactly a function has no separate instance data block, so
+         // A main safety block that is a function has no separate instance data block, so
          // no link lookup is done for it.
-         if (HasMainSafetyBlock && MainSafetyBlock.GetType() == typeof(IFFunction))
+         if (!RuntimegroupCoreExists || (HasMainSafetyBlock && MainSafetyBlock is IFFunction))
          {
              mainSafetyIdb = null;
              return false;
@@ -204,7 +204,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
             // Without a main block, or with a function as main block, any value given is
             // discarded, so the setter only unlinks.
-            if( !HasMainSafetyBlock || (HasMainSafetyBlock && MainSafetyBlock.GetType() == typeof(IFFunction)))
+            if( !HasMainSafetyBlock || (HasMainSafetyBlock && MainSafetyBlock is IFFunction))
             {
                 // function already has instantiate
                 // systemAssert since each function has always an instance attached.
