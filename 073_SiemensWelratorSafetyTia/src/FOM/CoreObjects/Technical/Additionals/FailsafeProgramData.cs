@@ -179,9 +179,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
       CompilationInfoModel.FailsafeCompilationInfo.UsedTypes = new CoreArrayString(usedTypeIds
         .Select(x => x.ToString()).ToArray());
 
-      // Entries are merged into the existing map: keys absent from usedLibraryGuids keep their old
-      // values and are not removed.
-      CoreMap convertedResult = CompilationInfoModel.FailsafeCompilationInfo.UsedLibraryGuids;
+      // The map is rebuilt from usedLibraryGuids, so entries from the last build are replaced.
+      CoreMap convertedResult = new CoreMap();
       foreach(var keyValuePair in usedLibraryGuids)
       {
         convertedResult[keyValuePair.Key.ToString()] = new CoreArrayGuid(keyValuePair.Value.ToArray());
