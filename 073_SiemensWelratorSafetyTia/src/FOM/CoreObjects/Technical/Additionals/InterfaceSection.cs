@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
     public IEnumerable<IFDataMember> AllElementaryMembers
     {
-      get { return AllMembers.Where(t => t.AreYouNotA(DataMemberContext.IndividualElementaryType)); }
+      get { return AllMembers.Where(t => t.AreYouNotA(DataMemberContext.CombinedType)); }
     }
 
     public IFDataMember GetChildByNameOrDefault(string childName)
