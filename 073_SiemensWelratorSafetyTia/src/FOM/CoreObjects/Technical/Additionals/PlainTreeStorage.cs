@@ -50,11 +50,29 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
 
         public override int GetHashCode()
         {
-            return BlockAccesses.GetHashCode()
-                ^ PeripheryAccesses.GetHashCode()
-                ^ MemoryAccesses.GetHashCode()
-                ^ StoredInputOutputAccesTypes.GetHashCode()
-                ^ OptionalParameterStorages.GetHashCode();
+            unchecked
+            {
+                int hash = CombineHashes(BlockAccesses);
+                hash = hash * 31 + CombineHashes(PeripheryAccesses);
+                hash = hash * 31 + CombineHashes(MemoryAccesses);
+                hash = hash * 31 + CombineHashes(StoredInputOutputAccesTypes.Keys);
+                hash = hash * 31 + CombineHashes(StoredInputOutputAccesTypes.Values);
+                hash = hash * 31 + CombineHashes(OptionalParameterStorages);
+                return hash;
+            }
+        }
+
+        private static int CombineHashes<T>(IEnumerable<T> items)
+        {
+            unchecked
+            {
+                int hash = 17;
+                foreach (var item in items)
+                {
+                    hash = hash * 31 + (item == null ? 0 : item.GetHashCode());
+                }
+                return hash;
+            }
         }
         public void LoadFrom(IPlainGlobalAccesses plainGlobalAccesses, IEnumerable<IFNode> callNodes)
         {
