@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.Safe
             { ProfisafeDataType.Bool, 1 },
             { ProfisafeDataType.Int, 2 },
             { ProfisafeDataType.DInt, 4 },
-            { ProfisafeDataType.Real, 2 },
+            { ProfisafeDataType.Real, 4 },
             { ProfisafeDataType.USInt_USInt, 2 },
             { ProfisafeDataType.USInt_USInt_Real, 5 }
         };
