@@ -129,10 +129,10 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.Safe
                         diverseFChannelDto.BitLengthOfQualifiersInProcessImage = channelDataStructureElement.QualifierBitlength;
                         diverseFChannelDto.ByteIndexForQualifiersInProfisafeArray = channelIterator.CurrQualifierBitAdress/8;
                         diverseFChannelDto.BitIndexForQualifiersInProfisafeArray = channelIterator.CurrQualifierBitAdress%8;
-                        // The process-image address is the direction's start bit plus the running
+                        // The process-image address is the input start bit plus the running
                         // qualifier offset. Example: input start bit 800 with offset 16 gives bit
                         // 816.
-                        diverseFChannelDto.BitAddressOfQualifiersInProcessImage = channelIterator.GetBitStartAdressFor(channelDataStructureElement.IsInput) + channelIterator.CurrQualifierBitAdress;
+                        diverseFChannelDto.BitAddressOfQualifiersInProcessImage = channelIterator.GetBitStartAdressFor(true) + channelIterator.CurrQualifierBitAdress;
 
                         channelIterator.CurrQualifierBitAdress += diverseFChannelDto.BitLengthOfQualifiersInProcessImage;
                     }
