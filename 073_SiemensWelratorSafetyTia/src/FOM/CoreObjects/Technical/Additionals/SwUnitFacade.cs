@@ -74,6 +74,12 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
             var unitName = nameProposal;
             //unlimited loop implemented. Abort-criterion: As long as there is not free name from nameProposal with __<num>__ one more size. 
             var iSize = 0;
+            var existingSafetyUnit = this.GetAllFailsafeUnits().FirstOrDefault(u => u.IsSafetyHost);
+            if (existingSafetyUnit != null)
+            {
+                throw new InvalidOperationException("CreateSafetyUnit: Safety software unit '" + existingSafetyUnit.Name + "' already exists. Only one safety unit is allowed!");
+            }
+
             var existingSwUnits = this.StandardSwUnitManager.FindUnit(unitName);
             while (existingSwUnits != null)
             {
@@ -112,7 +118,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals
         {
             var swUnit = this.StandardSwUnitServiceProvider.GetService<Lang.ProgUnit.DOLExternal.ISwUnit>(swUnitObj);
             // A missing service counts as not a safety unit.
-            return swUnit?.ClientKey.Any(s => s.Equals("Safety")) ?? false;
+            return swUnit?.ClientKey?.Any(s => s.Equals("Safety")) ?? false;
         }
 
         public bool DeviceSupportsUnits()
