@@ -130,10 +130,13 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores {
         }
 
         /// <summary>
-        /// Despite the name, this only reads the transient merge flag; nothing here resets it.
+        /// Reads the transient merge flag and resets it.
         /// </summary>
         public bool GetTransitiveHasChangedDuringMergeStateAndReset() {
-            return FProgramSettings.TransientMergeChangeProgramState;
+            IFProgramSettings settings = FProgramSettings;
+            bool state = settings.TransientMergeChangeProgramState;
+            settings.TransientMergeChangeProgramState = false;
+            return state;
         }
 
         public ICustomerSpecificSettings CustomerSpecificSettingsStorage {
