@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                 {SafetyFeature.RemoteSafetyProgramDownload, () => IsSafetySystemVersionAtLeast(Ssv(2, 2)) ? FeatureStatus.Supported : FeatureStatus.NotSupportedBySafetySystemVersion},
                 {SafetyFeature.VariableCommunication, () => GetVariableCommunicationSupported() ? FeatureStatus.Supported : FeatureStatus.NotSupportedByCpu},
                 {SafetyFeature.ManualSafetyModeDisablingWithTimeout, () => IsSafetySystemVersionAtLeast(Ssv(2, 4)) ? FeatureStatus.Supported : FeatureStatus.NotSupportedBySafetySystemVersion},
-                {SafetyFeature.ConsistentOfflineDownload, () => IsSafetySystemVersionAtLeast(Ssv(2, 5)) && (IsFeatureSupportedByCpu(FCpuFeatureSetIds.FeatureConsistentDownloadInRun_Full) || IsFeatureSupportedByCpu(FCpuFeatureSetIds.FeatureConsistentDownloadInRun_Partial)) ? FeatureStatus.Supported : FeatureStatus.NotSupportedBySafetySystemVersion}
+                {SafetyFeature.ConsistentOfflineDownload, () => !IsSafetySystemVersionAtLeast(Ssv(2, 5)) ? FeatureStatus.NotSupportedBySafetySystemVersion : (IsFeatureSupportedByCpu(FCpuFeatureSetIds.FeatureConsistentDownloadInRun_Full) || IsFeatureSupportedByCpu(FCpuFeatureSetIds.FeatureConsistentDownloadInRun_Partial)) ? FeatureStatus.Supported : FeatureStatus.NotSupportedByCpu}
             };
 
             // Disposes these settings together with the owning CPU so the notification objects
