@@ -199,7 +199,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
             CheckForIsValid();
             // Checked first so a missing partner gives null instead of the exception thrown by
             // PartnerCommunication.
-            if (!HasPartnerRuntimegroup)
+            if (GetPartnerCommunication() == null)
             {
                 return null;
             }
