@@ -298,6 +298,10 @@ internal class OfflineBlockBase<T> : CommonBlockBase<T>, IOfflineBlockBase, ICom
     /// </summary>
     public void MoveCommentToInvisiblePart()
     {
+        if (!HasBlockInfo)
+        {
+            return;
+        }
         LibraryBlockComment = ((IIECPLObject)Block).Header.Comment;
         ClearBlockComment();
     }
@@ -391,6 +395,7 @@ internal class OfflineBlockBase<T> : CommonBlockBase<T>, IOfflineBlockBase, ICom
             // A cached extension that is no longer valid is replaced rather than returned.
             if (m_BlockExtensionBuffer == null || !m_BlockExtensionBuffer.IsValid)
             {
+                DisposeBlockExtension();
                 if (!TryGetBlockExtension(out m_BlockExtensionBuffer))
                 {
                     // Callers that cannot guarantee an extension exists should check
