@@ -37,10 +37,12 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                 // The answer comes from the folder-to-instruction-profile relation, queried with
                 // WithSubstitutions. The result is negated, so any linked object makes this true,
                 // and a null or empty result makes it false.
-                return !CoreObject.GetLinkedObjects(
+                using (var linkedObjects = CoreObject.GetLinkedObjects(
                             InstructionProfileData.InRelations.FolderData2InstructionProfileData,
-                            GetLinkedObjectsFlags.WithSubstitutions)
-                       .IsNullOrEmpty();
+                            GetLinkedObjectsFlags.WithSubstitutions))
+                {
+                    return !linkedObjects.IsNullOrEmpty();
+                }
             }
         }
     }
