@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         readonly IClassifier m_Classifier;
         readonly IXRefInformation m_XRefInformation;
         readonly IHasUnspecificCpu m_CpuWrapper;
+        IFModule[] m_ExceptModules = new IFModule[0];
 
         public Tag(ICoreObject coreObject, IClassifier classifier, IXRefInformation xRefInformation, IFailsafeObjectFactory failsafeObjectFactory, IHasUnspecificCpu cpuWrapper) 
             : base (coreObject, failsafeObjectFactory)
@@ -227,6 +228,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
             // for a tag that is not fail-safe.
             IsFailsafe = FModules.Except(exceptModules).Any();
             
+            m_ExceptModules = exceptModules;
             ErrorReason = CheckUdtErrors();
             if (updateTimestamp)
             {
@@ -284,9 +286,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
         {
             if (IsFailsafe && TryGetUdtOfTag(out var udt) && udt.TryCreateMemberStructuralViewWithOffsets(out var udtMembersView))
             {
-                // Only the first overlapping module is checked; IsFailsafe being true guarantees
-                // at least one exists.
-                var module = FModules.First();
+                // Only the first overlapping module that is not excluded is checked; IsFailsafe
+                // being true guarantees at least one exists.
+                var module = FModules.Except(m_ExceptModules).First();
                 var moduleStartAddress = module.AddressLogic.GetStartAddress(AddressRange.OperandRange);
                 var moduleEndAddress = module.AddressLogic.GetEndAddress(AddressRange.OperandRange);
 
@@ -331,10 +333,9 @@ namespace Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Cores
                     var tempByte = AddressRange.StartAdress;
                     while (continueSearch && tempByte.IsLte(moduleEndAddress))
                     {
-                        // The lookup uses the tag start address on every pass, not tempByte, so
-                        // every pass sees the same channel and the loop ends after one step for a
-                        // known channel type.
-                        if (module.AddressLogic.GetChannelAtAddr(AddressRange.StartAdress, AddressRange.OperandRange, out var outType, out var outAddress))
+                        // The lookup uses tempByte, so each pass inspects the next bit until a
+                        // known channel type is found.
+                        if (module.AddressLogic.GetChannelAtAddr(tempByte, AddressRange.OperandRange, out var outType, out var outAddress))
                         {
                             switch (outType)
                             {
