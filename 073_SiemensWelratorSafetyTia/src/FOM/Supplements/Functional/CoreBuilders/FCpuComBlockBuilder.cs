@@ -55,9 +55,8 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.CoreBuilders
             // The library block is built from the first data object.
             var fLibraryBlock = FomFunctionalObjectsBlFactory.CreateFLibraryBlock(flockData);
 
-            // CreateFunctionalBlockData is called a second time here. The wrapper therefore gets a
-            // different data object from the one the library block holds.
-            return new FCpuComBlock(CreateFunctionalBlockData(buildInfo), fLibraryBlock);
+            // The wrapper gets the same data object as the one the library block holds.
+            return new FCpuComBlock(flockData, fLibraryBlock);
         }
     }
 }
