@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Safety.Tia.FOM.Supplements.Functional.Cores
             {
                 // The element's TypeGuid goes into the message so the offending element can be
                 // identified.
-                throw new InvalidOperationException(string.Format("Library Element (${0}) is no LibraryInstruction.", m_LibBlock.PlcLibElement.TypeGuid));
+                throw new InvalidOperationException(string.Format("Library Element (${0}) is no LibraryInstruction.", m_LibBlock.PlcLibElement?.TypeGuid));
 
             }
             return plcLibInstruction;
