@@ -76,6 +76,7 @@ namespace Siemens.Welrator.Safety.Tia
             switch (commandId)
             {
                 case "S7FP.CheckForMissingOptionPackage":
+                case "S7FP.CheckForMissingOptionPackageFP":
                     commandResult.ReturnCode = CommandReturnCodes.Success;
                     commandResult.ReturnValue = true;
                     break;
