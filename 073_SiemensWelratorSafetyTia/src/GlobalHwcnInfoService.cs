@@ -365,8 +365,8 @@ namespace Siemens.Welrator.Safety.Tia {
 
         /// <summary>
         /// Both the CPU and the module are unwrapped to their core objects. Because the default
-        /// value is 0, a missing attribute usually comes back as a boxed 0, not null, so the result
-        /// is true.
+        /// value is null, a missing attribute comes back as null, so the result
+        /// is false.
         /// </summary>
         bool IPlusHwcnInfo.TryGetAttribute(string attributeName, IUnspecificCpu cpu, IFModule module, out object attribute) {
             if (attributeName == null) {
@@ -385,7 +385,7 @@ namespace Siemens.Welrator.Safety.Tia {
                                               cpu.ExtractEncapsulatedCoreObject(),
                                               module.ExtractEncapsulatedCoreObject(),
                                               ref resultCode,
-                                              defaultValue: 0);
+                                              defaultValue: null);
             return attribute != null;
         }
         /// <summary>
