@@ -89,7 +89,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.CompilerGenerated
                 }
 
                 var kitBlock = fBlock.FBlockExtension as IFCodedSystemBlock;
-                if (kitBlock != null)
+                if (kitBlock != null && kitBlock.HasPlainBlock)
                 {
                     // Recurses on the plain block, which goes through the same resolution steps.
                     return GetMemberInfosFor(kitBlock.PlainBlock.FBlock);
