@@ -265,6 +265,14 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
                 {
                     return false;
                 }
+                catch (FormatException)
+                {
+                    return false;
+                }
+                catch (OverflowException)
+                {
+                    return false;
+                }
             }
             IFailsafeLibBlkDescr descr = m_FailsafeKnowHowFactory.LibraryKnowHow.GetFLibDescrByAuthor("Safety").GetFLibBlkDescrByName("F_ACK_OP");
             // Permission needs all four to match: the instance and FB interface timestamps are
