@@ -69,9 +69,9 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
                         {
                             foreach (var itemPLCT in itemTargetType.Name)
                             {
-                                if (targetFamily.Contains(itemPLCT.ToString()) && itemTargetType.SafetySystem.Version.Contains(version))
+                                if (targetFamily.Contains(itemPLCT.ToString()) && (itemTargetType.SafetySystem == null || itemTargetType.SafetySystem.Version.Contains(version)))
                                 {
-                                    foreach (var itemS7CODEBLOCKType in itemTargetType.S7CODEBLOCK)
+                                    if (itemTargetType.S7CODEBLOCK.Any())
                                     {
                                         ILibElementInfo libInfo = new LibElementInfo();
                                         libInfo.TypeGuid = itemLibElementType.TypeGUID;
