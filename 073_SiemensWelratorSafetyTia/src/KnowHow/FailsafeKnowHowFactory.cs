@@ -173,6 +173,8 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         m_LibraryKnowHow = null;
       }
 
+      m_LibraryKnowHowPlus = null;
+
       if (m_DebugKnowHow != null)
       {
         m_DebugKnowHow.Dispose();
