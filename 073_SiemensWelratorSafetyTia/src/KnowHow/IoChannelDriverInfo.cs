@@ -83,10 +83,10 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
             infoString.Append($"ChannelEndAddressInputRange: I\t\t{EndAddressOfModuleInRangeByte}.{7}");
 
             infoString.Append(" || ");
-            infoString.Append($"ChannelStartAddressOutputRange: I\t\t{StartAddressOfModuleOutRangeByte}.{0}");
+            infoString.Append($"ChannelStartAddressOutputRange: Q\t\t{StartAddressOfModuleOutRangeByte}.{0}");
 
             infoString.Append(" || ");
-            infoString.Append($"ChannelEndAddressOutputRange: I\t\t{EndAddressOfModuleOutRangeByte}.{7}");
+            infoString.Append($"ChannelEndAddressOutputRange: Q\t\t{EndAddressOfModuleOutRangeByte}.{7}");
 
             infoString.Append(" || ");
 
