@@ -531,7 +531,7 @@ public class ParamInfoType : EntityBase<ParamInfoType>,Siemens.Welrator.Safety.I
                    return moduleAttribute.ModuleAttributeName.ToString();
                 }
             }
-            return m_ItemField.ToString();
+            return m_ItemField != null ? m_ItemField.ToString() : String.Empty;
         }
     }
 
