@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         {
             System.Collections.Generic.List<Siemens.Welrator.Safety.Interface.KnowHow.IFailsafeLibImplementation> implementations = new System.Collections.Generic.List<Siemens.Welrator.Safety.Interface.KnowHow.IFailsafeLibImplementation>();
 
-            foreach (Siemens.Welrator.Safety.Tia.KnowHow.ImplementationType implementation in this.m_ImplementationsField)
+            foreach (Siemens.Welrator.Safety.Tia.KnowHow.ImplementationType implementation in this.Implementations)
             {
                 if (implementation.CompliesToSafetySystem(safetySystemVersion))
                 {
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         {
             System.Collections.Generic.List<Siemens.Welrator.Safety.Interface.KnowHow.IFailsafeLibImplementation> implementations = new System.Collections.Generic.List<Siemens.Welrator.Safety.Interface.KnowHow.IFailsafeLibImplementation>();
 
-            foreach (Siemens.Welrator.Safety.Tia.KnowHow.ImplementationType implementation in this.m_ImplementationsField)
+            foreach (Siemens.Welrator.Safety.Tia.KnowHow.ImplementationType implementation in this.Implementations)
             {
                 implementations.Add(implementation);
             }
@@ -302,8 +302,8 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         {
             foreach (Siemens.Welrator.Safety.Tia.KnowHow.TargetType target in Target)
             {
-                if (target.SafetySystem != null && target.SafetySystem.Version != null)
-                    return target.SafetySystem.Version.Contains(safetySystemVersion);
+                if (target.SafetySystem != null && target.SafetySystem.Version != null && target.SafetySystem.Version.Contains(safetySystemVersion))
+                    return true;
             }
             return false;
         }
