@@ -19,7 +19,10 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
             {
                 if (itemTarget.SafetySystem != null && itemTarget.SafetySystem.Version != null)
                 {
-                    return itemTarget.SafetySystem.Version.Contains(safetySystemVersion);
+                    if (itemTarget.SafetySystem.Version.Contains(safetySystemVersion))
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
