@@ -352,8 +352,12 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
         private void AddCompatibleSafetySystemVersions(IFCpu fCpu, List<string> availableVersions)
         {
-            // Max throws on an empty list, so this relies on at least one version surviving the
+            // Max throws on an empty list, so nothing is added when no version survived the
             // intersection with the library service.
+            if (availableVersions.Count == 0)
+            {
+                return;
+            }
             int highestMajor = availableVersions.Max(t => CommonUtilities.ToVersion(t).Major);
             foreach (string version in SafetySystemAttributesAccess.GetAvailableSafetySystemVersions(fCpu))
             {
