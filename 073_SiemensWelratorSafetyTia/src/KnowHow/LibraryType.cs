@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         public bool GetFImageBlkName(string blkName, out string imageBlkName)
         {
             imageBlkName = string.Empty;
-            foreach (LibElementType itemLibElementType in m_SystemLibraryField)
+            foreach (LibElementType itemLibElementType in this.SystemLibrary)
             {
                 foreach (TargetType itemTargetType in itemLibElementType.Target)
                 {
