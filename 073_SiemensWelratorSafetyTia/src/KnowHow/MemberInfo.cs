@@ -244,11 +244,11 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
 
         public object Clone()
         {
-            // The copy goes through the minimal constructor, so each cloned entry is relinked to
+            // The copy goes through the algorithm constructor, so each cloned entry is relinked to
             // the new member, and the remaining state is set in the object initializer.
-            // LowerBound, UpperBound and AlgorithmAttribute have no setter and stay at their
-            // defaults on the copy.
-            return new MemberInfo(Name, Section, MemberType, WiringRestrictions, Clone(GctxEntries))
+            // LowerBound, UpperBound and AlgorithmAttribute have no setter and are passed to the
+            // constructor.
+            return new MemberInfo(Name, Section, MemberType, m_OriginalSection, WiringRestrictions, m_OriginalSectionIndex, DataType, VariableSettings, AlgorithmAttribute, LowerBound, UpperBound, m_DefaultValue, m_CommentText, CreationCondition, Clone(GctxEntries))
             {
                 m_CommentText = m_CommentText,
                 m_DefaultValue = m_DefaultValue,
@@ -264,9 +264,9 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow
         private IEnumerable<IGctxEntry> Clone(IEnumerable<IGctxEntry> gctxEntries)
         {
             // Each entry must implement ICloneable, otherwise the cast throws. The sequence is
-            // lazy, and the constructor's ForEach enumerates it once to set MemberInfo; a later
-            // enumeration creates fresh clones that are not linked to the member.
-            return gctxEntries.Select(t => ((ICloneable)t).Clone()).Cast<IGctxEntry>();
+            // materialized, so the constructor's ForEach links the same clones that are later
+            // enumerated.
+            return gctxEntries.Select(t => ((ICloneable)t).Clone()).Cast<IGctxEntry>().ToList();
         }
 
         protected virtual string DebugString()
