@@ -1186,9 +1186,9 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
         int num = checkAddress.ByteAdr * 8 + checkAddress.BitAdr;
         if (num >= channelDriverInfo.QualifierBitStartAddress && num < channelDriverInfo.QualifierBitStartAddress + channelDriverInfo.QualifierCount)
         {
-          // The byte comes from the qualifier start bit divided by 8, but the bit comes from
-          // ChannelStartAddressBit of the same driver info.
-          channelStartAddress = new FailsafeAddress(channelDriverInfo.RangeOfDriver, channelDriverInfo.QualifierBitStartAddress / 8, channelDriverInfo.ChannelStartAddressBit, (ICoreObject) null);
+          // The byte comes from the qualifier start bit divided by 8, and the bit from its
+          // remainder.
+          channelStartAddress = new FailsafeAddress(channelDriverInfo.RangeOfDriver, channelDriverInfo.QualifierBitStartAddress / 8, channelDriverInfo.QualifierBitStartAddress % 8, (ICoreObject) null);
           channel = FailsafeDriverChannelType.CVC_PROFIQUALIFIED;
           return true;
         }
