@@ -68,7 +68,7 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
 		}
 
 
-		bool TryRetrieveOnlineModuleInfosFrom(IFOnlineBlock onlineBlock, out IEnumerable<IFailsafeModuledataInfo> retrievedOnlineModuleInfos)
+		bool TryRetrieveOnlineModuleInfosFrom(IFOnlineEngineDb onlineBlock, out IEnumerable<IFailsafeModuledataInfo> retrievedOnlineModuleInfos)
 		{
 			retrievedOnlineModuleInfos = null;
 
@@ -77,9 +77,8 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
 				// The checksum is stored before the read, so a failed read is not retried until
 				// the checksum changes again.
 				UpdateCheckSum(onlineBlock);
-				// Fetches the block a second time to read the data, rather than reusing the
-				// instance whose checksum was just compared.
-				return m_FailsafeOnlineService.GetFOnlineFEngDb(true).TryGetFailsafeModuleDataInfos(out retrievedOnlineModuleInfos);
+				// Reads the data from the same block instance whose checksum was just compared.
+				return onlineBlock.TryGetFailsafeModuleDataInfos(out retrievedOnlineModuleInfos);
 			}
 
 			return false;
