@@ -71,8 +71,8 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
 
         protected override bool IsInput(OperandRange range)
         {
-			// The timer delay range is classed as an input along with Input.
-			return range == OperandRange.Input || range == OperandRange.TimerDelay;
+			// The peripheral input range is classed as an input along with Input.
+			return range == OperandRange.Input || range == OperandRange.PeripheryInput;
         }
 
         protected override IFailsafeModuledataInfo CreateModuleDataInfo(ModuleDataCreationInfo creationInfo)
