@@ -22,28 +22,30 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.Utilities.Keys
 		/// <returns>Key pair for the partner (simple user)</returns>
 		public IEnumerable<IAsymmetricKey> CreateNewPartnerKeyPair()
 		{
-			RSACryptoServiceProvider rsa = CreateRsaKey();
+			using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+			{
+				AsymmetricKey privateKey = new AsymmetricKey(true);
+				privateKey.FromXmlString(ExtractPrivateKey(rsa));
 
-			AsymmetricKey privateKey = new AsymmetricKey(true);
-			privateKey.FromXmlString(ExtractPrivateKey(rsa));
 
-
-			AsymmetricKey publicKey = new AsymmetricKey(false);
-			publicKey.FromXmlString(ExtractPublicKey(rsa));
-			return new List<IAsymmetricKey> { privateKey, publicKey };
+				AsymmetricKey publicKey = new AsymmetricKey(false);
+				publicKey.FromXmlString(ExtractPublicKey(rsa));
+				return new List<IAsymmetricKey> { privateKey, publicKey };
+			}
 		}
 
 		public IEnumerable<IAsymmetricKey> CreateNewMasterKeyPair()
 		{
-			RSACryptoServiceProvider rsa = CreateRsaKey();
+			using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+			{
+				AsymmetricKey privateKey = new AsymmetricKey(true, true);
+				privateKey.FromXmlString(ExtractPrivateKey(rsa));
 
-			AsymmetricKey privateKey = new AsymmetricKey(true, true);
-			privateKey.FromXmlString(ExtractPrivateKey(rsa));
 
-
-			AsymmetricKey publicKey = new AsymmetricKey(false, true);
-			publicKey.FromXmlString(ExtractPublicKey(rsa));
-			return new List<IAsymmetricKey> { privateKey, publicKey };
+				AsymmetricKey publicKey = new AsymmetricKey(false, true);
+				publicKey.FromXmlString(ExtractPublicKey(rsa));
+				return new List<IAsymmetricKey> { privateKey, publicKey };
+			}
 		}
 
 		public ICertificate CreateCertificate(IAsymmetricKey publicPartnerKey, IAsymmetricKey privateMasterKey, string name, string version)
