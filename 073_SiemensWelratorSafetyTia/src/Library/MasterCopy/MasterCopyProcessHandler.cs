@@ -205,9 +205,9 @@ namespace Siemens.Welrator.Safety.Tia.Library.MasterCopy
         private IEnumerable<IFCodeBlock> GetKhpBlocksWithUserCalls(IEnumerable<IFCodeBlock> selectedCodeBlocks)
         {
             // A protected plus block is rejected when it calls a code block whose extension is a
-            // plain source block. Unlike IsFKhpCodeBlock, HasBlockExtension is not checked here.
+            // plain source block. As in IsFKhpCodeBlock, HasBlockExtension is checked first.
             return selectedCodeBlocks.Where(
-                t => t.IsPlusBlock && t.FBlockExtension.IsPlainCodeBlockUserKnowHowProtected && t.UsedReferences(
+                t => t.IsPlusBlock && t.HasBlockExtension && t.FBlockExtension.IsPlainCodeBlockUserKnowHowProtected && t.UsedReferences(
                          BlockReferenceType.Blocks)
                      .OfType<IFCodeBlockReference>()
                      .Any(r => r.HasCodeBlock && r.CodeBlock.FBlockExtension is IFPlainSourceBlock));
