@@ -304,10 +304,12 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             if (IsFResponsibleForLoad(loadConnection))
             {
                 ILoadServiceData loadServiceData = CreateLoadServiceData(LoadServiceBlFactory, command, messagePathFactory, loadMessageHeadline, loadConnection, loadData);
-                // This indexer throws KeyNotFoundException if the responsibility check passes but
-                // no handler was ever created for this id.
-                LoadHandlers[id].LoadServiceData = loadServiceData;
-                SetInitialized(id, "IDownload");
+                // Ids for which no handler was created in the check phase are skipped.
+                if (LoadHandlers.TryGetValue(id, out IFailsafeLoadBase loadHandler))
+                {
+                    loadHandler.LoadServiceData = loadServiceData;
+                    SetInitialized(id, "IDownload");
+                }
             }
         }
 
@@ -420,6 +422,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                 // except UndefinedDownload, which may appear more than once.
                 if (IsHandlerAlreadyExistingForTarget((IFailsafeDownloadBase)existingHandler, newHandler))
                 {
+                    newHandler.Dispose();
                     return false;
                 }
             }
