@@ -165,9 +165,9 @@ namespace Siemens.Welrator.Safety.Tia.LoadService.Factories.Builders
 
         private IEnumerable<IFolder> GetFolderObjectsToDownload(ILoadServiceData loadServiceData)
         {
-            // Unlike GetSelectedCoreObjects, this does not guard against null CommandObjects.
-            return loadServiceData
-                .LoadCommand.CommandObjects.Cast<object>().OfType<ICoreObject>()
+            // Like GetSelectedCoreObjects, a null command object list gives an empty sequence.
+            return (loadServiceData
+                .LoadCommand.CommandObjects?.Cast<object>().OfType<ICoreObject>() ?? new ICoreObject[0])
                 .Select(co => FailsafeObjectFactory.TryCreate<IFolder>(co, out var folder) ? folder : null)
                 .Where(f => f != null);
         }
