@@ -170,7 +170,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
             }
             catch (FOnlineException)
             {
-                DownloadSafetyObjectErrorMessage();
+                throw;
             }
         }
 
