@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         {
             get
             {
-                var output = LoadServiceData.LoadMessageHeadline["SubCategoryDeactivationSafetyModeResults"];
+                var output = LoadServiceData.LoadMessageHeadline["failsafeDeactivationSafetyModeCategory"];
                 if (output == null)
                 {
                     output = LoadServiceData.LoadMessageHeadline.AddCategoryLine("failsafeDeactivationSafetyModeCategory",
