@@ -239,9 +239,12 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
     public void CreateInactivePlcPasswordMessage()
     {
       CreatePlcPasswordCondition();
-      // Unlike the stop message, this call has no id guard, so a failed creation still passes a
-      // non-positive id on.
-      m_LoadConditionService.ChangeClientConditionStatus(m_PlcPasswordConditionId, false);
+      // Like the stop message, this call is guarded by the id check, so a failed creation passes
+      // no non-positive id on.
+      if (m_PlcPasswordConditionId > 0)
+      {
+        m_LoadConditionService.ChangeClientConditionStatus(m_PlcPasswordConditionId, false);
+      }
     }
 
     public void SetPlcToStopIfNeeded()
