@@ -141,6 +141,8 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
                     this.CurrentSafetyModeRelevantMessage = false;
                     break;
                 case DownloadVariant.Consistent:
+                    this.PlcPasswordRelevantMessage = false;
+                    this.PlcStopRelevantMessage = false;
                     // Boolean.Parse throws on a null or non-boolean input, so F-block messages
                     // must always carry "True" or "False".
                     if((this.IsFBlockLoadMessage(loadMessage) && Boolean.Parse(loadMessage.InputValue)) || this.IsFBlockPartOfDownload(loadMessage))
