@@ -27,8 +27,8 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
 
         protected bool IsIgnoreLoadableBinaryCheckForBlocks
         {
-            // DevSetting is nullable, so reading this property with no dev setting fails.
-            get { return DevSetting.IsDeveloperSettingActive(DevelopmentSettings.IgnoreLoadableBinaryCheckForBlocks); }
+            // DevSetting is nullable; with no dev setting the check is not ignored.
+            get { return DevSetting != null && DevSetting.IsDeveloperSettingActive(DevelopmentSettings.IgnoreLoadableBinaryCheckForBlocks); }
         }
 
         #endregion
