@@ -232,8 +232,9 @@ namespace Siemens.Welrator.Safety.Tia.LoadService
         /// </summary>
         public void ResetCachedData()
         {
-            // Only the rid cache is cleared; AllFOnlineBlocks keeps its earlier result.
+            // The rid cache and the AllFOnlineBlocks result are both cleared.
             m_FOnlineBlocksByRid?.Clear();
+            m_AllOnlineBlocks = null;
             if (TryGetFailsafeConnection(out var fConnection))
                 (fConnection as ICardReaderConnection)?.Disconnect();
         }
