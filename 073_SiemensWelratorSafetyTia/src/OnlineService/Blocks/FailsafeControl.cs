@@ -78,9 +78,9 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Blocks
 
         public override int GetHashCode()
         {
-            // Throws NullReferenceException if the program info has never been set or read.
+            // A program info that has never been set or read contributes zero.
             return ObjectRid.GetHashCode() ^ m_OverallSignature.GetHashCode() ^ m_FCCconfig.GetHashCode() ^
-                   m_FailsafeProgramInfo.GetHashCode() ^ m_CanSimulatePlcSimValue.GetHashCode();
+                   (m_FailsafeProgramInfo?.GetHashCode() ?? 0) ^ m_CanSimulatePlcSimValue.GetHashCode();
         }
 
         public override bool Equals(object obj)
