@@ -40,7 +40,8 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Caching
                 Disposed = disposing;
 
                 FailsafeOnlineService.FailsafeOnlineDataChanged -= OnFailsafeOnlineDataChanged;
-                // No matching unsubscribe for the multi-ES change event appears here.
+                // The multi-ES change event is unsubscribed here as well.
+                m_OnlineEventProvider.UnSubscribeMultiESChangeEvent(FailsafeOnlineService.OfflineControllerTarget, MultiEsChange);
                 m_OnlineEventProvider.UnsubscribeOnlineStateChangedEvent(FailsafeOnlineService.FailsafeConnection.OfflineControllerTarget, OnConnectionStateChanged);
                 SetCacheOutOfDate();
             }
