@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
     {
       // Produces "<TypeName>_<Id><suffix>"; for example a LifeList target with Id 5 gives
       // "LifeList_5".
-      return string.Format("{0}_{1}{2}", (object) Enum.GetName(typeof (FConnectionType), (object) fConnectionType), (object) controllerTarget.Id, (object) additionalId);
+      return string.Format("{0}_{1}{2}", (object) Enum.GetName(typeof (FConnectionType), (object) fConnectionType), (object) controllerTarget?.Id, (object) additionalId);
     }
 
     private string GetUniqueGoOnlineId(ICoreObject unspecificTarget)
