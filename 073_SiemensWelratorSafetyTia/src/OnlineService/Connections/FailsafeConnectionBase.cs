@@ -312,15 +312,16 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
                 if (FConnectionProxy != null)
                 {
                     FConnectionProxy.Dispose();
-                    // Every proxy in the map gets DisposeConnection, including those stored for
-                    // earlier online devices, not only the current one.
-                    foreach (var connectionProxy in m_ConnectionProxyAccess)
-                    {
-                        connectionProxy.Value.DisposeConnection();
-                    }
-
-                    m_ConnectionProxyAccess.Clear();
                 }
+
+                // Every proxy in the map gets DisposeConnection, including those stored for
+                // earlier online devices, not only the current one.
+                foreach (var connectionProxy in m_ConnectionProxyAccess)
+                {
+                    connectionProxy.Value?.DisposeConnection();
+                }
+
+                m_ConnectionProxyAccess.Clear();
 
                 UnregisterFromOnlineServiceEvents();
             }
@@ -638,6 +639,12 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
 
         public bool TryGetWebServerUsers(out IList<Tuple<string, byte[]>> webServerUsers)
         {
+            if (FConnectionProxy == null)
+            {
+                webServerUsers = new List<Tuple<string, byte[]>>();
+                return false;
+            }
+
             return FConnectionProxy.TryGetWebServerUsers(out webServerUsers);
         }
 
@@ -752,7 +759,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Connections
             if (onlineState == OnlineState.Online && m_FailsafeObjectFactory.TryCreate<IUnspecificOnlineCpu>(onlineTarget, out var onlineCpu))
             {
                 var onlineCpuCoreObject = onlineCpu.Cpu.ExtractEncapsulatedCoreObject();
-                if (onlineCpuCoreObject != null && onlineCpuCoreObject.Id == OfflineControllerTarget.Id)
+                if (onlineCpuCoreObject != null && OfflineControllerTarget != null && onlineCpuCoreObject.Id == OfflineControllerTarget.Id)
                 {
                     m_OnlineDevice = onlineTarget;
                 }
