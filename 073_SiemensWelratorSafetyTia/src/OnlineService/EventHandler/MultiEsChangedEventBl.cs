@@ -164,9 +164,9 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
             // A notice for a target with no subscribers is dropped.
             if (m_CallbackDictionary.TryGetValue(offlineTarget, out callbacks))
             {
-                // Callbacks run on the live list, so a callback that subscribes or unsubscribes
-                // for this same target while it runs makes the enumeration throw.
-                foreach (var callback in callbacks)
+                // Callbacks run on a copy of the list, so a callback may subscribe or unsubscribe
+                // for this same target while it runs.
+                foreach (var callback in new List<Action<OnlineValueChanged>>(callbacks))
                 {
                     callback(onlineValueChanged);
                 }
