@@ -121,7 +121,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
         }
 
         /// <summary>
-        /// Maps a transition to OnlineOk, OnlineBusted or UndefinedValue. Both Consistent and
+        /// Maps a transition to OnlineOk, OnlineBusted, Offline or UndefinedValue. Both Consistent and
         /// Inconsistent count as OnlineOk; a Connected target in any other state gives
         /// UndefinedValue.
         /// </summary>
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
                 }
             }
 
-            // A disconnect is only reported as OnlineBusted when the service already sees the
+            // A disconnect is only reported as Offline when the service already sees the
             // target as Undefined or Offline.
             if (eventArgs.StateTransition == OnlineStateTransition.Disconnected)
             {
@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
                 var onlineState = HfCapableOnlineService.GetOnlineState(targetFOM);
                 if ((onlineState == TargetOnlineState.Undefined) || (onlineState == TargetOnlineState.Offline))
                 {
-                    return OnlineState.OnlineBusted;
+                    return OnlineState.Offline;
                 }
             }
 
