@@ -57,9 +57,10 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
       if (this.m_OperationModeEventProviderMap.ContainsKey(onlineTarget))
         return;
       this.m_OperationModeEventProvider.RegisterOperationModeChangedEvent(((IAbstractFailsafeObjectFactory<ICoreObject>) this.m_FailsafeObjectFactory).Create<IUnspecificOnlineCpu>(onlineTarget));
-      // The same provider instance is shared by all targets, so this handler is attached once per
-      // registered target and may run more than once per mode change.
-      this.m_OperationModeEventProvider.OpModePropertyChanged += new EventHandler<FailsafeOperationModeChangedEventArgs>(this.OnOpModePropertyChanged);
+      // The same provider instance is shared by all targets, so this handler is attached only for
+      // the first registered target and runs once per mode change.
+      if (this.m_OperationModeEventProviderMap.Count == 0)
+        this.m_OperationModeEventProvider.OpModePropertyChanged += new EventHandler<FailsafeOperationModeChangedEventArgs>(this.OnOpModePropertyChanged);
       this.m_OperationModeEventProviderMap.Add(onlineTarget, this.m_OperationModeEventProvider);
       // Fires only after registration, so a callback that queries the operating mode sees a target
       // that is already being watched.
@@ -75,9 +76,10 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
     {
       if (!this.m_OperationModeEventProviderMap.ContainsKey(onlineTarget))
         return;
-      // Detaches the handler before unregistering so no mode change arrives for a target that is
-      // about to be removed.
-      this.m_OperationModeEventProviderMap[onlineTarget].OpModePropertyChanged -= new EventHandler<FailsafeOperationModeChangedEventArgs>(this.OnOpModePropertyChanged);
+      // Detaches the shared handler before unregistering the last target so no mode change arrives
+      // for a target that is about to be removed.
+      if (this.m_OperationModeEventProviderMap.Count == 1)
+        this.m_OperationModeEventProviderMap[onlineTarget].OpModePropertyChanged -= new EventHandler<FailsafeOperationModeChangedEventArgs>(this.OnOpModePropertyChanged);
       this.m_OperationModeEventProviderMap[onlineTarget].UnRegisterOperationModeChangedEvent(((IAbstractFailsafeObjectFactory<ICoreObject>) this.m_FailsafeObjectFactory).Create<IUnspecificOnlineCpu>(onlineTarget));
       this.m_OperationModeEventProviderMap.Remove(onlineTarget);
       this.FireOnlineStateChangedEvent(onlineState, onlineTarget);
@@ -230,6 +232,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.EventHandler
         return;
       foreach (KeyValuePair<ICoreObject, IOperationModeEventProvider> keyValuePair in this.m_OperationModeEventProviderMap)
         keyValuePair.Value.UnRegisterOperationModeChangedEvent(((IAbstractFailsafeObjectFactory<ICoreObject>) this.m_FailsafeObjectFactory).Create<IUnspecificOnlineCpu>(keyValuePair.Key));
+      this.m_OperationModeEventProvider.OpModePropertyChanged -= new EventHandler<FailsafeOperationModeChangedEventArgs>(this.OnOpModePropertyChanged);
       this.m_OperationModeEventProviderMap.Clear();
       this.m_IsDisposed = true;
     }
