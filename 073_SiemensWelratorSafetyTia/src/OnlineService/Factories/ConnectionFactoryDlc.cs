@@ -44,8 +44,12 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
 
         protected override void OnPreDetach()
         {
-            // Only drops the references; the connections are neither disposed nor unsubscribed
-            // here.
+            // Unsubscribes and disposes every cached connection, then drops the references.
+            foreach (IFailsafeConnection fConnection in FConnectionsDictionary.Values)
+            {
+                fConnection.FailsafeConnectionDisposing -= OnFConnectionCanBeRemoved;
+                fConnection.Dispose();
+            }
             FConnectionsDictionary.Clear();
         }
 
@@ -276,6 +280,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.Factories
         private void DeleteConnection(string connectionId, IFailsafeConnection fConnection)
         {
             FConnectionsDictionary.Remove(connectionId);
+            fConnection.FailsafeConnectionDisposing -= OnFConnectionCanBeRemoved;
             OnActiveConnectionToTargetChanged?.Invoke(fConnection, new EventArgs());
         }
 
