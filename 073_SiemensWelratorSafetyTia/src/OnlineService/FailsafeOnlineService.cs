@@ -46,6 +46,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
         private bool m_OnlineBlockAlreadyLoaded;
         private bool m_OnlineUdtAlreadyLoaded;
         private ICoreObjectEvents m_CoreObjectEventsFailsafeProxy;
+        private IWorkingContext m_SubscribedWorkingContext;
 
         private readonly IFailsafeConnection m_FailsafeConnection;
         private readonly Func<ICoreObject, IOnlineEventProvider> m_OnlineEventProvider;
@@ -289,6 +290,11 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
             if (disposing && !m_Disposed)
             {
                 UnsubscribeTargetDeletedEvent();
+                if (m_SubscribedWorkingContext != null)
+                {
+                    m_SubscribedWorkingContext.WorkingContextClosingEvent -= OnWorkingContextClosing;
+                    m_SubscribedWorkingContext = null;
+                }
                 m_ConnectionFactory.OnActiveConnectionToTargetChanged -= OnActiveConnectionToTargetChanged;
                 m_Disposed = true;
                 // Mirrors the condition used for subscribing in the constructor.
@@ -1267,7 +1273,8 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService
 
         private void SubscribeToWorkingContextCloseEvent()
         {
-            CurrentTargetWorkingContext.WorkingContextClosingEvent += OnWorkingContextClosing;
+            m_SubscribedWorkingContext = CurrentTargetWorkingContext;
+            m_SubscribedWorkingContext.WorkingContextClosingEvent += OnWorkingContextClosing;
         }
 
         /// <summary>
