@@ -275,11 +275,13 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Cards
             // raised.
             if (!omsResult.Succeeded && (int)omsResult.Code != -12)
             {
+                omsObject.Dispose();
                 throw new FOnlineOmsAccessException(omsResult.CodeNumber, omsResult.CompleteCode);
             }
 
             if ((int)omsResult.Code == -12)
             {
+                omsObject.Dispose();
                 return null;
             }
 
@@ -430,11 +432,13 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Cards
             Error omsResult = SdCardSession.ProxyObjectRoot.GetObjectFromID(FailsafeControl.ObjectRid, ref omsObject);
             if (!omsResult.Succeeded && (int)omsResult.Code != -12)
             {
+                omsObject.Dispose();
                 throw new FOnlineOmsAccessException(omsResult.CodeNumber, omsResult.CompleteCode);
             }
 
             if ((int)omsResult.Code == -12)
             {
+                omsObject.Dispose();
                 return null;
             }
 
