@@ -94,12 +94,11 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oam
         }
 
         /// <summary>
-        /// The block number is not used, so this returns every block of the given type, not just
-        /// one.
+        /// Returns the blocks of the given type whose number matches the given block number.
         /// </summary>
         public override IEnumerable<IFOnlineBlock> GetBlock(BlockClass blockType, int blockNumber, AttributesFilter attributesFilter)
         {
-            return GetBlocks(blockType, attributesFilter);
+            return GetBlocks(blockType, attributesFilter).Where(block => block.Number == blockNumber);
         }
 
         public override void CloseConnection()
