@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
     /// There is no parameterless constructor, so protobuf-net needs the contract to allow skipping
     /// the constructor, or deserialization of this type fails.
     /// </summary>
-    [ProtoContract]
+    [ProtoContract(SkipConstructor = true)]
     public class FCommunicationSerializableV15
     {
         public FCommunicationSerializableV15(string communicationName, int timeout, string guid, Direction direction, uint ridOfAssociatedIdb)
