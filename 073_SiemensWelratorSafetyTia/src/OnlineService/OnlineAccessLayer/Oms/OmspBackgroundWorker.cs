@@ -45,6 +45,10 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
             {
                 WaitFor(asyncResult);
                 localOmsConnection = ConnectionService.EndTryConnectToOnline(asyncResult) as IOMSConnection;
+                if (localOmsConnection == null)
+                {
+                    throw new FOnlineOmsException("Could not connect.");
+                }
 
                 // Set only for a connection opened here, which the caller must close. A reused
                 // connection leaves it null.
