@@ -54,7 +54,18 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms
 
             // Callbacks wait here until InitFilter opens the gate; after 30 seconds without it, a
             // fatal status is reported and the callback is dropped.
-            if (!m_WaitForInitManualResetEvent.WaitOne(TimeSpan.FromSeconds(30)))
+            bool gateOpened;
+            try
+            {
+                gateOpened = m_WaitForInitManualResetEvent.WaitOne(TimeSpan.FromSeconds(30));
+            }
+            catch (ObjectDisposedException)
+            {
+                // Dispose ran after the null check above; the callback is dropped.
+                return;
+            }
+
+            if (!gateOpened)
             {
                 m_CpuGranularCallbackbroker.NotifySubscriptionStatus(MultiEsChangedEventBl.FatalErrorStatus);
                 return;
