@@ -76,6 +76,11 @@ namespace Siemens.Welrator.Safety.Tia.OnlineService.PasswordUtilities
         intArray[n++] = ret;
       }
 
+      for (int i = n * 4, shift = 24; i < byteArray.Length; i++, shift -= 8)
+      {
+        intArray[n] |= byteArray[i] << shift;
+      }
+
       return intArray;
     }
   }
