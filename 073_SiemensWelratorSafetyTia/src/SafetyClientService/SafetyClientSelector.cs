@@ -41,9 +41,9 @@ namespace Siemens.Welrator.Safety.Tia.SafetyClientService
         {
             if (m_AllExternalSafetyClients == null)
             {
-                // The list is assigned before loading, so if a cast below throws, later calls
-                // return the partly filled list and do not load again.
-                m_AllExternalSafetyClients = new List<TSafetyClient>();
+                // The list is assigned only after loading, so if a cast below throws, later calls
+                // load again.
+                var externalSafetyClients = new List<TSafetyClient>();
                 DlcLoadFilter dlcLoadFilter = new DlcLoadFilter
                 {
                     InterfaceIds = m_PossibleInterfaceIds
@@ -62,9 +62,11 @@ namespace Siemens.Welrator.Safety.Tia.SafetyClientService
                             throw new InvalidOperationException($"Cannot cast {safetyClient.GetType()} to {typeof(TSafetyClient)}");
                         }
 
-                        m_AllExternalSafetyClients.Add(client);
+                        externalSafetyClients.Add(client);
                     }
                 }
+
+                m_AllExternalSafetyClients = externalSafetyClients;
             }
 
             return m_AllExternalSafetyClients;
