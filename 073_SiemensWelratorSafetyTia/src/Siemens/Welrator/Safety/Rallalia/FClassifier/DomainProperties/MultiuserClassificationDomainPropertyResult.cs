@@ -35,12 +35,11 @@ namespace Siemens.Welrator.Safety.Rallalia.FClassifier.DomainProperties
         }
 
         /// <summary>
-        /// This overload stores a null rationale even when isEditable is false, so it skips the
-        /// check above.
+        /// This overload stores a null rationale and applies the same check as the overload above.
         /// </summary>
         public static IDomainPropertyResult CreateResult(bool isEditable)
         {
-            return new MultiuserClassificationDomainPropertyResult(isEditable, null);
+            return CreateResult(isEditable, null);
         }
     }
 }
