@@ -53,9 +53,10 @@ namespace Siemens.Welrator.Safety.Tia.TIAIntegration.Wrapper
 
             // Every branch below assigns item.
             IFObject item = null;
-            // Only the NotFailsafe result leads to IFBlock; every other classifier result goes
-            // through the standard block and UDT path.
-            if (Classifier.IsInDomain(makeItem.BlockObject) == ClassifierResult.NotFailsafe)
+            // Only a block the classifier puts in the domain leads to IFBlock; every other result
+            // (not failsafe, or not determinable as for a UDT) goes through the standard block and
+            // UDT path.
+            if (Classifier.IsInDomain(makeItem.BlockObject) == ClassifierResult.IsInDomain)
             {
                 item = FailsafeObjectFactory.Create<IFBlock>(makeItem.BlockObject);
             }
