@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Safety.UI
             get
             {
                 // Null when no frame is set or the parent frame is not a dialog frame.
-                return ViewFrame.ParentFrame as IDialogFrame;
+                return ViewFrame?.ParentFrame as IDialogFrame;
             }
         }
 
