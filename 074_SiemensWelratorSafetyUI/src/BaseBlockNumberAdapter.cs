@@ -25,6 +25,8 @@ namespace Siemens.Welrator.Safety.UI
         private readonly MultiLanguageString m_MlsNotAvailable;
 	    private readonly MultiLanguageString m_MlsBlocknumberIsOutOfRange;
 	    private readonly MultiLanguageString m_MlsMinimumIsGreaterThanMaximum;
+	    private System.ComponentModel.INotifyPropertyChanged m_BlockRangesNotifier;
+	    private System.ComponentModel.INotifyPropertyChanged m_ProgramSettingsNotifier;
 
 	    /// <summary>
 		/// Initializes a new instance with the <paramref name="control"/> and <paramref name="numberAdapterInfo"/>
@@ -193,10 +195,11 @@ namespace Siemens.Welrator.Safety.UI
 
         private void EventingInit()
         {
-	        ((System.ComponentModel.INotifyPropertyChanged)SafetyView.FCpu.ValueOrThrow().FProgramSettings.BlockRanges).PropertyChanged += BlockRangesChanged;
-	        ((System.ComponentModel.INotifyPropertyChanged)SafetyView.FCpu.ValueOrThrow().FProgramSettings).PropertyChanged += RangeModePropertyChanged;
-            // Only this subscription is undone in DisposingEvents; the two settings subscriptions
-            // above stay attached.
+	        m_BlockRangesNotifier = (System.ComponentModel.INotifyPropertyChanged)SafetyView.FCpu.ValueOrThrow().FProgramSettings.BlockRanges;
+	        m_BlockRangesNotifier.PropertyChanged += BlockRangesChanged;
+	        m_ProgramSettingsNotifier = (System.ComponentModel.INotifyPropertyChanged)SafetyView.FCpu.ValueOrThrow().FProgramSettings;
+	        m_ProgramSettingsNotifier.PropertyChanged += RangeModePropertyChanged;
+            // All three subscriptions are undone in DisposingEvents.
             NumberAdapterInfo.NumberBehaviorAdapter.PropertyChanged += NumberBehaviorAdapter_PropertyChanged;
         }
 
@@ -237,6 +240,16 @@ namespace Siemens.Welrator.Safety.UI
             if (NumberAdapterInfo != null && NumberAdapterInfo.NumberBehaviorAdapter != null)
             {
                 NumberAdapterInfo.NumberBehaviorAdapter.PropertyChanged -= NumberBehaviorAdapter_PropertyChanged;
+            }
+
+            if (m_BlockRangesNotifier != null)
+            {
+                m_BlockRangesNotifier.PropertyChanged -= BlockRangesChanged;
+            }
+
+            if (m_ProgramSettingsNotifier != null)
+            {
+                m_ProgramSettingsNotifier.PropertyChanged -= RangeModePropertyChanged;
             }
 		}
 
