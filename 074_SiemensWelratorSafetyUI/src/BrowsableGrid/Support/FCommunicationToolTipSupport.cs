@@ -14,7 +14,7 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid.Support
     internal class FCommunicationToolTipSupport : StandardToolTipSupport
     {
         /// <see cref="StandardToolTipSupport.OnRequiredForGridParts"/>.
-        protected override GridParts OnRequiredForGridParts { get { return GridParts.Body | GridParts.RowHeader; } }
+        protected override GridParts OnRequiredForGridParts { get { return GridParts.Body | GridParts.RowHeader | GridParts.ColumnHeader; } }
 
         /// <see cref="StandardToolTipSupport.OnCreateColumnHeaderToolTipInfo"/>.
         protected override ToolTipInfo OnCreateColumnHeaderToolTipInfo(IGridColumnHeader columnHeader, GridToolTipInfoEventArgs eventArgs)
