@@ -271,7 +271,7 @@ namespace Siemens.Welrator.Safety.UI
             m_ConfirmPasswordAdapter.ReadOnly = true;
             m_ConfirmPasswordAdapter.Enable = false;
             m_ConfirmPasswordAdapter.ClearAdapterState();
-            m_NewPasswordAdapter.Control.BackColor = Color.Empty;
+            m_ConfirmPasswordAdapter.Control.BackColor = Color.Empty;
             m_ConfirmPasswordAdapter.Revalidate();
 
             SecureString oldPasswordString = m_OldPasswordAdapter.PropertyValue as SecureString;
