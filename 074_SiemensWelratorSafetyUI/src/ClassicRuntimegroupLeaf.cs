@@ -838,13 +838,13 @@ namespace Siemens.Welrator.Safety.UI
             this.m_TextBoxExecutionTime.ShowUnitText = true;
             this.m_TextBoxExecutionTime.UnitText = new MultiLanguageString("HeadingLabelUnityExecutionTime", typeof(ClassicRuntimegroupLeaf));
             this.m_TextBoxExecutionTime.TabIndex = 13;
-            this.m_ButtonDelete.AccessibleName = "m_Acc_buttonDelete";
+            this.m_TextBoxExecutionTime.AccessibleName = "m_Acc_textBoxExecutionTime";
             //
-            // m_labelMaximumCycleTime
+            // m_labelExecutionTime
             //
             this.m_LabelExecutionTime.Location = new System.Drawing.Point(13, 139);
             this.m_LabelExecutionTime.MultiLanguageText = new MultiLanguageString("HeadingLabelExecutionTime", typeof(ClassicRuntimegroupLeaf));
-            this.m_LabelExecutionTime.Name = "m_labelMaximumCycleTime";
+            this.m_LabelExecutionTime.Name = "m_labelExecutionTime";
             this.m_LabelExecutionTime.Size = new System.Drawing.Size(498, 18);
             this.m_LabelExecutionTime.TabIndex = 14;
             this.m_LabelExecutionTime.TextAlign = System.Drawing.ContentAlignment.BottomRight;
