@@ -19,8 +19,9 @@ namespace Siemens.Welrator.Safety.UI.Controls
         private float m_Width;
         private bool m_WidthChanged = true;
 
-		[DllImport("gdi32.dll")] 
-		private static extern bool GetTextExtentPoint(IntPtr hdc, string lpString, int cbString, ref Size lpSize);
+		[DllImport("gdi32.dll", CharSet = CharSet.Unicode, ExactSpelling = true)]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		private static extern bool GetTextExtentPointW(IntPtr hdc, string lpString, int cbString, ref Size lpSize);
 
         /// <summary>
         /// Adds the code to the standard PE label that draws a line at the bottom of the label. The line is painted over
@@ -118,7 +119,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
 			Size sz = Size.Empty;
 			// The result is in device units of the selected font; an empty string gives a width of
 			// zero.
-			GetTextExtentPoint(hdc, text, text.Length, ref sz);
+			GetTextExtentPointW(hdc, text, text.Length, ref sz);
 			// Selecting the old font back returns the HFONT created by ToHfont, which is then
 			// deleted; without this each measurement would leak a GDI font handle.
 			UnsafeNativeMethods.DeleteObject(UnsafeNativeMethods.SelectObject(hdc, hfnOld));
