@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Security;
 using System.Windows.Forms;
 using Siemens.Automation.Basics;
@@ -196,7 +197,8 @@ namespace Siemens.Welrator.Safety.UI.Controls
         {
             SuspendLayout();
             BackColor = Color.FromArgb(0xEA, 0xEA, 0xEA);
-            Controls.Add(new FailsafeEmptyLeaf());
+            if (!Controls.OfType<FailsafeEmptyLeaf>().Any())
+                Controls.Add(new FailsafeEmptyLeaf());
             Margin = new Padding(0);
             Name = "ProtectionLeaf";
             Padding = new Padding(12);
