@@ -98,7 +98,16 @@ namespace Siemens.Welrator.Safety.UI.Controls
                 throw new ArgumentNullException(nameof(e));
             }
 
+            var oldControls = new Control[this.Controls.Count];
+            this.Controls.CopyTo(oldControls, 0);
             this.Controls.Clear();
+            foreach (var oldControl in oldControls)
+            {
+                if (oldControl != m_LinkLabel)
+                {
+                    oldControl.Dispose();
+                }
+            }
             InitializeControl(e.Graphics);
 
             base.OnDraw(e);
@@ -144,7 +153,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
             var x = 0;
             var isElipsisNeeded = false;
             // ReSharper disable once IdentifierTypo
-            var ellipsisTextToMeasure = text.Substring(text.LastIndexOf(SEPARATER)).Trim();
+            var ellipsisTextToMeasure = text.Substring(text.LastIndexOf(SEPARATER) + 1).Trim();
 
             // Each pass lays out one line; the loop ends once the remaining text has been reduced
             // to the final word.
@@ -154,7 +163,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
 
                 // Words are dropped from the end until the line fits the width. One word wider
                 // than the control leaves nothing more to drop.
-                while (size.Width > this.Width)
+                while (size.Width > this.Width && text.IndexOf(SEPARATER) >= 0)
                 {
                     //cut off last 'word' as long as text fits into control
                     text = text.Substring(0, text.LastIndexOf(SEPARATER));
@@ -162,7 +171,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
                     size = FailsafeHeaderLabel.MeasureText(g, text, m_Font);
                 }
                 // obtain difference between text to measure and already measured substring
-                textToMeasure = textToMeasure.Replace(text, string.Empty).Trim();
+                textToMeasure = textToMeasure.Substring(text.Length).Trim();
 
                 //end search of labels when complete description happened to fit into control
                 if (text.Equals(ellipsisTextToMeasure))
@@ -180,7 +189,7 @@ namespace Siemens.Welrator.Safety.UI.Controls
                     if (string.IsNullOrEmpty(textToMeasure))
                     {
                         // we need a space for Ellipsis
-                        text = text.Replace(ellipsisTextToMeasure, string.Empty).Trim();
+                        text = text.Substring(0, text.LastIndexOf(ellipsisTextToMeasure, StringComparison.Ordinal)).Trim();
                         // The size is measured again without the final word so the label and the
                         // link position match the shorter text.
                         size = FailsafeHeaderLabel.MeasureText(g, text, m_Font);
