@@ -395,10 +395,10 @@ namespace Siemens.Welrator.Safety.UI.Controls.ObjectPicker
 			this.m_ButtonOk = new Button();
 
 			this.m_ButtonOk.Location = new System.Drawing.Point(424, 4);
-			this.m_ButtonOk.IconDisabled = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16)).ToBitmap();
-			this.m_ButtonOk.IconDown = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16)).ToBitmap();
-			this.m_ButtonOk.IconNormal = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16)).ToBitmap();
-			this.m_ButtonOk.IconOver = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16)).ToBitmap();
+			this.m_ButtonOk.IconDisabled = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16));
+			this.m_ButtonOk.IconDown = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16));
+			this.m_ButtonOk.IconNormal = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16));
+			this.m_ButtonOk.IconOver = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonOK, 16, 16));
 			this.m_ButtonOk.Name = "m_buttonOk";
 			this.m_ButtonOk.Size = new System.Drawing.Size(20, 20);
 			this.m_ButtonOk.ShowIcon = ShowIcon.OnlyIcon;
@@ -414,15 +414,29 @@ namespace Siemens.Welrator.Safety.UI.Controls.ObjectPicker
 			this.m_ButtonCancel = new Button();
 
 			this.m_ButtonCancel.Location = new System.Drawing.Point(450, 4);
-			this.m_ButtonCancel.IconDisabled = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16)).ToBitmap();
-			this.m_ButtonCancel.IconDown = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16)).ToBitmap();
-			this.m_ButtonCancel.IconNormal = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16)).ToBitmap();
-			this.m_ButtonCancel.IconOver = DpiAwarenessHelper.GetIconFromImageResource(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16)).ToBitmap();
+			this.m_ButtonCancel.IconDisabled = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16));
+			this.m_ButtonCancel.IconDown = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16));
+			this.m_ButtonCancel.IconNormal = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16));
+			this.m_ButtonCancel.IconOver = CreateButtonBitmap(new System.Drawing.Icon(Resources.Global.ICO_ButtonCancel, 16, 16));
 			this.m_ButtonCancel.Name = "m_buttonCancel";
 			this.m_ButtonCancel.Size = new System.Drawing.Size(20, 20);
 			this.m_ButtonCancel.ShowIcon = ShowIcon.OnlyIcon;
 
 			this.m_ButtonCancel.Click += this.ButtonCancelClicked;
+		}
+
+		/// <summary>
+		/// Creates a button bitmap from the given icon and releases the intermediate icons.
+		/// </summary>
+		/// <param name="sizedIcon">The icon to convert; it is disposed by this method.</param>
+		/// <returns>The bitmap for the button.</returns>
+		private static System.Drawing.Bitmap CreateButtonBitmap(System.Drawing.Icon sizedIcon)
+		{
+			using (sizedIcon)
+			using (var scaledIcon = DpiAwarenessHelper.GetIconFromImageResource(sizedIcon))
+			{
+				return scaledIcon.ToBitmap();
+			}
 		}
 
 		/// <summary>
