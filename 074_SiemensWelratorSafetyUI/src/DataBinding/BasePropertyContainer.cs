@@ -44,13 +44,13 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
             remove => PropertyChanged -= value;
         }
 
-        IList<string> IPropertyContainer.Properties => m_PropertyList;
+        IList<string> IPropertyContainer.Properties => PropertyList;
 
         /// <summary>
         /// An unknown name yields null instead of throwing KeyNotFoundException.
         /// </summary>
         IPropertyAdapter IPropertyContainer.this[string name] =>
-            m_AdapterList.ContainsKey(name) ? m_AdapterList[name] : null;
+            AdapterMap.ContainsKey(name) ? AdapterMap[name] : null;
 
         public void Dispose()
         {
