@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
     /// <summary>
     /// Gets the count of found calling blocks.
     /// </summary>
-    private int MainSafetyCallerCount => this.m_RuntimegroupChangeConsumer.GetMainSafetyCallerCount(this.m_Runtimegroup);
+    private int MainSafetyCallerCount => this.m_RuntimegroupChangeConsumer?.GetMainSafetyCallerCount(this.m_Runtimegroup) ?? 0;
 
     #endregion
 
@@ -463,7 +463,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
     {
       get
       {
-        return this.m_RuntimegroupChangeConsumer.GetMainSafetyCallers(this.m_Runtimegroup);
+        return this.m_RuntimegroupChangeConsumer?.GetMainSafetyCallers(this.m_Runtimegroup);
       }
     }
 
