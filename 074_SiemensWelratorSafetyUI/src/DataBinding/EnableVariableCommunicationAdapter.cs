@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
         private void InformUserIfNecessary(object value)
         {
             // The value is cast directly, so a value that is not a bool throws here.
-            if ((bool) value)
+            if ((bool) value && m_FeedbackService != null)
             {
                 // The title is set on the shared default context just before the log entry is
                 // written, so the message shows with this title.
