@@ -42,11 +42,11 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
                 onlineEventProvider)
         {
             m_CompareDictionary = new Dictionary<Status, Tuple<ImageResource, MultiLanguageString>>();
-            // The tooltip is stored as the string produced by ToString and converted back on
-            // storage, so it is fixed in the language active when the adapter is built.
-            m_CompareDictionary.Add(Status.Equal, new Tuple<ImageResource, MultiLanguageString>(IconExtractor.GetPeIcon("ICO_PE_CompareOffEqual"), new MultiLanguageString("TooltipBaseIdEqual", typeof(Controls.FailsafeGeneralLeaf)).ToString()));
-            m_CompareDictionary.Add(Status.Different, new Tuple<ImageResource, MultiLanguageString>(IconExtractor.GetPeIcon("ICO_PE_CompareOnDiffsBelow"), new MultiLanguageString("TooltipBaseIdDifferent", typeof(Controls.FailsafeGeneralLeaf)).ToString()));
-            m_CompareDictionary.Add(Status.NotSupported, new Tuple<ImageResource, MultiLanguageString>(IconExtractor.GetPeIcon("ICO_PE_CompareOnIgnore"), new MultiLanguageString("TooltipBaseIdNotSupported", typeof(Controls.FailsafeGeneralLeaf)).ToString()));
+            // The tooltip is stored as a MultiLanguageString, so it follows the active UI
+            // language.
+            m_CompareDictionary.Add(Status.Equal, new Tuple<ImageResource, MultiLanguageString>(IconExtractor.GetPeIcon("ICO_PE_CompareOffEqual"), new MultiLanguageString("TooltipBaseIdEqual", typeof(Controls.FailsafeGeneralLeaf))));
+            m_CompareDictionary.Add(Status.Different, new Tuple<ImageResource, MultiLanguageString>(IconExtractor.GetPeIcon("ICO_PE_CompareOnDiffsBelow"), new MultiLanguageString("TooltipBaseIdDifferent", typeof(Controls.FailsafeGeneralLeaf))));
+            m_CompareDictionary.Add(Status.NotSupported, new Tuple<ImageResource, MultiLanguageString>(IconExtractor.GetPeIcon("ICO_PE_CompareOnIgnore"), new MultiLanguageString("TooltipBaseIdNotSupported", typeof(Controls.FailsafeGeneralLeaf))));
             // The subscription is made last, after the dictionary is filled, so that a change
             // event cannot reach PropertyValue before the icons exist.
             SubscribeBaseIdChangedEvent();            
@@ -92,9 +92,12 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
                 var offlineFBaseId = ProfiSafeGridLogic.GetOfflineFBaseId();
 
                 long fBaseId;
-                // The result of TryGetFBaseId is ignored. If the read fails, fBaseId keeps
-                // whatever the call left in it, and the comparison still runs.
-                ProfiSafeGridLogic.TryGetFBaseId(out fBaseId);
+                // If the read fails, no comparison is possible, so the status is NotSupported.
+                if (!ProfiSafeGridLogic.TryGetFBaseId(out fBaseId))
+                {
+                    m_CurrentStatus = Status.NotSupported;
+                    return BaseIdIsNotSupportedIcon;
+                }
 
                 // For example, offline 5 against online 5 gives Equal, and offline 5 against
                 // online 7 gives Different.
