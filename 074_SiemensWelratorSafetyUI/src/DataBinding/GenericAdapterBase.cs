@@ -66,21 +66,27 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
             // Unsubscribe events while setting the property value
             UnsubscribeBaseAdapterEvent(PropertyName, FCpu.FProgramSettings.ExtractEncapsulatedCoreObject());
 
-            // The command is built fresh for each set, so no argument list carries over from an
-            // earlier call.
-            ICommand command = CommandProcessor.CreateCommand(commandId);
-            command.Arguments.Add("ControllerTarget", FCpu.ExtractEncapsulatedCoreObject());
-            // The cast to T throws an InvalidCastException before anything runs when the bound
-            // value has the wrong type, for example an int reaching a toggle adapter.
-            command.Arguments.Add("Value", (T)value);
-            // The value is passed with input validation switched off for this command.
-            command.Arguments.Add("RequiresInputValidation", false);
-            // Execute returns the command that is used from here on, and that returned instance is
-            // the one checked for a UI update.
-            command = CommandProcessor.Execute(command);
-
-            // Subscribe events again
-            SubscribeBaseAdapterEvent(PropertyName, FCpu.FProgramSettings.ExtractEncapsulatedCoreObject());
+            ICommand command;
+            try
+            {
+                // The command is built fresh for each set, so no argument list carries over from an
+                // earlier call.
+                command = CommandProcessor.CreateCommand(commandId);
+                command.Arguments.Add("ControllerTarget", FCpu.ExtractEncapsulatedCoreObject());
+                // The cast to T throws an InvalidCastException before anything runs when the bound
+                // value has the wrong type, for example an int reaching a toggle adapter.
+                command.Arguments.Add("Value", (T)value);
+                // The value is passed with input validation switched off for this command.
+                command.Arguments.Add("RequiresInputValidation", false);
+                // Execute returns the command that is used from here on, and that returned instance is
+                // the one checked for a UI update.
+                command = CommandProcessor.Execute(command);
+            }
+            finally
+            {
+                // Subscribe events again
+                SubscribeBaseAdapterEvent(PropertyName, FCpu.FProgramSettings.ExtractEncapsulatedCoreObject());
+            }
 
             // Check if the command needs a ui update.
             if (IsUIUpdateNeeded(command))
