@@ -290,9 +290,9 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
                 if (disposing)
                 {
                     UnregisterLinkEvents();
-                    // The name watcher exists only when not deleted.
+                    // The name watcher may exist even in the deleted state after a re-link.
                     // UnregisterAttributeChangeEvent also tolerates a null adapter.
-                    if (!m_IsDeleted)
+                    if (!m_IsDeleted || null != m_NamePropertyAdapter)
                     {
                         UnregisterAttributeChangeEvent();
                     }
