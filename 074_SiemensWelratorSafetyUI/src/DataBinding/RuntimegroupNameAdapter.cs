@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
             get
             {
                 // The getter returns the extended name while the setter takes a plain name.
-                // Validation compares the input against this extended form.
+                // Validation compares the input against the plain name, the form the setter takes.
                 return m_FRuntimegroup.RuntimegroupExtendedName;
             }
 
@@ -125,9 +125,9 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
 
         protected override bool ValidateValue(object inputValue, IErrorInfo errorInfo)
         {
-            // An input equal to the current value skips every check and counts as valid, so
+            // An input equal to the current plain name skips every check and counts as valid, so
             // keeping an unchanged name is always accepted.
-            if (!inputValue.Equals(PropertyValue))
+            if (!inputValue.Equals(m_FRuntimegroup.RuntimegroupName))
             {
                 // The length check runs before the empty check. A null input would throw at this
                 // line before the empty check is reached.
