@@ -215,6 +215,10 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
             // listener instead.
             if(intoActive && workingContext != null)
             {
+                if (m_FailsafeBlockListener != null)
+                {
+                    m_FailsafeBlockListener.FailsafeBlockCreated -= this.FailsafeOnlineObjectCreated;
+                }
                 m_FailsafeBlockListener = workingContext.DlcManager.Load(Dlcs.FailsafeCompilerDescriptionExtensions, true) as IFailsafeBlockListener;
                 m_FailsafeBlockListener.FailsafeBlockCreated += this.FailsafeOnlineObjectCreated;
             }
@@ -229,7 +233,7 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
         {
             // Online tracking exists only in FSO mode. In other modes m_SubscribedOnline stays
             // false, so the later unsubscribe does nothing.
-            if(m_Mode != FailsafeEditorMode.FSO)
+            if(m_Mode != FailsafeEditorMode.FSO || m_SubscribedOnline)
             {
                 return;
             }
