@@ -45,9 +45,8 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
         /// </summary>
         public DomainGridContextBase(Siemens.Automation.Basics.IWorkingContext workingContext, IDomainGridObject treeViewSelection)
         {
-            // Only this constructor also takes a selection. The programmable-device constructor
-            // leaves the expanded-node list null, so the expand and collapse members would throw a
-            // NullReferenceException for a context built that way.
+            // Only this constructor also takes a selection. Every constructor creates the
+            // expanded-node list, so the expand and collapse members can use it.
             m_ExpandesNodeStorage = new List<string>();
             m_WorkingContext = workingContext;
             m_TreeViewSelection = treeViewSelection;
@@ -58,8 +57,9 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
         /// </summary>
         public DomainGridContextBase(Siemens.Automation.Basics.IWorkingContext workingContext, FOM.IProgrammableDevice programmableDevice)
         {
-            // m_ExpandesNodeStorage stays null here. ExpandRootNode, ExpandAll, CollapseAll and
-            // the IsExpanded property of grid objects all dereference it.
+            // ExpandRootNode, ExpandAll, CollapseAll and the IsExpanded property of grid objects
+            // all dereference m_ExpandesNodeStorage, so it is created here as well.
+            m_ExpandesNodeStorage = new List<string>();
             m_WorkingContext = workingContext;
             m_ProgrammableDevice = programmableDevice;
         }
