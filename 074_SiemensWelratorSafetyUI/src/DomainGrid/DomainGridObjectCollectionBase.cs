@@ -146,9 +146,9 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
 
         int IDomainGridObjectCollection.FindDeep(object value)
         {
-            // The direct cast throws if value is not a T. A null value passes the cast, and
+            // The as-cast yields null if value is not a T. A null value passes the cast, and
             // Contains is then called with null.
-            T wrappedObject = (T)value;
+            T wrappedObject = value as T;
 
             if (InnerCollection.Contains(wrappedObject))
             {
