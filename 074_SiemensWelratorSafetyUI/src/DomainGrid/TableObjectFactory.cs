@@ -203,8 +203,8 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
 					}
 				}
 
-				// don't start from beginning if reached last element
-				if (lastFoundIndex != 0)
+				// don't start from beginning if no element lies before the start
+				if (lastFoundIndex <= 0)
 				{
 					return null;
 				}
@@ -220,9 +220,9 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
 			// search up
 			else
 			{
-				// Searching up stops before index 0, so the first element is never checked in this
-				// pass.
-				for (var i = lastFoundIndex - 1; i > 0; i--)
+				// Searching up scans the elements before the last hit, or all elements if there is
+				// no last hit.
+				for (var i = (lastFoundIndex < 0 ? elements.Count : lastFoundIndex) - 1; i >= 0; i--)
 				{
 					if (IsMatch((BlockTableObject)elements[i], searchOptions))
 					{
@@ -235,8 +235,8 @@ namespace Siemens.Welrator.Safety.UI.DomainGrid
 					lastFoundIndex = 0;
 				}
 
-				// don't start from end if reached first element
-				if (lastFoundIndex != elements.Count - 1)
+				// don't start from end if no element lies after the start
+				if (lastFoundIndex == elements.Count - 1)
 				{
 					return null;
 				}
