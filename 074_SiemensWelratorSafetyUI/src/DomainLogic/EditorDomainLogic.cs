@@ -420,7 +420,7 @@ namespace Siemens.Welrator.Safety.UI.DomainLogic
       try
       {
         // The F-CPU was created once in SetPayload and may be null if TryCreate failed there.
-        return this.m_OfflineFCpu.FBaseId;
+        return this.m_OfflineFCpu?.FBaseId ?? 0;
       }
       catch (FomException)
       {
