@@ -288,11 +288,14 @@ namespace Siemens.Welrator.Safety.UI
             ss.MainState = MainState.None;
 
             // Lazy creation of the status adapter; if it cannot be created the key stays missing
-            // and the following lookup throws.
+            // and the state None is returned.
             if (!m_AdapterDictionary.ContainsKey("StatusIcon"))
             {
                 //lazy create
-                CreatePropertyAdapter("StatusIcon");
+                if (CreatePropertyAdapter("StatusIcon") is null)
+                {
+                    return ss;
+                }
             }
 
             // Identical maps to Enabled, Incomparable to None, Different to Warning, and any other
