@@ -133,13 +133,13 @@ namespace Siemens.Welrator.Safety.UI
                 var editorFrame = ((IServiceProvider)frame).GetService(typeof(IEditorFrame)) as IEditorFrame;
                 if (editorFrame != null)
                 {
-                    // First throws when the editor page has no view frames; only the first view
+                    // No safety view is found when the editor page has no view frames; only the first view
                     // found is examined.
                     safetyView = editorFrame
                         .GetChildFrames<IEditorPageFrame>()
                         .SelectMany(t => t.GetChildFramesRecursive<IViewFrame>())
-                        .First()
-                        .View as SafetyView;
+                        .FirstOrDefault()
+                        ?.View as SafetyView;
                 }
             }
             return safetyView != null;
