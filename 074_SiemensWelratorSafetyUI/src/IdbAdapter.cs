@@ -142,8 +142,10 @@ namespace Siemens.Welrator.Safety.UI
 
         protected override void DisposingEvents()
         {
-            // Only the reference is dropped; the name adapter's PropertyChanged handler is not
-            // detached here.
+            // The name adapter's PropertyChanged handler is detached before the reference is
+            // dropped.
+            if (m_ExtendedName != null)
+                m_ExtendedName.PropertyChanged -= OnIdbNameChanged;
             m_ExtendedName = null;
 
             if (m_MsIdbAdd != null)
@@ -262,8 +264,8 @@ namespace Siemens.Welrator.Safety.UI
             {
                 // add instance which is connected to main safety from runtimgroup
                 IFInstanceDataBlock mainSafetyIdb;
-                // The currently linked instance block is added first; if it also belongs to the
-                // function block it can appear twice in the list.
+                // The currently linked instance block is added first; it is not added again if it
+                // also belongs to the function block.
                 if (FRuntimegroup.MainBlocks.TryGetMainSafetyIDBBlock(out mainSafetyIdb))
                     idbs.Add(mainSafetyIdb.ExtractEncapsulatedCoreObject());
 
@@ -276,7 +278,11 @@ namespace Siemens.Welrator.Safety.UI
                     Dictionary<string, IFBlock> instancesUsingDb = m_RtgLogic.BlocksFinder.FindValidIDBBlocks(mainSafetyFb, FRuntimegroup);
                     if (instancesUsingDb != null && instancesUsingDb.Count > 0)
                         foreach (KeyValuePair<string, IFBlock> instanceDb in instancesUsingDb)
-                            idbs.Add(instanceDb.Value.ExtractEncapsulatedCoreObject());
+                        {
+                            ICoreObject instanceCore = instanceDb.Value.ExtractEncapsulatedCoreObject();
+                            if (!idbs.Contains(instanceCore))
+                                idbs.Add(instanceCore);
+                        }
                 }
             }
             return idbs;
@@ -437,12 +443,12 @@ namespace Siemens.Welrator.Safety.UI
 
         private IEnumerable<IFInstanceDataBlock> GetAllMainSafetyIdbs()
         {
-            // Null for anything other than a valid function block; GetRootCollection enumerates
+            // Empty for anything other than a valid function block; GetRootCollection enumerates
             // this result directly.
             if (IsMainSafetyOfTypeFB())
                 return ((IFFunctionBlock)MainSafety).InstanceDataBlocks;
 
-            return null;
+            return new IFInstanceDataBlock[0];
         }
 
         private ICoreObject IdbCore
