@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Safety.UI
       if (mls == null)
         return m_NoneMls;
 
-      return (MultiLanguageString)mls.ToString();
+      return mls;
     }
 
     /// <summary>
