@@ -92,9 +92,17 @@ namespace Siemens.Welrator.Safety.UI
 		private void InitializeGraphicContainer()
 		{
 			// set symbol for key
-			m_GraphicContainerKey.Image = Siemens.Automation.UI.Dpi.DpiAwarenessHelper.GetIconFromImageResource(new Icon(Global.ICO_KEY, 16, 16)).ToBitmap();
+			using (Icon keyIcon = new Icon(Global.ICO_KEY, 16, 16))
+			using (Icon keyDpiIcon = Siemens.Automation.UI.Dpi.DpiAwarenessHelper.GetIconFromImageResource(keyIcon))
+			{
+				m_GraphicContainerKey.Image = keyDpiIcon.ToBitmap();
+			}
 			// set symbol for failsafe device
-			m_GraphicContainerPlc.Image = Siemens.Automation.UI.Dpi.DpiAwarenessHelper.GetIconFromImageResource(new Icon(Global.ICO_FailsafeDevice, 16, 16)).ToBitmap();
+			using (Icon plcIcon = new Icon(Global.ICO_FailsafeDevice, 16, 16))
+			using (Icon plcDpiIcon = Siemens.Automation.UI.Dpi.DpiAwarenessHelper.GetIconFromImageResource(plcIcon))
+			{
+				m_GraphicContainerPlc.Image = plcDpiIcon.ToBitmap();
+			}
 		}
 
 		/// <summary>
@@ -283,10 +291,16 @@ namespace Siemens.Welrator.Safety.UI
 						// Both images were created as new bitmaps in InitializeGraphicContainer
 						// and are owned by this view, so they are released here and the references
 						// cleared.
-						m_GraphicContainerKey.Image.Dispose();
-						m_GraphicContainerKey.Image = null;
-						m_GraphicContainerPlc.Image.Dispose();
-						m_GraphicContainerPlc.Image = null;
+						if (m_GraphicContainerKey.Image != null)
+						{
+							m_GraphicContainerKey.Image.Dispose();
+							m_GraphicContainerKey.Image = null;
+						}
+						if (m_GraphicContainerPlc.Image != null)
+						{
+							m_GraphicContainerPlc.Image.Dispose();
+							m_GraphicContainerPlc.Image = null;
+						}
 																		
 						// The provider is unregistered before it is disposed so that no
 						// registration points to a disposed instance.
