@@ -117,6 +117,10 @@ namespace Siemens.Welrator.Safety.UI
         {
             // Each operator has its handler removed before it is disposed, and its field is
             // cleared. A second call therefore does nothing.
+            if (m_BlockExtendedName != null)
+            {
+                m_BlockExtendedName.PropertyChanged -= OnMsNameChanged;
+            }
             m_BlockExtendedName = null;
             if (m_RtgBlockAdd != null)
             {
