@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Safety.UI
       get
       {
         // Unparsable or empty text falls back to the configured default cycle time.
-        int cycleTime = RtgViewController.GetIntValFromGuiCntrl(m_FobCycletimeControl.Text, m_RtgValues.FobCycleTimeDefault);
+        int cycleTime = RtgViewController.GetIntValFromGuiCntrl(m_FobCycletimeControl.Text, IsCyclicInterrupt ? ConvertToMillisecond(m_RtgValues.FobCycleTimeDefault) : m_RtgValues.FobCycleTimeDefault);
         
         if (IsCyclicInterrupt)
           cycleTime = ConvertToMicrosecond(cycleTime);
@@ -652,7 +652,10 @@ namespace Siemens.Welrator.Safety.UI
         textBox.InputMode = InputMode.IntegerInput;
         textBox.Enabled = true;
 
-        CycleTime = DefaultCycleTime;
+        if (textBox == m_FobCycletimeControl)
+          CycleTime = m_RtgValues.FobCycleTimeDefault;
+        else
+          PhaseShift = m_RtgValues.FobPhaseShiftDefault;
       }
     }
 
@@ -853,7 +856,7 @@ namespace Siemens.Welrator.Safety.UI
         if (CycleTime < m_RtgValues.FobCycletimeMin)
         {
           // The limit is shown in the display unit, converted from its microsecond form.
-          return IndicateErrorWithInfoText(
+          return IndicateErrorWithInfoText(m_FobCycletimeControl,
             new MultiLanguageString("FobCycletimeMustBeGreaterOrEqualMin", typeof(FailsafeUserFeedback), ConvertToMillisecond(m_RtgValues.FobCycletimeMin), m_RtgValues.TimeUnit),
             instantRollout
           );
@@ -861,7 +864,7 @@ namespace Siemens.Welrator.Safety.UI
 
         if (CycleTime > m_RtgValues.FobCycletimeMax)
         {
-          return IndicateErrorWithInfoText(
+          return IndicateErrorWithInfoText(m_FobCycletimeControl,
             new MultiLanguageString("FobCycletimeMustBeLessOrEqualMax", typeof(FailsafeUserFeedback), ConvertToMillisecond(m_RtgValues.FobCycletimeMax), m_RtgValues.TimeUnit),
             instantRollout
           );
@@ -870,7 +873,7 @@ namespace Siemens.Welrator.Safety.UI
         // Equal values fail as well. The cycle time must be strictly greater than the phase shift.
         if (CycleTime <= PhaseShift)
         {
-          return IndicateErrorWithInfoText(
+          return IndicateErrorWithInfoText(m_FobCycletimeControl,
             new MultiLanguageString("FobCycletimeMustBeGreaterThanPhaseshift", typeof(FailsafeUserFeedback)),
             instantRollout
           );
@@ -918,6 +921,12 @@ namespace Siemens.Welrator.Safety.UI
     private bool IndicateErrorWithInfoText(MultiLanguageString infoText, bool instantRollout)
     {
       IndicateError(m_FobPhaseshiftControl, infoText, instantRollout);
+      return false;
+    }
+
+    private bool IndicateErrorWithInfoText(Siemens.Automation.UI.Controls.TextBox control, MultiLanguageString infoText, bool instantRollout)
+    {
+      IndicateError(control, infoText, instantRollout);
       return false;
     }
 
