@@ -66,6 +66,7 @@ namespace Siemens.Welrator.Safety.UI
         {
             if (!Enable)
             {
+                IsValidated = false;
                 return false;
             }
 
