@@ -18,8 +18,8 @@ namespace Siemens.Welrator.Safety.UI.PropertyAdapter.Validation
     {
         /// <summary>
         /// Every NameVerificationResult the model can return must have an entry here, or the lookup
-        /// below throws KeyNotFoundException. Messages are resolved once with the invariant culture
-        /// when the type is first used.
+        /// below throws KeyNotFoundException. Messages are stored as resource keys and resolved with
+        /// the current UI culture on each validation.
         /// </summary>
         private static readonly Dictionary<NameVerificationResult, Tuple<ErrorState, string>> s_ResultMap =
             new Dictionary<NameVerificationResult, Tuple<ErrorState, string>>
@@ -27,33 +27,28 @@ namespace Siemens.Welrator.Safety.UI.PropertyAdapter.Validation
                     {
                         NameVerificationResult.Empty, new Tuple<ErrorState, string>(
                                 ErrorState.Error,
-                                new MultiLanguageString("MsgFCommNameEmpty", typeof(FailsafeCommunicationsLeaf))
-                                    .ToString(CultureInfo.InvariantCulture))
+                                "MsgFCommNameEmpty")
                     },
                     {
                         NameVerificationResult.NotUnique, new Tuple<ErrorState, string>(
                                 ErrorState.Error,
-                                new MultiLanguageString("MsgFCommNameNotUnique", typeof(FailsafeCommunicationsLeaf))
-                                    .ToString(CultureInfo.InvariantCulture))
+                                "MsgFCommNameNotUnique")
                     },
                     {
                         NameVerificationResult.BlockNameNotUnique, new Tuple<ErrorState, string>(
                                 ErrorState.Error,
-                                new MultiLanguageString("MsgFCommBlockNameNotUnique", typeof(FailsafeCommunicationsLeaf))
-                                    .ToString(CultureInfo.InvariantCulture))
+                                "MsgFCommBlockNameNotUnique")
                     },
                     {
                         NameVerificationResult.TooLong, new Tuple<ErrorState, string>(
                                 ErrorState.Error,
-                                new MultiLanguageString("MsgFCommNameTooLong", typeof(FailsafeCommunicationsLeaf))
-                                    .ToString(CultureInfo.InvariantCulture))
+                                "MsgFCommNameTooLong")
                     },
                     {
                         NameVerificationResult.InvalidCharacters,
                         new Tuple<ErrorState, string>(
                             ErrorState.Error,
-                            new MultiLanguageString("MsgFCommNameHasInvalidCharacters", typeof(FailsafeCommunicationsLeaf))
-                                .ToString(CultureInfo.InvariantCulture))
+                            "MsgFCommNameHasInvalidCharacters")
                     },
                     {
                         NameVerificationResult.Valid, new Tuple<ErrorState, string>(
@@ -102,7 +97,10 @@ namespace Siemens.Welrator.Safety.UI.PropertyAdapter.Validation
 
             var description = s_ResultMap[verificationResult];
             errorInfo.ErrorState = description.Item1;
-            errorInfo.ErrorDescription = description.Item2;
+            errorInfo.ErrorDescription = description.Item2.Length == 0
+                                            ? string.Empty
+                                            : new MultiLanguageString(description.Item2, typeof(FailsafeCommunicationsLeaf))
+                                                .ToString(CultureInfo.CurrentUICulture);
 
             // Valid maps to ErrorState.Normal, so this returns true only for a valid or unchanged
             // name.
