@@ -82,9 +82,9 @@ namespace Siemens.Welrator.Safety.UI
                 var objectChanges = modelChanges.GetObjectChanges(objId);
                 if (objectChanges is null)
                 {
-                    // A null change set ends the whole handler, so changed objects after it in the
-                    // same notification are not checked.
-                    return;
+                    // A null change set is skipped; the other changed objects in the same
+                    // notification are still checked.
+                    continue;
                 }
 
                 var removedLinks = objectChanges.GetChangedLinks().Where(c => c.IsRemoved);
