@@ -507,12 +507,11 @@ namespace Siemens.Welrator.Safety.UI
             if (!m_FrameCache.ContainsKey(cpuCoreObject.Id))
             {
                 editorFrame = OpenEditor(command, failsafeInfoObject, cpuCoreObject, leafEntry == FailsafeLeaf.Default, blockFilter);
-                // The frame is cached even when OpenEditor returned null, which happens when no
+                // The frame is cached only when OpenEditor returned one. It returns null when no
                 // frame group could be created.
-                m_FrameCache.ManifestFrame(cpuCoreObject.Id, editorFrame);
-
                 if (editorFrame != null)
                 {
+                    m_FrameCache.ManifestFrame(cpuCoreObject.Id, editorFrame);
                     // Refuse is returned after an editor has been opened or navigated. Ok is
                     // returned only when an already cached editor is just activated on the default
                     // or CPU leaf.
@@ -685,8 +684,8 @@ namespace Siemens.Welrator.Safety.UI
 
             commandResult = GetOrCreateEditorFrame(command, failsafeInfoObject, leafEntry, rtgInfo, blockFilter);
 
-            // This indexes the cache by the controller Id. It depends on GetOrCreateEditorFrame
-            // having cached a frame for that CPU first.
+            // This looks up the cache by the controller Id. Nothing is shown when
+            // GetOrCreateEditorFrame cached no frame for that CPU.
             ShowMissingFunctionRightsBannerIfNeeded(controllerTarget);
 
             Cursor.Current = Cursors.Default;
@@ -712,7 +711,12 @@ namespace Siemens.Welrator.Safety.UI
                 return;
             }
 
-            IFrame frame = m_FrameCache[controllerTarget.Id];
+            IFrame frame;
+            if (!m_FrameCache.TryGetValue(controllerTarget.Id, out frame))
+            {
+                return;
+            }
+
             IEditorFrame editorFrame = ((IServiceProvider)frame).GetService(typeof(IEditorFrame)) as IEditorFrame;
             if (Resolve<ISafetyUmacUI>().IsUmacReadOnlyActive)
             {
