@@ -361,9 +361,9 @@ namespace Siemens.Welrator.Safety.UI
             // or NotificationService was null at subscribe time.
             if (EditorMode == FailsafeEditorMode.OfflineEditorOfOnlinePlc && !IsCoreContextReadOnly)
             {
-				NotificationService.UnsubscribeNotification(m_DeleteControllerTargetEvent);
-                NotificationService.UnsubscribeNotification(m_DeleteFailsafeInfoEvent);
-				NotificationService.UnsubscribeNotification(m_ChangeControllerTargetNameEvent);
+				NotificationService?.UnsubscribeNotification(m_DeleteControllerTargetEvent);
+                NotificationService?.UnsubscribeNotification(m_DeleteFailsafeInfoEvent);
+				NotificationService?.UnsubscribeNotification(m_ChangeControllerTargetNameEvent);
             }
             else
 			{
@@ -868,7 +868,7 @@ namespace Siemens.Welrator.Safety.UI
 		/// Releases the control, the device hook and the notificator only once, guarded by
 		/// m_Disposed. The base dispose always runs, even if a step throws.
 		/// m_FindReplaceDataContainer is set in InitializeEditor, so disposing before the view
-		/// frame is set reaches it while still null.
+		/// frame is set finds it still null and skips it.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
@@ -891,7 +891,10 @@ namespace Siemens.Welrator.Safety.UI
                     (m_FastCommissioningModeChangedNotificator as IDisposable)?.Dispose();
                     m_FastCommissioningModeChangedNotificator = null;
 
-                    m_FindReplaceDataContainer.ButtonClicked -= FindReplaceDataContainerButtonClicked;
+                    if (m_FindReplaceDataContainer != null)
+                    {
+                        m_FindReplaceDataContainer.ButtonClicked -= FindReplaceDataContainerButtonClicked;
+                    }
 
                     m_Disposed = true;
 				}
