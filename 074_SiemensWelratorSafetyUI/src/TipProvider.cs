@@ -145,6 +145,10 @@ namespace Siemens.Welrator.Safety.UI
     /// </summary>
     private void UnregisterAllTooltips()
     {
+      if (m_TooltipInfos == null)
+      {
+        return;
+      }
       foreach (ToolTipInfo toolTip in m_TooltipInfos.Values)
       {
         UnregisterTooltip(toolTip);
