@@ -44,14 +44,14 @@ namespace Siemens.Welrator.Safety.UI.TypeConverters
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
 			// Only a boxed uint is shown as a number. null, int and every other type fall through
-			// to the "not available" text. The destination type is ignored, so a string request
-			// can receive a MultiLanguageString.
+			// to the "not available" text. A string request receives that text as a string.
 			if ( value is uint )
 			{
 				return value.ToString();
 			}
 
-			return new MultiLanguageString("MsgNotAvailable", typeof(PlusRuntimegroupView));
+			MultiLanguageString notAvailable = new MultiLanguageString("MsgNotAvailable", typeof(PlusRuntimegroupView));
+			return destinationType == typeof(string) ? (object)notAvailable.ToString() : notAvailable;
 
 		}
 	}
