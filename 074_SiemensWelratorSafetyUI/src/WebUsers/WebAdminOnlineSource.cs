@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Safety.UI.WebUsers
 
         public IEnumerable<string> GetUsers()
         {
-            // Reset first, so a failed or skipped read reports NotAvailable.
+            // Reset first, so a failed or skipped read reports NoOnlineConnection.
             IsConnectionAvailable = false;
 
             var userList = new List<string>();

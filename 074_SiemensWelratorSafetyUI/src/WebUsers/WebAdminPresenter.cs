@@ -46,8 +46,8 @@ namespace Siemens.Welrator.Safety.UI.WebUsers
                 if (mergeState.CurrentOfflineUser == null)
                 {
                     // Online-only user: not configured in the project. If no connection is
-                    // available the online right is shown as NotAvailable.
-                    var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.FAdmin : WebAdminAccessRight.NotAvailable;
+                    // available the online right is shown as NoOnlineConnection.
+                    var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.FAdmin : WebAdminAccessRight.NoOnlineConnection;
                     yield return new WebAdminPresentation(mergeState.CurrentOnlineUser, WebAdminAccessRight.None, adminAccessRight);
                     mergeState.AdvanceOnlineUser();
                 }
@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Safety.UI.WebUsers
                 {
                     // Offline-only user: configured in the project but not found on the
                     // controller.
-                    var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.None : WebAdminAccessRight.NotAvailable;
+                    var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.None : WebAdminAccessRight.NoOnlineConnection;
                     yield return new WebAdminPresentation(mergeState.CurrentOfflineUser, WebAdminAccessRight.FAdmin, adminAccessRight);
                     mergeState.AdvanceOfflineUser();
                 }
@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Safety.UI.WebUsers
                     int comp = comparer.Compare(mergeState.CurrentOfflineUser, mergeState.CurrentOnlineUser);
                     if (comp < 0)
                     {
-                        var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.None : WebAdminAccessRight.NotAvailable;
+                        var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.None : WebAdminAccessRight.NoOnlineConnection;
                         yield return new WebAdminPresentation(mergeState.CurrentOfflineUser, WebAdminAccessRight.FAdmin, adminAccessRight);
                         mergeState.AdvanceOfflineUser();
                     }
@@ -72,14 +72,14 @@ namespace Siemens.Welrator.Safety.UI.WebUsers
                     {
                         // Present in both sources, so both pointers advance to keep the lists
                         // aligned.
-                        var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.FAdmin : WebAdminAccessRight.NotAvailable;
+                        var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.FAdmin : WebAdminAccessRight.NoOnlineConnection;
                         yield return new WebAdminPresentation(mergeState.CurrentOfflineUser, WebAdminAccessRight.FAdmin, adminAccessRight);
                         mergeState.AdvanceOfflineUser();
                         mergeState.AdvanceOnlineUser();
                     }
                     else
                     {
-                        var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.FAdmin : WebAdminAccessRight.NotAvailable;
+                        var adminAccessRight = m_OnlineSource.IsConnectionAvailable ? WebAdminAccessRight.FAdmin : WebAdminAccessRight.NoOnlineConnection;
                         yield return new WebAdminPresentation(mergeState.CurrentOnlineUser, WebAdminAccessRight.None, adminAccessRight);
                         mergeState.AdvanceOnlineUser();
                     }
