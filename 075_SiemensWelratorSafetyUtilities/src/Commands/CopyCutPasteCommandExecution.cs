@@ -202,7 +202,7 @@ namespace Siemens.Welrator.Safety.Utilities.Commands
 
                     pasteFolderCommand.Arguments.Add("sourceMasterCopiesAndFolders", elementsToCopy);
                     pasteFolderCommand.Arguments.Add("sourceCommand", pasteCommand);
-                    pasteFolderCommand.Arguments.Add("sourceOperation", Operation.Copy);
+                    pasteFolderCommand.Arguments.Add("sourceOperation", copyOrCut == CopyPasteCommandId.Cut ? Operation.Cut : Operation.Copy);
                     pasteFolderCommand.CommandObjects = new List<object> { referenceBlocksFolder.ExtractEncapsulatedCoreObject() };
 
                     commandProcessor.Execute(pasteFolderCommand);
