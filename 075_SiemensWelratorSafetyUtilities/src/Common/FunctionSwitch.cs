@@ -28,10 +28,12 @@ namespace Siemens.Welrator.Safety.Utilities.Common
         /// </summary>
         public void Dispose()
         {
-            // Originals are restored in the order they were recorded. If the same setter was
-            // changed twice, its last entry wins, which is the value it held before the second
-            // change rather than the very first one.
-            m_FunctionMap.ForEach(t => t.Item1.Invoke(t.Item2));
+            // Originals are restored in the reverse order they were recorded. If the same setter
+            // was changed twice, its first entry is applied last, which is the very first value.
+            for (int i = m_FunctionMap.Count - 1; i >= 0; i--)
+            {
+                m_FunctionMap[i].Item1.Invoke(m_FunctionMap[i].Item2);
+            }
         }
 
         /// <summary>
