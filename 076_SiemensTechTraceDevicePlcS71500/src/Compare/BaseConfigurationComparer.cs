@@ -86,10 +86,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Compare
 
             int hashCodeTarget = 0;
 
-            foreach (ITraceConfigurationSignal signal in configuration.Signals)
+            foreach (ITraceConfigurationSignal signal in configuration.Signals.Where(s => s is not ICalculatedRecordSignal))
             {
-                // Calculated signals are hashed here even though Equals skips them, so two equal
-                // configurations can still get different hash codes.
+                // Calculated signals are skipped here, as in Equals, so two equal configurations
+                // get the same hash code.
                 hashCodeTarget ^= this.m_SignalComparer.GetHashCode(signal);
             }
 
