@@ -68,14 +68,9 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Compare
             ExceptionHelper.ThrowIfNull(configuration.Signals, nameof(configuration.Signals));
 
             int hashCodeTarget = 0;
-            var signalComparer = new TraceConfigurationSignalComparer();
-
-            foreach (ITraceConfigurationSignal signal in configuration.Signals)
-            {
-                hashCodeTarget ^= signalComparer.GetHashCode(signal);
-            }
 
             using TConfigurationContainer container = this.CreateConfigurationContainer(configuration);
+            container.ReadConfiguration(configuration, false);
 
             hashCodeTarget ^= this.OnGetHashCode(container);
 
