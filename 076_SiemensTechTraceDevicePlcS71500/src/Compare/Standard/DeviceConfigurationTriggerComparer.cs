@@ -85,12 +85,12 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Compare.Standard
         {
             ExceptionHelper.ThrowIfNull(trigger, nameof(trigger));
 
-            int hashCode = trigger.TriggerMode.GetHashCode();
-            // In every mode except sub-conditions, the tag fields are hashed even when Equals
-            // ignores them. The pre-trigger unit is compared in Equals but not hashed here.
-            if (trigger.TriggerMode != TriggerMode.OnSubConditions)
+            int hashCode = trigger.TriggerMode.GetHashCode() ^ (trigger.TriggerTag?.GetHashCode() ?? 0);
+            // The remaining tag fields are hashed only in the tag-triggered mode, where Equals
+            // compares them. The pre-trigger unit is compared in Equals but not hashed here.
+            if (trigger.TriggerMode == TriggerMode.OnTag)
             {
-                hashCode ^= trigger.TriggerTag.GetHashCode() ^ trigger.TriggerTagAddress.GetHashCode() ^ trigger.PreTrigger.GetHashCode() ^ trigger.TriggerTagTypeLength.GetHashCode() ^ trigger.EventType.GetHashCode();
+                hashCode ^= trigger.TriggerTagAddress.GetHashCode() ^ trigger.PreTrigger.GetHashCode() ^ trigger.TriggerTagTypeLength.GetHashCode() ^ trigger.EventType.GetHashCode();
                 switch (trigger.EventType.GetEventTypeParameter())
                 {
                     case EventTypeParameter.None:
