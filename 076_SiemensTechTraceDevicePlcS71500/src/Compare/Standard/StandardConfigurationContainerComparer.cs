@@ -41,8 +41,14 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Compare.Standard
 
         protected override int OnGetHashCode(ConfigurationContainer configurationContainer)
         {
-            // Card storage is always hashed, even when the trigger mode makes Equals skip it.
-            return this.m_ToEventsComparer.GetHashCode(configurationContainer.DeviceConfigurationEvents) ^ this.m_SampleEventComparer.GetHashCode(configurationContainer.DeviceConfigurationSampleEvent) ^ this.m_TriggerComparer.GetHashCode(configurationContainer.DeviceConfigurationTrigger) ^ this.m_PersistenceComparer.GetHashCode(configurationContainer.DeviceConfigurationPersistentTraces);
+            // Card storage is hashed only when the trigger mode makes Equals compare it.
+            int hash = this.m_ToEventsComparer.GetHashCode(configurationContainer.DeviceConfigurationEvents) ^ this.m_SampleEventComparer.GetHashCode(configurationContainer.DeviceConfigurationSampleEvent) ^ this.m_TriggerComparer.GetHashCode(configurationContainer.DeviceConfigurationTrigger);
+            if (configurationContainer.DeviceConfigurationTrigger.TriggerMode == TriggerMode.OnSubConditions || configurationContainer.DeviceConfigurationTrigger.TriggerMode == TriggerMode.NoTrigger)
+            {
+                return hash;
+            }
+
+            return hash ^ this.m_PersistenceComparer.GetHashCode(configurationContainer.DeviceConfigurationPersistentTraces);
         }
 
         private bool ComparePersistentTraces(ConfigurationContainer configurationContainer1, ConfigurationContainer configurationContainer2)
