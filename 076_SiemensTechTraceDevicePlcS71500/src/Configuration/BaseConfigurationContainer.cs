@@ -40,6 +40,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
         #region Fields
         private readonly bool m_ShareRecordProperties;
         private bool m_IsConfigReadOnly;
+        private bool m_EventsAttached;
         private IBaseDeviceConfigurationSampleEvent m_SampleEvent;
         private static readonly List<ISplSwType> s_SupportedOperandSoftwareTypes;
         private static readonly List<ISplSwType> s_SupportedSignalSelectionTypes;
@@ -295,14 +296,14 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
 
         protected virtual void OnDispose()
         {
-            DisposeHelper.CallDispose(m_SampleEvent);
-            DisposeHelper.CallDispose((IEnumerable<DeviceConfigurationSignal>)Signals);
-
             // Passing true suppresses the ObjectChanged notification while disposing.
             DetachNewConfiguration(true);
             // Handlers are detached here as well, so disposal does not depend on the last listener
             // unregistering.
             OnLastEventUnregistration();
+
+            DisposeHelper.CallDispose(m_SampleEvent);
+            DisposeHelper.CallDispose((IEnumerable<DeviceConfigurationSignal>)Signals);
         }
         #endregion
 
@@ -697,8 +698,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
         {
             base.OnFirstEventRegistration();
 
-            // Read-only containers subscribe to nothing. OnLastEventUnregistration checks the same
-            // flag so that it only detaches what was attached.
+            // Read-only containers subscribe to nothing. OnLastEventUnregistration only detaches
+            // what was attached here.
             if (m_IsConfigReadOnly) return;
 
             foreach (var signal in Signals)
@@ -712,12 +713,14 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
             ((IPropertyContainer)DeviceConfigurationSampleEvent).ObjectChanged += ContainedObjectChanged;
 
             SubscribeToEvents();
+            m_EventsAttached = true;
         }
 
         protected override void OnLastEventUnregistration()
         {
-            if (!m_IsConfigReadOnly)
+            if (m_EventsAttached)
             {
+                m_EventsAttached = false;
                 Signals.CollectionChanged -= OnSignalsCollectionChanged;
                 foreach (var signal in Signals)
                 {
