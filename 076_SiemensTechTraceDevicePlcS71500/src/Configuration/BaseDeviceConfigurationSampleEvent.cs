@@ -894,7 +894,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
             {
                 // The core object is the trace's core object, and it is null when no read-only
                 // trace configuration is available.
-                ITraceConfigurationReadOnly configurationObject = m_Services.GetService(serviceType) as ITraceConfigurationReadOnly;
+                ITraceConfigurationReadOnly configurationObject = m_ConfigurationContainer.GetService<ITraceConfigurationReadOnly>();
 
                 if (configurationObject == null)
                 {
