@@ -53,11 +53,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
 
             if (timeSpan.Ticks > 0 && cycleTime > 0 && reduction > 0)
             {
-                // The integer divisions truncate at each step, and the result is scaled by 100 at
-                // the end.
-                duration = timeSpan.Ticks / reduction;
+                // The span is scaled to nanoseconds first, so the integer divisions truncate only
+                // the final result.
+                duration = timeSpan.Ticks * s_NsPerTick;
+                duration /= reduction;
                 duration /= (long)cycleTime;
-                duration *= s_NsPerTick;
 
                 return duration;
             }
@@ -170,10 +170,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration
             switch (timeUnit)
             {
                 case TimeUnit.Second:
-                    valueInCycles = time / cycleTimeSpan.TotalSeconds;
+                    valueInCycles = Math.Round(time * TimeSpan.TicksPerSecond) / cycleTimeSpan.Ticks;
                     break;
                 case TimeUnit.Millisecond:
-                    valueInCycles = time / cycleTimeSpan.TotalMilliseconds;
+                    valueInCycles = Math.Round(time * TimeSpan.TicksPerMillisecond) / cycleTimeSpan.Ticks;
                     break;
                 default:
                     valueInCycles = time;
