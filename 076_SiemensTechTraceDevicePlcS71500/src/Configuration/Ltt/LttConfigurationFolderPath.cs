@@ -185,6 +185,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Ltt
       // to it. If the service is missing, no name notifications are subscribed.
       FolderPath = lttConfiguration.FolderPath;
 
+      Dispose();
       m_NotificationService = lttConfiguration.TraceCoreObject.Persistence.GetService<INotificationService>();
       if (m_NotificationService == null)
       {
