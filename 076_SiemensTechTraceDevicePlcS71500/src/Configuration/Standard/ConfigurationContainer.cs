@@ -88,6 +88,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Standard
 
     IClientDataProvider m_ClientDataProvider;
 
+    bool m_EventsSubscribed;
+
     /// <summary>
     /// Used by CalculateRequiredMemory when no ident manager can be had; the shorter constructor
     /// sets it to return 0.
@@ -333,6 +335,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Standard
     /// </summary>
     protected override void SubscribeToEvents()
     {
+      m_EventsSubscribed = true;
       ((IPropertyContainer)this.DeviceConfigurationTrigger).ObjectChanged += this.ContainedObjectChanged;
       this.DeviceConfigurationPersistentTraces.ObjectChanged += this.ContainedObjectChanged;
       if (this.DeviceConfigurationEvents != null)
@@ -346,6 +349,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Standard
     /// </summary>
     protected override void UnsubscribeFromEvents()
     {
+      m_EventsSubscribed = false;
       ((IPropertyContainer)this.DeviceConfigurationTrigger).ObjectChanged -= this.ContainedObjectChanged;
       this.DeviceConfigurationPersistentTraces.ObjectChanged -= this.ContainedObjectChanged;
       if (this.DeviceConfigurationEvents != null)
@@ -465,7 +469,17 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Configuration.Standard
 
     void OnTraceDeviceInformationChanged(object sender, EventArgs e)
     {
+      if (m_EventsSubscribed && this.DeviceConfigurationEvents != null)
+      {
+        this.DeviceConfigurationEvents.ObjectChanged -= this.ContainedObjectChanged;
+      }
+
       this.SetDeviceConfigurationEvents();
+
+      if (m_EventsSubscribed)
+      {
+        this.DeviceConfigurationEvents.ObjectChanged += this.ContainedObjectChanged;
+      }
     }
 
     void SetDeviceConfigurationEvents()
