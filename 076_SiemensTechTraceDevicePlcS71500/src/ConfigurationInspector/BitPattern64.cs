@@ -66,7 +66,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
 		/// Construction a bit pattern over a full 64 bits of data.
 		/// </summary>
 		/// <param name="pattern">Applicable bit pattern</param>
-		public BitPattern64(UInt64 pattern) : this(8, pattern, UInt32.MaxValue) { }
+		public BitPattern64(UInt64 pattern) : this(8, pattern, UInt64.MaxValue) { }
 
 		/// <summary>
 		/// Construction a bit pattern over a full 64 bits of data.
