@@ -118,8 +118,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
             m_ConfigurationContainer?.Dispose();
             if (m_Control != null)
             {
-                m_Control.Disposed -= ControlDisposed;
                 m_Control.Dispose();
+                m_Control.Disposed -= ControlDisposed;
             }
 
             m_OrganisationBlockNotifications.ObjectDeleted -= OnOrganisationBlockNotificationsOnObjectDeleted;
@@ -232,9 +232,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
             // rescans in OnPropertyChanged.
             if (m_IncludeTechnologyObjectEvents && IsRelevantObjectChanged(args.ChangedCoreObject))
             {
-                // Deleting one servo block clears the flag without a rescan, even if another servo
-                // block still exists.
-                m_McServoExists = false;
+                // Another servo block may still exist, so the program is scanned again.
+                CheckIfMcServoExists();
                 SetVisibility();
             }
         }
