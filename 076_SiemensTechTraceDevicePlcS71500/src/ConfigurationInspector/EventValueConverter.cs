@@ -171,8 +171,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
       }
       
       // The range test runs on doubles, so for the full Int64 range the upper bound rounds to 2^63
-      // and a value of exactly 2^63 passes this test before the cast.
-      if ((value >= this.LowerBound) && (value <= this.UpperBound))
+      // and a value of exactly 2^63 is rejected by a strict test before the cast.
+      if ((value >= this.LowerBound) && (value <= this.UpperBound) && (value < (double)Int64.MaxValue))
       {
         return (Int64)value;
       }
@@ -242,7 +242,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
 
       // The UInt64 bounds are compared as doubles, so UInt64.MaxValue rounds to 2^64 at the top of
       // the range.
-      if ((value >= this.LowerBound) && (value <= this.UpperBound))
+      if ((value >= this.LowerBound) && (value <= this.UpperBound) && (value < (double)UInt64.MaxValue))
       {
         return (UInt64)value;
       }
