@@ -99,7 +99,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
 
             // If the parent is not found, the created node is dropped and the document stays
             // unchanged.
-            if (parentNode == null)
+            if (parentNode == null || treeNodeConfiguration == null)
             {
                 return;
             }
