@@ -126,7 +126,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector{
                         }
                     }
 
-                    if (tmpSelectList != System.Linq.Enumerable.Empty<SignalsLine>())
+                    if (tmpSelectList.Any())
                         body.SelectionManager.CreateSelection(new string[] { "SignalSymbol" }, tmpSelectList.ToArray(), true);
 
 
