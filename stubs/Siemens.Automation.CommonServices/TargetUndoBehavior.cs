@@ -95,6 +95,7 @@ namespace Siemens.Automation.CommonServices
         UseCustomDescription = 87,
         // Members the S7-1500 trace (076) names (values after the highest, or aliases):
         WillUndo = 88,
+        WontUndo = 100,
         // Members the safety parts name that this copy lacked (values follow the last one; a spelling of a member it has names that member).
         Disable = 89,
         False = 90,

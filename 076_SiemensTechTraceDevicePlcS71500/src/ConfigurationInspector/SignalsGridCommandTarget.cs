@@ -216,10 +216,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
             if (dsc)
             {
                 var commandObjects = command.CommandObjects;
-                if (commandObjects != null)
+                if (commandObjects != null && commandObjects.Count > 0)
                 {
-                    // The first command object is read by index as soon as the collection is not
-                    // null, so an empty collection is not guarded against here. The target is
+                    // The first command object is read by index once the collection is known to
+                    // hold at least one object. The target is
                     // responsible either for a drop onto the grid's default clipboard target or
                     // for a command that carries at least one signals line.
                     var first = commandObjects[0];
@@ -627,9 +627,9 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
         /// <remarks>Command target must be identified by <paramref name="command" />.</remarks>
         TargetUndoBehavior ICommandTarget.GetUndoBehavior(ICommand command)
         {
-            // Every command, copy included, reports WillUndo. GetDescription depends on this to
-            // return the undo text.
-            return TargetUndoBehavior.WillUndo;
+            // Copy changes no objects and reports WontUndo. Every other command reports WillUndo,
+            // which GetDescription depends on to return the undo text.
+            return command?.CommandID == Siemens.TechTrace.Editor.Common.Command.Copy ? TargetUndoBehavior.WontUndo : TargetUndoBehavior.WillUndo;
         }
 
         /// <summary>
@@ -660,7 +660,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
             simpleDescription = string.Empty;
             detailedDescription = string.Empty;
             tooltipText = string.Empty;
-            // This currently never returns early, because GetUndoBehavior always answers WillUndo.
+            // This returns early for copy, because GetUndoBehavior answers WontUndo for it.
             if (!((ICommandTarget)this).GetUndoBehavior(command).Equals(TargetUndoBehavior.WillUndo))
             {
                 return;
@@ -893,10 +893,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
             if (executePasteOk)
             {
                 // HandleClipboardObjects may return the operation unchanged from the argument.
-                // Normalizing it again here makes the comparison independent of case. This throws
-                // if the operation ended up null while the paste still succeeded, for example when
+                // Normalizing it again here makes the comparison independent of case. The
+                // operation may be null while the paste still succeeded, for example when
                 // symbols were dropped without a SourceOperation argument.
-                sourceOperation = sourceOperation.ToLower(CultureInfo.InvariantCulture);
+                sourceOperation = sourceOperation?.ToLower(CultureInfo.InvariantCulture);
                 // A move within the grid gets its own undo text. All other successful subpastes
                 // are described as a drag.
                 this.SimpleDescription = (sourceOperation == s_OperationMove ? new MultiLanguageString(s_MoveSignalUndoTextResourceId, typeof(Resources), newTagNames.ToString()) : new MultiLanguageString(s_DragSignalUndoTextResourceId, typeof(Resources), newTagNames.ToString()));
@@ -1071,7 +1071,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
                             // The new signal's line is taken as the one just before the last row.
                             // This assumes the grid always ends with the empty new-signal row and
                             // that CreateSignal appends.
-                            copiedObjects.Add(lineCollection[lineCollection.Count - 2]);
+                            if (lineCollection != null)
+                            {
+                                copiedObjects.Add(lineCollection[lineCollection.Count - 2]);
+                            }
                             StrategyClipboardHelper.BuildUndoDescription(ref newTagNames, sourceLine.Name);
                             hasNewObjects = true;
                             break;
@@ -1084,7 +1087,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
                     if (cmd.CommandID == Siemens.TechTrace.Editor.Common.Command.Paste && sourceOperation == null)
                     {
                         StrategyClipboardHelper.CreateSignal(configurationContainer, sourceLine);
-                        copiedObjects.Add(lineCollection[lineCollection.Count - 2]);
+                        if (lineCollection != null)
+                        {
+                            copiedObjects.Add(lineCollection[lineCollection.Count - 2]);
+                        }
                         StrategyClipboardHelper.BuildUndoDescription(ref newTagNames, !string.IsNullOrWhiteSpace(sourceLine.Name) ? sourceLine.Name : sourceLine.Address);
                         hasNewObjects = true;
                     }
