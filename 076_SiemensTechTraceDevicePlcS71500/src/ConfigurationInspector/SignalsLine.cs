@@ -707,7 +707,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
 
                     if (serviceType == typeof(IIntellisenseSupport) && propertyAdapter.PropertyName == GridColumn.Name)
                     {
-                        return m_SignalIntellisenseSupport.CreateSelectedSolutionListener();
+                        return m_SignalIntellisenseSupport;
                     }
                 }
             }
