@@ -27,9 +27,9 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
         {
             TechTraceException.ThrowIfNull(objectDescription, "objectDescription");
             CheckClipboardTypeDescriptor(clipboardType);
-            // ReadInnerXml leaves out the enclosing element. The wrapper keeps the type name so
+            // ReadOuterXml keeps the enclosing element. The wrapper keeps the type name so
             // later steps can tell the format.
-            return new GenericClipboardFormattable(clipboardType.Type, objectDescription.ReadInnerXml());
+            return new GenericClipboardFormattable(clipboardType.Type, objectDescription.ReadOuterXml());
         }
 
         private static void CheckClipboardTypeDescriptor(IClipboardTypeDescriptor clipboardType)
