@@ -265,7 +265,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.ConfigurationInspector
     {
       // Runs once; the handler removes itself so repeated data-change events do not add duplicate
       // lines.
-      this.AddNonCalculatedSignals();
+      if (this.FirstOrDefault(line => line.Signal != null) == null)
+      {
+        this.AddNonCalculatedSignals();
+      }
 
       ((ITraceDeviceMeasurementLogic)this.DeviceLogic).DeviceDataChanged -= this.DeviceDataChanged;
     }
