@@ -308,7 +308,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500
                     }
                 }
 
-                ((ITraceConfigurationSignalNvt)this.m_Signal).NvtValues = this.m_IsNvtSignal ? this.m_NamedValueTypeProvider?.GetNamedValues(this.m_SignalIdent.DataType) : null;
+                if (this.m_Signal is ITraceConfigurationSignalNvt signalNvt)
+                {
+                    signalNvt.NvtValues = this.m_IsNvtSignal ? this.m_NamedValueTypeProvider?.GetNamedValues(this.m_SignalIdent.DataType) : null;
+                }
             }
         }
 
