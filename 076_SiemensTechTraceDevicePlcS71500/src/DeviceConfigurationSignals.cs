@@ -113,7 +113,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500
             // own device signal object; if none matches, dcs is null.
             var dcs = this.FirstOrDefault(s => s.Signal.SignalId == signal.SignalId);
                 
-            OnRemove(dcs);
+            if (dcs != null)
+            {
+                OnRemove(dcs);
+            }
         }
 
         /// <summary>
