@@ -125,7 +125,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Helper
             { "MC_SaveAbsoluteEncoderData", "175014" },
             { "MC_PositionProfile", "175015" },
             { "MC_MeasuringInput", "175452" },
-            { "MC_MeasuringInputCylic", "175454" },
+            { "MC_MeasuringInputCyclic", "175454" },
             { "MC_AbortMeasuringInput", "175453" },
             { "MC_OutputCam", "175450" },
             { "MC_CamTrack", "175451" },
@@ -413,8 +413,8 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Helper
 
             traceEvent.AddProperty(EventTextProperty.CreateTextAreaProperty(Resources.EventProperty_AlarmText, alarmEntry.EventText));
 
-            // The object tree leaf icon comes from the status text, not from the object type.
-            HandleDataStructure(alarmEntry.TOStructure, GetFilterIcon(status), FilterIcon.Structure, m_EventFilters.ObjectFilterRoot);
+            // The object tree leaf icon comes from the object type.
+            HandleDataStructure(alarmEntry.TOStructure, GetFilterIcon(traceEvent.ObjectType), FilterIcon.Structure, m_EventFilters.ObjectFilterRoot);
 
             var statusFilterConfigPath = m_EventFilters.CreateFilterPath(m_AlarmStatusGroup, status);
             var eventFilterConfigPath = m_EventFilters.CreateFilterPath(GetAlarmGroup(alarmEntry), eventName);
@@ -697,6 +697,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Helper
             locationLinkData = new ObjectLinkData();
 
             bool isFirstStackElement = true;
+
+            if (fBEntry.Stack == null)
+            {
+                return references;
+            }
 
             // The first stack element with a name is the location. Only its reference structure
             // adds filter paths, and identical name/link pairs are listed once.
