@@ -51,7 +51,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Helper
 				case TypeClassExternal.LTIME:
 					return Trace.TraceConfigurationSignalTypeCode.ULINT;
 				case TypeClassExternal.DATE_AND_TIME:
-					return Trace.TraceConfigurationSignalTypeCode.UINT;
+					return Trace.TraceConfigurationSignalTypeCode.ULINT;
 				case TypeClassExternal.LDT:
 					return Trace.TraceConfigurationSignalTypeCode.ULINT;
 				// Types without a mapping, such as structures or strings, yield NOT_DEFINED rather
