@@ -224,6 +224,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.IdentHandling
 
             m_DataType = string.Empty;
             DataTypeCode = TraceConfigurationSignalTypeCode.NoType;
+            m_DateTimeTypeCode = default(DateTimeSignalTypeCode);
             m_BitSize = 0;
             m_BitOffset = 0;
             // Hex with four characters matches the default case of GetDisplayFormatPreset, so
