@@ -886,10 +886,12 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
          // For the new project context is the ident manager null.
          if (m_IdentManager != null)
          {
-            // Both cookies are disposed, but the fields are not cleared, so the same cookies could
-            // be disposed again on a later reset.
+            // Both cookies are disposed and the fields are cleared, so the same cookies are not
+            // disposed again on a later reset.
             m_IdentManagerCookie?.Dispose();
+            m_IdentManagerCookie = null;
             this.m_IdentManagerEventDisableCookie?.Dispose();
+            this.m_IdentManagerEventDisableCookie = null;
             this.m_IdentManager = null;
          }
       }
