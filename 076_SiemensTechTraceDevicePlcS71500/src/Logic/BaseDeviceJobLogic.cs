@@ -853,6 +853,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
                     if (!AddConfiguration(debugJob, m_VatSyntaxCheck))
                     {
                         OnErrorNotify(CommonIds.FeedbackService_InstallErrorGeneral, new MultiLanguageString("TraceInstallFailedHeader", typeof(Resources)), new MultiLanguageString("TraceInstallFailed_General", typeof(Resources)));
+                        debugJob.Dispose();
                         return false;
                     }
 
@@ -1273,6 +1274,16 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic
                             // The RID is cleared only after a successful recreation. If Recreate
                             // fails, the RID is kept and a later call tries again.
                             DebugTraceJobRid = 0;
+                        }
+                        else
+                        {
+                            if (recreate)
+                            {
+                                debugJob.JobResultAsync -= JobResultAsyncHandler;
+                                TraceJobAttached = false;
+                                DebugTraceJob = null;
+                            }
+                            debugJob.Dispose();
                         }
                     }
                 }
