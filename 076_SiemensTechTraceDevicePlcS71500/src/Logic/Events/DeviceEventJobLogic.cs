@@ -78,10 +78,10 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Events
 		}
 
 		/// <summary>
-		/// Only a task in the Running state counts, so a task that was created but not yet started
-		/// is not treated as an upload in progress.
+		/// Only a task that was started and has not finished counts, so a task that was created but
+		/// not yet started is not treated as an upload in progress.
 		/// </summary>
-		private bool IsEventDataUploadInProgress => m_EventDataUploadProgressTask?.Status == TaskStatus.Running;
+		private bool IsEventDataUploadInProgress => m_EventDataUploadProgressTask?.Status is TaskStatus.WaitingToRun or TaskStatus.Running;
 
 		/// <summary>
 		/// Activation time of the recording whose events were last uploaded completely; the Unix
@@ -139,13 +139,17 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Events
 				if (TryCreateToDiagnosticJob(out IDebugTODiagnosticsJob debugToDiagnosticsJob))
 				{
 					debugToDiagnosticsJob.AssociateWith(debugTraceJob);
-					// When Recreate fails, the new job object is dropped and the stored id is
+					// When Recreate fails, the new job object is disposed and the stored id is
 					// kept, so a later call can try again.
 					if (debugToDiagnosticsJob.Recreate(m_DebugToDiagnosticsJobRid))
 					{
 						m_DebugToDiagnosticsJob = debugToDiagnosticsJob;
 						m_DebugToDiagnosticsJob.JobResultAsync += JobResultAsyncHandler;
 						m_DebugToDiagnosticsJobRid = 0;
+					}
+					else
+					{
+						debugToDiagnosticsJob.Dispose();
 					}
 				}
 			}
@@ -382,7 +386,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500.Logic.Events
 				if (m_IsReadingCancelled && !m_IsReadingComplete)
 				{
 					// ToDiagnostics cannot be stopped while uploading.
-					m_DebugToDiagnosticsJob.AbortReading();
+					m_DebugToDiagnosticsJob?.AbortReading();
 					SetEventState(EventState.Cancelled);
 				}
 				m_EventDataUploadProgressBox.CallDispose();
