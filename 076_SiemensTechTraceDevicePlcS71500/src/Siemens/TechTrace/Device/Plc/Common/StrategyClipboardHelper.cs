@@ -185,39 +185,44 @@ namespace Siemens.TechTrace.Device.Plc.Common
         {
             var count = 0;
             IIdentDepository identDepository = null;
-            foreach (var targetClipboardObject in clipboardObjects)
+            try
             {
-                if (!(targetClipboardObject.RealObject is GenericClipboardFormattable genericClipboardFormattable) ||
-                    genericClipboardFormattable.Type == typeof(SignalsLine).FullName)
+                foreach (var targetClipboardObject in clipboardObjects)
                 {
-                    // SignalLine or system tag table row
-                    count++;
-                }
-                else
-                {
-                    // In case of internal tag table, find idents to check count
-                    if (identDepository == null)
+                    if (!(targetClipboardObject.RealObject is GenericClipboardFormattable genericClipboardFormattable) ||
+                        genericClipboardFormattable.Type == typeof(SignalsLine).FullName)
                     {
-                        // The depository is loaded lazily, at most once per call, and unloaded
-                        // after the loop.
-                        identDepository = dlcManager.LoadDlc<IIdentDepository>(CommonIds.IdentDepository, false);
+                        // SignalLine or system tag table row
+                        count++;
                     }
-
-                    if (identDepository != null)
+                    else
                     {
-                        using (identDepository.Register(coreObject))
+                        // In case of internal tag table, find idents to check count
+                        if (identDepository == null)
                         {
-                            List<OperandUpdateInfo> operandUpdateInfos =
-                                identDepository.XmlExportImport.GetIdentsForXml(genericClipboardFormattable.Data);
-                            count += operandUpdateInfos.Count;
+                            // The depository is loaded lazily, at most once per call, and unloaded
+                            // after the loop.
+                            identDepository = dlcManager.LoadDlc<IIdentDepository>(CommonIds.IdentDepository, false);
+                        }
+
+                        if (identDepository != null)
+                        {
+                            using (identDepository.Register(coreObject))
+                            {
+                                List<OperandUpdateInfo> operandUpdateInfos =
+                                    identDepository.XmlExportImport.GetIdentsForXml(genericClipboardFormattable.Data);
+                                count += operandUpdateInfos.Count;
+                            }
                         }
                     }
                 }
             }
-
-            if (identDepository != null)
+            finally
             {
-                dlcManager.Unload((IDlc)identDepository);
+                if (identDepository != null)
+                {
+                    dlcManager.Unload((IDlc)identDepository);
+                }
             }
 
             // False when nothing countable was found, even if slots are free.
