@@ -628,7 +628,7 @@ namespace Siemens.TechTrace.Device.Plc.S71500
                 // Finish(false) wakes the blocked Wait in BulkRemove. CancelActive then makes
                 // BulkRemove return Cancel.
                 m_BulkDeleteOperationProgress?.Finish(false);
-                m_BulkDeleteOperationProgress.CancelActive = true;
+                if (m_BulkDeleteOperationProgress != null) m_BulkDeleteOperationProgress.CancelActive = true;
                 CancelTrace2CardsDeleteAsyncOperations();
                 ShowMessageBox(CommonIds.FeedbackService_RuntimeErrorDeleteMeasurement, new MultiLanguageString("RuntimeErrorDeleteMeasurementHeader", typeof(Resources)),
                                                 new MultiLanguageString("RuntimeErrorDeleteMeasurementMessage", typeof(Resources)));
@@ -1156,6 +1156,11 @@ namespace Siemens.TechTrace.Device.Plc.S71500
             m_MddServiceFactoryIdentEventsEnabled = enable;
 
             foreach (var logic in m_ConfigurationLogics)
+            {
+                logic.EnableIdentMangerEvents(enable);
+            }
+
+            foreach (var logic in m_LttConfigurationLogics)
             {
                 logic.EnableIdentMangerEvents(enable);
             }
