@@ -30,8 +30,12 @@ namespace Siemens.TechTrace.Device.Plc.S71500.TraceParameters
             // installed-job count stays unknown.
             if (args.ConnectionState == ConnectionState.Online)
             {
-                // Each transition to online creates a new list job without disposing of the one it
+                // Each transition to online creates a new list job and disposes of the one it
                 // replaces.
+                if (m_ListJob != null)
+                {
+                    m_ListJob.Dispose();
+                }
                 m_ListJob = (IDebugListJob)m_DebugDevice.CreateJob(JobType.GetJobList);
             }
         }
