@@ -248,7 +248,7 @@ namespace Siemens.TechTrace.Editor.Common.BrowsableGridSupports
                         {
                             // Delete is enabled only for a writable cell with a non-empty value.
                             // An empty value has nothing to clear.
-                            updateUi.Enabled = propertyAdapter != null && !propertyAdapter.ReadOnly && !(propertyAdapter.PropertyValue).Equals(string.Empty);
+                            updateUi.Enabled = propertyAdapter != null && !propertyAdapter.ReadOnly && !(propertyAdapter.PropertyValue ?? string.Empty).Equals(string.Empty);
                         }
                     }
                     break;
@@ -264,7 +264,7 @@ namespace Siemens.TechTrace.Editor.Common.BrowsableGridSupports
                     {
                         // Rename uses the same rule as Delete: no display format, writable, and
                         // not empty.
-                        updateUi.Enabled = propertyAdapter != null && !propertyAdapter.ReadOnly && !(propertyAdapter.PropertyValue).Equals(string.Empty);
+                        updateUi.Enabled = propertyAdapter != null && !propertyAdapter.ReadOnly && !(propertyAdapter.PropertyValue ?? string.Empty).Equals(string.Empty);
                     }
                     break;
 
@@ -363,11 +363,8 @@ namespace Siemens.TechTrace.Editor.Common.BrowsableGridSupports
             var utility = ClipboardUtility.CreateSourceSiteUtility(m_WorkingContext);
             using (utility)
             {
-                var result = CopyTextual(utility);
-                // The formatted data goes on the clipboard even when copying failed, so the
-                // clipboard is then overwritten with whatever the cache holds.
-                utility.ClipboardService.SetClipboardData(utility.FormatterCache.Detach());
-                return result;
+                // The formatted data goes on the clipboard only when copying succeeded.
+                return CopyTextual(utility);
             }
         }
 
@@ -382,6 +379,10 @@ namespace Siemens.TechTrace.Editor.Common.BrowsableGridSupports
             {
                 // The user is told when no copy data could be produced.
                 handler.ShowCannotProvideCopyDataMessageBox();
+            }
+            else
+            {
+                clipboardUtility.ClipboardService.SetClipboardData(clipboardUtility.FormatterCache.Detach());
             }
 
             return linesCopied ? new CommandResult(CommandReturnCodes.Successful) : new CommandResult(CommandReturnCodes.Unsuccessful);
