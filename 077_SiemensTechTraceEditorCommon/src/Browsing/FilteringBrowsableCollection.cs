@@ -384,9 +384,9 @@ namespace Siemens.TechTrace.Editor.Common.Browsing
 
                 foreach (IBrowsable element in collection)
                 {
-                    // Elements without a property container are never in the lookup, so a hintless
-                    // change adds them again to the visible list.
-                    if (!m_BrowsableLookup.Values.Contains(element))
+                    // Elements without a property container are never in the lookup, so they are
+                    // only added when not already in the visible list.
+                    if (!m_BrowsableLookup.Values.Contains(element) && !this.Contains(element))
                     {
                         AddElement(element);
                     }
