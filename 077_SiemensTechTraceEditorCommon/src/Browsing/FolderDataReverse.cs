@@ -19,7 +19,7 @@ namespace Siemens.TechTrace.Editor.Common.Browsing
 			ICoreObject parentCoreOjbect = BusinessLogicHelper.TryGetCoreObjectFromIBrowsable(parent);
 			if (parentCoreOjbect == null)
 			{
-				return null;
+				return container;
 			}
 
 			using (var vdlcManager = new DlcLoader(this.WorkingContext))
