@@ -1096,9 +1096,8 @@ namespace Siemens.TechTrace.Editor.Common
         internal static void UpdatePendingSignals(ISignalContainer signalContainer)
         {
             //Update PendingSignals
-            var signalBufferables = signalContainer.ViewSettings?["SignalBufferables"].PropertyValue as IEnumerable<ISignalBufferable>;
-            // Reading the indexer throws when ViewSettings has no "SignalBufferables" entry. The
-            // ?. only covers a null ViewSettings.
+            var signalBufferables = signalContainer.ViewSettings?["SignalBufferables"]?.PropertyValue as IEnumerable<ISignalBufferable>;
+            // A missing "SignalBufferables" entry or a null ViewSettings gives null here.
             if (signalBufferables != null && signalBufferables.Any())
             {
                 // Stored settings are applied only while the container data is pending. Otherwise
@@ -1142,10 +1141,9 @@ namespace Siemens.TechTrace.Editor.Common
                 where value != null
                 select value.GetHashCode();
 
-            // Aggregate without a seed throws InvalidOperationException when no property has a
-            // non-null value. XOR ignores property order, and equal hashes cancel: two properties
-            // both hashing to 5 add 5 ^ 5 = 0.
-            var hashCode = values.Aggregate((total, nextCode) => total ^ nextCode);
+            // The seed 0 gives 0 when no property has a non-null value. XOR ignores property
+            // order, and equal hashes cancel: two properties both hashing to 5 add 5 ^ 5 = 0.
+            var hashCode = values.Aggregate(0, (total, nextCode) => total ^ nextCode);
             return hashCode;
         }
         #endregion ReflectionRelated
