@@ -36,14 +36,13 @@ namespace Siemens.TechTrace.Editor.Common
 		{
 			if (string.IsNullOrEmpty(this.CustomDescription) == false)
 			{
-				// The name is put into the pattern unescaped, so regex characters in it change the
-				// match. The lazy prefix means the first occurrence wins, and a name that ends
-				// another name, such as "Id" inside "UserId", also matches.
-				var pattern = @"^(.*?" + propertyName + @"\=)(.*?)(;.*)$";
+				// The name is escaped and must start the description or follow a ';', so only a
+				// whole property name matches. The lazy prefix means the first occurrence wins.
+				var pattern = @"^((?:.*?;)??" + Regex.Escape(propertyName) + @"\=)(.*?)(;.*)$";
 
 				if (Regex.Match(this.CustomDescription, pattern).Success)
 				{
-					this.CustomDescription = Regex.Replace(this.CustomDescription, pattern, @"$1" + value + @"$3");
+					this.CustomDescription = Regex.Replace(this.CustomDescription, pattern, m => m.Groups[1].Value + value + m.Groups[3].Value);
 				}
 				else
 				{
