@@ -56,7 +56,15 @@ namespace Siemens.TechTrace.Editor.Common.DisplayFormatter
                 var stringNumber = match.Groups[1].Value;
                 for (var i = 0; i < stringNumber.Length; i++)
                     if (stringNumber[i] != s_Separator)
-                        toReturn = toReturn * m_NumBase + GetDigit(char.ToUpper(stringNumber[i], CultureInfo.InvariantCulture));
+                    {
+                        var digit = GetDigit(char.ToUpper(stringNumber[i], CultureInfo.InvariantCulture));
+                        if (toReturn > (ulong.MaxValue - digit) / m_NumBase)
+                        {
+                            result = 0;
+                            return false;
+                        }
+                        toReturn = toReturn * m_NumBase + digit;
+                    }
             }
 
             // Always zero when the text does not match.
