@@ -16,13 +16,16 @@ namespace Siemens.TechTrace.Editor.Common.Extensions
                 return -1;
             }
 
-            // Counts characters after the '.' of the invariant round-trip text, e.g. 12.345 gives
-            // 3 and 5 gives 0; exponent text such as 1E-05 has no '.' and gives 0.
-            return
-                val.ToString(CultureInfo.InvariantCulture)
-                   .SkipWhile(c => c != invariantDecimalSeparator)
+            // Counts the digits after the '.' of the invariant round-trip text, e.g. 12.345 gives
+            // 3 and 5 gives 0; in exponent text the exponent shifts them, so 1.5E-05 gives 6.
+            var text = val.ToString(CultureInfo.InvariantCulture);
+            var exponentIndex = text.IndexOf('E');
+            var exponent = exponentIndex < 0 ? 0 : int.Parse(text.Substring(exponentIndex + 1), CultureInfo.InvariantCulture);
+            return Math.Max(0,
+                text.SkipWhile(c => c != invariantDecimalSeparator)
                    .Skip(1)
-                   .Count();
+                   .TakeWhile(c => c != 'E')
+                   .Count() - exponent);
         }
 
         public static int DigitPlaces(this double val)
@@ -133,10 +136,10 @@ namespace Siemens.TechTrace.Editor.Common.Extensions
         {
             if (!double.IsInfinity(val) && !double.IsNaN(val))
             {
-                var l = BitConverter.DoubleToInt64Bits(val);
-                // Adds one to the bit pattern, so for negative values the result moves away from
-                // zero and the difference is negative.
-                var current = BitConverter.Int64BitsToDouble(l + 1);
+                var l = BitConverter.DoubleToInt64Bits(val == 0.0 ? 0.0 : val);
+                // Steps the bit pattern toward the next greater value; negative zero is treated as
+                // positive zero, and negative values step toward zero.
+                var current = BitConverter.Int64BitsToDouble(l < 0 ? l - 1 : l + 1);
                 return current - val;
             }
 
