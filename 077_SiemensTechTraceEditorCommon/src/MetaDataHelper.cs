@@ -131,7 +131,7 @@ namespace Siemens.TechTrace.Editor.Common
                     {
                         return (T)(converter.ConvertTo(null!, CultureInfo.InvariantCulture, attribute, type)!);
                     }
-                    return (T)(converter.ConvertTo(attribute, type)!);
+                    return (T)(converter.ConvertFromInvariantString(attribute)!);
                 }
             }
             if (attribute != null && typeof(T) == typeof(string))
@@ -240,7 +240,7 @@ namespace Siemens.TechTrace.Editor.Common
             else
             {
                 var fromName = Color.FromName(attributeValue);
-                if (!fromName.IsEmpty)
+                if (fromName.IsKnownColor)
                 {
                     return fromName;
                 }
