@@ -116,6 +116,7 @@ internal abstract class CoreNotificationsBase : AdapterDlcBase, ICoreNotificatio
         {
             m_ObjectCreatedNotificationUpdate.Unsubscribe();
             m_ObjectCreatedNotificationUpdate = null;
+            m_NotificationDataMap.Remove((NotificationType.Update, ObjectCreatedTypes));
         }
     }
 
@@ -155,6 +156,10 @@ internal abstract class CoreNotificationsBase : AdapterDlcBase, ICoreNotificatio
             m_ObjectDeletedNotificationRead = null;
             m_ObjectDeletedNotificationUpdate = null;
             m_ObjectDeletedNotificationWrite = null;
+
+            m_NotificationDataMap.Remove((NotificationType.Read, ObjectDeletedTypes));
+            m_NotificationDataMap.Remove((NotificationType.Update, ObjectDeletedTypes));
+            m_NotificationDataMap.Remove((NotificationType.Write, ObjectDeletedTypes));
         }
     }
 
@@ -214,6 +219,9 @@ internal abstract class CoreNotificationsBase : AdapterDlcBase, ICoreNotificatio
 
             m_AttributeChangedNotificationWrite = null;
             m_AttributeChangedNotificationUpdate = null;
+
+            m_NotificationDataMap.Remove((NotificationType.Write, AttributeChangedTypes));
+            m_NotificationDataMap.Remove((NotificationType.Update, AttributeChangedTypes));
         }
     }
 
@@ -262,6 +270,9 @@ internal abstract class CoreNotificationsBase : AdapterDlcBase, ICoreNotificatio
 
             m_LinkChangedNotificationWrite = null;
             m_LinkChangedNotificationUpdate = null;
+
+            m_NotificationDataMap.Remove((NotificationType.Write, LinkChangedTypes));
+            m_NotificationDataMap.Remove((NotificationType.Update, LinkChangedTypes));
         }
     }
 
