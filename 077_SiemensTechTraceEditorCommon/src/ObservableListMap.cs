@@ -13,7 +13,7 @@ namespace Siemens.TechTrace.Editor.Common
 	/// write and event goes through GetSource and GetElement, and the source list is the only
 	/// storage.
 	/// </summary>
-	[DebuggerDisplay("Count = {m_Source.Count}")]
+	[DebuggerDisplay("Count = {Source.Count}")]
 	class ObservableListMap<TSource, TElement> : IObservableList<TElement> where TSource : class where TElement : class
   {
     /// <summary>
