@@ -84,8 +84,13 @@ namespace Siemens.Welrator.Safety.Tia.Lang
                     // A new checker bound to the edited block replaces whatever checker was used
                     // before. This includes one created lazily by an earlier call, so calls made
                     // before the ident manager is set go to the standard checker, not the
-                    // block-specific one.
+                    // block-specific one. The replaced checker is released.
+                    IFLGSyntaxCheck previousSyntaxCheck = m_FlgSyntaxCheckImpl;
                     m_FlgSyntaxCheckImpl = Resolve<IFlgSyntaxCheckFactory>().CreateFlgSyntaxCheck(block);
+                    if (previousSyntaxCheck != null)
+                    {
+                        previousSyntaxCheck.Dispose();
+                    }
                     ((ISyntaxCheck)m_FlgSyntaxCheckImpl).IdentManager = value;
                 }
 				else
