@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Safety.Core.ConsistencyCheck.ChangeListener.EventList
         private bool IsSafetySwUnit(ISwUnit swUnit)
         {
             // The client key comparison is exact and case-sensitive.
-            return swUnit != null && swUnit.ClientKey.Any(s => s.Equals("Safety"));
+            return swUnit != null && swUnit.ClientKey?.Any(s => s.Equals("Safety")) == true;
         }
 
         private bool SafetyUnitExists(ISwUnitManager swUnitManager)
