@@ -285,7 +285,7 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
             // An explicit "Safety" client key wins; otherwise the default unit is the host only
             // when no unit in the manager is a safety host. For example, if the default unit has
             // no key and one other unit has the "Safety" key, the default unit is not the host.
-            return swUnit?.ClientKey.Any(s => s.Equals("Safety")) == true || swUnit is { IsDefaultUnit: true } && !SafetyUnitExists(swUnit.Manager);
+            return swUnit?.ClientKey?.Any(s => s.Equals("Safety")) == true || swUnit is { IsDefaultUnit: true } && !SafetyUnitExists(swUnit.Manager);
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace Siemens.Welrator.Lang.ProgUnit.DOLInternal
         {
             // Only the explicit "Safety" client key is checked for each unit, because
             // IsSafetyHost on the default unit calls this again for the same manager.
-            return unitManager?.GetUnits(true).Any(u => u.ClientKey.Any(s => s.Equals("Safety"))) == true;
+            return unitManager?.GetUnits(true).Any(u => u.ClientKey?.Any(s => s.Equals("Safety")) == true) == true;
         }
     }
 #pragma warning restore SA1649 // File name should match first type name
