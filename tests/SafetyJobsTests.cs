@@ -74,5 +74,16 @@ namespace Tests
                 Host.Run("safety-faa", "cpu:F-DI_1,DQ_2", "head>1:F-DI_3,F-DQ_4", "head:F-DI_5", "cpu:DI_6"));
             Assert.Throws<FormatException>(() => Host.Run("safety-faa", "head>1:F-DI_1"));
         }
+
+        [Fact]
+        public void ARealChannelOfADiverseModuleTakesFourBytesOfItsInputData()
+        {
+            // The data structure by which the diverse module determiner lays out an F-module's channels: one Real input channel.
+            Type type = typeof(Siemens.Welrator.Safety.Interface.FOM.ProfisafeDataType).Assembly.GetType(
+                "Siemens.Welrator.Safety.Tia.FOM.CoreObjects.Technical.Additionals.SafetyDiversity.DiverseModuleDataStructure", true);
+            object structure = Activator.CreateInstance(type, true);
+            type.GetProperty("RealInputChannels").SetValue(structure, 1u);
+            Assert.Equal(32u, type.GetProperty("InputValueBitLength").GetValue(structure));
+        }
     }
 }
