@@ -182,6 +182,8 @@ namespace Siemens.Welrator.Safety.UI
                 {
                     m_OnlineCompareState = OnlineCompareState.NotDetected;
                     UnregisterOnlineDataChangedEvent();
+                    var offlineController = FailsafeOnlineService.OfflineControllerTarget;
+                    m_OnlineEventProvider(offlineController).UnSubscribeMultiESChangeEvent(offlineController, MultiEsChangedCallBackAsync);
                     UnregisterFProgramChangedEvent();
                 }
             }
