@@ -1,6 +1,9 @@
 using System;
+using System.IO;
 using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Safety.Interface.FOM.Supplements.DriverConcepts.F_COVER;
 using Siemens.Welrator.Safety.Model;
+using Siemens.Welrator.Safety.Tia.OnlineService.OnlineAccessLayer.Oms;
 using Start;
 using Xunit;
 
@@ -44,6 +47,25 @@ namespace Tests
             var version = new FailsafeVersionElement(DateTime.UtcNow, null, 1, "Cafe\u0301", 2);
             Assert.Equal("Caf\u00e9", version.Name);
             Assert.Throws<ArgumentOutOfRangeException>(() => version.Name = new string('n', 129));
+        }
+
+        [Fact]
+        public void AStoredProgramInfoWithAnFCommunicationIsReadBack()
+        {
+            var programInfo = new FailsafeProgramInfoSerializableV14();
+            programInfo.FCommunications.Add(new FCommunicationSerializableV15("COMM1", 200, "guid-1", Direction.Output, 7));
+
+            using (var stream = new MemoryStream())
+            {
+                ProtoBuf.Serializer.Serialize(stream, programInfo);
+                stream.Position = 0;
+                FCommunicationSerializableV15 communication = Assert.Single(ProtoBuf.Serializer.Deserialize<FailsafeProgramInfoSerializableV14>(stream).FCommunications);
+
+                Assert.Equal("COMM1", communication.CommunicationName);
+                Assert.Equal(200, communication.Timeout);
+                Assert.Equal(Direction.Output, communication.Direction);
+                Assert.Equal(7u, communication.RidOfAssociatedIdb);
+            }
         }
 
         static int[] Keys(ArrayOfKeys keys)
