@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
         private void ChangeRuntimegroupName(string runtimegroupName)
         {
             // The adapter unsubscribes during the command so that its own rename does not echo
-            // back as an outside change. If Execute throws, the subscription is not restored.
+            // back as an outside change. The subscription is restored even if Execute throws.
             UnsubscribeBaseAdapterEvent(PropertyName, m_RuntimegroupCore);
             ICommand command = m_CommandProcessor.CreateCommand("S7FP.ChangeRuntimegroupName");
             command.Arguments.Add("FRuntimegroup", m_FRuntimegroup);
@@ -171,11 +171,16 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
             command.Arguments.Add("RuntimegroupName", runtimegroupName);
             // Validation is switched off here because ValidateValue has already checked the name.
             command.Arguments.Add("RequiresInputValidation", false);
-            m_CommandProcessor.Execute(command);
-
-            // Once the command has finished, the subscription comes back so later outside renames
-            // refresh the cell again.
-            SubscribeBaseAdapterEvent(PropertyName, m_RuntimegroupCore);
+            try
+            {
+                m_CommandProcessor.Execute(command);
+            }
+            finally
+            {
+                // Once the command has finished, the subscription comes back so later outside renames
+                // refresh the cell again.
+                SubscribeBaseAdapterEvent(PropertyName, m_RuntimegroupCore);
+            }
         }
     }
 }
