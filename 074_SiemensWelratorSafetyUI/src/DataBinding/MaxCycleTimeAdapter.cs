@@ -88,10 +88,15 @@ namespace Siemens.Welrator.Safety.UI.DataBinding
                         // own validation.
                         command.Arguments.Add("RequiresInputValidation", false);
 
-                        command = m_CommandProcessor.Execute(command);
-
-                        SubscribeBaseAdapterEvent(PropertyName, m_FRuntimegroup.ExtractEncapsulatedCoreObject());
-                        RegisterExecutionTimeChangedEvent();
+                        try
+                        {
+                            command = m_CommandProcessor.Execute(command);
+                        }
+                        finally
+                        {
+                            SubscribeBaseAdapterEvent(PropertyName, m_FRuntimegroup.ExtractEncapsulatedCoreObject());
+                            RegisterExecutionTimeChangedEvent();
+                        }
 
                         // The refresh depends on the command's result.
                         if (IsUIUpdateNeeded(command))
