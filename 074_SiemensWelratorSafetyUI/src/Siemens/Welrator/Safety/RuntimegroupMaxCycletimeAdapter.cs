@@ -404,6 +404,8 @@ namespace Siemens.Welrator.Safety
 		/// </summary>
 		private void SoftIndicationUpdate()
 		{
+			RemoveSoftIndication();
+
 			if (!FobIsAvailable()) return;
 				
 			if (!FobIsCyclicInterrupt()) return;
