@@ -524,6 +524,8 @@ namespace Siemens.Welrator.Safety.UI
         /// </summary>
         private void SoftIndicationUpdate()
         {
+            RemoveSoftIndication();
+
             if(FobSubtypeIsCyclicInterrupt)
             {
                 // These operators exist only for a cyclic interrupt block, which the enclosing
