@@ -322,6 +322,8 @@ namespace Siemens.Welrator.Safety.UI
     /// </summary>
     private void SoftIndicationUpdate()
     {
+      RemoveSoftIndication();
+
       if (FobSubtypeIsCyclicInterrupt)
       {
         int phaseshift = (int)m_Phaseshift.GetValue();
