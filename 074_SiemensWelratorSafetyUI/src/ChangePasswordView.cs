@@ -141,10 +141,18 @@ namespace Siemens.Welrator.Safety.UI
         private void InitializeGraphicContainer()
         {            
             // add station lock graphic container
-            m_GraphicContainerLock.Image = DpiAwarenessHelper.GetIconFromImageResource(new Icon(Siemens.Welrator.Safety.UI.Resources.Global.ICO_LOCK, 16, 16)).ToBitmap();
+            using (Icon lockIcon = new Icon(Siemens.Welrator.Safety.UI.Resources.Global.ICO_LOCK, 16, 16))
+            using (Icon lockDpiIcon = DpiAwarenessHelper.GetIconFromImageResource(lockIcon))
+            {
+                m_GraphicContainerLock.Image = lockDpiIcon.ToBitmap();
+            }
 
             // add the station icon graphic container
-            m_GraphicContainerPlc.Image = DpiAwarenessHelper.GetIconFromImageResource(new Icon(Siemens.Welrator.Safety.UI.Resources.Global.ICO_FailsafeDevice, 16, 16)).ToBitmap();
+            using (Icon plcIcon = new Icon(Siemens.Welrator.Safety.UI.Resources.Global.ICO_FailsafeDevice, 16, 16))
+            using (Icon plcDpiIcon = DpiAwarenessHelper.GetIconFromImageResource(plcIcon))
+            {
+                m_GraphicContainerPlc.Image = plcDpiIcon.ToBitmap();
+            }
         }
 
         /// <summary>
