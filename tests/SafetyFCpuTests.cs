@@ -103,5 +103,13 @@ namespace Tests
             Assert.True(converter.CanConvertTo(typeof(string)));
             Assert.Equal(new MultiLanguageString("MsgNoBlockAvailable", typeof(FProgramResources)).ToString(), converter.ConvertToString(new ArrayList()));
         }
+
+        [Fact]
+        public void SafetyEditorsExecutionTimeConverterGivesAMissingTimeAsItsNotAvailableText()
+        {
+            var converter = new Siemens.Welrator.Safety.UI.TypeConverters.ExecutionTimeConverter();
+            Assert.Equal("5", converter.ConvertToString(5u));
+            Assert.Equal(converter.ConvertTo(null, typeof(MultiLanguageString)).ToString(), converter.ConvertToString(null));
+        }
     }
 }
