@@ -28,9 +28,9 @@ namespace Siemens.TechTrace.Editor.Common._Helper
         /// </summary>
         public void EditPropertyInDescription(ref string description, string propertyName, string value)
         {
-            // The property name is inserted unescaped, so regex characters in it act as pattern
-            // syntax.
-            var regex = "^(.*?" + propertyName + "=)(.*?)(;.*)$";
+            // The name is escaped and must start the description or follow a ';', so only a
+            // whole property name matches.
+            var regex = "^((?:.*?;)??" + Regex.Escape(propertyName) + "=)(.*?)(;.*)$";
             if (string.IsNullOrEmpty(description))
             {
                 description = propertyName + "=" + value + ";";
