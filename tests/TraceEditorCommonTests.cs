@@ -50,6 +50,7 @@ namespace Tests
         [Theory]
         [InlineData("hex", "16#00_FF", "255")]
         [InlineData("hex", "16#GG", "refused: '16#GG' is no hex value")]
+        [InlineData("hex", "16#1_0000_0000_0000_0000", "refused: '16#1_0000_0000_0000_0000' is no hex value")]
         [InlineData("bin", "2#1012", "refused: '2#1012' is no bin value")]
         [InlineData("date", "D#2022-12-31", "12052 days: D#2022-12-31")]
         [InlineData("date", "D#1989-12-31", "refused: 'D#1989-12-31' is no date value")]
