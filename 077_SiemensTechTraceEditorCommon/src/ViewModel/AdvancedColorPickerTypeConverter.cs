@@ -45,7 +45,11 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel
         /// <returns>The value.</returns>
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            // The direct cast throws for a null or non-Color value.
+            // A null or non-Color value is left to the base converter.
+            if (!(value is Color))
+            {
+                return base.ConvertTo(context, culture, value, destinationType);
+            }
             var color = (Color)value;
             // Color.Empty displays as empty text instead of the base converter's name for it.
             if (Color.Empty == color)
