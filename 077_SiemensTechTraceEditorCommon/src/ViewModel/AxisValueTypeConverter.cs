@@ -307,7 +307,7 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel
                         if (Double.TryParse(input, NumberStyles.Float, CultureInfo.InvariantCulture, out output))
                         {
                             var timeUnit = m_AxisTimeUnit;
-                            if (m_AxisTimeUnit == TimeUnit.Automatic)
+                            if (m_AxisTimeUnit == TimeUnit.Automatic && !double.IsNaN(m_AxisRange) && !double.IsInfinity(m_AxisRange))
                             {
                                 timeUnit = TimeUnitHelper.GetBestFitTimeUnit(m_AxisRange);    //when XAxisX0 = 0, AxisTimeUnit = Automatic
                             }
