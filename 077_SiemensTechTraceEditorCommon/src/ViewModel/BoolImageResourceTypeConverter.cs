@@ -61,7 +61,12 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel
                 && (destinationType == typeof(ImageResource) || destinationType == typeof(Icon)))
             {
                 // The value is cast directly to bool, so a null or non-bool value throws here.
-                return (bool) value ? m_TrueValue : m_FalseValue;
+                ImageResource image = (bool) value ? m_TrueValue : m_FalseValue;
+                if (destinationType == typeof(Icon))
+                {
+                    return image.Icon();
+                }
+                return image;
             }
 
             return base.ConvertTo(context, culture, value, destinationType);
