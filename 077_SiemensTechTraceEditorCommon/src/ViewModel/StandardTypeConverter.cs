@@ -397,7 +397,7 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel
                             }
                             catch (OverflowException)
                             {
-                                return double.NaN.ToString(CultureInfo.InvariantCulture);
+                                return destinationType == typeof(MultiLanguageString) ? (object)new MultiLanguageString(s_NaNString) : s_NaNString;
                             }
 
                         }
