@@ -51,10 +51,9 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel {
         {
             add
             {
-                // The source events are subscribed only when the first handler of this event is
-                // added. The other public event may already have triggered Subscribe, though, so
-                // adding handlers to both events subscribes the sources twice.
-                if ((value != null) && (m_ToolTipInfoRequest == null))
+                // The source events are subscribed only when the first handler of either public
+                // event is added, so the sources are subscribed once.
+                if ((value != null) && (m_ToolTipInfoRequest == null) && (m_LinkClicked == null))
                 {
                     Subscribe();
                 }
@@ -62,12 +61,12 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel {
             }
             remove
             {
-                // Only the change from having handlers to having none unsubscribes the sources.
+                // Only the change to having no handlers on either event unsubscribes the sources.
                 // Removing a handler that was never added does nothing.
                 var b = m_ToolTipInfoRequest != null;
                 m_ToolTipInfoRequest -= value;
 
-                if (b && (m_ToolTipInfoRequest == null))
+                if (b && (m_ToolTipInfoRequest == null) && (m_LinkClicked == null))
                 {
                     UnSubscribe();
                 }
@@ -82,7 +81,7 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel {
         {
             add
             {
-                if ((value != null) && (m_LinkClicked == null))
+                if ((value != null) && (m_LinkClicked == null) && (m_ToolTipInfoRequest == null))
                 {
                     Subscribe();
                 }
@@ -93,7 +92,7 @@ namespace Siemens.TechTrace.Editor.Common.ViewModel {
                 var b = m_LinkClicked != null;
                 m_LinkClicked -= value;
 
-                if (b && (m_LinkClicked == null))
+                if (b && (m_LinkClicked == null) && (m_ToolTipInfoRequest == null))
                 {
                     UnSubscribe();
                 }
