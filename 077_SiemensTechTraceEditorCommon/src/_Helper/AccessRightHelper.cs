@@ -90,13 +90,10 @@ namespace Siemens.TechTrace.Editor.Common._Helper
                             }
                             else
                             {
-                                // An explicit rule overrides earlier results; an explicit deny
+                                // An explicit rule takes precedence over inherited rules and
                                 // ends the scan at once.
                                 canAccess = isAllowRule;
-                                if (rule.AccessControlType == AccessControlType.Deny)
-                                {
-                                    break;
-                                }
+                                break;
                             }
                         }
                     }
@@ -130,6 +127,10 @@ namespace Siemens.TechTrace.Editor.Common._Helper
                 // Any IOException counts as in use, including a missing file.
                 return true;
             }
+            catch (UnauthorizedAccessException)
+            {
+                return false;
+            }
             return false;
         }
 
@@ -152,8 +153,10 @@ namespace Siemens.TechTrace.Editor.Common._Helper
 
         private static bool HasFileSystemRight(FileSystemAccessRule rule, FileSystemRights fileSystemRight)
         {
-            // The rule must grant every requested bit, not just some.
-            return (rule.FileSystemRights & fileSystemRight) == fileSystemRight;
+            // An allow rule must grant every requested bit; a deny rule applies if it covers any of them.
+            return rule.AccessControlType == AccessControlType.Deny
+                ? (rule.FileSystemRights & fileSystemRight) != 0
+                : (rule.FileSystemRights & fileSystemRight) == fileSystemRight;
         }
 
         /// <summary>
