@@ -364,9 +364,11 @@ namespace Siemens.TechTrace.Editor.Common._Helper
 				{
 					{ typeof(ITraceSampleData).FullName, sampleAttributeValues }
 				};
-			// The sample is created before the null check, so a null recordCoreObject reaches
-			// CreateSampleCoreObject as its parent.
-			CreateSampleCoreObject(recordCoreObject, sampleObjectInitializer);
+			// The sample is created only when a record exists to act as its parent.
+			if (recordCoreObject != null)
+			{
+				CreateSampleCoreObject(recordCoreObject, sampleObjectInitializer);
+			}
 
 			if (recordCoreObject != null)
 			{
