@@ -154,9 +154,41 @@ namespace Siemens.TechTrace.Editor.Common._Helper
         private bool IsNvtValueValid(string nvtValue, string nvtName, IDictionary<string, ValueUnion> namedValues, TraceConfigurationSignalTypeCode dataTypeCode)
         {
             string nvtValueString = GetNvtValueByName(nvtName, namedValues, dataTypeCode);
-            // Compares against the decimal text from GetStringValue, so a hex, octal or binary
-            // entry matches only when its text is identical to that decimal text.
-            return (nvtValueString != null) && nvtValue == nvtValueString;
+            // Compares against the decimal text from GetStringValue; a hex, octal or binary
+            // entry is first converted to its decimal text.
+            return (nvtValueString != null) && ToDecimalText(nvtValue) == nvtValueString;
+        }
+
+        private static string ToDecimalText(string nvtValue)
+        {
+            int hashIndex = nvtValue.IndexOf('#');
+            if (hashIndex < 0)
+            {
+                return nvtValue;
+            }
+
+            bool hasSign = nvtValue.StartsWith("-", StringComparison.Ordinal) || nvtValue.StartsWith("+", StringComparison.Ordinal);
+            string sign = nvtValue.StartsWith("-", StringComparison.Ordinal) ? "-" : string.Empty;
+            int radixStart = hasSign ? 1 : 0;
+            try
+            {
+                int radix = int.Parse(nvtValue.Substring(radixStart, hashIndex - radixStart), CultureInfo.InvariantCulture);
+                string digits = nvtValue.Substring(hashIndex + 1).Replace("_", string.Empty);
+                ulong value = Convert.ToUInt64(digits, radix);
+                return (value == 0 ? string.Empty : sign) + value.ToString(CultureInfo.InvariantCulture);
+            }
+            catch (FormatException)
+            {
+                return nvtValue;
+            }
+            catch (OverflowException)
+            {
+                return nvtValue;
+            }
+            catch (ArgumentException)
+            {
+                return nvtValue;
+            }
         }
 
         private string GetNvtValueByName(string nvtName, IDictionary<string, ValueUnion> namedValues, TraceConfigurationSignalTypeCode dataTypeCode)
