@@ -62,11 +62,11 @@ namespace Siemens.TechTrace.Editor.Common._Helper
             // next.
             ExceptionHelper.ThrowIfNull(propertyAdapterDictionary, "propertyAdapterDictionary");
             AttachPropertyChangedEvent(propertyContainer, propertyName, eventHandler, out propertyAdapter);
-            // The adapter is subscribed even when it is already a key, but only the first handler
-            // is recorded, so a repeated call leaves a handler subscribed that detaching through
-            // the dictionary will not remove.
-            if (propertyAdapter != null && !propertyAdapterDictionary.ContainsKey(propertyAdapter))
-                propertyAdapterDictionary.Add(propertyAdapter, eventHandler);
+            // The adapter is subscribed even when it is already a key; further handlers are
+            // combined with the recorded one so detaching through the dictionary removes them all.
+            System.EventHandler<PropertyAdapterUpdateEventArgs> existingHandler;
+            if (propertyAdapter != null)
+                propertyAdapterDictionary[propertyAdapter] = propertyAdapterDictionary.TryGetValue(propertyAdapter, out existingHandler) ? existingHandler + eventHandler : eventHandler;
         }
 
         /// <summary>
@@ -190,7 +190,15 @@ namespace Siemens.TechTrace.Editor.Common._Helper
             {
                 foreach (var element in propertyAdapterDictionary)
                 {
-                    DetachPropertyChangedEvent(element.Key, element.Value);
+                    if (element.Value == null)
+                    {
+                        DetachPropertyChangedEvent(element.Key, element.Value);
+                        continue;
+                    }
+                    foreach (System.Delegate handler in element.Value.GetInvocationList())
+                    {
+                        DetachPropertyChangedEvent(element.Key, (System.EventHandler<PropertyAdapterUpdateEventArgs>)handler);
+                    }
                 }
                 // Cleared after detaching so the dictionary cannot be used to detach the same
                 // handlers a second time.
