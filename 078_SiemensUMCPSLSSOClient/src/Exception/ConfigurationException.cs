@@ -4,8 +4,8 @@ using System.Runtime.Serialization;
 namespace Siemens.UMC.PSLSSO.Client.Exception
 {
     /// <summary>
-    /// Only this public exception carries an ErrorCode. That code is not written out in
-    /// GetObjectData, so it is lost after a serialization round trip.
+    /// Only this public exception carries an ErrorCode. That code is written out in
+    /// GetObjectData and restored when the exception is deserialized.
     /// </summary>
     [Serializable]
     public class ConfigurationException : System.Exception
@@ -43,6 +43,13 @@ namespace Siemens.UMC.PSLSSO.Client.Exception
         protected ConfigurationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "ErrorCode")
+                {
+                    this.ErrorCode = (ErrorCode)entry.Value;
+                }
+            }
         }
 
         /// <summary>
@@ -57,6 +64,7 @@ namespace Siemens.UMC.PSLSSO.Client.Exception
                 throw new ArgumentNullException("info");
             }
             info.AddValue("Details", String.Format("Public Exception For DesktopSSO Interface.", ""));
+            info.AddValue("ErrorCode", this.ErrorCode, typeof(ErrorCode));
             base.GetObjectData(info, context);
         }
     }
