@@ -111,7 +111,18 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
         {
             m_NetworkCommunicationServiceProvider = m_ServiceFactory.CreateNamedPipeServiceProvider();
             m_NetworkCommunicationServiceProvider.CreateConnection();
-            bool registered = RegisterUserForChangeNotification();
+            bool registered;
+            try
+            {
+                registered = RegisterUserForChangeNotification();
+            }
+            catch
+            {
+                m_NetworkCommunicationServiceProvider.CloseConnection();
+                m_NetworkCommunicationServiceProvider.Dispose();
+                m_NetworkCommunicationServiceProvider = null;
+                throw;
+            }
             // Runs even when registration failed, before deciding whether to start the listener
             // thread.
             OnSuccessfulRegistration();
@@ -123,7 +134,7 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
 
         protected void Stop()
         {
-            m_NetworkCommunicationServiceProvider.CloseConnection();
+            m_NetworkCommunicationServiceProvider?.CloseConnection();
             m_ListenerThread?.Abort();
         }
 
