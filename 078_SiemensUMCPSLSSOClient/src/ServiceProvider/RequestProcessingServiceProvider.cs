@@ -35,6 +35,8 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
         
         private readonly INamedPipeNotificationListenerService m_LogonAbortedNotificationListenerService;
 
+        private Task m_PendingReadTask;
+
         #endregion
 
         #region "Constructor"
@@ -211,11 +213,19 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
 
         /// <summary>
         /// Runs the blocking pipe read on a pool thread so it can be bounded by a timeout. On a
-        /// timeout the read keeps running in the background, and a response that arrives late could
-        /// be taken by the next request's read.
+        /// timeout the read keeps running in the background, and the next request first waits for it
+        /// so that the late response is discarded.
         /// </summary>
         private string ReadResponseFromPipeAsync()
         {
+            if (m_PendingReadTask != null)
+            {
+                if (Task.WaitAny(new[] { m_PendingReadTask }, Constants.ReadTimeOutInMilliSeconds) == -1)
+                {
+                    throw new DesktopSsoNoResponseException(ErrorCode.NoResponse.ToString());
+                }
+                m_PendingReadTask = null;
+            }
             var response = string.Empty;
             var readTask = Task.Run(() =>
             {
@@ -225,6 +235,7 @@ namespace Siemens.UMC.PSLSSO.Client.ServiceProvider
             // wrapped in an AggregateException.
             if (!readTask.Wait(Constants.ReadTimeOutInMilliSeconds))
             {
+                m_PendingReadTask = readTask;
                 throw new DesktopSsoNoResponseException(ErrorCode.NoResponse.ToString());
             }
             return response;
