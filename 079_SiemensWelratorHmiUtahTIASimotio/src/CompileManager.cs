@@ -368,6 +368,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                                     }
                                 }
                             }
+                            else
+                            {
+                                consistent = false;
+                            }
                         }
                         else
                         {
@@ -943,9 +947,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
                     DisconnectFromAbortButtonNotification(this.asyncServer, this, ref cookieHost);
 
-                    // This failure path reports E_CM_OK to the host, and the false result stops
-                    // the check from running.
-                    FireProcessFinish(ErrorCodes.E_CM_OK, this, this.simotionIntegration);
+                    // This failure path reports the check error to the host, and the false result
+                    // stops the check from running.
+                    FireProcessFinish(ErrorCodes.E_CM_CHECK_CONSISTENCY_ERROR, this, this.simotionIntegration);
                     Siemens.Welrator.Hmi.Utah.SystemDiagnosis.ErrorService.AddMessageToLogFile(this, ex);
                     result = false;
                 }
@@ -1032,9 +1036,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                     }
                     DisconnectFromAbortButtonNotification(this.asyncServer, this, ref cookieHost);
 
-                    // This path also reports E_CM_OK to the host, while returning false stops the
-                    // compiler from starting.
-                    FireProcessFinish(ErrorCodes.E_CM_OK, this, this.simotionIntegration); 
+                    // This path reports the compile error to the host, while returning false stops
+                    // the compiler from starting.
+                    FireProcessFinish(ErrorCodes.E_CM_COMPILE_ERROR, this, this.simotionIntegration); 
                     Siemens.Welrator.Hmi.Utah.SystemDiagnosis.ErrorService.AddMessageToLogFile(this, ex);
                     result = false;
                 }
