@@ -477,8 +477,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                                     MyRootObjectInfo myRootObjectInfo = new MyRootObjectInfo(Name2, newCopyPasteData);
                                     if (mrobjinfo != null)
                                     {
-                                        tHandles.Add(mrobjinfo.Handle, mrobjinfo);
-                                        sHandles.Add((HmiObjectHandle)mrobjinfo.Alternates[0], mrobjinfo);
+                                        tHandles[mrobjinfo.Handle] = mrobjinfo;
+                                        sHandles[(HmiObjectHandle)mrobjinfo.Alternates[0]] = mrobjinfo;
                                     }
                                     else
                                     {
@@ -491,6 +491,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                             ddSymbolHandles = sHandles;
                             ms.Seek(streamStartPos, SeekOrigin.Begin);
                             ((IOEMSymbolHandler)symbolHandler).DestroyHandler(nsInfo);
+                            nsInfo = null;
                         }
                     }
                 }
@@ -498,6 +499,11 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
             catch (Exception ex)
             {
                 if (ex is OutOfMemoryException) throw;
+            }
+            finally
+            {
+                if (nsInfo != null)
+                    ((IOEMSymbolHandler)symbolHandler).DestroyHandler(nsInfo);
             }
         }
 
@@ -532,14 +538,16 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
             formatterService = null;
             symbolHandler = null;
 
-            ddTagHandles = null;
-            ddSymbolHandles = null;
+            ddTagHandles = new Hashtable();
+            ddSymbolHandles = new Hashtable();
 
             parentHandle = HmiObjectHandle.Empty;
         }
 
         void IOEMConnection.Connect(IOEMSimotion oemsimotion)
         {
+            if (symbolHandler == null)
+                symbolHandler = initialSymbolHandler;
             try
             {
                 IUtahInterfaces iInterfaces = oemsimotion as IUtahInterfaces;
@@ -608,11 +616,13 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
         private HmiObjectHandle parentHandle = HmiObjectHandle.Empty;
         private IFormatterService formatterService;
         private SymbolHandler symbolHandler;
+        private readonly SymbolHandler initialSymbolHandler;
         private string CF_UTAH_SIMOTION_SYMBOLS;
 
         public DDSupport(SymbolHandler symbolHandler)
         {
             this.symbolHandler = symbolHandler;
+            this.initialSymbolHandler = symbolHandler;
         }
     }
 
