@@ -232,9 +232,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 	  if ( (merger == null) || (this.FormatterService == null))
 		return;
 	  
-	  // The result of SetFormatter is ignored; on failure the formatter's current data object is
-	  // merged.
-	  SetFormatter(item, type);
+	  // The formatter is cleared first so that only the dropped item's data object is merged.
+	  this.Formatter.Clear();
+	  if (SetFormatter(item, type) == 0)
+		return;
 	  merger.DataObject = this.Formatter.DataObject;
 
 	  IList rootObjectsInfo = merger.GetRootObjectInfos();
