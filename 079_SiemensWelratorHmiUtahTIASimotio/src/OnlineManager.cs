@@ -356,9 +356,12 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				Guid guid;
 			   	TreeItem treeItem=null;
 				ITreeHandler treeHandler = simotionIntegration.TreeHandler;
-				// The pending counter is set to the number of passed ids, so each finished
-				// transfer counts down toward the final report.
-				aktualNumberOfHMIDevicesGoesOnline = objectIds.Length;
+				// The pending counter is set to the number of passed device folders, so each
+				// finished transfer counts down toward the final report.
+				aktualNumberOfHMIDevicesGoesOnline = 0;
+				for (int i = 0; i < objectIds.Length; i++)
+					if ((treeHandler as TreeHandler).ItemList.GetTreeItem(objectIds[i]).IsDeviceFolder)
+						aktualNumberOfHMIDevicesGoesOnline++;
 				for (int i = 0; i < objectIds.Length; i++)
 				{
 					guid = (Guid) objectIds[i];
