@@ -247,6 +247,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 					((ISimotionPersistence)this).StreamName, ref stream,
 					((ISimotionPersistence)this).Version, 0);
 			}
+			catch (System.Runtime.InteropServices.COMException)
+			{
+				return;
+			}
 			catch (System.NullReferenceException)
 			{
 				return;
