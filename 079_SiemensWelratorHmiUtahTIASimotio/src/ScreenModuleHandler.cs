@@ -890,8 +890,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
         /// <summary>
         /// Returns true only when the library is usable and there is an active project to import
-        /// into. The cursor is restored on normal return and after caught errors, but not on the
-        /// early return for a bad library state.
+        /// into. The cursor is restored on every return, including after caught errors.
         /// </summary>
         public bool PrepareScreenGeneration()
         {
@@ -917,7 +916,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				}
 
                 if (simotionAxisLibrary != null && simotionAxisLibrary.State != LibraryStates.StateOk)
-                    return false;            
+                {
+                    Cursor.Current = prevCursor;
+                    return false;
+                }
 
                 if (simotionAxisLibrary != null && simotionIntegration.IntegratedUtahProjects.ActiveHmiProject != null)
                 {
@@ -1059,7 +1061,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                 GC.Collect();
 
             // Import Skripts
-            ArrayList scriptsToRename = new ArrayList();
+            Hashtable scriptsToRename = new Hashtable();
             foreach(ILibraryObject currentObject in scriptObjectsToPaste)
             {
                 try
@@ -1074,7 +1076,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                         // already existed. The name is noted so the old script can be replaced by
                         // the new copy.
                         if (createdObject != null && createdObject.Name != currentObject.Name)
-                            scriptsToRename.Add(currentObject.Name);
+                            scriptsToRename[currentObject.Name] = createdObject.Name;
 
                     }
                 }
@@ -1084,7 +1086,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                 }
             }
             IHmiObjectCollection collection = systemFolderForScripts.GetSubHmiObjects(TypeResolver.UserScript);
-            foreach(string currentObjectName in scriptsToRename)
+            foreach(string currentObjectName in scriptsToRename.Keys)
             {
                 IHmiObject newObject = null;
 
@@ -1097,12 +1099,11 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                     }
                 }
 
-                // Each copy whose name starts with the original and differs from it is renamed to
-                // the original, after deleting the object that held that name. With more than one
-                // such copy, the last one found keeps the name.
+                // The copy pasted under another name is renamed to the original, after deleting
+                // the object that held that name.
                 foreach(IHmiObject currentObject in collection)
                 {
-                    if (currentObject.Name.StartsWith(currentObjectName) && currentObject.Name != currentObjectName)
+                    if (currentObject.Name == (string)scriptsToRename[currentObjectName] && currentObject.Name != currentObjectName)
                     {
                         if (newObject != null)
                             newObject.Delete();
@@ -1787,9 +1788,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                 // 300 and raised to at least 40.
                 int num1 = rows / 2;
                 // num1 is capped at 7 so the divisor 8 - num1 stays at least 1; for rows between 2
-                // and 17 it is between 1 and 8, and for 18 or more rows it drops to 7, giving a
+                // and 15 it is between 1 and 7, and for 16 or more rows it is 7, giving a
                 // divisor of 1.
-                if (num1 > 8)
+                if (num1 > 7)
                 {
                     num1 = 7;
                 }
@@ -1799,7 +1800,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                 height = System.Math.Min(75 * rows, height);
                 height = System.Math.Max(40, height);
                 int num5 = columns / 2;
-                if (num5 > 8)
+                if (num5 > 7)
                 {
                     num5 = 7;
                 }
@@ -1941,7 +1942,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 								
 				IOEMSymbolHandler symbolHandler = this.simotionIntegration.SymbolHandler;
 				// INSInfo may be null; then only the start value read is skipped. The handler is
-				// never destroyed here, unlike in CheckRestrictions.
+				// destroyed after the loop, as in CheckRestrictions.
 				MELBOURNE_Lib.INSInfo2 INSInfo = symbolHandler.CreateHandler();
 
 				NS2_AttribId[] AttributeIDs = new NS2_AttribId[1];
@@ -2016,6 +2017,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 					if (connectionTag != HmiObjectHandle.Empty)
 						ConnectTagAndProperty(connectionTag, currentProperty, moduleInstance);
 				}
+				if (INSInfo != null)
+					symbolHandler.DestroyHandler(INSInfo);
 			}
 			catch (NullReferenceException)
 			{
