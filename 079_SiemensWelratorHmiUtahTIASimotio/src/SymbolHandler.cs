@@ -360,6 +360,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 			catch(Exception e)
 			{
 				e.ToString();
+				if(pSyInfoHandler != null)
+					Marshal.ReleaseComObject(pSyInfoHandler);
+				pSyInfoHandler = null;
 			}
 			finally
 			{
@@ -374,7 +377,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				return Guid.Empty;
 			// The keys are the refCount values assigned by the last CreateHmiReferences, which
 			// also appear as column 7 of each row sent to the workbench.
-			Guid id = (Guid)identTable[ Identifier ];
+			object entry = identTable[ Identifier ];
+			Guid id = entry is Guid ? (Guid)entry : Guid.Empty;
 			return id;
 		}
 
@@ -460,10 +464,16 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 				// This is a new handler object for this call only, and it is released right after
 				// the cross-references are written.
 				object pSyInfoHandler = OEMGetHandler();
-				MCOEMBasisESLib.ICrossRefUtah iCross = pSyInfoHandler as MCOEMBasisESLib.ICrossRefUtah;
-				bool ok = iCross.CreateHmiReferences(external, pszProjectPath, Scope);
-				((IOEMSymbolHandler)this).DestroyHandler(pSyInfoHandler);
-				return ok;
+				try
+				{
+					MCOEMBasisESLib.ICrossRefUtah iCross = pSyInfoHandler as MCOEMBasisESLib.ICrossRefUtah;
+					bool ok = iCross.CreateHmiReferences(external, pszProjectPath, Scope);
+					return ok;
+				}
+				finally
+				{
+					((IOEMSymbolHandler)this).DestroyHandler(pSyInfoHandler);
+				}
 			}
 			catch(Exception e)
 			{
