@@ -518,11 +518,12 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
             }
             catch (Exception e)
             {
-                // Out-of-memory is rethrown; every other failure returns null.
+                // Out-of-memory is rethrown; every other failure is logged and returns null.
                 if (e is OutOfMemoryException)
                 {
                     throw;
                 }
+                ErrorService.AddMessageToLogFile(this, e);
             }
 
             return resultList;
@@ -617,8 +618,8 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
 
             _dataObjects.bMove = 0; //0 is copy , 1 is move
 
-            // The count is always 1, even when more ids are written below.
-            _dataObjects.dwCount = 1;
+            // The count matches the number of ids written below.
+            _dataObjects.dwCount = rootObjectList.Count;
 
             //max 100 Objects
             _dataObjects.objIDs = new byte[100 * 16];
