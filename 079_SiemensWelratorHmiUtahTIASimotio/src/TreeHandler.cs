@@ -1050,8 +1050,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
                 IStep7Service step7Service = this.utahInterfaces.ApplicationContext.GetService(typeof(IStep7Service)) as IStep7Service;
                 step7Service.StartHwConfig(this.AllProjects.ActiveHmiProject.Project, hmiDeviceProxy.BaseHmiObject as IHmiDevice); 
             }
-            catch (NullReferenceException)
+            catch (NullReferenceException ex)
             {
+                ErrorService.AddMessageToLogFile(this, ex);
             }
 
         }
@@ -1374,8 +1375,9 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 					this.RemoveItem(ref deletedID);
 				}
 			}
-			catch (Exception )
+			catch (Exception ex)
 			{
+				ErrorService.AddMessageToLogFile(this, ex);
 			}
 		}
 
@@ -1617,9 +1619,13 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
 			ObjectChangedEventArgs args = null;
 			try
 			{
-				// The "as" cast yields null instead of throwing. Later lines dereference args, so
-				// a plain HmiObjectEventArgs ends in a NullReferenceException.
+				// The "as" cast yields null instead of throwing, so a plain HmiObjectEventArgs
+				// gets the same fallback arguments as the catch below.
 				args = e as ObjectChangedEventArgs;
+				if (null == args)
+				{
+					args = new ObjectChangedEventArgs(e.Object, "", null);
+				}
 			}
 			catch (SystemException ex)
 			{
@@ -2390,7 +2396,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion {
                 }
 
                 // use the folders icon if its defined
-                Icon icon = info.IconFolderClosed;
+                Icon icon = (null != info) ? info.IconFolderClosed : null;
                 if (null == icon)
                 {
                     IHmiFolder systemfolder = this.GetSystemFolder(folder);
