@@ -85,6 +85,8 @@ namespace DevExpress.SideBar.Designer {
             // side is null when InitWizard was never called, as when the wizard runs from Main.
             if( side != null ) {
                 side.AllowStuck = prevAllowStuck;
+                side.ActiveGroupChanged -= new SideBarGroupEventHandler( side_ActiveGroupChanged );
+                side.StuckLinkChanged -= new SideBarLinkEventHandler( side_StuckLinkChanged );
             }
             base.OnClosed(e);
         }
@@ -529,6 +531,7 @@ namespace DevExpress.SideBar.Designer {
 
 		private SideBarCtl side;
 		protected bool prevAllowStuck;
+		private bool refreshingItem;
 
 		#region Events And Methods
 
@@ -631,7 +634,7 @@ namespace DevExpress.SideBar.Designer {
 		/// Changes large images index
 		/// </summary>
         protected void spinLargeIndex_ValueChanged(object sender, System.EventArgs e) {
-			if( SelectedItem != null ) {
+			if( SelectedItem != null && !refreshingItem ) {
                 SelectedItem.LargeImageIndex = (int)spinLargeIndex.Value;
 				// The preview shows the clamped image, while the item keeps the raw spinner value.
 				largeImageIndex.ImageIndex = CheckImageIndex( side.LargeImageList, SelectedItem.LargeImageIndex );
@@ -641,7 +644,7 @@ namespace DevExpress.SideBar.Designer {
 		/// Changes small images index
 		/// </summary>
         protected void spinSmallIndex_ValueChanged(object sender, System.EventArgs e) {
-			if( SelectedItem != null ) {
+			if( SelectedItem != null && !refreshingItem ) {
                 SelectedItem.SmallImageIndex = (int)spinSmallIndex.Value;
 				smallImageIndex.ImageIndex = CheckImageIndex( side.SmallImageList, SelectedItem.SmallImageIndex );
 			}
@@ -771,11 +774,12 @@ namespace DevExpress.SideBar.Designer {
 				enabled = true;
 				edCaption.Text = it.Caption;
 				edTag.Text = it.Tag.ToString();
-                // Setting Value raises ValueChanged, which writes the same index back to the item.
-                // The item's index must lie between the spinner's Minimum and the Maximum set in
-                // InitWizard.
-                spinLargeIndex.Value = it.LargeImageIndex;
-                spinSmallIndex.Value = it.SmallImageIndex;
+                // The spinners show the item's index kept between their Minimum and the Maximum set
+                // in InitWizard; the item keeps its own index until the user changes a spinner.
+                refreshingItem = true;
+                spinLargeIndex.Value = Math.Max(spinLargeIndex.Minimum, Math.Min(spinLargeIndex.Maximum, it.LargeImageIndex));
+                spinSmallIndex.Value = Math.Max(spinSmallIndex.Minimum, Math.Min(spinSmallIndex.Maximum, it.SmallImageIndex));
+                refreshingItem = false;
                 largeImageIndex.ImageIndex = CheckImageIndex(side.LargeImageList, it.LargeImageIndex);
                 smallImageIndex.ImageIndex = CheckImageIndex(side.SmallImageList, it.SmallImageIndex);
 			}
