@@ -8,12 +8,20 @@ namespace System.Windows.Automation
         {
         }
 
-        public static readonly ControlType Button = new ControlType(50000);
+        internal ControlType(int id, string localizedControlType) : base(id)
+        {
+            LocalizedControlType = localizedControlType;
+        }
 
-        public static readonly ControlType List = new ControlType(50008);
+        /// <summary>The control type's name as a client shows it (the English names).</summary>
+        public string LocalizedControlType { get; }
 
-        public static readonly ControlType DataItem = new ControlType(50029);
+        public static readonly ControlType Button = new ControlType(50000, "button");
 
-        public static readonly ControlType Pane = new ControlType(50033);
+        public static readonly ControlType List = new ControlType(50008, "list");
+
+        public static readonly ControlType DataItem = new ControlType(50029, "data item");
+
+        public static readonly ControlType Pane = new ControlType(50033, "pane");
     }
 }

@@ -224,7 +224,7 @@ namespace DevExpress.SideBar.Objects {
 			return link;
 		}
 		/// <summary>
-		/// This does not insert into the list. Callers must put the link in the list first, and the
+		/// This appends the link to the list when the list does not already hold it, and the
 		/// returned value is its index there. It sets the back-reference, notifies the owning group
 		/// and records the link in its item's own list, so that deleting the item can later find
 		/// and delete every link to it.
@@ -232,6 +232,7 @@ namespace DevExpress.SideBar.Objects {
 		internal override int AddObject(object obj) {
 			Link link = obj as Link;
 			if(link == null) return - 1;
+			if(!list.Contains(link)) list.Add(link);
 			link.links = this;
 			if(Group != null) Group.LinkAdded(link);
 			if(link.Item != null) link.Item.links.Add(link);
@@ -375,7 +376,7 @@ namespace DevExpress.SideBar.Objects {
 		internal Links links;
 
 		void System.IDisposable.Dispose() {
-			InternalDelete();
+			Delete();
 		}
 		
 		/// <summary>
@@ -406,7 +407,7 @@ namespace DevExpress.SideBar.Objects {
 					item.links.Remove(this);
 					item = value;
 					item.links.Add(this);
-					links.Changed(this);
+					if(links != null) links.Changed(this);
 				}
 			}
 		}
@@ -705,8 +706,8 @@ namespace DevExpress.SideBar.Objects {
 		}
 		
 		object IRawElementProviderSimple.GetPropertyValue(int propertyId) {
-			if(propertyId == AutomationElementIdentifiers.ControlTypeProperty.Id
-				|| propertyId == AutomationElementIdentifiers.LocalizedControlTypeProperty.Id) return ControlType.DataItem.Id;
+			if(propertyId == AutomationElementIdentifiers.ControlTypeProperty.Id) return ControlType.DataItem.Id;
+			if(propertyId == AutomationElementIdentifiers.LocalizedControlTypeProperty.Id) return ControlType.DataItem.LocalizedControlType;
 			// Idenitfier is used when set, and otherwise the caption is used as the automation id.
 			if(propertyId == AutomationElementIdentifiers.AutomationIdProperty.Id) {
 				if(idenitfier != null) return idenitfier.ToString();
@@ -715,7 +716,7 @@ namespace DevExpress.SideBar.Objects {
 			if(propertyId == AutomationElementIdentifiers.NameProperty.Id) return caption;
 			if(propertyId == AutomationElementIdentifiers.ClassNameProperty.Id) return this.GetType().ToString();
 			if(propertyId == AutomationElementIdentifiers.HasKeyboardFocusProperty.Id) return true;
-			if(propertyId == AutomationElementIdentifiers.IsEnabledProperty.Id) return true;
+			if(propertyId == AutomationElementIdentifiers.IsEnabledProperty.Id) return enabled;
 			if(propertyId == AutomationElementIdentifiers.IsKeyboardFocusableProperty.Id) return true;
 			return null;
 		}
@@ -827,7 +828,7 @@ namespace DevExpress.SideBar.Designer {
 		protected void WizardClosedClicked(object sender, EventArgs e) {
 			if(ActiveWizard != null) {
 				IComponentChangeService cs = GetService(typeof(IComponentChangeService)) as IComponentChangeService;
-				if(cs != null) cs.OnComponentChanged(this, null, null, null);
+				if(cs != null) cs.OnComponentChanged(Component, null, null, null);
 				// The wizard is not closed again when it is the sender, because it is already
 				// closing.
 				if(sender != ActiveWizard) ActiveWizard.Close();
