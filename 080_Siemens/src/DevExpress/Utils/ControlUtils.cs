@@ -12,16 +12,16 @@ namespace DevExpress.Utils
 		static extern short GetAsyncKeyState(int vKey);
     
 		/// <summary>
-		/// Virtual keys 1, 2 and 4 are the left, right and middle buttons. Any non-zero state
-		/// counts as pressed.
+		/// Virtual keys 1, 2 and 4 are the left, right and middle buttons. Only a set high-order
+		/// bit counts as pressed.
 		/// </summary>
 		public static MouseButtons MouseButtons
 		{
 			get {
 				MouseButtons mb = MouseButtons.None;
-				if(GetAsyncKeyState(1) != 0) mb |= MouseButtons.Left;
-				if(GetAsyncKeyState(2) != 0) mb |= MouseButtons.Right;
-				if(GetAsyncKeyState(4) != 0) mb |= MouseButtons.Middle;
+				if((GetAsyncKeyState(1) & 0x8000) != 0) mb |= MouseButtons.Left;
+				if((GetAsyncKeyState(2) & 0x8000) != 0) mb |= MouseButtons.Right;
+				if((GetAsyncKeyState(4) & 0x8000) != 0) mb |= MouseButtons.Middle;
 				return mb;
 			}
 		}
