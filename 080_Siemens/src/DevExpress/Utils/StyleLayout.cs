@@ -101,7 +101,7 @@ namespace DevExpress.Utils
 		private static bool ValidStringForColor(string s)
 		{
 			int ind = s.IndexOf("[");
-			if(s.Substring(0, 5) != "Color" || ind == -1) return false;
+			if(!s.StartsWith("Color", StringComparison.Ordinal) || ind == -1) return false;
 			return true;
 		}
 
