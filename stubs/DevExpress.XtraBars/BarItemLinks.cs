@@ -53,12 +53,12 @@ namespace DevExpress.XtraBars
             return List.IndexOf(link);
         }
 
-        // Forgets the item's links shown in the given bar or menu.
-        public void InternalRemove(object linkedObject)
+        // Removes a link of the item's own list, where a bar or menu no longer shows the item through it.
+        public void InternalRemove(object link)
         {
-            for (int i = List.Count - 1; i >= 0; i--)
+            if (List.Contains(link))
             {
-                if (this[i].LinkedObject == linkedObject) List.RemoveAt(i);
+                List.Remove(link);
             }
         }
 

@@ -58,7 +58,7 @@ namespace DevExpress.XtraBars {
 			if(!this.ItemLinks.Contains(itemLink)) return;
 			// The item's own link list is updated before this container's, keeping both sides in
 			// step.
-			itemLink.Item.Links.InternalRemove(itemLink.LinkedObject);
+			itemLink.Item.Links.InternalRemove(itemLink);
 			this.ItemLinks.Remove(itemLink);
 			OnLinkDeleted(itemLink);
 		}
@@ -145,7 +145,7 @@ namespace DevExpress.XtraBars {
 		
 		protected virtual void OnLinkAdded(BarItemLink link, int index) {
 			// Most-recently-used tracking is not counted as user use while the manager loads.
-			bool isLoading = Manager.IsLoading;
+			bool isLoading = Manager != null && Manager.IsLoading;
 			ItemLinks.UpdateMostRecentlyUsed(link, !isLoading);
 			if(LinksPersistInfo != null) {
 				LinkPersistInfo info = new LinkPersistInfo(link);
