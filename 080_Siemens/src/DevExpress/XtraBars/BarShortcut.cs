@@ -88,7 +88,7 @@ namespace DevExpress.XtraBars
 			return key == barValue.Key && SecondKey == barValue.SecondKey;
 		}
 		public override int GetHashCode() {
-			return base.GetHashCode ();
+			return ((int)key) ^ (((int)secondKey << 16) | ((int)secondKey >> 16));
 		}
 	}
 }
