@@ -243,7 +243,8 @@ namespace DevExpress.XtraBars.Controls {
 					Form.Visible = false;
 					return;
 				}
-				Controls.Remove(this);
+				if (Form != null)
+					Form.Controls.Remove(this);
 				Form form = Form;
 				if (Form != null && !Form.Disposing)
 					form.Dispose();
