@@ -86,6 +86,7 @@ namespace DevExpress.XtraBars.Customization.Helpers {
 			get { return dropDownMenu; }
 			set { 
 				if(value == DropDownMenu) return;
+				if(DropDownMenu != null) DropDownMenu.CloseUp -= new EventHandler(DropDownCloseUp);
 				dropDownMenu = value;
 				if(DropDownMenu != null) DropDownMenu.CloseUp += new EventHandler(DropDownCloseUp);
 			}
@@ -133,6 +134,7 @@ namespace DevExpress.XtraBars.Customization.Helpers {
 			sf.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.LineLimit;
 			e.Graphics.FillRectangle(SystemBrushes.Control, r);
 			e.Graphics.DrawString(Caption, Font, SystemBrushes.ControlText, tr, sf);
+			sf.Dispose();
 			if(hadCursor) {
 				Cursor.Show();
 			}
