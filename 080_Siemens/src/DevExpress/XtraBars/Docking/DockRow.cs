@@ -89,7 +89,9 @@ namespace DevExpress.XtraBars.Docking {
 				int curOffset = ((Utils.IDockableObject)objects[0]).Offset;
 				foreach(Utils.IDockableObject bar in objects) {
 					bar.Offset = curOffset;
-					curOffset += bar.Offset;
+					Rectangle barRect = GetDockableRectangle(bar);
+					bool vertical = DockControl.DockStyle == BarDockStyle.Left || DockControl.DockStyle == BarDockStyle.Right;
+					curOffset += vertical ? barRect.Height : barRect.Width;
 				}				
 			}
 		}
