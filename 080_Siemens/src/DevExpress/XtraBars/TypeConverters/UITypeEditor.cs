@@ -119,12 +119,12 @@ namespace DevExpress.XtraBars.TypeConverters {
 				// The two-key constructor is used only when a second key is set. Otherwise the
 				// single-key form is used.
 				if(shortcut.SecondKey != Keys.None) {
-					ci = typeof(BarShortcut).GetConstructor(new Type[] { typeof(BarShortcut), typeof(BarShortcut) });
+					ci = typeof(BarShortcut).GetConstructor(new Type[] { typeof(Keys), typeof(Keys) });
 					if(ci != null) {
 						return new InstanceDescriptor(ci, new object[] { shortcut.Key, shortcut.SecondKey } );
 					}
 				}
-				ci = typeof(BarShortcut).GetConstructor(new Type[] { typeof(BarShortcut) });
+				ci = typeof(BarShortcut).GetConstructor(new Type[] { typeof(Keys) });
 				if(ci != null) {
 					return new InstanceDescriptor(ci, new object[] { shortcut.Key } );
 				}
