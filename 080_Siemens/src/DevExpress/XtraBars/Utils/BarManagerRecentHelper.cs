@@ -90,7 +90,7 @@ namespace DevExpress.XtraBars.Utils
                 // Negative values, such as links absent from the visible list, sort after the
                 // others.
                 if (aV < 0) return 1;
-                if (bV < 0) return 0;
+                if (bV < 0) return -1;
                 return Comparer.Default.Compare(aV, bV);
             }
         }
