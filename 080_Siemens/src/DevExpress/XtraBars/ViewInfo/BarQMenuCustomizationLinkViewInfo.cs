@@ -81,7 +81,7 @@ namespace DevExpress.XtraBars.ViewInfo {
 				int glyphW = glyphWidth;
 				// The inner rectangle starts right after this item's glyph column, which already
 				// includes the indent.
-				rect.X += glyphW; rect.Width -= glyphW - DrawParameters.Constants.SubMenuQGlyphGlyphIndent;
+				rect.X += glyphW; rect.Width -= glyphW;
 				InnerViewInfo.CalcViewInfo(g, sourceObject, rect);
 			}
 		}
