@@ -130,7 +130,7 @@ namespace DevExpress.XtraEditors {
 		    // While the popup is open, or while the focused text box is editable, the raw value is
 		    // shown instead of the formatted display text.
 		    if(Popup != null && Popup.IsVisible) return res;
-		    if(editStyle == TextEditStyles.Standard && ContainsFocus) 
+		    if((editStyle == (TextEditStyles)(-1) ? Properties.TextEditStyle : editStyle) == TextEditStyles.Standard && ContainsFocus) 
 		        return res;
 		    return GetDisplayText();
 		}
