@@ -26,7 +26,7 @@ namespace DevExpress.XtraEditors {
                     try {
                         editValue = ((Color)editValue).ToArgb();
                     } catch {}
-                } else editValue = Color.FromArgb((int)editValue);
+                } else if(editValue is int) editValue = Color.FromArgb((int)editValue);
             }
             if(e.IsExists("CustomColors") && Popup != null) Popup.RefreshCustomColors();
             base.PropertiesChanged(sender, e);
@@ -56,7 +56,7 @@ namespace DevExpress.XtraEditors {
                     // In int mode the Color is stored as its ARGB int by EditValueCore.
                     if(!value.Equals(Color.FromArgb((int)EditValue))) EditValueCore = value;
                 } else
-                    if(value != (Color)EditValue) EditValueCore = value;
+                    if(!(EditValue is Color) || value != (Color)EditValue) EditValueCore = value;
             }
         }
 
