@@ -119,7 +119,7 @@ namespace DevExpress.XtraEditors.Controls
 		/// This compares against a newly generated font rather than the stored one, so a controller
 		/// that fell back to the menu font reports its font as changed and serializes it.
 		/// </summary>
-		internal bool ShouldSerializeFont() { return !this.Font.Equals(FontGenerator.GenerateFont("Microsoft Sans Serif", 8)); }
+		internal bool ShouldSerializeFont() { using(Font defaultFont = FontGenerator.GenerateFont("Microsoft Sans Serif", 8)) { return !this.Font.Equals(defaultFont); } }
 
 		public Font Font {
 			get { return font; }
@@ -332,9 +332,9 @@ namespace DevExpress.XtraEditors.Controls
 		public Color Color { 
 			get { return color; } 
 			set { 
-				// A new SolidBrush is made only when the colour really changes; the old brush is
-				// not disposed here.
-				if(!color.Equals(value)) {
+				// A new SolidBrush is made when the colour really changes or no brush exists yet;
+				// the old brush is not disposed here.
+				if(!color.Equals(value) || brush == null) {
 					color = value; 
 					brush = new SolidBrush(color);
 				}
@@ -344,8 +344,8 @@ namespace DevExpress.XtraEditors.Controls
 		public Brush Brush { get { return brush; } }
 
 		/// <summary>
-		/// An empty colour still builds a brush, because the field starts as Color.Empty, so the
-		/// first assignment goes through the setter's check path.
+		/// An empty colour still builds a brush, because the setter also builds one while no
+		/// brush exists yet.
 		/// </summary>
 		public BrushNColor () : this(Color.Empty){}
 		public BrushNColor (Color color) {
