@@ -47,8 +47,8 @@ namespace DevExpress.XtraEditors.Controls {
             this.kind = b.kind;
             this.isLeft = b.isLeft;
             this.glyphAlignment = b.glyphAlignment;
-            this.borderStyle = b.borderStyle;
-            this.realBorderStyle = b.realBorderStyle;
+            this.borderStyle = new Borders(b.borderStyle.Value);
+            this.realBorderStyle = new Borders(b.realBorderStyle.Value);
             this.state = b.state;
             this.Shortcut = b.shortcut;
             this.textRect = b.textRect;
@@ -741,6 +741,7 @@ namespace DevExpress.XtraEditors.Controls {
         }
 
         private EditorButton(EditorButton b) {
+            InitializeComponent();
             this.Assign(b);
         }
 
@@ -1082,7 +1083,7 @@ namespace DevExpress.XtraEditors.Controls {
             if( b == null) return false;
             return Bounds == b.Bounds &&
                 BorderStyle == b.BorderStyle &&
-                realBorderStyle == b.realBorderStyle &&
+                realBorderStyle.Value == b.realBorderStyle.Value &&
                 Caption == b.Caption &&
                 Enabled == b.Enabled &&
                 foreColor == b.ForeColor &&
