@@ -19,7 +19,7 @@ namespace DevExpress.XtraEditors.Controls {
 		/// </summary>
 		public virtual int IndexOf(string description) {
 			for(int i = 0; i < Count; i++) 
-				if(this[i].Description != null && (this[i].Description as string).Equals(description)) 
+				if(this[i].Description is string && ((string)this[i].Description).Equals(description)) 
 					return i;
 			return -1;
 		}
