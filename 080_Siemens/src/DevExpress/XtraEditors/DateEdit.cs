@@ -210,9 +210,8 @@ namespace DevExpress.XtraEditors {
 				return (DateTime)EditValue;
 			}
 			set {
-				// Round-trips the value through its string form and the parser, so a FormatString
-				// that does not match ToString() turns the assignment into the error fallback.
-				if(!(EditValue is DateTime) || value != (DateTime)EditValue) EditValueCore = ConvertDisplayTextToEditValue((value).ToString());
+				// Stores the value as given, without passing it through the display text parser.
+				if(!(EditValue is DateTime) || value != (DateTime)EditValue) EditValueCore = value;
 			}
 		}
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
