@@ -296,10 +296,12 @@ namespace DevExpress.XtraEditors.Design {
 				g.FillRectangle(SystemBrushes.Control, e.Bounds);
 			StringFormat stringFormat = new StringFormat();
 			stringFormat.LineAlignment = StringAlignment.Center;
-			g.DrawString(menu.Text, e.Font, new SolidBrush(e.ForeColor), rectangle,stringFormat);
+			g.DrawString(menu.Text, e.Font, brush, rectangle,stringFormat);
 			// Menu entries past the end of the image list are drawn without an icon.
 			if(e.Index < imageList1.Images.Count) imageList1.Draw(g, e.Bounds.Left, e.Bounds.Top + 2, e.Index);
 			e.DrawFocusRectangle();
+			stringFormat.Dispose();
+			brush.Dispose();
 		}
 		/// <summary>
 		/// The chosen name becomes the default for the Add button, and the new last row is selected
