@@ -113,6 +113,7 @@ namespace DevExpress.XtraEditors.Design
             // Escape, or closing without a selection, leaves fieldName null, and the old value is
             // kept.
             if (view.EditValue != null) value = view.EditValue;
+            view.Dispose();
             return value;
         }
 
@@ -221,6 +222,8 @@ namespace DevExpress.XtraEditors.Design
             // Return closes with the current choice. Escape clears it first so nothing is applied.
             if (keyData == Keys.Return)
             {
+                if (listBox.SelectedItem != null)
+                    fieldName = listBox.SelectedItem.ToString();
                 mainEditor.edSvc.CloseDropDown();
                 return true;
             }
