@@ -67,8 +67,9 @@ namespace DevExpress.XtraEditors {
 		protected override void OnKeyDown(KeyEventArgs e) {
 			if(e.KeyCode == Keys.Return && Properties.AcceptsReturn) {					
 				// The selection is replaced by CRLF and the caret moves past both characters.
-				Text = Text.Substring(0, SelectionStart) + "\r\n" + Text.Substring(SelectionStart + SelectionLength);
-				SelectionStart += 2;
+				int start = SelectionStart;
+				Text = Text.Substring(0, start) + "\r\n" + Text.Substring(start + SelectionLength);
+				SelectionStart = start + 2;
 				SelectionLength = 0;
 				ScrollToCaret();
 				e.Handled = true;
