@@ -116,7 +116,13 @@ using DevExpress.XtraEditors.ViewInfo;
         }
         protected override void OnKeyDown(KeyEventArgs e) {
             base.OnKeyDown(e);
-            if(CtrlIncrement(e) >= 0) e.Handled = true;
+            int step = CtrlIncrement(e);
+            if(step >= 0) {
+                // Where the arrow is a spin button's shortcut, the pressed button steps the value.
+                if(((ButtonEditViewInfo)viewInfo).ManualPressedButton < 0)
+                    EditValueCore = ChangeValue(step == 1 ? Properties.Increment : -Properties.Increment, DEditValue);
+                e.Handled = true;
+            }
         }
 
         protected override void EditorValueChanged(object sender, EventArgs e) {
