@@ -274,7 +274,7 @@ namespace DevExpress.XtraEditors
         /// </summary>
         protected virtual void EditorMouseLeave(object sender, EventArgs e)
         {
-            if (!Bounds.Contains(MousePosition)) OnMouseLeave(e);
+            if (!RectangleToScreen(ClientRectangle).Contains(MousePosition)) OnMouseLeave(e);
         }
 
         protected virtual void EditorClick(object sender, EventArgs e)
@@ -404,10 +404,12 @@ namespace DevExpress.XtraEditors
                         Paste();
                         break;
                     case '\b': // Backspace
+                        int caret = SelectionLength > 0 ? SelectionStart : Math.Max(SelectionStart - 1, 0);
                         if (SelectionLength > 0)
                             textBoxEditor.Text = textBoxEditor.Text.Remove(SelectionStart, SelectionLength);
                         else if (SelectionStart > 0)
                             textBoxEditor.Text = textBoxEditor.Text.Remove(SelectionStart - 1, 1);
+                        SelectionStart = caret;
                         break;
                     default:
                         if (!char.IsControl(e.KeyChar))
