@@ -45,9 +45,9 @@ namespace DevExpress.XtraEditors.TypeConverters
 				// With no usable items the method returns null rather than an empty collection.
 				if(ind > 0) {
 					tmp = new string[ind];
-					// CopyTo needs the destination to be at least as long as the source, so this
-					// throws when some items were skipped and tmp is shorter than strs.
-					strs.CopyTo(tmp, 0);
+					// Only the first ind slots of strs hold values, so just those are copied into
+					// tmp.
+					Array.Copy(strs, tmp, ind);
 					return new TypeConverter.StandardValuesCollection(tmp);
 				}
 			}
