@@ -109,8 +109,8 @@ namespace DevExpress.XtraEditors.ViewInfo {
 		/// While a region is in use, Compare adds the changed areas to it; StopUseRegion turns that
 		/// collection off.
 		/// </summary>
-		public void StartUseRegion() { updateRegion = new Region(); }
-		public void StopUseRegion() { updateRegion = null; }
+		public void StartUseRegion() { if(updateRegion != null) updateRegion.Dispose(); updateRegion = new Region(); }
+		public void StopUseRegion() { if(updateRegion != null) updateRegion.Dispose(); updateRegion = null; }
 		protected void ClearUpdateRegion() { if(updateRegion != null) updateRegion.MakeEmpty(); }
 
 		public bool Focused {
