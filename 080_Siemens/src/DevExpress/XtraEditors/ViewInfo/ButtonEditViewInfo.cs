@@ -192,8 +192,7 @@ namespace DevExpress.XtraEditors.ViewInfo {
 						} else button.IsExpanded = false;
 						if(ManualPressedButton == idx || mButtons == MouseButtons.Left) {
 							// PressedButtonIndex and ActiveButtonIndex hold RealId, the position
-							// in the persistent list, while Compare uses them as indexes into
-							// Buttons.
+							// in the persistent list, and Compare looks the buttons up by RealId.
 							PressedButtonIndex = button.RealId;
 							button.State = ButtonStates.Push;
 						} else {
@@ -221,6 +220,12 @@ namespace DevExpress.XtraEditors.ViewInfo {
 			// buttons that fit.
 			return ++orderNum;
 		}
+		private static EditorButton FindButtonByRealId(EditorButton[] buttons, int realId) {
+			if(buttons == null || realId < 0) return null;
+			for(int i = 0; i < buttons.Length; i ++)
+				if(buttons[i] != null && buttons[i].RealId == realId) return buttons[i];
+			return null;
+		}
 		public override bool Compare(BaseEditViewInfo viewInfo) {
 			bool res = base.Compare(viewInfo);
 			if(viewInfo is ButtonEditViewInfo) {
@@ -231,18 +236,18 @@ namespace DevExpress.XtraEditors.ViewInfo {
 						if(UpdateRegion != null) {
 							// Both the old and the new button areas are repainted, and
 							// out-of-range indexes are skipped.
-							button = info.PressedButtonIndex >= 0 && info.PressedButtonIndex < info.Buttons.Length ? info.Buttons[info.PressedButtonIndex] : null;
+							button = FindButtonByRealId(info.Buttons, info.PressedButtonIndex);
 							if(button != null) UpdateRegion.Union(button.Bounds);
-							button = PressedButtonIndex >= 0 && PressedButtonIndex < Buttons.Length ? Buttons[PressedButtonIndex] : null;
+							button = FindButtonByRealId(Buttons, PressedButtonIndex);
 							if(button != null) UpdateRegion.Union(button.Bounds);
 						}
 						res = false;
 					}
 					if(ActiveButtonIndex != info.ActiveButtonIndex) {
 						if(UpdateRegion != null) {
-							button = info.ActiveButtonIndex >= 0 && info.ActiveButtonIndex < info.Buttons.Length ? info.Buttons[info.ActiveButtonIndex] : null;
+							button = FindButtonByRealId(info.Buttons, info.ActiveButtonIndex);
 							if(button != null) UpdateRegion.Union(button.Bounds);
-							button = ActiveButtonIndex >= 0 && ActiveButtonIndex < Buttons.Length ? Buttons[ActiveButtonIndex] : null;
+							button = FindButtonByRealId(Buttons, ActiveButtonIndex);
 							if(button != null) UpdateRegion.Union(button.Bounds);
 						}
 						res = false;
@@ -256,7 +261,7 @@ namespace DevExpress.XtraEditors.ViewInfo {
 					res = false;
 				}
 				if(ManualPressedButton != info.ManualPressedButton) {
-					if(UpdateRegion != null && ManualPressedButton >= 0) 
+					if(UpdateRegion != null && Buttons != null && ManualPressedButton >= 0 && ManualPressedButton < Buttons.Length && Buttons[ManualPressedButton] != null) 
 						UpdateRegion.Union(Buttons[ManualPressedButton].Bounds);
 					res = false;
 				}
