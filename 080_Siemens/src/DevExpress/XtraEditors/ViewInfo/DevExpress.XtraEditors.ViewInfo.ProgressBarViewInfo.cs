@@ -101,9 +101,9 @@ namespace DevExpress.XtraEditors.ViewInfo {
             // With Maximum equal to Minimum the fill would divide by zero, so that case and a
             // position at Minimum both leave the scale empty.
             if(eb.Maximum != eb.Minimum && Position != eb.Minimum) {
-                // The fraction divides the raw position by the range without subtracting Minimum,
+                // The fraction divides the offset of the position from Minimum by the range,
                 // so with Minimum 0 and Maximum 200 a position of 50 gives 0.25.
-                float progressValue = (float)Position / (float)(eb.Maximum - eb.Minimum);
+                float progressValue = (float)(Position - eb.Minimum) / (float)(eb.Maximum - eb.Minimum);
                 if(!VertKind) {
                     ScaleRect.Width = Convert.ToInt32(progressValue * clientRect.Width);
                 }
@@ -153,9 +153,9 @@ namespace DevExpress.XtraEditors.ViewInfo {
             this.ProgressText = string.Empty;
             if(eb.ShowTitle) {
                 if(eb.PercentView) {
-                    // This percentage uses the same unshifted division as the fill, so it reaches
-                    // 100 only when the position equals Maximum minus Minimum.
-                    int progressValue = Convert.ToInt32((float)Position / (float)(eb.Maximum - eb.Minimum) * 100);
+                    // This percentage uses the same division as the fill, so it reaches 100 when
+                    // the position equals Maximum; an empty range, like the fill, reads as 0.
+                    int progressValue = eb.Maximum != eb.Minimum ? Convert.ToInt32((float)(Position - eb.Minimum) / (float)(eb.Maximum - eb.Minimum) * 100) : 0;
                     this.ProgressText = progressValue.ToString() + "%";
                 }
                 else {
