@@ -191,7 +191,7 @@ namespace DevExpress.XtraEditors.ViewInfo
                     // gap.
                     checkX = (rectangle.Right - this.Persistent.BorderStyleTranslated.RectIndent) - maxImageWidth;
                     textX = (rectangle.X + this.Persistent.BorderStyleTranslated.RectIndent) + 1;
-                    textWidth = (checkX - (this.Persistent.BorderStyleTranslated.RectIndent * 2)) - 2;
+                    textWidth = ((checkX - rectangle.X) - (this.Persistent.BorderStyleTranslated.RectIndent * 2)) - 2;
                     break;
 
                 case CheckAlignStyles.NoText:
@@ -350,6 +350,10 @@ namespace DevExpress.XtraEditors.ViewInfo
             {
                 Rectangle clientRect = this.EditRect;
                 this.ColorBoxBounds = Rectangle.Empty;
+                if (this.ColorBoxFrame != null)
+                {
+                    this.ColorBoxFrame.Dispose();
+                }
                 this.ColorBoxFrame = null;
                 // With an int value, the colour box fills the middle half of the editor and
                 // EditRect is emptied, so no text is drawn; with a Color value, a 20-pixel box
