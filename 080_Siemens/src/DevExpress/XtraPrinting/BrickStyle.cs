@@ -73,8 +73,8 @@ namespace DevExpress.XtraPrinting {
 		}
 		public virtual object Clone() {
 			return new BrickStyle(this.sides, this.borderWidth, this.borderColor, 
-									this.backColor, this.foreColor, (Font)this.font.Clone(), 
-									(BrickStringFormat)((ICloneable)this.sf).Clone());
+									this.backColor, this.foreColor, this.Font, 
+									this.StringFormat);
 		}
 		protected int GetMyHashCode() {
 			// Each field is rotated by its own amount before the XOR, so equal values in different
@@ -94,7 +94,7 @@ namespace DevExpress.XtraPrinting {
 				// The other side is read through its properties, so its lazy defaults get created.
 				return (((((((this.sides.Equals(item.Sides) && this.borderWidth.Equals(item.BorderWidth)) 
 					&& (this.borderColor.Equals(item.BorderColor) && this.backColor.Equals(item.BackColor))) 
-					&& (this.foreColor.Equals(item.ForeColor) && this.font.Equals(item.Font))) && this.sf.Equals(item.StringFormat)))));
+					&& (this.foreColor.Equals(item.ForeColor) && this.Font.Equals(item.Font))) && this.StringFormat.Equals(item.StringFormat)))));
 			}
 			return false;				   
 		}
