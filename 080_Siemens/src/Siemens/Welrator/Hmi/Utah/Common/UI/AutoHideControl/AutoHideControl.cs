@@ -396,6 +396,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.AutoHideControl
 			
 			// Now really create new bitmap
 
+			if (ahcObject.TextImage != null)
+			{
+				ahcObject.TextImage.Dispose();
+			}
 			ahcObject.TextImage = new Bitmap(RealWidth, defaultTextImageHeight);
 
 			using(System.Drawing.Graphics drawGraphics = System.Drawing.Graphics.FromImage(ahcObject.TextImage))
@@ -406,7 +410,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.AutoHideControl
 				drawGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.ClearTypeGridFit;
 				drawGraphics.TextContrast      = 8;
 				//draw string
-				drawGraphics.DrawString(ahcObject.DisplayName, this.Font, new SolidBrush(Siemens.Welrator.Hmi.Utah.Common.UI.Theme.Colors.AutoHidePanelText), widthBetween/4, 0f);
+				using (SolidBrush textBrush = new SolidBrush(Siemens.Welrator.Hmi.Utah.Common.UI.Theme.Colors.AutoHidePanelText))
+				{
+					drawGraphics.DrawString(ahcObject.DisplayName, this.Font, textBrush, widthBetween/4, 0f);
+				}
 			}
 
 			// Side strips turn the text 90 degrees clockwise. Dock is read at render time only, so
@@ -417,6 +424,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.AutoHideControl
 				ahcObject.TextImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
 			}
 
+			if (ahcObject.IconImage != null)
+			{
+				ahcObject.IconImage.Dispose();
+			}
 			ahcObject.IconImage = new Bitmap(defaultTextImageHeight, defaultTextImageHeight);
 
 			using(System.Drawing.Graphics drawGraphics = System.Drawing.Graphics.FromImage(ahcObject.IconImage))
