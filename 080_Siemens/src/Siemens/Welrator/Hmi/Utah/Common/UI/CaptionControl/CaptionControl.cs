@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.CaptionControl
 
 		private bool bAutoMode		= false;	// shows if the window is in pinned or unpinned mode
 		private string caption;
-		private bool activeCaption;
+		private bool activeCaption = true;
 
 		private Rectangle rcClose = new Rectangle();
 		private Rectangle rcPin = new Rectangle();
@@ -166,8 +166,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.CaptionControl
 			}
 			set
 			{
-				// Only stores the flag. The pin image changes at the next repaint.
+				// Stores the flag and requests a repaint so the pin image follows it.
 				bAutoMode = value;
+				Invalidate();
 			}
 		}
 
@@ -313,9 +314,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.CaptionControl
 		{
 			pe.Graphics.Clear(this.BackColor);
 
-            // Bounds.Right is in parent coordinates, so without buttons the text limit also
-            // includes this control's Left.
-            int redrawTextLastPossiblePosition = this.Bounds.Right;
+            // Without buttons the text limit is the full client width of this control.
+            int redrawTextLastPossiblePosition = this.ClientSize.Width;
 
             if (this.useButtons)
             {
