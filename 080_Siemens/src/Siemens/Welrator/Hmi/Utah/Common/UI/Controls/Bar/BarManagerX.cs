@@ -126,26 +126,30 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
                 delegate(object s, DevExpress.XtraBars.HighlightedLinkChangedEventArgs e)
             {
                 // Each time a toolbar list item is pressed, its current item links get the click
-                // handler attached. Pressing it again attaches another copy, so one click can then
-                // run BarToolbarsListItem_ItemClick more than once.
+                // handler attached. Any earlier copy is detached first, so one click runs
+                // BarToolbarsListItem_ItemClick once.
                 DevExpress.XtraBars.BarToolbarsListItem t = e?.Link?.LinkedObject as DevExpress.XtraBars.BarToolbarsListItem;
                 if (t != null)
                 {
                     foreach (DevExpress.XtraBars.BarItemLink link in t.ItemLinks)
                     {
+                        link.Item.ItemClick -= new DevExpress.XtraBars.ItemClickEventHandler(this.BarToolbarsListItem_ItemClick);
                         link.Item.ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(this.BarToolbarsListItem_ItemClick);
                     }
                     // Detaches the handler from the links still present when the list item is
                     // disposed.
-                    t.Disposed += new System.EventHandler(delegate(object disposeSender, System.EventArgs disposeArgs)
-                    {
-                        if (disposeSender is DevExpress.XtraBars.BarToolbarsListItem t2)
-                            foreach(DevExpress.XtraBars.BarItemLink link2 in t2.ItemLinks)
-                                link2.Item.ItemClick -= new DevExpress.XtraBars.ItemClickEventHandler(this.BarToolbarsListItem_ItemClick);
-                    });
+                    t.Disposed -= new System.EventHandler(this.BarToolbarsListItem_Disposed);
+                    t.Disposed += new System.EventHandler(this.BarToolbarsListItem_Disposed);
                 }
             }
             );
+        }
+
+        private void BarToolbarsListItem_Disposed(object disposeSender, System.EventArgs disposeArgs)
+        {
+            if (disposeSender is DevExpress.XtraBars.BarToolbarsListItem t2)
+                foreach(DevExpress.XtraBars.BarItemLink link2 in t2.ItemLinks)
+                    link2.Item.ItemClick -= new DevExpress.XtraBars.ItemClickEventHandler(this.BarToolbarsListItem_ItemClick);
         }
 
         private void BarToolbarsListItem_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
