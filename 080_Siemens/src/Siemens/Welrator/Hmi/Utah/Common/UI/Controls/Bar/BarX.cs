@@ -242,7 +242,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
         {
             if (disposing)
             {
-                if (commandRouter != null)
+                if (synchronousUpdateUIEvent != null)
                 {
                     // The update event holds a delegate to this bar; detaching here keeps it from
                     // being called after disposal.
@@ -283,7 +283,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
 
                 // Subscription happens once, on the first call, even when no command router was
                 // found; UpdateUI then returns early until a router exists.
-                SubscribeForUpdateUI();
+                if (synchronousUpdateUIEvent == null)
+                {
+                    SubscribeForUpdateUI();
+                }
             }
         }
         public void UpdateUI(object sender, EventArgs args)
