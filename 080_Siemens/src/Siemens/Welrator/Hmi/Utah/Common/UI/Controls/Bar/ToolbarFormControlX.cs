@@ -571,6 +571,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
             {
                 // A new delegate to the same method unsubscribes correctly, because delegate
                 // equality compares the target and the method.
+                synchronousUpdateUIEvent.Targets -= new EventHandler(UpdateUI);
                 synchronousUpdateUIEvent.Targets += new EventHandler(UpdateUI);
             }
         }
@@ -597,10 +598,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
             string snapInTypeName = string.Empty;
             // The old item is removed first so that its hint and snap-in name can be carried over
             // to the new item.
-            string ttt = RemoveControlInternal(controlInternalName, ref snapInTypeName);
             ControlEditItem editItem = DispatchControl(c);
             if (editItem != null)
             {
+                string ttt = RemoveControlInternal(controlInternalName, ref snapInTypeName);
                 AddEditItem(editItem, position);
                 // ID sets Name. That is the name AddLinkToBar looks up when it restores the
                 // layout.
@@ -639,6 +640,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Bar
                 }
                 else
                 {
+                    editItem.Dispose();
                     editItem = null;
                 }
             }
