@@ -66,7 +66,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 				g.Dispose();
 
 				// Only a floating bar has a frame whose caption must follow the name.
-				if( floating )
+				if( floating && floatContainer != null )
 				{
 					floatContainer.Text = value;
 					floatContainer.Refresh();
@@ -115,7 +115,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 						//add to visible when it was hidden
 						dockingTopContainer.BarsInContainer.AddToVisible( this );
 					}
-					else
+					else if( !this.Visible )
 					{
 						//remove from visible when it was visible
 						dockingTopContainer.BarsInContainer.RemoveFromVisible( this );
@@ -132,7 +132,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			// Resetting left to 2 here means toolbars added after the first paint start at X 2
 			// instead of 10.
 			this.left = 2;
-			Pen dragColor = new Pen( SystemColors.AppWorkspace, 1 );
+			Pen dragColor = SystemPens.AppWorkspace;
 			
 			if( !floating )
 			{
