@@ -70,7 +70,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             // Runs OnPopUp every time the popup's sub control is created. The popping-up handlers
             // and per-item refresh therefore run before the control exists for this showing.
             OnPopUp();
-            return base.CreateSubControl(manager);
+            DevExpress.XtraBars.Controls.PopupMenuBarControl control = base.CreateSubControl(manager);
+            if (control != null && string.IsNullOrEmpty(control.AccessibleName))
+            {
+                control.AccessibleName = "PopupMenuBarControl";
+            }
+            return control;
 		}
         #endregion
 
@@ -638,6 +643,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         {
             if (itemToAdd is BarItem toolItem)
             {
+                if (this.Manager == null)
+                {
+                    this.Manager = toolItem.Manager;
+                }
                 // An item already in the manager keeps its registration, and the ID-based removal
                 // below is skipped.
                 if (Manager.Items.Contains(toolItem))
@@ -789,15 +798,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                             break;
                         }
                     }
-                    // The search descends into the first link that has child links and returns
-                    // what that branch finds, even null. Later siblings are never checked after
-                    // such a link, and a match found earlier in the loop is then replaced by the
-                    // branch's result.
+                    // The search descends into each link that has child links and returns a
+                    // match found there; otherwise later siblings are still checked.
                     if ((ii.Links != null) &&
                         (ii.Links.Count > 0))
                     {
-                        return SearchContextMenu(
+                        BarItem found = SearchContextMenu(
                             parentIntName, ii.Links);
+                        if (found != null)
+                        {
+                            return found;
+                        }
                     }
                 }
             }
