@@ -42,13 +42,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
             // This call is required by the Windows.Forms Designer.
             InitializeComponent();
 
-            InputPasswordBox.TextChanged += new EventHandler(EncrytPass);
             InputPasswordBox.ImeMode = System.Windows.Forms.ImeMode.Disable;
             this.Font = Siemens.Welrator.Hmi.Utah.Common.UI.Theme.FontMetrics.DefaultFont;
 
-            // The prompt text goes through EncrytPass like typed input, so it ends up in realPass
-            // and is shown masked.
+            // The prompt text is set before EncrytPass is attached, so it is shown as is and is
+            // not kept in realPass. It is cleared when the box is entered.
             this.InputPasswordBox.Text = defaultMsg;
+            InputPasswordBox.TextChanged += new EventHandler(EncrytPass);
+            InputPasswordBox.Enter += delegate(object s, EventArgs ev)
+            {
+                if (this.realPass.Length == 0 && InputPasswordBox.Text == defaultMsg)
+                {
+                    InputPasswordBox.Text = string.Empty;
+                }
+            };
         }
 
         public string GetPass()
