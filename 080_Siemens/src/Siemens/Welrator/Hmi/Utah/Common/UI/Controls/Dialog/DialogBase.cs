@@ -519,7 +519,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 
                     for (int i = 0; i < buttonList.Length; i++)
                     {
-                        UpdateButton(ref buttonList[i], ((int)buttonList[i].btnID == ((int)buttonList[i].btnID & (int)changed)));
+                        if ((int)buttonList[i].btnID == ((int)buttonList[i].btnID & (int)changed))
+                        {
+                            UpdateButton(ref buttonList[i], ((int)buttonList[i].btnID == ((int)buttonList[i].btnID & (int)dlgButtons)));
+                        }
                     }
                 }
             }
