@@ -40,6 +40,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 		public DialogButtonPanel()
 		{
 			InitializeComponent();
+			// Buttons are created by Layout according to Style.
+			Controls.Clear();
+			btnOK = null;
+			btnCancel = null;
+			btnClose = null;
 		}
 
 		protected override void Dispose( bool disposing )
@@ -93,8 +98,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 			{
 				if(null != btnOK)
 				{
-					// Clearing the field does not remove the button from Controls, so it stays on
-					// the panel and keeps its Click handler.
+					// The button is taken off the panel before the field is cleared.
+					Controls.Remove(btnOK);
 					btnOK = null;
 				}
 			}
@@ -116,6 +121,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 			{
 				if(null != btnCancel)
 				{
+					Controls.Remove(btnCancel);
 					btnCancel = null;
 				}
 			}
@@ -135,6 +141,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 			{
 				if(null != btnClose)
 				{
+					Controls.Remove(btnClose);
 					btnClose = null;
 				}	
 			}
@@ -165,9 +172,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 			if(null != btnCancel)
 			{
 				btnCancel.Visible = true;
-				btnCancel.Location = new System.Drawing.Point(10, Height-35);
+				btnCancel.Location = new System.Drawing.Point(80, Height-35);
 				btnCancel.Size = new System.Drawing.Size(60, 25);
 				Controls.Add(btnCancel);
+			}
+
+			if(null != btnClose)
+			{
+				btnClose.Visible = true;
+				btnClose.Location = new System.Drawing.Point(150, Height-35);
+				btnClose.Size = new System.Drawing.Size(60, 25);
+				Controls.Add(btnClose);
 			}
 
 			return Size;
