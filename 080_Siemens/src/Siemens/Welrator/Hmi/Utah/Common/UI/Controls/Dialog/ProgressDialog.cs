@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 			// null result as "the main window is blocked".
 			get { 
 				IWin32Window ownerWindow = this.ownerWindow;
-				if (ownerWindow == null) {
+				if (ownerWindow == null && UtahApplication.SnapinContext != null) {
 					IWorkbenchFrame frame = UtahApplication.SnapinContext.GetService(typeof(IWorkbenchFrame)) as IWorkbenchFrame;
 					if (frame != null && frame.MainWindow != null) {
 						if (Owner != frame.MainWindow) {
@@ -228,7 +228,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.Dialog
 								// This calls the Form.Show(IWin32Window) overload, not this
 								// method, so it makes the form visible before Visible is set
 								// below.
-								Show(Owner);
+								base.Show(Owner);
 							}
 						}
 					}
