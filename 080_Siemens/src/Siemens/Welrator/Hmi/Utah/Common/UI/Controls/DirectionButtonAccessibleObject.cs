@@ -72,7 +72,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 		{
 			get
 			{
-				return AccessibleRole.Default;
+				return AccessibleRole.PushButton;
 			}
 		}
 
