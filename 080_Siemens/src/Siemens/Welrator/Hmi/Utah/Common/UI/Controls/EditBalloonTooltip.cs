@@ -42,11 +42,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			tipToShow.ttiIcon = (int)base.TooltipIcon;
 
 			IntPtr ptrStruct = Marshal.AllocHGlobal( Marshal.SizeOf( tipToShow ) );
-			Marshal.StructureToPtr( tipToShow, ptrStruct, true );
+			Marshal.StructureToPtr( tipToShow, ptrStruct, false );
 
 			// SendMessage is synchronous, so the unmanaged copy can be freed right after it
 			// returns; the parent handle must be an edit control.
 			User32.SendMessage( base.ParentControl.Handle, WindowsMessages.EM_SHOWBALLOONTIP, 0, ptrStruct);
+			Marshal.DestroyStructure( ptrStruct, typeof( EDITBALLOONTIP ) );
 			Marshal.FreeHGlobal( ptrStruct );
 		}
 	}
