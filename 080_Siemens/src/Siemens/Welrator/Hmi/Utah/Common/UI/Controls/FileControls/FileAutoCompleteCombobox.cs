@@ -71,6 +71,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         /// <param name="e">The event data</param>
         protected override void OnValidated(EventArgs e)
         {
+            base.OnValidated(e);
+
             if (this.DesignMode)
             {
                 return;
