@@ -1033,8 +1033,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         /// </summary>
         void RemoveNotNeededNodes(TreeNodeCollection nodes, bool includeChildes, ArrayList notToRemoveNodes)
         {
-            foreach (TreeNode node in nodes)
+            for (int i = nodes.Count - 1; i >= 0; i--)
             {
+                TreeNode node = nodes[i];
                 if (node != null)
                 {
                     Win32FileInfo fileInfo = node.Tag as Win32FileInfo;
