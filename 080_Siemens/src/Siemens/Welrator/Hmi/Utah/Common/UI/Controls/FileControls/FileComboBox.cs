@@ -269,6 +269,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         {
             if (disposing)
             {
+                this.CloseDropDownForm();
+
                 if (components != null)
                 {
                     components.Dispose();
@@ -557,7 +559,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
                                                     this.fileBrowseToolBar
                             });
             this.BackColor = System.Drawing.SystemColors.Control;
-            this.BackColor = Color.Black;
             this.DockPadding.All = 4;
             this.Name = "FileComboBox";
             this.Size = new System.Drawing.Size(520, 32);
