@@ -512,9 +512,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
 						if (folderInfo != null && folderInfo.IsFolder == false)
 						{
 							// Only files raise the event on selection change; selecting a folder
-							// does not, and FileSelected must have a subscriber or this call
-							// throws.
-							this.FileSelected(this, new FileSelectedEventArgs(folderInfo));	
+							// does not, and nothing is raised when FileSelected has no
+							// subscriber.
+							this.FileSelected?.Invoke(this, new FileSelectedEventArgs(folderInfo));	
 						}
 					}
 				}
@@ -553,7 +553,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
 					// Backspace raises the event with the flag constructor, which the receiver can
 					// treat as a request to go up one level; it fires even when nothing is
 					// selected.
-					this.FileSelected(this, new FileSelectedEventArgs(true));
+					this.FileSelected?.Invoke(this, new FileSelectedEventArgs(true));
 				}
 			}
 		}
@@ -578,11 +578,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
 							// extra flag, marking a confirmed choice by double-click or Enter.
 							if (folderInfo.IsFolder == true)
 							{
-								this.FileSelected(this, new FileSelectedEventArgs(folderInfo));
+								this.FileSelected?.Invoke(this, new FileSelectedEventArgs(folderInfo));
 							}
 							else
 							{
-								this.FileSelected(this, new FileSelectedEventArgs(folderInfo, true));
+								this.FileSelected?.Invoke(this, new FileSelectedEventArgs(folderInfo, true));
 							}
 						}
 					}
