@@ -589,6 +589,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls.FileControls
         /// </summary>
         protected override void OnVisibleChanged(EventArgs e)
         {
+            base.OnVisibleChanged(e);
             if (!this.saveMode)
             {
                 if ((null == fileBrowseControl1.SelectedFileInfo) || (null == fileBrowseControl1.SelectedFileInfo.FilePath)
