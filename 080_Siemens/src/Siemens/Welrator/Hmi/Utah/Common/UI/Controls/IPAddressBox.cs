@@ -291,7 +291,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 
 			// Only digits, Backspace (8) and space get through; space is used to jump to the next
 			// octet.
-			if ((!char.IsNumber(e.KeyChar) && (e.KeyChar != 8) && (e.KeyChar != ' ')))
+			if ((((e.KeyChar < '0') || (e.KeyChar > '9')) && (e.KeyChar != 8) && (e.KeyChar != ' ')))
 			{
 				// Only numbers allowed
 				e.Handled = true;
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 				}
 
 				// temp len sufficient and not has selection
-				if ((strTempText.Length == 3))
+				if ((strTempText.Length == 3) && (e.KeyChar != 8))
 				{
 					// automatically goto next
 					this.bStepNext = true;
@@ -580,6 +580,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 
 		protected override void OnParentChanged(EventArgs e)
 		{
+			base.OnParentChanged(e);
 			if (Parent != null)
 			{
 				// Takes over the parent's background so the area around the panel blends in.
