@@ -105,6 +105,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			}
 
 			Rectangle r = ClientRectangle ;
+			using (sf)
 			using (SolidBrush foreGround = new SolidBrush (ForeColor))
 			{
 				e.Graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
