@@ -115,10 +115,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         public int DecimalPlaces
         {
             get { return decimalPlaces; }
-            // Stored only in this field and never passed to the editor's Properties, so the value
-            // is kept here and not applied to how the editor formats numbers. No range check is
-            // made, so a negative value is accepted as given.
-            set { decimalPlaces = value; }
+            // Stored in this field and applied to the display and edit formats of the editor's
+            // Properties. No range check is made, so a negative value is accepted as given.
+            set
+            {
+                decimalPlaces = value;
+                Properties.DisplayFormat.FormatType = DevExpress.Utils.FormatType.Numeric;
+                Properties.DisplayFormat.FormatString = "F" + value;
+                Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.Numeric;
+                Properties.EditFormat.FormatString = "F" + value;
+            }
         }
     }
 }
