@@ -97,10 +97,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            // Only the button references to the images are cleared. The bitmaps are not disposed,
-            // because the static ones are shared by every bar.
+            // The button references to the images are cleared. The static bitmaps are not disposed,
+            // because they are shared by every bar; only this bar's own bitmaps are disposed.
             if (disposing)
             {
+                if (imgOKButton != null)
+                {
+                    imgOKButton.Dispose();
+                    imgOKButton = null;
+                }
+                if (imgCancelButton != null)
+                {
+                    imgCancelButton.Dispose();
+                    imgCancelButton = null;
+                }
                 if (btnCancel != null)
                 {
                     btnCancel.Click -= new EventHandler(OnCancelClicked);
@@ -177,6 +187,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             catch (System.SystemException ex)
             {
                 SystemDiagnosis.ErrorService.AddMessageToLogFile(this, ex);
+            }
+            finally
+            {
+                resources.ReleaseAllResources();
             }
 
             if (imgOKButton != null)
