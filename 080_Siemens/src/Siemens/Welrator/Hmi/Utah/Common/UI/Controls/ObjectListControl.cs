@@ -52,7 +52,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                 selectedObject = null;
                 InfoBox.Visible = false;
                 ObjectList.Visible = false;
-                if (names != null)
+                if (names != null && names.Length > 0)
                 {
                     InfoBox.Visible = true;
                     ObjectList.Visible = true;
