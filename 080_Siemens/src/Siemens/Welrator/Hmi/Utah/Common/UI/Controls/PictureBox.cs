@@ -125,9 +125,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                 }
                 else
                 {
-                    // Any other style is applied directly, but the flat flag stays set once
-                    // raised, so the getter keeps reporting FixedSingle.
+                    // Any other style is applied directly and the flat flag is cleared.
                     this.BorderStyle = value;
+                    bFlat3DBorderMode = false;
                 }
             }
         }
