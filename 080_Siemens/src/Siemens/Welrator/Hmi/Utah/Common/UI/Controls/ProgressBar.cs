@@ -352,7 +352,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             if (!bInitializing)
             {
                 // Draw Rectangle around the component.
-                e.Graphics.DrawRectangle(new Pen(this.ForeColor, 1), 0, 0, Width - 1, Height - 1);
+                using (Pen framePen = new Pen(this.ForeColor, 1))
+                {
+                    e.Graphics.DrawRectangle(framePen, 0, 0, Width - 1, Height - 1);
+                }
 
                 // Draw the individual bar items.
                 if (null != this.ticImage && 0 < this.maxTicItems)
@@ -363,7 +366,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                     System.Drawing.Size ticBitmapSize = new System.Drawing.Size((Width - 3) / this.maxTicItems - 1, Height - 4);
 
                     // Used to prevent overcoming the rectangle frame
-                    e.Graphics.Clip = new Region(new System.Drawing.Rectangle(2, 2, Width - 4, Height - 4));
+                    using (Region clipRegion = new Region(new System.Drawing.Rectangle(2, 2, Width - 4, Height - 4)))
+                    {
+                        e.Graphics.Clip = clipRegion;
+                    }
 
                     // On very narrow controls the width would be zero or negative, and the drawing
                     // loop would never advance.
@@ -424,9 +430,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         {
             if (null == animationTimer)
             {
-                // System.Timers.Timer raises Elapsed on a thread-pool thread, so AnimateEx calls
-                // Refresh off the UI thread.
+                // Elapsed is marshalled to the control's thread, so AnimateEx calls Refresh on the
+                // UI thread.
                 animationTimer = new System.Timers.Timer();
+                animationTimer.SynchronizingObject = this;
                 animationTimer.Interval = animationTimerInterval;
                 animationTimer.Elapsed += new ElapsedEventHandler(AnimateEx);
                 animationTimer.Enabled = true;
@@ -461,6 +468,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         /// </param>
         private void AnimateEx(object sender, ElapsedEventArgs e)
         {
+            // A tick queued before the animation ended or the control was disposed is ignored.
+            if (null == animationTimer || this.IsDisposed)
+            {
+                return;
+            }
+
             // Direction flips at both ends, so the value always stays between 7 and 30.
             if (ProgressBar.animationMaximumValue == this.animationCurrentValue)
             {
