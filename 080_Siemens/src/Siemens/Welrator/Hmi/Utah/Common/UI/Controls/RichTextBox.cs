@@ -214,6 +214,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			// When auto-completion handles the key, base.OnKeyDown is skipped, so KeyDown
 			// subscribers of this control never see that key.
 			var bHandled = this.OnAutoCompletionKey(e.KeyData);
+			e.Handled |= bHandled;
             if (!bHandled)
             {
                 base.OnKeyDown(e);
