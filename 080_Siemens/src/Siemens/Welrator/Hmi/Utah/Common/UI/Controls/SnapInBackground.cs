@@ -69,6 +69,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls {
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs pe)
 		{						
+			if (!headLineTextVisible)
+				return;
+
 			pe.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
 			pe.Graphics.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
 
@@ -88,11 +91,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls {
 		}
 
 		/// <summary>
-		/// Base OnSizeChanged is not called, so SizeChanged subscribers are not notified; the whole
+		/// Base OnSizeChanged is called, so SizeChanged subscribers are notified; the whole
 		/// control is repainted so the right-aligned text follows the new width.
 		/// </summary>
 		protected override void OnSizeChanged(EventArgs e)
 		{
+			base.OnSizeChanged(e);
 			Invalidate();			
 		}
 		#endregion Methods	
