@@ -151,7 +151,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls {
             {
                 if (LoadedResources != null)
                 {
-                    loadedString = LoadedResources.GetString(resourceKey);
+                    loadedString = LoadedResources.GetString(resourceKey) ?? resourceKey;
                 }
             }
             catch (SystemException ex)
