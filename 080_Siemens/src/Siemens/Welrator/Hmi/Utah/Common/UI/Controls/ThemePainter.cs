@@ -86,9 +86,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 
 			using ( SolidBrush brush = new SolidBrush(Theme.Colors.ApplicationBackground) )
 			{
-				// The fill starts at y = CaptionHeight and ignores ptWnd.Y; with a 200 px high
+				// The fill starts CaptionHeight below ptWnd.Y; with a 200 px high
 				// window it fills 175 px below the 25 px caption.
-				g.FillRectangle(brush, ptWnd.X, CaptionHeight, szWnd.Width, szWnd.Height - CaptionHeight);
+				g.FillRectangle(brush, ptWnd.X, ptWnd.Y + CaptionHeight, szWnd.Width, szWnd.Height - CaptionHeight);
 			}
 		}
 
@@ -172,10 +172,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			formatTxt.Alignment = StringAlignment.Near;
 
 			// Paint a dark line over the caption text (which is white) to make the caption text enhancing
-			g.DrawString(captionText, tahomaBoldFont, new SolidBrush(Theme.Colors.DialogBackgroundDark), 3, -2, formatTxt);
+			using (SolidBrush darkBrush = new SolidBrush(Theme.Colors.DialogBackgroundDark))
+			{
+				g.DrawString(captionText, tahomaBoldFont, darkBrush, ptWnd.X + 3, ptWnd.Y - 2, formatTxt);
+			}
 
 			// Paint the caption text
-			g.DrawString(captionText, tahomaBoldFont, new SolidBrush(Theme.Colors.DialogBackgroundLight), 4, -1, formatTxt);
+			using (SolidBrush lightBrush = new SolidBrush(Theme.Colors.DialogBackgroundLight))
+			{
+				g.DrawString(captionText, tahomaBoldFont, lightBrush, ptWnd.X + 4, ptWnd.Y - 1, formatTxt);
+			}
 
 			// if bitmaps are loaded
 			if (imgAppClose != null)
