@@ -72,11 +72,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                     retval2 = container.OrganizeBars(bar, retval1);
                     if (retval2 > -1 )
                     {
-                        // If the gap was found but the x position did not line up with a bar edge,
-                        // the bar is added to the controls but not to the list, and -1 is
-                        // returned.
                         InnerList.Insert ( retval2, bar );
                         retval3 = retval2;
+                    }
+                    else
+                    {
+                        // If the gap was found but the x position did not line up with a bar edge,
+                        // the bar is appended to the end of the list.
+                        retval3 = InnerList.Add ( bar );
                     }
                 }
                 else
@@ -445,8 +448,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
         public bool OverContainer( Point CursorPos )
         {
             Rectangle thisBounds = this.Bounds;
-            // Throws when ownerForm is null; the constructor sets it to null and nothing shown
-            // assigns it.
+            // Returns false when ownerForm is null; the constructor sets it to null and nothing
+            // shown assigns it.
+            if (ownerForm == null)
+            {
+                return false;
+            }
             Rectangle thisScreenRect = ownerForm.RectangleToScreen(thisBounds);
             // The hit area reaches 10 pixels beyond each edge, so drops just outside the strip
             // still count as over it.
