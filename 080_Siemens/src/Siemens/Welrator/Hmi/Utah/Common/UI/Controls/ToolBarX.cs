@@ -359,9 +359,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
     /// <param name="disposing">True, if managed resources are to be discarded or not.</param>
     protected override void Dispose(bool disposing)
     {
-      // Only a bar that was connected, which is when commandRouter was set, unsubscribes; a bar
-      // never connected has no handler to remove.
-      if (disposing && commandRouter != null)
+      // Every disposed bar unsubscribes; a bar never connected has no event stored, so nothing is
+      // removed.
+      if (disposing)
       {
         UnSubscribeFromUpdateUI();
       }
