@@ -171,11 +171,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
     #endregion
 
     /// <summary>
-    /// The inner tooltip is not disposed here; it is released only through the container passed to
-    /// the constructor.
+    /// The inner tooltip is disposed together with this wrapper.
     /// </summary>
     protected override void Dispose(bool fDisposing)
     {
+      if (fDisposing && this.toolTip != null)
+      {
+        this.toolTip.Dispose();
+      }
       base.Dispose(fDisposing);
     }
   }
