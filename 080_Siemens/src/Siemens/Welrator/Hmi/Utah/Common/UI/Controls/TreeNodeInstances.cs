@@ -519,9 +519,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                 else
                 {
                   // Without a position from the event, the index in the collection is used; a
-                  // missing object gives -1 plus the type's first position.
+                  // missing object leaves the index at -1.
                   int position = objectCollection.IndexOf(e.Handle.Id);
-                  newIndex = position + SearchFirstPosition(e.Handle.HmiType);
+                  if (-1 < position)
+                  {
+                    newIndex = position + SearchFirstPosition(e.Handle.HmiType);
+                  }
                 }
                 // Only a negative index is rejected; an index beyond the node count is not checked
                 // here.
@@ -653,7 +656,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
               else
               {
                 // When the old slot holds a different node, the node is searched for by handle; if
-                // none is found, the node at the old slot is moved instead.
+                // none is found, the move is ignored.
+                node = null;
                 foreach (VirtualTreeNode existingNode in parentNode.Nodes)
                 {
                   if (args.Handle.Equals(existingNode.ModelObjectHandle))
@@ -661,6 +665,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                     node = existingNode;
                     break;
                   }
+                }
+                if (node == null)
+                {
+                  return;
                 }
                 parentNode.Nodes.Remove(node);
               }
