@@ -116,7 +116,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 
 		private void AddSome(int oldIndex, int newIndex)
 		{
-			while (oldIndex <= newIndex)
+			while (oldIndex <= newIndex && oldIndex < Items.Count)
 			{
 				this.SetSelected(oldIndex, true);
 				// The index stops rising at Items.Count so it cannot pass the end of the list.
@@ -241,7 +241,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
 			if (n > 1)
 			{
 				this.SetSelected(n-1, false);
-				oldIndex = n-1;
+				oldIndex = n-2;
 				UpdateDisplay(SelectedItems.Count);
 			}
 		}
