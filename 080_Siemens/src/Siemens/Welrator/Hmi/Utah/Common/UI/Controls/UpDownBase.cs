@@ -305,8 +305,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
             int totalX = ((int)(long)m.LParam & 0xFFFF); 
             // The high word of LParam is the screen Y coordinate; the shift count reuses
             // DefaultButtonsWidth, which is 16, so changing the button width would break this
-            // decoding. The unsigned shift keeps the value from sign-extending.
-            int totalY = ((int)(long)m.LParam & unchecked((int)0xFFFF0000)) >>> UpDownBase.DefaultButtonsWidth; 
+            // decoding. The signed shift keeps the sign, so a negative screen Y stays negative.
+            int totalY = ((int)(long)m.LParam & unchecked((int)0xFFFF0000)) >> UpDownBase.DefaultButtonsWidth; 
             // The wheel delta is the signed high word of WParam; casting to short restores
             // negative values for downward scrolling, e.g. 0xFF88 becomes -120. This shift also
             // depends on DefaultButtonsWidth being 16.
