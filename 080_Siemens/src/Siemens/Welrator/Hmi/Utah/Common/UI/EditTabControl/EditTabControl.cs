@@ -305,9 +305,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 				}
 			}
 
-			// The new tab always becomes active, even if the key already existed; it is the last
-			// tab only when it was just appended.
-			indexActiveImage = arrFrames.Count - 1;
+			// The tab with this key always becomes active, whether it already existed or was
+			// just appended as the last tab.
+			indexActiveImage = arrFrames.IndexOf(tabClassFrame);
 
 			// The total width must be recomputed after indexActiveImage changes, since active and
 			// inactive images can differ in width.
@@ -331,9 +331,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 			if(tabClassFrame != null && newImage != null)
 			{
 				bRet = true;
+				Image oldIcon = tabClassFrame.ImageIcon;
+				Image oldTab = tabClassFrame.ImageTab;
+				Image oldActiveTab = tabClassFrame.ImageActiveTab;
 				tabClassFrame.ImageIcon = new Bitmap(newImage); 
 				tabClassFrame.ImageTab = RenderInactiveTabImage(tabClassFrame.NameTab, tabClassFrame.ImageIcon);
 				tabClassFrame.ImageActiveTab = RenderActiveTabImage(tabClassFrame.NameTab, tabClassFrame.ImageIcon);
+				DisposeImage(oldIcon);
+				DisposeImage(oldTab);
+				DisposeImage(oldActiveTab);
 				
 				widthTabImage = GetWidthTabImage();
 				ChangeWidthImageTabs(true);
@@ -361,6 +367,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 				{
 					string name = ShortLongStringHelper.SetShortName(newName, maxWidth, fontActive, graphics, 30, 3);
 					tabClassFrame.NameTab = name; 
+					DisposeImage(tabClassFrame.ImageTab);
+					DisposeImage(tabClassFrame.ImageActiveTab);
 					tabClassFrame.ImageTab = RenderInactiveTabImage(name, tabClassFrame.ImageIcon);
 					tabClassFrame.ImageActiveTab = RenderActiveTabImage(name, tabClassFrame.ImageIcon);
 				}
@@ -611,7 +619,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 			if ((ClientSize.Width > 0) && (ClientSize.Height > 0))
 			{
 				// Draw border
-				using (Pen borderPen = new Pen(new SolidBrush(Theme.Colors.ViewNavigatorActiveBorder), 2.0f))
+				using (Pen borderPen = new Pen(Theme.Colors.ViewNavigatorActiveBorder, 2.0f))
 				{
 					pe.Graphics.DrawLine(borderPen, 0, ClientSize.Height-1, ClientSize.Width-1, ClientSize.Height-1);
 				}
@@ -756,11 +764,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 				EditTabActions action = HitTest(new Point(e.X, e.Y));
 
 				// Close and click events always refer to the active tab; a TabClicked down has
-				// already made the clicked tab active. This indexing assumes at least one tab
-				// exists.
-				TabClass tabData = arrFrames[indexActiveImage] as TabClass;
+				// already made the clicked tab active. Without a valid active tab no event is raised.
+				TabClass tabData = (indexActiveImage >= 0 && indexActiveImage < arrFrames.Count) ? arrFrames[indexActiveImage] as TabClass : null;
 
-				switch (action)
+				switch (tabData != null ? action : EditTabActions.None)
 				{
 					case EditTabActions.Close:	
 						// Close fires only when the button was both pressed and released over the
@@ -798,6 +805,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 		#endregion
 
 		#region Image loading and tab Manipulation	
+		private static void DisposeImage(Image image)
+		{
+			if (image != null)
+				image.Dispose();
+		}
+
 		private void DeleteTab(TabClass tabToDelete)
 		{
 		
@@ -1332,8 +1345,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 				// then left scroll, each preceded by a 3-pixel border.
 				rectClose = new Rectangle(ClientRectangle.Width - width, 
 					(ClientRectangle.Height - imageClose.Height) / 2, 
-					imageClose.Height,
-					imageClose.Width);
+					imageClose.Width,
+					imageClose.Height);
 			}
 			else
 			{
@@ -1561,6 +1574,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 				}
 			
 				//DisposeImages
+				DisposeImage(tabDeleteData.ImageTab);
+				DisposeImage(tabDeleteData.ImageActiveTab);
+				DisposeImage(tabDeleteData.ImageIcon);
 				tabDeleteData.ImageTab				= null;
 				tabDeleteData.ImageActiveTab		= null;
 				tabDeleteData.ImageIcon				= null;
@@ -1569,11 +1585,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.EditTabControl
 			// before any access to arrFrames by index.
 			arrFrames.RemoveAt(indexActiveTab);
 			
-			int iOldIndex = indexActiveImage;
+			// A tab removed to the left of the active one shifts the active index down by one.
+			int iOldIndex = (indexActiveTab < indexActiveImage) ? indexActiveImage - 1 : indexActiveImage;
 
-			// The tab to the left of the removed one becomes active, or the first tab when the
-			// first was removed; -1 (and a hidden control) when no tabs remain.
-			indexActiveImage = CheckForValidIndex(indexActiveTab);
+			// When the active tab was removed, the tab to its left becomes active, or the first tab
+			// when the first was removed; -1 (and a hidden control) when no tabs remain. Otherwise
+			// the active tab stays.
+			indexActiveImage = bFlag ? CheckForValidIndex(indexActiveTab) : iOldIndex;
 			 
 			if(iOldIndex != indexActiveImage)
 			{
