@@ -204,6 +204,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl
             }
 
             Nodes.Add(parentNode);
+            parentNode.SubDirectoriesAdded = true;
 
             Siemens.Welrator.Hmi.Utah.Common.Utils.Win32.FolderItems items = f.Items();
 
@@ -354,9 +355,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl
                 Folder f = shell32.NameSpace(ShellSpecialFolderConstants.ssfDESKTOPDIRECTORY);
                 if (f != null)
                 {
-                    // A node whose text equals the desktop directory title is never populated
-                    // here.
-                    if ((e.Node != null) && (e.Node.Text != f.Title))
+                    // The root node, whose text equals the desktop directory title, is never
+                    // populated here.
+                    if ((e.Node != null) && ((e.Node.Parent != null) || (e.Node.Text != f.Title)))
                     {
                         AddSubDirectories((DirectoryNode)e.Node);
                     }
@@ -380,7 +381,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl
                 base.OnDoubleClick(e);
                 // Double click loads children just like expand does. Because of the
                 // SubDirectoriesAdded flag, it does so only once.
-                AddSubDirectories((DirectoryNode)SelectedNode);
+                if (SelectedNode != null)
+                {
+                    AddSubDirectories((DirectoryNode)SelectedNode);
+                }
             }
             catch (Exception ex)
             {
@@ -471,6 +475,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl
                             {
                                 FolderItem fi = folder.ParseName(e.Label);
                                 renamedNode.SetInfo(fi);
+                                if (renamedNode.SubDirectoriesAdded)
+                                {
+                                    renamedNode.Nodes.Clear();
+                                    AddDirectories(renamedNode);
+                                }
                                 OnAfterSelect(new TreeViewEventArgs(renamedNode));
                             }
                         }
@@ -529,7 +538,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl
             try
             {
                 // This clears the LightGray highlight that SelectDirectoryNode sets.
-                SelectedNode.BackColor = System.Drawing.Color.White;
+                if (SelectedNode != null)
+                {
+                    SelectedNode.BackColor = System.Drawing.Color.White;
+                }
                 base.OnMouseDown(e);
                 if (e.Button == MouseButtons.Right)
                 {
@@ -934,10 +946,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.FolderBrowserControl
 
         private string GetPathRecursive(TreeNode node)
         {
-            // A root node returns this node's own Text.
+            // A root node returns its own Text.
             if (node.Parent == null)
             {
-                return Text;
+                return node.Text;
             }
             // Nodes without FileInfo build their path by joining node texts from the root
             // downwards.
