@@ -38,7 +38,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         {
             get
             {
-                for (int i = 0; i < rowControlAccessible.GetChildCount(); i++)
+                for (int i = 0; rowControlAccessible != null && i < rowControlAccessible.GetChildCount(); i++)
                 {
                     var temp = rowControlAccessible.GetChild(i) as CellAccessibleObject;
                     if (temp.Bounds == this.Bounds)
@@ -161,7 +161,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         {
             get
             {
-                return cell.AssociatedRow.RowAccessibilityObject;
+                return cell.AssociatedRow == null ? null : cell.AssociatedRow.RowAccessibilityObject;
             }
         }
 
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
         public override AccessibleObject Navigate(AccessibleNavigation navdir)
         {
-            return rowControlAccessible.NavigateFromChild(this, navdir);
+            return rowControlAccessible == null ? null : rowControlAccessible.NavigateFromChild(this, navdir);
         }
 
         public override void Select(AccessibleSelection selection)
