@@ -760,15 +760,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                 if (leftLightBar)
                 {
                     this.inBorderRectangle.X = this.inBorderRectangle.X + 1;
-                    this.inBorderRectangle.Width = this.inBorderRectangle.Width + 1;
+                    this.inBorderRectangle.Width = this.inBorderRectangle.Width - 1;
                     this.usableRectangle.X = this.usableRectangle.X + 1;
-                    this.usableRectangle.Width = this.usableRectangle.Width + 1;
+                    this.usableRectangle.Width = this.usableRectangle.Width - 1;
                 }
 
                 if (topLightBar)
                 {
-                    this.inBorderRectangle.Y = this.inBorderRectangle.Y - 1;
-                    this.usableRectangle.Y = this.usableRectangle.Y - 1;
+                    this.inBorderRectangle.Y = this.inBorderRectangle.Y + 1;
+                    this.inBorderRectangle.Height = this.inBorderRectangle.Height - 1;
+                    this.usableRectangle.Y = this.usableRectangle.Y + 1;
+                    this.usableRectangle.Height = this.usableRectangle.Height - 1;
                 }
             }
         }
@@ -818,7 +820,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             // Nonclosed the line runs to the edge, and the gap then comes from
             // HorizontalLineTransform.
             int dx = this.LeftBorder.LineStyle != LineStyles.Nonclosed ? this.LeftBorder.Width : 0;
-            int dx2 = this.RightBorder.LineStyle != LineStyles.Nonclosed ? this.LeftBorder.Width + this.RightBorder.Width : 0;
+            int dx2 = this.RightBorder.LineStyle != LineStyles.Nonclosed ? this.RightBorder.Width : 0;
             this.DrawBorderLine(this.LowerBorder, dx, bottom, borderRight - dx2 - 1, bottom);
             this.DrawBorderLine(this.UpperBorder, dx, top, borderRight - dx2 - 1, top);
         }
