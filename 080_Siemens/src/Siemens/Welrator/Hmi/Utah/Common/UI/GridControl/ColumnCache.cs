@@ -5,7 +5,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 {
     public class ColumnCache : IColumnAccess, IEnumerable
     {
-        public void Clear()
+        public virtual void Clear()
         {
             cache.Clear();
 
@@ -95,7 +95,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         public Column this[int idx]
         {
             get { return (Column) cache[idx]; }
-            set { cache[idx] = value; }
+            set
+            {
+                cache[idx] = value;
+                if (usingCachedIndices)
+                {
+                    indexCache.Clear();
+                    usingCachedIndices = false;
+                }
+            }
         }
 
         public bool Contains(Column column)
@@ -495,7 +503,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         {
             // The counters and event handlers are updated before the column leaves the cache,
             // because ColumnRemoval reads the column's Lock and Visible state.
-            ColumnRemoval(this[colIdent]);
+            Column col = this[colIdent];
+            if (col != null)
+                ColumnRemoval(col);
             base.Remove(colIdent);
         }
 
@@ -565,7 +575,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
             //sort column groups
             if (sortColGroup)
+            {
                 SortColumnGroups();
+                idx = this.IndexOf(col);
+            }
 
             // Handlers are attached after sorting, so any events raised during the sort are not
             // seen for this column.
@@ -591,8 +604,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         public int ScrollableColumnsCount
         {
             // This counts columns that are visible and not locked. A column that is both locked
-            // and hidden is subtracted twice.
-            get { return this.Count - unvisibleColumnsCount - lockedColumnsCount; }
+            // and hidden is subtracted once.
+            get
+            {
+                int lockedHidden = 0;
+                foreach (Column c in cache)
+                    if (c.Lock && !c.Visible)
+                        lockedHidden++;
+                return this.Count - unvisibleColumnsCount - lockedColumnsCount + lockedHidden;
+            }
         }
 
         /// <summary>
@@ -802,6 +822,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
         #endregion
         
+        public override void Clear()
+        {
+            foreach (Column c in this)
+                ColumnRemoval(c);
+
+            base.Clear();
+        }
+
         public override void Dispose()
         {
             // Event handlers are detached and counters adjusted before the base class clears the
