@@ -69,9 +69,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 		public override IAreaData InsertRow(object startingRowIdent,
 			bool directionFlag, object newRowIdent, CreationHints creationHints)
 		{
-			// A fresh object is used as the row key so the lookup below finds the newly created
-			// row; the caller's newRowIdent is never stored.
-			object tempRowIdent = new object();
+			// The caller's newRowIdent is used as the row key so the lookup below finds the newly
+			// created row; without one (the header passes null), a fresh object is the key.
+			object tempRowIdent = newRowIdent ?? new object();
 			IAreaData modifiedData = base.InsertRow(startingRowIdent, directionFlag, tempRowIdent, creationHints);
 			// here must be created a default (constant) ColumnHeaderObject!
 			ArrayList row = (ArrayList) this.RowCellAssoc[tempRowIdent];
