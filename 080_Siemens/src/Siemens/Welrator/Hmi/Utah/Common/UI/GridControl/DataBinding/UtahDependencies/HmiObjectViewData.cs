@@ -257,11 +257,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDepend
 
 		public virtual void DeleteColumns(string[] columnIdents)
 		{
-			// The AllColumns marker empties the identifier array. It returns before the column
-			// table is touched.
+			// The AllColumns marker empties the identifier array and the column table.
 			if(AreaDescription.AllColumns == columnIdents)
 			{
 				this.columnIdentifiers = new string[0];
+				columns.Clear();
 				return;
 			}
 			int count = 0;
@@ -1206,11 +1206,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDepend
 					if(0 <= index)
 					{
 						count = areaDescription.NumOfRows;
-						// int.MaxValue - 2 returns every row before the start, last first.
-						// Example: start at index 4 gives count 4 and rows 3, 2, 1, 0.
+						// int.MaxValue - 2 returns the start row and every row before it, last first.
+						// Example: start at index 4 gives count 5 and rows 4, 3, 2, 1, 0.
 						if(int.MaxValue - 2 == count)
 						{
-							count = index;
+							count = index + 1;
 							index = 0;
 							invert = true;
 						}
@@ -1219,12 +1219,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding.UtahDepend
 						else if (0 > count)
 						{
 							// Example: start at index 5 with n = -2 gives index 3 and count 3, so
-							// rows 5, 4 and 3 are returned. The index is clamped at 0, but the
-							// count is not reduced.
+							// rows 5, 4 and 3 are returned. The index is clamped at 0, and the
+							// count is reduced to match.
 							index += count;
-							if(0 > index)
-								index = 0;
 							count = -count + 1;
+							if(0 > index)
+							{
+								count += index;
+								index = 0;
+							}
 							invert = true;
 						}
 						else
