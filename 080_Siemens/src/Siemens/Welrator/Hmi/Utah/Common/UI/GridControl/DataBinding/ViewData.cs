@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 					index = this.rowIdentOrder.IndexOf(retRowIdent);
 					// The walk begins one step past the starting row, forward for positive counts
 					// and backward otherwise.
-					if( areaDesc.NumOfRows > 0 )
+					if( retSpecialNumberOfRows > 0 )
 					{
 						index ++;
 					}
@@ -268,10 +268,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 				}
 
 				// The two sentinel counts request "to the end" and "to the start"; example with 10
-				// rows starting at index 4: 6 and -4.
+				// rows starting at index 4: 5 and -4.
 				if (numberOfRows == 2147483646)
 				{
-					return this.rowIdentOrder.Count - index;
+					return Math.Max(0, this.rowIdentOrder.Count - index - 1);
 				}
 				else if (numberOfRows == 2147483645)
 				{
@@ -376,7 +376,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 		protected int StartingColumnIdentifierIsMostLeftColumn (string StartingColumnIdentifier)
 		{
 			int index = -1;
-			if (StartingColumnIdentifier == "_mostleftcolumn_")
+			if (StartingColumnIdentifier == "_mostleftcolumn_" && this.columnIdentOrder.Count > 0)
 			{
 				index = 0;
 			}
@@ -823,8 +823,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 			// of the category descriptor must be expired. (to have changes shown in the ui)
 			if( startingCategoryIdent != null )
 			{
-				// This integer is overwritten in every path that uses it except "before", where
-				// InsertRow then looks up an int and, finding no match, inserts at the front.
+				// This integer is overwritten in every path that uses it.
 				newRowIdent = this.IndexFromRow( startingCategoryIdent );
 
 				if( directionFlag )
@@ -842,13 +841,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding
 					else
 					{
 						// append it at the end
-						newRowIdent = null;
+						newRowIdent = AreaDescription.BottomRow;
 						categoryOrderList.Add( newCategoryIdent );
 					}
 				}
 				else
 				{
 					// before startingCategoryIdent !
+					newRowIdent = startingCategoryIdent;
 					categoryOrderList.Insert( categoryOrderList.IndexOf( startingCategoryIdent ), newCategoryIdent );
 				}
 			}
