@@ -48,12 +48,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl {
             // row merged with keeping both gives keeping the top row.
             rebuildMode = rebuildMode & ~RebuildModes.KeepBoth | mode1scroll & mode2scroll;
 
-            // Direction and Forced bits are unioned. KeepChanges and KeepSelection are meant to
-            // survive only when both tasks hold them.
-            rebuildMode |= (rebuildMode | rbtask.rebuildMode) & ~RebuildModes.BothDirections;
-            rebuildMode |= (rebuildMode | rbtask.rebuildMode) & ~RebuildModes.Forced;
-            rebuildMode |= rebuildMode & rbtask.rebuildMode & ~RebuildModes.KeepChanges;
-            rebuildMode |= rebuildMode & rbtask.rebuildMode & ~RebuildModes.KeepSelection;
+            // Direction, Forced and the other request bits (cache rebuild, edit mode, column) are
+            // unioned. KeepChanges and KeepSelection survive only when both tasks hold them.
+            rebuildMode |= rbtask.rebuildMode & RebuildModes.BothDirections;
+            rebuildMode |= rbtask.rebuildMode & RebuildModes.Forced;
+            rebuildMode |= rbtask.rebuildMode & (RebuildModes.RebuildCaches | RebuildModes.KeepEditMode | RebuildModes.SetColumn);
+            rebuildMode &= rbtask.rebuildMode | ~RebuildModes.KeepChanges;
+            rebuildMode &= rbtask.rebuildMode | ~RebuildModes.KeepSelection;
          }
 
          return combined;
