@@ -888,12 +888,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                 // expansion symbols never leaves a category collapsed and unreachable.
                 if (state != StateValues.Start)
                 {
-                    foreach (object category in GridData.CategoryList)
+                    if (GridData.CategoryList != null)
                     {
-                        Row row = this.RowCache[category];
-                        if (!row.Expanded)
+                        foreach (object category in GridData.CategoryList)
                         {
-                            ProcessHierarchy(row);
+                            Row row = this.RowCache[category];
+                            if (row != null && !row.Expanded)
+                            {
+                                ProcessHierarchy(row);
+                            }
                         }
                     }
 
@@ -2456,13 +2459,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         protected void OnRowHeightChanged(Row row, int height)
         {
             int index = rows.IndexOf(row);
-            // A row that is not visible is looked up in the row cache, so vertical slaves get the
-            // height by position in the same list type.
+            // A row that is not visible is matched in the row caches of the vertical slaves by
+            // identifier.
             if (index < 0)
             {
-                index = this.RowCache.IndexOf(row);
+                foreach (Grid vertGrid in vertSyncGrids)
+                {
+                    Row slaveRow = vertGrid.RowCache[row.Identifier];
+                    if (slaveRow != null)
+                    {
+                        slaveRow.Height = height;
+                    }
+                }
             }
-            if (index >= 0)
+            else
             {
                 ApplyHeightChangeToVerticalSlaves(index, height);
             }
@@ -4352,7 +4362,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                     bool upperMost = true;
                     if (scrollManager.IsVerticalScrollbarActive)
                     {
-                        if (scrollManager.VerticalScrollbarValue != rows.Count)
+                        if (scrollManager.VerticalScrollbarValue != 0)
                         {
                             upperMost = false;
                         }
@@ -4389,7 +4399,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                     bool leftMost = true;
                     if (scrollManager.IsHorizontalScrollbarActive)
                     {
-                        if (scrollManager.HorizontalScrollbarMaxValue != columns.Count)
+                        if (scrollManager.HorizontalScrollbarValue != 0)
                         {
                             leftMost = false;
                         }
@@ -7935,7 +7945,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
             while (topParentGrid.BaseControl.Parent != null
                 && topParentGrid.BaseControl.Parent is Grid)
             {
-                topParentGrid = BaseControl.Parent as Grid;
+                topParentGrid = topParentGrid.BaseControl.Parent as Grid;
                 if (gridCheckedTable[topParentGrid] != null)
                 {
                     break;
