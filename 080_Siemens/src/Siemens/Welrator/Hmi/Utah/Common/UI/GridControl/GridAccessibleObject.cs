@@ -114,8 +114,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                         if (i == rowChildIndex)
                         {
                             // Centre point, e.g. bounds at X=100, Width=300 gives X=250. The
-                            // bounds are in screen coordinates from PointToScreen.
-                            var mouseEventArgs = new MouseEventArgs(MouseButtons.Left, 1, child.Bounds.X + child.Bounds.Size.Width / 2, child.Bounds.Y + child.Bounds.Size.Height / 2, 0);
+                            // bounds are in screen coordinates from PointToScreen, so the point is
+                            // mapped back to the grid's client coordinates.
+                            var clientPoint = grid.PointToClient(new System.Drawing.Point(child.Bounds.X + child.Bounds.Size.Width / 2, child.Bounds.Y + child.Bounds.Size.Height / 2));
+                            var mouseEventArgs = new MouseEventArgs(MouseButtons.Left, 1, clientPoint.X, clientPoint.Y, 0);
                             // This follows a very hacky approch in SelectChild() implementation. because the call not yet hanlded in our MouseDown() handler.
                             grid.DoOnMouseDown(mouseEventArgs);
                         }
