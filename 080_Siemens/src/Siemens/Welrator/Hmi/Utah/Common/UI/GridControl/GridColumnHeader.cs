@@ -685,6 +685,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 							if (reorderArrow != null)
 							{
 								Parent.Controls.Remove(reorderArrow);
+								Region arrowRegion = reorderArrow.Region;
+								if (arrowRegion != null)
+								{
+									reorderArrow.Region = null;
+									arrowRegion.Dispose();
+								}
+								Image arrowBitmap = reorderArrow.BackgroundImage;
+								if (arrowBitmap != null)
+								{
+									reorderArrow.BackgroundImage = null;
+									arrowBitmap.Dispose();
+								}
 								reorderArrow.Dispose();
 								reorderArrow = null;
 							}
@@ -765,6 +777,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 		private void ProcessMouseDown(Cell currentCell, MouseEventArgs e)
 		{
 			HeaderOperationType = HeaderOperationTypes.ColumnSorting;
+			canReorder = false;
 			if (allowColumnReorder && !currentCell.AssociatedColumn.Lock)
 			{
 				// Locked columns, or a header with reordering off, only get sorting. canReorder
@@ -1244,10 +1257,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 			// It take current byte-painting for pointer coordinates and draw bytes on the gridImage surface. 
 			if (grid.gridImage != null)
 			{
-				grid.CreateGraphics().DrawImage(grid.gridImage,
-					new Rectangle(location, new Size(1, grid.Height)),
-					new Rectangle(location, new Size(1, grid.Height)),
-					GraphicsUnit.Pixel);
+				using (Graphics gr = grid.CreateGraphics())
+				{
+					gr.DrawImage(grid.gridImage,
+						new Rectangle(location, new Size(1, grid.Height)),
+						new Rectangle(location, new Size(1, grid.Height)),
+						GraphicsUnit.Pixel);
+				}
 
 				foreach (Grid g in grid.horizSyncGrids)
 				{
@@ -1298,7 +1314,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 			{
 				// The line runs from the given point down to the master grid's client height in
 				// every synchronised grid.
-				grid.CreateGraphics().DrawLine(indicatorPen, location, new Point(location.X, MasterGrid.ClientSize.Height));
+				using (Graphics gr = grid.CreateGraphics())
+				{
+					gr.DrawLine(indicatorPen, location, new Point(location.X, MasterGrid.ClientSize.Height));
+				}
 			}
 			foreach (Grid g in grid.horizSyncGrids)
 			{
