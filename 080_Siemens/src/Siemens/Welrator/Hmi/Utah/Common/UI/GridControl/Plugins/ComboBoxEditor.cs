@@ -131,9 +131,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
                 DictEnumerator.Reset();
                 while (DictEnumerator.MoveNext())
                 {
-                    // Compares by reference, so a boxed value type equal to a table value but a
-                    // different instance is never matched and the result stays empty.
-                    if (hashValue == DictEnumerator.Value)
+                    // Compares by value, matching the lookup used by ContainsValue.
+                    if (Equals(hashValue, DictEnumerator.Value))
                     {
                         displayString = DictEnumerator.Key as string;
                         break;
@@ -183,7 +182,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
                 // is clamped to 0 when the cell's top plus it goes negative.
                 int termY = (usableRectangle.Height - ComboBoxInGrid.Height) / 2;
 
-                return new Point(usableRectangle.X, usableRectangle.Y + termY >= 0 ? termY : 0);
+                return new Point(usableRectangle.X, usableRectangle.Y + termY >= 0 ? usableRectangle.Y + termY : 0);
             }
         }
     }
