@@ -87,7 +87,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
 		/// <returns>The string of the Data</returns>
 		public override string ToString()
 		{
-			return "\nWritten Text in Cell and Displayed over Control is : " + this.Text.ToString();
+			return "\nWritten Text in Cell and Displayed over Control is : " + this.Text;
         }
         #endregion
 
@@ -101,7 +101,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
                 int termY = (usableRectangle.Height - textBox1.Height) / 2;
 
 				return new Point(usableRectangle.X, 
-                                   usableRectangle.Y + termY > 0 ? termY : 0);
+                                   usableRectangle.Y + termY > 0 ? usableRectangle.Y + termY : 0);
             }
         }
         #endregion
