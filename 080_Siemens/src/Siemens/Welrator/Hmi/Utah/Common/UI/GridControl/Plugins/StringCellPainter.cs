@@ -24,9 +24,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
             g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
 
-            // A new brush is created on every paint and not disposed.
-            g.DrawString(cellText, Font, new SolidBrush(ForeColor), new Rectangle(0, 0, UsableRectangle.Width, UsableRectangle.Height),
-            StringFormat);
+            // A new brush is created on every paint and disposed after drawing.
+            using (SolidBrush brush = new SolidBrush(ForeColor))
+            {
+                g.DrawString(cellText, Font, brush, new Rectangle(0, 0, UsableRectangle.Width, UsableRectangle.Height),
+                StringFormat);
+            }
 
             return g;
         }
