@@ -322,15 +322,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependenci
 
             // The bitmap must be copied before the old font and bitmap are selected back and the
             // GDI objects deleted. Deleting a bitmap that is still selected into a DC fails.
-            var cellImage = Image.FromHbitmap(bitmap);
+            Image cellImage;
+            try
+            {
+                cellImage = Image.FromHbitmap(bitmap);
+            }
+            finally
+            {
+                oldFont = Gdi32.SelectObject(memDC, oldFont);
+                Gdi32.DeleteObject(textFont);
 
-            oldFont = Gdi32.SelectObject(memDC, oldFont);
-            Gdi32.DeleteObject(textFont);
+                oldBitmap = Gdi32.SelectObject(memDC, oldBitmap);
+                Gdi32.DeleteObject(bitmap);
 
-            oldBitmap = Gdi32.SelectObject(memDC, oldBitmap);
-            Gdi32.DeleteObject(bitmap);
-
-            Gdi32.DeleteDC(memDC);
+                Gdi32.DeleteDC(memDC);
+            }
 
             if (cellImage == null)
                 throw new InvalidProgramException("unable to create cell image");
@@ -736,7 +742,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependenci
                 catch (SystemException e)
                 {
                     CheckRethrowGlobalExceptions(this, e);
-                    ErrorService.AddMessageToLogFile(this, e);
                     cellText = "";
                 }
             }
