@@ -41,12 +41,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.Plugins.UtahDependenci
 
             if (key != null)
             {
-                // Offsets are computed from the image's own size, not the 14x14 it is drawn at, so
-                // centring is exact only for 14x14 images. For a 20x16 area and a 14x14 image:
-                // left 3, top 1, right 6. A larger image gives negative offsets.
-                int alignLeft = (UsableRectangle.Width - key.Width)/2;
-                int alignTop = (UsableRectangle.Height - key.Height)/2;
-                int alignRight = UsableRectangle.Width - key.Width;
+                // Offsets are computed from the 14x14 size the image is drawn at, whatever its own
+                // size. For a 20x16 area: left 3, top 1, right 6.
+                int alignLeft = (UsableRectangle.Width - 14)/2;
+                int alignTop = (UsableRectangle.Height - 14)/2;
+                int alignRight = UsableRectangle.Width - 14;
                 Point pImagePoint = new Point(0, 0);
 
                 switch (Alignment)
