@@ -47,7 +47,8 @@ public class PropertyViewCellEditor : CellEditor
     protected override void DoEdit(object sender, CellEditEventArgs e)
     {
         base.DoEdit(sender, e);
-        // The handler is attached each time editing starts and is never detached here.
+        // The handler is attached each time editing starts, replacing any earlier subscription.
+        AssociatedCell.CellData.OnCellDescriptionChange -= OnCellDataChanged;
         AssociatedCell.CellData.OnCellDescriptionChange += OnCellDataChanged;
         InitializeComponents();
         if (uiTypeControl != null)
