@@ -40,9 +40,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         {
             get
             {
-                for (int i = 0; i < GridControlAccessible.GetChildCount(); i++)
+                var grid = GridControlAccessible;
+                if (grid == null)
                 {
-                    var temp = GridControlAccessible.GetChild(i) as RowAccessibleObject;
+                    return -1;
+                }
+                for (int i = 0; i < grid.GetChildCount(); i++)
+                {
+                    var temp = grid.GetChild(i) as RowAccessibleObject;
                     if (temp.Bounds == this.Bounds)
                     {
                         return i;
@@ -119,8 +124,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
         {
             get
             {
-                // Without cells there is no route to the grid, so the parent is null and any
-                // member using GridControlAccessible needs at least one cell.
+                // Without cells there is no route to the grid, so the parent is null and the
+                // members using GridControlAccessible return no result.
                 if (row.ContainedCells == null || row.ContainedCells.Count == 0)
                 {
                     return null;
@@ -136,12 +141,21 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
 
         public override AccessibleObject Navigate(AccessibleNavigation navdir)
         {
-            return GridControlAccessible.NavigateFromChild(this, navdir);
+            var grid = GridControlAccessible;
+            if (grid == null)
+            {
+                return null;
+            }
+            return grid.NavigateFromChild(this, navdir);
         }
 
         public override void Select(AccessibleSelection selection)
         {
-            GridControlAccessible.SelectChild(this, selection);
+            var grid = GridControlAccessible;
+            if (grid != null)
+            {
+                grid.SelectChild(this, selection);
+            }
         }
 
         /// <summary>
