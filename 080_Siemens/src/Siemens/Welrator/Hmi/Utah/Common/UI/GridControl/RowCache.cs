@@ -102,9 +102,9 @@ public class RowCache {
         if (((Row)cache[ret]).Identifier != val.Identifier)
           cache.Insert(ret, val);
       } else {
-        cache.Add(val);
+        ret = cache.Add(val);
       }
-      // After an append the return value is still -1, not the index of the new row.
+      // After an append the return value is the index of the new row.
       return ret;
     } else
       return -1;
