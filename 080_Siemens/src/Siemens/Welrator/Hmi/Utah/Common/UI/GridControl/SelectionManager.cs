@@ -403,8 +403,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
       {
          if (currentSelection != null)
          {
-            // Pending grid operations are reset only when no mouse operation is running; during
-            // one, the operation keeps its state.
+            // Pending grid operations are reset only while a mouse selection, drag or fill is
+            // running; a plain click clears the old selection and keeps its mouse-down state.
             if (!this.NotInSelectionProcess)
             {
                grid.ResetGridWithoutFinishingOperations();
@@ -1187,11 +1187,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                // The drag block may only scroll sideways if both its first and last cell can shift
                // by the same number of visible columns; otherwise the block would fall off the
                // grid edge.
-               canMove = CanDragLeftRight(grid.columns.IndexOf(fromCellArea.ColumnIdentifiers[0]) - 1);
+               canMove = CanDragLeftRight(grid.columns.IndexOf(fromCellArea.ColumnIdentifiers[0]) +
+                                          (direction == MovingDirections.Left ? -1 : 1));
             }
             else if (direction == MovingDirections.Top || direction == MovingDirections.Bottom)
             {
-               canMove = CanDragBottomTop(grid.Rows.IndexOf(fromCellArea.RowIdentifiers[0]) - 1);
+               canMove = CanDragBottomTop(grid.Rows.IndexOf(fromCellArea.RowIdentifiers[0]) +
+                                          (direction == MovingDirections.Top ? -1 : 1));
             }
             Cell nextCell = canMove ? MoveToNextCell(fromCellArea, direction, doSelection) : null;
 
@@ -2362,11 +2364,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
          {
          }
 
-         // Puts the placeholder back at the same index in both the result and the caller's array.
-         // This step runs before the null check on areaData.
+         // Puts the placeholder back at the same index in the caller's array and, when data was
+         // retrieved, in the result.
          if (defaultRowIndex > -1)
          {
-            areaData.ContainedArea.RowIdentifiers[defaultRowIndex] = defaultRowIdent;
+            if (areaData != null)
+            {
+               areaData.ContainedArea.RowIdentifiers[defaultRowIndex] = defaultRowIdent;
+            }
             rowIdentifiers[defaultRowIndex] = defaultRowIdent;
          }
 
@@ -2974,8 +2979,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                }
                else if (Mode == SelectionManagerMode.Selection)
                {
-                  selectGraph.FillRectangle(new SolidBrush(grid.SelectionInProgressColor),
-                                            new Rectangle(0, 0, selectImage.Width, selectImage.Height));
+                  using (Brush selectBrush = new SolidBrush(grid.SelectionInProgressColor))
+                  {
+                     selectGraph.FillRectangle(selectBrush,
+                                               new Rectangle(0, 0, selectImage.Width, selectImage.Height));
+                  }
                }
             }
          }
@@ -4248,6 +4256,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                   // Remove selected area if it is not entire:
                   AreaDescription removeArea = currentSelection.SelectedAreas[selectedAreaIndex];
                   currentSelection.SelectedAreas.Remove(removeArea);
+                  selectedAreaIndex--;
 
                   // Redraw selected cells which are not visible because of entire selction mode:
                   foreach (object rowIdent in (object[])removeArea.RowIdentifiers)
