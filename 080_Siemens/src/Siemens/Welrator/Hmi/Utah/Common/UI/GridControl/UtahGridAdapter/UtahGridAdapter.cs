@@ -464,13 +464,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
                         {
                             if (this.Body.Columns[columnIdent] == null)
                             {
-                                // The shared substitute description is changed in place for each
-                                // dynamic property, so each dynamic column is created from the
-                                // same object with only its property name set.
-                                this.SubstituteColumnDescription.PropertyName = dynProperty.Name;
+                                // Each dynamic column is created from its own copy of the
+                                // substitute description with only its property name set. The copy keeps
+                                // the substitute's painter and editor, so default ones are replaced by ones
+                                // bound to this property.
+                                ColumnDescription dynColumnDescription = new ColumnDescription(this.SubstituteColumnDescription);
+                                dynColumnDescription.PropertyName = dynProperty.Name;
+                                dynColumnDescription.CellPainter = this.SubstituteColumnDescription.CellPainter;
+                                dynColumnDescription.CellEditor = this.SubstituteColumnDescription.CellEditor;
                                 // When the grid is not device dependent, columns are appended at
                                 // the end instead of being placed by description order.
-                                Column column = this.AddColumnAtRightLocation(this.SubstituteColumnDescription, !this.DeviceDependent);
+                                Column column = this.AddColumnAtRightLocation(dynColumnDescription, !this.DeviceDependent);
                                 this.OnColumnInserted(this, new ColumnCountChangeEventArgs(column, false));
                             }
                         }
@@ -1440,10 +1444,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter
             // Placement by order needs at least two descriptions.
             if (!addAtEnd && columns.Length > 1)
             {
-                // Array.IndexOf searches only the first Length-2 entries, so a description in
-                // either of the last two slots is never found and its column is appended at the
-                // end. Example: with 5 descriptions, only indices 0 to 2 are searched.
-                int colDescIdx = Array.IndexOf(columns, columnDescription, 0, columns.Length - 2);
+                // Array.IndexOf searches all entries; a description that is not found has its
+                // column appended at the end.
+                int colDescIdx = Array.IndexOf(columns, columnDescription, 0, columns.Length);
                 if (-1 != colDescIdx)
                 {
                     colDescIdx++;
