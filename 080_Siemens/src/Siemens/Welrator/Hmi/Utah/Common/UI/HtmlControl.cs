@@ -83,6 +83,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
                 // at the attach step, after the old site has already been disposed.
                 if (htmlSite != null)
                 {
+                    if (this.Document != null)
+                    {
+                        this.UnhookEvents(htmlSite.Url);
+                    }
                     htmlSite.Dispose();
                 }
 
@@ -179,13 +183,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
                 {
                     this.UnhookEvents(url);
                 }
-                // Any exception from unhooking or navigating is swallowed, so a failed navigation
-                // is never reported to the caller.
+                // Any exception from unhooking or navigating is passed on to the caller.
                 base.Navigate(url);
                 this.PerformLayout();
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -211,6 +215,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
