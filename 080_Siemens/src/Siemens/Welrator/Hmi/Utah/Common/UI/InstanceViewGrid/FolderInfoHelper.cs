@@ -62,7 +62,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
                 if (context != null)
                 {
                     IHmiProject iHmiProject = context.Project as IHmiProject;
-                    if (iHmiProject != null)
+                    if (iHmiProject != null && iHmiProject.ManagersInfoPool != null)
                     {
                         return iHmiProject.ManagersInfoPool.GetNodeInfoFromInfoPool(folder, folder.Context);
                     }
