@@ -291,6 +291,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
                                 return retValue;
                             }
                         }
+                        else
+                        {
+                            // A backward read from the placeholder has only the placeholder as
+                            // its row.
+                            IAreaData retValue = CallBaseRetrieveAreaData(new AreaDescription(areaDescription.ColumnIdentifiers, new object[0]));
+                            retValue.ContainedArea = new AreaDescription(retValue.ContainedArea.ColumnIdentifiers, new object[] { EmptyObject });
+                            return retValue;
+                        }
                     }
                 }
                 else
@@ -309,6 +317,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
                     {
                         object[] resultRows;
                         int indexOfTopRow = -1;
+                        AreaDescription baseDescription = areaDescription;
                         // Only the first TopRow or placeholder entry is swapped; it is blanked to
                         // null on a copy for the base call and put back as the placeholder at the
                         // same position in the result.
@@ -320,11 +329,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
                                 resultRows = (object[])((object[])areaDescription.RowIdentifiers).Clone();
 
                                 resultRows[indexOfTopRow] = null;
-                                areaDescription.RowIdentifiers = resultRows;
+                                baseDescription = new AreaDescription(areaDescription.ColumnIdentifiers, resultRows);
                                 break;
                             }
                         }
-                        areaData = CallBaseRetrieveAreaData(areaDescription);
+                        areaData = CallBaseRetrieveAreaData(baseDescription);
                         if (indexOfTopRow > -1)
                         {
                             ((object[])areaData.ContainedArea.RowIdentifiers)[indexOfTopRow] = emptyObject;
