@@ -268,6 +268,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 					contextMenu = null;
 				}
 
+				if (renameItem != null)
+				{
+					renameItem.Click -= new EventHandler(OnRenameClicked);
+					renameItem = null;
+				}
+
+				if (myFrame != null)
+				{
+					myFrame.UserVisibleChanged -= new UserVisibleChangedEventHandler(this.UserVisibleChangedEventHandler);
+					myFrame = null;
+				}
+
 				currentContext = null;
 				managerHost = null;
 				snapInHost = null;
@@ -1006,21 +1018,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 			Point point = new Point(x, y);
 			if (contextMenu != null)
 			{
-                // Every right click subscribes the rename handler again, and it unsubscribes only
-                // when it is clicked. Repeated menus without a rename click therefore add several
-                // handlers, so DoRename can run more than once.
+                // Every right click subscribes the rename handler once, replacing an earlier
+                // subscription on the same item, and it unsubscribes when it is clicked.
                 SubscribeForRenameEvent();
 				// contextHmiObject is taken from the first selected row before the menu is shown,
 				// because the popup handlers and the AddInstance, AddFolder and OpenEditor
 				// commands read it.
 				contextHmiObject = this.FocusedObjectHandle.GetHmiObject(this.currentContext);
-				// Translate the point from the Grids client coordinates into screen coordinates
-				// and add the position of the Grid, so it appears right under the mouse cursor
+				// Translate the point from the Grids client coordinates into screen coordinates,
+				// so it appears right under the mouse cursor
 				Point dotPoint = PointToScreen(point);
-				// The grid location is added to the screen point as well, which gives an offset
-				// when the grid is not at 0,0 in its parent.
-				dotPoint.X += Location.X;
-				dotPoint.Y += Location.Y;
 				contextMenu.Show(this, dotPoint);
 			}
 		}
@@ -1034,6 +1041,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
                     if (cmi.ID.Equals("ProjectRename") == true)
                     {
                         renameItem = cmi;
+                        renameItem.Click -= new EventHandler(OnRenameClicked);
                         renameItem.Click += new EventHandler(OnRenameClicked);
                     }
                 }
