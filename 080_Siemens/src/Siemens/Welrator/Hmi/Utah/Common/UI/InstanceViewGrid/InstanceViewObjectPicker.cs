@@ -96,8 +96,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 			Bodies[0].SelectionMode = GridControl.SelectionMode.SingleRow;
 			Bodies[0].RowHeight = 20;
 
-			// Without the button, every code path that touches floatingButton (placement,
-			// enabling) must not be reached.
+			// Without the button, placement and enabling leave floatingButton alone.
 			if (addButton)
 			{
 				AddFloatingButton();
@@ -908,7 +907,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 		{
 			// y = header row height + row.YOffset. Example: header 25 and row 40 give 65.
 			int yOffset = GetYOffset();
-			if (row != null)
+			if (row != null && this.floatingButton != null)
 			{
 				int rowY = row.YOffset;
 				if (row.ContainedCells != null && row.ContainedCells.Count > 0)
@@ -943,6 +942,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.InstanceViewGrid
 		{
 			// The button starts hidden and is shown only for a real, enabled object whose dialog
 			// supports a property view.
+			if (this.floatingButton == null)
+			{
+				return;
+			}
 			this.floatingButton.Visible = false;
 			if (selInstanceViewObject != null &&
 				(!(selInstanceViewObject is InstanceViewDataEmptyObject)) && 
