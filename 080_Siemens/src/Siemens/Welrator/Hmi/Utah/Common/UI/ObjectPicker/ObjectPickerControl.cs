@@ -287,7 +287,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker
         }
         /// <summary>
         /// The flag guards re-entry when base key handling routes back here. Return takes the
-        /// highlighted node, which may be null, then closes the drop-down.
+        /// highlighted node, if any, then closes the drop-down.
         /// </summary>
         protected override bool ProcessDialogKey(Keys keyData)
         {
@@ -298,7 +298,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker
                 {
                     if (keyData == Keys.Return)
                     {
-                        selectedObject = internalTreeView.SelectedNode as PickerNode;
+                        if (internalTreeView.SelectedNode != null)
+                            selectedObject = internalTreeView.SelectedNode as PickerNode;
                         CloseEditor();
                         return true;
                     }
@@ -350,6 +351,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker
                                     GetSelectionListEventArgs args = new GetSelectionListEventArgs(null);
                                     if (GetSelectionListEvent != null)
                                         GetSelectionListEvent(this, args);
+                                    bool ownList = (args.Enumerator != null);
                                     if (args.Enumerator == null)
                                         args.Enumerator = queryEnumerator;
                                     if (args.GetEnumerator() != null)
@@ -417,6 +419,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ObjectPicker
                                                 list.Add(n);
                                             }
                                         }
+                                        if (ownList)
+                                            break;
                                         continue;
                                     }
                                 }
