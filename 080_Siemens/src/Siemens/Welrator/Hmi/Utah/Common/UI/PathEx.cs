@@ -99,7 +99,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
             if (string.Compare(fullPathDir, 0, refPathDir, 0, refPathDir.Length, true) == 0)
             {
                 // return relative path
-                return fullPath.Replace(refPath, "." + Path.DirectorySeparatorChar);
+                return fullPath.StartsWith(refPath, StringComparison.OrdinalIgnoreCase)
+                    ? "." + Path.DirectorySeparatorChar + fullPath.Substring(refPath.Length)
+                    : fullPath.Replace(refPath, "." + Path.DirectorySeparatorChar);
             }
             else
             {
@@ -187,7 +189,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
                 refPath += Path.DirectorySeparatorChar;
             }
 
-            if (relativePath.IndexOf("." + Path.DirectorySeparatorChar, 0, 2) == 0)
+            if (relativePath.StartsWith("." + Path.DirectorySeparatorChar, StringComparison.Ordinal))
             {   // relative file
                 // The ".\" is stripped and the rest appended, so ".\sub\file.ext" with "c:\path1"
                 // gives "c:\path1\sub\file.ext".
