@@ -194,11 +194,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
 		/// </summary>
 		public void UnHookEvents()
 		{
-			// The handler is only non-null when it was subscribed, which only happens on
-			// HmiObjectViewData, so this cast matches how it was hooked.
+			// The handler can be non-null without having been subscribed, so it is only removed
+			// when the view data is an HmiObjectViewData.
 			if (ObjectViewDataCreateHandler!= null)
 			{
-				((HmiObjectViewData)this.gridviewdata).CreateEvent -= ObjectViewDataCreateHandler;
+				HmiObjectViewData hmiViewData = this.gridviewdata as HmiObjectViewData;
+				if (hmiViewData != null)
+				{
+					hmiViewData.CreateEvent -= ObjectViewDataCreateHandler;
+				}
 			}
 			this.DoUnHookEvents();
 		}
