@@ -93,8 +93,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
 					{
 						Point[] newPnts = new Point[4];
 						newPnts[0] = this.BeamPoints[0];
-						newPnts[1] = new Point((this.BeamPoints[1].X -this.BeamPoints[0].X)/2,this.BeamPoints[0].Y );
-						newPnts[2] = new Point((this.BeamPoints[1].X -this.BeamPoints[0].X)/2,this.BeamPoints[1].Y );
+						newPnts[1] = new Point(this.BeamPoints[0].X + (this.BeamPoints[1].X -this.BeamPoints[0].X)/2,this.BeamPoints[0].Y );
+						newPnts[2] = new Point(this.BeamPoints[0].X + (this.BeamPoints[1].X -this.BeamPoints[0].X)/2,this.BeamPoints[1].Y );
 						newPnts[3] = this.BeamPoints[1];
 
 						pen.EndCap = LineCap.ArrowAnchor;
