@@ -1313,8 +1313,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.PriSecGridsViewBase
 			{
 				// The headline height follows the measured string height of its own font,
 				// converted to an integer.
-				SizeF stringSize = Graphics.FromHwnd(viewHeadline.Handle).MeasureString(
-					viewHeadline.HeadLineText, viewHeadline.HeadLineFont);
+				SizeF stringSize;
+				using (Graphics graphics = Graphics.FromHwnd(viewHeadline.Handle))
+				{
+					stringSize = graphics.MeasureString(
+						viewHeadline.HeadLineText, viewHeadline.HeadLineFont);
+				}
 
 				// We want this to pass the Vista GUID test in both directions so we
 				// set exactly the height of the string, see TIA-45567.
