@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ScrollControl
 				else
 					showPanning = false;
 
-				allowPanning = showPanning;
+				allowPanning = showPanning && ((scrollMinSize.Width > this.Width) || (scrollMinSize.Height > this.Height));
 				Refresh();
 			}
 
@@ -141,6 +141,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ScrollControl
 				if(components != null)
 				{
 					components.Dispose();
+				}
+				if(panningForm != null)
+				{
+					panningForm.Dispose();
 				}
 			}
 			base.Dispose( disposing );
@@ -166,6 +170,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ScrollControl
 				SolidBrush sBrush = new SolidBrush(Color.LightGray);
 				Point pt = new Point(this.Width-ScrollBarSize, this.Height -ScrollBarSize);
 				e.Graphics.FillRectangle(sBrush,pt.X,pt.Y,ScrollBarSize,ScrollBarSize);
+				sBrush.Dispose();
 			}
 			this.panningButton.Location = new Point((this.Width-ScrollBarSize), (this.Height-ScrollBarSize));
 			if (allowPanning)
@@ -429,14 +434,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.ScrollControl
 		private void DrawPanningBox(Point mousePoint)
 		{
 			Point pt = new Point(mousePoint.X - panningBox.Width / 2, mousePoint.Y - panningBox.Height / 2);
-			if (pt.X < 0)
-				pt.X = 1;
 			if (pt.X + panningBox.Width > this.Width)
 				pt.X = this.Width-panningBox.Width;
-			if (pt.Y < 0)
-				pt.Y = 1;
+			if (pt.X < 1)
+				pt.X = 1;
 			if (pt.Y + panningBox.Height > this.Height)
 				pt.Y = this.Height - this.panningBox.Height;
+			if (pt.Y < 1)
+				pt.Y = 1;
 			panningBoxPt = pt;
 			drawingControl.Refresh();
 		}
