@@ -1674,10 +1674,10 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
                     }
                 }
 
-                // One result is added per entry only when area data was found; entries without
-                // area data add nothing, so the result list can be shorter than the input list.
-                searchResult.Add (replaced);
             }
+
+            // One result is added per entry, so the result list lines up with the input list.
+            searchResult.Add (replaced);
         }
 
         return searchResult;
@@ -1777,13 +1777,13 @@ public abstract partial class GridViewBase : UTAHForm, Framework.Resources.IView
 
         if (GridForFindReplace != null && GridForFindReplace.Bodies.Count > 0)
         {
-            if (propertyIndex < 0 || propertyIndex >= GridForFindReplace.Bodies[0].Columns.Count)
+            if (propertyIndex < 0 || propertyIndex >= visibleColumnIds.Count)
             {
                 return false;
             }
 
-            // The check above compares against all body columns, but the lookup uses
-            // visibleColumnIds, which GetColumnIdentifiers fills only with visible columns.
+            // The check above compares against visibleColumnIds, which GetColumnIdentifiers fills
+            // only with visible columns, and the lookup uses the same list.
             currentColumnId = (string)visibleColumnIds [propertyIndex];
             IAreaData aData = GridForFindReplace.Bodies [0].GridData.RetrieveAreaData (new AreaDescription (new string [] {currentColumnId},
                                                                                                             new object [] {obj}) );
