@@ -905,7 +905,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.SnapInBaseUI
 				this.DoEditorClosed(view.BaseHandle);
 
 				int hashKey = view.GetHashCode();
-				if (createdFrames.ContainsKey(hashKey))
+				if (createdFrames != null && createdFrames.ContainsKey(hashKey))
 				{
 					IResource createdFrame = createdFrames[hashKey] as IResource;
 					if (createdFrame != null)
