@@ -88,7 +88,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.TabbedControl
 
         // Releases the previous bitmap before a new icon image is drawn.
         if (imageIcon != null)
+        {
           imageIcon.Dispose();
+          imageIcon = null;
+        }
 
         // Draw a new icon if it exists
         if (iconTab != null)
@@ -172,6 +175,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.TabbedControl
           imageActiveTab.Dispose();
           imageActiveTab = null;
         }
+
+        if (imageIcon != null)
+        {
+          imageIcon.Dispose();
+          imageIcon = null;
+        }
       }
     }
 
@@ -216,6 +225,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.TabbedControl
       //Prepare drawing string
       StringFormat sf = new StringFormat();
       sf.FormatFlags = StringFormatFlags.FitBlackBox;
+      sf.Dispose();
 
       //Get an object that measures the size of the string
       SizeF sz1 = g.MeasureString(strItem, this.parentControl.FontActive);
