@@ -271,11 +271,25 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.TabbedControl
             {
                 bFinded = true;
 
-                // sortList is not rebuilt here and still holds the removed tabs, so widths are
-                // worked out against them until the next add or remove.
+                // The other tabs are disposed and sortList is rebuilt, so widths are worked out
+                // against the remaining tab only.
+                foreach (object other in this.arrFrames)
+                {
+                    IDisposable otherTab = other as IDisposable;
+
+                    if (other != tab && otherTab != null)
+                    {
+                        otherTab.Dispose();
+                    }
+                }
+
                 this.arrFrames.Clear();
 
                 this.arrFrames.Add(tab);
+
+                this.sortList.Clear();
+
+                this.sortList.Add(tab);
 
                 this.indexPreviousImage = 0;
 
@@ -463,7 +477,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.TabbedControl
 
                 switch (this.firstClicked)
                 {
-                    case TabbedActions.None:
+                    case TabbedActions.TabClicked:
                     {
                         //Get the index of the current tab that I have clicked
                         int indexTab = this.HitTestTab(new Point(e.X, e.Y));
@@ -523,7 +537,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.TabbedControl
 
                     switch (hitPoint)
                     {
-                        case TabbedActions.None:
+                        case TabbedActions.TabClicked:
                         {
                             // On mouse up the event reports the tab that is now active, not the
                             // one under the pointer.
