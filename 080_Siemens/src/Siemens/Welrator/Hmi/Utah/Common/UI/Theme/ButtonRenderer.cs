@@ -35,9 +35,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Theme
 			int width  = pevent.ClipRectangle.Width;
 			int height = pevent.ClipRectangle.Height;
 
-			Pen darkPen = new Pen(new SolidBrush(Color.FromArgb(99, 101, 99)), 1.0f);
-			Pen lightPen = new Pen(new SolidBrush(Color.FromArgb(239, 239, 239)), 1.0f);
-			Pen bdLight = new Pen(new SolidBrush(Color.White), 1.0f);
+			Pen darkPen = new Pen(Color.FromArgb(99, 101, 99), 1.0f);
+			Pen lightPen = new Pen(Color.FromArgb(239, 239, 239), 1.0f);
+			Pen bdLight = new Pen(Color.White, 1.0f);
 
 			g.DrawLine(bdLight, 0, 0, width - 1, 0);
 
