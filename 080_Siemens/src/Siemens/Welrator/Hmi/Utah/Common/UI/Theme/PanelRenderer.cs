@@ -23,14 +23,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Theme
 			{
 				if (0 < pevent.ClipRectangle.Height)
 				{
-					using (Graphics g = pevent.Graphics)
+					Graphics g = pevent.Graphics;
 					{
 						// The image is drawn offscreen first and then copied in one call.
-						imageDraw = new Bitmap(pevent.ClipRectangle.Width, pevent.ClipRectangle.Height);
+						imageDraw = new Bitmap(panel.ClientSize.Width, panel.ClientSize.Height);
 
 						DrawImage(panel, bFlat3DBorderMode);
 
 						g.DrawImage(imageDraw, 0, 0, imageDraw.Width, imageDraw.Height);
+						imageDraw.Dispose();
+						imageDraw = null;
 					}
 				}
 			}
@@ -50,9 +52,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Theme
 
 				if (bFlat3DBorderMode)
 				{
-					Pen darkPen = new Pen(new SolidBrush(Colors.DialogBackgroundDark), 1.0f);
-					Pen lightPen = new Pen(new SolidBrush(Colors.DialogBackgroundLight), 1.0f);
-					Pen bdLight = new Pen(new SolidBrush(Colors.DialogBackgroundLightLight), 1.0f);
+					Pen darkPen = new Pen(Colors.DialogBackgroundDark, 1.0f);
+					Pen lightPen = new Pen(Colors.DialogBackgroundLight, 1.0f);
+					Pen bdLight = new Pen(Colors.DialogBackgroundLightLight, 1.0f);
 
 					// The border is dark on top and left, and light bottom and right with a second
 					// lighter line one pixel inside.
