@@ -88,6 +88,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                     }
                     else
                     {
+                        bAllowUserResize = false;
                         // A padding of 1 leaves room for the single black border line.
                         DockPadding.All = 1;
                     }
@@ -307,7 +308,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                 CloseWindow();
             }
             // Alt-Down
-            else if (((keyData & Keys.Alt) == Keys.Alt) && ((keyData & Keys.Down) == Keys.Down))
+            else if (((keyData & Keys.Alt) == Keys.Alt) && ((keyData & Keys.KeyCode) == Keys.Down))
             {
                 CloseWindow();
             }
