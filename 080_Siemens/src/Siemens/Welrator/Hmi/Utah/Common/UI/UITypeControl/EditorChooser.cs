@@ -290,6 +290,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
             if (null != editingType && useService)
             {
                 SetDefaultType(editingType);
+                userDefinedSelector = null;
                 SetFilterFromService(null);
                 SetValidationRequiredFromService(null);
                 editorName = GetEditorName(editingType);
@@ -622,8 +623,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                             else if (appTyp.Types != null)
                             {
                                 // Only the first type of each attribute is registered.
-                                // AddPropertyHolder uses Hashtable.Add, so two attributes whose
-                                // first type is the same throw ArgumentException here.
+                                // When two attributes share the same first type, the later
+                                // holder replaces the earlier one.
                                 if ((appTyp.Types.Length > 0) && (null != appTyp.Types[0]))
                                 {
                                     var holder = new ParametersHolder();
@@ -697,7 +698,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
             // reader checks for that.
             if (typeToPropertyHolder == null)
                 typeToPropertyHolder = new Hashtable();
-            typeToPropertyHolder.Add(t, holder);
+            typeToPropertyHolder[t] = holder;
         }
 
         /// <summary>
@@ -864,8 +865,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                     if (selector != null)
                     {
                         // The service filter is merged into the existing selector rather than
-                        // replacing it. This selector is not reset between SetEditingType calls,
-                        // so filters from repeated calls accumulate on it.
+                        // replacing it. SetEditingType clears this selector before each call,
+                        // so filters from earlier types do not accumulate on it.
                         if (userDefinedSelector != null)
                         {
                             userDefinedSelector.AddFilter(selector);
