@@ -28,9 +28,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 			// Null and empty input both yield null, never an empty string.
 			if(null != originalText && String.Empty != originalText)
 			{
-				// Only the "\r\n" pair is replaced; a lone '\n' or '\r' is left as is. Example:
+				// The "\r\n" pair and a lone '\n' or '\r' are each replaced by one space. Example:
 				// "a\r\nb" becomes "a b".
-				resultText = originalText.Replace("\r\n", " ");
+				resultText = originalText.Replace("\r\n", " ").Replace('\n', ' ').Replace('\r', ' ');
 			}
 			return resultText;
 		}
@@ -45,8 +45,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 			bool isMultilineText = false;
 			if(null != textToAnalyze && String.Empty != textToAnalyze)
 			{
-				// A lone '\n' counts too, so "a\nb" is multiline although ReplaceNewlineBySpace
-				// would leave it unchanged.
+				// A lone '\n' counts too, so "a\nb" is multiline.
 				isMultilineText = 0 <= textToAnalyze.IndexOf('\n');
 			}
 			return isMultilineText;
