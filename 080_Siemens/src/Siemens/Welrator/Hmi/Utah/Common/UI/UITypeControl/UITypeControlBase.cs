@@ -1705,7 +1705,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                 TriggerReadyToDispose();
             }
             else {
-                performingTask.ReceivedOnTerminateEdit = true;
+                performingTask.ReceivedOnEditTerminated = true;
                 AddInfoMessageToLogFile(this, "Received OnEditTerminated, but still performing some task!");
             }
         }
@@ -4530,6 +4530,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                 editorBitmap = new Bitmap(pictureBoxSize.Width, pictureBoxSize.Height, PixelFormat.Format32bppArgb);
 
                 if(editPictureBox != null) {
+                    editPictureBox.Image = null;
                     editPictureBox.Size = pictureBoxSize;
                 }
                 RefreshEditorImage(true);
@@ -6155,10 +6156,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 
         object IRawElementProviderSimple.GetPatternProvider(int patternId)
         {
-            if (patternId.Equals(GridItemPatternIdentifiers.Pattern.Id) ||
-                patternId.Equals(ValuePatternIdentifiers.Pattern.Id) ||
-                patternId.Equals(SelectionItemPatternIdentifiers.Pattern.Id) ||
-                patternId.Equals(InvokePatternIdentifiers.Pattern.Id))
+            if (patternId.Equals(ValuePatternIdentifiers.Pattern.Id))
 
             {
                 return this;
