@@ -361,7 +361,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                             {
                                 g.DrawImage(objBmpEx, new System.Drawing.Rectangle(0, 0, objBmpEx.Width, objBmpEx.Height), 0, 0, objBmpEx.Width, objBmpEx.Height, GraphicsUnit.Pixel, attr);
                             }
+                            objBmpEx.Dispose();
                         }
+
+                        if (attr != null)
+                            attr.Dispose();
 
                         // All drawing goes to an off-screen bitmap first, and the composed frame
                         // is copied in one call.
