@@ -292,7 +292,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorDynamics
             //paint the dot-dot-dot bitmap
             Graphics g = e.Graphics;
 
-            e.Value.GetType();
+            if (e.Value != null)
+                e.Value.GetType();
             using (Bitmap bitmap = UITypeControl.UITypeControl.GetDotDotDotBitmap())
             {
                 // Always draws the ellipsis bitmap at the origin, whatever the value.
