@@ -229,6 +229,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                                                   }
                                    );
             this.SuspendLayout();
+            this.ResumeLayout(false);
         }
 
         void CheckListBox_SelectedIndexChanged(object sender, EventArgs e)
@@ -338,7 +339,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 // same length.
                 if ( buttonInfos.DelSeperator(selectedIndex) )
                 {
-                    checkedListBox.Items.Remove(checkedListBox.SelectedItem);
+                    checkedListBox.Items.RemoveAt(selectedIndex);
                     EnableButtons();
                     SetValue();
                 }
