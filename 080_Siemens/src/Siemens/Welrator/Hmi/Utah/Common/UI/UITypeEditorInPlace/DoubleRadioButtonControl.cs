@@ -152,6 +152,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			// returned.
 			get 
 			{
+				if (rbOne == null)
+				{
+					return oldValue;
+				}
 				if(rbOne.Checked) 
 				{
 					return rbOne.Value != null ? rbOne.Value : RadioButtonValue.ButtonOne;
@@ -166,6 +170,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				// Null is ignored. The value is compared as an int with the upper button's value,
 				// for example configured 5: 5 checks rbOne, 7 checks rbTwo. rbOne.Value must be a
 				// boxed int.
+				if (value != null && rbOne == null)
+				{
+					oldValue = Convert.ToInt32(value);
+					return;
+				}
 				if (value != null) 
 				{
 					if (rbOne.Value != null) 
