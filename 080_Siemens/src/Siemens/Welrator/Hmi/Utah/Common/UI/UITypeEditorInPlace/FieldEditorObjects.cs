@@ -96,6 +96,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
     {
         public PlaceHolderEditData( IHmiObject obj )
         {
+            hmiObject = obj;
             ResourceManager resources = new ResourceManager(typeof(FormattedTextDropDown));
             text = resources.GetString("placeHolder.Text");
         }
@@ -826,7 +827,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         public bool IsValid(string propertyName, object valueToValidate)
         {
             // check the tag only if the tag array count is greater than 1
-            if ((propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
+            if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
                 IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
@@ -845,7 +846,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         {
             invalidReason = null;
             // check the tag only if the tag array count is greater than 1
-            if ((propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
+            if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
                 IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
