@@ -123,7 +123,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         }
         set
         {
-            User32.SendMessage(Handle, WindowsMessages.RICHEDIT_HSCROLL_POS, (IntPtr)0, ref value);
+            // EM_SETSCROLLPOS
+            User32.SendMessage(Handle, WindowsMessages.USER + 222, (IntPtr)0, ref value);
         }
     }
 
