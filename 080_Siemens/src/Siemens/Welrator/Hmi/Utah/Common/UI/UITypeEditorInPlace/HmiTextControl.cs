@@ -169,8 +169,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				KeyPressed(this, new KeyEventArgs(keyData));
 			}
 
-			// The revert point moves only when the selected object is an IBaseText. Otherwise
-			// Escape returns to the previous committed text.
+			// The revert point follows the committed text, so Escape returns to the last
+			// committed text.
 			if (SelectedObject is IBaseText)
 			{
 				this.oldValue = ((IBaseText)SelectedObject).Text;
@@ -378,6 +378,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                             text = value.ToString();
                         }
                     }
+                    this.oldValue = text;
 
                     // Empty text leaves the box cleared.
                     if (text != string.Empty)
