@@ -195,7 +195,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
             // If the manager host has no image manager, the list box keeps its previous items and
             // list is unchanged.
-            HmiObjectManager manager = imh[".Text.HmiImage"] as HmiObjectManager;
+            HmiObjectManager manager = imh != null ? imh[".Text.HmiImage"] as HmiObjectManager : null;
             if (manager != null)
             {
                 MemberSelector selector = Selector.Create();
@@ -332,10 +332,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 selectedObject = value;
                 if (value != null)
                 {
-                    // Value must be an Image here; the list box selection follows only when that
-                    // exact instance is in the list.
-                    pictureBox1.Image = (Image)value;
-                    int index = IndexFromImage((Image)value);
+                    // Value is an Image or an image list entry; the list box selection follows only
+                    // when that exact image instance is in the list.
+                    IHmiImage hmiImage = value as IHmiImage;
+                    Image img = hmiImage != null ? hmiImage.Image : (Image)value;
+                    pictureBox1.Image = img;
+                    int index = IndexFromImage(img);
                     if (index >= 0)
                     {
                         listBox1.SelectedIndex = index;
