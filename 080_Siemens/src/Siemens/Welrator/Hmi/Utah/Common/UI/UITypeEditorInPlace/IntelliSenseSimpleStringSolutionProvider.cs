@@ -97,7 +97,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				if (null != hmiObject)
 				{
 					// Limits solutions to objects on the same device as the edited object.
-					hmiTypeSelector.AddFilter(new DeviceFilter(hmiObject.Device, hmiObject.HmiType, "AutoCompletion_SolutionProvider"));
+					DeviceFilter deviceFilter = new DeviceFilter(hmiObject.Device, hmiObject.HmiType, "AutoCompletion_SolutionProvider");
+					if (null == hmiTypeSelector)
+					{
+						hmiTypeSelector = new MemberSelector(new ExcludeFilter(false, false, true), deviceFilter, null);
+					}
+					else
+					{
+						hmiTypeSelector.AddFilter(deviceFilter);
+					}
 				}
 				autoCompletionHMIObjectCollection.MemberSelector = hmiTypeSelector;
 			}
@@ -122,7 +130,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 						// only implicit filter for device
 						if (null != hmiObject)
 						{
-							hmiTypeSelector.AddFilter(new DeviceFilter(hmiObject.Device, hmiObject.HmiType, "AutoCompletion_SolutionProvider"));
+							DeviceFilter deviceFilter = new DeviceFilter(hmiObject.Device, hmiObject.HmiType, "AutoCompletion_SolutionProvider");
+							if (null == hmiTypeSelector)
+							{
+								hmiTypeSelector = new MemberSelector(new ExcludeFilter(false, false, true), deviceFilter, null);
+							}
+							else
+							{
+								hmiTypeSelector.AddFilter(deviceFilter);
+							}
 						}
 
 						// The collection is built from the selector alone; the filter string is
