@@ -101,7 +101,13 @@ public class IntellisenseHMIObjectSolutionProvider : IntellisenseBaseSolutionPro
             if (refObj != null) {
                 // The device filter restricts suggestions to objects on the same device as the
                 // edited object.
-                mapMemberSelector.AddFilter(new DeviceFilter(refObj.Device, refObj.HmiType, "autocompletion_solutionprovider"));
+                if (null == mapMemberSelector) {
+                    mapMemberSelector = new MemberSelector(new ExcludeFilter(false, false, true),
+                        new DeviceFilter(refObj.Device, refObj.HmiType, "autocompletion_solutionprovider"), null);
+                }
+                else {
+                    mapMemberSelector.AddFilter(new DeviceFilter(refObj.Device, refObj.HmiType, "autocompletion_solutionprovider"));
+                }
             }
             autoCompletionHMIObjectCollection.MemberSelector = mapMemberSelector;
         }
@@ -116,7 +122,13 @@ public class IntellisenseHMIObjectSolutionProvider : IntellisenseBaseSolutionPro
                 hmiObjectsManager = managerHost[reqCompType];
                 if (hmiObjectsManager != null) {
                     if (refObj != null) {
-                        mapMemberSelector.AddFilter(new DeviceFilter(refObj.Device, refObj.HmiType, AutoCompletion_SolutionProvider));
+                        if (null == mapMemberSelector) {
+                            mapMemberSelector = new MemberSelector(new ExcludeFilter(false, false, true),
+                                new DeviceFilter(refObj.Device, refObj.HmiType, AutoCompletion_SolutionProvider), null);
+                        }
+                        else {
+                            mapMemberSelector.AddFilter(new DeviceFilter(refObj.Device, refObj.HmiType, AutoCompletion_SolutionProvider));
+                        }
                     }
 
                     autoCompletionHMIObjectCollection =
