@@ -145,7 +145,8 @@ public class IntellisenseHMITextSolutionProvider : IntellisenseBaseSolutionProvi
                     try {
                         UpdateSolutionCollection(managerHost, newFilterString);
                     }
-                    catch {
+                    catch (Exception e) {
+                        ErrorService.AddMessageToLogFile(this, e);
                         if (autoCompletionHMIObjectCollection != null) {
                             autoCompletionHMIObjectCollection.Dispose();
                             autoCompletionHMIObjectCollection = null;
