@@ -444,7 +444,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                 // Unsubscribe
 				if ( acknowledgedTable != null)
 					this.acknowledgedTable.ValueChangedEvent -= 
-						new CheckHashtable.ValueChangedEventHandle(this.ObjectValueChanged);
+						new CheckHashtable.ValueChangedEventHandle(this.AcknowledgedValueChanged);
             }
             base.Dispose(disposing);
         }
