@@ -173,8 +173,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		{
 			get
 			{
-				// This throws when no extended state is stored, because null is unboxed to bool.
-				return (bool)RestoreCustomSetting(pickerIsExtended);
+				// When no extended state is stored, false is returned.
+				object tmp = RestoreCustomSetting(pickerIsExtended);
+				return tmp is bool && (bool)tmp;
 			}
 		}
 
@@ -1094,9 +1095,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			
 			if (aktNode != null)
 			{
-				// The Tag is cast directly, so every node reached here must carry an
-				// HmiObjectHandle.
-				HmiObjectHandle theHmiHandle = (HmiObjectHandle)aktNode.Tag;
+				// A node carrying an object rather than a handle contributes the object's handle.
+				HmiObjectHandle theHmiHandle = HmiObjectHandle.Empty;
+				if (aktNode.Tag is HmiObjectHandle)
+				{
+					theHmiHandle = (HmiObjectHandle)aktNode.Tag;
+				}
+				else if (aktNode.Tag is IHmiObject)
+				{
+					theHmiHandle = ((IHmiObject)aktNode.Tag).Handle;
+				}
 
 				SelectNewObject(theHmiHandle);
 
@@ -1928,9 +1936,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                     SelectRightFolder();
                 }
 
-				// When the tree was not rebuilt, actNode stays null here, so SelectedNode is set
-				// to null and the following EnsureVisible call dereferences null.
-				if (currValueVisible)
+				// When the tree was not rebuilt, actNode stays null here, and the current
+				// selection is made visible instead.
+				if (currValueVisible && actNode != null)
 				{
 					extendedTreeView.SelectedNode = actNode;
 					extendedTreeView.SelectedNode.EnsureVisible();
@@ -2301,9 +2309,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 					{
 						IHmiObject nehmToRenameCurrentObject = anyHandleOnThisDevice.GetHmiObject(context);
 
-						if (nehmToRenameCurrentObject != null)
+						if (nehmToRenameCurrentObject != null && children != null)
 						{
-							// This line dereferences children before the null check below.
 							children.MemberSelector.Device = nehmToRenameCurrentObject.Device;
 						}
 					}
