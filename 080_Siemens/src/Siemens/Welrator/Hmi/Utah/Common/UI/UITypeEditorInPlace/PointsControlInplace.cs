@@ -125,6 +125,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             this.grid.Font = (Font)(resmanager.GetObject("GridFont"));
 
             this.Controls.AddRange(new Control[] { this.grid, this.AddPoint, this.ClearPoint });
+            this.ResumeLayout(false);
         }
 
         /// <summary>
@@ -468,9 +469,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             Size size = Size.Empty;
             Point location = Point.Empty;
             IHmiObjectEvents oEvents = null;
-            // TransactionHost is not checked for null here, unlike DeleteSelectedRows; it is set
+            // Without a TransactionHost the row is added without a transaction; it is set
             // only in DoGridSetup, from the type context.
-            using (DesignerTransaction transaction = this.TransactionHost.CreateTransaction(new MultiLanguageString("UndoAddPoint", typeof(PointsControlInplace))))
+            using (DesignerTransaction transaction = this.TransactionHost?.CreateTransaction(new MultiLanguageString("UndoAddPoint", typeof(PointsControlInplace))))
             {
                 bool success = true;
                 try
