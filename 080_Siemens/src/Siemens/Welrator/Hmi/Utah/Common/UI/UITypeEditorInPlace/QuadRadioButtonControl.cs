@@ -123,6 +123,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             this.rbThree.Size = new System.Drawing.Size(256, 24);
             this.rbThree.TabIndex = 2;
             this.rbThree.Text = "radioButton1";
+            this.rbThree.CheckedChanged += new EventHandler(RaiseEvent);
             // 
             // rbFour
             // 
