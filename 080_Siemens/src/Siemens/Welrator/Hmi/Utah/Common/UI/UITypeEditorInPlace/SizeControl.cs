@@ -358,7 +358,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			try
 			{
 				// If change .
-				if (this.oldSelectedObject != this.Value)
+				if (!Object.Equals(this.oldSelectedObject, this.Value))
 				{
 					// Reading Value here parses the text boxes again and may reset invalid text to
 					// "0" before the event goes out.
