@@ -158,13 +158,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				{
 					Array enumValues = typeContext.PropertyDescriptor.PropertyType.GetEnumValues();
 					// The stored index is turned back into an enum member by its position in
-					// GetEnumValues. Indices outside that range are returned as the raw int.
+					// GetEnumValues. Indices outside that range are returned as the int value.
 					if (this.CheckedValue is int && (int)this.CheckedValue >= 0 && (int)this.CheckedValue < enumValues.Length)
 					{
 						return enumValues.GetValue((int)this.CheckedValue);
 					}
 				}
-				return CheckedValue;
+				return this.CheckedValue is int ? (object)((int)this.CheckedValue + 1) : this.CheckedValue;
 			}
 			set
 			{
