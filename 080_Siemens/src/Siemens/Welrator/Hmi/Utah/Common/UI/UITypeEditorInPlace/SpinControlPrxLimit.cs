@@ -127,7 +127,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 				this.Minimum = Convert.ToDecimal(minValue);
 				return true;
 			}
-			else if (typeContext != null && typeContext.Instance is IComponent)
+			else if (typeContext != null && typeContext.Instance is IComponent && typeContext.PropertyDescriptor != null)
 			{
 				// The range attribute is read from the instance's own property set, so attributes
 				// added per instance are included.
