@@ -102,7 +102,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 			repItem.AllowNullInput = DevExpress.Utils.DefaultBoolean.False;
 
 			repItem.Mask.MaskType = DevExpress.XtraEditors.Mask.MaskType.DateTimeAdvancingCaret;
-			repItem.Mask.Culture = Thread.CurrentThread.CurrentUICulture;
+			repItem.Mask.Culture = Thread.CurrentThread.CurrentCulture;
 			repItem.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
 			repItem.EditFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
 		}
