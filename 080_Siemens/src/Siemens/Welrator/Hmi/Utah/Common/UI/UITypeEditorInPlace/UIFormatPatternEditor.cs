@@ -51,6 +51,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
 			// constructs the controls used for editing
 			ListBox editListBox = new ListBox();
+			Graphics canvas = null;
 			editListBox.SelectionMode = SelectionMode.One;
 			editListBox.Sorted = false;
 			editListBox.BorderStyle = BorderStyle.None;
@@ -63,7 +64,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 					edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
 					if (edSvc != null)
 					{
-						Graphics canvas = editListBox.CreateGraphics();
+						canvas = editListBox.CreateGraphics();
 						if (canvas != null)
 						{
 							Size stringLength = Size.Empty;
@@ -170,7 +171,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 							// remove handles...
 							editListBox.KeyDown -= new KeyEventHandler(ListBox_KeyDown);
 							editListBox.Click -= new EventHandler(ValueChanged);
-							canvas.Dispose();
 						}
 					}
 				}
@@ -200,6 +200,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 					throw;
 				}
 				ErrorService.AddMessage(this, OutputChannels.Debugging, 0, 0, "", "", e, "");
+			}
+			finally
+			{
+				if (canvas != null)
+				{
+					canvas.Dispose();
+				}
+				editListBox.Dispose();
 			}
 			return value;
 		}
