@@ -936,7 +936,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                                 }
 
                                 CompileManager.DisconnectFromAbortButtonNotification(asyncServer, this, ref cookieHost);
-                                CompileManager.FireProcessFinish(ErrorCodes.OK, this, simotionIntegration);
+                                CompileManager.FireProcessFinish(ErrorCodes.ServerChecksNotExecuted, this, simotionIntegration);
 
                                 ErrorService.AddMessageToLogFile(this, exHook);
                                 ret = false;
@@ -1004,7 +1004,7 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                                 }
                                 
                                 CompileManager.DisconnectFromAbortButtonNotification(asyncServer, this, ref cookieHost);
-                                CompileManager.FireProcessFinish(ErrorCodes.OK, this, simotionIntegration);
+                                CompileManager.FireProcessFinish(ErrorCodes.ServerChecksNotExecuted, this, simotionIntegration);
 
                                 ErrorService.AddMessageToLogFile(this, exHook);
                                 ret = false;
