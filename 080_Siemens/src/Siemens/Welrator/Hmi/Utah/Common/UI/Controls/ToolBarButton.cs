@@ -47,11 +47,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
                 return ControlType.Button.Id;
             }// end if<- = ->? Kind = Control Type
 
-            // The localized control type is answered with the Button control type id rather than a
-            // localized string.
             if (propertyId == AutomationElementIdentifiers.LocalizedControlTypeProperty.Id)
             {
-                return ControlType.Button.Id;
+                return ControlType.Button.LocalizedControlType;
             }// end if<- = ->? Localized Control Type
 
             // Automation id and name both come from Tag, so two buttons sharing a Tag value cannot
