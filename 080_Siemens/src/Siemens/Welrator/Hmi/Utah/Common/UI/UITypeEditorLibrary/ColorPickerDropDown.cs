@@ -2075,10 +2075,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
 			object IRawElementProviderSimple.GetPropertyValue(int propertyId)
 			{
-				if (propertyId == AutomationElementIdentifiers.ControlTypeProperty.Id
-					|| propertyId == AutomationElementIdentifiers.LocalizedControlTypeProperty.Id)
+				if (propertyId == AutomationElementIdentifiers.ControlTypeProperty.Id)
 				{
 					return ControlType.DataItem.Id;
+				}
+				else if (propertyId == AutomationElementIdentifiers.LocalizedControlTypeProperty.Id)
+				{
+					return ControlType.DataItem.LocalizedControlType;
 				}
 				else if (propertyId == AutomationElementIdentifiers.AutomationIdProperty.Id
 					|| propertyId == AutomationElementIdentifiers.NameProperty.Id)
