@@ -62,7 +62,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI
 			}
 			set
 			{ 
-				// Setting Url wraps the address in a plain site and reloads at once.
+				// Setting Url wraps the address in a plain site and reloads at once; the old site's
+				// events are unhooked first.
+				if (htmlSite != null && this.Document != null)
+				{
+					this.UnhookEvents(htmlSite.Url);
+				}
 				htmlSite = new EmptyHtmlSite(value);
 				htmlSite.HtmlControl = this;
 				Reload();
