@@ -1039,14 +1039,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
 
         object IRawElementProviderSimple.GetPatternProvider(int patternId)
         {
-            // The holder reports itself for these four patterns, but it implements only
-            // IRawElementProviderSimple. Clients receive this object for those pattern ids.
-            if (patternId.Equals(GridItemPatternIdentifiers.Pattern.Id) || patternId.Equals(ValuePatternIdentifiers.Pattern.Id)
-                || patternId.Equals(SelectionItemPatternIdentifiers.Pattern.Id) || patternId.Equals(InvokePatternIdentifiers.Pattern.Id))
-            {
-                return this;
-            }
-
+            // The holder implements no pattern provider, so it reports none.
             return null;
         }
 
