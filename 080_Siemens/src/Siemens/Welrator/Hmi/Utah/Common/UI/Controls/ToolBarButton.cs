@@ -19,23 +19,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
     {
         # region addition:  for Accessibility (UIA) Support
         /// <summary>
-        /// Answers the grid item, value, selection item and invoke pattern requests with this
-        /// object itself; any other pattern id gets null, so clients treat those patterns as
-        /// unsupported.
+        /// The button implements no pattern provider, so every pattern id gets null and clients
+        /// treat the patterns as unsupported.
         /// </summary>
         object IRawElementProviderSimple.GetPatternProvider(int patternId)
         {
-            if (patternId.Equals(GridItemPatternIdentifiers.Pattern.Id) ||
-                (patternId.Equals(ValuePatternIdentifiers.Pattern.Id)) || 
-                (patternId.Equals(SelectionItemPatternIdentifiers.Pattern.Id)) ||
-                (patternId.Equals(InvokePatternIdentifiers.Pattern.Id)) )
-            {
-                return this;
-            }
-            else
-            {
-                return null;
-            }
+            return null;
         }
 
         object IRawElementProviderSimple.GetPropertyValue(int propertyId)
