@@ -2062,14 +2062,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			#region IRawElementProviderSimple Members
 			object IRawElementProviderSimple.GetPatternProvider(int patternId)
 			{
-				if (patternId.Equals(GridItemPatternIdentifiers.Pattern.Id)
-					|| patternId.Equals(ValuePatternIdentifiers.Pattern.Id)
-					|| patternId.Equals(SelectionItemPatternIdentifiers.Pattern.Id)
-					|| patternId.Equals(InvokePatternIdentifiers.Pattern.Id))
-				{
-					return this;
-				}
-
+				// The box implements no pattern provider.
 				return null;
 			}
 
