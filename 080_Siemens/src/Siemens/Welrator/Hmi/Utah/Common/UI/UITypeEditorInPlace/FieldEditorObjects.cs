@@ -366,11 +366,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         public bool IsValid(string propertyName, object valueToValidate)
         {
             // check the tag only if the tag array count is greater than 1
-            if ((propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
+            if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
-                // hmiObject is set in the constructor and is dereferenced here without a check, so
-                // validating a TagHandle with a null owner throws.
                 IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
                 if (obj != null)
                 {
@@ -393,7 +391,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
             invalidReason = null;
             // check the tag only if the tag array count is greater than 1
-            if ((propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
+            if ((hmiObject != null) && (propertyName != null) && (propertyName.CompareTo(SerializationNames.TagHandle) == 0) && (valueToValidate is HmiObjectHandle))
             {
                 HmiObjectHandle handle = (HmiObjectHandle)valueToValidate;
                 IHmiObject obj = handle.GetHmiObject(hmiObject.Context);
