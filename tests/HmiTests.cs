@@ -247,6 +247,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TextEditorGoesBackToTheTextItWasStartedWithOnEscape()
+        {
+            using (var editor = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.HmiTextControl { Value = "Text_1" })
+            {
+                typeof(System.Windows.Forms.Control).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(editor, new object[] { System.Windows.Forms.Keys.Escape });
+
+                Assert.Equal("Text_1", editor.Value);
+            }
+        }
+
+        [Fact]
         public void WindowJobShowsTheColourDropDownsPanelAndTheVersionGridStartedWithARow()
         {
             // Both implement or hold the UI automation provider interfaces (stand-in assemblies); the version grid's row
