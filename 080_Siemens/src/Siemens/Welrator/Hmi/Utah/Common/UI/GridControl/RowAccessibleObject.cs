@@ -173,9 +173,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.GridControl
                     {
                         if (i == cellChildIndex)
                         {
-                            var mouseEventArgs = new MouseEventArgs(MouseButtons.Left, 1, child.Bounds.X + child.Bounds.Size.Width / 2, child.Bounds.Y + child.Bounds.Size.Height / 2, 0);
+                            // The cell's bounds are in screen coordinates, so the point is mapped back to the grid's client coordinates.
+                            var grid = (row.ContainedCells[0] as Cell).Painter.AssociatedGrid;
+                            var clientPoint = grid.PointToClient(new System.Drawing.Point(child.Bounds.X + child.Bounds.Size.Width / 2, child.Bounds.Y + child.Bounds.Size.Height / 2));
+                            var mouseEventArgs = new MouseEventArgs(MouseButtons.Left, 1, clientPoint.X, clientPoint.Y, 0);
                             // This follows a very hacky approch in SelectChild() implementation. because the call not yet hanlded in our MouseDown() handler.
-                            (row.ContainedCells[0] as Cell).Painter.AssociatedGrid.DoOnMouseDown(mouseEventArgs);
+                            grid.DoOnMouseDown(mouseEventArgs);
                         }
                     }
                 }
