@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
     public void ConnectToolBar(IContext commandContext)
     {
       // Connecting is one-shot: once a router exists, later calls change nothing. With a null
-      // context the router stays null, so a later call subscribes again and adds a second handler.
+      // context the router stays null, and a later call looks for it again; the handler is added once.
       if (commandRouter == null)
       {
         if (commandContext != null)
@@ -396,7 +396,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.Controls
           commandRouter = commandContext.GetService(
             typeof(ICommandRouter)) as ICommandRouter;
         }
-        SubscribeForUpdateUI();
+        if (synchronousUpdateUIEvent == null)
+        {
+          SubscribeForUpdateUI();
+        }
       }
     }
 
