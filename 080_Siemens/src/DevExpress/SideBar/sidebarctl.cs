@@ -698,10 +698,7 @@ namespace DevExpress.SideBar.Objects {
 		}
 
 		object IRawElementProviderSimple.GetPatternProvider(int patternId) {
-			if(patternId.Equals(GridItemPatternIdentifiers.Pattern.Id)
-				|| patternId.Equals(ValuePatternIdentifiers.Pattern.Id)
-				|| patternId.Equals(SelectionItemPatternIdentifiers.Pattern.Id)
-				|| patternId.Equals(InvokePatternIdentifiers.Pattern.Id)) return this;
+			// The item implements no pattern provider, so it reports none.
 			return null;
 		}
 		
