@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                             {
                                 if (oldFormattedTextControl != null)
                                     Mvalue = oldFormattedTextControl;
-                                else
+                                else if (formattedTextControlCopy != null && formattedTextControlCopy.Value != null)
                                     Mvalue = formattedTextControlCopy.Value;
                             }
 
@@ -136,6 +136,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
 							if( dropDownControl != null )
 								dropDownControl.End(); //end control edit
+
+							dropDownControl.Dispose();
 						}
 					}
 				}
@@ -227,7 +229,15 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		/// <returns>The created instance of the editor control.</returns>
 		protected override IHmiUITypeEditorControl CreateEditorControl()
 		{
-			// The earlier control is not disposed here, unlike in the base class.
+			// Any earlier control is disposed before it is replaced, as in the base class.
+			if( formattedTextControl != null )
+			{
+				if( formattedTextControl.IsDisposed == false )
+					formattedTextControl.Dispose();
+
+				formattedTextControl = null;
+			}
+
 			formattedTextControl = new FormattedTextControlChangeLog(IsInGrid == false);
 
 			return formattedTextControl;
