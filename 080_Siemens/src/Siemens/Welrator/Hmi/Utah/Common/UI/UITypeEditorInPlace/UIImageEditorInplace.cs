@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 		public override void PaintValue(PaintValueEventArgs e)
 		{
 			Graphics g = e.Graphics;
-			Type type = e.Value.GetType();
+			Type type = e.Value != null ? e.Value.GetType() : null;
 			
 			// The same dot-dot-dot icon is drawn at the origin whatever the value is. The bitmap
 			// is disposed after drawing.
