@@ -88,6 +88,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
                gridAdapter = null;
             }
 
+            if (viewData != null)
+            {
+               viewData.Dispose();
+               viewData = null;
+            }
+
             // Detach from UI controls
             if (grid != null)
             {
@@ -242,6 +248,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
       /// </summary>
       private void DoInitializeComponent()
       {
+         if (gridAdapter != null)
+         {
+            gridAdapter.Dispose();
+            gridAdapter = null;
+         }
          if (grid != null)
          {
             this.SuspendLayout();
@@ -283,12 +294,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
       /// <param name="list">The value.</param>
       private void DoGridSetup(ArrayList list)
       {
-         // For a null list the earlier adapter is kept, although the grid it was set up on has
-         // already been disposed.
+         // For a null list no adapter is built; the earlier one was released with its grid.
          if (grid != null && viewData != null && list != null)
          {
-            // An empty list yields no columns, so no adapter is built. The field is cleared
-            // without disposing the previous adapter.
+            // An empty list yields no columns, so no adapter is built.
             if (list.Count > 0)
             {
                // The column layout follows the type of the first element only; the list is assumed
