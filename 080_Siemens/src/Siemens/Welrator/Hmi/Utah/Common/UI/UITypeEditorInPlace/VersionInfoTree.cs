@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
       /// <summary>
       /// Fetched in the constructor. It stays null when the context lacks the service, and then the
-      /// selection handler would throw on any category node.
+      /// selection handler loads nothing for a category node.
       /// </summary>
       private IVersionInfoService versionInfoService;
       private IContext context;
@@ -242,7 +242,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
       {
          // Each branch passes a fresh list from the service, and Start rebuilds the grid to match
          // its element type.
-         if (e.Node == componentsNode)
+         if (versionInfoService == null && e.Node != rootNode)
+         {
+            // Without the version service there is no data to load.
+         }
+         else if (e.Node == componentsNode)
          {
             versionInfoControl.Start(null, context, versionInfoService.GetComponentVersionInfos());
          }
