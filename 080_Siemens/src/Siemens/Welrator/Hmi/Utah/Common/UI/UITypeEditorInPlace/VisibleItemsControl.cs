@@ -77,8 +77,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
             checkedListBox.ItemCheck += checkedListBox1_ItemCheck;
             checkedListBox.Leave += checkedListBox1_Leave;
 
-            Controls.AddRange(new Control[] {checkedListBox});
             SuspendLayout();
+            Controls.AddRange(new Control[] {checkedListBox});
+            ResumeLayout(false);
         }
 
         #endregion
