@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			points[1] = new Point( 10, y );
 			points[2] = new Point( 0, y+5 );
 
-			graph.FillPolygon(new SolidBrush(Color.Black), points );
+			graph.FillPolygon(Brushes.Black, points );
 			graph.Dispose();
 		}
 	}
