@@ -84,7 +84,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             GraphicsUtils.SetGraphicsQuantity(grap, GraphicsQuantityType);
 
             var rc = new Rectangle(Point.Empty, Size);
-            var path = GetRoundedRectPath(rc, Height / 2);
+            using var path = GetRoundedRectPath(rc, Height / 2);
             // Clips the control to the rounded bar so the square corners are not drawn.
             Region = new Region(path);
 
