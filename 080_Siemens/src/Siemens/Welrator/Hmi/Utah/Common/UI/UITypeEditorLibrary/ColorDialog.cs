@@ -885,20 +885,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         private void chkEdit_CheckedChanged(object sender, System.EventArgs e)
         {
             // Edit and Delete are mutually exclusive; unchecking the other one runs its handler,
-            // which sets the palette back to Apply only when it is itself the box being unchecked.
+            // which sets the palette back to Apply only when neither box is left checked.
             chkEdit.Appearance.Options.UseForeColor = chkEdit.Checked;
             if (chkEdit.Checked)
             {
                 this.colorBoxPalette.CurrentOperationMode = ColorBoxPalette.OperationMode.Edit;
             }
-            else
+            else if (!chkDelete.Checked)
             {
                 this.colorBoxPalette.CurrentOperationMode = ColorBoxPalette.OperationMode.Apply;
             }
 
             this.colorBoxPalette.Inactive();
             pnlUndo.Visible = false;
-            if (chkDelete.Checked)
+            if (chkEdit.Checked && chkDelete.Checked)
             {
                 chkDelete.Checked = false;
             }
@@ -911,14 +911,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             {
                 this.colorBoxPalette.CurrentOperationMode = ColorBoxPalette.OperationMode.Delete;
             }
-            else
+            else if (!chkEdit.Checked)
             {
                 this.colorBoxPalette.CurrentOperationMode = ColorBoxPalette.OperationMode.Apply;
             }
 
             this.colorBoxPalette.Inactive();
             pnlUndo.Visible = false;
-            if (chkEdit.Checked)
+            if (chkDelete.Checked && chkEdit.Checked)
             {
                 chkEdit.Checked = false;
             }
