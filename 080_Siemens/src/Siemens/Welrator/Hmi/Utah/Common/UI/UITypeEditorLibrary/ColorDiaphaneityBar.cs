@@ -67,6 +67,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 true);
         }
 
+        protected override void OnResize(EventArgs e)
+        {
+            ResetLocation();
+
+            base.OnResize(e);
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             if ((e.Button & MouseButtons.Left) != 0)
@@ -99,8 +106,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
             // A radius of half the height makes both ends semicircular. Assigning Region also
             // clips the control itself to that shape.
-            GraphicsPath path = GetRoundedRectPath(rect, Height / 2);
+            using GraphicsPath path = GetRoundedRectPath(rect, Height / 2);
+            Region? oldRegion = Region;
             Region = new Region(path);
+            oldRegion?.Dispose();
 
             using (HatchBrush hatchBrush = new HatchBrush(HatchStyle.LargeCheckerBoard, Color.Transparent, Color.LightGray))
                 graphics.FillRectangle(hatchBrush, rect);
