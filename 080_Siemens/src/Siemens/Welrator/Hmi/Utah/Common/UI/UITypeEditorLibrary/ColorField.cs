@@ -196,7 +196,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
         protected override void OnPaint (PaintEventArgs e)
         {
-            e.Graphics.DrawRectangle (new Pen (Color.Black, 1f), markerLocation.X - 5, markerLocation.Y - 5, 10, 10);
+            using (Pen pen = new Pen (Color.Black, 1f))
+                e.Graphics.DrawRectangle (pen, markerLocation.X - 5, markerLocation.Y - 5, 10, 10);
         }
         #endregion
 
