@@ -64,8 +64,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         public GraphicsQuantityType GraphicsQuantityType { get; set; } = GraphicsQuantityType.High;
 
         private int hue;
-        private int saturation;
-        private int lightness;
+        private int saturation = 50;
+        private int lightness = 100;
         private readonly Size indicatorSize = new(16, 16);
         private Point indicatorLocation;
         private Bitmap? hslBitmap;
@@ -119,6 +119,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             }
 
             currentHSLGroup = Tuple.Create(hue, saturation, lightness);
+            hslBitmap?.Dispose();
             hslBitmap = bitmap;
         }
 
@@ -239,6 +240,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             OnPropertyChanged(propertyName);
 
             return true;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                hslBitmap?.Dispose();
+                hslBitmap = null;
+                indicatorBitmap?.Dispose();
+                indicatorBitmap = null;
+            }
+
+            base.Dispose(disposing);
         }
     }
 }
