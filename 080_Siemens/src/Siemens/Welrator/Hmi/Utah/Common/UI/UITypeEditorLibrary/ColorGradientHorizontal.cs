@@ -144,7 +144,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     graphics.DrawRectangle(pen, rect);
                 }
             }
+            Image previousImage = picGradient.BackgroundImage;
             picGradient.BackgroundImage = bitmap;
+            previousImage?.Dispose();
         }
 
         private void DrawIndicator()
@@ -167,9 +169,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
                     Color colorValue = gradientColor.SimpleColors[i].ColorValue;
 
-                    Bitmap bitmapIndicator = CreateIndicatorBitmap(Color.Gray, colorValue);
-
-                    graphics.DrawImage(bitmapIndicator, point);
+                    using (Bitmap bitmapIndicator = CreateIndicatorBitmap(Color.Gray, colorValue))
+                    {
+                        graphics.DrawImage(bitmapIndicator, point);
+                    }
                 }
             }
 
@@ -364,11 +367,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             List<Siemens.Welrator.Hmi.Utah.Common.Base.SimpleColor> listSimpleColor = gradientColor.SimpleColors.ToList();
 
             float position = 0;
-            if (picIndicator != null && picIndicator.Width != 0)
+            if (picGradient != null && picGradient.Width != 0)
             {
-                // This position is the click's fraction of the whole 262 px indicator width. For
-                // example, X 131 gives 0.5.
-                position = (float)e.X / (float)this.picIndicator.Width;
+                // This inverts the marker mapping: (X - 12) / 238. For example, X 131 gives 0.5.
+                position = (float)(e.X - this.emptySpaceItem1.Width) / (float)this.picGradient.Width;
             }
             listPosition.Add(position);
 
@@ -492,7 +494,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // on release.
             Base.SimpleColor[] simpleColors = gradientColor.SimpleColors;
             float[] positions = gradientColor.Positions;
+            int[] order = Enumerable.Range(0, positions.Length).ToArray();
+            Array.Sort((float[])positions.Clone(), order);
             Array.Sort(positions, simpleColors);
+            if (activeColorIndex > -1 && activeColorIndex < order.Length)
+            {
+                activeColorIndex = Array.IndexOf(order, activeColorIndex);
+            }
             gradientColor.Positions = positions;
             gradientColor.SimpleColors = simpleColors;
             isSelected = false;
