@@ -204,7 +204,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary {
                 }
             }
 
+            var previousGradientBar = picGradient.BackgroundImage;
             picGradient.BackgroundImage = gradientBar;
+            previousGradientBar?.Dispose();
         }
 
         private void DrawIndicator() {
@@ -226,11 +228,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary {
                     // tip on the stop, e.g. position 0.5 gives a top of 119 and a tip at 131.
                     var indicatorPoint = new Point(0, (int)(gradientColor.Positions[i] * picGradient.Height + emptySpaceItem1.Height - 12f));
                     var colorValue     = gradientColor.SimpleColors[i].ColorValue;
-                    var indicatorImage = CreateIndicatorBitmap(Color.Gray, colorValue);
-                    g.DrawImage(indicatorImage, indicatorPoint);
+                    using (var indicatorImage = CreateIndicatorBitmap(Color.Gray, colorValue)) {
+                        g.DrawImage(indicatorImage, indicatorPoint);
+                    }
                 }
             }
+            var previousIndicatorBar = picIndicator.BackgroundImage;
             picIndicator.BackgroundImage = indicatorGDBar;
+            previousIndicatorBar?.Dispose();
         }
 
         private void TrackPosition(Point point) {
@@ -329,8 +334,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary {
             var colorStops      = gradientColor.SimpleColors.ToList();
 
             var position = 0f;
-            if (picIndicator != null && picIndicator.Height != 0) {
-                position = (float)e.Y / picIndicator.Height;
+            if (picGradient != null && picGradient.Height != 0) {
+                position = Convert.ToSingle(e.Y - (int)emptySpaceItem1.Height) / picGradient.Height;
             }
 
             positionStops.Add(position);
@@ -412,7 +417,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary {
             var interpolatedPointers     = gradientColor.Positions;
             // Dragging may have reordered positions. Re-sort both arrays together so hit testing
             // and GetAverageColor see ascending positions.
-            Array.Sort(interpolatedPointers, interpolatedSimpleColors);
+            var activeIndex              = activeColorIndex;
+            var order                    = Enumerable.Range(0, interpolatedPointers.Length).ToArray();
+            Array.Sort(interpolatedPointers, order);
+            interpolatedSimpleColors     = order.Select(i => interpolatedSimpleColors[i]).ToArray();
+            if (activeIndex > -1 && activeIndex < order.Length) {
+                activeColorIndex = Array.IndexOf(order, activeIndex);
+            }
             gradientColor.Positions     = interpolatedPointers;
             gradientColor.SimpleColors   = interpolatedSimpleColors;
             isSelected                   = false;
