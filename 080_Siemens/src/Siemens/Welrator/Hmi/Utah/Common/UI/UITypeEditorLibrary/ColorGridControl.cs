@@ -28,7 +28,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				// 256 entries gives the full picker, under 32 gives the small grid, 32 to 256
 				// gives the picker in palette mode.
 				colorPalette = value;
+				Control[] oldControls = new Control[this.Controls.Count];
+				this.Controls.CopyTo(oldControls, 0);
 				this.Controls.Clear();
+				foreach (Control oldControl in oldControls)
+				{
+					oldControl.Dispose();
+				}
+				panelSixGun = null;
 				// max count supported is 256 or less
 				if (colorPalette == null || colorPalette.Length > 256)
 				{
@@ -54,8 +61,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			set 
 			{ 
 				color = value; 
-				// panelSixGun is not reset when the small grid is built, so a picker created
-				// earlier can still receive the color here.
+				// panelSixGun is reset whenever the palette is set, so only a current picker
+				// receives the color here.
 				if (panelSixGun != null)
 				{
 					panelSixGun.Color = color;
