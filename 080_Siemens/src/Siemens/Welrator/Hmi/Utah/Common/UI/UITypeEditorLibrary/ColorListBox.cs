@@ -61,11 +61,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
                 if ((selected) && (!editSel))
                 {
-                    g.FillRectangle(new SolidBrush(SystemColors.Highlight), bounds.Left, bounds.Top, bounds.Width, bounds.Height);
+                    g.FillRectangle(SystemBrushes.Highlight, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
                 }
                 else
                 {
-                    g.FillRectangle(new SolidBrush(SystemColors.Window), bounds.Left, bounds.Top, bounds.Width, bounds.Height);
+                    g.FillRectangle(SystemBrushes.Window, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
                 }
 
                 // The cast requires string items; other item types throw here.
@@ -79,17 +79,20 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
                 if (selected)
                 {
-                    textBrush = new SolidBrush(SystemColors.HighlightText);
+                    textBrush = SystemBrushes.HighlightText;
                 }
                 else
                 {
-                    textBrush = new SolidBrush(SystemColors.MenuText);
+                    textBrush = SystemBrushes.MenuText;
                 }
                 // The swatch is 20 pixels wide and inset 2 pixels; the black frame below sits one
                 // pixel outside it, and the text starts at 28.
-                g.FillRectangle(new SolidBrush(color), bounds.Left + 2, bounds.Top + 2, 20, bounds.Height - 4);
+                using (SolidBrush swatchBrush = new SolidBrush(color))
+                {
+                    g.FillRectangle(swatchBrush, bounds.Left + 2, bounds.Top + 2, 20, bounds.Height - 4);
+                }
 
-                Pen penBlack = new Pen(new SolidBrush(Color.Black), 1);
+                Pen penBlack = Pens.Black;
                 g.DrawRectangle(penBlack, new Rectangle(bounds.Left + 1, bounds.Top + 1, 21, bounds.Height - 3));
 
                 g.DrawString(itemText, System.Windows.Forms.SystemInformation.MenuFont, textBrush, new Point(bounds.Left + 28, bounds.Top));
