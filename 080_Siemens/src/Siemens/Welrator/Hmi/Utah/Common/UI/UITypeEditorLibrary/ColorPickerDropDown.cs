@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			if (device != null)
 			{
 				theme = device.Theme;
-				simpleColors = GetAllThemeColors(device);
+				simpleColors = GetAllThemeColors(device) ?? new List<SimpleColor>();
 				InitializeThemeColor();
 			}
 
@@ -624,7 +624,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			if (device != null && device.Theme != theme)
 			{
 				theme = device.Theme;
-				simpleColors = GetAllThemeColors(device);
+				simpleColors = GetAllThemeColors(device) ?? new List<SimpleColor>();
 			}
 			InitializeThemeColor();
 
@@ -732,7 +732,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 					// This is the colour strip along the bottom of the tool button icon. White is
 					// painted first, so transparent colours show over white.
 					var colorRec = new Rectangle(3, 15, 14, 3);
-					g.FillRectangle(new SolidBrush(Color.White), colorRec);
+					using (var whiteBrush = new SolidBrush(Color.White))
+					{
+						g.FillRectangle(whiteBrush, colorRec);
+					}
 
 					if (selectedObject is ComplexColor x)
 					{
@@ -1484,7 +1487,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 					// boxes all match the new palette length. This line dereferences the new
 					// palette, so a null value cannot be handled here.
 					this.maxCols = (this.colorPalette.Length / maxRows) + ((this.colorPalette.Length % maxRows) != 0 ? 1 : 0);
+					var oldImage = this.BackgroundImage;
 					this.BackgroundImage = this.CreateBitmap();
+					oldImage?.Dispose();
 				}
 			}
 
@@ -1523,7 +1528,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				{
 					Rectangle rect = (Rectangle)bitmapBoxes[idx];
 					actPos = new Point(rect.X, rect.Y);
-					Pen pen = new(Color.Black);
+					using Pen pen = new(Color.Black);
 					pen.DashPattern = new float[] { 1.0F, 0.5F };
 					e.Graphics.DrawRectangle(pen, this.actPos.X + 1, this.actPos.Y + 1, this.colorBoxLength + 4, this.colorBoxLength + 4);
 				}
@@ -1752,7 +1757,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				using Graphics graphics = Graphics.FromImage(bitmap);
 
 				// Background
-				graphics.FillRectangle(new SolidBrush(BackColor), 0, 0, iWidth, iHeight);
+				using (var backBrush = new SolidBrush(BackColor))
+				{
+					graphics.FillRectangle(backBrush, 0, 0, iWidth, iHeight);
+				}
 
 				// Color boxes
 				bitmapBoxes.Clear();
@@ -1952,9 +1960,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
 			IRawElementProviderFragment IRawElementProviderFragmentRoot.ElementProviderFromPoint(double x, double y)
 			{
-				// The hit test uses MousePosition with the same box grid as the mouse handlers. It
-				// also updates nSelected, so a later Value read returns that box.
-				IRawElementProviderFragment result = GetColorbox(MousePosition);
+				// The hit test converts the screen point to client coordinates and uses the same box
+				// grid as the mouse handlers. It also updates nSelected, so a later Value read
+				// returns that box.
+				IRawElementProviderFragment result = GetColorbox(PointToClient(new Point((int)x, (int)y)));
 				return result;
 			}
 
@@ -1991,7 +2000,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
 			IRawElementProviderFragment IRawElementProviderFragmentRoot.GetFocus()
 			{
-				var result = GetColorbox(MousePosition);
+				var result = GetColorbox(PointToClient(MousePosition));
 				return result;
 			}
 			#endregion IRawElementProviderFragmentRoot implementation
