@@ -373,6 +373,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             if (enabled == false)
             {
                 this.borderStyle = Border3DStyle.Flat;
+                backBrush.Dispose();
                 return;
             }
             else
