@@ -37,6 +37,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
     /// highlighted.
     /// </summary>
     private int selColorIdx = -1;
+    /// <summary>
+    /// The palette bitmap owned by this control and shown as BackgroundImage.
+    /// </summary>
+    private Bitmap? sixGunImage;
 
     #endregion fields
 
@@ -189,6 +193,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         }
       }
 
+      sixGunImage = img;
       BackgroundImage = img;
     }
 
@@ -459,6 +464,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
           graphics.DrawPolygon(whitePen, selSixGunPoints);
         }
       }
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        sixGunImage?.Dispose();
+        sixGunImage = null;
+      }
+
+      base.Dispose(disposing);
     }
 
     #endregion overrides
