@@ -50,7 +50,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				{
 					// The gradient runs from this color at the top to black at the bottom, so it
 					// is rebuilt on every color change but skipped while the control has no size.
+					Image oldImage = this.BackgroundImage;
 					this.BackgroundImage = (Image) CreateBitmap();
+					if (oldImage != null)
+						oldImage.Dispose();
 				}
 
 				Invalidate();
@@ -190,6 +193,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
 			// alles übers Graphics Obj. Zeichnen...
 			graf.FillRectangle(brush, rect);
+			graf.Dispose();
+			brush.Dispose();
 
 			return tmp;
 		}
