@@ -106,11 +106,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
       get { return alphaPercent; }
       set
       {
-        if (SetField(ref alphaPercent, value))
+        int newValue = value < 0 ? 0 : value > 100 ? 100 : value;
+
+        if (SetField(ref alphaPercent, newValue))
         {
           // Example: 50 percent gives 127.5, which rounds to even as 128. A value outside 0..100
-          // makes Convert.ToByte throw OverflowException, and by then alphaPercent already holds
-          // the new value.
+          // is clamped to that range before the comparison, like the channel setters.
           alpha = Convert.ToByte((float)alphaPercent / 100f * (float)255);
           color = Color.FromArgb(alpha, red, green, blue);
           hex = ColorUtils.RgbToHex(color);
