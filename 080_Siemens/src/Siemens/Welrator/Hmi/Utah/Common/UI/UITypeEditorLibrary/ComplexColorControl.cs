@@ -45,6 +45,7 @@ public class ComplexColorControl : Panel
         set
         {
             this.complexColor = value;
+            Image previousImage = this.BackgroundImage;
             // Only one of BackColor and BackgroundImage holds the color at a time; the other is
             // cleared so it never shows through.
             if (this.complexColor.IsSimpleColor)
@@ -59,6 +60,7 @@ public class ComplexColorControl : Panel
                 this.BackgroundImage = this.DrawGradientImage();
                 this.BackColor = Color.Empty;
             }
+            previousImage?.Dispose();
         }
     }
 
