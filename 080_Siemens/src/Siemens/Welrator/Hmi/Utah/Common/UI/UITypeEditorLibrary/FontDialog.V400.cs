@@ -223,6 +223,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				FontSizeChangedHandler = this.OnFontSizeChanged;
 				FontFamilyChangedHandler = this.OnListFontSelectionChanged;
 
+				fontSizeBox.ListBox.SelectedValueChanged -= FontSizeChangedHandler;
+				fontFamilyBox.ListBox.SelectedValueChanged -= FontFamilyChangedHandler;
+				fontStyleBox.ListBox.SelectedValueChanged -= FontStyleChangedHandler;
+
             	fontSizeBox.ListBox.SelectedValueChanged += FontSizeChangedHandler;
             	fontFamilyBox.ListBox.SelectedValueChanged += FontFamilyChangedHandler;
             	fontStyleBox.ListBox.SelectedValueChanged += FontStyleChangedHandler;
@@ -859,12 +863,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			        if (this.iFontDialogAdapter is DeviceFontSettingDefaultFontAdapter)
 			        {
 			            // In Hmi Device folder we always have Courier New 10
-			            fontSizeBox.ListBox.SelectedIndex = 8;
+			            fontSizeBox.ListBox.SelectedIndex = Math.Min(8, fontSizeBox.ListBox.Items.Count - 1);
 			        }
 			        else
 			        {
 			            // default value for user defined font: Tahoma 10
-			            fontSizeBox.ListBox.SelectedIndex = 5;    
+			            fontSizeBox.ListBox.SelectedIndex = Math.Min(5, fontSizeBox.ListBox.Items.Count - 1);
 			        }
 			    }
 
@@ -955,7 +959,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			// The same font could be selected two (or more!) times (check against GraphicsPath/Font)
 			if (ff != null)
 			{
-				FontAPI.GetFontScript((Graphics.FromHwnd(Handle)), ff, this.FontStyle);
+				using (Graphics g = Graphics.FromHwnd(Handle))
+				{
+					FontAPI.GetFontScript(g, ff, this.FontStyle);
+				}
 				int index = 0;
 				iFontDialogAdapter.SetScriptComboBoxAfterSelection(comboBoxScript, ff, FontStyle, ref index);
 			}
