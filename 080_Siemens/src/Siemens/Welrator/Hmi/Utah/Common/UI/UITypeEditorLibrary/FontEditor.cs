@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         {
             // Multi-select passes a null or array Instance, so modal editing is offered only for a
             // single object.
-            if (context != null && context.Instance != null)	//No support for invoke multiselect
+            if (context != null && context.Instance != null && !(context.Instance is Array))	//No support for invoke multiselect
             {
                 return UITypeEditorEditStyle.Modal;
             }
