@@ -28,7 +28,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 			{
 				// A new InstalledFontCollection is built on every read, so fonts installed while
 				// the designer runs show up on the next read.
-				return new InstalledFontCollection().Families;
+				using (InstalledFontCollection installedFonts = new InstalledFontCollection())
+				{
+					return installedFonts.Families;
+				}
 			}
 		}
 
