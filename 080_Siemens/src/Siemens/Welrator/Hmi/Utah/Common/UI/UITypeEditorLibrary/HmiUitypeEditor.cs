@@ -123,9 +123,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 								//the editor control act as DropDown box,
 								//it must be a control
 								svc.DropDownControl((Control)editorControl);
-								// Reference comparison: a control that returns an equal but new
-								// object still counts as a change.
-								if (editorControl.Value != newValue)
+								// Value comparison: a control that returns an equal but new
+								// object does not count as a change.
+								if (!object.Equals(editorControl.Value, newValue))
 								{
 									this.DoChangedValue();
 								}
