@@ -149,20 +149,23 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             Color olor = Color.White;
             try
             {
-                // A null value also lands in the catch, because unboxing null to a struct throws
-                // InvalidCastException.
+                // A null value lands in the second catch, because unboxing null to a struct throws
+                // NullReferenceException.
                 olor = (Color)pe.Value;
             }
             catch (InvalidCastException castEx)
             {
                 ErrorService.AddMessageToLogFile(this, castEx);
             }
+            catch (NullReferenceException nullEx)
+            {
+                ErrorService.AddMessageToLogFile(this, nullEx);
+            }
 
             using (SolidBrush brush = new SolidBrush(olor))
             {
-                // Fills a fixed 22 by 14 area from the origin rather than using the bounds passed
-                // in.
-                pe.Graphics.FillRectangle(brush, 0, 0, 22, 14);
+                // Fills the bounds passed in.
+                pe.Graphics.FillRectangle(brush, pe.Bounds);
             }
         }
 
