@@ -340,7 +340,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                         // thumbnail is drawn at x = 0, y = 12.
                                         grp.DrawImage(bitmap, 16 - bitmap.Width / 2, 32 - bitmap.Height, bitmap.Width, bitmap.Height);
                                     }
+                                    bitmap.Dispose();
                                     listView1.LargeImageList.Images.Add(thumbnailBitmap);
+                                    thumbnailBitmap.Dispose();
                                 }
 
                                 if (image.Handle == imageHandle)
@@ -629,8 +631,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 // centred and bottom-aligned in the 32x32 cell.
                                 grp.DrawImage(bitmap, 16 - bitmap.Width / 2, 32 - bitmap.Height, bitmap.Width, bitmap.Height);
                             }
+                            bitmap.Dispose();
                         }
                         listView1.LargeImageList.Images.Add(thumbnailBitmap);
+                        thumbnailBitmap.Dispose();
                         item.ImageIndex = imageClass++;
                     }
                 }
@@ -913,7 +917,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 else if (objInstance is IPropertyAccess)
                                 {
                                     IPropertyAccess propAccess = objInstance as IPropertyAccess;
-                                    if (propAccess != null && propAccess[typeContext.PropertyDescriptor.Name] == obj)
+                                    if (propAccess != null && propAccess[typeContext.PropertyDescriptor.Name] is HmiObjectHandle && (HmiObjectHandle)propAccess[typeContext.PropertyDescriptor.Name] == obj.Handle)
                                     {
                                         actImg = null;
                                         pictureBox1.Image = null;
@@ -1139,6 +1143,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
                                             if (img != null)
                                             {
+                                                img.Dispose();
                                                 canManageIt = true;
                                                 break;
                                             }
