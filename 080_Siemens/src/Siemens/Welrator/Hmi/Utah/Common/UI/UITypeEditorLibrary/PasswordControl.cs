@@ -245,8 +245,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
             this.inUndoChanges = true;
 
-            // Escape restores the value seen at the last commit; oldValue starts null, and the
-            // setter then leaves the text unchanged.
+            // Escape restores the value that was last set on the control or seen at the last
+            // commit.
             this.Value = this.oldValue;
 
             if (this.KeyPressed != null)
@@ -383,6 +383,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 {
                     this.SelectedObject = value;
                     this.textBox.PasswordValue = value.ToString();
+                    if (!this.inCommitChanges)
+                    {
+                        this.oldValue = value.ToString();
+                    }
                 }
                     
                 // The keyboard layout and IME mode come from the property's attribute, so each
