@@ -205,9 +205,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
         private void SetFromToTextBoxes(Object value)
         {
-            // Splits the range text on '-', so "3 - 7" gives from "3" and to "7". A single value
-            // leaves the to-box unchanged.
-            String[] strArray = value.ToString().Split('-');
+            // Splits the range text at the first '-' after the first character, so "3 - 7" gives
+            // from "3" and to "7". A single value clears the to-box.
+            String text = value.ToString().Trim();
+            int separator = text.Length > 1 ? text.IndexOf('-', 1) : -1;
+            String[] strArray = separator > 0
+                ? new String[] { text.Substring(0, separator), text.Substring(separator + 1) }
+                : new String[] { text };
             if (strArray.Length > 0)
             {
                 this.fromTextBox.Text = strArray[0].Trim();
@@ -216,6 +220,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             if (strArray.Length > 1)
             {
                 this.toTextBox.Text = strArray[1].Trim();
+            }
+            else
+            {
+                this.toTextBox.Text = "";
             }
         }
     }
