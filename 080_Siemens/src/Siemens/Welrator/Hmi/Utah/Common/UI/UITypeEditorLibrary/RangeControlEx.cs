@@ -100,6 +100,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 if (value is IRangeEx)
                 {
                     range = (IRangeEx)value;
+                    rangeType = range.RangeType;
+                    this.Invalidate();
                     fromTextBox.Text = range.From.ToString();
                     // A single-value range clears the to-box so no stale upper bound remains.
                     if (range.From == range.To)
