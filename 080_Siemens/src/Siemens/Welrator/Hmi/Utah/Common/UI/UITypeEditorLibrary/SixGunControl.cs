@@ -176,6 +176,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     this.sixGunPanelBW.MouseDown -= new MouseEventHandler(this.SixGunPanelBW_MouseDown);
                     this.sixGunPanelBW.Layout -= new LayoutEventHandler(this.SixGunPanelBW_Layout);
                 }
+                if (this.sixGunImage != null)
+                    this.sixGunImage.Dispose();
+                if (this.sixGunImageBW != null)
+                    this.sixGunImageBW.Dispose();
             }
 			
 			
@@ -454,7 +458,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         /// </summary>
         private void Initialize256RectCells(int xDim, int yDim)
         {
-            int myCol = 12;
+            int myCol = 5;
             int myRow = 5;
             int startRow = myRow;
             this.rect256 = new ArrayList();
@@ -498,6 +502,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 }
             }
 
+            graphics.Dispose();
             this.sixGunPanel.BackgroundImage = this.sixGunImage;
         }
         
@@ -560,6 +565,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 				myBrush.Dispose();
 			}
 
+			graphics.Dispose();
 			// add triangle to panel
 			this.sixGunPanel.BackgroundImage = this.sixGunImage;
 		}
@@ -586,6 +592,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 					this.sixGunColorsBW[i] = myColor;
 				}
 			}
+			graphics.Dispose();
 			this.sixGunPanelBW.BackgroundImage = this.sixGunImageBW;
 			this.sixGunPanelBW.Refresh();
 		}
