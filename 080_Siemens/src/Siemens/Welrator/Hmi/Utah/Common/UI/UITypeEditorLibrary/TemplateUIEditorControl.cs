@@ -233,10 +233,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             if (keyData == Keys.Escape)
             {
                 // value previously stored at initialization time
-                if (this.startPropertyValue != null)
+                if (this.startPropertyValue != null || this.selectedObject != null)
                 {
-                    // A null start value is never written back, so Escape after starting with null
-                    // keeps whatever the user typed.
+                    // A null start value is written back as well, so Escape after starting with null
+                    // discards whatever the user typed.
                     this.Value = this.startPropertyValue;
                 }
                 // CloseEditor may route through CloseDropDown, which applies the current
@@ -858,8 +858,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
                 ctrl.HidePopup();
                 // Dispose(false) skips the managed cleanup in Dispose, so the language event
-                // subscription and components are not released here; End or a later Dispose(true)
-                // must do that.
+                // subscription is released explicitly here; components are released by End or a
+                // later Dispose(true).
+                this.AttachProjectLanguageChangedEvent(false);
                 this.Dispose(false);
             }
             else
@@ -898,7 +899,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // control's life once set.
             this.advancedButtonSupportCancelPressed = true;
 
-            // Unlike Escape, a null start value is restored here as well.
+            // As with Escape, a null start value is restored here as well.
             this.Value = this.startPropertyValue;
         }
 
