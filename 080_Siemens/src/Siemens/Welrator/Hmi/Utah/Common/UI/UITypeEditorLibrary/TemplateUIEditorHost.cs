@@ -1376,8 +1376,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
             if (service == null)
             {
-                // For the focus service the parent provider itself is returned, not the service it
-                // would resolve.
+                // For the focus service the request is forwarded to the parent provider.
                 if (serviceType == typeof(IGlobalFocusService))
                 {
                     Control parent = this.Parent;
@@ -1385,7 +1384,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     {
                         IServiceProvider sp = parent as IServiceProvider;
                         if (sp != null)
-                            return sp;
+                            return sp.GetService(serviceType);
                     }
                 }
                 
