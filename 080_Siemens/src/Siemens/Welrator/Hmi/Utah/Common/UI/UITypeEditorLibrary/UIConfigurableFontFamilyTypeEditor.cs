@@ -29,7 +29,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         /// <returns>the updated value</returns>
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            // Returns null, not the original value, whenever the context, provider, editor
+            // Returns the original value whenever the context, provider, editor
             // service, HMI object, font setting or converter is missing.
             if (context != null && context.Instance != null && provider != null)
             {
@@ -77,6 +77,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 // DropDownControl blocks until the drop-down closes; strReturn
                                 // then holds the chosen name.
                                 edSvc.DropDownControl(treeView);
+                                treeView.Dispose();
 
                                 // The chosen text goes back through the same converter, so the
                                 // default entry's text converts to what the converter produces for
@@ -88,7 +89,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 }
             }
 
-            return null;
+            return value;
         }
 
         /// <summary>
@@ -136,6 +137,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                     // Set the height. If the collection is greater than ten 
                     // only show ten items in the dropdown and then use a scrollbar.
                     treeView.Height = Convert.ToInt32(count > 10 ? 10 * calculatedFontHeight.Height : count * calculatedFontHeight.Height);
+                }
+                if (g != null)
+                {
+                    g.Dispose();
                 }
 
                 // Converting null gives the text of the default entry, which is always offered as
