@@ -273,6 +273,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                             listBox.SelectedIndexChanged -= ListBox_SelectedIndexChanged;
                             // Remove handler
                             listBox.Click -= ValueChanged;
+                            listBox.Dispose();
                         }
                     }
                 }
