@@ -42,6 +42,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         /// most once per process.
         /// </summary>
         private static IDictionary<string, Image> ImageResourceTable = new Dictionary<string, Image>(64);
+        private static readonly Image BlankImage = new Bitmap( 16, 16 );
         private IWindowsFormsEditorService edSvc;
         // cached resource manager
         private ResourceManager manager;
@@ -142,7 +143,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 // indices keep matching item indices.
                                 if ( img == null )
                                 {
-                                    img = new Bitmap( 16, 16 );
+                                    img = BlankImage;
                                 }
     
                                 // The list image size grows to the largest image seen. The
@@ -159,7 +160,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 list.Items.Add( item );
 
                                 // is it the current value ?
-                                if ( Convert.ToInt32( value ) == Convert.ToInt32( enumValue ) )
+                                if ( value.Equals( enumValue ) )
                                 {
                                     // imageIndex counts only the items added, so it is also the
                                     // list item index of this value.
@@ -193,8 +194,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 list.Items[selectItemIndex].Focused = true;
 
                                 // update automation test info
-                                list.SetAutotestInfo(enumName);
-                                lastTestInfo = enumName;
+                                list.SetAutotestInfo(list.Items[selectItemIndex].Tag.ToString());
+                                lastTestInfo = list.Items[selectItemIndex].Tag.ToString();
                             }
                             // calculate the list dimensions
                             int width = 50;
@@ -379,9 +380,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 
             try
             {
-                // ResourceManager.GetString returns null for a missing key, so the item text can
-                // be null.
-                return manager.GetString( id );
+                // ResourceManager.GetString returns null for a missing key, so the id is used
+                // instead.
+                return manager.GetString( id ) ?? id;
             }
             catch ( Exception ex )
             {
