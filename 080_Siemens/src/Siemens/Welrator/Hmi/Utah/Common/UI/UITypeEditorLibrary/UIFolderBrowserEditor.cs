@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                         newValue = resultValue;
                     }
                     else
-                        resultValue = newValue as string;
+                        resultValue = value as string;
 
                 }
             }
