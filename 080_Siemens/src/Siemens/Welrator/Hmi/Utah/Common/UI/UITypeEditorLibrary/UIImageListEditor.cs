@@ -55,14 +55,16 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                         lstBox = new ListBox();
 
                         lstBox.SelectionMode = SelectionMode.One;
-                        // Sorted reorders the display items, which then no longer line up with the
-                        // unsorted list collection. Selection by index relies on that alignment.
-                        lstBox.Sorted = true;
+                        // Sorting stays off so the display items line up with the list collection.
+                        // Selection by index relies on that alignment.
+                        lstBox.Sorted = false;
                         lstBox.BorderStyle = BorderStyle.None;
                         lstBox.KeyDown += new KeyEventHandler(ListBox_KeyDown);
                         lstBox.Click += new System.EventHandler(this.ValueChanged);
                         lstBox.SelectedIndexChanged += new System.EventHandler(this.listBox1_SelectedIndexChanged);
                         lstBox.SetAutotestId("bbed20bc-e237-4dc0-aa61-e223057c1392");
+                        try
+                        {
 
                         // Must run after lstBox exists, because it fills and resizes it.
                         EnumerateValues(context);
@@ -87,13 +89,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                             // write back the selected value
                             this.SetValueToScreenItem();
                         }
+                        }
+                        finally
+                        {
                         lstBox.KeyDown -= new KeyEventHandler(ListBox_KeyDown);
                         lstBox.Click -= new System.EventHandler(this.ValueChanged);
                         lstBox.SelectedIndexChanged -= new System.EventHandler(this.listBox1_SelectedIndexChanged);
-                        // Not in finally, so on an exception the handlers and the list box remain
-                        // until the next call.
+                        // In finally, so the handlers and the list box are released on an exception
+                        // too.
                         lstBox.Dispose();
                         lstBox = null;
+                        }
                     }
                 }
             }
