@@ -24,8 +24,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             // GetAsString and the handlers.
             newValue = value;
 
-            // A null value throws here, before any picker lookup.
-            Type valueType = value.GetType();
+            // A null value has no type.
+            Type valueType = value != null ? value.GetType() : null;
 
             typeContext = context;
 
@@ -118,6 +118,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 {
                     value = ((KeyValueListBoxItem)lstBox.SelectedItem).Key;
                 }
+                lstBox.KeyDown -= pd;
+                lstBox.SelectedIndexChanged -= ListBox_SelectedIndexChanged;
+                lstBox.Click -= ValueChanged;
+                lstBox.Dispose();
             }
             return value;
         }
