@@ -116,6 +116,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 }
 
                 IDisposable obj = sfs as IDisposable;
+                if (obj != null) { obj.Dispose(); }
                 sfs = null;
             }
         }
