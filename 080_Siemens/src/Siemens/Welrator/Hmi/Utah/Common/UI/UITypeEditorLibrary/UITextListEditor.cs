@@ -150,8 +150,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         }
 
         /// <summary>
-        /// Index i in list is assumed to match index i in the box; lstBox.Sorted can reorder names,
-        /// so the two may diverge.
+        /// The box is sorted, so the entry is selected by its name, not by its index in list.
         /// </summary>
         void SelectObjectInListBox(HmiObjectHandle hmiHandle)
         {
@@ -165,7 +164,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 IHmiObject elem = (IHmiObject)list[i];
                 if (elem != null && elem.Handle == hmiHandle)
                 {
-                    this.lstBox.SelectedIndex = i;
+                    this.lstBox.SelectedItem = elem.Name;
                     this.actObj = (HmiObject)list[i];
                 }
             }
@@ -274,9 +273,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             IHmiObject hmiObject = null;
             if (lstBox.SelectedIndex >= 0)
             {
-                if (list[lstBox.SelectedIndex] is IHmiObject)
+                object selected = null;
+                foreach (object item in list)
                 {
-                    hmiObject = (IHmiObject)list[lstBox.SelectedIndex];
+                    if (item is IHmiObject && object.Equals(((IHmiObject)item).Name, lstBox.SelectedItem))
+                    {
+                        selected = item;
+                        break;
+                    }
+                }
+                if (selected is IHmiObject)
+                {
+                    hmiObject = (IHmiObject)selected;
                 }
                 else
                 {
