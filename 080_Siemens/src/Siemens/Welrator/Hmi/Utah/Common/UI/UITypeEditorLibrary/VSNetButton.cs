@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         private void DrawNormalState(Graphics g)
         {
             Rectangle rectangle = this.ClientRectangle;
-            g.FillRectangle(new SolidBrush(SystemColors.Control), rectangle);
+            g.FillRectangle(SystemBrushes.Control, rectangle);
             if (Image != null)
             {
                 // Uses the image's physical size, so the image is drawn unscaled.
@@ -176,8 +176,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         private void DrawDisableState(Graphics g)
         {
             Rectangle rectangle = this.ClientRectangle;
-            g.FillRectangle(new SolidBrush(SystemColors.Control), rectangle);
-            g.DrawRectangle(new Pen(new SolidBrush(SystemColors.ControlDark)), rectangle.Left, rectangle.Top, rectangle.Width - 1, rectangle.Height - 1);
+            g.FillRectangle(SystemBrushes.Control, rectangle);
+            g.DrawRectangle(SystemPens.ControlDark, rectangle.Left, rectangle.Top, rectangle.Width - 1, rectangle.Height - 1);
 
             if (Image != null)
             {
@@ -201,8 +201,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         {
             Rectangle rectangle = this.ClientRectangle;
 
-            g.FillRectangle(new SolidBrush(selColor), rectangle);
-            g.DrawRectangle(new Pen(new SolidBrush(SystemColors.Highlight)), rectangle.Left, rectangle.Top, rectangle.Width - 1, rectangle.Height - 1);
+            using (SolidBrush selBrush = new SolidBrush(selColor))
+            {
+                g.FillRectangle(selBrush, rectangle);
+            }
+            g.DrawRectangle(SystemPens.Highlight, rectangle.Left, rectangle.Top, rectangle.Width - 1, rectangle.Height - 1);
 
             if (Image != null)
             {
