@@ -153,7 +153,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 {
                     int maxValue = 0;
                     int minValue = 0;
-                    mi = this.PropertyDescriptor.PropertyType.GetMethod("CompareTo");
+                    mi = this.PropertyDescriptor.PropertyType.GetMethod("CompareTo", new Type[] { typeof(object) });
                     if (mi != null)
                     {
                         Object[] paramArray = { max };
