@@ -86,8 +86,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 		/// <param name="ex">MouseEventArgs</param>
 		protected override void OnMouseDown(MouseEventArgs ex)
 		{
-			// The base handler is called here, and again on the icon branch before returning, so
-			// that path raises MouseDown twice.
+			// The base handler is called once here, before any hit testing.
 			base.OnMouseDown(ex);
 			parentControl.ListControlView.Focus();
 			if (ex.Button == MouseButtons.Left)
@@ -119,7 +118,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 						// an icon sort request.
 						sortedColumnHeader = new ColumnHeader();
 						indexIconColumn = arrIcons.IndexOf(iconSelected);
-						base.OnMouseDown(ex);
 						return ;
 					}
 				}
@@ -172,7 +170,6 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 						parentControl.pictureLine1.Visible = false;
 						changedColumnHeader = null;
 						PaintHeader();
-						base.OnMouseUp(ex); 
 						return;
 					}
 					else
@@ -267,8 +264,18 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 					parentControl.pictureLine1.Location = bSecondColumn ? new Point(sep-columnHeader.Width + OffsetIcons, 2) : new Point(sep-columnHeader.Width, 2);
 					parentControl.pictureLine1.Size = new Size(1, parentControl.ClientSize.Height - 2);
 					parentControl.pictureLine2.Size = new Size(1, parentControl.ClientSize.Height - 2);
+					Image oldLine1 = parentControl.pictureLine1.Image;
+					Image oldLine2 = parentControl.pictureLine2.Image;
 					parentControl.pictureLine1.Image = DrawPictureLine();
 					parentControl.pictureLine2.Image = DrawPictureLine();
+					if (oldLine1 != null)
+					{
+						oldLine1.Dispose();
+					}
+					if (oldLine2 != null && oldLine2 != oldLine1)
+					{
+						oldLine2.Dispose();
+					}
 					break;
 				}
 				else
@@ -295,10 +302,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 			
 			// The paint is forced through CreateGraphics instead of Invalidate, so the header
 			// redraws at once. bPaint forces the cached image to be rebuilt.
-			PaintEventArgs ex = new PaintEventArgs(CreateGraphics(),
-				this.ClientRectangle);	
-			bPaint = true;
-			OnPaint(ex);
+			using (Graphics paintGraphics = CreateGraphics())
+			{
+				PaintEventArgs ex = new PaintEventArgs(paintGraphics,
+					this.ClientRectangle);	
+				bPaint = true;
+				OnPaint(ex);
+			}
 		}
 		#region drawing columns
 
@@ -323,16 +333,23 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 			if(selectedColumnHeader.Equals(virtualListView.Columns[0]))
 			{
 				sep = sep + OffsetIcons;
+				selected.Dispose();
 				selected = new Bitmap(selectedColumnHeader.Width - OffsetIcons, ClientSize.Height);
 			}
 
 			Graphics g = Graphics.FromImage(selected);
 			g.Clear(selectedColor);
-			g.DrawString(selectedColumnHeader.Text, virtualListView.Font, 
-				new SolidBrush(Color.White), 5, 5);
+			using (SolidBrush textBrush = new SolidBrush(Color.White))
+			{
+				g.DrawString(selectedColumnHeader.Text, virtualListView.Font, 
+					textBrush, 5, 5);
+			}
 
 			Graphics offScreenGraphics = Graphics.FromImage(imageHeader);
 			offScreenGraphics.DrawImage(selected, sep+1, 0, selected.Width, selected.Height);
+			offScreenGraphics.Dispose();
+			g.Dispose();
+			selected.Dispose();
 		}
 
 		private void DrawSelectedIcon(Image imageHeader)
@@ -344,7 +361,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 
 			Graphics g = Graphics.FromImage(selected);
 			g.Clear(selectedColor);
-			g.DrawIcon(selectedIconHeader, sep + 4, 2);
+			g.DrawIcon(selectedIconHeader, 4, 2);
 
 			Graphics offScreenGraphics = Graphics.FromImage(imageHeader);
 			offScreenGraphics.DrawImage(selected, sep+1, 0, selected.Width, selected.Height);
@@ -376,11 +393,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 		/// <param name="imageHeader">Image</param>
 		private void DrawSeparator(int iOffset, Image imageHeader)
 		{
-			Graphics headerGraphics = Graphics.FromImage(imageHeader);
-			Pen logoPen = new Pen(new SolidBrush(SystemColors.ControlDark), 1);
-			headerGraphics.DrawLine(logoPen, new Point(iOffset, 3), new Point(iOffset, Height - 3));
-			logoPen = new Pen(new SolidBrush(Color.White), 1);
-			headerGraphics.DrawLine(logoPen, new Point(iOffset + 1, 3), new Point(iOffset + 1, Height - 3));
+			using (Graphics headerGraphics = Graphics.FromImage(imageHeader))
+			using (Pen darkPen = new Pen(SystemColors.ControlDark, 1))
+			using (Pen lightPen = new Pen(Color.White, 1))
+			{
+				headerGraphics.DrawLine(darkPen, new Point(iOffset, 3), new Point(iOffset, Height - 3));
+				headerGraphics.DrawLine(lightPen, new Point(iOffset + 1, 3), new Point(iOffset + 1, Height - 3));
+			}
 		}
 
 		/// <summary>
@@ -536,10 +555,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 		private Image DrawPictureLine()
 		{
 			Image lineImage = new Bitmap(1, parentControl.ClientSize.Height - 3);
-			Graphics logoGraphics = Graphics.FromImage(lineImage);
-			logoGraphics.Clear(SystemColors.Control);
-			Pen logoPen = new Pen(new SolidBrush(Color.Black), 1);
-			logoGraphics.DrawLine(logoPen, new Point(0, 0), new Point(0, lineImage.Height));
+			using (Graphics logoGraphics = Graphics.FromImage(lineImage))
+			using (Pen logoPen = new Pen(Color.Black, 1))
+			{
+				logoGraphics.Clear(SystemColors.Control);
+				logoGraphics.DrawLine(logoPen, new Point(0, 0), new Point(0, lineImage.Height));
+			}
 			return lineImage;
 		}
 
@@ -561,6 +582,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 					return ;
 				}
 				// Create an ImageHeader to draw the header Graphics
+				if (imageHeader != null)
+				{
+					imageHeader.Dispose();
+				}
 				imageHeader = new Bitmap(ClientSize.Width - hOffsetScroll, ClientSize.Height);
 				Graphics headerGraphics = Graphics.FromImage(imageHeader);
 
@@ -599,6 +624,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 				DrawBorder(imageHeader);
 				DrawSelected(imageHeader);
 				g.DrawImage(imageHeader, hOffsetScroll, 0, imageHeader.Width, imageHeader.Height);
+				headerGraphics.Dispose();
 
 				bPaint = false;
 			}
