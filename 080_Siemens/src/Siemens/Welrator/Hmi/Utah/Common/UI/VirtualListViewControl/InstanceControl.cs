@@ -364,7 +364,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 
         /// <summary>
         /// The second argument goes to LVM_SETITEMCOUNT as lParam. 0 lets the list view reset its
-        /// scroll position. 8192 is passed when the caller does not want scrolling, and its meaning
+        /// scroll position. 2 (LVSICF_NOSCROLL) is passed when the caller does not want scrolling, and its meaning
         /// comes from the list view message.
         /// </summary>
         public void RefreshControl(bool bScroll)
@@ -372,7 +372,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
             if (bScroll)
                 ListControlView.SetItemCount(maxItems, 0);
             else
-                ListControlView.SetItemCount(maxItems, 8192);
+                ListControlView.SetItemCount(maxItems, 2);
         }
 
         public void SendTextBoxToBack()
@@ -486,11 +486,14 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 
         /// <summary>
         /// Adds 10 pixels of padding and rounds the result. A new Graphics is created on every call
-        /// and is not disposed.
+        /// and is disposed after measuring.
         /// </summary>
         int ColumnNameWidth(string strName)
         {
-            return (int)Math.Round(CreateGraphics().MeasureString(strName, Font).Width + 10);
+            using (System.Drawing.Graphics gm = CreateGraphics())
+            {
+                return (int)Math.Round(gm.MeasureString(strName, Font).Width + 10);
+            }
         }
 
         public int ItemNameWidth(System.Drawing.Graphics g, string strName)
@@ -597,21 +600,22 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
             // others.
             colorLineItem = (bSelected) ? System.Drawing.Color.White : System.Drawing.Color.LightGray;
             // line below
-            System.Drawing.Pen dash = new System.Drawing.Pen(new System.Drawing.SolidBrush(colorLineItem), (float)1);
+            System.Drawing.Pen dash = new System.Drawing.Pen(colorLineItem, (float)1);
             g.DrawLine(dash, 0, rowImage.Height - 1, rowImage.Width, rowImage.Height - 1);
             // lines to the right
             float posX = 0;
-            // The first line is drawn 2 pixels left of the text offset. Later lines go at the
-            // running sum of width minus 2 for each column, so they drift left by 2 pixels per
-            // column.
+            // The first line is drawn 2 pixels left of the text offset. Later lines go 2 pixels
+            // left of each column's right edge.
             float offsetPosX = (imageListControl == null) ? 0 : (float)(headerControl.OffsetIcons - 2);
             for (int i = 0; i < virtualListView.Columns.Count; i++)
             {
-                int width = virtualListView.Columns[i].Width - 2;
+                int width = virtualListView.Columns[i].Width;
                 g.DrawLine(dash, offsetPosX, 0, offsetPosX, rowImage.Height);
                 posX += width;
-                offsetPosX = posX;
+                offsetPosX = posX - 2;
             }
+            dash.Dispose();
+            g.Dispose();
         }
 
         int maxItemWidth;
@@ -646,6 +650,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
             // determine if listview has the focus
             bool hasListViewFocused = ( ContainsFocus ) ? true : false;
             // determine brush to draw text, when control has the focus
+            if (brushItem != null) brushItem.Dispose();
             brushItem = (bSecleted && hasListViewFocused) ? new System.Drawing.SolidBrush(backColorLV) : new System.Drawing.SolidBrush(System.Drawing.Color.Black);
             // if selected and has control focus, use selectedRowsColor, else changed backColorlv
             backColorItem = (bSecleted && hasListViewFocused) ? SelectedRowsColor : backColorItem;
@@ -665,7 +670,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
             }
             //	determine background color to draw with
             SetBackColorAndBrush(currentIndex, bSecleted);
-            g.FillRectangle(new System.Drawing.SolidBrush(backColorItem), 0, 0, rowImage.Width, rowImage.Height);
+            using (System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(backColorItem))
+            {
+                g.FillRectangle(backBrush, 0, 0, rowImage.Width, rowImage.Height);
+            }
             //	 draw the item	
             //	icon
             int subIndex = (hashIconTable.ContainsKey(currentIndex)) ? (int)hashIconTable[currentIndex] : -1;
@@ -746,7 +754,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
                 virtualListView.PosScrollH = -posX;
             }
 
-            // This Graphics and the bitmap are not disposed. Each paint allocates a new bitmap of
+            // This Graphics and the bitmap are disposed after the copy. Each paint allocates a new bitmap of
             // the full row size.
             System.Drawing.Graphics gr = System.Drawing.Graphics.FromHdcInternal(drawItemStruct.hDC);
             System.Drawing.Rectangle rc = drawItemStruct.rcItem.ToRectangle();
@@ -755,6 +763,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
             System.Drawing.Image rowImage = new System.Drawing.Bitmap(rc.Width, rc.Height);
             DrawItemInMemory(rowImage, drawItemStruct);
             gr.DrawImage(rowImage, rc);
+            rowImage.Dispose();
+            gr.Dispose();
         }
 
         /// <summary>
