@@ -155,8 +155,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox
         /// <param name="e">EventArgs Object's reference</param>
         protected override void OnSizeChanged(EventArgs e)
         {
-            // base.OnSizeChanged is not called, so SizeChanged subscribers of this control are not
-            // raised; only the inner layout is redone.
+            // base.OnSizeChanged raises SizeChanged for subscribers; then the inner layout is redone.
+            base.OnSizeChanged(e);
             AfterSizeChanged();
         }
 
@@ -188,11 +188,17 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox
 
         private void button_MouseUp(object sender, MouseEventArgs e)
         {
-            // passChar stays at its last value after the restore, so once a mask was lifted, a
-            // later release brings it back even if no press lifted it this time.
+            if (e.Button != MouseButtons.Left)
+            {
+                return;
+            }
+
+            // passChar is cleared after the restore, so a release only brings back a mask that
+            // the matching press lifted.
             if (!String.IsNullOrEmpty(textBox.Text) && passChar != '\0')
             {
                 textBox.PasswordChar = passChar;
+                passChar = '\0';
             }
 
             LoadCloseEyePicture();
@@ -236,7 +242,12 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.YCSBox
             Image image = Image.FromStream(myAssembly.GetManifestResourceStream("Startup.Common.UI.YCSBox." + name + ".png"));
             if (image != null)
             {
+                Image oldImage = button.BackgroundImage;
                 button.BackgroundImage = image;
+                if (oldImage != null)
+                {
+                    oldImage.Dispose();
+                }
             }
         }
 
