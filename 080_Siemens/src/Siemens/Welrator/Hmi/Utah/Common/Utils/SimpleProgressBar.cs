@@ -61,6 +61,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils
             HmiSimplifier Simplifier = new HmiSimplifier(context);
 
             this.Id = Id;
+            this.heading = heading;
             this.ownerWindow = ownerWindow;
             this.eventManager = Simplifier.Services.EventManager;
         }
@@ -103,7 +104,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils
         /// </summary>
         public void Show()
         {
-            Show("");
+            Show(this.heading);
         }
 
         /// <summary>
@@ -243,9 +244,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            // Dispose and the finalizer both end here, so a bar that was never closed still sends
-            // Finish. A bar already closed sends nothing more.
-            if (!closed)
+            // Dispose and the finalizer both end here; only Dispose sends Finish for a bar that was
+            // never closed. A bar already closed sends nothing more.
+            if (disposing && !closed)
                 Close();
         }
 
@@ -305,6 +306,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils
         /// last part info for updates from outside
         /// </summary>
         string lastPartInfo;
+
+        /// <summary>
+        /// heading given at construction
+        /// </summary>
+        private string heading;
 
         /// <summary>
         /// the window where the progressbar is opened to handle the ctrl breaks. 
