@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Utils
 		/// <summary>
 		/// Handling paste command.
 		/// </summary>
-		protected void DoCtxPaste()
+		protected virtual void DoCtxPaste()
 		{}
 		/// <summary>
 		/// Handling delete command.
