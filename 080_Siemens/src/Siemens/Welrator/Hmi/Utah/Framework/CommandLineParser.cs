@@ -192,7 +192,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                         continue;
                     }
 
-                    switch (strArg)
+                    switch (strArg.Split(':')[0])
 					{
 						case CmdRunTest:
 							RunTest			= true;
