@@ -210,9 +210,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                     bool bHandled = false;
                     EnsureResourceCreatorIsRunning(commandArgs);
                     // The transaction is opened before any target sees the command, so every
-                    // change a handler makes falls into one undo unit. A reentrant dispatch, such
-                    // as the Project.Stop dispatch below, finds it already open and creates no
-                    // second one.
+                    // change a handler makes falls into one undo unit. A reentrant dispatch
+                    // finds it already open and creates no second one.
                     StartTopLevelTransactionIfNecessary(sender, commandArgs);
 
                     #region Handle edit command-dispatch
@@ -371,6 +370,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                     // signal. It is turned into a Project.Stop command and the dispatch returns
                     // false. Any other out-of-memory exception is rethrown.
                     if (outofMem.Message == "STOP") {
+                        if (currentTopLevelTransaction != null) {
+                            currentTopLevelTransaction.Cancel();
+                            currentTopLevelTransaction = null;
+                        }
                         CommandArgs ca = new CommandArgs("Project.Stop", null);
                         DispatchCommand(this, ca);
                     } else {
