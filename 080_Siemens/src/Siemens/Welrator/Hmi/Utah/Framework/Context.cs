@@ -327,8 +327,12 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 						
                         try
 						{
-							ret = new ContextStorage(name, this);
-							this.contextLocalStorage.Add(name, ret);
+							ret = this.contextLocalStorage[name] as IContextStorage;
+							if (ret == null)
+							{
+								ret = new ContextStorage(name, this);
+								this.contextLocalStorage.Add(name, ret);
+							}
 						}
 						finally
 						{
