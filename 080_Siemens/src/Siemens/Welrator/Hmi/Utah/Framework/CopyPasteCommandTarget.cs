@@ -87,6 +87,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
 
         void ILoadable.Detach()
 		{
+			IEventManager eventManager = (null != this.context) ? this.context.GetService(typeof(IEventManager)) as IEventManager : null;
+			if(null != eventManager)
+			{
+				eventManager["CopyPaste.CopyingStarts"].Targets -= new CopyingStartsEventHandler(this.HandleCopyingStartsEvent);
+				eventManager["CopyPaste.CopyingEnds"].Targets -= new CopyingEndsEventHandler(this.HandleCopyingEndsEvent);
+				eventManager["CopyPaste.ObjectCopied"].Targets -= new AfterCopyingEventHandler(this.HandleObjectCopiedEvent);
+				eventManager["CopyPaste.ObjectRenamed"].Targets -= new AfterCopyingEventHandler(this.HandleObjectRenamedEvent);
+			}
 		}
 
 		#region IDragDrop implementation
@@ -377,10 +385,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
 				Cursor.Current = Cursors.WaitCursor;
 				try {
 					// copy selected objects to the clipboard
+					this.lastCopySucceeded = false;
 					this.DoEditCopy(sender, commandArgs);
 
 					// delete selected objects from their container
-					this.DoEditDelete(sender, commandArgs);
+					if(this.lastCopySucceeded)
+					{
+						this.DoEditDelete(sender, commandArgs);
+					}
 				}
 				finally
 				{
@@ -424,6 +436,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
 							if(hmiObjectSelected)
 							{
 								success = copier.CopyToClipboard(commandArgs.CommandID);
+								this.lastCopySucceeded = success;
 							}
 						}
 						catch(Exception exception)
@@ -1399,6 +1412,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
 		private IContext context;
 		private int errorCategory;
 		private IDictionary defaults;
+		private bool lastCopySucceeded;
 		/// <summary>
 		/// Both values are in DateTime ticks of 100 ns.
 		/// </summary>
