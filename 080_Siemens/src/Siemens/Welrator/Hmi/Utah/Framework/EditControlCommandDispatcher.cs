@@ -71,6 +71,19 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 					this.checkFocusControlTimer.Dispose();
 					this.checkFocusControlTimer = null;
 				}
+				UpdateUITrigger[] triggers = new UpdateUITrigger[this.hookedHandleTable.Count];
+				this.hookedHandleTable.Values.CopyTo(triggers, 0);
+				foreach (UpdateUITrigger trigger in triggers)
+				{
+					try
+					{
+						trigger.ReleaseHandle();
+					}
+					catch (Exception ex)
+					{
+						CheckRethrowGlobalExceptions(this, ex);
+					}
+				}
 				this.hookedHandleTable.Clear();
 			}
 		}
