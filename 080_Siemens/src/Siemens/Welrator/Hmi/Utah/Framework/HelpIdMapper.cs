@@ -67,6 +67,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     IVBStream.Commit(0);
                     // Cleared so finally does not commit #IVB a second time, since the variable is
                     // reused for #STRINGS below.
+                    Marshal.ReleaseComObject(IVBStream);
                     IVBStream = null;
 
                     // Check the failure files
@@ -111,6 +112,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                             // Read the URL string
                             buf = new byte[26];
                             StringBuilder strUrlBuilder = new StringBuilder(32);
+                            Decoder utf8Decoder = Encoding.UTF8.GetDecoder();
+                            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(26)];
                             // Only spaces and backslashes are rewritten. Example: "C:\Help
                             // Files\panel.chm" with stored name "a.htm" gives
                             // "mk:@MSITStore:C:/Help%20Files/panel.chm::a.htm".
@@ -132,11 +135,11 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                                 int iPosOfZero = Array.IndexOf<byte>(buf, 0, 0, pSizeOfRead.Value);
                                 if (-1 < iPosOfZero)
                                 {
-                                    strResult = strUrlBuilder.Append(Encoding.UTF8.GetString(buf, 0, iPosOfZero)).ToString();
+                                    strResult = strUrlBuilder.Append(chars, 0, utf8Decoder.GetChars(buf, 0, iPosOfZero, chars, 0, true)).ToString();
                                 }
                                 else
                                 {
-                                    strUrlBuilder.Append(Encoding.UTF8.GetString(buf, 0, pSizeOfRead.Value));
+                                    strUrlBuilder.Append(chars, 0, utf8Decoder.GetChars(buf, 0, pSizeOfRead.Value, chars, 0, false));
                                 }
                             }
                             while (string.IsNullOrEmpty(strResult));
@@ -162,12 +165,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 if (null != IVBStream)
                 {
                     IVBStream.Commit(0);
+                    Marshal.ReleaseComObject(IVBStream);
                     IVBStream = null;
                 }
                 // Close the storage
                 if (null != storage)
                 {
                     storage.Commit(0);
+                    Marshal.ReleaseComObject(storage);
                     storage = null;
                 }
             }
