@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                         if (url.Length > 0)
                         {
                             int startIndex = url.IndexOf("::");
-                            url = url.Substring(startIndex + 2);
+                            url = (startIndex > -1 ? url.Substring(startIndex + 2) : url).TrimStart('/');
                             if (url.Length > 0)
                             {
                                 DisplayTopic(url, helpFile);
