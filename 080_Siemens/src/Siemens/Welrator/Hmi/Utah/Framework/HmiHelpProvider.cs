@@ -548,6 +548,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
         public void Detach() {
             try {
                 SaveSettings();
+                if (bMessageFilterAdded) {
+                    MouseHook.MouseHookObject.Detach(new MouseNotifyEventHandler(Notify_MouseHook));
+                }
                 RemoveKeyFilter();
                 htObjectsSeen.Clear();
                 ttTips.Clear();
@@ -1386,8 +1389,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                         int offset = Convert.ToInt32(ssOffset, 16);
                         string xmlFile = Path.Combine(baseDir, ssName + ".xml");
                         if (File.Exists(xmlFile)) {
+                            XmlTextReader reader = null;
                             try {
-                                XmlTextReader reader = new XmlTextReader(xmlFile);
+                                reader = new XmlTextReader(xmlFile);
                                 reader.XmlResolver = null;
                                 string name = string.Empty;
                                 reader.Read();
@@ -1419,6 +1423,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
                                 ErrorService.AddMessageToLogFile(this, ex);
                                 LogHelpCall("Exception on reading file: " + xmlFile);
                                 LogHelpCall(ex.ToString());
+                            } finally {
+                                if (reader != null) {
+                                    reader.Close();
+                                }
                             }
                         }
                     }
@@ -1610,14 +1618,16 @@ namespace Siemens.Welrator.Hmi.Utah.Framework {
         private string FindSubsystem(int hID) {
             string subSys = "";
             IDictionaryEnumerator ide = slOffsets.GetEnumerator();
+            int bestKey = int.MinValue;
             ide.Reset();
             while (ide.MoveNext()) {
                 // The offsets are stored as hex strings, so the sorted list orders them by text
-                // and not by value. The loop visits every entry, and the last one whose value is
-                // strictly below hID decides the subsystem. An id equal to an offset does not
-                // match that offset.
+                // and not by value. The loop visits every entry, and the one with the largest
+                // value strictly below hID decides the subsystem. An id equal to an offset does
+                // not match that offset.
                 int key = Convert.ToInt32((string)ide.Key, 16);
-                if (hID > key) {
+                if (hID > key && key >= bestKey) {
+                    bestKey = key;
                     subSys = (string)ide.Value;
                 }
             }
