@@ -604,7 +604,7 @@ public class PropertyControl : IView, IServiceProvider, ICommandTarget, IFocusCo
           selectionHolder.SetSelection(currentObject, objectsCollection);
 
           // Attach input language changed event, if selected object has a ToolIdent (was an ObWFieldObject)
-          AttachInputLanguageChangedEvent(true);
+          if (bIsAttachedToEvents) AttachInputLanguageChangedEvent(true);
 
           // An unchanged selection only refreshes the existing sheet.
           if (selectionHolder.SelectionChanged) {
