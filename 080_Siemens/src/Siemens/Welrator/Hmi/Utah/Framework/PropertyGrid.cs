@@ -261,6 +261,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 					components.Dispose();
 				}
 			}
+			base.Dispose( disposing );
 		}
 
         #endregion
@@ -360,7 +361,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         #region IServiceProvider Members
 
         /// <summary>
-        /// Serves IUtahContext and the editor service itself. Other types are forwarded to the
+        /// Serves IUtahContext and the captured editor service. Other types are forwarded to the
         /// selected object.
         /// </summary>
         public object GetService(Type serviceType)
@@ -371,7 +372,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             }
             else if (serviceType == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService))
             {
-                return this;
+                return windowsFormsEditorService;
             }
             else
             {
@@ -467,9 +468,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             }
             set
             {
-                // The context is kept when the new value is null or is not an IHmiObject, so a
-                // later row may receive a stale context.
+                // The context is cleared first, so a value that is null or not an IHmiObject
+                // leaves no context for later rows.
                 selectedObject = value;
+                context = null;
                 if (selectedObject != null)
                 {
                     // we need this typeinfo
@@ -567,13 +569,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         #region ID/TEST Management
 
         /// <summary>
-        /// The base handlers are not called, so HandleCreated and HandleDestroyed are not raised to
+        /// The base handlers are called, so HandleCreated and HandleDestroyed are raised to
         /// subscribers.
         /// </summary>
         protected override void OnHandleDestroyed(EventArgs e)
 		{
 			ControlID.RemoveID (this.Handle);
 			ControlID.RemoveTestInfo (this.Handle);
+			base.OnHandleDestroyed(e);
 		}
 
 		/// <summary>
@@ -581,6 +584,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 		/// </summary>
 		protected override void OnHandleCreated(EventArgs e)
 		{
+			base.OnHandleCreated(e);
 			//Because the handle of this control is changed for every new selection to
 			//the control we need to reset the ID for every handle creation.
 			SetAutotestID ();
