@@ -175,6 +175,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         #region Dispose
         protected override void Dispose(bool bIsDisposing)
         {
+            if (bIsDisposing)
+            {
+                headlineFormat?.Dispose();
+            }
             base.Dispose(bIsDisposing);
         }
 
@@ -190,7 +194,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             // Falls back to a one-element array holding the single selected object, so that a
             // single selection is also written.
             object[] selectedObjects = null != uiTypeAdapter.SelectedObjects && 0 < ((object[])uiTypeAdapter.SelectedObjects).Length ? (object[])uiTypeAdapter.SelectedObjects : new object[] { uiTypeAdapter.SelectedObject };
-            if (e.Page is PropertyTabPage bindPage && selectedObjects != null && 0 < selectedObjects.Length)
+            if (!inRefreshContent && e.Page is PropertyTabPage bindPage && selectedObjects != null && 0 < selectedObjects.Length)
             {
                 foreach (var item in selectedObjects)
                 {
@@ -285,8 +289,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         }
 
         /// <summary>
-        /// Prevents re-entry: setting SelectedTabPage raises OnSelectedPageChanged, which writes
-        /// the value back and could trigger another refresh.
+        /// Set during a refresh: setting SelectedTabPage raises OnSelectedPageChanged, which then
+        /// writes no value back and triggers no further refresh.
         /// </summary>
         private bool inRefreshContent = false;
 
@@ -307,8 +311,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                             {
                                 // The first page whose BindPropertyValue equals the current
                                 // property value is selected. A page whose BindPropertyValue is
-                                // null throws here; the exception is caught and logged.
-                                if (item is PropertyTabPage && ((PropertyTabPage)item).BindPropertyValue.Equals(tmpOrgValue))
+                                // null matches only a null property value.
+                                if (item is PropertyTabPage && object.Equals(((PropertyTabPage)item).BindPropertyValue, tmpOrgValue))
                                 {
                                     SelectedTabPage = (PropertyTabPage)item;
                                     break;
