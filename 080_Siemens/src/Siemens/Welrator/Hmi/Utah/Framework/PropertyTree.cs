@@ -1244,7 +1244,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			//Required image-list initializations
 			try
 			{
-				var myImageList = new ImageList();
+				var myImageList = new ImageList(components);
 				if (null != myImageList)
 				{
 					myImageList.ColorDepth = ColorDepth.Depth8Bit;
