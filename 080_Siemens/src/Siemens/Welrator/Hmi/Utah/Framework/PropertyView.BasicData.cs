@@ -481,6 +481,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
     {
       if (disposing)
       {
+        ConnectOrDisconnectObjectEvents(false);
         // The sheet and tree are removed from Controls before they are disposed, and their fields
         // are set to null, so later calls that check for null skip them.
         if (this.propertySheet != null)
@@ -690,7 +691,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
           // is drawn at (302, 210).
           int height = (int)Math.Round(szMessage.Height);
           int width = (int)Math.Round(szMessage.Width);
-          pe.Graphics.DrawString(strMessage, this.Font, new SolidBrush(Color.FromArgb(0, 0, 0)), (this.ClientRectangle.Width - width) / 2, (this.ClientRectangle.Height - height) / 2);
+          pe.Graphics.DrawString(strMessage, this.Font, Brushes.Black, (this.ClientRectangle.Width - width) / 2, (this.ClientRectangle.Height - height) / 2);
         }
       } // user message
       base.OnPaint(pe);
@@ -917,8 +918,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         lock (this)
         {
           // The pending flag collapses several requests that arrive before the queued call runs
-          // into one call. It is cleared only inside
-          // ActivateCategoryAfterActiveCategoryChangedEvent.
+          // into one call. It is cleared inside
+          // ActivateCategoryAfterActiveCategoryChangedEvent, or below when no window handle exists.
           if (this.bActiveCategoryChangePending == false)
           {
             this.bActiveCategoryChangePending = true;
@@ -927,8 +928,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
         }
         if (bProcessIt)
         {
-          // BeginInvoke needs a window handle. Without one the request is dropped, and the pending
-          // flag stays set until a later queued call clears it.
+          // BeginInvoke needs a window handle. Without one the call is not queued, and the pending
+          // flag is cleared so a later request can be processed.
           if (this.IsHandleCreated)
           {
             // Wait after setSelection is ready
@@ -936,6 +937,13 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             // Queued rather than called directly, so the category is activated after the current
             // SetSelection run has finished building the tree.
             this.BeginInvoke((Delegate)miCall);
+          }
+          else
+          {
+            lock (this)
+            {
+              this.bActiveCategoryChangePending = false;
+            }
           }
         }
       }
