@@ -359,7 +359,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 			// Every BeginUpdate here must be balanced by the EndUpdate in StopManagerUpdates.
 			barManager?.BeginUpdate();
 			documentManager?.BeginUpdate();
-			foreach (BarDockControlX dockControl in barManager?.DockControls)
+			if (barManager != null)
+			foreach (BarDockControlX dockControl in barManager.DockControls)
 			{
 				dockControl.BeginUpdate();
 			}
@@ -372,7 +373,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		{
 			barManager?.EndUpdate();
 			documentManager?.EndUpdate();
-			foreach (BarDockControlX dockControl in barManager?.DockControls)
+			if (barManager != null)
+			foreach (BarDockControlX dockControl in barManager.DockControls)
 			{
 				dockControl.EndUpdate();
 				// Forces an immediate repaint once the batch update of each dock control has
