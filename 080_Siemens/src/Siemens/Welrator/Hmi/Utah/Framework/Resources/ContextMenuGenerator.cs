@@ -280,7 +280,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             filePath = resourceManager.BaseName.Split('.');
          }
          
-         if (filePath.Length > 0)
+         if (filePath != null && filePath.Length > 0)
          {
             fileName = filePath[filePath.Length-1] + ".xml";
          }
@@ -477,6 +477,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             string internalName = InternalNameOfItem(item);
             
             MenuItemExists(internalName, exists);
+            exists = menuItemFound;
             if (!exists && internalName != string.Empty)
             {
                barManager.Items.Add(item as BarItem);
@@ -487,8 +488,11 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
          }
       }
 
+      private bool menuItemFound = false;
+
       void MenuItemExists(string intName, bool exists)
       {
+         menuItemFound = false;
          if (barManager == null || barManager.Items == null)
          {
             return;
@@ -507,6 +511,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                   if (subItem.Name.ToLower(XmlDataSupplier.InvariantCultureInfo) == intName.ToLower(XmlDataSupplier.InvariantCultureInfo))
                   {
                      exists = true;
+                     menuItemFound = true;
                   }
                }
                else
@@ -516,6 +521,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                   if (menuItem != null && menuItem.Name.ToLower(XmlDataSupplier.InvariantCultureInfo) == intName.ToLower(XmlDataSupplier.InvariantCultureInfo))
                   {
                      exists = true;
+                     menuItemFound = true;
                   }
                }
             }
