@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         /// </summary>
         public void RefreshTabImage()
         {
-            if (folderFrame != null)
+            if (folderFrame != null && document != null)
             {
                 var image = editManager.GetImageFormSnapIn(folderFrame);
                 document.Image = image;
