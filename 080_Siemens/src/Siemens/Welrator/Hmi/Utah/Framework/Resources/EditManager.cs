@@ -219,12 +219,14 @@ public class EditManager : IDisposable
 			}
 			if (resizedIcon != null)
 			{
-				image = new Bitmap(resizedIcon.ToBitmap(), Metrics.CommonImageSize);
+				using Bitmap iconBitmap = resizedIcon.ToBitmap();
+				image = new Bitmap(iconBitmap, Metrics.CommonImageSize);
 				resizedIcon.Dispose();
 			}
 			else
 			{
-				image = new Bitmap(icon.ToBitmap(), Metrics.CommonImageSize);
+				using Bitmap iconBitmap = icon.ToBitmap();
+				image = new Bitmap(iconBitmap, Metrics.CommonImageSize);
 			}
 		}
 		return image;
@@ -318,7 +320,7 @@ public class EditManager : IDisposable
 
 	private void ChangeToSelectView(EditFrame selectedPage)
 	{
-		if (frameManager.ProjectClosedFlag || !(selectedPage is IView selectedView))
+		if (FrameManager.ProjectClosedFlag || !(selectedPage is IView selectedView))
 		{
 			return;
 		}
