@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Resources;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
@@ -591,7 +592,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 					}
 
 					// hide slide
-					(this as IDockableFrame).ShowSlide(false);
+					if (value == false)
+						(this as IDockableFrame).ShowSlide(false);
 					return;
 				}
 				else
@@ -650,7 +652,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				inDock = value;
 				// Maps the Dock property of the control; DockStyle.None leaves the previous
 				// docking style unchanged.
-				switch (this.Dock)
+				switch (value)
 				{
 					case DockStyle.Left:
 						dockingStyle = DockingStyle.Left;
@@ -684,9 +686,16 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				IntPtr iconHandle = icon.GetHicon();
 
 				// setup icon property
-				iconFrame = System.Drawing.Icon.FromHandle(iconHandle);
+				using (Icon tempIcon = System.Drawing.Icon.FromHandle(iconHandle))
+				{
+					iconFrame = (Icon)tempIcon.Clone();
+				}
+				DestroyIcon(iconHandle);
 			}
 		}
+
+		[DllImport("user32.dll", SetLastError = true)]
+		private static extern bool DestroyIcon(IntPtr hIcon);
 
 		/// <summary>
 		/// With this property the icon can be set explicit
