@@ -62,9 +62,9 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             frameManager = fManager;
             this.Name = fControl.Name + "Form";
             this.Text = fControl.Name;
-            // Location is taken from the pane's position mapped through this form, so the floating
-            // window opens over the area the pane occupied.
-            Location = PointToScreen(fControl.Location);
+            // Location is taken from the pane's own origin mapped to screen coordinates, so the
+            // floating window opens over the area the pane occupied.
+            Location = fControl.PointToScreen(Point.Empty);
             // VisibleSize rather than Size is used, so the window matches what was actually shown
             // of the pane.
             Size = fControl.VisibleSize;
