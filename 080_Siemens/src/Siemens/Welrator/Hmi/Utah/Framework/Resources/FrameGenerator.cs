@@ -52,8 +52,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             }
             else
             {
-                // we must generate this as Form not as ErrorOutputView which is only a Controls without any buttons
-                Form errorOutputView = (Form)((IResourceGenerator)this).Generate(resourceName + "1", descriptionFile);
+                // the existing frame is reused as Form not as ErrorOutputView which is only a Controls without any buttons
+                Form errorOutputView = frame as Form;
             }
 			return frame;
 		}
