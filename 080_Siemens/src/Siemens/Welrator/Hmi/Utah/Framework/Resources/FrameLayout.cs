@@ -166,6 +166,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
         public void OnOptionsCancel()
         {
+            clicked = false;
         }
 
         #endregion
