@@ -35,19 +35,19 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 		{
 			get 
 			{
-			    return resetLayout;
+			    return toolsOptionsActive ? latestResetValue : resetLayout;
 			}
 			set 
 			{
-				// While the dialog is open the shared flag is written directly. Otherwise the
-				// value is only kept in this instance.
+				// While the dialog is open the value is only kept in this instance. Otherwise the
+				// shared flag is written directly.
 				if (toolsOptionsActive)
 				{
-                    resetLayout = value;
+                    latestResetValue = value;
 				}
 				else
 				{
-					latestResetValue = value;
+					resetLayout = value;
 				}
 			}
 		}
@@ -66,7 +66,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
 		public void OnOptionsBegin()
 		{
-			// Routes ResetLayout writes to the shared flag until OK or Cancel.
+			// Keeps ResetLayout writes in this instance until OK or Cancel.
+			latestResetValue = resetLayout;
 			toolsOptionsActive = true;
 		}
 
