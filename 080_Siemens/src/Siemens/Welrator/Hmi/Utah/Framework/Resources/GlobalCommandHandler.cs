@@ -261,15 +261,16 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
         /// <summary>
         /// Needs Attach to have run first, since context is dereferenced without a null check. This
-        /// reads the setting as an ArrayList, while SaveNodeInCustomizationService reads it back as
-        /// a List&lt;string&gt;.
+        /// reads the setting where SaveNodeInCustomizationService stores it, as an ArrayList or as
+        /// the List&lt;string&gt; stored there.
         /// </summary>
         public void RestoreCommands()
         {
             ICustomizationService cs = context.GetService(typeof(ICustomizationService)) as ICustomizationService;
             if (cs != null)
             {
-                ArrayList cachedCommandsList = CachedSettingsHelper.GetSetting(globalCommandsStored, context) as ArrayList;
+                object cachedSetting = CachedSettingsHelper.GetSetting(CustomizationTypes.UserIndependentSetting, globalCommandsStored, context);
+                ArrayList cachedCommandsList = cachedSetting as ArrayList ?? (cachedSetting is List<string> cachedStringList ? new ArrayList(cachedStringList) : null);
                 if (cachedCommandsList != null)
                 {
                     RestoreCommands(cachedCommandsList);
@@ -279,8 +280,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
         /// <summary>
         /// Replays stored records through the same owner and non-owner branches as Add. The owner
-        /// here is taken from the CallerType field of each record, not the Owner field, so any
-        /// record saved with a non-empty CallerType is treated as owned by that type.
+        /// here is taken from the Owner field of each record, as Add takes it from OWNER.
         /// </summary>
         public void RestoreCommands(ArrayList cachedCommandsList)
         {
@@ -305,10 +305,10 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
                     string[] allDetails = cachedCommandDetails.Split(new char[] { ';' });
 
-                    // "CallerType:" followed by nothing gives ["CallerType", ""]. That counts as a
+                    // "Owner:" followed by nothing gives ["Owner", ""]. That counts as a
                     // match and yields an empty owner, which routes the record to the non-owner
                     // tables.
-                    owner = ExtractFromSeparatedDetails(allDetails, "CallerType");
+                    owner = ExtractFromSeparatedDetails(allDetails, "Owner");
                     commandID = ExtractFromSeparatedDetails(allDetails, "CommandID");
                     position = ExtractFromSeparatedDetails(allDetails, "Position");
                     category = ExtractFromSeparatedDetails(allDetails, "Category");
@@ -763,9 +763,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
                 AddToList(nonValidOnType, nonValidResultList, typeString);
 
-                // Exclusion keys are taken from the instance exclusion table here, not from the
-                // type exclusion table.
-                partialResultList = GetResultList(validResultList, validOnType, nonValidResultList, nonValidOnInstance);
+                // Exclusion keys are taken from the type exclusion table here.
+                partialResultList = GetResultList(validResultList, validOnType, nonValidResultList, nonValidOnType);
 
                 validOnTypeNonOwner.TryGetValue(type.Name, out List<string> validResult);
 
