@@ -397,7 +397,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 				this.buttonActivate.Enabled = true;
 				this.buttonCloseWindows.Enabled = true;
 				// The text of the single selected row is passed on as autotest info for the list.
-				this.listViewWindows.SetAutotestInfo(this.listViewWindows.SelectedItems[0].ToString());
+				this.listViewWindows.SetAutotestInfo(this.listViewWindows.SelectedItems[0].Text);
 			}
 			else
 			{
