@@ -180,7 +180,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
             string x = string.Empty;
             string y = string.Empty;
             // The text is read as "<label>=<x>,<label>=<y>" (for example "{X=10,Y=20}"), or with
-            // '@' instead of ',' as the separator. The second value runs to the end of the string.
+            // '@' instead of ',' as the separator. The second value runs to the end of the string,
+            // less any closing brace.
             int startIndex = descr.IndexOf('=');
             // If there is no '=', startIndex is -1 and IndexOf throws ArgumentOutOfRangeException,
             // which the caller's catch handles.
@@ -195,7 +196,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                 // the whole string and the conversion fails.
                 startIndex = descr.IndexOf('=', startIndex);
                 startIndex += 1;
-                y = descr.Substring(startIndex, descr.Length - startIndex);
+                y = descr.Substring(startIndex, descr.Length - startIndex).TrimEnd('}');
                 if (!string.Empty.Equals(y) && !string.Empty.Equals(x))
                 {
                     try
@@ -204,7 +205,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                         int numX = Convert.ToInt32(x);
                         // Negative coordinates are rejected and give null.
                         if (numY > -1 && numX > -1)
-                            result = new Point(numY, numX);
+                            result = new Point(numX, numY);
                     }
                     catch (Exception e)
                     {
@@ -241,7 +242,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                         int numH = Convert.ToInt32(h);
                         int numW = Convert.ToInt32(w);
                         if (numH > -1 && numW > -1)
-                            result = new Size(numH, numW);
+                            result = new Size(numW, numH);
                     }
                     catch (Exception e)
                     {
