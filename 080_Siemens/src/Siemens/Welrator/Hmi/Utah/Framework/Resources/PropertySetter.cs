@@ -231,6 +231,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
         private void AssignIconAndSetIndex(object propValue, PropertyDescriptorCollection props,
                                            object o, BarManager barManager)
         {
+            if (barManager == null)
+                return;
             if (barManager.Images == null)
                 barManager.Images = new ImageList();
             ImageList imageList = barManager.Images as ImageList;
