@@ -550,18 +550,28 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 
 		/// <summary>
 		/// Loads the default layout for the current state: the before-open layout when no project
-		/// is open, otherwise the after-open layout. The active table is then reapplied to it.
+		/// is open, otherwise the after-open layout. The active table, if one was assigned, is then
+		/// reapplied to it.
 		/// </summary>
 		void IActiveResources.ResetDefaultLayout()
 		{
 			using (UtahWaitCursorHolder cursor = new UtahWaitCursorHolder())
 			{
 				LockMainFrame(true);
-				string layout = Path.Combine(ConfigService?.GetSubdirectory("ManagerSettingsPath"),
-					(UtahApplication.MainProjectContext==null)?"DefaultLayoutBeforeOpenProject.xml":"DefaultLayoutAfterOpenProject.xml");
-				LoadLayout(layout);
-				ReActiveResources();
-				LockMainFrame(false);		
+				try
+				{
+					string layout = Path.Combine(ConfigService?.GetSubdirectory("ManagerSettingsPath"),
+						(UtahApplication.MainProjectContext==null)?"DefaultLayoutBeforeOpenProject.xml":"DefaultLayoutAfterOpenProject.xml");
+					LoadLayout(layout);
+					if (activeResources != null)
+					{
+						ReActiveResources();
+					}
+				}
+				finally
+				{
+					LockMainFrame(false);
+				}
 			}
 		}
 
