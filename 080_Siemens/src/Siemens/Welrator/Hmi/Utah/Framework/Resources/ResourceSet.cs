@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                 PropertySetter myProperty = new PropertySetter();
                 // Only menu and toolbar texts are refreshed from the resource manager; any failure
                 // is swallowed and leaves the rest unchanged.
-                foreach(IResource res in resources)
+                foreach(IResource res in resourcesCopy)
                 {
                     if (res is IMenuItemResource || res is IToolBarResource)
                     {
