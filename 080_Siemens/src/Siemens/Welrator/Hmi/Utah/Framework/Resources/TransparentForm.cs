@@ -69,6 +69,11 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                     ((Bitmap)bitmapBorder).Dispose();
                     bitmapBorder = null;
                 }
+                if (brushBorder != null)
+                {
+                    brushBorder.Dispose();
+                    brushBorder = null;
+                }
                 if (penBorder != null)
                 {
                     ((Pen)penBorder).Dispose();
