@@ -156,6 +156,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			XmlTextReader reader = new XmlTextReader( restrictionfilename );
 			// With no resolver, external DTDs and entities are not fetched while the file is read.
 			reader.XmlResolver = null;
+			try
+			{
 			while( reader.Read() )
 			{
 				if( reader.NodeType == XmlNodeType.Element )
@@ -184,16 +186,19 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 								restrictions = new Hashtable();
 							}
 
-							// Hashtable.Add throws on a duplicate key, so a service listed twice
-							// makes Get return null.
-							restrictions.Add( createFullTypeName, createFullTypeName );
+							// The indexer overwrites a duplicate key, so a service listed twice
+							// is restricted once.
+							restrictions[ createFullTypeName ] = createFullTypeName;
 						}
 					}
 				}
 			}
-			// Close runs only when Read finishes without throwing; on a parse error the reader is
-			// left open.
-			reader.Close();
+			}
+			finally
+			{
+				// Close runs whether or not reading throws.
+				reader.Close();
+			}
 		}
 
 		#endregion // Private Methods
