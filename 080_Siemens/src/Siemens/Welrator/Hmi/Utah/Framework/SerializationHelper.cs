@@ -203,9 +203,8 @@ internal class SerializationHelper : ISerializationHelper
         {
             var thresholdDatetime = DateTime.Now;
 
-            // The age check uses the default temp file name rather than this.file. For a helper
-            // built with an explicit path, existence and age are taken from different files.
-            var file = this.GetFileName();
+            // The age check uses this.file, so existence and age are taken from the same file.
+            var file = this.file;
             var lastWriteTime = File.GetLastWriteTime(file);
 
             var ts = new TimeSpan(3, 0, 0); // 3 hours timeout
