@@ -852,8 +852,15 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                         if ((startupEntry != null) && !ServiceCreator.AllowStartup(startupEntry, this.TheContext))
                         {
                             ILoadable serviceLoadable = entry.Service as ILoadable;
-                            serviceLoadable.PreDetach(false);
-                            serviceLoadable.Detach();
+                            if (serviceLoadable != null)
+                            {
+                                serviceLoadable.PreDetach(false);
+                                serviceLoadable.Detach();
+                            }
+                            lock (this.attachedServices.SyncRoot)
+                            {
+                                this.attachedServices.Remove(serviceTypeName);
+                            }
                             // The key stays in services, so a later GetService could construct the
                             // service again if the startup rule then allows it.
                             entry.Service = startupEntry.GetServiceCreatorCallback(this.TheContext);
@@ -2255,6 +2262,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     // We are a low level container, hence do not EVER throw any exceptions
                     //
                     ErrorService.AddMessageToLogFile(this, e);
+                    isStartupOk = false;
                 }
                 finally
                 {
