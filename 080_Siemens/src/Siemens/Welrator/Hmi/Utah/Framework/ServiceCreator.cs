@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 			excludedArgument = excludedArgument.Replace(";", "|");
                 			excludedArgument = excludedArgument.Replace(".", "\\.");
                 			excludedArgument = excludedArgument.Replace("*", ".*");
-                			excludedServices = new Regex(excludedArgument, RegexOptions.Compiled);
+                			excludedServices = new Regex("^(?:" + excludedArgument + ")$", RegexOptions.Compiled);
                 		}
                 	}
                 	excludedServicesChecked = true;
