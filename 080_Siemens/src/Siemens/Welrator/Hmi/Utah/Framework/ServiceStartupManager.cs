@@ -151,6 +151,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 
 
 				// zuerst initiale services aus den plugins sammeln
+				serviceStartupEntries = new ArrayList();
 				for ( int i = 0; i < directories.Length; ++i )
 				{
 					serviceStartupEntries = ScanDirectory(directories[i], selector, serviceStartupEntries);
@@ -180,7 +181,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 			foreach ( ServiceStartupEntry startupEntry in serviceStartupEntries )
 			{
 				string serviceTypeName = startupEntry.ServiceTypeName;
-				if ( null != serviceTypeName && serviceTypeName != string.Empty )
+				if ( null != serviceTypeName && serviceTypeName != string.Empty &&
+					!startupEntries.Contains(serviceTypeName) )
 				{
 					startupEntries.Add(serviceTypeName, startupEntry);
 				}
