@@ -147,7 +147,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     // The root element must be at depth 0. Its name is lower-cased before
                     // comparing, so any casing of "Utah.ServiceStartup.Information" is accepted.
                     // The writer emits it in mixed case.
-                    if ( ( XmlNodeType.Element == this.reader.NodeType ) && ( 0 == this.reader.Depth ) && ( "utah.servicestartup.information" == this.reader.Name.ToLower( ) ) )
+                    if ( ( XmlNodeType.Element == this.reader.NodeType ) && ( 0 == this.reader.Depth ) && ( "utah.servicestartup.information" == this.reader.Name.ToLower( System.Globalization.CultureInfo.InvariantCulture ) ) )
                     {
                         return true;
                     }
@@ -427,11 +427,21 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
             {
                 // Closes the root element opened in Create. WriteEndDocument then closes any
                 // elements still left open.
-                this.writer.WriteEndElement( );
+                try
+                {
+                    this.writer.WriteEndElement( );
 
-                this.writer.WriteEndDocument( );
-                this.writer.Close( );
-                this.writer = null;
+                    this.writer.WriteEndDocument( );
+                }
+                catch ( Exception e )
+                {
+                    SystemDiagnosis.ErrorService.AddMessageToLogFile( this , e );
+                }
+                finally
+                {
+                    this.writer.Close( );
+                    this.writer = null;
+                }
             }
         }
 
