@@ -300,6 +300,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 							// The string contains left the '.', so we have to remove this part before
 							// we use it in the conversion into a numeric value followed by GetProcessById
 							// or else the call will fail with a generic exception.
+							Process anotherProcess = null;
 							try
 							{
 								if(processIdStr.StartsWith(".", StringComparison.InvariantCulture))
@@ -312,7 +313,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 								
 								// GetProcessById throws for a PID that is not running, so a stale
 								// file ends up in the catch block and is only logged.
-								Process anotherProcess = Process.GetProcessById( System.Convert.ToInt32(processIdStr) );
+								anotherProcess = Process.GetProcessById( System.Convert.ToInt32(processIdStr) );
 								if( anotherProcess != null )
 								{
 									// HmiES is also used by NortaVel (C) and NortaVel Professional (P), so we have to check that 
@@ -325,6 +326,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 									}
 									else
 									{
+										anotherProcess.Dispose();
 										anotherProcess = null;
 									}
 								}
@@ -333,6 +335,13 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
 							{
 								SmartStartErrorHelper.CheckRethrowGlobalExceptions( e );
 								ErrorService.AddMessageToLogFile(this, e);
+							}
+							finally
+							{
+								if( anotherProcess != null )
+								{
+									anotherProcess.Dispose();
+								}
 							}
 						}
 					}
