@@ -12,8 +12,8 @@ namespace Siemens.Welrator.Hmi.Utah.Framework;
 public class SnapInContext : Context
 {
     /// <summary>
-    /// May be null; every use of it either checks for null first or goes through ManagerContext,
-    /// which PostAttach, PreDetach and Detach dereference without a check.
+    /// May be null; every use of it checks for null first, either directly or through
+    /// ManagerContext.
     /// </summary>
     private readonly Context managerContext;
 
@@ -175,7 +175,7 @@ public class SnapInContext : Context
     /// <returns>The full (non-delta) service type name for the specified service provider name.</returns>
     public override string GetServiceTypeName(string providerTypeName)
     {
-        var serviceTypeName = string.Empty;
+        string serviceTypeName = null;
 
         if (managerContext != null)
         {
@@ -183,7 +183,7 @@ public class SnapInContext : Context
         }
 
         // A manager answer of string.Empty counts as found and is returned; only null falls back
-        // to the base lookup. With no manager context the result stays string.Empty.
+        // to the base lookup. With no manager context the base lookup is used.
         if (serviceTypeName == null)
         {
             serviceTypeName = base.GetServiceTypeName(providerTypeName);
@@ -199,7 +199,7 @@ public class SnapInContext : Context
     {
         // The manager context is attached before this context, and Detach below releases them in
         // the opposite order.
-        ManagerContext.PostAttach();
+        ManagerContext?.PostAttach();
         base.PostAttach();
     }
 
@@ -216,7 +216,7 @@ public class SnapInContext : Context
             return result;
         }
 
-        return ManagerContext.PreDetach(canCloseQuery);
+        return ManagerContext?.PreDetach(canCloseQuery) ?? result;
     }
 
     /// <summary>
@@ -225,7 +225,7 @@ public class SnapInContext : Context
     public override void Detach()
     {
         base.Detach();
-        ManagerContext.Detach();
+        ManagerContext?.Detach();
     }
 
     /// <summary>
