@@ -215,11 +215,11 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                     break;
 
                 case WindowsMessages.WM_SYSCOMMAND:
-                    // Only SC_CLOSE is taken over; the low four bits of wParam are not masked, so
-                    // a close command carrying extra bits falls through to the base handler.
+                    // Only SC_CLOSE is taken over; the low four bits of wParam are used by the
+                    // system and are masked off before the comparison.
                     // Returning skips the base close so the frame can go into listening mode
                     // instead of being destroyed.
-                    if (message.WParam.ToInt64() == 0xF060 /*SC_CLOSE*/ )
+                    if ((message.WParam.ToInt64() & 0xFFF0) == 0xF060 /*SC_CLOSE*/ )
                     {
 
                         ExitApplication(true);
@@ -1564,7 +1564,11 @@ namespace Siemens.Welrator.Hmi.Utah.Framework
                 }
                 Font font = staticItem.ItemAppearance.Normal.GetFont();
 
-                SizeF bounds = this.CreateGraphics().MeasureString(filePath, font);
+                SizeF bounds;
+                using (Graphics measureGraphics = this.CreateGraphics())
+                {
+                    bounds = measureGraphics.MeasureString(filePath, font);
+                }
                 // The width is the measured text plus the left indent plus 20 pixels, up to
                 // MaxWidth; for example a 900 pixel path with indent 20 gives 940.
                 int fullWidth = ((int)Math.Ceiling(bounds.Width)) + staticItem.LeftIndent + 20;
