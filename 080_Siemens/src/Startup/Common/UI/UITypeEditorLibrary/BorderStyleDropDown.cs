@@ -213,10 +213,10 @@ namespace Startup.Common.UI.UITypeEditorLibrary
                         listView.Items[selectedItem].EnsureVisible();
                         listView.Items[selectedItem].Selected = true;
                         listView.Items[selectedItem].Focused = true;
-                        // Records the last listed value, not the selected one; UpdateTestInfo
-                        // replaces it on the next selection change.
-                        listView.SetAutotestInfo(lastValue);
-                        lastTestInfo = lastValue;
+                        // Records the preselected value; UpdateTestInfo replaces it on the next
+                        // selection change.
+                        listView.SetAutotestInfo(listView.Items[selectedItem].Tag.ToString());
+                        lastTestInfo = listView.Items[selectedItem].Tag.ToString();
                     }
 
                     var width = 50;
@@ -292,9 +292,8 @@ namespace Startup.Common.UI.UITypeEditorLibrary
         }
 
         /// <summary>
-        /// Returns the checked int when it is in the device range, the value unchanged when it is
-        /// not numeric, and null when the property is missing, the value is null or the number is
-        /// out of range.
+        /// Returns the checked int when it is in the device range, and null when the property is
+        /// missing, the value is null, the value is not numeric or the number is out of range.
         /// </summary>
         private object GetValue(IComponent c, string property, string attributeName, object currentValue)
         {
@@ -358,7 +357,7 @@ namespace Startup.Common.UI.UITypeEditorLibrary
                     }
                     else
                     {
-                        return val;
+                        return null;
                     }
                 }
             }
