@@ -307,10 +307,10 @@ namespace Startup.Common.UI.UITypeEditorLibrary
 
         private void ApplyFilter(string filterText)
         {
-            // With no items the list is left unchanged, including any entries from an earlier
-            // filter.
+            // With no items the list is emptied, dropping any entries from an earlier filter.
             if (this.SearchableListItems == null || this.SearchableListItems.Count == 0)
             {
+                this.listBox.Items.Clear();
                 return;
             }
 
