@@ -81,10 +81,13 @@ namespace Syncfusion.Windows.Forms.Tools
             {
                 string strFont = this.Items[e.Index].ToString();
                 Graphics g = this.CreateGraphics();
+                Font measureFont = FontUtil.CreateFont(strFont, 10);
                 // Each row is measured in its own typeface at size 10 and capped at 20 pixels
                 // high; the width feeds maxItemWidth for the drop-down.
-                e.ItemHeight = (int)g.MeasureString(strFont, FontUtil.CreateFont(strFont, 10)).Height;
-                int width = (int)g.MeasureString(strFont, FontUtil.CreateFont(strFont, 10)).Width;
+                e.ItemHeight = (int)g.MeasureString(strFont, measureFont).Height;
+                int width = (int)g.MeasureString(strFont, measureFont).Width;
+                measureFont.Dispose();
+                g.Dispose();
                 if (width > maxItemWidth)
                 {
                     maxItemWidth = width;
@@ -120,10 +123,16 @@ namespace Syncfusion.Windows.Forms.Tools
                     fcolor = SystemColors.HighlightText;
                 }
 
-                e.Graphics.FillRectangle(new SolidBrush(bcolor), e.Bounds.X,
-                    e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                e.Graphics.DrawString(strFont, font, new SolidBrush(fcolor),
-                                      e.Bounds.X, e.Bounds.Y);
+                using (SolidBrush backBrush = new SolidBrush(bcolor))
+                using (SolidBrush foreBrush = new SolidBrush(fcolor))
+                {
+                    e.Graphics.FillRectangle(backBrush, e.Bounds.X,
+                        e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
+                    e.Graphics.DrawString(strFont, font, foreBrush,
+                                          e.Bounds.X, e.Bounds.Y);
+                }
+                font.Dispose();
+                defFont.Dispose();
             }
 
             base.OnDrawItem(e);
