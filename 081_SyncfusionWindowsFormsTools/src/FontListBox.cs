@@ -75,11 +75,13 @@ namespace Syncfusion.Windows.Forms.Tools
             {
                 string strItem = Items[e.Index].ToString();
 
-                Graphics g = this.CreateGraphics();
-                Font font = FontUtil.CreateFont(strItem, 10);
+                using (Graphics g = this.CreateGraphics())
+                using (Font font = FontUtil.CreateFont(strItem, 10))
+                {
                 // Height comes from the name measured in its own font at size 10, capped at 20
                 // pixels, e.g. 27 becomes 20.
                 e.ItemHeight = (int)g.MeasureString(strItem, font).Height;
+                }
                 if (e.ItemHeight > 20)
                 {
                     e.ItemHeight = 20;
@@ -99,9 +101,9 @@ namespace Syncfusion.Windows.Forms.Tools
             {
                 string strItem = Items[e.Index].ToString();
 
-                Font font = FontUtil.CreateFont(strItem, 10);
-
-                Font defFont = FontUtil.CreateFont("Arial", 10);
+                using (Font font = FontUtil.CreateFont(strItem, 10))
+                using (Font defFont = FontUtil.CreateFont("Arial", 10))
+                {
 
                 Color bcolor = this.BackColor;
                 Color fcolor = this.ForeColor;
@@ -112,10 +114,15 @@ namespace Syncfusion.Windows.Forms.Tools
                     fcolor = SystemColors.HighlightText;
                 }
 
-                e.Graphics.FillRectangle(new SolidBrush(bcolor), e.Bounds.X,
-                    e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
-                e.Graphics.DrawString(strItem, font, new SolidBrush(fcolor),
-                                      e.Bounds.X, e.Bounds.Y);
+                using (SolidBrush bbrush = new SolidBrush(bcolor))
+                using (SolidBrush fbrush = new SolidBrush(fcolor))
+                {
+                    e.Graphics.FillRectangle(bbrush, e.Bounds.X,
+                        e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
+                    e.Graphics.DrawString(strItem, font, fbrush,
+                                          e.Bounds.X, e.Bounds.Y);
+                }
+                }
             }
 
             base.OnDrawItem(e);
