@@ -1481,7 +1481,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			this.SetNeedLayout(true);
 			if(this.IsHandleCreated)
 			{
-				this.Layout(this.CreateGraphics(), false);
+				using(Graphics g = this.CreateGraphics())
+				{
+					this.Layout(g, false);
+				}
 			}
 
 			if(this.selectedIndexChanged != null)
@@ -1589,6 +1592,7 @@ namespace Syncfusion.Windows.Forms.Tools
 			{
 				this.scrollButtons.UpDown -=new UpDownEventHandler(this.UpDownEventHandler);
 				this.Controls.Remove(scrollButtons);
+				this.scrollButtons.Dispose();
 				this.scrollButtons = null;
 			}
 		}
@@ -1797,7 +1801,10 @@ namespace Syncfusion.Windows.Forms.Tools
 				SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
 				if(Width!=0 && Height!=0)
 				{
-					Layout(CreateGraphics(), false);
+					using(Graphics g = CreateGraphics())
+					{
+						Layout(g, false);
+					}
 				}
 			}
 
@@ -1840,7 +1847,7 @@ namespace Syncfusion.Windows.Forms.Tools
 					case(Keys.Control | Keys.PageDown):
 					case(Keys.Control | Keys.PageUp):
 					{
-						bool forward = ( keyData == (Keys.Control | Keys.Tab) || keyData == (Keys.Control | Keys.PageUp) );
+						bool forward = ( keyData == (Keys.Control | Keys.Tab) || keyData == (Keys.Control | Keys.PageDown) );
 						int index = this.SelectedIndex;
 						if(index != -1)
 						{
@@ -2120,8 +2127,14 @@ namespace Syncfusion.Windows.Forms.Tools
 																new PointF(borderBounds.Left, borderBounds.Bottom-1),
 															};
 			
-			g.DrawLines(new Pen(GetTopLeftBorderColor()),topLeftBorderPoints);
-			g.DrawLines(new Pen(GetRightBottomBorderColor()),rightBottomBorderPoints);
+			using(Pen topLeftPen = new Pen(GetTopLeftBorderColor()))
+			{
+				g.DrawLines(topLeftPen,topLeftBorderPoints);
+			}
+			using(Pen rightBottomPen = new Pen(GetRightBottomBorderColor()))
+			{
+				g.DrawLines(rightBottomPen,rightBottomBorderPoints);
+			}
 			
 			// draw RightBottom internal line
 			rightBottomBorderPoints[0].X = rightBottomBorderPoints[0].X - 1;
@@ -2130,7 +2143,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			rightBottomBorderPoints[2].X = rightBottomBorderPoints[2].X + 1;
 			rightBottomBorderPoints[2].Y = rightBottomBorderPoints[2].Y - 1;
 			
-            g.DrawLines(new Pen(GetRightBottomBorderShadeColor()), rightBottomBorderPoints);
+            using(Pen shadePen = new Pen(GetRightBottomBorderShadeColor()))
+            {
+                g.DrawLines(shadePen, rightBottomBorderPoints);
+            }
 		}
 
         /// <summary>
@@ -2208,7 +2224,10 @@ namespace Syncfusion.Windows.Forms.Tools
 						);
 				}
 
-                g.FillRectangle(new System.Drawing.SolidBrush(TabPanelBackColor), rect);
+                using(System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(TabPanelBackColor))
+                {
+                    g.FillRectangle(brush, rect);
+                }
 			}
 
 			if(this.scrollButtons != null)
@@ -2288,7 +2307,10 @@ namespace Syncfusion.Windows.Forms.Tools
 		{
 			if(levent.AffectedControl == this && Width!=0 && Height!=0 && IsHandleCreated)
 			{
-				Layout(CreateGraphics(), false);
+				using(Graphics g = CreateGraphics())
+				{
+					Layout(g, false);
+				}
 			}
 
 			base.OnLayout (levent);
@@ -2325,7 +2347,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			}
 			RectangleF clientRect = (RectangleF)base.ClientRectangle;
 
-			this.tabPanelRenderer.GetPreferredSize(this.CreateGraphics(), ref preferredSize);
+			using(Graphics g = this.CreateGraphics())
+			{
+				this.tabPanelRenderer.GetPreferredSize(g, ref preferredSize);
+			}
 
 			switch(tabPanelData.Alignment)
 			{
@@ -2407,7 +2432,10 @@ namespace Syncfusion.Windows.Forms.Tools
 		protected virtual RectangleF AdjustTabPanelBounds(RectangleF tabPanelBounds)
 		{
 			SizeF prefSize = SizeF.Empty;
-			this.tabPanelRenderer.GetPreferredSize(this.CreateGraphics(), ref prefSize);
+			using(Graphics g = this.CreateGraphics())
+			{
+				this.tabPanelRenderer.GetPreferredSize(g, ref prefSize);
+			}
 			if(tabPanelData.SizeMode != TabSizeMode.ShrinkToFit && this.showScroll)
 			{
 				if (((tabPanelData.Alignment == TabAlignment.Top) || (this.tabPanelData.Alignment == TabAlignment.Bottom)) && 
