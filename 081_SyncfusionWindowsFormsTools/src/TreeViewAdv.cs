@@ -932,6 +932,8 @@ namespace Syncfusion.Windows.Forms.Tools
 		{
 			// The border fill brush must follow BackColor because NonClientPaint fills the border
 			// strips with it.
+			if(backBrush != null)
+				backBrush.Dispose();
 			backBrush = new SolidBrush(this.BackColor);
 			InvalidateWindow();    
 		}
@@ -3502,7 +3504,7 @@ namespace Syncfusion.Windows.Forms.Tools
 					
 					TreeNodeAdvPaintEventArgs paintEventArgs = 
 						new TreeNodeAdvPaintEventArgs(node, 
-						g, node.Bounds, new Point(node.TextBounds.Y, node.TextBounds.Left), level,
+						g, node.Bounds, new Point(node.TextBounds.Left, node.TextBounds.Y), level,
 						parentIndent, selected, currentNode, fullRowSelect, hot, 
 						node.GetForeColor(selected, hot));
 
@@ -3924,7 +3926,7 @@ namespace Syncfusion.Windows.Forms.Tools
 			if(rowIndex < VScrollPos)
 			{
 				int y = 0;
-				for(int index = VScrollPos; index > rowIndex; index--)
+				for(int index = VScrollPos - 1; index >= rowIndex; index--)
 				{
 					node = RowIndexToNode(index);
 					y -= node.Height;
@@ -4886,8 +4888,10 @@ namespace Syncfusion.Windows.Forms.Tools
 
 			// The editor grows with the text plus 15 pixels, limited to the space right of the
 			// label and at least 50 pixels.
-			int w = Math.Min(this.CreateGraphics().MeasureString(labelEditor.Text, labelEditor.Font).ToSize().Width + 15,
+			Graphics g = this.CreateGraphics();
+			int w = Math.Min(g.MeasureString(labelEditor.Text, labelEditor.Font).ToSize().Width + 15,
 				ClientRectangle.Width - activeNode.TextBounds.X);
+			g.Dispose();
 			if(w < 50)
 				w = 50;
 			labelEditor.Width = w;
@@ -5266,7 +5270,11 @@ namespace Syncfusion.Windows.Forms.Tools
 			// call.
 			updating = Updating;
 			if(updating)
+			{
+				if(measuringGraphics != null)
+					measuringGraphics.Dispose();
 				measuringGraphics = this.CreateGraphics();
+			}
 		}
 
 		private string lastText = "";
@@ -5307,6 +5315,8 @@ namespace Syncfusion.Windows.Forms.Tools
 			sf.SetMeasurableCharacterRanges(cranges);
 			rs = graphics.MeasureCharacterRanges(text, font, rectf, sf);
 			rectf = rs[0].GetBounds(graphics);
+			rs[0].Dispose();
+			sf.Dispose();
 			// Width is the right edge of the measured character range plus one, truncated; a 1000
 			// pixel layout box limits the measurable width.
 			return (int)(rectf.Right+1.0f);
