@@ -164,12 +164,19 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
             if (transaction != null)
             {
                 UtahTransaction.FinishUtahTransaction(transaction, true);
+                transaction = null;
             }
             base.End();
             selectedObject = null;
             // Child controls are cleared so a later Start builds them again for the current source
             // type.
+            Control[] editorChildren = new Control[templateUIEditorHost.Controls.Count];
+            templateUIEditorHost.Controls.CopyTo(editorChildren, 0);
             templateUIEditorHost.Controls.Clear();
+            foreach (Control editorChild in editorChildren)
+            {
+                editorChild.Dispose();
+            }
             saveTableColumnSource = false;
             Controls.Clear();
         }
