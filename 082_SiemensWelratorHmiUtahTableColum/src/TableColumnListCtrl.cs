@@ -229,7 +229,7 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 			// A null or non-list value reaches this call as null and always counts as changed.
 			// startFlag must be reset before the early return, or later edits would never be
 			// reported.
-			if (!HasValueChanged((IList)value))
+			if (!HasValueChanged(value as IList))
 			{
 				startFlag = false;
 				return;
