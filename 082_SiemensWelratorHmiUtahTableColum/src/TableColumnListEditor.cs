@@ -142,6 +142,11 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
                         }
                     }
 
+                    if (sourceCols.Count == 0)
+                    {
+                        return;
+                    }
+
                     // All assignments go into one transaction, so a single undo step reverts the
                     // whole paste.
                     using (TransactionHelper th = new TransactionHelper(myResourceManager.GetString("PasteUndo"), transactionHost))
@@ -150,8 +155,7 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
                         foreach (object o in (object[])targetArea.RowIdentifiers)
                         {
                             // Sources repeat in order across the targets. For example, 2 sources
-                            // and 5 targets use sources 0,1,0,1,0. If no source row converted to a
-                            // column, the modulo divides by zero.
+                            // and 5 targets use sources 0,1,0,1,0.
                             IHmiTableColumn from = sourceCols[(i++) % sourceCols.Count];
                             HmiTableColumn target = HmiObjectViewData.ConvertToIHmiObject(o, context) as HmiTableColumn;
                             if(target != null)
@@ -203,6 +207,11 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
                                 sourceDisName.Add(hmiText);
                             }
                         }
+                    }
+
+                    if (sourceDisName.Count == 0)
+                    {
+                        return;
                     }
 
                     using (TransactionHelper th = new TransactionHelper(myResourceManager.GetString("PasteUndo"), transactionHost))
