@@ -128,12 +128,11 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                             HmiObjectHandle oldHandle = (HmiObjectHandle)args.OldValue;
                             IDataTypeInfoService oldDataTypeInfoService = oldHandle.GetHmiBaseObject(hmiTag.Context) as IDataTypeInfoService;
 
-                            if (oldDataTypeInfoService != null)
+                            if (oldDataTypeInfoService != null && dataTypeInfoService != null)
                             {
                                 // The length is enforced only when both the old and the new types
                                 // are string types, so a string-to-string change keeps the length.
-                                // This dereferences the new info and throws if it cannot be
-                                // resolved.
+                                // If the new info cannot be resolved, the length is not enforced.
                                 enforceLength = ((InternalDataTypes)dataTypeInfoService.InternalDataType == InternalDataTypes.Wstring || (InternalDataTypes)dataTypeInfoService.InternalDataType == InternalDataTypes.String || (InternalDataTypes)dataTypeInfoService.InternalDataType == InternalDataTypes.Lstring) && ((InternalDataTypes)oldDataTypeInfoService.InternalDataType == InternalDataTypes.Wstring || (InternalDataTypes)oldDataTypeInfoService.InternalDataType == InternalDataTypes.String || (InternalDataTypes)oldDataTypeInfoService.InternalDataType == InternalDataTypes.Lstring);
                             }
                         }
