@@ -403,9 +403,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 if ((this.parentHmiTag != null) && (((IHmiTagInternal)this.parentHmiTag).CoreType != TagCoreTypes.Undefined))
                 {
                     ((IHmiTypeConvertTo)this.parentHmiTag).ConvertTo(destContext, destType);
-                    // This returns early without resetting inConvertTo or re-hooking events. The
-                    // flag stays true, so later calls skip creation and return the child's handle
-                    // if it exists.
+                    // This returns early with the proxy's own handle, after re-hooking events and
+                    // resetting inConvertTo.
+                    this.HookEvents();
+                    this.inConvertTo = false;
                     return this.hmiTag.Handle;
                 }
                 else
