@@ -626,14 +626,14 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                 // low 4.
                                 int wordShift = bitNr / 16;
                                 high += wordShift * 2;
-                                bitNr -= wordShift * 16;
-                                if (bitNr < 8)
+                                int bitInWord = bitNr - wordShift * 16;
+                                if (bitInWord < 8)
                                 {
                                     high++;
-                                    low = bitNr;
+                                    low = bitInWord;
                                 }
                                 else
-                                    low = bitNr - 8;
+                                    low = bitInWord - 8;
 
                                 switch (addressElements[evtaLinreaIndex])
                                 {
