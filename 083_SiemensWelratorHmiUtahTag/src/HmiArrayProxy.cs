@@ -1071,7 +1071,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 if (hmiTag.AccessMode == AddressAccessMode.Plc)
                 {
                     IHmiAddress hmiAddress = (IHmiAddress)((IHmiTagBase)hmiTag).Address.GetHmiBaseObject(ManagerHost);
-                    bool addressUnresolved = false;
+                    bool addressUnresolved = hmiAddress == null;
 
                     // The symbol object may already be deleted while its address is still shown.
                     if (hmiAddress == null && (hmiTag as HmiObject).Deleted && Context != null)
@@ -1084,8 +1084,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         }
                         addressUnresolved = hmiAddress == null;
                     }
-                    // hmiAddress may still be null here when the object was not deleted or Context
-                    // is null, because addressUnresolved is only set inside the block above.
+                    // addressUnresolved is true whenever hmiAddress could not be resolved above.
                     if (!addressUnresolved)
                     {
                         // sections holds five entries. An address element list longer than five
@@ -1155,18 +1154,18 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                     // byte address on by two. Base 10 with bitNr 37 gives modb = 2
                                     // and byte 14 before the in-word adjustment.
                                     addrMemoryByte = integerAddr + (modb * 2);                                   // 2 byte per following modb - add the offset
-                                    bitNr -= (modb * 16);
+                                    int bitInWord = bitNr - (modb * 16);
                                     // Bits 0 to 7 of a 16-bit word sit in the second byte and bits
                                     // 8 to 15 in the first. With a base address of 10, bit 5 maps
                                     // to byte 11, bit 5, and bit 12 maps to byte 10, bit 4.
-                                    if (bitNr < 8)
+                                    if (bitInWord < 8)
                                     {
                                         addrMemoryByte += 1;
-                                        addrMemoryBit = bitNr;
+                                        addrMemoryBit = bitInWord;
                                     }
                                     else
                                     {
-                                        addrMemoryBit = bitNr - 8;
+                                        addrMemoryBit = bitInWord - 8;
                                     }
                                     switch (sections[access])
                                     {
@@ -1211,9 +1210,8 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                         case "V":
                                             address = string.Concat(sections[access], " ", addrMemoryByte.ToString(), ".", addrMemoryBit.ToString());
                                             break;
-                                        // bitNr has already been reduced to the position within
-                                        // its 16-bit element here. This fallback therefore returns
-                                        // that reduced value and not the original bit number.
+                                        // bitNr still holds the requested bit number here, so
+                                        // this fallback returns the plain bit number.
                                         default:
                                             address = bitNr.ToString();
                                             break;
