@@ -1029,6 +1029,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         private void HandleStructureEntryAdded(Object sender)
         {
             this.entryCount = -1;
+            this.structureEntries?.Dispose();
             this.structureEntries = null;
             if (null != sender && null != this.BackReferences)
             {
@@ -1081,6 +1082,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         private void HandleStructureEntryRemoved(Object sender, HmiObjectEventArgs args)
         {
             this.entryCount = -1;
+            this.structureEntries?.Dispose();
             this.structureEntries = null;
             AdjustOffsetAlignment();
             OnObjectChanged("ByteCount", null);
@@ -1178,7 +1180,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         handledEntities.Add(referencingEntry.Id);
 
                         // update length, only if at least one StructEntry exists
-                        if (null != structureEntries && structureEntries[0] is IHmiStructureEntry)
+                        if (null != StructureEntries && 0 < StructureEntries.Count && StructureEntries[0] is IHmiStructureEntry)
                         {
                             // The referencing entry's length is this structure's length times its
                             // array count. For example, 6 bytes in an array of 4 gives 24.
