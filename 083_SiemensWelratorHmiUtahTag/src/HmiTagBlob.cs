@@ -149,7 +149,9 @@ public class HmiTagBlob : HmiObject, IHmiTagBlob {
             return;
         }
 
-        ((HmiTagBlob.BlobDataStore)BlobData).Parent = this;
+        if (BlobData is HmiTagBlob.BlobDataStore) {
+            ((HmiTagBlob.BlobDataStore)BlobData).Parent = this;
+        }
         // The owner link is set again before this call, so store edits made by the tag reach this
         // object.
         tag.PrepareSave(BlobData);
