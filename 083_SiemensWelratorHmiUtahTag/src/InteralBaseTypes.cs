@@ -254,8 +254,8 @@ public class BoolDataType : NumberBaseType {
         arrayCount = 1;
         bitCount = 1;
         lowestBitNumber = 0;
-        // Unlike the width classes, the highest bit number here is not bit count minus one.
-        highestBitNumber = 1;
+        // As in the width classes, the highest bit number is bit count minus one.
+        highestBitNumber = 0;
     }
 }
 
