@@ -58,6 +58,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
                 ConnectToMemberSelector(false);
                 base.MemberSelector = value;
                 ConnectToMemberSelector(true);
+                HandleMemberSelectorChanged(this, null);
             }
         }
 
@@ -394,8 +395,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
                 // A filter that rules out both array and structure elements switches hierarchy
                 // off; the previous setting is remembered so it can be restored when a later
                 // filter allows elements again.
+                if (!oldUseHierarchyValid)
+                {
+                    oldUseHierarchy = UseHierarchy;
+                }
                 oldUseHierarchyValid = true;
-                oldUseHierarchy = UseHierarchy;
                 UseHierarchy = false;
             }
             else
@@ -501,7 +505,7 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
             if (fullCount != -1)
             {
                 // Load Full collection
-                if (count == 0)
+                if (count == 0 || count == -1)
                 {
                     count = fullCount;
                 }
@@ -675,7 +679,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.Base
                         foundCount++;
                     }
 
-                    if (resultsWithChildren != null && resultsWithChildren.Contains(id))
+                    if (resultsWithChildren != null && resultsWithChildren.Contains(id) &&
+                        mainIndex >= startIndex && mainIndex < (startIndex + searchCount))
                     {
                         IHmiBaseInfo x = ((IHmiObjects)Manager).GetHmiObject(id, true) as IHmiBaseInfo;
                         if ((x != null) && (x.HasChildren(childHmiType)))
