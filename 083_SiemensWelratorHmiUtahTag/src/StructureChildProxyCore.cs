@@ -98,7 +98,28 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 						// entry, so the next StructureEntryObject read resolves it again;
 						// returning skips forwarding this change as a change of the referred
 						// entry.
+						bool wasAttached = structureEntryEventsAttached;
+						if (wasAttached)
+						{
+							IHmiObjectEvents oldEntry = structureEntryObject as IHmiObjectEvents;
+							if (oldEntry != null)
+							{
+								oldEntry.ObjectChangedEvent -= HandleObjectChanged;
+								oldEntry.ObjectRenamedEvent -= HandleObjectRenamed;
+							}
+							structureEntryEventsAttached = false;
+						}
 						structureEntryObject = null;
+						if (wasAttached)
+						{
+							IHmiObjectEvents newEntry = StructureEntryObject as IHmiObjectEvents;
+							if (newEntry != null)
+							{
+								newEntry.ObjectChangedEvent += HandleObjectChanged;
+								newEntry.ObjectRenamedEvent += HandleObjectRenamed;
+								structureEntryEventsAttached = true;
+							}
+						}
 						return;
 					}
 				}
