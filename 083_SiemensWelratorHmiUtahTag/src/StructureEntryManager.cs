@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                 if (target != null && TypeResolver.IsStructureEntry(target.HmiType))
                 {
                     IHmiStructureEntry newStructureEntry = target.BaseHmiObject as IHmiStructureEntry;
-                    IHmiStructureEntry sourceStructureEntry = source as IHmiStructureEntry;
+                    IHmiStructureEntry sourceStructureEntry = source.BaseHmiObject as IHmiStructureEntry;
 
                     if (newStructureEntry != null && sourceStructureEntry != null)
                     {
