@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         // 前面为变量，后面为变量值
         public const string DISPLAYVALUE_FORMAT = "({0}) {1}"; // 值的最终返回格式 (1)DesiredSpeed —— 速度设置值（变量）+ （3）速度设置值（变量值）
         /// <summary>
-        /// Device type from the last handle that resolved. A cache reset happens only when this
+        /// Device type from the last handle, or null if it did not resolve. A cache reset happens only when this
         /// value changes or when resolution fails.
         /// </summary>
         private Type deviceType = null;
@@ -459,6 +459,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             // changed.
             if (!TryGetDeviceType(actHandle, out Type deviceType))
             {
+                this.deviceType = null;
                 ResetDeviceCaches();
                 return;
             }
