@@ -627,7 +627,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                             // BitCount bits instead of bytes. For example, a bit count of 1 puts
                             // element 3 at bit offset 3. Otherwise element i sits at ByteCount
                             // times i, so 2 bytes puts element 3 at offset 6.
-                            if (iByteCount == 0 && dataTypeInfoService is IDataTypeBitInfoService)
+                            if (iByteCount == 0 && iDataTypeInfo is IDataTypeBitInfoService)
                             {
                                 bitByteOffset = ((IDataTypeBitInfoService)iDataTypeInfo).BitCount;
                             }                            
