@@ -941,10 +941,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 
                                 if (-1 != index2)
                                 {
-                                    // A separator is added only after the first item. Note that
-                                    // '{' already makes the length non-zero, so every item gets ",
-                                    // ". An entry whose content did not load is shown as "???".
-                                    result.AppendFormat(CultureInfo.InvariantCulture, "{0}{1}: {2}", result.Length == 0 ? string.Empty : ", ", index2, null == contentTag ? "???" : contentTag.Name);
+                                    // A separator is added only after the first item. Right after
+                                    // '{' the length is 1, so the first item gets no ", ".
+                                    // An entry whose content did not load is shown as "???".
+                                    result.AppendFormat(CultureInfo.InvariantCulture, "{0}{1}: {2}", result.Length == 1 ? string.Empty : ", ", index2, null == contentTag ? "???" : contentTag.Name);
                                 }
                             }
                             result.Append('}');
