@@ -505,12 +505,12 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
         {
             switch (TagChildType)
             {
-                // The array case builds on the parent's user friendly name while the structure
-                // case uses the technological name.
+                // Both the array case and the structure case build on the parent's
+                // technological name.
                 case TagChildTypes.ArrayChild:
                     //get the parent name and add the array element
                     if (null != this.ParentHmiObject)
-                        tagName = BuildArrayChildName(ParentHmiObject.UserFriendlyName, hmiTag.SortIndex);
+                        tagName = BuildArrayChildName(ParentHmiObject.TechnologicalName, hmiTag.SortIndex);
                     break;
                 case TagChildTypes.StructureChild:
                     //get the parent name and add the key name string
