@@ -903,12 +903,12 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                 var hmiConn = this.hmiTag.Connection.GetHmiBaseObject(this.hmiTag.Context) as IHmiConnection;
 
                                 // An S7 Plus address with no CRC, RID or LIDs has no symbolic
-                                // information; a null LID list does not match. The current
-                                // connection is assumed to resolve to a connection object here.
+                                // information; a null LID list does not match. A current
+                                // connection that does not resolve does not match either.
                                 if (hAddress.Crc == 0 && 
                                     hAddress.Rid == 0 && 
                                     hAddress.Lids?.Count == 0 && 
-                                    hmiConn.Driver == "WELRATOR S7 Plus")
+                                    hmiConn?.Driver == "WELRATOR S7 Plus")
                                 {
                                     bValid = false;
                                     eReason = TagInvalidReason.SymbolicAccessNotAvailable;
@@ -947,7 +947,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                             {
                                 // Without a cycle, acquisition is only valid when the trigger mode
                                 // is not cyclic in operation.
-                                if (this.hmiTag.AcquisitionTriggerMode != AcquisitionModes.CyclicInOperation)
+                                if (this.hmiTag.AcquisitionTriggerMode == AcquisitionModes.CyclicInOperation)
                                 {
                                     bValid = false;
                                 }
@@ -1018,8 +1018,8 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                             }
 
                         case TagPersistObject.PropertyIndex.DataLog:
-                            // Any value passes while the tag is not an array.
-                            bValid = (hValueToValidate.IsEmpty || TypeResolver.IsDataLog(hValueToValidate.HmiType) || hmiTag.ArrayCount == 1);
+                            // A data log may only be assigned while the tag is not an array.
+                            bValid = (hValueToValidate.IsEmpty || (TypeResolver.IsDataLog(hValueToValidate.HmiType) && hmiTag.ArrayCount == 1));
                             eReason = TagInvalidReason.IncompatibleParameters;
                             break;
 
@@ -1065,9 +1065,9 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         case TagPersistObject.PropertyIndex.LimitLowMessage:
                             bValid = (valueToValidate is Boolean);
                             eReason = TagInvalidReason.IncompatibleParameters;
-                            // Turning the flag off, or a flag already off, passes without further
+                            // Turning the flag off passes without further
                             // checks.
-                            if (false == bValid || false == (bool)this.hmiTag[propertyName]) break;
+                            if (false == bValid || false == (bool)valueToValidate) break;
 
                             // switching flags to analog message on, handle bound?
                             HmiObjectHandle hHandle = ((HmiObjectHandle)this.hmiTag[propertyName + "Handle"]);
