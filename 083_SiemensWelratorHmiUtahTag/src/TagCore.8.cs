@@ -176,10 +176,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
             MemberSelector todSelector = new(new NameFilter("\'Time of Day\'"));
             IHmiObjectMemberSelector notSelector = ((IHmiTagManager)hmiTag.Manager).BuildDataTypeSelector(todSelector);
             if (notSelector != null) {
-              selector.AddFilter(new NotFilter(notSelector));
+              selector?.AddFilter(new NotFilter(notSelector));
             }
             // filter out the tags which offers array elements
-            selector.AddFilter(StaticTagSelectors.NoArrayTagsSelector);
+            selector?.AddFilter(StaticTagSelectors.NoArrayTagsSelector);
           }
           break;
       }
@@ -330,7 +330,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag {
       if (hmiTag.JobNumber >= 1 && hmiTag.JobNumber <= 100)
       {
         int newJobNumber = UniqueNumber.FindDeviceSpecificUniqueNumber(hmiTag, "JobNumber", hmiTag.JobNumber);
-        if (hmiTag.JobNumber != newJobNumber)
+        if (hmiTag.JobNumber != newJobNumber && newJobNumber != int.MaxValue)
         {
           int oldJobNumber = hmiTag.JobNumber;
           hmiTag.TagPersistObject.JobNumber = newJobNumber;
