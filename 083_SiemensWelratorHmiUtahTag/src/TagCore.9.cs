@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             try
             {
                 // get old connection driver before processing the arguments
-                string oldDriver = (((HmiObjectEventArgs)args).Object.BaseHmiObject as IHmiConnection)?.Driver;
+                string oldDriver = (((HmiObjectEventArgs)args).Object?.BaseHmiObject as IHmiConnection)?.Driver;
 
                 switch (args.PropertyName)
                 {
