@@ -1072,7 +1072,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 						dataTypeIds.Add( o );
 					}
 				}
-				else {
+				else if( dataTypeIds == null ) {
 					dataTypeIds = structureIds;
 				}
 			}
@@ -1482,10 +1482,9 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		internal static Regex ArrayElementNamePattern {
 			get {
 				if( arrayElementNamePattern == null ) {
-					// The pattern is unanchored: it finds the first "name[digits]" run in the
-					// input. "A.B[3]" matches with arrayname "A.B", and "X[1][2]" matches "X[1]"
-					// only.
-					arrayElementNamePattern = new Regex(@"(?<arrayname>[^\[\]]+)\[(?<index>\d+)\]");
+					// The pattern is anchored: the whole input must be one "name[digits]" run.
+					// "A.B[3]" matches with arrayname "A.B", and "X[1][2]" does not match.
+					arrayElementNamePattern = new Regex(@"^(?<arrayname>[^\[\]]+)\[(?<index>\d+)\]$");
 				}
 				return arrayElementNamePattern;
 			}
@@ -1493,7 +1492,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
 		static Regex arrayElementNamePattern = null;
 
 		/// <summary>
-		/// Accepts "&lt;name&gt;[&lt;index&gt;]" anywhere in the path, since the match is not
+		/// Accepts only a whole path of the form "&lt;name&gt;[&lt;index&gt;]", since the match is
 		/// anchored. The index is read as an unsigned integer and only 0 to 4999 passes; "A[5000]"
 		/// and an index too large for uint both return false with arrayName still set and
 		/// arrayIndex -1 or the cast value.
