@@ -99,7 +99,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                 // A target that is not a structure entry is not adjusted, but it
                                 // still becomes the reference for the next row. The next row then
                                 // gets no adjustment either unless it follows a structure entry.
-                                if ((null != lastSourceObj) && (null != targetObj) && (targetObj.BaseHmiObject is IHmiStructureEntry))
+                                if ((null != lastSourceObj) && (lastSourceObj.BaseHmiObject is IHmiStructureEntry) && (null != targetObj) && (targetObj.BaseHmiObject is IHmiStructureEntry))
                                 {
                                     (targetObj.BaseHmiObject as IHmiStructureEntry)!.AdjustOffset(lastSourceObj.BaseHmiObject as IHmiStructureEntry);
                                 }
@@ -317,10 +317,10 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         int newIndex = null == current ? 0 : current.Value.StructIndex + 1;
                         if (cursor.Value.StructIndex != newIndex)
                         {
-                            cursor.Value.StructIndex = newIndex;
                             // The lock is held while the index and offset are set, and released
                             // once the offset has been recomputed.
                             cursor.Value.LockStructOffsetAdjust = true;
+                            cursor.Value.StructIndex = newIndex;
                             if (null != current)
                             {
                                 cursor.Value.AdjustOffset(current.Value);
@@ -581,9 +581,9 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
             {
                 // first check: does the paste name have dead characters
                 newName = nameServiceWrap.CheckUniqueName4Rename(obj, oldName);
-                // A second attempt is made only when a dead character appears after the first
-                // character; a dead character at index 0 does not trigger it.
-                if (null == newName && 0 < oldName.IndexOfAny(NameServiceGlobal.DeadCharacters))
+                // A second attempt is made only when a dead character appears anywhere in the
+                // name, including at index 0.
+                if (null == newName && 0 <= oldName.IndexOfAny(NameServiceGlobal.DeadCharacters))
                 {
                     // try to remove dead characters
                     String searchString = oldName;
