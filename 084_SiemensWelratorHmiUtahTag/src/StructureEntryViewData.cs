@@ -112,7 +112,7 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                                                 new ExcludeFilter(true, true, true),
                                                 new ParentFilter(newEntry.Parent),              // find elements of the same parent
                                                 new NotFilter(new IdFilter(newEntry.Id)),       // exclude the new entry
-                                                new StructIndexFilter(startStructIndex, CompareOperator.GreaterThan)
+                                                new StructIndexFilter(startStructIndex - 1, CompareOperator.GreaterThan)
                                             },
                                             "StructIndex ASC"
                                         );
