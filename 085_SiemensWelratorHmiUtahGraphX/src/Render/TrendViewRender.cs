@@ -160,10 +160,10 @@ public class TrendViewRender
         // The dictionary is cleared first because Add throws on a duplicate key from an earlier
         // paint.
         autoColumnWidth.Clear();
-        for (int i = 0; i < tableTexts.GetLength(1); i++)
+        for (int i = 0; tableTexts.GetLength(0) > 1 && i < tableTexts.GetLength(1); i++)
         {
-            // Each column's auto width is measured from the first data row only, so tableTexts
-            // must have at least two rows or this index is out of range.
+            // Each column's auto width is measured from the first data row only, so nothing is
+            // measured when tableTexts has just the header row.
             string text = tableTexts[1, i];
             SizeF sizeF = g.MeasureString(text, trendView.TableFont);
             autoColumnWidth.Add(i, (int)Math.Ceiling(sizeF.Width));
@@ -250,7 +250,7 @@ public class TrendViewRender
             size.Height = 1;
         }
         Bitmap bitmap = new Bitmap(size.Width, size.Height);
-        Graphics graphics = Graphics.FromImage(bitmap);
+        using Graphics graphics = Graphics.FromImage(bitmap);
         graphics.Clear(Color.White);
         graphics.DrawImage(sourceImage, 0, 0, size.Width, size.Height);
         // The source bitmap is disposed here, so callers must not use it after zooming; the caller
