@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Hmi.Utah.GraphX
                                 //also try to create new Tag with this name
                                 if (!TypeResolver.IsConstValue(GetSelectedHmiType(context)))
                                 {
-                                    IHmiObjects tagManager = manager[TypeResolver.Tag];
+                                    IHmiObjects tagManager = manager != null ? manager[TypeResolver.Tag] : null;
                                     IHmiObject pRefObject = this.RefObject(context);
 
                                     if (tagManager != null && pRefObject != null)
