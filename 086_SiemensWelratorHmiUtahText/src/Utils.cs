@@ -71,7 +71,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			}
 			if (gr != null)
 			{
-				gr.FillRectangle(new System.Drawing.SolidBrush(Color.White), 0, 0, targetRect.Width, targetRect.Height);
+				gr.Clear(Color.White);
 				// Integer halving centres the image; an odd leftover puts the extra pixel on the
 				// right or bottom.
 				gr.DrawImage(image, (targetRect.Width - newSize.Width) / 2, (targetRect.Height - newSize.Height) / 2, newSize.Width, newSize.Height);
