@@ -713,7 +713,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						}
 						// Editing and reference language both point to this one created language,
 						// which is marked undeletable because it holds both roles.
-						IHmiObject hmiObject = CreateHmiObject(HmiObjectHandle.Empty, text);
+						IHmiObject hmiObject = ManagerHost[LanguageType].CreateHmiObject(HmiObjectHandle.Empty, text);
 						baseLanguageSettings.EditingLanguageName = hmiObject.Name;
 						baseLanguageSettings.ReferenceLanguageName = hmiObject.Name;
 						hmiObject.Undeletable = true;
