@@ -454,8 +454,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             if (modified)
             {
                 PrepareModification();
+                persistObject.HashCode = hashCodes;
                 // A hidden-category change, so the fingerprint update is not treated as a
-                // user-visible property edit. persistObject.HashCode is not assigned here.
+                // user-visible property edit.
                 OnObjectChanged(AffectedCategories.Hidden, "Hashcode", oldHashCodes);
             }
         }
@@ -1215,7 +1216,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     {
                         tmpNewTextTable = CollectionsUtil.CreateCaseInsensitiveHashtable();
                     }
-                    if (!SkipEmptyTextInit && this.textContentCallBack != null)
+                    if (!SkipEmptyTextInit && textTextCallBack != null)
                     {
                         string strText = string.Empty;
                         textTextCallBack.EmptyTextContent(this, "en-US", string.Empty, ref strText);
@@ -1795,11 +1796,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                             string newTxt = new FormattedTextXmlWriter(targetFragments).WriteFormattedTextXml();
 
                             string oldTxt = string.Empty;
-                            // If the target already has a value, SetValue runs without the
-                            // emptiness and validation checks. It still skips writing when the
+                            // If the target already has a value, the emptiness check is
+                            // skipped, as in the indexer. It still skips writing when the
                             // text is unchanged.
-                            if (GetValue(targetLanguage, out oldTxt) ||
-                                (newTxt != null && string.Empty != newTxt && newTxt != oldTxt && ValidateTextChange(targetLanguage, newTxt)))
+                            if ((GetValue(targetLanguage, out oldTxt) ||
+                                (newTxt != null && string.Empty != newTxt && newTxt != oldTxt)) && ValidateTextChange(targetLanguage, newTxt))
                             {
                                 (this as ITextTranslation).TranslatedChildTextCount = 0;
                                 SetValue(targetLanguage, oldTxt, newTxt, true);
