@@ -97,7 +97,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         }
         bool IList.Contains(object? obj)
         {
-            return baseCollection.Contains(obj);
+            return ((IList)this).IndexOf(obj) != -1;
         }
         IEnumerator IEnumerable.GetEnumerator()
         {
@@ -170,7 +170,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         }
         void ICollection.CopyTo(Array array, int index)
         {
-            baseCollection.CopyTo(array, index);
+            for (int i = 0; i < count; i++)
+            {
+                array.SetValue(this[i], index + i);
+            }
         }
 
         public FontFamily? this[int index]
