@@ -103,7 +103,7 @@ public class FilteredImage :
         var dest = colorService.ConvertToRuntimeImage(
             deviceType,
             capabilities,
-            image, runtimeSize, backColor, false,
+            image, runtimeSize, backColor, useTransparency,
             rotation, ditherMode, antiAliasFilter, true);
 
         // For an animated source that was not passed through above, the converted frame is
