@@ -652,13 +652,13 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                                     int fontSize = 0;
                                     try
                                     {
-                                        // Unlike ScaleFonts, this multiplies the truncated int
-                                        // size, not origFont.Size. For example, 10.5pt with a
-                                        // factor of 1.5 is normalized from 15 rather than 15.75.
+                                        // As in ScaleFonts, the truncated int size is only used
+                                        // for comparison; origFont.Size is scaled. For example,
+                                        // 10.5pt with a factor of 1.5 is normalized from 15.75.
                                         fontSize = (int)origFont.Size;
                                         // use the same calculation as in FontGenerator to avoid rounding and other
                                         // surprising effects
-                                        int actualFontSize = FontGenerator.GetNormalizedFontSize(fontSize * factor);
+                                        int actualFontSize = FontGenerator.GetNormalizedFontSize(origFont.Size * factor);
                                         if (fontSize != actualFontSize)
                                         {
                                             // The new font keeps the family, style, unit, charset
