@@ -142,8 +142,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     projectLanguageSettings = lsm.LanguageSettings as IProjectLanguageSettings;
                 }
                 // If the settings are not IProjectLanguageSettings, the cast gives null and this
-                // line throws.
-                return projectLanguageSettings.ReferenceLanguageName;
+                // property returns null.
+                return projectLanguageSettings == null ? null : projectLanguageSettings.ReferenceLanguageName;
             }
         }
 
@@ -167,7 +167,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 return font;
             }
 
-            font = this[ReferenceLanguageName];
+            string referenceLanguageName = ReferenceLanguageName;
+            font = referenceLanguageName == null ? null : this[referenceLanguageName];
             if (font != null)
             {
                 return font;
@@ -269,7 +270,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         /// </summary>
         int GetEntryHashCode(string languageName, Font font)
         {
-            return (languageName.GetHashCode() + font.GetHashCode());
+            return (languageName.ToLower().GetHashCode() + font.GetHashCode());
         }
         #endregion
 
