@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             if (!bResult && persistObject.IsFormattedText)
             {
                 // Markup counts as empty in any of these three literal spellings.
-                bResult = (value == "<text/>" || value == EmptyFormattedText || value == "<text><text/>");
+                bResult = (value == "<text/>" || value == EmptyFormattedText || value == "<text></text>");
             }
             return bResult;
         }
