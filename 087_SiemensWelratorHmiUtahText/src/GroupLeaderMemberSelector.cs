@@ -61,7 +61,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					new IMemberSelectorFilter[]
 						{
 							new ExcludeFilter(true, true, true),
-							new NonEmptyTextObjectFilter(languageCollection)
+							new NonEmptyTextObjectFilter(languageCollection),
+							new NonHiddenTextObjectFilter()
 						};
 			}
 		}
