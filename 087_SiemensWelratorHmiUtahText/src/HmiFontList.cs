@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             if (source == null || !(source.BaseHmiObject is HmiFontList))
             { return false; }
 
-			IHmiFontList fontList = (IHmiFontList)source;
+			IHmiFontList fontList = (IHmiFontList)source.BaseHmiObject;
 			return fontList != null && FontResource.Equals(fontList.FontResource);
 		}
 		
