@@ -1713,9 +1713,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					rangeType = (RangeTypeId) (byte) value["RangeType"];
 				}
 				this.rangeValue = new Range(this, rangeType, from, to);
-				// The cached entry is not reset here; Entry resolves the handle only while the
-				// cache is empty.
+				// The cached entry is reset here, so Entry resolves the restored handle again.
 				this.entryHandle = (HmiObjectHandle) value["EntryHandle"];
+				this.entry = null;
 				// free properties
 				value.FreeAdditionalProperties();
 			}
