@@ -245,6 +245,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		private IDictionary<HmiObjectHandle, ForwardReferencedFieldsInfo> forwardReferencedFields;
 
 		/// <summary>
+		/// True while this list is open on the current recursive check path
+		/// </summary>
+		[NonSerialized, UtahIgnore, NoCompare]
+		private bool recursiveCheckActive;
+
+		/// <summary>
 		/// Gets an IDictionary collection of the HmiObjectHandle of the referenced HmiTextImageRange keys and ForwardReferencedNumberTagsAndTextLists values.
 		/// </summary>
 		[Browsable(false), NotScan, NoCompare]
@@ -367,9 +373,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			// Depth counter shared across the whole recursion. It is raised on entry and lowered
 			// on exit, so at any point it equals the number of lists currently open on the path.
 			numberNestedTextlistsComplete++;
+			this.recursiveCheckActive = true;
 
-            // Referencing the list itself or a cycle recurses until the depth check fails. With
-            // maxTextListRecursion at -1 there is no limit, so a cycle never ends.
+            // Referencing the list itself or a cycle fails the check, because a list that is
+            // already open on the current path is not examined again, even with no depth limit.
             foreach (KeyValuePair<HmiObjectHandle, ForwardReferencedFieldsInfo> textListEntry in ForwardReferencedFields)
 			{
 				int numberReferencedTagFields			= 0;
@@ -400,6 +407,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 
 			// correct the numberNestedTextlistsComplete back to current value, so all nested 
 			// textlists must come back
+			this.recursiveCheckActive = false;
 			numberNestedTextlistsComplete--;
 
 			return bOk;
@@ -508,6 +516,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					{
 						bOk = false;
 					}
+				}
+
+				// A list that is already open on the current path would recurse without end.
+				if (forwardReferencedTextList.recursiveCheckActive)
+				{
+					bOk = false;
 				}
 			
 			
