@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					{
 						base.EntryHandle = value;
 					}
-					((HmiTextList) this.ListParent).TextEntryHandleObjectChanged(this.Handle, value.GetHmiObject(this.Context) as IFormattedBaseText);
+					((HmiTextList) this.ListParent).TextEntryHandleObjectChanged(this.Handle, base.EntryHandle.GetHmiObject(this.Context) as IFormattedBaseText);
 				}
 			}
 		}
