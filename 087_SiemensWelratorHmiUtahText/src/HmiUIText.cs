@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             {
                 foreach (string lang in substituteLanguages.Split(','))
                 {
-                    if (CultureInfoX.IsCultureName(lang))
+                    if (CultureInfoX.IsCultureName(lang) && this.PlainTexts.ContainsKey(lang))
                     {
                         return lang;
                     }
