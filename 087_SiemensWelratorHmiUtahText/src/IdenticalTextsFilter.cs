@@ -55,9 +55,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             IBaseText baseText = hmiObject.BaseHmiObject as IBaseText;
             bool retVal = false;
 
-            // A null fingerprint on the candidate throws here. A null fingerprint on the referred
+            // A null fingerprint on the candidate does not match. A null fingerprint on the referred
             // text just fails to match.
-            if (baseText != null && baseText.Dactylogram.Equals(this.referredBaseText.Dactylogram))
+            if (baseText != null && baseText.Dactylogram != null && baseText.Dactylogram.Equals(this.referredBaseText.Dactylogram))
             {
                 retVal = true;
             }
