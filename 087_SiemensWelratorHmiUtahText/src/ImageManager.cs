@@ -61,9 +61,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
         {
             if (!canCloseQuery)
             {
-                // It unsubscribes from the language manager, while the getter below subscribes on
-                // the collection it returns. The two may be different objects.
-                ILanguageCollectionEvents languageEvents = this.languageManager as ILanguageCollectionEvents;
+                // It unsubscribes from the same collection the getter below subscribed on.
+                ILanguageCollectionEvents languageEvents = this.languageCollection as ILanguageCollectionEvents;
                 if (languageEvents != null)
                 {
                     languageEvents.LanguageCollectionEvents_ObjectAddedEvent -= ImageManager_OnLanguageAdded;
