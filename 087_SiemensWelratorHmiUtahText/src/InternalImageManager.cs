@@ -71,10 +71,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         // kept.
                         if (imgFormat == null || imgFormat == ImageFormat.Gif) continue;    //For GIF animation image, do not compress it.
 
-                        // The content conversion runs first, so resizing then saves as PNG? No:
-                        // imgFormat is still the old value, so a converted BMP is saved again as
-                        // BMP by the resize.
+                        // The content conversion runs first; imgFormat is then taken again from the
+                        // extension, so a converted BMP is saved as PNG by the resize.
                         CompressImageByContentIfNeeded(img, imgFormat);
+                        imgFormat = GetImageFormat(img.FileExtension);
 
                         //if image size is bigger than certain size, perform compression by resizing the image.
                         if (img.Image.Width > COMPRESS_IMAGE_MAX_SIZE.Width || img.Image.Height > COMPRESS_IMAGE_MAX_SIZE.Height)
