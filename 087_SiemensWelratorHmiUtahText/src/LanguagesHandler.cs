@@ -159,7 +159,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						return;
 				}
 
-				using(IHmiObjectCollection collection = folder.GetSubHmiObjects(hmiObjectManager.HmiType))
+				IHmiObjectCollection collection = folder.GetSubHmiObjects(hmiObjectManager.HmiType);
+				// A kept collection is disposed in Dispose; otherwise it is disposed right here.
+				using(collections != null ? null : collection)
 				{
                     // Counts the objects that remain after removals, for the editing-language
                     // check below.
@@ -222,9 +224,14 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 						hmiObjectManager.CreateHmiObject(folder.Handle, projectLanguageManager.EditingLanguageName);
 					
 					// The collection stays open and is kept per folder id; it is disposed in
-					// Dispose.
+					// Dispose, or here when the folder is handled again.
 					if(collections != null)
+					{
+						IHmiObjectCollection kept = collections[folder.Id] as IHmiObjectCollection;
+						if(kept != null && kept != collection)
+							kept.Dispose();
 						collections[folder.Id] = collection;
+					}
 				}
 			}
 		}
