@@ -170,8 +170,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
           }
           else
           {
-            onlineLanguages.Clear();
-            onlineLanguages.Capacity = objects.Count;
+            onlineLanguages = new List<string>(objects.Count);
           }
 
           foreach (IHmiObject o in objects)
@@ -182,8 +181,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
           onlineLanguagesDeviceId = ((ICachedObject)device.Device).Id;
         }
 
-        // The read-only view wraps the cached list, so a later reload for another device changes
-        // what earlier callers see.
+        // The read-only view wraps the cached list; a later reload for another device builds a
+        // new list, so earlier callers keep what they were given.
         return onlineLanguages.AsReadOnly();
       }
     }
