@@ -11,12 +11,12 @@ namespace Tests
     public class HmiTests
     {
         [Fact]
-        public void RepairTextsJobDeletesTheFormattedTextsOfAMissingParentNamedTwiceAndRepairsNothingWithoutManagerHost()
+        public void RepairTextsJobDeletesTheTextsOfAMissingParentNamedTwiceAndRepairsNothingWithoutManagerHost()
         {
             string result = Host.Run("hmi-repair-texts", "a", "a", "a:plain", "b");
             string noHost = Host.Run("hmi-repair-texts", "nohost", "a", "a", "b");
 
-            Assert.Equal("a=deleted a=deleted a:plain=kept b=kept", result);
+            Assert.Equal("a=deleted a=deleted a:plain=deleted b=kept", result);
             Assert.Equal("no manager host in the context, nothing repaired: a=kept a=kept b=kept", noHost);
         }
 

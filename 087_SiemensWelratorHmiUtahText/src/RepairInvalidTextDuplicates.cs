@@ -343,9 +343,15 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // if the text object can not be deleted, it is marked as not formatted and deleted again.
             try
             {
-                // A text that is not formatted is never deleted here; the call returns quietly.
+                // A text that is not formatted is deleted directly, without the formatted path below.
                 if (!((IBaseText) hmiTextToDelete).IsFormattedText)
                 {
+                    hmiTextToDelete.Delete();
+                    if (parentHmiObject != null)
+                    {
+                        parentHmiObject.ForwardReferences.Remove(hmiTextToDelete.Handle);
+                    }
+                    hmiTextToDelete.Destroy();
                     return;
                 }
                 var ipo = hmiTextToDelete.BaseHmiObject.PersistObject;

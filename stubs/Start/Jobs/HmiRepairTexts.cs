@@ -14,7 +14,7 @@ namespace Start.Jobs
     {
         [Job("hmi-repair-texts", "[nohost] PARENT[:plain]... - makes a text through the project's text manager for each PARENT, whose parent is a screen item of that name "
             + "the project does not hold (the same name: the same parent), a formatted text unless :plain is given, runs the project's repair of invalid text duplicates "
-            + "on the project's context and prints each text after it (kept or deleted): the formatted texts of a parent named by two or more texts are deleted; "
+            + "on the project's context and prints each text after it (kept or deleted): the texts of a parent named by two or more texts are deleted; "
             + "with nohost the repair is given a context without the project's managers and repairs nothing")]
         static string RepairTexts(string[] args)
         {
