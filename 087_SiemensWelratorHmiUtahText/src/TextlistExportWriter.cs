@@ -171,9 +171,13 @@ public class TextlistExportWriter : ExportWriter
 		{
 			throw new ArgumentException("Properties must not be null");
 		}
-		if (writeHeaders)
+		if (writeHeaders && base.ExcelWriter.CommentLineMarker != null)
 		{
 			WriteHeaders(properties);
+		}
+		else
+		{
+			textlistHeaderWrited = true;
 		}
 		currentFieldIndex = 0;
 		// Keys are removed from a copy as they are written. Any key left over has no column, and
@@ -205,7 +209,7 @@ public class TextlistExportWriter : ExportWriter
 		{
 			throw new ArgumentException("Not written properties");
 		}
-		// After the first complete row, entry texts are written as "key=text".
+		// After the first complete row, or from the start when no header is written, entry texts are written as "key=text".
 		textlistHeaderWrited = true;
 	}
 
