@@ -404,7 +404,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                                     }
                                     else
                                     {
-                                        nextHmiObject = systemFolder;
+                                        currentHmiObject = systemFolder;
                                         break;
                                     }
                                 }
