@@ -288,6 +288,8 @@ public class TextlistObjectModelToExportMapper : ObjectModelToExportMapper
     // Field counters are reset here so that a mapper instance can be reused for another export.
     this.lastMaxFieldNumber = 0U;
     this.maxFieldNumber = 0U;
+    this.textlistHeaderWritten = false;
+    this.textlistExportWriter = (TextlistExportWriter) null;
     this.device = device;
     this.context = device.Context;
     this.textWriter = textWriter;
