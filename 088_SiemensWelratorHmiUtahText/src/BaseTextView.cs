@@ -451,12 +451,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 refreshButton.IsHandleCreated && grid.BaseControl.IsHandleCreated)
             {
                 this.grid.BaseControl.Top = 40;
-                this.grid.BaseControl.Left = this.Left;
+                this.grid.BaseControl.Left = 0;
                 this.grid.BaseControl.Width = this.Width;
                 this.grid.BaseControl.Height = this.Height - this.checkedListBox.Height - this.grid.BaseControl.Top;
 
                 this.checkedListBox.Top = this.grid.BaseControl.Bottom;
-                this.checkedListBox.Left = this.Left;
+                this.checkedListBox.Left = 0;
                 this.checkedListBox.Width = this.Width / 2;
 
                 this.refreshButton.Top = this.checkedListBox.Top + 2;
