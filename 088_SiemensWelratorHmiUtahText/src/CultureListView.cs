@@ -124,6 +124,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				SetAutotestInfo(items[0].Text);
 			else
 				SetAutotestInfo("No item selected");
+			base.OnSelectedIndexChanged(e);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -138,6 +139,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				languageViewData = null;
 
 				debounceTimer.Tick -= DebounceTimerTick;
+				debounceTimer.Dispose();
 			}
 			base.Dispose(disposing);
 		}
@@ -284,6 +286,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			catch (SystemException sysExcept)
 			{
 				LanguageSnapinDebug.LogException(this, sysExcept);
+				EndUpdate();
+				return;
 			}
 			finally
 			{
@@ -503,8 +507,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				// still the other role gets its style back.
 				if (lvitemeditlang != value)
 				{
-					lvitemeditlang.Font = fontRegular;
-					lvitemeditlang.ForeColor = colorPrjLang;
+					if (lvitemeditlang != null)
+					{
+						lvitemeditlang.Font = fontRegular;
+						lvitemeditlang.ForeColor = colorPrjLang;
+					}
 					lvitemeditlang = value;
 					UpdateFonts();
 				}
