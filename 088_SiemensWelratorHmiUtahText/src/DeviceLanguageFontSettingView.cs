@@ -674,10 +674,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			}
 			if (this.viewHeadline.IsHandleCreated)
 			{
-				SizeF headlineSize
-					= Graphics.FromHwnd(this.viewHeadline.Handle).MeasureString(
+				using (Graphics headlineGraphics = Graphics.FromHwnd(this.viewHeadline.Handle))
+				{
+					SizeF headlineSize = headlineGraphics.MeasureString(
                     this.viewHeadline.HeadLineText, this.viewHeadline.HeadLineFont);
-				this.viewHeadline.Height = Convert.ToInt32(headlineSize.Height);
+					this.viewHeadline.Height = Convert.ToInt32(headlineSize.Height);
+				}
 			}
 			else
 			{
