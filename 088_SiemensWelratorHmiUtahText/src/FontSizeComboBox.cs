@@ -89,12 +89,14 @@ internal class FontSizeComboBox : FontSnapInComboBox
 
     private void SetComboBoxWidth()
     {
-        Graphics g = Graphics.FromHwnd(ComboBox.Handle);
-        if (g != null)
+        using (Graphics g = Graphics.FromHwnd(ComboBox.Handle))
         {
-            // "72" is the widest entry, so its measured width is used for the box.
-            SizeF sizeF = g.MeasureString("72", ComboBox.Font);
-            ComboBox.Width = Convert.ToInt32(sizeF.Width);
+            if (g != null)
+            {
+                // "72" is the widest entry, so its measured width is used for the box.
+                SizeF sizeF = g.MeasureString("72", ComboBox.Font);
+                ComboBox.Width = Convert.ToInt32(sizeF.Width);
+            }
         }
     }
 
