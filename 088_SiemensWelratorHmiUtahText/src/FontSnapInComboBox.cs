@@ -88,7 +88,19 @@ internal abstract class FontSnapInComboBox : IDisposable, IHmiHelpObjectSupport
 
         set
         {
-            SelectedItem = FindComboBoxItem(value);
+            string item = FindComboBoxItem(value);
+            if (item != null)
+            {
+                SelectedItem = item;
+            }
+            else
+            {
+                isSelecting = true;
+                combobox.SelectedItem = null;
+                if (combobox.EditorResource != null)
+                    combobox.EditorResource.SetEditValue(value ?? string.Empty);
+                isSelecting = false;
+            }
         }
     }
 
