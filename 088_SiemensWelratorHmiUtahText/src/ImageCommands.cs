@@ -258,7 +258,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                             Font f = ((IGridLayout)gw).Font;
                             // For example, a caption measured at 57.4 pixels in a language column
                             // gives a width of 57 + 10 = 67.
-                            SizeF size = Graphics.FromHwnd(((Control)((IGrid)gw).BaseControl).Handle).MeasureString(headerCaption, f);
+                            SizeF size;
+                            using (Graphics g = Graphics.FromHwnd(((Control)((IGrid)gw).BaseControl).Handle))
+                            {
+                                size = g.MeasureString(headerCaption, f);
+                            }
                             column.Width = Convert.ToInt32(size.Width) + extra;
                         }
                         // The caption is written even when a saved layout exists, so header text
