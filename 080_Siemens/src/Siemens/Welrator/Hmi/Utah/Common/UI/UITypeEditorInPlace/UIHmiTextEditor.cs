@@ -102,6 +102,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
 
 							if( dropDownControl != null )
 								dropDownControl.End(); //end control edit
+
+							dropDownControl.Dispose();
 						}
 					}
 				}
