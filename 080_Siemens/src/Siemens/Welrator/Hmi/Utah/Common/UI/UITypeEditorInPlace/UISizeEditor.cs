@@ -36,8 +36,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         public override void PaintValue(PaintValueEventArgs e)
         {
             Graphics g = e.Graphics;
-            // Dereferences e.Value, so a null value throws while painting.
-            e.Value.GetType();
+            if (e.Value != null)
+                e.Value.GetType();
             // The dots bitmap is disposed after drawing, so each paint fetches a new one.
             using (Bitmap UtahBitMap = Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl.UITypeControl.GetDotDotDotBitmap())
             {
