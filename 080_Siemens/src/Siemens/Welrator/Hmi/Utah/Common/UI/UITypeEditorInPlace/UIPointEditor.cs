@@ -39,8 +39,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace
         public override void PaintValue(PaintValueEventArgs e)
         {
             Graphics g = e.Graphics;
-            // Dereferences e.Value, so painting with a null value throws.
-            e.Value.GetType();
+            if (e.Value != null)
+                e.Value.GetType();
             // The bitmap is disposed after each paint, so a new one is fetched every time.
             using (Bitmap bitMap = Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl.UITypeControl.GetDotDotDotBitmap())
             {
