@@ -86,7 +86,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
             var rc = new Rectangle(Point.Empty, Size);
             using var path = GetRoundedRectPath(rc, Height / 2);
             // Clips the control to the rounded bar so the square corners are not drawn.
+            var oldRegion = Region;
             Region = new Region(path);
+            oldRegion?.Dispose();
 
             // Draws 360 strips of one degree each. Widths are fractional: Width 720 gives 2 px per
             // strip.
