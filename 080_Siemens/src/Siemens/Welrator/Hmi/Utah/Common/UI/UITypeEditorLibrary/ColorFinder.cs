@@ -191,6 +191,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
         [Category("Property Changed")]
         public event PropertyChangedEventHandler? PropertyChanged;
 
+        protected override void OnResize(EventArgs e)
+        {
+            ResetLocation();
+
+            base.OnResize(e);
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             if ((e.Button & MouseButtons.Left) != 0)
