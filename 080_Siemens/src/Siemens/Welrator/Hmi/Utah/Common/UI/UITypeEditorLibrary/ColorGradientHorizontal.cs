@@ -176,7 +176,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                 }
             }
 
+            Image previousIndicatorImage = picIndicator.BackgroundImage;
             picIndicator.BackgroundImage = bitmap;
+            previousIndicatorImage?.Dispose();
         }
 
         private Bitmap CreateIndicatorSelectedBitmap(Color borderColor)
