@@ -1435,7 +1435,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 					if ((this.selectedIdx >= 0) && (this.selectedIdx < this.colorPalette.Length))
 					{
 						this.colorPalette[this.selectedIdx] = value;
+						var oldImage = this.BackgroundImage;
 						this.BackgroundImage = this.CreateBitmap();
+						oldImage?.Dispose();
 						this.Invalidate();
 					}
 				}
@@ -1568,7 +1570,9 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 						// The edit is written into the palette array itself, then saved through
 						// CustomColors under the key for the current colour depth.
 						this.colorPalette[this.nSelected] = cd.ComplexColor.SimpleColor.ColorValue;
+						var oldImage = this.BackgroundImage;
 						this.BackgroundImage = this.CreateBitmap();
+						oldImage?.Dispose();
 
 						ColorPickerDropDown cp = this.Parent as ColorPickerDropDown;
 						if (cp != null)
