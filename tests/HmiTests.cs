@@ -105,6 +105,25 @@ namespace Tests
         }
 
         [Fact]
+        public void ColorDialogTakesTheEditModeCheckedWhileDeleteIsChecked()
+        {
+            using (var dialog = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialog(Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorDialogType.Gradient,
+                new Siemens.Welrator.Hmi.Utah.Common.Base.ComplexColor(new Siemens.Welrator.Hmi.Utah.Common.Base.SimpleColor(System.Drawing.Color.Red)),
+                new System.Collections.Generic.List<Siemens.Welrator.Hmi.Utah.Common.Base.ComplexColor>(), new System.Collections.Generic.List<Siemens.Welrator.Hmi.Utah.Common.Base.SimpleColor>()))
+            {
+                var edit = (DevExpress.XtraEditors.CheckButton)dialog.Controls.Find("chkEdit", true).Single();
+                var delete = (DevExpress.XtraEditors.CheckButton)dialog.Controls.Find("chkDelete", true).Single();
+                var palette = (Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorBoxPalette)dialog.Controls.Find("colorBoxPalette", true).Single();
+                delete.Checked = true;
+                edit.Checked = true;
+
+                Assert.True(edit.Checked);
+                Assert.False(delete.Checked);
+                Assert.Equal(Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.ColorBoxPalette.OperationMode.Edit, palette.CurrentOperationMode);
+            }
+        }
+
+        [Fact]
         public void ValueAxisJobTakesARangeAndRefusesAReversedOne()
         {
             string valid = Host.Run("hmi-value-axis", "0", "100", "25");
