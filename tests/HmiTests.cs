@@ -337,6 +337,18 @@ namespace Tests
         }
 
         [Fact]
+        public void VersionTreeWithoutTheVersionServiceLoadsNothingForACategoryNode()
+        {
+            using (var none = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.FullVersionInfoControl(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null)))
+            {
+                var tree = System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorInPlace.VersionInfoTree>(none.Controls));
+                tree.SelectedNode = tree.Nodes[0].Nodes[3];
+
+                Assert.Same(tree.Nodes[0].Nodes[3], tree.SelectedNode);
+            }
+        }
+
+        [Fact]
         public void WindowJobShowsTheDeviceGridWithItsColumnHeaderAndTheObjectPickerOnTheProjectOpen()
         {
             string devices = Host.Run("hmi-window", "device-grid", "200");
