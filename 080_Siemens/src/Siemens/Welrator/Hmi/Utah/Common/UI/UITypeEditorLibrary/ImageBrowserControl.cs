@@ -1247,8 +1247,10 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
                                 {
                                     try
                                     {
-                                        if (ImageLoader.GetImageFromFile(newFileName) != null)
+                                        Image loadedImage = ImageLoader.GetImageFromFile(newFileName);
+                                        if (loadedImage != null)
                                         {
+                                            loadedImage.Dispose();
                                             string sNewImageName = System.IO.Path.GetFileNameWithoutExtension(newFileName);
                                             // Each new image is named after its file without the
                                             // extension.
