@@ -121,9 +121,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     string fileName = files.GetValue(i).ToString();
                     try
                     {
-                        if (System.IO.File.Exists(fileName) &&
-                            ImageLoader.GetImageFromFile(fileName) != null)
+                        System.Drawing.Image image = System.IO.File.Exists(fileName) ? ImageLoader.GetImageFromFile(fileName) : null;
+                        if (image != null)
                         {
+                            image.Dispose();
                             isSingleImage = true;
                             break;
                         }
