@@ -5260,13 +5260,13 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeControl
                     IServiceProvider isp = parentMode as IServiceProvider;
                     // e.g. if we use the Browse button in the editcontrol
                     if(isp != null) {
-                        return isp;
+                        return isp.GetService(serviceType);
                     }
                     if(parentMode.Parent != null) {
                         IServiceProvider spAttempt2 = parentMode.Parent as IServiceProvider;
                         // This implements us not being InEditingMode - just design the ui at design time.
                         if(spAttempt2 != null) {
-                            return spAttempt2;
+                            return spAttempt2.GetService(serviceType);
                         }
                     }
                 }
