@@ -678,8 +678,11 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary
 		{
 			// Callers pass 240 - s and this undoes it again, so the strip is drawn with saturation
 			// s.
+			Image oldImage = this.panelLuminosity.BackgroundImage;
 			DrawPreviewPallete(hslRange - sS);
 			this.panelLuminosity.BackgroundImage = imagePreviewPallet;
+			if (oldImage != null)
+				oldImage.Dispose();
 		}
 
 		private void HueText1_ValueChanged(object sender, System.EventArgs e)
