@@ -278,6 +278,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PasswordEditorGoesBackToThePasswordItWasStartedWithOnEscape()
+        {
+            using (var editor = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.PasswordControl { Value = "panel" })
+            {
+                editor.Controls[0].Text = "wrong";
+                typeof(System.Windows.Forms.Control).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(editor, new object[] { System.Windows.Forms.Keys.Escape });
+
+                Assert.Equal("panel", editor.Value);
+            }
+        }
+
+        [Fact]
         public void WindowJobShowsTheColourDropDownsPanelAndTheVersionGridStartedWithARow()
         {
             // Both implement or hold the UI automation provider interfaces (stand-in assemblies); the version grid's row
