@@ -291,6 +291,16 @@ namespace Tests
         }
 
         [Fact]
+        public void RangeEditorShowsTheBoundsOfANegativeAlarmRangeInTheirBoxes()
+        {
+            using (var editor = new Siemens.Welrator.Hmi.Utah.Common.UI.UITypeEditorLibrary.RangeControl { Value = new Siemens.Welrator.Hmi.Utah.Text.Range(null, -5, -3) })
+            {
+                Assert.Equal("-5", editor.Controls["fromTextBox"].Text);
+                Assert.Equal("-3", editor.Controls["toTextBox"].Text);
+            }
+        }
+
+        [Fact]
         public void WindowJobShowsTheColourDropDownsPanelAndTheVersionGridStartedWithARow()
         {
             // Both implement or hold the UI automation provider interfaces (stand-in assemblies); the version grid's row
