@@ -365,25 +365,29 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 
 			Graphics offScreenGraphics = Graphics.FromImage(imageHeader);
 			offScreenGraphics.DrawImage(selected, sep+1, 0, selected.Width, selected.Height);
+			offScreenGraphics.Dispose();
+			g.Dispose();
+			selected.Dispose();
 		}
 
 		// Drawing the Border around the Control
 		private void DrawBorder(Image imageHeader)
 		{
 			Graphics headerGraphics = Graphics.FromImage(imageHeader);
-			Pen logoPen = new Pen(new SolidBrush(Color.White), 1);
+			Pen logoPen = Pens.White;
 			headerGraphics.DrawLine(logoPen, new Point(1, 1), new Point(1, Height - 2));
 			headerGraphics.DrawLine(logoPen, new Point(1, 1), new Point(imageHeader.Width-3, 1));
-			logoPen = new Pen(new SolidBrush(Color.White), 1);
+			logoPen = Pens.White;
 			headerGraphics.DrawLine(logoPen, new Point(imageHeader.Width-1, 1),
 				new Point(imageHeader.Width-1, Height));
-			logoPen = new Pen(new SolidBrush(SystemColors.ControlDark), 1);
+			logoPen = SystemPens.ControlDark;
 			// This line is drawn at -hOffsetScroll, so it marks the visible left edge of the
 			// scrolled header image.
 			headerGraphics.DrawLine(logoPen, new Point(-hOffsetScroll, 0),
 				new Point(-hOffsetScroll, Height));
 			headerGraphics.DrawLine(logoPen, new Point(0, 0),
 				new Point(imageHeader.Width, 0));
+			headerGraphics.Dispose();
 		}
 
 		/// <summary>
@@ -438,17 +442,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 			// separator.
 			if (iAnfang + 9 > iOffset)
 			{
+				headerGraphics.Dispose();
 				return ;
 			}
 
-			Pen logoPen = new Pen(new SolidBrush(SystemColors.ControlDark), 1);
+			Pen logoPen = SystemPens.ControlDark;
 			headerGraphics.DrawLine(logoPen, new Point(iAnfang, 8),
 				new Point(iAnfang + 7, 8));
 			headerGraphics.DrawLine(logoPen, new Point(iAnfang, 8), 
 				new Point(iAnfang + 3, 14));
-			logoPen = new Pen(new SolidBrush(Color.White), 1);
+			logoPen = Pens.White;
 			headerGraphics.DrawLine(logoPen, new Point(iAnfang + 4, 13),
 				new Point(iAnfang + 6, 9));
+			headerGraphics.Dispose();
 		}
 
 		/// <summary>
@@ -485,17 +491,19 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 			int iAnfang = iStartLength + iLengthString + 7;
 			if (iAnfang + 9 > iOffset)
 			{
+				headerGraphics.Dispose();
 				return ;
 			}
 
-			Pen logoPen = new Pen(new SolidBrush(SystemColors.ControlDark), 1);
+			Pen logoPen = SystemPens.ControlDark;
 			headerGraphics.DrawLine(logoPen, new Point(iAnfang, 14),
 				new Point(iAnfang + 3, 8));
-			logoPen = new Pen(new SolidBrush(Color.White), 1);
+			logoPen = Pens.White;
 			headerGraphics.DrawLine(logoPen, new Point(iAnfang + 1, 14),
 				new Point(iAnfang + 7, 14));
 			headerGraphics.DrawLine(logoPen, new Point(iAnfang + 6, 13),
 				new Point(iAnfang + 4, 9));
+			headerGraphics.Dispose();
 
 		}
 
@@ -546,7 +554,8 @@ namespace Siemens.Welrator.Hmi.Utah.Common.UI.VirtualListViewControl
 		
 			// draw the text
 			headerGraphics.DrawString(sText, virtualListView.Font, 
-				new SolidBrush(Color.Black), iStartLength, 5);
+				Brushes.Black, iStartLength, 5);
+			headerGraphics.Dispose();
 		}
 		#endregion // drawing columns
 
