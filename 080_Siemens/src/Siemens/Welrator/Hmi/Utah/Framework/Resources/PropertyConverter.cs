@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
                 w = descr.Substring(startIndex, stopIndex - startIndex);
                 startIndex = descr.IndexOf('=', startIndex);
                 startIndex += 1;
-                h = descr.Substring(startIndex, descr.Length - startIndex);
+                h = descr.Substring(startIndex, descr.Length - startIndex).TrimEnd('}');
                 if (!string.Empty.Equals(h) && !string.Empty.Equals(w))
                 {
                     try
