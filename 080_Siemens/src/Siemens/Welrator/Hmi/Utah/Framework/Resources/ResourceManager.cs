@@ -70,8 +70,14 @@ namespace Siemens.Welrator.Hmi.Utah.Framework.Resources
 					using (UtahWaitCursorHolder cursor = new UtahWaitCursorHolder())
 					{
 						LockMainFrame(true);
-						ReActiveResources();
-						LockMainFrame(false);		
+						try
+						{
+							ReActiveResources();
+						}
+						finally
+						{
+							LockMainFrame(false);
+						}
 					}
 				}
 			}
