@@ -80,6 +80,34 @@ namespace Tests
         }
 
         [Fact]
+        public void CtrlPageDownSelectsTheNextTabAndCtrlPageUpThePreviousOne()
+        {
+            using (Form form = new Form())
+            using (KeyedTabControl tabs = new KeyedTabControl())
+            {
+                form.Controls.Add(tabs);
+                tabs.TabPages.Add(new TabPageAdv("A"));
+                tabs.TabPages.Add(new TabPageAdv("B"));
+                tabs.TabPages.Add(new TabPageAdv("C"));
+                tabs.SelectedIndex = 0;
+
+                tabs.Press(Keys.Control | Keys.PageDown);
+                Assert.Equal("B", tabs.SelectedTab.Text);
+                tabs.Press(Keys.Control | Keys.PageUp);
+                Assert.Equal("A", tabs.SelectedTab.Text);
+            }
+        }
+
+        private class KeyedTabControl : TabControlAdv
+        {
+            public void Press(Keys keys)
+            {
+                Message msg = new Message();
+                ProcessCmdKey(ref msg, keys);
+            }
+        }
+
+        [Fact]
         public void RemovingAPageFromTheControlsRemovesItsTab()
         {
             using (TabControlAdv tabs = new TabControlAdv())
