@@ -575,9 +575,9 @@ namespace Siemens.Welrator.Hmi.Utah.Tag
                         tag.Address = addressService.AdjustAddress( tag, HmiObjectHandle.Empty, false );
                         address = (IHmiAddress)tag.Address.GetHmiBaseObject( ManagerHost );
                     }
-                    if (address == null)
-                        return res;
                 }
+                if (address == null)
+                    return res;
 
                 int countAddressElements = address.AddressElementList.Count;
                 for (int i = 0; i < countAddressElements; i++)
