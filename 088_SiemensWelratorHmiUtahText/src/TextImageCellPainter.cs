@@ -106,7 +106,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 							Graphics gr = Graphics.FromImage(rectangle);
 							if (null != gr)
 							{
-								gr.FillRectangle(new SolidBrush(Color.White), 0, 0, rectangle.Width, rectangle.Height);
+								gr.Clear(Color.White);
 							}
 							g.DrawImage(rectangle, rectangle.Width, rectangle.Height, rectangle.Width, rectangle.Width);
 							gr.Dispose();
