@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // Both panels share the view width less a margin on each side, so they line up
             // vertically.
             this.gpPrjLang.Width = this.gpGeneral.Width = this.Width - margin * 2;
-            this.gpPrjLang.Left = this.gpGeneral.Left = this.Left + margin;
+            this.gpPrjLang.Left = this.gpGeneral.Left = margin;
 
             this.lbRefLang.Top = this.lbEditLang.Top = this.gpGeneral.ClientRectangle.Top + pheight + 2;
             this.cbEditLang.Left = this.lbEditLang.Left = this.gpGeneral.ClientRectangle.Left + 2 * margin;
