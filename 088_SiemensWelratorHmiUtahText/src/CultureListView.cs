@@ -152,21 +152,30 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		private void UpdateFonts()
 		{
 			BeginUpdate();
-			// Both items must be set before this runs; a null item throws here.
+			// An item that is not set (a language that is not installed) keeps its style.
 			if (lvitemreflang == lvitemeditlang)
 			{	//For same editing and reference language
-				lvitemeditlang.Font = fontEditRefLang;
-				lvitemeditlang.ForeColor = colorEditRefLang;
+				if (lvitemeditlang != null)
+				{
+					lvitemeditlang.Font = fontEditRefLang;
+					lvitemeditlang.ForeColor = colorEditRefLang;
+				}
 			}
 			else
 			{	//For different editing and reference language
 				//ListView item of old Editing Language
-				lvitemeditlang.Font = fontEditLang;
-				lvitemeditlang.ForeColor = colorEditRefLang;
+				if (lvitemeditlang != null)
+				{
+					lvitemeditlang.Font = fontEditLang;
+					lvitemeditlang.ForeColor = colorEditRefLang;
+				}
 				
 				//ListView item of old ReferenceLanguage
-				lvitemreflang.Font = fontRefLang;
-				lvitemreflang.ForeColor = colorEditRefLang;
+				if (lvitemreflang != null)
+				{
+					lvitemreflang.Font = fontRefLang;
+					lvitemreflang.ForeColor = colorEditRefLang;
+				}
 			}
 			EndUpdate();
 		}
@@ -533,8 +542,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			{
 				if (lvitemreflang != value)
 				{
-					lvitemreflang.Font = fontRegular;
-					lvitemreflang.ForeColor = colorPrjLang;
+					if (lvitemreflang != null)
+					{
+						lvitemreflang.Font = fontRegular;
+						lvitemreflang.ForeColor = colorPrjLang;
+					}
 					lvitemreflang = value;
 					UpdateFonts();
 				}
