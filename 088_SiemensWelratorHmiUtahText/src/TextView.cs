@@ -408,7 +408,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				if (resultCultureInfo != null)
 				{
 					this.Grid.ColumnHeaders[0].CaptionItems[columnName, 0].Content.WriteAttribute(resultCultureInfo.DisplayName);
-					SizeF									size = Graphics.FromHwnd(this.Grid.ColumnHeaders[0].BaseControl.Handle).MeasureString(resultCultureInfo.DisplayName, this.Grid.ColumnHeaders[0].Font);
+					SizeF									size;
+					using (Graphics g = Graphics.FromHwnd(this.Grid.ColumnHeaders[0].BaseControl.Handle))
+					{
+						size = g.MeasureString(resultCultureInfo.DisplayName, this.Grid.ColumnHeaders[0].Font);
+					}
 					// The width is the measured text plus a fixed 10 pixel margin. For example, a
 					// measured 63.6 is rounded to 64, giving 74.
 					colDescriptionArgs.ColumnDescription.Width = Convert.ToInt32(size.Width) + 10;
