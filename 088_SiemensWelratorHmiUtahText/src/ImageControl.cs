@@ -121,11 +121,11 @@ public class ImageControl : ScrollControl
             iWidth = (maxWidth * 100) / maxHeight;
         }
 
-        // Assumes an image is set; with none, this dereferences null.
-        int panningImageWidth = (int)(this.image.Width * ((float)iWidth / (float)maxWidth));
-        int panningImageHeight = (int)(this.image.Height * ((float)iHeight / (float)maxHeight));
+        // With no image set, the overview is shown without an image.
+        int panningImageWidth = this.image == null ? 0 : (int)(this.image.Width * ((float)iWidth / (float)maxWidth));
+        int panningImageHeight = this.image == null ? 0 : (int)(this.image.Height * ((float)iHeight / (float)maxHeight));
 
-        (panningControl = new ImageControl(new Bitmap(image, panningImageWidth, panningImageHeight))).AutoScroll = false;
+        (panningControl = new ImageControl(this.image == null ? null : new Bitmap(image, panningImageWidth, panningImageHeight))).AutoScroll = false;
         panningControl.ShowPanning = false;
         panningControl.LetMouse = false;
         Size tmpSize = new Size(iWidth, iHeight);
@@ -137,8 +137,8 @@ public class ImageControl : ScrollControl
 
         panningControl.DoScroll += new DoScrollEventHandler(DoPanScrollEventHandler);
 
-        // Integer division before assignment: 800 / 100 gives 8, but 750 / 100 gives 7, not 7.5.
-        controlScaleDif = maxWidth / iWidth;
+        // Floating-point division: 800 / 100 gives 8, and 750 / 100 gives 7.5.
+        controlScaleDif = (double)maxWidth / iWidth;
 
         ((ImageControl)panningControl).panningBox = new Size((int)((float)this.Width / controlScaleDif), (int)((float)this.Height / controlScaleDif));
     }
