@@ -635,6 +635,14 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         catch (OverflowException)
                         {
                         }
+                        catch (System.Security.SecurityException ex)
+                        {
+                            ErrorService.AddMessageToLogFile(this, ex);
+                        }
+                        catch (UnauthorizedAccessException ex)
+                        {
+                            ErrorService.AddMessageToLogFile(this, ex);
+                        }
                     }
                 }
             }
