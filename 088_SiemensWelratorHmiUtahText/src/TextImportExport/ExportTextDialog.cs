@@ -128,11 +128,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
             TextImExportClient.ApplyResource(this);
             this.Font = FontMetrics.DefaultFont;
 
-            // Fills the combo boxes before the context and the text types are stored in their
-            // fields.
-            GetResources(sourceCultures, selectedIndex);
-
             _context = context;
+
+            // Fills the combo boxes before the text types are stored in their fields.
+            GetResources(sourceCultures, selectedIndex);
 
             projectName = context.Project.Name;
             this.Text = this.Text + projectName;
@@ -714,7 +713,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 
             if (isRepeat == true)
             {
-                var exportForm = new ExportDialog(projectName);
+                using var exportForm = new ExportDialog(projectName);
                 if (exportForm.ShowDialog(this) == DialogResult.OK)
                 {
                     // 判断是覆盖还是添加
@@ -730,7 +729,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
             expImpHelper.SendMessage(MessageLevels.Success, projectName);
 
             var dateNow = DateTime.Now;
-            expImpHelper.SendMessage(MessageLevels.Success, expImpHelper.CreateResultString(TextTranslationEnum.DateTime.ToString(), dateNow.Date.ToString("dd.MM.yy"), dateNow.ToString("HH: mm:ss")));
+            expImpHelper.SendMessage(MessageLevels.Success, expImpHelper.CreateResultString(TextTranslationEnum.DateTime.ToString(), dateNow.Date.ToString("dd.MM.yy"), dateNow.ToString("HH:mm:ss")));
 
             exportTime = DateTime.Now.ToString("dd.MM.yy HH:mm:ss");
             // The flag has the form "primary(sub)" built from the LCID. StartExport compares it
@@ -892,9 +891,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
                 {
                     appendTime.Add(source);
                     isStart = false;
-                    // Empty blocks are not kept, so addDataList and appendTime can end up with
-                    // different counts.
-                    if (addData.Count > 0)
+                    // Empty blocks are kept as well, so addDataList and appendTime have the same
+                    // count.
+                    if (isadded)
                     {
                         addDataList.Add(addData);
                     }
@@ -919,7 +918,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
                 }
             }
 
-            if (addData.Count > 0)  //添加最后一次！
+            if (isadded)  //添加最后一次！
             {
                 addDataList.Add(addData);
             }
