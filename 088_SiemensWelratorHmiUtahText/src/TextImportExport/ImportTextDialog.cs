@@ -44,8 +44,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 			// Resources are applied before this.Text is read, so the project name is appended to
 			// the localised title.
 			TextImExportClient.ApplyResource(this);
-			this.InitialData();
 			this.context = context;
+			this.InitialData();
 			this.StartPosition = FormStartPosition.CenterScreen;
 
 			this.Text = this.Text+ this.context.Project.Name;
@@ -389,7 +389,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 					{
 						expImp.SendMessage(MessageLevels.Warning, expImp.CreateResultString(TextTranslationEnum.OnlyOneLanguage.ToString()), 1);
 						expImp.WarningCount++;
-						var importLanguageDialog = new ImportDialog(this.Text, allTargetLanguage, expImp);
+						using (var importLanguageDialog = new ImportDialog(this.Text, allTargetLanguage, expImp))
 						if (importLanguageDialog.ShowDialog(this) == DialogResult.OK)
 						{
 							selectedLanguage = importLanguageDialog.SelectedTargetLanguage;
@@ -460,9 +460,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 					DialogResult = DialogResult.Cancel;
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
-				DialogResult = DialogResult.OK;
+				expImp.SendMessage(MessageLevels.Error, ex.Message, 1);
+				expImp.ErrorCount++;
+				DialogResult = DialogResult.Cancel;
 			}
 		}
 
