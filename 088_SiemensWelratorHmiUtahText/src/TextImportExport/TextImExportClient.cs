@@ -324,6 +324,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
         public bool DoImport(IList textsToImport, IHmiObjects textImportManager)
         {
             bool returnValue = false;
+            this.expImpHelper.IsImport = true;
 
             try
             {
@@ -758,7 +759,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 
                                             // If translation text is string empty and source text is not, then let it null
                                             // that entry will count as missing translation
-                                            if (translationText != null && translationText == string.Empty && sourceTextExchange != string.Empty)
+                                            if (translationText == null || (translationText == string.Empty && sourceTextExchange != string.Empty))
                                             {
                                                 translationText = null;
                                             }
