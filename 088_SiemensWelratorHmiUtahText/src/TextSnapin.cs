@@ -433,6 +433,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                         }
                     }
 
+                    try
+                    {
                     if (export)
                     {
                         textImExportClient.DoExport(textExportImportCollection);
@@ -441,10 +443,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                     {
                         textImExportClient.DoImport(textExportImportCollection);
                     }
-
+                    }
+                    finally
+                    {
                     // Restores full query, count and index caching on every manager marked above.
-                    // This runs after DoExport or DoImport returns, so an exception there leaves
-                    // the caches in the reduced mode.
+                    // This runs after DoExport or DoImport, also when either of them throws.
                     System.Collections.IDictionaryEnumerator markEnumerator = markedManagers.GetEnumerator();
                     markEnumerator.Reset();
                     while (markEnumerator.MoveNext())
@@ -458,6 +461,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                             textManager.ObjectCountCache = ObjectCache.AllManagerQueries;
                             textManager.ObjectIndexCache = ObjectCache.AllManagerQueries;
                         }
+                    }
                     }
                 }
                 else
