@@ -291,9 +291,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 {
                     IList ids = (IList)parentsByType[type];
 
-                    // Only types with more than one distinct parent are batch loaded; a type with
-                    // a single parent is left out of the result.
-                    if (ids.Count > 1)
+                    // Every type with at least one distinct parent is batch loaded.
+                    if (ids.Count > 0)
                     {
                         // load objects and add them to all objects
                         IHmiObjects objColl = managerHost[type];
