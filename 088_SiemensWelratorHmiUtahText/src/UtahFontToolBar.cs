@@ -232,6 +232,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
                 ReleaseResource(btnBold);
                 ReleaseResource(btnItalic);
                 ReleaseResource(btnUnderline);
+                ReleaseResource(btnFlash);
                 ReleaseResource(resourceFontComboBox);
                 ReleaseResource(resourceFontSizeComboBox);
 
@@ -700,7 +701,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 									newFont=CreateFont(fontFamilyName!=string.Empty ? fontFamilyName : font.FontFamily.Name,
 										size!=-1 ? size : font.Size,
 										font.Style);
-									ddo.SetProperty("Font",newFont);
+									if(newFont!=null)
+									{
+										ddo.SetProperty("Font",newFont);
+									}
 								}
 							}
 							if(trans!=null)
