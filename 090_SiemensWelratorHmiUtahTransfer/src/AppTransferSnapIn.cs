@@ -373,8 +373,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 }
             }
 
-            // The result is empty unless the restore succeeded. Callers open whatever path comes
-            // back.
+            // The result is empty unless the restore succeeded. Callers open the path only when it
+            // is not empty.
             return projectPath;
         }
 
@@ -889,7 +889,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                             // The file type defaults to the WinCE format. Only a device type whose
                             // OperatingSystem property does not start with "windows", in any case,
                             // switches to the Smart format.
-                            os = (string)propAccess.GetProperty("OperatingSystem", out pres);
+                            os = (string)propAccess.GetProperty("OperatingSystem", out pres) ?? os;
                         }
                     }
                     os = os.ToLower(System.Globalization.CultureInfo.InvariantCulture);
@@ -972,9 +972,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         {
             int result = 0;
 
-            // The static callback is replaced on every call, even when the new value is null. Only
-            // the most recent caller can be resumed, and TransferFinished invokes it at most once.
-            m_continueTransferHandler = continueTransferCallback;
+            // The static callback is cleared on every call and set only when the user agrees to the
+            // update. Only the most recent caller can be resumed, and TransferFinished invokes it
+            // at most once.
+            m_continueTransferHandler = null;
 
             IUIErrorService uiError = context.GetService(typeof(IUIErrorService)) as IUIErrorService;
 
@@ -989,6 +990,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 {
                     case DialogResult.Yes:
                         result = 1;
+                        m_continueTransferHandler = continueTransferCallback;
 
                         ICommandRouter commandRouter = context.GetService(typeof(ICommandRouter)) as ICommandRouter;
                         // The two-element argument array matters. DoCommand treats more than one
@@ -1337,7 +1339,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                             {
                                 string projectFile = task.Result;
                                 ICommandRouter commandRouter = this.Context.GetService(typeof(ICommandRouter)) as ICommandRouter;
-                                if (commandRouter != null)
+                                if (commandRouter != null && !string.IsNullOrEmpty(projectFile))
                                 {
                                     // Opening the project is left to the project command, which
                                     // also closes the current project.
@@ -1351,7 +1353,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                                 MultiLanguageString msg = new MultiLanguageString("ProjectUploadFailed", typeof(AppTransferSnapIn));
                                 ErrorService.AddMessage(this, OutputChannels.All, currentCategory, MessageLevels.Error, msg);
                             }
-                        });
+                        }, TaskScheduler.FromCurrentSynchronizationContext());
                     }
                 }
 
@@ -1578,6 +1580,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         {
                             sMessage = new MultiLanguageString("RestoreFailed", typeof(AppTransferSnapIn));
                             ErrorService.AddMessage(this, OutputChannels.All, currentCategory, MessageLevels.Error, sMessage, null, backupEx, null, null, null);
+                            FinishTransfer();
 
                         }
                     }
@@ -1586,6 +1589,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
                         sMessage = new MultiLanguageString("RestoreFailed", typeof(AppTransferSnapIn));
                         ErrorService.AddMessage(this, OutputChannels.Log | OutputChannels.User, currentCategory, MessageLevels.Error, sMessage, null, e, null, null, null);
+                        FinishTransfer();
                     }
                 }
                 else
@@ -2189,7 +2193,14 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 }
                 else if (proSaveDeviceCommand == "OSUpdate")
                 {
-                    transferService = TransferServiceExtensions.GetTransferService(Context, selectedDevice.DeviceType);
+                    if (selectedDevice != null)
+                    {
+                        transferService = TransferServiceExtensions.GetTransferService(Context, selectedDevice.DeviceType);
+                    }
+                    else
+                    {
+                        transferService = this.Context.GetService(typeof(ITransferService)) as ITransferService;
+                    }
 
                     if (transferService != null)
                     {
@@ -2223,8 +2234,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         }
                         catch (Exception ex)
                         {
-                            sMessage = new MultiLanguageString("OptionsFailed", typeof(AppTransferSnapIn));
+                            sMessage = new MultiLanguageString("OSUpdateFailed", typeof(AppTransferSnapIn));
                             ErrorService.AddMessage(this, OutputChannels.Log | OutputChannels.User, currentCategory, MessageLevels.Error, sMessage, null, ex);
+                            FinishTransfer();
                         }
                     }
                 }
