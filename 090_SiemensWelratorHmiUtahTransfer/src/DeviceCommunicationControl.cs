@@ -299,9 +299,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // Falls back to the selected device's type when the event carries none; this requires
             // SelectedDevice to be set in that case.
             deviceTypeInfo = e.DeviceTypeInfo ?? SelectedDevice.GetDeviceTypeInfo();
-            // Capabilities are loaded from the event's type only, so a null type from the event
-            // loads with null even when the fallback above found a type.
-            actionCompatibility.LoadDeviceCaps(e.DeviceTypeInfo?.DeviceType);
+            // Capabilities are loaded from the resolved type, including the fallback above.
+            actionCompatibility.LoadDeviceCaps(deviceTypeInfo?.DeviceType);
             DoCheckIdentifyAvailable();
             deviceConnectionControl.SetDevicePreviewPicture(deviceTypeInfo);
             deviceGridControl.SetDeviceTypeFilter(deviceTypeInfo);
@@ -394,6 +393,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 {
                     this.Size = new Size(this.Width, this.Height - boxDeltaHeight);
                 }
+
+                deviceGridControl.Height = deltaHeight;
             }
         }
 
