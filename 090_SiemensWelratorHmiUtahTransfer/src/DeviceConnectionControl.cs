@@ -117,6 +117,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 {
                     this.deviceTypePreviewPictureBox.Image.Dispose();
                 }
+
+                this.onlinePen.Dispose();
+                this.offlinePen.Dispose();
+                this.queryStatusEvent.Dispose();
             }
 
             base.Dispose(disposing);
@@ -413,17 +417,18 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     testConnectionPictureBox.AccessibleName = "stateOffline";
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                // The exceptions are handeled withing the CheckDeviceCompatibility method
+                // The exception message is shown as the reason and the state is set to offline.
                 this.testConnectionPictureBox.Image = stateOffline;
                 testConnectionPictureBox.AccessibleName = "stateOffline";
+                this.OutputMessage((MultiLanguageString)ex.Message, MessageLevels.Error);
             }
         }
 
         private void ConnectLinePanel_DrawLine(object sender, PaintEventArgs e)
         {
-            System.Drawing.Graphics g = connectLinePanel.CreateGraphics();
+            System.Drawing.Graphics g = e.Graphics;
             // The line between the two pictures is drawn green when the device is online and grey
             // otherwise. deviceOnlineAccess must be set before the first paint.
             Pen p = deviceOnlineAccess.Online == true ? onlinePen : offlinePen;
