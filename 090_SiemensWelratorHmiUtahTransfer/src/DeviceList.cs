@@ -27,6 +27,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
 		private int selectedDeviceIndex = -1;
 		/// <summary>
+		/// List index of the device whose settings the settings control currently shows, or -1.
+		/// </summary>
+		private int shownSettingsIndex = -1;
+		/// <summary>
 		/// The keys are list view indices and the values are DeviceListEntry objects.
 		/// htDeviceChanges uses the same keys for pending CSettingsCache edits.
 		/// </summary>
@@ -338,11 +342,13 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 					}
 
 					deviceSettingsCtl.ShowDeviceSettings(device, deviceInterfaceInfo, index);
+					shownSettingsIndex = index;
 					ChangeSelectedDeviceInfo(deviceTypeInfo);
 					this.deviceGridControl.InitializeDeviceGridControl(context, null, false);
 				}
-				catch (Exception)
+				catch (Exception e)
 				{
+					Siemens.Welrator.Hmi.Utah.SystemDiagnosis.ErrorService.AddMessageToLogFile(this, e);
 				}
 			}
 		}
@@ -355,7 +361,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
 		private void CacheSettings(int index)
 		{
-			if (deviceSettingsCtl != null)
+			if (deviceSettingsCtl != null && index == shownSettingsIndex)
 			{
 				// Only dirty settings are cached, so devices that were only viewed keep no entry.
 				if (deviceSettingsCtl.IsDirty())
