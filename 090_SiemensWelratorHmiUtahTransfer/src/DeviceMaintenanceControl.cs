@@ -73,6 +73,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             if (disposing)
             {
                 UnhookEvents();
+                actionTreeView?.ImageList?.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -170,7 +171,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
             // A fresh image list is created on each rebuild, so image keys added for an earlier
             // device type cannot collide with the new ones.
+            ImageList previousImageList = actionTreeView.ImageList;
             actionTreeView.ImageList = new ImageList { ImageSize = new System.Drawing.Size(14, 14) };
+            previousImageList?.Dispose();
             foreach (AppTransferAction action in filteredActionList)
             {
                 if (action == AppTransferAction.IdentifyDevice)
