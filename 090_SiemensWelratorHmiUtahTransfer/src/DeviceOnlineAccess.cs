@@ -202,8 +202,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             sb.Append($"Device_Type={device.DeviceType};");
             sb.Append($"HW_Version={device.HWVersion};");
             sb.Append($"MLFB={device.MLFB};");
-            // This key is written as "DHCP_CLIENTID" but CreateOnlineAccess reads "DHCP_ClientID".
-            // Hashtable keys are case sensitive, so the client ID does not survive Clone.
+            // This key is written as "DHCP_CLIENTID"; CreateOnlineAccess reads that spelling as
+            // well as "DHCP_ClientID", so the client ID survives Clone.
             sb.Append($"DHCP_CLIENTID={device.DHCPClientID};");
             return sb.ToString();
         }
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     HWVersion = hashtable["HW_Version"]?.ToString(),
                     MLFB = hashtable["MLFB"]?.ToString(),
                     LocalDNSAddress = hashtable["Local_DNSAddress"]?.ToString(),
-                    DHCPClientID = hashtable["DHCP_ClientID"]?.ToString()
+                    DHCPClientID = (hashtable["DHCP_ClientID"] ?? hashtable["DHCP_CLIENTID"])?.ToString()
                 };
             }
             catch (Exception)
@@ -340,7 +340,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         // A valid address is then checked together with the stored mask and
                         // gateway, so an address outside the gateway's subnet fails with the
                         // combined reason rather than the address reason.
-                        isValid = this.DoVerifyIPMaskGateway(this.GetPropertyValue("LocalSubnetMask").ToString(), this.GetPropertyValue("LocalGateway").ToString(), ipAddress.ToString());
+                        isValid = this.DoVerifyIPMaskGateway(this.GetPropertyValue("LocalSubnetMask")?.ToString(), this.GetPropertyValue("LocalGateway")?.ToString(), ipAddress.ToString());
                         invalidReason = !isValid ? new MultiLanguageStringData("iPMaskGatewayInvalid.Text", typeof(DeviceOnlineAccess)) : null;
                     }
                     else
@@ -743,7 +743,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 string currentValue = devicesStatus.GetPropertyValue(columnName).ToString();
                 // Events fire only for editable cells whose value really changed. OriginData comes
                 // from DoEdit, and it may be null if Clone failed.
-                if (cell.CellRestriction == CellDescription.CellRestrictions.Editable && !currentValue.Equals(((DeviceOnlineAccess)this.OriginData).GetPropertyValue(columnName).ToString()))
+                if (cell.CellRestriction == CellDescription.CellRestrictions.Editable && !string.Equals(currentValue, ((DeviceOnlineAccess)this.OriginData)?.GetPropertyValue(columnName)?.ToString()))
                 {
                     switch (columnName)
                     {
@@ -778,6 +778,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
     /// </summary>
     public class DeviceOnlineAccessCellPainter : UITypeCellPainter
     {
+      private System.Drawing.Font cellFont;
+
       public DeviceOnlineAccessCellPainter()
         : base((IContext) null, (object) null, string.Empty)
       {
@@ -790,8 +792,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
       {
         if (this.AssociatedCell != null)
         {
-            // A new Font is made on every paint while a cell is attached.
-            this.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f);
+            // One Font is made once and reused on every paint while a cell is attached.
+            this.Font = this.cellFont ?? (this.cellFont = new System.Drawing.Font("Microsoft Sans Serif", 8.25f));
         }
 
         return base.OnPaint(sender, e);
