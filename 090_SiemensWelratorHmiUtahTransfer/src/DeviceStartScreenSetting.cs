@@ -393,6 +393,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         // Only a successful send sets bReset. A failure clears it.
                         this.bReset = succeeded;
                     }
+
+                    targetImg.Dispose();
                 }
                 catch (Exception ex)
                 {
@@ -887,6 +889,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             graphics.SmoothingMode = SmoothingMode.HighQuality;
             graphics.Clear(Color.Black);
             graphics.DrawImage(sourceImage, new Rectangle(offsetX, offsetY, newW, newH), new Rectangle(0, 0, orCurrentW, orCurrentH), GraphicsUnit.Pixel);
+            graphics.Dispose();
             return targetImg;
         }
 
