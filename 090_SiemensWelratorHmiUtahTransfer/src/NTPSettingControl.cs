@@ -193,10 +193,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         {
             // Help is unregistered while the controls still exist, before the components are
             // disposed.
-            if (disposing && (components != null))
+            if (disposing)
             {
                 UnRegisterHelp();
-                components.Dispose();
+                components?.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -297,6 +297,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // txtNTPServerName1
             // 
             resources.ApplyResources(txtNTPServerName1, "txtNTPServerName1");
+            txtNTPServerName1.Name = "txtNTPServerName1";
             txtNTPServerName1.FinishProvider = null;
             txtNTPServerName1.SolutionProvider = null;
             txtNTPServerName1.UserInputConstraints = null;
@@ -311,6 +312,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // txtNTPServerName2
             // 
             resources.ApplyResources(txtNTPServerName2, "txtNTPServerName2");
+            txtNTPServerName2.Name = "txtNTPServerName2";
             txtNTPServerName2.FinishProvider = null;
             txtNTPServerName2.SolutionProvider = null;
             txtNTPServerName2.UserInputConstraints = null;
@@ -325,6 +327,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // txtNTPServerName3
             // 
             resources.ApplyResources(txtNTPServerName3, "txtNTPServerName3");
+            txtNTPServerName3.Name = "txtNTPServerName3";
             txtNTPServerName3.FinishProvider = null;
             txtNTPServerName3.SolutionProvider = null;
             txtNTPServerName3.UserInputConstraints = null;
@@ -339,6 +342,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // txtNTPServerName4
             // 
             resources.ApplyResources(txtNTPServerName4, "txtNTPServerName4");
+            txtNTPServerName4.Name = "txtNTPServerName4";
             txtNTPServerName4.FinishProvider = null;
             txtNTPServerName4.SolutionProvider = null;
             txtNTPServerName4.UserInputConstraints = null;
