@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
     {
         public static bool IsValidIPv4Address(string ipString)
         {
-            string pattern = @"^(\d{1,3}\.){3}\d{1,3}$";
+            string pattern = @"^((25[0-5]|2[0-4]\d|[01]?\d?\d)\.){3}(25[0-5]|2[0-4]\d|[01]?\d?\d)$";
             return Regex.IsMatch(ipString, pattern);
         }
 
