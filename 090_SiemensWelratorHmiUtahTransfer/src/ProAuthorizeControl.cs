@@ -158,9 +158,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
         void txtInput_TextChanged(object sender, EventArgs e)
         {
-            // Runs on every edit, so clearing the box shows the error at once even when
-            // IsPasswordRequired is false; only DialogAction honours that flag.
-            if (String.IsNullOrEmpty(txtInput.Text))
+            // Runs on every edit, so clearing the box shows the error at once when
+            // IsPasswordRequired is true.
+            if (String.IsNullOrEmpty(txtInput.Text) && IsPasswordRequired)
             {
                 // If the resource has no entry for this key, GetString returns null and the label
                 // is left blank.
