@@ -273,11 +273,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                             // appended suffix only changes the file name, so the remembered
                             // directory is unaffected.
                             string dir = Path.GetDirectoryName(filepath);
-                            // EndsWith(string) compares case-sensitively with the current culture.
-                            // A name that ends in the extension with different casing gets the
-                            // extension appended again. For example, "backup" becomes "backup"
+                            // The extension is compared ignoring case. A name without it gets the
+                            // extension appended. For example, "backup" becomes "backup"
                             // plus the backup extension.
-                            if (!filepath.EndsWith(PROSAVE_BACKUP_EXT))
+                            if (!filepath.EndsWith(PROSAVE_BACKUP_EXT, StringComparison.OrdinalIgnoreCase))
                             {
                                 filepath += PROSAVE_BACKUP_EXT;
                             }
@@ -369,14 +368,14 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             if (string.IsNullOrWhiteSpace(filePath))
             {
                 // No valid file path
-                this.ShowMessage("NoValidFile");
+                this.ShowMessage(new ResourceManager(typeof(ProTransResources)).GetString("NoValidFile"));
                 return;
             }
 
             if (this.ContainHanZi(filePath))
             {
                 // Chinese is not permitted
-                this.ShowMessage("CanNotContainHanZi");
+                this.ShowMessage(new ResourceManager(typeof(ProTransResources)).GetString("CanNotContainHanZi"));
                 return;
             }
 
@@ -438,7 +437,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 // The combo holds localized display text, so the selection is matched back to its
                 // resource string to get the token the transfer service expects. If no string
                 // matches, the result is an empty string.
-                string selectedText = this.cbBackupType.SelectedItem.ToString();
+                string selectedText = this.cbBackupType.SelectedItem?.ToString();
                 if (selectedText == rm.GetString("cbBackupType.Items2"))
                 {
                     result = "FULL_BACKUP";
@@ -606,7 +605,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     // fires only when the index actually changes.
                     this.cbBackupType.SelectedIndex = index;
                 }
-                else
+                else if (this.cbBackupType.Items.Count > 0)
                 {
                     this.cbBackupType.SelectedIndex = 0;
                 }
