@@ -303,10 +303,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 fileDialog.DefaultExt = imageFileExt;
                 fileDialog.AddExtension = true;
                 String fileName = this.txtImagePath.Text;
-                string ext = System.IO.Path.GetExtension(fileName);
-                // The filter is built from the extension of the path already shown, not from
-                // imageFileExt. When the box is empty the extension is empty, and the filter
-                // becomes "(*)|*".
+                string ext = imageFileExt;
+                // The filter is built from imageFileExt, the image extension expected for the
+                // device.
                 fileDialog.Filter = typeName + " (*" + ext + ")|*" + ext;
                 fileDialog.CheckPathExists = true;
                 // The first time the dialog opens, the current image path is remembered as
@@ -315,7 +314,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 {
                     fileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(rootPath);
                 }
-                else
+                else if (!string.IsNullOrEmpty(fileName))
                 {
                     fileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(fileName);
                     rootPath = fileName;
@@ -445,8 +444,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         {
             if (sender is MaskedTextBox)
             {
-                // Only hex digits and the Home, End, Left and Right keys get through. KeyData
-                // includes modifiers, so Shift+A and also Backspace and Delete are suppressed.
+                // Only hex digits, number-pad digits and the Home, End, Left, Right, Backspace and
+                // Delete keys get through. KeyData includes modifiers, so Shift+A is suppressed.
                 // Typed letters A–F are still accepted with either case.
                 if (!IsValidKey4MACChar(e.KeyData))
                 {
@@ -669,8 +668,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             }
 
             // Quotes around the path returned by the manager are stripped. If the manager service
-            // is missing, path becomes null here and Replace is called on it.
-            return path.Replace("\"", "");
+            // is missing or returns no path, an empty string is returned.
+            return path?.Replace("\"", "") ?? string.Empty;
 
         }
 
@@ -696,7 +695,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             if (keys == Keys.D0 || keys == Keys.D1 || keys == Keys.D2 || keys == Keys.D3 || keys == Keys.D4 || keys == Keys.D5
                 || keys == Keys.D6 || keys == Keys.D7 || keys == Keys.D8 || keys == Keys.D9 || keys == Keys.A || keys == Keys.B
                 || keys == Keys.C || keys == Keys.D || keys == Keys.E || keys == Keys.F || keys == Keys.Home || keys == Keys.End
-                || keys == Keys.Left || keys == Keys.Right)
+                || keys == Keys.Left || keys == Keys.Right || keys == Keys.Back || keys == Keys.Delete
+                || (keys >= Keys.NumPad0 && keys <= Keys.NumPad9))
             {
                 return true;
             }
