@@ -444,6 +444,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
                 ShowFileData();
             }
+            fileDialog.Dispose();
             // Both settings are saved even when the dialog is cancelled. A cancel writes back the
             // values that were already loaded, so the remembered file is kept rather than cleared.
             customization.SaveSetting(CustomizationTypes.Hmi, restorePathName + " - " + DeviceTypeInfo.InternalVersionAndName, this.txtRestorePath.Text);
@@ -669,8 +670,12 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     TransferResults result = TransferResults.InternalError;
                     try
                     {
-                        // Unlike in GetLoaderType, the path is not quoted here, so a path
-                        // containing spaces reaches the command string as it stands.
+                        // As in GetLoaderType, a path containing spaces is quoted because the
+                        // command string separates its parts with spaces.
+                        if (filePath.IndexOf(' ') > -1)
+                        {
+                            filePath = "\"" + filePath + "\"";
+                        }
                         string procfg = filePath + " GET_FILE_INFO";
                         currentProSaveType = GetInternalDeviceName(DeviceTypeInfo.DeviceType);
                         // The internal device name is passed as the device argument with empty
