@@ -296,7 +296,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 					return true;
 				}
 			}
-			return true;
+			return false;
 		}
 
 		protected String GetOfficialDisplayDeviceName(Type deviceType)
@@ -436,6 +436,11 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 		protected delegate void TransferMessageDelegate(MessageSeverity sev, string message);
 		protected override void TransferMessage(MessageSeverity severity, string message)
 		{
+			if ((this.mainForm != null) && this.mainForm.InvokeRequired)
+			{
+				this.mainForm.BeginInvoke(new TransferMessageDelegate(this.TransferMessage), new object[] { severity, message });
+				return;
+			}
             // lastMessage is stored before any filtering. The finish message therefore shows the
             // latest text even when it is not displayed or logged here.
             this.lastMessage = message;
@@ -522,8 +527,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 		private delegate void SetTextDelegate(String text);
 		protected override void TransferSetText(string text)
 		{
-			// mainForm is used here without a null check. The other callbacks allow it to be null.
-			if (mainForm.InvokeRequired)
+			// mainForm may be null here, as in the other callbacks.
+			if ((this.mainForm != null) && mainForm.InvokeRequired)
 			{
 				SetTextDelegate d = new SetTextDelegate(this.TransferSetText);
 				this.mainForm.BeginInvoke(d, new object[] { text });
@@ -605,13 +610,13 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 				{
 					buttonType = MessageBoxButtons.OKCancel;
 				}
-				else if (((iType & 1) > 0) && ((iType & 2) > 0))
-				{
-					buttonType = MessageBoxButtons.YesNo;
-				}
 				else if (((iType & 1) > 0) && ((iType & 2) > 0) && ((iType & 8) > 0))
 				{
 					buttonType = MessageBoxButtons.YesNoCancel;
+				}
+				else if (((iType & 1) > 0) && ((iType & 2) > 0))
+				{
+					buttonType = MessageBoxButtons.YesNo;
 				}
 				else if (((iType & 16) > 0) && ((iType & 8) > 0))
 				{
@@ -899,8 +904,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 				if (File.Exists(ProSaveBase.LogFile))
 				{
 					bool recreateLogFile = false;
-					using (StreamReader sr = new StreamReader(ProSaveBase.LogFile, true))
+					using (StreamReader sr = new StreamReader(ProSaveBase.LogFile, Encoding.Default, true))
 					{
+						sr.Peek();
 						Encoding encoding = sr.CurrentEncoding;
 						if (encoding == Encoding.Default || encoding == Encoding.ASCII)
 						{
@@ -1197,7 +1203,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 								bCheckOK = await CheckOnlineDeviceTypeAsync();
 								if (!bCheckOK)
 								{
-									this.transferService.GetLastErrorMessage();
+									OutputMessage(this.transferService.GetLastErrorMessage(), MessageLevels.High);
 								}
 							}
 						}
@@ -1207,7 +1213,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 							bCheckOK = await CheckOnlineDeviceTypeAsync();
 							if (!bCheckOK)
 							{
-								this.transferService.GetLastErrorMessage();
+								OutputMessage(this.transferService.GetLastErrorMessage(), MessageLevels.High);
 							}
 						}
 					}
@@ -1356,7 +1362,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 				deviceMapping.Load(devicemappingDir);
 				selectedValue = deviceMapping.SelectSingleNode(nodePath).Value;
 			}
-			catch (XmlException xmle)
+			catch (Exception xmle)
 			{
 				LogException(xmle);
 			}
