@@ -268,13 +268,18 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
         protected override void Dispose(bool disposing)
         {
-            // Help is unregistered only when components is non-null, and this code never assigns
-            // components.
-            if (disposing && (components != null))
+            // Help is unregistered and the meter brushes are released when disposing.
+            if (disposing)
             {
                 UnRegisterHelp();
 
-                components.Dispose();
+                grayBrush.Dispose();
+                redBrush.Dispose();
+                orangeBrush.Dispose();
+                greenBrush.Dispose();
+                superGreenBrush.Dispose();
+
+                components?.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -300,8 +305,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 var resMessage = new ResourceManager(typeof(ProTransResources)).GetString("ApplySettings");
 
                 // The progress dialog and the disabled form are both restored in the finally
-                // block. Exceptions from the set call still propagate out of this async void
-                // handler.
+                // block. Exceptions from the set call are caught and reported as a failed
+                // setting.
                 InitializeProgress(title, -1, false);
                 UpdateProgress(resMessage, 1);
 
@@ -335,6 +340,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     var msgLevel = succeeded ? MessageLevels.Information : MessageLevels.Error;
 
                     OutputMessage(msg, msgLevel);
+                }
+                catch (Exception)
+                {
+                    OutputMessage("SettingFail.Text", MessageLevels.Error);
                 }
                 finally
                 {
@@ -383,6 +392,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
                     OutputMessage(msg, msgLevel);
                 }
+                catch (Exception)
+                {
+                    OutputMessage("SettingFail.Text", MessageLevels.Error);
+                }
                 finally
                 {
                     DisconnectEvents();
@@ -399,6 +412,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             // hides the tip.
             if (txtConfirmPassword.Text != "" && txtNewPassword.Text != txtConfirmPassword.Text)
             {
+                lblError.Text = UtahApplication.CachedResourceManager(typeof(TransferResources)).GetString("PasswordsNotMatchingError");
                 ShowMatchTips();
             }
             else
@@ -855,10 +869,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             if (generation == DeviceGeneration.SecondGeneration)
             {
 
-                // Four equal segments separated by gaps. The width uses only two gaps, so the four
-                // bars plus three gaps may overrun the clip width by one gap. Example: width 100
-                // gives segments of 22, and the last one ends at X + 103.
-                var width = (e.ClipRectangle.Width - gap * 2) / 4;
+                // Four equal segments separated by three gaps. Example: width 100 gives segments
+                // of 21, and the last one ends at X + 99.
+                var width = (e.ClipRectangle.Width - gap * 3) / 4;
 
                 var r1 = new System.Drawing.Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y, width, e.ClipRectangle.Height);
                 var r2 = new System.Drawing.Rectangle(e.ClipRectangle.X + gap + width, e.ClipRectangle.Y, width, e.ClipRectangle.Height);
