@@ -105,7 +105,7 @@ namespace Tests
                 Assert.Contains($"the transfer has ended{NL}device: ETHERNET 127.", result);
                 Assert.Contains("last download now", result);
                 Assert.Contains($"typed '', OK{NL}  refused by the dialog (it stays open); Cancel", empty);
-                Assert.Contains("the transfer stays: its progress dialog shows nothing new for 5 s", empty);
+                Assert.Contains($"the transfer has ended{NL}device: ETHERNET 127.", empty);
                 Assert.EndsWith("output: Info: TransferNotNeeded", empty);
                 Assert.DoesNotContain("progress dialog", address);
                 Assert.EndsWith($"last download none{NL}output: Info: InvalidTransferSettingsForDevices", address);

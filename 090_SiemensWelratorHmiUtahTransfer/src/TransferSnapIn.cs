@@ -1226,11 +1226,12 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     }
                     else
                     {
-                        // If no transfer is needed, nothing calls WorkOnTransferQueue on this
-                        // path, so the queue does not continue from here.
+                        // If no transfer is needed, the queue continues from here with the next
+                        // device.
                         MultiLanguageString noNeed = new MultiLanguageString("TransferNotNeeded", typeof(TransferSnapIn));
                         ErrorService.AddMessage(this, OutputChannels.Output, currentCategory, MessageLevels.Info, noNeed, null, null, null, device);
                         ResetDeviceType(deviceEntry.Device, deviceEntry.OriginalDeviceType);
+                        WorkOnTransferQueue();
                     }
                 }
                 catch (AggregateException ae) when (ae.InnerExceptions.Count > 0)
@@ -1243,16 +1244,23 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         MultiLanguageString failed = new MultiLanguageString("TransferFailed", typeof(TransferSnapIn));
                         ErrorService.AddMessage(this, OutputChannels.OutputWithNavigation, currentCategory, MessageLevels.Error, failed, null, firstInternalException, null, device);
                     }
+                    else
+                    {
+                        MultiLanguageString failed = new MultiLanguageString("TransferFailed", typeof(TransferSnapIn));
+                        ErrorService.AddMessage(this, OutputChannels.OutputWithNavigation, currentCategory, MessageLevels.Error, failed, null, ae, null, device);
+                    }
                     ResetDeviceType(deviceEntry.Device, deviceEntry.OriginalDeviceType);
+                    bTransferRunning = false;
+                    WorkOnTransferQueue();
                 }
                 catch (Exception ex)
                 {
                     MultiLanguageString failed = new MultiLanguageString("TransferFailed", typeof(TransferSnapIn));
                     ErrorService.AddMessage(this, OutputChannels.OutputWithNavigation, currentCategory, MessageLevels.Error, failed, null, ex, null, device);
 
-                    // TransferFinished acts only while bTransferRunning is true. It therefore
-                    // advances the queue only if the failure happened after the transfer was
-                    // marked as running.
+                    // TransferFinished acts only while bTransferRunning is true, so the flag is
+                    // set here to make it advance the queue.
+                    bTransferRunning = true;
                     TransferFinished(false);
                     ResetDeviceType(deviceEntry.Device, deviceEntry.OriginalDeviceType);
                 }
@@ -1262,6 +1270,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 MultiLanguageString mls = new MultiLanguageString("ErrorTransferServiceNotLoaded", typeof(TransferSnapIn));
                 ErrorService.AddMessage(this, OutputChannels.OutputWithNavigation, currentCategory, MessageLevels.Error, mls, null, null, null, device);
                 ResetDeviceType(deviceEntry.Device, deviceEntry.OriginalDeviceType);
+                WorkOnTransferQueue();
             }
         }
 
@@ -1314,8 +1323,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             }
             else
             {
-                // If preparation fails, the progress dialog and queues stay as they are. Only the
-                // in-transfer flag is cleared here.
+                // If preparation fails, the progress dialog is closed and the in-transfer flag
+                // is cleared here. The queues stay as they are.
+                CloseProgress();
                 bInTransfer = false;
             }
         }
@@ -1546,8 +1556,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             else
             {
                 // iType is a bit mask: 1=Yes, 2=No, 4=OK, 8=Cancel, 16=Retry, 32=error level.
-                // Checks run in order and the first match wins. Because 1|2 is tested before
-                // 1|2|8, the YesNoCancel branch can never be reached, so 1|2|8 shows YesNo.
+                // Checks run in order and the first match wins. The YesNo branch excludes 8,
+                // so 1|2|8 shows YesNoCancel.
                 // Example: iType 12 (4|8) gives OKCancel; iType 8 on its own gives an OK box whose
                 // OK is reported back as 8.
                 bool doRetry = false;
@@ -1556,7 +1566,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 {
                     mBoxButtons = MessageBoxButtons.OKCancel;
                 }
-                else if ((iType & 1) > 0 && ((iType & 2) > 0))
+                else if ((iType & 1) > 0 && ((iType & 2) > 0) && ((iType & 8) == 0))
                 {
                     mBoxButtons = MessageBoxButtons.YesNo;
                 }
@@ -1680,6 +1690,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         }
 
                         //Hackaround for not working simultaneously multiple wpf (progressbar) and winforms (Datadialog) dialogs....
+                        bool wasInTransfer = bInTransfer;
                         CloseProgress();
 
                         if (dialog.Show() == DialogResult.OK)
@@ -1694,11 +1705,11 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                             input = "#CANCELED#";
                         }
 
-                        // CloseProgress also clears bInTransfer, and reopening progress does not
-                        // set it back. The menu can therefore become enabled while a transfer is
-                        // still running.
+                        // CloseProgress also clears bInTransfer, so it is set back to its saved
+                        // value after progress is reopened.
                         InitializeProgress(title, allSteps, true);
                         UpdateProgress(saveMsg, currStep);
+                        bInTransfer = wasInTransfer;
                     }
                 }
             }
