@@ -496,7 +496,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
             this.cmbDeviceType.Items.Clear();
             var arrTmp = allDeviceTypeInfoList.OrderBy(x => x.OfficialDeviceName)
-                                              .Select(x => x.OfficialDisplayDeviceName)?
+                                              .Select(x => x.OfficialDeviceName)?
                                               .Distinct()
                                               .ToArray();
             cmbDeviceType.Items.AddRange(arrTmp);
