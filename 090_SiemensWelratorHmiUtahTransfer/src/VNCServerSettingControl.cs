@@ -283,11 +283,16 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// <param name="disposing">true if managed resources should be disposed</param>
         protected override void Dispose(bool disposing)
         {
-            // Help is unregistered only on an explicit dispose with a live component container.
-            if (disposing && (components != null))
+            // Help is unregistered only on an explicit dispose.
+            if (disposing)
             {
                 UnRegisterHelp();
-                components.Dispose();
+                components?.Dispose();
+                grayBrush.Dispose();
+                redBrush.Dispose();
+                orangeBrush.Dispose();
+                greenBrush.Dispose();
+                superGreenBrush.Dispose();
             }
 
             base.Dispose(disposing);
@@ -690,17 +695,25 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 VNCServerSetting vncServerSetting = new VNCServerSetting();
                 bool isSucceed = true;
 
-                var result = await transferService2.GetVNCServerSettingAsync(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString());
-                isSucceed = result.Item1 == TransferResults.Ok;
+                try
+                {
+                    var result = await transferService2.GetVNCServerSettingAsync(CommunicationSettings, CurrentDeviceOnlineAccess.IPAddress.ToString());
+                    isSucceed = result.Item1 == TransferResults.Ok;
+
+                    if (isSucceed)
+                    {
+                        vncServerSetting = result.Item2;
+                    }
+                }
+                catch (Exception)
+                {
+                    isSucceed = false;
+                }
 
                 MultiLanguageString message = new MultiLanguageString(isSucceed ? "GetVNCServerSuccessText" : "GetVNCServerFailText",
                     typeof(VNCServerSettingControl));
 
-                if (isSucceed)
-                {
-                    vncServerSetting = result.Item2;
-                }
-                else
+                if (!isSucceed)
                 {
                     // A failed read also marks the device offline, as a failed write does.
                     if (CurrentDeviceOnlineAccess != null)
@@ -708,7 +721,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         CurrentDeviceOnlineAccess.Online = false;
                     }
 
-                    if (!string.IsNullOrWhiteSpace(transferService.GetLastErrorMessage().ToString()))
+                    if (!string.IsNullOrWhiteSpace(transferService.GetLastErrorMessage()?.ToString()))
                     {
                         message = transferService.GetLastErrorMessage();
                     }
@@ -1169,8 +1182,16 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     }
                 }
 
-                bool isSucceed = (await transferService2.SetVNCServerSettingAsync(CommunicationSettings,
-                    CurrentDeviceOnlineAccess.IPAddress.ToString(), vncSetting) == TransferResults.Ok);
+                bool isSucceed;
+                try
+                {
+                    isSucceed = (await transferService2.SetVNCServerSettingAsync(CommunicationSettings,
+                        CurrentDeviceOnlineAccess.IPAddress.ToString(), vncSetting) == TransferResults.Ok);
+                }
+                catch (Exception)
+                {
+                    isSucceed = false;
+                }
 
                 MultiLanguageString message = new MultiLanguageString(isSucceed ? "SetVNCServerSettingSuccessText" : "SetVNCServerSettingFailText",
                     typeof(VNCServerSettingControl));
@@ -1184,7 +1205,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                         CurrentDeviceOnlineAccess.Online = false;
                     }
 
-                    if (!string.IsNullOrWhiteSpace(transferService.GetLastErrorMessage().ToString()))
+                    if (!string.IsNullOrWhiteSpace(transferService.GetLastErrorMessage()?.ToString()))
                     {
                         message = transferService.GetLastErrorMessage();
                     }
