@@ -28,9 +28,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         {
             Context = context;
 
-            // The field is always null here, so this check never fails; a missing context still
-            // throws on the next line.
-            if (progressService == null)
+            // The service is looked up only when a context is given.
+            if (Context != null)
             {
                 // during run of unit tests we do not have a context, so we do not get a progress service, so this attribute is needed
                 progressService = Context.GetService(typeof (IProgressDialogService)) as IProgressDialogService;
