@@ -27,6 +27,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         /// </summary>
         bool vpnState;
 
+        ToolTip vpnToolTip;
+
         string defaultAddress = "";
         public WanModuleSettingControl()
         {
@@ -216,8 +218,12 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
         private bool ValidateVpnState() {
             if (vpnState) {
 
-                var toolTip = new ToolTip();
-                toolTip.Show(resources.GetString("CannotEnableLocalEthernetTransmission"), this.ckLocalEth, 5000);
+                if (vpnToolTip == null)
+                {
+                    vpnToolTip = new ToolTip();
+                    this.Disposed += (s, a) => vpnToolTip.Dispose();
+                }
+                vpnToolTip.Show(resources.GetString("CannotEnableLocalEthernetTransmission"), this.ckLocalEth, 5000);
                 this.ckLocalEth.Focus();
 
                 return false;
