@@ -17,8 +17,9 @@ namespace Siemens.Welrator.Hmi.Utah.TransferTool
                     // A log found in ANSI or ASCII encoding is rotated away, so appended UTF-16
                     // lines never land in a file of another encoding.
                     bool isLowEncoding = false;
-                    using (StreamReader sr = new StreamReader(LogFile, true))
+                    using (StreamReader sr = new StreamReader(LogFile, Encoding.Default, true))
                     {
+                        sr.Peek();
                         Encoding fileEncoding = sr.CurrentEncoding;
                         if (fileEncoding == Encoding.Default || fileEncoding == Encoding.ASCII)
                         {
