@@ -101,7 +101,7 @@ namespace TransferClientLib
         /// <summary>
         /// Accepts a certificate with no policy errors, or one that chains to the embedded root. In
         /// every other case it throws rather than returning false, and GetAsync reads that from the
-        /// exception's InnerException as CertInvalid.
+        /// exception's inner exceptions as CertInvalid.
         /// </summary>
         private bool ServerCertificateValidationCallbackHandle(HttpRequestMessage message, X509Certificate2 certificate, X509Chain serverChain, SslPolicyErrors errors) {
             // If there are no policy errors or the certificate chains to the embedded certificates, we are ok!
@@ -266,6 +266,7 @@ namespace TransferClientLib
         /// <param name="cancellationToken">The token this operation is bound to and the token passed to the long operations.</param>
         /// <returns>Returns true, if start to get progress bar.</returns>
         public bool GetProgressPeriodically(string ip, string progressId, CancellationToken? cancellationToken = null) {
+            RequestCanceled = false;
             TransferResult = MessageCodes.OPERATION_IN_PROGRESS;
             progressTimerRunning = false;
             timerElapsedHander = new ElapsedEventHandler(async (sender, e) =>
@@ -370,7 +371,13 @@ namespace TransferClientLib
                                 }
                                 // Cancelling the linked source ends the 5 s delay early once the
                                 // connect completes, whether it succeeded or not.
-                                ctsLink.Cancel(); //stop the task when the event has happened.
+                                try
+                                {
+                                    ctsLink.Cancel(); //stop the task when the event has happened.
+                                }
+                                catch (ObjectDisposedException)
+                                {
+                                }
                             };
                             // False means the connect completed synchronously, and Completed is
                             // not raised in that case.
@@ -731,9 +738,12 @@ namespace TransferClientLib
         /// Execute the process before a http request.
         /// </summary>
         private void BeforeResquestHandle(){
-            // Clears the cancel flag before each request, so RequestCanceled describes only the
-            // most recent request.
-            RequestCanceled = false;
+            // Clears the cancel flag before each request made outside a running transfer, so
+            // progress polls do not clear a cancel of the transfer.
+            if (TransferResult != MessageCodes.OPERATION_IN_PROGRESS)
+            {
+                RequestCanceled = false;
+            }
         }
 
         /// <summary>
@@ -962,11 +972,15 @@ namespace TransferClientLib
                 {
                     result.Status = HttpStatusCodeEX.HttpRequestException;
                 }
-                // Marks a certificate rejection when the validation callback's exception is the
-                // direct inner exception.
-                if (ex.InnerException != null && ex.InnerException is CertInvalidException)
+                // Marks a certificate rejection when the validation callback's exception is
+                // among the inner exceptions.
+                for (var inner = ex.InnerException; inner != null; inner = inner.InnerException)
                 {
-                    result.Status = HttpStatusCodeEX.CertInvalid;
+                    if (inner is CertInvalidException)
+                    {
+                        result.Status = HttpStatusCodeEX.CertInvalid;
+                        break;
+                    }
                 }
             }
             return result;
@@ -1093,13 +1107,22 @@ namespace TransferClientLib
                     }
                 }
                 var stringContent = new StringContent(json, Encoding.UTF8, "application/json");
-                using (var cts = new CancellationTokenSource(TimeSpan.FromMilliseconds(CANCELLATION_EVENT_TIMEOUT)))
+                try
                 {
-                    using (HttpResponseMessage httpResponse = await httpClient?.PostAsync(url, stringContent, cts.Token))
+                    using (var cts = new CancellationTokenSource(TimeSpan.FromMilliseconds(CANCELLATION_EVENT_TIMEOUT)))
                     {
-                        loginResult.ResponseMessage = await httpResponse.Content.ReadAsStringAsync();
-                        loginResult.Status = (HttpStatusCodeEX)httpResponse.StatusCode;
+                        using (HttpResponseMessage httpResponse = await httpClient?.PostAsync(url, stringContent, cts.Token))
+                        {
+                            loginResult.ResponseMessage = await httpResponse.Content.ReadAsStringAsync();
+                            loginResult.Status = (HttpStatusCodeEX)httpResponse.StatusCode;
+                        }
                     }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.WriteLog("httpClient request excepition, url: " + url + "\r\nMessage: " + ex.ToString());
+                    loginResult.ResponseMessage = String.Empty;
+                    loginResult.Status = HttpStatusCodeEX.ExpectationFailed;
                 }
             }
             return loginResult;
