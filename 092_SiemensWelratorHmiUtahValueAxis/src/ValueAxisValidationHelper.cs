@@ -151,10 +151,10 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
                 return true;
             }
 
-            // Integer division rounds down, so each side may hold at most half the total: a limit
-            // of 5 allows 2 per side, and 1 allows none on either side.
-            int maxSideCount = maxNumOfYAxes / 2;
-            if (leftCount > maxSideCount || rightCount > maxSideCount)
+            // Each side may hold at most half the total, rounded up, and both sides together may
+            // not exceed the total: a limit of 5 allows 3 per side, and 1 allows one on either side.
+            int maxSideCount = (maxNumOfYAxes + 1) / 2;
+            if (leftCount > maxSideCount || rightCount > maxSideCount || leftCount + rightCount > maxNumOfYAxes)
             {
                 // The message is built only in the quiet-exception scenario; in any other scenario
                 // a failure returns false with invalidReason left null.
