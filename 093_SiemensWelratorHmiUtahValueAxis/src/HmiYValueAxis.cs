@@ -526,6 +526,26 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
 				}
 			} // end if
 
+			// fall back to the resources of the object's own type
+			if (res == null)
+			{
+				try
+				{
+					res = attReaderObject.GetString(pName);
+				}
+				catch (OutOfMemoryException)
+				{
+					throw;
+				}
+				catch (StackOverflowException)
+				{
+					throw;
+				}
+				catch (Exception)
+				{ // nothing to do here, we might not find the name in the own type resources
+				}
+			} // end if
+
 			return res ?? string.Empty;
 		}
 
