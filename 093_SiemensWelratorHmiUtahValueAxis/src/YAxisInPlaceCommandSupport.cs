@@ -2,6 +2,7 @@ using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.DataBinding;
 using Siemens.Welrator.Hmi.Utah.Common.UI.GridControl.UtahGridAdapter;
 using Siemens.Welrator.Hmi.Utah.Framework;
+using System.Collections.Generic;
 
 namespace Siemens.Welrator.Hmi.Utah.ValueAxis
 {
@@ -61,7 +62,7 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
             // An empty grid never counts as fully selected.
             if (rowCount <= 0) return false;
 
-            int selectedRealRows = 0;
+            var selectedRealRows = new HashSet<object>();
             foreach (AreaDescription area in selection)
             {
                 if (area?.RowIdentifiers != null)
@@ -72,16 +73,16 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
                         // never count toward a full selection.
                         if (rowCookie != null && !object.Equals(rowCookie, AreaDescription.DefaultRow))
                         {
-                            selectedRealRows++;
+                            selectedRealRows.Add(rowCookie);
                         }
                     }
                 }
             }
 
-            // Counts cookie occurrences without de-duplicating, so ">=" holds if a row appears in
-            // two areas. For example, with 3 rows, 3 real cookies give true, but 2 real cookies
+            // Counts distinct cookies, so a row that appears in two areas counts once. For
+            // example, with 3 rows, 3 real cookies give true, but 2 real cookies
             // plus DefaultRow give false.
-            return selectedRealRows >= rowCount;
+            return selectedRealRows.Count >= rowCount;
         }
     }
 }
