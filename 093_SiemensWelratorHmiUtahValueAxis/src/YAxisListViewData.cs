@@ -175,9 +175,9 @@ namespace Siemens.Welrator.Hmi.Utah.ValueAxis
         {
             HashSet<string> occupiedThemes = new HashSet<string>();
 
-            // This dereferences typeDescr, so creation expects a non-null context. If the instance
+            // A null context is treated like a missing instance. If the instance
             // is not an XYTrendView, no theme counts as taken and Smart-chart-1 is returned.
-            XYTrendView trendView = typeDescr.Instance as XYTrendView;
+            XYTrendView trendView = typeDescr?.Instance as XYTrendView;
             if (trendView != null)
             {
                 foreach (HmiObjectHandle handle in trendView.YAxes.OfType<HmiObjectHandle>())
