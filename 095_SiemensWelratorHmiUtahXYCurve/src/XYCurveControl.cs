@@ -198,6 +198,13 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
             base.End();
 
             selectedObject = null;
+            if (templateUIEditorHost != null)
+            {
+                for (int i = templateUIEditorHost.Controls.Count - 1; i >= 0; i--)
+                {
+                    templateUIEditorHost.Controls[i].Dispose();
+                }
+            }
             templateUIEditorHost?.Controls.Clear();
 
             // After ending the editor for the next usage it must be ensured that the mstatic Contructior
@@ -225,8 +232,8 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
             base.OnLeave(e);
 
             // Inplace, losing focus counts as a commit with F2, so leaving the cell keeps the
-            // edit.
-            if (isInplace)
+            // edit, unless the focus is lost while Escape is cancelling it.
+            if (isInplace && !inUndoChanges)
             {
                 CommitChanges(Keys.F2);
             }
