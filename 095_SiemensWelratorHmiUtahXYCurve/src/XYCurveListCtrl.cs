@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
             Value = value;
             
             // Just continue, whether value has changed.
-            if (!HasValueChanged((IList)value))
+            if (!HasValueChanged(value as IList))
             {
                 // The flag must be cleared before this early return. Otherwise later user edits
                 // would never be reported.
