@@ -379,8 +379,8 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
 
                 
             }          
-            // Texts that are not axis display names of a curve are rejected.
-            return false;
+            // Texts that are not axis display names of a curve are accepted.
+            return true;
         }
 
         bool ITextObjectValidateTextCallback.IsValid(IHmiObject textObject, string languageName, string textToValidate, bool bReasonRequested, out MultiLanguageStringData invalidReason)
