@@ -86,6 +86,7 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
                 // A click or Enter ends the dropdown; DropDownControl blocks until then.
                 listBox.Click += (sender, args) =>
                 {
+                    selectionChanged = !selectedValue.Equals(currentValue);
                     editorService.CloseDropDown();
                 };
                 
@@ -93,6 +94,7 @@ namespace Siemens.Welrator.Hmi.Utah.XYCurve
                 {
                     if (args.KeyCode == Keys.Enter)
                     {
+                        selectionChanged = !selectedValue.Equals(currentValue);
                         editorService.CloseDropDown();
                     }
                 };
