@@ -108,7 +108,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 							{
 								gr.Clear(Color.White);
 							}
-							g.DrawImage(rectangle, rectangle.Width, rectangle.Height, rectangle.Width, rectangle.Width);
+							g.DrawImage(rectangle, 0, 0, rectangle.Width, rectangle.Height);
 							gr.Dispose();
 							rectangle.Dispose();
 						}
@@ -246,6 +246,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				// Each pass takes one more pixel off the height.
 				if (width < TextImageCellPainter.sizeX)
 				{
+					Image firstThumbnail = thumbnail;
 					if (thumbnail.Width<width)
 					{
 						thumbnail = original.GetThumbnailImage(thumbnail.Width - 10, thumbnail.Height-1, null, System.IntPtr.Zero);	
@@ -254,6 +255,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					{
 						thumbnail = original.GetThumbnailImage(width - 10, thumbnail.Height-1, null, System.IntPtr.Zero);	
 					}
+					firstThumbnail.Dispose();
 				}
 			}
 			catch (System.SystemException sysex)
