@@ -338,7 +338,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 
 				expImp.SendMessage(MessageLevels.Info, context.Project.Name, 1);
 				var dateTime = DateTime.Now;
-				expImp.SendMessage(MessageLevels.Info, expImp.CreateResultString(TextTranslationEnum.DateTime.ToString(), dateTime.Date.ToString("dd.MM.yy"), dateTime.ToString("HH: mm:ss")), 1);
+				expImp.SendMessage(MessageLevels.Info, expImp.CreateResultString(TextTranslationEnum.DateTime.ToString(), dateTime.Date.ToString("dd.MM.yy"), dateTime.ToString("HH:mm:ss")), 1);
 				var progressDialog = progressService.Create(INTERNAL_NAME_PROGRESS_BAR, expImp.CreateResultString(TextTranslationEnum.ProgressImport.ToString()));
 				progressDialog.AllowCancel = true;
 				progressDialog.OnCancel += this.OnImportCancel;
