@@ -46,6 +46,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
         public bool DoExport(IList textsToExport, IHmiObjects textExportManager)
         {
             bool returnValue = false;
+            this.expImpHelper.IsImport = false;
 
             try
             {
@@ -133,6 +134,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
         public bool DoExport(ITextExportImportCollection textExportImportCollection, StringCollection primaryTextTypesToExport)
         {
             bool returnValue = false;
+            this.expImpHelper.IsImport = false;
             try
             {
                 // An empty collection returns false without showing the dialog and without an
@@ -188,8 +190,8 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
         public bool DoExport(ITextExportImportCollection textExportImportCollection)
         {
             bool returnValue = false;
-            // This is the only export overload that sets IsImport to false. The other overloads
-            // keep whatever the last call left.
+            // Every export overload sets IsImport to false, so an earlier import does not file
+            // the export's messages under the import category.
             this.expImpHelper.IsImport = false;
             try
             {
