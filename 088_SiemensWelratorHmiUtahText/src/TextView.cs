@@ -263,7 +263,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			base.OnCultureChanged (sender, args);
       // Refreshes the inserted menu caption for the new UI culture, because the item was built
       // with the previous culture's text.
-      defaultItem.Text = GetViewResourceString("InsertLanguageText");
+      if (defaultItem != null)
+      {
+        defaultItem.Text = GetViewResourceString("InsertLanguageText");
+      }
     }
 
 		/// <summary>
@@ -400,10 +403,17 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				// including columns that are not language columns.
 				this.languageColumnProvider.SetSortCondition(colDescriptionArgs.ColumnDescription);
 				CultureInfoX													resultCultureInfo = null;
+				try
 				{
 					// The column property name is taken to be a culture name, and the header shows
 					// that culture's display name.
 					resultCultureInfo = new CultureInfoX(columnName);
+				}
+				catch (ArgumentException)
+				{
+					// A column that names no culture, such as the name or reference host column,
+					// keeps its caption and width.
+					resultCultureInfo = null;
 				}
 				if (resultCultureInfo != null)
 				{
