@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
             // changed since the search started.
             if (position.CurrentObjectIndex >= 0 && position.CurrentObjectIndex < this.cultureListView.Items.Count)
             {
-                // Selecting an item adds it to any existing selection instead of replacing it.
+                // The list allows one selected item, so selecting this one replaces the selection.
                 this.cultureListView.Items[position.CurrentObjectIndex].Selected = true;
             }
         }
