@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     isValid = Regex.IsMatch(subnetMask, @"^((128|192)|2(24|4[08]|5[245]))(\.(0|(128|192)|2((24)|(4[08])|(5[245])))){3}$");
                     if (isValid)
                     {
-                        isValid = this.DoVerifyIPMaskGateway(subnetMask, this.GetPropertyValue("LocalGateway").ToString(), this.GetPropertyValue("IPAddress").ToString());
+                        isValid = this.DoVerifyIPMaskGateway(subnetMask, this.GetPropertyValue("LocalGateway")?.ToString(), this.GetPropertyValue("IPAddress")?.ToString());
                         invalidReason = !isValid ? new MultiLanguageStringData("iPMaskGatewayInvalid.Text", typeof(DeviceOnlineAccess)) : null;
                     }
                     else
@@ -377,7 +377,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                     isValid = System.Net.IPAddress.TryParse(gatewayStr, out IPAddress gateway);
                     if (isValid)
                     {
-                        isValid = this.DoVerifyIPMaskGateway(this.GetPropertyValue("LocalSubnetMask").ToString(), gateway.ToString(), this.GetPropertyValue("IPAddress").ToString());
+                        isValid = this.DoVerifyIPMaskGateway(this.GetPropertyValue("LocalSubnetMask")?.ToString(), gateway.ToString(), this.GetPropertyValue("IPAddress")?.ToString());
                         invalidReason = !isValid ? new MultiLanguageStringData("iPMaskGatewayInvalid.Text", typeof(DeviceOnlineAccess)) : null;
                     }
                     else
