@@ -887,6 +887,17 @@ namespace Tests
         }
 
         [Fact]
+        public void DeviceOnlineAccessTakesAnAddressAndAMaskOfItsSubnetWhileNoGatewayIsSet()
+        {
+            // As the device communication page makes it: an address and a mask, no gateway.
+            var access = new Siemens.Welrator.Hmi.Utah.Transfer.DeviceOnlineAccess { IPAddress = "192.168.0.10", LocalSubnetMask = "255.255.255.0" };
+
+            Assert.True(access.DoIsValid("IPAddress", "192.168.0.20", true, out var reason));
+            Assert.Null(reason);
+            Assert.True(access.DoIsValid("LocalSubnetMask", "255.255.0.0", true, out reason));
+        }
+
+        [Fact]
         public void TextExportServiceGroupsTheTextTypesIntoFilesAndRefusesTheSameOrAMissingLanguage()
         {
             var service = new Siemens.Welrator.Hmi.Utah.Text.TextImportExport.TextExportImportService(new Siemens.Welrator.Hmi.Utah.Framework.Context(null, null));
