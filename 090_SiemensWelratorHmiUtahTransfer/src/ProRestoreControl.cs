@@ -502,7 +502,7 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             }
             else
             {
-                ShowMessage("CanNotContainHanZi");
+                ShowMessage(new System.Resources.ResourceManager(typeof(ProTransResources)).GetString("CanNotContainHanZi"));
             }
         }
         /// <summary>
