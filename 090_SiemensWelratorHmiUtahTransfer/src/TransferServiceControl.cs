@@ -378,19 +378,19 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             bool showOnlyDefault = false;
 
             MessageBoxButtons messageBoxButtons = MessageBoxButtons.OK;
-            // Branches are tested in order, so the YesNoCancel branch is never reached: flags
-            // 1|2|8 already match YesNo. For example, type 11 gives YesNo.
+            // Branches are tested in order, so YesNoCancel is tested before YesNo. For example,
+            // type 11 gives YesNoCancel.
             if ((type & 4) > 0 && (type & 8) > 0)
             {
                 messageBoxButtons = MessageBoxButtons.OKCancel;
             }
-            else if ((type & 1) > 0 && (type & 2) > 0)
-            {
-                messageBoxButtons = MessageBoxButtons.YesNo;
-            }
             else if ((type & 1) > 0 && (type & 2) > 0 && (type & 8) > 0)
             {
                 messageBoxButtons = MessageBoxButtons.YesNoCancel;
+            }
+            else if ((type & 1) > 0 && (type & 2) > 0)
+            {
+                messageBoxButtons = MessageBoxButtons.YesNo;
             }
             else if ((type & 16) > 0 && (type & 8) > 0)
             {
