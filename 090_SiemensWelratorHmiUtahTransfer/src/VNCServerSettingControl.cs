@@ -767,10 +767,10 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
             ProjectPasswordStrength passwordStrength = CalculatePasswordStrength(txtOperatorNewPassword.Text);
 
             int offset = 5;
-            // Each segment is a quarter of the width less 10 pixels, and the segments are placed 5
-            // pixels apart. For example, a width of 130 gives segments 30 pixels wide starting at
-            // 0, 35, 70 and 105.
-            int width = (e.ClipRectangle.Width - offset * 2) / 4;
+            // Each segment is a quarter of the width less 15 pixels, and the segments are placed 5
+            // pixels apart. For example, a width of 130 gives segments 28 pixels wide starting at
+            // 0, 33, 66 and 99.
+            int width = (e.ClipRectangle.Width - offset * 3) / 4;
             Rectangle firstPartRect = new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y, width,
                 e.ClipRectangle.Height);
             Rectangle secondPartRect = new Rectangle(e.ClipRectangle.X + offset + width, e.ClipRectangle.Y, width,
@@ -842,8 +842,8 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
 
             int offset = 5;
             // The segment layout is the same as for the Operator bar: a quarter of the width less
-            // 10 pixels, with 5 pixel gaps.
-            int width = (e.ClipRectangle.Width - offset * 2) / 4;
+            // 15 pixels, with 5 pixel gaps.
+            int width = (e.ClipRectangle.Width - offset * 3) / 4;
             Rectangle firstPartRect = new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y, width,
                 e.ClipRectangle.Height);
             Rectangle secondPartRect = new Rectangle(e.ClipRectangle.X + offset + width, e.ClipRectangle.Y, width,
