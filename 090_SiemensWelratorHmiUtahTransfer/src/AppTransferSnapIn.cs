@@ -1202,8 +1202,9 @@ namespace Siemens.Welrator.Hmi.Utah.Transfer
                 if (File.Exists(LogFile))
                 {
                     bool isUnicodeEncoding = false;
-                    using (StreamReader reader = new StreamReader(LogFile, true))
+                    using (StreamReader reader = new StreamReader(LogFile, Encoding.Default, true))
                     {
+                        reader.Peek();
                         Encoding encoding = reader.CurrentEncoding;
                         // When the existing log reports a Default or ASCII encoding, the file is
                         // rotated. This keeps the Unicode text written below from being appended
