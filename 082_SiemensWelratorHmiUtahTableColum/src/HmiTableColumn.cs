@@ -845,7 +845,14 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
 			ResourceManager rm = new ResourceManager( typeof( HmiTableColumn ) );
 			try
 			{
-				localizedName = ResourceManager.GetString( resourceKey );
+				try
+				{
+					localizedName = ResourceManager?.GetString( resourceKey );
+				}
+				catch (MissingManifestResourceException)
+				{
+					// the manager has no resources: the own type is asked below
+				}
 				localizedName = rm.GetString( resourceKey );
 			}
 			catch (OutOfMemoryException)
