@@ -200,9 +200,10 @@ namespace Siemens.Welrator.Hmi.Utah.TableColumn
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            if (isInplace)
+            if (isInplace && !inUndoChanges)
             {
-                // In-place editing commits when focus leaves the control.
+                // In-place editing commits when focus leaves the control, unless Escape is
+                // cancelling the edit.
                 this.CommitChanges(Keys.F2);
             }
         }
