@@ -393,7 +393,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SharedDevice
                     {
                         // A changed config object type means the device was exchanged, so the
                         // handler stops listening instead of forwarding the event.
-                        if (!IsDeviceExchanged(pBase.m_CurrentObject))
+                        if (!IsDeviceExchanged((IConfigBase)m_ConfigObject))
                         {
                             pBase.OnObjectChanged(sender, e);
                             return;
