@@ -328,8 +328,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
             IPropertyAdapter propertyAdapter = null;
             if (readOnly)
             {
-                // This read-only variant passes false in the priority position instead of the
-                // priority argument.
+                // This read-only variant passes no setter.
                 propertyAdapter = base.CreatePropertyAdapter(
                         this,
                         this.m_CurrentObject,
@@ -338,7 +337,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
                         GetHandlerUseNameInDeviceController,
                         null,
                         true,
-                        false
+                        priority
                 );
             }
             else
@@ -800,8 +799,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
                 throw new InvalidOperationException("Couldn't retrieve HwcnBLServiceFactory");
             }
 
-            // This service is not disposed, unlike those in the getter and setter helpers.
-            IBLService ioService = serviceFactory.GetBLService<IBaseBehavior>(myObject, "ITypedModelObjectIOSystem");
+            // This service is disposed when validation ends, like those in the getter and setter helpers.
+            using (IBLService ioService = serviceFactory.GetBLService<IBaseBehavior>(myObject, "ITypedModelObjectIOSystem"))
+            {
             if (ioService == null)
             {
                 throw new InvalidOperationException("Couldn't retrieve IOSystemBLService");
@@ -824,6 +824,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
             // fails validation.
             PositionNumberCheck numberAlreadyExists = numberDuplicateCheck.Validate(positionNumber);
             return numberAlreadyExists == PositionNumberCheck.PositionNumberFree;
+            }
         }
 
         /// <summary>
@@ -849,6 +850,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
             // Without a subnet there is no isochronous context, so the isochronous properties are
             // hidden.
             if (subnet == null) { return false; }
+            // Without a controller the isochronous times cannot be accessed, so they are hidden too.
+            if (IoControllerInterface == null) { return false; }
 
             if (IoControllerInterface != null)
             {
@@ -877,7 +880,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
                     // mode is enough, but the loop still visits every device.
                     foreach (var ioDevice in new List<ITypedModelObjectIOConnector>(typedModelObjectIOSystem.PNIODevices))
                     {
-                        IBLService service = factory.GetBLService<IBaseBehavior>(ioDevice.PNInterface.ConfigObject, "PnIsochronIFDecentralBL");
+                        using (IBLService service = factory.GetBLService<IBaseBehavior>(ioDevice.PNInterface.ConfigObject, "PnIsochronIFDecentralBL"))
+                        {
                         // This assumes every device has a PnIsochronIFDecentralBL service and
                         // interface. A null service would throw here.
                         IBLProperty<uint> blProperty = service.GetBLProperty<uint>("PnIsoTiToCalcMode");
@@ -885,6 +889,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
                         if (blProperty.PropertyValue == (uint)ReadOnlyCalcModeForIso.AlgorithmSelected)
                         {
                             respond = true;
+                        }
                         }
                     }
                 }
