@@ -208,6 +208,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
         /// </summary>
         protected override void OnDialogInitialized()
         {
+            if (this.m_AddressTailorBLService == null)
+            {
+                return;
+            }
+
             var addressTailoringBLP = this.m_AddressTailorBLService.GetBLProperty<bool>("PnIoAddressTailoringEnabled");
             addressTailoringBLP.PropertyChanged += OnAddressTailorBLP_PropertyChanged;
             if (addressTailoringBLP.PropertyValue)
@@ -713,6 +718,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOSystem
             {
                 errorInfo.ErrorState = ErrorState.Error;
                 errorInfo.ErrorDescription = String.Format(new MultiLanguageString("PnMaxNumberWlanlinksPerSegmentOutsideRange", typeof(PNFunctions)).ToString(), 1, 256);
+                return false;
             }
 
             return true;
