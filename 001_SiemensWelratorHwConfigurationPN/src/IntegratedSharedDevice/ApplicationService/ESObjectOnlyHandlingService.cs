@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Ap
 
         /// <summary>
         /// Yields lazily, so repository lookups happen only while enumerating. Connector ids
-        /// resolved to null reach AssignedToSameStation by id, which returns false for them.
+        /// resolved to null are skipped.
         /// </summary>
         private IEnumerable<IIODeviceConnector> GetAllHPlcConnectors(string decentralInterfaceId, IControllerInterface controllerInterface)
         {
@@ -138,7 +138,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Ap
 
             foreach (var connector in connectors)
             {
-                if (!AssignedToSameStation(connector.Id, controllerInterface))
+                if (connector == null || !AssignedToSameStation(connector.Id, controllerInterface))
                     continue;
 
                 yield return connector;
