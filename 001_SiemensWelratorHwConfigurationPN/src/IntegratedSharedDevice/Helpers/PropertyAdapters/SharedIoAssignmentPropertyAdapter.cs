@@ -24,6 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
         private IConfigObject m_AttachedSharableDeviceItem;
         private IConfigObject m_AttachedConnector;
         private ICoreObject m_AttachedTarget;
+        private EventHandler<PropertyAdapterUpdateEventArgs> m_Subscribers;
 
         /// <summary>
         /// Subclasses must call this before use. Both arguments are required, and each null throws
@@ -112,12 +113,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                     this.UpdateConnectorEventRegistration();
                     this.UpdateControllerEventRegistration();
                 }
+                this.m_Subscribers = (EventHandler<PropertyAdapterUpdateEventArgs>)Delegate.Combine(this.m_Subscribers, value);
                 base.PropertyChanged += value;
             }
             remove
             {
                 base.PropertyChanged -= value;
-                if (!this.m_EventsAreAttached)
+                this.m_Subscribers = (EventHandler<PropertyAdapterUpdateEventArgs>)Delegate.Remove(this.m_Subscribers, value);
+                if (!this.m_EventsAreAttached || this.m_Subscribers != null)
                     return;
                 // Teardown runs in the reverse order of attachment.
                 this.m_EventsAreAttached = false;
@@ -159,6 +162,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
         {
             if (!(((ObjectChangedEventArgs)e).Attribute == "SharedIoAssignment"))
                 return;
+            this.UpdateConnectorEventRegistration();
+            this.UpdateControllerEventRegistration();
             this.FirePropertyChangedEvent();
         }
 
