@@ -59,7 +59,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.He
                     // maximum of 2 with 2 connectors assigned gives an error. With the attribute
                     // missing (0) and no connectors, 0 equals 0, so it also errors.
                     int nvalue = ((IConfigObject) this.m_InterfaceSubmodule).AttributeAccess.GetAnyAttribute<int>("PnIoMaxNumberOfAR", new AttributeAccessCode(), 0);
-                    if (IntegratedSharedIAndIoDeviceService.GetAssignedConnectors(((IConfigObject) this.m_InterfaceSubmodule).ConfigObject.CoreObject).Count == nvalue)
+                    if (IntegratedSharedIAndIoDeviceService.GetAssignedConnectors(((IConfigObject) this.m_InterfaceSubmodule).ConfigObject.CoreObject).Count >= nvalue)
                     {
                         errorInfo.ErrorDescription = string.Format((IFormatProvider) CultureInfo.CurrentCulture, Utility.GetResourceString("Msg_PisdConsistencyCheck_NoOutsideOfProjectWithMaxArsFilled"), (object) this.m_InterfaceSubmodule.CoreObject.GetName(), (object) nvalue);
                         errorInfo.ErrorState = ErrorState.Error;
