@@ -262,7 +262,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice
                 if (coreObject?.GetConfigObject() is not { } assignedController)
                     continue;
 
-                assignedController.Events.ObjectChanged -= configObjectEventHandler;
+                assignedController.Events.UnregisterAttributeChanged("Name",
+                    configObjectEventHandler);
             }
         }
 
