@@ -131,7 +131,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IntegratedSharedDevice.Op
          ICoreObject connectorForSharedDevice = m_NavigationUtilities.GetCoreObjectById(SharedObject, connectorId);
          // Navigation runs from the connector to its controller interface and then to that
          // interface's parent, which is the target that SetProperty compares against.
-         return m_IODeviceConnectorNavigator.GetControllerInterfaceOfIODeviceConnector(connectorForSharedDevice).GetParent();
+         var controllerInterface = connectorForSharedDevice != null ? m_IODeviceConnectorNavigator.GetControllerInterfaceOfIODeviceConnector(connectorForSharedDevice) : null;
+         return controllerInterface?.GetParent();
       }
 
       void SetProperty(PropertyAdapterBase adapter, object propertyvalue)
