@@ -486,6 +486,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.UI
         {
             AcfMediaRedInterconnectionDomain mediaRedInterconnectionDomain = m_MediaRedInterconnectionDomain?.AcfManager.GetAcfByName("AcfMediaRedInterconnectionDomain") as AcfMediaRedInterconnectionDomain; // NOXLATE
             mediaRedInterconnectionDomain?.RemoveInterfaceSubmodule(ConfigObject);
+            m_MediaRedInterconnectionDomain = null;
         }
 
         private void RefreshAllUIElements()
@@ -519,6 +520,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MRPInterconnection.UI
             enableMrpInterconnectionDiagnostics.Enable = true;
             startWhenCpReady.Enable = true;
             mrpInterconnectionDelayStartFor.Enable = true;
+            mrpInterconnectionDelayStartFor.ReadOnly = Convert.ToBoolean(startWhenCpReady.PropertyValue);
         }
 
         private void DisableAllUIElements()
