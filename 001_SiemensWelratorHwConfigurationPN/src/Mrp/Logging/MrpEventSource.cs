@@ -43,7 +43,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp.Logging
         [Event(1, Level = EventLevel.Informational, Message = "In project {0} MRP domain for {1} {2} with object ID {3} was changed to {4}.")]
         public void MrpRoleChanged(string projectId, string invariantTypeName, string deviceOrderNumber, string deviceObjectId, string newValue)
         {
-            if (IsAvailable)
+            if (IsEventSourceEnabled())
             {
                 // The argument order here must follow the method signature, or payload fields are
                 // mislabeled.
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp.Logging
         internal void EnableProvider(bool enable)
         {
             // This suppresses the events guarded by IsEventSourceEnabled without detaching
-            // listeners. MrpRoleChanged checks only IsAvailable.
+            // listeners.
             m_Enabled = enable;
         }
     }
