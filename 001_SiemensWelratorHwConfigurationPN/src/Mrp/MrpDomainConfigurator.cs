@@ -840,10 +840,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp
             }
             else
             {
-                // Interfaces without multiple instances are always written as Client, whatever
-                // role is passed in.
+                // Interfaces without multiple instances join this domain directly and keep the
+                // given role in PnMrpRole; NotSet is written as Client, as they stay in the ring.
                 acfDomain.AddInterfaceSubmodule(interfaceSubmodule);
-                ((BasicFacadeDll.IConfigObject)interfaceSubmodule).AttributeAccess.SetAnyAttribute<uint>("PnMrpRole", (uint)BusinessLogicDll.Constants.AttributeValues.PnMrpRole.Client); // put Client, not NotSet
+                ((BasicFacadeDll.IConfigObject)interfaceSubmodule).AttributeAccess.SetAnyAttribute<uint>("PnMrpRole", (uint)(role == BusinessLogicDll.Constants.AttributeValues.PnMrpRole.NotSet ? BusinessLogicDll.Constants.AttributeValues.PnMrpRole.Client : role));
             }
         }
 
