@@ -1,4 +1,5 @@
 using System.Diagnostics.Tracing;
+using System.Linq;
 using Siemens.Automation.Basics.Extensions;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
@@ -162,7 +163,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.Logging
                 Model.IConfigBaseData configData = headDevice.TryGetAttributeSet(typeof(Model.IConfigBaseData)) as Model.IConfigBaseData;
                 // Falls back to the second backslash-separated segment of the type name. Example:
                 // "A\B\C" gives "B".
-                invariantName = configData?.ConfigObjectTypeName?.Split('\\')[1];
+                invariantName = configData?.ConfigObjectTypeName?.Split('\\').ElementAtOrDefault(1);
             }
         }
 
