@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
 
                 foreach (ICoreObject instance in instances)
                 {
-                    ICoreObjectCollection ports = instance.GetLinkedObjects(DomainInstanceData.DomainInstanceToPorts, GetLinkedObjectsFlags.Offline);
+                    using (ICoreObjectCollection ports = instance.GetLinkedObjects(DomainInstanceData.DomainInstanceToPorts, GetLinkedObjectsFlags.Offline))
                     foreach (ICoreObject port in ports)
                     {
                         ObjectId portId = port.Id;
