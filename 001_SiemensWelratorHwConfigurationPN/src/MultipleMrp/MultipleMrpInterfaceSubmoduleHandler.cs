@@ -60,11 +60,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
             int maxInstances = m_InterfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnMrpMaxInstances", new Basics.Basics.AttributeAccessCode(), 0);
             for (int i = 1; i <= maxInstances; i++)
             {
-                ICoreObjectCollection portsOfInstance = GetInstanceOfInterface(i).GetLinkedObjects(Model.DomainInstanceData.DomainInstanceToPorts);
+                ICoreObject instanceOfInterface = GetInstanceOfInterface(i);
+                ICoreObjectCollection portsOfInstance = instanceOfInterface != null ? instanceOfInterface.GetLinkedObjects(Model.DomainInstanceData.DomainInstanceToPorts) : null;
 
                 // Every instance gets an entry, even one without ports, so free ports can be
                 // handed to it during default assignment.
                 m_ConfiguredPortCoreIds.Add(i, new List<int>());
+
+                if (portsOfInstance == null)
+                {
+                    continue;
+                }
 
                 foreach (ICoreObject portInstance in portsOfInstance)
                 {
