@@ -290,11 +290,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp
                 instanceObject.SetAttribute(ModelObjectDataIdFactory.PnInstanceMrpRole, (uint)role);
             }
 
-            if (role != PnMrpRole.NotInRing)
+            if (instanceObject != null && role != PnMrpRole.NotInRing)
             {
                 LinkPortsToInstance(interfaceSubmodule, instanceNumber, instanceObject);
             }
-            else
+            else if (instanceObject != null)
             {
                 // With a NotInRing role the port links are removed, and the selection flag is
                 // cleared on ports that no other instance uses.
