@@ -291,9 +291,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.NCM.PROFIsafeModule
                             if (item.AttributeAccess.GetAnyAttribute<int>("AMCommunicationType", new AttributeAccessCode()) == 21)
                             {
                                 // A difference of 0 leaves the ranges unshifted and only clamps
-                                // them, here using the target's previous version value as the
+                                // them, here using the newly written version value as the
                                 // trailer size.
-                                AdaptProfiSafeModules(item, oldValueAttribute, 0);
+                                AdaptProfiSafeModules(item, Convert.ToInt32(currentValueGSD), 0);
                             }
                         }
                     }
