@@ -102,7 +102,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Openness.PropertyAdapters
 
             // As in the find-all path, only the first selected name is matched against the first
             // available adapter name.
-            if (adapterFactory.GetAllPropertyAdapterNames().First().Contains(selectedPropertyAdapters[0]))
+            if (selectedPropertyAdapters.Count > 0 && adapterFactory.GetAllPropertyAdapterNames().FirstOrDefault()?.Contains(selectedPropertyAdapters[0]) == true)
             {
                 IPropertyAdapter propertyAdapter = adapterFactory.GetPropertyAdapter(selectedPropertyAdapters[0]);
                 if (!m_OpennessUtilities.AddPropertyAdapterForPriority(prioItem, propertyAdapter))
