@@ -121,6 +121,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNFrameData
             m_CoreIds = new List<int>();
             DataHoldFactor = pnFrameData.DataHoldFactor;
             DataLength = pnFrameData.DataLength;
+            SharedDataLength = pnFrameData.SharedDataLength;
             DeviceLocalPhase = pnFrameData.DeviceLocalPhase;
             DeviceLocalReductionRatio = pnFrameData.DeviceLocalReductionRatio;
             FixedPhaseNumber = pnFrameData.FixedPhaseNumber;
