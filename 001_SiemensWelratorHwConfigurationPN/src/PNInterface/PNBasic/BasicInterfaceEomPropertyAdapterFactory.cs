@@ -333,6 +333,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic
         // The prior interval is captured before the checkbox changes, so it can be restored if the
         // result differs from the request.
         uint currentInterval = ((IConfigObject)m_CurrentObject).AttributeAccess.GetAnyAttribute<uint>("PnTcpKeepAlive", attributeAccessCode, 0);
+        bool currentCheckBox = ((IConfigObject)m_CurrentObject).AttributeAccess.GetAnyAttribute<bool>("PnTcpKeepAliveCheckBox", new AttributeAccessCode(), false);
         
         ((IConfigObject)m_CurrentObject).AttributeAccess.SetAnyAttribute<bool>("PnTcpKeepAliveCheckBox", (system.Convert.ToUInt32(value) != 0));
 
@@ -341,6 +342,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNBasic
         // different value restores the prior interval and throws.
         if (((IConfigObject)m_CurrentObject).AttributeAccess.GetAnyAttribute<uint>("PnTcpKeepAlive", attributeAccessCode, 0) != system.Convert.ToUInt32(value))
         {
+          ((IConfigObject)m_CurrentObject).AttributeAccess.SetAnyAttribute<bool>("PnTcpKeepAliveCheckBox", currentCheckBox);
           ((IConfigObject)m_CurrentObject).AttributeAccess.SetAnyAttribute<uint>("PnTcpKeepAlive", currentInterval);
           throw new ConfigOpennessUserException("PnFunctionsInterfaceSubmodulesFeedback", "OPN_InvalidKeepaAlives", new MultilingualText[1] { system.Convert.ToString(value) });
         }
