@@ -51,7 +51,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.AcfPnGsd
 
         void CloseActions()
         {
-            AcfManager.ConfigObject.BaseActions.UnregisterMulticastMethod( "CheckConsistency", 1000, OnCheckConsistency );
+            AcfManager.ConfigObject.BaseActions.UnregisterMulticastMethod( "CheckConsistency", 5000, OnCheckConsistency );
         }
 
         private void OnCheckConsistency( Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.IMethodData methodData )
