@@ -318,6 +318,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             IObjectLink subnetNodeLink = SubnetNodeLink;
             if (subnetNodeLink != null)
             {
+                subnetNodeLink.ObjectRemoved -= OnSubnetRemoved;
                 subnetNodeLink.ObjectRemoved += OnSubnetRemoved;
             }
             List<AttributeValues.PnIoOperatingMode> supportedModes = AttributeUtilities.GetPnIoOperatingModesSupported(ConfigObject);
@@ -1195,6 +1196,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             baseActions.RegisterMethod("PrepareForSLCScf", GenericMethodPrepareForSLCScf);
             baseActions.RegisterMethod("CalculateSLCReductionPhase", GenericMethodCalculateSLCReductionPhase);
             baseActions.RegisterMethod("GetSdb2002ResourcePartitioningBlock", GenericMethodGetSdb2002ResourcePartitioningBlock);
+            baseActions.RegisterMethod("SetSdb2002ResourcePartitioningBlock", GenericMethodSetSdb2002ResourcePartitioningBlock);
             baseActions.RegisterMethod("GetIOsysUsage", GenericMethodGetIoSysUsage);
             baseActions.RegisterMethod("GetPdSyncDataParameters", GenericMethodGetPdSyncDataStruct);
             baseActions.RegisterMethod("SetPdSyncDataParameters", GenericMethodSetPdSyncDataStruct);
@@ -2122,6 +2124,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 // After copy or move the node's subnet link may be a different object, so the
                 // handler is attached again through SubnetNodeLink. OnPreDelete and CloseActions
                 // detach it.
+                subnetNodeLink.ObjectRemoved -= OnSubnetRemoved;
                 subnetNodeLink.ObjectRemoved += OnSubnetRemoved;
 			}
 		}
@@ -2142,6 +2145,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             IObjectLink subnetNodeLink = SubnetNodeLink;
             if (subnetNodeLink != null)
             {
+                subnetNodeLink.ObjectRemoved -= OnSubnetRemoved;
                 subnetNodeLink.ObjectRemoved += OnSubnetRemoved;
             }
         }
@@ -2252,6 +2256,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             {
                 AddPrintingSectionMediaRedundancy(self, sectionDto.Value, serviceProvider, pvc);
             }
+			printingPropertyAdapters.Dispose();
+			pvc.Dispose();
 		}
         protected void AddPrintingSectionMediaRedundancy(IConfigBase configObject, IPrintSectionDto printSectionDto, IServiceProvider workingCtxProvider, PnBasicIFPvc pnIOIFCentralPvc)
         {
