@@ -953,7 +953,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             baseActions.RegisterMethod("GetDockingPort", GenericMethodGetDockingPort);
             baseActions.RegisterMethod("GetDockingUnit", GenericMethodGetDockingUnit);
             baseActions.RegisterMethod("GetAlarmCRDataStruct", GenericMethodGetAlarmCRDataStruct);
-            baseActions.RegisterMethod("GetAlarmCRDataStruct", GenericMethodSetAlarmCRDataStruct);
+            baseActions.RegisterMethod("SetAlarmCRDataStruct", GenericMethodSetAlarmCRDataStruct);
             baseActions.RegisterMethod("GetFSHelloBlock", GenericMethodGetFSHelloBlock);
             baseActions.RegisterMethod("SetFSHelloBlock", GenericMethodSetFSHelloBlock);
             baseActions.RegisterMethod("StartBrowser", GenericMethodStartBrowser);
@@ -2062,9 +2062,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
         {
             long updateTime = 0;
             IConfigBase pnIODevice = NavigationUtilities.GetIODevice(configAttributes.ConfigObject, null);
+            if (pnIODevice == null)
+            {
+                return defaultValue;
+            }
+
             IConfigBase controller = NavigationUtilities.GetControllerOfDevice(pnIODevice);
-            // This assumes the interface has an IO device. The method is invoked on that device
-            // and fills the dictionary passed in by reference.
+            // The method is invoked on the IO device and fills the dictionary passed in by
+            // reference.
             IMethodData method = pnIODevice.HwcnBasicsFacade.CreateMethodData();
             method.Name = "RefreshSLCInputData";
             Dictionary<int, List<IPnFrameData>> pnFrameDataList = new Dictionary<int, List<IPnFrameData>>();
