@@ -187,7 +187,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.IODevPar
       }
 
       // Passes the device connector so the IOCR data is applied in that device's scope.
-      ScopedUploadStrategy.InterpretIOCRData(m_IODeviceConnector, transmitData);
+      ScopedUploadStrategy?.InterpretIOCRData(m_IODeviceConnector, transmitData);
     }
 
     /// <summary>
