@@ -1021,7 +1021,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
             //Zero or empty update time is not supported
             if( UpdateTimeMode == PnUpdateTimeMode.PnUpdateTimeModeAutomatic ) {
                 if( string.IsNullOrEmpty(inputValue.ToString(CultureInfo.CurrentCulture)) ||
-                    inputValue.ToString(CultureInfo.CurrentCulture) == "0.000" ) {
+                    inputValue == 0 ) {
                     return UpdateTimeError.ValidationErrorNoUpdateTime;
                 } else { //no further validations needed for Automatic mode
                     return UpdateTimeError.Empty;
@@ -1469,14 +1469,18 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
             long ratio = m_IODevice.AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoDeviceLocalReductionRatio, new AttributeAccessCode(), 0);
             float sendClock = 32f;
             var frameDataList = m_IODevice.GetPnFrameDataListOfIODevice(true, null);
+            if( frameDataList != null && frameDataList.Count > 0 ) {
+                sendClock = Convert.ToSingle(GetNonSyncFrame(frameDataList).SendClockFactor);
+            }
             if( sendClock == 0 ) {
                 sendClock = 32f;
             }
             if( m_UpdateTimeMode == PnUpdateTimeMode.PnUpdateTimeModeUserAdjustedFixed || m_UpdateTimeMode == PnUpdateTimeMode.PnUpdateTimeModeFactorDepUserAdjustedFixed ) {
                 m_WatchdogTime = Convert.ToSingle(m_WatchdogFactor) * SubmoduleGranularGUI.GetSubmoduleGranularMinimumUpdateTime(m_IODevice, m_InterfaceSubmodule) * SendClockBaseInMs;
             } else {
-                // Recomputes the update time from the stored ratio with the send clock factor
-                // fixed at 32. For example, ratio 4 gives 4 × 32 × 0.03125 = 4. In fixed modes the
+                // Recomputes the update time from the stored ratio with the send clock factor of
+                // the non-sync frame, or 32 when none is available. For example, ratio 4 with
+                // factor 32 gives 4 × 32 × 0.03125 = 4. In fixed modes the
                 // cached update time is left as it is.
                 m_UpdateTime = ratio * sendClock * SendClockBaseInMs;
                 m_WatchdogTime = Convert.ToSingle(m_WatchdogFactor) * m_UpdateTime;
