@@ -430,7 +430,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 // Null is ignored. The setter writes to MrpDomain, so a domain must be assigned.
                 if (value != null)
                 {
-                    var truncateName = value.Length > m_MRPDomainNameMaxLength ? value.Substring(0, m_MRPDomainNameMaxLength - 1) : value;
+                    var truncateName = value.Length > m_MRPDomainNameMaxLength ? value.Substring(0, m_MRPDomainNameMaxLength) : value;
                     MrpDomain.AttributeAccess.SetAnyAttribute("Name", truncateName);
                 }
             }
@@ -994,6 +994,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             if (ringPortNumber < 1 || ringPortNumber > 2)
             {
                 throw new ArgumentOutOfRangeException("ringPortNumber", "ringPortNumber must be either 0 or 1");
+            }
+
+            if (m_SelectedRingPortsCache.Count == 0)
+            {
+                return false;
             }
 
             ObjectId other;
