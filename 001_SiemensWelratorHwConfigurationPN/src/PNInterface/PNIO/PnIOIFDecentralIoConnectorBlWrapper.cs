@@ -491,7 +491,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
          if (UpdateTimeMode == PnUpdateTimeMode.AutomaticallyAdjustedSettings)
          {
             if (string.IsNullOrEmpty(inputValue.ToString(System.Globalization.CultureInfo.CurrentCulture)) ||
-                 inputValue.ToString(System.Globalization.CultureInfo.CurrentCulture) == "0.000"
+                 inputValue == 0f
                 )
             {
                return UpdateTimeError.ValidationErrorNoUpdateTime;
@@ -708,8 +708,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
 
          // Convert.ToInt64 rounds the float to the nearest whole number, with halves going to the
          // even neighbour: 2.4 gives 2, 2.5 gives 2 and 3.5 gives 4. The limit check below
-         // multiplies this rounded value, not the exact update time.
-         long updateTimeInMS = Convert.ToInt64(this.GetUpdateTime());
+         // multiplies the exact update time, not this rounded value.
+         float updateTime = this.GetUpdateTime();
+         long updateTimeInMS = Convert.ToInt64(updateTime);
          // The input must be text that parses as a whole number in the current culture. Otherwise
          // long.Parse throws and no message string is returned.
          long enteredWatchdogFactor = long.Parse(inputValue.ToString());
@@ -717,7 +718,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
          // Worked example: an update time of 2 with factor 960 gives 1920 and passes. Factor 961
          // gives 1922 and is rejected. When GetUpdateTime finds no frame it returns 0, the product
          // is 0, and only the redundancy check further down can reject the input.
-         if ((updateTimeInMS * enteredWatchdogFactor) > c_MaxAllowedWatchdogTime)
+         if ((updateTime * enteredWatchdogFactor) > c_MaxAllowedWatchdogTime)
          {
             return string.Format(PNFunctions.Msg_MAX_WATCHDOGTIME, deviceInterfaceSubmodule.GetName(), c_MaxAllowedWatchdogTime);
          }
