@@ -546,7 +546,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     break;
             }
 
-            if (!string.IsNullOrEmpty(controlId))
+            if (!string.IsNullOrEmpty(nodeId))
             {
                 methodData.Arguments["ControlId"] = controlId;
                 methodData.Arguments["TreeNodeId"] = nodeId;
@@ -620,6 +620,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             else
             {
                 ErrorProvider.UnRegisterErrorProvider(this.m_UpdateTimeTextBox);
+                this.m_UpdateTimeTextBox = control;
             }
 
             UpdateTimeCallBack(this.m_UpdateTimeTextBox);
@@ -638,6 +639,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             else
             {
                 ErrorProvider.UnRegisterErrorProvider(this.m_UpdateTimeComboBox);
+                this.m_UpdateTimeComboBox = control;
             }
 
             UpdateTimeCallBack(this.m_UpdateTimeComboBox);
@@ -1673,6 +1675,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             // creates its own provider later.
             if (e.OriginalErrorText != null && e.OriginalErrorState == ErrorState.Internal)
             {
+                m_ToolTipInfoProvider?.Dispose();
                 m_ToolTipInfoProvider = Siemens.Automation.OnlineHelp.TipInfoProviderFactory.Create();
                 string htmlString;
                 Dictionary<string, Stream> images;
@@ -3080,6 +3083,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 }
 
                 toolTipInfo.ToolTipStandardText = string.Format(toolTipTextTemplate, tagName);
+                m_ToolTipInfoProvider?.Dispose();
                 m_ToolTipInfoProvider = Siemens.Automation.OnlineHelp.TipInfoProviderFactory.Create();
                 m_ToolTipInfoProvider.TryResolve("oh-hlp:CTHWC/8121", null,out tipInfo);
                 toolTipInfo.CascadedTipInfo = tipInfo;
@@ -3105,6 +3109,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 }
 
                 toolTipInfo.ToolTipStandardText = string.Format(toolTipTextTemplate, tagName);
+                m_ToolTipInfoProvider?.Dispose();
                 m_ToolTipInfoProvider = Siemens.Automation.OnlineHelp.TipInfoProviderFactory.Create();
                 m_ToolTipInfoProvider.TryResolve("oh-hlp:CTHWC/8122", null, out tipInfo);
                 toolTipInfo.CascadedTipInfo = tipInfo;
@@ -3188,6 +3193,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             var accessList = SubmoduleGranularGUI.GetAccessList(ConfigObject.CoreObject);
             if (accessList == null)
             {
+                this.m_SubmoduleGranularGrid.EndUpdate();
                 return;
             }
 
