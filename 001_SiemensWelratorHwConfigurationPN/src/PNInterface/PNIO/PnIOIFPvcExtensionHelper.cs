@@ -35,9 +35,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
             // The XPath starts with "//", so it searches the whole owner document, not only below
             // targetNode's first child; the first matching page anywhere wins.
             XmlNode xmlNode = targetNode.FirstChild.SelectSingleNode("//Page[@name='" + pageName + "']");
-            // This "//" search is also document-wide, so the section found may belong to another
-            // page, and RemoveChild then throws because it is not a child of xmlNode.
-            XmlNode xmlNode2 = xmlNode?.SelectSingleNode("//Section[@name='" + sectionName + "']");
+            // Only direct child sections of the page are searched, so RemoveChild gets a child of
+            // xmlNode.
+            XmlNode xmlNode2 = xmlNode?.SelectSingleNode("Section[@name='" + sectionName + "']");
             if (xmlNode2 != null)
             {
                 xmlNode.RemoveChild(xmlNode2);
@@ -79,8 +79,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                         foreach (XmlNode item2 in xmlNode.ChildNodes)
                         {
                             // Attributes is null for non-element children such as comments, which
-                            // would throw here.
-                            XmlAttribute xmlAttribute = item2.Attributes["name"];
+                            // are skipped here.
+                            XmlAttribute xmlAttribute = item2.Attributes?["name"];
                             if (xmlAttribute != null && xmlAttribute.Value == item.Key)
                             {
                                 xmlNode2 = item2;
@@ -109,7 +109,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                         XmlNode xmlNode2 = xmlNode.SelectSingleNode("//Section[@name='" + item.Key + "']");
                         foreach (XmlNode item2 in xmlNode.ChildNodes)
                         {
-                            XmlAttribute xmlAttribute = item2.Attributes["name"];
+                            XmlAttribute xmlAttribute = item2.Attributes?["name"];
                             if (xmlAttribute != null && xmlAttribute.Value == item.Key)
                             {
                                 xmlNode2 = item2;
