@@ -67,8 +67,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
             IList<IPnFrameData> ifFrameDataList = NavigationUtilities.GetPnFrameDataListOfIODevice(m_InputData.IODeviceConnectorConfig, true, null);
             if (ifFrameDataList != null && ifFrameDataList.Count > 0)
             {
-                // First throws InvalidOperationException if every frame has FrameType 1.
-                float scf = Convert.ToSingle(ifFrameDataList.First(fd => fd.FrameType != 1L).SendClockFactor);
+                // FirstOrDefault returns null if every frame has FrameType 1; the default factor is kept then.
+                IPnFrameData frameData = ifFrameDataList.FirstOrDefault(fd => fd.FrameType != 1L);
+                float scf = frameData != null ? Convert.ToSingle(frameData.SendClockFactor) : 0f;
                 if (scf != 0)
                 {
                     sendClockFactor = scf;
