@@ -35,7 +35,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.RSI
       {
         // Uses the stronger message when the device node currently gets its IP suite via the other
         // path. That setting is reset by ProcessExchangeResetIpConfiguration.
-        string messageKey = currentDataItem.Target.GetNode(NodeType.Device).GetNodeIPConfiguration() ==
+        string messageKey = currentDataItem.Target.GetNode(NodeType.Device)?.GetNodeIPConfiguration() ==
                         NodeIPConfiguration.IPSuiteViaOtherPath
           ? "IPLESSCOMMUNICATION_SUPPORT_LOST_WITH_RESET"
           : "IPLESSCOMMUNICATION_SUPPORT_LOST";
