@@ -55,10 +55,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChan
         long num2;
         long num3;
         this.GetAttributes(out num1, out num2, out num3);
-        // Because && binds tighter than ||, this is true when the watchdog factor differs, or when
-        // both the update time and the reduction ratio differ. A change to only one of those two
-        // does not count.
-        return this.m_PnIoUserAdjustedUpdTimeIePbLink != num1 && this.m_PnDeviceLocalReductionRatioIePbLink != num2 || this.m_PnWatchdogFactorIePbLink != num3;
+        // This is true when any of the update time, the reduction ratio or the watchdog factor
+        // differs from the snapshot.
+        return this.m_PnIoUserAdjustedUpdTimeIePbLink != num1 || this.m_PnDeviceLocalReductionRatioIePbLink != num2 || this.m_PnWatchdogFactorIePbLink != num3;
       }
     }
 
