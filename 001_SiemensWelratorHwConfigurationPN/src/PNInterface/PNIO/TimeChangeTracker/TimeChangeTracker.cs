@@ -8,7 +8,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChan
 {
   /// <summary>
   /// Watches the connector's update time and device-local reduction ratio and raises ObjectChanged
-  /// when both differ from the Reset snapshot.
+  /// when either differs from the Reset snapshot.
   /// </summary>
   internal class TimeChangeTracker : ITimeChangeTracker
   {
@@ -55,8 +55,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChan
         long ioDeviceLocalReductionRatio;
         long userAdjustedUpdTime;
         this.GetAttributes(out ioDeviceLocalReductionRatio, out userAdjustedUpdTime);
-        // Both attributes must differ for this to be true; a change to only one is not reported.
-        return this.m_LastPnIoDeviceLocalReductionRatio != ioDeviceLocalReductionRatio && this.m_LastPnIoUserAdjustedUpdTime != userAdjustedUpdTime;
+        // A difference in either attribute makes this true.
+        return this.m_LastPnIoDeviceLocalReductionRatio != ioDeviceLocalReductionRatio || this.m_LastPnIoUserAdjustedUpdTime != userAdjustedUpdTime;
       }
     }
 
