@@ -137,10 +137,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                 PropertyAdapterBase propertyAdapter = null;
                 var pvc = new PnIrtIFDecentralPvc(null, configObject, s_DeviceDialogName, tabsToDisplay);
  
-                // A later name whose case is unmatched leaves propertyAdapter holding the previous
-                // adapter. TryAddPropertyAdapter is then called with that same adapter again.
+                // propertyAdapter is reset for each name, so a name whose case is unmatched adds
+                // nothing.
                 foreach (var s in editItem.AdapterNames)
                 {
+                    propertyAdapter = null;
                     switch (s)
                     {
                         case "RtClassRtRadioButton":
@@ -541,7 +542,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             }
 
             // One connector with a sync role other than NotSynchronized is enough to fail the
-            // check. The same error is logged again for each further matching connector.
+            // check. The error is logged once and the loop stops.
             foreach (var ioc in ioConnectors)
             {
                 // Check if some port has sync role 'Sync master' or 'Sync slave'.
@@ -557,6 +558,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                     ILocationNavigator locNavUpdateTime = GeneralUtilities.GetLocationNavigator((IConfigObject)devicePnIrt, "LogicalNet", ioCyclePageName, "PnUpdateTime", null);
                     checkData.SetReturnCode(devicePnIrt, ActionReturnCode.Error);
                     checkData.Log(devicePnIrt, "PnFunctionsInterfaceSubmodulesFeedback", "CC_ERROR_MRPD_NIOCR_NOTALLOWED", new MessageCellParameters(locNavUpdateTime, null), "AdvancedOptions");
+                    break;
                 }
             }
         }
