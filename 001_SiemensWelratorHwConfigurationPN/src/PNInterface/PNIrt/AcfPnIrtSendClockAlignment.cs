@@ -185,6 +185,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             baseActions.UnregisterMulticastMethod("CheckConsistency", 5000, MethodCheckConsistency);
             ((IConfigObject)IOController)?.Events.UnregisterAttributeChanged("PnIrtSyncRole", OnIrtSyncRoleChanged);
             baseActions.UnregisterForEditAction(s_EditModes, EditInit);
+            baseActions.FinalizeInit -= FinalizeInit;
         }
 
         /// <summary>
