@@ -364,9 +364,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.BLServi
 
         string GetSyncDomainNameBLP(AttributeAccessCode code)
         {
-            // Dereferences SyncDomain without a null check, so it assumes the interface has a sync
-            // domain.
-            return m_pnIOIFDecentralBL.SyncDomain.AttributeAccess.GetAnyAttribute<string>("Name", code, string.Empty);
+            // Without a sync domain the result is reported as an E1 access error with an empty
+            // name.
+            IConfigBase syncDomain = m_pnIOIFDecentralBL.SyncDomain;
+            if (syncDomain == null)
+            {
+                code.Set(AttributeAccessCode.AccessCode.E1);
+                return string.Empty;
+            }
+
+            return syncDomain.AttributeAccess.GetAnyAttribute<string>("Name", code, string.Empty);
         }
 
         string GetNameOfIFBLP(AttributeAccessCode code)
