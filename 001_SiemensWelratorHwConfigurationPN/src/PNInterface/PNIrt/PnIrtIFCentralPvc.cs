@@ -698,7 +698,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
             }
 
             // The cached capability lists are cleared so that a reopened dialog reads them again.
-            // m_SuppFrameClass is not cleared here.
+            m_SuppFrameClass = null;
             m_SuppCommClasses = null;
             m_SuppSyncProtocols = null;
 
@@ -979,7 +979,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
 
         private object GetHandlerSyncRoleComboBox(PropertyAdapterBase info)
         {
-            if (IOController == null)
+            if (IOController == null && this[IdSendClockComboBox] != null)
             {
                 this[IdSendClockComboBox].Enable = false;
             }
