@@ -156,6 +156,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt
                 m_NoSyncMasterErrorIconPictureBox.Image = icon.ToBitmap();
                 m_NoSyncMasterErrorIconPictureBox.Visible = false;
             }
+            icon.Dispose();
 
             ToolTipInfo tti = new ToolTipInfo(new MultiLanguageString("Tooltip_IrtSyncMasterPictureContainer", typeof(PNFunctions)).ToString(), string.Empty);
             tti.SetToolTip(m_NoSyncMasterErrorIconPictureBox);
