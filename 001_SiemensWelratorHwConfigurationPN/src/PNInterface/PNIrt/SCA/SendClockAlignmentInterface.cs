@@ -112,7 +112,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIrt.SCA
                     int leadingInterfacePositionNumber = interfaceSubmodule.AttributeAccess.GetAnyAttribute<int>("PnIrtSendClockSynchronizationMode", AttributeAccessCode.GetNew(), 0);
                     if (m_PositionNumber == leadingInterfacePositionNumber)
                     {
-                        m_AlignmentFollowers.Add(SendClockAlignmentPeripheryFactory.CreateSendClockAlignmentPeriphery(interfaceSubmodule));
+                        ISendClockAlignmentPeriphery follower = SendClockAlignmentPeripheryFactory.CreateSendClockAlignmentPeriphery(interfaceSubmodule);
+                        if (follower != null)
+                        {
+                            m_AlignmentFollowers.Add(follower);
+                        }
                     }
                 }
                 return m_AlignmentFollowers;
