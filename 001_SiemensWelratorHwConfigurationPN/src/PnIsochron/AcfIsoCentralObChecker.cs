@@ -97,7 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron
             IBaseActions actionsService = this.AcfManager.ConfigObject.BaseActions;
             if(actionsService != null)
             {
-                actionsService.UnregisterMulticastMethod(@"CheckConsistency", 5000, this.MethodConsistencyCheck);
+                actionsService.BaseActions.UnregisterMulticastMethod(@"CheckConsistency", 5000, this.MethodConsistencyCheck);
             }
         }
 
