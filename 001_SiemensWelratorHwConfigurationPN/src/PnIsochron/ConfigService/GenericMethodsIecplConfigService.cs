@@ -159,7 +159,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PnIsochron.ConfigService
             // cached models are refreshed after every compile.
             if (base.Attach(workingContext))
             {
-                CompileCommandExtension.CompileFinished += InvalidateIoSystemBuilder;
+                if (CompileCommandExtension != null)
+                {
+                    CompileCommandExtension.CompileFinished += InvalidateIoSystemBuilder;
+                }
                 return true;
             }
 
