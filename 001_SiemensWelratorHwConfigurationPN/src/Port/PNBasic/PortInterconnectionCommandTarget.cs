@@ -51,13 +51,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// <returns>true - if the command is understood by the command target, false otherwise</returns>
         public bool IsResponsible(ICommand command)
         {
-            // Responsible only for connect, disconnect and switch, and only when at least one
-            // command object is present.
+            // Responsible only for connect, disconnect, switch and the user-program partner
+            // command, and only when at least one command object is present.
             bool isResponsible = false;
             if (command != null)
             {
                 string commandId = command.CommandID;
-                if (commandId == m_ConnectPort || commandId == m_DisconnectPort || commandId == m_SwitchPort)
+                if (commandId == m_ConnectPort || commandId == m_DisconnectPort || commandId == m_SwitchPort
+                    || commandId == m_SwitchBetweenAnyPartnerPartnerSetByUserProgram)
                 {
                     if (null != command.CommandObjects && command.CommandObjects.Count > 0)
                     {
