@@ -426,7 +426,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIO
 
             // Only the first grid body is read, since the grid is built with that single body.
             Selection selectedGridAreas = ((IGridStructure)m_Grid).Bodies[0].SelectionManager.Selection;
-            if(null != selectedGridAreas)
+            if(null != selectedGridAreas && selectedGridAreas.Count > 0)
             {
                 PnPortGridItem myActiveRow = GetSelectedRowFromSelection(selectedGridAreas);
                 if(null != myActiveRow)
