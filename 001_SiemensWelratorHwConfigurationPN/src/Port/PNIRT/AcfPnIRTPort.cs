@@ -390,8 +390,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIRT
         {
             IExchangeActionData itemizedActionData = (IExchangeActionData)eventArgs.ActionData;
 
-            // The loss checks run only for the successor role and only in check-only mode, so they
-            // report without changing the project.
+            // The loss checks run only for the successor role; in check-only mode they report
+            // without changing the project, otherwise the lost line-length info is stored.
             if ((itemizedActionData.GetRoles(itemizedActionData.CurrentObject) & ActionObjectRoles.Successor) != 0)
             {
                 // Get the originator and the successor
@@ -429,6 +429,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIRT
                             Automation.CommonServices.DisplayStrategy.Detailed,
                             new Automation.CommonServices.MessageCellParameters(null, portName));
                     }
+                }
+                else
+                {
+                    IsPnIrtLineLengtSettingLost(predecessorObject, successorObject, dataItem.CustomArguments, false);
                 }
             }
 
@@ -537,6 +541,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNIRT
 
             // Get all supported PnIrtLineLengths
             ICompositeAttribute successorSupportedPnIrtLineLengths = successorObject.AttributeAccess.GetAnyAttribute<ICompositeAttribute>("Xdd:PnIrtLineLength/Enumerated", accessCode.GetNew());
+            if (!accessCode.IsOkay || successorSupportedPnIrtLineLengths == null)
+            {
+                return false;
+            }
 
             uint result;
             List<uint> successorSupportedLineLengths = new List<uint>();
