@@ -62,7 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port
 
             // A button is painted only when the cell style carries the Combo flag. Other cells get
             // plain text.
-            if ((AssociatedCell.CellStyle & GridCellStyles.Combo) != 0)
+            if (AssociatedCell != null && (AssociatedCell.CellStyle & GridCellStyles.Combo) != 0)
                 paintDropDownCellButton = true;
 
 
