@@ -85,6 +85,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PnMrpInterconnection
             // Unregisters exactly the two names registered in InitActions; the names must stay
             // identical in both places.
             this.CloseActions(mgr);
+
+            mgr.ConfigObject.BaseActions.UnregisterMulticastMethod(
+                 "CheckConsistency",
+                 5000,
+                 new MethodCallback(this.MethodConsistencyCheck));
         }
 
         /// <summary>
