@@ -215,7 +215,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port
                     return value.ToString();
                 }
                 // Every other pairing is left to the StringConverter base.
-                return base.ConvertTo(value, destinationType);
+                return base.ConvertTo(context, culture, value, destinationType);
             }
         }
     }
