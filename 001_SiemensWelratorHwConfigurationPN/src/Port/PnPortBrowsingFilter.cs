@@ -166,11 +166,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port
                     foreach (ICoreObject module in configSubmodules)
                     {
                         List<ICoreObject> configPorts = GetElementsWithGivenDeviceItemType(module, DeviceItemTypes.Port);
-                        // The first interface submodule that has any port at all decides the
-                        // result. Later submodules are not looked at.
-                        if (configPorts.Count > 0)
+                        // The first interface submodule that has a connectable port decides the
+                        // result. Submodules without one do not end the search.
+                        if (HasConnectablePorts(configPorts))
                         {
-                            return HasConnectablePorts(configPorts);
+                            return true;
                         }
                     }
                 }
