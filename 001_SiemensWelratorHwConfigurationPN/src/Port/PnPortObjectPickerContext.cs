@@ -354,9 +354,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port
                 foreach (ICoreObject port in ports)
                 {
 
-                    // Ports are grouped by their logical container. A port without one gives a
-                    // null key, which Dictionary rejects with ArgumentNullException.
+                    // Ports are grouped by their logical container. A port without one is
+                    // skipped, as it cannot be listed under a station.
                     ICoreObject microDevice = port.GetLinkedObject(Automation.DomainModel.BaseDeviceItemData.LogicalContainer);
+                    if (microDevice == null)
+                    {
+                        continue;
+                    }
                     List<ICoreObject> listOfPorts = null;
                     if (!devicesWithFreePorts.TryGetValue(microDevice, out listOfPorts))
                     {
