@@ -129,7 +129,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port
                         return;
                     }
 
-                    if (String.IsNullOrEmpty(cmpStr))
+                    if (m_DataSource.IndexOf(data) == 0)
                     {
                         cmpStr = v;
                     }
