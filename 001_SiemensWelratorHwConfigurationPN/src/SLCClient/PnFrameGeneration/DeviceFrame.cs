@@ -227,18 +227,26 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
                         {
                             iOCRFramesOfIoDevice[0].SuppSendClockFactors.Remove(iOCRFramesOfIoDevice[0].SendClockFactor);
                             iOCRFramesOfIoDevice[1].SuppSendClockFactors.Remove(iOCRFramesOfIoDevice[1].SendClockFactor);
-                            // With an external send clock the new factor is not added to the
-                            // supported list, so that list is left without the old factor.
+                            // With an external send clock the device's external factor is added to
+                            // the supported list in place of the new factor.
                             if (!sendClockIsExternal)
                             {
                                 iOCRFramesOfIoDevice[0].SuppSendClockFactors.Add(updateTimeInput);
-                                iOCRFramesOfIoDevice[1].SuppSendClockFactors.Add(updateTimeInput);
+                                if (!ReferenceEquals(iOCRFramesOfIoDevice[1].SuppSendClockFactors, iOCRFramesOfIoDevice[0].SuppSendClockFactors))
+                                {
+                                    iOCRFramesOfIoDevice[1].SuppSendClockFactors.Add(updateTimeInput);
+                                }
                             }
                             else
                             {
                                 var sharedDevice = ((IConfigObject)ioDevice).LinkAccess.ParentObject;
-                                ((IConfigObject)sharedDevice).AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoExternalSendClockFactor,
+                                long externalSendClockFactor = ((IConfigObject)sharedDevice).AttributeAccess.GetAnyAttribute<long>(AttributeNames.PnIoExternalSendClockFactor,
                                     new AttributeAccessCode(), 32L);
+                                iOCRFramesOfIoDevice[0].SuppSendClockFactors.Add(externalSendClockFactor);
+                                if (!ReferenceEquals(iOCRFramesOfIoDevice[1].SuppSendClockFactors, iOCRFramesOfIoDevice[0].SuppSendClockFactors))
+                                {
+                                    iOCRFramesOfIoDevice[1].SuppSendClockFactors.Add(externalSendClockFactor);
+                                }
                             }
                             iOCRFramesOfIoDevice[0].SendClockFactor = updateTimeInput;
                             iOCRFramesOfIoDevice[1].SendClockFactor = updateTimeInput;
@@ -254,6 +262,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
                     default:
                         break;
                 }
+            }
+
+            if (guiltyPartsOfDevice.Contains(GuiltyPart.Netto))
+            {
+                modifySuccessful = false;
             }
 
             if (!modifySuccessful)
@@ -644,17 +657,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
                 pnFrameDataList.Add(controllerCoreId, iOCRFramesOfController);
             }
 
-            // The check stops a device's input and output frames from being added twice when it is
-            // refreshed again. The sync frame has no such check.
+            // The check stops a device's input, output and sync frames from being added twice when
+            // it is refreshed again.
             if (!this.FrameListContainsId(pnFrameData1.CoreId, iOCRFramesOfController))
             {
                 iOCRFramesOfController.Add(pnFrameData1); //In frame
                 iOCRFramesOfController.Add(pnFrameData2); //Out frame
-            }
 
-            if (pnFrameDataSyncFrame != null)
-            {
-                iOCRFramesOfController.Add(pnFrameDataSyncFrame); //Sync frame
+                if (pnFrameDataSyncFrame != null)
+                {
+                    iOCRFramesOfController.Add(pnFrameDataSyncFrame); //Sync frame
+                }
             }
         }
     }
