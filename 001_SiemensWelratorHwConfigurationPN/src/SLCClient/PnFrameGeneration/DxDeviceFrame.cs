@@ -379,11 +379,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient.PnFrameGenerati
                     using (ICoreObjectCollection virtualSubmodules = PnDxUtility.GetPartnersVirtualSubmoduleDDX(deviceSubmodule))
                     {
 
-                        // With no partner submodules, the module's length is already counted, but
-                        // it gets no split check and nextModuleReceivers is not cleared.
-                        if (virtualSubmodules == null)
-                            continue;
-
+                        // With no partner submodules, no receivers are collected, but the
+                        // module's length still gets the split check below.
+                        if (virtualSubmodules != null)
                         foreach (object item in virtualSubmodules) // find partner (sender or receiver)
                         {
                             receiver = PnDxUtility.GetVirtualDeviceFromVirtualSubmodule((ICoreObject)item);
