@@ -68,8 +68,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
         public StringBuilder StartReductionPhaseCalculation(string slcInputXml, int mode)
         {
             // UTF-16 gives two bytes per character, so 10 characters become 20 bytes, and the
-            // buffer holds exactly these bytes.
-            var inputXmlBytes = Encoding.Unicode.GetBytes(slcInputXml);
+            // buffer holds these bytes followed by a two-byte null terminator.
+            var inputXmlBytes = Encoding.Unicode.GetBytes(slcInputXml + "\0");
             var inputXmlPtr = Marshal.AllocHGlobal(inputXmlBytes.Length);
             Marshal.Copy(inputXmlBytes, 0, inputXmlPtr, inputXmlBytes.Length);
             var sizeOut = 0u;
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SLCClient
         public StringBuilder StartScfCalculation(string slcInputXml)
         {
             var xmlPtr = IntPtr.Zero;
-            var intputXmlBytes = Encoding.Unicode.GetBytes(slcInputXml);
+            var intputXmlBytes = Encoding.Unicode.GetBytes(slcInputXml + "\0");
             var inptXml = Marshal.AllocHGlobal(intputXmlBytes.Length);
             Marshal.Copy(intputXmlBytes, 0, inptXml, intputXmlBytes.Length);
 
