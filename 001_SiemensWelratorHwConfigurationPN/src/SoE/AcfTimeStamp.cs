@@ -99,10 +99,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SoE
             IPtcpInterfaceSubModule ptcpInterface = PtcpInterfaceSubModuleBuilder.BuildIPtcpInterfaceSubModule(parentPnioInterface);
             IConfigObject controller = NavigationUtilities.GetControllerInterfaceOfDeviceInterface(parentPnioInterface);
 
-            // The result is true only when the PTCP interface exists, has the controller role, a
+            // The result is true only when the PTCP interface exists, has the device role, a
             // controller interface was found, and PTCP is enabled; every other case reports false.
             if (ptcpInterface != null
-                && ptcpInterface.IoRole == IoRole.Controller && controller != null)
+                && ptcpInterface.IoRole == IoRole.Device && controller != null)
             {
                 TimeSyncOverPtcpConsistencyChecker tsoConsChecker = new TimeSyncOverPtcpConsistencyChecker(ptcpInterface);
                 result = tsoConsChecker.CheckIfPTCPEnabledInInterface();
