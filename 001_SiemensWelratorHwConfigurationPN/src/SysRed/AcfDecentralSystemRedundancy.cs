@@ -713,6 +713,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
                 return;
             }
             var interfaceSubmodule = HWConfig.Basics.Utilities.NavigationUtilities.GetNode(AcfManager.ConfigObject, NodeType.ProfinetInterface);
+            if (interfaceSubmodule == null)
+            {
+                return;
+            }
 
             AttributeAccessCode useExtendedDeviceNameAttributeProperties = new AttributeAccessCode();
             var useExtendedDeviceName = interfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("UseExtendedDeviceName", useExtendedDeviceNameAttributeProperties);
