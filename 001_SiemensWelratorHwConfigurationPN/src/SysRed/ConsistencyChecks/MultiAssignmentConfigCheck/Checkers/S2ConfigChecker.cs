@@ -86,6 +86,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.ConsistencyChecks.
                 .Where(p => p.ConfigObject.GetLinkedObject(DeviceItemBaseData.HeadModuleToMastersystem) != null)
                 .ToList();
 
+            if (headModules.Count == 0)
+            {
+                return true;
+            }
+
             AttributeAccessCode attributeAccessCode = new AttributeAccessCode();
             // Attribute values may be disposable. Each later value is disposed after its
             // comparison, and the first value is disposed once all devices have been compared for
