@@ -49,11 +49,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Conversion.ForcedR
             IEnumerable<ICoreObject> interfaces = m_StationCreator(objectToConvert).GetInterfaces();
             var result = true;
 
-            // result is overwritten on each pass, so only the last request's outcome is returned.
+            // result is combined on each pass, so any failed request makes the outcome false.
             // With no interfaces the result stays true.
             foreach (var coreObject in interfaces)
             {
-                result = m_RequestCollector.AddRequest(
+                result &= m_RequestCollector.AddRequest(
                     "ForcedRedundancyRequest",
                     coreObject,
                     s_AddAttributeToAcf);
