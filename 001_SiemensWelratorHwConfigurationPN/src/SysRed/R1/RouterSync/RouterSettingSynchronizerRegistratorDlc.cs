@@ -71,7 +71,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.R1.RouterSync
             // on first use.
             RouterSettingSynchronizerRegistratorDlc synchronizerRegistratorDlc = new RouterSettingSynchronizerRegistratorDlc();
             if (!((IDlc) synchronizerRegistratorDlc).Attach(workingContext))
-                throw new DlcManagerException("Could not load the Dlc while cloning: s_DlcId.");
+                throw new DlcManagerException("Could not load the Dlc while cloning: " + s_DlcId + ".");
             return (IDlc) synchronizerRegistratorDlc;
         }
     }
