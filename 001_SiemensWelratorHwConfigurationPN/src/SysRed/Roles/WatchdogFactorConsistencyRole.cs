@@ -158,10 +158,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.Roles
             m_RedundancyLevel = new Lazy<RedundancyLevel>(() => RedundancyLevelHelper.GetRedundancyLevel(m_DecentralInterfaceSubmodule.Value, hwcnBasicsFacade));
             if (controllerInterface != null)
             {
-                // No submodule is passed here, so HasMrpMasterInRingDecide always returns false on
-                // this path.
+                // This path passes the submodule, so the ring check can actually find a match.
                 m_HasMrpMasterInRing = new Lazy<bool>(() =>
-                    HasMrpMasterInRingDecide(controllerInterface));
+                    HasMrpMasterInRingDecide(controllerInterface, DecentralInterfaceSubmodule));
             }
             ControllerMrpRole = controllerMrpRole;
             UpdateTime = updateTime;
