@@ -99,9 +99,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
             if (domainDirtyFlagDlc != null && syncDomain != null)
             {
                 var syncDomainId = syncDomain.Id.GetHashCode();
+                UnsubscribeFromDomainDirtyFlagChanges();
                 m_DomainDirtyFlagObserver = domainDirtyFlagDlc.GetDomainObserver(syncDomainId);
                 // A second call, for example from a newly linked DiscreteControl domain,
-                // overwrites the field without detaching the previous handler.
+                // detaches the previous handler before the field is overwritten.
                 m_DomainDirtyFlagObserver.DirtyFlagChangedEvent += HandleDomainDirtyFlagChangedEvent;
             }
         }
@@ -162,6 +163,21 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
                 UnsubscribeFromSysRedRelevantAttributeChanges();
                 UnsubscribeFromDecentralInterfaceChanges();
                 UnsubscribeFromDomainDirtyFlagChanges();
+                foreach (var controllerInterface in new List<ICoreObject>(m_AttachedInterfaces))
+                {
+                    UnsubscribeFromControllerInterfaceChanges(controllerInterface.GetConfigObject());
+                }
+                if (m_IODeviceConnectors != null)
+                {
+                    foreach (var connector in new List<ICoreObject>(m_IODeviceConnectors))
+                    {
+                        UnsubscribeFromTimeChanges(connector);
+                        var connectorConfig = connector.GetConfigObject();
+                        connectorConfig.Events.LinkCreated -= OnIoDeviceConnectorLinkCreated;
+                        connectorConfig.Events.LinkDeleted -= OnIoDeviceConnectorLinkDeleted;
+                        connectorConfig.Events.ObjectDeleted -= OnIoDeviceConnectorDeleted;
+                    }
+                }
                 m_DecentralInterfaceSubmodule = null;
             }
         }
