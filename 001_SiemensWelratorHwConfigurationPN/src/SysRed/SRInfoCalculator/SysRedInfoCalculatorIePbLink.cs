@@ -15,6 +15,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
    {
       private SRInfoDataValues m_SrInfoDataValuesDPSlaves;
       private bool m_InputForDPSlavesChanged;
+      private RedundancyLevel m_LastRedundancyLevelDPSlaves;
+      private int? m_LastStationNumberDPSlaves;
 
       private readonly CalculationInputObserverIePbLink m_CalculationInputObserver;
 
@@ -65,7 +67,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
                return SrInfoDataValues;
             }
          }
-         else if (m_SrInfoDataValuesDPSlaves != null && IsRecalculationForDPSlavesNeeded(redundancyLevel) == false)
+         else if (m_SrInfoDataValuesDPSlaves != null && IsRecalculationForDPSlavesNeeded(redundancyLevel) == false && m_LastStationNumberDPSlaves == stationNumber)
          {
             return m_SrInfoDataValuesDPSlaves;
          }
@@ -75,8 +77,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
       }
 
       /// <summary>
-      /// Both caches share LastRedundancyLevel, so computing one at a new level marks the other as
-      /// current for that level even though it was not rebuilt.
+      /// Each cache keeps its own redundancy level, so computing one at a new level does not mark
+      /// the other as current for that level.
       /// </summary>
       private void GetRdhtAndMtotInternal(RedundancyLevel redundancyLevel, out int redundancyDataHoldTime, out int maxTakeOverTime, out bool wasRecalculated, int? stationNumber = null)
       {
@@ -89,15 +91,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
                SrInfoDataValues = SysRedInfoDataFactory.Create(InterfaceSubmodule, redundancyLevel);
                // Clears the interface's flag only; the slave flag stays as it was.
                InputChanged = false;
+               LastRedundancyLevel = redundancyLevel;
             }
          }
-         else if (m_SrInfoDataValuesDPSlaves == null || IsRecalculationForDPSlavesNeeded(redundancyLevel))
+         else if (m_SrInfoDataValuesDPSlaves == null || IsRecalculationForDPSlavesNeeded(redundancyLevel) || m_LastStationNumberDPSlaves != stationNumber)
          {
             wasRecalculated = true;
             m_SrInfoDataValuesDPSlaves = SysRedInfoDataFactory.Create(InterfaceSubmodule, redundancyLevel, stationNumber);
             m_InputForDPSlavesChanged = false;
+            m_LastRedundancyLevelDPSlaves = redundancyLevel;
+            m_LastStationNumberDPSlaves = stationNumber;
          }
-         LastRedundancyLevel = redundancyLevel;
 
          // At this point the chosen cache is always filled, because the branch above built it if
          // it was null.
@@ -107,7 +111,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed.SRInfoCalculator
 
       private bool IsRecalculationForDPSlavesNeeded(RedundancyLevel redundancyLevel)
       {
-         return m_InputForDPSlavesChanged || LastRedundancyLevel != redundancyLevel;
+         return m_InputForDPSlavesChanged || m_LastRedundancyLevelDPSlaves != redundancyLevel;
       }
 
       private void OnCalculationDPSlaveInputChanged(object sender, EventArgs e)
