@@ -62,7 +62,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysRed
       if (dto.RedundancyLevel == RedundancyLevel.None || (int) dto.RedundancyLevel == 0)
         return true;
 
-      if (dto.ControllerMrpRole == AttributeValues.PnMrpRole.None && !dto.HasMrpMasterInRing)
+      if (dto.ControllerMrpRole == AttributeValues.PnMrpRole.None || !dto.HasMrpMasterInRing)
         return true;
 
       // An update time of 0 can never reach the minimum. The required factor is reported as
