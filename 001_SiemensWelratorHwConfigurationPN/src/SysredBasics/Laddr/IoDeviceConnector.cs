@@ -32,7 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.SysredBasics.Laddr
             ulong valueBeforeChange = 0x0;
 
             AttributeAccessCode accessCodes = new AttributeAccessCode();
-            ulong attribValue = configObject.AttributeAccess.GetAnyAttribute<ulong>("LAddressCapabilities", new AttributeAccessCode(), 0);
+            ulong attribValue = configObject.AttributeAccess.GetAnyAttribute<ulong>("LAddressCapabilities", accessCodes, 0);
             if (accessCodes.IsOkay)
             {
                 // Only the bits in s_NonSysRedRelatedFlags are kept from the stored value; all
