@@ -93,11 +93,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.ASOM_SDB
                 return result;
             }
 
-            // One entry per partner. Every entry is built from the first partner's data, so
-            // entries for one port are identical in peer fields.
+            // One entry per partner. Every entry is built from its own partner's data.
             foreach (IConfigBase port in partnerPorts)
             {
-                result.Add(this.GetSinglePortTailorInfo(partnerPorts, dockingPort, isPnIoTailoringExtDefined));
+                result.Add(this.GetSinglePortTailorInfo(new List<IConfigBase> { port }, dockingPort, isPnIoTailoringExtDefined));
             }
 
             return result;
