@@ -157,9 +157,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
                 return;
             }
 
-            // The page name is placed inside single quotes in the XPath, so it is escaped first.
+            // The page name is turned into an XPath string literal first.
             // If no page matches, nothing is removed.
-            XmlNode pagenode = targetNode.SelectSingleNode(string.Format("//Page[@name='{0}']", TranslateUnsupportedXmlChars(pageName)));
+            XmlNode pagenode = targetNode.SelectSingleNode(string.Format("//Page[@name={0}]", TranslateUnsupportedXmlChars(pageName)));
 
             if (pagenode != null)
             {
@@ -193,22 +193,31 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
 
         /// <summary>
         /// This is to take care of special characters in UI texts such as page name,
-        /// checkbox name etc... so they will work in XML
+        /// checkbox name etc... so they will work in an XPath expression
         /// </summary>
         /// <param name="input">str is the input string</param>
         /// <returns>The formatted string</returns>
         private string TranslateUnsupportedXmlChars(string input)
         {
-            // A null or empty name becomes an empty string, so the Replace calls below never run
+            // A null or empty name becomes an empty literal, so the Replace call below never runs
             // on null.
             if (input.IsNullOrEmpty())
             {
-                return string.Empty;
+                return "''";
             }
 
-            // "&" is replaced first so that the ampersands added by later replacements are not
-            // escaped a second time.
-            return input.Replace("&", "&amp;").Replace("\"", "#34;").Replace("'", "#39;").Replace(">", "&gt;").Replace("<", "&lt;");
+            if (!input.Contains("'"))
+            {
+                return "'" + input + "'";
+            }
+
+            if (!input.Contains("\""))
+            {
+                return "\"" + input + "\"";
+            }
+
+            // Both quote kinds are present, so the literal is built with concat().
+            return "concat('" + input.Replace("'", "',\"'\",'") + "')";
         }
 
         /// <summary>
@@ -220,12 +229,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.AddressTailoring.U
         private void RemoveChildNode(XmlNode node, string checkboxName)
         {
             // The section name is fixed, so only a checkbox inside this section is ever removed.
-            XmlNode sectionNode = node.SelectSingleNode(string.Format("//Section[@name='{0}']", "sec_ProfinetIOSystemApp"));
+            XmlNode sectionNode = node.SelectSingleNode(string.Format(".//Section[@name='{0}']", "sec_ProfinetIOSystemApp"));
             XmlNode checkboxNode = null;
 
             if (sectionNode != null)
             {
-                checkboxNode = sectionNode.SelectSingleNode(string.Format("//Control[@controlId='{0}']", checkboxName));
+                checkboxNode = sectionNode.SelectSingleNode(string.Format("./*/Control[@controlId={0}]", checkboxName));
             }
 
             // The control's parent element is removed, so the wrapper goes together with
