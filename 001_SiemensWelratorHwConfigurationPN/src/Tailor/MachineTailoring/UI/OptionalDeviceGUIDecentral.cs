@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 using Siemens.Automation.Basics;
 using Siemens.Automation.Basics.DataBinding;
@@ -108,7 +109,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
                 return;
             }
 
-            XmlNode sectionNode = optionalPagesNode.SelectSingleNode(string.Format("//Section[@name='{0}']", "sec_InterfaceOptions"));
+            XmlNode sectionNode = optionalPagesNode.SelectSingleNode(string.Format(".//Section[@name='{0}']", "sec_InterfaceOptions"));
             if (sectionNode == null)
             {
                 return;
@@ -116,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
 
             // A whole ControlUnit is removed when any child's controlId contains the checkbox name
             // as an ordinal substring, e.g. "chkOptionalDevice_1" matches "chkOptionalDevice".
-            foreach (XmlNode node in sectionNode.ChildNodes)
+            foreach (XmlNode node in sectionNode.ChildNodes.Cast<XmlNode>().ToList())
             {
                 if (node.Name == "ControlUnit")
                 {
@@ -125,6 +126,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.MachineTailoring.U
                         if (childnode.Attributes != null && childnode.Attributes["controlId"].Value.IndexOf(optionalDeviceCheckbox, StringComparison.Ordinal) >= 0)
                         {
                             sectionNode.RemoveChild(node);
+                            break;
                         }
                     }
                 }
