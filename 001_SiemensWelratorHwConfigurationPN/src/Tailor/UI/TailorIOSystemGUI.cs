@@ -13,9 +13,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
         {
             get
             {
-                // A new wrapper is built on each read, taking the controller interface field as it
-                // stands, which is null if the lazy property has not run yet.
-                return new TailoredIoSystem(m_IOSystem, m_IOControllerInterface);
+                // A new wrapper is built on each read, taking the controller interface from the
+                // lazy property so that it is looked up if not yet known.
+                return new TailoredIoSystem(m_IOSystem, IoControllerInterface);
             }
         }
 
