@@ -94,12 +94,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Tailor.UI
             // 3rd check: check sync domain of targeted IO System doesn't contain IO Devices or IO Controllers of different IO System: CC_TAILORING_IOD_SYNCDOMAIN_OTHER_IOSYSTEM
             IConfigBase syncDomain = NavigationUtilities.GetSyncDomainOfInterface(m_IOControllerInterface);
             CheckDomainConsistency(syncDomain, m_IOControllerInterface, consistencyFeedbackMethodData, "CC_TAILORING_IOD_SYNCDOMAIN_OTHER_IOSYSTEM",
-                GetDomainLocationNavigator(syncDomain, "secSync_"));
+                syncDomain != null ? GetDomainLocationNavigator(syncDomain, "secSync_") : null);
 
             // 5th check: check media redundancy domain of targeted IO System doesn't contain IO Devices or IO Controllers of different IO System: CC_TAILORING_IOD_MEDREDDOMAIN_OTHER_IOSYSTEM
             IConfigBase medRedDomain = NavigationUtilities.GetMediaRedundancyDomainOfInterface(m_IOControllerInterface);
             CheckDomainConsistency(medRedDomain, m_IOControllerInterface, consistencyFeedbackMethodData, "CC_TAILORING_IOD_MEDREDDOMAIN_OTHER_IOSYSTEM",
-                GetDomainLocationNavigator(medRedDomain, "secMrp_"));
+                medRedDomain != null ? GetDomainLocationNavigator(medRedDomain, "secMrp_") : null);
             // 6th check: check for inconsistent connections to the tailored IO System e.g. port interconnection to another IO System
             CheckPortConsistency(m_IOControllerInterface, ioDevicesOfIOSystem, consistencyFeedbackMethodData);
 
