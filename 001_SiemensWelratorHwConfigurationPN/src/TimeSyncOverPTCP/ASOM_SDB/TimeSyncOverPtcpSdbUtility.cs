@@ -52,6 +52,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TimeSyncOverPTCP.ASOM_SDB
             if (pdSyncTimeStructToSend != null && pdSyncTimeStructToSend.Length > 0)
             {
                 methodData.Arguments["PDSyncTimeStructEntry"] = pdSyncTimeStructToSend;
+                methodData.ReturnValue = true;
                 return true;
             }
 
