@@ -287,12 +287,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 						// The offline MAC is rebuilt from the lower 48 bits of the node value,
 						// nibble by nibble, most significant first, as six dash-separated groups.
 						// It is then compared case-insensitively with the online text.
-						string offMacAdress = string.Format(CultureInfo.InvariantCulture, "{0}{1}-", (offMacValue >> 44) & 0xF, (offMacValue >> 40) & 0xF) +
-										string.Format(CultureInfo.InvariantCulture, "{0}{1}-", (offMacValue >> 36) & 0xF, (offMacValue >> 32) & 0xF) +
-										string.Format(CultureInfo.InvariantCulture, "{0}{1}-", (offMacValue >> 28) & 0xF, (offMacValue >> 24) & 0xF) +
-										string.Format(CultureInfo.InvariantCulture, "{0}{1}-", (offMacValue >> 20) & 0xF, (offMacValue >> 16) & 0xF) +
-										string.Format(CultureInfo.InvariantCulture, "{0}{1}-", (offMacValue >> 12) & 0xF, (offMacValue >> 8) & 0xF) +
-										string.Format(CultureInfo.InvariantCulture, "{0}{1}", (offMacValue >> 4) & 0xF, offMacValue & 0xF);
+						string offMacAdress = string.Format(CultureInfo.InvariantCulture, "{0:X}{1:X}-", (offMacValue >> 44) & 0xF, (offMacValue >> 40) & 0xF) +
+										string.Format(CultureInfo.InvariantCulture, "{0:X}{1:X}-", (offMacValue >> 36) & 0xF, (offMacValue >> 32) & 0xF) +
+										string.Format(CultureInfo.InvariantCulture, "{0:X}{1:X}-", (offMacValue >> 28) & 0xF, (offMacValue >> 24) & 0xF) +
+										string.Format(CultureInfo.InvariantCulture, "{0:X}{1:X}-", (offMacValue >> 20) & 0xF, (offMacValue >> 16) & 0xF) +
+										string.Format(CultureInfo.InvariantCulture, "{0:X}{1:X}-", (offMacValue >> 12) & 0xF, (offMacValue >> 8) & 0xF) +
+										string.Format(CultureInfo.InvariantCulture, "{0:X}{1:X}", (offMacValue >> 4) & 0xF, offMacValue & 0xF);
 
 						if (string.Compare(offMacAdress, onlMacAddress, StringComparison.OrdinalIgnoreCase) == 0)
 						{
@@ -1040,6 +1040,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 		public bool AssignOnlineDeviceData(IOnlineDeviceToDeviceItemAssignment onlineDeviceToDeviceItemAssignment, IEnumerable<IOnlineDeviceToDeviceItemAssignment> currentAssignments)
 		{
 			bool isSuccessful = false;
+			bool hasFailed = false;
 
 			if (onlineDeviceToDeviceItemAssignment == null)
 			{
@@ -1071,6 +1072,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 						createInterconnectionMethod.Arguments.Add("PartnerPort", offPortDestination);
 
 						isSuccessful = ((IConfigObject)offPortSource.HwcnBasicsFacade.GetConfigObject(offPortSource.CoreObject)).BaseActions.CallMethod(createInterconnectionMethod);
+						hasFailed |= !isSuccessful;
 
 						//take cable data information from partner
 						CableData cableDataSource = GetCableDataFromOnlineSignalDelayTime(onPartner.Parent.CableLength);
@@ -1092,7 +1094,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 				}
 			}
 
-			return isSuccessful;
+			return isSuccessful && !hasFailed;
 		}
 
 		/// <summary>
@@ -1730,7 +1732,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Topology
 			{
 				throw new ArgumentNullException("onlDeviceData");
 			}
-			return onlDeviceData.Cast<IOnlineDeviceData>().Where(onlDevice => onlDevice.IPAddress.Equals(ipAddress) &&
+			return onlDeviceData.Cast<IOnlineDeviceData>().Where(onlDevice => string.Equals(onlDevice.IPAddress, ipAddress) &&
 				!onlDevice.IPAddress.IsNullOrEmpty() && !onlDevice.IPAddress.Equals(m_EmptyIp));
 		}
 
