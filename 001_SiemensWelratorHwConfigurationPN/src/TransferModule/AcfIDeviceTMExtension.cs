@@ -64,9 +64,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             mgr.BaseActions.UnregisterMulticastMethod("ProvideCommunicationTypeIfItsCase", 0, GenericMethod_ProvideCommunicationTypeIfItsCase);
             mgr.Events.UnregisterAttributeChanged("PnIDeviceUseCustomSubModuleIdentNumber", OnAttributeChangePnIdeviceUseCustomSubslotIdentNumbers);
             mgr.BaseActions.UnregisterMulticastMethod("CheckConsistency", 5000, MethodCheckConsistency);
-            // Only the router reference is dropped here; the command target stays registered with
-            // the router unless UnregisterCommandTarget is called.
-            m_CommandRouter = null;
+            // The command target is unregistered from the router and the router reference is dropped.
+            UnregisterCommandTarget();
         }
 
         public void RegisterCommandTarget(IDlcManager dlcMan)
