@@ -611,6 +611,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                 RefreshViewDataOfTransferModuleGrid();
                 // Undo and rollback subscriptions start only once the grid exists and are removed
                 // in Dispose.
+                InterfaceSubmodule.ConfigObject.Events.UndoEnd -= this.InterfaceSubmoduleUndoEnd;
+                InterfaceSubmodule.ConfigObject.Events.UnregisterForSystemEvent<CommandCancelEventArgs>("RollbackEndEvent", this.InterfaceSubModuleRollbackEvent);
                 InterfaceSubmodule.ConfigObject.Events.UndoEnd += this.InterfaceSubmoduleUndoEnd;
                 InterfaceSubmodule.ConfigObject.Events.RegisterForSystemEvent<CommandCancelEventArgs>("RollbackEndEvent", this.InterfaceSubModuleRollbackEvent);
             }
@@ -677,6 +679,23 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             if (virtualSubmodule == null)
             {
                 return;
+            }
+
+            if (m_TransferModuleViewData != null)
+            {
+                if (m_TransferModuleViewData.DataSource != null)
+                {
+                    foreach (TransferModuleRelationWrapper item in m_TransferModuleViewData.DataSource)
+                    {
+                        if (item != null)
+                        {
+                            item.OnTransferModuleChanged -= this.OnTransferModuleChanged;
+                        }
+                    }
+                }
+
+                m_TransferModuleViewData.Dispose();
+                m_TransferModuleViewData = null;
             }
 
             m_TransferModuleViewData = new TransferModuleViewData(virtualSubmodule, this.InterfaceSubmodule);
@@ -770,7 +789,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
 
             // Tab on the last cell moves focus out of the grid instead of wrapping.
             m_TransferModuleGrid.Body.SelectionManager.LeaveGridOnLastCellTabKey = true;
-            m_TransferModuleGrid.Body.SelectionManager.SelectionMode = SelectionMode.None;
+            m_TransferModuleGrid.Body.SelectionManager.SelectionMode = SelectionMode.Cell;
 
             // Sorting later relies on this container, so it must be set before the SortRequested
             // handler can fire.
@@ -873,6 +892,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                     {
                         //CASE 1: Creating a new TM has succeeded: insert this line before the current dummy line and remove highlighted selected dummy line at the bottom of grid
                         m_TransferModuleViewData.DataSource.Insert(m_TransferModuleViewData.DataSource.Count - 1, newTransferModuleRelationWrapper);
+                        newTransferModuleRelationWrapper.OnTransferModuleChanged += this.OnTransferModuleChanged;
                     }
                     else //Something went wrong: Creating a new TM has failed: keep the dummy line, undo creation of a new dataobject in the model and show an SIMessage
                     {
@@ -912,8 +932,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                         TransferModuleHelperFunctions.ExecuteCommand(this.InterfaceSubmodule, "Hwcn.TransferModuleChangeProperty", newTransferModuleRelationWrapper, this.DeleteTransferModuleRelation, "Undo_TransferModule_ChangeParam");
                     }
 
-                    // Subscribes on both success and failure paths before the grid is refreshed.
-                    newTransferModuleRelationWrapper.OnTransferModuleChanged += this.OnTransferModuleChanged;
+                    // Only a wrapper added on the success path is subscribed, before the grid is refreshed.
                     this.RefreshViewDataOfTransferModuleGrid();
                 }
             }
