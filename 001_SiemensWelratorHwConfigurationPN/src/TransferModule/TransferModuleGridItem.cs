@@ -136,14 +136,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             set
             {
                 // "INVALID" is the marker for rejected input; the remaining text must be a plain
-                // number, since Convert.ToUInt16 throws on byte.bit text or values above 65535.
-                if (m_TransferModuleRelation != null && !m_TransferModuleRelation.IsDummy && !value.Equals("INVALID"))
+                // number up to 65535, anything else is ignored.
+                ushort targetOffset;
+                if (m_TransferModuleRelation != null && !m_TransferModuleRelation.IsDummy && !value.Equals("INVALID") &&
+                    ushort.TryParse(value, out targetOffset))
                 {
                     // Every change goes through a command so it can be undone; the callback does
                     // the actual write.
                     TransferModuleHelperFunctions.ExecuteCommand(TransferModule,
                                                                  "Hwcn.TransferModuleChangeProperty",
-                                                                 Convert.ToUInt16(value),
+                                                                 targetOffset,
                                                                  SetTargetOffset,
                                                                  "Undo_TransferModule_ChangeParam");
                 }
@@ -490,9 +492,15 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
             }
 
             ioTypeString = ioTypeString.Trim(' ');
-            // The IOType text is "I", "O" or "-", which Int32.Parse can't read, so this throws on
-            // any non-empty value.
-            return Int32.Parse(ioTypeString);
+            // The IOType text is "I", "O" or "-", so it is mapped back to its IoType value.
+            foreach (KeyValuePair<IoType, string> pair in IoTypeStrings)
+            {
+                if (pair.Value.Equals(ioTypeString))
+                {
+                    return (int)pair.Key;
+                }
+            }
+            return 0;
         }
 
         /// <summary>
