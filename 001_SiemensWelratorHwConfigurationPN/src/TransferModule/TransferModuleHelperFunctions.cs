@@ -136,14 +136,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
 
                             if (heads.Count > 0 && heads[0] != null)
                             {
-                                // Heads that are already in the list are skipped, so each
+                                // Interfaces that are already in the list are skipped, so each
                                 // interface is added once.
                                 if (!assignedModules.Contains(((IConfigObject)heads[0]).ConfigObject))
                                 {
                                     var interfaceSubmoduleList = NavigationUtilities.GetInterfaceSubmodulesByNodeType((IConfigObject)((IConfigObject)heads[0]).ConfigObject, NodeType.Interface);
                                     if (interfaceSubmoduleList != null)
                                     {
-                                        if (interfaceSubmoduleList.Count > 0)
+                                        if (interfaceSubmoduleList.Count > 0 && !assignedModules.Contains(interfaceSubmoduleList[0]))
                                         {
                                             assignedModules.Add(interfaceSubmoduleList[0]);
                                         }
