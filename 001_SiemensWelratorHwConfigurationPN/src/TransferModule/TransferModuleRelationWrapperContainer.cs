@@ -132,11 +132,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                 // The module being checked is removed so that its own relations are not compared
                 // with themselves as a sibling.
                 relatedModObjects.Remove((IConfigObject)((IMethodData)data).ConfigObject);
+                m_TargetContainer.Clear();
                 foreach (IConfigObject obj in relatedModObjects)
                 {
-                    // m_TargetContainer is never cleared here, so repeated checks on the same
-                    // instance add the sibling relations again and the same overlap can be
-                    // reported more than once.
+                    // m_TargetContainer is cleared above, so repeated checks on the same
+                    // instance compare only the current sibling relations.
                     FetchTargetRelationContainer(obj);
                 }
             }
@@ -172,7 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
                         }
                         // Only entries that passed their own check move maxOffset forward; the
                         // ushort cast wraps when offset plus length is above 65535.
-                        maxOffset = (UInt16)(Container[i].TargetOffset + Container[i].Length);
+                        maxOffset = Math.Max(maxOffset, (UInt16)(Container[i].TargetOffset + Container[i].Length));
                     }
                     else
                     {
