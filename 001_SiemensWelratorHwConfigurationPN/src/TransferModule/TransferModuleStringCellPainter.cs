@@ -45,9 +45,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.TransferModule
         public override Graphics OnPaint(object sender, CellPaintEventArgs e)
         {
             var gridItem = (TransferModuleGridItem)AssociatedCell.AssociatedRow.Identifier;
-            // A true result from IsCellValid paints the cell red; only otherwise is the grey
+            // A false result from IsCellValid paints the cell red; only otherwise is the grey
             // read-only colour applied.
-            if (gridItem.IsCellValid())
+            if (!gridItem.IsCellValid())
             {
                 AssociatedCell.Painter.BackColor = Color.Red;
             }
