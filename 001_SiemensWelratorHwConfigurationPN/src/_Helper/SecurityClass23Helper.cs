@@ -33,9 +33,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Helper
             // The attribute is read on the parent of the linked object, not on the submodule
             // itself; a missing link anywhere in the chain or a missing attribute yields 0, which
             // matches none of the cases below.
-            var selectedPnSecurityClass = (SecurityClass)deviceInterfaceSubmodule?.LinkAccess?.ParentObject?.AttributeAccess.GetAnyAttribute<uint>
+            var selectedPnSecurityClass = (SecurityClass)(deviceInterfaceSubmodule?.LinkAccess?.ParentObject?.AttributeAccess.GetAnyAttribute<uint>
                                                                                           ("SelectedPnSecurityClass",
-                                                                                           new AttributeAccessCode(), 0);
+                                                                                           new AttributeAccessCode(), 0)).GetValueOrDefault();
 
             // Only classes 2, 3 prepared and 3 count as selected; any other value, including 0,
             // falls through to false.
@@ -217,10 +217,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Helper
             {
                 foreach (var device in connectedDevices)
                 {
-                    // Only the first device is examined: its flag is returned right away and the
-                    // rest are never read.
-                    return NavigationUtilities.GetHeadmodule((IConfigObject)device).ConfigObject.AttributeAccess.
-                        GetAnyAttribute<bool>("IsPnSecurityClass2And3DecentralActivated", new AttributeAccessCode(), false);
+                    // The first activated device ends the search.
+                    if (NavigationUtilities.GetHeadmodule((IConfigObject)device).ConfigObject.AttributeAccess.
+                        GetAnyAttribute<bool>("IsPnSecurityClass2And3DecentralActivated", new AttributeAccessCode(), false))
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
@@ -237,7 +239,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Helper
             {
                 foreach (var device in connectedDevices)
                 {
-                    // As in the other overload, only the first device decides the result.
+                    // Only the first device decides the result.
                     return NavigationUtilities.GetHeadmodule((IConfigObject)device).ConfigObject.AttributeAccess.
                         GetAnyAttribute<bool>("IsPnSecurityClass2And3DecentralActivated", new AttributeAccessCode(), false);
                 }
