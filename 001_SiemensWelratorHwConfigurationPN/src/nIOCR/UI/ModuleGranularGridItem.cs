@@ -36,7 +36,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
             {
                 // Reading this getter has side effects: any shared I/O assignment other than "0"
                 // makes the mode read-only and clears its value.
-                if (m_SharedIoAssignmentPropertyAdapter != null && m_SharedIoAssignmentPropertyAdapter.PropertyValue.ToString() != "0")
+                if (m_AdjustableUpdateModeComboBox != null && m_SharedIoAssignmentPropertyAdapter != null && m_SharedIoAssignmentPropertyAdapter.PropertyValue.ToString() != "0")
                 {
                     m_AdjustableUpdateModeComboBox.ReadOnly = true;
                     m_AdjustableUpdateModeComboBox.PropertyValue = ""; 
@@ -235,6 +235,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
                 // object after disposal.
                 m_SharedIoAssignmentPropertyAdapter = null;
                 m_AdjustableUpdateTimeComboBox = null;
+                m_AdjustableUpdateModeComboBox = null;
                 m_ConfigObject = null;
                 m_IsDisposed = true;
             }
