@@ -91,7 +91,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
                         // 0.125; the text uses the same invariant "0.000" format as the named
                         // update times.
                         float updateTime = Convert.ToInt64(updateTimeValue) * 0.03125f;
-                        namedValueIndex = NamedValues.IndexOf(new NamedValue(updateTime.ToString("0.000", CultureInfo.InvariantCulture), updateTime));
+                        namedValueIndex = NamedValues != null ? NamedValues.IndexOf(new NamedValue(updateTime.ToString("0.000", CultureInfo.InvariantCulture), updateTime)) : -1;
                         // A time not found in the named values is still shown as its formatted
                         // text rather than dropped.
                         if (namedValueIndex == -1)
