@@ -106,7 +106,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
 
             ToolTipInfo info = new ToolTipInfo();
 
-            if (colIdfr.Equals(PNFunctions.Heading_SharedColumn_Name))
+            if (colIdfr.Equals(Common.Utility.GetResourceString("Heading_SharedColumn_Name")))
             {
                 info.ToolTipStandardText = PNFunctions.Tooltip_SharedAccessGrid_Name;
                 // Resolve turns the help link into a tip ID, which TryResolve then turns into the
