@@ -441,6 +441,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ActiveBackPlane
             if (previousModuleRole != null && previousModuleRole.IsUnplugged)
             {
                 MoveToUnpluggedArea(targetRack, currentModule);
+                return;
             }
 
             // The current module is passed in, presumably so that its own position is left out of
