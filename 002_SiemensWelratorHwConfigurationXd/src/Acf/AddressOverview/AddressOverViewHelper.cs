@@ -34,7 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                     // initializer should be the master system when CpDp is added inside CPU
                     if (DeviceItemType.Get(linkedCpDp.ConfigObject).Cp)
                     {
-                        addressOverviewInitializer = linkedCpDp;
+                        addressOverviewInitializer = configObject;
                     }
                 }
             }
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                     // initializer should be the I/O system when CpDp is added
                     if (DeviceItemType.Get(linkedCpDp.ConfigObject).Cp)
                     {
-                        addressOverviewInitializer = linkedCpDp;
+                        addressOverviewInitializer = configObject;
                     }
                 }
             }
