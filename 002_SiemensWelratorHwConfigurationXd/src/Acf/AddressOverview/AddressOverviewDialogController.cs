@@ -225,8 +225,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         private void RefreshAdapter(ThinPropertyAdapter propAdapter)
         {
             // Called with both flag values so neither kind of refresh is left out.
-            propAdapter.Refresh(PropertyChangedReason.Any, true);
-            propAdapter.Refresh(PropertyChangedReason.Any, false);
+            propAdapter?.Refresh(PropertyChangedReason.Any, true);
+            propAdapter?.Refresh(PropertyChangedReason.Any, false);
         }
 
         /// <summary>
@@ -434,6 +434,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                 IWorkingContext workContext = (IWorkingContext)m_ViewContext.GetService(typeof(IWorkingContext));
                 // A new sub view is made each time the grid control is laid out. StartEnabled is
                 // read at this point.
+                m_AddressOverviewSubView?.Dispose();
                 m_AddressOverviewSubView = new AddressOverviewSubView(m_ConfigObject, workContext, StartEnabled);
                 (control as ICustomControl)?.Add(control.Name, controlId => { return m_AddressOverviewSubView.Control; });
 
@@ -846,9 +847,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         private void UpdateGrid()
         {
             RefreshGrid();
-            // Sorting follows the refresh so the new rows are ordered. This relies on the sub view
-            // already existing.
-            m_AddressOverviewSubView.SortGrid();
+            // Sorting follows the refresh so the new rows are ordered. It is skipped until the sub
+            // view exists.
+            m_AddressOverviewSubView?.SortGrid();
         }
 
         /// <summary>
