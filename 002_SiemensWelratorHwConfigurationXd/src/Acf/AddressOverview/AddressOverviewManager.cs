@@ -215,6 +215,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         public IList<AddressDetails> GetAddressDetails()
         {
             m_AddressDetailsCollection.Clear();
+            m_Inputs = 0;
+            m_Outputs = 0;
             
             // Device node addresses are not required, always to be cleared which needs reset.
             m_deviceNodeAddress.Clear();
@@ -687,14 +689,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             }
             else if(tagValue > 0)
             {
-                foreach (ICoreObject element in parentOfObjectWithCommonFlag.GetLinkedObjects(DomainModel.HWObjectData.Elements, GetLinkedObjectsFlags.SourceObjects))
+                using (ICoreObjectCollection elements = parentOfObjectWithCommonFlag.GetLinkedObjects(DomainModel.HWObjectData.Elements, GetLinkedObjectsFlags.SourceObjects))
                 {
-                    // position 1 belongs to self (DeviceProxy -example)
-                    int pos = AttributeUtilities.GetPositionNumber(element);
-                    if (tagValue == pos)
+                    foreach (ICoreObject element in elements)
                     {
-                        parentOfObjectWithCommonFlag = element;
-                        break;
+                        // position 1 belongs to self (DeviceProxy -example)
+                        int pos = AttributeUtilities.GetPositionNumber(element);
+                        if (tagValue == pos)
+                        {
+                            parentOfObjectWithCommonFlag = element;
+                            break;
+                        }
                     }
                 }
             }
@@ -1040,9 +1045,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                     {
                         break;
                     }
-
-                    module = module.GetParent();
                 }
+
+                module = module.GetParent();
             }
 
             return module;
@@ -1300,7 +1305,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
         {
             bool isProfinetAddress = addressDetails.IsPnDp == TypePnDp.Profinet;
             bool isProfibusAddress = addressDetails.IsPnDp == TypePnDp.Profibus;
-            bool isGapAddress = addressDetails.ModelName == Resources.Text_Gap && isGapAllowed;
+            bool isGapAddress = addressDetails.ModelName == Resources.Text_Gap && isGapAllowed && originalFilterResult;
             string systemAddressContainsNumber = addressDetails.SystemAddress ?? string.Empty;
             if (originalFilterResult && filterType.Equals(TypePnDp.none))
             { //nothing to revise
