@@ -824,10 +824,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                         }
                         // Some modules use submodule addresses (f.e. KEB6)
                         // use parent module for goto, submodules cannot be selected in the network editor
-                        if (!parentDeviceItemType.Module && parentDeviceItemType.TypeIsValid)
+                        else if (parentDeviceItemType.Module && parentDeviceItemType.TypeIsValid)
                         {
-                            // This check runs after the virtual-parent check and overrides it when
-                            // both apply, so a valid non-module parent always becomes the target.
+                            // This check applies only when the parent is not virtual, so a valid
+                            // module parent becomes the target.
                             navigateTo = parentObject;
                         }
                     }
