@@ -49,11 +49,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
             m_AddressOverviewManager = new AddressOverviewManager(m_ConfigObject, GeneralUtilities.GetWorkingContext(m_ConfigObject), m_ConfigObject);
             IList<AddressDetails> addressDetailsCollection = m_AddressOverviewManager.GetAddressDetails();
 
-            // The row names follow the "Row" + index scheme used in AddPropertyAddapters. The
-            // count comes from the freshly read unfiltered list.
+            // The row names follow the "Row" + index scheme used in AddPropertyAddapters. Rows
+            // are removed for as long as the next index is still present.
             if (PropertyAdapterNames.Count() != 0)
             {
-                for (int counter = 0; counter < addressDetailsCollection.Count; counter++)
+                for (int counter = 0; PropertyAdapterNames.Contains("Row" + counter); counter++)
                 {
                     RemovePropertyAdapter("Row" + counter);
 
@@ -87,7 +87,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                     {
                         if (propertyAdapterName == "Slot")
                         {
-                            RemovePropertyAdapter(propertyAdapterName);
+                            addressPropertyContainer.RemovePropertyAdapter(propertyAdapterName);
                         }
                     }
                 }
