@@ -135,7 +135,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                 bool isNumericConverted = false;
                 for (int counter = m_DataSource.Count, i = 0; i < counter; i++)
                 {//for loop
-                    string wordToCompare = string.Empty;
+                    string wordToCompare = null;
                     string cellText = string.Empty;
                     int itemIndexToAdd = 0;
                     foreach (AddressDetails item in m_DataSource)
@@ -147,7 +147,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.AddressOverview
                             return;
 
                         // The first item seeds the comparison with itemIndexToAdd 0.
-                        if (wordToCompare.Length == 0)
+                        if (wordToCompare == null)
                         {
                             wordToCompare = cellText;
                         }
