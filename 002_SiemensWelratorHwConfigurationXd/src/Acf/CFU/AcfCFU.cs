@@ -406,7 +406,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
                         string moduleName = AttributeUtilities.GetName(gsdModule);
                         // Names are compared case-insensitively. The module itself is excluded by
                         // comparing string forms, and unnamed modules never cause a clash.
-                        if (DeviceItemType.IsSubModule(rack) && string.Compare(gsdModule.ToString(), module.ConfigObject.ToString(), StringComparison.InvariantCultureIgnoreCase) != 0 &&
+                        if (DeviceItemType.IsSubModule(gsdModule) && string.Compare(gsdModule.ToString(), module.ConfigObject.ToString(), StringComparison.InvariantCultureIgnoreCase) != 0 &&
                             !string.IsNullOrEmpty(gsdModule.AttributeAccess.GetAnyAttribute<string>("Name", new AttributeAccessCode(), "")) && string.Compare(nameofCurrentModule, moduleName, StringComparison.InvariantCultureIgnoreCase) == 0)
                         {
                             return false;
@@ -1261,8 +1261,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CFU
                 int startPositionNumber = Convert.ToInt32(start) + 1;
 
                 // If the rack already reaches the last position, there is nothing to hide, so the
-                // result is an empty string. For example, "1-32" gives 33, which is not below 32.
-                if (startPositionNumber < lastPositionForGsdInContainer)
+                // result is an empty string. For example, "1-32" gives 33, which is past 32.
+                if (startPositionNumber <= lastPositionForGsdInContainer)
                 {
                     return startPositionNumber + "-" + lastPositionForGsdInContainer;
                 }
