@@ -253,11 +253,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU4100
 
                     if (attributeAccessCode.IsOkay && !string.IsNullOrWhiteSpace(autoCreatedSubPortPath))
                     {
-                        // A port is created when a path is configured, and created again when the
-                        // object is marked autocreated. Both conditions can hold at once.
+                        // A port is created once when a path is configured; the autocreated case
+                        // below only applies when this branch did not run.
                         Helper.Helper.CreateHardwareObject("Port_1", cpu, cpu, actualStartCreationSlot, autoCreatedSubPortPath);
                     }
-                    if (cpu.AttributeAccess.GetAnyAttribute<bool>("IsAutocreated", new AttributeAccessCode(), false))
+                    else if (!string.IsNullOrWhiteSpace(autoCreatedSubPortPath) && cpu.AttributeAccess.GetAnyAttribute<bool>("IsAutocreated", new AttributeAccessCode(), false))
                     {
                         Helper.Helper.CreateHardwareObject("Port_1", cpu, cpu, actualStartCreationSlot, autoCreatedSubPortPath);
                     }
