@@ -119,6 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
 
             m_BaseActions.UnregisterMethod("HParameterCalculations");
             m_BaseActions.UnregisterMethod("GetPvcExtension");
+            m_BaseActions.UnregisterMulticastMethod("CheckConsistency", 9000, HParameterCalculations);
 
             base.PrepareRemove();
         }
@@ -806,6 +807,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.CPU410_5H
             if (modulovalue > 0)
             {
                 pnChangeovertime_k = m_TimeToSwitchProzessConnectAndUpdate - modulovalue + 10000; //rounding to next 10 ms when remainder is greater than 0
+            }
+            else
+            {
+                pnChangeovertime_k = m_TimeToSwitchProzessConnectAndUpdate;
             }
 
             return pnChangeovertime_k;
