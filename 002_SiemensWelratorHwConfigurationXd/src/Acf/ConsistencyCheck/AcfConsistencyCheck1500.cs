@@ -224,9 +224,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 
 				//log the change
 				string subtypeName = "Profinet Busadapter";
-				// Because the attribute is read through an out parameter, the call always assigns
-				// subtypeName.
-				newBusAdapterType.GetTypeAttributeAsString("TypeName", out subtypeName);
+				// The fixed name is kept when the type has no TypeName attribute.
+				string typeName;
+				if (newBusAdapterType.GetTypeAttributeAsString("TypeName", out typeName))
+				{
+					subtypeName = typeName;
+				}
 
 				string[] args = { "", subtypeName };
 				object[] resolveArgs = args;
@@ -505,7 +508,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
                 data.Log(errorModule ?? AcfManager.ConfigObject,
                     "AcfConsistencyCheckS71500Feedback",
                     messageId,
-                    new MessageCellParameters(null, parameters),
+                    new MessageCellParameters(null, allParameters),
                     null);
             }
         }
@@ -741,11 +744,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 				return;
 			}
 
-			// The search stops before the last index, so it never tests index Length-1. If it
+			// The search runs up to and including the last index. If it
 			// finds an empty slot, lastSlot becomes that slot and the shift ends there. Example: 8
 			// entries, toBeFreedSlot 2, modules at 2, 3 and 4, slot 5 empty: lastSlot becomes 5,
 			// and the modules move to 3, 4 and 5, which leaves slot 2 free.
-			int lastSlot = moduleSlots.Length - 1;
+			int lastSlot = moduleSlots.Length;
 
 			for (int position = (int) toBeFreedSlot + 1; position < lastSlot; position++)
 			{
@@ -757,10 +760,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
 			}
 
 			// No empty slot was found to the right of the freed slot, so the module at index
-			// Length-2 is moved to the parking lot to make room for the shift.
-			if (lastSlot == moduleSlots.Length - 1)
+			// Length-1 is moved to the parking lot to make room for the shift.
+			if (lastSlot == moduleSlots.Length)
 			{
-				moduleSlots[lastSlot - 1].MoveToParkingLot(moduleSlots[lastSlot - 1].GetDevice(), false);
+				lastSlot--;
+				moduleSlots[lastSlot].MoveToParkingLot(moduleSlots[lastSlot].GetDevice(), false);
 			}
 
 			// Modules are renumbered from the highest slot down, so each target position is
