@@ -314,7 +314,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ConsistencyCheck
                     return;
 
                 var list = ET200spHelper.GetImModuleChain(imModule, true);
-                if (list.Count < 0)
+                if (list.Count < 1)
                     return;
                 // The message is raised only when the last IM of the chain sits in a main rack, so
                 // a rack not yet tied to a main rack is not reported.
