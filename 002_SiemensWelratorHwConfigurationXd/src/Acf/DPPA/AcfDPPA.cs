@@ -55,6 +55,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
         private const string c_FeedbackServiceId = "AcfConsistencyCheckDpPaFeedback";
 
         public IConfigBase Mastersystem { get; set; }
+
+        /// <summary>
+        /// The master system whose link events are currently handled by this acf.
+        /// </summary>
+        private IConfigBase m_EventMastersystem;
         private static readonly Dictionary<int, string> s_BaudrateStrings = new Dictionary<int, string>
                 {
                     { 9600,    "9.6 kbit/s"},
@@ -1874,6 +1879,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
                 return;
             }
 
+            if (m_EventMastersystem != null)
+            {
+                m_EventMastersystem.BaseActions.Events.LinkCreated -= MasterLinkCreated;
+                m_EventMastersystem.BaseActions.Events.LinkDeleted -= MasterLinkDeleted;
+                m_EventMastersystem = null;
+            }
+
             AttributeAccessCode accessCode = new AttributeAccessCode();
             string subType = dpOrPaInterface.AttributeAccess.GetAnyAttribute<string>(Attributes.Subtype, accessCode.GetNew(), string.Empty);
             // Events are wired only for the PA interface. PrepareRemove removes them under the
@@ -1885,6 +1897,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DPPA
                 {
                     mastersystem.BaseActions.Events.LinkCreated += MasterLinkCreated;
                     mastersystem.BaseActions.Events.LinkDeleted += MasterLinkDeleted;
+                    m_EventMastersystem = mastersystem;
                 }
             }
         }
