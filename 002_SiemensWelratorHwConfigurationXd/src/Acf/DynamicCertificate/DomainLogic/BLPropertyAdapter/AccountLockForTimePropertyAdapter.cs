@@ -40,7 +40,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         {
             var adapter = new ThinPropertyAdapter(this, m_CpuCommonModule);
             adapter.PropertyName = propertyName;
-            adapter.PropertyType = typeof(bool);
+            adapter.PropertyType = typeof(uint);
             adapter.GetHandler = GetAccountLockForTime;
             adapter.SetHandler = SetAccountLockForTime;
             // Refresh follows the attribute that carries the property's own name, so the name
