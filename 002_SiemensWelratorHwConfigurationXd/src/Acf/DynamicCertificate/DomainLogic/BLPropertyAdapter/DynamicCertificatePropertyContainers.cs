@@ -160,23 +160,28 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         {
             add
             {
-                // Each add subscribes the handler once more per adapter, so N subscribers make a
-                // single folder change raise ObjectChanged N times per subscriber.
-                foreach (var propertyAdapter in m_FolderInfoPropertyAdapters)
+                // The handler is hooked to the adapters only when the first subscriber arrives.
+                if (m_ObjectChanged == null && value != null)
                 {
-                    propertyAdapter.PropertyChanged += FolderInfoPropertyAdapterChanged;
+                    foreach (var propertyAdapter in m_FolderInfoPropertyAdapters)
+                    {
+                        propertyAdapter.PropertyChanged += FolderInfoPropertyAdapterChanged;
+                    }
                 }
 
                 m_ObjectChanged += value;
             }
             remove
             {
-                foreach (var propertyAdapter in m_FolderInfoPropertyAdapters)
-                {
-                    propertyAdapter.PropertyChanged -= FolderInfoPropertyAdapterChanged;
-                }
-
+                var wasSubscribed = m_ObjectChanged != null;
                 m_ObjectChanged -= value;
+                if (wasSubscribed && m_ObjectChanged == null)
+                {
+                    foreach (var propertyAdapter in m_FolderInfoPropertyAdapters)
+                    {
+                        propertyAdapter.PropertyChanged -= FolderInfoPropertyAdapterChanged;
+                    }
+                }
             }
         }
 
@@ -193,6 +198,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             m_FolderInfoPropertyAdapters.Add(opcUaClientsPropertyContainer);
             if (m_ObjectChanged != null)
             {
+                ((IPropertyAdapter)opcUaClientsPropertyContainer).PropertyChanged += FolderInfoPropertyAdapterChanged;
                 // Raised with the new container as sender and reason All, so listeners rebuild the
                 // whole folder view.
                 m_ObjectChanged.Invoke(opcUaClientsPropertyContainer, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, true, true));
@@ -223,6 +229,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             var result = this.m_FolderInfoPropertyAdapters.Remove((IPropertyAdapter)adapter);
             if (result && m_ObjectChanged != null)
             {
+                ((IPropertyAdapter)adapter).PropertyChanged -= FolderInfoPropertyAdapterChanged;
                 // The sender is the container passed in, not the removed entry, and is null when
                 // it is not an IBrowsable.
                 m_ObjectChanged.Invoke(propertyContainer as IBrowsable, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, true, true));
