@@ -186,11 +186,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
             //Check Unique
             var dynamicCertificateClients = GetDynamicCertificateAddOns();
 
-            // The fresh configuration already holds the folder being edited, so a count above one
-            // means another folder has the same name, ignoring case.
+            // The fresh configuration holds the folder being edited under its current name, so that
+            // one match is allowed only when the input equals that name, ignoring case.
             if (dynamicCertificateClients != null)
             {
-                if (dynamicCertificateClients.DynamicCertificateAddOn?.Count(g => string.Equals(g.CertificateFolderName, input, System.StringComparison.OrdinalIgnoreCase)) > 1)
+                var allowedMatches = string.Equals(m_DynamicCertificateFolder.CertificateFolderName, input, System.StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+                if (dynamicCertificateClients.DynamicCertificateAddOn?.Count(g => string.Equals(g.CertificateFolderName, input, System.StringComparison.OrdinalIgnoreCase)) > allowedMatches)
                 {
                     errorInfo.ErrorDescription = new MultiLanguageString(DynamicCertificateResources.DynamicCertFolderNameNotUnique).ToString(CultureInfo.CurrentUICulture);
                     errorInfo.ErrorState = ErrorState.Error;
