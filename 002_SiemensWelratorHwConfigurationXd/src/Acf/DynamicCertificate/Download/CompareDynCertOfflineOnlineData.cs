@@ -39,10 +39,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
 			
 			foreach (var online in this.m_OnlineData.OnlineFolderData)
 			{
-				// Folders are matched by GUID. An online folder with no offline GUID match does
-				// not count as a difference, so only matched pairs must agree on name and ID.
+				// Folders are matched by GUID. An online folder with no offline GUID match
+				// counts as a difference, and matched pairs must agree on name and ID.
 				var offline = this.m_OfflineData.DynamicCertificateAddOn.FirstOrDefault(b => b.FolderGuid == online.OnlineGuid);
-				if (offline!=null && !CompareFolderNameAndID(offline, online))
+				if (offline==null || !CompareFolderNameAndID(offline, online))
 					return false;				
 			}
 			return true;
