@@ -117,7 +117,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
 			Iterator childIterator = new Iterator();
 			Error error = childIterator.InitForEachChildIterator(parent);
 			if (error.Failed)
-				return null;
+				return objects;
 
 			while (childIterator.CurrentObject != null)
 			{
