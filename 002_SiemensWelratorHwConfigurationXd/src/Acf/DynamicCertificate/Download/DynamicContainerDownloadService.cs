@@ -167,10 +167,21 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
                 return CanDownloadConfigurationForCardReader();
             }
 
-            // Read the configuration container from the objects to load.
-            GetDynamicConfigurationContainer(c_SlavePkiContainerRid);
-            // Download the configuration container.
-            return DownloadDynamiConfigurationContainer();
+            try
+            {
+                // Read the configuration container from the objects to load.
+                if (!GetDynamicConfigurationContainer(c_SlavePkiContainerRid))
+                {
+                    return false;
+                }
+                // Download the configuration container.
+                return DownloadDynamiConfigurationContainer();
+            }
+            finally
+            {
+                m_DynamicConfigurationContainer?.Dispose();
+                m_DynamicConfigurationContainer = null;
+            }
         }
 
         void IDownload.Init(int id, ICommand command, IMessagePathFactory messagePathFactory,
@@ -294,13 +305,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         /// <param name="blockType">Type of the block.</param>
         private bool GetDynamicConfigurationContainer(int blockType)
         {
-            // Only the master configuration block type records an error when no container is
-            // found. For the PKI block (44), a missing container returns false and leaves
-            // m_LastError unchanged.
+            // The master configuration and PKI block types record an error when no container is
+            // found.
             ICoreObject container = GetLoadableConfiguration(blockType);
             if (container == null)
             {
-                if (blockType == c_MasterConfigRid)
+                if (blockType == c_MasterConfigRid || blockType == c_SlavePkiContainerRid)
                 {
                     m_LastError = (ErrorInfo)new ErrorInfo.Arguments(s_ErrorConfigurationRoot);
                 }
