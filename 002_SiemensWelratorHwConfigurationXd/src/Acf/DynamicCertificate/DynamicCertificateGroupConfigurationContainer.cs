@@ -43,11 +43,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
         {
             add
             {
-                // Every subscription re-attaches the handler to all status adapters, so each
-                // adapter holds one handler per subscriber.
-                foreach (var item in m_EnableServiceAdapters)
+                // The handler is attached to the status adapters only when the first subscriber
+                // is added, so each adapter holds it once.
+                if (m_ObjectChanged == null && value != null)
                 {
-                    item.PropertyChanged += ModuleStatusAdapter_PropertyChanged;
+                    foreach (var item in m_EnableServiceAdapters)
+                    {
+                        item.PropertyChanged += ModuleStatusAdapter_PropertyChanged;
+                    }
                 }
                 m_ObjectChanged += value;
              
@@ -55,11 +58,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
 
             remove
             {
-                foreach (var item in m_EnableServiceAdapters)
-                {
-                    item.PropertyChanged -= ModuleStatusAdapter_PropertyChanged;
-                }
                 m_ObjectChanged -= value;
+                if (m_ObjectChanged == null)
+                {
+                    foreach (var item in m_EnableServiceAdapters)
+                    {
+                        item.PropertyChanged -= ModuleStatusAdapter_PropertyChanged;
+                    }
+                }
                
             }
         }
