@@ -140,9 +140,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
                 return false;
             }
 
+            List<Object> folderObjects = this.GetChildObjects(this.m_DynCertAddon);
+            if (folderObjects == null)
+            {
+                dynCertContainerObject.Dispose();
+                return false;
+            }
+
             // One Value is reused for every attribute, and each GetVariable overwrites it before
             // the matching conversion.
-            foreach (var folderObject in this.GetChildObjects(this.m_DynCertAddon))
+            foreach (var folderObject in folderObjects)
             {
                 Value loadValue = new Value();
                 folderObject.GetVariable(new Aid(8627u), (IValue)loadValue);
@@ -175,6 +182,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
 
                 dynamicCertificateAddOns.AddNewAddonData(addonFolder);
             }
+
+            dynCertContainerObject.Dispose();
 
             IConfigObject cpuDevice = this.GetCpuCommon();
             IMethodData methodData = this.m_HwcnBasicsFacade.CreateMethodData();
