@@ -648,6 +648,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
                     {
                         m_ViewModel.CertificateUsagePropertyAdapter.PropertyChanged -=
                             CertificateUsagePropertyAdapter_PropertyChanged;
+                        m_ViewModel.CertificateUsagePropertyAdapter.PropertyChanged -=
+                            EnableRuntimeUsagePropertyAdapter_PropertyChanged;
                     }
                 }
                 UnsubscribeNotificationService();
@@ -755,40 +757,42 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
 
         private void EnableRunTimeCertificateManagement(object sender, EventArgs e)
         {
-            Form dlg = new CertificateManagementRuntimeWindow((MultiLanguageString)m_ViewModel.SupportedModuleNameAdapter.PropertyValue.ToString());
-            dlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            // Only a Yes answer switches runtime management on. Any other result leaves the
-            // settings and the layout unchanged.
-            if (dlg.ShowDialog() == DialogResult.Yes)
+            using (Form dlg = new CertificateManagementRuntimeWindow((MultiLanguageString)m_ViewModel.SupportedModuleNameAdapter.PropertyValue.ToString()))
             {
-                m_ViewModel.EnableCertificateManagementRuntimeAdapter.PropertyValue = true;
+                dlg.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+                // Only a Yes answer switches runtime management on. Any other result leaves the
+                // settings and the layout unchanged.
+                if (dlg.ShowDialog() == DialogResult.Yes)
+                {
+                    m_ViewModel.EnableCertificateManagementRuntimeAdapter.PropertyValue = true;
 
-                // The runtime flag is already stored at this point. If the section is not known
-                // yet, only the layout adjustment is skipped.
-                if (m_SectionControl is null) return;
+                    // The runtime flag is already stored at this point. If the section is not known
+                    // yet, only the layout adjustment is skipped.
+                    if (m_SectionControl is null) return;
 
-                UpdateGrid();
+                    UpdateGrid();
 
-                // Both m_RuntimeButton and m_InfoBarControl are dereferenced without checks. The
-                // info bar exists only if CustomLayoutUserControlCallBack added it, so the layout
-                // rework depends on both callbacks having run.
-                var buttonParent = m_RuntimeButton.Parent;
-                var infoBarcontrolParent = m_InfoBarControl.Parent;
-                // Layout is suspended so the four removals and the move cause a single layout pass
-                // on ResumeLayout.
-                m_SectionControl.SuspendLayout();
-                buttonParent.Controls.Remove(m_RuntimeButton);
-                infoBarcontrolParent.Controls.Remove(m_InfoBarControl);
-                m_SectionControl.Controls.Remove(buttonParent);
-                m_SectionControl.Controls.Remove(infoBarcontrolParent);
+                    // Both m_RuntimeButton and m_InfoBarControl are dereferenced without checks. The
+                    // info bar exists only if CustomLayoutUserControlCallBack added it, so the layout
+                    // rework depends on both callbacks having run.
+                    var buttonParent = m_RuntimeButton.Parent;
+                    var infoBarcontrolParent = m_InfoBarControl.Parent;
+                    // Layout is suspended so the four removals and the move cause a single layout pass
+                    // on ResumeLayout.
+                    m_SectionControl.SuspendLayout();
+                    buttonParent.Controls.Remove(m_RuntimeButton);
+                    infoBarcontrolParent.Controls.Remove(m_InfoBarControl);
+                    m_SectionControl.Controls.Remove(buttonParent);
+                    m_SectionControl.Controls.Remove(infoBarcontrolParent);
 
-                // Moves the grid up by the height of the removed rows plus a scaled gap. For
-                // example, at unscaled DPI with an info bar of 40 and a button of 18, the grid
-                // moves up by 40 + 18 + 4 = 62. Both controls have only been removed from their
-                // parents, not disposed, so their heights are still readable here.
-                m_GridWrappedCustomControl.Location = new Point(m_GridWrappedCustomControl.Location.X,
-                    m_GridWrappedCustomControl.Location.Y - (m_InfoBarControl.Height + m_RuntimeButton.Height + DpiAwarenessHelper.GetScaledValue(4)));
-                m_SectionControl.ResumeLayout();
+                    // Moves the grid up by the height of the removed rows plus a scaled gap. For
+                    // example, at unscaled DPI with an info bar of 40 and a button of 18, the grid
+                    // moves up by 40 + 18 + 4 = 62. Both controls have only been removed from their
+                    // parents, not disposed, so their heights are still readable here.
+                    m_GridWrappedCustomControl.Location = new Point(m_GridWrappedCustomControl.Location.X,
+                        m_GridWrappedCustomControl.Location.Y - (m_InfoBarControl.Height + m_RuntimeButton.Height + DpiAwarenessHelper.GetScaledValue(4)));
+                    m_SectionControl.ResumeLayout();
+                }
             }
         }
 
