@@ -76,12 +76,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         {
             int lastSlot = ET200MReplaceModulesConsistencyChecker.LastSlotFilled(headModule);
 
-            // An even last slot, or one right after a special module, is raised by one. Example
+            // A last slot at an even distance from the start slot, or one right after a special
+            // module, is raised by one. Example
             // with start 4 and last filled slot 8: this returns 9, giving pairs "4,5", "6,7",
             // "8,9".
             if (lastSlot >= slot && !fmModule.Contains(lastSlot))
             {
-                if (fmModule.Contains(lastSlot - 1) || lastSlot % 2 == 0)
+                if (fmModule.Contains(lastSlot - 1) || (lastSlot - slot) % 2 == 0)
                 {
                     lastSlot++;
                 }
