@@ -119,7 +119,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ET200MReplaceMod
         {
             // This must run before m_ConfigObject is cleared, because unregistering goes through
             // it.
-            UnRegisterEvents();
+            if (m_ConfigObject != null)
+            {
+                UnRegisterEvents();
+            }
             m_ConfigObject = null;
             base.Dispose(disposing);
         }
