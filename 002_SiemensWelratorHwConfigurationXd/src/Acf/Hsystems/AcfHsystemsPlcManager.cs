@@ -128,7 +128,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Hsystems
 
             IConfigBase device = NavigationUtilities.GetDevice(newModule);
 
-            if (!GetIsExtensionRackAttribute(compareContainer.ConfigObject) &&
+            if (compareContainer != null &&
+                !GetIsExtensionRackAttribute(compareContainer.ConfigObject) &&
                 !engineeringSystemState.HasFlag(EngineeringSystemStates.Configuration) &&
                 !engineeringSystemState.HasFlag(EngineeringSystemStates.LocalConfiguration) &&
                 !engineeringSystemState.HasFlag(EngineeringSystemStates.Load) &&
