@@ -158,7 +158,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             {
                 // Must be read before disconnecting because PartnerImPort is null afterwards; this
                 // port is kept when it is the receiver, otherwise its partner.
-                senderSide = Subtype.Get(portData.ConfigObject).IMReceive ? portData.ConfigObject : PartnerImPort.ConfigObject;
+                senderSide = Subtype.Get(portData.ConfigObject).IMReceive ? portData.ConfigObject : (PartnerImPort != null ? PartnerImPort.ConfigObject : null);
             }
 
             GenericMethodDisconnectPort(portData);
