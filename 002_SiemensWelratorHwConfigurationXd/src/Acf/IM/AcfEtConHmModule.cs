@@ -475,7 +475,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
         /// <param name="methodData">The <see cref="IMethodData"/></param>
         internal void CalculateEtConConnectionState(IMethodData methodData)
         {
-            // The result holds only the last linked port's value; an unlinked port leaves it
+            // The result holds the first non-zero linked port's value; an unlinked port leaves it
             // unchanged, so with no links the result is 0. A missing ConnectionStatePositionNumber
             // attribute reads as -99, which the uint cast turns into 4294967197.
             uint state = 0; // ET200AL is considered connected if state=0
@@ -490,7 +490,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                     {
                         var status = acfImPort.PartnerImPort.ConfigObject.AcfManager.GetSingleAcfByInterface(typeof(IAcfImPort)) as IAcfImPort;
                         var rack = status.ImPortOwner.GetRack();
-                        state = (uint)rack.AttributeAccess.GetAnyAttribute<int>("ConnectionStatePositionNumber", new AttributeAccessCode(), -99);
+                        state = state != 0 ? state : (uint)rack.AttributeAccess.GetAnyAttribute<int>("ConnectionStatePositionNumber", new AttributeAccessCode(), -99);
                     }
                 }
             }
