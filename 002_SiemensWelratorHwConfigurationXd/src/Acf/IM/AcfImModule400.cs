@@ -244,7 +244,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 else if (deviceItemwidth == 3)
                 {
                     reqSlot = currentSlot + 2;
-                    if (reqSlot == PNumber)
+                    if (reqSlot >= PNumber)
                     {
                         reqSlot = currentSlot;
                     }
