@@ -176,7 +176,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 			// is then stored as index + 1, which is 1 or 2.
 			if (this.PositionNumber == 11)
 				index = 0;
-			else if (this.PositionNumber == 21)
+			else if (this.PositionNumber == 21 && upsModules.Count > 1)
 				index = 1;
 			else
 				return;
