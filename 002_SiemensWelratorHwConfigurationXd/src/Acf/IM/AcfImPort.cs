@@ -86,8 +86,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 if (m_DeviceItemSubtype == null)
                 {
                     m_DeviceItemSubtype = Subtype.Get(ConfigObject);
-                    m_WasImSender = m_DeviceItemSubtype.IMSend;
-                    m_WasImReceiver = m_DeviceItemSubtype.IMReceive;
+                    m_WasImSender = IsImSender;
+                    m_WasImReceiver = IsImReceiver;
                 }
 
                 return m_DeviceItemSubtype;
@@ -386,8 +386,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
                 bool isAutoConnect = ((IConfigObject)ConfigObject).AttributeAccess.GetAnyAttribute<bool>("IsImAutoConnect", code, true);
                 return !this.IsOnlineMode() && !isAutoConnect;
             }
-            DisconnectImPort();
-            return true;
+            return ConnectToImPort(null, false);
         }
 
         /// <summary>
