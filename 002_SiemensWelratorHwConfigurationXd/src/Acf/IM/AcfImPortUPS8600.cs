@@ -172,8 +172,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 					relationId1 = DeviceItemBaseData.Sender;
 					relationId2 = DeviceItemBaseData.Receiver;
 				}
-				((IConfigObject)((IConfigObject)ConfigObject).LinkAccess.GetLinkedObject((int)relationId1)).LinkAccess.GetObjectLink((int)relationId1).LinkedObject = null;
-				((IConfigObject)ConfigObject).LinkAccess.GetObjectLink((int)relationId2).LinkedObject = null;
+				((IConfigObject)((IConfigObject)ConfigObject).LinkAccess.GetLinkedObject((int)relationId1)).LinkAccess.GetObjectLink((int)relationId2).LinkedObject = null;
+				((IConfigObject)ConfigObject).LinkAccess.GetObjectLink((int)relationId1).LinkedObject = null;
 				portData.ReturnValue = true;
 			}
 			else
