@@ -254,10 +254,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM {
 				return;
 			}
 			for (var i = 0; i < senderChain.Count; i++) {
-				// The running sum adds the loop index, so with a base of 1 positions go 1, 2, 4, 7
-				// rather than rising by one.
-				numberImModules += i;
-				ET200spHelper.ReassignRackPositionNumber(senderChain[i], numberImModules);
+				// Positions rise by one from the base, so with a base of 1 they go 1, 2, 3, 4.
+				ET200spHelper.ReassignRackPositionNumber(senderChain[i], numberImModules + i);
 			}
 		}
 	}
