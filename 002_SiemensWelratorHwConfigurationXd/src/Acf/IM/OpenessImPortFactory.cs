@@ -123,9 +123,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
 
         bool IAcfImPort.ConnectToImPort(IConfigBase partner, bool checkOnly)
         {
-            // The wrapper always validates itself, so the inner port is called with checkOnly
-            // false whatever the caller passed; a failed rule throws rather than returning false.
-            return CanConnect(partner) && m_AcfPort.ConnectToImPort(partner, false);
+            // The wrapper always validates itself, then passes the caller's checkOnly flag to the
+            // inner port; a failed rule throws rather than returning false.
+            return CanConnect(partner) && m_AcfPort.ConnectToImPort(partner, checkOnly);
         }
 
         void IAcfImPort.DisconnectImPort()
