@@ -176,6 +176,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
             private const String c_AnchorId = "LsapMenu_Anchor";
             private readonly bool[] m_LsapForbidden;
             private IConfigBase m_NodeObject;
+            private readonly List<IConfigBase> m_NodeObjects = new List<IConfigBase>();
+            private readonly List<IConfigObject> m_WatchedConnections = new List<IConfigObject>();
             // NOTE: Though not translatable, this value MUST BE UNIQUE within primary assembly.
             private const String c_TargetId = "LSAPReservTargetIds";
             private const String s_LsapControlIdPrefix = "CheckBoxLsap";     // used to find all LSAP checkboxes by name, so *keep it here*
@@ -216,11 +218,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                     }
                 }
 
-                // Every node gets handlers, but only the last one stays in the field, so only that
-                // node is unsubscribed on destroy.
+                // Every node gets handlers and is remembered, so all of them are unsubscribed on
+                // destroy.
                 foreach (IConfigBase n in nodes)
                 {
                     m_NodeObject = n;
+                    m_NodeObjects.Add(n);
                     m_NodeObject.Events.LinkCreated += Events_LinkCreated;
                     m_NodeObject.Events.LinkDeleted += Events_LinkDeleted;
                 }
@@ -236,12 +239,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
             {
                 base.OnDialogDestroy();
 
-                // Only the last subscribed node is detached here.
-                if (m_NodeObject != null)
+                // Every subscribed node is detached here.
+                foreach (IConfigBase n in m_NodeObjects)
                 {
-                    m_NodeObject.Events.LinkCreated -= Events_LinkCreated;
-                    m_NodeObject.Events.LinkDeleted -= Events_LinkDeleted;
+                    n.Events.LinkCreated -= Events_LinkCreated;
+                    n.Events.LinkDeleted -= Events_LinkDeleted;
                 }
+                m_NodeObjects.Clear();
+                foreach (IConfigObject conn in m_WatchedConnections)
+                {
+                    conn.Events.ObjectChanged -= Events_LinkObjectChanged;
+                }
+                m_WatchedConnections.Clear();
             }
 
             protected override void OnObjectChanged(ObjectChangedEventArgs args)
@@ -253,7 +262,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                     base.OnObjectChanged(args);
                     for (Int32 i = 1; i < 51; i++)
                     {
-                        GetPropertyAdapter(i).Refresh(PropertyChangedReason.AttributeChanged, false);
+                        PropertyAdapterBase adapter = GetPropertyAdapter(i);
+                        if (adapter != null)
+                        {
+                            adapter.Refresh(PropertyChangedReason.AttributeChanged, false);
+                        }
                     }
                 }
             }
@@ -330,6 +343,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                     // Each new connection is watched so that a change of its local point number
                     // re-evaluates which checkboxes are locked.
                     linkCreatedArgs.ConfigObject.Events.ObjectChanged += Events_LinkObjectChanged;
+                    m_WatchedConnections.Add(linkCreatedArgs.ConfigObject);
                     // recalculate all LSAP states
                     RefreshAllAdapters(ConfigObject);
                 }
@@ -340,7 +354,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
             /// </summary>
             private void Events_LinkObjectChanged(object sender, ConfigObjectEventArgs e)
             {
-                RefreshAllAdapters(e.ConfigObject);
+                RefreshAllAdapters(ConfigObject);
             }
 
             private void Events_LinkDeleted(object sender, ConfigObjectEventArgs e)
@@ -351,6 +365,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                     // Detaches the per-connection handler when the link goes away so a deleted
                     // connection no longer triggers refreshes.
                     linkCreatedArgs.ConfigObject.Events.ObjectChanged -= Events_LinkObjectChanged;
+                    m_WatchedConnections.Remove(linkCreatedArgs.ConfigObject);
                     // recalculate all LSAP states
                     RefreshAllAdapters(ConfigObject);
                 }
@@ -485,7 +500,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.LSAP
                     IDictionary<int, String> lsaps = GetConnectionsReservingLsaps(ConfigObject);
 
                     // LSAP Target-Id = Control-Id in PA
-                    int lsapNr = Convert.ToInt32(control.Name.Substring(control.Name.Length - 2, 2));
+                    int lsapNr = Convert.ToInt32(new string(control.Name.Reverse().TakeWhile(char.IsDigit).Reverse().ToArray()));
                     StringBuilder sb = new StringBuilder();
                     sb.Append(DialogResource.Heading_ReserveLSAP);
                     string connectionName;
