@@ -235,7 +235,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Ldb
             // without a backslash has an empty folder and is kept as given.
             string folderSelected = lastSeparator >= 0 ? filepath.Substring(0, lastSeparator) : string.Empty;
             string working_folder = NcmUtilities.GetProjectPath(ConfigObject);
-            if (folderSelected.StartsWith(working_folder, StringComparison.Ordinal))
+            if (folderSelected.Equals(working_folder, StringComparison.Ordinal) ||
+                folderSelected.StartsWith(working_folder + "\\", StringComparison.Ordinal))
             {
                 filepath = filepath.Replace(working_folder, ".");
             }
@@ -298,30 +299,32 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Ldb
         internal override void OnBrowseButtonClick(object sender, EventArgs args)
         {
             base.OnBrowseButtonClick(sender,args);
-            SaveFileDialog fileDialog = new SaveFileDialog();
-            // Choosing an existing file raises no overwrite prompt.
-            fileDialog.OverwritePrompt = false;
-            fileDialog.Filter = s_DefaultFilter;
-            fileDialog.Title = DialogResource.Title_LdbConfiguration_Dialog;
-            // If there is no backslash, pos is -1. The whole value is then the file name and the
-            // folder part is empty.
-            int pos = this[s_FilePath].PropertyValue.ToString().LastIndexOf("\\",StringComparison.Ordinal);
-            string filename = this[s_FilePath].PropertyValue.ToString().Remove(0, pos + 1);
-            string filePath = pos >= 0 ? this[s_FilePath].PropertyValue.ToString().Remove(pos) : string.Empty;
-            filePath = NcmUtilities.GetProjectPath(ConfigObject) + "\\" + filePath;
-            // A folder that does not exist falls back to the project folder, so the dialog always
-            // opens somewhere valid.
-            if (!System.IO.Directory.Exists(filePath))
+            using (SaveFileDialog fileDialog = new SaveFileDialog())
             {
-                filePath = NcmUtilities.GetProjectPath(ConfigObject);
-            }
-            fileDialog.FileName = filename;
-            fileDialog.InitialDirectory = filePath;
-            if ((fileDialog.ValidateNames) && (fileDialog.ShowDialog() == DialogResult.OK))
-            {
-                this[s_FilePath].PropertyValue = fileDialog.FileName;
-                m_FilePath = fileDialog.FileName;
-                this[s_FilePath].Refresh();
+                // Choosing an existing file raises no overwrite prompt.
+                fileDialog.OverwritePrompt = false;
+                fileDialog.Filter = s_DefaultFilter;
+                fileDialog.Title = DialogResource.Title_LdbConfiguration_Dialog;
+                // If there is no backslash, pos is -1. The whole value is then the file name and the
+                // folder part is empty.
+                int pos = this[s_FilePath].PropertyValue.ToString().LastIndexOf("\\",StringComparison.Ordinal);
+                string filename = this[s_FilePath].PropertyValue.ToString().Remove(0, pos + 1);
+                string filePath = pos >= 0 ? this[s_FilePath].PropertyValue.ToString().Remove(pos) : string.Empty;
+                filePath = NcmUtilities.GetProjectPath(ConfigObject) + "\\" + filePath;
+                // A folder that does not exist falls back to the project folder, so the dialog always
+                // opens somewhere valid.
+                if (!System.IO.Directory.Exists(filePath))
+                {
+                    filePath = NcmUtilities.GetProjectPath(ConfigObject);
+                }
+                fileDialog.FileName = filename;
+                fileDialog.InitialDirectory = filePath;
+                if ((fileDialog.ValidateNames) && (fileDialog.ShowDialog() == DialogResult.OK))
+                {
+                    this[s_FilePath].PropertyValue = fileDialog.FileName;
+                    m_FilePath = fileDialog.FileName;
+                    this[s_FilePath].Refresh();
+                }
             }
         }
         
