@@ -73,9 +73,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dat
             if (ProtectPlcConfiguration && IsMasterSecretConfigured)
             {
                 //This will create new master password
-                m_PkiContainerRole.CallResetMasterSecretGenericMethod(controllerTarget);
-                IsMasterSecretConfigured = false;
-                return true;
+                var result = m_PkiContainerRole.CallResetMasterSecretGenericMethod(controllerTarget);
+                if (result)
+                {
+                    IsMasterSecretConfigured = false;
+                }
+                return result;
             }
             else
             {
