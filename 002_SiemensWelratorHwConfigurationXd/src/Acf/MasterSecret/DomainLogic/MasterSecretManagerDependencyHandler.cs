@@ -32,6 +32,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dom
         internal MasterSecretManagerDependencyHandler(IConfigObject cpuCommonModule)
         {
             m_CpuCommonModule = cpuCommonModule;
+            Cpu = cpuCommonModule.GetCpu();
             // Both factories are built once per handler and are bound to this CPU common module
             // and its core object.
             MasterSecretRoleFactory = new MasterSecretRoleFactory(cpuCommonModule);
