@@ -86,7 +86,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Dom
         {
             if (m_HwcnMasterSecretDfwLogicToggleEnabled)
             {
-                if (passwordSecureString == null &&
+                if (passwordSecureString == null ||
                     m_MasterSecretManagerDependencyHandler.HwcnMasterSecretFacade == null)
                 {
                     return false;
