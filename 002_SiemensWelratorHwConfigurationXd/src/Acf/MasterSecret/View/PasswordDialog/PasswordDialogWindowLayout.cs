@@ -50,7 +50,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             return new ContentLayoutDetails(
                  (currentColumn == 0) ? m_Spcing :
                     m_LayoutDefinitionDetails.ColumnDefinitions.Take(currentColumn).Sum(p => p) +
-                    m_LayoutDefinitionDetails.ColumnDefinitions.Skip(currentRow).Take(colSpan).Sum(p => p) / 2 + m_Spcing,
+                    m_LayoutDefinitionDetails.ColumnDefinitions.Skip(currentColumn).Take(colSpan).Sum(p => p) / 2 + m_Spcing,
                  height
               );
         }
