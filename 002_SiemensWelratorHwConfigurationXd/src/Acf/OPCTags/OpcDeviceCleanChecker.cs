@@ -162,7 +162,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
           if (alarm is IInstanceSimpleControllerAlarm && instanceAlarm.TypeAlarm.ModifiedTime > lastCompileTime)
             return false;
           //Check the modified time of custom state alarms
-          if (alarm.AlarmKind != AlarmKind.CustomState)
+          if (alarm.AlarmKind == AlarmKind.CustomState)
           {
             // The connector's parent is read as an alarm. Its type alarm's ModifiedTime is then
             // compared in the same way as for a direct instance alarm.
