@@ -628,9 +628,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         {
             foreach (var culture in comment.SupportedCultures)
             {
-                // Only the first supported culture is checked, because the loop returns on its
-                // first pass. With no cultures the result is false.
-                return comment[culture].Contains("%OPC%");
+                // Every supported culture is checked. With no cultures the result is false.
+                if (comment[culture].Contains("%OPC%"))
+                {
+                    return true;
+                }
             }
             return false;
         }
