@@ -44,7 +44,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             else if (len < 0xffff)
             {
                 blobCreator.SerializeByte(0xff);
-                blobCreator.SerializeInt(len);
+                blobCreator.SerializeUShort((ushort)len);
             }
             else
             {
