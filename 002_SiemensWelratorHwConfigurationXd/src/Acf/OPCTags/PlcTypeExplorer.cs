@@ -357,11 +357,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             }
 
             var configuredTypes = rootTypeInfo.ConfiguredTypes;
-            // A null ConfiguredTypes leaves the RID unrecorded, so a later call for the same type
-            // tries again.
+            // A null ConfiguredTypes records the RID without a structure item, so the type is
+            // handled only once and is left out of the dump.
             if (configuredTypes == null)
             {
                 new StructureItemWrapper(sItem);
+                m_UsedTypesDictionary.Add(rootTypeInfo.TypeRID, null);
                 return;
             }
 
