@@ -68,14 +68,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
         {
             StationNode station = null;
             // Takes the first station in dictionary enumeration order and assumes its first child
-            // is a CpuNode. A station with no CPUs would throw here.
+            // is a CpuNode. A station with no CPUs yields null.
             foreach( StationNode n in StationList1.Values )
             {
                 station = n;
                 break;
             }
             
-            if (station!=null)
+            if (station!=null && station.ListChild.Count > 0)
             {   
                 return (( CpuNode ) station.ListChild[0]).ConNames;
             }
