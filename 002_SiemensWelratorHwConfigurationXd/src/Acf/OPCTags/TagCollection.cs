@@ -148,11 +148,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                     UtilityClass.DeserializeCArchiveString(ref cpuName, serializedBytes);
                     cpuNames.Add(cpuName);
                 }
-                // A block with no CPU names is skipped before its tag count is read. The next pass
-                // then reads the following bytes as a new block header.
-                if (cpuNames.Count == 0)
-                    continue;
-
+                // A block with no CPU names still has its tag count and records read, so the
+                // cursor stays lined up with the next block header.
                 IConfigObject theCpuObject = null;
                 foreach (string name in cpuNames)
                 {
@@ -326,9 +323,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 
         public void DeSerializeFile(Byte[] bytes)
         {
-            // One settings object is shared by every record in this call. Each stored record
-            // points to the same instance, so later records overwrite the values seen through
-            // earlier ones.
+            // Each stored record gets its own settings object in TagDataDeserialize.
             m_TagDetails = new NewOpcTagSettings();
             var targetCpus = UtilityClass.GetTargetCpus(OpcServer);
 
@@ -360,7 +355,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                         TagDataDeserialize(bytes, cpuObject);
                     }
 
-                    var allS7Connections = cpuObject.ConfigObject.GetConnectionService().ConnLinkModel.GetConnsFromCpu(cpuObject.ConfigObject, null);
+                    var allS7Connections = cpuObject != null ? cpuObject.ConfigObject.GetConnectionService().ConnLinkModel.GetConnsFromCpu(cpuObject.ConfigObject, null) : null;
                     int sizeOfName = 0;
                     // The connection names read here are matched by their "ConnName" attribute
                     // against all connections of the CPU. Every match is added once to
@@ -370,6 +365,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
                     {
                         string connName = string.Empty;
                         UtilityClass.DeserializeCArchiveString(ref connName, bytes);
+                        if (allS7Connections == null)
+                            continue;
                         var acCode = new AttributeAccessCode();
                         foreach (IConfigObject item in allS7Connections)
                         {
@@ -623,8 +620,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
             // A record only turns into a tag setting when it differs from the default of paraOne
             // 1, paraTwo 0, paraThree 2 and both EU limits 0. Records that keep every default are
             // read past and never stored.
-            if (paraOne != 1 || paraThree != 2 || paraTwo != 0 || euminimum != 0.0f || eumaximum != 0.0f)
+            if (cpuConfObj != null && (paraOne != 1 || paraThree != 2 || paraTwo != 0 || euminimum != 0.0f || eumaximum != 0.0f))
             {
+                m_TagDetails = new NewOpcTagSettings();
                 ITagService tagservice =  cpuConfObj.ConfigObject.GetTagService();
                 byte[] dbIdentifier = new byte[1];
 
