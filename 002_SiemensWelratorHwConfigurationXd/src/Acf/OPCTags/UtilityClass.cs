@@ -315,15 +315,15 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags
 			if (sourceArray == null)
 				return;
 
-			if (sourceArray[Idx] < 0xffff) // 0xffff is the signal for DWORD size
+			if (BitConverter.ToUInt16 (sourceArray, Idx) < 0xffff) // 0xffff is the signal for DWORD size
 				{
-					countInt = BitConverter.ToInt16 (sourceArray, Idx);
+					countInt = BitConverter.ToUInt16 (sourceArray, Idx);
 					Idx += 2;
 				}
 			else // 0xffffffff
 				{
 					countInt = BitConverter.ToInt16 (sourceArray, Idx);
-					countInt = BitConverter.ToInt32 (sourceArray, Idx);
+					countInt = BitConverter.ToInt32 (sourceArray, Idx + 2);
 					Idx += 4 + 2;
 				}
 			}
