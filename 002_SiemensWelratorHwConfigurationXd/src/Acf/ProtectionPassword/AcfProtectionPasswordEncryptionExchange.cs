@@ -57,6 +57,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         private const string PlcAccessControlConfiguration = "PlcAccessControlConfiguration";
         private const int m_CpuCommonPositionNo = 5;
         private Siemens.Welrator.HwConfiguration.BusinessLogic.PkiContainer.UserStoreConfiguration.UmacMode m_UmacMode;
+        private bool m_IsEditActionRegistered;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="AcfProtectionPasswordEncryptionExchange"/> class.
@@ -98,6 +99,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
                     if (IsUmacModeSupported(m_AcfManager.ConfigObject))
                     {
                         baseActions.RegisterForEditAction(m_MyEditModes, EditInit);
+                        m_IsEditActionRegistered = true;
                     }
                 }
             }
@@ -367,12 +369,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
                 baseActions.UnregisterMethod("SetDeviceFunctionRightsToAnonymousUser");
                 baseActions.UnregisterMethod("ResetRoleOfMigratedUsers");
 
-                // IsUmacModeSupported is evaluated again here, so the edit handler is unregistered
-                // only if the mode still reads as supported. The same call also refreshes
-                // m_UmacMode.
-                if (IsUmacModeSupported(m_AcfManager.ConfigObject))
+                // The edit handler is unregistered only if InitAcf registered it.
+                if (m_IsEditActionRegistered)
                 {
                     baseActions.UnregisterForEditAction(m_MyEditModes, EditInit);
+                    m_IsEditActionRegistered = false;
                 }
             }
         }
@@ -542,7 +543,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
                 // changed, and nothing is logged here.
                 if (HasSufficientRightsToManageUserAndRoles(cpu.ConfigObject))
                 {
-                    SyncProtectionLevelWithUmacRole(actionData.CurrentObject, (actionData.CustomArguments[c_PrevProtectionAccessLevel]).ToString());
+                    SyncProtectionLevelWithUmacRole(actionData.CurrentObject, Convert.ToString(actionData.CustomArguments[c_PrevProtectionAccessLevel]));
                     SetPutGetCommunicationValue(actionData.CurrentObject, actionData.CustomArguments["EnablePutGetConnections"]);
                 }
             }
