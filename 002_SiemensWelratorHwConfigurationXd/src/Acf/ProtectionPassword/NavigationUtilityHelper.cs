@@ -15,9 +15,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         }
 
         /// <summary>
-        /// The loop does not stop at the first match. If the rack holds several station managers,
-        /// the SMCommon of the last one wins, and that may be null when that manager has no such
-        /// submodule.
+        /// The loop stops at the first station manager that has an SMCommon submodule. If no
+        /// station manager in the rack has one, null is returned.
         /// </summary>
         IConfigObject INavigationUtilityHelper.GetPcCommon(IConfigObject cpu)
         {
@@ -27,6 +26,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
                 if (Subtype.Get(module).ToString().Equals("PC.StationManager"))
                 {
                     smCommon = GetRequestedSubModule(module.ConfigObject, "PC.SMCommon");
+                    if (smCommon != null)
+                    {
+                        break;
+                    }
                 }
             }
 
