@@ -263,7 +263,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         private CoreBlob GetPcIndent()
         {
             CoreBlob pcIdent = new CoreBlob(new byte[] { });
-            m_ConfigObject.AttributeAccess.GetAnyAttribute<CoreBlob>(ProtectionPasswordAttributes.PcIdent, new AttributeAccessCode(), pcIdent);
+            pcIdent = m_ConfigObject.AttributeAccess.GetAnyAttribute<CoreBlob>(ProtectionPasswordAttributes.PcIdent, new AttributeAccessCode(), pcIdent);
             return pcIdent;
         }
 
