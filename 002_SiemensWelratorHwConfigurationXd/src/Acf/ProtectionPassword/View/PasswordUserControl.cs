@@ -287,6 +287,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
             Size = new Size(300, 100);
             m_PanelForPassword.ResumeLayout(false);
             m_PanelForPassword.PerformLayout();
+            m_PanelForButtons.ResumeLayout(false);
             ResumeLayout(false);
 
             #endregion PasswordUserControlBase
