@@ -163,7 +163,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.ProtectionPasswo
         {
             IProtectionAccessCommandHandler protectionAccessCommandHandler = cpuCommon.ConfigObject.GetWorkingContext().DlcResolver.Get<IProtectionAccessCommandHandler>();
             IPropertyContainer protectionAccessContainer = protectionAccessCommandHandler.GetProperties(cpuCommon.ConfigObject.CoreObject, new List<string>() { "ProtectionAccessContainer" });
-            selectedLegacyProperties = protectionAccessContainer["ProtectionAccessContainer"] as IPropertyContainer;
+            var protectionAccessProperty = protectionAccessContainer["ProtectionAccessContainer"];
+            selectedLegacyProperties = protectionAccessProperty != null ? protectionAccessProperty.PropertyValue as IPropertyContainer : null;
             return selectedLegacyProperties != null;
         }
     }
