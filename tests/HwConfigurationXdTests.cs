@@ -83,7 +83,7 @@ namespace Tests
         {
             Assert.Equal(Lines(
                 "192.0.2.10: certificate CN=OPC.SimaticNET.S7.Red, URI:urn:192.0.2.10:Siemens.Automation.SimaticNET.S7:{GUID}, DNS:192.0.2.10; "
-                    + "RSA 1024 bit, SHA-256withRSA, valid 15 years, self-signed verified",
+                    + "RSA 2048 bit, SHA-256withRSA, valid 20 years, self-signed verified",
                 "127.0.0.1: refused, UserInputError: Msg_ValidationErrorIE_IPLoopbackAddress",
                 "256.0.0.1: refused, UserInputError: Msg_ValidationErrorIE_IPWrong"), Host.Run("hw-xd-opc-certificate", "192.0.2.10", "127.0.0.1", "256.0.0.1"));
         }

@@ -120,6 +120,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         private bool m_IsIPAddressTextBoxValidationRequired = true;
         private bool m_IsJoiningRedundancyGroup;
         private IX509CertificateHandler m_OpenSslManager;
+        private ushort m_CertificateLifetimeInYears = 15;
         #endregion
 
         #region [properties]
@@ -804,7 +805,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
             // get the selected partner's name in combobox
             string selectedValue = adapter.NamedValues.Where(s => s.Value == value).Select(s => s.Name.ToString()).First();
 
-            if (adapter.PropertyValue.ToString() != selectedValue)  // check if previously selected remote partner is still the same.
+            if (Convert.ToString(adapter.PropertyValue) != selectedValue)  // check if previously selected remote partner is still the same.
             {
                 ICoreObject redundantPartner = m_ConfigObject.CoreObject.GetLinkedObject(DeviceItemBaseData.RedundantPartner);
                 ICoreObject leadingRedundantPartner = m_ConfigObject.CoreObject.GetLinkedObject(DeviceItemBaseData.LeadingRedundantPartner);
@@ -845,6 +846,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
 
                         SetHandlerRedundancyPort(m_PropertyAdapterRedundancyPortTextBox, ownRedPort);  // For refreshing portValue of textBox.
                         SetHandlerServertoServerPort(m_PropertyAdapterServertoServerPortTextBox, ownServerToServerPort);  // For refreshing portValue of textBox.
+                        m_ConfigObject.AttributeAccess.SetAnyAttribute<string>(t_PcOpcUaGuid, leadingPartnerConfigObject.AttributeAccess.GetAnyAttribute<string>(t_PcOpcUaGuid, new AttributeAccessCode(), string.Empty));  // keep group id of leading partner
                     }
 
                     m_PropertyAdapterCopySettingsToRedundancyPartnersButton.Enable = true;
@@ -1860,6 +1862,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
                         string selectedModuleName = serverToServerInterface.AttributeAccess.GetAnyAttribute<string>("Name",
                                                                                                   new AttributeAccessCode(),
                                                                                                   string.Empty);
+                        int ipCountBefore = m_RemoteInterfaceIP.Count;
                         var ipAddressInterfaces = NavigationUtilities.GetInterfaceSubmodules(serverToServerInterface);
                         if (ipAddressInterfaces.Count > 0)
                         {
@@ -1885,8 +1888,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
                                         IPAddress interfaceAddress = ConvertInt32ToIPv4Address((int)nodeIPAddress);
                                         m_RemoteInterfaceIP.Add(ReverseIP(interfaceAddress));
                                     }
+                                    break;
                                 }
                             }
+                        }
+                        if (m_RemoteInterfaceIP.Count == ipCountBefore)
+                        {
+                            m_RemoteInterfaceIP.Add(string.Empty);
                         }
                         //Set interface name
                         m_RemoteInterfaceName.Add(selectedModuleName);
@@ -2042,10 +2050,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         {
             if (control != null)
             {
-                InitializeGrid();
-
                 if ((control is CustomLayoutUserControl) && control.Name.Equals(c_RedundancyGroupGridTargetId))
                 {
+                    m_Grid?.Dispose();
+                    m_ViewData?.Dispose();
+                    InitializeGrid();
                     var controlHost = m_Grid as Control;
                     DpiAwarenessHelper.AddControl(control, controlHost);
                     m_ViewData.DataSource.Clear();
@@ -2229,10 +2238,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
             commonName = commonName.Replace("_", "-");
 
             var validFrom = System.DateTime.UtcNow;
-            var validTo = validFrom.AddYears(15);
+            var validTo = validFrom.AddYears(m_CertificateLifetimeInYears);
 
             // create public key
-            RSAKeySize rsaKeySize = RSAKeySize.RSA1024;
+            RSAKeySize rsaKeySize = RSAKeySize.RSA2048;
             CipherMode cipherMode = CipherMode.NoEncryption;
             Func<SecureString> passwordCallback = null;
             var publicKeyInfo = OpenSslManager.GenerateRSACryptography(ref rsaKeySize, ref cipherMode, ref passwordCallback);
@@ -2263,6 +2272,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.RedundantOPC
         /// <returns></returns>
         private int CreateCertificate(string altName, string subject, out byte[] certData, out byte[] pemData, ushort lifetimeInYears)
         {
+            m_CertificateLifetimeInYears = lifetimeInYears;
             var sslCert = CreateSelfSignedCertificate(subject, altName, MessageDigest.SHA256);
 
             pemData = sslCert.CryptographicKey.PrivateKey;
