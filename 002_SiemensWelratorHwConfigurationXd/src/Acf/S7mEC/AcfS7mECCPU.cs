@@ -282,13 +282,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.S7mEC
 
         private void AssignCpuSubModuletoWinAC()
         {
-            // Walks the modules of the S7mEC rack, not the CPU's submodules. S7mEC is non-null
-            // here because the only caller returns early otherwise.
-            foreach (IConfigBase configObject in this.S7mEC.GetModulesOfRack())
+            // Walks the CPU's submodules, as AssignCpuSubModuletoRack does.
+            foreach (IConfigBase configObject in this.ConfigObject.GetSubModules())
             {
                 // On CPU S7mEC a CP 1616 onboard interface is preplugged per default
                 // This is a copied module => set the parameter "OnBoardCpAssigment" to preplugged
-                if (IsWindowsOnly(configObject.CoreObject))
+                if (IsCpuSubModuleInterface(configObject.CoreObject))
                 {
                     // The refresh method is called only when the write succeeded. 0x2 is written
                     // here, and AssignCpuSubModuletoRack writes 0.
