@@ -49,7 +49,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DataAcces
             CoreBlob blob = new CoreBlob();
             IEnumerable<ISysLogServer> sysLogServers = sysLogServerStore.SysLogServers;
             // Write order must match the read order in Deserialize field for field.
-            using (Stream stream = blob.GetStream(BlobMode.Read, FileAccess.Write))
+            using (Stream stream = blob.GetStream(BlobMode.Write, FileAccess.Write))
             {
                 using (BinaryWriter writer = new BinaryWriter(stream, Encoding.UTF8))
                 {
