@@ -93,8 +93,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
         }
 
         /// <summary>
-        /// Re-evaluates the port enable state from the new address, then pulls the first stored
-        /// server's values into this one.
+        /// Re-evaluates the port enable state from the new address, then pulls this server's stored
+        /// values back into it.
         /// </summary>
         private void ServerAddressAdapter_PropertyChanged(object sender, PropertyAdapterUpdateEventArgs e)
         {
@@ -114,8 +114,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
       
         private void UpdateServerAddressAndPort()
         {
-            // Only the first stored server is used; with none stored nothing is copied.
-            ISysLogServer server = m_SysLogServerRole.SysLogServers.FirstOrDefault();
+            // Only the stored entry with this server's id is used; with none stored nothing is copied.
+            ISysLogServer server = m_SysLogServerRole.SysLogServers.FirstOrDefault(s => s.Id == m_SysLogServer.Id);
             if (server == null)
             {
                 return;
