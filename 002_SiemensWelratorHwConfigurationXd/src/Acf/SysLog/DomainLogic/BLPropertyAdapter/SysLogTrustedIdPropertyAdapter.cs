@@ -61,7 +61,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             string trustedCertificateIds = m_SysLogRole.TrustedCertificateIds;
             string certificateValue = string.Empty;
             // An empty value clears the whole list rather than appending nothing.
-            if (string.IsNullOrEmpty(propertyValue.ToString()))
+            if (string.IsNullOrEmpty(trustedCertificateId))
             {
                 m_SysLogRole.TrustedCertificateIds = certificateValue;
                 return;
