@@ -172,7 +172,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Download
             {
                 // Loads the configuration stored for block type 147 into m_SysLogContainer, which
                 // DownloadSyslogContainer sends and Dispose later releases.
-                GetSysLogContainer(147);
+                if (!GetSysLogContainer(147))
+                    return false;
                 return DownloadSyslogContainer();
             }
 
@@ -365,7 +366,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Download
             OMSPlus.Managed.Error error = CreateTransactionObject(transactionObjectRid, ref transactionObject);
             if (error.Failed)
             {
-                transactionObject.Dispose();
+                transactionObject?.Dispose();
                 return error;
             }
             error = ClientSession.StartTransaction(transactionObject, ref requestID, ref transactionResponseAction);
