@@ -153,7 +153,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
 
             // This list is null if the child iterator cannot be initialised.
             List<Object> childObjects = this.GetChildObjects(uploadSysLogContainer);
-            foreach (Object aChild in childObjects)
+            foreach (Object aChild in childObjects ?? new List<Object>())
             {
                 Value connectionConfAttributeValue = new Value();
                 Error getVariableError = aChild.GetVariable(
@@ -161,6 +161,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
                     connectionConfAttributeValue);
                 if (!getVariableError.Succeeded)
                 {
+                    connectionConfAttributeValue.Dispose();
                     continue;
                 }
 
@@ -169,6 +170,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
                 if (!getValueError.Succeeded)
                 {
                     connectionConfStruct.Dispose();
+                    connectionConfAttributeValue.Dispose();
                     continue;
                 }
 
@@ -239,6 +241,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
                 onlineSyslogContainer.AddSysLogServer(onlineSyslogAsomServer);
                 // The struct is released per iteration because each child allocates a new one.
                 connectionConfStruct.Dispose();
+                connectionConfAttributeValue.Dispose();
             }
 
             return true;
@@ -254,6 +257,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
         {
             byte[] aStringValue = null;
             Value aConfAttribute = this.GetStructValue(aid, connectionConfStruct);
+            if (aConfAttribute is null)
+            {
+                return string.Empty;
+            }
+
             Error getValueError = aConfAttribute.GetValue(ref aStringValue);
             if (!getValueError.Succeeded)
             {
@@ -311,6 +319,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
         {
             ushort aSyslogValues = default;
             Value aSyslogTransportTypeConfAttribute = this.GetStructValue(aid, connectionConfStruct);
+            if (aSyslogTransportTypeConfAttribute is null)
+            {
+                return default;
+            }
+
             Error getValueError = aSyslogTransportTypeConfAttribute.GetValue(ref aSyslogValues);
             if (!getValueError.Succeeded)
             {
@@ -327,6 +340,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.Upload
         {
             uint aSyslogClientCertificateValue = default;
             Value aSyslogClientCertificateConfAttribute = this.GetStructValue(aid, connectionConfStruct);
+            if (aSyslogClientCertificateConfAttribute is null)
+            {
+                return default;
+            }
+
             Error getValueError = aSyslogClientCertificateConfAttribute.GetValue(ref aSyslogClientCertificateValue);
             if (!getValueError.Succeeded)
             {
