@@ -772,6 +772,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             // stored.
             if (!ConfigObject.ConfigObject.CoreObject.Persistence.IsOpen)
             {
+                this.ViewWorkingContext.DlcManager.Unload(umService as IDlc);
                 return;
             }
 
@@ -798,6 +799,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
                     if (addSuccess != AddAttributeReturnCode.AddAttribNone && addSuccess != AddAttributeReturnCode.AddAttribOk)
                     {
                         // adding attributes failed. 
+                        this.ViewWorkingContext.DlcManager.Unload(umService as IDlc);
                         throw new NotSupportedException();
                     }
                 }
