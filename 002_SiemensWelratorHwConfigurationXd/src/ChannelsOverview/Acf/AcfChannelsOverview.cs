@@ -105,8 +105,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Acf
 
             var coreObject = m_ConfigObject.ConfigObject.CoreObject;
 
-            // The result is "columns,rows" or "rows,columns", in whichever order the entries
-            // appear in initData. Input without both entries gives fewer parts, and the indexing
+            // The result is "rows,columns", whatever the order of the entries in initData.
+            // Input without both entries gives fewer parts, and the indexing
             // below then throws.
             var columnRows = GetRowsColumns(initData.InitData).Split(',');
 
@@ -136,15 +136,19 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Acf
                 bool isItRows = item.Contains("Rows");
                 bool isItColumns = item.Contains("Columns");
 
-                if (isItRows || isItColumns)
+                // An entry such as "Columns-4" reduces to "4", and the same applies to
+                // "Rows-". Rows always come first.
+                if (isItColumns)
                 {
                     if (stringBuilder.Length > 0)
                     {
                         stringBuilder.Append(",");
                     }
-                    // An entry such as "Columns-4" reduces to "4", and the same applies to
-                    // "Rows-".
-                    stringBuilder.Append(isItColumns ? item.Replace("Columns-", "") : item.Replace("Rows-", ""));
+                    stringBuilder.Append(item.Replace("Columns-", ""));
+                }
+                else if (isItRows)
+                {
+                    stringBuilder.Insert(0, item.Replace("Rows-", "") + (stringBuilder.Length > 0 ? "," : ""));
                 }
             }
             return stringBuilder.ToString();
