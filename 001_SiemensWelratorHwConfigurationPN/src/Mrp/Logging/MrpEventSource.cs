@@ -3,6 +3,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp.Logging
     #region using directives
 
     using System.Diagnostics.Tracing;
+    using System.Linq;
 
     using Siemens.Welrator.HwConfiguration.Model;
     using Siemens.Welrator.HwConfiguration.PNFunctions.Common;
@@ -126,12 +127,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Mrp.Logging
             invariantName = deviceItemData?.InvariantTypeName;
             orderNumber = deviceItemData?.OrderNumber;
             // headDevice is non-null here because deviceItemData is. The fallback takes the second
-            // backslash-separated segment, so a type name without a backslash throws
-            // IndexOutOfRangeException.
+            // backslash-separated segment; a type name without a backslash leaves it null.
             if (deviceItemData != null && string.IsNullOrEmpty(deviceItemData.InvariantTypeName))
             {
                 var configBaseData = headDevice.TryGetAttributeSet(typeof(IConfigBaseData)) as IConfigBaseData;
-                invariantName = configBaseData?.ConfigObjectTypeName?.Split('\\')[1];
+                invariantName = configBaseData?.ConfigObjectTypeName?.Split('\\').ElementAtOrDefault(1);
             }
         }
 
