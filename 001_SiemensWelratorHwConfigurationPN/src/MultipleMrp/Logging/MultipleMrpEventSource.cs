@@ -16,7 +16,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.Logging
         const string c_NullReferenceEventData = "NULL-REFERENCE-EVENTDATA";
 
         /// <summary>
-        /// Set through EnableProvider; only events 3 to 5 consult it.
+        /// Set through EnableProvider; every event consults it.
         /// </summary>
         bool m_Enabled = true;
 
@@ -56,9 +56,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.Logging
         public void MrpRoleChanged(string projectId, string invariantTypeName, string deviceOrderNumber,
                                     string deviceObjectId, string newValue, string instanceNumber)
         {
-            // Checks only for an attached listener, so EnableProvider(false) does not suppress
-            // this event.
-            if (IsAvailable)
+            // Requires both EnableProvider and an attached listener.
+            if (IsEventSourceEnabled())
             {
                 WriteEvent(1, projectId ?? c_NullReferenceEventData, invariantTypeName ?? c_NullReferenceEventData,
                         deviceOrderNumber ?? c_NullReferenceEventData, deviceObjectId ?? c_NullReferenceEventData,
@@ -70,8 +69,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.Logging
         public void MrpRingPortChanged(string projectId, string invariantTypeName, string deviceOrderNumber,
                                     string deviceObjectId, string newValue, string instanceNumber)
         {
-            // Like event 1, this ignores EnableProvider.
-            if (IsAvailable)
+            if (IsEventSourceEnabled())
             {
                 WriteEvent(2, projectId ?? c_NullReferenceEventData, invariantTypeName ?? c_NullReferenceEventData,
                         deviceOrderNumber ?? c_NullReferenceEventData, deviceObjectId ?? c_NullReferenceEventData,
