@@ -74,7 +74,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Openness.PropertyAdapters
 
             // Only the first requested name is checked, and only against the first entry of the
             // priority list, so any further names in the item are ignored here.
-            if (propertyAdapterNamesForPriority.First().Contains(selectedPropertyAdapters[0]))
+            if (selectedPropertyAdapters.Count > 0 && propertyAdapterNamesForPriority.FirstOrDefault()?.Contains(selectedPropertyAdapters[0]) == true)
             {
                 IPropertyAdapter rtClassAdapter = adapterFactory.GetPropertyAdapter(selectedPropertyAdapters[0]);
                 if (!m_OpennessUtilities.AddPropertyAdapterForPriority(prioItem, rtClassAdapter))
