@@ -161,6 +161,21 @@ namespace Tests
         }
 
         [Fact]
+        public void AnInterfaceOfTwoMrpInstancesWithoutInstanceObjectsHasNoRingPortsForEither()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject interfaceSubmodule = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            IConfigObject configInterface = facade.GetConfigObject(interfaceSubmodule);
+            configInterface.AttributeAccess.SetAnyAttribute("PnMrpMaxInstances", 2);
+
+            var handler = new Siemens.Welrator.HwConfiguration.PNFunctions.MultipleMrp.MultipleMrpInterfaceSubmoduleHandler(configInterface);
+            Assert.Empty(handler.GetSelectedPortsOfInstance(1));
+            Assert.Empty(handler.GetSelectedPortsOfInstance(2));
+        }
+
+        [Fact]
         public void ADomainNeedsANameAndItsNameIsOnlyUniqueWithinItsKind()
         {
             Host.Run("hw-acfs");
