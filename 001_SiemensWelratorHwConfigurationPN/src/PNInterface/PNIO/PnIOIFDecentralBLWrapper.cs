@@ -1157,13 +1157,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO {
 
             IConfigObject ioDo = InterfaceSubmodule.LinkAccess.GetLinkedObject((int) DeviceItemData.Container);
             // Convert.ToInt64 rounds the update time half to even, so 2.5 becomes 2. The watchdog
-            // limit is checked against this rounded value.
-            long updateTime = Convert.ToInt64(GetUpdateTime(InterfaceSubmodule));
+            // limit is checked against the exact update time, not this rounded value.
+            float exactUpdateTime = GetUpdateTime(InterfaceSubmodule);
+            long updateTime = Convert.ToInt64(exactUpdateTime);
             // Non-numeric input throws FormatException and is not reported as a message.
             long watchdogFactor = long.Parse(inputValue.ToString());
             // The product of update time and factor must not exceed 1920. For example, update time
             // 4 with factor 480 gives exactly 1920 and passes, while factor 481 fails.
-            if( ((long) updateTime * watchdogFactor) > m_MaxAllowedWatchdogTime ) {
+            if( (exactUpdateTime * watchdogFactor) > m_MaxAllowedWatchdogTime ) {
                 return string.Format(PNFunctions.Msg_MAX_WATCHDOGTIME, AttributeUtilities.GetName(ioDo), m_MaxAllowedWatchdogTime);
             }
             if( ControllerSubmodule != null ) {
