@@ -602,16 +602,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
         {
             IConfigBase interfaceSubmodule = this.ConfigObject;
             IConfigBase ownerOfInterface = NavigationUtilities.GetOwnerOfInterface(interfaceSubmodule);
-            // The value here is the update time in ms, rounded to a whole number. For example, 4
-            // ms times factor 480 gives 1920, which is still allowed, while factor 481 exceeds the
-            // limit.
-            Int64 sendClock = Convert.ToInt64(GetUpdateTimeIePbLink(interfaceSubmodule));
+            // The value here is the update time in ms, rounded to a whole number; the limit is
+            // checked against the exact update time. For example, 4 ms times factor 480 gives
+            // 1920, which is still allowed, while factor 481 exceeds the limit.
+            Single updateTime = GetUpdateTimeIePbLink(interfaceSubmodule);
+            Int64 sendClock = Convert.ToInt64(updateTime);
             // Int64.Parse throws if the input is not an integer string.
             Int64 watchdogFactor = Int64.Parse(inputValue.ToString());
 
             // This limit and the redundancy check below can both write to errorInfo. When both
             // fail, the later message replaces the earlier one.
-            if ((sendClock * watchdogFactor) > m_MaxAllowedWatchdogTime)
+            if ((updateTime * watchdogFactor) > m_MaxAllowedWatchdogTime)
             {
                 errorInfo.ErrorState = ErrorState.Exclamation;
                 errorInfo.ErrorDescription = String.Format(PNFunctions.Msg_MAX_WATCHDOGTIME,
