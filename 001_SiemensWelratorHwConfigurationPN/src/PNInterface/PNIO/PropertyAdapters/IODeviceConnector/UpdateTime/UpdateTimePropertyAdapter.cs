@@ -177,9 +177,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.Property
         {
             // Get device local reduction ratio from iFrame
             IList<IPnFrameData> ifFrameDataList = NavigationUtilities.GetPnFrameDataListOfIODevice(m_InputData.IODeviceConnectorConfig, true, null);
-            // With no frame data nothing is written and the previous values stay. If every frame
-            // has FrameType 1, First throws InvalidOperationException.
-            if (ifFrameDataList != null && ifFrameDataList.Count > 0)
+            // With no frame data, or when every frame has FrameType 1, nothing is written and the
+            // previous values stay.
+            if (ifFrameDataList != null && ifFrameDataList.Any(fd => fd.FrameType != 1L))
             {
                 // set user adjusted value depending on sendclockfactor value.
                 // There exists no isolation mode for a device
