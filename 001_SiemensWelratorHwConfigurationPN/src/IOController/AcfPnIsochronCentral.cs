@@ -184,8 +184,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
             if (actions != null)
             {
                 // Both handlers are only attached when base actions exist, yet PrepareRemove
-                // detaches ExchangeInit unconditionally; detaching a handler that was never
-                // attached has no effect.
+                // detaches them unconditionally; detaching a handler that was never attached has
+                // no effect.
                 actions.FinalizeInit += this.FinalizeInit;
                 actions.ExchangeInit += this.OnExchangeInit;
             }
@@ -392,6 +392,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IOController
 		public override void PrepareRemove()
 		{
 			base.PrepareRemove();
+            this.AcfManager.ConfigObject.BaseActions.FinalizeInit -= this.FinalizeInit;
             this.AcfManager.ConfigObject.BaseActions.ExchangeInit -= this.OnExchangeInit;
 		}
 
