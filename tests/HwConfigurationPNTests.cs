@@ -369,5 +369,34 @@ namespace Tests
             // 8 bytes: the record format and the object UUID; the block count behind them is missing.
             set.Invoke(Activator.CreateInstance(link, new object[] { null }), new object[] { false, new Dictionary<uint, byte[]> { [0x3102] = new byte[8] }, null });
         }
+
+        [Fact]
+        public void AGoToTheDeviceInterfacesUpdateTimeOpensItsIoCyclePage()
+        {
+            Type pvc = Host.Parts.Single(p => p.GetName().Name == "001_SiemensWelratorHwConfigurationPN").GetType("Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.PnIOIFDecentralPvc", true);
+            var methodData = new Siemens.Welrator.HwConfiguration.Basics.Basics.Actions.MethodData();
+
+            pvc.GetMethod("SetGoToInformation").Invoke(null, new object[] { methodData, "PnUpdateTime" });
+            Assert.Equal(true, methodData.ReturnValue);
+            Assert.Equal("sec_IoCycleHeader", methodData.Arguments["TreeNodeId"]);
+        }
+
+        [Fact]
+        public void AnIoDevicesReductionRatioChangedAloneIsATimeChange()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            ICoreObject connector = context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            IConfigObject configConnector = facade.GetConfigObject(connector);
+            configConnector.AttributeAccess.SetAnyAttribute("PnIoUserAdjustedUpdTime", 128L);
+            configConnector.AttributeAccess.SetAnyAttribute("PnIoDeviceLocalReductionRatio", 4L);
+            Type tracker = Host.Parts.Single(p => p.GetName().Name == "001_SiemensWelratorHwConfigurationPN").GetType("Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChangeTracker.TimeChangeTracker", true);
+            object timeChangeTracker = Activator.CreateInstance(tracker, connector);
+
+            // 4 ms at send clock factor 64 instead of 32: the update time stays 128, the ratio halves.
+            configConnector.AttributeAccess.SetAnyAttribute("PnIoDeviceLocalReductionRatio", 2L);
+            Assert.True((bool)tracker.GetProperty("IsChanged").GetValue(timeChangeTracker));
+        }
     }
 }
