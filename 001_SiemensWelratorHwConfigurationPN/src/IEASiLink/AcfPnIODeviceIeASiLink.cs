@@ -479,7 +479,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEASiLink
                           pnFrameData[0].SuppSendClockFactors.Remove(pnFrameData[0].SendClockFactor);
                           pnFrameData[1].SuppSendClockFactors.Remove(pnFrameData[1].SendClockFactor);
                           pnFrameData[0].SuppSendClockFactors.Add(newSendClockFactor);
-                          pnFrameData[1].SuppSendClockFactors.Add(newSendClockFactor);
+                          if(!ReferenceEquals(pnFrameData[1].SuppSendClockFactors, pnFrameData[0].SuppSendClockFactors))
+                          {
+                              pnFrameData[1].SuppSendClockFactors.Add(newSendClockFactor);
+                          }
                           pnFrameData[0].SendClockFactor = newSendClockFactor;
                           pnFrameData[1].SendClockFactor = newSendClockFactor;
                       }
