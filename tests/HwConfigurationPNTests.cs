@@ -360,6 +360,21 @@ namespace Tests
         }
 
         [Fact]
+        public void APortsCommandTargetStoresThatThePartnerIsSetByTheUserProgram()
+        {
+            Host.Run("hw-acfs");
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            IConfigObject port = facade.GetConfigObject(context.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams()));
+            var processor = new Siemens.Automation.CommonServices.CommandProcessor();
+            var arguments = new Siemens.Automation.Basics.NameObjectCollection { ["Port"] = port, ["Hwcn.IsProgrammablePeerSelected"] = true };
+
+            processor.Execute(processor.CreateCommand("Hwcn.SwitchBetweenAnyPartnerPartnerSetByUserProgram", port.CoreObject, arguments,
+                new Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic.PortInterconnectionCommandTarget()));
+            Assert.True(port.AttributeAccess.GetAnyAttribute<bool>("PnIoProgrammablePeer", new AttributeAccessCode(), false));
+        }
+
+        [Fact]
         public void AnIePbLinksUploadedIocrRecordTooShortForItsBlockCountIsLeftUnread()
         {
             Host.Run("hw-acfs");
