@@ -115,7 +115,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.nIOCR.UI
                 m_ToolTipInfoProvider.TryResolve(resolvedTipID, null, out Siemens.Automation.Basics.FormattedText.Model.TipInfo cascadedTipInfo);
                 info.CascadedTipInfo = cascadedTipInfo;
             }
-            else if (colIdfr.Equals("Heading_SharedColumn_Access"))
+            else if (colIdfr.Equals(Common.Utility.GetResourceString("Heading_SharedColumn_Access")))
             {
                 info.ToolTipStandardText = PNFunctions.Tooltip_SharedAccessGrid_Access;
                 m_ToolTipInfoProvider.Resolve(@"oh-hlp:CTHWC/8770", null, out string resolvedTipID, out Dictionary<string, Stream> tipTextPartDictionary);
