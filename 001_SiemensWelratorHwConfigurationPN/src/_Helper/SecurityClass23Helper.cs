@@ -239,9 +239,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions._Helper
             {
                 foreach (var device in connectedDevices)
                 {
-                    // Only the first device decides the result.
-                    return NavigationUtilities.GetHeadmodule((IConfigObject)device).ConfigObject.AttributeAccess.
-                        GetAnyAttribute<bool>("IsPnSecurityClass2And3DecentralActivated", new AttributeAccessCode(), false);
+                    // As in the other overload, the first activated device ends the search.
+                    if (NavigationUtilities.GetHeadmodule((IConfigObject)device).ConfigObject.AttributeAccess.
+                        GetAnyAttribute<bool>("IsPnSecurityClass2And3DecentralActivated", new AttributeAccessCode(), false))
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
