@@ -1214,13 +1214,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                 return;
             }
 
-            var sectionNode = pageNode.SelectSingleNode(string.Format("//Section[@name='{0}']", "sec_InterfaceOptions"));
+            var sectionNode = pageNode.SelectSingleNode(string.Format(".//Section[@name='{0}']", "sec_InterfaceOptions"));
             if (sectionNode == null)
             {
                 return;
             }
 
-            foreach (XmlNode controlUnitNode in sectionNode.ChildNodes)
+            foreach (XmlNode controlUnitNode in sectionNode.ChildNodes.Cast<XmlNode>().ToList())
             {
                 if (controlUnitNode.Name != "ControlUnit")
                 {
@@ -1236,6 +1236,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO
                     }
 
                     sectionNode.RemoveChild(controlUnitNode);
+                    break;
                 }
             }
         }
