@@ -102,27 +102,34 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
         }
 
         /// <summary>
-        /// Each subscription hooks PropertyChanged of the server containers present at that moment
-        /// and forwards it as ObjectChanged.
+        /// The first subscription hooks PropertyChanged of the server containers present at that
+        /// moment, once each, and forwards it as ObjectChanged.
         /// </summary>
         event EventHandler IPropertyContainer.ObjectChanged
         {
             add 
             {
-                foreach (var sysLogServerPropertyContainer in m_ServerInfoPropertyAdapters)
+                if (m_ObjectChanged == null && value != null)
                 {
-                    sysLogServerPropertyContainer.PropertyChanged += SysLogServer_ConfigChanged;
+                    foreach (var sysLogServerPropertyContainer in m_ServerInfoPropertyAdapters)
+                    {
+                        sysLogServerPropertyContainer.PropertyChanged += SysLogServer_ConfigChanged;
+                    }
                 }
                 m_ObjectChanged += value; 
             }
-            // Unhooks the same handler from the containers present now, then drops the subscriber.
+            // Drops the subscriber, then unhooks the handler from the containers present now once
+            // no subscriber is left.
             remove 
             {
-                foreach (var sysLogServerPropertyContainer in m_ServerInfoPropertyAdapters)
-                {
-                    sysLogServerPropertyContainer.PropertyChanged -= SysLogServer_ConfigChanged;
-                }
                 m_ObjectChanged -= value; 
+                if (m_ObjectChanged == null)
+                {
+                    foreach (var sysLogServerPropertyContainer in m_ServerInfoPropertyAdapters)
+                    {
+                        sysLogServerPropertyContainer.PropertyChanged -= SysLogServer_ConfigChanged;
+                    }
+                }
             }
         }
 
@@ -185,7 +192,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
                     m_SysLogServerRole, sysLogServer);
             m_ServerInfoPropertyAdapters.Add(configObject);
             if (m_ObjectChanged != null)
+            {
+                ((IPropertyAdapter)configObject).PropertyChanged += SysLogServer_ConfigChanged;
                 m_ObjectChanged(configObject, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, true, true));
+            }
             return true;
         }
 
@@ -208,7 +218,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.SysLog.DomainLog
             bool isSysLogServerRemoved = m_ServerInfoPropertyAdapters.Remove(existingConf);
             // Listeners are notified only when an entry was actually removed.
             if (isSysLogServerRemoved && m_ObjectChanged != null)
+            {
+                existingConf.PropertyChanged -= SysLogServer_ConfigChanged;
                 m_ObjectChanged(sysLogServerContainer as IBrowsable, new PropertyAdapterUpdateEventArgs(PropertyChangedReason.All, true, true));
+            }
 
             return isSysLogServerRemoved;
         }
