@@ -358,6 +358,34 @@ namespace Tests
             Assert.Equal(new byte[] { 175, 4 }, plain.Take(2).ToArray());
         }
 
+        static object Xd(string type)
+        {
+            Host.Load();
+            return Activator.CreateInstance(Host.Parts.Single(p => p.GetName().Name == "002_SiemensWelratorHwConfigurationXd").GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic." + type, true), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { null }, null);
+        }
+
+        [Fact]
+        public void ChannelsOverviewAcfReadsTheGridLayoutAsRowsThenColumnsWhateverTheOrderOfItsEntries()
+        {
+            object acf = Xd("ChannelsOverview.Acf.AcfChannelsOverview");
+            MethodInfo rowsColumns = acf.GetType().GetMethod("GetRowsColumns", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            // The root container takes the rows first, then the columns.
+            Assert.Equal("4,3", rowsColumns.Invoke(acf, new object[] { "HasGrouping-true;Rows-4;Columns-3" }));
+            Assert.Equal("4,3", rowsColumns.Invoke(acf, new object[] { "Columns-3;Rows-4" }));
+        }
+
+        [Fact]
+        public void HParameterAcfKeepsAChangeOverTimeThatIsAlreadyAWholeTenMilliseconds()
+        {
+            object acf = Xd("Acf.CPU410_5H.AcfHParameter");
+            MethodInfo changeOver = acf.GetType().GetMethod("CalculatePNIOChangeOverTime", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            // No redundant devices: 4000 for the CPU, twice the watchdog time and 3000 for the one IO system.
+            Assert.Equal(10000L, changeOver.Invoke(acf, new object[] { 0L, 1500L }));
+            Assert.Equal(10000L, changeOver.Invoke(acf, new object[] { 4L, 12L }));
+        }
+
         [Fact]
         public void SystemDataBlockFactoryRefusesABinaryWithoutTheSyncMarkOfABlock()
         {
