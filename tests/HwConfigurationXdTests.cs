@@ -387,6 +387,41 @@ namespace Tests
         }
 
         [Fact]
+        public void OpcTagSettingsReadBackAWordCountAbove32767AndADwordCountAsTheyAreWritten()
+        {
+            var stream = new System.IO.MemoryStream();
+            var writer = new System.IO.BinaryWriter(stream);
+            Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass.SerializeCArchiveCount(writer, 40000);
+            Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass.SerializeCArchiveCount(writer, 70000);
+            Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass.SerializeCArchiveCount(writer, 3);
+            byte[] bytes = stream.ToArray();
+
+            int[] counts = new int[3];
+            Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass.ResetIndex();
+            for (int i = 0; i < counts.Length; i++)
+            {
+                Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass.DeserializeCArchiveCount(ref counts[i], bytes);
+            }
+
+            Assert.Equal(new[] { 40000, 70000, 3 }, counts);
+        }
+
+        [Fact]
+        public void OpcUaNodeNameOf300BytesIsPrefixedByTheMarkerAndAWordLength()
+        {
+            Type utils = typeof(Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass).Assembly.GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.OpcUaUtils", true);
+            var blob = new Siemens.Welrator.HwConfiguration.Basics.Utilities.BlobCreator();
+            utils.GetMethod("SerializeString").Invoke(null, new object[] { blob, new string('a', 300) });
+            utils.GetMethod("SerializeString").Invoke(null, new object[] { blob, "Motor" });
+
+            var read = new Siemens.Welrator.HwConfiguration.Basics.Utilities.BlobCreator(blob.ToByteArray());
+            Assert.Equal(0xff, read.DeSerializeByte());
+            Assert.Equal(300, (ushort)read.DeSerializeShort());
+            Assert.Equal(new string('a', 300), System.Text.Encoding.UTF8.GetString(read.DeSerializeByteArrayOfKnownSize(300)));
+            Assert.Equal(5, read.DeSerializeByte());
+        }
+
+        [Fact]
         public void SystemDataBlockFactoryRefusesABinaryWithoutTheSyncMarkOfABlock()
         {
             var factory = (Siemens.Welrator.HwConfiguration.Basics.SystemData.ISystemDataBlockFactory)Dlc.Load("Siemens.Welrator.HwConfiguration.Basics.SystemData.SystemDataBlockFactory");
