@@ -204,7 +204,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM {
 			IConfigBase imSender = null;
 			IConfigBase imReceiver = null;
 
-			if (!check) {
+			if (!check && PartnerImPort != null) {
 				// Sender and receiver are captured before disconnecting, because PartnerImPort is
 				// no longer usable afterwards.
 				imSender = Subtype.Get(portData.ConfigObject).IMSend ? portData.ConfigObject : PartnerImPort.ConfigObject;
@@ -216,7 +216,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM {
 		}
 
 		private void AssignSlotNumbersAfterDisconnect(bool checkOnly, IConfigBase imSenderPort, IConfigBase imReceiverPort) {
-			if (checkOnly) {
+			if (checkOnly || imSenderPort == null) {
 				return;
 			}
 			// The main rack is found by walking from the sender toward the chain end; the detached
