@@ -694,7 +694,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             // Paths inside the project are stored relative. For example, with project "C:\P", the
             // value "C:\P\XDB\a" becomes ".\XDB\a" and then ".\XDB\a.xdb". Replace acts on every
             // occurrence of the project path in the string.
-            if (path.StartsWith(projectPath, StringComparison.Ordinal))
+            if (path.Equals(projectPath, StringComparison.Ordinal) ||
+                path.StartsWith(projectPath + "\\", StringComparison.Ordinal))
             {
                 filePath = filePath.Replace(projectPath, ".");
             }
