@@ -476,49 +476,50 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Xdb
             base.OnBrowseButtonClick(sender, args);
             
             // Create dialog
-            SaveFileDialog saveFileDialog = new SaveFileDialog() 
+            using (SaveFileDialog saveFileDialog = new SaveFileDialog() 
             { 
                OverwritePrompt = false, 
                Filter = s_DefaultFilter
-            };
-
-            string filePath = (this[FilePath].PropertyValue ?? string.Empty).ToString();
-
-            // Get index of last "\"
-            int indexOfLastBackslash = filePath.LastIndexOf("\\", StringComparison.Ordinal);
-
-            // Use this index
-            string nameOfFile = filePath.Remove(0, indexOfLastBackslash + 1);
-            // For example, ".\XDB\St1.xdb" gives index 5, the name "St1.xdb" and the start
-            // directory ".\XDB". A path with no backslash gives index -1, so the whole string is
-            // the file name and the directory is empty.
-            string pathToStartDir = indexOfLastBackslash >= 0 ? filePath.Remove(indexOfLastBackslash) : string.Empty;
-
-            // Get the directory in which the XDB file will be saved
-            pathToStartDir = NcmUtilities.GetProjectPath(this.ConfigObject) + "\\" + pathToStartDir;
-
-            // If start directory is not valid, use project configs directory                
-            if (!Directory.Exists(pathToStartDir.Replace("\\.\\", "\\")) && null != this.ConfigObject)
+            })
             {
-                // Stored paths are relative with a leading ".", so the combined path looks like
-                // "<project>\.\XDB". The "\.\" is collapsed before the existence check. If the
-                // folder does not exist, the dialog opens in the project folder.
-                pathToStartDir = NcmUtilities.GetProjectPath(this.ConfigObject);
-            }
+                string filePath = (this[FilePath].PropertyValue ?? string.Empty).ToString();
 
-            // The overwrite prompt is off, so an existing file can be selected without a
-            // confirmation.
-            saveFileDialog.FileName = nameOfFile;
-            saveFileDialog.Title = DialogResource.Title_XdbConfiguration_Dialog;
-            saveFileDialog.InitialDirectory = pathToStartDir;
+                // Get index of last "\"
+                int indexOfLastBackslash = filePath.LastIndexOf("\\", StringComparison.Ordinal);
 
-            // Show the save file dialog
-            if (saveFileDialog.ValidateNames && saveFileDialog.ShowDialog() == DialogResult.OK)
-            {
-                this[FilePath].PropertyValue = saveFileDialog.FileName;
-                // The chosen absolute path is written to the adapter. Shortening it to a
-                // project-relative path and appending the extension happen in SetHandlerFilePath.
-                this[FilePath].Refresh(PropertyChangedReason.All, false);
+                // Use this index
+                string nameOfFile = filePath.Remove(0, indexOfLastBackslash + 1);
+                // For example, ".\XDB\St1.xdb" gives index 5, the name "St1.xdb" and the start
+                // directory ".\XDB". A path with no backslash gives index -1, so the whole string is
+                // the file name and the directory is empty.
+                string pathToStartDir = indexOfLastBackslash >= 0 ? filePath.Remove(indexOfLastBackslash) : string.Empty;
+
+                // Get the directory in which the XDB file will be saved
+                pathToStartDir = NcmUtilities.GetProjectPath(this.ConfigObject) + "\\" + pathToStartDir;
+
+                // If start directory is not valid, use project configs directory                
+                if (!Directory.Exists(pathToStartDir.Replace("\\.\\", "\\")) && null != this.ConfigObject)
+                {
+                    // Stored paths are relative with a leading ".", so the combined path looks like
+                    // "<project>\.\XDB". The "\.\" is collapsed before the existence check. If the
+                    // folder does not exist, the dialog opens in the project folder.
+                    pathToStartDir = NcmUtilities.GetProjectPath(this.ConfigObject);
+                }
+
+                // The overwrite prompt is off, so an existing file can be selected without a
+                // confirmation.
+                saveFileDialog.FileName = nameOfFile;
+                saveFileDialog.Title = DialogResource.Title_XdbConfiguration_Dialog;
+                saveFileDialog.InitialDirectory = pathToStartDir;
+
+                // Show the save file dialog
+                if (saveFileDialog.ValidateNames && saveFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    this[FilePath].PropertyValue = saveFileDialog.FileName;
+                    // The chosen absolute path is written to the adapter. Shortening it to a
+                    // project-relative path and appending the extension happen in SetHandlerFilePath.
+                    this[FilePath].Refresh(PropertyChangedReason.All, false);
+                }
             }
         }
 
