@@ -388,7 +388,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Com
                 foreach (string property in propertyContainer.Properties)
                 {
                     //Check for the enum value index.As we are only intresting in back ground name.
-                    string identifier = property.IndexOf("[") > 0 ? property.Remove(property.IndexOf("]")) : property;
+                    string identifier = property.IndexOf("[") > 0 ? property.Remove(property.IndexOf("[")) : property;
 
                     if (colIdentList.Contains(identifier))
                     {
