@@ -311,6 +311,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Vie
             // Must run before the tooltip handler is subscribed, because DisplayToolTip uses this
             // provider.
             m_TipInfoProvider = TipInfoProviderFactory.Create();
+            m_ErrorProvider = new Siemens.Automation.UI.Controls.ErrorProvider();
             Siemens.Automation.UI.Controls.ErrorProvider.RegisterErrorProvider(this, m_ErrorProvider);
         }
 
