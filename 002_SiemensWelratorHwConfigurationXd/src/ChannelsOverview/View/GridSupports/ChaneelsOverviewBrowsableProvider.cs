@@ -61,13 +61,18 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Vie
         /// <summary>
         /// A row is expandable when the first parameter with an adapter holds a multiple of
         /// ChildRows. With ChildRows 4, sequences 0, 4 and 8 have children and 1 to 3 do not. Later
-        /// parameters are never checked, and parent must be an IChannelInfo.
+        /// parameters are never checked. Every other parent uses the standard browser.
         /// </summary>
         protected override bool OnHasChildren(IBrowsable parent)
         {
+            IChannelInfo channel = parent as IChannelInfo;
+            if (channel == null)
+            {
+                return base.OnHasChildren(parent);
+            }
             int channel_rows = (m_channelsOverviewController.ChannelParentBrowsable as ICommonChannelsInfo).ChildRows;
             IPropertyContainer browsable = parent as IPropertyContainer;
-            foreach (IChannelParameterInfo param in (parent as IChannelInfo).ChannelParamtersInfos)
+            foreach (IChannelParameterInfo param in channel.ChannelParamtersInfos)
             {
                 IPropertyAdapter adapter = browsable[param.columnName];
                 if (adapter != null)
