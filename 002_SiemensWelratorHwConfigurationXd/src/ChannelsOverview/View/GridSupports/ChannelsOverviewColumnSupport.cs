@@ -97,7 +97,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ChannelsOverview.Vie
 				}
 			}
 
-			if (commonChannelsContainerInfo.HasChannelGrouping)
+			if (commonChannelsContainerInfo.HasChannelGrouping && info.Count > 0)
 			{
 				m_AdditionalHeaderRows = new AdditionalHeaderRows()
 				{
