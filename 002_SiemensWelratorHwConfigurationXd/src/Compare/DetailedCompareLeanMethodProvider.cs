@@ -84,9 +84,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Compare
                 {
                     editorId = items.First().Name;
                     // Only the first child of the first item is searched for a LABEL entry.
-                    // First() throws when that child has children but none is named LABEL.
-                    ICompositeAttribute itemChild = items[0].Children?.ToArray()[0];
-                    label = itemChild?.Children?.Where((ICompositeAttribute x) => x.Name.Equals("LABEL")).First().Value;
+                    // No label is taken when that child has no entry named LABEL.
+                    ICompositeAttribute itemChild = items[0].Children?.FirstOrDefault();
+                    label = itemChild?.Children?.Where((ICompositeAttribute x) => x.Name.Equals("LABEL")).FirstOrDefault()?.Value;
                 }
             }
             return editorId;
