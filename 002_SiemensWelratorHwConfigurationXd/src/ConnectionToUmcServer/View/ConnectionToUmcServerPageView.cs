@@ -209,7 +209,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ConnectionToUmcServe
             m_AcesControlLevel = Convert.ToBoolean(accessControlAccessLevel, CultureInfo.InvariantCulture);
             // These handlers recompute the enabled state from all flags, so one changed flag never
             // leaves a stale combination.
-            m_UmcTrustedClients.Enabled = m_AcesControlLevel && m_GlobalUserManagement && m_UmcServerConnectionState;
+            m_UmcTrustedClients.Enabled = m_AcesControlLevel && m_GlobalUserManagement && m_UmcServerConnectionState && !m_UmcTrustedCertificateIdAdapter.ReadOnly;
             m_UmcServerConfigurationUserControl.Enabled = m_AcesControlLevel && m_GlobalUserManagement;
         }
 
@@ -218,7 +218,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ConnectionToUmcServe
             // A direct cast, so the notification payload must be a boxed bool. Any other type
             // throws InvalidCastException.
             m_GlobalUserManagement = (bool)globalUserManagement;
-            m_UmcTrustedClients.Enabled = m_AcesControlLevel && m_GlobalUserManagement && m_UmcServerConnectionState;
+            m_UmcTrustedClients.Enabled = m_AcesControlLevel && m_GlobalUserManagement && m_UmcServerConnectionState && !m_UmcTrustedCertificateIdAdapter.ReadOnly;
             m_UmcServerConfigurationUserControl.Enabled = m_AcesControlLevel && m_GlobalUserManagement;
         }
 
@@ -229,7 +229,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ConnectionToUmcServe
             var isConnectionActive = Convert.ToUInt32(umcTrustedConnectionStateChange, CultureInfo.InvariantCulture);
             m_UmcServerConnectionState = isConnectionActive == UmcServerActive;
 
-            m_UmcTrustedClients.Enabled = m_AcesControlLevel && m_GlobalUserManagement && m_UmcServerConnectionState;
+            m_UmcTrustedClients.Enabled = m_AcesControlLevel && m_GlobalUserManagement && m_UmcServerConnectionState && !m_UmcTrustedCertificateIdAdapter.ReadOnly;
         }
 
         protected override void Dispose(bool disposing)
@@ -243,9 +243,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ConnectionToUmcServe
 
             // The subscriptions are released on every Dispose call so the notification service
             // stops calling handlers on this view.
-            m_HwcnNotificationService.UnSubscribe(m_DisableLegacyAccessControlAccessLevelChangeSubscription);
-            m_HwcnNotificationService.UnSubscribe(m_UmcConfigurationNotificationServiceSubscription);
-            m_HwcnNotificationService.UnSubscribe(m_HwcnSubscriptionDetails);
+            m_HwcnNotificationService?.UnSubscribe(m_DisableLegacyAccessControlAccessLevelChangeSubscription);
+            m_HwcnNotificationService?.UnSubscribe(m_UmcConfigurationNotificationServiceSubscription);
+            m_HwcnNotificationService?.UnSubscribe(m_HwcnSubscriptionDetails);
 
             base.Dispose(disposing);
         }
