@@ -241,10 +241,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
         /// <remarks>The type name would be MDD_6ES7132-6BH00-0BA0_AI_V1.0 AI 2x U</remarks>
         internal int GetChannelLengthFromTypeName(string typeName)
         {
-            // Takes the second space-separated token and the text before its first 'x'. A name
-            // with no space raises IndexOutOfRangeException, and a non-numeric token raises
+            // Takes the third space-separated token and the text before its first 'x'. A name
+            // with fewer than two spaces raises IndexOutOfRangeException, and a non-numeric token raises
             // FormatException.
-            return System.Convert.ToInt32(typeName.Split(' ')[1].Split('x')[0]);
+            return System.Convert.ToInt32(typeName.Split(' ')[2].Split('x')[0]);
         }
 
         #region IDlc Members
