@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
             {
                 // Modules whose subtype has both AI and AO get two template arrays; all others get
                 // only ParameterFromTemplate.
-                if (SubType.SubType.Contains("AI") && SubType.SubType.Contains("AO"))
+                if (SubType != null && SubType.SubType.Contains("AI") && SubType.SubType.Contains("AO"))
                     UpdateParameterFromTemplateAQAttribute(config);
                 else
                     UpdateParameterFromTemplateAttribute(config);
@@ -118,14 +118,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
             if (convertConfigObject != null)
             {
                 //If ParameterFromTemplateAQ and ParameterFromTemplate not found , then Create
-                if (UpdateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplateAQ")
-                    & UpdateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplate"))
+                bool aqUpdated = UpdateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplateAQ");
+                bool aiUpdated = UpdateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplate");
+                if (aqUpdated && aiUpdated)
                 {
                 }
                 else
                 {
-                    // If either array is missing, both AI and AO keys lead to creation, including
-                    // the array that already existed.
+                    // If either array is missing, only the missing array is created.
                     var getsubtype = GetChannelLengthFromSubType(Subtype.Get(convertConfigObject).ToString());
                     foreach (var sub in getsubtype)
                     {
@@ -134,10 +134,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters
                         switch (sub.Key)
                         {
                             case "AI":
-                                CreateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplate", sub);
+                                if (!aiUpdated)
+                                    CreateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplate", sub);
                                 break;
                             case "AO":
-                                CreateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplateAQ", sub);
+                                if (!aqUpdated)
+                                    CreateParameterFromTemplateArray(convertConfigObject, "ParameterFromTemplateAQ", sub);
                                 break;
                         }
                     }
