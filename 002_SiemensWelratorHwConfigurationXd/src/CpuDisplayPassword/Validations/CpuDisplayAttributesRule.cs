@@ -79,7 +79,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.CpuDisplayPassword.V
                 // assuming the out parameter is left unchanged on failure.
                 typAttributeInfo.GetValueAsBool(out readOnlyAccess);
 
-                return readOnlyAccess;
+                return !readOnlyAccess;
             }
         }
     }
