@@ -108,14 +108,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.DefaultWebPages.Doma
             {
                 return m_PropertyAdapter.PropertyValue;
             }
-            return defaultWebApplication.DisplayName;
+            return defaultWebApplication;
         }
 
         private void OnWebServerAccessChanged(object obj)
         {
             // This writes to the adapter created by GetPropertyAdapter, so that method has to run
             // before this notification arrives.
-            m_PropertyAdapter.Enable = m_NewSystemWebPageRole.IsWebServerActivted;
+            m_PropertyAdapter.Enable = m_NewSystemWebPageRole.EnableWebServerViaIpAddressStatus && m_NewSystemWebPageRole.IsWebServerActivted;
         }
 
         private void OnPermitWebServerAccessChanged(object obj)
