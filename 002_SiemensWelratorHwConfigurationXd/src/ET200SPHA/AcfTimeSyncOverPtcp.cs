@@ -392,11 +392,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
 
         public override void PrepareRemove(IAcfManager acfManager)
         {
-            // Only IsPTCPEnabledInInterface is unregistered here.
+            // All three methods registered in InitAcf are unregistered here.
             base.PrepareRemove();
             if (acfManager != null)
             {
                 acfManager.BaseActions.UnregisterMethod("IsPTCPEnabledInInterface");
+                acfManager.BaseActions.UnregisterMethod("GetPdSyncTimeParameters");
+                acfManager.BaseActions.UnregisterMulticastMethod("CheckConsistency", 5000, MulticastMethod_CheckConsistency);
             }
         }
 
