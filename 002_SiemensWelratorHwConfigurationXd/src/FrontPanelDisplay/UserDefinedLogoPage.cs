@@ -834,10 +834,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.FrontPanelDisplay
         /// <param name="newImage">New Image to be updated</param>
         private void UpdateImageCache(string imageToUpdate, Image newImage)
         {
-            // Replacing an entry does not dispose the image that was previously cached under that
-            // key.
+            // Replacing an entry disposes the image that was previously cached under that key.
             if (this.m_ImageCache.ContainsKey(imageToUpdate))
             {
+                Image oldImage = this.m_ImageCache[imageToUpdate];
+                if (oldImage != null && !ReferenceEquals(oldImage, newImage))
+                {
+                    oldImage.Dispose();
+                }
                 this.m_ImageCache[imageToUpdate] = newImage;
                 return;
             }
