@@ -38,14 +38,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             var attributeAccessCode = new AttributeAccessCode();
             foreach (var cpuAttribute in m_CpuAttributes)
             {
-                // The presence check uses SourceAttributeName, but the new-attribute branch
-                // indexes cpuData by TargetAttributeName and throws KeyNotFoundException when the
-                // two names differ.
+                // The presence check in cpuData uses SourceAttributeName; the proxy is read and
+                // written by TargetAttributeName.
                 if (cpuData.TryGetValue(cpuAttribute.SourceAttributeName, out var value))
                 {
-                    // Reads only to learn whether the proxy already has the source attribute; the
+                    // Reads only to learn whether the proxy already has the target attribute; the
                     // value read is thrown away.
-                    proxyCpu.AttributeAccess.GetGenericAttribute(cpuAttribute.SourceAttributeName, attributeAccessCode.GetNew(), string.Empty);
+                    proxyCpu.AttributeAccess.GetGenericAttribute(cpuAttribute.TargetAttributeName, attributeAccessCode.GetNew(), string.Empty);
                     if (attributeAccessCode.IsOkay)
                     {
                         proxyCpu.AttributeAccess.SetGenericAttribute(cpuAttribute.TargetAttributeName, value);
@@ -55,7 +54,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
                         // AttributeDataType must be a type name that Type.GetType can resolve. If
                         // it is not, type is null and Convert.ChangeType throws.
                         var type = Type.GetType(cpuAttribute.AttributeDataType);
-                        var attributeValue = cpuData[cpuAttribute.TargetAttributeName];
+                        var attributeValue = value;
                         proxyCpu.AttributeAccess.AddAnyAttribute(cpuAttribute.TargetAttributeName, null, Cast(attributeValue, type), false, true);
                     }
                 }
