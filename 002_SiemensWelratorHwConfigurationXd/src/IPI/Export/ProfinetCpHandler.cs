@@ -226,11 +226,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.Export
                         {
                             return;
                         }
-                        // The position mapping attribute is set only on initial import, never on
-                        // this create path.
+                        // The position mapping attribute is set on this create path as on initial
+                        // import.
                         this.SetCpAttributes(moduleData, profinetCp);
                         this.ImportChildModules(moduleDataCollection, profinetCp, interfaceSubmoduleData);
                         SetPositionNumberForProxy(profinetCp);
+                        profinetCp.AttributeAccess.SetGenericAttribute("PositionNumberMapping", IpiUtilities.GetPositionNumberMapping(profinetCp));
                     }
                     else
                     {
