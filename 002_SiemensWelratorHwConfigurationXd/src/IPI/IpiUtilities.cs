@@ -419,7 +419,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
             // Each entry in the list is either a single number or a "start-end" range. An entry
             // with more than one '-' matches nothing. The loop does not stop at the first hit, so
             // every entry is parsed and a malformed entry throws even after a match.
-            foreach (var placeHolder in availablePositionNumber.Split(PositionNumberSeparator))
+            foreach (var placeHolder in availablePositionNumber.Split(
+                new[] { PositionNumberSeparator },
+                StringSplitOptions.RemoveEmptyEntries))
             {
                 // catch NullReferenceException and int.Parse Errors
                 try
@@ -428,10 +430,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
                     var singlePosition = placeHolder.Split(PositionRangeSeparator);
                     if (singlePosition.Length == 1)
                     {
-                        // Only an empty entry, such as the one after a trailing ';' in "1;3;",
-                        // goes to int.Parse and fails. That failure is wrapped in a
-                        // FormatException, so a trailing separator in the attribute makes this
-                        // check throw.
+                        // Empty entries, such as the one after a trailing ';' in "1;3;", are
+                        // skipped by the split above, so a trailing separator is accepted.
                         if (int.Parse((string)singlePosition.GetValue(0), NumberStyles.Integer, CultureInfo.InvariantCulture) == originalPositionNumber)
                         {
                             isTrue = true;
@@ -848,7 +848,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
         private static List<int> ParsePositionNumbers(string positionNumbers)
         {
             var parsedPositionNumbers = new List<int>();
-            foreach (var placeHolder in positionNumbers.Split(PositionNumberSeparator))
+            foreach (var placeHolder in positionNumbers.Split(
+                new[] { PositionNumberSeparator },
+                StringSplitOptions.RemoveEmptyEntries))
             {
                 // catch NullReferenceException and int.Parse Errors
                 try
@@ -877,9 +879,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI
                             NumberStyles.Integer,
                             CultureInfo.InvariantCulture);
 
-                        // When start equals end, neither branch runs, so an entry like "4-4" adds
-                        // no position at all.
-                        if (start < end)
+                        // When start equals end, the first branch runs, so an entry like "4-4" adds
+                        // that single position.
+                        if (start <= end)
                         {
                             for (var i = start; i <= end; i++)
                             {
