@@ -215,6 +215,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.LoadTypeHelper
             Siemens.Automation.OMSPlus.Managed.Error loadError = LoadFromBlob(root, offlineConfiguration.BinaryData, out configuration);
             if (! loadError.Succeeded)
             {
+                if (null != configuration)
+                    configuration.Dispose();
                 return null;
             }
             // Caller is OWNER of configuration object!
