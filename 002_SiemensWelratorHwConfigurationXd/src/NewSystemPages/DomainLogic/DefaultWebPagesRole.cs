@@ -69,9 +69,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.NewSystemPages.Domai
 
         public IEnumerable<IWebApplicationData> GetAllWebApplications()
         {
+            if (m_WebApplications == null || !m_WebApplications.Any())
+            {
+                RefreshWebApplicationList();
+            }
+
             if (m_WebApplications == null)
             {
-                return m_WebApplications;
+                return new List<IWebApplicationData>();
             }
 
             var isPermitDataAccessOnlyViaWebApiEnabled = GetPermitDataAccessOnlyViaWebApiEnabled();
