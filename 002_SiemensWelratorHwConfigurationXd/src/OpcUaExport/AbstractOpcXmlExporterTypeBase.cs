@@ -24,7 +24,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
         /// <returns></returns>
         protected virtual bool CanAddDefinitions()
         {
-            return !StructureItem.DataType.IsString || !StructureItem.DataType.IsArray;
+            return !StructureItem.DataType.IsString && !StructureItem.DataType.IsArray;
         }
 
         /// <summary>
