@@ -48,8 +48,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
 			}
 			string dataTypeNodeIdLocal = GetDataTypeNodeIdLocal(item);
 			// The lookup result may be null when the id is not a known type node;
-			// ExportRelatedAttributes then omits DataType, but ExportRelatedNodes would
-			// dereference it.
+			// ExportRelatedAttributes then omits DataType, and ExportRelatedNodes skips
+			// exporting it.
 			m_DataTypeNode = OpcUAKnownNodes.GetKnownNode(dataTypeNodeIdLocal) as AbstractOpcUATypeNode;
 			if (item.DataType.IsArray)
 			{
@@ -104,7 +104,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
 			// Definition is written, so referenced types appear earlier in the file; ExportState
 			// on that node ignores the request once it is already exported, so shared types are
 			// written once.
-			if (!IsEnumeratedField)
+			if (!IsEnumeratedField && m_DataTypeNode != null)
 			{
 				m_DataTypeNode.ExportState = OpcConstants.ExportState.ToBeExported;
 				m_DataTypeNode.Export(xmlWriter);
