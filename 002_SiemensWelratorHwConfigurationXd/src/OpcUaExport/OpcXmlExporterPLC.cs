@@ -214,7 +214,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
         private void CopyContentToFinalAndDeleteTempFile(string tempXmlFileName, XmlWriter finalXmlWriter)
         {
             // The temp file was written in UTF-8, so it is read the same way.
-            StreamReader l_tempStreamReader = new StreamReader(tempXmlFileName, Encoding.UTF8);
+            using (StreamReader l_tempStreamReader = new StreamReader(tempXmlFileName, Encoding.UTF8))
             if (l_tempStreamReader != null)
             {
                 int l_blockSize = 4096;
