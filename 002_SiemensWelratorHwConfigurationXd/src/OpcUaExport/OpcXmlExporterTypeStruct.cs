@@ -54,9 +54,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaExport
             m_TypeExporter.Export( xmlWriter,context);
          }
 
-         // Unlike the SDT and array exporters, definitions are added on every export that gets
-         // past the checks above.
-         AddDefinitions( m_StructuredDataTypeNode );
+         // Definitions are added only while the shared data type node is not yet completely
+         // defined.
+         if (!m_StructuredDataTypeNode.IsCompletelyDefined)
+         {
+            AddDefinitions( m_StructuredDataTypeNode );
+         }
          m_StructuredDataTypeNode.IsCompletelyDefined = true;
 
          if (m_OnlyExportDataType)
