@@ -87,9 +87,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             var selectionProvider = new Siemens.Automation.FrameApplication.BrowsableGridSupport.GridSelectionProvider(m_BrowsableGrid);
             var selectedBrowsables = selectionProvider.GetSelectedComponents();
             var browsableList = selectedBrowsables.Cast<IBrowsable>();
-            // The row receiving the id is taken from the grid selection, not from the sender, so
-            // the picked certificate lands in whichever row is selected when the event fires.
-            var browsable = browsableList.FirstOrDefault();
+            // The row receiving the id is the row that owns the sender; the grid selection is only
+            // used when no row owns it.
+            var browsable = m_ServerCertificateBrowsable.IntermediateChildBrowsables
+                                .OfType<ServerCertificateBrowsable>()
+                                .FirstOrDefault(row => row.PropertyAdapters.Contains(propertyAdapter))
+                            ?? browsableList.FirstOrDefault();
+            if (browsable == null)
+            {
+                return;
+            }
 
             var container = browsable.PropertyContainer();
             // Only the id is copied here; the rebuild below refreshes the display of the row.
@@ -180,7 +187,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 m_ServerCertificateBrowsable = null;
                 // The command target registered in RegisterCommandTarget is removed here so the
                 // router keeps no reference to a disposed control.
-                CommandRouter.UnregisterCommandTarget(this);
+                if (CommandRouter != null)
+                {
+                    CommandRouter.UnregisterCommandTarget(this);
+                }
                 base.Dispose(disposing);
             }
         }
