@@ -340,11 +340,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             if (infoPanel != null)
             {
                 this.Controls.Add(infoPanel);
-                m_BrowsableGrid.Location = new System.Drawing.Point(0, 50);
+                if (m_BrowsableGrid != null)
+                {
+                    m_BrowsableGrid.Location = new System.Drawing.Point(0, 50);
+                }
             }
             else
             {
-                m_BrowsableGrid.Location = new System.Drawing.Point(0, 0);
+                if (m_BrowsableGrid != null)
+                {
+                    m_BrowsableGrid.Location = new System.Drawing.Point(0, 0);
+                }
             }
             DpiAwarenessHelper.ApplyAutoScaleMode(this);
             DpiAwarenessHelper.ApplyAutoScaleDimension(this);
