@@ -398,7 +398,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 m_IssuerToolTipText = null;
                 m_ValidToToolTipText = null;
                 m_AutoAcceptClientCheckBoxToolTipText = null;
-                CommandRouter.UnregisterCommandTarget(this);
+                CommandRouter?.UnregisterCommandTarget(this);
 
                 // dispose all the resources
                 base.Dispose(disposing);
@@ -484,7 +484,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 m_AutoAcceptClient.Text = new MultiLanguageString(autoAcceptMultiLangString, typeof(OpcUaResources)).ToString();
                 m_AutoAcceptClient.Location = new Point(200, 420);
                 m_AutoAcceptClient.Width = 500;
-                m_AutoAcceptClient.Enabled = !m_ServerCertificateIdsPropertyAdapter.ReadOnly;
+                m_AutoAcceptClient.Enabled = !(m_AutoAcceptClientPropertyAdapter?.ReadOnly ?? m_ServerCertificateIdsPropertyAdapter.ReadOnly);
 
                 // Creating the tool tip for AutoAcceptClient CheckBox
                 GenerateToolTipforAutoAcceptCheckBox();
@@ -667,6 +667,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// </summary>
         private void GenerateToolTipforAutoAcceptCheckBox()
         {
+            m_TipInfoProvider?.Dispose();
             m_TipInfoProvider = new TipInfoProvider();
             var autoAcceptClientCheckBox = new ToolTipInfo();
             string autoAccceptMultiLangString = m_IsSyslog ? "Text_AutoAcceptServer" : "Text_AutoAcceptClient";
