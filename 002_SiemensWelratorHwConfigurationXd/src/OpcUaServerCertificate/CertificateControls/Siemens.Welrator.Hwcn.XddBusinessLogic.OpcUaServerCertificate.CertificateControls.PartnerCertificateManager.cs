@@ -131,7 +131,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             {               
                 // All listed commands are claimed only while a control inside the grid is active,
                 // so the same command IDs reach other targets when focus is elsewhere in the view.
-                if (m_BrowsableGrid.ActiveControl != null)
+                if (m_BrowsableGrid?.ActiveControl != null)
                 {
                     return true;
                 }
@@ -305,7 +305,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
 
                 // The target is unregistered before the grid is disposed, so routed commands can
                 // no longer call IsResponsible, which reads m_BrowsableGrid.
-                CommandRouter.UnregisterCommandTarget(this);
+                CommandRouter?.UnregisterCommandTarget(this);
 
                 if (m_PartnerDeviceCertificateInfoLabel != null)
                 {
@@ -360,7 +360,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             m_PartnerDeviceCertificateInfoLabel = new Label();
             m_PartnerDeviceCertificatePropertyAdapter = PropertyAdapters.Where(property => property.PropertyName.Equals("PartnerDeviceCertificateManagementIds")).FirstOrDefault();
             m_UseGlobalSecuritySettings = PropertyAdapters.Where(property => property.PropertyName.Equals("UseGlobalSecuritySettings")).FirstOrDefault();
-            m_UseGlobalSecuritySettings.PropertyChanged += m_UseGlobalSecuritySettings_PropertyChanged;
+            if (m_UseGlobalSecuritySettings != null)
+            {
+                m_UseGlobalSecuritySettings.PropertyChanged += m_UseGlobalSecuritySettings_PropertyChanged;
+            }
 
             if (m_PartnerDeviceCertificatePropertyAdapter != null)
             {
