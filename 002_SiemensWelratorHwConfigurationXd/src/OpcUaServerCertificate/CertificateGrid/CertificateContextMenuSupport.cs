@@ -18,13 +18,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         }
 
         /// <summary>
-        /// Only the grid header is reported as sensitive to context menus.
+        /// The grid header, row headers and body are reported as sensitive to context menus.
         /// </summary>
         protected override GridParts OnSensitiveGridParts
         {
             get
             {
-                return GridParts.Header;
+                return GridParts.Header | GridParts.RowHeader | GridParts.Body;
             }
         }
 
@@ -33,7 +33,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             System.Collections.IList objects = null;
 
             var localSelectionProvider = m_SupportProvider.SelectionProvider;
-            if (m_SupportProvider != null) {
+            if (localSelectionProvider != null) {
                 // If the selection is not an IList, objects stays null and the menu is built
                 // without objects.
                 objects = localSelectionProvider.GetSelectedComponents() as System.Collections.IList;
@@ -46,7 +46,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             System.Collections.IList objects = null;
 
             var localSelectionProvider = m_SupportProvider.SelectionProvider;
-            if (m_SupportProvider != null) {
+            if (localSelectionProvider != null) {
                 // The selection is read again each time, so the menu reflects what is selected
                 // when it opens.
                 objects = localSelectionProvider.GetSelectedComponents() as System.Collections.IList;
