@@ -37,6 +37,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 string resolvedCascade;
                 Dictionary<string, Stream> images;
                 this.GetTextandImages(out resolvedCascade, out images);
+                if (images != null)
+                {
+                    foreach (Stream stream in images.Values)
+                    {
+                        if (stream != null)
+                        {
+                            stream.Dispose();
+                        }
+                    }
+                }
                 return new MultiLanguageString(resolvedCascade);
             }
         }
