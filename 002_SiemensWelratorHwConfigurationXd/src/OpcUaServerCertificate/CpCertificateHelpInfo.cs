@@ -48,8 +48,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
 
         #region ICertificateHelpInfo Members
         /// <summary>
-        /// A new struct on every read. If a column's call returned null, its key was never added
-        /// and the indexer throws KeyNotFoundException.
+        /// A new struct on every read. If a column's call returned null, its help text is null.
         /// </summary>
         HelpId ICertificateHelpInfo.HelpId => new HelpId
         {
@@ -89,6 +88,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 {
                     // Add throws ArgumentException if m_helpIds ever holds a column twice.
                     m_certificateHelpInfo.Add(column, methodData.ReturnValue.ToString());
+                }
+                else
+                {
+                    m_certificateHelpInfo.Add(column, null);
                 }
             }
         }
