@@ -146,7 +146,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         /// </summary>
         public static string MsgPutGetConnectionEnabledCoreText {
             get {
-                return ResourceManager.GetString("MsgAutoAcceptClientEnabledCoreText", resourceCulture);
+                return ResourceManager.GetString("MsgPutGetConnectionEnabledCoreText", resourceCulture);
             }
         }
         
