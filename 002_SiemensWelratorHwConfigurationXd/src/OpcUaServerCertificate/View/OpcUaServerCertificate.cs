@@ -780,9 +780,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         {
             if (disposing == true)
             {
-                // CommandRouter is lazy, so calling Dispose after the working context was cleared
-                // would throw here.
-                CommandRouter.UnregisterCommandTarget(this);
+                // Only a router that was already loaded during registration is unregistered here.
+                m_CommandRouter?.UnregisterCommandTarget(this);
                 if (m_OpcUaConfigObject != null)
                 {
                     m_OpcUaConfigObject.Events.ObjectChanged -= Events_ObjectChanged;
