@@ -191,9 +191,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
 
       if (null != propertyAdapter && null != m_BrowsableGrid)
       {        
-        // Unlike Initialize, this ignores the offline mode and the read-only flag, so toggling the
-        // checkbox can enable the grid while online.
-        m_BrowsableGrid.Enabled = ((bool)propertyAdapter.PropertyValue);  
+        // As in Initialize, the grid is enabled only offline, when the checkbox is set and the
+        // control is not read-only.
+        m_BrowsableGrid.Enabled = ((bool)propertyAdapter.PropertyValue) && !IsReadOnlyControl &&
+          (null == m_OpcUaConfigObject || SecurityHelper.IsModeOffline(m_OpcUaConfigObject));  
       }      
     }
 
@@ -720,9 +721,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
         m_PasswordToolTipText = null;
         m_ServiceContainer = null;
 
-        // Throws if the working context was never set, because CommandRouter loads the router
+        // Skipped if the working context was never set, because CommandRouter loads the router
         // lazily through it.
-        CommandRouter.UnregisterCommandTarget(this);
+        if (null != ViewWorkingContext && null != CommandRouter)
+        {
+          CommandRouter.UnregisterCommandTarget(this);
+        }
       }
 
       base.Dispose(disposing);
