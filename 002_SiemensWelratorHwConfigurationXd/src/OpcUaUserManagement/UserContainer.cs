@@ -251,6 +251,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
 
             if (!deserializer.DeSerialize<Version>().Equals(new Version(1, 0, 0, 0)))
             {
+                this.m_IsDeserializeInProgress = false;
                 throw new System.Runtime.Serialization.SerializationException();
             }
 
