@@ -53,12 +53,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionAndSecurit
         }
 
         /// <summary>
-        /// Drops the two base-action registrations made in InitAcf.
+        /// Drops the two base-action registrations and the exchange event hook made in InitAcf.
         /// </summary>
         public override void PrepareRemove()
         {
             base.PrepareRemove();
             this.UnregisterBaseActions();
+            this.AcfManager.ConfigObject.BaseActions.ExchangeInit -= this.OnExchangeInit;
         }
 
         private void RegisterBaseActions(IConfigObject configObject)
