@@ -115,9 +115,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
         /// <param name = "e">The <see cref = "System.EventArgs" /> instance containing the event data.</param>
         private void OkayClick(object sender, EventArgs e)
         {
-            // The flag is set before the match check, so even a mismatched attempt keeps OnLeave
-            // from clearing the value; only ConfirmationText stays unset.
-            m_GenPropertyAdapter.IsOkayButtonClicked = true;
  
             // On a mismatch the editor stays open and shows a rollout tip on the confirmation box
             // instead of closing.
@@ -128,6 +125,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
                 return;
             }
  
+            // The flag is set only after the match check, so a mismatched attempt still lets
+            // OnLeave clear the value.
+            m_GenPropertyAdapter.IsOkayButtonClicked = true;
             IsPasswordMatch = true;
             // A confirmation that was never typed is stored as an empty string, so a non-null
             // ConfirmationText always means Okay passed the match check.
@@ -282,6 +282,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             Size = new System.Drawing.Size(300, 100);
             m_PanelForPassword.ResumeLayout(false);
             m_PanelForPassword.PerformLayout();
+            m_PanelForButtons.ResumeLayout(false);
             ResumeLayout(false);
         }
         #endregion 
