@@ -151,7 +151,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
         {
             // Headers use the UI culture at build time. Switching culture later does not relabel
             // existing columns.
-            CultureInfo ci = CultureInfo.CurrentCulture;
+            CultureInfo ci = CultureInfo.CurrentUICulture;
 
             AddColumn(m_ColumnHeaderProtection.ToString(ci), "Protection", null, 0);
             AddColumn(m_ColumnHeaderHMI.ToString(ci), "HMI", null, 0);
