@@ -359,6 +359,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
                             SetEncryptedPasswordValue(0, m_PasswordDefault, false);
                             SetEncryptedPasswordValue(1, m_PasswordDefault, false);
                             m_ErrorProtectionLevelTextList.Clear();
+                            m_PasswordTable.Clear();
                         }
 
                         break;
@@ -377,6 +378,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
                             GetPropertyAdapterSetValue(@"PasswordConfirmationValid2", 0);
                             SetEncryptedPasswordValue(1, m_PasswordDefault, false);
                             m_ErrorProtectionLevelTextList.Clear();
+                            m_PasswordTable.Remove(1);
                         }
 
                         break;
@@ -480,10 +482,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
                 if (m_ConfigObject.AttributeAccess.GetAnyAttribute<int>("PasswordConfirmationValid1", new AttributeAccessCode(), 0) == 1)
                 {
                     m_Password1 = s_PasswordCharacters;
+                    m_PasswordTable[0] = true;
                 }
                 if (m_ConfigObject.AttributeAccess.GetAnyAttribute<int>("PasswordConfirmationValid2", new AttributeAccessCode(), 0) == 1)
                 {
                     m_Password2 = s_PasswordCharacters;
+                    m_PasswordTable[1] = true;
                 }
             }
         }
@@ -973,6 +977,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
                 GetPropertyAdapterSetValue("SamePassword", 1);
                 GetPropertyAdapterSetValue(GetPropertyAdapterName(rowindex), 0);
                 SetEncryptedPasswordValue(rowindex, m_PasswordDefault, false);
+                m_PasswordTable[rowindex] = false;
                 errorInfo.ErrorState = ErrorState.Error;
                 gridObj.Cells[e.ColumnIdentifier, rowindex].Editor.ErrorInfo = errorInfo;
             }
@@ -987,6 +992,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             {
                 SetEncryptedPasswordValue(rowindex, EncryptPassword(m_PasswordText), true);
                 GetPropertyAdapterSetValue(GetPropertyAdapterName(rowindex), 1);
+                m_PasswordTable[rowindex] = true;
             }
         }
 
