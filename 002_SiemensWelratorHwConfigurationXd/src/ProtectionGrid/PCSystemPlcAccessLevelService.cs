@@ -119,6 +119,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
             // Unlike the other methods this looks up the common object again instead of using the
             // one cached in the constructor.
             var smCommonObject =  ProtectionGridHelper.GetCommonObject(m_configObject);
+            if (smCommonObject == null)
+                return false;
             //check for isFailsafe
             if (m_cpuConfigObject != null)
             {
