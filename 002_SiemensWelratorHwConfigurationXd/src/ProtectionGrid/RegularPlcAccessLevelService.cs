@@ -88,7 +88,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
         /// <returns>Returns a boolean value stating whether the password has been successfully set or not</returns>
         public bool SetPassword(int protectionLevel, SecureString password)
         {
-            if (m_coreObject == null)
+            if (m_coreObject == null || m_commonObject == null)
             {
                 return false;
             }
@@ -132,8 +132,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ProtectionGrid
         /// <returns>Returns a boolean value indicating whether the protection level is set or not</returns>
         public bool SetPlcProtectionAccessLevel(int protectionLevel)
         {
-            // Unlike the password setters, this method does not check m_commonObject for null.
-            if (m_coreObject == null)
+            // Like the password setters, this method returns false when m_commonObject is null.
+            if (m_coreObject == null || m_commonObject == null)
             {
                 return false;
             }
