@@ -201,11 +201,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Comma
       #endregion
 
       /// <summary>
-      /// Reads CommandObjects[0] without a length check, so a command carrying no objects throws
-      /// here rather than returning false.
+      /// Reads CommandObjects[0] without a length check only once the command ID matches, so
+      /// other commands return false whatever objects they carry.
       /// </summary>
       private bool IsResponsible(ICommand command)
       {
+        if (!command.CommandID.Equals(this.ClassName, StringComparison.OrdinalIgnoreCase))
+        {
+          return false;
+        }
+
         ICoreObject coreObject = command.CommandObjects[0] as ICoreObject;
         ICoreObject controller = this.GetController(coreObject);
 
