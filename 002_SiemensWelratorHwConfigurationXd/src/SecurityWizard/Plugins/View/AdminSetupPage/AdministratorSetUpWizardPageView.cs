@@ -170,9 +170,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 				(m_RootBrowsable as ActiveUmcUserRootBrowsable).Dispose();
 			}
 
-			// Unsubscribes on every Dispose call, including the finalizer path. Without this the
+			// Unsubscribes once, on the managed Dispose path only. Without this the
 			// notification service would keep calling OnAccessLevelChange on a disposed button.
-			m_HwcnNotificationService.UnSubscribe(m_SubscriptionDetails);
+			if (disposing && m_HwcnNotificationService != null)
+			{
+				m_HwcnNotificationService.UnSubscribe(m_SubscriptionDetails);
+				m_HwcnNotificationService = null;
+			}
 			base.Dispose(disposing);
 		}
 
@@ -333,10 +337,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 
 			genericBrowser.InitBrowser(gridLoadKey);
 
-			// The grid returned here is not added to any container by this method.
+			// The grid is added to the flow panel once its size and docking are set.
 			var grid = BrowsableGridCreator.CreateGrid(m_ViewWorkingContext, creatorProvider, Supports.Tree);
 
 			SetupActiveUserBrowser(grid);
+			m_FlowLayoutPanelAdminSetUp.Controls.Add(grid);
 			return grid;
 		}
 
