@@ -173,9 +173,6 @@ internal class UserFullAccessDialogWindow : DialogWindow, IUserFullAcessDialogWi
         // Layout stays suspended while the controls are created and added, so the form lays out
         // once at ResumeLayout.
         SuspendLayout();
-        // This runs before ButtonTooltipProvider, and both assign m_TipInfoProvider. The instance
-        // left in the field afterwards is the one from ButtonTooltipProvider.
-        GridToolTipProvider();
         DpiAwarenessHelper.ApplyAutoScaleDimension(this);
         DpiAwarenessHelper.ApplyAutoScaleMode(this);
         m_OkButton = new Button();
@@ -184,6 +181,9 @@ internal class UserFullAccessDialogWindow : DialogWindow, IUserFullAcessDialogWi
         m_PagePanel = new Panel();
         m_ButtonSectionPanel = new Panel();
         m_ErrorProvider = new ErrorProvider();
+        // This runs before ButtonTooltipProvider, and both assign m_TipInfoProvider. The instance
+        // left in the field afterwards is the one from ButtonTooltipProvider.
+        GridToolTipProvider();
         // Buttons are parented to the footer panel, so their Top and Left values set in
         // SetupFooterDialog are relative to that panel.
         m_ButtonSectionPanel.Controls.Add(m_NewButton);
@@ -216,6 +216,7 @@ internal class UserFullAccessDialogWindow : DialogWindow, IUserFullAcessDialogWi
     /// </summary>
     private void ButtonTooltipProvider()
     {
+        m_TipInfoProvider?.Dispose();
         m_TipInfoProvider = TipInfoProviderFactory.Create();
         m_ToolTipInfoItem = new ToolTipInfo();
         m_ToolTipInfoItem.AutoConnect(this);
