@@ -76,6 +76,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             }
 
             // Handle Browsable FlatList
+            m_ChildBrowsableCollection.Dispose();
+            m_ChildBrowsableCollection = new BrowsableCollection();
+
             foreach (IUmcUserHwcnModel user in m_Users)
             {
                 // Each user gets its own freshly created property container, so rows share no
