@@ -10,7 +10,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         /// <summary>
         /// The caption is rebuilt on every read.
         /// </summary>
-        public MultiLanguageString Caption => new MultiLanguageString("Column_Name", typeof(SecurityWizardResources)).ToString(CultureInfo.InvariantCulture);
+        public MultiLanguageString Caption => new MultiLanguageString("Column_Name", typeof(SecurityWizardResources));
 
         public ToolTipInfo ToolTipInfo { get; set; }
     }
