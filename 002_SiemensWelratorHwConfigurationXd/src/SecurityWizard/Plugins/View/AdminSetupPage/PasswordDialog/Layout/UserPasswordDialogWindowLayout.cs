@@ -29,7 +29,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             var xSpacing = GetPosition(currentRow, rowSpan);
 
              // Column 0 gives only m_Spcing.
-             return new UserDialogPosition(currentColumn == 0 ? m_Spcing : m_LayoutDefinitionDetails.ColumnDefinitions.Take(currentColumn).Sum(p => p) + m_LayoutDefinitionDetails.ColumnDefinitions.Skip(currentRow).Take(colSpan).Sum(p => p) / 2 + m_Spcing, xSpacing);
+             return new UserDialogPosition(currentColumn == 0 ? m_Spcing : m_LayoutDefinitionDetails.ColumnDefinitions.Take(currentColumn).Sum(p => p) + m_LayoutDefinitionDetails.ColumnDefinitions.Skip(currentColumn).Take(colSpan).Sum(p => p) / 2 + m_Spcing, xSpacing);
         }
         
         internal double GetWidth(int currentColumn, int colSpan)
