@@ -71,20 +71,23 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                 {
                     components.Dispose();
                 }
-            }
 
-            if (m_EnableAnonymousUserCheckBoxFacade != null)
-            {
-                m_EnableAnonymousUserCheckBoxFacade.Dispose();
-                m_EnableAnonymousUserCheckBoxFacade = null;
-            }
+                if (m_EnableAnonymousUserCheckBoxFacade != null)
+                {
+                    m_EnableAnonymousUserCheckBoxFacade.Dispose();
+                    m_EnableAnonymousUserCheckBoxFacade = null;
+                }
 
-            if (enableAnonymousUserCheckBox != null)
-            {
-                enableAnonymousUserCheckBox.Dispose();
-                enableAnonymousUserCheckBox = null;
+                if (enableAnonymousUserCheckBox != null)
+                {
+                    enableAnonymousUserCheckBox.Dispose();
+                    enableAnonymousUserCheckBox = null;
+                }
+                if (m_HwcnNotificationService != null)
+                {
+                    m_HwcnNotificationService.UnSubscribe(m_SubscriptionDetails);
+                }
             }
-            m_HwcnNotificationService.UnSubscribe(m_SubscriptionDetails);
             base.Dispose(disposing);
         }
 
