@@ -42,7 +42,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         {
             // The password facades are disposed only when components is not null.
             // InitializeComponent creates components first, so once the constructor has run this
-            // covers every facade, except m_AccessLevelfacade, which is never disposed here.
+            // covers every facade, including m_AccessLevelfacade.
             if (disposing && components != null)
             {
                 components.Dispose();
@@ -69,6 +69,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                 {
                     m_HMIAccessPasswordFacade.Dispose();
                     m_HMIAccessPasswordFacade = null;
+                }
+
+                if (m_AccessLevelfacade != null)
+                {
+                    m_AccessLevelfacade.Dispose();
+                    m_AccessLevelfacade = null;
                 }
             }
             base.Dispose(disposing);
