@@ -56,6 +56,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         GraphicsContainer m_PLCConfigurationProtectedContainer;
         Label m_RunTimeUserLabel;
         CheckBoxFacade m_ProtectPlcCheckBoxFacade;
+        CheckBoxFacade m_ProtectAllPlcCheckBoxFacade;
         TextBoxFacade m_PasswordFacade;
         ButtonFacade m_SetupFacade;
         ButtonFacade m_ChangeFacade;
@@ -249,6 +250,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                     m_ProtectPlcCheckBoxFacade.Dispose();
                     m_ProtectPlcCheckBoxFacade = null;
                 }
+                if (m_ProtectAllPlcCheckBoxFacade != null)
+                {
+                    m_ProtectAllPlcCheckBoxFacade.Dispose();
+                    m_ProtectAllPlcCheckBoxFacade = null;
+                }
                 if (m_PasswordFacade != null)
                 {
                     m_PasswordFacade.Dispose();
@@ -328,10 +334,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 
                 protectPlcCheckBox.Text = SecurityWizardResources.ProtectAllPLCConfigurationData;
                 protectPlcCheckBox.AccessibleName = m_MasterSecretProtectAllPlcConfigDataAccName;
-                // Reassigns m_ProtectPlcCheckBoxFacade, so the facade built for the first check
-                // box is no longer referenced and Dispose only disposes this second one.
-                m_ProtectPlcCheckBoxFacade = new CheckBoxFacade(protectPlcCheckBox);
-                m_ProtectPlcCheckBoxFacade.Adapter = m_MasterSecretViewModel.MasterSecretProtectAllPlcConfigData;
+                // Kept in its own field so that Dispose releases both check box facades.
+                m_ProtectAllPlcCheckBoxFacade = new CheckBoxFacade(protectPlcCheckBox);
+                m_ProtectAllPlcCheckBoxFacade.Adapter = m_MasterSecretViewModel.MasterSecretProtectAllPlcConfigData;
                 // The height is 20 plus the first check box height, e.g. 20 + 20 = 40, which
                 // pushes the password row down when this check box is present.
                 protectPlcCheckBox.Size = new System.Drawing.Size(370, 20 + checkBox.Height);
