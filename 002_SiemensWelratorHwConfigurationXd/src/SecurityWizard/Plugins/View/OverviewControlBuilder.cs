@@ -34,6 +34,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         private const int rowHeight = 65;
         private const int columnCount = 2;
         private Siemens.Automation.UI.Controls.LabelFacade m_TextFacade;
+        private readonly List<Siemens.Automation.UI.Controls.LabelFacade> m_PreviousTextFacades = new List<Siemens.Automation.UI.Controls.LabelFacade>();
         #endregion
 
         #region Constructor
@@ -159,8 +160,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             AddLegacyControlConfiguration(textLabel, isLegacy);
 
             textLabel.AccessibleName = m_PropertyAdapters.ElementAt(position).PropertyName;
-            // The field keeps only the most recently created facade, and that facade is the one
-            // Dispose releases.
+            // The field keeps the most recently created facade; earlier ones are kept in the list,
+            // and Dispose releases all of them.
+            if (m_TextFacade != null)
+                m_PreviousTextFacades.Add(m_TextFacade);
             m_TextFacade = new LabelFacade(textLabel);
             m_TextFacade.Adapter = m_PropertyAdapters.ElementAt(position);
 
@@ -208,7 +211,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         private bool disposedValue;
 
         /// <summary>
-        /// The facade is the only resource released here, and the flag turns repeated calls into
+        /// The facades are the only resources released here, and the flag turns repeated calls into
         /// no-ops.
         /// </summary>
         protected virtual void Dispose(bool disposing)
@@ -217,6 +220,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 if (disposing)
                 {
+                    foreach (var facade in m_PreviousTextFacades)
+                        facade.Dispose();
+                    m_PreviousTextFacades.Clear();
                     if (m_TextFacade != null)
                     {
                         m_TextFacade.Dispose();
