@@ -120,9 +120,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
 
             Controls.Add(accLevelComboBox);
 
-            // Location.Y has already been converted by RelativeValue, and here it is converted a
-            // second time. Keep both conversions consistent if either one changes.
-            int passwordLocationYPosition = accLevelComboBox.Location.Y + accLevelComboBox.Height + controlsMargin;
+            // The y value is kept in the same scaled space as accessLevelLocationYPosition and is
+            // converted by RelativeValue only once, where it is assigned.
+            int passwordLocationYPosition = accessLevelLocationYPosition + DpiAwarenessHelper.GetScaledValue(accLevelComboBox.Height) + controlsMargin;
             var fullAccessPasswordTextBox = new SecureTextBox();            
             fullAccessPasswordTextBox.Location = new System.Drawing.Point(accesslevelEditControlsXPosition, DpiAwarenessHelper.RelativeValue(passwordLocationYPosition));
             fullAccessPasswordTextBox.Size = new System.Drawing.Size(accesslevelEditControlsWidth, accesslevelControlsHeight);
