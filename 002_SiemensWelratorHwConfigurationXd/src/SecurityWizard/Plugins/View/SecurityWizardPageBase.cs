@@ -97,12 +97,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         /// </param>
         protected virtual void Dispose(bool disposing)
         {
-            // The content control is owned by the page and disposed with it. Dispose(true) throws
-            // if the content control is null, for example when called a second time.
+            // The content control is owned by the page and disposed with it. Dispose(true) does
+            // nothing if the content control is null, for example when called a second time.
             if (disposing)
             {
                 // Releasing resources
-                m_ContentControl.Dispose();
+                m_ContentControl?.Dispose();
                 m_ContentControl = null;
             }
         }
