@@ -54,6 +54,11 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         private LabelFacade m_TextFacade;
 
         /// <summary>
+        /// All facade objects created for the text labels
+        /// </summary>
+        private readonly List<LabelFacade> m_TextFacades = new List<LabelFacade>();
+
+        /// <summary>
         /// To detect redundant calls
         /// </summary>
         bool disposedValue;
@@ -167,6 +172,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             // #1, text panel
             IList<IPropertyAdapter> adapterList = m_PropertyAdapters[position];
             TableLayoutPanel textPanel = new TableLayoutPanel();
+            textPanel.ControlAdded += TextPanel_ControlAdded;
             // Each adapter of a group gets its own row in column 0 of the text panel.
             int rowIndex = 0;
             
@@ -185,8 +191,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
                 {
                     Adapter = adapter,
                 };
+                m_TextFacades.Add(m_TextFacade);
 
-                textPanel.ControlAdded += TextPanel_ControlAdded;
                 textPanel.Disposed += TextPanel_Disposed;
                 textPanel.Disposed -= TextPanel_Disposed;
 
@@ -374,12 +380,13 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 if (disposing)
                 {
-                    if (m_TextFacade != null)
+                    // Disposing the facades releases their bindings to the adapters.
+                    foreach (LabelFacade facade in m_TextFacades)
                     {
-                        // Disposing the facade releases its binding to the adapter.
-                        m_TextFacade.Dispose();
-                        m_TextFacade = null;
+                        facade.Dispose();
                     }
+                    m_TextFacades.Clear();
+                    m_TextFacade = null;
                 }
 
                 disposedValue = true;
