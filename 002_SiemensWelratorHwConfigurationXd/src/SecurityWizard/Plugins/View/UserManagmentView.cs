@@ -294,8 +294,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             CentraluserManagementCheckBox.AutoSize = true;
             CentraluserManagementCheckBox.Location = new Point(c_StartPostion, c_CentralUserConfigurationYPosition);
             CentraluserManagementCheckBox.Text = (new MultiLanguageString("CentralUserManagementCheckBoxText", typeof(SecurityWizardResources))).ToString(System.Globalization.CultureInfo.CurrentCulture);
-            m_localUserManagementCheckFacade = new CheckBoxFacade(CentraluserManagementCheckBox);
-            m_localUserManagementCheckFacade.Adapter = m_UserMangementConfigurationViewModel?.EnableCentralUserManagementAdapter;
+            m_centralUserManagementCheckFacade = new CheckBoxFacade(CentraluserManagementCheckBox);
+            m_centralUserManagementCheckFacade.Adapter = m_UserMangementConfigurationViewModel?.EnableCentralUserManagementAdapter;
             DpiAwarenessHelper.AddControl(this, CentraluserManagementCheckBox);
         }
         
