@@ -72,8 +72,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         }
 
         /// <summary>
-        /// The connection-state adapter is not in this list, so a state-only change does not
-        /// refresh this text.
+        /// The connection-state adapter is in this list, so a state-only change also
+        /// refreshes this text.
         /// </summary>
         public override event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged
         {
@@ -81,6 +81,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 m_serverAddressBlAdapter.PropertyChanged += OnPropertyChanged;
                 m_serverIdBlAdapter.PropertyChanged += OnPropertyChanged;
+                m_umcConnectionState.PropertyChanged += OnPropertyChanged;
                 m_EnableCentralUserManagementAdapter.PropertyChanged += OnPropertyChanged;
                 m_EnableLocalUserManagementAdapter.PropertyChanged += OnPropertyChanged;
                 m_AccessControlAtRuntime.PropertyChanged += OnPropertyChanged;
@@ -90,6 +91,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 m_serverAddressBlAdapter.PropertyChanged -= OnPropertyChanged;
                 m_serverIdBlAdapter.PropertyChanged -= OnPropertyChanged;
+                m_umcConnectionState.PropertyChanged -= OnPropertyChanged;
                 m_EnableCentralUserManagementAdapter.PropertyChanged -= OnPropertyChanged;
                 m_EnableLocalUserManagementAdapter.PropertyChanged -= OnPropertyChanged;
                 m_AccessControlAtRuntime.PropertyChanged -= OnPropertyChanged;
