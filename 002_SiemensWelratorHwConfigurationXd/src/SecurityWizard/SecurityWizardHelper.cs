@@ -76,9 +76,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard
         //Check Admin SetUp Feature set
         internal static bool IsAdminSetUpFeatureSupported(ICoreObject plc)
         {
-            // Unlike the other checks, a missing common submodule is not caught here and the call
-            // that follows fails.
+            // Like the other checks, a missing common submodule counts as not supported.
             ICoreObject commonSubmodule = Welrator.HwConfiguration.Basics.Utilities.NavigationUtilities.GetElementByPositionNumber(plc, 5);
+            if (commonSubmodule == null)
+            {
+                return false;
+            }
             Basics.Basics.AttributeAccessCode workingCode = new Basics.Basics.AttributeAccessCode();
             bool isAdminSetUpSupported = commonSubmodule.GetConfigObject().AttributeAccess.GetAnyAttribute<bool>("IsAdminSetUpOnSecurityWizardSupported", workingCode, default(bool));
             // The attribute value is trusted only when the read succeeded; a missing attribute
