@@ -66,14 +66,15 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard
             }
             set
             {
-                // Only XmlProtection and CpuCommSecurity write anything. Each changes a single
-                // setting and leaves the other as it was.
+                // Only XmlProtection and CpuCommSecurity write anything. XmlProtection changes a
+                // single setting and leaves the other as it was.
                 switch (value)
                 {
                     case UmacMode.XmlProtection:
                         m_AccessControlUmacDataAccess.AccessControlAtRuntime = 0;
                         break;
                     case UmacMode.CpuCommSecurity:
+                        m_AccessControlUmacDataAccess.AccessControlAtRuntime = 1;
                         m_AccessControlUmacDataAccess.EnableLegacyAccessControlViaAccessLevel = true;
                         break;
                     default:
