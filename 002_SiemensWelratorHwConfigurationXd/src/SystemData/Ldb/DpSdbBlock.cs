@@ -324,8 +324,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
             this.m_Dpprameter.DataControlTime = dataControlTime;
 
             // With status 0 the product is scaled by 10 and reduced by one, e.g. 5 and 6 give 299.
-            // UInt16 arithmetic cannot exceed 0xFFFF, so the clamp below never changes the value.
-            UInt16 masterPollTimeout = bytFactor1;
+            // The product is computed in 64 bits, so the clamp below limits it to 0xFFFF.
+            UInt64 masterPollTimeout = bytFactor1;
             masterPollTimeout *= bytFactor2;
             if (bytStatus == 0x00)
             {
@@ -336,7 +336,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
             {
                 masterPollTimeout = 0xffFF;
             }
-            this.m_Dpprameter.MasterPollTimeout = masterPollTimeout;
+            this.m_Dpprameter.MasterPollTimeout = (UInt16)masterPollTimeout;
 
             if (dblReservedWDTimeoutMs < 10)
             {
