@@ -315,11 +315,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
 
                 if (fileName != null)
                 {
-                    // This is an equality test, so it matches only when ReadOnly is the file's
-                    // only attribute. A read-only file with further attributes gets through to
-                    // FileMode.Create, which then throws UnauthorizedAccessException and is
-                    // reported below as no access.
-                    if (FileAttributes.ReadOnly == File.GetAttributes(fileName))
+                    // Only the ReadOnly flag is tested, so a read-only file is reported as such
+                    // whatever further attributes it has.
+                    if (FileAttributes.ReadOnly == (File.GetAttributes(fileName) & FileAttributes.ReadOnly))
                     {
                         this.m_FeedBackHelper.Log(
                             "CC_FILENAME_READONLY",
@@ -511,21 +509,25 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
                 lengthOfSdbBlock += this.GetSlaveBlock(slaveInterface, md, methodName, ref sdb2XXXParameterDataBlock);
                 // The first two bytes carry the block's own length, low byte first. For example,
                 // 300 bytes gives 0x2C, 0x01. Only lengths below 0x10000 fit.
-                sdb2XXXParameterDataBlock[0] = (byte)(sdb2XXXParameterDataBlock.Length & 0xFF);
-                sdb2XXXParameterDataBlock[1] = (byte)(sdb2XXXParameterDataBlock.Length / 0x100);
-                // Bit 7 of the third byte is ORed in, so the other bits from the generic method
-                // are kept.
-                sdb2XXXParameterDataBlock[2] = (byte)(sdb2XXXParameterDataBlock[2] | (byte)0x80); // always set Bit 7
+                if (sdb2XXXParameterDataBlock.Length > 0)
+                {
+                    sdb2XXXParameterDataBlock[0] = (byte)(sdb2XXXParameterDataBlock.Length & 0xFF);
+                    sdb2XXXParameterDataBlock[1] = (byte)(sdb2XXXParameterDataBlock.Length / 0x100);
+                    // Bit 7 of the third byte is ORed in, so the other bits from the generic method
+                    // are kept.
+                    sdb2XXXParameterDataBlock[2] = (byte)(sdb2XXXParameterDataBlock[2] | (byte)0x80); // always set Bit 7
+                }
                
                 //// get SlaveModList Length
                 methodName = "GetSdb2xxxConfigData";
                 lengthOfSdbBlock += this.GetSlaveBlock(slaveInterface, md, methodName, ref sdb2XXXConfigDataBlock);
-                sdb2XXXConfigDataBlock[0] = (byte)(sdb2XXXConfigDataBlock.Length & 0xFF);
-                sdb2XXXConfigDataBlock[1] = (byte)(sdb2XXXConfigDataBlock.Length / 0x100);
-                lengthOfSdbBlock += dpSlave.GetSlvModListLength();
+                if (sdb2XXXConfigDataBlock.Length > 0)
+                {
+                    sdb2XXXConfigDataBlock[0] = (byte)(sdb2XXXConfigDataBlock.Length & 0xFF);
+                    sdb2XXXConfigDataBlock[1] = (byte)(sdb2XXXConfigDataBlock.Length / 0x100);
+                }
 
-                //// m_DpSdbblockLength = all lengths of norm slave blocks
-                this.m_DpSdbblockLength += lengthOfSdbBlock;
+                lengthOfSdbBlock += dpSlave.GetSlvModListLength();
 
                 IList<ModuleSubBlock> moduleSubBlocks = this.GetModuleSubBlocks(
                     sdb2XXXConfigDataBlock,
@@ -536,6 +538,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Ldb
                 lengthOfSdbBlock += sizeOfSubBlock;
 
                 lengthOfSdbBlock += dpSlave.GetSlvModParDataLength();
+
+                //// m_DpSdbblockLength = all lengths of norm slave blocks
+                this.m_DpSdbblockLength += lengthOfSdbBlock;
 
                 //// create norm slave block
                 byte[] normSlaveBlock = new byte[lengthOfSdbBlock];
