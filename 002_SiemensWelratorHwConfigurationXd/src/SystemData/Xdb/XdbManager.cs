@@ -201,12 +201,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
         /// <returns>Success</returns>
         public bool GenerateXdb()
         {
-            // Exactly one entry in Modules is logged as CC_XDB_NO_MODULES. An empty collection
-            // passes on and ends below as CC_XDB_NO_SDBS.
+            // An empty Modules collection is logged as CC_XDB_NO_MODULES. Modules that all lack
+            // SDBs end below as CC_XDB_NO_SDBS.
             try
             {
                 // If there is already no module for XDB no start
-                if (Modules.Count == 1)
+                if (Modules.Count == 0)
                 {
                     m_FeedBackHelper.Log("CC_XDB_NO_MODULES", DisplayStrategy.Detail, null);
                     return false;
@@ -726,8 +726,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SystemData.Xdb
                     FileStream.Close();
                 }
 
-                // The comparison is an equality test on the whole attribute value.
-                if (FileAttributes.ReadOnly == File.GetAttributes(xdbPathAndFilename))
+                // Only the read-only flag of the attribute value is tested.
+                if ((File.GetAttributes(xdbPathAndFilename) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
                     m_FeedBackHelper.Log("CC_FILENAME_READONLY", DisplayStrategy.Detail, parameter);
                     return false;
