@@ -609,7 +609,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
 
             ITagRowItem[] autoFillOutRows = GetValidSelectedNonEmptyGridRows(eventArgs.AutoFillOutArea.RowIdentifiers);
 
-            if (autoFillOutRows == null)
+            if (autoFillOutRows == null || autoFillOutRows.Length == 0)
                 return;
 
             SelectionManager selectionManager = m_Grid.Body.SelectionManager as SelectionManager;
@@ -1058,7 +1058,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
                             {
                                 object cellValue = cellDescription.Content?.ReadAttribute();
                                 if (cellValue == null)
+                                {
+                                    columnCount++;
                                     continue;
+                                }
 
                                 string tagContent = cellValue.ToString();
                                 formatter.SetTextAt(rowCount, columnCount, tagContent);
@@ -1366,10 +1369,6 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
             do
             {
                 newName = baseName + indexString;
-                if (baseName.Length > 0)
-                {
-                    baseName = baseName.Substring(0, baseName.Length - 1);
-                }
                 oldTag = tagService.FindControllerTargetTagByName(newName, ControllerTarget);
 
                 if (oldTag != null)
