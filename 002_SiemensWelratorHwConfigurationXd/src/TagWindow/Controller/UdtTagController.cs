@@ -557,10 +557,10 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
                 }
 
                 IList<IBLTag> udtTagsList = new List<IBLTag>();
-                // The tag name is the text before the first "Group" in the group identifier. For
+                // The tag name is the text before the last "Group" in the group identifier. For
                 // "MotorGroup" this is "Motor".
                 string udtTagName = columnSender.ColumnGroupIdentifier.Substring(0,
-                    columnSender.ColumnGroupIdentifier.IndexOf("Group", StringComparison.Ordinal));
+                    columnSender.ColumnGroupIdentifier.LastIndexOf("Group", StringComparison.Ordinal));
 
                 //If user is changing column visibility instead of value change, then we have to expand dynamic columns from here to avoid racing condition for not yet managed collection
                 udtTagsList = GetUdtTags(udtTagName);
@@ -756,9 +756,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.Controller
                 if (null == gridRow.ChannelAddressDetails)
                 {
                     // Missing channel details are computed once and cached on the row.
-                    // GetValueOrDefault stores a default value when the address service returns
-                    // none.
-                    gridRow.ChannelAddressDetails = ChannelHelper.GetChannelAddressDetails(ioChannel, AddressService).GetValueOrDefault();
+                    // Rows for which the address service returns none are skipped.
+                    var channelAddressDetails = ChannelHelper.GetChannelAddressDetails(ioChannel, AddressService);
+                    if (null == channelAddressDetails)
+                    {
+                        continue;
+                    }
+
+                    gridRow.ChannelAddressDetails = channelAddressDetails.Value;
                 }
 
                 if (childDepth > 0)
