@@ -146,8 +146,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
         private bool IsHardwareTag(SystemTagBrowsables tag)
         {
             // The type is compared case-insensitively. For example, "hw_SubModule", "Event_HwInt"
-            // and "any" all count as hardware. A null TagType throws here.
-            return tag.TagType.ToUpperInvariant().StartsWith("HW") || (tag.TagType.ToUpperInvariant() == "EVENT_HWINT") || tag.TagType.ToUpperInvariant().Equals("ANY");
+            // and "any" all count as hardware. A null TagType is not hardware.
+            return tag.TagType != null && (tag.TagType.ToUpperInvariant().StartsWith("HW") || (tag.TagType.ToUpperInvariant() == "EVENT_HWINT") || tag.TagType.ToUpperInvariant().Equals("ANY"));
         }
         /// <summary>
         /// Reads the type of the property based on given values.
