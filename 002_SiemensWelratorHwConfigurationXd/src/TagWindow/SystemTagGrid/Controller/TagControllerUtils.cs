@@ -119,6 +119,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			// An empty result is turned into null, so callers only need a null check.
 			if (result == null || result.Count == 0)
 			{
+				result?.Dispose();
 				return null;
 			}
 			return result;
@@ -224,7 +225,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 
 		internal void AddSystemConstantsOfVirtualAddressManager(ICoreObject station, ICollection<SystemTagBrowsables> systemTagRowItems)
 		{
-			ICoreObjectCollection systemCol = GetVirtualAddressManagerFromStation(station);
+			using ICoreObjectCollection systemCol = GetVirtualAddressManagerFromStation(station);
 			if (systemCol == null || systemCol.Count <= 0)
 			{
 				return;
@@ -415,11 +416,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 				// hardware object. Any other controller reads the master's constant tags.
 				if (Subtype.Get(ioController).ToString().Contains("PNDriver"))
 				{
-					foreach (ICoreObject element2 in module.GetLinkedObjects(DeviceItemData.Children))
+					using ICoreObjectCollection children = module.GetLinkedObjects(DeviceItemData.Children);
+					foreach (ICoreObject element2 in children)
 					{
-						// CreateSystemTagFromCoreObject can return null, and that null is added as
-						// it is here.
-						systemTagRowItems.Add(CreateSystemTagFromCoreObject(element2));
+						// CreateSystemTagFromCoreObject can return null, and such a child adds no
+						// row.
+						SystemTagBrowsables systemTag = CreateSystemTagFromCoreObject(element2);
+						if (systemTag != null)
+						{
+							systemTagRowItems.Add(systemTag);
+						}
 					}
 				}
 				else
@@ -1254,7 +1260,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
 			// The identifier is written in invariant culture so the query text is the same on
 			// every locale, for example 258 becomes '258'.
 			IQueryExpression query = CreateHardwareIdentifierQuery(hwId.ToString(CultureInfo.InvariantCulture));
-			ICoreObjectCollection resultCol = controller.Context.GetCoreObjectCollection(query, new ICoreObject[1] { controller });
+			using ICoreObjectCollection resultCol = controller.Context.GetCoreObjectCollection(query, new ICoreObject[1] { controller });
 			if (resultCol == null || resultCol.Count == 0)
 			{
 				return null;
