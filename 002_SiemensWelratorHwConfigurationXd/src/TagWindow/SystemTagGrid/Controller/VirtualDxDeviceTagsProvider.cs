@@ -112,12 +112,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
                 {
 
                     // Only the first device item of each container is read; any others are
-                    // ignored. This collection is not disposed, unlike the others here.
+                    // ignored. This collection is disposed once the first item is taken.
                     ICoreObjectCollection submoduleDeviceColl = submoduleContainer.GetLinkedObjects(HWObjectData.DeviceItems);
 
                     ICoreObject submodule = null;
                     if (submoduleDeviceColl!=null && submoduleDeviceColl.Count > 0)
                         submodule = submoduleDeviceColl[0];
+                    if (submoduleDeviceColl != null)
+                        submoduleDeviceColl.Dispose();
 
                     if (submodule != null)
                     {
