@@ -178,7 +178,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
             AddressDetails addressDetails = new AddressDetails
             {
                 StartByteAddress = startByteAddress,
-
+                StartBitAddress = bitStartAddress,
                 StartAddress = GetAddress(startByteAddress, bitStartAddress)
             };
 
