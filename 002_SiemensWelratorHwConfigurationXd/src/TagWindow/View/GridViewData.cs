@@ -591,7 +591,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                 foreach (string property in propertyContainer.Properties)
                 {
                     IPropertyAdapter rowPropertyAdapter = propertyContainer[property];
-                    if (rowPropertyAdapter == null || rowPropertyAdapter.GetType().IsInstanceOfType(typeof(ExtendedPropertyAdapter)))
+                    if (rowPropertyAdapter == null || typeof(ExtendedPropertyAdapter).IsInstanceOfType(rowPropertyAdapter))
                         continue;
                     propertyContainer.ExtendPropertyAdapter(property, new ReadOnlyPropertyAdapterWrapper(propertyContainer[property]));
                 }
