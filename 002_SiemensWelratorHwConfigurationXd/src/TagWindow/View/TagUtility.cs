@@ -334,9 +334,9 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
             if (controllerObjects == null || controllerObjects != null && controllerObjects.Count <= 1)
                 return false;
 
-            // Keeps only CPUs for which IsAtParkingPlace is true; one or fewer remaining means no
+            // Keeps only CPUs for which IsAtParkingPlace is false; one or fewer remaining means no
             // conflict.
-            var validcontrollers = controllerObjects.OfType<ICoreObject>().Where(GeneralUtilities.IsAtParkingPlace).ToList();
+            var validcontrollers = controllerObjects.OfType<ICoreObject>().Where(c => !GeneralUtilities.IsAtParkingPlace(c)).ToList();
 
             if (validcontrollers.Count <= 1)
                 return false;
@@ -826,7 +826,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
             // A byte length of 3 matches no branch and gets no icon.
             if (tagByteLength >= 4)
             {
-                if (tagAddressDetails.Value.StartAddress == channelStartByteAddress)
+                if (tagStartByteAddress == channelStartByteAddress)
                 {
                     return TagIconCache.GetUdtTagIcon("ICO_IECPL_AListByteHeadSelectedUn");
                 }
@@ -887,7 +887,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                         udtTagIcon = TagIconCache.GetUdtTagIcon("MiddleOfTag");
                         return true;
                     }
-                    else if (tagEndByteAddress <= channelStartByteAddress || tagEndByteAddress == channelEndByteAddress)
+                    else if (tagEndByteAddress == channelStartByteAddress || tagEndByteAddress == channelEndByteAddress)
                     {
                         udtTagIcon = TagIconCache.GetUdtTagIcon("ICO_IECPL_AListByteInWordFoot");
                         return true;
