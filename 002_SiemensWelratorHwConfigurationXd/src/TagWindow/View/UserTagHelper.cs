@@ -150,9 +150,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                         }
                     }
 
-                    // The CPU is returned only when the bool read fails and the uint read
-                    // succeeds; when the bool read succeeds on the CPU, null is still returned.
+                    // The CPU is returned when either the bool read or the uint read succeeds on it.
                     cpuConfig.AttributeAccess.GetAnyAttribute(memoryAttribute, accessCode.GetNew(), false);
+                    if (accessCode.IsOkay)
+                    {
+                        return coreObject;
+                    }
                     if (!accessCode.IsOkay)
                     {
                         cpuConfig.AttributeAccess.GetAnyAttribute(memoryAttribute, accessCode.GetNew(), 0U);
@@ -616,7 +619,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.View
                 }
                 
                 //TAG COVERS FOOT PART OF WORD
-                else if (tagAddressDetails.Value.EndByteAddress > channelStartByteAdd && tagAddressDetails.Value.EndByteAddress < channelEndByteAdd)
+                else if (tagAddressDetails.Value.EndByteAddress >= channelStartByteAdd && tagAddressDetails.Value.EndByteAddress < channelEndByteAdd)
                 {
                     AddUdtAdapters(subColumnName, gridRow, string.Empty,
                         tagAddressDetails.Value.LogicalAddress, 
