@@ -472,6 +472,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     PlusOperator.LAR2_P,
                     null,
                     new [] {NewCallDB2(), NewCallPtrOwnInst(ParameterArea.IN)}));
+                ExpandedLinkList.CopyIn.Value.UId = GetNextStatementUID();
                 ExpandedLinkList.CopyOut = ExpandedLinkList.AddPStmntEnd(GenerateCallExecute(
                     PlusOperator.CALL_GLOBAL,
                     plusStatement,
