@@ -174,9 +174,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary> 
         private void ExpSequence38(FormalAccessInfo formalParameter, ActualAccessInfo actualParameter)
         {
-            // The temp takes the actual's type so that the copy in and the copy out move the same
-            // width. The formal receives only a reference to this temp, never the actual itself.
-            IInterfaceAccess interfaceTemp = NewTempLocal(formalParameter.ParameterArea, actualParameter.Type);
+            // The temp takes the formal's type so that the copy in and the copy out move the same
+            // width as the temp. The formal receives only a reference to this temp, never the actual itself.
+            IInterfaceAccess interfaceTemp = NewTempLocal(formalParameter.ParameterArea, formalParameter.Type);
 
             ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(formalParameter.Type, interfaceTemp, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
             // The temp is addressed again by its absolute offset as a parent-relative ident, so
@@ -274,7 +274,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             IIdent interfaceTemp = NewTempLocal(formalParameter.ParameterArea, formalParameter.Type);
 
             //fetch pointer by MOVE_SP_<type>(formalParameter.LocTemp, actualParameter.Operand), <type> == pointer, target in lokal var destTemp
-            ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(formalParameter.Type, interfaceTemp, NewBlockSlot(actualParameter.NativeRange, actualParameter.GetOffset())));
+            ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(formalParameter.Type, interfaceTemp, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
 
             // This wraps the temp as an actual so NewAnyConstant can build an Any that describes
             // the temp instead of the caller's operand.
