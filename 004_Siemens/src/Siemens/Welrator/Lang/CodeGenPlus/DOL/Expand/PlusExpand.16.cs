@@ -103,9 +103,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 			//Preexpansion Mapping : (any_ptr_in optimized_type)
 
 			IInterfaceAccess formalPointer = NewTempLocal(formalParameter.ParameterArea, TypeClass.Pointer);
-			// The formal's own IsByteBool is used here, while ExpSequence54 and 55 use the
-			// actual's flag.
-			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Pointer, formalPointer, NewBlockPtrOwnInstIndirectConstOffset(actualParameter.ParameterArea, actualParameter.GetOffset(), formalParameter.IsByteBool)));
+			// The actual's IsByteBool is used here, as in ExpSequence54 and 55.
+			ExpandedLinkList.AddPStmntCopyIn(CreateINC_REF(TypeClass.Pointer, formalPointer, NewBlockPtrOwnInstIndirectConstOffset(actualParameter.ParameterArea, actualParameter.GetOffset(), actualParameter.IsByteBool)));
 			ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(write: true, 6, NewCallPointer(formalParameter.NativeLocation), formalPointer));
 
 			return;
