@@ -32,9 +32,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // callee reads an unfilled temp.
                 ExpandedLinkList.AddPStmntCopyIn(CreateMOVE(actualParameter.Type, operandParameter, NewBlockSlot(actualParameter.NativeRange, actualParameter.NativeLocation)));
                 // The ANY constant is moved as word elements with count 10, which matches the
-                // 10-byte ANY size granted on the next line.
+                // 10-byte ANY size.
                 ExpandedLinkList.AddPStmntCopyIn(CreateMOVE_BLOCK(TypeClass.TE_WORD, NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool), NewAnyConstant(actualParameter), 10));
-                ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(true, 10, ptrParameter, operandParameter));
+                ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_DIRECT_GRANT(true, actualParameter.SizeInBytesActual, ptrParameter, operandParameter));
                 ExpandedLinkList.AddPStmntCopyIn(CreateSET_TYPE(ptrParameter, actualParameter.TypeId, actualParameter.GetPenaltyBytes()));
             }
             if (formalParameter.DoCopyOut)
