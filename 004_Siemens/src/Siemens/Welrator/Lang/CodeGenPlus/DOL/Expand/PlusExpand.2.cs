@@ -308,7 +308,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // This block runs only when the callee operand's type class is TypePB and the operand
             // is a type operand. The code reads the block's classic area size and emits an
             // instance pointer set-up along with a type check.
-            if (((IOperand)actualCalleeAccess).Type.TypeClass == TypeClass.TypePB && (((PlanguagesBlockLogic.IBaseStatement)plusStatement).Operands[opIndex].Operand is ITypeOperand))
+            if (actualCalleeAccess is IOperand && ((IOperand)actualCalleeAccess).Type.TypeClass == TypeClass.TypePB && (((PlanguagesBlockLogic.IBaseStatement)plusStatement).Operands[opIndex].Operand is ITypeOperand))
             {
                 var blockLayout = ((IMemberRoot)((ITypeOperand)actualCalleeAccess).GetMemberDataView()).BlockMemoryLayout.Block;
                 var typesize = blockLayout.ClassicAreaSize;
@@ -356,10 +356,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             // the call init, then the AR registers are restored, and last comes the call frame
             // end. The restore has to follow the call because AR1 aliasing while struct pointers
             // are passed for in or in-out parameters changes the registers.
-            this.STLPassDBRegister(((IOperand)actualCalleeAccess).Type.TypeClass);
+            this.STLPassDBRegister(actualCalleeAccess is IOperand ? ((IOperand)actualCalleeAccess).Type.TypeClass : plusStatement.Types[0]);
 
             // AR register passing
-            this.STLPassArRegisters(((IOperand)actualCalleeAccess).Type.TypeClass);
+            this.STLPassArRegisters(actualCalleeAccess is IOperand ? ((IOperand)actualCalleeAccess).Type.TypeClass : plusStatement.Types[0]);
             // TcsUCCallInit-- need the first form because prepixing to this tcs introduces address registers
 
             this.ExpandUCCallInit(plusStatement, ((PlanguagesBlockLogic.IBaseStatement)plusStatement).Operands[opIndex].Operand as ITypeOperand);
