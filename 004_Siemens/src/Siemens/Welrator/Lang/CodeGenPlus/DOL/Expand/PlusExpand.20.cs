@@ -271,7 +271,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 this.ExpandedLinkList.AddPStmntCopyIn(this.CreateMOVE_NADDR(this.NewCallPointer(realFormalParam.NativeLocationTsV), localDbanyPointer));
 
                 // PTR followed by SET loads a true result, and the MOVE_MIX then writes it to
-                // InstanceBlockNumber through the local DBANY pointer.
+                // InstanceBlockValid through the local DBANY pointer.
                 this.ExpandedLinkList.AddPStmntCopyIn(this.NewPlusStatement(PlusOperator.PTR, null, new IIdent[] { localDbanyPointer }));
                 this.ExpandedLinkList.AddPStmntCopyIn(this.NewPlusStatement(PlusOperator.SET));
                 this.ExpandedLinkList.AddPStmntCopyIn(this.NewPlusStatement(
@@ -279,7 +279,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         OperationFlag.Undef,
                         null,
                         new IIdent[] {
-                            this.NewNativeConstant(TypeClass.WORD, OperandWidth.x24, (uint)PlusNativeSlot.InstanceBlockNumber),
+                            this.NewNativeConstant(TypeClass.WORD, OperandWidth.x24, (uint)PlusNativeSlot.InstanceBlockValid),
                             this.NewNativeConstant(TypeClass.UINT, OperandWidth.x16, 1),
                             this.NewNativeConstant(TypeClass.UINT, OperandWidth.x16, 10),         // 10 = 80BITS = Anzahl der zu kopierenden "WORD x" aus der ANY Variable!!
                             this.NewLocalPtrIndirectConstOffset(localDbanyPointer, 0, false, false, false)
