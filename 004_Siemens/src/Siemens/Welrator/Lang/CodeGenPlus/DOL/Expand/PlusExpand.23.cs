@@ -297,7 +297,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
       if (td.RefTo == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.RefToKind.None) {
         return false;
       }
-      if (m_block.Blocktype == BlockClass.FunctionBlock && m_block.Blocktype == BlockClass.OrganizationBlock) {
+      if (m_block.Blocktype == BlockClass.FunctionBlock || m_block.Blocktype == BlockClass.OrganizationBlock) {
         return true;
       }
       // In global data, reference members in the Input, Output or Static sections count as
