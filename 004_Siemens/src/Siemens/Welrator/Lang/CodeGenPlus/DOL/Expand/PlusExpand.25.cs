@@ -422,7 +422,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
       // The condition bit is saved here and reloaded after the label, so the caller's result bit
       // survives all the jumps emitted between.
       AddPStmnt(CreateST(countNrAreaAccess), insertPos);
-      AddPStmnt(CreateNADDR_NIL(false, srcPointer), insertPos);
+      AddPStmnt(CreateNADDR_NIL(false, currentSrcPointer), insertPos);
       AddPStmnt(CreateIS_NIL(destPointer), insertPos);
       // A nil destination skips the whole sequence, and only the saved condition bit is restored.
       AddPStmnt(NewPlusStatement(PlusOperator.jumpCondition, OperationFlag.Cond, null, l_end), insertPos);
@@ -442,7 +442,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
       // later compare span equal lengths.
       AddPStmnt(CreateNADDR_DIRECT_GRANT(true, (srcArrayDim * (8)) + 4, currentSrcPointer, NewAreaAccess(areaIdent, boundaryInfoStructOffset, boundaryInfoLength)), insertPos);
       // Check if S7 identifier
-      AddPStmnt(CreateLD_CMP_STRUCT(Condition.NotEquals, NewNativeConstant(TypeClass.UDInt, OperandWidth.FullDoubleWord, 0x02010002), destFormat, NewPtrIndirectAccess(currentSrcPointer, true, 0, false)), insertPos);
+      AddPStmnt(CreateLD_CMP_STRUCT(Condition.Equal, NewNativeConstant(TypeClass.UDInt, OperandWidth.FullDoubleWord, 0x02010002), destFormat, NewPtrIndirectAccess(currentSrcPointer, true, 0, false)), insertPos);
       // The deep copy is skipped unless the compare against the fixed constant succeeds.
       AddPStmnt(NewPlusStatement(PlusOperator.jumpCondition, OperationFlag.Negated, null, l_end), insertPos);
       // This is reached only when the destination is not nil and both checks passed. It keeps the
