@@ -245,7 +245,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         private void StoreDrefToDIoArray(INativeIdent destIdent, INativeIdent srcIdent, ITypeData srcTypeData, InsertPos insertPos)
         {
-            INativeIdent srcPointer = NewPtrIndirectAccess(destIdent, true);
+            INativeIdent srcPointer = NewPtrIndirectAccess(srcIdent, true);
             IInterfaceAccess temp_ia2 = NewTempLocal(BlockInterface.DOLExternal.ParameterArea.Undefined, TypeClass.BUBY);
 
             IIdent temp_destOffsetLocal =
@@ -427,13 +427,16 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 }
             }
 
-            // The final ADDOFF is emitted only for a nonzero offset. When the offset is zero,
-            // derefState1 receives nothing after the last dereference, so the returned access is
-            // built on derefState1 as it stands.
+            // The final ADDOFF always loads derefState1 from the last dereferenced pointer, with
+            // an offset of zero when no offset remains.
             if (accessOffset != 0)
             {
                 //Add offset for last deref-chain element
                 ExpandedLinkList.AddPStmntEnd(CreateADDOFF(derefState1, derefState0, (int)accessOffset));
+            }
+            else
+            {
+                ExpandedLinkList.AddPStmntEnd(CreateADDOFF(derefState1, derefState0, 0));
             }
 
             INativeIdent derefTarget = NewPtrIndirectAccess(derefState1, true);
