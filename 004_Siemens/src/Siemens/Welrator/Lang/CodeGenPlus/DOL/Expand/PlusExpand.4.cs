@@ -174,6 +174,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             {
               ++globalPos;
             }
+            if ((dataTypeAccessPos != null) && (dataTypePos < dataTypeAccessPos.Length) && (dataTypeAccessPos[dataTypePos] == index))
+            {
+              ++dataTypePos;
+            }
 
             // The entry is consumed once, and the ident is marked so that its extended lifetime is
             // released after the final operand is set.
@@ -786,6 +790,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         if (globalParaPos != null && globalPos < globalParaPos.Length && globalParaPos[globalPos] == index)
         {
           ++globalPos;
+        }
+        if (dataTypeAccessPos != null && dataTypePos < dataTypeAccessPos.Length && dataTypeAccessPos[dataTypePos] == index)
+        {
+          ++dataTypePos;
         }
 
         newPlusStatement.Operands[index].UId = operandRef.UId;
