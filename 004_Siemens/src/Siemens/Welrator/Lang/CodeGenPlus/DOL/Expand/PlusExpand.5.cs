@@ -51,7 +51,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         }
 
         /// <summary>
-        /// Only these move operations qualify; every other operation, including MoveMem, returns
+        /// Only these move operations, including MoveMem, qualify; every other operation returns
         /// false.
         /// </summary>
         private static bool IsMoveForAddOffFWriteCorrection(Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement plusStatement)
@@ -69,6 +69,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 // move string
                 case Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.MoveSTRING:
                 case Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.MoveWSTRING:
+                // move mem
+                case Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator.MoveMem:
                 {
                     return true;
                 }
