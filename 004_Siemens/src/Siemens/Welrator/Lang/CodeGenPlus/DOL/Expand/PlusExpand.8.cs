@@ -236,6 +236,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         expandStatement.SetOperand(1, 0, srcPointer);
 
                         ExpandedLinkList.AddPStmntEnd(expandStatement);
+
+                        // release temporary identifiers
+                        if (destReleased)
+                            ReleaseExtentedIdent(plusStatement.UId, 0);
+                        if (srcReleased)
+                            ReleaseExtentedIdent(plusStatement.UId, 1);
                     }
                     else if (dInfo.Section == Section.Temp || (srcOperand is IDBBlock) || PlusExpandUtilities.IsAccessDeref(sInfo.Operand))
                     {
