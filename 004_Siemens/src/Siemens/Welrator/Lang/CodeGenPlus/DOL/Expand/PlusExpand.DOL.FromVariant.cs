@@ -105,10 +105,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 {
                     StoreDynRef(refJmp, refJmp, insertPos);
                 }
+
+                return refJmp;
             }
 
-            // This comparison is generated for every destination type, including the non-checked
-            // ones already handled above.
+            // This comparison is generated only for checked arrays, which are compared like
+            // structures.
             if (type.IsLibraryType)
             {
                 return VariantToUdtBase(destIdent, srcIdent, CompareLibaryRidWithType, insertPos);
