@@ -636,9 +636,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             // only for global access and DT access: first element is HeaderFile; must be ignored
             int firstAccessObjectIdx = 0;
-            // Only global accesses skip the header element here. Data type accesses are read from
-            // index 0.
-            if (operand is IGlobalAccess)
+            // Global and data type accesses skip the header element here.
+            if ((operand is IGlobalAccess || operand is IDataTypeAccess))
             {
                 firstAccessObjectIdx = 1;
             }
