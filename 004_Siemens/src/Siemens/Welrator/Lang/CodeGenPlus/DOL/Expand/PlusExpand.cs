@@ -95,11 +95,11 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             this.m_block = caller;
             this.m_LogNumberChangeBlockingIdent = logNumberChangeBlockingIdent;
-            // Expand debug info is turned off only when the block's switch is neither On nor
+            // Expand debug info is turned on only when the block's switch is On or
             // DebugOnly and a debug info creator exists.
             bool atLeastCallDebugInfo = ((IPlusCodeBlock) caller).DebugSwitch == DebugSwitch.On ||
                                         ((IPlusCodeBlock) caller).DebugSwitch == DebugSwitch.DebugOnly;
-            DIManager = new ExpandDIManager(!atLeastCallDebugInfo && m_DebugInfoCreator != null);
+            DIManager = new ExpandDIManager(atLeastCallDebugInfo && m_DebugInfoCreator != null);
 
         }
 
@@ -245,33 +245,33 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
                         if ((plusStatement.Operation == PlusOperator.UC) || (plusStatement.Operation == PlusOperator.UC_ARRAY_OF_BIT))
                         {
-                            // noError is overwritten by each statement, so only the result of the
-                            // last expanded statement survives the loop.
-                            noError = this.ExpandUCCall(plusStatement);
+                            // Each statement's result is combined into noError, so an error of
+                            // any expanded statement survives the loop.
+                            noError &= this.ExpandUCCall(plusStatement);
                         }
                         else if (plusStatement.Operation == PlusOperator.CALL)
                         {
-                            noError = this.ExpandCall(plusStatement);
+                            noError &= this.ExpandCall(plusStatement);
                         }
                         else if (PlusExpandUtilities.IsAnyMove(plusStatement))
                         {
-                            noError = this.ExpandAnyAddressMove(plusStatement);
+                            noError &= this.ExpandAnyAddressMove(plusStatement);
                         }
                         else if (PlusExpandUtilities.IsDBAnyExpand(plusStatement))
                         {
-                            noError = this.ExpandDBAnyMove(plusStatement);
+                            noError &= this.ExpandDBAnyMove(plusStatement);
                         }
                         else if (PlusExpandUtilities.IsInstanceMove(plusStatement))
                         {
-                            noError = ExpandInstanceMove(plusStatement, InsertPos.End);
+                            noError &= ExpandInstanceMove(plusStatement, InsertPos.End);
                         }
                         else if (PlusExpandUtilities.IsIECTimerTCS(plusStatement))
                         {
-                            noError = ExpandIECTimerTCS(plusStatement);
+                            noError &= ExpandIECTimerTCS(plusStatement);
                         }
                         else if (PlusExpandUtilities.IsReferenceMove(plusStatement))
                         {
-                            noError = this.ExpandReferenceMove(plusStatement);
+                            noError &= this.ExpandReferenceMove(plusStatement);
                         }
                         else
                         {
@@ -539,14 +539,14 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     TypeClass typeClass = this.ParamManager.GetActualInfos(operand, true).Type;
 
                     // String operands that are FC parameter accesses, and not field accesses, lose
-                    // KeepAlive. The cast assumes every operand of these string types is an
-                    // IInterfaceAccess; any other kind of operand would throw here.
+                    // KeepAlive. Operands of these string types that are not an IInterfaceAccess
+                    // keep their KeepAlive setting here.
                     if (typeClass == TypeClass.s5string  ||
                         typeClass == TypeClass.wstring  ||
                         typeClass == TypeClass.s5string7 ||
                         typeClass == TypeClass.s7string)
                     {
-                        if ((operand as IInterfaceAccess).IsFCParaAccess() && !PlusExpandUtilities.IsFieldAccess(operand))
+                        if ((operand as IInterfaceAccess)?.IsFCParaAccess() == true && !PlusExpandUtilities.IsFieldAccess(operand))
                         {
                             op.KeepAlive = false;
                             isTcsResettedDueToSpecialCheck = true;
