@@ -440,7 +440,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_GRANT(true,
                                         formalInfo.SizeInBytesTsR,
-                                        localMemoryClassic,
+                                        localMemoryRetain,
                                         NewBlockPtrOwnInstIndirectConstOffset(ParameterArea.Temps,
                                                                               actualInfo.GetOffset()+16,
                                                                               false),
@@ -452,7 +452,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
             ExpandedLinkList.AddPStmntCopyIn(CreateNADDR_GRANT(true,
                                         formalInfo.SizeInBytesTsV,
-                                        localMemoryClassic,
+                                        localMemoryVolatile,
                                         NewBlockPtrOwnInstIndirectConstOffset(ParameterArea.Temps,
                                                                               actualInfo.GetOffset()+16,
                                                                               false),
