@@ -165,7 +165,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         {
             var flags = OperationFlag.Undef;
             if (eno) flags = OperationFlag.Eno;
-            if (cond) flags = OperationFlag.Cond;
+            if (cond) flags |= OperationFlag.Cond;
             return NewPlusStatement(PlusOperator.MOVE_GRANT, flags, null, dest, ptr);
         }
 
