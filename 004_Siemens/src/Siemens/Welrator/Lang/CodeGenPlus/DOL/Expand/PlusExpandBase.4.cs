@@ -219,9 +219,15 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                 throw new ArgumentNullException("src2");
             }
 
-            // No flags are passed. The single type entry applies to the destination and both
+            OperationFlag flags = OperationFlag.Undef;
+            if (conditional)
+            {
+                flags = OperationFlag.Cond;
+            }
+
+            // The single type entry applies to the destination and both
             // sources.
-            IPlusStatement plusStatement = NewPlusStatement(PlusOperator.XOR, TypeArray(type), new IIdent[3]
+            IPlusStatement plusStatement = NewPlusStatement(PlusOperator.XOR, flags, TypeArray(type), new IIdent[3]
             {
                 dest,
                 src1,
