@@ -147,7 +147,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                     // A direct DBx block with exactly two access levels and no indices on the
                     // second one addresses the block as a whole, so its offset comes from the
                     // block itself.
-                    switch (dbBlock.Type.TypeClass)
+                    switch (dbBlock?.Type.TypeClass)
                     {
                         case TypeClass.DB_DINT:
                         case TypeClass.DB_UDINT:
@@ -171,10 +171,12 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                             {
                                 // The temporary parent ident is re-read as the data block in order
                                 // to reach its block logic and attributes.
-                                dbBlock = identManager.IdentFactory.GetTempParentIdent(gAccess) as IDBBlock;
+                                parent = identManager.IdentFactory.GetTempParentIdent(gAccess);
+                                dbBlock = parent as IDBBlock;
                                 IDataBlock db = dbBlock?.GetBlockBL() as IDataBlock;
                                 if (db == null)
                                 {
+                                    parent?.DeleteReference();
                                     throw new PlusExpandException("DBBlock Ident not valid.");
                                 }
 
@@ -190,8 +192,10 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
                                     if (memberData == null)
                                     {
-                                        throw new PlusExpandException("GetMemberDataView returned null for ident RefId: " +
+                                        var error = new PlusExpandException("GetMemberDataView returned null for ident RefId: " +
                                                                       dbBlock.RefId);
+                                        parent.DeleteReference();
+                                        throw error;
                                     }
 
 
@@ -199,10 +203,13 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                                         stats = memberData.BlockMemoryLayout.Block;
 
 
-                                    return (uint)stats.VolatileRealmStartOfDataBitoffset;
+                                    uint volatileStart = (uint)stats.VolatileRealmStartOfDataBitoffset;
+                                    parent.DeleteReference();
+                                    return volatileStart;
                                 }
                                 else
                                 {
+                                    parent.DeleteReference();
                                     return 0;
                                 }
                             }
