@@ -444,9 +444,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
 
       IIdent destExpand = NewLocalPtrCallInstIndirectConstOffset(formalParameter.ParameterArea, formalParameter.Offset, formalParameter.IsByteBool);
 
-      // Unlike the other copy-out paths, this one never reuses a saved AccessIdent. It always
-      // expands a new write access at CopyOut.
-      srcExpand = ExpandAccess(actualParameter, InsertPos.CopyOut, false, true, false, true, false);
+      // An AccessIdent saved by copy-in is reused. Without one, a new write access is expanded at
+      // CopyOut.
+      srcExpand = actualParameter.AccessIdent ?? ExpandAccess(actualParameter, InsertPos.CopyOut, false, true, false, true, false);
 
       TransferValue(actualParameter, formalParameter, ref srcExpand, ref destExpand, impliciter, InsertPos.CopyOut);
     }
