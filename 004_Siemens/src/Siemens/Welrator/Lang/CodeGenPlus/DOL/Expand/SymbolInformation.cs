@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 using Siemens.Automation.DomainModel;
 
@@ -522,9 +523,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand {
                             INativeIdent nativeIdent = refIdIndex_ident as INativeIdent;
                             if (nativeIdent != null) {
                                 string baseStorageName = nativeIdent.Display();
-                                // Replace works on plain text, so the name is replaced wherever it
-                                // occurs in the string, also inside longer names.
-                                retVal = retVal.Replace(baseStorageName, replaceString);
+                                // Only whole occurrences of the name are replaced, not parts of
+                                // longer names.
+                                retVal = Regex.Replace(retVal, "(?<!\\w)" + Regex.Escape(baseStorageName) + "(?!\\w)", m => replaceString);
                             }
                         }
                     }
