@@ -192,6 +192,7 @@ namespace Siemens.Welrator.Lang.Compiler.Plus.CalleeList
           case BlockClass.NotAllowed:
           case BlockClass.BRIVOBEX:
             // these blocks are not supported in the plus scope
+            index++;
             continue;
         }
 
@@ -214,6 +215,12 @@ namespace Siemens.Welrator.Lang.Compiler.Plus.CalleeList
           IMethodBlock method = instanceClassBlock.MethodBlocks[(int)calleeListEntry.BlockNumber];
 
           IMemoryLayoutSignature signature = CalleeListImpl.GetMemorySignatureService(method.CoreObject);
+          if (signature == null)
+          {
+            Trace("Callee {0} lookup fails!", calleeListEntry);
+            return false;
+          }
+
           // Methods always compare the caller signature, never the structure signature.
           blockSignature = signature.CallerSignature.SignatureValue;
         }
@@ -258,6 +265,7 @@ namespace Siemens.Welrator.Lang.Compiler.Plus.CalleeList
       {
         case BlockClass.Cls:
         case BlockClass.CallableDB:
+        case BlockClass.IDB:
         case BlockClass.UDT:
         case BlockClass.GlobalCallableDB:
           return true;
