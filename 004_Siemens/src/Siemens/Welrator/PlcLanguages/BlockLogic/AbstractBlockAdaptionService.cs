@@ -413,13 +413,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     private static OperandUpdateInfoCollection AdaptIdents(IList<IdentCheckResult> invalidIdents, IIdentManagerExternal identManager)
     {
       var mergeNotificationCollector = new IdentMergeNotificationCollector(identManager);
-      // The collector is subscribed only for this empty scope, so merge notifications raised later
-      // by identManager.AdaptIdents are not collected here.
+      // The collector is subscribed while identManager.AdaptIdents runs, so merge notifications
+      // raised by it are collected here.
+      OperandUpdateInfoCollection collection;
       using (mergeNotificationCollector.Collect())
       {
+        collection = new OperandUpdateInfoCollection(identManager.AdaptIdents(invalidIdents));
       }
-
-      var collection = new OperandUpdateInfoCollection(identManager.AdaptIdents(invalidIdents));
       // Merge notifications of the collector are added to the results of AdaptIdents, keyed by
       // network id.
       collection.Add(mergeNotificationCollector.CollectedOperandUpdateInfos);
