@@ -29,7 +29,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         else if (index == 0)
         {
           element = elements[i];
-          if (elements[i].EndsWith("\""))
+          if (elements[i].EndsWith("\"") || elements[i].IndexOf("\"[", 1) > 0)
           {
             result.Add(new AccessPathElement(elements[i]));
           }
@@ -40,14 +40,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             for (int j = i + 1; j < elements.Length; j++)
             {
               element += "." + elements[j];
-              if (elements[j].EndsWith("\""))
+              if (elements[j].EndsWith("\"") || elements[j].Contains("\"["))
               {
                 i = j;
                 break;
               }
             }
             // An opening quote that is never closed makes the path invalid.
-            if (!element.EndsWith("\""))
+            if (!element.EndsWith("\"") && element.IndexOf("\"[", 1) < 0)
             {
               System.IO.InvalidDataException invalidDataException = new System.IO.InvalidDataException("Invalid member name parsed");
               throw invalidDataException;
@@ -80,7 +80,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       if (pos > -1)
       {
-        m_ElementName = element.Substring(0, pos);
+        m_ElementName = element.Substring(0, pos).TrimEnd(new[] {'\"'});
 
         string erg = element.Substring(pos, element.Length - pos);
         erg = erg.Trim(new[] {' ', '[', ']'});
