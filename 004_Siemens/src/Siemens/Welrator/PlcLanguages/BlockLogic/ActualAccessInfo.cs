@@ -460,8 +460,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                // Both sides of this test are the same null check on m_Operand.
-                if (this.m_Operand == null || this.m_Operand == null)
+                if (this.m_Operand == null)
                 {
                     throw new PlusExpandException("The ident is not valid.");
                 }
@@ -480,6 +479,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 if (this.m_TypeId == Undefined)
                 {
+                    if (this.m_Operand.Type == null)
+                    {
+                        throw new PlusExpandException("The ident is not valid.");
+                    }
+
                     this.m_TypeId = (int)this.m_Operand.Type.Rid;
                 }
 
