@@ -265,7 +265,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             // A binary that is not a plus code block binary yields null here and the
             // InvalidOperationException below.
-            byte[] calleeListBinary = ((IPlusLoadableCodeBlockBinary)plusCodeBlock.LoadableBinary)?.CalleeList;
+            byte[] calleeListBinary = (plusCodeBlock.LoadableBinary as IPlusLoadableCodeBlockBinary)?.CalleeList;
 
             if (calleeListBinary == null)
                 throw new System.InvalidOperationException("calleeListBinary is null of " + plusCodeBlock.Name);
