@@ -105,7 +105,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Analysis {
                 initState.Set(Register.Accu2, DefinitionState.Undefined);
                 initState.Set(Register.DB, DefinitionState.Undefined);
 
-                if (this.m_Block.Blocktype == BlockClass.FB)
+                if (!this.HasSetInDBParam())
                 {
                     initState.Set(Register.DI, DefinitionState.Undefined);
                 }
@@ -833,21 +833,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Analysis {
                     {
                         this.m_errorLogger.Rebind(this.m_Block, lastCu);
                         // A definition with no Statement is one that reached the exit without ever
-                        // being written by a statement. Only FB blocks report these.
+                        // being written by a statement. Only FC blocks report these.
                         foreach (var definition in interfaceParameterAnalysis.ExitSection.In)
                         {
                             if (definition.Statement == null)
                             {
                                 if (definition.SectionType == Section.Return)
                                 {
-                                    if (this.m_Block.Blocktype == BlockClass.FB)
+                                    if (this.m_Block.Blocktype == BlockClass.FC)
                                     {
                                         this.m_errorLogger.LogError(lastCu.RefID, BlockLogicError.NotDefinedReturnVariable, definition.ParameterDataMember.Name);
                                     }
                                 }
                                 else if (definition.SectionType == Section.Output)
                                 {
-                                    if (this.m_Block.Blocktype == BlockClass.FB)
+                                    if (this.m_Block.Blocktype == BlockClass.FC)
                                     {
                                         this.m_errorLogger.LogError(lastCu.RefID, BlockLogicError.ValueOfOutputUndefined, definition.ParameterDataMember.Name);
                                     }
