@@ -114,9 +114,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             STL.STLCallInfo.PatchCallInfoForInstructions patchCallInfo;
             // This patches CALL statements' call info in place, and the patch is undone after code
-            // generation; returning early skips generation, so no undo is needed there.
+            // generation, or straight away when the check fails.
             if (!CheckOffsetsExistForIdentsInStatementList(out patchCallInfo))
             {
+                patchCallInfo.UndoCallInfoPatch();
                 return false;
             }
 
