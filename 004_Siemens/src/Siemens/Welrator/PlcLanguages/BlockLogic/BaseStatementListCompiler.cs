@@ -1071,6 +1071,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             else
                             {
                                 reader.ReadOuterXml();
+                                bHadEndElement = true;
                             }
                         }
 
