@@ -462,7 +462,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     (commentBracesCount == 0 && commentBracesCount2 == 0 && s[i] == '(' && i + 1 < s.Length && s[i + 1] == '*'))
                     commentBracesCount++;
 
-                if (!quoteStarted && !stringStarted &&
+                if (!quoteStarted && !stringStarted && !lineCommentStarted &&
                     (commentBracesCount2 == 0 && s[i] == '(' && i + 1 < s.Length && s[i + 1] == '/' && i + 2 < s.Length && s[i + 2] == '*'))
                     commentBracesCount2++;
 
@@ -523,7 +523,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // comments. This keeps identifiers like VARIABLE from matching VAR. Words shorter
                 // than 3 characters are never probed.
                 if (cpL >= KeywordMinLen && cpL < KeywordMaxLen
-                    && !stringStarted && !quoteStarted && !lineCommentStarted && commentBracesCount == 0
+                    && !stringStarted && !quoteStarted && !lineCommentStarted && commentBracesCount == 0 && commentBracesCount2 == 0
                     // look only at the end of a word
                     && (eof || nextWord || nextQuote || nextXQuote || nextRComment || nextLComment))
                 {
@@ -683,6 +683,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 }
                                 else if (Cmp(blankCand, KW.END_NAMESPACE))
                                 {
+                                    resetParams(i + 1);
                                     EndOfNamespace();
                                 }
                             }
