@@ -188,7 +188,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             ICompileUnit compileUnit = (ICompileUnit)identification.DataTag;
             CrossRefLocation location = new CrossRefLocation();
             location.AccessKind = CrossRefAccessKind.Call;
-            location.NetId = compileUnit.RefID;
+            location.NetId = compileUnit != null ? compileUnit.RefID : -1;
             location.UId = uId;
             if (callee != null)
             {
