@@ -128,8 +128,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // statements are skipped.
                         if (expandedStatement.StatementWidth == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Bit && expandedStatement.Access == Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.Immediate)
                         {
-                            // Ranges outside these four leave the type as Off, and such statements
-                            // are still added with that type.
+                            // Ranges outside these four are not call targets, so such statements
+                            // are skipped.
                             switch (expandedStatement.StatementRange)
                             {
                                 case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.CodeBlock:
@@ -144,6 +144,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 case Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.SFB:
                                     typeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Block_SFB;
                                     break;
+                                default:
+                                    continue;
                             }
                             BlockInfo item3 = new BlockInfo(BlockUtilities.OperandTypeToBlockType(typeClass), (ushort)expandedStatement.ConstValue);
                             if (!list.Contains(item3))
