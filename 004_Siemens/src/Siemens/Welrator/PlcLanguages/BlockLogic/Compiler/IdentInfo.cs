@@ -989,9 +989,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
             ulong l_gen = StringToUlongVal(value);
 
-            // The cast to int keeps only the low 32 bits, which are then sign-extended to long.
-            // For example, "4294967295" and "-1" both become -1, and "true" becomes 1.
-            return GetConstant(identManager, type, width, (int)l_gen);
+            // The cast to long keeps all 64 bits as a signed value.
+            // For example, "18446744073709551615" and "-1" both become -1, and "true" becomes 1.
+            return GetConstant(identManager, type, width, (long)l_gen);
         }
 
         /// <summary>
@@ -1176,8 +1176,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
         {
             var result = false;
             TypeClass type = GetCalleeType(blockInterfaceInfo);
-            // Only BLOCK_FB and BLOCK_SDB callees are treated as having an instance.
-            if (type == TypeClass.BLOCK_FB || type == TypeClass.BLOCK_SDB)
+            // Only BLOCK_FB and BLOCK_SFB callees are treated as having an instance.
+            if (type == TypeClass.BLOCK_FB || type == TypeClass.BLOCK_SFB)
                 result = true;
 
             return result;
