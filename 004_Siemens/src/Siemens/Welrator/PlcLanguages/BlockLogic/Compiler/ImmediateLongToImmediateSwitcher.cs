@@ -241,6 +241,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                 wordOffset = 2;
                 size *= 2;
             }
+            if (size > 8)
+                throw new CompilerException("Character constant too long.");
             // The bytes are packed big endian with the first character in the highest byte. For
             // example, CharX bytes {x, 2, 0x41, 0x42} give 0x4142. More than 8 bytes would shift
             // past 64 bits.
