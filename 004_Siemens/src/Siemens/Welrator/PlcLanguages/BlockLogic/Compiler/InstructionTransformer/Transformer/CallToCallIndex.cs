@@ -56,8 +56,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.InstructionTransform
                 return false;
             }
 
-            // Only calls whose operand 2 is an immediate are rewritten.
-            if (!(instruction.Get<Object>(2) is Immediate))
+            // Only calls whose operands 0 and 2 are immediates are rewritten.
+            if (!(instruction.Get<Object>(2) is Immediate) || !(instruction.Get<Object>(0) is Immediate))
             {
                 return false;
             }
