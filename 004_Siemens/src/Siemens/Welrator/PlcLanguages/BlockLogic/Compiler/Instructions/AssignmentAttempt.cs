@@ -157,13 +157,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
          IReference referenceRidRef = new InstructionCompilerReference(typeRef.UId, CompilerTempIdentProvider.CreateTempConstant(referenceRid, TypeClass.DWord));
          // The exact-type compare comes first. Each derived type adds one more equality compare,
          // and the jump at the next check decides on the combined result.
-         GenerateCMP(instructionCompilerStatementList, PlusOperator.CMP_NE_WORD, blockNumberRef, referenceRidRef);
+         GenerateCMP(instructionCompilerStatementList, PlusOperator.CMP_EQ_WORD, blockNumberRef, referenceRidRef);
 
          // If the referenced type has no derivations, nothing is added and only the exact-type
          // compare counts.
          GenerateForAllDerivationsOfDestination(instructionCompilerStatementList, src1Ref.UId, referencedType, blockNumberRef);
 
-         GenerateJMP(instructionCompilerStatementList, loopComplete, true);
+         GenerateJMP(instructionCompilerStatementList, loopComplete, true, true);
 
          // On a match, the volatile slot of the destination receives a grant over the DB of the
          // size computed from the slot layout.
