@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // Copies the source's runtime bounds into the granted frame. The frame can then be
                 // compared with the destination's fixed bounds.
                 GenerateMOVE_BOUNDS(instructionCompilerStatementList, frame, bounds_hexRef, srcOperandReference);
-                GenerateJMP(instructionCompilerStatementList, box_nilLabel);
+                GenerateJMP(instructionCompilerStatementList, box_nilLabel, negated: true);
                 // Compares the copied bounds with the destination's bounds from the immediate long
                 // table. When they are not equal, the jump that follows skips the move.
                 GenerateLD_CMP_STRUCT(instructionCompilerStatementList, new InstructionCompilerReference(srcOperandReference.UId, CompilerTempIdentProvider.CreateTempConstant(0x2010002, TypeClass.DWORD)), frame, GetBoundsInImmediateLongTableReference(srcOperandReference.UId, destTypeData), relation: Condition.NE);
