@@ -384,8 +384,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // length of 10, pos 6 and size 4 pass, while pos 7 gives 11 and fails.
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CHECK); //check for newPos greater than length of input string
             statement.Condition = Condition.Gr;
-            // This comparison is made as UDINT, while the position checks above are made as UINT.
-            statement.Types = new TypeClass[] { TypeClass.UDINT };
+            // This comparison is made as UINT, like the position checks above.
+            statement.Types = new TypeClass[] { TypeClass.UINT };
             statement.AddReference(newPosRef);
             statement.AddReference(lengthRef);
             instructionCompilerStatementList.Add(statement);
