@@ -149,7 +149,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         outputInstructionCompilerStatement.Cond = stringCardinality > 2 ? true : GenerateEn;
         outputInstructionCompilerStatement.Eno = GenerateEno || AutomaticalENOGeneration;
         outputInstructionCompilerStatement.Types = new TypeClass[] { stringType };
-        outputInstructionCompilerStatement.AddReference(ConvertToString(instructionCompilerStatementList, stringType, ActualValues[stringCardinality]));
+        outputInstructionCompilerStatement.AddReference(ActualValues[stringCardinality]);
 
         // tempRef is null only when n <= 2, and then the first two inputs are concatenated
         // directly.
