@@ -167,31 +167,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     }
                 case TypeClass.Byte:
                     {
-                        // Byte, SInt and USInt are widened to 16 bits, so each of these elements
-                        // takes two bytes.
-                        bytes = BitConverter.GetBytes((Int16)constVal.ByteValue);
+                        // Byte, SInt and USInt are stored as a single byte each.
+                        bytes = new byte[] { (byte)constVal.ByteValue };
                         break;
                     }
                 case TypeClass.Char:
                     {
-                        // A .NET char is converted to two bytes.
-                        bytes = BitConverter.GetBytes(constVal.CharValue);
+                        // A Char is stored as a single byte, like Byte.
+                        bytes = new byte[] { (byte)constVal.CharValue };
                         break;
                     }
                 case TypeClass.SInt:
                     {
-                        bytes = BitConverter.GetBytes((Int16)constVal.SIntValue);
+                        bytes = new byte[] { unchecked((byte)constVal.SIntValue) };
                         break;
                     }
                 case TypeClass.USInt:
                     {
-                        bytes = BitConverter.GetBytes((Int16)constVal.USIntValue);
+                        bytes = new byte[] { (byte)constVal.USIntValue };
                         break;
                     }
                 case TypeClass.Int:
                     {
-                        // Int uses the 32-bit DInt value, so it yields four bytes.
-                        bytes = BitConverter.GetBytes(constVal.DintVal);
+                        // Int narrows the DInt value to 16 bits, so it yields two bytes.
+                        bytes = BitConverter.GetBytes(unchecked((Int16)constVal.DintVal));
                         break;
                     }
                 case TypeClass.UInt:
