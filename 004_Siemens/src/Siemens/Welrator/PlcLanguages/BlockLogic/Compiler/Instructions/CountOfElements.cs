@@ -177,9 +177,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             currentCompilerStatement.AddReference(variantSourceToInspect);
             instructionCompilerStatementList.Add(currentCompilerStatement);
 
-            // The first conditional MUL uses tempDim1 and is followed by BEC. The second MUL,
-            // using tempDim, is reached only when BEC does not end the block, so the two
-            // dimensions are never both applied on one pass.
+            // The first conditional MUL uses tempDim1 and is followed by a conditional jump to the
+            // exit label. The second MUL, using tempDim, is reached only when that jump is not
+            // taken, so the two dimensions are never both applied on one pass.
             currentCompilerStatement            = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MUL);
             currentCompilerStatement.Cond       = true;
             currentCompilerStatement.Types      = new[] { TypeClass.BYTE };
@@ -190,7 +190,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             currentCompilerStatement.AddReference(new Compiler.InstructionCompilerReference(tempDim1, false));
             instructionCompilerStatementList.Add(currentCompilerStatement);
 
-            currentCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.BEC);
+            currentCompilerStatement            = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.JMP);
+            currentCompilerStatement.Cond       = true;
+            currentCompilerStatement.AddReference(condExit);
             instructionCompilerStatementList.Add(currentCompilerStatement);
 
             currentCompilerStatement            = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MUL);
@@ -210,6 +212,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             // control falls through to the error label.
             if (GenerateEno || AutomaticalENOGeneration)
             {
+                currentCompilerStatement       = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.SET);
+                currentCompilerStatement.Types = new[] { TypeClass.UDINT };
+                currentCompilerStatement.AddReference(ActualValues[1]);
+                currentCompilerStatement.AddReference(countOfElementsValue);
+                instructionCompilerStatementList.Add(currentCompilerStatement);
+
                 currentCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.BEA);
                 instructionCompilerStatementList.Add(currentCompilerStatement);
             }
