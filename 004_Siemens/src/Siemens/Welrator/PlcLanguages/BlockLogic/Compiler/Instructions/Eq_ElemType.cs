@@ -85,7 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			// HandleStringRIDs may adjust the rid and reports through isTypeOfA how the comparison
 			// must treat it.
 			IReference ridConstantReference = new InstructionCompilerReference(typeIdReference.UId, (IIdent)CompilerTempIdentProvider.CreateTempConstant(HandleStringRIDs((ulong)rid, out isTypeOfA), TypeClass.UDINT));
-			GenerateMC7pToCompareVariantTypeWithRid(instructionCompilerStatementList, typeIdReference, ridConstantReference, Condition.NE, isTypeOfA);
+			GenerateMC7pToCompareVariantTypeWithRid(instructionCompilerStatementList, typeIdReference, ridConstantReference, Condition.EQ, isTypeOfA);
 		}
 	}
 }
