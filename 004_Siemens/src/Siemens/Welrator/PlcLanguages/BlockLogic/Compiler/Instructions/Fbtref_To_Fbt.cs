@@ -66,10 +66,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			statement.AddReference(ridValue);
 			statement.AddReference(fbReference);
 			instructionCompilerStatementList.Add(statement);
-			// If the stored RID already equals the FB's runtime rid, the jump skips all pointer
+			// If the stored RID differs from the FB's runtime rid, the jump skips all pointer
 			// construction. Only the releases run in that case.
 			statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CMP);
-			statement.Condition = Condition.EQ;
+			statement.Condition = Condition.NE;
 			statement.Types = new TypeClass[1] { TypeClass.DWORD };
 			statement.AddReference(ridReference);
 			statement.AddReference(ridValue);
