@@ -65,11 +65,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     instructionCompilerStatementList.Add(statement);
                 }
                 // ActualValues[0] is the input and ActualValues[1] is the output. The inversion
-                // comes from the inverting load (L_IBIT) and inverting store (T_IBIT) pair.
+                // comes from the inverting load (L_IBIT); the store (AssignBoolToMemory) is plain.
                 statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.L_IBIT);
                 statement.AddReference(ActualValues[0]);
                 instructionCompilerStatementList.Add(statement);
-                statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.T_IBIT);
+                statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.AssignBoolToMemory);
                 statement.AddReference(ActualValues[1]);
                 instructionCompilerStatementList.Add(statement);
                 if (GenerateEn)
