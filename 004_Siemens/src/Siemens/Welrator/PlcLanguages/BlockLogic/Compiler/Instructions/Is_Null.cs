@@ -49,7 +49,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             localInstruction.AddReference(ActualValues[0]);
             instructionCompilerStatementList.Add(localInstruction);
             //- Copy ELSE value to the output parameter.
-            if (ActualValues.Count > 1)
+            if (ActualValues.Count > 1 && ActualValues[1] != null)
             {
                 localInstruction = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.COPY);
                 localInstruction.AddReference(ActualValues[1]);
