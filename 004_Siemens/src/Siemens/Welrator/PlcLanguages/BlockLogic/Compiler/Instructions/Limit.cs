@@ -62,7 +62,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // This temp holds a copy of Value, is clamped in place, and is finally copied to
                 // Out. Because the Min-check failure path jumps over the clamp but not over the
                 // final move, Out then receives the unclamped copy of Value.
-                IReference min = CompilerTempIdentProvider.GetTempRef(0, TypeClass.TIME);
+                IReference min = CompilerTempIdentProvider.GetTempRef(0, templateType);
                 // Move value to a DTL variable temp
                 GenerateMoveDTL(instructionCompilerStatementList, mathType, ActualValues[(int)PLInterface.Values_limitParameter.Value], min, GenerateEn);
                 // Emits the member-by-member DTL comparison of Min against Max. The JCN that
@@ -330,13 +330,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             statement.AddReference(new InstructionCompilerReference(maxLessThanMinRef, false));
             instructionCompilerStatementList.Add(statement);
 
-            // The last member pair has only the less-than jump and no opposite compare. Every
+            // The last member pair has only the less-or-equal jump and no opposite compare. Every
             // other outcome of this pair reaches the conditional jump to maxLessThanMin that
             // follows.
             IReference axChar = new InstructionCompilerReference(min.UId, compMembers[6].Operand1);
             IReference bxChar = new InstructionCompilerReference(min.UId, compMembers[6].Operand2);
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.CMP_UI);
-            statement.Condition = PLInterface.Condition.Lt;
+            statement.Condition = PLInterface.Condition.Le;
             statement.Types = new TypeClass[] { TypeClass.UDINT };
             statement.AddReference(axChar);
             statement.AddReference(bxChar);
