@@ -9,9 +9,9 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 {
 	/// <summary>
-	/// Computes the natural log of the input into a temporary, then divides it by ln of the real
-	/// constant. For example, with a constant of 2.718281828459045, ln(100) / ln(e) = 4.605 / 1 =
-	/// 4.605.
+	/// Computes the natural log of the input into a temporary, then divides it by the real
+	/// constant ln(10). For example, with a constant of 2.302585092994046, ln(100) / ln(10) = 4.605 / 2.303 =
+	/// 2.
 	/// </summary>
 	internal class Log : BaseInstruction
 	{
@@ -51,7 +51,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 			instructionCompilerStatement.AddReference(base.ActualValues[1]);
 			instructionCompilerStatement.AddReference(new InstructionCompilerReference(base.ActualValues[1].UId, nativeIdent));
 			// The divisor constant uses type class 48, not the template's type.
-			instructionCompilerStatement.AddReference(new InstructionCompilerReference(base.ActualValues[1].UId, this.CreateTempConstantForReal(2.718281828459045, (TypeClass)48)));
+			instructionCompilerStatement.AddReference(new InstructionCompilerReference(base.ActualValues[1].UId, this.CreateTempConstantForReal(2.302585092994046, (TypeClass)48)));
 			instructionCompilerStatementList.Add(instructionCompilerStatement);
 		}
 	}
