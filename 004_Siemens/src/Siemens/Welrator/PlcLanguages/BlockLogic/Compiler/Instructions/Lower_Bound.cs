@@ -56,15 +56,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     new InstructionCompilerReference(ActualValues[1].UId, exitLabel));
             instructionCompilerStatementList.Add(statement);
 
-            // Subtracting the constant 2 from the dimension, for example dimension 3 giving 1,
-            // appears to produce a 0-based index only in combination with the following step.
+            // Subtracting the constant 1 from the dimension, for example dimension 3 giving 2,
+            // produces the 0-based index.
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.SUBTRACT);
             statement.Cond = GenerateEn;
             statement.Eno = GenerateEno || AutomaticalENOGeneration;
             statement.Types = new[] { TypeClass.PLC_LINT };
             statement.AddReference(tempLOWERNumber);            
             statement.AddReference(new InstructionCompilerReference(ActualValues[1], false));
-            statement.AddReference(new InstructionCompilerReference(ActualValues[1].UId, CreateTempConstantForNumber(2, TypeClass.PLC_LINT)));            
+            statement.AddReference(new InstructionCompilerReference(ActualValues[1].UId, CreateTempConstantForNumber(1, TypeClass.PLC_LINT)));            
             instructionCompilerStatementList.Add(statement);
 
             //move converted index
