@@ -105,16 +105,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
         if (stringType == TypeClass.String) // CHAR
         {
-          // The move reads ActualValues[0] as a Byte, which is the leading maximum length, and
+          // The move reads str1 as a Byte, which is the leading maximum length, and
           // converts it to the return type.
           GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[1],
-            ActualValues[0], returnType, TypeClass.Byte, false, false);
+            str1, returnType, TypeClass.Byte, false, false);
         }
         else if (stringType == TypeClass.Wstring) // WCHAR
         {
           // For Wstring, the leading Word of the variable is the maximum length.
           GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[1],
-            ActualValues[0], returnType, TypeClass.Word, false, false);
+            str1, returnType, TypeClass.Word, false, false);
         }
         else
         {
