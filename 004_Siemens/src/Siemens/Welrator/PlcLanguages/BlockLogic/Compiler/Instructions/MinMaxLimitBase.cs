@@ -306,13 +306,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             IReference s2Last = new InstructionCompilerReference(src2.UId, (IIdent)compareMembers[6].Operand2);
 
             statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(MC7p.PlusOperator.Processor_d_Comparison);
-            // The last member has only the fct check. If it is not true, or the values are fully
+            // The last member has only the opposite check. If it is not true, or the values are fully
             // equal, control falls through to lab_1 and src1 is kept.
-            statement.Condition = fct;
+            statement.Condition = GetOpositeFunction(fct);
             statement.Types = new TypeClass[] { TypeClass.LInt };
             statement.AddReference(s1Last);
             statement.AddReference(s2Last);
-            statement.AddReference(new InstructionCompilerReference(lab_1_Ref, false));
+            statement.AddReference(new InstructionCompilerReference(lab_2_Ref, false));
 
             instructionCompilerStatementList.Add(statement);
 
