@@ -136,9 +136,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     statement.Condition = Condition.LT;
                     statement.Types = new[] { selType };
                     statement.AddReference(actualValue0);
-                    // The constant is tied to the else input's UId here, while the INT16/ANY and
-                    // INT32 branches tie it to the selector's UId.
-                    statement.AddReference(new InstructionCompilerReference(ActualValues[1 + cardinality].UId, CreateTempConstantForNumber(cardinality - 1, selType)));
+                    // The constant is tied to the selector's UId here, as in the INT16/ANY and
+                    // INT32 branches.
+                    statement.AddReference(new InstructionCompilerReference(actualValue0.UId, CreateTempConstantForNumber(cardinality - 1, selType)));
                     instructionCompilerStatementList.Add(statement);
 
                     statement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.LA_L);
