@@ -37,9 +37,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
     {
       IReference operandRef1;
       IReference operandRef2;
-      // The operands may come in either order; whichever is DTL is treated as the variant side,
+      // The operands may come in either order; whichever is a VARIANT is treated as the variant side,
       // and the other supplies the type RID.
-      if ((this.ActualValues[0].Operand as IOperand).Type.TypeClass == TypeClass.DTL)
+      if ((this.ActualValues[0].Operand as IOperand).Type.TypeClass == TypeClass.VARIANT)
       {
         operandRef1 = this.ActualValues[0];
         operandRef2 = this.ActualValues[1];
