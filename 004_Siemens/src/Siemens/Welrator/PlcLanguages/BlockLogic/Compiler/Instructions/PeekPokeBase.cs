@@ -284,14 +284,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             icsCMP_EQ.AddReference(IrC0);
             instructionCompilerStatementList.Add(icsCMP_EQ);
 
-            // IrB2 is negated last, after all checks. The returned IrB1 is what the caller tests
+            // IrB2 is negated last, after all checks. The returned IrB2 is what the caller tests
             // to raise the out-of-bounds error.
             icsAdd = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.NEG_BOOL);
             icsAdd.AddReference(IrB2);
             instructionCompilerStatementList.Add(icsAdd);
 
             // return the temporary variable that can be checked by the IF to generate the index out of bounds error.
-            return IrB1;
+            return IrB2;
         }
 
         /// <summary>
