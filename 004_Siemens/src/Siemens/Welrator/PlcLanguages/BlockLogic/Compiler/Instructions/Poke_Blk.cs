@@ -156,7 +156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
         {
             // (bitoffset = byteoffset << 3)
             instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(ExternCodeGen.PlusOperator.SLD);
-             instructionCompilerStatement.Types = new TypeClass[] { TypeClass.BIT, TypeClass.BYTE };
+             instructionCompilerStatement.Types = new TypeClass[] { TypeClass.DINT, TypeClass.BYTE };
              instructionCompilerStatement.AddReference(bitoffset);
              instructionCompilerStatement.AddReference(byteoffsetTemp);
              instructionCompilerStatement.AddReference(irC3);
