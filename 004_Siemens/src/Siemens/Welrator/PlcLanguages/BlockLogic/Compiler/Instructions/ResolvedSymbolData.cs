@@ -112,8 +112,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             Optimized = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.Optimized, OperandWidth.W8);
             Signature = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.Signature, OperandWidth.W64);
             Area = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.Area, OperandWidth.W16);
-            // A 24-bit field at bit 80, so it ends before Offset at bit 96.
-            BlockNumber = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.BlockNumber, OperandWidth.W24);
+            // A 16-bit field at bit 80, so it ends before Offset at bit 96.
+            BlockNumber = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.BlockNumber, OperandWidth.W16);
             Offset = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.Offset, OperandWidth.W32);
             GrantedSize = CreateMemberReference(parentOffset, accessedArea, BitOffsetInResolvedSymbol.GrantedSize, OperandWidth.W32);
         }
