@@ -64,16 +64,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
       IConstant constant1 = this.CompilerTempIdentProvider.CreateTempConstant(8UL, TypeClass.DWORD);
       IReference operandRef2 = (IReference) new InstructionCompilerReference(this.ActualValues[2].UId, (IIdent) constant1);
       IReference operandRef3 = this.CompilerTempIdentProvider.GetNativeRef(this.ActualValues[2].UId, TypeClass.DWORD);
-      // The position is shifted right by 8 into operandRef3, and that value is subtracted from the
+      // The position is multiplied by 8 into operandRef3, a bit offset, and that value is added to the
       // buffer pointer below.
-      compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.SRD);
+      compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.MUL);
       compilerStatement.Types = new TypeClass[1]{ TypeClass.DWORD };
       compilerStatement.AddReference(operandRef3);
       compilerStatement.AddReference(this.ActualValues[2]);
       compilerStatement.AddReference(operandRef2);
       instructionCompilerStatementList.Add(compilerStatement);
       IReference tempRef2 = this.GetTempNativePointerRef(this.ActualValues[1].UId, OperandScope.LocalWhole, -1);
-      compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.SUBD);
+      compilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.PTR_ADD);
       compilerStatement.Types = new TypeClass[1]{ TypeClass.UDINT };
       compilerStatement.AddReference(tempRef2);
       compilerStatement.AddReference(this.ActualValues[1]);
