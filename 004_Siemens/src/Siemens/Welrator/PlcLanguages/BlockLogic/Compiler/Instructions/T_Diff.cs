@@ -125,9 +125,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     };
                     instructionCompilerStatement.AddReference(outRef);
                     instructionCompilerStatement.AddReference(nativeRef8);
-                    // 86400000 is the number of milliseconds in a day (24 * 60 * 60 * 1000), so a
-                    // difference of 172800000 gives 2.
-                    instructionCompilerStatement.AddReference(new InstructionCompilerReference(outRef.UId, CreateTempConstantForNumber(86400000L, TypeClass.ULInt)));
+                    // 86400000000000 is the number of nanoseconds in a day (24 * 60 * 60 * 1000000000), so a
+                    // difference of 172800000000000 gives 2.
+                    instructionCompilerStatement.AddReference(new InstructionCompilerReference(outRef.UId, CreateTempConstantForNumber(86400000000000L, TypeClass.ULInt)));
                     instructionCompilerStatementList.Add(instructionCompilerStatement);
                 }
             }
