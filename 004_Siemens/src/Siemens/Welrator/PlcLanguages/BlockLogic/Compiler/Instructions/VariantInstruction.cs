@@ -361,6 +361,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 || splType.TypeClass == TypeClass.POINTER || splType.TypeClass == TypeClass.VARIANT 
                 || sdtOrUdt != null)
             {
+                if (sdtOrUdt == null)
+                {
+                    return (uint)IdentInfo.BitLength(splType.TypeClass);
+                }
                 //Max(Classic-Size,NENA-Size);
                 return Math.Max(GetClassicSizeForSDTUDT(sdtOrUdt), GetNenaSizeForSDTUDT(sdtOrUdt));
             }
