@@ -125,8 +125,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				instructionCompilerStatementList.Add(icarus);
 
 				// This branch is reached only for members that are not in-out, or for array-info
-				// members; InOut access is required here, otherwise it throws.
-				if (localInterfaceByte.ParameterAccess != ParameterAccess.InOut)
+				// members; local storage (location L) is required here, otherwise it throws.
+				if (localInterfaceByte.Location != Lang.CodeGenPlus.DOLExternal.MC7plus.Location.L)
 				{
 					throw new NotSupportedException("Access has to be local");
 				}
