@@ -120,7 +120,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // An operand of type POINTER is already a pointer and is used as it is. A
                 // parameter passed by IN or OUT reaches its data through an FB slot that needs its
                 // type set, while a VALUE parameter gets a native pointer with a length of 0.
-                if (member.TypeData.OperandType != TypeClass.POINTER)
+                if (member != null && member.TypeData.OperandType != TypeClass.POINTER)
                 {
                     if (member.ParameterAccess == ParameterAccess.IN ||
                         member.ParameterAccess == ParameterAccess.OUT)
