@@ -394,7 +394,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions {
 		protected override void GenerateMC7p(IList<IInstructionCompilerStatement> instructionCompilerStatementList) {
 			// All four actual values are passed with value 3 first, and no Types are set on this
 			// statement.
-			var instr = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.Return);
+			var instr = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.OrMask);
 			instr.AddReference(ActualValues[3]);
 			instr.AddReference(ActualValues[0]);
 			instr.AddReference(ActualValues[1]);
