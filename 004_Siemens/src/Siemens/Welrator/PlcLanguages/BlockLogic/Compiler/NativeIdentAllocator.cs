@@ -201,9 +201,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                             else
                             {
                                 // One temporary may list a start in several statements. Only the
-                                // first start allocates; the later ones keep that result.
+                                // first start allocates; the later ones keep that result and hold its slot again.
                                 if (m_AllocationResult.ContainsKey(nativeIdent))
                                 {
+                                    if (m_AllocationResult[nativeIdent] != -1)
+                                    {
+                                        m_FreeList[nativeIdent.Location].Remove((uint)m_AllocationResult[nativeIdent]);
+                                        m_LiveList[nativeIdent.Location].Add((uint)m_AllocationResult[nativeIdent]);
+                                    }
                                     continue;
                                 }
 
