@@ -40,9 +40,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 		public NonLibraryParameterInfo(string Name, Section Section, string templateReferenceCardinality, string templateReferenceType, Types.ISplSwType type = null)
 		{
 			m_InterfaceFlags = 0;
-			// This reads m_Section before it is assigned below, so it compares the field's default
-			// value, not the Section argument.
-			m_IsConnectable		=   !( m_Section == Section.ikInOut );
+			// This compares the Section argument, since m_Section is assigned only below.
+			m_IsConnectable		=   !( Section == Section.ikInOut );
 			// With m_InterfaceFlags set to 0 above, the edge, required and visible flags always
 			// come out false.
 			m_IsEdgeDriven		= ( ( m_InterfaceFlags & InterfaceFlags.OneEdge	) > 0 ) || ( ( m_InterfaceFlags & InterfaceFlags.Notch ) > 0 );
