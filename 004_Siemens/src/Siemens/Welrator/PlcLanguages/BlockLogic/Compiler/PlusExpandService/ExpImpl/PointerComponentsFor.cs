@@ -249,9 +249,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.PlusExpandService.Ex
             }
 
             // Reached when the member slot is not a pointer slot (or it has no layout), so its
-            // address cannot be taken directly. Without permission to copy, all three outputs are
-            // null and the caller gets null instead of a sequence.
-            if (lStackCopyAllowed == false)
+            // address cannot be taken directly. Without permission to copy, or without a layout to
+            // copy from, all three outputs are null and the caller gets null instead of a sequence.
+            if (lStackCopyAllowed == false || memberLayout == null)
             {
                 dbNr = null;
                 area = null;
