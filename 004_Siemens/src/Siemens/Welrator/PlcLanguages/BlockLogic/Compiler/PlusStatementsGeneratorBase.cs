@@ -222,6 +222,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
             if( operands != null )
             {
+                int operandPos = 0;
                 foreach( IReference reference in operands )
                 {
                     IReference compilerReference = null;
@@ -232,7 +233,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
                         compilerReference = new InstructionCompilerReference( reference, true );
                     }
 
-                    AddOperandToPlusStatement( plusStatement, compilerReference );
+                    int nextFreePos = plusStatement.Operands == null ? 0 : GetLastOperandPos( plusStatement ) + 1;
+                    if( compilerReference == null || nextFreePos == operandPos )
+                    {
+                        AddOperandToPlusStatement( plusStatement, compilerReference );
+                    }
+                    else
+                    {
+                        plusStatement.SetOperand( operandPos, compilerReference );
+                        AddDebugResponseToOperand( plusStatement.UId, compilerReference, operandPos );
+                    }
+
+                    operandPos++;
                 }
             }
 
