@@ -26,7 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
 			ImmediateLongTable = immediateLongTable;
 			m_SplitPoint = 0;
-			// Until Split, every Add moves the split point to the end of the newest entry;
+			// Until Split, every Add moves the split point to the furthest entry end seen so far;
 			// afterwards Add no longer changes it.
 			m_OffsetCatcher = CatchNextOffset;
 		}
@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler
 
 		void CatchNextOffset(uint offset)
 		{
-			m_SplitPoint = offset;
+			m_SplitPoint = Math.Max(m_SplitPoint, offset);
 		}
 
 		public uint Add(byte[] arr, byte alignment)
