@@ -333,8 +333,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 catch (InstructionCompilerException ex)
                 {
                     // A compiler error is turned into a feedback message only if a feedback
-                    // context exists; otherwise it is rethrown, and in that case this handler does
-                    // not call CompileFinalCleanUp.
+                    // context exists; otherwise it is rethrown after CompileFinalCleanUp.
                     if (CodeBlock != null && ((IBlockBase)CodeBlock).FeedbackContext != null)
                     {
                         if (ex.HasErrorInfo)
@@ -358,6 +357,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                     else
                     {
+                        CompileFinalCleanUp();
                         throw;
                     }
 
