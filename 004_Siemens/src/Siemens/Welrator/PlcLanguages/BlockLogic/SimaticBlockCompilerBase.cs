@@ -463,7 +463,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 catch (InstructionCompilerException exception)
                 {
                     // Without a feedback context the error cannot be logged, so the exception is
-                    // thrown again.
+                    // thrown again after CompileFinalCleanUp.
                     if (CodeBlock != null && CodeBlock.FeedbackContext != null)
                     {
                         if (exception.HasErrorInfo)
@@ -483,6 +483,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                     else
                     {
+                        CompileFinalCleanUp();
                         throw;
                     }
                     CompileFinalCleanUp();
