@@ -95,7 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             // The output copy sits outside the parameter check and is emitted even when the check
             // failed.
-            if (ActualValues.Count > 1)
+            if (ActualValues.Count > 1 && ActualValues[1] != null)
             {   //- Store output is already copied, just copy OK_OUT output
                 localInstruction = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.COPY);
                 localInstruction.AddReference(ActualValues[1]);
