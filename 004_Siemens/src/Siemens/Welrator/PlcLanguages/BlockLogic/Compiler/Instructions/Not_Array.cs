@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 // The NOT must come right after the array check so that it inverts that result and
                 // not the copy.
                 instructionCompilerStatementList.Add(localInstruction);
-                if (ActualValues.Count > 1)
+                if (ActualValues.Count > 1 && ActualValues[1] != null)
                 {   //- Store output is already copied, just copy OK_OUT output
                     localInstruction = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.COPY);
                     localInstruction.AddReference(ActualValues[1]);
