@@ -73,8 +73,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         }
 
         /// <summary>
-        /// Connection-state changes are not subscribed. Only changes to the address, ID and the
-        /// three enable flags trigger a refresh.
+        /// Changes to the address, ID, connection state and the three enable flags trigger a
+        /// refresh.
         /// </summary>
         public override event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged
         {
@@ -82,6 +82,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 m_serverAddressBlAdapter.PropertyChanged += OnPropertyChanged;
                 m_serverIdBlAdapter.PropertyChanged += OnPropertyChanged;
+                m_umcConnectionState.PropertyChanged += OnPropertyChanged;
                 m_EnableCentralUserManagementAdapter.PropertyChanged += OnPropertyChanged;
                 m_EnableLocalUserManagementAdapter.PropertyChanged += OnPropertyChanged;
                 m_AccessControlAtRuntime.PropertyChanged += OnPropertyChanged;
@@ -91,6 +92,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 m_serverAddressBlAdapter.PropertyChanged -= OnPropertyChanged;
                 m_serverIdBlAdapter.PropertyChanged -= OnPropertyChanged;
+                m_umcConnectionState.PropertyChanged -= OnPropertyChanged;
                 m_EnableCentralUserManagementAdapter.PropertyChanged -= OnPropertyChanged;
                 m_EnableLocalUserManagementAdapter.PropertyChanged -= OnPropertyChanged;
                 m_AccessControlAtRuntime.PropertyChanged -= OnPropertyChanged;
