@@ -77,8 +77,8 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
         }
 
         /// <summary>
-        /// The connection-state adapter is not subscribed. A change to that state alone raises no
-        /// update; only the other five sources do.
+        /// The connection-state adapter is subscribed too, so a change to that state alone also
+        /// raises an update, as the other five sources do.
         /// </summary>
         public override event EventHandler<PropertyAdapterUpdateEventArgs> PropertyChanged
         {
@@ -86,6 +86,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 m_serverAddressBlAdapter.PropertyChanged += OnPropertyChanged;
                 m_serverIdBlAdapter.PropertyChanged += OnPropertyChanged;
+                m_umcConnectionState.PropertyChanged += OnPropertyChanged;
                 m_EnableCentralUserManagementAdapter.PropertyChanged += OnPropertyChanged;
                 m_EnableLocalUserManagementAdapter.PropertyChanged += OnPropertyChanged;
                 m_AccessControlAtRuntime.PropertyChanged += OnPropertyChanged;
@@ -95,6 +96,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugi
             {
                 m_serverAddressBlAdapter.PropertyChanged -= OnPropertyChanged;
                 m_serverIdBlAdapter.PropertyChanged -= OnPropertyChanged;
+                m_umcConnectionState.PropertyChanged -= OnPropertyChanged;
                 m_EnableCentralUserManagementAdapter.PropertyChanged -= OnPropertyChanged;
                 m_EnableLocalUserManagementAdapter.PropertyChanged -= OnPropertyChanged;
                 m_AccessControlAtRuntime.PropertyChanged -= OnPropertyChanged;
