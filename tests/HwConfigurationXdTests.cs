@@ -266,6 +266,16 @@ namespace Tests
         }
 
         [Fact]
+        public void WindowJobShowsTheAdministratorPageWithTheActiveUsersGridInItsFlowPanel()
+        {
+            string result = Host.Run("hw-window", "wizard-administrator", "200");
+
+            Assert.StartsWith("Siemens.Welrator.HwConfiguration.XddBusinessLogic.SecurityWizard.Plugins.View.AdminSetupPage.AdministratorSetUpWizardPageView: 'AdministratorSetUpWizardPageView' shown for 200 ms", result);
+            // The active users' grid stands in the flow panel itself, after the panel of the device's full access accounts.
+            Assert.Contains(Environment.NewLine + "    Grid - '' visible", result);
+        }
+
+        [Fact]
         public void WindowJobShowsThePasswordDropDownsOfTheCpuProtectionAndTheProtectionGrid()
         {
             string protection = Host.Run("hw-window", "protection-password", "200");
