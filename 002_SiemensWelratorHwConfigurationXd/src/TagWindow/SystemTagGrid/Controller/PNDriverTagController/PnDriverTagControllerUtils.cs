@@ -199,10 +199,17 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.TagWindow.SystemTagG
             }
             else if (subtype.SystemASiMaster)
             {
-                foreach (ICoreObject submodule in (IEnumerable)module.GetLinkedObjects(DeviceItemData.Children, GetLinkedObjectsFlags.GetTarget))
+                using (ICoreObjectCollection children = module.GetLinkedObjects(DeviceItemData.Children, GetLinkedObjectsFlags.GetTarget))
                 {
-                    systemTagRowItemList.Add(this.m_tagControllerUtils.CreateSystemTagFromCoreObject(submodule));
-                }    
+                    foreach (ICoreObject submodule in children)
+                    {
+                        SystemTagBrowsables systemTag = this.m_tagControllerUtils.CreateSystemTagFromCoreObject(submodule);
+                        if (systemTag != null)
+                        {
+                            systemTagRowItemList.Add(systemTag);
+                        }
+                    }
+                }
             }
             else if (subtype.SystemASiSlave)
             {
