@@ -342,6 +342,15 @@ namespace Tests
         }
 
         [Fact]
+        public void XdbJobWritesTheFileOfAStationWithASingleModule()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hw-xdb-test-single.xdb");
+            string result = Host.Run("hw-xdb", file, "WinLC:2:1:2:1=0001aabb");
+
+            Assert.Contains("generated: yes, CC_XDB_GENERATE_SUCESS", result);
+        }
+
+        [Fact]
         public void XdbOfAProtectedProjectIsTheVersion2ContentEncryptedWithAesGcmUnderAKeyDerivedFromThePassword()
         {
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hw-xdb-test-encrypted.xdb");
