@@ -72,11 +72,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 
             if (CheckParameters(instructionCompilerStatementList, new int[] { outParamCount }))
             {
-                // The Bool temp carries the array state read from the variant, and its UId ties it
-                // to the variant operand.
+                // The DWord temp carries the array state and type read from the variant, and its UId
+                // ties it to the variant operand.
                 InstructionCompilerReference newIndexIdent = new InstructionCompilerReference(
                                                                        variantIdent.UId,
-                                                                       CompilerTempIdentProvider.GetNativeIdent(TypeClass.T_Bool));
+                                                                       CompilerTempIdentProvider.GetNativeIdent(TypeClass.DWORD));
                 //- Get the RID of the struct to be compared with
                 //- Own standard structs:
                 //- have always a constant RID,
