@@ -73,7 +73,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             {
                 InstructionCompilerReference newIndexIdent = new InstructionCompilerReference(
                                                                        variantIdent.UId,
-                                                                       CompilerTempIdentProvider.GetNativeIdent(TypeClass.T_Bool));
+                                                                       CompilerTempIdentProvider.GetNativeIdent(TypeClass.DWORD));
                 //- Get the RID of the struct to be compared with
                 //- Own standard structs:
                 //- have always a constant RID,
