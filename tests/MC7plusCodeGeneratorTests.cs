@@ -82,6 +82,24 @@ namespace Tests
             Assert.Throws<ArgumentException>(() => factory.CreateMC7plusBinaryWriter(new MemoryStream(), new ForeignTable()));
         }
 
+        [Fact]
+        public void SplitTableKeepsInTheHeadWhatWasWrittenBeforeTheSplitWhenAConstantIsReused()
+        {
+            var table = new Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.SplittableImmediateLongTable(new Factory().CreateImmediateLongTable());
+            table.Add(new byte[] { 1, 2, 3, 4 }, 1);
+            table.Add(new byte[] { 5, 6, 7, 8 }, 1);
+            Assert.Equal(0u, table.Add(new byte[] { 1, 2, 3, 4 }, 1));
+            table.Split();
+            table.Add(new byte[] { 9 }, 1);
+            var whole = new MemoryStream();
+            table.Write(whole);
+
+            var parts = new System.Collections.Generic.List<byte[]>(table.GetParts(whole.ToArray()));
+
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, parts[0]);
+            Assert.Equal(new byte[] { 9 }, parts[1]);
+        }
+
         class ForeignTable : IImmediateLongTable
         {
             public uint Add(byte[] arr, byte alignment) => 0;
