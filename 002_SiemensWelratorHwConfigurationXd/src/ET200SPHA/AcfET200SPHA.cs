@@ -100,6 +100,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.ET200SPHA
                 m_BaseActions.CopyInit -= CopyInit;
                 m_BaseActions.MoveInit -= MoveInit;
                 m_BaseActions.ExchangeInit -= OnExchangeInit;
+                m_BaseActions.UnregisterMethod(Hwcn.Resources.Methods.ExchangeModule);
             }
             base.PrepareRemove();
         }
