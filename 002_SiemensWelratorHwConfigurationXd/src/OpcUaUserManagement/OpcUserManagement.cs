@@ -831,7 +831,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaUserManagement
     private void InitializeToolTipMessages()
     {
       m_TipInfoProvider = TipInfoProviderFactory.Create();
-      // m_ErrorProvider is never assigned in this file, so a null provider is registered here.
+      m_ErrorProvider = new ErrorProvider();
       ErrorProvider.RegisterErrorProvider(this, m_ErrorProvider);
 
       // Column headers
