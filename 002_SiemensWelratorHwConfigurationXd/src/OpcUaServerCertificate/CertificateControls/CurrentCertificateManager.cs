@@ -487,6 +487,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         private void InitializeToolTipMessages()
         {
             // register for unhandled tooltip requests
+            m_ErrorProvider = new ErrorProvider();
             ErrorProvider.RegisterErrorProvider(this, m_ErrorProvider);
 
             // Tooltip texts are looked up by resource key in OpcUaResources.
