@@ -653,6 +653,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
             m_TipInfoProvider = TipInfoProviderFactory.Create();
 
             // Register Error provider on the properties view
+            m_ErrorProvider = new ErrorProvider();
             ErrorProvider.RegisterErrorProvider(this, m_ErrorProvider);
             m_IdToolTipText = new MultiLanguageString("Column_Id", typeof(OpcUaResources));
             m_ApplicantToolTipText = new MultiLanguageString("Column_Applicant", typeof(OpcUaResources));
