@@ -553,6 +553,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
         private void InitializeToolTipMessages()
         {
             // Register error provider
+            m_ErrorProvider = new ErrorProvider();
             ErrorProvider.RegisterErrorProvider(this, m_ErrorProvider);
 
             // These texts are released in Dispose, so tooltip requests after disposal would find
