@@ -441,6 +441,27 @@ namespace Tests
         }
 
         [Fact]
+        public void Et200AlConverterReadsTheChannelCountFromTheTypeNameOfAnAnalogInputModule()
+        {
+            Type type = typeof(Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass).Assembly.GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.Converters.ET200ALConverter", true);
+            object converter = Activator.CreateInstance(type, true);
+            MethodInfo channels = type.GetMethod("GetChannelLengthFromTypeName", BindingFlags.Instance | BindingFlags.NonPublic);
+
+            Assert.Equal(2, channels.Invoke(converter, new object[] { "MDD_6ES7132-6BH00-0BA0_AI_V1.0 AI 2x U" }));
+        }
+
+        [Fact]
+        public void IpiAvailablePositionsAcceptATrailingSeparatorAndKeepASinglePositionRange()
+        {
+            Type utilities = typeof(Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.OPCTags.UtilityClass).Assembly.GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.IPI.IpiUtilities", true);
+            MethodInfo isAllowed = utilities.GetMethod("IsLimitToAvailablePositionNumber", BindingFlags.Static | BindingFlags.NonPublic);
+            MethodInfo sorted = utilities.GetMethod("GetSortedAvailablePositionNumber", BindingFlags.Static | BindingFlags.NonPublic);
+
+            Assert.Equal(true, isAllowed.Invoke(null, new object[] { "1;3;5;7-9;", 3 }));
+            Assert.Equal("1;3;4;6", sorted.Invoke(null, new object[] { "4-4;1;3;;6" }));
+        }
+
+        [Fact]
         public void SystemDataBlockFactoryRefusesABinaryWithoutTheSyncMarkOfABlock()
         {
             var factory = (Siemens.Welrator.HwConfiguration.Basics.SystemData.ISystemDataBlockFactory)Dlc.Load("Siemens.Welrator.HwConfiguration.Basics.SystemData.SystemDataBlockFactory");
