@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
                 case "Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateControls.ExportCertificate":
                 case "Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CertificateControls.LinkCertificate":
                 case "Common.Delete":
-                    if (m_BrowsableGrid.ActiveControl != null)
+                    if (m_BrowsableGrid?.ActiveControl != null)
                     {
                         return true;
                     }
@@ -262,7 +262,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertifica
 
                 // Unregistered before the grid is disposed, so the router cannot ask IsResponsible
                 // about a grid that is already gone.
-                CommandRouter.UnregisterCommandTarget(this);
+                CommandRouter?.UnregisterCommandTarget(this);
 
                 if (m_ErrorProvider != null)
                 {
