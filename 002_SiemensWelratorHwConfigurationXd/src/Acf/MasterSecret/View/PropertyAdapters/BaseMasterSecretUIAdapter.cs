@@ -38,7 +38,14 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.MasterSecret.Vie
             {
                 // Each read resolves the help again through a new provider; the tooltip text and
                 // the images are fetched separately.
-                GetTextandImages(out string tooltip, out _);
+                GetTextandImages(out string tooltip, out var images);
+                if (images != null)
+                {
+                    foreach (Stream stream in images.Values)
+                    {
+                        stream?.Dispose();
+                    }
+                }
                 return new MultiLanguageString(tooltip);
             }
         }
