@@ -40,6 +40,12 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.Im
             m_exchangeInit = OnExchangeInit;
             baseActions.ExchangeInit += m_exchangeInit;
         }
+        public override void PrepareRemove()
+        {
+            base.PrepareRemove();
+            if (m_exchangeInit != null)
+                this.ConfigObject.BaseActions.ExchangeInit -= m_exchangeInit;
+        }
         void OnExchangeInit(object sender, ActionInitEventArgs e)
         {
             IExchangeActionData exchangeData = e.ActionData as IExchangeActionData;
