@@ -462,6 +462,22 @@ namespace Tests
         }
 
         [Fact]
+        public void CpCertificateHelpGivesNoHelpTextForAColumnTheModuleAnswersNothingFor()
+        {
+            // A module that answers none of the column tooltip calls: each column's help text is null.
+            Host.Load();
+            var facade = (HwcnBasicsFacade)Dlc.Load(HwcnBasicsFacade.ModelLoaderId);
+            ICoreObject coreObject = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext.CreateObject(Siemens.Automation.ObjectFrame.Meta.TypeId.InvalidId, null, new CreateParams());
+            CoreAttributeAccess.SetAttribute(coreObject, "ConfigObjectTypeName", null, "CpuCommon");
+            Assembly xd = Host.Parts.Single(p => p.GetName().Name == "002_SiemensWelratorHwConfigurationXd");
+            object helpInfo = Activator.CreateInstance(xd.GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.CpCertificateHelpInfo", true),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { facade.GetConfigObject(coreObject) }, null);
+            object helpId = xd.GetType("Siemens.Welrator.HwConfiguration.XddBusinessLogic.OpcUaServerCertificate.ICertificateHelpInfo", true).GetProperty("HelpId").GetValue(helpInfo);
+
+            Assert.Null(helpId.GetType().GetProperty("Id", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(helpId));
+        }
+
+        [Fact]
         public void SystemDataBlockFactoryRefusesABinaryWithoutTheSyncMarkOfABlock()
         {
             var factory = (Siemens.Welrator.HwConfiguration.Basics.SystemData.ISystemDataBlockFactory)Dlc.Load("Siemens.Welrator.HwConfiguration.Basics.SystemData.SystemDataBlockFactory");
