@@ -635,7 +635,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
             CheckLabelForBracketError(m_UniqueStatement);
 
             // save branchDetails for label, because they are overwritten by the next jump
-            m_BracketLevelInfoManager.LevelInfoDetailsAtLabel = m_BracketLevelInfoDetails;
+            m_BracketLevelInfoManager.LevelInfoDetailsAtLabel = new LevelInfoDetails
+            {
+                JumpStatement = m_BracketLevelInfoDetails.JumpStatement,
+                JumpStatementLevel = m_BracketLevelInfoDetails.JumpStatementLevel,
+                LabelStatement = m_BracketLevelInfoDetails.LabelStatement,
+                LabelStatementLevel = m_BracketLevelInfoDetails.LabelStatementLevel
+            };
         }
 
         // This method is called only for tests
@@ -960,9 +966,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                         {
                             foreach (Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefLocation loc in olabel.Locations)
                             {
-                                // Adds once for each matching location, so a label with two such
-                                // locations makes Dictionary.Add throw.
-                                if (loc.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.LabelRefFromRecheck)
+                                // Adds for the first matching location only; later matches keep
+                                // the existing entry.
+                                if (loc.AccessKind == Siemens.Welrator.Lang.CrossReference.DOLExternal.CrossRefAccessKind.LabelRefFromRecheck &&
+                                    !idToStatement.ContainsKey(label.UId))
                                 {
                                     idToStatement.Add(label.UId, stl);
                                 }
