@@ -83,7 +83,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
         /// <summary>
         /// Matches a bare O: no operand access, no condition and no operand object. A null Operands
         /// array counts as bare, and short-circuit evaluation means the [0] index is never reached
-        /// in that case. An empty array is rejected by the first operand test before [0] is read,
+        /// in that case. An empty array also counts as bare and is matched before [0] is read,
         /// which avoids an IndexOutOfRangeException.
         /// </summary>
         public static bool IsAndBeforeOrStatement(this IAwlStatement statement)
@@ -92,8 +92,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                     statement.Operation == AwlOperator.O &&
                     statement.OperandAccess == AwlAccess.None &&
                     statement.StatementCondition == Condition.None &&
-                   (statement.Operands == null || statement.Operands.Length != 0) &&
-                   (statement.Operands == null || statement.Operands[0] == null);
+                   (statement.Operands == null || statement.Operands.Length == 0 ||
+                    statement.Operands[0] == null);
         }
 
         /// <summary>
