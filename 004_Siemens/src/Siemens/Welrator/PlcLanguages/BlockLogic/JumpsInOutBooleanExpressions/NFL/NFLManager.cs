@@ -32,12 +32,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
             var currentStatement = uniqueStatement.Statement;
 
             // An AND-before-OR statement clears the flag if it is set. When the flag is already
-            // false, NFLChanged keeps its value from the previous call.
+            // false, NFLChanged is reset to false.
             if (currentStatement.IsAndBeforeOrStatement())
             {
                 if (m_CurrentNFL)
                 {
                     SetNFLState(false);
+                }
+                else
+                {
+                    m_NFLChanged = false;
                 }
 
                 return;
