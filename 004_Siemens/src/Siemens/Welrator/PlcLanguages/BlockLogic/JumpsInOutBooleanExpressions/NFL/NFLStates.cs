@@ -156,7 +156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
 
                 { AwlOperator.DUP_DWORD, NFLState.No_Influence},
                 { AwlOperator.PUSH_DWORD, NFLState.No_Influence},
-                { AwlOperator.SET_VKE, NFLState.No_Influence},
+                { AwlOperator.SET_VKE, NFLState.Write_0},
                 { AwlOperator.SAVE_CC0, NFLState.No_Influence},
                 { AwlOperator.SAVE_CC1, NFLState.No_Influence},
                 { AwlOperator.SAVE_OV, NFLState.No_Influence},
