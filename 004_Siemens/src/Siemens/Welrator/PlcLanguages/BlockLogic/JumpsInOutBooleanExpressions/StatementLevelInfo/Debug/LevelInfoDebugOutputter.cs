@@ -67,9 +67,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                     return false;
                 }
 
-                // The writer is not disposed if a write throws, so the file handle stays open
-                // until finalization.
-                var file = new StreamWriter(filename);
+                // The writer is disposed when the block exits, also if a write throws.
+                using (var file = new StreamWriter(filename))
+                {
 
                 foreach (var lvlInfoState in m_StatementsStatesInfo)
                 {
@@ -83,6 +83,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                 }
 
                 file.Close();
+                }
             }
             catch (IOException)
             {
@@ -130,7 +131,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                     return false;
                 }
 
-                var file = new StreamWriter(filename);
+                using (var file = new StreamWriter(filename))
+                {
 
                 foreach (var lvlInfoState in m_StatementsStatesInfo)
                 {
@@ -146,6 +148,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                 }
 
                 file.Close();
+                }
             }
             catch (IOException)
             {
@@ -193,7 +196,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                     return false;
                 }
 
-                var file = new StreamWriter(filename);
+                using (var file = new StreamWriter(filename))
+                {
 
                 foreach (var lvlInfoState in m_StatementsStatesInfo)
                 {
@@ -210,6 +214,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.JumpsInOutBooleanExpressions.
                 }
 
                 file.Close();
+                }
             }
             catch (IOException)
             {
