@@ -48,9 +48,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 IExpandedStatement[] awlStatements = GetAwlStatements(mC, Siemens.Welrator.PlcLanguages.Utilities.Toolbox.IEPCLExtensions.DlcLocater(block1).WorkingContext);
 
                 IExpandedStatement[] awlStatements2 = GetAwlStatements(mC2, Siemens.Welrator.PlcLanguages.Utilities.Toolbox.IEPCLExtensions.DlcLocater(block2).WorkingContext);
-                // A null decode result makes this throw, since Length is read without a null
-                // check.
-                if (awlStatements.Length != awlStatements2.Length)
+                // A null decode result gives false.
+                if (awlStatements == null || awlStatements2 == null || awlStatements.Length != awlStatements2.Length)
                 {
                     result = false;
                     return result;
