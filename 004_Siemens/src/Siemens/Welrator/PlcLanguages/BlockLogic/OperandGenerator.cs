@@ -342,7 +342,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                             list[part.FirstIndex].TokenProp = TokenProperty.ReservedWord;
                             errorLogged = true;
-                            LogError(uid, BlockLogicError.STL_JUMPNAME_NOT_ALLOWED, m_ErrorObject);
+                            LogError(list[part.FirstIndex].UId, BlockLogicError.STL_JUMPNAME_NOT_ALLOWED, m_ErrorObject);
                             return null;
                         }
                         else
@@ -432,7 +432,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // error offset the parser reported. The error uid then lands on the token
                     // holding the error. Example: "DB1" (3) then " .DBX" (5) reaches offset 6 at
                     // the second token.
-                    for (int n = errorBorders[0]; tmpBorder < n && index <= part.LastIndex; index++, tmpBorder += GetDispName(list[index]).Length)
+                    for (int n = errorBorders[0]; tmpBorder < n && index < part.LastIndex; index++, tmpBorder += GetDispName(list[index]).Length)
                         /* Find Position in list */;
 
                     list[index].UId = uid;
@@ -2542,14 +2542,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Assumption: We match a constant all the time.
             StringBuilder builder = new StringBuilder();
             int offset = 0;
-            // Takes every constant, identifier or "S" token up to the end of the list. LastIndex
-            // assumes they follow one another.
+            // Takes the constant, identifier or "S" tokens that directly follow one another, up to
+            // the first other token.
             for (int i = list.CurrentIndex; i < list.Count; i++)
             {
                 if (list[i].Type == TokenType.Constant || list[i].Type == TokenType.Identifier || list[i].Value == "S" || list[i].Value == "s")
                 {
                     builder.Append(list[i].Value);
                     offset++;
+                }
+                else
+                {
+                    break;
                 }
             }
 
