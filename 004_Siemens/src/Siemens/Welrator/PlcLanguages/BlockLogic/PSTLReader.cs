@@ -218,7 +218,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                     m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), ToULong(constant.CompilerInitInfo.DintVal));
                     break;
                 case TypeClass.UDInt:
-                    m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), ToULong((float)constant.CompilerInitInfo.UDintVal));
+                    m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), (ulong)constant.CompilerInitInfo.UDintVal);
                     break;
                 case TypeClass.LInt:
                     m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), (ulong)constant.CompilerInitInfo.LIntVal);
@@ -233,7 +233,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                     m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), ToULong((int)constant.CompilerInitInfo.WordVal));
                     break;
                 case TypeClass.DWord:
-                    m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), ToULong((float)constant.CompilerInitInfo.DWordVal));
+                    m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), (ulong)constant.CompilerInitInfo.DWordVal);
                     break;
                 case TypeClass.LWord:
                     m_Exchanger.AddImmediate(0, (hwType).ToPlusType(), constant.CompilerInitInfo.LWordVal);
