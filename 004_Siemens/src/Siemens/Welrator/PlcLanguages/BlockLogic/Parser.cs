@@ -534,7 +534,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							// update the token property whether it is a KOP , FBD or none of these
 							if (reader["TokenProperty"] != null)
 							{
-								if (reader["TokenProperty"] == TokenProperty.STAT_KOP_FBD.ToString())
+								if (reader["TokenProperty"] == ((int)TokenProperty.STAT_KOP_FBD).ToString())
 								{
 									newSinfo.Valid = TokenProperty.STAT_KOP_FBD;
 								}
@@ -645,6 +645,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				cu.InoutSectionDeclaration = null;
 				cu.StaticSectionDeclaration = null;
 				cu.DynamicSectionDeclaration = null;
+				cu.ConstantSectionDeclaration = null;
 
 				((ParserStringContext)yy_inp).yy_inp_is_string(asciiSsb);
 
