@@ -1794,7 +1794,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (!useDeclaredType && m_NamingConflictForDB)
             {
                 CurrentIECPLObject.Delete();
-                ErrorObject.yy_err_report(ErrorType.ERR_BL_PARSE_119F, "\"" + CurrentIECPLObject.Name + "\"");
+                ErrorObject.yy_err_report(ErrorType.ERR_BL_PARSE_119F, "\"" + CurrentBlockName + "\"");
                 ErrorObject.yy_err_fatal_error();
                 m_NamingConflictForDB = false;
                 return false;
@@ -2979,12 +2979,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 initializer["TypePostfix"] = obEventStorage.OBTypeName;
                 newCodeBlock = CreateOrganisationblock(parentFolder, CurrentBlockName, overwriteNumber, ProgrammingLanguage, initializer);
-                obEventStorage.ApplyExistingDataToNewPlusOB(newCodeBlock as IPlusCodeBlock);
-                if (PLC.PlcScope == PlcScope.Archive)
-                    newCodeBlock.SetBlockAttribute(BlockAttribute.WriteProtected, true);
-
                 if (newCodeBlock != null)
                 {
+                    obEventStorage.ApplyExistingDataToNewPlusOB(newCodeBlock as IPlusCodeBlock);
+                    if (PLC.PlcScope == PlcScope.Archive)
+                        newCodeBlock.SetBlockAttribute(BlockAttribute.WriteProtected, true);
+
                     ValidatePlusOBBySubTypeAndLanguage(newCodeBlock.Subtype);
                     return newCodeBlock;
                 }
@@ -3650,6 +3650,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     break;
                             }
 
+                            m_IdentMangerCookie.Dispose();
                             CurrentDataBlock.Delete();
                             CurrentDataBlock = null;
                         }
@@ -3675,6 +3676,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     outerFeedbackContext?.Log("FeedbackBlocklogic", "BL_IMPORT_DB_TYPE_NOT_FOUND", DisplayStrategy.Direct, new MessageCellParameters(null,
                                         StaticSectionDeclaration.UserTypeName));
                                     outerFeedbackContext?.Log("FeedbackBlocklogic", "BL_CREATE");
+                                    m_IdentMangerCookie.Dispose();
                                     CurrentDataBlock.CoreObject.Delete();
                                     CurrentDataBlock = null;
 
