@@ -265,7 +265,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (m_AttribKey2Values == null || (m_AttribKey2Values.Length < paraNum) || i >= m_AttribKey2Values[paraNum - 1].Count)
                 return null;
             IEnumerator<KeyValuePair<string, string>> enumer = m_AttribKey2Values[paraNum - 1].GetEnumerator();
-            while (i-- > 0)
+            while (i-- >= 0)
                 enumer.MoveNext();     //need to iterate to the spcified index
             attribVal = enumer.Current.Value;
             return enumer.Current.Key;
