@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         public void LogError(int yy_err_num, int lineNumber, params object[] yy_err_args)
         {
-            OnError(yy_err_num, lineNumber, yy_err_num);
+            OnError(yy_err_num, lineNumber, yy_err_args);
         }
 
         private void OnError(int yy_err_num, int lineNumber, params object[] yy_err_args)
