@@ -189,9 +189,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         // [...]
                         if (ope ==  OperandRange.OtLocalData)
                         {
-                            // Local data maps to the input section and instance data to the static
+                            // Local data maps to the temp section and instance data to the static
                             // section; the temp default is kept only if neither branch matches.
-                            sectionIdentifier = ParameterArea.SectionInput;
+                            sectionIdentifier = ParameterArea.SectionTemps;
                         }
                         else if (ope == OperandRange.OtInstData)
                         {
