@@ -229,7 +229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 result = (UInt64)((array[2 + offset] << 16) + (array[3 + offset] << 8) + array[4 + offset]);
                                 break;
                             case 4:
-                                result = (UInt64)((array[2 + offset] << 24) + (array[3 + offset] << 16) + (array[4 + offset] << 8) + array[5 + offset]);
+                                result = (UInt64)(UInt32)((array[2 + offset] << 24) + (array[3 + offset] << 16) + (array[4 + offset] << 8) + array[5 + offset]);
                                 break;
                             case 5:
                                 result = (UInt64)(((UInt64)array[2 + offset] << 32) + ((UInt64)array[3 + offset] << 24) + ((UInt64)array[4 + offset] << 16) + ((UInt64)array[5 + offset] << 8) + (UInt64)array[6 + offset]);
@@ -445,8 +445,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (m_DataType == TypeClass.Char)
                     {
                         // The Char layout is max length, actual length, the character, then a
-                        // trailing 0, which makes 4 bytes. The setter below expects 3 bytes, so an
-                        // array read from here and written back yields a CharVal of 0.
+                        // trailing 0, which makes 4 bytes. The setter below accepts this layout.
                         arr = new byte[] { 0x01,                            // appendStringLength maximum
                                            0x01,                            // appendStringLength
                                            (byte)m_Value.CharVal,           // value
@@ -481,12 +480,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             set 
             {
                 // Char and WChar keep CharVal in step with the assigned array. Any length other
-                // than the expected 3 or 6 bytes sets CharVal to 0.
+                // than the expected 3 or 4 bytes for Char, or 6 bytes for WChar, sets CharVal to 0.
                 if (value != null)
                 {
                     if (m_DataType == TypeClass.Char)
                     {
-                        m_Value.CharVal = value.Length == 3 ? (char)value[2] : (char)0;
+                        m_Value.CharVal = (value.Length == 3 || value.Length == 4) ? (char)value[2] : (char)0;
                     }
                     if (m_DataType == TypeClass.WChar)
                     {
@@ -816,9 +815,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             if (this.DataType == TypeClass.LReal)
             {
-                // This uses RealVal (float) with G15, so an LReal is compared through its float
-                // view. A mismatch falls through to the Value64 comparison.
-                if ((this.RealVal.ToString("G15")) == (other.RealVal.ToString("G15")))
+                // This uses LRealVal (double) with G15. A mismatch falls through to the Value64
+                // comparison.
+                if ((this.LRealVal.ToString("G15")) == (other.LRealVal.ToString("G15")))
                 {
                     return true;
                 }
@@ -877,7 +876,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (this.DataType == TypeClass.LReal)
             {
-                return ((hash * 397) ^ this.RealVal.ToString("G15").GetHashCode());
+                return ((hash * 397) ^ this.LRealVal.ToString("G15").GetHashCode());
             }
 
             if (this.DataType == TypeClass.Int)
