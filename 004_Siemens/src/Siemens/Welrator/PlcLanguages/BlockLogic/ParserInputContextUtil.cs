@@ -65,8 +65,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             // File.Open throws on a missing or locked file instead of returning null, so those
-            // failures leave this method as exceptions and skip yy_inp_close.
-            yy_cstream = System.IO.File.Open(yy_new_filename, FileMode.Open, yy_open_mode, accessMode);
+            // failures are caught and handled like a null stream.
+            try
+            {
+                yy_cstream = System.IO.File.Open(yy_new_filename, FileMode.Open, yy_open_mode, accessMode);
+            }
+            catch (IOException)
+            {
+                yy_cstream = null;
+            }
             if (yy_cstream == null)
             {
                 yy_err_report(2, yy_new_filename);
