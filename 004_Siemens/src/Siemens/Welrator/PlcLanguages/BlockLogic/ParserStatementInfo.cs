@@ -1274,7 +1274,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                   this.ConstantStringValue = operandStatement.ConstantStringValue;
                   break;
                default:
-                  this.ConstantUIntValue = operandStatement.ConstantUIntValue;
+                  this.ConstantULIntValue = operandStatement.ConstantULIntValue;
                   break;
             }
          }
@@ -1669,14 +1669,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          while (assignment != null)
          {
             // This rejects the call when there is an interface list and the running parameter
-            // index has gone past its end. The test is Count < modeIndex, not <=, so one index
-            // past the last formal still gets through.
+            // index has reached or gone past its end.
             if ((this.CallInfo.BlockInterfaceInfo != null &&
                 (this.CallInfo.BlockInterfaceInfo.BlockParameterInfos == null ||
-                    this.CallInfo.BlockInterfaceInfo.BlockParameterInfos.Count < modeIndex)) ||
+                    this.CallInfo.BlockInterfaceInfo.BlockParameterInfos.Count <= modeIndex)) ||
                 (this.CallInfo.GenericInterface != null &&
                 (this.CallInfo.LibraryParameterExpanded == null ||
-                    this.CallInfo.LibraryParameterExpanded.Length < modeIndex)))
+                    this.CallInfo.LibraryParameterExpanded.Length <= modeIndex)))
             {
                ErrorObject.yy_err_report((int)BlockLogicError.INSTRUCTION_PARAMETER_ERROR, assignment.FormalParameterName);
                MakeStatementAllWrong(identManager, compileUnit);
@@ -2721,10 +2720,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                   indexIDs.Add(indexeIds);
                }
-               // A null entry is added for every component, including those that already added an
-               // index array. As a result indexIDs no longer lines up one-to-one with components
-               // once any component is indexed.
-               indexIDs.Add(null);
+               else
+               {
+                  // A component without an index gets a null entry.
+                  indexIDs.Add(null);
+               }
                identComponent = identComponent.NextComponent;
             }
             while (identComponent != null);
