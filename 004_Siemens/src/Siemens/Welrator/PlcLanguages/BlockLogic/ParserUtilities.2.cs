@@ -137,6 +137,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                   case TypeClass.Date:
                   case TypeClass.TimeOfDay:
                   case TypeClass.Time:
+                     if ((destType == TypeClass.TimeOfDay) && ((int)(sbyte)(srcValue) < 0))
+                     {
+                        break;
+                     }
                      srcType = destType;
                      // Sign-extends the SInt to 32 bits. For example, 0xFE (-2) becomes
                      // 0xFFFFFFFE, so wider targets see the same signed value.
