@@ -301,7 +301,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 }
             }
 
-            CreateCallEpilog(Statement, negRLO);
+            if (CreateCallEpilog(Statement, negRLO) == null)
+                return null;
 
             return new Sequence(S172);
 
@@ -371,7 +372,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 }
             }
 
-            CreateCallEpilog(Statement, negRLO);
+            if (CreateCallEpilog(Statement, negRLO) == null)
+                return null;
 
             return new Sequence(S173);
         }
