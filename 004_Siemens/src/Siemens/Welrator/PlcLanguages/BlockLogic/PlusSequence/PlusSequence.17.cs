@@ -318,7 +318,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         );
 
       Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue debugValue1 = DebugInfo.Read( regHi0, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.LINT );
-      Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue debugValue0 = DebugInfo.Read( regHi0, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.REAL );
+      Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue debugValue0 = DebugInfo.Read( lint0, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.REAL );
 
       DisplayRlo( Statement, RLO_INFO );
       DisplayAddress( Statement, OPERAND_INFO, debugValue0, debugValue1 );
