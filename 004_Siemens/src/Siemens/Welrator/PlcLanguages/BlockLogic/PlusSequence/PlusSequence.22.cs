@@ -127,10 +127,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             i4_4.Types[0] = TypeClass.t_DWord;
             i4_4.Types[1] = TypeClass.t_Word;
             i4_4.SetOperand(0, 0, i1_41);
-            i4_4.SetOperand(1, 0, i3_50);
+            i4_4.SetOperand(1, 0, i3_51);
             // Uses the constant 16 as the second operand when applied to ACCU 1. This must run
-            // after the MOVE_W that stores the quotient and before the LS_DI that merges the
-            // remainder, or the two halves end up in the wrong places.
+            // after the MOVE_W that stores the remainder and before the LS_DI that merges the
+            // quotient, or the two halves end up in the wrong places.
             i5_4 = NewPlusStatement(Statement, PlusOperator.SELECT_I);
             i5_4.Types[0] = TypeClass.t_DWord;
             i5_4.Types[1] = TypeClass.t_UInt;
@@ -141,7 +141,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             i6_4.Types[0] = TypeClass.t_DWord;
             i6_4.Types[1] = TypeClass.t_Word;
             i6_4.SetOperand(0, 0, i1_41);
-            i6_4.SetOperand(1, 0, i3_51);
+            i6_4.SetOperand(1, 0, i3_50);
             var i1_41_value = DebugInfo.Read(i1_41, TypeClass.t_DWord);
             // Status bits are computed from the Int inputs read before the divide, not from the
             // stored result. The read values must be captured before they are used here.
