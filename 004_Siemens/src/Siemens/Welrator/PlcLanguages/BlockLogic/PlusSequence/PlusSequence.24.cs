@@ -344,7 +344,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
             // The operand read for debugging is bound to the shift statement through
             // SetRealStatement so it is kept alive until the shift runs.
-            SetRealStatement(s, ReadS, 1, RealStatementLinkMode.KeepReadOperandAlive);
+            SetRealStatement(s, ReadS, 2, RealStatementLinkMode.KeepReadOperandAlive);
 
             return new Sequence(S155_SLW);
         }
