@@ -152,12 +152,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 }
 
                 // An operation outside the Operators table marks the result as failed. The loop
-                // itself carries on with this statement.
+                // then carries on with the next statement.
                 if (currentStatement.Operation < 0 || (int)currentStatement.Operation > Operators.GetUpperBound(0))
                 {
-                    // The statement is not skipped here. Label and OR-bit handling below still run
+                    // The statement is skipped here. Label and OR-bit handling below do not run
                     // for it.
                     bReturnValue = false;
+                    continue;
                 }
 
                 // retrieve the AWL instruction:
