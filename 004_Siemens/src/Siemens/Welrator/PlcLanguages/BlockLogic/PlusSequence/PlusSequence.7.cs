@@ -288,12 +288,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 IConstant bitConst = GetConstant(TypeClass.Bit, 0);
                 uStmt.SetOperand(1, 0, bitConst);
 
-                // Here the logic result is displayed before the operand value is read, the reverse
-                // of the order used in S194.
-                DisplayRlo(Statement, RLO_INFO);
-
+                // Here the logic result is derived from the operand value by the bit operation of
+                // this statement.
                 Siemens.Welrator.PlcLanguages.BlockLogic.DebugInfo.Plus.Compiler.IDebugValue opDebugVal = DebugInfo.Read(srcIdent, TypeClass.Bool);
                 DisplayValue(Statement, OPERAND_INFO, opDebugVal, TypeClass.Bool);
+
+                RloDebugValue = CalcRloByBitOperation(Statement, opDebugVal);
+                DisplayRlo(Statement, RLO_INFO);
                 SetRealStatement(opDebugVal, uStmt, 0, RealStatementLinkMode.KeepRealStatementOperandAlive);
                 return new Sequence(S206);
             }
