@@ -514,7 +514,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 case TypeClass.POINTER:
                 case TypeClass.ANY:
                 case TypeClass.VARIANT:
-                    S188_any(Statement);
+                    if (S188_any(Statement) == null)
+                    {
+                        return null;
+                    }
+
                     break;
 
                 // date_and_time, array, struct, string, udt, timer, long_date_and_time, wstring, dtl
@@ -527,7 +531,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
                 case TypeClass.LONG_DATE_AND_TIME:
                 case TypeClass.WSTRING:
                 case TypeClass.DTL:
-                    S188_struct(Statement);
+                    if (S188_struct(Statement) == null)
+                    {
+                        return null;
+                    }
+
                     break;
 
                 default:
@@ -651,7 +659,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // display shows what is loaded from the slot.
             IDebugValue itemToMakeRloFrom = this.DebugInfo.Read(retAddrHi, TypeClass.P_POINTER);
 
-            this.DisplayValue(Statement, OPERAND_INFO, itemToMakeRloFrom, TypeClass.WORD);
+            this.DisplayValue(Statement, OPERAND_INFO, itemToMakeRloFrom, TypeClass.DWORD);
             this.DisplayRlo(Statement, RLO_INFO);
 
             this.SetRealStatement(itemToMakeRloFrom, lstatement3, 1, RealStatementLinkMode.KeepRealStatementOperandAlive);
