@@ -117,9 +117,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             // the attributes change later.
             int maxOperandForJL = compileAttributes.MaxOperandForJL;
             int maxLabels = compileAttributes.MaxLabels;
-            // This flag is true for both OB and DB block types, and it is passed as the third
+            // This flag is true for the FB block type, and it is passed as the third
             // constructor argument.
-            bool isOB = block.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.OB || block.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DB;
+            bool isFB = block.Blocktype == Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.FB;
 
             // The debug-info creator is fetched eagerly, here. The delegate passed below only
             // returns this same instance.
@@ -131,7 +131,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
             return new PlusSequence(
                 jumpsInOutBooleanExpressionManager,
                 compileContext.GetService<IStlBlockInformation>(),
-                isOB,
+                isFB,
                 block.DebugSwitch,
                 ((ICodeBlockInternal)block).IsGlobal,
                 () => maxOperandForJL,
