@@ -65,7 +65,7 @@ return sequence;
             var opL0 = GetLocalSlot(Location.DWORD4);
             var opAccu1 = GetACCU(1);
 IPlusStatement statement2 = null;
-            var opL1 = GetLocalSlot(Location.DWORD4);
+            var opL1 = GetLocalSlot(Location.DINT7);
             var opAccu2 = GetACCU(2);
 IPlusStatement statement3 = null;
 IPlusStatement statement4 = null;
