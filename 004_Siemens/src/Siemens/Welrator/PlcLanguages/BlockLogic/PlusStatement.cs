@@ -187,19 +187,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 foreach (IReference reference in originalStatement.Operands)
                 {
-                    // With the toggle on and a compiler ident present, the original's reference
-                    // object itself is stored in this statement's slot, so both statements share
-                    // it; otherwise a new reference is built through SetOperand.
-                    if (Siemens.Welrator.PlcLanguages.BlockServices.Common.Util.ToggleIdentFreePlusExpand.Instance.IsON &&
+                    // With the toggle on and a compiler ident present, a new reference carrying the
+                    // original's compiler ident is stored in this statement's slot; otherwise a new
+                    // reference is built through SetOperand.
+                    if (reference != null &&
+                        Siemens.Welrator.PlcLanguages.BlockServices.Common.Util.ToggleIdentFreePlusExpand.Instance.IsON &&
                         reference.CompilerIdent != null)
                     {
-                        IReference newOperand = originalStatement.Operands[index];
+                        IReference newOperand = CreateReference(reference.UId, reference.Operand);
                         newOperand.CompilerIdent = reference.CompilerIdent;
                         newOperand.Operand = reference.Operand;
                         newOperand.UId = reference.UId;
-                        Operands[index] = newOperand;
+                        if (m_Operands == null || index >= m_Operands.Length)
+                        {
+                            Array.Resize<IReference>(ref m_Operands, index + 1);
+                        }
+                        m_Operands[index] = newOperand;
                     }
-                    else
+                    else if (reference != null)
                     {
                         //adjust reference UIds and operands
                         this.SetOperand(index, reference.UId, reference.Operand);
