@@ -232,7 +232,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 
             var blockService = projectFolder.GetCommonService<IBlockService>();
-            return ((IBlockFactoryLegacy)blockService).CreateDatablock(projectFolder, operand.Name, dbNumber, block.CoreObject, ProgrammingLanguage.GRAPH, args);
+            return ((IBlockFactoryLegacy)blockService).CreateDatablock(projectFolder, operand.Name, dbNumber, block.CoreObject, ProgrammingLanguage.DB, args);
         }
 
         /// <summary>
