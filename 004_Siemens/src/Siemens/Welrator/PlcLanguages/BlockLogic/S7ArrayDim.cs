@@ -97,7 +97,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 // A nonzero i means the list holds fewer than i+1 dimensions.
                 if (i != 0) // This means next==null and we haven't fetched ALL In our loop
                     throw new System.ArgumentException("Something is wrong");
-                return new ShortPair(Begin, End);
+                return new ShortPair(curr.Begin, curr.End);
             }
         }
         public S7ArrayDim()
