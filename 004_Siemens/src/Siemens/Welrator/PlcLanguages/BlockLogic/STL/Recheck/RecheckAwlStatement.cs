@@ -1027,8 +1027,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
             if (this.TokenInfos.Current.TokenNodeType == XmlTokenNodeType.LocationInfo) // Location Info found
             {
                 this.Operands[1] = this.CreateReference(this.TokenInfos.Current.UId, this.IdentManager.Get(this.TokenInfos.Current.RefNumber));
-                // Operands[0] is checked here, although the message text names Operands[1].
-                if (this.Operands[0] == null)
+                // The IDB reference created above must exist.
+                if (this.Operands[1] == null)
                 {
                     throw new AwlNullReferencException("Operands[1]");
                 }
@@ -2208,6 +2208,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
                     {
                         // a built-in method, FC or library user defined call => no ident in identmanager
                         retVal = this.HandleSpecialCallInfo(callInfoLocation, callInfo);
+                        if (this.Operation != AwlOperator.JumpNotIf && this.Operation != AwlOperator.JumpIf)
+                        {
+                            callInfo = null;
+                        }
                         // For a special call info, the parameter check further down is skipped.
                         tokensPopped = true;
                     }
@@ -2583,9 +2587,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Recheck
                             {
                                 if (innerElem.TokenNodeType == XmlTokenNodeType.LocationInfo)
                                 {
-                                    location.NetId = innerElem.RefNumber;
+                                    location.NetId = this.CompileUnit.RefID;
                                     location.UId = innerElem.UId;
-                                    this.IdentManager.DeleteLocation(location, token.RefNumber);
+                                    this.IdentManager.DeleteLocation(location, innerElem.RefNumber);
                                 }
                             }
                         }
