@@ -293,7 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             // found pushes the bound out by one. Example: next=1, current=2, keys {1,2} writes 1
             // and 2, then checks 3 and 4 and stops at 5. With writeToEnd the loop also runs up to
             // the highest key.
-            while ((num <= currentTokenNumber) || (writeToEnd && (num <= num3)))
+            while ((num <= m_CurrentTokenNumber) || (writeToEnd && (num <= num3)))
             {
                 var comment = GetComment(paraComment, num);
                 if ((comment != null) && (comment.Type == TokenType.Comment))
