@@ -173,12 +173,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                     // one. For example, T1 bound to Int restricts what T2 may be.
                     if (tempTypeName != null)
                     {
-                        swTypes = GenericInterface.LibraryElementServices.GetTemplateParameterTypes(tP.Name, tempTypeName, tempTypeValue, "Siemens.Simatic.IECPL");
+                        swTypes = GenericInterface.LibraryElementServices.GetTemplateParameterTypes(tP.Name, tempTypeName, tempTypeValue, TemplateCompiler ?? "Siemens.Simatic.IECPL");
                     }
 
                     if (swTypes == null || (swTypes.Count == 1 && swTypes[0].TypeClass == TypeClass.Void))
                     {
-                        swTypes = GenericInterface.LibraryElementServices.GetTemplateParameterTypes(tP.Name, "Siemens.Simatic.IECPL");
+                        swTypes = GenericInterface.LibraryElementServices.GetTemplateParameterTypes(tP.Name, TemplateCompiler ?? "Siemens.Simatic.IECPL");
                     }                    
 
                     //LibraryParameterInfo expanded contains the original formal parameter information
