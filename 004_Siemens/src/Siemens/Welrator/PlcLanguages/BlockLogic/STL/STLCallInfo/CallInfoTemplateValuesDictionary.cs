@@ -160,7 +160,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         {
             IDictionary<TKey, TValue> dictionary = Get();
             dictionary.CopyTo(array, arrayIndex);
-            Set(dictionary);
         }
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
@@ -268,7 +267,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         public bool TryCheckTemplateValueOperand(out bool operandTemplateValuesMatchCallInfoTemplateValues)
         {
             operandTemplateValuesMatchCallInfoTemplateValues = true;
-            if (GenericInterface == null || Operands == null || !(Operands[0].Operand is IInstruction))
+            if (GenericInterface == null || Operands == null || Operands.Length == 0 || !(Operands[0].Operand is IInstruction))
             {
                 return false;
             }
@@ -364,7 +363,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                 IReference[] operands = Operands;
                 if (operands != null && operands.Length != 0 && operands[0].Operand is IInstruction)
                 {
-                    instruction.SetTemplateValueCompilerSelectorAndImplementation(CompileUnit.RefID, Operands[0].UId, l, m_callInfo.TemplateCompiler, true, false);
+                    ((IInstruction)operands[0].Operand).SetTemplateValueCompilerSelectorAndImplementation(CompileUnit.RefID, operands[0].UId, l, m_callInfo.TemplateCompiler, true, false);
                 }
             }
         }
