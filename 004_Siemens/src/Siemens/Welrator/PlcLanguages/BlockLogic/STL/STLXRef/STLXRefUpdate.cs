@@ -83,7 +83,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLXRef
 			Dictionary<int, IList<CrossRefLocation>> xRefLocationsDifferentToExpected =
 				new Dictionary<int, IList<CrossRefLocation>>();
 
-			if (knownXRefLocations != null)
+			if (knownXRefLocations != null && knownXRefLocations.Count != 0)
 			{
 				IBaseIdentManager identManager = this.m_CompileUnit.Parent.IdentManager;
 
@@ -384,8 +384,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLXRef
 
 								if (tokenBase.TokenProp != TokenProperty.NotValid)
 								{
-									locationBase = STLCallInfo.CallInfo.GetXRefLocation(tokenBase.UId, this.NetID);
-
 									if (IdentInfo.TryGetXRefLocationFromIdent(
 											identBase, this.NetID, tokenBase.UId, out CrossRefLocation instLocation))
 									{
