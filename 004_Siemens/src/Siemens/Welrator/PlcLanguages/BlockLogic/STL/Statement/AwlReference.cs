@@ -36,9 +36,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
         private     bool                                        m_KeepAlive;
         private     DebugRequestFlags                           m_DebugRequestFlags;
         /// <summary>
-        /// Never assigned here, so DebugResponse returns null unless it is set in some other way.
+        /// Holds the debug responses returned by DebugResponse.
         /// </summary>
-        private readonly ICollection<IDebugResponse>            m_DebugResponse;
+        private readonly ICollection<IDebugResponse>            m_DebugResponse = new List<IDebugResponse>();
 
         #endregion        
 
