@@ -61,7 +61,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 		/// </summary>
 		protected void HandleUC_Instruction(IIdentManagerExternal identManager)
 		{
-			if (LogOnlyError || Operation != AwlOperator.CallfromLibrary || Operands.Length == 0 || Operands[0] == null)
+			if (LogOnlyError || Operation != AwlOperator.CallFromLibrary || Operands.Length == 0 || Operands[0] == null)
 			{
 				return;
 			}
