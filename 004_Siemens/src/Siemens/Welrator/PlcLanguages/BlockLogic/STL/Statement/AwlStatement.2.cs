@@ -201,7 +201,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             }
             // The second operand is written as a comma followed by its display text, or by its
             // ident info when that exists.
-            if (Operands[1] != null)
+            if (Operands[1] != null && (m_CallInfo != null || !m_CompletionState[11]))
             {
                 WriteString(NumBl.Label, ",", statementBuilder);
                 ++CurrentTokenNumber;
@@ -231,16 +231,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             }
             else
             {
-                // Without call data the second operand is written again, this time by Name. If
-                // Operands[1] is set, it therefore appears twice, and the shown code does not
-                // prevent this.
+                // Without call data and with completion state 11, the second operand is written
+                // here by Name instead of above, so it appears only once.
                 if (m_CompletionState[11])
                 {
                     WriteString(NumBl.Label, ",", statementBuilder);
                     ++CurrentTokenNumber;
                 }
                 WriteComments(statementBuilder);
-                if (Operands[1] != null)
+                if (Operands[1] != null && m_CompletionState[11])
                 {
                     string operandname = Operands[1].Operand.Name;
                     Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess simpleAccess = Operands[1].Operand as Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess;
@@ -429,6 +428,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             {
                 System.Text.StringBuilder commentLines = new System.Text.StringBuilder();
                 CommentItem currentTextComment = null;
+                CommentItem lastTextComment = null;
                 bool found = false;
                 foreach (int pos in m_Comments.Keys)
                 {
@@ -436,6 +436,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                     if (currentTextComment != null && currentTextComment.Type == (Siemens.Welrator.PlcLanguages.PLInterface.TokenType)10)
                     {
                         found = true;
+                        lastTextComment = currentTextComment;
                         if (commentLines.Length > 0)
                         {
                             commentLines.Append("//");
@@ -443,11 +444,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                         commentLines.Append(currentTextComment.CommentString);
                     }
                 }
-                // currentTextComment holds whichever comment came last in key order. It may not be
-                // of type 10, but found guarantees that at least one type 10 comment was added.
-                if (found && currentTextComment != null)
+                // lastTextComment holds the last type 10 comment in key order, and found guarantees
+                // that at least one type 10 comment was added.
+                if (found && lastTextComment != null)
                 {
-                    CommentItem ci = new CommentItem(0, commentLines.ToString(), currentTextComment.CommentPosition, currentTextComment.NumBLs, currentTextComment.NumCRs, currentTextComment.Type, currentTextComment.UId);
+                    CommentItem ci = new CommentItem(0, commentLines.ToString(), lastTextComment.CommentPosition, lastTextComment.NumBLs, lastTextComment.NumCRs, lastTextComment.Type, lastTextComment.UId);
                     ci.GetXml(writer);
                 }
             }
