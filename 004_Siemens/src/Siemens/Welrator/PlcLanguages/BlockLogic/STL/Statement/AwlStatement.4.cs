@@ -76,14 +76,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
                 // validated twice.
                 if (this.CallInfo != null && this.CallInfo.GenericInterface != null && operand != null && ((IIdent)this.CallInfo.GenericInterface).RefId != operand.RefId)
                 {
+                    List<ErrorInfo> messageForInstanceDbGeneric;
                     if (!CheckIsIdentValidSTL(this.CallInfo.UId, this.CallInfo.GenericInterface, false, null, errorObject,
-                        out messageForInstanceDb, out tokenProperty))
+                        out messageForInstanceDbGeneric, out tokenProperty))
                     {
                         // The generic interface's property replaces the one set by the operand
                         // check.
                         this.Valid = m_OperandProperty = tokenProperty;
                         varCheckError = true;
                     }
+
+                    messageForInstanceDb.AddRange(messageForInstanceDbGeneric);
                 }
 
                 // This block runs only when the PLC feature set reports no support for
@@ -247,7 +250,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
             // applies. The global-access rules below are skipped.
             if (operandScope == OperandScope.DBOther && Operands[0].Operand is IConstant == false)
             {
-                if (!this.SyntaxCheck.CheckOffsetOnReferencePin(operandRef.UId, operandRef.Operand, out errorInfo))
+                if (this.SyntaxCheck != null && !this.SyntaxCheck.CheckOffsetOnReferencePin(operandRef.UId, operandRef.Operand, out errorInfo))
                 {
                     LogError(errorInfo, errorObject);
                     this.Valid = TokenProperty.Invalid;
