@@ -65,9 +65,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
         {
             get
             {
-                // Returns null when the first operand slot is empty; a slot that exists is assumed
-                // to hold an operand.
-                return this.Operands[0] != null ? this.Operands[0].Operand.Name : null;
+                // Returns null when the first operand slot is empty or holds no operand.
+                return this.Operands[0] != null && this.Operands[0].Operand != null ? this.Operands[0].Operand.Name : null;
             }
         }
 
