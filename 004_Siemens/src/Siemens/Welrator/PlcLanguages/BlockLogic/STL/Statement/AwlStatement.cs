@@ -569,7 +569,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
 
             // The separating comma is written once the user has typed it, even before any second
             // operand exists.
-            if (m_CompletionState[(int)CompletionState.SecondOperand] || Operands[1] != null)
+            if (m_CompletionState[(int)CompletionState.IDBSeparationComma] || Operands[1] != null)
             {
                 //write ','
                 writer.WriteStartElement("Token");
