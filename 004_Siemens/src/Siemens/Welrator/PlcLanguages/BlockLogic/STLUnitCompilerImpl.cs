@@ -511,6 +511,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 									if (!string.IsNullOrWhiteSpace(instanceTypeName))
 									{
 										var updateInfoElement = iecStarInstanceUpdaterForFldForStl.GetUpdateInfoElementForMultInstTypeName(instanceTypeName);
+										if (updateInfoElement == null)
+											continue;
 										var plcLibrary = CompileUnit.Parent.PLC.PlcLibrary;
 										// It (CopyToPlc) copies the plc instruction in to the current plc, if its not already in and if its available in the global plc library.
 										var plcLibInstruction = plcLibrary.CopyToPlc(new PlcLibElementTypeId((Guid)updateInfoElement.Guid), null) as VelvoTroLibInstruction;
@@ -637,6 +639,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							var plcLibrary = CompileUnit.Parent.PLC.PlcLibrary;
 							// It (CopyToPlc) copies the plc instruction in to the current plc, if its not already in and if its available in the global plc library.
 							var plcLibInstruction = plcLibrary.CopyToPlc(new PlcLibElementTypeId((Guid)testElement.Guid), null) as VelvoTroLibInstruction;
+							if (plcLibInstruction == null)
+								return false;
 
 							instructionIdent = ((IIdentFactory)IdentManager.IdentFactory).CreateInstruction(null, plcLibInstruction);
 							var instructionUsage = ((IInstruction)instructionIdent).GetInstructionUsageForLocation(CompileUnit.RefID, uid);
@@ -835,6 +839,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			// Schema errors are reported through InternalValidationErrorHandler, which sets
 			// m_ValidationError; it is checked on every read and aborts the check.
+			m_ValidationError = false;
 			var validationReader = GetValidationReader(GetAwlIFRSchema(GetCurrentMnemonic()), ifrXml);
 			IBlockInterfaceInfo curInterface = null;
 			IInstruction curInstruction = null;
@@ -844,8 +849,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				validationReader.MoveToContent();
 
-				// m_ValidationError is never reset here, so once set every later call returns
-				// false.
+				// m_ValidationError is reset at the start of each check, so only errors of the
+				// current XML make this call return false.
 				if (m_ValidationError)
 				{
 					return false;
