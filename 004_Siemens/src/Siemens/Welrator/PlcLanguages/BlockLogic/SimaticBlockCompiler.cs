@@ -37,12 +37,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 throw new ArgumentNullException("workingContext");
             }
 
-            // This also rebinds this compiler's own working context to the context given for the
-            // clone, not just the clone's.
-            WorkingContext = workingContext;
+            // The context given is bound to the clone only, not to this compiler.
             // The clone is a fresh instance and takes no attached block over, so it has to be
             // attached to a block again before it can compile.
             SimaticBlockCompiler clone = new SimaticBlockCompiler();
+            clone.WorkingContext = workingContext;
             ((IDlc)clone).Attach(workingContext);
 
             return clone;
@@ -387,10 +386,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return false;
             }
 
-            // The base result is ignored, so this method returns true whenever the post-compile
-            // procedures succeed.
-            base.ClassicPostCompileCleanUp(errors);
-            return true;
+            // After successful post-compile procedures, the result of the base cleanup is
+            // returned.
+            return base.ClassicPostCompileCleanUp(errors);
         }
 
         #region Private
