@@ -349,9 +349,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             if (origTypes != null)
             {
-                // The list is copied to the start of the existing stmt.Types array. Slots beyond
-                // its length keep their earlier values.
-                origTypes.CopyTo(stmt.Types, 0);
+                // The rebuilt list replaces the statement's type list as a whole.
+                stmt.Types = origTypes;
                 size1 = origTypes.Length;
             }
             else
