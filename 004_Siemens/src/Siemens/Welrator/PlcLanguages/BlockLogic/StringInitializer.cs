@@ -187,7 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 throw new InvalidOperationException("failed to lookup UDT for temporary UDT: " + name);
             }
 
-            IMemberDataView dm = uDT.BlockInterface.CreateDataView(ViewElements.MinimumLimit);
+            IMemberDataView dm = uDT.BlockInterface.CreateDataView(ViewElements.MinimumLimit | ViewElements.WithAddress | ViewElements.MemoryLayoutInformation);
             dm.DisableVersioningChecks = true;
 
             return dm;
