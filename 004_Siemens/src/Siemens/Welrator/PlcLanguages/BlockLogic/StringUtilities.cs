@@ -952,7 +952,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             (uint)(constValue & 0xffff));
 
                     case TypeClass.TYPE_POINTER:
-                        return GetBitPointerString((ushort)((constValue & 0xFF0000) >> 32),
+                        return GetBitPointerString((ushort)((constValue >> 32) & 0xFFFF),
                             constWidth == Ident.OperandWidth.DWORD
                                 ? (Ident.OperandRange)(((constValue & 0xF000000) >> 24) + 1)
                                 : Ident.OperandRange.NONE,
