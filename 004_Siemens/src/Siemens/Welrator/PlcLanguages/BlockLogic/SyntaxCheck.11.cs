@@ -231,7 +231,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // For a Bool array condition, the element type must be Bool and the array must have
         // exactly one dimension. Its length must also equal the bit length of the original pin
         // type.
-        if(dataTypeConditionsList.Contains(DataTypeConditions.DtcArrayBool))
+        if(dataTypeConditionsList != null && dataTypeConditionsList.Contains(DataTypeConditions.DtcArrayBool))
         {
           if(!CheckArraysSubType(identNavItem, TypeClass.DtBool))
           {
