@@ -234,9 +234,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					}
 					else if (identFormat == ConstantValueHandling.Format.Char)
 					{
-						if (identType != TypeClass.Word)
+						if (identType != TypeClass.Word
+							&& identType != TypeClass.Char
+							&& identType != TypeClass.WChar)
 						{
 							wrongValueType = true;
+						}
+						else if (identType == TypeClass.Char)
+						{
+							valueInit = true;
 						}
 					}
 					else if (identType is TypeClass.String
