@@ -87,7 +87,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				var parentUnit = parentUnitCodeElement.Unit;
 				// The parent unit replaces the target when it differs from the element's unit and
 				// this unit has no HwConfiguration reference to it.
-				if (parentUnit != toUnitCodeElement && null == fromCoreUnit.ReferenceManager.FindReference(parentUnit.Name,
+				if (parentUnit != toUnitCodeElement && null == fromCoreUnit?.ReferenceManager.FindReference(parentUnit.Name,
 					SwUnitReferenceTargetType.HwConfiguration))
 				{
 					toUnit = parentUnit.Name;
