@@ -112,7 +112,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				list.Add(GetSplType(0, TypeClass.Block_FC, "Block_FC"));
 				list.Add(GetSplType(0, TypeClass.Block_FB, "Block_FB"));
 			}
-			list.Add(GetSplType(0, TypeClass.Field, "Multi_FB"));
+			list.Add(GetSplType(0, TypeClass.Multi_FB, "Multi_FB"));
 			list.Add(GetSplType(0, TypeClass.Multi_FBT, "Multi_FBT"));
 			list.Add(GetSplType(0, TypeClass.Multi_SFB, "Multi_SFB"));
 			list.Add(GetSplType(0, TypeClass.Multi_UDT, "Multi_UDT"));
