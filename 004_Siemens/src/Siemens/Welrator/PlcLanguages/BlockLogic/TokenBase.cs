@@ -520,6 +520,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     this.TokenNodeType = XmlTokenNodeType.IDENT_INFORMATION;
                     if (reader.IsEmptyElement)
                     {
+                        this.m_ContainedElements = new List<TokenBase>();
                         reader.Read();
                         reader.MoveToContent();
                     }
@@ -826,11 +827,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     else
                     {
                         string identString;
-                        // An operand with no children is rebuilt from its ident reference, using
-                        // the spelling of the requested mnemonic, so a renamed ident shows its
-                        // current name.
-                        IIdent ident = identManager.Get(this.RefNumber);
-                        identString = StringUtilities.GetMnemonicDependentUtilities(mnemonic).GetLexicalIdentString(ident);
+                        // An operand with no children and a reference is rebuilt from its ident
+                        // reference, using the spelling of the requested mnemonic, so a renamed
+                        // ident shows its current name. Without a reference the stored name is used.
+                        if (this.RefNumber == 0)
+                        {
+                            identString = this.Value;
+                        }
+                        else
+                        {
+                            IIdent ident = identManager.Get(this.RefNumber);
+                            identString = StringUtilities.GetMnemonicDependentUtilities(mnemonic).GetLexicalIdentString(ident);
+                        }
 						builder.Append(String.Format("{0," + (NumBLs + identString.Length).ToString() + "}", identString));
                     }
                     break;
@@ -969,6 +977,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                     }
                 }
+            }
+            if (inParenthesis)
+            {
+                builder.Append("}");
             }
             if (firstParameter == true)
             {
