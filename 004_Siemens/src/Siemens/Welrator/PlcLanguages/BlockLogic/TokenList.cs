@@ -60,9 +60,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
         /// <returns>null if out of range</returns>
         public TokenBase this[int i] {
             get {
-                // Only the upper bound is checked; a negative index still throws from the
-                // underlying list.
-                if (i >= m_Tokens.Count) {
+                // Both bounds are checked; an index outside the list gives null.
+                if (i < 0 || i >= m_Tokens.Count) {
                     return null;
                 }
                 return m_Tokens[i];
@@ -172,10 +171,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
         /// <returns>true if the new current element is not the end of the list, false if the new current element is the end of the list</returns>
         internal bool Next() {
             if (m_CurrentTokenNumber + 1 >= m_Tokens.Count) {
-                // Past the end the index goes to Count + 1, not Count, so EOF and End hold and a
-                // later Rewind lands on Count, which still reads as EOF; only a second Rewind
-                // reaches the last token.
-                m_CurrentTokenNumber = m_Tokens.Count + 1;
+                // Past the end the index goes to Count, so EOF and End hold and a later Rewind
+                // lands on the last token.
+                m_CurrentTokenNumber = m_Tokens.Count;
                 return false;
             }
             m_CurrentTokenNumber++;
