@@ -411,7 +411,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             // -1 stays when the operand is neither a constant nor a global access, so nothing is
             // reported.
-            if (dbNumber < 0)
+            if (dbNumber < 0 || m_Action == null)
             {
                 return;
             }
@@ -445,7 +445,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             foreach (IDBBlock dbBlock in instanceDbBlocks)
             {
-                m_Action(dbBlock);
+                if (m_Action != null)
+                {
+                    m_Action(dbBlock);
+                }
             }
         }
 
@@ -474,10 +477,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         private int GetTargetDBIndex(IIdent ident)
         {
-            // Stays -1 for null, for idents of other kinds, for a DB with an empty name, and for a
-            // global access whose DBRefID does not resolve to a DB.
+            // Stays -1 for null, for a missing ident manager, for idents of other kinds, for a DB with
+            // an empty name, and for a global access whose DBRefID does not resolve to a DB.
             int index = -1; //-1 ~ no target index set therefore this DB can be renumbered.
-            if (ident != null)
+            if (ident != null && m_identManager != null)
             {
                 if (ident is IGlobalAccess)
                 {
