@@ -274,9 +274,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
                 // Counting happens before UpdateInstanceTypeAndCompileUnits, so the figures
                 // reflect the state before the update.
                 counter.Add(updateAllCallsStructure, this.IdentManager);
-                // The result is ORed, so a successful instance-type update sets the return value
-                // to true even after a false result from the call pass.
-                flag |= updateAllCallsStructure.UpdateInstanceTypeAndCompileUnits(modifiedCompileUnit);
+                // The result is ANDed, so a false result from either pass clears the return value.
+                flag &= updateAllCallsStructure.UpdateInstanceTypeAndCompileUnits(modifiedCompileUnit);
               }
               // Purge runs inside the transaction, before the structure is disposed.
               this.IdentManager.Purge();
