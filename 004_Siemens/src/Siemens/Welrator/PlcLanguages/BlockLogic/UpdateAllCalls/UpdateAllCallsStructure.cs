@@ -174,6 +174,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
 			if (serviceIdent == null)
 				throw new BlockLogicException("We did not get the INotificationServiceIdent service.");
 
+			UnregisterForIdentChangedEvents();
 			m_NotificationServiceIdentCookie = serviceIdent.SubscribeForIdentsOfParent(NotificationType.Attachment, IdentChangeTypes.Merge, IdentChangedNotificationHandler);
         }
 		/// <summary>
@@ -186,6 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
 			{
 				var serviceIdent = NotificationServiceIdent;
 				serviceIdent?.UnsubscribeNotification(m_NotificationServiceIdentCookie);
+				m_NotificationServiceIdentCookie = null;
 			}
 		}
 		/// <summary>
@@ -427,7 +429,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.UpdateAllCalls
 				// resolve the deleted instruction to its replacement.
 				foreach (var mI in mergedIdents)
 					foreach (var d in mI.DeletedIdentRefId)
-						m_OldRefIdNewRefId.Add(d, mI.TargetIdentRefId);
+						m_OldRefIdNewRefId[d] = mI.TargetIdentRefId;
 			}
 		}
 
