@@ -190,11 +190,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       if (isValid)
       {
-        return ValueIsValid.Valid;
+        return (validWithWarning ? ValueIsValid.ValidWithWarning : ValueIsValid.Valid);
       }
       else
       {
-        return (validWithWarning ? ValueIsValid.ValidWithWarning : ValueIsValid.NotValid);
+        return ValueIsValid.NotValid;
       }
     }
 
