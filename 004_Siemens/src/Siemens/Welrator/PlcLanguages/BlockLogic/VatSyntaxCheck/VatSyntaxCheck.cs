@@ -359,7 +359,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.VatSyntaxCheck
                     if (input.Contains("-") && (!input.Contains("'")))
                     {
                         constant = null;
-                        IMessageCell message = this.FeedbackContext.Log(
+                        IMessageCell message = this.FeedbackContext?.Log(
                                                         "FeedbackBlocklogic",
                                                         "BL_DEBUG_VALUE_RANGE",
                                                         DisplayStrategy.Dialog);
@@ -772,8 +772,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.VatSyntaxCheck
 
             parser.FeedbackContext = this.m_FeedbackContext;
 
-            // Parser errors reach m_Messages only through this subscription. The finally block
-            // removes it, so a later call never reports into this instance twice.
+            // Parser errors reach m_Messages only through this subscription. The finally block,
+            // or the branch for a lock not taken, removes it, so a later call never reports into
+            // this instance twice.
             parser.SetError += this.OnParserError;
 
             parser.WorkingContext = this.m_WorkingContext;
@@ -837,6 +838,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.VatSyntaxCheck
             else
             {
                 parsed = false;
+                parser.SetError -= this.OnParserError;
             }
 
             // A rejected ident gives up its cross-reference location and is nulled. Callers can
