@@ -189,11 +189,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 throw new ArgumentNullException(nameof(workingContext));
             }
 
-            // The working context is stored on this instance as well as being attached to the
+            // The working context is stored on the clone as well as being attached to the
             // clone.
-            WorkingContext = workingContext;
-
             var clonedObj = new WelratorPlusBlockCompiler();
+            clonedObj.WorkingContext = workingContext;
+
             ((IDlc)clonedObj).Attach(workingContext);
 
             return clonedObj;
