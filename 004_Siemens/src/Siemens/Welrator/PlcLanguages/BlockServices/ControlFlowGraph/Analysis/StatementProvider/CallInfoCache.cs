@@ -43,6 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Analysis.
             TemplateType = callInfo.TemplateType;
             TemplateCardinality = callInfo.TemplateCardinality;
             TemplateOperation = callInfo.TemplateOperation;
+            TemplateCompiler = callInfo.TemplateCompiler;
             CompileUnit = callInfo.CompileUnit;
             UId = callInfo.UId;
             Valid = callInfo.Valid;
