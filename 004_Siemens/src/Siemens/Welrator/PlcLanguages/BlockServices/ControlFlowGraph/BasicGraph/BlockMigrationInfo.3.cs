@@ -946,7 +946,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                         isInfluenced = true;
                     }
                 }
-                else
+                else if (pInfo.OpenDbAnalyseblock != null)
                 {
                     bool otherOpenDBUnequalSameBlock = false;
                     bool structuredAccessFound = false;
