@@ -956,6 +956,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
 
                         // find all parts that are in en chain
                         while (partIndex < parts.Length &&
+                               parts[partIndex].GateFacade.GetFirstInputConnection() != null &&
                                parts[partIndex].GateFacade.GetFirstInputConnection().UId.Name == Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.ENPin &&
                             PinENIsConditional(parts[partIndex].GateFacade.GetFirstInputConnection().Wire))
                         {
