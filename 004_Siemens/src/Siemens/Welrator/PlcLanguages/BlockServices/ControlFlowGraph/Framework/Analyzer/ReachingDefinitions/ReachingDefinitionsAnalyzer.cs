@@ -64,14 +64,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework
 		}
 
 		/// <summary>
-		/// Before the first Analyze call, m_VEntryDefinitions is null, so Union throws when this
-		/// property is enumerated.
+		/// Before the first Analyze call, m_VEntryDefinitions is empty, so this property yields
+		/// only the given definitions.
 		/// </summary>
 		public IEnumerable<TDefinition> Definitions => m_Definitions.Union(m_VEntryDefinitions);
 
 		private readonly IBlockControlFlowGraph m_BlockControlFlowGraph;
 		private readonly IEnumerable<IAnalyzerStatement> m_Statements;
 		private readonly ICollection<TDefinition> m_Definitions;
-		private HashSet<TDefinition> m_VEntryDefinitions;
+		private HashSet<TDefinition> m_VEntryDefinitions = new HashSet<TDefinition>();
 	}
 }
