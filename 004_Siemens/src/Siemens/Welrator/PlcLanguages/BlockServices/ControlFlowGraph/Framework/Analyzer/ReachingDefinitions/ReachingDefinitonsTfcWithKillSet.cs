@@ -114,10 +114,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework
                         var searchedDefinition = definition;
                         // Collect all other definitions that write into the same area (semantic equal),
                         // excluding the definition itself.
-                        killSet.UnionWith(m_Definitions.Where(s => s.IsSematicEqual(searchedDefinition) && !Object.ReferenceEquals(s, searchedDefinition)));
+                        var killedDefinitions = new System.Collections.Generic.HashSet<TDefinition>(m_Definitions.Where(s => s.IsSematicEqual(searchedDefinition) && !Object.ReferenceEquals(s, searchedDefinition)));
+                        killSet.UnionWith(killedDefinitions);
 
-                        // remove all killed elements
-                        genSet.ExceptWith(killSet);
+                        // remove the elements killed by this definition
+                        genSet.ExceptWith(killedDefinitions);
                         // add this generated element
                         genSet.Add(definition);
                     }
