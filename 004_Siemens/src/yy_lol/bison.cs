@@ -731,7 +731,7 @@ namespace yy_lol
 		 public virtual bool yy_inp_is_string(string yy_string_ptr, int yy_strlen)
 		 {
 		//  bool yy_inp_is_string (char* yy_string_ptr, int yy_strlen);
-		  return yy_inp_is_char_array(yy_string_ptr.ToCharArray(), yy_string_ptr.Length);
+		  return yy_inp_is_char_array(yy_string_ptr.ToCharArray(), yy_strlen);
 		 } /* end method yy_inp_is_string */
 		 public virtual bool yy_inp_is_char_array(char[] yy_char_array_ptr, int yy_strlen)
 		 {
