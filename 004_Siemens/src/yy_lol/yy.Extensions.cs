@@ -675,18 +675,29 @@ namespace yy_lol {
                 if (yy_msg_in != null)
                 {
                     int yy_msg_ch = yy_msg_in.get();
-                    while (yy_msg_ch != -1 &&
+                    while (yy_msg_ch != -1 && yy_msg_in.good() &&
                         yy_msg_ch != '\n')
                     {
                         yy_msg_ch = yy_msg_in.get();
                     }
-                    int yy_number = 0;
+                    int yy_number = ~yy_err_num;
                     for (yy_msg_ch = ' ';
                             yy_msg_in.good() &&
                                 yy_number != yy_err_num;
                             )
                     {
-                        while (yy_msg_ch != -1 &&
+                        yy_msg_ch = yy_msg_in.get();
+                        if ('0' <= yy_msg_ch && yy_msg_ch <= '9')
+                        {
+                            yy_number = 0;
+                            while ('0' <= yy_msg_ch && yy_msg_ch <= '9')
+                            {
+                                yy_number = yy_number * 10 + (yy_msg_ch - '0');
+                                yy_msg_ch = yy_msg_in.get();
+                            }
+                        }
+                        while (yy_number != yy_err_num &&
+                            yy_msg_in.good() &&
                             yy_msg_ch != '\n')
                         {
                             yy_msg_ch = yy_msg_in.get();
@@ -710,7 +721,7 @@ namespace yy_lol {
                         yy_msg_ch = ' ';
                         bool yy_quote = false;
                         bool yy_strip_que = false;
-                        while (yy_msg_ch != -1 &&
+                        while (yy_msg_ch != -1 && yy_msg_in.good() &&
                                 yy_msg_ch != '\n')
                         {
                             yy_msg_ch = yy_msg_in.get();
@@ -770,7 +781,7 @@ namespace yy_lol {
                         yy_ptr = new yy_errmsg_cache_obj(
                                 yy_err_num,
                                 yy_length,
-                                yy_text.ToString(),
+                                new string(yy_text, 0, yy_save),
                                 (yy_errmsg_cache_ptr)null,
                                 (yy_errmsg_cache_ptr)null,
                                 yy_lead);
