@@ -300,8 +300,8 @@ yy_argv[ yy_arg_num ]} );
 						yy_cmd_paths_extend( yy_argv[ yy_arg_num ] );
 					}
 				} else 
-				if( 'i' == yy_argv[ yy_arg_num ][1] ) {
-					yy_cmd_paths_extend( yy_argv[ yy_arg_num ] + 2.ToString() );
+				if( yy_opt.Length > 0 && 'i' == yy_argv[ yy_arg_num ][1] ) {
+					yy_cmd_paths_extend( yy_argv[ yy_arg_num ].Substring(2) );
 				} else 
 				if( yy_opt.Equals( "me".ToLower() ) || yy_opt.Equals( "max_errors".ToLower()  ) ) {
 					int yy_count;
@@ -316,8 +316,11 @@ yy_argv[ yy_arg_num ]} );
 						yy_opt = null;
 
 						yy_arg_num++;
-						yy_count = int.Parse(yy_argv[yy_arg_num]);
-						if( yy_count < 1 ) {
+						if( !int.TryParse(yy_argv[yy_arg_num], out yy_count) ) {
+							yy_err.yy_err_report( yy_const.yy_err_num_opt_req_num_, new Object[] {
+									yy_argv[ yy_arg_num - 1 ]
+						} );
+						} else if( yy_count < 1 ) {
 							yy_err.yy_err_report( yy_const.yy_err_num_max_err_small_, new Object[] {
 									yy_argv[ yy_arg_num ], yy_err.yy_err_number_string(yy_const.yy_err_max_errors_)
 						} );
@@ -340,8 +343,11 @@ yy_argv[ yy_arg_num ]} );
 						yy_opt = null;
 
 						yy_arg_num++;
-						yy_count = int.Parse(yy_argv[yy_arg_num]);
-						if( yy_count < 1 ) {
+						if( !int.TryParse(yy_argv[yy_arg_num], out yy_count) ) {
+							yy_err.yy_err_report( yy_const.yy_err_num_opt_req_num_, new Object[] {
+									yy_argv[ yy_arg_num - 1 ]
+						} );
+						} else if( yy_count < 1 ) {
 							yy_err.yy_err_report( yy_const.yy_err_num_max_warn_small_, new Object[] {
 									yy_argv[ yy_arg_num ], yy_err.yy_err_number_string(yy_const.yy_err_max_warnings_)
 						} );
@@ -364,8 +370,11 @@ yy_argv[ yy_arg_num ]} );
 						yy_opt = null;
 
 						yy_arg_num++;
-						yy_count = int.Parse(yy_argv[yy_arg_num]);
-						if( yy_count > yy_const.yy_err_severity_max_ ) {
+						if( !int.TryParse(yy_argv[yy_arg_num], out yy_count) ) {
+							yy_err.yy_err_report( yy_const.yy_err_num_opt_req_num_, new Object[] {
+									yy_argv[ yy_arg_num - 1 ]
+						} );
+						} else if( yy_count > yy_const.yy_err_severity_max_ ) {
 							yy_err.yy_err_report( yy_const.yy_err_num_min_disp_large_, new Object[] {
 									yy_argv[ yy_arg_num ], yy_err.yy_err_number_string(yy_const.yy_err_min_display_)
 						} );
@@ -392,8 +401,11 @@ yy_argv[ yy_arg_num ]} );
 						yy_opt = null;
 
 						yy_arg_num++;
-						yy_count = int.Parse(yy_argv[yy_arg_num]);
-						if( yy_count > yy_const.yy_err_severity_max_ ) {
+						if( !int.TryParse(yy_argv[yy_arg_num], out yy_count) ) {
+							yy_err.yy_err_report( yy_const.yy_err_num_opt_req_num_, new Object[] {
+									yy_argv[ yy_arg_num - 1 ]
+						} );
+						} else if( yy_count > yy_const.yy_err_severity_max_ ) {
 							yy_err.yy_err_report( yy_const.yy_err_num_min_fail_large_, new Object[] {
 									yy_argv[ yy_arg_num ], yy_const.yy_err_min_fail_
 						} );
