@@ -95,7 +95,9 @@ namespace yy_lol {
         
         public override bool yy_inp_close(bool yy_free_the_filename) {
             if (yy_cstream_reader != null) {
-                yy_cstream_reader.Close();
+                if (yy_cstream_reader != System.Console.In) {
+                    yy_cstream_reader.Close();
+                }
                 yy_cstream_reader = null;
             }
             if (yy_cstream != null) {
@@ -151,9 +153,7 @@ namespace yy_lol {
                 return false;
             }
             yy_inp_filename(yy_new_filename);
-            yy_cstream = System.IO.File.Open( yy_new_filename,
-                                              System.IO.FileMode.Open,
-                                              yy_open_mode);
+            yy_cstream = yy_cstream_try_open(yy_new_filename, yy_open_mode);
             if (yy_cstream == null) {
                 yy_err_report(2,
                               yy_new_filename);
@@ -174,6 +174,7 @@ namespace yy_lol {
                     yy_this_buf_obj.yy_buf_size()
                     )
                 )) {
+                yy_inp_close(true);
                 return false;
             }
             ((yy_buf_loc_ptr)yy_this_buf_obj).yy_buf_lineno(1);
@@ -182,6 +183,18 @@ namespace yy_lol {
 
         public virtual bool yy_inp_is_file(string yy_new_filename) {
             return yy_inp_is_file(yy_new_filename, System.IO.FileAccess.Read);
+        }
+
+        private System.IO.Stream yy_cstream_try_open(string yy_name,
+                                                     System.IO.FileAccess yy_open_mode) {
+            try {
+                return System.IO.File.Open(yy_name, System.IO.FileMode.Open,
+                                           yy_open_mode);
+            } catch (System.IO.IOException) {
+                return null;
+            } catch (System.UnauthorizedAccessException) {
+                return null;
+            }
         }
 
         /// Given the name of a file, open it, possibly after adding one
@@ -220,15 +233,13 @@ namespace yy_lol {
                     ix2++) {
                 yy_attempt_filename =
                     yy_new_filename + yy_new_suffixes[ix2];
-              yy_cstream = System.IO.File.Open(
-                  yy_attempt_filename, System.IO.FileMode.Open,
-                  yy_open_mode);
+              yy_cstream = yy_cstream_try_open(
+                  yy_attempt_filename, yy_open_mode);
             }
             if (yy_cstream == null) {
                 yy_attempt_filename = yy_new_filename;
-                yy_cstream = System.IO.File.Open(
-                    yy_attempt_filename, System.IO.FileMode.Open,
-                    yy_open_mode);
+                yy_cstream = yy_cstream_try_open(
+                    yy_attempt_filename, yy_open_mode);
             }
             if (yy_cstream == null) {
                 yy_err_report(2,
@@ -310,15 +321,13 @@ namespace yy_lol {
                     iy++) {
                 yy_attempt_filename =
                     yy_new_filename + yy_new_suffixes[iy];
-              yy_cstream = System.IO.File.Open(
-                  yy_attempt_filename, System.IO.FileMode.Open,
-                  yy_open_mode);
+              yy_cstream = yy_cstream_try_open(
+                  yy_attempt_filename, yy_open_mode);
             }
             if (yy_cstream == null) {
                 yy_attempt_filename = yy_new_filename;
-                yy_cstream = System.IO.File.Open(
-                    yy_attempt_filename, System.IO.FileMode.Open,
-                    yy_open_mode);
+                yy_cstream = yy_cstream_try_open(
+                    yy_attempt_filename, yy_open_mode);
             }
             int iz;
             for (iz = 0;
@@ -338,17 +347,15 @@ namespace yy_lol {
                     yy_attempt_filename
                         = yy_new_paths[iz] + "/"
                         + yy_new_filename + yy_new_suffixes[iy];
-                  yy_cstream = System.IO.File.Open(
-                      yy_attempt_filename, System.IO.FileMode.Open,
-                      yy_open_mode);
+                  yy_cstream = yy_cstream_try_open(
+                      yy_attempt_filename, yy_open_mode);
                 }
                 if (yy_cstream == null) {
                     yy_attempt_filename
                         = yy_new_paths[iz] + "/"
-                        + yy_new_filename + yy_new_suffixes[iy];
-                    yy_cstream = System.IO.File.Open(
-                        yy_attempt_filename, System.IO.FileMode.Open,
-                        yy_open_mode);
+                        + yy_new_filename;
+                    yy_cstream = yy_cstream_try_open(
+                        yy_attempt_filename, yy_open_mode);
                 }
             }
             if (yy_cstream == null) {
@@ -506,7 +513,7 @@ namespace yy_lol {
                 yy_inp_ptr prev = yy_prev_ptr;
                 yy_inp_close(true);
                 prev.yy_inp_rewind();
-            } else if ((yy_buf_state & 1) != 0) {
+            } else if ((yy_buf_state & 1) != 0 && yy_cstream != null) {
                     yy_cstream.Position = 0;
                     (yy_cstream_reader as System.IO.StreamReader)?.DiscardBufferedData();
                     yy_this_buf_obj.yy_buf_init();
