@@ -129,7 +129,7 @@ namespace yy_lol {
             }
             yy_inp_filename(yy_new_filename);
             yy_stream = new ifstream(yy_new_filename, yy_open_mode);
-            if (yy_stream == null) {
+            if (yy_stream == null || !(yy_stream ? true : false)) {
                 yy_err_report(2,
                             yy_new_filename);
                 yy_inp_close(true);
