@@ -556,7 +556,7 @@ namespace yy_lol
 				{
 					yy_buf_char++;
 
-					if ( yy_start[yy_buf_char] == ((char) (int)('\n')) )
+					if ( yy_start[yy_buf_char - 1] == ((char) (int)('\n')) )
 					{
 						yy_dist++;
 					}
