@@ -94,8 +94,8 @@ namespace yy_lol
                yy_ref_stack_area[yy_ref_stack_ix] = 
 			       (yy_ref_obj) yy_ref_factory.yy_ref_factory_new_obj
                         (
-                         yy_new_value.yy_int(), 
-						 yy_new_value.yy_type()
+                         yy_new_value.yy_type(), 
+						 yy_new_value.yy_int()
 						);
                yy_ref_stack_area[yy_ref_stack_ix].yy_ptr(
                     yy_new_value.yy_ptr());
