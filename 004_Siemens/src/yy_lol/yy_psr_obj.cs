@@ -209,7 +209,7 @@ namespace yy_lol
                         yy_this_err_obj.yy_err_printf("    bktrk[0..%d..%d]\n", this.yy_psr_bktrk_queue_read_ix(), this.yy_psr_bktrk_queue_entries());
                         for (yy_dmp_ix = 0; yy_dmp_ix < this.yy_psr_bktrk_queue_entries(); yy_dmp_ix++)
                         {
-                            if (yy_dmp_rdc_ix <= this.yy_psr_bktrk_stack_entries() &&
+                            if (yy_dmp_rdc_ix < this.yy_psr_bktrk_stack_entries() &&
                                 this.yy_psr_bktrk_start(yy_dmp_rdc_ix) == yy_dmp_ix)
                             {
                                 for (; yy_dmp_rdc_ix < this.yy_psr_bktrk_stack_entries() &&
@@ -851,7 +851,7 @@ namespace yy_lol
 
         public int yy_psr_error_set()
         {
-            return this.yy_psr_error();
+            return this.yy_psr_error(this.yy_psr_error() + 1);
         }
 
         public int yy_psr_get_opnd(int yy_ix)
