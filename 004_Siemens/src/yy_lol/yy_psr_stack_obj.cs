@@ -69,7 +69,7 @@ namespace @yy_lol {
                     return;
                 }
                 case yy_en_left_rt_layout: {
-                    yy_this_psr_stack_layout = yy_en_right_rt_layout;
+                    yy_this_psr_stack_layout = yy_en_left_rt_layout;
 
                     yy_local_new_area_size = yy_ref_stack_max < 1 ? 1 : yy_ref_stack_max;
 
