@@ -488,6 +488,21 @@ namespace yy_lol
 
              while( stream.good() && yy_curr_num != yy_syna_num )
              {
+                yy_curr_num = 0;
+                ch = stream.get();
+                while( ch == ' ' || ch == '\t' )
+                {
+                   ch = stream.get();
+                }
+                while( ch >= '0' && ch <= '9' )
+                {
+                   yy_curr_num = yy_curr_num * 10 + ( ch - '0' );
+                   ch = stream.get();
+                }
+                if( yy_curr_num == yy_syna_num )
+                {
+                   break;
+                }
                 while( ch != -1 && ch != '\n' )
                 {
                    ch = stream.get();
@@ -508,13 +523,15 @@ namespace yy_lol
                    return null;
                 }
 
-                ch = (int) ' ';
+                while( ch == ' ' || ch == '\t' )
+                {
+                   ch = stream.get();
+                }
                 bool yy_lead_quote = (ch == '"');
                 bool yy_trail_quote = false;
 
                 while( ch != -1 && ch != '\n' )
                 {
-                   ch = stream.get();
 
                    // don't allow idents in messages to exceed 1024 characters
 
@@ -534,12 +551,14 @@ namespace yy_lol
                    else if( ch != '\\' )
                    {
                      yy_curr_string[yy_index++] = (char)ch;
-                     yy_trail_quote = true;
+                     yy_trail_quote = false;
                    }
                    else
                    { // handle escape mechanisms.
                      ch = stream.get();
-                     yy_trail_quote = true;
+                     if( ch == -1 || ch == '\n' )
+                        break;
+                     yy_trail_quote = false;
                      switch (ch)
                      {
                        case 'n': yy_curr_string[yy_index++] = (char)'\n'; break;
@@ -552,6 +571,7 @@ namespace yy_lol
                      // we just need to make sure it doesn't cause
                      // problems for trailing or leading double quotes.
                    }
+                   ch = stream.get();
                 }
 
                 if( ( yy_lead_quote && yy_trail_quote ) )
