@@ -51,9 +51,9 @@ namespace Siemens.Welrator.Lang.TypeSystem.DOLInternal
 			var libElement = plc.PlcLibrary?.LookupInLibrary(typeName);
 			var blockFcBody = libElement?.ConcretePart as IIECPLObject;
 
-			// Only library elements whose concrete part is a non-code IEC object are turned into
-			// types; code blocks and missing entries give null.
-			if (blockFcBody == null || blockFcBody is ICodeBlock)
+			// Only library elements whose concrete part is an IEC object are turned into
+			// types; missing entries give null.
+			if (blockFcBody == null)
 			{
 				return null;
 			}
