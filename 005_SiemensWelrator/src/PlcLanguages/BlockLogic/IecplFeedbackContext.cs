@@ -302,7 +302,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			return m_AttachedFeedbackContext.LogDirect( type, serviceNumber, feedbackNumber, coreText, detailedText,
 				detailedTextContainsCoreinfo, messageOrigin, helpId, helpFile, doNotShowAgainCheckBox, checkboxLabel,
-				buttonCombination, buttonDefault, selectionIfInvisible, buttons, attributes, parentCell);
+				buttonCombination, buttonDefault, selectionIfInvisible, buttons, attributes, parentCell ?? ParentMessageCell);
 		}
 
 		//======================================================================
