@@ -131,8 +131,8 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAnd
     }
 
     /// <summary>
-    /// The main target is asked first. An unknown view still resolves to the main target, so the
-    /// NotResponsible fallback above is not reached from here.
+    /// The main target is asked first. An unknown view resolves to null, so the caller falls back
+    /// to the NotResponsible target.
     /// </summary>
     private ICommandTarget FindResponsibleCommandTarget(string viewId)
     {
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAnd
           return target;
       }
 
-      return m_MainTarget;
+      return null;
     }
   }
 }
