@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Editor.Logic
 
 			if (BlockEditorControlBase != null)
 			{
-				if (BlockEditorControlBase.SearchReplaceHelper.IsResponsible(command))
+				if (BlockEditorControlBase.SearchReplaceHelper != null && BlockEditorControlBase.SearchReplaceHelper.IsResponsible(command))
 				{
 					return true;
 				} // if
@@ -962,7 +962,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Editor.Logic
 							checkInvalidState = true;
 						}
 
-                        if (checkInvalidState)
+                        if (checkInvalidState && ! m_Commands.ContainsKey ("IECPL.BlockEditorFrame.DisplaySettingChange"))
 						{
 							m_Commands.Add("IECPL.BlockEditorFrame.DisplaySettingChange", new DisplaySettingChange(this));
 						}
