@@ -359,6 +359,11 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
                     globalDataBlockSetDscending.OfType.ToBlockClass(),
                     globalDataBlockSetDscending.OfNumber);
 
+            if (resolvedGlobalDataBlock is null)
+            {
+                return TryGetResult.Failure(OpenBlockError.ContainingBlockNotResolvable, out error);
+            }
+
             // The stack ends with the innermost UDT type on top; that becomes the block and the
             // rest forms the call path.
             var callPath = new Stack<Automation.ObjectFrame.ICoreObject>();
