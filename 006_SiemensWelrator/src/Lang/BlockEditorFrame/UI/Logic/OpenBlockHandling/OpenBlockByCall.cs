@@ -59,9 +59,9 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.OpenBlockHandling
                 identAsCalled = this.IdentLookup.FindIdentByName(context.Block, $"#{arguments.CalledBlock}");
             }
 
-            if (identAsCalled is IFCBlock or IMultInstAccess or IAufDBBlock)
+            if ((identAsCalled is IFCBlock or IMultInstAccess or IAufDBBlock) && identAsCalled.Locations.Any())
             {
-                // Only the first location is used, and First throws if the ident has none.
+                // Only the first location is used; an ident without locations is not resolvable.
                 var location = identAsCalled.Locations.First();
 
                 context.NetID = location.NetId;
