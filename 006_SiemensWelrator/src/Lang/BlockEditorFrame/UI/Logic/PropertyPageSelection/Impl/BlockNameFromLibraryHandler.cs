@@ -132,6 +132,8 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.PropertyPageSelection.
                 {
                     m_Environment = coreObject.GetAttributeSet<ICoreAttributes>()?.Environment;
                 }
+
+                m_EnvironmentEvaluated = true;
             }
             
             return m_Environment;
