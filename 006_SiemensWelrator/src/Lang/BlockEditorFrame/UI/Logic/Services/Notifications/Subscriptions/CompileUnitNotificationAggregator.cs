@@ -39,6 +39,7 @@ namespace Siemens.Welrator.Lang.BlockEditorFrame.UI.Logic.Services.Notifications
       private static void AggregateTo(CompileUnitSubscription.ClosedNotificationData notification,
                                       CompileUnitSubscription.ClosedNotificationData aggregatedNotification)
       {
+         aggregatedNotification.NotificationType = notification.NotificationType;
          // Notifications without change data add nothing, and they do not even set ChangeTypes.
          if (notification.Changes == null)
          {
