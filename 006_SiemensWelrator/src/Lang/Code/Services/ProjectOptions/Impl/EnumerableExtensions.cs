@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl
             // is built.
             var chunk = new T[chunkSize];
             var nextIndex = 0;
-            var enumerator = source.GetEnumerator();
+            using (var enumerator = source.GetEnumerator())
             while (enumerator.MoveNext())
             {
                 chunk[nextIndex++] = enumerator.Current;
