@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl
 						var newOption = new ProjectOptionEntry(option.Key, objectIdContext, deserializedValue);
 						options.Add(newOption);
 					}
-					catch (JsonException)
+					catch (Exception ex) when (ex is JsonException || ex is ArgumentNullException)
 					{
 						continue;
 					}
@@ -188,8 +188,7 @@ namespace Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl
 					"{\r\n  \"$id\": \"2\",\r\n" +
 					"  \"$type\": \"Siemens.Simatic.PlcLanguages.BRIVOBEXEditor.BRIVOBEXControl.BRIVOBEXLanguageControl+SessionDataUndo, Siemens.Simatic.Lang.BRIVOBEXEditor\",\r\n" +
 					"  \"XY\": \"4, 15\"\r\n}";
-				var sessionDataUndoObj = JsonConvert.DeserializeObject(sessionDataUndoSample, settings);
-				knownTypes.Add(sessionDataUndoObj.GetType());
+				TryAddKnownType(knownTypes, sessionDataUndoSample, settings);
 
 				string sessionStateSample =
 					"{\r\n  \"$id\": \"9\",\r\n" +
@@ -199,30 +198,38 @@ namespace Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl
 					"    \"3\": 5\r\n  },\r\n" +
 					"  \"FocusedComponent\": 1,\r\n" +
 					"  \"ComponentUndoState\": null\r\n}";
-				var sessionStateObj = JsonConvert.DeserializeObject(sessionStateSample, settings);
-				knownTypes.Add(sessionStateObj.GetType());
+				TryAddKnownType(knownTypes, sessionStateSample, settings);
 
 				string flGViewSessionState =
 					"{\"$id\":\"3\",\"$type\":\"Siemens.Simatic.PlcLanguages.FLGraphicEditor.View.FLGViewSessionState, Siemens.Simatic.Lang.FLGraphicEditor\",\"SelectedElements\": "+
 					"{\"$type\":\"System.String[], mscorlib\",\"$values\":[\"<?xml version=\\\"1.0\\\" encoding=\\\"utf-16\\\"?><Operand UId=\\\"30\\\" RefId=\\\"17\\\" OwnerUId=\\\"22\\\" ParaNum=\\\"3\\\" Formalname=\\\"\\\" />\"]},\"RelevantSettings\":null}";
-				var FLGViewSessionObj = JsonConvert.DeserializeObject(flGViewSessionState, settings);
-				knownTypes.Add(FLGViewSessionObj.GetType());
+				TryAddKnownType(knownTypes, flGViewSessionState, settings);
 
 				string networkStates =
 					"{\"$id\":\"2\",\"$type\":\"System.Collections.Generic.Dictionary`2[[System.Int32, mscorlib],[Siemens.Simatic.PlcLanguages.BlockEditorFrame.Editor.Logic.NetworkState, Siemens.Simatic.Lang.BlockEditorFrame]], mscorlib\",\"2\":5}";
-				var networkStatesObj = JsonConvert.DeserializeObject(networkStates, settings);
-				knownTypes.Add(networkStatesObj.GetType());
+				TryAddKnownType(knownTypes, networkStates, settings);
 
 				string sessionStateSTX =
 					"{\"$id\":\"3\",\"$type\":\"Siemens.Simatic.PlcLanguages.StatementTextEditor.View.STXView+STXSessionState, Siemens.Simatic.Lang.StatementTextEditor\",\"CurrentLocationX\":13,\"CurrentLocationY\":2,\"SelectionStartX\":-1,\"SelectionStartY\":-1}";
-				var sessionStateObjSTX = JsonConvert.DeserializeObject(sessionStateSTX, settings);
-				knownTypes.Add(sessionStateObjSTX.GetType());
+				TryAddKnownType(knownTypes, sessionStateSTX, settings);
 				
 				return knownTypes;
 			}
 			catch (JsonSerializationException)
 			{
 				return knownTypes;
+			}
+		}
+
+		private static void TryAddKnownType(List<Type> knownTypes, string sample, JsonSerializerSettings settings)
+		{
+			try
+			{
+				var sampleObj = JsonConvert.DeserializeObject(sample, settings);
+				knownTypes.Add(sampleObj.GetType());
+			}
+			catch (JsonSerializationException)
+			{
 			}
 		}
 
