@@ -78,11 +78,15 @@ namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames {
 		public string GetNameOfMasterCopyDataIfExists() {
 			string getNameOfMasterCopyDataIfExists = null;
 			var environment = this.m_CoreObject.GetEnvironment();
-			ICoreObjectCollection coreObjectCollection = environment.GetLinkedObjects(ByCopyVersionObject.VisibleParts);
-			// The environment's name is used only when this object is among its visible parts.
-			// Otherwise the result stays null.
-			if (coreObjectCollection.Contains(this.m_CoreObject.Id)) {
-				getNameOfMasterCopyDataIfExists = environment.GetAttributeSet<ICoreAttributes>()?.Name;
+			if (environment == null) {
+				return null;
+			}
+			using (ICoreObjectCollection coreObjectCollection = environment.GetLinkedObjects(ByCopyVersionObject.VisibleParts)) {
+				// The environment's name is used only when this object is among its visible parts.
+				// Otherwise the result stays null.
+				if (coreObjectCollection.Contains(this.m_CoreObject.Id)) {
+					getNameOfMasterCopyDataIfExists = environment.GetAttributeSet<ICoreAttributes>()?.Name;
+				}
 			}
 			return getNameOfMasterCopyDataIfExists;
 		}
@@ -327,7 +331,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames {
 			if (IsVersionedBlockInLib()) {
 				// A versioned library block takes its name from the version object's parent. This
 				// is the same object used by GetNameOfVersionObject.
-				container = GetPropertyContainer(m_CoreObject.GetEnvironment()?.GetParent());
+				container = GetPropertyContainer(GetVersionObject()?.GetParent());
 			} else {
 				// Inside a master copy, the name binds to the master copy itself rather than to
 				// the block.
@@ -351,10 +355,13 @@ namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames {
 		public IPropertyAdapter GetPropertyAdapterForPLCName() {
 			if (IsOfflineProject()) {
 				IPropertyContainer container;
-				// Only offline projects provide a PLC name adapter. The target's container is
-				// assumed to exist here and is not checked for null.
+				// Only offline projects provide a PLC name adapter. Without a target container
+				// there is no name to bind to.
 				var deviceObject = m_CoreObject.GetTarget();
 				container = GetPropertyContainer(deviceObject);
+				if (container == null) {
+					return null;
+				}
 				return container[c_NamePropertyAdapter];
 			}
 			return null;
