@@ -41,10 +41,12 @@ namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames
             var environment = CoreObject.GetEnvironment();
             // The name is taken from the environment, not the object, and only when the
             // environment lists this object among its visible parts; otherwise null.
-            var parents = environment.GetLinkedObjects(ByCopyVersionObject.VisibleParts);
-            if (parents != null && parents.Contains(CoreObject.Id))
+            using (var parents = environment.GetLinkedObjects(ByCopyVersionObject.VisibleParts))
             {
-                name = ((ICoreAttributes)environment.GetAttributeSet(typeof(ICoreAttributes)))?.Name;
+                if (parents != null && parents.Contains(CoreObject.Id))
+                {
+                    name = ((ICoreAttributes)environment.GetAttributeSet(typeof(ICoreAttributes)))?.Name;
+                }
             }
 
             return name;
@@ -55,16 +57,18 @@ namespace Siemens.Welrator.Lang.Infrastructure.DAC.EntityNames
             string @namespace = null;
 
             var environment = CoreObject.GetEnvironment();
-            var parents = environment.GetLinkedObjects(ByCopyVersionObject.VisibleParts);
-            // Same visible-part check as for the name, but the namespace comes from the object's
-            // own IECPL namespace service; null when that service is absent.
-            if (parents != null && parents.Contains(CoreObject.Id))
+            using (var parents = environment.GetLinkedObjects(ByCopyVersionObject.VisibleParts))
             {
-                var iecplObject = CoreObject.GetIECPLObject();
-                var namespaceEntity = iecplObject?.GetService<INamespaceEntity>();
-                if (namespaceEntity != null)
+                // Same visible-part check as for the name, but the namespace comes from the object's
+                // own IECPL namespace service; null when that service is absent.
+                if (parents != null && parents.Contains(CoreObject.Id))
                 {
-                    @namespace = namespaceEntity.Namespace;
+                    var iecplObject = CoreObject.GetIECPLObject();
+                    var namespaceEntity = iecplObject?.GetService<INamespaceEntity>();
+                    if (namespaceEntity != null)
+                    {
+                        @namespace = namespaceEntity.Namespace;
+                    }
                 }
             }
 
