@@ -14,10 +14,22 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.EntityNames
     {
         public event EventHandler<PropertyAdapterUpdateEventArgs> NameChanged 
         { 
-            // The handler is attached to the provider current at subscription time; if the object
-            // later changes, the handler stays on the old provider.
-            add { EntityNameProvider.NameChanged += value; }
-            remove { EntityNameProvider.NameChanged -= value; }
+            // The handler is attached to the current provider and moved along whenever the
+            // provider is rebuilt for a different object.
+            add
+            {
+                var lProvider = EntityNameProvider;
+                lProvider.NameChanged += value;
+                m_NameChanged += value;
+            }
+            remove
+            {
+                m_NameChanged -= value;
+                if (m_EntityNameProvider != null)
+                {
+                    m_EntityNameProvider.NameChanged -= value;
+                }
+            }
         }
 
         public MultiLanguageString GetName()
@@ -41,6 +53,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.EntityNames
         }
 
         private IEntityNameProvider m_EntityNameProvider;
+        private EventHandler<PropertyAdapterUpdateEventArgs> m_NameChanged;
         private IIECPLObject m_IecplObject;
         private readonly Func<IIECPLObject> m_IecplObjectFunc;
         private readonly IEntityNameProviderFactory m_EntityNameProviderFactory;
@@ -73,8 +86,20 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.EntityNames
                 var lIecplObject = m_IecplObjectFunc();
                 if (m_IecplObject != lIecplObject)
                 {
+                    var lOldProvider = m_EntityNameProvider;
                     m_IecplObject = lIecplObject;
                     m_EntityNameProvider = m_EntityNameProviderFactory.CreateEntityNameProvider(m_IecplObject);
+                    if (m_NameChanged != null)
+                    {
+                        foreach (EventHandler<PropertyAdapterUpdateEventArgs> lHandler in m_NameChanged.GetInvocationList())
+                        {
+                            if (lOldProvider != null)
+                            {
+                                lOldProvider.NameChanged -= lHandler;
+                            }
+                            m_EntityNameProvider.NameChanged += lHandler;
+                        }
+                    }
                 }
 
                 return m_EntityNameProvider;
