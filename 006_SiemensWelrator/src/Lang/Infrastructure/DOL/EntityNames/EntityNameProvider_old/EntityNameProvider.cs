@@ -164,7 +164,7 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.EntityNames.EntityNameProvide
             //Notify project based openfilecontainer and overview view that name was changed
             if (m_NameChangedEventRegistrations != null && m_NameChangedEventRegistrations.Count > 0)
             {
-                foreach (var eventRegistrations in m_NameChangedEventRegistrations)
+                foreach (var eventRegistrations in new List<EventHandler<PropertyAdapterUpdateEventArgs>>(m_NameChangedEventRegistrations))
                 {
                     if (eventRegistrations != null)
                     {
