@@ -155,9 +155,9 @@ namespace Siemens.Welrator.Lang.Infrastructure.DOL.EntityNames.Eventing
             // its original sender and arguments to all registered handlers.
             if (m_NameChangedEventRegistrations != null && m_NameChangedEventRegistrations.Count > 0)
             {
-                // A handler that subscribes or unsubscribes during this loop changes the list
-                // while it is being enumerated, which makes the enumerator throw.
-                foreach (var eventHandler in m_NameChangedEventRegistrations)
+                // A copy of the list is enumerated, so a handler may subscribe or unsubscribe
+                // during this loop.
+                foreach (var eventHandler in new List<EventHandler<PropertyAdapterUpdateEventArgs>>(m_NameChangedEventRegistrations))
                 {
                     // Null handlers can be stored because Subscribe does not reject them, so they
                     // are skipped here.
