@@ -29,10 +29,12 @@ namespace Siemens.Welrator.Lang.Infrastructure.UI.BlockEditorFrame.Utilities
         private void OnSelectionChanged(object sender, EventArgs e)
         {
             var masterSelectionProvider = sender as ILocalSelectionProvider;
-            // Only non-empty selections are mirrored; when the other selection empties, the
-            // placeholder stays selected here.
-            if (masterSelectionProvider != null && masterSelectionProvider.SelectionCount > 0)
-                SetSelectedComponents(m_BrowsableStubList);
+            // Mirrors whether the other selection is non-empty; when it empties, the
+            // placeholder is cleared here.
+            if (masterSelectionProvider != null)
+                SetSelectedComponents(masterSelectionProvider.SelectionCount > 0
+                    ? m_BrowsableStubList
+                    : new List<IBrowsable>());
         }
     }
 }
