@@ -129,7 +129,7 @@ namespace Siemens.Welrator.Lang.PlcLibrary.UI.InstructionTaskcard
 
             // Push
             m_Services.InstructionService.SetCommunication(communicationPaletteView);
-            m_Services.FavoritesManager.AddInstructionSetProvider(m_Services.InstructionService.Technology);
+            m_Services.FavoritesManager.AddInstructionSetProvider(m_Services.InstructionService.Communication);
         }
 
         private void InitializeOptionalPackages(ITaskCardService taskCardService, IInstructionViewSupport instructionViewSupport)
