@@ -59,9 +59,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.Animation
         {
             float t = (secondsElapsed / duration);
 
-            // The halves are not rescaled, so the curve jumps at the midpoint: just below t 0.5 it
-            // gives 0.25, at t 0.5 it gives 0.75.
-            return (t < 0.5f) ? EaseQuadIn(secondsElapsed, duration) : EaseQuadOut(secondsElapsed, duration);
+            // Each half is rescaled to the full range of its easing, so the curve is continuous:
+            // at t 0.5 it gives 0.5 from both sides.
+            return (t < 0.5f) ? EaseQuadIn(secondsElapsed * 2, duration) / 2 : 0.5f + EaseQuadOut(secondsElapsed * 2 - duration, duration) / 2;
         }
 
         /// <summary>
