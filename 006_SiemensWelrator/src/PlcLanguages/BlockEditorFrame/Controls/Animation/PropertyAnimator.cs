@@ -202,11 +202,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.Animation
 					foreach (IPropertyAnimation item2 in m_AnimationsToRemove)
 					{
 						m_Animations.Remove(item2);
+						m_AnimationsToAdd.Remove(item2);
 						item2.Dispose();
 					}
 					m_AnimationsToRemove.Clear();
 					// Animations registered during a running cycle join only after the removals,
-					// so one that was added and removed in the same cycle stays in.
+					// so one that was added and removed in the same cycle stays out.
 					foreach (IPropertyAnimation item3 in m_AnimationsToAdd)
 					{
 						m_Animations.Add(item3);
