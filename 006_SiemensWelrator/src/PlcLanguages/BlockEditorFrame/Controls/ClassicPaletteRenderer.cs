@@ -247,14 +247,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls {
 
             var brush = hint.UseThemeHeaderColor ? theme.Brush.PaletteHeader : (Brush)new SolidBrush(this.BaseCtrl.BackColor);
 
+            bool ownsBrush = !hint.UseThemeHeaderColor;
             if (brush is SolidBrush) {
-                brush = new SolidBrush(Color.FromArgb(255, ((SolidBrush)brush).Color));
+                var opaqueBrush = new SolidBrush(Color.FromArgb(255, ((SolidBrush)brush).Color));
+                if (ownsBrush) {
+                    brush.Dispose();
+                }
+                brush = opaqueBrush;
+                ownsBrush = true;
             }
 
             graphics.FillRectangle(brush, new Rectangle(Point.Empty, this.BaseCtrl.Bounds.Size));
-            // Only the brush built from BackColor is disposed; the theme brush belongs to the
-            // theme. The opaque copy made from a theme SolidBrush is left undisposed here.
-            if (!hint.UseThemeHeaderColor) {
+            // Brushes built here are disposed; the theme brush belongs to the
+            // theme. The opaque copy made from a theme SolidBrush is disposed here too.
+            if (ownsBrush) {
                 brush.Dispose();
             }
         }
