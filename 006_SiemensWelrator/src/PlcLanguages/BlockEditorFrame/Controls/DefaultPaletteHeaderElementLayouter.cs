@@ -145,6 +145,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
                             SizeF stringSize = graphics.MeasureString(Caption.
                                 TrimEnd() + " ", boldCaptionFont,
                                 maximumStringWidth, stringFormat);
+                            stringFormat.Dispose();
                             widthString = (int)stringSize.Width;
                             // The caption is at least as tall as the icon rectangle so both share
                             // a vertical center line.
@@ -205,6 +206,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
             targetRectangles[0] = ArrowRectangle;
             targetRectangles[1] = IconRectangle;
             targetRectangles[2] = CaptionRectangle;
+            stringSize = targetRectangles[2].Width;
             // Clears the caches so the next call, possibly with other properties, starts from
             // fresh values.
             DeleteCaches();
