@@ -127,9 +127,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 
             this.Opacity = m_InitialOpacity;
 
-            // The control's Location is converted with its own PointToScreen, so the overlay
-            // position depends on that offset.
-            this.Location = control.PointToScreen(control.Location);
+            // The control's client origin is converted with its own PointToScreen, so the overlay
+            // covers the control wherever it sits in its parent.
+            this.Location = control.PointToScreen(Point.Empty);
             this.Size = control.Size;
 
             this.Show();
