@@ -42,7 +42,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
       /// <summary>
       /// Expands or collapses the carets of every visible info overlay.<br/>
       /// command.Arguments["Single"] was not set/false: expands or collapses all carets.<br/>
-      /// command.Arguments["Single"]  true  and     command.Arguments["Line"] set     : toggles the caret in the given line; when collapsing, only if the caret can be collapsed.
+      /// command.Arguments["Single"]  true  and     command.Arguments["Line"] set     : toggles the caret in the given line, only if the caret can be expanded or collapsed respectively.
       /// </summary>
       /// <returns>CommandReturnCodes.SUCCESS</returns>
       public CommandResult Execute(ICommand command)
@@ -158,9 +158,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                int lineNr = (int)command.Arguments["Line"];
                if (expand)
                {
-                  // ExpandCollapseCaret toggles, so expanding calls it without a check while
+                  // ExpandCollapseCaret toggles, so expanding first asks CanExpandCaret and
                   // collapsing first asks CanCollapseCaret.
-                  overlay.ExpandCollapseCaret(lineNr);
+                  if (overlay.CanExpandCaret(lineNr))
+                  {
+                     overlay.ExpandCollapseCaret(lineNr);
+                  }
                }
                else
                {
