@@ -57,7 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
     public void Reset()
     {
       // Runs only when a tree exists. Deleting the gaps also removes an open details overlay.
-      if (m_TextEditor != null && m_TextEditor.ViewLogic.PLTree != null)
+      if (m_TextEditor != null && m_TextEditor.ViewLogic != null && m_TextEditor.ViewLogic.PLTree != null)
       {
         //gaps destroys details overlay if present
         ICommand cmd = m_TextEditor.CommandProcessor.CreateCommand("Application.TextEditor.Gaps");
