@@ -264,6 +264,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 							   IView leftInterfaceView,
 							   IView rightInterfaceView)
 		{
+			// Handlers attached to the current editors are detached before the logics are replaced.
+			UnregisterLogicEvents();
+
 			// initializes checkers
 			InitializeData(leftLogic, rightLogic, leftInterfaceView, rightInterfaceView);
 
@@ -481,12 +484,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 			SpeedySplitter leftSpeedySplitter = LeftEditor.ParentControl.Parent.Parent.Controls[1] as SpeedySplitter;
 			if (leftSpeedySplitter == null)
 			{
+				IsChanging = false;
 				return;
 			}
 
 			SpeedySplitter rightSpeedySplitter = RightEditor.ParentControl.Parent.Parent.Controls[1] as SpeedySplitter;
 			if (rightSpeedySplitter == null)
 			{
+				IsChanging = false;
 				return;
 			}
 
@@ -506,12 +511,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 			SpeedySplitter leftSpeedySplitter = LeftEditor.ParentControl.Parent.Parent.Controls[1] as SpeedySplitter;
 			if (leftSpeedySplitter == null)
 			{
+				IsChanging = false;
 				return;
 			}
 
 			SpeedySplitter rightSpeedySplitter = RightEditor.ParentControl.Parent.Parent.Controls[1] as SpeedySplitter;
 			if (rightSpeedySplitter == null)
 			{
+				IsChanging = false;
 				return;
 			}
 
