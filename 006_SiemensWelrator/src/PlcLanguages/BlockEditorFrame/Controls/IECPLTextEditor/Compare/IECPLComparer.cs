@@ -141,10 +141,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         IList<IPLINode> listA = new List<IPLINode>();
                         var sbA = new StringBuilder();
 
-                        // Collects nodes up to, but not including, the last line node, leaving out
+                        // Collects nodes up to and including the last line node, leaving out
                         // blank and empty lines, so that indexes in the inner diff refer to the
                         // lists.
-                        while (nodeA1 != null && nodeA2 != null && nodeA1 != nodeA2)
+                        while (nodeA1 != null && nodeA2 != null)
                         {
                             if (!(nodeA1.IsBlank) && !string.IsNullOrEmpty(nodeA1.Text))
                             {
@@ -153,6 +153,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                                 // per collected node.
                                 sbA.Append(nodeA1.Text + "\n");
                             }
+                            if (nodeA1 == nodeA2)
+                                break;
                             nodeA1 = nodeA1.NextEditNode();
                         }
 
@@ -160,13 +162,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         IList<IPLINode> listB = new List<IPLINode>();
                         var sbB = new StringBuilder();
 
-                        while (nodeB1 != null && nodeB2 != null && nodeB1 != nodeB2)
+                        while (nodeB1 != null && nodeB2 != null)
                         {
                             if (!(nodeB1.IsBlank) && !string.IsNullOrEmpty(nodeB1.Text))
                             {
                                 listB.Add(nodeB1);
                                 sbB.Append(nodeB1.Text + "\n");
                             }
+                            if (nodeB1 == nodeB2)
+                                break;
                             nodeB1 = nodeB1.NextEditNode();
                         }
 
