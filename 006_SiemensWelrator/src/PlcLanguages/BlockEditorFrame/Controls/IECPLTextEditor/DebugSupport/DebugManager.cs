@@ -50,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         {
             get
             {
-                // Lazily created and then kept. Like the collector, it is bound to the field
+                // Lazily created and then kept. It is bound to the field
                 // m_DebugValueContainer rather than to the overridable DebugValueContainer
                 // property.
                 return m_DebugValueAppender ?? (m_DebugValueAppender = new DebugValueAppender(m_TextEditor, m_DebugValueContainer));
@@ -71,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 // false, so the collector sees every detail node of a line, not only those the
                 // details overlay shows, and each one gets its current value and display format
                 // first.
-                return m_DebugValueCollector ?? (m_DebugValueCollector = CreateDebugValueCollector(m_TextEditor, m_DebugValueContainer,
+                return m_DebugValueCollector ?? (m_DebugValueCollector = CreateDebugValueCollector(m_TextEditor, DebugValueContainerForDebugValueCollector,
                        (visibleLineNumber) => GetDebugDetailNodes(visibleLineNumber, false)));
             }
         }
@@ -114,7 +114,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         public void Reset()
         {
             // Gaps are deleted only while a program tree exists. With no tree this does nothing.
-            if ((m_TextEditor != null) && (m_TextEditor.ViewLogic.PLTree != null))
+            if ((m_TextEditor != null) && (m_TextEditor.ViewLogic != null) && (m_TextEditor.ViewLogic.PLTree != null))
             {
                 ICommand resetDebugGapCmd = m_TextEditor.CommandProcessor.CreateCommand("Application.TextEditor.Gaps");
                 resetDebugGapCmd.Arguments = new NameObjectCollection { { "Application.TextEditor.Gaps", "Gaps.DeleteAll" } };
@@ -345,9 +345,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         /// </summary>
         private void Dispose(bool disposing)
         {
-            if (disposing && m_TextEditor != null && m_TextEditor.ViewLogic != null)
+            if (disposing && m_TextEditor != null)
             {
-                m_TextEditor.ViewLogic.TreeChanging -= ViewLogic_TreeChanging;
+                if (m_TextEditor.ViewLogic != null)
+                {
+                    m_TextEditor.ViewLogic.TreeChanging -= ViewLogic_TreeChanging;
+                }
                 if (m_DebugOverlay != null)
                 {
                     m_TextEditor.OverlayManager.RemoveOverlay(m_DebugOverlay.DetailsOverlay);
