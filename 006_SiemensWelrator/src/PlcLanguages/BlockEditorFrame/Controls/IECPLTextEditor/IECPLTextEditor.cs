@@ -663,11 +663,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         }
                         string text = string.Empty;
                         string range = xmlReader["Range"];
-                        // When an attribute is missing, the path is left empty. The continue also
-                        // skips num++, so every later Ident is matched against the wrong list
+                        // When an attribute is missing, the path is left empty. The index is
+                        // still advanced before the continue, so every later Ident keeps its list
                         // entry.
                         if (range == null)
                         {
+                            num++;
                             continue;
                         }
                         switch (range)
@@ -685,6 +686,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         string width = xmlReader["Width"];
                         if (width == null)
                         {
+                            num++;
                             continue;
                         }
                         switch (width)
@@ -702,6 +704,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         string byteNumber = xmlReader["ByteNumber"];
                         if (byteNumber == null)
                         {
+                            num++;
                             continue;
                         }
                         text += byteNumber;
@@ -712,6 +715,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                             string bitNumber = xmlReader["BitNumber"];
                             if (bitNumber == null)
                             {
+                                num++;
                                 continue;
                             }
                             text = text + "." + bitNumber;
