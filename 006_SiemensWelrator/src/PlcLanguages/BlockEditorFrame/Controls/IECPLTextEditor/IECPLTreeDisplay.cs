@@ -114,7 +114,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 
             TreeNode treeNode = new TreeNode();
             treeNode.Tag = node;
-            treeNode.Text = $"{BuildNodeLinePos(node)} {node.TestNodeSignature}";
+            treeNode.Text = $"{BuildNodeLinePos(node)}  {node.TestNodeSignature}";
             m_TreeView.Nodes.Add(treeNode);
 
             InsertChildNodes(treeNode, node);
@@ -287,9 +287,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                                     propStr =
                                         $"Indent: {info.Indent} " +
                                         $"Outdent: {info.Outdent} " +
-                                        $"KeepSpaceBefore: {info.NoSpaceBefore} " +
-                                        $"KeepSpaceAfter: {info.KeepSpaceBefore} " +
-                                        $"SpaceAfter: {info.NoSpaceAfter} " +
+                                        $"NoSpaceBefore: {info.NoSpaceBefore} " +
+                                        $"KeepSpaceBefore: {info.KeepSpaceBefore} " +
+                                        $"NoSpaceAfter: {info.NoSpaceAfter} " +
                                         $"NewlineBefore: {info.NewLineBefore} " +
                                         $"TriggerStatementFormatting: {info.TriggerStatementFormatting} " +
                                         $"StoreNegativeOutdent: {info.StoreNegativeOutdent} " +
