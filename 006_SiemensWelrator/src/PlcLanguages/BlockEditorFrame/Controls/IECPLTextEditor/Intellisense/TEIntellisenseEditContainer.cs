@@ -540,10 +540,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 {
                     { "Application.TextEditor.Insert", finishingText }
                 });
+                // Events are attached again before the update, which may close the popup.
+                SubscribeEditorEvents();
                 if (insertionSucceeded)
                 {
                     Update(AutoCompletionFilterReason.Dynamic);
                 }
+            }
+            else
+            {
+                SubscribeEditorEvents();
             }
         }
         private void FinishInStoppingMode(string finishingText)
