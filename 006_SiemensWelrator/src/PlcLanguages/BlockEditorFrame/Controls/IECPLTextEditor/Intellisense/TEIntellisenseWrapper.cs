@@ -39,6 +39,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             m_NullSolutionProvider = new NullSolutionProvider();
             m_SolutionProvider = m_NullSolutionProvider;
             m_InitIntellisenseSupport = initIntellisenseSupport;
+            Initialize = Init;
             m_UiElement = uiElement;
         }
 
