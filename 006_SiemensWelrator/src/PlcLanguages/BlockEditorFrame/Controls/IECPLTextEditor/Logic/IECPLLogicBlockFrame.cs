@@ -154,9 +154,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1", Justification = "FxCop wrong, e does not need to be checked for NULL")]
         private void BookmarksRemoved(object sender, BookmarkEventArgs e)
         {
-            // Unlike creation, removal skips the CanWriteExpando check and always runs the
-            // command.
+            // Like creation, removal runs the command only when the block may be written.
             this.SendLastCaretEvent();
+
+            if (!this.CanWriteExpando())
+            {
+                return;
+            }
 
             var command = this.CommandProcessor.CreateCommand("IECPL.SCLPLL.SetBookmarkExpando");
             command.CommandObjects = this.GetAccessObjects();
