@@ -133,6 +133,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
           new Rectangle(this.m_InfoOverlayColumns["Comment"].Left + contentSpace, top, this.m_InfoOverlayColumns["Comment"].Width - contentSpace * 2, this.TextViewCtrl.LineHeightPX), color,
           Gdi32.DrawTextFormatFlags.DT_NOPREFIX | Gdi32.DrawTextFormatFlags.DT_END_ELLIPSIS);
       }
+      if (!ReferenceEquals(usedFont, this.Font)) { usedFont.Dispose(); }
     }
 
     protected void CalculateColumnsWidth()
