@@ -450,6 +450,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 }
                 Color textColor = m_InfoActiveForeColor;
                 DrawContent(grfx, contentFont, textColor, yPos, drawNode);
+                if (contentFont != Font)
+                {
+                    contentFont.Dispose();
+                }
             }
         }
 
@@ -487,6 +491,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 }
                 Color textColor = m_InfoActiveForeColor;
                 DrawContent(grfx, contentFont, textColor, yPos, drawNode);
+                if (contentFont != Font)
+                {
+                    contentFont.Dispose();
+                }
             }
         }
 
