@@ -125,6 +125,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     m_InfoOverlayColumns["Comment"].Width - (columnPadding * 2), TextViewCtrl.LineHeightPX),
                     color, DrawTextFormatFlags.DT_NOPREFIX | (DrawTextFormatFlags.DT_LEFT |
                     DrawTextFormatFlags.DT_END_ELLIPSIS));
+            if (font != Font)
+            {
+                font.Dispose();
+            }
         }
 
         protected void CalculateColumnsWidth()
