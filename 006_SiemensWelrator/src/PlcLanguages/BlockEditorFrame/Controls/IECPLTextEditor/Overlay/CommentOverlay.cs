@@ -410,6 +410,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 Color commentColor = m_InfoActiveForeColor;
 
                 DrawContent(grfx, commentFont, commentColor, yPos, commentNode);
+
+                if (commentFont != Font)
+                {
+                    commentFont.Dispose();
+                }
             }
         }
 
@@ -463,6 +468,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 Color commentColor = m_InfoActiveForeColor;
 
                 DrawContent(grfx, commentFont, commentColor, yPos, commentNode);
+
+                if (commentFont != Font)
+                {
+                    commentFont.Dispose();
+                }
             }
         }
 
