@@ -183,6 +183,10 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
             string comment = IECPLTextViewCtrl.GetComment(debugElement.Ident);
             Renderer.TextOut(grfx, comment, font, new Rectangle(m_InfoOverlayColumns["Comment"].Left + num2, num, m_InfoOverlayColumns["Comment"].Width - num2 * 2, m_InfoOverlayColumns["Comment"].Height), color, DrawTextFormatFlags.DT_LEFT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
         }
+        if (font != Font)
+        {
+            font.Dispose();
+        }
     }
 
     /// <summary>
@@ -333,7 +337,16 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
                         // The point is translated into cell-local coordinates: minus the overlay
                         // left, padding and column left in X, and minus the border and the row's
                         // top in Y.
-                        return iTEDebugElement.GetDebugItem(base.TextViewCtrl.CreateGraphics(), font, new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height), new Point(location.X - num - m_InfoOverlayColumns["Name"].Left, location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX - (y + num2) * base.TextViewCtrl.LineHeightTotalPX));
+                        ITEDebugItem debugItem;
+                        using (Graphics graphics = base.TextViewCtrl.CreateGraphics())
+                        {
+                            debugItem = iTEDebugElement.GetDebugItem(graphics, font, new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height), new Point(location.X - num - m_InfoOverlayColumns["Name"].Left, location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX - (y + num2) * base.TextViewCtrl.LineHeightTotalPX));
+                        }
+                        if (font != Font)
+                        {
+                            font.Dispose();
+                        }
+                        return debugItem;
                     }
                 }
             }
