@@ -625,6 +625,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 			}
 			Color color = (UseInactiveForeColor(debugElement) ? m_InfoInactiveForeColor : m_InfoActiveForeColor);
 			DrawContent(grfx, font, color, yPos, debugElement);
+			if (font != Font)
+			{
+				font.Dispose();
+			}
 		}
 
 		/// <summary>
@@ -925,9 +929,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 							// In the Name column one cell can hold several items, so the element
 							// resolves the hit from a point relative to the cell's top-left
 							// corner.
-							return debugElement.GetDebugItem(TextViewCtrl.CreateGraphics(), font,
-								new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height),
-								new Point(location.X - overlayLeft - m_InfoOverlayColumns["Name"].Left, location.Y - TextViewCtrl.OverlayManager.BorderTopPX - visibleLineNoMouse * TextViewCtrl.LineHeightTotalPX));
+							using (Graphics graphics = TextViewCtrl.CreateGraphics())
+							{
+								try
+								{
+									return debugElement.GetDebugItem(graphics, font,
+										new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height),
+										new Point(location.X - overlayLeft - m_InfoOverlayColumns["Name"].Left, location.Y - TextViewCtrl.OverlayManager.BorderTopPX - visibleLineNoMouse * TextViewCtrl.LineHeightTotalPX));
+								}
+								finally
+								{
+									if (font != Font)
+									{
+										font.Dispose();
+									}
+								}
+							}
 						}
 					}
 				}
@@ -952,9 +969,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 								{
 									font = new Font(Font, FontStyle.Bold);
 								}
-								return debugElement2.GetDebugItem(TextViewCtrl.CreateGraphics(), font,
-									new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height),
-									new Point(location.X - overlayLeft - m_InfoOverlayColumns["Name"].Left, location.Y - TextViewCtrl.OverlayManager.BorderTopPX - (visibleLineNoMouse + offset) * TextViewCtrl.LineHeightTotalPX));
+								using (Graphics graphics = TextViewCtrl.CreateGraphics())
+								{
+									return debugElement2.GetDebugItem(graphics, font,
+										new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height),
+										new Point(location.X - overlayLeft - m_InfoOverlayColumns["Name"].Left, location.Y - TextViewCtrl.OverlayManager.BorderTopPX - (visibleLineNoMouse + offset) * TextViewCtrl.LineHeightTotalPX));
+								}
 							}
 						}
 					}
