@@ -65,9 +65,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             // get line
             int overlayLine = GetOverlayLine(textViewCtrl, location);
 
-            // X is shifted by the overlay left and padding, but Y is the line index times line
-            // height, with no border or overlay top added.
-            return new Rectangle(column.Left + GetStartingOffset(overlay), overlayLine * textViewCtrl.LineHeightTotalPX, column.Width, textViewCtrl.LineHeightTotalPX);
+            // X is shifted by the overlay left and padding, and Y is the line index times line
+            // height plus the top border, with no overlay top added.
+            return new Rectangle(column.Left + GetStartingOffset(overlay), overlayLine * textViewCtrl.LineHeightTotalPX + textViewCtrl.OverlayManager.BorderTopPX, column.Width, textViewCtrl.LineHeightTotalPX);
         }
         /// <summary>
         /// Get the columnname from the mouse location
