@@ -68,6 +68,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     TextViewCtrl.CaretHandler.CaretMoved -=
                         new EventHandler<PLICaretEventArgs>(OnCaretMoved);
                 }
+
+                if (m_Font != null)
+                {
+                    m_Font.Dispose();
+                    m_Font = null;
+                }
             }
 
             base.Dispose(disposing);
