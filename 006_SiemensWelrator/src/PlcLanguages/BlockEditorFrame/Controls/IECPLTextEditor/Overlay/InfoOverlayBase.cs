@@ -413,6 +413,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     this.DetailsOverlay.Dispose();
                     this.DetailsOverlay = null;
                 }
+
+                if (this.m_Font != null)
+                {
+                    this.m_Font.Dispose();
+                    this.m_Font = null;
+                }
             }
             finally
             {
