@@ -43,6 +43,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 		public void SetImages(IList<ImageResource> images)
 		{
 			m_ImageResources = images;
+			m_Index = 0;
+			m_UpdateIndex = false;
 		}
 
 		public void SetImage(ImageResource image)
@@ -57,6 +59,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 			m_ImageResources = new List<ImageResource> { image };
 			// Reset so a single image is never read with a stale index from a longer list.
 			m_Index = 0;
+			m_UpdateIndex = false;
 		}
 
 		public void Step()
