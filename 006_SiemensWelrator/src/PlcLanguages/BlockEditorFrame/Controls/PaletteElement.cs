@@ -896,7 +896,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
             // Done before base.OnSizeChanged so SizeChanged handlers see the updated child layout.
             if (ChildContainer != null)
             {
-                ChildContainer.Width = Width;
+                int containerWidth = Width;
+                if (m_PaletteHeaderElement.Orientation == Orientation.Vertical && m_PaletteHeaderElement.Visible)
+                {
+                    containerWidth -= m_PaletteHeaderElement.Width;
+                }
+
+                ChildContainer.Width = containerWidth;
             }
 
             // The header field is still null when the size is first set in the constructor.
