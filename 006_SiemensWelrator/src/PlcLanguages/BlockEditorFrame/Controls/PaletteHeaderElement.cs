@@ -477,8 +477,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 				m_PaletteElement.CollapsibleChanged -= OnCollapsibleChanged;
 			}
 			m_PaletteElement = parent;
-			// Any earlier RendererStyle choice is replaced here by the default renderer.
-			m_PaletteHeaderRendererBase = new NXPaletteRenderer(this, m_PaletteElement);
+			// Any earlier RendererStyle choice is replaced here by the default renderer for the orientation.
+			m_PaletteHeaderRendererBase = Orientation == Orientation.Vertical ? (LanguagePaletteRendererBase)new VerticalPaletteRenderer(this, m_PaletteElement) : new NXPaletteRenderer(this, m_PaletteElement);
 			m_Caption = (MultiLanguageString)parent.Name;
 			parent.CollapsibleChanged += OnCollapsibleChanged;
 		}
@@ -802,7 +802,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 			if (ExtraElement != null)
 				invalidateRegion.Exclude(ExtraElement.Bounds);
 			if (FloatElement != null)
-				invalidateRegion.Exclude(FloatElement.ClientRectangle);
+				invalidateRegion.Exclude(FloatElement.Bounds);
 			// The hover highlight covers the arrow, empty header space, and the caption too when
 			// HeaderHotSpot is set.
 			if (hitTest == PaletteElementPart.Arrow || HeaderHotSpot && hitTest == PaletteElementPart.Caption || hitTest == PaletteElementPart.NoHit)
@@ -818,6 +818,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
 				m_MouseInArrow = false;
 				Invalidate(invalidateRegion);
 			}
+			invalidateRegion.Dispose();
 			// The tip is evaluated once per hover; OnMouseLeave clears the flag so the next entry
 			// checks again.
 			if (!m_IsCellTipShown)
