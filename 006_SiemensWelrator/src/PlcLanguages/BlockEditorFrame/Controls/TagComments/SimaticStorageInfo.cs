@@ -131,7 +131,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
             // Without access objects the storage's own member is used.
             if (!(simaticStorage is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended simaticStorageExtended))
             {
-                return null;
+                return simaticStorage.GetMember();
             }
 
             global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject[] accessObjects = simaticStorageExtended.AccessObjects;
