@@ -38,13 +38,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
         {
             get
             {
-                // The interface member's comment takes precedence over the tag's.
-                if (m_Member == null)
+                // The tag's comment takes precedence over the interface member's.
+                if (m_Tag != null)
                 {
-                    return m_Tag?.Comment;
+                    return m_Tag.Comment;
                 }
 
-                return m_Member.Comment;
+                return m_Member?.Comment;
             }
         }
 
@@ -53,9 +53,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
             get
             {
                 global::System.Collections.Generic.IList<string> memberComments = base.MemberComments;
-                if (memberComments.Count > 0)
+                if (m_Tag != null && memberComments.Count > 0)
                 {
-                    // The first entry is dropped here and the tag comment is prepended in
+                    // With a tag, the first entry is dropped here and the tag comment is prepended in
                     // GetHierarchicalCommentsArray; with tag "T" and members [a, b] the result is
                     // [T, b].
                     memberComments.RemoveAt(0);
