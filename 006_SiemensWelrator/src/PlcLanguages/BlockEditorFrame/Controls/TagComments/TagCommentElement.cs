@@ -293,6 +293,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
 			{
 				m_GridPen.Dispose();
 				m_GridPen = new Pen(value);
+				m_EditLineBrush.Dispose();
 				m_EditLineBrush = new SolidBrush(value);
 			}
 		}
