@@ -244,13 +244,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls
                             graphics.ClipBounds.Width,
                             graphics.ClipBounds.Height);
 
-                        var format = new StringFormat()
+                        using (var format = new StringFormat()
                         {
                             Alignment = StringAlignment.Center,
                             LineAlignment = StringAlignment.Center
-                        };
-
-                        graphics.DrawString(BaseCtrl.Caption, captionFont, captionBrush, rect, format);
+                        })
+                        {
+                            graphics.DrawString(BaseCtrl.Caption, captionFont, captionBrush, rect, format);
+                        }
                     }
                     finally
                     {
