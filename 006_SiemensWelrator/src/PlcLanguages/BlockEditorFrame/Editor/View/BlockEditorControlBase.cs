@@ -581,6 +581,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
         protected void UpdateBlockEditorSelectionAspects(ILocalSelectionProvider crossReferenceSelectionDistributor)
         {
+            if (m_BlockEditorSelectionAspects != null)
+            {
+                m_BlockEditorSelectionAspects.Dispose();
+            }
             m_BlockEditorSelectionAspects =
                 new BlockEditorSelectionAspects(
                     PropertiesSelectionDistributor,
