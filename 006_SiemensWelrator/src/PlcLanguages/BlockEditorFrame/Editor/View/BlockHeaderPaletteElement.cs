@@ -223,11 +223,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
         int currentSelectionStart = m_CommentHost.CommentTextBox.SelectionStart;
         int currentSelectionLength = m_CommentHost.CommentTextBox.SelectionLength;
 
-        // An empty or null block comment shows the default string as text, so the box never holds
-        // an empty string after an update.
+        // An empty or null block comment leaves the box empty, so the gray prompt text is shown
+        // instead.
         if (String.IsNullOrEmpty(newCommentText))
         {
-          m_CommentHost.SetCommentText(this.CommentDefault.ToString());
+          m_CommentHost.CommentTextBox.Text = string.Empty;
         }
         else
         {
@@ -734,7 +734,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
       if (argument.Name == "ReadOnly")
       {
         // A null setting value leaves the read-only state as it is and only redraws the comment.
-        if ((bool)m_CommentHost.CommentTextBox.ReadOnly != (bool)argument.Value)
+        if (argument.Value == null || (bool)m_CommentHost.CommentTextBox.ReadOnly != (bool)argument.Value)
         {
           if (argument.Value != null)
           {
@@ -894,7 +894,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
         }
 
         m_NavigationManager = m_BlockEditorLogic.LanguageServiceContainer.GetLanguageService(typeof(INavigationManager)) as INavigationManager;
-        if (HasTitle)
+        if (HasTitle && m_DisplaySettings != null)
         {
           TitleBox.ReadOnly = (bool)m_DisplaySettings["ReadOnly"];
         }
