@@ -38,6 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
         private bool m_TextIsSettingFromOutSide;
         private IUIControl m_LastActiveChildUIControl;
         private bool m_InvokeFocus;
+        private Size m_LastSize;
         public string OldText
         {
             get;
@@ -230,8 +231,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
             {
                 m_BeautyLine = value;
                 // The bottom gap is ten scaled pixels when a closing line is drawn and five when
-                // none is. BottomGap applies the host scale again when it is read.
-                m_BottomGap = value != null ? (int)Math.Round(DpiAwarenessHelper.GetScaledValue(10) * HostElementScaleFactor) : (int)Math.Round(DpiAwarenessHelper.GetScaledValue(5) * HostElementScaleFactor);
+                // none is. BottomGap applies the host scale when it is read.
+                m_BottomGap = value != null ? DpiAwarenessHelper.GetScaledValue(10) : DpiAwarenessHelper.GetScaledValue(5);
             }
         }
 
@@ -421,8 +422,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
                 m_TextBox.SelectionStart = charIndexFromPosition;
             }
-
-            m_TextBox.SelectionStart = 0;
+            else
+            {
+                m_TextBox.SelectionStart = 0;
+            }
         }
 
         /// <summary>
@@ -802,8 +805,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
                 return;
             }
 
-            var oldSize = Size;
-
+            var oldSize = m_LastSize;
+            m_LastSize = Size;
 
             // The outer width is in host pixels and the inner box uses its own scale. For example,
             // 560 - 14 = 546 at a scale of 1.5 gives a width of 364.
@@ -999,7 +1002,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
             // The outer size is the inner box plus the arrow column on the left and the gap at the
             // bottom.
-            var requestedSize = new Size(LeftGap + m_TextBox.Width, m_TextBox.Height + BottomGap);
+            var requestedSize = new Size(LeftGap + (int)Math.Ceiling(m_TextBox.Width * m_TextBox.ScaleFactor),
+                (int)Math.Ceiling(m_TextBox.Height * m_TextBox.ScaleFactor) + BottomGap);
             if (requestedSize != Size)
             {
                 Size = requestedSize;
