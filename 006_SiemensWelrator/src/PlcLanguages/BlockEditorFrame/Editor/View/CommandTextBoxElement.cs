@@ -1252,9 +1252,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
 
         {
 
-          // Replace is enabled only when the current selection equals the "Replace" argument
+          // Replace is enabled only when the current selection equals the "Search" argument
           // exactly, including case.
-          updateUI.Enabled = SelectedText == (string)command.Arguments["Replace"];
+          updateUI.Enabled = SelectedText == (string)command.Arguments["Search"];
 
         }
 
