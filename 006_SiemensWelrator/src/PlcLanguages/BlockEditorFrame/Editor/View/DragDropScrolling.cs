@@ -349,6 +349,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
     bool IAutoScroll.Process(Point mousePosition, bool enable, bool handleOutside,
                               IUIControl visibleControl)
     {
+      if (m_Scrollable != null)
+      {
+        SetVisibleControl(visibleControl);
+      }
       return CheckDragScrolling(mousePosition, enable, handleOutside);
     }
 
@@ -441,9 +445,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
           Timer.Stop();
           break;
         case Mode.Pending:
-          // When enabled and the scrollable is already disposed, the mode returns to Normal
-          // without touching it.
-          if (m_Enabled && m_Scrollable != null && m_Scrollable.IsDisposed)
+          // When disabled, or the scrollable is missing or already disposed, the mode returns to
+          // Normal without touching it.
+          if (!m_Enabled || m_Scrollable == null || m_Scrollable.IsDisposed)
           {
             PendingToNormal();
           }
@@ -453,7 +457,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
           }
           break;
         case Mode.Repeating:
-          if (m_Enabled && m_Scrollable != null && m_Scrollable.IsDisposed)
+          if (!m_Enabled || m_Scrollable == null || m_Scrollable.IsDisposed)
           {
             RepeatingToNormal();
           }
