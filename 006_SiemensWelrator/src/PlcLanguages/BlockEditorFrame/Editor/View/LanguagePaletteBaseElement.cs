@@ -1091,9 +1091,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Editor.View
                 // read-only title, raises no TitleChanged.
                 if (m_TitleElement != null && OldTitle != newTitle && !m_TitleElement.ReadOnly)
                 {
+                    if (!OnTitleChanging())
+                    {
+                        m_TitleElement.Text = OldTitle ?? string.Empty;
+                        return;
+                    }
+
                     Invalidate();
                     this.ExtraElement = m_TitleElement as UIElement;
                     OnTitleChanged();
+                    // Stored only now, as TitleChanged handlers read OldTitle as the title before the edit.
+                    OldTitle = newTitle;
                 }
             }
         }
