@@ -30,6 +30,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 		private string m_CommandId = "Common.Copy";
 
 		/// <summary>
+		/// Whether the last call of <see cref="CopyTextual(ICommand,IClipboardUtility)"/> provided the copy data.
+		/// </summary>
+		private bool m_CopyDataProvided;
+
+		/// <summary>
 		/// Initializes a new instance of the <see cref="GridTexturalCopyCommandTarget"/> class.
 		/// </summary>
 		/// <param name="workingContext">The working context of the application.</param>
@@ -125,9 +130,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 			using (IClipboardUtility clipboardUtility = ClipboardUtility.CreateSourceSiteUtility(m_WorkingContext))
 			{
 				CommandResult result = CopyTextual(command, clipboardUtility);
-				// Clipboard data is set even when CopyTextual returned Rollback, carrying whatever
-				// the handler wrote into the cache.
-				clipboardUtility.ClipboardService.SetClipboardData(clipboardUtility.FormatterCache.Detach());
+				// Clipboard data is set only when the handler provided the copy data.
+				if (m_CopyDataProvided)
+				{
+					clipboardUtility.ClipboardService.SetClipboardData(clipboardUtility.FormatterCache.Detach());
+				}
 				return result;
 			}
 		}
@@ -156,6 +163,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame
 			// offer this service.
 			IBrowsableGridTextualCopyPasteHandler textCopyPaste = ServiceProviderHelper.AccessService<IBrowsableGridTextualCopyPasteHandler>(GridControl);
 			bool provideCopyDataSuccesfull = textCopyPaste.ProvideCopyData(clipboardUtility.FormatterCache);
+			m_CopyDataProvided = provideCopyDataSuccesfull;
 
 			if (!provideCopyDataSuccesfull)
 			{
