@@ -211,8 +211,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
                     
                     if (attribute != null)
                     {
-                        m_TypeEditor =
-                            System.ComponentModel.TypeDescriptor.GetEditor(this.PropertyType, attribute.GetType());
+                        Type editorBaseType =
+                            Type.GetType(((System.ComponentModel.EditorAttribute)attribute).EditorBaseTypeName);
+
+                        if (editorBaseType != null)
+                        {
+                            m_TypeEditor =
+                                System.ComponentModel.TypeDescriptor.GetEditor(this.PropertyType, editorBaseType);
+                        }
                     }
                 }
 
