@@ -73,12 +73,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
         {
             if (PropertyValue == null || !PropertyValue.Equals(value))
             {
-                // Null is accepted here. When T is a value type, the unboxing cast below throws.
-                if ((value != null) && !this.PropertyType.IsInstanceOfType(value))
+                // Null is accepted here only when T can hold it.
+                if ((value != null) ? !this.PropertyType.IsInstanceOfType(value) : (default(T) != null))
                 {
                     throw new ArgumentException("The value is not from the required type: "
                     + ((System.Type)null != this.PropertyType ? this.PropertyType.ToString() : string.Empty) + " (wrong type: "
-                    + value.GetType().ToString() + ")");
+                    + (value != null ? value.GetType().ToString() : "null") + ")");
                 }
                 else
                 {
