@@ -149,9 +149,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                 return null;
             }
 
-            // A single quote character has equal first and last characters, so it reaches the
-            // Substring call with a length of minus one.
-            if (typeName[0] == '"' && typeName[typeName.Length - 1] == '"')
+            // A single quote character has equal first and last characters, so the length is
+            // checked before the Substring call.
+            if (typeName.Length > 1 && typeName[0] == '"' && typeName[typeName.Length - 1] == '"')
             {
                 return this.GetUserType(typeName.Substring(1, typeName.Length - 2));
             }
