@@ -147,6 +147,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
         // Assigning replaces the contents of the stored list in place rather than the list itself;
         // null just empties it.
         var keywords = KeywordsList;
+        if (ReferenceEquals(value, keywords))
+        {
+          return;
+        }
         keywords.Clear();
         if (value != null)
         {
