@@ -20,14 +20,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
     {
         public ISolutionCollection CreateSolutionCollection(AutoCompletionOptions context, AutoCompletionInput input)
         {
-			// Constants are reachable only at the top level or one level down after "_.", so
+			// Constants are reachable only at the top level or one level down after a first part starting with "_", so
 			// deeper paths give no list.
 			if (input.Symbolic.Level > 2)
 			{
 				return null;
 			}
 
-			if (input.Symbolic.Level == 2 && !input.Symbolic.Text.StartsWith("_."))
+			if (input.Symbolic.Level == 2 && !input.Symbolic.Text.StartsWith("_"))
 			{   // Allow input "_." and "_15." but reject "Foo."
 				return null;
 			}
