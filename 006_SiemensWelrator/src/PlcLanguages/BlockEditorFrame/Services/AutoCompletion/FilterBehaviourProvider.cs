@@ -325,7 +325,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
                         dbFilter.AddFilterCondition(DatablockType.SFB, false);
                         continue;
                     case TypeClass.UDT:
-                        dbFilter.AddFilterCondition(DatablockType.SFB, BlockClass.IEC_FB, false);
+                        dbFilter.AddFilterCondition(DatablockType.FB, BlockClass.IEC_FB, false);
                         continue;
                     case TypeClass.Variant:
                     case TypeClass.Any:
