@@ -442,7 +442,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 				case InterfaceSection.OldLocalSection:
 					return member.Section == Section.Input || member.Section == Section.Output || member.Section == Section.InOut;
 				case InterfaceSection.OldSectionsWithStatic:
-					return member.Section == Section.Static;
+					return member.Section == Section.Input || member.Section == Section.Output || member.Section == Section.InOut || member.Section == Section.Static;
 				default:
 					return true;
 			}
