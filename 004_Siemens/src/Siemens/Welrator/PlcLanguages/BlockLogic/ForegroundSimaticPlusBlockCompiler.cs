@@ -201,8 +201,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       }
       else
       {
-        WorkingContext = workingContext;
         var idlc_result = new ForegroundSimaticPlusBlockCompiler();
+        idlc_result.WorkingContext = workingContext;
         ((IDlc)idlc_result).Attach(workingContext);
         return idlc_result;
       }
