@@ -83,5 +83,24 @@ namespace Tests
             Assert.Equal("Start Pump end", FindReplaceStringHelper.Replace(6, "Start MOTOR end", "motor", "Pump", false));
             Assert.Equal("Start Valve end", FindReplaceStringHelper.Replace(6, "Start Valve end", "motor", "Pump", false));
         }
+
+        [Fact]
+        public void ArrayDimIndexGivesTheBoundsOfThatDimension()
+        {
+            var dims = new S7ArrayDim { Begin = 1, End = 3, Next = new S7ArrayDim { Begin = 0, End = 5 } };
+
+            Assert.Equal(new[] { 0, 5 }, new[] { dims[1].First, dims[1].Second });
+        }
+
+        [Fact]
+        public void PointerConstantKeepsItsDataBlockNumber()
+        {
+            var strings = StringUtilities.GetMnemonicDependentUtilities(Siemens.Automation.DomainModel.Mnemonic.International);
+
+            Assert.Equal("P#DB10.DBX2.0", strings.GetSimpleConstantString((10UL << 32) | 0x84000010,
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TYPE_POINTER,
+                Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.DWORD,
+                Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format.AUTO));
+        }
     }
 }
