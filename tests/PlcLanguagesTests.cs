@@ -44,5 +44,39 @@ namespace Tests
             Match next = new GermanToken().Match("L MW10").NextMatch().NextMatch();
             Assert.Equal("10@4", next.Groups["Byte"].Value + "@" + next.Groups["Byte"].Index);
         }
+
+        [Fact]
+        public void StlCallTextClosesItsTemplateBracesWhenNoParameterFollows()
+        {
+            var callInfo = ParseStlToken("<CallInfo UId=\"7\"><TemplateParameter Type=\"Operation\" Name=\"OP\" Value=\"ADD\" /></CallInfo>");
+            var text = new System.Text.StringBuilder();
+            callInfo.GetSyntacticalText(text, false, null, Siemens.Automation.DomainModel.Mnemonic.International);
+
+            Assert.Equal("{OP:='ADD'}", text.ToString());
+        }
+
+        [Fact]
+        public void StlOperandWithAnEmptyIdentInformationIsWrittenBack()
+        {
+            const string xml = "<OpdAccess RefId=\"0\" DispName=\"Motor\"><IdentInformation /></OpdAccess>";
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true, ConformanceLevel = System.Xml.ConformanceLevel.Fragment }))
+            {
+                Assert.True(ParseStlToken(xml).GetXml(writer));
+            }
+
+            Assert.Equal(xml, text.ToString());
+        }
+
+        private static Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase ParseStlToken(string xml)
+        {
+            var token = new Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase();
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml)))
+            {
+                reader.MoveToContent();
+                Assert.True(token.ParseXML(reader, Siemens.Automation.DomainModel.Mnemonic.International));
+            }
+            return token;
+        }
     }
 }
