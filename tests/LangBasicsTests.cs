@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Siemens.Automation.ObjectFrame;
 using Siemens.Welrator.Lang.CrossReference.DOLExternal;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.SharedServices.Transactions;
 using Siemens.Welrator.PlcLanguages.BlockLogic;
+using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework;
+using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Analyzer.ReachingDefinitions;
 using Siemens.Welrator.PlcLanguages.FwData;
 using Start;
 using Xunit;
@@ -101,6 +104,58 @@ namespace Tests
                 Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.TYPE_POINTER,
                 Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.DWORD,
                 Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format.AUTO));
+        }
+
+        [Fact]
+        public void AStatementWritingAnotherAreaKeepsTheLastDefinitionOfTheFirstArea()
+        {
+            var first = new AreaDefinition(1, "A");
+            var second = new AreaDefinition(2, "A");
+            var other = new AreaDefinition(3, "B");
+            var statements = new[] { new UidStatement(1), new UidStatement(2), new UidStatement(3) };
+
+            var results = new ReachingDefinitonsTfcWithKillSet<AreaDefinition>(new[] { first, second, other })
+                .YieldResults(statements, new HashSet<AreaDefinition>()).Select(r => r.Result).ToList();
+
+            Assert.Equal(new[] { second }, results[1]);
+            Assert.Equal(new[] { second, other }, results[2].OrderBy(d => d.Uid));
+        }
+
+        private sealed class AreaDefinition : IDefinition
+        {
+            public AreaDefinition(int uid, string area)
+            {
+                Uid = uid;
+                Area = area;
+            }
+
+            public int Uid { get; }
+
+            public string Area { get; }
+
+            public bool IsSematicEqual(IDefinition other) => other is AreaDefinition definition && definition.Area == Area;
+
+            public bool IsStatementOfDefinition(IAnalyzerStatement statement) => statement.Uid == Uid;
+        }
+
+        private sealed class UidStatement : IAnalyzerStatement
+        {
+            public UidStatement(int uid)
+            {
+                Uid = uid;
+            }
+
+            public int Uid { get; }
+
+            public int CompileUnitId => 1;
+
+            public string DisplayString => Uid.ToString();
+
+            public bool IsCodeRelevant => true;
+
+            public SectionLanguage Language => SectionLanguage.Stl;
+
+            public TStatement GetLanguageSpecificRepresentation<TStatement>() where TStatement : class => null;
         }
     }
 }
