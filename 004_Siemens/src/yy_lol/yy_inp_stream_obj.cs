@@ -143,6 +143,11 @@ namespace yy_lol {
             return yy_inp_is_fstream(yy_new_filename, 0); // sic. yy_open_mode
         }
 
+        private istream yy_stream_try_open(string yy_name, int yy_open_mode) {
+            istream yy_new_stream = new ifstream(yy_name, yy_open_mode);
+            return (yy_new_stream ? true : false) ? yy_new_stream : null;
+        }
+
         /// Given the name of a file, open it, possibly after adding one
         /// of the given suffixes, if it's possible to open, and make it
         /// the source of the grammer; otherwise fail.
@@ -178,11 +183,11 @@ namespace yy_lol {
                    ix2++) {
                 yy_attempt_filename
                     = yy_new_filename + yy_new_suffixes[ix2];
-                  yy_stream = new ifstream(yy_attempt_filename, yy_open_mode);
+                  yy_stream = yy_stream_try_open(yy_attempt_filename, yy_open_mode);
             }
             if (yy_stream == null) {
                 yy_attempt_filename = yy_new_filename;
-                yy_stream = new ifstream(yy_attempt_filename, yy_open_mode);
+                yy_stream = yy_stream_try_open(yy_attempt_filename, yy_open_mode);
             }
             if (yy_stream == null) {
                 yy_err_report(
@@ -246,11 +251,11 @@ namespace yy_lol {
                    ix++) {
                 yy_attempt_filename
                     = yy_new_filename + yy_new_suffixes[ix];
-                  yy_stream = new ifstream(yy_attempt_filename, yy_open_mode);
+                  yy_stream = yy_stream_try_open(yy_attempt_filename, yy_open_mode);
             }
             if (yy_stream == null) {
                 yy_attempt_filename = yy_new_filename;
-                yy_stream = new ifstream(yy_attempt_filename, yy_open_mode);
+                yy_stream = yy_stream_try_open(yy_attempt_filename, yy_open_mode);
             }
             int iz;   
             for (iz = 0;
@@ -268,13 +273,13 @@ namespace yy_lol {
                     yy_attempt_filename
                             = yy_new_paths[iz] + "/" 
                             + yy_new_filename + yy_new_suffixes[iy];
-              yy_stream = new ifstream(yy_attempt_filename, yy_open_mode);
+              yy_stream = yy_stream_try_open(yy_attempt_filename, yy_open_mode);
                 }
                 if (yy_stream == null) {
                     yy_attempt_filename
                             = yy_new_paths[iz] + "/" 
-                            + yy_new_filename + yy_new_suffixes[iy];
-                    yy_stream = new ifstream(yy_attempt_filename, yy_open_mode);
+                            + yy_new_filename;
+                    yy_stream = yy_stream_try_open(yy_attempt_filename, yy_open_mode);
                 }
             }
             if (yy_stream == null) {
