@@ -725,6 +725,10 @@ namespace yy_lol {
                                 yy_msg_ch != '\n')
                         {
                             yy_msg_ch = yy_msg_in.get();
+                            if (yy_msg_ch == '\n' || !yy_msg_in.good())
+                            {
+                                break;
+                            }
                             if (1023 <= yy_save)
                             {
                                 yy_save = 1023;
