@@ -971,9 +971,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 								}
 								using (Graphics graphics = TextViewCtrl.CreateGraphics())
 								{
-									return debugElement2.GetDebugItem(graphics, font,
-										new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height),
-										new Point(location.X - overlayLeft - m_InfoOverlayColumns["Name"].Left, location.Y - TextViewCtrl.OverlayManager.BorderTopPX - (visibleLineNoMouse + offset) * TextViewCtrl.LineHeightTotalPX));
+									try
+									{
+										return debugElement2.GetDebugItem(graphics, font,
+											new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height),
+											new Point(location.X - overlayLeft - m_InfoOverlayColumns["Name"].Left, location.Y - TextViewCtrl.OverlayManager.BorderTopPX - (visibleLineNoMouse + offset) * TextViewCtrl.LineHeightTotalPX));
+									}
+									finally
+									{
+										if (font != Font)
+										{
+											font.Dispose();
+										}
+									}
 								}
 							}
 						}
