@@ -70,7 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
 
         public void Reset()
         {
-            if (m_TextEditor != null && m_TextEditor.ViewLogic.PLTree != null)
+            if (m_TextEditor != null && m_TextEditor.ViewLogic != null && m_TextEditor.ViewLogic.PLTree != null)
             {
                 // Gaps are removed through the command processor with the "Gaps.DeleteAll"
                 // argument, aimed at the editor's dispatcher target.
@@ -95,9 +95,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         {
             if (disposing)
             {
-                if (m_TextEditor != null && m_TextEditor.ViewLogic != null)
+                if (m_TextEditor != null)
                 {
-                    m_TextEditor.ViewLogic.TreeChanging -= ViewLogic_TreeChanging;
+                    if (m_TextEditor.ViewLogic != null)
+                    {
+                        m_TextEditor.ViewLogic.TreeChanging -= ViewLogic_TreeChanging;
+                    }
 
                     if (m_AbsolutInfoOverlay != null)
                     {
