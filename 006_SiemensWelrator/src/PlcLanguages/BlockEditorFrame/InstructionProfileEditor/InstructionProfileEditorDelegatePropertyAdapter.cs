@@ -83,13 +83,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.InstructionProfileEdito
             {
                 if (this.m_PropertyValueSetter != null)
                 {
-                    // Null passes the type check. For a value-type T, the cast that follows then
-                    // throws NullReferenceException.
-                    if ((value != null) && !this.PropertyType.IsInstanceOfType(value))
+                    // Null is accepted here only when T can hold it.
+                    if ((value != null) ? !this.PropertyType.IsInstanceOfType(value) : (default(T) != null))
                     {
                         throw new ArgumentException("The value is not from the required type: " // $NON-NLS$
                         + ((System.Type)null != this.PropertyType ? this.PropertyType.ToString() : string.Empty) // $NON-NLS$
-                        + " (wrong type: " + value.GetType().ToString() + ")"); // $NON-NLS$
+                        + " (wrong type: " + (value != null ? value.GetType().ToString() : "null") + ")"); // $NON-NLS$
                     }
                     else
                     {
