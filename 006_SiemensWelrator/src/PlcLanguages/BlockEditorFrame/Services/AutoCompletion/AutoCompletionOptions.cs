@@ -179,6 +179,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
       {
         // Same in-place replacement as Keywords: the stored list survives and null clears it.
         var customSolutionList = CustomSolutionsList;
+        if (ReferenceEquals(value, customSolutionList))
+        {
+          return;
+        }
         customSolutionList.Clear();
         if (value != null)
         {
