@@ -1,4 +1,8 @@
 using System;
+using Siemens.Automation.Basics;
+using Siemens.Automation.CommonServices;
+using Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClose;
+using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 using Start;
 using Xunit;
 
@@ -22,6 +26,37 @@ namespace Tests
         {
             Assert.StartsWith("FB1: edit command SorryNotAuthorized, editor registered: none",
                 Host.Run("open-block", "readonly", "FB1:FB:LAD"));
+        }
+
+        [Fact]
+        public void CompareCommandDispatcherLetsNoEditorExecuteACommandOfAViewNoneOfThemShows()
+        {
+            var source = new ViewTarget("source-view");
+            ICommandTarget dispatcher = new CompareCommandDispatcher(source, new ViewTarget("target-view"));
+            var command = new Command("Edit.Delete") { Arguments = new NameObjectCollection() };
+            command.Arguments[CompareCommandDispatcher.CommandArguments_ViewId] = "other-view";
+
+            Assert.False(dispatcher.IsResponsible(command));
+            Assert.Equal(CommandReturnCodes.NotResponsible, dispatcher.Execute(command).ReturnCode);
+            Assert.Equal(0, source.Executed);
+        }
+
+        /// <summary>An editor's command target that shows one view and takes every command.</summary>
+        sealed class ViewTarget : IViewResponsibleCommandTarget
+        {
+            readonly string m_ViewId;
+            public int Executed;
+            public ViewTarget(string viewId) { m_ViewId = viewId; }
+            public bool IsResponsibleForView(string viewId) => viewId == m_ViewId;
+            public bool IsResponsible(ICommand command) => true;
+            public CommandResult Execute(ICommand command) { Executed++; return new CommandResult(CommandReturnCodes.Success); }
+            public bool UpdateCommandUI(ICommand command, ICommandUIUpdate updateUI) => true;
+            public TargetUndoBehavior GetUndoBehavior(ICommand command) => TargetUndoBehavior.Undefined;
+            public string CreateMacro(ICommand command) => null;
+            public void GetDescription(ICommand command, out MultiLanguageString simpleDescription, out MultiLanguageString detailedDescription, out MultiLanguageString tooltipText)
+            {
+                simpleDescription = detailedDescription = tooltipText = null;
+            }
         }
     }
 }
