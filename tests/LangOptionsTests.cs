@@ -1,4 +1,9 @@
 using System;
+using System.IO;
+using System.Linq;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.Code.Services.ProjectOptions;
+using Siemens.Welrator.Lang.Code.Services.ProjectOptions.Impl;
 using Start;
 using Xunit;
 
@@ -21,6 +26,27 @@ namespace Tests
             string output = Host.Run("project-options", "SimulationEnabled:int=1", "7");
             Assert.Contains("SimulationEnabled:int=1 refused: Try to get the 'System.Boolean' option 'Siemens.Welrator.Lang.BlockLogic.SimulationSupported' as type 'System.Int32'", output);
             Assert.Contains("7 refused:", output);
+        }
+
+        [Fact]
+        public void StoredProjectOptionsLoadBesideAnOptionWithAnEmptyValue()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                var context = new ObjectIdContext(ObjectId.Parse("7"));
+                var serializer = new ProjectOptionJsonSerializer();
+                serializer.Serialize(new FileStream(file, FileMode.Open),
+                    new[] { new ProjectOptionEntry("Empty", context, ""), new ProjectOptionEntry("Simulation", context, true) });
+
+                var loaded = serializer.Deserialize(new FileStream(file, FileMode.Open)).ToList();
+
+                Assert.Equal("Simulation=True", string.Join(", ", loaded.Select(option => option.Key + "=" + option.Value)));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]
