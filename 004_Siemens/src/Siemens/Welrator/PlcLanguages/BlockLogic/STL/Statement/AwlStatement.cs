@@ -55,7 +55,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
         /// One flag per CompletionState member; the enum has 13 members, so this length must grow
         /// with it.
         /// </summary>
-        private readonly bool[] m_CompletionState = new bool[13];
+        private readonly bool[] m_CompletionState = new bool[20];
         private ISyntaxCheckInternal m_SyntaxCheck = null;
 
         #endregion
@@ -904,16 +904,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.Statement
         IDBSeparationComma,
         SecondOperand,
         CallInfo,
-        // Members the PLC languages name that this copy lacked (values follow the last one).
-        CommaCall = 13,
-        IDB = 14,
-        IndirectBracketClose = 15,
-        IndirectBracketOpen = 16,
-        IndirectComma = 17,
-        IndirectRegister = 18,
-        Label = 19,
-        LabelColon = 20,
-        Semicolon = 21,
+        // Members the PLC languages name that this copy lacked: the call's comma and instance DB
+        // are the slots read above, the others follow the last one.
+        CommaCall = IDBSeparationComma,
+        IDB = SecondOperand,
+        IndirectBracketClose = 13,
+        IndirectBracketOpen = 14,
+        IndirectComma = 15,
+        IndirectRegister = 16,
+        Label = 17,
+        LabelColon = 18,
+        Semicolon = 19,
     }
     #endregion
 
