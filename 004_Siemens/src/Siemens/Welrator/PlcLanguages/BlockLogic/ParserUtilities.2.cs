@@ -152,6 +152,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                   case TypeClass.LTime:
                   case TypeClass.LTimeOfDay:
                   case TypeClass.LDT:
+                     if ((destType == TypeClass.LTimeOfDay) && ((int)(sbyte)(srcValue) < 0))
+                     {
+                        break;
+                     }
                      srcType = destType;
                      // Sign-extends to the full 64 bits. For example, 0xFE becomes
                      // 0xFFFFFFFFFFFFFFFE.
@@ -277,6 +281,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                   case TypeClass.LTime:
                   case TypeClass.LTimeOfDay:
                   case TypeClass.LDT:
+                     if ((destType == TypeClass.LTimeOfDay) && ((int)(srcValue) < 0))
+                     {
+                        break;
+                     }
                      srcType = destType;
                      // Sign-extends the 32 bit value to 64 bits for the long types. For example,
                      // -1 becomes 0xFFFFFFFFFFFFFFFF.
