@@ -9,6 +9,7 @@ using Siemens.Welrator.PlcLanguages.BlockLogic;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Analyzer.ReachingDefinitions;
 using Siemens.Welrator.PlcLanguages.FwData;
+using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
 using Start;
 using Xunit;
 
@@ -156,6 +157,26 @@ namespace Tests
             public SectionLanguage Language => SectionLanguage.Stl;
 
             public TStatement GetLanguageSpecificRepresentation<TStatement>() where TStatement : class => null;
+        }
+
+        [Fact]
+        public void AFourByteStringFromHex80ReadsAsItsUnsignedValue()
+        {
+            var value = new ParserInitInfo { DataType = TypeClass.String, StringVal = new byte[] { 4, 4, 0x80, 0, 0, 1 } };
+
+            Assert.Equal(0x80000001UL, value.ULIntVal);
+        }
+
+        [Fact]
+        public void ANegativeSIntIsNoTimeOfDay()
+        {
+            ulong value = 0xFE;
+            TypeClass type = TypeClass.SInt;
+            Assert.False(ParserUtilities.CastToExpectedType(ref value, ref type, TypeClass.TimeOfDay));
+            value = 0xFE;
+            Assert.False(ParserUtilities.CastToExpectedType(ref value, ref type, TypeClass.LTimeOfDay));
+            value = 0x7F;
+            Assert.True(ParserUtilities.CastToExpectedType(ref value, ref type, TypeClass.TimeOfDay));
         }
     }
 }
