@@ -127,7 +127,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
         m_Options.ReferenceBlock = value;
         // Clearing the block also clears the controller target, but without rebuilding the filter
         // factory.
-        m_Options.ControllerTarget = value != null ? value.ControllerTarget : null;
+        ICoreObject target = value != null ? value.ControllerTarget : null;
+        if (target != m_Options.ControllerTarget && WorkingContext != null)
+        {
+          ControllerTarget = target;
+        }
+        else
+        {
+          m_Options.ControllerTarget = target;
+        }
       }
     }
 
