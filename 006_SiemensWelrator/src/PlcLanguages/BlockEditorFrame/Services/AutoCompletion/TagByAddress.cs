@@ -42,8 +42,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.AutoCompletion
 				return false;
 			}
 			IList<IFilterBehaviour> behaviours = Context.BehaviourProvider.GetTagBehaviour(Context.AllowedTypes).ToPEList();
-			// Restricts the tags to structure items of kind Constant.
-			AutoCompletionFilter filter = AttributeSetFilters.StructureItem.Kind.Is(ItemKind.Constant);
+			// Excludes structure items of kind Constant, which carry no address.
+			AutoCompletionFilter filter = !AttributeSetFilters.StructureItem.Kind.Is(ItemKind.Constant);
 			// A tag passes if any behaviour for the allowed types accepts it.
 			AutoCompletionFilter filter2 = AutoCompletionFilter.Or(behaviours.Select((IFilterBehaviour behaviour) => behaviour.Filter));
 			AutoCompletionFilter filter3 = Context.FilterFactory.GetAddressFilter(input.Absolute, input.Scope, Context.ListMode);
