@@ -808,12 +808,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				}
 				sessionData = callBlockDialog.SessionData;
 				instanceMode = callBlockDialog.InstanceMode;
+				string previousInstanceName = instanceName;
 				instanceName = callBlockDialog.InstanceName;
 				namespaceName = callBlockDialog.Namespace;
 				switch (instanceMode)
 				{
 				case InstanceModeType.SingleInstance:
-					if (instanceName != callBlockDialog.InstanceName)
+					if (previousInstanceName != callBlockDialog.InstanceName)
 					{
 						InstanceDBUtil.RelinkInstanceDB(callBlockDialog.Callee, callBlockDialog.InstanceName);
 					}
@@ -1063,7 +1064,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				if (type != null)
 				{
 					ICoreObject linkedObject = coreObject.GetLinkedObject(DataBlockData.GeneratedFromMaster);
-					if (linkedObject.Id.Equals(type.Id))
+					if (linkedObject != null && linkedObject.Id.Equals(type.Id))
 					{
 						flag = true;
 					}
@@ -1075,7 +1076,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 					{
 						flag = true;
 					}
-					if (((IIECPLObject)dataBlock).Number != blockNumber)
+					if (flag && blockNumber > 0 && ((IIECPLObject)dataBlock).Number != blockNumber)
 					{
 						dataBlock.SetAbsoluteName($"{((IIECPLObject)dataBlock).Blocktype}{blockNumber}");
 					}
