@@ -113,7 +113,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				return InstanceCheckResult.Error;
 			}
 
-			// If the qualified name matches no existing instance of the right type, the namespace
+			// If the qualified name matches an existing instance of the right type, the namespace
 			// is accepted without the uniqueness check. Its message and error from the lookup are
 			// dropped.
 			if(!string.IsNullOrEmpty(instanceName))
@@ -122,14 +122,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
                 InstanceCheckResult strictCheckResult;
                 InstanceCheckMessage strictPrerequisitesMessage;
                 CheckExistingDb(fullyQualifiedName, out strictPrerequisitesMessage, out strictCheckResult);
-                if (strictCheckResult != InstanceCheckResult.ExistingInstance)
+                if (strictCheckResult == InstanceCheckResult.ExistingInstance)
                 {
-                    return InstanceCheckResult.NewInstance;
+                    return InstanceCheckResult.ExistingInstance;
                 }
             }
 
-            // This check runs when the name is empty or names a matching existing instance, so
-            // reusing that instance in this namespace is still validated against uniqueness.
+            // This check runs when the name is empty or names no matching existing instance, so
+            // a new or clashing name in this namespace is validated against uniqueness.
             nameConstraintValidationResult = nameConstraintsValidator.ValidateNamespace(namespaceValue, instanceName, m_UniquenessValidator);
             namespaceMessage = new InstanceCheckMessage(nameConstraintValidationResult.ErrorDescription, false);
 			if (nameConstraintValidationResult.ErrorEnum != ErrorEnum.OK)
