@@ -420,7 +420,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 
             foreach (ISelectableInstance inst in m_InstanceNameComboBox.Items)
             {
-                if (selectableInstance == inst)
+                if (Equals(selectableInstance, inst))
                 {
                     exists = true;
                     break;
