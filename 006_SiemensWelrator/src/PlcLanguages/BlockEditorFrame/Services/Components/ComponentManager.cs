@@ -481,8 +481,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Components {
         ((IOptimizedUseLanguageServices)component).ReuseServicesInitialized();
       }
 
-      foreach (IComponent component in newlyCreatedComponents) {
-        ((IUseLanguageServices)component).ServicesInitialized();
+      // The startup path has already initialized its components.
+      if (createCompletely) {
+        foreach (IComponent component in newlyCreatedComponents) {
+          ((IUseLanguageServices)component).ServicesInitialized();
+        }
       }
 
       return newlyCreatedComponents;
@@ -644,7 +647,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Components {
             descriptionAndComponent.Component = component;
 
             // Initialize component
-            IIdentification identification = component as IIdentification;
+            IIdentification identification =
+                (component is IUIControl ? ((IUIControl)component).Instance : component) as IIdentification;
             if (identification != null) {
               identification.ComponentIdentifier = m_ComponentIdentifier;
               identification.ContextIdentifier = m_ContextIdentifier;
