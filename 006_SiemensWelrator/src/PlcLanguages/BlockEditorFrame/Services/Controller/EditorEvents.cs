@@ -352,8 +352,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Controller
                {
                   IAbstractCoreObject target = rootObject.ResolveAbsolutePath(changedPath);
                   
-                  // Sub-objects are skipped; only whole objects count as changed blocks.
-                  if (!target.Origin.IsSubObject())
+                  // Sub-objects and unresolved paths are skipped; only whole objects count as changed blocks.
+                  if (target != null && !target.Origin.IsSubObject())
                   {
                      // Find open editors of the current block.
                      IEditor[] editors = GetEditorsToClose(IsUplodedBlockRelatedOfflineEditor(target));
