@@ -167,8 +167,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.IdentConsisten
 		private void EndAdaptInternal( IIECPLObject iecplObject )
 		{
 			SetCurrentTimestamp( iecplObject );
-			// The timestamp is set first, so the checker receives the updated value.
-			GetConsistencyChecker( iecplObject ).ChangeAdaptTimestamp( GetCurrentTimestamp( iecplObject ) );
+			// The timestamp is set first, so the checker receives the updated value. An object never
+			// opened for editing has no checker and no interval to adapt.
+			GetConsistencyChecker( iecplObject )?.ChangeAdaptTimestamp( GetCurrentTimestamp( iecplObject ) );
 		}
 
 		private int BeginEditInternal( IIECPLObject iecplObject )
