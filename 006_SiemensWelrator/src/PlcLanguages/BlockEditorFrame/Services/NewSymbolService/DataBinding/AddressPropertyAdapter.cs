@@ -94,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
                     isAddressValid &= addressDescriptor != null;
                 }
 
-                if (value != null && !isAddressValid)
+                if (!string.IsNullOrEmpty(value) && !isAddressValid)
                 {
                     errorInfo.ErrorState = ErrorState.Error;
                     NewSymbolObject.IsValidAddress = false;
