@@ -27,6 +27,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolServi
                 case Section.LocalStatic:
                 case Section.LocalTemp:
                 case Section.LocalReturn:
+                case Section.LocalConst:
                     return true;
                 default:
                     return false;
