@@ -350,8 +350,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 
       public override void OnEnter()
       {
-        // A device that cannot run this job leaves the call stack as it was.
-        if (!this.CallStackProvider.OnlineManager.Device.CanJob(JobType.READ_B_STACK))
+        // A missing device, or one that cannot run this job, leaves the call stack as it was.
+        if (this.CallStackProvider.OnlineManager.Device == null || !this.CallStackProvider.OnlineManager.Device.CanJob(JobType.READ_B_STACK))
           return;
         if (this.m_StackJob == null)
         {
