@@ -132,10 +132,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             m_MarkJob.RemoveIdentManager(m_IdentManager);
             m_MarkJob.Remove();
             m_MarkJob.Dispose();
+            m_MarkJob = null;
         }
 
         private readonly IIdentManagerExternal m_IdentManager;
-        private readonly IDebugMarkJob m_MarkJob;
+        private IDebugMarkJob m_MarkJob;
 
         private bool m_Disposed;
     }
