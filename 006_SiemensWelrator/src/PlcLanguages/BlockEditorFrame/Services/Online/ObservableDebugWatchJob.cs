@@ -29,8 +29,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
       /// </summary>
       public bool HasOfflineBlockRenderedStatusImpossible()
       {
-         // Throws if TimeStamps is null here, whereas the constructor tolerates a null TimeStamps.
-         return m_CodeBlock.TimeStamps.CodeModified != m_CodeModificationTime;
+         // A null TimeStamps counts as a change, as the constructor tolerates a null TimeStamps.
+         return m_CodeBlock.TimeStamps?.CodeModified != m_CodeModificationTime;
       }
 
       public ObservableDebugWatchJob(IDebugWatchJob debugWatchJob, ICodeBlock codeBlock, IDebugJobObserver debugJobObserver, ITimerFactory timerFactory)
