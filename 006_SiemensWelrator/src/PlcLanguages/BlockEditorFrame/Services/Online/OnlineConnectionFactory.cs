@@ -191,7 +191,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
       {
          // Called by the base factory when a shared device is released; disposes the real device,
          // not a cookie.
-         instance.Dispose();
+         if (instance != null)
+            instance.Dispose();
       }
 
       private static ICoreObject GetTarget(ICoreObject target)
