@@ -1229,7 +1229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 		/// <summary>
 		/// Checks run in order. A block marked for flush and a differing block both log the same
 		/// message. Being offline sets the switch-on flag and connects, so OnGoneOnline starts the
-		/// status later. An Equal compare state refuses the start without any message.
+		/// status later. An Equal compare state does not refuse the start.
 		/// </summary>
 		protected virtual bool CanStartProgramStatus()
 		{
@@ -1262,10 +1262,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 			{
 				return false;
 			}
-			if (ObservedOnlineComparer.CompareState == OnlineCompareState.Equal)
-			{
-				return false;
-			}
 			bool isStatusPossible = OnlineComparer?.StatusDetails.IsStatusPossible ?? false;
 			if (!((IBlock)codeBlock).IsOnlineBlock() && !isStatusPossible)
 			{
@@ -1283,8 +1279,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 			isAtFullCapacity = false;
 			if (MonitorValueDebugBlock != null)
 			{
-				MonitorValueDebugBlock.DebugMode = true;
-				MonitorValueDebugBlock.RequestJobUpdate += MonitorValueDebugBlock_RequestJobUpdate;
+				if (!MonitorValueDebugBlock.DebugMode)
+				{
+					MonitorValueDebugBlock.DebugMode = true;
+					MonitorValueDebugBlock.RequestJobUpdate += MonitorValueDebugBlock_RequestJobUpdate;
+				}
 				isAtFullCapacity = !MonitorValueDebugBlock.FillJob(programStatusJob, Rectangle.Empty, 0);
 			}
 		}
@@ -1621,9 +1620,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
 				if (observableDebugWatchJob == null)
 				{
 					StopProgramStatus();
+					BlockEditorLogic.BlockEditorControlBase.ResumeLayout();
 					return;
 				}
-				observableDebugWatchJob.JobResultAsync += ProgramStatusJob_JobResultAsync;
 				ProgramStatusJob.JobResultAsync -= ProgramStatusJob_JobResultAsync;
 				SetProgramStatusJob(observableDebugWatchJob);
 				RefillProgramStatusJob(observableDebugWatchJob, updateStatusRequest, out m_IsWatchJobWorkingAtFullCapacity);
