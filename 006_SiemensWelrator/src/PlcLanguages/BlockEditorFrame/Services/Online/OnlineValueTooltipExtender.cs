@@ -53,7 +53,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
             {
                 var monitorResultHandler = CreateMonitorResultHandler(tooltipText);
 
+                // Set before monitoring starts so an asynchronous result delivered early still matches;
+                // the result handler compares against this to decide whether its tooltip is still the current one.
+                m_LastAsynchronouslyTooltipSegmentUId = uId;
+
                 bool isAsynchronousMonitoring = m_MonitorHandler.Monitor(operand, uId, monitorResultHandler, out IDebugValue result);
+
+                // Kept only when the result will arrive later.
+                if (result != null || !isAsynchronousMonitoring)
+                {
+                    m_LastAsynchronouslyTooltipSegmentUId = 0;
+                }
 
                 // The handler for asynchronous updates is called from from a background thread.
 
@@ -65,10 +75,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Online
                 else if (isAsynchronousMonitoring)
                 {
                     debugValue = c_InProgress;
-
-                    // Set only when the result will arrive later; the result handler compares
-                    // against this to decide whether its tooltip is still the current one.
-                    m_LastAsynchronouslyTooltipSegmentUId = uId;
                 }
                 else
                 {
