@@ -396,13 +396,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Printing
 
 			if (printAll && view != null)
 			{
-				if (domainGrid == null)
+				if (domainGrid == null && editorPageFrame != null)
 				{
 					// non grid views
 					var viewsFromParentFrame = GetViewsFromParentFrame(editorPageFrame);
 					// The last view found under the page frame is taken as the interface view;
-					// this throws if the frame has no view frames at all.
-					IView view2 = viewsFromParentFrame.ElementAt(viewsFromParentFrame.Length - 1);
+					// none is taken if the frame has no view frames at all.
+					IView view2 = viewsFromParentFrame.LastOrDefault();
 					if (view2 is IPrintableEditor editor2)
 					{
 						domainGrid = editor2.GetPrintData(false) as IDomainGrid;
