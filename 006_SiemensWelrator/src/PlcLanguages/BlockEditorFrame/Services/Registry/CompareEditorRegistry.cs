@@ -42,9 +42,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Registry
 
             // The editors are registered in the shared editor registry first, so an editor whose
             // object is already open throws before any link is stored. If the target fails, the
-            // source stays registered.
+            // source is unregistered again.
             this.m_EditorRegistry.RegisterEditor(sourceEditor);
-            this.m_EditorRegistry.RegisterEditor(targetEditor);
+            try
+            {
+                this.m_EditorRegistry.RegisterEditor(targetEditor);
+            }
+            catch
+            {
+                this.m_EditorRegistry.UnregisterEditor(sourceEditor);
+                throw;
+            }
 
             // Add throws on a duplicate source or target, in which case both editors are already
             // registered.
