@@ -97,9 +97,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchAndOpen
         {
             ICoreObject coreObject = m_Browsable.GetService<ICoreObject>();
             IIECPLObject plcChunk = IecplUtilitiesFacade.Instance.GetIECPLObject(coreObject);
-            // Unlike GetName and GetAbsoluteName, this step has no null check on plcChunk before
-            // GetService is called on it.
-            var namespaceEntity = plcChunk.GetService<INamespaceEntity>();
+            // Unlike GetName and GetAbsoluteName, a missing plcChunk does not return early here;
+            // it falls through to the empty-string result below.
+            var namespaceEntity = plcChunk?.GetService<INamespaceEntity>();
 
             // An object without a namespace yields an empty string, never null.
             return namespaceEntity?.Namespace ?? string.Empty;
