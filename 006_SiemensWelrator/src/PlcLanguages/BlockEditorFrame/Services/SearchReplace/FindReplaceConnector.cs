@@ -97,10 +97,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
 
             if (isReadOnly)
             {
-                // Bits are only ever added here, so a later call never re-enables replacing once a
-                // read-only state has been seen.
+                // Bits are added while read-only and cleared again once the editor is editable.
                 this.DisabledButtons |= FindReplaceDisabledButton.Replace;
                 this.DisabledButtons |= FindReplaceDisabledButton.ReplaceAll;
+            }
+            else
+            {
+                this.DisabledButtons &= ~FindReplaceDisabledButton.Replace;
+                this.DisabledButtons &= ~FindReplaceDisabledButton.ReplaceAll;
             }
 
             // Clears every option first, so only the options set below are offered in the dialog.
@@ -151,15 +155,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
             if (notFound && showMessageBoxOnFailure)
             {
                 // Only the current-position scope is supported; any other scope with a failed
-                // search throws rather than showing a message.
-                if (this.SearchScope.Equals(SearchScope.Current))
-                {
-                    m_MessageBoxHelper.ShowSearchingFinishedNoItemsFound(Actions.Search);
-                }
-                else
-                {
-                    throw new System.NotSupportedException("not allowed SearchScope");
-                }
+                // search also shows the not-found message.
+                m_MessageBoxHelper.ShowSearchingFinishedNoItemsFound(Actions.Search);
             }
         }
 
