@@ -137,14 +137,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
     }
 
     /// <summary>
-    /// Only the first action of the current list is unregistered before the list is replaced, and
-    /// only the first action of the new list is registered below.
+    /// All actions of the current list are unregistered before the list is replaced, and all
+    /// actions of the new list are registered below.
     /// </summary>
     public void SetFindReplaceAction(IList<IFindReplaceActions> findReplaceActions)
     {
-      if (m_FindReplaceActions[0] != null)
+      foreach (IFindReplaceActions item in m_FindReplaceActions)
       {
-        UnRegisterViewEvents(m_FindReplaceActions[0]);
+        UnRegisterViewEvents(item);
       }
 
       if (findReplaceActions == null) throw new ArgumentNullException("findReplaceActions");
@@ -154,14 +154,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
         .OrderBy(x => x.Index)
         .ToList();
 
-      // When this throws, the old list has already been replaced and its first action
+      // When this throws, the old list has already been replaced and its actions
       // unregistered.
       if (m_FindReplaceActions.Count == 0)
         throw new ArgumentException("array must have at least one non-null item", "findReplaceActions");
 
-      if (m_FindReplaceActions[0] != null)
+      foreach (IFindReplaceActions item in m_FindReplaceActions)
       {
-        RegisterViewEvents(m_FindReplaceActions[0]);
+        RegisterViewEvents(item);
       }
     }
 
@@ -791,7 +791,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
 
       // With no active action, the first action by Index supplies the frame. This needs at least
       // one registered action.
-      IFindReplaceActions activeAction = m_ActiveActions ?? m_FindReplaceActions.First();
+      IFindReplaceActions activeAction = m_ActiveActions ?? m_FindReplaceActions.FirstOrDefault();
+      if (activeAction == null) return;
 
       using (var detour = m_DetourFactory.Create(activeAction.View.ViewFrame))
       {
@@ -824,7 +825,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
       if (m_ActiveActions == null) return;
 
       // Assume that all options are disabled and then set them as needed.
-      this.DisabledButtons = FindReplaceDisabledButton.All & ~FindReplaceDisabledButton.FindNext;
+      this.DisabledButtons = FindReplaceDisabledButton.All & ~(FindReplaceDisabledButton.FindNext | FindReplaceDisabledButton.ReplaceNext | FindReplaceDisabledButton.ReplaceAll);
 
       if (m_ActiveActions.ReadOnly)
       {
