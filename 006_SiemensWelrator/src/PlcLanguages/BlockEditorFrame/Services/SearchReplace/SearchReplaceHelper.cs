@@ -186,10 +186,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.SearchReplace
             if (activeControl == null && childControls.Count > 0
                 && (String)command.Arguments["SearchReplaceOption.Direction"] == "Up")
             {
-                // With no active control and direction "Up", the walk starts at the first control.
-                // Because activeControl is then set, the "Start" defaults below are skipped and
-                // the existing "Start" value decides.
-                activeControl = childControls[0];
+                // With no active control and direction "Up", the walk starts at the last control,
+                // from its bottom.
+                activeControl = childControls[childControls.Count - 1];
+                command.Arguments["Start"] = "Bottom";
             }
 
             // It can happen that last active control is 0, in this case we search
