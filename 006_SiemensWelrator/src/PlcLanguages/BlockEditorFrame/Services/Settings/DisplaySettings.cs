@@ -515,6 +515,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Settings
                     m_FlgShowTagCommentsIcons = null;
                 }
 
+                if (m_Parent != null)
+                {
+                    m_Parent.SettingChanged -= new SettingChanged(Parent_SettingChanged);
+                }
+
                 if (m_SettingsService != null)
                 {
                     // Every handler added through RegisterChangeEvent is removed here. Clearing
