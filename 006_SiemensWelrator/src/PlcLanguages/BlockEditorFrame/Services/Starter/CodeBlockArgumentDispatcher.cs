@@ -56,18 +56,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
       {
         // A forwarding target exists only when there is a second view frame, so an editor with one
         // frame skips forwarding.
-        if (editor.ViewFrames.Count < 2)
-          return;
-
-        // Textual-view blocks route to the textual interface view, and all others route to the
-        // second frame, so index 1 is valid only after the count check above.
-        var viewId = GetEditorViewId(editor);
-        IViewFrame viewFrame = GetViewFrameById(viewId, editor.ViewFrames);
-        if (viewFrame != null)
+        if (editor.ViewFrames.Count >= 2)
         {
-          var responsible = viewFrame.View as IArgumentDispatcher;
-          if (responsible != null)
-            responsible.DispatchArguments(editor, arguments);
+          // Textual-view blocks route to the textual interface view, and all others route to the
+          // second frame, so index 1 is valid only after the count check above.
+          var viewId = GetEditorViewId(editor);
+          IViewFrame viewFrame = GetViewFrameById(viewId, editor.ViewFrames);
+          if (viewFrame != null)
+          {
+            var responsible = viewFrame.View as IArgumentDispatcher;
+            if (responsible != null)
+              responsible.DispatchArguments(editor, arguments);
+          }
         }
       }
 
