@@ -56,9 +56,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
             // both flags counts as false.
             bool openEditorNeedsToBeRetried = commandOpenEditor.CommandResult.ReturnCode.HasAnyFlag(CommandReturnCodes.NotExecuted) && !commandOpenEditor.CommandResult.ReturnCode.HasAnyFlag(CommandReturnCodes.MaybeOk);
 
-            // When the flag above is false, the result is FailureInCommandTarget. Only the
-            // NotExecuted-without-MaybeOk case reaches the success branch.
-            if (!openEditorNeedsToBeRetried)
+            // When the flag above is true, the result is FailureInCommandTarget. All other
+            // cases reach the success branch.
+            if (openEditorNeedsToBeRetried)
             {
                 return OpenEditorResult.Failure(OpenEditorResultHint.FailureInCommandTarget);
             }
