@@ -78,7 +78,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter
 
 			if ( openModeWithInConsistentIdents != null )
 			{
-				AddFrameInfo( openModeWithInConsistentIdents );
+				AddFrameInfo( openModeWithInConsistentIdents, openModeWithInConsistentIdents.HandleDescriptorWith( m_FrameInfoAreaSupportFactoryCreator ) );
 				return;
 			}
 
