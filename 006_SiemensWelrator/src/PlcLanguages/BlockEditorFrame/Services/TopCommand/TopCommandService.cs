@@ -65,6 +65,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.TopCommand
     /// </summary>
     private void CommandProcessor_Executing(object sender, CommandCancelEventArgs e)
     {
+      m_Depth++;
+
       if (!String.IsNullOrEmpty(m_CommandID))
       {
         // already got the top command
@@ -80,13 +82,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.TopCommand
     /// </summary>
     private void CommandProcessor_Executed(object sender, CommandCancelEventArgs e)
     {
-      // Every Executed event clears the ID, including ones raised by nested commands, so it can
-      // become null before the outer command finishes.
-      m_CommandID = null;
+      // The ID is cleared only when the outermost command has finished.
+      if (m_Depth > 0)
+      {
+        m_Depth--;
+      }
+
+      if (m_Depth == 0)
+      {
+        m_CommandID = null;
+      }
     }
 
     private ICommandProcessor m_CommandProcessor;
     private string m_CommandID;
+    private int m_Depth;
 
     /// <summary>
     /// Due to known performance problem while loading <c>Siemens.Automation.Utilities.Toolbox</c> we use this work around to avoid side effects from these issues
