@@ -581,8 +581,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
 							stringFormat.Trimming = StringTrimming.EllipsisCharacter;
 
 							// Bold marks the item flagged as Actual. The Font created here is
-							// passed without being disposed.
-							DrawText(listbox, hint, e, item, destinationRectangle, new System.Drawing.Font(listbox.Font, FontStyle.Bold), stringFormat);
+							// disposed after drawing.
+							using ( System.Drawing.Font boldFont = new System.Drawing.Font(listbox.Font, FontStyle.Bold) )
+							{
+								DrawText(listbox, hint, e, item, destinationRectangle, boldFont, stringFormat);
+							}
 						}
 					}
 					else
