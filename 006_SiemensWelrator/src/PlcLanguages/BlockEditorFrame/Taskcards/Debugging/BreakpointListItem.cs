@@ -404,6 +404,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
                     if (m_Button != null && m_Button.Parent == m_Parent)
                     {
                         m_Parent.Controls.Remove(m_Button);
+                        m_Button.Dispose();
                     }
 
                     // After disposal m_Parent is null, so members that read it, such as Selected,
