@@ -498,11 +498,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
     {
       m_View.UpdateItem(m_ActualHaltAddress);
 
-      // The halt address is kept only while the device is Stopped. Any other condition means there
-      // is no current halt location.
+      // The halt address is read from the service and redrawn while the device is Stopped. Any other
+      // condition means there is no current halt location.
       if (condition != Condition.Stopped)
       {
         m_ActualHaltAddress = null;
+      }
+      else
+      {
+        m_ActualHaltAddress = m_BreakpointService.ActualHaltAddress;
+        m_View.UpdateItem(m_ActualHaltAddress);
       }
 
       // The toolbar, control and register palette are refreshed after the halt address is updated,
