@@ -583,7 +583,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
         ClearSelection();
         m_Active = false;
       }
-      else if (ViewFrame != null && ViewFrame.Visible)
+      else if (ActualView is BreakpointView && ViewFrame != null && ViewFrame.Visible)
       {
         m_Active = true;
       }
