@@ -48,9 +48,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
             m_ChangeButton.MultiLanguageText = new MultiLanguageString("m_ChangeButton.Text", GetType());
             m_PathText.MouseDoubleClick += PathText_MouseDoubleClick;
             m_TipInfoProvider = new TipInfoProvider();
-            // Attaches an empty tooltip to the text box; the shared m_ToolTipInfo, which holds the
-            // trigger text, is registered with the provider on the next line.
-            new ToolTipInfo(string.Empty).SetToolTip(m_PathText);
+            // Attaches the shared m_ToolTipInfo, which holds the trigger text, to the text box;
+            // it is registered with the provider on the next line.
+            m_ToolTipInfo.SetToolTip(m_PathText);
             m_TipInfoProvider.Register(m_ToolTipInfo);
         }
 
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
             // memory-card kinds even when status is available.
             m_PathText.Enabled = IsStatusProgramAvailable();
             
-            if (m_EditorLogic != null)
+            if (m_EditorLogic != null && OnlineManager != null)
             {
                 // Refreshes text and tooltip together so the hover text matches the displayed
                 // trigger path.
@@ -207,7 +207,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
                     m_EditorLogic.OnlineManager;
                 // The button needs both the manager's permission and usable program status, so it
                 // is never enabled where the path text is disabled.
-                enabled = onlineManager.CanEditStatusTriggerCondition() && IsStatusProgramAvailable();
+                enabled = onlineManager != null && onlineManager.CanEditStatusTriggerCondition() && IsStatusProgramAvailable();
             }
             return enabled;
         }
