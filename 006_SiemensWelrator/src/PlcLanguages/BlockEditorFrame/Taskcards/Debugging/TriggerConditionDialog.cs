@@ -551,6 +551,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
 
       m_currentSelectedCallPath = CallPath;
       m_CallPathDetermined = true;
+      this.buttonCopyManual.Enabled = this.radioButtonCallPath.Checked && m_callPathParts.Count > 0 && this.radioButtonManual.Enabled;
     }
 
     private static int GetDepthOfCallPath(CallPathArguments args)
@@ -650,7 +651,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
       resources.ApplyResources(this.textBoxCallpath, "textBoxCallpath");
       this.textBoxCallpath.Name = "textBoxCallpath";
       this.textBoxCallpath.ShouldValidateValue = true;
-      this.textBoxCallpath.Text = GeneralResources.MenuContextPaletteExpandOrCollapse;
+      this.textBoxCallpath.Text = string.Empty;
       this.textBoxCallpath.TextChanged += new System.EventHandler(this.textBoxCallpath_TextChanged);
       this.textBoxCallpath.Validating += new System.ComponentModel.CancelEventHandler(this.textBoxCallpath_Validating);
       // 
