@@ -95,14 +95,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Debugging
         {
             m_TipInfoProvider = new TipInfoProvider();
             var changeButtonTip = new ToolTipInfo(new MultiLanguageString("TooltipChangeButton", typeof(TriggerConditionToolbar)));
-            // The label reuses the change-button text as its static tooltip; the condition text
-            // itself goes through m_ToolTipInfo.
-            var callPathLabelTip = new ToolTipInfo(new MultiLanguageString("TooltipChangeButton", typeof(TriggerConditionToolbar)));
             m_ActiveToolTip = new ToolTipInfo(new MultiLanguageString("TooltipOnlineStateActive", typeof(TriggerConditionToolbar)));
             m_StaticToolTip = new ToolTipInfo(new MultiLanguageString("TooltipOnlineStateInactive", typeof(TriggerConditionToolbar)));
 
             changeButtonTip.SetToolTip(m_ChangeButton);
-            callPathLabelTip.SetToolTip(m_CallPathLabel);
+            // The label's tooltip is m_ToolTipInfo, which carries the condition text.
+            m_ToolTipInfo.SetToolTip(m_CallPathLabel);
             m_TipInfoProvider.Register(m_ToolTipInfo);
             m_StaticToolTip.SetToolTip(m_OnlineStatusIndicator);
         }
