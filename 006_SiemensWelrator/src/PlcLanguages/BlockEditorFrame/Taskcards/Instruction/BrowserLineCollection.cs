@@ -507,11 +507,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         {
             if (null == array) { throw new ArgumentNullException(nameof(array)); }
 
-            // Copies index-aligned: list item i goes to array slot i, starting at index, so items
-            // before index are not copied and copying stops at whichever end comes first.
-            for (int i = index; i < array.Length && i < m_BrowserLineList.Count; ++i)
+            // Copies list item i to array slot index + i; copying stops at whichever end comes
+            // first.
+            for (int i = 0; index + i < array.Length && i < m_BrowserLineList.Count; ++i)
             {
-                array[i] = m_BrowserLineList[i];
+                array[index + i] = m_BrowserLineList[i];
             }
         }
 
