@@ -532,8 +532,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 					}
 				case ToolTipReason.OpenHelpTopic:
 					{
-						var tipInfo = new TipInfoProvider();
-						tipInfo.ShowLinkFromHelpTopic(helpId);
+						using (var tipInfo = new TipInfoProvider())
+						{
+							tipInfo.ShowLinkFromHelpTopic(helpId);
+						}
 						break;
 					}
 			}
@@ -1068,9 +1070,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				}
 				else
 				{
-					// Here the hit index is passed to the manager directly, without mapping it
-					// through m_InstructionSet.Keys as the paste path does.
-					m_FavouritesManager.InsertInstruction(FavouritesSetName, index, m_DropElement);
+					// The hit index is mapped through m_InstructionSet.Keys, as the paste path does.
+					m_FavouritesManager.InsertInstruction(FavouritesSetName, m_InstructionSet.Keys[index], m_DropElement);
 				}
 
 				// Link is reported as the performed effect, so the source keeps its item and does
@@ -1151,6 +1152,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				// Storing the negative index means that moving back onto the same icon counts as a
 				// change, so its tooltip is shown again.
 				m_IconIndexChange = index;
+				(m_ActiveRegion as Region)?.Dispose();
 				m_ActiveRegion = null;      // reset also
 				if (m_ToolTipInfo.ToolTipDisplayed)
 				{
@@ -1167,6 +1169,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 				// The previous icon's tooltip is hidden before the active region changes, so the
 				// next tooltip request sees the new icon.
 				m_ToolTipInfo.HideToolTip(this);
+				(m_ActiveRegion as Region)?.Dispose();
 				m_IconIndexChange = index;
 				m_ActiveRegion = region;
 				m_ToolTipInfo.ShowToolTip(this);
