@@ -153,9 +153,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 
     internal SortedList<int, IGuiElementNode> GetInstructionSet(string instructionSetName)
     {
-      // A null name yields a null list here, which the template comparison below would
-      // dereference.
-      IList<string> instructionStringList = this[instructionSetName];
+      // A null or empty name has no stored list, so nothing is shown for it.
+      if (String.IsNullOrEmpty(instructionSetName))
+        return new SortedList<int, IGuiElementNode>();
+
+      // A copy is taken under the lock, so concurrent edits of the shared list are never seen
+      // half-done.
+      IList<string> instructionStringList;
+      lock (s_InstructionSets)
+        instructionStringList = new List<string>(this[instructionSetName]);
 
       // A stored list equal to the template default stands for "never customised", so the provider
       // defaults are shown instead.
@@ -216,6 +222,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 
     internal void InsertInstruction(string instructionSetName, int index, IGuiElementNode element)
     {
+      if (String.IsNullOrEmpty(instructionSetName))
+      {
+        s_Log.Error($"InsertInstruction: Missing instruction set name. Cannot insert instruction.");
+        return;
+      }
+
       lock (s_InstructionSets)
       {
         // get internal instruction list
@@ -244,6 +256,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
 
     internal void RemoveInstruction(string instructionSetName, IGuiElementNode element)
     {
+      if (String.IsNullOrEmpty(instructionSetName))
+      {
+        s_Log.Error($"RemoveInstruction: Missing instruction set name. Cannot remove instruction.");
+        return;
+      }
+
       lock (s_InstructionSets)
       {
         // get internal instruction list
