@@ -173,8 +173,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         }
 
         /// <summary>
-        /// Copies positions index to Count-1 into the same positions of the array, so the array
-        /// must be at least Count long.
+        /// Copies all items into the array starting at position index, so the array must be at
+        /// least index plus Count long.
         /// </summary>
         public void CopyTo(IDomainGridObject[] array, int index)
         {
@@ -183,9 +183,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
                 throw new ArgumentNullException("array");
             }
 
-            for (int i = index; i < m_GridCollection.Count; i++)
+            for (int i = 0; i < m_GridCollection.Count; i++)
             {
-                array[i] = m_GridCollection[i];
+                array[index + i] = m_GridCollection[i];
             }
         }
 
