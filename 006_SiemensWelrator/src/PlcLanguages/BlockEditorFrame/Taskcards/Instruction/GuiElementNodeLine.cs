@@ -61,6 +61,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
       {
         base.AddVersion(version);
         m_ElementVersions.Add(version, element);
+        if (ElementNode == null)
+          ElementNode = element;
       }
       else
       {
