@@ -475,8 +475,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
         {
             int itemCount = this.m_Items.Count;
             this.m_Items.Clear();
+            this.m_FocusedItem = null;
 
-            this.Invalidate();
+            this.RecalcLayout();
 
             if (m_AccessibleImageListControl != null)
             {
@@ -641,7 +642,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
                     e.Handled = true;
                     break;
                 default:
-                    base.OnKeyDown(e);
                     break;
             }
         }
