@@ -274,15 +274,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
          }
 
          // The view control may not exist but in this case the view is not really used.
-         if (view.InstructionBrowser == null)
-         {
-            throw new ArgumentException("view has no control");
-         }
-
          InstructionLogic logic = new InstructionLogic(m_WorkingContext, tree);
          // The browser is bound to the logic before the filter is applied, so the browser shows
          // the filtered content from the start.
-         view.InstructionBrowser.Logic = logic;
+         if (view.InstructionBrowser != null)
+         {
+            view.InstructionBrowser.Logic = logic;
+         }
          // A logic created after a filter was set receives that filter here, because UpdateFilter
          // only reaches logics that already exist.
          if (m_InstructionFilter != null)
