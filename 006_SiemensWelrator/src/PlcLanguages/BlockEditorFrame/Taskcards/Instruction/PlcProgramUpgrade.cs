@@ -93,8 +93,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
       }
 
       /// <summary>
-      /// The relay command is built once and then reused; later calls change only its arguments, so
-      /// the context object and working context of the first command stay in effect.
+      /// The relay command is built once and then reused; later calls refresh its arguments,
+      /// context object and working context from the given command.
       /// </summary>
       private ICommand CreateRelayCommand(ICommand command)
       {
@@ -102,6 +102,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
          if (m_RelayCommand != null)
          {
             m_RelayCommand.Arguments = arguments;
+            m_RelayCommand.ContextObject = command.ContextObject;
+            m_RelayCommand.WorkingContext = command.WorkingContext;
             return m_RelayCommand;
          }
 
