@@ -50,7 +50,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction.S
         /// </summary>
         public void Dispose()
         {
+            var provider = m_XRefSelectionProvider;
             m_XRefSelectionProvider = null;
+            if (provider != null && provider.IsValueCreated)
+                provider.Value.Dispose();
         }
 
         /// <summary>
