@@ -53,9 +53,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Taskcards.Instruction
             throw new ArgumentNullException(nameof(updateUI));
          }
 
-         // The check mark shows the negated setting, so it is on while the column headers are
-         // hidden.
-         var visible = !SettingsService.GetValue<bool>(ShowColumnHeadersSetting);
+         // The check mark shows the setting, so it is on while the column headers are
+         // shown.
+         var visible = SettingsService.GetValue<bool>(ShowColumnHeadersSetting);
          updateUI.Checked = visible;
          updateUI.Enabled = true;
          return true;
