@@ -40,9 +40,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
         /// <param name="updateDependencies">Flag to decide whether block dependency information is to be updated.</param>
         public void CompileBlock(IBlock block, bool updateDependencies)
         {
-            // The updateDependencies argument is not passed on; dependencies are always updated. A
+            // The updateDependencies argument is passed on to the block compiler. A
             // block that is not an ICodeBlockInternal makes the cast throw.
-            CompileCodeBlock((ICodeBlockInternal)block, true);
+            CompileCodeBlock((ICodeBlockInternal)block, updateDependencies);
         }
 
         /// <summary>
