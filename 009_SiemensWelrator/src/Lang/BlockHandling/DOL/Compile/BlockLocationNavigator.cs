@@ -26,10 +26,10 @@ internal class BlockLocationNavigator : ILocationNavigator, IComparable
     private bool IsH7ControllerTaget { get; }
 
     /// <summary>
-    /// Assumes Block and its ControllerTarget are non-null; CanGoto only reaches this after the
+    /// A missing Block or ControllerTarget counts as unplugged; CanGoto only reaches this after the
     /// earlier checks pass.
     /// </summary>
-    private bool IsControllerTargetUnplugged => Block.ControllerTarget.GetLinkedObjects(DeviceItemData.Container).Count == 0;
+    private bool IsControllerTargetUnplugged => Block?.ControllerTarget?.GetLinkedObjects(DeviceItemData.Container).Count is null or 0;
 
     public BlockLocationNavigator(IIECPLObject block, MultiLanguageString? locationText = null)
     {
