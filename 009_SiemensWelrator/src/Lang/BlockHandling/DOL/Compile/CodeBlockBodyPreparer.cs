@@ -24,7 +24,7 @@ public class CodeBlockBodyPreparer : IEntityBodyPreparer
     {
         // We don't need to check entity type as is already declared on the interface.
         var codeBlock = (entity as IBlockCompileEntity)?.IecplObject as ICodeBlock
-                        ?? throw new ArgumentException(nameof(entity), "Entity is not a CodeBlock!");
+                        ?? throw new ArgumentException("Entity is not a CodeBlock!", nameof(entity));
 
         // Registration lasts only for the using scope, so all ident checks below must run inside
         // it.
