@@ -82,9 +82,9 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
                                 if (isSuccessful)
                                 {
                                     // The binary lengths are only calculated once the renumbering
-                                    // check passes; this cast assumes every block that gets this
-                                    // far implements IPlusCodeBlockInternal.
-                                    isSuccessful &= ((IPlusCodeBlockInternal)codeBlock).CalculateAndStoreBinaryLengths();
+                                    // check passes; blocks that do not implement
+                                    // IPlusCodeBlockInternal skip this step.
+                                    isSuccessful &= (codeBlock as IPlusCodeBlockInternal)?.CalculateAndStoreBinaryLengths() ?? true;
                                 }
 
                                 if (isSuccessful)
@@ -152,7 +152,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
             {
                 NameObjectCollection parameters = new NameObjectCollection(){{"PropertyName", "CopyProtectionAssignment"}};
                 MessageCellParameters messageCellParameters = new MessageCellParameters(new CommandLocationNavigator(plusCodeBlock.PLC.Services.Get<ICommandProcessor>().CreateCommand("IECPL.BlockLogic.OpenEditorAndShowPropertiesDialog", new ICoreObject[] { plusCodeBlock.CoreObject }, parameters)), new object[] {plusCodeBlock.Name });
-                IMessageCell messageCell = plusCodeBlock.FeedbackContext.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_NOT_SUPPORTED", DisplayStrategy.Flush, messageCellParameters);
+                IMessageCell messageCell = plusCodeBlock.FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_NOT_SUPPORTED", DisplayStrategy.Flush, messageCellParameters);
 
                 plusCodeBlock.FeedbackContext?.FlushDelayed(messageCell, DisplayStrategy.Flush);
                 return false;
