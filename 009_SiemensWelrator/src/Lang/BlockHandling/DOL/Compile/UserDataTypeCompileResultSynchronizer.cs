@@ -34,7 +34,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
 			m_CompileResultDataSynchronizer = compileResultDataSynchronizer;
 			m_UserDataType = userDataType ?? throw new ArgumentNullException("userDataType");
 			m_FingerprintContainer = fingerprintContainer ?? throw new ArgumentNullException("fingerprintContainer");
-			m_FingerprintUpdate = fingerprintUpdate ?? throw new ArgumentNullException("fingerprintUpdate");
+			m_FingerprintUpdate = fingerprintUpdate;
 		}
 
 		void ICompileResultSynchronizer.Synchronize()
