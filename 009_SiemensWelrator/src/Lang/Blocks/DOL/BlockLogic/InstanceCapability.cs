@@ -160,12 +160,12 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockLogic
                     return false;
                 }
 
-                // With the attribute set, only a non-DB FB passes, before the using block type is
+                // With the attribute set, no FB passes here, before the using block type is
                 // checked.
                 if (fbBlock.GetBlockAttribute(BlockAttribute.AttachedInstanceDBOnly))
                 {
                     // AttachedInstanceDBOnly attrib and no DB then no global instance at all
-                    return fbBlock.Language != ProgrammingLanguage.DB;
+                    return false;
                 }
 
                 BlockClass usingBlockType = usingBlock.Blocktype;
