@@ -47,9 +47,8 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             // or unparsable value yields nothing.
             if (
                 bool.TryParse(
-                    (string)
-                        Block.GetExpandoBlockAttribute(
-                            "PlcLanguages.BlockInterfaceService.ClientAttributes.S7_EnableVariableReadback"), out value) &&
+                    Block.GetExpandoBlockAttribute(
+                        "PlcLanguages.BlockInterfaceService.ClientAttributes.S7_EnableVariableReadback") as string, out value) &&
                 value)
                 return "; CFC_EnableTagReadback := 'TRUE' ";
 
