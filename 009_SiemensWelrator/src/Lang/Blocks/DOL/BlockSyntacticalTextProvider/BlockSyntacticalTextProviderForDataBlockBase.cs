@@ -146,7 +146,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             {
                 // A library type, reached directly or through an instruction proxy, is written by
                 // its bare name with no quotes.
-                if (TryGetDerivedFromObject(instanceOf, out ICoreObject derivedFromObject))
+                if (TryGetDerivedFromObject(instanceOf, out ICoreObject derivedFromObject) && derivedFromObject != null)
                 {
                     return derivedFromObject.GetName();
                 }
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 
                 // A base class that is not a library type takes only the base attributes and
                 // returns early, so the OPC UA and web server flags below are skipped for it.
-                if (baseClass != null && !baseClass.IsTypeOf(IECPLLibraryTypeData.FullName))
+                if (baseClass == null || !baseClass.IsTypeOf(IECPLLibraryTypeData.FullName))
                 {
                     base.GetUserDefinedAttributes(ref udaString);
                     return;
