@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
 
                         // The accessibility enum name is upper-cased, for example Public becomes
                         // PUBLIC.
-                        stringWriter.Append(" " + Accessibility.ToString().ToUpper(CultureInfo.CurrentCulture));
+                        stringWriter.Append(" " + Accessibility.ToString().ToUpper(CultureInfo.InvariantCulture));
 
 
                         stringWriter.Append(" " + GetNameNamespaceAware());
