@@ -37,10 +37,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
         private const string c_NetworkComment = "S7_NetworkComment";
         private IResourceDocumentContent m_InterfaceResourceDocumentContent;
         /// <summary>
-        /// Static, but reassigned in every constructor. Network headers are built by a static
-        /// method and therefore use the generator of the most recently constructed instance.
+        /// Assigned in the constructor. Network headers are built with the generator of this
+        /// instance.
         /// </summary>
-        private static MlcContentGenerator m_MlcContentGenerator;
+        private MlcContentGenerator m_MlcContentGenerator;
 
         private ICodeBlockInternal CodeBlock => (ICodeBlockInternal)IIECPLObject;
 
@@ -167,8 +167,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                     builder.Append(valueToAppend);
 
                     // Networks are written after the interface and before END_, all inside the
-                    // namespace scope.
-                    this.ProcessCompileUnit(compileUnits, builder, blockLinePrefix);
+                    // namespace scope. A network that cannot be exported fails the whole text.
+                    if (!this.ProcessCompileUnit(compileUnits, builder, blockLinePrefix))
+                    {
+                        return null;
+                    }
 
                     var tempStringBuilder = new StringBuilder();
                     this.WriteTextEndBlock(tempStringBuilder);
@@ -200,9 +203,11 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                     var interfaceHeader = Header;
 
                     // This switches the base-class writers to the indented brace layout. It must
-                    // be set before the attributes are written and is reset only at the end of the
-                    // method, so an exception in between leaves the flag set.
+                    // be set before the attributes are written and is reset when this scope is
+                    // left, also on an exception.
                     m_BlockExport = true;
+                    try
+                    {
                     interfaceStringWriter.AppendLine(c_OpenBrace);
                     this.WriteUserDefinedAttributes(interfaceStringWriter);
                     this.WriteBlockInformationProperties(interfaceStringWriter, interfaceHeader);
@@ -255,25 +260,32 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                     builder.Append(valueToAppend);
                     builder.AppendLine();
 
-                    this.ProcessCompileUnit(compileUnits, builder, blockLinePrefix);
+                    if (!this.ProcessCompileUnit(compileUnits, builder, blockLinePrefix))
+                    {
+                        return null;
+                    }
                     var tempStringBuilder = new StringBuilder();
                     this.WriteTextEndBlock(tempStringBuilder);
                     builder.Append(namespaceIndention + tempStringBuilder.ToString());
-                    m_BlockExport = false;
+                    }
+                    finally
+                    {
+                        m_BlockExport = false;
+                    }
                 }
             }
 
             return builder.ToString();
         }
 
-        private void ProcessCompileUnit(ICompileUnitCollection contents, StringBuilder stringWriter, string networkLinePrefix)
+        private bool ProcessCompileUnit(ICompileUnitCollection contents, StringBuilder stringWriter, string networkLinePrefix)
         {
             // Know-how-protected blocks get no network text at all, not even the END_NETWORK
             // lines.
             if (this.IsKnowHowProtected)
             {
                 //Do not generate content for KnowHowProtection.
-                return;
+                return true;
             }
 
             var unitContentExportSupport = BlockWorkingContext.DlcResolver.Get<ITextLadSupportDlc>();
@@ -308,15 +320,20 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
                 else if (compileUnit.ProgrammingLanguage.IsAnyLAD() || compileUnit.ProgrammingLanguage.IsAnyFBD())
                 {
                     //Get network unit as TextLad
-                    var networkSyntaxText = FixLineEnd(GetSyntacticalTextFLD(compileUnit, networkLinePrefix));
+                    var networkSyntaxText = GetSyntacticalTextFLD(compileUnit, networkLinePrefix);
                     // When the LAD/FBD export fails, GetSyntacticalTextFLD returns null and the
-                    // following FixLineEnd call fails on it.
-                    stringWriter.AppendLine(networkSyntaxText);
+                    // export fails.
+                    if (networkSyntaxText == null)
+                    {
+                        return false;
+                    }
+                    stringWriter.AppendLine(FixLineEnd(networkSyntaxText));
                 }
 
                 stringWriter.AppendLine(networkLinePrefix + "END_NETWORK");
                 stringWriter.AppendLine();
             }
+            return true;
         }
 
         private void WriteBlockCommentAttributes(StringBuilder interfaceStringWriter, string blockTitleId, string blockCommentId)
@@ -389,7 +406,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             return null;
         }
 
-        private static string GetNetworkHeader(ICompileUnit compileUnit, string textLadLinePrefix)
+        private string GetNetworkHeader(ICompileUnit compileUnit, string textLadLinePrefix)
         {
             StringBuilder networkMetaData = new StringBuilder();
             var compileUnitProgrammingLanguage = compileUnit.ProgrammingLanguage;
@@ -436,7 +453,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             }
 
             fldBlockText = GetSyntacticalText();
-            return true;
+            return fldBlockText != null;
         }
 
         /// <inheritdoc cref="ITextLadExporter.TryExport"/>
@@ -451,6 +468,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
             }
 
             fldBlockText = GetBlockSyntacticalText(out string blockCommentId, out string blockTitleId);
+            if (fldBlockText == null)
+            {
+                return false;
+            }
             // The resource text is built only with the feature on, using the same IDs that were
             // written into the block attributes. Otherwise it stays null even though the method
             // returns true.
