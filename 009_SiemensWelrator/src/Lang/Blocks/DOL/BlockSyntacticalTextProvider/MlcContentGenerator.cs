@@ -51,14 +51,14 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.BlockSyntacticalTextProvider
         {
             var compileUnits = CodeBlock.CompileUnits;
             var content = new ResourceDocumentContent();
-            // The indexer on the current culture throws when that culture is missing from the
-            // dictionary; an id or current-culture text that is blank or whitespace skips the
-            // part.
-            if (!String.IsNullOrWhiteSpace(blockCommentId) && !String.IsNullOrWhiteSpace(blockComment[CultureInfo.CurrentCulture]))
+            // A current culture missing from the dictionary skips the part, as does an id or
+            // current-culture text that is blank or whitespace.
+            string currentCultureText;
+            if (!String.IsNullOrWhiteSpace(blockCommentId) && blockComment.TryGetValue(CultureInfo.CurrentCulture, out currentCultureText) && !String.IsNullOrWhiteSpace(currentCultureText))
             {
                 this.BuildBlockComment(blockComment, blockCommentId, content);
             }
-            if (!String.IsNullOrWhiteSpace(blockTitleId) && !String.IsNullOrWhiteSpace(blockTitle[CultureInfo.CurrentCulture]))
+            if (!String.IsNullOrWhiteSpace(blockTitleId) && blockTitle.TryGetValue(CultureInfo.CurrentCulture, out currentCultureText) && !String.IsNullOrWhiteSpace(currentCultureText))
             {
                 // Titles are built with the same helper as comments, each under its own id.
                 this.BuildBlockComment(blockTitle, blockTitleId, content);
