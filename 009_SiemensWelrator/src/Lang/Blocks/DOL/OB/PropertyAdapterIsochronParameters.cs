@@ -253,7 +253,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB
                     return OpnsStaticHelper.OBSpecAttributes(DynamicAttributeNameWithPrefix) && OpnsStaticHelper.IsOpennessExportOrImportMode(WorkingContext);
                 }
 
-                if (m_AttributeReadOnly)
+                if (m_AttributeReadOnly || m_ReadOnly)
                 {
                     return true;
                 }
@@ -767,7 +767,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB
                     case "PlcLanguages.BlockLogic.PlusCodeBlock.IsochronAutomaticMinimum":
                     
                     case "IsochronApplicationCycle":
-                    case "AutomaticMinimum":
+                    case "IsochronAutomaticMinimum":
                     case "PlcLanguages.BlockLogic.PlusCodeBlock.IsochronDelayTime":
 
                     case "PlcLanguages.BlockLogic.PlusCodeBlock.IsochronDistributedIO":
