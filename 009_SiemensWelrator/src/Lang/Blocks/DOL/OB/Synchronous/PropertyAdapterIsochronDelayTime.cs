@@ -329,10 +329,10 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB.Synchronous
                 return false;
             }
             // The value is scaled back to nanoseconds before the limit check, e.g. 0.25 becomes
-            // 250000. The cast to uint is unchecked, so negative or oversized values are not
-            // reliably ordered.
+            // 250000. The truncated value is compared as a double, so oversized values and NaN
+            // are rejected.
             val = val * 1000000;
-            if ((uint)val > maxDelayTime || (uint)val < minDelayTime)
+            if (double.IsNaN(val) || Math.Truncate(val) > maxDelayTime || Math.Truncate(val) < minDelayTime)
             {
                 // The limits are reported in display units, e.g. 125000 shows as 0.125.
                 SetErrorInfo(errorInfo, "BL_INVALID_VALUE_RANGE", minDelayTime / 1000000.0, maxDelayTime / 1000000.0);
