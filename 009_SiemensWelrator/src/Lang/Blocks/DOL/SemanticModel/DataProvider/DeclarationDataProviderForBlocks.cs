@@ -440,7 +440,7 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider
                     IIECPLObject iecplObject = change.ChangedObject;
 
                     // handle deleted
-                    if (changedTypes.HasFlag(IecplObjectChangeTypes.BlDeleted))
+                    if (changedTypes.HasFlag(IecplObjectChangeTypes.BlDeleted) && !changedTypes.HasFlag(IecplObjectChangeTypes.BlCreated))
                     {
                         DeclarationData deleteData = OnIecplObjectDeleted(iecplObject, declarationData);
                         if (deleteData == null)
@@ -458,10 +458,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.SemanticModel.DataProvider
                         // the changes here
                         if (changedTypes.HasFlag(IecplObjectChangeTypes.BlDeleted))
                         {
-                            // A block flagged both deleted and created has already been removed
-                            // from the cache by the deleted branch above, so skipping here also
-                            // skips the rename branch; nothing for it is added back and its
-                            // removal is still reported.
+                            // A block flagged both deleted and created is left in the cache by
+                            // the deleted branch above, so skipping here also skips the rename
+                            // branch; its cached entry stays and nothing is reported for it.
                             continue;
                         }
 
