@@ -94,14 +94,14 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
          INamespaceEntity namespaceEntity = iecplObject.GetService<INamespaceEntity>();
          if ( null != namespaceEntity )
          {
-            // This checks the entity's current name and namespace, not the candidate name. Of the
+            // This checks the candidate name in the entity's current namespace. Of the
             // validator's results, only a namespace violation ends validation here.
             var iNameConstraintValidationResult = iecplObject.DlcLocater()
                .TryLoadDlc<Siemens.Welrator.Lang.Platform.DOLInternal.Namespaces.NameConstraint.INameConstraintFactory>
                   ("Lang.Platform.Namespaces.NameConstraintFactory")
                   .CreateValidatorInstance()
                   .ValidateEntityNameInNamespace (
-                     namespaceEntity.EntityName,
+                     name,
                      namespaceEntity.Namespace,
                      null);
 
@@ -168,9 +168,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.Support
 
          //null-pattern is used to differentiate between the given value
          int number = null == inputValue ? iecplObject.Number : (int)inputValue;
-         // When a value is given it is cast to int above, so it is not a string and the 'as' here
-         // leaves name null. Only the stored name is ever passed to the message.
-         string name = null == inputValue ? iecplObject.Name : inputValue as string;
+         // A given value is the number, so the name passed to the message is always the stored
+         // name.
+         string name = iecplObject.Name;
 
          BlockClass blockType = iecplObject.Blocktype;
 
