@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             {
                 // Values of block and pointer types are written inside double quotes exactly as
                 // displayed, and skip all other processing.
-                if (GetListOfSpecialDataType().Any(x => dataType.ToUpper(CultureInfo.CurrentCulture).Equals(x)))
+                if (GetListOfSpecialDataType().Any(x => dataType.ToUpper(CultureInfo.InvariantCulture).Equals(x)))
                 {
                     return defaultValue.SurroundWith(@"""");
                 }
@@ -351,9 +351,9 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
                 // With errors, the type is still rebuilt if every symbolic bound is already
                 // double-quoted and the element type is a keyword or a quoted name. Any other case
                 // falls back to escaping the whole type text as one value.
-                if (arrayHasDimension && arrayDimensions.All(d => (!d.LowerBoundary.IsSymbolicConstantBoundary || d.LowerBoundary.Display.IsDoubleQuoted()) &&
-                     (!d.UpperBoundary.IsSymbolicConstantBoundary || d.UpperBoundary.Display.IsDoubleQuoted()) &&
-                     (IsKeyword(elementTypeName) || elementTypeName.IsDoubleQuoted())))
+                if (arrayHasDimension && (IsKeyword(elementTypeName) || elementTypeName.IsDoubleQuoted()) &&
+                     arrayDimensions.All(d => (!d.LowerBoundary.IsSymbolicConstantBoundary || d.LowerBoundary.Display.IsDoubleQuoted()) &&
+                     (!d.UpperBoundary.IsSymbolicConstantBoundary || d.UpperBoundary.Display.IsDoubleQuoted())))
                 {
                     return HandleArrayMemberDatatype(dataType, arrayDimensions, elementTypeName);
                 }
@@ -384,11 +384,10 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
         private string HandleArrayMemberDatatype(string dataType, DocumentsArrayDimension[] arrayDimensions, string elementTypeName)
         {
             StringBuilder dataTypeBuilder = new StringBuilder("Array[");
-            var arrayMatch = Regex.Match(dataType, @"Array\[(.*?)\]");
+            var arrayMatch = Regex.Match(dataType, @"Array\[(.*?)\]", RegexOptions.IgnoreCase);
 
             // With no parsed bounds, for example "Array[*] of Int", the text between the brackets
-            // is copied as written. Note that an unmatched "array" spelled in another case leaves
-            // the bracket part empty.
+            // is copied as written, whatever the case of "array".
             if (arrayDimensions.Count() == 0 && arrayMatch.Success)
             {
                 string dimension = arrayMatch.Groups[1].Value;
