@@ -194,9 +194,9 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             }
             else if (isSpecialMember)// It is always assumed as upper cast for any, pointer, DT,  non-elementary. Hence, members are being cast to uppercase.
             {
-                // CurrentCulture is used, so the result depends on the machine culture for letters
-                // such as 'i'.
-                memberDataType = memberDataType.ToUpper(CultureInfo.CurrentCulture);
+                // InvariantCulture is used, so the result does not depend on the machine culture
+                // for letters such as 'i'.
+                memberDataType = memberDataType.ToUpper(CultureInfo.InvariantCulture);
                 result.Append(memberDataType);
 
                 AppendStructMemberContent(member, resourceDocumentContent, indentationLevel, result, false, isParentMemberArray);
@@ -367,9 +367,9 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
                 m_Content.Append(ProcessMemberOfDB(childmember, resourceDocumentContent));
             }
 
-            // Closes the last open section; a block without members gets no END_VAR, even when a
+            // Closes the last open section; a block without members gets END_VAR only when a
             // VAR header was written above.
-            if(member.Children.Count != 0)
+            if(member.Children.Count != 0 || !m_OptimizedAccess)
                 m_Content.AppendLine("    END_VAR");
 
             // Start values follow the declarations as a separate block, separated by blank lines.
