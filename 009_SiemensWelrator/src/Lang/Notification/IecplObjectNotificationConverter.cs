@@ -302,6 +302,10 @@ namespace Siemens.Welrator.Lang.Notification
             {
                 return IecplObjectAttributes.ProtectionLevel;
             }
+            if (Comment.Equals(attributeDescriptor))
+            {
+                return IecplObjectAttributes.Comment;
+            }
             if (Language.Equals(attributeDescriptor))
             {
                 return IecplObjectAttributes.Language;
