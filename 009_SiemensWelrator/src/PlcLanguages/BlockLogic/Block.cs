@@ -1442,7 +1442,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 RemoveExpandoBlockAttribute( "PreferablyRenumbered" );
                             }
 
-                            FirePropertyChangedEvent( "PlcLanguages.Blocking.Block", attribute );
+                            FirePropertyChangedEvent( "PlcLanguages.BlockLogic.Block", attribute );
                         }
 
                         break;
