@@ -1533,7 +1533,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (subtypeOfBlock.EndsWith("OB"))
                     {
                         // OB1 is always OK
-                        if (Number == 0)
+                        if (Number == 1)
                         {
                             // OK
                         }
