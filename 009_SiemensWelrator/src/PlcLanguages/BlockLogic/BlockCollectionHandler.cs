@@ -321,14 +321,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			if (handler != null)
 			{
-				BlockTypeModifiedHandler typedHandler;
+				BlockTypeModifiedHandler typedHandler = null;
 				if ((type != BlockClass.Unknown) && !m_TypeModifiedEvents.TryGetValue(type, out typedHandler))
 				{
 					// A kind gets its modified handler object only on the first registration, and
-					// the handler and filter are handed to its constructor rather than added
-					// through ModifiedEvent.
+					// the handler and filter are handed to its constructor; later registrations
+					// are added to that object.
 					typedHandler = new BlockTypeModifiedHandler(handler, attributesFilter);
 					m_TypeModifiedEvents.Add(type, typedHandler);
+				}
+				else if (type != BlockClass.Unknown)
+				{
+					typedHandler.AddHandler(handler, attributesFilter);
 				}
 				else if (type == BlockClass.Unknown)
 				{
@@ -735,6 +739,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				if (attributeFilter != null && attributeFilter.Length > 0)
 				{
 					m_HandlerBlockFilter.Add(handler, attributeFilter);
+				}
+			}
+
+			/// <summary>
+			/// adds a handler with its optional filter
+			/// </summary>
+			public void AddHandler(BlockModifiedEventHandler handler, string[] attributeFilter)
+			{
+				ModifiedEvent += handler;
+				if (attributeFilter != null && attributeFilter.Length > 0)
+				{
+					m_HandlerBlockFilter[handler] = attributeFilter;
 				}
 			}
 
