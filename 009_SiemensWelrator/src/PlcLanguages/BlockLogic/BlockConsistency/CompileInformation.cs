@@ -99,7 +99,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockConsistency
                     stream = ( (CoreXmlBlob) value ).GetStream( BlobMode.Read );
                 }
                 // The blob bytes are read back as text with StreamReader's default encoding.
-                return new StreamReader( stream ).ReadToEnd();
+                using ( var reader = new StreamReader( stream ) )
+                {
+                    return reader.ReadToEnd();
+                }
             }
 
             return value as string;
