@@ -287,15 +287,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                          }
                          if (EngineeringState.MigrationMode == false && EngineeringState.ExternalApplicationMode) {
                          } else {
-                             // For FB the number search runs only when the name searches found
-                             // nothing, but for TypeFB it runs regardless and, with exactly one
-                             // match, replaces a block already found by name.
+                             // For FB and TypeFB the number search runs only when the name
+                             // searches found nothing.
                              if (ofTypeId.BlockClass == BlockClass.FB && ofBlock == null) {
                                  ICoreObject[] foundFBs = FindBlockByAddressSearchInLibrary(programblocksFolder, ofTypeId.BlockClass, ofTypeId.Number);
                                  if (foundFBs.Length == 1) {
                                      ofBlock = foundFBs[0];
                                  }
-                             } else if (ofTypeId.BlockClass == BlockClass.TypeFB) {
+                             } else if (ofTypeId.BlockClass == BlockClass.TypeFB && ofBlock == null) {
                                  ICoreObject[] foundTypeFBs = FindBlockByAddressSearchInLibrary(programblocksFolder, ofTypeId.BlockClass, ofTypeId.Number);
                                  if (foundTypeFBs.Length == 1) {
                                      ofBlock = foundTypeFBs[0];
