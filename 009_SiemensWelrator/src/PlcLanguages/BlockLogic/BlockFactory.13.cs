@@ -187,7 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                     throw new BlockLogicException("Invalid XML containing code references");
                 }
                 // now we can write the xml in our subnetwork compile unit
-                while ( reader.Read() ) {
+                while ( ( reader.NodeType == System.Xml.XmlNodeType.Element && reader.@Name == "Statements" ) || reader.Read() ) {
                     // Each Statements element becomes its own compile unit, always inserted at
                     // index 0. Later elements therefore end up before earlier ones.
                     if( reader.NodeType == System.Xml.XmlNodeType.Element && reader.@Name == "Statements" ) {
@@ -205,9 +205,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                         if( ad == null ) {
                             throw new BlockLogicException("XML source adapter isn't supposed to be null");
                         }
-                        // ReadOuterXml moves the reader past the element. The following Read then
-                        // skips the node right after it, so two adjacent Statements elements would
-                        // not both be seen.
+                        // ReadOuterXml moves the reader past the element. The loop condition checks
+                        // the node right after it before reading on, so adjacent Statements
+                        // elements are all seen.
                         ad.PropertyValue = reader.ReadOuterXml();                        
                     }
                 }
