@@ -411,8 +411,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// SetProperty during migration. It always fails and reports the last property in
 				// the dictionary, by its short name after the final '.', along with the assigned
 				// ProDiag FB.
-				var properties = command.Arguments["Properties"] as IDictionary<string, object>;
-				var assignedProDiagFbString = (string) properties["PlcLanguages.BlockLogic.Block.AssignedProDiagFB"];
+				var properties = command.Arguments["Properties"] as IDictionary<string, object> ?? new Dictionary<string, object>();
+				object assignedProDiagFb;
+				var assignedProDiagFbString = properties.TryGetValue("PlcLanguages.BlockLogic.Block.AssignedProDiagFB", out assignedProDiagFb) ? (string) assignedProDiagFb : string.Empty;
 				string propertyName = string.Empty;
 				foreach (var prop in properties )
 				{
