@@ -412,7 +412,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				datablockType = DatablockType.UDT;
 				IGeneralBlockSourceData attributeSet = typeObject.GetAttributeSet<IGeneralBlockSourceData>();
-				blockId = new BlockId(BlockClass.UDT, attributeSet.Number, blockId.Name);
+				blockId = new BlockId(BlockClass.UDT, attributeSet.Number, blockId2.Name);
 			}
 			else
 			{
@@ -420,7 +420,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					datablockType = DatablockType.SDT;
 					IGeneralBlockSourceData attributeSet2 = typeObject.GetAttributeSet<IGeneralBlockSourceData>();
-					blockId = new BlockId(BlockClass.SDT, attributeSet2.Number, blockId.Name);
+					blockId = new BlockId(BlockClass.SDT, attributeSet2.Number, blockId2.Name);
 				}
 				else
 				{
@@ -428,7 +428,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					{
 						datablockType = DatablockType.FBTemplate;
 						IGeneralBlockSourceData attributeSet3 = typeObject.GetAttributeSet<IGeneralBlockSourceData>();
-						blockId = new BlockId(BlockClass.DB4P, attributeSet3.Number, blockId.Name);
+						blockId = new BlockId(BlockClass.DB4P, attributeSet3.Number, blockId2.Name);
 					}
 					else
 					{
@@ -439,13 +439,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							if (blockType == BlockClass.TDB)
 							{
 								datablockType = DatablockType.TDB;
-								blockId = new BlockId(BlockClass.TDB, attributeSet4.Number, blockId.Name);
+								blockId = new BlockId(BlockClass.TDB, attributeSet4.Number, blockId2.Name);
 							}
 						}
 						else
 						{
 							datablockType = DatablockType.DB4P;
-							blockId = new BlockId(BlockClass.DB4P, attributeSet4.Number, blockId.Name);
+							blockId = new BlockId(BlockClass.DB4P, attributeSet4.Number, blockId2.Name);
 						}
 					}
 				}
