@@ -472,9 +472,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
 
                     ICodeBlock prop_codeblockOrganizationObj;
-                    // The copy result is used without a null check, so a failed copy throws when
-                    // CoreObject is read.
+                    // A failed copy is reported with the same feedback error as a missing template.
                     prop_codeblockOrganizationObj = OrganisationBlockCreationUtil.CopyOrganisationblock(programblocksFolder, referenceOB, language, pip, newObjInitializer);
+                    if (prop_codeblockOrganizationObj == null)
+                    {
+                        throw new Siemens.Automation.CommonServices.UserException("FeedbackOpenness", "Openness_FeedBack_ImportOB_OBCreationError", OBName);
+                    }
 
                     ICoreObject result_icoreOrganisationBlockObj = prop_codeblockOrganizationObj.CoreObject;
                     SetOrganizationBlockAttributes(result_icoreOrganisationBlockObj, initializer, prop_codeblockOrganizationObj, subtype);
