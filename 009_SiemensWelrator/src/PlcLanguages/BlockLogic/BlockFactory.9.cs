@@ -60,6 +60,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 // core block that which to add the compile unit to
                 ICodeBlock codeBlock = (ICodeBlock)IecplUtilities.GetIECPLObject(parentBlock);
+                try
+                {
                 // Timestamp changes are locked out for the whole insertion, so adding the unit and
                 // setting its properties do not update the block's timestamps.
                 using (codeBlock.TimeStamps.LockoutChanges())
@@ -288,13 +290,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         }
                     }
                 }
-
+                }
+                finally
+                {
                 // restore old context
                 if (oldFeedbackContext != null)
                 {
                     // Clears the context that was set above; this runs after the timestamp lock
                     // has been released.
                     codeBlock.FeedbackContext = null;
+                }
                 }
             }
 
