@@ -197,9 +197,9 @@ internal partial class BlockFactory :
           }
           else
           {
-            // Only "InternalData" is copied from the caller's values here; the library path gets
-            // the whole local collection instead.
-            if (initialValues != null && ((IEnumerable<string>) initialValues.AllKeys).Contains<string>("InternalData"))
+            // "InternalData" is taken from the caller's values unless the local collection
+            // already holds it, as it does when it is the caller's own collection.
+            if (initialValues != null && ((IEnumerable<string>) initialValues.AllKeys).Contains<string>("InternalData") && !((IEnumerable<string>) localInitialValues.AllKeys).Contains<string>("InternalData"))
               localInitialValues.Add("InternalData", initialValues["InternalData"]);
             canonicalTypeObject = this.CreateDatablockImplementation(parent, name, number, autonumbered, datablockTypeStructure, language, localInitialValues, ofBlock);
           }
