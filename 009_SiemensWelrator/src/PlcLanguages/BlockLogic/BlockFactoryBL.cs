@@ -524,6 +524,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         private void SignInEditingCultureChangedEvent(ICoreContext context)
         {
+            // Sign-out clears this subscription; see SignOutEditingCultureChangedEvent.
             //ignore this event during the code library generation, otherwise the code-page gets overwritten
             if (ApplicationContext<PlcLibraryGeneration>.IsRunning)
             {
@@ -542,11 +543,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Applies the current culture at once, before subscribing, so the encoding is set
             // before the first change event.
             OnEditingCultureChanged(cultureManager, null);
+            if (m_EditingCultureManager != null)
+            {
+                m_EditingCultureManager.EditingCultureChangedEvent -= OnEditingCultureChanged;
+            }
             cultureManager.EditingCultureChangedEvent += OnEditingCultureChanged;
+            m_EditingCultureManager = cultureManager;
         }
+
+        private Siemens.Automation.ObjectFrame.ICultureManager m_EditingCultureManager;
 
         private void SignOutEditingCultureChangedEvent()
         {
+            if (m_EditingCultureManager != null)
+            {
+                m_EditingCultureManager.EditingCultureChangedEvent -= OnEditingCultureChanged;
+                m_EditingCultureManager = null;
+            }
             if (m_ContextIsWritable)
             {
                 // Resets the project encoding to the system default, but only if sign-in set it.
