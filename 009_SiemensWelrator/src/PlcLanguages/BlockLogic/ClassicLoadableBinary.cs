@@ -115,6 +115,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writeStream.WriteByte((byte)tempValue);
 				tempValue >>= 8;
 				writeStream.WriteByte((byte)tempValue);
+				writeStream.Flush();
+				writeStream.Close();
 
 				m_BinaryData.BinaryData = coreBlob;
 
@@ -258,7 +260,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		#region Implementation of IDisposable
 
 		/// <summary>
-		/// Only removes the change subscription. Repeated calls do nothing.
+		/// Removes the change subscription and closes the cached read stream. Repeated calls do nothing.
 		/// </summary>
 		public void Dispose()
 		{
@@ -266,6 +268,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				m_Disposed = true;
 				UnsubscribeLoadableBinaryFromNotificationService();
+				m_BinaryStreamRO?.Close();
+				m_BinaryStreamRO = null;
 			}
 		}
 
@@ -358,6 +362,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writeStream.Seek(OffsetBitAttributes, SeekOrigin.Begin);
 				writeStream.WriteByte(value);
 				writeStream.Flush();
+				writeStream.Close();
 
 				m_BinaryData.BinaryData = coreBlob;
 
@@ -651,6 +656,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writeStream.WriteByte((byte)(tempValue >> 16));
 				writeStream.WriteByte((byte)(tempValue >> 24));
 				writeStream.Flush();
+				writeStream.Close();
 
 				m_BinaryData.BinaryData = coreBlob;
 
@@ -1081,6 +1087,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writeStream.WriteByte((byte)(checksum >> 8));
 				writeStream.WriteByte((byte)checksum);
 				writeStream.Flush();
+				writeStream.Close();
 
 				m_BinaryData.BinaryData = coreBlob;
 				StoreBlockCheckSum(checksum);
@@ -1475,6 +1482,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			Stream writeStream = coreBlob.GetStream(BlobMode.Normal, FileAccess.Write);
 			writeStream.Seek(OffsetHeaderVersion, SeekOrigin.Begin);
 			writeStream.WriteByte(ConvertVersionStringToByte(version));
+			writeStream.Flush();
+			writeStream.Close();
 
 			m_BinaryData.BinaryData = coreBlob;
 
@@ -1505,6 +1514,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writeStream.WriteByte(i < headerName.Length ? headerName[i] : (byte)0);
 			}
 
+			writeStream.Flush();
+			writeStream.Close();
+
 			m_BinaryData.BinaryData = coreBlob;
 
 			if (m_BinaryStreamRO != null)
@@ -1532,6 +1544,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				writeStream.WriteByte(i < headerFamily.Length ? headerFamily[i] : (byte)0);
 			}
+
+			writeStream.Flush();
+			writeStream.Close();
 
 			m_BinaryData.BinaryData = coreBlob;
 
@@ -1561,6 +1576,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				writeStream.WriteByte(i < headerAuthor.Length ? headerAuthor[i] : (byte)0);
 			}
 
+			writeStream.Flush();
+			writeStream.Close();
+
 			m_BinaryData.BinaryData = coreBlob;
 
 			if (m_BinaryStreamRO != null)
@@ -1586,6 +1604,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			writeStream.Seek(0, SeekOrigin.Begin);
 			// Only the low byte of the 2-byte language field is written.
 			writeStream.WriteByte((byte)language);
+			writeStream.Flush();
+			writeStream.Close();
 
 			m_BinaryData.BinaryData = coreBlob;
 
@@ -1628,6 +1648,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 			}
 
+			writeStream.Flush();
+			writeStream.Close();
+
 			m_BinaryData.BinaryData = coreBlob;
 
 			if (m_BinaryStreamRO != null)
@@ -1666,6 +1689,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					writeStream.WriteByte((byte)0);
 				}
 			}
+
+			writeStream.Flush();
+			writeStream.Close();
 
 			m_BinaryData.BinaryData = coreBlob;
 
@@ -1826,7 +1852,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public static void ExportCalleeReferenceList(XmlWriter writer, IBlockBase codeBlockBase)
 		{
 			// Callee attributes are read back under the same numbered names that ImportXML stores.
-			int numberOfCallees = (int)codeBlockBase.GetExpandoBlockAttribute("NumberOfReferencedCallees");
+			int numberOfCallees = (codeBlockBase.GetExpandoBlockAttribute("NumberOfReferencedCallees") as int?) ?? 0;
 			if (numberOfCallees > 0)
 			{
 				writer.WriteStartElement("CalleeReferenceList");
@@ -2222,6 +2248,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			IObjectChanges objectChange = modelChanges.GetObjectChanges(changedObjects.First());
 			if (objectChange.GetChangedAttributes().Any(x => x.AttributeName == nameof(ILoadableObjectS7.BinaryData)))
 			{
+				m_BinaryStreamRO?.Close();
 				m_BinaryStreamRO = null;
 			}
 		}
