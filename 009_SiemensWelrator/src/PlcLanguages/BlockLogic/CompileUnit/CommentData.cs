@@ -56,9 +56,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             }
             set
             {
-                // A null culture makes SetCommentString fall back to the context's default
-                // language, not the current project language the getter reads.
-                this.SetCommentString(null, value);
+                // The text is stored under the current project language, the one the getter reads.
+                this.SetCommentString(CommentUtilities.CurrentProjectLanguage(CoreContext), value);
             } // set
 
         }
