@@ -818,7 +818,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
         /// </summary>
         public string GetComment(CultureInfo culture)
         {
-            return Comment;
+            return m_CompileUnitCommentData[culture];
         }
 
 
@@ -1191,9 +1191,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             var wr = XmlWriter.Create(sb);
 
-            // refIds is cast to List<int>, so callers must pass a List<int>; any other IList
-            // throws InvalidCastException.
-            identManagerExportImport.GetXmlForIdents(wr, (List<int>)refIds);
+            // A List<int> is passed on directly; any other IList is copied into a List<int>.
+            identManagerExportImport.GetXmlForIdents(wr, refIds as List<int> ?? refIds?.ToList());
             // Flushing pushes buffered output into the StringBuilder before it is read.
             wr.Flush();
 
@@ -1366,7 +1365,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
                     XmlNode nodeToAdd = currentAdditionalData.ImportNode(xmlDocument.DocumentElement.CloneNode(true), true);
                     if (currentNode != null)
                     {
-                        currentAdditionalData.DocumentElement?.ReplaceChild(nodeToAdd, currentNode);
+                        currentNode.ParentNode.ReplaceChild(nodeToAdd, currentNode);
                     }
                     else
                     {
