@@ -54,10 +54,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 
             private bool m_InheritLibVersion;
             private string m_XmlData = string.Empty;
-            private readonly Version m_XmlDataVersion = new Version(0, 0, 0, 0);
+            private Version m_XmlDataVersion = new Version(0, 0, 0, 0);
             private string m_ExternalXmlData = string.Empty;
             private string m_AdditionalXmlData = string.Empty;
-            private readonly Version m_AdditionalXmlDataVersion = new Version(1, 0, 0, 0);
+            private Version m_AdditionalXmlDataVersion = new Version(1, 0, 0, 0);
 
             // Data for CUCommentData
             private string m_Comment = string.Empty;
@@ -287,6 +287,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             public ICompileUnitBuilder SetXmlData(string xmlString, Version dataVersion)
             {
                 m_XmlData = xmlString;
+                m_XmlDataVersion = dataVersion;
                 return this;
             }
 
@@ -310,6 +311,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
             public ICompileUnitBuilder SetAdditionalXmlData(string xmlString, Version additionalXmlVersion)
             {
                 m_AdditionalXmlData = xmlString;
+                m_AdditionalXmlDataVersion = additionalXmlVersion;
                 return this;
             }
 
