@@ -960,6 +960,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
                         if (addedToObjectIds)
                         {
                             m_ObjectIdToCompileUnit.Remove(compileUnit.CoreObject.Id);
+                            if (replace)
+                            {
+                                m_ObjectIdToCompileUnit.Add(replacedObjectId, replacedUnit);
+                            }
+                        }
+
+                        if (attached)
+                        {
+                            compileUnit.DetachFromBlock();
                         }
 
                         if (changedCoreCollection)
@@ -1153,7 +1162,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
                         {
                             foreach (var entry in entries)
                             {
-                                ((IList)linkedCompileUnits).Insert(entry.Index, entry.Value);
+                                ((IList)linkedCompileUnits).Insert(entry.Index, entry.CoreObj);
                             }
                         }
 
