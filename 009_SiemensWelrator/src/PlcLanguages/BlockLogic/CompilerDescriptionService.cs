@@ -469,12 +469,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         {
                             try
                             {
-                                // The stream is not closed when CheckSingleCompilerDescription
+                                // The stream is closed also when CheckSingleCompilerDescription
                                 // throws; the exception leaves the loop and the service fails to
                                 // attach.
-                                var stream = packagingService.OpenStream(file);
-                                CheckSingleCompilerDescription(xmlMerger, stream, file);
-                                stream.Close();
+                                using (var stream = packagingService.OpenStream(file))
+                                {
+                                    CheckSingleCompilerDescription(xmlMerger, stream, file);
+                                    stream.Close();
+                                }
                             }
                             catch (XmlException e)
                             {
@@ -491,13 +493,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // merged into the LanguageDefinitions, CompileUnitDefinitions and TargetList
                     // nodes registered above. The order of files therefore decides the order of
                     // definitions, and first-match lookups depend on it.
-                    var mergeStream = packagingService.OpenStream(files[0]);
-                    xmlMerger.Load(
-                        mergeStream,
-                        "Siemens.Simatic.PlcLanguages.BlockLogic._Resource.Simatic-Lang-BlockLogic-Compiler-V1_1.xsd",
-                        "mstns",
-                        "http://www.vendor.example/automation/IECPL/BlockLogic/");
-                    mergeStream.Close();
+                    using (var mergeStream = packagingService.OpenStream(files[0]))
+                    {
+                        xmlMerger.Load(
+                            mergeStream,
+                            "Siemens.Simatic.PlcLanguages.BlockLogic._Resource.Simatic-Lang-BlockLogic-Compiler-V1_1.xsd",
+                            "mstns",
+                            "http://www.vendor.example/automation/IECPL/BlockLogic/");
+                        mergeStream.Close();
+                    }
 
                     // Merge other compile description data (*.xml) within first found meta folder
                     for (int i = 1; i < files.Length; i++)
@@ -505,9 +509,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         var file = files[i];
                         try
                         {
-                            mergeStream = packagingService.OpenStream(file);
-                            xmlMerger.MergeXmlStream(mergeStream);
-                            mergeStream.Close();
+                            using (var mergeStream = packagingService.OpenStream(file))
+                            {
+                                xmlMerger.MergeXmlStream(mergeStream);
+                                mergeStream.Close();
+                            }
                         }
                         catch (XmlException e)
                         {
