@@ -122,11 +122,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// If we are in openness mode, then ignore the valuefor the import/export mode (if it was false before, it's still false)
 					if (OpnsStaticHelper.IsOpennessModeActive (this.WorkingContext))
 					{
-						// Import and export always force read-only, overriding the result above.
+						// Import and export always make the option writable, overriding the result above.
 						if (OpnsStaticHelper.GetEngineeringState (this.WorkingContext).ImportMode
 							|| OpnsStaticHelper.GetEngineeringState (this.WorkingContext).ExportMode)
 						{
-							localReadOnly = true;
+							localReadOnly = false;
 						}
 					}
 				}
