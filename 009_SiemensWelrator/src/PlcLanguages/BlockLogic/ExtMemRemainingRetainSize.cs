@@ -34,7 +34,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             MessageId = "0",
             Justification = "No check for null needed, because value is only passed to the base constructor.")]
         public ExtMemRemainingRetainSize(ICoreObject propertyOwner) :
-            base(propertyOwner, "PlcLanguages.BlockLogic.Block.RemainingVolatileSize", typeof(string))
+            base(propertyOwner, "PlcLanguages.BlockLogic.Block.RemainingRetainSize", typeof(string))
         {
         }
 
