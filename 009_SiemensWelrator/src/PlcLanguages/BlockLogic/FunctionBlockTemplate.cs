@@ -46,6 +46,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			var setCommentAccessFlagsAfterImport = (flags & ImportFlags.SkipTypeCreateHooks) != 0;
 
 			bool unparsed = true;
+			bool exportVersionFound = false;
 			// The loop ends only when Read reports the end of input. Branches that consume an
 			// element leave the reader on the following node, and the next pass inspects that
 			// node.
@@ -124,6 +125,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				if (reader.NodeType == XmlNodeType.Element && reader.Name == "ExportVersion")
 				{
 					string exportVersion = reader.ReadElementContentAsString();
+					exportVersionFound = true;
 					string modelVersion;
 					// The version check runs only when the flags are exactly None. Any set flag
 					// bypasses it.
@@ -133,16 +135,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							"XML file with version " + exportVersion + " can't be imported with assembly version " + modelVersion + @".");
 					}
 				}
-				else
-				{
-					string modelVersion;
-					if (flags == ImportFlags.None && !ValidateAssemblyVersion(String.Empty, out modelVersion))
-					{
-						throw new InvalidOperationException(
-							"XML files without export version can only be imported with V11.0 increment 6. Current is " + modelVersion);
-					}
-				}
-
 				if (reader.NodeType == XmlNodeType.Element && reader.Name == "Comments")
 					reader.Skip();
 
@@ -190,6 +182,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				else
 				{
 					unparsed = reader.Read();
+				}
+			}
+
+			if (!exportVersionFound)
+			{
+				string modelVersion;
+				if (flags == ImportFlags.None && !ValidateAssemblyVersion(String.Empty, out modelVersion))
+				{
+					throw new InvalidOperationException(
+						"XML files without export version can only be imported with V11.0 increment 6. Current is " + modelVersion);
 				}
 			}
 
