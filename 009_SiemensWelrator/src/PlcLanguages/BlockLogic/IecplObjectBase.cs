@@ -263,7 +263,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         protected T GetCommonService<T>(IWorkingContext wc) where T : class
         {
-            return DlcLocater.GetCommonService<T>();
+            return new DlcLocater(wc).GetCommonService<T>();
         }
 
 		/// <summary>
@@ -1197,9 +1197,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// importedName.
 			this.GetCommonService<INameService>(BlockWorkingContext).SetUniqueValue(CoreObject, fullNameString, importedName);
 			// if name has been changed, check it
-			if (importedName.Length > 125)
+			if (Name.Length > 125)
 			{
-				throw new InvalidDataException(string.Format("Block name has more than {0} characters (", 125) + importedName + ")");
+				throw new InvalidDataException(string.Format("Block name has more than {0} characters (", 125) + Name + ")");
 			}
 
 			//Adding namespace for library types
@@ -1238,7 +1238,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			if (!string.IsNullOrEmpty(typeCreateHookName))
 			{
-				DlcLocater.LoadDlc<IIECPLCreateHook>(typeCreateHookName).OnCreate(this, HookingContext.SIMATICLibrary);
+				DlcLocater.LoadDlc<IIECPLCreateHook>(typeCreateHookName).OnCreate(this, hookingContext);
 			}
 		}
 
