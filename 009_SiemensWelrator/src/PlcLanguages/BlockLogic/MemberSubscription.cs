@@ -10,14 +10,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     internal class MemberSubscription
     {
         private readonly NotificationType m_NotificationType;
-        private readonly int m_NextFreeNumber;
+        private static int m_NextFreeNumber;
         private readonly NotificationId m_NotificationId;
 
         public MemberSubscription(NotificationType notificationType)
         {
             m_NotificationType = notificationType;
-            // m_NextFreeNumber is a per-instance field starting at 0, so each id is created with
-            // number 0.
+            // m_NextFreeNumber is shared by all instances, so each id is created with
+            // the next free number.
             m_NotificationId = new NotificationId(null, m_NextFreeNumber++);
         }
 
