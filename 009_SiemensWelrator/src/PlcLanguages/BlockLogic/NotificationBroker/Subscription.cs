@@ -213,7 +213,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.NotificationBroker
                 var linkedObject = coreObject.GetLinkedObject((RelationId)relationId);
                 if (linkedObject != null)
                 {
-                    SubscribeToIndirectObject(linkedObject, relationDescriptor.Converter, suspended);
+                    // The indirect subscription is kept under the parent's relation token so that
+                    // OnLinkRemoved can find it again.
+                    var linkToken = new RelationSubscriptionToken(coreObject.Id, relationId);
+                    UnsubscribeDerived(linkToken);
+                    var subscription = m_Broker.Subscribe(m_NotificationType, relationDescriptor.Converter, linkedObject, suspended, false);
+                    m_ChildSubscriptionsMap.Add(linkToken, subscription);
                 }
             }
         }
