@@ -365,7 +365,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("obInstance");
 			}
-			ICoreObjectCollection events = GetEvents(((IBusinessLogicObject)obInstance).CoreObject);
+			using ICoreObjectCollection events = GetEvents(((IBusinessLogicObject)obInstance).CoreObject);
 			if (events == null || events.Count == 0)
 			{
 				return;
@@ -397,7 +397,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					ExportLookAheadEvent(writer, events);
 				}
 			}
-			events.Dispose();
 		}
 
 		void IOBExportImport.ImportEvents(XmlReader reader, IPlusCodeBlock obInstance, string elementName, ImportFlags flags, IFeedbackContext feedbackContext)
@@ -503,18 +502,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					obj.SetIECPLExpandoData("ImportedEventValueThreshold", reader.Value);
 				}
+				eventsOfObInstance.Dispose();
 				return;
 			}
 			IOrganizationBlockEventDataAttributes attributeSet = eventsOfObInstance[0].GetAttributeSet<IOrganizationBlockEventDataAttributes>();
+			eventsOfObInstance.Dispose();
 			// Values that fail to parse leave the existing attribute unchanged. Only LastModified
 			// turns a bad value into an error.
 			if (reader.MoveToAttribute("EnableActual") && int.TryParse(reader.Value, out var result))
 			{
 				attributeSet.EnableActual = result;
 			}
-			if (reader.MoveToAttribute("EnableInitial"))
+			if (reader.MoveToAttribute("EnableInitial") && int.TryParse(reader.Value, out result))
 			{
-				attributeSet.EnableInitial = 1;
+				attributeSet.EnableInitial = result;
 			}
 			if (reader.MoveToAttribute("EventClassNumber") && byte.TryParse(reader.Value, out var result2))
 			{
@@ -787,7 +788,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			if (coreBlob != null)
 			{
 				writer.WriteStartElement("AllowedPIP");
-				Stream stream = coreBlob.GetStream(BlobMode.UseSnapshot, FileAccess.Read);
+				using Stream stream = coreBlob.GetStream(BlobMode.UseSnapshot, FileAccess.Read);
 				stream.Seek(0L, SeekOrigin.Begin);
 				int num = 0;
 				// The blob holds 4-byte little-endian entries, and trailing bytes short of a full
@@ -1169,6 +1170,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					result = linkedObjects[0];
 				}
+				linkedObjects?.Dispose();
 			}
 			return result;
 		}
@@ -1211,6 +1213,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				result = linkedObjects[0];
 			}
+			linkedObjects?.Dispose();
 			// This runs for both new and existing diagnostic error events on S7300, so an existing
 			// event's priority is forced to 9 on every lookup.
 			if (result != null && result.IsTypeOf(DiagnosticErrorEventData.FullName) && ((VELVOTROInfo)IecplUtilities.GetTargetInfo(coreObject)).PlcScope == PlcScope.S7300)
