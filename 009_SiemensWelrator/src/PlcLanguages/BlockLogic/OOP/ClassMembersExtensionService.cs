@@ -38,7 +38,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.OOP
             // We get the relation name from the navigation context. If there is no relation name then the navigation context does not have a relation name
             // So it is considered as forward browsing for each business logic in the current navigation context
 
-            if (relationNames == null || relationNames.Length < 1)
+            if (relationNames != null && relationNames.Length >= 1)
             {
                 // We cannot handle the relation name in this business logic so return empty collection for improvement of performance
                 return new BrowsableCollection();
