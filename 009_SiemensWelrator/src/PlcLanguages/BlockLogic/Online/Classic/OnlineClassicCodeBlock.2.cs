@@ -189,12 +189,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
                 var compileUnits = (CompileUnit.CompileUnitCollection)this.CompileUnits;
                 var tinyCompileUnits = compileUnits.GetBrowsableCompileUnits(collectionBehavior);
 
-                // Adds each compile unit on top of what GetBrowsableCompileUnits returned.
-                foreach (IBrowsable compileUnit in compileUnits)
-                {
-                    tinyCompileUnits.Add(compileUnit);
-                }
-
                 return tinyCompileUnits;
             }
             return new BrowsableCollection(collectionBehavior);
