@@ -640,7 +640,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
                 base.BlockDeleted += value;
                 // Only S7-300 and S7-400 targets forward deletion of the core object as a block
                 // deletion.
-                if (PLC.Environment == TargetEnvironment.S7300 || PLC.Environment == TargetEnvironment.S7400)
+                if (!m_RegisteredForObjectDeleted && (PLC.Environment == TargetEnvironment.S7300 || PLC.Environment == TargetEnvironment.S7400))
                 {
                     var coreObjectEvents = this.CoreObject as ICoreObjectEvents;
                     if (coreObjectEvents != null)
@@ -822,7 +822,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 
                 // SFC and SFC attribute may not be read! Information via exception!
                 if (Blocktype == Types.DOLExternal.TypeSystem.BlockClass.SFB || Blocktype == Types.DOLExternal.TypeSystem.BlockClass.SFC)
+                {
+                    onlineServices.Disconnect(ControllerTarget);
                     throw new BlockLogicException("Referenced system function block '" + Blocktype + Number + "' not found in library!");
+                }
 
                 // Reads the full block (no flags) to recover it, then regenerates it on the
                 // invoker thread.
