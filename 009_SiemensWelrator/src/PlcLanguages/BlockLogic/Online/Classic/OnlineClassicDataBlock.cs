@@ -573,9 +573,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Classic
 					ICoreObjectEvents coreEvents = CoreObject as ICoreObjectEvents;
 					if (coreEvents != null)
 					{
-						coreEvents.ObjectDeletedEvent += this.OnlineObjectDeletedEvent;
+						coreEvents.ObjectDeletedEvent -= this.OnlineObjectDeletedEvent;
 					}
-					m_RegisteredForObjectDeleted = true;
+					m_RegisteredForObjectDeleted = false;
 				}
 				if (m_RegisteredForObjectDeleted)
 				{
