@@ -135,9 +135,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                     Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.UDM_INTREFDATA, m_IntRefDataZip));
 
         /// <summary>
-        /// Only the first line-comment chunk is used here. The list must hold at least one entry.
+        /// Only the first line-comment chunk is used here. An empty list yields an empty string.
         /// </summary>
-        private string LineComments => Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.UDM_LINECOMMENT, m_LineCommentsZip[0]));
+        private string LineComments => m_LineCommentsZip.Count == 0 ? string.Empty : Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.UDM_LINECOMMENT, m_LineCommentsZip[0]));
 
         private IOnlineObjectData OnlineObjectData => CoreObject.GetAttributeSet<IOnlineObjectData>();
 
@@ -350,7 +350,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                     // 1, 2 and 3.
                     if (network.Position == 0 || networksFromIFR.ContainsNetwork(network.Position))
                     {
-                        network.Position = ++lastPosition;
+                        do
+                        {
+                            network.Position = ++lastPosition;
+                        }
+                        while (networksFromIFR.ContainsNetwork(network.Position));
                     }
 
                     networksFromIFR.AddNetworkFromIFR(network);
@@ -468,7 +472,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             {
                 IEnumerable<string> xrefInfos = m_XrefInfoZip
                     .Select(xrefInfoZip => IFRManager.UncompressByteArray(DictTypes.UDM_XREFINFO, xrefInfoZip))
-                    .Where(xrefInfo => xrefInfo?.Length != 0)
+                    .Where(xrefInfo => xrefInfo != null && xrefInfo.Length != 0)
                     .Select(xrefInfo => Encoding.UTF8.GetString(xrefInfo));
                 IfrBlockExtensionDataSupport.Deserialize(this, xrefInfos.ToList(), mergedBlockIdents);
             }
@@ -527,6 +531,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             // The upload cookie keeps the ident manager in upload mode until it is disposed after
             // the deferred upgrade.
             IIdentManagerCookie cookie = identManager.Register(IdentManagerRegisterMode.Upload);
+            try
+            {
             base.CompileUnits?.DeleteAll();
 
             IList<OperandUpdateInfo> mergedIdents;
@@ -614,7 +620,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             }
 
             OnlineUpgradeService.RunDeferredUpgrade(this);
-            ((IDisposable)cookie).Dispose();
+            }
+            finally
+            {
+                ((IDisposable)cookie).Dispose();
+            }
             // Pending changes are flushed only after the cookie is released and the upgrade has
             // run.
             Flush();
@@ -664,8 +674,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 // The cache runs Internal_Regenerate and records the result against the current
                 // load-relevant timestamps. After that, IsValid short-circuits further calls until
                 // the cache is reset.
-                bool result = m_LoadRelevantTimestampCache.Set(Internal_Regenerate);
-                m_StateRegenerating = false;
+                bool result;
+                try
+                {
+                    result = m_LoadRelevantTimestampCache.Set(Internal_Regenerate);
+                }
+                finally
+                {
+                    m_StateRegenerating = false;
+                }
 
                 return result;
             }
@@ -794,17 +811,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 return -1;
             }
 
-            // The update runs inside the online command invoker. The block is disconnected only
-            // after that call returns.
+            // The update runs inside the online command invoker. The block is disconnected once
+            // that call returns or throws.
             var switcher = (IOnlineCommandInvoke)BlockWorkingContext.DlcManager.Load("Siemens.Automation.DomainServices.OnlineService.OnlineCommandInvoke");
-            switcher.Invoke(() =>
+            try
             {
-                GetOrCreateLoadableBinary();
-                ((IOnlinePlusBlockInternal) this).UpdateInstance(omsBlock);
-                OnlineObjectData.OwnCompareState = OnlineCompareState.NotChecked;
-            });
-
-            onlineBlockService.Disconnect(ControllerTarget);
+                switcher.Invoke(() =>
+                {
+                    GetOrCreateLoadableBinary();
+                    ((IOnlinePlusBlockInternal) this).UpdateInstance(omsBlock);
+                    OnlineObjectData.OwnCompareState = OnlineCompareState.NotChecked;
+                });
+            }
+            finally
+            {
+                onlineBlockService.Disconnect(ControllerTarget);
+            }
             return 0;
         }
 
@@ -958,11 +980,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
                 // All this is added only for OnlineObjects - notifies that block is deleted when its CoreObject is deleted
                 if (PLC.Environment == TargetEnvironment.DevicePLCSim || PLC.Environment == TargetEnvironment.OnlineProxy)
                 {
-                    ICoreObjectEvents coreObjectEvents = CoreObject as ICoreObjectEvents;
-                    if (coreObjectEvents != null)
-                    {
-                        coreObjectEvents.ObjectDeletedEvent += OnlineObjectDeletedEvent;
-                    }
                     m_RegisteredForObjectDeleted = true;
                 }
                 if (m_RegisteredForObjectDeleted)
