@@ -332,10 +332,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			else
 			{
 				// The flag stays true only while the cache is being filled, so a nested Regenerate
-				// call returns early. If Internal_Regenerate throws, the flag stays set.
+				// call returns early. It is cleared even if Internal_Regenerate throws.
 				m_StateRegenerating = true;
-				regenerationSuccessful = m_LoadRelevantTimestampCache.Set(Internal_Regenerate);
-				m_StateRegenerating = false;
+				try
+				{
+					regenerationSuccessful = m_LoadRelevantTimestampCache.Set(Internal_Regenerate);
+				}
+				finally
+				{
+					m_StateRegenerating = false;
+				}
 			}
 
 			var blockInterface = BlockInterface as Lang.PLInternal.BlockInterface.IBlockInterfaceOnlineBinary;
@@ -713,13 +719,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 					var coreObjectEvents = CoreObject as Automation.ObjectFrame.Events.ICoreObjectEvents;
 					if (coreObjectEvents != null)
 					{
-						// The remove accessor subscribes the deleted handler again and sets the
-						// flag, so the check below always unsubscribes it right away in the GARNOVIO
-						// environments; outside them it unsubscribes only when an earlier add
-						// registered.
-						coreObjectEvents.ObjectDeletedEvent += OnlineObjectDeletedEvent;
+						// The remove accessor unsubscribes the deleted handler and clears the
+						// flag, so the check below does nothing in the GARNOVIO environments;
+						// outside them it unsubscribes only when an earlier add registered.
+						coreObjectEvents.ObjectDeletedEvent -= OnlineObjectDeletedEvent;
 					}
-					m_RegisteredForObjectDeleted = true;
+					m_RegisteredForObjectDeleted = false;
 				}
 
 				if (m_RegisteredForObjectDeleted)
@@ -825,7 +830,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
 			// Compile units must exist before titles, comments and cross references are applied,
 			// because the cross reference data refers to them.
-			Regenerate_CompileUnits();
+			if (!Regenerate_CompileUnits())
+			{
+				return false;
+			}
 
 			if (!RegenerateCommentAndTitle())
 			{
@@ -1668,7 +1676,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				timestamps.Modified = omspBlockWrapper.LastModified;
 			}
 
-			SetBlockAttribute(BlockAttribute.Retentive, !omspBlockWrapper.Retentive);
+			SetBlockAttribute(BlockAttribute.Retentive, omspBlockWrapper.Retentive);
 			ExpandoInformation.SetAttribute(BlockAttribute.UnlinkedStructureFlag.AsString(), omspBlockWrapper.UnLinked);
 			SetBlockAttribute(BlockAttribute.ReadOnly, omspBlockWrapper.IsReadOnly);
 
