@@ -154,10 +154,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			m_StateRegenerating = true;
 			// Set(Internal_Regenerate) runs the rebuild under the cache; the flag set here makes a
 			// nested Regenerate call return true at once instead of rebuilding again.
-			bool result = m_LoadRelevantTimestampCache.Set(Internal_Regenerate);
-			// The flag is not reset if Internal_Regenerate throws, and later calls would then
-			// report success without rebuilding.
-			m_StateRegenerating = false;
+			bool result;
+			try
+			{
+				result = m_LoadRelevantTimestampCache.Set(Internal_Regenerate);
+			}
+			finally
+			{
+				// The flag is reset even if Internal_Regenerate throws, so later calls rebuild.
+				m_StateRegenerating = false;
+			}
 			return result;
 		}
 
@@ -181,6 +187,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 		{
 			int result = 0;
 			SuspendWriteNotifications = true;
+			try
+			{
 			// Timestamp changes are locked out while the object is rewritten, so the many
 			// attribute writes below do not appear as edits.
 			using (base.TimeStamps.LockoutChanges())
@@ -220,7 +228,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				// always marked as a plus block.
 				base.LoadObject.LoadType = "PLUSBLOCK";
 			}
-			SuspendWriteNotifications = false;
+			}
+			finally
+			{
+				SuspendWriteNotifications = false;
+			}
 			// Clearing write notifications first means listeners only hear about the deletion
 			// after the full update. A successful update that leaves the cache invalid signals
 			// deletion, so views drop the stale content and reopen it.
@@ -251,7 +263,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				base.BlockDeleted += value;
 				// The deleted-object event is only hooked on S7-1500 and S7-1500D controllers.
 				// Other targets get just the base event.
-				if (PLC.Environment == TargetEnvironment.S7_1500 || PLC.Environment == TargetEnvironment.S7_1500D)
+				if (!m_RegisteredForObjectDeleted && (PLC.Environment == TargetEnvironment.S7_1500 || PLC.Environment == TargetEnvironment.S7_1500D))
 				{
 					ICoreObjectEvents coreObjectEvents = CoreObject as ICoreObjectEvents;
 					if (coreObjectEvents != null)
@@ -302,6 +314,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				errorMessage = connectResult.Message ?? feedbackContext.Log("140", "16662");
 				return errorMessage;
 			}
+			try
+			{
 			OmspBlock onlineObject = (OmspBlock)onlineService.ReadBlock(ControllerTarget, OamBlockType.DataBlock, Number, OamBlockReadFlags.None);
 			if (onlineObject == null)
 			{
@@ -334,9 +348,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 					}
 				});
 			}
-			// The disconnect runs on every path after a successful connect, whether the block was
-			// missing or the update failed.
-			onlineService.Disconnect(ControllerTarget);
+			}
+			finally
+			{
+				// The disconnect runs on every path after a successful connect, whether the block was
+				// missing, the update failed or an exception was thrown.
+				onlineService.Disconnect(ControllerTarget);
+			}
 			return errorMessage;
 		}
 
