@@ -167,11 +167,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					double factor = ((SourceObject is IPlusDataBlock) ?
 						((IMDDPlusServiceEdit)mdd.EditAttributes).IecplLowLatencyDataScalingFactor
 						: ((IMDDPlusServiceEdit)mdd.EditAttributes).IecplLowLatencyCodeScalingFactor) / 1000d;
-					// The scaling factor is divided by 1000 and then cast to long before it
-					// multiplies, so any fractional part is dropped: a factor of 1500 gives 1.5,
-					// which becomes 1, and a factor below 1000 becomes 0, so the stored
-					// requirement is then 0.
-					value = value * (long)factor;
+					// The scaling factor is divided by 1000 and multiplied with the value before
+					// the result is cast to long, so a factor of 1500 scales the value by 1.5.
+					value = (long)(value * factor);
 				}
 
 				base.WorkMemoryRequired = value;
@@ -364,9 +362,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// does not create one.
 			var dependentLoadableAccess = new Lazy<ILoadableDependentDataAccess>(() => GetDependentLoadableAccess(binaryType).CreateIfNecessary());
 
+			string relevantXmlNode = String.Empty;
 			while (reader.Read())
 			{
-				string relevantXmlNode = String.Empty;
 
 				if (reader.NodeType == XmlNodeType.Element)
 				{
@@ -639,8 +637,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				else if (reader.NodeType == XmlNodeType.Text)
 				{
-					// relevantXmlNode is reset at the top of every iteration, so text nodes never
-					// match here and LoadType is not assigned by this branch.
+					// relevantXmlNode keeps the name of the last element read, so the text of the
+					// loadable object type element assigns LoadType here.
 					if (relevantXmlNode == c_XmlElement_LoadableObjectType)
 					{
 						LoadableData.LoadType = reader.Value;
