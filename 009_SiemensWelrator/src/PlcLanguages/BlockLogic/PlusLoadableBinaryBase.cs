@@ -222,8 +222,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
             
             //read blob back in list
-            var reader = omspStructDataBlob.GetXmlReader();
-
+            using (var reader = omspStructDataBlob.GetXmlReader())
             while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.Element && reader.Name == c_XmlElement_TypeInfo)
