@@ -448,7 +448,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						}
 						break;
 					case "PlcLanguages.BlockLogic.PlusDataBlock.ArrayDataBlockType":
+					case "ArrayDataBlockType":
 					case "PlcLanguages.BlockLogic.PlusDataBlock.ArrayDataBlockUpperBound":
+					case "ArrayDataBlockUpperBound":
 						if (this.IECPLObject is IDataBlock)
 						{
 							if (((IDataBlock)this.IECPLObject).DatablockType.Type == DatablockType.ARRAY)
