@@ -134,11 +134,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                     case "XMLSource":
                         StringBuilder sb = new StringBuilder();
                         // Disposing the writer at the end of this block flushes it; the string is
-                        // taken inside the block, so text still buffered may be missing from it.
+                        // taken after the block, so all buffered text is included.
                         using(XmlWriter writer = XmlWriter.Create(sb)) {
                             this.m_CompileUnit.WriteExternalXml(writer);
-                            returnValue = sb.ToString();
                         }
+                        returnValue = sb.ToString();
 
                         break;
                     case "EomXmlSource":
@@ -178,10 +178,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 
                 // Special check for Openness-Mode.
                 if (OpnsStaticHelper.IsOpennessModeActive(this.WorkingContext) &&
-                                    (this.m_AttributeName == "LanguageType")) {
-                    // In Openness mode any LanguageType value written by a client is replaced with
-                    // LAD_FBD_BRIVOBEX_BLOCKS, so the requested language is ignored and the getter will
-                    // then report GRAPH.
+                                    (this.m_AttributeName == "LanguageType") &&
+                                    object.Equals(value, ProgrammingLanguage.GRAPH)) {
+                    // In Openness mode a GRAPH value written by a client is replaced with
+                    // LAD_FBD_BRIVOBEX_BLOCKS, which the getter then reports as GRAPH.
                     value = ProgrammingLanguage.LAD_FBD_BRIVOBEX_BLOCKS;
                 }
                 // The change goes through the command processor so it is recorded as a command on
@@ -332,7 +332,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
                 IFeedbackContext feedbackContext,
                 out IMessageCell messageCell) {
             messageCell = null;
-            // Always reports that the property has to be validated, with no message.
+            // No check is performed, so the property is always reported as valid.
             return true;
         }
         #endregion
