@@ -95,7 +95,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             m_ReadOnly = readOnly;
             m_AccessPrefix = "PlcLanguages.BlockLogic.Block";
             // This may be null when the block has no mode adapter registered. The PropertyChanged
-            // accessors dereference it without a check, so subscribing would then throw.
+            // accessors then skip hooking it.
             m_CopyProtectionMode = coreObject.TryGetPropertyAdapter("PlcLanguages.BlockLogic.Block.CopyProtectionMode") as PropertyAdapterCopyProtectionMode;
 
             // Dynamic-binding support is read once, at construction. If the feature set reports an
@@ -125,7 +125,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (value != null)
                 {
                     m_PropertyChangedEvent += value;
-                    if (m_PropertyChangedEvent.GetInvocationList().Length == 1)
+                    if (m_PropertyChangedEvent.GetInvocationList().Length == 1 && m_CopyProtectionMode != null)
                     {
                         m_CopyProtectionMode.PropertyChanged += CopyProtectionModePropertyChanged;
                     }
@@ -138,7 +138,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 if (m_PropertyChangedEvent != null)
                 {
-                    if (m_PropertyChangedEvent.GetInvocationList().Length == 1)
+                    if (m_PropertyChangedEvent.GetInvocationList().Length == 1 && m_CopyProtectionMode != null)
                     {
                         m_CopyProtectionMode.PropertyChanged -= CopyProtectionModePropertyChanged;
                     }
