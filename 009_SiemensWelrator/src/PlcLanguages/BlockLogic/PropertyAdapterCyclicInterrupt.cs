@@ -438,7 +438,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       Decimal cur;
       // Input that does not parse as decimal is checked as 0.
-      Decimal.TryParse(inputValue.ToString(), out cur);
+      Decimal.TryParse(Convert.ToString(inputValue), out cur);
       Decimal decMininum = obAttribute.minmax.minimum;
       Decimal decMaximum = obAttribute.minmax.maximum;
 
