@@ -146,10 +146,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					switch (plcScope)
 					{
 					case PlcScope.OP:
-						result = (int)PropertyValue == 100;
+						result = PropertyValue is int && (int)PropertyValue == 100;
 						break;
 					case PlcScope.IXRORIO7:
-						result = (int)PropertyValue == 100000;
+						result = PropertyValue is int && (int)PropertyValue == 100000;
 						break;
 					}
 					break;
@@ -157,7 +157,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				case "PhaseShiftOpns":
 					// The phase shift may arrive boxed as int or as decimal, so both are compared
 					// with zero.
-					result = (PropertyValue is int) ? (int)PropertyValue == 0 : (decimal)PropertyValue == 0m;
+					result = (PropertyValue is int) ? (int)PropertyValue == 0 : (PropertyValue is decimal && (decimal)PropertyValue == 0m);
 					break;
 				}
 				return result;
