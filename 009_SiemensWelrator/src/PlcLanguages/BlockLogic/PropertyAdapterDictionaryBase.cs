@@ -156,7 +156,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
 			// Adapters and editors are only notified when the counter crosses the edge between 0
 			// and 1. Example: calls true, true, false move the counter 0→1→2→1; only the first
 			// call pushes read-only, and the block stays read-only after the third.
-			if (m_ReadOnly != 0 && m_ReadOnly != 1) {
+			if (readOnly ? m_ReadOnly != 1 : m_ReadOnly != 0) {
 				return;
 			}
 			// After the guard above the counter is exactly 0 or 1, so this is true for the
