@@ -77,9 +77,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                 }
 
-                // Nothing here guards dlc against null; a failed TryLoadDlc would throw at this
+                // A failed TryLoadDlc leaves dlc null, which yields no provider at this
                 // line.
-                ISplOnlineStateChangedProvider onlineStateChangedProvider = dlc.GetService<ISplOnlineStateChangedProvider>();
+                ISplOnlineStateChangedProvider onlineStateChangedProvider = dlc?.GetService<ISplOnlineStateChangedProvider>();
                 if (onlineStateChangedProvider != null)
                 {
                     // Stale entries are pruned only when a new state is about to be added.
