@@ -37,7 +37,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         private INotificationService m_NotificationService;
 
         /// <summary>
-        /// Resolved lazily from the current event object and cached, so later changes to
+        /// Resolved lazily from the current event object (or the OB when there is none) and cached, so later changes to
         /// m_EventCoreObject keep using the first service.
         /// </summary>
         private INotificationService NotificationService
@@ -47,7 +47,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 INotificationService result;
                 if ((result = m_NotificationService) == null)
                 {
-                    result = (m_NotificationService = m_EventCoreObject.GetNotificationService());
+                    result = (m_NotificationService = (m_EventCoreObject ?? m_RelatedOfflineOb).GetNotificationService());
                 }
 
                 return result;
@@ -139,7 +139,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                return m_EventCoreObject.GetAttributeSet<IOrganizationBlockEventDataAttributes>().LastModified;
+                // With no event object linked there is no timestamp to show.
+                return m_EventCoreObject?.GetAttributeSet<IOrganizationBlockEventDataAttributes>().LastModified;
             }
 
             // Setter and SetValueWithoutCommand ignore values because the timestamp is written
@@ -193,7 +194,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         public void FirePropertyChangedEvent(PropertyAdapterUpdateEventArgs eventArgs = null)
         {
-            ((IBlockServiceInternal)m_EventCoreObject.GetCommonService<IBlockService>()).InvokeBlockModifiedEvent(m_RelatedOfflineOb.GetTarget(), m_RelatedOfflineOb, (BlockClass)8, typeof(IOrganizationBlockEventDataAttributes).FullName, "LastModified");
+            ((IBlockServiceInternal)(m_EventCoreObject ?? m_RelatedOfflineOb).GetCommonService<IBlockService>()).InvokeBlockModifiedEvent(m_RelatedOfflineOb.GetTarget(), m_RelatedOfflineOb, (BlockClass)8, typeof(IOrganizationBlockEventDataAttributes).FullName, "LastModified");
             m_PropertyChangedEvent?.Invoke(this, eventArgs);
         }
 
