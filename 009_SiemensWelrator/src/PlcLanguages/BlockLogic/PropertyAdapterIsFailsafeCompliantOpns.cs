@@ -96,9 +96,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             set
             {
-                // Only true is applied, and only when fail-safe support is installed; otherwise a
-                // UserException is thrown. Setting false is silently ignored, so the flag cannot
-                // be cleared through this setter. A non-bool value throws InvalidCastException.
+                // True is applied only when fail-safe support is installed; otherwise a
+                // UserException is thrown. Setting false clears the flag. A non-bool value throws
+                // InvalidCastException.
                 if ((bool)value)
                 {
                     if (OpnsUtilities.IsFailSafeInstalled(IecplUtilities.GetTargetInfo(m_PropertyOwner)))
@@ -109,6 +109,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         throw new UserException("FeedbackOpenness", "Openness_Fbk_WrongIsFailsafeCompliant");
                     }
+                }
+                else
+                {
+                    this.m_PropertyOwner.GetAttributeSet<IFailSafe>().IsFailsafeCompliant = false;
                 }
             }
         }
