@@ -279,12 +279,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				return true;
 			}
-			// Fails when the stored group name maps to a number outside the three known groups.
-			if (m_TaskGroups.Keys.ToList().Contains(TaskGroupMapper.GetNumber(eventDataFromOB.TaskGroupName)))
+			// Fails when the given group name, or the stored one if none is given as a string,
+			// maps to a number outside the three known groups.
+			string taskGroupName = (inputValue as string) ?? eventDataFromOB.TaskGroupName;
+			if (m_TaskGroups.Keys.ToList().Contains(TaskGroupMapper.GetNumber(taskGroupName)))
 			{
 				return true;
 			}
-			SetErrorInfo(errorInfo, "BL_ERROR_TASKGROUPNAME_NOT_SUPPORTED", IECPLObject.Name, eventDataFromOB.TaskGroupName);
+			SetErrorInfo(errorInfo, "BL_ERROR_TASKGROUPNAME_NOT_SUPPORTED", IECPLObject.Name, taskGroupName);
 			return false;
 		}
 
