@@ -68,7 +68,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     var iecplObject = this.IECPLObject;
                     // Online PLC objects get no notification service here, so PropertyChanged
                     // subscribers then receive no attribute-change notifications.
-                    if (iecplObject.PLC.IsOffline)
+                    if (iecplObject != null && iecplObject.PLC.IsOffline)
                     {
                         m_IecplNotificationService = iecplObject.PLC.Services.Get<INotificationServiceIecplObjects>();
                     }
@@ -98,9 +98,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                // With no IIECPLObject the property is reported as both enabled and read-only;
+                // With no IIECPLObject the property is reported as disabled and read-only;
                 // otherwise Enable simply mirrors m_ReadOnly.
-                return IECPLObject == null || !m_ReadOnly;
+                return IECPLObject != null && !m_ReadOnly;
             }
         }
 
