@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				// The caption is built once and cached. The resource key is "PropertyAttribute"
 				// followed by the attribute name.
-				return m_Caption ?? (m_Caption = (MultiLanguageString) new MultiLanguageString("PropertyAttribute" + AttributeName, "Siemens.Simatic.Lang.BlockLogic", "Siemens.Simatic.PlcLanguages.BlockLogic.MenuService").ToString());
+				return m_Caption ?? (m_Caption = new MultiLanguageString("PropertyAttribute" + AttributeName, "Siemens.Simatic.Lang.BlockLogic", "Siemens.Simatic.PlcLanguages.BlockLogic.MenuService"));
 			}
 		}
 
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				case "Priority":
 					return IsPriorityReadonly();
 				case "PIP":
-				case "AllowPIP":
+				case "AllowedPIP":
 					return IsPIPandAllowPIPReadonly();
 				case "MaxBufferedEvents":
 					return IsMaxBufferedEventsReadOnly();
@@ -715,16 +715,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				switch (AttributeName)
 				{
 				case "OBInterfaceType":
-					// This cast and the ushort cast below assume PropertyValue returns those
-					// types. In UI mode TransformationDBNumber can return "---", and the unboxing
-					// cast then throws.
+					// This cast assumes PropertyValue returns that type. In UI mode
+					// TransformationDBNumber can return "---", which counts as the default value.
 					tmpIsDefaultValue = (OBInterfaceTypeOpns)PropertyValue == OBInterfaceTypeOpns.None;
 					break;
 				case "SecondaryType":
 					tmpIsDefaultValue = string.IsNullOrEmpty(PropertyValue.ToString());
 					break;
 				case "TransformationDBNumber":
-					tmpIsDefaultValue = (ushort)PropertyValue == IEC.USHORTConstants.C_USHORT_MAX;
+					tmpIsDefaultValue = PropertyValue is string || (ushort)PropertyValue == IEC.USHORTConstants.C_USHORT_MAX;
 					break;
 				}
 
