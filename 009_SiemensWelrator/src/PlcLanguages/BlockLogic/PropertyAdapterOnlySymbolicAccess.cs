@@ -92,7 +92,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         IBlockBase block = BlockBL;
         // Data blocks and array data blocks are always read-only. A GRAPH block becomes read-only
         // once it is switched to symbolic access.
-        if (block.Language == ProgrammingLanguage.DB || block.Language == ProgrammingLanguage.ARRAY_DB || (block.Language == ProgrammingLanguage.S7_GRAPH && (bool) this.PropertyValue))
+        if (block.Language == ProgrammingLanguage.DB || block.Language == ProgrammingLanguage.ARRAY_DB || (block.Language == ProgrammingLanguage.S7_GRAPH && this.OnlySymbolicAccess))
           return true;
         bool propertyReadOnly = base.InstanceReadOnly | !block.ArePropertiesModifyable;
         if (!propertyReadOnly)
