@@ -129,7 +129,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       }
       if (serviceType == typeof(IPropertyValidateValue))
       {
-        return this;
+        return this as IPropertyValidateValue;
       }
       return null;
     }
