@@ -208,14 +208,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 			set
 			{
-				// The editor hands back one of the entries of m_ValueCollection, so matching is by
-				// reference and the position found is the stored execution index. A value not in
+				// The editor hands back one of the entries of m_ValueCollection, or an OBExecution
+				// under openness, and the position found is the stored execution index. A value not in
 				// the list leaves iIndex equal to the count, nine, and that out-of-range index is
 				// still sent to the command.
 				int iIndex = 0;
 				foreach (Object item in m_ValueCollection)
 				{
-					if (item == value)
+					if (object.Equals(item, value) ||
+						(value is OBExecution && (int)(OBExecution)value == iIndex))
 					{
 						break;
 					}
@@ -321,12 +322,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			get
 			{
 				bool isDefaultValue = false;
-				// The default check only applies under the short attribute name. It casts
-				// PropertyValue to OBExecution, which only holds when IsExecutionOpns returns
-				// true; outside openness the value is a MultiLanguageString.
+				// The default check only applies under the short attribute name. Under openness
+				// PropertyValue is an OBExecution; outside openness it is a MultiLanguageString.
 				if (PropertyName == "TimeOfDayExecution")
 				{
-					isDefaultValue = (OBExecution)PropertyValue == OBExecution.None;
+					object lValue = PropertyValue;
+					isDefaultValue = lValue is OBExecution
+						? (OBExecution)lValue == OBExecution.None
+						: lValue != null && lValue == m_ValueCollection[0];
 				}
 				return isDefaultValue;
 			}
