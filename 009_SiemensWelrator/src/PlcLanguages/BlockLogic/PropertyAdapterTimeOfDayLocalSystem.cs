@@ -285,7 +285,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         {
             get
             {
-                if (this.m_AttributeName == "PlcLanguages.BlockLogic.Block.TimeOfDayLocalSystem")
+                if (GetPropertyAdapterName(this.m_AttributeName) == "PlcLanguages.BlockLogic.Block.TimeOfDayLocalSystem")
                 {
                     return PublicationProvider.SystemDataExchange;
                 }
