@@ -771,11 +771,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     var libraryTypeHelper = (ILibraryTypeHelperExpImportUpDownloadFacade)LibraryTypeHelperFacade.Instance;
                     libraryTypeHelper.ImportLibraryTypeInformation(reader, CoreObject);
 
-                    // An empty or already closed AdditionalData element ends the import right
-                    // here, so everything after the loop is skipped.
+                    // An empty or already closed AdditionalData element ends the reading loop
+                    // right here; the steps after the loop still run.
                     if (reader.NodeType == XmlNodeType.EndElement || reader.IsEmptyElement)
                     {
-                        return;
+                        break;
                     }
 
                     // AdditionalData einlesen
