@@ -89,8 +89,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
       if (setWriteProtection && ((IIECPLObject)m_Block).IsKnowHowProtected)
       {
-        // This throw happens inside a click handler, so it reaches the Windows Forms event loop.
-        throw new InvalidOperationException("Write protection can't be enabled on a know how protected block.");
+        // Write protection can't be enabled on a know how protected block; the box stays unchecked.
+        return;
       }
 
       ICommandProcessor commandProcessor = ((IWorkingContextServiceFacade)WorkingContextExtensionFacade.Instance).GetCommonService<ICommandProcessor>(m_UIWworkingContext);
