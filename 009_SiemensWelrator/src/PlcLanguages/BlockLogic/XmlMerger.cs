@@ -134,10 +134,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 throw new BlockLogicException("Null reference is not allowed for object xmlData");
             }
 
-            // Only the exact runtime types string, PlatformStream and Stream pass this check, so a
-            // subclass such as MemoryStream or FileStream is rejected even though the "as Stream"
-            // below would accept it.
-            if (xmlData.GetType() != typeof(string) && xmlData.GetType() != typeof(PlatformStream) && xmlData.GetType() != typeof(Stream))
+            // A string, a PlatformStream or any kind of Stream passes this check; other types are
+            // rejected.
+            if (xmlData.GetType() != typeof(string) && xmlData.GetType() != typeof(PlatformStream) && !(xmlData is Stream))
             {
                 throw new BlockLogicException("For object xmlData an invalid data type has been used");
             }
@@ -172,7 +171,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
             m_MergedDocument = new SecureXmlDocument();
 
-            m_MergedDocument.Load(xmlTextReader);
+            try
+            {
+                m_MergedDocument.Load(xmlTextReader);
+            }
+            finally
+            {
+                xmlTextReader.Close();
+            }
             // The schema must be stored before validating, because ValidateXmlDocument reads
             // m_XmlSchema and skips validation when it is empty.
             m_XmlSchema = xmlSchema;
@@ -206,10 +212,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 xmlTextReader = SecureXmlTextReader.Create(xmlMergeFile);
             }
-            MergeXml(xmlTextReader);
-            // The reader is closed only after a successful merge; if MergeXml throws, it stays
-            // open.
-            xmlTextReader.Close();
+            // The reader is closed whether or not the merge succeeds.
+            try
+            {
+                MergeXml(xmlTextReader);
+            }
+            finally
+            {
+                xmlTextReader.Close();
+            }
         }
 
         /// <summary>
@@ -313,8 +324,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return null;
             }
             XmlTextReader xmlTextReader = SecureXmlTextReader.Create(xmlStream);
-            XmlDocument xmlMergeDoc = MergeXml(xmlTextReader);
-            xmlTextReader.Close();
+            XmlDocument xmlMergeDoc;
+            try
+            {
+                xmlMergeDoc = MergeXml(xmlTextReader);
+            }
+            finally
+            {
+                xmlTextReader.Close();
+            }
             return (xmlMergeDoc);
         }
 
@@ -464,13 +482,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 isToAppend = false;
 
                                 //Insert language definition at the begin
+                                XmlNode previousNode = null;
                                 foreach (XmlNode child in targetNode.SelectNodes("mstns:LanguageDefinition", m_NamespaceManager))
                                 {
                                     XmlNode cloneNode = child.CloneNode(true);
                                     cloneNode = m_MergedDocument.ImportNode(cloneNode, true);
-                                    // Prepending one by one reverses their order; for example,
-                                    // incoming A,B end up as B,A ahead of the existing children.
-                                    node.PrependChild(cloneNode);
+                                    // Each one follows the previous, so incoming A,B stay A,B
+                                    // ahead of the existing children.
+                                    if (previousNode == null)
+                                        node.PrependChild(cloneNode);
+                                    else
+                                        node.InsertAfter(cloneNode, previousNode);
+                                    previousNode = cloneNode;
                                 }
 
                                 //Append CompileUnitDefinition at the end
@@ -503,8 +526,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                     if (searchNodeList != null && searchNodeList.Count >= 1)
                     {
-                        // nodeExist is not reset per search node, so once one incoming node is
-                        // found, every later unmatched node in this loop is no longer appended.
+                        // nodeExist is reset for each search node, so every unmatched node is appended.
                         bool nodeExist = false;
 
                         baseNodeList = m_MergedDocument.SelectNodes(nodeXPathString + "/mstns:" + currentNodeToMergeKey, m_NamespaceManager);
@@ -513,6 +535,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                             //Step through every  node for both file and compare the node id if not existing in the resulting file append it.
                             foreach (XmlNode searchNode in searchNodeList)
                             {
+                                nodeExist = false;
                                 foreach (XmlNode node in baseNodeList)
                                 {
                                     //Compare each tree node by its id and append the node if not existing in the resulting file
@@ -525,9 +548,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                                 if (!nodeExist)
                                 {
-                                    // AppendNode copies every TreeNode child of the parent, not
-                                    // just searchNode, so the existing ones are appended too.
-                                    AppendNode(currentNodeToMergeKey, xmlMergeDoc);
+                                    // Only searchNode is copied, so existing tree nodes are not
+                                    // appended again.
+                                    nodeToMerge.AppendChild(m_MergedDocument.ImportNode(searchNode, true));
                                 }
                             }
                         }
@@ -546,8 +569,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                     if (searchNodeList != null && searchNodeList.Count >= 1)
                     {
-                        // As with TreeNode, the flag is not reset per page, so after the first
-                        // match later new pages are skipped.
+                        // As with TreeNode, the flag is reset per page, so new pages after a
+                        // match are still appended.
                         bool nodeExist = false;
 
                         baseNodeList = m_MergedDocument.SelectNodes(nodeXPathString + "/mstns:" + currentNodeToMergeKey, m_NamespaceManager);
@@ -555,6 +578,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         {
                             foreach (XmlNode searchNode in searchNodeList)
                             {
+                                nodeExist = false;
                                 //Compare each page node by its name and append the node if not existing in the resulting file
                                 foreach (XmlNode node in baseNodeList)
                                 {
@@ -570,7 +594,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                                 if (!nodeExist)
                                 {
-                                    AppendNode(currentNodeToMergeKey, xmlMergeDoc);
+                                    nodeToMerge.AppendChild(m_MergedDocument.ImportNode(searchNode, true));
                                 }
                             }
                         }
