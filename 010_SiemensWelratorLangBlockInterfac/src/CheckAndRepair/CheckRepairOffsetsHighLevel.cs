@@ -1014,7 +1014,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair
                 if (!CheckOffsetRange(line.OptimizedOffset, plusBitSize, chkSortedList))
                 {
                     isOptimizationValid = false;
-                    Logger?.LogAmbiguousOffsets(line.Name, line.OptimizedOffset, structSize, "optimized");
+                    Logger?.LogAmbiguousOffsets(line.Name, line.OptimizedOffset, plusBitSize, "optimized");
                 }
             }
 
