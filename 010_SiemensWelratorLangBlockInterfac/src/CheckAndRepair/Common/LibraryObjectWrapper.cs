@@ -100,9 +100,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.Common
 
         public bool HasDomainPropertyValue(ICoreObject block, string propertyId)
         {
-            // Unboxes the classifier's value. The cast throws if the value is missing or is not a
-            // bool.
-            return (bool)block.GetCommonService<IClassifier>().GetDomainPropertyValue(block, propertyId);
+            // Unboxes the classifier's value. A missing value, or one that is not a bool, gives
+            // false.
+            return block.GetCommonService<IClassifier>().GetDomainPropertyValue(block, propertyId) as bool? ?? false;
         }
 
     }
