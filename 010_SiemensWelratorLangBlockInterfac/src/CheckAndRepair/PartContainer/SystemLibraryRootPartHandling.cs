@@ -229,13 +229,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.PartContainer
         }
 
         /// <summary>
-        /// Adds oldName as an alias of newName's root; Add throws if oldName is already present.
+        /// Adds oldName as an alias of newName's root; an existing oldName entry is replaced.
         /// </summary>
         private static void RemapAutomaticalLibRootPart(PEDictionary<string, ICoreObject> result, string newName, string oldName)
         {
             if (result.TryGetValue(newName, out ICoreObject rootPart))
             {
-                result.Add(oldName, rootPart);
+                result[oldName] = rootPart;
             }
         }
 
@@ -284,9 +284,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.CheckAndRepair.PartContainer
             {
                 //Add the copied Interface-root as new library part to the library part list
                 string oldInterfaceLibraryRootPartName = this.CoreObjectExtensionWrapper.GetName(oldLibRoot);
-                // Registered under the old root's name, so later roots with that name reuse this
-                // copy instead of copying again.
+                // Registered under the old root's name and the source name, so later roots with
+                // either name reuse this copy instead of copying again.
                 m_SystemLibraryParts.Add(oldInterfaceLibraryRootPartName, newRootOfLibraryPart);
+                m_SystemLibraryParts[interfaceLibraryRootPartName] = newRootOfLibraryPart;
 
                 // Search for children and replace if exist a new one in System-Library-part-list
                 using (ICoreObjectCollection copiedContainerCollection = this.CoreObjectExtensionWrapper.GetParts(
