@@ -179,7 +179,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 {
                     // An id not found among the children ends the search with no array, while
                     // parts gathered so far are still recorded below.
-                    return false;
+                    break;
                 }
                 if (pos.IsSection)
                 {
