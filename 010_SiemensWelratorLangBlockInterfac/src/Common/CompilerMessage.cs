@@ -92,8 +92,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				// Already shown in this context, so logging again would duplicate the entry.
 				if (mc != null && context.ActiveMessageList.Contains(mc)) return;
 			}
-			// Without a core object there is nowhere to jump, so the cell gets no navigator.
-			var messageParams = new MessageCellParameters(CanGoto ? LocationNavigator : null, m_Parameters);
+			// Without a core object or a supplied navigator there is nowhere to jump, so the cell gets no navigator.
+			var messageParams = new MessageCellParameters((CanGoto || m_LocationNavigator != null) ? LocationNavigator : null, m_Parameters);
 			var messageCell = context.Log(ServiceId, FeedbackMessageId, strategy, messageParams, null, parentCell: parentCell);
 			// A null cell means the service and message id pair has no feedback metadata entry.
 			if (messageCell == null)
