@@ -49,6 +49,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
         {
             m_DerivedType = pdT.m_DerivedType;
             m_BaseOperandType = pdT.m_BaseOperandType;
+            m_TypeDefaultValue = pdT.m_TypeDefaultValue;
         }
         #endregion
 
