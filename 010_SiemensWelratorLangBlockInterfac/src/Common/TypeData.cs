@@ -1296,9 +1296,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			long num = 1L;
 			foreach (IDimension dimension in dims)
 			{
-				// This uses the upper minus the lower bound, so [0..9] counts 9. When the product
-				// reaches 4294967295 it means overflow, and false is returned.
-				long num2 = (long)dimension.UpperBound - (long)dimension.LowerBound;
+				// This counts the elements from the lower to the upper bound, so [0..9] counts 10.
+				// When the product reaches 4294967295 it means overflow, and false is returned.
+				long num2 = (long)dimension.UpperBound - (long)dimension.LowerBound + 1;
+				if (num2 > 0 && num > 4294967295L / num2)
+				{
+					return false;
+				}
+
 				num *= num2;
 				if (num >= 4294967295u)
 				{
