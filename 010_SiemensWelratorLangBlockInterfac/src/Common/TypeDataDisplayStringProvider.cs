@@ -59,7 +59,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			// type display is used.
 			if (line == XmlPartLine.Invalid)
 			{
-				return GetEnvironmentConformDisplay(line.TypeData, showLocalConstantValues);
+				return GetEnvironmentConformDisplay(typeData, showLocalConstantValues);
 			}
 
 			if (!RequiresDisplayAdaption(typeData))
