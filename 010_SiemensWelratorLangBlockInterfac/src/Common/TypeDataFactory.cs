@@ -535,9 +535,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 var rk = ReferenceKind.NonPersistent;
 
                 // The persistent kinds apply only when the declaration's features support them; in
-                // every other case a reference stays NonPersistent. This path reads line, so line
-                // must not be null when td is a reference.
-                if (IsPersistentReference(td, line) && line.Declaration.Features.SupportsPersistentReferenceTypes)
+                // every other case a reference stays NonPersistent, including when no line is
+                // given.
+                if (line != null && IsPersistentReference(td, line) && line.Declaration.Features.SupportsPersistentReferenceTypes)
                 {
                     // Counts as an array only when the reference is to an array type, as in
                     // "REF_TO Array[..] of X". An array of references does not count.
@@ -1031,6 +1031,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                 else
                 {
                     libBlockRef = LibBlockRef.ParseReference(typeName);
+                    if (libBlockRef == null)
+                    {
+                        td = null;
+                        return false;
+                    }
                     TypeSystemUtilities.AliasTypeInfo info =
                         TypeSystemUtilities.GetAliasType(declaration.IsClassicPLC, libBlockRef.PartName);
 
