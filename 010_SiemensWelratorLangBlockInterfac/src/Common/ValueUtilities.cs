@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                         var values = valueExtension.GetBulkValues();
                         foreach (var value1 in values)
                         {
-                            var value = value1.ToString();
+                            var value = unchecked((int)value1).ToString();
                             var initialValue = CreateNewSimpleCodingPart(value);
                             initialValues.Add(initialValue);
 
@@ -166,7 +166,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
                         var values = valueExtension.GetBulkValues();
                         foreach (var value1 in values)
                         {
-                            var value = value1.ToString();
+                            var value = unchecked((short)value1).ToString();
                             var initialValue = CreateNewSimpleCodingPart(value);
                             initialValues.Add(initialValue);
 
