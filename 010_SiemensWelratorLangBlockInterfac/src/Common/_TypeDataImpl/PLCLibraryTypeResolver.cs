@@ -24,8 +24,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
     internal PLCLibraryTypeResolver(IDeclaration declaration)
     {
       Declaration = declaration ?? throw new ArgumentNullException(nameof (declaration));
-      // PLC may be null here, which leaves m_LibAccess null; the lookup methods then dereference
-      // it without a check.
+      // PLC may be null here, which leaves m_LibAccess null; the lookup methods then treat the
+      // library as absent.
       m_LibAccess = (VelvoTroLibTargetAccessInternal) declaration.BlockLogicObject.PLC?.PlcLibrary;
     }
 
@@ -35,7 +35,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
     {
       // Returns null without touching the library when the object frame is read-only, because
       // CopyToPlc writes into the program.
-      if (!Declaration.CanWriteToObjectFrame || libRef == null)
+      if (!Declaration.CanWriteToObjectFrame || libRef == null || this.m_LibAccess == null)
         return (ExternalType) null;
       string typeIfRedirect = (string) null;
       LookupContext context = new LookupContext(Declaration.BlockLogicObject, LookupOption.LoadFromLibrary);
@@ -95,13 +95,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
       {
         TypeOfCompiler = typeOfCompiler
       };
-      VelvoTroLibElement plcLibElement = this.m_LibAccess.CopyToPlc((LookupCriteria) datatypeName, context);
+      VelvoTroLibElement plcLibElement = this.m_LibAccess?.CopyToPlc((LookupCriteria) datatypeName, context);
       if (plcLibElement == null)
       {
         Guid result;
         // As a fallback, a name that parses as a Guid is treated as an element version id.
         if (Guid.TryParse(datatypeName, out result))
-          plcLibElement = this.m_LibAccess.CopyToPlc((LookupCriteria) new PlcLibElementVersionId(result), context);
+          plcLibElement = this.m_LibAccess?.CopyToPlc((LookupCriteria) new PlcLibElementVersionId(result), context);
       }
       return PLCLibraryTypeResolver.CreateTypeData(plcLibElement);
     }
@@ -113,12 +113,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
         return true;
       // Library presence is checked only for offline, non-failsafe scope with a real library, and
       // the lookup never loads from the library.
-      return BlockInterfaceContext.UsesStubbedLibrary || this.Declaration.IsFailsafe || !this.Declaration.IsScopeOffline || this.m_LibAccess.LookupInLibrary((LookupCriteria) typeName, (LookupContext) LookupOption.DoNotLoadFromLibrary) != null;
+      return BlockInterfaceContext.UsesStubbedLibrary || this.Declaration.IsFailsafe || !this.Declaration.IsScopeOffline || this.m_LibAccess?.LookupInLibrary((LookupCriteria) typeName, (LookupContext) LookupOption.DoNotLoadFromLibrary) != null;
     }
 
     public bool IsLibraryVersionValidOnCurrentTarget(PlcLibElementVersionId plcLibElementVersionId)
     {
-      return this.m_LibAccess.IsValidVersionOnCurrentTarget(plcLibElementVersionId);
+      return this.m_LibAccess?.IsValidVersionOnCurrentTarget(plcLibElementVersionId) == true;
     }
 
     private static ExternalType CreateTypeData(VelvoTroLibElement libElement, string displayName = null)
