@@ -1024,7 +1024,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common._TypeDataImpl
             {
                 // The library version check is skipped while setting a type from the UI, where a
                 // missing library or extension could give a result that does not match.
-                if ((m_Mode & Mode.SettingType) == 0) // don't do it when setting the type from UI. missing libs, extensions can create inconsistency there
+                if (m_Mode != Mode.SettingType) // don't do it when setting the type from UI. missing libs, extensions can create inconsistency there
                 {
                     IXmlPartLine line = member.GetLine();
                     IExternalTypeInstanceManager externalTypeManager = line.ContainingPart.ExternalTypeInstanceManager;
