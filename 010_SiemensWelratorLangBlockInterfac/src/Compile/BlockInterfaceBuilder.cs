@@ -567,6 +567,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
         {
             if (Declaration.IsInstanceDB || Declaration.IsLibraryBlockOrIDB)
                 return;
+            if (MDD == null)
+                return;
             int firstLevelMember = MDD.MaxNumberFirstLevelMember;
             // A zero or negative target limit falls back to 65525.
             if (firstLevelMember <= 0)
