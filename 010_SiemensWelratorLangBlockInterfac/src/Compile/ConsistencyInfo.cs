@@ -321,8 +321,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                IDeclaration declaration = Utilities.GetDeclaration(m_MasterBlock);
                if (declaration?.CoreObject != null)
                {
+                  if (m_MasterConsistency != null)
+                  {
+                     m_MasterConsistency.ConsistencyStateChanged -= OnMasterConsistencyChanged;
+                  }
                   m_MasterConsistency = declaration.GetService<Siemens.Welrator.Lang.PLInternal.BlockInterface.IConsistencyInfo>();
-                  m_MasterConsistency.ConsistencyStateChanged += OnMasterConsistencyChanged;
+                  if (m_MasterConsistency != null)
+                  {
+                     m_MasterConsistency.ConsistencyStateChanged += OnMasterConsistencyChanged;
+                  }
                }
                else if (m_MasterConsistency != null)
                {
@@ -1046,8 +1053,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       }
 
       /// <summary>
-      /// Direct dependency first. After that this block is marked as visited, so the same block is
-      /// not searched again through another path.
+      /// Direct dependency first. After that each dependency is marked as visited before it is
+      /// searched, so the same block is not searched again through another path.
       /// </summary>
       private bool CheckDependsOn(ICoreObject coreObject, bool ignoreUDT, IDictionary<ICoreObject, SubCheck> subChecks, HashSet<ICoreObject> checkedObjects)
       {
@@ -1059,13 +1066,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
          {
             checkedObjects = new HashSet<ICoreObject>();
          }
-         if (!checkedObjects.Add(m_CoreObject)) // don't check this object again
+         foreach (KeyValuePair<ICoreObject, SubCheck> entry in subChecks)
          {
-            return false;
-         }
-         foreach (SubCheck c in subChecks.Values)
-         {
-            var checker = c.Checker;
+            if (!checkedObjects.Add(entry.Key)) // don't check this object again
+            {
+               continue;
+            }
+            var checker = entry.Value.Checker;
             if (checker != null && checker.CheckDependsOn(coreObject, ignoreUDT, checkedObjects))
             {
                return true;
