@@ -163,17 +163,17 @@ internal class ComparerBase
 	/// </summary>
 	private bool ComparePadding(IPadding onlinePadding, IPadding offlinePadding)
 	{
-		if (onlinePadding == null)
+		if (onlinePadding == null || offlinePadding == null)
 		{
-			return offlinePadding == null;
+			return onlinePadding == null && offlinePadding == null;
 		}
 		if (onlinePadding is ISimplePadding)
 		{
-			return CompareSimplePadding((ISimplePadding)onlinePadding, (ISimplePadding)offlinePadding);
+			return offlinePadding is ISimplePadding offlineSimple && CompareSimplePadding((ISimplePadding)onlinePadding, offlineSimple);
 		}
 		if (onlinePadding is IFunctionBlockPadding)
 		{
-			return CompareFunctionBlockPadding((IFunctionBlockPadding)onlinePadding, (IFunctionBlockPadding)offlinePadding);
+			return offlinePadding is IFunctionBlockPadding offlineFunctionBlock && CompareFunctionBlockPadding((IFunctionBlockPadding)onlinePadding, offlineFunctionBlock);
 		}
 		throw new OMSPException("Unknown padding type.");
 	}
