@@ -35,6 +35,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
             if (error.Failed)
             {
                 errorCode = "OMS - " + error.CompleteCode;
+                root.Dispose();
                 return null;
             }
             errorCode = String.Empty;
@@ -57,6 +58,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
             Error error = m_OmsProxyRoot.CreateChildObject(new Rid(534u), ref m_TypeInfoContainer, (Composition)null, objectPlacement, new Rid(537u));
             if (error.Failed)
             {
+                m_OmsProxyRoot.Dispose();
+                m_OmsRoot.Dispose();
                 throw new OMSPException("Failed to create typeinfo container");
             }
         }
@@ -73,8 +76,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
         }
 
         /// <summary>
-        /// Returns null if the client cannot start; a load failure throws and the half-built
-        /// container is not disposed here.
+        /// Returns null if the client cannot start; a load failure disposes the half-built
+        /// container and throws.
         /// </summary>
         public static TypeInfoContainer Create(List<byte[]> binaries)
         {
@@ -84,7 +87,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.OMSp
             {
                 return null;
             }
-            typeInfoContainer.LoadBinaries(binaries);
+            try
+            {
+                typeInfoContainer.LoadBinaries(binaries);
+            }
+            catch
+            {
+                typeInfoContainer.Dispose();
+                throw;
+            }
             return typeInfoContainer;
 
         }
