@@ -428,8 +428,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
 
         private bool ContainsType(IIECPLObject type, bool checkForTRefOnly)
         {
-            return ContainsType(m_SubChecksExternals.Keys, type, checkForTRefOnly) ||
-                   ContainsType(m_SubChecksReferences.Keys, type, checkForTRefOnly);
+            return ContainsType(m_SubChecksExternals?.Keys, type, checkForTRefOnly) ||
+                   ContainsType(m_SubChecksReferences?.Keys, type, checkForTRefOnly);
         }
 
         /// <summary>
