@@ -24,6 +24,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
         private TypeFlags m_TypeFlags;
         private ushort m_StructDepth;
         private ushort m_PathLength;
+        private bool m_InOutRewalk;
 
         IDeclaration Declaration { get { return m_Declaration; } }
         protected OffsetStorage OffsetStorage { get { return m_OffsetStorage; } }
@@ -62,13 +63,21 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
             switch (line.TypeData.Kind)
             {
                 case TypeDataKind.Array:
-                    // An InOut array restarts the walk over all parameter lines, so every line is
+                    // An InOut array met outside a re-walk restarts the walk over all parameter lines, so every line is
                     // handled again and slots are allocated again. Any other array line is skipped
                     // entirely, with no flags, slot or depth recorded.
-                    if (line.Section == Section.InOut)
+                    if (line.Section == Section.InOut && !m_InOutRewalk)
                     {
-                        foreach (var l in Lines)
-                            HandleLine(l);
+                        m_InOutRewalk = true;
+                        try
+                        {
+                            foreach (var l in Lines)
+                                HandleLine(l);
+                        }
+                        finally
+                        {
+                            m_InOutRewalk = false;
+                        }
                     }
                     return;
 
