@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 						elementBitSize = 8;
 						typeFlags |= TypeFlags.Bool | TypeFlags.ByteBool;
 					}
-					else if (Utilities.Has(typeFlags, TypeFlags.Array))
+					if (Utilities.Has(typeFlags, TypeFlags.Array))
 					{
 						CalcStructDepth(line);
 					}
