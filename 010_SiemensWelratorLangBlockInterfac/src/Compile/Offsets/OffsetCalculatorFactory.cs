@@ -483,9 +483,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                 {
                     if (hadValidOffsets)
                     {
-                        // This is an XOR, so the IgnoreExportedState bit is toggled rather than
-                        // set. Calling it twice restores the previous state.
-                        decl.RootPart.VersionData.State ^= InterfaceState.IgnoreExportedState;
+                        // The IgnoreExportedState bit is set and stays set on repeated calls.
+                        decl.RootPart.VersionData.State |= InterfaceState.IgnoreExportedState;
                     }
 
                     // Temp change is marked block ignore (to prevent DLD in case the other tags were removed) but not structural change
