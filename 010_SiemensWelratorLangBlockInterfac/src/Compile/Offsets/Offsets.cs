@@ -117,7 +117,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                     case ParameterArea.RETAIN:
                         return Utilities.RoundUp(m_RetainRealmBitSize, GetPadding(size.m_RetainTypeFlags, size.m_RetainRealmBitSize));
                     case ParameterArea.CLASSIC:
-                        return TypeDataUtilities.RoundUpWord(m_ClassicRealmBitSize);
+                        return Utilities.RoundUp(m_ClassicRealmBitSize, TypeFlags.ALIGN_4_BYTE);
                     default:
                         throw new NotSupportedException("unsupported remanence: " + remanence);
                 }
@@ -130,7 +130,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                     // Volatile stays unpadded only when nothing added so far set a volatile flag
                     // and the static storage has no volatile alignment bits; any other case rounds
                     // up to 64 bits.
-                    if ((m_VolatileTypeFlags == TypeFlags.None) && (!Utilities.Has(alignment, TypeFlags.MASK)))
+                    if ((m_VolatileTypeFlags == TypeFlags.None) && (!Utilities.HasAny(alignment, TypeFlags.MASK)))
                     {
                         return m_VolatileRealmBitSize;
                     }
@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
                 case ParameterArea.RETAIN:
                     return TypeDataUtilities.RoundUp64(m_RetainRealmBitSize);
                 case ParameterArea.CLASSIC:
-                    return TypeDataUtilities.RoundUpWord(m_ClassicRealmBitSize);
+                    return Utilities.RoundUp(m_ClassicRealmBitSize, TypeFlags.ALIGN_4_BYTE);
                 default:
                     throw new NotSupportedException("unsupported remanence: " + remanence);
             }
