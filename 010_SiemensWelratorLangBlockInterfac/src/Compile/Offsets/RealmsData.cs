@@ -149,8 +149,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				case OffsetContext.DBRoot:
 					if (data != null)
 					{
-						// An existing instance is reused. Only its PlusData buffer is replaced and
-						// its start position reset, while sizes and header are kept.
+						// An existing instance is reused. Its PlusData buffer is replaced and its
+						// start position and counts reset, while sizes and header are kept.
 						data.Resize(lineCount);
 					}
 					else
@@ -216,6 +216,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 		void Resize(int count)
 		{
 			m_StartPos = -1;
+			m_PlusDataCount     = 0;
+			m_VolatileLineCount = 0;
+			m_RetainLineCount   = 0;
 			if (count == 0)
 			{
 				// A count of zero leaves m_PlusData null. CalcPlusRealmSizeAll then returns only
