@@ -5,6 +5,8 @@ using Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClos
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 using Start;
 using Xunit;
+using NewSymbolSection = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.Section;
+using NewSymbolSections = Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.NewSymbolService.SectionExtensions;
 
 namespace Tests
 {
@@ -39,6 +41,14 @@ namespace Tests
             Assert.False(dispatcher.IsResponsible(command));
             Assert.Equal(CommandReturnCodes.NotResponsible, dispatcher.Execute(command).ReturnCode);
             Assert.Equal(0, source.Executed);
+        }
+
+        [Fact]
+        public void NewSymbolSectionOfALocalConstantIsLocalNotGlobal()
+        {
+            // A block's local constant belongs to its interface, so committing it goes there, not to a tag table.
+            Assert.True(NewSymbolSections.IsLocal(NewSymbolSection.LocalConst));
+            Assert.False(NewSymbolSections.IsGlobal(NewSymbolSection.LocalConst));
         }
 
         /// <summary>An editor's command target that shows one view and takes every command.</summary>
