@@ -1,6 +1,8 @@
 using System;
 using Siemens.Automation.Basics;
 using Siemens.Automation.CommonServices;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Automation.ObjectFrame.Meta;
 using Siemens.Welrator.Lang.BlockEditorFrame.Logic.Compare.Services.StartAndClose;
 using Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.Starter;
 using Start;
@@ -49,6 +51,15 @@ namespace Tests
             // A block's local constant belongs to its interface, so committing it goes there, not to a tag table.
             Assert.True(NewSymbolSections.IsLocal(NewSymbolSection.LocalConst));
             Assert.False(NewSymbolSections.IsGlobal(NewSymbolSection.LocalConst));
+        }
+
+        [Fact]
+        public void EditorStarterOfACommandTargetGivesAnEditorWhenTheEditCommandSucceeds()
+        {
+            ICoreObject block = new CoreContext().CreateObject(TypeId.InvalidId, null, null);
+            IEditorStarter starter = new CommandTargetEditorStarterAdapter(new CommandProcessor(), new ViewTarget("edit-view"));
+
+            Assert.Equal(OpenEditorResultHint.Success, starter.OpenEditor(new OpenEditorContext(block, new WorkingContext())).Hint);
         }
 
         /// <summary>An editor's command target that shows one view and takes every command.</summary>
