@@ -88,8 +88,8 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
                     if (binaryInternal != null)
                     {
                         // A classic binary is only length-checked; the branch below runs for every
-                        // other binary, and assumes the block is a plus block, since the cast
-                        // throws otherwise.
+                        // other binary, and blocks that are not plus blocks skip the binary
+                        // lengths step.
                         isSuccessful = binaryInternal.ValidateBinaryLength(codeBlock.FeedbackContext);
                     }
                     else
@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
                         isSuccessful = CheckRenumberingBlockingIdents(codeBlock, identManager);
                         if (isSuccessful)
                         {
-                            isSuccessful = ((IPlusCodeBlockInternal)codeBlock).CalculateAndStoreBinaryLengths();
+                            isSuccessful = (codeBlock as IPlusCodeBlockInternal)?.CalculateAndStoreBinaryLengths() ?? true;
                         }
 
                         if (isSuccessful)
@@ -180,7 +180,7 @@ namespace Siemens.Welrator.Lang.BlockHandling.DOL.Compile
                 var cellParameters = new MessageCellParameters(
                     new CommandLocationNavigator(plusCodeBlock.PLC.Services.Get<ICommandProcessor>().CreateCommand("IECPL.BlockLogic.OpenEditorAndShowPropertiesDialog", new ICoreObject[] { plusCodeBlock.CoreObject }, new NameObjectCollection { { "PropertyName", "CopyProtectionAssignment" } })),
                     plusCodeBlock.Name);
-                var messageCell = plusCodeBlock.FeedbackContext.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_NOT_SUPPORTED", DisplayStrategy.Modal, cellParameters);
+                var messageCell = plusCodeBlock.FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_NOT_SUPPORTED", DisplayStrategy.Modal, cellParameters);
                 plusCodeBlock.FeedbackContext?.FlushDelayed(messageCell, DisplayStrategy.Modal);
                 return false;
             }
