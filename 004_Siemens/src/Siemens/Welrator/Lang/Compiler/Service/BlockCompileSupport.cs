@@ -260,7 +260,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 								isSuccessful = CheckRenumberingBlockingIdents(codeBlock, identManager);
 								if (isSuccessful)
 								{
-									isSuccessful = ((IPlusCodeBlockInternal)codeBlock).CalculateAndStoreBinaryLengths();
+									isSuccessful = (codeBlock as IPlusCodeBlockInternal)?.CalculateAndStoreBinaryLengths() ?? true;
 								}
 								if (isSuccessful)
 								{
@@ -313,7 +313,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				ICommand command = commandProcessor.CreateCommand("IECPL.BlockLogic.OpenEditorAndShowPropertiesDialog", new ICoreObject[1] { plusCodeBlock.CoreObject }, parameters);
 				CommandLocationNavigator dataObject = new CommandLocationNavigator(command);
 				MessageCellParameters parameters2 = new MessageCellParameters(dataObject, plusCodeBlock.Name);
-				IMessageCell message = plusCodeBlock.FeedbackContext.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_NOT_SUPPORTED", DisplayStrategy.All, parameters2);
+				IMessageCell message = plusCodeBlock.FeedbackContext?.Log("FeedbackBlocklogic", "BL_ERROR_BINDING_NOT_SUPPORTED", DisplayStrategy.All, parameters2);
 				((IBlockBase)plusCodeBlock).FeedbackContext?.FlushDelayed(message, DisplayStrategy.All);
 				return false;
 			}
