@@ -467,7 +467,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
             }
             else if (isSpecialMember)// It is always assumed as upper cast for any, pointer, DT, non-elementary and nested struct. Hence, members are being cast to uppercase.
             {
-                namedType = namedType.ToUpper(CultureInfo.CurrentCulture);
+                namedType = namedType.ToUpper(CultureInfo.InvariantCulture);
                 result.Append(namedType);
 
                 AppendStructMemberContent(member, resourceDocumentContent, indentationLevel, result, false, isParentMemberArray);
