@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.Blocks.Documents.DOL
                 // forms are still recognised. A prefix listed here makes the value be parsed and
                 // then formatted again.
                 if (GetListOfNotSupportedFormats().Any(x =>
-                    defaultValue.Replace(" ", "").ToUpper(CultureInfo.CurrentCulture).StartsWith(x)))
+                    defaultValue.Replace(" ", "").ToUpper(CultureInfo.InvariantCulture).StartsWith(x)))
                 {
                     defaultValue = GetHexFormattedValue(member, defaultValue);
                 }
