@@ -659,9 +659,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 			// delete nested instructions if required
 			for (int i = 0; i < nodeToDelete.Count; i++)
 			{
-				// Reads SymID without a null check, so a node matched only through SId must still
-				// carry a SymID here.
-				string symId = nodeToDelete[i].Attributes["SymID"].Value;
+				// Reads SymID, or SId when the node carries no SymID.
+				string symId = (nodeToDelete[i].Attributes["SymID"] ?? nodeToDelete[i].Attributes["SId"]).Value;
 				nodeToDelete[i].ParentNode.RemoveChild(nodeToDelete[i]);
 
 				// When an Instruction is removed, its child symbols, linked through ParentSymID,
@@ -1171,10 +1170,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 			if(doImport)
 			{
 				result.Replace(@"&quot;", "\"");
-				result.Replace(@"&amp;", "&");
 				result.Replace(@"&lt;", "<");
 				result.Replace(@"&gt;", ">");
 				result.Replace(@"&apos;", "'");
+				result.Replace(@"&amp;", "&");
 			}
 			else
 			{
@@ -1661,7 +1660,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 			{
 				using (this.IdentManager.OpenTransaction())
 				{
-					return this.SetAndValidateEOMXml_Internal(xml);
+					try
+					{
+						return this.SetAndValidateEOMXml_Internal(xml);
+					}
+					finally
+					{
+						GeneralOpns.Block = null;
+					}
 				}
 			}
 		}
@@ -1869,15 +1875,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.CompileUnit
 
 			ISCLOpennessSupport support = DlcLocater().LoadDlc<ISCLOpennessSupport>("Siemens.Simatic.PlcLanguages.BrivobexPLL.BRIVOBEXOpenness.BRIVOBEXOpennessSupport");
 			support.LoadCompileUnit(CompileUnitForSerializer.CompileUnit);
-			StringBuilder builder = new StringBuilder();
-
-			if (xmlReader.Name == "StructuredText")
+			try
 			{
-				StructuredTextOpns.ImportBRIVOBEX(builder, xmlReader, support, string.Empty);
-			}
+				StringBuilder builder = new StringBuilder();
 
-			support.Import(builder.ToString());
-			support.ReleaseCompileUnit();
+				if (xmlReader.Name == "StructuredText")
+				{
+					StructuredTextOpns.ImportBRIVOBEX(builder, xmlReader, support, string.Empty);
+				}
+
+				support.Import(builder.ToString());
+			}
+			finally
+			{
+				support.ReleaseCompileUnit();
+			}
 		}
 
 
