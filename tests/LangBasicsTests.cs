@@ -10,7 +10,9 @@ using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework;
 using Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.Framework.Analyzer.ReachingDefinitions;
 using Siemens.Welrator.PlcLanguages.FwData;
 using TypeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass;
+using BlockClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass;
 using Start;
+using Start.Entries;
 using Xunit;
 
 namespace Tests
@@ -177,6 +179,20 @@ namespace Tests
             Assert.False(ParserUtilities.CastToExpectedType(ref value, ref type, TypeClass.LTimeOfDay));
             value = 0x7F;
             Assert.True(ParserUtilities.CastToExpectedType(ref value, ref type, TypeClass.TimeOfDay));
+        }
+
+        [Fact]
+        public void ASecondModifiedHandlerOfABlockKindHearsTheChangeToo()
+        {
+            ICoreContext context = ((ICorePersistence)Dlc.Load("Siemens.Automation.ObjectFrame.CorePersistence")).ProjectContext;
+            var handlers = new BlockCollectionHandler(context.CreateObject(Siemens.Welrator.Lang.Model.Blocks.CodeBlockData.TypeId, null, new CreateParams()));
+            var heard = new List<string>();
+            handlers.AddBlockModifiedHandler(BlockClass.FB, (sender, set, name) => heard.Add("first " + name), null);
+            handlers.AddBlockModifiedHandler(BlockClass.FB, (sender, set, name) => heard.Add("second " + name), null);
+
+            handlers.InvokeBlockModifiedEvent(null, BlockClass.FB, "Block", "Name");
+
+            Assert.Equal(new[] { "first Name", "second Name" }, heard);
         }
     }
 }
