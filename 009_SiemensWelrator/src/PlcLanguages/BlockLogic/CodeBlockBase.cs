@@ -1935,7 +1935,11 @@ internal abstract class CodeBlockBase : Block, ICodeBlockInternal, ICodeBlock, I
 
             if (ExpandoInformation.HasAttribute("ImportedEventValueEnableInitial"))
             {
-                attributeSet.EnableInitial = 1;
+                int value;
+                if (int.TryParse(ExpandoInformation.GetAttribute<string>("ImportedEventValueEnableInitial"), out value))
+                {
+                    attributeSet.EnableInitial = value;
+                }
                 ExpandoInformation.RemoveAttribute("ImportedEventValueEnableInitial");
             }
 
