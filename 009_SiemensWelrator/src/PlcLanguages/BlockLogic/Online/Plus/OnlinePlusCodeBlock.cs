@@ -1336,12 +1336,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
             {
                 var ownCompileUnits = (CompileUnitCollection)CompileUnits;
                 var compileUnits = ownCompileUnits.GetBrowsableCompileUnits(collectionBehavior);
-                // Own compile units are appended after the browsable ones returned by the
-                // collection.
-                foreach (IBrowsable compileUnit in ownCompileUnits)
-                {
-                    compileUnits.Add(compileUnit);
-                }
                 return compileUnits;
             }
             else
