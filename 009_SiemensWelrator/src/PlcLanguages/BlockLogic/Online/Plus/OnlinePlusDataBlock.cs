@@ -113,7 +113,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 		{
 			get
 			{
-				return Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.DICT_LineComment, m_LineCommentsZip[0]));
+				return m_LineCommentsZip.Count == 0 ? string.Empty : Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.DICT_LineComment, m_LineCommentsZip[0]));
 			}
 		}
 
