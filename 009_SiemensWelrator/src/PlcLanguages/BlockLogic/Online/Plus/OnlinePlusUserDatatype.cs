@@ -120,10 +120,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 		private byte[] InterfaceDescription => IFRManager.UncompressByteArray(DictTypes.Interface, m_InterfaceDescriptionZip);
 
 		/// <summary>
-		/// Only the first line-comment buffer is read. Accessing this property throws if the online
-		/// block supplied no line comments.
+		/// Only the first line-comment buffer is read. An online block without line comments
+		/// yields an empty string.
 		/// </summary>
-		private string LineComments => System.Text.Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.LinComments, m_LineCommentsZip[0]));
+		private string LineComments => m_LineCommentsZip.Count == 0 ? string.Empty : System.Text.Encoding.UTF8.GetString(IFRManager.UncompressByteArray(DictTypes.LinComments, m_LineCommentsZip[0]));
 
 		private void OnlineObjectDeletedEvent(object sender, CoreObjectEventArgs e)
 		{
