@@ -600,7 +600,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 			if (onlineObject != null)
 			{
 				var commandInvoke = (Automation.DomainServices.IOnlineCommandInvoke)BlockWorkingContext.DlcManager.Load("Siemens.Automation.DomainServices.OnlineService.OnlineCommandInvoke");
-				commandInvoke.Invoke(() => { var loadableBinary = LoadableBinary; ((IOnlinePlusBlockInternal)this).UpdateInstance(onlineObject); });
+				try
+				{
+					commandInvoke.Invoke(() => { var loadableBinary = LoadableBinary; ((IOnlinePlusBlockInternal)this).UpdateInstance(onlineObject); });
+				}
+				finally
+				{
+					hardwareService.Disconnect(ControllerTarget);
+				}
+				return;
 			}
 
 			hardwareService.Disconnect(ControllerTarget);
@@ -1289,6 +1297,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 				return errorMessage;
 			}
 
+			try
+			{
 			var onlineObject = (OmspBlock)onlineService.ReadBlock(ControllerTarget, Blocktype.ToOamBlockType(), Number, OamBlockReadFlags.None);
 			if (onlineObject == null)
 			{
@@ -1311,7 +1321,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 					{
 						var parameters = new MessageCellParameters(null, @"'" + onlineObject.Name + @"'");
 						errorMessage = feedbackContext.Log("FeedbackBlocklogic", "BL_105BLOCK_NOT_OPENABLE", DisplayStrategy.MessageDialogOk, parameters);
-						onlineService.Disconnect(ControllerTarget);
 						return errorMessage;
 					}
 				}
@@ -1346,8 +1355,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 					}
 				});
 			}
-			// disconnect!
-			onlineService.Disconnect(ControllerTarget);
+			}
+			finally
+			{
+				// disconnect, also when the update or the regeneration throws!
+				onlineService.Disconnect(ControllerTarget);
+			}
 			return errorMessage;
 		}
 
