@@ -90,6 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // Captured before the loop so the comment access flags are set after parsing only for
             // a first import.
             bool setVersionObjectProperties = ((flags & ImportFlags.FirstImport) != 0);
+            bool exportVersionFound = false;
 
             do
             {
@@ -175,16 +176,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (XmlNodeType.Element == reader.NodeType && "ExportVersion" == reader.Name)
                 {
                     string exportVersion = reader.ReadElementContentAsString();
+                    exportVersionFound = true;
                     // The version is checked only for ImportFlags.None; any other flag combination
                     // skips it.
                     if (flags == ImportFlags.None && !ValidateAssemblyVersion(exportVersion, out currentVersion))
                     {
                         throw new InvalidOperationException("XML file with version " + exportVersion + " can't be imported with assembly version " + currentVersion + ".");
                     }
-                }
-                else if (flags == ImportFlags.None && !ValidateAssemblyVersion(string.Empty, out currentVersion))
-                {
-                    throw new InvalidOperationException("XML files without export version can only be imported with V11.0 increment 6. Current is " + currentVersion);
                 }
 
                 // "Comments" section is incompatible with "Comments in all languages" feature.
@@ -311,6 +309,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
             }
             while (reader.Read());
+
+            string assemblyVersion;
+            if (!exportVersionFound && flags == ImportFlags.None && !ValidateAssemblyVersion(string.Empty, out assemblyVersion))
+            {
+                throw new InvalidOperationException("XML files without export version can only be imported with V11.0 increment 6. Current is " + assemblyVersion);
+            }
 
             if (setVersionObjectProperties)
             {
