@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     private IPropertyAdapter m_PaMin;
     private IPropertyAdapter m_PaMax;
     protected readonly TimeUnit m_TimeUnit;
-    private String m_Caption = null;
+    private MultiLanguageString m_Caption = null;
 
     #endregion
 
@@ -531,9 +531,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       {
         if (m_Caption == null)
         {
-          m_Caption = new MultiLanguageString("PropertyAttribute" + AttributeName, "Siemens.Simatic.Lang.BlockLogic", "Siemens.Simatic.PlcLanguages.BlockLogic.MenuService").ToString();
+          m_Caption = new MultiLanguageString("PropertyAttribute" + AttributeName, "Siemens.Simatic.Lang.BlockLogic", "Siemens.Simatic.PlcLanguages.BlockLogic.MenuService");
         }
-        return (MultiLanguageString)m_Caption;
+        return m_Caption;
       }
     }
     /// <summary>
