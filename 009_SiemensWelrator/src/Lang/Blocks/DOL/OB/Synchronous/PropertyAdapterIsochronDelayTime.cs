@@ -69,10 +69,9 @@ namespace Siemens.Welrator.Lang.Blocks.DOL.OB.Synchronous
                 // The caption is built once and cached; the attribute name is appended to a fixed
                 // resource key prefix.
                 return m_Caption ?? (m_Caption =
-                        (MultiLanguageString) new MultiLanguageString("PropertyAttribute" + m_AttributeName,
+                        new MultiLanguageString("PropertyAttribute" + m_AttributeName,
                                                                     "Siemens.Welrator.Lang.BlockLogic",
-                                                                    "Siemens.Welrator.PlcLanguages.BlockLogic.MenuService")
-                                                .ToString());
+                                                                    "Siemens.Welrator.PlcLanguages.BlockLogic.MenuService"));
             }
         }
 
