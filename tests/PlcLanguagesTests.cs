@@ -68,6 +68,27 @@ namespace Tests
             Assert.Equal(xml, text.ToString());
         }
 
+        [Fact]
+        public void PropertyPageMergeKeepsANewPageThatFollowsAMatchingOne()
+        {
+            string baseFile = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(baseFile, "<PropertiesDialogData><PropertiesDialogs><Page name=\"General\" /></PropertiesDialogs></PropertiesDialogData>");
+            try
+            {
+                var merger = new Siemens.Welrator.PlcLanguages.BlockLogic.XmlMerger { Caller = "PvcContentDescriptionFactory" };
+                merger.Load(baseFile, string.Empty, "mstns", string.Empty);
+                merger.MergeNodes.Add("Page", "/mstns:PropertiesDialogData/mstns:PropertiesDialogs");
+                const string fragment = "<PropertiesDialogData><PropertiesDialogs><Page name=\"General\" /><Page name=\"Time\" /></PropertiesDialogs></PropertiesDialogData>";
+                merger.MergeXmlStream(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(fragment)));
+
+                Assert.Equal("<PropertiesDialogData><PropertiesDialogs><Page name=\"General\" /><Page name=\"Time\" /></PropertiesDialogs></PropertiesDialogData>", merger.Xml);
+            }
+            finally
+            {
+                System.IO.File.Delete(baseFile);
+            }
+        }
+
         private static Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase ParseStlToken(string xml)
         {
             var token = new Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase();
