@@ -973,9 +973,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                 if (!CheckOffsetRange(line.OptimizedOffset, plusSpace, ranges))
                 {
                     rangesResult = false;
-                    // The logged size is the whole structure's optimized size, not plusSpace,
-                    // which is the value that was actually checked.
-                    Logger?.LogAmbiguousOffsets(line.Name, line.OptimizedOffset, size, "optimized");
+                    Logger?.LogAmbiguousOffsets(line.Name, line.OptimizedOffset, plusSpace, "optimized");
                 }
             }
 
