@@ -131,9 +131,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.Common
 
         public bool HasDomainPropertyValue(ICoreObject block, string propertyId)
         {
-            // The unboxing cast throws if the classifier returns null or a non-bool value for the
-            // property.
-            return (bool)CoreExtensions.GetCommonService<Siemens.Welrator.Safety.Interfaces.IClassifier>(block).GetDomainPropertyValue(block, propertyId);
+            // A null or non-bool value of the property gives false.
+            return CoreExtensions.GetCommonService<Siemens.Welrator.Safety.Interfaces.IClassifier>(block).GetDomainPropertyValue(block, propertyId) as bool? ?? false;
         }
 
         /// <summary>
