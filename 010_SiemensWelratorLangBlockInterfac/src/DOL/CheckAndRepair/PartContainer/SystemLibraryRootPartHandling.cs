@@ -236,10 +236,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.PartContainer
 		private static void RemapLibRootPartAutomatically(PEDictionary<string, ICoreObject> result, string newName, string oldName)
 		{
 			// If the newer root exists, it is also registered under the older name, so parts named
-			// after the older version resolve to it; Add throws if that key already exists.
+			// after the older version resolve to it; an existing entry of that name is replaced.
 			if (result.TryGetValue(newName, out ICoreObject timer3037LibRootNew))
 			{
-				result.Add(oldName, timer3037LibRootNew);
+				result[oldName] = timer3037LibRootNew;
 			}
 		}
 
@@ -302,8 +302,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.PartContainer
 				// comparing - copied newLibRootCopy has a different name with '_'
 				var oldLibRootName = CoreObjectExtensionWrapper.GetName(oldLibRoot);
 				// Keyed by the old root's name, because the copy gets a different name and later
-				// lookups compare names.
+				// lookups compare names; also by the source's name, so other old roots upgrading to
+				// the same source reuse this copy.
 				m_SystemLibraryParts.Add(oldLibRootName, newLibRootCopy);
+				m_SystemLibraryParts[newLibRootName] = newLibRootCopy;
 
 				using (var parts = CoreObjectExtensionWrapper.GetParts(newLibRootCopy))
 				{
