@@ -214,13 +214,7 @@ internal class ComparerBase
 			}
 			omspBinaries = ((IPlusLoadableBinaryBase)plusLoadableBinary).GetOmspStructData();
 		}
-		TypeInfoContainer typeInfoContainer = TypeInfoContainer.Create(out var _);
-		if (typeInfoContainer == null)
-		{
-			return null;
-		}
-		typeInfoContainer.LoadBinaries(omspBinaries);
-		return typeInfoContainer;
+		return TypeInfoContainer.Create(omspBinaries);
 	}
 
 	protected TypeInfo GetOnlineTypeInfo(uint rid)
