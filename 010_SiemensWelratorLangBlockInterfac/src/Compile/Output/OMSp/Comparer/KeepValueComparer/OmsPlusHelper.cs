@@ -117,10 +117,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 				}
 				list = plusLoadableBinaryBase.GetOmspStructData();
 			}
-			// The error text from Create is discarded; a null container throws below after the
-			// load is skipped.
-			TypeInfoContainer typeInfoContainer = TypeInfoContainer.Create(out string _);
-			typeInfoContainer?.LoadBinaries(list);
+			// A null container (the client did not start) throws below; a load failure disposes
+			// the container and throws.
+			TypeInfoContainer typeInfoContainer = TypeInfoContainer.Create(list);
 			return new TypeInfoContainerWrapper(typeInfoContainer ?? throw new InvalidOperationException($"TypeInfoContainer for RID {rid} could not be created from declaration."));
 		}
 	}
