@@ -113,9 +113,9 @@ internal class SectionOffsetCalculator : NewOffsetCalculator
         m_CalcOnlyOptimized = OffsetStorage.IsDBWithMultiFBs;
         m_CalcTComOffsets = m_CalcOnlyOptimized;
         // A DB with multi-instances counts as a standard DB with multi-instances only when its
-        // storage is not in standard context.
+        // storage is in standard context.
         m_IsStdDBWithMultiFBs = m_CalcOnlyOptimized
-        && !OffsetStorage.Has(OffsetContext.Standard);
+        && OffsetStorage.Has(OffsetContext.Standard);
     }
 
     protected SectionOffsetCalculator(XmlBlockPart part)
