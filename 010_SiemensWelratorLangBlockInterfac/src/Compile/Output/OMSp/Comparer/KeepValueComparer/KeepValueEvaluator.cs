@@ -150,7 +150,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 			// Only simple padding is compared in size; other padding kinds pass as NoChange.
 			if (onlinePadding is ISimplePadding)
 			{
-				return EvaluateSimplePadding((ISimplePadding)onlinePadding, (ISimplePadding)offlinePadding);
+				return offlinePadding is ISimplePadding ? EvaluateSimplePadding((ISimplePadding)onlinePadding, (ISimplePadding)offlinePadding) : EvaluationResult.UnsupportedChange;
 			}
 			return EvaluationResult.NoChange;
 		}
