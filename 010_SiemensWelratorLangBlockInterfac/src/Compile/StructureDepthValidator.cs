@@ -33,9 +33,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                 return;
 
             var structView = declaration.ServiceProvider.CreateStructuralView(declaration, ViewElements.HierarchyPositionIO | ViewElements.HierarchyPositionParameterInOut | ViewElements.HierarchyPositionStaticTemp | ViewElements.HierarchyPositionStaticInludingStat | ViewElements.HierarchyPositionTemp | ViewElements.HierarchyPositionReturn | ViewElements.Datatype | ViewElements.InitialValue | ViewElements.Parameterattribute);
-            // The return section is removed from the walk because the fast path checks it
-            // separately.
-            structView.SwitchViewElements(ViewElements.HierarchyPositionReturn, false);
+            // The return section stays in the walk, because the fast path falls back here when it
+            // is too deep.
+            structView.SwitchViewElements(ViewElements.HierarchyPositionReturn, true);
 
             int parentStructDepth = 0; //start counting with zero since the IO element itself is the holder of the struct instance (safer as all underlying members are in the xml list)
             ValidateStructDepth(structView, maxAllowedDepth, parentStructDepth, declaration, compileResult);
