@@ -708,7 +708,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
             var major = depRoot.GetLinkedObject(InterfaceVersionRootData.UsedByBlock);
             if (major is object)
             {
-              var index = referencedBlocks.IndexOf(tRef);
+              var index = referencedBlocks.IndexOf(closingBlock);
               Siemens.Welrator.Lang.BlockInterface.Utilities.GetDeclaration(major).RootPart.ExternalTypeReferenceManager.MergeReferencedTypes(index, closingBlock);
               referencedBlocks[index] = tRef; //keep order of relation set - it might be relevant for fingerprint
             }
