@@ -174,7 +174,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
 		{
 			var dependentFBlock = this.GetDependentFCodedBlock(sourceObject);
 			List<ICoreObject> depFcodedBlocks = null;
-			foreach (var fblockSourceObject in dependentFBlock)
+			foreach (var fblockSourceObject in dependentFBlock ?? Enumerable.Empty<ICoreObject>())
 			{
 				ICoreObject fblock = fblockSourceObject?.GetUserRootPart();
 				if (fblock != null)
@@ -460,7 +460,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
 					m_CollectToCopyObjects.Remove(sourceObject);
 					m_DeletedCopyObjects.Add(sourceObject);
 					var dependentFBlock = this.GetDependentFCodedBlock(sourceObject);
-					foreach (var depFblockSource in dependentFBlock)
+					foreach (var depFblockSource in dependentFBlock ?? Enumerable.Empty<ICoreObject>())
 					{
 						if (depFblockSource != null)
 						{
@@ -486,7 +486,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.BL
 				if (m_CopyContext.GetCopy(sourceObject) == objectToDelete)
 				{
 					var sourceRootPart = sourceObject.GetUserRootPart();
-					if (sourceRootPart != null)
+					if (sourceRootPart != null && m_RootsToCopy != null)
 					{
 						if (m_RootsToCopy.Remove(sourceRootPart))
 						{
