@@ -93,7 +93,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core
       if (m_Errors != null && feedbackContext != null)
         using (feedbackContext.CreateBulkLoggingGate())
           foreach (CompilerMessage message in m_Errors.Values)
-            message.AddTo(feedbackContext, null);
+            if (!message.Hidden)
+              message.AddTo(feedbackContext, null);
     }
 
     public void Set(MemberID memberID, MemberProperty propertyName, ICompileMessage error, bool raiseEvent = true)
