@@ -49,7 +49,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Offsets
                     remanence = parentDeclaration.SymbolicAccessOnly
                         ? ParameterArea.VolNotRetain
                         : ParameterArea.Standard;
-                else if (remanence == ParameterArea.Standard)
+                if (remanence == ParameterArea.Standard)
                 {
                     return GetClassicAbsoluteOffset(member, insideSlotVar);
                 }
