@@ -64,8 +64,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
             var opType = literal.AsOperandType();
 
-            var strValue = xr.GetAttribute("Value");
-            // The content is read from the "Value" attribute as Base64; a missing or malformed
+            var strValue = xr.GetAttribute("v");
+            // The content is read from the "v" attribute as Base64; a missing or malformed
             // attribute makes FromBase64String throw.
             var values = Convert.FromBase64String(strValue);
 
@@ -158,7 +158,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
         #region IBulkValue<T>
 
-        public int Length => BulkValues.Length;
+        public int Length => BulkValues?.Length ?? 0;
 
         public T this[int index]
         {
