@@ -87,10 +87,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 // which is 3 bytes.
                 InitialBlockRetainSize = TypeDataUtilities.RoundUpByte(value.m_RetainRealmBitSize) / 8;
                 InitialBlockVolatileSize = TypeDataUtilities.RoundUpByte(value.m_VolatileRealmBitSize) / 8;
-                // Resetting the used sizes to 0 while InitialBlockSize changes, instead of -1,
-                // means they are not recalculated until RefreshUsedSizes runs.
-                m_UsedVolatileSize = 0;
-                m_UsedRetainSize = 0;
+                // Marking the used sizes with -1 while InitialBlockSize changes
+                // makes them recalculate on the next read.
+                m_UsedVolatileSize = -1;
+                m_UsedRetainSize = -1;
             }
         }
 
