@@ -226,9 +226,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.Extensions
             foreach (var value in ValueDict)
             {
                 var valueInPath = value.Key;
-                // StartsWith also matches sibling paths that only share the prefix, for example a
-                // member named "Ab" when valuePath is "A".
-                if (valueInPath.StartsWith(valuePath) && (valueInPath.Length != valuePath.Length))
+                // Only element paths of this member match; sibling paths that merely share the
+                // prefix, for example a member named "Ab" when valuePath is "A", are skipped.
+                if (valueInPath.StartsWith(valuePath) && (valueInPath.Length != valuePath.Length) && valueInPath[valuePath.Length] == '[')
                 {
                     var memberID = new MemberID(valueInPath);
 
