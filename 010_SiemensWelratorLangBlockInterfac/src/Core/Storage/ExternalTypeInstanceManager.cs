@@ -685,9 +685,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
       if (validationResult == PlcLibrary.DOLExternal.ValidationResult.Compatible)
       {
-        // When updateCompatible is true, a compatible version is left as it is; otherwise it is
+        // When updateCompatible is false, a compatible version is left as it is; otherwise it is
         // copied into the project and the subpart is swapped for the copy.
-        if (updateCompatible)
+        if (!updateCompatible)
         {
           return null;
         }
