@@ -228,6 +228,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             }
             // The cross reference is removed first, while the usage still holds its location.
             XRefUtilities.RemoveXRefEntry(Declaration, usage);
+            Usages.Remove(memberId);
             if (ModelHelper.NeedFreeVersionElement(usage.Section))
             {
                 VersionElementWorkflowHandler.Instance.GetFreeVersionElement(StorageManager);
@@ -477,6 +478,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             // The cross reference is keyed by the old ID, so it is removed before the ID changes
             // and created again afterwards.
             XRefUtilities.RemoveXRefEntry(Declaration, usage);
+            Usages.Remove(usage.MemberID);
             usage.ChangeInternalId(newId);
             AddUsage(usage);
             XRefUtilities.CreateXRefEntry(Declaration, usage);

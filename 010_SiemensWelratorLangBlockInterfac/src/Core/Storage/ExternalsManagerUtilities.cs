@@ -312,7 +312,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// <param name="epm"></param>
         public static void CleanupLibBlocksAfterImport(this IExternalTypeInstanceManager epm)
         {
-            foreach (var keyValuePair in epm.Usages)
+            foreach (var keyValuePair in epm.Usages.ToList())
             {
                 if (keyValuePair.Value.Section != Section.Temp)
                     continue;
