@@ -89,7 +89,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// Only these change types are queried and kept, so any other flag bits are masked out
         /// below.
         /// </summary>
-        private const IdentChangeTypes RelevantChanges = IdentChangeTypes.IdentChanged | IdentChangeTypes.Scope;
+        private const IdentChangeTypes RelevantChanges = IdentChangeTypes.IdentChanged | IdentChangeTypes.Scope |
+                                                         IdentChangeTypes.Deleted | IdentChangeTypes.DataType |
+                                                         IdentChangeTypes.Init | IdentChangeTypes.Unknown;
 
         public bool HasChanges
         {
