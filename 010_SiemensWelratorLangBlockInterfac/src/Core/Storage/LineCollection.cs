@@ -126,7 +126,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		public void Remove(ILine iLine)
 		{
 			m_MemberLineInstances.Remove(iLine);
-			if (m_LineId2Line != null)
+			ILine mappedLine;
+			if (m_LineId2Line != null && m_LineId2Line.TryGetValue(iLine.Id, out mappedLine) && ReferenceEquals(mappedLine, iLine))
 				m_LineId2Line.Remove(iLine.Id);
 		}
 
