@@ -272,9 +272,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 return;
 
             var data = part.GetAttributeSet<IInterfacePartData>();
-            // Assigns the flag value instead of OR-ing it in: setting replaces all existing flags,
-            // and clearing resets every flag, not just the one passed.
-            data.Flags = set ? flag : InterfacePartFlag.NONE;
+            // Sets or clears only the bits of the flag passed; all other existing flags are kept.
+            data.Flags = set ? (data.Flags | flag) : (data.Flags & ~flag);
         }
 
         public static void SetContext(this IInterfaceVersionData rootData, InterfaceContext flag, bool set = true)
@@ -1575,7 +1574,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             var root = decl.StorageManager.RealRootObject;
             // An uncreated block without a root returns early. A created block with a null root
             // reaches the dereference below.
-            if (root == null && decl.CoreObject.IsCreated)
+            if (root == null && !decl.CoreObject.IsCreated)
                 return;
 
             var interfaceObject = root.GetFirstLinkedObject(InterfaceVersionRootData.UsedParts);
@@ -1792,14 +1791,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         public static bool IsAnyLinkedBlockFromPlcLibrary(ICoreObject interfaceRootObject)
         {
             var usedByBlock = false;
-            foreach (var version in interfaceRootObject.GetLinkedObjects(InterfaceVersionRootData.UsedByLibraryBlocks))
+            using (var versions = interfaceRootObject.GetLinkedObjects(InterfaceVersionRootData.UsedByLibraryBlocks))
             {
-                var usedBlock = version.GetDeclaration() as IBLBlockInterfaceInternal;
-                // The result can be overwritten until a match breaks out, so it reports whether
-                // any linked block is a PLC library element.
-                usedByBlock = usedBlock.IsPlcLibraryElement();
-                if (usedByBlock)
-                    break;
+                foreach (var version in versions)
+                {
+                    var usedBlock = version.GetDeclaration() as IBLBlockInterfaceInternal;
+                    // The result can be overwritten until a match breaks out, so it reports whether
+                    // any linked block is a PLC library element.
+                    usedByBlock = usedBlock.IsPlcLibraryElement();
+                    if (usedByBlock)
+                        break;
+                }
             }
 
             return usedByBlock;
