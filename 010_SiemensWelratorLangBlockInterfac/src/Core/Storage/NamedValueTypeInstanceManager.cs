@@ -354,7 +354,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                     }
                     // The part is only marked dirty for a value change when some timestamp was
                     // collected, which is never the case for struct inputs and in-outs.
-                    changeXmlPartRoot = (timestamps != 0);
+                    changeXmlPartRoot |= (timestamps != 0);
                 }
                 if (actualChange.HasFlag(IdentChange.GlobalName))
                 {
