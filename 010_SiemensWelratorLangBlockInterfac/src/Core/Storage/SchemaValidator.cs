@@ -21,7 +21,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         /// <param name="xmlStream">The XML stream.</param>
         public void Validate(Stream xmlStream)
         {
-            var reader = XmlReader.Create(xmlStream, m_InstanceReaderSettings);
+            using (var reader = XmlReader.Create(xmlStream, m_InstanceReaderSettings))
             // Reading to the end is what drives validation; the first problem throws from the
             // callback.
             while (reader.Read())
