@@ -74,13 +74,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
                 {
                     // The schema is read from an embedded resource whose name is the namespace
                     // constant plus the file name.
-                    var schemaStream = GetType().Assembly.GetManifestResourceStream(schemaFile);
+                    using (var schemaStream = GetType().Assembly.GetManifestResourceStream(schemaFile))
+                    {
                     if (schemaStream == null)
                     {                        
                         throw new BlockInterfaceException("Did not find schema: " + schemaFile);
                     }
                     var schema = XmlSchema.Read(schemaStream, SchemaValidatorCallback);
                     m_SchemaSet.Add(schema);
+                    }
                 }
                 // The set is compiled once here, so each validation reuses the compiled schemas.
                 m_SchemaSet.Compile();
