@@ -109,6 +109,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.StructuralConstants
         public StructuralConstant(IDeclaration decl, IIdent ident)
         {
             this.Declaration = decl;
+            this.Usages = new List<Usage>();
             this.Initialize(ident);
         }
 
