@@ -278,6 +278,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage.StructuralConstants
                     Declaration.SymbolDataProvider.OnStructuralConstantRemoved(Declaration, constant);
                 }
             }
+            ReloadUsagesDictionary();
             StorageRootPart.SetDirty();
         }
 
