@@ -1472,6 +1472,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         return (string) null;
       ValuePartManager.ParseResult parseResult = this.ParseLiteralValue(value, typeData);
       IInitInfo initInfo = parseResult.InitInfo;
+      if (initInfo == null)
+        return "Member " + member.Name + ": Failed to parse value " + value + ".";
       NamedValueAccess namedValueAccess = initInfo.NamedValueAccess;
       if (!namedValueAccess.Equals(new NamedValueAccess()))
       {
