@@ -85,6 +85,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             using (var identManager = decl.RegisterIdentManager())
             {
                 var ident = identManager.Get(refId);
+
+                if (ident == null)
+                {
+                    return; // ignore for erroneous case in PIP blocks
+                }
+
                 var location = ident.GetXRefLocation(uid);
 
                 // Any ident other than a local or global constant is ignored.
