@@ -153,9 +153,8 @@ internal abstract class XmlPartBase : IXmlPartBase
 
         m_StorageManager = storageManager;
         m_PartData = partData;
-        // Reads partData.CoreObject even when kind is Virtual, so a null partData passes the check
-        // above and then throws here with a NullReferenceException.
-        m_CoreObject = partData.CoreObject;
+        // A virtual part may come without part data, and then it has no core object either.
+        m_CoreObject = partData?.CoreObject;
         // SubClass is the default marker meaning "take the kind from the part data". Any other
         // value overrides the stored kind.
         m_Kind = kind != InterfacePartKind.SubClass ? kind : partData.Kind;
@@ -494,7 +493,7 @@ internal abstract class XmlPartBase : IXmlPartBase
         // empty payload may be expected in following installment
         if (payload.Length != 0)
         {
-            StreamReader reader = new StreamReader(payload.GetStream(BlobMode.Read));
+            using StreamReader reader = new StreamReader(payload.GetStream(BlobMode.Read));
             int n;
             while((n = reader.ReadBlock(buffer, 0, buffer.Length)) > 0)
                 xw.WriteRaw(buffer, 0, n);
