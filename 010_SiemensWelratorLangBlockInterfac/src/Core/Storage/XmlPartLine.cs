@@ -723,11 +723,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         return this;
 
       var parent = this as ILineContainer;
-      // In a data block the walk climbs only while the parent is the declaration itself. Otherwise
+      // In a data block the walk climbs until the parent is the declaration itself. Otherwise
       // it stops below the first section line, whose child is the first-level member.
       if (decl.BlockTypeFamily == BlockTypeFamily.DATA_BLOCK)
       {
-        while (parent.Parent == decl && parent.Parent != null)
+        while (parent.Parent != decl && parent.Parent != null)
           parent = parent.Parent;
       }
       else
