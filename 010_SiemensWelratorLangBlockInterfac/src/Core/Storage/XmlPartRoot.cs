@@ -863,17 +863,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             T result = null;
             if (includeLocalPart)
             {
-                // When the local part exists but fails the predicate, it is still returned as the
-                // fallback result unless the external search runs and replaces it.
+                // When the local part exists but fails the predicate, it is discarded and not
+                // returned.
                 result = GetExtensionPart<T>(false);
                 if (result != null && predicate(result, storagePath))
                 {
                     return result;
                 }
+
+                result = null;
             }
 
             // Only paths with a ':' refer into external parts. For local-only paths, result stays
-            // whatever the local lookup gave even if the predicate rejected it.
+            // null.
             if (storagePath.Contains(':'))
             {
                 result = ExternalsManagerUtilities.IterateExtensionParts<T>(ExternalTypeInstanceManager, ref storagePath, predicate, checkLibBlocks);
