@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					return null;
 
 				var structPart = new XmlStructurePart(line, InterfacePartKind.Structure);
-				StorageRootPart.SetSubPart(refId, structPart);
+				SetSubPart(refId, structPart);
 				return structPart;
 			}
 
@@ -374,7 +374,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 						else
 						{
 							part.DeletedDuringUndo();
-							AddPart(i, newpart);
+							var rebuiltPartBl = AddPart(i, newpart);
+							if (rebuiltPartBl is XmlPartRoot)
+								StorageManager.RefreshConsistencyInfoInUndo = true;
+							else
+								subPartsToUpdate.Add(rebuiltPartBl);
 						}
 					}
 					else
