@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				DeletePart(MemberID.Empty, false);
 				AtMemberCount = UserHiddenCount = 0;
 				ResetOffsetStorage(true);
-				TypeFlags = TypeFlags.UDTLib;
+				TypeFlags = default(TypeFlags);
 				return;
 			}
 
