@@ -296,8 +296,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				TouchChildrenPart(c, includeExternal: false);
 			}
 			// A second pass that also walks non-structure children and base members runs only when
-			// the first pass found nothing and the part is not its own root.
-			if (MemberContext == null && root != StorageRootPart)
+			// the first pass found nothing and the part is not the storage manager's root itself.
+			if (MemberContext == null && root != this)
 			{
 				foreach (IXmlPartLine c2 in root.LineCollection)
 				{
@@ -1210,6 +1210,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			{
 				text = text.Substring(0, text.Length - 1);
 			}
+			string originalHint = hint;
 			bool flag2 = false;
 			do
 			{
@@ -1228,7 +1229,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				{
 					memberCreationNumber = 0;
 					num = 0;
-					text = hint;
+					text = originalHint;
 					flag = true;
 				}
 				num++;
