@@ -173,6 +173,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
                 if (line.ChildrenPart == this)
                 {
+                    ParentLine = line;
                     return true;
                 }
 
