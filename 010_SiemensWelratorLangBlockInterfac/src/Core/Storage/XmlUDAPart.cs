@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
       /// <summary>
       /// When no part exists, this returns a fresh, unattached dictionary, so anything added to it
-      /// is lost. Writers such as SetData only persist when a part already exists.
+      /// is lost. Writers such as SetData create the part first so that their entries persist.
       /// </summary>
       public IDictionary<string, Extensions.AttributeProperties> Data
       {
@@ -173,7 +173,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
             throw new ArgumentNullException("member");
          // Add throws if the member already has an entry, so a restore only works after the old
          // entry was removed under the same path.
+         var udaPart = GetPart(true);
          Data.Add(member.MemberID.ToString(), data);
+         udaPart?.SetDirty(true);
       }
 
       #endregion
@@ -250,7 +252,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
       public void SetAttributeValue(MemberID mid, UDA uda)
       {
-         // This is the only accessor that creates the part, so the first write on a member makes
+         // This accessor creates the part, as SetData does, so the first write on a member makes
          // the part exist.
          var udaPart = GetPart(true);
          udaPart?.SetAttributeValue(GetMemberPath(mid), uda);
