@@ -208,19 +208,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Support
             }
 
             var settings = SecureXmlExtensions.CreateStandardXmlReaderSettings();
-            XmlReader xr = XmlReader.Create(new System.IO.StringReader(data), settings);
-            // Skips any leading whitespace or declaration so Name is the root element's name.
-            xr.MoveToContent();
-
-            if (xr.Name != s_AlarmXmlTag)
+            using (var sr = new System.IO.StringReader(data))
+            using (XmlReader xr = XmlReader.Create(sr, settings))
             {
-                return false;
-            }
+                // Skips any leading whitespace or declaration so Name is the root element's name.
+                xr.MoveToContent();
 
-            // Data is stored under the pasted line's name, so the alarm follows the new member and
-            // not the one it was copied from.
-            alarmManager.ImportIxtaRoML(Declaration.CoreObject, line.Name, xr);
-            return true;
+                if (xr.Name != s_AlarmXmlTag)
+                {
+                    return false;
+                }
+
+                // Data is stored under the pasted line's name, so the alarm follows the new member and
+                // not the one it was copied from.
+                alarmManager.ImportIxtaRoML(Declaration.CoreObject, line.Name, xr);
+                return true;
+            }
         }
 
         void IAlarmSynchronizer.SynchronizeAlarmsOfIDB(ICoreObject substituteAlarmContainer)
