@@ -205,6 +205,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                     {
                         Declaration.ResetOffsets();
                     }
+                    else
+                    {
+                        Result = false;
+                    }
                 }
 
                 CheckRepairInstanceDbTimestamps();
@@ -1197,7 +1201,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
                     }
 
                     // correct data of member (updated CRC would be wrong, because subpart has changed)
-                    m_Externals[oldRefId].SetTypeRef(line);
+                    tdi.SetTypeRef(line);
                 }
             }
 
