@@ -510,8 +510,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
             if (typeData.IsPlainStruct())
                 return true;
 
-            // Only arrays of elementary data kind can qualify; every other kind is excluded here.
-            if (typeData.Kind != TypeDataKind.ArrayOfElementaryData || typeData.IsArray == false)
+            // Only arrays of Dt can qualify; every other kind is excluded here.
+            if (typeData.Kind != TypeDataKind.Dt || typeData.IsArray == false)
                 return false;
 
             // if array member: Check if element type is plain struct
