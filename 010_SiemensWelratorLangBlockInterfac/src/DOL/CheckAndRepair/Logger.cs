@@ -483,7 +483,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair
 		/// </summary>
 		public void LogTypeLibWrongDependentRoot(ICoreObject copyVersionElement, ICoreObject depVersionElement, ICoreObject depRoot, ICoreObject prevRoot)
 		{
-			int code = 1795;
+			int code = 774;
 			Log(code, m_Context, GetInfo(copyVersionElement), GetInfo(depVersionElement), GetCoString(depRoot), GetCoString(prevRoot));
 		}
 
