@@ -82,11 +82,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.CheckAndRepair.TypeLibrary
 			{
 				// log this problem
 				logger.LogVersionGuidIsNotAvailable(codeObject);
+				return;
 			}
 
 			userTypeVersionGuid = InterfaceObjectWrapper.GetUserTypeVersionGuid(xrpCoreObject);
-			// After a failed lookup, version holds the value from the failed call, so a mismatch
-			// can also be logged and repaired against that value.
+			// Only reached after a successful lookup, so a mismatch is logged and repaired against
+			// the version GUID of the library instance.
 			if (userTypeVersionGuid != version)
 			{
 				logger.LogUserTypeVersionGuidIsNotEqualToVersionGuidOfTheVersionElement(codeObject, version);
