@@ -128,6 +128,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
 
         public SymbolDataEntry RebuildNamedValueTypeSymbol(IDeclaration blockInterface, string namedValueTypeName, bool isNvtRename = false)
         {
+            namedValueTypeName = CleanUpName(namedValueTypeName);
             var (newEntryNamedValueType, _) = RebuildSymbols(blockInterface, namedValueTypeName, null, isNvtRename);
             return newEntryNamedValueType;
         }
@@ -159,9 +160,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.DOL.SemanticModel.DataProvider
 
                 foreach (var namedValueTypeInstance in namedValueTypeManager.NamedValueTypeInstances)
                 {
-                    // The type name is compared raw, without stripping "_.", so a name passed with
-                    // that prefix matches no instance here.
-                    if (string.Equals(namedValueTypeInstance.Name, namedValueTypeName, StringComparison.InvariantCultureIgnoreCase))
+                    // The stored instance name is stripped of "_." as in the full build, as is the
+                    // passed type name.
+                    if (string.Equals(CleanUpName(namedValueTypeInstance.Name), namedValueTypeName, StringComparison.InvariantCultureIgnoreCase))
                     {
                         var newEntry = CreateNamedValueTypeSymbol(blockInterface, namedValueTypeInstance);
                         allSymbolData.Add(newEntry.FullyQualifiedName, newEntry);
