@@ -287,7 +287,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                 for (int index = m_StartIndex; index < countX; ++index)
                 {
                     if (index >= countY)
-                        return returnCode ?? -1;
+                        return returnCode ?? 1;
 
                     bool isSpecial_x = specialSigns.Contains(x[index]);
                     bool isSpecial_y = specialSigns.Contains(y[index]);
