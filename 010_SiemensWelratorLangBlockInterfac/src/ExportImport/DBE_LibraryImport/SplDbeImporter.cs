@@ -469,9 +469,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
                     IMember foundArray = data.Find(arrayElementsIDs[count]);
 
                     IInitInfo initInfo;
-                    // Each element value is parsed with the array's own operand type. If parsing
+                    // Each element value is parsed with the element's own operand type. If parsing
                     // fails, the raw text is stored.
-                    if (parserUtilities.InitValue(valueAsList[count], member.TypeData.OperandType, out initInfo))
+                    if (parserUtilities.InitValue(valueAsList[count], foundArray.TypeData.OperandType, out initInfo))
                     {
                         foundArray.SetValue(initInfo, true);
                     }
