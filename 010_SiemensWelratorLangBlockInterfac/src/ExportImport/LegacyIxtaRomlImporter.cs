@@ -1017,12 +1017,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
 
                 // When there is no match, the rest of this Member element is read past, up to its
                 // own end tag at the same depth, so no nested value reaches another member. An
-                // empty Member element has no end tag, so it reads on to the next Member end tag
-                // at that depth or to the end of the document.
+                // empty Member element has no end tag, so nothing is read past.
                 if (newMember == null)
                 {
                     var depth = xmlReader.Depth;
-                    while (!(((xmlReader.Name == "Member") && (xmlReader.NodeType == XmlNodeType.EndElement) && (xmlReader.Depth == depth)) || xmlReader.EOF))
+                    while (!isEndElem && !(((xmlReader.Name == "Member") && (xmlReader.NodeType == XmlNodeType.EndElement) && (xmlReader.Depth == depth)) || xmlReader.EOF))
                     {
                         xmlReader.Read();
                     }
@@ -1495,12 +1494,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                     {
                         if (xmlReader.NodeType.Equals(XmlNodeType.Element) && xmlReader.Name.Equals("Comments"))
                         {
-                            // An empty Comments element ends the whole ArrayComments read at once.
-                            // Later groups in the same element are then left for the caller's
-                            // loop, which ignores them.
+                            // An empty Comments element has no children, so it is passed over and
+                            // the following groups are read as usual.
                             if (xmlReader.IsEmptyElement)
                             {
-                                return;
+                                continue;
                             }
                             var path = xmlReader.GetAttribute("Path");
 
