@@ -399,7 +399,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                 var tokens = LineUtilities.PayloadTokens(line);
                 // Imported payload tokens are written back, except keys already written from flags
                 // or as HMI attributes. This avoids duplicate payload entries; the listed keys are
-                // dropped even when the matching flag is not set.
+                // dropped even when the matching flag is not set, except S7_NoComplexAccess, which
+                // is dropped only when its flag is set.
                 if (tokens != null)
                 {
                     foreach (var token in tokens)
@@ -412,6 +413,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                             case "S7_Visible":
                             case "Mandatory":
                             case "S7_ReadOnly":
+                            case "S7_NoComplexAccess" when line.Has(MemberFlags.S7_NoComplexAccess):
                                 break;
                             default:
                                 WritePayload(token.Key, token.Value);
