@@ -185,9 +185,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
             // executable that must sit next to this assembly.
             Assembly lib = Assembly.LoadFrom(path);
             const string name = "Siemens.Welrator.PlcLanguages.LibraryElementContent.xsd";
-            System.IO.Stream xsdStream = lib.GetManifestResourceStream(name);
-
-            var xsdSchema = XmlSchema.Read(xsdStream, null);
+            XmlSchema xsdSchema;
+            using (System.IO.Stream xsdStream = lib.GetManifestResourceStream(name))
+            {
+                xsdSchema = XmlSchema.Read(xsdStream, null);
+            }
 
             var xmlReaderSettings = SecureXmlExtensions.CreateStandardXmlReaderSettings();
             xmlReaderSettings.Schemas.Add(xsdSchema);
