@@ -470,7 +470,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                               : valueAccess.SetLibraryValue(nameAndValuePair.Key, nameAndValuePair.Value));
 
         if (resultMsg.IsNotEmpty())
-          LogErrorAndThrow(resultMsg);
+          LogErrorAndThrow("{0}", resultMsg);
       }
     }
   }
