@@ -331,10 +331,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer {
         private void ProcessExtendedAttribute(XPathNavigator node, IMember member) {
             foreach (IOfficialImportExtender officialImportExtender in this.m_OfficialImportExtenders) {
                 XPathNavigator xPathNavigator = node.SelectSingleNode("SPL:" + officialImportExtender.AttributeName, OpennessXmlHandling.Instance);
-                // The first extender whose element is missing ends the loop, so the extenders
-                // after it are not processed for this node.
+                // An extender whose element is missing is skipped, and the extenders after it
+                // are still processed for this node.
                 if (xPathNavigator == null) {
-                    return;
+                    continue;
                 }
                 try {
                     // Under block-upgrade import, a ProDiag FB assignment whose FB cannot be found
