@@ -42,12 +42,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.Official.Importer.Pr
       // The first member is skipped and the second one is imported. If there is no second member,
       // the import fails unless unnamed members may be skipped.
       XPathNavigator navigator = sectionNode.SelectSingleNodeOrThrow("SPL:Member");
-      if (!navigator.MoveToNext() && !this.ImportOptions.HasFlag((Enum) BlockInterfaceImportOptions.SkipUnnamedMember))
+      bool hasSecondMember = navigator.MoveToNext();
+      if (!hasSecondMember && !this.ImportOptions.HasFlag((Enum) BlockInterfaceImportOptions.SkipUnnamedMember))
         throw new RecoverableOpennessXmlException(OfficialImporterBase.ExceptionBaseMessage, new MultilingualText[2]
         {
           XmlExportImport.CreateExceptionLocation((IMemberContainer) this.View),
           OfficialImporterBase.GetOpennessString("MsgMemberNotFound")
         });
+      if (!hasSecondMember)
+        return;
       XPathNavigator node = navigator;
       // The XML member is merged into the existing normalized member and never creates a new one.
       IMember normalizedThisMember = this.GetNormalizedThisMember();
