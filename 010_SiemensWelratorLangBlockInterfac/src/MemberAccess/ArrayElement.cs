@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         return (uint)(indices[indices.Length - 1] + 1);
       }
       // Does bool padding have to be taken into account?
-      bool boolPaddingNecessary = (dims.Length > 1 && parent.TypeData.OperandType == TypeClass.Array);
+      bool boolPaddingNecessary = (dims.Length > 1 && parent.TypeData.OperandType == TypeClass.Bool);
       for (int i = 0; i < dims.Length; i++)
       {
         // LowerBound mostly is 0 in multidimensional arrays and max 1, so indices are mostly equal or bigger.
