@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding {
                                 return false;
                         }
                     }
-                } else if (this.m_FilteredTypes.Contains(this.m_Type) && this.m_TypeName != "REF_TO " && this.m_TypeName != "Array[0..1] of ")
+                } else if (this.m_FilteredTypes != null && this.m_FilteredTypes.Contains(this.m_Type) && this.m_TypeName != "REF_TO " && this.m_TypeName != "Array[0..1] of ")
                     return false;
                 return true;
             }
