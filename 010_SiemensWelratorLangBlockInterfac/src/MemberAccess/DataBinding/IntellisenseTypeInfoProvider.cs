@@ -889,10 +889,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
         }
 
         /// <summary>
-        /// This needs m_AllSupportedTypes to be filled.
+        /// This returns false when m_AllSupportedTypes is not filled.
         /// </summary>
         private bool IsOperandTypeSupported(TypeClass operandType)
-            => m_AllSupportedTypes.Any(a => a.OperandType == operandType);
+            => m_AllSupportedTypes != null && m_AllSupportedTypes.Any(a => a.OperandType == operandType);
 
         /// <summary>
         /// This returns null for a missing resolver or for declarations that are neither blocks,
