@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
 
                 //Set start/default value after finishing to set the new Type
                 var startValueAdapter = Container.GetAdapterByString(Siemens.Welrator.PlcLanguages.Utilities.PropertyAdapterNames.StartValue);
-                if (startValueAdapter != null)
+                if (startValueAdapter != null && Member != null)
                     startValueAdapter.PromptText = Member.DefaultValue;
             }
         }
@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
         public override object GetService(Type serviceType)
         {
             // A disposed member provides no services, not even autocompletion.
-            if (!ForEmptyRow && Member.IsDisposed)
+            if (!ForEmptyRow && Member != null && Member.IsDisposed)
             {
                 return null;
             }
@@ -414,12 +414,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
                         return true;
                     }
 
-                    // On failure the error state is set to Illegal but the method still returns
-                    // true, so callers must read errorInfo rather than the return value.
+                    // On failure the error state is set to Illegal and the method returns false.
                     errorInfo.ErrorState = ErrorState.Illegal;
                     errorInfo.ErrorDescription = new MultiLanguageString(
                         "MsgTypeDimensionInvalid", Int32.MinValue, Int32.MaxValue).ToString(Thread.CurrentThread.CurrentUICulture);
-                    return true;
+                    return false;
                 }
 
                 #region enclosed types
