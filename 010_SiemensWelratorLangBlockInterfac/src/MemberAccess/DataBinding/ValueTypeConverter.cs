@@ -141,8 +141,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
         // Invariant culture keeps the decimal point a dot regardless of UI culture.
         string s = value is float ? ((float)value).ToString(CultureInfo.InvariantCulture) : ((double)value).ToString(CultureInfo.InvariantCulture);
         // A trailing .0 marks whole numbers as real literals, e.g. 3 gives 3.0; exponent forms
-        // such as 1E+20 also get .0 appended.
-        if (s.IndexOf('.') < 0)
+        // such as 1E+20 are left as they are.
+        if (s.IndexOf('.') < 0 && s.IndexOf('E') < 0)
         {
           s += ".0";
         }
@@ -221,9 +221,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess.DataBinding
           if (destinationType == typeof(uint)) return initInfo.DwordVal;
           if (destinationType == typeof(int)) return initInfo.DintVal;
           if (destinationType == typeof(ulong)) return initInfo.Value64;
-          // long is parsed straight from the text, so PLC literal syntax fails here with a format
-          // exception.
-          if (destinationType == typeof(long)) return Convert.ToInt64(strValue);
+          // The cast reinterprets the raw 64-bit value.
+          if (destinationType == typeof(long)) return (long)initInfo.Value64;
           // The cast reinterprets the byte, e.g. 16#FF gives -1.
           if (destinationType == typeof(sbyte)) return (sbyte)initInfo.ByteValue;
           if (destinationType == typeof(float)) return initInfo.RealVal;
