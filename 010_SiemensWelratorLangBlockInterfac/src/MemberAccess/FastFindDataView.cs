@@ -156,9 +156,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 
             if (Utilities.Has (typeData.TypeFlags, TypeFlags.NonByteAligned | TypeFlags.Element))
             {
-                // With both flags set, the step grows by one byte in bits on top of
-                // ElementBitSize.
-                step += 8;
+                // With both flags set, each element occupies one byte, so the step is one byte in
+                // bits.
+                step = 8;
             }
 
             int     delta   = idx[last] - prevIdx[last];
