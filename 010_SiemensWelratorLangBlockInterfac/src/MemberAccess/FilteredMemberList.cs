@@ -335,8 +335,8 @@ using System;
 
     public IEnumerator<IMember> GetEnumerator()
     {
-      // Until the data has been built once, enumeration goes straight to the parent, unfiltered.
-      if ( null != m_Data )
+      // Enumeration always uses the filtered data, building it first if needed.
+      if ( null != GetData() )
       {
         return GetEnumeratorConsideringCharOfStringHandling();
       }
@@ -374,9 +374,12 @@ using System;
       {
         // Removes from the end so the indexes still to be removed stay valid; all of it runs in
         // one transaction.
-        while ( 0 != GetData().Count )
+        for ( int idx = GetData().Count - 1; idx >= 0; --idx )
         {
-          RemoveAt( GetData().Count - 1 );
+          if ( idx < GetData().Count )
+          {
+            RemoveAt( idx );
+          }
         }
       }
     }
