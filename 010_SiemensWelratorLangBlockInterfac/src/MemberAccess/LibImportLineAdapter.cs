@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
           var parent = m_Line.Parent;
           // Marks every ancestor up to, but not including, the section so containers know a
           // read-only member lies inside them.
-          while (parent != null && !parent.IsSection)
+          while (value.IsTrue() && parent != null && !parent.IsSection)
           {
             parent.SetFlag(MemberFlags.ReadOnlyContained, true);
             parent = parent.Parent;
