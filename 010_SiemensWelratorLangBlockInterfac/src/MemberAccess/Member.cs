@@ -61,6 +61,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
         private IXmlPartLine m_Line;
         private MemberProperty m_ChangeableProperties;
         private UiObjectMember m_UiObjectWrapper;
+        private IPropertyContainer m_ProjectTextsWrapper;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
         internal IMemberList MemberListBackRef { get; set; }
@@ -798,7 +799,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
                 // and its ancestors get 0x3 or 0x2. Worked example: an array element with LocalId
                 // 7 gives 0x50000007, and a plain struct parent with LocalId 3 gives 0x20000003.
                 uint isIndexFlag = MemberID.IsArrayElement ? 0x50000000u : 0x40000000u;
-                var res = new List<uint>(8) { isIndexFlag | LocalId };
+                var res = new List<uint>(8) { isIndexFlag | md.LocalId };
 
                 // Section containers are skipped, so the path holds only real members. After the
                 // Reverse the outermost member comes first and this member comes last.
@@ -1793,16 +1794,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberAccess
 
         public override IPropertyContainer GetPropertyContainer()
         {
-            // Both factories share one field. Whichever container is asked for first is cached and
-            // returned by both methods from then on.
+            // Each factory caches its own container in its own field.
             return m_UiObjectWrapper ??
                    (m_UiObjectWrapper = new UiObjectMember(this));
         }
 
         public IPropertyContainer GetProjectTextsPropertyContainer()
         {
-            return m_UiObjectWrapper ??
-                   (m_UiObjectWrapper = new ProjectTextsPropertyContainer(this));
+            return m_ProjectTextsWrapper ??
+                   (m_ProjectTextsWrapper = new ProjectTextsPropertyContainer(this));
         }
 
         #endregion UiObject
