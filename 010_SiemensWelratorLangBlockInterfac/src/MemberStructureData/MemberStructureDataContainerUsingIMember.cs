@@ -198,14 +198,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
 
             if (Parent is MemberStructureDataUsingIMember parentOfTyp1Implementation)//parent is typ1 implementation 
             {
-                return parentOfTyp1Implementation.Member.Children.IndexOf(unpackedMember);
+                return ToVisibleIndex(parentOfTyp1Implementation.Member.Children.IndexOf(unpackedMember));
             }
             else
             {//root node / parent is view object
-                return ((MemberStructureDataViewUsingIMember)Parent).View.Children.IndexOf(unpackedMember);
+                return ToVisibleIndex(((MemberStructureDataViewUsingIMember)Parent).View.Children.IndexOf(unpackedMember));
             }
 
       
+        }
+
+        private int ToVisibleIndex(int childIndex)
+        {
+            // The hidden base at child position 0 maps to -1, like a member that is not found.
+            return m_HiddenBase && childIndex >= 0 ? childIndex - 1 : childIndex;
         }
 
         public IMemberStructureData FindByAccessPathPart(AccessPathPart newPathPart)
