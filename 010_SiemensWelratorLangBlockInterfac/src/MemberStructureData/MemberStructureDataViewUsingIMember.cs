@@ -678,7 +678,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
         {
             add
             {
-                if (m_ChangedEventHandler == null)
+                if (m_ChangedEventHandler == null && m_GlobalChangedEventHandler == null)
                 {
                     m_View.Changed += OnBlockInterfaceMemberChanged;
                 }
@@ -687,7 +687,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             remove
             {
                 m_GlobalChangedEventHandler -= value;
-                if (m_ChangedEventHandler == null)
+                if (m_ChangedEventHandler == null && m_GlobalChangedEventHandler == null)
                 {
                     m_View.Changed -= OnBlockInterfaceMemberChanged;
                 }
@@ -701,7 +701,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
                 // The wrapped view's event is subscribed only when the first handler arrives, and
                 // unsubscribed after the last one leaves, so an idle wrapper keeps no subscription
                 // on the view.
-                if (m_ChangedEventHandler == null)
+                if (m_ChangedEventHandler == null && m_GlobalChangedEventHandler == null)
                 {
                     m_View.Changed += OnBlockInterfaceMemberChanged;
                 }
@@ -710,7 +710,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.MemberStructureData
             remove
             {
                 m_ChangedEventHandler -= value;
-                if (m_ChangedEventHandler == null)
+                if (m_ChangedEventHandler == null && m_GlobalChangedEventHandler == null)
                 {
                     m_View.Changed -= OnBlockInterfaceMemberChanged;
                 }
