@@ -242,7 +242,8 @@ internal sealed class BISAsSSB {
         var typeListData = new byte[m_AsSSBHeader.TypeSize];
         // The type list is read into its own buffer so that parsing cannot run into the initial
         // values behind it.
-        reader.Read(typeListData, 0, m_AsSSBHeader.TypeSize);
+        if (reader.Read(typeListData, 0, m_AsSSBHeader.TypeSize) != m_AsSSBHeader.TypeSize)
+            throw new InconsistentAsssbException("ASSSB inconsistent, type list shorter than announced in header.");
         var typeListStream = new System.IO.MemoryStream(typeListData);
         m_TypeListData = new System.IO.BinaryReader(typeListStream);
 
@@ -694,7 +695,7 @@ internal sealed class BISAsSSB {
                 }
                 // Removes the separator left after the last inner value before the group is
                 // closed.
-                if (innerContent.EndsWith(", ")) innerContent = innerContent.Remove(innerContent.Length - 2);
+                if (innerContent != null && innerContent.EndsWith(", ")) innerContent = innerContent.Remove(innerContent.Length - 2);
 
                 valueString = valueString + innerContent + "), ";
                 i += 1;
@@ -745,9 +746,9 @@ internal sealed class BISAsSSB {
         isFix &= (asssb.Length == 18);
 
         // BDT_ARRAY
-        isFix &= (asssb[13] == 22);
+        isFix = isFix && (asssb[13] == 22);
         // SFC17: CHAR(3) 
-        isFix &= (asssb[14] == 3);
+        isFix = isFix && (asssb[14] == 3);
 
         if (isFix) {
             fixedAsssb = new byte[asssb.Length];
