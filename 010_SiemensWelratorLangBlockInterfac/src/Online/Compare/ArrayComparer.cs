@@ -171,6 +171,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
             /// <returns>True if the objects compare equal, otherwise false.</returns>
             public bool Equals(KeyValuePair<IList<int>, ClassicMemberValueTupel> x, KeyValuePair<IList<int>, ClassicMemberValueTupel> y)
             {
+                if (!x.Key.SequenceEqual(y.Key))
+                {
+                    return false;
+                }
+
                 if (!this.m_CompareValues)
                 {
                     return true;
@@ -183,12 +188,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
 
             public int GetHashCode(KeyValuePair<IList<int>, ClassicMemberValueTupel> obj)
             {
-                // The hash is the sum of the indices, so it does not depend on their order. For
-                // example, [1, 2] and [2, 1] both hash to 3.
+                // The hash combines the indices in order, so it depends on their order. For
+                // example, [1, 2] and [2, 1] hash differently.
                 int hash = 0;
                 foreach (int position in obj.Key)
                 {
-                    hash += position.GetHashCode();
+                    hash = unchecked((hash * 31) + position.GetHashCode());
                 }
 
                 return hash;
@@ -299,8 +304,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
         private void CompareTwoPositionInitialValueLists(IDictionary<IList<int>, ClassicMemberValueTupel> sourceValuesByPosition, IDictionary<IList<int>, ClassicMemberValueTupel> targetValuesByPosition, List<IEditScript> editScripts)
         {
             // This follows the same pattern as the name-based compare, except that entries are
-            // keyed by position lists. Distinct merges entries whose position sums hash equally,
-            // because Equals returns true whenever value comparison is off.
+            // keyed by position lists. Distinct merges the source and target entries of one
+            // position, because Equals then only compares the position lists.
             IEnumerable<KeyValuePair<IList<int>, ClassicMemberValueTupel>> initialValueDifferences = sourceValuesByPosition.SymmetricDifference(targetValuesByPosition, new DictionarySymetricDifferenceComparer()).Distinct(new DictionarySymetricDifferenceComparer(false));
             foreach (KeyValuePair<IList<int>, ClassicMemberValueTupel> entry in initialValueDifferences)
             {
