@@ -193,9 +193,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
         if (!CompareString(leftText, rightText))
         {
           // Reached only when the texts differ. The right text is then compared with the left
-          // member's declared value after both are parsed by the base type. If both are equal, the
+          // text after both are parsed by the base type. If both are equal, the
           // values still count as matching.
-          if (!CompareValueByInitInfo(leftInterfaceItemIMember, ot, rvalue.GetStringValue())) return false;
+          if (!CompareValueByInitInfo(leftInterfaceItemIMember, ot, rightText, leftText)) return false;
         }
       }
 
