@@ -64,7 +64,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
           this.TargetObject = entry.Reporter.UniqueIdentifier;
           break;
         case EditReason.Moved:
-          sectionName = msg.Source;
+          sectionName = msg.Target;
           this.TargetObject = entry.Reporter.UniqueIdentifier;
           break;
       }
