@@ -89,6 +89,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online.Compare
             // Only the presence of the option counts; a stored value of false still turns stopping
             // on.
             StopOnFirstDifference = comparisonOptions["StopOnFirstDifference"] != null;
+            IsClassicOnline = (leftObject.IsClassicPLC && !leftObject.IsScopeOffline) || (rightObject.IsClassicPLC && !rightObject.IsScopeOffline);
 
             if (leftObject.Features.SupportsExtensionMemory(true) && rightObject.Features.SupportsExtensionMemory(true))
             {
