@@ -1327,7 +1327,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online {
 				{
 					this.Declaration.LogStructureModifiedOnPLCError();
 				}
-                foreach (MonitorItem item in m_MonitoredItems.Values)
+                foreach (MonitorItem item in m_MonitoredItems.Values.ToArray())
                 {
 					item.SetErrorState(AppendJobResult.HardwareConfigurationChanged);
 				}
@@ -1628,9 +1628,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online {
             internal void AppendToJob(IDebugMonitorJob monitorJob)
             {
 				BI.MemoryLayout.IMemberLayout memberLayout = m_Member.MemoryLayout.Member;
-	            // Only members whose parameter access is InOut are added to the job. For all
-	            // others this method returns at once.
-	            if (memberLayout == null || memberLayout.ParameterAccess != BI.ParameterAccess.InOut)
+	            // Members whose parameter access is InOut are not added to the job. For those
+	            // this method returns at once.
+	            if (memberLayout != null && memberLayout.ParameterAccess == BI.ParameterAccess.InOut)
 	            {
 					return;
 	            }
@@ -1663,6 +1663,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online {
                     ISplDocumentOfflineOnlineStatus offlineOnlineStatus;
                     if (statusService.TryGetOfflineOnlineStatus(nvti.Document.Id, out offlineOnlineStatus))
                     {
+                        if (m_OfflineOnlineStatus != null)
+                        {
+                            m_OfflineOnlineStatus.StatusChanged -= OfflineOnlineStatus_StatusChanged;
+                        }
                         m_OfflineOnlineStatus = offlineOnlineStatus;
                         m_OfflineOnlineStatus.StatusChanged += OfflineOnlineStatus_StatusChanged;
                         // A difference in the named value type's document compare state is passed
