@@ -13,9 +13,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
     /// <returns><c>true</c> if it is monitorable, otherwise <c>false</c></returns>
     public static bool CanBeMonitored(this IMember member)
     {
-      // Only InOut members qualify; a null member is rejected before TypeData is read.
-      if (member == null || member.ParameterAccess != ParameterAccess.InOut)
+      // Non-InOut members qualify; a null member is rejected before TypeData is read.
+      if (member == null)
         return false;
+      if (member.ParameterAccess != ParameterAccess.InOut)
+        return true;
 
       ITypeData typeData = member.TypeData;
 
