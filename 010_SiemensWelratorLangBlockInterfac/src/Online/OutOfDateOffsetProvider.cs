@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
           return layout.GetAbsoluteOffset(MemoryLayoutKind.InstanceDataSource);
 
         case ParameterArea.Input:
-          return layout.GetAbsoluteOffset(MemoryLayoutKind.Online);
+          return layout.GetAbsoluteOffset(MemoryLayoutKind.InstanceDataSource);
 
         default:
           // Areas without a mapping give -1, which is passed on into the SnapshotOffset.
