@@ -80,8 +80,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
                 return string.Empty;
             }
 
-            // Only input parameters carry a value in the snapshot.
-            if (member.ParameterAccess != ParameterAccess.Input)
+            // Stateless members carry no value in the snapshot.
+            if (member.TypeData.Kind == TypeDataKind.Stateless)
             {
                 // does not have value
                 return string.Empty;
