@@ -547,8 +547,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
                 return false;
 
             var rootObj = snapshotObject.GetLinkedObject(SnapshotData.ProvidingOffsets);
-            // A link to an offset root with no version element attached counts as inconsistent. So
-            // does a snapshot with no offset root at all.
+            // A link to an offset root with no version element attached counts as inconsistent. A
+            // snapshot with no offset root at all does not.
             if (rootObj != null)
             {
                 var version = rootObj.GetLinkedObject(InterfaceVersionRootData.VersionElementToBlock) 
@@ -560,8 +560,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Online
                 {
                     return false;
                 }
+                return true;
             }
-            return true;
+            return false;
         }
 
         public bool TryRemoveInconsistentSnapshot()
