@@ -127,9 +127,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.BrowsableInterface
 				{
 					name = "ICO_IECPL_ElementInterface";
 				}
-				// The overlay icon is used only when the block logic supports writing and the
+				// The overlay icon is used when the block logic does not support writing or the
 				// declaration is read-only.
-				m_Icon = (BlockLogicExtension.IsSupported(declaration.BlockLogicObject, forWrite: true) && declaration.IsReadOnly ? s_ReadOnlyIconCache[name] : s_IconCache[name]);
+				m_Icon = (!BlockLogicExtension.IsSupported(declaration.BlockLogicObject, forWrite: true) || declaration.IsReadOnly ? s_ReadOnlyIconCache[name] : s_IconCache[name]);
 			}
 
 			private static void InitIconCache(IWorkingContext workingContext)
