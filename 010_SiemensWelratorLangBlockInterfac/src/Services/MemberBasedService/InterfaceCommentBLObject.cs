@@ -142,7 +142,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.MemberBasedService
             }
 
             // Returns null when the member has no project texts container.
-            var projectTexts = this.Member.GetProjectTextsPropertyContainer() as ProjectTextsPropertyContainer;
+            var member = this.Member;
+            if ((MemberContainer)member == null)
+            {
+                return null;
+            }
+            var projectTexts = member.GetProjectTextsPropertyContainer() as ProjectTextsPropertyContainer;
             if (projectTexts == null)
             {
                 return null;
