@@ -199,7 +199,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services.Notifications
             notificationItems.Add(item);
             if (e.IsLastEvent)
             {
-                // The batch is raised with the change flags and cause of its last event only.
+                // The batch is raised with the combined change flags of its events and the cause of its last event.
+                foreach (INotificationProxyItem notificationItem in notificationItems)
+                {
+                    changes |= notificationItem.Changes;
+                }
                 Raise(changes, e.EventCause, notificationItems);
                 notificationItems.Clear();
             }
