@@ -247,9 +247,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Services
 			}
 			set
 			{
-				// Keys are the enum member name, so generic_name is written under "generic_name"
-				// but read from "GenericName".
-				SetPayloadToken(param.ToString(), value);
+				// Keys are the enum member name, except generic_name, which is written under
+				// "GenericName" so the getter reads it back.
+				SetPayloadToken(param == PayloadStringParameters.generic_name ? "GenericName" : param.ToString(), value);
 			}
 		}
 
