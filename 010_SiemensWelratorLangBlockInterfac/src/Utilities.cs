@@ -374,7 +374,7 @@ namespace Siemens.Welrator.Lang.BlockInterface
                 {
                     //in specified ELCBs the name is has added _i where i is a number. 
                     //Now without the "_i" the correct type can be found.
-                    string trimmedName = block.Name.Trim('_', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+                    string trimmedName = block.Name.Trim('_', '0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
                     operandType = ResolveSpecialSDTTypes(trimmedName); 
                 }
             }
@@ -430,7 +430,8 @@ namespace Siemens.Welrator.Lang.BlockInterface
         ///<summary>Returns true if block has parameter lines and all are of type Retained</summary>
         internal static bool AllLinesRetained(this IDeclaration decl)
         {
-            return decl.EnumerateParamSectionLines(true).All(line => line.Remanence == ParameterArea.Retain);
+            IEnumerable<ILine> lines = decl.EnumerateParamSectionLines(true);
+            return lines.Any() && lines.All(line => line.Remanence == ParameterArea.Retain);
         }
 
         internal static bool Has(this DOLInternal.Block.BlockTypeFamily family, DOLInternal.Block.BlockTypeFamily flags)
