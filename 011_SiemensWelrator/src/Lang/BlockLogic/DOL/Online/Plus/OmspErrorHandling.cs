@@ -313,10 +313,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                     if (520 == ((Siemens.Automation.OMSPlus.Managed.Object)responseExtensionObject.ClassObject).RID.RID)
                     {
                         Siemens.Automation.OMSPlus.Managed.Iterator it = new Siemens.Automation.OMSPlus.Managed.Iterator();
-                        // If the child iteration cannot start, the method leaves without disposing
-                        // the iterator or the response object.
+                        // If the child iteration cannot start, the method disposes the iterator
+                        // and the response object and leaves.
                         if (it.InitForEachChildIterator(responseExtensionObject).Failed)
+                        {
+                            it.Dispose();
+                            responseExtensionObject.Dispose();
                             return;
+                        }
 
                         var currentCulture = new System.Globalization.CultureInfo(System.Globalization.CultureInfo.CurrentCulture.ToString());
 
@@ -333,7 +337,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                                     string shortDescription = string.Empty;
                                     string aslogFullText = string.Empty;
                                     Object responseExtensionObjectOld = new Object();
-                                    responseExtensionObject = new Object();
 
                                     if (asLogEntryBuffer != null && asLogEntryBuffer.Length > 0)
                                     {
