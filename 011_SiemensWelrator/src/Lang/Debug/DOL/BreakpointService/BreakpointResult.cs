@@ -109,7 +109,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 			// Null serviceId falls back to the FeedbackBlocklogic service; an explicit title wins
 			// over titleId, and with neither the cell gets no title. Missing assembly or resource
 			// type fall back to the BlockLogic defaults.
-			IMessageCell messageCell = feedbackService.CreateMessageCell(serviceId ?? "FeedbackBlocklogic", messageId, title ?? ((titleId != null) ? new MultiLanguageString(titleId, titleResourceAssembly?.Location ?? "Siemens.Simatic.Lang.BlockLogic", titleResourceType?.FullName ?? "Siemens.Simatic.PlcLanguages.BlockLogic.FeedbackBlocklogic", titleParameters) : null), messageCellParameters);
+			IMessageCell messageCell = feedbackService.CreateMessageCell(serviceId ?? "FeedbackBlocklogic", messageId, title ?? ((titleId != null) ? new MultiLanguageString(titleId, titleResourceAssembly?.GetName().Name ?? "Siemens.Simatic.Lang.BlockLogic", titleResourceType?.FullName ?? "Siemens.Simatic.PlcLanguages.BlockLogic.FeedbackBlocklogic", titleParameters) : null), messageCellParameters);
 			if (messageCell == null)
 			{
 				throw new InvalidOperationException("The message cell of the breakpoint service's result is null!");
