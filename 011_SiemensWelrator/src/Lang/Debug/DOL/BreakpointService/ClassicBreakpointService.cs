@@ -413,11 +413,11 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
         {
             m_BreakpointIsSwitchingOn = false;
 
-            // A halt on a Run-type temporary breakpoint simply continues the run, with outputs
-            // enabled.
+            // A halt on a Run-type temporary breakpoint simply continues the run, with the
+            // chosen output mode.
             if (((BreakpointInfo)breakpoint).BreakpointType == BreakpointType.Run)
             {
-                DebugDevice.Run(EnableOutput.Yes, null);
+                DebugDevice.Run(this.EnableOutput, null);
             }
             else
             {
