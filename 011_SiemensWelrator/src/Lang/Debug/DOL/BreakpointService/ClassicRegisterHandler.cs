@@ -88,6 +88,11 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
         // Collecting again for the same uid replaces the earlier copy.
         if (this.m_CollectedRegisterValues.ContainsKey(registerToLookInto.Key))
         {
+          IDebugValue previous = this.m_CollectedRegisterValues[registerToLookInto.Key];
+          if (previous != null)
+          {
+            previous.Dispose();
+          }
           this.m_CollectedRegisterValues[registerToLookInto.Key] = clone;
         }
         else
