@@ -224,10 +224,9 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
 
         private void SubscribeCompileStateChanged(ICoreObject block)
         {
-            // The null check is on block, not codeBlock, so a block without a code block reaches
-            // the cast below.
+            // A block without a code block is skipped before the cast below.
             ICodeBlock codeBlock = BreakpointService.GetCodeBlock(block);
-            if (block == null)
+            if (codeBlock == null)
             {
                 return;
             }
@@ -245,7 +244,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL.BreakpointService
         private void UnsubscribeCompileStateChanged(ICoreObject block)
         {
             ICodeBlock codeBlock = BreakpointService.GetCodeBlock(block);
-            if (block == null)
+            if (codeBlock == null)
             {
                 return;
             }
