@@ -137,8 +137,8 @@ namespace Siemens.Welrator.Lang.Debug.DOL
           case TraceTimestamps.Sampling: TisTraceJob.RequestedTimestamps = TisServer.TraceTimestamps.Sampling; break;
           case TraceTimestamps.Qualified: TisTraceJob.RequestedTimestamps = TisServer.TraceTimestamps.Qualified; break;
           case TraceTimestamps.Both: TisTraceJob.RequestedTimestamps = TisServer.TraceTimestamps.Both; break;
-          // The message is a plain string, so "{value}" appears literally and is not filled in.
-          default: throw new ArgumentOutOfRangeException("value", "Can not convert value {value} to TisServer.TraceTimestamps");
+          // The message names the value that could not be converted.
+          default: throw new ArgumentOutOfRangeException("value", $"Can not convert value {value} to TisServer.TraceTimestamps");
         }
       }
     }
@@ -447,10 +447,8 @@ namespace Siemens.Welrator.Lang.Debug.DOL
       // Reading starts at the current measurement or at the first one. Whether tracing is already
       // done is taken from the cached TraceState and not queried again.
       m_traceReader = TisTraceJob.CreateTraceReader(TraceState.TracingDone, startAtCurrent, 0);
-      // Results from the reader are ignored here; errors and data arrive through other paths.
-      return m_traceReader.StartReading(delegate (object o, TisServer.TisResultArgs e)
-      {
-      }, out readJobId);
+      // Results from the reader are handled by OnAsyncTraceReaderResult.
+      return m_traceReader.StartReading(OnAsyncTraceReaderResult, out readJobId);
     }
 
     private void StopOnCsvWriter()
@@ -697,6 +695,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL
         // Zero means Init never ran, so no synchronizer id was created.
         if (m_ReadTraceSynchronizerJobId != 0)
         {
+          Device.ConnectionStateChanged -= new DeviceResultHandler(OnGoOffline);
           ((DebugDevice)Device).Synchronizer.ReleaseJobId(m_ReadTraceSynchronizerJobId);
         }
 
@@ -747,11 +746,6 @@ namespace Siemens.Welrator.Lang.Debug.DOL
     /// </summary>
     public override void Install()
     {
-      // Must run before the trigger copy below, because it sets the modes and events that
-      // SetTisTrigger then writes to the TIS triggers; it dereferences TisTraceJob before the null
-      // check that follows.
-      AddConfiguration();
-
       TisServer.TisResult tisRet = TisServer.TisResult.TisError;
 
       if (TisTraceJob == null)
@@ -759,6 +753,11 @@ namespace Siemens.Welrator.Lang.Debug.DOL
         SendErrorMessage("BL_INT_ERROR");
         return;
       }
+
+      // Must run before the trigger copy below, because it sets the modes and events that
+      // SetTisTrigger then writes to the TIS triggers; it dereferences TisTraceJob, so it runs
+      // after the null check above.
+      AddConfiguration();
 
       // Triggers are copied only when the TIS job owns one. A sequence error gets its own message;
       // any other failure gets a generic one, and both stop the install before base.Install.
@@ -936,7 +935,7 @@ namespace Siemens.Welrator.Lang.Debug.DOL
         case TisServer.TisResult.TisOK:
           {
             var arg = new JobResultArgs();
-            arg.Result = JobResult.Error;
+            arg.Result = JobResult.ResultsAvailable;
             arg.Changes += args.ValuesChanged;
             arg.TimeStamp = args.TimeStamp;
 
