@@ -491,10 +491,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
 		/// <returns>all non system tags sorted by name</returns>
 		private static IEnumerable<ICoreObject> CollectUnitTags(ISplSwUnit unit)
 		{
-			// Keys are lower-cased names sorted by the default string comparer. SortedList.Add
-			// throws ArgumentException when two tags map to the same key, for example "Motor" and
-			// "motor", or the same tag found under two rungs.
-			var unitTags = new SortedList<string, ICoreObject>();
+			// Keys are tag names sorted by their lower-cased form, then ordinally, so "Motor" and
+			// "motor" are kept apart and the same tag found under two rungs is stored once.
+			var unitTags = new SortedList<string, ICoreObject>(Comparer<string>.Create((a, b) =>
+			{
+				int result = string.Compare(a.ToLowerInvariant(), b.ToLowerInvariant());
+				return result != 0 ? result : string.CompareOrdinal(a, b);
+			}));
 
 			// Only Rung code elements are searched for tags.
 			foreach (ISplSwUnitCodeElement unitCodeElement in unit.GetUnitElementsByTypes(SplUnitCodeElementType.Rung))
@@ -510,7 +513,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.BlockCompare
 							&& tagObject.GetBLTag()?.IsSystemDefined == false)
 						{
 							// Sort by tag name
-							unitTags.Add(tagObject.GetName().ToLowerInvariant(), tagObject);
+							unitTags[tagObject.GetName()] = tagObject;
 						}
 					}
 				}
