@@ -129,7 +129,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (sanitize)
             {
                 // Uses the text in the object's culture; CheckSingleLineText may throw. Callers in
-                // this class always pass false here.
+                // this class pass their sanitize flag through here.
                 string text = multilineTextAttribute.GetFormattedText(new CultureInfo(coreAttributes.Culture));
                 OpnsStaticHelper.CheckSingleLineText(text, String.Empty, @"Title", objectToCheckRepair.GetName());
             }
@@ -234,7 +234,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // networks that each have one bad element comment gives 1 + 0 + 2 = 3.
             int result = 0;
             //title
-            result += CheckRepairTitle(objectToCheckRepair, repair, false);
+            result += CheckRepairTitle(objectToCheckRepair, repair, sanitize);
             //comment
 
             IGeneralBlockSourceData attributeSet = objectToCheckRepair.GetAttributeSet(typeof(IGeneralBlockSourceData), false) as IGeneralBlockSourceData;
@@ -250,7 +250,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     foreach (ICoreObject network in networks)
                     {
                         //network title
-                        result += CheckRepairTitle(network, repair, false);
+                        result += CheckRepairTitle(network, repair, sanitize);
 
                         //network comment
                         ICompileUnitCommentData compileUnitCommentDataAttribute = network.GetAttributeSet(typeof(ICompileUnitCommentData), false) as ICompileUnitCommentData;
