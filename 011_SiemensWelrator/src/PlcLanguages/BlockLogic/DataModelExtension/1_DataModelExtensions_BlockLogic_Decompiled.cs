@@ -508,7 +508,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension
 
             DataBagBehavior IExtensionDataBag.Behavior => outerExtensionDataBag.Behavior;
 
-            Guid IExtensionDataBag.SystemId => outerExtensionDataBag.PluginId;
+            Guid IExtensionDataBag.SystemId => outerExtensionDataBag.SystemId;
 
             IExtensionDataBagPlugin IExtensionDataBag.PluginInstance => outerExtensionDataBag.PluginInstance;
 
