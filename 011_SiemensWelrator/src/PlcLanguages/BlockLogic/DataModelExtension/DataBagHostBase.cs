@@ -286,7 +286,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension
             {
                 // One event per changed link on the data bag relation, in the order the change set
                 // reports them.
-                dataBagsCollectionModifiedEvent.Invoke(this, a);
+                dataBagsCollectionModifiedEvent?.Invoke(this, a);
             }
         }
 
