@@ -196,7 +196,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.DataModelExtension.IFRProvide
     private static void WriteCoreBlobStream( System.IO.Stream stream, XElement attributeElement )
     {
       byte[] data = Convert.FromBase64String( attributeElement.Value );
-      stream.Write( data, 0, data.Length );
+      using ( stream )
+      {
+        stream.Write( data, 0, data.Length );
+      }
     }
 
     /// <summary>
