@@ -156,9 +156,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.ExternalSource
             // Reacts only after a restore has completed, not to other model changes.
             if (notificationType == Automation.ObjectFrame.Notification.NotificationType.ModelChangedAfter && modelChangeTypes == Automation.ObjectFrame.Notification.ModelChangeTypes.RestoreCompleted)
             {
-                // Raises without a null check, so a subscriber must be attached before a restore
-                // completes.
-                SourceChanged(this, m_CoreObject.Id);
+                // Raised only when a subscriber is attached.
+                SourceChanged?.Invoke(this, m_CoreObject.Id);
             }
         }
     }
