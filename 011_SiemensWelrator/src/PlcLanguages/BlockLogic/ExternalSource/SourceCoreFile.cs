@@ -253,12 +253,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.ExternalSource
             string copiedFilePath =Path.Combine(Path.GetDirectoryName(this.FilePath), Path.GetFileNameWithoutExtension(this.FilePath) + "_" + Guid.NewGuid().ToString() + Path.GetExtension(this.FilePath));
 
             File.Copy(this.FilePath, copiedFilePath);
-            action(copiedFilePath);
-
-            // The name read before the action is written back after it, undoing any change the
-            // action made to it.
-            this.CoreObject.GetCoreAttributes().Name = fileName;
-            File.Delete(copiedFilePath);
+            try
+            {
+                action(copiedFilePath);
+            }
+            finally
+            {
+                // The name read before the action is written back after it, undoing any change the
+                // action made to it.
+                this.CoreObject.GetCoreAttributes().Name = fileName;
+                File.Delete(copiedFilePath);
+            }
         }
 
         private void RetryWhenReadOpenFails(string filePath, int retryCount, int timeToWaitInMilliseconds, Action action)
