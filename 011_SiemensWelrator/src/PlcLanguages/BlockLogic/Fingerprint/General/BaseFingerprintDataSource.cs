@@ -165,7 +165,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.General
                 }
 
                 // Convert the value within the property adapter to a string.
-                TypeConverter typeConverter = propertyAdapter.TypeConverter;
+                TypeConverter typeConverter = propertyAdapter != null ? propertyAdapter.TypeConverter : TypeDescriptor.GetConverter(propertyValue);
                 if (typeConverter != null && typeConverter.CanConvertTo(typeof(string)))
                 {
                     string propertyValueAsString = null;
@@ -194,7 +194,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.General
                 IGeneralBlockSourceData blockSourceData = m_CoreObject.GetAttributeSet<IGeneralBlockSourceData>();
                 // ProDiag additional properties of the block are appended only for
                 // unified-language blocks and never for UDTs.
-                if (blockSourceData != null && blockSourceData.BlockLanguage == ProgrammingLanguage.UnifiedProgrammingLanguage)
+                if (blockSourceData != null && blockSourceData.BlockLanguage == ProgrammingLanguage.UnifiedProgrammingLanguage && ProDiagFbAdditionalPropertiesFingerprintDataProvider != null)
                 {
                     PEMemoryStream memoryStreamFb = ProDiagFbAdditionalPropertiesFingerprintDataProvider.ComputeAdditionalPropertiesFingerprintData(m_CoreObject);
 
