@@ -83,10 +83,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.GlobalChecksum
             }
             catch (InvalidOperationException)
             {
-                // An InvalidOperationException while enumerating units or fingerprints ends the
-                // computation with the same result as a normal finish, keeping whatever data was
-                // already added to the sink.
-                return new FingerprintDataProviderResult(DataProviderReturnCode.DataUnchanged);
+                // An InvalidOperationException while enumerating units or fingerprints aborts the
+                // computation, because partial data would yield a checksum that differs from the
+                // complete one.
+                return new FingerprintDataProviderResult(DataProviderReturnCode.RetryLater);
             }
             return new FingerprintDataProviderResult(DataProviderReturnCode.DataUnchanged);
         }
