@@ -278,6 +278,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation {
 
       private static void InvalidateFingerprintForCompileUnit(ICoreObject coreObjectCompileUnit) {
          ICoreObject compilUnitContainerCoreObject = FingerprintContainerCoreObjectForCompileUnit(coreObjectCompileUnit);
+         if (compilUnitContainerCoreObject == null) {
+            return;
+         }
          InvalidateFingerprintForFingerprintContainerCoreObject(compilUnitContainerCoreObject);
       }
 
