@@ -171,8 +171,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 		}
 
 		/// <summary>
-		/// Handles only the first created object of a notification; the return inside the loop
-		/// skips any further created objects.
+		/// Handles every created object of a notification.
 		/// </summary>
 		private void NotificationHandlerForCreatedObject(NotificationType notificationType, ModelChangeTypes modelChangeTypes, IModelChanges modelChanges)
 		{
@@ -187,7 +186,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 				ICoreObject iCore = this.invalidatorInfrastructure.CoreObjectFromObjectID(changedObjectId);
 				InvalidateFingerprint(changedObjectId);
 
-				return;
+				continue;
 			}
 		}
 
@@ -260,7 +259,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 				// Every handler is invalidated; a handler without a fingerprint container is
 				// skipped.
 				ICoreObjectCollection eventHandlers = iCore.GetLinkedObjects(ControllerEventData.Handler);
-				foreach (object eventHandler in eventHandlers)
+				foreach (ICoreObject eventHandler in eventHandlers)
 				{
 					eventFingerprintContainer = eventHandler.GetService<IFingerprintContainer>();
 					eventFingerprintContainer?.InvalidateFingerprint(m_EventFingerprintId);
