@@ -38,8 +38,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 		private readonly IPropertyDescription[] m_ObservedAttributes; private readonly IIecplObjectNotificationService m_IecplNotificationService;  // pl/interface service which is also used by the controls!
 		private readonly FingerprintId m_FingerprintToInvalidate = FingerprintId.General;
 		/// <summary>
-		/// Subscriptions are added on each startup and closed on shutdown; the list is not cleared
-		/// after closing, so closed entries stay in it.
+		/// Subscriptions are added on each startup and closed on shutdown; the list is cleared
+		/// after closing, so closed entries do not stay in it.
 		/// </summary>
 		private readonly List<ISubscription> m_ObjectSubscribtions = new List<ISubscription>();
 
@@ -105,6 +105,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 			{
 				subscription.Close();
 			}
+			m_ObjectSubscribtions.Clear();
 		}
 
 		/// <summary>
