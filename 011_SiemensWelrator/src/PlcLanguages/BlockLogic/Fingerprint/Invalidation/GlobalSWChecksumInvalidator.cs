@@ -146,7 +146,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
                         var changedCoreObject = m_InvalidatorInfrastructure.CoreObjectFromObjectID(changedObjectID);
                         // Library objects have no controller target, and failsafe blocks and
                         // failsafe UDTs do not contribute to this checksum, so both are skipped.
-                        if(!changedCoreObject.IsInsideLibaryEnvironment() && // no GLOBAL SW Checksum inside libraries (i.e. no controller target)
+                        if(changedCoreObject != null &&
+                           !changedCoreObject.IsInsideLibaryEnvironment() && // no GLOBAL SW Checksum inside libraries (i.e. no controller target)
                            !changedCoreObject.IsFailsafeObject() && !changedCoreObject.IsFailSafeUDT())    // no changes relevat for checksum at FAL block
                         {
                             // Reads the current ValidState after the change. States other than
