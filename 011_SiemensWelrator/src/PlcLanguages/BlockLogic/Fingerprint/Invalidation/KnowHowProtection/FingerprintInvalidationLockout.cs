@@ -114,7 +114,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation.Know
             if (persistence != null)
             {
                 // Returns null when no lock list has ever been created for this persistence.
-                invalidationLocksDict.TryGetValue(persistence.Id, out invalidationLocks);
+                lock (invalidationLocksDict)
+                {
+                    invalidationLocksDict.TryGetValue(persistence.Id, out invalidationLocks);
+                }
             }
 
             return invalidationLocks;
@@ -127,14 +130,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation.Know
                 return false;
             }
 
-            // The list is read here without taking its lock, while creators may be changing it.
-            foreach (var invalidationLock in invalidationLocks)
+            // The list is read under its lock, since creators may be changing it.
+            lock (invalidationLocks)
             {
-                if (invalidationLock.ObjectID == coreObject.Id)
+                foreach (var invalidationLock in invalidationLocks)
                 {
-                    // The first entry for the object decides the result, and an entry that is
-                    // inactive counts as not locked.
-                    return invalidationLock.IsLockActive;
+                    if (invalidationLock.ObjectID == coreObject.Id)
+                    {
+                        // The first entry for the object decides the result, and an entry that is
+                        // inactive counts as not locked.
+                        return invalidationLock.IsLockActive;
+                    }
                 }
             }
             return false;
