@@ -188,8 +188,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 
                         FingerprintId? fingerprintOfInstances = null;
                         IEnumerable<IAttributeChange> attributeChanges = objectChanges.GetChangedAttributes();
-                        // Core attributes are checked first; an "Author" change on a type object
-                        // dereferences coreObject, so that path relies on it being non-null.
+                        // Core attributes are checked first; an "Author" change counts only when
+                        // coreObject is a non-null version object.
                         if (IsCoreAttributesRelevantAttributeChange(attributeChanges, coreObject) || IsVersionDataRelevantAttributeChange(attributeChanges))
                         {
                             fingerprintOfInstances = s_LibraryTypeFingerprintId;
@@ -314,10 +314,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
                                     // whatever its environment type.
                                     UpdateLoadMemoryLength(coreObject);
 
-                                    // Only the first link change decides. If the batch begins with
-                                    // a removal, the connected version's main part is not
-                                    // invalidated.
-                                    if (linkChanges.First().IsAdded)
+                                    // Any added IsInstanceOf link to a non-TRef destination causes
+                                    // the connected version's main part to be invalidated.
+                                    if (linkChanges.Any(x => x.IsAdded && s_LinksOfInterest.Contains(x.Relation.Id) && x.LinkDestination.IsTRef == false))
                                     {
                                         InvalidateFingerprintOfObjectInConnectedVersion(coreObject, fingerprintOfInstances.Value);
                                     }
@@ -347,7 +346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
                 {
                     // Short-circuits: a non-Author name returns true without touching coreObject.
                     if (attributeChange.AttributeName != "Author" ||
-                        coreObject.IsTypeOf(CodeBlockDataByCopyVersionObject.FullName) || coreObject.IsTypeOf(UserTypeDataByCopyVersionObject.FullName) || coreObject.IsTypeOf(DocumentDataByCopyVersionObject.FullName))
+                        (coreObject != null && (coreObject.IsTypeOf(CodeBlockDataByCopyVersionObject.FullName) || coreObject.IsTypeOf(UserTypeDataByCopyVersionObject.FullName) || coreObject.IsTypeOf(DocumentDataByCopyVersionObject.FullName))))
                     {
                         return true;
                     }
