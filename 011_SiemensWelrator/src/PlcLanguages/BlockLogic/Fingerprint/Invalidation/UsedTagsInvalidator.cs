@@ -81,7 +81,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
         {
             // This also runs on the first Startup, before any subscription exists, so it must
             // tolerate an empty subscription data value.
-            this.m_NotificationSubscription.Unsubscribe();
+            this.m_NotificationSubscription = this.m_NotificationSubscription.Unsubscribe();
         }
 
         /// <summary>
