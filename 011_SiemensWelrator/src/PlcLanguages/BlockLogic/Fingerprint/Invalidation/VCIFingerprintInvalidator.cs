@@ -71,12 +71,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Fingerprint.Invalidation
 
         private void Unsubscribe()
         {
-            // Closed subscriptions are not removed from the list, so a later Unsubscribe closes
-            // them again.
+            // Closed subscriptions are removed from the list, so a later Unsubscribe does not
+            // close them again.
             foreach (ISubscription subscription in m_ObjectSubscribtions)
             {
                 subscription.Close();
             }
+            m_ObjectSubscribtions.Clear();
         }
 
         private void OnObjectChanged(IObjectChanges<IIECPLObject> obj)
