@@ -104,6 +104,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // The document is returned without DestroyXml, so ownership passes to the caller and
             // nothing is written to disk.
             CreateExportXml(string.Empty);
+            m_XmlFilePath = null;
             ExportFolderStructureOfObjectsToXml(objectsToExport, objectNameToExport);
             return m_MyXmlDoc;
         }
@@ -541,7 +542,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             WriteNodeInternal(exportCoreObjectDict, s_TagTableFolders, objectNameToExport);
             WriteNodeInternal(exportCoreObjectDict, s_ControllerDataTypeFolder, objectNameToExport);
             WriteNodeInternal(exportCoreObjectDict, s_WatchtablesFolder, objectNameToExport);
-            WriteNodeInternal(exportCoreObjectDict, s_ProjectLibTypesFolder, objectNameToExport);
+            if (ProjectLibraryTypesXmlNode != null)
+            {
+                WriteNodeInternal(exportCoreObjectDict, s_ProjectLibTypesFolder, objectNameToExport);
+            }
         }
 
         private void WriteNodeInternal(IDictionary<string, ICoreObject> exportCoreObjectDict, string foldername, string objectNameToExport)
@@ -704,9 +708,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                         // Same pruning for folders that contain objects: the parent entry is
                         // removed when one of its objects is recorded.
-                        if (m_DictionaryOfExistingObjects.ContainsObjectKey(rootFolderName))
+                        if (m_DictionaryOfExistingObjects.ContainsFolderKey(rootFolderName))
                         {
-                            m_DictionaryOfExistingObjects.RemoveObject(rootFolderName);
+                            m_DictionaryOfExistingObjects.RemoveFolder(rootFolderName);
                         }
 
                         if ((string.IsNullOrEmpty(rootFolderName + (string.IsNullOrEmpty(rootFolderName) ? "" : @"\") + attributes.Name)
@@ -905,7 +909,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (m_MyXmlDoc != null)
             {
                 // An in-memory document has no BaseURI and is saved to the export path if one was
-                // set; for the overload with an empty folder that path is just the file name.
+                // set; the in-memory export overload sets no path.
                 if (string.IsNullOrEmpty(m_MyXmlDoc.BaseURI))
                 {
                     // BaseURI will be empty for a file created in-memory, thus we need to SaveToFile() ourselves.
