@@ -68,10 +68,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
         internal static bool IsValidObjectForExport(ICoreObject typeObject, List<IGenerateSourceFromBlockProvider> generateSourceFromBlockProviders = null)
         {
-            // The out state is discarded and the provider list is not forwarded, so provider
-            // checks never run through this overload.
+            // The out state is discarded; the provider list is forwarded so provider checks
+            // also run through this overload.
             GenerateSourceFromBlockState checkState; // not used.
-            return IsValidObjectForExport(typeObject, out checkState, null);
+            return IsValidObjectForExport(typeObject, out checkState, generateSourceFromBlockProviders);
         }
 
         /// <summary>
@@ -116,13 +116,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
                 IObjectTypeInfo objectTypeInfo = typeObject.GetObjectType();
                 // A UDT only sets the type while nothing has been chosen yet, so a later DB, code
                 // block or class overrides it.
-                if (exportFileType == SourceFileType.Undefined && objectTypeInfo.IsTypeOf(UserTypeData.FullName))
+                if (objectTypeInfo.IsTypeOf(UserTypeData.FullName))
                 {
                     if (IsLibraryUdt(typeObject))
                     {
                         throw new GenerateSourceException(ErrorID.LibraryUDT_Not_Allowed);
                     }
-                    exportFileType = SourceFileType.UDT;
+                    if (exportFileType == SourceFileType.Undefined)
+                    {
+                        exportFileType = SourceFileType.UDT;
+                    }
                 }
                 else if (objectTypeInfo.IsTypeOf(DataBlockData.FullName))
                 {
