@@ -85,7 +85,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
                         // Catching Open -> Replace with the same name, but outside of context, but inside same scope (e.g. FB with the same name but inside other unit or AWL folder is inside OB)
                         if (m_ImportBehavior == ImportBehaviour.Replace &&
-                            m_Target.IsExternalSourceExistsUnderPlcOrAnotherUnit(parameter.DesiredName))
+                            IsAnyConflictOutsideContext(importParameters))
                         {
                           m_FeedbackContext.TitleMultiLanguageString = new MultiLanguageString("BL_OBJECT_UNSUPPORTED_TITLE_TEXT", "Siemens.Welrator.Lang.BlockLogic", "Siemens.Welrator.PlcLanguages.BlockLogic.FeedbackBlocklogic");
                           m_FeedbackContext.Log("FeedbackBlocklogic", "BL_REPLACE_EXTERNAL_SOURCE_OUTSIDE_CONTEXT_NOT_SUPPORTED", DisplayStrategy.Blocking);
@@ -183,6 +183,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
             }
 
             return new ExternalSourceImportParameter { DesiredName = desiredName, FilePath = filePath, FileExtension = fileExtension, AlreadyExists = alreadyExists };
+        }
+
+        private bool IsAnyConflictOutsideContext(List<ExternalSourceImportParameter> importParameters)
+        {
+            foreach (ExternalSourceImportParameter item in importParameters)
+            {
+                if (item.AlreadyExists && m_Target.IsExternalSourceExistsUnderPlcOrAnotherUnit(item.DesiredName))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private static bool IsValidExternalSourceFileExtension(string fileExtension, bool isTargetSupportsAwl)
