@@ -57,11 +57,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
         {
             get
             {
-                // AWL scopes report false here, so the importer rejects .awl files for them.
+                // AWL scopes report true here, so the importer accepts .awl files for them.
                 PlcScope scope = m_PLC.PlcScope;
                 if (scope == PlcScope.AWL_PROGRAM_BLOCK || scope == PlcScope.AWL_TRANSACTION_UNIT)
                 {
-                    return false;
+                    return true;
                 }
 
                 // For SPL program blocks AWL support follows whether the folder's unit is the
