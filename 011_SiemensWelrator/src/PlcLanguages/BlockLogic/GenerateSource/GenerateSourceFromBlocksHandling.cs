@@ -196,13 +196,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.GenerateSource
 
         public override bool IsResponsible(ICommand command)
         {
-            if (command?.CommandObjects == null)
+            if (command?.CommandObjects == null || command.CommandObjects.Count == 0)
             {
                 return false;
             }
 
-            // Only the first object is checked; an empty collection throws here instead of
-            // returning false.
+            // Only the first object is checked.
             var targetObject = command.CommandObjects[0] as ICoreObject;
 
             if (targetObject == null)
