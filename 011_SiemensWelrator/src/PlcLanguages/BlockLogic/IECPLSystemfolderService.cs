@@ -679,7 +679,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     throw new InvalidOperationException("Hierachical folder identifiers are not supported for system folder instances");
                 }
 
-                result = LookupSystemfolder(result, identifier);
+                result = result == null ? null : LookupSystemfolder(result, identifier);
             }
             return result;
         }
