@@ -193,8 +193,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             /// <returns>An IECPLByCopy instance specific IPI export transition.</returns>
             internal static IExportTransition DefaultExportTransitionFactoryMethod(Parameters parameters)
             {
-                // The data block must have a derived type here, otherwise this line throws.
-                ICoreObject type = parameters.DataBlock.GetDerivedType().CoreObject;
+                // Without a derived type, no type transition is created.
+                ICoreObject type = parameters.DataBlock.GetDerivedType()?.CoreObject;
+                if (type == null)
+                {
+                    return null;
+                }
 
                 string name = parameters.DataBlock.CoreObject.GetName();
 
@@ -310,7 +314,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
 
             // A type that is already exported is reused. A type that is not exportable is skipped
             // here, and IsExportable already reflects that.
-            if (type.IsExportable && type.IsExported == false)
+            if (type != null && type.IsExportable && type.IsExported == false)
             {
                 bool exportTypeSuccessful = type.Export();
 
@@ -367,7 +371,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
             bool isUpToDate = m_DataBlock.GetIsUpToDate() && this.IsInterfaceConsistentWithType();
 
             // This is evaluated even for a stale block, so the type's reasons are logged as well.
-            bool isInstanciatedTypeExportable = this.InstanciatedType.IsExportable;
+            bool isInstanciatedTypeExportable = this.InstanciatedType != null && this.InstanciatedType.IsExportable;
 
             bool isUnlinkedBlock = m_DataBlock.IsUnlinkedBlock;
 
@@ -384,7 +388,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Ipi
                     this.ErrorLogs.Add(this.CreateErrorLogEntryData("BL_IpiExportErrorUnlinkedDatablock"));
                 }
 
-                if (!isInstanciatedTypeExportable)
+                if (!isInstanciatedTypeExportable && this.InstanciatedType != null)
                 {
                     foreach (LogEntryData logEntry in this.InstanciatedType.ErrorLogs)
                     {
