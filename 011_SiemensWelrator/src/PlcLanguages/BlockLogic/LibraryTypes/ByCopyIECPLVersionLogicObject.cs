@@ -426,6 +426,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
                 base.PerformChangeGuid(newGuid);
 
+                this.UpdateDependencyInformationOnVersionsDependingOnThisVersion(oldVersionGuid.ToString(), newGuid.ToString());
+
                 // Document elements have no block interface to carry the version GUID.
                 if (!(this is IDocumentUserLibraryElement))
                 {
@@ -1018,7 +1020,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             var firstInstance = versionObject.GetInstancesInProject().FirstOrDefault();
             foreach (var dependency in dependencies)
             {
-                var inst = IecplLibraryTypeHelperInternal.GetInstancesIn(dependency, Automation.Basics.ServiceProviderHelper.AccessService<IBrowsable>(firstInstance.CoreObject.GetTarget())).FirstOrDefault();
+                var inst = firstInstance == null ? null : IecplLibraryTypeHelperInternal.GetInstancesIn(dependency, Automation.Basics.ServiceProviderHelper.AccessService<IBrowsable>(firstInstance.CoreObject.GetTarget())).FirstOrDefault();
                 var dependencyName = dependency.GetTypeObject().CoreObject.GetName();
                 if (inst != null)
                 {
@@ -1032,16 +1034,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
                 // Now that version objects are populated with dependency information, use it to create the identifiers
                 var guidOfDependency = dependency.Guid;
-                var mainVisiblePartOfDependency = dependency.CoreObject.GetLinkedObjects(CoreLibraryObject.VisibleParts, GetLinkedObjectsFlags.DoNotUseSupport);
-                foreach (ICoreObject currentPart in mainVisiblePartOfDependency)
+                using (var mainVisiblePartOfDependency = dependency.CoreObject.GetLinkedObjects(CoreLibraryObject.VisibleParts, GetLinkedObjectsFlags.DoNotUseSupport))
                 {
-                    // Identifiers use the same "part\"name" form that TryGetRole parses, and parts
-                    // with role "5" are left out.
-                    var namePart2 = $"{currentPart.GetName()}\"{dependencyName}";
-                    this.LibraryDependencyHelper.TryGetRole(namePart2, out string compareRole);
-                    if (compareRole != "5")
+                    foreach (ICoreObject currentPart in mainVisiblePartOfDependency)
                     {
-                        this.LibraryDependencyHelper.AddDependencyIdentifiers(compareRole, dependencyName, currentPart, guidOfDependency, namePart2, versionObject);
+                        // Identifiers use the same "part\"name" form that TryGetRole parses, and parts
+                        // with role "5" are left out.
+                        var namePart2 = $"{currentPart.GetName()}\"{dependencyName}";
+                        this.LibraryDependencyHelper.TryGetRole(namePart2, out string compareRole);
+                        if (compareRole != "5")
+                        {
+                            this.LibraryDependencyHelper.AddDependencyIdentifiers(compareRole, dependencyName, currentPart, guidOfDependency, namePart2, versionObject);
+                        }
                     }
                 }
             }
@@ -1084,30 +1088,32 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                 else
                 {
                     var typeName = newDependencyVersion.GetTypeObject().CoreObject.GetName();
-                    var visibleParts = ((ILogicObject)newDependencyVersion).CoreObject.GetLinkedObjects(CoreLibraryObject.VisibleParts, GetLinkedObjectsFlags.DoNotUseSupport);
-                    DependencyIdentifierValue oldDependencyIdentifier;
-                    if (!versionObjectDependencyIdentifiers.TryFind(identifier, out oldDependencyIdentifier))
+                    using (var visibleParts = ((ILogicObject)newDependencyVersion).CoreObject.GetLinkedObjects(CoreLibraryObject.VisibleParts, GetLinkedObjectsFlags.DoNotUseSupport))
                     {
-                        throw new InvalidOperationException("Original dependency information not found in DependencyIdentifiers.");
-                    }
-
-                    foreach (ICoreObject visiblePart in visibleParts)
-                    {
-                        var namePart2 = $"{visiblePart.GetName()}\"{typeName}";
-
-                        // check role
-                        string compareRole;
-                        this.LibraryDependencyHelper.TryGetRole(namePart2, out compareRole);
-
-                        string oldpartNameRole;
-                        this.LibraryDependencyHelper.TryGetRole(oldDependencyIdentifier.AdditionalDependencyInfo, out oldpartNameRole);
-
-                        // If no part of the new version has a matching role, the identifier is
-                        // left pointing to the old GUID.
-                        if (compareRole == oldpartNameRole)
+                        DependencyIdentifierValue oldDependencyIdentifier;
+                        if (!versionObjectDependencyIdentifiers.TryFind(identifier, out oldDependencyIdentifier))
                         {
-                            versionObjectDependencyIdentifiers.Update(identifier, new DependencyIdentifierValue(newDependencyVersion.Guid, namePart2));
-                            break;
+                            throw new InvalidOperationException("Original dependency information not found in DependencyIdentifiers.");
+                        }
+
+                        foreach (ICoreObject visiblePart in visibleParts)
+                        {
+                            var namePart2 = $"{visiblePart.GetName()}\"{typeName}";
+
+                            // check role
+                            string compareRole;
+                            this.LibraryDependencyHelper.TryGetRole(namePart2, out compareRole);
+
+                            string oldpartNameRole;
+                            this.LibraryDependencyHelper.TryGetRole(oldDependencyIdentifier.AdditionalDependencyInfo, out oldpartNameRole);
+
+                            // If no part of the new version has a matching role, the identifier is
+                            // left pointing to the old GUID.
+                            if (compareRole == oldpartNameRole)
+                            {
+                                versionObjectDependencyIdentifiers.Update(identifier, new DependencyIdentifierValue(newDependencyVersion.Guid, namePart2));
+                                break;
+                            }
                         }
                     }
                 }
