@@ -119,7 +119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 						result = false;
 					}
 				}
-				if(result)
+				if(result && !progress.IsCancelRequested)
 				{
 					// Compile all instances which are uses of the instances in processing queue
 					foreach(var unusedInstance in instancesNotInProcessingQueue)
