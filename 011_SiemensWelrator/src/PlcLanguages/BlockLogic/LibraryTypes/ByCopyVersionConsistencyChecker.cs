@@ -69,6 +69,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             IByCopyInstanceObject instanceObject =
                 m_ByCopyIECPLVersionLogicObject.GetInstancesInProject().SingleOrDefault() as IByCopyInstanceObject;
 
+            if (instanceObject == null)
+            {
+                m_IsConsistent = false;
+                return;
+            }
+
             // Document user library elements run their preparation batch as is, with no check mode
             // passed on, so Check and CanRelease behave the same for them.
             if (m_ByCopyIECPLVersionLogicObject is IDocumentUserLibraryElement)
