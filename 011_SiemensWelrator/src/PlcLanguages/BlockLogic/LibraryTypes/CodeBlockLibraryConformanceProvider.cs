@@ -323,7 +323,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 		{
 			// Only Plus PLCs are checked. Other PLCs return false without loading the supervision
 			// manager.
-			if (IECPLObject.PLC.IsPlusPLC)
+			if (IECPLObject.PLC.IsPlusPLC && SupervisionManager != null)
 			{
 				IEnumerable<IBlockTypeSupervision> blockTypeSupervisionsForBlock = SupervisionManager.GetBlockTypeSupervisionsForBlock(IECPLObject.CoreObject);
 				using (IEnumerator<IBlockTypeSupervision> enumerator = blockTypeSupervisionsForBlock.GetEnumerator())
