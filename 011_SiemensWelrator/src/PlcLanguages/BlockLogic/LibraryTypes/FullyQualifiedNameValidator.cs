@@ -48,10 +48,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                 // The result's error state and description are written to errorInfo before the
                 // decision below, so a warning reaches the caller even though the name is
                 // accepted.
-                SetErrorInfo(errorInfo, validationResult.ErrorEnum.ToErrorState(), validationResult.ErrorDescription);
+                var errorState = validationResult.ErrorEnum.ToErrorState();
+                SetErrorInfo(errorInfo, errorState, validationResult.ErrorDescription);
                 // A warning does not reject the name. Only a real failure that was not mapped to a
                 // warning returns false.
-                return validationResult.Failure == NameConstraintFailure.NoFailure || errorInfo.ErrorState == ErrorState.Warning;
+                return validationResult.Failure == NameConstraintFailure.NoFailure || errorState == ErrorState.Warning;
             }
             else
             {
