@@ -159,10 +159,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
          foreach ( ICoreObject dataTypeCo in col )
          {
-            // The DerivesTo target is added as it comes back, so an entry may be null if a data
-            // type has no such link.
+            // The DerivesTo target is added only when the data type has such a link.
             ICoreObject sdtCo = dataTypeCo.GetFirstLinkedObject(CoreObject.DerivesTo );
-            nestedObjects.Add(sdtCo);
+            if (sdtCo != null)
+            {
+               nestedObjects.Add(sdtCo);
+            }
 
             // Recursion starts from the dependency itself, not from its DerivesTo target.
             nestedObjects.AddRange(GetNestedSDTObjects(dataTypeCo));
