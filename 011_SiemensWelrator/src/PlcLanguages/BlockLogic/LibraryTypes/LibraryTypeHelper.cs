@@ -633,7 +633,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             // For a target whose base unit is not a controller target, types that depend, even
             // indirectly, on a document user library element are not instantiated and null is
             // returned.
-            if (!IsTargetUnderUnit(target))
+            if (libraryTypeVersion != null && !IsTargetUnderUnit(target))
             {
                 var dependenciesOfType =
                     GetAllDependencies(libraryTypeVersion).Any(a => a is IDocumentUserLibraryElement);
