@@ -187,8 +187,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             m_VersionState = String.Compare(versionState, "in-test", StringComparison.InvariantCultureIgnoreCase) == 0 ? CoreLibObjectState.IntestVersion : CoreLibObjectState.Release;
             m_PredecessorVersionGuid = xmlReader.GetAttribute("PreVerGuid");
             m_ReferenceName = xmlReader.GetAttribute("ReferenceName");
-            // The last change time is read only for released versions, so it stays at its previous
-            // value or null for in-test versions.
+            // The last change time is read only for released versions, so it is null for in-test
+            // versions.
+            m_VersionLastChange = null;
             if (m_VersionState == CoreLibObjectState.Release)
             {
                String versionLastChangeString = xmlReader.GetAttribute("VerLastChange");
@@ -204,8 +205,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             String outerXml = xmlReader.ReadOuterXml();
             using (XmlReader childReader = XmlReader.Create(new StringReader(outerXml)))
             {
-               while (childReader.Read())
+               Boolean readerAdvanced = false;
+               while (readerAdvanced || childReader.Read())
                {
+                  readerAdvanced = false;
                   if (childReader.IsStartElement() && childReader.Name == "AdditionalParts")
                   {
                      // Clear old information
@@ -244,6 +247,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
                   {
                      // Get the raw fragment in case clients want to dump the raw data
                      m_RawDependencyInformation = childReader.ReadOuterXml();
+                     readerAdvanced = true;
                      // Compute and fill the dependent libraries dictionary
                      m_DependencyInformation = new PEDictionary<String, IDependencyInformationContainer>();
                      using (XmlReader dependenciesReader = XmlReader.Create(new StringReader(m_RawDependencyInformation)))
