@@ -78,7 +78,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 else if (!featureSet.IsLightWeightDynamicBindingSupported())
                 {
                     // Without either dynamic binding form, automatic assignment is rejected on
-                    // non-Plus PLCs; Plus PLCs pass only when CSI is supported.
+                    // non-Plus PLCs; Plus PLCs pass only when CSI is not supported.
                     return !plc.IsPlusPLC || ((IPlusPlcSecurityInfo)plc.VersionInfo).IsCsiSupported;
                 }
             }
