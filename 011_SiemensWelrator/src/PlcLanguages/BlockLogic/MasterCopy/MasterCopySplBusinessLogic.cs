@@ -349,9 +349,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.MasterCopy
           if (linkedObject.GetObjectType().IsTypeOf(typeof(UnitData)))
           {
             ISplSwUnit deliverer = ((ICoreExtensionServiceFacade)CoreExtensionFacade.Instance).GetUnitService<ISplSwUnit>(linkedObject);
-            // Unlike the other branch, a missing unit service adds null instead of an empty
-            // string. Null and empty are then counted as two different entries.
-            namespaceHashSet.Add(deliverer?.DefaultNamespace);
+            // As in the other branch, a missing unit service or namespace counts as the empty
+            // namespace.
+            namespaceHashSet.Add(deliverer?.DefaultNamespace ?? string.Empty);
           }
           else
           {
