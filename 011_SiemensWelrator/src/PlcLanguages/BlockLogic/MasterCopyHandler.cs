@@ -444,15 +444,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return false;
             }
 
-            // The post-process flag is set as soon as the selection passes the relevance checks.
-            // The fail-safe rejection below returns false without clearing it.
-            this.m_ShouldRunPostProcessSupport = true;
-
+            // The post-process flag is set only once the selection passes the relevance checks
+            // and the fail-safe check.
             if (this.IsForFailsafe(selectedCoreObjects))
             {
                 // not allowed
                 return false;
             }
+
+            this.m_ShouldRunPostProcessSupport = true;
 
             // --------------------
 
@@ -993,10 +993,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                 if (typeName.Contains(".Safety"))
                 {
-                    // TrimEnd takes the characters of ".Safety" as a set of characters rather than
-                    // as one suffix. The result is therefore only the same as removing the suffix
-                    // when the name before it does not end in one of those characters.
-                    newTypeName = typeName.TrimEnd(".Safety".ToCharArray());
+                    // The ".Safety" suffix is removed as one whole suffix.
+                    newTypeName = typeName.EndsWith(".Safety") ? typeName.Substring(0, typeName.Length - ".Safety".Length) : typeName;
                 }
                 else
                 {
