@@ -383,16 +383,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return;
             }
 
-			// Runs first so SetButtonId updates the stored button ids before they pick the call
-			// handling session below.
+			// Runs first so SetButtonId updates the stored button ids before they are saved. The
+			// call handling session below is picked from the active button.
 			StoreSessionState();
 			if (m_ParentForm != null)
 			{
 				ICallHandlingExtensionSession callHandlingExtensionSession = null;
-				if (m_LastSelectedButton == ButtonId.DB)
+				if (m_ActiveButton == iconicButtonDB)
 				{
 					callHandlingExtensionSession = m_TypeDetailsDB.CallHandlingExtensionSession;
-				} else if (m_LastSelectedButtonExtended == ButtonId.ClassIDB)
+				} else if (m_ActiveButton == iconicButtonClassIDB)
 				{
 					callHandlingExtensionSession = m_TypeDetailsClassIDB.CallHandlingExtensionSession;
 				}
@@ -502,6 +502,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 m_RolloutTipInfo.ErrorState = ErrorState.Invalid;
                 m_RolloutTipInfo.RolloutWidth = 200;
                 m_RolloutTipInfo.ShowRollOutTip(control);
+                return;
             }
 
             string warning;
