@@ -452,6 +452,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 m_TipInfoProvider.Register(toolTipInfo);
             }
 
+            ((System.ComponentModel.ISupportInitialize)(this.m_TextBoxName)).EndInit();
+            if (m_TextBoxNamespace != null)
+                ((System.ComponentModel.ISupportInitialize)(this.m_TextBoxNamespace)).EndInit();
             this.ResumeLayout(false);
         }
         #endregion // Component Designer generated code      
