@@ -155,7 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
          if (m_SettingsService != null)
          {
             m_SettingsService.GetValue<string>(c_PredefinedLanguageCurrentGuiLanguage);
-            // This handler is removed again in CleanUp.
+            // This handler is removed again in CleanUp and in Dispose.
             m_SettingsService.AddSettingChangedEventHandler(c_PredefinedLanguageCurrentGuiLanguage, SettingsService_LanguageChanged);
          }
 
@@ -819,6 +819,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                components.Dispose();
             }
             m_ImageResourceManager.Dispose();
+            if (m_SettingsService != null)
+            {
+               m_SettingsService.RemoveSettingChangedEventHandler(c_PredefinedLanguageCurrentGuiLanguage, SettingsService_LanguageChanged);
+            }
          }
          base.Dispose(disposing);
       }
