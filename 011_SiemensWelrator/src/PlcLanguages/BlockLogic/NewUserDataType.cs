@@ -351,6 +351,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				udtCntrl.ChangeDialogHeight -= new NewUserDataTypeControl.ChangeDialogHeightEventHandler(udtCntrl_ChangeDialogHeight);
 
+				udtCntrl.Dispose();
 				udtCntrl = null;
 				// Clearing runs only while the control still exists and is not disposed, so a
 				// second Closed call does nothing.
