@@ -326,6 +326,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       else if (m_ActiveButton == m_IconicButtonNVT)
       {
         m_ParentForm.LastSelectedButton = 1;
+        m_IconicButtonNVT.Click -= new EventHandler(this.Button_Click);
         m_IconicButtonNVT.Click += new EventHandler(this.Button_Click);
       }
     }
@@ -734,7 +735,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         return;
       }
 
-      if (!string.IsNullOrEmpty(msg.ToString()))
+      if (!string.IsNullOrEmpty(msg?.ToString()))
       {
         RolloutTip.ErrorText = msg;
         RolloutTip.ErrorState = ErrorState.Error;
@@ -1336,7 +1337,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         infoTextContent.ToolTipWidth = 0;
         infoTextContent.HelpID = "oh-hlp:CTPLC/1812005012";
         infoTextContent.SetToolTip(this.textBoxNamespace);
-        TipInfoProviderFactory.Create().Register(infoTextContent);
+        m_TipInfoProvider.Register(infoTextContent);
       }
 
       // 
@@ -1655,6 +1656,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       this.paletteAddInfos.ResumeLayout(false);
       this.panelButtons.ResumeLayout(false);
       ((System.ComponentModel.ISupportInitialize)(this.textBoxName)).EndInit();
+      if (textBoxNamespace != null)
+      {
+        ((System.ComponentModel.ISupportInitialize)(this.textBoxNamespace)).EndInit();
+      }
       ((System.ComponentModel.ISupportInitialize)(this.textBoxDetailsContent)).EndInit();
       ((System.ComponentModel.ISupportInitialize)(this.textBoxComment)).EndInit();
       ((System.ComponentModel.ISupportInitialize)(this.textBoxTitle)).EndInit();
