@@ -115,6 +115,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
 
             managedIterator.Next();
           }
+          managedIterator.Dispose();
         }
       }
 
