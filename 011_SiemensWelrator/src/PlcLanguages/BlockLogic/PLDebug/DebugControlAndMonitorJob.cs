@@ -152,6 +152,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             // When adding the item fails the job is not marked installed and Fatal is reported.
             if (oamError != 0)
             {
+                this.m_OamJob.Dispose();
+                this.m_OamJob = null;
                 args.Result = JobResult.Fatal;
                 args.ErrorMessage = this.LogOamError(oamError);
                 this.SendJobResult(args);
@@ -365,9 +367,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 throw new DebugServiceException("Job is not installed!");
             }
 
-            // The OAM job is disposed, but the Started bit is not cleared here.
+            // The OAM job is disposed and both the Installed and Started bits are cleared.
             m_OamJob.Dispose();
-            m_JobState &= ~JobState.Installed;
+            m_JobState &= ~(JobState.Installed | JobState.Started);
 
             JobResultArgs jeArgs = new JobResultArgs();
             jeArgs.Result = JobResult.Removed;
@@ -558,9 +560,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 return AppendJobResult.TisLimitationError;
             }
 
-            // The size is reserved before AttachDataAddress, so a failed attach still keeps these
-            // bytes counted.
-            m_RequestSize += (UInt32)(4 + 12 + ((DebugValue)debugValue).TisValue.Size);
+            // The size is taken before AttachDataAddress and counted only once the attach
+            // succeeds.
+            UInt32 requestedSize = (UInt32)(4 + 12 + ((DebugValue)debugValue).TisValue.Size);
 
             // Init && check
             ((DebugValue)debugValue).Init(this, (DebugDevice)Device);
@@ -569,6 +571,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 return AppendJobResult.Undefined;
             }
 
+            m_RequestSize += requestedSize;
             m_ValueList.Append((DebugValue)debugValue);
 
             return AppendJobResult.Succeeded;
