@@ -1508,10 +1508,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             case JobType.ReadOutputList:
             case JobType.ReadCycleTime:
             case JobType.ReadAlarmList:
-               return ((jobs | (long)(1 << (int)jobType)) != 0);
+               return ((jobs & (long)(1 << (int)jobType)) != 0);
 
             case JobType.PokeData:
-               return ((jobs | 0x00040000L) != 0); // lsa gives this an extra flag
+               return ((jobs & 0x00040000L) != 0); // lsa gives this an extra flag
 
             case JobType.Force:
             case JobType.SingleForce:
@@ -1520,13 +1520,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                return true;
 
             case JobType.ModifyPeripheral:
-               return ((jobs | 0x00040000L) != 0) && ((jobs | 0x00000200L) == 0);
+               return ((jobs & 0x00040000L) != 0) && ((jobs & 0x00000200L) == 0);
 
             case JobType.StartOutput:
-               return ((jobs | 2) != 0) || ((jobs | 0x00080000L) != 0);
+               return ((jobs & 2) != 0) || ((jobs & 0x00080000L) != 0);
 
             case JobType.Trend:
-               return ((jobs | 4) != 0);
+               return ((jobs & 4) != 0);
 
             default:
                return false;
