@@ -602,7 +602,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     // This is a synchronization context only for
                     // multiplexed results - all others go to the
                     // exclusion concept
-                    m_Changes += args.ValuesChanged;
+                    Interlocked.Add(ref m_Changes, args.ValuesChanged);
                     // If another thread holds the lock, this OK result is not posted. Its change
                     // count stays in m_Changes and goes out with the next result that does get
                     // posted, so a burst of OK results can collapse into one callback that carries
@@ -611,8 +611,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     {
                         try
                         {
-                            args.ValuesChanged = m_Changes;
-                            m_Changes = 0;
+                            args.ValuesChanged = Interlocked.Exchange(ref m_Changes, 0);
                             // The job id passed here is the one reserved in Init, so the posted
                             // call is tied to this job; the non-OK branch below posts without it.
                             m_Device.Synchronizer.Invoke(
@@ -629,8 +628,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 {
                     // Non-OK results are always posted, and they take over and reset any change
                     // count still pending from skipped OK results.
-                    args.ValuesChanged = m_Changes;
-                    m_Changes = 0;
+                    args.ValuesChanged = Interlocked.Exchange(ref m_Changes, 0);
                     m_Device.Synchronizer.Invoke(
                             new TisResultHandler(OnJobResultAsync),
                             new Object[] { o, args });
