@@ -648,6 +648,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         ret = true;
                     }
                 }
+
+                if (ret)
+                {
+                    return true;
+                }
             }
 
             return ret;
