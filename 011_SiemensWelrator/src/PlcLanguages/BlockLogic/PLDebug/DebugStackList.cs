@@ -149,13 +149,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
 		public bool GetPriorityClassElement(int pos, out int priorityClassNumber)
 		{
+			int position = pos;
 			pos = 0;
 			priorityClassNumber = 0;
 			if (m_TisStackList == null)
 			{
 				return false;
 			}
-			int position = 0;
 			int tisPriorityClassNumber;
 			// An explicit interface cast throws InvalidCastException if the list is not an
 			// ITisClassicStackList. The same applies to the other classic readers.
