@@ -70,6 +70,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
             IAsyncResult operationResult = m_ThreadSynchronizer.BeginInvoke(callbackProxy, new object[] { args });
             RegisteredWaitHandle regWaitHandle = null;
+            object registrationLock = new object();
             // When the posted call completes, EndInvoke finishes the operation and the wait
             // registration is removed.
             WaitOrTimerCallback executedOnCallback = delegate(object stateObject, bool timedOut)              
@@ -77,11 +78,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 IAsyncResult stateOperation = stateObject as IAsyncResult;
                 m_ThreadSynchronizer.EndInvoke(stateOperation);
 
-                regWaitHandle.Unregister(stateOperation.AsyncWaitHandle);                
+                lock (registrationLock)
+                {
+                    if (regWaitHandle != null)
+                    {
+                        regWaitHandle.Unregister(stateOperation.AsyncWaitHandle);
+                    }
+                }
             };
             // A timeout of -1 means wait without limit, and true makes the callback fire at most
             // once.
-            regWaitHandle = ((ISynchronizer)m_ThreadSynchronizer).RegisterWaitForSingleObject(operationResult.AsyncWaitHandle, new WaitOrTimerCallback(executedOnCallback), operationResult, -1, true); 
+            lock (registrationLock)
+            {
+                regWaitHandle = ((ISynchronizer)m_ThreadSynchronizer).RegisterWaitForSingleObject(operationResult.AsyncWaitHandle, new WaitOrTimerCallback(executedOnCallback), operationResult, -1, true); 
+            }
         }
 
         public object Invoke(Delegate method, object[] args,Int32 jobId)
