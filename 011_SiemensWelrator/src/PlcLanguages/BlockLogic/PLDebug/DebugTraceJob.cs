@@ -108,9 +108,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                         TisTraceJob.RequestedTimestamps = TisServer.TraceTimestamps.RELATIVE_TIME;
                         break;
                     default:
-                        // The message is a plain string, not an interpolated one, so "{value}"
-                        // appears literally in the text.
-                        throw new ArgumentOutOfRangeException("value", "Can not convert value {value} to TisServer.TraceTimestamps");
+                        // The message is an interpolated string, so the rejected value
+                        // appears in the text.
+                        throw new ArgumentOutOfRangeException("value", $"Can not convert value {value} to TisServer.TraceTimestamps");
                 }
             }
         }
