@@ -207,10 +207,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             IOperand tagOp = tag as IOperand;
             IConstant valueOp = value as IConstant;
 
-            // A constant value is required here: value is cast with "as" and used without a null
-            // check, so a non-constant value would fail on access. Types must match exactly, or
-            // the method returns null.
-            if (tagOp.Type.TypeClass != valueOp.Type.TypeClass
+            // A constant value is required here: a non-constant value returns null. Types must
+            // match exactly, or the method returns null.
+            if (valueOp == null
+                || tagOp.Type.TypeClass != valueOp.Type.TypeClass
                 || (!(tag is IGlobalAccess) && !(tag is ISimpleAccess)))
             {
                 return (null);
@@ -979,7 +979,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             plusStatement = m_StatementFactory.CreatePlusStatement();
             plusStatement.Operation = PlusOperator.GETBIT;
             plusStatement.StatementCondition = Condition.ComparisonGreaterOrEquaulThen;
-            plusStatement.Types = new[]{ TypeClass.Real };
+            plusStatement.Types = new[]{ TypeClass.Byte };
             plusStatement.Operands = new IReference[] {
                                                           plusStatement.CreateReference(0, marginValue),
                                                           plusStatement.CreateReference(0, depthValue)
