@@ -294,9 +294,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     return;
                 }
 
+                IConstant previousValue = m_InputValue;
                 if (value != null)
                 {
                     m_InputValue = m_Device.IdentDepository.DepositIdent(value) as IConstant;
+                    if (previousValue != null)
+                    {
+                        m_Device.IdentDepository.ReleaseIdent(previousValue);
+                    }
                     if (m_InputValue == null)
                     {
                         return;
@@ -304,6 +309,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 }
                 else
                 {
+                    if (previousValue != null)
+                    {
+                        m_Device.IdentDepository.ReleaseIdent(previousValue);
+                    }
                     m_InputValue = null;
                     return;
                 }
@@ -314,6 +323,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                 }
                 else
                 {
+                    m_Device.IdentDepository.ReleaseIdent(m_InputValue);
                     m_InputValue = null;
                 }
             }
@@ -941,7 +951,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
         /// Both values need a raw buffer, because RawValueByteBuffer is null without one. When
         /// either buffer is longer than 8 bytes, the values are ordered by length first and then
         /// byte by byte: lengths 10 and 12 give -2. Shorter values are compared through
-        /// RawValueInteger.
+        /// RawValueInteger64, giving -1, 0 or 1.
         /// </summary>
         public int CompareValues(IDebugValue val)
         {
@@ -973,7 +983,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             }
             else
             {
-                retVal = RawValueInteger - val.RawValueInteger;
+                retVal = RawValueInteger64.CompareTo(val.RawValueInteger64);
             }
 
             return retVal;
@@ -1556,7 +1566,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
                     }
                     break;
                 case TypeClass.LDT:
-                    m_TisResult = m_TisValue.Init(TisBufferType.Int64, 8);
+                    m_TisResult = m_TisValue.Init(TisBufferType.Int64, 1);
                     if (m_TisResult != TisResult.Ok)
                     {
                         return false;
