@@ -136,6 +136,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			if (hasCommError)
 			{
 				m_List = null;
+				m_Enumerator = null;
 				return false;
 			}
 			for (int i = 0; i < size; i++)
@@ -144,6 +145,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 				if (hasCommError)
 				{
 					m_List = null;
+					m_Enumerator = null;
 					return false;
 				}
 				DebugValue debugValue = new DebugValue();
@@ -153,6 +155,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 					continue;
 				}
 				m_List = null;
+				m_Enumerator = null;
 				return false;
 			}
 			return true;
@@ -168,7 +171,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 			DebugValueList debugValueList = new DebugValueList();
 			bool hasCommError = false;
 			int size = tisCloneList.GetSize(out hasCommError);
-			foreach (DebugValue debugValue in m_List)
+			foreach (DebugValue debugValue in m_List ?? Enumerable.Empty<DebugValue>())
 			{
 				tisCloneList.SetToFirst();
 				bool flag = false;
