@@ -280,12 +280,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             // thread.
             ThreadPool.QueueUserWorkItem(a =>
                                              {
-                                                 // Written from the worker thread with no lock. A
-                                                 // mark job result can also write this field.
-                                                 m_PropertyValue = GetValueFromOnline();
+                                                 // Read on the worker thread, but stored through the
+                                                 // synchronizer. A mark job result can also write this field.
+                                                 int onlineValue = GetValueFromOnline();
 
                                                  ((IDebugSynchronizerProvider)m_DebugService).
-                                                     Synchronizer.Invoke((Action)SendPropertyChangedEvent, null);
+                                                     Synchronizer.Invoke((Action)(() =>
+                                                     {
+                                                         m_PropertyValue = onlineValue;
+                                                         SendPropertyChangedEvent();
+                                                     }), null);
                                              });
         }
 
