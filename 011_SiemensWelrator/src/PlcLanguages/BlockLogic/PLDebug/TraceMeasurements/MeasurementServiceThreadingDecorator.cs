@@ -213,13 +213,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug.TraceMeasurements
 			if (m_requestContext.InvokeRequired)
 			{
 				// Only one thread forwards notices at a time; a notice arriving meanwhile just
-				// replaces the pending arguments and is picked up by the running loop.
-				if (System.Threading.Monitor.TryEnter(m_measurementsChangedSyncLock))
+				// replaces the pending arguments before it tries the lock, and is picked up by the
+				// running loop or by another pass after the lock is released.
+				m_measurementsChangedArgs = args;
+				while (System.Threading.Monitor.TryEnter(m_measurementsChangedSyncLock))
 				{
+					MeasurementResultArgs currentMeasurementsChangedArgs = null;
 					try
 					{
-						m_measurementsChangedArgs = args;
-						MeasurementResultArgs currentMeasurementsChangedArgs = null;
 						do
 						{
 							// The handler is read again on every pass because subscribers may
@@ -239,14 +240,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug.TraceMeasurements
 					{
 						System.Threading.Monitor.Exit(m_measurementsChangedSyncLock);
 					}
+					if (currentMeasurementsChangedArgs == m_measurementsChangedArgs || HasNoSubscriber)
+					{
+						return;
+					}
 				}
-				else
-				{
-					m_tracer.Log(TraceLevel.Warning, "invoking the callback ignored while another callback is processed");
-					// The thread holding the lock notices these arguments when its loop checks
-					// them and delivers them next.
-					m_measurementsChangedArgs = args;
-				}
+				m_tracer.Log(TraceLevel.Warning, "invoking the callback ignored while another callback is processed");
+				// The thread holding the lock notices these arguments when it checks them, in its
+				// loop or after releasing the lock, and delivers them next.
 			}
 			else
 			{
