@@ -384,6 +384,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug.TraceMeasurements
             }
             else
             {
+                this.m_connectionProvider.Disconnect(connection);
                 DebugTraceDeleteMeasurementsCallbackHandler callback = asyncToken.Callback;
                 if (callback != null)
                 {
