@@ -168,6 +168,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
             m_BufferReader = TisTODiagnosticsJob.CreateReader(true, (bool)state, numBuffers);
 
             TisResult result = TisResult.NotSpecificated;
+            m_bConnection = true;
             if (m_BufferReader != null)
             {
                 if (m_UploadConnection != null)
@@ -178,12 +179,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PLDebug
 
                 else
                 {
-                    m_bConnection = false;
+                    m_bConnection = m_ConnectionService == null;
                     // Success here only means the connect was begun. Reading itself starts later
                     // in StartUpload, from OnConnect.
                     result = TisResult.Success;
                     // If m_ConnectionService is null, no connect is begun and OnConnect never
-                    // runs. The pool thread then stays blocked on m_AutoResetEvent.
+                    // runs. m_bConnection is then true, so the pool thread does not wait.
                     m_ConnectionService?.BeginTryConnectToOnline(m_ControllerTarget, "OMS",
                         OnlineConnectionModes.ForceReconnect, null,
                         OmsSessionType.Internal, OnConnect, m_BufferReader);
