@@ -294,7 +294,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       }
 
       // Compute excluded instruction categories based on configuration.
-      var excludedInstructionCategories = new List<InstructionCategory>() { migrationConfigurationDialog.UseDecentralHardware? InstructionCategory.UseDecentralHardware : InstructionCategory.UseDecentralPeripheral };
+      var excludedInstructionCategories = new List<InstructionCategory>() { migrationConfigurationDialog.UseDecentralHardware? InstructionCategory.UseDecentralPeripheral : InstructionCategory.UseDecentralHardware };
       
       
       // Do migration of source plc to target plc
