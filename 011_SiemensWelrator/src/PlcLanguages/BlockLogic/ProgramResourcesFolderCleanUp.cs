@@ -26,6 +26,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     internal class ProgramResourcesFolderCleanUp : IECPLSystemFolderBase
     {
+        private readonly HashSet<ICoreObject> parentsInProgress = new HashSet<ICoreObject>();
         /// <summary>
         ///     Initializes a new instance of the <see cref="ProgramResourcesFolderCleanUp"/> class.
         /// </summary>
@@ -355,12 +356,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 return true;
             }
 
-            // This recursion has no visited set for parents that are still undecided. A cycle of
-            // candidate blocks that use each other would recurse without end.
-            if (this.CheckForMultiInstanceUsage(multiInstParent, usedBlocks, blocksToCheck))
+            // Parents that are still undecided further up are tracked, so a cycle of candidate
+            // blocks that use each other ends here instead of recursing again.
+            if (!this.parentsInProgress.Add(multiInstParent))
             {
-                usedBlocks.Add(multiInstParent);
-                return true;
+                return false;
+            }
+
+            try
+            {
+                if (this.CheckForMultiInstanceUsage(multiInstParent, usedBlocks, blocksToCheck))
+                {
+                    usedBlocks.Add(multiInstParent);
+                    return true;
+                }
+            }
+            finally
+            {
+                this.parentsInProgress.Remove(multiInstParent);
             }
 
             return false;
