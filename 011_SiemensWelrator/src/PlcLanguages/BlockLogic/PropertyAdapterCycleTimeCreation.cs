@@ -196,9 +196,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// <param name="value">The value to set.</param>
         public void SetValueWithoutCommand(object value)
         {
-            // Unlike the PropertyValue setter, this stores the value without unit conversion and
-            // requires a boxed int.
-            m_PropertyValue = (int) value;
+            // Like the PropertyValue setter, this converts the value from the UI unit before
+            // storing it.
+            m_PropertyValue = ConvertTimeUnit(m_UITimeUnit, m_NormalisedTimeUnit, Convert.ToDecimal(value));
         }
 
         /// <summary>
@@ -283,9 +283,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         public bool ValidateInput(string inputValue, ITypeDescriptorContext typeContext, CultureInfo cultureInfo, IErrorInfo errorInfo)
         {
             decimal result;
-            // Parses with the current culture; the cultureInfo argument is not used. Parse failure
-            // is the only case that returns false.
-            if (decimal.TryParse(inputValue, out result))
+            // Parses with the given culture. Parse failure is the only case that returns false.
+            if (decimal.TryParse(inputValue, NumberStyles.Number, cultureInfo, out result))
             {
                 bool valid = IsRangeValid(result, false);
                 SetErrorInfo(valid, errorInfo);
