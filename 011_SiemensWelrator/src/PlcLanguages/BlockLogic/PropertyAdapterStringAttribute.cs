@@ -238,7 +238,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 
 			IAttributeSetInfo attributeSetInfo = m_CoreObject.Context.Meta.GetAttributeSet(m_AttributeSetType.FullName);
-			IConstraintInfo lengthConstraintInfo = attributeSetInfo.Attributes[m_Attribute].Constraints["Length"];
+			IConstraintInfo lengthConstraintInfo = attributeSetInfo.Attributes[m_Attribute]?.Constraints["Length"];
 			// Longer values are cut to the meta model Length constraint, for example a Length of
 			// "10" keeps the first 10 of 12 characters. int.Parse throws if the constraint value
 			// is not an integer.
@@ -397,7 +397,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// block rules below never apply to it.
 			if (m_Attribute == nameof(ICoreAttributes.Name))
 			{
-				if (m_DynamicReadOnlyState.IsReadOnly)
+				if (m_DynamicReadOnlyState != null && m_DynamicReadOnlyState.IsReadOnly)
 				{
 					return true;
 				}
