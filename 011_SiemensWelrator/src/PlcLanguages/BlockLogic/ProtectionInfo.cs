@@ -200,9 +200,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
         internal bool IsEqual(IKeyInfo keyInfo)
         {
-            // The password hash goes through ToArray, so a null PasswordHash on the other key
-            // throws instead of comparing unequal.
-            return this.m_Version == keyInfo.Version && ArraysEqual(this.m_PasswordHash, keyInfo.PasswordHash.ToArray())
+            // The password hash goes through ToArray; a null PasswordHash on the other key
+            // is compared as null.
+            return this.m_Version == keyInfo.Version && ArraysEqual(this.m_PasswordHash, keyInfo.PasswordHash?.ToArray())
                 && ArraysEqual(this.m_IvValue, keyInfo.IvValue) && ArraysEqual(this.m_Salt, keyInfo.Salt);
         }
 
