@@ -66,6 +66,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.SoftwareBracket
 
 					foreach (ISWBracketOfflineOnlineStatus offlineOnlineStatus in m_RegisteredOfflineOnlineStates)
 						offlineOnlineStatus.CompareStateChanged += HostedBLStatusChanged;
+
+					m_OnlineCompareState = GetOnlineOwnCompareState ();
 				}
 			}
 			remove
