@@ -66,9 +66,10 @@ public sealed class TriggerControl : Grid, IControlFacade, IDisposable
 			{
 				m_CoreObject = m_PropertyApapter.PropertyValue as ICoreObject;
 				// The property value is taken as an ICoreObject. If no event manager is found,
-				// m_Events keeps whatever an earlier assignment left there.
+				// m_Events is left null.
 				IBlock businessLogic = ((IIecplBusinessLogicFacade)IecplUtilitiesFacade.Instance).GetBusinessLogicBlock(m_CoreObject) as IBlock;
 				IOBEventManager eventManager = InternalUtilities.GetLanguageService<IOBEventManager>(businessLogic);
+				m_Events = null;
 				if (eventManager != null)
 				{
 					m_Events = eventManager.GetEvents(m_CoreObject);
