@@ -124,6 +124,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.DynamicCertifica
 				objects.Add(childIterator.CurrentObject);
 				childIterator.Next();
 			}
+			childIterator.Dispose();
 
 			return objects;
 
