@@ -1297,7 +1297,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport
                 String warning = Declaration.ValueAccess.SetLibraryValue(member, valueStr);
                 if (warning.IsNotEmpty())
                 {
-                    LogWarning(warning);
+                    LogWarning("{0}", warning);
                 }
             }
         }
