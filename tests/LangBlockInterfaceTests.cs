@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Start;
 using Xunit;
 
@@ -36,6 +38,19 @@ namespace Tests
             string xml = $"<Sections xmlns='{Namespace}v2'><Section Name='Input'><Member Name='Start' Datatype='Bool'/></Section></Sections>";
             Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgOpennessImportFailed (Motor; MsgBlockReadOnly) (in OfficialImporterBase.Import)",
                 Host.Run("iface-xml", "Motor", xml));
+        }
+
+        [Fact]
+        public void ExportSortsAValueKeyThatIsAPrefixOfAnotherBeforeItWhicheverSideItIsOn()
+        {
+            // The exporter orders start values by their member paths with its own comparer; "a" must sort before "a[1]" and "ab"
+            // from both sides, else the order is inconsistent.
+            Type comparerType = typeof(Siemens.Welrator.Lang.BlockInterface.ExportImport.BlockInterfaceExporter)
+                .GetNestedType("MemberIDStringIndexComparer", BindingFlags.NonPublic);
+            var comparer = (IComparer<string>)Activator.CreateInstance(comparerType, 0);
+            Assert.True(comparer.Compare("a", "ab") < 0);
+            Assert.True(comparer.Compare("ab", "a") > 0);
+            Assert.True(comparer.Compare("a[1]", "a") > 0);
         }
 
         [Fact]
