@@ -140,7 +140,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
       private bool CheckHasErroneousSupervision()
       {
-         if (IECPLObject.PLC.IsPlusPLC)
+         if (IECPLObject.PLC.IsPlusPLC && SupervisionManager != null)
          {
             var supervisions = SupervisionManager.GetUdtTypeSupervisionsForUdt(IECPLObject.CoreObject);
             foreach (var supervision in supervisions)
