@@ -52,5 +52,20 @@ namespace Tests
             Assert.Equal(string.Join(Environment.NewLine, "open-library:Lib: nothing denied", "open:Plant: " + Denied, "signout: " + Denied, "user:Ann: " + Denied, "unloaded: nothing denied"),
                 Host.Run("plc-modify-right", "open-library:Lib", "open:Plant", "signout", "user:Ann"));
         }
+
+        [Fact]
+        public void LibraryTypeInformationReadsAdditionalPartsThatDirectlyFollowTheDependencies()
+        {
+            var information = new Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes.LibraryTypeInformationContainer();
+            const string Xml = "<IsUserLibraryElement TypeGuid=\"5d1b2c3e-0a4f-4b6c-9d8e-7f6a5b4c3d2e\" VersionGuid=\"8e7d6c5b-4a39-4281-b0c9-d8e7f6a5b4c3\" DisplayVersion=\"1.0.0\">"
+                + "<IecplLibTypeDependencies><Dependency Name=\"Motor\" ReferenceVGuid=\"1f2e3d4c-5b6a-4978-8695-a4b3c2d1e0f9\" ReferenceName=\"Motor\"/></IecplLibTypeDependencies>"
+                + "<AdditionalParts><Part Data=\"Tags\" ReferenceName=\"Plc\"/></AdditionalParts></IsUserLibraryElement>";
+            using (var reader = System.Xml.XmlReader.Create(new StringReader(Xml)))
+            {
+                Assert.True(information.ReadLibraryTypeInformation(reader, "Valve"));
+            }
+            Assert.Equal("Plc", information.AdditionalPartsData["Tags"].ReferenceName);
+            Assert.True(information.DependencyInformation.ContainsKey("Motor"));
+        }
     }
 }
