@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Siemens.Automation.ObjectFrame;
+using Siemens.Welrator.Lang.BlockInterface.Core.Storage;
+using Siemens.Welrator.Lang.Model.Structures;
 using Start;
 using Xunit;
 
@@ -64,6 +67,19 @@ namespace Tests
             string result = Host.Run("iface-xml", "Motor", xml, refused);
             Assert.Contains($"import {xml}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgOpennessImportFailed (Motor; MsgBlockReadOnly) (in OfficialImporterBase.Import)", result);
             Assert.Contains($"import {refused}: refused: RecoverableOpennessXmlException: BlockInterfaceOpennessFeedbackServiceId: MsgAldeDorValidationFailed (Motor; OpennessXmlHandling: The required attribute 'Datatype' is missing. (line 1, position 109) (in XmlExportImport.PerformAldeDorImportCore)", result);
+        }
+
+        [Fact]
+        public void SettingOrClearingOnePartFlagKeepsThePartsOtherFlags()
+        {
+            // The check and repair of the no-copy flag sets and clears NoCopy alone; a part's no-shadow flag stays as it was.
+            ICoreObject part = new CoreContext().CreateObject(InterfacePartData.TypeId, null, null);
+            part.SetPartFlags(InterfacePartFlag.NoShadow);
+            part.SetPartFlags(InterfacePartFlag.NoCopy);
+            Assert.True(part.Has(InterfacePartFlag.NoShadow | InterfacePartFlag.NoCopy));
+            part.SetPartFlags(InterfacePartFlag.NoCopy, false);
+            Assert.True(part.Has(InterfacePartFlag.NoShadow));
+            Assert.False(part.Has(InterfacePartFlag.NoCopy));
         }
     }
 }
