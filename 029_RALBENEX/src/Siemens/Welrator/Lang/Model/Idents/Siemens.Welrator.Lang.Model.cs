@@ -2206,8 +2206,11 @@ namespace Siemens.Welrator.Lang.Model.Structures
         RefreshVersionRootAndTypeInfo,
         ResetHasBeenPerformed,
         ResetOffsetsOnStructureChange,
-        RuntimeCritical,
-        SnapshotTamed,
+        // A free bit of its own: the version element clears it from the state it stores, and as 0x2000031
+        // that cleared NeedTypeCheck, ErrorStoreInvalid, HasValueWarningsOnly and HasValidWarningsOnly too
+        // (SnapshotTamed pinned).
+        RuntimeCritical = unchecked((int)0x80000000),
+        SnapshotTamed = 0x02000032,
         StartValues = NeedValueCheck,
         StartValuesOffsetRebuild = 0x02000034,
         StoreInterface,
