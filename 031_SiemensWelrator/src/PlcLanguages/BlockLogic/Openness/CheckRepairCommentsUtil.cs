@@ -39,9 +39,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             return;
          }
 
-         // Sanitizing is always on from this entry point, but it reaches only the comment checks;
-         // titles are checked without sanitizing because UpdateCommentCategory calls
-         // CheckRepairTitle with its default.
+         // Sanitizing is always on from this entry point; UpdateCommentCategory passes it to the
+         // title checks as well as the comment checks.
          UpdateCommentCategory(programObject, repair, true);
       }
 
@@ -169,7 +168,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       private static int UpdateCommentCategory(ICoreObject objectToCheckRepair, bool repair, bool sanitize = false)
       {
          int numberOfWrongSettings = 0;
-         numberOfWrongSettings += CheckRepairTitle(objectToCheckRepair, repair);
+         numberOfWrongSettings += CheckRepairTitle(objectToCheckRepair, repair, sanitize);
 
          var comment = objectToCheckRepair.TryGetAttributeSet<IGeneralBlockSourceData>()?.Comment;
          numberOfWrongSettings += CheckRepairComment(objectToCheckRepair, comment, repair, sanitize);     // Repair GeneralBlockSourceData
@@ -181,7 +180,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
                foreach (ICoreObject networkobj in networks)
                {
                   // Network titles go through the same single-line rules as the block title.
-                  numberOfWrongSettings += CheckRepairTitle(networkobj, repair);      // Repair Network Title
+                  numberOfWrongSettings += CheckRepairTitle(networkobj, repair, sanitize);      // Repair Network Title
 
                   var commentAttr = (networkobj.GetAttributeSet(typeof(ICompileUnitCommentData), false) as ICompileUnitCommentData);
                   var networkComment = commentAttr?.Comment;
