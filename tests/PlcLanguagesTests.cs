@@ -89,6 +89,46 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void BaseClassCheckEndsOnACycleAboveTheCheckedClass()
+        {
+            var first = new ClassBlockStandIn();
+            var second = new ClassBlockStandIn { Base = first };
+            first.Base = second;
+            var checkedClass = new ClassBlockStandIn();
+            var unrelated = new ClassBlockStandIn();
+
+            var processed = new Siemens.Automation.Basics.Collections.Generic.PEHashSet<Siemens.Welrator.PlcLanguages.BlockLogic.IClassBlock>();
+            Assert.True(Siemens.Welrator.PlcLanguages.BlockLogic.OOPHelper.IsCircularBaseClass(checkedClass.Block, first.Block, processed));
+            Assert.False(Siemens.Welrator.PlcLanguages.BlockLogic.OOPHelper.IsCircularBaseClass(checkedClass.Block, unrelated.Block, processed));
+        }
+
+        /// <summary>A class block that gives only its base class, and is equal only to itself.</summary>
+        private sealed class ClassBlockStandIn : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            public ClassBlockStandIn() : base(typeof(Siemens.Welrator.PlcLanguages.BlockLogic.IClassBlock))
+            {
+            }
+
+            public ClassBlockStandIn Base { get; set; }
+
+            public Siemens.Welrator.PlcLanguages.BlockLogic.IClassBlock Block => (Siemens.Welrator.PlcLanguages.BlockLogic.IClassBlock)GetTransparentProxy();
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                object result;
+                switch (call.MethodName)
+                {
+                    case "get_BaseClass": result = Base?.Block; break;
+                    case "GetHashCode": result = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); break;
+                    case "Equals": result = ReferenceEquals(call.Args[0], GetTransparentProxy()); break;
+                    default: throw new NotSupportedException(call.MethodName);
+                }
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
         private static Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase ParseStlToken(string xml)
         {
             var token = new Siemens.Welrator.PlcLanguages.BlockLogic.TokenBase();
