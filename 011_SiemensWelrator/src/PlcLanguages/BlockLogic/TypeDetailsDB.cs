@@ -816,6 +816,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             m_DataTypeOfBlocks.Clear();
             comboBoxDBType.Items.Clear();
             comboBoxDBType.SeparatorsList.Clear();
+            m_ComboBoxDbTypeItemsCount = 0;
         }
 
         /// <summary>
@@ -1917,7 +1918,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             //  Only access elements in units the element is defined in.
-            if (m_Unit.Name.Equals(unit.Name, StringComparison.InvariantCultureIgnoreCase))
+            if (m_Unit != null && m_Unit.Name.Equals(unit.Name, StringComparison.InvariantCultureIgnoreCase))
             {
                 return true;
             }
