@@ -736,15 +736,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                         number, mddServiceEdit.OBRangeList))
                                     {
                                         folderNode.Nodes.Add(blockNode);
-                                    }
 
-                                    // The first object node created becomes the initial selection.
-                                    // Later nodes replace the selection only while it is still a
-                                    // folder or empty.
-                                    if (treeViewOB.SelectedNode == null ||
-                                       (treeViewOB.SelectedNode.Type != TreeViewNodeType.Object))
-                                    {
-                                        treeViewOB.SelectedNode = blockNode;
+                                        // The first object node created becomes the initial selection.
+                                        // Later nodes replace the selection only while it is still a
+                                        // folder or empty.
+                                        if (treeViewOB.SelectedNode == null ||
+                                           (treeViewOB.SelectedNode.Type != TreeViewNodeType.Object))
+                                        {
+                                            treeViewOB.SelectedNode = blockNode;
+                                        }
                                     }
                                 }
                                 else
@@ -760,7 +760,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                 // The name is taken but the number is free, so the type is offered
                                 // under a unique variant of the name from the factory. The renamed
                                 // OBType is what gets proposed and created.
-                                if (iBlockLookup.FindBlocksByAddress(BlockClass.OB, number).Count == 0)
+                                if (iBlockLookup.FindBlocksByAddress(BlockClass.OB, number).Count == 0 &&
+                                    number <= 65535 && MDDMinMax.IsNumberInsideRange(
+                                        number, mddServiceEdit.OBRangeList))
                                 {
                                     string newName = PLC.Factory.GetUniqueName(block.Name, BlockClass.Undefined, m_ParentControl.ContainingUnit);
                                     block.Name = newName;
