@@ -635,10 +635,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
          string defaultNamespace = ((NewBlockControl)m_ParentControl).DefaultNamespace;
          // Without a default namespace, the unique name is looked up for CoreParent with the
-         // converted name as given.
+         // formatted converted name.
          if (string.IsNullOrEmpty(defaultNamespace))
          {
-            return blockService.GetUniqueName(CoreParent, namespaceCompatableName);
+            return blockService.GetUniqueName(CoreParent, string.Format(namespaceCompatableName, 1));
          }
 
          string defNamespaceNameSpace = defaultNamespace + '.';
