@@ -280,7 +280,7 @@ namespace Siemens.Welrator.Lang.Build.DAC
 		}
 
 		/// <summary>
-		/// Tags are never system defined. For blocks, a missing root part is not checked here.
+		/// Tags are never system defined. A block without a root part is not system defined either.
 		/// </summary>
 		private static bool IsSystemDefined(ICoreObject coreObject)
 		{
@@ -288,7 +288,8 @@ namespace Siemens.Welrator.Lang.Build.DAC
 			{
 				return false;
 			}
-			return coreObject.GetRootPart().GetRootContext().HasFlag(InterfaceContext.SystemDefined);
+			ICoreObject rootPart = coreObject.GetRootPart();
+			return rootPart != null && rootPart.GetRootContext().HasFlag(InterfaceContext.SystemDefined);
 		}
 	}
 }
