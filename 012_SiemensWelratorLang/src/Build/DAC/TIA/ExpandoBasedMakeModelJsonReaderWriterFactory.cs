@@ -60,18 +60,18 @@ namespace Siemens.Welrator.Lang.Build.DAC.TIA
 			public bool HasInitializedBlob()
 			{
 				IGenericAttributeSet programInfoAttributeSet = GetProgramInfoAttributeSet();
-				CoreBlob attribute = programInfoAttributeSet.GetAttribute("MakeModel", (CoreBlob)null);
+				CoreBlob attribute = programInfoAttributeSet?.GetAttribute("MakeModel", (CoreBlob)null);
 				return attribute != null;
 			}
 
 			/// <summary>
-			/// Returns Guid.Empty when no version is stored. A missing program info is not checked
-			/// here, unlike in the version storage class.
+			/// Returns Guid.Empty when no version is stored or there is no program info, as in the
+			/// version storage class.
 			/// </summary>
 			public Guid GetMakeModelVersion()
 			{
 				IGenericAttributeSet programInfoAttributeSet = GetProgramInfoAttributeSet();
-				return programInfoAttributeSet.GetAttribute("MakeModelVersion", Guid.Empty);
+				return programInfoAttributeSet?.GetAttribute("MakeModelVersion", Guid.Empty) ?? Guid.Empty;
 			}
 
 			public void SetMakeModelVersion(Guid makeModelVersion)
