@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.Build.DOL
                     if (coreObject == null)
                     {
                         // This happens on deletes and we have no DOL core object anymore
-                        return;
+                        continue;
                     }
 
                     // The id is built with the make state provider name but is passed to the
