@@ -167,9 +167,24 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
 		{
 			var datablock = m_DataBlock;
 			var blockInterface = (IBLBlockInterfaceInternal)((IIECPLObject)datablock).BlockInterface;
-			// This result is stored without checking it, and the method always reports success.
-			m_CompileResult = blockInterface.UpdateSourceOfIDB();
-			return true;
+			// This result is stored only when it holds no errors.
+			m_CompileResult = null;
+			var result = blockInterface.UpdateSourceOfIDB();
+			bool success = true;
+			if (result != null && result.Messages.Count > 0)
+			{
+				result.Messages.AddTo(datablock.FeedbackContext);
+
+				// treat only errors as error, warnings are still ok
+				success = !result.HasErrors;
+			}
+
+			if (success)
+			{
+				m_CompileResult = result;
+			}
+
+			return success;
 		}
 
 		private void SetBinaryFromInterface(CompileResult compileResult)
