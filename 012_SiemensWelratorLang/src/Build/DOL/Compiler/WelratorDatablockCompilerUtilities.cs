@@ -290,11 +290,12 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
         /// <param name="dataBlockBl">the current DB</param>
         private static void RelinkDBInCaseVersionChanged(ref ICoreObject typeObject, ICoreObject retObject, IDataBlock dataBlockBl)
         {
-            // A deleted type is replaced by the DB's current IsGeneratedFrom link before
-            // comparing, so the old link that gets removed is one that still exists.
+            // A deleted type is replaced by the DB's current IsGeneratedFrom or GeneratedFromMaster
+            // link before comparing, so the old link that gets removed is one that still exists.
             if (typeObject.IsDeleted)
             {
-                typeObject = dataBlockBl.CoreObject.GetLinkedObject(DataBlockData.IsGeneratedFrom);
+                typeObject = dataBlockBl.CoreObject.GetLinkedObject(DataBlockData.IsGeneratedFrom)
+                    ?? dataBlockBl.CoreObject.GetLinkedObject(DataBlockData.GeneratedFromMaster);
             }
 
             if (typeObject != retObject)
