@@ -163,7 +163,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
                     break;
             }
 
-            if (!m_DataBlock.BuildInfo.ValidateOnCompile(m_DataBlock.FeedbackContext, false))
+            if (!m_DataBlock.BuildInfo.ValidateOnCompile(FeedbackContext, false))
             {
                 retVal = false;
             }
