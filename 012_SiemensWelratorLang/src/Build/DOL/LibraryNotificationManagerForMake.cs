@@ -85,7 +85,10 @@ namespace Siemens.Welrator.Lang.Build.DOL
                                     //So we set as externals+interface
                                     //Since the expectated BL consistency stage is only interface
                                     //This will trigger make consistency loop
-                                    splMakeState.MakeLevel = SplMakeLevel.Externals | SplMakeLevel.Interface;
+                                    if (splMakeState != null)
+                                    {
+                                        splMakeState.MakeLevel = SplMakeLevel.Externals | SplMakeLevel.Interface;
+                                    }
                                 }
                             }
                         }
