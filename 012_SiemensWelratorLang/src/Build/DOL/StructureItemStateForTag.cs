@@ -109,9 +109,9 @@ namespace Siemens.Welrator.Lang.Build.DOL
 			// The tag's data type must be a business logic object; any other type throws an
 			// invalid cast here.
 			var coreObject = ((IBusinessLogicObject)tag.DataType).CoreObject;
-			// The entity id is built with the dependency provider name but is looked up through
+			// The entity id is built with the make state provider name and is looked up through
 			// the make state provider.
-			var domainEntityId = DomainEntityIdFactory.Create(WorkingContext, "Siemens.Welrator.Lang.Build.DOL.SplMakeDependencyProviderDlc", coreObject.Id.ToByteArray());
+			var domainEntityId = DomainEntityIdFactory.Create(WorkingContext, "Siemens.Welrator.Lang.Build.DOL.SplMakeStateProviderDlc", coreObject.Id.ToByteArray());
 			var splMakeState = SplMakeStateProvider.TryGet(typeof(ISplMakeState), domainEntityId) as ISplMakeState;
 
 			return IsConsistent(splMakeState);
