@@ -93,10 +93,10 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.DocumentBased.MakeModel.MakeTasks
                 // The result of this call is ignored; the info list is used even when the call
                 // reports failure.
                 errorService.TryGetDocumentErrorInfos(out var documentErrorInfos);
-                var documentsWithErrors = documentErrorInfos.ToList();
+                var documentsWithErrors = documentErrorInfos?.ToList();
                 // Warnings alone are logged, but only a message with Error severity marks the node
                 // as erroneous.
-                if (documentsWithErrors.Any())
+                if (documentsWithErrors != null && documentsWithErrors.Any())
                 {
                     if (documentsWithErrors.Any(b => b.Severity == Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.DocumentErrorSeverity.Error))
                     {
