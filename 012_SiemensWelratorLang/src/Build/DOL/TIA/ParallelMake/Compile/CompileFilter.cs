@@ -37,8 +37,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Compile
         }
 
         /// <summary>
-        /// Unlike IsObjectInScope, this does not check for null, so a null block fails on member
-        /// access.
+        /// Like IsObjectInScope, this throws ArgumentNullException for a null block.
         /// </summary>
         public bool IsRelevantForMake(IBlockInfo blockInfo)
         {
@@ -90,7 +89,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Compile
 
         private bool IsBlockRelevantForMake(IBlockInfo blockInfo)
         {
-            if (!m_Selection.ObjectsInScope.Contains(blockInfo.IECPLObject))
+            if (!IsObjectInScope(blockInfo))
             {
                 return false;
             }
