@@ -38,6 +38,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Depend
         public IEnumerable<IBlockInfo> GetMultiLevelInterfaceDependencies(IBlockInfo blockInfo, Func<IBlockInfo, bool> blockSelector)
         {
             var result = new HashSet<IBlockInfo>();
+            var visitedRejected = new HashSet<IBlockInfo>();
 
             // Recursion walks through every dependency, including ones the selector rejects, so
             // selected blocks reachable only through rejected ones are still found.
@@ -59,7 +60,10 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.Depend
                     else
                     {
                         // Go on to collect deeper dependencies
-                        CollectDependencies(dependency);
+                        if (visitedRejected.Add(dependency))
+                        {
+                            CollectDependencies(dependency);
+                        }
                     }
                 }
             }
