@@ -185,8 +185,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Strategy
         }
 
         /// <summary>
-        /// Throws if the finish callback has not set the synchronized flag, even after a timeout,
-        /// so a timed-out task ends the whole compile with an exception.
+        /// Marks a timed-out task as such; otherwise throws if the finish callback has not set the
+        /// synchronized flag.
         /// </summary>
         private static void WaitAndSynchronizeBackgroundTask(ICompileTaskData compileTaskData, TimeSpan waitTime)
         {
@@ -194,8 +194,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Strategy
             {
                 compileTaskData.BackgroundCompileTimeExceeded = true;
             }
-
-            if (compileTaskData.BackgroundCompileSynchronizeExecuted == false)
+            else if (compileTaskData.BackgroundCompileSynchronizeExecuted == false)
             {
                 throw new InvalidOperationException("CompileTask for Entity " + compileTaskData.CompileEntity.FullyQualifiedName + " was not yet synchronized!");
             }
