@@ -171,10 +171,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
                             if (candidate.IsLibElement() && IsInsideSafetyLibFolder(coreObjectCandidate))
                             {
                                 blockSignature = GetBlockSignature(candidate);
-                                // No entry exists for this id yet, so this indexer read can throw
-                                // KeyNotFoundException when the safety library candidate comes
-                                // first.
-                                if (m_RidSignatureDict[(uint)rid] != blockSignature && IsLibElementInUse(coreObjectCandidate))
+                                // No entry may exist for this id yet; a missing entry reads as null.
+                                m_RidSignatureDict.TryGetValue((uint)rid, out var cachedSignature);
+                                if (cachedSignature != blockSignature && IsLibElementInUse(coreObjectCandidate))
                                 {
                                     m_RidSignatureDict[(uint)rid] = blockSignature;
                                 }
@@ -184,6 +183,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
                                 m_RidSignatureDict[(uint)rid] = null;
                             }
                         }
+
+                        m_RidSignatureDict.TryGetValue((uint)rid, out blockSignature);
                     }
                 }
 
