@@ -111,7 +111,8 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
 
             // Folders are removed only after their contents are deleted, because TryDeleteFolder
             // skips any folder that still aggregates elements.
-            TryDeleteFolder(m_GetFolder(SplFolder.SystemBlocksFolder), andParentFolder: true);
+            ICoreObject systemBlocksFolder = m_GetFolder(SplFolder.SystemBlocksFolder);
+            TryDeleteFolder(systemBlocksFolder?.FindBySubType(FolderData.AggregatedElements, "ProgramResourcesFolder"), andParentFolder: true);
             TryDeleteFolder(m_GetFolder(SplFolder.SafetyCompilerBlocksFolder));
         }
 
@@ -228,10 +229,13 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
                 {
                     if (libElement.IsCodeBlockData())
                     {
-                        // The linked proxy is assumed to be non-null for a used code block,
-                        // because AddProxyAndDependentObjects dereferences it.
+                        // A used code block that does not derive from a proxy is kept like
+                        // any other used element.
                         ICoreObject instructionProxy = libElement.GetLinkedObject(CoreObject.IsDerivedFrom);
-                        AddProxyAndDependentObjects(instructionProxy, inUse, toDelete);
+                        if (instructionProxy != null)
+                            AddProxyAndDependentObjects(instructionProxy, inUse, toDelete);
+                        else
+                            AddBlockAndDependents(libElement, inUse);
                     }
                     else
                     {
