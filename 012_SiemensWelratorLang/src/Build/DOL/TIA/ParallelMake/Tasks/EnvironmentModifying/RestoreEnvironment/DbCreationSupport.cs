@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Tasks.EnvironmentModi
                         // Only the low 16 bits of the type's Rid are kept as the block number; for
                         // example 0x0003002A becomes 42.
                         int lidOnly = (int)calleeDb.Type.Rid & 0xFFFF;
-                        var fbLookupById = new LookupByAddress(BlockClass.BC_DBA, lidOnly);
+                        var fbLookupById = new LookupByAddress(BlockClass.FB, lidOnly);
                         calleeSourceBlock = callerBlock.PLC.PlcLibrary.CopyToPlc(fbLookupById, option)?.ConcretePart as ICodeBlock;
                     }
                }
