@@ -16,28 +16,36 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Tracing
 
         int m_LastId;
 
+        readonly object m_Lock = new object();
+
         public void Start(string action, string additionalArg = null)
         {
             // Action and argument together form the key, so the same action may run concurrently
             // for different arguments, e.g. one MakeSingleItem per block.
             var key = GetKey(action, additionalArg);
-            // Starting a pair that is still open throws; it must be stopped first.
-            if (m_Traces.TryGetValue(key, out var _))
+            lock (m_Lock)
             {
-                throw new InvalidOperationException($"Action {action} is already started");
+                // Starting a pair that is still open throws; it must be stopped first.
+                if (m_Traces.TryGetValue(key, out var _))
+                {
+                    throw new InvalidOperationException($"Action {action} is already started");
+                }
+                // Ids count up in start order, beginning at zero after GetResults.
+                m_Traces.Add(key, new ActionTrace(m_LastId++, action, additionalArg));
             }
-            // Ids count up in start order, beginning at zero after GetResults.
-            m_Traces.Add(key, new ActionTrace(m_LastId++, action, additionalArg));
         }
 
         public void Stop(string action, string additionalArg = null)
         {
             var key = GetKey(action, additionalArg);
-            // Stopping a pair that was never started is ignored.
-            if (m_Traces.TryGetValue(key, out var trace))
+            lock (m_Lock)
             {
-                m_Results.Add(trace.End());
-                m_Traces.Remove(key);
+                // Stopping a pair that was never started is ignored.
+                if (m_Traces.TryGetValue(key, out var trace))
+                {
+                    m_Results.Add(trace.End());
+                    m_Traces.Remove(key);
+                }
             }
         }
 
@@ -46,9 +54,12 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Tracing
         /// </summary>
         public IEnumerable<ActionTraceResult> GetResults()
         {
-            // reset Id
-            m_LastId = 0;
-            return m_Results;
+            lock (m_Lock)
+            {
+                // reset Id
+                m_LastId = 0;
+                return m_Results;
+            }
         }
 
         private static string GetKey(string action, string additionalArg)
