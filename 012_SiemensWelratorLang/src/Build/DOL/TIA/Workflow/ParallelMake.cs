@@ -80,9 +80,9 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
       this.CreateBuildParameters(command, compileData);
       this.m_ParallelMakeLogger = (IParallelMakeLogger) new Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.Logging.ParallelMakeLogger(this.m_PlcInfo, this.m_MessagePathFactory, Siemens.Welrator.PlcLanguages.Utilities.Toolbox.Extensions.CoreExtensionFacade.Instance);
       this.m_BlockInfoFactory = (IBlockInfoFactory) new Siemens.Welrator.Lang.Build.DOL.TIA.ParallelMake.DataCollection.BlockInfoFactory((ICompileEntityFactory) new CompileEntityFactory(CoreObjectAccess.Instance));
-      // Add, not indexer set, so a second full Init on the same shared data would find the key
+      // Indexer set, not Add, so a second full Init on the same shared data overwrites the key
       // already present.
-      this.m_CompileCommonData.Arguments.Add("FirstInitExecute", (object) true);
+      this.m_CompileCommonData.Arguments["FirstInitExecute"] = (object) true;
     }
 
     bool ICompile.CanCalculateTotalCompileSize(int id) => true;
