@@ -48,6 +48,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow {
          // DataCollectionPhase always returns true here, so only a user cancel can stop the run at
          // this point.
          if (!DataCollectionPhase(configuration.CompileFilter, out var blockContainer) || m_MakeContext.Progress.UserCanceledCompile) {
+            blockContainer?.Dispose();
             return (false, null);
          }
 
