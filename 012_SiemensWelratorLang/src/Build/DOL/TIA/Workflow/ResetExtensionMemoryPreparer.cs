@@ -17,7 +17,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
    internal class ResetExtensionMemoryPreparer {
 
       /// <summary>
-      /// Sets the make level to Loaded for every block in scope that uses extension memory, then
+      /// Sets the make level to Interface for every block in scope that uses extension memory, then
       /// propagates that level through its make dependencies so those blocks are rebuilt.
       /// </summary>
       public void SetMakeLevelInterfaceAndStartMakeLevelPropagation(IEnumerable<IIECPLObject> objectsInScope) {
@@ -39,7 +39,7 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
          var makeDependencyProvider = workingContext.DlcResolver.Get<Automation.DomainObject.IDomainObjectProvider>("Siemens.Simatic.Lang.Build.DOL.SplMakeDependencyProviderDlc");
          var makeStatePropagator = workingContext.DlcResolver.Get<IMakeStatePropagator>();
          foreach (var iecplObject in blocksWithExtMemory) {
-            coreObjectAccess.SetMakeLevel(iecplObject, MakeLevel.Loaded);
+            coreObjectAccess.SetMakeLevel(iecplObject, MakeLevel.Interface);
             
             var makeStateProviderId = idFactory.Create(workingContext, "Siemens.Simatic.Lang.Build.DOL.SplMakeStateProviderDlc", ((IBusinessLogicObject)iecplObject).CoreObject.Id.ToByteArray());
             // TryGet may not find a dependency; the as cast then passes null to
