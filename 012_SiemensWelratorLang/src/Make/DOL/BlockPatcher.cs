@@ -1186,7 +1186,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
                 // as the old number; the block's current number is the new one.
                 var refid = rid & blockNumberMask;
                 var externalBlockLogic = paramInfo.GetMember()?.TypeData.GetExternalBlockLogic();
-                if (externalBlockLogic != null)
+                if (externalBlockLogic != null && (int) refid != externalBlockLogic.Number)
                     RegisterBlockNumberChange(externalBlockLogic, (int) refid);
             }
         }
