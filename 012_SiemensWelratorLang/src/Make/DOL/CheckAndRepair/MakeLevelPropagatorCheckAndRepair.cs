@@ -36,10 +36,15 @@ namespace Siemens.Welrator.Lang.Make.DOL.CheckAndRepair
 			var splMakeDependency = GetSplMakeDependency ( workingContext, domainEntityId );
 			var splMakeStateProvider = workingContext.DlcResolver.Get<IDomainObjectProvider>(
 				"Siemens.Welrator.Lang.Build.DOL.SplMakeStateProviderDlc" );
-			// May give null for a block without make state; Check then throws on the MakeLevel
-			// access.
+			// May give null for a block without make state; such a block is skipped, as its
+			// dependents are.
 			var splMakeState = (ISplMakeState)splMakeStateProvider.TryGet(
 				typeof(ISplMakeState), domainEntityId );
+
+			if ( splMakeState is null )
+			{
+				return true;
+			}
 
 			if ( Check ( splMakeState, splMakeDependency, splMakeStateProvider ) )
 			{
