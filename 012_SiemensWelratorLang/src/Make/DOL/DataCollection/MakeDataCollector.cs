@@ -205,6 +205,9 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection
 					}
 				}
 			}
+			this.m_AllBlocks?.Dispose();
+			this.m_AllBlocks = null; //free memory
+			this.BlockCompileSupport.ResumeNotificationsFor(MakeContext.PLC, true);
 			return result;
 		}
 
