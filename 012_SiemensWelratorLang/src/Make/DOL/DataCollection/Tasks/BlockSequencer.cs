@@ -358,7 +358,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks {
 			}
 
 			Sequence group = null;
-			if (m_AllBlocks.TryGetValue(block, out Sequence blockSeq) && blockSeq.No == 2) {
+			if (m_AllBlocks.TryGetValue(block, out Sequence blockSeq) && (blockSeq == m_DefaultSeq || blockSeq.No == 2)) {
 				blockSeq = null;
 			}
 
