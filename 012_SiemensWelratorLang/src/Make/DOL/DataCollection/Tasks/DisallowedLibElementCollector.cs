@@ -132,9 +132,8 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
         else
           ReportProxyUsage(logger, libElement, service, logged);
       }
-      // Every change-state flag is returned together, since any collected element means an error
-      // was logged.
-      return MakeState.ChangesWithWarnings | MakeState.ChangesWithErrors | MakeState.ChangesWithCriticalErrors | MakeState.ChangesWasCancelled;
+      // Errors are returned, since any collected element means an error was logged.
+      return MakeState.ChangesWithErrors;
     }
 
     private static void ReportProxyUsage(
