@@ -300,7 +300,7 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
                 foreach (var generated in generatedBlock.GetGenerated(MakeContext))
                 {
                     newTieBlocks.Add(generated);
-                    yield return generatedBlock;
+                    yield return generated;
                 }
             }
         }
