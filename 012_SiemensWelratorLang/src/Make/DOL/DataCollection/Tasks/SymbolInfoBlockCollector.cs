@@ -154,12 +154,14 @@ namespace Siemens.Welrator.Lang.Make.DOL.DataCollection.Tasks
                     }
                     else
                     {
-                        bodiesToMake.Remove(((IMakeSupport)m_MakeContext).GetCompilable(caller));
+                        idx = bodiesToMake.IndexOf(((IMakeSupport)m_MakeContext).GetCompilable(caller));
+                        if (idx >= 0)
+                            bodiesToMake.RemoveAt(idx);
                     }
 
                     // Removing an entry at or before nextPos shifts the insertion point left by
                     // one.
-                    if( idx <= nextPos )
+                    if( idx >= 0 && idx <= nextPos )
                         nextPos--;
                 }
 
