@@ -49,9 +49,9 @@ namespace Siemens.Welrator.Lang.Make.DOL.Logging
         {
             get
             {
-                // A controller target with no linked device item container counts as unplugged;
-                // CanGoto then refuses navigation.
-                return this.Block.ControllerTarget.GetLinkedObjects(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Container).Count == 0;
+                // A controller target that is missing or has no linked device item container
+                // counts as unplugged; CanGoto then refuses navigation.
+                return (this.Block.ControllerTarget?.GetLinkedObjects(Siemens.Welrator.HwConfiguration.Model.DeviceItemData.Container).Count ?? 0) == 0;
             }
         }
 
