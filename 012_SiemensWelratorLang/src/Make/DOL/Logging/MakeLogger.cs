@@ -100,7 +100,7 @@ sealed internal class MakeLogger : IMakeLoggingInternal, IMakeLogging, IMakeDyna
  public void Close()
  {
   // An empty UDT folder entry is removed from the message list when logging ends.
-  if (!m_UdtFolderMsgCell.HasChildren())
+  if (m_UdtFolderMsgCell != null && !m_UdtFolderMsgCell.HasChildren())
   {
    FeedbackContext.ActiveMessageList.Remove(m_UdtFolderMsgCell);
    m_UdtFolderMsgCell = null;
