@@ -458,9 +458,9 @@ namespace Siemens.Welrator.Lang.Make.DOL
             m_Bulking = null;
 
             // Finished events go to receivers in reverse of their start order, so the one started
-            // first finishes last. Reverse works in place on the shared list cached in the working
-            // context, so that cached list stays reversed after this call.
-            m_CompileEventObserver.Reverse();
+            // first finishes last. The reversed order is a copy, so the list cached in the working
+            // context keeps its start order.
+            m_CompileEventObserver = Enumerable.Reverse(m_CompileEventObserver).ToList();
 
             var arg = new FinishedCompileArguments(this, overallCompileResult, compiledBlocks, isFinalPhase);
             foreach (INotifyOnCompile eventReceiver in m_CompileEventObserver)
@@ -562,10 +562,9 @@ namespace Siemens.Welrator.Lang.Make.DOL
                 // a worse state reported by one receiver is kept for the rest.
                 overallCompileResult |= eventReceiver.RunGeneralPostCompileChecks(postCompileCheckArgs);
             }
-            // The value returned is the one set before the last receiver ran. It does not include
-            // what the last receiver returned, and if there are no receivers it is whatever the
-            // constructor left there.
-            return ((FinishedCompileArguments)postCompileCheckArgs).OverallCompileResult;
+            // The value returned is the running value. It includes what the last receiver
+            // returned, and if there are no receivers it is the value passed in.
+            return overallCompileResult;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -579,7 +578,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
                 // before its own call, and what it returns is OR-ed into the running value.
                 overallCompileResult |= eventReceiver.RunConsistencyPostCompileChecks(postCompileCheckArgs);
             }
-            return ((FinishedCompileArguments)postCompileCheckArgs).OverallCompileResult;
+            return overallCompileResult;
         }
 
         private void ForAllEventReceiver<T>(Action<INotifyOnCompile, T> invoke, T arg)
