@@ -26,6 +26,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
         /// </summary>
         private const int m_DataCapacity = 32;
         private readonly IList<IDisposable> m_UnitSubscriptions = new List<IDisposable>();
+        private readonly HashSet<ISplSwUnit> m_SubscribedUnits = new HashSet<ISplSwUnit>();
         private PEHashSet<ICoreObject> m_FilteredData;
         private readonly ICoreExtensionFacade m_CoreExtension;
         private readonly IMakeSelection m_MakeSelection;
@@ -67,8 +68,8 @@ namespace Siemens.Welrator.Lang.Make.DOL
                 // elements need not be checked.
                 if (codeElement.CoreObject.IsTypeOf(GeneralBlockSourceData.FullName))
                 {
-                    // Subscriptions made by the previous filter run stay registered, so each
-                    // refilter adds another subscription per unit.
+                    // Subscriptions made by the previous filter run stay registered and are
+                    // reused by the next run; each unit is subscribed only once.
                     m_FilteredData = null;
                     break;
                 }
@@ -148,6 +149,9 @@ namespace Siemens.Welrator.Lang.Make.DOL
 
         private void RegisterUnitEvents(ISplSwUnit unit)
         {
+            if (!this.m_SubscribedUnits.Add(unit))
+                return;
+
             IDisposable sub = unit.NotificationProvider.Subscribe(
                 NotificationType.Notification,
                 SplSwUnitChangeType.ElementCreated,
@@ -168,6 +172,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
             }
 
             this.m_UnitSubscriptions.Clear();
+            this.m_SubscribedUnits.Clear();
         }
     }
 }
