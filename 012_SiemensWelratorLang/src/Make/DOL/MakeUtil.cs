@@ -151,6 +151,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
                 if (target.IsGraphBlock())
                 {
                     setValue &= ~MakeLevel.OffsetsValid;
+                    resetValue |= MakeLevel.OffsetsValid;
                 }
             }
             else
