@@ -657,10 +657,10 @@ namespace Siemens.Welrator.Lang.Make.DOL
       IMDDService mdd = this.MakeContext.PLC.MDD;
 
       result |= CheckBlockNumberLimit(counter.GetNumberOfBlocks(), mdd.EditAttributes.MaxNumberOfBlocks);
-      // The FC count is reported with BlockClass.FB as its block type.
+      // Each count is reported with its own block type.
       result |= CheckBlockNumberLimit(BlockClass.OB, counter.OBs, mdd.EditAttributes.MaxOBCount);
       result |= CheckBlockNumberLimit(BlockClass.FB, counter.FBs, mdd.EditAttributes.MaxFBCount);
-      result |= CheckBlockNumberLimit(BlockClass.FB, counter.FCs, mdd.EditAttributes.MaxFCCount);
+      result |= CheckBlockNumberLimit(BlockClass.FC, counter.FCs, mdd.EditAttributes.MaxFCCount);
       result |= CheckBlockNumberLimit(BlockClass.DB, counter.DBs, mdd.EditAttributes.MaxDBCount);
 
       return result;
@@ -1942,7 +1942,7 @@ namespace Siemens.Welrator.Lang.Make.DOL
         {
           this.CompileInterface(seq0Block);
 
-          this.outOfDateIDBsSeq0.AddRange(seq0Block.EnumerateIDBs().Select(b => b.CoreObject));
+          this.outOfDateIDBsSeq0?.AddRange(seq0Block.EnumerateIDBs().Select(b => b.CoreObject));
           this.interfacesToUpdateReferences?.Remove(seq0Block);
         }
       }
@@ -2141,8 +2141,9 @@ namespace Siemens.Welrator.Lang.Make.DOL
       bool libraryChangedNonCompatible, libBlock;
       libBlock = block.CheckLibraryBlockUpdateInterface(out libraryChangedNonCompatible);
       // The && binds before ||. An instance DB always gets its interface built; any other block
-      // only when it is not a KHP special block and the library check reports a non-compatible
-      // library change.
+      // only when it is not a KHP special block, the library check passes and its dependencies
+      // are instantiated from the library types its version names (the out value, true for a
+      // block that is no library instance).
       if (blockInterface.IsInstanceDB || !this.AdaptInterfaceToEnvironmentSpecialBlocks(block_, out isKnowHowProtectionActive) && libBlock && libraryChangedNonCompatible)
       {
         // Taken before BuildInterface, because GenerateBlockInterfaceForSpecialLanguages skips
