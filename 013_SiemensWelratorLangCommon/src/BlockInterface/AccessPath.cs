@@ -294,7 +294,7 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface
     /// </summary>
     public AccessPath Insert(int index, string name)
     {
-      var parts = m_Parts.ToList();
+      var parts = this.ToList();
       parts.Insert(index, new AccessPathPart(name));
 
       return new AccessPath { m_Parts = parts };
