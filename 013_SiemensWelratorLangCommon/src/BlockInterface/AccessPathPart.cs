@@ -141,7 +141,7 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface
     private static String TrimAccessString(string accessString)
     {
       // Only one outer pair of quotes is removed, and quotes inside are kept.
-      if (accessString.StartsWith("\"") && accessString.EndsWith("\""))
+      if (accessString.Length >= 2 && accessString.StartsWith("\"") && accessString.EndsWith("\""))
         return accessString.Substring(1, accessString.Length - 2);
 
       return accessString;
