@@ -129,6 +129,8 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData
             }
             else
             {
+                if (possibleChildId.IdPath.Length < 2)
+                    return false;
                 var tmpIds = new uint[possibleChildId.IdPath.Length - 1];
                 Array.Copy(possibleChildId.IdPath, 0, tmpIds, 0, possibleChildId.IdPath.Length - 1);
                 int[][] tmpIndices = null;
@@ -300,7 +302,8 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData
 
             // Text-based cut: base "5:7" with "5:7:9" leaves "9"; with "5:7[2]" the remainder
             // starts with '[', so the base's last id is put back in front, giving "7[2]".
-            if (memberIdString.StartsWith(baseIdString))
+            if (memberIdString.Length > baseIdString.Length && memberIdString.StartsWith(baseIdString)
+                && (memberIdString[baseIdString.Length] == ':' || memberIdString[baseIdString.Length] == '['))
             {
                 var relativeMemberIdStr = memberIdString.Substring(baseIdString.Length);
                 if (relativeMemberIdStr[0] == ':')
@@ -318,17 +321,17 @@ namespace Siemens.Welrator.Lang.Common.BlockInterface.MemberStructureData
             // Here the base's closing ']' is trimmed to match extra indices: base "5[2]" with
             // member "5[2,3]" matches "5[2". The cut uses the untrimmed length, skipping the ','
             // and leaving "3]", which is then rebuilt to "5[2,3]".
-            if(memberIdString.StartsWith(baseIdString.Trim(']')))
+            if(memberIdString.StartsWith(baseIdString.Trim(']') + ","))
             {
                 var relativeMemberIdStr = memberIdString.Substring(baseIdString.Length);
                 if (relativeMemberIdStr[relativeMemberIdStr.Length - 1] == ']')
                 {
-                    var tempStringForPrefix = baseId.LastId + "[" + baseId.Indices[0][0];
-                    for (int i = 1; i < baseId.Indices.Length; i++)
+                    var lastIndices = baseId.Indices[baseId.Indices.Length - 1];
+                    var tempStringForPrefix = baseId.LastId + "[" + lastIndices[0];
+                    for (int i = 1; i < lastIndices.Length; i++)
                     {
                         tempStringForPrefix += ",";
-                        var indexArray = baseId.Indices[i];
-                        tempStringForPrefix += indexArray[0];
+                        tempStringForPrefix += lastIndices[i];
                     }
                     relativeMemberIdStr = tempStringForPrefix + "," + relativeMemberIdStr;
                 }
