@@ -71,9 +71,9 @@ namespace Siemens.Welrator.Lang.Common.Notification.CoreObject
             // constructor, which accepts null and treats it as empty.
             if (attributes == null) { throw new ArgumentNullException(nameof(attributes)); }
             if (relations == null) { throw new ArgumentNullException(nameof(relations)); }
-            // IsTRef is read from the object stored at creation, so ChangedObject must not be null
-            // when merging or this line throws.
-            m_Changes.Merge(objectCreated, objectDeleted, ChangedObject.IsTRef, attributes, relations);
+            // IsTRef is read from the object stored at creation; a null ChangedObject counts as
+            // not IsTRef.
+            m_Changes.Merge(objectCreated, objectDeleted, ChangedObject?.IsTRef ?? false, attributes, relations);
         }
     }
 
@@ -135,7 +135,7 @@ namespace Siemens.Welrator.Lang.Common.Notification.CoreObject
                 // lookup the object is expensive, so we do that only for the first notification of a object...
                 var coreElement = objectDeleted ? m_CoreObjectLookup.LookupInstance(changedObject, new LoadParams() {ReturnDeletedObjects = true })
                 																	: m_CoreObjectLookup.LookupInstance(changedObject);
-                var Changes = new NotificationDescription(NotificationType, objectCreated, objectDeleted, coreElement.IsTRef, attributes, relations);
+                var Changes = new NotificationDescription(NotificationType, objectCreated, objectDeleted, coreElement?.IsTRef ?? false, attributes, relations);
 
                 var newObjectNotification = new CoreObjectNotification(NotificationType, coreElement, Changes);
                 // Add is safe here because the ContainsKey check above guarantees the key is
