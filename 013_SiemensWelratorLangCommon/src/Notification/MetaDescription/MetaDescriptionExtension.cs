@@ -115,6 +115,8 @@ namespace Siemens.Welrator.Lang.Common.Notification.MetaDescription
 				throw new ArgumentNullException("coreObjectChange");
 			if (!coreObjectChange.IsCreated)
 				return (false);
+			if (!metaDescription.Filter.IsMatch(coreObjectChange))
+				return (false);
             bool matchsCreation = false;
             if(coreObjectChange.IsTrefChange)
             {
