@@ -164,17 +164,16 @@ namespace Siemens.Welrator.Lang.Common.Notification.MetaNotificationBrokerImpl
             if (!metaDescription.CategorisedCoreTextBackRelations.Keys.Any(a => coreTextCategoryType == a))   // no category registered
                 return CoreTextIdentifier.None;
 
-            // Only the first back relation registered for the category is tried; if it has no
-            // linked object or a type outside the subscription, the change is dropped without
-            // trying the others.
+            // The back relations registered for the category are tried in order; one with no
+            // linked object or a type outside the subscription is skipped and the next is tried.
             foreach (var relationId in metaDescription.CategorisedCoreTextBackRelations[coreTextCategoryType])
             {
                 var coreObject = coreText.GetLinkedObject(relationId);
                 if (coreObject == null)
-                    return CoreTextIdentifier.None;
+                    continue;
 
                 if (!metaDescription.ValidTypes.Contains(coreObject.GetObjectType().Id))
-                    return CoreTextIdentifier.None;
+                    continue;
 
                 // The reported object is the owner the text hangs on, not the text itself, so
                 // subscribers see a change of their own types.
