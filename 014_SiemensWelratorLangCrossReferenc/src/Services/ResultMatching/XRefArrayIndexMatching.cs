@@ -127,11 +127,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.ResultMatching
 						}
 						else if (objectArr[count] != AnyIndex && filterArr[count] == AnyIndex)
 						{
-							// This break leaves only the inner loop; later levels are still
-							// checked, and a later Maybe can overwrite this False, so the result
-							// depends on the order of the levels.
-							retVal = FilterMatch.False;
-							break;
+							// This level cannot match, so no later level can change the result.
+							return FilterMatch.False;
 						}
 						else if (filterArr[count] != objectArr[count])
 						{
