@@ -206,6 +206,8 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.Transaction
          {
             if (disposing)
             {
+               if (m_IdentManagerCache != null)
+                  FlushIdentManagerOnCommandExecute(this, null);
                m_IdentManagerCache?.Dispose();
             }
             m_Disposed = true;
