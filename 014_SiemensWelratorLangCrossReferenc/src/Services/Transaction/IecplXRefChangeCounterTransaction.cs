@@ -25,7 +25,7 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.Transaction
         public void Commit()
         {
             // The lock serializes commits against each other. Increments do not take this lock, so
-            // one that lands during enumeration may be written or may be cleared.
+            // one that lands during enumeration is written by this commit or kept for the next.
             lock (m_ChangeCounterMapping)
             {
                 if (m_ChangeCounterMapping.Count == 0)
@@ -35,19 +35,22 @@ namespace Siemens.Welrator.Lang.CrossReference.Services.Transaction
 
                 try
                 {
-                    foreach (var changeCounterMappingEntry in m_ChangeCounterMapping)
+                    foreach (var coreObject in m_ChangeCounterMapping.Keys)
                     {
-                        var coreObject = changeCounterMappingEntry.Key;
-                        var delta = changeCounterMappingEntry.Value;
-                        IncrementXRefChangeCounter(coreObject, delta);
+                        int delta;
+                        if (m_ChangeCounterMapping.TryRemove(coreObject, out delta))
+                        {
+                            IncrementXRefChangeCounter(coreObject, delta);
+                        }
                     }
                 }
-                finally
+                catch
                 {
-                    // The map is cleared even if writing a counter throws, so deltas are never
+                    // The map is cleared if writing a counter throws, so deltas are never
                     // applied twice by a later commit. The remaining deltas of a failed commit are
                     // lost.
                     m_ChangeCounterMapping.Clear();
+                    throw;
                 }
             }
         }
