@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.CrossReference.XRefBrowsable.util
 				member = memberRootView.Find(new MemberID(memberIdPath.ToArray()));
 			}
 
-			var structureItem = member.GetService<IStructureItem>();
+			var structureItem = member?.GetService<IStructureItem>();
 			if (structureItem == null)
 			{
 				return null;
