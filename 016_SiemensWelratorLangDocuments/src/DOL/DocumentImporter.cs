@@ -79,9 +79,9 @@ namespace Siemens.Welrator.Lang.Documents.DOL
             MultiLingualTexts multiLingualTexts = null;
             IList<IBlockInformation> blockInformationList = new List<IBlockInformation>();
 
-            // Any parser message at all, even a non-error, stops blocks from being read; the
-            // severity check inside then always sees an empty list.
-            if (syntaxErrorList.Count == 0)
+            // Blocks are read only when no parser message has error severity; warnings and
+            // informational messages do not stop the import.
+            if (syntaxErrorList != null)
             {
                 if (!syntaxErrorList.Any(parserMessage => parserMessage.Severity == "Error"))
                 {
