@@ -55,10 +55,10 @@ internal class GroupValidator : IGroupValidator
 					return false;
 				}
 			}
-			catch (UnauthorizedAccessException ex)
+			catch (UnauthorizedAccessException)
 			{
-				// The message is appended straight onto the id, with no separator.
-				feedbackId = "FileAccessDeniedMessage" + ex.Message;
+				// Only the message key is returned, as for the other feedback ids.
+				feedbackId = "FileAccessDeniedMessage";
 				return false;
 			}
 			return true;
