@@ -164,9 +164,9 @@ namespace Siemens.Welrator.Lang.Documents.DOL
             bool hasDuplicatePragmas = false;
             List<IBlockDocumentPragma> duplicatePragmas = new List<IBlockDocumentPragma>();
 
-            // Grouping uses the raw attribute name, so names that differ only in casing fall into
-            // different groups.
-            var groupbyList = blockDocumentPragmas.GroupBy(pragma => pragma.DocumentPragma.AttributeName);
+            // Grouping ignores the casing of the attribute name, so names that differ only in casing
+            // fall into the same group.
+            var groupbyList = blockDocumentPragmas.GroupBy(pragma => pragma.DocumentPragma.AttributeName, StringComparer.OrdinalIgnoreCase);
 
             foreach (var grp in groupbyList)
             {
