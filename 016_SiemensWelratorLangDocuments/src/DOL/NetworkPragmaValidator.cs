@@ -69,7 +69,7 @@ namespace Siemens.Welrator.Lang.Documents.DOL
       var normalizedString = Regex.Replace(networkPragmaContent, pattern, replacement);
       // Adjacent brace groups are merged, then the outer braces are trimmed, so the text splits on
       // semicolons into entries.
-      normalizedString = Regex.Replace(normalizedString, @"\}\s*\{", "}{").Trim(new[] { '\r', '\n', '{', '}', ' ' });
+      normalizedString = Regex.Replace(normalizedString, @"\s*\}\s*\{\s*", ";").Trim(new[] { '\r', '\n', '{', '}', ' ' });
 
       var matches = Regex.Matches(normalizedString, @"([^;]+)");
 
@@ -136,7 +136,7 @@ namespace Siemens.Welrator.Lang.Documents.DOL
 
       // Group pragmas by their attribute names and select those that appear more than once
       var duplicatePragmas = pragmas
-          .GroupBy(p => p.DocumentPragma.AttributeName)
+          .GroupBy(p => p.DocumentPragma.AttributeName, StringComparer.OrdinalIgnoreCase)
           .Where(g => g.Count() > 1)
           .SelectMany(g => g.Skip(1))
           .ToList();
