@@ -40,7 +40,8 @@ namespace Siemens.Welrator.Lang.Documents.DOL
 
             foreach (var section in block.Sections)
             {
-                if (section.Variables.Any())
+                // The RETURN section is carried by the header's return type, not by a VAR block.
+                if (section.Variables.Any() && section.Name != "RETURN")
                 {
                     foreach (var variable in section.Variables)
                     {
@@ -95,8 +96,8 @@ namespace Siemens.Welrator.Lang.Documents.DOL
             }
 
 
-            // No closing END_VAR is written when nothing was emitted, or when the last section
-            // written was RETURN, which PrepareVarSections maps to no header text.
+            // No closing END_VAR is written when nothing was emitted; the RETURN section is never
+            // written as a VAR block.
             if (lastSectionName != null && lastSectionName != "RETURN") 
             {
                 stringBuilder.AppendLine("END_VAR");
