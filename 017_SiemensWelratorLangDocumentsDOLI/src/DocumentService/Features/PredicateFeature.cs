@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.Features
 			{
 				return false;
 			}
-			return false;
+			return Equals(m_Predicate, ((PredicateFeature)obj).m_Predicate);
 		}
 
 		/// <summary>
