@@ -89,9 +89,9 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.Filtering
                             var oldDocMapped = change.PreviousDocument is null ? null : change.PreviousDocument.Map(m_Predicate);
 
                             // Only Id, Name and Path of the mapped documents are compared. A
-                            // change that is invisible after mapping is dropped, and so is a
-                            // content-only change whose mapped name and path stay the same.
-                            if (!Equals(newDocMapped, oldDocMapped))
+                            // name or path change that is invisible after mapping is dropped;
+                            // content-only and extended changes are always forwarded.
+                            if (!Equals(newDocMapped, oldDocMapped) || Equals(change.Document, change.PreviousDocument) || extendedChanges_ != SplDocumentExtendedChanges.None)
                             {
                                 // all good
                                 notificationsMapped.Add(new SplDocumentChange(newDocMapped, changes_, extendedChanges_, oldDocMapped));
@@ -124,9 +124,8 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.Filtering
         }
 
         /// <summary>
-        /// Name is compared with ordinal case sensitivity, while Path segments are compared
-        /// ignoring case. For example, paths "A","b" and "a","B" are equal, but names "x" and "X"
-        /// are not.
+        /// Name and Path segments are compared with ordinal case sensitivity. For example, paths
+        /// "A","b" and "a","B" are not equal, and names "x" and "X" are not.
         /// </summary>
         private static bool Equals(SplDocument left, SplDocument right)
         {
@@ -145,7 +144,7 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.Filtering
                 return false;
             }
 
-            return left.Path.SequenceEqual(right.Path, StringComparer.OrdinalIgnoreCase);
+            return left.Path.SequenceEqual(right.Path, StringComparer.Ordinal);
         }
     }
 }
