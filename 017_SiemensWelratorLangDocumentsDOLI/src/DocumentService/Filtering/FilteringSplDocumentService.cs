@@ -152,8 +152,8 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.Filtering
             if (TryGetDocument(id, out var oldDoc))
             {
                 // Invalid id, because this document only carries the proposed name and path
-                // through MapReverse. A null newPath becomes an empty path.
-                var newDoc = new SplDocument(SplDocumentId.Invalid, newName, newPath ?? Array.Empty<string>());
+                // through MapReverse. A null newPath keeps the current path.
+                var newDoc = new SplDocument(SplDocumentId.Invalid, newName, newPath ?? oldDoc.Path);
                 var newDocMapped = newDoc.MapReverse(m_Predicate);
 
                 if (m_Predicate.Matches(newDocMapped))
@@ -208,10 +208,11 @@ namespace Siemens.Welrator.Lang.Documents.DOLInternal.DocumentService.Filtering
         {
             var doc = new SplDocument(SplDocumentId.Invalid, proposedName, path ?? Array.Empty<string>());
             // Reverse-mapped so that uniqueness is checked against the implementation's own names.
-            // The result comes back without Map.
+            // The result is mapped back so the caller sees it in filtered terms.
             doc = doc.MapReverse(m_Predicate);
 
-            return this.m_Implementation.GetUniqueDocumentName(doc.Name, doc.Path);
+            var uniqueName = this.m_Implementation.GetUniqueDocumentName(doc.Name, doc.Path);
+            return new SplDocument(SplDocumentId.Invalid, uniqueName, doc.Path).Map(m_Predicate).Name;
         }
     }
 }
