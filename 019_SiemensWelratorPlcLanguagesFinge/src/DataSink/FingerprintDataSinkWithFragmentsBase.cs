@@ -125,14 +125,17 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink {
     private IDictionary<int, byte[]> FinalizeComputation() {
       if (m_FullComputationData != null)
         return m_FullComputationData;
+      if (m_ComputationStarted)
+        throw new InvalidOperationException("The computation of the fragments did not complete successfully!");
+      m_ComputationStarted = true;
+      IDictionary<int, byte[]> computationData = new Dictionary<int, byte[]>();
       try {
-        m_FullComputationData = new Dictionary<int, byte[]>();
         if (m_FragmentsBuffers != null) {
           foreach (KeyValuePair<int, DataSinkPair> fragmentInfo in m_FragmentsBuffers) {
             int fragmentId = fragmentInfo.Key;
             DataSinkPair dataPair = fragmentInfo.Value;
             if (dataPair.HasContent)
-              m_FullComputationData[fragmentId] = dataPair.ComputeHash();
+              computationData[fragmentId] = dataPair.ComputeHash();
             dataPair.Dispose();
           }
         }
@@ -143,9 +146,10 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink {
         m_FragmentsBuffers = null;
       }
       // A regular fragment with the default fragment's id would make Compute yield that id twice.
-      if (m_DefaultFragment != null && m_FullComputationData.Keys.Contains(m_DefaultFragment.Item1))
+      if (m_DefaultFragment != null && computationData.Keys.Contains(m_DefaultFragment.Item1))
         throw new InvalidOperationException("The fragments do contain already a fragment with the same ID as the default-fragment!");
-      m_OverallComputationHash = FragmentCalculus.ComputeOverallRawData(m_FullComputationData);
+      m_OverallComputationHash = FragmentCalculus.ComputeOverallRawData(computationData);
+      m_FullComputationData = computationData;
       return m_FullComputationData;
     }
 
@@ -228,6 +232,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink {
     private IDictionary<int, DataSinkPair> m_FragmentsBuffers;
     private byte[] m_OverallComputationHash;
     private IDictionary<int, byte[]> m_FullComputationData;
+    private bool m_ComputationStarted;
     private Tuple<int, byte[]> m_DefaultFragment;
 
     #endregion [Methods: Data]
