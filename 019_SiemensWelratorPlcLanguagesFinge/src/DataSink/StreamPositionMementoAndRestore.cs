@@ -23,7 +23,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink {
         throw new ArgumentException("In order to properly restore and retriev the stream it must support the seek feature!", nameof(stream));
       m_StreamPositionInitial = stream.Position;
       if (m_StreamPositionInitial < 0L)
-        throw new ArgumentException("The initial stream position {m_StreamPositionInitial} is not acceptable!", nameof(stream));
+        throw new ArgumentException($"The initial stream position {m_StreamPositionInitial} is not acceptable!", nameof(stream));
       if (m_StreamPositionInitial != 0L) {
         m_Stream = stream;
         m_Stream.Seek(0L, SeekOrigin.Begin);
