@@ -55,7 +55,15 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataStoreAbstraction
       }
       // All other versions must carry a header matching the expected version. The returned stream
       // is positioned after the 16-byte header.
-      return PositionStreamAndCheckVersion(dataStream, Version);
+      try
+      {
+        return PositionStreamAndCheckVersion(dataStream, Version);
+      }
+      catch
+      {
+        dataStream?.Dispose();
+        throw;
+      }
     }
 
     #endregion
