@@ -88,16 +88,17 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataStoreIntegration
         // callback opens a fresh parent registration.
         if (m_RegisteredClients.Count != 0)
         {
+          // The list is replaced rather than cleared, so each registration fires once. It is
+          // replaced before clients run, so a client that registers during its callback is kept
+          // for the next round.
+          IList<DataStoreRegistrationData> notifiedClients = m_RegisteredClients;
+          m_RegisteredClients = new List<DataStoreRegistrationData>();
+
           // Notify all clients now.
-          foreach (DataStoreRegistrationData registrationInfo in m_RegisteredClients)
+          foreach (DataStoreRegistrationData registrationInfo in notifiedClients)
           {
             registrationInfo.Operation(registrationInfo);
           }
-
-          // The list is replaced rather than cleared, so each registration fires once. A client
-          // that registers during its callback is added to the old list while it is being
-          // enumerated, which makes the foreach throw.
-          m_RegisteredClients = new List<DataStoreRegistrationData>();
         }
       }
     }
@@ -108,15 +109,16 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataStoreIntegration
       m_ParentRegistrationData = new DataStoreRegistrationData();
       if (m_RegisteredClients.Count != 0)
       {
+        // Clients are one-shot: the list is replaced in each round, so clients must register
+        // again to hear the next notification.
+        IList<DataStoreRegistrationData> notifiedClients = m_RegisteredClients;
+        m_RegisteredClients = new List<DataStoreRegistrationData>();
+
         // Notify all clients now.
-        foreach (DataStoreRegistrationData registrationInfo in m_RegisteredClients)
+        foreach (DataStoreRegistrationData registrationInfo in notifiedClients)
         {
           registrationInfo.Operation(registrationInfo);
         }
-
-        // Clients are one-shot: the list is replaced after each round, so clients must register
-        // again to hear the next notification.
-        m_RegisteredClients = new List<DataStoreRegistrationData>();
       }
     }
 
