@@ -15,7 +15,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Extensions
     {
       if (checkVersion)
         VersionExtensions.CheckVersionAndThrow(version);
-      return (ulong) version.Major << 48 | (ulong) version.Minor << 32 | (ulong) version.Build << 16 | (ulong) version.Revision;
+      return (ulong) version.Major << 48 | (ulong) version.Minor << 32 | (ulong) Math.Max(version.Build, 0) << 16 | (ulong) Math.Max(version.Revision, 0);
     }
 
     /// <summary>Converts from <see langword="ulong" /> version value to <see cref="T:System.Version" />.</summary>
@@ -95,14 +95,14 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Extensions
         throw new ArgumentOutOfRangeException(nameof (version), string.Format("The value of {0} is lower than the minimum value!", (object) "Build"));
       if (version.Revision < 0)
         throw new ArgumentOutOfRangeException(nameof (version), string.Format("The value of {0} is lower than the minimum value!", (object) "Revision"));
-      // Major and Revision are limited to 32767, while Minor and Build may go up to 65535.
-      if (version.Major > (int) short.MaxValue)
+      // All parts may go up to 65535.
+      if (version.Major > (int) ushort.MaxValue)
         throw new ArgumentOutOfRangeException(nameof (version), string.Format("The value of {0} is above the maximum allowed value!", (object) "Major"));
       if (version.Minor > (int) ushort.MaxValue)
         throw new ArgumentOutOfRangeException(nameof (version), string.Format("The value of {0} is above the maximum allowed value!", (object) "Minor"));
       if (version.Build > (int) ushort.MaxValue)
         throw new ArgumentOutOfRangeException(nameof (version), string.Format("The value of {0} is above the maximum allowed value!", (object) "Build"));
-      if (version.Revision > (int) short.MaxValue)
+      if (version.Revision > (int) ushort.MaxValue)
         throw new ArgumentOutOfRangeException(nameof (version), string.Format("The value of {0} is above the maximum allowed value!", (object) "Revision"));
       return version;
     }
@@ -115,11 +115,11 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Extensions
     {
       if (versionToProcess == (Version) null)
         throw new ArgumentNullException(nameof (versionToProcess), "The parameter must not be NULL!");
-      if (versionToProcess.Revision != 0)
+      if (versionToProcess.Revision > 0)
         return versionToProcess.ToString(4);
-      // A Version made without a build or revision reports them as -1, which is not zero, so
-      // ToString is asked for more fields than the Version has and throws.
-      if (versionToProcess.Build != 0)
+      // A Version made without a build or revision reports them as -1, so only positive
+      // values ask ToString for those fields.
+      if (versionToProcess.Build > 0)
         return versionToProcess.ToString(3);
       if (versionToProcess.Minor != 0)
         return versionToProcess.ToString(2);
