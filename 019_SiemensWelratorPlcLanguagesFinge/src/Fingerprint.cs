@@ -35,8 +35,10 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
 
 		public override int GetHashCode()
 		{
-			// IsEnabled is left out, so two fingerprints that differ only in IsEnabled share a
-			// hash.
+			// Disabled fingerprints compare equal by Id alone, so they hash by Id alone.
+			if (!IsEnabled)
+				return Id.GetHashCode();
+
 			return FingerprintHelper.GetByteArrayHashCode(RawData) ^ Id.GetHashCode() ^ IsValid.GetHashCode();
 		}
 
