@@ -75,8 +75,8 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
 
         /// <summary>
         /// A deep copy: byte arrays are cloned so that changes to the copy cannot reach the
-        /// original. A null fragment list becomes an empty list, so the copy reports HasFragments
-        /// even when the original did not.
+        /// original. A null fragment list stays null, so the copy reports HasFragments only when
+        /// the original does.
         /// </summary>
         public object Clone()
         {
@@ -89,7 +89,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
             return new FingerprintData(id: this.Id)
             {
                 DataVersion = this.DataVersion,
-                Fragments = clonedFragments,
+                Fragments = this.HasFragments ? clonedFragments : null,
                 IsEnabled = this.IsEnabled,
                 RawData = FingerprintHelper.CloneByteArray(this.RawData),
                 ValidState = this.ValidState,
