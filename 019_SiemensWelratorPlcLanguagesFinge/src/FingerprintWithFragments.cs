@@ -80,9 +80,14 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
         /// <returns>A 32-bit signed integer that is the hash code for this instance.</returns>
         public override int GetHashCode()
         {
-            // Folds in IsValid but not IsEnabled, while Equals treats two disabled prints with
-            // different data or validity as equal, so equal objects can hash differently; RawData
-            // being null would throw.
+            // Disabled prints hash by Id only, since Equals treats two disabled prints with the
+            // same id as equal whatever their data or validity; for enabled prints RawData being
+            // null would throw.
+            if (!this.IsEnabled)
+            {
+                return this.Id.GetHashCode();
+            }
+
             return FingerprintHelper.GetByteArrayHashCode(this.RawData) ^ this.Id.GetHashCode() ^ this.IsValid.GetHashCode();
         }
 
