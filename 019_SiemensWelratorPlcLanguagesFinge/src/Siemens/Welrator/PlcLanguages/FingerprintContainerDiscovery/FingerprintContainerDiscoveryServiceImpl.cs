@@ -57,8 +57,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintContainerDiscovery
         {
             // The sequence is lazy, so the query runs only when the caller enumerates it.
             IEnumerable<DiscoveryResult> discoveryDataForTagTableFingerprintContainers = EnumerateTagTableFingerprintContainerDiscoveryData(softwareTargetCoreObject);
-            discoveryDataForTagTableFingerprintContainers.Concat(EnumerateBlockFingerprintContainerDiscoveryData(softwareTargetCoreObject));
-            return discoveryDataForTagTableFingerprintContainers;
+            return discoveryDataForTagTableFingerprintContainers.Concat(EnumerateBlockFingerprintContainerDiscoveryData(softwareTargetCoreObject));
         }
 
         /// <summary>
