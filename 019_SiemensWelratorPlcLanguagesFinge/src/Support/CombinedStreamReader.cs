@@ -66,7 +66,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.Support
         /// </summary>
         public override int Read(byte[] buffer, int offset, int count)
         {
-            Stream streamToReadFrom = GetCurrentStreamToReadFrom();
+            Stream streamToReadFrom = GetCurrentStreamToReadFrom() ?? SelectNextStreamToReadFrom();
             while (streamToReadFrom != null)
             {
                 int numberOfBytesRead = streamToReadFrom.Read(buffer, offset, count);
