@@ -45,9 +45,8 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService
                 if (this.m_VersionBackingField == null)
                 {
                     // Parsed lazily on first access; a string that is not a valid version, such as
-                    // a language name, makes Version.Parse throw on every access because nothing
-                    // is cached.
-                    this.m_VersionBackingField = this.m_VersionStringBackingField != null ? Version.Parse(this.m_VersionStringBackingField) : null;
+                    // a language name, yields the empty version 0.0 instead.
+                    this.m_VersionBackingField = this.m_VersionStringBackingField != null && Version.TryParse(this.m_VersionStringBackingField, out Version parsed) ? parsed : null;
                 }
 
                 return this.m_VersionBackingField ?? s_EmptyVersion;
