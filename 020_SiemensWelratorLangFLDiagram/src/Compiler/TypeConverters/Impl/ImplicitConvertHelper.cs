@@ -750,7 +750,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl
             }
             // The extraction temp is freed at the conversion unless that conversion wrote back
             // into the same operand or is INT_PARAM2OUT.
-            if (st != null && gen != null && gen.Operation != PlusOperator.INT_PARAM2OUT
+            if (st != null && gen != null && gen != st && gen.Operation != PlusOperator.INT_PARAM2OUT
                 && gen.Operands[0].Operand != gen.Operands[1].Operand)
             {
                 gen.AddEndLifetime(st.Operands[0].Operand);
