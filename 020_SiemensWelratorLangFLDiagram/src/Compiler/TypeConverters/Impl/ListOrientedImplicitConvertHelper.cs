@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl {
             // With a null pair, convertStatements is still null here, and that null is passed on
             // to ConvertListEnoLogic.
             this.ConvertListEnoLogic(convertStatements, isCanFailConvert, convertIndex, languageElementId);
-            if(convertCallback != null) {
+            if(convertCallback != null && convertStatements != null) {
                 // The callback gets the statement at convertIndex, so the list must hold at least
                 // convertIndex + 1 entries.
                 convertStatements.AddRange(convertCallback(pairCvtr, leftIdent, rightIdent, convertStatements[convertIndex]));
