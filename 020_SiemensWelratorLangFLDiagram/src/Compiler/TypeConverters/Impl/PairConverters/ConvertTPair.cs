@@ -269,8 +269,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
         {
             // be aware that dstIdent is out for conversion
             var neededTemp = helper.IdentInfo.UnorderedTypeFromType(this.DestType);
-            // Created before the switch but only used and released on the LDT branch.
-            IIdent constVal0 = PlusFragment.CreateConstantRef(TypeClass.UInt, helper.IdentManager, 0, "zero");
 
             switch (this.DestType)
             {
@@ -281,6 +279,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.Compiler.TypeConverters.Impl.PairConve
 
                 case TypeClass.LDT:
                     // For LDT, zero is the earliest valid value, so a plain assignment is enough.
+                    IIdent constVal0 = PlusFragment.CreateConstantRef(TypeClass.UInt, helper.IdentManager, 0, "zero");
                     IPlusStatement stZero = helper.Generates(PlusOperator.ASSIGN, dstIdent, constVal0);
                     stZero.Types[0] = neededTemp;
                     stZero.Cond = genEN;
