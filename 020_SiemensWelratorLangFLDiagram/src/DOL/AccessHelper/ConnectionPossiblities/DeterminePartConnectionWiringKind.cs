@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.AccessHelper.ConnectionPossiblitie
             else if (PartConnection.Pin.Dir == IEC.PinDirection.Out)
             {
                 // Output pins of other parts can only be wired to a reference.
-                partWiringKind |= PartConnectionWiringKind.ReferenceToPart;
+                partWiringKind |= PartConnectionWiringKind.PartToReference;
             }
             else
             {
