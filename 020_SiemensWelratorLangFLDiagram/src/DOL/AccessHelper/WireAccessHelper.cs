@@ -69,10 +69,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.AccessHelper
         {
             IFLDPart partToFind = part;
 
-            // Unlike the other enumerators this one does not guard against a missing connection
+            // Like the other enumerators this one yields nothing for a missing connection
             // list, and it matches parts by UId rather than by reference, so separate objects for
             // the same part both match.
-            foreach (IFLDWireConnection connection in Connections)
+            foreach (IFLDWireConnection connection in GetConnections())
             {
                 if ((connection is IFLDPartConnection))
                 {
