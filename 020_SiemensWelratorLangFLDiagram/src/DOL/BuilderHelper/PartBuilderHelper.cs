@@ -254,7 +254,7 @@ internal class PartBuilderHelper : SE.IFLDNetUpdatePartBuilderHelper, IFLDPartBu
                         bool unconnect = true       // aus Kompatibilitaet auf true vorbesetzt
                       )
     {
-        // Delete requires a net and throws without one; TryDelete below checks only for a net
+        // Delete requires a net and throws without one; TryDelete below checks for a net and its
         // builder and returns false instead.
         if (this.Net == null) // intern, da merkwuerdigerweise Gate den NetBuilder kennt, aber nicht das Net
         {
@@ -276,9 +276,9 @@ internal class PartBuilderHelper : SE.IFLDNetUpdatePartBuilderHelper, IFLDPartBu
                       )
     {
         bool deleted = false;
-        // The Net property is dereferenced to reach NetBuilder, so this check only catches a net
-        // whose builder is null.
-        if (this.NetBuilder != null) // intern, da merkwuerdigerweise Gate den NetBuilder kennt, aber nicht das Net
+        // The Net property is dereferenced to reach NetBuilder, so the net is checked before its
+        // builder.
+        if (this.Net != null && this.NetBuilder != null) // intern, da merkwuerdigerweise Gate den NetBuilder kennt, aber nicht das Net
         {
             deleted = this.NetBuilder.TryDelete(this.Part, deleteIdentXRef, deleteLinkedCommentId, unconnect);
         }
