@@ -223,7 +223,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
                 // Both Prepend and Insert advance the index before each add, so items stay in
                 // their given order. Example: Insert with addIndex 2 puts three items at 3, 4 and
                 // 5. Prepend starts from the default -1, so items land at 0, 1 and 2.
-                int index = addIndex;
+                int index = (addMode == ElementAddMode.Prepend) ? -1 : addIndex;
                 foreach (IFLDWireConnection connection in iConnections)
                 {
                     switch (addMode)
@@ -242,7 +242,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
 
                     // A null item inside the sequence throws in AddConnection, leaving the earlier
                     // items added. A null sequence adds nothing and does not throw.
-                    AddConnection(connection, addMode, index);
+                    AddConnection(connection, (addMode == ElementAddMode.Prepend) ? ElementAddMode.Insert : addMode, index);
                 }
             }
         }
@@ -347,8 +347,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
         /// <param name="unconnect">if set to <c>true</c> [unconnect].</param>
         public void Delete(bool deleteLinkedCommentId = true, bool unconnect = true)
         {
-            // Only Net is checked here; TryDelete reads Net.NetBuilder and so still throws if Net
-            // is null.
+            // Only Net is checked here; TryDelete returns false if Net is null.
             if (Net == null)
             {
                 throw new NetException("Wire.Net is null");
@@ -366,7 +365,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.BuilderHelper
         {
             bool ret = false;
 
-            if (NetBuilder != null)
+            if ((Net != null) && (NetBuilder != null))
             {
                 ret = NetBuilder.TryDelete(Wire, deleteLinkedCommentId, unconnect);
             }
