@@ -40,9 +40,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CalcCompiler
 
 				char ch = m_equationChars[tokpos];
 
-				// Leading blanks are skipped by moving both tokpos and m_curpos, so the token text
-				// does not include them.
-				while (tokpos < m_endpos && ch == ' ')
+				// Leading blanks, line breaks and NUL characters are skipped by moving both tokpos
+				// and m_curpos, so the token text does not include them.
+				while (tokpos < m_endpos && (ch == ' ' || ch == '\r' || ch == '\n' || ch == '\0'))
 				{
 					tokpos++;
 					ch = m_equationChars[tokpos];
