@@ -248,6 +248,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.AForLAD
             {
                 success = false;
             }
+            else if (wire.Connections[0] == null)
+            {
+                success = false;
+            }
             else if (this.IsBoolOperand(wire.Connections[0]))
             {
                 success = true;
