@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check {
                         }
                     }
                     else {
-                        throw new PartException();
+                        continue;
                     }
                 }
             }
