@@ -53,13 +53,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
           {
             StringBuilder stringBuilder = new StringBuilder(string.Format("The sections of the parameters of the generic interface '{0}' should be in order: Input, Return, Output, InOut.", (object) ((IIdent) genericInterface).Display()));
             stringBuilder.Append(" But they are in order: ");
-            // Lists every section for the message; this loop reads Section without the null check
-            // used above, so a null entry here would throw.
+            int listStart = stringBuilder.Length;
+            // Lists every section for the message; null entries are skipped as above.
             for (int parameterIndex = 0; parameterIndex < genericInterface.LibraryParameterInfo.Length; ++parameterIndex)
             {
-              if (parameterIndex > 0)
+              ILibraryParameterInfo listedParameterInfo = genericInterface.LibraryParameterInfo[parameterIndex];
+              if (listedParameterInfo == null)
+                continue;
+              if (stringBuilder.Length > listStart)
                 stringBuilder.Append(", ");
-              stringBuilder.Append(genericInterface.LibraryParameterInfo[parameterIndex].Section.ToString());
+              stringBuilder.Append(listedParameterInfo.Section.ToString());
             }
             throw new PolymorphicPartException(stringBuilder.ToString());
           }
