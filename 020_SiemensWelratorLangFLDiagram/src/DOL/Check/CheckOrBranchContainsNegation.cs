@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
         /// <summary>
         /// Depth-first search that stops at the first OR branch not fed from the power rail. That
         /// branch is searched for a negation, and its sons are not searched again for further OR
-        /// branches. A null root reaches the else branch and is dereferenced there.
+        /// branches. A null root reaches the else branch and yields no sons.
         /// </summary>
         private static bool IsNegationWithinOrBranch(IFLDNode root, out int partUId)
         {
@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check
                 // GetSonNodes may return null, so it is treated as an empty list. The shared out
                 // parameter keeps the UId of the son that matched, because the loop breaks right
                 // after a hit.
-                foreach (var node in root.GetSonNodes() ?? Enumerable.Empty<IFLDNode>())
+                foreach (var node in root?.GetSonNodes() ?? Enumerable.Empty<IFLDNode>())
                 {
                     if (IsNegationWithinOrBranch(node, out partUId))
                     {
