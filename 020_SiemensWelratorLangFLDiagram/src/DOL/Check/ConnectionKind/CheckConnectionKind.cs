@@ -426,9 +426,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.ConnectionKind
                 //check if ident location is the one that should be used
                 CrossReference.DOLExternal.CrossRefLocation? expectedXRef = reference.TryGetExpectedXRefLocation();
                 CrossReference.DOLExternal.CrossRefLocation? existingXRef = GetXRefLocationFromIdent(reference);
-                // The location is only rewritten when both locations are known and differ; an
-                // unknown location leaves the ident untouched.
-                if (expectedXRef.HasValue && existingXRef.HasValue && !XRefLocationsHaveEqualContent(expectedXRef, existingXRef))
+                // The location is rewritten when the expected location is known and the existing one
+                // is missing or differs; an unknown expected location leaves the ident untouched.
+                if (expectedXRef.HasValue && !XRefLocationsHaveEqualContent(expectedXRef, existingXRef))
                 {
                     //yes, update the reference location, i.e. set ident and initialize xref
                     reference.Ident.UpdateLocation(expectedXRef.Value);
