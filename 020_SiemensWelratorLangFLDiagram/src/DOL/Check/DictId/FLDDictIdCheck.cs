@@ -186,11 +186,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.DictId
           {
             // Hint: Fatal error, that can be repaired. Thus deleted.
             this.m_UIdsWithError.Add(part.UId);
-            // The comment is deleted from the compile unit before the id is cleared. Any other
-            // part still using the same id then points to a deleted entry.
+            // The comment is deleted from the compile unit before the id is cleared, unless another
+            // part still uses the same id; that part then becomes the owner of the id.
             if(Repair)
             {
-              this.CompileUnit.DeleteElementComment(commentId);
+              if(!this.m_Net.Parts.Values.Any(a => a != part && a.CommentId == commentId))
+              {
+                this.CompileUnit.DeleteElementComment(commentId);
+              }
+              else
+              {
+                this.m_AlreadyUseCommentIds.Remove(commentId);
+              }
               part.CommentId = 0;
             }
           }
