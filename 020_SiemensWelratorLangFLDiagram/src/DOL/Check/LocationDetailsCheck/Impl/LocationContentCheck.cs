@@ -153,9 +153,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl
         {
             bool success = true;
             IList<Interface.ILocationDetailsCompareUIdResult> locationsWithError = GetAllLocationsWithErrorsUIdBased(uIdsRequireModification);
-            // Repeats until no affected UId has mismatching content. If UpdateLocation cannot make
-            // the content equal, this loop never ends. The accumulated success flag does not stop
-            // it.
+            // Repeats until no affected UId has mismatching content. The loop stops once
+            // UpdateLocation has reported that it cannot make the content equal.
             do
             {
                 foreach (Interface.ILocationDetailsCompareUIdResult item in locationsWithError)
@@ -172,7 +171,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl
                 // Only the UIds collected for modification are rechecked. Errors on other UIds do
                 // not keep the loop running.
                 locationsWithError = GetAllLocationsWithErrorsUIdBased(uIdsRequireModification);
-            } while (locationsWithError.Count > 0);
+            } while (success && locationsWithError.Count > 0);
         }
 
 
