@@ -311,9 +311,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck.Impl.Lo
 
             StringBuilder stringBuilder = new StringBuilder();
 
-            // This block starts with the same heading text as LogAllExpectedLocationsIdentsBased.
-            // Only the following lines tell the two entries apart.
-            stringBuilder.AppendLine(this.GetPreambleForLevel(level: 0) + "LogAllExpectedLocationsIdentsBased:");
+            // This block starts with its own method name as heading, like the other entries.
+            stringBuilder.AppendLine(this.GetPreambleForLevel(level: 0) + "LogUIdsRequireModifiction:");
             stringBuilder.AppendLine(this.GetPreambleForLevel(level: 0) + headline);
             stringBuilder.Append(this.GetPreambleForLevel(level: 1) + "UIds selected for repair: ");
             foreach (var entry in uIdsRequireModification)
