@@ -32,7 +32,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck
             }
             if (!ignoreDifferencesInIIdentXRefLocationName)
             {
-                if (!string.Equals(existingLoc.Name ?? string.Empty, value.Name ?? string.Empty, System.StringComparison.InvariantCulture))
+                if (!string.Equals(existingLoc.Name ?? string.Empty, value.Name ?? string.Empty, System.StringComparison.Ordinal))
                 {
                     return false;
                 }
