@@ -214,8 +214,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.ErrorLogger
 			{
 				foreach(LanguageEventArgs le in ErrorLogger.ErrorMessages)
 				{
-					// Every entry is assumed to have a message, unlike the null checks in the
-					// methods above.
+					// An entry without a message carries no number or class and is skipped.
+					if(le.Message == null) { continue; }
 					int messageNr = le.Message.MessageNumber;
 					MessageClass messageClass = le.Message.CollectFeedbackMessageClass;
 
