@@ -612,7 +612,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
 
                 if (checkSemiAutomatisch)
                 {
-                    if (CheckInputString(r.DisplayName, CurrentMnemonic, uid, out var dispNameXml))
+                    if (!CheckInputString(r.DisplayName, CurrentMnemonic, uid, out var dispNameXml))
                     {
                         NetCheckErrorLogger.GenerateError
                             (uid, BlockLogicError.BL_OPERAND_SYNTAXERROR, dispNameXml);
