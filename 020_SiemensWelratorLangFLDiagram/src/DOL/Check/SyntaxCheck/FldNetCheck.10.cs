@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             if (part.PartAttributes.IsAutoModeIsActivatedForAnyTemplateType())
             {
                 //when the type is not compareable (Int UInt Real UInt) the type is parsed in to any and the type checking is skipped.
-                if (partType != TypeClass.VOID || partType != TypeClass.Any)
+                if (partType != TypeClass.VOID && partType != TypeClass.Any)
                 {
                     // Any type that is neither an integer, unsigned or unordered type nor a real
                     // is treated as Any, so the allowed-type check further down is skipped for it.
