@@ -192,12 +192,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                 // Check for TreeError (f.e. Coils in Powerline in intermediate row)
                 if (tree?.Root != null)
                 {
-                    // A multi-rung root or a failed sanity check clears the tree, so both end in
-                    // the bridge error below. This only happens for non-plus targets; on plus
+                    // A multi-rung root is accepted as is, while a failed sanity check clears the
+                    // tree and so ends in the bridge error below. This only happens for non-plus targets; on plus
                     // targets only a missing tree or root leads to the error.
                     if (tree.Root.GateType == GateTypeInternal.MultiRungRoot)
                         // MultiRung always ok
-                        tree = null;
+                        return;
                     else
                     if (!tree.SanityCheckForTreeNodes(false))
                         tree = null;
