@@ -114,11 +114,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                 CheckInstanceOfCall(part, inInstance);
             }
 
-            // Skips the code-block check when there is no call part or no code block; for an LREF
-            // call, AsCallPart is dereferenced directly, so a call part must be present.
-            if ((!isLREF &&
-                    (part.AsCallPart == null)) ||
-                    (part.AsCallPart.CodeBlock == null))
+            // Skips the code-block check when there is no call part or no code block; an LREF
+            // call does not need a call part here.
+            if (!isLREF &&
+                    ((part.AsCallPart == null) ||
+                    (part.AsCallPart.CodeBlock == null)))
             {
                 return;
             }
