@@ -517,7 +517,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
                         || gateException == GateCheckExceptionRule.RelaxedIECCheck) && (pinTypeArray.Length == 1))
                     {
                         errorInfo = new ErrorInfo(uid, BlockLogicError.AL_LAD_FBD_STL_STL_S7400_ExpectedObjectsOfType_DataTypeNameIsNotCompatibleWith_ParamType,
-                                             IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident), pinTypeArray[0].Name);
+                                             pinTypeArray[0].Name, IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident));
                     }
                     else if (gateException == GateCheckExceptionRule.MoveCheckOnlyMove && pinDirection == PinDirection.Out && pinTypeArray.Length == 1)
                     {
