@@ -331,7 +331,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 				// For the CorrespondingToAny and CorrespondingPoint conditions, all weak and
 				// conversion types are dropped. The pin then accepts exactly Variant plus the
 				// named array kind.
-				if (possiblePinType.DataTypeConditionsList.Contains(DataTypeConditions.CorrespondingToAny))
+				if (possiblePinType.DataTypeConditionsList != null && possiblePinType.DataTypeConditionsList.Contains(DataTypeConditions.CorrespondingToAny))
 				{
 					weakTypes = new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType[0];
 					implicitConversionTypes = new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType[0];
@@ -342,7 +342,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 						GetSplType(0, TypeClass.Array, "Array of Char, Array of Byte")
 					};
 				}
-				else if (possiblePinType.DataTypeConditionsList.Contains(DataTypeConditions.CorrespondingPoint))
+				else if (possiblePinType.DataTypeConditionsList != null && possiblePinType.DataTypeConditionsList.Contains(DataTypeConditions.CorrespondingPoint))
 				{
 					weakTypes = new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType[0];
 					implicitConversionTypes = new Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.ISplSwType[0];
