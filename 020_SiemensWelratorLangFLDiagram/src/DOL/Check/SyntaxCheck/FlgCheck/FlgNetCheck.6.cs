@@ -697,7 +697,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
 
 			if (!result)
 			{
-				result = DateTime.TryParseExact(value, "yyyy-M-d-h:m:s.FFF", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
+				result = DateTime.TryParseExact(value, "yyyy-M-d-H:m:s.FFF", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
 				if (!result)
 				{
 					result = DateTime.TryParseExact(value, "yyyy-M-d", CultureInfo.InvariantCulture, DateTimeStyles.None, out _);
