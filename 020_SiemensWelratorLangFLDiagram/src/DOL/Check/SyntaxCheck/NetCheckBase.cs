@@ -1477,7 +1477,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
             // These checks apply only to FB and SFB boxes. Other block types pass with
             // conversionType left as Unknown.
             if (operandInfo.PossiblePinTypesResult.BlockType == TypeClass.BlockFB ||
-                operandInfo.PossiblePinTypesResult.BlockType == TypeClass.SFB)
+                operandInfo.PossiblePinTypesResult.BlockType == TypeClass.BlockSFB)
             {
                 ErrorInfo errorInfo;
 
