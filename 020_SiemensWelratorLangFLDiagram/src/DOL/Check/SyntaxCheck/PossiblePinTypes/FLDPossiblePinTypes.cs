@@ -1501,10 +1501,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
             base.GetPinType(result);
             if (result.Part.PartAttributes.IsAutoModeIsActivatedForAnyTemplateType())
             {
-                // With ||, this condition is true for every SrcType, because no single value
-                // equals both Undef and NotChosen. The inner check is therefore the only one that
-                // filters anything.
-                if (result.Part.SrcType != TypeClass.Undef || result.Part.SrcType != TypeClass.NotChosen)
+                // Undef and NotChosen source types are still unresolved, so they keep the base
+                // result.
+                if (result.Part.SrcType != TypeClass.Undef && result.Part.SrcType != TypeClass.NotChosen)
                 {
                     // Only integer, unsigned, unordered and real source types keep the base result
                     // while auto mode is active for a template type. Any other source type
