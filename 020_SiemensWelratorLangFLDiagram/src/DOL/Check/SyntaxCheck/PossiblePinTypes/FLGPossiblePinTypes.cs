@@ -889,6 +889,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                 return TypeClass.UNDEF;
             }
 
+            if (lArrTypes.Length == 0)
+            {
+                return TypeClass.UNDEF;
+            }
+
             return IdentInfo.ResolveTypeForIECCounterTimer(lArrTypes[0].TypeClass);
         }
 
@@ -1099,7 +1104,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.PossiblePinTypes
                         }
                         else
                         {
-                            pins = result.Owner.Outputs;
+                            pins = result.Owner.Inputs;
                         }
                     }
                     else
