@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck
       // Lint has the widest list, six types including itself, linking the 64-bit integer, time and
       // date types.
       plusDic.Add(TypeClass.Lint, new[] { TypeClass.Lint, TypeClass.Lword, TypeClass.Ltime, TypeClass.Ulint, TypeClass.Ltod, TypeClass.Ldate });
-      plusDic.Add(TypeClass.Int, new[] { TypeClass.Int, TypeClass.S5Time, TypeClass.Dint, TypeClass.Date, TypeClass.Udint });
+      plusDic.Add(TypeClass.Int, new[] { TypeClass.Int, TypeClass.S5Time, TypeClass.Dint, TypeClass.Date, TypeClass.Udint, TypeClass.Uint });
       plusDic.Add(TypeClass.Byte, new[] { TypeClass.Byte, TypeClass.Bool, TypeClass.Usint, TypeClass.Word, TypeClass.Sint, TypeClass.Char });
       plusDic.Add(TypeClass.Real, new[] { TypeClass.Real, TypeClass.Float, TypeClass.AnyReal, TypeClass.Lreal });
       plusDic.Add(TypeClass.Ltod, new[] { TypeClass.Ltod, TypeClass.Ltime, TypeClass.Lint });
