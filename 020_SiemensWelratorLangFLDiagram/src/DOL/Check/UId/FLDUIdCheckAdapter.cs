@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.UId
         /// <param name="configuration"><see cref="BaseXRefCheckConfiguration"/></param>
         /// <exception cref="ArgumentNullException">if one or more params are invalid</exception>
         public FLDUIdCheckAdapter(IFLDNet net, IBlock parent, Func<String> getCompileUnitInfo, BaseXRefCheckConfiguration configuration)
-            : base(net != null ? net.Dependency?.IdentInfo : null, net != null ? net.Dependency.CompileUnit.RefID : 0, parent, getCompileUnitInfo, configuration)
+            : base(net != null ? net.Dependency?.IdentInfo : null, net != null && net.Dependency != null ? net.Dependency.CompileUnit.RefID : 0, parent, getCompileUnitInfo, configuration)
         {
             if (net == null)
             {
