@@ -582,9 +582,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.ZIOrder.Impl
               {
                 wires = new List<IFLDWire>();
               }
-              // A wire can be added once for every decreasing step, so the list may contain the
-              // same wire more than once.
+              // A wire is added at its first decreasing step only, so the list holds each wire
+              // once.
               wires.Add(wire);
+              break;
             }
             else
             {
