@@ -1291,7 +1291,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
         ILabel target2 = iafldAwlFragment.CreateLabel(con);
         IConstant nan = iafldAwlFragment.GetNaN(con);
         iafldAwlFragment.Generate(AwlOperator.setindjl, (IIdent) label);
-        iafldAwlFragment.Generate(AwlOperator.setindjl, (IIdent) target1);
+        iafldAwlFragment.Generate(AwlOperator.be, (IIdent) target1);
         iafldAwlFragment.Generate(AwlOperator.else_);
         // With EN wired, target1 is placed on an extra @else before the jump to target2, and an
         // endif follows the NaN load. This keeps the conditional block that EnPin opened balanced
@@ -1409,7 +1409,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
       if (con.Pin.Type == TypeClass.Bool)
       {
         con.Part.AccessHelper.TryGetConnection(connectionInternalUid, out IFLDPartConnection gateConnection);
-        awlFragment.Generates(gateConnection.Negated ? AwlOperator.lload : AwlOperator.not, con, (object) connectionInternalUid);
+        awlFragment.Generates(gateConnection.Negated ? AwlOperator.not : AwlOperator.lload, con, (object) connectionInternalUid);
         awlFragment.LoadNegated(con);
       }
       else
