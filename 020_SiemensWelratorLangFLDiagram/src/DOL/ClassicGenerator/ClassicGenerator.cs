@@ -2445,7 +2445,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
             {
                 to_pf = connections.Values[(iStartPos + i) + paraOffset].Pin;
                 /*  transpose formal parameter with and if necessary expr */
-                if (to_pf.Dir == PinDirection.Output && to_pf.Type == TypeClass.Bool
+                if (to_pf.Dir == PinDirection.Input && to_pf.Type == TypeClass.Bool
 					&& son.IsCodeRelevant())
 				{
                     /* land new result in temporary */
@@ -2697,7 +2697,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
                 return false;
             }
 
-            if (m_Net.Dependency.IdentInfo.TopSection(interfaceAccess) == Section.TempIF)
+            if (m_Net.Dependency.IdentInfo.IsFBParaStatAccess(interfaceAccess))
             {
                 return true;
             }
