@@ -166,9 +166,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
 
             GateTypeInternal gateType = current.Gate.Type;
 
-            // Starts true and is only cleared by a merge step, while isAlwaysLastSibling starts
-            // false and stays false.
+            // Both start true and are only cleared by a merge step.
             isAlwaysFirstSibling = true;
+            isAlwaysLastSibling = true;
             IFLDNode rootCurrentGate = current;
 
             if (rootCurrentGate.Gate.Type == gateType && !rootCurrentGate.Negated) //gate is not combinable if it's inverting
@@ -183,10 +183,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.ClassicGenerator
                     {
                         bool readyToExit = false;
 
-                        // The loop runs at least once, so the node must have a parent here. A
-                        // chain of single-child AND nodes that reaches the root would dereference
-                        // a null parent.
+                        // The loop runs at least once. Climbing above the root yields null, which
+                        // ends the climb.
                         candidateRootNode = candidateRootNode.Parent;
+                        if (candidateRootNode == null) break;
                         ancestors.Add(candidateRootNode);
 
                         //allow combining with single AndNode
