@@ -104,13 +104,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.CompileCache.Network
 
             if (m_Net == null)
             {
-                m_Net = new Net(m_CompileUnit, ProgrammingLanguage.LAD, feedbackContext, errorLogger);
+                NetIntf newNet = new Net(m_CompileUnit, ProgrammingLanguage.LAD, feedbackContext, errorLogger);
                 // The blob is captured before reading so later comparisons detect changes against
                 // exactly the data this net was built from.
                 m_ReadInBlob = m_CompileUnit.RawData;
-                m_Net.Serialization.ReadXmlFromCompileUnit();
-                // Set to true only after ReadXmlFromCompileUnit returns; if it throws, m_Net is
-                // already assigned but the flag keeps its previous value.
+                newNet.Serialization.ReadXmlFromCompileUnit();
+                // Set to true only after ReadXmlFromCompileUnit returns; if it throws, no net is
+                // cached and the flag keeps its previous value.
+                m_Net = newNet;
                 m_TryReadXmlFromCompileUnitResult = true;
             }
             else if (m_Net.Dependency.ErrorLogger != errorLogger)
