@@ -511,13 +511,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.AllTemplateValuesDefin
         private static void TryToRepair(IInstruction instructionInCU, CrossRefLocation xRefInCU)
         {
             int templateValueCount = GetTemplateValueCount(instructionInCU, xRefInCU);
-            IList<TemplateValue> templateValues = instructionInCU?.GetInstructionUsageForLocation(xRefInCU.NetId, xRefInCU.UId)?.TemplateValueHandler?.GetTemplateValues();
+            IList<TemplateValue> templateValues = instructionInCU?.GetInstructionUsageForLocation(xRefInCU.NetId, xRefInCU.UId)?.TemplateValueHandler?.GetTemplateValues() ?? new TemplateValue[0];
             // When the usage gives no compiler selector, the default selector string shown here is
             // used both for the cardinality lookup and for the write-back.
             string privateCompilerSelector = instructionInCU?.GetInstructionUsageForLocation(xRefInCU.NetId, xRefInCU.UId)?.PrivateCompilerSelector?.GetPrivateCompilerSelector() ?? "Siemens.Simatic.IECPL";
             List<TemplateValue> correctTemplateValues = new List<TemplateValue>();
 
-            foreach (var templateVariable in instructionInCU.TemplateParameterInfo)
+            foreach (var templateVariable in instructionInCU.TemplateParameterInfo ?? new TemplateParameter[0])
             {
                 var templateValueSet = templateValues.Where((tv) => { return tv.Type == templateVariable.Type && string.Equals(tv.Name, templateVariable.Name, System.StringComparison.InvariantCultureIgnoreCase); }).FirstOrDefault();
                 if (templateValueSet != null)
