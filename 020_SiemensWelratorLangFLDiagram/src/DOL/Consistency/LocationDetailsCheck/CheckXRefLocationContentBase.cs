@@ -310,7 +310,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.LocationDetailsCheck
             sb.AppendLine("      Expected XRefs:");
             foreach (var xRef in errorElementResult.ExpectedLocations)
             {
-                sb.AppendLine("          " + GetStringFromXRef(xRef.Value, compileUnitRefIdToNetworkNumber));
+                sb.AppendLine("          " + GetStringFromXRef(xRef, compileUnitRefIdToNetworkNumber));
             }
 
             return sb.ToString();
