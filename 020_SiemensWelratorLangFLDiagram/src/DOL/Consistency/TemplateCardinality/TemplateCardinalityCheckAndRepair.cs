@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TemplateCardinality
                     if (!string.IsNullOrWhiteSpace(xmlDocumentToCheck.DocumentElement.NamespaceURI))
                     {
                         string xmlString = currentCu.Xml;
-                        int pos = xmlString.IndexOf("xmlns");
+                        int pos = xmlString.IndexOf("xmlns=\"", StringComparison.Ordinal);
                         // The search starts after "xmlns" and takes the next two double quotes as
                         // the value bounds. For example, in <FlgNet xmlns="a"> the span from xmlns
                         // through the closing quote is removed.
