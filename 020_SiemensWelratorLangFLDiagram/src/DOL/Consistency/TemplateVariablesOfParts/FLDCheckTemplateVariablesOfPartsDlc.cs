@@ -283,7 +283,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.TemplateVariablesOfPar
                     new CheckTemplateVariablesOfPartsCUC(checkAndRepairLogger, service.Context);
                 // The checker walks all compile units of the block itself and skips those that are
                 // empty or not FLD.
-                checkTemplateVariablesOfPartsCUC.Do(block.CompileUnits, repair);
+                allOk = checkTemplateVariablesOfPartsCUC.Do(block.CompileUnits, repair);
             }
 
             if (allOk)
