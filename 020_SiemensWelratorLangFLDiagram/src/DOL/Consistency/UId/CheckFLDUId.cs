@@ -111,7 +111,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.UId
 
                         IList<int> uIdsCheck = null;
 
-                        repair = false;
                         FLDUIdCheck uidCheck = new FLDUIdCheck(net, repair);
 
                         uIdsCheck = uidCheck.CheckUIdsOfFLDNetwork();
