@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.XRefOwner
                     // the else-if.
                     if (part.AsInstructionPart != null)
                     {
-                        this.StoreXRefLocation(part.AsInstructionPart.GenericInterface, this.m_XRefCreator.TryGetNewLocation(part.AsInstructionPart), part.AsCallPart.UId);
+                        this.StoreXRefLocation(part.AsInstructionPart.GenericInterface, this.m_XRefCreator.TryGetNewLocation(part.AsInstructionPart), part.AsInstructionPart.UId);
                     }
                     else if (part.AsCallPart != null)
                     {
