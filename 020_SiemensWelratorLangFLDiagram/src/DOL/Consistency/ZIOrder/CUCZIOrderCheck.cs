@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Consistency.ZIOrder
 
             if (result?.PartInDifferentRung != null && result.PartInDifferentRung.Any())
             {
-                partErrors.AddRange(result.PartInDifferentRung);
+                partErrors.AddRange(result.PartInDifferentRung.Where(a => !partErrors.Any(p => p.UId == a.UId)).ToList());
             }
 
             LogPartErrors(ErrorInfoKind.Error, errorInfos, result, partErrors, origPartUIds);
