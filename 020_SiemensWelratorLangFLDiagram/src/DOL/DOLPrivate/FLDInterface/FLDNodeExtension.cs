@@ -530,7 +530,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
                         node.Parent.Last = node.Last;
                         node.Parent.First = node.First;
                     }
-                    else
+                    else if (node.Tree.Root == node)
                     {
                         node.Tree.Root = null;
                     }
@@ -624,7 +624,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
 
             // Post-order: the sons are processed first, so an A node added below is never visited
             // again in this call.
-            foreach (IFLDNode child in node.GetSonNodes())
+            foreach (IFLDNode child in node.GetSonNodes().ToList())
             {
                 InsertOneArmAnd(child);
             }
@@ -643,12 +643,20 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
                     rightBrother = node.Right;
                     parent.First = anAndNode;
                     anAndNode.Parent = parent;
-                    // Assumes a right brother exists. A contact that is the only son of a Tab
-                    // throws here.
-                    node.Right.Left = anAndNode;
+                    // The right brother is linked back to the new node. Without one, the new
+                    // node becomes the parent's last son.
+                    if (rightBrother != null)
+                    {
+                        rightBrother.Left = anAndNode;
+                    }
+                    else
+                    {
+                        parent.Last = anAndNode;
+                    }
                     anAndNode.Right = rightBrother;
                     node.Right = null;
                     anAndNode.First = node;
+                    anAndNode.Last = node;
                     node.Parent = anAndNode;
                     anAndNode.Left = null;
                 }
