@@ -31,8 +31,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface
         /// <returns>True if programming language is any kind of FBD or LAD, false otherwise</returns>
         public static bool IsAnyFLD(this BlockHandling.DOLExternal.ProgrammingLanguage lang)
         {
-            // StatementList also counts here, along with any LAD or FBD variant.
-            if (lang == BlockHandling.DOLExternal.ProgrammingLanguage.StatementList) return true;
+            // StatementList does not count here; only LAD or FBD variants do.
+            if (lang == BlockHandling.DOLExternal.ProgrammingLanguage.StatementList) return false;
             return (lang.IsAnyFBD() || lang.IsAnyLAD());
         }
 
