@@ -285,7 +285,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentDataToIdent.Impl
 
             // A plain part can take no instance. An empty instance reference is dropped, and one
             // that still carries data is an error.
-            if (instructionPart.InstanceReference != null && ((instructionPart.InstanceReference.IdentData == null) && (instructionPart.InstructionIdentRefId ?? 0) == 0))
+            if (instructionPart.InstanceReference != null && ((instructionPart.InstanceReference.IdentData == null) && (instructionPart.InstanceReference.OperandRefId ?? 0) == 0))
             {
                 instructionPart.InstanceReference = null;
             }
