@@ -123,8 +123,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentToIdentData.Impl
         }
 
         /// <summary>
-        /// A creation failure is logged as critical but does not make the return value false; only
-        /// the instance reference result is combined in.
+        /// A creation failure is logged as critical and makes the return value false; the
+        /// instance reference result is combined in as well.
         /// </summary>
         private bool ConvertCREF(IIdentToIdentDataInCallPart callPart)
         {
@@ -142,6 +142,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.IdentToIdentData.Impl
             if (!IdentDataFactory.TryCreateIdentData(blockInterfaceInfo, out callInfoData))
             {
                 LogPartError(ErrorKind.CriticalError, ErrorFeedbackExtension.GetNewExtendedErrorInfo(null, callPart.UId, null, null, null, null, null, null, null, null, null, null, null));
+                retval = false;
             }
             else
             {
