@@ -70,6 +70,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
             result &= identToIdentDataNet.Convert(m_References);
             // m_Parts must be non-null here, or the PartListEditor constructor throws
             // ArgumentNullException.
+            if (m_Parts == null) m_Parts = new System.Collections.Generic.List<PartToEOM>();
             result &= identToIdentDataNet.Convert(new PartListEditor(m_Parts, () => { return GetNewInstructionPartToEOM(); }));
             return result;
         }
