@@ -91,8 +91,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
     {
       bool result = true;
 
-      // Only logs when the data is gone; the UId check further down still reads the data and
-      // throws if it is null after Purge.
+      // Only logs when the data is gone; the UId check further down is then skipped.
       if (ReferenceData == null)
       {
         ErrorFeedbackExtension
@@ -111,7 +110,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
           // and is passed on before the UId.
           result = result && m_ReferenceExchangeToDecorate.AddIdentData(m_IdentData);
         }
-        if (ReferenceData.UId != null)
+        if (ReferenceData != null && ReferenceData.UId != null)
           result = result && m_ReferenceExchangeToDecorate.AddUId(ReferenceData.UId.Value);
       }
 
