@@ -127,21 +127,20 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
     {
       bool result = true;
 
-      // Logs and flags a missing model wire but keeps going, so a flush before Create throws on
-      // the first set attribute.
+      // Logs and flags a missing model wire and stops the flush.
       if (m_ExchangeWire == null)
       {
         ErrorFeedbackExtension
           .LogWireError(m_NetToEOM.Dependency.ErrorFeedback, ErrorKind.WireDoesNotExist, null);
         result = false;
+        return result;
       }
 
-      // Results of the model wire's Add calls are ignored, so this flush fails only when the model
-      // wire is missing.
+      // Results of the model wire's Add calls are combined into the flush result.
       if (m_WireData.UId != null)
-        m_ExchangeWire.AddUId(m_WireData.UId.Value);
+        result &= m_ExchangeWire.AddUId(m_WireData.UId.Value);
       if (m_WireData.IsPowerline != null)
-        m_ExchangeWire.AddIsPowerline(m_WireData.IsPowerline.Value);
+        result &= m_ExchangeWire.AddIsPowerline(m_WireData.IsPowerline.Value);
       if (m_WireData.Connections != null)
       {
         foreach (IBaseConnectionCurrent connection in m_WireData.Connections)
@@ -153,17 +152,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
             var d = (ConnectionToCallPartParameterDataCurrent) connection;
             // PartUId must be set or Value throws. A missing comment id is sent as 0, and the
             // comment string is not passed on.
-            m_ExchangeWire.AddConnectionToCallPartParameter(d.ConnectionName, d.PartUId.Value,
-              d.CommentId != null ? d.CommentId.Value : 0);
+            result &= m_ExchangeWire.AddConnectionToCallPartParameter(d.ConnectionName,
+              d.PartUId.Value, d.CommentId != null ? d.CommentId.Value : 0);
           }
           else if (connection is ConnectionToPartDataCurrent)
           {
             var d = (ConnectionToPartDataCurrent) connection;
-            m_ExchangeWire.AddConnectionToPart(d.ConnectionName, d.PartUId.Value,
+            result &= m_ExchangeWire.AddConnectionToPart(d.ConnectionName, d.PartUId.Value,
               d.CommentId != null ? d.CommentId.Value : 0);
           }
           else
-            m_ExchangeWire.AddConnectionToReference(
+            result &= m_ExchangeWire.AddConnectionToReference(
               ((ConnectionToReferenceDataCurrent) connection).ReferenceUId);
         }
       }
@@ -173,7 +172,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
 
     /// <summary>
     /// Drops the collected data and the model wire; a later flush logs the missing wire and then
-    /// throws.
+    /// fails.
     /// </summary>
     bool IPurgeDataToEOM.Purge()
     {
