@@ -80,15 +80,23 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FLGLogicAccess
 
 			// The callback must run inside this bracket; additional data is loaded after the
 			// content so it applies to the read content.
-			flgLogic.BeginContentInitialization(false);
+			try
+			{
+				flgLogic.BeginContentInitialization(false);
 
-			//Read xml into FLGLogic and sync BCC
-			setXMLCallback(flgLogic);
+				//Read xml into FLGLogic and sync BCC
+				setXMLCallback(flgLogic);
 
-			//Get additional data from compile unit, and set it on FLG logic, it is used by PLC extensions
-			LoadAdditonalData(flgLogic);
+				//Get additional data from compile unit, and set it on FLG logic, it is used by PLC extensions
+				LoadAdditonalData(flgLogic);
 
-			flgLogic.EndContentInitialization();
+				flgLogic.EndContentInitialization();
+			}
+			catch
+			{
+				((IDisposable)flgLogic).Dispose();
+				throw;
+			}
 			// The caller owns the returned object and must dispose it; the object is the same
 			// instance as flgLogic.
 			return (IDisposable)flgLogic;
