@@ -457,6 +457,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFAndLREFUpdate
                     // The operand is fetched before its wire is deleted. The coil's input is then
                     // swapped for this reference on the parameter wire.
                     IFLDReference coilOperand = coilWire.AccessHelper.GetReferences().First();
+                    coilWire.WireBuilder.Remove(coilOperand);
                     
                     coilWire.WireBuilder.Delete(true, true);
 
