@@ -620,10 +620,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
 
             if (badWire != null)
             {
-                // Unlike EN and ENO, the old connection here is not detached and its negation,
-                // visibility and comment are not copied.
-                var index = badWire.AccessHelper.IndexOf(oldCallPart.AccessHelper.GetConnection(enableInId));
+                // Unlike EN and ENO, the negation, visibility and comment of the old connection
+                // are not copied here.
+                var conn = oldCallPart.AccessHelper.GetConnection(enableInId);
+                var index = badWire.AccessHelper.IndexOf(conn);
                 badWire.WireBuilder.UpdateConnection(index, newCallPart, enableInId);
+                conn.Wire = null;
             }
 
             // The following steps act on the new part only. The order matters: the single-contact
@@ -923,10 +925,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
                 }
             }
 
-            // Walks pairs from the end. The loop stops at i > 1, so index 0 is never compared with
-            // index 1. When a relation's new number is lower than its predecessor's, it counts as
+            // Walks pairs from the end, down to the pair of index 0 and index 1.
+            // When a relation's new number is lower than its predecessor's, it counts as
             // a reordering: it is opened under Force, and otherwise the whole update is refused.
-            for (var i = paramRelList.Count - 1; i > 1; i--)
+            for (var i = paramRelList.Count - 1; i > 0; i--)
             {
                 ParameterRelation paramRelation = paramRelList[i];
 
@@ -1088,7 +1090,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.CREFUpdate
                 // A failed CREF update returns null. The instance DB is then checked against the
                 // old part.
                 var updatedOrOldCallPart = updatedPart ?? part;
-                instanceDBUpdateResult = UpdateInstanceDBForCREF(updatedOrOldCallPart, configuration, false);
+                instanceDBCallPartUpdateResult = UpdateInstanceDBForCREF(updatedOrOldCallPart, configuration, callPartReplaced);
 
                 // The result of this attribute update is overwritten a few lines below by the
                 // combined result of the two call-update steps.
