@@ -348,10 +348,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate
                     {
                         UpdateDatablockResult updateDataBlockResult;
                         var newCall = UpdateCall(part, callUpdateConfiguration, out replacedCall, out updateDataBlockResult);
-                        // successfull is overwritten for each call, so the return value reflects
-                        // only the last call processed, not all of them.
-                        successfull = (null != newCall) && (UpdateDatablockResult.UpdateNotPossible != updateDataBlockResult);
-                        LogErrorIfUpdateCallFailed(successfull, part, updateDataBlockResult, newCall);
+                        // successfull stays false once any call fails, so the return value reflects
+                        // all calls processed, not only the last one.
+                        bool callSucceeded = (null != newCall) && (UpdateDatablockResult.UpdateNotPossible != updateDataBlockResult);
+                        successfull &= callSucceeded;
+                        LogErrorIfUpdateCallFailed(callSucceeded, part, updateDataBlockResult, newCall);
                         if (replacedCall || updateDataBlockResult == UpdateDatablockResult.UpdateDone)
                         {
                             updatedCalls++;
