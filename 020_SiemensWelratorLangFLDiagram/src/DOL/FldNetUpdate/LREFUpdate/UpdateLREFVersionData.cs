@@ -842,10 +842,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             this.m_OldLibraryParameterNameToInfoCaseInsensitive.Clear();
             foreach (ILibraryParameterInfo parameterInfo in libraryParameterInfos)
             {
-                // Unlike the new-side setter, this uses Add without a ContainsKey check. Old
-                // parameters whose names differ only in case would make Add throw during
-                // construction.
-                this.m_OldLibraryParameterNameToInfoCaseInsensitive.Add(parameterInfo.Name.ToLowerInvariant(), parameterInfo);
+                // Like the new-side setter, names that differ only in case fold to the same key,
+                // and the first one in array order is kept.
+                string lcName = parameterInfo.Name.ToLowerInvariant();
+                if (!this.m_OldLibraryParameterNameToInfoCaseInsensitive.ContainsKey(lcName))
+                {
+                    this.m_OldLibraryParameterNameToInfoCaseInsensitive.Add(lcName, parameterInfo);
+                }
             }
 
             if (libraryParameterInfos != null)
@@ -1256,9 +1259,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             {
                 foreach (ParameterRelation parameterRelation in m_ConnectionParameterToUpdate)
                 {
-                    // Add throws if two update relations share the same new parameter info, or if
-                    // one has a null NewLibraryParameterInfo. AddConnectionToList merges entries
-                    // with the same new info, which normally prevents the first case.
+                    // Add throws if two update relations share the same new parameter info.
+                    // AddConnectionToList merges entries with the same new info, which normally
+                    // prevents this. Relations without a new parameter info are skipped.
+                    if (parameterRelation.NewLibraryParameterInfo == null)
+                    {
+                        continue;
+                    }
+
                     libParamToConTypes.Add(parameterRelation.NewLibraryParameterInfo, parameterRelation);
                 }
             }
