@@ -281,12 +281,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
             if (part.GateFacade.GateType == GateTypeInternal.Move
                 && con.Pin.UId.Equals(PinID.Get(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.IN)))
             {
-                // 2. Check if the IN pin is connected to a constant as the one we are updating.
+                // 2. Check the operand on the OUT pin that the constant is moved to.
                 IFLDWire wire;
                 IFLDReference refPin = null;
-                // The EN wire is looked up under its plain name first and then with index 1.
-                if (part.AccessHelper.TryGetWire(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.EN, out wire)
-                    || part.AccessHelper.TryGetWire(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.EN, 1, out wire))
+                // The OUT wire is looked up under its plain name first and then with index 1.
+                if (part.AccessHelper.TryGetWire(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.OUT, out wire)
+                    || part.AccessHelper.TryGetWire(Siemens.Welrator.PlcLanguages.BlockLogic.FLDiagram.PinNames.OUT, 1, out wire))
                 {
                     if (wire != null)
                     {
@@ -296,7 +296,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
 
                 if (refPin == null || refPin.Ident == null || !refPin.Ident.IsValid() || !(refPin.Ident is IOperand))
                 {
-                    // If the input is not connected, or not connected to a operand, clear the pin type list and return true, because later no change will happen.
+                    // If the output is not connected, or not connected to a operand, clear the pin type list and return true, because later no change will happen.
                     updateInfo.PinTypeList?.Clear();
                 }
                 else
@@ -305,24 +305,24 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.UpdateConstantType
                     if (pinType == constType.TypeClass)
                     {
                         isSameAsMoveIn = true;
-                        updateInfo.PinTypeList?.Clear(); // If the constant type is the same as the move input type, clear the pin type list and return true, because later no change will happen
+                        updateInfo.PinTypeList?.Clear(); // If the constant type is the same as the move output type, clear the pin type list and return true, because later no change will happen
                     }
                     else
                     {
-                        // If the input pin type is different from the constant type, insert the input pin type for update
+                        // If the output pin type is different from the constant type, insert the output pin type for update
                         bool isIntOrUnorderedBitConst = constType.TypeClass.IsIntOrUnsignedIntOrUnorderedType(IdentInfo);
                         bool isIntOrUnorderedBit = pinType.IsIntOrUnsignedIntOrUnorderedType(IdentInfo);
                         // When both types are integers or unordered bit types the list holds just
-                        // the EN operand's type, so the constant is converted to that type only.
+                        // the OUT operand's type, so the constant is converted to that type only.
                         if (isIntOrUnorderedBitConst && isIntOrUnorderedBit)
                         {
-                            // For integer types and unordered bit types, only convert the constant to the input pin's type
+                            // For integer types and unordered bit types, only convert the constant to the output pin's type
                             updateInfo.PinTypeList.Clear();
                             updateInfo.PinTypeList.Add(TypeSystemUtilities.ToOperandSoftwareType(pinType, false));
                         }
                         else
                         {
-                            // The EN operand's type goes first so it is tried before the other pin
+                            // The OUT operand's type goes first so it is tried before the other pin
                             // types.
                             updateInfo.PinTypeList.Insert(0, TypeSystemUtilities.ToOperandSoftwareType(pinType, false));
                             // Check if the pin type list contains the constant type. If so, keep the pin list so that the constant is not usd for update
