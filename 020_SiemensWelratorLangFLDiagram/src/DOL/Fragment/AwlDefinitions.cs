@@ -331,8 +331,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
 
             IDictionary<TypeSystem, AwlOperator> destHash =
                 new Dictionary<TypeSystem, AwlOperator>();
-            // A WORD source maps to DINT with ITB; this entry is left as it stands.
-            destHash[TypeSystem.Dint] = AwlOperator.ITB;
+            // A WORD source is read as BCD32 and maps to DINT with BTD.
+            destHash[TypeSystem.Dint] = AwlOperator.BTD;
             conversionHash[TypeSystem.Word] = destHash;
 
             // From BCD16
