@@ -289,7 +289,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
             if (operands != null)
             {
                 // Each operand source overwrites ident, so only the last resolving item decides
-                // the operand; a PinID only validates and never sets ident.
+                // the operand; a PinID sets ident to the operand of its resolved reference.
                 foreach (var item in operands)
                 {
                     if (item is OperandSource)
@@ -369,6 +369,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Fragment
                             // pin.
                             throw new NetException("Calling SetOperand() with null is never correct.");
                         }
+
+                        ident = (IIdent)source.Operand;
                     }
                 }
 
