@@ -228,6 +228,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 			while (num++ < count + 1) {
 				Siemens.Welrator.Lang.FLDiagram.DOL.DOLPrivate.FLDInterface.IFLDReference callOperandReference = GetCallOperandReference(num, part, out var Negated, frag);
 				Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident = callOperandReference?.Operand;
+				Siemens.Welrator.PlcLanguages.BlockLogic.IReference actualReference = (Siemens.Welrator.PlcLanguages.BlockLogic.IReference)callOperandReference;
 				// Negated inputs get compiler-bit handling only under the old compile rules and
 				// only when the pin carries an operand.
 				if (Negated && oldCompileRules && ident != null) {
@@ -243,8 +244,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates {
 					frag.Generates((Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)3, con, callOperandReference);
 					Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident2 = part.Net.TempIdentContainer.NextAvailableCompilerBit();
 					frag.Generates((Siemens.Welrator.Lang.CodeGenPlus.DOLExternal.MC7plus.PlusOperator)15, con, Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorIdentExtension.ToReference(ident2, callOperandReference.UId));
+					actualReference = (Siemens.Welrator.PlcLanguages.BlockLogic.IReference)Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.Extension.PlusGeneratorIdentExtension.ToReference(ident2, callOperandReference.UId);
 				}
-				list.Add((Siemens.Welrator.PlcLanguages.BlockLogic.IReference)callOperandReference);
+				list.Add(actualReference);
 			}
 			// iIdent is set only when at least one negated operand was seen and flag was false, so
 			// this statement is emitted at most once, after all operands.
