@@ -71,6 +71,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CallBoxGates
                      linePin.Type = Lang.Types.DOLExternal.TypeSystem.TypeClass.Void;
                      break;
                   }
+                  i++;
                }
             }
          }
