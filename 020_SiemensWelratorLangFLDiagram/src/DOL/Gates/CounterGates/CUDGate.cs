@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 				}
 			
 
-				switch (pinID.Name)
+				switch (pinID?.Name)
 				{
 					case PinNames.PV:
 						// When CU has a reference, a PV son that is not a contact must have an
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 					default:
 						// A pin that is not an input accepts only a contact, unless it is a BOOL
 						// output.
-						if (!isOutput && pinConn.Pin.Dir != PinDirection.IN && son.GateType != GateTypeInternal.Contact)
+						if (!isOutput && pinConn != null && pinConn.Pin.Dir != PinDirection.IN && son.GateType != GateTypeInternal.Contact)
 						{
 							//"The data type of the graphic element is not allowed here", "Linked not allowed for {0}", "Verknüpfung bei {0} unzulässig."
 							return new ErrorMessage(null, 34 /*ParserMessages.ERR_NTB_SONURLAUBER2_P2*/, son.GateType.ToString(), gt.ToString());
