@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 
 
 
-				switch (pinID.Name)
+				if (pinID != null) switch (pinID.Name)
 				{
 					// R accepts a Nop node, or a contact with no reference, or a contact whose
 					// reference has neither a display name nor an ident. Anything else is
