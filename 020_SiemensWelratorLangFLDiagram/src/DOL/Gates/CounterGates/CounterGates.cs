@@ -108,6 +108,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 					pcOutput = true;
 				}
 
+				if (pinID != null)
 				switch (pinID.Name)
 				{
 					case PinNames.CdOut:
@@ -135,7 +136,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 
 					default:
 						// Pins that are neither inputs nor Boolean outputs must hold a Contact.
-						if (!pcOutput && conn.Pin.Dir != PinDirection.Input && son.GateType != GateTypeInternal.Contact)
+						if (!pcOutput && conn != null && conn.Pin.Dir != PinDirection.Input && son.GateType != GateTypeInternal.Contact)
 						{
 							return new ErrorMessage(null, (int)ErrorCode.GATE_NOT_ALLOWED_ON_NODE_POSITION, son.GateType.ToString(), gt.ToString());
 						}
@@ -196,6 +197,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 			int pinNo = 0;
 
 			son = current.First;
+
+			if (son == null)
+			{
+				return errorMessage;
+			}
 
 			if (son.IsSetBoxNodeOrLeaf())
 			{
