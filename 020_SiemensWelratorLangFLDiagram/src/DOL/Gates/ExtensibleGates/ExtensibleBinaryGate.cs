@@ -101,8 +101,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
         }
 
         /// <summary>
-        /// This must stay in step with CalculateRlo. The two Acc1Acc2 operators are listed here but
-        /// have no case there, so asking for their result throws.
+        /// This must stay in step with CalculateRlo.
         /// </summary>
         public bool CanCalculateRlo(PlusOperator operation)
         {
@@ -128,9 +127,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
             switch (operation)
             {
                 case PlusOperator.BinaryAdd:
+                case PlusOperator.BinaryAddAcc1Acc2:
                     return statusCalculator.CalculateAdd(type, dest, inputs);
 
                 case PlusOperator.BinaryMultiply:
+                case PlusOperator.BinaryMultiplyAcc1Acc2:
                     return statusCalculator.CalculateMul(type, dest, inputs);
 
                 case PlusOperator.Move:
