@@ -26,7 +26,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
         /// <summary>
         /// The number of sons of a mux node beyond its cardinality.
         /// </summary>
-        private const int m_PinsMoreThanCard = 4;
+        private const int m_PinsMoreThanCard = 5;
 
 
         #region Constructors
@@ -88,8 +88,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.ExtensibleGates
         /// </returns>
         public override int CalcCardinality(IFLDNode n)
         {
-            // Four sons are not counted as numbered inputs: a node with 7 sons gives cardinality
-            // 3.
+            // Five sons are not counted as numbered inputs: a node with 7 sons gives cardinality
+            // 2.
             return n.CountSons() - MuxGate.m_PinsMoreThanCard;
         }
 
