@@ -1522,9 +1522,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
             if (IsDisabledEnoOnPowerline(current))
             {
                 IFLDWire inWire;
-                current.Part.AccessHelper.TryGetWire(PinNames.EN, out inWire);
-                // This assumes the EN wire exists and has at least two connections; the TryGetWire
-                // result is not checked.
+                if (!current.Part.AccessHelper.TryGetWire(PinNames.EN, out inWire) || inWire == null)
+                    return;
+                // This assumes the EN wire has at least two connections.
                 frag.Generates(PlusOperator.Store_Rlo_To_Top, inWire.Connections[1] as IFLDPartConnection);
                 frag.DebugRlo = frag.PartStatusCalculator.GetTrue();
             }
@@ -1824,10 +1824,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                 if (m_FLDInternalGate != null && m_FLDInternalGate.Family != null &&
                     m_FLDInternalGate.Family.LibraryParameterInfo != null)
                 {
-                    // Remove(0, 3) drops the first three characters of the pin name, so a name of
-                    // fewer than three characters throws ArgumentOutOfRangeException. For a
+                    // Remove drops the first three characters of the pin name, so a name of
+                    // fewer than three characters becomes empty. For a
                     // templated pin, "INxx" becomes "xx" and is compared against the library name.
-                    string parameterUIdName = parameterUId.Name.ToString().Remove(0, 3);
+                    string parameterUIdName = parameterUId.Name.ToString();
+                    parameterUIdName = parameterUIdName.Remove(0, Math.Min(3, parameterUIdName.Length));
                     // skip IN/OUT
                     string parmUIdUniqueName = parameterUId.ToString();
 
