@@ -703,9 +703,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates
                         (IIdent)current.GetFLDRef().Operand, // return instance Data-block 
                         outputPinName);                             // return Q or QU variable
 
-                    // The instance data block is opened before the RLO storage statements are
+                    // The output is loaded into the RLO before the RLO storage statements are
                     // appended, because those statements follow on from this access.
-                    frag.Generate(PlusOperator.AUF, instructionElementarInstanceMemberAccess, current.GetFLDRef().UId);
+                    frag.Generate(PlusOperator.U, instructionElementarInstanceMemberAccess, current.GetFLDRef().UId);
 
                     // Generate RLO External-Storage
                     foreach (var plusStatement in storageGenerator.GenerateRLOStorage(new LanguageElement(current.Part.Net.UId, current.Part.UId)))
