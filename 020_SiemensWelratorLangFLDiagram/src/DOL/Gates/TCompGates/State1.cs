@@ -144,6 +144,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TCompGates
                     {
                         //STOut
                         context.StOutStatementIndex = curIndx;
+                        context.ImplicitEnoStatement = st;
                         return this;
                     }
 
