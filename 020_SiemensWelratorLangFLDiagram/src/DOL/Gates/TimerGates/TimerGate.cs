@@ -82,10 +82,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates
             son = current.First;
             if (son == null || !son.IsSetBoxNodeOrLeaf())
             {
-                // If son is null, building this message dereferences it.
+                // If son is null, the message is built with an empty gate type.
                 return new ErrorMessage(null,
                     (int) DOLPrivateErrorCodes.exactlyTwoSons,
-                    son.GateType.ToString(), gt.ToString());
+                    son != null ? son.GateType.ToString() : string.Empty, gt.ToString());
             }
             if (son != null)
             {
@@ -125,9 +125,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.TimerGates
                 }
 
                 // A son on a non-BOOL input pin must be a Contact; a son on an output pin is not
-                // restricted. This test reads con.Pin, so con is expected to be non-null at this
-                // point.
-                if (!timerBoolInput && (con.Pin.Dir != PinDirection.Output) && (son.GateType != GateTypeInternal.Contact))
+                // restricted. A son whose connection cannot be found is not restricted.
+                if (!timerBoolInput && con != null && (con.Pin.Dir != PinDirection.Output) && (son.GateType != GateTypeInternal.Contact))
                 {
                     return new ErrorMessage(null,
                         (int)DOLPrivateErrorCodes.lowerSonsNotOnlyNops,
