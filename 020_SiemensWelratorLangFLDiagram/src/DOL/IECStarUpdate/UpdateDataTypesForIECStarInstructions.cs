@@ -367,7 +367,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IECStarUpdate
         instanceToUpdateInfo.UId);
       // The second argument is true here but false in the storage path. If resolution fails, the
       // code falls back to copying the part from the PLC library by its data type name.
-      PlcLanguages.BlockLogic.IIECPLObject instructionImpl = instructionUsage?.InstructionImplementation.GetCodeBlock(
+      PlcLanguages.BlockLogic.IIECPLObject instructionImpl = instructionUsage?.InstructionImplementation?.GetCodeBlock(
         instructionUsage.PrivateCompilerSelector.GetPrivateCompilerSelector(),
         true);
 
