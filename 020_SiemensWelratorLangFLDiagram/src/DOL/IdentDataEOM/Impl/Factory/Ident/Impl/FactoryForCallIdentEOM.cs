@@ -437,11 +437,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                 typeOperand = CreateCodeBlockOperand(result, typeOperandLocation!.Value, blockTRef);
                 if (typeOperand != null)
                 {
-                    // For a textual reference the block type comes from the operand, and the
-                    // creation result is used without evaluation, so a failure only shows up as a
-                    // null info.
+                    // For a textual reference the block type comes from the operand; when no
+                    // info can be created, the location of the type operand is removed again.
                     var interfaceCreationResult = CreateBlockInterfaceInfo(blockInterfaceInfoLocation!.Value, (ICodeBlockOperand)typeOperand, blockParameterInfosExpected, typeOperand.BlockType, 0);
-                    blockInterfaceInfo = interfaceCreationResult.BlockInterfaceInfoIdent;
+                    blockInterfaceInfo = EvaludateBIICreateResult(result, interfaceCreationResult);
+                    if (blockInterfaceInfo == null)
+                    {
+                        typeOperand.DeleteLocation(typeOperandLocation!.Value.NetId, typeOperandLocation.Value.UId);
+                        typeOperand = null;
+                    }
                 }
             }
         }
