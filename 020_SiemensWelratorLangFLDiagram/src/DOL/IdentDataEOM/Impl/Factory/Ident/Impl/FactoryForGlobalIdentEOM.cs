@@ -491,8 +491,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                         {
                             if (globalSource.Kind != null)
                             {
-                                // A Kind mismatch here leaves the created ident in place, because
-                                // this method does not call DeleteIdentOnError.
+                                // A Kind mismatch here removes the created ident again through
+                                // DeleteIdentOnError.
                                 if (!FactoryForIdentDataEOM.TryCreateIdentData(result.Ident,
                                         out var identDataEOM))
                                 {
@@ -503,6 +503,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                                 {
                                     result.ErrorKind = ErrorKindIdentData.GlobalAccessKindCanNotBeUsed;
                                 }
+
+                                DeleteIdentOnError(result, location);
                             }
                         }
                     }
@@ -646,8 +648,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                         }
 
                         // Kind and Width are compared against the created ident. A mismatch sets
-                        // the error but leaves the ident in place, since this method does not call
-                        // DeleteIdentOnError.
+                        // the error and the ident is removed again through DeleteIdentOnError.
                         if (result.Success)
                         {
                             if (globalSource.Kind != null)
@@ -677,6 +678,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                                 }
                             }
                         }
+
+                        DeleteIdentOnError(result, location);
                     }
                 }
             }
