@@ -148,7 +148,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                               (
                               blockTypeData.BlockType != null
                               && blockTypeData.BlockType.Value
-                                 != resolved.BlockType.Value
+                                 != resolved?.BlockType
                               )
                            {
                               result.ErrorKind = user != null
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.IdentDataEOM.Impl.Factory.Ident.Im
                               if
                                  (
                                  blockNumberData.BlockNumber.Value
-                                 != resolvedNumber.BlockNumber.Value
+                                 != resolvedNumber?.BlockNumber
                                  )
                               {
                                  result.ErrorKind = user != null
