@@ -436,6 +436,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                     }
                     if (oldCon.Part.GateFacade.GateType ==
                             oldPart.GateFacade.GateType
+                        && !coupled.Negated
                         && !oldCon.Part.AccessHelper.GetLineOutConnection().Negated
                         )
                     {
@@ -1626,6 +1627,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.FBDToLAD
                                         .Insert(i, con);
                                     break;
                                 }
+                            }
+                            if (powerlineWire.Connections.IndexOf(con) < 0)
+                            {
+                                powerlineWire.Connections
+                                    .Insert(powerlineWire.AccessHelper.ConnectionCount, con);
                             }
                         }
                     }
