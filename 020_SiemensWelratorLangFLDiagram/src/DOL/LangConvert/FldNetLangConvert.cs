@@ -593,7 +593,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert
                     IFLDWire parentWire = NetBuilder.CreateWire(null, ElementAddMode.Append, -1);
                     // New wire: the reference moves here and drives the gate's input 1.
                     parentWire.WireBuilder.AddConnection((IFLDReference)wire.Connections[0], ElementAddMode.Append, -1);
-                    flipFlop.SetConnection(this.cPidIn1, wire);
+                    flipFlop.SetConnection(this.cPidIn1, parentWire);
                     parentWire.AddPart(flipFlop, this.cPidIn1, false);
 
                     // Swapping order matters: the gate output is set on the wire before the old
