@@ -149,5 +149,15 @@ namespace Tests
             Assert.Equal("Title_1: en-US=Motor control, de-DE=Motorsteuerung" + Environment.NewLine + "Comment_1: en-US=Starts the motor" + Environment.NewLine + "project cultures: de-DE, en-US",
                 Host.Run("doc-texts", path, "Override", "de-DE,en-US"));
         }
+
+        [Fact]
+        public void WeakTypeCheckTakesAnIntOperandAtAUIntPinOnPlusTargetsAsOnClassicOnes()
+        {
+            // An Int operand may stand at a UInt pin without conversion, on a classic and on a plus controller alike.
+            Assert.True(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Int, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Uint, true, Siemens.Welrator.Lang.FLDiagram.PinDirection.Input, null));
+            Assert.True(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(
+                Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Int, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Uint, false, Siemens.Welrator.Lang.FLDiagram.PinDirection.Input, null));
+        }
     }
 }
