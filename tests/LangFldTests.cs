@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Siemens.Automation.CommonServices;
 using Start;
 using Xunit;
@@ -64,6 +65,14 @@ namespace Tests
             Assert.Equal("NotAllParenthesesCanBeClosed at 0+1: (, INT, IN3", Host.Run("fld-equation", "INT", "2", "(IN1 + IN2"));
             Assert.Equal("OperandMissing_BetweenOperators at 6+1: *, INT, IN3", Host.Run("fld-equation", "INT", "2", "IN1 + * IN2"));
             Assert.Equal("NoExpressionSpecified at 0+0: ", Host.Run("fld-equation", "INT", "2", ""));
+        }
+
+        [Fact]
+        public void AnEquationWrittenOverTwoLinesIsReadPastItsLineBreak()
+        {
+            Task<string> check = Task.Run(() => Host.Run("fld-equation", "INT", "2", "IN1 +\nIN2"));
+            Assert.True(check.Wait(TimeSpan.FromSeconds(60)), "the equation's lexer stays at the line break");
+            Assert.Equal("valid: IN1 +\nIN2, inputs: 2", check.Result);
         }
 
         static string Network(string version) => $"<FlgNet Version=\"{version}\" xmlns=\"http://www.siemens.com/automation/2015/FunctionLadderDiagram\"/>";
