@@ -106,12 +106,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.EOM.FLDEOM.ToEOM.Impl
       bool result = true;
 
       // Checks the factory, not the created part; after Purge the factory is null, so this logs
-      // and flags failure, but flushing still goes on to the null part data below.
+      // and flags failure and stops the flush.
       if (m_CreateExchangePart == null)
       {
         ErrorFeedbackExtension
           .LogPartError(NetToEOM.Dependency.ErrorFeedback, ErrorKind.PartDoesNotExist, null);
         result = false;
+        return result;
       }
 
       // Each attribute is copied only when it was set; results are combined with a
