@@ -112,7 +112,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.LocationDetailsCheck
                     {
                         foreach (var expectedLocation in error.ExpectedLocations)
                         {
-                            this.LogXRefLocation(sb, expectedLocation.Value);
+                            if (expectedLocation.HasValue)
+                            {
+                                this.LogXRefLocation(sb, expectedLocation.Value);
+                            }
+                            else
+                            {
+                                sb.AppendLine("    null");
+                            }
                         }
                     }
                 }
