@@ -72,10 +72,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.FLD
       {
         if (fldPart.AsCallPart != null && fldPart.AsCallPart.BlockIF != null)
           this.StoreXRefLocations(knownXRefLocations, fldPart.AsCallPart.BlockIF, fldPart.AsCallPart.UId);
-        // Uses AsCallPart.UId although only AsInstructionPart was tested; a part that is not also
-        // a call part throws here.
         if (fldPart.AsInstructionPart != null && fldPart.AsInstructionPart.GenericInterface != null)
-          this.StoreXRefLocations(knownXRefLocations, fldPart.AsInstructionPart.GenericInterface, fldPart.AsCallPart.UId);
+          this.StoreXRefLocations(knownXRefLocations, fldPart.AsInstructionPart.GenericInterface, fldPart.AsInstructionPart.UId);
       }
       foreach (IFLDReference reference in (IEnumerable<IFLDReference>) this.Net.References.Values)
       {
