@@ -46,7 +46,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 			son = current.First;
 			if (son == null || !son.IsSetBoxNodeOrLeaf())
 			{
-				return new ErrorMessage(null, 33 /*ParserMessages.ERR_NTB_SONURLAUBER1_P2*/, son.GateType.ToString(), gt.ToString());
+				return new ErrorMessage(null, 33 /*ParserMessages.ERR_NTB_SONURLAUBER1_P2*/, son != null ? son.GateType.ToString() : string.Empty, gt.ToString());
 			}
 
 			if (son != null)
@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 					default:
 						// A pin that is not an input accepts only a contact, unless it is a BOOL
 						// output.
-						if (!isOutput && pinConn.Pin.Dir != PinDirection.IN && son.GateType != GateTypeInternal.Contact)
+						if (!isOutput && pinConn != null && pinConn.Pin.Dir != PinDirection.IN && son.GateType != GateTypeInternal.Contact)
 						{
 							//"The data type of the graphic element is not allowed here", "Linked not allowed for {0}", "Verknüpfung bei {0} unzulässig."
 							return new ErrorMessage(null, 34 /*ParserMessages.ERR_NTB_SONURLAUBER2_P2*/, son.GateType.ToString(), gt.ToString());
