@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 			son = current.First;
 			if (son == null || !son.IsSetBoxNodeOrLeaf())
 			{
-				return new ErrorMessage(null, 33 /*ParserMessages.ERR_NTB_SONURLAUBER1_P2*/, son.GateType.ToString(), gt.ToString());
+				return new ErrorMessage(null, 33 /*ParserMessages.ERR_NTB_SONURLAUBER1_P2*/, son != null ? son.GateType.ToString() : string.Empty, gt.ToString());
 			}
 
 			if (son != null)
