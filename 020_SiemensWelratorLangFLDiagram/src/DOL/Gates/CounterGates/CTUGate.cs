@@ -53,7 +53,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Gates.CounterGates
 			son = current.First;
 			if (son == null || !son.IsSetBoxNodeOrLeaf())
 			{
-				return new ErrorMessage(null, 33 /*ParserMessages.ERR_NTB_SONURLAUBER1_P2*/, son.GateType.ToString(), gt.ToString());
+				return new ErrorMessage(null, 33 /*ParserMessages.ERR_NTB_SONURLAUBER1_P2*/, son != null ? son.GateType.ToString() : string.Empty, gt.ToString());
 			}
 
 			// The loop starts at the second son, so sonPos 1 is the son right after the first.
