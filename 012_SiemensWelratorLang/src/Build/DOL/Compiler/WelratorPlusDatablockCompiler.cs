@@ -148,12 +148,20 @@ namespace Siemens.Welrator.Lang.Build.DOL.Compiler
                     }
                     break;
                 // A null result from UpdateSourceOfIDB leaves the binary untouched and does not
-                // fail the compile.
+                // fail the compile; a result with errors fails it, as in GenerateInterface.
                 case UpdateResult.UpdateInterface:                    
                     var compileResult = BlockInterface.UpdateSourceOfIDB();
                     if (compileResult != null)
                     {
-                        SetBinaryFromInterface(compileResult);
+                        if (compileResult.Messages.Count > 0)
+                        {
+                            compileResult.Messages.AddTo(FeedbackContext);
+                            retVal = !compileResult.HasErrors;
+                        }
+                        if (retVal)
+                        {
+                            SetBinaryFromInterface(compileResult);
+                        }
                     }
                     break;
                 // Covers UpdateResult.Error and any other value; the checks below still run so
