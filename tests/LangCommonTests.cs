@@ -61,6 +61,13 @@ namespace Tests
         }
 
         [Fact]
+        public void CreationsPassOnlyTheFiltersObjects()
+        {
+            Assert.EndsWith("c=CompileUnitData: no notification",
+                Host.Run("lang-notify", "a=CompileUnitData", "meta:CompileUnitData:created:ids=a", "c=CompileUnitData"));
+        }
+
+        [Fact]
         public void HeldWriteNotificationsComeMergedPerObjectWhenReleased()
         {
             Assert.EndsWith(Lines("b.IGenericInterfaceData.InstanceType=X: no notification", "held until the end: #1 b created, attribute InstanceType"),
