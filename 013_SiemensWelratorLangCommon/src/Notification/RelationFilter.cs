@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Lang.Common.Notification
             {
                 // Only changes to the parent object itself matter; changes on other objects of the
                 // same types are skipped.
-                if (coreObjectNotification.ChangedObject.Id != m_Parent.Id) continue;
+                if (coreObjectNotification.ChangedObject?.Id != m_Parent.Id) continue;
                 foreach (var linkChange in coreObjectNotification.Changes.Relations
                     .Where(linkChange => linkChange.Relation.Id == m_Relation))
                 {
