@@ -434,8 +434,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
         {
             var isDuplicate = false;
             var duplicatedRef = new List<INetworkPragma>();
-            // Grouping uses the attribute name as written, so it is case-sensitive.
-            var groupedPragmaList = pragmas.GroupBy(a => a.DocumentPragma.AttributeName);
+            // Grouping ignores the casing of the attribute name, as the known-pragma check does.
+            var groupedPragmaList = pragmas.GroupBy(a => a.DocumentPragma.AttributeName, StringComparer.OrdinalIgnoreCase);
             foreach (var groupedPragma in groupedPragmaList)
             {
                 INetworkPragma lastRef = null;
