@@ -203,23 +203,27 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink
 
         /// <summary>
         /// Hashes only the cultures that have content, disposes every buffer, and drops the
-        /// dictionary even on failure; later calls return the cache.
+        /// dictionary even on failure; later calls return the cache, or throw if the first
+        /// computation failed.
         /// </summary>
         private IDictionary<Int32, Byte[]> FinalizeComputation()
         {
             if(m_FullComputationData != null)
                 return m_FullComputationData;
+            if(m_ComputationStarted)
+                throw new InvalidOperationException("The computation of the fragments did not complete successfully!");
+            m_ComputationStarted = true;
 
+            var computationData = new Dictionary<Int32, Byte[]>();
             try
             {
-                m_FullComputationData = new Dictionary<Int32, Byte[]>();
                 foreach(var pair in m_LocaleBuffers)
                 {
                     var id = pair.Key;
                     var data = pair.Value;
                     if(data.HasContent)
                     {
-                        m_FullComputationData[id] = data.ComputeHash();
+                        computationData[id] = data.ComputeHash();
                     }
                     data.Dispose();
                 }
@@ -230,7 +234,8 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink
             }
             // The overall hash is derived from the per-culture hashes, so it reflects only the
             // fragments that had content.
-            m_OverallComputationHash = FragmentCalculus.ComputeOverallRawData(m_FullComputationData);
+            m_OverallComputationHash = FragmentCalculus.ComputeOverallRawData(computationData);
+            m_FullComputationData = computationData;
             return m_FullComputationData;
         }
 
@@ -263,6 +268,7 @@ namespace Siemens.Welrator.PlcLanguages.FingerprintService.DataSink
  
         private readonly IList<Int32> m_SortedListOfCulturesInCultureContect;
         private IDictionary<Int32, Byte[]> m_FullComputationData;
+        private Boolean m_ComputationStarted;
         private Byte[] m_OverallComputationHash;
         private IDictionary<Int32, DataSinkPair> m_LocaleBuffers;
         
