@@ -48,6 +48,20 @@ namespace Tests
         }
 
         [Fact]
+        public void FilteredRenameWithoutANewPathKeepsTheDocumentInItsFolder()
+        {
+            var factory = new SplDocumentServiceFactory();
+            ISplDocumentService global = factory.CreateGlobalService();
+            ISplDocumentService filtered = factory.Create(new RelativePathPredicate(new[] { "Unit1" }));
+            SplDocument created = filtered.CreateDocument("D", new[] { "TYPES" });
+
+            filtered.RenameDocument(created.Id, "E", null);
+
+            Assert.Equal(new[] { "Unit1", "TYPES" }, global.GetDocument(created.Id).Path);
+            Assert.Equal("E", filtered.GetDocument(created.Id).Name);
+        }
+
+        [Fact]
         public void FeaturesJobAppliesTheLowestPriorityNumberNextToTheStorageAndEachFeatureOnce()
         {
             Assert.Equal("ThreadSynchronizationFeature 1 > NameValidationFeature 50 > PredicateFeature 100",
