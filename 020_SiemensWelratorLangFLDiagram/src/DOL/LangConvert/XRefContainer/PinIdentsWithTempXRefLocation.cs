@@ -245,13 +245,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefContainer
                 {
                     rootIdents.Remove(linkedIdent);
                 }
-                if (!linkedIdents.Contains(linkedIdent))
+                if (linkedIdents.Contains(linkedIdent))
                 {
-                    linkedIdents.Add(linkedIdent);
+                    return;
                 }
+                linkedIdents.Add(linkedIdent);
                 
-                // The walk continues even when linkedIdent was already in the list. Only the
-                // Contains checks keep the lists free of duplicates.
+                // The walk stops when linkedIdent was already in the list, since its links were
+                // walked then. The Contains checks keep the lists free of duplicates.
                 foreach (var linkedIdent2 in GetLinkedIdents(linkedIdent))  // maybe there are several different accesses to one DB DBX12.7 and DBX12.8 although the same DB is accessed.
                 {
                     UpdateForLinkedIdent(linkedIdent2, rootIdents, linkedIdents);
