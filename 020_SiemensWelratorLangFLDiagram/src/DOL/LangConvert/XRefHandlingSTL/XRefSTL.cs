@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefHandlingSTL
                                     // The mapper is swapped for its decorated instruction only
                                     // after the template values were read from it; the swap writes
                                     // back into the reference, so it outlives this call.
-                                    reference.Operand = (awlSt.CallInfo.GenericInterface as InstructionDecoratorUIdMapper).DecoratedInstruction;
+                                    reference.Operand = (reference.Operand as InstructionDecoratorUIdMapper).DecoratedInstruction;
                                 }
                             }
 
@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefHandlingSTL
                 if (instruction != null)
                 {
                     //remove Extern access for Instructions with parameter without an Instance
-                    if (awlSt.Operands?[0]?.Operand.RefId == instruction.RefId)
+                    if (awlSt.Operands?[0]?.Operand?.RefId == instruction.RefId)
                     {
                         xRefLocation.Hidden = true;
                     }
@@ -361,9 +361,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefHandlingSTL
                     xRefContainer.RememberLocationToDelete(awlSt.Label.Operand, awlSt.Label.UId);
                 }
 
-                // Unlike the creation path, Operands is not checked for null here, so each
-                // statement must supply an operand array.
-                foreach (IReference reference in awlSt.Operands)
+                // As in the creation path, a statement without an operand array has no operands
+                // to delete.
+                foreach (IReference reference in awlSt.Operands ?? new IReference[0])
                 {
                     if (reference != null && reference.Operand != null)
                     {
@@ -383,7 +383,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvert.XRefHandlingSTL
                     // Mirrors the instance location added on creation: the FB behind the instance
                     // is resolved either directly or through the data type of an interface access,
                     // and deleted at the first operand's UId.
-                    if (awlSt.Operands != null && awlSt.Operands[0] != null && awlSt.Operands[0].Operand != null && awlSt.Operands[0].Operand is IInterfaceAccess && awlSt.CallInfo.BlockInterfaceInfo.TypeOperandRefId >= 0)
+                    if (awlSt.Operands != null && awlSt.Operands[0] != null && awlSt.Operands[0].Operand != null && awlSt.Operands[0].Operand is IInterfaceAccess && awlSt.CallInfo.BlockInterfaceInfo != null && awlSt.CallInfo.BlockInterfaceInfo.TypeOperandRefId >= 0)
                     {
                         IIdent blockTemporary = IdentManager.Get(awlSt.CallInfo.BlockInterfaceInfo.TypeOperandRefId);
                         IFBBlock fbBlock = null;
