@@ -532,7 +532,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 			}
 			// Some trees need a separate AWL-specific form first, and a failed conversion aborts
 			// the compile.
-			if (((IFLDFldToTree)Tree).NeedsSpecialAwlCompileTree() && !((IFLDFldToTree)Tree).ConvertToAwlCompileTree())
+			if (Tree is IFLDFldToTree fldToTree && fldToTree.NeedsSpecialAwlCompileTree() && !fldToTree.ConvertToAwlCompileTree())
 			{
 				return false;
 			}
