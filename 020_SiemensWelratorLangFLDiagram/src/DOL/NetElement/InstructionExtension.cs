@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
                 {
                     foreach (IdentDOLExternal.Ident.TemplateParameter parameter in parameters)
                     {
-                        int fixedCardinality = GetTemplateCardinality2(instruction, parameter.Name, "Siemens.Welrator.IECPL");
+                        int fixedCardinality = GetTemplateCardinality2(instruction, parameter.Name, typeOfCompiler);
                         int value;
                         if (!values.TryGetValue(parameter.Name, out value))
                         {
