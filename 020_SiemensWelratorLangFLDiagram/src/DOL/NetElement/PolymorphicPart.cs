@@ -468,10 +468,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.NetElement
         /// <inheritdoc />
         public virtual IFLDPartConnection ExpandZeroOrManyFromBase(IFLDPartConnection c, IFLDPinInstance pin, int baseNum, string XMLbase, int templateCardinaltiyForPin)
         {
-            // A base number of 1 is taken as an offset of 0, so numbering starts at 1. Any other
-            // base is added to the loop index; a base of 3 with a cardinality of 2 gives pins 4
-            // and 5.
-            var startNum = baseNum == 1 ? 0 : baseNum;
+            // The base number is the first pin number, so one less than the base is added to the
+            // loop index; a base of 3 with a cardinality of 2 gives pins 3
+            // and 4.
+            var startNum = baseNum - 1;
             ILibraryParameterInfo libraryParameterInfo;
             IInstructionInternal instruction;
             string baseName;
