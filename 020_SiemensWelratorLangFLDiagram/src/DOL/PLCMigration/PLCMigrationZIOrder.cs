@@ -118,7 +118,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PLCMigration
 
         /// <summary>
         /// Rungs are appended in the order their parts sit on the powerline. A rung touched by two
-        /// powerline connections is appended twice, so its UIds repeat in the result.
+        /// powerline connections is appended only once, at its first connection.
         /// </summary>
         private IList<int> GetPartsOrderFromPowerline(IList<IList<int>> uidsPerRungs)
         {
@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PLCMigration
             {
                 IList<int> pl = GetAllUIdsOfRungContainingPart(uidsPerRungs, fldPowerlinePartConnection?.Part);
 
-                if (pl != null)
+                if (pl != null && !uidsInOrder.Contains(pl[0]))
                 {
                     uidsInOrder.AddRange(pl);
                 }
