@@ -314,11 +314,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartAttributes
         /// </summary>
         private void InitDataTypeConditions(IInstruction instruction, int netId, int uId)
         {
-            // The dictionary is created once and never cleared, so loading the same instruction
-            // twice throws on the duplicate template name.
+            // The dictionary is created once and cleared on each later load, so only the
+            // conditions of the current instruction are kept.
             if (this.m_DataTypeConditions == null)
             {
                 m_DataTypeConditions = new Dictionary<string, IList<DataTypeConditions>>();
+            }
+            else
+            {
+                m_DataTypeConditions.Clear();
             }
             foreach (var tpl in instruction.TemplateParameterInfo)
             {
