@@ -59,9 +59,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.FamilyLib
                                     fLDInternalFamilyDescriptionReader.ReadFamily();
                                 newInternalFamilies.Add(fLDInternalFamily);
                                 break;
-                            // This case does not move the reader, so a Parameters child would keep
-                            // the loop on the same node.
+                            // A Parameters child is skipped as a whole, together with its content.
                             case "Parameters":
+                                XmlReaderAccess.XmlReader.Skip();
+                                MoveToContent();
                                 break;
                             default:
                                 throw new ElementSerializerException(string.Format("Unexpected node name: {0}",
