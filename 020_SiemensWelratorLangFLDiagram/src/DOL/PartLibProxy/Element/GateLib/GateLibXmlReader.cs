@@ -62,8 +62,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.GateLib
                             newInternalGates.Add(gate);
                             break;
                         case "Parameters":
-                            // The Parameters node is accepted but not consumed here, so the loop
-                            // advances only if the reader has already moved past it.
+                            // The Parameters node is accepted and skipped together with its content.
+                            this.XmlReaderAccess.XmlReader.Skip();
+                            this.XmlReaderAccess.XmlReader.MoveToContent();
                             break;
                         default:
                             throw (new ElementSerializerException(string.Format("Unexpected node name: {0}", GetNodeName())));
