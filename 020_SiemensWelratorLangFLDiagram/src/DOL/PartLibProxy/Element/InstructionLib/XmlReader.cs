@@ -58,6 +58,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.InstructionLi
                 break;
 
               case "Parameters":
+                XmlReaderAccess.XmlReader.Skip();
+                this.MoveToContent();
                 break;
 
               default:
