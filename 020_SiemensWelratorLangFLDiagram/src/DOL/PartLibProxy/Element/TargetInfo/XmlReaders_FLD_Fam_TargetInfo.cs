@@ -230,8 +230,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.TargetInfo
               {
                 foreach (string language in languages)
                 {
-                  // An empty piece skips the parse, but progLanguage is still added with its
-                  // default value 0.
+                  // An empty piece from the split is skipped and adds no language.
+                  if (string.IsNullOrWhiteSpace(language))
+                  {
+                    continue;
+                  }
                   ProgrammingLanguage progLanguage = 0;
                   if (!string.IsNullOrWhiteSpace(language) &&
                        !Enum.TryParse(language, out progLanguage))
