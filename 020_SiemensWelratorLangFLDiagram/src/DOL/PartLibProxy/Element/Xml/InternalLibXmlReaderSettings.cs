@@ -23,7 +23,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.Xml
       var packageAccess = new PackageAccess();
       foreach (var schemaStream in packageAccess.GetSchemaStreamsForPartLibProxy())
       {
-        var xmlReader = XmlReader.Create(schemaStream);
+        using (schemaStream)
+        using (var xmlReader = XmlReader.Create(schemaStream))
         if (xmlReader != null)
         {
           schemas.Add(null, xmlReader);
