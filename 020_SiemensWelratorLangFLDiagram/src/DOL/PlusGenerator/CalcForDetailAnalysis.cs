@@ -385,7 +385,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 {
                     switch (this.Connection.Pin.Direction)
                     {
-                        // The InputRef direction maps to the Input section.
+                        // The Input and InputRef directions map to the Input section.
+                        case PinDirection.Input:
                         case PinDirection.InputRef:
                             return Section.Input;
                         case PinDirection.Output:
@@ -397,7 +398,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                         case PinDirection.Temp:
                             return Section.Temp;
                     }
-                    // Any other direction, including plain input, is rejected here, so a new pin
+                    // Any other direction is rejected here, so a new pin
                     // direction needs a case before it can be compiled without library info.
                     throw new NotImplementedException(string.Format("Direction value ({0}) unhandled", this.Connection.Pin.Direction));
                 }
