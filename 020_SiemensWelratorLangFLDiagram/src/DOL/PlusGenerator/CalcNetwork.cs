@@ -150,8 +150,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 && wire.Connections[1] is IFLDPartConnection
                 && ((IHasKey<IFLDPartConnectionInternalUId>)((IFLDPartConnection)wire.Connections[1]).Pin).UId.Equals(PinNames.P09Q)
                 && ((IFLDPartConnection)wire.Connections[1]).Part.GateFacade.GateType == GateInterface.GateTypeInternal.Coil
-                && !((ICalcNetworkData)((IFLDPartConnection)wire.Connections[1]).Part.ClientData).Determined
-                && !((ICalcNetworkData)((IFLDPartConnection)wire.Connections[1]).Part.Connections.Values[2].ClientData).Determined)
+                && (!((ICalcNetworkData)((IFLDPartConnection)wire.Connections[1]).Part.ClientData).Determined
+                || !((ICalcNetworkData)((IFLDPartConnection)wire.Connections[1]).Part.Connections.Values[2].ClientData).Determined))
             {
                 return 0;
             }
@@ -353,7 +353,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                                     case GateInterface.GateTypeInternal.NfOperand1:
                                         {
                                             ((ICalcNetworkData)connection.ClientData).Determined = true;
-                                            ((ICalcNetworkData)connection.Wire.ClientData).Determined = true;
+                                            SetDetermined(connection.Wire);
                                             break;
                                         }
                                 }
