@@ -142,7 +142,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 			var formalType = wire.Net.Dependency.IdentInfo.TypeFromIdent(convertSource);
 			// The override applies only when the first part connection has a pin type and the
 			// formal type is real or lreal with a width different from the pin type.
-			if (tcsType.HasValue && IsRealWithWrongTcsType(wire.Net.Dependency.IdentInfo, tcsType.Value, formalType))
+			if (tcsType.HasValue && IsRealWithWrongTcsType(wire.Net.Dependency.IdentInfo, formalType, tcsType.Value))
 			{
 				//After a Set call from TCS we need to use the expand operand type for real/lreal conversion because actual values can be lost,
 				//e.g. actual operand = sint(10.2) == 10 although formal operand = 10.2. After a write with formal type real, it will be 10.2;
