@@ -136,8 +136,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator.DebugInfo
 
 			if (compileContext == null)
 			{
-				// Without a compile context no store can be shared, and null is returned.
-				return null;
+				// Without a compile context no store can be shared, and an empty store is returned.
+				return new NullCallStore();
 			}
 
 			var callExpandDiActionList = compileContext.GetService<ICallExpandDiActionList>();
