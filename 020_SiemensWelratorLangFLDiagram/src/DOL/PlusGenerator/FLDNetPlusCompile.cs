@@ -899,9 +899,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             {
                 case FamilyType.FlipFlop:
                     IFLDReference r0;
-                    // The reference is set only when TryGetReference fails, so the wire gets r0
-                    // (the out value of the failed lookup) and gets null when a reference exists.
-                    if (!part.AccessHelper.TryGetReference(PinNames.Q_FLIPFLOP, out r0))
+                    // The wire gets the box's Q reference when one exists, and null otherwise.
+                    if (part.AccessHelper.TryGetReference(PinNames.Q_FLIPFLOP, out r0))
                     {
                         //packaging
                         wire.PlusGeneratorWireData().Reference = r0;
@@ -913,7 +912,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     break;
                 case FamilyType.Timer:
                     IFLDReference r1;
-                    if (!part.AccessHelper.TryGetReference(PinNames.Q_TIMER, out r1))
+                    if (part.AccessHelper.TryGetReference(PinNames.Q_TIMER, out r1))
                     {
                         //packaging
                         wire.PlusGeneratorWireData().Reference = r1;
@@ -925,7 +924,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     break;
                 case FamilyType.Counter:
                     IFLDReference r2;
-                    if (!part.AccessHelper.TryGetReference(PinNames.Q_COUNTER, out r2))
+                    if (part.AccessHelper.TryGetReference(PinNames.Q_COUNTER, out r2))
                     {
                         //packaging
                         wire.PlusGeneratorWireData().Reference = r2;
@@ -1815,11 +1814,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             // equals before otherwise the first one with highest depth
             exnom = noms[0];
-            // This picks the last item that is deeper than the item before it, not the deepest
-            // overall.
+            // This picks the first item with the highest depth.
             for (int i = 1; i < noms.Count; i++)
             {
-                if (noms[i].Depth > noms[i - 1].Depth)
+                if (noms[i].Depth > exnom.Depth)
                 {
                     exnom = noms[i];
                 }
@@ -2243,13 +2241,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             }
 
             // When operands cannot be fixed (no compiler bit left), nothing is generated for the
-            // net, but native flags are still cleared and the method still returns true.
-            if (FixOperand())
+            // net, native flags are still cleared and the method returns false.
+            bool fixedOperands = FixOperand();
+            if (fixedOperands)
             {
-                // Identity wires (reference to reference) have no part to hang on, so they are
-                // appended after all parts and generated last.
-                GenerateList.AddRange(GatherIdentityWires());
-
                 GenerateLabels(plusFragment);
                 InitializeDebugRlo(plusFragment);
                 if (jump)
@@ -2268,6 +2263,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                         return false;
                 }
 
+                // Identity wires (reference to reference) have no part to hang on, so they are
+                // appended after all parts and generated last.
+                GenerateList.AddRange(GatherIdentityWires());
+
                 foreach (IGenerate gen in GenerateList)
                 {
                     gen.Generate(plusFragment);
@@ -2276,7 +2275,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 
             this.Net.TempIdentContainer.ClearNativeFlags((IPlusStatement)((IBaseStatementListCompiler)CompileUnit.GetPlusCompiler()).GetLastStatement());
 
-            return true;
+            return fixedOperands;
         }
         #endregion
 
