@@ -239,8 +239,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                         // conversions before the call and output conversions after it, which is
                         // what the generated code needs.
                         AppendInstruction(part, plusFragment, statements, enIdent, enoIdent, abbCopyObjs, generateEn, generateEno, plusActuals, iInstruction);
-                        // This branch passes !DisableENO as isENORelevant, while the enum branch
-                        // passes DisableENO itself; the two paths differ here.
+                        // This branch passes !DisableENO as isENORelevant, as does the enum
+                        // branch.
                         CheckImplicitConvertsPostCompile(statements, generateEn, enIdent, generateEno, enoIdent, pinInfos, !part.DisableENO, plusFragment, visitedConvertibleOperands);
                         part.Gate.PostProcessInstructionCompilerStatementList(ref statements, part);
                     }
@@ -259,7 +259,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     CheckImplicitConvertsPreCompile(null, statements, generateEn, enIdent, generateEno, enoIdent, pinInfos, plusFragment, pinToDebugInfo);
                     List<IReference> list = GetCompileValueFromPinInfoList(pinInfos);
                     m_InstructionCompiler.Append(statements, iEnum, generateEn, enIdent, generateEno, enoIdent, abbCopyObjs, templateValuesForInstructionCompiler, list, part.UId);
-                    CheckImplicitConvertsPostCompile(statements, generateEn, enIdent, generateEno, enoIdent, pinInfos, part.DisableENO, plusFragment, visitedConvertibleOperands);
+                    CheckImplicitConvertsPostCompile(statements, generateEn, enIdent, generateEno, enoIdent, pinInfos, !part.DisableENO, plusFragment, visitedConvertibleOperands);
                     part.Gate.PostProcessInstructionCompilerStatementList(ref statements, part);
                 }
 
