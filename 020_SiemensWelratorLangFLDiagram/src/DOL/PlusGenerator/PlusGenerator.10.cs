@@ -119,6 +119,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			    debugOperandV[i].SrcOperand.Attach(jpins[i].Wire, null);
             }
             #region Conversion
+		    bool debugOperandKLinked = false;
 
 		    for (int index = 0; index < numberOfCases; index++)
 		    {
@@ -153,9 +154,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                     // The K operand is linked only to the first emitted statement, where K is read
                     // for the first time. Later cases reuse the converted value held in
                     // memoryCarrierK.
-                    if (debugOperandK != null && index == 0)
+                    if (debugOperandK != null && !debugOperandKLinked)
 		            {
 		                debugOperandK.LinkOperandToRealStatement(jplusStatement);
+		                debugOperandKLinked = true;
 		            }
 		            if (debugOperand != null)
 		            {
@@ -471,7 +473,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			GenerateInputStatement(con, fragment1);			
 			// The input expression must be generated before the edge instruction that consumes its
 			// RLO.
-			TriggerBoxBitOnly(con, fragment1);
+			TriggerBoxBitOnly(con.Part.AccessHelper.GetConnection(PinNames.TriggerBit), fragment1);
 		}
 		
 		/// <summary>
