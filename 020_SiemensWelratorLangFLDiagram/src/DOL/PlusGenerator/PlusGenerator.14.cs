@@ -55,7 +55,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
         private static PlusOperator GetMoveStructOrMoveBlkOperator(IFLDNet net, TypeClass sTyp, IIdent inOperand,
             IIdent outOperand, ref uint map_id, ref long movecount, ref TypeClass elemTyp, int languageLevel)
         {
-            bool volatilityMismatch = net.Dependency.CompilerUtility.VolatilityMatches(inOperand, outOperand);
+            bool volatilityMismatch = !net.Dependency.CompilerUtility.VolatilityMatches(inOperand, outOperand);
 
             // The source must be an ARRAY by base type and the caller's element type must be CHAR
             // or CHAR16.
@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
             PlusOperator plusOp;
 
             // Any access to the TO area always takes the structure move. Otherwise a volatility
-            // result of true, or a CHAR/CHAR16 array source below language level 3, switches to a
+            // mismatch, or a CHAR/CHAR16 array source below language level 3, switches to a
             // byte-wise block move.
             if (!IsTOAccess(inOperand, outOperand) &&
                 (volatilityMismatch || (languageLevel < 3
@@ -234,11 +234,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 bool isRetained = dataBlock.GetBlockAttribute(BlockAttribute.RetainDB);
 
                 // The instance DB attributes pick exactly one area. Not optimized selects the
-                // classic area. Optimized and not retained selects the retain area. Optimized and
-                // retained selects the volatile area.
+                // classic area. Optimized and retained selects the retain area. Optimized and
+                // not retained selects the volatile area.
                 bool bAccessClassic = !isOptimized;
-                bool bAccessRetain = isOptimized && !isRetained;
-                bool bAccessVolatile = isOptimized & isRetained;
+                bool bAccessRetain = isOptimized && isRetained;
+                bool bAccessVolatile = isOptimized & !isRetained;
 
                 IBlockLayout memberRoot = inst_blck.GetMemberDataView().BlockMemoryLayout.Block;
 
