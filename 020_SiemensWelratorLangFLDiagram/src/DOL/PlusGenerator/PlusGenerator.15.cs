@@ -111,9 +111,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			// the same condition as the first step driven by EN.
 			calcBitSizeAndStatement.Cond = true;
 			calcBitSizeAndStatement.Eno = true;
-			// The element-size constant's lifetime is attached to moveIndexStatement, not to the
-			// multiply that reads it.
-			moveIndexStatement.AddEndLifetime(identForMoveIndexDest);
+			// The element-size constant's lifetime is attached to the multiply that reads it.
+			calcBitSizeAndStatement.AddEndLifetime(identForMoveIndexDest);
 			//--- Check less equalX GT to index to fail -----------------------------------
 
 			if (oTyp == TypeClass.TC_BOOL || oTyp == TypeClass.TC_BYTE || oTyp == TypeClass.TC_WORD || oTyp == TypeClass.TC_STRING || oTyp == TypeClass.TC_WSTRING)
