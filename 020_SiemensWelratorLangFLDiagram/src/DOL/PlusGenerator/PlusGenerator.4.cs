@@ -155,8 +155,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			}
 
 			// The default output is taken from the en connection and counts only when its wire
-			// links exactly two connections on a code layer.
-			bool defaultConDefined = enCon != null && enCon.Wire != null && enCon.Wire.AccessHelper.ConnectionCount == 2 && enCon.Wire.Layer.IsLayerCode;
+			// links at least two connections on a code layer.
+			bool defaultConDefined = enCon != null && enCon.Wire != null && enCon.Wire.AccessHelper.ConnectionCount >= 2 && enCon.Wire.Layer.IsLayerCode;
 			//	do the same shit for the default output, but not unconditional since default is connected
 			IFLDWire defaultOutWire = null;
 			IOperand destDefaultOperand = null;
