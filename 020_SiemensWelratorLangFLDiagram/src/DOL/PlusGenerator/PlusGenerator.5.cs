@@ -278,7 +278,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                 destOperand.DestOperand.Attach(outCon.Wire);
                 {
                     IDebugOperand calculator = null;
-                    if (part.ShouldRloBeCalculated() && gate.CanCalculateRlo(op))
+                    if (part.ShouldRloBeCalculated() && gate != null && gate.CanCalculateRlo(op))
                     {
                         calculator = gate.CalculateRlo(pFrag.PartStatusCalculator, op, baseType, destOperand, operandsForRloCalculation);
                     }
