@@ -188,9 +188,9 @@ internal static partial class PlusGenerator
         inVal.LinkOperandToRealStatement(statement.ToRealStatement());
 
         var addOperand = frag.PartStatusCalculator.GetConstant<ushort>(Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, (ushort)labelNumber);
-        // Status shows the jump taken only when the selector is at most the label count, combined
+        // Status shows the jump taken only when the selector is less than the label count, combined
         // with the incoming RLO.
-        var calc = frag.PartStatusCalculator.CalculateCompare(Condition.LessThanEqual, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, inVal.DestOperand, addOperand).PartStatusValue;
+        var calc = frag.PartStatusCalculator.CalculateCompare(Condition.LessThan, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.@INT, inVal.DestOperand, addOperand).PartStatusValue;
         frag.PartStatusCalculator.And(frag.DebugRlo, calc).Attach(part);
 
         for (int i = 0; i < labelNumber; i++)
