@@ -414,7 +414,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
                                  ident,
                                  BlockLogicError.ERR_NO_COMPATIBLE_STRING_TYPES,
                                  out ident,
-                                 0,
+                                 true,
                                  impIn.AfterConvertCallback );
 
             IFLDWire outWire = con.Part.AccessHelper.GetWire( PinNames.Operand );
