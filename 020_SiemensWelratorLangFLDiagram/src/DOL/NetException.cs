@@ -1,5 +1,6 @@
 using Siemens.Welrator.Lang.Internal;
 using System;
+using System.Runtime.Serialization;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL
 {
@@ -21,6 +22,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
         /// </summary>
         public NetException(string message, Exception innerException)
     : base(message, innerException)
+        {
+        }
+
+        protected NetException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

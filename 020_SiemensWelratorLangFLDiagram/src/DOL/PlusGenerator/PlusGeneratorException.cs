@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.ConstrainedExecution;
+using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
@@ -16,6 +17,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
         public PlusGeneratorException() { }
         public PlusGeneratorException(
              string message, Exception innerException) : base(message, innerException) { }
+        protected PlusGeneratorException(
+             SerializationInfo info, StreamingContext context) : base(info, context) { }
         #endregion
 
     }
