@@ -128,7 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNameToPinNumb
             {
                 // get intf
                 int? blockInterfaceInfoIdentRefId = cref.BlockInterfaceInfoIdentRefId;
-                IIdent callPartIdent = m_IdentManager.Get(blockInterfaceInfoIdentRefId.Value);
+                IIdent callPartIdent = blockInterfaceInfoIdentRefId.HasValue ? m_IdentManager.Get(blockInterfaceInfoIdentRefId.Value) : null;
                 // The cast yields null when no ref id is set or the ident is of another type, and
                 // that leads to an empty map.
                 IBlockInterfaceInfo blockInterfaceInfo
