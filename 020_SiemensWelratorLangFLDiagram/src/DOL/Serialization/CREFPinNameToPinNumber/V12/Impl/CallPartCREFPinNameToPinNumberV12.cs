@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNameToPinNumb
 
         /// <summary>
         /// Looks in the negated list first, then the invisible list, and stops at the first hit. A
-        /// failed match is logged, yet the method returns true.
+        /// failed match is logged and the method returns false.
         /// </summary>
         public bool ChangeNameConToNumberedCon(IConCREFPinNameToPinNumberAlgo con, int pinNumber)
         {
@@ -98,7 +98,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNameToPinNumb
                 ret = false;
                 NetBase.ErrorFeedback.LogPartError(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface.ErrorKind.RequestedConnectionDoesNotExistAtPart, null);
             }
-            return true;
+            return ret;
         }
     }
 }
