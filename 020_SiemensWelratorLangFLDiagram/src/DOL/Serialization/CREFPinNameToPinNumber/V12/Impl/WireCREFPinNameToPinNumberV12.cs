@@ -56,8 +56,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNameToPinNumb
         }
 
         /// <summary>
-        /// Logs when the connection is not on this wire, but always returns true, so callers cannot
-        /// tell whether the replacement happened.
+        /// Logs when the connection is not on this wire, and returns whether the
+        /// replacement happened.
         /// </summary>
         public bool ChangeNameConToNumberedCon(IConCREFPinNameToPinNumberAlgo con, int pinNumber)
         {
@@ -73,7 +73,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNameToPinNumb
                 ret = false;
                 NetBase.ErrorFeedback.LogPartError(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface.ErrorKind.RequestedConnectionDoesNotExistAtPart, null);
             }
-            return true;
+            return ret;
         }
     }
 }
