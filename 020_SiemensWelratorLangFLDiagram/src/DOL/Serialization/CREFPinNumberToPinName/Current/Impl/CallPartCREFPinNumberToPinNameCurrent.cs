@@ -92,7 +92,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNumberToPinNa
 
         /// <summary>
         /// The negated list is tried first. Because of the short-circuit, at most one list is
-        /// changed. Only the failure is logged, and callers get true in every case.
+        /// changed. Only the failure is logged, and callers get false when neither list holds it.
         /// </summary>
         public bool ChangeNumberedConToNamedCon(IConCREFPinNumberToPinNameAlgo con, string pinName)
         {
@@ -113,7 +113,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNumberToPinNa
                 , null);
             }
 
-            return true;
+            return error;
         }
     }
 
