@@ -34,8 +34,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckTemplateVariabl
 
         /// <summary>
         /// Example: lib {A,B} and user {B,B,C}. This logs B once as a duplicate and C as not
-        /// existing. validNames is {B,C}, so its count of 2 equals the lib count of 2, and A is
-        /// never reported as missing.
+        /// existing. validNames is {B,C}, so its count of 2 equals the lib count of 2, but A is
+        /// still reported as missing.
         /// </summary>
         private bool CheckTemplateNames(TemplateType templateType, IList<string> libTemplateNames, IList<string> userDefinedTemplateNames)
         {
@@ -74,9 +74,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckTemplateVariabl
                     }
                 }
 
-                // The missing-name scan runs only when the counts differ. An unknown name can
-                // therefore balance out a missing one and hide it.
-                if (validNames.Count != libTemplateNames.Count)
+                // The missing-name scan runs when the counts differ or when a library name is
+                // absent from the user names, so an unknown name cannot hide a missing one.
+                if (validNames.Count != libTemplateNames.Count || libTemplateNames.Except(validNames).Any())
                 {
                     foreach (var cX in libTemplateNames)
                     {
