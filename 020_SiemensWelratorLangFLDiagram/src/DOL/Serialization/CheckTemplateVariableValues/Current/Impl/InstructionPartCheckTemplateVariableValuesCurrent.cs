@@ -60,8 +60,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckTemplateVariabl
             }
          }
 
-         // The null-conditional in GetTemplateValuesFromInstruction can yield null when no usage
-         // exists for this location, and Where would then throw.
+         // GetTemplateValuesFromInstruction yields an empty list when no usage exists for this
+         // location.
          foreach (var templateParameter in GetTemplateValuesFromInstruction(instruction).Where(a => a.Type == TemplateType.Cardinality))
          {
             int intValue;
@@ -184,9 +184,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckTemplateVariabl
 
       private IList<TemplateValue> GetTemplateValuesFromInstruction(IInstruction instruction)
       {
-         // Returns null when the instruction has no usage at this compile unit and part UId; a
+         // Returns an empty list when the instruction has no usage at this compile unit and part UId; a
          // missing UId falls back to 0.
-         return instruction.GetInstructionUsageForLocation(CompileUnitRefId, PartData.UId.GetValueOrDefault())?.TemplateValueHandler.GetTemplateValues();
+         return instruction.GetInstructionUsageForLocation(CompileUnitRefId, PartData.UId.GetValueOrDefault())?.TemplateValueHandler.GetTemplateValues() ?? new List<TemplateValue>();
       }
 
       public bool CheckTemplateVariableValue()
