@@ -46,9 +46,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CheckUnconnectedConn
     {
       bool result = true;
 
-      // With AfterFldData the check runs before the base update; with AfterDone it runs only after
+      // With BeforeUpdate the check runs before the base update; with AfterDone it runs only after
       // the base done has been forwarded.
-      if (m_CheckPosition == CheckPosition.AfterFldData)
+      if (m_CheckPosition == CheckPosition.BeforeUpdate)
       {
         result &= CheckUnconnectedConnections();
       }
