@@ -65,7 +65,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CopyTempValuesFromII
                         InstrPartCopyTempValuesFromIInstToPartCurrent instrPart = (InstrPartCopyTempValuesFromIInstToPartCurrent)part;
                         IList<TemplateValue> templateValues;
                         success &= algo.Copy(instrPart.InstructionRefId, instrPart.UId, out templateValues);
-                        instrPart.SetTemplateValues(templateValues, m_OperandTypeStringConverter);
+                        success &= instrPart.SetTemplateValues(templateValues, m_OperandTypeStringConverter);
                     }
                 }
             }
