@@ -167,8 +167,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.DataContainer.V14
 
             if (m_Layer != null)
             {
-                // The result of AddLayer is not folded into bOk.
-                wireSerializer.AddLayer((ElementLayer)m_Layer);
+                // The result of AddLayer is folded into bOk.
+                bOk &= wireSerializer.AddLayer((ElementLayer)m_Layer);
             }
             return bOk;
         }
