@@ -48,11 +48,12 @@ internal class CallPartBaseCurrent : PartBaseCurrent, IExchangeCallPartCurrent, 
 	}
 
 	/// <summary>
-	/// This override does not call base.UpdateData, so only the references are updated.
+	/// The part data is updated before the references, and a failure skips the later updates.
 	/// </summary>
 	protected override bool UpdateData()
 	{
 		bool result = true;
+		result = result && base.UpdateData();
 		if (CalleeReference != null)
 		{
 			result = result && ((IUpdateDataCurrent)CalleeReference).UpdateData();
