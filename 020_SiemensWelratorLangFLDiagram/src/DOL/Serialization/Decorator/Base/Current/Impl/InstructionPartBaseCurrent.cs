@@ -81,7 +81,7 @@ internal class InstructionPartBaseCurrent : PartBaseCurrent, IExchangeInstructio
 	}
 
 	/// <summary>
-	/// This override does not call base.Purge, so the part data kept by PartBaseCurrent is not
+	/// This override also calls base.Purge, so the part data kept by PartBaseCurrent is
 	/// released here.
 	/// </summary>
 	protected override bool Purge()
@@ -93,6 +93,7 @@ internal class InstructionPartBaseCurrent : PartBaseCurrent, IExchangeInstructio
 			result = result && ((IPurgeDataCurrent)m_InstanceReference).Purge();
 			m_InstanceReference = null;
 		}
+		result &= base.Purge();
 		return result;
 	}
 
