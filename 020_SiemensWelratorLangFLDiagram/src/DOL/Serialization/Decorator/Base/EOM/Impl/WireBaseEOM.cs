@@ -46,12 +46,12 @@ internal class WireBaseEOM : IExchangeWireEOM, IFlushDataEOM, IUpdateDataEOM, II
 	}
 
 	/// <summary>
-	/// The explicit interface method returns true on its own and does not call the protected
-	/// virtual UpdateData, so an override of that method is never reached through IUpdateDataEOM.
+	/// The explicit interface method forwards to the protected virtual UpdateData, so an
+	/// override of that method is reached through IUpdateDataEOM.
 	/// </summary>
 	bool IUpdateDataEOM.UpdateData()
 	{
-		return true;
+		return UpdateData();
 	}
 
 	/// <summary>
