@@ -61,11 +61,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.I
         }
 
         /// <summary>
-        /// This explicit implementation returns true without calling the virtual UpdateData, so
-        /// overriding UpdateData has no effect through the interface.
+        /// This explicit implementation calls the virtual UpdateData, so overriding UpdateData
+        /// takes effect through the interface.
         /// </summary>
         bool IUpdateDataV14.UpdateData() {
-            return true;
+            return UpdateData();
         }
 
         /// <summary>
