@@ -516,7 +516,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
 	        new DOL.PurgeContentFromCompileUnit.PurgeFLDContentFromCompileUnit(CompileUnit, IdentManager).Purge();
 				
 			//add uncompileable FLD network
-	        new DOL.AddNotCompileableNetwork.AddNotCompileableFLDNetwork(CompileUnit).Add(null);
+	        new DOL.AddNotCompileableNetwork.AddNotCompileableFLDNetwork(CompileUnit).Add(version);
 
             //Log message
             if (logMessage)
