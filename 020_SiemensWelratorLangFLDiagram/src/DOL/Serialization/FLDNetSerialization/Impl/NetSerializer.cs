@@ -67,11 +67,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.
 				 var featureSetProvider = targetInfoProvider?.PLC?.FeatureSetProvider;
 				 // When the feature set reports unsupported FLG features, V14 is used and the
 				 // feature set itself is not queried.
-				 if((featureSetProvider.GetFeatureSetError() & FeatureSetError.UnsupportedFLGFeatures) == FeatureSetError.UnsupportedFLGFeatures)
+				 if(featureSetProvider != null && (featureSetProvider.GetFeatureSetError() & FeatureSetError.UnsupportedFLGFeatures) == FeatureSetError.UnsupportedFLGFeatures)
 				 {
 					 version = XmlStrings.XmlStringsV14.Values.Version_V14;
 				 }
-				 else
+				 else if(featureSetProvider != null)
 				 {
 					var featureSet = featureSetProvider.GetFeatureSet<IFLGFeatureSet>();
 					if(featureSet != null)
