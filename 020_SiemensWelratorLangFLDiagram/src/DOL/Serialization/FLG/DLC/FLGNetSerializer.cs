@@ -177,7 +177,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLG.DLC
                                                                         }, //
                                                                         xmlWriter, //
                                                                         version, //
-                                                                        SerializationSzenario.Default));
+                                                                        SerializationSzenario.FLG));
       }
 
       /// <summary>
