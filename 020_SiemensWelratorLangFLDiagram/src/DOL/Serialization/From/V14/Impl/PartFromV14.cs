@@ -44,9 +44,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.From.V14.Impl
                 {
                     if (connection is ConnectionToCallPartParameterDataV14)
                     {
-                        // Invisible parameter connections go through the V12 call-part interface,
-                        // while negated ones use the current interface.
-                        result &= ((IExchangeCallPartV12)m_ExchangePart).AddInvisibleForParameterConnection(connection.ConnectionName);
+                        // Invisible parameter connections go through the current call-part interface,
+                        // as negated ones do.
+                        result &= ((IExchangeCallPartCurrent)m_ExchangePart).AddInvisibleForParameterConnection(connection.ConnectionName);
                     }
                     else
                     {
