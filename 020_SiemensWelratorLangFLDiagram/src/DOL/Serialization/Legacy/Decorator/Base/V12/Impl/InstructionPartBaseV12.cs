@@ -128,6 +128,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.Decorator.Bas
                 isOk = isOk && ((IPurgeDataV12)m_InstanceReference).Purge();
                 m_InstanceReference = null;
             }
+            isOk &= base.Purge();
             return isOk;
         }
         #endregion
