@@ -75,8 +75,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V12.Impl
                     // target the cast throws InvalidCastException.
                     if (invisibleConnectionData is ConnectionToCallPartParameterDataV12)
                     {
-                        // The cast here is to the V12 call-part interface.
-                        result &= ((IExchangeCallPartV12)m_ExchangePart).AddInvisibleForParameterConnection(invisibleConnectionData.ConnectionName);
+                        // The cast here is to the V14 call-part interface.
+                        result &= ((IExchangeCallPartV14)m_ExchangePart).AddInvisibleForParameterConnection(invisibleConnectionData.ConnectionName);
                     }
                     else
                     {
