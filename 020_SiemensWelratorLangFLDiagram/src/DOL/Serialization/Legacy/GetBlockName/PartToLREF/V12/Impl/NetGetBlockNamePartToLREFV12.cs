@@ -63,9 +63,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.GetBlockName.
                         partToAdd.InternalInstructionData.IsEnoPinDisplayed = true;
                         partToAdd.InternalInstructionData.IsEnPinDisplayed = true;
 
-                        // The name is read before the part data is swapped in below, so it comes
-                        // from the new part's own data, not from the old part's gate.
-                        partToAdd.InternalInstructionData.Name = partToAdd.InternalPartData.Gate;
+                        // The name is read from the old part's gate before that gate is cleared
+                        // below.
+                        partToAdd.InternalInstructionData.Name = ((PartGetBlockNamePartToLREFV12)part).InternalPartData.Gate;
                         // The new instruction part takes over the old part's data object itself,
                         // so UId, view info and connections carry over to it.
                         partToAdd.InternalPartData = ((PartGetBlockNamePartToLREFV12)part).InternalPartData;
