@@ -58,10 +58,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.To.V12.Impl
             }
             else
             {
-                // Lower-case "card" is the default used for the lookup when no library parameter
-                // names a cardinality; it is matched case-sensitively against the stored template
+                // "Card" is the default used for the lookup when no library parameter names a
+                // cardinality; it is matched case-sensitively against the stored template
                 // cardinalities.
-                cardName = "card";
+                cardName = "Card";
                 foreach (ILibraryParameterInfo libParamInfo in instructionIdent.LibraryParameterInfo)
                 {
                     // The first parameter with a non-blank cardinality name wins; later ones are
