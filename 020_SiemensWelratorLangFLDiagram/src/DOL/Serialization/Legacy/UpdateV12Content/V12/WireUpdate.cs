@@ -91,11 +91,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.UpdateV12Cont
                                             // A null display name becomes empty, so it matches
                                             // none of the names below.
                                             string instructionName = (instructionIdent.Display() ?? string.Empty).ToLowerInvariant();
-                                            // This name list is what decides the rename; the table
-                                            // in the summary above uses different names.
+                                            // This name list is what decides the rename; it matches
+                                            // the table in the summary above.
                                             if (instructionName == "cd" ||
-                                                instructionName == "cud" ||
+                                                instructionName == "cu" ||
                                                 instructionName == "ctd" ||
+                                                instructionName == "ctu" ||
                                                 instructionName == "ctud")
                                             { return true; }
                                         }
