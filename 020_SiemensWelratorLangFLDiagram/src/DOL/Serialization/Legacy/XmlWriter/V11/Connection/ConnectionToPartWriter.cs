@@ -37,8 +37,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V11
 
             bool dictStringExists = connectionToPartData.CommentString != null;
             // A non-null comment string forces DictId to be written too. If CommentId has no value
-            // then, .Value throws.
-            if ((connectionToPartData.CommentId.HasValue && connectionToPartData.CommentId.Value > 0) || dictStringExists)
+            // then, no DictId is written.
+            if (connectionToPartData.CommentId.HasValue && (connectionToPartData.CommentId.Value > 0 || dictStringExists))
             {
                 // A CommentId of 0 or less with no string writes no DictId attribute.
                 xmlWriter.WriteAttributeString("DictId", connectionToPartData.CommentId.Value.ToString());
