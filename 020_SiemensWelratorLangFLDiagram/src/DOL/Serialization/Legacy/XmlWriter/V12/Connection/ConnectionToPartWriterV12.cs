@@ -50,10 +50,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.XmlWriter.V12
             // Only null counts as no comment, so an empty string still writes DictString="".
             bool containsCommentString = (connectionToPartData.CommentString != null);
             // Write CommentId when a valid or an empty ID is present, whether with or without a valid CommentString.
-            if((connectionToPartData.CommentId.HasValue && (connectionToPartData.CommentId.Value > 0)) || containsCommentString)
+            if(connectionToPartData.CommentId.HasValue && ((connectionToPartData.CommentId.Value > 0) || containsCommentString))
             {
-                // If CommentString is set but CommentId is null, .Value throws
-                // InvalidOperationException.
+                // A null CommentId writes no DictId, even if CommentString is set.
                 xmlWriter.WriteAttributeString("DictId", connectionToPartData.CommentId.Value.ToString());
             }
 
