@@ -316,9 +316,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetReader.Current
 
 			if (part?.PartAttributes?.SupportsEquation == true)
 			{
-				// The return value of AddEquation is not combined into the result, so this method
-				// always returns true. A missing equation text is written as an empty string.
-				partSerializer.AddEquation(part.PartAttributes.EquationValid, part.PartAttributes.Equation ?? string.Empty);
+				// The return value of AddEquation is combined into the result. A missing equation
+				// text is written as an empty string.
+				result &= partSerializer.AddEquation(part.PartAttributes.EquationValid, part.PartAttributes.Equation ?? string.Empty);
 			}
 
 			return result;
@@ -401,11 +401,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.NetReader.Current
 		}
 
 		/// <summary>
-		/// Reads Net.Parts without a null check, unlike ReadParts.
+		/// Treats a null Net.Parts as having no parts, like ReadParts.
 		/// </summary>
 		private IList<IFLDReference> GetCalleeAndInstanceReferences()
 		{
 			IList<IFLDReference> result = new List<IFLDReference>();
+			if (Net.Parts == null)
+				return result;
 			foreach (var part in Net.Parts.Values)
 			{
 				if (part is IFLDInstructionPart)
