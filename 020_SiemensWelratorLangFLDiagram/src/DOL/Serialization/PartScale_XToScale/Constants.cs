@@ -8,7 +8,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.PartScale_XToScale
         /// <summary>
         /// Computed once from the enum name, so it follows any rename of GateType.e_Scale.
         /// </summary>
-        static public string Scale { get; } = GateType.e_Scale.ToString();
+        static public string Scale { get; } = GateType.e_Scale.ToString().Substring("e_".Length);
         static public string Scale_X { get; } = @"Scale_X";
         #endregion
     }
