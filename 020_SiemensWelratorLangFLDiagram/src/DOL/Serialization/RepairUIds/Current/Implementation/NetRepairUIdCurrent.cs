@@ -70,7 +70,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.Current.I
             if (!(elementWithoutUId is DataContainer.Current.Connection.ConnectionToReferenceDataCurrent)
                 && !(elementWithoutUId is DataContainer.Current.Connection.ConnectionToPartDataCurrent))
             {
-                ((IUpdateUIdAlgo)elementWithoutUId).UpdateUId(oldUId, newUId);
+                ok &= ((IUpdateUIdAlgo)elementWithoutUId).UpdateUId(oldUId, newUId);
             }
 
             if (elementWithoutUId is PartBaseCurrent || elementWithoutUId is ReferenceBaseCurrent)
