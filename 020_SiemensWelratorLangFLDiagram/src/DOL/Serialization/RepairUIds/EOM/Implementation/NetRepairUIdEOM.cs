@@ -114,7 +114,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.RepairUIds.EOM.Imple
             // below.
             if (!(elementToUpdateUId is ConnectionToReferenceDataCurrent) && !(elementToUpdateUId is ConnectionToPartDataCurrent))
             {
-                ((IUpdateUIdAlgo) elementToUpdateUId).UpdateUId(oldUId, newUId);
+                returnValue &= ((IUpdateUIdAlgo) elementToUpdateUId).UpdateUId(oldUId, newUId);
             }
             // Only parts and references are wire endpoints, so only their changes need to be
             // passed on to the wires.
