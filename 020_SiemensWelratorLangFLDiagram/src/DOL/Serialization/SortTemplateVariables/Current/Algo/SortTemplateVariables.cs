@@ -19,7 +19,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.SortTemplateVariable
             // The input is copied so that the caller's sequence is not reordered in place.
             var _templateVariables = templateVariables.ToList();
             List<string> newTemplateVariables = new List<string>();
-            foreach (var name in _templateVariables.Where(a => !templateNameToIndex.ContainsKey(a.Name)).Select(a => a.Name))
+            foreach (var name in _templateVariables.Where(a => !templateNameToIndex.ContainsKey(a.Name)).Select(a => a.Name).Distinct())
             {
                 newTemplateVariables.Add(name);
             }
