@@ -51,9 +51,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.SwitchBox.CompareTex
                 {
                     foreach (var it in PartData.TemplateOperations)
                     {
-                        // This is a linear search over the map values, repeated for every
+                        // This is a lookup of the map keys, repeated for every
                         // operation.
-                        if (TextToSymbol.Values.Contains(it.Operation))
+                        if (TextToSymbol.ContainsKey(it.Operation))
                         {
                             // Deprecated
                             NetBase.ErrorFeedback.LogPartError(
