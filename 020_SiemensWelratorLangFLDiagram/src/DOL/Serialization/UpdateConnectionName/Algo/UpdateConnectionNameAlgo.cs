@@ -225,6 +225,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.UpdateConnectionName
         {
             foreach (var box in parts)
             {
+                if (box == null)
+                {
+                    continue;
+                }
+
                 IList<string> connNames = new List<string>();
 
                 if (box is IUpdateConnectionNamePart)
