@@ -72,10 +72,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
                             break;
                         case "UId":
                             {
-                                // Plain assignment, not &=, so a valid UId coming after a failed
-                                // attribute sets isOk back to true. Moving UId before or after
-                                // another attribute therefore changes the result.
-                                isOk = ReadeAttributeUId();
+                                // Combined with &= like the other attributes, so the position of
+                                // UId among the attributes does not change the result.
+                                isOk &= ReadeAttributeUId();
                             }
                             break;
 
