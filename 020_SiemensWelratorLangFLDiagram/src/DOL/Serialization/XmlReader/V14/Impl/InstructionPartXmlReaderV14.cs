@@ -74,10 +74,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
                             break;
                         case "UId":
                             {
-                                // Plain assignment, so a valid UId clears any earlier attribute
-                                // failure in the same element, and attribute order affects the
-                                // result.
-                                isOk = ReadeAttributeUId();
+                                // Combined with &=, so an earlier attribute failure in the same
+                                // element is kept whatever the attribute order.
+                                isOk &= ReadeAttributeUId();
                             }
                             break;
 
