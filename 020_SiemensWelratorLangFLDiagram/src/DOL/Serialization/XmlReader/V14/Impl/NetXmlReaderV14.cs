@@ -159,7 +159,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
 
         /// <summary>
         /// Both "ORef" and "OREF" are accepted as label elements. Any other child is logged, and
-        /// reading goes on through the remaining siblings.
+        /// reading stops there, leaving the end tag unread.
         /// </summary>
         private bool ReadLabels()
         {
@@ -172,9 +172,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
             else
             {
                 XmlReader.ReadAndMoveToContent();
-                // This loop does not stop on failure, so it relies on each child reader moving
-                // past its element. The end tag is consumed even after an error.
-                while (XmlReader.NodeType == System.Xml.XmlNodeType.Element)
+                // This loop stops on the first failure and then leaves the end tag unread.
+                while (isOk && XmlReader.NodeType == System.Xml.XmlNodeType.Element)
                 {
                     string nodeName = XmlReader.GetNodeName();
                     if (nodeName == "ORef" || nodeName == "OREF")
@@ -189,7 +188,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
                         LogNetError(ErrorKind.NotExpectedXMLNode, nodeName, null);
                     }
                 }
-                XmlReader.ReadEndElementAndMoveToContent();
+                if (isOk)
+                {
+                    XmlReader.ReadEndElementAndMoveToContent();
+                }
             }
             return isOk;
         }
@@ -209,7 +211,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
             else
             {
                 XmlReader.ReadAndMoveToContent();
-                // Stops at the first failing child and then leaves the end tag unread, unlike
+                // Stops at the first failing child and then leaves the end tag unread, like
                 // Labels and Wires.
                 while (isOk && XmlReader.NodeType == System.Xml.XmlNodeType.Element)
                 {
@@ -263,8 +265,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
         }
 
         /// <summary>
-        /// Same pattern as Labels: it keeps reading after a failing Wire and always consumes the
-        /// end tag.
+        /// Same pattern as Labels: it stops after a failing Wire and then leaves the end tag
+        /// unread.
         /// </summary>
         private bool ReadWires()
         {
@@ -277,7 +279,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
             else
             {
                 XmlReader.ReadAndMoveToContent();
-                while (XmlReader.NodeType == System.Xml.XmlNodeType.Element)
+                while (isOk && XmlReader.NodeType == System.Xml.XmlNodeType.Element)
                 {
                     string nodeName = XmlReader.GetNodeName();
                     if (nodeName == "Wire")
@@ -293,7 +295,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
                         LogNetError(ErrorKind.NotExpectedXMLNode, nodeName, null);
                     }
                 }
-                XmlReader.ReadEndElementAndMoveToContent();
+                if (isOk)
+                {
+                    XmlReader.ReadEndElementAndMoveToContent();
+                }
             }
             return isOk;
         }
@@ -315,15 +320,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
             {
                 isOk &= ReadAttributesAbsoluteReference();
                 XmlReader.ReadAndMoveToContent();
-                // No child is read or skipped inside this loop. It ends only if logging moves the
-                // reader, so any child element here cannot be passed over by this loop.
-                while (XmlReader.NodeType == System.Xml.XmlNodeType.Element)
+                // No child is read or skipped inside this loop. The first child element is logged
+                // and stops reading, leaving the end tag unread.
+                while (isOk && XmlReader.NodeType == System.Xml.XmlNodeType.Element)
                 {
                     String nodeName = XmlReader.GetNodeName();
                     isOk = false;
                     LogNetError(ErrorKind.NotExpectedXMLNode, nodeName, null);
                 }
-                XmlReader.ReadEndElementAndMoveToContent();
+                if (isOk)
+                {
+                    XmlReader.ReadEndElementAndMoveToContent();
+                }
             }
             return isOk;
         }
