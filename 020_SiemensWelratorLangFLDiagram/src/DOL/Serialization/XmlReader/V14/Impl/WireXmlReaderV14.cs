@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
                 while (XmlReader.MoveToNextAttribute());
             }
 
-            if (success && XmlReader.NodeType == XmlNodeType.Attribute)
+            if (XmlReader.NodeType == XmlNodeType.Attribute)
             {
                 XmlReader.MoveToElement();
             }
@@ -290,7 +290,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14.Impl
 
 
                     // terminate successfully
-                    XmlReader.ReadEndElementAndMoveToContent();
+                    if (success)
+                    {
+                        XmlReader.ReadEndElementAndMoveToContent();
+                    }
                 }
             }
 
