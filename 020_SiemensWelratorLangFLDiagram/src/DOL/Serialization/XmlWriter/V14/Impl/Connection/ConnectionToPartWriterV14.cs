@@ -21,9 +21,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl.C
 		{
 			bool result = true;
 			bool flag = connectionToPartData.CommentString != null;
-			// A comment string forces DictId to be written as well, so a connection with a string
-			// but no CommentId throws here.
-			if ((connectionToPartData.CommentId != null && connectionToPartData.CommentId.Value > 0) || flag)
+			// A comment string forces DictId to be written as well, whenever a CommentId is set.
+			if (connectionToPartData.CommentId != null && (connectionToPartData.CommentId.Value > 0 || flag))
 			{
 				xmlWriter.WriteAttributeString("DictId", connectionToPartData.CommentId.Value.ToString());
 			}
