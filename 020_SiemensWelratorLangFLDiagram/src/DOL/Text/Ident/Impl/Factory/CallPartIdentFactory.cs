@@ -313,7 +313,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Ident.Impl.Factory
             var newblockParameterInfos = blockParameterInfo.Select(a => a.Name);
             var oldblockParameterInfos = textLadBlockParameterInfo.Select(a => a.Name);
 
-            return this.AreParametersMatching(oldblockParameterInfos, newblockParameterInfos);
+            return this.AreParametersMatching(newblockParameterInfos, oldblockParameterInfos);
         }
 
         private bool AreBlockParametersMatching(IList<IBlockParameterInfo> oldblockParameterInfos, IList<IBlockParameterInfo> newblockParameterInfos)
