@@ -42,9 +42,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
             MultiLingualTexts MultiLingualTexts)
         {
             // The cast yields null when CreateNewPart returns a plain part because the instruction
-            // ident was not valid; the calls below then work on a null part.
-            var newPart = CreateNewPart(instructionPart.Name, uId, compileUnit) as IExchangeInstructionPartCurrent;
-            CreateInstanceReference(newPart, instructionPart, uId, compileUnit);
+            // ident was not valid; no instance reference is then added to it.
+            var newPart = CreateNewPart(instructionPart.Name, uId, compileUnit);
+            CreateInstanceReference(newPart as IExchangeInstructionPartCurrent, instructionPart, uId, compileUnit);
             HandleAdditionalAttributes(instructionPart.AdditionalAttributes, newPart, compileUnit, MultiLingualTexts);
         }
 
@@ -56,9 +56,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
         )
         {
             string[] pathElementNames = instructionPart.GetInstanceNames();
-            // A part without instance names gets no instance reference at all, so nothing is added
-            // to the part for it.
-            if (pathElementNames == null || pathElementNames.Length == 0)
+            // A part without instance names, or one that is not an instruction part, gets no instance
+            // reference at all, so nothing is added to the part for it.
+            if (newPart == null || pathElementNames == null || pathElementNames.Length == 0)
             {
                 return;
             }
