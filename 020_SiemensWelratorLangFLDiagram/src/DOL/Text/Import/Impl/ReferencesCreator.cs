@@ -238,28 +238,33 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
         }
 
         /// <summary>
-        /// Each comma-separated part overwrites the result, so only the last part decides what
-        /// comes back.
+        /// Each comma-separated part is resolved on its own, and the results are appended in
+        /// order.
         /// </summary>
         private IList<int> HandleMultiDimensionalArrayIndex(int uId, ITextFldIdentFactory ladIdentFactory, IOperandReference operandRef, DerefFlags deRefFlag)
         {
-            IList<int> indeces = null;
+            IList<int> indeces = new List<int>();
             string arrayIndex = StringHelper.RemoveDoubleQuotes(operandRef.ArrayIndex);
             OperandScope operandScope = arrayIndex.StartsWith("#") ? OperandScope.ProgramTemp : OperandScope.ProgramGlobal;
             foreach (string part in arrayIndex.Split(','))
             {
+                string trimmedPart = part.Trim();
                 // Literal parts (i.e no difference)
-                if (int.TryParse(part.Trim(), out int _))
+                if (int.TryParse(trimmedPart, out int _))
                 {
-                    // The whole index string is passed here, not the single part.
-                    indeces = ladIdentFactory.ProcessLiteralConstant(operandRef.ArrayIndex, uId);
+                    // Only the single part is passed here.
+                    foreach (int literalIndex in ladIdentFactory.ProcessLiteralConstant(trimmedPart, uId))
+                    {
+                        indeces.Add(literalIndex);
+                    }
                 }
                 // Other parts
                 else
                 {
-                    var parts = new List<PathElement> { new PathElement(arrayIndex, null, deRefFlag) };
-                    IIdent refIdInfoIndexIdent = ladIdentFactory.CreateIdent(parts.ToArray(), uId, operandScope);
-                    indeces = refIdInfoIndexIdent != null ? new List<int> { refIdInfoIndexIdent.RefId } : new List<int>() { 0 };
+                    operandScope = trimmedPart.StartsWith("#") ? OperandScope.ProgramTemp : OperandScope.ProgramGlobal;
+                    PathElement[] parts = GetArrayIndexPathElements(deRefFlag, trimmedPart);
+                    IIdent refIdInfoIndexIdent = ladIdentFactory.CreateIdent(parts, uId, operandScope);
+                    indeces.Add(refIdInfoIndexIdent != null ? refIdInfoIndexIdent.RefId : 0);
                 }
             }
 
