@@ -281,18 +281,20 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import
             var lines = networkContent.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
             // Needs three consecutive lines, so content with fewer than three non-empty lines is
-            // never an empty rung.
+            // never an empty rung. The content counts as empty only when every network is one.
+            int emptyRungCount = 0;
             for (int i = 0; i < lines.Length - 2; i++)
             {
                 if (lines[i].Trim().StartsWith("NETWORK", StringComparison.OrdinalIgnoreCase) &&
                     lines[i + 1].Trim().Equals("RUNG", StringComparison.OrdinalIgnoreCase) &&
                     lines[i + 2].Trim().StartsWith("END_RUNG", StringComparison.OrdinalIgnoreCase))
                 {
-                    return true;
+                    emptyRungCount++;
                 }
             }
 
-            return false;
+            return emptyRungCount > 0 &&
+                emptyRungCount == lines.Count(line => line.Trim().StartsWith("NETWORK", StringComparison.OrdinalIgnoreCase));
         }
 
         private string ValidateEmptyRung(string networkContent)
