@@ -334,11 +334,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
                         }
                         else if (string.Equals(partConnection.PinName, c_EnoPin, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            // The eno pin becomes a LineOut connection, yet its direction is given
-                            // as Input, unlike the name connections, whose direction comes from
-                            // the block interface.
+                            // The eno pin becomes a LineOut connection with direction Output,
+                            // matching the line-out parameter of the call.
                             var outTextLadParameter = m_Factory.CreateConnectionOutputData(
-                                ParameterKind.LineOut, ParameterDirection.Input, partConnection.UId);
+                                ParameterKind.LineOut, ParameterDirection.Output, partConnection.UId);
 
                             outConnections.Add(outTextLadParameter);
                         }
