@@ -243,10 +243,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
             {
                 if (connection is ReferenceConnectionData)
                 {
-                    // Unlike the &= steps elsewhere, && skips the builder call once the flag is
-                    // false. After the first failed connection, later connections on this wire are
-                    // not added at all.
-                    isWritten = isWritten && wireConverter.AddConnectionToReference(connection.UId);
+                    // As with the &= steps elsewhere, the builder call still runs once the flag is
+                    // false. After a failed connection, later connections on this wire are
+                    // still added.
+                    isWritten &= wireConverter.AddConnectionToReference(connection.UId);
                     continue;
                 }
 
@@ -258,14 +258,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
                 {
                     if(textLadCallPartData.Kind == ParameterKind.Name)
                     {
-                        isWritten = isWritten && wireConverter.AddNameConnection(
+                        isWritten &= wireConverter.AddNameConnection(
                         textLadCallPartData.Name,
                         textLadCallPartData.Direction,
                         textLadCallPartData.UId);
                     }
                     else
                     {
-                        isWritten = isWritten && wireConverter.AddConnection(
+                        isWritten &= wireConverter.AddConnection(
                         textLadCallPartData.Kind,
                         textLadCallPartData.Direction,
                         textLadCallPartData.UId);
@@ -280,14 +280,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
                     // connection. Both carry the same pin name, part uid and comment id.
                     if (partData.IsCallPartParameterConnectionData)
                     {
-                        isWritten = isWritten && wireConverter.AddConnectionToCallPartParameter(
+                        isWritten &= wireConverter.AddConnectionToCallPartParameter(
                             partData.PinName,
                             partData.UId,
                             partData.CommentId);
                     }
                     else
                     {
-                        isWritten = isWritten && wireConverter.AddConnectionToPart(
+                        isWritten &= wireConverter.AddConnectionToPart(
                             partData.PinName,
                             partData.UId,
                             partData.CommentId);
