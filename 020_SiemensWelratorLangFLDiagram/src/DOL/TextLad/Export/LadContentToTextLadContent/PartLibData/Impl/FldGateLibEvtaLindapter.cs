@@ -31,6 +31,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
          // Operand and named pins are read before any renaming below, so they always come from the
          // gate name the caller passed in.
          IGetPartLibPinInstanceService getPartLibPinInstanceService = m_Services.GetPartLibPinInstanceService (gateName);
+         if (getPartLibPinInstanceService == null)
+            throw new ArgumentException ("Gate name not found in the gate library.", nameof (gateName));
 
          IEnumerable<IPartLibPinInstance> operandPins = getPartLibPinInstanceService.GetOperandPins ();
          IEnumerable<IPartLibPinInstance> namedPins = getPartLibPinInstanceService.GetNamedPins ();
