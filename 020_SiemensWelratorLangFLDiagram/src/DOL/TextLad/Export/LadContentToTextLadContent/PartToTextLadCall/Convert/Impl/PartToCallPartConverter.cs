@@ -217,6 +217,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
             if (string.Equals(part.Gate, "switch", StringComparison.InvariantCultureIgnoreCase))
             {
                 List<ITemplateOperationData> templateOperations = part.TemplateOperations.ToList();
+                List<ITemplateOperationData> originalOrder = part.TemplateOperations.ToList();
                 // Splits a name into letter prefix and number suffix, so "in10" gives "in" and 10
                 // and sorts after "in2" rather than before it.
                 Regex regEx = new Regex("^([a-zA-Z]+)(\\d+)$", RegexOptions.Compiled);
@@ -246,10 +247,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
                         }
                     }
 
-                    // Names without a shared prefix and numeric suffix fall back to their current
-                    // position in the list. Because List.Sort is not stable and this index changes
-                    // while sorting, the order of such names is not guaranteed.
-                    return templateOperations.IndexOf(a) - templateOperations.IndexOf(b);
+                    // Names without a shared prefix and numeric suffix fall back to their original
+                    // position in the list, which does not change while sorting.
+                    return originalOrder.IndexOf(a) - originalOrder.IndexOf(b);
                 });
 
                 return templateOperations;
@@ -335,7 +335,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
 
                 // A missing operand for a top or bottom pin marks the conversion failed and stops
                 // the parameters after it from being added.
-                successfulConvert = successfulConvert && operandStringsByPinName.TryGetValue(operandPinInstance.Name, out operandString);
+                string operandPinName = InstructionParametersMapper.Instance.GetInstructionParameters(textLadCallPart.CallPartName)?.GetNewParameterName(operandPinInstance.Name) ?? operandPinInstance.Name;
+                successfulConvert = successfulConvert && operandStringsByPinName.TryGetValue(operandPinName, out operandString);
 
                 // Only two operand positions exist; a third or later operand pin is logged as an
                 // error and the conversion fails.
