@@ -77,9 +77,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
             }
             else
             {
-                // A null net from the block-call converter is reported as a net error; nothing is
-                // purged on this path.
+                // A null net from the block-call converter is reported as a net error; both models
+                // are still purged on this path.
                 Services.TextLadErrorLogger.FLDErrorFeedback.LogNetError(ErrorKind.NetDoesNotExist);
+                Purge(netOutput);
                 return false;
             }
             if (!retVal)
