@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLad
         /// </summary>
         public bool AddEquation(bool valid, string equation)
         {
-            if (String.IsNullOrEmpty(equation))
+            if (String.IsNullOrWhiteSpace(equation))
             {
                 this.Services.ErrorLogger.FLDErrorFeedback.LogPartError(
                     ErrorKind.StringlLiteralIsEmpty,
