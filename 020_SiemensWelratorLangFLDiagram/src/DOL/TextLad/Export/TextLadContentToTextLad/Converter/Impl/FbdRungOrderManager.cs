@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
                 {
                     // Only rungs whose first element matches one of the call parts without a
                     // connected line input are repositioned here.
-                    if (to.Elements.Count > 0 && !isNotInCallPartsWithoutLineInList(callPartsWithoutConnectedLineINData, to))
+                    if (to.Elements.Count > 0 && isNotInCallPartsWithoutLineInList(callPartsWithoutConnectedLineINData, to))
                     {
                         ConnectRungs(reordered, wires, from, to, nonWireRungs, wireRungs, nonWireRungsConnectedToWireRung, visList, checkNWR);
                     }
@@ -319,9 +319,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
     List<int> wireIds, List<IRung> modifiedRungs, List<IRung> reordered)
         {
 
+            // A wire rung that is no longer in reordered has no slot left, so nothing is changed.
+            if (!reordered.Contains(wireRung))
+                return;
             wireIds.Add(wireRung.Elements[0].Id);
-            // If the wire rung is no longer in reordered, IndexOf gives -1, and Insert would
-            // throw.
             int i = reordered.IndexOf(wireRung);
             reordered.Remove(wireRung);
             reordered.Insert(i, mergedRung);
@@ -593,20 +594,21 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
 
                 // Follows single wires forward from the last part. If the chain reaches any
                 // connection from the third on of a branched wire, the first candidate is kept.
-                // The loop ends when no wire leaves the current part.
+                // The loop ends when no wire leaves the current part or a part is reached again.
                 int index1 = lastCallPart.Uid;
                 if (wireChecking.Any(w1 => w1.Connections.Any(w2 => w2.PartUid == index1)))
                 {
                     return firstCallPart;
                 }
                 IWireData currentWire = wires.FirstOrDefault(w1 => w1.Connections[0].PartUid == lastCallPart.Uid);
+                HashSet<int> visitedUids = new HashSet<int> { index1 };
                 while (currentWire != null && (currentWire.Connections.Count > 0))
                 {
                     if (currentWire.Connections[0].PartUid == index1)
                     {
                         // Move to the next node
                         index1 = currentWire.Connections[1].PartUid;
-                        currentWire = wires.FirstOrDefault(w1 => w1.Connections[0].PartUid == index1);
+                        currentWire = visitedUids.Add(index1) ? wires.FirstOrDefault(w1 => w1.Connections[0].PartUid == index1) : null;
                         foreach (var qw in wireChecking)
                         {
                             for (int j = qw.Connections.Count - 1; j >= 2; j--)
