@@ -597,6 +597,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
 								result.Append(" ");
 							}
 						}
+						else if (!string.IsNullOrEmpty(commentMlcId))
+						{
+							result.Append(" ");
+							result.Append(commentMlcId);
+							result.Append(" ");
+						}
 					}
 				}
 			}
@@ -976,7 +982,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.TextLadContentToTex
 
 				if (callTemplateList.Count >= 1)
 				{
-					var lastCallTemplate = callTemplateList[callTemplateList.Count - 1];
+					var lastCallTemplate = callTemplateList.LastOrDefault(ct => !IsDefaultTemplateValue(ct));
 
 					foreach (var callTemplate in callTemplateList)
 					{
