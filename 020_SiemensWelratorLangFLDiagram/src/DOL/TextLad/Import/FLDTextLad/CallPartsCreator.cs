@@ -72,11 +72,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
 
                 // create the instance ident
                 var instanceIdent = CreateInstanceIdent(compileUnit, callPart.Key.InstanceName, callPart.Key.OperandScope, instanceUId);
-                // A failed instance ident ends the whole loop, not just this part, so later call
-                // parts are never created and the current part stays without callee or instance
-                // reference.
+                // A failed instance ident skips only this part, which stays without callee or
+                // instance reference; later call parts are still created.
                 if (instanceIdent == null)
-                    return;
+                    continue;
 
                 // The instance reference is written only when the ident is not an FC type operand;
                 // an ident that is not an ITypeOperand at all also gets one.
@@ -90,7 +89,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
                 var calleeUId = TextLadNetworkCreationHelper.Instance.GetUId(m_FLDNet);
 
                 var callPartIdentInfo = GetCallPartIdentInfo(instanceIdent, compileUnit, callPart, calleeUId);
-                // As above, a missing ident info, type operand or block interface info returns
+                // A missing ident info, type operand or block interface info returns
                 // from the whole method, leaving the current part without callee and block
                 // interface references.
                 if (callPartIdentInfo == null || callPartIdentInfo.TypeOperand == null || callPartIdentInfo.BlockInterfaceInfo == null)
