@@ -168,11 +168,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
                     FixZIOrderIfPossible = true, SortPartsConnectedToORWire = true, SortORInTABWire = false
                 };
                 IZICheckResult checkResult = ZIOrderCheck.RunZIOrderCheck(checkDependency);
-                // A repair is tried on error, but the result still reflects the first check, so a
-                // repaired order reports false.
+                // A repair is tried on error, and the order is checked again afterwards.
                 if (checkResult.Error)
                 {
                     ZIOrderCheck.TryRepairZIOrder(checkDependency);
+                    checkResult = ZIOrderCheck.RunZIOrderCheck(checkDependency);
                 }
 
                 updateOk = !checkResult.Error;
