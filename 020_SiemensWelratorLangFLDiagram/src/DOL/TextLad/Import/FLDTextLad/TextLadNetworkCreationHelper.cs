@@ -160,7 +160,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import.FLDTextLad
                         {
                             var lang = node.Attributes["Lang"].Value;
                             var commentString = node.InnerText;
-                            if (CultureInfo.GetCultures(CultureTypes.AllCultures).Contains(new CultureInfo(lang)))
+                            if (CultureInfo.GetCultures(CultureTypes.AllCultures).Any(c => string.Equals(c.Name, lang, StringComparison.OrdinalIgnoreCase)))
                             {
                                 // Re-resolving through the LCID normalizes the key so it can be
                                 // matched against CurrentCulture by the caller.
