@@ -125,7 +125,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
             for (int i = 0; i < networkList.Count; i++)
             {
                 // This stays null if the exception is raised before the network creator assigns
-                // the feedback. ClearOldErrorsIfAny then does nothing.
+                // the feedback. ClearOldErrorsIfAny is then skipped.
                 IErrorFeedback errorFeedback = null;
                 try
                 {
@@ -136,7 +136,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
                 }
                 catch (Exception ex) when (IsKnownException(ex))
                 {
-                    this.ClearOldErrorsIfAny(compileUnits[i], errorFeedback);
+                    if (errorFeedback != null)
+                    {
+                        this.ClearOldErrorsIfAny(compileUnits[i], errorFeedback);
+                    }
                     // The error is returned without a line or position.
                     return new List<ITextLadMessage>() { GetErrorMessage(ex) };
                 }
@@ -478,6 +481,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Import
                     m_ListOfErrorNetworkPragmaMessages.Add(this.GetTextLadErrorMessage(TextLadDocumentImporter.c_DefinedPragma + docPragma.ContentString + TextLadDocumentImporter.c_InvalidNetworkPragma));
                     continue;
                 }
+                isNetworkPragmaValid = true;
                 var networkPragmaValue = docPragma.AttributeValue;
                 var networkPragma = docPragma.AttributeName;
                 var textPragma = networkPragma.ToLowerInvariant();
