@@ -84,6 +84,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Openness
             }
 
             // The path is written as given, with no extension added.
+            var directory = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(directory))
+            {
+                Directory.CreateDirectory(directory);
+            }
+
             File.WriteAllText(path, result);
 
             if (Lang.SharedServices.FeatureToggles.FeatureLadMlcExportImport.IsFeatureEnabled())
@@ -91,7 +97,6 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Openness
                 // ChangeExtension swaps or appends the extension, so "out/Block" gives
                 // "out/Block.s7res" next to the main file.
                 var resPath = Path.ChangeExtension(path, ".s7res");
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 File.WriteAllText(resPath, symbolSections);
             }
         }
