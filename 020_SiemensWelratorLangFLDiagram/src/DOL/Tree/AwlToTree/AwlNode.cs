@@ -843,17 +843,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
     }
 
     /// <summary>
-    /// Clears references for this node, its right brothers, and this node's sons. The inner loop
-    /// uses this, not node, so the brothers' sons are visited again through this node's sons only.
+    /// Clears references for this node, its right brothers, and the sons of each of them. Each
+    /// node's sons are cleared once through ZeroRefId.
     /// </summary>
     public void ZeroRefKeys()
     {
       for (IFLDAwlNode node = this; node != null; node = node.Right)
       {
         node.TreeReference = null;
-        foreach (IFLDAwlNode son in this.GetSonNodes())
+        foreach (IFLDAwlNode son in node.GetSonNodes())
         {
-          son.ZeroRefKeys();
+          son.ZeroRefId();
         }
       }
     }
@@ -1359,7 +1359,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             {
               IFLDNode brother = Parent.First;
               int position = 1;
-              while (brother != null && position < 3 && brother != this)
+              while (brother != null && position < 2 && brother != this)
               {
                 brother = brother.Right;
                 position++;
@@ -1376,16 +1376,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
           break;
         case GateTypeInternal.O:
         case GateTypeInternal.X:
-          // A single-son Or or Xor is never purged. A negation on it is copied onto the son, but
-          // this node keeps its own Negated flag.
+          // A single-son Or or Xor is never purged. A negation on it is moved onto the son, and
+          // this node's own Negated flag is cleared.
           if (First != null && First == Last && Parent != null)
           {
-            // When the son is already negated the copy is skipped, so the two negations are not
+            // When the son is already negated the move is skipped, so the two negations are not
             // combined here.
             if (Negated)
             {
               if (First.Negated)
                 return true;
+              Negated = false;
               First.Negated = true;
             }
             return true;
