@@ -458,7 +458,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
         }
 
         /// <summary>
-        /// Records a jump target. It returns false for a node with an operand label, a repeated
+        /// Records a jump target. It returns false for a node without an operand label, a repeated
         /// pending SPB/SPBN target, or an SPB/SPBN to a label already resolved. A jump to the
         /// network's own label is accepted without recording.
         /// </summary>
@@ -468,7 +468,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                 throw new ArgumentNullException(nameof(nodeIn));
             bool result = true;
 
-            if (nodeIn.HasOpLabel)
+            if (!nodeIn.HasOpLabel)
             {
                 result = false;
             }
@@ -1896,8 +1896,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                                     if ((AwlOperator.Label != instruction.Operation)
                                         && (AwlOperator.A != instruction.Operation)
                                         && (OperandRange.LabelDef == instruction.OperandRange) && i != 0)
+                                    {
                                         //then we are seeing a label before the begging of a network
+                                        Net.TempIdentContainer.ClearTempOpStack();
                                         return false;
+                                    }
 
                                     // Adjust an instruction's reference with its label.
                                     instruction.LabelOp.SetAWLRef(instruction.Statement.Label);
@@ -1930,6 +1933,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                                     // conversion fails.
                                     if (Net.Dependency.AwlAccessExtension.IsIndirectAccess(instruction.Statement.Access))
                                     {
+                                        Net.TempIdentContainer.ClearTempOpStack();
                                         return false;
                                     }
 
@@ -2141,6 +2145,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                             }
                             else if (node.SonsEndInLogic())
                             {
+                                addLast = true;
                                 if (father.IsTreeCoil)
                                 {
                                     addLast = false;
@@ -2308,13 +2313,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
 
 
         /// <summary>
-        /// With a non-null target it returns false at once; only a null target, which also matches
-        /// only a null start, proceeds. Recursion follows First then Right.
+        /// With a null target it returns false at once. Recursion follows First then Right.
         /// </summary>
         public bool PurgeNode(IFLDNode startNode, IFLDNode targetNode)
         {
             if (startNode == null) return false;
-            if (targetNode != null) return false;
+            if (targetNode == null) return false;
 
             if (startNode == targetNode)
             {
