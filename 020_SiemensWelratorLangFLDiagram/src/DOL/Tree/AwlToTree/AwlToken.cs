@@ -766,10 +766,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
                     switch (nextInstruction.Operation) {
                         case AwlOperator.U:
                             workingTokenType = AwlTokenType.ZR;
-                            // The index passed in is the statement's position in Statements, not
-                            // an instruction index, and building this token also puts a new node
-                            // on that instruction.
-                            AwlToken tempToken = new AwlToken(m_tree, m_tree.Statements.IndexOf(nextInstruction.Statement));
+                            // The index passed in is the next instruction's index, and building
+                            // this token also puts a new node on that instruction.
+                            AwlToken tempToken = new AwlToken(m_tree, m_instructionIndex + 1);
                             if (tempToken != null && tempToken.Node != null &&
                                 tempToken.Node.TreeReference != null &&
                                 tempToken.Node.TreeReference.Operand is IInterfaceAccess) {
