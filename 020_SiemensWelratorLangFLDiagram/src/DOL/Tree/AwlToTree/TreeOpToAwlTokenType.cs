@@ -76,7 +76,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             Add(TreeOp.WandDword, AwlTokenType.AD);
             Add(TreeOp.WandWord, AwlTokenType.AW);
             Add(TreeOp.And, AwlTokenType.U);
-            Add(TreeOp.And, AwlTokenType.UN);
+            if (!ContainsKey(TreeOp.And)) Add(TreeOp.And, AwlTokenType.UN);
             Add(TreeOp.WorDword, AwlTokenType.OD);
             Add(TreeOp.WorWord, AwlTokenType.OW);
             Add(TreeOp.Or, AwlTokenType.O);
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.AwlToTree
             Add(TreeOp.CoilCall, AwlTokenType.UCoil);
             Add(TreeOp.CoilCd, AwlTokenType.ZRcoil);
             Add(TreeOp.CoilCu, AwlTokenType.ZVcoil);
-            Add(TreeOp.CoilCall, AwlTokenType.CCoil);
+            if (!ContainsKey(TreeOp.CoilCall)) Add(TreeOp.CoilCall, AwlTokenType.CCoil);
             // Conection
             Add(TreeOp.Connector, AwlTokenType.ASGN);
         }
