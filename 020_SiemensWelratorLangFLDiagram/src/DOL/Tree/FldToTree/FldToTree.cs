@@ -2137,7 +2137,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.FldToTree
                 if (m_Node.WireKey == m_Cur.Wire.UId && m_Cur is INetDebugInformationProvider)
                 {
                     m_Node.AddFldPart(m_Cur as INetDebugInformationProvider, true);
-                    m_Node.PartKey = reference.UId;
+                    m_Node.PartKey = m_Cur.AsPartConnection.Part.UId;
                 }
             }
             else
@@ -2189,7 +2189,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.FldToTree
                     IFLDWire outOfNot = b.AccessHelper.GetWire(PinNames.In);
                     b.AccessHelper.TryGetWire(PinNames.LineOut, out IFLDWire inOfNot);
 
-                    var from = outOfNot.Connections[0] as IFLDPartConnection;
+                    var from = outOfNot?.Connections[0] as IFLDPartConnection;
 
                     var insertAnd = false;
                     // An AND is inserted whenever the NOT's input wire has more than two ends.
@@ -2205,7 +2205,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.FldToTree
                     }
                     else
                     {
-                        insertAnd = !from.Part.GateFacade.CanHaveNegatedOutput();
+                        insertAnd = from == null || !from.Part.GateFacade.CanHaveNegatedOutput();
                     }
                     if (insertAnd)
                     {
