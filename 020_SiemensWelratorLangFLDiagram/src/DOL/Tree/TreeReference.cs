@@ -249,12 +249,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
         Net.Labels.TryGetValue(iRef, out zLabel);
         zRef = (IFLDReference)zLabel;
       }
-      // An ID that is in neither collection leaves zRef null, and this line then throws a
-      // NullReferenceException rather than the NetException.
-      if (zRef.Net == null)
+      // An ID that is in neither collection leaves zRef null, which is reported as a
+      // NetException as well.
+      if (zRef == null || zRef.Net == null)
       {
         throw new NetException(String.Format(
-          "This referenence (UId: {0}) is in the tree bug does not know it's net.", zRef.UId));
+          "This referenence (UId: {0}) is in the tree bug does not know it's net.", iRef));
       }
 
       return zRef;
@@ -384,7 +384,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree
         // Unknown-name errors map to Undefined and all other failures to StorageInvalid.
         if (FLDRef != null && FLDRef.Layer.IsLayerCode == false)
         {
-          if (FLDRef.Ident.IsValid())
+          if (FLDRef.Ident != null && FLDRef.Ident.IsValid())
           {
             awlSt.Valid = TokenProperty.Valid;
           }
