@@ -209,7 +209,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                         {
                             if (node.Parent.Gate.IsPinConnectable(parentPinId))
                             {
-                                TargetType targeType = CompilerSettingsFLD.GetTargetType(node.Tree.Net);
+                                TargetType targeType = targetType;
                                 // Output pins are skipped, so that a NOP sitting on an output
                                 // never gets an operand wire.
                                 if (!node.Parent.Gate.IsOutPinID(targeType, parentPinId, node.Parent.Part.PartAttributes))
@@ -483,7 +483,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                             }
                             IFLDPartConnection connection;
                             targetPart.AccessHelper.TryGetConnection(node.OperandPin(targetType), out connection);
-                            connection.Visible = node.Visible; 
+                            if (connection != null)
+                                connection.Visible = node.Visible; 
                             
                         }
                         // Bei Parent's, die nicht TAB sind - muss die Verbindung 
@@ -492,7 +493,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.TreeToFup
                         {
                             IFLDPartConnection connection;
                             targetPart.AccessHelper.TryGetConnection(node.Parent.PinId(pin), out connection);
-                            connection.Visible = node.Visible;
+                            if (connection != null)
+                                connection.Visible = node.Visible;
                         }
                         
                     }
