@@ -161,9 +161,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.ZIOrder.FromTreeImpl
             foreach (int uId in children)
             {
               int index = uIds.IndexOf(uId);
-              // The position only ever moves forward here, to the earliest input UId met. The zero
-              // test lets an input found at index 0 overwrite a position that was already 0.
-              if ((insertPosition == 0) || (index < insertPosition))
+              // The position only ever moves forward here, to the earliest input UId met.
+              if (index < insertPosition)
               {
                 insertPosition = index;
               }
