@@ -108,8 +108,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.ZIOrder.FromTreeImpl {
                 IList<ILibraryParameterInfo> infosAfterExpand = instructionPart.GetLibraryParameterInfosAfterExpand() ??
                                        new ILibraryParameterInfo[] { };
                 var infosAfterSort =
-                    GetLibraryParameterInfosAfterExpandBIISorted(instructionPart,
-                        instructionPart.GenericInterface) ??
+                    (instructionPart.GenericInterface != null
+                        ? GetLibraryParameterInfosAfterExpandBIISorted(instructionPart,
+                            instructionPart.GenericInterface)
+                        : null) ??
                     new ILibraryParameterInfo[] { };
                 parameterNameToSonNode = new Dictionary<string, IFLDNode>(
                     infosAfterExpand.Count);
@@ -118,10 +120,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Tree.ZIOrder.FromTreeImpl {
                 for (var i = 0; i < infosAfterExpand.Count; i++) {
                     // Sons are matched to parameter infos from the end of the list. Extra leading
                     // sons are left unmapped. Example: 5 sons and 3 infos map info 0, 1 and 2 to
-                    // sons 2, 3 and 4. If there are fewer sons than infos, the index goes negative
-                    // and the indexer throws.
+                    // sons 2, 3 and 4. If there are fewer sons than infos, the leading infos
+                    // stay unmapped.
                     var sonNodeIndex = sons.Count - (infosAfterExpand.Count -
                                                      i);
+                    if (sonNodeIndex < 0) {
+                        continue;
+                    }
                     // Dictionary.Add throws if two expanded infos share the same name.
                     parameterNameToSonNode.Add(infosAfterExpand[i].Name,
                         sons[sonNodeIndex]);
