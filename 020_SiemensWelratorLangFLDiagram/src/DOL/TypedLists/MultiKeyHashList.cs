@@ -101,11 +101,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists
             {
                 throw new ArgumentNullException("element");
             }
-            // Adding a value already present stores it a second time and rebuilds the map. If it
-            // provides keys, Rehash then throws on the repeated key.
+            // A value already present is not stored again; the map is only rebuilt from the
+            // current keys of the stored values.
             if (m_Values.Contains(element))
             {
-                m_Values.Add(element);
                 Rehash();
             }
             else
@@ -118,11 +117,27 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.TypedLists
                 // Add the value to the value collection
                 Int32 index = m_Values.Add(element);
                 // Add the keys:
-                foreach (TKey key in tmpKeys)
+                try
                 {
-                    // A key already held by another value makes Dictionary.Add throw, after the
-                    // element has already been appended, so the two stores can end up out of step.
-                    m_KeyHashtable.Add(key, index);
+                    foreach (TKey key in tmpKeys)
+                    {
+                        // A key already held by another value makes Dictionary.Add throw; the keys
+                        // added so far and the element are then taken back before rethrowing.
+                        m_KeyHashtable.Add(key, index);
+                    }
+                }
+                catch (ArgumentException)
+                {
+                    foreach (TKey key in tmpKeys)
+                    {
+                        int mapped;
+                        if (key != null && m_KeyHashtable.TryGetValue(key, out mapped) && mapped == index)
+                        {
+                            m_KeyHashtable.Remove(key);
+                        }
+                    }
+                    m_Values.Remove(element);
+                    throw;
                 }
             }
             return true;
