@@ -190,7 +190,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.XRefCheck.Base
 
             // The extra pass runs only when some source ident went unchecked or a repair happened.
             // With neither, every source key was checked and nothing changed.
-            if (xrefLocationsOfSourceBlock.Count != checkedIdents.Count || repairCount > 0)
+            if (System.Linq.Enumerable.Any(xrefLocationsOfSourceBlock.Keys, key => !checkedIdents.Contains(key)) || repairCount > 0)
             {
                 foreach (var xrefLocationPerIdentOnSource in xrefLocationsOfSourceBlock)
                 {
