@@ -48,7 +48,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
 
             // The address links to the storage ident's own RefId; the cache ref id is kept
             // separately in the associated info below.
-            IAddress address = ((IIdentFactory)IdentManager.IdentFactory).CreateAddressIdent(default(CrossRefLocation?), welratorStorage.RefId);
+            IAddress address = ((IIdentFactory)IdentManager.IdentFactory).CreateAddressIdent(default(CrossRefLocation?), welratorStorage != null ? welratorStorage.RefId : 0);
             var addressAssocicatedIdentInfo = new AddressAssocicatedIdentInfo(welratorStorageRefId);
             DebugBlockIdentCache.AssociatedIdents.Add(refIdForNewAddress, addressAssocicatedIdentInfo);
 
@@ -98,11 +98,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
             {
                 return false;
             }
-            if (address1.WelratorStorageRefID != address2.WelratorStorageRefID)
+            if ((address1.WelratorStorageRefID == 0) != (address2.WelratorStorageRefID == 0))
             {
                 return false;
             }
-            // The ids are equal here, so both are non-zero or both are zero; two zeros mean no
+            // Both ids are non-zero or both are zero here; two zeros mean no
             // storage area and count as equal without a lookup.
             if ((address1.WelratorStorageRefID != 0) && (address2.WelratorStorageRefID != 0))
             {
