@@ -91,6 +91,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.DebugBlockIdentCache.IdentHe
                         hexValue = String.Format("{0:X8}", ((uint)constantInitInfo.DintVal));
                         break;
                     }
+                case TypeClass.S5TIME:
+                    {
+                        // S5TIME is written as the 32-bit value that GetInitInfo reads back into DintVal.
+                        hexValue = String.Format("{0:X8}", ((uint)constantInitInfo.DintVal));
+                        break;
+                    }
                 case TypeClass.CHAR:
                     {
                         hexValue = String.Format("{0:X2}", (constantInitInfo.ByteValue));
