@@ -187,6 +187,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             {
                 AttachedDebugUnitSupplier.DetachCompileUnit();
 				AttachedDebugUnitSupplier = null;
+				m_AttachedDebugUnitBreakPointSupplier = null;
             }
             // The base detach runs last, because the attached supplier is detached while
             // CompileUnit is still set.
