@@ -250,7 +250,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     {
                         // unterschiedliches Alter
                         theAge = 0;  // setze alter auf frisch
-                        OutputString = DebugValueForRecalculation.DIFFERENT_AGES_IN_DEBUG_VALUE;
+                        m_OutputString = DebugValueForRecalculation.DIFFERENT_AGES_IN_DEBUG_VALUE;
                         JobFlags = DebugValueJobFlags.None;
                         ageSource = DebugValueForRecalculationDataSource.Calculated;
 
