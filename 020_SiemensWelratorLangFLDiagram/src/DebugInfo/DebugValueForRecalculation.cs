@@ -739,6 +739,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     if (useCalcValueForOutputString)
                     {
                         SetValueToCalcDebugValue(debugValue, m_CalcValue);
+                        if (m_CalcDebugValue != null && m_CalcDebugValue != debugValue)
+                        {
+                            debugValue.Dispose();
+                            debugValue = m_CalcDebugValue;
+                        }
                     }
                     else if (formatingOfAggregatedDebugValueNeedsDecorating)
                     {
@@ -838,13 +843,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         private void SetValueToCalcDebugValue(IDebugValue calcDebugValue, long? calcValue)
         {
             // Only buffers of 1, 2, 4 or at least 8 bytes are written. A value above 255 for a
-            // 1-byte buffer gets a new 2-byte value, but that new value is local and is not
-            // returned to the caller.
+            // 1-byte buffer gets a new 2-byte value, which is stored as the helper debug value.
             if (calcDebugValue != null && calcDebugValue.RawValueByteBuffer != null && calcValue.HasValue && (calcDebugValue.RawValueByteBuffer.Length == 1 || calcDebugValue.RawValueByteBuffer.Length == 2 || calcDebugValue.RawValueByteBuffer.Length == 4 || calcDebugValue.RawValueByteBuffer.Length >= 8))
             {
                 if (calcDebugValue.RawValueByteBuffer.Length == 1 && calcValue.Value > 255)
                 {
                     calcDebugValue = DependencyResolver.CreateNewDebugValueFromDebugDevice(new byte[2], Mnemonic);
+                    m_CalcDebugValue = calcDebugValue;
                 }
                 calcDebugValue.RawValueInteger64 = calcValue.Value;
             }
@@ -1006,7 +1011,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             {
                 text += string.Format("In = {0}, ", InputValue.Display());
             }
-            text += string.Format("Format = {0} ({1}), OutputValid = {2}, Age = {3}", OutputFormat, OutputFormatValid, Age, JobFlags);
+            text += string.Format("Format = {0}, OutputValid = {1}, Age = {2}, Flags = {3}", OutputFormat, OutputFormatValid, Age, JobFlags);
             if (UId != 0)
             {
                 text = text + ", UId = " + UId.ToString();
@@ -1047,6 +1052,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             m_CalcValue = value;
             m_CalcAge = age;
             m_CalcFlags = flags;
+            m_CalcDebugValue?.Dispose();
             m_CalcDebugValue = null;
         }
 
