@@ -370,9 +370,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 var debugValue = 0L;
                 if (CalcDebugValue != null)
                 {
-                    // A value set through SetCalcValue is cut to int here, so a 64-bit value loses
-                    // its upper half.
-                    debugValue = (int)CalcDebugValue;
+                    // A value set through SetCalcValue is read here as a 64-bit value.
+                    debugValue = Convert.ToInt64(CalcDebugValue);
                 }
                 if (m_DebugValueFormating == null)
                 {
@@ -446,6 +445,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             base.Reset();
             // Dropping the formatter and the buffer forces both to be rebuilt from the parts on
             // the next read. Only parts that implement IDebugValueForSTL are reset.
+            m_DebugValueFormating?.Dispose();
             m_DebugValueFormating = null;
             m_RawValueByteBuffer = null;
 
