@@ -414,9 +414,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.NetWrapper
             }
             else if (m_Labels.TryGetValue(label.UId, out labelDebugInfo))
             {
-                // Unlike the other get-or-create methods, the mismatch branch here does not clear
-                // labelDebugInfo, so no new wrapper is created and the removed label stays out of
-                // m_Labels.
+                // As in the other get-or-create methods, the mismatch branch clears labelDebugInfo,
+                // so a new wrapper is created below in place of the removed one.
                 if (labelDebugInfo.IsLinkedToFldElement(label))
                 {
                     // Nothing to do.
@@ -427,6 +426,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.NetWrapper
                     // PACELASK-9363: Inconsistent debugging information
                     // In this case the debug instance is not linked to the same FLD element.
                     m_Labels.Remove(label.UId);
+                    labelDebugInfo = null;
                 }
             }
 
@@ -897,7 +897,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.NetWrapper
             // References
             if (this.DebugInformationReferences != null)
             {
-                // Children are disposed in the order references, wires, parts, connections.
+                // Children are disposed in the order references, wires, parts, connections, labels.
                 // Connections shared by parts and wires are disposed once, through m_Connections.
                 foreach (DebugInformationReferenceBase DInetReference in this.DebugInformationReferences.Values)
                 {
@@ -942,8 +942,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.NetWrapper
                 m_Connections = null;
             }
 
-            // Labels are not disposed and m_Labels is not cleared; only the four collections above
-            // are released.
+            // Labels
+            if (this.DebugInformationLabels != null)
+            {
+                foreach (DebugInformationReferenceBase label in this.DebugInformationLabels.Values)
+                {
+                    label.Dispose();
+                }
+
+                m_Labels = null;
+            }
+
             m_IsDisposed = true;
         }
 
