@@ -1072,8 +1072,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.TreeWrapper
                             sonCanChangeOrDependentState = false;
                         }
                         else if (dINodeCurrent.Parent.IsAO() &&
-                                (dINodeSon.First.GateType == GateTypeInternal.TabOperand && dINodeSon.Right != null) ||
-                                dINodeSon.First.IsTabOperandDependent())
+                                ((dINodeSon.First.GateType == GateTypeInternal.TabOperand && dINodeSon.Right != null) ||
+                                dINodeSon.First.IsTabOperandDependent()))
                         {
                             isOrDependentForSon = false;
                             sonCanChangeOrDependentState = false;
