@@ -590,7 +590,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
             {
                 retVal = this.CopyNegatedConnectionDIToNode(node, negatedConnection) && retVal;
             }
-            if (part != null)
+            if ((part != null) && part.ValidForClassicTargets())
             {
                 retVal = this.CopyPartDIToNode(node, part) && retVal;
             }
