@@ -714,7 +714,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
 			}
 
 			// Any other service type the base does not supply yields null.
-			return null;
+			return service;
 		}
 		//---------------------------------------
 		//  SACContainerClassic
