@@ -213,8 +213,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
                 contentReader.Read();
                 contentReader.MoveToContent();
 
-                // A non-empty element must begin with at least one CopyInOutAddress. A RefAddress
-                // on its own throws here.
+                // A non-empty element must begin with CopyInOutAddress children or with a
+                // RefAddress.
                 if (contentReader.Name == "CopyInOutAddress")
                 {
                     List<CallParameterClassicCopyInOutAddressV12_0> instructions = new List<CallParameterClassicCopyInOutAddressV12_0>();
@@ -232,7 +232,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
 
                     this.CopyAddress = instructions.ToArray();
                 }
-                else
+                else if (contentReader.Name != "RefAddress")
                 {
                     throw new DebugInformationException("Tag 'CopyInOutAddress' expected");
                 }
