@@ -1103,9 +1103,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
 
                     for (int i = 0; i < this.ParamDI.Length; i++)
                     {
-                        // This throws if the argument has a null slot, and the next call throws if
-                        // this point has one. GetParamDI and the reader both allow null slots.
-                        if (!lookAtPoint.ParamDI[i].IsContentEqual(this.ParamDI[i]))
+                        // A null slot matches only a null slot. GetParamDI and the reader both
+                        // allow null slots.
+                        if ((lookAtPoint.ParamDI[i] == null) != (this.ParamDI[i] == null))
+                        {
+                            return false;
+                        }
+
+                        if (lookAtPoint.ParamDI[i] != null && !lookAtPoint.ParamDI[i].IsContentEqual(this.ParamDI[i]))
                         {
                             return false;
                         }
