@@ -808,9 +808,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
 
                     for (int i = 0; i < lookAtPoint.ParamDI.Length; i++)
                     {
-                        // Every source entry is cloned, so the source array must not contain null
-                        // entries here.
-                        ParamDI[i] = new DebugInformationCallParameterClassicV12_0(lookAtPoint.ParamDI[i]);
+                        // Null source entries stay null, so the array index still matches the
+                        // parameter position.
+                        if (null != lookAtPoint.ParamDI[i])
+                            ParamDI[i] = new DebugInformationCallParameterClassicV12_0(lookAtPoint.ParamDI[i]);
                     }
                 }
             }
@@ -1078,7 +1079,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
                     {
                         // Arrays are compared by position, so the same parameters in a different
                         // slot are unequal.
-                        if (lookAtPoint.ParamDI[i].IsContentEqual(this.ParamDI[i]) == false)
+                        if (null == lookAtPoint.ParamDI[i] || null == this.ParamDI[i])
+                        {
+                            if (lookAtPoint.ParamDI[i] != this.ParamDI[i])
+                                return false;
+                        }
+                        else if (lookAtPoint.ParamDI[i].IsContentEqual(this.ParamDI[i]) == false)
                             return false;
                     }
                 }
@@ -1483,8 +1489,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
             }
 
             /// <summary>
-            /// Copies the generation number, operator and flag. The statement condition and
-            /// UseLookAtKeys are not copied.
+            /// Copies the generation number, operator, flag, statement condition and
+            /// UseLookAtKeys.
             /// </summary>
             public RecalcInfo(RecalcInfo recalcInfo)
             {
@@ -1496,6 +1502,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
                 this.m_Operator = recalcInfo.m_Operator;
 
                 this.m_RecalcFlag = recalcInfo.RecalcFlag;
+
+                this.m_StatementCondition = recalcInfo.m_StatementCondition;
+
+                this.m_UseLookAtKeys.AddRange(recalcInfo.m_UseLookAtKeys);
             }
 
             public long CompilerGenerationNumber
