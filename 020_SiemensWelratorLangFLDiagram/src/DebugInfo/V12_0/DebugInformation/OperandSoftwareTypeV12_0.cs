@@ -178,8 +178,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation
                 Type = (DebugInformationOperandTypeV12_0)Enum.Parse(typeof(DebugInformationOperandTypeV12_0), temp, true);
             }
 
-            // Number is written by GetXml but not read here, so after a round trip Number keeps
-            // its earlier value.
+            // Number is read with the same culture that GetXml uses to write it.
+            temp = xmlContent.GetAttribute(DebugInformationXmlStringsV12_0.xmlAttributeNumber);
+            if (!string.IsNullOrEmpty(temp)) {
+                Number = int.Parse(temp, CultureInfo.CurrentCulture);
+            }
+
             temp = xmlContent.GetAttribute(DebugInformationXmlStringsV12_0.xmlAttributeTypeName);
             if (!string.IsNullOrEmpty(temp)) {
                 // Reverses the name encoding done in GetXml, so type names that are not valid XML
