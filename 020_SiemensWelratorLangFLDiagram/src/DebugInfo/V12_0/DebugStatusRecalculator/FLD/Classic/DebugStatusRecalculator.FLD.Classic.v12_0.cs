@@ -1025,12 +1025,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
                     recalculationPart.DebugStatusDetermined = true;
 
                     // Обновляем статус ENO.
-                    connENO.SetWireStatusValue(inputPinENValue);
-                    connENO.DebugStatusDetermined = true;
+                    if (connENO != null)
+                    {
+                        connENO.SetWireStatusValue(inputPinENValue);
+                        connENO.DebugStatusDetermined = true;
+                    }
 
                     if (!oldContinueLogicFlowState)
                     {
-                        result += 2;
+                        result += connENO == null ? 1 : 2;
                     }
                 }
             }
