@@ -155,7 +155,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
                 // Only the two listed targets are accepted, and an instance is never returned
                 // without a target-specific recalculator assigned.
                 default:
-                    throw new ArgumentOutOfRangeException("Unhandled target: " + debugStatusRecalculatorV4_0.Target, "net");
+                    throw new ArgumentOutOfRangeException("net", "Unhandled target: " + debugStatusRecalculatorV4_0.Target);
             }
 
             return debugStatusRecalculatorV4_0;
@@ -238,7 +238,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
                 versionWrapper = ((IDebugInformationManager)new DebugInformation.DebugInformationManagerV12_0(m_CompileUnit)).GetXmlVersionWrapper(ldDiXml.IsEmpty ? null : ldDiXml.ReadFromXmlReader());
             }
 
-            return m_VersionV12_0;
+            return versionWrapper;
         }
 
         /// <summary>
