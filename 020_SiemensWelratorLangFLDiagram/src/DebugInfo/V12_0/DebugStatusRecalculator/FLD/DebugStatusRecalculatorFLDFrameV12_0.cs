@@ -319,7 +319,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
 				{
 					foreach (var dbgVal in prt.DebugRequestsValuesEditor.Values)
 					{
-						if (dbgVal.Age > 0)
+						if (dbgVal != null && dbgVal.Age > 0)
 						{
 							dbgVal.SetCalcValue(0L, -1, Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.DebugValueJobFlags.None);
 						}
@@ -339,7 +339,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
 				{
 					foreach (var dbgVal in innerWire.DebugRequestsValuesEditor.Values)
 					{
-						if (dbgVal.Age > 0)
+						if (dbgVal != null && dbgVal.Age > 0)
 						{
 							dbgVal.SetCalcValue(0L, -1, Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.DebugValueJobFlags.None);
 						}
@@ -359,7 +359,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
 				{
 					foreach (var dbgVal in innerReference.DebugRequestsValuesEditor.Values)
 					{
-						if (dbgVal.Age > 0)
+						if (dbgVal != null && dbgVal.Age > 0)
 						{
 							dbgVal.SetCalcValue(0L, -1, Siemens.Welrator.PlcLanguages.PLInterface.PLDebug.DebugValueJobFlags.None);
 						}
