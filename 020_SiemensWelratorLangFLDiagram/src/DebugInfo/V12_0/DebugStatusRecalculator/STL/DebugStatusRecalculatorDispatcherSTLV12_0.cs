@@ -48,13 +48,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugStatusRecalculato
         }
 
         /// <summary>
-        /// Returns whatever the statement's routine returns, or 0 for a null container. The first
+        /// Returns whatever the statement's routine returns, or 0 for a null container or when the
+        /// controller family has no recalculator. The first
         /// call for a container picks and stores its routine; later calls on the same container
         /// reuse the stored delegate without looking at the opcode again.
         /// </summary>
         public int RecalculateStatement(DebugValueContainerSTLV12_0 statementDebugValueContainer)
         {
-            if (statementDebugValueContainer == null)
+            if (statementDebugValueContainer == null || m_DebugStatusRecalculatorSTL == null)
             {
                 return 0;
             }
