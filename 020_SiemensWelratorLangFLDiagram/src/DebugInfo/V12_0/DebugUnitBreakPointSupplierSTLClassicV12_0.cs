@@ -230,7 +230,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0
 					}
 				}
 
-				DebugInformationSTLClassicV12_0.LookAtPoint lookAtPntSdio = debugInformationStlClassic.GetLookAtPointSingleStepIntoBreakPoint();
+				DebugInformationSTLClassicV12_0.LookAtPoint lookAtPntSdio = debugInformationStlClassic.GetLookAtPointSingleStepOverBreakPoint();
 				if(lookAtPntSdio != null)
 				{
 					if(lookAtPntSdio.SAC == sac)
