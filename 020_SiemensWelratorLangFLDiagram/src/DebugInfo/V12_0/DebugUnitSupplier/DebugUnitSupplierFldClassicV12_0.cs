@@ -156,10 +156,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
             DebugInformationCallParameterClassicV12_0 diCallParameterClassic = null;
             if (diElementClassic != null)
             {
-                int paramNumber = position;
-                // The call path passes a position of zero, but GetParamDI counts parameters from
-                // 1, so any position below 1 is raised to 1. For example, positions 0 and -1 both
-                // read parameter 1, while position 3 reads parameter 3.
+                int paramNumber = position + 1;
+                // Positions are zero-based, but GetParamDI counts parameters from 1, so the
+                // position is shifted by one and any position below 1 reads parameter 1. For
+                // example, positions 0 and -1 both read parameter 1, while position 3 reads
+                // parameter 4.
                 if (position < 1)
                 {
                     // CallPath uses a fake position of zero.
@@ -983,7 +984,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
             // we have an old RTO without a type reference and we cast it to an INT.
             // But, this should be done in the case of an undefined data type as well.
             IDebugDataAddress dataAddress = null;
-            if (debugValueStatus != null)
+            if (debugValueStatus == null)
+            {
+                return;
+            }
+
+            if (debugValueStatus.AggregatedDebugValue != null)
             {
                 dataAddress = debugValueStatus.AggregatedDebugValue.DataAddress;
             }
@@ -1013,7 +1019,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
             // itself, with TimerDword shown as Timer and CounterWord shown as Counter. This
             // overrides the data type set above.
             ISimaticStorage local = recalcReference.Operand as ISimaticStorage;
-            if (local != null)
+            if (local != null && debugValueStatus.AggregatedDebugValue != null)
             {
                 TypeClass localTypeClass = local.Type.TypeClass;
                 if (localTypeClass == TypeClass.TimerDword)
