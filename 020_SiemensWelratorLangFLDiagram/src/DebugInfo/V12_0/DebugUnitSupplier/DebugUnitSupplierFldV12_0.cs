@@ -202,6 +202,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 			// are emptied together with it.
 			base.DetachCompileUnit();
 
+			foreach (DebugInformationNetV12_0 recalculationNet in m_RecalculationNetList.Values)
+			{
+				if (recalculationNet != null)
+				{
+					((IDisposable)recalculationNet).Dispose();
+				}
+			}
 			m_RecalculationNetList.Clear();
 			m_DebugValueList.Clear();
 			m_DebugStatusRecalculatorFacade.Clear();
@@ -559,7 +566,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 				{
 					foreach (KeyValuePair<IDebugInformationFLDDebugValueKey, IDebugValueRecalculateableV12_0> sourceDebugValue in sourceDebugValues)
 					{
-						netElement.DebugValueList.Add(sourceDebugValue.Key, sourceDebugValue.Value);
+						netElement.DebugValueList[sourceDebugValue.Key] = sourceDebugValue.Value;
 					}
 
 					IDebugInformationFLDDebugValueKey[] childKeys = null;
@@ -612,9 +619,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
 				// the network labels are always requested too
 				int[] networkLabelUIds = recalculationNet.GetNetworkLabelUIds();
 				// Network labels are appended alongside any other element. Skipping this when the
-				// request is for the first label, and the duplicate-request cache above, prevent
+				// request is for a label, and the duplicate-request cache above, prevent
 				// recursion.
-				if (networkLabelUIds.Length != 0 && uid != networkLabelUIds[0])
+				if (networkLabelUIds.Length != 0 && Array.IndexOf(networkLabelUIds, uid) < 0)
 				{
 					foreach (int labelUId in networkLabelUIds)
 					{
