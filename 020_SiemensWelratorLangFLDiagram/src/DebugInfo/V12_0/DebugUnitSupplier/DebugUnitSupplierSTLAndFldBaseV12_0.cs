@@ -50,8 +50,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
         /// <returns>The block number</returns>
         protected int GetBlockNumber()
         {
-            // Block number and type are read once and cached; they are not refreshed after another
-            // compile unit is attached.
+            // Block number and type are read once and cached; the cache is reset when the
+            // compile unit is detached.
             if (!m_BlockNumber.HasValue)
             {
                 // Get the code block
@@ -475,6 +475,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
             // Clean up
             (m_IdentCacheFacade as IDisposable)?.Dispose();
             m_IdentCacheFacade = null;
+            m_BlockNumber = null;
+            m_BlockType = null;
 
             // The dictionary is cleared and dropped so the next CheckDIElementsExist reloads it
             // for the new compile unit.
