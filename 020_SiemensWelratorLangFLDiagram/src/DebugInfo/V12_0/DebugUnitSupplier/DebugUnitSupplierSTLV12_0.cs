@@ -136,9 +136,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
     /// <returns>Result of the method call.</returns>
     public AppendJobResult AppendJob(IDebugJob job, UIdMeaning meaning, int uid, int actualParameterUid, int position, out IDebugValueSTX statusValue)
     {
-      // Unlike the statement overload, this one accepts any job type; a job that is not an
-      // IDebugWatchJob fails at the cast below with an InvalidCastException, after its container
-      // has been stored.
+      // Like the statement overload, this one accepts only watch jobs; a job that is not an
+      // IDebugWatchJob is refused before any container is stored.
       if (job == null)
         throw new ArgumentNullException("job");
 
@@ -151,6 +150,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
       // statusValue is always null here, so EditorDebugValue starts as null and only the derived
       // CreateDebugValueForCallContainer can fill it.
       statusValue = null;
+
+      if (!(job is IDebugWatchJob))
+        return AppendJobResult.NotFound;
 
       DebugValueCallParameterContainerSTLV12_0 newContainer = null;
       IList<DebugValueCallParameterContainerSTLV12_0> debugValueCallParameterList = null;
