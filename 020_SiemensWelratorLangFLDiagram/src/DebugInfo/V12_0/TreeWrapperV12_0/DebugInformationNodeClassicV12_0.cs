@@ -387,7 +387,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.TreeWrapperV12_0
                                     }
                                 }
 
-                                if (parentChildDI.GetLookAtKeyStatus() != null)
+                                if (parentChildDI.GetLookAtPointStatus() != null)
                                 {
                                     // Each entry is rekeyed to the UId of the negation part before
                                     // it is added to the wire. Setting ChildKey on the values does
@@ -437,7 +437,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.TreeWrapperV12_0
                 diNode = diNode.Right;
             }
 
-            if ((GateType == GateTypeInternal.O || GateType == GateTypeInternal.Xor) &&
+            if ((GateType == GateTypeInternal.O || GateType == GateTypeInternal.X) &&
                 Parent != null &&
                 Parent.GateType == GateTypeInternal.Nop &&
                 ReferenceEquals(Parent.First, this) &&
