@@ -1243,7 +1243,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
                 WriteNumericConnectionDI(child);
             }
 
-            child = child.Left;
+            child = child != null ? child.Left : null;
 
             if (child != null)
             {
