@@ -949,6 +949,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
 
                     // The key was only set when the gate had debug information. When it had none,
                     // nothing is attached and the chain below hangs on a detached container.
+                    if (currentPart.FldDIElementClassic == null)
+                    {
+                        currentPart.FldDIElementClassic = new DebugInformationFLDClassicV12_0(currentPart.UId);
+                    }
+
                     currentPart.FldDIElementClassic.GetOrCreateLookAtPointStatus().ChildDebugInformation.Add(dbgInfo2.GetLookAtPointStatus().ChildKey, dbgInfo2.GetLookAtPointStatus());
                 }
 
@@ -1563,11 +1568,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
             DebugInformationPartClassicV12_0 newPart,
             DebugInformationWireClassicV12_0 oldWire)
         {
-            // This method always returns false, even after the copy or reset has run.
+            // The result is true only when old part, new part and old wire are all given.
             bool successfulChecked = false;
 
             if (oldPart != null && newPart != null && oldWire != null)
             {
+                successfulChecked = true;
+
                 // Forward the debug information of the old part to the new logic part.
                 if (newPart.FamilyType == FamilyType.Logic)
                 {
@@ -1993,7 +2000,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
                                     // The walk only goes ahead when the contact feeds the
                                     // second-to-last connection of a logic box, the box's last
                                     // input. It then follows box outputs to the right.
-                                    if ((earlyLogicPart.GateType == GateTypeInternal.LogicBox) && (earlyLogicPart.DebugInformationConnections[earlyLogicPart.DebugInformationConnections.Length - 2] == startWireConnection))
+                                    if (earlyLogicPart != null && (earlyLogicPart.GateType == GateTypeInternal.LogicBox) && (earlyLogicPart.DebugInformationConnections[earlyLogicPart.DebugInformationConnections.Length - 2] == startWireConnection))
                                     {
                                         var ptrWireCurrentConnection = earlyLogicPart.DebugInformationConnections[earlyLogicPart.DebugInformationConnections.Length - 1];
                                         while (ptrWireCurrentConnection != null)
@@ -2029,7 +2036,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.UnitInformationCreator
 
                                                     var nextSearchConnection = searchWire.DebugInformationConnections[1] as DebugInformationConnectionClassicV12_0;
                                                     var nextSearchPart = nextSearchConnection == null ? null : nextSearchConnection.DebugInformationPart;
-                                                    if (nextSearchPart.GateType == GateTypeInternal.LogicBox)
+                                                    if (nextSearchPart != null && nextSearchPart.GateType == GateTypeInternal.LogicBox)
                                                     {
                                                         if (nextSearchPart.DebugInformationConnections[nextSearchPart.DebugInformationConnections.Length - 2] == nextSearchConnection)
                                                         {
