@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         private void SetMajorVersion(int majorVersion)
         {
             // On a null or wrong-length array, every setter builds a new array with its value in
-            // the first slot.
+            // its own slot.
             if ((m_Version == null) || (m_Version.Length != 3))
             {
                 m_Version = new int[] { majorVersion, 0, 0 };
@@ -113,9 +113,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         {
             if ((m_Version == null) || (m_Version.Length != 3))
             {
-                // The value lands in slot 0, not slot 1. For example, setting Minor = 5 on a null
-                // version gives 5.0.0.
-                m_Version = new int[] { minorVersion, 0, 0 };
+                // The value lands in slot 1. For example, setting Minor = 5 on a null
+                // version gives 0.5.0.
+                m_Version = new int[] { 0, minorVersion, 0 };
             }
             else
             {
@@ -144,9 +144,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         {
             if ((m_Version == null) || (m_Version.Length != 3))
             {
-                // The value lands in slot 0 as well. For example, setting C = 7 on a null version
-                // gives 7.0.0.
-                m_Version = new int[] { subMinorVersion, 0, 0 };
+                // The value lands in slot 2. For example, setting C = 7 on a null version
+                // gives 0.0.7.
+                m_Version = new int[] { 0, 0, subMinorVersion };
             }
             else
             {
