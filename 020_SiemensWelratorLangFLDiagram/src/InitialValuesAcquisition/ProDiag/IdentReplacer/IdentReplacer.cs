@@ -243,6 +243,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Ident
                 {
                     Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.PathElement[] tmpPath = new Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory.PathElement[instancePath.Length + InstanceInfo.Count];
                     InstanceInfo.CopyTo(tmpPath, 0);
+                    // The instance indices are copied, so the remapping below leaves InstanceInfo
+                    // with source RefIds for later and nested calls.
+                    for (int k = 0; k < InstanceInfo.Count; k++)
+                    {
+                        tmpPath[k].Indices = tmpPath[k].Indices?.ToArray();
+                    }
                     instancePath.CopyTo(tmpPath, InstanceInfo.Count);
                     instancePath = tmpPath;
                 }
