@@ -25,11 +25,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Netwo
             if (checks.Count == 0)
                 return false;
 
+            InitValueAcquisitionFeedback checkFeedback;
             foreach (var check in checks)
             {
                 // Check if nodes contains an illegal element
-                if (check.ContainsIllegalElement(network, out initValueAcquisitionFeedback))
+                if (check.ContainsIllegalElement(network, out checkFeedback))
                 {
+                    initValueAcquisitionFeedback = checkFeedback;
                     return true;
                 }
             }
@@ -46,8 +48,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.InitialValuesAcquisition.ProDiag.Netwo
             {
                 // Recursion covers every child chain; its depth grows with the nesting of the
                 // network.
-                if (ContainsIllegalElements(node, checks, out initValueAcquisitionFeedback))
+                if (ContainsIllegalElements(node, checks, out checkFeedback))
                 {
+                    initValueAcquisitionFeedback = checkFeedback;
                     return true;
                 }
             }
