@@ -125,8 +125,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.PreWiringInformation
       }
 
       int parameterIndex = GetParameterIndex(parameterName, bii);
-      // Pin indices on the call part are shifted by one against the parameter list, so a missing
-      // parameter (-1) becomes index 0.
+      if (parameterIndex < 0)
+      {
+        return null;
+      }
+      // Pin indices on the call part are shifted by one against the parameter list.
       parameterIndex++;
 
       IFLDPartConnection connection;
