@@ -80,10 +80,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                     {
                         return false;
                     }
-                    updated = net.NetUpdate.InstanceUpdate(uid);
-                    // This call overwrites the flag set by InstanceUpdate above through its out
-                    // parameter, so the result returned and the decision to write back depend on
-                    // the call update and the ident handler only.
+                    // The result returned and the decision to write back depend on the call
+                    // update and the ident handler only.
                     net.NetUpdate.UpdateCall(uid, keepOldAndForce, true, out updated);
                     if (updated || (notifyHandler != null && notifyHandler.NetWasModified))
                     {
@@ -259,10 +257,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                     {
                         return false;
                     }
-                        // This replaces any result of the block update, so with both flags set
-                        // only the instance update result is returned.
-                        blockChanged = net.NetUpdate.InstanceUpdate(uid);
-                        if (notifyHandler != null && notifyHandler.NetWasModified)
+                        // This is combined with any result of the block update, so with both flags
+                        // set a change by either update is returned.
+                        bool instanceChanged = net.NetUpdate.InstanceUpdate(uid);
+                        blockChanged = blockChanged || instanceChanged;
+                        if (instanceChanged || (notifyHandler != null && notifyHandler.NetWasModified))
                         {
                             xml = net.Serialization.WriteXml();
                         }
