@@ -863,6 +863,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                 automaticFeedbackContext = true;
             }
 
+            try
+            {
             #region language convert
             // STL as target is checked first; a conversion whose source is STL is only reached
             // when the target is not STL, and every other pair is a conversion between graphical
@@ -883,7 +885,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                 success = ConvertInsideFLD(convertToLanguage, debugUnitInformationCreator as IDebugInformationLangConvInsideFBD);
             }
             #endregion
-
+            }
+            finally
+            {
             if (automaticFeedbackContext)
                 CompileUnit.Parent.FeedbackContext = null;
 
@@ -906,6 +910,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                 IdentManager.DoPostCompileProcedures();
                 IdentManager.ResumeLStackAccountingForUser();
                 IdentManager.Purge();
+            }
             }
 
             IDebugUnitInformation debugUnitInformation = CompileUnit.GetDebugUnitInformation(create: false);
