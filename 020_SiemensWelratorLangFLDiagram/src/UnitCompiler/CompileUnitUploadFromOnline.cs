@@ -160,14 +160,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
 
         private static Version GetRootElementVersion(String xml)
         {
-            XmlReader xmlReader = XmlReader.Create(new StringReader(xml));
-            xmlReader.MoveToContent();
-            var version = xmlReader.GetAttribute("Version");
-            if (version == null)
+            using (var stringReader = new StringReader(xml))
+            using (XmlReader xmlReader = XmlReader.Create(stringReader))
             {
-                return new Version(1, 0, 0, 0);
+                xmlReader.MoveToContent();
+                var version = xmlReader.GetAttribute("Version");
+                if (version == null)
+                {
+                    return new Version(1, 0, 0, 0);
+                }
+                return new Version(version);
             }
-            return new Version(version);
         }
 
         /// <summary>
