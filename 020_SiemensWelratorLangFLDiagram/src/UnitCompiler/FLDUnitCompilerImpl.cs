@@ -506,8 +506,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
             // sequence would otherwise be re-evaluated each time.
             var saveValues = operandUpdateInfos.ToList();
             var anythingChanged = false;
-            // The result of the first rewrite is kept only as a starting value; later call-part
-            // rewrites overwrite it rather than combine with it.
+            // The result of the first rewrite is kept as a starting value; later call-part
+            // rewrites combine with it.
             anythingChanged = UnitCompilerServices.ReplaceOldRefIdInXml(xmlDocument, saveValues);
                 // Update instances and edges in the FB
                 using (((IBaseIdentManager)((IIECPLObject)this.CompileUnit.Parent).IdentManager).Register(IdentManagerRegisterMode.Read))
@@ -545,11 +545,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                         {
                             var newIdentInfo = FLDUnitCompilerImplHelper.GetCallPartNewIdentInfo(this.CompileUnit, callPart.DataBlock.Ident, callPart.BlockIF, callPart.UId, callPart.CodeBlock.UId);
 
-                            // The first call part without new ident info ends the whole loop, so
-                            // later call parts in the same net are not updated.
+                            // A call part without new ident info is skipped, so later call parts
+                            // in the same net are still updated.
                             if (newIdentInfo == null)
                             {
-                                return anythingChanged;
+                                continue;
                             }
 
                             // When neither the type operand nor the block interface is valid, the
@@ -564,12 +564,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
                             TextLadCompilerServices.Instance.RemoveInstanceIfBLockInterfaceTypeIsFC(newIdentInfo.BlockInterfaceInfo, xmlDocument, callPart.DataBlock.UId);
 
                             var callPartOperandUpdateInfos = FLDUnitCompilerImplHelper.GetCodeBlockAndDataBlockOperandInfosToUpdate(callPart, newIdentInfo);
-                            anythingChanged = UnitCompilerServices.ReplaceOldRefIdInXml(xmlDocument, callPartOperandUpdateInfos);
+                            anythingChanged |= UnitCompilerServices.ReplaceOldRefIdInXml(xmlDocument, callPartOperandUpdateInfos);
 
-                            // This assignment replaces the value from the rewrite above, so the
-                            // returned flag reflects the reference update of the last processed
-                            // call part.
-                            anythingChanged = net.NetUpdate.UpdateCodeBlockAndBlockInterfaceReference(callPart, newIdentInfo);
+                            // This result is combined with the earlier ones, so the returned flag
+                            // reports any change made while processing the call parts.
+                            anythingChanged |= net.NetUpdate.UpdateCodeBlockAndBlockInterfaceReference(callPart, newIdentInfo);
                         }
                     }
                 }
