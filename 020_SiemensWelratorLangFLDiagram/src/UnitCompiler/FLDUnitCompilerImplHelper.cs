@@ -831,7 +831,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.UnitCompiler
             }
           }
         }
-        else
+        else if (retVal)
         {
           if (FloodingAllowed)
           {
