@@ -70,8 +70,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
         private static List<CrossRefLocation> LoadTempIdentData_LoadCrossRef(XmlReader xr)
         {
             // The first Read enters CS and the second reaches the first C; an empty CS lands
-            // straight on its end tag and yields an empty list.
+            // straight on an end tag and yields an empty list.
             xr.Read();
+            bool emptyCs = xr.IsEmptyElement;
             xr.Read();
             List<CrossRefLocation> xRefList = new List<CrossRefLocation>();
             while (xr.NodeType != XmlNodeType.EndElement)
@@ -92,9 +93,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
                 // CS end tag, which ends the loop.
                 xr.ReadToNextSibling("C");
             }
-            // Steps past the end tags of CS and ID so the caller's reader sits on whatever follows
-            // the ident data.
-            xr.Read();
+            // Steps past the end tags of CS (if it has one) and ID so the caller's reader sits on
+            // whatever follows the ident data.
+            if (!emptyCs)
+            {
+                xr.Read();
+            }
             xr.Read();
             return xRefList;
         }
