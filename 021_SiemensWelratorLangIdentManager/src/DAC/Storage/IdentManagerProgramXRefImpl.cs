@@ -100,7 +100,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {
 
       // Simple-access data sits two levels below its block: ident container, then block.
       foreach(var InRelation in sourceCoreObject.EnumerateLinkedObjects(SimpleAccData.InRelations.TagDataToSimpleAccData2)) {
-        var sacc = InRelation.GetParent();
+        var sacc = InRelation;
         var destIdentContainer = sacc.GetParent();
         var host = destIdentContainer.GetParent();
 
@@ -223,9 +223,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {
       if (null == constant) {
         throw new ArgumentNullException("constant");
       }
-      // This overload checks for ConstantData, while the overload above checks for
-      // ConstantTagData.
-      var neededType = typeof(ConstantData);
+      // This overload checks for ConstantTagData, like the overload above.
+      var neededType = typeof(Siemens.Automation.DomainModel.ConstantTagData);
       ValidateThatSourceCoreObjectIsOfType(constant, neededType);
 
       using (var identContainers = constant.TryGetLinkedObjects(IdentContainerData.InRelations.TagData2GlobalConstIdentContainerData)) {
@@ -663,7 +662,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage {
       }
 
       foreach (var InRelation in db.EnumerateLinkedObjects_ThenDispose(IdentContainerData.InRelations.SWObjectData2TypeOperandIdentContainerData)) {
-        var identContainerData = InRelation.GetParent();
+        var identContainerData = InRelation;
         var usage = identContainerData.GetParent();
 
         if (false == alreadyDeliveredUsages.Contains(usage)) {
