@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
                 throw new IdentStorageManagerException("failed to load xsd");
             }
             
-            return XmlSchema.Read(reader, null);
+            using (reader) return XmlSchema.Read(reader, null);
         }
 
         private static XmlSchema GetXmlSchemaFromEmbeddedResource(string schemaEmbeddedResource)
@@ -139,7 +139,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 				throw new IdentStorageManagerException("failed to load xsd");
 			}
 			
-			return XmlSchema.Read(xsdStream, null);
+			using (xsdStream) return XmlSchema.Read(xsdStream, null);
         }
 
         internal sealed class ValidationResult
