@@ -222,12 +222,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
             if ( m_FlushHandler == null )
             {
                 m_FlushHandler  =  new IdentStorageFlushHandler ( m_XmlPartStorage, this );
-                m_FlushHandler . AddChangesToFlush ( changesToFlush );
-                m_FlushHandler . Flush ();
-                // Reset after the run so the next top-level flush builds a new handler; if the
-                // handler throws, this line is not reached and later flushes keep adding to the
-                // old handler without running it.
-                m_FlushHandler  =  null;
+                try
+                {
+                    m_FlushHandler . AddChangesToFlush ( changesToFlush );
+                    m_FlushHandler . Flush ();
+                }
+                finally
+                {
+                    // Reset after the run, also when the handler throws, so the next top-level
+                    // flush builds a new handler.
+                    m_FlushHandler  =  null;
+                }
             }
             else
             {
@@ -427,10 +432,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
                 if ( f != null  &&  f . IsDirty )
                 {
                     if ( d == null ) { d = new Dictionary <IIdent, string> () ; }
-                    // Dictionary.Add throws if the same ident was already recorded under the
-                    // "deleted" key above, for example a stored dirty ident that is also buffered
-                    // for deletion.
-                    d . Add ( v, "dirty: " + f.DirtyAttributes );
+                    // An ident already recorded as "deleted" above, for example a stored dirty
+                    // ident that is also buffered for deletion, keeps that reason with the dirty
+                    // state appended.
+                    d [ v ] = d . ContainsKey ( v ) ? d [ v ] + ", dirty: " + f.DirtyAttributes : "dirty: " + f.DirtyAttributes;
                 }
             }
 
