@@ -168,5 +168,16 @@ namespace Tests
             Assert.True(Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(
                 Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Int, Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Uint, false, Siemens.Welrator.Lang.FLDiagram.PinDirection.Input, null));
         }
+
+        [Fact]
+        public void AFamilyLibraryWithAParametersElementIsReadPastIt()
+        {
+            // The root's Parameters element, content and all, is passed over; the reader must not stay on it.
+            string library = "<FLDInternalFamilies Version=\"1\"><Parameters><Parameter/></Parameters></FLDInternalFamilies>";
+            Task<int> read = Task.Run(() => new Siemens.Welrator.Lang.FLDiagram.DOL.PartLibProxy.Element.FamilyLib.FamilyLibXmlReader(
+                System.Xml.XmlReader.Create(new StringReader(library))).ReadFamilies().Count);
+            Assert.True(read.Wait(TimeSpan.FromSeconds(60)), "the reader stays on the Parameters element");
+            Assert.Equal(0, read.Result);
+        }
     }
 }
