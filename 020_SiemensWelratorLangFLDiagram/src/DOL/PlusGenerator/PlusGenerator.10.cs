@@ -498,7 +498,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.PlusGenerator
 			// The storage pin.
 			TriggerCoilInOnly(con, fragment1);
 			// The RLO in.
-			TriggerCoilOperandOnly(con, fragment1);
+			TriggerCoilOperandOnly(con.Part.AccessHelper.GetConnection(PinNames.Operand), fragment1);
 		}
 
 		/// <summary>
