@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.To.V14.Impl
                     // otherwise.
                     if(connectionToPartData is ConnectionToCallPartParameterDataCurrent)
                     {
-                        // Invisible parameter connections use the version 12 call-part interface,
-                        // while negated parameter connections below use the version 14 one.
-                        isSuccessfull &= ((IExchangeCallPartV12)this.m_ExchangePart).AddInvisibleForParameterConnection(connectionToPartData.ConnectionName);
+                        // Invisible parameter connections use the version 14 call-part interface,
+                        // as negated parameter connections below do.
+                        isSuccessfull &= ((IExchangeCallPartV14)this.m_ExchangePart).AddInvisibleForParameterConnection(connectionToPartData.ConnectionName);
                     }
                     else
                     {
