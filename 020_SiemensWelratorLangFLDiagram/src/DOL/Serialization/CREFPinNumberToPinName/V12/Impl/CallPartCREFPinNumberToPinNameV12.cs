@@ -88,12 +88,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CREFPinNumberToPinNa
                             ChangeConInList(pinName, (ConnectionToPartDataV12)conOld, PartData.InvisibleConnections);
             }
 
-            // A missing connection is logged as an error, but the method still returns true, so
-            // loading goes on.
+            // A missing connection is logged as an error, and the method returns false.
             if (!modified)
                 NetBase.ErrorFeedback.LogPartError(ErrorKind.RequestedConnectionDoesNotExistAtPart, null);
 
-            return true;
+            return modified;
         }
 
         #endregion ICallPartCREFPinNumberToPinNameAlgo
