@@ -63,7 +63,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CopyTempValuesFromII
                         InstrPartCopyTempValuesFromIInstToPartV12 instrPart = (InstrPartCopyTempValuesFromIInstToPartV12)part;
                         IList<TemplateValue> templateValues;
                         success &= algo.Copy(instrPart.InstructionRefId, instrPart.UId, out templateValues);
-                        instrPart.SetTemplateValues(templateValues, m_OperandTypeStringConverter);
+                        success &= instrPart.SetTemplateValues(templateValues, m_OperandTypeStringConverter);
                     }
                 }
             }
