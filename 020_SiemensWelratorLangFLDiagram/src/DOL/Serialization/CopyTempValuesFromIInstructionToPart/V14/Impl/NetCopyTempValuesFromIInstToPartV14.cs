@@ -79,7 +79,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.CopyTempValuesFromII
                         success &= alg.Copy(instrPart.InstructionRefId, instrPart.UId, out templateValues);
 
                         // set template values that need to be copied
-                        instrPart.SetTemplateValues(templateValues, m_OperandTypeStringConverter);
+                        success &= instrPart.SetTemplateValues(templateValues, m_OperandTypeStringConverter);
                     }
                 }
             }
