@@ -74,6 +74,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.V14.I
                 isOk = isOk && ((IPurgeDataV14)m_InstanceReference).Purge();
                 m_InstanceReference = null;
             }
+            isOk &= base.Purge();
             return isOk;
         }
 
