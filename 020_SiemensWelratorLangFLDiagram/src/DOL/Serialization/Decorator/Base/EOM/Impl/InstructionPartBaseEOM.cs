@@ -91,7 +91,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.I
 
         #region Purge
         /// <summary>
-        /// Base Purge is not called here. InstructionData is nulled first, so AddName or a flush
+        /// Base Purge is called here as well. InstructionData is nulled first, so AddName or a flush
         /// after this fails.
         /// </summary>
         protected override bool Purge()
@@ -105,6 +105,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.EOM.I
                 success = success && ((IPurgeDataEOM)InstanceReference).Purge();
                 InstanceReference = null;
             }
+            success &= base.Purge();
 
             return success;
         }
