@@ -196,9 +196,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
 
             var comment = transtion.Value;
 
-            // new CultureInfo(lang) itself throws CultureNotFoundException for names .NET cannot
-            // build, before the custom exception is reached.
-            if (System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.AllCultures).Contains(new CultureInfo(lang)))
+            // An unknown language name reaches the custom exception below.
+            if (System.Globalization.CultureInfo.GetCultures(System.Globalization.CultureTypes.AllCultures).Any(c => string.Equals(c.Name, lang, StringComparison.OrdinalIgnoreCase)))
             {
               // Normalising through the LCID makes two language keys for the same culture collide,
               // and then Add throws ArgumentException.
