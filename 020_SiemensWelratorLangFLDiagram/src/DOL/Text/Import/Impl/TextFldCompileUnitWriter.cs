@@ -209,10 +209,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Text.Import.Impl
                 if (zIOrderCheckResults.Error)
                 {
                     ZIOrderCheck.TryRepairZIOrder(zIOrderDependency);
+                    zIOrderCheckResults = ZIOrderCheck.RunZIOrderCheck(zIOrderDependency);
                 }
 
-                // The result reflects the first check, so a net that needed a repair still reports
-                // failure.
+                // The order is checked again after a repair, so a repaired net reports success.
                 result = !zIOrderCheckResults.Error;
             }
 
