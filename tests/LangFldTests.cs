@@ -179,5 +179,16 @@ namespace Tests
             Assert.True(read.Wait(TimeSpan.FromSeconds(60)), "the reader stays on the Parameters element");
             Assert.Equal(0, read.Result);
         }
+
+        [Fact]
+        public void TextExportsInstructionNamesReadBackAsTheNamesTheyWereExportedFrom()
+        {
+            // The export writes the new spelling of an instruction's name; reading it back gives the old one again.
+            foreach (string oldName in new[] { "TComp", "TConv", "TCombine", "SMove", "SConv", "NORM_X", "UMoveBlock" })
+            {
+                string newName = Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataImpl.InstructionNamesMapper.GetInstructionNewName(oldName);
+                Assert.Equal(oldName, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataImpl.InstructionNamesMapper.GetInstructionOldName(newName));
+            }
+        }
     }
 }
