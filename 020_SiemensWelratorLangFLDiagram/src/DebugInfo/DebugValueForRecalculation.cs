@@ -739,15 +739,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     if (useCalcValueForOutputString)
                     {
                         SetValueToCalcDebugValue(debugValue, m_CalcValue);
-                        if (m_CalcDebugValue != null && m_CalcDebugValue != debugValue)
-                        {
-                            debugValue.Dispose();
-                            debugValue = m_CalcDebugValue;
-                        }
                     }
                     else if (formatingOfAggregatedDebugValueNeedsDecorating)
                     {
                         SetValueToCalcDebugValue(debugValue, AggregatedDebugValue);
+                    }
+                    if (m_CalcDebugValue != null && m_CalcDebugValue != debugValue)
+                    {
+                        debugValue.Dispose();
+                        debugValue = m_CalcDebugValue;
                     }
                     SetFormatingToDebugValue(debugValue);
                     outputStringGenerator = (m_CalcDebugValue = debugValue);
@@ -785,6 +785,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 if (calcDebugValue != null)
                 {
                     SetValueToCalcDebugValue(calcDebugValue, outputStringGenerator);
+                    if (m_CalcDebugValue != null && m_CalcDebugValue != calcDebugValue)
+                    {
+                        calcDebugValue.Dispose();
+                        calcDebugValue = m_CalcDebugValue;
+                    }
                     SetFormatingToDebugValue(calcDebugValue);
                     SetOutputFormatingToHexadecimal(calcDebugValue);
                     m_CalcDebugValue = calcDebugValue;
@@ -864,6 +869,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     if (calcDebugValue.RawValueByteBuffer.Length == 1 && m_CalcValue.HasValue && m_CalcValue.Value > 255)
                     {
                         calcDebugValue = DependencyResolver.CreateNewDebugValueFromDebugDevice(new byte[2], m_Mnemonic);
+                        m_CalcDebugValue = calcDebugValue;
                     }
                     // Buffers up to 8 bytes are copied as a 64-bit integer. Longer buffers are
                     // copied byte by byte for the target's length, so the source buffer must be at
