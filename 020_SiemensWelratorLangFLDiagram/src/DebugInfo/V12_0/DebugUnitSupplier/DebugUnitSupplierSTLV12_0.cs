@@ -216,9 +216,27 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugUnitSupplier
     /// </summary>
     public override void DetachCompileUnit()
     {
-      // Base state is reset first; the per-job lists are then dropped without disposing their
-      // containers, unlike CleanUp.
+      // Base state is reset first; the per-job containers are then disposed, as in CleanUp,
+      // and the lists dropped.
       base.DetachCompileUnit();
+
+      foreach (IList<DebugValueContainerSTLV12_0> debugValueContainerList in m_DebugValueContainers.Values)
+      {
+        foreach (DebugValueContainerSTLV12_0 debugValueContainer in debugValueContainerList)
+        {
+          if (debugValueContainer != null)
+            debugValueContainer.Dispose();
+        }
+      }
+
+      foreach (IList<DebugValueCallParameterContainerSTLV12_0> debugValueCallParameterList in m_DebugValueCallParameterList.Values)
+      {
+        foreach (DebugValueCallParameterContainerSTLV12_0 debugValueCallParameterContainer in debugValueCallParameterList)
+        {
+          if (debugValueCallParameterContainer != null)
+            debugValueCallParameterContainer.Dispose();
+        }
+      }
 
       m_DebugValueContainers.Clear();
       m_DebugValueCallParameterList.Clear();
