@@ -190,5 +190,25 @@ namespace Tests
                 Assert.Equal(oldName, Siemens.Welrator.Lang.FLDiagram.DOL.TextLad.Export.LadContentToTextLadContent.PartToTextLadCall.OutputModel.DataImpl.InstructionNamesMapper.GetInstructionOldName(newName));
             }
         }
+
+        [Fact]
+        public void ACallParametersDebugInfoWithOnlyAReferenceAddressIsReadBackAsSaved()
+        {
+            // A parameter without copy addresses is saved with its reference address alone.
+            var saved = new Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation.DebugInformationCallParameterClassicV12_0(2)
+                { ParamRefAddress = new Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation.CallParameterClassicRefAddressV12_0(17) };
+            var xml = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(xml, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                saved.GetXML(writer);
+
+            var read = new Siemens.Welrator.Lang.FLDiagram.DebugInfo.V12_0.DebugInformation.DebugInformationCallParameterClassicV12_0();
+            using (var reader = System.Xml.XmlReader.Create(new StringReader(xml.ToString())))
+            {
+                reader.MoveToContent();
+                read.SetXML(reader);
+            }
+
+            Assert.True(read.IsContentEqual(saved));
+        }
     }
 }
