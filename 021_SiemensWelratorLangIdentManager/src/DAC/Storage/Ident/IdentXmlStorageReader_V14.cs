@@ -48,6 +48,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
         {
             // skip to position of cross refs
             xr.Read();
+            bool emptyContainer = xr.IsEmptyElement;
             xr.Read();
 
             // position of first cross ref element
@@ -75,8 +76,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Ident
                 xr.ReadToNextSibling("C");
             }
 
-            // move to cross ref end and past it
-            xr.Read();
+            // move to cross ref end (if the container has one) and past it
+            if (!emptyContainer)
+            {
+                xr.Read();
+            }
             xr.Read();
 
             return crossRefs;
