@@ -138,7 +138,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Legacy.From.V11
             {
                 foreach (var op in PartData.TemplateOperation)
                 {
-                    success &= m_ExchangeInstructionPart.AddTemplateOperation(op.Name, op.PinName);
+                    success &= m_ExchangeInstructionPart.AddTemplateOperation(op.PinName, op.Name);
                 }
             }
             success &= UpdateAndFlushTemplateCardAndType();
