@@ -53,9 +53,9 @@ internal class InstructionPartToV11 : PartToV11, ExchangeInterface.IExchangeInst
             }
             else
             {
-                // The lowercase "card" is used only when no library parameter gives a non-blank
-                // template cardinality. The first one that does wins.
-                cardName = "card";
+                // "Card" is used only when no library parameter gives a non-blank template
+                // cardinality. The first one that does wins.
+                cardName = "Card";
                 foreach (var libPara in instruction.LibraryParameterInfo)
                 {
                     if (!string.IsNullOrWhiteSpace(libPara.TemplateReferenceCardinality))
