@@ -210,5 +210,25 @@ namespace Tests
 
             Assert.True(read.IsContentEqual(saved));
         }
+
+        [Fact]
+        public void AnImportedSwitchBoxPassesWithComparisonSymbolsAndReportsOnlyTheOldComparisonTextsAsDeprecated()
+        {
+            // The import's switch-box step (FLDFromEOM's FLDCompareTextToSymbolCurrent) reads each operation of a Switch part: "==" is today's form, "Eq" the old text.
+            var feedback = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Implementation.ErrorFeedback(null);
+            var net = new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.SwitchBox.CompareTextToSymbol.Current.Impl.NetCompareTextToSymbolCurrent(() => null, feedback,
+                new Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.SwitchBox.CompareTextToSymbol.Current.Impl.FactoryCompareTextToSymbolCurrent(),
+                Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.FLDNetSerialization.Interface.SerializationSzenario.Openness);
+            var part = net.AddPart();
+            part.AddUId(21);
+            part.AddGate("Switch");
+            part.AddTemplateOperation("Case1", "==");
+            Assert.True(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Current.Interface.IUpdateDataCurrent)net).UpdateData());
+            Assert.Empty(feedback.GetLoggedErrors());
+
+            part.AddTemplateOperation("Case2", "Eq");
+            Assert.False(((Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Decorator.Base.Current.Interface.IUpdateDataCurrent)net).UpdateData());
+            Assert.Equal(Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.Feedback.Interface.ErrorKind.CompareTextDeprecated, Assert.Single(feedback.GetLoggedErrors()).ErrorKind);
+        }
     }
 }
