@@ -1088,6 +1088,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 		/// </summary>
 		internal void Reorganize()
 		{
+			LoadParts();
 			List<IIdent> list = AllIdents().ToList();
 			IIdentXmlPart[] array = GetAllParts().ToList().ToArray();
 			foreach (IIdentXmlPart obj in array)
