@@ -67,10 +67,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 
         public override bool Equals(object obj)
         {
-            // Unlike the usual Equals contract, a null argument throws instead of returning false.
+            // As the usual Equals contract requires, a null argument returns false.
             if (obj == null)
             {
-                throw new ArgumentNullException(nameof(obj));
+                return false;
             }
 
             var storageVersion = obj as IdentXmlStorageVersion;
