@@ -538,11 +538,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage.Notification.Read
             // Changes at parts
             List<ICoreObject> changedParts = new List<ICoreObject>();
 
-            // Each id is resolved without a null check, so an unresolvable id adds a null entry to
-            // changedParts.
+            // Ids that no longer resolve in the context, for example deleted in the same change,
+            // are skipped.
             foreach (ObjectId changedPart in modelChanges.GetChangedObjects(m_ObjectFrameSubscriptions[ReadSubscriptionKeys.OnReadPartChanged]).ToList())
             {
                 ICoreObject changedObject = m_IdentContainer.Context.LookupInstance(changedPart);
+                if (changedObject == null)
+                {
+                    continue;
+                }
                 changedParts.Add(changedObject);
             }
 
