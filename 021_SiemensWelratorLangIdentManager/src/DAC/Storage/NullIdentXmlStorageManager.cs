@@ -120,9 +120,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DAC.Storage
 
         public IEnumerable<IIdentXmlPart> GetAllParts()
         {
-            // Yields a single null element, not an empty sequence, so callers iterating the parts
-            // get one null.
-            yield return null;
+            // Yields an empty sequence, so callers iterating the parts get no elements.
+            yield break;
         }
 
         public IIdentXmlPart ById(XmlPartId i)
