@@ -145,7 +145,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 
         /// <summary>
         /// Returns null, rather than throwing, when there is no persistent store. The lookup
-        /// methods below dereference it without a check.
+        /// methods below check for the store before using it.
         /// </summary>
         public IInterfaceAccessTree InterfaceAccessTree
         {
@@ -353,7 +353,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 		public IEnumerable<IIdent> GetEnumeratorForPersistentIdents(bool getDependentObjectsFirst)
 		{
 			if (m_PersIdentDictionary != null)
-				return m_PersIdentDictionary.GetEnumeratorForIdents(true);
+				return m_PersIdentDictionary.GetEnumeratorForIdents(getDependentObjectsFirst);
 			else
 				ThrowPersistentIdentsNotSupportedException();
 
@@ -423,8 +423,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 		/// <returns>Enumerator for all idents of a given type.</returns>
 		public IEnumerable<IIdent> GetEnumeratorForAllIdents(System.Type identType, bool deep)
 		{
-			// No store check here. Without a persistent store the first call throws, even though
-			// the no-argument overload falls back to the temporary idents.
+			// Without a persistent store only the temporary idents are returned, as the
+			// no-argument overload does.
+			if (m_PersIdentDictionary == null)
+				return GetEnumeratorForTemporaryIdents(identType, deep);
 			return GetEnumeratorForPersistentIdents(identType, deep).Concat(GetEnumeratorForTemporaryIdents(identType, deep));
 		}
 
@@ -536,6 +538,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         /// </summary>
         public IList<IInterfaceAccess> GetPersistentInterfaceAccesses(string key, IdentTreeAccessMode mode)
         {
+            if (m_PersIdentDictionary == null)
+                ThrowPersistentIdentsNotSupportedException();
             return InterfaceAccessTree.GetInterfaceItems(key, mode);
         }
 
@@ -550,6 +554,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
             // Both NodeAndChilds and ChildsOnly map to true, so the tree cannot tell them apart.
             // Any other mode passes false.
             bool getOnlyChilds = (mode == IdentTreeAccessMode.NodeAndChilds) || (mode == IdentTreeAccessMode.ChildsOnly);
+            if (m_PersIdentDictionary == null)
+                ThrowPersistentIdentsNotSupportedException();
             return SimaticStorageTree.GetSimaticStorages(key, getOnlyChilds);
         }
     }
