@@ -122,7 +122,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
         {
             if (m_Nodes.ContainsKey(oldKey))
             {
-                m_Nodes[oldKey].ReplaceKey(newKey);
+                IdentManagerTreeNode<T, K> node = m_Nodes[oldKey];
+                T previousKey = node.Key;
+                node.ReplaceKey(newKey);
+                if (node.Parent != null && node.Parent.Childs.Remove(previousKey))
+                {
+                    node.Parent.Childs[node.Key] = node;
+                }
             }
         }
 
