@@ -85,8 +85,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Administration
 			//As of C1 2143 scope = None passed to find is done for inherited calls.
 			if (result == null && scope == OperandScope.None)
 				result =
-					GetIdentFromSymbolicDictionary(name, OperandScope.LocalConstant, modifier, true) as IIdentPrivate
-					?? GetIdentFromSymbolicDictionary(name, OperandScope.GlobalVar, modifier, true) as IIdentPrivate;
+					GetIdentFromSymbolicDictionary(name, OperandScope.LocalConstant, modifier, searchMode == IdentSearchMode.Temp) as IIdentPrivate
+					?? GetIdentFromSymbolicDictionary(name, OperandScope.GlobalVar, modifier, searchMode == IdentSearchMode.Temp) as IIdentPrivate;
 			return new Maybe<IIdentPrivate>(result);
 		}
 
