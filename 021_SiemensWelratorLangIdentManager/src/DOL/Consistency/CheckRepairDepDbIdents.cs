@@ -30,9 +30,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
         }
 
         /// <summary>
-        /// Returns true when no wrong reference was found. Every call rescans, and because the
-        /// dictionary is never cleared, a second call on the same instance adds a key that is
-        /// already present and throws.
+        /// Returns true when no wrong reference was found. Every call rescans from an empty
+        /// dictionary.
         /// </summary>
         public bool Check(bool logErrors = true)
         {
@@ -65,6 +64,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void InitializeMember()
         {
+            m_WrongInternalReferencesDebDbDependsOn.Clear();
             foreach (DepDBBlock depDbIdent in m_IdentManager.GetIdentsByType(typeof(IDepDBBlock), false))
             {
                 SaveWrongInternalReferencesDebDependsOn(depDbIdent);
