@@ -31,6 +31,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 throw new ArgumentNullException("coreObject");
             }
 
+            m_DuplicateIdentContainers.Clear();
             bool foundValidIdentContainers = true;
             // The first container seen for each GUID is kept here, so that it can be placed at the
             // front of the duplicate list once a second one turns up.
