@@ -80,6 +80,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
 		private void InitializeMembers()
 		{
+			m_IdentsWithWrongName.Clear();
 			foreach (IStructuredTagAccess structuredTagIdent in ((IIdentManagerExternal)m_IdentManager).GetIdentsByType(typeof(IStructuredTagAccess), false, IdentSearchMode.IdentManager).Cast<IStructuredTagAccess>())
 			{
 				CheckStructuredTagAccessName(structuredTagIdent);
