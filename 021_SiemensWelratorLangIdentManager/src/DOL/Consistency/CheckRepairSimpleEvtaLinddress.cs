@@ -110,7 +110,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 {
                     // Example: MinValue plus 1 s gives 0001-01-01 00:00:01, which no longer equals
                     // MinValue.
-                    simpleAccIdent.ModificationTime = modificationTimeIdent.AddSeconds(1).ToUniversalTime();
+                    simpleAccIdent.ModificationTime = DateTime.SpecifyKind(modificationTimeIdent.AddSeconds(1), DateTimeKind.Utc);
                 }
 
                
