@@ -100,6 +100,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void InitializeMembers()
         {
+            m_IdentsWithWrongRid.Clear();
             // The false argument is passed through unchanged to the ident manager's type query.
             foreach (IStructuredTagAccess ident in m_IdentManager.GetIdentsByType(typeof(IStructuredTagAccess), false).Cast<IStructuredTagAccess>())
             {
