@@ -135,6 +135,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
 
         private void InitializeMembers()
         {
+            m_MissingXrefs.Clear();
+            m_MissingInstructionUsages.Clear();
             foreach (IInstructionPrivate instructionIdent in m_IdentManager.GetIdentsByType(typeof(IInstruction), false).Cast<IInstructionPrivate>())
             {
                 CheckInstructionIdent(instructionIdent);
