@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Consistency
                 m_OutputString.AppendLine(innerIndent + string.Format("Expected XRef ({0}):", expectedLocations.Count));
                 foreach (ExpectedXRefLocation expectedLocation in expectedLocations)
                 {
-                    m_OutputString.Append(innerIndent + string.Format("  Kind: {0}", expectedLocation.Kind));
+                    m_OutputString.Append(innerIndent + string.Format("  Kind: {0}, ", expectedLocation.Kind));
                     AppendXRefLocation(m_OutputString, expectedLocation.XRef);
                     m_OutputString.AppendLine();
                 }
