@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Context
     /// <value>
     /// The name of the context object.
     /// </value>
-    public string ContextObjectName { get; }
+    public string ContextObjectName { get; } = string.Empty;
 
     /// <summary>
     /// Gets the type of the context.
