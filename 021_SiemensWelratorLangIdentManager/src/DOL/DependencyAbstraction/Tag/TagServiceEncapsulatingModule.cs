@@ -862,13 +862,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
             }
 
             /// <summary>
-            /// True only when the tag's storage object has a target and that target differs from
-            /// this subsystem's target; a tag with no storage object or target gives false.
+            /// True only when the tag's storage object has a target and that target is this
+            /// subsystem's target; a tag with no storage object or target gives false.
             /// </summary>
             public bool BelongsToTarget(IImTag tag)
             {
                 var target = tag.StorageObject?.GetTarget();
-                return target != null && !target.Equals(this.m_RequiredServices.TargetInfo.TargetCoreObject);
+                return target != null && target.Equals(this.m_RequiredServices.TargetInfo.TargetCoreObject);
             }
 
             public IImTag CreateTag(string name, TypeClass type, IecplTagAddress iecplTagAddress)
@@ -1007,11 +1007,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.DependencyAbstraction.Tag
                 case OperandWidth.L:
                     descriptor.SetValueByCategory("OperandType", 4);
                     break;
-                // X is written as byte type with bit 0, so bit information is lost and it reads
-                // back as width B.
+                // X is written as byte type with its bit address, so it reads back as width B.
                 case OperandWidth.X:
                     descriptor.SetValueByCategory("OperandType", 1);
-                    descriptor.SetValueByCategory("BitAddress", 0);
+                    descriptor.SetValueByCategory("BitAddress", bitAddress);
                     break;
                 // Any width not listed here is written as type 3, which reads back as D.
                 default:
