@@ -96,7 +96,7 @@ internal class AufDbRegeneration {
     return IdentManager.MyIdentFactory.Impl.CreateIdent(
       identData.XRefLocations[0],
       identData.Name,
-      OperandScope.CAsFormalParameterOfBlock,
+      OperandScope.Global,
       AccessModifier.CNone);
   }
 
