@@ -557,8 +557,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         private void WriteXmlReferenceObject(Ident i)
         {
             m_Writer.WriteStartElement("ReferencedIdent");
-            var identManager = GetXmlExportIdentManager(i);
-            if (identManager == null) { return; }
+            var identManager = i == null ? null : GetXmlExportIdentManager(i);
+            if (identManager == null) { m_Writer.WriteEndElement(); return; }
             identManager.XmlExportImport.GetXmlForIdent(m_Writer, i.RefId, -1);
             m_Writer.WriteEndElement();
         }
