@@ -113,9 +113,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 			uId = 0;
 			// Re-basing happens before the access object is created so the created ident sees the
 			// final NetId and UId values.
+			PatchXRefLocations(identData, compileUnitRefId, uIdOffset);
 			if (identData.XRefLocations != null && identData.XRefLocations.Count > 0)
 			{
-				PatchXRefLocations(identData, compileUnitRefId, uIdOffset);
 				uId = identData.XRefLocations[0].UId;
 			}
 
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
 		private void PatchNetIdOfIdentData(IdentXmlType identData, int compileUnitRefId)
 		{
-			if (identData.Access.ItemBL == IdentXmlTypes.Instruction)
+			if (identData.Access != null && identData.Access.ItemBL == IdentXmlTypes.Instruction)
 			{
 				PatchNetIdOfInstructionXml((InstructionXmlType)identData.Access.Item, compileUnitRefId);
 			}
