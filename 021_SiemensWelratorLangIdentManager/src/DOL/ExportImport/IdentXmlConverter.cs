@@ -57,14 +57,21 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
         internal void ProcessXml(XmlReader xmlReader, XmlTextWriter xmlTextWriter)
         {
             // IdentAdjustment consumes the whole Ident subtree with ReadOuterXml and leaves the
-            // reader on the node after it; that node is then copied in the same pass, so it must
-            // not be skipped.
+            // reader on the node after it; a following Ident is adjusted in turn, and any other
+            // node is then copied in the same pass, so it must not be skipped.
+            IXmlLineInfo lineInfo = xmlReader as IXmlLineInfo;
             while (xmlReader.Read())
             {
-                if (xmlReader.IsStartElement() &&
+                while (xmlReader.IsStartElement() &&
                     xmlReader.Name == "Ident")
                 {
+                    int line = lineInfo != null ? lineInfo.LineNumber : 0;
+                    int position = lineInfo != null ? lineInfo.LinePosition : 0;
                     IdentAdjustment(xmlReader, xmlTextWriter);
+                    if (lineInfo == null || (lineInfo.LineNumber == line && lineInfo.LinePosition == position))
+                    {
+                        break;
+                    }
                 }
 
                 CopyElementWithAttributes(xmlReader, xmlTextWriter);
@@ -178,7 +185,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                             break;
                         }
                     }
-                    else if (identXmlReader.IsStartElement())
+                    else if (identXmlReader.IsStartElement() && !identXmlReader.IsEmptyElement)
                     {
                         ++childCount;
                     }
@@ -199,6 +206,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                     else
                     {
                         identXmlReader.Read();
+                    }
+
+                    if (identXmlReader.NodeType == XmlNodeType.EndElement && identXmlReader.Name == "Ident")
+                    {
+                        if (childCount == 0)
+                        {
+                            break;
+                        }
+                        --childCount;
                     }
                 }
 
