@@ -353,6 +353,17 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
             xmlTextWriter.WriteAttributeString("AbsOffset", absOffset.ToString(CultureInfo.InvariantCulture));
             xmlTextWriter.WriteAttributeString("AccessModifier", accessModifier);
 
+            // If the next node is the end of GlobalAccess or Access, the access has no nested
+            // object and gets the Ident's SimpleType as its Type. Otherwise the nested element is
+            // written as an AccessObject.
+            identXmlReader.Read();
+            bool noNestedObject = (identXmlReader.Name == "GlobalAccess" && identXmlReader.NodeType == XmlNodeType.EndElement) || 
+                (identXmlReader.Name == "Access" && identXmlReader.NodeType == XmlNodeType.EndElement);
+            if (noNestedObject)
+            {
+                xmlTextWriter.WriteAttributeString("Type", m_SimpleType);
+            }
+
             if (!String.IsNullOrEmpty(dbName))
             {
                 xmlTextWriter.WriteStartElement("AccessObject");
@@ -361,16 +372,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 xmlTextWriter.WriteEndElement();
             }
 
-            // If the next node is the end of GlobalAccess or Access, the access has no nested
-            // object and gets the Ident's SimpleType as its Type. Otherwise the nested element is
-            // written as an AccessObject.
-            identXmlReader.Read();
-            if ((identXmlReader.Name == "GlobalAccess" && identXmlReader.NodeType == XmlNodeType.EndElement) || 
-                (identXmlReader.Name == "Access" && identXmlReader.NodeType == XmlNodeType.EndElement))
-            {
-                xmlTextWriter.WriteAttributeString("Type", m_SimpleType);
-            }
-            else
+            if (!noNestedObject)
             {
                 WriteAccessObject(String.Empty, identXmlReader, xmlTextWriter);
             }
