@@ -221,7 +221,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                 // parsed again as Real, so the stored value, format and flags follow the Real
                 // rules no matter what the machine's culture is.
                 IInitInfo iInitInfo = 
-                    Constant.ParseInitValue(IdentXmlReaderV14.GetInitInfofromXml(identXmlReader, m_ParseConstants).LRealVal.ToString("e", CultureInfo.InvariantCulture),
+                    Constant.ParseInitValue(IdentXmlReaderV14.GetInitInfofromXml(identXmlReader, m_ParseConstants).LRealVal.ToString("e16", CultureInfo.InvariantCulture),
                                             TypeClass.Real,
                                             m_IdentManagerXml.ParentBaseIdentManager.WorkingContext);
 
