@@ -44,10 +44,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         internal override void CheckInternal(bool checkDeep = false)
         {
             base.CheckInternal(checkDeep);
-            // Once a type reference is set, the source block and the library version are not
-            // checked again here.
+            // Once a type reference is set, only the source block is compared against it; the
+            // library version is not checked again here.
             if (DataTypeReference != null)
             {
+                ICoreObject currentSourceBlock = IEPCLExtensions.GetSourceBlockOfIDB(BlockObject ?? RelatedBlockFoundDuringCheck);
+                if (currentSourceBlock != null && FindTypeOperandForDbSourceBlock(currentSourceBlock) != DataTypeReference)
+                {
+                    IdentModifiedState |= IdentModified.cBL;
+                }
                 return;
             }
             // A block that was found during the check stands in when no block object is bound yet.
