@@ -263,7 +263,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                         if ( ( refChangeTypes & IdentChangeTypes.Name ) == IdentChangeTypes.Name )
                         {
                             // name change for block type operatnd changes the ident name, too
-                            if ( this.AccessObjects != null && this.AccessObjects[ 0 ].Name != blockIdent.Name )
+                            if ( this.AccessObjects != null && this.AccessObjects.Length > 0 && this.AccessObjects[ 0 ].Name != blockIdent.Name )
                             {
                                 ((AccessObject)AccessObjects[ 0 ]).Name = blockIdent.Name;
                                 // The in-place rename of the first access object is passed through
