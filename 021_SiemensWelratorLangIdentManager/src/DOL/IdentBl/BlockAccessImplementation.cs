@@ -165,10 +165,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
         typeOperand.TempIdentState |= depDBRelevantStateForCheck;
       }
 
-      // If the recheck fails the method returns at once. The type operand keeps the widened
-      // TempIdentState, AdaptForEventingActive stays true, and no cleanup runs.
+      // If the recheck fails the method returns at once, after the type operand's TempIdentState
+      // and AdaptForEventingActive are put back.
       if (!this.CurrentIdent.RecheckIdent(true))
       {
+        if (typeOperand != null)
+        {
+          typeOperand.TempIdentState = defaultState;
+        }
+        ((Workflow.Interfaces.IBaseIdentManagerPrivate) ((DOLExternal.Ident.IIdent) this.CurrentIdent).IdentManager).AdaptForEventingActive = false;
         return;
       }
 
@@ -970,9 +975,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       if ((this.StorageIdent.IdentModifiedState & DOLExternal.Workflow.IdentModified.Accessibility) == DOLExternal.Workflow.IdentModified.Accessibility)
       {
         this.StorageIdent.Accessibility = member.Accessibility;
-        // Here the Domain flag is cleared, not Accessibility, so Accessibility stays set after
-        // this block.
-        this.StorageIdent.IdentModifiedState &= ~DOLExternal.Workflow.IdentModified.Domain;
+        // Here the Accessibility flag is cleared, so it does not stay set after this block.
+        this.StorageIdent.IdentModifiedState &= ~DOLExternal.Workflow.IdentModified.Accessibility;
       }
 
       if (this.StorageIdent.IdentModifiedState.HasFlag(DOLExternal.Workflow.IdentModified.MasterRevisionRefComparator))
