@@ -331,7 +331,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
       // since there can be a valid type operand without any timestamp, if linked. A linked FB can also shortly lead to DBofFBHasNoTimestamp or LinkedDBofDBHasNoTimestamp state
       // which would be wrong though and would then be overwritten in the CheckInternal of the FB. So then check on FBs and DBs if this is the real case
-      if ( ( TempIdentState & IdentStates.LinkedTypeMismatch ) == 0 && !IdentManagerInternalHelper.CheckDbOfFbUdtTimestamp( BlockObject ) )
+      if ( ( TempIdentState & IdentStates.LinkedTypeMismatch ) == 0 && !IdentManagerInternalHelper.CheckDbOfFbUdtTimestamp( BlockObject ?? RelatedBlockFoundDuringCheck ) )
       {
         TempIdentState |= IdentStates.BlockTimestampMismatch;
       }
@@ -645,6 +645,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
       // Symbolic and non-symbolic addressing => Reference could be set to symbolic one after upload
       // This might remove the reference again if we have instance blocks addressed numerically!
       if (((foundType.RefId < 0) != (RefId < 0)))
+      {
+        return false;
+      }
+
+      if (((IOperandPrivate)this).DataTypeReferenceId == foundType.RefId)
       {
         return false;
       }
