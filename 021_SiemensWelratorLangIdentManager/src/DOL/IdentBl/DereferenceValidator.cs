@@ -94,7 +94,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 // the access object. An element that breaks this rule throws instead of being
                 // added to the result.
                 if (!DoPathElementContainsValidDerefInformation(new PathElement(
-                    accessObject.Name, (int[])accessObject.RefIdIndices.Clone(), accessObject.DerefFlagsValue)))
+                    accessObject.Name, (int[])accessObject.RefIdIndices?.Clone(), accessObject.DerefFlagsValue)))
                     throw new InvalidDerefInformationException("StructurePath contains invalid deref information. It is not allowed to use DeRefArray when there are no array indices.");
 
                 IMember topMostParentMemberOfAccessObject = GetTopMostParentMemberOfAccessObject(accessObject, topMostMemberOfTopMostAccessObject);
