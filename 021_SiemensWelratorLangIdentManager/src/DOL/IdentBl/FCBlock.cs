@@ -23,7 +23,7 @@ using DACAttributes = Siemens.Welrator.Lang.IdentManager.DACPrivate.DataAbstract
 namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 {
 	/// <summary>
-	/// Ident for a reference to a function block or a state graph; the linked block kind is
+	/// Ident for a reference to a function or a state graph; the linked block kind is
 	/// enforced by LinkedBlockTypeMismatch.
 	/// </summary>
 	[System.Diagnostics.DebuggerDisplay("[FCBlock] {Name}  refId={RefId}  state={IdentState}")]
@@ -38,12 +38,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 		}
 
 	    /// <summary>
-	    /// Returns true when the linked object is neither a function block nor a state graph, so
+	    /// Returns true when the linked object is neither a function nor a state graph, so
 	    /// both kinds are accepted as a match.
 	    /// </summary>
 	    protected override bool LinkedBlockTypeMismatch(IIECPLObject iecplObject)
 		{
-			return iecplObject.Blocktype != BlockClass.FunctionBlock //it is no FB
+			return iecplObject.Blocktype != BlockClass.Function //it is no FC
 				&& iecplObject.Blocktype != BlockClass.StateGraph; //it's a PG
 		}
 
