@@ -509,7 +509,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
     }
 
     internal IDataBlock GetDbBusinessLogic() {
-      var block = GetDepDB().GetBlock();
+      var block = GetDepDB()?.GetBlock();
 
       // Core object is null if the DB does not exist
       if (block == null || block.IsTRef) {
