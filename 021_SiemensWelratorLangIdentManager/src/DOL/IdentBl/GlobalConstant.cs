@@ -235,10 +235,16 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 				TempIdentState = IdentStates.TransparencyInvalid;
 			}
 
-			var imConstant = ResolveAsImConstant(tagRef);
+			var imConstant = tagRef == null ? null : ResolveAsImConstant(tagRef);
 
-			// ResolveAsImConstant is dereferenced without a null test, so this check requires
-			// TagRef to resolve to a constant by the time CheckInternal runs.
+			// A missing tag or one that does not resolve to a constant marks the ident
+			// transparency invalid and ends the check.
+			if (null == imConstant)
+			{
+				TempIdentState |= IdentStates.TransparencyInvalid;
+				return;
+			}
+
 			if (Name != imConstant.Name)
 			{
 				TempIdentState |= IdentStates.NameChanged;
@@ -269,9 +275,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 			if (m_ValidityStateAfterCheck != 0)
 			{
 				TempIdentState |= m_ValidityStateAfterCheck;
-				// Plain assignment replaces any modification flags recorded earlier in this check,
+				// The value flag is added to any modification flags recorded earlier in this check,
 				// such as FailSafe.
-				IdentModifiedState = IdentModified.Value;
+				IdentModifiedState |= IdentModified.Value;
 			}
 
 			IImType type = imConstant.TypeAndBitsize;
