@@ -262,10 +262,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
 
       // if the implementation is no block we have no library part
       // therefore it can be not invalid
-      if ((implementationDetails != null) && (!implementationDetails.Implementation.IsImplementedByBlock()))
+      if ((implementationDetails == null) || (!implementationDetails.Implementation.IsImplementedByBlock()))
       {
-        // When the details are null this check is skipped, and GetPartByName then reads
-        // OriginalPartName from a null reference.
+        // Without implementation details no usage was found, so there is no library part either.
         return true;
       }
 
