@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                             else
                             {
                                 TempIdentState = Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.InvalidIdentType;
-                                IdentModifiedState = IdentModified.SwTypeChanged | IdentModified.HasDiffSymbolicAccess;
+                                IdentModifiedState |= IdentModified.SwTypeChanged | IdentModified.HasDiffSymbolicAccess;
                             }
                             break;
                         }
@@ -653,8 +653,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 AdaptAccessObjects(member, null);
             }
 
-            // member may still be null here when the ident could not be resolved, and the calls
-            // below rely on it being set.
+            // member may still be null here when the ident could not be resolved; a null member
+            // has no interface errors.
             var memberErrors = member.GetBasicInterfaceErrors();
             // block interface errors
             if ((TempIdentState & Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IdentNameNotMatching) == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IdentStates.IdentNameNotMatching)
