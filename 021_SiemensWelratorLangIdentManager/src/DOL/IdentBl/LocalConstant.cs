@@ -87,6 +87,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return;
             }
             this.TempIdentState = BlockInterfaceHelper.GetLocalConstantErrors(member);
+            if (returnState != IdentStates.Id_NO_ERROR)
+            {
+                this.TempIdentState |= returnState;
+            }
 
             if (this.Name != member.Name)
             {
