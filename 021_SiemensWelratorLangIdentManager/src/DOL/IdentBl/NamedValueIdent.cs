@@ -171,8 +171,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 // and clears the ref id, so later checks resolve the type by name again.
                 case IdentChangeTypes.Deleted:
                     var prevDependent = IdentManagerPrivate.Get(NamedValueTypeRefId);
-                    ((Ident)prevDependent).RemoveInternalReference(RefId);
-                    PostProcessDependencyDeleted(prevDependent);
+                    if (prevDependent is not null)
+                    {
+                        ((Ident)prevDependent).RemoveInternalReference(RefId);
+                        PostProcessDependencyDeleted(prevDependent);
+                    }
                     NamedValueTypeRefId = 0;
                     break;
             }
