@@ -40,12 +40,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
 
             // Every case listed here is rejected, whether a block, function, pointer, timer,
-            // counter, array or type still under definition; anything else falls through to the
+            // counter or type still under definition; anything else falls through to the
             // array-element and block checks.
             switch (typ.TypeClass)
             {
                 case TypeClass.VOID:
-                case TypeClass.Array:
                 case TypeClass.SPLFC:
                 case TypeClass.SPLFB:
                 case TypeClass.ITYP:
