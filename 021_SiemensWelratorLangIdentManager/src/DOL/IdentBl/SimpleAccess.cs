@@ -88,7 +88,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 // flags and the dirty attribute set.
                 if(SimpleAccessData.TagRef != null && value == null 
                      || SimpleAccessData.TagRef == null && value != null
-                     || SimpleAccessData.TagRef.Id != value.Id)
+                     || SimpleAccessData.TagRef != null && value != null && SimpleAccessData.TagRef.Id != value.Id)
                 {
                     SetTagRaw(value);
                     ExtendedChangeTypes |= ExtendedIdentChangeTypes.TagLinkChanged;
