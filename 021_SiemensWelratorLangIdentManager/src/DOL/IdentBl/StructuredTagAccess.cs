@@ -864,6 +864,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             }
 
             ICoreObject tagRef = TagRef;
+            if (imTag == null && tagRef != null && !tagRef.IsTRef)
+            {
+                imTag = ImTagFactory.GetImTag(tagRef, TagService);
+            }
+
             // An adapt from online is done only for a real resolved tag. Reference objects, or
             // tags found without business logic, stop the process here.
             if (tagRef == null || tagRef.IsTRef || imTag == null || imTag.BlTag == null)
