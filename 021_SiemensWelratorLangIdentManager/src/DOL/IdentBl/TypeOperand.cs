@@ -939,7 +939,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl {
                     myChangedChanges |= IdentChangeTypes.NotificationAllBlockStateChangesPublic;
                 }
                 else if (unitState == IdentStates.IllegalUnitAccess) {
-                    this.ExtendedChangeTypes = ExtendedIdentChangeTypes.UnitError;
+                    this.ExtendedChangeTypes |= ExtendedIdentChangeTypes.UnitError;
                     myChangedChanges |= IdentChangeTypes.NotificationAllBlockStateChangesPublic;
                 }
             }
