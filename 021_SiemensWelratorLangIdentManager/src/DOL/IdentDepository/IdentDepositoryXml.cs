@@ -81,6 +81,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 			// A fresh map for each import, so ids merged in an earlier import do not carry over.
 			this.m_MergeDictionary = new Dictionary<int, int>();
 
+			try
+			{
 			while (reader.Read())
 			{
 				// Consecutive Ident elements are handled here without another Read. This relies on
@@ -104,9 +106,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentDepository
 				}
 			}
 
-			// The map is cleared so later single-ident reads do not reuse ids from this import.
-			this.m_MergeDictionary = null;
-			reader.Close();
+			}
+			finally
+			{
+				// The map is cleared so later single-ident reads do not reuse ids from this import.
+				this.m_MergeDictionary = null;
+				reader.Close();
+			}
 			return updateInfo;
 		}
 
