@@ -1177,7 +1177,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
                 IIdentEventDispatcher eventDispatcher = MyIdentManager.OnIdentCreated(NotificationType.Add, obBlock);
                 MyIdentManager.ActiveEventDispatcher.AppendEvents(eventDispatcher);
             }
-
+            obBlock.AddLocationToXrefDataBase(xRefLocation);
             return obBlock;
         }
 
