@@ -327,7 +327,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             if (!namedValueLookupResult.Success || namedValueLookupResult.IsStructured || namedValueLookupResult.Declaration.Kind != DeclarationKind.NamedValue)
             {
                 var namedValueSignalFound = namedValueLookupResult.Declaration is IAmbiguousDeclaration;
-                return (null, null, namedValueSignalFound);
+                return (namedValueType, null, namedValueSignalFound);
             }
 
             return (namedValueType, symbolLookup.GetBusinessLogic<INamedValue>((INamedValueDeclaration)namedValueLookupResult.Declaration), false);
