@@ -122,7 +122,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentFactory
             if (tag != null)
             {
                 // Tag name can change in case sensitive branches, so compare with base case
-                if (!string.Equals(name, tag.Name, StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(name, tag.Name, StringComparison.Ordinal))
                 {
                     var externalIdent = this.m_RequiredServices.IdentRepository.Find(tag.Name, OperandScope.Any, modifier, xrefLocation == null ? IdentSearchMode.searchAllIdentScopes : IdentSearchMode.searchCurrentIdentScopes);
                     if (externalIdent.Instance != null)
