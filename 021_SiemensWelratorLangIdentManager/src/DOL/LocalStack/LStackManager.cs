@@ -200,8 +200,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.LocalStack
                         maxAbsOffset = offsetInBits + sizeInBits - 1;
                     }
 
-                    // Classic uses <= so an access ending exactly on the current max still grows
-                    // it; the type safe branch uses <.
+                    // Both kinds use <= so an access ending exactly on the current max still grows
+                    // it.
                     if (!m_IsOptimizedBlock()
                         && ClassicLStackInfo.MaxLStackInBits <= maxAbsOffset)
                     {
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.LocalStack
                     }
 
                     if (m_IsOptimizedBlock()
-                        && (TypeSafeLStackInfo.MaxLStackInBits < maxAbsOffset))
+                        && (TypeSafeLStackInfo.MaxLStackInBits <= maxAbsOffset))
                     {
                         long absOffset =
                             TypeSafeLStackInfo.InitSizeInBits =
@@ -231,14 +231,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.LocalStack
                     long maxClassicLStackInBits = -1;
                     long maxTypeSafeLStackInBits = -1;
                     if (!m_IsOptimizedBlock()
-                        && maxClassicLStackInBits < (offsetInBits + sizeInBits - 1))
+                        && maxClassicLStackInBits < ((long)offsetInBits + sizeInBits - 1))
                     {
-                        maxClassicLStackInBits = offsetInBits + sizeInBits - 1;
+                        maxClassicLStackInBits = (long)offsetInBits + sizeInBits - 1;
                     }
                     else if (m_IsOptimizedBlock()
-                        && maxTypeSafeLStackInBits < (offsetInBits + sizeInBits - 1))
+                        && maxTypeSafeLStackInBits < ((long)offsetInBits + sizeInBits - 1))
                     {
-                        maxTypeSafeLStackInBits = offsetInBits + sizeInBits - 1;
+                        maxTypeSafeLStackInBits = (long)offsetInBits + sizeInBits - 1;
                     }
 
                     // A value of -1 means no access for this kind and adapts to 0 (-1 % 8 is -1 in
