@@ -53,10 +53,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
 
             GlobalIdentChanges globalIdentChanges = new GlobalIdentChanges(notificationType, extendedChangeTypes, identChanges, accordingIdentManager);
 
-            // Handlers run inside this loop. A handler that subscribes or unsubscribes during the
-            // call changes the dictionary while it is being enumerated, which throws
-            // InvalidOperationException.
-            foreach (IdentSubscriptionGlobal subscription in m_IdentSubscriptions.Values)
+            // Handlers run inside this loop. The loop walks a copy of the subscriptions, so a
+            // handler may subscribe or unsubscribe during the call.
+            foreach (IdentSubscriptionGlobal subscription in new List<IdentSubscriptionGlobal>(m_IdentSubscriptions.Values))
             {
                 if (subscription.ShouldBeNotified(globalIdentChanges))
                 {
