@@ -202,11 +202,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker
             //If this service is not registered, then we are outside of a workflow...
             OverallChangeType calculatedOverallChanges = CalculateOverallChangeType();
             // The cast in GetGlobalNotificationService uses "as", so the result is null when the
-            // loaded service does not implement the interface. In that case this call throws.
-            GetGlobalNotificationService()
-                .PropagateNotification(calculatedOverallChanges.NotificationType,
-                    calculatedOverallChanges.ExtendedChangesOfInterest, this,
-                    m_SubscriptionContainer.GetIdentManager());
+            // loaded service does not implement the interface. In that case propagation is skipped.
+            IGlobalIdentManagerEventsInternal globalNotificationService = GetGlobalNotificationService();
+            if (globalNotificationService != null)
+                globalNotificationService
+                    .PropagateNotification(calculatedOverallChanges.NotificationType,
+                        calculatedOverallChanges.ExtendedChangesOfInterest, this,
+                        m_SubscriptionContainer.GetIdentManager());
 
             //Finally delete the information gathered at current, because this information has been distributed successfully...
             RemoveObsoleteEventingInformation();
