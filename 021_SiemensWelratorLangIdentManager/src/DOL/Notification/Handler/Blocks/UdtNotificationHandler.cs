@@ -137,10 +137,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 
 		private void HandleRelatedIdents(IIECPLObject bobj, IList<NotificationChangeTypes> changes, IIdentEventDispatcher eventDispatcher)
 		{
-			IEnumerable<IIdent> enumeratorForPersistentIdents = Enumerable.Empty<IIdent>();
+			IEnumerable<IIdent> enumeratorForPersistentIdents = this.MyIdentManager.IdentDictionaryFacade.GetEnumeratorForPersistentIdents(typeof(IDataTypeBlock), true);
 			IList<IIdent> relatedIdentsForObject = IdentManagerInternalHelper.GetRelatedIdentsForObject(bobj.CoreObject, enumeratorForPersistentIdents);
-			// The related list is drawn from an empty enumeration here, so the count depends only
-			// on what GetRelatedIdentsForObject finds for the core object.
+			// The related list is drawn from the persistent data type idents, so the count depends
+			// on what GetRelatedIdentsForObject finds among them for the core object.
 			bool flag = relatedIdentsForObject.Count > 1;
 			foreach (IIdent ident in relatedIdentsForObject)
 			{
@@ -222,9 +222,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler.Blocks
 			{
 				return;
 			}
-			// Only tag tables are searched for simple accesses that point at the data type; any
-			// other block type returns at once.
-			if (blockType != BlockClass.TAGTABLE)
+			// Tags linked to the data type are searched for simple accesses that point at it; a
+			// tag table passed as block returns at once.
+			if (blockType == BlockClass.TAGTABLE)
 			{
 				return;
 			}
