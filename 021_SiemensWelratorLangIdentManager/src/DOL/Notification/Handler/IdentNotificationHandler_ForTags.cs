@@ -443,10 +443,6 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Handler
 
                                         relatedSimpleAccess.MergeIdent(merg);
                                         activeEventDispatcher.AddMergedIdents(potentialIdent, relatedSimpleAccess, NotificationType.CoreObject);
-                                        // The created access is merged into the existing entry
-                                        // twice, the second time with the dispatcher so that merge
-                                        // events are also collected.
-                                        relatedSimpleAccess.MergeIdent(merg, activeEventDispatcher);
                                         continue;
 
 
