@@ -76,13 +76,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
               DataBlockData.GeneratedFromMaster == (RelationId) linkChange.RelationId)
           {
             // Reads every changed link of the object, not only the link that matched. If the
-            // object has both relations changed, this inner loop runs again, and Add throws on the
-            // duplicate key.
+            // object has both relations changed, this inner loop runs again, and the later
+            // destination replaces the earlier one for the same key.
             foreach (ILinkDestinationChange<IIECPLObject> destLink in changes.GetChangedLinks(chObj))
             {
               // Only the new destination is stored. For a removed link the value may be empty.
               ICoreObject cObj = destLink.AddedLinkObject;
-              m_ChangedLinks.Add(chObj, cObj);
+              m_ChangedLinks[chObj] = cObj;
             }
           }
         }
