@@ -57,13 +57,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
         {
             foreach (var memberChanges in modelChanges.GetChangedMembers(id))
             {
-                // Any member without the Created flag counts as deleted, including members that
-                // were only modified.
+                // Members with the Created flag count as created, members with the Deleted flag
+                // count as deleted; members that were only modified are skipped.
                 if ((memberChanges.Changes & BlockInterfaceChangeType.Created) == BlockInterfaceChangeType.Created)
                 {
                     m_CreatedItems.Add(memberChanges);
                 }
-                else
+                else if ((memberChanges.Changes & BlockInterfaceChangeType.Deleted) == BlockInterfaceChangeType.Deleted)
                 {
                     m_DeletedItems.Add(memberChanges);
                 }
