@@ -90,7 +90,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 
         /// <summary>
         /// The dictionaries are keyed by type and filled with Add, so a type that occurs twice in
-        /// one event, or a created or deleted type that also reports created or deleted values,
+        /// one event, or a deleted type that also reports deleted values,
         /// throws ArgumentException.
         /// </summary>
         public void CollectRelevantNotifications(ChangedNamedValueTypesEventArgs objectChanges)
@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
                 }
             }
 
-            if (createdNamedValues.Count != 0)
+            if (createdNamedValues.Count != 0 && !m_CreatedNamedValues.ContainsKey(changeInfoNamedValueType.NamedValueType))
             {
                 m_CreatedNamedValues.Add(changeInfoNamedValueType.NamedValueType, createdNamedValues);
             }
