@@ -107,7 +107,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.Tag
             m_TagNotificationService = m_TagService.GetNotificationService();
             if (m_TagNotificationService == null)
             {
-                throw new ArgumentNullException("Could not retrieve NotificationService from TagService", "m_TagNotificationService");
+                throw new ArgumentNullException("m_TagNotificationService", "Could not retrieve NotificationService from TagService");
             }
 
             this.m_DeclarationDataProviderForTags = declarationDataProviderForTags;
