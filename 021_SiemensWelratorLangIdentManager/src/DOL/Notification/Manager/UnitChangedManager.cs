@@ -271,20 +271,20 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
                 case BlockClass.BlockTypeFunctionblock:
                 case BlockClass.InterfaceDescriptionTypeInterface:
                 case BlockClass.BlockLibraryFunction:
-                    // Dictionary Add throws on a key that is already present, so the same block
-                    // appearing twice in ChangedObjects within one event raises an exception.
-                    CbChanged.Add(blockCoreObj, m_UnitChangedAttributes);
+                    // The indexer sets the entry, so the same block appearing twice in
+                    // ChangedObjects within one event keeps a single entry.
+                    CbChanged[blockCoreObj] = m_UnitChangedAttributes;
                     break;
 
                 case BlockClass.BlockTypeDataBlock:
                 case BlockClass.BlockTypeGlobalDataBlock:
-                    DbChanged.Add(blockCoreObj, m_UnitChangedAttributes);
+                    DbChanged[blockCoreObj] = m_UnitChangedAttributes;
                     break;
 
                 case BlockClass.BlockTypeDataType:
                 case BlockClass.TechnologicalObject:
                 case BlockClass.DriveObject:
-                    UdtChanged.Add(blockCoreObj, m_UnitChangedAttributes);
+                    UdtChanged[blockCoreObj] = m_UnitChangedAttributes;
                     break;
 
                 // Unknown block
