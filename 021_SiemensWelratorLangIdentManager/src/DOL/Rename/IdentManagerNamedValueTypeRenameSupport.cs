@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Rename
       private void HandleDependentIdentsOfNamedValueType(IIdent namedValueTypeIdent, IIdent targetNamedValueTypeIdent, IList<string> newNamedValueTypeName)
       {
          //readout dependencies
-         var dependentIdentIds = ((IIdentPrivate) namedValueTypeIdent).IdentRefIDs_ThatAreDependendOn_ThisIdent;
+         var dependentIdentIds = ((IIdentPrivate) namedValueTypeIdent).IdentRefIDs_ThatAreDependendOn_ThisIdent ?? new List<int>();
          foreach (var dependentIdentId in dependentIdentIds)
          {
             var dependentIdentPrivate = (IIdentPrivate) IdentManager.IdentDictionaryFacade.Get(dependentIdentId);
