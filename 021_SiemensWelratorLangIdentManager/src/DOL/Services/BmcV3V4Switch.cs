@@ -71,10 +71,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services
 
         private bool ChangeStructureOfWelratorStorages(IList<ISimaticStorage> identList, IDictionary<AccessPath, AccessPath> matchingStructures)
         {
-            // An empty list yields false even though nothing failed; the database branch relies on
-            // this when no dependent storage exists.
+            // An empty list means there is nothing to change, which counts as success.
             if (identList.Count == 0)
-                return false;
+                return true;
 
             // Non-short-circuit & makes every storage get processed even after one fails, while
             // the result still reports any failure.
