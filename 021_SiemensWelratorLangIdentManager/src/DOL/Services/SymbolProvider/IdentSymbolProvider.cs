@@ -476,6 +476,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
         {
             var added = new List<SymbolData>();
             var removed = new List<SymbolData>();
+            var modified = new List<SymbolData>();
 
             // Work on a copy so that the stored entry stays unchanged when no notification
             // follows.
@@ -512,12 +513,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
                 {
                     oldData.Add(newSymbol);
 
-                    // A usage change of an existing symbol updates the list but does not count as
-                    // added, so on its own it produces no notification.
+                    // A usage change of an existing symbol is reported as modified.
                     if (oldSymbolData == null)
                     {
                         // New didn't exist before.
                         added.Add(newSymbol);
+                    }
+                    else if (oldSymbolData.UsageKind != newSymbol.UsageKind)
+                    {
+                        modified.Add(newSymbol);
                     }
                 }
             }
@@ -525,7 +529,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
             // Unchanged was inside 'oldData' and we took care that new symbols are in the list.
             // So 'oldData' represents all current symbol info.
 
-            if (added.Count == 0 && removed.Count == 0)
+            if (added.Count == 0 && removed.Count == 0 && modified.Count == 0)
             {
                 // Quit here in order to not flood the symbol manager with notifications
                 // which don't contain corrections.
@@ -534,7 +538,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Services.SymbolProvider
 
             return (
                 new SymbolInformationForEntity(symbolInformationForEntity.Declaration, oldData),
-                new SymbolDataChangeInfo(((IDeclarationDataProvider) this).Id, added, removed, Array.Empty<SymbolData>(), false));
+                new SymbolDataChangeInfo(((IDeclarationDataProvider) this).Id, added, removed, modified, false));
         }
 
         /// <summary>
