@@ -158,7 +158,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Tools
             }
 
             IsExecutedInDoOperation = true;
-            IsExecutedInDoOperation = false;
+            try
+            {
+                operation();
+            }
+            finally
+            {
+                IsExecutedInDoOperation = false;
+            }
         }
 
         [Conditional("DEBUG")]
