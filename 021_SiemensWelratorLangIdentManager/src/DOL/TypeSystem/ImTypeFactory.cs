@@ -195,8 +195,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.TypeSystem
             IImTagDatatype tdatatype = imTag.DataType;
             if (tdatatype == null)
             {
-                // The data type is null in this branch, so reading its display name here throws.
-                return CreateImTypeSpecific(TypeClass.Undef, imTag.DataType.DisplayName, 0);
+                // The data type is null in this branch, so there is no display name to keep.
+                return CreateUndefType();
             }
 
             TypeClass operandType = tdatatype.Type;
