@@ -1333,7 +1333,9 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                 var ao = accessObjects[i];
                 if (ao.RefIdIndices != null && ao.RefIdIndices.Length > 0)
                 {
-                    indices = GetBlockInterfaceIndicesFromRefIdIndices(ao.RefIdIndices, out invalidIndex, identManager);
+                    bool currentInvalidIndex;
+                    indices = GetBlockInterfaceIndicesFromRefIdIndices(ao.RefIdIndices, out currentInvalidIndex, identManager);
+                    invalidIndex |= currentInvalidIndex;
                 }
 
                 accessPath.Add(ao.Name, indices.Indices);
@@ -2688,8 +2690,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                         var currentConstantIndex = ident as IConstant;
                         var upperDimension = navigatorItem.TypeData.ArrayDimensions[index];
                         int currentConstantIndexValue = currentConstantIndex.ConstantValue.DintVal;
-                        if ((currentConstantIndexValue < upperDimension.LowerBound) &&
-                            (currentConstantIndexValue > upperDimension.UpperBound))
+                        // A dynamic dimension (Array[*]) has no bounds to check against.
+                        if (!upperDimension.IsDynamic &&
+                            ((currentConstantIndexValue < upperDimension.LowerBound) ||
+                             (currentConstantIndexValue > upperDimension.UpperBound)))
                         {
                             return IdentStates.IdentIndexOutOfRange;
                         }
@@ -2701,7 +2705,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Utilities
                     if (ident is IConstant)
                     {
                         int indexValue = ((IConstant)ident).ConstantValue.DintVal;
-                        if ((indexValue < 1) && (indexValue > navigatorItem.TypeData.MaxStringLength))
+                        if ((indexValue < 1) || (indexValue > navigatorItem.TypeData.MaxStringLength))
                         {
                             return IdentStates.IdentIndexOutOfRange;
                         }
