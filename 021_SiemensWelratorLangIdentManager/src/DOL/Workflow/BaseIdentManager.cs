@@ -1527,8 +1527,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
 
             if (retValue == null && scope == OperandScope.Local)
             {
-                retValue = FindIdentAndAddLocation(name, OperandScope.Global, modifier, xRefLocation) ??
-                           FindIdentAndAddLocation(name, OperandScope.Unscoped, modifier, xRefLocation);
+                return FindIdentAndAddLocation(name, OperandScope.Global, modifier, xRefLocation) ??
+                       FindIdentAndAddLocation(name, OperandScope.Unscoped, modifier, xRefLocation);
             }
             if (retValue != null)
             {
