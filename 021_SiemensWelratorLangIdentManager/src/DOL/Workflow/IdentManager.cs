@@ -718,10 +718,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Workflow
             else
             {
                 // Outside read-only mode, an ident is reported when its temporary state is not
-                // IsNew, when its temporary state differs from its state before the check, or when
+                // OK, when its temporary state differs from its state before the check, or when
                 // it was modified in some way other than notModifiedButFullPageBreakRemoved.
                 if (
-                 ident.TempIdentState != IdentStates.IsNew ||
+                 ident.TempIdentState != IdentStates.OK ||
                  ident.TempIdentState != identState ||
                  ((ident.IdentModifiedState != IdentModified.notModified) &&
                   ((ulong)ident.IdentModifiedState != (ulong)IdentModified.notModifiedButFullPageBreakRemoved))
