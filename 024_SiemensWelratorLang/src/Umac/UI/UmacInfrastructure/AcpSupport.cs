@@ -72,7 +72,8 @@ namespace Siemens.Welrator.Lang.Umac.UI.UmacInfrastructure
 			}
 			else
 			{
-				if (m_AccessControlResult.CommandTargetAccessControlResult.Access
+				if (m_AccessControlResult != null
+				    && m_AccessControlResult.CommandTargetAccessControlResult.Access
 				    != AccessRight.Undefined)
 				{
 					return m_AccessControlResult.CommandTargetAccessControlResult.Access
