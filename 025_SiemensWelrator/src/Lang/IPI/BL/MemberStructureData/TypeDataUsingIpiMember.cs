@@ -35,8 +35,6 @@ namespace Siemens.Welrator.Lang.IPI.BL.MemberStructureData
         {
             get
             {
-                // This wraps the element type data without a null check, so on a type that is not
-                // an array the constructor throws instead of returning null.
                 return new TypeDataUsingIpiMember(m_typeData.ElementTypeData);
             }
         }
@@ -74,6 +72,10 @@ namespace Siemens.Welrator.Lang.IPI.BL.MemberStructureData
             get
             {
                 var factor = 1;
+                if (this.ArrayDimensions == null)
+                {
+                    return factor;
+                }
                 foreach (var dim in this.ArrayDimensions)
                 {
                     // Each dimension's bounds are inclusive, so the element count is upper minus
