@@ -188,7 +188,10 @@ namespace Siemens.Welrator.Lang.IPI.Target.BL
             }
 
             byte[] buffer = new byte[length];
-            blob.GetStream(BlobMode.OpenForRead).Read(buffer, 0, buffer.Length);
+            using (var stream = blob.GetStream(BlobMode.OpenForRead))
+            {
+                stream.Read(buffer, 0, buffer.Length);
+            }
             return buffer;
         }
 
