@@ -201,9 +201,9 @@ namespace Siemens.Welrator.Lang.IPI.Upgrade
                     {
                         if (ipiStructureItems == null)
                         {
-                            // A null item collection ends the whole method, so the remaining file
-                            // instances are not processed.
-                            return;
+                            // A null item collection skips only this file instance; the remaining
+                            // file instances are still processed.
+                            continue;
                         }
 
                         foreach (ICoreObject ipiStructureItem in ipiStructureItems)
