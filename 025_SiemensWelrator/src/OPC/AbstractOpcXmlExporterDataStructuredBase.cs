@@ -209,11 +209,11 @@ namespace Siemens.Welrator.OPC
         }
         private OpcUAVariableTypeNode CreateVariableTypeNode(string dataType, OpcUADataTypeNode dataTypeNode, OpcUAVariableTypeNode baseVariableType)
         {
-            // An array always uses BaseVariableType, so no per-type variable type is created for
+            // An array always uses BaseDataVariableType, so no per-type variable type is created for
             // arrays.
             if (StructureItem.DataType.IsArray)
             {
-                return OpcUAKnownNodes.GetKnownNode(OpcConstants.UAStandard.Nodes.BaseVariableType.ToString()) as OpcUAVariableTypeNode;
+                return OpcUAKnownNodes.GetKnownNode(OpcConstants.UAStandard.Nodes.BaseDataVariableType.ToString()) as OpcUAVariableTypeNode;
             }
             else
             {
