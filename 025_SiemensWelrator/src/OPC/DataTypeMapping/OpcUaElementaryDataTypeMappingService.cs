@@ -58,9 +58,9 @@ namespace Siemens.Welrator.OPC.DataTypeMapping
                 }
                 else
                 {
-                    // With no default text the first localized text is used; First throws on an
-                    // empty collection.
-                    result = descriptionProvider.LocalizedTexts.First()?.Value;
+                    // With no default text the first localized text is used; an empty collection
+                    // gives null.
+                    result = descriptionProvider.LocalizedTexts.FirstOrDefault()?.Value;
                 }
             }
 
