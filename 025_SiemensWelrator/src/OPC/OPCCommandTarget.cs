@@ -214,7 +214,7 @@ namespace Siemens.Welrator.OPC
             if (controllerTarget == null) { throw new ArgumentNullException("controllerTarget"); }
           
             //Result object for returning the success of the command execution
-            var result = new CommandResult(CommandReturnCodes.Failed);
+            var result = new CommandResult(CommandReturnCodes.Success);
 
             //Used only in error feedback
             string fileName = settings.FileName;
