@@ -39,7 +39,7 @@ namespace Siemens.Welrator.OPC
                     string version = targetInfo?.VersionInfo.FwVersion;
 
                     //remove constant 'V '
-                    if (version[0] == c_VersonConstant) 
+                    if (!string.IsNullOrEmpty(version) && version[0] == c_VersonConstant) 
                     {
                         version = version.Substring(1);
                     }
