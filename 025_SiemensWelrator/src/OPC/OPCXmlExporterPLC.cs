@@ -136,6 +136,11 @@ namespace Siemens.Welrator.OPC
                 File.Delete(tempXmlFileName);
                 throw;
             }
+            catch (Exception)
+            {
+                File.Delete(tempXmlFileName);
+                throw;
+            }
             finally
             {
                 // This runs on success and on failure, so the next export starts from an empty
@@ -323,7 +328,7 @@ namespace Siemens.Welrator.OPC
             else
             {
                 // The stamp is in UTC with second precision, for example 2024-05-01T08:30:00Z.
-                xmlWriter.WriteAttributeString("LastModified", @DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ"));
+                xmlWriter.WriteAttributeString("LastModified", @DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ", System.Globalization.CultureInfo.InvariantCulture));
             }
 
             xmlWriter.WriteAttributeString("xmlns", @"http://opcfoundation.org/UA/2011/03/UANodeSet.xsd");
