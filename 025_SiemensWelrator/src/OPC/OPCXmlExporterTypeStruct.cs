@@ -48,8 +48,8 @@ namespace Siemens.Welrator.OPC
                 return StructureItem.Children.First().Children;
             }
 
-            // If the service failed to load, tmpService is null here and this call throws.
-            if (tmpService.IsPotentialComplexType(StructureItem.Children.First(), false))
+            // If the service failed to load, tmpService is null here and the element's children are exported.
+            if (tmpService != null && tmpService.IsPotentialComplexType(StructureItem.Children.First(), false))
             {
                 return StructureItem.Children;
             }
