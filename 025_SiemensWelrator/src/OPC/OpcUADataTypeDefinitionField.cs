@@ -115,7 +115,7 @@ namespace Siemens.Welrator.OPC
 			if (xmlWriter == null)
 				throw new System.ArgumentNullException(nameof(xmlWriter));
 			// Enum values have no data type node, so they are skipped here.
-			if (!IsEnumeratedField)
+			if (!IsEnumeratedField && m_DataTypeNode != null)
 			{
 				//Export the CC-DataType if needed.
 				m_DataTypeNode.ExportState = OpcConstants.ExportState.ToBeExported;
