@@ -239,6 +239,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
 						// after the HmiAccessible changed. We don't want to handle the most recent
 						// HmiAccessible notification, but subsequent.
 						_ignoreHmiVisibleEvent = false;
+						RefreshIfUpdatePending(e);
 						return;
 					}
 					if (((e.Reason & ChangeReason.HmiReadonly) == ChangeReason.HmiReadonly) && _ignoreHmiReadonlyEvent)
@@ -247,6 +248,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
 						// after the HmiAccessible changed. We don't want to handle the most recent
 						// HmiAccessible notification, but subsequent.
 						_ignoreHmiReadonlyEvent = false;
+						RefreshIfUpdatePending(e);
 						return;
 					}
 
@@ -281,6 +283,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Browsable
 		{
 			// Undo notifications are handled even when they carry no change reason.
 			return (e.Reason != ChangeReason.None) || e.IsFromUndo;
+		}
+
+		private void RefreshIfUpdatePending(UnifiedChangedEventArgs e)
+		{
+			if (e.IsLastEvent && _updateCollection)
+			{
+				Refresh(); //Call BrowsableCollection.Refresh
+				FireCollectionChangedEvent(EmptyEventArgs);
+				_updateCollection = false;
+			}
 		}
 
 		protected virtual void HandleGlobalChange(object sender, UnifiedChangedEventArgs e)
