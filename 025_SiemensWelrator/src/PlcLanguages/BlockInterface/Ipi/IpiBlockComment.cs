@@ -28,27 +28,34 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
 			String lang = null;
 			String comment = null;
 
-			while (reader.Read())
+			try
 			{
-				// A pair is stored on the read after both its language and its text have been
-				// seen. A pair completed by the very last node is therefore never stored.
-				if (lang != null && comment != null)
+				while (reader.Read())
 				{
-					AddBlockComment(lang, comment);
-					lang = null;
-					comment = null;
-				}
+					// A pair is stored on the read after both its language and its text have been
+					// seen. A pair completed by the very last node is therefore never stored.
+					if (lang != null && comment != null)
+					{
+						AddBlockComment(lang, comment);
+						lang = null;
+						comment = null;
+					}
 
-				if (reader.NodeType == XmlNodeType.Element)
-				{
-					// Every element resets the language, so the text is paired with the Lang of
-					// the most recent element, which may be null.
-					lang = reader.GetAttribute("Lang");
+					if (reader.NodeType == XmlNodeType.Element)
+					{
+						// Every element resets the language, so the text is paired with the Lang of
+						// the most recent element, which may be null.
+						lang = reader.GetAttribute("Lang");
+					}
+					if (reader.NodeType == XmlNodeType.Text)
+					{
+						comment = reader.Value;
+					}
 				}
-				if (reader.NodeType == XmlNodeType.Text)
-				{
-					comment = reader.Value;
-				}
+			}
+			finally
+			{
+				reader.Close();
 			}
 		}
 
