@@ -28,7 +28,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
                {
                   foreach (IIpiTypeProxy ipiType in m_IpiType.UsedTypes)
                   {
-                     m_ExternalTypes.Add(ipiType.Name, ipiType);
+                     m_ExternalTypes[ipiType.Name] = ipiType;
                   }
                }
             }
