@@ -415,7 +415,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
          {
             throw new IpiImportException("No relative offset: " + name);
          }
-         if (paddedBitsize == -1)
+         if (paddedBitsize == -1 && elementBitsize == -1)
          {
             throw new IpiImportException("No padded bitsize: " + name);
          }
