@@ -96,7 +96,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
 
     public override IpiMemberContainerBase Children => m_Children;
 
-    public int Number => InstanceProxy == null ? TypeProxy.Number : InstanceProxy.Number;
+    public int Number => m_BlockNumber;
 
     #region initialization
 
@@ -240,9 +240,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
     private XPathNavigator CreateTypeNavigator()
     {
       // The interface blob is read as UTF-16 (Encoding.Unicode), and every call parses it again.
-      Stream xmlStream = m_Type.Interface.GetStream(BlobMode.Read);
       var xmlDoc = new SecureXmlDocument();
-      xmlDoc.Load(new StreamReader(xmlStream, Encoding.Unicode));
+      using (Stream xmlStream = m_Type.Interface.GetStream(BlobMode.Read))
+      using (var reader = new StreamReader(xmlStream, Encoding.Unicode))
+      {
+        xmlDoc.Load(reader);
+      }
       return xmlDoc.CreateNavigator();
     }
     #endregion
