@@ -81,7 +81,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
 
             if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "MultiLanguageText")
             {
-               language = xmlReader.GetAttribute("Lang");
+               language = xmlReader.IsEmptyElement ? null : xmlReader.GetAttribute("Lang");
             }
 
             // XmlTextReader reports indentation as whitespace nodes, so only real text reaches
@@ -103,9 +103,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
             }
 
             //add comment to the member's overwrite comments
-            if (language != null && comment != null && xmlReader.NodeType == XmlNodeType.EndElement)
+            if (language != null && xmlReader.NodeType == XmlNodeType.EndElement)
             {
-               if (overwriteComment != null)
+               if (overwriteComment != null && comment != null)
                {
                   overwriteComment.Add(language, comment);
                }
