@@ -163,6 +163,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
                 // which throws when no valid generic address exists.
                 if (this.m_ClassicAddress == null)
                 {
+                    var rawoffs = this.m_Item is IMemberStructureData ? (int)this.GenericCumulatedOffset : 0;
                     this.m_ClassicAddress = new DictionaryProvider<string, object>
                     {
                         { "OperandRange", 6 },
@@ -173,7 +174,6 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
                     {
                         // The bit offset is cast to int before dividing. Example: bit offset 83
                         // gives byte 10 and, for a 1-bit type, bit 3.
-                        var rawoffs = (int)this.GenericCumulatedOffset;
                         var byteOffs = rawoffs / 8;
                         var bitAddress = 0;
                         var operandType = 5;
@@ -696,6 +696,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
                 // structure throws instead of getting a code.
                 if (!(this.m_Item is IMemberStructureData property))
                 {
+                    this.m_BasicTypeCode = null;
                     throw new InvalidOperationException("Only members are allowed as CRC contributor!");
                 }
 
@@ -710,6 +711,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.StructureProvider
                         this.m_BasicTypeCode = 1;
                         break;
                     case "VOID":
+                        this.m_BasicTypeCode = null;
                         throw new InvalidOperationException("VOID cannot be used as data type at member " + property.QuotedNamePathWithRoot + ", because the type code is 0x00 which will lead to a Siemens.Automation.DomainServices.CantComputeCrcException");
                     case "LREAL":
                         this.m_BasicTypeCode = 48;
