@@ -43,7 +43,7 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
 
         /// <summary>
         /// Parameterless form leaves m_MemberData null; MemberData then builds one lazily from Name
-        /// and this object's Type.
+        /// and TypeName.
         /// </summary>
         public BlockInterfaceNavigatorClipboardObject()
         {
@@ -58,7 +58,7 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
 
         public MemberData MemberData
         {
-            get { return m_MemberData ?? (m_MemberData = new MemberData(Name, Type)); }
+            get { return m_MemberData ?? (m_MemberData = new MemberData(Name, TypeName)); }
         }
 
         public bool ForCut { get; set; }
