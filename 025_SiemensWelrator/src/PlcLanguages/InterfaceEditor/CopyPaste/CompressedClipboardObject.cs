@@ -94,6 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.InterfaceEditor.CopyPaste
         {
             // The compressor was created with leaveOpen true, so closing it keeps the memory
             // stream readable. The seek rewinds it for ReadStream.
+            m_XmlWriter.Close();
             m_CompressionStream.Close();
             m_CompressedData.Seek(0, SeekOrigin.Begin);
         }
