@@ -138,9 +138,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.AccessViaTarget
             // We can get a null member or a value that doesn't derive from a base. In that case we simply bail out
             if (plcLibElement is not null)
             {
-               // A type already present as a key was reached earlier as a base, so its own base
-               // link is not recorded again.
-               if (!mapping.ContainsKey(plcLibElement.ConcretePart.SwType))
+               // A type already recorded as a derivation of its base is not recorded again.
+               if (!mapping.Values.Any(derived => derived.Contains(plcLibElement.ConcretePart.SwType)))
                {
 #pragma warning disable SI04601 // explicit error when invalid component state exists
                   var concretepart = plcLibElement.ConcretePart;
