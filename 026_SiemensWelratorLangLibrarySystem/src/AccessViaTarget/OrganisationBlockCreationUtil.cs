@@ -102,9 +102,9 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.AccessViaTarget
             }
 
             string name = initialValues["Name"] as string;
-            // A "Number" entry is required. The direct cast throws if it is missing or is not an
-            // int. A value of -1 keeps the template's number.
-            int number = (int)initialValues["Number"];
+            // A missing "Number" entry is treated as -1. The direct cast throws if the value is not
+            // an int. A value of -1 keeps the template's number.
+            int number = (int?)initialValues["Number"] ?? -1;
 
             bool modified = false;
 
