@@ -172,7 +172,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
          var target = GetSwTarget(controllerTarget);
          if (target is not null)
          {
-            FireTargetResetEvent(new LibraryTargetResetEventArgs(target, LibraryChangedAction.ReplaceCompletely));
+            FireTargetResetEvent(new LibraryTargetResetEventArgs(target, LibraryChangedAction.UpdateToLatestLastVersion));
          }
          return new CommandResult(CommandReturnCodes.OK);
       }
