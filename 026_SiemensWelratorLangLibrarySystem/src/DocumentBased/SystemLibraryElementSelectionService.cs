@@ -82,11 +82,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.DocumentBased
 
          var versionStr = version.VersionString;
          // Prefix match, ignoring case: a recorded "1.2" matches version strings such as "1.2.0"
-         // and also "1.20".
+         // but not "1.20".
          return versionStr is not null
              && m_ElementsInfo.TryGetValue(element.GetFullyQualifiedName(), out var ver)
              && ver is not null
-             && versionStr.StartsWith(ver, StringComparison.OrdinalIgnoreCase);
+             && versionStr.StartsWith(ver, StringComparison.OrdinalIgnoreCase)
+             && (versionStr.Length == ver.Length || ver.Length == 0 || versionStr[ver.Length] == '.');
       }
 
       #region Fire Events
