@@ -797,7 +797,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                         }
                     }
                     // Implementation element
-                    else if ((reader.Name == "Implementation") && (instructionElement != null))
+                    else if ((reader.Name == "Implementation") && (reader.NodeType == XmlNodeType.Element) &&
+                             (instructionElement != null))
                     {
                         IInstructionElement implementationInstructionElement =
                             new InstructionElement(InstructionElementTypes.PlcImplementation);
@@ -812,6 +813,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                         }
 
                         implementationInstructionElement.InternalName = reader.GetAttribute("InternalName");
+                        actualPlcFamily = implementationInstructionElement.InternalName;
                         // A missing or non-numeric BlockNumber leaves the implementation at the
                         // default number set by its constructor.
                         if (int.TryParse(blockNumber, out var temp))
@@ -823,7 +825,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     }
                     else if ((reader.Name == "PlcFamily") && (instructionElement != null))
                     {
-                        var plcFamily = reader.GetAttribute("PlcFamily");
+                        var plcFamily = reader.GetAttribute("Name");
 
                         if (plcFamily != null)
                         {
