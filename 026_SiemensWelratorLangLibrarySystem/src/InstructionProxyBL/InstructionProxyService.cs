@@ -23,7 +23,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.InstructionProxyBL
             if (!proxyObject.IsTypeOf(typeof(IECPLInstructionProxyData)))
                 return;
 
-            bool isProxyObjectWithoutTarget = !proxyObject.HasLinks(Automation.ObjectFrame.CoreObject.DerivesTo);
+            bool isProxyObjectWithoutTarget = !proxyObject.HasLinks(Automation.ObjectFrame.CoreObject.IsDerivedFrom);
 
             // The deleted and deleting checks keep Delete from running twice during a delete
             // cascade.
