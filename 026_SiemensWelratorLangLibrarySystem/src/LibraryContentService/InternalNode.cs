@@ -101,6 +101,14 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             }
         }
 
+        public string LocalTreeType
+        {
+            get
+            {
+                return m_TreeType;
+            }
+        }
+
         public string StringResourceAssembly
         {
             get

@@ -36,6 +36,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             this.StringResourceName = internalStructureNode.LocalStringResourceName;
             this.CommandId = internalStructureNode.LocalCommandId;
             this.ArgumentKey = internalStructureNode.LocalArgumentKey;
+            this.TreeType = internalStructureNode.LocalTreeType;
             // Assigning through the property keeps the value as it is, without ShareString.
             this.ToolTipResId = internalStructureNode.ToolTipResId;
         }
