@@ -685,14 +685,15 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                 {
                     m_PaletteNames.Add(internalNode.TreeType);
                 }
-                // No break is used, so the last matching palette in the list wins. The newly added
-                // node always matches itself, so an earlier match is replaced by it unless a later
-                // equal palette follows.
+                // The loop stops at the first match, so the earliest equal palette in the list
+                // wins. The newly added node matches itself, so it is used only when no earlier
+                // equal palette exists.
                 foreach (InternalNode internalPaletteNode in InternalPaletteNodeList)
                 {
                     if (ComparePaletteNodeInformation(internalPaletteNode, internalNode))
                     {
                         internalNode = internalPaletteNode;
+                        break;
                     }
                 }
             }
