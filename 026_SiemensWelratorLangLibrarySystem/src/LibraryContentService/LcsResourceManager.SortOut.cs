@@ -118,6 +118,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             settings.IgnoreWhitespace = true;
             settings.NameTable = new NameTable();
             XmlReader reader = XmlReader.Create(filename, settings);
+            try
+            {
             var flagReaderClose = false;
             // The loop reads until the closing Content element. The switch handles only UIContent
             // and advances past every other node one at a time.
@@ -170,8 +172,11 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             // separately.
             ClearNotUniqueClassicNames(m_PlcDefaultNsClassicNameHtTypeGuidHt);
             ClearNotUniqueClassicNames(m_PlcFailsafeNsClassicNameHtTypeGuidHt);
-
-            reader.Close();
+            }
+            finally
+            {
+                reader.Close();
+            }
         }
 
         // Need to add the latest version in a HT with display versions
