@@ -461,6 +461,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             {
                 Stream xmlStream = xmlFileInfo.OpenRead();
                 XmlTextReader reader = SecureXmlTextReader.Create(xmlStream);
+                try
+                {
                 reader.WhitespaceHandling = WhitespaceHandling.Significant;
 
                 // Skips the XML declaration and anything else that comes before the first element.
@@ -518,11 +520,13 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 
                 }
                 while (reader.Read());
-
-
-                // The stream is closed only on the normal path. An exception while parsing leaves
-                // it open.
-                xmlStream.Close();
+                }
+                finally
+                {
+                    // The reader and the stream are closed on every path, also when parsing throws.
+                    reader.Close();
+                    xmlStream.Close();
+                }
             }
         }
 
@@ -540,6 +544,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                 if (firstIteration)
                 {
                     paths.Add(pathLib);
+                    firstIteration = false;
                 }
                 else
                 {
