@@ -47,6 +47,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 controller = timeStamps.LockoutChanges();
             }
 
+            try
+            {
             // A negative number leaves the copied number and AutoNumber untouched.
             if (newNumber > -1)
             {
@@ -117,11 +119,14 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 }
             }
 
-            // The lockout is released only on normal completion; an exception above leaves it to
-            // whatever else disposes the timestamp lock.
+            }
+            finally
+            {
+            // The lockout is released on normal completion and when an exception is thrown above.
             if (null != controller)
             {
                 controller.Dispose();
+            }
             }
         }
         private int DetermineNewNumber(ICoreObject libraryPart, ICoreObject controllerTarget, out bool customerRenumeration, BlockClass dosType, int currentNumber, ICoreObject blockParent)
@@ -328,9 +333,9 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 }
 
                 copied = true;
-                // Only FBs and OBs get a newly determined number and the renumbering patch
+                // Only FBs and FCs get a newly determined number and the renumbering patch
                 // afterwards.
-                bool isClassicLibElement = (BlockType.FB == libPartData.BlockType) || (BlockType.OB == libPartData.BlockType);
+                bool isClassicLibElement = (BlockType.FB == libPartData.BlockType) || (BlockType.FC == libPartData.BlockType);
                 int newNumber = -1;
                 bool customerRenumeration = false;
 
