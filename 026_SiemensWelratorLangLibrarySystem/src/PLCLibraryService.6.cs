@@ -184,10 +184,10 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
 
                 // set back the block number since the standard library might have another block with another number
                 var blockAttrNew = block.GetAttributeSet<IGeneralBlockSourceData>();
-                // The stored number is restored only for standard FC blocks. Other block types
-                // keep whatever number the library copy brings, even when it differs from the
-                // number the replaced block had.
-                if (blockAttrNew.Number != blockNumber && (blockAttrNew.BlockType == BlockType.FCStandard))
+                // The stored number is restored for standard FC blocks and for code blocks, such as
+                // the function block behind an instance DB, so the copy keeps the number the
+                // replaced block had.
+                if (blockAttrNew.Number != blockNumber && (blockAttrNew.BlockType == BlockType.FCStandard || block.IsTypeOf(CodeBlockData.FullName)))
                 {
                     IPropertyDirectAccess iecplObjNew = (IPropertyDirectAccess)IecplUtilities.GetIECPLObject(block);
                     // The number is written without a command, so this change does not go through
