@@ -665,6 +665,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                         {
                             versionGuidList.Remove(versionGuid);
                             versionGuidCount--;
+                            break;
                         }
                     }
                 }
