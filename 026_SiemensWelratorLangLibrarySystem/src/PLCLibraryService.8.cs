@@ -275,6 +275,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
               }
             }
           }
+
+          // Nothing could be decided for the remaining types, so no further pass can progress.
+          if (counterPerIteration == tmpTypeGuidsCount && originalTypeGuidsCount != returnVersionGuids.Count)
+          {
+            throw new BlockLogicException("No version could be determined for the remaining library types!");
+          }
         }
       }
       while ((originalTypeGuidsCount != returnVersionGuids.Count));
