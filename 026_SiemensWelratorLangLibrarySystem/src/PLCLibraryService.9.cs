@@ -551,9 +551,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 }
                 else
                 {
-                    // Children without selectors add IECPL without a duplicate check, so the
-                    // joined list may repeat it. Children with selectors are deduplicated.
-                    result.Add("Siemens.Simatic.IECPL");
+                    // Children without selectors add IECPL once, so the joined list does not
+                    // repeat it. Children with selectors are deduplicated.
+                    if (!result.Contains("Siemens.Simatic.IECPL"))
+                    {
+                        result.Add("Siemens.Simatic.IECPL");
+                    }
                 }
             }
 
