@@ -130,6 +130,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 var resMan = (SysLibResourceManager)m_LibraryContentService.LibraryVersionService.LCSResourceManager.SysLibResourceManagerInternal;
                 foreach (ISysLibResourceManagerData resManDat in resMan.LibPersistenceDatas)
                 {
+                    qs = GetElementWithVersionGuidQueryString(IECPLInstructionData.FullName);
                     foundCO = SysLibResourceManager.GetTypeCoreObjectFromLib(resManDat.LibPersistence.CreateQuery(qs), versionguid, resManDat.LibCoreContext);
                     if (foundCO == null)
                     {
