@@ -264,9 +264,14 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                     var currentTypeAttributes = instruction.GetAttributeSet<ICoreTypeObjectAttributes>();
                     Guid currentVersionId = currentTypeAttributes.VersionId;
 
-                    // The result is dereferenced without a null check, so a version missing from
-                    // the target ends in an exception.
+                    // A version missing from the target yields no element, and the method then
+                    // returns null.
                     VELVOTROLibraryElement plcTypeInstanceDb = libraryService.FindPlcTypeByVersionGuid(currentVersionId, controllerTarget);
+                    if (plcTypeInstanceDb == null)
+                    {
+                        return null;
+                    }
+
                     ICoreObject referenceToSourceVersion = null;
                     using (ICoreObjectCollection coll = plcTypeInstanceDb.CoreObject.GetLinkedObjects(CoreLibraryType.DependsOnInverse))
                     {
