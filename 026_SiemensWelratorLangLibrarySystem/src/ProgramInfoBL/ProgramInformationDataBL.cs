@@ -218,14 +218,14 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.ProgramInfoBL
         }
 
         /// <summary>
-        /// Drops cached documents so the next read reloads from storage; unsaved edits still
-        /// flagged for flush would then save null documents.
+        /// Drops cached documents so the next read reloads from storage; documents still
+        /// flagged for flush are kept until they are saved.
         /// </summary>
         public void UpdateInformationStorage()
         {
-            m_ElementTaskCardSettingsCurrent = null;
-            m_LibraryTaskCardSettings = null;
-            m_LibraryTaskCardSettingsCurrent = null;
+            if ((m_FlushAction & ProgramInformationDataFlushActions.SaveElementTaskCardSettingsCurrent) == 0) m_ElementTaskCardSettingsCurrent = null;
+            if ((m_FlushAction & ProgramInformationDataFlushActions.SaveLibraryTaskCardSettings) == 0) m_LibraryTaskCardSettings = null;
+            if ((m_FlushAction & ProgramInformationDataFlushActions.SaveLibraryTaskCardSettingsCurrent) == 0) m_LibraryTaskCardSettingsCurrent = null;
             m_KeyVersionCheckResultHt = new KeyVersionCheckResultHt(500);
         }
 
