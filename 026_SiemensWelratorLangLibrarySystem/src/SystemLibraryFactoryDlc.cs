@@ -97,6 +97,8 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL
                 // progress from an earlier load.
                 m_ThreadFreezeChecker.ResetIncrementTicks();
 
+                m_LibraryServiceChanged = false;
+                m_State.Exception = null;
                 m_State.LoadingStarted = true;
             }
 
