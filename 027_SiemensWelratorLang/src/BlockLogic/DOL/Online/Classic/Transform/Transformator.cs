@@ -101,6 +101,10 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 		else
 		{
 			error = TryCopyBlockFromLib(initData, ref esObject);
+			if (error.Failed)
+			{
+				return error;
+			}
 		}
 		// CompileTime is moved onto the loadable binary and then removed from the initializer, so
 		// it is not applied again as a plain attribute.
@@ -131,6 +135,8 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 		// its checksum is checked, so these edits do not count as modifications. The lock is
 		// released at the end of the method.
 		IDisposable disposable = ((IIECPLObject)businessLogicBlock).TimeStamps.LockoutChanges();
+		try
+		{
 		if (((IIECPLObject)businessLogicBlock).Number != number)
 		{
 			// The absolute name is the block type text followed by the number read from the
@@ -189,7 +195,11 @@ public sealed class Transformator : Siemens.Welrator.PlcLanguages.BlockLogic.Onl
 				}
 			}
 		}
-		disposable.Dispose();
+		}
+		finally
+		{
+			disposable.Dispose();
+		}
 	}
 
 	internal void LinkTheOfType(IDataBlock? iDataBlockObject)
