@@ -593,8 +593,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             // For an instance DB the substitute is checked instead of the block itself.
             var offlineBlockSubstitute = ((IGlobalRidService)loadContext.RidService).GetDbSubstituteObject(offlineBlock) ?? offlineBlock;
 
-            // The comparer is used without a null check, unlike HasDBIncompatibleStructure.
-            return loadContext.LoadContextData.ConfiguredTypesComparer.DoesDbStructureModificationSupportKeepValues(offlineBlockSubstitute, loadContext.LoadContextData.OnlineModel.GetTypeInfoWithMembersNames);
+            // Without a comparer keep values count as unsupported, as HasDBIncompatibleStructure
+            // reports such a block incompatible.
+            return loadContext.LoadContextData.ConfiguredTypesComparer?.DoesDbStructureModificationSupportKeepValues(offlineBlockSubstitute, loadContext.LoadContextData.OnlineModel.GetTypeInfoWithMembersNames) ?? false;
         }
 
         /// <summary>
