@@ -87,6 +87,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                 if (pendingRequestEndSequence == null)
                 {
                     error.CompleteCode = -114;
+                    m_seqId = 255;
                     return error;
                 }
                 error = pendingRequestEndSequence.InvokeRequest(abort);
