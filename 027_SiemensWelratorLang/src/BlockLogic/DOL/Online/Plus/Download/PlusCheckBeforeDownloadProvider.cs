@@ -37,7 +37,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         /// <summary>
         /// The working context.
         /// </summary>
-        private static IWorkingContext m_workingContext = null;
+        private IWorkingContext m_workingContext = null;
 
         /// <summary>
         /// All known load contexts for current process.
@@ -261,7 +261,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             }
 
             // Blocks until the content requested by PreCreateOnlineModel in Init is available.
-            plusLoadContext.LoadContextData.CreateOnlineModelStrategy.WaitUntilPlcContentIsAvailable();
+            plusLoadContext.LoadContextData.CreateOnlineModelStrategy?.WaitUntilPlcContentIsAvailable();
 
             try
             {
