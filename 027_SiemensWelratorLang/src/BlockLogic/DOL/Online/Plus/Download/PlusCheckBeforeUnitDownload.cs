@@ -408,9 +408,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             }
 
             duplicateBlockResolverForDownload.PostProcessing(LoadContext.MessagePathFactory.FeedbackContext);
-            // After resolving, only blocks whose number actually changed stay in
-            // BlocksWithDuplicateNumber with their old number. This is the set that is used to
-            // find blocks to revert.
+            // After resolving, blocks whose number was changed are removed; only blocks that
+            // still share their number stay in BlocksWithDuplicateNumber, and the unit
+            // precondition check reports them.
             foreach (IIECPLObject duplicateIecObject in allDuplicateNumberIecObjects)
             {
                 if (duplicateIecObject.Number != this.UnitLoadContext.BlocksWithDuplicateNumber[duplicateIecObject])
@@ -560,9 +560,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
             {
                 if (currentItems is null)
                 {
-                    // No null check is made here, unlike in the online branches above. FindUnit
-                    // may add null to the result when the name is unknown offline.
-                    resultUnits.Add(swUnitManager.FindUnit(unitName));
+                    // As in the online branches above, a name that is unknown offline adds
+                    // nothing to the result.
+                    ISplSwUnit referencedUnit = swUnitManager.FindUnit(unitName);
+                    if (referencedUnit != null)
+                    {
+                        resultUnits.Add(referencedUnit);
+                    }
 
                     continue;
                 }
