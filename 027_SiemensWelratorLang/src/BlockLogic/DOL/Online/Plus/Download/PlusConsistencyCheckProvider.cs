@@ -182,15 +182,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download {
             while (iterator.CurrentObject != null) {
               using (var typeInfo = new Automation.OMSPlus.Managed.TypeInfo()) {
                 ErrorHelper.Check(typeInfo.SetObject(iterator.CurrentObject));
-                // The entry is first added with all sizes zero. Because AddSwEntity keeps the
-                // first entity stored for an id, the second add with the real sizes returns that
-                // stored entry and leaves the zero sizes in place.
-                _UserProgram.AddSwEntity(new TypeInfo(typeInfo.RID.RID, typeInfo.Name, typeInfo.ModificationTime, typeInfo.ReserveDataModified, 0, 0, 0));
                 uint sizeClassic = 0;
                 uint sizeRetain = 0;
                 uint sizeVolatile = 0;
-                ErrorHelper.Check(typeInfo.SetObject(iterator.CurrentObject));
                 typeInfo.GetTypeInfoLength(ref sizeClassic, ref sizeRetain, ref sizeVolatile);
+                // The entry is first added with the real sizes. Because AddSwEntity keeps the
+                // first entity stored for an id, the second add returns that stored entry.
+                _UserProgram.AddSwEntity(new TypeInfo(typeInfo.RID.RID, typeInfo.Name, typeInfo.ModificationTime, typeInfo.ReserveDataModified, sizeClassic, sizeRetain, sizeVolatile));
+                ErrorHelper.Check(typeInfo.SetObject(iterator.CurrentObject));
                 // This add only replaces nothing if the same RID is already present; it stores the
                 // sizes only when the earlier add did not claim the id.
                 _UserProgram.AddSwEntity(new TypeInfo(typeInfo.RID.RID, typeInfo.Name, typeInfo.ModificationTime, typeInfo.ReserveDataModified, sizeClassic, sizeRetain, sizeVolatile));
