@@ -833,8 +833,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                 // Contains lookups compare against that form.
                 var dataBlockId = (uint)this.m_DownloadContext.RidService.GetBlockRid(obItem);
                 bool isChanged = false;
-                // A linked OB is added only when IsObjectChangedInUnit returns false for it. The
-                // check also keeps duplicates out of the list.
+                // A linked OB is added only when IsObjectChangedInUnit returns true for it, that
+                // is when its unit is downloaded or no units are used. The check also keeps
+                // duplicates out of the list.
                 if (!this.UnitLoadContext.IsObjectChangedInUnit(obItem))
                 {
                   isChanged = true;
@@ -1171,8 +1172,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
       {
         var document = TryGetDocument(downloadItem.Id, isOnline);
         // This can return null when the document is not found. The callers compare with Equals on
-        // the name, so a null here would throw.
-        unitName = document?.UnitName;
+        // the name, so an empty name is used instead of null.
+        unitName = document?.UnitName ?? string.Empty;
       }
 
       return unitName;
