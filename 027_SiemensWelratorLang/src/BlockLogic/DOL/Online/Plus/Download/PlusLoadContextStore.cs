@@ -44,9 +44,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 		{
 			foreach (IPlusLoadContext ipluLoadContext in this.m_Contexts.Values)
 			{
-				// Only contexts that have load context data are disposed; the rest are just
-				// dropped.
-				bool flag = ipluLoadContext != null && ipluLoadContext.LoadContextData != null;
+				// Every stored context is disposed, whether or not it has load context
+				// data.
+				bool flag = ipluLoadContext != null;
 				if (flag)
 				{
 					(ipluLoadContext as IDisposable)?.Dispose();
