@@ -154,8 +154,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
       string compareState;
       PlusDownloadCompareState dc;
-      // Equal is shown as Existing; the report switch below still uses the original compare state,
-      // so Equal lands in the default branch.
+      // Equal is shown as Existing; the report switch below uses this mapped compare state,
+      // so Equal is handled like Existing.
       if (blockItem.CompareState != PlusDownloadCompareState.Equal)
       {
         dc = blockItem.CompareState;
@@ -168,7 +168,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
       }
 
       string report;
-      switch (blockItem.CompareState)
+      switch (dc)
       {
         case PlusDownloadCompareState.OnlyOnline:
           report = s_SyncDlgBlockOnlineOnly;
