@@ -295,7 +295,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
             foreach (IPlusDownloadItem blockContext in fboDBs)
             {
                 ICoreObject fboDB = m_loadContextData.OfflineModel.GetOfflineObject(blockContext.Id);
-                IGeneralBlockSourceData general = fboDB.GetAttributeSet(typeof(IGeneralBlockSourceData), false) as IGeneralBlockSourceData;
+                IGeneralBlockSourceData general = (fboDB == null ? null : fboDB.GetAttributeSet(typeof(IGeneralBlockSourceData), false)) as IGeneralBlockSourceData;
                 if (general != null && general.BlockType == BlockType.DataBlock)
                 {
                     IGeneralDataBlockSourceData generalDB = fboDB.GetAttributeSet(typeof(IGeneralDataBlockSourceData), false) as IGeneralDataBlockSourceData;
@@ -382,8 +382,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
             // The RID that identifies the online object comes from the offline data type.
             uint rid = (uint)m_loadContext.RidService.GetBlockRid(iecplObject);
             Error error = m_loadContextData.OnlineModel.PLCProgram.ObjectGuarded.GetObjectFromID(rid, ref onlineObject);
-            // A missing online object fails the check before the error status is looked at.
-            if (onlineObject == null)
+            // A missing online object fails the check when the lookup reports success.
+            if (onlineObject == null && error.Succeeded)
             {
                 return false;
             }
