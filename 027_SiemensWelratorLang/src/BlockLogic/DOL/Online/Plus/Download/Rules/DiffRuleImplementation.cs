@@ -338,12 +338,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
       {
         ((PlusLoadContextData.PlusDownloadItem)LoadContext.LoadContextData.DownloadItems[(OnlineID)(OnlineRid)onlineBlock.RID]).m_CompareDescription = PlusDownloadCompareDescription.COMPAREDESC_BLOCK_DBWRITDBL_STEPVERSION;
 
-        IIECPLTimeStamps offlineCompileTimestamp = IecplUtilities.GetIECPLObject(offlineBlock).TimeStamps;
-        Int64 offlineTimeStamp = offlineCompileTimestamp.CodeModified.Ticks;
+        IIECPLObject offlineIecplObject = IecplUtilities.GetIECPLObject(offlineBlock);
+        IIECPLTimeStamps offlineCompileTimestamp = offlineIecplObject != null ? offlineIecplObject.TimeStamps : null;
+        Int64 offlineTimeStamp = offlineCompileTimestamp != null ? offlineCompileTimestamp.CodeModified.Ticks : 0;
         // The times are compared as raw ticks, so both must use the same time base.
         Int64 onlineTimestamp = OmsPlusBlockUtilities.GetTimestampAttribute(onlineBlock, LCompilerUseDateAttribute).Ticks;
 
-        compareState = onlineTimestamp == offlineTimeStamp;
+        compareState = offlineCompileTimestamp != null && onlineTimestamp == offlineTimeStamp;
         if (!compareState)
         {
           ((PlusLoadContextData.PlusDownloadItem)LoadContext.LoadContextData.DownloadItems[(OnlineID)(OnlineRid)onlineBlock.RID]).m_CompareDescription = PlusDownloadCompareDescription.COMPAREDESC_BLOCK_DBWRITDBL_LCOMPILERUSEDATE;
@@ -397,7 +398,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
 
 
       // A different block number marks the block for reload.
-      compareState = blockSourceDataAttributes.Number == blockNumberOnline;
+      compareState = blockSourceDataAttributes != null && blockSourceDataAttributes.Number == blockNumberOnline;
       if (!compareState)
       {
         ((PlusLoadContextData.PlusDownloadItem)LoadContext.LoadContextData.DownloadItems[(OnlineID)(OnlineRid)onlineBlock.RID]).m_CompareDescription = PlusDownloadCompareDescription.COMPAREDESC_BLOCK_NUMBER;
