@@ -304,6 +304,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
             }
 
             Error error = new Error();
+            error.CompleteCode = -107;
             LoadContext.OmsErrorHandling.ShowError(error, null, true, null);
 
             ILoadMessageCategoryLine line = LoadContext.LoadMessageHeadline["CheckBeforeDownloadWithoutInput"];
