@@ -55,6 +55,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
             // the empty name for it.
             string offlineBlockUnitName = unitCodeElement.Unit.IsDefaultUnit ? "" : unitCodeElement.Unit.Name;
 
+            if (onlineBlock == null)
+            {
+                return true;
+            }
+
             VelvoTroEntityInfo plcEntInfo = m_UnitLoadContext.OnlinePlcContentInfo?.GetEntity(new EntityInstanceRid(onlineBlock.RID.RID));
             if (plcEntInfo == null)
             {
