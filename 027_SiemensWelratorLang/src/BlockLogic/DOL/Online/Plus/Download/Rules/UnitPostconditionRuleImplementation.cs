@@ -217,7 +217,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
                     List<(string, SwUnitReferenceTargetType, IEnumerable<int>)> currentCallers;
                     List<(String, IEnumerable<int>)> currentPcos;
 
-                    if (UnitLoadContext.UnitPlcEntityAccess.ReadOfflineUnitEntity(u.Name, out currentCallers, out currentPcos))
+                    if (UnitLoadContext.UnitPlcEntityAccess.ReadOnlineUnitEntity(u.Name, out currentCallers, out currentPcos))
                     {
                        // Only callers whose reference target is not the target PLC can share
                        // blocks, so only those are compared against the ids being loaded.
@@ -238,12 +238,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
                                 IEnumerable<int> currentCallerPlcBlockIds = currentCallerPlcBlockConnection.Item3;
 
                                 // A null block list is treated as a changed relation and rejects
-                                // the load. An empty list passes. A non-empty list goes through
-                                // Single(), which throws when the caller holds more than one block
-                                // id.
+                                // the load. An empty list passes. A non-empty list rejects the
+                                // load when any of its block ids is being loaded.
                                 if (currentCallerPlcBlockIds == null ||
                                     (currentCallerPlcBlockIds.Any() &&
-                                        allIdsToDownload.Contains(currentCallerPlcBlockIds.Single())))
+                                        currentCallerPlcBlockIds.Any(id => allIdsToDownload.Contains(id))))
                                 {
                                     ReportPlcRelationsChanged();
                                     return false;
