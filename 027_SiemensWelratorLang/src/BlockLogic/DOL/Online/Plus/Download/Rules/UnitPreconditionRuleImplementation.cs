@@ -170,6 +170,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
          foreach (string unitName in m_UnitLoadContext.UnitNamesToDownload)
          {
             var offlineUnit = GetOfflineUnit(unitName);
+            if (null == offlineUnit)
+            {
+               continue;
+            }
 
             // tags
             foreach (ISplSwUnitCodeElement splSwUnitCodeElement in offlineUnit.GetUnitElementsByTypes(SplUnitCodeElementType.TagTable))
@@ -780,8 +784,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Rules
 
          int countOfOnlineUnits = onlineUnitNames.Count;
          ISplSwUnitManager unitManager = GetOfflineUnitManager();
-         // This uses the offline manager without a null check, unlike the other callers, which
-         // test it for null.
+         // Like the other callers, this passes when no offline manager exists.
+         if (null == unitManager)
+         {
+            return true;
+         }
          int maximumUnitCount = unitManager.MaximumUnitCount;
 
          if (countOfOnlineUnits > maximumUnitCount)
