@@ -105,11 +105,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             if (tmpError.Failed)
             {
                 errorHandling.ShowError(tmpError, null, true, null);
-                // On failure the model is disposed but the field keeps its reference, and the
+                // On failure the model is disposed and the field is cleared, and the
                 // caller gets null.
                 if (m_OnlineModel != null)
                 {
                     m_OnlineModel.Dispose();
+                    m_OnlineModel = null;
                 }
             }
             if (!tmpError.Succeeded)
