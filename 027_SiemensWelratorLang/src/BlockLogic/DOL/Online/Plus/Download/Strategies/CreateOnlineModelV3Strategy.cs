@@ -70,6 +70,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 return null;
             }
 
+            // An earlier background upload still uses the old model and the old event, so it is
+            // waited for before they are replaced.
+            if (m_UploadThread != null)
+            {
+                m_UploadThread.Join();
+            }
+
             if (m_OnlineModel != null)
             {
                 m_OnlineModel.Dispose();
@@ -106,6 +113,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
             // This event is a new instance on each prepare. It is set once the PLC content step is
             // over, whether that step succeeds or fails, so waiters are never left blocked.
+            if (m_PlcContentReadEvent != null)
+            {
+                m_PlcContentReadEvent.Dispose();
+            }
             m_PlcContentReadEvent = new ManualResetEvent(false);
             m_UploadParams = new CreateOnlineModelStrategy.UploadParams(loadConnection.ClientSession, m_OnlineModel, primaryFoldersTrims, configFoldersTrims, null, null);
             var plcFeatures = loadConnection.OfflineTarget.GetTargetInfo().GetFeatureSet<IExternalFeatureSet>();
