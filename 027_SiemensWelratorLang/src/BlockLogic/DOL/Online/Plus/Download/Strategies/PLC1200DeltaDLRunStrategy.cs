@@ -159,6 +159,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             {
                 if (!UpdateProgressStateAbortCheck())
                 {
+                    sequence.Abort();
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
                     this.PendingRequestManager.AbortPendingRequests();
                     return false;
                 }
@@ -212,11 +214,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             foreach (uint rid in LoadContextData.ConfiguredTypesDownloadList)
             {
                 Siemens.Automation.OMSPlus.Managed.Object omsObject = null;
-                // A lookup failure returns false without aborting the opened sequence or the
-                // transaction.
+                // A lookup failure aborts the opened sequence and the transaction and returns
+                // false.
                 error = m_guardedConfigTypesFolder.ObjectGuarded.GetObjectFromID(rid, ref omsObject);
                 if (error.Failed)
                 {
+                    sequence.Abort();
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
                 }
                 if (omsObject != null)
@@ -330,6 +335,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 error = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)id, ref plcObject);
                 if (error.Failed)
                 {
+                    sequence.Abort();
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
                 }
                 var createPendingRequest = this.PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
