@@ -135,14 +135,20 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             }
             finally
             {
-                // The finally block always releases and disposes both guards, also on early
-                // returns, and it expects both fields to be set.
-                m_guardedConfigTypesFolder.ReleaseGuard();
-                m_guardedConfigTypesFolder.Dispose();
-                m_guardedConfigTypesFolder = null;
-                m_guardedPlcProgramFolder.ReleaseGuard();
-                m_guardedPlcProgramFolder.Dispose();
-                m_guardedPlcProgramFolder = null;
+                // The finally block always releases and disposes each guard that was set, also on
+                // early returns.
+                if (m_guardedConfigTypesFolder != null)
+                {
+                    m_guardedConfigTypesFolder.ReleaseGuard();
+                    m_guardedConfigTypesFolder.Dispose();
+                    m_guardedConfigTypesFolder = null;
+                }
+                if (m_guardedPlcProgramFolder != null)
+                {
+                    m_guardedPlcProgramFolder.ReleaseGuard();
+                    m_guardedPlcProgramFolder.Dispose();
+                    m_guardedPlcProgramFolder = null;
+                }
             }
 
             return resNoError;
