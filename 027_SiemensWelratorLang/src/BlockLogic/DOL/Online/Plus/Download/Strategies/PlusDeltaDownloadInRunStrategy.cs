@@ -219,11 +219,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             {
                 // Release the guards on both folders even on early return or exception. If either
                 // folder lookup failed, the field may still be null here.
-                m_guardedConfigTypesFolder.ReleaseGuard();
-                m_guardedConfigTypesFolder.Dispose();
+                m_guardedConfigTypesFolder?.ReleaseGuard();
+                m_guardedConfigTypesFolder?.Dispose();
                 m_guardedConfigTypesFolder = null;
-                m_guardedPlcProgramFolder.ReleaseGuard();
-                m_guardedPlcProgramFolder.Dispose();
+                m_guardedPlcProgramFolder?.ReleaseGuard();
+                m_guardedPlcProgramFolder?.Dispose();
                 m_guardedPlcProgramFolder = null;
             }
             return result;
