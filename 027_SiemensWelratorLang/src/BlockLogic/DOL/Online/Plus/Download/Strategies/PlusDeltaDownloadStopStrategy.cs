@@ -147,11 +147,11 @@ public class PlusDeltaDownloadStopStrategy : PlusDeltaDownloadStrategy
 				IOnlineObjectProvider onlineObjectProvider = PlusDownloadStrategy.GetOnlineObjectProvider(LoadContext.LoadConnection.OnlineTarget);
 				onlineObjectProvider.UpdateDependantOnlineObjects(LoadContext.LoadConnection.OnlineTarget);
 			}
-			m_guardedConfigTypesFolder.ReleaseGuard();
-			m_guardedConfigTypesFolder.Dispose();
+			m_guardedConfigTypesFolder?.ReleaseGuard();
+			m_guardedConfigTypesFolder?.Dispose();
 			m_guardedConfigTypesFolder = null;
-			m_guardedPlcProgramFolder.ReleaseGuard();
-			m_guardedPlcProgramFolder.Dispose();
+			m_guardedPlcProgramFolder?.ReleaseGuard();
+			m_guardedPlcProgramFolder?.Dispose();
 			m_guardedPlcProgramFolder = null;
 			// Events are resumed on every exit path. On success this is the second resume call,
 			// after the one made before the feedback step.
