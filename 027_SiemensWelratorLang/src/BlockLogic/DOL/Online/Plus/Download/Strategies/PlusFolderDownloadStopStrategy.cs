@@ -41,7 +41,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             try
             {
                 // Both folder guards are fetched before any change, because the finally block
-                // releases and disposes them unconditionally.
+                // releases and disposes whichever of them was set.
                 var ret = LoadContext.LoadConnection.ClientSession.ProxyObjectRoot.GetObjectFromID( 537u, ref m_guardedConfigTypesFolder );
                 if ( ret.Failed )
                 {
@@ -151,14 +151,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             }
             finally
             {
-                // This also runs on the early returns, so each guard must already be set before
-                // any of those returns is reached.
-                m_guardedConfigTypesFolder.ReleaseGuard();
-                m_guardedConfigTypesFolder.Dispose();
+                // This also runs on the early returns, so a guard that was not set is skipped.
+                m_guardedConfigTypesFolder?.ReleaseGuard();
+                m_guardedConfigTypesFolder?.Dispose();
                 m_guardedConfigTypesFolder = null;
 
-                m_guardedPlcProgramFolder.ReleaseGuard();
-                m_guardedPlcProgramFolder.Dispose();
+                m_guardedPlcProgramFolder?.ReleaseGuard();
+                m_guardedPlcProgramFolder?.Dispose();
                 m_guardedPlcProgramFolder = null;
             }
             return result;
