@@ -290,7 +290,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
       var currentProjectLanguage = Toolbox.CommentUtilities.CurrentProjectLanguage(context);
       // Both message arguments are always filled so the message can be built even on a match.
       loadMessageArgs = new string[2];
-      loadMessageArgs[0] = currentProjectLanguage.NativeName;
+      loadMessageArgs[0] = currentProjectLanguage?.NativeName ?? string.Empty;
       loadMessageArgs[1] = string.Empty;
 
       // message culture for online
@@ -301,7 +301,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         loadMessageArgs[1] = ci.NativeName;
       }
 
-      return actualCultureAttribute == currentProjectLanguage.LCID;
+      return currentProjectLanguage != null && actualCultureAttribute == currentProjectLanguage.LCID;
     }
 
     public OMSPlus.Managed.Error SetPLCProgramCultureAttribute(OMSPlus.Managed.ClientSession clientSession, OMSPlus.Managed.GuardedObject guardedPlcProgramFolder)
