@@ -613,12 +613,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         public void Initialize(IPlusLoadContext loadContext)
         {
             // Without command objects the mode is not recalculated and keeps its previous value.
-            if (loadContext.Command == null)
+            if (loadContext?.Command == null)
                 return;
 
-            // Reads the LoadContext property, which is the field set in the constructor, not the
-            // parameter; loadContext is stored only afterwards.
-            if (LoadContext.Command.CommandObjects.Count == 0)
+            // Reads the command objects of the given loadContext, which is stored afterwards.
+            if (loadContext.Command.CommandObjects.Count == 0)
                 return;
 
             m_LoadContext = loadContext;
@@ -997,8 +996,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
         /// <summary>
         /// Walks block type DB references recursively. Placeholders are marked changed without
         /// further descent; recursion follows only changed units, so an unchanged unit stops the
-        /// walk. A cycle of changed units would recurse without end since visited units are not
-        /// skipped.
+        /// walk. Units already in the set are not walked again, so cycles end.
         /// </summary>
         private void GetChangedReferencedUnits(ISplSwUnit unit, HashSet<string> interfaceChangedUnits)
         {
@@ -1017,11 +1015,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                 }
                 else if (IsUnitInterfaceChanged(referencedTarget.Name))
                 {
-                    if (!interfaceChangedUnits.Contains(referencedTarget.Name))
-                        interfaceChangedUnits.Add(referencedTarget.Name);
-
-                    var referencedUnit = LoadContext.CoreExtensionFacade.GetUnitService<ISplSwUnit>(referencedTarget.TargetObject);
-                    GetChangedReferencedUnits(referencedUnit, interfaceChangedUnits);
+                    if (interfaceChangedUnits.Add(referencedTarget.Name))
+                    {
+                        var referencedUnit = LoadContext.CoreExtensionFacade.GetUnitService<ISplSwUnit>(referencedTarget.TargetObject);
+                        GetChangedReferencedUnits(referencedUnit, interfaceChangedUnits);
+                    }
                 }
             }
         }
