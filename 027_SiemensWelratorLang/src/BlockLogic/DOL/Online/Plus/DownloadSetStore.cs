@@ -78,8 +78,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                 return new XElement("DownloadLog");
             }
 
-            var result = XElement.Load((downloadLogAttribute as CoreXmlBlob).GetStream(BlobMode.Read));
-            return result;
+            using (var stream = (downloadLogAttribute as CoreXmlBlob).GetStream(BlobMode.Read))
+            {
+                var result = XElement.Load(stream);
+                return result;
+            }
         }
 
         public bool SetDownloadLog(XElement currentDownloadLog)
