@@ -214,6 +214,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
       error = omsPlusObject.GetVariable(attributeId, value);
       if(error.Failed)
       {
+        value.Dispose();
         throw new ArgumentException("Invalid argument <attributeID> for GetAttributeValue()");
       }
       // The value is read a second time inside GetAttributeType only to get its VT; the VT code
@@ -329,6 +330,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
           break;
         default:
           // Any VT code not listed here, including 10, 15 and -1, ends in this exception.
+          value.Dispose();
           throw new Siemens.Welrator.PlcLanguages.BlockLogic.BlockLogicException("Not supported attribute type. Incompatible PLC version, or AS Object Model?");
       }
       // A failed conversion is only reported; the default value from the matching case is still
@@ -410,6 +412,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
         error = pValue.GetValue(ref esConsistent);
         if (error.Failed)
         {
+          pValue.Dispose();
           return false;
         }
       }
@@ -560,18 +563,17 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
           typeInfoIdIndex += typeInfoLength;
         } while (typeInfoIdIndex < omspBlock.TypeInfo.Length);
         
-        if (azParamFound == false || omspBlock.TypeInfo.Length < 8)
+        if (azParamFound == false || omspBlock.TypeInfo.Length < typeInfoIdIndex + 8)
         {
           return false;
         }
 
-        // The subtype record is read at fixed offsets from the start of TypeInfo: 2 is its length,
-        // 4 the technology as UINT16, 6 the subtype as INT16. This matches only because the loop
-        // above stops before advancing when the first item already has id 1, and the length check
-        // above requires at least 8 bytes.
-        typeInfoIdIndex  = System.BitConverter.ToUInt16(omspBlock.TypeInfo, 2);
-        technology       = (DataBlockTechnology)(System.BitConverter.ToUInt16(omspBlock.TypeInfo, 4));
-        subTypeId        = System.BitConverter.ToInt16(omspBlock.TypeInfo, 6);
+        // The subtype record is read at offsets from the start of the found record: 2 is its length,
+        // 4 the technology as UINT16, 6 the subtype as INT16. The length check above requires at
+        // least 8 bytes from the start of the record.
+        technology       = (DataBlockTechnology)(System.BitConverter.ToUInt16(omspBlock.TypeInfo, typeInfoIdIndex + 4));
+        subTypeId        = System.BitConverter.ToInt16(omspBlock.TypeInfo, typeInfoIdIndex + 6);
+        typeInfoIdIndex  = System.BitConverter.ToUInt16(omspBlock.TypeInfo, typeInfoIdIndex + 2);
 
         // transform numerical subType id into naming form from compiler description:
         subType = compilerDescriptionService.GetSubtypeString(omspBlock.Type, subTypeId);
