@@ -663,7 +663,6 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
             // time stamp holds the newest modification of all controller tags as file time (used for online-offline comparison)
             var timestamp = this.GetLoadRelevantTimeStampForAreas(controllerTarget, typeInfoName);
             OmspStructUtilities.SetTimestampAttribute(theTypeInfo, timestamp);
-            this.UpdateTimestamps(timestamp, typeInfoName);
 
             // An empty area still gets a type info carrying its timestamp. FillTypeInfos is
             // skipped here, because it returns false for an empty list, which would be reported as
@@ -681,6 +680,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                 }
             }
 
+            this.UpdateTimestamps(timestamp, typeInfoName);
             return theTypeInfo;
         }
 
@@ -930,6 +930,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus
                     return this.m_InputList;
                 case s_OutputTypeInfo:
                     return this.m_OutputList;
+                case s_MemoryTypeInfo:
+                    return this.m_MemoryList;
+                case s_TimerTypeInfo:
+                    return this.m_TimerList;
+                case s_CounterTypeInfo:
+                    return this.m_CounterList;
                 default:
                     return Enumerable.Empty<IBLTag>().ToList();
             }
