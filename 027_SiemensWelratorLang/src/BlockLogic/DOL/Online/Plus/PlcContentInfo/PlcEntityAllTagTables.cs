@@ -278,9 +278,9 @@ internal class PlcEntityAllTagTables : VelvoTroEntityAllTagTables {
             return false;
         }
 
-        // Assumes a cache exists; IsValidUploadOnlineDestination above passing does not rule out a
-        // null return here when the service cannot be loaded.
-        GetTagTableCache(destinationData).SetEntity(lazyPlcEntityWithTagTables);
+        // IsValidUploadOnlineDestination above passing does not rule out a null return here when
+        // the service cannot be loaded; then no entity is set.
+        GetTagTableCache(destinationData)?.SetEntity(lazyPlcEntityWithTagTables);
         deferredActions.AddRange(UpdateOnlineTagTableCache(destinationData));
 
         return true;
