@@ -115,8 +115,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
             var documents = Documents.ToList();
             foreach (var document in m_DocumentUtilities.GetDocumentService(destinationData).GetDocuments())
             {
-                // Whatever TryGetDocumentHandle returns is passed unchecked to both
-                // GetFingerprintInfos and GetLibraryInfo.
+                // A handle from TryGetDocumentHandle is passed to GetFingerprintInfos and
+                // GetLibraryInfo only when one was found.
                 ICoreObject documentCoreObject = documentHandleService.TryGetDocumentHandle(document.Id);
 
                 documents.Add(new PlcDocument
@@ -125,8 +125,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
                     DocumentName = document.Name,
                     UnitName = m_DocumentUtilities.GetUnitName(document),
                     Path = m_DocumentUtilities.GetPath(document),
-                    FingerprintInfoContainer = new FingerprintInfoContainer { FingerprintInfos = GetFingerprintInfos(documentCoreObject) },
-                    UserLibraryTypeInfoBlob = GetLibraryInfo(documentCoreObject)
+                    FingerprintInfoContainer = new FingerprintInfoContainer { FingerprintInfos = documentCoreObject != null ? GetFingerprintInfos(documentCoreObject) : Enumerable.Empty<IFingerprintInfo>() },
+                    UserLibraryTypeInfoBlob = documentCoreObject != null ? GetLibraryInfo(documentCoreObject) : null
                 });
                 documentCounter++;
             }
