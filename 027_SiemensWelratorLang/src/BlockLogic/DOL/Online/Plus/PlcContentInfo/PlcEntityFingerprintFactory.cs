@@ -433,6 +433,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.PlcContentInfo
             // single consistent snapshot.
             var plcContentFingerprints = ConvertToPlcContentFingerprintInfos(fingerprintInfos, elementFilter).ToList();
             var updater = m_GetFingerprintUpdater(destinationData);
+            if (updater == null)
+            {
+                return false;
+            }
+
             updater.Update(plcContentFingerprints);
             return true;
         }
