@@ -317,8 +317,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online
             // The context is returned only if all complete-download items could be created.
             // Without a load context the download items are never built, and null is returned
             // either way.
-            if (loadContext != null && !CreateTestDownloadItems(loadContext))
+            if (loadContext == null || !CreateTestDownloadItems(loadContext))
             {
+                ((IDisposable)loadConnection).Dispose();
                 return null;
             }
 
@@ -473,7 +474,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online
                 var downloadAction = PlusDownloadAction.Download;
                 // An event that exists only offline is marked OnlyOffline and created. Events
                 // present on both sides are marked Different and downloaded.
-                if (!loadContextData.OnlineModel.GetAllEvents().Contains(eventDescription))
+                if (loadContextData.OnlineModel == null || !loadContextData.OnlineModel.GetAllEvents().Contains(eventDescription))
                 {
                     compareState = PlusDownloadCompareState.OnlyOffline;
                     downloadAction = PlusDownloadAction.Create;
