@@ -53,19 +53,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 
         private IEnumerable<OnlineID> AddTagTableOnlineOnlyOnlineIds(IList<ICoreObject> onlineCoreObjects)
         {
-            string unitName = null;
-
             foreach (var onlineCoreObject in onlineCoreObjects)
             {
-                // The unit name is resolved once from the first object and reused for every tag
-                // table, so all tables are assumed to share that unit.
-                if (unitName == null)
-                {
-                    ISplSwUnitCodeElement onlineCodeElement = m_CoreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(onlineCoreObject);
-                    // Objects outside any software unit get an empty unit name rather than null,
-                    // which also stops the lookup from repeating.
-                    unitName = onlineCodeElement == null ? string.Empty : onlineCodeElement.Unit.Name;
-                }
+                // The unit name is resolved for each tag table, since tables may belong to
+                // different units.
+                ISplSwUnitCodeElement onlineCodeElement = m_CoreExtensionFacade.GetUnitService<ISplSwUnitCodeElement>(onlineCoreObject);
+                // Objects outside any software unit get an empty unit name rather than null.
+                string unitName = onlineCodeElement == null ? string.Empty : onlineCodeElement.Unit.Name;
 
                 // Only tables with no offline counterpart are reported; an empty input yields
                 // nothing.
