@@ -1718,9 +1718,18 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 
             IInitializationData initData = new InitializationData();
 
-            error = transformator.AStoES(
-                SPLOMSPlusObject.Create(ref globalConstants, false),
-                initData);
+            var globalConstantsMapper = SPLOMSPlusObject.Create(ref globalConstants, false);
+            try
+            {
+                error = transformator.AStoES(
+                    globalConstantsMapper,
+                    initData);
+            }
+            finally
+            {
+                (globalConstantsMapper as IDisposable)?.Dispose();
+                globalConstants?.Dispose();
+            }
 
             if (error.Failed)
             {
