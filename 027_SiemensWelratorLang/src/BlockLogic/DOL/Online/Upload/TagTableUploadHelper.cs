@@ -332,8 +332,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 				return result;
 			}
 			using (guardedObject)
+			using (Siemens.Automation.OMSPlus.Managed.Value value = new Siemens.Automation.OMSPlus.Managed.Value())
 			{
-				Siemens.Automation.OMSPlus.Managed.Value value = new Siemens.Automation.OMSPlus.Managed.Value();
 				Aid aid = new Aid(ProgramChangeCounterAid);
 				result = guardedObject.ObjectGuarded.GetVariable(aid, value);
 				if (result.Failed)
