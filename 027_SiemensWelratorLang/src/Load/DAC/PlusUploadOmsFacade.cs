@@ -88,10 +88,11 @@ namespace Siemens.Welrator.Lang.Load.DAC
             return false;
          }
          GuardedObject guardObjPlcProgram = m_OmspFactory.GetGuardedObjectPLCProgram();
-         // A guard with no guarded object means there is no program to query; return before the
-         // using block takes ownership.
+         // A guard with no guarded object means there is no program to query; release the guard
+         // and return.
          if (guardObjPlcProgram.ObjectGuarded == null)
          {
+            guardObjPlcProgram.Dispose();
             return false;
          }
          using (guardObjPlcProgram)
@@ -126,6 +127,7 @@ namespace Siemens.Welrator.Lang.Load.DAC
                error = guardObjEs.ObjectGuarded.GetVariable(new Aid(2449u), (IValue)value);
                if (error.Failed)
                {
+                  value.Dispose();
                   m_OmspFactory.ErrorHandling.ShowError(error, null, true);
                   return false;
                }
