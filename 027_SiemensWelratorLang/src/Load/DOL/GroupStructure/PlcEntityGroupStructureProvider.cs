@@ -181,9 +181,9 @@ namespace Siemens.Welrator.Lang.Load.DOL.GroupStructure
             foreach (var groupDefault in group.Groups)
             {
                 var groupDtoToAdd = CreateGroupDto(groupDefault, parent);
-                // Child groups receive the same parent argument as this level, not groupDtoToAdd,
-                // so every DTO built here keeps the top-level parent, which is null.
-                groupDtoToAdd.GetChildGroups().AddRange(CreateSubGroupDtosFromIGroup(groupDefault, parent));
+                // Child groups receive groupDtoToAdd as their parent, so each DTO keeps its
+                // containing group.
+                groupDtoToAdd.GetChildGroups().AddRange(CreateSubGroupDtosFromIGroup(groupDefault, groupDtoToAdd));
 
                 yield return groupDtoToAdd;
             }
