@@ -167,7 +167,7 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download
 			if (dependentIndex == -1)
 			{
 				// Search for messages starting from end of message list
-				dependentIndex = list.Count - 1;
+				dependentIndex = Math.Max(list.Count - 1, 0);
 			}
 
 			StringBuilder logMessageBuilder = new StringBuilder("Software download aborted with error:\r\n");
