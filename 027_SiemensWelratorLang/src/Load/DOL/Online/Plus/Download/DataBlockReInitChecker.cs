@@ -156,10 +156,12 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download
 
                 if (block.Action == PlusDownloadAction.ForceReinit)
                 {
-                    // Force re-init is assigned without a comparison, yet the result can later
-                    // rise to ReInitDispiteReserve. It can only be lowered again if a later forced
-                    // block overwrites it.
-                    result = PlusCheckBeforeDownloadProvider.ReInitStatus.ReInit;
+                    // Force re-init raises the result to at least ReInit and never lowers an
+                    // existing ReInitDispiteReserve.
+                    if (result < PlusCheckBeforeDownloadProvider.ReInitStatus.ReInit)
+                    {
+                        result = PlusCheckBeforeDownloadProvider.ReInitStatus.ReInit;
+                    }
                     m_DataBlocksReInitStatus.Add(new DataBlockReInitStatus(ReInitReason.NameOrTypeChange, offlineObj, onlineObj));
                 }
                 else
