@@ -59,11 +59,14 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.Download.Transform.ASOM_v01
 
             (string name, var lastModified) = GetNameAndLastModified( esObject );
 
-            // The result of SetName is not checked; only SetLastModified and SetLoadMemorySize can
-            // stop the transform.
-            writer.SetName( name );
+            // A failed SetName, SetLastModified or SetLoadMemorySize stops the transform.
+            var res = writer.SetName( name );
+            if ( res.Failed )
+            {
+                return res;
+            }
 
-            var res = writer.SetLastModified( lastModified );
+            res = writer.SetLastModified( lastModified );
             if ( res.Failed )
             {
                 return res;
