@@ -1,4 +1,5 @@
 using System;
+using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Factory;
@@ -15,6 +16,8 @@ using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
 using Siemens.Welrator.Lang.Model.Blocks;
+using Siemens.Welrator.Lang.Types.DOL.TypeSystem;
+using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
 using Start;
 using Start.Entries;
 using Xunit;
@@ -131,6 +134,19 @@ namespace Tests
             Assert.Contains("Main: registered: IdentManager of 'Main'", result);
             Assert.Contains("Data: registered: IdentManager of 'Data'", result);
             Assert.Contains("Point: registration failed: InvalidOperationException: Datatype not handled!", result);
+        }
+
+        [Fact]
+        public void ReferenceOperandValidatorTakesAnArrayOfIntAndRefusesAnArrayOfArrays()
+        {
+            // A plain array is no refused type class of its own: its element type decides, so an array of Int may be referenced and an array of arrays may not.
+            var factory = new SplTypeFactory();
+            var dimensions = new[] { new SplArrayDimension(0, 9) };
+            var arrayOfInt = factory.CreateArrayType(dimensions, new SplType(TypeClass.Int, 0u, "Int"));
+            var validator = new ReferenceOperandValidator();
+
+            Assert.True(validator.CheckType(arrayOfInt));
+            Assert.False(validator.CheckType(factory.CreateArrayType(dimensions, arrayOfInt)));
         }
 
         [Fact]
