@@ -397,7 +397,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
 
                 if (typeOperand.BlockNumber == -1)
                 {
-                    return ParentIdentManager.MyIdentFactory.Impl.CreateIdent(location, identData.Name, OperandScope.CAsFormalParameterOfBlock, AccessModifier.CNone);
+                    return ParentIdentManager.MyIdentFactory.Impl.CreateIdent(location, identData.Name, OperandScope.Global, AccessModifier.CNone);
                 }
             }
 
