@@ -81,7 +81,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                             break;
                         }
                     }
-                    else if (identXmlReader.IsStartElement())
+                    else if (identXmlReader.IsStartElement() && !identXmlReader.IsEmptyElement)
                     {
                         ++childCount;
                     }
@@ -100,6 +100,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.ExportImport
                     else
                     {
                         identXmlReader.Read();
+                    }
+
+                    if (identXmlReader.NodeType == XmlNodeType.EndElement && identXmlReader.Name == "Ident")
+                    {
+                        if (childCount == 0)
+                        {
+                            break;
+                        }
+                        --childCount;
                     }
                 }
 
