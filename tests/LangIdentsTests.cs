@@ -1,4 +1,6 @@
 using System;
+using System.Text.RegularExpressions;
+using Siemens.Welrator.Lang.IdentManager.DOL.ExportImport;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl.Interfaces;
 using Siemens.Welrator.Lang.IdentManager.DOL.Workflow;
@@ -147,6 +149,17 @@ namespace Tests
 
             Assert.True(validator.CheckType(arrayOfInt));
             Assert.False(validator.CheckType(factory.CreateArrayType(dimensions, arrayOfInt)));
+        }
+
+        [Fact]
+        public void IdentXmlConverterClosesAnIdentWhoseLastChildIsItsSimpleTypeOnce()
+        {
+            // The SimpleType is dropped; the Ident's end tag after it ends the walk, so the Ident is closed once.
+            string xml = new IdentXmlConverterV13ToV13_0_1().Convert("<Ident Name=\"Speed\" Scope=\"Global\" RefId=\"3\" Version=\"13.0\" FailSafe=\"false\">"
+                + "<Access><SimpleAccess Type=\"Int\" Range=\"Memory\" AbsOffset=\"16\" /></Access><SimpleType Type=\"Int\" /></Ident>");
+
+            Assert.Equal("<Ident Name=\"Speed\" Scope=\"Global\" RefId=\"3\" Version=\"13.0.1\" FailSafe=\"false\"><Access><SimpleAccess Type=\"Int\" Range=\"Memory\" AbsOffset=\"16\" /></Access></Ident>",
+                Regex.Replace(xml, @">\s+<", "><"));
         }
 
         [Fact]
