@@ -69,51 +69,58 @@ namespace Siemens.Welrator.PlcLanguages.BlockInterface.Ipi
          IDictionary<string, string> overwriteComment = null;
 
          // go through the xml interface commentsblob
-         while (xmlReader.Read())
+         try
          {
-            // Each Member element starts a fresh language map. A Member without a Path is never
-            // registered.
-            if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "Member")
+            while (xmlReader.Read())
             {
-               path = xmlReader.GetAttribute("Path");
-               overwriteComment = new PEDictionary<string, string>();
-            }
-
-            if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "MultiLanguageText")
-            {
-               language = xmlReader.IsEmptyElement ? null : xmlReader.GetAttribute("Lang");
-            }
-
-            // XmlTextReader reports indentation as whitespace nodes, so only real text reaches
-            // here.
-            if (xmlReader.NodeType == XmlNodeType.Text)
-            {
-               comment = xmlReader.Value;
-            }
-
-            // A member is registered at the first closing tag reached with no language and no text
-            // pending, usually the tag after its last text. The map is stored by reference, so
-            // texts read later still land in it. Clearing the path prevents a second registration.
-            if (language == null && comment == null && xmlReader.NodeType == XmlNodeType.EndElement &&
-                overwriteComment != null && !string.IsNullOrEmpty(path))
-            {
-               //comment tag without comment text inside. comment still copied to all cultures
-               AddMemberOverwriteComment(path, overwriteComment);
-               path = null;
-            }
-
-            //add comment to the member's overwrite comments
-            if (language != null && xmlReader.NodeType == XmlNodeType.EndElement)
-            {
-               if (overwriteComment != null && comment != null)
+               // Each Member element starts a fresh language map. A Member without a Path is never
+               // registered.
+               if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "Member")
                {
-                  overwriteComment.Add(language, comment);
+                  path = xmlReader.GetAttribute("Path");
+                  overwriteComment = new PEDictionary<string, string>();
                }
 
-               // Reset so the next closing tag can register the member.
-               language = null;
-               comment = null;
+               if (xmlReader.NodeType == XmlNodeType.Element && xmlReader.Name == "MultiLanguageText")
+               {
+                  language = xmlReader.IsEmptyElement ? null : xmlReader.GetAttribute("Lang");
+               }
+
+               // XmlTextReader reports indentation as whitespace nodes, so only real text reaches
+               // here.
+               if (xmlReader.NodeType == XmlNodeType.Text)
+               {
+                  comment = xmlReader.Value;
+               }
+
+               // A member is registered at the first closing tag reached with no language and no text
+               // pending, usually the tag after its last text. The map is stored by reference, so
+               // texts read later still land in it. Clearing the path prevents a second registration.
+               if (language == null && comment == null && xmlReader.NodeType == XmlNodeType.EndElement &&
+                   overwriteComment != null && !string.IsNullOrEmpty(path))
+               {
+                  //comment tag without comment text inside. comment still copied to all cultures
+                  AddMemberOverwriteComment(path, overwriteComment);
+                  path = null;
+               }
+
+               //add comment to the member's overwrite comments
+               if (language != null && xmlReader.NodeType == XmlNodeType.EndElement)
+               {
+                  if (overwriteComment != null && comment != null)
+                  {
+                     overwriteComment.Add(language, comment);
+                  }
+
+                  // Reset so the next closing tag can register the member.
+                  language = null;
+                  comment = null;
+               }
             }
+         }
+         finally
+         {
+            xmlReader.Close();
          }
       }
 
