@@ -1,6 +1,11 @@
 using System;
 using System.IO;
 using System.Text;
+using Siemens.Welrator.Lang.Library;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryModel;
+using Siemens.Welrator.Lang.Library.SystemLibrary.DOLExternal.LibraryModel;
 using Siemens.Welrator.PlcLanguages.Utilities.XmlUtilities;
 using Start;
 using Xunit;
@@ -66,6 +71,47 @@ namespace Tests
             }
             Assert.Equal("Plc", information.AdditionalPartsData["Tags"].ReferenceName);
             Assert.True(information.DependencyInformation.ContainsKey("Motor"));
+        }
+
+        [Fact]
+        public void SystemLibraryFactoryLoadsAServiceGivenAfterAFailedLoadOnce()
+        {
+            var factory = new SystemLibraryFactoryDlc(new SystemLibraryState(), new FreezeChecker());
+            factory.Overwrite(new LibraryService(false));
+            Assert.Throws<InvalidOperationException>(() => factory.Create());
+
+            var working = new LibraryService(true);
+            factory.Overwrite(working);
+            Assert.Same(working, factory.Create());
+            Assert.Same(working, factory.Create());
+            Assert.Equal(1, working.Loads);
+        }
+
+        sealed class FreezeChecker : IThreadFreezeChecker
+        {
+            public bool IsAlive() => true;
+            public void Sleep() { }
+            public void ResetIncrementTicks() { }
+        }
+
+        sealed class LibraryService : IDocumentLibraryService, ISystemLibrary
+        {
+            readonly bool m_Works;
+            public LibraryService(bool works) { m_Works = works; }
+            public int Loads { get; private set; }
+
+            public (Result Result, ISystemLibrary SystemLibrary) GetSystemLibrary()
+            {
+                Loads++;
+                return m_Works ? (Result.CreateEmpty(), this) : (Result.CreateError("no library files"), null);
+            }
+
+            public Result Import(ILibraryFile libraryFile) => throw new NotSupportedException();
+            public Result ImportAndValidateConsistency(ILibraryDirectory directory, IHashValidator hashValidator) => throw new NotSupportedException();
+            public Result Export(ILibraryDirectory directory, IHashStore hashStore) => throw new NotSupportedException();
+            public Result ValidateElementNameAlreadyUsed(ILibraryElementNameCheck nameCheck) => throw new NotSupportedException();
+            public ISystemLibraryElement TryGetElement(LibraryIdentifier identifier) => null;
+            public System.Collections.Generic.IEnumerable<ILibrary> Libraries => new ILibrary[0];
         }
     }
 }
