@@ -621,7 +621,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
             var offlineBlockSubstitute = ((IGlobalRidService)loadContext.RidService).GetDbSubstituteObject(offlineBlock) ?? offlineBlock;
 
-            return loadContext.LoadContextData.ConfiguredTypesComparer.GetEvaluationStatusForKeepValues(offlineBlockSubstitute);
+            return loadContext.LoadContextData.ConfiguredTypesComparer?.GetEvaluationStatusForKeepValues(offlineBlockSubstitute) ?? false;
         }
 
         /// <summary>
