@@ -587,7 +587,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                         {
                             if (!fragments.TryGetValue(fragment, out UnitInterfaceCompareResult result) || result != UnitInterfaceCompareResult.Equal) // interface is changed
                             {
-                                resultUnits.Add(swUnitManager.FindUnit(unitName));
+                                ISplSwUnit referencedUnit = swUnitManager.FindUnit(unitName);
+                                if (referencedUnit != null)
+                                {
+                                    resultUnits.Add(referencedUnit);
+                                }
 
                                 break;
                             }
@@ -606,7 +610,11 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
                                 continue;
                             }
 
-                            resultUnits.Add(swUnitManager.FindUnit(unitName));
+                            ISplSwUnit referencedUnit = swUnitManager.FindUnit(unitName);
+                            if (referencedUnit != null)
+                            {
+                                resultUnits.Add(referencedUnit);
+                            }
                             break; // no more search needed for this unit
                         }
 
