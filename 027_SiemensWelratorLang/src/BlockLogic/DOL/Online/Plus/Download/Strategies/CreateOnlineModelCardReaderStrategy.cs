@@ -72,11 +72,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             if (err.Failed)
             {
                 errorHandling.ShowError(err, null, true, null);
-                // The model is disposed but the field still points to it, and the method returns
-                // null to the caller.
+                // The model is disposed and the field is cleared, and the method returns null to
+                // the caller.
                 if (m_OnlineModel != null)
                 {
                     m_OnlineModel.Dispose();
+                    m_OnlineModel = null;
                 }
             }
 
