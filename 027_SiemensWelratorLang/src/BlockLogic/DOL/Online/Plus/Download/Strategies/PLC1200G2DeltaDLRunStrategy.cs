@@ -236,10 +236,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 // Somehow it is impossible transfer a guarded object. The plusPrgObj must be from
                 // connection object model.
                 omsResult = this.m_guardedConfigTypesFolder.ObjectGuarded.GetObjectFromID(cfgTypeRID, ref cfgTypeIn);
-                // If the type cannot be found in the folder, false is returned with no abort; the
-                // transaction stays open for the caller.
+                // If the type cannot be found in the folder, the transaction is aborted and false
+                // is returned.
                 if (omsResult.Failed)
+                {
+                    this.AbortTransaction(m_transaction, omsResult, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
+                }
 
                 PendingRequestDownloadObject plcRequest = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
                 if (plcRequest == null)
@@ -316,10 +320,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
                 Siemens.Automation.OMSPlus.Managed.Object prgObjectFromRef = null;
                 Error errTmp = (m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)id, ref prgObjectFromRef));
-                // A lookup failure returns false with no abort and no error report, unlike a
-                // failed request.
+                // A lookup failure aborts the transaction, like a failed request.
                 if (errTmp.Failed)
+                {
+                    this.AbortTransaction(m_transaction, errTmp, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
+                }
 
                 PendingRequestDownloadObject plcRequest = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
                 if (plcRequest == null)
@@ -378,9 +385,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
 
                 Siemens.Automation.OMSPlus.Managed.Object prgObjectFromRef = null;
                 omsResult = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)id, ref prgObjectFromRef);
-                // A lookup failure returns without aborting the transaction.
+                // A lookup failure aborts the transaction.
                 if (omsResult.Failed)
+                {
+                    this.AbortTransaction(m_transaction, omsResult, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
+                }
 
                 PendingRequestDownloadObject plcRequest = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
                 if (plcRequest == null)
