@@ -149,8 +149,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 error = m_guardedConfigTypesFolder.ObjectGuarded.GetObjectFromID(configuredTypeId, ref configuredTypeObject);
                 if (error.Failed)
                 {
-                    // A failed lookup returns false without aborting the transaction or the
-                    // requests already pending.
+                    // A failed lookup aborts the transaction and the requests already pending.
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
                 }
                 
@@ -235,6 +236,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 error = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint) onlineId, ref blockObject);
                 if (error.Failed)
                 {
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
+                    this.PendingRequestManager.AbortPendingRequests();
                     return false;
                 }
 
