@@ -185,9 +185,14 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             Siemens.Automation.OMSPlus.Managed.Object obj = null;
 
             // Types are resolved in the config types folder, not the program folder. A lookup
-            // failure returns false without aborting the transaction or the pending requests.
+            // failure aborts the transaction and the pending requests.
             lastError = m_guardedConfigTypesFolder.ObjectGuarded.GetObjectFromID(rid, ref obj);
-            if (lastError.Failed) { return false; }
+            if (lastError.Failed)
+            {
+               AbortTransaction(m_transaction, lastError, m_transactionRequest);
+               PendingRequestManager.AbortPendingRequests();
+               return false;
+            }
             PendingRequestDownloadObject request = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
             if (request == null)
             {
@@ -253,9 +258,13 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             // It is essentially required to get a new object
             // if the RID was changed via SetRID and you want to access its children.
             Siemens.Automation.OMSPlus.Managed.Error lastError = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)onlineRId, ref obj);
-            // A lookup failure returns false without calling AbortTransaction, unlike a failed
-            // request.
-            if (lastError.Failed) { return false; }
+            // A lookup failure aborts the transaction, like a failed request.
+            if (lastError.Failed)
+            {
+               AbortTransaction(m_transaction, lastError, m_transactionRequest);
+               PendingRequestManager.AbortPendingRequests();
+               return false;
+            }
             PendingRequestDownloadObject request = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
             if (request == null)
             {
@@ -304,7 +313,12 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
             // It is essentially required to get a new object
             // if the RID was changed via SetRID and you want to access its children.
             lastError = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)onlineRId, ref obj);
-            if (lastError.Failed) { return false; }
+            if (lastError.Failed)
+            {
+               AbortTransaction(m_transaction, lastError, m_transactionRequest);
+               PendingRequestManager.AbortPendingRequests();
+               return false;
+            }
             PendingRequestDownloadObject request = PendingRequestManager.CreatePendingRequest<PendingRequestDownloadObject>();
             if (request == null)
             {
