@@ -278,6 +278,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download.Strategies
                 Siemens.Automation.OMSPlus.Managed.Error error = m_guardedPlcProgramFolder.ObjectGuarded.GetObjectFromID((uint)onlineRid, ref blockObject);
                 if (error.Failed)
                 {
+                    AbortTransaction(m_transaction, error, m_transactionRequest);
+                    PendingRequestManager.AbortPendingRequests();
                     return false;
                 }
 
