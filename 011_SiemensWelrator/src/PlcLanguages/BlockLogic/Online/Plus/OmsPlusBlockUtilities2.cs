@@ -659,6 +659,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
       OMSPlus.Managed.Error managedError = omsPlusObject.GetVariable(aid, value);
       if (managedError.Failed)
       {
+        value.Dispose();
         throw new ArgumentException("Invalid argument <attributeID> for GetAttributeValue()");
       }
 
@@ -772,6 +773,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
         default:
           {
             // Any type code without a branch is rejected here, and nothing is returned for it.
+            value.Dispose();
             throw new BlockLogicException("Not supported attribute type. Incompatible PLC version, or AS Object Model?");
           }
       }
@@ -782,8 +784,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online.Plus
       {
         omspErrorHandling.ShowError(managedError, null, false, null);
       }
-      // On this path the value is disposed only after the switch. When the earlier failure or the
-      // default case throws, it is left undisposed.
+      // The value is disposed here, or before the earlier failure or the default case throws.
       value.Dispose();
       return attributeValue;
     }
