@@ -80,8 +80,13 @@ namespace Siemens.Welrator.Lang.Load.DOL.Online.Plus.PlcContentInfo
             // get document
             ICoreObject documentCoreObject = documentHandleService.TryGetDocumentHandle(document.Id);
 
-            // Assumes the handle lookup found an object that offers a fingerprint container. If
-            // either is missing, this line throws a NullReferenceException.
+            // A document without a handle has no fingerprints. A handle is assumed to offer a
+            // fingerprint container.
+            if (documentCoreObject == null)
+            {
+                return Enumerable.Empty<IFingerprintInfo>();
+            }
+
             IFingerprintContainer fingerprintContainer = documentCoreObject.GetService<IFingerprintContainer>();
 
             // compute fingerprints
