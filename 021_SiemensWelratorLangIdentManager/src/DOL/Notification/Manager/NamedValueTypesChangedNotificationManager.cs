@@ -90,8 +90,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
 
         /// <summary>
         /// The dictionaries are keyed by type and filled with Add, so a type that occurs twice in
-        /// one event, or a deleted type that also reports deleted values,
-        /// throws ArgumentException.
+        /// one event throws ArgumentException.
         /// </summary>
         public void CollectRelevantNotifications(ChangedNamedValueTypesEventArgs objectChanges)
         {
@@ -198,7 +197,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager
             {
                 m_CreatedNamedValues.Add(changeInfoNamedValueType.NamedValueType, createdNamedValues);
             }
-            if (deletedNamedValues.Count != 0)
+            if (deletedNamedValues.Count != 0 && !m_DeletedNamedValues.ContainsKey(changeInfoNamedValueType.NamedValueType))
             {
                 m_DeletedNamedValues.Add(changeInfoNamedValueType.NamedValueType, deletedNamedValues);
             }
