@@ -40,7 +40,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.Notification.Manager.GlobalCons
             m_NotificationService = m_TagService.GetNotificationService();
 
             if (m_NotificationService == null)
-                throw new ArgumentNullException("Could not retrieve NotificationService from TagService", nameof(m_NotificationService));
+                throw new ArgumentNullException(nameof(m_NotificationService), "Could not retrieve NotificationService from TagService");
 
 
             m_DeclarationDataProviderForTags = declarationDataProviderForTags;
