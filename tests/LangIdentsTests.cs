@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Siemens.Welrator.Lang.IdentManager.DOL.ExportImport;
 using Siemens.Welrator.Lang.IdentManager.DOL.IdentBl;
@@ -17,6 +18,9 @@ using Siemens.Welrator.Lang.CrossReference.Services;
 using Siemens.Welrator.PlcLanguages.CrossReference;
 using Siemens.Welrator.PlcLanguages.CrossReference.ObjectDescription;
 using Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident;
+using Siemens.Welrator.Lang.IdentManager.DOLExternal.Notification;
+using Siemens.Welrator.Lang.IdentManager.DOL.Notification.Broker.Interfaces;
+using Siemens.Automation.ObjectFrame.Notification;
 using Siemens.Welrator.Lang.Model.Blocks;
 using Siemens.Welrator.Lang.Types.DOL.TypeSystem;
 using Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem;
@@ -160,6 +164,32 @@ namespace Tests
 
             Assert.Equal("<Ident Name=\"Speed\" Scope=\"Global\" RefId=\"3\" Version=\"13.0.1\" FailSafe=\"false\"><Access><SimpleAccess Type=\"Int\" Range=\"Memory\" AbsOffset=\"16\" /></Access></Ident>",
                 Regex.Replace(xml, @">\s+<", "><"));
+        }
+
+        [Fact]
+        public void TheGlobalNotificationServiceReachesEverySubscriberWhenAHandlerUnsubscribesItselfWhileNotified()
+        {
+            var events = (IGlobalIdentManagerEvents)Dlc.Load("PlcLanguages.IdentManager.GlobalNotificationService");
+            var notified = new List<string>();
+            IIdentManagerNotificationCookie once = null;
+            once = events.SubscribeForIdents(NotificationType.Updates, ExtendedIdentChangeTypes.NameChanged, (type, changes, identChanges) =>
+            {
+                notified.Add("once");
+                once.Dispose();
+            });
+            IIdentManagerNotificationCookie always = events.SubscribeForIdents(NotificationType.Updates, ExtendedIdentChangeTypes.NameChanged, (type, changes, identChanges) => notified.Add("always"));
+            try
+            {
+                ((IGlobalIdentManagerEventsInternal)events).PropagateNotification(NotificationType.Updates, ExtendedIdentChangeTypes.NameChanged, null, null);
+                ((IGlobalIdentManagerEventsInternal)events).PropagateNotification(NotificationType.Updates, ExtendedIdentChangeTypes.NameChanged, null, null);
+
+                // The first handler is called once and leaves; the second one hears both notifications.
+                Assert.Equal(new[] { "once", "always", "always" }, notified);
+            }
+            finally
+            {
+                always.Dispose();
+            }
         }
 
         [Fact]
