@@ -1,4 +1,4 @@
-// Jobs of the PLC languages' editors (part 006 of the group LangGroup, issue 70): a block opened in its editor through
+// Jobs of the PLC languages' editors (part 006 of the group LangGroup): a block opened in its editor through
 // the edit command of 006's editor starter facade DLC, run by the command processor (a framework stand-in), with the
 // editor registry the facade's starters keep. The blocks are made through the object-frame stand-in under a controller
 // target of the project's context.

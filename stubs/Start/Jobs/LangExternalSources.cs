@@ -1,4 +1,4 @@
-// Jobs of the PLC languages' external sources (parts 011 and 031 of the group LangGroup, issue 67): a source generated
+// Jobs of the PLC languages' external sources (parts 011 and 031 of the group LangGroup): a source generated
 // from blocks by 011's source generation handling (GenerateSourceFromBlocksHandling), as 031's library document export
 // runs it (its GenerateSourceFromBlocksHandlingExporter, with the command its SingleDocumentExportStrategy makes).
 extern alias LangGroup;

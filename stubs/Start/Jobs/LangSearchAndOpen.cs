@@ -1,4 +1,4 @@
-// Job of the PLC languages' editors (part 006 of the group LangGroup, issue 70): the editors' search-and-open command
+// Job of the PLC languages' editors (part 006 of the group LangGroup): the editors' search-and-open command
 // (SearchAndOpenCommandTargetDlc's IECPL.BlockEditorFrame.SearchAndOpen) over blocks made under a controller target: its
 // UI state for a view id, the solutions its solution provider lists for a text, and its dialog shown under Xvfb.
 extern alias LangGroup;

@@ -1,4 +1,4 @@
-// 006's Windows Forms views (the editors' frame, issue 70), for lang-window. The debugging and instruction task cards and
+// 006's Windows Forms views (the editors' frame), for lang-window. The debugging and instruction task cards and
 // the monitoring structures tool window are views (AbstractViewDlc) the frame's view manager makes: created, attached to
 // the project's working context and post-attached, then asked for their control, before any editor hands them its editor
 // logic (the frame shows them with no editor open): trigger-condition (TriggerConditionView: TriggerConditionControl2),

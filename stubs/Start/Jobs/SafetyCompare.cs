@@ -1,4 +1,4 @@
-// Jobs of the safety program's compare and search on an F-CPU (parts 055, 073; issue 100): two controllers of the project
+// Jobs of the safety program's compare and search on an F-CPU (parts 055, 073): two controllers of the project
 // (an F-CPU and a second one, F-capable or not) with blocks in their program blocks folders, compared offline against
 // offline as the framework's compare calls 073's compare hook (FailsafeCompare: matching, then the container equality of
 // the program blocks folder), which hands the compare to 055's FailsafeCompareService; 055's compare block filter and

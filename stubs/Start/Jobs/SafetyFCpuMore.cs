@@ -1,4 +1,4 @@
-// Jobs of the safety program on a controller (issue 100): the file-load signature commands of 054's
+// Jobs of the safety program on a controller: the file-load signature commands of 054's
 // F-file-load command target, as the file load sends them with the controller as its target.
 using System;
 using System.Collections.Generic;

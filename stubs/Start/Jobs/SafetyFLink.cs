@@ -1,4 +1,4 @@
-// Job of the safety program on two F-CPUs (issue 100): a flexible F-link (070's FlexibleF_LinkService behind 054's
+// Job of the safety program on two F-CPUs: a flexible F-link (070's FlexibleF_LinkService behind 054's
 // F-communication command target) made between a sending and a receiving F-CPU as the safety administration makes it
 // (075's FCommunicationCommandExecution: the commands' arguments, a new GUID for each communication, the receiver given
 // the sender's GUID), and the link's checks. Controllers and F-CPUs are made as SafetyFCpu.cs makes them, in the project's

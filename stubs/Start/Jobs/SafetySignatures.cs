@@ -1,4 +1,4 @@
-// Jobs of the safety signatures on an F-CPU (issue 100): the safety hardware signature of an F-CPU with F-modules, and the
+// Jobs of the safety signatures on an F-CPU: the safety hardware signature of an F-CPU with F-modules, and the
 // interface signature and CRC of F-blocks, asked of 054's signature service as the F-compiler asks it. The service stays
 // behind its assemblies' signature check (it does not attach from the start), so each job builds its input through the
 // program's own objects (the FOM's F-CPU, F-modules and F-blocks), prints it, and stops there plainly.
