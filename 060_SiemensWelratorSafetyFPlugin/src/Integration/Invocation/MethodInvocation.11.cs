@@ -1,8 +1,0 @@
-using Siemens.Welrator.Safety.Interface;
-
-namespace Siemens.Welrator.Safety.FPlugin.Integration.Invocation
-{
-    internal partial class MethodInvocation : AbstractDlc, IFailsafeFaultInsertionTest
-    {
-    }
-}
