@@ -127,7 +127,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
         /// Numbers for input and output differ between these enums: CrReference uses 1/2, DataType
         /// uses 1/0, and IoIdentifier uses 0/1. Do not mix them up when encoding.
         /// </summary>
-        // CrReference and DataItemTypes (same values) are declared in AcfPnDeviceSdbStrategy.8.cs.
+        // CrReference and DataItemTypes (same values) are declared in AcfPnDeviceSdbStrategy.AddressEntries.cs.
         private enum DataType
         {
             Input = 1,

@@ -400,8 +400,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
 
 
 
-        // DebugInfo repeats the property built from PlusSequence.11.cs (same type, IDebugValueSource);
-        // RLO_INFO, OPERAND_INFO and EXTRA_INFO repeat the fields built from PlusSequence.2.cs, which
+        // DebugInfo repeats the property built from PlusSequence.DisplayAndArithmetic.cs (same type, IDebugValueSource);
+        // RLO_INFO, OPERAND_INFO and EXTRA_INFO repeat the fields built from PlusSequence.StateTables.cs, which
         // also fill them from the DebugInfoColumn names (these three stand without a value).
 #if DEBUGINFO_MEMBERS_OF_PLUSSEQUENCE_16
         /// <summary>

@@ -71,7 +71,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.PlusSequence
         private bool m_EnableTCS;
 
         private readonly DebugSwitch m_CodeBlockDebugSwitch;
-        // Repeats the DebugInfo property built from PlusSequence.11.cs (same type and accessors).
+        // Repeats the DebugInfo property built from PlusSequence.DisplayAndArithmetic.cs (same type and accessors).
 #if DEBUGINFO_OF_PLUSSEQUENCE
         private IDebugValueSource DebugInfo { get; set; }
 #endif

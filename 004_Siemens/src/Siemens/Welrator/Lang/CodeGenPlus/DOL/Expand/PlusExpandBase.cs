@@ -99,8 +99,8 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         protected IDictionary<KeyValuePair<int, int>, IdentContainer> ReplacementIdents { get; set; } = new Dictionary<KeyValuePair<int, int>, IdentContainer>(new StmtIDPairComparer());
 
-        // Repeats IdentContainer built from PlusExpandBase.7.cs, which is the shape the callers use
-        // (ReplacedIdent, SliceAccess, OriginalIdent, three-argument constructor, as in PlusExpand.4.cs);
+        // Repeats IdentContainer built from PlusExpandBase.NewIdentsAndLifetimes.cs, which is the shape the callers use
+        // (ReplacedIdent, SliceAccess, OriginalIdent, three-argument constructor, as in PlusExpand.ExpandLocalGlobalAccess.cs);
         // this copy holds Ident and RefCount instead.
 #if IDENTCONTAINER_OF_PLUSEXPANDBASE
         /// <summary>

@@ -380,7 +380,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
             throw new Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException("No Basic Type there for: " + operandType.ToString());
         }
-        // Repeats s_BasicTypes declared in PlusExpandUtilities.2.cs, which is built: its static constructor
+        // Repeats s_BasicTypes declared in PlusExpandUtilities.BasicTypesAndNativeRanges.cs, which is built: its static constructor
         // fills the table (this copy names fewer pairs; that constructor would replace it anyway).
 #if BASICTYPES_OF_PLUSEXPANDUTILITIES_7
         /// <summary>

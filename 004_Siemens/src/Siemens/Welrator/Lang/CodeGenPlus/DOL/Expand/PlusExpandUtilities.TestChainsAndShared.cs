@@ -74,7 +74,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
             }
         }
 
-        // Repeats s_NativeRangeForTypeFC declared in PlusExpandUtilities.2.cs, which is built: its static
+        // Repeats s_NativeRangeForTypeFC declared in PlusExpandUtilities.BasicTypesAndNativeRanges.cs, which is built: its static
         // constructor fills the table (this copy holds five nr_D* entries only).
 #if NATIVERANGE_OF_PLUSEXPANDUTILITIES_5
         private static readonly Dictionary<TypeClass, Location> s_NativeRangeForTypeFC = new Dictionary<TypeClass, Location>

@@ -36,7 +36,7 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
     /// </summary>
     private const int c_BlockPtrOwnInstNRtTypeSafe = 4;
 
-    // s_BasicTypes and s_NativeRangeForTypeFC repeat the two tables declared in PlusExpandUtilities.2.cs,
+    // s_BasicTypes and s_NativeRangeForTypeFC repeat the two tables declared in PlusExpandUtilities.BasicTypesAndNativeRanges.cs,
     // which are built: its static constructor fills them (these copies name WellKnownTypeClass coercion
     // pairs and ExternalMemory/RegisterGroup ranges of another version).
 #if COERCION_TABLES_OF_PLUSEXPANDUTILITIES

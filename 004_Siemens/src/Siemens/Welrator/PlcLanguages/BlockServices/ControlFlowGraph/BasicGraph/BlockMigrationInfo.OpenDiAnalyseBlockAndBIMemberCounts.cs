@@ -102,7 +102,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockServices.ControlFlowGraph.BasicGrap
                 return updated;
             }
 
-            // Repeats the OpenDbBlockType enum built from BlockMigrationInfo.7.cs (same members, same order).
+            // Repeats the OpenDbBlockType enum built from BlockMigrationInfo.AccessInfosAndAnalyseBlocks.cs (same members, same order).
 #if OPENDBBLOCKTYPE_OF_BLOCKMIGRATIONINFO_8
             public enum OpenDbBlockType
             {
