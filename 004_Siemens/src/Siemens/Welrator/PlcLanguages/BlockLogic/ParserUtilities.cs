@@ -206,7 +206,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     #endregion
 
     #region Regex and Pattern for Parser ANTLR Begin
-    // Repeats Range2BitPtr built from ParserUtilities.5.cs (nothing reads either; that copy maps
+    // Repeats Range2BitPtr built from ParserUtilities.StaticConstructor.cs (nothing reads either; that copy maps
     // ParserOperandRange to bit-pointer codes, this one range positions to bit numbers 0..7).
 #if RANGE2BITPTR_OF_PARSERUTILITIES
     /// <summary>
@@ -563,8 +563,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
       return srcType;
     }
 
-    // structuringKeyword and s_reservedWord repeat the lists built from ParserUtilities.5.cs, whose static
-    // constructor fills and sorts them for the BinarySearch calls in ParserUtilities.4.cs (these copies hold
+    // structuringKeyword and s_reservedWord repeat the lists built from ParserUtilities.StaticConstructor.cs, whose static
+    // constructor fills and sorts them for the BinarySearch calls in ParserUtilities.MnemonicStrings.cs (these copies hold
     // other keywords: the AwlKeywords block headers and footers, and the function and type names).
 #if KEYWORD_LISTS_OF_PARSERUTILITIES
     private static readonly string[] structuringKeyword = {
@@ -1050,11 +1050,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     };
 #endif
 
-    // These lists repeat the ones built from ParserUtilities.5.cs, whose static constructor sorts the partial
+    // These lists repeat the ones built from ParserUtilities.StaticConstructor.cs, whose static constructor sorts the partial
     // keywords and standard functions, clones the s_mnemonicChange* lists and fills the language operators
     // from AwlTables; its GermanChangeKeyword/InternationalChangeKeyword are the operand-area lists that
     // ChangeMnemonicKeyword there is written for (these copies hold jump and operation names instead).
-    // s_SettingMnemonic repeats the same constant in ParserUtilities.6.cs, which is built.
+    // s_SettingMnemonic repeats the same constant in ParserUtilities.IParserUtilitiesAndCurrentMnemonic.cs, which is built.
 #if MNEMONIC_LISTS_OF_PARSERUTILITIES
     /// <summary>
     /// The German and international lists are parallel arrays: the entry at each index is the same
@@ -1224,12 +1224,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic {
     private static readonly int s_ixSliceModifier = 24;
     #endregion
 
-    // Repeats s_ForbiddenLables in ParserUtilities.5.cs (same type), whose static constructor fills it.
+    // Repeats s_ForbiddenLables in ParserUtilities.StaticConstructor.cs (same type), whose static constructor fills it.
 #if FORBIDDENLABELS_OF_PARSERUTILITIES
     private static readonly string[] s_ForbiddenLables;
 #endif
 
-    // Repeats s_AllowedTypesForOperations built from ParserUtilities.5.cs, whose static constructor creates
+    // Repeats s_AllowedTypesForOperations built from ParserUtilities.StaticConstructor.cs, whose static constructor creates
     // and fills it by the ParserOperandClass members the enum holds (BIT, DIG, TIM, COUNT, CBLOCK, DBLOCK,
     // SBLOCK); this table names operand classes (A_BIT_ARR ... Z_IO_ANNO_ID) that the enum lacks.
 #if ALLOWEDTYPES_OF_PARSERUTILITIES
