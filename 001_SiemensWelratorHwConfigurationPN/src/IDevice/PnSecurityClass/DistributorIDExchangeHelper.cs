@@ -23,14 +23,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IDevice.PnSecurityClass
 				{
 					// The existing target is judged by its own PnIoVersion attribute, while the
 					// replacement is judged by the version passed in the custom arguments.
-					bool flag = IsCurrentInterfaceSupported(actionDataExchangeItem.Target);
-					bool flag2 = IsNewInterfaceSupported(exchangeActionData, actionDataExchangeItem.TemporaryObject);
+					bool isCurrentSupported = IsCurrentInterfaceSupported(actionDataExchangeItem.Target);
+					bool isNewSupported = IsNewInterfaceSupported(exchangeActionData, actionDataExchangeItem.TemporaryObject);
 					// Nothing is logged when support is unchanged; otherwise exactly one message,
 					// gained or lost, is written.
-					if (flag != flag2)
+					if (isCurrentSupported != isNewSupported)
 					{
 						string name = actionDataExchangeItem.TemporaryObject.GetName();
-						if (flag2)
+						if (isNewSupported)
 						{
 							exchangeActionData.FeedbackContext.Log("PnFunctionsInterfaceSubmodulesFeedback", "DISTRIBUTORID_SUPPORT_GAINED", DisplayStrategy.MessageAttributes | DisplayStrategy.MessageBox, new MessageCellParameters(null, name, string.Empty));
 						}
