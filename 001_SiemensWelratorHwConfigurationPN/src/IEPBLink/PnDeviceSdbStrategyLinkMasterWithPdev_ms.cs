@@ -130,16 +130,16 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 		{
 			if (module as IConfigBase != this.interfaceSubmodule)
 			{
-				List<object> list = new List<object>();
-				list.Add(module);
-				return list;
+				List<object> singleModule = new List<object>();
+				singleModule.Add(module);
+				return singleModule;
 			}
-			List<IConfigBase> list2 = new List<IConfigBase>(this.GetSubmodulesInternal((IConfigBase)module));
-			if (list2.Count == 0)
+			List<IConfigBase> submodules = new List<IConfigBase>(this.GetSubmodulesInternal((IConfigBase)module));
+			if (submodules.Count == 0)
 			{
-				list2.Add((IConfigBase)module);
+				submodules.Add((IConfigBase)module);
 			}
-			return list2.ConvertAll<object>(DownCastConverter<IConfigBase, object>());
+			return submodules.ConvertAll<object>(DownCastConverter<IConfigBase, object>());
 		}
 		private static Converter<T, U> DownCastConverter<T, U>() where T : class where U : class
 		{
@@ -201,13 +201,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 			}
 			foreach (IConfigBase current in this.Modules)
 			{
-				List<ARConfigSubslotStruct> list = new List<ARConfigSubslotStruct>();
+				List<ARConfigSubslotStruct> subslots = new List<ARConfigSubslotStruct>();
 				if (current == this.dpSubmodule)
 				{
 					ARConfigSubslotStruct aRConfigSubslotStruct = PnDeviceSdbStrategyLinkMaster.CreateDummySubmodule(this.GetSubmoduleIdentNumber(current));
 					if (aRConfigSubslotStruct != null)
 					{
-						list.Add(aRConfigSubslotStruct);
+						subslots.Add(aRConfigSubslotStruct);
 					}
 				}
 				else
@@ -215,12 +215,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 					ARConfigSubslotStruct aRConfigSubslotStruct = this.CreateSubSlotData(this.HeadSubmodule);
 					if (aRConfigSubslotStruct != null)
 					{
-						list.Add(aRConfigSubslotStruct);
+						subslots.Add(aRConfigSubslotStruct);
 					}
 					aRConfigSubslotStruct = this.CreateSubSlotData(this.interfaceSubmodule);
 					if (aRConfigSubslotStruct != null)
 					{
-						list.Add(aRConfigSubslotStruct);
+						subslots.Add(aRConfigSubslotStruct);
 					}
 					IConfigObject port = this.GetPort(1);
 					if (port != null)
@@ -228,7 +228,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 						aRConfigSubslotStruct = this.CreateSubSlotData(port);
 						if (aRConfigSubslotStruct != null)
 						{
-							list.Add(aRConfigSubslotStruct);
+							subslots.Add(aRConfigSubslotStruct);
 						}
 					}
 					IConfigObject port2 = this.GetPort(2);
@@ -237,11 +237,11 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 						aRConfigSubslotStruct = this.CreateSubSlotData(port2);
 						if (aRConfigSubslotStruct != null)
 						{
-							list.Add(aRConfigSubslotStruct);
+							subslots.Add(aRConfigSubslotStruct);
 						}
 					}
 				}
-				this.configData.Add((IConfigObject)current, list);
+				this.configData.Add((IConfigObject)current, subslots);
 			}
 		}
 		public override uint GetDeviceAddressMode()
@@ -257,8 +257,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 			// Example: nonzero IP configuration with Advanced startup gives 5 | 16 = 21.
 			anyAttribute = (uint)(((IConfigObject)PnNavigationUtility.GetPNNode(this.interfaceSubmodule.ConfigObject)).AttributeAccess.GetAnyAttribute<int>("NodeIPConfiguration", attributeAccessCode.GetNew(), 0) == 0 ? 0 : 5);
 			PnStartupMode startupMode = (PnStartupMode)this.GetStartupMode();
-			bool flag = startupMode != PnStartupMode.PnStartupModeLegacy && (startupMode == PnStartupMode.PnStartupModeAdvanced || startupMode == PnStartupMode.PnStartupModeSystem);
-			if (flag)
+			bool isAdvancedOrSystemStartup = startupMode != PnStartupMode.PnStartupModeLegacy && (startupMode == PnStartupMode.PnStartupModeAdvanced || startupMode == PnStartupMode.PnStartupModeSystem);
+			if (isAdvancedOrSystemStartup)
 			{
 				anyAttribute |= 16u;
 			}
@@ -366,8 +366,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 			{
 				return result.Value;
 			}
-			bool? flag = sdbStrategyHelper.IsExchangeWithoutMMCSupportedPorts(this.interfaceSubmodule, this.ControllerInterfaceSubmodule);
-			if (flag.HasValue && flag.Value)
+			bool? portsSupported = sdbStrategyHelper.IsExchangeWithoutMMCSupportedPorts(this.interfaceSubmodule, this.ControllerInterfaceSubmodule);
+			if (portsSupported.HasValue && portsSupported.Value)
 			{
 				return true;
 			}
@@ -380,7 +380,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 		/// </summary>
 		public override IList<byte[]> GetStationNameAliases()
 		{
-			IList<byte[]> list = new List<byte[]>();
+			IList<byte[]> aliases = new List<byte[]>();
 			IConfigObjectCollection configObjectCollection = NavigationUtilities.GetPortModules((IConfigObject)interfaceSubmodule.ConfigObject);
 			if (((ICollection)configObjectCollection).Count != 0)
 			{
@@ -395,7 +395,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 							{
 								AliasName = string.Empty
 							};
-							list.Add(stationFunctionEntry.ToByteArray);
+							aliases.Add(stationFunctionEntry.ToByteArray);
 						}
 						IConfigObjectCollection linkedObjects = ((IConfigObject)current).LinkAccess.GetLinkedObjects((int)DeviceItemData.PortToPorts, (IConfigObjectTypeInfo)null);
 						if (linkedObjects != null && ((ICollection)linkedObjects).Count != 0)
@@ -406,13 +406,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 								{
 									AliasName = SdbUtility.GetPortName(current, current2)
 								};
-								list.Add(stationFunctionEntry.ToByteArray);
+								aliases.Add(stationFunctionEntry.ToByteArray);
 							}
 						}
 					}
 				}
 			}
-			return list;
+			return aliases;
 		}
 		public override bool IsARRecordSupported(out bool active)
 		{
@@ -429,8 +429,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 			// Defaults to true when the controller attribute cannot be read. active is set only
 			// when the interface also supports parameterization speedup.
 			bool anyAttribute2 = this.ControllerInterfaceSubmodule.AttributeAccess.GetAnyAttribute<bool>("PnIoArRecordSupported", attributeAccessCode, true);
-			bool flag = anyAttribute && anyAttribute2;
-			if (flag)
+			bool bothSupported = anyAttribute && anyAttribute2;
+			if (bothSupported)
 			{
 				active = true;
 				return true;
@@ -451,32 +451,32 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IEPBLink
 			{
 				this.Parameters.Clear();
 			}
-			List<IConfigBase> list = new List<IConfigBase>();
+			List<IConfigBase> submodules = new List<IConfigBase>();
 			foreach (IConfigObject current in base.Modules)
 			{
-				bool flag = current != null;
-				if (flag)
+				bool hasModule = current != null;
+				if (hasModule)
 				{
 					IConfigBase configObject = current.ConfigObject;
 					IList<IConfigBase> submodulesInternal = this.GetSubmodulesInternal(configObject);
-					bool flag2 = submodulesInternal.Count != 0;
-					if (flag2)
+					bool hasSubmodules = submodulesInternal.Count != 0;
+					if (hasSubmodules)
 					{
 						foreach (IConfigBase item in submodulesInternal)
 						{
-							list.Add(item);
+							submodules.Add(item);
 						}
 					}
 				}
 			}
-			bool flag3 = this.m_StrategyAcf == null;
-			if (flag3)
+			bool isStrategyAcfMissing = this.m_StrategyAcf == null;
+			if (isStrategyAcfMissing)
 			{
 				// The ACF registered under this name must be an AcfPnDeviceSdbStrategyWrapper.
 				// Otherwise the as-cast yields null and the next line throws.
 				this.m_StrategyAcf = (this.interfaceSubmodule.AcfManager.GetAcfByName("AcfPnDeviceSdbStrategyWrapper") as AcfPnDeviceSdbStrategyWrapper);
 				this.m_StrategyAcf.Parameters = new Dictionary<IConfigObject, ParameterDataBlockStruct>();
-				foreach (IConfigBase current2 in list)
+				foreach (IConfigBase current2 in submodules)
 				{
 					this.m_StrategyAcf.GetParamSlotBlock(current2);
 				}
