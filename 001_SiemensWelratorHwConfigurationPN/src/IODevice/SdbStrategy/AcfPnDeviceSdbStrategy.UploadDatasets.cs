@@ -47,7 +47,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			string anyAttribute = ((IConfigObject)((IConfigObject)AcfManager).ConfigObject).AttributeAccess.GetAnyAttribute("GSDFileName", authorization.GetNew(), string.Empty);
 			// The GSD flag is true only if the attribute read succeeded and returned a non-empty
 			// name. It selects the 8-byte header length in Upload_SetParameterToModule.
-			bool flag = authorization.IsOkay && !string.IsNullOrEmpty(anyAttribute);
+			bool isGsdModule = authorization.IsOkay && !string.IsNullOrEmpty(anyAttribute);
 			Dictionary<int, IParameterDatenblock> dictionary = new Dictionary<int, IParameterDatenblock>();
 			foreach (IParameterDatenblock parameterDatenBlock in parameterDaten.ParameterDatenBlocks)
 			{
@@ -108,7 +108,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 					// Utility.UploadOneDataset.
 					datasets = datasets.Where((IDataset ds) => ds.ParaDS_Nr < 32768);
 				}
-				Upload_SetParameterToModule(datasets, configObject, flag);
+				Upload_SetParameterToModule(datasets, configObject, isGsdModule);
 				IDataset isochronDS = value.Datasets.FirstOrDefault((IDataset ds) => ds.ParaDS_Nr == 32816);
 				Upload_IsochronBlock0x8030(isochronDS, configObject);
 				// The SNMP record is looked up in the unfiltered dataset list, so it is found even
@@ -126,9 +126,9 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			}
 			// If the current object rejects ClockSyncMode, the attribute is set on its parent
 			// instead. The result of that second write is not checked.
-			if (!((IConfigObject)currentObject).AttributeAccess.SetAnyAttribute("ClockSyncMode", true).IsOkay)
+			if (!currentObject.AttributeAccess.SetAnyAttribute("ClockSyncMode", true).IsOkay)
 			{
-				((IConfigObject)((IConfigObject)currentObject).LinkAccess.ParentObject).AttributeAccess.SetAnyAttribute("ClockSyncMode", true);
+				((IConfigObject)currentObject.LinkAccess.ParentObject).AttributeAccess.SetAnyAttribute("ClockSyncMode", true);
 			}
 			byte[] datasetNetto = isochronDS.GetDatasetNetto();
 			IsochronModeDataBlockStruct isochronModeDataBlockStruct = new IsochronModeDataBlockStruct(datasetNetto);
@@ -171,10 +171,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 
 		protected virtual TwoKeyDictionary<int, int, IConfigObject> CollectObjectsInDevice()
 		{
-			List<IConfigBase> list = ModulesAsConfigObject(((IConfigObject)AcfManager).ConfigObject.HwcnBasicsFacade);
+			List<IConfigBase> modules = ModulesAsConfigObject(((IConfigObject)AcfManager).ConfigObject.HwcnBasicsFacade);
 			TwoKeyDictionary<int, int, IConfigObject> twoKeyDictionary = new TwoKeyDictionary<int, int, IConfigObject>();
 			AttributeAccessCode authorization = new AttributeAccessCode();
-			foreach (IConfigObject item in list)
+			foreach (IConfigObject item in modules)
 			{
 				int anyAttribute = item.AttributeAccess.GetAnyAttribute("PositionNumber", authorization.GetNew(), 0);
 				IList<IConfigBase> submodulesInternal = GetSubmodulesInternal((IConfigBase)item);
@@ -216,43 +216,43 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 		{
 			// Header length defaults to 6 when the attribute is absent. A 6 on a module that has a
 			// GSD file name is raised to 8, so GSD modules always get the long header layout.
-			int num = configObject.AttributeAccess.GetAnyAttribute("PnDsHeaderLength", new AttributeAccessCode(), 6);
-			if (num == 6 && isGsdModule)
+			int headerLength = configObject.AttributeAccess.GetAnyAttribute("PnDsHeaderLength", new AttributeAccessCode(), 6);
+			if (headerLength == 6 && isGsdModule)
 			{
-				num = 8;
+				headerLength = 8;
 			}
-			int num2 = 6;
-			// Buffer size is the 6-byte module block header plus, per dataset, one header of num
+			int headerOffset = 6;
+			// Buffer size is the 6-byte module block header plus, per dataset, one header of headerLength
 			// bytes and its ParaDS_Len payload bytes. Example: two datasets of 10 and 4 bytes with
 			// 8-byte headers give 6 + 18 + 12 = 36 bytes.
-			byte[] array = new byte[6 + datasets.Sum((IDataset ds) => ds.ParaDS_Len + num)];
-			int num3 = datasets.Count();
+			byte[] parameterBlock = new byte[6 + datasets.Sum((IDataset ds) => ds.ParaDS_Len + headerLength)];
+			int datasetCount = datasets.Count();
 			// Only byte 3 of the module header is written (the dataset count). Bytes 0 to 2 stay
 			// zero from the array allocation.
-			WriteModuleBlockHeader(array, 0, num3);
+			WriteModuleBlockHeader(parameterBlock, 0, datasetCount);
 			// Payloads start right after the header table. With 8-byte headers and 2 datasets the
 			// first payload begins at 6 + 16 = 22.
-			int blockoffset = 6 + num * num3;
+			int blockoffset = 6 + headerLength * datasetCount;
 			foreach (IDataset dataset in datasets)
 			{
 				// Headers shorter than 8 bytes hold the record number and length in one byte each.
 				// Record numbers above 255 or lengths above 255 only fit in the long form.
-				if (num < 8)
+				if (headerLength < 8)
 				{
-					WriteDatasetHeader(array, num2, blockoffset, dataset.ParaDS_Nr, dataset.ParaDS_Len);
+					WriteDatasetHeader(parameterBlock, headerOffset, blockoffset, dataset.ParaDS_Nr, dataset.ParaDS_Len);
 				}
 				else
 				{
-					WriteDatasetHeaderLong(array, num2, blockoffset, dataset.ParaDS_Nr, dataset.ParaDS_Len);
+					WriteDatasetHeaderLong(parameterBlock, headerOffset, blockoffset, dataset.ParaDS_Nr, dataset.ParaDS_Len);
 				}
-				WriteDataset(array, blockoffset, dataset.GetDatasetNetto());
-				num2 += num;
+				WriteDataset(parameterBlock, blockoffset, dataset.GetDatasetNetto());
+				headerOffset += headerLength;
 				blockoffset += dataset.ParaDS_Len;
 			}
 			IMethodData methodData = configObject.ConfigObject.HwcnBasicsFacade.CreateMethodData();
 			methodData.Name = "SetParameterBlock";
 			methodData.Arguments["SdbVersion"] = 0;
-			methodData.Arguments["ParameterBlock"] = array;
+			methodData.Arguments["ParameterBlock"] = parameterBlock;
 			configObject.BaseActions.CallMethod(methodData);
 		}
 
@@ -299,26 +299,26 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			SdbStrategyHelper sdbStrategyHelper = new SdbStrategyHelper();
 			// A CP-specific answer takes precedence. The port check is consulted only when the CP
 			// check gives no result, and false is returned if neither does.
-			bool? flag = sdbStrategyHelper.IsExchangeWithoutMMCSupportedCp(interfaceSubmodule);
-			if (flag.HasValue)
+			bool? cpSupported = sdbStrategyHelper.IsExchangeWithoutMMCSupportedCp(interfaceSubmodule);
+			if (cpSupported.HasValue)
 			{
-				return flag.Value;
+				return cpSupported.Value;
 			}
-			bool? flag2 = sdbStrategyHelper.IsExchangeWithoutMMCSupportedPorts(interfaceSubmodule, controllerInterfaceSubmodule);
-			if (flag2.HasValue)
+			bool? portsSupported = sdbStrategyHelper.IsExchangeWithoutMMCSupportedPorts(interfaceSubmodule, controllerInterfaceSubmodule);
+			if (portsSupported.HasValue)
 			{
-				return flag2.Value;
+				return portsSupported.Value;
 			}
 			return false;
 		}
 
 		public IList<byte[]> GetStationNameAliases()
 		{
-			IList<byte[]> list = new List<byte[]>();
+			IList<byte[]> aliases = new List<byte[]>();
 			IConfigObjectCollection portModules = NavigationUtilities.GetPortModules((IConfigObject)interfaceSubmodule);
 			if (portModules.Count == 0)
 			{
-				return list;
+				return aliases;
 			}
 			List<IConfigBase> dockingPorts = ToolChangerUtility.GetDockingPorts((IConfigObject)interfaceSubmodule);
 			foreach (IConfigBase item in NavigationUtilities.SortPortObjects(portModules))
@@ -336,7 +336,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 					{
 						AliasName = string.Empty
 					};
-					list.Add(stationNameAliasEntryStruct.ToByteArray);
+					aliases.Add(stationNameAliasEntryStruct.ToByteArray);
 				}
 				IConfigObjectCollection linkedObjects = ((IConfigObject)item).LinkAccess.GetLinkedObjects((int)DeviceItemData.PortToPorts, null);
 				if (linkedObjects == null || linkedObjects.Count == 0)
@@ -351,10 +351,10 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 					{
 						AliasName = SdbUtility.GetPortName(item, item2)
 					};
-					list.Add(stationNameAliasEntryStruct2.ToByteArray);
+					aliases.Add(stationNameAliasEntryStruct2.ToByteArray);
 				}
 			}
-			return list;
+			return aliases;
 		}
 
 		public byte[] GetDataRecords(object module)
@@ -507,14 +507,14 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.IODevice.SdbStrategy
 			}
 			if (DeviceItemType.IsCpu((IConfigObject)module))
 			{
-				List<IConfigBase> list = new List<IConfigBase>();
+				List<IConfigBase> submodules = new List<IConfigBase>();
 				IConfigBase virtualIDevice = NavigationUtilities.GetVirtualIDevice((IConfigObject)interfaceSubmodule, false);
 				if (virtualIDevice != null)
 				{
-					list.Add(virtualIDevice);
-					list.AddRange(VirtualObjectsUtility.GetVirtualSubmodulesSorted(virtualIDevice, "PositionNumber"));
+					submodules.Add(virtualIDevice);
+					submodules.AddRange(VirtualObjectsUtility.GetVirtualSubmodulesSorted(virtualIDevice, "PositionNumber"));
 				}
-				return list;
+				return submodules;
 			}
 			if (IsModuleAnExternalInterfaceOfLinkedHM(module))
 			{
