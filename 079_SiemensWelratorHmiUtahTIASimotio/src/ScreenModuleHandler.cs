@@ -1616,10 +1616,10 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
                 string devicename;
                 Guid deviceid;
 
-                foreach (IHmiObject obj in connections)
+                foreach (IHmiObject connection in connections)
                 {
-                    devicename = obj.BaseHmiObject.Device.DisplayNameLocalized;
-                    deviceid = ((ICachedObject)obj.BaseHmiObject.Device).Id;
+                    devicename = connection.BaseHmiObject.Device.DisplayNameLocalized;
+                    deviceid = ((ICachedObject)connection.BaseHmiObject.Device).Id;
                     try
                     {
                         knownDevices.Add (deviceid, devicename);
@@ -1784,28 +1784,28 @@ namespace Siemens.Welrator.Hmi.Utah.TIA.Simotion
             else
             {
                 // Without pictogram or button sizes the key size comes from the screen; e.g. 4
-                // rows gives num1 = 2, divisor 6, so a 480-high screen yields 80, capped at 75*4 =
+                // rows gives halfRows = 2, divisor 6, so a 480-high screen yields 80, capped at 75*4 =
                 // 300 and raised to at least 40.
-                int num1 = rows / 2;
-                // num1 is capped at 7 so the divisor 8 - num1 stays at least 1; for rows between 2
+                int halfRows = rows / 2;
+                // halfRows is capped at 7 so the divisor 8 - halfRows stays at least 1; for rows between 2
                 // and 15 it is between 1 and 7, and for 16 or more rows it is 7, giving a
                 // divisor of 1.
-                if (num1 > 7)
+                if (halfRows > 7)
                 {
-                    num1 = 7;
+                    halfRows = 7;
                 }
-                int num3 = 8 - num1;
+                int heightDivisor = 8 - halfRows;
                 Size size2 = hmiDevice.ScreenSize;
-                height = System.Math.Abs((int)(size2.Height / num3));
+                height = System.Math.Abs(size2.Height / heightDivisor);
                 height = System.Math.Min(75 * rows, height);
                 height = System.Math.Max(40, height);
-                int num5 = columns / 2;
-                if (num5 > 7)
+                int halfColumns = columns / 2;
+                if (halfColumns > 7)
                 {
-                    num5 = 7;
+                    halfColumns = 7;
                 }
-                int num7 = 8 - num5;
-                width = System.Math.Abs((int)(hmiDevice.ScreenSize.Width / num7));
+                int widthDivisor = 8 - halfColumns;
+                width = System.Math.Abs(hmiDevice.ScreenSize.Width / widthDivisor);
                 width = System.Math.Min(75 * columns, width);
                 width = System.Math.Max(40, width);
             }
