@@ -844,19 +844,19 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
             }
 
             IConfigBase senderOrReceiverPort = null;
-            foreach (IConfigBase obj in (((IConfigObject)imModule.ConfigObject).AcfManager.GetSingleAcfByInterface(typeof(IAcfImModule)) as IAcfImModule).ImPorts)
+            foreach (IConfigBase port in (((IConfigObject)imModule.ConfigObject).AcfManager.GetSingleAcfByInterface(typeof(IAcfImModule)) as IAcfImModule).ImPorts)
             {
                 // isRequiredReceiver true picks the first receiver port, false the first sender
                 // port.
-                if (Subtype.Get(obj).IMSend && isRequiredReceiver == false)
+                if (Subtype.Get(port).IMSend && isRequiredReceiver == false)
                 {
-                    senderOrReceiverPort = obj;
+                    senderOrReceiverPort = port;
                     break;
                 }
 
-                if (Subtype.Get(obj).IMReceive && isRequiredReceiver == true)
+                if (Subtype.Get(port).IMReceive && isRequiredReceiver == true)
                 {
-                    senderOrReceiverPort = obj;
+                    senderOrReceiverPort = port;
                     break;
                 }
             }
@@ -1237,16 +1237,16 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
                             }
                             else
                             {
-                                int num1 = Convert.ToInt32(ri.MinValue);
-                                int num2 = Convert.ToInt32(ri.MaxValue);
-                                if (num1 > num2)
+                                int minPosition = Convert.ToInt32(ri.MinValue);
+                                int maxPosition = Convert.ToInt32(ri.MaxValue);
+                                if (minPosition > maxPosition)
                                 {
                                     throw new NotSupportedException("ET200SpHelper: ConfigObjectType Info is invalid!");
                                 }
 
-                                for (int num3 = num1; num3 <= num2; num3++)
+                                for (int positionNumber = minPosition; positionNumber <= maxPosition; positionNumber++)
                                 {
-                                    availablePositionNumbersCOT.Add(num3);
+                                    availablePositionNumbersCOT.Add(positionNumber);
                                 }
                             }
                         }
@@ -1257,8 +1257,7 @@ namespace Siemens.Welrator.HwConfiguration.XddBusinessLogic.Acf.IM
             // Intersect keeps the order of the rack's own list, which is the order
             // GetPositionNumberToPlug ranks by. The type ranges only filter it, and duplicates
             // collapse.
-            IList<int> values = availablePositionNumbers.Intersect(availablePositionNumbersCOT).ToList();
-            return values;
+            return availablePositionNumbers.Intersect(availablePositionNumbersCOT).ToList();
         }
     }
 }
