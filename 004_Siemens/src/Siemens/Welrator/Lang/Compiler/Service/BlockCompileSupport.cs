@@ -127,8 +127,8 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				return (MakeState)1;
 			}
-			bool flag = udt.BuildInfo.ValidateOnCompile(new IecplFeedbackContext(makeContext.Log));
-			if (!flag)
+			bool isValid = udt.BuildInfo.ValidateOnCompile(new IecplFeedbackContext(makeContext.Log));
+			if (!isValid)
 			{
 				return (MakeState)15;
 			}
@@ -402,7 +402,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				{
 					return false;
 				}
-				int num = (int)db.CalculateWorkMemoryLength();
+				int workMemoryLength = (int)db.CalculateWorkMemoryLength();
 				if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.WorkMemory))
 				{
 					int maxDBCompleteLen = ((ITargetInfoProvider)db).PLC.MDD.EditAttributes.MaxDBCompleteLen;
@@ -410,18 +410,18 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 					// byte and divided by 8, then the larger of that and the work memory length is
 					// taken. Example: 8001 bits rounds to 8008, giving 1001 bytes; with a work
 					// memory length of 900 the value checked is 1001.
-					int num2 = Math.Max(TypeDataUtilities.RoundUpByte(usedBinarySize) / 8, num);
-					if (num2 > maxDBCompleteLen)
+					int checkedSize = Math.Max(TypeDataUtilities.RoundUpByte(usedBinarySize) / 8, workMemoryLength);
+					if (checkedSize > maxDBCompleteLen)
 					{
-						MessageCellParameters parameters = new MessageCellParameters(StandardLocationNavigator.Create(db), num2, maxDBCompleteLen);
+						MessageCellParameters parameters = new MessageCellParameters(StandardLocationNavigator.Create(db), checkedSize, maxDBCompleteLen);
 						((IBlockBase)db).FeedbackContext?.Log("FeedbackBlocklogic", "BL_WORKMEMORY_OF_BLOCK", DisplayStrategy.Basic, parameters);
 						return false;
 					}
 				}
-				long num3 = db.CalculateLoadMemoryLength();
-				IPlusLoadableBinary obj = (IPlusLoadableBinary)db.LoadableBinary;
-				((IPlusLoadableBinaryBase)obj).WorkMemoryRequired = num;
-				((IPlusLoadableBinaryBase)obj).LoadMemoryRequired = num3;
+				long loadMemoryLength = db.CalculateLoadMemoryLength();
+				IPlusLoadableBinary loadableBinary = (IPlusLoadableBinary)db.LoadableBinary;
+				((IPlusLoadableBinaryBase)loadableBinary).WorkMemoryRequired = workMemoryLength;
+				((IPlusLoadableBinaryBase)loadableBinary).LoadMemoryRequired = loadMemoryLength;
 			}
 			else if (!((IBlockBase)db).GetBlockAttribute(BlockAttribute.WorkMemory))
 			{
@@ -441,15 +441,15 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				usedBinarySize = 0;
 				return true;
 			}
-			bool flag = false;
+			bool classicLimitExceeded = false;
 			IMDDService mDD = ((ITargetInfoProvider)db).PLC.MDD;
 			usedBinarySize = block.ClassicAreaSize;
 			// MDD limits are in bytes while ClassicAreaSize is in bits, so the limit is scaled by
 			// 8 before comparing.
-			int num = mDD.EditAttributes.MaxDBLen * 8;
-			if (usedBinarySize > num)
+			int limitInBits = mDD.EditAttributes.MaxDBLen * 8;
+			if (usedBinarySize > limitInBits)
 			{
-				flag = true;
+				classicLimitExceeded = true;
 			}
 			else
 			{
@@ -459,21 +459,21 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				{
 					return true;
 				}
-				num = mDD.EditAttributes.MaxDBCompleteLen * 8;
+				limitInBits = mDD.EditAttributes.MaxDBCompleteLen * 8;
 				// For symbolic-only blocks the complete size is classic plus volatile plus retain
 				// area, all in bits, checked against MaxDBCompleteLen * 8.
 				usedBinarySize = block.ClassicAreaSize + block.VolatileAreaSize + block.RetainAreaSize;
-				if (usedBinarySize <= num)
+				if (usedBinarySize <= limitInBits)
 				{
 					return true;
 				}
 			}
 			// The classic-area message is chosen only when the classic limit was exceeded on a
 			// symbolic-only block; every other failure reports the complete-area message.
-			string messageId = ((flag && ((IIECPLObject)db).OnlySymbolicAccess) ? "BL_CLASSIC_REALM_SIZE_EXCEEDED" : "BL_COMPLETE_REALM_SIZE_EXCEEDED");
+			string messageId = ((classicLimitExceeded && ((IIECPLObject)db).OnlySymbolicAccess) ? "BL_CLASSIC_REALM_SIZE_EXCEEDED" : "BL_COMPLETE_REALM_SIZE_EXCEEDED");
 			ILocationNavigator dataObject = StandardLocationNavigator.Create(db);
 			// Parameters give the used size in bytes and bits, then the limit in bytes and bits.
-			MessageCellParameters parameters = new MessageCellParameters(dataObject, usedBinarySize / 8, usedBinarySize, num / 8, num);
+			MessageCellParameters parameters = new MessageCellParameters(dataObject, usedBinarySize / 8, usedBinarySize, limitInBits / 8, limitInBits);
 			((IBlockBase)db).FeedbackContext?.Log("FeedbackBlocklogic", messageId, DisplayStrategy.Basic, parameters);
 			return false;
 		}
@@ -545,17 +545,17 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				// path writes CompileTime onto it.
 				IBaseLoadableBinary orCreateLoadableBinary = ((IBlockBase)block).GetOrCreateLoadableBinary();
 				languageService.UpdateDependencies(updateDependencies);
-				bool flag = languageService.Compile();
-				if (flag)
+				bool succeeded = languageService.Compile();
+				if (succeeded)
 				{
 					if (block is ICodeBlock && ((ITargetInfoProvider)block).PLC.IsClassicPLC)
 					{
 						compileTime = DateTimeExtensions.EnhancedUtcNow;
 						orCreateLoadableBinary.CompileTime = compileTime;
 					}
-					flag = languageService.PostCompile();
+					succeeded = languageService.PostCompile();
 				}
-				return flag;
+				return succeeded;
 			}
 			finally
 			{
@@ -766,8 +766,8 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 		(int, List<BlockLogicError>) IBlockCompileSupportGeneralMake.RecreateReferencedButDeletedUserDB(ICodeBlock codeBlock)
 		{
 			RecreateReferencedButDeletedUserDB recreateReferencedButDeletedUserDB = new RecreateReferencedButDeletedUserDB(codeBlock);
-			var (list, item) = recreateReferencedButDeletedUserDB.RecreateReferencedDB();
-			return (list.Count, item);
+			var (recreatedDataBlocks, item) = recreateReferencedButDeletedUserDB.RecreateReferencedDB();
+			return (recreatedDataBlocks.Count, item);
 		}
 
 		bool IBlockCompileSupportGeneralMake.IsDbRecreatable(IDataBlock dataBlock, ICodeBlock codeBlock)
@@ -792,8 +792,8 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				IBLBlockInterfaceInternal iBLBlockInterfaceInternal = (IBLBlockInterfaceInternal)(object)blockBL.BlockInterface;
 				if (iBLBlockInterfaceInternal.NeedCompile(checkOnly: false, checkLibIDBSource: true))
 				{
-					bool flag = IdentInfo.HasXRefLocationWithAccessKind(item, CrossRefAccessKind.UserDatablockReference);
-					if (flag)
+					bool hasUserDbReference = IdentInfo.HasXRefLocationWithAccessKind(item, CrossRefAccessKind.UserDatablockReference);
+					if (hasUserDbReference)
 					{
 						InstanceDBUtil.UpdateDatablock((ITypeOperand)item);
 					}
@@ -920,16 +920,16 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				return;
 			}
-			int num = 0;
+			int notSupportedCount = 0;
 			foreach (ICodeBlock item in plc.EnumerateBlocks<ICodeBlock>(false))
 			{
 				bool expandoDataRaw = ((IExpandoAttributeAccess)item).GetExpandoDataRaw("NotSupportedAfterUpload", defaultValue: false);
 				if (expandoDataRaw)
 				{
-					num++;
+					notSupportedCount++;
 				}
 			}
-			ProgramInformation.AdaptNotSupportedAfterUpload(plc, num);
+			ProgramInformation.AdaptNotSupportedAfterUpload(plc, notSupportedCount);
 		}
 
 		ClientCompileOrder INotifyOnCompile.Ordering => (ClientCompileOrder)2;
@@ -1157,19 +1157,19 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			}
 			// The query keeps only blocks whose ResourceHandling has the LowLatency flag set.
 			string query = pLC.SelectBlocks<IBlock>(false) + " WHERE (block.IGeneralBlockSourceData.ResourceHandling & Enum(ResourceType.LowLatency)) = Enum(ResourceType.LowLatency)";
-			double num = 0.0;
+			double lowLatencyMemory = 0.0;
 			foreach (IIECPLObject item in pLC.RunQuery(query))
 			{
-				double num2 = ((item is ICodeBlock) ? mDDPlusServiceEdit.IecplLowLatencyCodeScalingFactor : mDDPlusServiceEdit.IecplLowLatencyDataScalingFactor);
+				double scalingFactor = ((item is ICodeBlock) ? mDDPlusServiceEdit.IecplLowLatencyCodeScalingFactor : mDDPlusServiceEdit.IecplLowLatencyDataScalingFactor);
 				double value = item.GetWorkMemoryLength();
 				// Work memory is weighted by the code or data scaling factor and divided by 1000.
 				// Example: 4000 bytes with a factor of 250 adds 1000.0 to the total.
-				double num3 = value * num2 / 1000.0;
-				num += num3;
+				double weightedMemory = value * scalingFactor / 1000.0;
+				lowLatencyMemory += weightedMemory;
 			}
 			// Going over the low latency budget only logs a warning; the build itself does not
 			// fail.
-			if (mDDPlusServiceEdit.IecplLowLatencyWorkingMemory < num)
+			if (mDDPlusServiceEdit.IecplLowLatencyWorkingMemory < lowLatencyMemory)
 			{
 				return makeContext.Log.LogWarning("BL_COMPILE_LOWLATENCY_EXCEEDED");
 			}
@@ -1218,21 +1218,21 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 				string name = ((IIECPLObject)obInstance).Name;
 				if (((IIECPLObject)obInstance).TryGetPropertyAdapter("PlcLanguages.BlockLogic.Block.AllowedPIP") is IPropertyAdapter propertyAdapter)
 				{
-					uint num = (uint)propertyAdapter.PropertyValue;
+					uint allowedPip = (uint)propertyAdapter.PropertyValue;
 					// Both 0 and 65535 mean no process image partition is assigned, so they are
 					// left out of the duplicate check.
-					if (num != 0 && 65535 != num)
+					if (allowedPip != 0 && 65535 != allowedPip)
 					{
 						// The first OB that claims a partition keeps it; every later OB claiming
 						// the same one logs a duplicate error naming both blocks.
-						if (pEDictionary.TryGetValue(num, out var value2))
+						if (pEDictionary.TryGetValue(allowedPip, out var value2))
 						{
-							string pipNameFromSystemConstants = OBEventUtilities.GetPipNameFromSystemConstants(makeContext.PLC, num);
-							makeState |= log.LogError("BL_OB_PIP_DUPLICATE", log.GotoPNV(obInstance), pipNameFromSystemConstants ?? num.ToString(), name, ((IIECPLObject)value2).Name);
+							string pipNameFromSystemConstants = OBEventUtilities.GetPipNameFromSystemConstants(makeContext.PLC, allowedPip);
+							makeState |= log.LogError("BL_OB_PIP_DUPLICATE", log.GotoPNV(obInstance), pipNameFromSystemConstants ?? allowedPip.ToString(), name, ((IIECPLObject)value2).Name);
 						}
 						else
 						{
-							pEDictionary.Add(num, obInstance);
+							pEDictionary.Add(allowedPip, obInstance);
 						}
 					}
 				}
@@ -1270,8 +1270,8 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 					{
 						pEDictionary2.Add(synchronousCycleEventData.IOsystemNumber, obInstance);
 					}
-					bool flag = Forwarder.IsIoSystemCarrierDataAssigned((IPlusCodeBlock)obInstance);
-					if (!flag)
+					bool isIoSystemAssigned = Forwarder.IsIoSystemCarrierDataAssigned((IPlusCodeBlock)obInstance);
+					if (!isIoSystemAssigned)
 					{
 						makeState |= log.LogError("BL_OB_WITHOUT_IO_SYSTEM", log.GotoPNV(obInstance), name);
 					}
@@ -1315,8 +1315,7 @@ namespace Siemens.Welrator.Lang.Compiler.Service
 			{
 				throw new ArgumentNullException("log");
 			}
-			bool flag = BlockConsistencyChecks.CheckOnCompile(block, log.GetBlockMessage(), log.FeedbackContext);
-			return flag;
+			return BlockConsistencyChecks.CheckOnCompile(block, log.GetBlockMessage(), log.FeedbackContext);
 		}
 
 		private static int GetConfiguredLocalDataForPriority(ICoreObject target, IHwcnBasicsFacade facade, uint prio)
