@@ -136,10 +136,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				else if (valueType == StandardTypeSystem.StructType || valueType == StandardTypeSystem.Udt)
 				{
 					// GenerateMC7pToMoveData can emit several statements, so every statement
-					// appended from num onward is made conditional on the compare.
-					int num = instructionCompilerStatementList.Count;
+					// appended from firstMoveIndex onward is made conditional on the compare.
+					int firstMoveIndex = instructionCompilerStatementList.Count;
 					this.GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[2 + i], proxyOutReference, valueType, valueType, false, false);
-					for (int j = num; j < instructionCompilerStatementList.Count; j++)
+					for (int j = firstMoveIndex; j < instructionCompilerStatementList.Count; j++)
 					{
 						instructionCompilerStatementList[j].Cond = true;
 					}
@@ -214,9 +214,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
 				}
 				else if (valueType == StandardTypeSystem.StructType || valueType == StandardTypeSystem.Udt)
 				{
-					int num2 = instructionCompilerStatementList.Count;
+					int firstMoveIndex = instructionCompilerStatementList.Count;
 					this.GenerateMC7pToMoveData(instructionCompilerStatementList, ActualValues[ActualValues.Count - 1], proxyOutReference, valueType, valueType, false, false);
-					for (int j = num2; j < instructionCompilerStatementList.Count; j++)
+					for (int j = firstMoveIndex; j < instructionCompilerStatementList.Count; j++)
 					{
 						instructionCompilerStatementList[j].Cond = true;
 					}
