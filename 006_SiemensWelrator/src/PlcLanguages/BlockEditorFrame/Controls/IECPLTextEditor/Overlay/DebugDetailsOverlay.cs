@@ -127,11 +127,11 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
         {
             return;
         }
-        int num = lineNo * base.TextViewCtrl.LineHeightTotalPX;
-        int num2 = base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.LineHeightPX;
+        int rowTop = lineNo * base.TextViewCtrl.LineHeightTotalPX;
+        int lineGap = base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.LineHeightPX;
         // The background and icon are offset by half the gap to centre them in the row. The text
         // rectangles use the unshifted row top.
-        int num3 = num + num2 / 2;
+        int centredRowTop = rowTop + lineGap / 2;
         Font font = Font;
         // Rows belonging to the node under the caret are drawn bold. DebugItemUnderMouse must use
         // the same font so that its hit areas match what is drawn.
@@ -144,7 +144,7 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
         Color color = debugElement.DebugItem.HasDebugValue && debugElement.DebugItem.DebugValueAge != 0 ? m_InfoInactiveForeColor : m_InfoActiveForeColor;
         // Per-part background colours inside the name cell. Entries keyed by an empty colour or
         // with no rectangles are skipped.
-        Dictionary<Color, List<Rectangle>> dictionary = debugElement.NameBackColorRectangles(grfx, font, new Rectangle(m_InfoOverlayColumns["Name"].Left + num2, num3, m_InfoOverlayColumns["Name"].Width - num2 * 2, m_InfoOverlayColumns["Name"].Height));
+        Dictionary<Color, List<Rectangle>> dictionary = debugElement.NameBackColorRectangles(grfx, font, new Rectangle(m_InfoOverlayColumns["Name"].Left + lineGap, centredRowTop, m_InfoOverlayColumns["Name"].Width - lineGap * 2, m_InfoOverlayColumns["Name"].Height));
         foreach (KeyValuePair<Color, List<Rectangle>> item in dictionary)
         {
             if (item.Key != System.Drawing.Color.Empty && item.Value != null)
@@ -157,14 +157,14 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
         if (forceIconType != 0)
         {
             Icon icon = OverlayIcon(forceIconType);
-            Renderer.DrawIcon(grfx, icon, new Rectangle(m_InfoOverlayColumns["Force"].Left, num3, m_InfoOverlayColumns["Force"].Width, m_InfoOverlayColumns["Force"].Height));
+            Renderer.DrawIcon(grfx, icon, new Rectangle(m_InfoOverlayColumns["Force"].Left, centredRowTop, m_InfoOverlayColumns["Force"].Width, m_InfoOverlayColumns["Force"].Height));
         }
         // Only the name column honours the element's own foreground colour. The other columns use
         // the age-based colour.
-        Renderer.TextOut(grfx, debugElement.DisplayName, font, new Rectangle(m_InfoOverlayColumns["Name"].Left + num2, num, m_InfoOverlayColumns["Name"].Width - num2 * 2, m_InfoOverlayColumns["Name"].Height), debugElement.ForeColor != System.Drawing.Color.Empty ? debugElement.ForeColor : color, DrawTextFormatFlags.DT_LEFT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
+        Renderer.TextOut(grfx, debugElement.DisplayName, font, new Rectangle(m_InfoOverlayColumns["Name"].Left + lineGap, rowTop, m_InfoOverlayColumns["Name"].Width - lineGap * 2, m_InfoOverlayColumns["Name"].Height), debugElement.ForeColor != System.Drawing.Color.Empty ? debugElement.ForeColor : color, DrawTextFormatFlags.DT_LEFT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
         if (IECPLTextViewCtrl.AbsolutInfoMode)
         {
-            Renderer.TextOut(grfx, debugElement.AbsoluteDisplayValue, font, new Rectangle(m_InfoOverlayColumns["Absolut"].Left + num2, num, m_InfoOverlayColumns["Absolut"].Width - num2 * 2, m_InfoOverlayColumns["Absolut"].Height), color, DrawTextFormatFlags.DT_RIGHT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
+            Renderer.TextOut(grfx, debugElement.AbsoluteDisplayValue, font, new Rectangle(m_InfoOverlayColumns["Absolut"].Left + lineGap, rowTop, m_InfoOverlayColumns["Absolut"].Width - lineGap * 2, m_InfoOverlayColumns["Absolut"].Height), color, DrawTextFormatFlags.DT_RIGHT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
         }
         if (!debugElement.DebugItem.BackColor.IsEmpty)
         {
@@ -175,13 +175,13 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
             {
                 itemIsChangeableColor = ((DebugItem)debugElement.DebugItem).ItemIsChangeableColor;
             }
-            Renderer.FillRectangle(grfx, itemIsChangeableColor, new Rectangle(m_InfoOverlayColumns["Value"].Left, num3, m_InfoOverlayColumns["Value"].Width, m_InfoOverlayColumns["Value"].Height));
+            Renderer.FillRectangle(grfx, itemIsChangeableColor, new Rectangle(m_InfoOverlayColumns["Value"].Left, centredRowTop, m_InfoOverlayColumns["Value"].Width, m_InfoOverlayColumns["Value"].Height));
         }
-        Renderer.TextOut(grfx, debugElement.DebugItem.OutputString, font, new Rectangle(m_InfoOverlayColumns["Value"].Left + num2, num, m_InfoOverlayColumns["Value"].Width - num2 * 2, m_InfoOverlayColumns["Value"].Height), color, DrawTextFormatFlags.DT_RIGHT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
+        Renderer.TextOut(grfx, debugElement.DebugItem.OutputString, font, new Rectangle(m_InfoOverlayColumns["Value"].Left + lineGap, rowTop, m_InfoOverlayColumns["Value"].Width - lineGap * 2, m_InfoOverlayColumns["Value"].Height), color, DrawTextFormatFlags.DT_RIGHT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
         if (IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None)
         {
             string comment = IECPLTextViewCtrl.GetComment(debugElement.Ident);
-            Renderer.TextOut(grfx, comment, font, new Rectangle(m_InfoOverlayColumns["Comment"].Left + num2, num, m_InfoOverlayColumns["Comment"].Width - num2 * 2, m_InfoOverlayColumns["Comment"].Height), color, DrawTextFormatFlags.DT_LEFT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
+            Renderer.TextOut(grfx, comment, font, new Rectangle(m_InfoOverlayColumns["Comment"].Left + lineGap, rowTop, m_InfoOverlayColumns["Comment"].Width - lineGap * 2, m_InfoOverlayColumns["Comment"].Height), color, DrawTextFormatFlags.DT_LEFT | DrawTextFormatFlags.DT_TOP | DrawTextFormatFlags.DT_NOPREFIX | DrawTextFormatFlags.DT_END_ELLIPSIS);
         }
         if (font != Font)
         {
@@ -197,31 +197,31 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
     {
         // Vertical gap between a line's text height and its total height. It is also used as
         // horizontal spacing between columns and as the inner text padding.
-        int num = base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.LineHeightPX;
+        int lineGap = base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.LineHeightPX;
         // Counts the text columns: Name and Value are always present, and Absolut and Comment are
         // optional. The force column is excluded because its width is fixed at one line height.
-        int num2 = 2;
+        int textColumns = 2;
         if (IECPLTextViewCtrl.AbsolutInfoMode)
         {
-            num2++;
+            textColumns++;
         }
         if (IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None)
         {
-            num2++;
+            textColumns++;
         }
-        int num3 = WidthPX - base.PaddingLeftPX - base.PaddingRightPX;
-        int num4 = num3 - base.TextViewCtrl.LineHeightPX - num * num2;
-        int num5 = 0;
+        int contentWidth = WidthPX - base.PaddingLeftPX - base.PaddingRightPX;
+        int freeWidth = contentWidth - base.TextViewCtrl.LineHeightPX - lineGap * textColumns;
+        int columnLeft = 0;
         int width = base.TextViewCtrl.LineHeightPX;
-        m_InfoOverlayColumns["Force"].Left = num5;
+        m_InfoOverlayColumns["Force"].Left = columnLeft;
         m_InfoOverlayColumns["Force"].Height = base.TextViewCtrl.LineHeightPX;
         m_InfoOverlayColumns["Force"].Width = width;
-        num5 += width + num;
+        columnLeft += width + lineGap;
         // Splitter positions are relative to the overlay. A value of 0 or less means the user has
         // not placed that splitter.
         if (GetSplitterPX(0) > 0)
         {
-            width = GetSplitterPX(0) - num5 - num;
+            width = GetSplitterPX(0) - columnLeft - lineGap;
         }
         else
         {
@@ -229,27 +229,27 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
             // textColumns): Name gets 3 and Absolut gets 2. Example: width 400, line height 16,
             // total 20 (gap 4), four text columns gives free width 400 - 16 - 4*4 = 368. Name is
             // then 368*3/9 = 122 and Absolut is 368*2/9 = 81.
-            width = (int)((double)(num4 * 3) / (1 + num2 * 2));
+            width = (int)((double)(freeWidth * 3) / (1 + textColumns * 2));
         }
-        m_InfoOverlayColumns["Name"].Left = num5;
+        m_InfoOverlayColumns["Name"].Left = columnLeft;
         m_InfoOverlayColumns["Name"].Height = base.TextViewCtrl.LineHeightPX;
         m_InfoOverlayColumns["Name"].Width = width;
         if (IECPLTextViewCtrl.AbsolutInfoMode)
         {
-            num5 += width + num;
+            columnLeft += width + lineGap;
             if (GetSplitterPX(1) > 0)
             {
-                width = GetSplitterPX(1) - num5 - num;
+                width = GetSplitterPX(1) - columnLeft - lineGap;
             }
-            else if (GetSplitterPX(2) > 0 && IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None && GetSplitterPX(2) - num5 > 2 * base.TextViewCtrl.LineHeightPX + num)
+            else if (GetSplitterPX(2) > 0 && IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None && GetSplitterPX(2) - columnLeft > 2 * base.TextViewCtrl.LineHeightPX + lineGap)
             {
-                width = (int)((double)(GetSplitterPX(2) - num5) / 2.0);
+                width = (int)((double)(GetSplitterPX(2) - columnLeft) / 2.0);
             }
             else
             {
-                width = (int)((double)(num4 * 2) / (1 + num2 * 2));
+                width = (int)((double)(freeWidth * 2) / (1 + textColumns * 2));
             }
-            m_InfoOverlayColumns["Absolut"].Left = num5;
+            m_InfoOverlayColumns["Absolut"].Left = columnLeft;
             m_InfoOverlayColumns["Absolut"].Height = base.TextViewCtrl.LineHeightPX;
             m_InfoOverlayColumns["Absolut"].Width = width;
         }
@@ -262,19 +262,19 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
         }
         // If the Absolut column is hidden, width still holds the Name width here, so Value starts
         // directly after Name.
-        num5 += width + num;
+        columnLeft += width + lineGap;
         // Without a comment splitter, the remaining width is divided by (textColumns - 1); this is
         // at least 2 whenever comments are shown. Continuing the example, Value starts at 231 and
         // gets (400-231)/3 = 56, and Comment takes the rest, 400 - 291 = 109.
-        width = ((IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None) ? ((GetSplitterPX(2) <= 0) ? ((num3 - num5) / (num2 - 1)) : (GetSplitterPX(2) - num5 - num)) : (num3 - num5));
-        m_InfoOverlayColumns["Value"].Left = num5;
+        width = ((IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None) ? ((GetSplitterPX(2) <= 0) ? ((contentWidth - columnLeft) / (textColumns - 1)) : (GetSplitterPX(2) - columnLeft - lineGap)) : (contentWidth - columnLeft));
+        m_InfoOverlayColumns["Value"].Left = columnLeft;
         m_InfoOverlayColumns["Value"].Height = base.TextViewCtrl.LineHeightPX;
         m_InfoOverlayColumns["Value"].Width = width;
         if (IECPLTextViewCtrl.CommentMode != ShowTagCommentsValues.None)
         {
-            num5 += width + num;
-            width = num3 - num5;
-            m_InfoOverlayColumns["Comment"].Left = num5;
+            columnLeft += width + lineGap;
+            width = contentWidth - columnLeft;
+            m_InfoOverlayColumns["Comment"].Left = columnLeft;
             m_InfoOverlayColumns["Comment"].Height = base.TextViewCtrl.LineHeightPX;
             m_InfoOverlayColumns["Comment"].Width = width;
         }
@@ -313,20 +313,20 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
     /// </summary>
     internal ITEDebugItem DebugItemUnderMouse(Point location)
     {
-        int num = LeftPX + base.PaddingLeftPX;
-        if (location.X > num + m_InfoOverlayColumns["Name"].Left && location.X < num + m_InfoOverlayColumns["Name"].Left + m_InfoOverlayColumns["Name"].Width)
+        int contentLeft = LeftPX + base.PaddingLeftPX;
+        if (location.X > contentLeft + m_InfoOverlayColumns["Name"].Left && location.X < contentLeft + m_InfoOverlayColumns["Name"].Left + m_InfoOverlayColumns["Name"].Width)
         {
             int y = base.TextViewCtrl.CaretPositionRC.Y;
             // Row index relative to the caret line, since detail rows are laid out starting at the
             // caret row. A negative index means the mouse is above the overlay's rows.
-            int num2 = (location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX) / base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.CaretPositionRC.Y;
+            int rowIndex = (location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX) / base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.CaretPositionRC.Y;
             // Only resolves a row when the caret line is not scrolled above the visible area.
-            if (y >= base.TextViewCtrl.VisibleLocationRC.Y && num2 >= 0)
+            if (y >= base.TextViewCtrl.VisibleLocationRC.Y && rowIndex >= 0)
             {
                 List<ITEDebugElement> debugDetailNodes = IECPLTextViewCtrl.DebugManager.GetDebugDetailNodes(y);
-                if (debugDetailNodes.Count > num2)
+                if (debugDetailNodes.Count > rowIndex)
                 {
-                    ITEDebugElement iTEDebugElement = debugDetailNodes[num2];
+                    ITEDebugElement iTEDebugElement = debugDetailNodes[rowIndex];
                     if (Font != null)
                     {
                         Font font = Font;
@@ -340,7 +340,7 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
                         ITEDebugItem debugItem;
                         using (Graphics graphics = base.TextViewCtrl.CreateGraphics())
                         {
-                            debugItem = iTEDebugElement.GetDebugItem(graphics, font, new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height), new Point(location.X - num - m_InfoOverlayColumns["Name"].Left, location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX - (y + num2) * base.TextViewCtrl.LineHeightTotalPX));
+                            debugItem = iTEDebugElement.GetDebugItem(graphics, font, new Rectangle(0, 0, m_InfoOverlayColumns["Name"].Width, m_InfoOverlayColumns["Name"].Height), new Point(location.X - contentLeft - m_InfoOverlayColumns["Name"].Left, location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX - (y + rowIndex) * base.TextViewCtrl.LineHeightTotalPX));
                         }
                         if (font != Font)
                         {
@@ -351,16 +351,16 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
                 }
             }
         }
-        if (location.X > num + m_InfoOverlayColumns["Value"].Left && location.X < num + m_InfoOverlayColumns["Value"].Left + m_InfoOverlayColumns["Value"].Width)
+        if (location.X > contentLeft + m_InfoOverlayColumns["Value"].Left && location.X < contentLeft + m_InfoOverlayColumns["Value"].Left + m_InfoOverlayColumns["Value"].Width)
         {
             int y2 = base.TextViewCtrl.CaretPositionRC.Y;
-            int num3 = (location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX) / base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.CaretPositionRC.Y;
-            if (y2 >= base.TextViewCtrl.VisibleLocationRC.Y && num3 >= 0)
+            int rowIndex = (location.Y - base.TextViewCtrl.OverlayManager.BorderTopPX) / base.TextViewCtrl.LineHeightTotalPX - base.TextViewCtrl.CaretPositionRC.Y;
+            if (y2 >= base.TextViewCtrl.VisibleLocationRC.Y && rowIndex >= 0)
             {
                 List<ITEDebugElement> debugDetailNodes2 = IECPLTextViewCtrl.DebugManager.GetDebugDetailNodes(y2);
-                if (debugDetailNodes2.Count > num3)
+                if (debugDetailNodes2.Count > rowIndex)
                 {
-                    return debugDetailNodes2[num3].DebugItem;
+                    return debugDetailNodes2[rowIndex].DebugItem;
                 }
             }
         }
@@ -377,13 +377,13 @@ internal class DebugDetailsOverlay : InfoDetailsOverlayBase, IDebugTooltipProvid
         if (DebugOverlayTooltipHelper.GetOverlayColumnName(this, m_InfoOverlayColumns, location, out columnName))
         {
             int y = base.TextViewCtrl.CaretPositionRC.Y;
-            int num = DebugOverlayTooltipHelper.GetOverlayLine(base.TextViewCtrl, location) - base.TextViewCtrl.CaretPositionRC.Y;
-            if (y >= base.TextViewCtrl.VisibleLocationRC.Y && num >= 0)
+            int rowIndex = DebugOverlayTooltipHelper.GetOverlayLine(base.TextViewCtrl, location) - base.TextViewCtrl.CaretPositionRC.Y;
+            if (y >= base.TextViewCtrl.VisibleLocationRC.Y && rowIndex >= 0)
             {
                 List<ITEDebugElement> debugDetailNodes = IECPLTextViewCtrl.DebugManager.GetDebugDetailNodes(y);
-                if (debugDetailNodes.Count > num)
+                if (debugDetailNodes.Count > rowIndex)
                 {
-                    debugElement = debugDetailNodes[num];
+                    debugElement = debugDetailNodes[rowIndex];
                 }
             }
         }
