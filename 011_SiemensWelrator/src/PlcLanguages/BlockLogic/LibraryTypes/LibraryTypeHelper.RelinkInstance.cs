@@ -46,8 +46,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       // so there is nothing to relink and this counts as success.
       if (!LibraryTypeHelper.ProcessIsUserLibraryElementExpandoAttribute(instanceCoreObject, out informationContainer))
         return true;
-      bool flag = LibraryTypeHelper.RelinkInstanceWithLibraryTypeVersion(informationContainer, iecplFacade.GetControllerTarget(instanceCoreObject), instanceCoreObject, instanceCoreObject.GetName(), dependencyInstantiationMode, feedbackContext, parentMessageCell, iecplFacade);
-      if (flag)
+      bool succeeded = LibraryTypeHelper.RelinkInstanceWithLibraryTypeVersion(informationContainer, iecplFacade.GetControllerTarget(instanceCoreObject), instanceCoreObject, instanceCoreObject.GetName(), dependencyInstantiationMode, feedbackContext, parentMessageCell, iecplFacade);
+      if (succeeded)
       {
         // The expando attribute is only removed on success and only while the instance is alive;
         // relinking may delete the instance, and touching a deleted object would fail.
@@ -56,7 +56,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       }
       else
         instanceCoreObject.Delete();
-      return flag;
+      return succeeded;
     }
 
     /// <summary>
@@ -167,11 +167,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       // Any state other than InWork is exported as "released", while the write protection and
       // finalization time below are only read for the Released state itself.
       string str8 = attributeSet2.State == CoreLibObjectState.InWork ? "in-test" : "released";
-      bool flag = false;
+      bool isWriteProtected = false;
       if (attributeSet2.State == CoreLibObjectState.Released)
       {
         ITypeObject typeObjectFromTypeCoreObject = IecplLibraryTypeHelper.GetTypeObjectFromTypeCoreObject(libraryTypeCoreObject);
-        flag = typeObjectFromTypeCoreObject.IsWriteProtected();
+        isWriteProtected = typeObjectFromTypeCoreObject.IsWriteProtected();
       }
       string str9 = (string) null;
       IByCopyVersionObject versionObject = IecplLibraryTypeHelper.GetByCopyVersionObjectFromVersionCoreObject(libraryTypeVersionCoreObject);
@@ -209,8 +209,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       xmlWriter.WriteAttributeString(LibraryTypeHelper.s_DefaultVersionGuid, str5);
       if (str2 != null)
         xmlWriter.WriteAttributeString(LibraryTypeHelper.s_CommentAttributeName, str2);
-      if (flag)
-        xmlWriter.WriteAttributeString(LibraryTypeHelper.s_WriteProtectionAttributeName, flag.ToString());
+      if (isWriteProtected)
+        xmlWriter.WriteAttributeString(LibraryTypeHelper.s_WriteProtectionAttributeName, isWriteProtected.ToString());
       xmlWriter.WriteAttributeString(LibraryTypeHelper.s_VerAuthorAttributeName, str6);
       if (str7 != null)
         xmlWriter.WriteAttributeString(LibraryTypeHelper.s_VerCommentAttributeName, str7);
@@ -241,11 +241,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
         // The client handlers are fetched again for every linked part although they depend only on
         // the version core object.
         IList<IHandleClientSpecificObjects> clientDlcs = LibraryTypeHelper.RetrieveClientDlcsAddingDependencies(versionObject.CoreObject);
-        bool flag1 = false;
+        bool isClientBlock = false;
         foreach (IHandleClientSpecificObjects clientSpecificObjects in (IEnumerable<IHandleClientSpecificObjects>) clientDlcs)
         {
-          flag1 = clientSpecificObjects.IsClientBlock(coreObject);
-          if (flag1)
+          isClientBlock = clientSpecificObjects.IsClientBlock(coreObject);
+          if (isClientBlock)
           {
             LibraryDependencyHelper.TryGetCrypticName(coreObject.GetName(), out referenceName);
             clientID = clientSpecificObjects.ClientID.ToString();
@@ -339,17 +339,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
     /// <returns>Returns true if ExpandoNode contains the element of interest.</returns>
     private static bool ProcessIsUserLibraryElementExpandoAttribute(CoreXmlBlob coreXmlBlob, string instanceName, out LibraryTypeInformationContainer libraryTypeInformationContainer)
     {
-      bool flag = false;
+      bool containsElement = false;
       // The out container is always created, even when no blob is given and false is returned.
       libraryTypeInformationContainer = new LibraryTypeInformationContainer();
       if (coreXmlBlob != null)
       {
         using (XmlReader xmlReader = coreXmlBlob.GetXmlReader())
         {
-          flag = libraryTypeInformationContainer.ReadLibraryTypeInformation(xmlReader, instanceName);
+          containsElement = libraryTypeInformationContainer.ReadLibraryTypeInformation(xmlReader, instanceName);
         }
       }
-      return flag;
+      return containsElement;
     }
 
     private static bool RelinkInstanceWithLibraryTypeVersion(LibraryTypeInformationContainer instanceInformation, ICoreObject controllerTarget, ICoreObject instanceCoreObject, string instanceName, DependencyInstantiationMode dependencyInstantiationMode, IFeedbackContext feedbackContext, Automation.CommonServices.IMessageCell parentMessageCell, IIecplFacade iecplFacade)
@@ -412,7 +412,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
 
     private static bool RelinkInTestInstanceWithLibraryTypeVersion(ICoreObject controllerTarget, IByCopyInstanceObject instanceObject, ITypeObject typeObject, IVersionObject versionObject, ILibraryBrowser libraryBrowser, LibraryTypeInformationContainer instanceInformation, string instanceDisplayName, DependencyInstantiationMode dependencyInstantiationMode, IFeedbackContext feedbackContext, Automation.CommonServices.IMessageCell parentMessageCell, IIecplFacade iecplFacade)
     {
-      bool flag = instanceObject != null;
+      bool hasInstance = instanceObject != null;
       IVersionObject predecessor;
       // An in-test version is recreated from its predecessor, so a missing predecessor makes the
       // relink fail.
@@ -452,9 +452,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       if (versionObject == null)
       {
         IVersionObject matchingVersion;
-        bool flag1 = false;
-        flag1 = typeObject.TryGetVersionByGuid(new Guid(instanceInformation.VersionGuid), out matchingVersion);
-        if (!flag1)
+        bool versionFound = false;
+        versionFound = typeObject.TryGetVersionByGuid(new Guid(instanceInformation.VersionGuid), out matchingVersion);
+        if (!versionFound)
         {
           LibraryVersion nonIntegrationData = new LibraryVersion(instanceInformation.MajorVersion, instanceInformation.MinorVersion, instanceInformation.SubminorVersion);
           foreach (IVersionObject version in typeObject.GetVersions())
@@ -462,12 +462,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
             if (version.GetVersionNumber().Equals((object) nonIntegrationData))
             {
               matchingVersion = version;
-              flag1 = true;
+              versionFound = true;
               break;
             }
           }
         }
-        if (flag1 && !LibraryTypeHelper.TryDiscardLibraryTypeVersion(matchingVersion, controllerTarget, dependencyInstantiationMode, instanceDisplayName, instanceInformation.TypeName, instanceInformation.VersionGuid, instanceInformation.DisplayVersion, flag, feedbackContext, parentMessageCell, iecplFacade))
+        if (versionFound && !LibraryTypeHelper.TryDiscardLibraryTypeVersion(matchingVersion, controllerTarget, dependencyInstantiationMode, instanceDisplayName, instanceInformation.TypeName, instanceInformation.VersionGuid, instanceInformation.DisplayVersion, hasInstance, feedbackContext, parentMessageCell, iecplFacade))
           return false;
         IVersionObject versionInTest = typeObject.GetVersionInTest();
         if (versionInTest != null)
@@ -490,12 +490,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.LibraryTypes
       {
         // Callers of the existing instance are relinked before the old in-test version is
         // discarded, so they are not lost with it.
-        if (flag && !LibraryTypeHelper.CheckIfCoreObjectIsDocumentInstanceObject(instanceObject.CoreObject))
+        if (hasInstance && !LibraryTypeHelper.CheckIfCoreObjectIsDocumentInstanceObject(instanceObject.CoreObject))
           LibraryTypeHelper.TryRelinkCallersOfInstanceOfVersionToTarget(versionObject, instanceObject.CoreObject, iecplFacade, false);
-        if (!LibraryTypeHelper.TryDiscardLibraryTypeVersion(versionObject, controllerTarget, dependencyInstantiationMode, instanceDisplayName, instanceInformation.TypeName, instanceInformation.VersionGuid, instanceInformation.DisplayVersion, flag, feedbackContext, parentMessageCell, iecplFacade))
+        if (!LibraryTypeHelper.TryDiscardLibraryTypeVersion(versionObject, controllerTarget, dependencyInstantiationMode, instanceDisplayName, instanceInformation.TypeName, instanceInformation.VersionGuid, instanceInformation.DisplayVersion, hasInstance, feedbackContext, parentMessageCell, iecplFacade))
           return false;
       }
-      if (flag)
+      if (hasInstance)
       {
         ICoreObject coreObject = predecessor.CoreObject;
         RelationId relationId = CoreObject.IsTypeOf;
