@@ -46,9 +46,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			// delete are skipped. An item that is not a PlusDownloadItem becomes null and matches
 			// none of the type tests.
 			IEnumerable<PlusLoadContextData.PlusDownloadItem> plusDownloadItems =
-				from obj in this.m_LoadContext.LoadContextData.DownloadItems.Values
-					where obj.Action != PlusDownloadAction.ACTINGAS_Unknown && obj.Action != PlusDownloadAction.ACTINGAS_Delete
-					select obj as PlusLoadContextData.PlusDownloadItem;
+				from downloadItem in this.m_LoadContext.LoadContextData.DownloadItems.Values
+					where downloadItem.Action != PlusDownloadAction.ACTINGAS_Unknown && downloadItem.Action != PlusDownloadAction.ACTINGAS_Delete
+					select downloadItem as PlusLoadContextData.PlusDownloadItem;
 			foreach (PlusLoadContextData.PlusDownloadItem plusDownloadItem in plusDownloadItems)
 			{
 				if (plusDownloadItem is PlusLoadContextData.PlusDownloadBlock)
@@ -84,9 +84,9 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			// This pass runs after every per-item check, so it sees the online-only markings set
 			// above, including those set on blocks through connected event handlers.
 			IEnumerable<PlusLoadContextData.PlusDownloadBlock> plusDownloadBlocks =
-				from obj in this.m_LoadContext.LoadContextData.DownloadItems.Values
-					where obj.SyncDescription == PlusDownloadSyncDescription.SYNCDESCR_OnlineOnly && obj.CompareState == PlusDownloadCompareState.COMPARESTATE_OnlineOnly
-					select obj as PlusLoadContextData.PlusDownloadBlock;
+				from downloadItem in this.m_LoadContext.LoadContextData.DownloadItems.Values
+					where downloadItem.SyncDescription == PlusDownloadSyncDescription.SYNCDESCR_OnlineOnly && downloadItem.CompareState == PlusDownloadCompareState.COMPARESTATE_OnlineOnly
+					select downloadItem as PlusLoadContextData.PlusDownloadBlock;
 			foreach (PlusLoadContextData.PlusDownloadBlock plusDownloadBlock in plusDownloadBlocks)
 			{
 				if (plusDownloadBlock != null)
@@ -117,8 +117,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			}
 			// Only the upper 16 bits of the rid select the block kind; the lower 16 bits are
 			// ignored. For example, a rid of 0x8A350005 masks to 0x8A350000.
-			uint num = (uint)onlineRid & 4294901760u;
-			return num == 2318532608u;
+			uint ridPrefix = (uint)onlineRid & 4294901760u;
+			return ridPrefix == 2318532608u;
 		}
 
 		private bool IsDBItem(PlusLoadContextData.PlusDownloadItem item)
@@ -129,8 +129,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 				return false;
 			}
 			// Same masking as IsOBItem, compared against a different prefix.
-			uint num = (uint)onlineRid & 4294901760u;
-			return num == 2316173312u;
+			uint ridPrefix = (uint)onlineRid & 4294901760u;
+			return ridPrefix == 2316173312u;
 		}
 
 		/// <summary>
@@ -240,35 +240,35 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			/// </summary>
 			internal virtual ulong GetOnlineLastUserModified(IPlusDownloadItem item)
 			{
-				ulong num = 0UL;
+				ulong lastUserModified = 0UL;
 				OnlineRid onlineRid = item.Id as OnlineRid;
 				if (onlineRid == null)
 				{
-					return num;
+					return lastUserModified;
 				}
 				Siemens.Automation.OMSPlus.Managed.Object onlineObject = this.LoadContext.LoadContextData.OnlineModel.GetOnlineObject(onlineRid);
 				if (onlineObject == null)
 				{
-					return num;
+					return lastUserModified;
 				}
 				using (Siemens.Automation.OMSPlus.Managed.Value value = new Siemens.Automation.OMSPlus.Managed.Value())
 				{
 					Siemens.Automation.OMSPlus.Managed.Error variable = onlineObject.GetVariable(new Siemens.Automation.OMSPlus.Managed.Aid(8067U), value);
 					if (variable.Failed)
 					{
-						return num;
+						return lastUserModified;
 					}
 					Timestamp timestamp = default(Timestamp);
 					variable = value.GetValue(ref timestamp);
 					if (variable.Failed)
 					{
-						return num;
+						return lastUserModified;
 					}
 					// The signed timestamp is reinterpreted as unsigned, so a negative value
 					// becomes a very large number in the comparisons.
-					num = (ulong)timestamp.Int64Value;
+					lastUserModified = (ulong)timestamp.Int64Value;
 				}
-				return num;
+				return lastUserModified;
 			}
 
 			internal virtual ulong GetOfflineLastUserModified(IPlusDownloadItem item)
@@ -423,53 +423,53 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
 			internal override ulong GetOfflineLoadRelevant(IPlusDownloadItem item)
 			{
-				ulong num = 0UL;
+				ulong loadRelevant = 0UL;
 				OnlineRid onlineRid = item.Id as OnlineRid;
 				if (onlineRid == null)
 				{
-					return num;
+					return loadRelevant;
 				}
 				ICoreObject offlineObject = this.LoadContext.LoadContextData.OfflineModel.GetOfflineObject(onlineRid);
 				if (offlineObject == null)
 				{
-					return num;
+					return loadRelevant;
 				}
 				// The cast throws if the offline object lacks the organization-block event
 				// attribute set.
 				IOrganizationBlockEventDataAttributes organizationBlockEventDataAttributes = (IOrganizationBlockEventDataAttributes)offlineObject.GetAttributeSet(typeof(IOrganizationBlockEventDataAttributes));
-				num = organizationBlockEventDataAttributes.LastModified.ConvertESToPLCTime();
-				return num;
+				loadRelevant = organizationBlockEventDataAttributes.LastModified.ConvertESToPLCTime();
+				return loadRelevant;
 			}
 
 			internal override ulong GetOnlineLastUserModified(IPlusDownloadItem item)
 			{
-				ulong num = 0UL;
+				ulong lastUserModified = 0UL;
 				OnlineRid onlineRid = item.Id as OnlineRid;
 				if (onlineRid == null)
 				{
-					return num;
+					return lastUserModified;
 				}
 				Siemens.Automation.OMSPlus.Managed.Object onlineObject = this.LoadContext.LoadContextData.OnlineModel.GetOnlineObject(onlineRid);
 				if (onlineObject == null)
 				{
-					return num;
+					return lastUserModified;
 				}
 				using (Siemens.Automation.OMSPlus.Managed.Value value = new Siemens.Automation.OMSPlus.Managed.Value())
 				{
 					Siemens.Automation.OMSPlus.Managed.Error variable = onlineObject.GetVariable(new Siemens.Automation.OMSPlus.Managed.Aid(7945U), value);
 					if (variable.Failed)
 					{
-						return num;
+						return lastUserModified;
 					}
 					Timestamp timestamp = default(Timestamp);
 					variable = value.GetValue(ref timestamp);
 					if (variable.Failed)
 					{
-						return num;
+						return lastUserModified;
 					}
-					num = (ulong)timestamp.Int64Value;
+					lastUserModified = (ulong)timestamp.Int64Value;
 				}
-				return num;
+				return lastUserModified;
 			}
 
 			internal override ulong GetOfflineLastUserModified(IPlusDownloadItem item)
@@ -586,95 +586,95 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 					{
 						yield break;
 					}
-					uint num;
+					uint handlerLinksAid;
 					// Each supported online event class maps to the attribute holding its handler
 					// links; an unlisted class throws and stops the whole check.
 					switch (onlineObject.ClassObject.RID.RID)
 					{
 					case 2015u:
-						num = 2013u;
+						handlerLinksAid = 2013u;
 						break;
 					case 2024u:
-						num = 2022u;
+						handlerLinksAid = 2022u;
 						break;
 					case 2027u:
-						num = 2025u;
+						handlerLinksAid = 2025u;
 						break;
 					case 2042u:
-						num = 2040u;
+						handlerLinksAid = 2040u;
 						break;
 					case 2046u:
-						num = 2044u;
+						handlerLinksAid = 2044u;
 						break;
 					case 2056u:
-						num = 2054u;
+						handlerLinksAid = 2054u;
 						break;
 					case 2059u:
-						num = 2057u;
+						handlerLinksAid = 2057u;
 						break;
 					case 2062u:
-						num = 2060u;
+						handlerLinksAid = 2060u;
 						break;
 					case 2065u:
-						num = 2063u;
+						handlerLinksAid = 2063u;
 						break;
 					case 2070u:
-						num = 2068u;
+						handlerLinksAid = 2068u;
 						break;
 					case 2075u:
-						num = 2073u;
+						handlerLinksAid = 2073u;
 						break;
 					case 2081u:
-						num = 2079u;
+						handlerLinksAid = 2079u;
 						break;
 					case 2085u:
-						num = 2083u;
+						handlerLinksAid = 2083u;
 						break;
 					case 2088u:
-						num = 2086u;
+						handlerLinksAid = 2086u;
 						break;
 					case 2091u:
-						num = 2089u;
+						handlerLinksAid = 2089u;
 						break;
 					case 2099u:
-						num = 2097u;
+						handlerLinksAid = 2097u;
 						break;
 					case 2104u:
-						num = 2102u;
+						handlerLinksAid = 2102u;
 						break;
 					case 2107u:
-						num = 2105u;
+						handlerLinksAid = 2105u;
 						break;
 					case 2110u:
-						num = 2108u;
+						handlerLinksAid = 2108u;
 						break;
 					case 4642u:
-						num = 4643u;
+						handlerLinksAid = 4643u;
 						break;
 					case 4645u:
-						num = 4646u;
+						handlerLinksAid = 4646u;
 						break;
 					case 7583u:
-						num = 7587u;
+						handlerLinksAid = 7587u;
 						break;
 					case 8398u:
-						num = 8404u;
+						handlerLinksAid = 8404u;
 						break;
 					case 8439u:
-						num = 8442u;
+						handlerLinksAid = 8442u;
 						break;
 					default:
 						throw new System.NotImplementedException("Event class " + onlineObject.ClassObject.Name + " is not supported!");
 					}
 					using (Siemens.Automation.OMSPlus.Managed.Value value = new Siemens.Automation.OMSPlus.Managed.Value())
 					{
-						Siemens.Automation.OMSPlus.Managed.Error link = onlineObject.GetLink(new Siemens.Automation.OMSPlus.Managed.Aid(num), value);
+						Siemens.Automation.OMSPlus.Managed.Error link = onlineObject.GetLink(new Siemens.Automation.OMSPlus.Managed.Aid(handlerLinksAid), value);
 						if (!link.Failed)
 						{
-							for (uint num2 = 0U; num2 < value.ElementCount; num2 += 1U)
+							for (uint elementIndex = 0U; elementIndex < value.ElementCount; elementIndex += 1U)
 							{
 								Siemens.Automation.OMSPlus.Managed.Value value2 = null;
-								link = value.GetValue(num2, ref value2);
+								link = value.GetValue(elementIndex, ref value2);
 								// Each element value is disposed even when reading it failed.
 								using (value2)
 								{
@@ -729,16 +729,16 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 
 			internal override ulong GetOfflineLoadRelevant(IPlusDownloadItem item)
 			{
-				ulong num = 0UL;
+				ulong loadRelevant = 0UL;
 				OnlineRid onlineRid = item.Id as OnlineRid;
 				if (onlineRid == null)
 				{
-					return num;
+					return loadRelevant;
 				}
 				ICoreObject offlineObject = this.LoadContext.LoadContextData.OfflineModel.GetOfflineObject(onlineRid);
 				if (offlineObject == null)
 				{
-					return num;
+					return loadRelevant;
 				}
 				IIECPLTimeStamps timeStamps = offlineObject.GetIECPLObject().TimeStamps;
 				return timeStamps.LoadRelevantModified.ConvertESToPLCTime();
