@@ -117,8 +117,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 							// depends on Invoke running it before returning.
 							commandInvokeOnline.Invoke(delegate
 							{
-								OMSPlusGlobalConst obj = new OMSPlusGlobalConst(loadContext.WorkingContext, null);
-								List<SplTagInfo> onlineGlobalConstantsFromIFRs = obj.GetOnlineGlobalConstantsFromIFRs(loadContext);
+								OMSPlusGlobalConst omsPlusGlobalConst = new OMSPlusGlobalConst(loadContext.WorkingContext, null);
+								List<SplTagInfo> onlineGlobalConstantsFromIFRs = omsPlusGlobalConst.GetOnlineGlobalConstantsFromIFRs(loadContext);
 								allOnlineTags = GetAllOnlineTags(loadContext);
 								// Global constants are optional; the tag list is kept even when
 								// none are found.
@@ -160,30 +160,30 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 		{
 			var onlinetagTableLoadContext = new OmspTypeInfos(loadContext, loadContext.WorkingContext);
 			List<SplTagInfo> allOnlineTags = new List<SplTagInfo>();
-			List<SplTagInfo> list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.INPUT);
-			if (list != null)
+			List<SplTagInfo> rangeTags = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.INPUT);
+			if (rangeTags != null)
 			{
-				allOnlineTags.AddRange(list);
+				allOnlineTags.AddRange(rangeTags);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.OUTPUT);
-			if (list != null)
+			rangeTags = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.OUTPUT);
+			if (rangeTags != null)
 			{
-				allOnlineTags.AddRange(list);
+				allOnlineTags.AddRange(rangeTags);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.BITMEMORY);
-			if (list != null)
+			rangeTags = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.BITMEMORY);
+			if (rangeTags != null)
 			{
-				allOnlineTags.AddRange(list);
+				allOnlineTags.AddRange(rangeTags);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.DATA);
-			if (list != null)
+			rangeTags = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.DATA);
+			if (rangeTags != null)
 			{
-				allOnlineTags.AddRange(list);
+				allOnlineTags.AddRange(rangeTags);
 			}
-			list = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.IECTIMER);
-			if (list != null)
+			rangeTags = onlinetagTableLoadContext.GetOnlineTagList(SimaticAddressRange.IECTIMER);
+			if (rangeTags != null)
 			{
-				allOnlineTags.AddRange(list);
+				allOnlineTags.AddRange(rangeTags);
 			}
 			return allOnlineTags;
 		}
@@ -342,10 +342,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 				}
 				// uint.MaxValue stays the result when the local variable reports INVALID_VALUE, so
 				// a missing counter shows up as 4294967295 rather than 0.
-				uint num2 = uint.MaxValue;
+				uint cachedChangeCounter = uint.MaxValue;
 				if (result.Code != ErrorCode.INVALID_VALUE)
 				{
-					result = value.GetValue(ref num2);
+					result = value.GetValue(ref cachedChangeCounter);
 					if (result.Failed)
 					{
 						return result;
@@ -355,7 +355,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Upload
 				// returned as success, which may be uint.MaxValue.
 				if (session.SessionState != SessionStates.ACTIVE)
 				{
-					onlineChangeCounter = num2;
+					onlineChangeCounter = cachedChangeCounter;
 					return new Error(ErrorCode.NONE);
 				}
 				Siemens.Automation.OMSPlus.Managed.Value value2 = new Siemens.Automation.OMSPlus.Managed.Value();
