@@ -38,12 +38,12 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				}
 				uint payloadCRC = item.GetAttributeSet<IInterfacePartData>().PayloadCRC;
 				ICoreAttributes coreAttributes = item.GetCoreAttributes();
-				string text = coreAttributes.Name;
+				string partName = coreAttributes.Name;
 				// Keeps the part name up to the first ':' at or after index 6, then appends the
 				// root's suffix and the part's own payload CRC in lower-case hex. Names shorter
 				// than 7 characters or with no such ':' throw.
-				string text2 = text.Substring(0, text.IndexOf(':', 6));
-				coreAttributes.Name = text2 + value + "#" + payloadCRC.ToString("x");
+				string namePrefix = partName.Substring(0, partName.IndexOf(':', 6));
+				coreAttributes.Name = namePrefix + value + "#" + payloadCRC.ToString("x");
 			}
 		}
 
@@ -99,22 +99,22 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			}
 			IGeneralBlockSourceData attributeSet = block.GetAttributeSet<IGeneralBlockSourceData>();
 			InterfaceContext interfaceContext = GetContextBlockType(block, attributeSet);
-			// flag decides whether a symbolic-only block may get RequiredStepVersion; FCOrFCSource
+			// mayGetRequiredStepVersion decides whether a symbolic-only block may get RequiredStepVersion; FCOrFCSource
 			// never gets it, and the DB-like contexts get it only when the block is an exact data
 			// block.
-			bool flag = true;
+			bool mayGetRequiredStepVersion = true;
 			switch (interfaceContext)
 			{
 			case InterfaceContext.None:
 				return InterfaceContext.None;
 			case InterfaceContext.FCOrFCSource:
-				flag = false;
+				mayGetRequiredStepVersion = false;
 				break;
 			case InterfaceContext.GlobalDbOrGlobalDbSourceFB:
-				flag = block.IsExactTypeOf(DataBlockData.TypeId);
+				mayGetRequiredStepVersion = block.IsExactTypeOf(DataBlockData.TypeId);
 				break;
 			case InterfaceContext.GlobalDb:
-				flag = block.IsExactTypeOf(DataBlockData.TypeId);
+				mayGetRequiredStepVersion = block.IsExactTypeOf(DataBlockData.TypeId);
 				if (block.IsLibElement())
 				{
 					interfaceContext |= InterfaceContext.LibraryElement;
@@ -133,7 +133,7 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			{
 				return interfaceContext | InterfaceContext.MS10xTarget;
 			}
-			if (flag && attributeSet.OnlySymbolicAccess)
+			if (mayGetRequiredStepVersion && attributeSet.OnlySymbolicAccess)
 			{
 				interfaceContext |= InterfaceContext.RequiredStepVersion;
 			}
@@ -245,11 +245,11 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 			}
 			// The library root and all parts it uses are moved together so the moved root never
 			// points at parts left behind in the library container.
-			List<ICoreObject> list = new List<ICoreObject>(4) { libraryRootPart };
-			list.AddRange(libraryRootPart.EnumerateLinkedObjects(InterfaceVersionRootData.UsedParts));
+			List<ICoreObject> partsToMove = new List<ICoreObject>(4) { libraryRootPart };
+			partsToMove.AddRange(libraryRootPart.EnumerateLinkedObjects(InterfaceVersionRootData.UsedParts));
 			ICoreContext context = libraryRootPart.Context;
 			IRelationInfo relation = context.Meta.GetRelation(BlockInterfaceContainer.InterfaceParts);
-			context.MoveObjects(list.ToArray(), GetPartContainer(target), relation);
+			context.MoveObjects(partsToMove.ToArray(), GetPartContainer(target), relation);
 			// The link goes from the library slot to the current slot only after the move, so the
 			// current interface always points at a part inside the target's container.
 			targetObject.RemoveLink(BlockInterfaceBaseData.CurrentLibraryInterface, libraryRootPart);
@@ -267,12 +267,12 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				throw new ArgumentNullException("block");
 			}
 			ICoreObject rootPart = block.GetRootPart();
-			// flag is true unless the root belongs to an instance DB; instance DBs take their
+			// isNotRootOfIDB is true unless the root belongs to an instance DB; instance DBs take their
 			// interface from a source block and do not copy library elements themselves.
-			bool flag = !rootPart.IsRootOfIDB();
-			// flag2 is the result; it starts true and only turns false, so one failing external
+			bool isNotRootOfIDB = !rootPart.IsRootOfIDB();
+			// succeeded is the result; it starts true and only turns false, so one failing external
 			// makes the whole call report false.
-			bool flag2 = true;
+			bool succeeded = true;
 			libCopied = false;
 			VELVOTROInfo plc = null;
 			foreach (ICoreObject item in rootPart.EnumerateAllExternals())
@@ -280,20 +280,20 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				ICoreObject linkedBlock = item.GetLinkedBlock();
 				if (linkedBlock != null)
 				{
-					if (flag2 && linkedBlock.IsTRef)
+					if (succeeded && linkedBlock.IsTRef)
 					{
-						flag2 = false;
+						succeeded = false;
 					}
-					if (flag2 && !flag && block.GetSourceBlockOfIDB(resolveTemporary: true) == null)
+					if (succeeded && !isNotRootOfIDB && block.GetSourceBlockOfIDB(resolveTemporary: true) == null)
 					{
-						flag2 = false;
+						succeeded = false;
 					}
 					continue;
 				}
 				ICoreObject dependentBlockFromRoot = item.GetDependentBlockFromRoot(block);
 				if (dependentBlockFromRoot != null)
 				{
-					if (flag)
+					if (isNotRootOfIDB)
 					{
 						continue;
 					}
@@ -316,9 +316,9 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				// instance DB.
 				if (attributeSet.PartTypeId == Guid.Empty)
 				{
-					if (!(ignoreTypeLibElements && flag))
+					if (!(ignoreTypeLibElements && isNotRootOfIDB))
 					{
-						flag2 = false;
+						succeeded = false;
 					}
 					continue;
 				}
@@ -327,10 +327,10 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 				{
 					plc = block.GetTargetInfo();
 				}
-				ICoreObject iCoreObject = CopyLibElementToProject(attributeSet, flag ? block : null, plc);
+				ICoreObject iCoreObject = CopyLibElementToProject(attributeSet, isNotRootOfIDB ? block : null, plc);
 				if (iCoreObject == null)
 				{
-					flag2 = false;
+					succeeded = false;
 				}
 				else
 				{
@@ -338,19 +338,19 @@ namespace Siemens.Welrator.Lang.PLInternal.BlockInterface
 					ICoreObject libraryRootPart = iCoreObject.GetLibraryRootPart();
 					// The copy counts as matching only if it kept the same root or a root with the
 					// same name.
-					flag2 = flag2 && (libraryRootPart == item || libraryRootPart.GetName() == item.GetName());
+					succeeded = succeeded && (libraryRootPart == item || libraryRootPart.GetName() == item.GetName());
 				}
 			}
-			if (flag)
+			if (isNotRootOfIDB)
 			{
 				using ICoreObjectCollection coreObjectCollection = rootPart.GetReferencedBlocks();
 				if (coreObjectCollection.Count > 0)
 				{
 					IBLBlockInterfaceInternal blockInterfaceInternal = block.GetBlockInterfaceInternal();
-					flag2 &= blockInterfaceInternal.RestoreReferencedLibBlocks();
+					succeeded &= blockInterfaceInternal.RestoreReferencedLibBlocks();
 				}
 			}
-			return flag2;
+			return succeeded;
 		}
 
 		public static ICoreObject CopyLibElementToProject(IInterfaceLibraryData libData, ICoreObject block, VELVOTROInfo plc)
