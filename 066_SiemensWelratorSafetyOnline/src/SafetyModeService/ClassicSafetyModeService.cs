@@ -292,7 +292,7 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
           IEnumerable<IFOnlineCtrl1Idb> ctrl1Idbs,
           Dictionary<string, long> maxTimSfcOfRtg)
         {
-            long num1 = 0;
+            long maxDiff = 0;
             foreach (IFOnlineCtrl1Idb ctrl1Idb in ctrl1Idbs)
             {
                 // After an abort the loop still runs to the end but reads nothing more, so the
@@ -305,29 +305,29 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
                     {
                         // Operands 2, 3 and 4 are read as uint and widened to long, so a missing
                         // or non-uint entry counts as 0 rather than throwing. Example: operands
-                        // {.., .., 40, 0, 120} give num2 = 40, num3 = 0 and num4 = 120.
-                        long num2 = (long)(uint)(operands4ProgramValidation[2] as uint?).GetValueOrDefault();
-                        long num3 = (long)(uint)(operands4ProgramValidation[3] as uint?).GetValueOrDefault();
-                        long num4 = (long)(uint)(operands4ProgramValidation[4] as uint?).GetValueOrDefault();
+                        // {.., .., 40, 0, 120} give maxTimSfc = 40, diff = 0 and diffLimit = 120.
+                        long maxTimSfc = (long)(operands4ProgramValidation[2] as uint?).GetValueOrDefault();
+                        long diff = (long)(operands4ProgramValidation[3] as uint?).GetValueOrDefault();
+                        long diffLimit = (long)(operands4ProgramValidation[4] as uint?).GetValueOrDefault();
                         // A zero value in operand 3 falls back to the limit in operand 4, and the
-                        // next check caps it there. With the example above num3 becomes 120, and
+                        // next check caps it there. With the example above diff becomes 120, and
                         // an operand 3 of 300 would also be capped to 120.
-                        if (num3 <= 0L)
+                        if (diff <= 0L)
                         {
-                            num3 = num4;
+                            diff = diffLimit;
                         }
 
-                        if (num3 > num4)
+                        if (diff > diffLimit)
                         {
-                            num3 = num4;
+                            diff = diffLimit;
                         }
 
                         // The result is the largest capped value over all ctrl1 IDBs. It stays 0
                         // when none has exactly five operands or when the thread is aborting, and
                         // a zero result skips PreparePost.
-                        if (num3 > num1)
+                        if (diff > maxDiff)
                         {
-                            num1 = num3;
+                            maxDiff = diff;
                         }
 
                         string name = ctrl1Idb.Name;
@@ -335,13 +335,13 @@ namespace Siemens.Welrator.Safety.Online.SafetyModeService
                         // would throw on a duplicate key.
                         if (!string.IsNullOrEmpty(name) && !maxTimSfcOfRtg.ContainsKey(name))
                         {
-                            maxTimSfcOfRtg.Add(name, num2);
+                            maxTimSfcOfRtg.Add(name, maxTimSfc);
                         }
                     }
                 }
             }
 
-            return num1;
+            return maxDiff;
         }
 
         #region Invoking STA to avoid rcf callbacks
