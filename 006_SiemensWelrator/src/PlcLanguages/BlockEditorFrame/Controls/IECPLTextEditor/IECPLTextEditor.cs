@@ -251,10 +251,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             get
             {
                 Size contentSize = base.ContentSize;
-                int num = base.OverlayManager.CalculateWantedWidth();
-                if (contentSize.Width < num)
+                int wantedWidth = base.OverlayManager.CalculateWantedWidth();
+                if (contentSize.Width < wantedWidth)
                 {
-                    contentSize.Width = num;
+                    contentSize.Width = wantedWidth;
                 }
                 return contentSize;
             }
@@ -320,50 +320,50 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             {
                 return ident.Display();
             }
-            int num = 0;
-            string text = ident.Display();
-            string text2 = string.Empty;
-            List<IndicesPath> list = new List<IndicesPath>();
+            int scanPosition = 0;
+            string displayName = ident.Display();
+            string matchedSegment = string.Empty;
+            List<IndicesPath> indexPaths = new List<IndicesPath>();
             IBaseAccessObject[] baseAccessObjects = ((ISimaticStorage)ident).BaseAccessObjects;
             foreach (IBaseAccessObject baseAccessObject in baseAccessObjects)
             {
-                if (text.IndexOf(baseAccessObject.Name, num) > -1)
+                if (displayName.IndexOf(baseAccessObject.Name, scanPosition) > -1)
                 {
-                    text2 = text.Substring(num, text.IndexOf(baseAccessObject.Name, num) + baseAccessObject.Name.Length - num);
-                    num += text2.Length;
-                    // After an array-typed segment, the scan skips the '[' found at num and
+                    matchedSegment = displayName.Substring(scanPosition, displayName.IndexOf(baseAccessObject.Name, scanPosition) + baseAccessObject.Name.Length - scanPosition);
+                    scanPosition += matchedSegment.Length;
+                    // After an array-typed segment, the scan skips the '[' found at scanPosition and
                     // records each comma-separated index as a start and length. This assumes the
                     // bracket comes right after the name.
-                    if (baseAccessObject.Type.TypeClass == TypeClass.Array && text.IndexOf('[', num) > -1 && text.IndexOf(']', num) > -1)
+                    if (baseAccessObject.Type.TypeClass == TypeClass.Array && displayName.IndexOf('[', scanPosition) > -1 && displayName.IndexOf(']', scanPosition) > -1)
                     {
-                        int num2 = num + 1;
-                        string s = text.Substring(num2, text.IndexOf(']', num2) - num2);
-                        string[] array = s.Split(',');
-                        for (int j = 0; j < array.Length; j++)
+                        int indexPosition = scanPosition + 1;
+                        string s = displayName.Substring(indexPosition, displayName.IndexOf(']', indexPosition) - indexPosition);
+                        string[] indexTexts = s.Split(',');
+                        for (int j = 0; j < indexTexts.Length; j++)
                         {
                             if (j > 0)
                             {
                                 // Steps over the comma between two indices.
-                                num2++;
+                                indexPosition++;
                             }
-                            list.Add(new IndicesPath(num2, array[j].Length));
-                            num2 += array[j].Length;
+                            indexPaths.Add(new IndicesPath(indexPosition, indexTexts[j].Length));
+                            indexPosition += indexTexts[j].Length;
                         }
-                        num = num2;
+                        scanPosition = indexPosition;
                     }
                 }
             }
             StringBuilder stringBuilder = new StringBuilder();
-            int num3 = 0;
-            for (int k = 0; k < list.Count; k++)
+            int copyPosition = 0;
+            for (int k = 0; k < indexPaths.Count; k++)
             {
                 // Copies the text between indices unchanged and puts "*" in place of each recorded
                 // index. Positions must increase, which the forward scan ensures.
-                stringBuilder.Append(text.Substring(num3, list[k].StartPosition - num3));
+                stringBuilder.Append(displayName.Substring(copyPosition, indexPaths[k].StartPosition - copyPosition));
                 stringBuilder.Append("*");
-                num3 = list[k].StartPosition + list[k].LengthPosition;
+                copyPosition = indexPaths[k].StartPosition + indexPaths[k].LengthPosition;
             }
-            stringBuilder.Append(text.Substring(num3));
+            stringBuilder.Append(displayName.Substring(copyPosition));
             return stringBuilder.ToString();
         }
 
@@ -374,10 +374,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             {
                 return result;
             }
-            IUseLanguageServices obj = base.ViewLogic.PLLogic as IUseLanguageServices;
-            if (obj != null)
+            IUseLanguageServices languageServicesUser = base.ViewLogic.PLLogic as IUseLanguageServices;
+            if (languageServicesUser != null)
             {
-                ILanguageServiceProvider languageServiceProvider = obj.LanguageServiceProvider;
+                ILanguageServiceProvider languageServiceProvider = languageServicesUser.LanguageServiceProvider;
                 if (languageServiceProvider != null)
                 {
                     ITagInfoFactory languageService = languageServiceProvider.GetLanguageService<ITagInfoFactory>();
@@ -414,23 +414,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         {
             IPLITree tree = base.ViewLogic.PLLogic.Tree;
             Dictionary<int, ITEAbsolutInfoNode> dictionary = new Dictionary<int, ITEAbsolutInfoNode>();
-            int num = 0;
+            int visibleRow = 0;
             Point visibleLocationRC = base.VisibleLocationRC;
-            num = visibleLocationRC.Y;
-            for (int lineCount = 0; lineCount < base.VisibleSizeRC.Height; lineCount++, num++)
+            visibleRow = visibleLocationRC.Y;
+            for (int lineCount = 0; lineCount < base.VisibleSizeRC.Height; lineCount++, visibleRow++)
             {
-                int logicalLineNo = tree.GetLogicalLineNo(num);
+                int logicalLineNo = tree.GetLogicalLineNo(visibleRow);
                 if (logicalLineNo <= -1)
                 {
                     continue;
                 }
-                IPLINode iPLINode = tree.FirstVisibleNodeOfLine(num);
+                IPLINode iPLINode = tree.FirstVisibleNodeOfLine(visibleRow);
                 int visibleLineNumber;
-                int num2 = visibleLineNumber = iPLINode.VisibleLineNumber;
+                int nodeLineNumber = visibleLineNumber = iPLINode.VisibleLineNumber;
                 // Walks the nodes of one visible line until the line number changes or the
                 // end-of-text node is reached. The break keeps only the first match, which also
                 // prevents a duplicate key in the dictionary.
-                while (visibleLineNumber == num2 && !iPLINode.IsEoT)
+                while (visibleLineNumber == nodeLineNumber && !iPLINode.IsEoT)
                 {
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
                     if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && (!(iTEAbsolutInfoNode.Ident is IConstant) || iTEAbsolutInfoNode.Ident.Scope != OperandScope.Constant) && !(iTEAbsolutInfoNode.Ident is IAufDBBlock) && !(iTEAbsolutInfoNode.Ident is IFCBlock))
@@ -445,7 +445,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         }
                     }
                     iPLINode = iPLINode.NextEditVisibleNode();
-                    num2 = iPLINode.VisibleLineNumber;
+                    nodeLineNumber = iPLINode.VisibleLineNumber;
                 }
             }
             return dictionary;
@@ -464,36 +464,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         {
             IPLITree tree = base.ViewLogic.PLLogic.Tree;
             Dictionary<int, ITEDebugElement> dictionary = new Dictionary<int, ITEDebugElement>();
-            int num = 0;
+            int visibleRow = 0;
             Point visibleLocationRC = base.VisibleLocationRC;
-            num = visibleLocationRC.Y;
-            for (int lineCount = 0; lineCount < base.VisibleSizeRC.Height; lineCount++, num++)
+            visibleRow = visibleLocationRC.Y;
+            for (int lineCount = 0; lineCount < base.VisibleSizeRC.Height; lineCount++, visibleRow++)
             {
-                int logicalLineNo = tree.GetLogicalLineNo(num);
+                int logicalLineNo = tree.GetLogicalLineNo(visibleRow);
                 if (logicalLineNo <= -1)
                 {
                     continue;
                 }
-                IPLINode iPLINode = tree.FirstVisibleNodeOfLine(num);
+                IPLINode iPLINode = tree.FirstVisibleNodeOfLine(visibleRow);
                 int visibleLineNumber;
-                int num2 = visibleLineNumber = iPLINode.VisibleLineNumber;
-                while (visibleLineNumber == num2 && !iPLINode.IsEoT)
+                int nodeLineNumber = visibleLineNumber = iPLINode.VisibleLineNumber;
+                while (visibleLineNumber == nodeLineNumber && !iPLINode.IsEoT)
                 {
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
                     if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is ISimaticStorage && (iTEAbsolutInfoNode.Ident as ISimaticStorage).Section != Section.Temp)
                     {
-                        List<ITEDebugInfo> list = new List<ITEDebugInfo>();
+                        List<ITEDebugInfo> debugInfos = new List<ITEDebugInfo>();
                         IEnumerable<DebugInfoAccessMode> debugInfoAccessModes = GetDebugInfoAccessModes(iPLINode.UId);
                         foreach (DebugInfoAccessMode item in debugInfoAccessModes)
                         {
-                            list.Add(new DebugSupport.DebugInfo(item));
+                            debugInfos.Add(new DebugSupport.DebugInfo(item));
                         }
-                        ITEDebugElement value = new DebugElement(iTEAbsolutInfoNode.Ident, new DebugItem(iPLINode, iTEAbsolutInfoNode.Ident.RefId, iPLINode.UId, list), null);
+                        ITEDebugElement value = new DebugElement(iTEAbsolutInfoNode.Ident, new DebugItem(iPLINode, iTEAbsolutInfoNode.Ident.RefId, iPLINode.UId, debugInfos), null);
                         dictionary.Add(iPLINode.VisibleLineNumber, value);
                         break;
                     }
                     iPLINode = iPLINode.NextEditVisibleNode();
-                    num2 = iPLINode.VisibleLineNumber;
+                    nodeLineNumber = iPLINode.VisibleLineNumber;
                 }
             }
             return dictionary;
@@ -512,7 +512,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         public virtual List<ITEDebugElement> GetDebugDetailNodesUnfiltered(int visibleLineNumber)
         {
             IPLITree tree = base.ViewLogic.PLLogic.Tree;
-            List<ITEDebugElement> list = new List<ITEDebugElement>();
+            List<ITEDebugElement> debugElements = new List<ITEDebugElement>();
             if (visibleLineNumber > -1)
             {
                 IPLINode iPLINode = tree.FirstVisibleNodeOfLine(visibleLineNumber);
@@ -522,14 +522,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
                     if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is ISimaticStorage && (iTEAbsolutInfoNode.Ident as ISimaticStorage).Section != Section.Temp)
                     {
-                        List<ITEDebugInfo> list2 = new List<ITEDebugInfo>();
+                        List<ITEDebugInfo> debugInfos = new List<ITEDebugInfo>();
                         IEnumerable<DebugInfoAccessMode> debugInfoAccessModes = GetDebugInfoAccessModes(iPLINode.UId);
                         foreach (DebugInfoAccessMode item in debugInfoAccessModes)
                         {
-                            list2.Add(new DebugSupport.DebugInfo(item));
+                            debugInfos.Add(new DebugSupport.DebugInfo(item));
                         }
-                        ITEDebugElement item2 = new DebugElement(iTEAbsolutInfoNode.Ident, new DebugItem(iPLINode, iTEAbsolutInfoNode.Ident.RefId, iPLINode.UId, list2), null);
-                        list.Add(item2);
+                        ITEDebugElement item2 = new DebugElement(iTEAbsolutInfoNode.Ident, new DebugItem(iPLINode, iTEAbsolutInfoNode.Ident.RefId, iPLINode.UId, debugInfos), null);
+                        debugElements.Add(item2);
                     }
                     if (iPLINode == null || iPLINode == node)
                     {
@@ -538,7 +538,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     iPLINode = iPLINode.NextEditVisibleNode();
                 }
             }
-            return list;
+            return debugElements;
         }
 
         public virtual bool HasDebugInfo(int uId)
@@ -562,20 +562,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         {
             IPLITree tree = base.ViewLogic.PLLogic.Tree;
             Dictionary<int, ITEAbsolutInfoNode> dictionary = new Dictionary<int, ITEAbsolutInfoNode>();
-            int num = 0;
+            int visibleRow = 0;
             Point visibleLocationRC = base.VisibleLocationRC;
-            num = visibleLocationRC.Y;
-            for (int lineCount = 0; lineCount < base.VisibleSizeRC.Height; lineCount++, num++)
+            visibleRow = visibleLocationRC.Y;
+            for (int lineCount = 0; lineCount < base.VisibleSizeRC.Height; lineCount++, visibleRow++)
             {
-                int logicalLineNo = tree.GetLogicalLineNo(num);
+                int logicalLineNo = tree.GetLogicalLineNo(visibleRow);
                 if (logicalLineNo <= -1)
                 {
                     continue;
                 }
-                IPLINode iPLINode = tree.FirstVisibleNodeOfLine(num);
+                IPLINode iPLINode = tree.FirstVisibleNodeOfLine(visibleRow);
                 int visibleLineNumber;
-                int num2 = visibleLineNumber = iPLINode.VisibleLineNumber;
-                while (visibleLineNumber == num2 && !iPLINode.IsEoT)
+                int nodeLineNumber = visibleLineNumber = iPLINode.VisibleLineNumber;
+                while (visibleLineNumber == nodeLineNumber && !iPLINode.IsEoT)
                 {
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
                     if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is IOperand && !(iTEAbsolutInfoNode.Ident is IConstant) && !(iTEAbsolutInfoNode.Ident is IInterfaceAccess))
@@ -584,7 +584,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         break;
                     }
                     iPLINode = iPLINode.NextEditVisibleNode();
-                    num2 = iPLINode.VisibleLineNumber;
+                    nodeLineNumber = iPLINode.VisibleLineNumber;
                 }
             }
             return dictionary;
@@ -593,7 +593,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         public virtual List<ITEAbsolutInfoNode> GetSymAbsDetailNodes(int visibleLineNumber)
         {
             IPLITree tree = base.ViewLogic.PLLogic.Tree;
-            List<ITEAbsolutInfoNode> list = new List<ITEAbsolutInfoNode>();
+            List<ITEAbsolutInfoNode> symAbsNodes = new List<ITEAbsolutInfoNode>();
             if (visibleLineNumber > -1)
             {
                 IPLINode iPLINode = tree.FirstVisibleNodeOfLine(visibleLineNumber);
@@ -603,7 +603,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     ITEAbsolutInfoNode iTEAbsolutInfoNode = iPLINode as ITEAbsolutInfoNode;
                     if (iTEAbsolutInfoNode != null && iTEAbsolutInfoNode.Ident != null && iTEAbsolutInfoNode.Ident is IOperand && !(iTEAbsolutInfoNode.Ident is IConstant) && !(iTEAbsolutInfoNode.Ident is IInterfaceAccess))
                     {
-                        list.Add(iTEAbsolutInfoNode);
+                        symAbsNodes.Add(iTEAbsolutInfoNode);
                     }
                     if (iPLINode == null || iPLINode == node)
                     {
@@ -612,7 +612,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     iPLINode = iPLINode.NextEditVisibleNode();
                 }
             }
-            return list;
+            return symAbsNodes;
         }
 
         public virtual AppendJobResult AppendJob(IDebugJob job, int refId, int uId, DebugInfoAccessMode accessMode, out ITEDebugValue debugValue)
@@ -634,7 +634,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         /// <summary>
         /// Paths that the ident manager leaves empty are rebuilt from the XML's SimpleAccess
         /// attributes as absolute addresses. For example, Range=Input, Width=Byte, ByteNumber=3
-        /// gives "%ib3", and a Bit width adds ".BitNumber". The index num counts Ident elements, so
+        /// gives "%ib3", and a Bit width adds ".BitNumber". The index identIndex counts Ident elements, so
         /// it must stay aligned with the returned list.
         /// </summary>
         public static IList<string> GetIdentPathsForXmlEnhanced(IIdentManagerExportImport identExportImport, string externalXml)
@@ -646,14 +646,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                 secureXmlReaderSettings.IgnoreComments = true;
                 secureXmlReaderSettings.IgnoreWhitespace = true;
                 XmlReader xmlReader = XmlReader.Create(new StringReader(externalXml), secureXmlReaderSettings);
-                int num = 0;
+                int identIndex = 0;
                 while (xmlReader.Read())
                 {
                     if (!xmlReader.IsStartElement() || !(xmlReader.Name == "Ident"))
                     {
                         continue;
                     }
-                    if (string.IsNullOrEmpty(identPathsForXml[num]))
+                    if (string.IsNullOrEmpty(identPathsForXml[identIndex]))
                     {
                         // This assumes a SimpleAccess element follows each unresolved Ident. The
                         // loop has no end-of-document check.
@@ -661,53 +661,53 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                         {
                             xmlReader.Read();
                         }
-                        string text = string.Empty;
+                        string absolutePath = string.Empty;
                         string range = xmlReader["Range"];
                         // When an attribute is missing, the path is left empty. The index is
                         // still advanced before the continue, so every later Ident keeps its list
                         // entry.
                         if (range == null)
                         {
-                            num++;
+                            identIndex++;
                             continue;
                         }
                         switch (range)
                         {
                             case "Input":
-                                text = "%i";
+                                absolutePath = "%i";
                                 break;
                             case "Output":
-                                text = "%q";
+                                absolutePath = "%q";
                                 break;
                             case "Memory":
-                                text = "%m";
+                                absolutePath = "%m";
                                 break;
                         }
                         string width = xmlReader["Width"];
                         if (width == null)
                         {
-                            num++;
+                            identIndex++;
                             continue;
                         }
                         switch (width)
                         {
                             case "Byte":
-                                text += "b";
+                                absolutePath += "b";
                                 break;
                             case "Word":
-                                text += "w";
+                                absolutePath += "w";
                                 break;
                             case "DWord":
-                                text += "d";
+                                absolutePath += "d";
                                 break;
                         }
                         string byteNumber = xmlReader["ByteNumber"];
                         if (byteNumber == null)
                         {
-                            num++;
+                            identIndex++;
                             continue;
                         }
-                        text += byteNumber;
+                        absolutePath += byteNumber;
                         // A bit width adds no letter in the switch above, so a bit address reads
                         // like "%i3.0".
                         if (width.Equals("Bit"))
@@ -715,14 +715,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                             string bitNumber = xmlReader["BitNumber"];
                             if (bitNumber == null)
                             {
-                                num++;
+                                identIndex++;
                                 continue;
                             }
-                            text = text + "." + bitNumber;
+                            absolutePath = absolutePath + "." + bitNumber;
                         }
-                        identPathsForXml[num] = text;
+                        identPathsForXml[identIndex] = absolutePath;
                     }
-                    num++;
+                    identIndex++;
                 }
                 xmlReader.Close();
             }
@@ -1131,10 +1131,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
         protected override Size CalculateWantedSize()
         {
             Size result = base.CalculateWantedSize();
-            int num = base.OverlayManager.CalculateWantedWidth();
-            if (result.Width < num)
+            int wantedWidth = base.OverlayManager.CalculateWantedWidth();
+            if (result.Width < wantedWidth)
             {
-                result.Width = num;
+                result.Width = wantedWidth;
             }
             return result;
         }
@@ -1170,10 +1170,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
             }
             else
             {
-                string text = PLINode2CFTags(changeRange.StartNode);
-                if (!string.IsNullOrEmpty(text))
+                string cfTags = PLINode2CFTags(changeRange.StartNode);
+                if (!string.IsNullOrEmpty(cfTags))
                 {
-                    clipboardFormattable = new GenericClipboardFormattable("CF_TAGS", text);
+                    clipboardFormattable = new GenericClipboardFormattable("CF_TAGS", cfTags);
                 }
             }
             if (clipboardFormattable != null)
@@ -1287,8 +1287,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.IECPLTextEdito
                     // A stored -1 for the plain-text overlay left is passed through unscaled, so
                     // InfoLeft stays -1. Scaling it would have clamped it to 0 and lost the "not
                     // set" meaning.
-                    int num = (int)DisplaySettings["BRIVOBEX.IECPLOverlayLeft"];
-                    InfoLeft = ((num == -1) ? num : GetScaledDisplaySetting("BRIVOBEX.IECPLOverlayLeft"));
+                    int storedOverlayLeft = (int)DisplaySettings["BRIVOBEX.IECPLOverlayLeft"];
+                    InfoLeft = ((storedOverlayLeft == -1) ? storedOverlayLeft : GetScaledDisplaySetting("BRIVOBEX.IECPLOverlayLeft"));
                 }
             }
             if (ColumnNameWidth == -1)
