@@ -257,16 +257,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         {
             get
             {
-                int? num = null;
+                int? age = null;
                 if (m_CalcAge.HasValue)
                 {
-                    num = m_CalcAge.Value;
+                    age = m_CalcAge.Value;
                 }
                 else if (AggregatedDebugValue != null)
                 {
-                    num = AggregatedDebugValue.Age;
+                    age = AggregatedDebugValue.Age;
                 }
-                if (num.HasValue && num.Value < 0)
+                if (age.HasValue && age.Value < 0)
                 {
                     return false;
                 }
@@ -289,17 +289,17 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 {
                     return false;
                 }
-                long? num2 = null;
-                byte[] array = null;
+                long? calcValue = null;
+                byte[] rawValueByteBuffer = null;
                 if (m_CalcValue.HasValue)
                 {
-                    num2 = m_CalcValue.Value;
+                    calcValue = m_CalcValue.Value;
                 }
                 else if (AggregatedDebugValue != null)
                 {
-                    array = AggregatedDebugValue.RawValueByteBuffer;
+                    rawValueByteBuffer = AggregatedDebugValue.RawValueByteBuffer;
                 }
-                if (!num2.HasValue && (array == null || array.Length == 0))
+                if (!calcValue.HasValue && (rawValueByteBuffer == null || rawValueByteBuffer.Length == 0))
                 {
                     return false;
                 }
@@ -472,10 +472,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 {
                     return 0u;
                 }
-                uint num;
+                uint rawValue;
                 if (m_CalcValue.HasValue)
                 {
-                    num = (uint)m_CalcValue.Value;
+                    rawValue = (uint)m_CalcValue.Value;
                 }
                 else
                 {
@@ -483,18 +483,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     {
                         throw new DebugValueForRecalculationException();
                     }
-                    num = AggregatedDebugValue.RawValueUnsignedInteger;
+                    rawValue = AggregatedDebugValue.RawValueUnsignedInteger;
                     if (DataAddress != null && NegatedResult)
                     {
-                        num = ~num;
+                        rawValue = ~rawValue;
                         IDebugDataAddressForSTL debugDataAddressForSTL = AggregatedDebugValue.DataAddress as IDebugDataAddressForSTL;
                         if (debugDataAddressForSTL != null && debugDataAddressForSTL.StatusBit.HasValue)
                         {
-                            num &= 1u;
+                            rawValue &= 1u;
                         }
                     }
                 }
-                return num;
+                return rawValue;
             }
             set
             {
@@ -514,10 +514,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 {
                     return 0L;
                 }
-                long num;
+                long rawValue;
                 if (m_CalcValue.HasValue)
                 {
-                    num = m_CalcValue.Value;
+                    rawValue = m_CalcValue.Value;
                 }
                 else
                 {
@@ -525,18 +525,18 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     {
                         throw new DebugValueForRecalculationException();
                     }
-                    num = AggregatedDebugValue.RawValueInteger64;
+                    rawValue = AggregatedDebugValue.RawValueInteger64;
                     if (DataAddress != null && NegatedResult)
                     {
-                        num = ~num;
+                        rawValue = ~rawValue;
                         IDebugDataAddressForSTL debugDataAddressForSTL = AggregatedDebugValue.DataAddress as IDebugDataAddressForSTL;
                         if (debugDataAddressForSTL != null && debugDataAddressForSTL.StatusBit.HasValue)
                         {
-                            num &= 1L;
+                            rawValue &= 1L;
                         }
                     }
                 }
-                return num;
+                return rawValue;
             }
             set
             {
@@ -557,10 +557,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                 {
                     return 0u;
                 }
-                ulong num;
+                ulong rawValue;
                 if (m_CalcValue.HasValue)
                 {
-                    num = (ulong)m_CalcValue.Value;
+                    rawValue = (ulong)m_CalcValue.Value;
                 }
                 else
                 {
@@ -568,14 +568,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                     {
                         throw new DebugValueForRecalculationException();
                     }
-                    num = AggregatedDebugValue.RawValueUnsignedInteger64;
+                    rawValue = AggregatedDebugValue.RawValueUnsignedInteger64;
                     if (DataAddress != null && NegatedResult)
                     {
-                        num = ~num;
+                        rawValue = ~rawValue;
                         IDebugDataAddressForSTL debugDataAddressForSTL = AggregatedDebugValue.DataAddress as IDebugDataAddressForSTL;
                         if (debugDataAddressForSTL != null && debugDataAddressForSTL.StatusBit.HasValue)
                         {
-                            num &= 1L;
+                            rawValue &= 1L;
                         }
                         ulong value = ulong.MaxValue;
                         // After the complement the result is masked to the operand width, so a
@@ -601,10 +601,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
                             case OperandWidth.EIGHT_BYTE:
                                 break;
                         }
-                        num &= value;
+                        rawValue &= value;
                     }
                 }
-                return num;
+                return rawValue;
             }
             set
             {
@@ -684,23 +684,23 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         protected bool TryGetOutputString(out string outputString, out bool outputFormatValid)
         {
             outputString = string.Empty;
-            bool flag = false;
+            bool succeeded = false;
             outputFormatValid = false;
             if (!StatusValid)
             {
-                flag = false;
+                succeeded = false;
             }
             else if (CalcOutputString != null)
             {
                 outputString = CalcOutputString;
                 outputFormatValid = true;
-                flag = true;
+                succeeded = true;
             }
             else
             {
-                flag = TryGetOutputStringInternal(out outputString, out outputFormatValid);
+                succeeded = TryGetOutputStringInternal(out outputString, out outputFormatValid);
             }
-            return flag;
+            return succeeded;
         }
 
         protected virtual bool TryGetOutputStringInternal(out string outputString, out bool outputFormatValid)
@@ -894,26 +894,26 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         private IDebugValue GetNewCalcDebugValue()
         {
             IDebugValue result;
-            int num;
+            int bufferLength;
             if (AggregatedDebugValue != null && AggregatedDebugValue.RawValueByteBuffer != null && AggregatedDebugValue.RawValueByteBuffer.Length != 0)
             {
-                num = AggregatedDebugValue.RawValueByteBuffer.Length;
+                bufferLength = AggregatedDebugValue.RawValueByteBuffer.Length;
             }
             else if (AggregatedDebugValue != null && AggregatedDebugValue.DataAddress != null && AggregatedDebugValue.DataAddress.DataType != TypeClass.Unknown)
             {
-                uint num2 = AggregatedDebugValue.DataAddress.DataType.TypeToBitsize();
-                num = (int)(num2 / 8u) + ((num2 % 8u != 0u) ? 1 : 0);
+                uint addressBitSize = AggregatedDebugValue.DataAddress.DataType.TypeToBitsize();
+                bufferLength = (int)(addressBitSize / 8u) + ((addressBitSize % 8u != 0u) ? 1 : 0);
             }
             else if (AggregatedDebugValue != null && AggregatedDebugValue.DataType!=TypeClass.Unknown)
             {
-                uint num3 = AggregatedDebugValue.DataType.TypeToBitsize();
-                num = (int)(num3 / 8u) + ((num3 % 8u != 0u) ? 1 : 0);
+                uint valueBitSize = AggregatedDebugValue.DataType.TypeToBitsize();
+                bufferLength = (int)(valueBitSize / 8u) + ((valueBitSize % 8u != 0u) ? 1 : 0);
             }
             else
             {
-                num = 8;
+                bufferLength = 8;
             }
-            result = DependencyResolver.CreateNewDebugValueFromDebugDevice(new byte[num],m_Mnemonic);
+            result = DependencyResolver.CreateNewDebugValueFromDebugDevice(new byte[bufferLength],m_Mnemonic);
             if (result!=null)
             {
                 ((IDebugValueForSTL)result).DataAddress = DependencyResolver.GetNewDebugDataAddress();
@@ -962,24 +962,24 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
         /// </summary>
         private void SetPossibleFormatList(Format format)
         {
-            IList<Format> list = null;
+            IList<Format> formatList = null;
             if (format != Format.BIT_B_S7)
             {
                 if (format == Format.STRING_S7)
                 {
-                    list = DebugDataAddressFormatDefinitions.GetPossibleFormatList(TypeClass.String);
+                    formatList = DebugDataAddressFormatDefinitions.GetPossibleFormatList(TypeClass.String);
                 }
             }
             else
             {
-                list = DebugDataAddressFormatDefinitions.GetPossibleFormatList(TypeClass.Bit);
+                formatList = DebugDataAddressFormatDefinitions.GetPossibleFormatList(TypeClass.Bit);
             }
-            if (list == null || list.Count == 0)
+            if (formatList == null || formatList.Count == 0)
             {
                 m_PossibleFormatList = null;
                 return;
             }
-            m_PossibleFormatList = list;
+            m_PossibleFormatList = formatList;
         }
 
         /// <summary>
@@ -1273,13 +1273,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             set
             {
                 // Reports whether a snapshot existed, so that only then is one taken again.
-                bool flag = UndoCachingOfPLCValuesForEditor();
+                bool snapshotExisted = UndoCachingOfPLCValuesForEditor();
                 if (AggregatedDebugValue != null)
                 {
                     AggregatedDebugValue.OutputFormat = value;
                 }
                 m_CalcOutputFormat = value;
-                if (flag)
+                if (snapshotExisted)
                 {
                     CachePLCValuesForEditor();
                 }
@@ -1298,12 +1298,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             }
             set
             {
-                bool flag = UndoCachingOfPLCValuesForEditor();
+                bool snapshotExisted = UndoCachingOfPLCValuesForEditor();
                 if (AggregatedDebugValue != null)
                 {
                     AggregatedDebugValue.OutputFormatFlags = value;
                 }
-                if (flag)
+                if (snapshotExisted)
                 {
                     CachePLCValuesForEditor();
                 }
@@ -1339,8 +1339,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DebugInfo
             get
             {
                 string result;
-                bool flag;
-                if (!TryGetOutputString(out result, out flag))
+                bool outputFormatValid;
+                if (!TryGetOutputString(out result, out outputFormatValid))
                 {
                     result = string.Empty;
                 }
