@@ -98,8 +98,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                   // before it. Type defaults come first, then declared start and bulk values, then
                   // snapshot values, and alarm numbers come last.
                   dBBlobGenerator.WriteTypeDefaultValues();
-                  bool flag = dBBlobGenerator.WriteValues();
-                  if (!flag)
+                  if (!dBBlobGenerator.WriteValues())
                   {
                      // A failed conversion normally leaves its own error messages. The generic
                      // internal error is added only if nothing else marked the result as failed,
@@ -412,8 +411,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             // A literal equal to the type's zero default is skipped, because the default pass has
             // already set those bytes. A non-literal value that happens to match a default is
             // still converted, so its errors are logged, but it is not written.
-            bool flag = IsTypeDefaultValue(item.Value.GetStringValue(), typeDataPrivate.OperandType);
-            if (flag && item.Value is LiteralValue)
+            bool isTypeDefault = IsTypeDefaultValue(item.Value.GetStringValue(), typeDataPrivate.OperandType);
+            if (isTypeDefault && item.Value is LiteralValue)
             {
                continue;
             }
@@ -436,7 +435,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             {
                result = true;
             }
-            else if (!flag)
+            else if (!isTypeDefault)
             {
                IEndianBinaryWriter writer = GetWriter(absoluteOffset);
                // Only strings, DTL and elementary types are written here. Struct values reach the
@@ -486,7 +485,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       {
          byte[] bulkValues = bulkValue.BulkValues;
          TypeClass bulkValueType = bulkValue.BulkValueType;
-         uint num;
+         uint byteIndex;
          switch (bulkValueType)
          {
             case TypeClass.WORD:
@@ -502,10 +501,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                   WriteBulkBytes(buffer, elementCount, bulkValues);
                   break;
                }
-               for (num = 0u; num < elementCount; num += 2)
+               for (byteIndex = 0u; byteIndex < elementCount; byteIndex += 2)
                {
-                  buffer.WriteUInt8(bulkValues[num + 1]);
-                  buffer.WriteUInt8(bulkValues[num]);
+                  buffer.WriteUInt8(bulkValues[byteIndex + 1]);
+                  buffer.WriteUInt8(bulkValues[byteIndex]);
                }
                break;
             case TypeClass.DWORD:
@@ -519,12 +518,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                   WriteBulkBytes(buffer, elementCount, bulkValues);
                   break;
                }
-               for (num = 0u; num < elementCount; num += 4)
+               for (byteIndex = 0u; byteIndex < elementCount; byteIndex += 4)
                {
-                  buffer.WriteUInt8(bulkValues[num + 3]);
-                  buffer.WriteUInt8(bulkValues[num + 2]);
-                  buffer.WriteUInt8(bulkValues[num + 1]);
-                  buffer.WriteUInt8(bulkValues[num]);
+                  buffer.WriteUInt8(bulkValues[byteIndex + 3]);
+                  buffer.WriteUInt8(bulkValues[byteIndex + 2]);
+                  buffer.WriteUInt8(bulkValues[byteIndex + 1]);
+                  buffer.WriteUInt8(bulkValues[byteIndex]);
                }
                break;
             default:
@@ -542,9 +541,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       {
          if (elementCount < bulkValues.Length)
          {
-            byte[] array = new byte[elementCount];
-            Array.Copy(bulkValues, array, elementCount);
-            bulkValues = array;
+            byte[] truncatedValues = new byte[elementCount];
+            Array.Copy(bulkValues, truncatedValues, elementCount);
+            bulkValues = truncatedValues;
          }
          buffer.WriteByteArray(bulkValues);
       }
@@ -689,8 +688,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       /// </summary>
       private void WriteTypeDefaultValues(IMember m, ITypeData td, IEndianBinaryWriter buffer)
       {
-         uint num = TypeDataUtilities.ElementCount(td.ArrayDimensions, true);
-         while (num-- > 0)
+         uint remainingElements = TypeDataUtilities.ElementCount(td.ArrayDimensions, true);
+         while (remainingElements-- > 0)
          {
             switch (td.BaseOperandType)
             {
@@ -709,7 +708,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                   // element of 12 bytes without the LimitedString flag, 1 byte is written and 11
                   // are skipped.
                   buffer.WriteUInt8((byte)td.MaxStringLength);
-                  if (num != 0)
+                  if (remainingElements != 0)
                   {
                      // With LimitedString the skip is the full element size, without subtracting
                      // the length byte just written.
@@ -720,7 +719,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
                   // A WSTRING header is a 2-byte max length. The rest of the element, which is the
                   // element size minus 2 bytes, is skipped.
                   buffer.WriteUInt16((ushort)td.MaxStringLength);
-                  if (num != 0)
+                  if (remainingElements != 0)
                   {
                      buffer.Pos += (long)td.ElementBitSize / 8L - 2L;
                   }
@@ -800,20 +799,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       /// </summary>
       private void WriteNamedValueTypeDefaultValues(IMember member, ITypeData typeData, IEndianBinaryWriter buffer)
       {
-         string text = typeData.TypeDefaultValue;
-         if (string.IsNullOrEmpty(text))
+         string typeDefaultValue = typeData.TypeDefaultValue;
+         if (string.IsNullOrEmpty(typeDefaultValue))
          {
             return;
          }
-         LiteralValue initInfo = new LiteralValue(text, 0u);
+         LiteralValue initInfo = new LiteralValue(typeDefaultValue, 0u);
          IInitInfo initInfo2 = Declaration.ValueAccess.ConvertValue(member, initInfo, out var message, false);
          if (initInfo2 == null || (message != null && !message.Warning))
          {
             return;
          }
-         uint num = TypeDataUtilities.ElementCount(typeData.ArrayDimensions, true);
-         uint num2 = num;
-         while (num2-- > 0)
+         uint remainingElements = TypeDataUtilities.ElementCount(typeData.ArrayDimensions, true);
+         while (remainingElements-- > 0)
          {
             buffer.WriteValue(initInfo2, typeData.BaseOperandType, typeData.MaxStringLength, 0);
          }
@@ -992,10 +990,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
             return (uint)RIdCreationHelper.CreateRidFromBlock(block);
          }
          byte b = MapBlockTypeToEncoding(block.Blocktype);
-         ushort num = (ushort)block.Number;
+         ushort blockNumber = (ushort)block.Number;
          // The block number is cut down to 16 bits below the type byte. For example, FB (12)
          // number 7 gives 0x0C000007.
-         return (uint)((b << 24) | num);
+         return (uint)((b << 24) | blockNumber);
       }
 
       private static byte MapBlockTypeToEncoding(BlockClass bt)
@@ -1071,12 +1069,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile
       private static ITypeData GetArrayDbType(IDeclaration arrayDb)
       {
          IMemberView memberView = arrayDb.CreateStructuralView(ViewElements.All);
-         IMember obj = ((IMemberRoot)memberView).Children["THIS"];
-         if (obj == null)
+         IMember thisMember = ((IMemberRoot)memberView).Children["THIS"];
+         if (thisMember == null)
          {
             throw new BlockInterfaceException("Invalid ArrayDB: No THIS member found");
          }
-         return obj.TypeData;
+         return thisMember.TypeData;
       }
    }
 }
