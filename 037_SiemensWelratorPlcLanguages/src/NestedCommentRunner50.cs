@@ -702,22 +702,22 @@ namespace Siemens.Welrator.PlcLanguages
     /// </summary>
     protected override bool FindFirstChar()
     {
-      int num1 = runtextpos;
+      int position = runtextpos;
       string runtext = this.runtext;
-      int num2 = runtextend - num1;
-      if (num2 > 0)
+      int remaining = runtextend - position;
+      if (remaining > 0)
       {
         while (true)
         {
-          --num2;
-          if (RegexRunner.CharInClass(runtext[num1++], "\0\x0004\0()/0"))
+          --remaining;
+          if (RegexRunner.CharInClass(runtext[position++], "\0\x0004\0()/0"))
           {
-            runtextpos = num1 - 1;
+            runtextpos = position - 1;
             return true;
           }
-          if (num2 <= 0)
+          if (remaining <= 0)
           {
-            runtextpos = num1;
+            runtextpos = position;
             return false;
           }
         }
