@@ -60,7 +60,7 @@ public class TextlistObjectModelToExportMapper : ObjectModelToExportMapper
   /// </summary>
   private string EntryTextToExportString(IList textFragments)
   {
-    string text = (string) null;
+    string exportString = (string) null;
     if (textFragments != null)
     {
       StringBuilder stringBuilder = new StringBuilder();
@@ -88,14 +88,14 @@ public class TextlistObjectModelToExportMapper : ObjectModelToExportMapper
           stringBuilder.Append(sb);
         }
       }
-      text = stringBuilder.ToString();
+      exportString = stringBuilder.ToString();
     }
-    return text;
+    return exportString;
   }
 
   private string TextlistTextToExportString(string text)
   {
-    string text1 = text;
+    string exportText = text;
     if (!string.IsNullOrEmpty(text))
     {
       // Stored entry texts are formatted XML, and this turns them into export syntax with field
@@ -103,9 +103,9 @@ public class TextlistObjectModelToExportMapper : ObjectModelToExportMapper
       FormattedTextXmlReader formattedTextXmlReader = new FormattedTextXmlReader(text);
       try
       {
-        string text2 = this.EntryTextToExportString(formattedTextXmlReader.ReadFormattedTextXml());
-        if (text2 != null)
-          text1 = text2;
+        string convertedText = this.EntryTextToExportString(formattedTextXmlReader.ReadFormattedTextXml());
+        if (convertedText != null)
+          exportText = convertedText;
       }
       catch (XmlException ex)
       {
@@ -118,13 +118,13 @@ public class TextlistObjectModelToExportMapper : ObjectModelToExportMapper
         formattedTextXmlReader.Close();
       }
     }
-    return text1;
+    return exportText;
   }
 
   protected override string TagFieldToExportString(TagFieldTextFragment fieldFragment)
   {
-    string text = this.QualifiedNameReference(fieldFragment.Handle, useProjectString: true);
-    return this.GetFieldReferenceAndStoreFieldInfo(new TagFieldTextFragmentExt(fieldFragment, text).ToExportFormatWithPattern());
+    string qualifiedName = this.QualifiedNameReference(fieldFragment.Handle, useProjectString: true);
+    return this.GetFieldReferenceAndStoreFieldInfo(new TagFieldTextFragmentExt(fieldFragment, qualifiedName).ToExportFormatWithPattern());
   }
 
   private Dictionary<string, string> CreateCommonProperties(HmiTextList textlist)
