@@ -66,36 +66,36 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 			Action action = delegate
 			{
 			};
-			int num = -1;
-			int num2 = -1;
-			List<ICompileInterfaceMember> list = null;
-			Dictionary<int, ICompileInterfaceMember[]> dictionary2 = null;
+			int outerIndex = -1;
+			int innerIndex = -1;
+			List<ICompileInterfaceMember> groupMembers = null;
+			Dictionary<int, ICompileInterfaceMember[]> innerDictionary = null;
 			foreach (ICompileInterfaceMember child in arrayMember.Children)
 			{
 				int[][] arrayIndices = child.ArrayIndices;
-				int[] array = arrayIndices[arrayIndices.Length - 1];
-				int num3 = array[0];
-				int num4 = array[1];
+				int[] lastIndices = arrayIndices[arrayIndices.Length - 1];
+				int childOuterIndex = lastIndices[0];
+				int childInnerIndex = lastIndices[1];
 				// Children must arrive grouped by outer index; an outer index that comes back
 				// after a different one throws on the duplicate key.
-				if (num3 != num)
+				if (childOuterIndex != outerIndex)
 				{
-					num2 = -1;
-					num = num3;
-					list = null;
+					innerIndex = -1;
+					outerIndex = childOuterIndex;
+					groupMembers = null;
 					// A new outer index always starts a new inner group, even if the inner value
-					// equals the previous one, because num2 is reset.
-					dictionary2 = new Dictionary<int, ICompileInterfaceMember[]>();
-					dictionary.Add(num, dictionary2);
+					// equals the previous one, because innerIndex is reset.
+					innerDictionary = new Dictionary<int, ICompileInterfaceMember[]>();
+					dictionary.Add(outerIndex, innerDictionary);
 				}
-				if (num4 != num2)
+				if (childInnerIndex != innerIndex)
 				{
 					action();
-					num2 = num4;
-					list = new List<ICompileInterfaceMember>();
-					List<ICompileInterfaceMember> currentList = list;
-					Dictionary<int, ICompileInterfaceMember[]> currentDictionary = dictionary2;
-					int currentInner = num2;
+					innerIndex = childInnerIndex;
+					groupMembers = new List<ICompileInterfaceMember>();
+					List<ICompileInterfaceMember> currentList = groupMembers;
+					Dictionary<int, ICompileInterfaceMember[]> currentDictionary = innerDictionary;
+					int currentInner = innerIndex;
 					// The locals are copied so the delegate keeps this group's list and dictionary
 					// rather than the variables that change on later iterations.
 					action = delegate
@@ -103,7 +103,7 @@ namespace Siemens.Welrator.Safety.Compiler.Plus.CodedProtection.TreeProtectors.G
 						currentDictionary.Add(currentInner, currentList.ToArray());
 					};
 				}
-				list.Add(child);
+				groupMembers.Add(child);
 			}
 			// Stores the last open group; with no children this is the initial no-op and the
 			// result is empty.
