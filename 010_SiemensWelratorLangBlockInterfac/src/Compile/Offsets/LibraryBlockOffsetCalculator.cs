@@ -115,21 +115,21 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				if (this.m_SlotUsage != null && CalcUtils.GetSlotType(line) != Location.L)
 				{
 					this.m_SlotUsage.AssignSlot(line);
-					int num;
-					int num2;
-					OffsetStorage.NormalizeSlot(CalcUtils.GetOffset(line, this.m_IsSAO), out num, out num2);
+					int slotNo;
+					int relative;
+					OffsetStorage.NormalizeSlot(CalcUtils.GetOffset(line, this.m_IsSAO), out slotNo, out relative);
 					uint? slotNumber = libraryParameterPassing.SlotNumber;
-					long? num3 = (slotNumber != null) ? new long?((long)((ulong)slotNumber.GetValueOrDefault())) : null;
-					long num4 = (long)num;
+					long? librarySlotNumber = (slotNumber != null) ? new long?((long)((ulong)slotNumber.GetValueOrDefault())) : null;
+					long computedSlot = (long)slotNo;
 					// The computed slot is kept when it equals SlotNumber or ClassicSlot; a
 					// missing value never matches because the null check is part of the
 					// comparison.
-					if (!((num3.GetValueOrDefault() == num4) & (num3 != null)))
+					if (!((librarySlotNumber.GetValueOrDefault() == computedSlot) & (librarySlotNumber != null)))
 					{
 						slotNumber = libraryParameterPassing.ClassicSlot;
-						long? num5 = (slotNumber != null) ? new long?((long)((ulong)slotNumber.GetValueOrDefault())) : null;
-						long num6 = (long)num;
-						if (!((num5.GetValueOrDefault() == num6) & (num5 != null)))
+						long? libraryClassicSlot = (slotNumber != null) ? new long?((long)((ulong)slotNumber.GetValueOrDefault())) : null;
+						long computedSlotForClassic = (long)slotNo;
+						if (!((libraryClassicSlot.GetValueOrDefault() == computedSlotForClassic) & (libraryClassicSlot != null)))
 						{
 							// Only when neither stored slot matches and SlotNumber is present are
 							// both offsets overwritten with the slot derived from SlotNumber at
