@@ -40,7 +40,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             IReference outRef = ActualValues[2];
             // Major language level of the target controller; levels 13 and above get the extra
             // sign checks at the end.
-            long num = ((ITargetInfoProvider)CompileUnit.Parent).PLC.GetFeatureSet<IInternalFeatureSet>().GetESLanguageLevel().Major;
+            long esLanguageLevelMajor = ((ITargetInfoProvider)CompileUnit.Parent).PLC.GetFeatureSet<IInternalFeatureSet>().GetESLanguageLevel().Major;
             if (dateTypeClass == TypeClass.UDateAndTime)
             {
                 // Both operands are widened to LDateAndTime, subtracted there and only then
@@ -173,11 +173,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
             }
             else
             {
-                // flag marks an LTime input with an LTimeOfDay result, the only case that gets the
+                // isLTimeToLTimeOfDay marks an LTime input with an LTimeOfDay result, the only case that gets the
                 // explicit sign checks.
-                bool flag = dateTypeClass == TypeClass.LTime && timeTypeClass == TypeClass.ULTimeOfDay;
+                bool isLTimeToLTimeOfDay = dateTypeClass == TypeClass.LTime && timeTypeClass == TypeClass.ULTimeOfDay;
                 TypeClass typeClass = CompilerUtility.MathTypeFromType(timeTypeClass);
-                bool flag2 = false;
+                bool runUnconditionally = false;
                 // Word-typed inputs are first reinterpreted as the result type so that the
                 // subtraction works on matching operands.
                 if (dateTypeClass == TypeClass.LWord || dateTypeClass == TypeClass.Dword)
@@ -192,15 +192,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                     instructionCompilerStatement.Cond = true;
                     instructionCompilerStatement.Eno = true;
                     inRef2 = nativeRef13;
-                    // flag2 forces the subtraction to run unconditionally after the conversions,
+                    // runUnconditionally forces the subtraction to run unconditionally after the conversions,
                     // because they have already consumed EN.
-                    flag2 = true;
+                    runUnconditionally = true;
                 }
                 instructionCompilerStatement = PlusStatementsGenerator.CreateInstructionCompilerStatement(PlusOperator.PlusSub);
-                instructionCompilerStatement.Cond = (GenerateEn || flag2);
-                // In the flag case on level 13 or higher, ENO comes from the comparisons below and
+                instructionCompilerStatement.Cond = (GenerateEn || runUnconditionally);
+                // In the isLTimeToLTimeOfDay case on level 13 or higher, ENO comes from the comparisons below and
                 // not from the subtraction.
-                if (!flag || num < 13L)
+                if (!isLTimeToLTimeOfDay || esLanguageLevelMajor < 13L)
                 {
                     instructionCompilerStatement.Eno = (GenerateEno || AutomaticalENOGeneration);
                 }
@@ -214,7 +214,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Compiler.Instructions
                 instructionCompilerStatementList.Add(instructionCompilerStatement);
                 // Each operand is compared against 0 with LT as LInt. The first comparison depends
                 // on EN; the second always uses the three-operand form.
-                if (flag && num >= 13L && (GenerateEno || AutomaticalENOGeneration))
+                if (isLTimeToLTimeOfDay && esLanguageLevelMajor >= 13L && (GenerateEno || AutomaticalENOGeneration))
                 {
                     // These references are built from the operands with a false flag for the
                     // comparisons.
