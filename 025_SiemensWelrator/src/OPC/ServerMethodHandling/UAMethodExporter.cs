@@ -65,8 +65,8 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
         /// </summary>
         private OpcUAMethodDeclarationNode CreateMethodDeclarationNode(string blockName)
         {
-            string text = (blockName + "." + OpcConstants.OpcMethods.Method).WithMethodDeclarationPrefix();
-            OpcUAMethodDeclarationNode opcUAMethodDeclarationNode = OpcUAKnownNodes.GetKnownNodeIfExist(text) as OpcUAMethodDeclarationNode;
+            string methodDeclarationName = (blockName + "." + OpcConstants.OpcMethods.Method).WithMethodDeclarationPrefix();
+            OpcUAMethodDeclarationNode opcUAMethodDeclarationNode = OpcUAKnownNodes.GetKnownNodeIfExist(methodDeclarationName) as OpcUAMethodDeclarationNode;
             if (opcUAMethodDeclarationNode != null)
             {
                 return opcUAMethodDeclarationNode;
@@ -75,7 +75,7 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
             // The block's object type node is expected to exist already; its local node id becomes
             // the parent of the declaration.
             AbstractOpcUANode knownNodeIfExist = OpcUAKnownNodes.GetKnownNodeIfExist(blockName.WithObjectTypePrefix());
-            opcUAMethodDeclarationNode = new OpcUAMethodDeclarationNode(text, knownNodeIfExist.NodeIdLocal, null);
+            opcUAMethodDeclarationNode = new OpcUAMethodDeclarationNode(methodDeclarationName, knownNodeIfExist.NodeIdLocal, null);
             OpcUAKnownNodes.AddUserNode(opcUAMethodDeclarationNode);
             return opcUAMethodDeclarationNode;
         }
@@ -129,12 +129,12 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
             foreach (IStructureItem item in argumentVariable.Children )
             {
                 IOpcUaDataTypeIdentityService opcDataTypeIdentityService = OpcUAKnownNodes.m_IdentityService;
-                int  num = item.GetValueRank();
+                int  valueRank = item.GetValueRank();
                 uint[] arrayDimensions = item.GetArrayDimensions();
                 uint opcVersion;
                 if ( opcDataTypeIdentityService.IsDynamicArray(argumentVariable, out opcVersion) )
                 {
-                    int num2 = item.Children[1].GetValueRank();
+                    int elementValueRank = item.Children[1].GetValueRank();
                     uint[] arrayDimensions2 = item.Children[1].GetArrayDimensions();
                 }
 
@@ -150,13 +150,13 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
         private string GetDataType(IStructureItem variable)
         {
             Automation.DomainServices.StructureProvider.TypeSystem.IDataType getDataType = variable.GetDataType();
-            string text = variable.GetDataTypeNodeIdLocal();
+            string dataTypeNodeIdLocal = variable.GetDataTypeNodeIdLocal();
             if (OpcUAKnownNodes.m_IdentityService.IsPotentialComplexType(variable, false))
             {
-                text = CheckForTypeConversion(variable, text);
+                dataTypeNodeIdLocal = CheckForTypeConversion(variable, dataTypeNodeIdLocal);
             }
 
-            AbstractOpcUANode knownNodeIfExist = OpcUAKnownNodes.GetKnownNodeIfExist(text);
+            AbstractOpcUANode knownNodeIfExist = OpcUAKnownNodes.GetKnownNodeIfExist(dataTypeNodeIdLocal);
             if (knownNodeIfExist == null)
             {
                 throw new OpcException(Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED);
