@@ -18,10 +18,10 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
                 throw new OpcException(Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED);
             }
 
-            string text;
+            string argumentsPropertyName;
             if (type == ServerMethodVariableType.InParameter)
             {
-                text = OpcConstants.OpcMethods.InputArguments;
+                argumentsPropertyName = OpcConstants.OpcMethods.InputArguments;
             }
             else
             {
@@ -32,18 +32,18 @@ namespace Siemens.Welrator.OPC.ServerMethodHandling
                     throw new OpcException(Feedback.MessageId.CC_OPC_UA_EXPORT_FAILED);
                 }
 
-                text = OpcConstants.OpcMethods.OutputArguments;
+                argumentsPropertyName = OpcConstants.OpcMethods.OutputArguments;
             }
 
-            string text2 = parentNodeOfMethod + "." + OpcConstants.OpcMethods.Method;
+            string methodNodeName = parentNodeOfMethod + "." + OpcConstants.OpcMethods.Method;
             string dataTypeNodeId = OpcConstants.UAStandard.Types.Argument.ToString();
-            OpcUANodeIdAttributeString nodeId = OpcUANodeIdFactory.CreateStringNodeId(text2 + "." + text, text);
-            OpcUAVariableNode opcUAVariableNode = new OpcUAVariableNode(nodeId, dataTypeNodeId, text2, acessLevel, descriptionProvider, m_DefaultValueRank, null, false);
+            OpcUANodeIdAttributeString nodeId = OpcUANodeIdFactory.CreateStringNodeId(methodNodeName + "." + argumentsPropertyName, argumentsPropertyName);
+            OpcUAVariableNode opcUAVariableNode = new OpcUAVariableNode(nodeId, dataTypeNodeId, methodNodeName, acessLevel, descriptionProvider, m_DefaultValueRank, null, false);
             // The property is typed PropertyType, marked Mandatory and linked back to its method
             // by an inverse HasProperty reference.
             opcUAVariableNode.References.Add(new OpcUAReferenceNode(OpcConstants.UAStandard.Nodes.PropertyType, OpcConstants.UAStandard.References.HasTypeDefinition));
             opcUAVariableNode.References.Add(new OpcUAReferenceNode(OpcConstants.UAStandard.Nodes.Mandatory, OpcConstants.UAStandard.References.HasModellingRule));
-            opcUAVariableNode.References.Add(new OpcUAReferenceNode(text2, OpcConstants.UAStandard.References.HasProperty.ToString(), isForward: false));
+            opcUAVariableNode.References.Add(new OpcUAReferenceNode(methodNodeName, OpcConstants.UAStandard.References.HasProperty.ToString(), isForward: false));
             // Both the node and its value are flagged for export, otherwise the argument list
             // would not appear in the XML.
             opcUAVariableNode.ExportState = OpcConstants.ExportState.ToBeExported;
