@@ -45,12 +45,12 @@ namespace Siemens.Welrator.Safety.Printing
 
 		private void AddCpuInformationTable(IClientContentDocument contentDocument)
 		{
-			string text    = Master.Hwcn_CpuInfoTitle;
+			string cpuInfoTitle    = Master.Hwcn_CpuInfoTitle;
 			XmlWriter item = contentDocument.CreateClientContentItem(GetContentItemId("CpuInfo"));
 
 			// WriteSingleFragmentTable leaves the table element open; the extra WriteEndElement
 			// after the leaf row closes it.
-			M.WriteSingleFragmentTable(item, IntendedLayout.KeyValue, text);
+			M.WriteSingleFragmentTable(item, IntendedLayout.KeyValue, cpuInfoTitle);
 
 			item.WriteStartElement("RootColumns");
 			CpuInfoGetRootColumnContent(RootNode, item);
@@ -77,7 +77,7 @@ namespace Siemens.Welrator.Safety.Printing
 		{
 			System.Xml.XmlWriter xmlWriter = contentDocument.CreateClientContentItem(GetContentItemId("Overview" + modulesConnectionType));
 			// Computed once per table so that the header and every row use the same column layout.
-			bool flag1 = HasAnyModuleADipSwitch(headNode);
+			bool tableHasDipSwitchColumn = HasAnyModuleADipSwitch(headNode);
 			M.WriteSingleFragmentTable(xmlWriter, IntendedLayout.Table, tableTitle);
 			xmlWriter.WriteStartElement("RootColumns");
 			// The second value of each pair is the column width; with the DIP switch column the
@@ -86,7 +86,7 @@ namespace Siemens.Welrator.Safety.Printing
 			M.WriteLeafColumnDescription(xmlWriter, Master.Hwcn_Module, "25");
 			M.WriteLeafColumnDescription(xmlWriter, Master.Hwcn_BaseAddress, "10");
 			M.WriteLeafColumnDescription(xmlWriter, Master.Hwcn_FDestinationAddress, "10");
-			if (flag1)
+			if (tableHasDipSwitchColumn)
 			{
 				M.WriteLeafColumnDescription(xmlWriter, Master.Hwcn_DipSwitch, "10");
 			}
@@ -95,7 +95,7 @@ namespace Siemens.Welrator.Safety.Printing
 			xmlWriter.WriteEndElement();
 			// The delegate receives the same flag so each row writes a DIP switch cell only when
 			// the header has one.
-			getContentForOverview(headNode, xmlWriter, flag1);
+			getContentForOverview(headNode, xmlWriter, tableHasDipSwitchColumn);
             // Closes the table opened by WriteSingleFragmentTable.
             xmlWriter.WriteEndElement();
 			contentDocument.AddClientContentItem(xmlWriter);
