@@ -116,26 +116,26 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         internal static void GetSliceBeginAddress(AccessModifier modifier, uint bitSizeOfMember, out Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass sliceType, out int sliceLen, out int byteOffsetBigEndian, out int bitOffset)
         {
             sliceType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.UNDEFINED;
-            ushort num5;
-            ushort num6;
-            ushort num = (ushort)((ushort)modifier & 0xFF);
+            ushort byteNumber;
+            ushort memberByteSize;
+            ushort sliceIndex = (ushort)((ushort)modifier & 0xFF);
             switch ((ushort)modifier >> 8)
             {
                 case 1:
                     {
                         sliceLen = 1;
                         sliceType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.BIT;
-                        ushort num3 = num;
-                        if (num3 >= bitSizeOfMember)
+                        ushort bitNumber = sliceIndex;
+                        if (bitNumber >= bitSizeOfMember)
                         {
                             throw new Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException("bit number of modifier greater then the bit size of the member");
                         }
                         // Example: a 32-bit member with bit 10 gives byte 1 from the low end, so
                         // byteOffsetBigEndian = 4 - 1 - 1 = 2 and bitOffset = 10 % 8 = 2.
-                        num5 = (ushort)(num3 / 8);
-                        num6 = (ushort)(bitSizeOfMember / 8);
-                        byteOffsetBigEndian = num6 - num5 - 1;
-                        bitOffset = num3 % 8;
+                        byteNumber = (ushort)(bitNumber / 8);
+                        memberByteSize = (ushort)(bitSizeOfMember / 8);
+                        byteOffsetBigEndian = memberByteSize - byteNumber - 1;
+                        bitOffset = bitNumber % 8;
                         break;
                     }
                 case 2:
@@ -148,16 +148,16 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         }
                         sliceLen = 8;
                         sliceType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.BYTE;
-                        ushort num2 = (ushort)(num * sliceLen);
-                        if (num2 >= bitSizeOfMember)
+                        ushort sliceBitNumber = (ushort)(sliceIndex * sliceLen);
+                        if (sliceBitNumber >= bitSizeOfMember)
                         {
                             throw new Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException("bit number of modifier greater then the bit size of the member");
                         }
                         // For a byte slice the index is already the byte number. Example: a 32-bit
                         // member with byte 1 gives 4 - 1 - 1 = 2.
-                        num5 = num;
-                        num6 = (ushort)(bitSizeOfMember / 8);
-                        byteOffsetBigEndian = num6 - num5 - 1;
+                        byteNumber = sliceIndex;
+                        memberByteSize = (ushort)(bitSizeOfMember / 8);
+                        byteOffsetBigEndian = memberByteSize - byteNumber - 1;
                         bitOffset = 0;
                         break;
                     }
@@ -169,17 +169,17 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         }
                         sliceLen = 16;
                         sliceType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.WORD;
-                        ushort num4 = (ushort)(num * sliceLen);
-                        if (num4 >= bitSizeOfMember)
+                        ushort sliceBitNumber = (ushort)(sliceIndex * sliceLen);
+                        if (sliceBitNumber >= bitSizeOfMember)
                         {
                             throw new Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException("bit number of modifier greater then the bit size of the member");
                         }
-                        num5 = (ushort)(num4 / 8);
-                        num6 = (ushort)(bitSizeOfMember / 8);
+                        byteNumber = (ushort)(sliceBitNumber / 8);
+                        memberByteSize = (ushort)(bitSizeOfMember / 8);
                         // Subtracting 2 points at the first byte of the two-byte word in
                         // big-endian order. Example: a 32-bit member with word 1 gives bit 16,
                         // byte 2, offset 4 - 2 - 2 = 0.
-                        byteOffsetBigEndian = num6 - num5 - 2;
+                        byteOffsetBigEndian = memberByteSize - byteNumber - 2;
                         bitOffset = 0;
                         break;
                     }
@@ -191,17 +191,17 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
                         }
                         sliceLen = 32;
                         sliceType = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.DWORD;
-                        ushort num2 = (ushort)(num * sliceLen);
-                        if (num2 >= bitSizeOfMember)
+                        ushort sliceBitNumber = (ushort)(sliceIndex * sliceLen);
+                        if (sliceBitNumber >= bitSizeOfMember)
                         {
                             throw new Siemens.Welrator.PlcLanguages.BlockLogic.PlusExpandException("bit number of modifier greater then the bit size of the member");
                         }
-                        num5 = (ushort)(num2 / 8);
-                        num6 = (ushort)(bitSizeOfMember / 8);
+                        byteNumber = (ushort)(sliceBitNumber / 8);
+                        memberByteSize = (ushort)(bitSizeOfMember / 8);
                         // Subtracting 4 points at the first byte of the double word. Example: a
                         // 64-bit member with double word 1 gives bit 32, byte 4, offset 8 - 4 - 4
                         // = 0.
-                        byteOffsetBigEndian = num6 - num5 - 4;
+                        byteOffsetBigEndian = memberByteSize - byteNumber - 4;
                         bitOffset = 0;
                         break;
                     }
@@ -593,17 +593,17 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         internal static byte[] ConvertWStringBytes(byte[] S7InputString, bool targetIsLittle)
         {
-            byte[] array = new byte[S7InputString.Length];
+            byte[] swappedBytes = new byte[S7InputString.Length];
             if (targetIsLittle)
             {
                 byte b = 0;
                 for (int i = 0; i < S7InputString.Length; i += 2)
                 {
                     b = S7InputString[i];
-                    array[i] = S7InputString[i + 1];
-                    array[i + 1] = b;
+                    swappedBytes[i] = S7InputString[i + 1];
+                    swappedBytes[i + 1] = b;
                 }
-                return array;
+                return swappedBytes;
             }
             return S7InputString;
         }
@@ -659,9 +659,9 @@ namespace Siemens.Welrator.Lang.CodeGenPlus.DOL.Expand
         /// </summary>
         internal static bool isIEC_TimerReadHandlingNecessary(Siemens.Welrator.PlcLanguages.BlockLogic.IPlusStatement plusStatement, Siemens.Welrator.PlcLanguages.BlockLogic.ActualAccessInfo actualParameter)
         {
-            bool flag;
-            bool flag2;
-            if (isIEC_TimerReadHandlingNecessary(plusStatement, actualParameter, out flag, out flag2))
+            bool isEdgeDetection;
+            bool isIECTimerQ_ReadNeeded;
+            if (isIEC_TimerReadHandlingNecessary(plusStatement, actualParameter, out isEdgeDetection, out isIECTimerQ_ReadNeeded))
             {
                 return true;
             }
