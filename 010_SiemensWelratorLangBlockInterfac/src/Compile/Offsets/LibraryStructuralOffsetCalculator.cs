@@ -179,21 +179,21 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 		{
 			ITypeDataPrivate typeData = line.TypeData;
 			TypeFlags typeFlags = typeData.TypeFlags;
-			int num = (int)typeData.ElementBitSize;
-			int num2 = 0;
+			int elementBitSize = (int)typeData.ElementBitSize;
+			int plusBitSize = 0;
 			if (typeData.ElementBitSize == 0U)
 			{
-				typeFlags = CalcUtils.GetStructInfo(line, out num, out num2);
-				num = TypeDataUtilities.RoundUpWord(num);
-				num2 = CalcUtils.PadOptimizedSize(num2, typeFlags, typeData);
+				typeFlags = CalcUtils.GetStructInfo(line, out elementBitSize, out plusBitSize);
+				elementBitSize = TypeDataUtilities.RoundUpWord(elementBitSize);
+				plusBitSize = CalcUtils.PadOptimizedSize(plusBitSize, typeFlags, typeData);
 			}
 			else if (typeData.IsByteBool())
 			{
 				// A byte-sized bool counts as 1 bit in the standard layout and 8 bits in the
 				// optimized one.
 				typeFlags |= (TypeFlags)129;
-				num = 1;
-				num2 = 8;
+				elementBitSize = 1;
+				plusBitSize = 8;
 			}
 			this.m_TypeFlags |= (typeFlags & (TypeFlags)4095);
 			// Types with methods are skipped for depth and offset checks, but their flags are
@@ -222,8 +222,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			}
 			else
 			{
-				this.CheckClassicAlignment(line, num, typeData);
-				this.CheckOffsets(line, num, num2);
+				this.CheckClassicAlignment(line, elementBitSize, typeData);
+				this.CheckOffsets(line, elementBitSize, plusBitSize);
 				this.CheckPlusAlignment(line, typeFlags);
 				return;
 			}
@@ -231,13 +231,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 
 		protected virtual void CheckClassicAlignment(ILine line, int elementBitSize, ITypeDataPrivate td)
 		{
-			int num = 16;
+			int alignment = 16;
 			if (elementBitSize < 16 && !td.IsArray && !td.IsExternalType)
 			{
-				num = elementBitSize;
-				if (num > 8)
+				alignment = elementBitSize;
+				if (alignment > 8)
 				{
-					num = TypeDataUtilities.RoundUpWord(num);
+					alignment = TypeDataUtilities.RoundUpWord(alignment);
 				}
 			}
 			// A temporary ANY pointer gets a reserved slot instead of an alignment check.
@@ -246,7 +246,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				this.OffsetStorage.ReserveSlotPointer(line);
 				return;
 			}
-			if (line.StandardOffset <= 0 || num == 0 || line.StandardOffset % num == 0)
+			if (line.StandardOffset <= 0 || alignment == 0 || line.StandardOffset % alignment == 0)
 			{
 				return;
 			}
@@ -321,26 +321,26 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				}
 				return;
 			}
-			ushort num = childrenPart.StructDepth;
-			ushort num2 = childrenPart.PathLength;
+			ushort structDepth = childrenPart.StructDepth;
+			ushort pathLength = childrenPart.PathLength;
 			if (!line.IsSection)
 			{
 				if (line.Section == Section.VarInput && line.MemberID.Depth == 1 && TypeDataUtilities.IsComplexType(line.TypeData))
 				{
 					return;
 				}
-				num += 1;
+				structDepth += 1;
 				if (line.TypeData.IsArray)
 				{
-					num2 += 3;
+					pathLength += 3;
 				}
 				else
 				{
-					num2 += 1;
+					pathLength += 1;
 				}
 			}
-			this.m_StructDepth = Math.Max(this.m_StructDepth, num);
-			this.m_PathLength = Math.Max(this.m_PathLength, num2);
+			this.m_StructDepth = Math.Max(this.m_StructDepth, structDepth);
+			this.m_PathLength = Math.Max(this.m_PathLength, pathLength);
 		}
 
 		public override void FinalizeAndStoreOffsets()
@@ -364,17 +364,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				return;
 			}
 			IXmlPartLine xmlPartLine = (xmlPart != null) ? xmlPart.ParentLine : null;
-			string text = ((xmlPartLine != null) ? xmlPartLine.Name : null) ?? name;
+			string memberName = ((xmlPartLine != null) ? xmlPartLine.Name : null) ?? name;
 			// A mismatch is reported only if the sizes differ both under flag-based rounding and
 			// under word rounding.
 			if (Utilities.RoundUp(this.m_StandardOffset, this.m_TypeFlags) != Utilities.RoundUp(part.StandardBitSize, this.m_TypeFlags) && TypeDataUtilities.RoundUpWord(this.m_StandardOffset) != TypeDataUtilities.RoundUpWord(part.StandardBitSize))
 			{
 				// For a temporary section the size is reported as local stack size, and it is not
 				// checked for symbolic-only declarations.
-				bool flag = xmlPartLine != null && xmlPartLine.IsSection && xmlPartLine.Section == Section.Temp;
-				if (!LibraryExceptionLists.IgnoredTComSize(this.VersionGuid, this.IsBMCBlock) && (!flag || !this.Declaration.SymbolicAccessOnly))
+				bool isTempSection = xmlPartLine != null && xmlPartLine.IsSection && xmlPartLine.Section == Section.Temp;
+				if (!LibraryExceptionLists.IgnoredTComSize(this.VersionGuid, this.IsBMCBlock) && (!isTempSection || !this.Declaration.SymbolicAccessOnly))
 				{
-					if (flag)
+					if (isTempSection)
 					{
 						this.ThrowOffsetException("Decl:{0} - expected LStackBitSize={1}  current={2}", new object[]
 						{
@@ -388,7 +388,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 						this.ThrowOffsetException("Decl:{0} - Member:{1}: expected value: TComBitSize={2}", new object[]
 						{
 							name,
-							text,
+							memberName,
 							TypeDataUtilities.RoundUpWord(this.m_StandardOffset)
 						});
 					}
@@ -398,7 +398,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			{
 				return;
 			}
-			int num = 0;
+			int plusSize = 0;
 			if (xmlPartLine == null)
 			{
 				if (this.Declaration.BlockTypeFamily != BlockTypeFamily.PLCPROGRAM)
@@ -407,7 +407,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				}
 				// Values[Count-2] is the end of the last real range, because the final entry is
 				// the upper sentinel. With no ranges recorded it is the lower sentinel's -1.
-				num = this.m_ClassicRanges.Values[this.m_ClassicRanges.Count - 2];
+				plusSize = this.m_ClassicRanges.Values[this.m_ClassicRanges.Count - 2];
 			}
 			else
 			{
@@ -420,32 +420,32 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 						{
 							if (remanence == ParameterArea.LocalStack)
 							{
-								num = this.m_LocalStackRanges.Values[this.m_LocalStackRanges.Count - 2];
+								plusSize = this.m_LocalStackRanges.Values[this.m_LocalStackRanges.Count - 2];
 							}
 						}
 						else
 						{
-							num = this.m_VolatileRanges.Values[this.m_VolatileRanges.Count - 2];
+							plusSize = this.m_VolatileRanges.Values[this.m_VolatileRanges.Count - 2];
 						}
 					}
 					else
 					{
-						num = this.m_RetainRanges.Values[this.m_RetainRanges.Count - 2];
+						plusSize = this.m_RetainRanges.Values[this.m_RetainRanges.Count - 2];
 					}
 				}
 				else
 				{
-					num = this.m_ClassicRanges.Values[this.m_ClassicRanges.Count - 2];
+					plusSize = this.m_ClassicRanges.Values[this.m_ClassicRanges.Count - 2];
 				}
 			}
-			if (Utilities.RoundUp(num, this.m_TypeFlags) != Utilities.RoundUp(part.OptimizedBitSize, this.m_TypeFlags) && TypeDataUtilities.RoundUpWord(num) != TypeDataUtilities.RoundUpWord(part.OptimizedBitSize))
+			if (Utilities.RoundUp(plusSize, this.m_TypeFlags) != Utilities.RoundUp(part.OptimizedBitSize, this.m_TypeFlags) && TypeDataUtilities.RoundUpWord(plusSize) != TypeDataUtilities.RoundUpWord(part.OptimizedBitSize))
 			{
 				this.ThrowOffsetException("Decl:{0} - Member:{1}: plus size {2} differs to expected value: PaddedBitSize={3}", new object[]
 				{
 					name,
-					text,
+					memberName,
 					part.OptimizedBitSize,
-					TypeDataUtilities.RoundUpWord(num)
+					TypeDataUtilities.RoundUpWord(plusSize)
 				});
 			}
 		}
@@ -481,22 +481,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			}
 			ParameterAccess parameterAccess = ((XmlPartLine)line).ParameterAccess;
 			int standardOffset = line.StandardOffset;
-			bool flag = parameterAccess == ParameterAccess.InOut || parameterAccess == ParameterAccess.Output;
-			int num;
+			bool isOutputOrInOut = parameterAccess == ParameterAccess.InOut || parameterAccess == ParameterAccess.Output;
+			int expectedOffset;
 			// Output and InOut parameters occupy a fixed 48-bit slot on a word boundary, not the
 			// size of their type. Example: a running offset of 37 rounds to 48, the member is
 			// expected at 48, and the next member starts at 96.
-			if (flag && (line.MemberID.Depth == 1 || !this.Declaration.RootPart.Data.LibraryInfo.UseFixedMRefHandling))
+			if (isOutputOrInOut && (line.MemberID.Depth == 1 || !this.Declaration.RootPart.Data.LibraryInfo.UseFixedMRefHandling))
 			{
 				this.m_StandardOffset = TypeDataUtilities.RoundUpWord(this.m_StandardOffset);
-				num = this.m_StandardOffset;
+				expectedOffset = this.m_StandardOffset;
 				this.m_StandardOffset += 48;
 			}
 			else if (Utilities.IsOverlay(line))
 			{
 				ILineCollection lines = line.Parent.Lines;
-				int num2 = lines.IndexOf(line);
-				num = lines[num2 - 1].StandardOffset;
+				int lineIndex = lines.IndexOf(line);
+				expectedOffset = lines[lineIndex - 1].StandardOffset;
 			}
 			else
 			{
@@ -506,7 +506,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				}
 				// This advances m_StandardOffset past the member and may adjust plusBitSize for
 				// the later optimized check.
-				num = NewOffsetCalculator.CalcStandardOffset(ref this.m_StandardOffset, line.TypeData, elementBitSize, ref plusBitSize);
+				expectedOffset = NewOffsetCalculator.CalcStandardOffset(ref this.m_StandardOffset, line.TypeData, elementBitSize, ref plusBitSize);
 			}
 			if (this.Declaration.BlockTypeFamily == BlockTypeFamily.PLCBOOTLOADER)
 			{
@@ -524,14 +524,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				{
 					standardOffset = line.OptimizedOffset;
 				}
-				if (num != standardOffset && !LibraryExceptionLists.IgnoredTComOffset(this.VersionGuid, this.IsBMCBlock))
+				if (expectedOffset != standardOffset && !LibraryExceptionLists.IgnoredTComOffset(this.VersionGuid, this.IsBMCBlock))
 				{
 					this.ThrowOffsetException("Decl:{0} - Member:{1}: TCom offset {2} differs to expected value: {3}", new object[]
 					{
 						this.Declaration.Name,
 						line.Name,
 						standardOffset,
-						num
+						expectedOffset
 					});
 				}
 				if (this.Declaration.IsClassicPLC)
@@ -577,14 +577,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				}
 				return;
 			}
-			int num = line.OptimizedOffset;
+			int plusOffset = line.OptimizedOffset;
 			SortedList<int, int> sortedList;
 			switch (line.Remanence)
 			{
 			case ParameterArea.Classic:
 				if (this.Declaration.BlockType != BlockClass.DataBlock)
 				{
-					num = line.StandardOffset;
+					plusOffset = line.StandardOffset;
 				}
 				sortedList = this.m_ClassicRanges;
 				break;
@@ -604,8 +604,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			{
 				ILineCollection lines = line.Parent.Lines;
 				ILine line2 = lines[lines.IndexOf(line) - 1];
-				int num2 = (line.Remanence == ParameterArea.Classic) ? line2.StandardOffset : line2.OptimizedOffset;
-				if (num == num2)
+				int previousOffset = (line.Remanence == ParameterArea.Classic) ? line2.StandardOffset : line2.OptimizedOffset;
+				if (plusOffset == previousOffset)
 				{
 					return;
 				}
@@ -615,13 +615,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				{
 					this.Declaration.Name,
 					line.Name,
-					num,
-					num2
+					plusOffset,
+					previousOffset
 				});
 			}
 			// A negative optimized offset falls back to the library passing's relative bit offset,
 			// but only when a nonzero slot number is recorded.
-			if (num < 0)
+			if (plusOffset < 0)
 			{
 				ParameterPassingT libraryParameterPassing2 = LibraryStructuralOffsetCalculator.GetLibraryParameterPassing(line);
 				if (libraryParameterPassing2.SlotNumber != null)
@@ -630,11 +630,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 					uint num3 = 0U;
 					if (!(slotNumber.GetValueOrDefault() == num3 && slotNumber != null) && libraryParameterPassing2.RelativeBitoffset != null)
 					{
-						num = (int)libraryParameterPassing2.RelativeBitoffset.Value;
+						plusOffset = (int)libraryParameterPassing2.RelativeBitoffset.Value;
 					}
 				}
 			}
-			this.CheckPlusOffset2(line, num, plusBitSize, sortedList);
+			this.CheckPlusOffset2(line, plusOffset, plusBitSize, sortedList);
 		}
 
 		/// <summary>
@@ -646,7 +646,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 		/// </summary>
 		private void CheckPlusOffset2(ILine line, int minOffset, int plusBitSize, SortedList<int, int> rangeList)
 		{
-			int num = minOffset + plusBitSize;
+			int endOffset = minOffset + plusBitSize;
 			int i;
 			// The scan stops at index 0 at the latest, so the lower sentinel is the fallback left
 			// neighbour and i+1 never passes the upper sentinel.
@@ -659,34 +659,34 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			}
 			KeyValuePair<int, int> arg = rangeList.ElementAt(i);
 			KeyValuePair<int, int> arg2 = rangeList.ElementAt(i + 1);
-			if (arg.Value < minOffset && arg2.Key > num)
+			if (arg.Value < minOffset && arg2.Key > endOffset)
 			{
-				rangeList.Add(minOffset, num);
+				rangeList.Add(minOffset, endOffset);
 				return;
 			}
-			if (arg.Value == minOffset && arg2.Key > num)
+			if (arg.Value == minOffset && arg2.Key > endOffset)
 			{
-				rangeList[arg.Key] = num;
+				rangeList[arg.Key] = endOffset;
 				return;
 			}
 			// The new span ends exactly where the right range starts, so that range's end is taken
 			// over and its entry is rekeyed to minOffset.
-			if (arg.Value < minOffset && arg2.Key == num)
+			if (arg.Value < minOffset && arg2.Key == endOffset)
 			{
-				num = rangeList[num];
+				endOffset = rangeList[endOffset];
 				rangeList.Remove(arg2.Key);
-				rangeList.Add(minOffset, num);
+				rangeList.Add(minOffset, endOffset);
 				return;
 			}
 			// The new span fills the gap exactly, so the left and right ranges collapse into one
 			// entry.
-			if (arg.Value == minOffset && arg2.Key == num)
+			if (arg.Value == minOffset && arg2.Key == endOffset)
 			{
 				minOffset = arg.Key;
-				num = arg2.Value;
+				endOffset = arg2.Value;
 				rangeList.Remove(arg.Key);
 				rangeList.Remove(arg2.Key);
-				rangeList.Add(minOffset, num);
+				rangeList.Add(minOffset, endOffset);
 				return;
 			}
 			if (LibraryExceptionLists.IgnoredPlusOffset(this.VersionGuid, this.IsBMCBlock))
@@ -698,7 +698,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 				this.Declaration.Name,
 				line.Name,
 				minOffset,
-				num
+				endOffset
 			});
 		}
 
@@ -711,8 +711,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Offsets
 			ITypeDataPrivate typeData = line.TypeData;
 			if (typeData.OperandType == TypeClass.MULTI_INSTANCE && typeData.IsArray)
 			{
-				int num = (int)TypeDataUtilities.ElementCount(typeData.ArrayDimensions, true);
-				plusBitSize = TypeDataUtilities.RoundUp64(plusBitSize) * num;
+				int elementCount = (int)TypeDataUtilities.ElementCount(typeData.ArrayDimensions, true);
+				plusBitSize = TypeDataUtilities.RoundUp64(plusBitSize) * elementCount;
 			}
 			return plusBitSize;
 		}
