@@ -231,10 +231,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
         private bool CheckInstance(UpdateLREFVersionData updateLREFVersionData)
         {
             bool result = true;
-            bool flag = updateLREFVersionData.NewInstruction.NeedsInstance();
+            bool needsInstance = updateLREFVersionData.NewInstruction.NeedsInstance();
             IFLDNetUpdateReference ifldnetUpdateReference = null;
             IFLDNetUpdateReference oldInstance = updateLREFVersionData.OldInstance;
-            if (flag)
+            if (needsInstance)
             {
                 if (oldInstance != null)
                 {
@@ -458,15 +458,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
         private IList<IFLDNetUpdatePartConnection> CreateNewParameterConnections(UpdateLREFVersionData updateLREFVersionData)
         {
             PLInterface.ILibraryParameterInfo[] newLibraryParameterInfos = updateLREFVersionData.NewLibraryParameterInfos;
-            IList<IFLDNetUpdatePartConnection> list = new List<IFLDNetUpdatePartConnection>(newLibraryParameterInfos.Length);
+            IList<IFLDNetUpdatePartConnection> parameterConnections = new List<IFLDNetUpdatePartConnection>(newLibraryParameterInfos.Length);
             IFLDNetUpdateInstructionPart newPolymorphicPart = updateLREFVersionData.NewPolymorphicPart;
-            bool flag = false;
+            bool useFamilyPins = false;
             IDictionary<IFLDPartConnectionInternalUId, IFLDPinInstance> pins = newPolymorphicPart.GateFacade.FamilyFacade.GetPins();
             IDictionary<IFLDPartConnectionInternalUId, IFLDPinInstance> dictionary = null;
             if (pins != null)
             {
                 dictionary = new Dictionary<IFLDPartConnectionInternalUId, IFLDPinInstance>(pins.Count);
-                IList<string> list2 = new List<string>(pins.Count);
+                IList<string> familyPinNames = new List<string>(pins.Count);
                 PinNames[] knownNoneParameterPinNames = this.GetKnownNoneParameterPinNames();
                 using (IEnumerator<IFLDPinInstance> enumerator = pins.Values.GetEnumerator())
                 {
@@ -491,7 +491,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                             if (string.IsNullOrWhiteSpace(ifldpinInstance.TemplateReferenceCardinality))
                             {
                                 dictionary.Add(ifldpinInstance.UId, ifldpinInstance);
-                                list2.Add(ifldpinInstance.UId.ToString().ToLowerInvariant());
+                                familyPinNames.Add(ifldpinInstance.UId.ToString().ToLowerInvariant());
                             }
                             else
                             {
@@ -500,16 +500,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                                 // name, all sharing one pin instance. If the template value cannot
                                 // be read, the pin yields no connections.
                                 string templateReferenceCardinality = ifldpinInstance.TemplateReferenceCardinality;
-                                string text;
-                                if (newPolymorphicPart.AccessHelper.TryGetTemplateValue(TemplateType.Integer, templateReferenceCardinality, out text))
+                                string templateValue;
+                                if (newPolymorphicPart.AccessHelper.TryGetTemplateValue(TemplateType.Integer, templateReferenceCardinality, out templateValue))
                                 {
                                     // int.Parse throws on text that is not an integer.
-                                    int num = int.Parse(text);
-                                    for (int i = 0; i < num; i++)
+                                    int cardinality = int.Parse(templateValue);
+                                    for (int i = 0; i < cardinality; i++)
                                     {
                                         PinID pinID = new NumberedPinID(ifldpinInstance.UId.Name, i + 1);
                                         dictionary.Add((IFLDPartConnectionInternalUId)pinID, ifldpinInstance);
-                                        list2.Add(pinID.ToString().ToLowerInvariant());
+                                        familyPinNames.Add(pinID.ToString().ToLowerInvariant());
                                     }
                                 }
                             }
@@ -517,41 +517,41 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     }
                 }
                 // A single parameter missing from the pin names rejects the whole family-pin path.
-                if (list2.Count > 0)
+                if (familyPinNames.Count > 0)
                 {
-                    flag = true;
-                    PLInterface.ILibraryParameterInfo[] array = newLibraryParameterInfos;
-                    for (int j = 0; j < array.Length; j++)
+                    useFamilyPins = true;
+                    PLInterface.ILibraryParameterInfo[] parameterInfos = newLibraryParameterInfos;
+                    for (int j = 0; j < parameterInfos.Length; j++)
                     {
-                        if (!list2.Contains(array[j].Name.ToLowerInvariant()))
+                        if (!familyPinNames.Contains(parameterInfos[j].Name.ToLowerInvariant()))
                         {
-                            flag = false;
+                            useFamilyPins = false;
                             break;
                         }
                     }
                 }
             }
-            if (flag)
+            if (useFamilyPins)
             {
                 // All family connections are added in dictionary order. The returned list is then
                 // reordered by parameter, using lower-case names.
-                IList<IFLDNetUpdatePartConnection> list3 = new List<IFLDNetUpdatePartConnection>(dictionary.Count);
+                IList<IFLDNetUpdatePartConnection> familyConnections = new List<IFLDNetUpdatePartConnection>(dictionary.Count);
                 IDictionary<string, IFLDNetUpdatePartConnection> dictionary2 = new Dictionary<string, IFLDNetUpdatePartConnection>(newLibraryParameterInfos.Length);
                 foreach (KeyValuePair<IFLDPartConnectionInternalUId, IFLDPinInstance> current in dictionary)
                 {
                     IFLDNetUpdatePartConnection ifldnetUpdatePartConnection = newPolymorphicPart.PartBuilder.CreateConnectionForLREFParameterFromGateLib(current.Key, current.Value);
-                    list3.Add(ifldnetUpdatePartConnection);
+                    familyConnections.Add(ifldnetUpdatePartConnection);
                     dictionary2.Add(current.Key.ToString().ToLowerInvariant(), ifldnetUpdatePartConnection);
                 }
-                newPolymorphicPart.PartBuilder.AddConnections(list3, ElementAddMode.Append, -1);
-                PLInterface.ILibraryParameterInfo[] array2 = newLibraryParameterInfos;
-                for (int k = 0; k < array2.Length; k++)
+                newPolymorphicPart.PartBuilder.AddConnections(familyConnections, ElementAddMode.Append, -1);
+                PLInterface.ILibraryParameterInfo[] parameterInfos = newLibraryParameterInfos;
+                for (int k = 0; k < parameterInfos.Length; k++)
                 {
-                    PLInterface.ILibraryParameterInfo libraryParameterInfo2 = array2[k];
+                    PLInterface.ILibraryParameterInfo libraryParameterInfo2 = parameterInfos[k];
                     // This lookup cannot miss, because the check above confirmed that every
                     // parameter name is present.
                     IFLDNetUpdatePartConnection item = dictionary2[libraryParameterInfo2.Name.ToLowerInvariant()];
-                    list.Add(item);
+                    parameterConnections.Add(item);
                 }
             }
             else
@@ -559,11 +559,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                 for (int i = 0; i < newLibraryParameterInfos.Length; i++)
                 {
                     IFLDNetUpdatePartConnection ifldnetUpdatePartConnection2 = newPolymorphicPart.PartBuilder.CreateConnectionForLREFParameterFromGenericInterface(newLibraryParameterInfos[i], i, updateLREFVersionData.NewInstruction);
-                    list.Add(ifldnetUpdatePartConnection2);
+                    parameterConnections.Add(ifldnetUpdatePartConnection2);
                 }
-                newPolymorphicPart.PartBuilder.AddConnections(list, ElementAddMode.Append, -1);
+                newPolymorphicPart.PartBuilder.AddConnections(parameterConnections, ElementAddMode.Append, -1);
             }
-            return list;
+            return parameterConnections;
         }
 
         /// <summary>
@@ -668,7 +668,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
         }
 
         /// <summary>
-        /// Decides how a known old parameter connection carries over. flag marks that a delete,
+        /// Decides how a known old parameter connection carries over. actionChosen marks that a delete,
         /// open or library-specific action was already chosen, so that the plain update below is
         /// skipped.
         /// </summary>
@@ -683,7 +683,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     libraryParameterInfo = null;
                 }
                 ConnectionState connectionState = oldConnection.GetConnectionState();
-                bool flag = false;
+                bool actionChosen = false;
                 bool? isOnlyShortWire = null;
                 bool? needsFromContactOnly = null;
                 // The parameter changed section, for example input to output. Only a short wire
@@ -703,7 +703,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     else
                     {
                         result &= this.HandleDeleteParameterAction(updateLREFVersionData, oldConnection, oldLibraryParameterInfo, libraryParameterInfo);
-                        flag = true;
+                        actionChosen = true;
                     }
                 }
                 // A parameter with a library-specific rule has its old wiring decided here. An
@@ -714,7 +714,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     switch (connectionState)
                     {
                         case ConnectionState.ConnectionExistsButNoWire:
-                            flag = true;
+                            actionChosen = true;
                             break;
                         case ConnectionState.OnlyOneNegatedCoil:
                         case ConnectionState.OnlyOneCoil:
@@ -734,21 +734,21 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                             {
                                 result = false;
                             }
-                            flag = true;
+                            actionChosen = true;
                             break;
                         }
                         case ConnectionState.OnlyWireAndReferenceNoIdent:
                         case ConnectionState.OnlyWireAndReferenceWithIdent:
                         default:
                             result &= this.HandleDeleteParameterAction(updateLREFVersionData, oldConnection, oldLibraryParameterInfo, libraryParameterInfo);
-                            flag = true;
+                            actionChosen = true;
                             break;
                     }
                     updateLREFVersionData.AddConnectionParameterToUpdate(oldConnection, oldLibraryParameterInfo, libraryParameterInfo, false, null, null, null, affectedParameterInfo, null, null, null);
                 }
                 // When no action was chosen yet, a parameter without a new counterpart is handled
                 // as deleted, and one with a counterpart is updated in place.
-                if (!flag)
+                if (!actionChosen)
                 {
                     if (libraryParameterInfo == null)
                     {
@@ -831,13 +831,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
         /// </summary>
         private static void CreateNewLibraryParameterInfos(UpdateLREFVersionData updateLREFVersionData)
         {
-            PLInterface.ILibraryParameterInfo[] array = updateLREFVersionData.NewPolymorphicPart.GetLibraryParameterInfosAfterExpand();
+            PLInterface.ILibraryParameterInfo[] newLibraryParameterInfos = updateLREFVersionData.NewPolymorphicPart.GetLibraryParameterInfosAfterExpand();
             IInstruction newInstruction = updateLREFVersionData.NewInstruction;
-            if (array == null && (newInstruction.TemplateParameterInfo == null || newInstruction.TemplateParameterInfo.Length == 0))
+            if (newLibraryParameterInfos == null && (newInstruction.TemplateParameterInfo == null || newInstruction.TemplateParameterInfo.Length == 0))
             {
-                array = new PLInterface.ILibraryParameterInfo[0];
+                newLibraryParameterInfos = new PLInterface.ILibraryParameterInfo[0];
             }
-            updateLREFVersionData.NewLibraryParameterInfos = array;
+            updateLREFVersionData.NewLibraryParameterInfos = newLibraryParameterInfos;
         }
 
         /// <summary>
@@ -869,11 +869,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                         return;
                     }
                     updateLREFVersionData.NewPolymorphicPart.Instruction = (updateLREFVersionData.NewInstruction = currentInstructionIdent);
-                    IList<TemplateValue> list = updateLREFVersionData.OldInstruction.GetInstructionUsageForLocation(this.Net.AccessHelper.CompileUnitRefID, updateLREFVersionData.OldPolymorphicPart.UId)?.TemplateValueHandler.GetTemplateValues();
+                    IList<TemplateValue> templateValues = updateLREFVersionData.OldInstruction.GetInstructionUsageForLocation(this.Net.AccessHelper.CompileUnitRefID, updateLREFVersionData.OldPolymorphicPart.UId)?.TemplateValueHandler.GetTemplateValues();
                     // The template values are copied into a new list before they are set on the
                     // new location, so the two usages do not share one list.
-                    list = ((list != null) ? list.ToList<TemplateValue>() : null);
-                    updateLREFVersionData.NewInstruction.GetInstructionUsageForLocation(this.Net.AccessHelper.CompileUnitRefID, updateLREFVersionData.NewPolymorphicPart.UId).TemplateValueHandler.SetTemplateValues(list);
+                    templateValues = ((templateValues != null) ? templateValues.ToList<TemplateValue>() : null);
+                    updateLREFVersionData.NewInstruction.GetInstructionUsageForLocation(this.Net.AccessHelper.CompileUnitRefID, updateLREFVersionData.NewPolymorphicPart.UId).TemplateValueHandler.SetTemplateValues(templateValues);
                 }
             }
         }
@@ -917,7 +917,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     throw new NetUpdateException("This connection does not know it's part.");
                 }
                 IFLDNetUpdateWire wire = newCon.Wire;
-                int num = wire.AccessHelper.IndexOf(newCon);
+                int connectionIndex = wire.AccessHelper.IndexOf(newCon);
                 PinDirection direction = newCon.Direction;
                 switch (direction)
                 {
@@ -926,7 +926,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     {
                         // The move is done only when the pin is first and other connections exist.
                         // Moving to the last index makes the pin the consumer end of the wire.
-                        if (num == 0 && wire.AccessHelper.ConnectionCount > 1)
+                        if (connectionIndex == 0 && wire.AccessHelper.ConnectionCount > 1)
                         {
                             wire.WireBuilder.MoveElementToIndex(wire.AccessHelper.ConnectionCount - 1, newCon);
                         }
@@ -949,7 +949,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     {
                         // For outputs the reference sits at position 1 once the pin has been moved
                         // to position 0.
-                        if (num >= 0 && num != 0)
+                        if (connectionIndex >= 0 && connectionIndex != 0)
                         {
                             wire.WireBuilder.MoveElementToIndex(0, newCon);
                         }
@@ -1026,7 +1026,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             IDictionary<string, TypeSystem.ISplSwType> oldParamNameType = updateLREFVersionData.OldParamNameType;
             string compilerType = newPolymorphicPartAttributes.CompilerType;
             bool result = false;
-            IList<TemplateParameter> list = new List<TemplateParameter>();
+            IList<TemplateParameter> newTemplateParameters = new List<TemplateParameter>();
             TemplateParameter[] templateParameterInfo = newInstruction.TemplateParameterInfo;
             foreach (TemplateParameter templateParameter in templateParameterInfo)
             {
@@ -1036,11 +1036,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                     // already chose are kept.
                     if (oldParamNameType == null || !oldParamNameType.ContainsKey(templateParameter.Name))
                     {
-                        list.Add(templateParameter);
+                        newTemplateParameters.Add(templateParameter);
                     }
                 }
             }
-            if (list.Count > 0)
+            if (newTemplateParameters.Count > 0)
             {
                 IDictionary<string, PLInterface.ILibraryParameterInfo> dictionary = new Dictionary<string, PLInterface.ILibraryParameterInfo>(oldInstruction.LibraryParameterInfo.Length);
                 PLInterface.ILibraryParameterInfo[] libraryParameterInfo = oldInstruction.LibraryParameterInfo;
@@ -1048,23 +1048,23 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                 {
                     dictionary.Add(libraryParameterInfo2.Name, libraryParameterInfo2);
                 }
-                foreach (TemplateParameter templateParameter2 in list)
+                foreach (TemplateParameter templateParameter2 in newTemplateParameters)
                 {
                     if (templateParameter2.Type == TemplateType.Type)
                     {
-                        IList<PLInterface.ILibraryParameterInfo> list2 = new List<PLInterface.ILibraryParameterInfo>();
+                        IList<PLInterface.ILibraryParameterInfo> templateTypedParameters = new List<PLInterface.ILibraryParameterInfo>();
                         PLInterface.ILibraryParameterInfo[] libraryParameterInfo3 = newInstruction.LibraryParameterInfo;
                         foreach (PLInterface.ILibraryParameterInfo libraryParameterInfo4 in libraryParameterInfo3)
                         {
                             if (libraryParameterInfo4.TemplateReferenceType == templateParameter2.Name)
                             {
-                                list2.Add(libraryParameterInfo4);
+                                templateTypedParameters.Add(libraryParameterInfo4);
                             }
                         }
-                        if (list2.Count > 0)
+                        if (templateTypedParameters.Count > 0)
                         {
-                            IList<TypeSystem.ISplSwType> list3 = new List<TypeSystem.ISplSwType>(list2.Count);
-                            foreach (PLInterface.ILibraryParameterInfo libraryParameterInfo5 in list2)
+                            IList<TypeSystem.ISplSwType> candidateTypes = new List<TypeSystem.ISplSwType>(templateTypedParameters.Count);
+                            foreach (PLInterface.ILibraryParameterInfo libraryParameterInfo5 in templateTypedParameters)
                             {
                                 PLInterface.ILibraryParameterInfo libraryParameterInfo6;
                                 if (dictionary.TryGetValue(libraryParameterInfo5.Name, out libraryParameterInfo6))
@@ -1078,7 +1078,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                                         splSwType = oldParamNameType[libraryParameterInfo6.TemplateReferenceType];
                                     }
                                     IList<TypeSystem.ISplSwType> templateParameterTypes = newInstruction.LibraryElementServices.GetTemplateParameterTypes(templateParameter2.Name, compilerType);
-                                    bool flag = false;
+                                    bool isPermittedType = false;
                                     if (templateParameterTypes != null)
                                     {
                                         foreach (TypeSystem.ISplSwType splSwType2 in templateParameterTypes)
@@ -1088,31 +1088,31 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                                             // matches exactly, ignoring culture.
                                             if (splSwType2.TypeClass != TypeSystem.TypeClass.Unknown && (splSwType.TypeClass == splSwType2.TypeClass || string.Compare(splSwType2.Name, splSwType.Name, false, CultureInfo.InvariantCulture) == 0))
                                             {
-                                                flag = true;
+                                                isPermittedType = true;
                                                 break;
                                             }
                                         }
                                     }
-                                    if (flag)
+                                    if (isPermittedType)
                                     {
-                                        list3.Add(splSwType);
+                                        candidateTypes.Add(splSwType);
                                     }
                                 }
                             }
-                            if (list3.Count > 0)
+                            if (candidateTypes.Count > 0)
                             {
                                 // The type is set only when all collected candidates share one
                                 // type class. Mixed classes leave the template unresolved.
-                                bool flag2 = true;
-                                TypeSystem.ISplSwType splSwType3 = list3[0];
-                                for (int k = 1; k < list3.Count; k++)
+                                bool sameTypeClass = true;
+                                TypeSystem.ISplSwType splSwType3 = candidateTypes[0];
+                                for (int k = 1; k < candidateTypes.Count; k++)
                                 {
-                                    if (list3[k].TypeClass != splSwType3.TypeClass)
+                                    if (candidateTypes[k].TypeClass != splSwType3.TypeClass)
                                     {
-                                        flag2 = false;
+                                        sameTypeClass = false;
                                     }
                                 }
-                                if (flag2)
+                                if (sameTypeClass)
                                 {
                                     TypeSystem.ISplSwType operandSoftwareType = newPolymorphicPartAttributes.GetOperandSoftwareType(templateParameter2.Name);
                                     // An existing operand type is replaced only when it is
@@ -1189,9 +1189,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
                 // no need.
                 if (this.InstructionIdentNeedsUpdate(ifldnetUpdateInstructionPart.Instruction) || this.TryUpdateTemplateParameters(ifldnetUpdateInstructionPart, templateParameterUpdateMode, configuration).UpdateRequired || this.UpdateNeedsInstance(ifldnetUpdateInstructionPart, templateParameterUpdateMode) || this.UpdateLREFAttributes(ifldnetUpdateInstructionPart, templateParameterUpdateMode) || this.CheckForEnEnoDisplayed(ifldnetUpdateInstructionPart, configuration))
                 {
-                    bool flag;
-                    ifldnetUpdatePart = this.UpdateLREFVersion(ifldnetUpdateInstructionPart, configuration, out flag);
-                    if (flag)
+                    bool elementChanged;
+                    ifldnetUpdatePart = this.UpdateLREFVersion(ifldnetUpdateInstructionPart, configuration, out elementChanged);
+                    if (elementChanged)
                     {
                         replacedCall = true;
                     }
@@ -1221,14 +1221,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             if (parameterListsToCheck != null)
             {
                 Check.CheckGenericInterfaceNames checkGenericInterfaceNames = new Check.CheckGenericInterfaceNames();
-                PLInterface.ILibraryParameterInfo[][] array = parameterListsToCheck;
-                for (int i = 0; i < array.Length; i++)
+                PLInterface.ILibraryParameterInfo[][] parameterLists = parameterListsToCheck;
+                for (int i = 0; i < parameterLists.Length; i++)
                 {
-                    IList<string> list = checkGenericInterfaceNames.Check(array[i]);
-                    if (list != null && list.Count > 0)
+                    IList<string> duplicatedNames = checkGenericInterfaceNames.Check(parameterLists[i]);
+                    if (duplicatedNames != null && duplicatedNames.Count > 0)
                     {
                         result = false;
-                        foreach (string current in list)
+                        foreach (string current in duplicatedNames)
                         {
                             this.Net.MessageLogger.LogErrorForDupplicatedPinNamesInExpandedGenericInterface(polymorphicPart.UId, current);
                         }
@@ -1260,13 +1260,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             }
             if (polymorphicPart != null)
             {
-                bool flag;
-                if (InstructionExtension.TryGetEnoIsDeactivateable(polymorphicPart.Instruction, out flag) && !flag && polymorphicPart.DisableENO)
+                bool enoIsDeactivateable;
+                if (InstructionExtension.TryGetEnoIsDeactivateable(polymorphicPart.Instruction, out enoIsDeactivateable) && !enoIsDeactivateable && polymorphicPart.DisableENO)
                 {
                     result = true;
                     if (updateMode.UpdateTemplateValue)
                     {
-                        polymorphicPart.DisableENO = flag;
+                        polymorphicPart.DisableENO = enoIsDeactivateable;
                     }
                 }
             }
@@ -1300,9 +1300,9 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             {
                 return false;
             }
-            bool flag = polymorphicPart.Instruction.NeedsInstance();
-            bool flag2 = polymorphicPart.DataBlock != null;
-            if (flag != flag2)
+            bool needsInstance = polymorphicPart.Instruction.NeedsInstance();
+            bool hasDataBlock = polymorphicPart.DataBlock != null;
+            if (needsInstance != hasDataBlock)
             {
                 result = true;
             }
@@ -1350,13 +1350,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.FldNetUpdate.LREFUpdate
             instanceDBUpdateResult = UpdateDatablockResult.UpdateNotNecessary;
             if (this.PartIsLREF(part) && configuration.ProcessCallUpdateRequest)
             {
-                bool flag;
+                bool replacedCallForLREF;
                 UpdateDatablockResult updateDatablockResult;
-                ifldnetUpdatePart = this.UpdateCallForLREF(part, configuration, out flag, out updateDatablockResult);
-                bool flag2;
+                ifldnetUpdatePart = this.UpdateCallForLREF(part, configuration, out replacedCallForLREF, out updateDatablockResult);
+                bool replacedCallByBase;
                 UpdateDatablockResult instanceDBUpdateResult2;
-                ifldnetUpdatePart = base.UpdateCall(ifldnetUpdatePart, configuration, out flag2, out instanceDBUpdateResult2);
-                replacedCall = (flag || flag2);
+                ifldnetUpdatePart = base.UpdateCall(ifldnetUpdatePart, configuration, out replacedCallByBase, out instanceDBUpdateResult2);
+                replacedCall = (replacedCallForLREF || replacedCallByBase);
                 instanceDBUpdateResult = FldNetUpdate.CombineUpdateDatablockResult(updateDatablockResult, instanceDBUpdateResult2);
             }
             return ifldnetUpdatePart;
