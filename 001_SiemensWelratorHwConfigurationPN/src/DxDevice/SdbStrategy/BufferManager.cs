@@ -14,10 +14,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// </summary>
     public static void WriteBit( byte[] arr, int byteOffset, int bitOffset, int val )
     {
-      int num = 1 << bitOffset;
+      int mask = 1 << bitOffset;
       val <<= bitOffset;
-      val &= num;
-      arr[ byteOffset ] &= ( byte )~num;
+      val &= mask;
+      arr[ byteOffset ] &= ( byte )~mask;
       arr[ byteOffset ] |= ( byte )val;
     }
 
@@ -30,8 +30,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     {
       // Example: bitLength 4 at bitOffset 0 gives mask 0x0F. Bits of val beyond the field are
       // dropped, not rejected.
-      int num = ( 1 << bitLength ) - 1;
-      int mask = num << bitOffset;
+      int lengthMask = ( 1 << bitLength ) - 1;
+      int mask = lengthMask << bitOffset;
       val <<= bitOffset;
       val &= mask;
       arr[ byteOffset ] &= ( byte )~mask;
@@ -44,8 +44,8 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// </summary>
     public static void WriteBitfieldBased16( this byte[] arr, int byteOffset, int bitOffset, int bitLength, int val )
     {
-      int num = ( 1 << bitLength ) - 1;
-      int mask = num << bitOffset;
+      int lengthMask = ( 1 << bitLength ) - 1;
+      int mask = lengthMask << bitOffset;
       val <<= bitOffset;
       val &= mask;
       int val1 = BufferManager.Read16( arr, byteOffset ) & ~mask | val;
@@ -62,10 +62,10 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// </summary>
     public static void Write16( this byte[] arr, int ByteOffset, int val )
     {
-      byte num1 = ( byte )( val & (int) byte.MaxValue );
-      int num2 = ( int ) ( byte )( ( val & 65280 ) >> 8 );
-      arr[ ByteOffset ] = ( byte )num2;
-      arr[ ByteOffset + 1 ] = num1;
+      byte lowByte = ( byte )( val & (int) byte.MaxValue );
+      int highByte = ( int ) ( byte )( ( val & 65280 ) >> 8 );
+      arr[ ByteOffset ] = ( byte )highByte;
+      arr[ ByteOffset + 1 ] = lowByte;
     }
 
     /// <summary>
@@ -73,14 +73,14 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
     /// </summary>
     public static void Write32( this byte[] arr, int ByteOffset, uint val )
     {
-      byte num1 = ( byte )( ( val & 16711680U ) >> 16 );
-      byte num2 = ( byte )( ( val & 4278190080U ) >> 24 );
-      byte num3 = ( byte )( val & (uint) byte.MaxValue );
-      byte num4 = ( byte )( ( val & 65280U ) >> 8 );
-      arr[ ByteOffset ] = ( byte )num2;
-      arr[ ByteOffset + 1 ] = ( byte )num1;
-      arr[ ByteOffset + 2 ] = ( byte )num4;
-      arr[ ByteOffset + 3 ] = ( byte )num3;
+      byte bits16To23 = ( byte )( ( val & 16711680U ) >> 16 );
+      byte bits24To31 = ( byte )( ( val & 4278190080U ) >> 24 );
+      byte bits0To7 = ( byte )( val & (uint) byte.MaxValue );
+      byte bits8To15 = ( byte )( ( val & 65280U ) >> 8 );
+      arr[ ByteOffset ] = bits24To31;
+      arr[ ByteOffset + 1 ] = bits16To23;
+      arr[ ByteOffset + 2 ] = bits8To15;
+      arr[ ByteOffset + 3 ] = bits0To7;
     }
 
     public static void WriteBuffer( this byte[] arr, int ByteOffset, byte[] val )
@@ -136,15 +136,15 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
     public static int ReadBitfieldBased8( this byte[] arr, int ByteOffset, int BitOffset, int BitLength )
     {
-      int num = 1 << BitLength;
-      int mask = num - 1 << BitOffset;
+      int valueCount = 1 << BitLength;
+      int mask = valueCount - 1 << BitOffset;
       return ( ( int )arr[ ByteOffset ] & mask ) >> BitOffset;
     }
 
     public static int ReadBitfieldBased16( this byte[] arr, int ByteOffset, int BitOffset, int BitLength )
     {
-      int num = 1 << BitLength;
-      int mask = num - 1 << BitOffset;
+      int valueCount = 1 << BitLength;
+      int mask = valueCount - 1 << BitOffset;
       int int32 = BufferManager.Read16( arr, ByteOffset );
       return ( int32 & mask ) >> BitOffset;
     }
@@ -156,24 +156,20 @@ namespace Siemens.Welrator.HwConfiguration.Basics.Utilities
 
     public static int Read16( this byte[] arr, int ByteOffset )
     {
-      int num1 = ( int ) arr[ ByteOffset ];
-      byte num2 = arr[ ByteOffset + 1 ];
-      int num3 = ( int )num2;
-      return ( num1 << 8 ) + num3;
+      int highByte = ( int ) arr[ ByteOffset ];
+      int lowByte = ( int )arr[ ByteOffset + 1 ];
+      return ( highByte << 8 ) + lowByte;
     }
 
     public static uint Read32( this byte[] arr, int ByteOffset )
     {
-      uint num1 = ( uint ) arr[ ByteOffset ];
-      byte num2 = arr[ ByteOffset + 1 ];
-      uint num3 = ( uint )num2;
-      byte num4 = arr[ ByteOffset + 2 ];
-      uint num5 = ( uint )num4;
-      byte num6 = arr[ ByteOffset + 3 ];
-      uint num7 = ( uint )num6;
+      uint bits24To31 = ( uint ) arr[ ByteOffset ];
+      uint bits16To23 = ( uint )arr[ ByteOffset + 1 ];
+      uint bits8To15 = ( uint )arr[ ByteOffset + 2 ];
+      uint bits0To7 = ( uint )arr[ ByteOffset + 3 ];
       // Addition binds tighter than shift, so the first two bytes form the upper word. The result
       // is big-endian, matching Write32.
-      return ( uint ) ( ( int ) ( num1 << 8 ) + ( int )num3 << 16 ) + ( uint ) ( ( int )num5 << 8 | ( int )num7 );
+      return ( uint ) ( ( int ) ( bits24To31 << 8 ) + ( int )bits16To23 << 16 ) + ( uint ) ( ( int )bits8To15 << 8 | ( int )bits0To7 );
     }
 
     public static byte[] ReadBuffer( this byte[] arr, int ByteOffset, int Length )
