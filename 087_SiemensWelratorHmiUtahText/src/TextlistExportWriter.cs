@@ -55,21 +55,21 @@ public class TextlistExportWriter : ExportWriter
 	/// </summary>
 	protected static string LocalizedPropertyName(string propertyName, ResourceManager resourceManager, bool indexed)
 	{
-		string text = propertyName;
+		string localizedName = propertyName;
 		if (propertyName != null)
 		{
-			string text2 = string.Empty;
+			string indexSuffix = string.Empty;
 			if (propertyName.Contains("PseudoProperty"))
 			{
 				resourceManager = new ResourceManager(typeof(TextlistExportWriter));
 			}
 			if (indexed)
 			{
-				int num = propertyName.LastIndexOf('[');
-				if (num > 0 && propertyName[propertyName.Length - 1] == ']')
+				int bracketIndex = propertyName.LastIndexOf('[');
+				if (bracketIndex > 0 && propertyName[propertyName.Length - 1] == ']')
 				{
-					text2 = propertyName.Substring(num, propertyName.Length - num);
-					propertyName = propertyName.Remove(num);
+					indexSuffix = propertyName.Substring(bracketIndex, propertyName.Length - bracketIndex);
+					propertyName = propertyName.Remove(bracketIndex);
 				}
 			}
 			if (resourceManager != null)
@@ -77,12 +77,12 @@ public class TextlistExportWriter : ExportWriter
 				string @string = resourceManager.GetString(propertyName + "_Name");
 				if (@string != null)
 				{
-					text = @string;
+					localizedName = @string;
 				}
 			}
-			text += text2;
+			localizedName += indexSuffix;
 		}
-		return text;
+		return localizedName;
 	}
 
 	/// <summary>
@@ -127,10 +127,9 @@ public class TextlistExportWriter : ExportWriter
 		ResourceManager resourceManager = new ResourceManager(GetType());
 		if (resourceManager != null)
 		{
-			ExportWriter.PropertyWriteInfo[] array = textlistProperties;
+			ExportWriter.PropertyWriteInfo[] propertyWriteInfos = textlistProperties;
 			StringBuilder stringBuilder = new StringBuilder();
-			ExportWriter.PropertyWriteInfo[] array2 = array;
-			foreach (ExportWriter.PropertyWriteInfo propertyWriteInfo in array2)
+			foreach (ExportWriter.PropertyWriteInfo propertyWriteInfo in propertyWriteInfos)
 			{
 				if (!propertyWriteInfo.Indexer)
 				{
@@ -141,13 +140,13 @@ public class TextlistExportWriter : ExportWriter
 					stringBuilder.Append(LocalizedPropertyName(propertyWriteInfo.PropertyName, resourceManager, indexed: false));
 					continue;
 				}
-				IList<string> list = ContainsKey(properties, propertyWriteInfo);
-				if (list == null)
+				IList<string> matchingKeys = ContainsKey(properties, propertyWriteInfo);
+				if (matchingKeys == null)
 				{
 					continue;
 				}
 				{
-					foreach (string item in list)
+					foreach (string item in matchingKeys)
 					{
 						if (stringBuilder.Length != 0)
 						{
@@ -183,17 +182,17 @@ public class TextlistExportWriter : ExportWriter
 		// Keys are removed from a copy as they are written. Any key left over has no column, and
 		// the exception is thrown only after the row has been ended.
 		IDictionary<string, string> dictionary = new Dictionary<string, string>(properties);
-		ExportWriter.PropertyWriteInfo[] array = textlistProperties;
-		foreach (ExportWriter.PropertyWriteInfo propertyWriteInfo in array)
+		ExportWriter.PropertyWriteInfo[] propertyWriteInfos = textlistProperties;
+		foreach (ExportWriter.PropertyWriteInfo propertyWriteInfo in propertyWriteInfos)
 		{
 			ExportWriter.WritePropertyMethod writePropertyMethod = WriteValue;
 			string value = null;
-			IList<string> list = ContainsKey(dictionary, propertyWriteInfo);
-			if (list == null)
+			IList<string> matchingKeys = ContainsKey(dictionary, propertyWriteInfo);
+			if (matchingKeys == null)
 			{
 				continue;
 			}
-			foreach (string item in list)
+			foreach (string item in matchingKeys)
 			{
 				if (propertyWriteInfo.WritePropertyMethod != null)
 				{
@@ -217,10 +216,10 @@ public class TextlistExportWriter : ExportWriter
 	{
 		// For example, "Entry[3]" with text "On" is written as "On" in the first row and as "3=On"
 		// afterwards. A name without a trailing bracketed index writes nothing.
-		int num = propertyName.LastIndexOf('[') + 1;
-		if (num > 0 && propertyName[propertyName.Length - 1] == ']')
+		int indexStart = propertyName.LastIndexOf('[') + 1;
+		if (indexStart > 0 && propertyName[propertyName.Length - 1] == ']')
 		{
-			string arg = propertyName.Substring(num, propertyName.Length - num - 1);
+			string arg = propertyName.Substring(indexStart, propertyName.Length - indexStart - 1);
 			if (textlistHeaderWrited)
 			{
 				WriteValue(propertyName, $"{arg}={text}");
