@@ -183,22 +183,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       ActionAttributesOpns attributesOpns = obj as ActionAttributesOpns;
       if (attributesOpns == null)
         return false;
-      int num1 = this.IsUIdDefined == attributesOpns.IsUIdDefined ? 1 : 0;
-      int num2 = this.UId == attributesOpns.UId ? 1 : 0;
+      int sameUIdDefined = this.IsUIdDefined == attributesOpns.IsUIdDefined ? 1 : 0;
+      int sameUId = this.UId == attributesOpns.UId ? 1 : 0;
       string event1 = this.Event;
       string event2 = attributesOpns.Event;
-      int num3 = event1 == event2 ? 1 : 0;
-      int num4 = this.Interlock == attributesOpns.Interlock ? 1 : 0;
-      int num5 = this.IsEmpty == attributesOpns.IsEmpty ? 1 : 0;
-      int num6 = this.IsEventDefined == attributesOpns.IsEventDefined ? 1 : 0;
-      int num7 = this.IsInterlockDefined == attributesOpns.IsInterlockDefined ? 1 : 0;
-      int num8 = this.IsQualifierDefined == attributesOpns.IsQualifierDefined ? 1 : 0;
+      int sameEvent = event1 == event2 ? 1 : 0;
+      int sameInterlock = this.Interlock == attributesOpns.Interlock ? 1 : 0;
+      int sameIsEmpty = this.IsEmpty == attributesOpns.IsEmpty ? 1 : 0;
+      int sameEventDefined = this.IsEventDefined == attributesOpns.IsEventDefined ? 1 : 0;
+      int sameInterlockDefined = this.IsInterlockDefined == attributesOpns.IsInterlockDefined ? 1 : 0;
+      int sameQualifierDefined = this.IsQualifierDefined == attributesOpns.IsQualifierDefined ? 1 : 0;
       string qualifier1 = this.Qualifier;
       string qualifier2 = attributesOpns.Qualifier;
-      int num9 = qualifier1 == qualifier2 ? 1 : 0;
+      int sameQualifier = qualifier1 == qualifier2 ? 1 : 0;
       // Non-short-circuit AND over all the field comparisons, so all must match. The derived flags
       // such as IsEmpty are covered by the string and flag fields but are checked anyway.
-      return (num1 & num2 & num3 & num4 & num5 & num6 & num7 & num8 & num9) != 0;
+      return (sameUIdDefined & sameUId & sameEvent & sameInterlock & sameIsEmpty & sameEventDefined & sameInterlockDefined & sameQualifierDefined & sameQualifier) != 0;
     }
 
     /// <summary>
