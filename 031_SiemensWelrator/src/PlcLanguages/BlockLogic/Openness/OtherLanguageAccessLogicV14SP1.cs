@@ -149,7 +149,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       // Returns true when the reader already stands past the element, having been moved by Skip,
       // so the caller must not call Read again. Branches that let a child object read in place
       // leave it false.
-      bool flag1 = false;
+      bool readerMoved = false;
       switch (xmlReader.Name)
       {
         case "IntegerAttribute":
@@ -174,7 +174,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           // The label reads from the main reader, so Skip moves past whatever part of the element
           // it left.
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "Constant":
@@ -185,7 +185,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           access.Constant = new ConstantOpns(xmlReader1, language, parentUId);
           access.IsConstantDefined = true;
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "CallInfo":
@@ -197,7 +197,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           access.CallInfo = new CallInfoOpns(sender2, xmlReader2, language, parentUId);
           access.IsCallInfoDefined = true;
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "Instruction":
@@ -209,7 +209,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           access.Instruction = new InstructionOpns(sender3, xmlReader3, language, parentUId, (object) accessCount);
           access.IsInstructionDefined = true;
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "Indirect":
@@ -218,7 +218,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           access.Indirect = IndirectOpns.Import(xmlReader4, parentUId, accessCount, language);
           access.IsIndirectDefined = true;
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "Statusword":
@@ -234,7 +234,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           access.Expression = ExpressionOpns.Import(xmlReader5, parentUId, accessCount, language);
           access.IsExpressionDefined = true;
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "Symbol":
@@ -257,7 +257,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
             access.IsAbsoluteOffsetDefined = access.Symbol.SymbolTInstanceT.IsAbsoluteOffsetDefined;
           }
           xmlReader.Skip();
-          flag1 = true;
+          readerMoved = true;
           isSupported = true;
           break;
         case "Address":
@@ -296,7 +296,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
           (MultilingualText) xmlReader.Name,
           (MultilingualText) parentUId
         });
-      return flag1;
+      return readerMoved;
     }
 
     private static void ImportV14SP1(
@@ -331,14 +331,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Openness
       // past int.MaxValue.
       if (accessCount < int.MaxValue)
         ++accessCount;
-      bool flag = false;
-      // When the previous item already moved the reader, flag is true and Read is skipped, so the
+      bool readerMoved = false;
+      // When the previous item already moved the reader, readerMoved is true and Read is skipped, so the
       // sibling it landed on is not jumped over.
-      while (flag || xmlReader.Read())
+      while (readerMoved || xmlReader.Read())
       {
-        flag = false;
+        readerMoved = false;
         if (xmlReader.NodeType == XmlNodeType.Element)
-          flag = ImportAccessItemsV14Sp1(access, xmlReader, accessCount, out bool _, language, parentUId);
+          readerMoved = ImportAccessItemsV14Sp1(access, xmlReader, accessCount, out bool _, language, parentUId);
       }
     }
 
