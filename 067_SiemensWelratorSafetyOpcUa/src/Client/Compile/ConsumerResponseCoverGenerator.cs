@@ -254,19 +254,19 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
         /// = 7.
         /// </summary>
         private uint GetUdtByteLength(ITypeInterface udtTypeInterface) {
-            uint num = 0u;
+            uint byteLength = 0u;
             foreach (IFDataMember item in from t in udtTypeInterface.AllMembers
                                           where t.AreYouNotA(DataMemberContext.Interface)
                                           select t) {
-                uint num2 = item.TypeData.BitSize;
+                uint bitSize = item.TypeData.BitSize;
                 // A single BOOL takes a whole byte here, so this value becomes 8 bits before the
                 // divide. Without it, 1 / 8 would add nothing to the length.
-                if (num2 == 1) {
-                    num2 = 8u;
+                if (bitSize == 1) {
+                    bitSize = 8u;
                 }
-                num += num2 / 8;
+                byteLength += bitSize / 8;
             }
-            return num;
+            return byteLength;
         }
 
         /// <summary>
@@ -279,9 +279,9 @@ namespace Siemens.Welrator.Safety.OpcUa.Client.Compile {
             // The response array length is the safety data bytes plus the same 21 protocol bytes
             // used for the protocol byte array. Keep the two constants equal, or the stored length
             // will not match the array.
-            int num = safetyDataLength + 21;
+            int responseArrayLength = safetyDataLength + 21;
             ICompileInterfaceMember responseArrayLengthMember = GetBlockMember("F_OPC_UA_CONSUMER_RESPONSE").GetChildByName("dnRESPONSE_ARRAY_LENGTH");
-            GetDataMember(responseArrayLengthMember).SetValue(num);
+            GetDataMember(responseArrayLengthMember).SetValue(responseArrayLength);
         }
 
         private int GetSafetyDataLength() {
