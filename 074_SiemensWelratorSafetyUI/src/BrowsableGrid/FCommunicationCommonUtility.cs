@@ -39,8 +39,8 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid
 			IEnumerable<ClipboardDataRow> clipboardDataRows = FCommunicationCommonUtility.GetClipboardDataRows(formatter);
 			// Materialized once, because the check below calls Any, Count, First and ElementAt on
 			// it and each would otherwise rerun the lazy row walk.
-			IEnumerable<IEnumerable<IFCommunicationCell>> list = FCommunicationCommonUtility.GetAvailableCells(selectedCell).ToList<IEnumerable<IFCommunicationCell>>();
-			return FCommunicationCommonUtility.CanHandledClipboardData(clipboardDataRows, list, formatter, selectedCell.Row.FCommunication.FCpu);
+			IEnumerable<IEnumerable<IFCommunicationCell>> availableCells = FCommunicationCommonUtility.GetAvailableCells(selectedCell).ToList<IEnumerable<IFCommunicationCell>>();
+			return FCommunicationCommonUtility.CanHandledClipboardData(clipboardDataRows, availableCells, formatter, selectedCell.Row.FCommunication.FCpu);
 		}
 
 		/// <summary>
@@ -60,9 +60,9 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid
 				throw new ArgumentNullException(nameof (selectedCell));
 			}
 			IEnumerable<ClipboardDataRow> source = FCommunicationCommonUtility.GetClipboardDataRows(formatter);
-			IEnumerable<IEnumerable<IFCommunicationCell>> list = FCommunicationCommonUtility.GetAvailableCells(selectedCell).ToList<IEnumerable<IFCommunicationCell>>();
+			IEnumerable<IEnumerable<IFCommunicationCell>> availableCells = FCommunicationCommonUtility.GetAvailableCells(selectedCell).ToList<IEnumerable<IFCommunicationCell>>();
 			foreach (int index in Enumerable.Range(0, formatter.RowCount))
-				source.ElementAt<ClipboardDataRow>(index).PasteData(list.ElementAt<IEnumerable<IFCommunicationCell>>(index), selectedCell.Row.FCommunication.FCpu);
+				source.ElementAt<ClipboardDataRow>(index).PasteData(availableCells.ElementAt<IEnumerable<IFCommunicationCell>>(index), selectedCell.Row.FCommunication.FCpu);
 		}
 
 		/// <summary>
@@ -114,15 +114,15 @@ namespace Siemens.Welrator.Safety.UI.BrowsableGrid
 			int row1 = 0;
 			foreach (IFCommunicationBrowsable browsable in browsables)
 			{
-				int num = 0;
+				int nextColumn = 0;
 				foreach (IFCommunicationCell cell in browsable.Cells.Where<IFCommunicationCell>((Func<IFCommunicationCell, bool>) (t => t.IsSelected)))
 				{
 					// Selected cells are packed to the left. If only the second and fourth cells
 					// are selected, they land in clipboard columns 0 and 1.
 					int row2 = row1;
-					int num1 = num;
-                    num = num1 + 1;
-					int column = num1;
+					int currentColumn = nextColumn;
+                    nextColumn = currentColumn + 1;
+					int column = currentColumn;
 					string text = cell.Text;
 					formatter.SetTextAt(row2, column, text);
 				}
