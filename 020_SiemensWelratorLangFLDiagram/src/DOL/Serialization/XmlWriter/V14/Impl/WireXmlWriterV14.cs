@@ -24,7 +24,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 
 		private bool WriteXml()
 		{
-			bool flag = true;
+			bool succeeded = true;
 			this.XmlWriter.WriteStartElement("Wire");
 			System.Xml.XmlWriter xmlWriter = this.XmlWriter;
 			string localName = "UId";
@@ -45,7 +45,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 			}
 			foreach (IBaseConnectionV14 baseConnectionV in this.m_WireData.Connections)
 			{
-				bool flag2 = false;
+				bool isOpenbranch = false;
 				if (baseConnectionV is ConnectionToPartDataV14)
 				{
 					uId = ((ConnectionToPartDataV14)baseConnectionV).PartUId;
@@ -54,10 +54,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 					// PCon.
 					if (uId.HasValue && uId.Value == 0)
 					{
-						flag2 = string.Compare(((ConnectionToPartDataV14)baseConnectionV).ConnectionName, ((PinNames)50).ToString().Replace("pn_", ""), StringComparison.InvariantCulture) == 0;
+						isOpenbranch = string.Compare(((ConnectionToPartDataV14)baseConnectionV).ConnectionName, ((PinNames)50).ToString().Replace("pn_", ""), StringComparison.InvariantCulture) == 0;
 					}
 				}
-				if (flag2)
+				if (isOpenbranch)
 				{
 					this.XmlWriter.WriteStartElement("Openbranch");
 					this.XmlWriter.WriteEndElement();
@@ -78,15 +78,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 					{
 						this.XmlWriter.WriteStartElement("PCon");
 					}
-					bool flag3 = flag;
 					// Every stored connection implements IConnectionWriterV14, otherwise this cast
 					// throws.
-					flag = (flag3 & ((IConnectionWriterV14)baseConnectionV).WriteAttributes(this.XmlWriter));
+					succeeded = (succeeded & ((IConnectionWriterV14)baseConnectionV).WriteAttributes(this.XmlWriter));
 					this.XmlWriter.WriteEndElement();
 				}
 			}
 			this.XmlWriter.WriteEndElement();
-			return flag;
+			return succeeded;
 		}
 
 		bool IWriteXmlV14.WriteXml()
