@@ -305,12 +305,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.ExportImport.DBE_LibraryImport
       IMemberLibraryAdapter service = DlcExtensions.GetService<IMemberLibraryAdapter>((object) member);
       if (((IMemberBase) member).TypeData.IsMultiInstance)
       {
-        uint num1 = (uint) variableInformation.SlotNumber;
-        uint standardOffset = num1;
+        uint slotNumber = (uint) variableInformation.SlotNumber;
+        uint standardOffset = slotNumber;
         // The multi-instance slots come from consecutive numbers below the given one: slot 5 gives
         // 5, 4 and 3. Slots 0 and 1 wrap around in uint.
-        uint standardAddress = num1 - 1U;
-        uint direct = num1 - 2U;
+        uint standardAddress = slotNumber - 1U;
+        uint direct = slotNumber - 2U;
         long optimizedAddress = -1;
         service.SetSlotNumbers(direct, standardOffset, standardAddress, (int) optimizedAddress);
       }
