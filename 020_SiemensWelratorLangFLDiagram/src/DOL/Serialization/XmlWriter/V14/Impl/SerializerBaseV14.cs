@@ -42,19 +42,19 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 			bool result = true;
 			// A non-null empty string still counts as a comment here and is written as an empty
 			// DictString.
-			bool flag = commentString != null;
+			bool hasCommentString = commentString != null;
 			// Only positive ids are written; 0 or a negative value means no dictionary entry.
-			bool flag2 = commentId != null && commentId.Value > 0;
+			bool hasCommentId = commentId != null && commentId.Value > 0;
 			switch (step)
 			{
 			case NodeStep.PartNode:
-				if (flag2)
+				if (hasCommentId)
 				{
 					this.XmlWriter.WriteAttributeString("DictId", commentId.Value.ToString());
 				}
 				break;
 			case NodeStep.AbsoluteReferenceChildNode:
-				if (flag)
+				if (hasCommentString)
 				{
 					this.XmlWriter.WriteAttributeString("DictString", commentString);
 				}
