@@ -81,14 +81,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             PinDirection pinDirection = operandInfo.PinDirection;
             checkTypeException = CheckTypeExceptionRule.NoException;
             conversionType = ConversionType.None;
-            // flag holds the running verdict. It starts true, is set false when the basic type
+            // typeCheckPassed holds the running verdict. It starts true, is set false when the basic type
             // comparison fails, and each later branch may set it back to true. The value returned
             // is the final state after all those overrides.
-            bool flag = true;
-            // flag2 starts from the editor's IEC type-check setting. The access-kind checks below
+            bool typeCheckPassed = true;
+            // iecTypeCheck starts from the editor's IEC type-check setting. The access-kind checks below
             // may clear it, and the move/fill, reference and changeable-array rules may set it
             // again. It selects between the strict path and the weak path further down.
-            bool flag2 = IecTypecheckInFLG;
+            bool iecTypeCheck = IecTypecheckInFLG;
             bool throwException = false;
             ErrorInfo activeErrorInfo = default(ErrorInfo);
             // The local is the negation of the result's IsPlusTarget, so it is true exactly when
@@ -120,22 +120,22 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                 {
                     isTypeQualifiedConstant = true;
                 }
-                flag = false;
+                typeCheckPassed = false;
             }
             // Storage with an access modifier, and interface or global accesses with no access
-            // objects, leave the flag2 path. throwException then allows the bit-size comparison
+            // objects, leave the iecTypeCheck path. throwException then allows the bit-size comparison
             // near the end as a last fallback. FB instances are exempt from the last four
             // conditions.
             if (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorage)ident).AccessModifier != Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.AccessModifier.None)
             {
-                flag2 = false;
+                iecTypeCheck = false;
                 throwException = true;
             }
             else if (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess)
             {
                 if (((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended)(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess)ident).AccessObjects == null && checkTypeException != CheckTypeExceptionRule.FBInstance)
                 {
-                    flag2 = false;
+                    iecTypeCheck = false;
                     throwException = true;
                 }
             }
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             {
                 if (((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended)(Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IGlobalAccess)ident).AccessObjects == null && checkTypeException != CheckTypeExceptionRule.FBInstance)
                 {
-                    flag2 = false;
+                    iecTypeCheck = false;
                     throwException = true;
                 }
             }
@@ -154,101 +154,101 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                 // alone is enough.
                 if (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess && (identRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.LocalDB || identRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.InstanceDB) && checkTypeException != CheckTypeExceptionRule.FBInstance)
                 {
-                    flag2 = false;
+                    iecTypeCheck = false;
                     throwException = true;
                 }
                 if (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess && ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimpleAccess)ident).TagRef == null && checkTypeException != CheckTypeExceptionRule.FBInstance)
                 {
-                    flag2 = false;
+                    iecTypeCheck = false;
                     throwException = true;
                 }
             }
-            // Move and fill blocks always take the flag2 path, even when an access modifier or a
+            // Move and fill blocks always take the iecTypeCheck path, even when an access modifier or a
             // missing tag reference cleared it above. This step must stay after those checks, or
             // they would override it.
             if (IdentInfo.IsGateMoveOrFillBlock(gateException))
             {
-                flag2 = true;
+                iecTypeCheck = true;
             }
             // A failed assignment attempt that CompareBasisTypes classified as a conversion is
             // accepted at once with no error. References are excluded and go on through the full
             // check.
-            if (!flag && gateException == GateCheckExceptionRule.AssignAttempted && checkTypeException == CheckTypeExceptionRule.Conversion && !IsRefToAccess(ident))
+            if (!typeCheckPassed && gateException == GateCheckExceptionRule.AssignAttempted && checkTypeException == CheckTypeExceptionRule.Conversion && !IsRefToAccess(ident))
             {
                 return true;
             }
-            if (!flag && IsRefToAccess(ident))
+            if (!typeCheckPassed && IsRefToAccess(ident))
             {
-                flag2 = true;
+                iecTypeCheck = true;
             }
-            // An array whose data type is marked changeable falls back to the flag2 path in the
+            // An array whose data type is marked changeable falls back to the iecTypeCheck path in the
             // same way as a reference does.
-            if (flag is false && dataTypeConditionsList.Contains(DataTypeConditions.Array) && dataTypeConditionsList.Contains(DataTypeConditions.DateTypeChangeable))
+            if (typeCheckPassed is false && dataTypeConditionsList.Contains(DataTypeConditions.Array) && dataTypeConditionsList.Contains(DataTypeConditions.DateTypeChangeable))
             {
-                flag2 = true;
+                iecTypeCheck = true;
             }
-            // array holds each possible type mapped to its base type, and possibleOthers holds the
+            // possibleBaseTypes holds each possible type mapped to its base type, and possibleOthers holds the
             // raw types in the same order. Both have the same length as possibleTypes, so their
             // indices match.
-            TypeClass[] array = new TypeClass[possibleTypes.Length];
+            TypeClass[] possibleBaseTypes = new TypeClass[possibleTypes.Length];
             TypeClass[] possibleOthers = new TypeClass[possibleTypes.Length];
-            // flag3 records whether the operand or any possible pin type is a hardware type. Once
+            // involvesHWType records whether the operand or any possible pin type is a hardware type. Once
             // it is set, implicit conversion is turned off for every element checked from that
             // point on, not only for the hardware ones.
-            bool flag3 = HWOperandTypeMapping.IsHWOperandType(identType);
+            bool involvesHWType = HWOperandTypeMapping.IsHWOperandType(identType);
             for (int i = 0; i < possibleTypes.Length; i++)
             {
                 TypeClass typeClass = ((ISplSwType)possibleTypes.GetValue(i)).TypeClass;
-                if (!flag3 && HWOperandTypeMapping.IsHWOperandType(typeClass))
+                if (!involvesHWType && HWOperandTypeMapping.IsHWOperandType(typeClass))
                 {
-                    flag3 = true;
+                    involvesHWType = true;
                 }
-                array[i] = HWOperandTypeMapping.HWTypeToBaseType(typeClass);
+                possibleBaseTypes[i] = HWOperandTypeMapping.HWTypeToBaseType(typeClass);
                 possibleOthers[i] = typeClass;
-                if ((HWOperandTypeMapping.IsHWOperandType(typeClass) || flag3) ? true : false)
+                if ((HWOperandTypeMapping.IsHWOperandType(typeClass) || involvesHWType) ? true : false)
                 {
                     isImplicitConversionSupported = false;
                 }
             }
             // Assignment attempts never use the hardware-type branch, even when hardware types are
             // involved.
-            if (flag3 && gateException == GateCheckExceptionRule.AssignAttempted)
+            if (involvesHWType && gateException == GateCheckExceptionRule.AssignAttempted)
             {
-                flag3 = false;
+                involvesHWType = false;
             }
             // Constants that are not type-qualified and not FB instances are checked by value
             // against the base types, as long as their type is in the listed set. This happens
             // when the type match failed, or always for Date, DateAndTime and date notation. An
             // IncompatibleOperandType error from this check is discarded, and the fallback message
             // below builds its own error instead.
-            if (identRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Constant && !isTypeQualifiedConstant && checkTypeException != CheckTypeExceptionRule.FBInstance && (!flag || identType == TypeClass.Date || identType == TypeClass.DateAndTime || ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant)ident).ConstantFormat == Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format.NotationDate) && (IdentInfo.IsIntType(identType) || IdentInfo.IsUnsignedType(identType) || IdentInfo.IsUnorderedType(identType) || identType == TypeClass.Real || identType == TypeClass.Bool || identType == TypeClass.LReal || identType == TypeClass.WString || identType == TypeClass.Date || identType == TypeClass.DateAndTime || identType == TypeClass.S5Time || identType == TypeClass.LTime || identType == TypeClass.Char || identType == TypeClass.Time || identType == TypeClass.TimeOfDay || identType == TypeClass.HWPart || identType == TypeClass.WChar || identType == TypeClass.LTimeOfDay || identType == TypeClass.LDateAndTime || identType == TypeClass.HWSoftdevice || identType == TypeClass.String))
+            if (identRange == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandRange.Constant && !isTypeQualifiedConstant && checkTypeException != CheckTypeExceptionRule.FBInstance && (!typeCheckPassed || identType == TypeClass.Date || identType == TypeClass.DateAndTime || ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant)ident).ConstantFormat == Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.Format.NotationDate) && (IdentInfo.IsIntType(identType) || IdentInfo.IsUnsignedType(identType) || IdentInfo.IsUnorderedType(identType) || identType == TypeClass.Real || identType == TypeClass.Bool || identType == TypeClass.LReal || identType == TypeClass.WString || identType == TypeClass.Date || identType == TypeClass.DateAndTime || identType == TypeClass.S5Time || identType == TypeClass.LTime || identType == TypeClass.Char || identType == TypeClass.Time || identType == TypeClass.TimeOfDay || identType == TypeClass.HWPart || identType == TypeClass.WChar || identType == TypeClass.LTimeOfDay || identType == TypeClass.LDateAndTime || identType == TypeClass.HWSoftdevice || identType == TypeClass.String))
             {
                 IInitInfo constantValue = ((Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant)ident).ConstantValue;
-                flag = CheckConstant(actualUid, constantValue, array, gateException == GateCheckExceptionRule.ConstantIecTypeCheck, out activeErrorInfo);
+                typeCheckPassed = CheckConstant(actualUid, constantValue, possibleBaseTypes, gateException == GateCheckExceptionRule.ConstantIecTypeCheck, out activeErrorInfo);
                 if (activeErrorInfo.BlockLogicError == BlockLogicError.IncompatibleOperandType)
                 {
                     activeErrorInfo = default(ErrorInfo);
                 }
             }
-            else if (!flag && flag3)
+            else if (!typeCheckPassed && involvesHWType)
             {
                 // Only for output pins and for these gate rules does CheckHWTypes get the flag
                 // that makes a missing constant type an error.
                 bool throwExceptionIfNoTypesForConstantsFound = pinDirection == PinDirection.OutputParameter || gateException == GateCheckExceptionRule.Convert || gateException == GateCheckExceptionRule.IecTypeCheck || gateException == GateCheckExceptionRule.CoilNormalIecTypeCheckNotExistentDataType || gateException == GateCheckExceptionRule.CoilNegatedIecTypeCheckNotExistentDataType || gateException == GateCheckExceptionRule.Counter || gateException == GateCheckExceptionRule.Timer || gateException == GateCheckExceptionRule.IecTypeCheckAddressIndexAccess || gateException == GateCheckExceptionRule.IecTypeCheckDoNotSupportArray;
                 // Address-index and no-array IEC checks compare against every possible type. All
                 // other rules compare only against possibleTypes[0].
-                flag = ((gateException != GateCheckExceptionRule.IecTypeCheckAddressIndexAccess && gateException != GateCheckExceptionRule.IecTypeCheckDoNotSupportArray) ? CheckHWTypes(actualUid, identType, possibleTypes[0], throwExceptionIfNoTypesForConstantsFound, out activeErrorInfo) : CheckHWTypes(actualUid, identType, possibleTypes, throwExceptionIfNoTypesForConstantsFound, out activeErrorInfo));
+                typeCheckPassed = ((gateException != GateCheckExceptionRule.IecTypeCheckAddressIndexAccess && gateException != GateCheckExceptionRule.IecTypeCheckDoNotSupportArray) ? CheckHWTypes(actualUid, identType, possibleTypes[0], throwExceptionIfNoTypesForConstantsFound, out activeErrorInfo) : CheckHWTypes(actualUid, identType, possibleTypes, throwExceptionIfNoTypesForConstantsFound, out activeErrorInfo));
                 // For a DB block or multi-instance access involving a user data type, an
                 // IncompatibleOperandType error is cleared so that the generic message is produced
                 // later.
-                if (flag is false && (identType == TypeClass.UserDataType || possibleTypes[0].TypeClass == TypeClass.UserDataType) && (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock || ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IMultInstAccess) && activeErrorInfo.BlockLogicError == BlockLogicError.IncompatibleOperandType)
+                if (typeCheckPassed is false && (identType == TypeClass.UserDataType || possibleTypes[0].TypeClass == TypeClass.UserDataType) && (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IDBBlock || ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IMultInstAccess) && activeErrorInfo.BlockLogicError == BlockLogicError.IncompatibleOperandType)
                 {
                     activeErrorInfo = default(ErrorInfo);
                 }
             }
-            else if (!flag)
+            else if (!typeCheckPassed)
             {
-                if (flag2)
+                if (iecTypeCheck)
                 {
                     if (gateException != GateCheckExceptionRule.AssignAttempted)
                     {
@@ -257,40 +257,40 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                         // converts both ways is always marked Implicit and not LossyImplicit.
                         if (isImplicitConversionSupported)
                         {
-                            flag = IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identType, possibleTypes, isPlusTarget, flag2, pinDirection, Parent);
-                            if (flag is false && operandInfo.PossiblePinTypesResult.IsImplicitConversionErrorPossibleSupported)
+                            typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identType, possibleTypes, isPlusTarget, iecTypeCheck, pinDirection, Parent);
+                            if (typeCheckPassed is false && operandInfo.PossiblePinTypesResult.IsImplicitConversionErrorPossibleSupported)
                             {
-                                flag = IdentInfoForSyntaxCheck.IsTypesPossibleToLossyImplicitConversion(identType, possibleTypes, isPlusTarget, flag2, pinDirection, Parent);
-                                if (flag)
+                                typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToLossyImplicitConversion(identType, possibleTypes, isPlusTarget, iecTypeCheck, pinDirection, Parent);
+                                if (typeCheckPassed)
                                 {
                                     conversionType = ConversionType.LossyImplicit;
                                 }
                             }
-                            else if (flag)
+                            else if (typeCheckPassed)
                             {
                                 conversionType = ConversionType.Implicit;
                             }
                         }
-                        if (!flag)
+                        if (!typeCheckPassed)
                         {
-                            flag = IdentInfo.CheckHWDataType(identType, possibleTypes);
+                            typeCheckPassed = IdentInfo.CheckHWDataType(identType, possibleTypes);
                         }
                     }
-                    else if (pinDirection == PinDirection.OutputParameter && (array.Length == 1 || array.Length == 2))
+                    else if (pinDirection == PinDirection.OutputParameter && (possibleBaseTypes.Length == 1 || possibleBaseTypes.Length == 2))
                     {
-                        flag = IdentInfoForSyntaxCheck.IsTypesPossibleToMove(possibleOthers, identType, isPlusTarget, flag2);
+                        typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToMove(possibleOthers, identType, isPlusTarget, iecTypeCheck);
                         // If the output types do not allow a move, the constant on the move's
                         // input pins is checked against the operand type instead. Bool, WString
                         // and NotAType skip that check and get the designated-constant error.
-                        if (flag is false && refIDsPinsOutput != null && refIDsPinsOutput.Length != 0 && identType != TypeClass.Bool && identType != TypeClass.WString && identType != TypeClass.NotAType)
+                        if (typeCheckPassed is false && refIDsPinsOutput != null && refIDsPinsOutput.Length != 0 && identType != TypeClass.Bool && identType != TypeClass.WString && identType != TypeClass.NotAType)
                         {
-                            flag = CheckMovePinWithConstantOnInput(refIDsPinsOutput, HWOperandTypeMapping.HWTypeToBaseType(identType));
-                            if (flag is false && (identType == TypeClass.HWObject || identType == TypeClass.HWDevice || identType == TypeClass.HWPart))
+                            typeCheckPassed = CheckMovePinWithConstantOnInput(refIDsPinsOutput, HWOperandTypeMapping.HWTypeToBaseType(identType));
+                            if (typeCheckPassed is false && (identType == TypeClass.HWObject || identType == TypeClass.HWDevice || identType == TypeClass.HWPart))
                             {
                                 activeErrorInfo = new ErrorInfo(actualUid, BlockLogicError.DesignatedConstantIsInconsistent, IdentInfo.GetTypeNameFromIdentForSyntaxCheck(ident, null));
                             }
                         }
-                        else if (flag is false)
+                        else if (typeCheckPassed is false)
                         {
                             switch (identType)
                             {
@@ -312,11 +312,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                     {
                         if (isImplicitConversionSupported)
                         {
-                            flag = IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identType, possibleTypes, isPlusTarget, iecTypeCheck: true, pinDirection, Parent);
+                            typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identType, possibleTypes, isPlusTarget, iecTypeCheck: true, pinDirection, Parent);
                         }
-                        if (!flag)
+                        if (!typeCheckPassed)
                         {
-                            flag = IdentInfo.CheckHWDataType(identType, possibleTypes);
+                            typeCheckPassed = IdentInfo.CheckHWDataType(identType, possibleTypes);
                         }
                         else
                         {
@@ -329,48 +329,48 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                         // The weak check runs up front only when there is more than one possible
                         // type. With a single type it runs only after implicit conversion has
                         // failed.
-                        if (array.Length > 1)
+                        if (possibleBaseTypes.Length > 1)
                         {
-                            flag = IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(targetType, array, isPlusTarget, pinDirection, gateException, Parent);
+                            typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(targetType, possibleBaseTypes, isPlusTarget, pinDirection, gateException, Parent);
                         }
-                        if (isImplicitConversionSupported && !flag)
+                        if (isImplicitConversionSupported && !typeCheckPassed)
                         {
-                            flag = IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identType, possibleTypes, isPlusTarget, flag2, pinDirection, Parent);
-                            if (flag is false && operandInfo.PossiblePinTypesResult.IsImplicitConversionErrorPossibleSupported)
+                            typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToImplicitConversion(identType, possibleTypes, isPlusTarget, iecTypeCheck, pinDirection, Parent);
+                            if (typeCheckPassed is false && operandInfo.PossiblePinTypesResult.IsImplicitConversionErrorPossibleSupported)
                             {
-                                flag = IdentInfoForSyntaxCheck.IsTypesPossibleToLossyImplicitConversion(identType, possibleTypes, isPlusTarget, flag2, pinDirection, Parent);
-                                if (flag)
+                                typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToLossyImplicitConversion(identType, possibleTypes, isPlusTarget, iecTypeCheck, pinDirection, Parent);
+                                if (typeCheckPassed)
                                 {
                                     conversionType = ConversionType.LossyImplicit;
                                 }
                             }
-                            else if (flag)
+                            else if (typeCheckPassed)
                             {
                                 conversionType = ConversionType.Implicit;
                             }
                         }
-                        if (!flag)
+                        if (!typeCheckPassed)
                         {
-                            flag = IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(targetType, array, isPlusTarget, pinDirection, gateException, Parent);
+                            typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesToWeakCheckPossible(targetType, possibleBaseTypes, isPlusTarget, pinDirection, gateException, Parent);
                             // A weak match on a move output with one or two types must still pass
-                            // the DB/ANY check. That check can reset flag and set its own error.
-                            if (flag && gateException == GateCheckExceptionRule.AssignAttempted && pinDirection == PinDirection.OutputParameter && (array.Length == 1 || array.Length == 2))
+                            // the DB/ANY check. That check can reset typeCheckPassed and set its own error.
+                            if (typeCheckPassed && gateException == GateCheckExceptionRule.AssignAttempted && pinDirection == PinDirection.OutputParameter && (possibleBaseTypes.Length == 1 || possibleBaseTypes.Length == 2))
                             {
-                                CheckDbAnyOnMove(ident, possibleTypes, actualUid, identType, originalPinType, ref flag, out activeErrorInfo);
+                                CheckDbAnyOnMove(ident, possibleTypes, actualUid, identType, originalPinType, ref typeCheckPassed, out activeErrorInfo);
                             }
                         }
                         // If the move still fails, the move rules and the DB/ANY check run again.
                         // Constant inputs are tried last, except for Bool, WString and NotAType,
                         // which report the designated-constant error.
-                        if (!flag && gateException == GateCheckExceptionRule.AssignAttempted && pinDirection == PinDirection.OutputParameter && (array.Length == 1 || array.Length == 2))
+                        if (!typeCheckPassed && gateException == GateCheckExceptionRule.AssignAttempted && pinDirection == PinDirection.OutputParameter && (possibleBaseTypes.Length == 1 || possibleBaseTypes.Length == 2))
                         {
-                            flag = IdentInfoForSyntaxCheck.IsTypesPossibleToMove(array, targetType, isPlusTarget, flag2);
-                            CheckDbAnyOnMove(ident, possibleTypes, actualUid, identType, originalPinType, ref flag, out activeErrorInfo);
-                            if (flag is false && refIDsPinsOutput != null && refIDsPinsOutput.Length != 0 && targetType != TypeClass.Bool && targetType != TypeClass.WString && targetType != TypeClass.NotAType)
+                            typeCheckPassed = IdentInfoForSyntaxCheck.IsTypesPossibleToMove(possibleBaseTypes, targetType, isPlusTarget, iecTypeCheck);
+                            CheckDbAnyOnMove(ident, possibleTypes, actualUid, identType, originalPinType, ref typeCheckPassed, out activeErrorInfo);
+                            if (typeCheckPassed is false && refIDsPinsOutput != null && refIDsPinsOutput.Length != 0 && targetType != TypeClass.Bool && targetType != TypeClass.WString && targetType != TypeClass.NotAType)
                             {
-                                flag = CheckMovePinWithConstantOnInput(refIDsPinsOutput, targetType);
+                                typeCheckPassed = CheckMovePinWithConstantOnInput(refIDsPinsOutput, targetType);
                             }
-                            else if (flag is false)
+                            else if (typeCheckPassed is false)
                             {
                                 switch (targetType)
                                 {
@@ -384,10 +384,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                         }
                         // Bit-size comparison is the final fallback. Example: a 16-bit operand
                         // passes if CompareBitSize accepts it against the possible types.
-                        if ((!flag && throwException) || ((gateException == GateCheckExceptionRule.IecTypeCheck || gateException == GateCheckExceptionRule.Convert) && throwException && isPlusTarget))
+                        if ((!typeCheckPassed && throwException) || ((gateException == GateCheckExceptionRule.IecTypeCheck || gateException == GateCheckExceptionRule.Convert) && throwException && isPlusTarget))
                         {
                             int bitLength = IdentInfo.BitLength(identType);
-                            flag = IdentInfo.CompareBitSize(bitLength, possibleTypes);
+                            typeCheckPassed = IdentInfo.CompareBitSize(bitLength, possibleTypes);
                         }
                     }
                 }
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
                 activeErrorInfo = ValidateAssignmentAttempt(pinDirection, ident, dataTypeConditionsList, identType, actualUid, possibleTypes);
                 if (activeErrorInfo.BlockLogicError != BlockLogicError.NoError)
                 {
-                    flag = false;
+                    typeCheckPassed = false;
                 }
             }
             // Any Implicit or LossyImplicit marking chosen above is dropped here whenever
@@ -411,11 +411,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             }
             // A HWSoftdevice constant or interface access is accepted when the pin conditions list
             // HWSoftdevice.
-            if (!flag && identType == TypeClass.HWSoftdevice && (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant || ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess) && dataTypeConditionsList.Contains(DataTypeConditions.HWSoftdevice))
+            if (!typeCheckPassed && identType == TypeClass.HWSoftdevice && (ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant || ident is Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IInterfaceAccess) && dataTypeConditionsList.Contains(DataTypeConditions.HWSoftdevice))
             {
-                flag = true;
+                typeCheckPassed = true;
             }
-            if (!flag && gateException != GateCheckExceptionRule.NoErrorMessage)
+            if (!typeCheckPassed && gateException != GateCheckExceptionRule.NoErrorMessage)
             {
                 // An error chosen earlier is kept. A message is built here only when none has been
                 // set yet, which is detected by a missing help id.
@@ -489,12 +489,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Check.SyntaxCheck.FlgCheck
             }
             // Even a passing IEC check fails when the operand is Void, and this error is reported
             // regardless of NoErrorMessage.
-            if (flag && gateException == GateCheckExceptionRule.IecTypeCheck && identType == TypeClass.Void)
+            if (typeCheckPassed && gateException == GateCheckExceptionRule.IecTypeCheck && identType == TypeClass.Void)
             {
                 NetCheckErrorLogger.GenerateError(actualUid, BlockLogicError.IncompatiblePoolTypes);
-                flag = false;
+                typeCheckPassed = false;
             }
-            return flag;
+            return typeCheckPassed;
         }
     }
 }
