@@ -36,17 +36,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
         }
       }
       IList<IConfigBase> submodulesSorted = VirtualObjectsUtility.GetVirtualSubmodulesSorted(this.m_virtualIDevice, "PositionNumber");
-      int num1 = -1;
-      int num2 = 0;
+      int previousAddressMappingNumber = -1;
+      int addressMappingNumber = 0;
       bool anyAttribute1 = false;
       foreach (IConfigObject configObject in (IEnumerable<IConfigBase>) submodulesSorted)
       {
         anyAttribute1 = configObject.AttributeAccess.GetAnyAttribute<bool>("PnIsReverseDirectionVirtualSubmodule", new AttributeAccessCode(), false);
         // Here the address mapping number is read from the submodule itself, not from its module.
-        num2 = PnAttributeUtility.GetAddressMappingNumber(configObject);
-        if (anyAttribute1 && num1 != num2)
+        addressMappingNumber = PnAttributeUtility.GetAddressMappingNumber(configObject);
+        if (anyAttribute1 && previousAddressMappingNumber != addressMappingNumber)
           configObject.AttributeAccess.SetAnyAttribute<bool>("PnIsReverseDirectionVirtualSubmodule", false);
-        num1 = num2;
+        previousAddressMappingNumber = addressMappingNumber;
       }
       // Modus3 is read from the parent of this device object. In Modus3 only one module is
       // renumbered. If nothing was deleted, that module is null and no positions change.
