@@ -51,13 +51,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChan
     {
       get
       {
-        long num1;
-        long num2;
-        long num3;
-        this.GetAttributes(out num1, out num2, out num3);
+        long updateTime;
+        long reductionRatio;
+        long watchdogFactor;
+        this.GetAttributes(out updateTime, out reductionRatio, out watchdogFactor);
         // This is true when any of the update time, the reduction ratio or the watchdog factor
         // differs from the snapshot.
-        return this.m_PnIoUserAdjustedUpdTimeIePbLink != num1 || this.m_PnDeviceLocalReductionRatioIePbLink != num2 || this.m_PnWatchdogFactorIePbLink != num3;
+        return this.m_PnIoUserAdjustedUpdTimeIePbLink != updateTime || this.m_PnDeviceLocalReductionRatioIePbLink != reductionRatio || this.m_PnWatchdogFactorIePbLink != watchdogFactor;
       }
     }
 
@@ -66,13 +66,13 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.PNInterface.PNIO.TimeChan
     /// </summary>
     public void Reset()
     {
-      long num1;
-      long num2;
-      long num3;
-      this.GetAttributes(out num1, out num2, out num3);
-      this.m_PnIoUserAdjustedUpdTimeIePbLink = num1;
-      this.m_PnDeviceLocalReductionRatioIePbLink = num2;
-      this.m_PnWatchdogFactorIePbLink = num3;
+      long updateTime;
+      long reductionRatio;
+      long watchdogFactor;
+      this.GetAttributes(out updateTime, out reductionRatio, out watchdogFactor);
+      this.m_PnIoUserAdjustedUpdTimeIePbLink = updateTime;
+      this.m_PnDeviceLocalReductionRatioIePbLink = reductionRatio;
+      this.m_PnWatchdogFactorIePbLink = watchdogFactor;
     }
 
     private void SubscribeToTimeAttributeChanges()
