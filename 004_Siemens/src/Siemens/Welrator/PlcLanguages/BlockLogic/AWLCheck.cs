@@ -3345,10 +3345,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 }
                 else
                 {
-                    string text = ActType.TypeClass.ToString() + "[" + actLen.ToString() + "]";
-                    string text1 = formalType.ToString() + "[" + formalLen.ToString() + "]";
-                    string text2 = CallInfo.GetFormalParaSymbol(ParaPos);
-                    this.CallInfo.ErrorObject.LogError(CallInfo.GetActPara(ParaPos).UId, BlockLogicError.DATA_TYPES_NOT_COMPATIBLE, text, text1, text2);
+                    string actualTypeText = ActType.TypeClass.ToString() + "[" + actLen.ToString() + "]";
+                    string formalTypeText = formalType.ToString() + "[" + formalLen.ToString() + "]";
+                    string formalParameterSymbol = CallInfo.GetFormalParaSymbol(ParaPos);
+                    this.CallInfo.ErrorObject.LogError(CallInfo.GetActPara(ParaPos).UId, BlockLogicError.DATA_TYPES_NOT_COMPATIBLE, actualTypeText, formalTypeText, formalParameterSymbol);
                     return CI_LOGGED_ERROR;
                 }
             }
