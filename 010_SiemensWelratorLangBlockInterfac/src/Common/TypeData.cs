@@ -135,10 +135,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 			internal void SetMaxStringLength(int value)
 			{
-				int num = 16;
+				int charBitSize = 16;
 				if (OperandType == TypeClass.String)
 				{
-					num = 8;
+					charBitSize = 8;
 					// An odd length inside an array is flagged so the layout can treat that array
 					// specially. Scalar strings never get this flag.
 					if (value % 2 == 1 && IsArray)
@@ -150,15 +150,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				// Bit size is the character width times (length + 2), the two extra characters
 				// holding the header. For example, String with length 254 gives 8 * 256 = 2048
 				// bits, and BigStr with 16382 gives 16 * 16384 = 262144 bits.
-				ElementBitSize = (uint)(num * (value + 2));
+				ElementBitSize = (uint)(charBitSize * (value + 2));
 			}
 
 			public void CheckStringLength()
 			{
 				// String lengths must lie in 0..254, or in 0..16382 for BigStr. Check reports
 				// which rule was broken.
-				int num = ((OperandType == TypeClass.BigStr) ? 16382 : 254);
-				_TypeDataImpl.BoundaryError boundaryError = m_StringLength.Check(0, num);
+				int maxLength = ((OperandType == TypeClass.BigStr) ? 16382 : 254);
+				_TypeDataImpl.BoundaryError boundaryError = m_StringLength.Check(0, maxLength);
 				string messageId;
 				string strValue = m_StringLength.Display;
 				switch (boundaryError)
@@ -181,7 +181,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 						messageId = "MsgMaxStringLength";
 						// For an out-of-range length, the message shows the allowed maximum
 						// instead of the written value.
-						strValue = num.ToString();
+						strValue = maxLength.ToString();
 						break;
 					case _TypeDataImpl.BoundaryError.InvalidValue:
 						messageId = "MsgInvalidStringLength";
@@ -194,7 +194,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				// the resolved value is still within range, it is also used as the length.
 				if (m_StringLength.IsSymbolicConstantBoundary)
 				{
-					if (m_StringLength.IntValue >= 0 && m_StringLength.IntValue <= num)
+					if (m_StringLength.IntValue >= 0 && m_StringLength.IntValue <= maxLength)
 					{
 						SetMaxStringLength(m_StringLength.IntValue);
 					}
@@ -484,12 +484,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				{
 					if (RIdRaw.IsValid)
 					{
-						TypeData obj = (TypeData)(object)RecreateFromRId(Context);
-						Kind = obj.Kind;
-						m_OperandType = obj.m_OperandType;
-						m_ElementBitSize = obj.m_ElementBitSize;
-						m_TypeFlags = obj.m_TypeFlags;
-						m_ArrayDimensions = obj.m_ArrayDimensions;
+						TypeData recreatedType = (TypeData)(object)RecreateFromRId(Context);
+						Kind = recreatedType.Kind;
+						m_OperandType = recreatedType.m_OperandType;
+						m_ElementBitSize = recreatedType.m_ElementBitSize;
+						m_TypeFlags = recreatedType.m_TypeFlags;
+						m_ArrayDimensions = recreatedType.m_ArrayDimensions;
 					}
 					else
 					{
@@ -580,10 +580,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 					return false;
 				}
 
-				bool flag = Context.SimplifiedArrayRIdAllocation || Context.IsClassicPLC;
+				bool useSimplifiedAllocation = Context.SimplifiedArrayRIdAllocation || Context.IsClassicPLC;
 				// Nothing changes when the allocation mode already matches the slot state: no slot
 				// under simplified allocation, or a slot under full allocation.
-				if (flag == (m_ArrayOfDtStructIndex == 0))
+				if (useSimplifiedAllocation == (m_ArrayOfDtStructIndex == 0))
 				{
 					return false;
 				}
@@ -594,7 +594,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 					return true;
 				}
 
-				if (flag)
+				if (useSimplifiedAllocation)
 				{
 					RIdSlots rIdSlots = part.GetRIdSlots(false);
 					// Switching to simplified allocation gives the slot back. Switching away
@@ -1068,9 +1068,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			[DebuggerStepThrough]
 			get
 			{
-				IDimension[] array = ArrayDimensions;
 				// Outside callers get a copy, so they cannot change the cached dimensions.
-				return (IDimension[])array?.Clone();
+				return (IDimension[])ArrayDimensions?.Clone();
 			}
 		}
 
@@ -1098,17 +1097,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 			string displayName = DisplayName;
 			char c = displayName.Last();
-			string text = ((RefTo != RefToKind.Regular) ? string.Empty : Reference);
+			string referencePrefix = ((RefTo != RefToKind.Regular) ? string.Empty : Reference);
 			if (Kind == TypeDataKind.Dt)
 			{
 				// A data type without a written length is named by its operand type. A string with
 				// a length is cut out of the display name instead.
 				if (c != ']' && !ReferencesNamedValueType)
 				{
-					return text + OperandTypeUtilites.AsString(OperandType);
+					return referencePrefix + OperandTypeUtilites.AsString(OperandType);
 				}
 
-				return text + GetStringElementName(displayName);
+				return referencePrefix + GetStringElementName(displayName);
 			}
 
 			if (c == '"')
@@ -1116,7 +1115,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				// The search starts before the closing quote to find the opening quote of the last
 				// quoted name, for example "\"MyUdt\"" in "Array[0..1] of \"MyUdt\"".
 				int startIndex = displayName.LastIndexOf('"', displayName.Length - 3);
-				return text + displayName.Substring(startIndex);
+				return referencePrefix + displayName.Substring(startIndex);
 			}
 
 			return displayName.LastPart(' ');
@@ -1126,10 +1125,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 		{
 			// Skips the last two characters so the space before the string type's name is found. A
 			// name starting with S or W is returned as it stands, and anything else is reparsed.
-			int num = name.LastIndexOf(' ', name.Length - 3) + 1;
-			if (name[num] == 'S' || name[num] == 'W')
+			int typeNameStart = name.LastIndexOf(' ', name.Length - 3) + 1;
+			if (name[typeNameStart] == 'S' || name[typeNameStart] == 'W')
 			{
-				return name.Substring(num);
+				return name.Substring(typeNameStart);
 			}
 
 			string arrayPart;
@@ -1145,21 +1144,21 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			DisplayName = GetElementName();
 			// An array behind an Any-reference keeps its array form. A regular reference to an
 			// array stays a reference, and everything else loses array and reference.
-			bool flag = IsArray && RefTo == RefToKind.Any;
+			bool keepsArrayForm = IsArray && RefTo == RefToKind.Any;
 			RefToKind refTo = ((IsArray && RefTo == RefToKind.Regular) ? RefToKind.Regular : RefToKind.NoRef);
-			RId2 rId = new RId2(m_RId, flag, refTo);
+			RId2 rId = new RId2(m_RId, keepsArrayForm, refTo);
 			// Library structs take the id of their block rather than the adjusted raw id.
 			if (LibBlockRef != null && m_RId.IsLibStruct)
 			{
 				IIECPLObject externalBlockLogic = GetExternalBlockLogic();
 				if (externalBlockLogic != null)
 				{
-					rId = RIdCreationHelper.CreateRidFromBlock(externalBlockLogic, 0, flag, refTo);
+					rId = RIdCreationHelper.CreateRidFromBlock(externalBlockLogic, 0, keepsArrayForm, refTo);
 				}
 			}
 
 			m_RId = rId;
-			if (!flag)
+			if (!keepsArrayForm)
 			{
 				m_ArrayDimensions = null;
 			}
@@ -1177,19 +1176,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				return GetCurrentRId();
 			}
 
-			bool flag = IsArray && RefTo == RefToKind.Any;
+			bool keepsArrayForm = IsArray && RefTo == RefToKind.Any;
 			RefToKind refTo = ((IsArray && RefTo == RefToKind.Regular) ? RefToKind.Regular : RefToKind.NoRef);
 			if (LibBlockRef != null && m_RId.IsLibStruct)
 			{
 				IIECPLObject externalBlockLogic = GetExternalBlockLogic();
 				if (externalBlockLogic != null)
 				{
-					return RIdCreationHelper.CreateRidFromBlock(externalBlockLogic, 0, flag, refTo);
+					return RIdCreationHelper.CreateRidFromBlock(externalBlockLogic, 0, keepsArrayForm, refTo);
 				}
 			}
 
 			// Same derivation as MakeElementType, but without changing this instance.
-			return GetCurrentRId(new RId2(m_RId, flag, refTo), canBeArray: false);
+			return GetCurrentRId(new RId2(m_RId, keepsArrayForm, refTo), canBeArray: false);
 		}
 
 		public ITypeDataPrivate RemoveRanks(int ranksToStrip)
@@ -1198,22 +1197,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			IDimension[] arrayDimensions = ArrayDimensions;
 			// For example, stripping 1 rank from [0..1, 0..2, 0..3] keeps [0..2, 0..3].
 			// ranksToStrip must not exceed the rank.
-			IDimension[] array = new IDimension[arrayDimensions.Length - ranksToStrip];
-			Array.Copy(arrayDimensions, ranksToStrip, array, 0, array.Length);
+			IDimension[] remainingDimensions = new IDimension[arrayDimensions.Length - ranksToStrip];
+			Array.Copy(arrayDimensions, ranksToStrip, remainingDimensions, 0, remainingDimensions.Length);
 			string typename = ((RefTo == RefToKind.Any) ? ElementTypePrivate.ElementName : ElementName);
-			string text = BuildTypeString(typename, array);
+			string typeString = BuildTypeString(typename, remainingDimensions);
 			ITypeDataPrivate typeDataPrivate;
 			if (this is TypeDataElementary)
 			{
 				typeDataPrivate = new TypeDataElementary(this)
 				{
-					m_DisplayName = text,
-					m_ArrayDimensions = array
+					m_DisplayName = typeString,
+					m_ArrayDimensions = remainingDimensions
 				};
 			}
 			else
 			{
-				typeDataPrivate = TypeDataFactory.Instance.CreateFromRid(Context, text, m_RId, ArrayOfDtStructIndex, LibBlockRef, IsSymbolicAccessBlock, m_LineContext);
+				typeDataPrivate = TypeDataFactory.Instance.CreateFromRid(Context, typeString, m_RId, ArrayOfDtStructIndex, LibBlockRef, IsSymbolicAccessBlock, m_LineContext);
 				typeDataPrivate.SetLineContext(m_LineContext);
 			}
 
@@ -1229,8 +1228,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 		private static string BuildTypeString(string typename, IEnumerable<IDimension> dims)
 		{
 			// Dynamic dimensions appear as "*", for example "Array[*, 0..3] of Int".
-			string text = "Array[" + dims.Select((IDimension dim) => dim.IsDynamic ? "*" : $"{dim.LowerBound}..{dim.UpperBound}").Join(", ") + "] of " + typename;
-			return text;
+			return "Array[" + dims.Select((IDimension dim) => dim.IsDynamic ? "*" : $"{dim.LowerBound}..{dim.UpperBound}").Join(", ") + "] of " + typename;
 		}
 
 		public CompilerMessage AreAllDimensionsValid(IDimension[] dims, out bool preserveType)
@@ -1252,14 +1250,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 						continue;
 					case DimensionError.TooLow:
 						{
-							int num2 = (hasInt64ArrayDimensions ? int.MinValue : (-32768));
-							result = CompilerErrorFactory.CreateTypeError("MsgTypeDimensionLowerBoundTooLow", num2);
+							result = CompilerErrorFactory.CreateTypeError("MsgTypeDimensionLowerBoundTooLow", (hasInt64ArrayDimensions ? int.MinValue : (-32768)));
 							break;
 						}
 					case DimensionError.TooHigh:
 						{
-							int num = (hasInt64ArrayDimensions ? int.MaxValue : 32767);
-							result = CompilerErrorFactory.CreateTypeError("MsgTypeDimensionUpperBoundTooHigh", num);
+							result = CompilerErrorFactory.CreateTypeError("MsgTypeDimensionUpperBoundTooHigh", (hasInt64ArrayDimensions ? int.MaxValue : 32767));
 							break;
 						}
 					case DimensionError.LowerHigher:
@@ -1293,19 +1289,19 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 		private bool CheckForArrayDimensionOverFlow(IDimension[] dims)
 		{
-			long num = 1L;
+			long elementCount = 1L;
 			foreach (IDimension dimension in dims)
 			{
 				// This counts the elements from the lower to the upper bound, so [0..9] counts 10.
 				// When the product reaches 4294967295 it means overflow, and false is returned.
-				long num2 = (long)dimension.UpperBound - (long)dimension.LowerBound + 1;
-				if (num2 > 0 && num > 4294967295L / num2)
+				long dimensionElementCount = (long)dimension.UpperBound - (long)dimension.LowerBound + 1;
+				if (dimensionElementCount > 0 && elementCount > 4294967295L / dimensionElementCount)
 				{
 					return false;
 				}
 
-				num *= num2;
-				if (num >= 4294967295u)
+				elementCount *= dimensionElementCount;
+				if (elementCount >= 4294967295u)
 				{
 					return false;
 				}
@@ -1323,9 +1319,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 			// For example, 134217728 bits / 8 bits per element allows 16777216 elements. A zero
 			// quotient means a single element is already too large.
-			long num = maxDBBitSizeCurPLC / GetElementSize(remanence);
-			CompilerMessage result = ((num == 0L) ? CompilerErrorFactory.CreateTypeError("MsgSizeOfTypeTooLarge", ElementName) : CompilerErrorFactory.CreateTypeError("MsgTooManyArrayElements", ElementName, num));
-			return result;
+			long maxElementCount = maxDBBitSizeCurPLC / GetElementSize(remanence);
+			return ((maxElementCount == 0L) ? CompilerErrorFactory.CreateTypeError("MsgSizeOfTypeTooLarge", ElementName) : CompilerErrorFactory.CreateTypeError("MsgTooManyArrayElements", ElementName, maxElementCount));
 		}
 
 		public int GetMaxMemoryBandWidth()
@@ -1342,25 +1337,25 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 		public uint GetElementSize(ParameterArea remanence)
 		{
-			uint num = ElementBitSize;
+			uint elementSize = ElementBitSize;
 			switch (Kind)
 			{
 				case TypeDataKind.Udt:
-					num = GetUDTSize(remanence);
+					elementSize = GetUDTSize(remanence);
 					break;
 				case TypeDataKind.FbVat:
-					num = GetMultiInstanceSize();
+					elementSize = GetMultiInstanceSize();
 					break;
 			}
 
 			// A zero size is counted as one byte. This also keeps the division in
 			// GenerateTooManyArrayElementsError from dividing by zero.
-			if (num == 0)
+			if (elementSize == 0)
 			{
-				num = 8u;
+				elementSize = 8u;
 			}
 
-			return num;
+			return elementSize;
 		}
 
 		private uint GetUDTSize(ParameterArea remanence)
@@ -1432,8 +1427,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 			IDeclaration declaration = Context.Declaration;
 			ICompileMessage error = declaration.GetError(member.MemberID, MemberProperty.Type);
-			string text = error?.FeedbackMessageId;
-			if (text != "MsgTypeDimensionInvalidConstant" && text != "MsgTypeDimensionConstInvalidType")
+			string feedbackMessageId = error?.FeedbackMessageId;
+			if (feedbackMessageId != "MsgTypeDimensionInvalidConstant" && feedbackMessageId != "MsgTypeDimensionConstInvalidType")
 			{
 				return;
 			}
@@ -1476,9 +1471,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			}
 
 			StringBuilder stringBuilder = new StringBuilder();
-			string text = ((resolveNamedValueType && ReferencesNamedValueType) ? OperandType.ToString() : ElementName);
+			string elementTypeName = ((resolveNamedValueType && ReferencesNamedValueType) ? OperandType.ToString() : ElementName);
 			stringBuilder.Append(BoundaryParser.BuildArrayPart(dims, resolveLocalConst, resolveGlobalConst, ((Enum)RefTo).HasFlag(RefToKind.Any)));
-			stringBuilder.Append(BoundaryParser.UpdateStringLengthFromBoundary(text, m_StringLength, true, resolveGlobalConst));
+			stringBuilder.Append(BoundaryParser.UpdateStringLengthFromBoundary(elementTypeName, m_StringLength, true, resolveGlobalConst));
 			return stringBuilder.ToString();
 		}
 
@@ -1669,20 +1664,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 		public virtual bool OnBlockRenamed(string oldTypeName, string typeName, ICoreObject block = null)
 		{
-			string text = DisplayName;
+			string baseName = DisplayName;
 			string arrayPart = null;
 			if (IsArray)
 			{
-				ParseArray(ref text, out arrayPart);
+				ParseArray(ref baseName, out arrayPart);
 			}
 			else if (IsReference)
 			{
-				ParseReference(out text, out arrayPart);
+				ParseReference(out baseName, out arrayPart);
 			}
 
 			// Only the base name is renamed. The array or "REF_TO " prefix is put back in front
 			// unchanged.
-			DisplayName = arrayPart + text?.Replace(oldTypeName, typeName);
+			DisplayName = arrayPart + baseName?.Replace(oldTypeName, typeName);
 			return CheckTypeNameLength();
 		}
 
@@ -1706,15 +1701,15 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 				return false;
 			}
 
-			string text = DisplayName.RemoveDoubleQuotes();
+			string unquotedName = DisplayName.RemoveDoubleQuotes();
 			// Names longer than 2048 characters after removing quotes are too long.
-			return text.Length > 2048;
+			return unquotedName.Length > 2048;
 		}
 
 		private void ThrowSupportedOnlyForExternals()
 		{
-			string text = Context?.Declaration?.ToString() ?? "??";
-			throw new BlockInterfaceException(text + ": operation only supported for TypeDataExternal: " + this);
+			string declarationName = Context?.Declaration?.ToString() ?? "??";
+			throw new BlockInterfaceException(declarationName + ": operation only supported for TypeDataExternal: " + this);
 		}
 
 		public virtual bool UpdateStructRId(IXmlStructuralPartBase part)
@@ -1733,8 +1728,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			byte b = 1;
 			IDeclaration declaration = part.StorageManager.Declaration;
 			// Only Plus PLCs, or system library creation, draw a slot. All others use slot 1.
-			bool flag = declaration.IsPlusPLC || BlockInterfaceContext.IsCreateSysLibActive;
-			if (flag)
+			bool drawsSlot = declaration.IsPlusPLC || BlockInterfaceContext.IsCreateSysLibActive;
+			if (drawsSlot)
 			{
 				RIdSlots rIdSlots = part.GetRIdSlots(true);
 				b = rIdSlots.TryRequestSlot();
@@ -1906,20 +1901,20 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 			[DebuggerStepThrough]
 			get
 			{
-				uint num = ElementBitSize;
+				uint totalBitSize = ElementBitSize;
 				if (IsArray)
 				{
 					// Arrays of strings and external types add 8 bits per element before the array
 					// size is computed.
 					if (Utilities.Has(TypeFlags, TypeFlags.DE_ByValueOnly | TypeFlags.DE_ComplexInternal | TypeFlags.DE_SolelyExternal))
 					{
-						num += 8;
+						totalBitSize += 8;
 					}
 
-					num = TypeDataUtilities.CalcArrayBitSize(this, num);
+					totalBitSize = TypeDataUtilities.CalcArrayBitSize(this, totalBitSize);
 				}
 
-				return num;
+				return totalBitSize;
 			}
 		}
 
@@ -2027,7 +2022,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 		private RId2 GetCurrentRId(RId2 rid, bool canBeArray)
 		{
-			bool flag = false;
+			bool keepsOwnBlockNumber = false;
 			switch (Kind)
 			{
 				case TypeDataKind.NotValid:
@@ -2064,7 +2059,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 					{
 						// A non-library UDT array keeps its own block number when it has a struct
 						// slot or full allocation. Classic PLCs never do.
-						flag = canBeArray && (ArrayOfDtStructIndex != 0 || !m_Context.SimplifiedArrayRIdAllocation);
+						keepsOwnBlockNumber = canBeArray && (ArrayOfDtStructIndex != 0 || !m_Context.SimplifiedArrayRIdAllocation);
 					}
 
 					break;
@@ -2091,7 +2086,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 
 			ITypeDataPrivate typeDataPrivate = m_Context?.InsideType;
 			IIECPLObject iIECPLObject = null;
-			if (IsExternalType && !flag)
+			if (IsExternalType && !keepsOwnBlockNumber)
 			{
 				iIECPLObject = GetExternalBlockLogic();
 			}
@@ -2458,13 +2453,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Common
 		[ExcludeFromCodeCoverage]
 		public string ToDebugString()
 		{
-			string text = "type=" + DisplayName + " rid=" + RId.ToDebugString();
+			string debugText = "type=" + DisplayName + " rid=" + RId.ToDebugString();
 			if (m_TypeError != null)
 			{
-				text = text + " error=" + m_TypeError;
+				debugText = debugText + " error=" + m_TypeError;
 			}
 
-			return text;
+			return debugText;
 		}
 
 		private ITypeDataPrivate RecreateFromRId(MemberContext context)
