@@ -85,16 +85,16 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     void IAddOnDataContainer.ReplaceMemberID(IMember m, string oldPath, string newPath)
     {
-      Value obj;
-      if (!this.Data.TryGetValue(oldPath, out obj))
+      Value existingValue;
+      if (!this.Data.TryGetValue(oldPath, out existingValue))
         return;
       this.RemoveValue(oldPath);
     }
 
     void IAddOnDataContainer.ReplaceMemberIDWithIndices(IMember m, string oldPath, string newPath)
     {
-      Value obj;
-      if (!this.Data.TryGetValue(oldPath, out obj))
+      Value existingValue;
+      if (!this.Data.TryGetValue(oldPath, out existingValue))
         return;
       this.RemoveValue(oldPath);
     }
@@ -529,21 +529,21 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       // They are tried in that order.
       if (((int) source & 1) != 0)
       {
-        Value obj;
-        if (this.StartValues.TryGetValue(path, out obj))
+        Value memberValue;
+        if (this.StartValues.TryGetValue(path, out memberValue))
         {
           // A local-scope value in a know-how protected block is returned as a plain literal of
           // its string value.
-          if (obj.HasLocalScope && this.Declaration.IsKnowHowProtected)
-            obj = new LiteralValue(obj.GetStringValue(), 0U);
-          return obj;
+          if (memberValue.HasLocalScope && this.Declaration.IsKnowHowProtected)
+            memberValue = new LiteralValue(memberValue.GetStringValue(), 0U);
+          return memberValue;
         }
         if (member.MemberID.HasIndices)
         {
           // An element without its own entry is read from the parent string's character or from
           // the array's bulk value.
-          if (member.Parent.TypeData.IsAnyString && this.GetCharValue(member, out obj) || this.TryGetBulkValue(member, out obj))
-            return obj;
+          if (member.Parent.TypeData.IsAnyString && this.GetCharValue(member, out memberValue) || this.TryGetBulkValue(member, out memberValue))
+            return memberValue;
         }
       }
       ITypeData typeData = member.Parent.TypeData;
@@ -611,12 +611,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     {
       if (!(memberInsideDTL.Parent is IMember parent))
         return (Value) null;
-      Value obj = GetValue(parent, source);
-      if (obj == null && ((int) source & 4) == 0)
+      Value dtlValue = GetValue(parent, source);
+      if (dtlValue == null && ((int) source & 4) == 0)
         return (Value) null;
       // With no stored DTL value and the default source requested, the fields come from
       // DTL#1970-01-01-00:00:00, so YEAR is 1970.
-      IInitInfo initInfo = ValueUtilities.InitValue(this.Declaration, obj?.ToString() ?? "DTL#1970-01-01-00:00:00", TypeClass.Dtl);
+      IInitInfo initInfo = ValueUtilities.InitValue(this.Declaration, dtlValue?.ToString() ?? "DTL#1970-01-01-00:00:00", TypeClass.Dtl);
       if (initInfo == null || initInfo.DataType != TypeClass.Dtl)
         return (Value) null;
       uint uintVal;
@@ -682,9 +682,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
     public Value GetOwnValueOnly(MemberID memberID)
     {
       string path = ValuePartManager.GetPath(memberID);
-      Value obj;
-      this.StartValues.TryGetValue(path, out obj);
-      return obj;
+      Value ownValue;
+      this.StartValues.TryGetValue(path, out ownValue);
+      return ownValue;
     }
 
     /// <summary>
@@ -811,9 +811,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         storageManager.SetDeletedCounter();
       else if (!storageManager.UpdateDeletedCounter)
       {
-        uint num1 = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) ((ITypeData) oldType).ArrayDimensions, false);
-        uint num2 = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) newType.ArrayDimensions, false);
-        if (num2 < num1)
+        uint oldElementCount = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) ((ITypeData) oldType).ArrayDimensions, false);
+        uint newElementCount = TypeDataUtilities.ElementCount((IEnumerable<IDimension>) newType.ArrayDimensions, false);
+        if (newElementCount < oldElementCount)
           storageManager.SetDeletedCounter();
       }
       IDictionary<string, Value> byMatchingIdPath = this.GetValuesByMatchingIdPath(memberId);
@@ -1017,14 +1017,14 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     private void UpdateErrorState(string path, MemberID memberId)
     {
-      Value obj1;
-      if (!this.StartValues.TryGetValue(path, out obj1))
+      Value startValue;
+      if (!this.StartValues.TryGetValue(path, out startValue))
         return;
       IMember member = this.DataView.Find(memberId);
       if (member == null)
         return;
       ICompileMessage error;
-      this.ConvertValue(member, obj1, out error);
+      this.ConvertValue(member, startValue, out error);
       this.SetError(memberId, error);
     }
 
@@ -1084,9 +1084,9 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     public bool HasStartValue(string path)
     {
-      Value obj;
+      Value startValue;
       // Bulk values do not count as start values here.
-      return this.StartValues.TryGetValue(path, out obj) && !obj.IsBulkValue;
+      return this.StartValues.TryGetValue(path, out startValue) && !startValue.IsBulkValue;
     }
 
     private void InternalSetValue(
@@ -1269,8 +1269,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         return;
       int lowerBound = dimension.LowerBound;
       int upperBound = dimension.UpperBound;
-      int num1 = upperBound - lowerBound + 1;
-      for (int elementIndex = 0; elementIndex < num1; ++elementIndex)
+      int elementCount = upperBound - lowerBound + 1;
+      for (int elementIndex = 0; elementIndex < elementCount; ++elementIndex)
       {
         MemberID memberId = array.MemberID.ReplaceLastArrayIndex(new int[1]
         {
@@ -1298,7 +1298,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         return false;
       using (this.Declaration.Transaction())
       {
-        bool flag = false;
+        bool anyValueReset = false;
         // Keys are copied first because setting null removes entries during the loop.
         foreach (string key in this.StartValues.Keys.ToList<string>())
         {
@@ -1309,10 +1309,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
           {
             this.InternalSetValue(memberId, key, (Value) null);
             this.SetError(memberId, (ICompileMessage) null);
-            flag = true;
+            anyValueReset = true;
           }
         }
-        return flag;
+        return anyValueReset;
       }
     }
 
@@ -1615,8 +1615,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
       {
         // Children are visited only when the member itself was not taken as a bulk value and
         // passed the reference-free access check.
-        bool flag = this.SetValueFromSnapshot(member, snapshotDataProvider);
-        if (flag)
+        bool visitChildren = this.SetValueFromSnapshot(member, snapshotDataProvider);
+        if (visitChildren)
           this.DigDeepAndVisit((IMemberContainer) member, snapshotDataProvider);
       }
     }
@@ -1634,38 +1634,38 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         // per-element strings.
         if (count >= s_ClassicUploadBulkArraySize)
         {
-          int num = 0;
+          int elementWidth = 0;
           switch (typeData.OperandType)
           {
             case TypeClass.Byte:
-              num = 1;
+              elementWidth = 1;
               break;
             case TypeClass.Word:
-              num = 2;
+              elementWidth = 2;
               break;
             case TypeClass.Dword:
-              num = 4;
+              elementWidth = 4;
               break;
           }
           // Element width in bytes: Byte 1, Word 2, Dword 4; any other operand type leaves it 0
           // and skips the bulk path. Example: 300 Words request 600 bytes.
-          if (num != 0)
+          if (elementWidth != 0)
           {
-            byte[] bulkValue = snapshotDataProvider.GetBulkValue(m, count * num);
+            byte[] bulkValue = snapshotDataProvider.GetBulkValue(m, count * elementWidth);
             if (bulkValue == null)
               return false;
             // On a big-endian target each Word or Dword is reversed in place before storing.
             // Example: bytes 12 34 56 78 of one Dword become 78 56 34 12.
-            if (num != 1 && this.Declaration.Endian == Endian.Big)
+            if (elementWidth != 1 && this.Declaration.Endian == Endian.Big)
             {
-              switch (num)
+              switch (elementWidth)
               {
                 case 2:
-                  for (int index = 0; index < bulkValue.Length; index += num)
+                  for (int index = 0; index < bulkValue.Length; index += elementWidth)
                     Misc.Swap<byte>(ref bulkValue[index], ref bulkValue[index + 1]);
                   break;
                 case 4:
-                  for (int index = 0; index < bulkValue.Length; index += num)
+                  for (int index = 0; index < bulkValue.Length; index += elementWidth)
                   {
                     Misc.Swap<byte>(ref bulkValue[index], ref bulkValue[index + 3]);
                     Misc.Swap<byte>(ref bulkValue[index + 1], ref bulkValue[index + 2]);
@@ -1724,7 +1724,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     private void CopyRetainsFromSnapshot(IMemberContainer container)
     {
-      bool flag = Utilities.IsDbRetained(this.Declaration);
+      bool isDbRetained = Utilities.IsDbRetained(this.Declaration);
       foreach (IMember member in (IEnumerable<IMember>) container)
       {
         if (member.TypeData.IsMultiInstance)
@@ -1735,7 +1735,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
         {
           ParameterArea remanence = member.Remanence;
           // Undetermined remanence counts as retain when the whole DB is retained.
-          if (remanence == ParameterArea.Retain || flag && remanence == ParameterArea.Undetermined)
+          if (remanence == ParameterArea.Retain || isDbRetained && remanence == ParameterArea.Undetermined)
           {
             if (member.IsChangeable(MemberProperty.Value) && !member.IsUserReadOnly)
             {
@@ -2149,7 +2149,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 
     private void ValidateNamedValuesOnAccessibilityChanged()
     {
-      bool flag = false;
+      bool errorChanged = false;
       IDictionary<string, ConstantValue> namedValues = this.GetPart()?.GetNamedValues();
       if (namedValues == null || namedValues.Count == 0)
         return;
@@ -2181,13 +2181,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
               else if (!this.IsUnitAccessibilityMessageId(error?.FeedbackMessageId))
                 compilerMessage2 = CompilerErrorFactory.CreateValueError(error.FeedbackMessageId, error.Parameters);
               this.SetValueError(member, compilerMessage2);
-              flag = true;
+              errorChanged = true;
             }
           }
         }
       }
       // The layout timestamp changes only when an error changed.
-      if (!flag)
+      if (!errorChanged)
         return;
       ((IDeclarationBuilder) this.Declaration).UpdateTimeStamps(Timestamps.Layout);
     }
