@@ -44,31 +44,31 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlReader.V14
 
 		public bool Read()
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool succeeded = false;
+			bool foundFlgNet = false;
 			if (this.XmlReaderAccess != null && !this.XmlReaderAccess.EOF)
 			{
 				this.XmlReaderAccess.MoveToContent();
 				// The root name is compared ignoring case, so "flgnet" is accepted as well.
 				if (this.XmlReaderAccess.NodeType == XmlNodeType.Element && string.Compare(this.XmlReaderAccess.GetNodeName(), "FlgNet", StringComparison.InvariantCultureIgnoreCase) == 0)
 				{
-					flag = true;
-					flag2 = true;
+					succeeded = true;
+					foundFlgNet = true;
 					NetXmlReaderV14 netXmlReaderV = new NetXmlReaderV14(this.m_Dependency, this.m_NetVisitor.AddNet());
-					flag &= netXmlReaderV.Read();
+					succeeded &= netXmlReaderV.Read();
 					// Flush and Done run only if the earlier steps succeeded; after the first
 					// failure they are skipped.
-					flag &= (flag && ((IFlushDataV14)netXmlReaderV).Flush());
-					flag &= (flag && this.m_NetVisitor.Done());
+					succeeded &= (succeeded && ((IFlushDataV14)netXmlReaderV).Flush());
+					succeeded &= (succeeded && this.m_NetVisitor.Done());
 				}
 			}
 			// NodeNotFound is logged only when no FlgNet root was seen, including a null or
 			// exhausted reader. A failure inside a found net only returns false.
-			if (!flag2)
+			if (!foundFlgNet)
 			{
 				ErrorFeedbackExtension.LogNetError(this.m_Dependency.ErrorFeedback, ErrorKind.NodeNotFound, null);
 			}
-			return flag;
+			return succeeded;
 		}
 	}
 }
