@@ -20,7 +20,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 
 		private bool WriteXml(string xmlNodeName = "ORef")
 		{
-			bool flag = true;
+			bool succeeded = true;
 			this.m_ReferenceData.CheckConsistency();
 			this.XmlWriter.WriteStartElement(xmlNodeName);
 			// Throws if no UId was added.
@@ -30,15 +30,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 			{
 				this.XmlWriter.WriteAttributeString("RefId", this.m_ReferenceData.RefId.Value.ToString());
 			}
-			bool flag2 = flag;
-			flag = (flag2 & this.WriteNodeAbsoluteReference());
+			succeeded = (succeeded & this.WriteNodeAbsoluteReference());
 			this.XmlWriter.WriteEndElement();
-			return flag;
+			return succeeded;
 		}
 
 		private bool WriteNodeAbsoluteReference()
 		{
-			bool flag = true;
+			bool succeeded = true;
 			// The element exists only to hold DisplayName, so it is skipped when there is no
 			// display text.
 			if (!string.IsNullOrEmpty(this.m_ReferenceData.DisplayString))
@@ -50,7 +49,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.Serialization.XmlWriter.V14.Impl
 				}
 				this.XmlWriter.WriteEndElement();
 			}
-			return flag;
+			return succeeded;
 		}
 
 		bool IWriteXmlV14.WriteXml()
