@@ -229,10 +229,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             OperandRange range = imTag.Address.Range;
             // The absolute offset is the base calculation plus the tag's own absolute bit address.
             // For example, base 40 plus tag address 800 gives 840.
-            uint num = base.CalculateAbsOffset(baseOffset, relOffset) + imTag.Address.AbsoluteBitAddressOrIndex;
+            uint absoluteOffset = base.CalculateAbsOffset(baseOffset, relOffset) + imTag.Address.AbsoluteBitAddressOrIndex;
             // EAMTZOutOfRange is set or cleared every time, so the flag always reflects the most
             // recent offset calculation.
-            if (IdentManagerInternalHelper.EamtzOutOfRange(range, num, BaseIdentManagerPrivate.MddService, BitSize))
+            if (IdentManagerInternalHelper.EamtzOutOfRange(range, absoluteOffset, BaseIdentManagerPrivate.MddService, BitSize))
             {
                 TempIdentState |= IdentStates.EAMTZOutOfRange;
             }
@@ -241,7 +241,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 TempIdentState &= ~IdentStates.EAMTZOutOfRange;
             }
 
-            return num;
+            return absoluteOffset;
         }
 
         internal override bool CheckAccessObjects(IMember member, TypeOperand typeOperand)
@@ -399,8 +399,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             // The flag marks a type-relevant change: either a modified type or a changed compile
             // status. Such changes need the full UDT relink and adapt below instead of only a
             // unit-access check.
-            bool flag = (IdentModifiedState & IdentModified.Type) != 0 || changes.Contains(NotificationChangeTypes.CompileStatus);
-            if (!BaseIdentManagerPrivate.Context.UnitService.ContainsUnitAccessViolation(IdentState) && !flag)
+            bool isTypeRelevantChange = (IdentModifiedState & IdentModified.Type) != 0 || changes.Contains(NotificationChangeTypes.CompileStatus);
+            if (!BaseIdentManagerPrivate.Context.UnitService.ContainsUnitAccessViolation(IdentState) && !isTypeRelevantChange)
             {
                 IdentStates identStates = BaseIdentManagerPrivate.Context.UnitService.ValidateUnitAccess(GetMember(), IdentState);
                 if (identStates == IdentStates.None)
@@ -417,7 +417,7 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 }
             }
 
-            if (flag)
+            if (isTypeRelevantChange)
             {
                 CheckUdtLink();
                 if ((TempIdentState & IdentStates.FailedToLinkIdentDuringAdapt) != 0)
@@ -430,8 +430,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     TryUdtIdentCreationDuringAdapt();
                 }
 
-                bool flag2 = (IdentModifiedState & IdentModified.TypeAttribute) != 0;
-                bool flag3 = (TempIdentState & IdentStates.PreOrPostCompileBlock) != 0;
+                bool typeAttributeModified = (IdentModifiedState & IdentModified.TypeAttribute) != 0;
+                bool wasPreOrPostCompileBlock = (TempIdentState & IdentStates.PreOrPostCompileBlock) != 0;
                 IdentStates identStates2 = IdentStates.UnprocessedUdt;
                 TypeOperand refTypeOperand = GetDataTypeBlock() as TypeOperand;
                 GeneralBlockAccessImpl.AdaptPerCheckAdapt(refTypeOperand, myEventDispatcher, identStates2);
@@ -440,12 +440,12 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     CheckPeripheryModifier(true);
                 }
 
-                if (flag2)
+                if (typeAttributeModified)
                 {
                     TempIdentState |= IdentStates.AdaptedSparsely;
                 }
 
-                if (flag3 && FeatureIdentManager.IsUseTagServiceNotificationsEnabled())
+                if (wasPreOrPostCompileBlock && FeatureIdentManager.IsUseTagServiceNotificationsEnabled())
                 {
                     TempIdentState |= IdentStates.PreOrPostCompileBlock;
                 }
@@ -632,13 +632,13 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 return false;
             }
 
-            bool flag = AdaptAccessObjs(member, typeOperand, ParameterArea.TemporaryVariable, true);
-            if (flag)
+            bool adapted = AdaptAccessObjs(member, typeOperand, ParameterArea.TemporaryVariable, true);
+            if (adapted)
             {
                 WriteAccessObjectsAfterAdapt = true;
             }
 
-            return flag;
+            return adapted;
         }
 
         public override void AdaptTriggeredByEventInternal(IIdent ident, IIdentEventDispatcher refEventDispatcher, IIdentEventDispatcher myEventDispatcher)
@@ -689,14 +689,14 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                 if (dataTypeBlock != null && AccessObjects != null && !dataTypeBlock.IdentState.HasFlag(IdentStates.Unknown) && !dataTypeBlock.IdentState.HasFlag(IdentStates.EamtzUnknown) && refEventDispatcher.ChangedIdents.ContainsKey(ident))
                 {
                     IdentChangeTypes changesOfInterest = refEventDispatcher.ChangedIdents[ident].ChangesOfInterest;
-                    bool flag = false;
+                    bool cachedTypeIsStale = false;
                     AccessObject accessObject = (AccessObject)AccessObjects[0];
                     // The type's name or block number may have changed in a way that leaves the
                     // access's cached type stale. In that case the type is rebuilt from the tag
                     // and the access objects are written back.
                     if ((changesOfInterest & IdentChangeTypes.TypeName) != 0 && accessObject.Type.Name != dataTypeBlock.Name)
                     {
-                        flag = true;
+                        cachedTypeIsStale = true;
                     }
 
                     if ((changesOfInterest & IdentChangeTypes.IOOffset) != 0)
@@ -704,11 +704,11 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                         RId2 rId = new RId2(accessObject.Type.Rid);
                         if (!rId.HasBlockNumber || rId.BlockNumber != dataTypeBlock.Number)
                         {
-                            flag = true;
+                            cachedTypeIsStale = true;
                         }
                     }
 
-                    if (flag && imTag != null)
+                    if (cachedTypeIsStale && imTag != null)
                     {
                         IImType imType = ImTypeFactory.CreateImTypeForTag(imTag);
                         accessObject.ImType = imType;
@@ -808,8 +808,8 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
             ICoreObject externalCoreObject = ((IBaseIdentManager)m_IdentManager).ExternalContext.ContextObject;
             ICoreObject tRef = StructuredTagAccessData.TagRef;
             ArrayOfUInt arrayOfUInt = new ArrayOfUInt(IdPath);
-            int[][] array = null;
-            IList<IecplXRefSupportUtil.RefSign> list = null;
+            int[][] indices = null;
+            IList<IecplXRefSupportUtil.RefSign> referenceInfo = null;
             // Indexed accesses need IdPath to build their index arrays. Without it, the entry is
             // skipped.
             if (HasIndex != 0)
@@ -819,15 +819,15 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     return;
                 }
 
-                array = GetIndexArrayInternal().Indices;
+                indices = GetIndexArrayInternal().Indices;
             }
 
             if (IecplXRefSupportUtil.HasReferenceInfo(BaseAccessObjects))
             {
-                list = IecplXRefSupportUtil.GetReferenceInfo(BaseAccessObjects, IdPath, 0, array);
+                referenceInfo = IecplXRefSupportUtil.GetReferenceInfo(BaseAccessObjects, IdPath, 0, indices);
             }
 
-            XRefIndexInformation xRefIndexInformation = new XRefIndexInformation(array, list);
+            XRefIndexInformation xRefIndexInformation = new XRefIndexInformation(indices, referenceInfo);
             XrefSourceObjectDescription sourceObjectDescr = new XrefSourceObjectDescription(IecplXRefSupportUtil.GetSupportedXRefObjectType(externalCoreObject as IBrowsable), externalCoreObject, xrefLocation);
             XrefObjectDescription targetObjectDescr = new XrefObjectDescription((XRefObjectType)SPLXRefObjectType.BlockTagAccess, tRef, arrayOfUInt, xRefIndexInformation);
             UsageKind usageKind = IecplXRefSupportUtil.GetUsageKindFromAccessKind(xrefLocation.AccessKind);
@@ -912,10 +912,10 @@ namespace Siemens.Welrator.Lang.IdentManager.DOL.IdentBl
                     return;
                 }
 
-                uint num = CalculateAbsOffset(offset, bitoffset);
+                uint absoluteOffset = CalculateAbsOffset(offset, bitoffset);
                 // A full check and adapt run only when the recalculated address equals the stored
                 // one, which means the access still points at the same data.
-                if (AbsOffset == num)
+                if (AbsOffset == absoluteOffset)
                 {
                     CheckInternal(true);
                     AdaptInternal(new List<IIdent>(), new List<IIdent>());
