@@ -67,12 +67,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             // For example, 12/0/0 writes "12" and 12/1/0 writes "12.1.0".
             if (internalElementNode.NeededEsMajorVersion != 11)
             {
-                string text = "";
+                string versionSuffix = "";
                 if (internalElementNode.NeededEsMinorVersion != 0 || internalElementNode.NeededEsSpVersion != 0)
                 {
-                    text = "." + internalElementNode.NeededEsMinorVersion + "." + internalElementNode.NeededEsSpVersion;
+                    versionSuffix = "." + internalElementNode.NeededEsMinorVersion + "." + internalElementNode.NeededEsSpVersion;
                 }
-                writer.WriteAttributeString("NeededEsVersion", internalElementNode.NeededEsMajorVersion + text);
+                writer.WriteAttributeString("NeededEsVersion", internalElementNode.NeededEsMajorVersion + versionSuffix);
             }
             // The map is keyed by version GUID, and its value is the type GUID. Each entry is
             // written with both attributes in the opposite order.
@@ -469,7 +469,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
 
         private static void CombineContentEntry(InternalStructureNode parentSearchNode, InternalStructureNode internalCategoryStructureNode, InternalElementNode internalElementNode)
         {
-            bool flag = false;
+            bool categoryFound = false;
             InternalStructureNode internalStructureNode = null;
             // The first matching category under the parent is used.
             foreach (InternalNode internalNode in parentSearchNode.InternalNodeList)
@@ -477,13 +477,13 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                 internalStructureNode = (internalNode as InternalStructureNode);
                 if (internalCategoryStructureNode != null && internalStructureNode != null && CompareStructureNodeInformation(internalCategoryStructureNode, internalStructureNode))
                 {
-                    flag = true;
+                    categoryFound = true;
                     break;
                 }
             }
             // The loop variable holds the last child examined even when nothing matched. It is
             // cleared so that an unrelated node is not taken as the target category.
-            if (!flag)
+            if (!categoryFound)
             {
                 internalStructureNode = null;
             }
@@ -621,7 +621,7 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
         public void CombineContentUILibFolder(LcsResourceManager myLcsResourceManager, InternalNode parentSearchNode, InternalStructureNode internalStructureNode)
         {
             InternalStructureNode structureNode = null;
-            bool flag = false;
+            bool folderFound = false;
             if (myLcsResourceManager == null)
             {
                 throw new ArgumentNullException("myLcsResourceManager");
@@ -640,11 +640,11 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
                 structureNode = (parentSearchNode.InternalNodeList[i - 1] as InternalStructureNode);
                 if (structureNode != null && CompareStructureNodeInformation(internalStructureNode, structureNode))
                 {
-                    flag = true;
+                    folderFound = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!folderFound)
             {
                 if (internalStructureNode == null)
                 {
@@ -699,17 +699,17 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             }
             foreach (InternalNode internalNode2 in InternalPaletteNodeList)
             {
-                bool flag = false;
+                bool paletteFound = false;
                 for (int i = myLcsResourceManager.InternalPaletteNodeList.Count; i > 0; i--)
                 {
                     internalNode = myLcsResourceManager.InternalPaletteNodeList[i - 1];
                     if (ComparePaletteNodeInformation(internalNode2, internalNode))
                     {
-                        flag = true;
+                        paletteFound = true;
                         break;
                     }
                 }
-                if (!flag)
+                if (!paletteFound)
                 {
                     internalNode = new InternalNode(null, internalNode2.LcsResourceManager, internalNode2);
                     myLcsResourceManager.InternalPaletteNodeList.Add(internalNode);
@@ -728,12 +728,12 @@ namespace Siemens.Welrator.Lang.Library.SystemLibrary.DOL.LibraryContentService
             // have already been merged at that point.
             foreach (Guid key in m_LibGuidSwitchMinorHt.Keys)
             {
-                bool flag2;
-                if (!myLcsResourceManager.m_LibGuidSwitchMinorHt.TryGetValue(key, out flag2))
+                bool existingSwitchMinor;
+                if (!myLcsResourceManager.m_LibGuidSwitchMinorHt.TryGetValue(key, out existingSwitchMinor))
                 {
                     myLcsResourceManager.m_LibGuidSwitchMinorHt.Add(key, m_LibGuidSwitchMinorHt[key]);
                 }
-                else if (flag2 != m_LibGuidSwitchMinorHt[key])
+                else if (existingSwitchMinor != m_LibGuidSwitchMinorHt[key])
                 {
                     throw new BlockLogicException("The attribut SwitchMinor of library with LibGUID'" + key.ToString() + "' is stored inconsistently!");
                 }
