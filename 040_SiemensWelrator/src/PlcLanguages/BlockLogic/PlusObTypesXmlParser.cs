@@ -76,14 +76,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				if (xmlReader.NodeType == XmlNodeType.Element)
 				{
 					obTypeValue = xmlReader.Name;
-					bool flag = true;
+					bool continueReading = true;
 					switch (obTypeValue)
 					{
 						case "Numbers":
 							result = ReadRanges(xmlReader, obType);
-							flag = result;
+							continueReading = result;
 							break;
-						// If the maxinst attribute is absent, flag stays true and parsing
+						// If the maxinst attribute is absent, continueReading stays true and parsing
 						// continues with MaximumInstances still zero, which later fails IsValid.
 						case "MaxInstances":
 							if (!xmlReader.MoveToAttribute("maxinst"))
@@ -91,15 +91,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 								break;
 							}
 							result = obType.SetMaxInstances(xmlReader.Value);
-							flag = result;
+							continueReading = result;
 							break;
 						case "InterfaceTypes":
 							result = ReadInterfaceTypes(xmlReader, obType);
-							flag = result;
+							continueReading = result;
 							break;
 						case "Attributes":
 							result = ReadAttributes(xmlReader, obType);
-							flag = result;
+							continueReading = result;
 							break;
 						case "EventPriorityRange":
 							ReadEventPriorityRange(xmlReader, obType);
@@ -117,7 +117,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							ReadRestrictedOnLanguages(xmlReader, obType);
 							break;
 					}
-					if (flag)
+					if (continueReading)
 					{
 						continue;
 					}
@@ -162,7 +162,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private static bool ReadRanges(XmlReader xmlReader, ObType obType)
 		{
-			bool flag = false;
+			bool rangeAdded = false;
 			while (xmlReader.Read())
 			{
 				if (xmlReader.NodeType == XmlNodeType.Element)
@@ -174,14 +174,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					MinMax minMax = default(MinMax);
 					// A missing attribute is not an error and leaves that bound at 0; only an
 					// attribute that is present but not parseable fails.
-					bool flag2 = xmlReader.MoveToAttribute("min") && !long.TryParse(xmlReader.Value, out minMax.minimum);
-					bool flag3 = xmlReader.MoveToAttribute("max") && !long.TryParse(xmlReader.Value, out minMax.maximum);
-					if (flag2 || flag3)
+					bool minInvalid = xmlReader.MoveToAttribute("min") && !long.TryParse(xmlReader.Value, out minMax.minimum);
+					bool maxInvalid = xmlReader.MoveToAttribute("max") && !long.TryParse(xmlReader.Value, out minMax.maximum);
+					if (minInvalid || maxInvalid)
 					{
 						break;
 					}
-					flag = obType.AddOBRange(minMax);
-					if (flag)
+					rangeAdded = obType.AddOBRange(minMax);
+					if (rangeAdded)
 					{
 						continue;
 					}
@@ -196,7 +196,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					continue;
 				}
 			}
-			return flag;
+			return rangeAdded;
 		}
 
 		/// <summary>
@@ -205,18 +205,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private static void ReadEventPriorityRange(XmlReader xmlReader, ObType obType)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool hasMin = false;
+			bool hasMax = false;
 			MinMax eventPriorityRange = default(MinMax);
 			if (xmlReader.MoveToAttribute("min") && long.TryParse(xmlReader.Value, out eventPriorityRange.minimum))
 			{
-				flag = true;
+				hasMin = true;
 			}
 			if (xmlReader.MoveToAttribute("max") && long.TryParse(xmlReader.Value, out eventPriorityRange.maximum))
 			{
-				flag2 = true;
+				hasMax = true;
 			}
-			if (flag && flag2)
+			if (hasMin && hasMax)
 			{
 				obType.EventPriorityRange = eventPriorityRange;
 				obType.HasSwEventPriority = true;
@@ -230,18 +230,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private static void ReadEventBufferRange(XmlReader xmlReader, ObType obType)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool hasMin = false;
+			bool hasMax = false;
 			MinMax eventBufferRange = default(MinMax);
 			if (xmlReader.MoveToAttribute("min") && long.TryParse(xmlReader.Value, out eventBufferRange.minimum))
 			{
-				flag = true;
+				hasMin = true;
 			}
 			if (xmlReader.MoveToAttribute("max") && long.TryParse(xmlReader.Value, out eventBufferRange.maximum))
 			{
-				flag2 = true;
+				hasMax = true;
 			}
-			if (flag && flag2)
+			if (hasMin && hasMax)
 			{
 				obType.EventBufferRange = eventBufferRange;
 				obType.HasEventBufferRange = true;
@@ -274,18 +274,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				if (xmlReader.Name == "Range")
 				{
-					bool flag = false;
-					bool flag2 = false;
+					bool hasMin = false;
+					bool hasMax = false;
 					MinMax item = default(MinMax);
 					if (xmlReader.MoveToAttribute("min") && long.TryParse(xmlReader.Value, out item.minimum))
 					{
-						flag = true;
+						hasMin = true;
 					}
 					if (xmlReader.MoveToAttribute("max") && long.TryParse(xmlReader.Value, out item.maximum))
 					{
-						flag2 = true;
+						hasMax = true;
 					}
-					if (flag && flag2)
+					if (hasMin && hasMax)
 					{
 						obType.PipRanges.Add(item);
 					}
@@ -296,19 +296,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private static void EventPrioritySpecificDefault(XmlReader xmlReader, ObType obType)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool hasObNumber = false;
+			bool hasDefaultValue = false;
 			int obNumber = -1;
 			int defaultValue = -1;
 			if (xmlReader.MoveToAttribute("OBnumber") && int.TryParse(xmlReader.Value, out obNumber))
 			{
-				flag = true;
+				hasObNumber = true;
 			}
 			if (xmlReader.MoveToAttribute("defaultValue") && int.TryParse(xmlReader.Value, out defaultValue))
 			{
-				flag2 = true;
+				hasDefaultValue = true;
 			}
-			if (flag && flag2)
+			if (hasObNumber && hasDefaultValue)
 			{
 				// Dictionary Add throws on a duplicate OBnumber within one type.
 				obType.EventPrioritySpecificDefault.Add(obNumber, defaultValue);
@@ -346,19 +346,19 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					{
 						break;
 					}
-					string text = string.Empty;
-					string text2 = string.Empty;
+					string resourceId = string.Empty;
+					string resourceType = string.Empty;
 					if (xmlReader.MoveToAttribute("resourcetype"))
 					{
-						text2 = xmlReader.Value;
+						resourceType = xmlReader.Value;
 					}
 					if (xmlReader.MoveToAttribute("resourceid"))
 					{
-						text = xmlReader.Value;
+						resourceId = xmlReader.Value;
 					}
-					if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2))
+					if (!string.IsNullOrEmpty(resourceId) && !string.IsNullOrEmpty(resourceType))
 					{
-						obinterfacetype.displayname = new MultiLanguageString(text, base.GetType().Assembly.FullName, text2);
+						obinterfacetype.displayname = new MultiLanguageString(resourceId, base.GetType().Assembly.FullName, resourceType);
 					}
 					result = obType.AddOBInterfaceType(obinterfacetype);
 					if (result)
@@ -386,7 +386,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		private static bool ReadAttributes(XmlReader xmlReader, ObType obType)
 		{
-			bool flag = false;
+			bool attributeAdded = false;
 			while (xmlReader.Read())
 			{
 				if (xmlReader.NodeType == XmlNodeType.Element)
@@ -422,18 +422,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					}
 					if (xmlReader.MoveToAttribute("interval"))
 					{
-						decimal num = default(decimal);
-						if (!decimal.TryParse(xmlReader.Value, out num))
+						decimal interval = default(decimal);
+						if (!decimal.TryParse(xmlReader.Value, out interval))
 						{
 							break;
 						}
 						// The interval is scaled by 1000 and truncated toward zero, so "0.5" is
 						// stored as 500 and "0.0015" as 1.
-						num *= 1000m;
-						obattribute.interval = (long)num;
+						interval *= 1000m;
+						obattribute.interval = (long)interval;
 					}
-					flag = obType.AddOBAttribut(obattribute);
-					if (flag)
+					attributeAdded = obType.AddOBAttribut(obattribute);
+					if (attributeAdded)
 					{
 						continue;
 					}
@@ -448,7 +448,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					continue;
 				}
 			}
-			return flag;
+			return attributeAdded;
 		}
 
 		private static void ReadRestrictedOnLanguages(XmlReader xmlReader, ObType obType)
