@@ -124,7 +124,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 			expImp.DocumentPath = fileFullPath;
 			string exstension = this.cbx_format.SelectedValue.ToString();
 
-			var flag = 0;
+			var existingFileCount = 0;
 			foreach (var item in expImp.PrimaryTextTypes)
 			{
 				if (isImportCanceled) break;
@@ -132,10 +132,10 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 				// files are only reported later, as warnings.
 				if (System.IO.File.Exists(System.IO.Path.Combine(expImp.DocumentPath, item + exstension)))
 				{
-					flag = flag + 1;
+					existingFileCount = existingFileCount + 1;
 				}
 			}
-			if (flag == 0)
+			if (existingFileCount == 0)
 			{
 				this.msgService.DisplayErrorMessage(this, MessageBoxButtons.OK, UIErrorServiceLevel.Error, expImp.CreateResultString(TextTranslationEnum.MessageTitle.ToString()), expImp.CreateResultString(TextTranslationEnum.MessageInfo.ToString()));
 				return false;
@@ -234,7 +234,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 		/// </summary>
 		private bool CanContinue(string filePath, List<string> targets, List<CultureInfo> targetSource)
 		{
-			var flag = true;
+			var allTargetsKnown = true;
 			for (int i = 0; i < targetSource.Count; i++)
 			{
 				if (targetSource[i] == null)
@@ -242,11 +242,11 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 					expImp.SendMessage(MessageLevels.Error, expImp.CreateResultString(TextTranslationEnum.ContainInvalidLanguage.ToString(), filePath), 1);
 					expImp.ErrorCount++;
 					expImp.SendMessage(MessageLevels.Info, expImp.CreateResultString(TextTranslationEnum.RightArrow.ToString(), targets[i]), 1);
-					flag = false;
+					allTargetsKnown = false;
 					break;
 				}
 			}
-			return flag;
+			return allTargetsKnown;
 		}
 
 
@@ -261,28 +261,28 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 				var sourceLanguage = file.Value[0];
 
 				var targets = new List<string>();
-				var flag = true;
-				// flag stays true only when every target entry is null or empty. In that case the
+				var allTargetsEmpty = true;
+				// allTargetsEmpty stays true only when every target entry is null or empty. In that case the
 				// file is skipped with a warning about the target language.
 				for (int i = 1; i < file.Value.Count; i++)
 				{
 					if (!string.IsNullOrEmpty(file.Value[i]))
 					{
-						flag = false;
+						allTargetsEmpty = false;
 					}
 					targets.Add(file.Value[i]);
 				}
-				if (sourceLanguage == null || flag)
+				if (sourceLanguage == null || allTargetsEmpty)
 				{
 					expImp.SendMessage(MessageLevels.Warning, expImp.CreateResultString(TextTranslationEnum.LanguageNotSupport.ToString(), sourceLanguage == null ? expImp.CreateResultString(TextTranslationEnum.Source.ToString()) : expImp.CreateResultString(TextTranslationEnum.Target.ToString())), 1);
 					continue;
 				}
-				var flag1 = false;
+				var lacksSelectedLanguage = false;
 				// A file that lacks the chosen language still counts toward the text types. Its
 				// texts are blanked, and it raises a warning.
 				if (!targets.Contains(targetLanguageSetting))
 				{
-					flag1 = true;
+					lacksSelectedLanguage = true;
 					ResetTranslation(file.Key);
 					expImp.SendMessage(MessageLevels.Info, expImp.CreateResultString(TextTranslationEnum.Tested.ToString(), path), 1);
 					expImp.SendMessage(MessageLevels.Info, expImp.CreateResultString(TextTranslationEnum.LanguageSetting.ToString(), sourceLanguage, targets[0]), 1);
@@ -294,7 +294,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text.TextImportExport
 					expImp.SendMessage(MessageLevels.Info, expImp.CreateResultString(TextTranslationEnum.LanguageSetting.ToString(), sourceLanguage, targetLanguageSetting), 1);
 				}
 
-				if (flag1)
+				if (lacksSelectedLanguage)
 				{
 					expImp.SendMessage(MessageLevels.Warning, expImp.CreateResultString(TextTranslationEnum.NoContainSelectedLanguage.ToString(), path,targetLanguageSetting), 1);
 					expImp.WarningCount++;
