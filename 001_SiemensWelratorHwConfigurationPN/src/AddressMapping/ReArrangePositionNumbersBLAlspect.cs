@@ -35,31 +35,31 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.AddressMapping
     {
       bool anyAttribute = PnAttributeUtility.GetIDeviceUseSubslot(this.m_virtualIDevice.LinkAccess.ParentObject);
       AddressMappingCommonBLAspect mappingCommonBlAspect1 = new AddressMappingCommonBLAspect(this.m_virtualIDevice);
-      bool flag = mappingCommonBlAspect1.IsIDeviceModus3();
+      bool isIDeviceModus3 = mappingCommonBlAspect1.IsIDeviceModus3();
       int submoduleNumberModus3 = mappingCommonBlAspect1.MinVirtualSubmoduleNumberModus3;
       int virtualSubmoduleNumber = mappingCommonBlAspect1.MinVirtualSubmoduleNumber;
       int moduleNumber = mappingCommonBlAspect1.MinVirtualModuleNumber;
       // Numbering starts at 1 in Modus3 and at 1000 otherwise. It starts at 1 for modules when
       // subslots are not used.
-      int num1 = flag ? submoduleNumberModus3 : virtualSubmoduleNumber;
+      int firstPositionNumber = isIDeviceModus3 ? submoduleNumberModus3 : virtualSubmoduleNumber;
       if (!anyAttribute)
-        num1 = moduleNumber;
-      int num2 = num1;
+        firstPositionNumber = moduleNumber;
+      int positionNumber = firstPositionNumber;
       foreach (IConfigBase virtualSubmodule in (IEnumerable<IConfigBase>) virtualSubmodules)
       {
         // A flagged submodule repeats the previous number. With four submodules, the third flagged
         // and a start of 1000, the result is 1000, 1001, 1001, 1002.
         if (((IConfigObject) virtualSubmodule).AttributeAccess.GetAnyAttribute<bool>("PnIsReverseDirectionVirtualSubmodule", new AttributeAccessCode(), false))
-          --num2;
+          --positionNumber;
         // Without subslot use, the numbers go on the parent module instead of the submodule.
         IConfigBase tmpObj = anyAttribute ? virtualSubmodule : ((IConfigObject) virtualSubmodule).LinkAccess.ParentObject;
         // Both attributes are written only when PositionNumber differs from the new value.
-        if (num2 != AttributeUtilities.GetPositionNumber(tmpObj))
+        if (positionNumber != AttributeUtilities.GetPositionNumber(tmpObj))
         {
-          ((IConfigObject) tmpObj).AttributeAccess.SetAnyAttribute<int>("PositionNumber", num2);
-          ((IConfigObject) tmpObj).AttributeAccess.SetAnyAttribute<int>("PnAddressMappingNumber", num2);
+          ((IConfigObject) tmpObj).AttributeAccess.SetAnyAttribute<int>("PositionNumber", positionNumber);
+          ((IConfigObject) tmpObj).AttributeAccess.SetAnyAttribute<int>("PnAddressMappingNumber", positionNumber);
         }
-        ++num2;
+        ++positionNumber;
       }
     }
 
