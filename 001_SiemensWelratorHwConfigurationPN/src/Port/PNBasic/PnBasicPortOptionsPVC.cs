@@ -643,20 +643,20 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
             IConfigBase iConfigBase = NavigationUtilities.GetInterfaceOfPort((IConfigObject)this.ConfigObject);
             if (iConfigBase == null)
                 return false;
-            bool flag1 = Utility.IsProfinetDeviceInterfaceSubmodule((IConfigObject)iConfigBase);
-            bool flag2 = Utility.IsProfinetControllerInterfaceSubmodule((IConfigObject)iConfigBase);
-            bool flag3 = iConfigBase.AttributeAccess.GetAnyAttribute<uint>("PnPdevParametrizationDecentral", new AttributeAccessCode(), 0U) == 0U;
+            bool isDeviceInterface = Utility.IsProfinetDeviceInterfaceSubmodule((IConfigObject)iConfigBase);
+            bool isControllerInterface = Utility.IsProfinetControllerInterfaceSubmodule((IConfigObject)iConfigBase);
+            bool pdevParametrizedCentrally = iConfigBase.AttributeAccess.GetAnyAttribute<uint>("PnPdevParametrizationDecentral", new AttributeAccessCode(), 0U) == 0U;
             AttributeValues.PnIoOperatingMode anyAttribute = (AttributeValues.PnIoOperatingMode)(int)iConfigBase.AttributeAccess.GetAnyAttribute<uint>("PnIoOperatingMode", new AttributeAccessCode(), 0U);
             // Controller interfaces with PnPdevParametrizationDecentral == 0, or the forced shared
             // device mode, depend on port support alone. Device interfaces need both interface and
             // port support. For any other interface the enablement is left as it was.
-            if (flag2 & flag3 || anyAttribute.Equals((object)AttributeValues.PnIoOperatingMode.FORCE_SHARED_DEVICE))
+            if (isControllerInterface & pdevParametrizedCentrally || anyAttribute.Equals((object)AttributeValues.PnIoOperatingMode.FORCE_SHARED_DEVICE))
             {
                 this[this.m_IdPnPortSFPThresholdMonActiveCheckBox].Enable = !portDeactivated && PortUtility.IsPnPortSFPThresholdMonSupported(this.ConfigObject);
                 this[this.m_IdPnPortSFPTxFaultMonActiveCheckBox].Enable = !portDeactivated && PortUtility.IsPnPortSFPTxFaultMonSupported(this.ConfigObject);
                 this[this.m_IdPnPortSFPRxLossMonActiveCheckBox].Enable = !portDeactivated && PortUtility.IsPnPortSFPRxLossMonSupported(this.ConfigObject);
             }
-            else if (flag1)
+            else if (isDeviceInterface)
             {
                 this[this.m_IdPnPortSFPThresholdMonActiveCheckBox].Enable = !portDeactivated && Utility.IsPnInterfaceSFPThresholdMonSupported(iConfigBase) && PortUtility.IsPnPortSFPThresholdMonSupported(this.ConfigObject);
                 this[this.m_IdPnPortSFPTxFaultMonActiveCheckBox].Enable = !portDeactivated && Utility.IsPnInterfaceSFPTxFaultMonSupported(iConfigBase) && PortUtility.IsPnPortSFPTxFaultMonSupported(this.ConfigObject);
@@ -672,7 +672,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         {
             List<NamedValue> namedValueList = new List<NamedValue>(8);
             AttributeAccessCode accessCode = new AttributeAccessCode();
-            ICompositeAttribute _attribute = (ICompositeAttribute)this.ConfigObject.AttributeAccess.GetAnyAttribute<ICompositeAttribute>("Xdd:PnEthernetMediumDuplex/Enumerated", accessCode, (ICompositeAttribute)null);
+            ICompositeAttribute _attribute = this.ConfigObject.AttributeAccess.GetAnyAttribute<ICompositeAttribute>("Xdd:PnEthernetMediumDuplex/Enumerated", accessCode, (ICompositeAttribute)null);
             if (accessCode.IsOkay)
             {
                 // Each enumeration child holds a numeric ID, and its second child (index 1) holds
@@ -680,27 +680,27 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                 // string are left out.
                 foreach (ICompositeAttribute child in _attribute.Children)
                 {
-                    int num1;
-                    if (child.GetValueAsInt32(out num1))
+                    int mediumDuplexId;
+                    if (child.GetValueAsInt32(out mediumDuplexId))
                     {
-                        int num2 = 0;
+                        int childIndex = 0;
                         string val;
                         foreach (ICompositeAttribute compositeAttribute in child.Children)
                         {
-                            if (num2 == 1)
+                            if (childIndex == 1)
                             {
                                 if (compositeAttribute.GetValueAsString(out val))
                                 {
-                                    MultiLanguageString visualQualification = new MultiLanguageString(val, (object)num1);
+                                    MultiLanguageString visualQualification = new MultiLanguageString(val, (object)mediumDuplexId);
                                     // The ID is stored as its decimal string. That is why the
                                     // search below compares strings and the setter converts back
                                     // with Convert.ToInt32.
-                                    namedValueList.Add(new NamedValue(visualQualification, (object)num1.ToString()));
+                                    namedValueList.Add(new NamedValue(visualQualification, (object)mediumDuplexId.ToString()));
                                     break;
                                 }
                                 break;
                             }
-                            ++num2;
+                            ++childIndex;
                         }
                     }
                 }
@@ -772,8 +772,8 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         /// <param name="value"></param>
         private void SetHandlerActivateCheckBox(PropertyAdapterBase info, object value)
         {
-            bool flag = Convert.ToBoolean(value);
-            this.ConfigObject.AttributeAccess.SetAnyAttribute<bool>("PnPortDeactivated", !flag);
+            bool activated = Convert.ToBoolean(value);
+            this.ConfigObject.AttributeAccess.SetAnyAttribute<bool>("PnPortDeactivated", !activated);
             // The view is rebuilt because the visible sections depend on the deactivation state.
             this.PvcWrapper.UpdatePropertyView();
             if (m_SyncDomain != null)
@@ -797,17 +797,17 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
           CultureInfo cultureInfo,
           IErrorInfo errorInfo)
         {
-            bool flag = true;
+            bool accepted = true;
             AttributeAccessCode accessCode = new AttributeAccessCode();
             this.ConfigObject.AttributeAccess.GetAnyAttribute<bool>("PnPortDeactivated", accessCode, false);
             // The input is not examined. Any change is rejected when PnPortDeactivated cannot be
             // accessed, and the refresh puts the checkbox back to the model value.
             if (accessCode.Code != AttributeAccessCode.AccessCode.AC_OK)
             {
-                flag = false;
+                accepted = false;
                 this[this.m_IdActivateCheckBox].Refresh(PropertyChangedReason.All, false);
             }
-            return flag;
+            return accepted;
         }
 
         /// <summary>
@@ -884,7 +884,7 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                 return (object)null;
             }
             AttributeAccessCode accessCode = new AttributeAccessCode();
-            ICompositeAttribute _attribute = (ICompositeAttribute)this.ConfigObject.AttributeAccess.GetAnyAttribute<ICompositeAttribute>("Xdd:PnEthernetMediumDuplex/Enumerated", accessCode, (ICompositeAttribute)null);
+            ICompositeAttribute _attribute = this.ConfigObject.AttributeAccess.GetAnyAttribute<ICompositeAttribute>("Xdd:PnEthernetMediumDuplex/Enumerated", accessCode, (ICompositeAttribute)null);
             bool hasFullDuplex = false;
             if (accessCode.IsOkay)
             {
@@ -892,24 +892,24 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
                 foreach (ICompositeAttribute child in _attribute.Children)
                 {
                     byte valueAsByte;
-                    bool flag = child.GetValueAsByte(out valueAsByte);
+                    bool hasByteValue = child.GetValueAsByte(out valueAsByte);
                     if ((int)valueAsByte == m_Id100_Mbit_Fullduplex)
                     {
                         hasFullDuplex = true;
                     }
                     // Returns the display text of the entry whose ID equals the current rate.
-                    if (flag && (int)valueAsByte == (int)anyAttribute)
+                    if (hasByteValue && (int)valueAsByte == (int)anyAttribute)
                     {
-                        int num = 0;
+                        int childIndex = 0;
                         foreach (ICompositeAttribute compositeAttribute in child.Children)
                         {
-                            if (num == 1)
+                            if (childIndex == 1)
                             {
                                 string valueAsString;
                                 compositeAttribute.GetValueAsString(out valueAsString);
                                 return (object)valueAsString;
                             }
-                            ++num;
+                            ++childIndex;
                         }
                     }
                 }
@@ -1408,12 +1408,12 @@ namespace Siemens.Welrator.HwConfiguration.PNFunctions.Port.PNBasic
         {
             if (propertyContainer == null || prop == null)
                 return false;
-            bool flag = propertyContainer.TryAddPropertyAdapter(prop.PropertyName, prop);
+            bool added = propertyContainer.TryAddPropertyAdapter(prop.PropertyName, prop);
             // Only adapters that were actually added are recorded, so SetEnableOfPDEVControls
             // affects just the controls on this page, whatever their section.
-            if (flag)
+            if (added)
                 this.AddedPDEVRelevantControls.Add(controlID);
-            return flag;
+            return added;
         }
 
         private bool SupportsPnLinkStateDiagnostics()
