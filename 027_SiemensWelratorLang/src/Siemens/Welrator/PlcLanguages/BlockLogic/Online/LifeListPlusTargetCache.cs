@@ -365,8 +365,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         OnlineErrorState asyncErrorState = e1.OnlineErrorState;
         lock (this.m_RequestQueueLock)
         {
-          AsyncRequest[] array = this.Requests.ToArray();
-          foreach (AsyncRequest asyncRequest in array)
+          AsyncRequest[] pendingRequests = this.Requests.ToArray();
+          foreach (AsyncRequest asyncRequest in pendingRequests)
           {
             asyncRequest.OnlineErrorState = asyncErrorState;
             asyncRequest.Completed = true;
@@ -523,7 +523,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
       ISet<ICoreObject> allMergedBlocks,
       IOnlineMatchContext<ISoftwareBlock, ISoftwareBlock> matchContext)
     {
-      int num = this.MergeObjectsInBulk(mergeEnumerator, count, allMergedBlocks);
+      int mergedCount = this.MergeObjectsInBulk(mergeEnumerator, count, allMergedBlocks);
       if (matchContext != null)
         this.InvokeOnlineCommandIf((Func<bool>) (() => this.CanContinueMerging(allMergedBlocks)), (CommandCallback) (() =>
         {
@@ -532,7 +532,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
           var blockFactory = new Siemens.Welrator.Lang.Online.Adapters.BlockFactory();
           matchContext.MatchHighPrioObjects((IReadOnlyCollection<ISoftwareBlock>) allMergedBlocks.Select<ICoreObject, ISoftwareBlock>((Func<ICoreObject, ISoftwareBlock>) (blockCoreObject => blockFactory.CreateOnlineBlock(blockCoreObject))).ToList<ISoftwareBlock>());
         }));
-      return num;
+      return mergedCount;
     }
 
     /// <summary>
@@ -547,16 +547,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
     {
       if (IWorkingContext.IsDetached || IWorkingContext.IsDetaching)
         return 0;
-      int num = 0;
+      int mergedCount = 0;
       long ticks = DateTime.UtcNow.Ticks;
-      while (num < count && mergeEnumerator.MoveNext())
+      while (mergedCount < count && mergeEnumerator.MoveNext())
       {
         this.MergeWithCacheObject(mergeEnumerator.Current, allMergedBlocks);
-        ++num;
+        ++mergedCount;
         if (DateTime.UtcNow.Ticks - ticks > 1000000L)
           break;
       }
-      return num;
+      return mergedCount;
     }
 
     protected override ICoreObject MergeWithCacheObject(
@@ -597,28 +597,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
         }
         else
         {
-          // For data types and code blocks, flag records whether the cached object is derived from
+          // For data types and code blocks, isCachedObjectDerived records whether the cached object is derived from
           // a library. On a memory card this means non-empty type and version ids; otherwise it
           // means an IsDerivedFrom link.
           if (coreObject.IsTypeOf(UserTypeData.FullName) || coreObject.IsTypeOf(CodeBlockData.FullName))
           {
-            bool flag = false;
+            bool isCachedObjectDerived = false;
             if (OMSPlusFactory.IsSDCard)
             {
               if (coreObject.TryGetAttributeSet<ICoreTypeObjectAttributes>() is ICoreTypeObjectAttributes typeObjectAttributes && typeObjectAttributes.TypeObjectId != Guid.Empty && typeObjectAttributes.VersionId != Guid.Empty)
-                flag = true;
+                isCachedObjectDerived = true;
             }
             else if (coreObject.IsTypeOf(UserTypeData.FullName))
-              flag = coreObject.GetLinkedObject(UserTypeData.IsDerivedFrom) != null;
+              isCachedObjectDerived = coreObject.GetLinkedObject(UserTypeData.IsDerivedFrom) != null;
             else if (coreObject.IsTypeOf(CodeBlockData.FullName))
-              flag = coreObject.GetLinkedObject(CodeBlockData.IsDerivedFrom) != null;
+              isCachedObjectDerived = coreObject.GetLinkedObject(CodeBlockData.IsDerivedFrom) != null;
             // The online block comes from the system library but the cached object is not derived
             // from one, so the block is skipped and null is returned.
-            if (newOmspBlock.DerivedFromSystemLibrary && !flag)
+            if (newOmspBlock.DerivedFromSystemLibrary && !isCachedObjectDerived)
               return (ICoreObject) null;
             // The cached object is derived but the online block is not. The stale entry is removed
             // and deleted, and the object is recreated from the online data.
-            if (!newOmspBlock.DerivedFromSystemLibrary & flag)
+            if (!newOmspBlock.DerivedFromSystemLibrary & isCachedObjectDerived)
             {
               this.Dictionary.Remove(onlineId);
               coreObject.Delete();
@@ -643,8 +643,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
           if (!coreObject.IsDeleting && !coreObject.IsDeleted)
           {
             IObjectTypeInfo typeInfo = coreObject.GetObjectType();
-            bool flag1 = false;
-            bool flag2 = false;
+            bool typeMatches = false;
+            bool namespaceMatches = false;
             IObjectTypeInfo typeInfo1;
             ICoreObject parentFolder;
             string subType;
@@ -658,22 +658,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.Online
               this.ApplyIdentESData(newOmspBlock, initializer, out typeInfo1, out parentFolder);
             }
             if (typeInfo1 != null)
-              flag1 = string.CompareOrdinal(typeInfo1.FullName, typeInfo.FullName) == 0;
+              typeMatches = string.CompareOrdinal(typeInfo1.FullName, typeInfo.FullName) == 0;
             IIECPLObject iecplObject = IecplUtilities.GetIECPLObject(coreObject);
             // Subtype and namespace are compared only when the types match and a subtype is known.
-            // Otherwise flag2 stays false, which forces a recreate.
-            if (flag1 && subType != null && iecplObject != null)
+            // Otherwise namespaceMatches stays false, which forces a recreate.
+            if (typeMatches && subType != null && iecplObject != null)
             {
-              flag1 = string.CompareOrdinal(iecplObject.Subtype, subType) == 0;
+              typeMatches = string.CompareOrdinal(iecplObject.Subtype, subType) == 0;
               bool isVisible = ((INamespaceElementAttributes) coreObject.GetAttributeSet(typeof (INamespaceElementAttributes), false))?.HasNamespace ?? false;
-              flag2 = isVisible == newOmspBlock.HasNamespace;
+              namespaceMatches = isVisible == newOmspBlock.HasNamespace;
             }
             // Units are compared by name; the default unit and a missing unit both map to an empty
             // string.
-            bool flag3 = this.GetUnitName(newOmspBlock.OmsObjectProxyRid.RID).Equals(this.GetUnitName(coreObject));
+            bool unitMatches = this.GetUnitName(newOmspBlock.OmsObjectProxyRid.RID).Equals(this.GetUnitName(coreObject));
             // The existing object is updated in place only when the type, subtype, namespace
             // visibility and unit all match. Any mismatch deletes it and builds a new core block.
-            if (onlinePlusBlockInternal != null & flag1 & flag3 & flag2)
+            if (onlinePlusBlockInternal != null & typeMatches & unitMatches & namespaceMatches)
             {
               onlinePlusBlockInternal.UpdateInstance(newOmspBlock);
               allMergedBlocks.Add(coreObject);
