@@ -256,7 +256,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		private static int GetMainFwVersionNumber(string sFwVersion)
 		{
-			int num = 0;
+			int mainVersion = 0;
 			if (!string.IsNullOrEmpty(sFwVersion))
 			{
 				int length = sFwVersion.Length;
@@ -266,8 +266,8 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					if (c >= '0' && c <= '9')
 					{
 						// Subtracting 48 turns the character into its digit value.
-						int num2 = c - 48;
-						num = num * 10 + num2;
+						int digit = c - 48;
+						mainVersion = mainVersion * 10 + digit;
 						continue;
 					}
 					if (c == '.')
@@ -276,7 +276,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					}
 				}
 			}
-			return num;
+			return mainVersion;
 		}
 
 		[SuppressMessage("Microsoft.Maintainability", "CA1502: AvoidExcessiveComplexity")]
@@ -296,19 +296,19 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			}
 			compileResult = CompileReturnValue.eCompileExeption;
 			bool result = false;
-			bool flag = true;
+			bool succeeded = true;
 			CompileReturnValue compileReturnValue = default(CompileReturnValue);
 			// Resets the PROFINET and PROFIBUS fields to false, -1 and "". AreRseCallsInOBsClean
 			// treats any other value in these fields as a need to compile.
 			IRseSettingsProxy settingsProxy = GetSettingsProxy(instanceData);
 			progressWrapper.StartProgress(compileOutputLog.Parent);
 			InitSettingsProxy(instanceData, settingsProxy);
-			bool flag2 = CompileLogic.IsS71500CPU(cpuObject);
+			bool isS71500Cpu = CompileLogic.IsS71500CPU(cpuObject);
 			result = CompileLogic.IsS71200G2CPU(cpuObject);
 			int mainFwVersionNumber = GetMainFwVersionNumber(GetFwVersion(cpuObject));
 			// A 1500 CPU with main firmware below 2 neither creates nor deletes the status DB but
 			// still reports OK. The 1200 G2 branch has no firmware check.
-			if (flag2)
+			if (isS71500Cpu)
 			{
 				if (mainFwVersionNumber >= 2)
 				{
@@ -322,7 +322,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					}
 				}
 				compileReturnValue = CompileReturnValue.eCompileOK;
-				flag = true;
+				succeeded = true;
 			}
 			else if (result)
 			{
@@ -335,14 +335,14 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					RseBlockService.DeleteTADB(WorkingContext, cpuObject, settingsProxy, compileOutputLog);
 				}
 				compileReturnValue = CompileReturnValue.eCompileOK;
-				flag = true;
+				succeeded = true;
 			}
 			else
 			{
-				flag = GenerateClassic(settingsProxy, cpuObject, instanceData, progressWrapper, compileOutputLog, out compileReturnValue);
+				succeeded = GenerateClassic(settingsProxy, cpuObject, instanceData, progressWrapper, compileOutputLog, out compileReturnValue);
 			}
 			compileResult = compileReturnValue;
-			return flag;
+			return succeeded;
 		}
 
 		public bool GenerateClassic(IRseSettingsProxy settingsProxy, IRSECoreObject cpuObject, IRseInstanceData instanceData, IProgressWrapper progressWrapper, IFeedbackLog compileOutputLog, out CompileReturnValue compileResult)
@@ -367,8 +367,8 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			{
 				throw new ArgumentNullException("settingsProxy");
 			}
-			bool flag = false;
-			bool flag2 = true;
+			bool canceled = false;
+			bool success = true;
 			CompileReturnValue compileReturnValue = CompileReturnValue.eCompileError;
 			IRSEIecplFacade iRSEIecplFacade = instanceData;
 			// This must run before DeleteRSEBlocks. The calls are found through the existing RSE
@@ -378,45 +378,45 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			DeleteRSEBlocks(iRSEIecplFacade, settingsProxy, cpuObject);
 			RseBlockService.SetDB127SchonVorhanden(iRSEIecplFacade, cpuObject, settingsProxy);
 			UpdatedOBConfigurationDataBasedOnExistingOBs(instanceData);
-			// Each step runs only while every earlier step succeeded (flag2) and flag is false.
-			if (!flag && flag2)
+			// Each step runs only while every earlier step succeeded (success) and canceled is false.
+			if (!canceled && success)
 			{
 				progressWrapper.UpdateProgress("MsgCheckRseConfigurationData");
-				flag2 = CheckRseConfiguration(instanceData, compileOutputLog, out compileReturnValue);
+				success = CheckRseConfiguration(instanceData, compileOutputLog, out compileReturnValue);
 			}
-			if (!flag && flag2)
+			if (!canceled && success)
 			{
-				flag2 = BusinessLogicOBConfiguration.NotExistNotSupportedBrivobexOBsAfterUpload(cpuObject, settingsProxy, compileOutputLog);
+				success = BusinessLogicOBConfiguration.NotExistNotSupportedBrivobexOBsAfterUpload(cpuObject, settingsProxy, compileOutputLog);
 			}
-			IStation station = CreateStation(instanceData, compileOutputLog, ref flag2, flag);
+			IStation station = CreateStation(instanceData, compileOutputLog, ref success, canceled);
 			GenerateAWLCodeReturnValue generateAWLCodeReturnValue = default(GenerateAWLCodeReturnValue);
-			if (!flag && flag2)
+			if (!canceled && success)
 			{
 				progressWrapper.UpdateProgress("MsgGenerateAWLCode");
-				flag2 = GenerateAwlSource(station, instanceData.SettingsProxy, out generateAWLCodeReturnValue, compileOutputLog, progressWrapper);
+				success = GenerateAwlSource(station, instanceData.SettingsProxy, out generateAWLCodeReturnValue, compileOutputLog, progressWrapper);
 			}
 			if (IsBlockGenerationNecessary())
 			{
-				if (!flag && flag2)
+				if (!canceled && success)
 				{
 					progressWrapper.UpdateProgress("MsgCreateAlarms");
 					station.AlarmManager.WriteAlarms();
 				}
-				if (!flag && flag2)
+				if (!canceled && success)
 				{
 					progressWrapper.UpdateProgress("MsgGenerateBlock");
-					flag2 = CreateOBsAndDiagnosticBlocks(instanceData, generateAWLCodeReturnValue, compileOutputLog);
+					success = CreateOBsAndDiagnosticBlocks(instanceData, generateAWLCodeReturnValue, compileOutputLog);
 				}
-				if (!flag && flag2)
+				if (!canceled && success)
 				{
 					progressWrapper.UpdateProgress("MsgInsertRSECallsInOBs");
 					try
 					{
-						flag2 = BusinessLogicOBConfiguration.InsertRSECallInObs(iRSEIecplFacade, instanceData.CpuCoreObject, instanceData.SettingsProxy, compileOutputLog);
+						success = BusinessLogicOBConfiguration.InsertRSECallInObs(iRSEIecplFacade, instanceData.CpuCoreObject, instanceData.SettingsProxy, compileOutputLog);
 					}
 					catch (RseException ex)
 					{
-						flag2 = false;
+						success = false;
 						RseHelper.Assert(condition: false, ex.Message);
 					}
 				}
@@ -425,11 +425,11 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					RseBlockService.DeleteRseBlocks(cpuObject);
 				}
 			}
-			progressWrapper.EndProgressFeedback(flag, flag2);
+			progressWrapper.EndProgressFeedback(canceled, success);
 			// The comment list is cleared both here and in InitSettingsProxy.
 			settingsProxy.ListMultiLanguageComment.Clear();
 			compileResult = compileReturnValue;
-			return flag2 && !flag;
+			return success && !canceled;
 		}
 
 		/// <summary>
@@ -505,7 +505,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			{
 				throw new ArgumentNullException("instanceData");
 			}
-			bool flag = false;
+			bool needsCompile = false;
 			RSECoreObject rSECoreObject = new RSECoreObject(cpuCoreObject);
 			try
 			{
@@ -514,17 +514,17 @@ namespace Siemens.Welrator.Rse.Logic.Services
 				// alarms.
 				if (!rSECoreObject.Is1500erCPU)
 				{
-					flag = IsHwcnChangeObserverClean(rSECoreObject);
-					if (!flag)
+					needsCompile = IsHwcnChangeObserverClean(rSECoreObject);
+					if (!needsCompile)
 					{
-						flag = IsSettingsProxyChanged(instanceData);
+						needsCompile = IsSettingsProxyChanged(instanceData);
 					}
-					if (!flag)
+					if (!needsCompile)
 					{
-						flag = AreRseCallsInOBsClean(rSECoreObject, instanceData);
+						needsCompile = AreRseCallsInOBsClean(rSECoreObject, instanceData);
 					}
 				}
-				return flag;
+				return needsCompile;
 			}
 			catch (Exception ex)
 			{
@@ -535,26 +535,26 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
 		private bool IsSettingsProxyChanged(IRseInstanceData instanceData)
 		{
-			bool flag = false;
+			bool changed = false;
 			IRseSettingsProxy iRseSettingsProxy = null;
 			if (instanceData != null)
 			{
 				iRseSettingsProxy = instanceData.SettingsProxy;
 				if (!instanceData.IsDataConsistent())
 				{
-					flag = true;
+					changed = true;
 				}
 			}
-			if (!flag && iRseSettingsProxy == null)
+			if (!changed && iRseSettingsProxy == null)
 			{
-				flag = true;
+				changed = true;
 			}
 			// && binds tighter than ||, so IsModified alone also sets the result to true.
-			if (!flag && !iRseSettingsProxy.WasAllreadyGenerated || iRseSettingsProxy.IsModified)
+			if (!changed && !iRseSettingsProxy.WasAllreadyGenerated || iRseSettingsProxy.IsModified)
 			{
-				flag = true;
+				changed = true;
 			}
-			return flag;
+			return changed;
 		}
 
 		/// <summary>
@@ -597,35 +597,35 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			{
 				throw new ArgumentNullException("instanceData");
 			}
-			bool flag = false;
+			bool needsCompile = false;
 			IRseSettingsProxy settingsProxy = instanceData.SettingsProxy;
 			if (settingsProxy.ProfiNetIODB || settingsProxy.PNBlockNumber != -1 || !string.IsNullOrEmpty(settingsProxy.PNBlockName) || settingsProxy.ProfibusDPDB || settingsProxy.PBBlockNumber != -1 || !string.IsNullOrEmpty(settingsProxy.PBBlockName))
 			{
-				flag = true;
+				needsCompile = true;
 			}
-			if (!flag)
+			if (!needsCompile)
 			{
 				List<int> settingsProxyOBsToCreate = GetSettingsProxyOBsToCreate(settingsProxy, instanceData);
 				if (instanceData.TryGetService<IOBConfigurationService>(out var service))
 				{
-					flag = service.CheckForNeedCompile(instanceData, settingsProxyOBsToCreate);
+					needsCompile = service.CheckForNeedCompile(instanceData, settingsProxyOBsToCreate);
 				}
 				else
 				{
-					flag = true;
+					needsCompile = true;
 				}
 			}
-			if (!flag)
+			if (!needsCompile)
 			{
 				CompileReturnValue compileResult = CompileReturnValue.eCompileOK;
 				// A null log is allowed here because CheckRseConfiguration writes to it with ?.
-				flag = !CheckRseConfiguration(instanceData, null, out compileResult);
+				needsCompile = !CheckRseConfiguration(instanceData, null, out compileResult);
 			}
-			if (!flag)
+			if (!needsCompile)
 			{
-				flag = CheckRseAlarmsForNeedCompile(cpuObject, settingsProxy.EnableRse);
+				needsCompile = CheckRseAlarmsForNeedCompile(cpuObject, settingsProxy.EnableRse);
 			}
-			return flag;
+			return needsCompile;
 		}
 
 		private bool CheckRseAlarmsForNeedCompile(IRSECoreObject cpuCoreObject, bool isEnableRseChecked)
@@ -634,25 +634,25 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			{
 				throw new ArgumentNullException("cpuCoreObject");
 			}
-			bool flag = false;
+			bool hasAlarms = false;
 			new List<int>();
 			if (RseAlarmService != null)
 			{
 				ICoreObjectCollection allSysDiagAlarms = RseAlarmService.GetAllSysDiagAlarms((Siemens.Automation.ObjectFrame.ICoreObject)cpuCoreObject.TheObject);
 				if (allSysDiagAlarms != null && allSysDiagAlarms.Count > 0)
 				{
-					flag = true;
+					hasAlarms = true;
 				}
 			}
 			// Returns true when alarm presence does not match the EnableRse setting. Enabled with
 			// alarms gives false, enabled without alarms gives true, disabled with alarms gives
 			// true, disabled without alarms gives false. A null RseAlarmService counts as no
 			// alarms.
-			if (!isEnableRseChecked || flag)
+			if (!isEnableRseChecked || hasAlarms)
 			{
 				if (!isEnableRseChecked)
 				{
-					return flag;
+					return hasAlarms;
 				}
 				return false;
 			}
@@ -667,7 +667,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 		/// </summary>
 		internal static List<int> GetSettingsProxyOBsToCreate(IRseSettingsProxy settingsProxy, IRseInstanceData instanceData)
 		{
-			List<int> list = new List<int>();
+			List<int> obNumbersToCreate = new List<int>();
 			if (settingsProxy != null && instanceData != null)
 			{
 				List<int> oBsToCreate = settingsProxy.OBsToCreate;
@@ -676,18 +676,18 @@ namespace Siemens.Welrator.Rse.Logic.Services
 				{
 					if (iList.Contains(item) && (item < 80 || item > 86))
 					{
-						list.Add(item);
+						obNumbersToCreate.Add(item);
 					}
 				}
 				foreach (int item2 in iList)
 				{
 					if ((item2 >= 81 && item2 <= 83) || (item2 >= 85 && item2 <= 86))
 					{
-						list.Add(item2);
+						obNumbersToCreate.Add(item2);
 					}
 				}
 			}
-			return list;
+			return obNumbersToCreate;
 		}
 
 		/// <summary>
@@ -747,27 +747,25 @@ namespace Siemens.Welrator.Rse.Logic.Services
 
 		private static void GetExistingRSEFBDBidentData(IBlockService blockService, IRSECoreObject cpuObject, List<RseBlockIdentData> listFBBlockIdentData, List<RseBlockIdentData> listDBBlockIdentData)
 		{
-			string text = "RSE_FB";
-			string text2 = "RSE_DB";
-			IRSECoreObject[] array = cpuObject?.GetBlocksByTypeAndLanguage(blockService, RseBlockClassType.eRSEFBType, ProgrammingLanguage.DontCare);
-			if (array != null)
+			string fbName = "RSE_FB";
+			string dbName = "RSE_DB";
+			IRSECoreObject[] rseBlocks = cpuObject?.GetBlocksByTypeAndLanguage(blockService, RseBlockClassType.eRSEFBType, ProgrammingLanguage.DontCare);
+			if (rseBlocks != null)
 			{
-				IRSECoreObject[] array2 = array;
-				foreach (IRSECoreObject iRSECoreObject in array2)
+				foreach (IRSECoreObject iRSECoreObject in rseBlocks)
 				{
 					if (iRSECoreObject != null)
 					{
-						text = iRSECoreObject.ICoreAttributesName ?? "RSE_FB";
-						RseBlockIdentData item = new RseBlockIdentData(iRSECoreObject.BlockNumber, text);
+						fbName = iRSECoreObject.ICoreAttributesName ?? "RSE_FB";
+						RseBlockIdentData item = new RseBlockIdentData(iRSECoreObject.BlockNumber, fbName);
 						listFBBlockIdentData.Add(item);
 					}
 				}
 			}
-			array = cpuObject?.GetBlocksByTypeAndLanguage(blockService, RseBlockClassType.eRSEDBType, ProgrammingLanguage.DontCare);
-			if (array != null)
+			rseBlocks = cpuObject?.GetBlocksByTypeAndLanguage(blockService, RseBlockClassType.eRSEDBType, ProgrammingLanguage.DontCare);
+			if (rseBlocks != null)
 			{
-				IRSECoreObject[] array2 = array;
-				foreach (IRSECoreObject iRSECoreObject2 in array2)
+				foreach (IRSECoreObject iRSECoreObject2 in rseBlocks)
 				{
 					if (iRSECoreObject2 != null)
 					{
@@ -776,8 +774,8 @@ namespace Siemens.Welrator.Rse.Logic.Services
 						// FB names fall back to "RSE_FB" when null.
 						if (DnnModule.EqualWithInvariantCulture("DB.RSE49", subtype))
 						{
-							text2 = iRSECoreObject2.ICoreAttributesName;
-							RseBlockIdentData item2 = new RseBlockIdentData(iRSECoreObject2.BlockNumber, text2);
+							dbName = iRSECoreObject2.ICoreAttributesName;
+							RseBlockIdentData item2 = new RseBlockIdentData(iRSECoreObject2.BlockNumber, dbName);
 							listDBBlockIdentData.Add(item2);
 						}
 					}
@@ -809,43 +807,43 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			{
 				throw new ArgumentNullException("compileOutputLog");
 			}
-			bool flag = false;
-			bool flag2 = true;
-			bool flag3 = false;
-			if (!flag && flag2 && BusinessLogicOBConfiguration.DeleteRseCallsfromOBs(instanceData, instanceData.CpuCoreObject, instanceData.SettingsProxy, compileOutputLog))
+			bool canceled = false;
+			bool success = true;
+			bool headerMessageShown = false;
+			if (!canceled && success && BusinessLogicOBConfiguration.DeleteRseCallsfromOBs(instanceData, instanceData.CpuCoreObject, instanceData.SettingsProxy, compileOutputLog))
 			{
 				// The header is started once, before the first deletion message.
-				flag3 = ShowHeaderIfNecessary(flag3, progressWrapper, compileOutputLog.Parent);
-				flag = progressWrapper.UpdateProgress("MsgDeletingRseCalls");
+				headerMessageShown = ShowHeaderIfNecessary(headerMessageShown, progressWrapper, compileOutputLog.Parent);
+				canceled = progressWrapper.UpdateProgress("MsgDeletingRseCalls");
 			}
-			if (!flag && flag2 && RseBlockService.DeleteRseBlocks(instanceData.CpuCoreObject))
+			if (!canceled && success && RseBlockService.DeleteRseBlocks(instanceData.CpuCoreObject))
 			{
-				flag3 = ShowHeaderIfNecessary(flag3, progressWrapper, compileOutputLog.Parent);
-				flag = progressWrapper.UpdateProgress("MsgDeletingRseBlocks");
+				headerMessageShown = ShowHeaderIfNecessary(headerMessageShown, progressWrapper, compileOutputLog.Parent);
+				canceled = progressWrapper.UpdateProgress("MsgDeletingRseBlocks");
 			}
-			if (!flag && flag2 && ServiceProvider.GetService<IRseAlarmService>().DeleteAllRseAlarms((Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject))
+			if (!canceled && success && ServiceProvider.GetService<IRseAlarmService>().DeleteAllRseAlarms((Siemens.Automation.ObjectFrame.ICoreObject)instanceData.CpuCoreObject.TheObject))
 			{
-				flag3 = ShowHeaderIfNecessary(flag3, progressWrapper, compileOutputLog.Parent);
-				flag = progressWrapper.UpdateProgress("MsgDeletingRseAlarms");
+				headerMessageShown = ShowHeaderIfNecessary(headerMessageShown, progressWrapper, compileOutputLog.Parent);
+				canceled = progressWrapper.UpdateProgress("MsgDeletingRseAlarms");
 			}
-			return flag2;
+			return success;
 		}
 
 		private bool CheckRseConfiguration(IRseInstanceData instanceData, IFeedbackLog compileOutputLog, out CompileReturnValue compileResult)
 		{
-			bool num = RseBlockService.ValidateRseBlockNumbersAndNames(instanceData, instanceData.SettingsProxy, instanceData.CpuCoreObject, out var faultySection);
+			bool blockNumbersAndNamesValid = RseBlockService.ValidateRseBlockNumbersAndNames(instanceData, instanceData.SettingsProxy, instanceData.CpuCoreObject, out var faultySection);
 			IErrorInfo iErrorInfo = BusinessLogicOBConfiguration.CheckOBRules(instanceData.CpuCoreObject, instanceData.SettingsProxy, instanceData.ReadPlcSupportedObNumbers(), ErrorState.eError);
 			// Only an eError state from the OB rules fails the check. The faulty section comes
 			// from the block number validation even when only the OB rules failed.
-			bool flag = num && iErrorInfo.ErrorState != ErrorState.eError;
-			if (!flag)
+			bool valid = blockNumbersAndNamesValid && iErrorInfo.ErrorState != ErrorState.eError;
+			if (!valid)
 			{
 				compileOutputLog?.LogGoto("MsgGenerationErr_ConfigurationInvalid", faultySection);
 				compileResult = CompileReturnValue.eCompileError;
-				return flag;
+				return valid;
 			}
 			compileResult = CompileReturnValue.eCompileOK;
-			return flag;
+			return valid;
 		}
 
 		private bool GenerateAwlSource(IStation station, IRseSettingsProxy rseSettings, out GenerateAWLCodeReturnValue generateAWLCodeReturnValue, IFeedbackLog compileOutputLog, IProgressWrapper progressWrapper)
@@ -856,35 +854,35 @@ namespace Siemens.Welrator.Rse.Logic.Services
 			StlGenWorkerThreadRunner stlGenWorkerThreadRunner = new StlGenWorkerThreadRunner(awlCodeGeneration, station, rseSettings, progressWrapper);
 			generateAWLCodeReturnValue = stlGenWorkerThreadRunner.Generate();
 			// Generated output of 10 characters or fewer counts as no source.
-			bool num = generateAWLCodeReturnValue.GeneratedAWLCode != null && generateAWLCodeReturnValue.GeneratedAWLCode.Length > 10;
+			bool awlSourceGenerated = generateAWLCodeReturnValue.GeneratedAWLCode != null && generateAWLCodeReturnValue.GeneratedAWLCode.Length > 10;
 			// A nonzero error code is always reported as the project exceeding the maximum DB size
 			// and overrides the length check.
 			if (generateAWLCodeReturnValue.ErrorCode != 0)
 			{
 				compileOutputLog.LogGoto("MsgGenerationErr_ProjectSizeGreaterThanMaxDBSize", RseSection.No);
-				num = false;
+				awlSourceGenerated = false;
 			}
-			else if (!num)
+			else if (!awlSourceGenerated)
 			{
 				compileOutputLog.LogGoto("MsgGenerationErr_NoAwlSource", RseSection.No);
 			}
-			return num;
+			return awlSourceGenerated;
 		}
 
 		private bool CreateOBsAndDiagnosticBlocks(IRseInstanceData instanceData, GenerateAWLCodeReturnValue generateAWLCodeReturnValue, IFeedbackLog compileOutputLog)
 		{
 			IRSECoreObject cpuCoreObject = instanceData.CpuCoreObject;
-			bool num = BusinessLogicOBConfiguration.GenerateOBs(cpuCoreObject, instanceData.SettingsProxy, compileOutputLog);
+			bool obsGenerated = BusinessLogicOBConfiguration.GenerateOBs(cpuCoreObject, instanceData.SettingsProxy, compileOutputLog);
 			// The single & evaluates both sides, so diagnostic blocks are generated even when OB
 			// generation failed. The result is true only if both succeed.
-			return num & GenerateRseBlocksFromAwlSource(instanceData, generateAWLCodeReturnValue, compileOutputLog);
+			return obsGenerated & GenerateRseBlocksFromAwlSource(instanceData, generateAWLCodeReturnValue, compileOutputLog);
 		}
 
 		private bool GenerateRseBlocksFromAwlSource(IRseInstanceData instanceData, GenerateAWLCodeReturnValue generateAWLCodeReturnValue, IFeedbackLog compileOutputLog)
 		{
 			IBlockGeneration blockGeneration = (IBlockGeneration)InstanceFactory.CreateInstance(typeof(IBlockGeneration));
-			bool num = blockGeneration.GenerateBlocks(instanceData, generateAWLCodeReturnValue.GeneratedAWLCode, generateAWLCodeReturnValue.UsedSharedDBNumbers, instanceData.SettingsProxy, compileOutputLog, ServiceProvider);
-			if (!num)
+			bool blocksGenerated = blockGeneration.GenerateBlocks(instanceData, generateAWLCodeReturnValue.GeneratedAWLCode, generateAWLCodeReturnValue.UsedSharedDBNumbers, instanceData.SettingsProxy, compileOutputLog, ServiceProvider);
+			if (!blocksGenerated)
 			{
 				if (blockGeneration.BLPARSE1103BlockSFCW51doesnotexist())
 				{
@@ -895,7 +893,7 @@ namespace Siemens.Welrator.Rse.Logic.Services
 					compileOutputLog.LogGoto("Generation_CompilationFailed", RseSection.No);
 				}
 			}
-			return num;
+			return blocksGenerated;
 		}
 
 		/// <summary>
