@@ -50,7 +50,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         public System.Collections.Generic.IList<BlockInfo> GetCalledBlocks()
         {
-            System.Collections.Generic.List<BlockInfo> list = new System.Collections.Generic.List<BlockInfo>();
+            System.Collections.Generic.List<BlockInfo> calledBlocks = new System.Collections.Generic.List<BlockInfo>();
             // Registration is disposed at the end of the using, so the ident manager state is
             // undone even if decoding throws.
             using (m_CurrentBlock.IdentManager.Register(Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IdentManagerRegisterMode.ExecutionContextAndCurrentChangeState))
@@ -80,21 +80,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         BlockInfo item = new BlockInfo(BlockUtilities.OperandTypeToBlockType(callStatement.Types[0]), (ushort)dintVal);
                         // Contains keeps the list free of duplicates, so calling the same block
                         // twice yields one entry.
-                        if (!list.Contains(item))
+                        if (!calledBlocks.Contains(item))
                         {
-                            list.Add(item);
+                            calledBlocks.Add(item);
                         }
                     }
                 }
                 else if (plusCodeBlock != null)
                 {
-                    System.Collections.Generic.IList<Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry> list2 = AddInfoManager.DisassembleCalleeList(plusCodeBlock);
-                    foreach (Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry current2 in list2)
+                    System.Collections.Generic.IList<Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry> calleeEntries = AddInfoManager.DisassembleCalleeList(plusCodeBlock);
+                    foreach (Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry current2 in calleeEntries)
                     {
                         BlockInfo item2 = new BlockInfo(BlockUtilities.OperandTypeToBlockType(current2.BlockType), current2.BlockNumber);
-                        if (!list.Contains(item2))
+                        if (!calledBlocks.Contains(item2))
                         {
-                            list.Add(item2);
+                            calledBlocks.Add(item2);
                         }
                     }
                 }
@@ -110,19 +110,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     byte[] mC = classicLoadableBinary.MC7;
                     Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.IAwlRegenerator awlRegenerator = m_DlcLocater.LoadDlc<Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.IAwlRegenerator>("Siemens.Simatic.Lang.CodeGenClassic.DOL.AwlRegenerator");
 
-                    IExpandedStatement[] array;
-                    if (!awlRegenerator.RegenerateExpanded(mC, out array))
+                    IExpandedStatement[] expandedStatements;
+                    if (!awlRegenerator.RegenerateExpanded(mC, out expandedStatements))
                     {
                         throw new BlockLogicException("Binary cant be regenerated.");
                     }
-                    if (array == null || array.Length == 0)
+                    if (expandedStatements == null || expandedStatements.Length == 0)
                     {
                         return null;
                     }
-                    IExpandedStatement[] array2 = array;
-                    for (int i = 0; i < array2.Length; i++)
+                    for (int i = 0; i < expandedStatements.Length; i++)
                     {
-                        IExpandedStatement expandedStatement = array2[i];
+                        IExpandedStatement expandedStatement = expandedStatements[i];
                         Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass typeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Off;
                         // Only immediate bit-width statements carry a call target; all other
                         // statements are skipped.
@@ -148,15 +147,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                                     continue;
                             }
                             BlockInfo item3 = new BlockInfo(BlockUtilities.OperandTypeToBlockType(typeClass), (ushort)expandedStatement.ConstValue);
-                            if (!list.Contains(item3))
+                            if (!calledBlocks.Contains(item3))
                             {
-                                list.Add(item3);
+                                calledBlocks.Add(item3);
                             }
                         }
                     }
                 }
             }
-            return list;
+            return calledBlocks;
         }
 
         /// <summary>
@@ -190,7 +189,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         /// </summary>
         public bool PatchCall(CallUpdateInfo updateInfo)
         {
-            bool flag = true;
+            bool patched = true;
             if (updateInfo == null)
             {
                 throw new System.ArgumentNullException("updateInfo");
@@ -230,7 +229,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     // higher levels patch only the callee list.
                     if (GetLanguageLevel() < 3L)
                     {
-                        flag = PatchPlusCall(ref mC7Plus, ref calleeList, updateInfo);
+                        patched = PatchPlusCall(ref mC7Plus, ref calleeList, updateInfo);
                     }
                     else
                     {
@@ -244,11 +243,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         ICodeBlock codeBlock = m_CurrentBlock as ICodeBlock;
                         IDebugInfoXmlAccess debugBlockInformation = (IDebugInfoXmlAccess)codeBlock.DebugBlockInformation;
                         debugBlockInformation.Reset();
-                        flag = PatchPlusCall(calleeList, updateInfo);
+                        patched = PatchPlusCall(calleeList, updateInfo);
                     }
                     // Nothing is written back unless the patch succeeded, so a failed or no-op
                     // patch leaves the binary untouched.
-                    if (flag == true)
+                    if (patched == true)
                     {
                         plusLoadableCodeBlockBinary.SetCommonBinaryData(immediateLongTable, ownSignature, calleeList, penaltyBytes);
                         plusLoadableCodeBlockBinary.SetDependentBinaryData(mC7Plus, closedImmediateLongTable, optimizeInfo, null, PlusBinaryType.Compiled);
@@ -268,8 +267,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         throw new BlockLogicException("mc7Plus can not be null.");
                     }
-                    flag = PatchClassicCall(ref mC7Plus2, updateInfo);
-                    if (flag == true)
+                    patched = PatchClassicCall(ref mC7Plus2, updateInfo);
+                    if (patched == true)
                     {
                         // Copies the local data length into the classic field when only the
                         // general one is set, before the binary is stored.
@@ -281,7 +280,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         classicLoadableBinaryInternal.SetLastModified(enhancedUtcNow);
                     }
                 }
-                if (flag)
+                if (patched)
                 {
                     // The patch time is kept in a separate attribute while the block is being
                     // brought up to date.
@@ -292,7 +291,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     m_CurrentBlock.TimeStamps.Set(Siemens.Welrator.PlcLanguages.BlockLogic.Timestamps.CallPatchTime, enhancedUtcNow);
                 }
             }
-            return flag;
+            return patched;
         }
 
         /// <summary>
@@ -316,16 +315,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             IPlusCodeBlock plusCodeBlock = (IPlusCodeBlock)m_CurrentBlock;
             Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IIdentManagerExternal identManager = plusCodeBlock.IdentManager;
             // Edits go to a copy of the bytes; the caller's array is replaced only at the end.
-            System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>(codeBinary);
+            System.Collections.Generic.List<byte> patchedCode = new System.Collections.Generic.List<byte>(codeBinary);
             IPlusStatementFactory plusStatementFactory = new PlusStatementFactory();
             System.Collections.Generic.IList<IPlusStatement> callStatements = PlusCodegenerator.GetCallStatements(codeBinary, plusStatementFactory, m_CurrentBlock.IdentManager);
             if (callStatements == null || callStatements.Count == 0)
             {
                 return false;
             }
-            long num = 0L;
-            long num2 = 0L;
-            byte[] array = null;
+            long lengthDelta = 0L;
+            long offsetShift = 0L;
+            byte[] newCallBinary = null;
             bool result = false;
             foreach (IPlusStatement item in callStatements)
             {
@@ -337,41 +336,41 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 if (dintVal == updateInfo.OldCalleeNumber && item.Types[0] == updateInfo.CalleeBlockType)
                 {
                     long sac = item.Sac;
-                    long num4 = item.Length;
+                    long oldLength = item.Length;
                     // The new call is compiled once and its bytes reused for every later match
                     // with the same target.
-                    if (array == null)
+                    if (newCallBinary == null)
                     {
                         Siemens.Welrator.PlcLanguages.PLInterface.IInitInfo iInitInfo = BlockCompilerFacade.CreateInitInfo();
                         iInitInfo.DintVal = (int)updateInfo.NewCalleeNumber;
                         iInitInfo.DataType = constantValue.DataType;
                         Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IConstant ident = identManager.IdentFactory.CreateConstant(null, string.Empty, iInitInfo, Siemens.Welrator.Lang.Platform.DOLExternal.ConstantValueHandling.FormatFlags.DontForceNegativeInterpretation);
                         item.Operands[1].Operand = ident;
-                        System.Collections.Generic.List<IBaseStatement> list2 = new System.Collections.Generic.List<IBaseStatement>();
-                        list2.Add(item);
-                        if (!PlusCodegenerator.CreateBinary(list2, out array))
+                        System.Collections.Generic.List<IBaseStatement> statements = new System.Collections.Generic.List<IBaseStatement>();
+                        statements.Add(item);
+                        if (!PlusCodegenerator.CreateBinary(statements, out newCallBinary))
                         {
                             throw new BlockLogicException("Call not compilable.");
                         }
-                        if (array == null || array.Length == 0)
+                        if (newCallBinary == null || newCallBinary.Length == 0)
                         {
                             throw new BlockLogicException("No binary created.");
                         }
-                        // item.Length and num4 are read before the change, so this adds zero and
+                        // item.Length and oldLength are read before the change, so this adds zero and
                         // replacements must keep the statement length.
-                        num += item.Length - num4;
+                        lengthDelta += item.Length - oldLength;
                     }
                     // A replacement of another length would shift addresses, so it is rejected
                     // instead of corrupting the code.
-                    if (num4 + num != array.Length)
+                    if (oldLength + lengthDelta != newCallBinary.Length)
                     {
                         throw new BlockLogicException("Statements differ in length.");
                     }
-                    // Offsets from the decoder refer to the original bytes, so num2 shifts them
+                    // Offsets from the decoder refer to the original bytes, so offsetShift shifts them
                     // past earlier replacements.
-                    list.RemoveRange((int)(sac + num2), (int)num4);
-                    list.InsertRange((int)(sac + num2), array);
-                    num2 += num;
+                    patchedCode.RemoveRange((int)(sac + offsetShift), (int)oldLength);
+                    patchedCode.InsertRange((int)(sac + offsetShift), newCallBinary);
+                    offsetShift += lengthDelta;
                     // Renumbering to the same number still rewrites the bytes but reports no
                     // change.
                     if (
@@ -381,12 +380,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     }
                 }
             }
-            codeBinary = list.ToArray();
+            codeBinary = patchedCode.ToArray();
             if (result)
             {
-                System.Collections.Generic.IList<Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry> list3 = AddInfoManager.DisassembleCalleeList(plusCodeBlock);
+                System.Collections.Generic.IList<Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry> calleeEntries = AddInfoManager.DisassembleCalleeList(plusCodeBlock);
                 AddInfoManager addInfoManager = new AddInfoManager(m_CurrentBlock, null);
-                foreach (Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry item2 in list3)
+                foreach (Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry item2 in calleeEntries)
                 {
                     if (item2.BlockType == updateInfo.CalleeBlockType && item2.BlockNumber == updateInfo.OldCalleeNumber)
                     {
@@ -415,9 +414,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             bool result = false;
-            System.Collections.Generic.IList<Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry> list = AddInfoManager.DisassembleCalleeList((IPlusCodeBlock)m_CurrentBlock);
+            System.Collections.Generic.IList<Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry> calleeEntries = AddInfoManager.DisassembleCalleeList((IPlusCodeBlock)m_CurrentBlock);
             AddInfoManager addInfoManager = new AddInfoManager(m_CurrentBlock, null);
-            foreach (Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry item in list)
+            foreach (Siemens.Welrator.PlcLanguages.PLInterface.CalleeListEntry item in calleeEntries)
             {
                 if (item.BlockType == updateInfo.CalleeBlockType && item.BlockNumber == updateInfo.OldCalleeNumber)
                 {
@@ -448,22 +447,21 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 throw new System.ArgumentNullException("updateInfo");
             }
-            System.Collections.Generic.List<byte> list = new System.Collections.Generic.List<byte>(codeBinary);
+            System.Collections.Generic.List<byte> patchedCode = new System.Collections.Generic.List<byte>(codeBinary);
             Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.IAwlRegenerator awlRegenerator = m_DlcLocater.LoadDlc<Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.IAwlRegenerator>("Siemens.Simatic.Lang.CodeGenClassic.DOL.AwlRegenerator");
             Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.IMC7Generator mC7Generator = m_DlcLocater.LoadDlc<Siemens.Welrator.Lang.CodeGenClassic.DOLInternal.IMC7Generator>("Siemens.Simatic.Lang.CodeGenClassic.DOL.MC7Generator");
-            IExpandedStatement[] array;
-            if (!awlRegenerator.RegenerateExpanded(codeBinary, out array))
+            IExpandedStatement[] expandedStatements;
+            if (!awlRegenerator.RegenerateExpanded(codeBinary, out expandedStatements))
             {
                 throw new BlockLogicException("Binary cant be regenerated.");
             }
-            long num = 0L;
-            long num2 = 0L;
-            byte[] array2 = null;
+            long lengthDelta = 0L;
+            long offsetShift = 0L;
+            byte[] newCallBinary = null;
             bool result = false;
-            IExpandedStatement[] array3 = array;
-            for (int i = 0; i < array3.Length; i++)
+            for (int i = 0; i < expandedStatements.Length; i++)
             {
-                IExpandedStatement expandedStatement = array3[i];
+                IExpandedStatement expandedStatement = expandedStatements[i];
                 Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass typeClass = Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.TypeClass.Off;
                 if (expandedStatement.StatementWidth == Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.OperandWidth.Bit && expandedStatement.Access == Siemens.Welrator.PlcLanguages.PLInterface.AwlAccess.Immediate)
                 {
@@ -486,34 +484,34 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                         long address = expandedStatement.Address;
                         long byteLen = expandedStatement.ByteLen;
-                        if (array2 == null)
+                        if (newCallBinary == null)
                         {
                             // Set on the first match even when old and new numbers are equal.
                             result = true;
                             expandedStatement.ConstValue = (int)updateInfo.NewCalleeNumber;
-                            if (!mC7Generator.GetMC7ForExpanded(expandedStatement, out array2))
+                            if (!mC7Generator.GetMC7ForExpanded(expandedStatement, out newCallBinary))
                             {
                                 throw new BlockLogicException("New call cant be compiled.");
                             }
-                            if (array2 == null || array2.Length == 0)
+                            if (newCallBinary == null || newCallBinary.Length == 0)
                             {
                                 throw new BlockLogicException("No binary created.");
                             }
-                            // For example a 4-byte call compiled to 6 bytes gives num 2, which the
+                            // For example a 4-byte call compiled to 6 bytes gives lengthDelta 2, which the
                             // length check then rejects.
-                            num += array2.Length - byteLen;
+                            lengthDelta += newCallBinary.Length - byteLen;
                         }
-                        if (byteLen + num != array2.Length)
+                        if (byteLen + lengthDelta != newCallBinary.Length)
                         {
                             throw new BlockLogicException("Statements differ in length.");
                         }
-                        list.RemoveRange((int)(address + num2), (int)byteLen);
-                        list.InsertRange((int)(address + num2), array2);
-                        num2 += num;
+                        patchedCode.RemoveRange((int)(address + offsetShift), (int)byteLen);
+                        patchedCode.InsertRange((int)(address + offsetShift), newCallBinary);
+                        offsetShift += lengthDelta;
                     }
                 }
             }
-            codeBinary = list.ToArray();
+            codeBinary = patchedCode.ToArray();
             return result;
         }
 
