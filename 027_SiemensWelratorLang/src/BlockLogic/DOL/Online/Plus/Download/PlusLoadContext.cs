@@ -240,8 +240,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			{
 				// Download sets only exist in the Project scope; any other scope throws instead of
 				// returning a service.
-				bool flag = WorkingContext.Scope != "Project";
-				if (flag)
+				if (WorkingContext.Scope != "Project")
 				{
 					throw new InvalidOperationException("LoadProvider was loaded in wrong WorkingContext scope. Expected: Project but was " + WorkingContext.Scope);
 				}
@@ -275,8 +274,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			// reads both.
 			m_omsErrorHandling.InitFeedbackService(m_MessagePathFactory.FeedbackContext, this.ParentMessageCell, loadConnection.OfflineTarget);
 			IFeatureSetProvider plcFeatureSetProvider = iecplFacade.GetPlcFeatureSetProvider(this.LoadConnection.OfflineTarget);
-			bool flag = plcFeatureSetProvider != null;
-			if (flag)
+			if (plcFeatureSetProvider != null)
 			{
 				m_InternalFeatureSet = plcFeatureSetProvider.GetFeatureSet<IInternalFeatureSet>();
 			}
@@ -290,12 +288,10 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 		{
 			this.CoreExtensionFacade = coreExtensionFacade;
 			this.IecplFacade = iecplFacade;
-			bool flag = offlineTarget != null;
-			if (flag)
+			if (offlineTarget != null)
 			{
 				IFeatureSetProvider plcFeatureSetProvider = iecplFacade.GetPlcFeatureSetProvider(offlineTarget);
-				bool flag2 = plcFeatureSetProvider != null;
-				if (flag2)
+				if (plcFeatureSetProvider != null)
 				{
 					m_InternalFeatureSet = plcFeatureSetProvider.GetFeatureSet<IInternalFeatureSet>();
 				}
@@ -316,8 +312,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 		{
 			get
 			{
-				bool flag = WorkingContext.Scope != "Project";
-				if (flag)
+				if (WorkingContext.Scope != "Project")
 				{
 					throw new InvalidOperationException("LoadProvider was loaded in wrong WorkingContext scope. Expected: Project but was " + this.WorkingContext.Scope);
 				}
@@ -373,8 +368,7 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 				// SetCondition with this context attached, and later reads reuse the stored
 				// status.
 				SetConditionStatus setConditionStatus = this.LoadConditionService.GetSetConditionStatus("DifferentDataFormatUpgrade", this.LoadConnection.DomainServiceLoadConnection);
-				bool flag = setConditionStatus == SetConditionStatus.NotSet;
-				if (flag)
+				if (setConditionStatus == SetConditionStatus.NotSet)
 				{
 					NameObjectCollection nameObjectCollection = new NameObjectCollection();
 					nameObjectCollection.Add("LoadContext", this);
@@ -390,9 +384,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			get
 			{
 				// May set the load condition as a side effect, through IsUpgradeDownload.
-				bool flag = !((ILoadContextRevisor)this).IsUpgradeDownload;
 				DownloadType result;
-				if (flag)
+				if (!((ILoadContextRevisor)this).IsUpgradeDownload)
 				{
 					result = DownloadType.NoUpgradeDownload;
 				}
@@ -410,9 +403,8 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 		{
 			Error error = default(Error);
 			// With no usable session, CompleteCode -1 is returned and no endianness is set.
-			bool flag = this.LoadConnection == null || this.LoadConnection.ClientSession == null || this.LoadConnection.ClientSession.ObjectState == ObjectStateType.StateLost || this.LoadConnection.ClientSession.ProxyObjectRoot == null;
 			IDataAccessResult result;
-			if (flag)
+			if (this.LoadConnection == null || this.LoadConnection.ClientSession == null || this.LoadConnection.ClientSession.ObjectState == ObjectStateType.StateLost || this.LoadConnection.ClientSession.ProxyObjectRoot == null)
 			{
 				error.CompleteCode = -1L;
 				result = DataAccessResult.FromOmspError(error);
@@ -420,19 +412,18 @@ namespace Siemens.Welrator.Lang.BlockLogic.DOL.Online.Plus.Download
 			else
 			{
 				// Defaults to big endian when there is no offline target to read the MDD from.
-				bool flag2 = false;
-				bool flag3 = this.LoadConnection.OfflineTarget != null;
-				if (flag3)
+				bool littleEndian = false;
+				if (this.LoadConnection.OfflineTarget != null)
 				{
 					ITargetInfoContainer targetInfo = IecplUtilities.GetTargetInfo(LoadConnection.OfflineTarget);
 					IMDDService mdd = targetInfo.MDD;
 					IMDDPlusServiceTis iMDDPlusServiceTis = (IMDDPlusServiceTis)mdd.TisAttributes;
-					flag2 = iMDDPlusServiceTis.LittleEndian;
+					littleEndian = iMDDPlusServiceTis.LittleEndian;
 				}
 				// Source and destination both get the same byte order. Only the destination call's
 				// error is returned; the source call's error is overwritten.
-				error = this.LoadConnection.ClientSession.ProxyObjectRoot.setSourceEndianess(flag2);
-				error = this.LoadConnection.ClientSession.ProxyObjectRoot.setDestinationEndianess(flag2);
+				error = this.LoadConnection.ClientSession.ProxyObjectRoot.setSourceEndianess(littleEndian);
+				error = this.LoadConnection.ClientSession.ProxyObjectRoot.setDestinationEndianess(littleEndian);
 				result = DataAccessResult.FromOmspError(error);
 			}
 			return result;
