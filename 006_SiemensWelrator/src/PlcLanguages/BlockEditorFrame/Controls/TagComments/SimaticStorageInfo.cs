@@ -51,18 +51,18 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
         {
             get
             {
-                global::System.Collections.Generic.List<global::Siemens.Automation.Basics.DataBinding.IPropertyAdapter> list = new global::System.Collections.Generic.List<global::Siemens.Automation.Basics.DataBinding.IPropertyAdapter>();
+                global::System.Collections.Generic.List<global::Siemens.Automation.Basics.DataBinding.IPropertyAdapter> commentPropertyAdapters = new global::System.Collections.Generic.List<global::Siemens.Automation.Basics.DataBinding.IPropertyAdapter>();
                 // The operand's own comment comes first, followed by one entry per hierarchical
                 // member in access order.
                 global::Siemens.Automation.Basics.DataBinding.IPropertyAdapter commentPropertyAdapter = CommentPropertyAdapter;
                 if (commentPropertyAdapter != null)
                 {
-                    list.Add(commentPropertyAdapter);
+                    commentPropertyAdapters.Add(commentPropertyAdapter);
                 }
 
                 if (!(base.Ident is global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended simaticStorageExtended))
                 {
-                    return list;
+                    return commentPropertyAdapters;
                 }
 
                 global::System.Collections.Generic.IEnumerable<global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember> hierarchicalMembers = GetHierarchicalMembers(simaticStorageExtended);
@@ -75,12 +75,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
                         global::Siemens.Automation.Basics.DataBinding.IPropertyAdapter commentPropertyAdapter2 = RetrieveCommentPropertyAdapter(item.GetPropertyContainer());
                         if (commentPropertyAdapter2 != null)
                         {
-                            list.Add(commentPropertyAdapter2);
+                            commentPropertyAdapters.Add(commentPropertyAdapter2);
                         }
                     }
                 }
 
-                return list;
+                return commentPropertyAdapters;
             }
         }
 
@@ -115,9 +115,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
 
                 // The innermost comment leads and the outer ones follow in brackets; [a, b, c]
                 // becomes "c (a.b)".
-                string text = hierarchicalCommentsArray[hierarchicalCommentsArray.Length - 1];
-                string text2 = string.Join(".", hierarchicalCommentsArray, 0, hierarchicalCommentsArray.Length - 1);
-                return text + " (" + text2 + ")";
+                string innermostComment = hierarchicalCommentsArray[hierarchicalCommentsArray.Length - 1];
+                string outerComments = string.Join(".", hierarchicalCommentsArray, 0, hierarchicalCommentsArray.Length - 1);
+                return innermostComment + " (" + outerComments + ")";
             }
         }
 
@@ -141,8 +141,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
             }
 
             global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager identManager = simaticStorageExtended.IdentManager;
-            global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject[] array = accessObjects;
-            foreach (global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject accessObject in array)
+            foreach (global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject accessObject in accessObjects)
             {
                 int[] refIdIndices = accessObject.RefIdIndices;
                 foreach (int idIndex in refIdIndices)
@@ -163,17 +162,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
 
         private global::System.Collections.Generic.List<global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember> GetHierarchicalMembers(global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended simaticStorageExtended)
         {
-            global::System.Collections.Generic.List<global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember> list = new global::System.Collections.Generic.List<global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember>();
+            global::System.Collections.Generic.List<global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember> hierarchicalMembers = new global::System.Collections.Generic.List<global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember>();
             global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject[] accessObjects = simaticStorageExtended.AccessObjects;
             if (accessObjects == null || accessObjects.Length < 1)
             {
-                return list;
+                return hierarchicalMembers;
             }
 
             global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager identManager = simaticStorageExtended.IdentManager;
-            bool flag = false;
-            global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject[] array = accessObjects;
-            foreach (global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject accessObject in array)
+            bool variableIndexFound = false;
+            foreach (global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject accessObject in accessObjects)
             {
                 int[] refIdIndices = accessObject.RefIdIndices;
                 foreach (int idIndex in refIdIndices)
@@ -181,16 +179,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
                     global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident = identManager.Get(idIndex);
                     // The flag is never reset, so once one access has a variable index, that
                     // access and every later one are added.
-                    flag |= IdentIsVariable(ident);
+                    variableIndexFound |= IdentIsVariable(ident);
                 }
 
-                if (flag)
+                if (variableIndexFound)
                 {
-                    list.Add(accessObject.GetMember());
+                    hierarchicalMembers.Add(accessObject.GetMember());
                 }
             }
 
-            return list;
+            return hierarchicalMembers;
         }
 
         private global::System.Collections.Generic.IList<string> GetComments(global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.ISimaticStorageExtended simaticStorageExtended)
@@ -202,33 +200,32 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Controls.TagComments
             }
 
             global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Workflow.IBaseIdentManager identManager = simaticStorageExtended.IdentManager;
-            global::System.Collections.Generic.List<string> list = new global::System.Collections.Generic.List<string>();
-            global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject[] array = accessObjects;
-            foreach (global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject accessObject in array)
+            global::System.Collections.Generic.List<string> comments = new global::System.Collections.Generic.List<string>();
+            foreach (global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IAccessObject accessObject in accessObjects)
             {
                 // Reset for each access object, unlike GetHierarchicalMembers.
-                bool flag = false;
+                bool hasVariableIndex = false;
                 int[] refIdIndices = accessObject.RefIdIndices;
                 foreach (int idIndex in refIdIndices)
                 {
                     global::Siemens.Welrator.Lang.IdentManager.DOLExternal.Ident.IIdent ident = identManager.Get(idIndex);
-                    flag |= IdentIsVariable(ident);
+                    hasVariableIndex |= IdentIsVariable(ident);
                 }
 
                 // At the first variable-indexed access the parent's comment is added and
                 // collection stops, so nothing deeper contributes; for a[i].x the list ends at a's
                 // comment.
-                if (flag)
+                if (hasVariableIndex)
                 {
-                    list.Add((accessObject.GetMember()?.Parent as global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)?.Comment);
-                    return list;
+                    comments.Add((accessObject.GetMember()?.Parent as global::Siemens.Welrator.PlcLanguages.Public.BlockInterface.IMember)?.Comment);
+                    return comments;
                 }
 
                 // Null comments are kept so positions still match the access objects.
-                list.Add(accessObject.GetMember()?.Comment);
+                comments.Add(accessObject.GetMember()?.Comment);
             }
 
-            return list;
+            return comments;
         }
 
         /// <summary>
