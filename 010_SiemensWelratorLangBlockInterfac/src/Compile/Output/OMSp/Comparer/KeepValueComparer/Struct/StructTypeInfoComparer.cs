@@ -45,11 +45,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 			}
 			IStructureRefBase structureRefBase = CopyBlockSegmentUtility.GetStructureRefBase(onlineMember);
 			uint ridOfNestedTypeInfo = structureRefBase.RidOfNestedTypeInfo;
-			bool flag = m_OmsPlusHelper.IsAnonymousStruct(ridOfNestedTypeInfo, m_ParentBlockInfo.OfflineContainer);
-			if (!flag)
+			bool isAnonymousStruct = m_OmsPlusHelper.IsAnonymousStruct(ridOfNestedTypeInfo, m_ParentBlockInfo.OfflineContainer);
+			if (!isAnonymousStruct)
 			{
-				(bool, StructKeepValueResult) tuple = m_KeepValueCache.TryGetKeepValueStructResult(ridOfNestedTypeInfo);
-				var (result, keepValueStructResult) = tuple;
+				var (result, keepValueStructResult) = m_KeepValueCache.TryGetKeepValueStructResult(ridOfNestedTypeInfo);
 				if (result)
 				{
 					return keepValueStructResult;
@@ -57,7 +56,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 			}
 			ITypeInfo onlineTypeInfo = m_OmsPlusHelper.GetOnlineTypeInfo(ridOfNestedTypeInfo);
 			EvaluationResult evaluationResult;
-			if (flag)
+			if (isAnonymousStruct)
 			{
 				ITypeInfo offlineTypeInfoFromContainer = m_OmsPlusHelper.GetOfflineTypeInfoFromContainer(ridOfNestedTypeInfo, m_ParentBlockInfo.OfflineContainer);
 				evaluationResult = CompareAnonymousStruct(onlineTypeInfo, offlineTypeInfoFromContainer);
@@ -71,7 +70,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 			// once.
 			if (evaluationResult == EvaluationResult.UnsupportedChange)
 			{
-				if (!flag)
+				if (!isAnonymousStruct)
 				{
 					StructKeepValueResult keepValueStructResult2 = new StructKeepValueResult(evaluationResult, System.Array.Empty<StructMemberSegment>());
 					m_KeepValueCache.AddKeepValueStructResult(ridOfNestedTypeInfo, keepValueStructResult2);
@@ -81,12 +80,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 			// A kept struct copies as one segment from offset 0 to 0 with the struct's full
 			// lengths. For example, lengths (12, 16) give a segment of 12 classic or 16 Nena
 			// bytes.
-			var (num, num2) = CopyBlockSegmentUtility.GetStructLength(onlineTypeInfo);
+			var (classicLength, nenaLength) = CopyBlockSegmentUtility.GetStructLength(onlineTypeInfo);
 			StructKeepValueResult structKeepValueResult = new StructKeepValueResult(evaluationResult, new List<StructMemberSegment>
 			{
-				new StructMemberSegment(0u, 0u, num, num2)
+				new StructMemberSegment(0u, 0u, classicLength, nenaLength)
 			});
-			if (!flag)
+			if (!isAnonymousStruct)
 			{
 				m_KeepValueCache.AddKeepValueStructResult(ridOfNestedTypeInfo, structKeepValueResult);
 			}
@@ -95,17 +94,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 
 		private EvaluationResult CompareAnonymousStruct(ITypeInfo onlineStruct, ITypeInfo offlineStruct)
 		{
-			List<IStructMember> list = onlineStruct.GetMembers<IStructMember>().ToList();
+			List<IStructMember> onlineMembers = onlineStruct.GetMembers<IStructMember>().ToList();
 			// Members are matched by name ignoring case. Offline names differing only in case
 			// throw in ToDictionary.
 			Dictionary<string, IStructMember> dictionary = offlineStruct.GetMembers<IStructMember>().ToDictionary((IStructMember member) => member.Name, (IStructMember member) => member, System.StringComparer.OrdinalIgnoreCase);
 			// A different member count is rejected before any member is compared.
-			if (dictionary.Count != list.Count)
+			if (dictionary.Count != onlineMembers.Count)
 			{
 				return EvaluationResult.UnsupportedChange;
 			}
-			List<IStructMember> list2 = new List<IStructMember>();
-			foreach (IStructMember onlineMember in list)
+			List<IStructMember> unmatchedOnlineMembers = new List<IStructMember>();
+			foreach (IStructMember onlineMember in onlineMembers)
 			{
 				string name = onlineMember.Name;
 				if (dictionary.ContainsKey(name))
@@ -132,11 +131,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 				}
 				else
 				{
-					list2.Add(onlineMember);
+					unmatchedOnlineMembers.Add(onlineMember);
 				}
 			}
 			// Kept only when every member on both sides was matched by name.
-			if (!dictionary.Any() && !list2.Any())
+			if (!dictionary.Any() && !unmatchedOnlineMembers.Any())
 			{
 				return EvaluationResult.NoChange;
 			}
@@ -151,8 +150,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 			{
 				return EvaluationResult.UnsupportedChange;
 			}
-			List<IStructMember> list = onlineStruct.GetMembers<IStructMember>().ToList();
-			foreach (IStructMember onlineMember in list)
+			List<IStructMember> onlineMembers = onlineStruct.GetMembers<IStructMember>().ToList();
+			foreach (IStructMember onlineMember in onlineMembers)
 			{
 				if (onlineMember is IStructureRefBase)
 				{
@@ -175,8 +174,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 				return;
 			}
 			ITypeInfo onlineTypeInfo = m_OmsPlusHelper.GetOnlineTypeInfo(structRid);
-			List<IStructMember> list = onlineTypeInfo.GetMembers<IStructMember>().ToList();
-			foreach (IStructMember onlineMember in list)
+			List<IStructMember> onlineMembers = onlineTypeInfo.GetMembers<IStructMember>().ToList();
+			foreach (IStructMember onlineMember in onlineMembers)
 			{
 				if (onlineMember is IStructureRefBase)
 				{
@@ -186,10 +185,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Compile.Output.OMSp.Comparer.Keep
 					LoadChildStructIfRequired(ridOfNestedTypeInfo);
 				}
 			}
-			var (num, num2) = CopyBlockSegmentUtility.GetStructLength(onlineTypeInfo);
+			var (classicLength, nenaLength) = CopyBlockSegmentUtility.GetStructLength(onlineTypeInfo);
 			StructKeepValueResult keepValueStructResult = new StructKeepValueResult(EvaluationResult.NoChange, new List<StructMemberSegment>
 			{
-				new StructMemberSegment(0u, 0u, num, num2)
+				new StructMemberSegment(0u, 0u, classicLength, nenaLength)
 			});
 			m_KeepValueCache.AddKeepValueStructResult(structRid, keepValueStructResult);
 		}
