@@ -75,7 +75,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertBlock
 			// Captured before any network changes, because rollback needs the language the block
 			// had at the start.
 			ProgrammingLanguage origBlockLanguage = this.Language;
-			bool flag;
+			bool debugInformationCrossCompileIsActive;
 			IIdentManager identManager = (IIdentManager)this.CodeBlock.IdentManager;
 			using (identManager.Register(IdentManagerRegisterMode.DontCloseTransaction))
 			{
@@ -96,15 +96,15 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertBlock
 							// active.
 							using (IFLDBlockBracketForLanguageConvertOfDebugInfo newFLDBlockBracketForLanguageConvertOfDebugInfo = this.GetNewFLDBlockBracketForLanguageConvertOfDebugInfo().GetNewFLDBlockBracketForLanguageConvertOfDebugInfo(this.Language, convertToLanguage))
 							{
-								flag = newFLDBlockBracketForLanguageConvertOfDebugInfo.DebugInformationCrossCompileIsActive;
-								bool flag2 = false;
+								debugInformationCrossCompileIsActive = newFLDBlockBracketForLanguageConvertOfDebugInfo.DebugInformationCrossCompileIsActive;
+								bool borrowedDefaultFeedbackContext = false;
 								// A default feedback context is attached only for the duration of
-								// the loop; flag2 remembers that it was borrowed so it is removed
+								// the loop; borrowedDefaultFeedbackContext remembers that it was borrowed so it is removed
 								// again on both the success and the failure path.
 								if (this.CodeBlockFeedbackContext == null)
 								{
 									this.CodeBlockFeedbackContext = this.GetDefaultFeedbackContext();
-									flag2 = true;
+									borrowedDefaultFeedbackContext = true;
 								}
 								for (int i = 0; i < compileUnits.Count; i++)
 								{
@@ -118,14 +118,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertBlock
 										// restored, e.g. with 5 networks failing at i = 3,
 										// networks 0, 1 and 2 go back.
 										this.RollbackAlreadySwitchedCompileUnits(origBlockLanguage, compileUnits, i);
-										if (flag2)
+										if (borrowedDefaultFeedbackContext)
 										{
 											this.CodeBlockFeedbackContext = null;
 										}
 										return false;
 									}
 								}
-								if (flag2)
+								if (borrowedDefaultFeedbackContext)
 								{
 									this.CodeBlockFeedbackContext = null;
 								}
@@ -143,7 +143,7 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL.LangConvertBlock
 			// Runs after all scopes are closed. Without debug cross-compile, the loadable
 			// timestamp is cleared and the block debug information reset, since the old debug data
 			// no longer matches the code.
-			if (!flag)
+			if (!debugInformationCrossCompileIsActive)
 			{
 				this.CodeBlock.TimeStamps.Set(TimestampType.Loadable, default(DateTime));
 				this.CodeBlock.DebugBlockInformation.Reset();
