@@ -213,13 +213,13 @@ namespace Siemens.Welrator.Lang.Build.DOL.TIA.Workflow
       bool forceInitializeRetain = nextBuildLevel == NextBuildLevel.DOWNLOAD;
       // The command can also request a full rebuild, with the exact string "REBUILD_ALL". The
       // selection and the build parameters use the combined flag.
-      bool flag1 = command.Arguments.GetValueOrDefault<string>("AdditionalCompileInfo", (string) null) == "REBUILD_ALL";
-      bool flag2 = rebuildAll || flag1;
-      this.m_Selection = (IParallelMakeSelection) new ParallelMakeSelection(compileData.SelectedObjectsToCompile, command, this.m_PlcInfo, flag2);
+      bool commandRequestsRebuildAll = command.Arguments.GetValueOrDefault<string>("AdditionalCompileInfo", (string) null) == "REBUILD_ALL";
+      bool fullRebuild = rebuildAll || commandRequestsRebuildAll;
+      this.m_Selection = (IParallelMakeSelection) new ParallelMakeSelection(compileData.SelectedObjectsToCompile, command, this.m_PlcInfo, fullRebuild);
       // Extension memory consolidation is on only for the exact string "TRUE". Any other value or
       // a missing argument leaves it off.
       bool consolidateExtensionMemory = command.Arguments.GetValueOrDefault<string>("ConsolidateExtensionMemory", (string) null) == "TRUE";
-      this.m_BuildParameter = new BuildParameter(flag2, consolidateExtensionMemory, forceInitializeRetain);
+      this.m_BuildParameter = new BuildParameter(fullRebuild, consolidateExtensionMemory, forceInitializeRetain);
     }
   }
 }
