@@ -196,9 +196,9 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 		{
 			// Copies the list instead of adding in place so the caller's chain stays unchanged for
 			// its other children.
-			List<IFCodeBlock> list = new List<IFCodeBlock>(parentBlocks);
-			list.Add(newBlock);
-			return list;
+			List<IFCodeBlock> updatedParents = new List<IFCodeBlock>(parentBlocks);
+			updatedParents.Add(newBlock);
+			return updatedParents;
 		}
 
 		private IFeedbackEntry CreateMultiInstanceNestingDepthFeedbackEntry(IFCodeBlock parentBlock)
@@ -215,9 +215,9 @@ namespace Siemens.Welrator.Safety.Compiler.SemanticCheck.Rules.Common.Rtg
 		{
 			// Reports every block from the first occurrence of the repeated block to the end of
 			// the chain, i.e. each block in the cycle.
-			int num = parentBlocks.IndexOf(currentBlock.CalledCodeBlock);
-			int num2 = parentBlocks.Count - 1;
-			for (int i = num; i <= num2; i++)
+			int cycleStartIndex = parentBlocks.IndexOf(currentBlock.CalledCodeBlock);
+			int lastIndex = parentBlocks.Count - 1;
+			for (int i = cycleStartIndex; i <= lastIndex; i++)
 			{
 				m_Result.Add(CreateRecursionFeedbackEntry(parentBlocks[i]));
 			}
