@@ -605,9 +605,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					{
 						if (IdentInfo.IsUnorderedType(baseType) || identType == TypeClass.Constant)
 						{
-							int num = IdentInfo.BitLength(iSplSwType.TypeClass);
-							int num2 = IdentInfo.BitLength(baseType);
-							if (num != num2)
+							int pinBitLength = IdentInfo.BitLength(iSplSwType.TypeClass);
+							int baseBitLength = IdentInfo.BitLength(baseType);
+							if (pinBitLength != baseBitLength)
 							{
 								continue;
 							}
@@ -624,9 +624,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// Signed pins accept same-width unordered types only on Plus PLCs.
 					if (gateException == GateCheckExceptionRule.AllowTypeAnyWithSignedValueInt && IdentInfo.IsIntType(iSplSwType.TypeClass) && isPlusPlc && IdentInfo.IsUnorderedType(baseType))
 					{
-						int num3 = IdentInfo.BitLength(iSplSwType.TypeClass);
-						int num4 = IdentInfo.BitLength(baseType);
-						if (num3 != num4)
+						int pinBitLength = IdentInfo.BitLength(iSplSwType.TypeClass);
+						int baseBitLength = IdentInfo.BitLength(baseType);
+						if (pinBitLength != baseBitLength)
 						{
 							continue;
 						}
