@@ -77,7 +77,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		private bool CompareNavigatorItemCheckType(int uid, ISplSwType formalSideType, ISplSwType actualSideType, IMemberContainer formalSideNavItem, IMemberContainer actualSideNavItem, GateCheckExceptionRule gateException, PinDirection pinDir, bool isInterfaceAccess, bool isFormalSideSymbolicOnly, bool isActualSideSymbolicOnly, bool isParentArray, bool needAreaCheckOfParam, IList<DataTypeConditions> dataTypeConditionsList, bool formalSideArrayFirstChildUsed, bool actualSideArrayFirstChildUsed, out ErrorInfo errorInfo)
 		{
 			errorInfo = default(ErrorInfo);
-			bool flag = false;
+			bool compareMembers = false;
 			switch (formalSideType.TypeClass)
 			{
 			case (TypeClass)37:
@@ -94,7 +94,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					{
 						return false;
 					}
-					flag = true;
+					compareMembers = true;
 				}
 				break;
 			case (TypeClass)17:
@@ -102,7 +102,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					return false;
 				}
-				flag = true;
+				compareMembers = true;
 				break;
 			case (TypeClass)19:
 			case (TypeClass)62:
@@ -118,7 +118,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				break;
 			}
-			if (flag)
+			if (compareMembers)
 			{
 				// A section on either side cannot match when only one side is symbolic-only. This
 				// is reported with 5146, the same code used for differing parameter areas.
@@ -368,16 +368,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private string GetTypeNameFromNavItem(IMemberContainer member)
 		{
-			string text = ((IMemberBase)member).TypeName;
+			string typeName = ((IMemberBase)member).TypeName;
 			if (IdentInfo.IsBlockDB(member) && member.Parent != null)
 			{
-				text = ((IMemberBase)member.Parent).Name;
+				typeName = ((IMemberBase)member.Parent).Name;
 				if (((IMemberBase)member.Parent).TypeData.BaseOperandType == (TypeClass)37)
 				{
 					IIECPLObject externalBlockLogic = ((IMemberBase)member.Parent).TypeData.GetExternalBlockLogic();
 					if (externalBlockLogic != null)
 					{
-						text = externalBlockLogic.Name;
+						typeName = externalBlockLogic.Name;
 					}
 				}
 			}
@@ -386,10 +386,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				IIECPLObject externalBlockLogic2 = ((IMemberBase)member).TypeData.GetExternalBlockLogic();
 				if (externalBlockLogic2 != null)
 				{
-					text = externalBlockLogic2.Name;
+					typeName = externalBlockLogic2.Name;
 				}
 			}
-			return text;
+			return typeName;
 		}
 
 		private ErrorInfo GenerateErrorForCompareNavigatorCountMember(int uid, IMemberContainer formalSideNavItem, IMemberContainer actualSideNavItem)
@@ -405,24 +405,24 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			string navItemFullName = this.GetNavItemFullName(formalSideNavItem, formalSideArrayFirstChildUsed);
 			string navItemFullName2 = this.GetNavItemFullName(actualSideNavItem, actualSideArrayFirstChildUsed);
-			string text = "";
-			string text2 = "";
+			string formalSideCount = "";
+			string actualSideCount = "";
 			if (useFirstChildNameOnly)
 			{
-				text = this.GetNavItemCountOfChild(formalSideNavItem, false);
-				text2 = this.GetNavItemCountOfChild(actualSideNavItem, false);
+				formalSideCount = this.GetNavItemCountOfChild(formalSideNavItem, false);
+				actualSideCount = this.GetNavItemCountOfChild(actualSideNavItem, false);
 			}
 			else
 			{
-				text = this.GetNavItemCountOfChild(formalSideNavItem, formalSideArrayFirstChildUsed);
-				text2 = this.GetNavItemCountOfChild(actualSideNavItem, actualSideArrayFirstChildUsed);
+				formalSideCount = this.GetNavItemCountOfChild(formalSideNavItem, formalSideArrayFirstChildUsed);
+				actualSideCount = this.GetNavItemCountOfChild(actualSideNavItem, actualSideArrayFirstChildUsed);
 			}
 			return new ErrorInfo(uid, (BlockLogicError)5192, new object[]
 			{
 				navItemFullName2,
-				text2,
+				actualSideCount,
 				navItemFullName,
-				text
+				formalSideCount
 			});
 		}
 
@@ -452,20 +452,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		/// </summary>
 		private string GetNavItemFullName(IMemberContainer navItem, bool isNavItemArrayFirstChildUsed)
 		{
-			string text;
+			string fullName;
 			if (isNavItemArrayFirstChildUsed)
 			{
-				text = MemberUtilities.GetFullName(navItem.Parent, '.', null);
+				fullName = MemberUtilities.GetFullName(navItem.Parent, '.', null);
 			}
 			else
 			{
-				text = MemberUtilities.GetFullName(navItem, '.', null);
-				if (string.IsNullOrEmpty(text) && navItem.Parent != null)
+				fullName = MemberUtilities.GetFullName(navItem, '.', null);
+				if (string.IsNullOrEmpty(fullName) && navItem.Parent != null)
 				{
-					text = MemberUtilities.GetFullName(navItem.Parent, '.', null);
+					fullName = MemberUtilities.GetFullName(navItem.Parent, '.', null);
 				}
 			}
-			return text;
+			return fullName;
 		}
 
 		private string GetNavItemTypeName(IMemberContainer navItem, bool isNavItemArrayFirstChildUsed)
