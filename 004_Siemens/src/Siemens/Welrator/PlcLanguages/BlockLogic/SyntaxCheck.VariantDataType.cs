@@ -25,7 +25,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public bool CheckOnlyArrayOfCharType(IList<DataTypeConditions> dataTypeConditions, IIdent ident, int uid, ISplSwType[] pinTypeArray, out ErrorInfo errorInfo)
 		{
 			errorInfo = default(ErrorInfo);
-			bool flag = true;
+			bool isValidCharArray = true;
 			if (dataTypeConditions == null)
 			{
 				throw new ArgumentNullException("dataTypeConditions");
@@ -37,11 +37,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			IMemberContainer interfaceMember = GetInterfaceMember(ident);
 			if (interfaceMember == null)
 			{
-				flag = false;
+				isValidCharArray = false;
 			}
 			else if (!interfaceMember.TypeData.IsArray && interfaceMember.TypeData.OperandType != TypeClass.Dbany)
 			{
-				flag = false;
+				isValidCharArray = false;
 			}
 			else if (interfaceMember.TypeData.IsArray)
 			{
@@ -52,15 +52,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					if (operandType != TypeClass.Array && operandType != TypeClass.BitString)
 					{
-						flag = false;
+						isValidCharArray = false;
 					}
 				}
 				else if (dataTypeConditions.Contains(DataTypeConditions.ANY_CHARS_AS_INPUT_ADJUST_INPUTS) && operandType != TypeClass.Charstring && operandType != TypeClass.WString)
 				{
-					flag = false;
+					isValidCharArray = false;
 				}
 			}
-			if (!flag)
+			if (!isValidCharArray)
 			{
 				object[] infoObjects = new object[2]
 				{
@@ -145,7 +145,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		public bool CheckVariantDataType(IIdent ident, int uid, TypeClass identType, Section identSection, ISplSwType[] pinTypeArray, string pinName, GateCheckExceptionRule gateException, IList<DataTypeConditions> dataTypeConditionsList, out ErrorInfo errorInfo)
 		{
 			errorInfo = default(ErrorInfo);
-			bool flag = true;
+			bool result = true;
 			object[] infoObjects = new object[2];
 			if (ident == null)
 			{
@@ -161,17 +161,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// false.
 				dataTypeConditionsList = new List<DataTypeConditions>();
 			}
-			bool flag2 = false;
-			ISplSwType[] array;
+			bool typeMatches = false;
+			ISplSwType[] allowedTypes;
 			// Compare gates build their allowed types from the formal pin types. All other gates
 			// use the condition list alone.
 			if (gateException == GateCheckExceptionRule.ANY_VAR_COMPARE)
 			{
-				array = GetTypesForVariantCompare(dataTypeConditionsList, pinTypeArray);
+				allowedTypes = GetTypesForVariantCompare(dataTypeConditionsList, pinTypeArray);
 			}
 			else
 			{
-				array = GetTypesForVariant(dataTypeConditionsList);
+				allowedTypes = GetTypesForVariant(dataTypeConditionsList);
 			}
 			TypeClass typeClass = identType;
 			// DB types and DbAccessDb are matched as they stand. Every other hardware type is
@@ -180,33 +180,33 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				typeClass = HWOperandTypeMapping.HWTypeToBaseType(identType);
 			}
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < allowedTypes.Length; i++)
 			{
-				if (typeClass == array[i].TypeClass)
+				if (typeClass == allowedTypes[i].TypeClass)
 				{
-					flag2 = true;
+					typeMatches = true;
 					break;
 				}
 			}
 			// With DB_OR_PARAMETER outside a compare gate, the whole constant, pointer and DB
 			// block is skipped. Only the read-only check and the type-match result below still
 			// apply.
-			bool num = true;
+			bool runOperandChecks = true;
 			if (dataTypeConditionsList.Contains(DataTypeConditions.DB_OR_PARAMETER) && gateException != GateCheckExceptionRule.ANY_VAR_COMPARE)
 			{
-				num = false;
+				runOperandChecks = false;
 			}
 			// If no type in the list matched, a reference-to access is still accepted when
 			// ANY_POINTER is requested.
-			if (!flag2 && dataTypeConditionsList.Contains(DataTypeConditions.ANY_POINTER) && IdentInfo.IsRefToAccess(ident))
+			if (!typeMatches && dataTypeConditionsList.Contains(DataTypeConditions.ANY_POINTER) && IdentInfo.IsRefToAccess(ident))
 			{
-				flag2 = true;
+				typeMatches = true;
 			}
-			if (!flag2 && dataTypeConditionsList.Contains(DataTypeConditions.DB_OR_PARAMETER) && dataTypeConditionsList.Contains(DataTypeConditions.MULTI_FREE_DATA_BLOCK) && IsResolvedSymbolMember(ident))
+			if (!typeMatches && dataTypeConditionsList.Contains(DataTypeConditions.DB_OR_PARAMETER) && dataTypeConditionsList.Contains(DataTypeConditions.MULTI_FREE_DATA_BLOCK) && IsResolvedSymbolMember(ident))
 			{
-				flag2 = true;
+				typeMatches = true;
 			}
-			if (num)
+			if (runOperandChecks)
 			{
 				if (ident is IConstant && dataTypeConditionsList.Contains(DataTypeConditions.ANY_VAR_WITH_OUT_CONSTANT))
 				{
@@ -255,8 +255,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					// The low 23 bits hold a bit offset. If it is not a multiple of 8, the pointer
 					// does not start on a byte. For example, 0x13 = 19 and 19 % 8 = 3, so only
 					// datatyp 1 with count 1 is accepted there.
-					uint num2 = constant.ConstantValue.AnyVal.pointer_val.Ptr & 0x7FFFFF;
-					if (num2 % 8 != 0)
+					uint bitOffset = constant.ConstantValue.AnyVal.pointer_val.Ptr & 0x7FFFFF;
+					if (bitOffset % 8 != 0)
 					{
 						if (constant.ConstantValue.AnyVal.datatyp != 1 || constant.ConstantValue.AnyVal.count != 1)
 						{
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						});
 						return false;
 					}
-					flag2 = true;
+					typeMatches = true;
 				}
 				else if (identType == TypeClass.Null && ident is IAddress && ((IAddress)ident).WelratorStorageRefID == 0)
 				{
@@ -287,36 +287,36 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						});
 						return false;
 					}
-					flag2 = true;
+					typeMatches = true;
 				}
 				else if (ident is IConstant && identType != TypeClass.Pointer && identType != TypeClass.Any && identType != TypeClass.Date_And_Time && identType != TypeClass.Null)
 				{
 					errorInfo = new ErrorInfo(uid, BlockLogicError.ASTIdentNotMatchFormalPin, new object[0]);
 					return false;
 				}
-				if (flag2 && ident is IDBBlockInternal)
+				if (typeMatches && ident is IDBBlockInternal)
 				{
 					DatablockType typeOfDB = ((IDBBlock)(IDBBlockInternal)ident).TypeOfDB;
-					bool flag3 = false;
+					bool dbKindAllowed = false;
 					bool isBlockSymbolicAccessOnly = IdentInfo.GetIsBlockSymbolicAccessOnly((IDBBlock)ident);
 					if ((!isBlockSymbolicAccessOnly && typeOfDB == DatablockType.Classic) || typeOfDB == DatablockType.InstanceOfFB || typeOfDB == DatablockType.InstanceOfUDT || gateException == GateCheckExceptionRule.DB_INDIRECT_BLOCK_ACCEPT || typeOfDB == DatablockType.ArrayDB)
 					{
-						flag3 = true;
+						dbKindAllowed = true;
 					}
-					// This runs before the flag3 test. Array DBs pass that test, so
+					// This runs before the dbKindAllowed test. Array DBs pass that test, so
 					// ONLY_INSTANCE_DB has to reject them here.
 					if (dataTypeConditionsList.Contains(DataTypeConditions.ONLY_INSTANCE_DB) && typeOfDB == DatablockType.ArrayDB)
 					{
 						errorInfo = new ErrorInfo(uid, BlockLogicError.ASTArrayDBIllegalAccessKind, new object[0]);
 						return false;
 					}
-					// A failure recorded here clears flag and lets the method continue. Later
-					// flag-guarded checks are skipped, but the string-char, read-only and !flag2
+					// A failure recorded here clears result and lets the method continue. Later
+					// result-guarded checks are skipped, but the string-char, read-only and !typeMatches
 					// checks can still replace errorInfo.
-					if (!flag3)
+					if (!dbKindAllowed)
 					{
 						errorInfo = new ErrorInfo(uid, BlockLogicError.ASTNonSymbolicAccessNotAllowed, new object[0]);
-						flag = false;
+						result = false;
 					}
 					else if (typeOfDB == DatablockType.Classic)
 					{
@@ -328,15 +328,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							{
 								pinName
 							});
-							flag = false;
+							result = false;
 						}
 					}
 					// The DB identity check runs only when the first formal type is a DB with a
 					// positive Rid and the pin lists one to three types.
-					if (flag && pinTypeArray.Length != 0 && pinTypeArray.Length <= 3 && pinTypeArray[0].TypeClass == TypeClass.DB && pinTypeArray[0].Rid > 0)
+					if (result && pinTypeArray.Length != 0 && pinTypeArray.Length <= 3 && pinTypeArray[0].TypeClass == TypeClass.DB && pinTypeArray[0].Rid > 0)
 					{
 						string identNameFromIdent = GetTypeNameFromIdent(ident, out int rid);
-						bool flag4 = true;
+						bool compareRid = true;
 						// A classic DB without symbolic-only access is checked by layout, not by
 						// type id. Equal ClassicAreaSize on both sides accepts it without
 						// comparing Rid. A null layout on both sides also counts as equal.
@@ -363,12 +363,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 									errorInfo = new ErrorInfo(uid, BlockLogicError.ASTIdentIncompatibleParam, infoObjects);
 									return false;
 								}
-								flag4 = false;
+								compareRid = false;
 							}
 						}
 						// Every other DB kind must carry the same Rid as the first formal pin
 						// type.
-						if (flag4 && rid != pinTypeArray[0].Rid)
+						if (compareRid && rid != pinTypeArray[0].Rid)
 						{
 							if (gateException == GateCheckExceptionRule.TIME_OR_POINTER_FORMAL || gateException == GateCheckExceptionRule.POINTER_OR_ANY_SCALAR)
 							{
@@ -386,13 +386,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 								infoObjects[1] = IdentInfo.GetTypeNameFromPinTypeArray(pinTypeArray);
 								errorInfo = new ErrorInfo(uid, BlockLogicError.ASTIdentIncompatibleParam, infoObjects);
 							}
-							flag = false;
+							result = false;
 						}
 					}
 				}
 				else
 				{
-					if (flag2 && ident is IMultInstAccess)
+					if (typeMatches && ident is IMultInstAccess)
 					{
 						errorInfo = new ErrorInfo(uid, BlockLogicError.ASTSymAccessNotAllowedForSystemParam, new object[1]
 						{
@@ -400,13 +400,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						});
 						return false;
 					}
-					if (flag2 && (identType == TypeClass.Pointer || identType == TypeClass.Any) && ident is IGlobalAccess)
+					if (typeMatches && (identType == TypeClass.Pointer || identType == TypeClass.Any) && ident is IGlobalAccess)
 					{
 						errorInfo = new ErrorInfo(uid, BlockLogicError.ASTSymAccessNotAllowedForSystemParam, new object[1]
 						{
 							pinName
 						});
-						flag = false;
+						result = false;
 					}
 				}
 				if (IdentInfo.CheckIsStringChar(ident))
@@ -414,11 +414,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					errorInfo = new ErrorInfo(uid, BlockLogicError.ASTCannotHaveStringChar, new object[0]);
 					return false;
 				}
-				if (flag && !CheckArrayBaseType(ident, identType, uid, dataTypeConditionsList, m_BlockLanguage, out errorInfo))
+				if (result && !CheckArrayBaseType(ident, identType, uid, dataTypeConditionsList, m_BlockLanguage, out errorInfo))
 				{
 					return false;
 				}
-				if (flag && ident is IIndirectDBAccess)
+				if (result && ident is IIndirectDBAccess)
 				{
 					IIdent interfaceAccessIdent = ((IIndirectDBAccess)ident).GetInterfaceAccessIdent();
 					if (interfaceAccessIdent != null && interfaceAccessIdent is ISimaticStorage)
@@ -439,20 +439,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				}
 				// ONLY_DEREFERENCE rejects a dereferenced array with fixed dimensions. Arrays with
 				// a dynamic dimension pass.
-				if (flag && dataTypeConditionsList.Contains(DataTypeConditions.ONLY_DEREFERENCE) && identType == TypeClass.DereferencePointer && GetArrayTypeInfoFromIdent(ident, out IMemberContainer currentVariable, out bool incompleteOperandFromAST) && currentVariable != null && currentVariable.TypeData.IsArray && !IdentInfo.CheckHaveIdentDynamicDimension(currentVariable.TypeData.ArrayDimensions))
+				if (result && dataTypeConditionsList.Contains(DataTypeConditions.ONLY_DEREFERENCE) && identType == TypeClass.DereferencePointer && GetArrayTypeInfoFromIdent(ident, out IMemberContainer currentVariable, out bool incompleteOperandFromAST) && currentVariable != null && currentVariable.TypeData.IsArray && !IdentInfo.CheckHaveIdentDynamicDimension(currentVariable.TypeData.ArrayDimensions))
 				{
 					infoObjects[0] = GetTypeNameFromIdent(ident);
-					infoObjects[1] = IdentInfo.GetTypeNameFromPinTypeArray(array);
+					infoObjects[1] = IdentInfo.GetTypeNameFromPinTypeArray(allowedTypes);
 					errorInfo = new ErrorInfo(uid, BlockLogicError.ASTIdentIncompatibleParam, infoObjects);
 					return false;
 				}
-				if (flag && ident is IGlobalAccess && (identType == TypeClass.ANY || identType == TypeClass.PARAMETER))
+				if (result && ident is IGlobalAccess && (identType == TypeClass.ANY || identType == TypeClass.PARAMETER))
 				{
 					errorInfo = new ErrorInfo(uid, BlockLogicError.ASTNonSymbolicAccessNotAllowed, new object[0]);
 					return false;
 				}
 			}
-			// This runs whether or not the num block ran. A read-only operand fails unless the
+			// This runs whether or not the runOperandChecks block ran. A read-only operand fails unless the
 			// gate or the conditions allow it.
 			ISimaticStorage welratorStorage = ident as ISimaticStorage;
 			if (welratorStorage != null && welratorStorage.IsReadOnly && !IdentInfo.IsReadOnlyAllowed(gateException, dataTypeConditionsList))
@@ -460,7 +460,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				errorInfo = new ErrorInfo(uid, BlockLogicError.ASTErrorWriteIoOutOfBoundFormalParam, new object[0]);
 				return false;
 			}
-			if (!flag2)
+			if (!typeMatches)
 			{
 				// For pins that require a non-constant, a DB or parameter, or a dereference, the
 				// error names the actual type instead of comparing type lists.
@@ -497,7 +497,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						else
 						{
 							infoObjects[0] = identNameFromIdent2;
-							infoObjects[1] = IdentInfo.GetTypeNameFromPinTypeArray(array);
+							infoObjects[1] = IdentInfo.GetTypeNameFromPinTypeArray(allowedTypes);
 							errorInfo = new ErrorInfo(uid, BlockLogicError.ASTIdentIncompatibleParam, infoObjects);
 						}
 					}
@@ -508,9 +508,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						errorInfo = new ErrorInfo(uid, BlockLogicError.ASTIdentIncompatibleParam, infoObjects);
 					}
 				}
-				flag = false;
+				result = false;
 			}
-			return flag;
+			return result;
 		}
 
 		public bool CheckAnyDataType(IIdent ident, int uid, string pinName, GateCheckExceptionRule gateException, IList<DataTypeConditions> dataTypeConditionsList, ISplSwType[] pinTypeArray, PinDirection pinDir, TypeClass parentBlockType, out ErrorInfo errorInfo)
