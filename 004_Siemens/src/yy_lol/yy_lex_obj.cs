@@ -392,8 +392,7 @@ namespace yy_lol
 
         public virtual int yy_sizeof_data()
         {
-            int num = yy_lex_dynamic_part.yy_sizeof_data();
-            return num;
+            return yy_lex_dynamic_part.yy_sizeof_data();
         }
 
         public void yy_lex_chg_macro(int yy_ix)
@@ -419,11 +418,11 @@ namespace yy_lol
 
         public void yy_lex_err_macro()
         {
-            char[] array = new char[2];
+            char[] lookaheadChars = new char[2];
             yy_lex_cur_psr().yy_psr_error(1);
-            array[0] = (char)yy_buf_lhead_char();
-            array[1] = '\0';
-            yy_err_report(110, array, yy_lex_token());
+            lookaheadChars[0] = (char)yy_buf_lhead_char();
+            lookaheadChars[1] = '\0';
+            yy_err_report(110, lookaheadChars, yy_lex_token());
             if (yy_lex_cur_psr().yy_psr_aborts_on_error())
             {
                 yy_lex_abort();
@@ -555,10 +554,10 @@ namespace yy_lol
                 yy_lex_cur_psr().yy_psr_dmp(yy_this_err_obj, yy_dmp_title);
                 return;
             }
-            string text = null;
-            string text2 = " (no parser)";
-            text = yy_dmp_title + text2;
-            yy_lex_dmp(yy_this_err_obj, text);
+            string dumpTitle = null;
+            string noParserSuffix = " (no parser)";
+            dumpTitle = yy_dmp_title + noParserSuffix;
+            yy_lex_dmp(yy_this_err_obj, dumpTitle);
         }
 
         public virtual void yy_psr_dmp(string yy_dmp_title)
