@@ -243,7 +243,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 		{
 			// Selects the member path (multi or parameter instance) versus the data block path for
 			// the rest of the method.
-			bool flag = instanceMode.IsLocal();
+			bool isLocalInstance = instanceMode.IsLocal();
 			IIdentManager identManager = (IIdentManager)m_CodeBlock.IdentManager;
 			IBlockService blockService = m_WorkingContext.GetCommonService<IBlockService>();
 			VELVOTROLibraryService pLCLibraryService = m_WorkingContext.GetCommonService<VELVOTROLibraryService>();
@@ -275,7 +275,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			ParameterArea? parameterArea = null;
 			string comment = null;
 			NameObjectCollection nameObjectCollection = new NameObjectCollection();
-			TryGetCalleeOrType(instruction, flag, templateParameterNamesAndValues, out var callee, out var type, out var dataTypeName);
+			TryGetCalleeOrType(instruction, isLocalInstance, templateParameterNamesAndValues, out var callee, out var type, out var dataTypeName);
 			if (instanceRefId != 0)
 			{
 				iDBBlock = identManager.Get(instanceRefId) as IDBBlock;
@@ -295,7 +295,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				instanceName = CallBlockDialog.GetCorrectInstanceName(parserUtilities, instanceName, parserUtilities.CurrentMnemonic, out var _);
 				InstanceHandling instanceHandling;
-				if (flag)
+				if (isLocalInstance)
 				{
 					if (interfaceAccess == null)
 					{
@@ -356,7 +356,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			// The unique name is reserved (fourth argument true) before the library copy below and
 			// released only after it. This holds the instance name while the copy runs; the name
 			// is released before ProcessDBInstance creates the block.
-			IBlockServiceInternal blockServiceInternal = (!flag) ? (blockService as IBlockServiceInternal) : null;
+			IBlockServiceInternal blockServiceInternal = (!isLocalInstance) ? (blockService as IBlockServiceInternal) : null;
 			string unqualifiedInstanceName = null;
 			if (blockServiceInternal != null)
 			{
@@ -378,7 +378,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			}
 			// The callee and type passed on are the project copies made above, not the library
 			// originals.
-			if (!flag)
+			if (!isLocalInstance)
 			{
 				return ProcessDBInstance(triggeredByTypeSwitch, instanceName, namespaceName, blockNumber, nameObjectCollection, uId, network, callee, type, identManager, blockService, canCreateIdents, ref instanceRefId);
 			}
@@ -505,7 +505,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			}
 			type = null;
 			dataTypeName = instruction.LibraryElementServices.GetDataTypeName(templateParameterNamesAndValues.TypeNames, templateParameterNamesAndValues.TypeValues, templateParameterNamesAndValues.OperationNames, templateParameterNamesAndValues.OperationValues);
-			string text = null;
+			string lookupTypeName = null;
 			// The "InstanceDB" marker means the callee is the instance itself. For a
 			// multi-instance the instruction name becomes the type name; otherwise there is no
 			// separate data type.
@@ -516,12 +516,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			else if (forMultiInstance)
 			{
 				string name = instruction.Name;
-				// Template instructions get a synthesized type name, while text keeps the original
+				// Template instructions get a synthesized type name, while lookupTypeName keeps the original
 				// name for the library lookup. For example, instruction "N" with a type class
 				// member named Real gives "N_REAL".
 				if (m_InstructionTypeHelper.IsInstructionWithTemplateParameter(name))
 				{
-					text = dataTypeName;
+					lookupTypeName = dataTypeName;
 					dataTypeName = name + "_" + templateParameterNamesAndValues.TypeValues[0].TypeClass.ToString().ToUpperInvariant();
 				}
 			}
@@ -536,7 +536,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				VELVOTROLibraryService pLCLibraryService = m_WorkingContext.DlcManager.LoadByDlcId<VELVOTROLibraryServiceInternal>(DlcIds.Iecpl.BlockLogic.PlcLibraryService);
 				ICodeBlock codeBlock = m_CodeBlock;
-				VELVOTROLibraryElement velvoTroLibraryElement = pLCLibraryService.FindPlcLibraryElement(text ?? dataTypeName, ((ITargetInfoProvider)codeBlock).ControllerTarget, GetLibraryElementNamespace(codeBlock));
+				VELVOTROLibraryElement velvoTroLibraryElement = pLCLibraryService.FindPlcLibraryElement(lookupTypeName ?? dataTypeName, ((ITargetInfoProvider)codeBlock).ControllerTarget, GetLibraryElementNamespace(codeBlock));
 				type = velvoTroLibraryElement?.CoreObject;
 			}
 			return true;
@@ -564,10 +564,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				suggestedName = (string.IsNullOrEmpty(blockName) ? GetBlockName(callee) : blockName);
 				// 111 characters plus "_Instance" (9) keeps the suggestion at most 120 characters.
 				// A 130-character block name is cut to 111, giving 120.
-				int num = 111;
-				if (suggestedName.Length > num)
+				int maxBaseLength = 111;
+				if (suggestedName.Length > maxBaseLength)
 				{
-					suggestedName = suggestedName.Remove(num);
+					suggestedName = suggestedName.Remove(maxBaseLength);
 				}
 				suggestedName += "_Instance";
 			}
@@ -608,10 +608,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				entityName = (string.IsNullOrEmpty(blockName) ? GetBlockName(callee) : blockName);
 				// 117 characters plus "_DB" (3) keeps the suggestion at most 120 characters.
-				int num = 117;
-				if (entityName.Length > num)
+				int maxBaseLength = 117;
+				if (entityName.Length > maxBaseLength)
 				{
-					entityName = entityName.Remove(num);
+					entityName = entityName.Remove(maxBaseLength);
 				}
 				entityName += "_DB";
 			}
@@ -1054,7 +1054,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			{
 				return m_FeedbackContext.Log("FeedbackBlocklogic", "BL_WRONG_DB", DisplayStrategy.BlockMessage);
 			}
-			bool flag = false;
+			bool dbFits = false;
 			IDataBlock dataBlock = null;
 			IList<MergedIdents> mergedIdents = null;
 			// A TRef block is not reused; it takes the creation branch like a missing block.
@@ -1066,7 +1066,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 					ICoreObject linkedObject = coreObject.GetLinkedObject(DataBlockData.GeneratedFromMaster);
 					if (linkedObject != null && linkedObject.Id.Equals(type.Id))
 					{
-						flag = true;
+						dbFits = true;
 					}
 				}
 				else if (callee != null)
@@ -1074,14 +1074,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 					IBlock block = (IBlock)IecplUtilities.GetBusinessLogicBlock(callee);
 					if (dataBlock.DatablockType.OfType.BlockClass == ((IIECPLObject)block).Blocktype && dataBlock.DatablockType.OfType.Number == ((IIECPLObject)block).Number)
 					{
-						flag = true;
+						dbFits = true;
 					}
-					if (flag && blockNumber > 0 && ((IIECPLObject)dataBlock).Number != blockNumber)
+					if (dbFits && blockNumber > 0 && ((IIECPLObject)dataBlock).Number != blockNumber)
 					{
 						dataBlock.SetAbsoluteName($"{((IIECPLObject)dataBlock).Blocktype}{blockNumber}");
 					}
 				}
-				if (!flag)
+				if (!dbFits)
 				{
 					return m_FeedbackContext.Log("FeedbackBlocklogic", "BL_WRONG_DB", DisplayStrategy.BlockMessage);
 				}
@@ -1119,7 +1119,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				mergedIdents = identMergeHelper.MergedIdents;
 				if (dataBlock != null)
 				{
-					flag = true;
+					dbFits = true;
 				}
 				else
 				{
@@ -1128,7 +1128,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 			}
 			// Without canCreateIdents, or if no DB fits, instanceRefID is left unchanged and no
 			// message is returned.
-			if (canCreateIdents && flag)
+			if (canCreateIdents && dbFits)
 			{
 				int refId = ((ICompileUnit)network.DataTag).RefID;
 				CrossRefLocation crossRefLocation = new CrossRefLocation
@@ -1176,7 +1176,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 					return null;
 				}
 			}
-			bool flag = false;
+			bool instanceFits = false;
 			IAccessLookupResult accessLookupResult = m_MemberLocator.FindMember(instanceName);
 			if (accessLookupResult != null && AccessLookupResult.MemberFound == accessLookupResult.Result)
 			{
@@ -1190,22 +1190,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 						// version GUID string compared case-insensitively.
 						if (CheckDataType(type, externalType))
 						{
-							flag = true;
+							instanceFits = true;
 						}
 						else
 						{
 							ICoreAttributes attributeSet = type.GetAttributeSet<ICoreAttributes>();
 							if (attributeSet != null && member.TypeName == attributeSet.Name)
 							{
-								flag = true;
+								instanceFits = true;
 							}
 							else if (attributeSet != null && null != member.TypeData.LibBlockRef && member.TypeData.LibBlockRef.VersionGuid.ToString().Equals(attributeSet.Name, StringComparison.OrdinalIgnoreCase))
 							{
-								flag = true;
+								instanceFits = true;
 							}
 						}
 					}
-					if (!flag)
+					if (!instanceFits)
 					{
 						return m_FeedbackContext.Log("FeedbackBlocklogic", "BL_WRONG_MULTI_INSTANCE", DisplayStrategy.BlockMessage);
 					}
@@ -1215,15 +1215,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 					TypeClass typeClass = ((member != null) ? member.TypeData.OperandType : TypeClass.DInvalid);
 					if (member != null && (typeClass == TypeClass.MFBInstance || typeClass == TypeClass.MFCBInstance) && CheckMultiBlocks(IecplUtilities.GetBusinessLogicBlock(member.TypeData.GetExternalType()) as ICodeBlock, IecplUtilities.GetBusinessLogicBlock(callee) as ICodeBlock))
 					{
-						flag = true;
+						instanceFits = true;
 					}
-					if (!flag)
+					if (!instanceFits)
 					{
 						return m_FeedbackContext.Log("FeedbackBlocklogic", "BL_WRONG_MULTI_INSTANCE", DisplayStrategy.BlockMessage);
 					}
 				}
 				// Reached only when a member exists but both callee and type are null.
-				if (!flag)
+				if (!instanceFits)
 				{
 					return m_FeedbackContext.Log("FeedbackBlocklogic", "BL_NOT_A_VALID_MULTI_INSTANCE", DisplayStrategy.BlockMessage);
 				}
@@ -1237,7 +1237,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				// The type string is chosen by priority: library type name with an optional
 				// generic version prefix, then a plain type name, then the callee block name.
 				CreationParameters creationParameters = new CreationParameters("");
-				bool flag2 = false;
+				bool typeSet = false;
 				if (type != null)
 				{
 					creationParameters.Type = typeName;
@@ -1247,12 +1247,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 						// For example, version "1.0" and type "T" give "1.0:T".
 						creationParameters.Type = iGenericInterfaceData.Version + ":" + creationParameters.Type;
 					}
-					flag2 = true;
+					typeSet = true;
 				}
 				else if (!string.IsNullOrEmpty(typeName))
 				{
 					creationParameters.Type = typeName;
-					flag2 = true;
+					typeSet = true;
 				}
 				else if (callee != null)
 				{
@@ -1273,10 +1273,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 						}
 					}
 					creationParameters.Type = name;
-					flag2 = true;
+					typeSet = true;
 				}
 				IMember member2 = null;
-				if (flag2)
+				if (typeSet)
 				{
 					SymbolicInfo symbolicInfo = SymbolicParser.Parse(instanceName);
 					// Only a single-level symbol is accepted. Otherwise member2 stays null and the
@@ -1304,14 +1304,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 				}
 				if (member2 != null)
 				{
-					flag = true;
+					instanceFits = true;
 				}
 				else
 				{
 					return m_FeedbackContext.Log("FeedbackBlocklogic", "BL_WRONG_MULTI_INSTANCE", DisplayStrategy.BlockMessage);
 				}
 			}
-			if (canCreateIdents && flag)
+			if (canCreateIdents && instanceFits)
 			{
 				int refId = ((ICompileUnit)network.DataTag).RefID;
 				CrossRefLocation crossRefLocation = new CrossRefLocation
@@ -1351,22 +1351,22 @@ namespace Siemens.Welrator.PlcLanguages.BlockEditorFrame.Services.CallHandling
 
 		private static string GetPartNameOrNull(ICoreObject callee)
 		{
-			string text = null;
+			string partName = null;
 			if (callee != null && callee.GetAttributeSet<IGeneralBlockSourceData>() is { } attributeSet)
 			{
-				text = attributeSet.OriginalPartName;
+				partName = attributeSet.OriginalPartName;
 			}
-			return text;
+			return partName;
 		}
 
 		private static string GetPredefinedInstanceName(IInstructionInternal instruction, string partName)
 		{
 			string result = string.Empty;
-			if (instruction != null && instruction.LibraryElementServices.GetDefaultName(partName) is { } obj)
+			if (instruction != null && instruction.LibraryElementServices.GetDefaultName(partName) is { } defaultName)
 			{
-				result = obj.ToString();
+				result = defaultName.ToString();
 				// An invalid default name yields an empty string rather than its text.
-				if (!obj.IsValid)
+				if (!defaultName.IsValid)
 				{
 					return string.Empty;
 				}
