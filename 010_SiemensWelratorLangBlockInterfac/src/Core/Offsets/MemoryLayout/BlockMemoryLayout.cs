@@ -200,23 +200,23 @@ internal sealed class BlockMemoryLayout : BlockMemoryLayoutBase, IBlockLayout, I
           return 0;
         IXmlStructuralPartBase part = m_RootStorage.Part;
         // Five slot pointers are always counted for an FB.
-        int num1 = 5;
+        int slotPointerCount = 5;
         // Blocks with classic offsets that are not from a library also add the slot pointers of
         // the first two sections and the symbol info pointers, then count the third section
         // instead of the root.
         if (!m_Context.Has(OffsetContext.SymbolicAccessOnly) && !((XmlPartRoot) m_RootStorage.Part).IsFromLib)
         {
           LineCollection lineCollection = part.LineCollection;
-          int num2 = num1 + lineCollection[0].ChildrenPart.OffsetStorage.SlotPointerCount;
-          int num3 = num2 + lineCollection[1].ChildrenPart.OffsetStorage.SlotPointerCount;
+          int countWithFirstSection = slotPointerCount + lineCollection[0].ChildrenPart.OffsetStorage.SlotPointerCount;
+          int countWithTwoSections = countWithFirstSection + lineCollection[1].ChildrenPart.OffsetStorage.SlotPointerCount;
           part = lineCollection[2].ChildrenPart;
           if (m_RootStorage.HasSymbolInfoPointer)
-            ++num3;
+            ++countWithTwoSections;
           if (m_RootStorage.GetSymbolInfoPathPointerIdx != 0)
-            ++num3;
-          num1 = num3;
+            ++countWithTwoSections;
+          slotPointerCount = countWithTwoSections;
         }
-        return num1 + part.OffsetStorage.SlotPointerCount;
+        return slotPointerCount + part.OffsetStorage.SlotPointerCount;
       }
     }
   }
