@@ -243,8 +243,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		{
 			if (proposedLId != 0)
 			{
-				bool flag = LineCollection.Any((ILine l) => l.LocalId == proposedLId);
-				if (!flag)
+				bool isProposedIdUsed = LineCollection.Any((ILine l) => l.LocalId == proposedLId);
+				if (!isProposedIdUsed)
 				{
 					TrySetHighestLocalId(proposedLId);
 					return proposedLId;
@@ -425,11 +425,11 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		private uint GetInternalID(CreationParameters cps)
 		{
 			CreationParamEx creationParamEx = cps as CreationParamEx;
-			uint num = ((creationParamEx == null) ? 0u : creationParamEx.Id);
-			if (num != 0)
+			uint internalId = ((creationParamEx == null) ? 0u : creationParamEx.Id);
+			if (internalId != 0)
 			{
-				TrySetHighestInternalId(num);
-				return num;
+				TrySetHighestInternalId(internalId);
+				return internalId;
 			}
 			// A proposed paste ID is reused only when pasting into the same block and at the same
 			// level: depth 1 for a section or root part, or the same parent path for a structure
@@ -439,22 +439,22 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				MemberID iD = (MemberID)cps.PasteData.ProposedMemberID;
 				if (((iD.Depth == 1 && ((this is XmlSectionPart) || this is XmlPartRoot)) || (this is XmlStructurePart && ((XmlStructurePart)this).ParentLine.MemberID.EqualsIdPath(iD.GetParent()))) && FindMemberById(iD.LastId) == null)
 				{
-					num = iD.LastId;
-					TrySetHighestInternalId(num);
+					internalId = iD.LastId;
+					TrySetHighestInternalId(internalId);
 				}
 			}
-			if (num == 0)
+			if (internalId == 0)
 			{
-				num = GetNextFreeInternalId(NeedsNewTrackingGuid(this));
-				ILine iLine = FindMemberById(num);
+				internalId = GetNextFreeInternalId(NeedsNewTrackingGuid(this));
+				ILine iLine = FindMemberById(internalId);
 				// A freshly counted ID that is already in use is an error except in DB blocks,
 				// where the existing ID is returned as it is.
 				if (iLine != null && Declaration.BlockType != Siemens.Welrator.Lang.Types.DOLExternal.TypeSystem.BlockClass.DB)
 				{
-					throw new Siemens.Welrator.Lang.BlockInterface.BlockInterfaceException(Declaration?.ToString() + ": duplicate ID " + num + ". ID is already used by member: " + iLine);
+					throw new Siemens.Welrator.Lang.BlockInterface.BlockInterfaceException(Declaration?.ToString() + ": duplicate ID " + internalId + ". ID is already used by member: " + iLine);
 				}
 			}
-			return num;
+			return internalId;
 		}
 
 		/// <summary>
@@ -521,13 +521,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			{
 				throw new ArgumentNullException("secondMember");
 			}
-			int num = LineCollection.IndexOf(firstMember);
-			int num2 = LineCollection.IndexOf(secondMember);
-			if (num < 0 || num2 < 0)
+			int firstIndex = LineCollection.IndexOf(firstMember);
+			int secondIndex = LineCollection.IndexOf(secondMember);
+			if (firstIndex < 0 || secondIndex < 0)
 			{
 				throw new InvalidOperationException("One member not found");
 			}
-			LineCollection.Swap(num, num2);
+			LineCollection.Swap(firstIndex, secondIndex);
 			SetDirty();
 		}
 
@@ -634,12 +634,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					XmlPartLine lp = oldLines[value];
 					// A surviving line counts as changed if it moved position or its change
 					// version differs.
-					bool flag = i != value;
+					bool isChanged = i != value;
 					if (line.ChangeVersion != lp.ChangeVersion)
 					{
-						flag = true;
+						isChanged = true;
 					}
-					if (flag)
+					if (isChanged)
 					{
 						ChangedEventArgsEx e = new ChangedEventArgsEx(declaration, line.MemberID, MemberProperty.All, EventCause.Unknown, null, null);
 						declaration.EventBroker.RaiseChangedEvent(e);
@@ -767,7 +767,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		/// </summary>
 		public bool SetType(IXmlPartLine line, ITypeDataPrivate oldTypeData, bool isReference = false)
 		{
-			bool num = false;
+			bool internalIdChanged = false;
 			line.SetDirty();
 			ITypeDataPrivate typeData = line.TypeData;
 			if (oldTypeData.IsPlainStruct() && typeData.IsPlainStruct())
@@ -789,7 +789,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				if (typeData.Kind == TypeDataKind.External && (typeData.GetExternalType() == oldTypeData.GetExternalType()))
 				{
 					ChangeInternalID(line);
-					num = true;
+					internalIdChanged = true;
 				}
 			}
 			else if (typeData.IsExternalType && line.RefId != -1 && (typeData.GetExternalType() == oldTypeData.GetExternalType()) && (typeData.IsReference == oldTypeData.IsReference))
@@ -811,8 +811,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 				// Leaving an external or struct type gives a non-struct line a new internal ID,
 				// except while pasting from import or export; collected events are fired under the
 				// old type and ID first.
-				num = !line.IsStructOrSection() && (oldTypeData.IsExternalType || oldTypeData.IsPlainStruct()) && GlobalContext.CurrentContext != OperationContext.PasteTypeOrIdbFromImportExport;
-				if (num)
+				internalIdChanged = !line.IsStructOrSection() && (oldTypeData.IsExternalType || oldTypeData.IsPlainStruct()) && GlobalContext.CurrentContext != OperationContext.PasteTypeOrIdbFromImportExport;
+				if (internalIdChanged)
 				{
 					IDeclaration declaration2 = Declaration;
 					if (declaration2.HasOffsets && line.Section == Section.Temp && ((IEventBroker)declaration2.EventBroker).HasCollectedEvents)
@@ -825,10 +825,10 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					declaration2.EventBroker.FireCollectedEventsBeforeIdChange(line.MemberID);
 					line.SetTypeData(typeData, null);
 				}
-				CleanupOldType(line, oldTypeData, !num, isReference);
+				CleanupOldType(line, oldTypeData, !internalIdChanged, isReference);
 				CompilerMessage typeError = typeData.TypeError;
 				typeData.UpdateStructRId(this);
-				if (num)
+				if (internalIdChanged)
 				{
 					ChangeInternalID(line, updateExternals: false);
 				}
@@ -865,7 +865,7 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					StorageManager.ExternalTypeInstanceManager.UseExternalType(line);
 				}
 			}
-			return num;
+			return internalIdChanged;
 		}
 
 		/// <summary>
@@ -874,25 +874,25 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		/// </summary>
 		public void ChangeInternalID(IXmlPartLine line, bool updateExternals = true, uint? forceId = default(uint?))
 		{
-			uint num = (forceId.HasValue ? forceId.Value : GetNextFreeInternalId(!Utilities.HideSectionInIDB(line.Section)));
+			uint newInternalId = (forceId.HasValue ? forceId.Value : GetNextFreeInternalId(!Utilities.HideSectionInIDB(line.Section)));
 			if (forceId.HasValue)
 			{
-				TrySetHighestInternalId(num);
+				TrySetHighestInternalId(newInternalId);
 			}
-			LineCollection.ChangeInternalID(line, num);
+			LineCollection.ChangeInternalID(line, newInternalId);
 			ITypeDataPrivate typeData = line.TypeData;
 			if (updateExternals && typeData.IsExternalType)
 			{
 				if (typeData.IsReference)
 				{
-					ExternalTypeReferenceManager.OnLineIdChanged(line, num);
+					ExternalTypeReferenceManager.OnLineIdChanged(line, newInternalId);
 				}
 				else
 				{
-					ExternalTypeInstanceManager.OnLineIdChanged(line, num);
+					ExternalTypeInstanceManager.OnLineIdChanged(line, newInternalId);
 				}
 			}
-			line.SetInternalID(num);
+			line.SetInternalID(newInternalId);
 			SetDirty();
 		}
 
@@ -970,8 +970,8 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 		/// </summary>
 		public bool ChangeStructRid(RId2 originalRId, RId2 newRId)
 		{
-			bool flag = originalRId.Kind == RIdKind.LibraryStruct;
-			if (!flag && originalRId.StructIndex == newRId.StructIndex)
+			bool isLibraryStruct = originalRId.Kind == RIdKind.LibraryStruct;
+			if (!isLibraryStruct && originalRId.StructIndex == newRId.StructIndex)
 			{
 				return true;
 			}
@@ -979,12 +979,12 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			{
 				return true;
 			}
-			RIdSlots rIdSlots = GetRIdSlots(flag);
+			RIdSlots rIdSlots = GetRIdSlots(isLibraryStruct);
 			if (rIdSlots == null || !rIdSlots.RequestSlot(newRId.StructIndex))
 			{
 				return false;
 			}
-			if (!flag)
+			if (!isLibraryStruct)
 			{
 				ReleaseRIdSlot(originalRId, 0);
 			}
@@ -1049,13 +1049,13 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					{
 						return;
 					}
-					string text = "Cannot add entry.\nThis exception also happens in sporadic test failures, so for future investigations until the failures are fixed, here some more informations:\nl.Name = " + (line.Name ?? "<null>") + string.Format("  id={0}  refEqual={1}\nlines content:\n", line.Id, line == this.m_Name2LineMap.Values.First());
-					int num = 0;
+					string message = "Cannot add entry.\nThis exception also happens in sporadic test failures, so for future investigations until the failures are fixed, here some more informations:\nl.Name = " + (line.Name ?? "<null>") + string.Format("  id={0}  refEqual={1}\nlines content:\n", line.Id, line == this.m_Name2LineMap.Values.First());
+					int lineIndex = 0;
 					foreach (IXmlPartLine item in lines)
 					{
-						text = text + num++ + ": " + item + Environment.NewLine;
+						message = message + lineIndex++ + ": " + item + Environment.NewLine;
 					}
-					throw new ArgumentException(text, ex);
+					throw new ArgumentException(message, ex);
 				}
 			}
 		}
@@ -1178,17 +1178,17 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 			}
 			// memberCreationNumber is one-based; it is lowered by one so that the first increment
 			// in the loop lands on it. Example: 5 with hint "Element" tries "Element_5" first.
-			int num = memberCreationNumber;
+			int counter = memberCreationNumber;
 			if (memberCreationNumber != 0)
 			{
-				num--;
+				counter--;
 			}
-			string text = hint;
-			bool flag = true;
+			string stem = hint;
+			bool useUnderscore = true;
 			Match match = s_RegexNameSuffix.Match(hint);
 			if (match.Success)
 			{
-				text = hint.Substring(0, hint.Length - match.Length);
+				stem = hint.Substring(0, hint.Length - match.Length);
 				if (match.Groups[s_GroupNumber].Success)
 				{
 					// A suffix too large for int is kept as part of the stem instead of being
@@ -1197,57 +1197,57 @@ namespace Siemens.Welrator.Lang.BlockInterface.Core.Storage
 					{
 						// Keeps the caller's style: the counter is joined with an underscore only
 						// if the original suffix had one.
-						flag = match.Groups[s_GroupUnderscore].Length != 0;
-						num += result;
+						useUnderscore = match.Groups[s_GroupUnderscore].Length != 0;
+						counter += result;
 					}
 					else
 					{
-						text = hint;
+						stem = hint;
 					}
 				}
 			}
-			else if (text.EndsWith("_"))
+			else if (stem.EndsWith("_"))
 			{
-				text = text.Substring(0, text.Length - 1);
+				stem = stem.Substring(0, stem.Length - 1);
 			}
 			string originalHint = hint;
-			bool flag2 = false;
+			bool nameTaken = false;
 			do
 			{
 				// Before the counter could overflow, its value is frozen into the stem and
 				// counting restarts at 1 with an underscore.
-				if (num == int.MaxValue)
+				if (counter == int.MaxValue)
 				{
-					text = text + (flag ? "_" : string.Empty) + num;
+					stem = stem + (useUnderscore ? "_" : string.Empty) + counter;
 					memberCreationNumber = 0;
-					num = 0;
-					flag = true;
+					counter = 0;
+					useUnderscore = true;
 				}
 				// If the preferred creation number is already taken, the search restarts from the
 				// untouched hint at 1 instead of continuing from that number.
-				if (memberCreationNumber != 0 && flag2)
+				if (memberCreationNumber != 0 && nameTaken)
 				{
 					memberCreationNumber = 0;
-					num = 0;
-					text = originalHint;
-					flag = true;
+					counter = 0;
+					stem = originalHint;
+					useUnderscore = true;
 				}
-				num++;
-				string str = (flag ? "_" : string.Empty) + num;
+				counter++;
+				string str = (useUnderscore ? "_" : string.Empty) + counter;
 				// Names are capped below 128 characters; the stem is cut so the suffix always
 				// fits. Example: a 126-character stem with "_12" loses 1 character.
-				if (text.Length + str.Length >= 128)
+				if (stem.Length + str.Length >= 128)
 				{
-					int num2 = text.Length + str.Length - 128;
-					text = text.Substring(0, text.Length - num2);
+					int excessLength = stem.Length + str.Length - 128;
+					stem = stem.Substring(0, stem.Length - excessLength);
 				}
-				hint = text + str;
+				hint = stem + str;
 				IXmlPartLine iXmlPartLine = FindMemberByName(hint);
 				// A hit on the member identified by id does not count as a clash, so renaming a
 				// member to its own generated name stops the loop.
-				flag2 = iXmlPartLine != null && iXmlPartLine.MemberID != id;
+				nameTaken = iXmlPartLine != null && iXmlPartLine.MemberID != id;
 			}
-			while (flag2);
+			while (nameTaken);
 			return hint;
 		}
 
