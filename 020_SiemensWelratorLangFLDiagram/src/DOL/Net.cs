@@ -308,11 +308,11 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 		{
 			if (m_NetUID == 20)
 			{
-				int num = CalculateMaxNetUId();
-				m_NetUIDGapCount = num - (Parts.Count + References.Count + Wires.Count + Labels.Count + m_ReservedNetUID.Count);
+				int maxNetUId = CalculateMaxNetUId();
+				m_NetUIDGapCount = maxNetUId - (Parts.Count + References.Count + Wires.Count + Labels.Count + m_ReservedNetUID.Count);
 				if (m_NetUIDGapCount == 0)
 				{
-					m_NetUID = num;
+					m_NetUID = maxNetUId;
 					return;
 				}
 				m_NetUID = 20;
@@ -357,13 +357,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 				// Each ID taken from a hole uses up one gap. When the last one is filled, the
 				// counter jumps to the real maximum so later calls no longer have to scan for
 				// taken IDs.
-				int num = --m_NetUIDGapCount;
-				if (num == 0)
+				int remainingGaps = --m_NetUIDGapCount;
+				if (remainingGaps == 0)
 				{
-					int num2 = CalculateMaxNetUId();
-					if (m_NetUID < num2)
+					int maxNetUId = CalculateMaxNetUId();
+					if (m_NetUID < maxNetUId)
 					{
-						m_NetUID = num2;
+						m_NetUID = maxNetUId;
 					}
 				}
 				result = netUID;
@@ -378,22 +378,22 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 		/// </summary>
 		private int CalculateMaxNetUId()
 		{
-			int num = 1;
-			if (Parts.Maximum > num)
+			int maxNetUId = 1;
+			if (Parts.Maximum > maxNetUId)
 			{
-				num = Parts.Maximum;
+				maxNetUId = Parts.Maximum;
 			}
-			if (References.Maximum > num)
+			if (References.Maximum > maxNetUId)
 			{
-				num = References.Maximum;
+				maxNetUId = References.Maximum;
 			}
-			if (Wires.Maximum > num)
+			if (Wires.Maximum > maxNetUId)
 			{
-				num = Wires.Maximum;
+				maxNetUId = Wires.Maximum;
 			}
-			if (Labels.Maximum > num)
+			if (Labels.Maximum > maxNetUId)
 			{
-				num = Labels.Maximum;
+				maxNetUId = Labels.Maximum;
 			}
 			if (m_ReservedNetUID.Count > 0)
 			{
@@ -411,12 +411,12 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 					// copy. After this the field always holds a sorted list.
 					m_ReservedNetUID = m_ReservedNetUID.OrderBy((int value) => value).ToList();
 				}
-				if (m_ReservedNetUID[m_ReservedNetUID.Count - 1] > num)
+				if (m_ReservedNetUID[m_ReservedNetUID.Count - 1] > maxNetUId)
 				{
-					num = m_ReservedNetUID[m_ReservedNetUID.Count - 1];
+					maxNetUId = m_ReservedNetUID[m_ReservedNetUID.Count - 1];
 				}
 			}
-			return num;
+			return maxNetUId;
 		}
 
 		public IList<int> CollectReservedNetUIDsFromRoot(IFLDNode root)
@@ -438,16 +438,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 		{
 			if (m_ReservedNetUID is IFLDList<int>)
 			{
-				IFLDList<int> obj = (IFLDList<int>)m_ReservedNetUID;
-				obj.AddRange(reserveNetUID);
-				obj.Sort();
-				m_ReservedNetUID = obj;
+				IFLDList<int> reservedList = (IFLDList<int>)m_ReservedNetUID;
+				reservedList.AddRange(reserveNetUID);
+				reservedList.Sort();
+				m_ReservedNetUID = reservedList;
 				return;
 			}
-			IFLDList<int> obj2 = TypedVector<int>.Create(m_ReservedNetUID);
-			obj2.AddRange(reserveNetUID);
-			obj2.Sort();
-			m_ReservedNetUID = obj2;
+			IFLDList<int> copiedList = TypedVector<int>.Create(m_ReservedNetUID);
+			copiedList.AddRange(reserveNetUID);
+			copiedList.Sort();
+			m_ReservedNetUID = copiedList;
 		}
 
 		/// <summary>
@@ -458,16 +458,16 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 		{
 			if (m_ReservedNetUID is IFLDList<int>)
 			{
-				IFLDList<int> obj = (IFLDList<int>)m_ReservedNetUID;
-				obj.RemoveRange(reservedNetUID);
-				obj.Sort();
-				m_ReservedNetUID = obj;
+				IFLDList<int> reservedList = (IFLDList<int>)m_ReservedNetUID;
+				reservedList.RemoveRange(reservedNetUID);
+				reservedList.Sort();
+				m_ReservedNetUID = reservedList;
 				return;
 			}
-			IFLDList<int> obj2 = TypedVector<int>.Create(m_ReservedNetUID);
-			obj2.RemoveRange(reservedNetUID);
-			obj2.Sort();
-			m_ReservedNetUID = obj2;
+			IFLDList<int> copiedList = TypedVector<int>.Create(m_ReservedNetUID);
+			copiedList.RemoveRange(reservedNetUID);
+			copiedList.Sort();
+			m_ReservedNetUID = copiedList;
 		}
 
 		/// <summary>
@@ -507,8 +507,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 			{
 				return true;
 			}
-			bool flag = ConvertToLanguage == ProgrammingLanguage.AWL;
-			if (CompilerSettingsFLD.GetTargetType(this) != CompilerSettings.TargetType.MC7 && !flag)
+			bool convertsToAwl = ConvertToLanguage == ProgrammingLanguage.AWL;
+			if (CompilerSettingsFLD.GetTargetType(this) != CompilerSettings.TargetType.MC7 && !convertsToAwl)
 			{
 				throw new NetException("Unknown Target for Classic Compiler");
 			}
@@ -588,10 +588,10 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 			int result = 2;
 			if (Dependency?.CompileUnit?.Parent != null)
 			{
-				string text = Dependency.CompileUnit.Parent.GetCompilerSettings().Get("Target.LanguageLevel");
-				if (text != null)
+				string languageLevelSetting = Dependency.CompileUnit.Parent.GetCompilerSettings().Get("Target.LanguageLevel");
+				if (languageLevelSetting != null)
 				{
-					result = int.Parse(text);
+					result = int.Parse(languageLevelSetting);
 				}
 			}
 			return result;
@@ -683,13 +683,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 		public bool AwlToTree(IAwlStatementCompiler awlStatementCompiler)
 		{
 			IFLDAwlToTree iFLDAwlToTree = new AwlToTree(this, awlStatementCompiler);
-			bool flag = iFLDAwlToTree.ToTree();
-			if (flag)
+			bool succeeded = iFLDAwlToTree.ToTree();
+			if (succeeded)
 			{
 				Language = ProgrammingLanguage.AWL;
 				Tree = iFLDAwlToTree;
 			}
-			return flag;
+			return succeeded;
 		}
 
 		/// <summary>
@@ -729,14 +729,14 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 
 		public override string ToString()
 		{
-			string text = "" + "Parts: " + ((Parts == null) ? "" : Parts.Count.ToString()) + ", " + "Wires: " + ((Wires == null) ? "" : Wires.Count.ToString()) + ", " + "References: " + ((References == null) ? "" : References.Count.ToString()) + ", " + "Labels: " + ((Labels == null) ? "" : Labels.Count.ToString());
-			string text2 = Name;
-			if (string.IsNullOrEmpty(text2))
+			string elementCounts = "" + "Parts: " + ((Parts == null) ? "" : Parts.Count.ToString()) + ", " + "Wires: " + ((Wires == null) ? "" : Wires.Count.ToString()) + ", " + "References: " + ((References == null) ? "" : References.Count.ToString()) + ", " + "Labels: " + ((Labels == null) ? "" : Labels.Count.ToString());
+			string netName = Name;
+			if (string.IsNullOrEmpty(netName))
 			{
 				// With no name set, the compile unit title is used, so this needs a compile unit.
-				text2 = Dependency.CompileUnit.Title;
+				netName = Dependency.CompileUnit.Title;
 			}
-			return text + ", " + "Name: " + text2 + ", " + " Language: " + Language.ToString() + ", " + "{" + GetType()?.ToString() + "}";
+			return elementCounts + ", " + "Name: " + netName + ", " + " Language: " + Language.ToString() + ", " + "{" + GetType()?.ToString() + "}";
 		}
 
 		/// <summary>
@@ -806,13 +806,13 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 				// The elements are copied to arrays first because each Delete removes the element
 				// from the collection being walked. All deletions run inside one ident manager
 				// transaction.
-				IFLDPart[] array = Parts.Values.ToArray();
-				foreach (IFLDPart iFLDPart in array)
+				IFLDPart[] parts = Parts.Values.ToArray();
+				foreach (IFLDPart iFLDPart in parts)
 				{
 					iFLDPart.PartBuilder.Delete(deleteIdentXRef: true);
 				}
-				IFLDWire[] array2 = Wires.Values.ToArray();
-				foreach (IFLDWire iFLDWire in array2)
+				IFLDWire[] wires = Wires.Values.ToArray();
+				foreach (IFLDWire iFLDWire in wires)
 				{
 					iFLDWire.WireBuilder.Delete();
 				}
@@ -820,8 +820,8 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 				{
 					item.ReferenceBuilder.Delete(deleteIdentXRef: true);
 				}
-				IFLDLabel[] array3 = Labels.Values.ToArray();
-				foreach (IFLDLabel iFLDLabel in array3)
+				IFLDLabel[] labels = Labels.Values.ToArray();
+				foreach (IFLDLabel iFLDLabel in labels)
 				{
 					iFLDLabel.ReferenceBuilder.Delete(deleteIdentXRef: true);
 				}
@@ -837,23 +837,23 @@ namespace Siemens.Welrator.Lang.FLDiagram.DOL
 		{
 			// Same copy-before-delete rule as in RemoveXRef, but this only empties the collections
 			// and leaves cross-references untouched.
-			IFLDPart[] array = Parts.Values.ToArray();
-			foreach (IFLDPart p in array)
+			IFLDPart[] parts = Parts.Values.ToArray();
+			foreach (IFLDPart p in parts)
 			{
 				Parts.Delete(p);
 			}
-			IFLDWire[] array2 = Wires.Values.ToArray();
-			foreach (IFLDWire p2 in array2)
+			IFLDWire[] wires = Wires.Values.ToArray();
+			foreach (IFLDWire p2 in wires)
 			{
 				Wires.Delete(p2);
 			}
-			IFLDReference[] array3 = References.Values.ToArray();
-			foreach (IFLDReference p3 in array3)
+			IFLDReference[] references = References.Values.ToArray();
+			foreach (IFLDReference p3 in references)
 			{
 				References.Delete(p3);
 			}
-			IFLDLabel[] array4 = Labels.Values.ToArray();
-			foreach (IFLDLabel p4 in array4)
+			IFLDLabel[] labels = Labels.Values.ToArray();
+			foreach (IFLDLabel p4 in labels)
 			{
 				Labels.Delete(p4);
 			}
