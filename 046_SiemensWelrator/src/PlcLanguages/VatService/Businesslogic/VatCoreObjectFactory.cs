@@ -157,12 +157,12 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 				StoreLayoutInformation(vatTableData);
 			// Without a "createInitialLine" argument, an initial row is created. When the argument
 			// is given, it must be a bool or the cast throws.
-			bool flag = true;
+			bool createInitialLine = true;
 			if (initialArguments != null && initialArguments["createInitialLine"] != null)
 			{
-				flag = (bool)initialArguments["createInitialLine"];
+				createInitialLine = (bool)initialArguments["createInitialLine"];
 			}
-			if (flag)
+			if (createInitialLine)
 			{
 				CreateInitialLine(vatTableData);
 			}
@@ -205,8 +205,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 				return vatForceTableData;
 			}
 
-			string text2 = Siemens.Welrator.PlcLanguages.VatService.Resource.VatService.DefaultForcetableResX;
-			CreateParams initialState = PrepareInitialData(parent, text2, null);
+			string forceTableName = Siemens.Welrator.PlcLanguages.VatService.Resource.VatService.DefaultForcetableResX;
+			CreateParams initialState = PrepareInitialData(parent, forceTableName, null);
 			vatForceTableData = VarTableForceData.CreateInstance(parent.Context, null, initialState);
 			parent.AddLink(FolderData.AggregatedElements, vatForceTableData);
 			StoreLayoutInformation(vatForceTableData);
@@ -240,8 +240,8 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 				return vatForceTableData;
 			}
 
-			string text2 = Siemens.Welrator.PlcLanguages.VatService.Resource.VatService.DefaultForcetableResX;
-			CreateParams initialState = PrepareInitialData(parent, text2, initialArguments);
+			string forceTableName = Siemens.Welrator.PlcLanguages.VatService.Resource.VatService.DefaultForcetableResX;
+			CreateParams initialState = PrepareInitialData(parent, forceTableName, initialArguments);
 			vatForceTableData = VarTableForceData.CreateInstance(parent.Context, null, initialState);
 			parent.AddLink(FolderData.AggregatedElements, vatForceTableData);
 			StoreLayoutInformation(vatForceTableData, xmlImport);
@@ -421,8 +421,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			// The first row id defaults to one above the reserved id range. Only an int
 			// "PositionCurrentId" argument replaces it, and the value is stored in both branches
 			// below.
-			int num = new VatIdManager(new CommonUIdProvider()).ReservedIdMax + 1;
-			CreateParams result;
+			int positionCurrentId = new VatIdManager(new CommonUIdProvider()).ReservedIdMax + 1;
 			// With null or empty arguments, only MonOptLevel.Default and PositionCurrentId are
 			// set. Author, Comment, Version and Culture are then left out of the attributes.
 			if (initialArguments != null && initialArguments.Count > 0)
@@ -430,35 +429,35 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 				
 					if (initialArguments["Author"] != null)
 					{
-						string text = (string)initialArguments["Author"];
-						if (text != null)
+						string author = (string)initialArguments["Author"];
+						if (author != null)
 						{
-							dictionary2.Add("Author", text);
+							dictionary2.Add("Author", author);
 						}
 					}
 					if (initialArguments["Comment"] != null)
 					{
-						object obj = initialArguments["Comment"];
+						object comment = initialArguments["Comment"];
 						// A string comment becomes a text attribute in the project's default
 						// language. A ready CoreTextAttribute is taken as it is, and any other
 						// type is dropped.
-						if (obj is string)
+						if (comment is string)
 						{
-							string text2 = (string)obj;
-							CoreTextAttribute value = (CoreTextAttribute)CommentFactory.CreateCommentAttribute(parent.Context, false, text2, CurrentProjectLanguage);
+							string commentText = (string)comment;
+							CoreTextAttribute value = (CoreTextAttribute)CommentFactory.CreateCommentAttribute(parent.Context, false, commentText, CurrentProjectLanguage);
 							dictionary2.Add("Comment", value);
 						}
-						else if (obj is CoreTextAttribute)
+						else if (comment is CoreTextAttribute)
 						{
-							dictionary2.Add("Comment", obj);
+							dictionary2.Add("Comment", comment);
 						}
 					}
 					if (initialArguments["Version"] != null)
 					{
-						string text = (string)initialArguments["Version"];
-						if (text != null)
+						string version = (string)initialArguments["Version"];
+						if (version != null)
 						{
-							dictionary2.Add("Version", text);
+							dictionary2.Add("Version", version);
 						}
 					}
 					dictionary2.Add("Culture", CurrentProjectLanguage.Name);
@@ -484,7 +483,7 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 					}
 					if (initialArguments["PositionCurrentId"] != null && initialArguments["PositionCurrentId"] is int)
 					{
-						num = (int)initialArguments["PositionCurrentId"];
+						positionCurrentId = (int)initialArguments["PositionCurrentId"];
 					}
 					if (initialArguments["FreeIds"] != null)
 					{
@@ -496,11 +495,10 @@ namespace Siemens.Welrator.PlcLanguages.VatService.Businesslogic
 			{
 				dictionary3.Add("MonOptLevel", MonOptLevel.Default);
 			}
-			dictionary3.Add("PositionCurrentId", num);
+			dictionary3.Add("PositionCurrentId", positionCurrentId);
 			dictionary.Add(typeof(ICoreAttributes), dictionary2);
 			dictionary.Add(typeof(IVarTableAttributeData), dictionary3);
-			result = GetCreateParams(parent, dictionary);
-			return result;
+			return GetCreateParams(parent, dictionary);
 		}
 
 		private static CreateParams GetCreateParams(ICoreObject parent, IDictionary initialAttributeSets)
