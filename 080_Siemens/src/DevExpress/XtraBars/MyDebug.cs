@@ -39,13 +39,13 @@ namespace DevExpress.XtraBars {
 		public void PrintStackTrace(int depth) {
 			WriteString("***************************");
 			StackTrace trace1 = new StackTrace(true);
-			for(int num1 = 0; num1 < trace1.FrameCount; num1++) {
+			for(int frameIndex = 0; frameIndex < trace1.FrameCount; frameIndex++) {
 				// A depth of -1 prints every frame; otherwise frames 0 through depth are printed,
 				// so depth 2 gives three frames.
-				if((depth != -1) && (num1 > depth)) {
+				if((depth != -1) && (frameIndex > depth)) {
 					break;
 				}
-				StackFrame frame1 = trace1.GetFrame(num1);
+				StackFrame frame1 = trace1.GetFrame(frameIndex);
 				Write(string.Format("{0} Line: {1} ({2})", frame1.GetMethod(), frame1.GetFileLineNumber(), frame1.GetFileName()), false);
 				Write("\n", false);
 			}
