@@ -217,9 +217,9 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 		private void UpdateUndeletable()
 		{
 			BaseLanguageManager baseLanguageManager = (BaseLanguageManager)Manager;
-			bool flag = baseLanguageManager.EditingLanguageName == base.Name;
-			bool flag2 = baseLanguageManager.ReferenceLanguageName == base.Name;
-			Undeletable = (flag || flag2);
+			bool isEditingLanguage = baseLanguageManager.EditingLanguageName == base.Name;
+			bool isReferenceLanguage = baseLanguageManager.ReferenceLanguageName == base.Name;
+			Undeletable = (isEditingLanguage || isReferenceLanguage);
 		}
 
 		[NotScan]
@@ -525,12 +525,12 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 			bool result = false;
 			if (initialLanguages != null)
 			{
-				int num = 0;
+				int currentLanguageCount = 0;
 				foreach (ILanguage item in LanguageCollection)
 				{
 					if (item != null)
 					{
-						num++;
+						currentLanguageCount++;
 						if (!initialLanguages.ContainsKey(item.Name) || initialLanguages[item.Name] != item.LanguageNumber)
 						{
 							result = true;
@@ -540,7 +540,7 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 				}
 				// The loop catches added or changed entries; only this count comparison catches
 				// removed ones.
-				if (!result && initialLanguages.Count != num)
+				if (!result && initialLanguages.Count != currentLanguageCount)
 				{
 					result = true;
 				}
@@ -696,24 +696,24 @@ namespace Siemens.Welrator.Hmi.Utah.Text
 					if (baseLanguageSettings == null)
 					{
 						baseLanguageSettings = (BaseLanguageSettings)CreateHmiObject(HmiObjectHandle.Empty);
-						string text = null;
+						string languageName = null;
 						IContext mainProjectContext = UtahApplication.MainProjectContext;
 						if (mainProjectContext != null && mainProjectContext.GetService(typeof(IManagerHost)) is IManagerHost managerHost)
 						{
 							if (managerHost[TypeResolver.TextLanguage] is IProjectLanguageManager projectLanguageManager)
 							{
-								text = ((ILanguageManager)projectLanguageManager).EditingLanguageName;
+								languageName = ((ILanguageManager)projectLanguageManager).EditingLanguageName;
 							}
 						}
 						// Without a main project editing language the current UI culture is used,
 						// so a new project starts in the user's interface language.
-						if (string.IsNullOrEmpty(text))
+						if (string.IsNullOrEmpty(languageName))
 						{
-							text = System.Globalization.CultureInfo.CurrentUICulture.Name;
+							languageName = System.Globalization.CultureInfo.CurrentUICulture.Name;
 						}
 						// Editing and reference language both point to this one created language,
 						// which is marked undeletable because it holds both roles.
-						IHmiObject hmiObject = ManagerHost[LanguageType].CreateHmiObject(HmiObjectHandle.Empty, text);
+						IHmiObject hmiObject = ManagerHost[LanguageType].CreateHmiObject(HmiObjectHandle.Empty, languageName);
 						baseLanguageSettings.EditingLanguageName = hmiObject.Name;
 						baseLanguageSettings.ReferenceLanguageName = hmiObject.Name;
 						hmiObject.Undeletable = true;
