@@ -88,11 +88,11 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 			{
 				internalHmiObject = new HmiImageRange();
 			}
-			else if (type == TypeResolver.Folder && data["Name"] is string text)
+			else if (type == TypeResolver.Folder && data["Name"] is string name)
 			{
-				if (!(text == "HmiTextRange"))
+				if (!(name == "HmiTextRange"))
 				{
-					if (text == "HmiImageRange")
+					if (name == "HmiImageRange")
 					{
 						internalHmiObject = new HmiImageRange();
 					}
@@ -107,8 +107,8 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 		// to a range.
 		if (internalHmiObject == null)
 		{
-			object obj = data["Parent"];
-			if (obj is HmiObjectHandle { HmiType: var hmiType })
+			object parent = data["Parent"];
+			if (parent is HmiObjectHandle { HmiType: var hmiType })
 			{
 				if (hmiType == typeof(HmiTextList))
 				{
@@ -118,11 +118,11 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 				{
 					internalHmiObject = new HmiImageRange();
 				}
-				else if (hmiType == TypeResolver.Folder && data["Name"] is string text2)
+				else if (hmiType == TypeResolver.Folder && data["Name"] is string name)
 				{
-					if (!(text2 == "HmiTextRange"))
+					if (!(name == "HmiTextRange"))
 					{
-						if (text2 == "HmiImageRange")
+						if (name == "HmiImageRange")
 						{
 							internalHmiObject = new HmiImageRange();
 						}
@@ -255,11 +255,11 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 				char c = stringWithStandartNewLines[i++];
 				// The bound check makes a trailing '\r' count as a lone break, so the next index
 				// is never read past the end.
-				bool flag = i < stringWithStandartNewLines.Length && c == '\r' && stringWithStandartNewLines[i] == '\n';
-				if (flag || c == '\r' || c == '\n')
+				bool isCrLf = i < stringWithStandartNewLines.Length && c == '\r' && stringWithStandartNewLines[i] == '\n';
+				if (isCrLf || c == '\r' || c == '\n')
 				{
 					stringBuilder.Append(((ISpecialNewLine)this).NewLineString);
-					if (flag)
+					if (isCrLf)
 					{
 						// This skips the '\n' of a CRLF pair so that the pair yields one marker,
 						// not two.
@@ -318,7 +318,7 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 	protected IHmiObjectMemberSelector GetFieldTagFilter(DisplayTypes displayType, bool textList)
 	{
 		IHmiObjectMemberSelector hmiObjectMemberSelector = null;
-		bool flag = false;
+		bool isDateTimeDisplay = false;
 		IHmiTagManager hmiTagManager = base.ManagerHost[TypeResolver.Tag] as IHmiTagManager;
 		if (hmiTagManager != null)
 		{
@@ -351,7 +351,7 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 				case DisplayTypes.Date:
 				case DisplayTypes.Time:
 					hashSet = DataTypesTagFieldDateTime;
-					flag = true;
+					isDateTimeDisplay = true;
 					break;
 				}
 			}
@@ -361,7 +361,7 @@ public class TextImageRangeManager : HmiObjectManager, ISpecialNewLine, IService
 			}
 			// Tags of the "Time of Day" data type are excluded for every field except date and
 			// time displays.
-			if (!flag)
+			if (!isDateTimeDisplay)
 			{
 				hmiObjectMemberSelector.AddFilter(new NotFilter(hmiTagManager.BuildDataTypeSelector(new MemberSelector(new NameFilter("Time of Day")))));
 			}
