@@ -870,13 +870,13 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
     /// </summary>
     private int GetCountOfBytesForModule(ProfisafeDataType dataType, OperandRange rangeType)
     {
-      int num = 0;
+      int byteCount = 0;
       foreach (IIoChannelDriverInfo channelDriverInfo in ((IEnumerable<IIoChannelDriverInfo>) this.ChannelDriverInfos).Where<IIoChannelDriverInfo>((Func<IIoChannelDriverInfo, bool>) (t => t.RangeOfDriver == rangeType)))
       {
         if (channelDriverInfo.DataTypeOfChannel == dataType)
-          num += channelDriverInfo.ChannelEndAddressByte - channelDriverInfo.ChannelStartAddressByte + 1;
+          byteCount += channelDriverInfo.ChannelEndAddressByte - channelDriverInfo.ChannelStartAddressByte + 1;
       }
-      return num;
+      return byteCount;
     }
 
     /// <summary>
@@ -969,29 +969,29 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
     }
 
     /// <summary>
-    /// Mixed only when both an input and an output driver are present. The flag &amp; flag test
+    /// Mixed only when both an input and an output driver are present. The hasInput &amp; hasOutput test
     /// overrides the last value seen. An empty list, or one with only qualifier or info ranges,
     /// reports Input.
     /// </summary>
     private FailsafePlusModuleDataInfo.ModuleRangeType GetModuleRangeType()
     {
       FailsafePlusModuleDataInfo.ModuleRangeType moduleRangeType = FailsafePlusModuleDataInfo.ModuleRangeType.Input;
-      bool flag1 = false;
-      bool flag2 = false;
+      bool hasInput = false;
+      bool hasOutput = false;
       foreach (IIoChannelDriverInfo channelDriverInfo in (IEnumerable<IIoChannelDriverInfo>) this.ChannelDriverInfos)
       {
         if (channelDriverInfo.RangeOfDriver == OperandRange.EInputRange)
         {
           moduleRangeType = FailsafePlusModuleDataInfo.ModuleRangeType.Input;
-          flag1 = true;
+          hasInput = true;
         }
         if (channelDriverInfo.RangeOfDriver == OperandRange.EOutputRange)
         {
           moduleRangeType = FailsafePlusModuleDataInfo.ModuleRangeType.Output;
-          flag2 = true;
+          hasOutput = true;
         }
       }
-      if (flag1 & flag2)
+      if (hasInput & hasOutput)
         moduleRangeType = FailsafePlusModuleDataInfo.ModuleRangeType.Mixed;
       return moduleRangeType;
     }
@@ -1047,13 +1047,13 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
       FailsafeAddress checkAddress,
       int bitAdressSize)
     {
-      int num = 0;
+      int channelIndex = 0;
       FailsafeAddress failsafeAddress = currentAddress;
-      while (num < numChannel && currentAddress <= checkAddress)
+      while (channelIndex < numChannel && currentAddress <= checkAddress)
       {
         failsafeAddress = currentAddress;
         currentAddress += new FailsafeAddress(currentAddress.Range, 0, bitAdressSize, (ICoreObject) null);
-        ++num;
+        ++channelIndex;
       }
       return (currentAddress, failsafeAddress);
     }
@@ -1148,8 +1148,8 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
       channelStartAddress = new FailsafeAddress(OperandRange.INVALID, 0, 0, (ICoreObject) null);
       FailsafeAddress failsafeAddress = currentAddress;
       FailsafeAddress currentAdr1 = currentAddress;
-      int num = this.GetAnzBoolByte(isInput);
-      FailsafeAddress currentAdr2 = currentAddress + new FailsafeAddress(failsafeAddress.Range, 0, num * 8, (ICoreObject) null);
+      int boolByteCount = this.GetAnzBoolByte(isInput);
+      FailsafeAddress currentAdr2 = currentAddress + new FailsafeAddress(failsafeAddress.Range, 0, boolByteCount * 8, (ICoreObject) null);
       if (!(checkAddress < currentAdr2) || !(checkAddress >= currentAdr1))
         return false;
       channelStartAddress = currentAdr1;
@@ -1183,8 +1183,8 @@ namespace Siemens.Welrator.Safety.Tia.KnowHow.ModuleAddressMapping
       {
         // Uses a linear bit index, byte * 8 + bit. Example: 3.2 gives 26, which matches a
         // qualifier block starting at bit 24 with a count of at least 3.
-        int num = checkAddress.ByteAdr * 8 + checkAddress.BitAdr;
-        if (num >= channelDriverInfo.QualifierBitStartAddress && num < channelDriverInfo.QualifierBitStartAddress + channelDriverInfo.QualifierCount)
+        int bitIndex = checkAddress.ByteAdr * 8 + checkAddress.BitAdr;
+        if (bitIndex >= channelDriverInfo.QualifierBitStartAddress && bitIndex < channelDriverInfo.QualifierBitStartAddress + channelDriverInfo.QualifierCount)
         {
           // The byte comes from the qualifier start bit divided by 8, and the bit from its
           // remainder.
