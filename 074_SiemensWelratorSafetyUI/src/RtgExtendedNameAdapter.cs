@@ -33,15 +33,15 @@ internal class RtgExtendedNameAdapter : AbstractAdapter
 
     private void EventingInit()
     {
-	    string text = typeof(ICoreAttributes).FullName + ".Name";
-	    m_RtgName = new PropertyOperator(m_RuntimegroupInfoCore, text);
+	    string namePropertyName = typeof(ICoreAttributes).FullName + ".Name";
+	    m_RtgName = new PropertyOperator(m_RuntimegroupInfoCore, namePropertyName);
 	    m_RtgName.StartForwardingPropertyEvents();
 	    m_RtgName.Changed += OnRtgNameChanged;
 
 	    // RuntimegroupID is watched along with Name because a change to either fires a refresh of
 	    // the extended name.
-	    string text2 = typeof(IRuntimegroupInfo).FullName + ".RuntimegroupID";
-	    m_RtgId = new PropertyOperator(m_RuntimegroupInfoCore, text2);
+	    string idPropertyName = typeof(IRuntimegroupInfo).FullName + ".RuntimegroupID";
+	    m_RtgId = new PropertyOperator(m_RuntimegroupInfoCore, idPropertyName);
 	    m_RtgId.StartForwardingPropertyEvents();
 	    m_RtgId.Changed += OnRtgIdChanged;
     }
