@@ -202,17 +202,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // The first two characters are the counter prefix and are dropped. The underscore
             // count therefore also includes those two characters.
             string digits = s_rx_UnderLine.Replace(pattern.Remove(0, 2), "");
-            UInt16 num = DATE_DAYMAX;
+            UInt16 counterValue = DATE_DAYMAX;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
             // The counter digits are read as hexadecimal. A value above COUNTER_LIMIT parses but
             // is reported as unsuccessful.
-            success = UInt16.TryParse(digits, NumberStyles.AllowHexSpecifier, null, out num);
+            success = UInt16.TryParse(digits, NumberStyles.AllowHexSpecifier, null, out counterValue);
             if (success)
             {
-                success = num <= COUNTER_LIMIT;
+                success = counterValue <= COUNTER_LIMIT;
             }
-            return num;
+            return counterValue;
         }
 
         /// <summary>
@@ -268,11 +268,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            Int16 num = 0;
+            Int16 parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = Int16.TryParse(digits, out num);
-            return num;
+            success = Int16.TryParse(digits, out parsedValue);
+            return parsedValue;
         }
 
         /// <summary>
@@ -290,11 +290,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            Int64 num = 0;
+            Int64 parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = Int64.TryParse(digits, out num);
-            return num;
+            success = Int64.TryParse(digits, out parsedValue);
+            return parsedValue;
         }
 
         /// <summary>
@@ -312,11 +312,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            UInt64 num = 0;
+            UInt64 parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = UInt64.TryParse(digits, out num);
-            return num;
+            success = UInt64.TryParse(digits, out parsedValue);
+            return parsedValue;
         }
 
         /// <summary>
@@ -334,32 +334,32 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace( pattern, "" );
-            Int64 num1 = 0;
-            UInt64 num2 = 0;
+            Int64 signedValue = 0;
+            UInt64 unsignedValue = 0;
             success = true;
             InputType = TypeClass.NonscalarType;
             NumberOfUnderlines = pattern.Length - digits.Length;
             // Try signed first so negative text keeps its sign. Only non-negative text that
             // overflows Int64 falls back to unsigned parsing.
-            success = Int64.TryParse( digits, out num1 );
+            success = Int64.TryParse( digits, out signedValue );
             // Text that fails Int64 parsing and starts with '-' skips the unsigned branch, so
-            // InputType stays NonscalarType and num2 stays 0.
+            // InputType stays NonscalarType and unsignedValue stays 0.
             if (!success && !pattern.StartsWith( "-" ))
             {
-                success = UInt64.TryParse( digits, out num2 );
+                success = UInt64.TryParse( digits, out unsignedValue );
                 if (success)
                 {
                     // An unsigned result is only reached above Int64.MaxValue, so in practice it
                     // is always ULInt. The narrower branches only matter if that order changes.
-                    if (num2 <= Byte.MaxValue && num2 >= Byte.MinValue)
+                    if (unsignedValue <= Byte.MaxValue && unsignedValue >= Byte.MinValue)
                     {
                         InputType = TypeClass.USInt;
                     }
-                    else if (num2 <= UInt16.MaxValue && num2 >= UInt16.MinValue)
+                    else if (unsignedValue <= UInt16.MaxValue && unsignedValue >= UInt16.MinValue)
                     {
                         InputType = TypeClass.UInt;
                     }
-                    else if (num2 <= UInt32.MaxValue && num2 >= UInt32.MinValue)
+                    else if (unsignedValue <= UInt32.MaxValue && unsignedValue >= UInt32.MinValue)
                     {
                         InputType = TypeClass.UDInt;
                     }
@@ -373,15 +373,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             {
                 // Values that fit Int64 are classified as the smallest signed type, except that
                 // 2^31 to 2^32-1 is reported as UDInt.
-                if (num1 <= Int16.MaxValue && num1 >= Int16.MinValue)
+                if (signedValue <= Int16.MaxValue && signedValue >= Int16.MinValue)
                 {
                     InputType = TypeClass.Int;
                 }
-                else if (num1 <= Int32.MaxValue && num1 >= Int32.MinValue)
+                else if (signedValue <= Int32.MaxValue && signedValue >= Int32.MinValue)
                 {
                     InputType = TypeClass.DInt;
                 }
-                else if (num1 <= UInt32.MaxValue && num1 >= UInt32.MinValue)
+                else if (signedValue <= UInt32.MaxValue && signedValue >= UInt32.MinValue)
                 {
                     InputType = TypeClass.UDInt;
                 }
@@ -394,14 +394,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 {
                     // Int and DInt values are stored as their 32-bit two's-complement pattern.
                     // Example: -1 becomes 0xFFFFFFFF, not 0xFFFFFFFFFFFFFFFF.
-                    num2 = (UInt32)num1;
+                    unsignedValue = (UInt32)signedValue;
                 }
                 else
                 {
-                    num2 = (UInt64)num1;
+                    unsignedValue = (UInt64)signedValue;
                 }
             }
-            return num2;
+            return unsignedValue;
         }
 
         /// <summary>
@@ -419,12 +419,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            Int32 num = 0;
+            Int32 parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = Int32.TryParse(digits, out num);
+            success = Int32.TryParse(digits, out parsedValue);
 
-            return num;
+            return parsedValue;
         }
 
         /// <summary>
@@ -442,12 +442,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            UInt32 num = 0;
+            UInt32 parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = UInt32.TryParse(digits, out num);
+            success = UInt32.TryParse(digits, out parsedValue);
 
-            return num;
+            return parsedValue;
         }
 
         /// <summary>
@@ -465,11 +465,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            float num = 0;
+            float parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = float.TryParse(digits, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out num);
-            return num;
+            success = float.TryParse(digits, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out parsedValue);
+            return parsedValue;
         }
 
         /// <summary>
@@ -487,28 +487,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             }
 
             string digits = s_rx_UnderLine.Replace(pattern, "");
-            double num = 0;
+            double parsedValue = 0;
             success = true;
             NumberOfUnderlines = pattern.Length - digits.Length;
-            success = Double.TryParse(digits, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out num);
+            success = Double.TryParse(digits, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out parsedValue);
             if (success)
             {
-                double originalValue = num;
+                double originalValue = parsedValue;
                 // The value is reparsed from its 15 significant digits so that the stored double
                 // matches what the user typed. Example: 0.1 does not keep a longer binary
                 // expansion.
-                success = Double.TryParse( num.ToString( "G15", CultureInfo.InvariantCulture.NumberFormat ),
-                    NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out num );
+                success = Double.TryParse( parsedValue.ToString( "G15", CultureInfo.InvariantCulture.NumberFormat ),
+                    NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out parsedValue );
 
                 // Magnitudes between the two limits lose precision at 15 digits, so they
                 // round-trip through "R" instead to keep the value intact.
                 if (!success || (Math.Abs( originalValue ) >= s_LRealMinG17 && Math.Abs( originalValue ) < s_LRealMinG15))
                 {
                     success = Double.TryParse( originalValue.ToString( "R", CultureInfo.InvariantCulture.NumberFormat ),
-                        NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out num );
+                        NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture.NumberFormat, out parsedValue );
                 }
             }
-            return num;
+            return parsedValue;
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 throw new ArgumentNullException(nameof(pattern));
             }
 
-            UInt16 num = 0;
+            UInt16 numBeforeDot = 0;
             Num2 = 0;
             success2 = success1 = success0 = true;
             // Only the first match is used. Either half that fails UInt16 parsing clears its own
@@ -536,14 +536,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             Match result = s_rx_NumDotNum.Match(pattern);
             if (result.Success)
             {
-                success1 = UInt16.TryParse(result.Groups["UDec1"].Value, out num);
+                success1 = UInt16.TryParse(result.Groups["UDec1"].Value, out numBeforeDot);
                 success2 = UInt16.TryParse(result.Groups["UDec2"].Value, out Num2);
             }
             else
             {
                 success0 = false;
             }
-            return num;
+            return numBeforeDot;
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             string intdecimalpart;
             string fracDecimalpart;
             UInt64 tmpTotalMS = 0;
-            UInt32 num = 0;
+            UInt32 wholePartValue = 0;
 
             pattern = s_rx_UnderLine.Replace(pattern, "");
 
@@ -683,11 +683,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                     if (!String.IsNullOrEmpty(intdecimalpart)) //only integer part!
                     {
-                        if (!UInt32.TryParse(intdecimalpart, out num))
+                        if (!UInt32.TryParse(intdecimalpart, out wholePartValue))
                         {
                             success2 = false;
                         }
-                        tmpTotalMS += num * (UInt64)ToMs[i];
+                        tmpTotalMS += wholePartValue * (UInt64)ToMs[i];
 
                         // For negative values one more unit is allowed, because Int32 reaches
                         // -2147483648 but only +2147483647. The checks run after each addition, so
@@ -707,7 +707,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
                         // The fraction is scaled by the unit size. Example: "1.5s" adds 0.5 *
                         // ToMs[s] = 500 ms to the whole part.
-                        double doubleval = (double)(FracPart / Math.Pow(10, fracDecimalpart.Length));
+                        double doubleval = FracPart / Math.Pow(10, fracDecimalpart.Length);
                         doubleval *= ToMs[i];
                         if (success2)
                         {
@@ -780,7 +780,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             string FractionalPart;
             UInt64 tmpTotalNS = 0;
 
-            Int64 num = 0;
+            Int64 integerPartValue = 0;
 
             pattern = s_rx_UnderLine.Replace(pattern, "");
 
@@ -797,13 +797,13 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     if (!String.IsNullOrEmpty(IntegerPart)) //only integer part!
                     {
 
-                        if (!Int64.TryParse(IntegerPart, out num))
+                        if (!Int64.TryParse(IntegerPart, out integerPartValue))
                         {
                             success2 = false;
                         }
                         // The product is computed in Int64 before the cast, so the overflow test
                         // below sees the wrapped total rather than the true sum.
-                        tmpTotalNS += (UInt64)(num * ToNs[i]);
+                        tmpTotalNS += (UInt64)(integerPartValue * ToNs[i]);
 
                         // As for TIME, a negative value may reach one unit beyond Int64.MaxValue
                         // in magnitude.
