@@ -34,8 +34,8 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				tokenTypes = null;
 				return false;
 			}
-			List<string> list = new List<string>(10);
-			List<TokenType> list2 = new List<TokenType>(10);
+			List<string> tokenList = new List<string>(10);
+			List<TokenType> tokenTypeList = new List<TokenType>(10);
 			Regex rx_IntToken;
 			if (currentMnemonic != Mnemonic.German)
 			{
@@ -45,21 +45,20 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				rx_IntToken = s_rx_GermanToken;
 			}
-			Regex regex = rx_IntToken;
 			// Pointer notation is converted to the current mnemonic before scanning, so a P# area
 			// letter from the other mnemonic is classified correctly.
 			string originalValue = ParserUtilities.AdaptAnyPointerStringToMnemonic(input, currentMnemonic);
-			for (Match match = regex.Match(originalValue); match.Success; match = match.NextMatch())
+			for (Match match = rx_IntToken.Match(originalValue); match.Success; match = match.NextMatch())
 			{
 				TokenType tokenType = TokenType.UNDEFINED;
-				int num = 0;
+				int groupIndex = 0;
 				if (match.Groups[s_ixWhitespace].Success)
 				{
 					tokenType = TokenType.WSPACE;
 				}
 				else if (match.Groups[s_ixIdentifier].Success)
 				{
-					num = s_ixIdentifier;
+					groupIndex = s_ixIdentifier;
 					string text = match.Groups[s_ixIdentifier].Value.ToUpperInvariant();
 					// The keyword tables are searched with BinarySearch, so they must stay sorted
 					// in ordinal order, and the text is upper-cased first to match them.
@@ -91,7 +90,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				else if (match.Groups[s_ixSkz].Success)
 				{
 					tokenType = TokenType.SKZ;
-					num = s_ixSkz;
+					groupIndex = s_ixSkz;
 				}
 				else if (match.Groups[s_ixLabelTarget].Success)
 				{
@@ -128,31 +127,29 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				{
 					tokenType = TokenType.IDF;
 				}
-				// A modifier match stores the base text from group num and the modifier as two
-				// tokens. For whitespace, constants and similar kinds num stays 0, so the whole
+				// A modifier match stores the base text from group groupIndex and the modifier as two
+				// tokens. For whitespace, constants and similar kinds groupIndex stays 0, so the whole
 				// match is emitted as the first of the two.
 				if (match.Groups[s_ixModifier].Success)
 				{
-					list.Add(match.Groups[num].Value);
-					list2.Add(tokenType);
+					tokenList.Add(match.Groups[groupIndex].Value);
+					tokenTypeList.Add(tokenType);
 					tokenType = TokenType.MODIFIER;
-					list.Add(match.Groups[s_ixModifier].Value);
-					list2.Add(tokenType);
+					tokenList.Add(match.Groups[s_ixModifier].Value);
+					tokenTypeList.Add(tokenType);
 				}
-				else if (tokenType == TokenType.CONST && list.Count >= 1 && list2[list2.Count - 1] == TokenType.CONST)
+				else if (tokenType == TokenType.CONST && tokenList.Count >= 1 && tokenTypeList[tokenTypeList.Count - 1] == TokenType.CONST)
 				{
-					List<string> list3 = list;
-					int index = list.Count - 1;
-					list3[index] += match.Value;
+					tokenList[tokenList.Count - 1] += match.Value;
 				}
 				else
 				{
-					list.Add(match.Value);
-					list2.Add(tokenType);
+					tokenList.Add(match.Value);
+					tokenTypeList.Add(tokenType);
 				}
 			}
-			tokens = list.ToArray();
-			tokenTypes = list2.ToArray();
+			tokens = tokenList.ToArray();
+			tokenTypes = tokenTypeList.ToArray();
 			return true;
 		}
 
@@ -160,15 +157,15 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 		{
 			OperandRange operandRange;
 			OperandWidth operandWidth;
-			ushort num;
-			ushort num2;
-			bool flag;
-			bool flag2;
+			ushort byteAddress;
+			ushort bitAddress;
+			bool isComplex;
+			bool isIllegal;
 			// The text is parsed in the opposite mnemonic, because it is expected to be in the
-			// other form before being converted. Only a counter access that parses and has flag
+			// other form before being converted. Only a counter access that parses and has isComplex
 			// clear gets its letter swapped.
 			Mnemonic mnemonic2 = (mnemonic == Mnemonic.German) ? Mnemonic.International : Mnemonic.German;
-			if (ParserUtilities.ParseAbsoluteAccess(originalValue, mnemonic2, out operandRange, out operandWidth, out num, out num2, out flag, out flag2) && operandRange == OperandRange.Counter && !flag)
+			if (ParserUtilities.ParseAbsoluteAccess(originalValue, mnemonic2, out operandRange, out operandWidth, out byteAddress, out bitAddress, out isComplex, out isIllegal) && operandRange == OperandRange.Counter && !isComplex)
 			{
 				if (mnemonic == Mnemonic.German)
 				{
@@ -188,64 +185,64 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 
 		internal static string AdaptDecimalStringTo_Time_LTime_Tod_LDT_LTOD_Date(string s, TypeClass expectedType)
 		{
-			string text = s;
+			string originalText = s;
 			// Only the six date and time types are converted. Any other type returns the input
 			// unchanged.
 			if (expectedType != TypeClass.TYPETIME && expectedType != TypeClass.TYPELTIME && expectedType != TypeClass.TYPETOD && expectedType != TypeClass.TYPELDATE_AND_TIME && expectedType != TypeClass.TYPELTOD && expectedType != TypeClass.TYPEDATE)
 			{
 				return s;
 			}
-			bool flag;
+			bool parsed;
 			TypeClass typeClass;
-			int num;
-			ulong num2;
-			bool flag2 = false;
+			int numberOfUnderlines;
+			ulong parsedValue;
+			bool hasTypeQualifier = false;
 			// A decimal 10# prefix is removed first, but only when more follows it, so "10#" alone
 			// stays as it is.
 			if (s.Length > 3 && s.StartsWith("10#"))
 			{
 				s = s.Substring(3);
 			}
-			num2 = ParserUtilities.ParseUnderlinedULInt64Value(s, out flag, out num, out typeClass);
-			if (!flag)
+			parsedValue = ParserUtilities.ParseUnderlinedULInt64Value(s, out parsed, out numberOfUnderlines, out typeClass);
+			if (!parsed)
 			{
-				num2 = ParserUtilities.ParseUnderlinedHexvalue(s, out flag, out typeClass, out num, out flag2);
+				parsedValue = ParserUtilities.ParseUnderlinedHexvalue(s, out parsed, out typeClass, out numberOfUnderlines, out hasTypeQualifier);
 			}
-			// When the hex parse reports flag2, the original text is returned unchanged.
-			if (flag && flag2)
+			// When the hex parse reports hasTypeQualifier, the original text is returned unchanged.
+			if (parsed && hasTypeQualifier)
 			{
-				return text;
+				return originalText;
 			}
-			if (!flag && s.StartsWith("8#"))
+			if (!parsed && s.StartsWith("8#"))
 			{
-				num2 = ParserUtilities.ParseUnderlinedOctalValue(s, out flag, out typeClass, out num);
+				parsedValue = ParserUtilities.ParseUnderlinedOctalValue(s, out parsed, out typeClass, out numberOfUnderlines);
 			}
-			if (!flag && s.StartsWith("2#"))
+			if (!parsed && s.StartsWith("2#"))
 			{
-				num2 = ParserUtilities.ParseUnderlinedBinaryvalue(s, out flag, out typeClass, out num);
+				parsedValue = ParserUtilities.ParseUnderlinedBinaryvalue(s, out parsed, out typeClass, out numberOfUnderlines);
 			}
 			// The literal is converted only when it fits the expected type after the cast.
 			// Otherwise, or for any type the switch does not handle, the original text is
 			// returned.
-			if (flag && ParserUtilities.CastToExpectedType(ref num2, ref typeClass, expectedType))
+			if (parsed && ParserUtilities.CastToExpectedType(ref parsedValue, ref typeClass, expectedType))
 			{
 				switch (typeClass)
 				{
 				case TypeClass.TYPEDATE:
-					return StringUtilities.GetDateString((ushort)num2);
+					return StringUtilities.GetDateString((ushort)parsedValue);
 				case TypeClass.TYPETOD:
-					return StringUtilities.GetTodString((int)num2);
+					return StringUtilities.GetTodString((int)parsedValue);
 				case TypeClass.TYPELTOD:
-					return StringUtilities.GetLTodString((long)num2);
+					return StringUtilities.GetLTodString((long)parsedValue);
 				case TypeClass.TYPETIME:
-					return StringUtilities.GetTimeString((int)num2);
+					return StringUtilities.GetTimeString((int)parsedValue);
 				case TypeClass.TYPELTIME:
-					return StringUtilities.GetTimeString((long)num2);
+					return StringUtilities.GetTimeString((long)parsedValue);
 				case TypeClass.TYPELDATE_AND_TIME:
-					return StringUtilities.GetLDTString((long)num2);
+					return StringUtilities.GetLDTString((long)parsedValue);
 				}
 			}
-			return text;
+			return originalText;
 		}
 
 		/// <summary>
@@ -273,43 +270,42 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				return originalValue;
 			}
-			string[] array;
+			string[] parts;
 			if (mnemonic == Mnemonic.German)
 			{
 				// A pointer already written in the target mnemonic's counterpart is taken whole,
 				// not tokenised with the target's regex.
 				if (ParserUtilities.IsIntAnyPointer(originalValue))
 				{
-					array = new string[]
+					parts = new string[]
 					{
 						originalValue
 					};
 				}
 				else
 				{
-					array = s_rx_GermanToken.Split(originalValue);
+					parts = s_rx_GermanToken.Split(originalValue);
 				}
 			}
 			else if (ParserUtilities.IsGermanAnyPointer(originalValue))
 			{
-				array = new string[]
+				parts = new string[]
 				{
 					originalValue
 				};
 			}
 			else
 			{
-				array = s_rx_IntToken.Split(originalValue);
+				parts = s_rx_IntToken.Split(originalValue);
 			}
-			string[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < parts.Length; i++)
 			{
-				string tmpElement = array2[i];
-				bool flag = ParserUtilities.IsGermanAnyPointer(tmpElement);
-				bool flag2 = ParserUtilities.IsIntAnyPointer(tmpElement);
-				if (flag || flag2)
+				string tmpElement = parts[i];
+				bool isGermanPointer = ParserUtilities.IsGermanAnyPointer(tmpElement);
+				bool isIntPointer = ParserUtilities.IsIntAnyPointer(tmpElement);
+				if (isGermanPointer || isIntPointer)
 				{
-					if ((mnemonic == Mnemonic.International && flag) || (mnemonic == Mnemonic.German && flag2))
+					if ((mnemonic == Mnemonic.International && isGermanPointer) || (mnemonic == Mnemonic.German && isIntPointer))
 					{
 						// The area letter must be followed by a digit. This keeps symbolic names
 						// that merely start with one of these letters from being changed.
