@@ -132,17 +132,17 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
 
         #region check/save indexes safely
 
-        private bool IsBlockParameterInfo(int num)
+        private bool IsBlockParameterInfo(int paraNum)
         {
-            // num is 1-based, so num=3 needs at least 3 entries.
-            return BlockInterfaceInfo != null && BlockInterfaceInfo.BlockParameterInfos != null && BlockInterfaceInfo.BlockParameterInfos.Count > num - 1;
+            // paraNum is 1-based, so paraNum=3 needs at least 3 entries.
+            return BlockInterfaceInfo != null && BlockInterfaceInfo.BlockParameterInfos != null && BlockInterfaceInfo.BlockParameterInfos.Count > paraNum - 1;
         }
 
-        private bool IsLibraryParameterExpanded(int num)
+        private bool IsLibraryParameterExpanded(int paraNum)
         {
-            // num is 1-based, as in IsBlockParameterInfo.
+            // paraNum is 1-based, as in IsBlockParameterInfo.
             return GenericInterface != null && LibraryParameterExpanded != null &&
-                   LibraryParameterExpanded.Length > num - 1;
+                   LibraryParameterExpanded.Length > paraNum - 1;
         }
 
         #endregion check/save indexes safely
@@ -280,29 +280,29 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             Dictionary<int, ICommentItem> paraComment = Para[paraNum - 1].Comment;
             if (paraComment == null)
                 return;
-            int num = m_NextCommentNumber;
+            int commentNumber = m_NextCommentNumber;
             int currentTokenNumber = m_CurrentTokenNumber;
-            int num3 = 0;
+            int highestCommentNumber = 0;
             if (writeToEnd)
                 foreach (int key in paraComment.Keys)
-                    if (num3 < key)
-                        num3 = key;
+                    if (highestCommentNumber < key)
+                        highestCommentNumber = key;
 
             // Writes the comments numbered from m_NextCommentNumber up to the current token
             // number. GetComment increments m_CurrentTokenNumber for each hit, so every comment
             // found pushes the bound out by one. Example: next=1, current=2, keys {1,2} writes 1
             // and 2, then checks 3 and 4 and stops at 5. With writeToEnd the loop also runs up to
             // the highest key.
-            while ((num <= m_CurrentTokenNumber) || (writeToEnd && (num <= num3)))
+            while ((commentNumber <= m_CurrentTokenNumber) || (writeToEnd && (commentNumber <= highestCommentNumber)))
             {
-                var comment = GetComment(paraComment, num);
+                var comment = GetComment(paraComment, commentNumber);
                 if ((comment != null) && (comment.Type == TokenType.Comment))
                 {
                     comment.GetXml(writer);
                 }
                 // Advancing m_NextCommentNumber here means a later call for the same parameter
                 // continues after the comments already written.
-                m_NextCommentNumber = ++num;
+                m_NextCommentNumber = ++commentNumber;
             }
 
             if (!writeToEnd)
@@ -495,16 +495,16 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             var tokenList = paraAssignment.InnerElements;
             if ((tokenList == null) || (tokenList.Length == 0))
                 return;
-            var list = new TokenList(tokenList);
+            var innerTokens = new TokenList(tokenList);
             if (!IsBlockParameterInfo(refNumber) && !IsLibraryParameterExpanded(refNumber))
             {
-                while (!list.EOF)
+                while (!innerTokens.EOF)
                 {
-                    if ((list.Current.TokenNodeType == XmlTokenNodeType.Invalid) && !this.LogOnlyError)
+                    if ((innerTokens.Current.TokenNodeType == XmlTokenNodeType.Invalid) && !this.LogOnlyError)
                     {
-                        DeleteParameter(list.Current.RefNumber, list.Current.UId);
+                        DeleteParameter(innerTokens.Current.RefNumber, innerTokens.Current.UId);
                     }
-                    list.Next();
+                    innerTokens.Next();
                 }
                 return;
             }
@@ -513,23 +513,23 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             refNumber--;
             this.Para[refNumber].OperandProperty = TokenProperty.Valid;
             bool error = false;
-            while (!list.EOF)
+            while (!innerTokens.EOF)
             {
-                if (list.Current.IsComment() == true)
+                if (innerTokens.Current.IsComment() == true)
                 {
-                    AddComment(list, refNumber + 1);
+                    AddComment(innerTokens, refNumber + 1);
                 }
                 else if (!error)
                 {
                     // An Invalid node type marks a token that already refers to an ident through
                     // its RefNumber. The first one becomes the operand, and any further one is
                     // turned back into a plain user token with an error.
-                    if (list.Current.TokenNodeType == XmlTokenNodeType.Invalid)
+                    if (innerTokens.Current.TokenNodeType == XmlTokenNodeType.Invalid)
                     {
                         if (this.Para[refNumber].Operand == null)
-                            this.Para[refNumber].Operand = new AwlReference(list.Current.UId, this.IdentManager.Get(list.Current.RefNumber));
+                            this.Para[refNumber].Operand = new AwlReference(innerTokens.Current.UId, this.IdentManager.Get(innerTokens.Current.RefNumber));
                         else
-                            this.ChangeCallTokenToUserToken(list.Current);
+                            this.ChangeCallTokenToUserToken(innerTokens.Current);
                     }
                     else
                     {
@@ -538,28 +538,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
                         // Incorrect.
                         if ((this.Para[refNumber].Operand == null) && (this.Para[refNumber].OperandProperty == TokenProperty.Valid))
                         {
-                            SetParameter(refNumber, list, out error);
+                            SetParameter(refNumber, innerTokens, out error);
                         }
                         else
                         {
                             // A UId is assigned first so the logged error can be attached to this
                             // token.
-                            if ((list.Current.UId == 0) && (UidProvider != null))
-                                list.Current.UId = UidProvider.GetUId();
-                            LogError(list.Current.UId, BlockLogicError.InstructionNotAllowedHere, list.Current.Value);
+                            if ((innerTokens.Current.UId == 0) && (UidProvider != null))
+                                innerTokens.Current.UId = UidProvider.GetUId();
+                            LogError(innerTokens.Current.UId, BlockLogicError.InstructionNotAllowedHere, innerTokens.Current.Value);
                             this.Para[refNumber].OperandProperty = TokenProperty.Incorrect;
                         }
                     }
                 }
-                list.Next();
+                innerTokens.Next();
             }
             // All tokens, including comments and rejected ones, are kept as the parameter's actual
             // tokens after processing.
-            list.Reset();
-            while (!list.EOF)
+            innerTokens.Reset();
+            while (!innerTokens.EOF)
             {
-                this.Para[refNumber].ActualTokens.Add(list.Current);
-                list.Next();
+                this.Para[refNumber].ActualTokens.Add(innerTokens.Current);
+                innerTokens.Next();
             }
         }
 
@@ -576,48 +576,48 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             this.IdentManager.DeleteLocation(refLocation, token.RefNumber);
         }
 
-        private void SetParameter(int num, TokenList list, out bool errorLogged)
+        private void SetParameter(int paraIndex, TokenList tokenList, out bool errorLogged)
         {
             errorLogged = false;
             // Leaves an already assigned parameter unchanged, so neither a predefined assignment
             // nor a second operand overwrites it.
-            if (Para == null || Para.Length <= num || Para[num].Operand != null)
+            if (Para == null || Para.Length <= paraIndex || Para[paraIndex].Operand != null)
                 return;
-            Para[num].OperandProperty = TokenProperty.Valid;
-            var oGen = new OperandGenerator(this.Parser, ErrorObject, this.IdentManager, UidProvider, CompileUnit.RefID, Para[num].FormalUId);
+            Para[paraIndex].OperandProperty = TokenProperty.Valid;
+            var oGen = new OperandGenerator(this.Parser, ErrorObject, this.IdentManager, UidProvider, CompileUnit.RefID, Para[paraIndex].FormalUId);
             AwlOperator tmpOpr = AwlOperator.Unknown;
-            // The formal parameter lookups are 1-based, while num is 0-based.
-            oGen.ExpectedType = GetFormalSWType(num + 1).TypeClass;
-            oGen.AssignedToSection = GetFormalSection(num + 1);
+            // The formal parameter lookups are 1-based, while paraIndex is 0-based.
+            oGen.ExpectedType = GetFormalSWType(paraIndex + 1).TypeClass;
+            oGen.AssignedToSection = GetFormalSection(paraIndex + 1);
             TokenBase tmpToken = null;
             oGen.LogOnlyError = LogOnlyError;
             int paramCnt;
-            Para[num].Operand = oGen.GetOperand(ref tmpOpr, list, out tmpToken, out paramCnt, out errorLogged, AwlAccess.UNDEF);
-            if ((paramCnt >= 0) && (Para[num].Operand != null) && (Para[num].Operand.Operand != null))
+            Para[paraIndex].Operand = oGen.GetOperand(ref tmpOpr, tokenList, out tmpToken, out paramCnt, out errorLogged, AwlAccess.UNDEF);
+            if ((paramCnt >= 0) && (Para[paraIndex].Operand != null) && (Para[paraIndex].Operand.Operand != null))
             {
                 // Removes the tokens the operand generator consumed after the current one, so a
                 // single token represents the operand. That token is then marked Invalid, i.e. as
                 // an ident reference.
-                for (int i = paramCnt - list.CurrentIndex; (i > 0) && (list.Count > 0); i--)
+                for (int i = paramCnt - tokenList.CurrentIndex; (i > 0) && (tokenList.Count > 0); i--)
                 {
-                    list.RemoveCurrent();
+                    tokenList.RemoveCurrent();
                 }
-                list.Current.TokenNodeType = XmlTokenNodeType.Invalid;
+                tokenList.Current.TokenNodeType = XmlTokenNodeType.Invalid;
                 // For an operand that is not valid, every remaining non-comment token is reported
                 // and the whole call takes the Incorrect property.
-                if (Para[num].Operand.Operand.IsValid() == false)
+                if (Para[paraIndex].Operand.Operand.IsValid() == false)
                 {
-                    for (int i = list.CurrentIndex + 1; i < list.Count; ++i)
+                    for (int i = tokenList.CurrentIndex + 1; i < tokenList.Count; ++i)
                     {
-                        if (list[i].IsComment())
-                            AddComment(list, num + 1);
+                        if (tokenList[i].IsComment())
+                            AddComment(tokenList, paraIndex + 1);
                         else
                         {
-                            if ((list[i].UId == 0) && (UidProvider != null))
-                                list[i].UId = UidProvider.GetUId();
-                            LogError(list[i].UId, BlockLogicError.InstructionNotAllowedHere, list[i].Value);
-                            Para[num].OperandProperty = TokenProperty.Incorrect;
-                            this.Valid = Para[num].OperandProperty;
+                            if ((tokenList[i].UId == 0) && (UidProvider != null))
+                                tokenList[i].UId = UidProvider.GetUId();
+                            LogError(tokenList[i].UId, BlockLogicError.InstructionNotAllowedHere, tokenList[i].Value);
+                            Para[paraIndex].OperandProperty = TokenProperty.Incorrect;
+                            this.Valid = Para[paraIndex].OperandProperty;
                             errorLogged = true;
                         }
                     }
@@ -627,7 +627,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
             else
             {
                 // No operand, or no resolved ident, means the call itself is flagged as incorrect.
-                Para[num].OperandProperty = TokenProperty.IncorrectCall;
+                Para[paraIndex].OperandProperty = TokenProperty.IncorrectCall;
             }
         }
         #endregion save Temporal parameter infos
@@ -683,25 +683,25 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic.STL.STLCallInfo
         #endregion
 
         #region initial mandatory check
-        private bool HandleMandatory(int num)
+        private bool HandleMandatory(int paraNum)
         {
             bool isPLCPlus = ((ITargetInfoProvider)CompileUnit.Parent).PLC.IsPlusPLC;
             // A parameter is mandatory when its expanded library parameter is required or, on a
             // Plus PLC only, when its block parameter is required.
-            if ((IsLibraryParameterExpanded(num) && LibraryParameterExpanded[num - 1].IsRequired) ||
-                (isPLCPlus && IsBlockParameterInfo(num) && m_BlockInterfaceInfo.BlockParameterInfos[num - 1].IsRequired))
+            if ((IsLibraryParameterExpanded(paraNum) && LibraryParameterExpanded[paraNum - 1].IsRequired) ||
+                (isPLCPlus && IsBlockParameterInfo(paraNum) && m_BlockInterfaceInfo.BlockParameterInfos[paraNum - 1].IsRequired))
             {
-                SetFormalUId(num);
-                this.m_Para[num - 1].ExpressionProperty = TokenProperty.MissingMandatory;
+                SetFormalUId(paraNum);
+                this.m_Para[paraNum - 1].ExpressionProperty = TokenProperty.MissingMandatory;
                 // On a Plus PLC, or for an instruction without an instance, a missing mandatory
                 // parameter is an error that returns false. Otherwise the not-assigned message is
                 // logged and true is returned.
                 if (isPLCPlus || (GenericInterface != null && !GenericInterface.NeedsInstance()))
                 {
-                    LogError(this.m_Para[num - 1].FormalUId, BlockLogicError.MandatoryWithInstruction);
+                    LogError(this.m_Para[paraNum - 1].FormalUId, BlockLogicError.MandatoryWithInstruction);
                     return false;
                 }
-                LogError(this.m_Para[num - 1].FormalUId, BlockLogicError.ParameterNotAssigned, GetFormalParaSymbol(num));
+                LogError(this.m_Para[paraNum - 1].FormalUId, BlockLogicError.ParameterNotAssigned, GetFormalParaSymbol(paraNum));
                 return true;
             }
             return true;
