@@ -133,33 +133,33 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         if (IsLibraryElement(initData, programblocksFolder, out result))
           return result;
         VELVOTROInfo plcInfo = GetSwTarget(programblocksFolder);
-        int num = -1;
-        string str1 = (string) initData[typeof (ICoreAttributes).FullName + ".Name"];
+        int blockNumber = -1;
+        string blockName = (string) initData[typeof (ICoreAttributes).FullName + ".Name"];
         string newNamespace = this.GetNamespace(initData);
         BlockClass blockType = GetBlockType(sourceData);
         ProgrammingLanguage progLangFromInitData = progLang;
         this.CheckAndFixInitDataForOpenness(initData, CodeBlockData.FullName, blockType);
-        object obj1;
-        if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.LanguageType", out obj1))
+        object initValue;
+        if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.LanguageType", out initValue))
         {
-          if (obj1 is string)
+          if (initValue is string)
           {
-            if (Enum.IsDefined(typeof (ProgrammingLanguage), obj1))
+            if (Enum.IsDefined(typeof (ProgrammingLanguage), initValue))
             {
-              progLangFromInitData = (ProgrammingLanguage) Enum.Parse(typeof (ProgrammingLanguage), (string) obj1);
+              progLangFromInitData = (ProgrammingLanguage) Enum.Parse(typeof (ProgrammingLanguage), (string) initValue);
             }
             else
             {
               int languageNumber;
               // A numeric string that is not a defined member name still parses. Enum.Parse
               // accepts any integer text, so the resulting value may match no declared language.
-              if (int.TryParse((string) obj1, out languageNumber))
-                progLangFromInitData = (ProgrammingLanguage) Enum.Parse(typeof (ProgrammingLanguage), (string) obj1);
+              if (int.TryParse((string) initValue, out languageNumber))
+                progLangFromInitData = (ProgrammingLanguage) Enum.Parse(typeof (ProgrammingLanguage), (string) initValue);
             }
           }
           else
           {
-            progLangFromInitData = (ProgrammingLanguage) obj1;
+            progLangFromInitData = (ProgrammingLanguage) initValue;
             // Only a typed value is remapped here. A LAD block created by an external application
             // on a Plus PLC becomes LADCFC, while a LAD value given as a string keeps LAD.
             if (!this.EngineeringState.MigrationMode && this.EngineeringState.ExternalApplicationMode && progLangFromInitData == ProgrammingLanguage.LAD && plcInfo.IsPlusPLC)
@@ -197,48 +197,48 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
         // Without a number in the init data the block is auto-numbered. A string that does not
         // parse leaves the number at -1 but keeps auto-numbering off unless the AutoNumber key
         // turns it on.
-        bool flag1 = false;
-        if (initData.TryGetValue(typeof (IGeneralBlockSourceData).FullName + ".Number", out obj1))
+        bool autoNumber = false;
+        if (initData.TryGetValue(typeof (IGeneralBlockSourceData).FullName + ".Number", out initValue))
         {
-          if (obj1 is string)
+          if (initValue is string)
           {
-            if (!int.TryParse((string) obj1, out num))
-              num = -1;
+            if (!int.TryParse((string) initValue, out blockNumber))
+              blockNumber = -1;
           }
           else
-            num = (int) obj1;
+            blockNumber = (int) initValue;
         }
         else
-          flag1 = true;
+          autoNumber = true;
         if (IsOpnsCreateActionMode())
         {
-          object obj2;
+          object autoNumberValue;
           // The explicit number is not supported for this block type, yet auto-numbering is
           // explicitly off, so no valid number can be assigned.
-          if (!plcInfo.MDD.EditAttributes.IsSupported(blockType, num) && initData.TryGetValue("PlcLanguages.BlockLogic.Block.AutoNumber", out obj2) && obj2 is bool && !(bool) obj2)
+          if (!plcInfo.MDD.EditAttributes.IsSupported(blockType, blockNumber) && initData.TryGetValue("PlcLanguages.BlockLogic.Block.AutoNumber", out autoNumberValue) && autoNumberValue is bool && !(bool) autoNumberValue)
             throw new UserException("FeedbackOpenness", "Openness_FeedBack_AutoNumberingDisabledNoBlockNumber", (MultilingualText[]) null);
           // In create action mode the AutoNumber flag overrides the presence or absence of a
           // number. CheckAndFixInitDataForOpenness defaults it to true when it is absent outside
           // migration.
-          if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.AutoNumber", out obj1))
+          if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.AutoNumber", out initValue))
           {
-            if (obj1 is bool)
-              flag1 = (bool) obj1;
+            if (initValue is bool)
+              autoNumber = (bool) initValue;
             else
               throw new BlockLogicException("Autonumber argument must be bool.");
           }
         }
         // A block type of 0, an empty name or an UNDEFINED language produces no block, and the
         // method then returns null.
-        if (blockType != 0 && str1.Length > 0 && progLangFromInitData != ProgrammingLanguage.UNDEFINED)
+        if (blockType != 0 && blockName.Length > 0 && progLangFromInitData != ProgrammingLanguage.UNDEFINED)
         {
           NameObjectCollection nameObjectCollection = new NameObjectCollection(1);
-          bool flag2 = false;
-          if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.RetainEnabled", out obj1))
+          bool retainEnabled = false;
+          if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.RetainEnabled", out initValue))
           {
-            if (obj1 is bool)
-              flag2 = (bool) obj1;
-            nameObjectCollection.Add("IsRetainMemResEnabled", (object) flag2);
+            if (initValue is bool)
+              retainEnabled = (bool) initValue;
+            nameObjectCollection.Add("IsRetainMemResEnabled", (object) retainEnabled);
           }
           if (this.IsImportActive)
           {
@@ -248,11 +248,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             if (((IEnumerable<string>) sourceData.AllKeys).Contains<string>("InternalData"))
               nameObjectCollection.Add("InternalData", sourceData["InternalData"]);
           }
-          bool flag3 = false;
-          bool flag4 = false;
-          string newName = str1;
+          bool isFailSafe = false;
+          bool isOutOfDate = false;
+          string newName = blockName;
           if (newNamespace.IsNotEmpty())
-            newName = newNamespace + "." + str1;
+            newName = newNamespace + "." + blockName;
           string uniqueName = GetUniqueName(programblocksFolder, newName, (ExtendedBlockType) blockType);
           // GetUniqueName works on the fully qualified name so that the clash check covers the
           // namespace. Only the entity part is kept, because the namespace is set as a separate
@@ -265,9 +265,9 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
           if (OpnsUtilities.IsFailSafeLanguage(progLangFromInitData.ToBlockHandlingLanguage()) && !this.EngineeringState.MigrationMode && this.EngineeringState.ExternalApplicationMode)
           {
             nameObjectCollection.Add("TypePostfix", (object) s_FailsafeBlockTypePostfix);
-            flag3 = true;
+            isFailSafe = true;
           }
-          codeBlock1 = CreateRawCodeblock(programblocksFolder, uniqueName, blockType, num, flag1, progLangFromInitData, nameObjectCollection);
+          codeBlock1 = CreateRawCodeblock(programblocksFolder, uniqueName, blockType, blockNumber, autoNumber, progLangFromInitData, nameObjectCollection);
           if (OpnsStaticHelper.IsOpennessModeActive(this.WorkingContext) && IsOpnsCreateActionMode() && progLangFromInitData == ProgrammingLanguage.PLCDataType)
             MakeUtilities.SetMakeResponsibleOfPDiagBlocks(codeBlock1, Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.PLCDataType);
           if (codeBlock1 != null)
@@ -282,14 +282,14 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
             // A changed name means the requested name was taken. The block is excluded from make
             // and a feedback entry records the requested and actual names, so callers can see the
             // rename.
-            if (str1 != uniqueName)
+            if (blockName != uniqueName)
             {
               ((IIECPLObject) codeBlock1).BuildInfo.SetMakeBlock(false);
               this.FeedbackService.DefaultContext.Log("FeedbackBlocklogic", "AmbiguousBlockNames", DisplayStrategy.Default, new MessageCellParameters((ILocationNavigator) null, new object[3]
               {
                 uniqueName,
                 IecplUtilities.GetAbsoluteName((IIECPLObject) codeBlock1),
-                str1
+                blockName
               }));
             }
             // Timestamp changes are locked out while the initial properties are copied. The copied
@@ -325,7 +325,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                       if (Enum.IsDefined(typeof (ProgrammingLanguage), initData[index]))
                         ((IBlockBase) codeBlock1).Language = (Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage) Enum.Parse(typeof (Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage), (string) initData[index]);
-                      flag3 = true;
+                      isFailSafe = true;
                     }
                     else if (index == "LoadableBinary")
                       Scripting_CreateLoadableBinary(codeBlock1, (string) initData[index]);
@@ -335,7 +335,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                     {
                       // Only the text "OutOfDate", in any letter case, marks the block as needing
                       // make. Any other status leaves the change state untouched.
-                      flag4 = ((string) initData[index]).Equals("OutOfDate", StringComparison.InvariantCultureIgnoreCase);
+                      isOutOfDate = ((string) initData[index]).Equals("OutOfDate", StringComparison.InvariantCultureIgnoreCase);
                     }
                     else
                     {
@@ -355,30 +355,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                         if (propertyAdapter == null)
                           continue;
                       }
-                      object obj2 = initData[index];
-                      if (obj2 != null)
+                      object propertyValue = initData[index];
+                      if (propertyValue != null)
                       {
                         // String values are converted only when the adapter's converter accepts
                         // strings. Otherwise the raw string is assigned and the adapter handles
                         // the mismatch.
-                        if (obj2 is string && propertyAdapter.PropertyType != typeof (string))
+                        if (propertyValue is string && propertyAdapter.PropertyType != typeof (string))
                         {
                           TypeConverter typeConverter = propertyAdapter.TypeConverter;
-                          if (typeConverter != null && typeConverter.CanConvertFrom(obj2.GetType()))
-                            obj2 = typeConverter.ConvertFromString((string) obj2);
+                          if (typeConverter != null && typeConverter.CanConvertFrom(propertyValue.GetType()))
+                            propertyValue = typeConverter.ConvertFromString((string) propertyValue);
                         }
-                        if (obj2 != null)
+                        if (propertyValue != null)
                         {
                           // The creation time goes to the core attributes directly and bypasses
                           // the read-only check used for ordinary properties.
                           if (index == typeof (ICoreAttributes).FullName + ".CreationTime")
                           {
-                            ((IBusinessLogicObject) codeBlock1).CoreObject.GetCoreAttributes().CreationTime = (DateTime) obj2;
+                            ((IBusinessLogicObject) codeBlock1).CoreObject.GetCoreAttributes().CreationTime = (DateTime) propertyValue;
                           }
                           else
                           {
                             CheckReadOnlyAttributeOpns(propertyAdapter);
-                            propertyAdapter.PropertyValue = obj2;
+                            propertyAdapter.PropertyValue = propertyValue;
                           }
                         }
                       }
@@ -390,7 +390,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
               // final state of the block.
               if (!string.IsNullOrEmpty(value))
                 GenerateCodeReferences(codeBlock1, value);
-              if (flag3)
+              if (isFailSafe)
                 InternalUtilities.ExecuteCreateHook((IBlockBase) codeBlock1, HookingContext.FailSafe);
               if (this.m_EngineeringState.ModeActive)
               {
@@ -399,7 +399,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
                 else if (((IBlockBase) codeBlock1).Language == Siemens.Welrator.Lang.BlockHandling.DOLExternal.ProgrammingLanguage.PLCDataType)
                   InternalUtilities.ExecuteCreateHook((IBlockBase) codeBlock1, HookingContext.OpennessCreateActivity);
               }
-              if (flag4)
+              if (isOutOfDate)
                 ((IIECPLObject) codeBlock1).CurrentChangeState = ChangeState.MakeNeeded;
             }
           }
@@ -438,11 +438,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     /// </summary>
     private string GetNamespace(Dictionary<string, object> dictionary)
     {
-      object obj;
-      if (dictionary.TryGetValue("PlcLanguages.BlockLogic.Block.SplNamespace", out obj))
-        return Convert.ToString(obj).Trim();
-      if (dictionary.TryGetValue("PlcLanguages.BlockLogic.PLCDatatype.SplNamespace", out obj))
-        return Convert.ToString(obj).Trim();
+      object namespaceValue;
+      if (dictionary.TryGetValue("PlcLanguages.BlockLogic.Block.SplNamespace", out namespaceValue))
+        return Convert.ToString(namespaceValue).Trim();
+      if (dictionary.TryGetValue("PlcLanguages.BlockLogic.PLCDatatype.SplNamespace", out namespaceValue))
+        return Convert.ToString(namespaceValue).Trim();
       return string.Empty;
     }
 
@@ -514,43 +514,43 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
     {
       if (this.EngineeringState.MigrationMode)
         return;
-      object obj1;
-      if (IsOpnsCreateActionMode() && initData.TryGetValue(typeof (IGeneralBlockSourceData).FullName + ".AutoNumber", out obj1))
-        initData.Add("PlcLanguages.BlockLogic.Block.AutoNumber", obj1);
-      if (!initData.TryGetValue("PlcLanguages.BlockLogic.Block.AutoNumber", out obj1))
+      object initValue;
+      if (IsOpnsCreateActionMode() && initData.TryGetValue(typeof (IGeneralBlockSourceData).FullName + ".AutoNumber", out initValue))
+        initData.Add("PlcLanguages.BlockLogic.Block.AutoNumber", initValue);
+      if (!initData.TryGetValue("PlcLanguages.BlockLogic.Block.AutoNumber", out initValue))
         initData.Add("PlcLanguages.BlockLogic.Block.AutoNumber", (object) true);
       string result;
       // A secondary type is allowed only on USER code blocks. For any other code block type it
       // must be empty or "---".
-      if (blockTypeName == CodeBlockData.FullName && blockType != BlockClass.USER && initData.TryGetValue("PlcLanguages.BlockLogic.Block.SecondaryType", out obj1))
+      if (blockTypeName == CodeBlockData.FullName && blockType != BlockClass.USER && initData.TryGetValue("PlcLanguages.BlockLogic.Block.SecondaryType", out initValue))
       {
-        string str = obj1.ToString();
-        if (!string.IsNullOrEmpty(str) && !obj1.ToString().Equals("---"))
+        string str = initValue.ToString();
+        if (!string.IsNullOrEmpty(str) && !initValue.ToString().Equals("---"))
           throw new UserException("FeedbackOpenness", "Openness_Feedback_InvalidSecondaryType_Using", new List<MultilingualText>()
           {
             (MultilingualText) str
           }.ToArray());
       }
       result = string.Empty;
-      if (initData.TryGetValue(typeof (ICoreAttributes).FullName + ".Name", out obj1))
-        result = obj1.ToString();
+      if (initData.TryGetValue(typeof (ICoreAttributes).FullName + ".Name", out initValue))
+        result = initValue.ToString();
       // Implicit register passing must be a parseable bool. When true, the block must not be
       // unoptimized and its Input, Output and InOut interface sections must be empty.
-      if (!initData.TryGetValue("PlcLanguages.BlockLogic.PlusCodeBlock.ImplicitRegisterPassing", out obj1))
+      if (!initData.TryGetValue("PlcLanguages.BlockLogic.PlusCodeBlock.ImplicitRegisterPassing", out initValue))
         return;
       bool result1;
-      if (!bool.TryParse(obj1.ToString(), out result1))
+      if (!bool.TryParse(initValue.ToString(), out result1))
         throw new UserException("FeedbackOpenness", "Openness_FeedBack_ImportOfObjectFailed", new MultilingualText[1]
         {
           (MultilingualText) result
         });
       if (!result1)
         return;
-      if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.Optimization", out obj1))
-        this.CheckBlockIsOptimized(obj1, result);
-      if (!initData.TryGetValue("PlcLanguages.BlockLogic.Block.EomXmlInterface", out obj1))
+      if (initData.TryGetValue("PlcLanguages.BlockLogic.Block.Optimization", out initValue))
+        this.CheckBlockIsOptimized(initValue, result);
+      if (!initData.TryGetValue("PlcLanguages.BlockLogic.Block.EomXmlInterface", out initValue))
         return;
-      this.CheckInterfaceXmlAreEmpty(obj1, result);
+      this.CheckInterfaceXmlAreEmpty(initValue, result);
     }
 
     private void CheckBlockIsOptimized(object initValue, string blockName)
@@ -584,11 +584,11 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
       };
       Func<XElement, bool> relevantSectionPredicate = (Func<XElement, bool>) (xElement =>
       {
-        bool flag = false;
+        bool isRelevantSection = false;
         XAttribute xattribute = xElement.Attribute((XName) "Name");
         if (xattribute != null && namesOfRelevantSections.Contains<string>(xattribute.Value))
-          flag = true;
-        return flag;
+          isRelevantSection = true;
+        return isRelevantSection;
       });
       XNamespace xnamespace = (XNamespace) "http://www.siemens.com/automation/Openness/SW/Interface/v1";
       // Throws if any Input, Output or InOut section in the interface XML has at least one child
