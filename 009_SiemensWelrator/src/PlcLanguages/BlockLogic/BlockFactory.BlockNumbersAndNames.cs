@@ -131,30 +131,30 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("parent");
 			}
-			int num = -1;
-			int num2 = fromNumber;
+			int endPos = -1;
+			int number = fromNumber;
 			// Blocks of every language hold numbers: Unknown is the language GetBlocksByTypeAndLanguage reads as none (by number order).
 			IList blocksByTypeAndLanguage = GetBlocksByTypeAndLanguage(parent, type, ProgrammingLanguage.Unknown);
 			if (blocksByTypeAndLanguage != null)
 			{
-				num = blocksByTypeAndLanguage.Count - 1;
+				endPos = blocksByTypeAndLanguage.Count - 1;
 			}
 			List<int> reservedNumbers = GetReservedNumbers(IecplUtilities.GetTargetInfo(parent), type);
 			// The search only stops on a number that is both free among the existing blocks of
 			// this type and outside the controller's excluded ranges. With the end index from 132
 			// it scans the whole list, and with no list the end index stays at -1.
-			while (!IsNumberFree(num2, 0, num, blocksByTypeAndLanguage) || reservedNumbers.Contains(num2))
+			while (!IsNumberFree(number, 0, endPos, blocksByTypeAndLanguage) || reservedNumbers.Contains(number))
 			{
-				num2++;
+				number++;
 			}
 			// A number is accepted only if it is at most 65535. Past that, -1 means that no free
 			// number exists. For example, starting at 65535 with that number taken gives 65536, so
 			// the result is -1.
-			if (num2 > 65535)
+			if (number > 65535)
 			{
 				return -1;
 			}
-			return num2;
+			return number;
 		}
 
 		public int GetPreviousFreeBlockNumber(ICoreObject parent, BlockClass type, int fromNumber)
@@ -163,31 +163,31 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			{
 				throw new ArgumentNullException("parent");
 			}
-			int num = -1;
-			int num2 = fromNumber;
+			int endPos = -1;
+			int number = fromNumber;
 			IList blocksByTypeAndLanguage = GetBlocksByTypeAndLanguage(parent, type, ProgrammingLanguage.Unknown);
 			if (blocksByTypeAndLanguage != null)
 			{
-				num = blocksByTypeAndLanguage.Count - 1;
+				endPos = blocksByTypeAndLanguage.Count - 1;
 			}
 			List<int> reservedNumbers = GetReservedNumbers(IecplUtilities.GetTargetInfo(parent), type);
 			// This walks downward through the same two checks as GetNextFreeBlockNumber. A number
 			// below zero ends in -1 at 168.
-			while (!IsNumberFree(num2, 0, num, blocksByTypeAndLanguage) || reservedNumbers.Contains(num2))
+			while (!IsNumberFree(number, 0, endPos, blocksByTypeAndLanguage) || reservedNumbers.Contains(number))
 			{
-				num2--;
+				number--;
 			}
 			// For data blocks, 0 counts as no free number and gives -1. For other block types, 0
 			// is a valid result.
-			if (num2 == 0 && type == BlockClass.DataBlock)
+			if (number == 0 && type == BlockClass.DataBlock)
 			{
 				return -1;
 			}
-			if (num2 < 0)
+			if (number < 0)
 			{
 				return -1;
 			}
-			return num2;
+			return number;
 		}
 
 		private static List<int> GetReservedNumbers(VELVOTROInfo plc, BlockClass blockType)
@@ -331,12 +331,12 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				number = GetNextFreeBlockNumber(targetObject, BlockClass.DataBlock, 1);
 				autoNumber = true;
 			}
-			string text = name;
+			string blockName = name;
 			// A null or empty name is replaced by a generated unique name. That name is taken in
 			// the Function scope, so it is unique within the controller.
-			if (string.IsNullOrEmpty(text))
+			if (string.IsNullOrEmpty(blockName))
 			{
-				text = GetUniqueName(parent, "");
+				blockName = GetUniqueName(parent, "");
 			}
 			// This must run before creation so that header values inherited from the template are
 			// part of the initial values used to build the block.
@@ -346,7 +346,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// An exception skips SendNotifications.
 			using (NotificationSuspension suspension = BlockCreationWorkaround(targetObject).Suspend())
 			{
-				ICoreObject iCoreObject = CreateTODatablockImplementation(parent, text, number, autoNumber, value, language, nameObjectCollection, technologicalObject);
+				ICoreObject iCoreObject = CreateTODatablockImplementation(parent, blockName, number, autoNumber, value, language, nameObjectCollection, technologicalObject);
 				IDataBlock dataBlock = IecplUtilities.GetBlockBL(iCoreObject) as IDataBlock;
 				if (dataBlock == null)
 				{
@@ -396,28 +396,28 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				string message = "The type " + coreSubtype + " is not a valid parent for " + BlockClass.DataType.ToString();
 				throw new BlockLogicException(message);
 			}
-			int num = -1;
-			bool flag = false;
-			bool flag2 = false;
+			int number = -1;
+			bool isFailSafe = false;
+			bool onlySymbolicAccess = false;
 			Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage programmingLanguage = Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.ST;
 			if (initialValues != null)
 			{
 				// Any non-empty TypePostfix marks the type as fail-safe. The key is then removed
 				// so it doesn't reach the builder as an initial value. AutoNumber is dropped too.
 				// A number of -1 lets the builder pick one.
-				flag = !string.IsNullOrEmpty(initialValues["TypePostfix"]?.ToString());
+				isFailSafe = !string.IsNullOrEmpty(initialValues["TypePostfix"]?.ToString());
 				initialValues.Remove("TypePostfix");
-				num = initialValues.GetValueOrDefault("Number", -1);
+				number = initialValues.GetValueOrDefault("Number", -1);
 				initialValues.Remove("AutoNumber");
-				flag2 = initialValues.GetValueOrDefault("OnlySymbolicAccess", @default: false);
+				onlySymbolicAccess = initialValues.GetValueOrDefault("OnlySymbolicAccess", @default: false);
 				programmingLanguage = (initialValues.Contains("BlockLanguage") ? ((Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage)initialValues["BlockLanguage"]) : Siemens.Welrator.Lang.Model.Blocks.ProgrammingLanguage.ST);
 			}
 			// The whole creation, including the fail-safe hook, runs inside one transaction that
 			// is opened before the builder.
 			using (DlcIdExtensions.LoadByDlcId<ISplTransactionManager>(WorkingContext.DlcManager, DlcIds.Iecpl.SplTransactionManager).OpenTransaction())
 			{
-				using BlockBuilder<IUserDataType> blockBuilder = new BlockBuilder<IUserDataType>(IecplUtilities.GetTargetInfo(parent), name, BlockClass.DataType, num, flag2, initialValues, programmingLanguage);
-				if (flag)
+				using BlockBuilder<IUserDataType> blockBuilder = new BlockBuilder<IUserDataType>(IecplUtilities.GetTargetInfo(parent), name, BlockClass.DataType, number, onlySymbolicAccess, initialValues, programmingLanguage);
+				if (isFailSafe)
 				{
 					blockBuilder.AddInitializer<IFailSafe>(new PEDictionary<string, object>
 					{
@@ -427,7 +427,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				IUserDataType instance = blockBuilder.CreateInstance(UserTypeData.TypeId, parent);
 				// A fail-safe type on a classic controller also gets the fail-safe make level
 				// before the safety create hook runs.
-				if (flag)
+				if (isFailSafe)
 				{
 					if (blockBuilder.PLC.IsClassicPLC)
 					{
@@ -551,38 +551,38 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			}
 			VelvoTroHeaderData attributeSet = ofBlock.GetAttributeSet<VelvoTroHeaderData>();
 			string headerAuthor = attributeSet.HeaderAuthor;
-			string text = initialValues["HeaderAuthor"] as string;
+			string explicitValue = initialValues["HeaderAuthor"] as string;
 			// A template header value fills a field only when the caller left that field empty, so
 			// explicit values are kept.
-			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(explicitValue))
 			{
 				initialValues["HeaderAuthor"] = headerAuthor;
 			}
 			headerAuthor = attributeSet.HeaderFamily;
-			text = initialValues["HeaderFamily"] as string;
-			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(text))
+			explicitValue = initialValues["HeaderFamily"] as string;
+			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(explicitValue))
 			{
 				initialValues["HeaderFamily"] = headerAuthor;
 			}
 			headerAuthor = attributeSet.HeaderName;
-			text = initialValues["HeaderName"] as string;
-			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(text))
+			explicitValue = initialValues["HeaderName"] as string;
+			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(explicitValue))
 			{
 				initialValues["HeaderName"] = headerAuthor;
 			}
 			headerAuthor = attributeSet.HeaderVersion;
-			text = initialValues["HeaderVersion"] as string;
-			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(text))
+			explicitValue = initialValues["HeaderVersion"] as string;
+			if (!string.IsNullOrEmpty(headerAuthor) && string.IsNullOrEmpty(explicitValue))
 			{
 				initialValues["HeaderVersion"] = headerAuthor;
 			}
-			else if (!string.IsNullOrEmpty(headerAuthor) && text == "0.1")
+			else if (!string.IsNullOrEmpty(headerAuthor) && explicitValue == "0.1")
 			{
 				initialValues["HeaderVersion"] = headerAuthor;
 			}
 			else
 			{
-				initialValues["HeaderVersion"] = text;
+				initialValues["HeaderVersion"] = explicitValue;
 			}
 		}
 	}
