@@ -59,89 +59,89 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 				// BlockClass 0 means no block type was given. Together with an empty name, it
 				// skips creation and the method returns null.
 				BlockClass bclass = 0;
-				int num = -1;
+				int blockNumber = -1;
 				ProgrammingLanguage programmingLanguage2 = programmingLanguage;
-				string text = (string)dictionary[typeof(ICoreAttributes).FullName + ".Name"];
-				object obj;
-				if (dictionary.TryGetValue("PlcLanguages.BlockLogic.Block.IGeneralBlockSourceData.BlockType", out obj))
+				string blockName = (string)dictionary[typeof(ICoreAttributes).FullName + ".Name"];
+				object initValue;
+				if (dictionary.TryGetValue("PlcLanguages.BlockLogic.Block.IGeneralBlockSourceData.BlockType", out initValue))
 				{
-					if (obj is string)
+					if (initValue is string)
 					{
 						// A string BlockType is parsed when it is a defined member name or an
 						// integer string. Any other string leaves the class at 0, so no block is
 						// created.
-						if (Enum.IsDefined(typeof(BlockClass), obj))
+						if (Enum.IsDefined(typeof(BlockClass), initValue))
 						{
-							bclass = (BlockClass)Enum.Parse(typeof(BlockClass), (string)obj);
+							bclass = (BlockClass)Enum.Parse(typeof(BlockClass), (string)initValue);
 						}
 						else
 						{
-							int num2;
-							if (int.TryParse((string)obj, out num2))
+							int blockTypeNumber;
+							if (int.TryParse((string)initValue, out blockTypeNumber))
 							{
-								bclass = (BlockClass)Enum.Parse(typeof(BlockClass), (string)obj);
+								bclass = (BlockClass)Enum.Parse(typeof(BlockClass), (string)initValue);
 							}
 						}
 					}
 					else
 					{
-						bclass = (BlockClass)obj;
+						bclass = (BlockClass)initValue;
 					}
 				}
-				if (dictionary.TryGetValue("PlcLanguages.BlockLogic.Block.LanguageType", out obj))
+				if (dictionary.TryGetValue("PlcLanguages.BlockLogic.Block.LanguageType", out initValue))
 				{
-					if (obj is string)
+					if (initValue is string)
 					{
-						if (Enum.IsDefined(typeof(ProgrammingLanguage), obj))
+						if (Enum.IsDefined(typeof(ProgrammingLanguage), initValue))
 						{
-							programmingLanguage2 = (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), (string)obj);
+							programmingLanguage2 = (ProgrammingLanguage)Enum.Parse(typeof(ProgrammingLanguage), (string)initValue);
 						}
 					}
 					else
 					{
-						programmingLanguage2 = (ProgrammingLanguage)obj;
+						programmingLanguage2 = (ProgrammingLanguage)initValue;
 					}
 				}
 				// A missing or non-numeric Number stays at -1.
-				if (dictionary.TryGetValue(typeof(IGeneralBlockSourceData).FullName + ".Number", out obj))
+				if (dictionary.TryGetValue(typeof(IGeneralBlockSourceData).FullName + ".Number", out initValue))
 				{
-					if (obj is string)
+					if (initValue is string)
 					{
-						if (!int.TryParse((string)obj, out num))
+						if (!int.TryParse((string)initValue, out blockNumber))
 						{
-							num = -1;
+							blockNumber = -1;
 						}
 					}
 					else
 					{
-						num = (int)obj;
+						blockNumber = (int)initValue;
 					}
 				}
-				if (bclass != 0 && text.Length > 0)
+				if (bclass != 0 && blockName.Length > 0)
 				{
 					ICoreObject coreObject = null;
 					DatablockType datablockType;
 					BlockId blockId;
-					string text2;
-					string text3;
+					string typeLibraryObjectGuid;
+					string typeVersionGuid;
 					Siemens.Welrator.Lang.Model.Blocks.DatablockType modelDatablockType;
-					this.GetDataBlockType(dictionary, toBlocksFolder, ref coreObject, out modelDatablockType, out blockId, out text3, out text2, true);
+					this.GetDataBlockType(dictionary, toBlocksFolder, ref coreObject, out modelDatablockType, out blockId, out typeVersionGuid, out typeLibraryObjectGuid, true);
 					datablockType = modelDatablockType.ToBlockHandlingDatablockType();
 					if (datablockType == DatablockType.TDB)
 					{
 						// A TDB is never copied from the library here. Clearing both names skips
 						// the library copy below, so the type can only come from a lookup with
 						// class TDB.
-						text2 = string.Empty;
-						text3 = string.Empty;
+						typeLibraryObjectGuid = string.Empty;
+						typeVersionGuid = string.Empty;
 					}
 					// The library element is copied only when both names are known and no type was
 					// found yet. A successful copy can change the data block type and number (see
 					// AdaptDatablockInfosFromLibraryElement), so the lookup branches below follow
 					// the adapted values.
-					if (!string.IsNullOrEmpty(text3) && !string.IsNullOrEmpty(text2) && coreObject == null)
+					if (!string.IsNullOrEmpty(typeVersionGuid) && !string.IsNullOrEmpty(typeLibraryObjectGuid) && coreObject == null)
 					{
-						coreObject = this.CopyLibraryElementToProject(toBlocksFolder, blockId.Name, text3);
+						coreObject = this.CopyLibraryElementToProject(toBlocksFolder, blockId.Name, typeVersionGuid);
 						if (coreObject != null)
 						{
 							BlockFactory.AdaptDatablockInfosFromLibraryElement(coreObject, ref datablockType, ref blockId);
@@ -187,7 +187,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					{
 						object[] parameters = new object[]
 						{
-							"'" + text + "'"
+							"'" + blockName + "'"
 						};
 						MessageCellParameters parameters2 = new MessageCellParameters(null, parameters);
 						IFeedbackService feedbackService = this.FeedbackService;
@@ -230,7 +230,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 					if (linkedObject != null)
 					{
 						NameObjectCollection nameObjectCollection = new NameObjectCollection();
-						coreObject2 = this.CreateDatablockFromLibraryType(toBlocksFolder, text, num, false, dbts, programmingLanguage2, nameObjectCollection, coreObject, linkedObject);
+						coreObject2 = this.CreateDatablockFromLibraryType(toBlocksFolder, blockName, blockNumber, false, dbts, programmingLanguage2, nameObjectCollection, coreObject, linkedObject);
 						ObjectId id = coreObject2.GetParent().Id;
 						// The block created from the library type has to end up in the target
 						// folder. If it has another parent, it is removed and reported as not
@@ -244,7 +244,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							coreObject2 = null;
 							object[] parameters = new object[]
 							{
-								"'" + text + "'"
+								"'" + blockName + "'"
 							};
 							MessageCellParameters parameters3 = new MessageCellParameters(null, parameters);
 							IFeedbackService feedbackService = this.FeedbackService;
@@ -297,7 +297,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 						InstanceDBUtil.CopyKnowHowProtection(iDataBlock, coreObject, datablockType);
 						iBLBlockInterfaceInternal.Initialize(coreObject, null);
 					}
-					bool flag = false;
+					bool isOutOfDate = false;
 					// Properties are applied while timestamp changes are locked out, so setting
 					// them one by one does not count as an edit. The create hook runs inside the
 					// same lockout.
@@ -330,37 +330,37 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 												// A CompileStatus of "OutOfDate", in any case, is
 												// not written as a property. Instead it marks the
 												// block Dirty once the create hook has run.
-												flag = ((string)dictionary[current]).Equals("OutOfDate", StringComparison.InvariantCultureIgnoreCase);
+												isOutOfDate = ((string)dictionary[current]).Equals("OutOfDate", StringComparison.InvariantCultureIgnoreCase);
 											}
 											else
 											{
 												IPropertyAdapter propertyAdapter = service[current];
 												if (propertyAdapter != null)
 												{
-													obj = dictionary[current];
-													if (obj != null)
+													initValue = dictionary[current];
+													if (initValue != null)
 													{
 														// A string value for a property that is not a string
 														// goes through the property's TypeConverter. If
 														// there is no converter, the raw string is assigned.
-														if (obj is string && propertyAdapter.PropertyType != typeof(string))
+														if (initValue is string && propertyAdapter.PropertyType != typeof(string))
 														{
 															TypeConverter typeConverter = propertyAdapter.TypeConverter;
 															if (typeConverter != null)
 															{
-																obj = typeConverter.ConvertFromString((string)obj);
+																initValue = typeConverter.ConvertFromString((string)initValue);
 															}
 														}
-														if (obj != null)
+														if (initValue != null)
 														{
 															if (current == typeof(ICoreAttributes).FullName + ".CreationTime")
 															{
-																((IBusinessLogicObject)iDataBlock).CoreObject.GetCoreAttributes().CreationTime = (DateTime)obj;
+																((IBusinessLogicObject)iDataBlock).CoreObject.GetCoreAttributes().CreationTime = (DateTime)initValue;
 															}
 															else
 															{
 																this.CheckReadOnlyAttributeOpns(propertyAdapter);
-																propertyAdapter.PropertyValue = obj;
+																propertyAdapter.PropertyValue = initValue;
 															}
 														}
 													}
@@ -372,7 +372,7 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 							}
 						}
 						InternalUtilities.ExecuteCreateHook((IBlockBase)iDataBlock, HookingContext.SpecialCreateDone);
-						if (flag)
+						if (isOutOfDate)
 						{
 							((IIECPLObject)iDataBlock).CurrentChangeState = ChangeState.Dirty;
 						}
@@ -492,10 +492,10 @@ namespace Siemens.Welrator.PlcLanguages.BlockLogic
 			// that is not unique, either none or several blocks, gives null.
 			if (coreObject == null && blockId.BlockClass == blockClass)
 			{
-				ICoreObject[] array = this.FindBlockByAddressSearchInLibrary(parent, blockId.BlockClass, blockId.Number);
-				if (array.Length == 1)
+				ICoreObject[] foundBlocks = this.FindBlockByAddressSearchInLibrary(parent, blockId.BlockClass, blockId.Number);
+				if (foundBlocks.Length == 1)
 				{
-					coreObject = array[0];
+					coreObject = foundBlocks[0];
 				}
 			}
 			return coreObject;
